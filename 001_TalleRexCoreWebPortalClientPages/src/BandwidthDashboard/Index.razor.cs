@@ -1,0 +1,31 @@
+using Microsoft.AspNetCore.Components;
+using TalleRex.Core.WebPortal.Client.Services;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard;
+
+public partial class Index
+{
+    [Inject]
+    MenuSingleton Menu { get; set; } = null!;
+
+    [Parameter]
+    [SupplyParameterFromQuery(Name = "userId")]
+    public int? UserId { get; set; }
+
+    [Parameter]
+    [SupplyParameterFromQuery(Name = "packageId")]
+    public int PackageId { get; set; }
+
+    /// <summary>
+    /// Stays null until initialization completes, which keeps the spinner showing.
+    /// </summary>
+    int? _userId;
+
+    protected override async Task OnInitializedAsync()
+    {
+        // The address userId wins; otherwise the stored defaults are awaited. A missing default
+        // user becomes 0, so _userId never stays null afterwards.
+        _userId = UserId ?? (await Menu.Defaults.Value).UserId.GetValueOrDefault();
+        await base.OnInitializedAsync();
+    }
+}

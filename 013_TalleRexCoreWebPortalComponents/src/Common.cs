@@ -1,0 +1,88 @@
+namespace TalleRex.Core.WebPortal.Components;
+
+/// <summary>
+/// Defines the authorization options for page access
+/// </summary>
+public enum AuthAccessType
+{
+    /// <summary>
+    /// Only <see cref="AccessRights.View"/>
+    /// </summary>
+    View,
+
+    /// <summary>
+    /// Full access page operations. <see cref="AccessRights.View"/>
+    /// and <see cref="AccessRights.Edit"/>
+    /// </summary>
+    Edit,
+
+    /// <summary>
+    /// Used for user list's and other components
+    /// in order to enable adding new data. <see cref="AccessRights.View"/>
+    /// and <see cref="AccessRights.Edit"/>
+    /// </summary>
+    Add,
+
+    /// <summary>
+    /// Used for user list's and other components
+    /// in order to enable deleting of added data. <see cref="AccessRights.View"/>
+    /// and <see cref="AccessRights.Edit"/>
+    /// </summary>
+    Delete,
+}
+
+/// <summary>
+/// Bar background color options
+/// </summary>
+public enum BackgroundStyle
+{
+    /// <summary>
+    /// Default background bar color to using by user. Any user's CSS class can be used
+    /// </summary>
+    [Attributes.Text("bg-warning")]
+    Warning,
+
+    /// <summary>
+    /// Default background bar color to using by user. Any user's CSS class can be used
+    /// </summary>
+    [Attributes.Text("bg-danger")]
+    Danger,
+
+    /// <summary>
+    /// Default background bar color to using by user. Any user's CSS class can be used
+    /// </summary>
+    [Attributes.Text("bg-danger-900")]
+    Danger900,
+
+    /// <summary>
+    /// Default background bar color to using by user. Any user's CSS class can be used
+    /// </summary>
+    [Attributes.Text("bg-success")]
+    Success,
+
+    /// <summary>
+    /// Default background bar color to using by user. Any user's CSS class can be used
+    /// </summary>
+    [Attributes.Text("bg-primary")]
+    Primary,
+
+    /// <summary>
+    /// Default background bar color to using by user. Any user's CSS class can be used
+    /// </summary>
+    [Attributes.Text("bg-secondary")]
+    Secondary
+}
+
+/// <summary>
+/// Options for block expand by user
+/// </summary>
+public enum FondSize
+{
+    /// <summary>
+    /// Order matters if the values are compared or stored as numbers.
+    /// </summary>
+    SM,
+    MD,
+    LG,
+    XL
+}

@@ -1,0 +1,110 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.Localization;
+using TalleRex.Core.WebPortal.Components.FormControls.Button;
+
+namespace TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+
+public partial class DropdownEnum<T> where T : struct, Enum
+{
+    #region Fields, Properties and Indexers
+
+    #region Injected Properties
+
+    /// <summary>
+    /// Labels are looked up by the enum member name, so each member needs a resource entry named
+    /// exactly like it.
+    /// </summary>
+    [Inject]
+    public IStringLocalizer<T> Localizer { get; set; } = null!;
+
+    #endregion
+
+    #region Parameters
+
+    [Parameter]
+    public T? Value { get; set; }
+    [Parameter]
+    public EventCallback<T?> ValueChanged { get; set; }
+    [Parameter]
+    public string? Class { get; set; }
+    [Parameter]
+    public string? ButtonClass { get; set; }
+    [Parameter]
+    public string? DropDownClass { get; set; }
+    [Parameter]
+    public bool Visible { get; set; } = true;
+    [Parameter]
+    public bool Disabled { get; set; }
+    [Parameter]
+    public T? Exclude { get; set; }
+    [Parameter]
+    public T[]? ExcludeArray { get; set; }
+    [Parameter]
+    public T[]? DisabledArray { get; set; }
+    [Parameter]
+    public bool LeaveFirstAsItIs { get; set; }
+    [Parameter]
+    public bool SortByLabel { get; set; }
+    [Parameter]
+    public ButtonStyle Style { get; set; }
+    [Parameter]
+    public string? DefaultLabel { get; set; }
+    [Parameter]
+    public bool IsFirstSelectedByDefault { get; set; }
+    [Parameter]
+    public RenderFragment<DropdownItem<T?>>? ItemTemplate { get; set; }
+
+    /// <summary>
+    /// Returns the enum key/value pairs, in string format
+    /// </summary>
+    private DropdownItem<T?>[] GetItems()
+    {
+        // The optional default entry has a null key and comes first before sorting; an enum member
+        // is dropped when Exclude has its flag, so a zero-valued member is always excluded once
+        // Exclude is set, since HasFlag of zero is true.
+        var items = (string.IsNullOrEmpty(DefaultLabel) ? Array.Empty<DropdownItem<T?>>() : new[]
+            {
+                new DropdownItem<T?>(null, DefaultLabel)
+            })
+            .Union(Enum.GetValues(typeof(T)).Cast<T>().Where(x => (
+                    (Exclude == null || !Exclude.Value.HasFlag(x))
+                    &&
+                    (ExcludeArray == null || !ExcludeArray.Contains(x))
+                    )
+                    )
+                    .Select(item => new DropdownItem<T?>(item, Localizer[item.ToString()], DisabledArray?.Contains(item) == true)))
+                    .ToArray();
+
+        // Ordering by the nullable key puts the null default entry first, because OrderBy sorts
+        // null before any value.
+        if (!(SortByLabel))
+        {
+            // return ordered by value
+            return items
+                .OrderBy(x => x.Key)
+                .ToArray();
+        };
+
+        // Only the first item keeps its place here, whether or not it is the default entry; with
+        // no DefaultLabel it is the first enum member.
+        if (LeaveFirstAsItIs)
+        {
+            // return ordered by label but leaving the first item in the array
+            return items
+                .Take(1)
+                .Union(items.Skip(1).OrderBy(x => x.Label))
+                .ToArray();
+        }
+
+        // return ordered by label
+        return items
+            .OrderBy(x => x.Label)
+            .ToArray();
+
+
+    }
+    #endregion
+
+    #endregion
+}

@@ -1,0 +1,15 @@
+namespace TalleRex.Core.WebPortal.Components
+{
+    /// <summary>
+    /// Defines the views of the Microsoft Active Directory page
+    /// </summary>
+    public enum ViewModeSkin
+    {
+        /// <summary>
+        /// Default is the value for an unset skin, at 0.
+        /// </summary>
+        Default,
+        Light,
+        Dark
+    }
+}

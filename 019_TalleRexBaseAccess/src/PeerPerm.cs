@@ -1,0 +1,763 @@
+namespace TalleRex.Base.Access
+{
+    using TalleRex.Base.Access;
+
+    /// <summary>
+    /// Catalogue of grantable team-member permissions. Each member's attribute carries its group,
+    /// page name, action name, grant type and, where given, the account context, a linked quota and
+    /// a linked user setting. Every member has an explicit integer value, so renumbering or reusing
+    /// a value changes what any stored or cast integer maps to. New members are appended with the
+    /// next free number rather than inserted beside their group.
+    /// </summary>
+    public enum PeerPerm
+    {
+        /// <summary>
+        /// The first five entries form the AdminAccount group, and each is limited to
+        /// AdminOrReseller. An empty action string marks a permission over the whole page rather
+        /// than one action on it.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserCustomers", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserCustomers = 0,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "HostingPlans", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        HostingPlans = 1,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "HostingAddons", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        HostingAddons = 2,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserPeersAdmin", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserPeersAdmin = 3,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "PeersInvitationsAdmin", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        PeersInvitationsAdmin = 4,
+        /// <summary>
+        /// Entries that pass no context argument take whatever default the attribute constructor
+        /// declares for it.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "Ecommerce", "subscriptions", PeerPermType.RoleAccessType)]
+        EcommerceSubscriptions = 5,
+        [PeerPermAttribute(PeerPermGroup.Account, "UserSpaces", "", PeerPermType.RoleAccessType)]
+        UserSpaces = 6,
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceHome", "", PeerPermType.RoleAccessType)]
+        SpaceHome = 7,
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceAddons", "", PeerPermType.RoleAccessType)]
+        SpaceAddons = 8,
+        [PeerPermAttribute(PeerPermGroup.Account, "UserPeers", "", PeerPermType.RoleAccessType)]
+        UserPeers = 9,
+        [PeerPermAttribute(PeerPermGroup.Account, "PeerRoles", "", PeerPermType.RoleAccessType)]
+        PeerRoles = 10,
+        [PeerPermAttribute(PeerPermGroup.Account, "PeersInvitations", "", PeerPermType.RoleAccessType)]
+        PeersInvitations = 11,
+        /// <summary>
+        /// UsersInvitations sits in the Account group but is limited to AdminOrReseller.
+        /// PeersInvitations, just above it, has no context argument.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "UsersInvitations", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UsersInvitations = 12,
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceScheduledTasks", "", PeerPermType.RoleAccessType)]
+        SpaceScheduledTasks = 13,
+        [PeerPermAttribute(PeerPermGroup.Account, "UserTasks", "", PeerPermType.RoleAccessType)]
+        UserTasks = 14,
+        [PeerPermAttribute(PeerPermGroup.Account, "CustomerEmailSecurityRoutes", "", PeerPermType.RoleAccessType)]
+        CustomerEmailSecurityRoutes = 15,
+        [PeerPermAttribute(PeerPermGroup.Account, "AuditLog", "", PeerPermType.RoleAccessType)]
+        AuditLog = 16,
+        [PeerPermAttribute(PeerPermGroup.Account, "AuditLogArchive", "", PeerPermType.RoleAccessType)]
+        AuditLogArchive = 17,
+        [PeerPermAttribute(PeerPermGroup.Account, "TwoFactorAuth", "", PeerPermType.RoleAccessType)]
+        TwoFactorAuth = 18,
+        /// <summary>
+        /// Several members share the page "SpaceHome" and differ only by action. The
+        /// page-and-action pair, not the page alone, tells these entries apart.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceHome", "backup", PeerPermType.RoleAccessType)]
+        SpaceHomeBackup = 19,
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceHome", "delete", PeerPermType.RoleAccessType)]
+        SpaceHomeDelete = 20,
+        /// <summary>
+        /// Of the SpaceHome actions, only import is limited to Admin. Backup, delete and restore
+        /// take the default context.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceHome", "import", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceHomeImport = 21,
+        [PeerPermAttribute(PeerPermGroup.Account, "SpaceHome", "restore", PeerPermType.RoleAccessType)]
+        SpaceHomeRestore = 22,
+        [PeerPermAttribute(PeerPermGroup.Account, "Home", "change_password", PeerPermType.RoleAccessType)]
+        HomeChangePassword = 23,
+        [PeerPermAttribute(PeerPermGroup.Account, "Home", "delete", PeerPermType.RoleAccessType)]
+        HomeDelete = 24,
+        [PeerPermAttribute(PeerPermGroup.Account, "Home", "edit_details", PeerPermType.RoleAccessType)]
+        HomeEditDetails = 25,
+        [PeerPermAttribute(PeerPermGroup.Account, "Note", "", PeerPermType.RoleAccessType)]
+        Note = 26,
+        /// <summary>
+        /// AccountSuspension is granted as a Bool rather than a RoleAccessType, so it is a single
+        /// switch rather than a graded access level.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "AccountSuspension", "", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        AccountSuspension = 27,
+        [PeerPermAttribute(PeerPermGroup.Account, "Telrivan", "", PeerPermType.RoleAccessType)]
+        Telrivan = 28,
+        [PeerPermAttribute(PeerPermGroup.Account, "NotificationGroups", "", PeerPermType.RoleAccessType)]
+        NotificationGroups = 29,
+        [PeerPermAttribute(PeerPermGroup.Account, "NotificationGroupSending", "", PeerPermType.Bool)]
+        NotificationGroupSending = 30,
+        /// <summary>
+        /// Some page strings here are lower-case with underscores ("edit_peer"), unlike the
+        /// PascalCase page names elsewhere. The strings are kept exactly as written, because the
+        /// attribute carries them verbatim.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.PeerFunctions, "edit_peer", "reinvite_peer", PeerPermType.Bool)]
+        EditPeerReinvitePeer = 31,
+        [PeerPermAttribute(PeerPermGroup.PeerFunctions, "SkillsetSelfService", "approve_requests", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        SkillsetApproveRequests = 32,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "VirtualServers", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        VirtualServers = 33,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "Servers", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Servers = 34,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "ChocoSources", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ChocoSources = 35,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "RDSServers", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        RDSServers = 36,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "RDSUsers", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        RDSUsers = 37,
+        /// <summary>
+        /// The member name DevicesAdmin differs from its page string "DevicesGrid". Code that looks
+        /// up by name and code that looks up by page will see different text for this entry.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "DevicesGrid", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        DevicesAdmin = 38,
+        /// <summary>
+        /// The page string keeps the casing "DevicesGLobalMap" exactly, matching the member name.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "DevicesGLobalMap", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        DevicesGLobalMap = 39,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "DevicesApplications", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        DevicesApplications = 40,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "AzureApplicationGroups", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        AzureApplicationGroups = 41,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "AzureConsentApprovals", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        AzureConsentApprovals = 42,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "IntuneDevicesTemplates", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        IntuneDevicesTemplates = 43,
+        /// <summary>
+        /// The member name says Templates while the page string says "IntuneComplianceProfiles".
+        /// The attribute carries the page string.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "IntuneComplianceProfiles", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        IntuneComplianceTemplates = 44,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "IntuneEspTemplates", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        IntuneEspTemplates = 45,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SettingsAssetManager", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SettingsAssetManager = 46,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "DevicesSettings", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        DevicesSettings = 47,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "VirtualMachinesGrid", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        VirtualMachinesGrid = 48,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SpaceStorages", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceStorages = 49,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SpaceStorageLevels", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceStorageLevels = 50,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "StorageVolumes", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        StorageVolumes = 51,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "StorageMigrations", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        StorageMigrations = 52,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "IPAddresses", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        IPAddresses = 53,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "VirtualNetworks", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        VirtualNetworks = 54,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "VmTemplates", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        VmTemplates = 55,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "EmailSecurityRoutes", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        EmailSecurityRoutes = 56,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SystemSettings", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SystemSettings = 57,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "UserAccountPolicySettings", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserAccountPolicySettings = 58,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "UserAccountMailTemplateSettings", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserAccountMailTemplateSettings = 59,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "UpdateDashboard", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        UpdateDashboard = 60,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "Licensing", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Licensing = 61,
+        /// <summary>
+        /// Some page strings are path-like ("settings/system-settings-security") and carry an
+        /// action such as "index", unlike the bare page names used elsewhere.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "settings/system-settings-security", "index", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SettingsSystemSettingsSecurityIndex = 62,
+        /// <summary>
+        /// This is the Configuration-group counterpart of
+        /// OrganizationsAzureGdapDelegatedAdminRelationships (170). The two use different page and
+        /// action strings and are separate grants.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "settings/azure-gdap", "delegated-admin-relationships", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SettingsAzureGdapDelegatedAdminRelationships = 63,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "PhoneNumbers", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        PhoneNumbers = 64,
+        /// <summary>
+        /// The page "Home" also appears under the Account group with other actions. This
+        /// edit_settings action is placed in the Configuration group and limited to
+        /// AdminOrReseller.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "Home", "edit_settings", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        HomeEditSettings = 65,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SchedulingGroups", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SchedulingGroups = 66,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SchedulingInvitations", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SchedulingInvitations = 67,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "AutomationIntegration", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        AutomationIntegration = 68,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "UserRoleTemplates", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserRoleTemplates = 69,
+        /// <summary>
+        /// Several reports come in pairs, a base page limited to AdminOrReseller and a "customer"
+        /// action with the default context. The pair is DiskspaceReport (70) and
+        /// DiskspaceReportCustomer (71); the same pattern follows for Bandwidth and Dex.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "DiskspaceReport", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        DiskspaceReport = 70,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "DiskspaceReport", "customer", PeerPermType.RoleAccessType)]
+        DiskspaceReportCustomer = 71,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "BandwidthReport", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        BandwidthReport = 72,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "BandwidthReport", "customer", PeerPermType.RoleAccessType)]
+        BandwidthReportCustomer = 73,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "AzureReport", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        AzureReport = 74,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "RiskyUsersReport", "", PeerPermType.RoleAccessType)]
+        RiskyUsersReport = 75,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "BackupReport", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        BackupReport = 76,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "AzureBackupReport", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        AzureBackupReport = 77,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "BalanceReport", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        BalanceReport = 78,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "CloudFoldersDashboard", "cloud_folders_dashboard", PeerPermType.RoleAccessType)]
+        CloudFoldersDashboardCloudFoldersDashboard = 79,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "WindowsUpdateDashboard", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        WindowsUpdateDashboard = 80,
+        /// <summary>
+        /// Unlike the other customer report variants, this one uses a separate page name with an
+        /// empty action, rather than the base page with a "customer" action.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "WindowsUpdateDashboardCustomer", "", PeerPermType.RoleAccessType)]
+        WindowsUpdateDashboardCustomer = 81,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "DexDashboard", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        DexDashboard = 82,
+        [PeerPermAttribute(PeerPermGroup.Dashboards, "DexDashboard", "customer", PeerPermType.RoleAccessType)]
+        DexDashboardCustomer = 83,
+        /// <summary>
+        /// The dashboard widget entries share the page "DashboardWidget" and are told apart by
+        /// action. Each is a Bool grant, and all except documentation (93) are Admin-only.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "employees", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetEmployees = 84,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "employees_timecard", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetEmployeesTimecard = 85,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "sla", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetSLA = 86,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "sla_all_employees", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetSLAAllEmployees = 87,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "smile_back_csat_score", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetSmileBackCSATScore = 88,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "tickets", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetTickets = 89,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "tickets_all_employees", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetTicketsAllEmployees = 90,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "top_customers_by_tickets", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetTopCustomersByTickets = 91,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "top_tickets_by_type", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetTopTicketsByType = 92,
+        /// <summary>
+        /// The documentation widget is the only widget with no context argument.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "documentation", PeerPermType.Bool)]
+        DashboardWidgetDocumentation = 93,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "sentiment_grading", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetSentimentGrading = 94,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "DashboardWidget", "service_watch", PeerPermType.Bool, PeerPermContext.Admin)]
+        DashboardWidgetServiceWatch = 95,
+        /// <summary>
+        /// The OverrideQuota group holds a single entry. Its page and action differ from the
+        /// Account-group SpaceHome entries by action only.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OverrideQuota, "SpaceHome", "edit_details", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        SpaceHomeEditDetails = 96,
+        [PeerPermAttribute(PeerPermGroup.SpaceStatistics, "SpaceDomains", "", PeerPermType.RoleAccessType)]
+        SpaceDomains = 97,
+        [PeerPermAttribute(PeerPermGroup.SpaceStatistics, "SpaceFtpAccounts", "", PeerPermType.RoleAccessType)]
+        SpaceFtpAccounts = 98,
+        [PeerPermAttribute(PeerPermGroup.SpaceStatistics, "SpaceFileManager", "", PeerPermType.RoleAccessType)]
+        SpaceFileManager = 99,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "documentation/asset-manager", "assets/index", PeerPermType.RoleAccessType)]
+        DocumentationAssetManagerAssetsIndex = 100,
+        /// <summary>
+        /// The page string "DeletedAsset" differs from the member name DocumentationDeletedAssets.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DeletedAsset", "deleted-asset", PeerPermType.RoleAccessType)]
+        DocumentationDeletedAssets = 101,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationDocuments", "", PeerPermType.RoleAccessType)]
+        DocumentationDocuments = 102,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPhotoGallery", "", PeerPermType.RoleAccessType)]
+        DocumentationPhotoGallery = 103,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationNotes", "", PeerPermType.RoleAccessType)]
+        DocumentationNotes = 104,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPasswords", "", PeerPermType.RoleAccessType)]
+        DocumentationPasswords = 105,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationCertificates", "", PeerPermType.RoleAccessType)]
+        DocumentationCertificates = 106,
+        /// <summary>
+        /// The page is "SpaceExchangeServer", yet this entry sits in the Documentation group and
+        /// uses the ViewEdit grant type.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Documentation, "SpaceExchangeServer", "authorizer_settings", PeerPermType.ViewEdit)]
+        SpaceExchangeServerAuthorizerSettings = 107,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPhotoGallery", "linked_item_log", PeerPermType.RoleAccessType)]
+        DocumentationPhotoGalleryLinkedItemLog = 108,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationCertificates", "linked_item_log", PeerPermType.RoleAccessType)]
+        DocumentationCertificatesLinkedItemLog = 109,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationNotes", "linked_item_log", PeerPermType.RoleAccessType)]
+        DocumentationNotesLinkedItemLog = 110,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPasswords", "linked_item_log", PeerPermType.RoleAccessType)]
+        DocumentationPasswordsLinkedItemLog = 111,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "", PeerPermType.RoleAccessType)]
+        DocumentationPrivilegedAccessManagement = 112,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPAMRequestHistory", "", PeerPermType.RoleAccessType)]
+        DocumentationPAMRequestHistory = 113,
+        /// <summary>
+        /// The allow_show_password actions are Bool switches layered on top of the RoleAccessType
+        /// page grants for the same pages (106 and 105).
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationCertificates", "allow_show_password", PeerPermType.Bool)]
+        DocumentationCertificatesAllowShowPassword = 114,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPasswords", "allow_show_password", PeerPermType.Bool)]
+        DocumentationPasswordsAllowShowPassword = 115,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPasswords", "allow_show_tot_password", PeerPermType.Bool)]
+        DocumentationPasswordsAllowShowTotPassword = 116,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPasswords", "allow_sending_password_in_email", PeerPermType.Bool)]
+        DocumentationPasswordsAllowSendingPasswordInEmail = 117,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "show_full_history", PeerPermType.Bool)]
+        PrivilegedAccessHistoryShowFullHistory = 118,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "", PeerPermType.RoleAccessType)]
+        SpaceWebSites = 119,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebIPAddresses", "", PeerPermType.RoleAccessType)]
+        SpaceWebIPAddresses = 120,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceSharedSSL", "", PeerPermType.RoleAccessType)]
+        SpaceSharedSSL = 121,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceAdvancedStatistics", "", PeerPermType.RoleAccessType)]
+        SpaceAdvancedStatistics = 122,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceApplyEnableHardQuotaFeature", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceApplyEnableHardQuotaFeature = 123,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceApplicationsInstaller", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceApplicationsInstaller = 124,
+        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "", PeerPermType.RoleAccessType)]
+        DomainRegistrar = 125,
+        [PeerPermAttribute(PeerPermGroup.Mail, "SpaceMailAccounts", "", PeerPermType.RoleAccessType)]
+        SpaceMailAccounts = 126,
+        [PeerPermAttribute(PeerPermGroup.Mail, "SpaceMailForwardings", "", PeerPermType.RoleAccessType)]
+        SpaceMailForwardings = 127,
+        [PeerPermAttribute(PeerPermGroup.Mail, "SpaceMailGroups", "", PeerPermType.RoleAccessType)]
+        SpaceMailGroups = 128,
+        [PeerPermAttribute(PeerPermGroup.Mail, "SpaceMailLists", "", PeerPermType.RoleAccessType)]
+        SpaceMailLists = 129,
+        [PeerPermAttribute(PeerPermGroup.Mail, "SpaceMailDomains", "", PeerPermType.RoleAccessType)]
+        SpaceMailDomains = 130,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMsSqlServer", "", PeerPermType.RoleAccessType)]
+        SpaceMsSqlServer = 131,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMsSqlServerLinux", "", PeerPermType.RoleAccessType)]
+        SpaceMsSqlServerLinux = 132,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMySQL", "", PeerPermType.RoleAccessType)]
+        SpaceMySQL = 133,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMySQLLinux", "", PeerPermType.RoleAccessType)]
+        SpaceMySQLLinux = 134,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceOdbc", "", PeerPermType.RoleAccessType)]
+        SpaceOdbc = 135,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "", PeerPermType.RoleAccessType)]
+        SpaceVPS2016 = 136,
+        /// <summary>
+        /// The ViewEdit grant type is used here and at 107, 286 and 291. OnlyAdd is used only at
+        /// 142.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "vdc_external_network", PeerPermType.RoleAccessType)]
+        SpaceVPS2016VdcExternalNetwork = 137,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "vdc_management_network", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceVPS2016VdcManagementNetwork = 138,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "vdc_private_network", PeerPermType.RoleAccessType)]
+        SpaceVPS2016VdcPrivateNetwork = 139,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "vdc_virtual_network", PeerPermType.RoleAccessType)]
+        SpaceVPS2016VdcVirtualNetwork = 140,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "vdc_audit_log", PeerPermType.RoleAccessType)]
+        SpaceVPS2016VdcAuditLog = 141,
+        /// <summary>
+        /// SpaceExchangeOrganizationCreate is the only entry granted as OnlyAdd.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "create_organization", PeerPermType.OnlyAdd)]
+        SpaceExchangeOrganizationCreate = 142,
+        [PeerPermAttribute(PeerPermGroup.Org, "PeerOrgUserBinding", "", PeerPermType.RoleAccessType)]
+        PeerOrgUserBinding = 143,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "users", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerUsers = 144,
+        /// <summary>
+        /// The member name says UserRoles while the action string is "user_creation_rules". The
+        /// attribute carries the action string.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "user_creation_rules", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerUserRoles = 145,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "active_user_password", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerActiveUserPassword = 146,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "deleted_users", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerDeletedUsers = 147,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "organizations", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizations = 148,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "organization_settings_general_settings", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationSettingsGeneralSettings = 149,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "organization_integrations", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationIntegrations = 150,
+        /// <summary>
+        /// This action uses hyphens ("organization-statistics"), while neighbouring
+        /// SpaceExchangeServer actions use underscores. The strings are kept exactly as written.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "organization-statistics", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationStatistics = 151,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "users_report", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerUsersReport = 152,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "devices_remote_users", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerDevicesRemoteUsers = 153,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "secur_groups", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerSecurGroups = 154,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "locations", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerLocations = 155,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "all_locations_ip_addresses", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerAllLocationsIpAddresses = 156,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "domains", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerDomains = 157,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "bot_settings", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerBotSettings = 158,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "password-policy", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerPasswordPolicy = 159,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "federation_domains", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerFederationDomains = 160,
+        [PeerPermAttribute(PeerPermGroup.Org, "OrganizationsOnBoarding", "onboarding", PeerPermType.RoleAccessType)]
+        OrganizationsOnBoarding = 161,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "SpaceExchangeServer", "organization_settings_o365_settings", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationSettingsO365Settings = 162,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "SpaceExchangeServer", "organization_azure_security_settings", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationAzureSecuritySettings = 163,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "SpaceExchangeServer", "organization_azure_app_registrations", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationAzureAppRegistrations = 164,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "SpaceExchangeServer", "organization_azure_dashboard", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationAzureDashboard = 165,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "SpaceExchangeServer", "edit_settings_azure_alerts", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEditSettingsAzureAlerts = 166,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "SpaceExchangeServer", "organization_azure_guest_users", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationAzureGuestUsers = 167,
+        /// <summary>
+        /// This action string begins with "/", while the other "organizations" actions (169, 170)
+        /// do not.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "organizations", "/azure/azure-subscriptions/index", PeerPermType.RoleAccessType)]
+        OrganizationsAzureAzureSubscriptionsIndex = 168,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "organizations", "microsoft-365/microsoft365-groups/index", PeerPermType.RoleAccessType)]
+        OrganizationsMicrosoft365Microsoft365GroupsIndex = 169,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "organizations", "azure/gdap/delegated-admin-relationships", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        OrganizationsAzureGdapDelegatedAdminRelationships = 170,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "", PeerPermType.RoleAccessType)]
+        OrganizationsAzureDomainService = 171,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "organization_o365_licenses", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationO365Licenses = 172,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "onedrive_usage", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOnedriveUsage = 173,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "organization_office_365_security_settings", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationOffice365SecuritySettings = 174,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "organization_o365_health", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerOrganizationO365Health = 175,
+        /// <summary>
+        /// From here on, the OrgExch entries pass a context explicitly, in order to reach the quota
+        /// argument that follows it. PeerPermContext.All is written out for entries meant to keep
+        /// full scope.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "mailboxes", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2007Mailboxes)]
+        SpaceExchangeServerMailboxes = 176,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "contacts", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2007Contacts)]
+        SpaceExchangeServerContacts = 177,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "dlists", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2007DistributionLists)]
+        SpaceExchangeServerDlists = 178,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "dynamic_distribution_lists", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2013DynamicDistributionLists)]
+        SpaceExchangeServerDynamicDistributionLists = 179,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "jrules", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2013JournalingRulesUsers)]
+        SpaceExchangeServerJrules = 180,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "public_folders", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2007PublicFolders)]
+        SpaceExchangeServerPublicFolders = 181,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "activesync_policy", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2007ActiveSyncAllowed)]
+        SpaceExchangeServerActivesyncPolicy = 182,
+        /// <summary>
+        /// Exchange2007Mailboxes is linked to several entries (176, 183, 188, 190). Several
+        /// permissions therefore share that one quota.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "mailboxplans", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2007Mailboxes)]
+        SpaceExchangeServerMailboxplans = 183,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "exchangemailboxrules", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2013MailboxRulesCount)]
+        SpaceExchangeServerExchangemailboxrules = 184,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "transport_rules", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2013TransportRules)]
+        SpaceExchangeServerTransportRules = 185,
+        /// <summary>
+        /// Retentionpolicy (186) and retentionpolicytag (187) share the quota
+        /// Exchange2013AllowRetentionPolicy.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "retentionpolicy", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2013AllowRetentionPolicy)]
+        SpaceExchangeServerRetentionpolicy = 186,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "retentionpolicytag", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2013AllowRetentionPolicy)]
+        SpaceExchangeServerRetentionpolicytag = 187,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "storage_usage", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.Exchange2007Mailboxes)]
+        SpaceExchangeServerStorageUsage = 188,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "disclaimers", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2007DisclaimersAllowed)]
+        SpaceExchangeServerDisclaimers = 189,
+        [PeerPermAttribute(PeerPermGroup.OrgExch, "SpaceExchangeServer", "email_signature_management", PeerPermType.RoleAccessType, PeerPermContext.All, Quota.Exchange2007Mailboxes)]
+        SpaceExchangeServerEmailSignatureManagement = 190,
+        /// <summary>
+        /// The Exchange Online counterparts of the OrgExch entries carry no quota argument.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_mailboxes", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoMailboxes = 191,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_contacts", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoContacts = 192,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_dlists", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoDlists = 193,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_mail_enabled_security_groups", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerMailEnabledSecurityGroups = 194,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_dynamic_distribution_lists", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoDynamicDistributionLists = 195,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_journaling_rules", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoJournalingRules = 196,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "exchangeonlinemailboxrules", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        SpaceExchangeServerExchangeonlinemailboxrules = 197,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_transport_rules", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoTransportRules = 198,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_retention_policy", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        SpaceExchangeServerEoRetentionPolicy = 199,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_retention_policy_tags", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        SpaceExchangeServerEoRetentionPolicyTags = 200,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_storage_usage", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        SpaceExchangeServerEoStorageUsage = 201,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "organizations", "exchange-online/signature-management", PeerPermType.RoleAccessType)]
+        OrganizationsExchangeOnlineSignatureManagement = 202,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServerEoDisclaimers", "", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEoDisclaimers = 203,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePoint, "SpaceExchangeServer", "sharepoint_sitecollections", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerSharepointSitecollections = 204,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePoint, "SpaceExchangeServer", "sharepoint_storage_usage", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerSharepointStorageUsage = 205,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePoint, "SpaceExchangeServer", "sharepoint_storage_settings", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerSharepointStorageSettings = 206,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePoint, "organizations", "share-point-online/onedrive-shortcuts", PeerPermType.RoleAccessType)]
+        OrganizationsSharePointOnlineOnedriveShortcuts = 207,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePointServer, "SpaceExchangeServer", "sharepoint_enterprise_sitecollections", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerSharepointEnterpriseSitecollections = 208,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePointServer, "SpaceExchangeServer", "sharepoint_enterprise_storage_usage", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerSharepointEnterpriseStorageUsage = 209,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePointServer, "SpaceExchangeServer", "sharepoint_enterprise_storage_settings", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceExchangeServerSharepointEnterpriseStorageSettings = 210,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePointOnline, "SpaceExchangeServer", "sharepoint_online_sitecollections", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerSharepointOnlineSitecollections = 211,
+        [PeerPermAttribute(PeerPermGroup.OrgSharePointOnline, "SpaceExchangeServer", "sharepoint_online_storage_usage", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerSharepointOnlineStorageUsage = 212,
+        [PeerPermAttribute(PeerPermGroup.OrgMicrosoftTeams, "SpaceExchangeServer", "teams_users", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerTeamsUsers = 213,
+        [PeerPermAttribute(PeerPermGroup.OrgMicrosoftTeams, "SpaceExchangeServer", "teams_user_plans", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerTeamsUserPlans = 214,
+        [PeerPermAttribute(PeerPermGroup.OrgCloud, "SpaceExchangeServer", "enterprisestorage_folders", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEnterprisestorageFolders = 215,
+        [PeerPermAttribute(PeerPermGroup.OrgCloud, "SpaceExchangeServer", "enterprisestorage_personal_folders", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEnterprisestoragePersonalFolders = 216,
+        [PeerPermAttribute(PeerPermGroup.OrgCloud, "SpaceExchangeServer", "enterprisestorage_dashboard", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEnterprisestorageDashboard = 217,
+        [PeerPermAttribute(PeerPermGroup.OrgCloud, "SpaceExchangeServer", "enterprisestorage_drive_maps", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerEnterprisestorageDriveMaps = 218,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_collections", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerRdsCollections = 219,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_servers", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerRdsServers = 220,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "devices", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerDevices = 221,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "devices_settings", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        SpaceExchangeServerDevicesSettings = 222,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "agentless_profiles", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerAgentlessProfiles = 223,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "compliance_agentless_profiles", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerComplianceAgentlessProfiles = 224,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "devices_map", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerDevicesMap = 225,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServerUnmanagedDevices", "", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerUnmanagedDevices = 226,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "windows_autopilot_templates", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerWindowsAutopilotTemplates = 227,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "devices_applications", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerDevicesApplications = 228,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "windows_esp_profiles", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerWindowsEspProfiles = 229,
+        /// <summary>
+        /// Quota.None is passed here only so that the following argument, the user setting
+        /// UserSettingProp.AzureDeviceLogAnalytics, can be supplied. This is the only entry with a
+        /// linked user setting.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "SpaceExchangeServer", "log_analytics_workspaces", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller, Quota.None, UserSettingProp.AzureDeviceLogAnalytics)]
+        SpaceExchangeServerLogAnalyticsWorkspaces = 230,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "UserlessKeyExpiration", PeerPermType.RoleAccessType)]
+        DevicesUserlessKeyExpiration = 231,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "IntuneDeploySettings", PeerPermType.RoleAccessType)]
+        DevicesIntuneDeploySettings = 232,
+        /// <summary>
+        /// The OrgDevicesFunc entries are Bool switches for individual device actions. They are
+        /// separate from the page grants in the OrgDevices group above.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "reboot_machines", PeerPermType.Bool)]
+        DevicesRebootMachines = 233,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "firewall_access", PeerPermType.Bool)]
+        DevicesFirewallAccess = 234,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "repair_settings", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        DevicesRepairSettings = 235,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "screenconnect_connection", PeerPermType.Bool)]
+        DevicesScreenconnectConnection = 236,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "delete_device", PeerPermType.Bool)]
+        DevicesDeleteDevice = 237,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "update_agent", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        DevicesUpdateAgent = 238,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "install_win_updates", PeerPermType.Bool)]
+        DevicesInstallWinUpdates = 239,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "unmap", PeerPermType.Bool)]
+        DevicesUnmap = 240,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "reset_aip_settings", PeerPermType.Bool)]
+        DevicesResetAipSettings = 241,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "remap", PeerPermType.Bool)]
+        DevicesRemap = 242,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "reinstall_screenconnect", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        DevicesReinstallScreenconnect = 243,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "send_logs", PeerPermType.Bool)]
+        DevicesSendLogs = 244,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "send_logs_full", PeerPermType.Bool)]
+        DevicesSendLogsFull = 245,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "AddRemoteAccessUsers", PeerPermType.Bool)]
+        DevicesAddRemoteAccessUsers = 246,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "RemoveRemoteAccessUsers", PeerPermType.Bool)]
+        DevicesRemoveRemoteAccessUsers = 247,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "RunWindowsDiskCleanup", PeerPermType.Bool)]
+        DevicesRunWindowsDiskCleanup = 248,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "CreateAsset", PeerPermType.Bool, PeerPermContext.Admin)]
+        DevicesCreateAsset = 249,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "LinkAsset", PeerPermType.Bool, PeerPermContext.Admin)]
+        DevicesLinkAsset = 250,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "DevicesEnableAzureAdMigration", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        DevicesEnableAzureAdMigration = 251,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "RemediateWindowsUpdate", PeerPermType.Bool)]
+        DevicesRemediateWindowsUpdate = 252,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "hide_win_update", PeerPermType.Bool)]
+        DevicesHideWinUpdate = 253,
+        /// <summary>
+        /// These three share the page "Applications" but belong to the OrgDevicesFunc group,
+        /// alongside the "Devices" actions.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Applications", "RunWingetUpdates", PeerPermType.Bool)]
+        RunWingetUpdates = 254,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Applications", "DisableApplicationUpdates", PeerPermType.Bool)]
+        DisableApplicationUpdates = 255,
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Applications", "EnableApplicationUpdates", PeerPermType.Bool)]
+        EnableApplicationUpdates = 256,
+        [PeerPermAttribute(PeerPermGroup.OrgBackups, "SpaceExchangeServer", "backup_report", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerBackupReport = 257,
+        [PeerPermAttribute(PeerPermGroup.OrgBackups, "SpaceExchangeServer", "backup_settings", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerBackupSettings = 258,
+        [PeerPermAttribute(PeerPermGroup.OrgBackups, "SpaceExchangeServer", "azure_backup_report", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerAzureBackupReport = 259,
+        [PeerPermAttribute(PeerPermGroup.OrgBackups, "SpaceExchangeServer", "azure_backup_settings", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerAzureBackupSettings = 260,
+        /// <summary>
+        /// The Subscriptions entries are Bool switches on the "Ecommerce" page. Some action strings
+        /// are in camelCase ("rowCancelImmediately", "ddlInvoiceTerms") rather than snake_case, and
+        /// they are kept exactly as written.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "credit_limit", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommerceCreditLimit = 261,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "ImportAuthorizePaymentProfile", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceImportAuthorizePaymentProfile = 262,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_adjust", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceSubscriptionsAdjust = 263,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        EcommerceSubscriptionsCancel = 264,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowCancelImmediately", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommerceRowCancelImmediately = 265,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "ddlInvoiceTerms", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommerceDdlInvoiceTerms = 266,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_change_term", PeerPermType.Bool)]
+        EcommerceSubscriptionsChangeTerm = 267,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowCommentPayment", PeerPermType.Bool)]
+        EcommerceRowCommentPayment = 268,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool)]
+        EcommerceSubscriptionsOfflinePayment = 269,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowOfflineMode", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceRowOfflineMode = 270,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_reactivate", PeerPermType.Bool)]
+        EcommerceSubscriptionsReactivate = 271,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_refund", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceSubscriptionsRefund = 272,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "txtStartBillingAt", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommerceTxtStartBillingAt = 273,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "price_override_allowed", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommercePriceOverrideAllowed = 274,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "attach_space_addon", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommerceAttachSpaceAddon = 275,
+        [PeerPermAttribute(PeerPermGroup.DNS, "DnsSOAEditor", "dnssoarec", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        DnsSOAEditorDnssoarec = 276,
+        [PeerPermAttribute(PeerPermGroup.Voice, "SpaceVoicePbxTenants", "", PeerPermType.RoleAccessType)]
+        SpaceVoicePbxTenants = 277,
+        [PeerPermAttribute(PeerPermGroup.Voice, "SpaceVoicePbxTenants", "import", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SpaceVoicePbxTenantsImport = 278,
+        /// <summary>
+        /// Both ConnectWise entries are RoleAccessType grants limited to Admin.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.ConnectWise, "ConnectWise", "edit_connect_wise_company_id", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ConnectWiseEditConnectWiseCompanyId = 279,
+        [PeerPermAttribute(PeerPermGroup.ConnectWise, "ConnectWise", "access_all_ticket_history", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ConnectWiseAccessAllTicketHistory = 280,
+        [PeerPermAttribute(PeerPermGroup.Bot, "Bot", "users", PeerPermType.Bool, PeerPermContext.Admin)]
+        BotUsers = 281,
+        [PeerPermAttribute(PeerPermGroup.Bot, "Bot", "policy_options", PeerPermType.Bool, PeerPermContext.Admin)]
+        BotPolicyOptions = 282,
+        [PeerPermAttribute(PeerPermGroup.Bot, "Bot", "connectwise_tickets", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        BotConnectwiseTickets = 283,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "check_in", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        CheckInCheckIn = 284,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "CheckInManualTimeEntry", PeerPermType.ViewEdit, PeerPermContext.Admin)]
+        CheckInManualTimeEntry = 285,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "PtoRequest", PeerPermType.ViewEdit, PeerPermContext.Admin)]
+        CheckInPtoRequest = 286,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "LockTimesheet", PeerPermType.Bool, PeerPermContext.Admin)]
+        LockTimesheet = 287,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "UnlockTimesheet", PeerPermType.Bool, PeerPermContext.Admin)]
+        UnlockTimesheet = 288,
+        [PeerPermAttribute(PeerPermGroup.WebDav, "WebDav", "", PeerPermType.Bool, PeerPermContext.Admin)]
+        WebDav = 289,
+        /// <summary>
+        /// Appended after the last group with the next free value, although it belongs to the
+        /// Account group. Group membership comes from the attribute, not from where the member sits
+        /// in the list.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "AiApiKeys", "", PeerPermType.Bool)]
+        AiApiKeys = 290,
+        /// <summary>
+        /// Appended out of group order for the same reason. It belongs to the Bot group beside 281
+        /// to 283.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Bot, "Bot", "email_action_approvals", PeerPermType.ViewEdit, PeerPermContext.Admin)]
+        BotEmailActionApprovals = 291,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_remove_azure", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
+        EcommerceSubscriptionsRemoveAzure = 292,
+        /// <summary>
+        /// This manage action is a separate grant from all_locations_ip_addresses (156), and it
+        /// takes the default context like that entry.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "all_locations_ip_addresses_manage", PeerPermType.RoleAccessType)]
+        SpaceExchangeServerAllLocationsIpAddressesManage = 293,
+        /// <summary>
+        /// The highest value in use is 294, so the next member appended takes 295.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "RebuildWmiRepository", PeerPermType.Bool)]
+        DevicesRebuildWmiRepository = 294,
+    }
+}

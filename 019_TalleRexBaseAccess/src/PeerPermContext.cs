@@ -1,0 +1,18 @@
+using System;
+
+namespace TalleRex.Base.Access
+{
+    /// <summary>
+    /// Values are distinct bits so contexts combine with bitwise OR; a new context needs the next
+    /// power of two, 8.
+    /// </summary>
+    [Flags]
+    public enum PeerPermContext
+    {
+        Admin = 1,
+        Reseller = 2,
+        Customer = 4,
+        AdminOrReseller = Admin | Reseller,
+        All = Admin | Reseller | Customer
+    }
+}

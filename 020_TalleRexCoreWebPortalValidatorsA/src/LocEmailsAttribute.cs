@@ -1,0 +1,32 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.Core.WebPortal.Validators.Attributes;
+
+/// <summary>
+/// Localizable multiple e-mails attribute.
+/// Supports comma-separated or semicolon-separated e-mail lists
+/// </summary>
+[AttributeUsage(AttributeTargets.Property)]
+public sealed class LocEmailsAttribute : RegularExpressionAttribute
+{
+    private ValidationContext _validationContext;
+
+    public LocEmailsAttribute()
+        : base("^([0-9a-zA-Z]+[-._+])*[0-9a-zA-Z]+@([-0-9a-zA-Z]+[.])+[a-zA-Z]{2,15}(?:[,;]\\s*([0-9a-zA-Z]+[-._+])*[0-9a-zA-Z]+@([-0-9a-zA-Z]+[.])+[a-zA-Z]{2,15})*$")
+    {
+    }
+
+    protected override ValidationResult IsValid(object value, ValidationContext validationContext)
+    {
+        _validationContext = validationContext;
+        return base.IsValid(value, validationContext);
+    }
+
+    public override string FormatErrorMessage(string name)
+    {
+        return string.Format(System.Globalization.CultureInfo.CurrentCulture,
+                             _validationContext.LocalizeErrorMessage(GetType(), ErrorMessage),
+                             _validationContext.LocalizeMemberName(name),
+                             Pattern);
+    }
+}

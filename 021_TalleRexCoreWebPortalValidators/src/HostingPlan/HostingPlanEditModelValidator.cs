@@ -1,0 +1,33 @@
+using FluentValidation;
+using TalleRex.Core.WebPortal.Controllers.Account;
+using TalleRex.Core.WebPortal.Dto.Packages;
+
+namespace TalleRex.Core.WebPortal.Validators.HostingPlan
+{
+    public class HostingPlanEditModelValidator : AbstractValidator<HostingPlanEditModel>
+    {
+        public HostingPlanEditModelValidator(IUsersController usersController)
+        {
+            RuleFor(x => x.PlanName)
+                .NotEmpty();
+
+            When(x => x.Product != null, () =>
+            {
+                RuleFor(x => x.Product)
+                    .SetValidator(new ProductEditModelValidator());
+            });
+
+            // The user's role is fetched on every validation. Resellers must pick a server and
+            // every other role a package; zero means none selected.
+            WhenAsync(async (x, ct) => (await usersController.GetUserInfo(x.UserId)).Role == Dto.Users.UserRoleUi.Reseller,()=>
+            {
+                RuleFor(x => x.ServerId)
+                    .NotEqual(0);
+            }).Otherwise(()=>
+            {
+                RuleFor(x => x.PackageId)
+                    .NotEqual(0);
+            });
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace TalleRex.Core.WebPortal.Dto.AssetManager
+{
+    /// <summary>
+    /// None is 0, and the status description is empty for it.
+    /// </summary>
+    public enum AssetDispositionStatusUi
+    {
+        None,
+        Issued,
+        Unissued,
+        Uncollected,
+        Unrecoverable,
+        Decommissioned
+    }
+
+    /// <summary>
+    /// Starts at 1, so default(...) is not a named member.
+    /// </summary>
+    public enum AssetDispositionSubStatusUi
+    {
+        Lost = 1,
+        Stolen,
+        AccidentalDestruction,
+        Abandoned,
+        Destroyed,
+        DisposedOf,
+        Donated
+    }
+}

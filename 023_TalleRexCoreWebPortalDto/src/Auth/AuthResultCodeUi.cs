@@ -1,0 +1,66 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.CompilerServices;
+
+namespace TalleRex.Core.WebPortal.Dto.Auth
+{
+    /// <summary>
+    /// Positional codes; Success is 0, the default value.
+    /// </summary>
+    public enum AuthResultCodeUi
+    {
+        Success,
+        TwoFactorRequired,
+        InvalidLoginPassword,
+        InvalidTwoFactor,
+        AccountIsBlocked,
+        InvalidRecaprcha,
+        PasswordExpired,
+        NewPasswordInvalid,
+        NewPasswordUsed,
+        NewPasswordErrorSaving,
+        PasswordChanged,
+        FirstInstall,
+        RequireExternalLogin,
+        AuthenticatorOtpNotSetup,
+        SuccessExternalLoginRequired
+    }
+
+    public enum RestorePasswordResultCodeUi
+    {
+        Success,
+        Used,
+        Error,
+        CodeExpired,
+        InvalidRecaptcha
+    }
+
+    /// <summary>
+    /// Each level includes the bits of the levels before it. Example: Delete is 15, so it contains
+    /// View 1, Edit 3 and Add 7.
+    /// </summary>
+    [Flags]
+    public enum RoleAccessTypeUi
+    {
+        None = 0,
+        View = 1 << 0,
+        Edit = View | 1 << 1,
+        Add = Edit | 1 << 2,
+        Delete = Add | 1 << 3,
+        /// <summary>
+        /// All is the same value as Delete.
+        /// </summary>
+        All = Delete
+    }
+
+    /// <summary>
+    /// NoneCode is 0, the default value.
+    /// </summary>
+    public enum TwoFactorProviders
+    {
+        NoneCode,
+        SmsCode,
+        EmailCode,
+        OneTimePassword
+    }
+}

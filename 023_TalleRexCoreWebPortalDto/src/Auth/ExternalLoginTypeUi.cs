@@ -1,0 +1,9 @@
+namespace TalleRex.Core.WebPortal.Dto.Auth;
+
+/// <summary>
+/// Starts at 1, so 0 is not a valid login type.
+/// </summary>
+public enum ExternalLoginTypeUi
+{
+    Microsoft = 1
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Azure
+{
+    /// <summary>
+    /// Only a name is carried.
+    /// </summary>
+    public class AzureResourceUi
+    {
+        public string Name { get; set; }
+    }
+}

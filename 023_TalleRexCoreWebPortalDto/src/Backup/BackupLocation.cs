@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Backup
+{
+    /// <summary>
+    /// Starts at 1, so 0 is not a valid location.
+    /// </summary>
+    public enum BackupLocation
+    {
+        SpaceFolder = 1,
+        ServerFolder
+    }
+}

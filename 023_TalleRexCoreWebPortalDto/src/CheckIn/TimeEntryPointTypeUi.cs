@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.CheckIn
+{
+    /// <summary>
+    /// Ordinal point kinds.
+    /// </summary>
+    public enum TimeEntryPointTypeUi
+    {
+        CheckIn,
+        CheckOut,
+        Lunch
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.ConnectWise;
+
+/// <summary>
+/// Ordinal metric kinds.
+/// </summary>
+public enum ServiceWatchDetailMetric
+{
+    Missed,
+    FollowUps,
+    OldTickets
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups
+{
+    /// <summary>
+    /// VM is 0.
+    /// </summary>
+    public enum BackupReportViewTypeUi
+    {
+        VM,
+        Category,
+        Job
+    }
+}

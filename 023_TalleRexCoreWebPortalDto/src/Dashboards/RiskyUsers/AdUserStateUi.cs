@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Dashboards.RiskyUsers;
+
+/// <summary>
+/// Enabled is 0.
+/// </summary>
+public enum AdUserStateUi
+{
+    Enabled,
+    Disabled,
+    NotInAd
+    
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Documentation
+{
+    /// <summary>
+    /// HasAccess is 0, the default value.
+    /// </summary>
+    public enum DocRowAccessType
+    {
+        HasAccess,
+        RequestSent,
+        NoAccess
+    }
+}

@@ -1,0 +1,16 @@
+namespace TalleRex.Core.WebPortal.Dto.Documentation;
+
+/// <summary>
+/// Explicit values with a gap at 5.
+/// </summary>
+public enum DocTagType
+{
+    Location = 1,
+    Device,
+    OrgUser,
+    Peer,
+    Note = 6,
+    Password,
+    Assets,
+    Documents
+}

@@ -1,0 +1,18 @@
+namespace TalleRex.Core.WebPortal.Dto.Documentation.Documents
+{
+    /// <summary>
+    /// Links a team and channel to the drive and folder that store its documents; every value is a
+    /// string identifier or URL.
+    /// </summary>
+    public class TeamChannelSettingsUi
+    {
+        public string TeamId { get; set; }
+        public string TeamDisplayName { get; set; }
+        public string TeamWebUrl { get; set; }
+        public string ChannelId { get; set; }
+        public string ChannelDisplayName { get; set; }
+        public string ChannelWebUrl { get; set; }
+        public string DriveId { get; set; }
+        public string FolderId { get; set; }
+    }
+}

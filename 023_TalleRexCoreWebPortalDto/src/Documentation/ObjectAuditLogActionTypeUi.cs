@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Documentation;
+
+/// <summary>
+/// None is 0.
+/// </summary>
+public enum ObjectAuditLogActionTypeUi
+{
+    None,
+    Create,
+    Update,
+    Delete
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Domain;
+
+/// <summary>
+/// Domain is zero, so an unset value reads as a plain domain.
+/// </summary>
+public enum DomainType
+{
+    Domain = 0,
+    Subdomain = 1,
+    ProviderSubDomain = 2,
+    DomainPointer = 3
+}

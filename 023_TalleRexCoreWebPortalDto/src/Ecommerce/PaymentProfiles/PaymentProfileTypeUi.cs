@@ -1,0 +1,13 @@
+namespace TalleRex.Core.WebPortal.Dto.Ecommerce.PaymentProfiles;
+
+/// <summary>
+/// BankAccount is zero and is the default profile type.
+/// </summary>
+public enum PaymentProfileTypeUi
+{
+    BankAccount = 0,
+    CreditCard = 1,
+    CreditAccount = 2,
+    AchBankAccount = 3,
+    ConnectWise = 4
+}

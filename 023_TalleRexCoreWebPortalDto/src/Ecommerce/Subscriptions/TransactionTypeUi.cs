@@ -1,0 +1,19 @@
+namespace TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
+
+/// <summary>
+/// The numbers are stored values; add new types only at the end.
+/// </summary>
+public enum TransactionTypeUi
+{
+    Payment = 0,
+    Refund = 1,
+    Charge = 2,
+    AdjustmentDebit = 3,
+    OfflinePayment = 4,
+    Cancellation = 5,
+    Reactivation = 6,
+    AdjustmentCredit = 7,
+    Check = 8,
+    WireTransfer = 9,
+    Removal = 10
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Menu;
+
+/// <summary>
+/// Hide is zero, so the home icon is hidden unless set.
+/// </summary>
+public enum HomeIconType
+{
+    Hide = 0,
+    Show = 1,
+    System = 2
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
+
+/// <summary>
+/// All is zero, so all locations apply by default.
+/// </summary>
+public enum AzureSecurityLocationsType
+{
+    All = 0,
+    Selected = 1,
+    None = 2
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
+
+/// <summary>
+/// AllUsers is zero and is the default target.
+/// </summary>
+public enum SystemPreferredMfaPolicyIncludeTargetTypeUi
+{
+    AllUsers = 0,
+    SelectedGroup = 1
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using TalleRex.Core.WebPortal.Dto.Organizations.Exchange;
+
+namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups
+{
+    /// <summary>
+    /// Send As and Send On Behalf grants for a distribution group.
+    /// </summary>
+    public class EODistributionGroupPermissions
+    {
+        public List<EOAccount> SendAs { get; set; }
+        public List<EOAccount> SendOnBehalf { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
+
+/// <summary>
+/// Numbers 0 to 6 match the first members of EOAccountSelectorGroupType.
+/// </summary>
+public enum ExchangeOnlineAccountSelectorGroupTypeUi
+{
+    Mailbox = 0,
+    DistributionList = 1,
+    PublicFolder = 2,
+    Contact = 3,
+    User = 4,
+    SecurityGroup = 5,
+    Other = 6
+}

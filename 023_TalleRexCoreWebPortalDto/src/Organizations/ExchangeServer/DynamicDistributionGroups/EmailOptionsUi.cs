@@ -1,0 +1,13 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups;
+
+using System;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
+
+/// <summary>
+/// Address list editing for a group, identified by Id.
+/// </summary>
+public class EmailOptionsUi
+{
+    public Guid Id { get; set; }
+    public ExchangeEmailAddressUi[] EmailAddresses { get; set; }
+}

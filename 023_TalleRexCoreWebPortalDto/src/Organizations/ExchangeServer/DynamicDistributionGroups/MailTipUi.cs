@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups;
+
+using System;
+
+/// <summary>
+/// Mail tip text shown to senders addressing the group.
+/// </summary>
+public class MailTipUi
+{
+    public Guid Id { get; set; }
+    public string MailTip { get; set; }
+}

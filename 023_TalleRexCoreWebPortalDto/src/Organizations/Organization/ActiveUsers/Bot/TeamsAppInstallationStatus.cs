@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Bot;
+
+/// <summary>
+/// Whether the Teams app is installed, and which version.
+/// </summary>
+public class TeamsAppInstallationStatus
+{
+    public bool IsInstalled { get; set; }
+
+    public string InstalledVersion { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles;
+/// <summary>
+/// Starts at 1, so 0 matches no join type; MicrosoftEntraHybridJoined is 2.
+/// </summary>
+public enum WindowsAutopilotTemplateAzureAdJoinTypeUi
+{
+    MicrosoftEntraJoined = 1,
+    MicrosoftEntraHybridJoined,
+}

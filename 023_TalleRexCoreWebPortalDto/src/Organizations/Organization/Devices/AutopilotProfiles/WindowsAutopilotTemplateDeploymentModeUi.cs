@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles;
+
+/// <summary>
+/// Starts at 1; a default 0 is neither UserDriven nor SelfDeploying.
+/// </summary>
+public enum WindowsAutopilotTemplateDeploymentModeUi
+{
+    UserDriven = 1,
+    SelfDeploying,
+}

@@ -1,0 +1,13 @@
+using System;
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+/// <summary>
+/// Each reason is a separate bit, so they combine; Overdue | Health is 5.
+/// </summary>
+[Flags]
+public enum SlaBreachReasonUi
+{
+    None = 0,
+    Overdue = 1 << 0,
+    Failing = 1 << 1,
+    Health = 1 << 2
+}

@@ -1,0 +1,14 @@
+using TalleRex.Core.WebPortal.Dto.Packages.Resources;
+using TalleRex.Core.WebPortal.Validators.Attributes;
+
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+
+/// <summary>
+/// Daily is 0; Weekly and Monthly follow by position as 1 and 2.
+/// </summary>
+public enum TaskScheduleTypeUi
+{
+    Daily = 0,
+    Weekly,
+    Monthly,
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+/// <summary>
+/// NoInfo is 0, so an unset status reads as NoInfo, not No.
+/// </summary>
+public enum WsusServerStatus
+{
+        NoInfo,
+        No,
+        WsusServerNotInstalled,
+        Yes,
+}

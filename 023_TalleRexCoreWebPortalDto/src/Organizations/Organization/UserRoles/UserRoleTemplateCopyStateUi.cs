@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles;
+public enum UserRoleTemplateCopyStateUi
+{
+	/// <summary>
+	/// Matches is 0, so an unset copy state reads as Matches, not Unknown.
+	/// </summary>
+	Matches,
+	Changed,
+	Unknown,
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.SharePointOnline;
+public enum MemberTypeUi
+{
+    /// <summary>
+    /// Users is 0, so an unset member type reads as Users.
+    /// </summary>
+    Users = 0,
+    Group = 1,
+    Microsoft365Group = 2
+}

@@ -1,0 +1,15 @@
+using TalleRex.Core.WebPortal.Dto.Packages.Resources;
+using TalleRex.Core.WebPortal.Validators.Attributes;
+using System.Security.Cryptography.X509Certificates;
+
+namespace TalleRex.Core.WebPortal.Dto.ScheduledTasks;
+
+public enum ScheduleMinSeverity
+{
+    /// <summary>
+    /// ErrorOnly (2) is the strictest setting; InformationAndMore (0) is the unset default.
+    /// </summary>
+    InformationAndMore = 0,
+    WarningAndMore = 1,
+    ErrorOnly = 2
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds;
+
+public enum ChocoPackageStatusUi
+{
+    /// <summary>
+    /// Inactive is 0, so an unset package status reads as Inactive.
+    /// </summary>
+    Inactive = 0,
+    Active = 1
+}

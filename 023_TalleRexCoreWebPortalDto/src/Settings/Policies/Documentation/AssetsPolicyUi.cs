@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
+/// <summary>
+/// class for assets policies 
+/// </summary>
+public class AssetsPolicyUi : PolicyUiBase
+{
+    /// <summary>
+    /// Off by default, so assets must be turned on explicitly.
+    /// </summary>
+    public bool AssetsEnabled { get; set; } = false;
+}

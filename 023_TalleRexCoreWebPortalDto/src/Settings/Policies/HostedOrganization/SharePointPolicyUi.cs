@@ -1,0 +1,20 @@
+namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization;
+
+/// <summary>
+/// class for sharepoint policies
+/// </summary>
+public class SharePointPolicyUi : PolicyUiBase
+{
+    /// <summary>
+    /// Naming and password rules for SharePoint users and groups; each starts as a new instance, so
+    /// it is never null after construction.
+    /// </summary>
+    public UsernamePolicyUi UserNamePolicy { get; set; } = new();
+
+    public PasswordPolicyExtendedUi UserPasswordPolicy { get; set; } = new();
+
+    /// <summary>
+    /// Group names reuse the username policy type.
+    /// </summary>
+    public UsernamePolicyUi GroupNamePolicy { get; set; } = new();
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
+
+/// <summary>
+/// DVD library items and the path they come from.
+/// </summary>
+public class DvdLibraryPolicyUi : PolicyUiBase, IDvdLibraryPolicyUi
+{
+	public LibraryItemUi[] DvdLibrary { get; set; }
+
+	public string DvdLibraryPath { get; set; }
+}

@@ -1,0 +1,34 @@
+using TalleRex.Core.WebPortal.Dto.Common;
+
+namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
+
+/// <summary>
+/// General portal policy: sessions, audit page, breached-password database and reminders.
+/// </summary>
+public class TalleRexPolicyUi : PolicyUiBase
+{
+	public int SessionLimit { get; set; }
+
+	public bool ShowAuditLogArchivePage { get; set; } = true;
+
+	public bool PwnedDbEnabled { get; set; }
+
+	/// <summary>
+	/// Defaults to keeping the stored connection string, which is write-only.
+	/// </summary>
+	public bool UseExistingPwnedDbConnectionString { get; set; } = true;
+
+	[WriteOnlySecret]
+	public string? PwnedDbConnectionString { get; set; }
+
+	public bool MaximumNumberOfPasswordResetRemindersEnabled { get; set; }
+
+	/// <summary>
+	/// Nullable; paired with the enabled flag above.
+	/// </summary>
+	public int? MaximumNumberOfPasswordResetReminders { get; set; }
+
+	public bool AllowOnlyOneOrgPerSpace { get; set; }
+
+	public PasswordPolicyExtendedUi PasswordPolicy { get; set; } = new();
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Users;
+
+/// <summary>
+/// Values start at 1, so a default of zero matches no member.
+/// </summary>
+public enum PackageStatusUi
+{
+    Active = 1,
+    Suspended = 2,
+    Cancelled = 3,
+    New = 4
+}

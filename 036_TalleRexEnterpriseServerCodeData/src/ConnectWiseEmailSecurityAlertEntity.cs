@@ -1,0 +1,36 @@
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Common;
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+[Table("ConnectWiseEmailSecurityAlert")]
+public class ConnectWiseEmailSecurityAlertEntity
+{
+    [Key]
+    public int Id { get; set; }
+
+    public int ItemId { get; set; }
+
+    public int TicketId { get; set; }
+
+    /// <summary>
+    /// Alert id of up to 128 characters. It is nullable, since no Required attribute is set.
+    /// </summary>
+    [StringLength(128)]
+    public string EmailSecurityAlertId { get; set; }
+
+    [Column(TypeName = "datetime")]
+    public DateTime CreatedDate { get; set; }
+
+    public bool IsTicketClosed { get; set; }
+
+    /// <summary>
+    /// ItemId refers to the Exchange organisation row.
+    /// </summary>
+    [ForeignKey("ItemId")]
+    [InverseProperty("ConnectWiseEmailSecurityAlert")]
+    public virtual ExchangeOrganizationsEntity Item { get; set; }
+}

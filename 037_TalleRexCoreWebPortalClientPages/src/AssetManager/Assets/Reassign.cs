@@ -1,0 +1,49 @@
+using Helper = TalleRex.Core.WebPortal.Components.Helpers.JsHelper;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets;
+
+public partial class Reassign : ComponentBase
+{
+    protected override async Task OnInitializedAsync()
+    {
+        _model = await AssetManagerAssetsController.GetAsset(Id);
+        // Users for the organization from the orgItemId query parameter; the dropdown lists each
+        // one by name.
+        HostedOrgUi[] assets = await HostedOrganizations.GetHostedOrganizations(OrganizationId, true);
+
+        // Preselects the first listed user, so an empty list throws here and the page stays
+        // loading.
+        _model.UserId = assets.First().UserId;
+
+        _users.AddRange(assets.Select(x => new DropdownItem<int>(x.UserId, x.UserName!)));
+
+        await base.OnInitializedAsync();
+        _isLoading = false;
+    }
+
+    private async Task OnSave()
+    {
+        try
+        {
+            _isLoading = true;
+            if (_model is not null)
+            {
+                // Reassigning always marks the asset Available for its new holder.
+                _model.DispositionStatus = AssetDispositionStatusUi.Available;
+                await AssetManagerAssetsController.UpdateAsset(_model);
+                // The current user is fetched at save time to build that user's index link.
+                AuthUser currentUser = await Auth.GetCurrentUser();
+                await Helper.ToastSuccess(Js);
+                NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.DocumentationAssetManager_AssetIndex, currentUser.UserId)!);
+            }
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex);
+        }
+        finally
+        {
+            _isLoading = false;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+// Global using directives for Razor component code behind files
+
+global using System;
+global using System.Collections.Generic;
+global using System.Threading.Tasks;
+global using System.Linq;
+global using System.Net.Http;
+global using System.Net.Http.Json;
+global using Microsoft.AspNetCore.Authorization;
+global using Microsoft.AspNetCore.Components;
+global using Microsoft.AspNetCore.Components.Authorization;
+global using Microsoft.AspNetCore.Components.Forms;
+global using Microsoft.AspNetCore.Components.Routing;
+global using Microsoft.AspNetCore.Components.Web;
+global using Microsoft.AspNetCore.Components.Web.Virtualization;
+global using Microsoft.Extensions.Localization;
+global using Microsoft.Extensions.Logging;
+global using Microsoft.Extensions.Configuration;
+global using Microsoft.JSInterop;
+global using TalleRex.Core.WebPortal.Components.FormControls;
+global using TalleRex.Core.WebPortal.Components.FormGroups;
+global using TalleRex.Core.WebPortal.Client.Helpers;
+global using TalleRex.Core.WebPortal.Client.Shared;
+global using TalleRex.Core.WebPortal.Client.Events;
+global using TalleRex.Core.WebPortal.Dto;
+global using TalleRex.Core.WebPortal.Dto.Management;
+global using TalleRex.Core.WebPortal.Shared.Consts;
+global using TalleRex.Core.WebPortal.Shared.Models;
+global using TalleRex.Core.WebPortal.Shared.Url;
+global using TalleRex.Core.WebPortal.Shared.Helpers;
+global using NodaTime;
+global using BlazorComponentBus;

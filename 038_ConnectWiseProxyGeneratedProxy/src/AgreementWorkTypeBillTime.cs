@@ -1,0 +1,19 @@
+namespace ConnectWiseProxy.GeneratedProxy
+{
+    using System.Net.Http;
+    using System.Net.Http.Headers;
+    using System.ComponentModel.DataAnnotations;
+
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.4.0.0 (NJsonSchema v11.3.2.0 (Newtonsoft.Json v13.0.3.0))")]
+    public enum AgreementWorkTypeBillTime
+    {
+        [System.Runtime.Serialization.EnumMember(Value = "Billable")]
+        Billable = 0,
+        [System.Runtime.Serialization.EnumMember(Value = "DoNotBill")]
+        DoNotBill = 1,
+        [System.Runtime.Serialization.EnumMember(Value = "NoCharge")]
+        NoCharge = 2,
+        [System.Runtime.Serialization.EnumMember(Value = "NoDefault")]
+        NoDefault = 3,
+    }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.Versioning;
+using TalleRex.Base.OS;
+
+namespace TalleRex.Core.Providers.Virtualization.HyperV;
+
+[SupportedOSPlatform("windows")]
+public class HyperV2016 : HyperV2012R2
+{
+    public override bool IsInstalled()
+    {
+        var version = Runtime.OS.WindowsVersion;
+        // Matches only the Windows8 and Windows10 versions reported by the runtime.
+        return version is WindowsVersions.Windows8 or WindowsVersions.Windows10;
+    }
+}

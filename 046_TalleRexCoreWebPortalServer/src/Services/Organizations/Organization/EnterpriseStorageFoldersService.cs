@@ -1,0 +1,137 @@
+using TalleRex.Base;
+using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization;
+using TalleRex.Core.WebPortal.Server.Mapper;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.OS;
+
+namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
+
+public class EnterpriseStorageFoldersService : IScopedService
+{
+    private readonly IProxyProvider _proxyProvider;
+    private readonly AuthorizedUserProvider _authorizedUser;
+
+    public EnterpriseStorageFoldersService(IProxyProvider proxyProvider, AuthorizedUserProvider authorizedUser)
+    {
+        _proxyProvider = proxyProvider;
+        _authorizedUser = authorizedUser;
+    }
+
+    public async Task<SharedFolderRow[]> GetEnterpriseCloudFoldersPaged(int itemId, string? filterValue, int maximumRows,
+        int startRowIndex, string? sortColumn)
+    {
+        SharedFolderRow[] cloudFolders;
+
+        // An itemId of 0 means every organization the user can reach.
+        if (itemId == 0) // 'All' option 
+            cloudFolders = await GetAllHostedCloudFoldersPaged(startRowIndex, maximumRows, sortColumn);
+        else
+            cloudFolders = await GetCloudFoldersForSelectedOrganizationPaged(itemId,
+                startRowIndex, maximumRows, filterValue, sortColumn);
+
+        return cloudFolders.ToArray();
+    }
+
+    private async Task<SharedFolderRow[]> GetAllHostedCloudFoldersPaged(int startRowIndex, int maximumRows, string? sortColumn)
+    {
+        var serverUser = await _authorizedUser.GetEffectiveUser();
+
+        var sharedFolders = new List<SharedFolderRow>();
+
+        var accessibleUsers = await _proxyProvider.Users.GetUsersAsync(serverUser.Id, false, false);
+
+        TalleRex.Providers.Base.HostedSolution.Organization[]? accessibleOrganizations;
+
+        // When the effective user has no users of its own, organizations are looked up by that
+        // user's own id.
+        if (accessibleUsers.Any())
+            accessibleOrganizations = await _proxyProvider.Organizations.GetCloudFoldersOrganizationsByUsersAsync(accessibleUsers);
+        else
+            accessibleOrganizations = await _proxyProvider.Organizations.GetCloudFoldersOrganizationsByUserIdAsync(serverUser.Id);
+
+        if (!accessibleOrganizations.Any())
+            return sharedFolders.ToArray();
+
+        await Parallel.ForEachAsync(accessibleOrganizations, async (organization, ct) =>
+        {
+            if (ct.IsCancellationRequested)
+                return;
+
+            // Each organization is asked for all of its folders, from row 0 up to int.MaxValue,
+            // because the page window can only be applied once the folders of every organization
+            // are merged.
+            var folders = await _proxyProvider.CynedexCloudFolders.GetEnterpriseFoldersPagedAsync(
+                organization.Id, true, true, 0, "", "", 0, int.MaxValue, false);
+
+            // The parallel bodies share one List, which is not thread-safe, so each AddRange must
+            // hold this lock.
+            lock (sharedFolders)
+                sharedFolders.AddRange(folders.PageItems.ToArray(WebMapper.ToSharedFolderRow));
+        });
+
+        if (sortColumn != null)
+        {
+            // Split() with no arguments splits on whitespace, so "Size DESC" gives ["Size",
+            // "DESC"]. A bare "Size" leaves no direction, and SortFoldersBySize then sorts
+            // ascending.
+            var sortingArguments = sortColumn.Split();
+
+            if (sortingArguments[0].Contains("Size"))
+                sharedFolders = SortFoldersBySize(sharedFolders, sortingArguments.Length > 1 ? sortingArguments[1] : null)
+                    .ToList();
+        }
+
+        // Paging is applied after the merge and any size sort, so startRowIndex counts across all
+        // organizations.
+        return sharedFolders.Skip(startRowIndex).Take(maximumRows).ToArray();
+    }
+
+    private async Task<SharedFolderRow[]> GetCloudFoldersForSelectedOrganizationPaged(int itemId, int startRowIndex, int maximumRows,
+        string? filterValue, string? sortColumn)
+    {
+        SystemFilesPaged folders;
+
+        // Folder size can't be sorted by the server here, so every matching row is fetched with no
+        // sort. Sorting and paging are then done locally below; the else branch passes sortColumn
+        // and paging to the server.
+        if (sortColumn != null && sortColumn.Contains("Size"))
+        {
+            folders = await _proxyProvider.CynedexCloudFolders.GetEnterpriseFoldersPagedAsync(
+                itemId, true, true, 0, filterValue, null, 0, int.MaxValue, false);
+        }
+        else
+        {
+            folders = await _proxyProvider.CynedexCloudFolders.GetEnterpriseFoldersPagedAsync(
+                itemId, true, true, 0, filterValue, sortColumn, startRowIndex, maximumRows, false);
+        }
+
+        var cloudFolders = folders.PageItems.ToArray(WebMapper.ToSharedFolderRow);
+
+        if (sortColumn != null)
+        {
+            var sortingArguments = sortColumn.Split();
+
+            if (sortingArguments[0].Contains("Size"))
+                return SortFoldersBySize(cloudFolders, sortingArguments.Length > 1 ? sortingArguments[1] : null)
+                   .Skip(startRowIndex).Take(maximumRows).ToArray();
+        }
+
+        // This row set was already sorted and paged by the server.
+        return cloudFolders;
+    }
+
+    private static IEnumerable<SharedFolderRow> SortFoldersBySize(IEnumerable<SharedFolderRow> sharedFolders, string? filterSortWay)
+    {
+        // A null direction counts as ascending. The match ignores case and only looks for "ASC" or
+        // "DESC" inside the text.
+        if (filterSortWay == null || filterSortWay.ToUpper().Contains("ASC"))
+            return sharedFolders.OrderBy(sf => sf.UsedSpaceInPer).ToList();
+        if (filterSortWay.ToUpper().Contains("DESC"))
+            return sharedFolders.OrderByDescending(sf => sf.UsedSpaceInPer).ToList();
+
+        return [];
+    }
+}

@@ -1,0 +1,67 @@
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure;
+using TalleRex.Core.WebPortal.Server.Services.Settings.SystemSettings;
+using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using System.Net.Http;
+using System.Security.Cryptography;
+
+namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
+{
+    public class AipPolicyService : IScopedService
+    {
+        public AipPolicyService(IProxyProvider proxies, IHttpClientFactory httpClientFactory, UserSettingsService userSettingsService)
+        {
+            _proxies = proxies;
+            _httpClientFactory = httpClientFactory;
+            _userSettingsService = userSettingsService;
+        }
+
+        private readonly IProxyProvider _proxies;
+	 
+        private readonly IHttpClientFactory _httpClientFactory;
+        private readonly UserSettingsService _userSettingsService;
+
+        private const string RedirectUrlLocal = "http://localhost/api/AipOAuthV2/";
+
+        public const string Scope = "openid offline_access";
+
+        public async Task<string> GetAuthProcessStartUrl(AzureCspPolicyUi modelFromUi, HttpContext httpContext, string portalUrl, int userId)
+        {
+            var settings = await _userSettingsService.GetUserSettings<AzureCspPolicyFullModel>(userId, TalleRex.EnterpriseServer.Base.Users.UserSettings.AZURE_POLICY);
+
+            settings.AipTenantId = modelFromUi.AipTenantId;
+            settings.AipAppClientId = modelFromUi.AipAppClientId;
+            settings.AipEnabled = modelFromUi.AipEnabled;
+            settings.AipAppDisplayName = modelFromUi.AipAppDisplayName;
+            settings.AipAccountName = modelFromUi.AipAccountName;
+
+            await _userSettingsService.UpdateUserSettings(userId, TalleRex.EnterpriseServer.Base.Users.UserSettings.AZURE_POLICY, settings, Control.UserAccountPolicySettings_EditSettings);
+
+            if (!modelFromUi.UseExistingAipAppSecret && !string.IsNullOrWhiteSpace(modelFromUi.AipAppClientSecret))
+                await _proxies.MicrosoftOnline.SaveAipClientSecretAsync(modelFromUi.AipAppClientSecret, modelFromUi.AipAppClientId);
+
+            // Generate a random number for the "nonce" parameter
+            var nonce = RandomNumberGenerator.GetInt32(int.MaxValue);
+
+            var redirectUrl = GetRedirectUrl(portalUrl);
+
+            var url = await Task.FromResult(OAuth2Utils.GetOAuthBaseUrl(modelFromUi.AipTenantId) +
+                   $"?client_id={modelFromUi.AipAppClientId}&response_type=code" +
+                   $"&redirect_uri={redirectUrl}" +
+                   $"&response_mode=form_post" +
+                   $"&scope={Scope}" +
+                   $"&state={userId}" +
+                   $"&nonce={nonce}" +
+                   $"&prompt=login" +
+                   $"&login_hint={modelFromUi.AipAccountName}");
+
+            return url;
+        }
+
+        public static string GetRedirectUrl(string portalUrl)
+        {
+            return RedirectUrlLocal.Replace("http://localhost", portalUrl);
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Controllers.Packages;
+using TalleRex.Core.WebPortal.Dto.Auth;
+using TalleRex.Core.WebPortal.Dto.Domain;
+using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Shared.Quota;
+using TalleRex.Core.WebPortal.Dto.Users;
+using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Constants;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components;
+
+/// <summary>
+/// Optional settings checkboxes for the add-domain form, rendered only when at least one option
+/// group applies to this package and user.
+/// </summary>
+public class AdditionalSettingsPanel : ComponentBase
+{
+    private bool _autoRenewInputVisible;
+
+    private bool _allowSubDomainInputVisible;
+
+    private bool _optionsPanelVisible;
+
+    [Inject]
+    protected IStringLocalizer<AdditionalSettingsPanel> Loc { get; set; }
+
+    [Inject]
+    protected IPackageQuotasController PackageQuotasController { get; set; }
+
+    [Inject]
+    protected IJSRuntime JS { get; set; }
+
+    [Parameter, EditorRequired]
+    public AddDomainModel Model { get; set; }
+
+    [Parameter, EditorRequired]
+    public AuthUser User { get; set; }
+
+    [Parameter, EditorRequired]
+    public PackageContextUi PackageContext { get; set; }
+
+    [Parameter, EditorRequired]
+    public int? PackageId { get; set; }
+
+    protected override async Task OnInitializedAsync()
+    {
+        try
+        {
+            await CheckControlsVisibilityAsync();
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(JS, ex);
+        }
+    }
+
+    /// <summary>
+    /// Sequence numbers must stay fixed per call site so the diff can match frames across renders;
+    /// renumbering changes how checkboxes are reused.
+    /// </summary>
+    protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+    {
+        if (_optionsPanelVisible)
+        {
+            __builder.OpenComponent<CollapsedPanel>(0);
+            __builder.AddComponentParameter(1, "ThinLayout", false);
+            __builder.AddComponentParameter(2, "BodyClass", "da-section-body");
+            __builder.AddAttribute(3, "Header", (RenderFragment)((__builder2) =>
+            {
+                __builder2.AddContent(4, Loc["OptionsPanelHeader"]);
+            }));
+            __builder.AddAttribute(5, "Body", (RenderFragment)((__builder2) =>
+            {
+                __builder2.OpenElement(6, "div");
+                __builder2.AddAttribute(7, "class", "da-checkbox-group");
+
+                if (_allowSubDomainInputVisible)
+                {
+                    // Each checkbox writes through to the shared Model, so the parent form sees
+                    // changes without a separate callback.
+                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_0(__builder2, 8, 9, 
+() => Model.AllowSubDomains, 10, 
+                        Loc["AllowSubDomainDesc"], 11, 
+Model.AllowSubDomains, 12, EventCallback.Factory.CreateInferred<bool>(this, 
+__value => Model.AllowSubDomains = __value, Model.AllowSubDomains));
+                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_1(__builder2, 13, 14, 
+() => Model.AllowInstanceAliasHostnames, 15, 
+                        Loc["AllowInstantAliasHostnameDesc"], 16, 
+Model.AllowInstanceAliasHostnames, 17, EventCallback.Factory.CreateInferred<bool>(this, 
+__value => Model.AllowInstanceAliasHostnames = __value, Model.AllowInstanceAliasHostnames));
+                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_2(__builder2, 18, 19, 
+() => Model.AllowHypervHostnames, 20, 
+                        Loc["AllowHypervHostnameDesc"], 21, 
+Model.AllowHypervHostnames, 22, EventCallback.Factory.CreateInferred<bool>(this, 
+__value => Model.AllowHypervHostnames = __value, Model.AllowHypervHostnames));
+
+                    // Read on every render, so checking Hyper-V hostnames shows the all-customers
+                    // option immediately.
+                    if (Model.AllowHypervHostnames)
+                    {
+                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_3(__builder2, 23, 24, 
+() => Model.AllowHypervForAllCustomers, 25, 
+                            Loc["AllowHypervHostnameForAllCustomersDesc"], 26, 
+Model.AllowHypervForAllCustomers, 27, EventCallback.Factory.CreateInferred<bool>(this, 
+__value => Model.AllowHypervForAllCustomers = __value, Model.AllowHypervForAllCustomers));
+                    }
+                }
+
+                if (_autoRenewInputVisible)
+                {
+                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_4(__builder2, 28, 29, 
+() => Model.IsDisableExpirationNotifications, 30, 
+                        Loc["AllowAutoRenewDesc"], 31, 
+Model.IsDisableExpirationNotifications, 32, EventCallback.Factory.CreateInferred<bool>(this, 
+__value => Model.IsDisableExpirationNotifications = __value, Model.IsDisableExpirationNotifications));
+                }
+
+                __builder2.CloseElement();
+            }));
+            __builder.CloseComponent();
+        }
+    }
+
+    private async Task CheckControlsVisibilityAsync()
+    {
+        // Without both a package id and its context no quota lookup runs, and the auto-renew
+        // option stays hidden.
+        if (PackageId is not null && PackageContext is not null)
+        {
+            _autoRenewInputVisible = await PackageQuotasController.PackageHasQuota(PackageId.Value, PackageQuota.IsAllowedChangeAutoRenew);
+        }
+
+        // Computed once at initialization, so a later change of Model.DomainType or User does not
+        // show or hide these options.
+        _allowSubDomainInputVisible =
+            Model.DomainType == DomainType.Primary && User?.Role == AuthUserRoleUi.PackageOwner;
+
+        // A failed quota call leaves every flag false, so the panel renders nothing and the error
+        // is only toasted.
+        _optionsPanelVisible = _allowSubDomainInputVisible || _autoRenewInputVisible;
+    }
+}

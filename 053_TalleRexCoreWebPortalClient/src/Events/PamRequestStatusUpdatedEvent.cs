@@ -1,0 +1,9 @@
+namespace TalleRex.Core.WebPortal.Client.Events;
+
+/// <summary>
+/// Signal only; it carries no data.
+/// </summary>
+public class PamRequestStatusUpdatedEvent
+{
+    public PamRequestStatusUpdatedEvent() {}
+} 

@@ -1,0 +1,28 @@
+using Microsoft.AspNetCore.Components;
+using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.BaseServiceSettingsComponent;
+using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents;
+
+[ServiceSettingsComponent("CloudflareDNS")]
+public partial class CloudflareDnsSettings : BaseServiceSettingsComponent<CloudflareDnsSettingsUi>
+{
+    /// <summary>
+    /// Load failures from the base initialization become an error toast instead of an unhandled
+    /// exception, so the page still renders.
+    /// </summary>
+    protected override async Task OnInitializedAsync()
+    {
+        try
+        {
+            await base.OnInitializedAsync();
+        }
+        catch (Exception ex)
+        {
+            // After an exception Model may stay null, and the markup then renders only the spinner
+            // wrapper.
+            await ErrorHelper.ToastError(JsRuntime, ex);
+        }
+    }
+}

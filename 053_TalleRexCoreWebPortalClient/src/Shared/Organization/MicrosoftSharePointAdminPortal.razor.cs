@@ -1,0 +1,63 @@
+using Microsoft.AspNetCore.Components;
+using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
+
+namespace TalleRex.Core.WebPortal.Client.Shared.Organization;
+
+public partial class MicrosoftSharePointAdminPortal
+{
+    #region [- Fields -]
+
+    /// <summary>
+    /// Stays false until a tenant id is found, so the markup renders nothing for organizations
+    /// without one.
+    /// </summary>
+    private bool _isMicrosoftAdminPortalsVisible = false;
+    private string _microsoftSharePointAdminPortalUrl;
+
+    #endregion
+
+    #region [- Properties -]
+
+    [Parameter] public int? OrgItemId { get; set; }
+
+    [Parameter] public Guid? TenantId { get; set; }
+
+    [Parameter] public RenderFragment ChildContent { get; set; }
+
+    #endregion
+
+    #region [- Dependency injection -]
+
+    [Inject] private IOrganizationSharedController OrganizationSharedProxy { get; set; }
+
+    #endregion
+
+    #region [- Blazor lifecycle -]
+
+    protected override async Task OnInitializedAsync()
+    {
+        await SetData();
+        await base.OnInitializedAsync();
+    }
+
+    #endregion
+
+    #region [- Base methods -]
+
+    private async Task SetData()
+    {
+        // An explicit TenantId skips the lookup; otherwise a null OrgItemId is sent as 0. A null
+        // result leaves the link hidden.
+        var o365TenantId = TenantId ?? await OrganizationSharedProxy.GetOrganizationO365TenantIdCashed(OrgItemId.GetValueOrDefault());
+
+        if (o365TenantId != null)
+        {
+            _isMicrosoftAdminPortalsVisible = true;
+            // The tenant id goes in CTID and CSDEST picks SharePoint as the destination of the
+            // partner client session.
+            _microsoftSharePointAdminPortalUrl = $"https://admin.microsoft.com/Partner/beginclientsession.aspx?CTID={o365TenantId}&CSDEST=SharePoint";
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,1 @@
+using M2Boolean = TalleRex.Core.WebPortal.Components.Booleans.M2Boolean;

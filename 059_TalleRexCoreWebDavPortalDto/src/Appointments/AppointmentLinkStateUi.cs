@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebDavPortal.Dto.Appointments
+{
+    public enum AppointmentLinkStateUi
+	{
+		Active,
+		Invalid,
+		Expired,
+		Cancelled,
+		TicketClosed
+	}
+}

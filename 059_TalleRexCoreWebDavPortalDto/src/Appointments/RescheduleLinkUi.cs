@@ -1,0 +1,7 @@
+namespace TalleRex.Core.WebDavPortal.Dto.Appointments
+{
+    public class RescheduleLinkUi
+	{
+		public string? Url { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.Core.WebDavPortal.Dto.Auth
+{
+    public enum AuditLogSeverityUi
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,8 @@
+namespace TalleRex.Core.WebDavPortal.Dto.Auth
+{
+    public enum FocusImageType
+    {
+        Default,
+        ResetPassword
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebDavPortal.Dto.Auth
+{
+    public enum RestorePasswordResultCodeUi
+    {
+        Success,
+        Used,
+        Error,
+        CodeExpired,
+        InvalidRecaptcha
+    }
+}

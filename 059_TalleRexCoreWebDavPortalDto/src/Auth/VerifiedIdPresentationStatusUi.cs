@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebDavPortal.Dto.Auth
+{
+    public enum VerifiedIdPresentationStatusUi
+	{
+		Created,
+		Retrieved,
+		Verified,
+		Error,
+		Expired
+	}
+}

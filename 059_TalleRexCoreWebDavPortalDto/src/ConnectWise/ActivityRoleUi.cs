@@ -1,0 +1,9 @@
+namespace TalleRex.Core.WebDavPortal.Dto.ConnectWise
+{
+	public enum ActivityRoleUi
+    {
+        Customer,
+        Tech,
+        System
+    }
+}

@@ -1,0 +1,8 @@
+namespace TalleRex.Core.WebDavPortal.Dto.ConnectWise
+{
+    public enum TicketSortUi
+    {
+        Updated,
+        Priority
+    }
+}

@@ -1,0 +1,100 @@
+using TalleRex.Core.WebPortal.Client.Helpers;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using System.Threading.Tasks;
+using System;
+using System.Linq.Expressions;
+using TalleRex.Core.WebPortal.Dto.Mail.Lists;
+using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Client.Pages.Mail.Components;
+using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
+{
+    /// <summary>
+    /// Edit panel for this server version; it renders the same fields and exclusions as
+    /// HMailServer43.
+    /// </summary>
+    public class HMailServer5: MailEditControlBase, IMailListEditControl
+    {
+        MailListUi _mailList;
+
+        /// <summary>
+        /// Keeps a reference to the caller's list so edits go straight into it; StateHasChanged
+        /// swaps the spinner for the form.
+        /// </summary>
+        public async Task BindMailList(MailListUi mailList)
+        {
+            _mailList = mailList;
+            StateHasChanged();
+            await Task.CompletedTask;
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            // The spinner shows until binding, because every field below reads from _mailList.
+            if (_mailList == null)
+            {
+                builder.OpenComponent<Spinner>(28);
+                builder.AddComponentParameter(29, "DisplayLabel", true);
+                builder.CloseComponent();
+                return;
+            }
+
+            builder.OpenComponent<EditorWithLabelFor<PostingModeUi?>>(0);
+            builder.AddComponentParameter(1, "For", (Expression<Func<PostingModeUi?>>)(() => _mailList.PostingMode));
+            builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(content =>
+            {
+                content.OpenComponent<EnumDropdownSelector<PostingModeUi>>(3);
+                content.AddComponentParameter(4, "Class", "styled-as-input");
+                // Only password posting is hidden; choosing ModeratorCanPost shows the moderator
+                // field below.
+                content.AddComponentParameter(5, "ExcludeArray", new[] { PostingModeUi.PasswordProtectedPost });
+                content.AddComponentParameter(6, "Value", _mailList.PostingMode);
+                content.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<PostingModeUi?>(this, value => _mailList.PostingMode = value));
+                content.CloseComponent();
+            }));
+            builder.CloseComponent();
+
+            // The field shows only while PostingMode is ModeratorCanPost. Once it is hidden, any
+            // address entered earlier still stays on the object.
+            if (_mailList.PostingMode == PostingModeUi.ModeratorCanPost)
+            {
+                builder.OpenComponent<EditorWithLabelFor<string>>(8);
+                builder.AddComponentParameter(9, "For", (Expression<Func<string>>)(() => _mailList.ModeratorAddress));
+                builder.AddComponentParameter(10, "ChildContent", (RenderFragment)(content =>
+                {
+                    content.OpenComponent<TextInput<string>>(11);
+                    content.AddComponentParameter(12, "Value", _mailList.ModeratorAddress);
+                    content.AddComponentParameter(13, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _mailList.ModeratorAddress = value));
+                    content.CloseComponent();
+                }));
+                builder.CloseComponent();
+            }
+
+            builder.OpenComponent<EmailsList>(14);
+            builder.AddComponentParameter(15, "Class", "mail-form-field-wide");
+            builder.AddComponentParameter(16, "For", (Expression<Func<string[]>>)(() => _mailList.Members));
+            builder.AddComponentParameter(17, "Emails", _mailList.Members);
+            builder.AddComponentParameter(18, "EmailsChanged", EventCallback.Factory.Create<string[]>(this, value => _mailList.Members = value));
+            builder.CloseComponent();
+
+            builder.AddMarkupContent(19, "\r\n    ");
+
+            builder.OpenComponent<MailFormSection>(20);
+            // The section title is looked up through localization under the key "Security".
+            builder.AddComponentParameter(21, "Title", LocalizationHelper.Localize(this, "Security", null));
+            builder.AddAttribute(22, "ChildContent", (RenderFragment)(content =>
+            {
+                content.OpenComponent<CheckBoxFor<bool>>(23);
+                content.AddComponentParameter(24, "Class", "mail-form-field-wide mail-form-check");
+                content.AddComponentParameter(25, "For", (Expression<Func<bool>>)(() => _mailList.RequireSmtpAuthentication));
+                content.AddComponentParameter(26, "Value", _mailList.RequireSmtpAuthentication);
+                content.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _mailList.RequireSmtpAuthentication = value));
+                content.CloseComponent();
+            }));
+            builder.CloseComponent();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Globalization;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Mail;
+
+public static class MailHelper
+{
+    /// <summary>
+    /// A name counts as internationalized when its IDNA ASCII form differs from the input.
+    /// </summary>
+    public static bool IsIdnDomain(string domainName)
+    {
+        if (string.IsNullOrEmpty(domainName))
+        {
+            return false;
+        }
+
+        try
+        {
+            IdnMapping mapping = new();
+            return mapping.GetAscii(domainName) != domainName;
+        }
+        catch (Exception)
+        {
+            // Names IdnMapping rejects count as not internationalized.
+            return false;
+        }
+    }
+
+    public static string GetDomainName(string email)
+    {
+        if (!string.IsNullOrEmpty(email))
+        {
+            // With no "@", IndexOf gives -1, so the whole string is returned.
+            return email.Substring(email.IndexOf("@", StringComparison.Ordinal) + 1);
+        }
+
+        return string.Empty;
+    }
+}
