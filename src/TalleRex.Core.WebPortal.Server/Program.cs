@@ -1,0 +1,26 @@
+namespace TalleRex.Core.WebPortal.Server;
+
+/// <summary>The WebPortal server: serves its API controllers and hosts the Blazor WebAssembly client.</summary>
+public class Program
+{
+	public static void Main(string[] args)
+	{
+		WebApplication app = CreateApp(args);
+		app.Run();
+	}
+
+	public static WebApplication CreateApp(string[] args)
+	{
+		WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
+		// The client's files are served from the build output's static web assets in every environment.
+		builder.WebHost.UseStaticWebAssets();
+		builder.Services.AddControllers();
+		WebApplication app = builder.Build();
+		app.UseBlazorFrameworkFiles();
+		app.UseStaticFiles();
+		app.UseRouting();
+		app.MapControllers();
+		app.MapFallbackToFile("index.html");
+		return app;
+	}
+}

@@ -1,0 +1,75 @@
+using System.Net;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using TalleRex.Core.Providers.RemoteDesktopServices.WorkerService;
+
+namespace TalleRex.Tests.Programs;
+
+/// <summary>Each program's start comes up and answers.</summary>
+public class StartTests
+{
+	[Fact]
+	public async Task WebPortalServer_ServesTheClientsIndexPage()
+	{
+		using var factory = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>();
+		HttpClient client = factory.CreateClient();
+
+		string index = await client.GetStringAsync("/");
+		// A client route that the server doesn't know falls back to the same page.
+		string deepLink = await client.GetStringAsync("/organizations/1");
+
+		Assert.Contains("_framework/blazor.webassembly.js", index);
+		Assert.Equal(index, deepLink);
+	}
+
+	[Fact]
+	public async Task CoreServer_Answers()
+	{
+		using var factory = new WebApplicationFactory<TalleRex.Core.Server.Program>();
+		HttpResponseMessage response = await factory.CreateClient().GetAsync("/");
+
+		Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+	}
+
+	[Fact]
+	public async Task WebDavPortalServer_Answers()
+	{
+		using var factory = new WebApplicationFactory<TalleRex.Core.WebDavPortal.Server.Program>();
+		HttpResponseMessage response = await factory.CreateClient().GetAsync("/");
+
+		Assert.NotEqual(HttpStatusCode.InternalServerError, response.StatusCode);
+	}
+
+	[Fact]
+	public async Task RdsWorker_RunsAPassAndStopsWhenCancelled()
+	{
+		var logs = new ListLogger();
+		IConfiguration config = new ConfigurationBuilder()
+			.AddInMemoryCollection(new Dictionary<string, string?> { ["Interval"] = "00:00:30" })
+			.Build();
+		var worker = new Worker(logs, config);
+
+		await worker.StartAsync(CancellationToken.None);
+		await Task.Delay(500);
+		await worker.StopAsync(CancellationToken.None);
+
+		Assert.Contains(logs.Messages, m => m.StartsWith("Worker running at:"));
+		// No Servers section: only the local pass runs, and off Windows its registry failure is logged, not thrown.
+		if (!OperatingSystem.IsWindows())
+			Assert.Contains(logs.Messages, m => m.StartsWith("Error updating local settings"));
+	}
+
+	private sealed class ListLogger : ILogger<Worker>
+	{
+		public List<string> Messages { get; } = new();
+		public IDisposable? BeginScope<TState>(TState state) where TState : notnull => null;
+		public bool IsEnabled(LogLevel logLevel) => true;
+		public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
+		{
+			lock (Messages) Messages.Add(formatter(state, exception));
+		}
+	}
+}
