@@ -1,26 +1,5 @@
 namespace TalleRex.Connectors.Base;
 
-/// <summary>
-/// One tunable a connector accepts, for the admin UI to render. <c>Choices</c> lists the
-/// allowed values where <c>Kind</c> is <see cref="ConnectorSettingKind.Choice"/>.
-/// </summary>
-public sealed record ConnectorSettingDescriptor(
-    string Key, string Label, ConnectorSettingKind Kind,
-    string? DefaultValue = null, bool Required = false,
-    bool RequiresRestart = false,
-    IReadOnlyList<string>? Choices = null);
-
-/// <summary>
-/// One credential a connector needs, for the admin UI to render. Unlike
-/// <see cref="ConnectorSettingDescriptor"/> this value authenticates, so the UI renders a
-/// masked input and the editor never round-trips the stored value. <c>Choices</c> lists the
-/// allowed values where <c>Kind</c> is <see cref="ConnectorCredentialKind.Choice"/>.
-/// </summary>
-public sealed record ConnectorCredentialDescriptor(
-    string Key, string Label, ConnectorCredentialKind Kind,
-    bool Required = false,
-    IReadOnlyList<string>? Choices = null);
-
 /// <summary>How a credential is entered and stored.</summary>
 public enum ConnectorCredentialKind
 {

@@ -12,10 +12,10 @@ public sealed record ConnectorCredentialDescriptor
     public required string Key { get; init; }
     public required string Label { get; init; }
     /// <summary>
-    /// Defaults to Password, so a descriptor that sets no kind still counts as secret through
+    /// Defaults to Secret, so a descriptor that sets no kind still counts as secret through
     /// IsSecret and renders masked.
     /// </summary>
-    public ConnectorCredentialKind Kind { get; init; } = ConnectorCredentialKind.Password;
+    public ConnectorCredentialKind Kind { get; init; } = ConnectorCredentialKind.Secret;
     public string? HelpText { get; init; }
 
     /// <summary>
@@ -31,5 +31,5 @@ public sealed record ConnectorCredentialDescriptor
     /// <summary>
     /// True for both secret kinds.
     /// </summary>
-    public bool IsSecret => Kind is ConnectorCredentialKind.Password or ConnectorCredentialKind.Secret;
+    public bool IsSecret => Kind is ConnectorCredentialKind.Secret or ConnectorCredentialKind.MultiLineSecret;
 }

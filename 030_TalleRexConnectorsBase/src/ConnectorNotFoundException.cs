@@ -1,6 +1,6 @@
 namespace TalleRex.Connectors.Base;
 
-public sealed class ConnectorNotFoundException : Exception
+public sealed partial class ConnectorNotFoundException : Exception
 {
     /// <summary>
     /// Key that was looked up; the registry passes an empty string here when the caller passed
