@@ -31,11 +31,11 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
     public string ConnectorKey => Key;
 
     public ConnectorCapabilities Capabilities =>
-        ConnectorCapabilities.DiscoverLicenses
-        | ConnectorCapabilities.ListUsers
-        | ConnectorCapabilities.ProvisionUser
-        | ConnectorCapabilities.AssignLicense
-        | ConnectorCapabilities.RevokeLicense;
+        ConnectorCapabilities.Inventory
+        | ConnectorCapabilities.Inventory
+        | ConnectorCapabilities.Provisioning
+        | ConnectorCapabilities.Provisioning
+        | ConnectorCapabilities.Deprovisioning;
 
     public IReadOnlyList<ConnectorSettingDescriptor> SettingDescriptors => KeeperSettingKeys.Descriptors;
 
@@ -48,7 +48,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
     /// ExplainUnsupported's first branch covers exactly these dropped capabilities.
     /// </summary>
     public ConnectorCapabilities GetEffectiveCapabilities(ConnectorConnection connection) =>
-        KeeperSettingKeys.IsReadOnly(connection) ? ConnectorCapabilities.DiscoverLicenses : Capabilities;
+        KeeperSettingKeys.IsReadOnly(connection) ? ConnectorCapabilities.Inventory : Capabilities;
 
     /// <summary>
     /// On a connection provisioned by another system, every write this connector ships with is explained as
@@ -60,7 +60,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
         // otherwise offers gets the read-only sentence. Anything it never offers falls through to
         // the Keeper-specific sentences below.
         if (KeeperSettingKeys.IsReadOnly(connection)
-            && capability is not ConnectorCapabilities.DiscoverLicenses
+            && capability is not ConnectorCapabilities.Inventory
             && Capabilities.HasFlag(capability))
         {
             return "This Keeper connection is marked as provisioned by another system, so TalleRex reports "
@@ -70,7 +70,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
         }
 
         // Returns null for a supported capability on a writable connection.
-        return capability is ConnectorCapabilities.SuspendUser or ConnectorCapabilities.DeprovisionUser
+        return capability is ConnectorCapabilities.AccountDisable or ConnectorCapabilities.AccountDelete
             ? "Keeper accounts cannot be deleted from TalleRex — Keeper's provisioning API only "
                 + "locks them. Disabling the person locks their vault straight away; the vault and its "
                 + "records remain, and the account keeps its Keeper licence until an administrator "
@@ -79,14 +79,14 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
                 + "only that person held can be recovered only if Keeper's account transfer policy was enabled "
                 + "for the person's role before they left; an administrator then transfers the vault in the Keeper "
                 + "Admin Console. Without that policy those credentials are lost."
-            : capability is ConnectorCapabilities.ActivityReport
+            : capability is ConnectorCapabilities.Usage
                 ? "Keeper reports last login only through Keeper Commander, which this connector does "
                     + "not use, so TalleRex cannot tell a vault that is being used from one that is not."
-            : capability is ConnectorCapabilities.SsoConfiguration or ConnectorCapabilities.EnforceSso
+            : capability is ConnectorCapabilities.SsoRead or ConnectorCapabilities.SsoProvision
                 ? "Keeper single sign-on (SSO Connect) is configured in the Keeper Admin Console by uploading the "
                     + "identity provider's metadata; no public API reads or writes it, so TalleRex "
                     + "cannot set it up or monitor it."
-            : capability is ConnectorCapabilities.StorageReport
+            : capability is ConnectorCapabilities.Storage
                 ? "Keeper publishes no per-person storage figures through its provisioning API, so there is "
                     + "nothing to report."
                 : null;
@@ -173,8 +173,8 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
     /// </summary>
     public Task<ConnectorActionResult> DeprovisionUserAsync(
         ConnectorConnection connection, string externalUserIdOrEmail,
-        ConnectorAccountRemoval removal = ConnectorAccountRemoval.Suspend, CancellationToken ct = default) =>
-        removal == ConnectorAccountRemoval.Delete
+        ConnectorAccountRemoval removal = ConnectorAccountRemoval.RemoveFromOrg, CancellationToken ct = default) =>
+        removal == ConnectorAccountRemoval.DeleteAccount
             ? Task.FromResult(ConnectorActionResult.Fail(
                 "Keeper accounts cannot be deleted from TalleRex — Keeper's provisioning API only "
                     + "locks them. Disable the person instead, which locks the vault, then transfer or "
@@ -268,7 +268,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
         {
             return ConnectorActionResult.Ok(
                 $"'{user.Email}' already has an unlocked Keeper account; nothing to change.",
-                externalId: user.Id);
+                externalUserId: user.Id);
         }
 
         // The invitation flag only matters when locking, so it is ignored here.
@@ -277,7 +277,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
         return unlocked.Success
             ? ConnectorActionResult.Ok(
                 $"Unlocked Keeper account '{user.Email}'; their vault is accessible again.",
-                externalId: user.Id)
+                externalUserId: user.Id)
             : unlocked;
     }
 
@@ -310,7 +310,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
         if (user.IsLocked)
         {
             return ConnectorActionResult.Ok(
-                $"'{user.Email}' is already locked in Keeper; nothing to change.", externalId: user.Id);
+                $"'{user.Email}' is already locked in Keeper; nothing to change.", externalUserId: user.Id);
         }
 
         // wasInvitation tells a withdrawn pending invitation apart from a locked vault, and the
@@ -337,6 +337,6 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
                     + "held can be recovered only if Keeper's account transfer policy was enabled for the person's "
                     + "role before they left; an administrator then transfers the vault in the Keeper Admin "
                     + "Console. Without that policy those credentials are lost.",
-                externalId: user.Id);
+                externalUserId: user.Id);
     }
 }

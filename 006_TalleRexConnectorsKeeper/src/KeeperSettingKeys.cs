@@ -27,7 +27,7 @@ public static class KeeperSettingKeys
         {
             Key = ExternallyProvisioned,
             Label = "Accounts are provisioned by another system (read-only)",
-            Kind = ConnectorSettingKind.DefaultFalseFlag,
+            Kind = ConnectorSettingKind.Boolean,
             DefaultValue = "false",
             HelpText =
                 "Keeper is most often provisioned straight from the identity provider — Microsoft Entra ID or Okta SCIM "

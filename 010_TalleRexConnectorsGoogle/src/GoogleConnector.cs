@@ -36,13 +36,13 @@ public sealed class GoogleConnector(
     // this adapter *attempts* — a given connection may switch write-backs off,
     // so the authoritative per-instance answer is GetEffectiveCapabilities.
     private const ConnectorCapabilities WriteCapabilities =
-        ConnectorCapabilities.Provision |
-        ConnectorCapabilities.Deprovision |
-        ConnectorCapabilities.Suspend |
-        ConnectorCapabilities.Unsuspend |
-        ConnectorCapabilities.AssignLicense |
-        ConnectorCapabilities.RevokeLicense |
-        ConnectorCapabilities.SsoManagement;
+        ConnectorCapabilities.Provisioning |
+        ConnectorCapabilities.AccountDelete |
+        ConnectorCapabilities.AccountDisable |
+        ConnectorCapabilities.AccountDisable |
+        ConnectorCapabilities.Provisioning |
+        ConnectorCapabilities.Deprovisioning |
+        ConnectorCapabilities.SsoProvision;
 
     // How close to expiry a SAML signing certificate may get before it is
     // called out. Google raises no alert when one nears expiry — so leaving it
@@ -55,9 +55,9 @@ public sealed class GoogleConnector(
     public string DisplayName => "Google Workspace";
 
     public ConnectorCapabilities Capabilities =>
-        WriteCapabilities | ConnectorCapabilities.LicenseReporting | ConnectorCapabilities.AuditLog |
-        ConnectorCapabilities.StorageReporting | ConnectorCapabilities.SsoManagement |
-        ConnectorCapabilities.SsoMonitoring;
+        WriteCapabilities | ConnectorCapabilities.Inventory | ConnectorCapabilities.Usage |
+        ConnectorCapabilities.Storage | ConnectorCapabilities.SsoProvision |
+        ConnectorCapabilities.SsoRead;
 
     public IReadOnlyList<ConnectorSettingDescriptor> SettingDescriptors =>
         GoogleSettingKeys.Descriptors;
@@ -77,19 +77,19 @@ public sealed class GoogleConnector(
         {
             // The connection answers to another system, so it reports and
             // stops claiming any write-back. SSO management is settled below.
-            capabilities &= ~(WriteCapabilities & ~ConnectorCapabilities.SsoManagement);
+            capabilities &= ~(WriteCapabilities & ~ConnectorCapabilities.SsoProvision);
         }
         else if (!CanDeletePermanently(connection))
         {
             // Refused unless work files are being handed on, so do not claim
             // the ability to start a deletion that will always be refused.
-            capabilities &= ~ConnectorCapabilities.Deprovision;
+            capabilities &= ~ConnectorCapabilities.AccountDelete;
         }
         if (!GoogleSettingKeys.IsDriveEnabled(connection))
         {
             // Drive storage reporting needs extra scopes, so connections stay
             // opted out until it is switched on.
-            capabilities &= ~ConnectorCapabilities.StorageReporting;
+            capabilities &= ~ConnectorCapabilities.Storage;
         }
         // Checked apart from the read-only branch because a read-only connection with SSO on still
         // keeps SsoMonitoring.
@@ -97,7 +97,7 @@ public sealed class GoogleConnector(
         {
             // Nothing is read and nothing is done until the inbound-SSO scope
             // has been granted and the setting switched on.
-            capabilities &= ~(ConnectorCapabilities.SsoManagement | ConnectorCapabilities.SsoMonitoring);
+            capabilities &= ~(ConnectorCapabilities.SsoProvision | ConnectorCapabilities.SsoRead);
         }
         else if (GoogleSettingKeys.IsReadOnly(connection))
         {
@@ -106,7 +106,7 @@ public sealed class GoogleConnector(
             // provider is still a change to a system this connection does not
             // own, so a customer-owned tenant may report on SSO and may not
             // create one.
-            capabilities &= ~ConnectorCapabilities.SsoManagement;
+            capabilities &= ~ConnectorCapabilities.SsoProvision;
         }
         return capabilities;
     }
@@ -130,15 +130,15 @@ public sealed class GoogleConnector(
         // falls to null.
         return capability switch
         {
-            ConnectorCapabilities.Deprovision when !CanDeletePermanently(connection) =>
+            ConnectorCapabilities.AccountDelete when !CanDeletePermanently(connection) =>
                 "Deleting a Google account destroys that person's Drive files and mail. Set " +
                 "\"Transfer deleted users' files to\" on this connection so somebody inherits them, or " +
                 "explicitly allow deletion without a transfer target.",
-            ConnectorCapabilities.StorageReporting when !GoogleSettingKeys.IsDriveEnabled(connection) =>
+            ConnectorCapabilities.Storage when !GoogleSettingKeys.IsDriveEnabled(connection) =>
                 "Drive storage reporting is off for this connection. Turn on \"Report Drive storage and " +
                 "shared drives\", then have the customer's administrator add the Drive and Data Transfer " +
                 "scopes to the service account's domain-wide delegation.",
-            ConnectorCapabilities.SsoManagement or ConnectorCapabilities.SsoMonitoring
+            ConnectorCapabilities.SsoProvision or ConnectorCapabilities.SsoRead
                 when !GoogleSettingKeys.IsSsoEnabled(connection) =>
                 "Single sign-on monitoring is off for this connection. Turn on \"Monitor and manage " +
                 "single sign-on\", then have the customer's administrator add the Cloud Identity " +
@@ -570,14 +570,14 @@ public sealed class GoogleConnector(
             findings.Add(
                 $"The identity provider's signing certificate expired on {expiry:d}. Single sign-on to this " +
                 "platform is broken now — users cannot sign in until the certificate is replaced.");
-            return ConnectorSsoHealth.Failing;
+            return ConnectorSsoHealth.Broken;
         }
         if (daysRemaining <= ExpiryWarningDays)
         {
             findings.Add(
                 $"The identity provider's signing certificate expires on {expiry:d}, in {(int)daysRemaining} day(s). " +
                 "Every user of this platform loses access on that date unless it is renewed first.");
-            return ConnectorSsoHealth.ExpiringSoon;
+            return ConnectorSsoHealth.Expiring;
         }
         // A certificate with more than 42 days left still grades only Warning when nobody is
         // routed through its profile.
@@ -864,7 +864,7 @@ public sealed class GoogleConnector(
     public Task<ConnectorActionResult> DeprovisionUserAsync(
         ConnectorConnection connection,
         string externalUserIdOrEmail,
-        ConnectorAccountRemoval removal = ConnectorAccountRemoval.Suspend,
+        ConnectorAccountRemoval removal = ConnectorAccountRemoval.RemoveFromOrg,
         CancellationToken ct = default) =>
         DeprovisionUserAsync(connection, externalUserIdOrEmail, removal, [], ct);
 
@@ -884,7 +884,7 @@ public sealed class GoogleConnector(
 
         // Any removal other than Delete falls back to suspend-and-release, which is also the
         // default.
-        if (removal != ConnectorAccountRemoval.Delete)
+        if (removal != ConnectorAccountRemoval.DeleteAccount)
         {
             return await SuspendUserAsync(connection, externalUserIdOrEmail, knownSkus, ct);
         }

@@ -69,13 +69,13 @@ public sealed class ZoomConnector : ISaaSConnector
     public string ConnectorKey => Key;
     public string DisplayName => Key;
     public ConnectorCapabilities Capabilities =>
-        ConnectorCapabilities.ConnectionTest |
-        ConnectorCapabilities.LicenseInventory |
-        ConnectorCapabilities.UserLicenses |
+        ConnectorCapabilities.Inventory |
+        ConnectorCapabilities.Inventory |
+        ConnectorCapabilities.Inventory |
         ConnectorCapabilities.Provisioning |
-        ConnectorCapabilities.LicenseAssignment |
-        ConnectorCapabilities.LicenseRevocation |
-        ConnectorCapabilities.Suspension |
+        ConnectorCapabilities.Provisioning |
+        ConnectorCapabilities.Deprovisioning |
+        ConnectorCapabilities.AccountDisable |
         ConnectorCapabilities.Deprovisioning;
 
     public IReadOnlyList<ConnectorSettingDescriptor> SettingDescriptors => ZoomSettingKeys.Descriptors;
@@ -94,13 +94,13 @@ public sealed class ZoomConnector : ISaaSConnector
                 "Deleting a Zoom account permanently destroys that person's meetings, webinars and cloud recordings. Set "
               + "\"Transfer deleted users' content to\" on this connection so the content is inherited by someone, or "
               + "explicitly allow deletion without a transfer target.",
-            ConnectorCapabilities.Sso or ConnectorCapabilities.SsoCertificates =>
+            ConnectorCapabilities.SsoRead or ConnectorCapabilities.SsoProvision =>
                 "Zoom supports SAML single sign-on but publishes no API for it — the configuration and its signing "
               + "certificate live in the Zoom admin portal and cannot be read back. TalleRex therefore cannot monitor "
               + "Zoom's SSO or warn before its certificate expires.\n\n"
               + "Related: the \"create silently, no email\" account option on this connection only works when SSO is "
               + "already configured in Zoom, and TalleRex has no way to verify that.",
-            ConnectorCapabilities.StorageUsage =>
+            ConnectorCapabilities.Storage =>
                 "Zoom publishes no per-user storage figures through its API, so there is nothing to report. Cloud "
               + "recording storage is reported only in aggregate in the Zoom admin portal.",
             _ => null,
@@ -398,7 +398,7 @@ public sealed class ZoomConnector : ISaaSConnector
 
     /// <summary>
     /// Releases the paid seat and deactivates the account
-    /// (ConnectorCapabilities.Suspension). Zoom has no separate suspend state: downgrading releases
+    /// (ConnectorCapabilities.AccountDisable). Zoom has no separate suspend state: downgrading releases
     /// the paid seat and deactivation blocks sign-in. The downgrade runs first, so a failed
     /// deactivation leaves the account active with no paid seat rather than inactive while still
     /// holding and being billed for a seat.
@@ -419,7 +419,7 @@ public sealed class ZoomConnector : ISaaSConnector
                 $"Could not release the Zoom paid seat, so the account was left active to avoid a half-applied change: {downgrade.Message}");
         }
 
-        ConnectorActionResult deactivate = await client.SetUserStatusAsync(connection, externalUserIdOrEmail, active: false, ct).ConfigureAwait(false);
+        ConnectorActionResult deactivate = await client.SetUserStatusAsync(connection, externalUserIdOrEmail, activate: false, ct).ConfigureAwait(false);
 
         return deactivate.Success
             ? ConnectorActionResult.Ok("Zoom paid seat released and the account deactivated.")
@@ -435,7 +435,7 @@ public sealed class ZoomConnector : ISaaSConnector
     public async Task<ConnectorActionResult> DeprovisionUserAsync(
         ConnectorConnection connection,
         string externalUserIdOrEmail,
-        ConnectorAccountRemoval removal = ConnectorAccountRemoval.UnlinkAccount,
+        ConnectorAccountRemoval removal = ConnectorAccountRemoval.RemoveFromOrg,
         CancellationToken ct = default)
     {
         // Anything other than DeleteAccount is treated as unlink, which never needs a transfer
@@ -539,7 +539,7 @@ public sealed class ZoomConnector : ISaaSConnector
             return null;
         }
 
-        return await client.SetUserStatusAsync(connection, externalUserIdOrEmail, active: true, ct).ConfigureAwait(false);
+        return await client.SetUserStatusAsync(connection, externalUserIdOrEmail, activate: true, ct).ConfigureAwait(false);
     }
 
     /// <summary>

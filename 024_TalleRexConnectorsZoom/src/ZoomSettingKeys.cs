@@ -55,7 +55,7 @@ public static class ZoomSettingKeys
             // pending, emailed accounts.
             Key = CreateAction,
             Label = "How to create new Zoom accounts",
-            Kind = ConnectorSettingKind.SingleChoice,
+            Kind = ConnectorSettingKind.Choice,
             DefaultValue = CreateActionCreate,
             Required = true,
             HelpText =
@@ -73,7 +73,7 @@ public static class ZoomSettingKeys
         {
             Key = DeleteBehavior,
             Label = "When a user is deleted in TalleRex",
-            Kind = ConnectorSettingKind.SingleChoice,
+            Kind = ConnectorSettingKind.Choice,
             DefaultValue = DeleteBehaviorRemoveFromOrg,
             HelpText =
                 "Unlinking removes the person from this Zoom account and releases their seat, but leaves their own "
@@ -99,7 +99,7 @@ public static class ZoomSettingKeys
         {
             Key = AllowDeleteWithoutTransfer,
             Label = "Allow permanent deletion with no transfer target",
-            Kind = ConnectorSettingKind.Toggle,
+            Kind = ConnectorSettingKind.Boolean,
             DefaultValue = "false",
             HelpText =
                 "Off by default. Turning this on lets a permanent delete proceed with nobody nominated to inherit the "
@@ -109,7 +109,7 @@ public static class ZoomSettingKeys
         {
             Key = IncludePhoneLicenses,
             Label = "Include Zoom Phone calling plans in the licence inventory",
-            Kind = ConnectorSettingKind.Toggle,
+            Kind = ConnectorSettingKind.Boolean,
             DefaultValue = "true",
             HelpText =
                 "Zoom Phone seats are billed separately and are a common source of waste. Turn this off if the account "

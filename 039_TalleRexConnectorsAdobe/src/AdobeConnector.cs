@@ -34,13 +34,13 @@ public sealed class AdobeConnector : ISaaSConnector
     /// The broadest set. GetEffectiveCapabilities narrows it for each connection.
     /// </summary>
     public ConnectorCapabilities Capabilities =>
-        ConnectorCapabilities.ListLicenses |
-        ConnectorCapabilities.ListAssignments |
-        ConnectorCapabilities.CreateUser |
-        ConnectorCapabilities.DeleteUser |
-        ConnectorCapabilities.AssignLicense |
-        ConnectorCapabilities.RevokeLicense |
-        ConnectorCapabilities.BulkUpdate;
+        ConnectorCapabilities.Inventory |
+        ConnectorCapabilities.Inventory |
+        ConnectorCapabilities.AccountCreate |
+        ConnectorCapabilities.AccountDelete |
+        ConnectorCapabilities.Provisioning |
+        ConnectorCapabilities.Deprovisioning |
+        ConnectorCapabilities.Provisioning;
 
     public IReadOnlyList<ConnectorSettingDescriptor> SettingDescriptors => AdobeSettingKeys.Descriptors;
     public IReadOnlyList<ConnectorCredentialDescriptor> CredentialDescriptors => AdobeSecretKeys.Descriptors;
@@ -61,8 +61,8 @@ public sealed class AdobeConnector : ISaaSConnector
         {
             // Adobe IDs belong to the person, not the org: they can only be
             // removed from the organization, never deleted, and never created.
-            capabilities &= ~ConnectorCapabilities.DeleteUser;
-            capabilities &= ~ConnectorCapabilities.CreateUser;
+            capabilities &= ~ConnectorCapabilities.AccountDelete;
+            capabilities &= ~ConnectorCapabilities.AccountCreate;
         }
 
         return capabilities;
@@ -73,22 +73,22 @@ public sealed class AdobeConnector : ISaaSConnector
     /// </summary>
     public string? ExplainUnsupported(ConnectorConnection connection, ConnectorCapabilities capability) => capability switch
     {
-        ConnectorCapabilities.DeleteUser when IsAdobeId(connection)
+        ConnectorCapabilities.AccountDelete when IsAdobeId(connection)
             => "This connection uses personal Adobe IDs, which belong to the user rather than the organization. " +
                "Adobe does not allow deleting them — they can only be removed from the organization, which still releases the licences.",
-        ConnectorCapabilities.CreateUser when IsAdobeId(connection)
+        ConnectorCapabilities.AccountCreate when IsAdobeId(connection)
             => "Personal Adobe IDs are created by the user, not the organization, so TalleRex cannot create them. " +
                "The person must have an Adobe ID before licences can be assigned.",
-        ConnectorCapabilities.SuspendUser
+        ConnectorCapabilities.AccountDisable
             => "Adobe has no disabled account state. Disabling removes the user's licences instead, " +
                "which reclaims the cost; the identity remains and is restored when the user is re-enabled.",
-        ConnectorCapabilities.SsoHealth or ConnectorCapabilities.SsoCertificateWarning
+        ConnectorCapabilities.SsoRead or ConnectorCapabilities.SsoProvision
             => "Adobe publishes no API for single sign-on. Their User Management API covers users, groups and product profiles only — " +
                "federation is configured by hand in the Adobe Admin Console under Settings, Identity, Directories, and cannot even be read back. " +
                "TalleRex therefore cannot monitor Adobe's SSO or warn before its certificate expires.\n\n" +
                "Worth knowing for this connector specifically: Adobe Federated ID accounts are created the first time somebody signs in through SSO, " +
                "which is what our provisioning relies on. So for Adobe, broken SSO does not just block sign-in — it also stops licence provisioning working.",
-        ConnectorCapabilities.StorageUsage
+        ConnectorCapabilities.Storage
             => "Adobe publishes no storage figures through the User Management API, so there is nothing to report.",
         _ => null
     };
@@ -295,11 +295,11 @@ public sealed class AdobeConnector : ISaaSConnector
         return Client().PostActionAsync(connection, [command], ct);
     }
 
-    public Task<ConnectorActionResult> DeprovisionUserAsync(ConnectorConnection connection, string externalUserIdOrEmail, ConnectorAccountRemoval removal = ConnectorAccountRemoval.Disassociate, CancellationToken ct = default)
+    public Task<ConnectorActionResult> DeprovisionUserAsync(ConnectorConnection connection, string externalUserIdOrEmail, ConnectorAccountRemoval removal = ConnectorAccountRemoval.RemoveFromOrg, CancellationToken ct = default)
     {
         // Only an explicit Delete deletes the account. The default Disassociate sends
         // deleteAccount false.
-        var deleteAccount = removal == ConnectorAccountRemoval.Delete;
+        var deleteAccount = removal == ConnectorAccountRemoval.DeleteAccount;
 
         // Adobe cannot delete a personal Adobe ID at all — it belongs to the
         // user, not the org. Remove it from the organization instead.

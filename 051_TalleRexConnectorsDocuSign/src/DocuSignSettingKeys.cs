@@ -47,7 +47,7 @@ public static class DocuSignSettingKeys
         {
             Key = ConsentRedirectUri,
             Label = "Consent redirect URI (copy into DocuSign)",
-            Kind = ConnectorSettingKind.ReadOnly,
+            Kind = ConnectorSettingKind.CallbackUrl,
             DefaultValue = "/connector-consent",
             HelpText = "TalleRex's own address, shown here to be copied. Add it to the redirect URIs " +
                        "on the integration key in DocuSign's Apps and Keys page, exactly as it appears — " +

@@ -61,11 +61,11 @@ public sealed class SlackConnector : ISaaSConnector
     public string DisplayName => Key;
 
     public ConnectorCapabilities Capabilities =>
-        ConnectorCapabilities.Reporting |
-        ConnectorCapabilities.CreateIdentity |
-        ConnectorCapabilities.AssignLicense |
-        ConnectorCapabilities.RevokeLicense |
-        ConnectorCapabilities.SuspendAccount;
+        ConnectorCapabilities.Inventory |
+        ConnectorCapabilities.AccountCreate |
+        ConnectorCapabilities.Provisioning |
+        ConnectorCapabilities.Deprovisioning |
+        ConnectorCapabilities.AccountDisable;
 
     public IReadOnlyList<ConnectorSettingDescriptor> SettingDescriptors => SlackSettingKeys.Descriptors;
 
@@ -73,40 +73,40 @@ public sealed class SlackConnector : ISaaSConnector
 
     public ConnectorCapabilities GetEffectiveCapabilities(ConnectorConnection connection) =>
         SlackSettingKeys.IsFreeOrPro(connection) || SlackSettingKeys.IsReadOnly(connection)
-            ? ConnectorCapabilities.Reporting
+            ? ConnectorCapabilities.Inventory
             : Capabilities;
 
     public string? ExplainUnsupported(ConnectorConnection connection, ConnectorCapabilities capability)
     {
         return capability switch
         {
-            not ConnectorCapabilities.Reporting
+            not ConnectorCapabilities.Inventory
                 when SlackSettingKeys.IsFreeOrPro(connection) =>
                     "Slack provisioning requires a Business+ or Enterprise Grid plan. On Free and Pro Slack offers no supported way to " +
                     "create, deactivate or reactivate members, so TalleRex reports on this workspace but does not act on it. If the " +
                     "workspace has been upgraded, change 'Slack plan' on the connection.",
 
-            not ConnectorCapabilities.Reporting
+            not ConnectorCapabilities.Inventory
                 when SlackSettingKeys.IsReadOnly(connection) =>
                     "This Slack connection is marked as provisioned by another system, so TalleRex reports on it but does not create, " +
                     "deactivate or reactivate anybody. Turn off \"Accounts are provisioned by another system\" on the connection if " +
                     "TalleRex should own the lifecycle.",
 
-            ConnectorCapabilities.DeleteUser or
-            ConnectorCapabilities.ManageLifecycle =>
+            ConnectorCapabilities.AccountDelete or
+            ConnectorCapabilities.AccountRemoveFromOrg =>
                 "Slack accounts cannot be deleted — only deactivated. The account and its message history remain in the workspace. " +
                 "Releasing the licence deactivates the account, which stops Slack charging for it straight away.",
 
-            ConnectorCapabilities.UsageSignals =>
+            ConnectorCapabilities.Usage =>
                 "Slack reports no last-activity date for a member outside Enterprise Grid's analytics export, so TalleRex cannot tell " +
                 "a seat that is being used from one that is not. The timestamps Slack does return reflect profile changes, not use.",
 
-            ConnectorCapabilities.SingleSignOn or
-            ConnectorCapabilities.ManageSingleSignOn =>
+            ConnectorCapabilities.SsoRead or
+            ConnectorCapabilities.SsoProvision =>
                 "Slack supports SAML single sign-on on Business+ and Enterprise Grid, but it is configured in the Slack admin screens " +
                 "and no API reads or writes that configuration — so TalleRex cannot set it up or monitor it from the Slack side.",
 
-            ConnectorCapabilities.StorageReporting =>
+            ConnectorCapabilities.Storage =>
                 "Slack publishes no per-person storage figures through its API, so there is nothing to report.",
 
             _ => null
@@ -293,11 +293,11 @@ public sealed class SlackConnector : ISaaSConnector
     public Task<ConnectorActionResult> DeprovisionUserAsync(
         ConnectorConnection connection,
         string externalUserIdOrEmail,
-        ConnectorAccountRemoval removal = ConnectorAccountRemoval.Suspend,
+        ConnectorAccountRemoval removal = ConnectorAccountRemoval.RemoveFromOrg,
         CancellationToken ct = default)
     {
         // Any other removal value, including the default Suspend, falls through to deactivation.
-        if (removal == ConnectorAccountRemoval.Delete)
+        if (removal == ConnectorAccountRemoval.DeleteAccount)
             return Task.FromResult(ConnectorActionResult.Fail(
                 "Slack accounts cannot be deleted — only deactivated, and the account and its message history remain. " +
                 "Release the licence instead, which deactivates the account and stops the charge."));
@@ -518,7 +518,7 @@ public sealed class SlackConnector : ISaaSConnector
                 $"'{externalUserIdOrEmail}' has no Slack account, and a guest cannot be created from TalleRex — " +
                 "Slack guests are invited into specific channels from Slack itself.");
 
-        var (result, accepted) = await client.CreateUserAsync(connection, externalUserIdOrEmail, firstName, lastName, password: null, ct);
+        var (result, accepted) = await client.CreateUserAsync(connection, externalUserIdOrEmail, firstName, lastName, userNameSuffix: null, ct);
         // A request Slack rejected is returned as is, without the follow-up lookup or the retry.
         if (!accepted) return result;
 

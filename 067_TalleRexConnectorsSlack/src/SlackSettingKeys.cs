@@ -69,7 +69,7 @@ public static class SlackSettingKeys
             // write access.
             Key = Plan,
             Label = "Slack plan",
-            Kind = ConnectorSettingKind.Select,
+            Kind = ConnectorSettingKind.Choice,
             DefaultValue = PlanBusinessPlus,
             HelpText =
                 "Slack's provisioning API exists only on Business+ and Enterprise Grid. On Free and Pro TalleRex "
