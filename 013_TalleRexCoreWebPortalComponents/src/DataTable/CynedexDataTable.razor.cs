@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Components.DataTable.Models;
-using TalleRex.Core.WebPortal.Interfaces;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 

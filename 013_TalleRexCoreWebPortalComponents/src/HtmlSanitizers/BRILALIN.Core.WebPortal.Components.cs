@@ -583,24 +583,24 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 			await js.InvokeVoidAsync("alert", message);
 		}
 
-		public static async Task ToastSuccess(this IJSRuntime js, string? message = null, string? caption = null, int timeoutMs = 5000)
+		public static async Task ToastSuccess(this IJSRuntime js, string? message = null, string? caption = null, int timeout = 5000)
 		{
-			await js.InvokeVoidAsync("showToast", "success", message ?? Messages.RequestComplete, caption, timeoutMs);
+			await js.InvokeVoidAsync("showToast", "success", message ?? Messages.RequestComplete, caption, timeout);
 		}
 
-		public static async Task ToastInfo(this IJSRuntime js, string message, string? caption = null, int timeoutMs = 5000)
+		public static async Task ToastInfo(this IJSRuntime js, string message, string? caption = null, int timeout = 5000)
 		{
-			await js.InvokeVoidAsync("showToast", "info", message, caption, timeoutMs);
+			await js.InvokeVoidAsync("showToast", "info", message, caption, timeout);
 		}
 
-		public static async Task ToastError(this IJSRuntime js, string message, string? caption = null, int timeoutMs = 5000)
+		public static async Task ToastError(this IJSRuntime js, string message, string? caption = null, int timeout = 5000)
 		{
-			await js.InvokeVoidAsync("showToast", "error", message, caption, timeoutMs);
+			await js.InvokeVoidAsync("showToast", "error", message, caption, timeout);
 		}
 
-		public static async Task ToastWarning(this IJSRuntime js, string message, string? caption = null, int timeoutMs = 5000)
+		public static async Task ToastWarning(this IJSRuntime js, string message, string? caption = null, int timeout = 5000)
 		{
-			await js.InvokeVoidAsync("showToast", "warning", message, caption, timeoutMs);
+			await js.InvokeVoidAsync("showToast", "warning", message, caption, timeout);
 		}
 
 		public static async Task CopyToClipboard(this IJSRuntime js, string text, bool focusBeforeCopy = false)
@@ -644,8 +644,12 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 	#region Using Directives
 
 	using Microsoft.Extensions.DependencyInjection;
+	using Microsoft.Extensions.DependencyInjection.Extensions;
 
 	using Radzen;
+
+	using TalleRex.Core.WebPortal.Components.Common;
+	using TalleRex.Core.WebPortal.Components.SimpleTable;
 
 	#endregion
 
@@ -659,6 +663,13 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 			// an absolute URI, or the Uri constructor throws when the client is resolved.
 			services.AddTransient<HttpClient>(_ => new HttpClient { BaseAddress = new Uri(baseAddress) });
 
+			services.TryAddTransient<CommonJS>();
+			services.TryAddScoped<CryptoServiceWebWorker>();
+			services.TryAddScoped<TalleRexIndexedDb>();
+			// Defaults that a host replaces by registering its own.
+			services.TryAddSingleton<IPageSizeProvider, DefaultPageSizeProvider>();
+			services.TryAddSingleton<IErrorHandler, DefaultErrorHandler>();
+
 			services.AddRadzenComponents();
 		}
 	}
@@ -669,10 +680,6 @@ namespace TalleRex.Core.WebPortal.Components.GridStack
 {
 	#region Usings
 
-	using TalleRex.Core.WebPortal.Components.Authorization;
-	using TalleRex.Core.WebPortal.Components.Entities.Models;
-	using TalleRex.Core.WebPortal.Components.Entities.Services;
-	using TalleRex.Core.WebPortal.Components.Services;
 	using Microsoft.AspNetCore.Components;
 	using Microsoft.AspNetCore.Components.Rendering;
 	using Microsoft.JSInterop;

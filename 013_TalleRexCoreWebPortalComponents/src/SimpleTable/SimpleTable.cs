@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.SimpleTable.Helpers;
-using TalleRex.Core.WebPortal.Components.Base;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

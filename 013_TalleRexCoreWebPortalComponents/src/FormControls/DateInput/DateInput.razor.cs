@@ -537,7 +537,7 @@ public class DateInput : InputComponentBase<DateTime?>, IAsyncDisposable
                 var flip = await Js.InnerInvokeAsync<IJSObjectReference>("installFlip", _rootRef, _dotNetRef);
 
                 // Document click-outside for this instance so it still closes when focus has moved away.
-                var outside = await CommonJs.InitMenuClickOutside(_rootRef, forceOutside: false, _dotNetRef);
+                var outside = await CommonJs.InitMenuClickOutside(_rootRef, false, _dotNetRef);
 
                 // The popup may have closed during the awaits. The handles are kept only if it is
                 // still open; otherwise they are disposed at once so no placement or click-outside

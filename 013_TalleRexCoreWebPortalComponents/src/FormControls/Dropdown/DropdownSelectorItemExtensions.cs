@@ -14,10 +14,10 @@ public static class DropdownSelectorItemExtensions
     /// A null source yields an empty list instead of throwing.
     /// </summary>
     public static IReadOnlyList<DropdownSelectorItem<TValue>> ToDropdownSelectorItems<TValue>(this IEnumerable<DropdownItem<TValue>> items) =>
-        items?.Select(item => new DropdownSelectorItem<TValue>(item.Key, item.Label, item.Disabled)).ToList() ?? System.Array.Empty<DropdownSelectorItem<TValue>>();
+        items?.Select(item => new DropdownSelectorItem<TValue>(item.Key, item.Label, item.Disabled)).ToList() ?? [];
 
     public static IReadOnlyList<DropdownSelectorItem<TValue>> ToDropdownSelectorItems<TValue>(this IEnumerable<Select2Item> items) =>
-        items?.Select(item => new DropdownSelectorItem<TValue>(item.Cast<TValue>(), item.Text, item.Disabled)).ToList() ?? System.Array.Empty<DropdownSelectorItem<TValue>>();
+        items?.Select(item => new DropdownSelectorItem<TValue>(item.Cast<TValue>(), item.Text, item.Disabled)).ToList() ?? [];
 
     /// <summary>
     /// Null values become an empty label; unlike the overloads above, a null source is not guarded

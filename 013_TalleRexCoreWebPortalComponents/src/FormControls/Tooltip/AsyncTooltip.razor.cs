@@ -1,5 +1,4 @@
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Components.FormControls.Spinner;
 
 namespace TalleRex.Core.WebPortal.Components.FormControls.Tooltip;
 

@@ -1,0 +1,30 @@
+using TalleRex.Core.WebPortal.Components.Attributes;
+
+namespace TalleRex.Core.WebPortal.Components.FormControls.Button;
+
+/// <summary>
+/// Visual style of a button; the text is its CSS class.
+/// </summary>
+public enum ButtonStyle
+{
+    [Text("btn-default")] Default,
+    [Text("btn-primary")] Primary,
+    [Text("btn-secondary")] Secondary,
+    [Text("btn-tertiary")] Tertiary,
+    [Text("btn-success")] Success,
+    [Text("btn-danger")] Danger,
+    [Text("btn-warning")] Warning,
+    [Text("btn-info")] Info,
+    [Text("btn-light")] Light,
+    [Text("btn-dark")] Dark,
+    [Text("btn-link")] Link,
+    [Text("btn-link btn-link-danger")] LinkDanger,
+    [Text("btn-outline")] Outline,
+    [Text("btn-outline-primary")] OutlinePrimary,
+    [Text("btn-outline-secondary")] OutlineSecondary,
+    [Text("btn-outline-danger")] OutlineDanger,
+    [Text("btn-ghost")] Ghost,
+    [Text("btn-icon")] Icon,
+    [Text("btn-normal")] Normal,
+    [Text("btn-cancel")] Cancel
+}

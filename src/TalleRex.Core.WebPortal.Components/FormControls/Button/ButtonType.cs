@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Components.FormControls.Button;
+
+/// <summary>
+/// The type attribute of the button element (written in lower case).
+/// </summary>
+public enum ButtonType
+{
+    Button,
+    Submit,
+    Reset
+}

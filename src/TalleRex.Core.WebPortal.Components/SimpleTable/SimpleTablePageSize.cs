@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Components.SimpleTable;
+
+/// <summary>
+/// Rows per page that a table offers; the value is the number of rows.
+/// </summary>
+public enum SimpleTablePageSize
+{
+    Size10 = 10,
+    Size25 = 25,
+    Size50 = 50,
+    Size100 = 100
+}

@@ -1,0 +1,13 @@
+using TalleRex.Core.WebPortal.Components.Attributes;
+
+namespace TalleRex.Core.WebPortal.Components.SimpleTable;
+
+/// <summary>
+/// Unit of a column width; the text is the CSS unit.
+/// </summary>
+public enum SizeUnit
+{
+    [Text("px")] px,
+    [Text("%")] Percent,
+    [Text("rem")] Rem
+}

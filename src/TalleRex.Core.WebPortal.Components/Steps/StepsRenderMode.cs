@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Components.Steps;
+
+/// <summary>
+/// When step panels render their content: always, once first shown, or only while active.
+/// </summary>
+public enum StepsRenderMode
+{
+    Default,
+    LazyLoad,
+    LazyReload
+}

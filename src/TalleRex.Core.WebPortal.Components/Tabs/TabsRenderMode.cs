@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Components.Tabs;
+
+/// <summary>
+/// When tab panels render their content: always, once first shown, or only while active.
+/// </summary>
+public enum TabsRenderMode
+{
+    Default,
+    LazyLoad,
+    LazyReload
+}
