@@ -1,0 +1,43 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// Kind of an organization account. The first twelve keep the numbers stored in the
+/// ExchangeAccounts table's AccountType column.
+/// </summary>
+public enum ExchangeAccountType
+{
+    Mailbox = 1,
+    Contact = 2,
+    DistributionList = 3,
+    PublicFolder = 4,
+    Room = 5,
+    Equipment = 6,
+    User = 7,
+    SecurityGroup = 8,
+    DefaultSecurityGroup = 9,
+    SharedMailbox = 10,
+    DeletedUser = 11,
+    JournalingMailbox = 12,
+    Microsoft365Group,
+    Guest,
+    SharedMailboxWithItemLevelPermission,
+    OnlineDistributionList,
+    OnlineMailEnabledSecurityGroup,
+    UserMailbox,
+    RoomMailbox,
+    EquipmentMailbox,
+    RemoteSharedMailbox,
+    OnlineArchiveMailbox,
+    SharedOnlineMailbox,
+    SharedOnlineArchiveMailbox,
+    ExchangeOnline,
+    ExchangeOnlineArchiving,
+    ExchangeOnlineSharedMailbox,
+    ExchangeOnlineRoomMailbox,
+    ExchangeOnlineDistributionList,
+    OCSUser,
+    Group,
+    DefaultGroup,
+    Alias,
+    NotAUSerId
+}
