@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+[Table("PackageAddons")]
+public class PackageAddonsEntity
+{
+    [Key]
+    public int PackageAddonID { get; set; }
+
+    [InverseProperty("PackageAddon")]
+    public virtual ICollection<EcSubscriptionsEntity> EcSubscriptions { get; set; } = new List<EcSubscriptionsEntity>();
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+[Table("Providers")]
+public class ProvidersEntity
+{
+    [Key]
+    public int ProviderID { get; set; }
+
+    [InverseProperty("Provider")]
+    public virtual ICollection<ServiceDefaultPropertiesEntity> ServiceDefaultProperties { get; set; } = new List<ServiceDefaultPropertiesEntity>();
+}
