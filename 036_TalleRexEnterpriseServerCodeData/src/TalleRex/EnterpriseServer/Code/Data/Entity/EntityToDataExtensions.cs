@@ -31,7 +31,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
 
             foreach (var p in GetProperties(type))
             {
-                table.Columns.Add(p.Name, p.PropertyType);
+                table.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
             }
 
             return table;
@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         {
             foreach (var p in GetProperties(obj.GetType()))
             {
-                row[p.Name] = p.GetValue(obj);
+                row[p.Name] = p.GetValue(obj) ?? DBNull.Value;
             }
 
             return row;
