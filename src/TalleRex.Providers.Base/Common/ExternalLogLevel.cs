@@ -1,13 +1,11 @@
 namespace TalleRex.Providers.Base.Common
 {
-    /// <summary>
-    /// Level of an <see cref="ExternalLogRecord"/>; None marks a record written without a level.
-    /// </summary>
+    /// <summary>None is zero, so a record built without a level reads as None.</summary>
     public enum ExternalLogLevel
     {
-        None,
-        Info,
-        Warning,
-        Error
+        None = 0,
+        Info = 1,
+        Warning = 2,
+        Error = 3
     }
 }
