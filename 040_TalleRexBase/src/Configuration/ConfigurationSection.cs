@@ -34,7 +34,7 @@ namespace TalleRex.Base.Configuration
     /// subclass's GetElementKey and must be of type TKey, or the casts in Keys and the enumerators
     /// throw.
     /// </summary>
-    public abstract class Collection<TKey, T> : ConfigurationElementCollection, System.Collections.Generic.IDictionary<TKey, T> where T : ConfigurationElement, new() where TKey : class
+    public abstract class Collection<TKey, T> : ConfigurationElementCollection, System.Collections.Generic.IDictionary<TKey, T>, System.Collections.Generic.IEnumerable<T> where T : ConfigurationElement, new() where TKey : class
     {
         /// <summary>
         /// The key argument is ignored; the element is stored under its own element key.

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace TalleRex.Base.Extensions
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// Runs the action on every item, in order.
+        /// </summary>
+        public static void Each<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+            {
+                action(item);
+            }
+        }
+    }
+}

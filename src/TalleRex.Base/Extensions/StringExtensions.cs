@@ -1,0 +1,35 @@
+using System;
+
+namespace TalleRex.Base.Extensions
+{
+    /// <summary>
+    /// Case-insensitive comparisons and lenient number parsing for strings.
+    /// </summary>
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// True when <paramref name="value"/> occurs in the text, ignoring case. A null text
+        /// contains nothing; a null value is never found.
+        /// </summary>
+        public static bool ContainsCI(this string text, string value)
+        {
+            return text != null && value != null && text.Contains(value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Equality ignoring case; two nulls are equal.
+        /// </summary>
+        public static bool EqualsCI(this string text, string other)
+        {
+            return string.Equals(text, other, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The text as an integer, or null when it is empty or not a number.
+        /// </summary>
+        public static int? ToInt(this string text)
+        {
+            return int.TryParse(text?.Trim(), out int value) ? value : null;
+        }
+    }
+}
