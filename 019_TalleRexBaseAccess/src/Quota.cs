@@ -1,4 +1,3 @@
-using TalleRex.Base.Access.Logic;
 
 namespace TalleRex.Base.Access
 {
