@@ -25,6 +25,22 @@ namespace TalleRex.Base.Extensions
         }
 
         /// <summary>
+        /// The text, or <paramref name="fallback"/> when the text is null or empty.
+        /// </summary>
+        public static string IsNullOrEmptyThen(this string text, string fallback)
+        {
+            return string.IsNullOrEmpty(text) ? fallback : text;
+        }
+
+        /// <summary>
+        /// Null for a null or empty text, otherwise the text itself.
+        /// </summary>
+        public static string ToNullIfEmpty(this string text)
+        {
+            return string.IsNullOrEmpty(text) ? null : text;
+        }
+
+        /// <summary>
         /// The text as an integer, or null when it is empty or not a number.
         /// </summary>
         public static int? ToInt(this string text)
