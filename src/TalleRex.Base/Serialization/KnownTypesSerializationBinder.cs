@@ -38,7 +38,7 @@ namespace TalleRex.Base.Serialization
         }
 
         /// <summary>
-        /// True for TalleRex types, primitives, enums, the listed system types, and arrays,
+        /// True for types of TalleRex assemblies, primitives, enums, the listed system types, and arrays,
         /// nullables and System.Collections.Generic types built only of known types.
         /// </summary>
         public static bool IsKnown(Type type)
@@ -61,9 +61,13 @@ namespace TalleRex.Base.Serialization
             return type.IsPrimitive || type.IsEnum || KnownSystemTypes.Contains(type) || IsTalleRex(type);
         }
 
+        /// <summary>
+        /// A type of one of the product's assemblies, told by the assembly name as
+        /// DataTableJsonConverter does.
+        /// </summary>
         private static bool IsTalleRex(Type type)
         {
-            return type.Namespace != null && (type.Namespace == "TalleRex" || type.Namespace.StartsWith("TalleRex.", StringComparison.Ordinal));
+            return type.Assembly.FullName?.StartsWith("TalleRex.", StringComparison.Ordinal) == true;
         }
     }
 }
