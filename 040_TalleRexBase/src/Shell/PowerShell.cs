@@ -9,7 +9,6 @@ using Microsoft.PowerShell;
 using TalleRex.Base.Extensions;
 using TalleRex.Base.Log;
 using TalleRex.Base.OS;
-using TalleRex.Base.OS.Runtime;
 using Newtonsoft.Json.Linq;
 
 namespace TalleRex.Base.Shell
