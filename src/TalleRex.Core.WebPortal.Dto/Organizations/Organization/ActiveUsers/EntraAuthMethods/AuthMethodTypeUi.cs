@@ -1,0 +1,15 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum AuthMethodTypeUi
+{
+    Phone,
+    Email,
+    TemporaryAccessPass,
+    MicrosoftAuthenticator,
+    Fido2,
+    SoftwareOath,
+    WindowsHelloForBusiness,
+}

@@ -1,0 +1,13 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum UserVerificationMethodUi
+{
+    Sms,
+    Authenticator,
+    VerifiedId,
+    Email,
+    PushNotification,
+}

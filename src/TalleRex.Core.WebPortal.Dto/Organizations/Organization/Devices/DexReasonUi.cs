@@ -1,0 +1,19 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum DexReasonUi
+{
+    Cpu,
+    Memory,
+    DiskCapacity,
+    DiskPerformance,
+    DexEvents,
+    Connectivity,
+    Gpu,
+    Hardware,
+    Wifi,
+    UpdateHealth,
+    None,
+}

@@ -1,0 +1,18 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum FolderQuotaType
+{
+    Soft,
+    QuotaPerFolder,
+    Hard,
+    RestrictFolderSize,
+    Extensible,
+    Total,
+    Directory,
+    Warning,
+    ActiveSync,
+    Office365,
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum DomainRegistrarEnvUi
+{
+    Test,
+    Production,
+}

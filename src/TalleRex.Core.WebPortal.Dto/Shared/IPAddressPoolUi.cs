@@ -1,0 +1,19 @@
+namespace TalleRex.Core.WebPortal.Dto.Shared;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum IPAddressPoolUi
+{
+    Server,
+    Public,
+    WebSites,
+    Dedicated,
+    MarketPlace,
+    Ip4AddressPool,
+    SharedAddressPool,
+    VPS,
+    VPSForPC,
+    External,
+    Management,
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Core.WebPortal.Dto.Shared;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum IpAddressDdlTypeUi
+{
+    IpAssignedToDevice,
+    IpFromPool,
+    IpAssignedToPackage,
+}

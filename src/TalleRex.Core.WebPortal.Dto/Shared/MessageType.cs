@@ -1,0 +1,20 @@
+namespace TalleRex.Core.WebPortal.Dto.Shared;
+
+/// <summary>
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// </summary>
+public enum MessageType
+{
+    ClearAll,
+    Warning,
+    Info,
+    Success,
+    Error,
+    Information,
+    Question,
+    None,
+    Danger,
+    Clear,
+    Nothing,
+    Check,
+}
