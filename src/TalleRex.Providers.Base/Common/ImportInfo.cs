@@ -1,0 +1,5 @@
+namespace TalleRex.Providers.Base.Common;
+
+public class ImportInfo
+{
+}

@@ -1,0 +1,34 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+public class ExchangeContact
+{
+    public ExchangeAccount[] AcceptAccounts { get; set; }
+    public string AccountName { get; set; }
+    public string Address { get; set; }
+    public string BusinessPhone { get; set; }
+    public string City { get; set; }
+    public string Company { get; set; }
+    public string Country { get; set; }
+    public string Department { get; set; }
+    public string DisplayName { get; set; }
+    public string EmailAddress { get; set; }
+    public string Fax { get; set; }
+    public string FirstName { get; set; }
+    public bool HideFromAddressBook { get; set; }
+    public string HomePhone { get; set; }
+    public string Initials { get; set; }
+    public string JobTitle { get; set; }
+    public string LastName { get; set; }
+    public ExchangeAccount ManagerAccount { get; set; }
+    public string MobilePhone { get; set; }
+    public string Notes { get; set; }
+    public string Office { get; set; }
+    public string Pager { get; set; }
+    public ExchangeAccount[] RejectAccounts { get; set; }
+    public bool RequireSenderAuthentication { get; set; }
+    public string SAMAccountName { get; set; }
+    public string State { get; set; }
+    public int UseMapiRichTextFormat { get; set; }
+    public string WebPage { get; set; }
+    public string Zip { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+public class ExchangeMailboxRule
+{
+}

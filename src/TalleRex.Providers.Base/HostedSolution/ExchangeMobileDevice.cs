@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+public class ExchangeMobileDevice
+{
+    public string DeviceModel { get; set; }
+    public string DeviceType { get; set; }
+    public DateTime FirstSyncTime { get; set; }
+    public string Id { get; set; }
+    public DateTime LastSyncAttemptTime { get; set; }
+}

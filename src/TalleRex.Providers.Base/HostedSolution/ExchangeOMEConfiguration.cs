@@ -1,0 +1,6 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+public class ExchangeOMEConfiguration
+{
+    public string Name { get; set; }
+}

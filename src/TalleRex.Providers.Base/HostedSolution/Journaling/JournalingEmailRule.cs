@@ -1,0 +1,6 @@
+namespace TalleRex.Providers.Base.HostedSolution.Journaling;
+
+public class JournalingEmailRule
+{
+    public string Scope { get; set; }
+}

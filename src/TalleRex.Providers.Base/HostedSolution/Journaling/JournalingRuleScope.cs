@@ -1,0 +1,8 @@
+namespace TalleRex.Providers.Base.HostedSolution.Journaling;
+
+public enum JournalingRuleScope
+{
+    Global,
+    Internal,
+    External
+}
