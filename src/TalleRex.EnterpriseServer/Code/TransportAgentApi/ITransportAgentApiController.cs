@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace TalleRex.EnterpriseServer.Code.TransportAgentApi
+{
+    public interface ITransportAgentApiController
+    {
+        string[] GetSbrAddresses();
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Threading.Tasks;
+
+namespace TalleRex.EnterpriseServer.Code.Users
+{
+    public interface IResellerPolicyController
+    {
+        bool GetIsAllowResellerToEditTemplates();
+        bool GetIsAllowResellerToCreateCustomPlans();
+        bool GetIsAllowCustomerCreation();
+    }
+}
