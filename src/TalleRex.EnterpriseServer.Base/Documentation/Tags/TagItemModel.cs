@@ -1,0 +1,16 @@
+namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
+{
+    /// <summary>
+    /// A tag offered for selection: Text is shown, GroupValue groups the choices.
+    /// </summary>
+    public class TagItemModel
+    {
+        public int Id { get; set; }
+        public string Text { get; set; }
+        public bool Selected { get; set; }
+        public TagType TagType { get; set; }
+        public int TagTypeInt { get; set; }
+        public string GroupValue { get; set; }
+        public string OwnerName { get; set; }
+    }
+}
