@@ -1,0 +1,9 @@
+namespace TalleRex.EnterpriseServer.Base.Common;
+
+/// <summary>
+/// A set of named string values (e.g. the content summary of a backup).
+/// </summary>
+public class KeyValueBunch
+{
+    public Dictionary<string, string> Settings { get; set; } = new();
+}
