@@ -80,8 +80,8 @@ namespace TalleRex.Core.Server.Client
             // what the server receives.
             var response = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("ServiceProvider/ChangeServiceItemsState"), new
             {
-                Items = items,
-                Enabled = enabled
+                items,
+                enabled
             }));
             if (!response.IsSuccess) throw response.GetException();
         }
@@ -92,8 +92,8 @@ namespace TalleRex.Core.Server.Client
         {
             var response = await this.SendPostRequestAsync(EnviromentHelper.GetUri("ServiceProvider/ChangeServiceItemsState"), new
             {
-                Items = items,
-                Enabled = enabled
+                items,
+                enabled
             });
             if (!response.IsSuccess) throw response.GetException();
         }
@@ -133,8 +133,8 @@ namespace TalleRex.Core.Server.Client
             // the serializer and the server.
             var response = AsyncHelpers.RunSync(() => this.SendPostRequestAsync<ServiceProviderItemBandwidth[], object>(EnviromentHelper.GetUri("ServiceProvider/GetServiceItemsBandwidth"), new
             {
-                Items = items,
-                Since = since
+                items,
+                since
             }));
 
             if (!response.IsSuccess) throw response.GetException();
@@ -145,8 +145,8 @@ namespace TalleRex.Core.Server.Client
             // Keep this body identical to the blocking form above.
             var response = await this.SendPostRequestAsync<ServiceProviderItemBandwidth[], object>(EnviromentHelper.GetUri("ServiceProvider/GetServiceItemsBandwidth"), new
             {
-                Items = items,
-                Since = since
+                items,
+                since
             });
 
             if (!response.IsSuccess) throw response.GetException();

@@ -1,8 +1,25 @@
+using System.Net;
+using System.Threading.RateLimiting;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.RateLimiting;
+using Microsoft.OpenApi;
+using Newtonsoft.Json;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.MvcWebApi;
+using TalleRex.Base.MvcWebApi.Swagger;
+using TalleRex.Core.Server.Config;
+using TalleRex.Core.Server.Helpers;
+using TalleRex.Core.Server.Helpers.Swagger;
+using TalleRex.Core.Server.Models;
+
 namespace TalleRex.Core.Server;
 
 /// <summary>The Core.Server agent: an ASP.NET Core Web API over the controllers that run the providers.</summary>
 public class Program
 {
+	/// <summary>The scheme of <see cref="BasicAuthenticationHandler"/>, the default one.</summary>
+	public const string BasicScheme = "BasicAuthentication";
+
 	public static void Main(string[] args)
 	{
 		WebApplication app = CreateApp(args);
@@ -12,9 +29,88 @@ public class Program
 	public static WebApplication CreateApp(string[] args)
 	{
 		WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
-		builder.Services.AddControllers();
+
+		// The server password that the callers' Basic credentials are checked against.
+		builder.Services.AddSingleton(builder.Configuration.GetSection(SecuritySettings.SectionName).Get<SecuritySettings>() ?? new SecuritySettings());
+		builder.Services.AddAuthentication(BasicScheme)
+			.AddScheme<AuthenticationSchemeOptions, BasicAuthenticationHandler>(BasicScheme, null);
+		builder.Services.AddAuthorization();
+
+		// Bodies come from ServiceProxy: Newtonsoft JSON whose properties bind to the action's parameters
+		// by name; a failure answers with the FailedApiResponse that ServiceProxy reads back.
+		builder.Services.AddControllers(options =>
+		{
+			PostJsonModelBinderProvider.Register(options);
+			options.Filters.Add<HttpResponseExceptionFilter>();
+		}).AddNewtonsoftJson(options =>
+		{
+			options.SerializerSettings.Converters.Insert(0, new DataTableJsonConverter());
+			options.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
+		});
+
+		builder.Services.AddSwaggerGen(c =>
+		{
+			c.SwaggerDoc("v1", new OpenApiInfo { Title = "TalleRex Server", Version = "v1" });
+			c.MapOpaqueTypes();
+			c.OperationFilter<SettingsFilter>();
+			c.AddSecurityDefinition("basic", new OpenApiSecurityScheme { Type = SecuritySchemeType.Http, Scheme = "basic" });
+			c.AddSecurityRequirement(document => new OpenApiSecurityRequirement
+			{
+				[new OpenApiSecuritySchemeReference("basic", document)] = []
+			});
+		});
+
+		RateLimitingOptions rateLimiting = builder.Configuration.GetSection(RateLimitingOptions.SectionName).Get<RateLimitingOptions>() ?? new RateLimitingOptions();
+		if (rateLimiting.Enabled)
+		{
+			builder.Services.AddRateLimiter(options => ConfigureRateLimiter(options, rateLimiting));
+		}
+
 		WebApplication app = builder.Build();
+
+		app.UseSwagger();
+		app.UseSwaggerUI();
+		if (rateLimiting.Enabled)
+		{
+			app.UseRateLimiter();
+		}
+		app.UseAuthentication();
+		app.UseAuthorization();
 		app.MapControllers();
 		return app;
+	}
+
+	/// <summary>
+	/// A token bucket per client address, chained with one concurrency limit for the whole server;
+	/// a refused request answers 429 with Retry-After.
+	/// </summary>
+	private static void ConfigureRateLimiter(RateLimiterOptions options, RateLimitingOptions settings)
+	{
+		options.RejectionStatusCode = StatusCodes.Status429TooManyRequests;
+		options.GlobalLimiter = PartitionedRateLimiter.CreateChained(
+			PartitionedRateLimiter.Create<HttpContext, string>(context => RateLimitPartition.GetTokenBucketLimiter(
+				(context.Connection.RemoteIpAddress ?? IPAddress.None).ToString(),
+				_ => new TokenBucketRateLimiterOptions
+				{
+					TokenLimit = settings.PerIp.TokenLimit,
+					TokensPerPeriod = settings.PerIp.TokensPerPeriod,
+					ReplenishmentPeriod = TimeSpan.FromSeconds(settings.PerIp.ReplenishmentPeriodSeconds),
+					QueueLimit = settings.PerIp.QueueLimit,
+					QueueProcessingOrder = QueueProcessingOrder.OldestFirst,
+					AutoReplenishment = true
+				})),
+			PartitionedRateLimiter.Create<HttpContext, string>(_ => RateLimitPartition.GetConcurrencyLimiter(
+				string.Empty,
+				_ => new ConcurrencyLimiterOptions
+				{
+					PermitLimit = settings.GlobalConcurrency.PermitLimit,
+					QueueLimit = settings.GlobalConcurrency.QueueLimit,
+					QueueProcessingOrder = QueueProcessingOrder.OldestFirst
+				})));
+		options.OnRejected = (context, _) =>
+		{
+			context.HttpContext.Response.Headers.RetryAfter = settings.RetryAfterSeconds.ToString();
+			return ValueTask.CompletedTask;
+		};
 	}
 }
