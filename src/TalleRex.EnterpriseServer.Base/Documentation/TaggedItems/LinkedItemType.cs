@@ -1,0 +1,19 @@
+namespace TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+
+/// <summary>
+/// The kind of documentation item a tag or access grant belongs to.
+/// </summary>
+public enum LinkedItemType
+{
+    None = 0,
+    Note = 1,
+    Password = 2,
+    Album = 3,
+    GalleryAlbum = 4,
+    Certificate = 5,
+    AssetManager = 7,
+    Documents = 8,
+    Contact,
+    Customer,
+    Asset,
+}

@@ -1,0 +1,14 @@
+namespace TalleRex.EnterpriseServer.Base.ManageEngine;
+
+/// <summary>
+/// Maps a ManageEngine ServiceDesk Plus value to a ConnectWise value.
+/// </summary>
+public class ManageEngineSdpConnectWiseMapping
+{
+    public int Id { get; set; }
+    public int ItemId { get; set; }
+    public ManageEngineSdpMappingType? MappingType { get; set; }
+    public ManageEngineSdpMappingFieldType? FieldType { get; set; }
+    public string ManageEngineValue { get; set; }
+    public string CwValue { get; set; }
+}
