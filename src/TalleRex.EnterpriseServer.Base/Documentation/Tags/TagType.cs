@@ -1,30 +1,36 @@
-namespace TalleRex.EnterpriseServer.Base.Documentation.Tags
+namespace TalleRex.EnterpriseServer.Base.Documentation.Tags;
+
+/// <summary>
+/// What a documentation tag points at.
+/// </summary>
+public enum TagType
 {
-    /// <summary>
-    /// What a documentation tag points at. The first members keep the numbering of the portal's
-    /// DocTagType, which maps to this enum by name; the stored TaggedItems.TagType is this value.
-    /// </summary>
-    public enum TagType
-    {
-        Location = 1,
-        Device,
-        OrgUser,
-        Peer,
-        Note = 6,
-        Password,
-        Assets,
-        Documents,
-        Users,
-        Devices,
-        GlobalAdmin,
-        Remote,
-        Operation,
-        Application,
-        HardwareType,
-        ProductKey,
-        Manufacturer,
-        Warranty,
-        Environment,
-        SiteLabel
-    }
+    Location = 1,
+    Device = 2,
+    OrgUser = 3,
+    Peer = 4,
+    Note = 6,
+    Password = 7,
+    Asset = 8,
+    Assets = Asset,
+    Documents = 9,
+    Users,
+    Devices,
+    GlobalAdmin,
+    Customer,
+    Contact,
+    Reseller,
+    User,
+    ITAsset,
+    ShareTag,
+    Unique,
+    Operation,
+    Application,
+    HardwareType,
+    ProductKey,
+    Manufacturer,
+    Warranty,
+    Environment,
+    SiteLabel,
+    Remote,
 }
