@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Globalization;
 
 namespace TalleRex.Providers.Base.Common;
@@ -67,4 +68,16 @@ public class ServiceProviderSettings
     /// </summary>
     public int GetInt(string name) =>
         int.TryParse(this[name], NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : 0;
+
+    /// <summary>
+    /// The pairs as a StringDictionary (keys ignore case there too), for providers that read their
+    /// settings through one.
+    /// </summary>
+    public static explicit operator StringDictionary(ServiceProviderSettings settings)
+    {
+        var dictionary = new StringDictionary();
+        foreach (var pair in settings.hash)
+            dictionary[pair.Key] = pair.Value;
+        return dictionary;
+    }
 }
