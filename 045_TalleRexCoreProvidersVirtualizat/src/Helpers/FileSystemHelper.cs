@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Management.Automation.Runspaces;
+using TalleRex.Base.Common;
 using TalleRex.Base.Utilities;
 using TalleRex.Providers.Base.Common;
 
