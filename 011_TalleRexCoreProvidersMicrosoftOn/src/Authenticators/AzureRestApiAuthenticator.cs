@@ -34,7 +34,7 @@ public class AzureRestApiAuthenticator
     /// </summary>
     public AzureRestApiAuthenticator(string tenantId, string cspApplicationId, string cspApplicationSecret,
         string refreshToken,
-        IHttpClientFactory httpClientFactory, string resourceUrl)
+        IHttpClientFactory httpClientFactory, string? resourceUrl = null)
     {
         _tenantId = tenantId;
         _cspApplicationId = cspApplicationId;
@@ -51,7 +51,7 @@ public class AzureRestApiAuthenticator
     /// stored but not used by this flow.
     /// </summary>
     public AzureRestApiAuthenticator(string tenantId, string tenantApplicationId, string tenantApplicationSecret,
-        IHttpClientFactory httpClientFactory, string resourceUrl)
+        IHttpClientFactory httpClientFactory, string? resourceUrl = null)
     {
         _tenantId = tenantId;
         _tenantApplicationId = tenantApplicationId;

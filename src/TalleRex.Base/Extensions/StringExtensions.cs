@@ -25,6 +25,14 @@ namespace TalleRex.Base.Extensions
         }
 
         /// <summary>
+        /// <see cref="string.IsNullOrEmpty(string)"/> as a call on the text.
+        /// </summary>
+        public static bool IsNullOrEmpty(this string text)
+        {
+            return string.IsNullOrEmpty(text);
+        }
+
+        /// <summary>
         /// The text, or <paramref name="fallback"/> when the text is null or empty.
         /// </summary>
         public static string IsNullOrEmptyThen(this string text, string fallback)

@@ -24,13 +24,9 @@ public class AzureRestApiRequestManager : RestRequestManager
         return base.Get<T>(uriRequest, contentTypeHeader, headerParameters);
     }
 
-    public new Task<T?> Put<T>(string uriRequest, string contentTypeHeader, HeaderParameters? headerParameters, T bodyObject)
-    {
-        return base.Put(uriRequest, contentTypeHeader, headerParameters, bodyObject);
-    }
-
     /// <summary>
-    /// PUT of a body of another type than the answer.
+    /// PUT of a body, the answer read as T. (Declared here, the base's Put&lt;T&gt;(..., T) is not a
+    /// candidate, so a call without a type argument takes the untyped Put below.)
     /// </summary>
     public async Task<T?> Put<T>(string uriRequest, string contentTypeHeader, HeaderParameters? headerParameters, object bodyObject)
     {
