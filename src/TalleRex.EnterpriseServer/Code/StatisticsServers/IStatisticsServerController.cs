@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.Code.StatisticsServers
 {
     public interface IStatisticsServerController
     {
-        System.Data.DataSet GetRawStatisticsSitesPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
+        global::System.Data.DataSet GetRawStatisticsSitesPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
         List<TalleRex.Providers.Base.Statistics.StatsSite> GetStatisticsSites(int packageId, bool recursive);
         TalleRex.Providers.Base.Statistics.StatsServer[] GetServers(int serviceId);
         TalleRex.Providers.Base.Statistics.StatsSite GetSite(int itemId);
