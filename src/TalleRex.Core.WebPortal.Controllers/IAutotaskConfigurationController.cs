@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Controllers
+{
+
+    using TalleRex.Core.WebPortal.Dto.PsaCompanyMappings;
+
+    /// <summary>
+    /// Actions of the WebPortal server's AutotaskConfigurationController, called by the client through its proxy.
+    /// </summary>
+    public interface IAutotaskConfigurationController
+    {
+    }
+}

@@ -1,0 +1,29 @@
+namespace TalleRex.Core.WebPortal.Controllers.Settings
+{
+
+    using TalleRex.Core.WebPortal.Dto.Common;
+    using TalleRex.Core.WebPortal.Dto.Settings.IpAddresses;
+    using TalleRex.Core.WebPortal.Dto.Shared;
+
+    /// <summary>
+    /// Actions of the WebPortal server's IpAddressesController, called by the client through its proxy.
+    /// </summary>
+    public interface IIpAddressesController
+    {
+        Task<TablePagedDataUi<IPAddressInfoUi>> GetIPAddressesPaged(IpAddressesTablePagedFilter filter);
+
+        Task DeleteIPAddresses(int[] selectedAddresses);
+
+        Task<byte[]> GenerateSystemIPAddressesReportExcel(int serverId);
+
+        Task<IntKeyValueUi[]> GetServersList();
+
+        Task AddIpAddress(IpAddressEditModel model);
+
+        Task<IpAddressEditModel> GetIPAddress(int id);
+
+        Task UpdateIPAddress(int id, IpAddressEditModel model);
+
+        Task UpdateIPAddresses(string addresses, IpAddressEditModel model);
+    }
+}
