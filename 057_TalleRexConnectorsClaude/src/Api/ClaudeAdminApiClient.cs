@@ -450,7 +450,7 @@ public sealed class ClaudeAdminApiClient(
 
             // Only warns. The probes below still run, and the product-specific ones are skipped
             // because neither IsEnterprise nor IsConsole holds.
-            if (context.Type == ClaudeProductType.NotSet)
+            if (context.Type == ClaudeOrganizationType.Unknown)
                 warnings.Add(
                     "TalleRex could not tell whether this is a Claude Console or a Claude Enterprise " +
                     "organization, so only the operations both share are available. Set the Anthropic " +
