@@ -15,13 +15,13 @@ public sealed class GoogleOptions
     public string DirectoryBaseUrl { get; set; } = "https://admin.googleapis.com";
 
     /// <summary>Base URL for the Reports API.</summary>
-    public string ReportsBaseUrl { get; set; }
+    public string ReportsBaseUrl { get; set; } = "https://admin.googleapis.com";
 
     /// <summary>Base URL for the Enterprise License Manager API.</summary>
     public string LicensingBaseUrl { get; set; } = "https://licensing.googleapis.com";
 
     /// <summary>Base URL for the Data Transfer API.</summary>
-    public string DataTransferBaseUrl { get; set; }
+    public string DataTransferBaseUrl { get; set; } = "https://admin.googleapis.com";
 
     /// <summary>Base URL for the Cloud Identity API.</summary>
     public string CloudIdentityBaseUrl { get; set; } = "https://cloudidentity.googleapis.com";
