@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using TalleRex.Base.OS.Runtime;
 
 namespace TalleRex.Base.Log
 {

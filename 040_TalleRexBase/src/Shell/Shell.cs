@@ -1,7 +1,6 @@
 using System;
 using TalleRex.Base.Installers.OSPackages;
 using TalleRex.Base.OS.Contracts;
-using TalleRex.Base.OS.Runtime;
 using TalleRex.Providers.Base.Core;
 
 namespace TalleRex.Base.Shell

@@ -1,20 +1,24 @@
+using System.Diagnostics;
 using System.Runtime.Versioning;
 using System.Security.Principal;
 using Microsoft.Win32;
 using TalleRex.Base.OS.Contracts;
+using TalleRex.Base.Shell;
 
 namespace TalleRex.Base.OS
 {
     /// <summary>
     /// Windows as the local operating system: version from the kernel version and the installation
-    /// type, identity from the registry and the machine account.
+    /// type, identity from the registry and the machine account. Commands run in cmd; the log is
+    /// the Windows event log.
     /// </summary>
     [SupportedOSPlatform("windows")]
-    public class WindowsOperatingSystem : ILocalWindowsOperatingSystem
+    public class WindowsOperatingSystem : LocalOperatingSystem, ILocalWindowsOperatingSystem
     {
+        private CmdShell cmd;
         private const string CurrentVersionKey = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion";
 
-        public WindowsVersions WindowsVersion
+        public override WindowsVersions WindowsVersion
         {
             get
             {
@@ -51,7 +55,7 @@ namespace TalleRex.Base.OS
         }
 
         /// <summary>The MachineGuid that Windows setup writes under the Cryptography key.</summary>
-        public Guid? GetMachineGuid()
+        public override Guid? GetMachineGuid()
         {
             using var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
                 .OpenSubKey(@"SOFTWARE\Microsoft\Cryptography");
@@ -59,7 +63,7 @@ namespace TalleRex.Base.OS
         }
 
         /// <summary>The account domain SID of the machine: looking up the computer name gives it.</summary>
-        public string GetMachineSid()
+        public override string GetMachineSid()
         {
             try
             {
@@ -71,5 +75,12 @@ namespace TalleRex.Base.OS
                 return null;
             }
         }
+
+        public override CmdShell Cmd => cmd ??= new CmdShell();
+
+        public override IOSShell DefaultShell => Cmd;
+
+        public override TraceListener LogTraceListener(EventLog eventLog, string source = null) =>
+            eventLog != null ? new EventLogTraceListener(eventLog) : new EventLogTraceListener(source);
     }
 }
