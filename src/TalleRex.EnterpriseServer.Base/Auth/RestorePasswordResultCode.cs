@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.Auth;
+
+public enum RestorePasswordResultCode
+{
+    Success,
+    Used,
+    Error,
+    CodeExpired,
+    InvalidRecaptcha
+}
