@@ -50,7 +50,12 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// <summary>
         /// All is the same value as Delete.
         /// </summary>
-        All = Delete
+        All = Delete,
+        /// <summary>
+        /// Yes/no permissions: Deny is no access (None) and Allow is the View bit that every granted level carries.
+        /// </summary>
+        Deny = None,
+        Allow = View
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Packages.Resources;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 using System;
 using System.ComponentModel.DataAnnotations;

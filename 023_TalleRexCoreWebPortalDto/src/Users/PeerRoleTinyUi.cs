@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Settings.Business;
 
 namespace TalleRex.Core.WebPortal.Dto.Users
 {

@@ -1,5 +1,3 @@
-using TalleRex.Core.WebPortal.Errors;
-using TalleRex.Core.WebPortal.Validators.Messages.Settings;
 
 
 namespace TalleRex.Core.WebPortal.Dto.Users

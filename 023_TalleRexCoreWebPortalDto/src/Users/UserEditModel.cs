@@ -1,9 +1,6 @@
 using TalleRex.Core.WebPortal.Dto.Common;
-using TalleRex.Core.WebPortal.Dto.Settings.Business;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Shared.Address;
-using TalleRex.Core.WebPortal.Errors;
-using TalleRex.Core.WebPortal.Validators.RefOrg;
 using System;
 using System.Collections.Generic;
 

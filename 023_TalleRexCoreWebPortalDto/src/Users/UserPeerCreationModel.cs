@@ -1,8 +1,6 @@
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Shared.Address;
-using TalleRex.Core.WebPortal.Errors;
-using TalleRex.Core.WebPortal.Validators.RefOrg;
 using System.Collections.Generic;
 
 namespace TalleRex.Core.WebPortal.Dto.Users

@@ -59,7 +59,7 @@ public static class UserRolesDriftTable
             : (value ? labels.Yes : labels.No);
         var status = row.Status switch
         {
-            UserRolesStatusUi.Drifted => labels.StatusIssues,
+            UserRolesStatusUi.Issues => labels.StatusIssues,
             UserRolesStatusUi.CouldNotVerify => labels.StatusCouldNotVerify,
             _ => row.Status.ToString()
         };

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Packages.Resources;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 public enum DuoInstalledTypeUi

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TalleRex.Core.WebPortal.Dto.Organizations.Exchange;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups
 {

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Organizations.Exchange;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Organizations.Exchange;
 using System;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DynamicDistributionGroups

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using TalleRex.Core.WebPortal.Dto.Packages.Resources;
 
 namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.O365Offers;
 
