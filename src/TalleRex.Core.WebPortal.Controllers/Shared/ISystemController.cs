@@ -4,6 +4,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Shared
     using System.Threading;
     using System.Threading.Tasks;
 
+    using TalleRex.Core.WebPortal.Dto.Settings;
     using TalleRex.Core.WebPortal.Dto.Shared;
     using TalleRex.Core.WebPortal.Dto.Users;
 
