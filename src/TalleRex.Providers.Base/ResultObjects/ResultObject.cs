@@ -7,4 +7,5 @@ public class ResultObject
 {
     public bool IsSuccess { get; set; }
     public List<string> ErrorCodes { get; set; } = new List<string>();
+    public List<string> InfoMessages { get; set; } = new List<string>();
 }

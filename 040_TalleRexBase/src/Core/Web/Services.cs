@@ -150,7 +150,7 @@ namespace TalleRex.Base.Core.Web
         public static Bindings DisabledClientBindings => PermanentDisabledBindings |
             (Runtime.IsMono ? (Bindings.Default | Bindings.Https2 | Bindings.DefaultWCF) :
                 (Runtime.IsNet40 ? (Bindings.Default | Bindings.DefaultWCF | Bindings.Https | Bindings.Http) : PermanentDisabledBindings)) |
-            (Bindings)(~Server.AvailableBindings & 0xFFFFFF);
+            (Bindings)(~(int)Server.AvailableBindings & 0xFFFFFF);
 
         #region Bindings
 

@@ -1,3 +1,8 @@
+using System.Configuration;
+using System.Security.Cryptography.X509Certificates;
+using TalleRex.Base.Configuration;
+using TalleRex.Providers.Base.Core;
+
 namespace TalleRex.Base.OS.Contracts
 {
     /// <summary>
@@ -13,5 +18,38 @@ namespace TalleRex.Base.OS.Contracts
 
         /// <summary>The machine's security identifier (S-1-5-21-...), or null where there is none.</summary>
         string GetMachineSid();
+
+        /// <summary>
+        /// Writes the server's bindings into the application's configuration file: the offered bindings,
+        /// the addresses of the given ports (on every host name, "*"), the thumbprints of the given
+        /// certificates and whether unsafe certificates are allowed. A null argument leaves its setting as
+        /// it is. <see cref="Settings"/> reads the saved file afterwards.
+        /// </summary>
+        void SetServerBindings(Bindings? bindings, int? httpPort, int? httpsPort, int? tcpNetPort,
+            X509Certificate httpsCertificate, X509Certificate tcpCertificate, bool? allowUnsafeCertificates)
+        {
+            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            if (config.GetSection("tallerex.server") is not ServerElement server)
+            {
+                server = new ServerElement();
+                config.Sections.Add("tallerex.server", server);
+            }
+            if (config.GetSection("tallerex") is not TalleRexSection tallerex)
+            {
+                tallerex = new TalleRexSection();
+                config.Sections.Add("tallerex", tallerex);
+            }
+
+            if (bindings.HasValue) server.AvailableBindings = bindings.Value;
+            if (httpPort.HasValue) server.HttpUrl = $"http://*:{httpPort}";
+            if (httpsPort.HasValue) server.HttpsUrl = $"https://*:{httpsPort}";
+            if (tcpNetPort.HasValue) server.NetTcpUrl = $"net.tcp://*:{tcpNetPort}";
+            if (httpsCertificate != null) tallerex.Security.HttpsCertificate = httpsCertificate.GetCertHashString();
+            if (tcpCertificate != null) tallerex.Security.TcpCertificate = tcpCertificate.GetCertHashString();
+            if (allowUnsafeCertificates.HasValue) tallerex.Security.AllowUnsafeCertificates = allowUnsafeCertificates.Value;
+
+            config.Save(ConfigurationSaveMode.Modified);
+            Settings.Reset();
+        }
     }
 }
