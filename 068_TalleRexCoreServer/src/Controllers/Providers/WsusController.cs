@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Authorization;
-using TalleRex.Core.Server.Base.Controllers;
+using TalleRex.Core.Server.Controllers;
 using TalleRex.Providers.Base.Wsus;
 using System;
 
