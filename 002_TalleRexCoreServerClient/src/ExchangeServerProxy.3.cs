@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using TalleRex.Base.BaseProxy.Base.Abstraction;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Providers.Base.HostedSolution;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.Utils;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Helpers;

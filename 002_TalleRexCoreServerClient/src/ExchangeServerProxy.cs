@@ -4,8 +4,6 @@ using System.Threading;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
-using TalleRex.Base.BaseProxy.GoogleAuth;
-using TalleRex.Base.Proxy;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.HostedSolution;
 
