@@ -43,7 +43,7 @@ namespace TalleRex.Core.Server.Client
             // logLevel, refreshInterval by position, so reordering parameters here without
             // changing the server swaps values silently, and the two ints would swap without any
             // type error.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/EditSbrConfig"), new Tuple<string, string, int, int>(esUrl, apiKey, logLevel, refreshInterval)));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/EditSbrConfig"), new { esUrl, apiKey, logLevel, refreshInterval }));
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -52,7 +52,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task EditSbrConfigAsync(string esUrl, string apiKey, int logLevel, int refreshInterval)
         {
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/EditSbrConfig"), new Tuple<string, string, int, int>(esUrl, apiKey, logLevel, refreshInterval));
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/EditSbrConfig"), new { esUrl, apiKey, logLevel, refreshInterval });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -177,7 +177,7 @@ namespace TalleRex.Core.Server.Client
         {
             // Six strings are sent positionally in this order; swapping any two arguments at a
             // call site compiles and sends the wrong field to the server.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreateJournalingContact"), new Tuple<string, string, string, string, string, string>(organizationId, organizationDistinguishedName, contactDisplayName, contactAccountName, contactEmail, defaultOrganizationDomain)));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreateJournalingContact"), new { organizationId, organizationDistinguishedName, contactDisplayName, contactAccountName, contactEmail, defaultOrganizationDomain }));
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -186,7 +186,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task CreateJournalingContactAsync(string organizationId, string organizationDistinguishedName, string contactDisplayName, string contactAccountName, string contactEmail, string defaultOrganizationDomain)
         {
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreateJournalingContact"), new Tuple<string, string, string, string, string, string>(organizationId, organizationDistinguishedName, contactDisplayName, contactAccountName, contactEmail, defaultOrganizationDomain));
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreateJournalingContact"), new { organizationId, organizationDistinguishedName, contactDisplayName, contactAccountName, contactEmail, defaultOrganizationDomain });
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -303,7 +303,7 @@ namespace TalleRex.Core.Server.Client
         {
             // Scope travels as the third Tuple item; keep recipientEmail before journalingEmail,
             // since both are strings and a swap would not be caught by the compiler.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("Exchange/AddJournalingRule"), new Tuple<string, string, JournalingRuleScope>(recipientEmail, journalingEmail, scope)));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("Exchange/AddJournalingRule"), new { recipientEmail, journalingEmail, scope }));
             if (!response.IsSuccess)
             {
                 throw response.GetException();
@@ -314,7 +314,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<int> AddJournalingRuleAsync(string recipientEmail, string journalingEmail, JournalingRuleScope scope)
         {
-            var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("Exchange/AddJournalingRule"), new Tuple<string, string, JournalingRuleScope>(recipientEmail, journalingEmail, scope));
+            var response = await SendPostRequestAsync<int, object>(EnviromentHelper.GetUri("Exchange/AddJournalingRule"), new { recipientEmail, journalingEmail, scope });
             if (!response.IsSuccess)
             {
                 throw response.GetException();

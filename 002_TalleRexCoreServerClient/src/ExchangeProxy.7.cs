@@ -16,7 +16,7 @@ namespace TalleRex.Core.Server.Client
     {
         public void CreateDistributionList(System.String organizationId, System.String organizationDistinguishedName, System.String displayName, System.String accountName, System.String name, System.String domain, System.String[] managedBy, System.String[] addressLists, ImportInfo importInfo)
         {
-            var request = new { OrganizationId = organizationId, OrganizationDistinguishedName = organizationDistinguishedName, DisplayName = displayName, AccountName = accountName, Name = name, Domain = domain, ManagedBy = managedBy, AddressLists = addressLists, ImportInfo = importInfo };
+            var request = new { organizationId, organizationDistinguishedName, displayName, accountName, name, domain, managedBy, addressLists, importInfo };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreateDistributionList"), request));
 
             if (!response.IsSuccess)
@@ -27,7 +27,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task CreateDistributionListAsync(System.String organizationId, System.String organizationDistinguishedName, System.String displayName, System.String accountName, System.String name, System.String domain, System.String[] managedBy, System.String[] addressLists, ImportInfo importInfo)
         {
-            var request = new { OrganizationId = organizationId, OrganizationDistinguishedName = organizationDistinguishedName, DisplayName = displayName, AccountName = accountName, Name = name, Domain = domain, ManagedBy = managedBy, AddressLists = addressLists, ImportInfo = importInfo };
+            var request = new { organizationId, organizationDistinguishedName, displayName, accountName, name, domain, managedBy, addressLists, importInfo };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreateDistributionList"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -81,7 +81,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void SetDistributionListGeneralSettings(System.String accountName, System.String displayName, System.Boolean hideFromAddressBook, ExchangeAccount[] managedBy, ExchangeAccount[] memebers, System.String notes, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, DisplayName = displayName, HideFromAddressBook = hideFromAddressBook, ManagedBy = managedBy, Memebers = memebers, Notes = notes, AddressLists = addressLists };
+            var request = new { accountName, displayName, hideFromAddressBook, managedBy, memebers, notes, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListGeneralSettings"), request));
 
             if (!response.IsSuccess)
@@ -92,7 +92,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task SetDistributionListGeneralSettingsAsync(System.String accountName, System.String displayName, System.Boolean hideFromAddressBook, ExchangeAccount[] managedBy, ExchangeAccount[] memebers, System.String notes, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, DisplayName = displayName, HideFromAddressBook = hideFromAddressBook, ManagedBy = managedBy, Memebers = memebers, Notes = notes, AddressLists = addressLists };
+            var request = new { accountName, displayName, hideFromAddressBook, managedBy, memebers, notes, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListGeneralSettings"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -102,7 +102,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void AddDistributionListMembers(System.String accountName, System.String[] memberAccounts, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, MemberAccounts = memberAccounts, AddressLists = addressLists };
+            var request = new { accountName, memberAccounts, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/AddDistributionListMembers"), request));
 
             if (!response.IsSuccess)
@@ -113,7 +113,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task AddDistributionListMembersAsync(System.String accountName, System.String[] memberAccounts, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, MemberAccounts = memberAccounts, AddressLists = addressLists };
+            var request = new { accountName, memberAccounts, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/AddDistributionListMembers"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -123,7 +123,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void RemoveDistributionListMembers(System.String accountName, System.String[] memberAccounts, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, MemberAccounts = memberAccounts, AddressLists = addressLists };
+            var request = new { accountName, memberAccounts, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/RemoveDistributionListMembers"), request));
 
             if (!response.IsSuccess)
@@ -134,7 +134,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task RemoveDistributionListMembersAsync(System.String accountName, System.String[] memberAccounts, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, MemberAccounts = memberAccounts, AddressLists = addressLists };
+            var request = new { accountName, memberAccounts, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/RemoveDistributionListMembers"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -167,7 +167,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void SetDistributionListMailFlowSettings(System.String accountName, System.String[] acceptAccounts, System.String[] rejectAccounts, System.Boolean requireSenderAuthentication, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, AcceptAccounts = acceptAccounts, RejectAccounts = rejectAccounts, RequireSenderAuthentication = requireSenderAuthentication, AddressLists = addressLists };
+            var request = new { accountName, acceptAccounts, rejectAccounts, requireSenderAuthentication, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListMailFlowSettings"), request));
 
             if (!response.IsSuccess)
@@ -178,7 +178,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task SetDistributionListMailFlowSettingsAsync(System.String accountName, System.String[] acceptAccounts, System.String[] rejectAccounts, System.Boolean requireSenderAuthentication, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, AcceptAccounts = acceptAccounts, RejectAccounts = rejectAccounts, RequireSenderAuthentication = requireSenderAuthentication, AddressLists = addressLists };
+            var request = new { accountName, acceptAccounts, rejectAccounts, requireSenderAuthentication, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListMailFlowSettings"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -211,7 +211,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void SetDistributionListEmailAddresses(System.String accountName, System.String[] emailAddresses, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, EmailAddresses = emailAddresses, AddressLists = addressLists };
+            var request = new { accountName, emailAddresses, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListEmailAddresses"), request));
 
             if (!response.IsSuccess)
@@ -222,7 +222,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task SetDistributionListEmailAddressesAsync(System.String accountName, System.String[] emailAddresses, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, EmailAddresses = emailAddresses, AddressLists = addressLists };
+            var request = new { accountName, emailAddresses, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListEmailAddresses"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -232,7 +232,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void SetDistributionListPrimaryEmailAddress(System.String accountName, System.String emailAddress, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, EmailAddress = emailAddress, AddressLists = addressLists };
+            var request = new { accountName, emailAddress, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListPrimaryEmailAddress"), request));
 
             if (!response.IsSuccess)
@@ -243,7 +243,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task SetDistributionListPrimaryEmailAddressAsync(System.String accountName, System.String emailAddress, System.String[] addressLists)
         {
-            var request = new { AccountName = accountName, EmailAddress = emailAddress, AddressLists = addressLists };
+            var request = new { accountName, emailAddress, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListPrimaryEmailAddress"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -253,7 +253,7 @@ namespace TalleRex.Core.Server.Client
         }
         public ExchangeDistributionList GetDistributionListPermissions(System.String organizationId, System.String accountName)
         {
-            var request = new { OrganizationId = organizationId, AccountName = accountName };
+            var request = new { organizationId, accountName };
             ApiResponse<ExchangeDistributionList> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangeDistributionList, object>(EnviromentHelper.GetUri("Exchange/GetDistributionListPermissions"), request));
 
             if (!response.IsSuccess)
@@ -265,7 +265,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task<ExchangeDistributionList> GetDistributionListPermissionsAsync(System.String organizationId, System.String accountName)
         {
-            var request = new { OrganizationId = organizationId, AccountName = accountName };
+            var request = new { organizationId, accountName };
             ApiResponse<ExchangeDistributionList> response = await SendPostRequestAsync<ExchangeDistributionList, object>(EnviromentHelper.GetUri("Exchange/GetDistributionListPermissions"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -276,7 +276,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void SetDistributionListPermissions(System.String organizationId, System.String accountName, System.String[] sendAsAccounts, System.String[] sendOnBehalfAccounts, System.String[] addressLists)
         {
-            var request = new { OrganizationId = organizationId, AccountName = accountName, SendAsAccounts = sendAsAccounts, SendOnBehalfAccounts = sendOnBehalfAccounts, AddressLists = addressLists };
+            var request = new { organizationId, accountName, sendAsAccounts, sendOnBehalfAccounts, addressLists };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListPermissions"), request));
 
             if (!response.IsSuccess)
@@ -287,7 +287,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task SetDistributionListPermissionsAsync(System.String organizationId, System.String accountName, System.String[] sendAsAccounts, System.String[] sendOnBehalfAccounts, System.String[] addressLists)
         {
-            var request = new { OrganizationId = organizationId, AccountName = accountName, SendAsAccounts = sendAsAccounts, SendOnBehalfAccounts = sendOnBehalfAccounts, AddressLists = addressLists };
+            var request = new { organizationId, accountName, sendAsAccounts, sendOnBehalfAccounts, addressLists };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetDistributionListPermissions"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -297,7 +297,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void CreatePublicFolder(System.String organizationDistinguishedName, System.String organizationId, System.String securityGroup, System.String parentFolder, System.String folderName, System.Boolean mailEnabled, System.String accountName, System.String name, System.String domain)
         {
-            var request = new { OrganizationDistinguishedName = organizationDistinguishedName, OrganizationId = organizationId, SecurityGroup = securityGroup, ParentFolder = parentFolder, FolderName = folderName, MailEnabled = mailEnabled, AccountName = accountName, Name = name, Domain = domain };
+            var request = new { organizationDistinguishedName, organizationId, securityGroup, parentFolder, folderName, mailEnabled, accountName, name, domain };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreatePublicFolder"), request));
 
             if (!response.IsSuccess)
@@ -308,7 +308,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task CreatePublicFolderAsync(System.String organizationDistinguishedName, System.String organizationId, System.String securityGroup, System.String parentFolder, System.String folderName, System.Boolean mailEnabled, System.String accountName, System.String name, System.String domain)
         {
-            var request = new { OrganizationDistinguishedName = organizationDistinguishedName, OrganizationId = organizationId, SecurityGroup = securityGroup, ParentFolder = parentFolder, FolderName = folderName, MailEnabled = mailEnabled, AccountName = accountName, Name = name, Domain = domain };
+            var request = new { organizationDistinguishedName, organizationId, securityGroup, parentFolder, folderName, mailEnabled, accountName, name, domain };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/CreatePublicFolder"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -318,7 +318,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void DeletePublicFolder(System.String organizationId, System.String folder)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder };
+            var request = new { organizationId, folder };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/DeletePublicFolder"), request));
 
             if (!response.IsSuccess)
@@ -329,7 +329,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task DeletePublicFolderAsync(System.String organizationId, System.String folder)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder };
+            var request = new { organizationId, folder };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/DeletePublicFolder"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -339,7 +339,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void EnableMailPublicFolder(System.String organizationId, System.String folder, System.String accountName, System.String name, System.String domain)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder, AccountName = accountName, Name = name, Domain = domain };
+            var request = new { organizationId, folder, accountName, name, domain };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/EnableMailPublicFolder"), request));
 
             if (!response.IsSuccess)
@@ -350,7 +350,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task EnableMailPublicFolderAsync(System.String organizationId, System.String folder, System.String accountName, System.String name, System.String domain)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder, AccountName = accountName, Name = name, Domain = domain };
+            var request = new { organizationId, folder, accountName, name, domain };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/EnableMailPublicFolder"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -360,7 +360,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void DisableMailPublicFolder(System.String organizationId, System.String folder)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder };
+            var request = new { organizationId, folder };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/DisableMailPublicFolder"), request));
 
             if (!response.IsSuccess)
@@ -371,7 +371,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task DisableMailPublicFolderAsync(System.String organizationId, System.String folder)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder };
+            var request = new { organizationId, folder };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/DisableMailPublicFolder"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -381,7 +381,7 @@ namespace TalleRex.Core.Server.Client
         }
         public ExchangePublicFolder GetPublicFolderGeneralSettings(System.String organizationId, System.String folder)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder };
+            var request = new { organizationId, folder };
             ApiResponse<ExchangePublicFolder> response = AsyncHelpers.RunSync(() => SendPostRequestAsync<ExchangePublicFolder, object>(EnviromentHelper.GetUri("Exchange/GetPublicFolderGeneralSettings"), request));
 
             if (!response.IsSuccess)
@@ -393,7 +393,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task<ExchangePublicFolder> GetPublicFolderGeneralSettingsAsync(System.String organizationId, System.String folder)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder };
+            var request = new { organizationId, folder };
             ApiResponse<ExchangePublicFolder> response = await SendPostRequestAsync<ExchangePublicFolder, object>(EnviromentHelper.GetUri("Exchange/GetPublicFolderGeneralSettings"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)
@@ -404,7 +404,7 @@ namespace TalleRex.Core.Server.Client
         }
         public void SetPublicFolderGeneralSettings(System.String organizationId, System.String folder, System.String newFolderName, System.Boolean hideFromAddressBook, ExchangeAccount[] accounts)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder, NewFolderName = newFolderName, HideFromAddressBook = hideFromAddressBook, Accounts = accounts };
+            var request = new { organizationId, folder, newFolderName, hideFromAddressBook, accounts };
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetPublicFolderGeneralSettings"), request));
 
             if (!response.IsSuccess)
@@ -415,7 +415,7 @@ namespace TalleRex.Core.Server.Client
         
         public async Task SetPublicFolderGeneralSettingsAsync(System.String organizationId, System.String folder, System.String newFolderName, System.Boolean hideFromAddressBook, ExchangeAccount[] accounts)
         {
-            var request = new { OrganizationId = organizationId, Folder = folder, NewFolderName = newFolderName, HideFromAddressBook = hideFromAddressBook, Accounts = accounts };
+            var request = new { organizationId, folder, newFolderName, hideFromAddressBook, accounts };
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("Exchange/SetPublicFolderGeneralSettings"), request).ConfigureAwait(false);
 
             if (!response.IsSuccess)

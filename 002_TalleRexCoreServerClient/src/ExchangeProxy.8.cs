@@ -19,7 +19,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync<ExchangePublicFolder, object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFolderMailFlowSettings"),
-                new { OrganizationId = organizationId, Folder = folder }));
+                new { organizationId, folder }));
         // A failed response never returns Data. The exception built by the response is thrown, so
         // callers see service errors as exceptions rather than a null result.
         if (!response.IsSuccess)
@@ -36,7 +36,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync<ExchangePublicFolder, object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFolderMailFlowSettings"),
-                new { OrganizationId = organizationId, Folder = folder });
+                new { organizationId, folder });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -55,7 +55,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync(
                 EnviromentHelper.GetUri("Exchange/SetPublicFolderMailFlowSettings"),
-                new { OrganizationId = organizationId, Folder = folder, AcceptAccounts = acceptAccounts, RejectAccounts = rejectAccounts, RequireSenderAuthentication = requireSenderAuthentication }));
+                new { organizationId, folder, acceptAccounts, rejectAccounts, requireSenderAuthentication }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -67,7 +67,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync(
                 EnviromentHelper.GetUri("Exchange/SetPublicFolderMailFlowSettings"),
-                new { OrganizationId = organizationId, Folder = folder, AcceptAccounts = acceptAccounts, RejectAccounts = rejectAccounts, RequireSenderAuthentication = requireSenderAuthentication });
+                new { organizationId, folder, acceptAccounts, rejectAccounts, requireSenderAuthentication });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -83,7 +83,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync<ExchangeEmailAddress[], object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFolderEmailAddresses"),
-                new { OrganizationId = organizationId, Folder = folder }));
+                new { organizationId, folder }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -96,7 +96,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync<ExchangeEmailAddress[], object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFolderEmailAddresses"),
-                new { OrganizationId = organizationId, Folder = folder });
+                new { organizationId, folder });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -113,7 +113,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync(
                 EnviromentHelper.GetUri("Exchange/SetPublicFolderEmailAddresses"),
-                new { OrganizationId = organizationId, Folder = folder, EmailAddresses = emailAddresses }));
+                new { organizationId, folder, emailAddresses }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -125,7 +125,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync(
                 EnviromentHelper.GetUri("Exchange/SetPublicFolderEmailAddresses"),
-                new { OrganizationId = organizationId, Folder = folder, EmailAddresses = emailAddresses });
+                new { organizationId, folder, emailAddresses });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -141,7 +141,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync(
                 EnviromentHelper.GetUri("Exchange/SetPublicFolderPrimaryEmailAddress"),
-                new { OrganizationId = organizationId, Folder = folder, EmailAddress = emailAddress }));
+                new { organizationId, folder, emailAddress }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -153,7 +153,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync(
                 EnviromentHelper.GetUri("Exchange/SetPublicFolderPrimaryEmailAddress"),
-                new { OrganizationId = organizationId, Folder = folder, EmailAddress = emailAddress });
+                new { organizationId, folder, emailAddress });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -169,7 +169,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync<ExchangeItemStatistics[], object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFoldersStatistics"),
-                new { OrganizationId = organizationId, Folders = folders }));
+                new { organizationId, folders }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -182,7 +182,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync<ExchangeItemStatistics[], object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFoldersStatistics"),
-                new { OrganizationId = organizationId, Folders = folders });
+                new { organizationId, folders });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -199,7 +199,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync<string[], object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFoldersRecursive"),
-                new { OrganizationId = organizationId, Parent = parent }));
+                new { organizationId, parent }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -212,7 +212,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync<string[], object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFoldersRecursive"),
-                new { OrganizationId = organizationId, Parent = parent });
+                new { organizationId, parent });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -231,7 +231,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync<long, object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFolderSize"),
-                new { OrganizationId = organizationId, Folder = folder }));
+                new { organizationId, folder }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -244,7 +244,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response =
             await SendPostRequestAsync<long, object>(
                 EnviromentHelper.GetUri("Exchange/GetPublicFolderSize"),
-                new { OrganizationId = organizationId, Folder = folder });
+                new { organizationId, folder });
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -261,7 +261,7 @@ public partial class ExchangeProxy : ServiceProxy
         var response = Helpers.AsyncHelpers.RunSync(() =>
             SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("Exchange/CreateOrganizationRootPublicFolder"),
-                new { OrganizationId = organizationId, OrganizationDistinguishedName = organizationDistinguishedName, SecurityGroup = securityGroup, OrganizationDomain = organizationDomain }));
+                new { organizationId, organizationDistinguishedName, securityGroup, organizationDomain }));
         if (!response.IsSuccess)
         {
             throw response.GetException();
@@ -281,7 +281,7 @@ public partial class ExchangeProxy : ServiceProxy
             await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("Exchange/CreateOrganizationRootPublicFolder"),
                 new
-                    {OrganizationId = organizationId, OrganizationDistinguishedName = organizationDistinguishedName, SecurityGroup = securityGroup, OrganizationDomain = organizationDomain});
+                    {organizationId, organizationDistinguishedName, securityGroup, organizationDomain});
         if (!response.IsSuccess)
         {
             throw response.GetException();
