@@ -27,7 +27,7 @@ public class CoreServerStartTests
 	{
 		using var server = Server();
 
-		// No controller of 068 is in the build yet, so the route answers 404.
+		// Without the server password the call is refused.
 		await Assert.ThrowsAnyAsync<Exception>(() => Proxy<DNSServerProxy>(server).GetZonesAsync());
 	}
 

@@ -28,10 +28,13 @@ public class StartTests
 	[Fact]
 	public async Task CoreServer_Answers()
 	{
-		using var factory = new WebApplicationFactory<TalleRex.Core.Server.Program>();
-		HttpResponseMessage response = await factory.CreateClient().GetAsync("/");
+		using var factory = new WebApplicationFactory<TalleRex.Core.Server.Program>().WithWebHostBuilder(b => b.UseSetting("Security:Password", "s3cret"));
+		HttpClient client = factory.CreateClient();
+		client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String("server:s3cret"u8.ToArray()));
 
-		Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+		HttpResponseMessage response = await client.PostAsync("/AutoDiscovery/AuthenticationCheck", new StringContent("{}", System.Text.Encoding.UTF8, "application/json"));
+
+		Assert.Equal(HttpStatusCode.OK, response.StatusCode);
 	}
 
 	[Fact]
