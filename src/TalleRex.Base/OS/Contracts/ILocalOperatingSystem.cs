@@ -1,14 +1,11 @@
-<<<<<<< HEAD
 using System.Diagnostics;
 using TalleRex.Base.Installers.OSPackages;
 using TalleRex.Base.Installers.Plugins;
 using TalleRex.Base.Shell;
-=======
 using System.Configuration;
 using System.Security.Cryptography.X509Certificates;
 using TalleRex.Base.Configuration;
 using TalleRex.Providers.Base.Core;
->>>>>>> h/core2
 
 namespace TalleRex.Base.OS.Contracts
 {
@@ -26,7 +23,6 @@ namespace TalleRex.Base.OS.Contracts
         /// <summary>The machine's security identifier (S-1-5-21-...), or null where there is none.</summary>
         string GetMachineSid();
 
-<<<<<<< HEAD
         /// <summary>The system's own command shell (cmd on Windows, bash elsewhere).</summary>
         IOSShell DefaultShell { get; }
 
@@ -54,7 +50,7 @@ namespace TalleRex.Base.OS.Contracts
         ITalleRexInstaller Setup { get; }
 
         PluginInstaller PluginInstaller { get; }
-=======
+
         /// <summary>
         /// Writes the server's bindings into the application's configuration file: the offered bindings,
         /// the addresses of the given ports (on every host name, "*"), the thumbprints of the given
@@ -87,6 +83,5 @@ namespace TalleRex.Base.OS.Contracts
             config.Save(ConfigurationSaveMode.Modified);
             Settings.Reset();
         }
->>>>>>> h/core2
     }
 }
