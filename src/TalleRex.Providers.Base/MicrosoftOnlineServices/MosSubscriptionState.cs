@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
+
+public enum MosSubscriptionState
+{
+    Unknown,
+    Active,
+    Enabled,
+    Warning,
+    Suspended
+}
