@@ -1,5 +1,4 @@
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators.Entities;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.AzureBackups.Exceptions;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.AzureBackups.Model;
 using TalleRex.Providers.Base.Common;
 using System;
