@@ -1,0 +1,20 @@
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+using TalleRex.Providers.Base.ResultObjects;
+
+namespace TalleRex.Providers.Base.Common.Runspace.Actions;
+
+/// <summary>
+/// Runs commands and scripts in a runspace. With a ResultObject, errors are collected there;
+/// without one, they are thrown.
+/// </summary>
+public interface IRunspaceExecutor
+{
+    IEnumerable<PSObject> Execute(string command, ResultObject result = null);
+
+    IEnumerable<PSObject> Execute(Command command, ResultObject result = null);
+
+    IEnumerable<T> Execute<T>(IRunspaceAction<T> action);
+
+    IEnumerable<TResult> Execute<TResult>(IRunspaceAction action);
+}
