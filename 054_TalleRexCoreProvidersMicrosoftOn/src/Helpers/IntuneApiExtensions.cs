@@ -86,7 +86,7 @@ public static class IntuneApiExtensions
         new() { Code = 1707, Type = ReturnCodeType.Success },
         new() { Code = 3010, Type = ReturnCodeType.SoftReboot },
         new() { Code = 1641, Type = ReturnCodeType.HardReboot },
-        new() { Code = 1618, Type = ReturnCodeType.PreviousInstallInProgress }
+        new() { Code = 1618, Type = ReturnCodeType.Retry }
     ];
 
     /// <summary>
@@ -104,8 +104,8 @@ public static class IntuneApiExtensions
     {
         // Only required and available intents are kept; any other intent is dropped from both
         // lists.
-        var usable = assignments.Where(a => a.Intent == AppAssignmentIntent.required).ToList();
-        var ignored = assignments.Where(a => a.Intent == AppAssignmentIntent.available).ToList();
+        var usable = assignments.Where(a => a.Intent == AppAssignmentIntent.Required).ToList();
+        var ignored = assignments.Where(a => a.Intent == AppAssignmentIntent.Available).ToList();
 
         // Only group, all-devices and all-licensed-users targets are read; other target kinds
         // contribute nothing, and there is no all-devices flag for available assignments.

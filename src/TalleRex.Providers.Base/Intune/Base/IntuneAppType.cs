@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.Intune.Base;
+
+/// <summary>
+/// The kind of an Intune app the portal deploys; None when its OData type is not known. The
+/// values line up with the portal's IntuneAppTypeUi.
+/// </summary>
+public enum IntuneAppType
+{
+    None = 0,
+    Huntress = 7
+}
