@@ -155,7 +155,7 @@ public static class ErrorHelper
 
                 // Not awaited, so a failure to log cannot block or throw out of the toast path;
                 // the ref id is sent only when it parses as an integer.
-                _ = AuthController!.WriteAuditLog(AuditLogSeverityUi.Error, ClientAuditLogTaskName.UnhandledException, ex.ToString(), int.TryParse(refId, out var parsedRefId) ? parsedRefId : null);
+                _ = AuthController!.WriteAuditLog(AuditLogSeverityUi.Error, ClientAuditLogTaskName.UnhandledError, ex.ToString(), int.TryParse(refId, out var parsedRefId) ? parsedRefId : null);
                 break;
         }
     }

@@ -35,12 +35,17 @@ public class StartTests
 	}
 
 	[Fact]
-	public async Task WebDavPortalServer_Answers()
+	public async Task WebDavPortalServer_ServesTheClientsIndexPage()
 	{
 		using var factory = new WebApplicationFactory<TalleRex.Core.WebDavPortal.Server.Program>();
-		HttpResponseMessage response = await factory.CreateClient().GetAsync("/");
+		HttpClient client = factory.CreateClient();
 
-		Assert.NotEqual(HttpStatusCode.InternalServerError, response.StatusCode);
+		string index = await client.GetStringAsync("/");
+		// A client route that the server doesn't know falls back to the same page.
+		string deepLink = await client.GetStringAsync("/storage/documents");
+
+		Assert.Contains("_framework/blazor.webassembly.js", index);
+		Assert.Equal(index, deepLink);
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using TalleRex.Core.WebDavPortal.Controllers;
 using TalleRex.Core.WebDavPortal.Dto.ConnectWise;
 using TalleRex.Core.WebDavPortal.Client.Helpers;
-using TalleRex.Core.WebDavPortal.Client.Pages.Tickets.Common;
 using TalleRex.Core.WebDavPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using Microsoft.AspNetCore.Components;
