@@ -30,7 +30,7 @@ namespace TalleRex.EnterpriseServer.ClientBuiltin
         /// Created once in the constructor and shared by every call, so concurrent awaits on one
         /// instance reach the same controller object at the same time.
         /// </summary>
-        private readonly TalleRex.EnterpriseServer.Controllers.esElraLia _base;
+        private readonly TalleRex.EnterpriseServer.Controllers.esElraLiaController _base;
 
         public esElraLia(
             IStorageSpaceDirectController storageSpaceDirectController,
@@ -40,7 +40,7 @@ namespace TalleRex.EnterpriseServer.ClientBuiltin
             // The wrapper builds its own controller from the injected dependencies instead of
             // receiving one, so every instance of this class gets a separate controller bound to
             // the given security context.
-            _base = new TalleRex.EnterpriseServer.Controllers.esElraLia(
+            _base = new TalleRex.EnterpriseServer.Controllers.esElraLiaController(
                 storageSpaceDirectController, storageSpacesController, securityContext);
         }
 
