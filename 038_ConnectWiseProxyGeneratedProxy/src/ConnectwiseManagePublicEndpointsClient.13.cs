@@ -8,7 +8,6 @@ namespace ConnectWiseProxy.GeneratedProxy
     using global::Newtonsoft.Json;
     using global::Newtonsoft.Json.Linq;
 
-    [global::System.CodeDom.Compiler.GeneratedCode("NSwag", "14.4.0.0 (NJsonSchema v11.3.2.0 (Newtonsoft.Json v13.0.3.0))")]
     public partial class ConnectwiseManagePublicEndpointsClient : IConnectwiseManagePublicEndpointsClient
     {
         /// <summary>

@@ -1,7 +1,6 @@
 
 namespace ConnectWiseProxy.GeneratedProxy
 {
-    [global::System.CodeDom.Compiler.GeneratedCode("NSwag", "14.4.0.0 (NJsonSchema v11.3.2.0 (Newtonsoft.Json v13.0.3.0))")]
     public partial class ConnectwiseManagePublicEndpointsClient : IConnectwiseManagePublicEndpointsClient
     {
         /// <returns>Success</returns>

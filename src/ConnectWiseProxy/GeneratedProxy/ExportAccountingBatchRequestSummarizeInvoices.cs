@@ -1,0 +1,15 @@
+namespace ConnectWiseProxy.GeneratedProxy
+{
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.4.0.0 (NJsonSchema v11.3.2.0 (Newtonsoft.Json v13.0.3.0))")]
+    public enum ExportAccountingBatchRequestSummarizeInvoices
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"Default")]
+        Default = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"Yes")]
+        Yes = 1,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"No")]
+        No = 2,
+    }
+}

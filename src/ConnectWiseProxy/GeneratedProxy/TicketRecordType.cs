@@ -1,0 +1,15 @@
+namespace ConnectWiseProxy.GeneratedProxy
+{
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.4.0.0 (NJsonSchema v11.3.2.0 (Newtonsoft.Json v13.0.3.0))")]
+    public enum TicketRecordType
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"ProjectIssue")]
+        ProjectIssue = 0,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"ProjectTicket")]
+        ProjectTicket = 1,
+
+        [System.Runtime.Serialization.EnumMember(Value = @"ServiceTicket")]
+        ServiceTicket = 2,
+    }
+}

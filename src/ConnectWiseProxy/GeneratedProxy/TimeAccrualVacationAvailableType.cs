@@ -1,0 +1,8 @@
+namespace ConnectWiseProxy.GeneratedProxy
+{
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.4.0.0 (NJsonSchema v11.3.2.0 (Newtonsoft.Json v13.0.3.0))")]
+    public enum TimeAccrualVacationAvailableType
+    {
+
+    }
+}
