@@ -1,0 +1,63 @@
+// Stand-in for Microsoft.Web.Administration.ConfigurationElement: an XML element of the configuration file.
+// There is no schema: an attribute reads back as bool when its text is true/false, else as its text,
+// and a missing attribute reads as an empty string.
+using System.Globalization;
+using System.Xml.Linq;
+
+namespace Microsoft.Web.Administration;
+
+public class ConfigurationElement
+{
+    internal ConfigurationElement(XElement element)
+    {
+        Element = element;
+    }
+
+    internal XElement Element { get; }
+
+    public object this[string attributeName]
+    {
+        get => GetAttributeValue(attributeName);
+        set => SetAttributeValue(attributeName, value);
+    }
+
+    public object GetAttributeValue(string attributeName)
+    {
+        var text = (string?)Element.Attribute(attributeName);
+        if (text is null) return string.Empty;
+        return bool.TryParse(text, out var flag) ? flag : text;
+    }
+
+    public void SetAttributeValue(string attributeName, object? value)
+    {
+        var text = value switch
+        {
+            null => null,
+            bool b => b ? "true" : "false",
+            IFormattable f => f.ToString(null, CultureInfo.InvariantCulture),
+            _ => value.ToString()
+        };
+        Element.SetAttributeValue(attributeName, text);
+    }
+
+    /// <summary>The named child element, created when missing.</summary>
+    public ConfigurationElement GetChildElement(string elementName) => new(Path(Element, elementName));
+
+    public ConfigurationElementCollection GetCollection(string collectionName) => new(Path(Element, collectionName));
+
+    /// <summary>Finds or creates the element at a '/'-separated path below parent.</summary>
+    internal static XElement Path(XElement parent, string path)
+    {
+        foreach (var name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+        {
+            var child = parent.Element(name);
+            if (child is null)
+            {
+                child = new XElement(name);
+                parent.Add(child);
+            }
+            parent = child;
+        }
+        return parent;
+    }
+}

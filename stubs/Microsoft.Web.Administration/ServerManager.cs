@@ -1,0 +1,49 @@
+// Stand-in for Microsoft.Web.Administration.ServerManager (IIS configuration API, not served on NuGet):
+// it reads and writes an applicationHost.config-style XML file instead of the IIS configuration store.
+// The file is the constructor's path, else the MWA_APPLICATIONHOST_CONFIG environment setting, else
+// %windir%\system32\inetsrv\config\applicationHost.config. A missing file starts as an empty configuration.
+using System.Xml.Linq;
+
+namespace Microsoft.Web.Administration;
+
+public class ServerManager : IDisposable
+{
+    public const string ConfigPathSetting = "MWA_APPLICATIONHOST_CONFIG";
+
+    private readonly string _path;
+    private readonly XDocument _document;
+
+    public ServerManager() : this(null) { }
+
+    public ServerManager(string? applicationHostConfigurationPath)
+    {
+        _path = applicationHostConfigurationPath
+                ?? Environment.GetEnvironmentVariable(ConfigPathSetting)
+                ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "system32", "inetsrv", "config", "applicationHost.config");
+        _document = File.Exists(_path) ? XDocument.Load(_path) : new XDocument(new XElement("configuration"));
+    }
+
+    internal XElement Root => _document.Root!;
+
+    public SiteCollection Sites => new(ConfigurationElement.Path(Root, "system.applicationHost/sites"));
+
+    public ApplicationPoolCollection ApplicationPools => new(ConfigurationElement.Path(Root, "system.applicationHost/applicationPools"));
+
+    public Configuration GetApplicationHostConfiguration() => new(Root, null);
+
+    /// <summary>Configuration of a site path; its sections live under &lt;location path="site/path"&gt;.</summary>
+    public Configuration GetWebConfiguration(string siteName, string virtualPath)
+        => GetWebConfiguration(siteName + "/" + (virtualPath ?? "/").Trim('/'));
+
+    public Configuration GetWebConfiguration(string? fullPath)
+        => new(Root, (fullPath ?? string.Empty).Trim('/'));
+
+    public void CommitChanges()
+    {
+        var folder = System.IO.Path.GetDirectoryName(_path);
+        if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
+        _document.Save(_path);
+    }
+
+    public void Dispose() { }
+}
