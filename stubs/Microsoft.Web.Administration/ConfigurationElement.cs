@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.Web.Administration.ConfigurationElement: an XML element of the configuration file.
-// There is no schema: an attribute reads back as bool when its text is true/false, else as its text,
-// and a missing attribute reads as an empty string.
+// There is no schema: an attribute reads back as bool when its text is true/false, else as its text;
+// a missing attribute reads as the IIS schema default of the few enum/flag attributes callers read
+// (as IIS gives enums: their number), else as an empty string.
 using System.Globalization;
 using System.Xml.Linq;
 
@@ -15,6 +16,21 @@ public class ConfigurationElement
 
     internal XElement Element { get; }
 
+    private static readonly Dictionary<string, object> Defaults = new()
+    {
+        ["patternSyntax"] = 0,
+        ["logicalGrouping"] = 0,
+        ["matchType"] = 0,
+        ["type"] = 0,
+        ["redirectType"] = 301,
+        ["negate"] = false,
+        ["enabled"] = false,
+        ["includeSubDomains"] = false,
+        ["redirectHttpToHttps"] = false,
+        ["preload"] = false,
+        ["max-age"] = 0L
+    };
+
     public object this[string attributeName]
     {
         get => GetAttributeValue(attributeName);
@@ -24,7 +40,7 @@ public class ConfigurationElement
     public object GetAttributeValue(string attributeName)
     {
         var text = (string?)Element.Attribute(attributeName);
-        if (text is null) return string.Empty;
+        if (text is null) return Defaults.TryGetValue(attributeName, out var value) ? value : string.Empty;
         return bool.TryParse(text, out var flag) ? flag : text;
     }
 

@@ -1,0 +1,16 @@
+using Microsoft.Web.Administration;
+
+namespace TalleRex.Core.Providers.Web.IIs.Common;
+
+/// <summary>
+/// Base of the IIS configuration services: each call opens its own ServerManager over the server's
+/// applicationHost configuration, which the caller disposes.
+/// </summary>
+[System.Runtime.Versioning.SupportedOSPlatform("windows")]
+public class ConfigurationModuleService
+{
+    public ServerManager GetServerManager()
+    {
+        return new ServerManager();
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.Web;
+
+/// <summary>
+/// HTTP status of a redirect rule, by its code.
+/// </summary>
+public enum UrlRewriteRedirectTypes
+{
+    Permanent = 301
+}
