@@ -28,7 +28,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.SecurityCompliance
             runSpace.Open();
             return runSpace;
         }
-        public static Runspace OpenOutOfProcessRunspaceForIpps(PowerShellProcessInstance process)
+        public static Runspace OpenOutOfProcessRunspaceForIpps(this PowerShellProcessInstance process)
         {
             // An empty type table is passed; the child PowerShell process loads its own type data.
             Runspace runSpace = RunspaceFactory.CreateOutOfProcessRunspace(new TypeTable(Enumerable.Empty<string>()), process);

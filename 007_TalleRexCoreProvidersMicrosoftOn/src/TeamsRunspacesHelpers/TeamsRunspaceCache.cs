@@ -101,7 +101,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.TeamsRunspacesHelpers
                 psCommand.AddParameter("CertificateData", certificateBytes);
                 psCommand.AddParameter("TenantId", credentials.TenantId);
 
-                using (PowerShell powerShell = PowerShell.Create(runspace))
+                using (global::System.Management.Automation.PowerShell powerShell = global::System.Management.Automation.PowerShell.Create(runspace))
                 {
                     powerShell.Commands = psCommand;
                     powerShell.Invoke();

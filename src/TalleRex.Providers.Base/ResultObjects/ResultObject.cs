@@ -8,4 +8,17 @@ public class ResultObject
     public bool IsSuccess { get; set; }
     public List<string> ErrorCodes { get; set; } = new List<string>();
     public List<string> InfoMessages { get; set; } = new List<string>();
+
+    /// <summary>
+    /// Records an error and marks the result failed; the exception's message follows the error
+    /// code when it adds something to it.
+    /// </summary>
+    public void AddError(string errorCode, Exception ex = null)
+    {
+        var message = ex == null || string.IsNullOrEmpty(ex.Message) || errorCode == ex.Message
+            ? errorCode
+            : $"{errorCode}: {ex.Message}";
+        ErrorCodes.Add(message);
+        IsSuccess = false;
+    }
 }

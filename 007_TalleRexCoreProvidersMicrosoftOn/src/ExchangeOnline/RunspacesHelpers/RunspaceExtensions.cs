@@ -5,9 +5,7 @@ using System.Linq;
 using System.Security.Authentication;
 using Microsoft.PowerShell;
 using TalleRex.Base.Log;
-using TalleRex.Base.Semaphores;
 using TalleRex.Base.Shell;
-using TalleRex.Base.StringMapper;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 
@@ -39,7 +37,7 @@ public static class RunspaceExtensions
         return runSpace;
     }
 
-    public static Runspace OpenOutOfProcessRunspaceForExchangeOnline(PowerShellProcessInstance process)
+    public static Runspace OpenOutOfProcessRunspaceForExchangeOnline(this PowerShellProcessInstance process)
     {
         // The empty type table is passed as is; the module is imported by script after Open, so an
         // import error surfaces as an error record.
@@ -209,7 +207,7 @@ public static class RunspaceExtensions
     /// <summary>
     /// Builds one line from an ErrorRecord; any other object yields an empty string.
     /// </summary>
-    internal static string FormatErrorDetails(object error)
+    internal static string FormatErrorDetails(this object error)
     {
         if (error is not ErrorRecord errorRecord)
         {

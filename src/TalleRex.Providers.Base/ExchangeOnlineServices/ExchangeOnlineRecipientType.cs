@@ -1,0 +1,29 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+/// <summary>
+/// An Exchange Online recipient's type, as Get-Recipient returns it in RecipientType. The first
+/// members keep the numbers of the portal's EORecipientType, which the portal converts to by
+/// number; the later ones name the kinds of recipient the provider picks its cmdlets by.
+/// </summary>
+public enum ExchangeOnlineRecipientType
+{
+    DynamicDistributionGroup = 0,
+    UserMailbox = 1,
+    MailUser = 2,
+    MailContact = 3,
+    MailUniversalDistributionGroup = 4,
+    MailUniversalSecurityGroup = 5,
+    MailNonUniversalGroup = 6,
+    PublicFolder = 7,
+    User = 8,
+    SchedulingMailbox = 9,
+    Undefined = 10,
+    GuestUser = 11,
+    Mailbox = 12,
+    SharedMailbox = 13,
+    DistributionGroup = 14,
+    UniversalDistributionGroup = 15,
+    SecurityGroup = 16,
+    UnifiedGroup = 17,
+    Contact = 18
+}
