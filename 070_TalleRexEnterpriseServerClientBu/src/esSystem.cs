@@ -11,7 +11,6 @@ using TalleRex.EnterpriseServer.Controllers;
 using TalleRex.EnterpriseServer.DataBase;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.IFilters;
-using TalleRex.EnterpriseServer.Base.Shell;
 using TalleRex.Providers.Base.Core;
 using TalleRex.Providers.Base.Common;
 using TalleRex.EnterpriseServer.Base.Licensing;
