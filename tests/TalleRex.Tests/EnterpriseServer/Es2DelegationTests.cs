@@ -44,7 +44,7 @@ public class Es2DelegationTests
     {
         var states = new FakeStates();
         var countries = new FakeCountries();
-        var regional = new esRegionalData(countries, states, new NoSystem());
+        var regional = new esRegionalData(countries, states, Es6SystemTests.Recorder<ISystemController>.Create(null));
 
         var byCode = await regional.GetStatesByCountryCodeAsync("CA");
         var all = await regional.GetAllCountriesAsync();
@@ -95,5 +95,4 @@ public class Es2DelegationTests
         public string GetDefaultCountry() => "CA";
     }
 
-    private class NoSystem : ISystemController { }
 }
