@@ -2,8 +2,6 @@ using System;
 using System.Text.Json;
 using System.Threading.Tasks;
 using TalleRex.Base.BaseProxy.Base;
-using TalleRex.Base.BaseProxy.Base.Interfaces;
-using TalleRex.Base.BaseProxy.Exceptions;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.BaseProxy.Base.Models;
 using System.Data.Common;
