@@ -38,7 +38,8 @@ public class Program
 
 		// Bodies come from ServiceProxy: Newtonsoft JSON whose properties bind to the action's parameters
 		// by name; a failure answers with the FailedApiResponse that ServiceProxy reads back.
-		builder.Services.AddControllers(options =>
+		// ServerInfoController renders a page (View) and is reached by the conventional route below.
+		builder.Services.AddControllersWithViews(options =>
 		{
 			PostJsonModelBinderProvider.Register(options);
 			options.Filters.Add<HttpResponseExceptionFilter>();
@@ -77,6 +78,8 @@ public class Program
 		app.UseAuthentication();
 		app.UseAuthorization();
 		app.MapControllers();
+		// ServerInfoController carries no route attribute: it is the server's home page.
+		app.MapControllerRoute("default", "{controller=ServerInfo}/{action=Index}");
 		return app;
 	}
 

@@ -9,6 +9,7 @@ using TalleRex.Core.Providers.Statistics.Matomo;
 using TalleRex.Core.Server.Client;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.Web;
 using TalleRex.Tests.Providers;
 
 namespace TalleRex.Tests.CoreServer;
@@ -96,5 +97,48 @@ public class ControllerTests : IAsyncLifetime
 		var ex = await Assert.ThrowsAnyAsync<Exception>(() => proxy.GetZonesAsync());
 
 		Assert.Contains("could not be resolved", ex.Message);
+	}
+
+	[Fact]
+	public async Task CynedexCloudFolders_RulesSetThroughTheProxy_AreReadBackFromTheProvider()
+	{
+		var proxy = Proxy<CynedexCloudFoldersProxy>(typeof(RecordingCloudFolders));
+		var rule = new WebDavFolderRule { Users = ["jane"], Roles = ["Sales"], Write = true };
+
+		Assert.True(await proxy.SetFolderWebDavRulesAsync("org1", "Docs", "files.example.com", [rule]));
+		WebDavFolderRule[] read = await proxy.GetFolderWebDavRulesAsync("org1", "Docs", "files.example.com");
+
+		Assert.Equal(["jane"], read.Single().Users);
+		Assert.Equal(["Sales"], read.Single().Roles);
+		Assert.True(read.Single().Write);
+	}
+
+	[Fact]
+	public async Task CynedexCloudFolders_SiteExists_SendsTheBareSiteId()
+	{
+		var proxy = Proxy<CynedexCloudFoldersProxy>(typeof(RecordingCloudFolders));
+
+		Assert.True(await proxy.SiteExistsAsync("webdav"));
+		Assert.False(await proxy.SiteExistsAsync("other"));
+	}
+
+	[Fact]
+	public async Task AProviderOfAnotherKind_IsThrownToTheCaller()
+	{
+		// Matomo is a statistics provider, not a database server.
+		var proxy = Proxy<DatabaseServerProxy>(typeof(MatomoProvider));
+
+		await Assert.ThrowsAnyAsync<Exception>(() => proxy.DatabaseExistsAsync("db1"));
+	}
+
+	[Fact]
+	public async Task TheHomePage_IsTheServerInfoPage()
+	{
+		using var client = new HttpClient();
+
+		string page = await client.GetStringAsync(_url);
+
+		Assert.Contains("TalleRex Server", page);
+		Assert.Contains(Environment.MachineName, page);
 	}
 }
