@@ -2,9 +2,11 @@ namespace TalleRex.Core.WebDavPortal.Dto.ConnectWise
 {
     public enum ActivityItemTypeUi
     {
-        Create,
-        Comment,
-        Status,
-        Schedule
+        TicketOpened,
+        Action,
+        StatusChange,
+        ScheduleEntry,
+        Note,
+        Resolution
     }
 }

@@ -3,7 +3,7 @@ namespace TalleRex.Core.WebDavPortal.Dto.ConnectWise
 	public enum ActivityRoleUi
     {
         Customer,
-        Tech,
+        Technician,
         System
     }
 }

@@ -7,7 +7,7 @@ namespace TalleRex.Core.WebDavPortal.Dto.ConnectWise
     public enum TicketStatusUi
     {
         New,
-        Progress,
+        InProgress,
         Scheduled,
         Waiting,
         Resolved,

@@ -174,7 +174,7 @@ internal static class ConnectWiseTicketsHelper
             : ActivityItemTypeUi.Note;
         // A resolution is always shown as a system entry, whoever wrote it.
         var role = note.MarkAsResolution ? ActivityRoleUi.System :
-            isUser ? ActivityRoleUi.User : ActivityRoleUi.Admin;
+            isUser ? ActivityRoleUi.Customer : ActivityRoleUi.Technician;
 
         var author = isUser
             ? note.ContactName!
@@ -196,7 +196,7 @@ internal static class ConnectWiseTicketsHelper
         return new TicketActivityUi
         {
             Id = note.Id,
-            Type = ActivityItemTypeUi.Event,
+            Type = ActivityItemTypeUi.TicketOpened,
             Role = ActivityRoleUi.System,
             When = note.DateCreated,
             Body = note.Text ?? string.Empty
@@ -231,11 +231,11 @@ internal static class ConnectWiseTicketsHelper
     /// installs use "1 - Critical", "2 - High", etc., but tenants who've
     /// renamed them leak through as whatever string they typed. We
     /// substring-match against the well-known tokens; anything else falls
-    /// back to <see cref="TicketPriorityUi.Normal"/> rather than crashing.
+    /// back to <see cref="TicketPriorityUi.Medium"/> rather than crashing.
     /// </summary>
     public static TicketPriorityUi MapPriority(string? cwPriority)
     {
-        if (string.IsNullOrEmpty(cwPriority)) return TicketPriorityUi.Normal;
+        if (string.IsNullOrEmpty(cwPriority)) return TicketPriorityUi.Medium;
         var lower = cwPriority.ToLowerInvariant();
         // Order matters: "critical" or "urgent" is checked before "high" and "low", so "1 -
         // Critical (high impact)" maps to Critical.
@@ -244,7 +244,7 @@ internal static class ConnectWiseTicketsHelper
         // Contains("low") also matches words such as "below" or "follow"; only the priorities
         // listed above are checked before it.
         if (lower.Contains("low") || lower.StartsWith("p4")) return TicketPriorityUi.Low;
-        return TicketPriorityUi.Normal;
+        return TicketPriorityUi.Medium;
     }
 
     public static TicketMetadataUi MapMetadata(ConnectWiseApiCustomerTicketsMetadata? meta)
