@@ -9,11 +9,11 @@ public class Avatar : ComponentBase
 {
     public enum AvatarRole
     {
-        Tech,
+        Technician,
         Customer
     }
 
-    [Parameter] public AvatarRole Role { get; set; } = AvatarRole.Tech;
+    [Parameter] public AvatarRole Role { get; set; } = AvatarRole.Technician;
     [Parameter] public string Name { get; set; } = "?";
     [Parameter] public int Size { get; set; } = 32;
 
