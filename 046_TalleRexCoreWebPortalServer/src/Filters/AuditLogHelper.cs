@@ -1,7 +1,7 @@
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.EnterpriseServer.Base.Tasks;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using Microsoft.Extensions.Configuration;
 
 namespace TalleRex.Core.WebPortal.Server.Filters;

@@ -1,5 +1,5 @@
 using TalleRex.Core.WebPortal.Dto.Common;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using System.Data;
 
 namespace TalleRex.Core.WebPortal.Server.Helpers;

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Localization;
 using TalleRex.Base;
 using TalleRex.Base.Access;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;

@@ -21,7 +21,7 @@ using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.Users;
 using System;

@@ -23,7 +23,7 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -23,7 +23,7 @@ using TalleRex.EnterpriseServer.Base.Documentation.Confirmation;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation;
 

@@ -15,7 +15,7 @@ using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

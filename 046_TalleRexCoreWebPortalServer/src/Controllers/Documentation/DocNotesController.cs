@@ -14,7 +14,7 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
 {

@@ -24,7 +24,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.Base.Access;
 

@@ -13,7 +13,7 @@ using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeOnline;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Core.WebPortal.Server.Common;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.ExchangeOnline

@@ -10,7 +10,7 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Providers.Base.HostedSolution.Journaling;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Base.Access;
 using DistributionGroups = TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups;
 

@@ -6,7 +6,7 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Providers.Base.HostedSolution;
 using ExchangeAccountUi = TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountUi;
 using ExchangeAccountType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountType;

@@ -9,7 +9,7 @@ using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveU
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Providers.Base.EmailSecurity;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.Journaling;

@@ -7,7 +7,7 @@ using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.EnterpriseServer.Base.RDS.Chocolatey;
 using TalleRex.EnterpriseServer.Base.Tasks;
-using TalleRex.EnterpriseServer.Client;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.RemoteDesktopServices;
 using TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey;

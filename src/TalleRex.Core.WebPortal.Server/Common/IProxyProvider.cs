@@ -1,0 +1,63 @@
+using TalleRex.EnterpriseServer.ClientBuiltin;
+
+namespace TalleRex.Core.WebPortal.Server.Common
+{
+    /// <summary>
+    /// One get-only accessor per enterprise-server client (the in-process es* classes of
+    /// ClientBuiltin), so controllers and services can take these clients from this interface.
+    /// </summary>
+    public interface IProxyProvider
+    {
+        esAccessItems AccessItems { get; }
+
+        esArchivedAssets ArchivedAssets { get; }
+
+        esAssetsLog AssetsLog { get; }
+
+        esAuditLogArchive AuditLogArchive { get; }
+
+        esAutomationAuth AutomationAuth { get; }
+
+        esAutomationIntegration AutomationIntegration { get; }
+
+        esBackup Backup { get; }
+
+        esCertificates Certificates { get; }
+
+        esComments Comments { get; }
+
+        esConnectwiseTicketBoardRouting TicketBoardRoutings { get; }
+
+        esFtpServers FtpServers { get; }
+
+        esGallery Gallery { get; }
+
+        esImport Import { get; }
+
+        esManageEngineSdp ManageEngineSdp { get; }
+
+        esNotes Notes { get; }
+
+        esNotesLog NotesLog { get; }
+
+        esObjectAuditLog ObjectAuditLog { get; }
+
+        esOperatingSystems OperatingSystems { get; }
+
+        esPublicLinks PublicLinks { get; }
+
+        esPublicSuffixList PublicSuffixList { get; }
+
+        esRegionalData RegionalDataNoSecure { get; }
+
+        esResellerPolicy ResellerPolicy { get; }
+
+        esSchedulingInvitations SchedulingInvitations { get; }
+
+        esStatisticsServers StatisticsServers { get; }
+
+        esSystem System { get; }
+
+        esTaggedItems TaggedItems { get; }
+    }
+}

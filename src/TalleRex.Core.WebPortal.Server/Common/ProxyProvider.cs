@@ -1,0 +1,48 @@
+using TalleRex.EnterpriseServer.ClientBuiltin;
+
+namespace TalleRex.Core.WebPortal.Server.Common;
+
+/// <summary>
+/// Exposes each back-end service client as a property that is resolved from the current request's
+/// services on every read (the es* classes are scoped, registered by AddEsClient). Nothing is
+/// cached here.
+/// </summary>
+public class ProxyProvider(IHttpContextAccessor httpContextAccessor, IServiceProvider serviceProvider) : IProxyProvider
+{
+    /// <summary>
+    /// GetService returns null rather than throwing when T is not registered. Outside a request the
+    /// root provider is used.
+    /// </summary>
+    private T GetProxy<T>()
+    {
+        IServiceProvider services = httpContextAccessor.HttpContext?.RequestServices ?? serviceProvider;
+        return services.GetService<T>();
+    }
+
+    public esAccessItems AccessItems => GetProxy<esAccessItems>();
+    public esArchivedAssets ArchivedAssets => GetProxy<esArchivedAssets>();
+    public esAssetsLog AssetsLog => GetProxy<esAssetsLog>();
+    public esAuditLogArchive AuditLogArchive => GetProxy<esAuditLogArchive>();
+    public esAutomationAuth AutomationAuth => GetProxy<esAutomationAuth>();
+    public esAutomationIntegration AutomationIntegration => GetProxy<esAutomationIntegration>();
+    public esBackup Backup => GetProxy<esBackup>();
+    public esCertificates Certificates => GetProxy<esCertificates>();
+    public esComments Comments => GetProxy<esComments>();
+    public esConnectwiseTicketBoardRouting TicketBoardRoutings => GetProxy<esConnectwiseTicketBoardRouting>();
+    public esFtpServers FtpServers => GetProxy<esFtpServers>();
+    public esGallery Gallery => GetProxy<esGallery>();
+    public esImport Import => GetProxy<esImport>();
+    public esManageEngineSdp ManageEngineSdp => GetProxy<esManageEngineSdp>();
+    public esNotes Notes => GetProxy<esNotes>();
+    public esNotesLog NotesLog => GetProxy<esNotesLog>();
+    public esObjectAuditLog ObjectAuditLog => GetProxy<esObjectAuditLog>();
+    public esOperatingSystems OperatingSystems => GetProxy<esOperatingSystems>();
+    public esPublicLinks PublicLinks => GetProxy<esPublicLinks>();
+    public esPublicSuffixList PublicSuffixList => GetProxy<esPublicSuffixList>();
+    public esRegionalData RegionalDataNoSecure => GetProxy<esRegionalData>();
+    public esResellerPolicy ResellerPolicy => GetProxy<esResellerPolicy>();
+    public esSchedulingInvitations SchedulingInvitations => GetProxy<esSchedulingInvitations>();
+    public esStatisticsServers StatisticsServers => GetProxy<esStatisticsServers>();
+    public esSystem System => GetProxy<esSystem>();
+    public esTaggedItems TaggedItems => GetProxy<esTaggedItems>();
+}
