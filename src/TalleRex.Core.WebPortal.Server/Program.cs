@@ -1,3 +1,6 @@
+using Microsoft.AspNetCore.Authentication.Cookies;
+using TalleRex.Core.WebPortal.Server.Common;
+
 namespace TalleRex.Core.WebPortal.Server;
 
 /// <summary>The WebPortal server: serves its API controllers and hosts the Blazor WebAssembly client.</summary>
@@ -14,11 +17,32 @@ public class Program
 		WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
+
+		// The controllers reach the Enterprise Server layer through IProxyProvider. AddEsClient() and
+		// AddCynedexValidation() join once the es*/I*Controller services they need are registered.
+		builder.Services.AddHttpContextAccessor();
+		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
+
+		// The portal signs users in with the cookie scheme (AuthController); API calls without it get a
+		// bare 401 rather than a redirect to a login page.
+		builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie(options =>
+		{
+			options.Cookie.HttpOnly = true;
+			options.Events.OnRedirectToLogin = context =>
+			{
+				context.Response.StatusCode = StatusCodes.Status401Unauthorized;
+				return Task.CompletedTask;
+			};
+		});
+		builder.Services.AddAuthorization();
 		builder.Services.AddControllers();
+
 		WebApplication app = builder.Build();
 		app.UseBlazorFrameworkFiles();
 		app.UseStaticFiles();
 		app.UseRouting();
+		app.UseAuthentication();
+		app.UseAuthorization();
 		app.MapControllers();
 		app.MapFallbackToFile("index.html");
 		return app;
