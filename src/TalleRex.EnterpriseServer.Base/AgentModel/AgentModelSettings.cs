@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.AgentModel;
+
+/// <summary>
+/// An AI model configured for a user: its name, what it is used for and whether it is the default one.
+/// </summary>
+public class AgentModelSettings
+{
+    public int Id { get; set; }
+    public string? Name { get; set; }
+    public AgentModelType Type { get; set; }
+    public bool IsDefault { get; set; }
+    public bool IsDefaultEmbedding { get; set; }
+}
