@@ -1,0 +1,24 @@
+namespace TalleRex.EnterpriseServer.Base.Log;
+
+/// <summary>
+/// One audit log record: a task run by a user on an item, its severity (SeverityId) and when it started and finished.
+/// </summary>
+public class LogRecord
+{
+    public long Id { get; set; }
+    public int SeverityId { get; set; }
+    public DateTime StartDate { get; set; }
+    public DateTime FinishDate { get; set; }
+    public string SourceName { get; set; } = string.Empty;
+    public string TaskName { get; set; } = string.Empty;
+    public int? ItemId { get; set; }
+    public string? ItemName { get; set; }
+    public int? UserId { get; set; }
+    public string? Username { get; set; }
+    public string UsernameCustomerOrganization { get; set; } = string.Empty;
+    public string? CustomerOrganizationName { get; set; }
+    public string? FormattedStartDate { get; set; }
+    public string? FormattedFinishDate { get; set; }
+    public string? FormattedExecutionLog { get; set; }
+    public bool SearchRequested { get; set; }
+}
