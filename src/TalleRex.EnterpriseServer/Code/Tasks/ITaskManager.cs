@@ -9,9 +9,9 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
     public interface ITaskManager
     {
         IDisposable StartTask(string source, string taskName, string itemName);
-        void Write(string text);
-        void WriteError(Exception ex, string text);
         void WriteInfo(string source, string taskName, string itemName, string parameters);
         void WriteWarning(string source, string taskName, string itemName, string warningText, string parameters);
+        void Write(string text);
+        void WriteError(Exception ex, string text);
     }
 }
