@@ -7,5 +7,6 @@ public enum AuditLogSeverityUi
 {
     Info,
     Warning,
-    Error
+    Error,
+    Critical
 }

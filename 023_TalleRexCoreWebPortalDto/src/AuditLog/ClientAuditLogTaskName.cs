@@ -7,5 +7,6 @@ public enum ClientAuditLogTaskName
 {
     Login,
     UnhandledError,
-    SpinnerError
+    SpinnerError,
+    SubmitData
 }

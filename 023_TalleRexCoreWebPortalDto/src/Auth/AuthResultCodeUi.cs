@@ -23,7 +23,8 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         FirstInstall,
         RequireExternalLogin,
         AuthenticatorOtpNotSetup,
-        SuccessExternalLoginRequired
+        SuccessExternalLoginRequired,
+        Error
     }
 
     public enum RestorePasswordResultCodeUi
