@@ -4,7 +4,6 @@ using TalleRex.Core.WebPortal.Dto.AuditLog;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Shared;
-using TalleRex.Core.WebPortal.Models.Interfaces;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Base.Access;
 
