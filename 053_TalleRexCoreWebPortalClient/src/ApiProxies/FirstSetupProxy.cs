@@ -1,7 +1,6 @@
 using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Dto.FirstSetup;
 using TalleRex.Core.WebPortal.Dto.Shared;
-using TalleRex.Core.WebPortal.Models.Interfaces;
 using Microsoft.AspNetCore.Components;
 using System;
 

@@ -1,6 +1,5 @@
 using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Dto.GlobalSearch;
-using TalleRex.Core.WebPortal.Models.Interfaces;
 using Microsoft.AspNetCore.Components;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies

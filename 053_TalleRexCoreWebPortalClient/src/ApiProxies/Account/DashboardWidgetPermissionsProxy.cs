@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.Core.WebPortal.ProxyGenerator;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies.Account;
 

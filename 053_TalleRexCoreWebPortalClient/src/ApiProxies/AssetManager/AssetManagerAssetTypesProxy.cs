@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Controllers.AssetManager;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
-using TalleRex.Core.WebPortal.ProxyGenerator;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies.AssetManager;
 

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Controllers.AssetManager;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
-using TalleRex.Core.WebPortal.ProxyGenerator;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies.AssetManager;
 

@@ -1,7 +1,6 @@
 using TalleRex.Core.WebPortal.Controllers.AssetManager;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
 using TalleRex.Core.WebPortal.Dto.Common;
-using TalleRex.Core.WebPortal.ProxyGenerator;
 using System.Threading.Tasks;
 using System.Threading;
 using System;

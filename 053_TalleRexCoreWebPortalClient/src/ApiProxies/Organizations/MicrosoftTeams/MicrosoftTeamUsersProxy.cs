@@ -5,9 +5,6 @@ using System.Net.Http.Json;
 using System.Threading;
 using System.Threading.Tasks;
 
-using TalleRex.Core.WebPortal.Client.Abstractions.Services;
-using TalleRex.Core.WebPortal.Client.ApiProxies.Base;
-using TalleRex.Core.WebPortal.Client.Services.Scaffolding;
 using TalleRex.Core.WebPortal.Controllers.Organizations.MicrosoftTeams;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams;
