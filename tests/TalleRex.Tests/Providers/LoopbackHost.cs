@@ -24,13 +24,19 @@ internal sealed class LoopbackHost : IDisposable
     public LoopbackHost(Func<Request, (int Status, string Body, string ContentType)> reply)
     {
         _reply = reply;
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Url = $"http://localhost:{port}/";
-        _listener.Prefixes.Add(Url);
-        _listener.Start();
+        // A free port is probed, then bound; another test may take it in between, so a few tries are made.
+        for (int attempt = 0; ; attempt++)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = $"http://localhost:{port}/";
+            _listener.Prefixes.Clear();
+            _listener.Prefixes.Add(Url);
+            try { _listener.Start(); break; }
+            catch (HttpListenerException) when (attempt < 5) { }
+        }
         _loop = Task.Run(Serve);
     }
 
