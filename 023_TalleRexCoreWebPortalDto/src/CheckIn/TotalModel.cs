@@ -13,7 +13,7 @@ namespace TalleRex.Core.WebPortal.Dto.CheckIn
         /// </summary>
         public string EmployeeIdentifier => Employee.DisplayName ?? Employee.Identifier;
 
-        public required Organization.EmployeeUi Employee { get; set; }
+        public required Organizations.Organization.EmployeeUi Employee { get; set; }
 
         public required WeekDayModel Monday { get; set; }
         public required WeekDayModel Tuesday { get; set; }

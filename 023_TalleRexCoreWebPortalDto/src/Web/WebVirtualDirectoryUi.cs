@@ -64,7 +64,7 @@ namespace TalleRex.Core.WebPortal.Dto.Web
 		/// </summary>
 		public HttpErrorUi[] HttpErrors { get; set; }
 		public HttpHeaderUi[] HttpHeaders { get; set; }
-		public WebPolicies.CommonHeadersUi CommonHeaders { get; set; }
+		public Settings.Policies.WebPolicies.CommonHeadersUi CommonHeaders { get; set; }
 		public UrlRewriteRuleUi[] UrlRewriteRules { get; set; }
 		public HttpErrorsExistingResponseUi ExistingResponse { get; set; }
 		public MimeMapUi[] MimeMaps { get; set; }

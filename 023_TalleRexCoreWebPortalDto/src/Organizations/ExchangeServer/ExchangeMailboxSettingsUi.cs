@@ -1,7 +1,6 @@
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.Policies.Limits;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Journaling;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
-using TalleRex.Core.WebPortal.Dto.Shared.QuotaDirectory;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 using CoreValidators = System.ComponentModel.DataAnnotations;
 using DtoMail = TalleRex.Core.WebPortal.Dto.Shared.Mail;

@@ -1,5 +1,4 @@
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.Policies.Limits;
-using TalleRex.Core.WebPortal.Dto.Shared.QuotaDirectory;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer

@@ -1,8 +1,6 @@
-using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.CrossSpace;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.Policies.Limits;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Journaling;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
-using TalleRex.Core.WebPortal.Dto.Shared.QuotaDirectory;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 using CoreValidators = System.ComponentModel.DataAnnotations;
 using DtoOrganization = TalleRex.Core.WebPortal.Dto.Organizations.Organization;

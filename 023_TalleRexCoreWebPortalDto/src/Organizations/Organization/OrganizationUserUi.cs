@@ -114,7 +114,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization
 #endregion
         public DateTime? ScheduledStateDate { get; set; }
 
-        public ActiveUsers.ScheduledUserState? ScheduledState { get; set; }
+        public ScheduledUserState? ScheduledState { get; set; }
 
         /// <summary>
         /// Role keys assigned to the user.

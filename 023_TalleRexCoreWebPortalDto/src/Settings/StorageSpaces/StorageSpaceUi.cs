@@ -21,7 +21,7 @@ public sealed class StorageSpaceUi
     /// The folder quota size in bytes, read according to FsrmQuotaType.
     /// </summary>
     public long FsrmQuotaSizeBytes { get; set; }
-    public Organization.FolderQuotaType FsrmQuotaType { get; set; }
+    public Organizations.Organization.FolderQuotaType FsrmQuotaType { get; set; }
 
     public long UsedSizeBytes { get; set; }
     public long DiskFreeSpaceInBytes { get; set; }

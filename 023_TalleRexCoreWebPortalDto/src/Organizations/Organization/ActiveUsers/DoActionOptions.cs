@@ -62,7 +62,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers
 
         public int? DisclaimerId { get; set; }
 
-        public Shared.Mail.EmailSecurityRecipientProtectionReportFrequencyEnumUi? ProtectionReportFrequencyEnum { get; set; }
+        public Dto.Shared.Mail.EmailSecurityRecipientProtectionReportFrequencyEnumUi? ProtectionReportFrequencyEnum { get; set; }
 
         public int? ManagerId { get; set; }
 

@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Users;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Locations;
 

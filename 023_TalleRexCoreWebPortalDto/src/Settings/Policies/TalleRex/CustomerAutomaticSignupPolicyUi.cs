@@ -1,6 +1,4 @@
 using TalleRex.Core.WebPortal.Dto.Common;
-using TalleRex.Core.WebPortal.Dto.Customers;
-using TalleRex.Core.WebPortal.Dto.Settings.Billing;
 
 namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 

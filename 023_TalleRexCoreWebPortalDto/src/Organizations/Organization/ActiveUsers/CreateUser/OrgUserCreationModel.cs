@@ -1,8 +1,6 @@
 using TalleRex.Core.WebPortal.Dto.Connectors;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeOnline;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Organizations.SharePointOnline;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.O365Offers;
 using System;

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
 

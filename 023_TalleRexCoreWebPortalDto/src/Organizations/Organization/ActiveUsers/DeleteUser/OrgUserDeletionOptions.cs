@@ -1,6 +1,4 @@
 using TalleRex.Core.WebPortal.Dto.Connectors;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Groups;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer;
 using System.Collections.Generic;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.DeleteUser;

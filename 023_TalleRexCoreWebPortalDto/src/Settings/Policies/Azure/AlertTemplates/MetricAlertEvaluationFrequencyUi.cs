@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.PolicyCategories;
 
 namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates;
 

@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 
 namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.Rds;
