@@ -46,7 +46,7 @@ public partial class Index
     private static string BuildCreateStorageSpaceLevelUrl()
     {
         // Id -1 marks a new level, so the edit form can tell create from edit.
-        return UrlInfo.BuildUrl(Control.StorageSpaceLevels_Add, extra: new()
+        return UrlInfo.BuildUrl(Control.StorageSpaceLevels_Add, queryParams: new()
         {
             { QueryParam.Id, "-1" },
         });
@@ -54,7 +54,7 @@ public partial class Index
 
     private static string BuildStorageSpaceEditPageUrl(int storageSpaceLevelId)
     {
-        return UrlInfo.BuildUrl(Control.StorageSpaceLevels_Edit, extra: new()
+        return UrlInfo.BuildUrl(Control.StorageSpaceLevels_Edit, queryParams: new()
         {
             { QueryParam.Id, storageSpaceLevelId.ToString(CultureInfo.CurrentCulture) },
         });

@@ -127,7 +127,7 @@ public partial class Control : NamedConstBase
     /// The constructor is private, so the set of pages is closed. A new page is added only by
     /// declaring another static field inside this class.
     /// </summary>
-    private Control(string name, string value, string url) : base(name, value, url)
+    private Control(string name, string value, string url) : this(PageOfUrl(url), ViewOfUrl(url))
     {
     }
 

@@ -104,7 +104,7 @@ namespace TalleRex.Core.WebPortal.Shared.Url
             int? selectedUserId = null,
             int? packageId = null,
             int? orgItemId = null,
-            QueryParams extra = null)
+            QueryParams queryParams = null)
         {
             if (control == null)
             {
@@ -115,7 +115,7 @@ namespace TalleRex.Core.WebPortal.Shared.Url
             var query = new StringBuilder();
             query.Append(StringHelper.CombineUrl(control.Page.Name, control.Name));
             // Query
-            if (!selectedUserId.HasValue && !packageId.HasValue && !orgItemId.HasValue && extra == null)
+            if (!selectedUserId.HasValue && !packageId.HasValue && !orgItemId.HasValue && queryParams == null)
             {
                 return query.ToString();
             }
@@ -128,7 +128,7 @@ namespace TalleRex.Core.WebPortal.Shared.Url
 
             // The three id parameters are removed from the extra set so that they never appear
             // twice when the explicit arguments already set them.
-            var queryExtra = extra?.Keys.Where(key => // remove system params 
+            var queryExtra = queryParams?.Keys.Where(key => // remove system params 
                             !string.IsNullOrEmpty(key.Name) &&
                             !SystemQueryParams.Contains(key));
 
@@ -137,7 +137,7 @@ namespace TalleRex.Core.WebPortal.Shared.Url
                 foreach (var param in queryExtra)
                 {
                     // Decoding URI to avoid error encoding special symbols
-                    TryAddQuery(query, param.Name, Uri.UnescapeDataString(extra?[param] ?? ""));
+                    TryAddQuery(query, param.Name, Uri.UnescapeDataString(queryParams?[param] ?? ""));
                 }
             }
 
@@ -163,9 +163,9 @@ namespace TalleRex.Core.WebPortal.Shared.Url
             int? selectedUserId = null,
             int? packageId = null,
             int? orgItemId = null,
-            QueryParams extra = null)
+            QueryParams queryParams = null)
         {
-            var path = BuildUrl(control, selectedUserId, packageId, orgItemId, extra);
+            var path = BuildUrl(control, selectedUserId, packageId, orgItemId, queryParams);
             var url = new Uri(new Uri(baseUrl), path);
             return url.ToString();
         }

@@ -1,0 +1,42 @@
+using System.Linq;
+using System.Reflection;
+using TalleRex.Core.WebPortal.Shared.Helpers;
+
+namespace TalleRex.Core.WebPortal.Shared.Consts;
+
+/// <summary>
+/// The part of Control that the two halves leave open: a view declared by its address becomes the page route
+/// before the last slash and the view name after it, so BlazorUrl gives the address back; and once every static
+/// field is built (static field initializers of all halves run before the static constructor), each declared
+/// view is registered in Controls, ByUrl and ByPageName.
+/// </summary>
+public partial class Control
+{
+    static Control()
+    {
+        Controls = typeof(Control).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Where(o => o.FieldType == typeof(Control))
+            .Select(o => (Control)o.GetValue(null))
+            .ToArray();
+
+        foreach (var control in Controls)
+        {
+            // Where two fields share an address, the first one declared keeps it.
+            ByUrl.TryAdd(control.LookupKey, control);
+
+            var pageName = control.Page.Name ?? "";
+            if (!ByPageName.TryGetValue(pageName, out var list))
+                ByPageName[pageName] = list = new List<Control>();
+            list.Add(control);
+        }
+    }
+
+    private static Page PageOfUrl(string url)
+    {
+        var trimmed = StringHelper.TrimUrl(url);
+        var slash = trimmed.LastIndexOf('/');
+        return Page.Parse(slash < 0 ? "" : trimmed.Substring(0, slash));
+    }
+
+    private static string ViewOfUrl(string url) => StringHelper.GetLastPathSegment(url);
+}
