@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.OS
+{
+    /// <summary>How an FSRM folder quota is enforced: Hard refuses writes over the limit, Soft only reports.</summary>
+    public enum QuotaType
+    {
+        Hard,
+        Soft
+    }
+}
