@@ -1,4 +1,3 @@
-using TalleRex.Core.Server.Core;
 using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.HostedSolution.ElraLia;
 using TalleRex.Providers.Base.HostedSolution.ElraLia.S2D;
