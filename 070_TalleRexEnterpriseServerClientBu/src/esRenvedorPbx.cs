@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.PBX;
-using TalleRex.EnterpriseServer.Code.PBX;
 using TalleRex.EnterpriseServer.Code.Providers.PBX;
 using TalleRex.EnterpriseServer.Controllers;
 using TalleRex.Providers.Base.PBX;
