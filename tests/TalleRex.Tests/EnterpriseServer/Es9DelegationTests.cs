@@ -1,14 +1,17 @@
 using TalleRex.EnterpriseServer.Base.PBX;
+using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.EnterpriseServer.ClientBuiltin;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Providers.PBX;
+using TalleRex.EnterpriseServer.Code.SkillsetDefinitions;
 using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
-/// esRenvedorPbx reaches the PBX server controller through esRenvedorPbxController.
+/// esRenvedorPbx and esSkillsetDefinitions reach their services through their es*Controller.
 /// </summary>
-public class Es9PbxTests
+public class Es9DelegationTests
 {
     [Fact]
     public async Task Tenant_list_comes_back_as_an_array_of_the_controllers_list()
@@ -36,5 +39,19 @@ public class Es9PbxTests
         var call = Assert.Single(((Recorder<IRenvedorPbxServerController>)(object)pbx).Calls);
         Assert.Equal("LinkExistingVoicePolicies", call.Name);
         Assert.Equal(new object[] { 12, 3, "gw", "route", "policy" }, call.Args);
+    }
+
+    [Fact]
+    public async Task Skillset_update_requests_are_asked_for_with_the_status_given()
+    {
+        var request = new SkillsetUpdateRequest { Id = 5 };
+        var skills = Recorder<ISkillsetDefinitionsController>.Create(Task.FromResult(new List<SkillsetUpdateRequest> { request }));
+
+        var requests = await new esSkillsetDefinitions(skills, null!, new SecurityContext()).GetSkillsetUpdateRequestsAsync(4, "Pending");
+
+        Assert.Same(request, Assert.Single(requests));
+        var call = Assert.Single(((Recorder<ISkillsetDefinitionsController>)(object)skills).Calls);
+        Assert.Equal("GetSkillsetUpdateRequests", call.Name);
+        Assert.Equal(new object[] { 4, "Pending" }, call.Args);
     }
 }
