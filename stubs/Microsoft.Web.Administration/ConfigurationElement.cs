@@ -39,7 +39,8 @@ public class ConfigurationElement
 
     public object GetAttributeValue(string attributeName)
     {
-        var text = (string?)Element.Attribute(attributeName);
+        // Attribute names match ignoring case, as in IIS ("ScriptProcessor" reads scriptProcessor).
+        var text = (string?)Element.Attributes().FirstOrDefault(a => string.Equals(a.Name.LocalName, attributeName, StringComparison.OrdinalIgnoreCase));
         if (text is null) return Defaults.TryGetValue(attributeName, out var value) ? value : string.Empty;
         return bool.TryParse(text, out var flag) ? flag : text;
     }

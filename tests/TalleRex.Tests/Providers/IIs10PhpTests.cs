@@ -1,0 +1,77 @@
+using Microsoft.Web.Administration;
+using TalleRex.Core.Providers.Web.IIs;
+using TalleRex.Providers.Base.Web;
+
+namespace TalleRex.Tests.Providers;
+
+// IIs10's PHP rules through the Microsoft.Web.Administration stand-in, over a temporary applicationHost.config.
+[Collection("IIs applicationHost")]
+public class IIs10PhpTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("iis10-").FullName;
+    private string Config => Path.Combine(_dir, "applicationHost.config");
+    private string PhpCgi => Path.Combine(_dir, "php-cgi.exe");
+
+    public IIs10PhpTests()
+    {
+        Environment.SetEnvironmentVariable(ServerManager.ConfigPathSetting, Config);
+        File.WriteAllText(PhpCgi, "");
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable(ServerManager.ConfigPathSetting, null);
+        Environment.SetEnvironmentVariable("APP_POOL_ID", null);
+        Directory.Delete(_dir, true);
+    }
+
+    private sealed class Provider : IIs10
+    {
+        public PhpVersion[] Versions(WebVirtualDirectory dir) => GetPhpVersions(dir);
+        public void AddPhpSettings(WebSite site, string ini) => AddWebisteSettingsOnPhp(site, ini);
+    }
+
+    private string Handler(string name, string path = "*.php", string modules = "FastCgiModule", string? exe = null) =>
+        $"<add name=\"{name}\" path=\"{path}\" modules=\"{modules}\" scriptProcessor=\"{exe ?? PhpCgi}\" />";
+
+    private void WriteConfig(string siteHandlers, string serverHandlers) => File.WriteAllText(Config,
+        $"<configuration><system.webServer><handlers>{serverHandlers}</handlers></system.webServer>" +
+        $"<location path=\"site1\"><system.webServer><handlers>{siteHandlers}</handlers></system.webServer></location></configuration>");
+
+    [Fact]
+    public void Php_versions_list_site_handlers_first_and_skip_others_and_repeats()
+    {
+        WriteConfig(Handler("PHP-site"),
+            Handler("PHP-site") + Handler("PHP-server") + Handler("ASP", path: "*.asp") +
+            Handler("CGI", modules: "CgiModule") + Handler("Missing", exe: Path.Combine(_dir, "none.exe")));
+
+        var versions = new Provider().Versions(new WebSite { Name = "site1" });
+
+        Assert.Equal(["PHP-site", "PHP-server"], versions.Select(v => v.HandlerName));
+    }
+
+    [Fact]
+    public void Php_settings_of_a_site_replace_its_earlier_section()
+    {
+        WriteConfig(Handler("PHP"), "");
+        string ini = Path.Combine(_dir, "php.ini");
+        File.WriteAllText(ini, "[PHP]\n[PATH=c:\\site1]\nsession.save_path=old\n[PATH=c:\\other]\nerror_log=x\n");
+        var site = new WebSite { Name = "site1", ContentPath = @"c:\site1", PhpSessionsAndErrorPath = @"d:\php\", EnableSiteLevelPhpSessions = true };
+
+        new Provider().AddPhpSettings(site, ini);
+
+        Assert.Equal(["[PHP]", "[PATH=c:\\other]", "error_log=x", "[PATH=c:\\site1]", "session.save_path=d:\\php\\sessions"], File.ReadAllLines(ini));
+    }
+
+    [Fact]
+    public void Load_user_profile_is_set_on_the_current_process_pool()
+    {
+        File.WriteAllText(Config, "<configuration><system.applicationHost><applicationPools><add name=\"pool1\" /></applicationPools></system.applicationHost></configuration>");
+        Environment.SetEnvironmentVariable("APP_POOL_ID", "pool1");
+        var provider = new Provider();
+
+        Assert.False(provider.CheckLoadUserProfile());
+        provider.EnableLoadUserProfile();
+        Assert.True(provider.CheckLoadUserProfile());
+    }
+}
