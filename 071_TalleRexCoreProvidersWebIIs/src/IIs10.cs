@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.Versioning;
 using System.Text.RegularExpressions;
-using TalleRex.Base.ExtendedClasses;
 using TalleRex.Base.Files;
 using TalleRex.Base.Log;
 using TalleRex.Base.Utilities;

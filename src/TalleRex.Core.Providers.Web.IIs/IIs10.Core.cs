@@ -24,6 +24,36 @@ namespace TalleRex.Core.Providers.Web.IIs
                 return key?.GetValue("MajorVersion") is int major && major >= 10;
         }
 
+        public ApplicationPoolInfo[] GetAllApplicationPools()
+        {
+            using (var srvman = webObjectsSvc.GetServerManager())
+                return srvman.ApplicationPools.Select(pool => new ApplicationPoolInfo
+                {
+                    Name = pool.Name,
+                    IdentityType = pool.ProcessModel.IdentityType.ToString(),
+                    UserName = pool.ProcessModel.UserName,
+                    ManagedRuntimeVersion = pool.ManagedRuntimeVersion,
+                    ManagedPipelineMode = pool.ManagedPipelineMode.ToString(),
+                    AutoStart = pool.AutoStart,
+                    State = pool.State.ToString()
+                }).ToArray();
+        }
+
+        public string[] GetApplicationPoolNames()
+        {
+            using (var srvman = webObjectsSvc.GetServerManager())
+                return srvman.ApplicationPools.Select(pool => pool.Name).ToArray();
+        }
+
+        /// <summary>
+        /// The physical path of the site's root folder, with environment variables expanded.
+        /// </summary>
+        protected string GetSiteContentPath(string siteId)
+        {
+            using (var srvman = webObjectsSvc.GetServerManager())
+                return Environment.ExpandEnvironmentVariables(srvman.Sites[siteId].Applications["/"].VirtualDirectories["/"].PhysicalPath);
+        }
+
         /// <summary>
         /// The IIS site name of a site or of a virtual directory's parent site.
         /// </summary>

@@ -19,5 +19,15 @@ public sealed class ApplicationPool : ConfigurationElement
         set => Element.SetAttributeValue("managedRuntimeVersion", value);
     }
 
+    /// <summary>Integrated unless the "managedPipelineMode" attribute says Classic.</summary>
+    public ManagedPipelineMode ManagedPipelineMode
+        => Enum.TryParse<ManagedPipelineMode>((string?)Element.Attribute("managedPipelineMode"), true, out var mode) ? mode : ManagedPipelineMode.Integrated;
+
+    /// <summary>True unless the "autoStart" attribute is false.</summary>
+    public bool AutoStart => !bool.TryParse((string?)Element.Attribute("autoStart"), out var start) || start;
+
+    /// <summary>The state recorded in the "state" attribute; Started when none is.</summary>
+    public ObjectState State => Enum.TryParse<ObjectState>((string?)Element.Attribute("state"), true, out var state) ? state : ObjectState.Started;
+
     public ApplicationPoolProcessModel ProcessModel => new(Path(Element, "processModel"));
 }

@@ -74,4 +74,19 @@ public class IIs10PhpTests : IDisposable
         provider.EnableLoadUserProfile();
         Assert.True(provider.CheckLoadUserProfile());
     }
+
+    [Fact]
+    public void Application_pools_report_their_settings_with_iis_defaults()
+    {
+        File.WriteAllText(Config, "<configuration><system.applicationHost><applicationPools>" +
+            "<add name=\"pool1\" managedRuntimeVersion=\"v4.0\" managedPipelineMode=\"Classic\" autoStart=\"false\" state=\"Stopped\">" +
+            "<processModel identityType=\"SpecificUser\" userName=\"u1\" /></add><add name=\"pool2\" />" +
+            "</applicationPools></system.applicationHost></configuration>");
+
+        var pools = new Provider().GetAllApplicationPools();
+
+        Assert.Equal(("pool1", "SpecificUser", "u1", "v4.0", "Classic", false, "Stopped"),
+            (pools[0].Name, pools[0].IdentityType, pools[0].UserName, pools[0].ManagedRuntimeVersion, pools[0].ManagedPipelineMode, pools[0].AutoStart, pools[0].State));
+        Assert.Equal(("ApplicationPoolIdentity", "Integrated", true, "Started"), (pools[1].IdentityType, pools[1].ManagedPipelineMode, pools[1].AutoStart, pools[1].State));
+    }
 }
