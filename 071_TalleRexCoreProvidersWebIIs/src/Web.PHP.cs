@@ -44,7 +44,7 @@ namespace TalleRex.Core.Providers.Web.IIs
         /// </summary>
         protected PhpVersion[] GetPhpVersions(ServerManager srvman, WebVirtualDirectory virtualDir)
         {
-            var result = new System.Collections.Generic.List<PhpVersion>();
+            var result = new global::System.Collections.Generic.List<PhpVersion>();
 
             foreach (var handler in srvman.GetWebConfiguration(GetSiteIdFromVirtualDir(virtualDir), virtualDir.VirtualPath)
                                          .GetSection("system.webServer/handlers").GetCollection())

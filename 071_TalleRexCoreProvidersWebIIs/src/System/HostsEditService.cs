@@ -1,6 +1,6 @@
 using System.Management.Automation.Runspaces;
 using System.Runtime.Versioning;
-using TalleRex.Base;
+using Log = TalleRex.Base.Log;
 using TalleRex.Core.Providers.Web.IIs.Common;
 using TalleRex.Providers.Base.Common;
 

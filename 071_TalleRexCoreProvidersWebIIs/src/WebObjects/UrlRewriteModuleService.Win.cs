@@ -9,7 +9,7 @@ namespace TalleRex.Core.Providers.Web.IIs.WebObjects;
 /// <summary>
 /// Provides configuration access to IIS URL Rewrite rule capabilities contained within web virtual directories.
 /// </summary>
-[System.Runtime.Versioning.SupportedOSPlatform("windows")]
+[global::System.Runtime.Versioning.SupportedOSPlatform("windows")]
 public class UrlRewriteModuleService : ConfigurationModuleService
 {
     #region Constants

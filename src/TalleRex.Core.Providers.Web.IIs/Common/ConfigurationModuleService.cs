@@ -6,7 +6,7 @@ namespace TalleRex.Core.Providers.Web.IIs.Common;
 /// Base of the IIS configuration services: each call opens its own ServerManager over the server's
 /// applicationHost configuration, which the caller disposes.
 /// </summary>
-[System.Runtime.Versioning.SupportedOSPlatform("windows")]
+[global::System.Runtime.Versioning.SupportedOSPlatform("windows")]
 public class ConfigurationModuleService
 {
     public ServerManager GetServerManager()
