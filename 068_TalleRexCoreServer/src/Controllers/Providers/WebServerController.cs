@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Core.Providers.Web.IIs;
-using TalleRex.Core.Server.Base.Controllers;
+using TalleRex.Core.Server.Controllers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
