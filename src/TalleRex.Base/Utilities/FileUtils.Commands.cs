@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using TalleRex.Base.OS;
 
 namespace TalleRex.Base.Utilities
 {
@@ -10,19 +11,10 @@ namespace TalleRex.Base.Utilities
         /// </summary>
         public static string ExecuteSystemCommand(string path, string arguments)
         {
-            var startInfo = new ProcessStartInfo(path, arguments)
-            {
-                UseShellExecute = false,
-                CreateNoWindow = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            using var process = Process.Start(startInfo)!;
-            var error = process.StandardError.ReadToEndAsync();
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            if (process.ExitCode != 0)
-                throw new InvalidOperationException($"{path} {arguments} exited with code {process.ExitCode}: {error.Result}");
+            var shell = Runtime.OS.DefaultShell.Open();
+            string output = shell.Execute(path, arguments);
+            if (shell.ExitCode != 0)
+                throw new InvalidOperationException($"{path} {arguments} exited with code {shell.ExitCode}: {shell.Errors}");
             return output;
         }
 
