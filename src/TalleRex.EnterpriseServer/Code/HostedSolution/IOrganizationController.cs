@@ -1,3 +1,7 @@
+using System.Threading.Tasks;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.System;
+
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
@@ -5,4 +9,10 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// </summary>
 public interface IOrganizationController
 {
+    OrganizationO365Settings GetOrganizationO365Settings(int itemId);
+    string PressDomainAccessLink(string publicLink, string ipAddress);
+    Task<byte[]> PressPasswordsListAccessTokenLink(string publicLink, string ipAddress);
+    Task<PasswordsListViewModel> GetPasswordsList(string publicLink, string ipAddress, string microsoftAuthSessionId = null);
+    bool IsPasswordsListRequiresAuthorization(string publicLink, string ipAddress);
+    Task<string> PressShowPasswordButtonAccessTokenLink(string publicLink, int passwordAccessTokenId, string ipAddress, string microsoftAuthSessionId = null);
 }
