@@ -7,4 +7,5 @@ public class ExchangeDynamicDistributionGroupMessageApproval
     public Guid Id { get; set; }
     public ExchangeAccount[] ModeratedBy { get; set; }
     public bool ModerationEnabled { get; set; }
+    public ExchangeDynamicDistributionGroupTransportModerationNotificationFlags SendModerationNotifications { get; set; }
 }

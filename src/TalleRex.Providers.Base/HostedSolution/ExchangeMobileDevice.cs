@@ -7,4 +7,5 @@ public class ExchangeMobileDevice
     public DateTime FirstSyncTime { get; set; }
     public string Id { get; set; }
     public DateTime LastSyncAttemptTime { get; set; }
+    public MobileDeviceStatus Status { get; set; }
 }

@@ -6,5 +6,6 @@ public class ExchangeOOO
     public string ExternalMessage { get; set; }
     public string InternalMessage { get; set; }
     public DateTime? StartTime { get; set; }
+    public ExchangeOOFState State { get; set; }
     public bool TimeRangeEnabled { get; set; }
 }

@@ -2,6 +2,7 @@ namespace TalleRex.Providers.Base.HostedSolution;
 
 public class ExchangeTransportRule
 {
+    public ExchangeTransportRuleAddManagerAsRecipientTypeEnum? ActionAddManagerAsRecipientType { get; set; }
     public ExchangeAccount[] ActionAddToRecipients { get; set; }
     public string ActionApplyClassification { get; set; }
     public string ActionApplyRightsProtectionTemplate { get; set; }
@@ -10,10 +11,13 @@ public class ExchangeTransportRule
     public bool ActionDeleteMessage { get; set; }
     public ExchangeAccount ActionGenerateIncidentReport { get; set; }
     public string ActionGenerateNotification { get; set; }
+    public ExchangeTransportRuleDisclaimerFallbackActionEnum? ActionHtmlDisclaimerFallbackAction { get; set; }
+    public ExchangeTransportRuleDisclaimerLocationEnum? ActionHtmlDisclaimerLocation { get; set; }
     public string ActionHtmlDisclaimerText { get; set; }
     public string[] ActionIncidentReportContent { get; set; }
     public bool ActionModerateMessageByManager { get; set; }
     public ExchangeAccount[] ActionModerateMessageByUser { get; set; }
+    public ExchangeTransportRuleNotifySenderEnum? ActionNotifySender { get; set; }
     public string ActionPrependSubjectPrefix { get; set; }
     public ExchangeAccount[] ActionRedirectMessageTo { get; set; }
     public string ActionRejectMessageEnhancedStatusCode { get; set; }
@@ -24,6 +28,8 @@ public class ExchangeTransportRule
     public string ActionSetHeaderValue { get; set; }
     public int? ActionSetSCL { get; set; }
     public DateTime? ActivationDate { get; set; }
+    public ExchangeTransportRuleADComparisonAttributeEnum? ApplyIfADComparisonAttribute { get; set; }
+    public ExchangeTransportRuleADComparisonOperatorEnum? ApplyIfADComparisonOperator { get; set; }
     public ExchangeAccount[] ApplyIfAnyOfCcHeader { get; set; }
     public ExchangeAccount[] ApplyIfAnyOfCcHeaderMemberOf { get; set; }
     public string ApplyIfAnyOfRecipientAddressContainsWords { get; set; }
@@ -49,6 +55,7 @@ public class ExchangeTransportRule
     public string ApplyIfFromAddressContainsWords { get; set; }
     public string ApplyIfFromAddressMatchesPatterns { get; set; }
     public ExchangeAccount[] ApplyIfFromMemberOf { get; set; }
+    public ExchangeTransportRuleFromScopeEnum? ApplyIfFromScope { get; set; }
     public string ApplyIfHasClassification { get; set; }
     public bool ApplyIfHasNoClassification { get; set; }
     public bool ApplyIfHasSenderOverride { get; set; }
@@ -57,26 +64,34 @@ public class ExchangeTransportRule
     public string ApplyIfHeaderMatchesMessageHeader { get; set; }
     public string ApplyIfHeaderMatchesPatterns { get; set; }
     public ExchangeAccount[] ApplyIfManagerAddresses { get; set; }
+    public ExchangeTransportRuleManagerForEvaluatedUserEnum? ApplyIfManagerForEvaluatedUser { get; set; }
     public ExchangeTransportSensitiveInfoParameter[] ApplyIfMessageContainsDataClassifications { get; set; }
     public long? ApplyIfMessageSizeOver { get; set; }
+    public ExchangeTransportRuleMessageTypeMatchesEnum? ApplyIfMessageTypeMatches { get; set; }
     public ExchangeTransportRulePropertyParameter[] ApplyIfRecipientADAttributeContainsWords { get; set; }
     public ExchangeTransportRulePropertyParameter[] ApplyIfRecipientADAttributeMatchesPatterns { get; set; }
     public string ApplyIfRecipientAddressContainsWords { get; set; }
     public string ApplyIfRecipientAddressMatchesPatterns { get; set; }
     public string ApplyIfRecipientDomainIs { get; set; }
+    public ExchangeTransportRuleSenderRecipientSupervisionListEnum? ApplyIfRecipientInSenderList { get; set; }
     public int? ApplyIfSCLOver { get; set; }
     public ExchangeTransportRulePropertyParameter[] ApplyIfSenderADAttributeContainsWords { get; set; }
     public ExchangeTransportRulePropertyParameter[] ApplyIfSenderADAttributeMatchesPatterns { get; set; }
     public string ApplyIfSenderDomainIs { get; set; }
     public string ApplyIfSenderIpRanges { get; set; }
+    public ExchangeTransportRuleSenderManagementRelationshipEnum? ApplyIfSenderManagementRelationship { get; set; }
     public ExchangeAccount[] ApplyIfSentTo { get; set; }
     public ExchangeAccount[] ApplyIfSentToMemberOf { get; set; }
+    public ExchangeTransportRuleSentToScopeEnum? ApplyIfSentToScope { get; set; }
     public string ApplyIfSubjectContainsWords { get; set; }
     public string ApplyIfSubjectMatchesPatterns { get; set; }
     public string ApplyIfSubjectOrBodyContainsWords { get; set; }
     public string ApplyIfSubjectOrBodyMatchesPatterns { get; set; }
+    public ExchangeTransportRuleWithImportanceEnum? ApplyIfWithImportance { get; set; }
     public string Comments { get; set; }
     public bool Enabled { get; set; }
+    public ExchangeTransportRuleADComparisonAttributeEnum? ExceptIfADComparisonAttribute { get; set; }
+    public ExchangeTransportRuleADComparisonOperatorEnum? ExceptIfADComparisonOperator { get; set; }
     public ExchangeAccount[] ExceptIfAnyOfCcHeader { get; set; }
     public ExchangeAccount[] ExceptIfAnyOfCcHeaderMemberOf { get; set; }
     public string ExceptIfAnyOfRecipientAddressContainsWords { get; set; }
@@ -102,6 +117,7 @@ public class ExchangeTransportRule
     public string ExceptIfFromAddressContainsWords { get; set; }
     public string ExceptIfFromAddressMatchesPatterns { get; set; }
     public ExchangeAccount[] ExceptIfFromMemberOf { get; set; }
+    public ExchangeTransportRuleFromScopeEnum? ExceptIfFromScope { get; set; }
     public string ExceptIfHasClassification { get; set; }
     public bool ExceptIfHasNoClassification { get; set; }
     public bool ExceptIfHasSenderOverride { get; set; }
@@ -110,28 +126,38 @@ public class ExchangeTransportRule
     public string ExceptIfHeaderMatchesMessageHeader { get; set; }
     public string ExceptIfHeaderMatchesPatterns { get; set; }
     public ExchangeAccount[] ExceptIfManagerAddresses { get; set; }
+    public ExchangeTransportRuleManagerForEvaluatedUserEnum? ExceptIfManagerForEvaluatedUser { get; set; }
     public ExchangeTransportSensitiveInfoParameter[] ExceptIfMessageContainsDataClassifications { get; set; }
     public long? ExceptIfMessageSizeOver { get; set; }
+    public ExchangeTransportRuleMessageTypeMatchesEnum? ExceptIfMessageTypeMatches { get; set; }
     public ExchangeTransportRulePropertyParameter[] ExceptIfRecipientADAttributeContainsWords { get; set; }
     public ExchangeTransportRulePropertyParameter[] ExceptIfRecipientADAttributeMatchesPatterns { get; set; }
     public string ExceptIfRecipientAddressContainsWords { get; set; }
     public string ExceptIfRecipientAddressMatchesPatterns { get; set; }
     public string ExceptIfRecipientDomainIs { get; set; }
+    public ExchangeTransportRuleSenderRecipientSupervisionListEnum? ExceptIfRecipientInSenderList { get; set; }
     public int? ExceptIfSCLOver { get; set; }
     public ExchangeTransportRulePropertyParameter[] ExceptIfSenderADAttributeContainsWords { get; set; }
     public ExchangeTransportRulePropertyParameter[] ExceptIfSenderADAttributeMatchesPatterns { get; set; }
     public string ExceptIfSenderDomainIs { get; set; }
     public string ExceptIfSenderIpRanges { get; set; }
+    public ExchangeTransportRuleSenderManagementRelationshipEnum? ExceptIfSenderManagementRelationship { get; set; }
     public ExchangeAccount[] ExceptIfSentTo { get; set; }
     public ExchangeAccount[] ExceptIfSentToMemberOf { get; set; }
+    public ExchangeTransportRuleSentToScopeEnum? ExceptIfSentToScope { get; set; }
     public string ExceptIfSubjectContainsWords { get; set; }
     public string ExceptIfSubjectMatchesPatterns { get; set; }
     public string ExceptIfSubjectOrBodyContainsWords { get; set; }
     public string ExceptIfSubjectOrBodyMatchesPatterns { get; set; }
+    public ExchangeTransportRuleWithImportanceEnum? ExceptIfWithImportance { get; set; }
     public DateTime? ExpiryDate { get; set; }
     public Guid Id { get; set; }
     public string Identity { get; set; }
+    public ExchangeTransportRuleModeEnum? Mode { get; set; }
     public string Name { get; set; }
     public int Priority { get; set; }
+    public ExchangeTransportRuleErrorActionModeEnum? RuleErrorAction { get; set; }
+    public ExchangeTransportRuleSenderAddressLocationEnum? SenderAddressLocation { get; set; }
+    public ExchangeTransportRuleSetAuditSeverityEnum? SetAuditSeverity { get; set; }
     public bool StopRuleProcessing { get; set; }
 }

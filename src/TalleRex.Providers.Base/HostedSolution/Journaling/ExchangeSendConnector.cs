@@ -9,6 +9,7 @@ public class ExchangeSendConnector
     public string Password { get; set; }
     public long Port { get; set; }
     public bool RequireTLS { get; set; }
+    public AuthMechanisms SmartHostAuthMechanism { get; set; }
     public string[] SmartHosts { get; set; }
     public string Username { get; set; }
 }

@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// AutoReplyState of Get/Set-MailboxAutoReplyConfiguration.
+/// </summary>
+public enum ExchangeOOFState
+{
+    Disabled,
+    Enabled,
+    Scheduled
+}

@@ -1,0 +1,49 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// ADComparisonAttribute of New/Set-TransportRule.
+/// </summary>
+public enum ExchangeTransportRuleADComparisonAttributeEnum
+{
+    DisplayName,
+    FirstName,
+    Initials,
+    LastName,
+    Office,
+    PhoneNumber,
+    OtherPhoneNumber,
+    Email,
+    Street,
+    POBox,
+    City,
+    State,
+    ZipCode,
+    Country,
+    UserLogonName,
+    HomePhoneNumber,
+    OtherHomePhoneNumber,
+    PagerNumber,
+    MobileNumber,
+    FaxNumber,
+    OtherFaxNumber,
+    Notes,
+    Title,
+    Department,
+    Company,
+    Manager,
+    CustomAttribute1,
+    CustomAttribute2,
+    CustomAttribute3,
+    CustomAttribute4,
+    CustomAttribute5,
+    CustomAttribute6,
+    CustomAttribute7,
+    CustomAttribute8,
+    CustomAttribute9,
+    CustomAttribute10,
+    CustomAttribute11,
+    CustomAttribute12,
+    CustomAttribute13,
+    CustomAttribute14,
+    CustomAttribute15
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// ADComparisonOperator of New/Set-TransportRule.
+/// </summary>
+public enum ExchangeTransportRuleADComparisonOperatorEnum
+{
+    Equal,
+    NotEqual
+}

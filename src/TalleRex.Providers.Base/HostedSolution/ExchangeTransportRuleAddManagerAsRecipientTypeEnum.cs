@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// AddManagerAsRecipientType of New/Set-TransportRule.
+/// </summary>
+public enum ExchangeTransportRuleAddManagerAsRecipientTypeEnum
+{
+    To,
+    Cc,
+    Bcc,
+    Redirect
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// Mode of New/Set-TransportRule.
+/// </summary>
+public enum ExchangeTransportRuleModeEnum
+{
+    Audit,
+    AuditAndNotify,
+    Enforce
+}

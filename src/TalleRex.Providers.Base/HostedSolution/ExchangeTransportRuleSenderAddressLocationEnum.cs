@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+/// <summary>
+/// SenderAddressLocation of New/Set-TransportRule.
+/// </summary>
+public enum ExchangeTransportRuleSenderAddressLocationEnum
+{
+    Header,
+    Envelope,
+    HeaderOrEnvelope
+}
