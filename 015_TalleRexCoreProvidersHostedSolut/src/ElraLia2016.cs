@@ -3,8 +3,6 @@ using System.Management.Automation.Language;
 using System.Management.Automation.Runspaces;
 using System.Runtime.Versioning;
 using TalleRex.Base.Log;
-using TalleRex.Base.Provider;
-using TalleRex.Core.Providers.OS.Windows.ProviderManager;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.HostedSolution.ElraLia;
 using TalleRex.Providers.Base.HostedSolution.ElraLia.S2D;
