@@ -126,7 +126,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			var corePortalStored = await _userSettingsService
 				.GetUserSettings(userId, ExternalLoginDest.WebPortal.GetUserSettingsName());
 			var webDavStored = await _userSettingsService
-				.GetUserSettings(userId, ExternalLoginDest.WebDav.GetUserSettingsName());
+				.GetUserSettings(userId, ExternalLoginDest.WebDAV.GetUserSettingsName());
 
 			result.CorePortal = corePortalStored.ToMsAccountLoginSettingsUi();
 			result.WebDav = webDavStored.ToMsAccountLoginSettingsUi();
@@ -155,7 +155,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			// SettingsName and UserId must be set here, because the stored lookups below read
 			// SettingsName from these objects.
 			SetUserSettings(corePortalSettings, userId, ExternalLoginDest.WebPortal.GetUserSettingsName());
-			SetUserSettings(webDavSettings, userId, ExternalLoginDest.WebDav.GetUserSettingsName());
+			SetUserSettings(webDavSettings, userId, ExternalLoginDest.WebDAV.GetUserSettingsName());
 
 			// Stored secrets are only fetched and restored for a personal or non-inherited save.
 			// An inherited save skips the lookup, so blank secret fields are not filled from

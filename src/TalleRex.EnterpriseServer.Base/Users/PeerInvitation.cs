@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.Users;
+
+/// <summary>
+/// An invitation sent to a peer: the code and when it was made and runs out.
+/// </summary>
+public class PeerInvitation
+{
+    public int Id { get; set; }
+    public int UserId { get; set; }
+    public string InviteCode { get; set; }
+    public DateTime CreatedCode { get; set; }
+    public DateTime? ExpiredCode { get; set; }
+}
