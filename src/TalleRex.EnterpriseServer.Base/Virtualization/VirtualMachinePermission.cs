@@ -1,0 +1,5 @@
+namespace TalleRex.EnterpriseServer.Base.Virtualization;
+
+public class VirtualMachinePermission
+{
+}

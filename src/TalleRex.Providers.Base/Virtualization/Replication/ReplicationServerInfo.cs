@@ -1,0 +1,5 @@
+namespace TalleRex.Providers.Base.Virtualization.Replication;
+
+public class ReplicationServerInfo
+{
+}

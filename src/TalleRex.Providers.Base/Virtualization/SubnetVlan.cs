@@ -1,0 +1,7 @@
+namespace TalleRex.Providers.Base.Virtualization;
+
+public class SubnetVlan
+{
+    public string Subnet { get; set; }
+    public int Vlan { get; set; }
+}
