@@ -1,0 +1,6 @@
+namespace TalleRex.Providers.Base.HostedSolution;
+
+public class ExchangeDisclaimerSettings
+{
+    public int DefaultDisclaimerId { get; set; }
+}
