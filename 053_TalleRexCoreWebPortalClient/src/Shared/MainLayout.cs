@@ -100,9 +100,9 @@ namespace TalleRex.Core.WebPortal.Client.Shared
         /// mutating it, so cascading consumers see a new reference and re-render.
         /// </summary>
         private ViewMode _viewMode;
-        private HtmlSanitizers.DefaultHtmlSanitizer _defaultHtmlSanitizer;
-        private HtmlSanitizers.DefaultHtmlSanitizer DefaultHtmlSanitizer =>
-            _defaultHtmlSanitizer ?? (_defaultHtmlSanitizer = new HtmlSanitizers.DefaultHtmlSanitizer());
+        private DefaultHtmlSanitizer _defaultHtmlSanitizer;
+        private DefaultHtmlSanitizer DefaultHtmlSanitizer =>
+            _defaultHtmlSanitizer ?? (_defaultHtmlSanitizer = new DefaultHtmlSanitizer());
 
         protected override void OnInitialized()
         {

@@ -1,0 +1,15 @@
+namespace TalleRex.Core.WebPortal.Client.Services;
+
+/// <summary>
+/// Font Awesome size modifiers that IconsService.Class appends to an icon's classes; original adds none.
+/// </summary>
+public enum IconSize
+{
+    original,
+    twoXSmall,
+    xSmall,
+    small,
+    large,
+    xLarge,
+    twoXLarge
+}

@@ -1,0 +1,15 @@
+namespace TalleRex.Core.WebPortal.Client.Services;
+
+/// <summary>
+/// Which policy PasswordGenerator reads before generating a password: the customer's, an
+/// organization's users', a database's users', a VPS's or an FTP account's.
+/// </summary>
+public enum PasswordPolicyType
+{
+    Customer,
+    OrganizationUser,
+    MsSqlUser,
+    MySqlUser,
+    Vps,
+    Ftp
+}
