@@ -1,0 +1,7 @@
+namespace TalleRex.Providers.Base.Virtualization;
+
+/// <summary>Size of a virtual machine screen thumbnail.</summary>
+public enum ThumbnailSize
+{
+    Large
+}
