@@ -1,0 +1,111 @@
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Base.BaseProxy.Configuration;
+using TalleRex.Core.Server.Client;
+using TalleRex.Providers.Base;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.DomainRegistrar;
+using TalleRex.Providers.Base.EmailSecurity;
+using TalleRex.Providers.Base.Virtualization;
+using TalleRex.Providers.Base.Virtualization.Replication;
+
+namespace TalleRex.Tests.CoreServer;
+
+/// <summary>
+/// The Virtualization, EmailSecurity and DomainRegistrar proxies of 002 against Core.Server on
+/// loopback: each call goes through its 068 controller to a recording provider named in the Settings
+/// header, so a test sees the arguments as they reached the provider and the answer as it came back.
+/// </summary>
+public class ProviderFamilyTests : IAsyncLifetime
+{
+	private const string Password = "s3cret";
+	private WebApplication _app = null!;
+	private string _url = null!;
+
+	public async Task InitializeAsync()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		_url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+		probe.Stop();
+		_app = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _url, "--Security:Password=" + Password]);
+		await _app.StartAsync();
+	}
+
+	public async Task DisposeAsync() => await _app.DisposeAsync();
+
+	private sealed class Config(string url, params string[] settings) : IRemoteServerProxyConfiguration
+	{
+		public string Username => "server";
+		public string Password => ProviderFamilyTests.Password;
+		public string JwtToken => null!;
+		public TimeSpan Timeout => TimeSpan.FromSeconds(30);
+		public string ServerUrl => url;
+		public RemoteServerSettings ServerSettings => new();
+		public ServiceProviderSettingsSoapHeader Settings => new() { Settings = settings };
+		public ServiceProviderSettings ProviderSettings => new(settings);
+	}
+
+	private T Proxy<T, TProvider>() where T : ServiceProxy, new()
+	{
+		var proxy = new T();
+		proxy.Configure(new Config(_url, $"ProviderType={typeof(TProvider).AssemblyQualifiedName}"));
+		return proxy;
+	}
+
+	[Fact]
+	public async Task Virtualization_GetVirtualMachineWithServerAndClusterName_ReachesTheProvider()
+	{
+		RecordingProvider.SetAnswer<RecordingVirtualization>(nameof(IVirtualizationServer.GetVirtualMachineWithServerAndClusterName),
+			new VirtualMachine { VirtualMachineId = "vm-1", Name = "web01", CpuCores = 4 });
+
+		VirtualMachine vm = await Proxy<VirtualizationServerProxy, RecordingVirtualization>()
+			.GetVirtualMachineWithServerAndClusterNameAsync("vm-1", "host-a", "cluster-a");
+
+		Assert.Equal(["vm-1", "host-a", "cluster-a"], RecordingProvider.CallOf<RecordingVirtualization>(nameof(IVirtualizationServer.GetVirtualMachineWithServerAndClusterName))!);
+		Assert.Equal(("web01", 4), (vm.Name, vm.CpuCores));
+	}
+
+	[Fact]
+	public async Task Virtualization_SetVmReplication_SendsTheReplicationSettings()
+	{
+		var replication = new VmReplication { Thumbprint = "AB12", VhdToReplicate = [@"C:\vm\disk0.vhdx"], ReplicaFrequency = ReplicaFrequency.Minutes5, AdditionalRecoveryPoints = 2 };
+
+		await Proxy<VirtualizationServerProxy, RecordingVirtualization>().SetVmReplicationAsync("vm-1", "replica.example.com", replication);
+
+		object?[] args = RecordingProvider.CallOf<RecordingVirtualization>(nameof(IVirtualizationServer.SetVmReplication))!;
+		Assert.Equal(["vm-1", "replica.example.com"], args[..2]);
+		var sent = Assert.IsType<VmReplication>(args[2]);
+		Assert.Equal(("AB12", ReplicaFrequency.Minutes5, 2), (sent.Thumbprint, sent.ReplicaFrequency, sent.AdditionalRecoveryPoints));
+		Assert.Equal([@"C:\vm\disk0.vhdx"], sent.VhdToReplicate);
+	}
+
+	[Fact]
+	public async Task EmailSecurity_AddDomain_ReachesTheProvider()
+	{
+		RecordingProvider.SetAnswer<RecordingEmailSecurity>(nameof(IEmailSecurity.AddDomain), new EmailSecurityResult { Status = EmailSecurityStatus.InUse, Result = "exists" });
+
+		EmailSecurityResult result = await Proxy<EmailSecurityProxy, RecordingEmailSecurity>()
+			.AddDomainAsync("example.com", "pw", "admin@example.com", ["mx1.example.com", "mx2.example.com"]);
+
+		object?[] args = RecordingProvider.CallOf<RecordingEmailSecurity>(nameof(IEmailSecurity.AddDomain))!;
+		Assert.Equal(["example.com", "pw", "admin@example.com"], args[..3]);
+		Assert.Equal(["mx1.example.com", "mx2.example.com"], (string[])args[3]!);
+		Assert.Equal(EmailSecurityStatus.InUse, result.Status);
+	}
+
+	[Fact]
+	public async Task DomainRegistrar_CheckDomain_ReachesTheProvider()
+	{
+		RecordingProvider.SetAnswer<RecordingDomainRegistrar>(nameof(IDomainRegistrar.CheckDomain), new DomainAvailableResult { Domain = "example.com", Available = true, Price = 12.5m });
+
+		DomainAvailableResult result = await Proxy<DomainRegistrarProxy, RecordingDomainRegistrar>().CheckDomainAsync("example.com", true);
+
+		Assert.Equal(["example.com", true], RecordingProvider.CallOf<RecordingDomainRegistrar>(nameof(IDomainRegistrar.CheckDomain))!);
+		Assert.True(result.Available);
+		Assert.Equal(12.5m, result.Price);
+	}
+}
