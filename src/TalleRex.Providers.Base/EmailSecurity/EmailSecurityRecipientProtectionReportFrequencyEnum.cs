@@ -1,11 +1,15 @@
 namespace TalleRex.Providers.Base.EmailSecurity;
 
 /// <summary>
-/// How often a recipient protection report is sent.
+/// How often a recipient gets the protection report. The WebPortal casts this to and from
+/// EmailSecurityRecipientProtectionReportFrequencyEnumUi by number, so the two keep the same order.
 /// </summary>
 public enum EmailSecurityRecipientProtectionReportFrequencyEnum
 {
-    NotSet,
     None,
-    Disabled
+    NotSet,
+    Disabled,
+    Report_Enabled,
+    DailyProtectionSummaryOnly,
+    MondayProtectionSummaryOnly
 }

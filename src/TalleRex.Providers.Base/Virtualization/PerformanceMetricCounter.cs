@@ -1,8 +1,13 @@
 namespace TalleRex.Providers.Base.Virtualization;
 
-/// <summary>
-/// Performance counter of a virtual machine whose samples GetPerformanceMetrics returns.
-/// </summary>
+/// <summary>The performance counters a virtual machine chart can show.</summary>
 public enum PerformanceMetricCounter
 {
+    ProcessorTime,
+    MemoryUsage,
+    DiskRead,
+    DiskWrite,
+    NetworkIn,
+    NetworkOut,
+    DiskUsage
 }

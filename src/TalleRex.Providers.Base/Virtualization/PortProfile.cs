@@ -1,5 +1,6 @@
 namespace TalleRex.Providers.Base.Virtualization;
 
+/// <summary>An SCVMM virtual network adapter port profile.</summary>
 public class PortProfile
 {
     public string Id { get; set; }

@@ -1,8 +1,6 @@
 namespace TalleRex.Providers.Base.Virtualization;
 
-/// <summary>
-/// Size of a virtual machine or snapshot thumbnail image.
-/// </summary>
+/// <summary>Size of a virtual machine screen thumbnail.</summary>
 public enum ThumbnailSize
 {
     Large

@@ -1,5 +1,6 @@
 namespace TalleRex.Providers.Base.Virtualization.Replication;
 
+/// <summary>The state and statistics of a virtual machine's replication (Measure-VMReplication).</summary>
 public class ReplicationDetailInfo
 {
     public string PrimaryServerName { get; set; }

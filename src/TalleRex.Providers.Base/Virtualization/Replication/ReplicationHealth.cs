@@ -1,8 +1,9 @@
 namespace TalleRex.Providers.Base.Virtualization.Replication;
 
-/// <summary>
-/// Replication health of a virtual machine, as Hyper-V reports it (ReplicationDetailInfo.Health).
-/// </summary>
+/// <summary>Health of a virtual machine's replication.</summary>
 public enum ReplicationHealth
 {
+    Normal,
+    Warning,
+    Error
 }

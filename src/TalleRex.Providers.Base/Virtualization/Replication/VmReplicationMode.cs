@@ -1,8 +1,11 @@
 namespace TalleRex.Providers.Base.Virtualization.Replication;
 
-/// <summary>
-/// Replication role of a virtual machine, as Hyper-V reports it (ReplicationDetailInfo.Mode).
-/// </summary>
+/// <summary>Role of a virtual machine in replication; names as Hyper-V's VMReplicationMode.</summary>
 public enum VmReplicationMode
 {
+    None,
+    Primary,
+    Replica,
+    TestReplica,
+    ExtendedReplica
 }
