@@ -6,5 +6,10 @@ namespace TalleRex.Providers.Base
     public class RemoteServerSettings
     {
         public int ServerId { get; set; }
+
+        /// <summary>Whether the server works with Active Directory accounts (domain groups join its permissions).</summary>
+        public bool ADEnabled { get; set; }
+
+        public string ADRootDomain { get; set; }
     }
 }

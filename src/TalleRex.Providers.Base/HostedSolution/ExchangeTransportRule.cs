@@ -3,23 +3,23 @@ namespace TalleRex.Providers.Base.HostedSolution;
 public class ExchangeTransportRule
 {
     public ExchangeTransportRuleAddManagerAsRecipientTypeEnum? ActionAddManagerAsRecipientType { get; set; }
-    public ExchangeAccount[] ActionAddToRecipients { get; set; }
+    public List<ExchangeAccount> ActionAddToRecipients { get; set; }
     public string ActionApplyClassification { get; set; }
     public string ActionApplyRightsProtectionTemplate { get; set; }
-    public ExchangeAccount[] ActionBlindCopyTo { get; set; }
-    public ExchangeAccount[] ActionCopyTo { get; set; }
+    public List<ExchangeAccount> ActionBlindCopyTo { get; set; }
+    public List<ExchangeAccount> ActionCopyTo { get; set; }
     public bool ActionDeleteMessage { get; set; }
     public ExchangeAccount ActionGenerateIncidentReport { get; set; }
     public string ActionGenerateNotification { get; set; }
     public ExchangeTransportRuleDisclaimerFallbackActionEnum? ActionHtmlDisclaimerFallbackAction { get; set; }
     public ExchangeTransportRuleDisclaimerLocationEnum? ActionHtmlDisclaimerLocation { get; set; }
     public string ActionHtmlDisclaimerText { get; set; }
-    public string[] ActionIncidentReportContent { get; set; }
+    public List<string> ActionIncidentReportContent { get; set; }
     public bool ActionModerateMessageByManager { get; set; }
-    public ExchangeAccount[] ActionModerateMessageByUser { get; set; }
+    public List<ExchangeAccount> ActionModerateMessageByUser { get; set; }
     public ExchangeTransportRuleNotifySenderEnum? ActionNotifySender { get; set; }
     public string ActionPrependSubjectPrefix { get; set; }
-    public ExchangeAccount[] ActionRedirectMessageTo { get; set; }
+    public List<ExchangeAccount> ActionRedirectMessageTo { get; set; }
     public string ActionRejectMessageEnhancedStatusCode { get; set; }
     public string ActionRejectMessageReasonText { get; set; }
     public string ActionRemoveHeader { get; set; }
@@ -30,14 +30,14 @@ public class ExchangeTransportRule
     public DateTime? ActivationDate { get; set; }
     public ExchangeTransportRuleADComparisonAttributeEnum? ApplyIfADComparisonAttribute { get; set; }
     public ExchangeTransportRuleADComparisonOperatorEnum? ApplyIfADComparisonOperator { get; set; }
-    public ExchangeAccount[] ApplyIfAnyOfCcHeader { get; set; }
-    public ExchangeAccount[] ApplyIfAnyOfCcHeaderMemberOf { get; set; }
+    public List<ExchangeAccount> ApplyIfAnyOfCcHeader { get; set; }
+    public List<ExchangeAccount> ApplyIfAnyOfCcHeaderMemberOf { get; set; }
     public string ApplyIfAnyOfRecipientAddressContainsWords { get; set; }
     public string ApplyIfAnyOfRecipientAddressMatchesPatterns { get; set; }
-    public ExchangeAccount[] ApplyIfAnyOfToCcHeader { get; set; }
-    public ExchangeAccount[] ApplyIfAnyOfToCcHeaderMemberOf { get; set; }
-    public ExchangeAccount[] ApplyIfAnyOfToHeader { get; set; }
-    public ExchangeAccount[] ApplyIfAnyOfToHeaderMemberOf { get; set; }
+    public List<ExchangeAccount> ApplyIfAnyOfToCcHeader { get; set; }
+    public List<ExchangeAccount> ApplyIfAnyOfToCcHeaderMemberOf { get; set; }
+    public List<ExchangeAccount> ApplyIfAnyOfToHeader { get; set; }
+    public List<ExchangeAccount> ApplyIfAnyOfToHeaderMemberOf { get; set; }
     public string ApplyIfAttachmentContainsWords { get; set; }
     public string ApplyIfAttachmentExtensionMatchesWords { get; set; }
     public bool ApplyIfAttachmentHasExecutableContent { get; set; }
@@ -46,15 +46,15 @@ public class ExchangeTransportRule
     public string ApplyIfAttachmentMatchesPatterns { get; set; }
     public string ApplyIfAttachmentNameMatchesPatterns { get; set; }
     public bool ApplyIfAttachmentProcessingLimitExceeded { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ApplyIfAttachmentPropertyContainsWords { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ApplyIfAttachmentPropertyContainsWords { get; set; }
     public long? ApplyIfAttachmentSizeOver { get; set; }
-    public ExchangeAccount[] ApplyIfBetweenMemberOf1 { get; set; }
-    public ExchangeAccount[] ApplyIfBetweenMemberOf2 { get; set; }
+    public List<ExchangeAccount> ApplyIfBetweenMemberOf1 { get; set; }
+    public List<ExchangeAccount> ApplyIfBetweenMemberOf2 { get; set; }
     public string ApplyIfContentCharacterSetContainsWords { get; set; }
-    public ExchangeAccount[] ApplyIfFrom { get; set; }
+    public List<ExchangeAccount> ApplyIfFrom { get; set; }
     public string ApplyIfFromAddressContainsWords { get; set; }
     public string ApplyIfFromAddressMatchesPatterns { get; set; }
-    public ExchangeAccount[] ApplyIfFromMemberOf { get; set; }
+    public List<ExchangeAccount> ApplyIfFromMemberOf { get; set; }
     public ExchangeTransportRuleFromScopeEnum? ApplyIfFromScope { get; set; }
     public string ApplyIfHasClassification { get; set; }
     public bool ApplyIfHasNoClassification { get; set; }
@@ -63,25 +63,25 @@ public class ExchangeTransportRule
     public string ApplyIfHeaderContainsWords { get; set; }
     public string ApplyIfHeaderMatchesMessageHeader { get; set; }
     public string ApplyIfHeaderMatchesPatterns { get; set; }
-    public ExchangeAccount[] ApplyIfManagerAddresses { get; set; }
+    public List<ExchangeAccount> ApplyIfManagerAddresses { get; set; }
     public ExchangeTransportRuleManagerForEvaluatedUserEnum? ApplyIfManagerForEvaluatedUser { get; set; }
-    public ExchangeTransportSensitiveInfoParameter[] ApplyIfMessageContainsDataClassifications { get; set; }
+    public List<ExchangeTransportSensitiveInfoParameter> ApplyIfMessageContainsDataClassifications { get; set; }
     public long? ApplyIfMessageSizeOver { get; set; }
     public ExchangeTransportRuleMessageTypeMatchesEnum? ApplyIfMessageTypeMatches { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ApplyIfRecipientADAttributeContainsWords { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ApplyIfRecipientADAttributeMatchesPatterns { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ApplyIfRecipientADAttributeContainsWords { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ApplyIfRecipientADAttributeMatchesPatterns { get; set; }
     public string ApplyIfRecipientAddressContainsWords { get; set; }
     public string ApplyIfRecipientAddressMatchesPatterns { get; set; }
     public string ApplyIfRecipientDomainIs { get; set; }
     public ExchangeTransportRuleSenderRecipientSupervisionListEnum? ApplyIfRecipientInSenderList { get; set; }
     public int? ApplyIfSCLOver { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ApplyIfSenderADAttributeContainsWords { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ApplyIfSenderADAttributeMatchesPatterns { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ApplyIfSenderADAttributeContainsWords { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ApplyIfSenderADAttributeMatchesPatterns { get; set; }
     public string ApplyIfSenderDomainIs { get; set; }
     public string ApplyIfSenderIpRanges { get; set; }
     public ExchangeTransportRuleSenderManagementRelationshipEnum? ApplyIfSenderManagementRelationship { get; set; }
-    public ExchangeAccount[] ApplyIfSentTo { get; set; }
-    public ExchangeAccount[] ApplyIfSentToMemberOf { get; set; }
+    public List<ExchangeAccount> ApplyIfSentTo { get; set; }
+    public List<ExchangeAccount> ApplyIfSentToMemberOf { get; set; }
     public ExchangeTransportRuleSentToScopeEnum? ApplyIfSentToScope { get; set; }
     public string ApplyIfSubjectContainsWords { get; set; }
     public string ApplyIfSubjectMatchesPatterns { get; set; }
@@ -92,14 +92,14 @@ public class ExchangeTransportRule
     public bool Enabled { get; set; }
     public ExchangeTransportRuleADComparisonAttributeEnum? ExceptIfADComparisonAttribute { get; set; }
     public ExchangeTransportRuleADComparisonOperatorEnum? ExceptIfADComparisonOperator { get; set; }
-    public ExchangeAccount[] ExceptIfAnyOfCcHeader { get; set; }
-    public ExchangeAccount[] ExceptIfAnyOfCcHeaderMemberOf { get; set; }
+    public List<ExchangeAccount> ExceptIfAnyOfCcHeader { get; set; }
+    public List<ExchangeAccount> ExceptIfAnyOfCcHeaderMemberOf { get; set; }
     public string ExceptIfAnyOfRecipientAddressContainsWords { get; set; }
     public string ExceptIfAnyOfRecipientAddressMatchesPatterns { get; set; }
-    public ExchangeAccount[] ExceptIfAnyOfToCcHeader { get; set; }
-    public ExchangeAccount[] ExceptIfAnyOfToCcHeaderMemberOf { get; set; }
-    public ExchangeAccount[] ExceptIfAnyOfToHeader { get; set; }
-    public ExchangeAccount[] ExceptIfAnyOfToHeaderMemberOf { get; set; }
+    public List<ExchangeAccount> ExceptIfAnyOfToCcHeader { get; set; }
+    public List<ExchangeAccount> ExceptIfAnyOfToCcHeaderMemberOf { get; set; }
+    public List<ExchangeAccount> ExceptIfAnyOfToHeader { get; set; }
+    public List<ExchangeAccount> ExceptIfAnyOfToHeaderMemberOf { get; set; }
     public string ExceptIfAttachmentContainsWords { get; set; }
     public string ExceptIfAttachmentExtensionMatchesWords { get; set; }
     public bool ExceptIfAttachmentHasExecutableContent { get; set; }
@@ -108,15 +108,15 @@ public class ExchangeTransportRule
     public string ExceptIfAttachmentMatchesPatterns { get; set; }
     public string ExceptIfAttachmentNameMatchesPatterns { get; set; }
     public bool ExceptIfAttachmentProcessingLimitExceeded { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ExceptIfAttachmentPropertyContainsWords { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ExceptIfAttachmentPropertyContainsWords { get; set; }
     public long? ExceptIfAttachmentSizeOver { get; set; }
-    public ExchangeAccount[] ExceptIfBetweenMemberOf1 { get; set; }
-    public ExchangeAccount[] ExceptIfBetweenMemberOf2 { get; set; }
+    public List<ExchangeAccount> ExceptIfBetweenMemberOf1 { get; set; }
+    public List<ExchangeAccount> ExceptIfBetweenMemberOf2 { get; set; }
     public string ExceptIfContentCharacterSetContainsWords { get; set; }
-    public ExchangeAccount[] ExceptIfFrom { get; set; }
+    public List<ExchangeAccount> ExceptIfFrom { get; set; }
     public string ExceptIfFromAddressContainsWords { get; set; }
     public string ExceptIfFromAddressMatchesPatterns { get; set; }
-    public ExchangeAccount[] ExceptIfFromMemberOf { get; set; }
+    public List<ExchangeAccount> ExceptIfFromMemberOf { get; set; }
     public ExchangeTransportRuleFromScopeEnum? ExceptIfFromScope { get; set; }
     public string ExceptIfHasClassification { get; set; }
     public bool ExceptIfHasNoClassification { get; set; }
@@ -125,25 +125,25 @@ public class ExchangeTransportRule
     public string ExceptIfHeaderContainsWords { get; set; }
     public string ExceptIfHeaderMatchesMessageHeader { get; set; }
     public string ExceptIfHeaderMatchesPatterns { get; set; }
-    public ExchangeAccount[] ExceptIfManagerAddresses { get; set; }
+    public List<ExchangeAccount> ExceptIfManagerAddresses { get; set; }
     public ExchangeTransportRuleManagerForEvaluatedUserEnum? ExceptIfManagerForEvaluatedUser { get; set; }
-    public ExchangeTransportSensitiveInfoParameter[] ExceptIfMessageContainsDataClassifications { get; set; }
+    public List<ExchangeTransportSensitiveInfoParameter> ExceptIfMessageContainsDataClassifications { get; set; }
     public long? ExceptIfMessageSizeOver { get; set; }
     public ExchangeTransportRuleMessageTypeMatchesEnum? ExceptIfMessageTypeMatches { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ExceptIfRecipientADAttributeContainsWords { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ExceptIfRecipientADAttributeMatchesPatterns { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ExceptIfRecipientADAttributeContainsWords { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ExceptIfRecipientADAttributeMatchesPatterns { get; set; }
     public string ExceptIfRecipientAddressContainsWords { get; set; }
     public string ExceptIfRecipientAddressMatchesPatterns { get; set; }
     public string ExceptIfRecipientDomainIs { get; set; }
     public ExchangeTransportRuleSenderRecipientSupervisionListEnum? ExceptIfRecipientInSenderList { get; set; }
     public int? ExceptIfSCLOver { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ExceptIfSenderADAttributeContainsWords { get; set; }
-    public ExchangeTransportRulePropertyParameter[] ExceptIfSenderADAttributeMatchesPatterns { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ExceptIfSenderADAttributeContainsWords { get; set; }
+    public List<ExchangeTransportRulePropertyParameter> ExceptIfSenderADAttributeMatchesPatterns { get; set; }
     public string ExceptIfSenderDomainIs { get; set; }
     public string ExceptIfSenderIpRanges { get; set; }
     public ExchangeTransportRuleSenderManagementRelationshipEnum? ExceptIfSenderManagementRelationship { get; set; }
-    public ExchangeAccount[] ExceptIfSentTo { get; set; }
-    public ExchangeAccount[] ExceptIfSentToMemberOf { get; set; }
+    public List<ExchangeAccount> ExceptIfSentTo { get; set; }
+    public List<ExchangeAccount> ExceptIfSentToMemberOf { get; set; }
     public ExchangeTransportRuleSentToScopeEnum? ExceptIfSentToScope { get; set; }
     public string ExceptIfSubjectContainsWords { get; set; }
     public string ExceptIfSubjectMatchesPatterns { get; set; }
