@@ -37,7 +37,7 @@ namespace TalleRex.Providers.HostedSolution
                 runSpace = OpenRunspace();
 
                 //general params
-                Command cmd = CreateUpdateTransportRuleCommand(organizationId, organizationDistinguishedName, rule, newRule: true);
+                Command cmd = CreateUpdateTransportRuleCommand(organizationId, organizationDistinguishedName, rule, isUpdate: true);
 
                 object[] results;
 

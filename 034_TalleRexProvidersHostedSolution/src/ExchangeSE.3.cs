@@ -535,14 +535,14 @@ public partial class ExchangeSE : HostingServiceProviderBase, IExchangeServer
         return obj.Members[name].Value;
     }
 
-    protected static bool GetBoolProp(PSObject obj, string name)
+    protected bool GetBoolProp(PSObject obj, string name)
     {
         var value = obj.Members[name]?.Value;
         if (value is PSObject pso) value = pso.BaseObject;
         return value is bool b && b;
     }
 
-    protected static int GetIntProp(PSObject obj, string name)
+    protected int GetIntProp(PSObject obj, string name)
     {
         var value = obj.Members[name]?.Value;
         if (value is PSObject pso) value = pso.BaseObject;

@@ -3,6 +3,6 @@ namespace TalleRex.Providers.Base.HostedSolution;
 public class ExchangeDynamicDistributionGroupEmailOptions
 {
     public string DisplayName { get; set; }
-    public ExchangeEmailAddress[] EmailAddresses { get; set; }
+    public List<ExchangeDynamicDistributionGroupEmail> EmailAddresses { get; set; }
     public Guid Id { get; set; }
 }

@@ -138,7 +138,7 @@ public static class PsObjectHelper
     /// <summary>
     /// ADObjectId values (ManagedBy, ResourceDelegates...) as their string form.
     /// </summary>
-    public static List<string> ParseADObjectIds(object value) => GetMultiValuedStrings(value);
+    public static List<string> ParseADObjectIds(this object value) => GetMultiValuedStrings(value);
 
     public static string ParseCountryInfo(object value)
     {

@@ -2,5 +2,5 @@ namespace TalleRex.Providers.Base.HostedSolution.Journaling;
 
 public class JournalingEmailRule
 {
-    public string Scope { get; set; }
+    public JournalingRuleScope Scope { get; set; }
 }
