@@ -6,7 +6,6 @@ using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Common;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using TalleRex.Providers.Base.Common;

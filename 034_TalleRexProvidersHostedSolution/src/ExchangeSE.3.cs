@@ -19,7 +19,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.HostedSolution.Helpers;
 using ServiceProviderItem = TalleRex.Providers.Base.Common.ServiceProviderItem;
-using ADObject = TalleRex.Providers.Base.HostedSolution.ADObject;
 
 
 namespace TalleRex.Providers.HostedSolution;

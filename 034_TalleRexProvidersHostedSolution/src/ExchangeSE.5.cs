@@ -11,7 +11,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.HostedSolution.Helpers;
 using System.Security.AccessControl;
-using TalleRex.Providers.HostedSolution.ExtensionService;
 
 namespace TalleRex.Providers.HostedSolution
 {

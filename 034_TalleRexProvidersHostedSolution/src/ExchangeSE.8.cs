@@ -10,7 +10,6 @@ using System.Threading;
 using TalleRex.Base.Extensions;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.HostedSolution.Models;
 using TalleRex.Providers.Base.HostedSolution.SbrAgent;
 using TalleRex.Providers.HostedSolution.Helpers;
 using TalleRex.Providers.HostedSolution.SbrAgent;

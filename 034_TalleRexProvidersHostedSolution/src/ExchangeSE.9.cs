@@ -11,8 +11,6 @@ using System.Security.Principal;
 using Microsoft.Web.Administration;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Common;
-using TalleRex.Providers.HostedSolution.Exchange;
 
 using TalleRex.Providers.Base.HostedSolution.Journaling;
 

@@ -48,6 +48,10 @@ public class ExchangeTransaction
     public void RegisterNewPublicFolder(string mailbox, string folder) =>
         Register(TransactionAction.TransactionActionTypes.CreatePublicFolder, folder, mailbox);
 
+    /// <summary>An existing user that got a mailbox: rollback disables the mailbox again.</summary>
+    public void RegisterEnableMailbox(string id) =>
+        Register(TransactionAction.TransactionActionTypes.EnableMailbox, id);
+
     public void RegisterNewPublicFolderMailbox(string id) =>
         Register(TransactionAction.TransactionActionTypes.CreatePublicFolderMailbox, id);
 }

@@ -4,6 +4,6 @@ public class ExchangeDynamicDistributionGroupDelegation
 {
     public string DisplayName { get; set; }
     public Guid Id { get; set; }
-    public ExchangeAccount[] SendAs { get; set; }
-    public ExchangeAccount[] SendOnBehalf { get; set; }
+    public List<ExchangeAccount> SendAs { get; set; }
+    public List<ExchangeAccount> SendOnBehalf { get; set; }
 }
