@@ -36,6 +36,12 @@ public class Program
 			.AddScheme<AuthenticationSchemeOptions, BasicAuthenticationHandler>(BasicScheme, null);
 		builder.Services.AddAuthorization();
 
+		// Providers whose constructors take services: GetProvider asks the container for the provider type.
+		// The Exchange providers read the configuration and the request (its IIS application pool).
+		builder.Services.AddHttpContextAccessor();
+		builder.Services.AddTransient<TalleRex.Providers.HostedSolution.ExchangeSE>();
+		builder.Services.AddTransient<TalleRex.Providers.HostedSolution.Exchange2019>();
+
 		// Bodies come from ServiceProxy: Newtonsoft JSON whose properties bind to the action's parameters
 		// by name; a failure answers with the FailedApiResponse that ServiceProxy reads back.
 		// ServerInfoController renders a page (View) and is reached by the conventional route below.
