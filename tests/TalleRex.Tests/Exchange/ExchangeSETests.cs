@@ -1,0 +1,43 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.HostedSolution;
+
+namespace TalleRex.Tests.Exchange;
+
+/// <summary>ExchangeSE's rules that hold before any Exchange server is contacted.</summary>
+public class ExchangeSETests
+{
+    private static ExchangeSE Provider(params string[] settings)
+    {
+        var provider = new ExchangeSE(new ConfigurationBuilder().Build(), new HttpContextAccessor());
+        provider.SetSettings(settings);
+        return provider;
+    }
+
+    [Fact]
+    public void Sbr_agent_is_not_looked_up_without_a_powershell_url()
+    {
+        Assert.Null(Provider("RootOU=Hosting").GetSbrTransportAgent());
+    }
+
+    [Fact]
+    public void Mailbox_rule_update_reports_a_missing_endpoint_in_its_result()
+    {
+        var result = Provider().UpdateMailboxRule("org1", "user@example.com", new ExchangeMailboxRule { MailboxRuleName = "r" }, "r");
+
+        Assert.False(result.IsSuccess);
+        Assert.Contains(result.ErrorCodes, e => e.Contains("No Exchange PowerShell url is configured"));
+    }
+
+    [Fact]
+    public void Core_server_container_builds_the_exchange_providers()
+    {
+        var app = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server"]);
+        using var scope = app.Services.CreateScope();
+
+        Assert.NotNull(scope.ServiceProvider.GetService<Exchange2019>());
+        Assert.NotNull(scope.ServiceProvider.GetService<ExchangeSE>());
+    }
+}
