@@ -288,15 +288,18 @@ public partial class ExchangeSE
         ExecuteShellCommand(runSpace, cmd);
     }
 
-    /// <summary>Remove-Mailbox; permanent purges it from the database instead of leaving it disconnected.</summary>
-    protected void RemoveMailbox(Runspace runSpace, string id, bool publicFolder, bool permanent)
+    /// <summary>
+    /// Remove-Mailbox (with its AD user); permanent purges it from the database instead of leaving it
+    /// disconnected for the retention time, publicFolder names a public folder mailbox.
+    /// </summary>
+    protected void RemoveMailbox(Runspace runSpace, string id, bool permanent, bool publicFolder)
     {
         var cmd = new Command("Remove-Mailbox");
         cmd.Parameters.Add("Identity", id);
-        if (publicFolder)
-            cmd.Parameters.Add("PublicFolder");
         if (permanent)
             cmd.Parameters.Add("Permanent", true);
+        if (publicFolder)
+            cmd.Parameters.Add("PublicFolder");
         cmd.Parameters.Add("Confirm", false);
         ExecuteShellCommand(runSpace, cmd);
     }

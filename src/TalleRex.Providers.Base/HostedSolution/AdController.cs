@@ -63,7 +63,10 @@ public class AdController
     /// </summary>
     public string GetActiveDomainController(string rootOU, string rootDomain)
     {
-        using var domain = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, rootDomain));
+        // Without a domain name, the domain this machine belongs to.
+        using var domain = Domain.GetDomain(string.IsNullOrEmpty(rootDomain)
+            ? new DirectoryContext(DirectoryContextType.Domain)
+            : new DirectoryContext(DirectoryContextType.Domain, rootDomain));
         var sb = new StringBuilder();
         AppendOUPath(sb, rootOU);
         AppendDomainPath(sb, rootDomain);
