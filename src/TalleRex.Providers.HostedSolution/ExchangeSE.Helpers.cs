@@ -688,7 +688,7 @@ public partial class ExchangeSE
     protected string CreateGlobalAddressList(Runspace runSpace, string organizationId)
     {
         var cmd = new Command("New-GlobalAddressList");
-        cmd.Parameters.Add("Name", organizationId + " - GAL");
+        cmd.Parameters.Add("Name", organizationId + " GAL");
         cmd.Parameters.Add("RecipientFilter", $"(CustomAttribute1 -eq '{organizationId}')");
         return GetResultObjectIdentity(ExecuteShellCommand(runSpace, cmd));
     }
@@ -711,7 +711,7 @@ public partial class ExchangeSE
     protected string CreateAddressList(Runspace runSpace, string organizationId)
     {
         var cmd = new Command("New-AddressList");
-        cmd.Parameters.Add("Name", organizationId + " - AL");
+        cmd.Parameters.Add("Name", organizationId + " AL");
         cmd.Parameters.Add("RecipientFilter", $"(CustomAttribute1 -eq '{organizationId}')");
         return GetResultObjectIdentity(ExecuteShellCommand(runSpace, cmd));
     }
@@ -720,7 +720,7 @@ public partial class ExchangeSE
     protected string CreateRoomsAddressList(Runspace runSpace, string organizationId)
     {
         var cmd = new Command("New-AddressList");
-        cmd.Parameters.Add("Name", organizationId + " - Rooms");
+        cmd.Parameters.Add("Name", organizationId + " Rooms");
         cmd.Parameters.Add("RecipientFilter", $"(CustomAttribute1 -eq '{organizationId}') -and (RecipientDisplayType -eq 'ConferenceRoomMailbox')");
         return GetResultObjectIdentity(ExecuteShellCommand(runSpace, cmd));
     }
@@ -748,8 +748,8 @@ public partial class ExchangeSE
     protected string CreateOfflineAddressBook(Runspace runSpace, string organizationId, string oabVirtualDir)
     {
         var cmd = new Command("New-OfflineAddressBook");
-        cmd.Parameters.Add("Name", organizationId + " - OAB");
-        cmd.Parameters.Add("AddressLists", organizationId + " - GAL");
+        cmd.Parameters.Add("Name", organizationId + " OAB");
+        cmd.Parameters.Add("AddressLists", organizationId + " GAL");
         if (!string.IsNullOrEmpty(oabVirtualDir))
             cmd.Parameters.Add("VirtualDirectories", oabVirtualDir);
         return GetResultObjectIdentity(ExecuteShellCommand(runSpace, cmd));
