@@ -19,7 +19,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.HostedSolution.Helpers;
 using ServiceProviderItem = TalleRex.Providers.Base.Common.ServiceProviderItem;
-using ADObject = TalleRex.Providers.Base.HostedSolution.ADObject;
 
 
 namespace TalleRex.Providers.HostedSolution;
@@ -535,14 +534,14 @@ public partial class ExchangeSE : HostingServiceProviderBase, IExchangeServer
         return obj.Members[name].Value;
     }
 
-    protected static bool GetBoolProp(PSObject obj, string name)
+    protected bool GetBoolProp(PSObject obj, string name)
     {
         var value = obj.Members[name]?.Value;
         if (value is PSObject pso) value = pso.BaseObject;
         return value is bool b && b;
     }
 
-    protected static int GetIntProp(PSObject obj, string name)
+    protected int GetIntProp(PSObject obj, string name)
     {
         var value = obj.Members[name]?.Value;
         if (value is PSObject pso) value = pso.BaseObject;
