@@ -26,7 +26,7 @@ public class ServiceProviderItemUiValidator : AbstractValidator<ServiceProviderI
             RuleFor(model => model.PrincipalName)
                 .SetValidator(new PrincipalNameValidator(
                     principalNameLoc,
-                    localPartRegex: RegexPatterns.MailLocalPartRegex()))
+                    nameRegex: RegexPatterns.MailLocalPartRegex()))
                 .CustomAsync(async (principalName, context, _) =>
                 {
                     // A name must be unique across accounts, groups, forwardings and lists of the

@@ -1,9 +1,7 @@
 using FluentValidation;
-using TalleRex.Core.WebPortal.Controllers.Constants;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Validators.Extensions;
-using TalleRex.Core.WebPortal.Validators.Mappings;
 using TalleRex.Core.WebPortal.Validators.Shared;
 using Microsoft.Extensions.Localization;
 

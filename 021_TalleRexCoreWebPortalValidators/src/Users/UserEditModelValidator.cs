@@ -1,6 +1,5 @@
 using FluentValidation;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.Core.WebPortal.Validators.Shared.Address;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 
 namespace TalleRex.Core.WebPortal.Validators.Users;

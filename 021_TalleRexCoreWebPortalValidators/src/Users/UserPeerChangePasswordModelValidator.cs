@@ -1,6 +1,5 @@
 using FluentValidation;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.Core.WebPortal.Validators.Mappings;
 using TalleRex.Core.WebPortal.Validators.Shared;
 using System;
 using Microsoft.Extensions.Localization;

@@ -1,5 +1,4 @@
 using FluentValidation;
-using TalleRex.Core.WebPortal.Controllers.Constants;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Validators.Extensions;

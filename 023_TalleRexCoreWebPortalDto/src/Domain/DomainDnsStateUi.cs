@@ -7,5 +7,5 @@ public class DomainDnsStateUi
     /// Initialised with null! to satisfy nullable analysis; the value must be set before use, since
     /// nothing here supplies a default.
     /// </summary>
-    public DnsZoneStateUi State { get; set; } = null!;
+    public DnsZoneStateUi State { get; set; }
 }

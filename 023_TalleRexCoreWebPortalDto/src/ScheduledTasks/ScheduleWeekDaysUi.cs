@@ -7,6 +7,7 @@ public enum ScheduleWeekDaysUi
     /// <summary>
     /// Monday is bit 1 and Sunday 64; all seven days together make 127.
     /// </summary>
+    None = 0,
     Monday = 1,
     Tuesday = 2,
     Wednesday = 4,

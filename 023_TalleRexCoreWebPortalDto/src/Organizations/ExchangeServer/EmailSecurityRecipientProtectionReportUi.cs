@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.Policies.Limits;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 using CoreValidators = System.ComponentModel.DataAnnotations;
 using DtoMail = TalleRex.Core.WebPortal.Dto.Shared.Mail;

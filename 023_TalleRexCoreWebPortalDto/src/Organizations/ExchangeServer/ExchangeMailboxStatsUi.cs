@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.Policies.Limits;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.EnterpriseStorage.Policies.Limits;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Journaling;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
 using TalleRex.Core.WebPortal.Validators.Attributes;

@@ -169,7 +169,7 @@ public class SecurityCompliancePolicyUi : PolicyUiBase
     /// Expected user consent settings; marked non-null but left unset, so callers must assign it
     /// before use.
     /// </summary>
-    public AuthorizationPolicyUserConsentUi BaselineUserConsentSettings { get; set; } = null!;
+    public AuthorizationPolicyUserConsentUi BaselineUserConsentSettings { get; set; }
 
     /// <summary>
     /// Gets or sets a value indicating whether the standard protection baseline is enabled.
