@@ -65,7 +65,7 @@ public class OrgUserCreationModelValidator : AbstractValidator<OrgUserCreationMo
 			RuleFor(model => model.SendPasswordRequestMobile).NotEmpty().Phone(systemController, model => model.Country);
 		});
 
-		When(x => x.TwoFactorProvider == TwoFactorProviderUi.Sms.ToString(),
+		When(x => x.TwoFactorProvider == TwoFactorProviderUi.SmsCode.ToString(),
 			() => {
 				RuleFor(model => model.MobilePhone)
 					.NotEmpty()

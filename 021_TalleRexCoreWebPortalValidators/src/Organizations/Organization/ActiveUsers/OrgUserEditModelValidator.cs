@@ -37,7 +37,7 @@ public class OrgUserEditModelValidator : AbstractValidator<OrgUserEditModel>
         RuleFor(model => model.OrgUserDetail.LocationAddressModel.SecondaryPhone)
             .NotEmpty()
             .WithMessage(localize["MobilePhoneRequiredForSmsMfa"])
-            .When(model => model.TwoFactorProvider == TwoFactorProviderUi.PhoneNumber);
+            .When(model => model.TwoFactorProvider == TwoFactorProviderUi.SmsCode);
 
         // Confirmation is compared only when either field has text; leaving both empty skips the
         // check, matching the empty-password allowance.
