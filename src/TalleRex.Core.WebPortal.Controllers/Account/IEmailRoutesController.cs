@@ -5,8 +5,6 @@ namespace TalleRex.Core.WebPortal.Controllers.Account
 
     using TalleRex.Core.WebPortal.Dto.Shared.Mail;
     using TalleRex.Core.WebPortal.Dto.Users;
-    using TalleRex.Core.WebPortal.Dto.Users.Acl;
-    using TalleRex.Core.WebPortal.Dto.Users.Acl.Save;
 
     /// <summary>
     /// Actions of the WebPortal server's EmailRoutesController, called by the client through its proxy.

@@ -1,7 +1,6 @@
 namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers
 {
 
-    using TalleRex.Core.WebPortal.Dto.Exceptions;
     using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 
     /// <summary>

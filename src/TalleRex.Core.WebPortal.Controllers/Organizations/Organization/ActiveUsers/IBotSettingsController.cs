@@ -2,7 +2,6 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveU
 {
 
     using TalleRex.Core.WebPortal.Dto.Common;
-    using TalleRex.Core.WebPortal.Dto.Exceptions;
     using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Bot;
 
     /// <summary>
