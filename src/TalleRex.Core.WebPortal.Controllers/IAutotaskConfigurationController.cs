@@ -1,7 +1,6 @@
 namespace TalleRex.Core.WebPortal.Controllers
 {
 
-    using TalleRex.Core.WebPortal.Dto.PsaCompanyMappings;
 
     /// <summary>
     /// Actions of the WebPortal server's AutotaskConfigurationController, called by the client through its proxy.
