@@ -6,5 +6,8 @@ namespace TalleRex.Providers.Base.Virtualization;
 public enum ReturnCode
 {
     OK = 0,
-    Completed
+    Completed,
+
+    /// <summary>The host started a job for the operation (the WMI method's 4096); poll it by its ID.</summary>
+    JobStarted = 4096
 }
