@@ -33,7 +33,10 @@ public partial class HyperV2012R2
         if (!rawVm.GetBool("ResourceMeteringEnabled"))
             ExecuteForVm(powerShellManager, "Enable-VMResourceMetering", name);
 
-        var report = ExecuteForVm(powerShellManager, "Measure-VM", name).FirstOrDefault();
+        // Measure-VM names the machine by -VMName (not -Name, as the other *-VM cmdlets do).
+        var measure = new Command("Measure-VM");
+        measure.Parameters.Add("VMName", name);
+        var report = powerShellManager.Execute(measure, true).FirstOrDefault();
         if (report == null)
             return Array.Empty<PerformanceMetric>();
         return new[] { new PerformanceMetric { Date = DateTime.UtcNow, Value = ReadMeteringValue(report, counter) } };
