@@ -14,7 +14,7 @@ namespace TalleRex.Core.Providers.Virtualization.HyperV;
 /// from it and override the hooks (NewVm, OnVmCreated, OnVmUpdated, RefreshVm, ...).
 /// </summary>
 [SupportedOSPlatform("windows")]
-public partial class HyperV2012R2 : HostingServiceProviderBase
+public partial class HyperV2012R2 : HostingServiceProviderBase, IVirtualizationServer
 {
     /// <summary>The Hyper-V host; null or empty for this machine.</summary>
     protected string? ServerNameSettings => ProviderSettings["ServerName"];
