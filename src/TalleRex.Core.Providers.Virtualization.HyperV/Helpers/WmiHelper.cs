@@ -72,7 +72,8 @@ public static class WmiHelper
         {
             return new JobResult
             {
-                Job = result.GetProperty("Job") is { } job ? ToJob(job as PSObject ?? new PSObject(job)) : null!,
+                // The reference to the job (a CimInstance), read as PowerShell wraps it.
+                Job = result.Properties["Job"]?.Value is { } job ? ToJob(job as PSObject ?? new PSObject(job)) : null!,
                 ReturnValue = ReturnCode.JobStarted
             };
         }

@@ -84,6 +84,19 @@ public class ProviderFamilyTests : IAsyncLifetime
 	}
 
 	[Fact]
+	public async Task Virtualization_HyperV2016_IsLookedUp_AndWithoutAHyperVHostItsCmdletFails()
+	{
+		var proxy = Proxy<VirtualizationServerProxy, TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016>();
+
+		var ex = await Assert.ThrowsAnyAsync<Exception>(() => proxy.GetProcessorCoresNumberAsync(""));
+
+		// The provider was made and cast (no look-up or IVirtualizationServer cast error); its first cmdlet then
+		// fails: PowerShell can't open a runspace here (no PowerShell host deployed), or Get-VMHost is unknown.
+		Assert.DoesNotContain("IVirtualizationServer", ex.Message);
+		Assert.Matches("PowerShell|Get-VMHost", ex.Message);
+	}
+
+	[Fact]
 	public async Task EmailSecurity_AddDomain_ReachesTheProvider()
 	{
 		RecordingProvider.SetAnswer<RecordingEmailSecurity>(nameof(IEmailSecurity.AddDomain), new EmailSecurityResult { Status = EmailSecurityStatus.InUse, Result = "exists" });
