@@ -62,7 +62,7 @@ public class CommonJS(IJSRuntime js) : InnerJS<CommonJS>(js)
         await InnerInvokeVoidAsync("deleteCookie", cookieName);
     }
 
-    public async Task FixedNavigation(bool isFixed)
+    public async Task FixedNavigation(bool isFixed = true)
     {
         await InnerInvokeVoidAsync("fixedNavigation", isFixed);
     }

@@ -12,7 +12,7 @@ namespace TalleRex.Core.WebPortal.Controllers
     /// </summary>
     public interface IAuthController
     {
-        Task<string> GetExternalLoginChallengeUrl(ExternalLoginTypeUi externalLoginType, string callbackUrl, ExternalLoginCallbackTypeUi callbackType, int? userId);
+        Task<string> GetExternalLoginChallengeUrl(ExternalLoginTypeUi externalLoginType, string callbackUrl, ExternalLoginCallbackTypeUi callbackType, int? userId = null);
 
         Task<AuthUser> CurrentUserInfo();
 
@@ -26,7 +26,7 @@ namespace TalleRex.Core.WebPortal.Controllers
 
         Task<string> GetRecaptchaPublicKey();
 
-        Task<bool> IsCaptchaRequired(string username);
+        Task<bool> IsCaptchaRequired(string? username = null);
 
         Task<bool> IsExternalLoginEnabled(ExternalLoginTypeUi externalLoginType);
 
@@ -44,7 +44,7 @@ namespace TalleRex.Core.WebPortal.Controllers
 
         Task<bool> IsPasswordCompromised(string password, int breachTolerance);
 
-        Task WriteAuditLog(AuditLogSeverityUi severity, ClientAuditLogTaskName taskName, string message, int? refId);
+        Task WriteAuditLog(AuditLogSeverityUi severity, ClientAuditLogTaskName taskName, string message, int? refId = null);
 
         Task DeleteCookie(string key);
 
