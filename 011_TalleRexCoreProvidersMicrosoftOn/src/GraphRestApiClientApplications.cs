@@ -1,3 +1,4 @@
+using TalleRex.Base.Extensions;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi.Applications;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Newtonsoft.Json.Linq;
@@ -167,7 +168,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
         public void RemoveAppRoleAssignment(string appServicePrincipalId, string appRoleAssignmentId)
         {
-            var url = $"{this.GraphUrl}/servicePrincipals/{appServicePrincipalId}/appRoleAssignments/{appRoleAssignmentId}";
+            var url = $"{GraphUrl}/servicePrincipals/{appServicePrincipalId}/appRoleAssignments/{appRoleAssignmentId}";
             Task.Run(async () => await this.RestApiClient.DeleteAsync(url)).Wait();
         }
         #endregion
@@ -182,7 +183,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             if (String.IsNullOrWhiteSpace(scopes))
                 return;
 
-            var listUrl = $"{this.GraphUrl}/oauth2PermissionGrants?$filter=clientId eq '{clientServicePrincipalId}' and resourceId eq '{resourceServicePrincipalId}'";
+            var listUrl = $"{GraphUrl}/oauth2PermissionGrants?$filter=clientId eq '{clientServicePrincipalId}' and resourceId eq '{resourceServicePrincipalId}'";
             // Only a grant with AllPrincipals consent is reused; grants consented per user are
             // left alone, and a new tenant-wide one is posted beside them.
             var existing = Task.Run(async () => await this.RestApiClient.GetAsync<OAuth2PermissionGrants>(listUrl)).Result? .Value?.FirstOrDefault(g => g.ConsentType.EqualsCI("AllPrincipals"));
@@ -234,7 +235,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
         public Application? GetApplication(string appId)
         {
-            var url = $"{this.GraphUrl}/applications" +
+            var url = $"{GraphUrl}/applications" +
               $"?$filter=appId eq '{appId}'";
             var application = Task.Run(async () => await this.RestApiClient.GetAsync<Applications>(url)).Result.Value.FirstOrDefault();
             return application;
@@ -242,7 +243,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
         public Application[] GetApplications(string displayName)
         {
-            var url = $"{this.GraphUrl}/applications" +
+            var url = $"{GraphUrl}/applications" +
                 $"?$filter=displayName eq '{displayName}'";
             var applications = Task.Run(async () => await this.RestApiClient.GetAsync<Applications>(url)).Result.Value;
             return applications;
