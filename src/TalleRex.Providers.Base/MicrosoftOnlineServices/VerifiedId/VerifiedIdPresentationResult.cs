@@ -1,0 +1,13 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;
+
+/// <summary>
+/// A presentation (verification) request as the Verified ID service created it: its id, the
+/// deep link and QR code the holder opens, and its expiry (Unix seconds).
+/// </summary>
+public class VerifiedIdPresentationResult
+{
+    public string RequestId { get; set; }
+    public string Url { get; set; }
+    public string QrCodeDataUri { get; set; }
+    public long Expiry { get; set; }
+}
