@@ -126,7 +126,7 @@ public class IntuneApiHelper
         {
             // The detection script is read from resources and encoded each time this list is
             // built.
-            OdataType = RuleNewOdataType.MicrosoftGraphWin32LobAppPowerShellScriptRule,
+            OdataType = RuleNewOdataType.PowerShellScriptRule,
             RuleType = RuleNewRuleType.Detection,
             ScriptContent = GetDefaultInstallScript(name, version, isStrictEquals)
         }

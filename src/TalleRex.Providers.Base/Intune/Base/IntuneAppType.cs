@@ -7,5 +7,11 @@ namespace TalleRex.Providers.Base.Intune.Base;
 public enum IntuneAppType
 {
     None = 0,
+    WinApp = 1,
+    WinStore = 2,
+    Win365 = 3,
+    WinAppAutopilot = 4,
+    WinAppAutopilotBeta = 5,
+    PureviewInfoProtection = 6,
     Huntress = 7
 }
