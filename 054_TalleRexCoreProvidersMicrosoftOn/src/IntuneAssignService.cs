@@ -59,8 +59,8 @@ public class IntuneAssignService
         }
         
         var assignments = new List<AppAssignmentApi>();
-        assignments.AddRange(requiredGroups.ToAppAssignmentApi(AppAssignmentIntent.required));
-        assignments.AddRange(availableGroups.ToAppAssignmentApi(AppAssignmentIntent.available));
+        assignments.AddRange(requiredGroups.ToAppAssignmentApi(AppAssignmentIntent.Required));
+        assignments.AddRange(availableGroups.ToAppAssignmentApi(AppAssignmentIntent.Available));
         // All devices and all licensed users are always assigned with required intent. Neither can
         // be made available through this method.
         if (allDevices)
@@ -68,7 +68,7 @@ public class IntuneAssignService
             assignments.Add(new AppAssignmentApi
             {
                 Target = new AllDevicesAssignmentTarget(),
-                Intent = AppAssignmentIntent.required
+                Intent = AppAssignmentIntent.Required
             });
         }
         if (allUsers)
@@ -76,7 +76,7 @@ public class IntuneAssignService
             assignments.Add(new AppAssignmentApi
             {
                 Target = new AllLicensedUsersAssignmentTarget(),
-                Intent = AppAssignmentIntent.required
+                Intent = AppAssignmentIntent.Required
             });
         }
 
