@@ -1,4 +1,3 @@
-using TalleRex.Core.Extensions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using Newtonsoft.Json;
 
