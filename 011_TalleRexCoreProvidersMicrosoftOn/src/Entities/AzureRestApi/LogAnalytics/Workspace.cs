@@ -1,4 +1,3 @@
-using TalleRex.Core.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
