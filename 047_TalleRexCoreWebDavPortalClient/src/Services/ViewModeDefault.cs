@@ -13,8 +13,8 @@ public class ViewModeDefault
     public static ViewMode ViewMode = new(new()
     {
         IsVw = true,
-        FontSize = FondSize.Medium,
-        Skin = ViewModeSkin.NonMobile,
-        Theme = ViewModeTheme.Poop
+        FontSize = FondSize.MD,
+        Skin = ViewModeSkin.Default,
+        Theme = default
     });
 }

@@ -45,7 +45,7 @@ public class FeedApps : ComponentBase
         {
             // A failed load shows a toast and leaves _apps null, so the empty-state alert appears
             // instead of the cards.
-            await ErrorHelper.ToastError(Js, exception: ex);
+            await ErrorHelper.ToastError(Js, ex: ex);
         }
         finally
         {

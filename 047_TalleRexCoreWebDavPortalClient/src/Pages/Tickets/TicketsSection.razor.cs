@@ -29,7 +29,7 @@ public partial class TicketsSection : ComponentBase, IDisposable
     private static readonly (string key, TicketStatusUi status)[] StageBuckets =
     [
         ("new", TicketStatusUi.New), ("inprogress", TicketStatusUi.InProgress),
-        ("scheduled", TicketStatusUi.Scheduled), ("waiting", TicketStatusUi.WaitingForClient)
+        ("scheduled", TicketStatusUi.Scheduled), ("waiting", TicketStatusUi.Waiting)
     ];
 
     /// <summary>The server's per-status counts as returned with the last load.</summary>

@@ -26,5 +26,6 @@ public enum ButtonStyle
     [Text("btn-ghost")] Ghost,
     [Text("btn-icon")] Icon,
     [Text("btn-normal")] Normal,
-    [Text("btn-cancel")] Cancel
+    [Text("btn-cancel")] Cancel,
+    [Text("btn-solid-green")] SolidGreen
 }

@@ -364,7 +364,7 @@ public class CreateTicketDrawer : ComponentBase
 			// 3. Surface the result
 			if (failed.Count == 0)
 			{
-				await JsHelper.ToastSuccess(Js, timeounmilisecond: 5000);
+				await JsHelper.ToastSuccess(Js, timeout: 5000);
 			}
 			else if (failed.Count == _staged.Count)
 			{

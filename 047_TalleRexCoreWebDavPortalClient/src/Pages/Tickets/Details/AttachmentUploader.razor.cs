@@ -188,7 +188,7 @@ public class AttachmentUploader : ComponentBase
                     Base64Bytes = b64
                 });
 
-                file.State = FileUploadState.Completed;
+                file.State = FileUploadState.Uploaded;
                 await _uploader.CallStateHasChanged();
 
                 // Added locally instead of reloading the list; the size comes from the browser,
@@ -214,7 +214,7 @@ public class AttachmentUploader : ComponentBase
         }
 
         // Auto-close the panel when nothing is left in-flight.
-        if (files.All(f => f.State == FileUploadState.Completed
+        if (files.All(f => f.State == FileUploadState.Uploaded
                         || f.State == FileUploadState.Error))
             _open = false;
     }
