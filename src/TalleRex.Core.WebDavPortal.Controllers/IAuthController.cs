@@ -38,7 +38,7 @@ namespace TalleRex.Core.WebDavPortal.Controllers
 
         Task<AuthResultBaseUi<SendRestoreCodeResultUi>> SendPasswordRestoreCode(string userName, string type, string recaptcha);
 
-        Task WriteAuditLog(AuditLogSeverityUi severity, ClientAuditLogTaskName taskName, string message, int? refId);
+        Task WriteAuditLog(AuditLogSeverityUi severity, ClientAuditLogTaskName taskName, string message, int? refId = null);
 
         Task<AuthResultBaseUi<DropDownItem[]>> GetPasswordRestoreTypes(string userName, string recaptcha);
 

@@ -138,7 +138,7 @@ public class Login : ComponentBase, IAsyncDisposable
                         {
                             await AuthController.WriteAuditLog(
                                 AuditLogSeverityUi.Error,
-                                ClientAuditLogTaskName.ExternalLogin,
+                                ClientAuditLogTaskName.Login,
                                 $"ExternalLogin: Failed to external login. Exception: {errEx.Message}.");
                         }
                         catch
@@ -161,7 +161,7 @@ public class Login : ComponentBase, IAsyncDisposable
                                 // why it carries an anchor tag.
                                 ErrorMessage = "External login is not associated. To log out, go to the following <a href=\"" + externalLogin.LogoutUrl + "\" target=\"_blank\" >Link</a>";
                                 break;
-                            case ExternalAuthResultCodeUi.InvalidResponse:
+                            case ExternalAuthResultCodeUi.Error:
                                 ErrorMessage = LocalizationHelper.Localize<Login>(this, "ExternalLoginError");
                                 break;
                             default:
@@ -523,7 +523,7 @@ public class Login : ComponentBase, IAsyncDisposable
             // solved captcha.
             Recaptcha = null;
 
-            if (loginResult.Result == AuthResultCodeUi.OK)
+            if (loginResult.Result == AuthResultCodeUi.Success)
             {
                 // Check if this is a device authentication login
                 if (!string.IsNullOrEmpty(DeviceSession))
@@ -575,10 +575,10 @@ public class Login : ComponentBase, IAsyncDisposable
                 case AuthResultCodeUi.InvalidRecaprcha:
                     ErrorMessage = LocalizationHelper.Localize<Login>(this, "InvalidRecaprcha");
                     break;
-                case AuthResultCodeUi.InvalidTwoFactorCode:
+                case AuthResultCodeUi.InvalidTwoFactor:
                     ErrorMessage = LocalizationHelper.Localize<Login>(this, "InvalidTwoFactorCode");
                     break;
-                case AuthResultCodeUi.TwoFactorNotSetup:
+                case AuthResultCodeUi.AuthenticatorOtpNotSetup:
                     ErrorMessage = LocalizationHelper.Localize<Login>(this, "AuthenticatorOtpNotSetup");
                     break;
                 case AuthResultCodeUi.TwoFactorResendTooSoon:
@@ -605,7 +605,7 @@ public class Login : ComponentBase, IAsyncDisposable
                     StartResendCooldown();
                     break;
 
-                case AuthResultCodeUi.NeedTwoFactorCode:
+                case AuthResultCodeUi.TwoFactorRequired:
                     // On a resend the user's chosen provider and the existing list are kept. Only
                     // a fresh password submit rebuilds them from the server reply.
                     if (!resendTwoFactor)
@@ -642,7 +642,7 @@ public class Login : ComponentBase, IAsyncDisposable
     {
         try
         {
-            var url = await AuthController.GetExternalLoginChallengeUrl(ExternalLoginTypeUi.Microsoft, Navigation.Uri);
+            var url = await AuthController.GetExternalLoginChallengeUrl(ExternalLoginTypeUi.Microsoft, Navigation.Uri, ExternalLoginCallbackTypeUi.Authorization);
             Navigation.NavigateTo(url);
         }
         catch (Exception ex)
@@ -679,15 +679,15 @@ public class Login : ComponentBase, IAsyncDisposable
     {
         return provider switch
         {
-            TwoFactorProviderUi.PhoneCall => ("fa-mobile-alt",
+            TwoFactorProviderUi.SmsCode => ("fa-mobile-alt",
                 LocalizationHelper.Localize<Login>(this, "MobilePhone"),
                 LocalizationHelper.Localize<Login>(this, "MobilePhoneDescription")),
 
-            TwoFactorProviderUi.Email => ("fa-envelope",
+            TwoFactorProviderUi.EmailCode => ("fa-envelope",
                 LocalizationHelper.Localize<Login>(this, "Email"),
                 LocalizationHelper.Localize<Login>(this, "EmailDescription")),
 
-            TwoFactorProviderUi.Authenticator => ("fa-shield-check",
+            TwoFactorProviderUi.OneTimePassword => ("fa-shield-check",
                 LocalizationHelper.Localize<Login>(this, "AuthenticatorOTP"),
                 LocalizationHelper.Localize<Login>(this, "AuthenticatorOTPDescription")),
 
@@ -1053,7 +1053,7 @@ public class Login : ComponentBase, IAsyncDisposable
 
         // Authenticator codes are generated on the device, so there is nothing to resend and no
         // resend button is shown.
-        if (_selectedTwoFactor != TwoFactorProviderUi.Authenticator)
+        if (_selectedTwoFactor != TwoFactorProviderUi.OneTimePassword)
         {
             builder.OpenElement(30, "div");
             builder.AddAttribute(31, "class", "form-group");
