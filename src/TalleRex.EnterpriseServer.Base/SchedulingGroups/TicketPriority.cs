@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.SchedulingGroups;
+
+/// <summary>
+/// ConnectWise ticket priority a scheduling group acts on; members match the portal's TicketPriority.
+/// </summary>
+public enum TicketPriority
+{
+    Priority1,
+    Priority2,
+    Priority3,
+    Priority4,
+    Priority5,
+}
