@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.DatabaseServers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.DatabaseServers;
-using TalleRex.EnterpriseServer.Controllers;
 using TalleRex.Providers.Base.Database;
 
 namespace TalleRex.EnterpriseServer.Controllers;
