@@ -1,0 +1,43 @@
+using System;
+
+namespace TalleRex.EnterpriseServer.Base.Packages;
+
+/// <summary>
+/// A hosting plan (or add-on plan, IsAddon) with its resource groups and quotas.
+/// </summary>
+public class HostingPlanInfo
+{
+    public int PlanId { get; set; }
+    public int? ParentPlanId { get; set; }
+    public int UserId { get; set; }
+    public int ServerId { get; set; }
+    public int PackageId { get; set; }
+    public string PlanName { get; set; }
+    public string PlanDescription { get; set; }
+    public bool InheritableByReseller { get; set; }
+    public bool IsAddon { get; set; }
+    public bool AddonPlan { get; set; }
+    public int? AddonOfPlanId { get; set; }
+    public bool HideAddons { get; set; }
+    public bool HiddenAddon { get; set; }
+    public bool Hidden { get; set; }
+    public bool DefaultPlan { get; set; }
+    public bool DefaultTopPackage { get; set; }
+    public int PackagesNumber { get; set; }
+    public string Availability { get; set; }
+    public decimal PlanSetupFee { get; set; }
+    public decimal PlanRecurringFee { get; set; }
+    public bool EcommerceEnabled { get; set; }
+    public bool ShowGroupWithNoQuotas { get; set; }
+    public string OSTemplateFile { get; set; }
+    public string OperatingSystem { get; set; }
+    public string CookieDomain { get; set; }
+    public bool AvailableSSL { get; set; }
+    public bool CreateDistributedWebCmsFolders { get; set; }
+    public string ServerName { get; set; }
+    public string PlanServerName { get; set; }
+    public DateTime PurchaseDate { get; set; }
+    public DateTime LastModified { get; set; }
+    public HostingPlanGroupInfo[] Groups { get; set; }
+    public HostingPlanQuotaInfo[] Quotas { get; set; }
+}
