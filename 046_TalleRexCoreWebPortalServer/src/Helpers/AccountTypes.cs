@@ -20,9 +20,9 @@ internal static class AccountTypes
         // agree.
         return role switch
         {
-            UserRole.MsSpAdmin => PeerPermContext.ServerAdmin,
-            UserRole.NetworkAdmin => PeerPermContext.NetworkAdmin,
-            _ => PeerPermContext.Client
+            UserRole.Administrator => PeerPermContext.Admin,
+            UserRole.Reseller => PeerPermContext.Reseller,
+            _ => PeerPermContext.Customer
         };
     }
 
@@ -41,8 +41,8 @@ internal static class AccountTypes
         // Client and any unrecognised value both become SystemPeerRole.Client.
         return accountType switch
         {
-            PeerPermContext.ServerAdmin => SystemPeerRole.MsSpAdmin,
-            PeerPermContext.NetworkAdmin => SystemPeerRole.NetworkAdmin,
+            PeerPermContext.Admin => SystemPeerRole.Administrator,
+            PeerPermContext.Reseller => SystemPeerRole.Reseller,
             _ => SystemPeerRole.Client
         };
     }
@@ -53,7 +53,7 @@ internal static class AccountTypes
 
     // A role this mapping predates falls to the least-privileged bucket; see Of.
     static UserRole Known(UserRole role)
-        => role is UserRole.NetworkAdmin or UserRole.MsSpAdmin ? role : UserRole.Client;
+        => role is UserRole.Reseller or UserRole.Administrator ? role : UserRole.User;
 
     /// <summary>
     /// Parses an account-type value given as an invariant integer. Only values that name

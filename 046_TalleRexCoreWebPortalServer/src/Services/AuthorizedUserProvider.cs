@@ -98,7 +98,7 @@ public class AuthorizedUserProvider(
 
         // A peer whose owner cannot be found is treated as a personal account.
         return owner is null
-            ? PeerPermContext.Personal
+            ? PeerPermContext.Customer
             : AccountTypes.OfPeer(user.Role, owner.Role);
     }
 

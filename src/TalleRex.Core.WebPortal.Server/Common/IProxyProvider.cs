@@ -59,5 +59,7 @@ namespace TalleRex.Core.WebPortal.Server.Common
         esSystem System { get; }
 
         esTaggedItems TaggedItems { get; }
+
+        esUsers Users { get; }
     }
 }

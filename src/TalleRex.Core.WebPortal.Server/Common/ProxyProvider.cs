@@ -45,4 +45,5 @@ public class ProxyProvider(IHttpContextAccessor httpContextAccessor, IServicePro
     public esStatisticsServers StatisticsServers => GetProxy<esStatisticsServers>();
     public esSystem System => GetProxy<esSystem>();
     public esTaggedItems TaggedItems => GetProxy<esTaggedItems>();
+    public esUsers Users => GetProxy<esUsers>();
 }

@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.Base.Users;
 /// <summary>
 /// The few facts about a user needed to place it in the account tree: id, role, name and whether it is a peer.
 /// </summary>
-public class TinyUser
+public class TinyUser : ITinyUser
 {
     public int UserId { get; set; }
     public UserRole Role { get; set; }

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Base.Users;
 /// A user or peer account of the control panel. Role, Status and LoginStatus are the typed views of
 /// RoleId, StatusId and LoginStatusId; UserName is the same value as Username.
 /// </summary>
-public class UserInfo
+public class UserInfo : ITinyUser
 {
     public int UserId { get; set; }
     public int OwnerId { get; set; }
