@@ -1,5 +1,8 @@
 using Microsoft.AspNetCore.Authentication.Cookies;
+using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Configurations;
+using TalleRex.Core.WebPortal.Server.Services;
 
 namespace TalleRex.Core.WebPortal.Server;
 
@@ -22,6 +25,13 @@ public class Program
 		// AddCynedexValidation() join once the es*/I*Controller services they need are registered.
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
+		// AddCynedexServices (ServicesConfigurations) registers these and the other IScopedService classes once its
+		// telemetry services build; until then the ones the built controllers take are registered here.
+		builder.Services.AddMemoryCache();
+		builder.Services.AddSingleton<CacheService>();
+		builder.Services.AddScoped<AuthorizedUserProvider>();
+		// AuthorizedUserProvider keeps the signed-in user in the session.
+		builder.Services.AddCynedexSession();
 
 		// The portal signs users in with the cookie scheme (AuthController); API calls without it get a
 		// bare 401 rather than a redirect to a login page.
@@ -41,6 +51,7 @@ public class Program
 		app.UseBlazorFrameworkFiles();
 		app.UseStaticFiles();
 		app.UseRouting();
+		app.UseSession();
 		app.UseAuthentication();
 		app.UseAuthorization();
 		app.MapControllers();

@@ -61,5 +61,23 @@ namespace TalleRex.Core.WebPortal.Server.Common
         esTaggedItems TaggedItems { get; }
 
         esUsers Users { get; }
+
+        esAgentModels AgentModels { get; }
+
+        esAuditLog AuditLog { get; }
+
+        esConnectors Connectors { get; }
+
+        esOrganizationsOpen OrganizationsNoSecure { get; }
+
+        esPasswords Passwords { get; }
+
+        esRenvedorPbx RenvedorPbx { get; }
+
+        esScheduler Scheduler { get; }
+
+        esSkillsetDefinitions SkillsetDefinitions { get; }
+
+        esTasks Tasks { get; }
     }
 }

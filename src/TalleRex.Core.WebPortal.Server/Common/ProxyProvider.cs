@@ -46,4 +46,13 @@ public class ProxyProvider(IHttpContextAccessor httpContextAccessor, IServicePro
     public esSystem System => GetProxy<esSystem>();
     public esTaggedItems TaggedItems => GetProxy<esTaggedItems>();
     public esUsers Users => GetProxy<esUsers>();
+    public esAgentModels AgentModels => GetProxy<esAgentModels>();
+    public esAuditLog AuditLog => GetProxy<esAuditLog>();
+    public esConnectors Connectors => GetProxy<esConnectors>();
+    public esOrganizationsOpen OrganizationsNoSecure => GetProxy<esOrganizationsOpen>();
+    public esPasswords Passwords => GetProxy<esPasswords>();
+    public esRenvedorPbx RenvedorPbx => GetProxy<esRenvedorPbx>();
+    public esScheduler Scheduler => GetProxy<esScheduler>();
+    public esSkillsetDefinitions SkillsetDefinitions => GetProxy<esSkillsetDefinitions>();
+    public esTasks Tasks => GetProxy<esTasks>();
 }

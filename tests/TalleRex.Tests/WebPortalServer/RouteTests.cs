@@ -15,4 +15,16 @@ public class RouteTests
 		response.EnsureSuccessStatusCode();
 		Assert.Equal("text/html", response.Content.Headers.ContentType?.MediaType);
 	}
+
+	[Fact]
+	public async Task Controllers_that_need_a_user_answer_401_without_sign_in()
+	{
+		using var factory = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>();
+		HttpClient client = factory.CreateClient();
+
+		// Without the controller the fallback would answer 200 with the client's index.html.
+		HttpResponseMessage response = await client.PostAsync("/api/Shared/CynedexDataTableExt/GetItemsPerPageUserSetting", null);
+
+		Assert.Equal(System.Net.HttpStatusCode.Unauthorized, response.StatusCode);
+	}
 }
