@@ -28,9 +28,10 @@ public class Program
 		// AddCynedexServices (ServicesConfigurations) registers these and the other IScopedService classes once its
 		// telemetry services build; until then the ones the built controllers take are registered here.
 		builder.Services.AddMemoryCache();
+		builder.Services.AddDistributedMemoryCache();
 		builder.Services.AddSingleton<CacheService>();
 		builder.Services.AddScoped<AuthorizedUserProvider>();
-		// AuthorizedUserProvider keeps the signed-in user in the session.
+		// AuthorizedUserProvider keeps the signed-in user in the session (held in the distributed memory cache).
 		builder.Services.AddCynedexSession();
 
 		// The portal signs users in with the cookie scheme (AuthController); API calls without it get a
