@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// <summary>
 /// Service handed to esPasswordFilterController; its members come with the callers that use them.
 /// </summary>
-public interface IOrganizationController
+public partial interface IOrganizationController
 {
     OrganizationO365Settings GetOrganizationO365Settings(int itemId);
     string PressDomainAccessLink(string publicLink, string ipAddress);
