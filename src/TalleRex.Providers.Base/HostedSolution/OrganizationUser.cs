@@ -90,8 +90,6 @@ public class OrganizationUser
     public bool IsBotDebugEnabled { get; set; }
     public int? EmailSignatureId { get; set; }
     public int? EmailReplySignatureId { get; set; }
-    public DateTime? ScheduledStateDate { get; set; }
-    public ScheduledUserState? ScheduledState { get; set; }
     public string[] UserRoleNames { get; set; }
     public string[] UserRoleDetails { get; set; }
     public int? UserRolesIssueCount { get; set; }
