@@ -1,17 +1,16 @@
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 /// <summary>
-/// How a Microsoft 365 domain authenticates: Graph's authenticationType (Managed, Federated)
-/// and the portal's own states (shared by name with MosDomainTypesUi).
+/// How a domain is set up in Microsoft Online Services (Microsoft 365).
 /// </summary>
 public enum MosDomainTypes
 {
-    None,
-    Managed,
-    Federated,
     Authoritative,
     NotSet,
     Unsupported,
+    None,
+    Managed,
+    Federated,
     AzureDs,
     Authenticating,
     Unknown
