@@ -57,6 +57,8 @@ internal class Program
 		services.AddSingleton<AuthenticationStateProvider>(s => s.GetRequiredService<AuthStateProvider>());
 		services.AddAuthorizationCore();
 		services.AddSingleton<CommonVariables>();
+		services.AddSingleton<IconsService>();
+		services.AddTransient<PasswordGenerator>();
 		services.AddSingleton<IErrorHandler, ErrorHandler>();
 		services.AddWebPortalComponents(baseAddress);
 		services.AddSingleton<ComponentBus>();
