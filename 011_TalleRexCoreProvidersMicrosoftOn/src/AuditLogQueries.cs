@@ -1,6 +1,5 @@
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AuditLog;
 using Newtonsoft.Json;
-using TalleRex.Providers.Base.Extensions;
 
 // ReSharper disable once CheckNamespace
 public class AuditLogQueries
