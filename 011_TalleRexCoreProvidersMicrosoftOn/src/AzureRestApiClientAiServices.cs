@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureStorageAccounts;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Http;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AiServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
