@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Voice.PbxTenants.Edit.Components;
 

@@ -9,7 +9,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Voice;
 using TalleRex.Core.WebPortal.Dto.Voice;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Voice.PbxTenants.Edit.Components;

@@ -5,7 +5,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Voice;
 using TalleRex.Core.WebPortal.Dto.Voice;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
