@@ -76,6 +76,8 @@ public class OrganizationUser
     public string Country { get; set; }
     public int ItemId { get; set; }
     public string AzureObjectId { get; set; }
+    /// <summary>The directory object guid; its bytes in base 64 make the Microsoft 365 immutable id.</summary>
+    public Guid? Guid { get; set; }
     public string AccountName { get; set; }
     public bool CanBeDeleted { get; set; }
     public bool O365WrongAccount { get; set; }
