@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Threading.Tasks;
+using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.OS;
 
 namespace TalleRex.EnterpriseServer.Code.OperatingSystems
@@ -15,5 +16,18 @@ namespace TalleRex.EnterpriseServer.Code.OperatingSystems
         int UpdateOdbcSource(SystemDSN item);
         int DeleteOdbcSource(int itemId);
         bool CheckFileServicesInstallation(int serviceId);
+
+        int RebootSystem(int serverId);
+        TerminalSession[] GetTerminalServicesSessions(int serverId);
+        int CloseTerminalServicesSession(int serverId, int sessionId);
+        SystemProcess[] GetSystemProcesses(int serverId);
+        int TerminateSystemProcess(int serverId, int pid);
+        SystemService[] GetSystemServices(int serverId);
+        int ChangeSystemServiceStatus(int serverId, string id, SystemServiceStatus status);
+        string[] GetLogNames(int serverId);
+        SystemLogEntry[] GetLogEntries(int serverId, string logName);
+        SystemLogEntriesPaged GetLogEntriesPaged(int serverId, string logName, int startRow, int maximumRows);
+        SystemLogEntriesPaged GetLogEntriesPagedExt(int serverId, string logName, SystemLogEntryType entryType, string filterColumn, string filterValue, int startRow, int maximumRows);
+        int ClearLog(int serverId, string logName);
     }
 }
