@@ -81,6 +81,16 @@ namespace TalleRex.EnterpriseServer.Controllers
             return _remoteDesktopServicesController.GetFreeRdsServersPaged(packageId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
         }
 
+        public TalleRex.Providers.Base.RemoteDesktopServices.RdsServersPaged GetOrganizationRdsServersPaged(int itemId, int? collectionId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            return _remoteDesktopServicesController.GetOrganizationRdsServersPaged(itemId, collectionId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
+        }
+
+        public TalleRex.Providers.Base.RemoteDesktopServices.RdsServersPaged GetOrganizationFreeRdsServersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
+        {
+            return _remoteDesktopServicesController.GetOrganizationFreeRdsServersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows);
+        }
+
         public TalleRex.Providers.Base.RemoteDesktopServices.RdsServer GetRdsServer(int rdsSeverId)
         {
             return _remoteDesktopServicesController.GetRdsServer(rdsSeverId);

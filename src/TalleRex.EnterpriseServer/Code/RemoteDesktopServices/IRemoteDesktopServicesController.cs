@@ -24,6 +24,8 @@ public interface IRemoteDesktopServicesController
     TalleRex.Providers.Base.ResultObjects.ResultObject RemoveRdsCollection(int itemId, TalleRex.Providers.Base.RemoteDesktopServices.RdsCollection collection);
     TalleRex.Providers.Base.RemoteDesktopServices.RdsServersPaged GetRdsServersPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
     TalleRex.Providers.Base.RemoteDesktopServices.RdsServersPaged GetFreeRdsServersPaged(int packageId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
+    TalleRex.Providers.Base.RemoteDesktopServices.RdsServersPaged GetOrganizationRdsServersPaged(int itemId, int? collectionId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
+    TalleRex.Providers.Base.RemoteDesktopServices.RdsServersPaged GetOrganizationFreeRdsServersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
     TalleRex.Providers.Base.RemoteDesktopServices.RdsServer GetRdsServer(int rdsSeverId);
     TalleRex.Providers.Base.ResultObjects.ResultObject SetRDServerNewConnectionAllowed(int itemId, bool newConnectionAllowed, int rdsSeverId);
     List<TalleRex.Providers.Base.RemoteDesktopServices.RdsServer> GetCollectionRdsServers(int collectionId);
