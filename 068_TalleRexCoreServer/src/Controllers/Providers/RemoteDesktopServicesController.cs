@@ -11,6 +11,7 @@ using TalleRex.Providers.Base.ResultObjects;
 
 namespace TalleRex.Core.Server.Controllers.Providers
 {
+    using Log = TalleRex.Base.Log.Log; // the assembly's global alias Log names the namespace; this file means the class
     /// <summary>
     /// Every action needs an authenticated caller and is routed as
     /// "RemoteDesktopServices/{action}". All are POST only, reads included. Each forwards exactly
