@@ -9,13 +9,15 @@ using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DomainRegistrar;
 using TalleRex.Providers.Base.EmailSecurity;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.RemoteDesktopServices;
 using TalleRex.Providers.Base.Virtualization;
 using TalleRex.Providers.Base.Virtualization.Replication;
 
 namespace TalleRex.Tests.CoreServer;
 
 /// <summary>
-/// The Virtualization, EmailSecurity and DomainRegistrar proxies of 002 against Core.Server on
+/// The Virtualization, EmailSecurity, DomainRegistrar and RemoteDesktopServices proxies of 002 against Core.Server on
 /// loopback: each call goes through its 068 controller to a recording provider named in the Settings
 /// header, so a test sees the arguments as they reached the provider and the answer as it came back.
 /// </summary>
@@ -120,5 +122,22 @@ public class ProviderFamilyTests : IAsyncLifetime
 		Assert.Equal(["example.com", true], RecordingProvider.CallOf<RecordingDomainRegistrar>(nameof(IDomainRegistrar.CheckDomain))!);
 		Assert.True(result.Available);
 		Assert.Equal(12.5m, result.Price);
+	}
+
+	[Fact]
+	public async Task RemoteDesktopServices_ApplyGpo_SendsTheServerSettingsAndCollection()
+	{
+		var settings = new RdsServerSettings();
+		settings.Settings.Add(new RdsServerSetting { PropertyName = "LockScreenTimeout", PropertyValue = "600", ApplyUsers = true });
+
+		await Proxy<RemoteDesktopServicesProxy, RecordingRemoteDesktopServices>().ApplyGpoAsync("org1", "sales", settings,
+			new OrganizationO365Settings { TenantDefaultDomain = "contoso.example.com" }, new RdsCollection { Id = 7, Name = "sales" });
+
+		object?[] args = RecordingProvider.CallOf<RecordingRemoteDesktopServices>(nameof(IRemoteDesktopServices.ApplyGpo))!;
+		Assert.Equal(["org1", "sales"], args[..2]);
+		var sent = Assert.Single(Assert.IsType<RdsServerSettings>(args[2]).Settings);
+		Assert.Equal(("LockScreenTimeout", "600", false, true), (sent.PropertyName, sent.PropertyValue, sent.ApplyAdministrators, sent.ApplyUsers));
+		Assert.Equal("contoso.example.com", Assert.IsType<OrganizationO365Settings>(args[3]).TenantDefaultDomain);
+		Assert.Equal(7, Assert.IsType<RdsCollection>(args[4]).Id);
 	}
 }
