@@ -131,16 +131,16 @@ public abstract class ProxyBase<TController> : ICancellableProxy<TController>
         }
     }
 
-    protected async Task<T> Post<T>(string url, object arg, CancellationToken? cancellationToken = null,
+    protected async Task<T> Post<T>(string command, object request, CancellationToken? cancellationToken = null,
         TimeSpan? timeout = null)
     {
-        return await PostNullable<T>(url, arg, cancellationToken, timeout) ?? throw new Exception("Result is null");
+        return await PostNullable<T>(command, request, cancellationToken, timeout) ?? throw new Exception("Result is null");
     }
 
-    protected async Task Post(string url, object arg, CancellationToken? cancellationToken = null,
+    protected async Task Post(string command, object request, CancellationToken? cancellationToken = null,
         TimeSpan? timeout = null)
     {
-        await PostNullable<object?>(url, arg, cancellationToken, timeout);
+        await PostNullable<object?>(command, request, cancellationToken, timeout);
     }
 
     private TResult CancellabeInternal<TResult>(MethodCallExpression body, CancellationToken? cancellationToken, TimeSpan? timeout = null)
