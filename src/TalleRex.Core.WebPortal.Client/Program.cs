@@ -58,6 +58,7 @@ internal class Program
 		services.AddAuthorizationCore();
 		services.AddSingleton<CommonVariables>();
 		services.AddSingleton<IconsService>();
+		services.AddMemoryCache();
 		services.AddTransient<PasswordGenerator>();
 		services.AddSingleton<IErrorHandler, ErrorHandler>();
 		services.AddWebPortalComponents(baseAddress);
