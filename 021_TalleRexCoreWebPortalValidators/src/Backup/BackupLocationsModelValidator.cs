@@ -10,12 +10,12 @@ public class BackupLocationsModelValidator : AbstractValidator<BackupLocationsEn
 	{
 		// A null location counts as the enum's default value, so only an explicitly matching
 		// location requires its path.
-		When(backup => backup.SelectedBackupLocation.GetValueOrDefault() == BackupLocation.KuServer, () =>
+		When(backup => backup.SelectedBackupLocation.GetValueOrDefault() == BackupLocation.ServerDisk, () =>
 		{
 			RuleFor(backup => backup.ServerBackupPath).NotEmpty();
 		});
 
-		When(backup => backup.SelectedBackupLocation.GetValueOrDefault() == BackupLocation.MicrosoftOneDrive, () =>
+		When(backup => backup.SelectedBackupLocation.GetValueOrDefault() == BackupLocation.HostingSpace, () =>
 		{
 			RuleFor(backup => backup.SelectedSpacePath).NotEmpty();
 		});

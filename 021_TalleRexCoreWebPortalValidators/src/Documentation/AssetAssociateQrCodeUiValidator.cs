@@ -17,7 +17,7 @@ public class AssetAssociateQrCodeUiValidator : AbstractValidator<AssetAssociateQ
         });
 
         // Linking or creating needs a target asset; other actions pass without one.
-        When(x => x.SelectedAction is AssetAssociateQrActions.Link or AssetAssociateQrActions.Create, () =>
+        When(x => x.SelectedAction is AssetAssociateQrActions.AssociateWithExistingUntaggedAsset or AssetAssociateQrActions.CreateAsset, () =>
         {
             RuleFor(x => x.SelectedAssetId)
                 .NotEmpty()

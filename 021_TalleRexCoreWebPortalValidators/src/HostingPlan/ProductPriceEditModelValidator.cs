@@ -21,7 +21,7 @@ namespace TalleRex.Core.WebPortal.Validators.HostingPlan
 
             // Fixed prices are checked on the model itself. Any other scheme checks each quantity
             // tier instead, and the top-level prices are then not checked.
-            When(x => x.PricingScheme == PricingSchemeUi.Fixed, ValidatePricingSchemeIsFixed).Otherwise(() =>
+            When(x => x.PricingScheme == PricingSchemeUi.UnitPricing, ValidatePricingSchemeIsFixed).Otherwise(() =>
             {
                 RuleForEach(x => x.QuantityIntervals).SetValidator(new ProductPriceQuantityIntervalEditModelValidator());
             });

@@ -62,13 +62,13 @@ public class MailListUiValidator : AbstractValidator<MailListUi>
                 .InclusiveBetween(0, int.MaxValue);
 
             // Choosing SetList for the From header means the list address to use must be supplied.
-            When(model => model.FromHeader == IceWarpListFromAndReplyToHeaderUi.SetList, () =>
+            When(model => model.FromHeader == IceWarpListFromAndReplyToHeaderUi.SetToValue, () =>
             {
                 RuleFor(model => model.ListFromAddress)
                     .NotEmpty();
             });
 
-            When(model => model.ReplyToHeader == IceWarpListFromAndReplyToHeaderUi.SetList, () =>
+            When(model => model.ReplyToHeader == IceWarpListFromAndReplyToHeaderUi.SetToValue, () =>
             {
                 RuleFor(model => model.ListReplyToAddress)
                     .NotEmpty();

@@ -41,7 +41,7 @@ public class AddEditWebPublishingValidator : AbstractValidator<WebPublishingAddE
             context.RootContextData["UserId"]
                 = context.InstanceToValidate.UserId;
             context.RootContextData["ResourceGroup"] =
-                ResourceGroupsUi.Quotas;
+                ResourceGroupsUi.Web;
             context.RootContextData["WebPasswordType"]
                 = context.InstanceToValidate.WebPasswordType;
         }

@@ -24,7 +24,13 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         RequireExternalLogin,
         AuthenticatorOtpNotSetup,
         SuccessExternalLoginRequired,
-        Error
+        Error,
+        // Names that the portal's login page and AuthController use for the codes above.
+        NotInitialized = FirstInstall,
+        Blocked = AccountIsBlocked,
+        InvalidExternalAuth = RequireExternalLogin,
+        InvalidRecaptcha = InvalidRecaprcha,
+        BadParams = InvalidLoginPassword
     }
 
     public enum RestorePasswordResultCodeUi
@@ -56,7 +62,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// Yes/no permissions: Deny is no access (None) and Allow is the View bit that every granted level carries.
         /// </summary>
         Deny = None,
-        Allow = View
+        Allow = View,
+        /// <summary>
+        /// Read, Write, Create and FullAccess are the same levels as View, Edit, Add and All.
+        /// </summary>
+        Read = View,
+        Write = Edit,
+        Create = Add,
+        FullAccess = All
     }
 
     /// <summary>

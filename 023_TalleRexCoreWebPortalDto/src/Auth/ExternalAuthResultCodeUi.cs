@@ -10,5 +10,10 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         Redirect,
         SelectPeer,
         Error,
+        // Names that the portal's login page and AuthController use for the codes above.
+        ExternalUserNotFound = NotAssociated,
+        MultipleUsernames = SelectPeer,
+        GenericError = Error,
+        UnkownError = Error,
     }
 }

@@ -7,6 +7,13 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
     {
         Authorization,
         UserAssociation,
-        AuthorizationWithoutAssociation
+        AuthorizationWithoutAssociation,
+        // Names that the portal's pages and AuthController use for the kinds above: signing in, and
+        // linking an external login to the signed-in user.
+        Login = Authorization,
+        Autorization = Authorization,
+        AutorizationWithoutAssociation = AuthorizationWithoutAssociation,
+        ExternalLoginChange = UserAssociation,
+        AssociateUser = UserAssociation
     }
 }

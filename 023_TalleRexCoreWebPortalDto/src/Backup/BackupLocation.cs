@@ -5,7 +5,7 @@ namespace TalleRex.Core.WebPortal.Dto.Backup
     /// </summary>
     public enum BackupLocation
     {
-        SpaceFolder = 1,
-        ServerFolder
+        HostingSpace = 1,
+        ServerDisk
     }
 }

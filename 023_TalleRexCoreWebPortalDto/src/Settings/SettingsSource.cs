@@ -3,9 +3,9 @@ namespace TalleRex.Core.WebPortal.Dto.Settings;
 public enum SettingsSource
 {
     /// <summary>
-    /// None takes 0, which makes UseHost 1 and OverrideHost 2.
+    /// None takes 0, which makes platform (the host's settings) 1 and OverrideHost 2.
     /// </summary>
     None = 0,
-    UseHost,
+    platform,
     OverrideHost
 }

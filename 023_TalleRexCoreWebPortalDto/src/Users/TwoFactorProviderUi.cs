@@ -9,4 +9,6 @@ public enum TwoFactorProviderUi
     EmailCode = 1,
     OneTimePassword = 2,
     SmsCode = 3,
+    /// <summary>Authenticator app: the one-time password provider.</summary>
+    Authenticator = OneTimePassword,
 }

@@ -7,5 +7,16 @@ public enum UserRoleUi
 {
     Administrator = 1,
     Reseller = 2,
-    Customer = 3
+    Customer = 3,
+    /// <summary>Admin is the Administrator role; CustomerAdmin is the Customer role, as UserPeerRoleUi.CustomerAdmin is 3.</summary>
+    Admin = Administrator,
+    CustomerAdmin = Customer,
+    /// <summary>Roles that the portal names but UserRole does not hold; the server never maps a user to them.</summary>
+    SuperAdmin = 4,
+    Partner = 5,
+    Provider = 6,
+    ExternalPowerUser = 7,
+    /// <summary>Roles whose mandatory profile fields the system settings choose (user creation); not held by UserRole either.</summary>
+    Technician = 8,
+    Auditor = 9
 }

@@ -69,7 +69,7 @@ public class PasswordPolicyExtendedUiValidator : AbstractValidator<PasswordPolic
             // ignoring case.
             When(x => x.MfaRequired, () =>
             {
-                RuleFor(model => model.MfaProvider).NotEmpty().NotEqual(TwoFactorProviders.Email.ToString(),
+                RuleFor(model => model.MfaProvider).NotEmpty().NotEqual(TwoFactorProviders.EmailCode.ToString(),
                     StringComparer.OrdinalIgnoreCase);
             });
         });

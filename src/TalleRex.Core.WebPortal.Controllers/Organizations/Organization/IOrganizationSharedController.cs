@@ -72,7 +72,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization
 
         Task<OrganizationLocationUi> GetOrganizationLocationFast(int locationId);
 
-        Task<EmailSignatureUi[]> GetOrganizationEmailSignatures(int orgItemId, int? accountId);
+        Task<EmailSignatureUi[]> GetOrganizationEmailSignatures(int orgItemId, int? accountId = null);
 
         Task<OrganisationIconInfoUi> GetOrganizationO365IconInfo(int orgItemId, int accountId, bool isO365User, bool isPasswordSynced, bool isO365Cracked, bool isAzureAdmin = false);
 

@@ -50,25 +50,25 @@ public class AzureSettingsModelValidator : AbstractValidator<AzureSettingsModel>
             // The two When calls must both hold. The dashes are optional, so 32 hex digits with no
             // dashes also pass.
             RuleFor(model => model.NewTenant.TenantId).Matches("^([0-9A-Fa-f]{8}[-]?[0-9A-Fa-f]{4}[-]?[0-9A-Fa-f]{4}[-]?[0-9A-Fa-f]{4}[-]?[0-9A-Fa-f]{12})$").When(model => model.IsNewTenantMode)
-                .When(model => model.NewTenant.NewTenantMode == NewTenantMode.ExistingTenant)
+                .When(model => model.NewTenant.NewTenantMode == NewTenantMode.AttachExternalTenant)
              .WithMessage(localize["Invalid Tenant ID"]);
             RuleFor(model => model.NewTenant.FreeTenantId)
-                .NotEmpty().When(m => m.IsNewTenantMode && m.NewTenant.NewTenantMode == NewTenantMode.NewLinkedTenant).WithMessage(localize["Select Tenant for attaching"]);
+                .NotEmpty().When(m => m.IsNewTenantMode && m.NewTenant.NewTenantMode == NewTenantMode.AttachExistingTenant).WithMessage(localize["Select Tenant for attaching"]);
             // The rule runs against the AdminUpn object, so both the customer and the name must be
             // filled for new and existing tenants.
             RuleFor(model => model.NewTenant.AdminUpn).Must((_, upnModel) => !string.IsNullOrEmpty(upnModel.AdminCustomer))
-                .When(model => model.IsNewTenantMode && (model.NewTenant.NewTenantMode == NewTenantMode.NewTenant ||
-                                                         model.NewTenant.NewTenantMode == NewTenantMode.ExistingTenant))
+                .When(model => model.IsNewTenantMode && (model.NewTenant.NewTenantMode == NewTenantMode.CreateNewTenant ||
+                                                         model.NewTenant.NewTenantMode == NewTenantMode.AttachExternalTenant))
                 .WithMessage(localize["Customer is required"]);
             RuleFor(model => model.NewTenant.AdminUpn).Must((_, upnModel) => !string.IsNullOrEmpty(upnModel.AdminName))
-                .When(model => model.IsNewTenantMode && (model.NewTenant.NewTenantMode == NewTenantMode.NewTenant ||
-                                                         model.NewTenant.NewTenantMode == NewTenantMode.ExistingTenant))
+                .When(model => model.IsNewTenantMode && (model.NewTenant.NewTenantMode == NewTenantMode.CreateNewTenant ||
+                                                         model.NewTenant.NewTenantMode == NewTenantMode.AttachExternalTenant))
                 .WithMessage(localize["Name is required"]);
             // Profile and address rules run only when a brand-new tenant is created.
             RuleFor(model => model.ProfileInfo).SetValidator(new TenantProfileUiValidator(localize1))
-                .When(model => model.IsNewTenantMode && model.NewTenant.NewTenantMode == NewTenantMode.NewTenant);
+                .When(model => model.IsNewTenantMode && model.NewTenant.NewTenantMode == NewTenantMode.CreateNewTenant);
             RuleFor(model => model.ProfileInfo.Address).SetValidator(new TenantAddressUiValidator(localize2))
-                .When(model => model.IsNewTenantMode && model.NewTenant.NewTenantMode == NewTenantMode.NewTenant);
+                .When(model => model.IsNewTenantMode && model.NewTenant.NewTenantMode == NewTenantMode.CreateNewTenant);
             // The pattern has no anchors, so any substring that looks like a US number satisfies
             // it; the rule applies only when the country code is US, in any case.
             RuleFor(model => model.ProfileInfo.Address.PhoneNumber).Matches("\\(?\\d{3}\\)?-? *\\d{3}-? *-?\\d{4}")

@@ -21,7 +21,7 @@ public class AzureCspPolicyUiValidator : AbstractValidator<AzureCspPolicyUi> {
         // The secret may stay empty for API key sources or when the stored secret is kept.
         RuleFor(model => model.AipAppClientSecret)
             .NotEmpty()
-            .When(model => model.AipEnabled && model.Source != SettingsSource.ApiKey && !model.UseExistingAipAppSecret);
+            .When(model => model.AipEnabled && model.Source != SettingsSource.platform && !model.UseExistingAipAppSecret);
 
         RuleFor(model => model.AipTenantId)
             .NotEmpty()

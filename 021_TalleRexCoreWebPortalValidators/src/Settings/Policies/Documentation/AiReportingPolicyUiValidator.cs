@@ -9,8 +9,8 @@ public class AiReportingPolicyUiValidator : AbstractValidator<AiReportingPolicyU
         // The connection string is only demanded when AI reporting is on, the settings do not come
         // from an API key source, and the user has not chosen to keep the stored string.
         RuleFor(x => x.BlobStorageConnectionString)
-            .When(x => x.AiReportingEnabled && x.Source != SettingsSource.ApiKey && !x.UseExistingBlobStorageConnectionString)
             .NotEmpty()
+            .When(x => x.AiReportingEnabled && x.Source != SettingsSource.platform && !x.UseExistingBlobStorageConnectionString)
             .WithMessage("Blob Storage Connection String is required when AI Reporting is enabled");
     }
 }

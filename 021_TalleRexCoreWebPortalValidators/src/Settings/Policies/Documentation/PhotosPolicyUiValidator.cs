@@ -9,8 +9,8 @@ public class PhotosPolicyUiValidator : AbstractValidator<PhotosPolicyUi> {
         // Same three conditions as AI reporting: enabled, not from an API key source, and not
         // keeping the stored connection string.
         RuleFor(x => x.BlobStorageConnectionString)
-            .When(x => x.PhotosEnabled && x.Source != SettingsSource.ApiKey && !x.UseExistingBlobStorageConnectionString)
             .NotEmpty()
+            .When(x => x.PhotosEnabled && x.Source != SettingsSource.platform && !x.UseExistingBlobStorageConnectionString)
             .WithMessage("Blob Storage Connection String is required if Photos enabled");
     }
 }

@@ -10,7 +10,7 @@ public class SubscriptionsPolicyUiValidator : AbstractValidator<SubscriptionsPol
     {
         // Policy-sourced settings are skipped entirely, so none of the gateway or tax rules run
         // for them.
-        When(model => model.PolicyEnabled && (model.Source == SettingsSource.Policy) == false, () =>
+        When(model => model.PolicyEnabled && (model.Source == SettingsSource.platform) == false, () =>
         {
             // SetValidator skips a null child, so a missing section produces no errors.
             RuleFor(model => model.AuthorizeSettings).SetValidator(new SubscriptionAuthorizeSettingsUiValidator());

@@ -19,7 +19,7 @@ public class TalleRexPolicyUiValidator : AbstractValidator<TalleRexPolicyUi>
 
         RuleFor(model => model.PwnedDbConnectionString)
             .NotEmpty()
-            .When(x => x.PwnedDbEnabled && x.Source != SettingsSource.Policy && !x.UseExistingPwnedDbConnectionString);
+            .When(x => x.PwnedDbEnabled && x.Source != SettingsSource.platform && !x.UseExistingPwnedDbConnectionString);
 
         RuleFor(model => model.MaximumNumberOfPasswordResetReminders)
             .NotEmpty()
