@@ -1,3 +1,5 @@
+using TalleRex.Core.WebPortal.Dto.Documentation.Documents;
+using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
 namespace TalleRex.Core.WebPortal.Controllers.Settings
 {
 
