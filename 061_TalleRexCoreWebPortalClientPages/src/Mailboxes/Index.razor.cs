@@ -166,7 +166,7 @@ public partial class Index : ComponentBase
         try
         {
             var res = await EmailSecurityController
-                .GetAuthTicket(PackageId, EmailSecurityAuthType.Perpetual, primaryEmail);
+                .GetAuthTicket(PackageId, EmailSecurityAuthType.ByPrimaryEmail, primaryEmail);
 
             // Any status other than Success is turned into an exception carrying the returned
             // message, so the same toast path reports it.
