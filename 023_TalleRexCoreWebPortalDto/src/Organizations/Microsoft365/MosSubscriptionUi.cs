@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSubscriptions;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365
 {
