@@ -30,7 +30,7 @@ public class SettingsRdsProfileDisks : PolicyUiBase
     /// <value>
     /// The store setup.
     /// </value>
-    public ProfileDiskStoreSetupUi StoreSetup { get; set; } = null!;
+    public ProfileDiskStoreSetupUi StoreSetup { get; set; }
 
     /// <summary>
     /// Gets or sets the predefined selection.
