@@ -1,0 +1,12 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
+
+/// <summary>
+/// The MailTip (the note senders see when they address it) of an online mailbox or dynamic
+/// distribution group.
+/// </summary>
+public class ExchangeOnlineMailboxMailTipsUi
+{
+    public string Id { get; set; }
+    public string DisplayName { get; set; }
+    public string MailTips { get; set; }
+}
