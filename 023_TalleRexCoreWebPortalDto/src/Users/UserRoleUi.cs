@@ -15,5 +15,8 @@ public enum UserRoleUi
     SuperAdmin = 4,
     Partner = 5,
     Provider = 6,
-    ExternalPowerUser = 7
+    ExternalPowerUser = 7,
+    /// <summary>Roles whose mandatory profile fields the system settings choose (user creation); not held by UserRole either.</summary>
+    Technician = 8,
+    Auditor = 9
 }
