@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.AssetManager;
+
+/// <summary>
+/// A renamed choice of a property: the value before and after, and its place in the list.
+/// </summary>
+public class RenamePropertyMetaData
+{
+    public int PropertyId { get; set; }
+    public string CurrentValue { get; set; }
+    public string InitialValue { get; set; }
+    public int Order { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+
+/// <summary>
+/// The kind of device an agent record stands for.
+/// </summary>
+public enum DeviceType
+{
+    AzureVM,
+    Windows,
+    AndroidPhone,
+}
