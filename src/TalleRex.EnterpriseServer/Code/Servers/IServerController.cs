@@ -16,6 +16,9 @@ namespace TalleRex.EnterpriseServer.Code.Servers;
 public interface IServerController
 {
     int UpgradeServer(int serverId);
+    PAMRequestsPaged GetPAMRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId);
+    AccessRequestsPaged GetAccessRequestsPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int userId, int accessStatusId, int currentAccessStatusId, DateTime? dateFrom, DateTime? dateTo, int customerId, int requestType);
+    PAMUserActionsHistoryPaged GetPAMAccessUserActionsHistoryPaged(string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int userId, int actionId);
     List<ServerInfo> GetAllServers();
     DataSet GetRawAllServers();
     List<ServerInfo> GetServers();
@@ -122,6 +125,7 @@ public interface IServerController
     int UpdateDnsRecord(GlobalDnsRecord record);
     int DeleteDnsRecord(int recordId);
     TalleRex.Providers.Base.DNS.DnsRecord GetDomainDnsRecord(int domainId, string recordName, TalleRex.Providers.Base.DNS.DnsRecordType recordType);
+    TalleRex.EnterpriseServer.Base.DnsServers.ExternalDnsLookupResult GetDomainDnsRecordSet(int domainId, string recordName, TalleRex.Providers.Base.DNS.DnsRecordType recordType);
     List<TalleRex.Providers.Base.DomainLookup.DnsRecordInfo> GetDomainDnsRecords(int domainId);
     List<DomainInfo> GetDomains(int packageId);
     List<DomainInfo> GetDomainPointers(int domainId);
@@ -185,5 +189,6 @@ public interface IServerController
     void CheckAndUpdateIpGeolocationDataFromApi(string ipAddress, int numberOfDaysBetweenIpGeolocationDataRefresh, int orgId, bool includeCheckIfApiEnabled);
     List<ServicePAMShadowGroup> GetServicePAMShadowGroups(int serviceId);
     void UpdateServicePAMShadowGroups(int serviceId, List<ServicePAMShadowGroup> shadowGroups);
+    TalleRex.EnterpriseServer.Base.HostedSolution.PAMServiceModel FindHostedOrgPAMServiceWithGroups(string domainName);
     DomainsWidgetInfo GetDomainsWidgetInfo(int packageId);
 }
