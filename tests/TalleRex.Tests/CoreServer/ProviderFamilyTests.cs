@@ -17,7 +17,7 @@ using TalleRex.Providers.Base.Virtualization.Replication;
 namespace TalleRex.Tests.CoreServer;
 
 /// <summary>
-/// The Virtualization, EmailSecurity, DomainRegistrar and RemoteDesktopServices proxies of 002 against Core.Server on
+/// The Virtualization, EmailSecurity, DomainRegistrar, RemoteDesktopServices and Organizations proxies of 002 against Core.Server on
 /// loopback: each call goes through its 068 controller to a recording provider named in the Settings
 /// header, so a test sees the arguments as they reached the provider and the answer as it came back.
 /// </summary>
@@ -139,5 +139,17 @@ public class ProviderFamilyTests : IAsyncLifetime
 		Assert.Equal(("LockScreenTimeout", "600", false, true), (sent.PropertyName, sent.PropertyValue, sent.ApplyAdministrators, sent.ApplyUsers));
 		Assert.Equal("contoso.example.com", Assert.IsType<OrganizationO365Settings>(args[3]).TenantDefaultDomain);
 		Assert.Equal(7, Assert.IsType<RdsCollection>(args[4]).Id);
+	}
+
+	[Fact]
+	public async Task Organizations_DoesSamAccountNameExistNotKnown_ReachesTheTwoArgumentOverload()
+	{
+		RecordingProvider.SetAnswer<RecordingOrganization>(nameof(IOrganization.DoesSamAccountNameExist) + "(knownObject)", true);
+
+		bool exists = await Proxy<OrganizationsProxy, RecordingOrganization>().DoesSamAccountNameExistNotKnownAsync("jdoe", "CN=jdoe,OU=org1");
+
+		Assert.True(exists);
+		Assert.Equal(["jdoe", "CN=jdoe,OU=org1"], RecordingProvider.CallOf<RecordingOrganization>(nameof(IOrganization.DoesSamAccountNameExist) + "(knownObject)")!);
+		Assert.Null(RecordingProvider.CallOf<RecordingOrganization>(nameof(IOrganization.DoesSamAccountNameExist)));
 	}
 }

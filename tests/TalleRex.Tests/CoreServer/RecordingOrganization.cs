@@ -1,0 +1,100 @@
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.ACL;
+using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.RemoteDesktopServices;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Web;
+
+namespace TalleRex.Tests.CoreServer;
+
+/// <summary>
+/// An organization (directory) provider that records each call and answers what the test set for it; the two-argument
+/// DoesSamAccountNameExist is recorded under "DoesSamAccountNameExist(knownObject)" to keep it apart from the other.
+/// </summary>
+public class RecordingOrganization : RecordingProvider, IOrganization
+{
+	public bool OrganizationExists(string organizationId) => Answer<bool>(nameof(OrganizationExists), organizationId);
+	public Organization CreateOrganization(string organizationId) => Answer<Organization>(nameof(CreateOrganization), organizationId);
+	public void DeleteOrganization(string organizationId) => Record(nameof(DeleteOrganization), organizationId);
+	public string[] GetPropertyValuesForAllUsersInOrganization(string organizationId, string propertyName) => Answer<string[]>(nameof(GetPropertyValuesForAllUsersInOrganization), organizationId, propertyName);
+	public string[] GetUsersForJobTitleAndDepartment(string organizationId, string jobTitle, string department) => Answer<string[]>(nameof(GetUsersForJobTitleAndDepartment), organizationId, jobTitle, department);
+	public int CreateUser(string organizationId, string loginName, string displayName, string upn, string password, bool enabled) => Answer<int>(nameof(CreateUser), organizationId, loginName, displayName, upn, password, enabled);
+	public void AddProxyAddresses(string organizationId, string accountName, string primaryEmail, string[] alternativeEmails) => Record(nameof(AddProxyAddresses), organizationId, accountName, primaryEmail, alternativeEmails);
+	public void EnableUser(string loginName, string organizationId) => Record(nameof(EnableUser), loginName, organizationId);
+	public void DisableUser(string loginName, string organizationId) => Record(nameof(DisableUser), loginName, organizationId);
+	public void DeleteUser(string loginName, string organizationId) => Record(nameof(DeleteUser), loginName, organizationId);
+	public bool IsUserAdminProtected(string loginName, string organizationId) => Answer<bool>(nameof(IsUserAdminProtected), loginName, organizationId);
+	public OrganizationUser GetUserGeneralSettings(string loginName, string organizationId) => Answer<OrganizationUser>(nameof(GetUserGeneralSettings), loginName, organizationId);
+	public IDictionary<string, bool?> GetUserDisableStatuses(string organizationId, string[] accountNames) => Answer<IDictionary<string, bool?>>(nameof(GetUserDisableStatuses), organizationId, accountNames);
+	public byte[] GetUserThumbnailPhoto(string accountName, string organizationId) => Answer<byte[]>(nameof(GetUserThumbnailPhoto), accountName, organizationId);
+	public OrganizationUser[] GetUsersGeneralSettings(string[] loginNames, string organizationId) => Answer<OrganizationUser[]>(nameof(GetUsersGeneralSettings), loginNames, organizationId);
+	public OrganizationUser[] GetUsersGeneralSettingsByPath(string[] usersAdPaths) => Answer<OrganizationUser[]>(nameof(GetUsersGeneralSettingsByPath), usersAdPaths);
+	public int CreateSecurityGroup(string organizationId, string groupName) => Answer<int>(nameof(CreateSecurityGroup), organizationId, groupName);
+	public OrganizationSecurityGroup GetSecurityGroupGeneralSettings(string groupName, string organizationId, bool notesOnly) => Answer<OrganizationSecurityGroup>(nameof(GetSecurityGroupGeneralSettings), groupName, organizationId, notesOnly);
+	public string[] GetSecurityGroupsByMember(string accountName, string orgDistinguishedName) => Answer<string[]>(nameof(GetSecurityGroupsByMember), accountName, orgDistinguishedName);
+	public bool ValidateCredentials(string login, string password, string orgDistinguishedName) => Answer<bool>(nameof(ValidateCredentials), login, password, orgDistinguishedName);
+	public void DeleteSecurityGroup(string groupName, string organizationId) => Record(nameof(DeleteSecurityGroup), groupName, organizationId);
+	public void SetSecurityGroupGeneralSettings(string organizationId, string groupName, string[] memberAccounts, string notes) => Record(nameof(SetSecurityGroupGeneralSettings), organizationId, groupName, memberAccounts, notes);
+	public void AddObjectToSecurityGroup(string organizationId, string accountName, string groupName) => Record(nameof(AddObjectToSecurityGroup), organizationId, accountName, groupName);
+	public void DeleteObjectFromSecurityGroup(string organizationId, string accountName, string groupName) => Record(nameof(DeleteObjectFromSecurityGroup), organizationId, accountName, groupName);
+	public void UpdateUserCustomData(string organizationId, string accountName, string custom1, string custom2, string custom3, string custom4, string custom5, string custom6, string custom7, string custom8, string custom9, string custom10) => Record(nameof(UpdateUserCustomData), organizationId, accountName, custom1, custom2, custom3, custom4, custom5, custom6, custom7, custom8, custom9, custom10);
+	public void SetUserThumbnailPhoto(string organizationId, string accountName, byte[] photo) => Record(nameof(SetUserThumbnailPhoto), organizationId, accountName, photo);
+	public void SetUserGeneralSettings(string organizationId, string accountName, string displayName, string password, bool hideFromAddressBook, bool disabled, bool locked, string firstName, string initials, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone, string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager, string webPage, string notes, string externalEmail, bool userMustChangePassword, bool passwordNeverExpires) => Record(nameof(SetUserGeneralSettings), organizationId, accountName, displayName, password, hideFromAddressBook, disabled, locked, firstName, initials, lastName, address, city, state, zip, country, jobTitle, company, department, office, managerAccountName, businessPhone, fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager, webPage, notes, externalEmail, userMustChangePassword, passwordNeverExpires);
+	public void SetUserPasswordNeverExpires(string organizationId, string accountName, bool passwordNeverExpires) => Record(nameof(SetUserPasswordNeverExpires), organizationId, accountName, passwordNeverExpires);
+	public void SetUserGeneralSettingsNameOnly(string organizationId, string accountName, string firstName, string lastName) => Record(nameof(SetUserGeneralSettingsNameOnly), organizationId, accountName, firstName, lastName);
+	public void SetUserGeneralSettingsExternalEmailOnly(string organizationId, string accountName, string externalEmail) => Record(nameof(SetUserGeneralSettingsExternalEmailOnly), organizationId, accountName, externalEmail);
+	public void SetUserGeneralSettingsOfficeOnly(string organizationId, string accountName, string office) => Record(nameof(SetUserGeneralSettingsOfficeOnly), organizationId, accountName, office);
+	public ResultObject SetUserAzureAttributesSettings(string organizationId, string accountName, string displayName, string firstName, string lastName, string address, string city, string state, string zip, string country, string jobTitle, string department, string office, string managerAccountName, string businessPhone, string extension, string fax, string mobilePhone, bool isTestMode) => Answer<ResultObject>(nameof(SetUserAzureAttributesSettings), organizationId, accountName, displayName, firstName, lastName, address, city, state, zip, country, jobTitle, department, office, managerAccountName, businessPhone, extension, fax, mobilePhone, isTestMode);
+	public void SetUserPassword(string organizationId, string accountName, string password) => Record(nameof(SetUserPassword), organizationId, accountName, password);
+	public void SetUserPrincipalName(string organizationId, string accountName, string userPrincipalName) => Record(nameof(SetUserPrincipalName), organizationId, accountName, userPrincipalName);
+	public void SetUsersManager(string organizationId, string[] accountNames, string managerAccountName) => Record(nameof(SetUsersManager), organizationId, accountNames, managerAccountName);
+	public void DeleteOrganizationDomain(string organizationDistinguishedName, string domain) => Record(nameof(DeleteOrganizationDomain), organizationDistinguishedName, domain);
+	public void CreateOrganizationDomain(string organizationDistinguishedName, string domain) => Record(nameof(CreateOrganizationDomain), organizationDistinguishedName, domain);
+	public PasswordPolicyResult GetPasswordPolicy() => Answer<PasswordPolicyResult>(nameof(GetPasswordPolicy));
+	public string GetSamAccountNameByUserPrincipalName(string organizationId, string userPrincipalName) => Answer<string>(nameof(GetSamAccountNameByUserPrincipalName), organizationId, userPrincipalName);
+	public bool DoesSamAccountNameExist(string accountName) => Answer<bool>(nameof(DoesSamAccountNameExist), accountName);
+	public bool DoesSamAccountNameExist(string accountName, string knownObject) => Answer<bool>(nameof(DoesSamAccountNameExist) + "(knownObject)", accountName, knownObject);
+	public bool DoesSamAccountNameExistInOrg(string accountName, string orgDistinguishedName) => Answer<bool>(nameof(DoesSamAccountNameExistInOrg), accountName, orgDistinguishedName);
+	public MappedDrive[] GetDriveMaps(string organizationId) => Answer<MappedDrive[]>(nameof(GetDriveMaps), organizationId);
+	public int CreateMappedDrive(string organizationId, string drive, string labelAs, string path) => Answer<int>(nameof(CreateMappedDrive), organizationId, drive, labelAs, path);
+	public void DeleteMappedDrive(string organizationId, string drive) => Record(nameof(DeleteMappedDrive), organizationId, drive);
+	public void DeleteMappedDriveByPath(string organizationId, string path) => Record(nameof(DeleteMappedDriveByPath), organizationId, path);
+	public void DeleteMappedDrivesGPO(string organizationId) => Record(nameof(DeleteMappedDrivesGPO), organizationId);
+	public void SetDriveMapsTargetingFilter(string organizationId, ExchangeAccount[] accounts, string folderName) => Record(nameof(SetDriveMapsTargetingFilter), organizationId, accounts, folderName);
+	public void ChangeDriveMapFolderPath(string organizationId, string oldFolder, string newFolder) => Record(nameof(ChangeDriveMapFolderPath), organizationId, oldFolder, newFolder);
+	public IEnumerable<OrganizationUser> GetOrganizationUsersWithExpiredPassword(string organizationId, int defaultMaxDays) => Answer<IEnumerable<OrganizationUser>>(nameof(GetOrganizationUsersWithExpiredPassword), organizationId, defaultMaxDays);
+	public OrganizationUser[] GetOrganizationUsersPasswordNeverExpires(UserWithOrganizationId[] loginNamesByOrganizations) => Answer<OrganizationUser[]>(nameof(GetOrganizationUsersPasswordNeverExpires), loginNamesByOrganizations);
+	public string[] GetOrganizationPasswordNeverExpiresAccounts(string organizationId) => Answer<string[]>(nameof(GetOrganizationPasswordNeverExpiresAccounts), organizationId);
+	public void ApplyPasswordSettings(string organizationId, OrganizationPasswordSettings passwordSettings) => Record(nameof(ApplyPasswordSettings), organizationId, passwordSettings);
+	public bool CheckPhoneNumberIsInUse(string phoneNumber, string userSamAccountName = null) => Answer<bool>(nameof(CheckPhoneNumberIsInUse), phoneNumber, userSamAccountName);
+	public OrganizationUser GetOrganizationUserWithExtraData(string loginName, string organizationId) => Answer<OrganizationUser>(nameof(GetOrganizationUserWithExtraData), loginName, organizationId);
+	public OrganizationUserWhenChanged[] GetOrganizationUsersWhenChanged(string orgDistinguishedName) => Answer<OrganizationUserWhenChanged[]>(nameof(GetOrganizationUsersWhenChanged), orgDistinguishedName);
+	public OrganizationUser[] GetOrganizationUsersWithExtraData(UserWithOrganizationId[] loginNamesByOrganizations) => Answer<OrganizationUser[]>(nameof(GetOrganizationUsersWithExtraData), loginNamesByOrganizations);
+	public IEnumerable<UserWithLastLogonDate> GetOrganizationUserLastLogons(string organizationId) => Answer<IEnumerable<UserWithLastLogonDate>>(nameof(GetOrganizationUserLastLogons), organizationId);
+	public UserWithLastLogonDate GetOrganizationUserLastLogon(string organizationId, string userPrincipalName) => Answer<UserWithLastLogonDate>(nameof(GetOrganizationUserLastLogon), organizationId, userPrincipalName);
+	public List<UserWithLastLogonDate> GetOrganizationUsersByPath(string adPath) => Answer<List<UserWithLastLogonDate>>(nameof(GetOrganizationUsersByPath), adPath);
+	public DateTimeOffset? GetUserLastLogonDate(string userName) => Answer<DateTimeOffset?>(nameof(GetUserLastLogonDate), userName);
+	public IEnumerable<DirectoryEntryForImport> FindOrgEntriesForImport(string organizationId, string locationId, string[] excludeNames) => Answer<IEnumerable<DirectoryEntryForImport>>(nameof(FindOrgEntriesForImport), organizationId, locationId, excludeNames);
+	public IEnumerable<DirectoryEntryForImport> FindAllEntriesForImport(string organizationId, string[] excludeNames) => Answer<IEnumerable<DirectoryEntryForImport>>(nameof(FindAllEntriesForImport), organizationId, excludeNames);
+	public AclTestResult[] GetAdAclIssues() => Answer<AclTestResult[]>(nameof(GetAdAclIssues));
+	public void FixAdAclIssue(string ouPath) => Record(nameof(FixAdAclIssue), ouPath);
+	public AclTestResult GetAclIssues(string organizationId, string[] rdsCollections) => Answer<AclTestResult>(nameof(GetAclIssues), organizationId, rdsCollections);
+	public void FixAclIssues(string organizationId, string[] rdsCollections) => Record(nameof(FixAclIssues), organizationId, rdsCollections);
+	public UserShadowGroupMembership GetUserShadowGroupMembership(string pamIdentity, string shadowGroupDistinguishedName) => Answer<UserShadowGroupMembership>(nameof(GetUserShadowGroupMembership), pamIdentity, shadowGroupDistinguishedName);
+	public void SetPrivilegedAccessManagement(string pamIdentity, string shadowGroupDistinguishedName, int timeToLeave) => Record(nameof(SetPrivilegedAccessManagement), pamIdentity, shadowGroupDistinguishedName, timeToLeave);
+	public void RemovePrivilegedAccessManagement(string pamIdentity, string shadowGroupDistinguishedName) => Record(nameof(RemovePrivilegedAccessManagement), pamIdentity, shadowGroupDistinguishedName);
+	public OrganizationLocation CreateLocation(string organizationId, string locationId) => Answer<OrganizationLocation>(nameof(CreateLocation), organizationId, locationId);
+	public OrganizationLocation GetLocationSettings(string organizationId, string locationId) => Answer<OrganizationLocation>(nameof(GetLocationSettings), organizationId, locationId);
+	public void SetLocationSettings(string organizationId, OrganizationLocation location) => Record(nameof(SetLocationSettings), organizationId, location);
+	public void DeleteLocation(string organizationId, string locationId) => Record(nameof(DeleteLocation), organizationId, locationId);
+	public void MoveUserToLocation(string loginName, string organizationId, string locationId, string newName) => Record(nameof(MoveUserToLocation), loginName, organizationId, locationId, newName);
+	public string CreateUserForWebsite(WebSite site, string webGroupName, string usersOU, string groupsOU, string userWorkstations) => Answer<string>(nameof(CreateUserForWebsite), site, webGroupName, usersOU, groupsOU, userWorkstations);
+	public void CreateUserForFtp(FtpAccount ftpAccount, string groupName, string usersOU, string groupsOU, string userWorkstations) => Record(nameof(CreateUserForFtp), ftpAccount, groupName, usersOU, groupsOU, userWorkstations);
+	public void DeleteUserInOU(string accountName, string ou) => Record(nameof(DeleteUserInOU), accountName, ou);
+	public ExternalLog SetGpoFullDesktopSettings(string collectionAlias, RdsFullDesktopSettings settings, string gpoName, string[] servers) => Answer<ExternalLog>(nameof(SetGpoFullDesktopSettings), collectionAlias, settings, gpoName, servers);
+	public ExternalLog RemoveGpoFullDesktopSettings(string collectionAlias, string gpoName, string[] servers) => Answer<ExternalLog>(nameof(RemoveGpoFullDesktopSettings), collectionAlias, gpoName, servers);
+	public ExternalLog InvokeGpUpdate(string[] servers) => Answer<ExternalLog>(nameof(InvokeGpUpdate), servers);
+}
