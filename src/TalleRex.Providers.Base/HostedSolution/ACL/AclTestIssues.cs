@@ -1,9 +1,9 @@
 namespace TalleRex.Providers.Base.HostedSolution.ACL;
 
 /// <summary>
-/// A problem an ACL test found; the portal maps it by name onto its own AclTestIssues.
+/// A problem found when testing the access control lists of an Active Directory object.
 /// </summary>
 public enum AclTestIssues
 {
-    InternalError,
+    InternalError
 }
