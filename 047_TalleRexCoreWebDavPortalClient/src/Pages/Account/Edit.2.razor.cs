@@ -7,6 +7,8 @@ using TalleRex.Core.WebDavPortal.Dto.Account;
 using TalleRex.Core.WebDavPortal.Dto.Auth;
 using TalleRex.Core.WebDavPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
+using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using Microsoft.AspNetCore.Components.Forms;
 using TalleRex.Core.WebDavPortal.Client.Pages.Account.Components;

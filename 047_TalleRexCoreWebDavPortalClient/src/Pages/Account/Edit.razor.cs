@@ -6,6 +6,7 @@ using TalleRex.Core.WebDavPortal.Client.Shared;
 using TalleRex.Core.WebDavPortal.Client.Shared.Ui;
 using TalleRex.Core.WebDavPortal.Controllers;
 using TalleRex.Core.WebDavPortal.Dto.Account;
+using EditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm;
 using TalleRex.Core.WebDavPortal.Dto.Auth;
 using TalleRex.Core.WebDavPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;

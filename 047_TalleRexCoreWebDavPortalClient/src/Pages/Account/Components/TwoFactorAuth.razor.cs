@@ -39,7 +39,7 @@ public class TwoFactorAuth : ComponentBase
         // applies, so choosing another provider or setting up a secret clears it.
         _messageBox?.Hide();
 
-        if (TwoFactor == TwoFactorProviderUi.AuthOTP && !HasAuthOtpSecret)
+        if (TwoFactor == TwoFactorProviderUi.OneTimePassword && !HasAuthOtpSecret)
         {
             _messageBox?.ShowMessage(MessageBoxType.Warning, LocalizationHelper.Localize<TwoFactorAuth>(this, "AuthOtpIsRequired"));
         }

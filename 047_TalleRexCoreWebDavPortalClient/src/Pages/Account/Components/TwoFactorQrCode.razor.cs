@@ -7,6 +7,7 @@ using TalleRex.Core.WebDavPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
 
@@ -58,7 +59,7 @@ public class TwoFactorQrCode : ComponentBase
         }
         catch (Exception ex)
         {
-            await Client.Helpers.ErrorHelper.ToastError(Js, ex, timeout: 5000);
+            await Client.Helpers.ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -87,7 +88,7 @@ public class TwoFactorQrCode : ComponentBase
         }
         catch (Exception ex)
         {
-            await Client.Helpers.ErrorHelper.ToastError(Js, ex, timeout: 5000);
+            await Client.Helpers.ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -112,7 +113,7 @@ public class TwoFactorQrCode : ComponentBase
         }
         catch (Exception ex)
         {
-            await Client.Helpers.ErrorHelper.ToastError(Js, ex, timeout: 5000);
+            await Client.Helpers.ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {
