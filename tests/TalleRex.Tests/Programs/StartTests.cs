@@ -46,8 +46,12 @@ public class StartTests
 		string index = await client.GetStringAsync("/");
 		// A client route that the server doesn't know falls back to the same page.
 		string deepLink = await client.GetStringAsync("/storage/documents");
+		// The toast script that the page loads for the components' JsHelper.
+		string toast = await client.GetStringAsync("/_content/TalleRex.Core.WebPortal.Components/js/toast.js");
 
 		Assert.Contains("_framework/blazor.webassembly.js", index);
+		Assert.Contains("_content/TalleRex.Core.WebPortal.Components/js/toast.js", index);
+		Assert.Contains("window.showToast", toast);
 		Assert.Equal(index, deepLink);
 	}
 
