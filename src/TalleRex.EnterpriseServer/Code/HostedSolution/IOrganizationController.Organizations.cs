@@ -55,9 +55,9 @@ public partial interface IOrganizationController
     int SendPrivilegedAccessCreationConfirmEmail(Guid accessTokenGuid, int userId);
     int SendPrivilegedAccessCreationConfirmSms(Guid accessTokenGuid, int userId);
     bool CheckPhoneNumberIsInUse(int itemId, string phoneNumber, string userSamAccountName = null);
-    void DeletePasswordresetAccessToken(int itemId, System.Guid accessToken);
-    void SetAccessTokenResponse(int itemId, System.Guid accessToken, string response);
-    AccessToken GetPasswordresetAccessToken(int itemId, System.Guid token);
+    void DeletePasswordresetAccessToken(int itemId, global::System.Guid accessToken);
+    void SetAccessTokenResponse(int itemId, global::System.Guid accessToken, string response);
+    AccessToken GetPasswordresetAccessToken(int itemId, global::System.Guid token);
     int UpdateOrganizationGeneralSettings(int itemId, OrganizationGeneralSettings settings);
     OrganizationGeneralSettings GetOrganizationGeneralSettings(int itemId);
     string GetMigrationSourceOrganizationName(int destinationOrgItemId);

@@ -59,12 +59,12 @@ public interface IUserRolesController
     Task<UserRoleApplyResult> AssignUserRole(int itemId, int accountId, int userRoleId, string[] changeKeys);
     Task<UserRoleApplyResult> UnassignUserRole(int itemId, int accountId, int userRoleId, string[] changeKeys);
     Task<UserRoleApplyResult> FixUserRoleIssues(int itemId, int accountId, string[] issueKeys);
-    Task<System.Collections.Generic.IList<UserRoleBulkResult>> AssignUserRoleBulk(int itemId, List<int> accountIds, int userRoleId, bool includeLicenses = false);
-    Task<System.Collections.Generic.IList<UserRoleBulkResult>> UnassignUserRoleBulk(int itemId, List<int> accountIds, int userRoleId);
+    Task<global::System.Collections.Generic.IList<UserRoleBulkResult>> AssignUserRoleBulk(int itemId, List<int> accountIds, int userRoleId, bool includeLicenses = false);
+    Task<global::System.Collections.Generic.IList<UserRoleBulkResult>> UnassignUserRoleBulk(int itemId, List<int> accountIds, int userRoleId);
     Task<UserRoleBulkCheckSummary> CheckUserRolesComplianceBulk(int itemId, List<int> accountIds);
     Task<UserRoleBulkFixPreview> PreviewFixUserRoleIssuesBulk(int itemId, List<int> accountIds);
-    Task<System.Collections.Generic.IList<UserRoleBulkResult>> FixUserRoleIssuesBulk(int itemId, List<int> accountIds, string[] excludedKinds, bool includeLicenses = false);
-    Task<System.Collections.Generic.IList<UserRoleBulkResult>> AssignUserRoleRecordOnly(int itemId, List<int> accountIds, int userRoleId);
+    Task<global::System.Collections.Generic.IList<UserRoleBulkResult>> FixUserRoleIssuesBulk(int itemId, List<int> accountIds, string[] excludedKinds, bool includeLicenses = false);
+    Task<global::System.Collections.Generic.IList<UserRoleBulkResult>> AssignUserRoleRecordOnly(int itemId, List<int> accountIds, int userRoleId);
     UserRoleTemplate[] GetUserRoleTemplates(int userId);
     UserRoleTemplate GetUserRoleTemplate(int userId, int templateId);
     int AddOrUpdateUserRoleTemplate(int userId, UserRoleDefinition template);

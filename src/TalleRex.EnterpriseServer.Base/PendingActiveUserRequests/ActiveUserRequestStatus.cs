@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+
+/// <summary>
+/// Where a pending request about an organization user stands.
+/// </summary>
+public enum ActiveUserRequestStatus
+{
+    Pending,
+    Approved,
+    Declined
+}
