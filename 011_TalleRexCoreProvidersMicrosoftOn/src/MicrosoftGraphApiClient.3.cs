@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.ExchangeOnline;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Base.Log;
 using System.Threading.Tasks;

@@ -61,10 +61,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 ClientId = clientServicePrincipalId,
                 Scope = scope,
                 ConsentType = "AllPrincipals",
-                ExpiryTime = DateTimeOffset.UtcNow.AddYears(1),
+                AdditionalData = { ["expiryTime"] = DateTimeOffset.UtcNow.AddYears(1), ["startTime"] = DateTimeOffset.UtcNow },
                 PrincipalId = null,
                 ResourceId = resourceServicePrincipalId,
-                StartTime = DateTimeOffset.UtcNow,
             })).Wait();
         }
 
@@ -360,7 +359,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 {
                     Id = task.Id,
                     AssignedUserPrincipalName = task.AssignedUserPrincipalName,
-                    DeviceImportStatus = task.State?.DeviceImportStatus ?? default,
+                    DeviceImportStatus = Enum.Parse<AutopilotDeviceImportStatus>((task.State?.DeviceImportStatus ?? default).ToString()),
                     GroupTag = task.GroupTag,
                     HardwareIdentifier = task.HardwareIdentifier,
                     ImportId = task.ImportId,
@@ -403,7 +402,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             {
                 Id = result.Id,
                 AssignedUserPrincipalName = result.AssignedUserPrincipalName,
-                DeviceImportStatus = device.State?.DeviceImportStatus ?? default,
+                DeviceImportStatus = Enum.Parse<AutopilotDeviceImportStatus>((device.State?.DeviceImportStatus ?? default).ToString()),
                 SerialNumber = result.SerialNumber
             };
         }

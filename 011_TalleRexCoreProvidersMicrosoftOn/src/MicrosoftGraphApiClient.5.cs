@@ -20,7 +20,6 @@ using Microsoft.Kiota.Abstractions.Authentication;
 using Microsoft.Kiota.Abstractions.Serialization;
 
 using TalleRex.Base.Extensions;
-using TalleRex.Base.Http.Entities;
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces;
@@ -29,7 +28,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Newtonsoft.Json;
 
 using EntraModel = Microsoft.Graph.Models;
-using UserType = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi.UserType;
 using DomainDnsRecord = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi.DomainDnsRecord;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api

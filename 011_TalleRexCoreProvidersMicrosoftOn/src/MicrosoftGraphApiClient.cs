@@ -219,7 +219,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 					        }
 					        catch (Exception exception)
 					        {
-						        Log.WriteWarnFormat("User Skipped: '{0}'", user);
+						        Log.WriteWarning("User Skipped: '{0}'", user);
 						        Log.WriteError(exception);
 					        }
 

@@ -7,6 +7,7 @@ public class AutopilotImportedDevice
 {
     public string Id { get; set; }
     public string AssignedUserPrincipalName { get; set; }
+    public AutopilotDeviceImportStatus DeviceImportStatus { get; set; }
     public string GroupTag { get; set; }
     public byte[] HardwareIdentifier { get; set; }
     public string ImportId { get; set; }
