@@ -6,7 +6,6 @@ using Microsoft.Graph.Models;
 using Microsoft.Kiota.Abstractions.Authentication;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftGraph;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 {
@@ -103,7 +102,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                         HardwareIdentifier = device.HardwareIdentifier,
                         ImportId = device.ImportId,
                         SerialNumber = device.SerialNumber,
-                        DeviceImportStatus = device.State?.DeviceImportStatus ?? default,
+                        DeviceImportStatus = Enum.Parse<AutopilotDeviceImportStatus>((device.State?.DeviceImportStatus ?? default).ToString()),
                     });
                     // Returning true keeps the iterator going, so every page is read.
                     return true;
@@ -164,6 +163,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             }
         }
 
+#if false // built once: DeleteManagedDevice of MicrosoftGraphApiClient.5.cs is the one in force (this copy only looks the device up)
         public async Task DeleteManagedDevice(string azureAdDeviceId)
         {
             var messages = await Client.DeviceManagement
@@ -178,5 +178,6 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
             var message = messages?.Value?.Single();
         }
+#endif
     }
 }
