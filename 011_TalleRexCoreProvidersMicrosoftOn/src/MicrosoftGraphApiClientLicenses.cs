@@ -3,7 +3,6 @@ using Microsoft.Graph.Users.Item.AssignLicense;
 using Microsoft.Graph.Users.Item.LicenseDetails;
 using TalleRex.Base.Extensions;
 using TalleRex.Core.Providers.MicrosoftOnline;
-using TalleRex.Core.Providers.MicrosoftOnlineServices.Graph;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using System;
