@@ -820,7 +820,7 @@ public class MicrosoftGraphApiClientTeamsChannels : MicrosoftGraphApiClient
             Folder = new Folder(),
             AdditionalData = new Dictionary<string, object>
             {
-                { "@microsoft.graph.conflictBehavior", EnumHelper.ToLowerString(DriveItemConflictBehavior.fail) }
+                { "@microsoft.graph.conflictBehavior", EnumHelper.ToLowerString(DriveItemConflictBehavior.Fail) }
             }
         };
 

@@ -5,6 +5,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments
 /// </summary>
 public class TeamChannelDocumentsPaged
 {
+    public int PageSize { get; set; }
+    public int PageIndex { get; set; }
     public int Total { get; set; }
     public TeamChannelDocument[] Data { get; set; } = Array.Empty<TeamChannelDocument>();
 }
