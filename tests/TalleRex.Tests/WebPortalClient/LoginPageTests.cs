@@ -24,6 +24,8 @@ public class LoginPageTests
 		// The WebAssembly host gives the configuration; here it is empty.
 		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
 		context.Services.AddSingleton<Core.WebPortal.Client.ApiProxies.IHttpClientFactory>(new SignedOutServer());
+		// A Debug build runs as Development, where the host builds every registered service at start.
+		using (((IServiceCollection)context.Services).BuildServiceProvider(new ServiceProviderOptions { ValidateOnBuild = true, ValidateScopes = true })) { }
 
 		var layout = context.Render<LoginLayout>(p => p.Add(o => o.Body, (RenderFragment)(b =>
 		{

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Client.Extensions;
 using TalleRex.Core.WebPortal.Controllers.Web;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Packages;
