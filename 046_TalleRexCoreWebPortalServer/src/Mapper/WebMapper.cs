@@ -25,9 +25,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
     using PhoneNumbers;
 
-    using TalleRex.EnterpriseServer.Base.OpenBanking;
 
-    using TalleRex.Core.WebPortal.Dto.OpenBanking;
 
     /// <summary>
     /// Mapper for converting EnterpriseServer Controller models to Web DTOs.
