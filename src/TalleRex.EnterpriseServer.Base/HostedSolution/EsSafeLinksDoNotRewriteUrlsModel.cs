@@ -1,0 +1,9 @@
+namespace TalleRex.EnterpriseServer.Base.HostedSolution;
+
+/// <summary>
+/// A URL that Safe Links leaves unrewritten.
+/// </summary>
+public class EsSafeLinksDoNotRewriteUrlsModel
+{
+    public string Url { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.HostedSolution;
+
+/// <summary>
+/// The outcome recorded for a user verification.
+/// </summary>
+public enum UserVerificationStatus
+{
+    Success,
+    Unsuccess
+}

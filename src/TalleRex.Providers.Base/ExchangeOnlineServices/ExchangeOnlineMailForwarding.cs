@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+/// <summary>
+/// Mail of a deleted Exchange Online user forwarded to another recipient.
+/// </summary>
+public class ExchangeOnlineMailForwarding
+{
+    public ExchangeOnlineRecipientType RecipientType { get; set; } = ExchangeOnlineRecipientType.Undefined;
+    public string NewUserPrimaryEmailAddress { get; set; }
+    public string OldUserEmailAddress { get; set; }
+}
