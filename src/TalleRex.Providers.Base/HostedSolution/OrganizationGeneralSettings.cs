@@ -6,8 +6,8 @@ namespace TalleRex.Providers.Base.HostedSolution;
 /// <summary>
 /// The general settings of an organization: branding of the sign-in page, notifications and their
 /// recipients, Active Directory sync direction, the UKG (Ultimate) HR sync, Google shared contacts
-/// sync, Huntress, Azure storage and ManageEngine SDP credentials (UseExisting* keeps a stored
-/// secret when the new one is left empty), ConnectWise ticket policies, user automation approvals
+/// sync, Huntress, Azure storage and ManageEngine SDP credentials (with UseExisting* set, the
+/// secret is sent as null and the stored one is kept), ConnectWise ticket policies, user automation approvals
 /// and the tenant-to-tenant migration mode.
 /// </summary>
 public class OrganizationGeneralSettings
