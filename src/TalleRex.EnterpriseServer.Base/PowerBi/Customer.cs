@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Base.PowerBi;
+
+/// <summary>
+/// A customer as exported to Power BI. No caller reads a member of it yet.
+/// </summary>
+public class Customer
+{
+}
