@@ -1,0 +1,18 @@
+namespace TalleRex.EnterpriseServer.Base.Ecommerce;
+
+/// <summary>
+/// An invoice of a customer, with what is still unpaid of it.
+/// </summary>
+public class EcInvoice
+{
+    public int Id { get; set; }
+    public int UserId { get; set; }
+    public int? SubscriptionId { get; set; }
+    public DateTime CreatedAt { get; set; }
+    public bool IsAzure { get; set; }
+    public decimal? Amount { get; set; }
+    public decimal? UnpaidAmount { get; set; }
+    public string Comment { get; set; }
+    public decimal? TaxesAmount { get; set; }
+    public decimal? Payment { get; set; }
+}
