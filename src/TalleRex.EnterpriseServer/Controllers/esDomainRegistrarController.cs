@@ -4,6 +4,7 @@ using TalleRex.EnterpriseServer.Code.DomainRegistrar;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.DomainRegistrar;
+using TalleRex.Providers.Base.DomainRegistrar.Godaddy;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 
@@ -23,11 +24,11 @@ public class esDomainRegistrarController
         _userController = userController;
     }
 
-    public void TestSettings(TalleRex.Providers.Base.DomainRegistrar.DomainRegistrarEnv env, TalleRex.Providers.Base.DomainRegistrar.Godaddy.GodaddySettings settings) => _domainRegistrarController.TestSettings(env, settings);
+    public void TestSettings(DomainRegistrarEnv env, GodaddySettings settings) => _domainRegistrarController.TestSettings(env, settings);
 
-    public void TestStoredSettings(int userId, TalleRex.Providers.Base.DomainRegistrar.DomainRegistrarEnv env, TalleRex.Providers.Base.DomainRegistrar.Godaddy.GodaddySettings settings, bool useExistingApiKey, bool useExistingApiSecret) => _domainRegistrarController.TestStoredSettings(userId, env, settings, useExistingApiKey, useExistingApiSecret);
+    public void TestStoredSettings(int userId, DomainRegistrarEnv env, GodaddySettings settings, bool useExistingApiKey, bool useExistingApiSecret) => _domainRegistrarController.TestStoredSettings(userId, env, settings, useExistingApiKey, useExistingApiSecret);
 
-    public TalleRex.Providers.Base.DomainRegistrar.DomainAvailableResult CheckDomain(int packageId, string domain, bool forTransfer) => _domainRegistrarController.CheckDomain(packageId, domain, forTransfer);
+    public DomainAvailableResult CheckDomain(int packageId, string domain, bool forTransfer) => _domainRegistrarController.CheckDomain(packageId, domain, forTransfer);
 
     public void ValidateContactByPackageId(int packageId, string domain) => _domainRegistrarController.ValidateContactByPackageId(packageId, domain);
 
@@ -35,9 +36,9 @@ public class esDomainRegistrarController
 
     public void CreateOrUpdateShopper(int packageId, string password) => _domainRegistrarController.CreateOrUpdateShopper(packageId, password);
 
-    public TalleRex.EnterpriseServer.Base.DomainRegistrar.DomainRegistrarDomain GetRegistredDomain(int packageId, int id) => _domainRegistrarController.GetRegistredDomain(packageId, id);
+    public DomainRegistrarDomain GetRegistredDomain(int packageId, int id) => _domainRegistrarController.GetRegistredDomain(packageId, id);
 
-    public TalleRex.EnterpriseServer.Base.DomainRegistrar.DomainRegistrarDomain GetRegistredDomainByName(int packageId, string name) => _domainRegistrarController.GetRegistredDomainByName(packageId, name);
+    public DomainRegistrarDomain GetRegistredDomainByName(int packageId, string name) => _domainRegistrarController.GetRegistredDomainByName(packageId, name);
 
     public int? GetRegistredDomainIdByCynedexDomainId(int id) => _domainRegistrarController.GetRegistredDomainIdByCynedexDomainId(id);
 
@@ -47,9 +48,9 @@ public class esDomainRegistrarController
 
     public bool ServiceExists(int packageId) => _domainRegistrarController.ServiceExists(packageId);
 
-    public TalleRex.EnterpriseServer.Base.DomainRegistrar.DomainRegistrarDomain[] GetRegistredDomains(int packageId) => _domainRegistrarController.GetRegistredDomains(packageId);
+    public DomainRegistrarDomain[] GetRegistredDomains(int packageId) => _domainRegistrarController.GetRegistredDomains(packageId);
 
-    public void RegisterDomain(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, TalleRex.Providers.Base.DomainRegistrar.Contact contact, bool enableLocalDns, int subscriptionId) => _domainRegistrarController.RegisterDomain(packageId, domain, autoRenew, periodYears, privacy, contact, enableLocalDns, subscriptionId);
+    public void RegisterDomain(int packageId, string domain, bool autoRenew, int periodYears, bool privacy, Contact contact, bool enableLocalDns, int subscriptionId) => _domainRegistrarController.RegisterDomain(packageId, domain, autoRenew, periodYears, privacy, contact, enableLocalDns, subscriptionId);
 
     public void OrderPrivacy(int packageId, int domainid) => _domainRegistrarController.OrderPrivacy(packageId, domainid);
 
@@ -61,9 +62,9 @@ public class esDomainRegistrarController
 
     public void OrderDomainTransfer(int packageId, string domain, int period, bool renewAuto, bool privacy, string authInfo, int subscriptionId) => _domainRegistrarController.OrderDomainTransfer(packageId, domain, period, renewAuto, privacy, authInfo, subscriptionId);
 
-    public TalleRex.Providers.Base.DomainRegistrar.TopLevelDomain[] GetAvailableTopLevelDomains(int packageId) => _domainRegistrarController.GetAvailableTopLevelDomains(packageId);
+    public TopLevelDomain[] GetAvailableTopLevelDomains(int packageId) => _domainRegistrarController.GetAvailableTopLevelDomains(packageId);
 
-    public TalleRex.Providers.Base.DomainRegistrar.DomainAgreement[] GetAgreements(int packageId, string domain, bool privacy, bool forTransfer) => _domainRegistrarController.GetAgreements(packageId, domain, privacy, forTransfer);
+    public DomainAgreement[] GetAgreements(int packageId, string domain, bool privacy, bool forTransfer) => _domainRegistrarController.GetAgreements(packageId, domain, privacy, forTransfer);
 
     public void UpdateDomainLocked(int packageId, int domainid, bool locked) => _domainRegistrarController.UpdateDomainLocked(packageId, domainid, locked);
 
@@ -71,9 +72,9 @@ public class esDomainRegistrarController
 
     public DnsRecord[] GetDnsRecords(int packageId, int domainId, DnsRecordType? type, string name, int? offset, int? limit) => _domainRegistrarController.GetDnsRecords(packageId, domainId, type, name, offset, limit);
 
-    public void CreateRegistrarDnsRecord(int packageId, int domainId, TalleRex.Providers.Base.DNS.DnsRecord record) => _domainRegistrarController.CreateRegistrarDnsRecord(packageId, domainId, record);
+    public void CreateRegistrarDnsRecord(int packageId, int domainId, DnsRecord record) => _domainRegistrarController.CreateRegistrarDnsRecord(packageId, domainId, record);
 
-    public void UpdateRegistrarDnsRecord(int packageId, int domainId, string id, TalleRex.Providers.Base.DNS.DnsRecord record) => _domainRegistrarController.UpdateRegistrarDnsRecord(packageId, domainId, id, record);
+    public void UpdateRegistrarDnsRecord(int packageId, int domainId, string id, DnsRecord record) => _domainRegistrarController.UpdateRegistrarDnsRecord(packageId, domainId, id, record);
 
     public void UpdateNameServers(int cynedexDomainId, string[] nameServers) => _domainRegistrarController.UpdateNameServers(cynedexDomainId, nameServers);
 
@@ -83,27 +84,27 @@ public class esDomainRegistrarController
 
     public void DeleteDomainByName(int packageId, string name) => _domainRegistrarController.DeleteDomainByName(packageId, name);
 
-    public void UpdateDomainContacts(int cynedexDomainId, TalleRex.Providers.Base.DomainRegistrar.Contact contactRegistrant, TalleRex.Providers.Base.DomainRegistrar.Contact contactAdmin, TalleRex.Providers.Base.DomainRegistrar.Contact contactTech, TalleRex.Providers.Base.DomainRegistrar.Contact contactBilling) => _domainRegistrarController.UpdateDomainContacts(cynedexDomainId, contactRegistrant, contactAdmin, contactTech, contactBilling);
+    public void UpdateDomainContacts(int cynedexDomainId, Contact contactRegistrant, Contact contactAdmin, Contact contactTech, Contact contactBilling) => _domainRegistrarController.UpdateDomainContacts(cynedexDomainId, contactRegistrant, contactAdmin, contactTech, contactBilling);
 
     public RegistredDomain GetRegistredDomainDirectly(int cynedexDomainId) => _domainRegistrarController.GetRegistredDomainDirectly(cynedexDomainId);
 
     public bool DomainExists(string domain) => _domainRegistrarController.DomainExists(domain);
 
-    public void SetPolicyTopLevelDomains(TalleRex.EnterpriseServer.Base.DomainRegistrar.PolicyTopLevelDoman[] domains) => _domainRegistrarController.SetPolicyTopLevelDomains(domains);
+    public void SetPolicyTopLevelDomains(PolicyTopLevelDoman[] domains) => _domainRegistrarController.SetPolicyTopLevelDomains(domains);
 
-    public IEnumerable<TalleRex.EnterpriseServer.Base.DomainRegistrar.PolicyTopLevelDoman> GetPolicyTopLevelDomains() => _domainRegistrarController.GetPolicyTopLevelDomains();
+    public IEnumerable<PolicyTopLevelDoman> GetPolicyTopLevelDomains() => _domainRegistrarController.GetPolicyTopLevelDomains();
 
     public bool AnyEcProduct(int packageId) => _domainRegistrarController.AnyEcProduct(packageId);
 
-    public IEnumerable<TalleRex.EnterpriseServer.Base.DomainRegistrar.PolicyTopLevelDoman> GetEcProductTopLevelDomains(int packageId, int? planId) => _domainRegistrarController.GetEcProductTopLevelDomains(packageId, planId);
+    public IEnumerable<PolicyTopLevelDoman> GetEcProductTopLevelDomains(int packageId, int? planId) => _domainRegistrarController.GetEcProductTopLevelDomains(packageId, planId);
 
     public int GetEcProductId(int packageId, long topLevelDomainFlag) => _domainRegistrarController.GetEcProductId(packageId, topLevelDomainFlag);
 
-    public IEnumerable<TalleRex.EnterpriseServer.Base.DomainRegistrar.TopLevelDomainProductInfo> GetAllEcProducts() => _domainRegistrarController.GetAllEcProducts();
+    public IEnumerable<TopLevelDomainProductInfo> GetAllEcProducts() => _domainRegistrarController.GetAllEcProducts();
 
-    public TalleRex.EnterpriseServer.Base.DomainRegistrar.DomainPrice[] Suggest(int packageId, string query, int? count) => _domainRegistrarController.Suggest(packageId, query, count);
+    public DomainPrice[] Suggest(int packageId, string query, int? count) => _domainRegistrarController.Suggest(packageId, query, count);
 
-    public TalleRex.EnterpriseServer.Base.DomainRegistrar.DomainPrice GetDomainPrice(int packageId, string domain) => _domainRegistrarController.GetDomainPrice(packageId, domain);
+    public DomainPrice GetDomainPrice(int packageId, string domain) => _domainRegistrarController.GetDomainPrice(packageId, domain);
 
     public void SetLocalDns(int cynedexDomainId, bool local, bool copyNsRecords) => _domainRegistrarController.SetLocalDns(cynedexDomainId, local, copyNsRecords);
 
