@@ -1,0 +1,16 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security;
+
+/// <summary>
+/// Action of the anti-spam policy on high confidence spam (stored by number).
+/// </summary>
+public enum Microsoft365SecurityAntiSpamHighConfidenceSpamActionUi
+{
+    MoveToJmf,
+    AddXHeader,
+    ModifySubject,
+    Redirect,
+    Delete,
+    Quarantine,
+    NoAction,
+    RedirectToDifferentEmailAddress
+}
