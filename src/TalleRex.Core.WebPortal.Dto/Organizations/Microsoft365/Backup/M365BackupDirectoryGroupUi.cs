@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Backup;
+
+/// <summary>
+/// A security group of the organization's directory (with an Entra object id) offered for backup protection.
+/// </summary>
+public class M365BackupDirectoryGroupUi
+{
+    public string ObjectId { get; set; }
+    public string DisplayName { get; set; }
+}
