@@ -55,7 +55,7 @@ public partial class ExchangeOnlineMailBoxFeaturesUiValidator : AbstractValidato
                                     context.AddFailure(localize["E164Error"]);
                                 }
                                 break;
-                            case ExchangeOnlineUmDialPlanUriTypesUi.SIP:
+                            case ExchangeOnlineUmDialPlanUriTypesUi.SipName:
                                 var sipRegex = IsSipResourceIdentifier();
 
                                 if (!sipRegex.IsMatch(sipResourceIdentifier))
