@@ -10,7 +10,7 @@ namespace TalleRex.Core.Server.Client
     /// Client for the server's MicrosoftOnlineServices endpoints; every method posts to a route
     /// under that prefix and turns a failed response into an exception instead of returning it.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : ServiceProxy
     {
         /// <summary>
         /// Create a Teams PSTN gateway.
