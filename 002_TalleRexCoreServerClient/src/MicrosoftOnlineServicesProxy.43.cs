@@ -12,7 +12,7 @@ namespace TalleRex.Core.Server.Client;
 /// twin that posts to the same route with the same body. Keep the route strings and payload shapes
 /// of each pair identical when changing either one.
 /// </summary>
-public class MicrosoftOnlineServicesProxy : ServiceProxy
+public partial class MicrosoftOnlineServicesProxy : ServiceProxy
 {
     public void AddApplicationApiPermissionsOnBehalfOfTenantAdmin(string tenantId, TenantAppCredentials tenantAppCredentials, TenantAppPermissionsScope permissionsScope, string tenantAdminRefreshToken)
     {
