@@ -14,7 +14,7 @@ namespace TalleRex.Core.Server.Client
     /// the property names in that object are what the server binds to, so renaming a parameter
     /// changes the request body.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : ServiceProxy
     {
         #region METHODS
 
