@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
+
+/// <summary>
+/// The health overview of one Microsoft 365 service with its issues.
+/// </summary>
+public class ServiceHealth
+{
+    public string Id { get; set; }
+    public string Service { get; set; }
+    public ServiceHealthStatuses Status { get; set; }
+    public ServiceHealthIssue[] Issues { get; set; }
+}

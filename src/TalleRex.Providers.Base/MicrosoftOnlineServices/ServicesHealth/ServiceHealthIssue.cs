@@ -1,0 +1,19 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
+
+/// <summary>
+/// An issue reported against a Microsoft 365 service. LastModifiedDateTime falls back to the
+/// start time when Graph gives none.
+/// </summary>
+public class ServiceHealthIssue
+{
+    public string Id { get; set; }
+    public string Title { get; set; }
+    public string Feature { get; set; }
+    public string FeatureGroup { get; set; }
+    public bool IsResolved { get; set; }
+    public string ImpactDescription { get; set; }
+    public DateTimeOffset? StartDateTime { get; set; }
+    public DateTimeOffset? EndDateTime { get; set; }
+    public DateTimeOffset? LastModifiedDateTime { get; set; }
+    public ServiceHealthClassificationType ClassificationType { get; set; }
+}
