@@ -1,0 +1,19 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+
+/// <summary>
+/// The address of a Microsoft 365 tenant's profile (Partner Center billing address or the
+/// Graph organization's address). Region holds the state.
+/// </summary>
+public class O365Address
+{
+    public string Type { get; set; }
+    public string FirstName { get; set; }
+    public string LastName { get; set; }
+    public string AddressLine1 { get; set; }
+    public string AddressLine2 { get; set; }
+    public string City { get; set; }
+    public string Region { get; set; }
+    public string PostalCode { get; set; }
+    public string Country { get; set; }
+    public string PhoneNumber { get; set; }
+}
