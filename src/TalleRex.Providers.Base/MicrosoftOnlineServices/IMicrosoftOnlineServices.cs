@@ -171,9 +171,14 @@ public interface IMicrosoftOnlineServices
     Task<string> GetEnhancedAttestationStatus(Guid attestationId);
     Task<BoolResult> CustomerExist(Guid tenantId);
     Task<BoolResult> IsAllowedDelegateAccessForCustomer(Guid tenantId);
+    Task<O365Profile> GetProfileByTenantId(Guid tenantId);
     Task DeleteCustomer(Guid tenantId);
     Task DeletePartnerCustomerRelationship(Guid tenantId);
+    Task<ResultObject> UpdateProfile(Guid tenantId, O365Profile profile);
+    O365Profile GetOrganizationDetails(Guid tenantId);
+    O365Profile GetProfileByTenantIdForInDirectPartner(Guid tenantId);
     bool IsTenantOnPremiseSyncEnabled(Guid tenantId);
+    ResultObject UpdateProfileForIndirectPartner(Guid tenantId, O365Profile profile);
     void RemoveDataCollectionRuleAssociation(OrganizationO365Settings o365Settings, string objectId, string subscriptionId);
     void RemoveDataCollectionRuleAssociations(OrganizationO365Settings o365Settings, string resourceGroupName, string subscriptionId);
     void RemoveDataCollectionRule(OrganizationO365Settings o365Settings, string ruleName, string resourceGroupName, string subscriptionId);
@@ -211,8 +216,11 @@ public interface IMicrosoftOnlineServices
     string SetWindowsFeatureUpdateProfile(OrganizationO365Settings settings, WindowsFeatureUpdateProfile profile);
     void AssignWindowsFeatureUpdateProfile(OrganizationO365Settings settings, string profileId, string groupId);
     void DeleteWindowsFeatureUpdateProfile(OrganizationO365Settings settings, string profileId);
+    O365DomainInfoResult AddO365Domain(OrganizationO365Settings settings, string domainName);
     ResultObject RemoveO365Domain(OrganizationO365Settings settings, string domainName);
+    Task<IList<O365DomainDependencyInfo>> GetO365DomainDependencies(OrganizationO365Settings settings, string domainName);
     O365DomainInfo GetO365Domain(OrganizationO365Settings settings, string domainName);
+    O365DomainVerificationDns GetO365DomainVerificationDns(OrganizationO365Settings settings, string domainName);
     ResultObject VerifyO365Domain(OrganizationO365Settings settings, string domainName);
     List<O365DomainInfo> GetO365AllTenantDomains(OrganizationO365Settings settings);
     List<DnsRecord> GetO365DomainDnsRecords(string domain, OrganizationO365Settings settings);
