@@ -1,6 +1,7 @@
 using Microsoft.Graph.Models;
 
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
+using AssignmentType = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim.AssignmentType;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 
