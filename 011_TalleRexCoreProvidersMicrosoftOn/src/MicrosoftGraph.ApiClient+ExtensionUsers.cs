@@ -1,6 +1,7 @@
 using Microsoft.Graph.Models;
 using Microsoft.Kiota.Abstractions;
 
+using TalleRex.Base.Common;
 using TalleRex.Base.Extensions;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
