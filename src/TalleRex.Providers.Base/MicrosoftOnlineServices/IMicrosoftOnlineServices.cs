@@ -275,6 +275,9 @@ public interface IMicrosoftOnlineServices
     Task DeleteAccessAssignments(string adminRelationshipId);
     void UnSyncGroupWithO365(OrganizationO365Settings settings, OrganizationSecurityGroup groupToSync);
     List<OrganizationSecurityGroup> GetAllO365Groups(OrganizationO365Settings settings);
+    GuestUser[] GetGuestUsers(OrganizationO365Settings settings);
+    GuestUser[] GetGuestUsersExt(OrganizationO365Settings settings);
+    GuestUser GetGuestUser(OrganizationO365Settings settings, string objectId);
     Task SetGuestUserDisplayName(OrganizationO365Settings settings, string objectId, string displayName);
     void RemoveGuestUser(OrganizationO365Settings settings, string objectId);
     string InviteGuestUser(OrganizationO365Settings settings, string email, string inviteMessage, string redirectUrl, string displayName);
