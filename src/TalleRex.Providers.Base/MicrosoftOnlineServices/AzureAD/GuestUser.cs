@@ -1,9 +1,8 @@
-using System;
-
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 /// <summary>
-/// A guest (B2B) user of the tenant; SignInName is the invited address recovered from the #EXT# user principal name.
+/// A guest (B2B) user of the tenant. SignInName is the guest's own address, read back from the
+/// "#EXT#" user principal name; ExpirationTime is null when the guest does not expire.
 /// </summary>
 public class GuestUser
 {
@@ -13,6 +12,7 @@ public class GuestUser
     public string EmailAddress { get; set; }
     public string SignInName { get; set; }
     public DateTime? WhenCreated { get; set; }
+    public DateTime? ExpirationTime { get; set; }
     public DateTimeOffset? LastSignInDateTime { get; set; }
     public bool? AccountEnabled { get; set; }
 }
