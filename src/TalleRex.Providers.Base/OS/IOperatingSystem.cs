@@ -15,6 +15,7 @@ namespace TalleRex.Providers.Base.OS
 
         void AuthenticationCheck();
 
+        /// <summary>Creates the folder of a hosting space under initialPath and returns its path.</summary>
         string CreatePackageFolder(string initialPath);
 
         bool FileExists(string path);
@@ -25,6 +26,7 @@ namespace TalleRex.Providers.Base.OS
 
         SystemFile[] GetFiles(string path);
 
+        /// <summary>maxRows files and folders of path from the startRows-th on; GetFilesPagedCount gives their total.</summary>
         SystemFile[] GetFilesPaged(string path, int startRows, int maxRows);
 
         int GetFilesPagedCount(string path);
@@ -75,6 +77,7 @@ namespace TalleRex.Providers.Base.OS
 
         void ZipFiles(string zipFile, string rootPath, string[] files);
 
+        /// <summary>Unzips zipFile into destFolder and returns the paths of the files it wrote.</summary>
         string[] UnzipFiles(string zipFile, string destFolder);
 
         void CreateAccessDatabase(string databasePath);
@@ -93,12 +96,15 @@ namespace TalleRex.Providers.Base.OS
 
         bool InstallFsrmService();
 
+        /// <summary>Makes a link of the given kind at fileLink to target.</summary>
         void Link(string fileLink, string target, FileLinkType mode);
 
         void Unlink(string fileLink);
 
+        /// <summary>The tree of the folder at path, which a caller compares with another to make FileSyncActions.</summary>
         FolderGraph GetFolderGraph(string path);
 
+        /// <summary>Runs the actions in order.</summary>
         void ExecuteSyncActions(FileSyncAction[] actions);
 
         string[] GetInstalledOdbcDrivers();
@@ -136,6 +142,7 @@ namespace TalleRex.Providers.Base.OS
         void ClearLog(string logName);
 
         /// <summary>Runs the program at path with args and returns its output (also written to outputFile when given, appended when append is set).</summary>
+        /// <summary>Runs the program at path with args and returns its output (also written to outputFile when given, appended to it when append is set).</summary>
         string Execute(string path, string args, string outputFile = null, bool append = false);
 
         TraceRouteResult TraceRoute(string host);

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using Microsoft.AspNetCore.Builder;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
@@ -10,12 +11,14 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.Mail;
 using TalleRex.Providers.Base.OS;
+using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.Tests.CoreServer;
 
 /// <summary>
 /// The FTPServer, MailServer and OperatingSystem proxies of 002 against Core.Server on loopback: each
-/// call goes through its controller to a recording provider named in the Settings header.
+/// call goes through its controller to a recording provider named in the Settings header. The
+/// HostedSharePointServerEnt proxy is out of the build, so its route gets the body that proxy posts.
 /// </summary>
 public class ServerFamilyTests : IAsyncLifetime
 {
@@ -87,5 +90,22 @@ public class ServerFamilyTests : IAsyncLifetime
 
 		Assert.Equal([@"C:\HostingSpaces\site1", 20, 10], RecordingProvider.CallOf<RecordingOperatingSystem>(nameof(IOperatingSystem.GetFilesPaged))!);
 		Assert.Equal(("index.html", 42L), (Assert.Single(files).Name, files[0].Size));
+	}
+
+	[Fact]
+	public async Task HostedSharePointServerEnt_UpdateQuotas_TakesTheProxysBodyByName()
+	{
+		using var client = new HttpClient();
+		using var request = new HttpRequestMessage(HttpMethod.Post, _url + "HostedSharePointServerEnt/Enterprise_UpdateQuotas")
+		{
+			Content = new StringContent("{\"url\":\"https://sp.example.com/sites/sales\",\"maxSize\":5000000000,\"warningSize\":4000}", Encoding.UTF8, "application/json")
+		};
+		request.Headers.Authorization = new("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("server:" + Password)));
+		request.Headers.Add("Settings", Newtonsoft.Json.JsonConvert.SerializeObject(new ServiceProviderSettingsSoapHeader { Settings = [$"ProviderType={typeof(RecordingHostedSharePointServerEnt).AssemblyQualifiedName}"] }));
+
+		using HttpResponseMessage response = await client.SendAsync(request);
+
+		Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+		Assert.Equal(["https://sp.example.com/sites/sales", 5000000000L, 4000L], RecordingProvider.CallOf<RecordingHostedSharePointServerEnt>(nameof(IHostedSharePointServerEnt.Enterprise_UpdateQuotas))!);
 	}
 }
