@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using Microsoft.AspNetCore.Builder;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
@@ -9,15 +10,20 @@ using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DomainRegistrar;
 using TalleRex.Providers.Base.EmailSecurity;
+using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.Mail;
+using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.RemoteDesktopServices;
+using TalleRex.Providers.Base.SharePoint;
 using TalleRex.Providers.Base.Virtualization;
 using TalleRex.Providers.Base.Virtualization.Replication;
 
 namespace TalleRex.Tests.CoreServer;
 
 /// <summary>
-/// The Virtualization, EmailSecurity, DomainRegistrar, RemoteDesktopServices and Organizations proxies of 002 against Core.Server on
+/// The Virtualization, EmailSecurity, DomainRegistrar, RemoteDesktopServices, Organizations, FTPServer, MailServer and
+/// OperatingSystem proxies of 002 against Core.Server on
 /// loopback: each call goes through its 068 controller to a recording provider named in the Settings
 /// header, so a test sees the arguments as they reached the provider and the answer as it came back.
 /// </summary>
@@ -151,5 +157,58 @@ public class ProviderFamilyTests : IAsyncLifetime
 		Assert.True(exists);
 		Assert.Equal(["jdoe", "CN=jdoe,OU=org1"], RecordingProvider.CallOf<RecordingOrganization>(nameof(IOrganization.DoesSamAccountNameExist) + "(knownObject)")!);
 		Assert.Null(RecordingProvider.CallOf<RecordingOrganization>(nameof(IOrganization.DoesSamAccountNameExist)));
+	}
+
+	[Fact]
+	public async Task FtpServer_GetSiteState_PostsTheBareSiteId()
+	{
+		RecordingProvider.SetAnswer<RecordingFtpServer>(nameof(IFtpServer.GetSiteState), ServerState.Stopped);
+
+		ServerState state = await Proxy<FTPServerProxy, RecordingFtpServer>().GetSiteStateAsync("ftp-7");
+
+		Assert.Equal(["ftp-7"], RecordingProvider.CallOf<RecordingFtpServer>(nameof(IFtpServer.GetSiteState))!);
+		Assert.Equal(ServerState.Stopped, state);
+	}
+
+	[Fact]
+	public async Task MailServer_CreateAccount_SendsTheAccountWithItsNamedSettings()
+	{
+		var account = new MailAccount { Name = "jdoe@example.com", MaxMailboxSize = 500, ForwardingAddresses = ["boss@example.com"], IceWarpAccountType = IceWarpAccountType.Imap };
+		account["SpamFolder"] = "Junk";
+
+		await Proxy<MailServerProxy, RecordingMailServer>().CreateAccountAsync(account);
+
+		var sent = Assert.IsType<MailAccount>(Assert.Single(RecordingProvider.CallOf<RecordingMailServer>(nameof(IMailServer.CreateAccount))!));
+		Assert.Equal(("jdoe@example.com", 500, IceWarpAccountType.Imap, "Junk"), (sent.Name, sent.MaxMailboxSize, sent.IceWarpAccountType, sent["SpamFolder"]));
+		Assert.Equal(["boss@example.com"], sent.ForwardingAddresses);
+	}
+
+	[Fact]
+	public async Task OperatingSystem_GetFilesPaged_ReachesTheProviderByParameterName()
+	{
+		RecordingProvider.SetAnswer<RecordingOperatingSystem>(nameof(IOperatingSystem.GetFilesPaged), new[] { new SystemFile { Name = "index.html", Size = 42 } });
+
+		SystemFile[] files = await Proxy<OperatingSystemProxy, RecordingOperatingSystem>().GetFilesPagedAsync(@"C:\HostingSpaces\site1", 20, 10);
+
+		Assert.Equal([@"C:\HostingSpaces\site1", 20, 10], RecordingProvider.CallOf<RecordingOperatingSystem>(nameof(IOperatingSystem.GetFilesPaged))!);
+		Assert.Equal(("index.html", 42L), (Assert.Single(files).Name, files[0].Size));
+	}
+
+	/// <summary>HostedSharePointServerEntProxy is out of the build, so the route gets the body that proxy posts.</summary>
+	[Fact]
+	public async Task HostedSharePointServerEnt_UpdateQuotas_TakesTheProxysBodyByName()
+	{
+		using var client = new HttpClient();
+		using var request = new HttpRequestMessage(HttpMethod.Post, _url + "HostedSharePointServerEnt/Enterprise_UpdateQuotas")
+		{
+			Content = new StringContent("{\"url\":\"https://sp.example.com/sites/sales\",\"maxSize\":5000000000,\"warningSize\":4000}", Encoding.UTF8, "application/json")
+		};
+		request.Headers.Authorization = new("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("server:" + Password)));
+		request.Headers.Add("Settings", Newtonsoft.Json.JsonConvert.SerializeObject(new ServiceProviderSettingsSoapHeader { Settings = [$"ProviderType={typeof(RecordingHostedSharePointServerEnt).AssemblyQualifiedName}"] }));
+
+		using HttpResponseMessage response = await client.SendAsync(request);
+
+		Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+		Assert.Equal(["https://sp.example.com/sites/sales", 5000000000L, 4000L], RecordingProvider.CallOf<RecordingHostedSharePointServerEnt>(nameof(IHostedSharePointServerEnt.Enterprise_UpdateQuotas))!);
 	}
 }
