@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies.Enums;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {
-    [Mapper]
     public static partial class WebMapper
     {
         [GeneratedCode("Riok.Mapperly", "4.3.1.0")]

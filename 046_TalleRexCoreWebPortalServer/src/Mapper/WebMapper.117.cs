@@ -12,11 +12,6 @@ using TalleRex.EnterpriseServer.Base.Users;
 /// A class implementing mappings between TalleRex.EnterpriseServer.Base and TalleRex.Core.WebPortal.Dto.
 /// </summary>
 
-[Mapper(RequiredMappingStrategy = RequiredMappingStrategy.Target,
-    ThrowOnMappingNullMismatch = true,
-    UseDeepCloning = true,
-    IncludedTypes = MappingTypes.Objects,
-    PropertyNameMappingStrategy = PropertyNameMappingStrategy.CaseInsensitive)]
 public static partial class WebMapper
 {
     /// <summary>

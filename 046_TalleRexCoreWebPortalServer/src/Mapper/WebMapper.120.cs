@@ -14,7 +14,6 @@ using TalleRex.EnterpriseServer.Base.Azure;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-[Mapper(UseDeepCloning = true)]
 public static partial class WebMapper
 {
     /// <summary>

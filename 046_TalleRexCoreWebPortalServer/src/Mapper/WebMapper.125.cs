@@ -26,10 +26,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {
-	[Mapper(
-		UseDeepCloning = true,
-		RequiredMappingStrategy = RequiredMappingStrategy.Target,
-		PropertyNameMappingStrategy = PropertyNameMappingStrategy.CaseInsensitive)]
 	[SuppressMessage("ReSharper", "UnusedMethodReturnValue.Global")]
 	public static partial class WebMapper
 	{

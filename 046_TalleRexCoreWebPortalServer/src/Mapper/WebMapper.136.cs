@@ -7,7 +7,6 @@ using Dto = TalleRex.Core.WebPortal.Dto;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-[Mapper(PreferParameterlessConstructors = false)]
 public static partial class WebMapper
 {
 	/// <summary>

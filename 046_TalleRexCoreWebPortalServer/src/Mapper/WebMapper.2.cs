@@ -7,7 +7,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-[Mapper(RequiredMappingStrategy = RequiredMappingStrategy.Target)]
 public static partial class WebMapper
 {
     // AssetManagerAssetUi → AssetManagerAsset; Device is set after the generated mapping

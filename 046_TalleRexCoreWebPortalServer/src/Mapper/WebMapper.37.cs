@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-[Mapper(UseDeepCloning =false,EnumMappingStrategy =EnumMappingStrategy.ByName)]
 public static partial class WebMapper
 {
     /// <summary>

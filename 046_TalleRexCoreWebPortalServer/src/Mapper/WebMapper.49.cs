@@ -4,8 +4,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-[Mapper(PreferParameterlessConstructors = true, RequiredMappingStrategy = RequiredMappingStrategy.None
-    , PropertyNameMappingStrategy = PropertyNameMappingStrategy.CaseInsensitive)]
 public static partial class WebMapper
 {
     /// <summary>

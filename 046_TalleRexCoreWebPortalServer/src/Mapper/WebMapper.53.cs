@@ -16,7 +16,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 /// - Map email delegation access results to response Dtos
 /// - Convert Base mailbox items for API responses
 /// </summary>
-[Mapper]
 public static partial class WebMapper
 {
     /// <summary>

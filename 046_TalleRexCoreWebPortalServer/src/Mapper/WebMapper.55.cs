@@ -3,7 +3,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-[Mapper(EnumMappingStrategy = EnumMappingStrategy.ByName)]
 public static partial class WebMapper
 {
     /// <summary>

@@ -11,12 +11,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 /// <summary>
 /// Mapper between Web.Dto and Data entities.
 /// </summary>
-[Mapper(
-    AutoUserMappings = false,
-    EnumMappingIgnoreCase = true,
-    EnumMappingStrategy = EnumMappingStrategy.ByName,
-    IgnoreObsoleteMembersStrategy = IgnoreObsoleteMembersStrategy.Source
-)]
 public static partial class WebMapper
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 /// <summary>
 /// Class that has all mapping methods
 /// </summary>
-[Mapper]
 public static partial class WebMapper
 {
     //

@@ -7,7 +7,6 @@ using DomainType = TalleRex.EnterpriseServer.Base.Servers.DomainType;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {
-    [Mapper]
     public static partial class WebMapper
     {
         /// <summary>

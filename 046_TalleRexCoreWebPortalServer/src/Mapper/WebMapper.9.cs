@@ -4,7 +4,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {
-    [Mapper]
     public static partial class WebMapper
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Riok.Mapperly.Abstractions;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {
-    [Riok.Mapperly.Abstractions.Mapper]
     public static partial class WebMapper
     {
         /// <summary>

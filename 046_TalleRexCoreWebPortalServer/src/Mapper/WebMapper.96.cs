@@ -3,9 +3,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     using Riok.Mapperly.Abstractions;
 
 
-    [Mapper(
-        UseDeepCloning = false, 
-        RequiredMappingStrategy = RequiredMappingStrategy.None)]
     public static partial class WebMapper
     {
 

@@ -13,14 +13,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     using TalleRex.Base.Access;
     using TalleRex.Core.WebPortal.Dto;
     using TalleRex.Core.WebPortal.Dto.AssetManager;
-    using TalleRex.Core.WebPortal.Dto.Domains;
-    using TalleRex.Core.WebPortal.Dto.Organizations.Deployment;
     using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
-    using TalleRex.Core.WebPortal.Dto.Organizations.Organization.SharePoint;
-    using TalleRex.Core.WebPortal.Dto.Organizations.Organization.SharePoint.DocumentRepository;
     using TalleRex.Core.WebPortal.Dto.Settings.AgentModels;
-    using TalleRex.Core.WebPortal.Dto.Settings.NoticeManager;
-    using TalleRex.Core.WebPortal.Dto.Settings.NoticeManager.ExternalPowerUsers;
     using TalleRex.EnterpriseServer.Base.AgentModel;
 
     using PhoneNumbers;
@@ -200,7 +194,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// IsPrivate feeds IsAuthorizationRequired, and because both sides use nameof, renaming
         /// either member breaks the build instead of silently dropping the value.
         /// </summary>
-        [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.AssetManager.AssetManagerAssetUi.DocumentRows))]
         [MapProperty(nameof(TalleRex.EnterpriseServer.Base.AssetManager.AssetManagerAsset.IsPrivate), nameof(TalleRex.Core.WebPortal.Dto.AssetManager.AssetManagerAssetUi.IsAuthorizationRequired))]
         public static partial TalleRex.Core.WebPortal.Dto.AssetManager.AssetManagerAssetUi? ToAssetManagerAssetUi(TalleRex.EnterpriseServer.Base.AssetManager.AssetManagerAsset? source);
         

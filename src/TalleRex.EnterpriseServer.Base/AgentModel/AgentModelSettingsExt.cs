@@ -6,4 +6,9 @@ namespace TalleRex.EnterpriseServer.Base.AgentModel;
 /// </summary>
 public class AgentModelSettingsExt : AgentModelSettings
 {
+    public string? Description { get; set; }
+
+    public bool IsReasoning { get; set; }
+
+    public AgentModelEndpoint[] AgentModelEndpoints { get; set; } = Array.Empty<AgentModelEndpoint>();
 }
