@@ -7,5 +7,8 @@ public enum AuditLogSeverity
 {
     Information = 0,
     Warning = 1,
-    Error = 2
+    Error = 2,
+    // Named by the WebPortal server: an exception caught in a service, and a call that ran too long.
+    Exception = 3,
+    SlowCall = 4
 }

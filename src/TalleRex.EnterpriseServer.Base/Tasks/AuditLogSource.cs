@@ -20,5 +20,8 @@ public enum AuditLogSource
     WebDAV,
     WebDAVPortal,
     WebDAVPortalClient,
-    ExtraServices
+    ExtraServices,
+    // Named by the WebPortal server: errors no handler took, and critical failures of a summary load.
+    UnHandled,
+    Critical
 }

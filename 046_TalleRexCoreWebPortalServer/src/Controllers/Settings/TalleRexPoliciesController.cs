@@ -160,7 +160,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			// Stored secrets are only fetched and restored for a personal or non-inherited save.
 			// An inherited save skips the lookup, so blank secret fields are not filled from
 			// storage.
-			if (policyModel.Source != SettingsSource.Inherited)
+			if (policyModel.Source != SettingsSource.platform)
 			{
 				var corePortalStored = await Proxies.Users.GetUserSettingsAsync(userId, corePortalSettings.SettingsName);
 				var webDavStored = await Proxies.Users.GetUserSettingsAsync(userId, webDavSettings.SettingsName);
@@ -314,7 +314,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			var options = await Proxies.Bot.GetMcpServerPolicyOptionsAsync(userId);
 			var policyModel = options.ToMcpServerPolicyUi();
 			// Source is always reported as Personal for this policy, whatever the options contain.
-			policyModel.Source = SettingsSource.Personal;
+			policyModel.Source = SettingsSource.OverrideHost;
 			McpServerSecrets.Hide(policyModel.Servers);
 
 			return policyModel;
@@ -419,7 +419,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			settings.UserId = userId;
 			settings.SettingsName = UserSettings.ECOMMERCE_POLICY;
 
-			if (policyModel.Source != SettingsSource.Inherited)
+			if (policyModel.Source != SettingsSource.platform)
 			{
 				var stored = await Proxies.Users.GetUserSettingsAsync(userId, UserSettings.ECOMMERCE_POLICY);
 
@@ -570,7 +570,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			settings.UserId = userId;
 			settings.SettingsName = UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY;
 
-			if (policyModel.Source != SettingsSource.Inherited)
+			if (policyModel.Source != SettingsSource.platform)
 			{
 				var stored = await Proxies.Users.GetUserSettingsAsync(userId, UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY);
 

@@ -92,7 +92,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
         {
             var tabsKeyMap = new Dictionary<DeviceViewTabs, string>
             {
-                { DeviceViewTabs.Overview, string.Empty },
+                { DeviceViewTabs.General, string.Empty },
                 { DeviceViewTabs.Notes, "Documentation.Notes" },
                 { DeviceViewTabs.Photos, "Documentation.Photos" },
                 { DeviceViewTabs.Passwords, "Documentation.Passwords" },

@@ -79,7 +79,7 @@ public class MenuBuilderBase
         catch (Exception e)
         {
             // Failures are logged and treated as a cache miss instead of breaking menu building.
-            await ProxyProvider.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.UnHadled, "TryGetRequiredPolicyCached", null, e.Message);
+            await ProxyProvider.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.UnHandled, "TryGetRequiredPolicyCached", null, e.Message);
         }
         finally
         {
@@ -105,7 +105,7 @@ public class MenuBuilderBase
         }
         catch (Exception e)
         {
-            await ProxyProvider.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.UnHadled, "CacheRequiredPolicy", null, e.Message);
+            await ProxyProvider.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.UnHandled, "CacheRequiredPolicy", null, e.Message);
         }
         finally
         {

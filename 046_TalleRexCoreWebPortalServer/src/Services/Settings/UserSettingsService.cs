@@ -99,7 +99,7 @@ public class UserSettingsService : IScopedService
         userAuthorizerDocPolicyUi.AllowDisableSendingAuthMessage = docPolicyUi.DocAllowToDisableSendingAuthorizationMes;
 
         var user = await _authorizedUser.GetUser();
-        userAuthorizerDocPolicyUi.Source = SettingsSource.UserSettings;
+        userAuthorizerDocPolicyUi.Source = SettingsSource.OverrideHost;
         // Peers get override rights from their role permission; everyone else gets them as system
         // administrator or when the owner policy allows peer override.
         if (user.IsPeer)
@@ -141,7 +141,7 @@ public class UserSettingsService : IScopedService
 
         // Saving with a Default source stores a settings object with no values, which clears the
         // account's own copy so the inherited defaults apply again.
-        if (settingsSource is SettingsSource.Default)
+        if (settingsSource is SettingsSource.platform)
             userSettings = new UserSettings
             {
                 UserId = userSettings.UserId,
@@ -175,7 +175,7 @@ public class UserSettingsService : IScopedService
 
         // A Default source is replaced by an empty settings object downstream, so stored secrets
         // only need merging when the account keeps its own values.
-        if (settingsModel.Source != SettingsSource.Default)
+        if (settingsModel.Source != SettingsSource.platform)
         {
             var storedSettings = await _proxyProvider.Users.GetUserSettingsAsync(userId, settingsName);
             // Secret fields the form left unchanged are filled from the stored copy, so a save
@@ -216,7 +216,7 @@ public class UserSettingsService : IScopedService
         
         // Settings whose UserId differs from the requested id were resolved from another account,
         // so they count as inherited defaults rather than the account's own.
-        model.Source = userSettings.UserId == userId ? SettingsSource.UserSettings : SettingsSource.Default;
+        model.Source = userSettings.UserId == userId ? SettingsSource.OverrideHost : SettingsSource.platform;
         // Resellers may always override; plain users only for the two backup report policies;
         // every other role never may.
         model.OverrideEnabled = userRole == UserRole.Reseller ||

@@ -105,7 +105,7 @@ public class RdsCollectionEditService(
         {
             await _proxies.Auth.WriteAuditLogAsync(
                 AuditLogSeverity.Warning,
-                AuditLogSource.WebP,
+                AuditLogSource.WebPortal,
                 nameof(GetQuotaInformation),
                 null!,
                 JsonConvert.SerializeObject(ex)
@@ -293,7 +293,7 @@ public class RdsCollectionEditService(
             {
                 await _proxies.Auth.WriteAuditLogAsync(
                     AuditLogSeverity.Warning,
-                    AuditLogSource.WebP,
+                    AuditLogSource.WebPortal,
                     nameof(UpdateRdsCollectionAdmins),
                     null!,
                     JsonConvert.SerializeObject(ex)

@@ -472,8 +472,8 @@ public class ConnectWiseTicketsController : ControllerBase, IConnectWiseTicketsC
         catch (FormatException ex)
         {
             await _proxies.Auth.WriteAuditLogAsync(
-                TalleRex.EnterpriseServer.Base.Tasks.AuditLogSeverity.Warn,
-                TalleRex.EnterpriseServer.Base.Tasks.AuditLogSource.Webdav,
+                TalleRex.EnterpriseServer.Base.Tasks.AuditLogSeverity.Warning,
+                TalleRex.EnterpriseServer.Base.Tasks.AuditLogSource.WebDAV,
                 nameof(UploadAttachment),
                 null,
                 $"Ticket {id}: invalid base64 payload.");

@@ -728,7 +728,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
                 : $"rejected: {rejectedReason}";
             SignatureAddinAudit.Write(
                 HttpContext,
-                rejectedReason is null ? AuditLogSeverity.Informational : AuditLogSeverity.Warning,
+                rejectedReason is null ? AuditLogSeverity.Information : AuditLogSeverity.Warning,
                 "SignatureAddinLegacyIdentityToken",
                 $"Legacy Exchange identity token call, {outcome}. " +
                 $"Metadata host from the token (not verified): " +

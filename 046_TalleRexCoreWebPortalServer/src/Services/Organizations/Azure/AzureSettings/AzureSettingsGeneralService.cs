@@ -562,11 +562,11 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 
 				// A NewTenantMode that is neither create nor attach falls through and returns the
 				// model with nothing persisted.
-				if (model.NewTenant.NewTenantMode == NewTenantMode.CreateCustomer)
+				if (model.NewTenant.NewTenantMode == NewTenantMode.CreateNewTenant)
 				{
 					return await CreateCustomer(model, orgItemId, packageId, loggedUserRole, effectiveUserId, basePortalUrl);
 				}
-				else if (model.NewTenant.NewTenantMode == NewTenantMode.AttachCustomer)
+				else if (model.NewTenant.NewTenantMode == NewTenantMode.AttachExistingTenant)
 				{
 					return await AttachExistingTenant(model, orgItemId, packageId, loggedUserRole, effectiveUserId);
 				}
