@@ -36,4 +36,10 @@ public enum AlertStyle
     /// </summary>
     [Text("alert-success")]
     Success,
+
+    /// <summary>
+    /// The name callers use for the danger <see cref="AlertStyle"/>: the same value as Error
+    /// </summary>
+    [Text("alert-danger")]
+    Danger = Error,
 }

@@ -444,4 +444,7 @@ public enum IconUi
     ListBullet,
     PlusCircleWithPlus,
     MarkerLocationWithPlus,
+    // Names that the client's layout (CheckInButton, Breadcrumb) shows, appended so the numbers above stay.
+    CheckIn,
+    CinderellaProviderPackageOrg,
 }

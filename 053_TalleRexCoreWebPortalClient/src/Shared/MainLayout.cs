@@ -153,7 +153,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared
         [JSInvokable]
         public async Task OnGlobalSpinnerNotDisposedError(string stackTrace)
         {
-            await AuthController.WriteAuditLog(AuditLogSeverityUi.Error, ClientAuditLogTaskName.ClientError, stackTrace);
+            await AuthController.WriteAuditLog(AuditLogSeverityUi.Error, ClientAuditLogTaskName.SpinnerError, stackTrace);
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)

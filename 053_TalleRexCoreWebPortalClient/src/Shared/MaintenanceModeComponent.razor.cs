@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
-using static TalleRex.Core.WebPortal.Dto.Shared.MaintenanceModeUi;
+using static TalleRex.Core.WebPortal.Dto.Settings.MaintenanceModeUi;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.MessageBox;
 using TalleRex.Core.WebPortal.Client.Helpers;
@@ -125,7 +125,7 @@ public class MaintenanceModeComponent : ComponentBase, IDisposable
             var maintenanceMode = await SystemController.GetMaintenanceMode(NavigationManager.Uri);
             // When the mode is none, the result is left as it was, so a page that was once blocked
             // or warned keeps that state after navigating while maintenance has ended.
-            if (maintenanceMode != MaintenanceModeNone)
+            if (maintenanceMode != Off)
             {
                 if (messageControls.Contains(pageControl))
                 {

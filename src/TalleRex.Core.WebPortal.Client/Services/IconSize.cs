@@ -11,5 +11,7 @@ public enum IconSize
     small,
     large,
     xLarge,
-    twoXLarge
+    twoXLarge,
+    // The name the client's components pass to IconsService.Class: the same value as large.
+    Large = large
 }

@@ -9,4 +9,9 @@ public class DropDownItem
     public string Text { get; set; }
     public IconUi? Icon { get; set; }
     public string Url { get; set; }
+    public string Id { get; set; }
+    /// <summary>
+    /// Marks the entry that is currently selected, e.g. the breadcrumb's current package or organization.
+    /// </summary>
+    public bool IsActive { get; set; }
 }

@@ -114,7 +114,7 @@ public class BackgroundActions : ComponentBase, IDisposable
 			var currentUser = await Auth.GetCurrentUser();
 			var hasAccess = AuthHelper.GetPermission(
 				currentUser,
-				PeerPerm.PrivilegedAccess);
+				PeerPerm.DocumentationPrivilegedAccessManagement);
 
 			if (!hasAccess.HasFlag(RoleAccessTypeUi.View))
 			{
@@ -124,7 +124,7 @@ public class BackgroundActions : ComponentBase, IDisposable
 			}
 
 			// requestId 0 fetches the summary data behind the icon and its pending badge.
-			var result = await PrivilegedAccessController.GetPamResponseData(requestId:0);
+			var result = await PrivilegedAccessController.GetPamResponseData(customerId:0);
 			_pamData = result;
 
 			// The icon class is recomputed only after a successful load; on failure the old class
