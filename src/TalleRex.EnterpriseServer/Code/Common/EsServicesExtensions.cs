@@ -11,7 +11,8 @@ namespace TalleRex.EnterpriseServer.Code.Common
         public static IServiceCollection RegisterEsServices(this IServiceCollection services)
         {
             // No service of TalleRex.EnterpriseServer.Code.* has an implementation yet: each is
-            // added here, as scoped, when it is written.
+            // added here, as scoped, when it is written. The data providers are classes of their own.
+            services.AddScoped<TalleRex.EnterpriseServer.Code.Data.DomainRegistrarDataProvider>();
             return services;
         }
     }
