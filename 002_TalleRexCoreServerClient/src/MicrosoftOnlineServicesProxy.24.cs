@@ -53,7 +53,7 @@ namespace TalleRex.Core.Server.Client
         {
             // The generic type given to RunSync must match the typed SendPostRequestAsync<bool>
             // call. It also fixes how result.Data is read.
-            var result = AsyncHelpers.RunSync<ApiResponse<bool>>(() => SendPostRequestAsync<bool>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsDeviceAutopilotRegistered"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<bool>>(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsDeviceAutopilotRegistered"), new
             {
                 settings = settings,
                 azureAdDeviceId = azureAdDeviceId,
@@ -70,7 +70,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<bool> IsDeviceAutopilotRegisteredAsync(OrganizationO365Settings settings, string azureAdDeviceId)
         {
-            var result = await SendPostRequestAsync<bool>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsDeviceAutopilotRegistered"), new
+            var result = await SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsDeviceAutopilotRegistered"), new
             {
                 settings = settings,
                 azureAdDeviceId = azureAdDeviceId,
@@ -89,7 +89,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public bool IsAzureAdDeviceExists(OrganizationO365Settings settings, string azureAdDeviceId)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<bool>>(() => SendPostRequestAsync<bool>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsAzureAdDeviceExists"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<bool>>(() => SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsAzureAdDeviceExists"), new
             {
                 settings = settings,
                 azureAdDeviceId = azureAdDeviceId,
@@ -104,7 +104,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<bool> IsAzureAdDeviceExistsAsync(OrganizationO365Settings settings, string azureAdDeviceId)
         {
-            var result = await SendPostRequestAsync<bool>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsAzureAdDeviceExists"), new
+            var result = await SendPostRequestAsync<bool, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/IsAzureAdDeviceExists"), new
             {
                 settings = settings,
                 azureAdDeviceId = azureAdDeviceId,
@@ -126,7 +126,7 @@ namespace TalleRex.Core.Server.Client
         {
             // settings is passed directly and not wrapped in new { settings }. Wrapping it would
             // change the body shape this route expects.
-            var result = AsyncHelpers.RunSync<ApiResponse<AutopilotImportedDevice[]>>(() => SendPostRequestAsync<AutopilotImportedDevice[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevices"), settings));
+            var result = AsyncHelpers.RunSync<ApiResponse<AutopilotImportedDevice[]>>(() => SendPostRequestAsync<AutopilotImportedDevice[], object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevices"), settings));
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -139,7 +139,7 @@ namespace TalleRex.Core.Server.Client
         {
             // The body is the bare settings object, the same as in the blocking form. The two
             // forms must stay in step.
-            var result = await SendPostRequestAsync<AutopilotImportedDevice[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevices"), settings);
+            var result = await SendPostRequestAsync<AutopilotImportedDevice[], object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevices"), settings);
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -154,7 +154,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public AutopilotImportedDevice AddAutopilotImportedDevice(OrganizationO365Settings settings, AutopilotImportedDevice device)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<AutopilotImportedDevice>>(() => SendPostRequestAsync<AutopilotImportedDevice>(EnviromentHelper.GetUri("MicrosoftOnlineServices/AddAutopilotImportedDevice"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<AutopilotImportedDevice>>(() => SendPostRequestAsync<AutopilotImportedDevice, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/AddAutopilotImportedDevice"), new
             {
                 settings = settings,
                 device = device,
@@ -169,7 +169,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<AutopilotImportedDevice> AddAutopilotImportedDeviceAsync(OrganizationO365Settings settings, AutopilotImportedDevice device)
         {
-            var result = await SendPostRequestAsync<AutopilotImportedDevice>(EnviromentHelper.GetUri("MicrosoftOnlineServices/AddAutopilotImportedDevice"), new
+            var result = await SendPostRequestAsync<AutopilotImportedDevice, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/AddAutopilotImportedDevice"), new
             {
                 settings = settings,
                 device = device,
@@ -188,7 +188,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public AutopilotImportedDevice GetAutopilotImportedDevice(OrganizationO365Settings settings, string id)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<AutopilotImportedDevice>>(() => SendPostRequestAsync<AutopilotImportedDevice>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevice"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<AutopilotImportedDevice>>(() => SendPostRequestAsync<AutopilotImportedDevice, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevice"), new
             {
                 settings = settings,
                 id = id,
@@ -203,7 +203,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<AutopilotImportedDevice> GetAutopilotImportedDeviceAsync(OrganizationO365Settings settings, string id)
         {
-            var result = await SendPostRequestAsync<AutopilotImportedDevice>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevice"), new
+            var result = await SendPostRequestAsync<AutopilotImportedDevice, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetAutopilotImportedDevice"), new
             {
                 settings = settings,
                 id = id,
@@ -222,7 +222,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public string FindManagedDeviceIdByAzureAdDeviceId(OrganizationO365Settings settings, string azureAdDeviceId)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<string>>(() => SendPostRequestAsync<string>(EnviromentHelper.GetUri("MicrosoftOnlineServices/FindManagedDeviceIdByAzureAdDeviceId"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<string>>(() => SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/FindManagedDeviceIdByAzureAdDeviceId"), new
             {
                 settings = settings,
                 azureAdDeviceId = azureAdDeviceId,
@@ -237,7 +237,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<string> FindManagedDeviceIdByAzureAdDeviceIdAsync(OrganizationO365Settings settings, string azureAdDeviceId)
         {
-            var result = await SendPostRequestAsync<string>(EnviromentHelper.GetUri("MicrosoftOnlineServices/FindManagedDeviceIdByAzureAdDeviceId"), new
+            var result = await SendPostRequestAsync<string, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/FindManagedDeviceIdByAzureAdDeviceId"), new
             {
                 settings = settings,
                 azureAdDeviceId = azureAdDeviceId,
@@ -287,7 +287,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public ManagedDevicePrimaryUser GetManagedDevicePrimaryUser(OrganizationO365Settings settings, string managedDeviceId)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<ManagedDevicePrimaryUser>>(() => SendPostRequestAsync<ManagedDevicePrimaryUser>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetManagedDevicePrimaryUser"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<ManagedDevicePrimaryUser>>(() => SendPostRequestAsync<ManagedDevicePrimaryUser, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetManagedDevicePrimaryUser"), new
             {
                 settings = settings,
                 managedDeviceId = managedDeviceId,
@@ -302,7 +302,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<ManagedDevicePrimaryUser> GetManagedDevicePrimaryUserAsync(OrganizationO365Settings settings, string managedDeviceId)
         {
-            var result = await SendPostRequestAsync<ManagedDevicePrimaryUser>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetManagedDevicePrimaryUser"), new
+            var result = await SendPostRequestAsync<ManagedDevicePrimaryUser, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetManagedDevicePrimaryUser"), new
             {
                 settings = settings,
                 managedDeviceId = managedDeviceId,
@@ -322,7 +322,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public DeviceGroupOperationResult SetGroupDevices(OrganizationO365Settings settings, string groupName, string[] devicesIds)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<DeviceGroupOperationResult>>(() => SendPostRequestAsync<DeviceGroupOperationResult>(EnviromentHelper.GetUri("MicrosoftOnlineServices/SetGroupDevices"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<DeviceGroupOperationResult>>(() => SendPostRequestAsync<DeviceGroupOperationResult, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/SetGroupDevices"), new
             {
                 settings = settings,
                 groupName = groupName,
@@ -338,7 +338,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<DeviceGroupOperationResult> SetGroupDevicesAsync(OrganizationO365Settings settings, string groupName, string[] devicesIds)
         {
-            var result = await SendPostRequestAsync<DeviceGroupOperationResult>(EnviromentHelper.GetUri("MicrosoftOnlineServices/SetGroupDevices"), new
+            var result = await SendPostRequestAsync<DeviceGroupOperationResult, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/SetGroupDevices"), new
             {
                 settings = settings,
                 groupName = groupName,
@@ -358,7 +358,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public string[] GetGroupDevicesIds(OrganizationO365Settings settings, string groupName)
         {
-            var result = AsyncHelpers.RunSync<ApiResponse<string[]>>(() => SendPostRequestAsync<string[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetGroupDevicesIds"), new
+            var result = AsyncHelpers.RunSync<ApiResponse<string[]>>(() => SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetGroupDevicesIds"), new
             {
                 settings = settings,
                 groupName = groupName,
@@ -373,7 +373,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<string[]> GetGroupDevicesIdsAsync(OrganizationO365Settings settings, string groupName)
         {
-            var result = await SendPostRequestAsync<string[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetGroupDevicesIds"), new
+            var result = await SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetGroupDevicesIds"), new
             {
                 settings = settings,
                 groupName = groupName,

@@ -22,7 +22,7 @@ namespace TalleRex.Core.Server.Client
             // Here settings is posted as the whole body rather than wrapped in an anonymous
             // object, so the server must read it unwrapped. Wrapping it would change the request
             // shape this endpoint receives.
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage[]>(
+            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetEnrollmentStatusPages"), settings);
 
             if (!response.IsSuccess)
@@ -40,7 +40,7 @@ namespace TalleRex.Core.Server.Client
             // The anonymous object's property names (settings, profileId) become the field names
             // of the request body. Renaming these locals changes what the server receives, so keep
             // them aligned with the async twin and the server's parameters.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPage>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetEnrollmentStatusPageById"), new { settings, profileId }));
 
             // A failed response throws the exception the response supplies, so callers never see a
@@ -59,7 +59,7 @@ namespace TalleRex.Core.Server.Client
         public async Task<IntuneEnrollmentStatusPage?> GetEnrollmentStatusPageByIdAsync(
             OrganizationO365Settings settings, string profileId)
         {
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage>(
+            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetEnrollmentStatusPageById"), new { settings, profileId});
 
             if (!response.IsSuccess)
@@ -76,7 +76,7 @@ namespace TalleRex.Core.Server.Client
         {
             // Every sync method blocks the calling thread through AsyncHelpers.RunSync until the
             // request completes. The async twins post the identical body to the same endpoint.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPage>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateEnrollmentStatusPage"), new { settings, profile }));
 
             if (!response.IsSuccess)
@@ -87,7 +87,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<IntuneEnrollmentStatusPage> CreateEnrollmentStatusPageAsync(OrganizationO365Settings settings, IntuneEnrollmentStatusPage profile)
         {
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage>(
+            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateEnrollmentStatusPage"), new { settings, profile });
 
             if (!response.IsSuccess)
@@ -101,7 +101,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public IntuneEnrollmentStatusPage UpdateEnrollmentStatusPage(OrganizationO365Settings settings, IntuneEnrollmentStatusPage profile)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPage>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateEnrollmentStatusPage"), new { settings, profile }));
 
             if (!response.IsSuccess)
@@ -112,7 +112,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<IntuneEnrollmentStatusPage> UpdateEnrollmentStatusPageAsync(OrganizationO365Settings settings, IntuneEnrollmentStatusPage profile)
         {
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage>(
+            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPage, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateEnrollmentStatusPage"), new { settings, profile });
 
             if (!response.IsSuccess)
@@ -145,7 +145,7 @@ namespace TalleRex.Core.Server.Client
 
         public IntuneEnrollmentStatusPageAssignment[] GetEnrollmentStatusPageAssignments(OrganizationO365Settings settings, string profileId)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment[]>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetEnrollmentStatusPageAssignments"), new { settings, profileId}));
 
             if (!response.IsSuccess)
@@ -156,7 +156,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<IntuneEnrollmentStatusPageAssignment[]> GetEnrollmentStatusPageAssignmentsAsync(OrganizationO365Settings settings, string profileId)
         {
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment[]>(
+            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetEnrollmentStatusPageAssignments"), new { settings, profileId});
 
             if (!response.IsSuccess)
@@ -173,7 +173,7 @@ namespace TalleRex.Core.Server.Client
             OrganizationO365Settings settings, string profileId, 
             IntuneEnrollmentStatusPageAssignment assignment)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateEnrollmentStatusPageAssignment"), new { settings, profileId, assignment }));
 
             if (!response.IsSuccess)
@@ -186,7 +186,7 @@ namespace TalleRex.Core.Server.Client
             OrganizationO365Settings settings, string profileId, 
             IntuneEnrollmentStatusPageAssignment assignment)
         {
-            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment>(
+            var response = await SendPostRequestAsync<IntuneEnrollmentStatusPageAssignment, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateEnrollmentStatusPageAssignment"), new { settings, profileId, assignment });
 
             if (!response.IsSuccess)
@@ -228,7 +228,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public IntuneAppInfo[] GetApps(OrganizationO365Settings settings)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneAppInfo[]>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<IntuneAppInfo[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetApps"), settings));
 
             if (!response.IsSuccess)
@@ -239,7 +239,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<IntuneAppInfo[]> GetAppsAsync(OrganizationO365Settings settings)
         {
-            var response = await SendPostRequestAsync<IntuneAppInfo[]>(
+            var response = await SendPostRequestAsync<IntuneAppInfo[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetApps"), settings);
 
             if (!response.IsSuccess)
@@ -254,7 +254,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Guid CreateIntuneWinApp(OrganizationO365Settings settings, IntuneAppInfo appInfo, IntuneWinAppConfig appConfig)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateIntuneWinApp"), new { settings, appInfo, appConfig }));
 
             if (!response.IsSuccess)
@@ -265,7 +265,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Guid> CreateIntuneWinAppAsync(OrganizationO365Settings settings, IntuneAppInfo appInfo, IntuneWinAppConfig appConfig)
         {
-            var response = await SendPostRequestAsync<Guid>(
+            var response = await SendPostRequestAsync<Guid, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateIntuneWinApp"), new { settings, appInfo, appConfig });
 
             if (!response.IsSuccess)
@@ -280,7 +280,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public string UpdateIntuneWinApp(OrganizationO365Settings settings, IntuneAppInfo appInfo, IntuneWinAppConfig appConfig)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateIntuneWinApp"), new { settings, appInfo, appConfig }));
 
             if (!response.IsSuccess)
@@ -291,7 +291,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<string> UpdateIntuneWinAppAsync(OrganizationO365Settings settings, IntuneAppInfo appInfo, IntuneWinAppConfig appConfig)
         {
-            var response = await SendPostRequestAsync<string>(
+            var response = await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateIntuneWinApp"), new { settings, appInfo, appConfig });
 
             if (!response.IsSuccess)
@@ -306,7 +306,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Guid CreateIntuneMicrosoft365App(OrganizationO365Settings settings, IntuneAppInfo appInfo, IntuneMicrosoft365AppConfig appConfig)
         {
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid>(
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateIntuneMicrosoft365App"), new { settings, appInfo, appConfig }));
 
             if (!response.IsSuccess)
@@ -317,7 +317,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Guid> CreateIntuneMicrosoft365AppAsync(OrganizationO365Settings settings, IntuneAppInfo appInfo, IntuneMicrosoft365AppConfig appConfig)
         {
-            var response = await SendPostRequestAsync<Guid>(
+            var response = await SendPostRequestAsync<Guid, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateIntuneMicrosoft365App"), new { settings, appInfo, appConfig });
 
             if (!response.IsSuccess)
