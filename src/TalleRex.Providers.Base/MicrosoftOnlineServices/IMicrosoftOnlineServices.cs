@@ -21,6 +21,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
@@ -228,6 +229,8 @@ public interface IMicrosoftOnlineServices
     ResultObject VerifyO365Domain(OrganizationO365Settings settings, string domainName);
     List<O365DomainInfo> GetO365AllTenantDomains(OrganizationO365Settings settings);
     List<DnsRecord> GetO365DomainDnsRecords(string domain, OrganizationO365Settings settings);
+    AnalyzedEmailsResult GetAnalyzedEmails(OrganizationO365Settings o365Settings, string networkMessageId, DateTime startUtc, DateTime endUtc);
+    EmailRemediationOutcome RemediateAnalyzedEmails(OrganizationO365Settings o365Settings, EmailRemediationRequest request);
     EmailThreatSubmissionOutcome SubmitEmailThreat(OrganizationO365Settings o365Settings, EmailThreatSubmissionRequest request);
     TeamsPresenceAppInfo CreateTeamsPresenceApp(string tenantId, string displayName);
     TeamsPresenceAppInfo? ValidateTeamsPresenceApp(string tenantId, string clientId, string clientSecret);
@@ -393,6 +396,8 @@ public interface IMicrosoftOnlineServices
     Task<VerifiedIdPresentationResult> CreateVerifiedIdPresentationRequest(VerifiedIdIssuerConfig cfg, string state, string callbackApiKey, int matchConfidenceThreshold = 70);
     bool UpdatePasswordResetPolicy(OrganizationO365Settings settings, PasswordResetPoliciesUpdateModel updateModel);
     Task DismissRiskyUsers(OrganizationO365Settings settings, string[] userIds);
+    List<AadConditionalAccessPolicy> GetAllConditionalAccessPolicies(OrganizationO365Settings settings);
+    void AddConditionalAccessPolicy(OrganizationO365Settings settings, AadConditionalAccessPolicy policy);
     void DeleteConditionalAccessPolicy(OrganizationO365Settings settings, string policyId);
     void ExcludeUserFromConditionalAccessPolicy(OrganizationO365Settings settings, string policyId, string userObjectId);
     bool IsServicePrincipalConsented(OrganizationO365Settings settings, string appId);
