@@ -21,6 +21,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
@@ -48,6 +49,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 /// </summary>
 public interface IMicrosoftOnlineServices
 {
+    WindowsAutopilotProfilesCountModel GetWindowsAutopilotProfilesCount(OrganizationO365Settings settings);
     IntuneWindowsAutopilotProfile[] GetWindowsAutopilotProfiles(OrganizationO365Settings settings, bool includeAssignments);
     IntuneWindowsAutopilotProfile GetWindowsAutopilotProfileById(OrganizationO365Settings settings, string profileId);
     IntuneWindowsAutopilotProfile CreateWindowsAutopilotProfile(OrganizationO365Settings settings, IntuneWindowsAutopilotProfile profile);
@@ -132,6 +134,8 @@ public interface IMicrosoftOnlineServices
     bool IsPowershellModuleInstalled(string name);
     void InstallPowershellModule(string name);
     byte[] GenerateJoinAadProvisioningPackage(string token);
+    DefenderApiResponse GetGraphSecurityResource(OrganizationO365Settings o365Settings, string relativePath);
+    DefenderApiResponse GetDefenderEndpointResource(OrganizationO365Settings o365Settings, string relativePath);
     AzureStorageAccounts.AzureStorageAccountsItem[] GetStorageAccounts(OrganizationO365Settings o365Settings);
     AzureStorageAccounts.AzureStorageContainerItem[] GetStorageContainers(OrganizationO365Settings o365Settings, string resourceGroupName, string accountName);
     AzureStorageAccounts.AzureStorageDataProtection GetStorageDataProtection(OrganizationO365Settings o365Settings, string resourceGroupName, string accountName);
