@@ -143,6 +143,8 @@ public interface IMicrosoftOnlineServices
     AzureStorageAccounts.AzureStorageAccountsItem CreateStorageAccount(OrganizationO365Settings o365Settings, AzureStorageAccounts.CreateStorageAccountRequest request);
     AzureSqlServerItem[] GetSqlServers(OrganizationO365Settings o365Settings);
     AzureSqlFirewallRuleItem[] GetSqlServerFirewallRules(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
+    AzureSqlDatabaseSecurityItem[] GetSqlDatabaseSecurity(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
+    AzureSqlDatabaseBackupPolicy[] GetSqlDatabaseBackupPolicies(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
     AzureSqlServerAuditingSettings GetSqlServerAuditingSettings(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
     AzureMySqlServerItem[] GetMySqlFlexibleServers(OrganizationO365Settings o365Settings);
     AzureDbFirewallRuleItem[] GetMySqlFlexibleServerFirewallRules(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
@@ -163,6 +165,8 @@ public interface IMicrosoftOnlineServices
     TalleRex.Providers.Base.MicrosoftOnlineServices.ResourceManagement.AzureResourceLockItem[] GetResourceLocks(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings);
     TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost.AzureAdvisorRecommendationItem[] GetAdvisorRecommendations(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, string category);
     TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost.AzureCostQueryResult GetAzureCosts(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, System.DateTime from, System.DateTime to, string groupDimension, string groupTagKey, bool daily, bool amortized);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost.AzureMetricQueryResult GetAzureResourceMetrics(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, string resourceId, string metricNames, string aggregation, System.DateTime from, System.DateTime to, string interval, string filter, int top, string orderBy);
+    AzureStorageTierUsage GetStorageTierUsage(OrganizationO365Settings o365Settings, string resourceGroupName, string accountName);
     AzureReservationRecommendationItem[] GetReservationRecommendations(OrganizationO365Settings o365Settings, string lookBackPeriod);
     AzureReservationItem[] GetPartnerReservations(OrganizationO365Settings o365Settings);
     AzureReservationUtilizationItem[] GetPartnerReservationUtilization(OrganizationO365Settings o365Settings, string reservationOrderId, string reservationId, bool daily, DateTime from, DateTime to);
