@@ -185,6 +185,7 @@ public interface IMicrosoftOnlineServices
     Task<BoolResult> CustomerExist(Guid tenantId);
     Task<BoolResult> IsAllowedDelegateAccessForCustomer(Guid tenantId);
     Task<O365Profile> GetProfileByTenantId(Guid tenantId);
+    Task<O365CustomerCreateResult> CreateCustomer(O365CreateCustomer profile);
     Task DeleteCustomer(Guid tenantId);
     Task DeletePartnerCustomerRelationship(Guid tenantId);
     Task<ResultObject> UpdateProfile(Guid tenantId, O365Profile profile);
@@ -284,6 +285,7 @@ public interface IMicrosoftOnlineServices
     void ChangePstFolderClass(string pstFileName, string folderIdFromPst, string folderClass);
     int GetPstFolderItemsCount(string pstFileName, string folderIdFromPst);
     Task DeleteAccessAssignments(string adminRelationshipId);
+    SyncGroupWithO365Result SyncGroupWithO365(OrganizationO365Settings settings, OrganizationSecurityGroup groupToSync, List<ExchangeAccount> members, List<ExchangeAccount> oldMembers, bool deleteUnmatchedUsers, bool onlyChecking);
     void UnSyncGroupWithO365(OrganizationO365Settings settings, OrganizationSecurityGroup groupToSync);
     List<OrganizationSecurityGroup> GetAllO365Groups(OrganizationO365Settings settings);
     GuestUser[] GetGuestUsers(OrganizationO365Settings settings);
@@ -311,12 +313,15 @@ public interface IMicrosoftOnlineServices
     Task UpdateUserLicensesServicePlans(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, List<O365UserLicense> licenses);
     List<O365LicenseServicePlan> GetUserO365ServicePlans(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuId);
     Task<List<O365LicenseServicePlan>> GetUserO365ServicePlansByPartnerAPI(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuId);
+    M365AppUserDetail[] GetM365AppUsages(OrganizationO365Settings settings, M365AppUsagePeriod period);
     string CreateMicrosoft365Group(OrganizationO365Settings settings, string displayName, string description, string mailNickName, string[] ownersUserPrincipalNames);
     List<Microsoft365Group> GetAllMicrosoft365Groups(OrganizationO365Settings settings);
     Microsoft365Group? GetMicrosoft365Group(OrganizationO365Settings settings, string groupId);
     List<Microsoft365Group> GetMicrosoft365GroupsByDisplayName(OrganizationO365Settings settings, string displayName);
     void DeleteMicrosoft365Group(OrganizationO365Settings settings, string groupId);
     void UpdateMicrosoft365Group(OrganizationO365Settings settings, string groupId, string displayName, string mailNickname, string description, string[] ownersUserPrincipalNames);
+    O365UserRoles GetO365UserRoles(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId);
+    void SetO365UserRoles(OrganizationO365Settings settings, string userPrincipalName, string? azureObjectId, O365UserRoles newRoles);
     OrganizationUser[] GetO365UsersRoles(OrganizationO365Settings settings, ExchangeAccount[] accounts);
     List<MsolRoleMember> GetAADRoleMembersById(OrganizationO365Settings settings, Guid roleObjectId);
     bool VerifySharePointOnlineSiteAvailability(OrganizationO365Settings settings);
