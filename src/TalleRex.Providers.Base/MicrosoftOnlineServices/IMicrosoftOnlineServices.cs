@@ -409,6 +409,9 @@ public interface IMicrosoftOnlineServices
     Task<VerifiedIdPresentationResult> CreateVerifiedIdPresentationRequest(VerifiedIdIssuerConfig cfg, string state, string callbackApiKey, int matchConfidenceThreshold = 70);
     bool UpdatePasswordResetPolicy(OrganizationO365Settings settings, PasswordResetPoliciesUpdateModel updateModel);
     Task DismissRiskyUsers(OrganizationO365Settings settings, string[] userIds);
+    MfaExpandedTenantModel GetMfaExpandedTenantModel(OrganizationO365Settings settings);
+    SecurityDefaultsPolicy GetSecurityDefaultsPolicy(OrganizationO365Settings settings);
+    void UpdateSecurityDefaultsPolicy(OrganizationO365Settings settings, SecurityDefaultsPolicy policy);
     List<AadConditionalAccessPolicy> GetAllConditionalAccessPolicies(OrganizationO365Settings settings);
     void AddConditionalAccessPolicy(OrganizationO365Settings settings, AadConditionalAccessPolicy policy);
     void DeleteConditionalAccessPolicy(OrganizationO365Settings settings, string policyId);

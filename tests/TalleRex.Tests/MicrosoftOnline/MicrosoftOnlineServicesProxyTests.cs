@@ -68,4 +68,18 @@ public class MicrosoftOnlineServicesProxyTests
 		Assert.True(snapshot.Reachable);
 		Assert.Equal(("r1", 2, "US"), (snapshot.VoiceRoutes[0].Identity, snapshot.VoiceRoutes[0].Priority, snapshot.VoiceRoutes[0].OnlinePstnUsages.Single()));
 	}
+
+	[Fact]
+	public void AutopilotProfilesCount_PostsTheSettingsThemselvesAsTheBody_AndReadsTheCount()
+	{
+		var (proxy, handler) = Make("{\"Count\":7,\"HasErrors\":false}");
+		var tenant = Guid.NewGuid();
+
+		var result = proxy.GetWindowsAutopilotProfilesCount(new TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings { TenantId = tenant });
+
+		Assert.EndsWith("/MicrosoftOnlineServices/GetWindowsAutopilotProfilesCount", handler.Request!.RequestUri!.ToString());
+		var sent = Newtonsoft.Json.Linq.JObject.Parse(handler.Sent!);
+		Assert.Equal((tenant, (Newtonsoft.Json.Linq.JToken?)null), ((Guid)sent["TenantId"]!, sent["settings"]));
+		Assert.Equal(7, result.Count);
+	}
 }
