@@ -21,6 +21,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
@@ -47,6 +49,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 /// </summary>
 public interface IMicrosoftOnlineServices
 {
+    WindowsAutopilotProfilesCountModel GetWindowsAutopilotProfilesCount(OrganizationO365Settings settings);
     IntuneWindowsAutopilotProfile[] GetWindowsAutopilotProfiles(OrganizationO365Settings settings, bool includeAssignments);
     IntuneWindowsAutopilotProfile GetWindowsAutopilotProfileById(OrganizationO365Settings settings, string profileId);
     IntuneWindowsAutopilotProfile CreateWindowsAutopilotProfile(OrganizationO365Settings settings, IntuneWindowsAutopilotProfile profile);
@@ -131,6 +134,8 @@ public interface IMicrosoftOnlineServices
     bool IsPowershellModuleInstalled(string name);
     void InstallPowershellModule(string name);
     byte[] GenerateJoinAadProvisioningPackage(string token);
+    DefenderApiResponse GetGraphSecurityResource(OrganizationO365Settings o365Settings, string relativePath);
+    DefenderApiResponse GetDefenderEndpointResource(OrganizationO365Settings o365Settings, string relativePath);
     AzureStorageAccounts.AzureStorageAccountsItem[] GetStorageAccounts(OrganizationO365Settings o365Settings);
     AzureStorageAccounts.AzureStorageContainerItem[] GetStorageContainers(OrganizationO365Settings o365Settings, string resourceGroupName, string accountName);
     AzureStorageAccounts.AzureStorageDataProtection GetStorageDataProtection(OrganizationO365Settings o365Settings, string resourceGroupName, string accountName);
@@ -138,6 +143,8 @@ public interface IMicrosoftOnlineServices
     AzureStorageAccounts.AzureStorageAccountsItem CreateStorageAccount(OrganizationO365Settings o365Settings, AzureStorageAccounts.CreateStorageAccountRequest request);
     AzureSqlServerItem[] GetSqlServers(OrganizationO365Settings o365Settings);
     AzureSqlFirewallRuleItem[] GetSqlServerFirewallRules(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
+    AzureSqlDatabaseSecurityItem[] GetSqlDatabaseSecurity(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
+    AzureSqlDatabaseBackupPolicy[] GetSqlDatabaseBackupPolicies(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
     AzureSqlServerAuditingSettings GetSqlServerAuditingSettings(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
     AzureMySqlServerItem[] GetMySqlFlexibleServers(OrganizationO365Settings o365Settings);
     AzureDbFirewallRuleItem[] GetMySqlFlexibleServerFirewallRules(OrganizationO365Settings o365Settings, string resourceGroupName, string serverName);
@@ -158,6 +165,8 @@ public interface IMicrosoftOnlineServices
     TalleRex.Providers.Base.MicrosoftOnlineServices.ResourceManagement.AzureResourceLockItem[] GetResourceLocks(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings);
     TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost.AzureAdvisorRecommendationItem[] GetAdvisorRecommendations(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, string category);
     TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost.AzureCostQueryResult GetAzureCosts(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, System.DateTime from, System.DateTime to, string groupDimension, string groupTagKey, bool daily, bool amortized);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost.AzureMetricQueryResult GetAzureResourceMetrics(TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, string resourceId, string metricNames, string aggregation, System.DateTime from, System.DateTime to, string interval, string filter, int top, string orderBy);
+    AzureStorageTierUsage GetStorageTierUsage(OrganizationO365Settings o365Settings, string resourceGroupName, string accountName);
     AzureReservationRecommendationItem[] GetReservationRecommendations(OrganizationO365Settings o365Settings, string lookBackPeriod);
     AzureReservationItem[] GetPartnerReservations(OrganizationO365Settings o365Settings);
     AzureReservationUtilizationItem[] GetPartnerReservationUtilization(OrganizationO365Settings o365Settings, string reservationOrderId, string reservationId, bool daily, DateTime from, DateTime to);
@@ -176,6 +185,7 @@ public interface IMicrosoftOnlineServices
     Task<BoolResult> CustomerExist(Guid tenantId);
     Task<BoolResult> IsAllowedDelegateAccessForCustomer(Guid tenantId);
     Task<O365Profile> GetProfileByTenantId(Guid tenantId);
+    Task<O365CustomerCreateResult> CreateCustomer(O365CreateCustomer profile);
     Task DeleteCustomer(Guid tenantId);
     Task DeletePartnerCustomerRelationship(Guid tenantId);
     Task<ResultObject> UpdateProfile(Guid tenantId, O365Profile profile);
@@ -228,6 +238,8 @@ public interface IMicrosoftOnlineServices
     ResultObject VerifyO365Domain(OrganizationO365Settings settings, string domainName);
     List<O365DomainInfo> GetO365AllTenantDomains(OrganizationO365Settings settings);
     List<DnsRecord> GetO365DomainDnsRecords(string domain, OrganizationO365Settings settings);
+    AnalyzedEmailsResult GetAnalyzedEmails(OrganizationO365Settings o365Settings, string networkMessageId, DateTime startUtc, DateTime endUtc);
+    EmailRemediationOutcome RemediateAnalyzedEmails(OrganizationO365Settings o365Settings, EmailRemediationRequest request);
     EmailThreatSubmissionOutcome SubmitEmailThreat(OrganizationO365Settings o365Settings, EmailThreatSubmissionRequest request);
     TeamsPresenceAppInfo CreateTeamsPresenceApp(string tenantId, string displayName);
     TeamsPresenceAppInfo? ValidateTeamsPresenceApp(string tenantId, string clientId, string clientSecret);
@@ -273,6 +285,7 @@ public interface IMicrosoftOnlineServices
     void ChangePstFolderClass(string pstFileName, string folderIdFromPst, string folderClass);
     int GetPstFolderItemsCount(string pstFileName, string folderIdFromPst);
     Task DeleteAccessAssignments(string adminRelationshipId);
+    SyncGroupWithO365Result SyncGroupWithO365(OrganizationO365Settings settings, OrganizationSecurityGroup groupToSync, List<ExchangeAccount> members, List<ExchangeAccount> oldMembers, bool deleteUnmatchedUsers, bool onlyChecking);
     void UnSyncGroupWithO365(OrganizationO365Settings settings, OrganizationSecurityGroup groupToSync);
     List<OrganizationSecurityGroup> GetAllO365Groups(OrganizationO365Settings settings);
     GuestUser[] GetGuestUsers(OrganizationO365Settings settings);
@@ -300,12 +313,15 @@ public interface IMicrosoftOnlineServices
     Task UpdateUserLicensesServicePlans(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, List<O365UserLicense> licenses);
     List<O365LicenseServicePlan> GetUserO365ServicePlans(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuId);
     Task<List<O365LicenseServicePlan>> GetUserO365ServicePlansByPartnerAPI(string userPrincipalName, string azureObjectId, OrganizationO365Settings settings, Guid skuId);
+    M365AppUserDetail[] GetM365AppUsages(OrganizationO365Settings settings, M365AppUsagePeriod period);
     string CreateMicrosoft365Group(OrganizationO365Settings settings, string displayName, string description, string mailNickName, string[] ownersUserPrincipalNames);
     List<Microsoft365Group> GetAllMicrosoft365Groups(OrganizationO365Settings settings);
     Microsoft365Group? GetMicrosoft365Group(OrganizationO365Settings settings, string groupId);
     List<Microsoft365Group> GetMicrosoft365GroupsByDisplayName(OrganizationO365Settings settings, string displayName);
     void DeleteMicrosoft365Group(OrganizationO365Settings settings, string groupId);
     void UpdateMicrosoft365Group(OrganizationO365Settings settings, string groupId, string displayName, string mailNickname, string description, string[] ownersUserPrincipalNames);
+    O365UserRoles GetO365UserRoles(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId);
+    void SetO365UserRoles(OrganizationO365Settings settings, string userPrincipalName, string? azureObjectId, O365UserRoles newRoles);
     OrganizationUser[] GetO365UsersRoles(OrganizationO365Settings settings, ExchangeAccount[] accounts);
     List<MsolRoleMember> GetAADRoleMembersById(OrganizationO365Settings settings, Guid roleObjectId);
     bool VerifySharePointOnlineSiteAvailability(OrganizationO365Settings settings);
@@ -393,6 +409,11 @@ public interface IMicrosoftOnlineServices
     Task<VerifiedIdPresentationResult> CreateVerifiedIdPresentationRequest(VerifiedIdIssuerConfig cfg, string state, string callbackApiKey, int matchConfidenceThreshold = 70);
     bool UpdatePasswordResetPolicy(OrganizationO365Settings settings, PasswordResetPoliciesUpdateModel updateModel);
     Task DismissRiskyUsers(OrganizationO365Settings settings, string[] userIds);
+    MfaExpandedTenantModel GetMfaExpandedTenantModel(OrganizationO365Settings settings);
+    SecurityDefaultsPolicy GetSecurityDefaultsPolicy(OrganizationO365Settings settings);
+    void UpdateSecurityDefaultsPolicy(OrganizationO365Settings settings, SecurityDefaultsPolicy policy);
+    List<AadConditionalAccessPolicy> GetAllConditionalAccessPolicies(OrganizationO365Settings settings);
+    void AddConditionalAccessPolicy(OrganizationO365Settings settings, AadConditionalAccessPolicy policy);
     void DeleteConditionalAccessPolicy(OrganizationO365Settings settings, string policyId);
     void ExcludeUserFromConditionalAccessPolicy(OrganizationO365Settings settings, string policyId, string userObjectId);
     bool IsServicePrincipalConsented(OrganizationO365Settings settings, string appId);
