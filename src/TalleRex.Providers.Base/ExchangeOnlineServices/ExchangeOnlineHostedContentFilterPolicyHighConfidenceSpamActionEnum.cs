@@ -1,0 +1,14 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+/// <summary>
+/// The values of the anti-spam policy setting of this name, as the cmdlets read and write them.
+/// </summary>
+public enum ExchangeOnlineHostedContentFilterPolicyHighConfidenceSpamActionEnum
+{
+    MoveToJmf,
+    AddXHeader,
+    ModifySubject,
+    Redirect,
+    Delete,
+    Quarantine,
+}

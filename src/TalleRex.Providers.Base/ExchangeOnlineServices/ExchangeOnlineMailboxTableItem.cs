@@ -1,0 +1,28 @@
+using System;
+
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+/// <summary>
+/// A mailbox row of the mailbox list (Get-Mailbox with the selected properties, or a Graph user); LimitSizeInBytes is parsed from ProhibitSendReceiveQuota.
+/// </summary>
+public class ExchangeOnlineMailboxTableItem
+{
+    public Guid Guid { get; set; }
+    public string ExternalDirectoryObjectId { get; set; }
+    public string UserPrincipalName { get; set; }
+    public string Name { get; set; }
+    public string DisplayName { get; set; }
+    public string FirstName { get; set; }
+    public string LastName { get; set; }
+    public string PrimaryEmailAddress { get; set; }
+    public string PrimarySmtpAddress { get; set; }
+    public string RecipientTypeDetails { get; set; }
+    public DateTime WhenCreated { get; set; }
+    public bool LitigationHoldEnabled { get; set; }
+    public string MaxSendSize { get; set; }
+    public string MaxReceiveSize { get; set; }
+    public string ProhibitSendReceiveQuota { get; set; }
+    public long LimitSizeInBytes { get; set; }
+    public string ArchiveDatabase { get; set; }
+    public string RetentionPolicy { get; set; }
+}
