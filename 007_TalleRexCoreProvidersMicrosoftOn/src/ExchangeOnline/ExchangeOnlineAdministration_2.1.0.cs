@@ -6,9 +6,7 @@ using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using System.Security.Authentication;
 using TalleRex.Base.Shell;
-using TalleRex.Base.Environment;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Providers.Base.ExchangeOnlineServices.EntraProvisioningPackages;
 
 #pragma warning disable 1591
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
