@@ -8,9 +8,7 @@ using System.Management.Automation.Runspaces;
 using System.Security.Authentication;
 using System.Text.RegularExpressions;
 using TalleRex.Base.Shell;
-using TalleRex.Base.Environment;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Providers.Base.ExchangeOnlineServices.EntraProvisioningPackages;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 #pragma warning disable 1591
