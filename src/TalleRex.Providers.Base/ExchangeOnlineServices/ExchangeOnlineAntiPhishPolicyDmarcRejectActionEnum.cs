@@ -2,10 +2,8 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
 /// <summary>
 /// The DmarcRejectAction values of an anti-phishing policy, named as the cmdlets read and write them.
+/// The cmdlet value is read and written by member name; no caller names a member yet.
 /// </summary>
 public enum ExchangeOnlineAntiPhishPolicyDmarcRejectActionEnum
 {
-    MoveToJmf,
-    Quarantine,
-    Reject,
 }

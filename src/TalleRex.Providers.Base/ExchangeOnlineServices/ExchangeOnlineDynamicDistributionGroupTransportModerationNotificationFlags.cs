@@ -6,6 +6,4 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 public enum ExchangeOnlineDynamicDistributionGroupTransportModerationNotificationFlags
 {
     Never,
-    Internal,
-    Always,
 }

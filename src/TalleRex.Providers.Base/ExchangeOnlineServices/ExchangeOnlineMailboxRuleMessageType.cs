@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+/// <summary>
+/// The values of the message type an inbox rule tests or sets, sent to the cmdlet by member name; no caller names a member yet.
+/// </summary>
+public enum ExchangeOnlineMailboxRuleMessageType
+{
+
+}
