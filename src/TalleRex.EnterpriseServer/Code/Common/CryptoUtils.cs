@@ -1,6 +1,7 @@
 using System.Security.Cryptography;
 using System.Text;
 using TalleRex.Base.Configuration;
+using TalleRex.EnterpriseServer.Code.Cryptography;
 
 namespace TalleRex.EnterpriseServer.Code.Common
 {
@@ -42,6 +43,18 @@ namespace TalleRex.EnterpriseServer.Code.Common
                 throw new CryptographicException("The value is too short to hold an encrypted text.");
             var plain = aes.DecryptCbc(data.AsSpan(ivLength), data.AsSpan(0, ivLength));
             return Encoding.UTF8.GetString(plain);
+        }
+
+        /// <summary>
+        /// Encrypts a value to be stored in the database through the Enterprise Server's crypto service. Null or
+        /// empty text is returned as it is.
+        /// </summary>
+        public static string Encrypt(string value, ICryptoController cryptoController)
+        {
+            if (string.IsNullOrEmpty(value))
+                return value;
+
+            return cryptoController.Encrypt(value);
         }
 
         private static Aes CreateAgentAes()
