@@ -28,11 +28,15 @@ namespace TalleRex.Core.WebPortal.Server.Common
 
         esConnectwiseTicketBoardRouting TicketBoardRoutings { get; }
 
+        esFiles Files { get; }
+
         esFtpServers FtpServers { get; }
 
         esGallery Gallery { get; }
 
         esImport Import { get; }
+
+        esMailServers MailServers { get; }
 
         esManageEngineSdp ManageEngineSdp { get; }
 

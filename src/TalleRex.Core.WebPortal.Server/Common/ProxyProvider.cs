@@ -29,9 +29,11 @@ public class ProxyProvider(IHttpContextAccessor httpContextAccessor, IServicePro
     public esCertificates Certificates => GetProxy<esCertificates>();
     public esComments Comments => GetProxy<esComments>();
     public esConnectwiseTicketBoardRouting TicketBoardRoutings => GetProxy<esConnectwiseTicketBoardRouting>();
+    public esFiles Files => GetProxy<esFiles>();
     public esFtpServers FtpServers => GetProxy<esFtpServers>();
     public esGallery Gallery => GetProxy<esGallery>();
     public esImport Import => GetProxy<esImport>();
+    public esMailServers MailServers => GetProxy<esMailServers>();
     public esManageEngineSdp ManageEngineSdp => GetProxy<esManageEngineSdp>();
     public esNotes Notes => GetProxy<esNotes>();
     public esNotesLog NotesLog => GetProxy<esNotesLog>();
