@@ -133,6 +133,6 @@ public static partial class WebDavMapper
     /// </summary>
     private static TwoFactorProviderUi? ToTwoFactorProviderUi(string provider)
     {
-        return string.IsNullOrEmpty(provider) ? TwoFactorProviderUi.Unknown : Enum.Parse<TwoFactorProviderUi>(provider);
+        return string.IsNullOrEmpty(provider) ? TwoFactorProviderUi.None : Enum.Parse<TwoFactorProviderUi>(provider);
     }
 }
