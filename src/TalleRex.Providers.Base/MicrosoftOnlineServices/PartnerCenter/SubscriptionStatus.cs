@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
+
+/// <summary>
+/// The state of a Partner Center subscription; Unknown when the API reports none of the others.
+/// </summary>
+public enum SubscriptionStatus
+{
+    Active = 0,
+    Suspended = 1,
+    Deleted = 2,
+    Unknown = 3
+}
