@@ -1,4 +1,4 @@
-using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.EnterpriseServer.Base.HostedSolution;
 

@@ -1,4 +1,4 @@
-namespace TalleRex.Providers.Base.HostedSolution;
+namespace TalleRex.Providers.Base.Common;
 
 /// <summary>
 /// An integer key with its display text.
