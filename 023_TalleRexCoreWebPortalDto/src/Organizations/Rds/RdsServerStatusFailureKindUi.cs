@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Rds.Provider.Core;
 
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 public enum RdsServerStatusFailureKindUi
