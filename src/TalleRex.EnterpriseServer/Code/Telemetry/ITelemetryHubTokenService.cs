@@ -1,3 +1,5 @@
+using TalleRex.EnterpriseServer.Base.System;
+
 namespace TalleRex.EnterpriseServer.Code.Telemetry
 {
     /// <summary>
@@ -5,5 +7,8 @@ namespace TalleRex.EnterpriseServer.Code.Telemetry
     /// </summary>
     public interface ITelemetryHubTokenService
     {
+        string GetTelemetryTokenPublicKey();
+
+        TelemetryHubTokenResult GetTelemetryHubToken(int deviceId, string subject);
     }
 }

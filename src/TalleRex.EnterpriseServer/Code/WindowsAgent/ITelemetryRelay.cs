@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Base.System;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
@@ -8,5 +9,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
     public interface ITelemetryRelay
     {
         Task StreamDevice(int deviceId);
+
+        TelemetryRelayStatus GetTelemetryRelayStatus();
     }
 }

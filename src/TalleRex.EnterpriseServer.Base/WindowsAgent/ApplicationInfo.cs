@@ -1,0 +1,23 @@
+using TalleRex.EnterpriseServer.Base.Azure.AzureSecurity;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: application info.
+/// </summary>
+public class ApplicationInfo
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Version { get; set; }
+    public string Vendor { get; set; }
+    public int DeviceCount { get; set; }
+    public bool UpdatesBlocked { get; set; }
+    public int? IntuneAppId { get; set; }
+    public int? IntuneOrgItemId { get; set; }
+    public string OwnerOrgName { get; set; }
+    public string LogoUrl { get; set; }
+    public string WinAgentSettingsKey { get; set; }
+    public RiskLevel? RiskLevel { get; set; }
+    public string RiskGroupName { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: auto restart required notification dismissal enum.
+/// </summary>
+public enum AutoRestartRequiredNotificationDismissalEnum
+{
+    NoPersist,
+}

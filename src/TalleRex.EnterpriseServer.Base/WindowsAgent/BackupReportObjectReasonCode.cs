@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: backup report object reason code.
+/// </summary>
+public enum BackupReportObjectReasonCode
+{
+    Reason1,
+    Reason2,
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: backup report object result.
+/// </summary>
+public enum BackupReportObjectResult
+{
+    Success,
+    Warning,
+    Error,
+    NotSeen,
+}

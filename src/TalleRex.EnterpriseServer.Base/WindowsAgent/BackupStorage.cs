@@ -1,0 +1,19 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: backup storage.
+/// </summary>
+public class BackupStorage
+{
+    public Guid Id { get; set; }
+    public string FilePath { get; set; }
+    public Guid JobId { get; set; }
+    public DateTime CreationTime { get; set; }
+    public DateTime ModificationTime { get; set; }
+    public int Version { get; set; }
+    public long BackupSize { get; set; }
+    public long DataSize { get; set; }
+    public int DedupRatio { get; set; }
+    public int CompressRatio { get; set; }
+    public int Type { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+
+/// <summary>
+/// Windows agent: app entity.
+/// </summary>
+public class AppEntity
+{
+}

@@ -1,0 +1,18 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+
+/// <summary>
+/// Windows agent: organization device settings.
+/// </summary>
+public class OrganizationDeviceSettings
+{
+    public int FleetDefaultId { get; set; }
+    public int OrganizationUnitId { get; set; }
+    public int Id { get; set; }
+    public string CloudUpdateSettings { get; set; }
+    public int NumberOfDaysBeforeOrphaned { get; set; }
+    public int LowSpaceAlert { get; set; }
+    public bool ScreenConnectIntegrationEnabled { get; set; }
+    public WindowsPatchManagement WindowsPatchManagement { get; set; }
+    public bool CheckOSVersion { get; set; }
+    public CloudUpdateModeEnum CloudUpdateTemplateMode { get; set; }
+}

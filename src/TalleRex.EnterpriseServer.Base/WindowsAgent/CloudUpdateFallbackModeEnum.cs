@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: cloud update fallback mode enum.
+/// </summary>
+public enum CloudUpdateFallbackModeEnum
+{
+    Off,
+    InheritDefaultUpdateType,
+}

@@ -1,0 +1,13 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: device app group app info.
+/// </summary>
+public class DeviceAppGroupAppInfo
+{
+    public string GroupName { get; set; }
+    public int GroupId { get; set; }
+    public string AppName { get; set; }
+    public string GroupRiskLevel { get; set; }
+    public string RiskLevel { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+
+/// <summary>
+/// Windows agent: dex rollup issue.
+/// </summary>
+public enum DexRollupIssue
+{
+    None,
+}

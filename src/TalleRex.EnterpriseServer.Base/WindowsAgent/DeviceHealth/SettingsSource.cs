@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+
+/// <summary>
+/// Windows agent: settings source.
+/// </summary>
+public enum SettingsSource
+{
+    None,
+    platform,
+    OverrideHost,
+}

@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: dex dashboard filter.
+/// </summary>
+public class DexDashboardFilter
+{
+}

@@ -1,0 +1,12 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+
+/// <summary>
+/// Windows agent: diagnosis urgency.
+/// </summary>
+public enum DiagnosisUrgency
+{
+    Unknown,
+    Now,
+    Soon,
+    Monitor,
+}

@@ -1,0 +1,16 @@
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: intune agentless device profile.
+/// </summary>
+public class IntuneAgentlessDeviceProfile
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public IntuneComplianceProfilePlatform? Platform { get; set; }
+    public IntuneDeviceTemplateSetting[] Settings { get; set; }
+    public int OrgItemId { get; set; }
+    public IntuneDeviceOwnershipType? OwnershipType { get; set; }
+}

@@ -1,0 +1,15 @@
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: intune device template.
+/// </summary>
+public class IntuneDeviceTemplate
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public IntuneComplianceProfilePlatform? Platform { get; set; }
+    public IntuneDeviceTemplateSetting[] Settings { get; set; }
+    public bool BaselinePolicy { get; set; }
+}

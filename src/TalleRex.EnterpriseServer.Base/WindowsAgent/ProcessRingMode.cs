@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: process ring mode.
+/// </summary>
+public enum ProcessRingMode
+{
+    Off,
+    On,
+    ByHealthBand,
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: task schedule type.
+/// </summary>
+public enum TaskScheduleType
+{
+    Daily,
+    Weekly,
+    Monthly,
+}

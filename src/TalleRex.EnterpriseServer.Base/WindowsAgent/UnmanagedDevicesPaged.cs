@@ -1,0 +1,9 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: unmanaged devices paged.
+/// </summary>
+public class UnmanagedDevicesPaged
+{
+    public int Count { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: veeam database type.
+/// </summary>
+public enum VeeamDatabaseType
+{
+    MsSql,
+    PostgreSql,
+}

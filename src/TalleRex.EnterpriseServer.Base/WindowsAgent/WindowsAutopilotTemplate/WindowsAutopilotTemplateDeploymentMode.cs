@@ -1,0 +1,10 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
+
+/// <summary>
+/// Windows agent: windows autopilot template deployment mode.
+/// </summary>
+public enum WindowsAutopilotTemplateDeploymentMode
+{
+    User,
+    SelfDeploying,
+}

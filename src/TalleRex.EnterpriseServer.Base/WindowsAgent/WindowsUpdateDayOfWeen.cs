@@ -1,0 +1,16 @@
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// Windows agent: windows update day of ween.
+/// </summary>
+public enum WindowsUpdateDayOfWeen
+{
+    EveryDay,
+    Sunday,
+    Monday,
+    Tuesday,
+    Wednesday,
+    Thursday,
+    Friday,
+    Saturday,
+}

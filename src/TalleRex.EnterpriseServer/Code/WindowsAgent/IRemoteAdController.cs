@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Data;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.AzureIoT;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Commands;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
+
+/// <summary>
+/// Remote AD: the Active Directory users that agent devices acting as domain controllers report, and their mapping to organization users.
+/// </summary>
+public interface IRemoteAdController
+{
+    bool IsRemoteAdUser(int accountId);
+
+    bool AnyMappedRemoteAdUser(int deviceId);
+
+    RemoteAdUsersPaged GetRemoteAdUsersPaged(int deviceId, bool isImported, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, bool withInfo);
+
+    RemoteAdUser GetRemoteAdUser(int deviceId, int userId);
+
+    void UpdateRemoteAdUsers(int deviceId, List<OrganizationUser> users);
+
+    void SetDeviceRemoteAd(int deviceId, bool isEnabled);
+
+    void ImportRemoteAdUsers(int deviceId, List<int> userIds, bool autoMapping);
+
+    void DetachRemoteAdUsers(int deviceId, List<int> userIds);
+
+    void AddNewRemoteUsers(int deviceId, List<int> userIds, string domainName, int levelId);
+
+    void MapRemoteAdUsers(int deviceId, int remoteUserId, int localUserId);
+
+    void UpdateRemoteAdUser(int deviceId, RemoteAdUserEditModel user);
+
+    RemoteAdUserEditModel GetRemoteAdUserEditModel(int deviceId, int accountId);
+
+    void UnmapRemoteAdUsers(int deviceId, int remoteUserId);
+
+    List<RemoteAdUser> GetOrgUserRemoteUsers(int itemId, int orgUserId);
+
+    bool AnyRemoteAdDevice(int orgItemId);
+}
