@@ -7,8 +7,8 @@ public class AzureLogAnalyticsWorkspace
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public int WorkspaceId { get; set; }
-    public string SyncSentinelWatchlists { get; set; }
+    public string WorkspaceId { get; set; }
+    public bool SyncSentinelWatchlists { get; set; }
     public string PrimaryKey { get; set; }
     public bool UseExistingPrimaryKey { get; set; }
 }

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class BackupReportNotificationSettings
 {
-    public string ResultFlag { get; set; }
+    public BackupReportObjectResultFlag ResultFlag { get; set; }
     public bool Enabled { get; set; }
     public string Email { get; set; }
 }

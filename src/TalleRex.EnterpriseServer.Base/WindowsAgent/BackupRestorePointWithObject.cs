@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class BackupRestorePointWithObject
 {
-    public string Object { get; set; }
+    public BackupObject Object { get; set; }
     public Guid Id { get; set; }
     public Guid StorageId { get; set; }
     public Guid ObjectId { get; set; }

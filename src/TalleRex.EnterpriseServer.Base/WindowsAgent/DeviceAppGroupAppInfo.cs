@@ -8,6 +8,6 @@ public class DeviceAppGroupAppInfo
     public string GroupName { get; set; }
     public int GroupId { get; set; }
     public string AppName { get; set; }
-    public string GroupRiskLevel { get; set; }
-    public string RiskLevel { get; set; }
+    public int GroupRiskLevel { get; set; }
+    public int RiskLevel { get; set; }
 }

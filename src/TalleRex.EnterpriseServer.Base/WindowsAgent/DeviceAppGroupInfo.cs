@@ -11,5 +11,5 @@ public class DeviceAppGroupInfo
     public string Description { get; set; }
     public string Name { get; set; }
     public int Id { get; set; }
-    public string RiskLevel { get; set; }
+    public int RiskLevel { get; set; }
 }

@@ -13,9 +13,9 @@ public class DeviceLocalUser
     public DateTime? LastLogin { get; set; }
     public bool Lockout { get; set; }
     public bool Disabled { get; set; }
-    public string PasswordExpires { get; set; }
+    public bool PasswordExpires { get; set; }
     public bool PasswordExpired { get; set; }
-    public string PasswordChangeable { get; set; }
+    public bool PasswordChangeable { get; set; }
     public string Description { get; set; }
     public string FullName { get; set; }
     public string Domain { get; set; }

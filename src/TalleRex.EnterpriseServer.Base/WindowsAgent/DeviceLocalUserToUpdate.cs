@@ -5,8 +5,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class DeviceLocalUserToUpdate
 {
-    public string PasswordChangeable { get; set; }
-    public string PasswordExpires { get; set; }
+    public bool PasswordChangeable { get; set; }
+    public bool PasswordExpires { get; set; }
     public Guid Id { get; set; }
     public string FullName { get; set; }
     public string Description { get; set; }

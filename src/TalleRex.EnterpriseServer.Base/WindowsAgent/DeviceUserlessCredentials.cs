@@ -6,12 +6,12 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 public class DeviceUserlessCredentials
 {
     public DateTime LastSuccessfulConnectionTime { get; set; }
-    public string SessionBlacklisted { get; set; }
+    public bool SessionBlacklisted { get; set; }
     public string SessionEncryptionKey { get; set; }
     public string UserlessAppPath32 { get; set; }
     public string UserlessAppPath { get; set; }
-    public string Kiosk { get; set; }
-    public string Optin { get; set; }
+    public bool Kiosk { get; set; }
+    public bool Optin { get; set; }
     public int DeviceId { get; set; }
     public int Id { get; set; }
     public string DomainName { get; set; }

@@ -3,18 +3,13 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
-/// Windows agent: devices filter.
+/// Windows agent: the filter of a device query, without its paging.
 /// </summary>
 public class DevicesFilter
 {
-    public string OrderBy { get; set; }
-    public int PageIndex { get; set; }
-    public int PageSize { get; set; }
     public string FilterColumn { get; set; }
     public string FilterValue { get; set; }
     public string FilterType { get; set; }
-    public bool OrderByAscDirection { get; set; }
-    public bool AllowCalculatePages { get; set; }
     public int OrgItemId { get; set; }
     public bool Deleted { get; set; }
     public int OrganizationLocationId { get; set; }

@@ -1,5 +1,3 @@
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
@@ -9,7 +7,7 @@ public class IntuneAgentlessDeviceProfile
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public IntuneComplianceProfilePlatform? Platform { get; set; }
+    public IntuneSettingsPlatformType? Platform { get; set; }
     public IntuneDeviceTemplateSetting[] Settings { get; set; }
     public int OrgItemId { get; set; }
     public IntuneDeviceOwnershipType? OwnershipType { get; set; }

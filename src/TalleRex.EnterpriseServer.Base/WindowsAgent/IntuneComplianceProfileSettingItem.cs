@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class IntuneComplianceProfileSettingItem
 {
-    public string Profile { get; set; }
+    public IntuneComplianceProfileBase Profile { get; set; }
     public int Id { get; set; }
     public int ProfileId { get; set; }
     public int SettingId { get; set; }

@@ -7,8 +7,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class IntuneComplianceSetting
 {
-    public string AllowedValues { get; set; }
-    public string ScanInterval { get; set; }
     public int Id { get; set; }
     public IntuneComplianceProfilePlatform Platform { get; set; }
     public string Category { get; set; }

@@ -1,5 +1,3 @@
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
@@ -9,7 +7,7 @@ public class IntuneDeviceTemplate
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public IntuneComplianceProfilePlatform? Platform { get; set; }
+    public IntuneSettingsPlatformType? Platform { get; set; }
     public IntuneDeviceTemplateSetting[] Settings { get; set; }
     public bool BaselinePolicy { get; set; }
 }

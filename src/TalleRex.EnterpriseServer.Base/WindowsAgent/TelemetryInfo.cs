@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
-/// Windows agent: telemetry info.
+/// Windows agent: one telemetry sample of a device: processor, memory, paging file, drives, GPUs, Wi-Fi, disk queues and network.
 /// </summary>
 public class TelemetryInfo
 {
@@ -38,10 +38,8 @@ public class TelemetryInfo
     /// <summary>
     /// Windows agent: drive info.
     /// </summary>
-    public class DriveInfo
+    public class DriveInfo : MemoryInfo
     {
-        public decimal TotalMb { get; set; }
-        public decimal InUseMb { get; set; }
         public string Name { get; set; }
     }
 
@@ -78,10 +76,8 @@ public class TelemetryInfo
     /// <summary>
     /// Windows agent: paging file info.
     /// </summary>
-    public class PagingFileInfo
+    public class PagingFileInfo : MemoryInfo
     {
-        public decimal TotalMb { get; set; }
-        public decimal InUseMb { get; set; }
         public decimal UsagePercent { get; set; }
         public decimal PagesPerSec { get; set; }
         public decimal PageFaultsPerSec { get; set; }

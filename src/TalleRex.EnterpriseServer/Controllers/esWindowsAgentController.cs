@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;

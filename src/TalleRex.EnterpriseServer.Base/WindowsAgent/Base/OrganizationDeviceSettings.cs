@@ -1,3 +1,5 @@
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 /// <summary>
@@ -8,7 +10,7 @@ public class OrganizationDeviceSettings
     public int FleetDefaultId { get; set; }
     public int OrganizationUnitId { get; set; }
     public int Id { get; set; }
-    public string CloudUpdateSettings { get; set; }
+    public CloudUpdateSettings CloudUpdateSettings { get; set; }
     public int NumberOfDaysBeforeOrphaned { get; set; }
     public int LowSpaceAlert { get; set; }
     public bool ScreenConnectIntegrationEnabled { get; set; }

@@ -5,8 +5,8 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 /// </summary>
 public class DexScoreResult
 {
-    public string ComponentsMaxLegacy { get; set; }
-    public string ComponentsMaxByAgentTaskVersion { get; set; }
+    public DexScoreComponents ComponentsMaxLegacy { get; set; }
+    public Dictionary<string, DexScoreComponents> ComponentsMaxByAgentTaskVersion { get; set; }
     public int Overall { get; set; }
     public DexBand Band { get; set; }
     public DexReason Reasons { get; set; }

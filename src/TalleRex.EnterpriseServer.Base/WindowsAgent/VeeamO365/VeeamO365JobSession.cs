@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
 /// </summary>
 public class VeeamO365JobSession
 {
-    public string Job { get; set; }
+    public VeeamO365Job Job { get; set; }
     public DateTime UpdateDate { get; set; }
     public DateTime CreationDate { get; set; }
     public int Id { get; set; }

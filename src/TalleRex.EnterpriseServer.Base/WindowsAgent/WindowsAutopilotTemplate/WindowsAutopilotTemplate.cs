@@ -9,9 +9,9 @@ public class WindowsAutopilotTemplate
     public string DeviceNameTemplate { get; set; }
     public WindowsAutopilotTemplateYesNoType KeyboardSelectionPageSkipped { get; set; }
     public WindowsAutopilotTemplateYesNoType PreprovisioningAllowed { get; set; }
-    public string EscapeLinkHidden { get; set; }
-    public string PrivacySettingsHidden { get; set; }
-    public string EulaHidden { get; set; }
+    public bool? EscapeLinkHidden { get; set; }
+    public bool? PrivacySettingsHidden { get; set; }
+    public bool? EulaHidden { get; set; }
     public WindowsAutopilotTemplateYesNoType HybridAzureADJoinSkipConnectivityCheck { get; set; }
     public WindowsAutopilotTemplateAzureAdJoinType AzureAdJoinType { get; set; }
     public int Id { get; set; }
