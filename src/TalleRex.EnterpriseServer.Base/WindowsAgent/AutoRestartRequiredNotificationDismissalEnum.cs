@@ -6,4 +6,5 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 public enum AutoRestartRequiredNotificationDismissalEnum
 {
     NoPersist,
+    DisableAutoRequest,
 }

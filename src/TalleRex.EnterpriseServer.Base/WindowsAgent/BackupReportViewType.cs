@@ -8,4 +8,5 @@ public enum BackupReportViewType
     VM,
     Category,
     Job,
+    None,
 }

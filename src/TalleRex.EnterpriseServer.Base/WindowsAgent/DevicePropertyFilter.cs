@@ -10,4 +10,11 @@ public enum DevicePropertyFilter
     FriendlyName,
     None,
     AzureAdMigrationStatus,
+    Domain,
+    ExtensionsStatus,
+    ExternalIpV4,
+    ExternalIpV6,
+    LocationAware,
+    PolicyComplianceState,
+    ReportingErrorsExists,
 }

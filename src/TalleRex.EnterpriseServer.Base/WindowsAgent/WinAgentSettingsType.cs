@@ -9,4 +9,7 @@ public enum WinAgentSettingsType
     Server,
     Custom,
     Default,
+    SingleDeviceSetting,
+    WinAgentSettingsDefault,
+    WinAgentSettingsDevice,
 }

@@ -10,4 +10,5 @@ public enum WindowsUpdateOptions
     AutomaticallyDownloadAndNotify,
     AutomaticallyDownloadAndInstall,
     RequiredAndUserControlled,
+    AutoDownloadAndScheduleTheInstallation,
 }

@@ -7,4 +7,5 @@ public enum WindowsAutopilotTemplateAzureAdJoinType
 {
     MicrosoftEntraJoined,
     MicrosoftEntraHybridJoined,
+    AzureAdJoin,
 }
