@@ -1,19 +1,30 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 
 /// <summary>
-/// Windows agent: dex reason.
+/// Windows agent: the factors that pull a device's DEX score down; a device or a dashboard filter can carry
+/// several at once.
 /// </summary>
+[Flags]
 public enum DexReason
 {
-    Cpu,
-    Memory,
-    DiskCapacity,
-    DiskPerformance,
-    DexEvents,
-    Connectivity,
-    Gpu,
-    Hardware,
-    Wifi,
-    UpdateHealth,
-    None,
+    None = 0,
+    Cpu = 1 << 0,
+    Memory = 1 << 1,
+    DiskCapacity = 1 << 2,
+    DiskPerformance = 1 << 3,
+    DexEvents = 1 << 4,
+    Connectivity = 1 << 5,
+    Gpu = 1 << 6,
+    Hardware = 1 << 7,
+    Wifi = 1 << 8,
+    UpdateHealth = 1 << 9,
+    Ping = 1 << 10,
+    Audit = 1 << 11,
+    BootTime = 1 << 12,
+    Crash = 1 << 13,
+    LatestPatch = 1 << 14,
+    LogicalDisk = 1 << 15,
+    Storage = 1 << 16,
+    UpdateState = 1 << 17,
+    Version = 1 << 18,
 }
