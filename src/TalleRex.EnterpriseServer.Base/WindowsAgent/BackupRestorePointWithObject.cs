@@ -1,21 +1,9 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
-/// Windows agent: backup restore point with object.
+/// Windows agent: a backup restore point together with the object it restores.
 /// </summary>
-public class BackupRestorePointWithObject
+public class BackupRestorePointWithObject : BackupRestorePoint
 {
     public BackupObject Object { get; set; }
-    public Guid Id { get; set; }
-    public Guid StorageId { get; set; }
-    public Guid ObjectId { get; set; }
-    public bool IsCorrupted { get; set; }
-    public bool IsConsistent { get; set; }
-    public int State { get; set; }
-    public int Type { get; set; }
-    public int Alg { get; set; }
-    public bool IsRecheckCorrupted { get; set; }
-    public DateTime CreationTime { get; set; }
-    public long ApproxSize { get; set; }
-    public Guid JobId { get; set; }
 }
