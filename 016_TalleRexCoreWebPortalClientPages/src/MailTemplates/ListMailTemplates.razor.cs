@@ -10,7 +10,7 @@ using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Dto.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -8,7 +8,7 @@ using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Telrivan;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.SystemPolicies;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.WebPolicies;
 using Microsoft.AspNetCore.Authorization;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Users;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -8,7 +8,7 @@ using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies;
 

@@ -12,7 +12,7 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Shared;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ServiceLevels;

@@ -8,7 +8,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Ecommerce;
 using TalleRex.Core.WebPortal.Dto.Ecommerce;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Ecommerce.ProductCategories;

@@ -8,7 +8,7 @@ using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.ConnectWise;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TicketBoardRouting;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -7,7 +7,7 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locations.Components.DetailsTabs.IpAddressesTab;
 
