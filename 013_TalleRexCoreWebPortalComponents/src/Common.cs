@@ -29,6 +29,15 @@ public enum AuthAccessType
     /// and <see cref="AccessRights.Edit"/>
     /// </summary>
     Delete,
+
+    /// <summary>
+    /// The names the client's Authorize uses for the levels above (it maps each to the
+    /// RoleAccessTypeUi flag of the same level): Write is Edit, Execute is Add (adding and
+    /// changing actions), Read is Delete (the fourth level, next to View).
+    /// </summary>
+    Write = Edit,
+    Execute = Add,
+    Read = Delete,
 }
 
 /// <summary>

@@ -10,6 +10,10 @@ namespace TalleRex.Core.WebPortal.Components
         /// </summary>
         Default,
         Light,
-        Dark
+        Dark,
+        /// <summary>
+        /// The admin web skin of the password reset page is the dark one (its caption turns white).
+        /// </summary>
+        AdminWeb = Dark
     }
 }

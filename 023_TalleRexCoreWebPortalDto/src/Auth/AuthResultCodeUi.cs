@@ -39,7 +39,13 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         Used,
         Error,
         CodeExpired,
-        InvalidRecaptcha
+        InvalidRecaptcha,
+        // Names that the portal's password reset page uses for the codes above: a null result is
+        // General, an expired code forces a new verification.
+        Ok = Success,
+        General = Error,
+        RecaptchaRequired = InvalidRecaptcha,
+        ForceVerificationCode = CodeExpired
     }
 
     /// <summary>
@@ -69,7 +75,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         Read = View,
         Write = Edit,
         Create = Add,
-        FullAccess = All
+        FullAccess = All,
+        /// <summary>
+        /// The flags the client's Authorize checks for its Write, Execute and Read access kinds
+        /// (Edit, Add and Delete).
+        /// </summary>
+        WriteAllowed = Edit,
+        ExecuteAllowed = Add,
+        ReadAllowed = Delete
     }
 
     /// <summary>
