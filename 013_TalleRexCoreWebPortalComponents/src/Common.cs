@@ -31,13 +31,13 @@ public enum AuthAccessType
     Delete,
 
     /// <summary>
-    /// The names the client's Authorize uses for the levels above (it maps each to the
-    /// RoleAccessTypeUi flag of the same level): Write is Edit, Execute is Add (adding and
-    /// changing actions), Read is Delete (the fourth level, next to View).
+    /// The names the client's Authorize uses (it maps each to a RoleAccessTypeUi flag): Write is
+    /// Edit, Execute is Add (adding and changing actions); Read is a kind of its own that checks the
+    /// View flag (Authorize handles it beside View, so it can't share View's value).
     /// </summary>
     Write = Edit,
     Execute = Add,
-    Read = Delete,
+    Read = Delete + 1,
 }
 
 /// <summary>

@@ -78,11 +78,11 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         FullAccess = All,
         /// <summary>
         /// The flags the client's Authorize checks for its Write, Execute and Read access kinds
-        /// (Edit, Add and Delete).
+        /// (Edit, Add and View).
         /// </summary>
         WriteAllowed = Edit,
         ExecuteAllowed = Add,
-        ReadAllowed = Delete
+        ReadAllowed = View
     }
 
     /// <summary>
