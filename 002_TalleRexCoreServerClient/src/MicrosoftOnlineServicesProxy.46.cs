@@ -6,7 +6,6 @@ using System;
 using TalleRex.Base.BaseProxy.Helpers;
 using System.Threading.Tasks;
 using TalleRex.Providers.Base.DNS;
-using TalleRex.Base.BaseProxy.RestAPI;
 
 namespace TalleRex.Core.Server.Client
 {
