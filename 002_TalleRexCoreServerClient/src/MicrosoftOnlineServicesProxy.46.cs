@@ -19,7 +19,7 @@ namespace TalleRex.Core.Server.Client
         public O365UserLicense GetUserO365LicenseExtra(string userPrincipalName, string azureObjectId, string skuId, OrganizationO365Settings orgSettings)
         {
             //sync 
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365LicenseExtra"),
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense, dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365LicenseExtra"),
                 new
                 {
                     userPrincipalName = userPrincipalName,
@@ -44,7 +44,7 @@ namespace TalleRex.Core.Server.Client
         public async Task<O365UserLicense> GetUserO365LicenseExtraAsync(string userPrincipalName, string azureObjectId, string skuId, OrganizationO365Settings orgSettings)
         {
             //async
-            var result = await SendPostRequestAsync<O365UserLicense>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365LicenseExtra"),
+            var result = await SendPostRequestAsync<O365UserLicense, dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365LicenseExtra"),
                 new
                 {
                     userPrincipalName = userPrincipalName,
@@ -66,7 +66,7 @@ namespace TalleRex.Core.Server.Client
         public O365UserLicense[] GetUsersO365LicensesExtra(OrganizationUser[] users, OrganizationO365Settings orgSettings)
         {
             //sync 
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUsersO365LicensesExtra"),
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365UserLicense[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUsersO365LicensesExtra"),
                 new
                 {
                     users = users,
@@ -83,7 +83,7 @@ namespace TalleRex.Core.Server.Client
         public async Task<O365UserLicense[]> GetUsersO365LicensesExtraAsync(OrganizationUser[] users, OrganizationO365Settings orgSettings)
         {
             //async
-            var result = await SendPostRequestAsync<O365UserLicense[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUsersO365LicensesExtra"),
+            var result = await SendPostRequestAsync<O365UserLicense[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUsersO365LicensesExtra"),
                 new
                 {
                     users = users,
@@ -102,7 +102,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public DnsRecord[] GetO365DomainDnsRecords(string domain, OrganizationO365Settings settings)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<DnsRecord[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365DomainDnsRecords"),
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<DnsRecord[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365DomainDnsRecords"),
                 new
                 {
                     domain = domain,
@@ -117,7 +117,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<DnsRecord[]> GetO365DomainDnsRecordsAsync(string domain, OrganizationO365Settings settings)
         {
-            var result = await SendPostRequestAsync<DnsRecord[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365DomainDnsRecords"),
+            var result = await SendPostRequestAsync<DnsRecord[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365DomainDnsRecords"),
                 new
                 {
                     domain = domain,
@@ -136,7 +136,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public O365LicenseServicePlan[] GetUserO365ServicePlans(string userPrincipalName, string azureObjectId, OrganizationO365Settings orgSettings, Guid skuId)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365LicenseServicePlan[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlans"),
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365LicenseServicePlan[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlans"),
                 new
                 {
                     userPrincipalName = userPrincipalName,
@@ -153,7 +153,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<O365LicenseServicePlan[]> GetUserO365ServicePlansAsync(string userPrincipalName, string azureObjectId, OrganizationO365Settings orgSettings, Guid skuId)
         {
-            var result = await SendPostRequestAsync<O365LicenseServicePlan[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlans"),
+            var result = await SendPostRequestAsync<O365LicenseServicePlan[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlans"),
                 new
                 {
                     userPrincipalName = userPrincipalName,
@@ -174,7 +174,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public O365LicenseServicePlan[] GetUserO365ServicePlansByPartnerAPI(string userPrincipalName, string azureObjectId, OrganizationO365Settings o365Settings, Guid skuId)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365LicenseServicePlan[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlansByPartnerAPI"),
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365LicenseServicePlan[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlansByPartnerAPI"),
                 new
                 {
                     userPrincipalName = userPrincipalName,
@@ -191,7 +191,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<O365LicenseServicePlan[]> GetUserO365ServicePlansByPartnerAPIAsync(string userPrincipalName, string azureObjectId, OrganizationO365Settings o365Settings, Guid skuId)
         {
-            var result = await SendPostRequestAsync<O365LicenseServicePlan[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlansByPartnerAPI"),
+            var result = await SendPostRequestAsync<O365LicenseServicePlan[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetUserO365ServicePlansByPartnerAPI"),
                 new
                 {
                     userPrincipalName = userPrincipalName,
@@ -249,7 +249,7 @@ namespace TalleRex.Core.Server.Client
         {
             // The quantity and subscription action go through unchanged; no range check is made on
             // this side.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid?>(EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateOfferSubscriptionsQuantity"),
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<Guid?, dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateOfferSubscriptionsQuantity"),
                 new
                 {
                     orgSettings = orgSettings,
@@ -266,7 +266,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Guid?> UpdateOfferSubscriptionsQuantityAsync(OrganizationO365Settings orgSettings, O365Offer offer, int quantity, SubscriptionStateAction subscriptionAction)
         {
-            var result = await SendPostRequestAsync<Guid?>(EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateOfferSubscriptionsQuantity"),
+            var result = await SendPostRequestAsync<Guid?, dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateOfferSubscriptionsQuantity"),
                 new
                 {
                     orgSettings = orgSettings,
@@ -327,7 +327,7 @@ namespace TalleRex.Core.Server.Client
         {
             // Wrapping offerId in an anonymous object here would change the body shape and break
             // the match with the route.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OfferDetail"), offerId));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer, dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OfferDetail"), offerId));
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -337,7 +337,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<O365Offer> GetO365OfferDetailAsync(string offerId)
         {
-            var result = await SendPostRequestAsync<O365Offer>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OfferDetail"), offerId);
+            var result = await SendPostRequestAsync<O365Offer, dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OfferDetail"), offerId);
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -351,7 +351,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public O365Offer[] GetO365OffersDetail()
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OffersDetail"), new { }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<O365Offer[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OffersDetail"), new { }));
             
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -361,7 +361,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<O365Offer[]> GetO365OffersDetailAsync()
         {
-            var result = await SendPostRequestAsync<O365Offer[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OffersDetail"), new { });
+            var result = await SendPostRequestAsync<O365Offer[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetO365OffersDetail"), new { });
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -374,7 +374,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public NewCommerceOffer[] GetNewCommerceOffers(int year, int month)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<NewCommerceOffer[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommerceOffers"), new { year = year, month = month }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<NewCommerceOffer[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommerceOffers"), new { year = year, month = month }));
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -384,7 +384,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<NewCommerceOffer[]> GetNewCommerceOffersAsync(int year, int month)
         {
-            var result = await SendPostRequestAsync<NewCommerceOffer[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommerceOffers"), new { year = year, month = month });
+            var result = await SendPostRequestAsync<NewCommerceOffer[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommerceOffers"), new { year = year, month = month });
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -397,7 +397,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public NewCommercePrice[] GetNewCommercePriceList(string market)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<NewCommercePrice[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommercePriceList"), market));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<NewCommercePrice[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommercePriceList"), market));
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -407,7 +407,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<NewCommercePrice[]> GetNewCommercePriceListAsync(string market)
         {
-            var result = await SendPostRequestAsync<NewCommercePrice[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommercePriceList"), market);
+            var result = await SendPostRequestAsync<NewCommercePrice[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetNewCommercePriceList"), market);
 
             if (!result.IsSuccess)
                 throw result.GetException();
@@ -423,7 +423,7 @@ namespace TalleRex.Core.Server.Client
         {
             // Blocks until the usage report is returned; report size and latency depend on the
             // chosen period.
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365AppUserDetail[]>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetM365AppUsages"), new
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync<M365AppUserDetail[], dynamic>(EnviromentHelper.GetUri("MicrosoftOnlineServices/GetM365AppUsages"), new
             {
                 settings = settings,
                 period = period,

@@ -48,8 +48,8 @@ public class O365Offer
     public string TermDuration => NewCommercePart(2);
     public string BillingPlan => NewCommercePart(3);
 
-    /// <summary>A perpetual (software) New Commerce offer has no term: "product/sku//OneTime".</summary>
-    public bool IsPerpetual => IsNewCommerce && NewCommerceParts().Length >= 4 && string.IsNullOrEmpty(TermDuration);
+    /// <summary>A perpetual (software) offer is billed once: "product/sku/term/OneTime".</summary>
+    public bool IsPerpetual => BillingPlan.Equals("OneTime", StringComparison.OrdinalIgnoreCase);
 
     /// <summary>"term/billing" of a New Commerce offer; null for offers without it.</summary>
     public string? DisplayNameExtra
