@@ -218,9 +218,12 @@ public interface IMicrosoftOnlineServices
     DeviceGroupOperationResult SetGroupDevices(OrganizationO365Settings settings, string groupName, string[] devicesIds);
     void AddDeviceToGroup(OrganizationO365Settings settings, string groupName, string deviceId);
     void RemoveDeviceFromGroup(OrganizationO365Settings settings, string groupName, string deviceId);
+    IntuneConfigurationSettingDefinition[] GetDeviceConfigurationSettingsDefinitions(OrganizationO365Settings settings);
+    void SetIntuneDevicesProfile(OrganizationO365Settings settings, IntuneDevicesProfile profile);
     void DeleteIntuneDevicesProfile(OrganizationO365Settings settings, string profileName);
     void AssignIntuneDevicesProfile(OrganizationO365Settings settings, string profileName, string groupName);
     void RemoveIntuneDevicesProfileAssignment(OrganizationO365Settings settings, string profileName, string groupName);
+    IntuneDevicesProfile[] GetIntuneDevicesProfiles(OrganizationO365Settings settings);
     void SetIntuneComplianceProfile(OrganizationO365Settings settings, IntuneComplianceProfile profile);
     void AssignIntuneComplianceProfile(OrganizationO365Settings settings, string profileName, string groupName);
     void RemoveIntuneComplianceProfileAssignment(OrganizationO365Settings settings, string profileName, string groupName);
