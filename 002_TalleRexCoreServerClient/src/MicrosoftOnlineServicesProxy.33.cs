@@ -10,7 +10,7 @@ namespace TalleRex.Core.Server.Client
     /// Provides proxy methods for Microsoft Online Services operations (Exchange Online transport configuration,
     /// journaling rules, mailbox statistics and inbound connectors).
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : ServiceProxy
     {
         /// <summary>
         /// Gets the Exchange Online transport configuration, synchronously.

@@ -20,7 +20,7 @@ namespace TalleRex.Core.Server.Client;
 /// method wraps the same request as its async twin in RunSync; the route and body of a pair must
 /// stay identical.
 /// </summary>
-public class MicrosoftOnlineServicesProxy : ServiceProxy
+public partial class MicrosoftOnlineServicesProxy : ServiceProxy
 {
     // --- GetOutboundConnectorList ---
     public ExchangeOnlineOutboundConnector[] GetOutboundConnectorList(

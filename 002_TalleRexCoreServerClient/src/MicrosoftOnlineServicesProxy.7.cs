@@ -17,7 +17,7 @@ namespace TalleRex.Core.Server.Client
     /// has an async twin that posts the same body to the same route, except
     /// GetAdvisorRecommendationsByCategory, which is blocking only.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : ServiceProxy
     {
         public string GetSharePointSiteUsageDetailCsv(OrganizationO365Settings o365Settings, string period)
         {
