@@ -213,6 +213,7 @@ public interface IMicrosoftOnlineServices
     Task<bool> IsAzureAdDeviceExists(OrganizationO365Settings settings, string azureAdDeviceId);
     Task<bool> IsDeviceAutopilotRegistered(OrganizationO365Settings settings, string azureAdDeviceId);
     void UpdateManagedDeviceOwnerType(OrganizationO365Settings settings, string id, AadManagedDeviceOwnerType ownerType);
+    DeviceRegistrationServicePolicy GetADDDeviceRegistrationServicePolicy(OrganizationO365Settings settings);
     void SetDeviceRegistrationQuota(OrganizationO365Settings settings, int quota);
     List<string> GetGroupDevicesIds(OrganizationO365Settings settings, string groupName);
     DeviceGroupOperationResult SetGroupDevices(OrganizationO365Settings settings, string groupName, string[] devicesIds);
