@@ -82,4 +82,14 @@ public class MicrosoftOnlineServicesProxyTests
 		Assert.Equal((tenant, (Newtonsoft.Json.Linq.JToken?)null), ((Guid)sent["TenantId"]!, sent["settings"]));
 		Assert.Equal(7, result.Count);
 	}
+	[Fact]
+	public async Task O365OfferDetail_PostsTheBareOfferId_AndTheOfferReadBackParsesItsId()
+	{
+		var (proxy, handler) = Make("{\"OfferId\":\"CFQ7TTC0LH18/0001/P1M/Monthly\",\"DisplayName\":\"Basic\",\"IsAddOn\":true}");
+
+		var offer = await proxy.GetO365OfferDetailAsync("CFQ7TTC0LH18/0001/P1M/Monthly");
+
+		Assert.Equal("\"CFQ7TTC0LH18/0001/P1M/Monthly\"", handler.Sent);
+		Assert.Equal(("Basic", true, "P1M", "Basic/P1M/Monthly"), (offer.DisplayName, offer.IsAddOn, offer.TermDuration, offer.DisplayNameWithExternalExtra));
+	}
 }
