@@ -1,10 +1,14 @@
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 /// <summary>
-/// A quantity of a Partner Center subscription that can still be refunded, and until when.
+/// An amount of a subscription that can be refunded until the given time.
 /// </summary>
 public class RefundableQuantity
 {
+    public RefundableQuantity()
+    {
+    }
+
     public RefundableQuantity(int quantity, DateTime allowedUntilDateTime)
     {
         Quantity = quantity;
