@@ -60,7 +60,7 @@ public class OrganizationGeneralSettings
     public string EmailAddressForUltimateReport { get; set; }
     public bool CreateUkgTicketForLeaveUser { get; set; }
     public bool CreateUkgTicketForTerminatedUser { get; set; }
-    public bool AssignUkgTicketToHrManager { get; set; }
+    public string AssignUkgTicketToHrManager { get; set; }
     public bool AllowDisableUkgTerminatedUser { get; set; }
     public bool AllowDisableUkgLeaveUser { get; set; }
     public bool NotifyAboutEmptyDistributionListsEnabled { get; set; }
