@@ -5,16 +5,11 @@ using System.Management.Automation.Runspaces;
 using Microsoft.Graph;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Core.Providers.MicrosoftOnline.Intune;
-using TalleRex.Core.Providers.MicrosoftOnline.Intune.DeviceConfigurations;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Scripts;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.MicrosoftOnline.ExchangeOnline;
-using TalleRex.Providers.Base.MicrosoftOnline.Intune;
-using TalleRex.Providers.Base.Tenants.Actions.Parameters;
-using TalleRex.Providers.Base.Tenants.Actions.Parameters.TenantCreateEventResult;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 

@@ -10,17 +10,6 @@ using System.Net.Security;
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.Common;
-using TalleRex.Providers.Base.Common.Entities;
-using TalleRex.Providers.Base.Common.Entities.Exceptions;
-using TalleRex.Providers.Base.Common.Entities.Host;
-using TalleRex.Providers.Base.Common.Entities.Package;
-using TalleRex.Providers.Base.Common.Entities.Result;
-using TalleRex.Providers.Base.Common.Entities.System;
-using TalleRex.Providers.Base.Common.ExchangeOnline.Entities;
-using TalleRex.Providers.Base.Common.Exceptions;
-using TalleRex.Providers.Base.Common.Extensions;
-using TalleRex.Providers.Base.Common.Package.Enums;
-using TalleRex.Providers.Base.Common.PowerShell;
 using TalleRex.Providers.Base.Common.Runspace.Actions;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 

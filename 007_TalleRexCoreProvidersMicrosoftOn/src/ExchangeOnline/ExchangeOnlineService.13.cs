@@ -1,10 +1,7 @@
-using Aspose.Email;
-using Aspose.Email.Mail;
 using CsvHelper;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
-using TalleRex.Providers.Base.ExchangeOnline;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

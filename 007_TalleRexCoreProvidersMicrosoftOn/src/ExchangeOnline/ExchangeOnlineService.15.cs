@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.MailMessages;
-using TalleRex.Core.Providers.MicrosoftOnline.Common;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
 using TalleRex.Providers.Base.Common.Runspace.Actions;

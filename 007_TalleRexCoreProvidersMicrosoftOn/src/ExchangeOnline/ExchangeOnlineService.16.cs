@@ -2,7 +2,6 @@ using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.ServiceProviders;
 using TalleRex.Providers.Base.ResultObjects;
 using System;
 using System.Collections.Generic;

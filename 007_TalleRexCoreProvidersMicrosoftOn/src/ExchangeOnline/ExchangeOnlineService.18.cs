@@ -1,14 +1,8 @@
 using TalleRex.Providers.Base.Common;
-using TalleRex.Providers.Base.Common.Exceptions;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.ExchangeOnlineServices.Exceptions;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using static TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineConstants;
-using TalleRex.Providers.Base.Common.DTO;
 using System.Security;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.EvaluationResults;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.EvaluationResults.RetentionPolicies;
 using TalleRex.Providers.Base.Common.Runspace.Actions;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;

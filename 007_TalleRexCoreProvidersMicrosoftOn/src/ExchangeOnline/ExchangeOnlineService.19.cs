@@ -7,7 +7,6 @@ using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.ResultObjects;
 using ResultObject = TalleRex.Providers.Base.ResultObjects.ResultObject;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Providers.Base.Helpers;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 

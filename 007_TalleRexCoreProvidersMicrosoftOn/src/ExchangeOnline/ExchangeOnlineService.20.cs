@@ -8,7 +8,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
-using TalleRex.Providers.Base.ExchangeOnlineServices.Permissions;
 using TalleRex.Providers.Base.Exceptions;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;

@@ -1,26 +1,12 @@
 using TalleRex.Base.Shell;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Adminsitrators;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Enumerations;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Permissions;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Quarantine;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Recipients.ExchangeOnline;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Status;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Traces;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Traces.Details;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.Common.Runspace.Actions;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Scripts;
-using TalleRex.Providers.Base.Common.Runspace.Status;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.ExchangeOnlineServices.ClientAccessRules;
-using TalleRex.Providers.Base.ExchangeOnlineServices.ConnectionFilterPolicies;
 using TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage;
-using TalleRex.Providers.Base.ExchangeOnlineServices.OutboundConnectors;
-using TalleRex.Providers.Base.ExchangeOnlineServices.RetentionPolicies;
-using TalleRex.Providers.Base.ExchangeOnlineServices.RetentionPolicies.Enumerations;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
 using System;
@@ -29,10 +15,6 @@ using System.Data;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using AccessRule = TalleRex.Providers.Base.ExchangeOnlineServices.ClientAccessRules.ExchangeOnlineClientAccessRule;
-using ClientAccessRuleAction = TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Permissions.ExchangeOnlineClientAccessRuleAction;
-using ExchangeOnlineClientAccessRuleAction = TalleRex.Providers.Base.ExchangeOnlineServices.ClientAccessRules.ExchangeOnlineClientAccessRuleAction;
-using ExchangeOnlineClientAccessRuleValueType = TalleRex.Providers.Base.ExchangeOnlineServices.ClientAccessRules.ExchangeOnlineClientAccessRuleValueType;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
 {

@@ -8,11 +8,9 @@ using TalleRex.Base.Shell;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.ExchangeOnlineServices.Powershell;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.Common.Runspace.Actions;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Scripts;
-using TalleRex.Providers.Base.Common.Runspace.Actions.ShellCmds;
 
 #endregion
 

@@ -7,7 +7,6 @@ using System.Management.Automation;
 using CsvHelper.Configuration;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
-using TalleRex.Providers.Base.Common.Runspace.Collector;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.Common;

@@ -1,12 +1,7 @@
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.AnonymousClasses;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.BinaryParsers;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Core.Providers.MicrosoftOnline.OnPremisesActiveDirectory;
-using TalleRex.Core.Providers.MicrosoftOnline.OnPremisesActiveDirectory.Connection;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace.Actions;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.ProvidersHelpers.BinaryParsers;
 using System;
 using System.Collections.Generic;
 using System.DirectoryServices.AccountManagement;

@@ -6,12 +6,10 @@ using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using TalleRex.Base.Common.Logs;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace.Actions;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
-using TalleRex.Providers.Base.Exceptions.Exchange;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline

@@ -14,7 +14,6 @@ using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.Includers;
 using TalleRex.Providers.Base.HostedSolution;
 using System.Management.Automation.Runspaces;
-using TalleRex.Providers.Base.PipelineHelpers.Includers;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
 {

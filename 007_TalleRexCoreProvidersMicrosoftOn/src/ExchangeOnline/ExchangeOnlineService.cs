@@ -4,23 +4,16 @@ using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using System.Net.Http;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Providers.Base.Common.HtmlSanitizerLib.Extensions;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
-using TalleRex.Providers.Base.Common.Runspace.Actions.ConditionalParams;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Scripts;
-using TalleRex.EmailServices;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using System;
 using TalleRex.Base.Shell;
 using TalleRex.Providers.Base.Common.Runspace;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.CommandPublishers;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Clients;
-using Aspose.Email;
-using Aspose.Email.Exchange;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
 {

@@ -14,6 +14,8 @@ public interface IRunspaceExecutor
 
     IEnumerable<PSObject> Execute(Command command, ResultObject result = null);
 
+    IEnumerable<PSObject> Execute(IRunspaceAction<object> action);
+
     IEnumerable<T> Execute<T>(IRunspaceAction<T> action);
 
     IEnumerable<TResult> Execute<TResult>(IRunspaceAction action);

@@ -14,6 +14,15 @@ public abstract class RunspaceExecutorBase : IRunspaceExecutor
 
     public abstract IEnumerable<PSObject> Execute(Command command, ResultObject result = null);
 
+    /// <summary>
+    /// An untyped action (a builder of object) gives the output objects as they are, so that
+    /// callers can read their properties.
+    /// </summary>
+    public IEnumerable<PSObject> Execute(IRunspaceAction<object> action)
+    {
+        return action.Run(this).ToList();
+    }
+
     public IEnumerable<T> Execute<T>(IRunspaceAction<T> action)
     {
         return Execute<T>((IRunspaceAction)action);

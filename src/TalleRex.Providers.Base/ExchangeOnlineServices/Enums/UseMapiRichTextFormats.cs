@@ -1,0 +1,8 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices.Enums;
+
+public enum UseMapiRichTextFormats
+{
+    Never,
+    Always,
+    UseDefaultSettings
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public class ExchangeOnlineMailBoxCustomAttributes
+{
+    public List<string> CustomAttributes { get; set; }
+}

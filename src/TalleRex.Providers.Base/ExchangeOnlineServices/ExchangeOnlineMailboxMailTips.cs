@@ -1,0 +1,6 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public class ExchangeOnlineMailboxMailTips
+{
+    public string MailTips { get; set; }
+}

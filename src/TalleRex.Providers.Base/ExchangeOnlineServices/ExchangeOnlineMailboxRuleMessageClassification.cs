@@ -1,0 +1,7 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public class ExchangeOnlineMailboxRuleMessageClassification
+{
+    public string DisplayName { get; set; }
+    public string Identity { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public class ExchangeOnlinePublicFolder
+{
+}

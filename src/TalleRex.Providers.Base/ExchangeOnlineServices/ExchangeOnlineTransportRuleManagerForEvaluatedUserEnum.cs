@@ -1,0 +1,7 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public enum ExchangeOnlineTransportRuleManagerForEvaluatedUserEnum
+{
+    Sender,
+    Recipient
+}

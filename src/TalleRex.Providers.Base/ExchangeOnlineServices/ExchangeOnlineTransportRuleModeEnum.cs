@@ -1,0 +1,8 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public enum ExchangeOnlineTransportRuleModeEnum
+{
+    Enforce,
+    AuditAndNotify,
+    Audit
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public enum ExchangeOnlineTransportRuleSentToScopeEnum
+{
+    InOrganization,
+    NotInOrganization,
+    ExternalPartner,
+    ExternalNonPartner
+}

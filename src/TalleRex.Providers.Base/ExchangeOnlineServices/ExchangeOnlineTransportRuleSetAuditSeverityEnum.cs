@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+public enum ExchangeOnlineTransportRuleSetAuditSeverityEnum
+{
+    DoNotAudit,
+    Low,
+    Medium,
+    High
+}
