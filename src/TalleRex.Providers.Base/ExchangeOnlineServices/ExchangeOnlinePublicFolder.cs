@@ -1,5 +1,0 @@
-namespace TalleRex.Providers.Base.ExchangeOnlineServices;
-
-public class ExchangeOnlinePublicFolder
-{
-}
