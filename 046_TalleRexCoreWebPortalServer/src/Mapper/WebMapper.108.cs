@@ -210,7 +210,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
             target.GoogleDomainSharedContactsSyncLocationsType = Safe<TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.OrganizationGeneralSettingsLocationType>(() =>
 #nullable disable
- (!(source.GoogleDomainSharedContactsSyncAllLocations ?? false) ? TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.OrganizationGeneralSettingsLocationType.SelectedLocations : TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.OrganizationGeneralSettingsLocationType.AllLocations)
+ (!(source.GoogleDomainSharedContactsSyncAllLocations ?? false) ? TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.OrganizationGeneralSettingsLocationType.Selected : TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.OrganizationGeneralSettingsLocationType.All)
 #nullable enable
 );
             target.GoogleDomainSharedContactsSyncSelectedLocations = Safe<int[]>(() =>

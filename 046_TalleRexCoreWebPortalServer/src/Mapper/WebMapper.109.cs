@@ -32,7 +32,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // This is true only when the UI type equals AllLocations, and every other value of the
             // type maps to false. The selected-location list below is written whatever the type
             // is, so a list can travel alongside an all-locations flag.
-            target.GoogleDomainSharedContactsSyncAllLocations = Safe(() => source.GoogleDomainSharedContactsSyncLocationsType == OrganizationGeneralSettingsLocationType.AllLocations);
+            target.GoogleDomainSharedContactsSyncAllLocations = Safe(() => source.GoogleDomainSharedContactsSyncLocationsType == OrganizationGeneralSettingsLocationType.All);
             // A null selection becomes a new empty list, so this expression never hands the target
             // a null list. ToList also builds a new list, so later edits to the UI collection do
             // not reach the target.

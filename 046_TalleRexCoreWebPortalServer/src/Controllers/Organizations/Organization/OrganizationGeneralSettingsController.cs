@@ -59,7 +59,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
                 OrganizationGeneralSecrets.Hide(generalSettingsUi);
                 generalSettingsUi.NotifyAboutEmptyDistributionListsAtDayOfWeek = GetPolicySettingSendEmptyDistributionListsNotificationToCustomerAtDayOfWeek(policySendEmptyDistributionListsNotification);
                 generalSettingsUi.SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek = GetPolicySettingSendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek(policySendEmptyDistributionListsNotification);
-                generalSettingsUi.AdSyncDirection = ADSyncDirection.TWO_WAY_SYNC;
+                generalSettingsUi.AdSyncDirection = ADSyncDirection.Bidirectional;
                 generalSettingsUi.EmailProtectionReportFrequency = await Proxies.Servers.GetDailyJournalEmailsSettingsFrequencyAsync(packageId);
                 generalSettingsUi.ManageEngineSdpAccountsServerRedirectUri = ManageEngineSdpService.GetManageEngineSdpApiRedirectUri(GetPortalUrl(Request));
                 generalSettingsUi.GoogleDomainSharedContactsSyncRedirectUri = GoogleApiService.GetGoogleApiRedirectUri(GetPortalUrl(Request));
