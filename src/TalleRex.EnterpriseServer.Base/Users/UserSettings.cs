@@ -34,7 +34,12 @@ public class UserSettings
     public const string AZURE_BILLING_POLICY = "AzureBillingPolicy";
     public const string AZURE_BLOB_CONNECTION_POLICY = "AzureBlobConnectionPolicy";
     public const string AZURE_DEVICE_LOG_ANALYTICS_ENABLED = "AzureDeviceLogAnalyticsEnabled";
+    public const string AZURE_GDAP_ACCESS_ASSIGNMEENTS = "AzureGdapAccessAssignmeents";
+    public const string AZURE_GDAP_PARTNER_NAME = "AzureGdapPartnerName";
     public const string AZURE_GDAP_POLICY = "AzureGdapPolicy";
+    public const string AZURE_GDAP_POLICY_VALUE = "AzureGdapPolicyValue";
+    public const string AZURE_GDAP_RELATIONSHIP_DURATION = "AzureGdapRelationshipDuration";
+    public const string AZURE_GDAP_ROLE_DEFINITIONS_IDS = "AzureGdapRoleDefinitionsIds";
     public const string AZURE_KEY_VAULT_BASE_URL = "AzureKeyVaultBaseUrl";
     public const string AZURE_KEY_VAULT_CLIENT_ID = "AzureKeyVaultClientId";
     public const string AZURE_KEY_VAULT_CLIENT_SECRET = "AzureKeyVaultClientSecret";
@@ -864,7 +869,14 @@ public class UserSettings
     public const string RDS_DEFAULTS = "RdsDefaults";
     public const string RDS_POLICY = "RdsPolicy";
     public const string RDS_PROFILE_DISKS = "RdsProfileDisks";
+    public const string RISK_DETECTION_DAYS = "RiskDetectionDays";
+    public const string RISK_DETECTION_DETAILS = "RiskDetectionDetails";
+    public const string RISK_DETECTION_EVENT_TYPES = "RiskDetectionEventTypes";
+    public const string RISK_DETECTION_LEVELS = "RiskDetectionLevels";
     public const string RISK_DETECTION_POLICY = "RiskDetectionPolicy";
+    public const string RISK_DETECTION_STATES = "RiskDetectionStates";
+    public const string RISK_SIGNIN_DAYS = "RiskSigninDays";
+    public const string RISK_SIGNIN_STATES = "RiskSigninStates";
     public const string SCHEDULED_TASKS_PARAMETERS_AAD_USERS_SYNC_TASK = "ScheduledTasksParametersAadUsersSyncTask";
     public const string SCHEDULED_TASKS_PARAMETERS_ACTIVE_USER_ROLES_COMPLIANCE_CHECK_TASK = "ScheduledTasksParametersActiveUserRolesComplianceCheckTask";
     public const string SCHEDULED_TASKS_PARAMETERS_INTUNE_SYNC_TASK = "ScheduledTasksParametersIntuneSyncTask";
