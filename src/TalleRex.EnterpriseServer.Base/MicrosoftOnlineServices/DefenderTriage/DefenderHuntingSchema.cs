@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage;
+
+/// <summary>
+/// Defender triage: defender hunting schema (a result of esBotService; no caller reads its members yet).
+/// </summary>
+public class DefenderHuntingSchema
+{
+}

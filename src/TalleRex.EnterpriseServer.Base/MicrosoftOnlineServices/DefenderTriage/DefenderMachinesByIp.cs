@@ -1,0 +1,8 @@
+namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.DefenderTriage;
+
+/// <summary>
+/// Defender triage: defender machines by ip (a result of esBotService; no caller reads its members yet).
+/// </summary>
+public class DefenderMachinesByIp
+{
+}
