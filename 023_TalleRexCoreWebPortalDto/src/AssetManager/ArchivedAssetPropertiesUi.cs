@@ -5,4 +5,6 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager;
 public class ArchivedAssetPropertiesUi : AssetManagerAssetTypePropertyUi
 {
     public string? Value { get; set; }
+    public string? Predecessor { get; set; }
+    public string? Archived { get; set; }
 }

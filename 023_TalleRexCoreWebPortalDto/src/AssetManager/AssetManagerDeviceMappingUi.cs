@@ -15,6 +15,8 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
 
         public List<AssetManagerDeviceMappingPropertyUi> AssetManagerDeviceMappingProperty { get; set; } =
             new List<AssetManagerDeviceMappingPropertyUi>();
+        public string Predecessor { get; set; }
+        public string Archived { get; set; }
     }
 
     /// <summary>
@@ -35,5 +37,6 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         /// expects.
         /// </summary>
         public string DeviceInfoProperty { get; set; } = string.Empty;
+        public string Predecessor { get; set; }
     }
 }

@@ -29,4 +29,7 @@ public class DocConfirmModel
     /// Null while the request is not yet reviewed; true or false records the decision.
     /// </summary>
     public bool? ReviewedResult { get; set; }
+    public string? Id { get; set; }
+    public string? Password { get; set; }
+    public bool IsTokenDownloadAllowed { get; set; }
 }

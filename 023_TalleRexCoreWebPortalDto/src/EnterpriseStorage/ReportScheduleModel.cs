@@ -16,4 +16,7 @@ public class ReportScheduleModel
     public int MonthDay { get; set; }
     public ScheduleTypeUi? ScheduleType { get; set; } = ScheduleTypeUi.Monthly;
     public int[] NotificationGroupIds { get; set; } = [];
+    public string? ReportId { get; set; }
+    public string? ReportName { get; set; }
+    public string? SortDirectionDescending { get; set; }
 }

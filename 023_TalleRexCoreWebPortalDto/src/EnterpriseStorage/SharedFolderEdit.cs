@@ -37,4 +37,5 @@ public class SharedFolderEdit
     public string? FullName { get; set; }
     public string? UncPath { get; set; }
     public string? Url { get; set; }
+    public string? Users { get; set; }
 }

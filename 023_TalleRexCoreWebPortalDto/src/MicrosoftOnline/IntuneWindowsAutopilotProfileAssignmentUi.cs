@@ -9,4 +9,5 @@ public class IntuneWindowsAutopilotProfileAssignmentUi
     /// </summary>
     public string? Type { get; set; }
     public string? GroupId { get; set; }
+    public string? Target { get; set; }
 }

@@ -18,4 +18,5 @@ public class DataSetQuotaGroupUi
     /// </summary>
     public List<DataSetQuotaValueUi> Quotas { get; set; }
     public string GroupTitle { get; set; }
+    public int GroupOrder { get; set; }
 }

@@ -10,4 +10,5 @@ public class HostingPlanGroupInfoUi
     public bool Enabled { get; set; }
     public int GroupId { get; set; }
     public string GroupName { get; set; }
+    public int GroupOrder { get; set; }
 }

@@ -16,4 +16,5 @@ public class PackageIPAddressUi
     public bool IsPrimary { get; set; }
     public int PackageId { get; set; }
     public string PackageName { get; set; }
+    public string Overused { get; set; }
 }

@@ -32,4 +32,6 @@ public class QuotaValueInfoUi
     /// Null when no default value exists, which differs from a default of 0.
     /// </summary>
     public int? DefaultValue { get; set; }
+    public string QuotaMultiplier { get; set; }
+    public bool IsCloudQuota { get; set; }
 }

@@ -16,4 +16,7 @@ public class ServiceInfoUi
     /// Stored apart from ServiceName and ServerName; nothing here builds it from them.
     /// </summary>
     public string FullServiceName { get; set; }
+    public string ProviderLogo { get; set; }
+    public string RemoteDesktopAddress { get; set; }
+    public string GroupLocalizedName { get; set; }
 }

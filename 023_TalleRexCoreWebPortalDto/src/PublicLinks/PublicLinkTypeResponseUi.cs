@@ -8,4 +8,5 @@ public class PublicLinkTypeResponseUi
     /// </summary>
     public PublicLinkType? PublicLinkType { get; set; }
     public bool IsExpired { get; set; }
+    public string Error { get; set; }
 }

@@ -41,6 +41,15 @@ public class ScheduleInfoUi
     public int MaxExecutionTime { get; set; } = 3600;
     public ScheduleTaskParameterInfoUi[] Parameters { get; set; }
     public int[] NotificationGroupIds { get; set; }
+    public string EndDateType { get; set; }
+    public string Day { get; set; }
+    public string Month { get; set; }
+    public string DayIncludeType { get; set; }
+    public string CronExpression { get; set; }
+    public string NearestCronExpressions { get; set; }
+    public DateTime? EndDate { get; set; }
+    public string Occurrences { get; set; }
+    public string CronExpressionChangesWarning { get; set; }
 }
 
 public class ScheduleTaskInfoUi
@@ -59,4 +68,5 @@ public class ScheduleTaskParameterInfoUi
     public ScheduleTaskParameterTypeUi DataType { get; set; }
     public string DefaultValue { get; set; }
     public string ParameterValue { get; set; }
+    public bool IsWritable { get; set; }
 }

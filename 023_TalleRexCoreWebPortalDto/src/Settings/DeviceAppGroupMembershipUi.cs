@@ -9,4 +9,5 @@ public class DeviceAppGroupMembershipUi
     public int GroupId { get; set; }
     public string GroupName { get; set; }
     public RiskLevelUi RiskLevel { get; set; }
+    public int GroupRiskLevel { get; set; }
 }

@@ -10,4 +10,5 @@ public class IpRestrictUi
     /// </summary>
     public string PortalIPAddressRestrictions { get; set; }
     public bool PortalIPAddressRestrictionsEnabled { get; set; }
+    public string No { get; set; }
 }

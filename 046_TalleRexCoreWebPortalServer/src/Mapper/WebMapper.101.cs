@@ -32,6 +32,7 @@ using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.NotificationGroups;
 using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.TaxJar;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {

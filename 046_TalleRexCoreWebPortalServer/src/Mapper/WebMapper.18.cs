@@ -15,6 +15,7 @@ using TalleRex.Core.WebPortal.Dto.ConnectWise;
 using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Bot;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.TaxJar;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {

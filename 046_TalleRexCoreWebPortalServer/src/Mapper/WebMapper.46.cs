@@ -9,6 +9,7 @@ using TalleRex.Core.WebPortal.Dto.Shared.Address;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.TaxJar;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

@@ -7,4 +7,6 @@ public class KeyValueUi
 {
     public string Key { get; set; }
     public string Value { get; set; }
+    public string Name { get; set; }
+    public string NameLocalized { get; set; }
 }

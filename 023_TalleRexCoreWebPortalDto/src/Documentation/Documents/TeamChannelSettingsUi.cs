@@ -14,5 +14,17 @@ namespace TalleRex.Core.WebPortal.Dto.Documentation.Documents
         public string ChannelWebUrl { get; set; }
         public string DriveId { get; set; }
         public string FolderId { get; set; }
+        public string TeamAccessToken { get; set; }
+        public bool IsMe { get; set; }
+        public string State { get; set; }
+        public string Changed { get; set; }
+        public string ControlId { get; set; }
+        public string ParentId { get; set; }
+        public string MethodAccess { get; set; }
+        public string LoginSettings { get; set; }
+        public string MSCommonService { get; set; }
+        public string ClientCertificate { get; set; }
+        public string ClientCertificateBase64 { get; set; }
+        public string ClientCertificatePassword { get; set; }
     }
 }

@@ -12,4 +12,5 @@ public class PamUserActionsHistoryRow
     public string? UserName { get; set; }
     public string? Email { get; set; }
     public string? PAMIdentity { get; set; }  
+    public int AccessUserId { get; set; }
 }

@@ -9,4 +9,6 @@ public class AddonDomainInfoUi
     public string AuthCode { get; set; }
     public bool IsTransfer { get; set; }
     public bool IsPrivate { get; set; }
+    public string Id { get; set; }
+    public string Status { get; set; }
 }

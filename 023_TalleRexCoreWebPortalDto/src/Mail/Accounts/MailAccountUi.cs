@@ -101,4 +101,6 @@ public class MailAccountUi : ServiceProviderItemUi
 
 
     #endregion
+    public string? Name { get; set; }
+    public string? FriendlyName { get; set; }
 }

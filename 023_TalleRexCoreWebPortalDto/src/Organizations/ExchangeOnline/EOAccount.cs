@@ -32,4 +32,8 @@ public class EOAccount
     /// The portal organisation item this account belongs to.
     /// </summary>
     public int OrgItemId { get; set; }
+    public string UniversalSecurityGroup { get; set; }
+    public string UniversalDistributionGroup { get; set; }
+    public string GlobalAddressList { get; set; }
+    public string UserManagedBy { get; set; }
 }

@@ -59,6 +59,15 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer
         public ExchangeAccountUi[] AcceptAccounts { get; set; }
         public ExchangeAccountUi[] RejectAccounts { get; set; }
         public bool RequireAuthenticated { get; set; }
+        public string ExchangeAccountId { get; set; }
+        public string DisplayName { get; set; }
+        public string DistributionGroup { get; set; }
+        public string Notes { get; set; }
+        public int OrganizationLocationId { get; set; }
+        public string DistributionGroupAccountId { get; set; }
+        public string ManagerAccountId { get; set; }
+        public string ManagerDisplayName { get; set; }
+        public bool HideFromAddressBook { get; set; }
     }
 
     /// <summary>
@@ -68,6 +77,15 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer
     {
         public ExchangeAccountUi[] SendOnBehalfAccounts { get; set; }
         public ExchangeAccountUi[] SendAsAccounts { get; set; }
+        public string ExchangeAccountId { get; set; }
+        public string DisplayName { get; set; }
+        public string DistributionGroup { get; set; }
+        public string Notes { get; set; }
+        public int OrganizationLocationId { get; set; }
+        public string DistributionGroupAccountId { get; set; }
+        public string ManagerAccountId { get; set; }
+        public string ManagerDisplayName { get; set; }
+        public bool HideFromAddressBook { get; set; }
     }
 
     public class DistributionListRow

@@ -13,4 +13,5 @@ public class EmployeeUi
     public required string Email { get; set; }
     public bool IsDeleted { get; set; }
     public bool IsHourlyRateType { get; set; }
+    public string? FullName { get; set; }
 }

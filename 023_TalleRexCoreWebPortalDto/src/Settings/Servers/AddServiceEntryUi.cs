@@ -14,4 +14,11 @@ public class AddServiceEntryUi
 
     [LocRequired]
     public int ProviderId { get; set; }
+    public string SharingSharePoint { get; set; }
+    public string SharingMailFilter { get; set; }
+    public string SharingMsProjectServer { get; set; }
+    public string GroupName { get; set; }
+    public string Name { get; set; }
+    public string DisplayName { get; set; }
+    public int ServiceQuotaValue { get; set; }
 }

@@ -42,4 +42,12 @@ public class SkillsetUpdateRequestSubmitUi
     public int PeerId { get; set; }
     public List<SkillsetUpdateRequestSkillUi> Skills { get; set; } = new();
     public List<int> CertificationIds { get; set; } = new();
+    public string ProofUploadToken { get; set; }
+    public string ProofUploadOriginalFileName { get; set; }
+    public string ProofUploadContentType { get; set; }
+    public string ProofUploadSizeBytes { get; set; }
+    public string ProofUploadSha256Hash { get; set; }
+    public string ProofValidityAttestation { get; set; }
+    public DateTime? RequestedExpirationDateUtc { get; set; }
+    public string ProofAttestation { get; set; }
 }

@@ -14,4 +14,8 @@ public class AddVirtualServerEntryUi
     public string ServerName { get; set; }
 
     public string Comments { get; set; }
+    public int PrimaryGroupId { get; set; }
+    public string ServerUrl { get; set; }
+    public string Password { get; set; }
+    public bool VirtualServer { get; set; }
 }

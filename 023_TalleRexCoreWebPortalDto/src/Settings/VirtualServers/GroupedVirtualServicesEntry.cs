@@ -29,6 +29,7 @@ public class GroupedVirtualServicesEntryUi
     /// Get-only and created in the constructor, so it is never null.
     /// </summary>
     public IList<GroupVirtualServiceEntryUi> Services { get; }
+    public string Items { get; set; }
 }
 
 /// <summary>

@@ -15,5 +15,6 @@ namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Azure
         public int? MinSqlRetentionDaysCount { get; set; }
         
         public bool Archived { get; set; }
+        public string ItemIdNew { get; set; }
     }
 }

@@ -15,5 +15,6 @@ namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Veeam
         public int Progress { get; set; }
         public string LogXml { get; set; }
         public string Reason { get; set; }
+        public string Links { get; set; }
     }
 }

@@ -17,5 +17,6 @@ namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Veeam
         public long? Version { get; set; }
         public int Type { get; set; }
         public bool Enabled { get; set; }
+        public string LatestResultReason { get; set; }
     }
 }

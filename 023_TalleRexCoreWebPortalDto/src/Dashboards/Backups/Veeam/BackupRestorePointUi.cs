@@ -20,5 +20,6 @@ namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Veeam
         public long ApproxSize { get; set; }
         public Guid JobId { get; set; }
         public string ObjectName { get; set; }
+        public string Links { get; set; }
     }
 }

@@ -24,5 +24,7 @@ namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups.VeeamO365
         public List<VeeamO365JobSessionLogUi> Logs { get; set; }
 
         public List<VeeamO365JobSessionObjectUi> Objects { get; set; }
+        public string JobName { get; set; }
+        public string VeeamJobId { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace TalleRex.Core.WebPortal.Dto.Dashboards.Backups.VeeamO365
         public Guid VeeamId { get; set; }
 
         public string Name { get; set; }
+        public string SubsciptionWarningStatus { get; set; }
     }
 }

@@ -29,4 +29,5 @@ public class ConnectWiseDefaultSyncSettingsUi
     /// Covers contact sync, not ticket creation, but travels with the same defaults.
     /// </summary>
     public bool ConnectWiseSyncContactsDisabled { get; set; }
+    public string ConnectWiseConfigurationList { get; set; }
 }

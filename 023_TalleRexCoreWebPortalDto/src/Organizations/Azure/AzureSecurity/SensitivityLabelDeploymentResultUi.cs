@@ -12,4 +12,6 @@ public class SensitivityLabelDeploymentResultUi
     public bool PolicyUpdated { get; set; }
     public string[] FailedLabels { get; set; } = [];
     public string[] ErrorCodes { get; set; } = [];
+    public int LabelsTargetCount { get; set; }
+    public string LabelsUpdated { get; set; }
 }

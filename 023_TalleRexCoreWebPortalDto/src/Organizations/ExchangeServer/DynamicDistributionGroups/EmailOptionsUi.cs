@@ -10,4 +10,7 @@ public class EmailOptionsUi
 {
     public Guid Id { get; set; }
     public ExchangeEmailAddressUi[] EmailAddresses { get; set; }
+    public string ExchangeDynamicDistributionGroupId { get; set; }
+    public string ExchangeDynamicDistributionGroup { get; set; }
+    public string Item { get; set; }
 }

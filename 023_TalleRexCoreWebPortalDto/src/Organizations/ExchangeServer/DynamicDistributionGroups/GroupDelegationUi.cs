@@ -11,4 +11,6 @@ public class GroupDelegationUi
     public Guid Id { get; set; }
     public ExchangeAccountUi[] SendAs { get; set; }
     public ExchangeAccountUi[] SendOnBehalf { get; set; }
+    public string ExchangeDynamicDistributionGroupId { get; set; }
+    public string ExchangeDynamicDistributionGroup { get; set; }
 }

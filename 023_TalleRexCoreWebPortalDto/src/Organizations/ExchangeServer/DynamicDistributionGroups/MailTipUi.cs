@@ -9,4 +9,7 @@ public class MailTipUi
 {
     public Guid Id { get; set; }
     public string MailTip { get; set; }
+    public string ExchangeDynamicDistributionGroupId { get; set; }
+    public string ExchangeDynamicDistributionGroup { get; set; }
+    public string Item { get; set; }
 }

@@ -19,4 +19,7 @@ public class MessageApprovalUi
     /// Which senders receive moderation notices.
     /// </summary>
     public TransportModerationNotificationFlagsUi SendModerationNotifications { get; set; }
+    public string ExchangeDynamicDistributionGroupId { get; set; }
+    public string ExchangeDynamicDistributionGroup { get; set; }
+    public string Item { get; set; }
 }

@@ -21,5 +21,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies
         /// Preset value that is copied into every new instance until it is overwritten.
         /// </summary>
         public string ServiceNumber { get; set; } = "15555550123";
+        public string TeamsUserPlanUserModel { get; set; }
     }
 }

@@ -15,5 +15,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies
         public bool PreventTollBypass { get; set; }
         public string BusyOnBusyEnabledType { get; set; }
         public bool AllowWebPSTNCalling { get; set; }
+        public string TeamsUserPlanUserModel { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies
         public string ExternalAccessPrefix { get; set; } = string.Empty;
 
         public List<NormalizationRuleUi> NormalizationRules { get; set; } = new List<NormalizationRuleUi>();
+        public string TeamsUserPlanUserModel { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies
         public string NotificationGroup { get; set; }
         public string NotificationDialOutNumber { get; set; }
         public string NotificationMode { get; set; }
+        public string TeamsUserPlanUserModel { get; set; }
     }
 }

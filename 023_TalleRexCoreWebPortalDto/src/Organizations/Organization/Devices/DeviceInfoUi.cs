@@ -116,4 +116,41 @@ public class DeviceInfoUi
         IntuneLastSyncUtc         = IntuneLastSyncUtc,
         PrimaryUserPrincipalName  = PrimaryUserPrincipalName,
     };
+    public string DexSignals { get; set; }
+    public string DexDeviceConfigurationLookupStatus { get; set; }
+    public DateTime? DeferredQualityUpdatesPauseExpirationUtc { get; set; }
+    public string DriverMetrics { get; set; }
+    public string SystemProfile { get; set; }
+    public string GraphPermissionIssues { get; set; }
+    public string SslCertificateAssessments { get; set; }
+    public string SoftwareCommands { get; set; }
+    public DateTime? PlannedRebootUtc { get; set; }
+    public string FirewallStatus { get; set; }
+    public string ApnErrorMessage { get; set; }
+    public string IoTIsOnline { get; set; }
+    public string SecurityPolicyStatus { get; set; }
+    public string OneDriveStatus { get; set; }
+    public string PendingExecutions { get; set; }
+    public string IoTRaw { get; set; }
+    public string IoTConnectionMethod { get; set; }
+    public bool IsScreenConnectAlerted { get; set; }
+    public string OrganizationLocationTimeZoneRaw { get; set; }
+    public string OrganizationLocationTimeZoneIana { get; set; }
+    public string DuoAgent { get; set; }
+    public string AutopilotDevice { get; set; }
+    public string ManagedDevice { get; set; }
+    public string AutomationRuns { get; set; }
+    public string IoTReportedPrettyJson { get; set; }
+    public string IoTDesiredPrettyJson { get; set; }
+    public string ComputerManufacturer { get; set; }
+    public string MdmVendor { get; set; }
+    public string DeviceSettings { get; set; }
+    public string Organization { get; set; }
+    public string ComputerSystemProduct { get; set; }
+    public string DuoAgentVersionWarning { get; set; }
+    public string DeviceSettingsInheritanceSource { get; set; }
+    public string UpdateStatus { get; set; }
+    public string IoTTags { get; set; }
+    public string PsaTicketMappings { get; set; }
+    public string RawOrganizationLocationId { get; set; }
 }

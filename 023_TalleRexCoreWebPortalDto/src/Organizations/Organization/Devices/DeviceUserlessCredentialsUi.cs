@@ -18,4 +18,5 @@ public class DeviceUserlessCredentialsUi
 	public DateTime ExpirationUtcTime { get; set; }
 
 	public UserlessKeyLifetimeUi UserlessKeyLifetime { get; set; }
+	public string PassKey { get; set; }
 }

@@ -21,4 +21,11 @@ public class FirewallStatusUi
 	public bool IsPublicNetworksEnabledReported { get; set; }
 
 	public bool? IsPublicNetworksEnabledDesired { get; set; }
+	public bool IsFlowEnabled { get; set; }
+	public string Device { get; set; }
+	public string Id { get; set; }
+	public string DeviceId { get; set; }
+	public DateTime? CreatedOnUtc { get; set; }
+	public string Flow { get; set; }
+	public string FlowId { get; set; }
 }

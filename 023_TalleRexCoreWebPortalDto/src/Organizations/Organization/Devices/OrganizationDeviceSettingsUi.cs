@@ -29,4 +29,6 @@ public class OrganizationDeviceSettingsUi
 	public int DeadlineGracePeriodInDays { get; set; }
 
 	public bool QualityUpdatesPaused { get; set; }
+	public bool CloudUpdatesEnabled { get; set; }
+	public string DisableCloudUpdatesPause { get; set; }
 }

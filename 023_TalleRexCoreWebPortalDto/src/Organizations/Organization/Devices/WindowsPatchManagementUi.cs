@@ -16,4 +16,23 @@ public class WindowsPatchManagementUi
     /// </summary>
     public int SlaNotificationIntervalHours { get; set; } = 48;
     public bool AutoHideNotApplicableUpdates { get; set; }
+    public string WindowsUpdateMASSettings { get; set; }
+    public string DefaultOrganization_InstallClionSoftwareUpdatesAutomatically { get; set; }
+    public string PatchJournal { get; set; }
+    public string PatchSourceSynchronizationIntervalInHours { get; set; }
+    public string PerformPreinstallationUpdateOfPatchAgent { get; set; }
+    public string UpdateWindowsPatchAgentType { get; set; }
+    public string OnLastMASUpdateDeploymentMode { get; set; }
+    public string OnlyInstallSupportedTokens { get; set; }
+    public string OnlyInstallDifferencialUpdatesWhenPossible { get; set; }
+    public string DeliveryOptimizationMaximumDownloadBandwidth { get; set; }
+    public string DeliveryOptimizationDownloadMode { get; set; }
+    public string NomadModeDiscovery { get; set; }
+    public string InBusinessHourMaintenanceWindow { get; set; }
+    public string BusinessHourMaintenanceWindowDuration { get; set; }
+    public string BusinessHourMaintenanceWindowMaintenanceAutoTrigger { get; set; }
+    public string SendNotificationWhenUpdatesAreInstalledAndRequireRestart { get; set; }
+    public string InstallScriptRequestPowerShellRunAs { get; set; }
+    public string InstallOptionalUpdates { get; set; }
+    public string SkipImmediateInstallationOfNewPatchesWhenDeviceIsOnBatteryIfBatteryBelow { get; set; }
 }

@@ -16,5 +16,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection
         public string UserName { get; set; }
 
         public DateTime Date { get; set; }
+        public bool IsEnabled { get; set; }
     }
 }

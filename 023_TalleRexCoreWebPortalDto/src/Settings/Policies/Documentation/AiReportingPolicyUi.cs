@@ -23,4 +23,5 @@ public class AiReportingPolicyUi : PolicyUiBase
     /// </summary>
     [WriteOnlySecret]
     public string? BlobStorageConnectionString { get; set; }
+    public string? UserType { get; set; }
 }

@@ -8,4 +8,6 @@ public class AssetsPolicyUi : PolicyUiBase
     /// Off by default, so assets must be turned on explicitly.
     /// </summary>
     public bool AssetsEnabled { get; set; } = false;
+    public string DataCrossTenant { get; set; }
+    public string Authorization { get; set; }
 }

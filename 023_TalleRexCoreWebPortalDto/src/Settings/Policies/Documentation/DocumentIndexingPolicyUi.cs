@@ -15,4 +15,5 @@ public class DocumentIndexingPolicyUi : PolicyUiBase
     public int MaxFileSizeMb { get; set; } = 50;
 
     public string AzureSearchDocumentIndexName { get; set; } = string.Empty;
+    public string UserType { get; set; }
 }

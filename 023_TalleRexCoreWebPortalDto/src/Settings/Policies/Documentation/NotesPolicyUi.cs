@@ -8,4 +8,6 @@ public class NotesPolicyUi : PolicyUiBase
     /// Off by default, so notes must be turned on explicitly.
     /// </summary>
     public bool NotesEnabled { get; set; } = false;
+    public string DataCrossTenant { get; set; }
+    public string Authorization { get; set; }
 }

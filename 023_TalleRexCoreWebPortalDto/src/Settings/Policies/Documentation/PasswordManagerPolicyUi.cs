@@ -41,4 +41,6 @@ public class PasswordManagerPolicyUi : PolicyUiBase
     /// Lifetime in hours of the password list view links.
     /// </summary>
     public int PasswordsListViewLinkExpiresInHours { get; set; }
+    public string? DataCrossTenant { get; set; }
+    public string? Authorization { get; set; }
 }

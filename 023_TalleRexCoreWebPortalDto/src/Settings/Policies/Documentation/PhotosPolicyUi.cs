@@ -22,4 +22,6 @@ public class PhotosPolicyUi : PolicyUiBase
     public string? BlobStorageConnectionString { get; set; }
 
     public DocAccessPeriod AvailableHours { get; set; }
+    public string? DataCrossTenant { get; set; }
+    public string? Authorization { get; set; }
 }

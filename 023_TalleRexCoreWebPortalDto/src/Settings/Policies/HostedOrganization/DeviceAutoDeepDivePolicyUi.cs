@@ -76,4 +76,5 @@ public class DeviceAutoDeepDivePolicyUi : PolicyUiBase
     /// Gets or sets the mapped coverage label for operator visibility.
     /// </summary>
     public string? ServiceLevelName { get; set; }
+    public string? PolicyNames { get; set; }
 }

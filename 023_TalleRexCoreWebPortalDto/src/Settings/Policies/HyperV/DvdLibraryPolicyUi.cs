@@ -8,4 +8,6 @@ public class DvdLibraryPolicyUi : PolicyUiBase, IDvdLibraryPolicyUi
 	public LibraryItemUi[] DvdLibrary { get; set; }
 
 	public string DvdLibraryPath { get; set; }
+	public string MustProvisionDvdLibrary { get; set; }
+	public string MustProvisionDvdLibraryPath { get; set; }
 }

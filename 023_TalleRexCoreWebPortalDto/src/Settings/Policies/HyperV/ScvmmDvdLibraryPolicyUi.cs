@@ -6,4 +6,5 @@ namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
 public class ScvmmDvdLibraryPolicyUi : PolicyUiBase, IScvmmDvdLibraryPolicyUi
 {
 	public LibraryItemUi[] ScvmmDvdLibrary { get; set; }
+	public string MustProvisionScvmmDvdLibrary { get; set; }
 }

@@ -32,4 +32,21 @@ public class VirtualPrivateServersPolicyUi : PolicyUiBase
 	public int StartupDelay { get; set; }
 
 	public PasswordPolicyExtendedUi PasswordPolicy { get; set; } = new();
+	public string MustProvisionOnHostname { get; set; }
+	public string MustProvisionOnHost { get; set; }
+	public string MustProvisionOnPool { get; set; }
+	public string MustProvisionOnCloud { get; set; }
+	public string MustProvisionNetworkAdapters { get; set; }
+	public string MustProvisionVolumes { get; set; }
+	public string MustProvisionCpu { get; set; }
+	public string MustProvisionOsTemplates { get; set; }
+	public string MustProvisionOsTemplatesPath { get; set; }
+	public string MustProvisionDvdLibrary { get; set; }
+	public string MustProvisionDvdLibraryPath { get; set; }
+	public string MustProvisionScvmmDvdLibrary { get; set; }
+	public string MustProvisionVirtualDiskType { get; set; }
+	public string MustProvisionHostnamePattern { get; set; }
+	public string MustProvisionStopAction { get; set; }
+	public string MustProvisionStartAction { get; set; }
+	public string MustProvisionStartupDelay { get; set; }
 }

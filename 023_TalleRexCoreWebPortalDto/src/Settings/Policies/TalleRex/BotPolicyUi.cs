@@ -296,4 +296,9 @@ public class BotPolicyUi : PolicyUiBase
     public bool NewHireListenerEnabled { get; set; }
     public int? NewHireListenerAgentModelId { get; set; }
     public string NewHireListenerChatMappings { get; set; } = string.Empty;
+    public string BotPromptPolicies { get; set; }
+    public string PolicyKey { get; set; }
+    public string Version { get; set; }
+    public string Locale { get; set; }
+    public string CallSchedule { get; set; }
 }

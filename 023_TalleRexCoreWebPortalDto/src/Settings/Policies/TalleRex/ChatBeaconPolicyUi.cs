@@ -13,6 +13,14 @@ public class ChatBeaconPolicyUi : PolicyUiBase
     public string SiteVariableEmail { get; set; } = string.Empty;
     public string SiteVariableFullName { get; set; } = string.Empty;
     public string SiteVariablePhone { get; set; } = string.Empty;
+    public string ChatIsActiveLable { get; set; }
+    public string ChatIsActiveToolTip { get; set; }
+    public string ChatSiteEnvironmentTitle { get; set; }
+    public string ChatSiteEnvironmentTooltip { get; set; }
+    public string DefaultUsernameTitle { get; set; }
+    public string DefaultEmailTitle { get; set; }
+    public string DefaultFullNameTitle { get; set; }
+    public string DefaultPhoneTitle { get; set; }
 }
 
 /// <summary>
@@ -27,4 +35,12 @@ public class ChatBeaconWebDavPortalPolicyUi : PolicyUiBase
     public string SiteVariableLoginName { get; set; } = string.Empty;
     public string SiteVariableDisplayName { get; set; } = string.Empty;
     public string SiteVariableAccountName { get; set; } = string.Empty;
+    public string ChatIsActiveLable { get; set; }
+    public string ChatIsActiveToolTip { get; set; }
+    public string ChatSiteEnvironmentTitle { get; set; }
+    public string ChatSiteEnvironmentTooltip { get; set; }
+    public string DefaultUsernameTitle { get; set; }
+    public string DefaultEmailTitle { get; set; }
+    public string DefaultFullNameTitle { get; set; }
+    public string DefaultPhoneTitle { get; set; }
 }

@@ -259,4 +259,10 @@ public class ConnectWisePolicyUi : PolicyUiBase
     public string TicketUserAutomationRequestPriorityName { get; set; } = string.Empty;
     public bool TicketUserAutomationRequestAutoCloseEnabled { get; set; }
     public string TicketUserAutomationRequestAutoCloseStatusName { get; set; } = string.Empty;
+    public string? CompanyIdTitle { get; set; }
+    public string? ConnectWiseCompanyId { get; set; }
+    public string? ConnectWiseDeviceId { get; set; }
+    public string? PingHoursTitle { get; set; }
+    public string? PingHours { get; set; }
+    public string? ConnectWisePingHours { get; set; }
 }

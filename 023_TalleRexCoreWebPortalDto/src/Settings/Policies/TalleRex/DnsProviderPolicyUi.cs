@@ -11,4 +11,8 @@ public class DnsProviderPolicyUi : PolicyUiBase
     public string ApiToken { get; set; } = string.Empty;
     public bool UseExistingApiToken { get; set; } = true;
     public string AccountId { get; set; } = string.Empty;
+    public string ApiTokenLabel { get; set; }
+    public string ApiTokenToolTip { get; set; }
+    public string AccountIdLabel { get; set; }
+    public string AccountIdToolTip { get; set; }
 }

@@ -12,6 +12,7 @@ public class DomainRegistrarPolicyUi : PolicyUiBase
     public GoDaddySettingsUi? GoDaddyProductionSettings { get; set; }
     public GoDaddySettingsUi? GoDaddyTestSettings { get; set; }
     public PolicyTopLevelDomainUi[] TopLevelDomains { get; set; } = [];
+    public string TldList { get; set; }
 }
 
 public class GoDaddySettingsUi

@@ -8,4 +8,10 @@ public class ManageEngineSdpPolicyUi : PolicyUiBase
     public bool IntegrationEnabled { get; set; }
     public string ApiDomainUrl { get; set; } = string.Empty;
     public string AccountsServerUrl { get; set; } = string.Empty;
+    public string IntegrationEnabledLable { get; set; }
+    public string IntegrationEnabledToolTip { get; set; }
+    public string ApiDomainUrlLabel { get; set; }
+    public string ApiDomainUrlToolTip { get; set; }
+    public string AccountsServerUrlLabel { get; set; }
+    public string AccountsServerUrlToolTip { get; set; }
 }

@@ -33,4 +33,5 @@ public class PortalLetsEncryptPolicyUi : PolicyUiBase
 	public int CoreWebDavHttpsPort { get; set; } = 443;
 
 	public bool CoreWebDavAcknowledged { get; set; }
+	public string? PfxKeyPair { get; set; }
 }

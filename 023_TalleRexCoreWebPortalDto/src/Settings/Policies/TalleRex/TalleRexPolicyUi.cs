@@ -31,4 +31,23 @@ public class TalleRexPolicyUi : PolicyUiBase
 	public bool AllowOnlyOneOrgPerSpace { get; set; }
 
 	public PasswordPolicyExtendedUi PasswordPolicy { get; set; } = new();
+	public string? Banner { get; set; }
+	public string? FileSharingURL { get; set; }
+	public string? SyncCustomerRenamingOverride { get; set; }
+	public string? AddressForSalesinformation { get; set; }
+	public string? PFXCertSHA1 { get; set; }
+	public string? PFXEncryptionKey { get; set; }
+	public string? PFXFileContentEncoded { get; set; }
+	public string? WebPortalPFXBinaryData { get; set; }
+	public string? WebPortalPFXPassword { get; set; }
+	public string? WHMCSEnterpriseProduct { get; set; }
+	public DateTime? PFXCreatedDate { get; set; }
+	public string? StaticContentLocation { get; set; }
+	public bool PolicySafeBrowsingEnabled { get; set; }
+	public string? PolicySafeDNS { get; set; }
+	public bool UsePolicySafeBrowsing { get; set; }
+	public string? RootCertificate { get; set; }
+	public string? SyncCustomerRenaming { get; set; }
+	public string? WebPortalPort { get; set; }
+	public string? BaseUrl { get; set; }
 }

@@ -16,4 +16,5 @@ public class ExchangeOnlineAccountUi
     public ExchangeOnlineAccountSelectorGroupTypeUi SelectorGroupType { get; set; }
     public PublicFolderPermissionType? PublicFolderPermission { get; set; }
     public bool SelectedByDefault { get; set; }
+    public string PermissionItems { get; set; }
 }

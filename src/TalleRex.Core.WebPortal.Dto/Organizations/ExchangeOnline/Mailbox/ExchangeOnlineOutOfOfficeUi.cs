@@ -15,4 +15,5 @@ public class ExchangeOnlineOutOfOfficeUi
     public DateTime? EndTime { get; set; }
     public string InternalMessage { get; set; }
     public string ExternalMessage { get; set; }
+    public bool IsEnabled { get; set; }
 }

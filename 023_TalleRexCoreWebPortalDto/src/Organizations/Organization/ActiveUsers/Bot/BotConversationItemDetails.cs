@@ -58,4 +58,10 @@ public class BotConversationItemRow
     public bool IsExceptionExists { get; set; }
 
     public DateTime? DateTime { get; set; }
+    public string BaasOrganizationId { get; set; }
+    public string UserPrincipalName { get; set; }
+    public string UserDisplayName { get; set; }
+    public string RecsSingleEntryType { get; set; }
+    public string RecsSingleEntryId { get; set; }
+    public string RecsSingleEntryDetails { get; set; }
 }

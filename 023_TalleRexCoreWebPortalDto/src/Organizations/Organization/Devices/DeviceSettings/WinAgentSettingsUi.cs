@@ -222,4 +222,13 @@ public class WinAgentSettingsUi
 
     public Setting<DeviceDexEventSettingsUi> DexEventSettings { get; set; }
     public Setting<DiagnosticsSettingsUi> DiagnosticsSettings { get; set; }
+    public string ReportUrl { get; set; }
+    public string Value { get; set; }
+    public string ValueName { get; set; }
+    public bool IsGroupPolicy { get; set; }
+    public string GroupPolicyKey { get; set; }
+    public string GroupPolicyValue { get; set; }
+    public string OutdatedAntivirusProducts { get; set; }
+    public string AgentProductSwitchPolicy { get; set; }
+    public string SelfEncryptingDriveAdministratorConfiguration { get; set; }
 }

@@ -21,4 +21,7 @@ public class IntuneComplianceSettingUi
     /// </summary>
     public string DependsOnSetting { get; set; }
     public string DependsOnValue { get; set; }
+    public string InfoUrl { get; set; }
+    public string DisplayValue { get; set; }
+    public string SettingValue { get; set; }
 }

@@ -279,4 +279,5 @@ public class SettingsRdsPolicy : PolicyUiBase
     public DriveSpaceThreshold? DriveSpaceThreshold { get; set; }
 
     #endregion
+    public string UserType { get; set; }
 }
