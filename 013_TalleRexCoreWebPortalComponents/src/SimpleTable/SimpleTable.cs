@@ -1158,7 +1158,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Reload data from memory or memory and server
         /// </summary>
-        public async Task Reload(bool gotoFirstPage)
+        public async Task Reload(bool gotoFirstPage = false)
         {
             // Going to the first page also clears the search's remembered page index; _allData is
             // always cleared, so client data is fetched again.

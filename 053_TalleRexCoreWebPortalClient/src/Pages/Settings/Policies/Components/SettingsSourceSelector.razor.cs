@@ -21,7 +21,7 @@ public class SettingsSourceSelector : Select2Base<Select2Item, SettingsSource>
         AllowClear = false;
 
         // Each value is the enum member's name, and the text is its localized label.
-        InnerItems = new[] { SettingsSource.Global, SettingsSource.Tenant }.Select(item => new Select2Item()
+        InnerItems = new[] { SettingsSource.platform, SettingsSource.OverrideHost }.Select(item => new Select2Item()
         {
             Value = item.ToString(),
             Text = LocalizationHelper.Localize(item)
