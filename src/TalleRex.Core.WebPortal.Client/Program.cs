@@ -1,5 +1,6 @@
 using Blazored.LocalStorage;
 using BlazorComponentBus;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
@@ -12,6 +13,7 @@ using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers;
+using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Shared.Services.Localizer;
 using TalleRex.Core.WebPortal.Validators.DependencyInjection;
 
@@ -55,7 +57,8 @@ internal class Program
 		services.AddSingleton<AuthStateProvider>();
 		// Resolves through the concrete singleton, so both registrations share one instance.
 		services.AddSingleton<AuthenticationStateProvider>(s => s.GetRequiredService<AuthStateProvider>());
-		services.AddAuthorizationCore();
+		services.AddAuthorizationCore(AddPolicies);
+		services.AddScoped<IAuthorizationHandler, AuthorizationHandler>();
 		services.AddSingleton<CommonVariables>();
 		services.AddSingleton<IconsService>();
 		services.AddMemoryCache();
@@ -75,6 +78,23 @@ internal class Program
 		foreach (var (controller, proxy) in ControllerProxies())
 			services.AddTransient(controller, proxy);
 		services.AddTransient<ApiProxies.IHttpClientFactory>(_ => new DefaultHttpClientFactory(baseAddress));
+	}
+
+	/// <summary>
+	/// The policies that AuthorizeView is handed: Authorize names them by the RoleAccessTypeUi flag of
+	/// its access kind (Write is Edit, Execute is Add, Read and View are View), the menus by
+	/// AuthHelper's names. AuthorizationHandler decides each by its requirement.
+	/// </summary>
+	internal static void AddPolicies(AuthorizationOptions options)
+	{
+		options.AddPolicy(RoleAccessTypeUi.View.ToString(), p => p.AddRequirements(new ViewRequirement()));
+		options.AddPolicy(RoleAccessTypeUi.Edit.ToString(), p => p.AddRequirements(new EditRequirement()));
+		options.AddPolicy(RoleAccessTypeUi.Add.ToString(), p => p.AddRequirements(new AddRequirement()));
+		options.AddPolicy(RoleAccessTypeUi.Delete.ToString(), p => p.AddRequirements(new DeleteRequirement()));
+		options.AddPolicy(AuthHelper.AccessToPolicies, p => p.AddRequirements(new AccessToPoliciesRequirement()));
+		options.AddPolicy(AuthHelper.AccessToHostingPlans, p => p.AddRequirements(new AccessToHostingPlansRequirement()));
+		options.AddPolicy(AuthHelper.AccessToPeerRoles, p => p.AddRequirements(new AccessToPeerRolesRequirement()));
+		options.AddPolicy(AuthHelper.AccessToHostingAddOns, p => p.AddRequirements(new AccessToHostingAddOnsRequirement()));
 	}
 
 	/// <summary>
