@@ -28,7 +28,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
     /// empty when no existing rule is targeted.
     /// </summary>
     private EoRunspaceCommand CreateMailboxRuleCommand(
-        string command, string accountName, ExchangeOnlineMailboxRule rule, string identity)
+        string command, string accountName, ExchangeOnlineMailboxRule rule, string identity = null)
     {
         // A non-empty identity marks a change to an existing rule. In that case every parameter
         // below is sent, and empty values are sent as null so settings cleared in the rule are

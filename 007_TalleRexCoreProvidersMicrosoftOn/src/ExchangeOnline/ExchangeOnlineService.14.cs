@@ -40,7 +40,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
         }
         catch (Exception e)
         {
-            this.ExchangeOnlineLog.LogError($"UpdateAdditionalParametersOnCreationOfDynamicDistributionGroup. Error on updating dynamic distibution group. Message:'{e}'", e);
+            ExchangeOnlineLog.LogError($"UpdateAdditionalParametersOnCreationOfDynamicDistributionGroup. Error on updating dynamic distibution group. Message:'{e}'", e);
         }
     }
 

@@ -108,14 +108,14 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
     /// Returns null, not an empty array, when the property is missing or null. Callers get null for
     /// "not set".
     /// </summary>
-    private string[] GetMultiValuedPropertyAsArray(PSObject item, string propName, bool splitBySpace = false)
+    private string[] GetMultiValuedPropertyAsArray(PSObject item, string propName, bool splitBySpace = false, bool returnNull = true)
     {
         try
         {
             // Check if the property exist.
             if (!item.Properties.Any(o => o.Name == propName) || item.GetProperty(propName) == null)
             {
-                return null;
+                return returnNull ? null : [];
             }
 
             if (!splitBySpace)

@@ -35,7 +35,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
         foreach (string identity in identities)
         {
             List<ExchangeOnlineEmailAddress> addresses =
-                GetMailboxEmailAddresses(identity, runspaceExecutor, includeEffective: false);
+                GetMailboxEmailAddresses(identity, runspaceExecutor, detectPrimaryEmail: false);
 
             foreach (ExchangeOnlineEmailAddress address in addresses)
             {

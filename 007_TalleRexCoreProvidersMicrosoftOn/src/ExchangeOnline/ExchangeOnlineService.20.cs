@@ -69,7 +69,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
     /// On update, an empty or null list sends null so the existing condition is cleared. On create
     /// it is left out, so no condition is set. Every non-empty list is sent as a fresh array copy.
     /// </summary>
-    private static void AddRecipientParametersToCommand(EoRunspaceCommand cmd,
+    private void AddRecipientParametersToCommand(EoRunspaceCommand cmd,
         string[]? sentTo, string[]? sentToMemberOf, string[]? recipientDomainIs,
         string[]? exceptIfSentTo, string[]? exceptIfSentToMemberOf, string[]? exceptIfRecipientDomainIs,
         bool isUpdate)
@@ -192,7 +192,7 @@ Get-DistributionGroup -ResultSize unlimited -Filter ""Members -eq '$memberDn'"" 
             // Returns true if at least one non-null group comes back; -ResultSize 1 stops the
             // search after the first match.
             string psCommand = $@"Get-DistributionGroup -ResultSize 1 -Filter ""EmailAddresses -eq 'smtp:{PowerShellQuote.InSingleQuotesInDoubleQuotes(emailAddress)}'""";
-            Collection<PSObject> psResult = _eoRunspaceCache.ExecuteShellCommandsWithException(executor, psCommand);
+            IEnumerable<PSObject> psResult = _eoRunspaceCache.ExecuteShellCommandsWithException(executor, psCommand);
             return psResult.Any(group => group != null);
         }
     }

@@ -19,11 +19,11 @@ public abstract partial class ExchangeOnlineService
         using (var executor = GetRunspaceExecutor(credentials))
         {
             var command = new EoRunspaceCommand<ExchangeOnlineJournalingRule>("New-JournalRule")
-                .AddParameter(GetPropertyName(p => p.Name), rule.Name)
-                .AddParameter(GetPropertyName(p => p.JournalEmailAddress), rule.JournalEmailAddress)
-                .AddParameter(GetPropertyName(p => p.Recipient), rule.Recipient?.PrimaryEmailAddress)
-                .AddParameter(GetPropertyName(p => p.Scope), rule.Scope)
-                .AddParameter(GetPropertyName(p => p.Enabled), rule.Enabled);
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Name), rule.Name)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.JournalEmailAddress), rule.JournalEmailAddress)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Recipient), rule.Recipient?.PrimaryEmailAddress)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Scope), rule.Scope)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Enabled), rule.Enabled);
 
             executor.Execute(command);
         }
@@ -39,10 +39,10 @@ public abstract partial class ExchangeOnlineService
         {
             var command = new EoRunspaceCommand<ExchangeOnlineJournalingRule>("Set-JournalRule")
                 .AddIdentity(identity)
-                .AddParameter(GetPropertyName(p => p.Name), rule.Name)
-                .AddParameter(GetPropertyName(p => p.JournalEmailAddress), rule.JournalEmailAddress)
-                .AddParameter(GetPropertyName(p => p.Recipient), rule.Recipient?.PrimaryEmailAddress)
-                .AddParameter(GetPropertyName(p => p.Scope), rule.Scope);
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Name), rule.Name)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.JournalEmailAddress), rule.JournalEmailAddress)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Recipient), rule.Recipient?.PrimaryEmailAddress)
+                .AddParameter(GetPropertyName<ExchangeOnlineJournalingRule>(p => p.Scope), rule.Scope);
 
             executor.Execute(command);
         }
@@ -121,9 +121,9 @@ public abstract partial class ExchangeOnlineService
         if (!string.IsNullOrWhiteSpace(connector.Identity))
         {
             var command = new EoRunspaceCommand<ExchangeOnlineInboundConnector>("Set-InboundConnector")
-                .AddParameter(GetPropertyName(c => c.Identity), connector.Identity)
-                .AddParameter(GetPropertyName(c => c.EFSkipIPs), connector.EFSkipIPs)
-                .AddParameter(GetPropertyName(c => c.EFSkipLastIP), false);
+                .AddParameter(GetPropertyName<ExchangeOnlineInboundConnector>(c => c.Identity), connector.Identity)
+                .AddParameter(GetPropertyName<ExchangeOnlineInboundConnector>(c => c.EFSkipIPs), connector.EFSkipIPs)
+                .AddParameter(GetPropertyName<ExchangeOnlineInboundConnector>(c => c.EFSkipLastIP), false);
 
             // Blank and whitespace entries are dropped, so {"a", "", " "} becomes ["a"].
             var tenants = connector.EFUsers?.Where(x => !string.IsNullOrWhiteSpace(x)).ToList();
@@ -133,7 +133,7 @@ public abstract partial class ExchangeOnlineService
             if (tenants is not null && tenants.Any())
             {
                 command.AddParameter(
-                    GetPropertyName(c => c.EFUsers),
+                    GetPropertyName<ExchangeOnlineInboundConnector>(c => c.EFUsers),
                     tenants
                 );
             }
@@ -151,8 +151,8 @@ public abstract partial class ExchangeOnlineService
         // Identity is passed as a named parameter here, not through AddIdentity as in the other
         // commands.
         var command = new EoRunspaceCommand<ExchangeOnlineInboundConnector>("Set-InboundConnector")
-            .AddParameter(GetPropertyName(c => c.Identity), identity)
-            .AddParameter(GetPropertyName(c => c.Enabled), enabled);
+            .AddParameter(GetPropertyName<ExchangeOnlineInboundConnector>(c => c.Identity), identity)
+            .AddParameter(GetPropertyName<ExchangeOnlineInboundConnector>(c => c.Enabled), enabled);
 
         using (var executor = GetRunspaceExecutor(credentials))
         {

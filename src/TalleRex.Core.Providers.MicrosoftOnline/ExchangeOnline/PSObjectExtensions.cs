@@ -72,6 +72,26 @@ public static class PSObjectExtensions
         return Enum.TryParse<T>(value?.ToString(), true, out var parsed) ? parsed : null;
     }
 
+    /// <summary>
+    /// The enum member named by the property, or <paramref name="defaultValue"/> when it is missing or names no member.
+    /// </summary>
+    public static T GetEnum<T>(this PSObject obj, string name, T defaultValue) where T : struct, Enum
+    {
+        return obj.GetNullableEnum<T>(name) ?? defaultValue;
+    }
+
+    /// <summary>
+    /// The object as text: the value of the property that <paramref name="display"/> names.
+    /// </summary>
+    public static string ToObjectString(this PSObject obj, MDisplayObject display)
+    {
+        return display switch
+        {
+            MDisplayObject.DISPLAYNAME => obj.GetString("DisplayName"),
+            _ => obj?.ToString()
+        };
+    }
+
     public static T ConvertTo<T>(this PSObject obj) => RunspaceExtensions.ConvertTo<T>(obj, null);
 
     /// <summary>

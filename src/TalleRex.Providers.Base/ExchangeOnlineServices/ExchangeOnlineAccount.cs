@@ -11,6 +11,7 @@ public class ExchangeOnlineAccount
     public string DisplayName { get; set; }
     public string PrimaryEmailAddress { get; set; }
     public string WindowsEmailAddress { get; set; }
+    public string Alias { get; set; }
 
     [PsObjectProperty("RecipientType")]
     public ExchangeOnlineRecipientType Type { get; set; }

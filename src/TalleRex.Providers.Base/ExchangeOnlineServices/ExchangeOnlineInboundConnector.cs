@@ -13,5 +13,6 @@ public class ExchangeOnlineInboundConnector
     public bool RestrictDomainsToIPAddresses { get; set; }
     public bool RequireTls { get; set; }
     public string[] EFSkipIPs { get; set; }
+    public bool EFSkipLastIP { get; set; }
     public string[] EFUsers { get; set; }
 }

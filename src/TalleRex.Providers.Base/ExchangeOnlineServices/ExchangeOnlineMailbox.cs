@@ -1,7 +1,8 @@
 namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
-public class ExchangeOnlineMailbox
+/// <summary>
+/// A mailbox as Get-Mailbox returns it: a recipient with its addresses.
+/// </summary>
+public class ExchangeOnlineMailbox : ExchangeOnlineAccount
 {
-    public string[] EmailAddresses { get; set; }
-    public string PrimaryEmailAddress { get; set; }
 }

@@ -96,7 +96,7 @@ public class ExchangeOnlineTransportRule
     public string ApplyIfSubjectOrBodyMatchesPatterns { get; set; }
     public ExchangeOnlineTransportRuleWithImportanceEnum? ApplyIfWithImportance { get; set; }
     public string Comments { get; set; }
-    public string Enabled { get; set; }
+    public bool Enabled { get; set; }
     public ExchangeOnlineTransportRuleADComparisonAttributeEnum? ExceptIfADComparisonAttribute { get; set; }
     public ExchangeOnlineTransportRuleADComparisonOperatorEnum? ExceptIfADComparisonOperator { get; set; }
     public List<ExchangeOnlineAccount> ExceptIfAnyOfCcHeader { get; set; }
@@ -159,11 +159,11 @@ public class ExchangeOnlineTransportRule
     public DateTime? ExpiryDate { get; set; }
     public Guid Id { get; set; }
     public string Identity { get; set; }
-    public ExchangeOnlineTransportRuleModeEnum Mode { get; set; }
+    public ExchangeOnlineTransportRuleModeEnum? Mode { get; set; }
     public string Name { get; set; }
     public int Priority { get; set; }
-    public ExchangeOnlineTransportRuleErrorActionModeEnum RuleErrorAction { get; set; }
-    public ExchangeOnlineTransportRuleSenderAddressLocationEnum SenderAddressLocation { get; set; }
+    public ExchangeOnlineTransportRuleErrorActionModeEnum? RuleErrorAction { get; set; }
+    public ExchangeOnlineTransportRuleSenderAddressLocationEnum? SenderAddressLocation { get; set; }
     public ExchangeOnlineTransportRuleSetAuditSeverityEnum? SetAuditSeverity { get; set; }
     public bool StopRuleProcessing { get; set; }
 }

@@ -4,6 +4,6 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 
 public class ExchangeOnlineDistributionGroupMemberOfUpdate
 {
-    public List<string> GroupsToAdd { get; set; }
-    public List<string> GroupsToRemove { get; set; }
+    public List<ExchangeOnlineAccount> GroupsToAdd { get; set; }
+    public List<ExchangeOnlineAccount> GroupsToRemove { get; set; }
 }

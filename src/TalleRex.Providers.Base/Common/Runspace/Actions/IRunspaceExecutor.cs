@@ -19,4 +19,9 @@ public interface IRunspaceExecutor
     IEnumerable<T> Execute<T>(IRunspaceAction<T> action);
 
     IEnumerable<TResult> Execute<TResult>(IRunspaceAction action);
+
+    /// <summary>
+    /// Runs an action and gives its output objects; with a ResultObject its errors are collected there.
+    /// </summary>
+    IEnumerable<PSObject> Execute(IRunspaceAction action, ResultObject result);
 }

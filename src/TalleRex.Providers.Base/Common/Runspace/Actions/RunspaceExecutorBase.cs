@@ -34,4 +34,34 @@ public abstract class RunspaceExecutorBase : IRunspaceExecutor
             .Select(o => RunspaceExtensions.ConvertTo<TResult>(o, action.Includers))
             .ToList();
     }
+
+    public IEnumerable<PSObject> Execute(IRunspaceAction action, ResultObject result)
+    {
+        return action.Run(new CollectingExecutor(this, result)).ToList();
+    }
+
+    /// <summary>
+    /// Passes the action's commands on to the executor with the ResultObject of the call.
+    /// </summary>
+    private sealed class CollectingExecutor : RunspaceExecutorBase
+    {
+        private readonly RunspaceExecutorBase _inner;
+        private readonly ResultObject _result;
+
+        public CollectingExecutor(RunspaceExecutorBase inner, ResultObject result)
+        {
+            _inner = inner;
+            _result = result;
+        }
+
+        public override IEnumerable<PSObject> Execute(string command, ResultObject result = null)
+        {
+            return _inner.Execute(command, result ?? _result);
+        }
+
+        public override IEnumerable<PSObject> Execute(Command command, ResultObject result = null)
+        {
+            return _inner.Execute(command, result ?? _result);
+        }
+    }
 }

@@ -16,6 +16,12 @@ public interface IRunspaceCommandBuilder<T> : IRunspaceAction<T>
 
     IRunspaceCommandBuilder<T> AddParameterWithoutValue(string name);
 
+    /// <summary>
+    /// Adds each public property of the object that has a value as a parameter of the same name
+    /// (or the name its PsObjectProperty attribute gives).
+    /// </summary>
+    IRunspaceCommandBuilder<T> AddParametersFromObject(object source);
+
     IRunspaceCommandBuilder<T> AddConfirm();
 
     IRunspaceCommandBuilder<T> AddForce();

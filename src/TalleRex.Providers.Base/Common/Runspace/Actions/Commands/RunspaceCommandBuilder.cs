@@ -1,6 +1,8 @@
 using System.Linq.Expressions;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
+using System.Reflection;
+using TalleRex.Providers.Base.Common.Attributes;
 using TalleRex.Providers.Base.Common.Runspace.Actions.Includers;
 
 namespace TalleRex.Providers.Base.Common.Runspace.Actions.Commands;
@@ -36,6 +38,20 @@ public class RunspaceCommandBuilder<T> : IRunspaceCommandBuilder<T>
     public IRunspaceCommandBuilder<T> AddParameter<TModel, TProperty>(Expression<Func<TModel, TProperty>> property, object value)
     {
         return AddParameter(PropertyName.Of(property), value);
+    }
+
+    public IRunspaceCommandBuilder<T> AddParametersFromObject(object source)
+    {
+        foreach (var property in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead))
+        {
+            var value = property.GetValue(source);
+            if (value == null)
+                continue;
+
+            AddParameter(property.GetCustomAttribute<PsObjectPropertyAttribute>()?.Name ?? property.Name, value);
+        }
+
+        return this;
     }
 
     public IRunspaceCommandBuilder<T> AddParameterWithoutValue(string name)
