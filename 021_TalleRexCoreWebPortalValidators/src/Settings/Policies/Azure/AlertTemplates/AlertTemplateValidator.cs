@@ -35,7 +35,7 @@ public class AlertTemplateValidator : AbstractValidator<AlertTemplateUi> {
 
         // Custom log searches bound both the query span and the interval to 5 to 1440; other alert
         // types get no range check.
-        When(model => model.AlertType.Equals(AlertTypeUi.CustomLogSearch), () => {
+        When(model => model.AlertType.Equals(AlertTypeUi.LogAlertAction), () => {
             RuleFor(model => model.SearchQuery).NotEmpty();
             RuleFor(model => model.QueryTimeSpan).InclusiveBetween(MinEvaluatedValue, MaxEvaluatedValue);
             RuleFor(model => model.Interval).InclusiveBetween(MinEvaluatedValue, MaxEvaluatedValue);

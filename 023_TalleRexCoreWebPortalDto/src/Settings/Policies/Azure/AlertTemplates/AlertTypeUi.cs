@@ -2,9 +2,9 @@ namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates;
 public enum AlertTypeUi
 {
     /// <summary>
-    /// ActivityLogAlert is 0, MetricsAlert 1 and LogAlert 2.
+    /// ActivityLog is 0, Metric 1 and LogAlertAction 2.
     /// </summary>
-    ActivityLogAlert   = 0,
-    MetricsAlert,
-    LogAlert
+    ActivityLog   = 0,
+    Metric,
+    LogAlertAction
 }

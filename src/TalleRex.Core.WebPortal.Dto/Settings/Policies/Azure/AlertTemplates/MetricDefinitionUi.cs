@@ -10,5 +10,7 @@ public class MetricDefinitionUi
     public string Name { get; set; }
     public string LocalizedName { get; set; }
     public string Unit { get; set; }
+    public string PrimaryAggregationType { get; set; }
+    public string[] SupportedAggregationTypes { get; set; } = [];
     public MetricAvailabilityUi[] MetricAvailabilities { get; set; } = [];
 }
