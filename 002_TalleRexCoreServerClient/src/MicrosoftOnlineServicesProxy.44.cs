@@ -14,7 +14,7 @@ namespace TalleRex.Core.Server.Client
     /// server-side rename or payload change has to be made in both forms, because the route strings
     /// and anonymous-object payloads are repeated rather than shared.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : TalleRex.Base.BaseProxy.Base.ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : TalleRex.Base.BaseProxy.Base.ServiceProxy
     {
         #region management
         /// <summary>
