@@ -11,7 +11,7 @@ namespace TalleRex.Core.Server.Client
     /// be mirrored in the other. A failed result is always rethrown as the exception it carries; a
     /// void method that returns has succeeded.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy: ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy: ServiceProxy
     {
         public ExchangeOnlineMailboxContactInformation GetMailBoxContactInformation(ExchangeOnlineCredentials credentials, String mailboxName)
         {
