@@ -1,18 +1,10 @@
-using TalleRex.Providers.Base.Common.Attributes;
+using System.Collections.Generic;
 
 namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
-/// <summary>
-/// Delivery restrictions of an Exchange Online recipient: whether senders must be authenticated,
-/// and the senders it only accepts mail from or rejects mail from.
-/// </summary>
 public class ExchangeOnlineMailFlow
 {
+    public List<ExchangeOnlineAccount> AcceptAccounts { get; set; }
+    public List<ExchangeOnlineAccount> RejectAccounts { get; set; }
     public bool RequireSenderAuthenticationEnabled { get; set; }
-
-    [PsObjectProperty("AcceptMessagesOnlyFromSendersOrMembers")]
-    public List<ExchangeOnlineAccount> AcceptAccounts { get; set; } = new List<ExchangeOnlineAccount>();
-
-    [PsObjectProperty("RejectMessagesFromSendersOrMembers")]
-    public List<ExchangeOnlineAccount> RejectAccounts { get; set; } = new List<ExchangeOnlineAccount>();
 }

@@ -1,9 +1,12 @@
 namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
-/// <summary>
-/// The general settings of an Exchange Online mailbox as read back, with its custom attributes.
-/// </summary>
-public class ExchangeOnlineMailboxGeneral : ExchangeOnlineMailboxShortGeneral
+public class ExchangeOnlineMailboxGeneral
 {
-    public List<string> CustomAttributes { get; set; } = new List<string>();
+    public string Alias { get; set; }
+    public IEnumerable<string> CustomAttributes { get; set; }
+    public string DisplayName { get; set; }
+    public string FirstName { get; set; }
+    public bool HideFromAdressBook { get; set; }
+    public string Initials { get; set; }
+    public string LastName { get; set; }
 }
