@@ -1,8 +1,7 @@
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 /// <summary>
-/// One page of application sign-in activities. NextPageToken asks for the next page and is null on
-/// the last one.
+/// One page of service principal sign-in activities; pass NextPageToken back for the next page (null on the last).
 /// </summary>
 public class AppSignInActivitiesPage
 {

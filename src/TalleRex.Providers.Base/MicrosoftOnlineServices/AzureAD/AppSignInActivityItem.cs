@@ -1,21 +1,30 @@
+using Newtonsoft.Json;
+
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 /// <summary>
-/// The last sign-ins of an application (service principal), an item of Microsoft Graph's
-/// reports/servicePrincipalSignInActivities: when the app last signed in at all, as a client
-/// (delegated, for a user) and as itself (application).
+/// The last sign-in of one application's service principal (Graph beta reports/servicePrincipalSignInActivities).
 /// </summary>
 public class AppSignInActivityItem
 {
+    [JsonProperty("id")]
     public string Id { get; set; }
-    public string AppId { get; set; }
-    public SignInActivity LastSignInActivity { get; set; }
-    public SignInActivity DelegatedClientSignInActivity { get; set; }
-    public SignInActivity ApplicationAuthenticationClientSignInActivity { get; set; }
 
+    [JsonProperty("appId")]
+    public string AppId { get; set; }
+
+    [JsonProperty("lastSignInActivity")]
+    public SignInActivity LastSignInActivity { get; set; }
+
+    /// <summary>
+    /// When the service principal last signed in; null when it never did (or it is not known).
+    /// </summary>
     public class SignInActivity
     {
-        public DateTime? LastSignInDateTime { get; set; }
+        [JsonProperty("lastSignInDateTime")]
+        public DateTimeOffset? LastSignInDateTime { get; set; }
+
+        [JsonProperty("lastSignInRequestId")]
         public string LastSignInRequestId { get; set; }
     }
 }

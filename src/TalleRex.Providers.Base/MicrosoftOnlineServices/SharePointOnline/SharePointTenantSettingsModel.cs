@@ -1,20 +1,45 @@
+using Newtonsoft.Json;
+
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 
 /// <summary>
-/// The tenant-wide SharePoint settings as Microsoft Graph returns them
-/// (GET /admin/sharepoint/settings): how content may be shared outside the organization and with
-/// which domains, and the defaults of new sites.
+/// The tenant-wide SharePoint settings (Graph admin/sharepoint/settings).
 /// </summary>
 public class SharePointTenantSettingsModel
 {
-    /// <summary>"disabled", "externalUserSharingOnly", "externalUserAndGuestSharing" or "existingExternalUserSharingOnly".</summary>
+    [JsonProperty("sharingCapability")]
     public string SharingCapability { get; set; }
-    /// <summary>"none", "allowList" or "blockList".</summary>
+
+    [JsonProperty("sharingDomainRestrictionMode")]
     public string SharingDomainRestrictionMode { get; set; }
+
+    [JsonProperty("sharingAllowedDomainList")]
     public string[] SharingAllowedDomainList { get; set; }
+
+    [JsonProperty("sharingBlockedDomainList")]
     public string[] SharingBlockedDomainList { get; set; }
+
+    [JsonProperty("isResharingByExternalUsersEnabled")]
     public bool? IsResharingByExternalUsersEnabled { get; set; }
+
+    [JsonProperty("isSiteCreationEnabled")]
     public bool? IsSiteCreationEnabled { get; set; }
-    public string TenantDefaultTimezone { get; set; }
+
+    [JsonProperty("isLegacyAuthProtocolsEnabled")]
+    public bool? IsLegacyAuthProtocolsEnabled { get; set; }
+
+    [JsonProperty("isUnmanagedSyncAppForTenantRestricted")]
+    public bool? IsUnmanagedSyncAppForTenantRestricted { get; set; }
+
+    [JsonProperty("deletedUserPersonalSiteRetentionPeriodInDays")]
+    public int? DeletedUserPersonalSiteRetentionPeriodInDays { get; set; }
+
+    [JsonProperty("personalSiteDefaultStorageLimitInMB")]
     public long? PersonalSiteDefaultStorageLimitInMB { get; set; }
+
+    [JsonProperty("siteCreationDefaultStorageLimitInMB")]
+    public long? SiteCreationDefaultStorageLimitInMB { get; set; }
+
+    [JsonProperty("tenantDefaultTimezone")]
+    public string TenantDefaultTimezone { get; set; }
 }

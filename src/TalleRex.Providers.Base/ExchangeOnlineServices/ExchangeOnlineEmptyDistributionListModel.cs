@@ -1,0 +1,13 @@
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+
+/// <summary>
+/// A distribution group that has no members, with its address and owners.
+/// </summary>
+public class ExchangeOnlineEmptyDistributionListModel
+{
+    public string DistinguishedName { get; set; }
+    public string DisplayName { get; set; }
+    public string PrimarySmtpAddress { get; set; }
+    public bool RequireSenderAuthenticationEnabled { get; set; }
+    public string[] ManagedBy { get; set; }
+}
