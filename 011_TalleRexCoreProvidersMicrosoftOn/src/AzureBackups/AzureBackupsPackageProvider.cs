@@ -419,7 +419,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.AzureBackups
                         Name = replicationItem.Properties.FriendlyName ?? replicationItem.Name,
                         VaultId = vault,
                         Type = AzureProtectedItemType.Replication,
-                        ReplicationItem = new ReplicationItemProperties()
+                        ReplicationItem = new TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.ReplicationItemProperties()
                         {
                             ReplicationHealth = replicationItem.Properties.ReplicationHealth == "Normal" ? AzureBackupReplicationHealth.Normal : (replicationItem.Properties.ReplicationHealth == "Warning") ? AzureBackupReplicationHealth.Warning : AzureBackupReplicationHealth.Error,
                             ErrorMessage = string.Join(", ", replicationItem.Properties?.HealthErrors?.Where(o=>!string.IsNullOrEmpty(o.ErrorMessage)).Select(o=>o.ErrorMessage) ?? new string[0]),
