@@ -2,7 +2,7 @@ using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.LogAnaly
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Http;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using System.Net.Http;
-using Entities = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.LogAnalytics;
+using LaEntities = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.LogAnalytics;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 
@@ -32,7 +32,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Gets the Azure Activity Log data sources for a workspace.
     /// </summary>
-    public Entities.DataSource[] GetDataSourcesAzureActivityLog(string resourceGroupName, string workspaceName)
+    public LaEntities.DataSource[] GetDataSourcesAzureActivityLog(string resourceGroupName, string workspaceName)
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
@@ -40,7 +40,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
         // pool keeps the await from resuming on a captured synchronization context. A failure
         // arrives wrapped in an AggregateException.
         return Task.Run(async () =>
-            await RequestManager.Get<Entities.DataSourceListResult>(
+            await RequestManager.Get<LaEntities.DataSourceListResult>(
                 $"subscriptions/{SubscriptionId}/" +
                 $"resourcegroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/workspaces/{workspaceName}/dataSources?" +
@@ -51,12 +51,12 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Gets the Windows Event data sources for a workspace.
     /// </summary>
-    public Entities.DataSourceWindowsEvent[] GetDataSourcesWindowsEvent(string resourceGroupName, string workspaceName)
+    public LaEntities.DataSourceWindowsEvent[] GetDataSourcesWindowsEvent(string resourceGroupName, string workspaceName)
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
         return Task.Run(async () =>
-            await RequestManager.Get<Entities.DataSourceWindowsEventListResult>(
+            await RequestManager.Get<LaEntities.DataSourceWindowsEventListResult>(
                 $"subscriptions/{SubscriptionId}/" +
                 $"resourcegroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/workspaces/{workspaceName}/dataSources?" +
@@ -67,7 +67,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Creates an Azure Activity Log data source on the specified workspace.
     /// </summary>
-    public Entities.DataSource CreateAzureActivityLogDataSource(string resourceGroupName, string workspaceName)
+    public LaEntities.DataSource CreateAzureActivityLogDataSource(string resourceGroupName, string workspaceName)
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
@@ -78,7 +78,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
         };
 
         return Task.Run(async () =>
-            await RequestManager.Put<Entities.DataSource>(
+            await RequestManager.Put<LaEntities.DataSource>(
                 $"subscriptions/{SubscriptionId}/resourceGroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/{WorkspaceResourceType}/{workspaceName}/" +
                 $"dataSources/{SubscriptionId.Replace("-", "")}?api-version={ApiVersionMonitor}", "application/json", headerParameters, dataSource)).Result;
@@ -87,7 +87,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Creates a Windows Event log data source on the specified workspace.
     /// </summary>
-    public Entities.DataSourceWindowsEvent CreateWindowsEventLogDataSource(string resourceGroupName, string workspaceName, string eventLogName)
+    public LaEntities.DataSourceWindowsEvent CreateWindowsEventLogDataSource(string resourceGroupName, string workspaceName, string eventLogName)
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
@@ -107,7 +107,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
         };
 
         return Task.Run(async () =>
-            await RequestManager.Put<Entities.DataSourceWindowsEvent>(
+            await RequestManager.Put<LaEntities.DataSourceWindowsEvent>(
                 $"subscriptions/{SubscriptionId}/resourceGroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/{WorkspaceResourceType}/{workspaceName}/" +
                 $"dataSources/DataSource_WindowsEvent_{Guid.NewGuid()}?api-version={ApiVersionMonitor}", "application/json", headerParameters, dataSource)).Result;
@@ -131,12 +131,12 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Gets all Log Analytics workspaces in the subscription.
     /// </summary>
-    public Entities.WorkspaceListResult GetWorkspaces()
+    public LaEntities.WorkspaceListResult GetWorkspaces()
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
         return Task.Run(async () =>
-            await RequestManager.Get<Entities.WorkspaceListResult>(
+            await RequestManager.Get<LaEntities.WorkspaceListResult>(
                 $"subscriptions/{SubscriptionId}/" +
                 $"providers/{MicrosoftOperationalinsights}/{WorkspaceResourceType}?" +
                 $"api-version={ApiVersionMonitor}", "application/json", headerParameters)).Result;
@@ -178,13 +178,13 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Gets the shared keys for a Log Analytics workspace.
     /// </summary>
-    public Entities.WorkspaceSharedKeys GetWorkspaceSharedKeys(string resourceGroupName, string workspaceName)
+    public LaEntities.WorkspaceSharedKeys GetWorkspaceSharedKeys(string resourceGroupName, string workspaceName)
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
         // The shared keys are read with a POST. The request sends no body.
         return Task.Run(async () =>
-            await RequestManager.Post<Entities.WorkspaceSharedKeys>(
+            await RequestManager.Post<LaEntities.WorkspaceSharedKeys>(
                 $"subscriptions/{SubscriptionId}/resourceGroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/{WorkspaceResourceType}/{workspaceName}/sharedKeys?api-version={ApiVersionMonitor}", "application/json", headerParameters)).Result;
     }
@@ -192,7 +192,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
     /// <summary>
     /// Creates or updates a Log Analytics workspace.
     /// </summary>
-    public Entities.Workspace CreateOrUpdateWorkSpace(string resourceGroupName, string workspaceName, string locationName, SkuNameEnum workspaceSku, int retentionInDays)
+    public LaEntities.Workspace CreateOrUpdateWorkSpace(string resourceGroupName, string workspaceName, string locationName, SkuNameEnum workspaceSku, int retentionInDays)
     {
         HeaderParameters headerParameters = GetRequiredHeaders();
 
@@ -204,12 +204,12 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
         {
             // Reads the current resource and sends it back whole after changing retention. The
             // location and SKU arguments are not used on this path.
-            Entities.Workspace workspace = GetResource<Entities.Workspace>(resourceGroupName, MicrosoftOperationalinsights, WorkspaceResourceType, workspaceName, ApiVersionMonitor);
+            LaEntities.Workspace workspace = GetResource<LaEntities.Workspace>(resourceGroupName, MicrosoftOperationalinsights, WorkspaceResourceType, workspaceName, ApiVersionMonitor);
 
             workspace.Properties.RetentionInDays = retentionInDays;
 
             return Task.Run(async () =>
-                await RequestManager.Put<Entities.Workspace>(
+                await RequestManager.Put<LaEntities.Workspace>(
                     $"subscriptions/{SubscriptionId}/resourceGroups/{resourceGroupName}/" +
                     $"providers/{MicrosoftOperationalinsights}/{WorkspaceResourceType}/{workspaceName}?api-version={ApiVersionMonitor}", "application/json", headerParameters, workspace)).Result;
         }
@@ -225,7 +225,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
         };
 
         var createdWorkSpace = Task.Run(async () =>
-            await RequestManager.Put<Entities.Workspace>(
+            await RequestManager.Put<LaEntities.Workspace>(
                 $"subscriptions/{SubscriptionId}/resourceGroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/{WorkspaceResourceType}/{workspaceName}?api-version={ApiVersionMonitor}", "application/json", headerParameters, createWorkspace)).Result;
 
