@@ -1,22 +1,8 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 
 /// <summary>
-/// A customer resource of a billing account (Microsoft.Billing/billingAccounts/customers) as Azure returns it.
+/// A customer resource of a billing account (Microsoft.Billing/billingAccounts/customers).
 /// </summary>
-public class AzurePlanCustomer
+public class AzurePlanCustomer : AzureArmResource
 {
-    [JsonProperty("id")]
-    public string Id { get; set; }
-
-    [JsonProperty("name")]
-    public string Name { get; set; }
-
-    [JsonProperty("type")]
-    public string Type { get; set; }
-
-    [JsonProperty("properties")]
-    public JObject Properties { get; set; }
 }

@@ -1,15 +1,8 @@
-using Newtonsoft.Json;
-
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 
 /// <summary>
-/// One page of the customers with an Azure plan under a billing account; NextLink is null on the last page.
+/// One page of the customers with an Azure plan under a billing account.
 /// </summary>
-public class AzurePlanCustomers
+public class AzurePlanCustomers : AzureArmPage<AzurePlanCustomer>
 {
-    [JsonProperty("value")]
-    public AzurePlanCustomer[] Value { get; set; }
-
-    [JsonProperty("nextLink")]
-    public string NextLink { get; set; }
 }

@@ -1,15 +1,8 @@
-using Newtonsoft.Json;
-
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 
 /// <summary>
-/// One page of the partner's billing accounts (Microsoft.Billing); NextLink is null on the last page.
+/// One page of the partner's billing accounts (Microsoft.Billing).
 /// </summary>
-public class BillingAccounts
+public class BillingAccounts : AzureArmPage<BillingAccount>
 {
-    [JsonProperty("value")]
-    public BillingAccount[] Value { get; set; }
-
-    [JsonProperty("nextLink")]
-    public string NextLink { get; set; }
 }

@@ -1,22 +1,8 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 
 /// <summary>
 /// The subscription alias resource (Microsoft.Subscription/aliases) returned when a subscription is created; its properties hold subscriptionId and provisioningState.
 /// </summary>
-public class NewCreatedSubscription
+public class NewCreatedSubscription : AzureArmResource
 {
-    [JsonProperty("id")]
-    public string Id { get; set; }
-
-    [JsonProperty("name")]
-    public string Name { get; set; }
-
-    [JsonProperty("type")]
-    public string Type { get; set; }
-
-    [JsonProperty("properties")]
-    public JObject Properties { get; set; }
 }

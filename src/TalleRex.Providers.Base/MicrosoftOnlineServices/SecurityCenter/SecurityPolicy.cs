@@ -1,23 +1,8 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
 
 /// <summary>
-/// A subscription's Security Center policy resource (microsoft.Security/policies). It is read and
-/// written back whole, so its settings are kept as they came in Properties.
+/// A subscription's Security Center policy resource (microsoft.Security/policies), read and written back whole.
 /// </summary>
-public class SecurityPolicy
+public class SecurityPolicy : AzureArmResource
 {
-    [JsonProperty("id")]
-    public string Id { get; set; }
-
-    [JsonProperty("name")]
-    public string Name { get; set; }
-
-    [JsonProperty("type")]
-    public string Type { get; set; }
-
-    [JsonProperty("properties")]
-    public JObject Properties { get; set; }
 }
