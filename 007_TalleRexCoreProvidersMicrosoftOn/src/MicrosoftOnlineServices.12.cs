@@ -4,25 +4,12 @@ using System.Globalization;
 using System.Linq;
 using Microsoft.Graph.Models.ODataErrors;
 using TalleRex.Base.Log;
-using TalleRex.Core.Base.Providers.MicrosoftOnline;
-using TalleRex.Core.Base.Providers.MicrosoftOnline.AzureAD;
-using TalleRex.Core.Base.Providers.MicrosoftOnline.Teams;
-using TalleRex.Core.Base.Providers.MicrosoftOnline.Teams.Entities;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.AzurePortal.Credentials;
-using TalleRex.Providers.Base.AzurePortal.Entities;
-using TalleRex.Providers.Base.AzurePortal.Security;
 using TalleRex.Providers.Base.Common;
-using TalleRex.Providers.Base.Common.Entities;
-using TalleRex.Providers.Base.Common.Extensions;
-using TalleRex.Providers.Base.Common.ProvisioningPackages;
-using TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnline;
-using TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnline.Entities;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline.Entities;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline

@@ -16,7 +16,6 @@ using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.User;
 
 // ReSharper disable SpecifyACultureInStringConversionExplicitly
 namespace TalleRex.Core.Providers.MicrosoftOnline;

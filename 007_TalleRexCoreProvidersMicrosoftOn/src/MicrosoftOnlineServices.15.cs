@@ -1,8 +1,6 @@
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.TeamsApi;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.WebApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Helpers;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
@@ -12,7 +10,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 using System.Runtime.ExceptionServices;

@@ -20,7 +20,6 @@ using TalleRex.Providers.Base.Exceptions;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureLogAnalytics.Responses;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Exceptions;
@@ -32,8 +31,6 @@ using AzureRestModels = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.Azu
 using GraphObjects = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi.GraphObjects;
 using NotificationSetting = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate.NotificationSettings;
 using TeamsSettings = TalleRex.Providers.Base.HostedSolution.OrganizationTeamsSettings;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.Network;
-using TalleRex.Providers.Base.AzurePolicies;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

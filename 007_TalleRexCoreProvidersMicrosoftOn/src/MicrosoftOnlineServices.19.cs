@@ -1,6 +1,5 @@
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi;
-using TalleRex.Core.Providers.MicrosoftOnline.Common;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;

@@ -5,11 +5,7 @@ using System.Management.Automation.Runspaces;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
-using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.Confirmations;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
-using TalleRex.Core.Providers.MicrosoftOnline.Licenses;
-using TalleRex.Core.Providers.MicrosoftOnline.Office365.AuthenticationPolicies;
-using TalleRex.Core.Providers.MicrosoftOnline.Office365.Policies;
 using TalleRex.Core.Providers.MicrosoftOnline.ProvisioningPackages;
 using TalleRex.Core.Providers.MicrosoftOnline.SecurityCompliance;
 using TalleRex.Core.Providers.MicrosoftOnline.SharePointOnline;
@@ -19,9 +15,6 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Dns;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Licenses;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.RolesAndRights;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.ResultObjects;
@@ -36,7 +29,6 @@ using TalleRex.Base.Log;
 using ServicesHealthAlias = TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
 
 using System.Net.Http;
-using TalleRex.Base.Providers;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

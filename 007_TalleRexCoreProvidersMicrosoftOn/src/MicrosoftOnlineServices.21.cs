@@ -4,18 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.WindowsDefenderATPRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi.Teams;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Exchange;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.RecoveryServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 using TalleRex.Base.Log;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline

@@ -1,8 +1,6 @@
 using TalleRex.Base.Configuration;
 using TalleRex.Base.Exceptions;
 using TalleRex.Base.Log;
-using TalleRex.Base.Net.Event;
-using TalleRex.Base.Net.Http;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Core.Providers.MicrosoftOnline.SharePointOnline;
@@ -14,7 +12,6 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Exceptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;

@@ -1,8 +1,5 @@
-using TalleRex.Base.FileService;
 using TalleRex.Base.Log;
-using TalleRex.BaseHostedSolution.Microsoft365BackupLegacy;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Converters;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Extensions;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Core.Providers.MicrosoftOnline.TeamsRunspacesHelpers;
@@ -11,7 +8,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Shared.Common.Extensions;
 using System.Management.Automation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;

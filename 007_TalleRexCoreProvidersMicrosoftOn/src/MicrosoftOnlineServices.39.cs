@@ -4,7 +4,6 @@ using TalleRex.Core.Providers.MicrosoftOnline.TeamsRunspacesHelpers;
 using TalleRex.Providers.Base.Common.Runspace;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Results;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.SharePointOnlineServices;
 using System.Collections.ObjectModel;

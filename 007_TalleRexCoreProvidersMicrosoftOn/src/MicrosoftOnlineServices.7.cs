@@ -4,7 +4,6 @@ using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AdExtAzureRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Helpers;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
-using TalleRex.Core.Providers.MicrosoftOnline.SharePoint;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

@@ -15,9 +15,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
-using TalleRex.Providers.Base.OrganizationsServices;
 using TalleRex.Providers.Base.SharePointOnlineServices;
-using TalleRex.Base.App;
 using TalleRex.Base.Log;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline

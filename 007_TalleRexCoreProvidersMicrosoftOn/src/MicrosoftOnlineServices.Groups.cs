@@ -1,6 +1,5 @@
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GroupsPim;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Helpers;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces;
 using TalleRex.Providers.Base.HostedSolution;

@@ -1,4 +1,3 @@
-using TalleRex.Core.Providers.Base.SharePointOnline;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.AzureBackups;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;

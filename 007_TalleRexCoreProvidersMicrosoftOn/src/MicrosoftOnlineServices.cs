@@ -3,7 +3,6 @@ using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi.Applications;
 using TalleRex.Core.Providers.MicrosoftOnline.TeamsRunspacesHelpers;
 using TalleRex.Providers.Base.Common;
-using TalleRex.SubRepos.Enums.Azure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
+
+/// <summary>
+/// The restore sessions of a tenant, or why they could not be read.
+/// </summary>
+public class M365BackupRestoreSessionList
+{
+    public string ErrorMessage { get; set; }
+    public bool Succeeded { get; set; }
+    public bool MissingConsent { get; set; }
+    public List<M365BackupRestoreSession> Sessions { get; set; } = new List<M365BackupRestoreSession>();
+}

@@ -1,0 +1,11 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
+
+/// <summary>
+/// Whether a tenant holds every sensitivity label of the standard set, with the labels found and missing.
+/// </summary>
+public class SensitivityLabelComplianceStatus
+{
+    public bool IsCompliant { get; set; }
+    public string[] MissingLabels { get; set; } = [];
+    public string[] MatchedLabels { get; set; } = [];
+}

@@ -1,0 +1,17 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
+
+/// <summary>
+/// Outcome of deploying the standard sensitivity labels and their label policy to a tenant.
+/// </summary>
+public class SensitivityLabelDeploymentResult
+{
+    public bool IsSuccess { get; set; }
+    public int LabelsCreated { get; set; }
+    public int LabelsSkipped { get; set; }
+    public bool PolicyCreated { get; set; }
+    public bool PolicyUpdated { get; set; }
+    public string[] FailedLabels { get; set; } = [];
+    public string[] ErrorCodes { get; set; } = [];
+    public int LabelsTargetCount { get; set; }
+    public string LabelsUpdated { get; set; }
+}
