@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
+
+/// <summary>
+/// Teams Audio Message Enabled setting.
+/// </summary>
+public enum AudioMessageEnabledType
+{
+    UserOverride,
+}

@@ -1,0 +1,9 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
+
+/// <summary>
+/// Teams Channels In Chat List Enabled setting.
+/// </summary>
+public enum ChannelsInChatListEnabledType
+{
+    Disabled,
+}

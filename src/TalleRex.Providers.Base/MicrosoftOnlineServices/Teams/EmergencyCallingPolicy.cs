@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
+
+/// <summary>
+/// Teams Emergency Calling policy of a Teams user plan, as set with the Cs*Policy cmdlets.
+/// </summary>
+public class EmergencyCallingPolicy : TeamsPolicyBase
+{
+    public string NotificationGroup { get; set; }
+    public string NotificationDialOutNumber { get; set; }
+    public string NotificationMode { get; set; }
+    public string TeamsUserPlanUserModel { get; set; }
+}

@@ -1,0 +1,22 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
+
+/// <summary>
+/// Teams Normalization Rule.
+/// </summary>
+public class NormalizationRule
+{
+    public int Id { get; set; }
+    public int Rank { get; set; }
+    public string Description { get; set; }
+    public string Pattern { get; set; }
+    public string Translation { get; set; }
+    public bool IsInternalExtension { get; set; }
+    public int? BeginWith { get; set; }
+    public int? Length { get; set; }
+    public bool LengthExactly { get; set; }
+    public int? RemoveFromStart { get; set; }
+    public string AddToBegin { get; set; }
+    public int Index { get; set; }
+    public int DialPlanId { get; set; }
+    public DialPlan DialPlan { get; set; }
+}
