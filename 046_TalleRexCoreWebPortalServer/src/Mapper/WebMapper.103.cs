@@ -8,8 +8,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.Microsoft365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.ProfileRestrictions;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Identities;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.O365Offers;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.Prices;

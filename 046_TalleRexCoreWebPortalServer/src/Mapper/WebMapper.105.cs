@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser.AutoProvisioning;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Locations;
 using TalleRex.Core.WebPortal.Dto.Shared;

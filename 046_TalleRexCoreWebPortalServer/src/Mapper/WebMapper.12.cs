@@ -54,13 +54,7 @@ using TalleRex.EnterpriseServer.Base.AssetManager.Vendors;
 using TalleRex.EnterpriseServer.Base.AssetManager.Zones;
 using TalleRex.EnterpriseServer.Base.AssetManager.Zones.SharedModels;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Veeam;
-using TalleRex.Core.WebPortal.Dto.Datacenter.Firewalls;
-using TalleRex.Core.WebPortal.Dto.Ecommerce.Accounting;
-using TalleRex.Core.WebPortal.Dto.Ecommerce.AccountingSystem;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.ApiClients;
-using TalleRex.Core.WebPortal.Dto.Ecommerce.Billing;
-using TalleRex.Core.WebPortal.Dto.Ecommerce.BRILALINDistributors;
-using TalleRex.Core.WebPortal.Dto.Webhosting.Websites.ContentManagement;
 using FileExplorer.Base.Storage;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper

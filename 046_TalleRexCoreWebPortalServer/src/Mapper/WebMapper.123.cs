@@ -15,13 +15,11 @@ using TalleRex.EnterpriseServer.Base.RegionalData;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.General;
 using TalleRex.Core.WebPortal.Dto.Organizations.SharePointOnline;
 using TalleRex.Core.WebPortal.Dto.Server;
 using TalleRex.Core.WebPortal.Dto.Settings.IpAddresses;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Shared.Address;
-using TalleRex.Core.WebPortal.Dto.Shared.PhoneNumbers;
 using TalleRex.Providers.Base.SharePointOnlineServices;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;

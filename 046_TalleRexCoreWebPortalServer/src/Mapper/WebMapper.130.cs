@@ -1,15 +1,11 @@
 using System.Linq;
 using TalleRex.Base;
 using TalleRex.Core.WebPortal.Dto;
-using TalleRex.Core.WebPortal.Dto.Account;
-using TalleRex.Core.WebPortal.Dto.Account.Connections;
-using TalleRex.Core.WebPortal.Dto.Account.Connections.HomePage;
 using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Base.Organizations.ConnectionsTableData;
 using TalleRex.EnterpriseServer.Base.Organizations.Scripts;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBlobStorage;
 using Riok.Mapperly.Abstractions;
-using Text = TalleRex.Core.WebPortal.Dto.Text;
 using System.Text.Json;
 
 using TalleRex.EnterpriseServer.Base.Organizations.AutoTasks;

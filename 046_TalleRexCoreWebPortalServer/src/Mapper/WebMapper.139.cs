@@ -1,14 +1,11 @@
 using TalleRex.Base;
 using TalleRex.Base.Extensions;
-using TalleRex.Core.WebPortal.Dto.Settings.Abbreviations;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Shared.Services.Abbreviations;
 using TalleRex.Core.WebPortal.Shared.Services.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Shared.Services.Shared.Hours;
 using System.Globalization;
-using TalleRex.Core.WebPortal.Dto.Billing;
-using TalleRex.Core.WebPortal.Dto.Billing.Reports;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Shared.Services.Billing;
 using TalleRex.Core.WebPortal.Shared.Services.Billing.Reports;

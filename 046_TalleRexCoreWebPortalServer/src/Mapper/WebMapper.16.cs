@@ -1,11 +1,8 @@
 using System.Collections.Concurrent;
-using TalleRex.Core.WebPortal.Dto.Settings.Users;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Providers.Base.AzureManagement.Synchronizers;
-using TalleRex.Core.WebPortal.Dto.Sync;
 using TalleRex.Base.Models;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AppRegistrations;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.O365Offers;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo;
 using TalleRex.Core.WebPortal.Dto.Shared;
@@ -15,13 +12,10 @@ using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
 using TalleRex.Providers.Base.Virtualization.Replication;
-using TalleRex.Core.WebPortal.Dto.Settings.Roles;
 using TalleRex.EnterpriseServer.Base.Roles;
-using TalleRex.Core.WebPortal.Dto.Settings.HyperV;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
 using TalleRex.Providers.Base.HostedSolution.Journaling;
 using TalleRex.EnterpriseServer.Base.Ecommerce.Subscriptions;
-using TalleRex.Core.WebPortal.Dto.Settings.Calendar;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.SchedulingGroups;
 using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;
@@ -36,7 +30,6 @@ using TalleRex.Base;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection;
 using TalleRex.EnterpriseServer.Base.Azure.AzureSecurity;
 using TalleRex.EnterpriseServer.Base.SchedulingInvitations.Confirmations;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.SchedulingInvitations.Confirmations;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

@@ -1,10 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Loader;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Alias;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 using Riok.Mapperly.Abstractions;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.SharedMailbox;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;

@@ -1,23 +1,11 @@
 #pragma warning disable
 using Microsoft.AspNetCore.Mvc.Rendering;
-using TalleRex.Core.WebPortal.Dto.Customers;
-using TalleRex.Core.WebPortal.Dto.Licensing.AzureOffers;
-using TalleRex.Core.WebPortal.Dto.Licensing.LicenseeApplications;
-using TalleRex.Core.WebPortal.Dto.Licensing.LicenseeSite;
-using TalleRex.Core.WebPortal.Dto.Licensing.LicenseeTransactions;
-using TalleRex.Core.WebPortal.Dto.Licensing.LicenserApplications;
-using TalleRex.Core.WebPortal.Dto.Licensing.LicenserSite;
-using TalleRex.Core.WebPortal.Dto.Licensing.LicenserTransactions;
-using TalleRex.Core.WebPortal.Dto.MasterProviders;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DynamicDistributionGroups;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Licensing;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.MoveRequests;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicy;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicyTag;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.SharedMailboxes;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.StorageSpace;
 using TalleRex.Core.WebPortal.Dto.Organizations.RetentionPolicy;
 using TalleRex.Core.WebPortal.Dto.Settings;

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.Api;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.HostedSolution;

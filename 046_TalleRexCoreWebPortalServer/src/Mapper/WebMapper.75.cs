@@ -1,27 +1,12 @@
 using System.Linq;
 using TalleRex.Base.Sms;
-using TalleRex.Core.WebPortal.Dto.Account;
-using TalleRex.Core.WebPortal.Dto.Base;
-using TalleRex.Core.WebPortal.Dto.DeploymentPlugins;
-using TalleRex.Core.WebPortal.Dto.Resellers;
-using TalleRex.Core.WebPortal.Dto.Servers.Allocation;
-using TalleRex.Core.WebPortal.Dto.Servers.Creation;
-using TalleRex.Core.WebPortal.Dto.Settings.Panel;
 using TalleRex.Core.WebPortal.Models.Base;
 using TalleRex.Core.WebPortal.Models.Settings.Certificate;
 using TalleRex.Core.WebPortal.Shared.Shared;
 using TalleRex.Core.WebPortal.Shared.Shared.Wizard;
 using TalleRex.Dto.SecurityPolicy.PasswordPolicy;
 using Riok.Mapperly.Abstractions;
-using TalleRex.Core.WebPortal.Dto.Settings.Logs;
 using TalleRex.Core.WebPortal.Models;
-using TalleRex.Core.WebPortal.Dto.Settings.DatabaseServer;
-using TalleRex.Core.WebPortal.Dto.Settings.BackupStoragePolicy;
-using TalleRex.Core.WebPortal.Dto.Settings.HostingPlans;
-using TalleRex.Core.WebPortal.Dto.Servers.Components;
-using TalleRex.Core.WebPortal.Dto.Settings.Resources;
-using TalleRex.Core.WebPortal.Dto.Servers.Management;
-using CKEditorOptions = TalleRex.Core.WebPortal.Dto.Storage.CKEditorOptions;
 using System.ComponentModel.DataAnnotations;
 using TalleRex.EnterpriseServer.Base.Dtos.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Dtos.Packages;
@@ -36,8 +21,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
     using TalleRex.Core.WebPortal.Dto.Settings.Policies;
     using TalleRex.Providers.Base.Virtualization.Config;
-    using TalleRex.Core.WebPortal.Dto.Servers;
-    using TalleRex.Core.WebPortal.Dto.Virtuozzo.VM;
 
     public static partial class WebMapper
     {

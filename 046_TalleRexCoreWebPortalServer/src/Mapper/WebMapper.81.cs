@@ -15,7 +15,6 @@ using System.Runtime.CompilerServices;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.UsageReport;
-using TalleRex.Core.WebPortal.Dto.Settings.Sso;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

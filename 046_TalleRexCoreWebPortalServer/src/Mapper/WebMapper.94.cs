@@ -9,13 +9,8 @@ using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Core.WebPortal.Controllers.Tallerex;
 using TalleRex.Core.WebPortal.Controllers.Serviceproviders.ServiceproviderControllers;
-using TalleRex.Core.WebPortal.Dto.Extensions.ConnectWise.ConnectWiseIncidentItems;
-using TalleRex.Core.WebPortal.Dto.Reseller;
 
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.Authorize;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.TaxJar;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.WellsFargo;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 

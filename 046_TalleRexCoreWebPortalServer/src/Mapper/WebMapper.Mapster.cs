@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Dto.AccessControl.Logins;
 using TalleRex.EnterpriseServer.Base.Users;
 using NodaTime.Text;
 using Riok.Mapperly.Abstractions;
