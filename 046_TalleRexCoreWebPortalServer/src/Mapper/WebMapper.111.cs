@@ -94,6 +94,6 @@ public static partial class WebMapper
 
     [MapperIgnoreTarget(nameof(DialPlan.OrganizationModifyHash))]
     [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies.DialPlanUi.TeamsUserPlanUserModel))]
-    [MapperProperty(nameof(TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies.DialPlanUi.ExternalAccessPrefix), nameof(DialPlan.ExternalAccessPrefix), Use = nameof(StringAsIs))]
+    [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies.DialPlanUi.ExternalAccessPrefix), nameof(DialPlan.ExternalAccessPrefix), Use = nameof(StringAsIs))]
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies.DialPlanUi? ToDialPlanUi(DialPlan? source);
 }

@@ -11,7 +11,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     public static partial class WebMapper
     {
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         private static partial TalleRex.EnterpriseServer.Base.Users.UserInfo ToUserInfoCore(TalleRex.Core.WebPortal.Dto.Users.UserCreationModel? source);
 
         public static TalleRex.EnterpriseServer.Base.Users.UserInfo? ToUserInfo(TalleRex.Core.WebPortal.Dto.Users.UserCreationModel? source)
@@ -36,7 +36,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         }
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("Username", "UserName")]
         private static partial TalleRex.Core.WebPortal.Dto.Users.PeerRow ToPeerRowCore(TalleRex.EnterpriseServer.Base.Users.UserInfo? source);
 
@@ -52,27 +52,27 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         }
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         public static partial TalleRex.Core.WebPortal.Dto.Users.PeerRoleRow? ToPeerRoleRow(TalleRex.EnterpriseServer.Base.Users.PeerRoles.PeerRole? source);
 
         /// <summary>
         /// The tiny view's PeersCount fills the row's UsersCount.
         /// </summary>
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("PeersCount", "UsersCount")]
         public static partial TalleRex.Core.WebPortal.Dto.Users.PeerRoleRow? ToPeerRoleRow(TalleRex.EnterpriseServer.Base.Users.PeerRoles.PeerRoleViewTiny? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         public static partial TalleRex.EnterpriseServer.Base.Users.PeerRoles.PeerRole? ToPeerRole(TalleRex.Core.WebPortal.Dto.Users.PeerRoleUi? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         public static partial TalleRex.EnterpriseServer.Base.Users.PeerRoles.PeerRole? ToPeerRole(TalleRex.Core.WebPortal.Dto.Users.PeerRoleRow? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("Id", "Id")]
         [MapProperty("Page", "Page")]
         [MapProperty("Control", "Control")]
@@ -80,7 +80,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial TalleRex.EnterpriseServer.Base.Users.PeerRoles.PeerRoleModule? ToPeerRoleModule(TalleRex.Core.WebPortal.Dto.Users.PeerRoleModuleUi? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("Id", "Id")]
         [MapProperty("Page", "Page", Use = nameof(StringAsIs))]
         [MapProperty("Control", "Control")]
@@ -103,7 +103,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// PamAndPimIdentitiesIds.
         /// </summary>
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("PeerRole", "PeerRoleId")]
         [MapProperty("LoginStatus", "LoginStatusId")]
         [MapperIgnoreSource("UserAddress")]
@@ -143,7 +143,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// PamAndPimIdentitiesIds.
         /// </summary>
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("PeerRoleId", "PeerRole")]
         [MapProperty("LoginStatusId", "LoginStatus")]
         [MapperIgnoreSource("PimEligibleRolesAndGroups")]
@@ -173,7 +173,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         }
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("Fax", "Fax", Use = nameof(StringAsIs))]
         [MapProperty("SecondaryPhone", "SecondaryPhone", Use = nameof(StringAsIs))]
         [MapProperty("PrimaryPhone", "PhoneNumber", Use = nameof(StringAsIs))]
@@ -190,7 +190,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial TalleRex.EnterpriseServer.Base.Users.UserInfo? ToUserInfo(TalleRex.Core.WebPortal.Dto.Shared.Address.AddressWithPhonesUi? source);
 
         [return: NotNullIfNotNull(nameof(source))]
-        [MapperRequiredMapping(RequiredMappingBehavior.None)]
+        [MapperRequiredMapping(RequiredMappingStrategy.None)]
         [MapProperty("PeerRole", "PeerRoleId")]
         [MapProperty("LoginStatus", "LoginStatusId")]
         [MapProperty("TwoFactorProvider", "TwoFactorProvider", Use = nameof(ToNullableTwoFactorProviderNameFromNullable))]

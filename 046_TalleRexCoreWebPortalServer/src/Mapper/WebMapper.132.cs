@@ -12,11 +12,6 @@ using WebPoliciesDomainPolicyUi = TalleRex.Core.WebPortal.Dto.Settings.Policies.
 using WebPoliciesPublicSuffixListInfoUi = TalleRex.Core.WebPortal.Dto.Settings.Policies.WebPolicies.PublicSuffixListInfoUi;
 using WebPoliciesPublicSuffixSyncResultUi = TalleRex.Core.WebPortal.Dto.Settings.Policies.WebPolicies.PublicSuffixSyncResultUi;
 using DtoUsernamePolicy = TalleRex.Core.WebPortal.Dto.Settings.Policies.UsernamePolicyUi;
-using DtoUsernamePolicyDomainType = TalleRex.Core.WebPortal.Dto.Settings.Policies.UsernamePolicyUi.DomainType;
-using DtoUsernamePolicyDomainTypeType = TalleRex.Core.WebPortal.Dto.Settings.Policies.UsernamePolicyUi.DomainTypeType;
-using DtoUsernamePolicyDomainTypeTypeWithLength = TalleRex.Core.WebPortal.Dto.Settings.Policies.UsernamePolicyUi.DomainTypeWithLength;
-using DtoUsernamePolicyFormatType = TalleRex.Core.WebPortal.Dto.Settings.Policies.UsernamePolicyUi.FormatType;
-using DtoUsernamePolicyRule = TalleRex.Core.WebPortal.Dto.Settings.Policies.UsernamePolicyUi.Rule;
 using TalleRex.EnterpriseServer.Base.Environment;
 using TalleRex.EnterpriseServer.Base.Organizations;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -52,7 +47,6 @@ using DomainNotificationPending = TalleRex.EnterpriseServer.Base.Providers.Repor
 using DomainNotificationPreview = TalleRex.EnterpriseServer.Base.Providers.Reporting.DomainNotificationPreview;
 using DomainNotificationSendResult = TalleRex.EnterpriseServer.Base.Providers.Reporting.DomainNotificationSendResult;
 using DomainNotificationSummary = TalleRex.EnterpriseServer.Base.Providers.Reporting.DomainNotificationSummary;
-using DtoOrganizationUiEnumerable = global::System.Collections.Generic.IEnumerable<global::TalleRex.Core.WebPortal.Dto.Organizations.OrganizationUi>;
 using TalleRexEnterpriseServerOrganizations = TalleRex.EnterpriseServer.Base.Organizations;
 using RdsOrganizationUserSettings = TalleRex.EnterpriseServer.Base.Organizations.OrganizationUserSettings;
 using RdsRemoteDesktopServicesOrganizationUserSettings = TalleRex.EnterpriseServer.Base.Services.RemoteDesktopServices.RemoteDesktopServicesOrganizationUserSettings;

@@ -233,11 +233,11 @@ public static partial class WebMapper
     /// to their UI counterparts.
     /// </summary>
     [MapProperty(
-        Source: nameof(DiagnosticSettingsModel.Name),
-        Target: nameof(DiagnosticSettingsUi.Name))]
+        source: nameof(DiagnosticSettingsModel.Name),
+        target: nameof(DiagnosticSettingsUi.Name))]
     [MapProperty(
-        Source: nameof(DiagnosticSettingsModel.WorkspaceId),
-        Target: nameof(DiagnosticSettingsUi.WorkspaceId))]
+        source: nameof(DiagnosticSettingsModel.WorkspaceId),
+        target: nameof(DiagnosticSettingsUi.WorkspaceId))]
     public static partial DiagnosticSettingsUi? ToDiagnosticSettingsUi(DiagnosticSettingsModel? source);
 
 
@@ -246,14 +246,14 @@ public static partial class WebMapper
     /// data model.
     /// </summary>
     [MapProperty(
-        Source: nameof(DiagnosticSettingsCreateUpdateUi.ItemId),
-        Target: nameof(CreateOrUpdateOfDiagnosticSettingsDataModel.ItemId))]
+        source: nameof(DiagnosticSettingsCreateUpdateUi.ItemId),
+        target: nameof(CreateOrUpdateOfDiagnosticSettingsDataModel.ItemId))]
     [MapProperty(
-        Source: nameof(DiagnosticSettingsCreateUpdateUi.WorkspaceId),
-        Target: nameof(CreateOrUpdateOfDiagnosticSettingsDataModel.WorkspaceId))]
+        source: nameof(DiagnosticSettingsCreateUpdateUi.WorkspaceId),
+        target: nameof(CreateOrUpdateOfDiagnosticSettingsDataModel.WorkspaceId))]
     [MapProperty(
-        Source: nameof(DiagnosticSettingsCreateUpdateUi.DiagnosticSettingName),
-        Target: nameof(CreateOrUpdateOfDiagnosticSettingsDataModel.DiagnosticSettingName))]
+        source: nameof(DiagnosticSettingsCreateUpdateUi.DiagnosticSettingName),
+        target: nameof(CreateOrUpdateOfDiagnosticSettingsDataModel.DiagnosticSettingName))]
     public static partial CreateOrUpdateOfDiagnosticSettingsDataModel? ToCreateOrUpdateOfDiagnosticSettingsDataModel(DiagnosticSettingsCreateUpdateUi? source);
 
     /// <summary>
@@ -270,8 +270,8 @@ public static partial class WebMapper
     /// ToSystemPreferredMfaPolicy.
     /// </summary>
     [MapProperty(
-        Source: nameof(SystemPreferredMfaPolicyUi.State),
-        Target: nameof(SystemPreferredMfaPolicy.State))]
+        source: nameof(SystemPreferredMfaPolicyUi.State),
+        target: nameof(SystemPreferredMfaPolicy.State))]
     [MapperIgnoreSource(nameof(SystemPreferredMfaPolicyUi.IncludeTargetType))]
     [MapperIgnoreSource(nameof(SystemPreferredMfaPolicyUi.IncludeGroupId))]
     [MapperIgnoreSource(nameof(SystemPreferredMfaPolicyUi.ExcludeGroupId))]

@@ -12,4 +12,9 @@ public class RetentionPolicyTagUi
     public ExchangeRetentionPolicyTagType TagType { get; set; }
     public int AgeLimitForRetention { get; set; }
     public ExchangeRetentionPolicyTagAction RetentionAction { get; set; }
+    public List<string> EditableProperties { get; set; }
+    public List<string> ReadonlyProperties { get; set; }
+    public List<string> HiddenProperties { get; set; }
+    public bool OnlyForUseInPolicy { get; set; }
+    public ExchangeRetentionPolicyTagType? OnlyForUseInPolicyTagType { get; set; }
 }

@@ -13,4 +13,8 @@ public class RetentionPolicyUi
     public int MailboxPlanType { get; set; }
     public bool IsDefault { get; set; }
     public List<RetentionPolicyTagUi> SelectedTags { get; set; } = [];
+    public List<string> EditableProperties { get; set; }
+    public List<string> ReadonlyProperties { get; set; }
+    public List<string> HiddenProperties { get; set; }
+    public bool OnlyForSelectPolicyPage { get; set; }
 }

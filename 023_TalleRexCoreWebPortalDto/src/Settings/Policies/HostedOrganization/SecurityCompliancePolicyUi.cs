@@ -46,6 +46,8 @@ public class SecurityComplianceDataColumnUi
     ///   <c>true</c> if this instance is active; otherwise, <c>false</c>.
     /// </value>
     public bool IsActive { get; set; }
+    public List<string> HiddenProperties { get; set; }
+    public List<string> ReadonlyProperties { get; set; }
 }
 
 /// <summary>
@@ -66,6 +68,8 @@ public class SecurityComplianceDataColumnValueSnapshotUi
     /// When the snapshot value was last updated.
     /// </summary>
     public DateTime LastUpdatedDate { get; set; }
+    public List<string> HiddenProperties { get; set; }
+    public List<string> ReadonlyProperties { get; set; }
 }
 
 /// <summary>

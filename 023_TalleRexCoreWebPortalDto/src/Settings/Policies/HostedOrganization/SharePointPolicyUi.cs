@@ -17,4 +17,7 @@ public class SharePointPolicyUi : PolicyUiBase
     /// Group names reuse the username policy type.
     /// </summary>
     public UsernamePolicyUi GroupNamePolicy { get; set; } = new();
+    public List<string> EditableProperties { get; set; }
+    public List<string> ReadonlyProperties { get; set; }
+    public List<string> HiddenProperties { get; set; }
 }
