@@ -1,6 +1,7 @@
 using System.Linq;
 
 using Riok.Mapperly.Abstractions;
+using HostedSolution = TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
