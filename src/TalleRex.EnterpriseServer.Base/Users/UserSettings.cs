@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+
 namespace TalleRex.EnterpriseServer.Base.Users;
 
 /// <summary>
@@ -276,6 +278,17 @@ public class UserSettings
     public const string BRANDING_POLICY_ZIPCODE = "BrandingPolicyZipcode";
     public const string CALCULATE_CHECK_IN_UTILIZATION_RATE = "CalculateCheckInUtilizationRate";
     public const string CHAT_BEACON_POLICY = "ChatBeaconPolicy";
+    public const string CHAT_BEACON_POLICY_CHAT_ENABLED = "ChatBeaconPolicyChatEnabled";
+    public const string CHAT_BEACON_POLICY_INTEGRATION_SCRIPT_TAG = "ChatBeaconPolicyIntegrationScriptTag";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_ACCOUNT_NAME = "ChatBeaconPolicySiteVariableAccountName";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_DISPLAY_NAME = "ChatBeaconPolicySiteVariableDisplayName";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_EMAIL = "ChatBeaconPolicySiteVariableEmail";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_FULL_NAME = "ChatBeaconPolicySiteVariableFullName";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_LOGIN_NAME = "ChatBeaconPolicySiteVariableLoginName";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_PHONE = "ChatBeaconPolicySiteVariablePhone";
+    public const string CHAT_BEACON_POLICY_SITE_VARIABLE_USERNAME = "ChatBeaconPolicySiteVariableUsername";
+    public const string CHAT_BEACON_POLICY_SKIP_POST_CHAT_SURVEY = "ChatBeaconPolicySkipPostChatSurvey";
+    public const string CHAT_BEACON_POLICY_SKIP_PRE_CHAT_SURVEY = "ChatBeaconPolicySkipPreChatSurvey";
     public const string CHAT_BEACON_POLICY_WEB_DAV_PORTAL = "ChatBeaconPolicyWebDavPortal";
     public const string CHECK_IN_POLICY = "CheckInPolicy";
     public const string CHECK_IN_POLICY_ADMINISTRATORS = "CheckInPolicyAdministrators";
@@ -1100,6 +1113,7 @@ public class UserSettings
     /// The value stored under the name (names compare case-insensitively), or null when there is none.
     /// Setting a value replaces the pair of that name or adds one.
     /// </summary>
+    [IndexerName("Setting")]
     public string this[string settingName]
     {
         get
@@ -1135,4 +1149,152 @@ public class UserSettings
     {
         return bool.TryParse(this[settingName], out var value) && value;
     }
+
+    /// <summary>Id of the stored settings record.</summary>
+    public int SettingsId { get; set; }
+
+    public int? ReferenceId { get; set; }
+
+    public int? DataId { get; set; }
+
+    public string ObjectId { get; set; }
+
+    public int? LocationId { get; set; }
+
+    public int? ResellerId { get; set; }
+
+    public int? ActorId { get; set; }
+
+    public int? EffectiveActorId { get; set; }
+
+    public int? EffectiveProductId { get; set; }
+
+    public string GroupName { get; set; }
+
+    public string PolicyName { get; set; }
+
+    public string Controller { get; set; }
+
+    public string Description { get; set; }
+
+    public string Language { get; set; }
+
+    public string Status { get; set; }
+
+    public DateTime? CreatedDate { get; set; }
+
+    public DateTime? ModifiedDate { get; set; }
+
+    public bool MarkedToDelete { get; set; }
+
+    public bool EnableColumnLock { get; set; }
+
+    public bool Unlimited { get; set; }
+
+    public bool UseSummaryCache { get; set; }
+
+    public bool HasUnusedSummaryCache { get; set; }
+
+    public bool EndUpdate { get; set; }
+
+    /// <summary>True when the record is to be written back after the change.</summary>
+    public bool PersistChanges { get; set; }
+
+    public bool IsChanged { get; set; }
+
+    public int UpdateCounter { get; set; }
+
+    public string ErrorMessage { get; set; }
+
+    public string[] ErrorCodes { get; set; }
+
+    public int? EventId { get; set; }
+
+    public string[] SecondaryIndexes { get; set; }
+
+    public Dictionary<string, string> Properties { get; set; }
+
+    public string ExtendedUserRepositoryCore { get; set; }
+
+    public string Settings { get; set; }
+
+    public string BotPolicies { get; set; }
+
+    public string BotPromptPoliciesByFunctionName { get; set; }
+
+    public string BotPromptPoliciesByFunctionNameGlobal { get; set; }
+
+    public int[] AccessExpiryOffsets { get; set; }
+
+    public int[] AccessPolicyOffsets { get; set; }
+
+    public int ProductEligibilityPolicyOffset { get; set; }
+
+    public bool WinServer { get; set; }
+
+    public bool LinuxServer { get; set; }
+
+    public bool MacOS { get; set; }
+
+    public int RetentionBackups { get; set; }
+
+    /// <summary>True once <see cref="Initialize"/> has run or pairs were set.</summary>
+    public bool IsLoaded => SettingsArray != null;
+
+    /// <summary>The pairs can always be changed.</summary>
+    public bool IsReadOnly => false;
+
+    /// <summary>Number of name/value pairs.</summary>
+    public int Count => SettingsArray?.Length ?? 0;
+
+    /// <summary>The setting names, in stored order.</summary>
+    public ICollection<string> Keys => Pairs().Select(pair => pair.Key).ToList();
+
+    /// <summary>The setting values, in stored order.</summary>
+    public ICollection<string> Values => Pairs().Select(pair => pair.Value).ToList();
+
+    /// <summary>Starts an empty set of pairs when none is held yet; pairs already held are kept.</summary>
+    public void Initialize()
+    {
+        SettingsArray ??= Array.Empty<string[]>();
+    }
+
+    /// <summary>The pair at the position, in stored order.</summary>
+    public KeyValuePair<string, string> Item(int index)
+    {
+        var pair = SettingsArray[index];
+        return new KeyValuePair<string, string>(pair[0], pair.Length > 1 ? pair[1] : null);
+    }
+
+    /// <summary>True when a pair of that name (any case) is held.</summary>
+    public bool Contains(string settingName)
+    {
+        return Pairs().Any(pair => string.Equals(pair.Key, settingName, StringComparison.OrdinalIgnoreCase));
+    }
+
+    /// <summary>The value stored under the name, or the default when there is none.</summary>
+    public string GetString(string settingName, string defaultValue = null)
+    {
+        return this[settingName] ?? defaultValue;
+    }
+
+    public void CopyTo(KeyValuePair<string, string>[] array, int arrayIndex)
+    {
+        foreach (var pair in Pairs())
+            array[arrayIndex++] = pair;
+    }
+
+    /// <summary>Lets foreach walk the pairs; the class is not a collection type, so mappers and
+    /// serializers keep treating it as an object.</summary>
+    public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => Pairs().GetEnumerator();
+
+    private IEnumerable<KeyValuePair<string, string>> Pairs()
+    {
+        foreach (var pair in SettingsArray ?? Array.Empty<string[]>())
+        {
+            if (pair != null && pair.Length > 0)
+                yield return new KeyValuePair<string, string>(pair[0], pair.Length > 1 ? pair[1] : null);
+        }
+    }
+
 }
