@@ -13,4 +13,11 @@ public class ESPermission
     public int? UserAccointId { get; set; }
     public int? GroupAccountId { get; set; }
     public bool IsAccountDeleted { get; set; }
+    public string AccessRights { get; set; }
+    public int AccountID { get; set; }
+    public string GroupType { get; set; }
+    public bool IsDomainAccountExists { get; set; }
+    public bool IsDomainGroupAccountExists { get; set; }
+    public bool IsLocalAccount { get; set; }
+    public int PrimaryGroupID { get; set; }
 }

@@ -6,4 +6,5 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution;
 public class EsSafeLinksDoNotRewriteUrlsModel
 {
     public string Url { get; set; }
+    public bool IsGlobal { get; set; }
 }

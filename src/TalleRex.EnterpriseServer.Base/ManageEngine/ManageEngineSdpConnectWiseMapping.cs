@@ -11,4 +11,7 @@ public class ManageEngineSdpConnectWiseMapping
     public ManageEngineSdpMappingFieldType? FieldType { get; set; }
     public string ManageEngineValue { get; set; }
     public string CwValue { get; set; }
+    public string HintMsg { get; set; }
+    public bool IsNew { get; set; }
+    public string WebPortalBaseUrl { get; set; }
 }

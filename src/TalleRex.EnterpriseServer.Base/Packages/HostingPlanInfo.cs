@@ -40,4 +40,13 @@ public class HostingPlanInfo
     public DateTime LastModified { get; set; }
     public HostingPlanGroupInfo[] Groups { get; set; }
     public HostingPlanQuotaInfo[] Quotas { get; set; }
+    public string Currency { get; set; }
+    public bool DefaultPackage { get; set; }
+    public long DiskSpace { get; set; }
+    public decimal MonthlyCost { get; set; }
+    public decimal SetupCost { get; set; }
+    public string QuotasUsedInfo { get; set; }
+    public string QuotasUsedSummary { get; set; }
+    public string QuotasUsedSummaryInfo { get; set; }
+    public int StatusId { get; set; }
 }

@@ -45,4 +45,6 @@ public class GroupTask
     public string ImmediateWorkStatus { get; set; } = string.Empty;
     public TicketPriority[] ImmediateWorkPriorities { get; set; } = Array.Empty<TicketPriority>();
     public List<string> TestModeActions { get; set; } = new();
+    public bool ScheduleOnlyNotCovered { get; set; }
+    public bool SendTeamsMessageToAffectedTechsByRequestedTime { get; set; }
 }

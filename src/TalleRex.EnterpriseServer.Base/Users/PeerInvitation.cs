@@ -10,4 +10,8 @@ public class PeerInvitation
     public string InviteCode { get; set; }
     public DateTime CreatedCode { get; set; }
     public DateTime? ExpiredCode { get; set; }
+    public string UserName { get; set; }
+    public string Email { get; set; }
+    public string PrimaryPhone { get; set; }
+    public string CustomerName { get; set; }
 }

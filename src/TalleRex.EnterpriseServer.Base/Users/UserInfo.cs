@@ -77,4 +77,8 @@ public class UserInfo : ITinyUser
         get => Username;
         set => Username = value;
     }
+    public string Organization { get; set; }
+    public string PeerRoles { get; set; }
+    public string PeerScopes { get; set; }
+    public string PrimaryEmailAddress { get; set; }
 }

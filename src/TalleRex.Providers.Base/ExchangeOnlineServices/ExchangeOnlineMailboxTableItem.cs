@@ -25,4 +25,15 @@ public class ExchangeOnlineMailboxTableItem
     public long LimitSizeInBytes { get; set; }
     public string ArchiveDatabase { get; set; }
     public string RetentionPolicy { get; set; }
+    public string AdminDisplayLabel { get; set; }
+    public bool CreateRetentionArchive { get; set; }
+    public bool IsInactiveMailbox { get; set; }
+    public bool IsLicensed { get; set; }
+    public bool IsModerated { get; set; }
+    public bool IsShared { get; set; }
+    public int MailboxType { get; set; }
+    public string PoliciesText { get; set; }
+    public bool SelectedByDefaultInGrid { get; set; }
+    public string SharingPolicy { get; set; }
+    public string StatusesText { get; set; }
 }

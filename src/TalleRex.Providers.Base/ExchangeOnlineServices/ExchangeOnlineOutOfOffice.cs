@@ -10,4 +10,5 @@ public class ExchangeOnlineOutOfOffice
     public string ExternalMessage { get; set; }
     public string InternalMessage { get; set; }
     public DateTime? StartTime { get; set; }
+    public bool IsEnabled { get; set; }
 }

@@ -22,4 +22,12 @@ public class ExchangeDistributionList
     public string SAMAccountName { get; set; }
     public ExchangeAccount[] SendAsAccounts { get; set; }
     public ExchangeAccount[] SendOnBehalfAccounts { get; set; }
+    public int EmailPolicyId { get; set; }
+    public int ExchangeAccountId { get; set; }
+    public string ManagedBy { get; set; }
+    public string MemberOf { get; set; }
+    public string PublicFolderAvailability { get; set; }
+    public bool ReportToManagerEnabled { get; set; }
+    public bool ReportToOriginatorEnabled { get; set; }
+    public string RolesId { get; set; }
 }

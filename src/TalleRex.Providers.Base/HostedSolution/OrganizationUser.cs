@@ -105,4 +105,9 @@ public class OrganizationUser
     public bool SimpleValidation { get; set; }
     public bool AllowVerifiedId { get; set; }
     public bool CanOfferVerifiedId { get; set; }
+    public string DisplayNameSource { get; set; }
+    public string Email { get; set; }
+    public string ExchangeGuid { get; set; }
+    public string IPPhone { get; set; }
+    public string ManagerAccountName { get; set; }
 }

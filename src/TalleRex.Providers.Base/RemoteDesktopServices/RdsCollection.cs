@@ -11,4 +11,7 @@ public class RdsCollection
     public string DisplayName { get; set; }
     public string Description { get; set; }
     public List<RdsServer> Servers { get; set; } = new List<RdsServer>();
+    public string SessionMessageBody { get; set; }
+    public string SessionMessageTitle { get; set; }
+    public string Status { get; set; }
 }

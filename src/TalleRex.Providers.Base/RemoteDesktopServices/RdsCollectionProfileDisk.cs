@@ -18,4 +18,8 @@ public class RdsCollectionProfileDisk
     public List<ProfileDiskItem> ExcludedItems { get; set; }
     public List<ProfileDiskItem> IncludedItems { get; set; }
     public PredefinedProfileDiskItem PredefinedSelection { get; set; }
+    public string ExcludeFilePath { get; set; }
+    public string ExcludeFolderPath { get; set; }
+    public string IncludeFilePath { get; set; }
+    public string IncludeFolderPath { get; set; }
 }

@@ -16,4 +16,13 @@ public class RdsServer
     public bool ConnectionEnabled { get; set; }
     public int? ServerId { get; set; }
     public int? AzureServiceId { get; set; }
+    public bool IsConnected { get; set; }
+    public bool IsEnabled { get; set; }
+    public bool IsIgnored { get; set; }
+    public bool IsInstalled { get; set; }
+    public bool IsProcessing { get; set; }
+    public string NumberOfConnectionsMessage { get; set; }
+    public string ReadyForUpdateMessage { get; set; }
+    public bool ViaMove { get; set; }
+    public bool ViaRemove { get; set; }
 }

@@ -13,4 +13,12 @@ public class AccessItem
     public DateTime UpdatedDate { get; set; }
     public int UpdatedBy { get; set; }
     public AccessStatus AccessStatus { get; set; }
+    public string AccessUserFullName { get; set; }
+    public DateTime? Accessed { get; set; }
+    public int AccountId { get; set; }
+    public bool IsExpired { get; set; }
+    public int OrgId { get; set; }
+    public DateTime? PasswordAccessExpiration { get; set; }
+    public int PasswordId { get; set; }
+    public DateTime StartDate { get; set; }
 }

@@ -14,4 +14,5 @@ public class UserRoleTemplateOrganization
     public bool HasLocalChanges { get; set; }
     public int AssignedUsersCount { get; set; }
     public int UsersWithIssuesCount { get; set; }
+    public int OrganizationId { get; set; }
 }

@@ -20,4 +20,5 @@ public class RemoteAdUserEditModel
     public string State { get; set; }
     public string Zip { get; set; }
     public string CountryCode { get; set; }
+    public bool ChangeEmail { get; set; }
 }

@@ -4,4 +4,5 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
 
 public class ExchangeOnlineContactMailFlow : ExchangeOnlineMailFlow
 {
+    public bool AllAcceptAccountsAllowed { get; set; }
 }
