@@ -1,5 +1,3 @@
-using TalleRex.EnterpriseServer.Base.Azure.AzureSecurity;
-
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
@@ -18,6 +16,7 @@ public class ApplicationInfo
     public string OwnerOrgName { get; set; }
     public string LogoUrl { get; set; }
     public string WinAgentSettingsKey { get; set; }
-    public RiskLevel? RiskLevel { get; set; }
+    /// <summary>Risk level of the app's group by number: 0 none up to 4 critical.</summary>
+    public int? RiskLevel { get; set; }
     public string RiskGroupName { get; set; }
 }

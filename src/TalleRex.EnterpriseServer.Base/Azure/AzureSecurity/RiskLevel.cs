@@ -1,13 +1,14 @@
 namespace TalleRex.EnterpriseServer.Base.Azure.AzureSecurity;
 
 /// <summary>
-/// Windows agent: risk level.
+/// Entra ID risk level of a detection, as Microsoft Graph's riskLevel names it and the risk
+/// detection policy stores it.
 /// </summary>
 public enum RiskLevel
 {
-    None,
-    Low,
-    Medium,
-    High,
-    Critical,
+    low,
+    medium,
+    high,
+    hidden,
+    none
 }
