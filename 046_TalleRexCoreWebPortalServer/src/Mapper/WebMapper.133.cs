@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.Protege.Helpers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.Helpers;
 using TalleRex.Providers.Base.Web;
+using HttpHeader = TalleRex.Providers.Base.Web.HttpHeader;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Globalization;
