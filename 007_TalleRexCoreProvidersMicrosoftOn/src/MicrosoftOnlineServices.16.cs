@@ -23,7 +23,6 @@ using System.Management.Automation;
 using System.Net.Http;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using WorkContext = TalleRex.Base.Context.WorkContext;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

@@ -28,9 +28,6 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 using TalleRex.Base.Log;
 
 using AzureRestModels = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi;
-using GraphObjects = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi.GraphObjects;
-using NotificationSetting = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogAlertTemplate.NotificationSettings;
-using TeamsSettings = TalleRex.Providers.Base.HostedSolution.OrganizationTeamsSettings;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

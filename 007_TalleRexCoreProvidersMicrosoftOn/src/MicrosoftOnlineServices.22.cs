@@ -17,7 +17,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Microsoft.Graph;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using PermissionType = TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi.PermissionType;
 using System.Net.Http;
 using System.Linq;
 using System.DirectoryServices.AccountManagement;

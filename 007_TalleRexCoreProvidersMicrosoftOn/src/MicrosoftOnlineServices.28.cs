@@ -22,7 +22,6 @@ using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Exceptions;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
-using ExternalDnsInformation = TalleRex.Providers.Base.MicrosoftOnlineServices.ExternalDnsInformation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Microsoft.Extensions.Caching.Distributed;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;

@@ -30,7 +30,6 @@ using LogLib = TalleRex.Base.Log.Log;
 using System.Web;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Helpers;
 using Microsoft.Graph;
-using IntuneApiClientType = TalleRex.Core.Providers.MicrosoftOnline.Api.Intune.GraphRestApiClientIntune;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

@@ -7,7 +7,6 @@ using TalleRex.Base.Extensions;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi;
 using Newtonsoft.Json;
-using TenantInformation = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.PartnerCenter.TenantInformation;
 using TalleRex.Providers.Base.HostedSolution;
 using System.Net.Http;
 using System.Threading;
