@@ -7,6 +7,7 @@ using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.PartnerCenterRestApi.AzurePlan;
+using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.PartnerCenterRestApi.BillingV2;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Core.Providers.MicrosoftOnline.Intune;
 using TalleRex.Core.Providers.MicrosoftOnline.ProvisioningPackages;

@@ -10,6 +10,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 using System.Runtime.ExceptionServices;

@@ -12,6 +12,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Exceptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;

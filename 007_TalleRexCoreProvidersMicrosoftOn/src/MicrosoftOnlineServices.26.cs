@@ -24,6 +24,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Base.Configuration;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi;
+using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.PartnerCenterRestApi.BillingV2;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;

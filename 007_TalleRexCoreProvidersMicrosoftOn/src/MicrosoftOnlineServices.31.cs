@@ -10,6 +10,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.SharePointOnlineServices;
 using DelegatedAdminRelationship = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.DelegatedAdminRelationship;

@@ -17,6 +17,7 @@ using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Models.ODataErrors;

@@ -22,8 +22,6 @@ public partial class MicrosoftOnlineServices :
     IExchangeOnlineServer,
     ITeamsService
 {
-    private const string BackupBillingScope = "Global";
-    private const string IdentityControlCategory = "Identity";
     
     /// <summary>
     /// Fills each policy on the plan from the tenant. A policy is queried only when the matching

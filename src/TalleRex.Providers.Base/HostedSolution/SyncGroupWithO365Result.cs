@@ -1,4 +1,4 @@
-namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+namespace TalleRex.Providers.Base.HostedSolution;
 
 /// <summary>
 /// The outcome of syncing a panel security group to Microsoft 365: the directory object id of the
