@@ -38,6 +38,14 @@ public enum AuthAccessType
     Write = Edit,
     Execute = Add,
     Read = Delete + 1,
+
+    /// <summary>
+    /// The names the page parts use: Create is Add, Update is Edit. None asks for no permission
+    /// (Authorize grants it to everyone), e.g. for a Back or Retry button.
+    /// </summary>
+    Create = Add,
+    Update = Edit,
+    None = Read + 1,
 }
 
 /// <summary>

@@ -447,4 +447,11 @@ public enum IconUi
     // Names that the client's layout (CheckInButton, Breadcrumb) shows, appended so the numbers above stay.
     CheckIn,
     CinderellaProviderPackageOrg,
+    // Other names the page parts give existing icons (same numbers).
+    Delete = Trash,
+    ActionsDelete = Trash,
+    ActionsRefresh = Refresh,
+    CircleInformation = InformationCircle,
+    FloppyDisk = Save,
+    CloudArrowDown = CloudDownload,
 }

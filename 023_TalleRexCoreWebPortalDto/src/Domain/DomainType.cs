@@ -8,5 +8,7 @@ public enum DomainType
     Domain = 0,
     Subdomain = 1,
     ProviderSubDomain = 2,
-    DomainPointer = 3
+    DomainPointer = 3,
+    // The name the domain pages use for a (top-level) domain.
+    MainDomain = Domain
 }

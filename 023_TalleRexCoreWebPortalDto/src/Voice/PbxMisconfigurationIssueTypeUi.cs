@@ -13,5 +13,9 @@ public enum PbxMisconfigurationIssueTypeUi
     DidNotInTenant = 2,
 
     /// <summary>Tenant has at least one DID / Override that's in this tenant's scope but currently routes somewhere other than what the BRILALIN picked, so calls to those numbers go elsewhere.</summary>
-    DidNotRoutedHere = 3
+    DidNotRoutedHere = 3,
+
+    /// <summary>The names the PBX pages give the two DID issues.</summary>
+    CallerIdDidNotInTenant = DidNotInTenant,
+    CallerIdDidNotRoutedToThisExtension = DidNotRoutedHere
 }

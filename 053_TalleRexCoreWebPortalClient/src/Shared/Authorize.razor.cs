@@ -176,6 +176,7 @@ public class Authorize : ComponentBase, IAuthorizeControl
             AuthAccessType.Read => RoleAccessTypeUi.ReadAllowed,
             AuthAccessType.Execute => RoleAccessTypeUi.ExecuteAllowed,
             AuthAccessType.View => RoleAccessTypeUi.View,
+            AuthAccessType.None => RoleAccessTypeUi.None,
             _ => throw new ArgumentOutOfRangeException(nameof(access))
         };
     }

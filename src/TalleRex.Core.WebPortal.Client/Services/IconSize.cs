@@ -13,5 +13,10 @@ public enum IconSize
     xLarge,
     twoXLarge,
     // The name the client's components pass to IconsService.Class: the same value as large.
-    Large = large
+    Large = large,
+    // The names the page parts pass: Small and lg are small and large; Medium is the icon's own
+    // size (Font Awesome has no size between sm and lg), so it adds no modifier.
+    Small = small,
+    Medium = original,
+    lg = large
 }

@@ -9,5 +9,9 @@ public enum SizeUnit
 {
     [Text("px")] px,
     [Text("%")] Percent,
-    [Text("rem")] Rem
+    [Text("rem")] Rem,
+    [Text("vw")] vw,
+    // The names the page parts give px (with its text, as ToString may name either).
+    [Text("px")] Pixel = px,
+    [Text("px")] Px = px
 }

@@ -7,5 +7,7 @@ public enum AzureSecurityLocationsType
 {
     All = 0,
     Selected = 1,
-    None = 2
+    None = 2,
+    // The name the Azure security pages use for None.
+    NoneLocation = None
 }

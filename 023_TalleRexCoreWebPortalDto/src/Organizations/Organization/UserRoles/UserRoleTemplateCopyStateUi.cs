@@ -7,4 +7,7 @@ public enum UserRoleTemplateCopyStateUi
 	Matches,
 	Changed,
 	Unknown,
+	// The names the user role template pages use: a copy that matches its template has not diverged.
+	NotDiverged = Matches,
+	Diverged = Changed,
 }
