@@ -17,25 +17,13 @@ using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.AgentModel;
 using TalleRex.EnterpriseServer.Base.Azure;
-using TalleRex.EnterpriseServer.Base.Xaf;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Hosting;
-using TalleRex.EnterpriseServer.Base.RoutingRules;
-using TalleRex.EnterpriseServer.Base.SimBridge;
 using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
-using TalleRex.EnterpriseServer.Base.Stalwart;
-using TalleRex.EnterpriseServer.Base.DnsServer;
-using TalleRex.EnterpriseServer.Base.HostedSolution.HooksSettings;
-using TalleRex.EnterpriseServer.Base.Repositories;
-using TalleRex.EnterpriseServer.Base.ResourceGroups;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.MessageBuses;
 using TalleRex.Providers.Base.RemoteDesktopServices;
 using Riok.Mapperly.Abstractions;
-using ManageUserSettingsType = TalleRex.EnterpriseServer.Base.HostedSolution.ManageUserSettings.ManageUserSettingsType;
-using ManageDomainDefaultsType = TalleRex.EnterpriseServer.Base.HostedSolution.ManageDomainDefaults.ManageDomainDefaultsType;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

@@ -12,7 +12,6 @@ using TalleRex.Core.WebPortal.Dto.CheckIn;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.Bot;
 using TalleRex.Core.WebPortal.Server.Helpers;
-using TalleRex.EnterpriseServer.Base.Backup;
 using TalleRex.EnterpriseServer.Base.Bot.Policy;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.HostedSolution;

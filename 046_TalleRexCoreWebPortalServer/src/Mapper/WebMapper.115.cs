@@ -6,16 +6,8 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Shared;
-using TalleRex.Core.WebPortal.Shared.Utils;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.Dns;
-using TalleRex.Providers.Base.Firewalls;
-using TalleRex.Providers.Base.Identity;
-using TalleRex.Providers.Base.Office;
-using TalleRex.Providers.Base.PasswordPolicy;
 using TalleRex.Providers.Base.RemoteDesktopServices;
-using TalleRex.Providers.Base.Security;
-using TalleRex.Providers.Base.Security.Token2;
 using TalleRex.Providers.Base.Mail;
 using System.Globalization;
 

@@ -1,61 +1,38 @@
 using System;
 using System.Linq;
-using FileExplorer.Base;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.Core.WebPortal.Dto.CheckIn;
 using TalleRex.Core.WebPortal.Dto.CheckIn.Pto;
 using TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds;
 using TalleRex.Core.WebPortal.Dto.CloudAgreement;
-using BillingAdvanced = TalleRex.EnterpriseServer.Base.Ecommerce.Billing.Advanced.Base;
-using EnterpriseBillingAdvanceBaseModuleBasicSettings = TalleRex.EnterpriseServer.Base.Ecommerce.Billing.Advanced.Modules.BasicSettings;
-using EnterpriseBillingAdvanceBaseModuleDistributors = TalleRex.EnterpriseServer.Base.Ecommerce.Billing.Advanced.Modules.Distributors;
-using TalleRex.EnterpriseServer.Base.Administrator.Settings.NetworkSecurity;
 using TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey;
-using TalleRex.Providers.Base.RemoteDesktopServices.Connections;
-using TalleRex.Providers.Base.Webportal.Websites.Webalizer.PHPLib;
-using TalleRex.EnterpriseServer.Base.Databases.Databases;
 
 using TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement; // For CloudAgreementAcceptance and CloudAgreementModel
 
 
 using System.ComponentModel;
-using DocumentFormat.OpenXml.Office2010.Excel;
 using Microsoft.AspNetCore.Builder;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Azure;
-using TalleRex.Core.WebPortal.Controllers.DTO.Common;
-using BlazorDownloadFile;
 using Microsoft.AspNetCore.Http.Features;
 using TalleRex.Core.WebPortal.Dto;
 using Microsoft.Extensions.Logging;
 using System.Security.Cryptography;
 using System.Security.Policy;
-using DocumentFormat.OpenXml.Office2010.Drawing;
 
 using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base;
 
 using System.Text.Encodings.Web;
 using TalleRex.Base.Access;
-using DocumentFormat.OpenXml.Wordprocessing;
 using System.Diagnostics.CodeAnalysis;
 
 
 using TalleRex.EnterpriseServer.Base.AssetManager;
-using TalleRex.EnterpriseServer.Base.Datacenter.Networking;
 using TalleRex.EnterpriseServer.Base.Documentation;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Billing;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Networking;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Subscription;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
-using TalleRex.EnterpriseServer.Base.AssetManager.Requests.AssetCsv;
-using TalleRex.EnterpriseServer.Base.AssetManager.Templates;
-using TalleRex.EnterpriseServer.Base.AssetManager.Vendors;
-using TalleRex.EnterpriseServer.Base.AssetManager.Zones;
-using TalleRex.EnterpriseServer.Base.AssetManager.Zones.SharedModels;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Veeam;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.ApiClients;
-using FileExplorer.Base.Storage;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {

@@ -2,6 +2,7 @@ using Riok.Mapperly.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TicketPriority = TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups.TicketPriority;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Dto.SchedulingGroups;
 using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;

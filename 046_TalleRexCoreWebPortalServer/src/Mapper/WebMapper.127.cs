@@ -1,10 +1,8 @@
 using System.Globalization;
 using System.Linq;
-using TalleRex.Base.Access.AdminAccess;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Users.PeersInvitations;
 using TalleRex.Base;
-using TalleRex.EnterpriseServer.Base.DiscoveryServices;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -17,8 +15,6 @@ using TalleRex.Core.WebPortal.Dto.Shared.Address;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.EnterpriseServer.Base.PasswordPolicy;
-using TalleRex.EnterpriseServer.Base.WebPortal;
 using static TalleRex.Core.WebPortal.Server.Mapper.WebMapper;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;

@@ -3,7 +3,6 @@ using System.Globalization;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure;
 using TalleRex.EnterpriseServer.Base.Azure;
-using TalleRex.EnterpriseServer.Base.Azure.Policies;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 

@@ -1,14 +1,9 @@
 using System.Linq;
 using TalleRex.Base;
 using TalleRex.Core.WebPortal.Dto;
-using TalleRex.EnterpriseServer.Base.Organizations;
-using TalleRex.EnterpriseServer.Base.Organizations.ConnectionsTableData;
-using TalleRex.EnterpriseServer.Base.Organizations.Scripts;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBlobStorage;
 using Riok.Mapperly.Abstractions;
 using System.Text.Json;
 
-using TalleRex.EnterpriseServer.Base.Organizations.AutoTasks;
 using TalleRex.Providers.Base;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;

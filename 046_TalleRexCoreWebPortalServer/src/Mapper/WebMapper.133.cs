@@ -1,13 +1,9 @@
 using Riok.Mapperly.Abstractions;
 using Azure.Core;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.WebPolicies;
-using TalleRex.EnterpriseServer.Base.ControlPanel.DownloadSettings;
 using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Base.OS;
-using TalleRex.EnterpriseServer.Base.Protege;
-using TalleRex.EnterpriseServer.Base.Protege.Helpers;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Base.Users.Helpers;
 using TalleRex.Providers.Base.Web;
 using HttpHeader = TalleRex.Providers.Base.Web.HttpHeader;
 using Newtonsoft.Json;

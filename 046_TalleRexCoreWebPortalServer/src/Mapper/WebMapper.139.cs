@@ -2,23 +2,11 @@ using TalleRex.Base;
 using TalleRex.Base.Extensions;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Dto.Shared;
-using TalleRex.Core.WebPortal.Shared.Services.Abbreviations;
-using TalleRex.Core.WebPortal.Shared.Services.Policies.TalleRex;
-using TalleRex.Core.WebPortal.Shared.Services.Shared.Hours;
 using System.Globalization;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies;
-using TalleRex.Core.WebPortal.Shared.Services.Billing;
-using TalleRex.Core.WebPortal.Shared.Services.Billing.Reports;
-using TalleRex.Core.WebPortal.Shared.Services.Reports;
-using TalleRex.Core.WebPortal.Shared.Services.Settings;
-using TalleRex.Core.WebPortal.Shared.Services.Settings.Billing;
-using TalleRex.Core.WebPortal.Shared.Services.Settings.Taxes;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo;
-using TalleRex.EnterpriseServer.Base.Providers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.Implementations.Reports.Billing.Layouts;
-using TalleRex.Providers.Base.Utils;
  
 
 namespace TalleRex.Core.WebPortal.Server.Mapper

@@ -1,8 +1,6 @@
 using System.Collections.Concurrent;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
-using TalleRex.Providers.Base.AzureManagement.Synchronizers;
-using TalleRex.Base.Models;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.O365Offers;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo;
 using TalleRex.Core.WebPortal.Dto.Shared;
@@ -12,10 +10,8 @@ using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
 using TalleRex.Providers.Base.Virtualization.Replication;
-using TalleRex.EnterpriseServer.Base.Roles;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
 using TalleRex.Providers.Base.HostedSolution.Journaling;
-using TalleRex.EnterpriseServer.Base.Ecommerce.Subscriptions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.SchedulingGroups;
 using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;
@@ -29,7 +25,6 @@ using TalleRex.Core.WebPortal.Dto.Shared.Mail;
 using TalleRex.Base;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection;
 using TalleRex.EnterpriseServer.Base.Azure.AzureSecurity;
-using TalleRex.EnterpriseServer.Base.SchedulingInvitations.Confirmations;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

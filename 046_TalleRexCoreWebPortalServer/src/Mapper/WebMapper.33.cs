@@ -4,18 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalleRex.Base;
 using TalleRex.Base.Access;
-using TalleRex.Base.Citrix.Studio;
-using TalleRex.Base.Columns;
-using TalleRex.Base.Company;
-using TalleRex.Base.Connect;
-using TalleRex.Base.Filters;
-using TalleRex.Base.Mailings;
-using TalleRex.Base.MicrosoftOnlineServices.Enums;
-using TalleRex.Base.Panels;
-using TalleRex.Base.Users;
-using TalleRex.Base.Utils.Paging;
-using TalleRex.Base.Utils.Search;
-using TalleRex.Common.Dto.Utils;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Organizations;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies;
@@ -23,43 +11,11 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualNetworks;
-using TalleRex.EnterpriseServer.Base.Rep;
-using TalleRex.EnterpriseServer.Impl.Company;
-using TalleRex.Providers.Base.Azure.Hosting;
-using TalleRex.Providers.Base.Azure.Resources;
-using TalleRex.Providers.Base.Azure.UsageData;
-using TalleRex.Providers.Base.Cdn;
-using TalleRex.Providers.Base.LargeEmailProvider;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Licensing;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Services;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Services.MsCommerce.Response;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.VoicePrompt;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.Voices;
 using TalleRex.Providers.Base.RemoteDesktopServices;
 using TalleRex.Providers.Base.Virtualization;
-using TalleRex.Providers.Base.Virtualization.Guacamole;
-using TalleRex.Core.WebPortal.Server.Models.ClientData.Freemium;
-using TalleRex.Core.WebPortal.Server.Models.ClientData.Payments;
-using TalleRex.Core.WebPortal.Server.Models.Mailing;
-using TalleRex.Core.WebPortal.Server.Models.PartnerBalance;
-using TalleRex.Core.WebPortal.Server.Models.Resources;
-using TalleRex.Core.WebPortal.Server.Models.Rest.AzureServices.AzureRmServices;
-using TalleRex.Core.WebPortal.Server.Models.Rest.AzureServices.MicrosoftGraph.ApiPermissions;
-using TalleRex.Core.WebPortal.Server.Models.SecureScores;
-using TalleRex.Core.WebPortal.Server.Models.SecureScores.Utils;
-using TalleRex.Core.WebPortal.Server.Models.SssoSettings.Clients;
-using TalleRex.Core.WebPortal.Server.Models.User;
-using TalleRex.Core.WebPortal.Server.Models.User.Account;
-using TalleRex.EasyFindHosting;
 using TalleRex.EnterpriseServer.Base;
-using TalleRex.EnterpriseServer.Impl.Azure.Orchestration;
-using TalleRex.EnterpriseServer.Impl.Azure.ResourceTagService;
-using TalleRex.EnterpriseServer.Impl.Company.Administrators;
-using TalleRex.EnterpriseServer.Impl.Company.Organizations.PartnerInvoices;
-using TalleRex.EnterpriseServer.Impl.DataPortal.Backups.DatabaseProcess;
-using TalleRex.EnterpriseServer.Impl.Virtualization;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {
@@ -223,7 +179,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 		/// </summary>
 		/// <param name="source"></param>
 		/// <returns></returns>
-		private static List<SiteListPermissionUi> AsAutoMapper684(List<global::SiteListPermission>? source)
+		private static List<SiteListPermissionUi> AsAutoMapper684(List<global::TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline.SiteListPermission>? source)
 		{
 			if (source is null)
 			{
@@ -238,7 +194,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 		/// </summary>
 		/// <param name="source"></param>
 		/// <returns></returns>
-		private static List<SiteListPermissionUi> AsAutoMapper685(List<global::SiteListPermission>? source)
+		private static List<SiteListPermissionUi> AsAutoMapper685(List<global::TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline.SiteListPermission>? source)
 		{
 			if (source is null)
 			{

@@ -16,7 +16,6 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.CustomFields;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.SchedulingGroups;
-using TalleRex.Core.WebPortal.Server.Shared;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {

@@ -618,22 +618,4 @@ public static partial class WebMapper
             return (global::TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportEventResultTypeUi)(int)source;
         }
 
-        [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
-        [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-        private static global::TalleRex.Core.WebPortal.Dto.Settings.DeviceAppGroupUi? ToDeviceAppGroupUiCore(global::TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceAppGroupInfo? source)
-        {
-            if (source == null)
-            {
-                return null;
-            }
-
-            global::TalleRex.Core.WebPortal.Dto.Settings.DeviceAppGroupUi result = new global::TalleRex.Core.WebPortal.Dto.Settings.DeviceAppGroupUi();
-            result.Id = source.Id;
-            result.Name = source.Name;
-            result.Description = source.Description;
-            result.AppCount = source.AppCount;
-            result.AppNames = AsAutoMapper691(source.AppNames!);
-            result.LastUpdated = source.LastUpdated;
-            return result;
-        }
     }

@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Azure.GuestUsers;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureIdentityProtection;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

@@ -5,7 +5,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     using Riok.Mapperly.Abstractions;
     using TalleRex.Base;
     using TalleRex.Providers.Base.ExchangeOnlineServices;
-    using TalleRex.EnterpriseServer.Base.Mapper;
 
     public static partial class WebMapper
     {

@@ -2,6 +2,7 @@ using System.CodeDom.Compiler;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
+using ExchangeOnlineRecipientTypeDetails = TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineRecipientTypeDetails;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DynamicDistributionGroups;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;

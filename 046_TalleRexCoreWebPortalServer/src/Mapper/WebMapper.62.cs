@@ -1,18 +1,6 @@
-using TalleRex.Base.MicrosoftGraphServices;
-using TalleRex.Entities;
-using TalleRex.Entities.EnterpriseOrders;
-using TalleRex.EnterpriseServer.Base.ExternalAccess;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.TaskProcessingServices;
-using TalleRex.Providers.ExchangeOnline;
-using TalleRex.Providers.MsGraphApi.Entities.PrivilegedAccessManagement;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule;
-using ExchangeOnlineOrder = TalleRex.Entities.EnterpriseOrders.ExchangeOnlineOrder;
-using TalleRex.Providers.MsGraphApi.Entities;
-using TalleRex.Providers.MsGraphApi.Entities.RoleManagementPolicies;
-using TalleRex.Providers.MsGraphApi.Entities.Users;
-using Group = TalleRex.Providers.MsGraphApi.Entities.Group;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 

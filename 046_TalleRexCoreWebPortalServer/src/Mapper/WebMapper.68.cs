@@ -131,7 +131,7 @@ public static partial class WebMapper
         return ui;
     }
 
-    [MapperIgnoreSourceMembers]
+    [MapperRequiredMapping(RequiredMappingStrategy.Target)]
     private static partial void FillUserSettingsTypeCore(VeeamBackupReportPolicyUi source, UserSettings target);
 
     public static UserSettings? ToUserSettings(VeeamBackupReportPolicyUi? source)
@@ -217,6 +217,6 @@ public static partial class WebMapper
         return ui;
     }
 
-    [MapperIgnoreSourceMembers]
+    [MapperRequiredMapping(RequiredMappingStrategy.Target)]
     private static partial void FillUserSettingsTypeCore(DeviceAutoDeepDivePolicyUi source, UserSettings target);
 }

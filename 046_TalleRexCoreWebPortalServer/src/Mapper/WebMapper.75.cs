@@ -1,15 +1,6 @@
 using System.Linq;
-using TalleRex.Base.Sms;
-using TalleRex.Core.WebPortal.Models.Base;
-using TalleRex.Core.WebPortal.Models.Settings.Certificate;
-using TalleRex.Core.WebPortal.Shared.Shared;
-using TalleRex.Core.WebPortal.Shared.Shared.Wizard;
-using TalleRex.Dto.SecurityPolicy.PasswordPolicy;
 using Riok.Mapperly.Abstractions;
-using TalleRex.Core.WebPortal.Models;
 using System.ComponentModel.DataAnnotations;
-using TalleRex.EnterpriseServer.Base.Dtos.HostedSolution;
-using TalleRex.EnterpriseServer.Base.Dtos.Packages;
 using Server = TalleRex.EnterpriseServer.Base.Dtos.Server;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
@@ -17,7 +8,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     using System;
     using System.Collections.Generic;
     using TalleRex.EnterpriseServer.Base.Users;
-    using TalleRex.EnterpriseServer.Base.Users.Helpers;
     using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
     using TalleRex.Core.WebPortal.Dto.Settings.Policies;
     using TalleRex.Providers.Base.Virtualization.Config;

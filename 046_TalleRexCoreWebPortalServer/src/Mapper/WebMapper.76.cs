@@ -4,7 +4,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Base.Users.Helpers;
 
 #endregion
 

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Dto.Mail;
 using TalleRex.Core.WebPortal.Dto.Mail.Accounts;
 using TalleRex.Core.WebPortal.Dto.Web;
 using Riok.Mapperly.Abstractions;
-using TalleRex.Core.WebPortal.Server.Services.Web;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.Mail;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Riok.Mapperly.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization.MailboxRules;
-using TalleRex.EnterpriseServer.Base.Administration;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
-using TalleRex.Base.PropertyBags;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Core.WebPortal.Dto.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Dto.Azure;

@@ -1,4 +1,3 @@
-using AutoMapper;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Backup;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;

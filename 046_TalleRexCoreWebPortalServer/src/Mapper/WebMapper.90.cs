@@ -21,7 +21,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial TalleRex.Core.WebPortal.Dto.Settings.AzureAppPublisherFindingUi ToAzureAppPublisherFindingUi(TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureAppPublisherFindingInfo source);
         public static partial TalleRex.Core.WebPortal.Dto.Settings.AzureConsentApprovalUi ToAzureConsentApprovalUi(TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureAppConsentApprovalRequestInfo source);
 
-        [MapEnum(RequireExplicitMappings = true)]
+        [MapperRequiredMapping(RequiredMappingStrategy.Both)]
         private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.SpaceAddonsPolicyUi? ToSpaceAddonsPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings? source);
         public static TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.SpaceAddonsPolicyUi? ToSpaceAddonsPolicyUi(TalleRex.EnterpriseServer.Base.Users.UserSettings? source)
         {
@@ -68,7 +68,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return target;
         }
 
-        [MapEnum(RequireExplicitMappings = true)]
+        [MapperRequiredMapping(RequiredMappingStrategy.Both)]
         private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.IpAddressesSyncPolicyUi? ToIpAddressesSyncPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings? source);
         public static TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.IpAddressesSyncPolicyUi? ToIpAddressesSyncPolicyUi(TalleRex.EnterpriseServer.Base.Users.UserSettings? source)
         {
@@ -162,7 +162,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return target;
         }
 
-        [MapEnum(RequireExplicitMappings = true)]
+        [MapperRequiredMapping(RequiredMappingStrategy.Both)]
         private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.PortalLetsEncryptPolicyUi? ToPortalLetsEncryptPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings? source);
 
     }

@@ -1,6 +1,5 @@
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.EnterpriseServer.Base.Common.Extensions;
 using TalleRex.EnterpriseServer.Base.Users;
 using Riok.Mapperly.Abstractions;
 using System;

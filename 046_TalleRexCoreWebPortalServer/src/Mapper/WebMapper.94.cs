@@ -7,8 +7,6 @@ using Riok.Mapperly.Abstractions;
 using TalleRex.Base;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.Core.WebPortal.Controllers.Tallerex;
-using TalleRex.Core.WebPortal.Controllers.Serviceproviders.ServiceproviderControllers;
 
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Shared.Helpers;

@@ -269,12 +269,4 @@ public static partial class WebMapper
 
         return target;
     }
-
-    // ---------- Source mapping (ResellerPolicy UI) ----------
-
-    [global::Riok.Mapperly.Abstractions.MapperIgnoreSource(nameof(UserSettings.Controller))]
-    [global::Riok.Mapperly.Abstractions.MapperIgnoreSource(nameof(UserSettings.Description))]
-    [global::Riok.Mapperly.Abstractions.MapperIgnoreSource(nameof(UserSettings.ObjectId))]
-    private static partial ResellerPolicyUi? ToResellerPolicyUiCore(
-        UserSettings? source);
 }
