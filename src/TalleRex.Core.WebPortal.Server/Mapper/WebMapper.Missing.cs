@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using Riok.Mapperly.Abstractions;
+using TalleRex.Core.WebPortal.Dto.Dashboards.Backups;
+using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.VeeamO365;
+using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
+
+namespace TalleRex.Core.WebPortal.Server.Mapper;
+
+/// <summary>
+/// Mappings that the mapper files name (Use = nameof(...)) but declare nowhere; Mapperly writes their bodies.
+/// </summary>
+public static partial class WebMapper
+{
+    // PackageContext.QuotasArray -> PackageContextUi.QuotasArray (WebMapper.116)
+    private static partial List<QuotaValueInfoUi> MapToListOfQuotaValueInfoUi(QuotaValueInfo[] source);
+
+    // VeeamO365ReportObjectRow(Ui) Result/Category/ObjectType (WebMapper.136); by value, as ToBackupReportEventResultTypeUi in WebMapper.35
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial BackupReportObjectResult ToStatusEventTypeRc(BackupReportEventResultTypeUi source);
+
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial BackupReportEventResultTypeUi ToBackupReportEventResultTypeUiRc(BackupReportObjectResult source);
+
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial BackupReportObjectCategory ToVeeamEventCategoryRc(BackupReportObjectCategoryUi source);
+
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial BackupReportObjectCategoryUi ToVeeamEventCategoryUiRc(BackupReportObjectCategory source);
+
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial VeeamO365ObjectType ToVeeamObjectTypeRc(VeeamO365ObjectTypeUi source);
+
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial VeeamO365ObjectTypeUi ToVeeamObjectTypeUiRc(VeeamO365ObjectType source);
+}
