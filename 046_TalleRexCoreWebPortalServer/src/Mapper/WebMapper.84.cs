@@ -22,7 +22,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// hours to seconds.
         /// </summary>
         [MapperIgnoreTarget(nameof(CreatePAMRequestData.TimeToLeave))]
-        static partial CreatePAMRequestData? ToCreatePAMRequestDataCore(CreatePamRequestData? source);
+        private static partial CreatePAMRequestData? ToCreatePAMRequestDataCore(CreatePamRequestData? source);
         public static CreatePAMRequestData? ToCreatePAMRequestData(CreatePamRequestData? source)
         {
             // The early return keeps the lambda below from dereferencing a null source.
@@ -37,7 +37,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Filled by the wrapper from the status history rather than copied field by field.
         /// </summary>
         [MapperIgnoreTarget(nameof(PamRequest.CurrentAccessStatus))]
-        static partial PamRequest? ToPamRequestCore(PrivilegedAccessManagementRequest? source);
+        private static partial PamRequest? ToPamRequestCore(PrivilegedAccessManagementRequest? source);
         public static PamRequest? ToPamRequest(PrivilegedAccessManagementRequest? source)
         {
             if (source == null) return null;
@@ -124,7 +124,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Country is a string on the service model and a CountryUi here, so it is mapped by hand.
         /// </summary>
         [MapperIgnoreTarget(nameof(LicenseFileUi.Country))]
-        static partial LicenseFileUi? ToLicenseFileUiCore(LicenseFile? source);
+        private static partial LicenseFileUi? ToLicenseFileUiCore(LicenseFile? source);
         public static LicenseFileUi? ToLicenseFileUi(LicenseFile? source)
         {
             if (source == null) return null;
@@ -134,7 +134,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         }
 
         [MapperIgnoreTarget(nameof(LicenseFile.Country))]
-        static partial LicenseFile? ToLicenseFileCore(LicenseFileUi? source);
+        private static partial LicenseFile? ToLicenseFileCore(LicenseFileUi? source);
         public static LicenseFile? ToLicenseFile(LicenseFileUi? source)
         {
             if (source == null) return null;
