@@ -7,10 +7,7 @@ using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter.Invoices;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter.Customers;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter.Products;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter.PurchaseItems;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter.Subscriptions;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.CSP;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Licensing;
 using System.Net.Http;
 using ProvidersPartnerCenter = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 

@@ -1,5 +1,4 @@
 using TalleRex.Base.Extensions;
-using TalleRex.Core.Providers.MicrosoftOnline.Api.CSP;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Extensions;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.PartnerCenter.Agreements;
