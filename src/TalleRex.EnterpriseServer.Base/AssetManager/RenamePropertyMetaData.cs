@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.AssetManager;
 public class RenamePropertyMetaData
 {
     public int PropertyId { get; set; }
-    public string CurrentValue { get; set; }
-    public string InitialValue { get; set; }
+    public string NewValue { get; set; }
+    public string OldValue { get; set; }
     public int Order { get; set; }
 }

@@ -8,10 +8,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 public class DeviceInfo
 {
     public string Info { get; set; }
-    public int Id { get; set; }
+    public int ID { get; set; }
     public string Name { get; set; }
     public Guid Guid { get; set; }
-    public int ItemId { get; set; }
+    public int ItemID { get; set; }
     public int PackageId { get; set; }
     public int SettingId { get; set; }
     public DeviceType DeviceType { get; set; }

@@ -4,11 +4,11 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
 /// <summary>
 /// An Outlook inbox rule (New-/Set-InboxRule) as the portal defines it: conditions, ExceptIf exceptions and actions; text lists are
-/// split on line breaks or commas when sent. MailboxRuleId, ItemId and AddToNewMailboxesAutomatically tie a stored rule to its organization.
+/// split on line breaks or commas when sent. MailboxRuleID, ItemId and AddToNewMailboxesAutomatically tie a stored rule to its organization.
 /// </summary>
 public class ExchangeOnlineMailboxRule
 {
-    public int MailboxRuleId { get; set; }
+    public int MailboxRuleID { get; set; }
     public string MailboxRuleName { get; set; }
     public int? ItemId { get; set; }
     public bool AddToNewMailboxesAutomatically { get; set; }
@@ -82,4 +82,11 @@ public class ExchangeOnlineMailboxRule
     public ExchangeOnlineMailboxRuleSensitivity? WithSensitivity { get; set; }
     public string Comments { get; set; }
     public bool Enabled { get; set; }
+    public string Name { get; set; }
+    public string Ruleid { get; set; }
+    public int Priority { get; set; }
+    public string MailboxPrincipalName { get; set; }
+    public string SetStateAction { get; set; }
+    public string CustomerOrganizationDomainName { get; set; }
+    public string ExchangeOnlineConnextion { get; set; }
 }

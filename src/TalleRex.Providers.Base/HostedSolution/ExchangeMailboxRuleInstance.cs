@@ -2,6 +2,7 @@ namespace TalleRex.Providers.Base.HostedSolution;
 
 public class ExchangeMailboxRuleInstance
 {
+    public int MailboxRuleID { get; set; }
     public string AccountName { get; set; }
     public string ApplyCategory { get; set; }
     public string ApplySystemCategory { get; set; }

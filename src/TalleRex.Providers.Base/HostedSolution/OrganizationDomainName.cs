@@ -8,12 +8,12 @@ namespace TalleRex.Providers.Base.HostedSolution;
 public class OrganizationDomainName
 {
     public int DomainId { get; set; }
-    public int OrgItemId { get; set; }
+    public int ItemId { get; set; }
     public string DomainName { get; set; }
     public bool IsDefault { get; set; }
     public int RouteId { get; set; }
     public ExchangeAcceptedDomainType? DomainType { get; set; }
-    public int ZoneItemId { get; set; }
+    public int ZoneItemID { get; set; }
     public MosDomainTypes? MosDomainType { get; set; }
     public bool MosIsVerified { get; set; }
     public bool IsUsedByHostedOrganization { get; set; }

@@ -14,7 +14,7 @@ public class WebSiteAddSettings
     public string HostName { get; set; }
     public int PackageAddressId { get; set; }
     public List<DnsRecord> WebsiteDnsRecords { get; set; } = new List<DnsRecord>();
-    public bool IgnoreGlobalDnsZone { get; set; }
+    public bool IgnoreGlobalDNSZone { get; set; }
     public bool EnableSslOnSiteCreation { get; set; }
     public bool LetsEncryptTermsAgreed { get; set; }
     public bool InstallWordpress { get; set; }

@@ -1,0 +1,12 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
+
+/// <summary>
+/// A user of a SharePoint Online site, identified by its LoginName.
+/// </summary>
+public class SiteUser
+{
+    public string LoginName { get; set; }
+    public string UserPrincipalName { get; set; }
+    public string Title { get; set; }
+    public string Email { get; set; }
+}
