@@ -1,4 +1,3 @@
-using TalleRex.Base.Extensions;
 using TalleRex.Core.WebPortal.Components.Pagination;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.Common;

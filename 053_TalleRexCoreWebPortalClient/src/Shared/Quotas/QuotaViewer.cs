@@ -203,7 +203,7 @@ public class QuotaViewer : ComponentBase
                 ? LocalizationHelper.Localize<QuotaViewer>(this, TEXT_DISABLED)
                 : LocalizationHelper.Localize<QuotaViewer>(this, TEXT_ENABLED);
 
-            result.Type = options.QuotaValue == 0 ? QuotaLabelType.Disabled : QuotaLabelType.Enabled;
+            result.Type = options.QuotaValue == 0 ? QuotaLabelType.Danger : QuotaLabelType.Success;
 
             result.Visible = false;
         }
@@ -262,9 +262,9 @@ public class QuotaViewer : ComponentBase
         if (QuotaTypeId == (int)QuotaTypeUi.Boolean)
         {
             _displayMode = QuotaViewerMode.Badge;
-            _state = quotaLabel.Type == QuotaLabelType.Enabled ? QuotaState.Success : QuotaState.Neutral;
+            _state = quotaLabel.Type == QuotaLabelType.Success ? QuotaState.Low : QuotaState.None;
             // Activé → brilalin-rounded-mark, désactivé → brilalin-circle-cross.
-            _badgeIcon = _state == QuotaState.Success ? "brilalin-rounded-mark" : "brilalin-circle-cross";
+            _badgeIcon = _state == QuotaState.Low ? "brilalin-rounded-mark" : "brilalin-circle-cross";
             _showProgress = false;
             _percent = 0;
             return;
@@ -281,17 +281,17 @@ public class QuotaViewer : ComponentBase
         if (QuotaValue <= 0)
         {
             _percent = 0;
-            _state = QuotaState.Neutral;
+            _state = QuotaState.None;
             return;
         }
 
         // The value is truncated, not rounded. For example, 79 used of 100 gives 79 (Success), 80
         // gives Warning, and 150 is capped at 100 (Danger).
         _percent = (int)Math.Min(100, (double)used / QuotaValue * 100);
-        _state = _percent >= 100 ? QuotaState.Danger
-            : _percent >= 80 ? QuotaState.Warning
-            : _percent > 0 ? QuotaState.Success
-            : QuotaState.Neutral;
+        _state = _percent >= 100 ? QuotaState.High
+            : _percent >= 80 ? QuotaState.Medium
+            : _percent > 0 ? QuotaState.Low
+            : QuotaState.None;
     }
 
     // Icône de la mini-pastille (booléens) selon l'état.
