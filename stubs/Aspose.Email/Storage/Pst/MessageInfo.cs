@@ -1,0 +1,11 @@
+// Stand-in for Aspose.Email (a paid library, not used here): a plain stand-in. Reading and writing PST/MSG
+// files is not feasible without it, so the entry points that open a file or parse a message refuse with
+// NotSupportedException; no licence is ever reported valid.
+// The summary of a message stored in a PST folder.
+namespace Aspose.Email.Storage.Pst;
+
+public class MessageInfo
+{
+    public string? EntryIdString { get; set; }
+    public string? MessageClass { get; set; }
+}
