@@ -13,7 +13,6 @@ using Aspose.Email.Mapi;
 using Exchange = Aspose.Email.Exchange;
 using NodaTime;
 using Microsoft.Kiota.Abstractions;
-using User = TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.User;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using static TalleRex.Base.Log.Log;

@@ -9,6 +9,7 @@ using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.ResultObjects;

@@ -13,6 +13,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;

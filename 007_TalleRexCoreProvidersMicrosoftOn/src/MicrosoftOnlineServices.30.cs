@@ -9,6 +9,7 @@ using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using System.Globalization;

@@ -21,6 +21,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Models.ODataErrors;
+using DelegatedAdminRelationship = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.DelegatedAdminRelationship;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

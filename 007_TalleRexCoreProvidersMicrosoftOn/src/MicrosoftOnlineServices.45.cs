@@ -31,6 +31,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Exceptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Network;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
