@@ -17,4 +17,5 @@ public class ExchangeOnlineContactsTableItem
 
     public string WindowsEmailAddress { get; set; }
     public string RecipientTypeDetails { get; set; }
+    public ExchangeOnlineAccountSelectorGroupType? SelectorGroupType { get; set; }
 }
