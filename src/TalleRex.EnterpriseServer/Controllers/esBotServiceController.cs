@@ -102,7 +102,7 @@ public partial class esBotServiceController
     public string LookupEmailFromAccountName(string accountName) => _botController.LookupEmailFromAccountName(accountName);
     public string LookupEmailFromAccountNameByOrg(int orgItemId, string accountName) => _botController.LookupEmailFromAccountNameByOrg(orgItemId, accountName);
     public Task<SyncAadUserToCynedexModel> SyncAadUserToCynedex(string email) => _botController.SyncAadUserToCynedex(email);
-    public Task<List<string>> FilterCheckedInMembers(string[] members) => _botController.FilterCheckedInMembers(members);
+    public Task<List<string>> FilterCheckedInMembers(List<string> members) => _botController.FilterCheckedInMembers(members);
     public List<CustomerOrganizationInfo> GetCustomersWithOrganizations() => _botController.GetCustomersWithOrganizations();
     public bool IsBotEnabledForTenant(Guid tenantId) => _botController.IsBotEnabledForTenant(tenantId);
     public Task<BotPolicyOptions> GetBotPolicyOptions() => _botController.GetBotPolicyOptions();
@@ -159,7 +159,7 @@ public partial class esBotServiceController
     public Task RefreshTicketInIndex(int ticketId) => _ticketVectorizeService.RefreshTicketInIndex(ticketId);
     public Task UpdateTicketTemplateNameInIndex(string ticketId, string planTemplateName) => _ticketVectorizeService.UpdateTicketTemplateNameInIndex(ticketId, planTemplateName);
     public Task<ConnectWiseTicketDashboardData> GetTicketDashboardData() => _botController.GetTicketDashboardData();
-    public List<IpGeoData> GetIpsData(int itemId, string[] externalIps) => _botController.GetIpsData(itemId, externalIps);
+    public List<IpGeoData> GetIpsData(int itemId, List<string> externalIps) => _botController.GetIpsData(itemId, externalIps);
     public Task AddScheduleToTicket(int ticketId, string contactEmail, string resourceName) => _botController.AddScheduleToTicket(ticketId, contactEmail, resourceName);
     public Task AddScheduleToTicketByMemberIdentifier(int ticketId, string memberIdentifier, string resourceName, DateTimeOffset startDate, DateTimeOffset endDate) => _botController.AddScheduleToTicketByMemberIdentifier(ticketId, memberIdentifier, resourceName, startDate, endDate);
     public Task<IEnumerable<CwScheduleEntry>> GetNextFreeScheduleIntervals(string userIdentidfier, int bufferTimeBetweenAppointments, int sizeOfAppointmentSlots, int maxDaysToSchedule, int count, int maxAppointmentsPerDayPercent, int blockLengthMinutes) => _botController.GetNextFreeScheduleIntervals(userIdentidfier, bufferTimeBetweenAppointments, sizeOfAppointmentSlots, maxDaysToSchedule, count, maxAppointmentsPerDayPercent, blockLengthMinutes);

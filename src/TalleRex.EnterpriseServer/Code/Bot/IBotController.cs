@@ -50,7 +50,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         string LookupEmailFromAccountName(string accountName);
         string LookupEmailFromAccountNameByOrg(int orgItemId, string accountName);
         Task<SyncAadUserToCynedexModel> SyncAadUserToCynedex(string email);
-        Task<List<string>> FilterCheckedInMembers(string[] members);
+        Task<List<string>> FilterCheckedInMembers(List<string> members);
         List<CustomerOrganizationInfo> GetCustomersWithOrganizations();
         bool IsBotEnabledForTenant(Guid tenantId);
         Task<BotPolicyOptions> GetBotPolicyOptions();
@@ -103,7 +103,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot
         ConnectWiseApiBoardStatusInfo GetStatus(int statusId, int boardId);
         Task<List<ConnectWiseApiTemplate>> GetTicketTemplates(string boardName, string companyIdentifier);
         Task<ConnectWiseTicketDashboardData> GetTicketDashboardData();
-        List<IpGeoData> GetIpsData(int itemId, string[] externalIps);
+        List<IpGeoData> GetIpsData(int itemId, List<string> externalIps);
         Task AddScheduleToTicket(int ticketId, string contactEmail, string resourceName);
         Task AddScheduleToTicketByMemberIdentifier(int ticketId, string memberIdentifier, string resourceName, DateTimeOffset startDate, DateTimeOffset endDate);
         Task<IEnumerable<CwScheduleEntry>> GetNextFreeScheduleIntervals(string userIdentidfier, int bufferTimeBetweenAppointments, int sizeOfAppointmentSlots, int maxDaysToSchedule, int count, int maxAppointmentsPerDayPercent, int blockLengthMinutes);
