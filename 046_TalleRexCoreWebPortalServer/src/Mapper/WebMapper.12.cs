@@ -45,7 +45,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        private static partial global::TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalDaySummaryUi? ToCheckInApprovalDaySummaryUiCore(global::TalleRex.EnterpriseServer.Base.CheckIn.CheckInApprovalDaySummary? source)
+        private static global::TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalDaySummaryUi? ToCheckInApprovalDaySummaryUiCore(global::TalleRex.EnterpriseServer.Base.CheckIn.CheckInApprovalDaySummary? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalDaySummaryUi();
@@ -64,7 +64,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// method fills DayOfWeekName, which the core method leaves unset. A null source gives
         /// null.
         /// </summary>
-        public static partial global::TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalDaySummaryUi? ToCheckInApprovalDaySummaryUi(global::TalleRex.EnterpriseServer.Base.CheckIn.CheckInApprovalDaySummary? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalDaySummaryUi? ToCheckInApprovalDaySummaryUi(global::TalleRex.EnterpriseServer.Base.CheckIn.CheckInApprovalDaySummary? source)
         {
             // This early return is what lets target be used below without a null test, because the
             // core method returns non-null for any non-null source.
@@ -80,7 +80,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.CheckIn.WeekApprovalInfoUi? ToWeekApprovalInfoUi(global::TalleRex.EnterpriseServer.Base.CheckIn.WeekApprovalInfo? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CheckIn.WeekApprovalInfoUi? ToWeekApprovalInfoUi(global::TalleRex.EnterpriseServer.Base.CheckIn.WeekApprovalInfo? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.CheckIn.WeekApprovalInfoUi();
@@ -91,7 +91,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekValidationResult? ToLockWeekValidationResult(global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekValidation? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekValidationResult? ToLockWeekValidationResult(global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekValidation? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekValidationResult();
@@ -104,7 +104,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekRequest? ToLockWeekRequest(global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest? source)
+        public static global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekRequest? ToLockWeekRequest(global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekRequest();
@@ -119,7 +119,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        private static partial global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi? ToPtoRequestUiCore(global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? source)
+        private static global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi? ToPtoRequestUiCore(global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi();
@@ -139,7 +139,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return target;
         }
 
-        public static partial global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi? ToPtoRequestUi(global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi? ToPtoRequestUi(global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? source)
         {
             if (source is null) return default;
             var target = ToPtoRequestUiCore(source);
@@ -157,7 +157,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? ToPtoRequest(global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestCreateUi? source)
+        public static global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? ToPtoRequest(global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestCreateUi? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest();
@@ -173,7 +173,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         #region Chocolatey Feeds
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoSourceUi? ToChocoSourceUi(global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoSource? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoSourceUi? ToChocoSourceUi(global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoSource? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoSourceUi();
@@ -186,7 +186,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoSource? ToChocoSource(global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoSourceUi? source)
+        public static global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoSource? ToChocoSource(global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoSourceUi? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoSource();
@@ -199,7 +199,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageUi? ToChocoPackageUi(global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackage? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageUi? ToChocoPackageUi(global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackage? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageUi();
@@ -220,7 +220,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackage? ToChocoPackage(global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageUi? source)
+        public static global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackage? ToChocoPackage(global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageUi? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackage();
@@ -240,7 +240,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         #region converter
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageStatusUi ToChocoPackageStatusUi(global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackageStatus source)
+        public static global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageStatusUi ToChocoPackageStatusUi(global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackageStatus source)
         {
             // This is a plain numeric cast, not a match by name. Each member lands on whichever
             // ChocoPackageStatus member has the same underlying value, and a number with no member
@@ -249,7 +249,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         }
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
-        public static partial global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackageStatus ToChocoPackageStatus(global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageStatusUi source)
+        public static global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackageStatus ToChocoPackageStatus(global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoPackageStatusUi source)
         {
             // This is the reverse numeric cast. It relies on the same value-for-value alignment of
             // the two status enums as ToChocoPackageStatusUi.
@@ -266,7 +266,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementAcceptanceDto? ToCloudAgreementAcceptanceDto(global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementAcceptance? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementAcceptanceDto? ToCloudAgreementAcceptanceDto(global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementAcceptance? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementAcceptanceDto();
@@ -283,7 +283,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementAcceptance? ToCloudAgreementAcceptance(global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementAcceptanceDto? source)
+        public static global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementAcceptance? ToCloudAgreementAcceptance(global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementAcceptanceDto? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementAcceptance();
@@ -304,7 +304,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementModelDto? ToCloudAgreementModelDto(global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementModel? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementModelDto? ToCloudAgreementModelDto(global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementModel? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementModelDto();
@@ -328,7 +328,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementModel? ToCloudAgreementModel(global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementModelDto? source)
+        public static global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementModel? ToCloudAgreementModel(global::TalleRex.Core.WebPortal.Dto.CloudAgreement.CloudAgreementModelDto? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement.CloudAgreementModel();

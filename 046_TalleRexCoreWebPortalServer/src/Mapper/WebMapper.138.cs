@@ -2,15 +2,11 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using TalleRex.Core.WebPortal.Dto.AuditLog;
-using TalleRex.Core.WebPortal.Dto.CheckIn;
 using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 using TalleRex.Core.WebPortal.Dto.Voice;
-using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Documentation.Confirmation;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
-using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.PBX;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.PBX;
@@ -18,12 +14,6 @@ using Riok.Mapperly.Abstractions;
 
 public static partial class WebMapper
 {
-    /// <summary>
-    /// Returns the value unchanged, so a null value stays null. The dictionary copy below uses it
-    /// for each value.
-    /// </summary>
-    private static string StringAsIs(string? input) => input;
-
     #region TALLEREX.ENTERPRISESERVER.BASE.PBX -> PBX
 
     /// <summary>
@@ -97,26 +87,6 @@ public static partial class WebMapper
     public static partial PbxVoicePolicyPickerUi? ToPbxVoicePolicyPickerUi(PbxVoicePolicyPicker? source);
 
     #endregion TALLEREX.EnterpriseServer.Base.PBX -> Voice
-
-    #region TALLEREX.EnterpriseServer.Base.Log -> AuditLog
-
-    [MapProperty(nameof(ExecutionLogRecord.StartedAtUtc), nameof(ExecutionLogRow.StartedAtLocal))]
-    public static partial ExecutionLogRow? ToExecutionLogRow(ExecutionLogRecord? source);
-
-    public static partial ExecutionLogParameterUi? ToExecutionLogParameterUi(ExecutionLogParameter? source);
-
-    #endregion TALLEREX.EnterpriseServer.Base.Log -> AuditLog
-
-    #region TALLEREX.EnterpriseServer.Base.CheckIn -> CheckIn
-
-    public static partial TimeEntryPointUi? ToTimeEntryPointUi(TimeEntryPoint? source);
-
-    /// <summary>
-    /// Takes no null: the caller must pass a non-null point.
-    /// </summary>
-    public static partial TimeEntryPoint ToTimeEntryPoint(TimeEntryPointUi source);
-
-    #endregion TALLEREX.EnterpriseServer.Base.CheckIn -> CheckIn
 
     /// <summary>
     /// Callers can treat the result as non-null whenever they pass a non-null dictionary. Null in

@@ -129,6 +129,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(ExecutionLogRecord.IsInformation))]
     [MapperIgnoreSource(nameof(ExecutionLogRecord.IsWarning))]
     [MapperIgnoreSource(nameof(ExecutionLogRecord.IsError))]
+    [MapProperty(nameof(ExecutionLogRecord.StartedAtUtc), nameof(ExecutionLogRow.StartedAtLocal))]
     [return: NotNullIfNotNull(nameof(source))]
     public static partial ExecutionLogRow? ToExecutionLogRow(ExecutionLogRecord? source);
     

@@ -8,7 +8,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     {
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Web.StatsSiteUi? ToStatsSiteUi(global::TalleRex.Providers.Base.Statistics.StatsSite? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Web.StatsSiteUi? ToStatsSiteUi(global::TalleRex.Providers.Base.Statistics.StatsSite? source)
         {
             if (source is null)
                 return null;
@@ -26,7 +26,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.Statistics.StatsSite? ToStatsSite(global::TalleRex.Core.WebPortal.Dto.Web.StatsSiteUi? source)
+        public static global::TalleRex.Providers.Base.Statistics.StatsSite? ToStatsSite(global::TalleRex.Core.WebPortal.Dto.Web.StatsSiteUi? source)
         {
             if (source is null)
                 return null;
@@ -44,7 +44,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Web.StatsUserUi? ToStatsUserUi(global::TalleRex.Providers.Base.Statistics.StatsUser? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Web.StatsUserUi? ToStatsUserUi(global::TalleRex.Providers.Base.Statistics.StatsUser? source)
         {
             if (source is null)
                 return null;
@@ -63,7 +63,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.Statistics.StatsUser? ToStatsUser(global::TalleRex.Core.WebPortal.Dto.Web.StatsUserUi? source)
+        public static global::TalleRex.Providers.Base.Statistics.StatsUser? ToStatsUser(global::TalleRex.Core.WebPortal.Dto.Web.StatsUserUi? source)
         {
             if (source is null)
                 return null;
@@ -82,7 +82,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Web.WebIpSecurityAddressUi? ToWebIpSecurityAddressUi(global::TalleRex.Providers.Base.Web.WebIpSecurityAddress? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Web.WebIpSecurityAddressUi? ToWebIpSecurityAddressUi(global::TalleRex.Providers.Base.Web.WebIpSecurityAddress? source)
         {
             if (source is null)
                 return null;
@@ -94,7 +94,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.Web.WebIpSecurityAddress? ToWebIpSecurityAddress(global::TalleRex.Core.WebPortal.Dto.Web.WebIpSecurityAddressUi? source)
+        public static global::TalleRex.Providers.Base.Web.WebIpSecurityAddress? ToWebIpSecurityAddress(global::TalleRex.Core.WebPortal.Dto.Web.WebIpSecurityAddressUi? source)
         {
             if (source is null)
                 return null;
@@ -106,7 +106,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        private static partial global::TalleRex.Core.WebPortal.Dto.Web.SharedSslFolderUi? ToSharedSslFolderUiCore(global::TalleRex.Providers.Base.Web.SharedSSLFolder? source)
+        private static global::TalleRex.Core.WebPortal.Dto.Web.SharedSslFolderUi? ToSharedSslFolderUiCore(global::TalleRex.Providers.Base.Web.SharedSSLFolder? source)
         {
             if (source is null)
                 return null;
@@ -183,7 +183,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.Web.SharedSSLFolder? ToSharedSSLFolder(global::TalleRex.Core.WebPortal.Dto.Web.SharedSslFolderUi? source)
+        public static global::TalleRex.Providers.Base.Web.SharedSSLFolder? ToSharedSSLFolder(global::TalleRex.Core.WebPortal.Dto.Web.SharedSslFolderUi? source)
         {
             if (source is null)
                 return null;
@@ -244,7 +244,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Core.WebPortal.Dto.Web.IpSecureFolderUi? ToIpSecureFolderUi(global::TalleRex.Providers.Base.Web.IpSecureFolder? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Web.IpSecureFolderUi? ToIpSecureFolderUi(global::TalleRex.Providers.Base.Web.IpSecureFolder? source)
         {
             if (source is null)
                 return null;
@@ -257,7 +257,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial global::TalleRex.Providers.Base.Web.IpSecureFolder? ToIpSecureFolder(global::TalleRex.Core.WebPortal.Dto.Web.IpSecureFolderUi? source)
+        public static global::TalleRex.Providers.Base.Web.IpSecureFolder? ToIpSecureFolder(global::TalleRex.Core.WebPortal.Dto.Web.IpSecureFolderUi? source)
         {
             if (source is null)
                 return null;
