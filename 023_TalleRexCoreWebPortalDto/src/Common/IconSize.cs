@@ -11,6 +11,12 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         Default,
         Lg,
         Xl,
-        Xxl
+        Xxl,
+        // The names the client's pages pass: Small and Large/lg are Sm and Lg; Medium is the icon's
+        // own size (Font Awesome has no size between sm and lg).
+        Small = Sm,
+        Medium = Default,
+        Large = Lg,
+        lg = Lg
     }
 }

@@ -101,7 +101,7 @@ namespace TalleRex.Core.WebPortal.Shared.Url
         /// parameters, in that order.
         /// </summary>
         public static string BuildUrl(Control control,
-            int? selectedUserId = null,
+            int? userId = null,
             int? packageId = null,
             int? orgItemId = null,
             QueryParams queryParams = null)
@@ -115,14 +115,14 @@ namespace TalleRex.Core.WebPortal.Shared.Url
             var query = new StringBuilder();
             query.Append(StringHelper.CombineUrl(control.Page.Name, control.Name));
             // Query
-            if (!selectedUserId.HasValue && !packageId.HasValue && !orgItemId.HasValue && queryParams == null)
+            if (!userId.HasValue && !packageId.HasValue && !orgItemId.HasValue && queryParams == null)
             {
                 return query.ToString();
             }
 
             query.Append('?');
 
-            TryAddQuery(query, QueryParam.UserId.Name, selectedUserId);
+            TryAddQuery(query, QueryParam.UserId.Name, userId);
             TryAddQuery(query, QueryParam.PackageId.Name, packageId);
             TryAddQuery(query, QueryParam.OrgItemId.Name, orgItemId);
 

@@ -259,13 +259,13 @@ public class IconsService
     /// </summary>
     private readonly Dictionary<IconSize, string> _mapSizes = new()
     {
-        { IconSize.original, "" },
-        { IconSize.twoXSmall, "fa-2xs" },
-        { IconSize.xSmall, "fa-xs" },
-        { IconSize.small, "fa-sm" },
-        { IconSize.large, "fa-lg" },
-        { IconSize.xLarge, "fa-xl" },
-        { IconSize.twoXLarge, "fa-2xl" },
+        { IconSize.Default, "" },
+        { IconSize.Xxs, "fa-2xs" },
+        { IconSize.Xs, "fa-xs" },
+        { IconSize.Sm, "fa-sm" },
+        { IconSize.Lg, "fa-lg" },
+        { IconSize.Xl, "fa-xl" },
+        { IconSize.Xxl, "fa-2xl" },
     };
 
     /// <summary>
@@ -273,7 +273,7 @@ public class IconsService
     /// it has no mapping. Callers can therefore bind the result directly without a null check.
     /// Example: (IconUi.User, IconSize.large) gives "fas fa-user fa-lg".
     /// </summary>
-    public string Class(IconUi? icon, IconSize size = IconSize.original)
+    public string Class(IconUi? icon, IconSize size = IconSize.Default)
     {
         // A null icon and an unmapped icon are treated the same, so a new enum member shows
         // nothing until it is added to _map.

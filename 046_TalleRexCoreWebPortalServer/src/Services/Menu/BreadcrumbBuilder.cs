@@ -690,7 +690,7 @@ public class BreadcrumbBuilder(
             AddBreadcrumb(result, new BreadcrumbItem
             {
                 Title = Consts.Control.DocumentationPrivilegedAccessManagement_Index.Title,
-                Url = UrlInfo.BuildUrl(control: Consts.Control.DocumentationPrivilegedAccessManagement_Index, selectedUserId: selectedUserId)
+                Url = UrlInfo.BuildUrl(control: Consts.Control.DocumentationPrivilegedAccessManagement_Index, userId: selectedUserId)
             });
 
             // The request review page sits under request history, so the history crumb follows the
@@ -700,7 +700,7 @@ public class BreadcrumbBuilder(
                 AddBreadcrumb(result, new BreadcrumbItem
                 {
                     Title = Consts.Control.DocumentationPAMRequestHistory_Index.Title,
-                    Url = UrlInfo.BuildUrl(control: Consts.Control.DocumentationPAMRequestHistory_Index, selectedUserId: selectedUserId)
+                    Url = UrlInfo.BuildUrl(control: Consts.Control.DocumentationPAMRequestHistory_Index, userId: selectedUserId)
                 });
             }
             else if (pageId == Consts.Page.DocumentationPrivilegedAccessManagement && control != null)
@@ -708,7 +708,7 @@ public class BreadcrumbBuilder(
                 AddBreadcrumb(result, new BreadcrumbItem
                 {
                     Title = control.Title,
-                    Url = UrlInfo.BuildUrl(control: control, selectedUserId: selectedUserId)
+                    Url = UrlInfo.BuildUrl(control: control, userId: selectedUserId)
                 });
             }
         }
