@@ -271,7 +271,7 @@ public class IconsService
     /// <summary>
     /// Returns the class attribute value for an icon, or an empty string when no icon is given or
     /// it has no mapping. Callers can therefore bind the result directly without a null check.
-    /// Example: (IconUi.User, IconSize.large) gives "fas fa-user fa-lg".
+    /// Example: (IconUi.User, IconSize.Lg) gives "fas fa-user fa-lg".
     /// </summary>
     public string Class(IconUi? icon, IconSize size = IconSize.Default)
     {
