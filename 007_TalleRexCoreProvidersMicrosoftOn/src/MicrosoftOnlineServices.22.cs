@@ -25,6 +25,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using Microsoft.Extensions.Http;
 using Microsoft.Extensions.Caching.Memory;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 
 
 namespace TalleRex.Core.Providers.MicrosoftOnline

@@ -16,6 +16,7 @@ using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.SharePointOnlineServices;
 using Microsoft.Graph.Models.ODataErrors;
 using Newtonsoft.Json;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

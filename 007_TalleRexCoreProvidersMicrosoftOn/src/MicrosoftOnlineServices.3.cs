@@ -628,7 +628,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
             }
         }
 
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.User[] GetAADUsersFullData(Guid tenantId)
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User[] GetAADUsersFullData(Guid tenantId)
         {
             Log.WriteStart(nameof(GetAADUsersFullData));
             try

@@ -22,6 +22,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Models.ODataErrors;
 using DelegatedAdminRelationship = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.DelegatedAdminRelationship;
+using DirectoryRole = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.DirectoryRole;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

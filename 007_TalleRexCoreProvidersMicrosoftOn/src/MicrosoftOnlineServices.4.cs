@@ -22,6 +22,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.ResultObjects;
 using Newtonsoft.Json;
+using User = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices

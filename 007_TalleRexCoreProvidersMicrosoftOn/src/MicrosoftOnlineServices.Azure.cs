@@ -20,7 +20,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Exceptions;
 using static TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.ExchangeOnlineService;
-using static TalleRex.Providers.Base.SharePointOnlineServices.SharePointOnlineService;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.Monitor;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.Monitor.AzureAlerts;

@@ -3,6 +3,7 @@ using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using TalleRex.Base.Extensions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using DirectoryRole = Microsoft.Graph.Models.DirectoryRole;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 

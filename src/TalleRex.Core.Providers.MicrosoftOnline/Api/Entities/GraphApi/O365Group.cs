@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace TalleRex.Core.Providers.MicrosoftOnline.Api
+namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi
 {
     /// <summary>
     /// A Microsoft 365 / Entra ID group; Owners holds the user principal names of its user owners.
