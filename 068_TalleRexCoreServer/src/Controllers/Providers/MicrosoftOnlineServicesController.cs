@@ -10,10 +10,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AuditLog;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Network;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using System.Collections.Generic;
-using TalleRex.Base.Server.BaseClases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Monitoring;
 
 namespace TalleRex.Core.Server.Controllers.Providers
 {

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Net;
+
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+
+/// <summary>
+/// The tenant's risk detections that passed the filters, or the Graph error that came instead (check HasErrors first).
+/// </summary>
+public class RiskDetectionsModel
+{
+    public List<RiskDetection> RiskDetections { get; set; } = new();
+    public string? ApiUrl { get; set; }
+    public bool HasErrors { get; set; }
+    public HttpStatusCode ErrorStatusCode { get; set; }
+    public string? ErrorResponseContent { get; set; }
+}

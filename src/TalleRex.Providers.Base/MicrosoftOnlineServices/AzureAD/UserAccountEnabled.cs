@@ -1,0 +1,10 @@
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+
+/// <summary>
+/// Whether the Entra ID user with this object id may sign in (blocked when AccountEnabled is false).
+/// </summary>
+public class UserAccountEnabled
+{
+    public string Id { get; set; }
+    public bool AccountEnabled { get; set; }
+}
