@@ -14,7 +14,7 @@ namespace TalleRex.Core.Server.Client
     /// false is always thrown as the exception it carries, so callers never receive a failed Data
     /// value.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : ServiceProxy
     {
         #region AuditLog
 
