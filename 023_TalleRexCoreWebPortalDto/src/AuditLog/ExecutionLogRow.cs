@@ -11,5 +11,6 @@ namespace TalleRex.Core.WebPortal.Dto.AuditLog
         /// Parameters as plain strings; names are held separately in ExecutionLogUi.
         /// </summary>
         public string[] TextParameters { get; set; } = [];
+        public DateTime StartedAtLocal { get; set; }
     }
 }

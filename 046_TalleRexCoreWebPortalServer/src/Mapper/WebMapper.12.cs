@@ -53,7 +53,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.DayOfWeek = source.DayOfWeek;
             target.TotalHours = source.TotalHours;
             target.HasPendingApproval = source.HasPendingApproval;
-            target.Status = global::MQ.Web.MudMapper.StringAsIsExtension.StringAsIs(source.Status);
+            target.Status = StringAsIs(source.Status);
             target.EntryCount = source.EntryCount;
             target.EntryPoints = AsAutoMapper473(source.EntryPoints);
             return target;
@@ -74,7 +74,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // DayOfWeekName is derived here on every mapping from the DayOfWeek value just copied,
             // so the two cannot drift apart. The conversion runs through Safe rather than being
             // called directly.
-            target.DayOfWeekName = global::MQ.Web.MudMapper.SafeAccessExtension.Safe(() => src.DayOfWeek.ToString());
+            target.DayOfWeekName = Safe(() => src.DayOfWeek.ToString());
             return target;
         }
 
@@ -146,7 +146,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             var src = source;
             // C# string concatenation treats a null part as empty. So "First" and null give "First
             // " with a trailing space, and two nulls give a single space, never null.
-            target.UserFullName = global::MQ.Web.MudMapper.SafeAccessExtension.Safe(() => src.UserFirstName + " " + src.UserLastName);
+            target.UserFullName = Safe(() => src.UserFirstName + " " + src.UserLastName);
             return target;
         }
 
@@ -163,8 +163,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             var target = new global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest();
             // The form dates are not copied as is. Each goes through DateTimeOrDefault, so the
             // stored value depends on that helper when the form field is empty.
-            target.DateFrom = global::MQ.Web.MudMapper.ExtendedSimpleMappersExtensions.DateTimeOrDefault(source.DateFrom);
-            target.DateTo = global::MQ.Web.MudMapper.ExtendedSimpleMappersExtensions.DateTimeOrDefault(source.DateTo);
+            target.DateFrom = DateTimeOrDefault(source.DateFrom);
+            target.DateTo = DateTimeOrDefault(source.DateTo);
             target.Reason = source.Reason;
             target.OnCallSwapArrangement = source.OnCallSwapArrangement;
             return target;

@@ -215,10 +215,6 @@ public static partial class WebMapper
 				.Aggregate((x, y) => x | y);
 	}
 
-	/// <summary>
-	/// Default = false stops Mapperly from picking this method for its own string conversions.
-	/// </summary>
-	[UserMapping(Default = false)]
 	private static ProfileDiskItemUi[] ParseDiskItems(string? value, ProfileDiskTypeUi type)
 	{
 		return string.IsNullOrEmpty(value)

@@ -16,31 +16,14 @@ public static partial class WebMapper
 {
     #region TALLEREX.ENTERPRISESERVER.BASE.PBX -> PBX
 
-    /// <summary>
-    /// These targets keep their default values here, and Mapperly raises no unmapped-member warning
-    /// for them.
-    /// </summary>
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.ProvisionedAt))]
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.UpdatedAt))]
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.LivePbxReachable))]
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.LiveCallingEnabled))]
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.LiveOutboundNumber))]
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.LiveCallerIdName))]
-    [MapperIgnoreTarget(nameof(PbxUserExtensionUi.LiveVoicePolicy))]
     public static partial PbxUserExtensionUi? ToPbxUserExtensionUi(PbxUserExtension? source);
 
-    [MapperIgnoreTarget(nameof(RenvedorExtensionUi.ActivationDate))]
-    [MapperIgnoreTarget(nameof(RenvedorExtensionUi.DeactivationDate))]
-    [MapperIgnoreTarget(nameof(RenvedorExtensionUi.SyncStatus))]
-    [MapperIgnoreTarget(nameof(RenvedorExtensionUi.SyncedAt))]
-    [MapperIgnoreTarget(nameof(RenvedorExtensionUi.LastFetchedAt))]
     public static partial RenvedorExtensionUi? ToRenvedorExtensionUi(RenvedorExtensionInfo? source);
 
     public static partial PbxTenantExtensionStatsUi? ToPbxTenantExtensionStatsUi(PbxTenantExtensionStats? source);
 
     public static partial PbxLinkedExtensionUi? ToPbxLinkedExtensionUi(PbxLinkedExtension? source);
 
-    [MapperIgnoreTarget(nameof(PbxUnlinkedExtensionUi.TeamsUser))]
     public static partial PbxUnlinkedExtensionUi? ToPbxUnlinkedExtensionUi(PbxUnlinkedExtension? source);
 
     public static partial PbxBulkLinkResultUi? ToPbxBulkLinkResultUi(PbxBulkLinkResult? source);

@@ -4,6 +4,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using Riok.Mapperly.Abstractions;
 using CoreDevices = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+using DeviceHealth = TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 using SettingsDto = TalleRex.Core.WebPortal.Dto.Settings;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;

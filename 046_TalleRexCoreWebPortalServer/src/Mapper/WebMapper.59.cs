@@ -7,6 +7,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     public static partial class WebMapper
     {
         //ExchangeOnline
+        [MapperIgnoreTarget(nameof(ExchangeOnlineTransportRuleUi.RuleErrorAction))]
         private static partial ExchangeOnlineTransportRuleUi ToExchangeOnlineTransportRuleUiCore(ExchangeOnlineTransportRule source);
     }   
 }

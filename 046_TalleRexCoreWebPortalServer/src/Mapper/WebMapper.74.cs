@@ -179,7 +179,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreSource(nameof(source.EditableProperties))]
         [MapperIgnoreSource(nameof(source.ReadonlyProperties))]
         [MapperIgnoreSource(nameof(source.HiddenProperties))]
-        [MapperIgnoreSource(nameof(source.EasyPassViewModel))]
         [MapperIgnoreSource(nameof(source.OnlyForSelectPolicyPage))]
         public static partial TalleRex.Providers.Base.HostedSolution.ExchangeMailboxPlan? ToExchangeMailboxPlan(TalleRex.Core.WebPortal.Dto.Organizations.RetentionPolicy.RetentionPolicyUi source);
 

@@ -4,7 +4,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.Web;
 using Riok.Mapperly.Abstractions;
-using ApiMapper = TalleRex.Core.WebPortal.Server.Mapper.ApiMapper;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
@@ -80,7 +79,7 @@ public static partial class WebMapper
 
   /// <summary>
   /// Private so callers go through ToWebVirtualDirectoryUi, which adds the values this mapping does
-  /// not carry. Collections go through ApiMapper.AsAutoMapper, and the enum-like members use the
+  /// not carry. Collections map through their element mappings, and the enum-like members use the
   /// named converters. ScriptErrorSentToBrowser lands in SendErrorsToBrowser.
   /// </summary>
   [MapProperty(
@@ -91,16 +90,13 @@ public static partial class WebMapper
     nameof(WebVirtualDirectoryUi.SharePointInstalled))]
   [MapProperty(
     nameof(WebVirtualDirectory.HttpErrors),
-    nameof(WebVirtualDirectoryUi.HttpErrors),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectoryUi.HttpErrors))]
   [MapProperty(
     nameof(WebVirtualDirectory.HttpHeaders),
-    nameof(WebVirtualDirectoryUi.HttpHeaders),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectoryUi.HttpHeaders))]
   [MapProperty(
     nameof(WebVirtualDirectory.UrlRewriteRules),
-    nameof(WebVirtualDirectoryUi.UrlRewriteRules),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectoryUi.UrlRewriteRules))]
   [MapProperty(
     nameof(WebVirtualDirectory.Php5VersionsInstalled),
     nameof(WebVirtualDirectoryUi.Php5VersionsInstalled))]
@@ -136,8 +132,7 @@ public static partial class WebMapper
     Use = nameof(ToHttpErrorsExistingResponseUi))]
   [MapProperty(
     nameof(WebVirtualDirectory.MimeMaps),
-    nameof(WebVirtualDirectoryUi.MimeMaps),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectoryUi.MimeMaps))]
   private static partial WebVirtualDirectoryUi ToWebVirtualDirectoryUiCore(WebVirtualDirectory source);
 
   /// <summary>
@@ -182,16 +177,13 @@ public static partial class WebMapper
     nameof(WebVirtualDirectory.SharePointInstalled))]
   [MapProperty(
     nameof(WebVirtualDirectoryUi.HttpErrors),
-    nameof(WebVirtualDirectory.HttpErrors),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectory.HttpErrors))]
   [MapProperty(
     nameof(WebVirtualDirectoryUi.HttpHeaders),
-    nameof(WebVirtualDirectory.HttpHeaders),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectory.HttpHeaders))]
   [MapProperty(
     nameof(WebVirtualDirectoryUi.UrlRewriteRules),
-    nameof(WebVirtualDirectory.UrlRewriteRules),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectory.UrlRewriteRules))]
   [MapProperty(
     nameof(WebVirtualDirectoryUi.Php5VersionsInstalled),
     nameof(WebVirtualDirectory.Php5VersionsInstalled))]
@@ -227,8 +219,7 @@ public static partial class WebMapper
     Use = nameof(ToHttpErrorsExistingResponse))]
   [MapProperty(
     nameof(WebVirtualDirectoryUi.MimeMaps),
-    nameof(WebVirtualDirectory.MimeMaps),
-    Use = nameof(ApiMapper.AsAutoMapper))]
+    nameof(WebVirtualDirectory.MimeMaps))]
   public static partial WebVirtualDirectory ToWebVirtualDirectory(WebVirtualDirectoryUi source);
 
   /// <summary>
@@ -260,7 +251,6 @@ public static partial class WebMapper
   /// Groups goes through ApiMapper.AsAutoMapper. The provider type is written out in full to keep
   /// it apart from the portal's own types.
   /// </summary>
-  [MapProperty(nameof(WebUser.Groups), nameof(WebUserUi.Groups),
-      Use = nameof(ApiMapper.AsAutoMapper))]
+  [MapProperty(nameof(WebUser.Groups), nameof(WebUserUi.Groups))]
   public static partial WebUserUi ToWebUserUi(TalleRex.Providers.Base.Web.WebUser source);
 }

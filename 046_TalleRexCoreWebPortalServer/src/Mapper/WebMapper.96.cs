@@ -36,26 +36,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         #endregion ConnectWisePolicyUi
 
         #region ChatBeaconPolicyUi
-        /// <summary>
-        /// Whatever these pairs map is overwritten field by field in ToChatBeaconPolicyUi from the
-        /// keyed values.
-        /// </summary>
-        [MapProperty([nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.ChatEnabled)], 
-            [nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_CHAT_ENABLED)])]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.IntegrationScriptTag),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_INTEGRATION_SCRIPT_TAG))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.SkipPreChatSurvey),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SKIP_PRE_CHAT_SURVEY))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.SkipPostChatSurvey),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SKIP_POST_CHAT_SURVEY))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.SiteVariableUsername),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_USERNAME))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.SiteVariableEmail),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_EMAIL))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.SiteVariableFullName),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_FULL_NAME))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi.SiteVariablePhone),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_PHONE))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
         private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi ToChatBeaconPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source);
         public static TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconPolicyUi ToChatBeaconPolicyUi(TalleRex.EnterpriseServer.Base.Users.UserSettings source)
@@ -124,24 +104,6 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         #endregion ChatBeaconPolicyUi
 
         #region ChatBeaconWebDavPortalPolicyUi
-        /// <summary>
-        /// Whatever these pairs map is overwritten field by field in
-        /// ToChatBeaconWebDavPortalPolicyUi from the keyed values.
-        /// </summary>
-        [MapProperty([nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.ChatEnabled)],
-            [nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_CHAT_ENABLED)])]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.IntegrationScriptTag),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_INTEGRATION_SCRIPT_TAG))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.SkipPreChatSurvey),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SKIP_PRE_CHAT_SURVEY))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.SkipPostChatSurvey),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SKIP_POST_CHAT_SURVEY))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.SiteVariableLoginName),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_LOGIN_NAME))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.SiteVariableDisplayName),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_DISPLAY_NAME))]
-        [MapProperty(nameof(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi.SiteVariableAccountName),
-            nameof(TalleRex.EnterpriseServer.Base.Users.UserSettings.CHAT_BEACON_POLICY_SITE_VARIABLE_ACCOUNT_NAME))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
         private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi ToChatBeaconWebDavPortalPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source);
         public static TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ChatBeaconWebDavPortalPolicyUi ToChatBeaconWebDavPortalPolicyUi(TalleRex.EnterpriseServer.Base.Users.UserSettings source)

@@ -20,7 +20,7 @@ public class ExchangeOnlineMobileDeviceUi
     public DateTime? LastSuccessSync { get; set; }
     public DateTime? LastSyncAttemptTime { get; set; }
     public DateTime? LastPolicyUpdateTime { get; set; }
-    public DateTime? LastPingHeartbeat { get; set; }
+    public int LastPingHeartbeat { get; set; }
     public DateTime? DeviceWipeRequestTime { get; set; }
     public DateTime? DeviceWipeAckTime { get; set; }
     public string RecoveryPassword { get; set; }
