@@ -12,6 +12,9 @@ public class Tab<T> : ComponentBase
     [Parameter]
     public T TabId { get; set; }
 
+    /// <summary>The markup callers name the tab id <c>Id</c>; the same value as TabId.</summary>
+    [Parameter] public T Id { get => TabId; set => TabId = value; }
+
     [Parameter]
     public string NavigateUrl { get; set; }
 

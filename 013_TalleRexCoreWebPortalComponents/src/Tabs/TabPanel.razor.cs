@@ -25,6 +25,8 @@ public partial class TabPanel<T> : ComponentBase, IDisposable
     /// Identifier of the tab panel, must be unique between sibling components.
     /// </summary>
     [Parameter] public T TabId { get; set; }
+    /// <summary>The markup callers name the tab id <c>Id</c>; the same value as TabId.</summary>
+    [Parameter] public T Id { get => TabId; set => TabId = value; }
     
     /// <summary>
     /// Parent Tabs, cascading parameter.

@@ -5,7 +5,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 
 namespace TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 
-public partial class DropdownEnum<T> where T : struct, Enum
+public partial class DropdownEnum<TEnum> where TEnum : struct, Enum
 {
     #region Fields, Properties and Indexers
 
@@ -16,16 +16,16 @@ public partial class DropdownEnum<T> where T : struct, Enum
     /// exactly like it.
     /// </summary>
     [Inject]
-    public IStringLocalizer<T> Localizer { get; set; } = null!;
+    public IStringLocalizer<TEnum> Localizer { get; set; } = null!;
 
     #endregion
 
     #region Parameters
 
     [Parameter]
-    public T? Value { get; set; }
+    public TEnum? Value { get; set; }
     [Parameter]
-    public EventCallback<T?> ValueChanged { get; set; }
+    public EventCallback<TEnum?> ValueChanged { get; set; }
     [Parameter]
     public string? Class { get; set; }
     [Parameter]
@@ -37,11 +37,11 @@ public partial class DropdownEnum<T> where T : struct, Enum
     [Parameter]
     public bool Disabled { get; set; }
     [Parameter]
-    public T? Exclude { get; set; }
+    public TEnum? Exclude { get; set; }
     [Parameter]
-    public T[]? ExcludeArray { get; set; }
+    public TEnum[]? ExcludeArray { get; set; }
     [Parameter]
-    public T[]? DisabledArray { get; set; }
+    public TEnum[]? DisabledArray { get; set; }
     [Parameter]
     public bool LeaveFirstAsItIs { get; set; }
     [Parameter]
@@ -53,27 +53,27 @@ public partial class DropdownEnum<T> where T : struct, Enum
     [Parameter]
     public bool IsFirstSelectedByDefault { get; set; }
     [Parameter]
-    public RenderFragment<DropdownItem<T?>>? ItemTemplate { get; set; }
+    public RenderFragment<DropdownItem<TEnum?>>? ItemTemplate { get; set; }
 
     /// <summary>
     /// Returns the enum key/value pairs, in string format
     /// </summary>
-    private DropdownItem<T?>[] GetItems()
+    private DropdownItem<TEnum?>[] GetItems()
     {
         // The optional default entry has a null key and comes first before sorting; an enum member
         // is dropped when Exclude has its flag, so a zero-valued member is always excluded once
         // Exclude is set, since HasFlag of zero is true.
-        var items = (string.IsNullOrEmpty(DefaultLabel) ? Array.Empty<DropdownItem<T?>>() : new[]
+        var items = (string.IsNullOrEmpty(DefaultLabel) ? Array.Empty<DropdownItem<TEnum?>>() : new[]
             {
-                new DropdownItem<T?>(null, DefaultLabel)
+                new DropdownItem<TEnum?>(null, DefaultLabel)
             })
-            .Union(Enum.GetValues(typeof(T)).Cast<T>().Where(x => (
+            .Union(Enum.GetValues(typeof(TEnum)).Cast<TEnum>().Where(x => (
                     (Exclude == null || !Exclude.Value.HasFlag(x))
                     &&
                     (ExcludeArray == null || !ExcludeArray.Contains(x))
                     )
                     )
-                    .Select(item => new DropdownItem<T?>(item, Localizer[item.ToString()], DisabledArray?.Contains(item) == true)))
+                    .Select(item => new DropdownItem<TEnum?>(item, Localizer[item.ToString()], DisabledArray?.Contains(item) == true)))
                     .ToArray();
 
         // Ordering by the nullable key puts the null default entry first, because OrderBy sorts

@@ -5,7 +5,7 @@ using Microsoft.Extensions.Localization;
 
 namespace TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 
-public partial class DropdownEnum<T> : ComponentBase where T : struct, Enum
+public partial class DropdownEnum<TEnum> : ComponentBase where TEnum : struct, Enum
 {
     #region Methods
 
@@ -13,14 +13,14 @@ public partial class DropdownEnum<T> : ComponentBase where T : struct, Enum
     {
         // The inner dropdown is keyed on the nullable enum so the default entry can carry a null
         // key.
-        __builder.OpenComponent<Dropdown<T?>>(0);
+        __builder.OpenComponent<Dropdown<TEnum?>>(0);
         __builder.AddComponentParameter(1, "Class", Class);
         __builder.AddComponentParameter(2, "ButtonClass", ButtonClass);
         __builder.AddComponentParameter(3, "DropDownClass", DropDownClass);
         __builder.AddComponentParameter(4, "SelectedKey", Value);
         // Selection changes are forwarded straight to ValueChanged, so this component keeps no
         // selection state of its own.
-        __builder.AddComponentParameter(5, "SelectedKeyChanged", EventCallback.Factory.Create<T?>(this, ValueChanged));
+        __builder.AddComponentParameter(5, "SelectedKeyChanged", EventCallback.Factory.Create<TEnum?>(this, ValueChanged));
         __builder.AddComponentParameter(6, "IsFirstSelectedByDefault", IsFirstSelectedByDefault);
         // Items are rebuilt on every render, so changes to exclusion, disabling or sorting
         // parameters apply on the next render.
