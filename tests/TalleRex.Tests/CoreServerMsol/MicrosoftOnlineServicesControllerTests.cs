@@ -1,0 +1,70 @@
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using TalleRex.Base.BaseProxy.Base;
+using TalleRex.Base.BaseProxy.Base.Models;
+using TalleRex.Base.BaseProxy.Configuration;
+using TalleRex.Core.Server.Client;
+using TalleRex.Providers.Base;
+using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Tests.CoreServer;
+
+namespace TalleRex.Tests.CoreServerMsol;
+
+/// <summary>
+/// MicrosoftOnlineServicesProxy (002) against Core.Server on loopback: the call goes through
+/// MicrosoftOnlineServicesController (068) to a recording IMicrosoftOnlineServices named in the Settings header.
+/// </summary>
+public class MicrosoftOnlineServicesControllerTests : IAsyncLifetime
+{
+	private const string Password = "s3cret";
+	private WebApplication _app = null!;
+	private string _url = null!;
+
+	public async Task InitializeAsync()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		_url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+		probe.Stop();
+		_app = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _url, "--Security:Password=" + Password]);
+		await _app.StartAsync();
+	}
+
+	public async Task DisposeAsync() => await _app.DisposeAsync();
+
+	private sealed class Config(string url, params string[] settings) : IRemoteServerProxyConfiguration
+	{
+		public string Username => "server";
+		public string Password => MicrosoftOnlineServicesControllerTests.Password;
+		public string JwtToken => null!;
+		public TimeSpan Timeout => TimeSpan.FromSeconds(30);
+		public string ServerUrl => url;
+		public RemoteServerSettings ServerSettings => new();
+		public ServiceProviderSettingsSoapHeader Settings => new() { Settings = settings };
+		public ServiceProviderSettings ProviderSettings => new(settings);
+	}
+
+	private static object?[]? CallOf(string member) => (object?[]?)typeof(RecordingProvider).GetMethod(nameof(RecordingProvider.CallOf))!
+		.MakeGenericMethod(RecordingMicrosoftOnlineServices.Type).Invoke(null, [member]);
+
+	[Fact]
+	public async Task GetRiskyUsers_ReachesTheProvider_WithSettingsAndIds()
+	{
+		typeof(RecordingProvider).GetMethod(nameof(RecordingProvider.SetAnswer))!.MakeGenericMethod(RecordingMicrosoftOnlineServices.Type)
+			.Invoke(null, [nameof(IMicrosoftOnlineServices.GetRiskyUsers), new RiskyUsersModel { HasErrors = true, ErrorStatusCode = HttpStatusCode.TooManyRequests, ApiUrl = "https://graph.example.com/riskyUsers" }]);
+		var proxy = new MicrosoftOnlineServicesProxy();
+		proxy.Configure(new Config(_url, $"ProviderType={RecordingMicrosoftOnlineServices.Type.AssemblyQualifiedName}"));
+		var tenant = Guid.NewGuid();
+
+		RiskyUsersModel result = await proxy.GetRiskyUsersAsync(new OrganizationO365Settings { TenantId = tenant }, ["u-1", "u-2"]);
+
+		object?[] args = CallOf(nameof(IMicrosoftOnlineServices.GetRiskyUsers))!;
+		Assert.Equal(tenant, Assert.IsType<OrganizationO365Settings>(args[0]).TenantId);
+		Assert.Equal(["u-1", "u-2"], (string[])args[1]!);
+		Assert.Equal((true, HttpStatusCode.TooManyRequests, "https://graph.example.com/riskyUsers"), (result.HasErrors, result.ErrorStatusCode, result.ApiUrl));
+	}
+}
