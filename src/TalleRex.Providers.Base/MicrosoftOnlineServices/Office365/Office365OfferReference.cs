@@ -1,4 +1,4 @@
-namespace TalleRex.EnterpriseServer.Base.o365;
+namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 
 /// <summary>
 /// A link from an Office 365 offer to its parent offer (a prerequisite or an upgrade).
