@@ -635,7 +635,7 @@ public static partial class WebMapper
 	[MapperIgnoreSource(nameof(ExchangeAccount.UserTimeZone))]
 	[MapperIgnoreSource(nameof(ExchangeAccount.WarningSendQuota))]
 	[MapperIgnoreSource(nameof(ExchangeAccount.WarningStatus))]
-	[MapProperty(nameof(ExchangeAccount.AccountType), nameof(ExchangeAccountUi.AccountType), Use = nameof(ToExchangeAccountType))]
+	[MapProperty(nameof(ExchangeAccount.AccountType), nameof(ExchangeAccountUi.AccountType))]
 	[MapProperty(nameof(ExchangeAccount.IsVIP), nameof(ExchangeAccountUi.IsVip))]
 	public static partial ExchangeAccountUi? ToExchangeAccountUi(this ExchangeAccount? source);
 

@@ -9,5 +9,7 @@ public enum AzureSecurityLocationsType
     Selected = 1,
     None = 2,
     // The name the Azure security pages use for None.
-    NoneLocation = None
+    NoneLocation = None,
+    // The name the Azure security mappers use for All.
+    AllLocations = All
 }

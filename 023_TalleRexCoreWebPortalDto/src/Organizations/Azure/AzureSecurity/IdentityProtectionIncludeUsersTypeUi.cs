@@ -6,5 +6,8 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
 public enum IdentityProtectionIncludeUsersTypeUi
 {
     All = 0,
-    Selected = 1
+    Selected = 1,
+    // The names the Azure security mappers use.
+    AllUsers = All,
+    SelectedUsersGroups = Selected
 }
