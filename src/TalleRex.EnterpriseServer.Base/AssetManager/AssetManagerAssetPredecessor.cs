@@ -29,4 +29,5 @@ public class AssetManagerAssetPredecessor
     public int DocumentsCount { get; set; }
     public DeviceInfo[] Device { get; set; }
     public AccessItem[] AccessItems { get; set; }
+    public AssetManagerAssetPredecessor Predecessor { get; set; }
 }

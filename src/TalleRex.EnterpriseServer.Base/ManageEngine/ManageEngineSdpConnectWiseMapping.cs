@@ -1,3 +1,5 @@
+using TalleRex.EnterpriseServer.Base.ManageEngine.Mapping;
+
 namespace TalleRex.EnterpriseServer.Base.ManageEngine;
 
 /// <summary>

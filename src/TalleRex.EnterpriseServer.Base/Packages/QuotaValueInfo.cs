@@ -19,4 +19,5 @@ public class QuotaValueInfo
     public int GroupId { get; set; }
     public bool Allowed { get; set; }
     public int? DefaultValue { get; set; }
+    public QuotaInfo Quota { get; set; }
 }

@@ -1,3 +1,5 @@
+using TalleRex.EnterpriseServer.Base.ConnectWise;
+
 namespace TalleRex.EnterpriseServer.Base.SchedulingGroups;
 
 /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+using TalleRex.EnterpriseServer.Base.ConnectWise;
+
 namespace TalleRex.EnterpriseServer.Base.SchedulingGroups;
 
 /// <summary>

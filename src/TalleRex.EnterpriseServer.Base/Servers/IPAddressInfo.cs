@@ -20,4 +20,5 @@ public class IPAddressInfo
     public string ItemName { get; set; }
     public int LocationId { get; set; }
     public string LocationName { get; set; }
+    public int PoolId { get; set; }
 }

@@ -3,7 +3,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers;
 /// <summary>
 /// A server registered in the panel, with its Active Directory settings.
 /// </summary>
-public class ServerInfo
+public class ServerInfo : OperatingSystemInfo
 {
     public int ServerId { get; set; }
     public string ServerName { get; set; }

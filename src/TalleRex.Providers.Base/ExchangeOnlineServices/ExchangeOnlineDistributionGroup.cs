@@ -8,4 +8,10 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 public class ExchangeOnlineDistributionGroup : ExchangeOnlineAccount
 {
     public UseMapiRichTextFormats UseMapiRichTextFormat { get; set; }
+    public string DisplayCommandString { get; set; }
+    public string UserManagedBy { get; set; }
+    public string UniversalSecurityGroup { get; set; }
+    public string UniversalDistributionGroup { get; set; }
+    public string GlobalAddressList { get; set; }
+    public Guid RowGuid { get; set; }
 }

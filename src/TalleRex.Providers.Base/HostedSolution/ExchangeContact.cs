@@ -2,6 +2,16 @@ namespace TalleRex.Providers.Base.HostedSolution;
 
 public class ExchangeContact
 {
+    public int Id { get; set; }
+    public string Owner { get; set; }
+    public string OrganizationId { get; set; }
+    public string AlertFilter { get; set; }
+    public ExchangeAccount ExchangeItem { get; set; }
+    public string MailboxModeTexts { get; set; }
+    public string BlackBerryUserTexts { get; set; }
+    public bool BypassListDelivery { get; set; }
+    public string[] EmailAddresses { get; set; }
+    public bool IsUcsEnabled { get; set; }
     public ExchangeAccount[] AcceptAccounts { get; set; }
     public string AccountName { get; set; }
     public string Address { get; set; }

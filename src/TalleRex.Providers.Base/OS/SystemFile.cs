@@ -52,6 +52,8 @@ namespace TalleRex.Providers.Base.OS
 
         public int FRSMQuotaMB { get; set; }
 
+        public int AccountID { get; set; }
+
         public QuotaType FsrmQuotaType { get; set; }
 
         public int LimitPercent { get; set; }

@@ -50,6 +50,12 @@ public class WebVirtualDirectory : ServiceProviderItem
     public string WebDeployPublishingPassword { get; set; }
     public bool UseExistingWebDeployPublishingPassword { get; set; }
     public string WmSvcAccountName { get; set; }
+    public HttpError[] HttpErrors { get; set; }
+    public HttpErrorsMode ErrorMode { get; set; }
+    public HttpErrorsExistingResponse ExistingResponse { get; set; }
+    public HttpHeader[] HttpHeaders { get; set; }
+    public CommonHeaders CommonHeaders { get; set; }
+    public MimeMap[] MimeMaps { get; set; }
 
     /// <summary>
     /// "site/dir" for a virtual directory, the site name for a site.

@@ -11,4 +11,5 @@ public class SystemPreferredMfaPolicy
     public bool IncludeAllUsers { get; set; }
     public SystemPreferredMfaPolicyTarget[] IncludeTargets { get; set; }
     public SystemPreferredMfaPolicyTarget[] ExcludeTargets { get; set; }
+    public bool ConditionalAccessPolicyStateForReportingEnabled { get; set; }
 }

@@ -9,4 +9,8 @@ public class AzureUserRoleAssignment
     public string UserPrincipalName { get; set; }
     public string UserDisplayName { get; set; }
     public bool Locked { get; set; }
+    public string UserId { get; set; }
+    public string RoleId { get; set; }
+    public string[] ErrorMessages { get; set; }
+    public string Exception { get; set; }
 }

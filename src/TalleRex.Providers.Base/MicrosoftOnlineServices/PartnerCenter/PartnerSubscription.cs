@@ -20,4 +20,8 @@ public class PartnerSubscription
     public bool AutoRenewEnabled { get; set; }
     public BillingType BillingType { get; set; }
     public string OrderId { get; set; }
+    public string PlanId { get; set; }
+    public string Plan { get; set; }
+    public string[] ErrorMessages { get; set; }
+    public string Exception { get; set; }
 }

@@ -8,4 +8,6 @@ public class SensitivityLabelComplianceStatus
     public bool IsCompliant { get; set; }
     public string[] MissingLabels { get; set; } = [];
     public string[] MatchedLabels { get; set; } = [];
+    public int TenantLabelCount { get; set; }
+    public string? Exception { get; set; }
 }

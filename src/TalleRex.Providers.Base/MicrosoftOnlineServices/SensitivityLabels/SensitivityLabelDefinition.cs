@@ -22,4 +22,11 @@ public class SensitivityLabelDefinition
     public string? FooterFontColor { get; set; }
     public string? FooterAlignment { get; set; }
     public int FooterMargin { get; set; }
+    /// <summary>Name of the parent label the label is created under.</summary>
+    public string? ParentName { get; set; }
+    /// <summary>The rights definitions as the compliance cmdlets take them.</summary>
+    public string? EncryptionRightsDefinitionsCW { get; set; }
+    public DateTime? EncryptionContentExpiredAtDate { get; set; }
+    public bool FooterEnabledCW { get; set; }
+    public string? FooterFontColorCW { get; set; }
 }

@@ -14,4 +14,6 @@ public class SensitivityLabelDeploymentResult
     public string[] ErrorCodes { get; set; } = [];
     public int LabelsTargetCount { get; set; }
     public string LabelsUpdated { get; set; }
+    public string[] ErrorMessages { get; set; } = [];
+    public string? Exception { get; set; }
 }

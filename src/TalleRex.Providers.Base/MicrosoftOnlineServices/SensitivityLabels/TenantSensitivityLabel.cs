@@ -11,4 +11,18 @@ public class TenantSensitivityLabel
     public string? ParentId { get; set; }
     public string ParentName { get; set; } = string.Empty;
     public int Priority { get; set; }
+    public string? Tooltip { get; set; }
+    public bool EncryptionEnabled { get; set; }
+    public string? EncryptionProtectionType { get; set; }
+    public bool EncryptionDoNotForward { get; set; }
+    public bool EncryptionPromptUser { get; set; }
+    public string? EncryptionRightsDefinitions { get; set; }
+    public string? EncryptionContentExpiredOnDateInDaysOrNever { get; set; }
+    public int EncryptionOfflineAccessDays { get; set; }
+    public bool FooterEnabled { get; set; }
+    public string? FooterText { get; set; }
+    public int FooterFontSize { get; set; }
+    public string? FooterFontColor { get; set; }
+    public string? FooterAlignment { get; set; }
+    public int FooterMargin { get; set; }
 }

@@ -11,4 +11,5 @@ public abstract class TeamsPolicyBase
     public bool UseDefault { get; set; }
     public string OriginName { get; set; }
     public bool CanBeDefinedOnlyInsideOrg { get; set; }
+    public string OrganizationModifyHash { get; set; }
 }

@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo;
 public class BankInformation
 {
     public string Name { get; set; }
-    public AddressBankInfo Address { get; set; }
+    public Address Address { get; set; }
     public string BankId { get; set; }
     public string BankAccountNumber { get; set; }
     public BankAccountType? BankAccountType { get; set; }

@@ -1,4 +1,4 @@
-namespace TalleRex.EnterpriseServer.Base.SchedulingGroups;
+namespace TalleRex.EnterpriseServer.Base.ConnectWise;
 
 /// <summary>
 /// ConnectWise ticket priority a scheduling group acts on; members match the portal's TicketPriority.

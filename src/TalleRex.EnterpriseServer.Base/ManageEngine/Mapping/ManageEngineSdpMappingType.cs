@@ -1,4 +1,4 @@
-namespace TalleRex.EnterpriseServer.Base.ManageEngine;
+namespace TalleRex.EnterpriseServer.Base.ManageEngine.Mapping;
 
 /// <summary>
 /// Which way a mapping applies.

@@ -1,4 +1,4 @@
-namespace TalleRex.EnterpriseServer.Base.ManageEngine;
+namespace TalleRex.EnterpriseServer.Base.ManageEngine.Mapping;
 
 /// <summary>
 /// The ticket field a mapping is for.
