@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.Azure;
 
 /// <summary>
-/// A product of the Microsoft product catalogue.
+/// A Microsoft licensing product (a row of MicrosoftProducts): its GUID, string id and names.
 /// </summary>
 public class MicrosoftProduct
 {

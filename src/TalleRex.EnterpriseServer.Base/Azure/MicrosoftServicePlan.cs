@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.Azure;
 
 /// <summary>
-/// A service plan of the Microsoft product catalogue.
+/// A service plan included in Microsoft licensing products (a row of MicrosoftServicePlan).
 /// </summary>
 public class MicrosoftServicePlan
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace TalleRex.EnterpriseServer.Base.Azure;
 
 /// <summary>
-/// One named series of per-day values of a stacked chart.
+/// One named series of a stacked chart, a value per point.
 /// </summary>
 public class StackData
 {

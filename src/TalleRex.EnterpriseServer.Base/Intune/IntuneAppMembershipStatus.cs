@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+
 namespace TalleRex.EnterpriseServer.Base.Intune;
 
 /// <summary>
-/// Whether an account (or profile / device setting) is in the Entra groups that an Intune app is assigned through, and which groups it misses.
+/// Whether an account is in the groups an Intune app is assigned through, with the groups it misses.
 /// </summary>
 public class IntuneAppMembershipStatus
 {
@@ -13,7 +15,7 @@ public class IntuneAppMembershipStatus
     public Guid CompanyPortalGroupId { get; set; }
     public bool IsRequiredGroupMember { get; set; }
     public bool IsCompanyPortalGroupMember { get; set; }
-    public List<string> MissingGroupNames { get; set; }
+    public List<string> MissingGroupNames { get; set; } = [];
     public bool IsResolved { get; set; }
     public string Note { get; set; }
 }

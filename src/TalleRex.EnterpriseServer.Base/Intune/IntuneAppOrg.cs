@@ -1,7 +1,8 @@
 namespace TalleRex.EnterpriseServer.Base.Intune;
 
 /// <summary>
-/// An Intune app deployed to an organization, with the Entra groups it is assigned through.
+/// An app of the catalogue as published to one organization: its Intune app id and the groups it
+/// is assigned to (required, and Company Portal).
 /// </summary>
 public class IntuneAppOrg
 {

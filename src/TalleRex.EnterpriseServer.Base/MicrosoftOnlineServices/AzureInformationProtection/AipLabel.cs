@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureInformationProtection;
 
 /// <summary>
-/// A sensitivity label of Azure Information Protection (ParentName is set for a sub-label).
+/// An Azure Information Protection (sensitivity) label of a tenant, with the name of its parent label.
 /// </summary>
 public class AipLabel
 {
