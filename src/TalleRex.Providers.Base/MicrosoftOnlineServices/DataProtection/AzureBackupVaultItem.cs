@@ -1,7 +1,10 @@
+using Newtonsoft.Json.Linq;
+
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 
 /// <summary>
-/// An Azure resource as the Resource Manager returns it; Id is its resource path.
+/// An Azure resource as the Resource Manager returns it; Id is its resource path,
+/// Properties its settings as they came.
 /// </summary>
 public class AzureBackupVaultItem
 {
@@ -9,4 +12,5 @@ public class AzureBackupVaultItem
     public string Name { get; set; }
     public string Type { get; set; }
     public string Location { get; set; }
+    public JObject Properties { get; set; }
 }

@@ -1,0 +1,88 @@
+using System;
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Controllers;
+using TalleRex.EnterpriseServer.Code;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.AzureInformationProtection;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.EnterpriseServer.Models;
+using System.Linq;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.o365.MSCloudAgreement;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Sql;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.ActivityLog;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Compute;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.LogAnalytics;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Network;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.RecoveryServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.ResourceManagement;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AiServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AuditLog;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
+using System.Collections.Generic;
+using TalleRex.EnterpriseServer.Base.Intune;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.Providers.Base.DNS;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
+using TalleRex.EnterpriseServer.Base.o365;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
+using global::System.Data;
+using RiskyUser = TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.RiskyUser;
+using RiskStatusFilter = TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices.RiskStatusFilter;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+
+/// <summary>
+/// Azure alert templates and the alert rules made from them. Its members come with the callers that use them.
+/// </summary>
+public interface IAzureAlertsController
+{
+    List<AlertTemplate> GetAzureAlertTemplates(int userId);
+    AlertTemplate GetAzureAlertTemplate(int id);
+    void DeleteAzureAlertTemplate(int userId, int id);
+    AlertTemplate GetAzureAlertTemplateByName(int userId, string name);
+    ActivityLogAlertTemplate GetAzureActivityLogAlertTemplate(int id);
+    MetricAlertTemplate GetAzureMetricAlertTemplate(int id);
+    LogAlertActionTemplate GetAzureLogAlertActionTemplate(int id);
+    AzureAlertTemplatesPaged GetAzureAlertTemplatesPaged(int userId, int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows);
+    PublishingResult CheckPublishingOfAzureAlertTemplate(int userId, int itemId, int templateId, bool onlyActiveUsers);
+    string[] GetAllAzureResourcesTypesOfTenants(int userId, int itemId);
+    string[] GetAzureTenants(int userId);
+    AlertTemplate AddOrUpdateAzureActivityLogAlertTemplate(int userId, int templateId, bool enable, bool disablingAlertOnCustomerLevel, string resourceType, string name, string description, string emailAddresses, string savedSearchQuery, string savedSearchId, string category, string operationName, string eventLevel, string status, string caller);
+    AlertTemplate AddOrUpdateAzureMetricAlertTemplate(int userId, int templateId, bool enable, bool disablingAlertOnCustomerLevel, string resourceType, string name, string description, string emailAddresses, string searchQuery, string savedSearchId, int severity, string evaluationFrequency, string windowSize, MetricCriteriaObject[] metricCriterias);
+    void CreateOrUpdateAzureAlertRules(int itemId, string resourceGroup, string locationForNewResourceGroup, int alertTemplateId);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.ActivityLogOperation[] GetAzureActivityLogOperations(int userId, string resourceType);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.MetricDefinition[] GetAzureMetricDefinitions(int userId, int itemId, string resourceType);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.SavedSearch[] GetAzureSavedSearches(int userId);
+    TalleRex.Providers.Base.ResultObjects.ResultObject SyncAlertRulesFromAzure(int itemId);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate AddOrUpdateAzureLogAlertActionTemplate(int userId, int templateId, bool enable, bool disablingAlertOnCustomerLevel, string name, string description, string emailAddresses, string savedSearchQuery, string savedSearchId, string thresholdOperator, decimal thresholdValue, string customEmailSubject, string severity, int scheduleInterval, int scheduleQueryTimeSpan, string timeAggregation, string metricMeasureColumn, int numberOfEvaluationPeriods, int minFailingPeriodsToAlert);
+}
