@@ -2,10 +2,10 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
     public enum RestorePasswordResultCodeUi
     {
-        Success,
+        PasswordChanged,
         Used,
-        Error,
-        CodeExpired,
-        InvalidRecaptcha
+        SystemError,
+        InvalidCode,
+        RecaptchaRequired
     }
 }

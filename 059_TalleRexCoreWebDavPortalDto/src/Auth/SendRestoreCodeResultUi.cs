@@ -1,11 +1,11 @@
 namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
     /// <summary>
-    /// Value 1 is skipped and TooSoon is pinned to 2.
+    /// Value 1 is skipped and AlreadySent is pinned to 2.
     /// </summary>
     public enum SendRestoreCodeResultUi
 	{
-		Success,
-		TooSoon = 2
+		Ok,
+		AlreadySent = 2
 	}
 }

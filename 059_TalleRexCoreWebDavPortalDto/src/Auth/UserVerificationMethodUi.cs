@@ -2,7 +2,7 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
 	public enum UserVerificationMethodUi
 	{
-		Mobile,
+		Sms,
 		Authenticator,
 		VerifiedId
 	}

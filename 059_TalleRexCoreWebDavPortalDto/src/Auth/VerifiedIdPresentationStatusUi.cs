@@ -2,10 +2,10 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
     public enum VerifiedIdPresentationStatusUi
 	{
-		Created,
-		Retrieved,
-		Verified,
-		Error,
+		Requested,
+		ProofGenerated,
+		Presented,
+		Failed,
 		Expired
 	}
 }

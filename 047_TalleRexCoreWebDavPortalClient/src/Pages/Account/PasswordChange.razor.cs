@@ -13,12 +13,10 @@ using TalleRex.Core.WebDavPortal.Dto.Auth;
 using TalleRex.Core.WebDavPortal.Shared.Services;
 using TalleRex.Core.WebDavPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Authentication;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.Validations;
 
 namespace TalleRex.Core.WebDavPortal.Client.Pages.Account;
 

@@ -117,7 +117,7 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
     {
         // The captcha requirement is asked for before any token is resolved. StartFromEmailedToken
         // may then replace it with the flag from its own response.
-        ShowRecaptcha = await AuthController.IsCaptchaRequired();
+        ShowRecaptcha = await AuthController.IsCaptchaRequired(null);
 
         if (!string.IsNullOrEmpty(TokenFromRoute))
         {
@@ -141,7 +141,7 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
                 return; // Step reverts to 0 in finally.
             }
 
-            var result = await AuthController.GetPasswordRestoreTypes(userName);
+            var result = await AuthController.GetPasswordRestoreTypes(userName, null);
             User = userName;
             ShowRecaptcha = result.IsRecaptchaRequired;
 
@@ -374,7 +374,7 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
 
         // A too-soon refusal still starts the local countdown. Otherwise Resend would stay enabled
         // and keep asking the server for a code it refuses.
-        if (result?.Result == SendRestoreCodeResultUi.TooSoonToResend)
+        if (result?.Result == SendRestoreCodeResultUi.AlreadySent)
         {
             ErrorMessage = Loc["RestoreResendTooSoon"];
             Step = 2;
