@@ -125,7 +125,6 @@ using TalleRex.Core.WebDavPortal.Client.Helpers;
 #nullable disable
 #nullable restore
 #line 18 "X:\VS\TalleRex.WebDavPortal\TalleRex.Core.WebDavPortal\TalleRex.Core.WebDavPortal.Client\_Imports.razor"
-using TalleRex.Core.WebDavPortal.Client.Shared.Redesign;
 
 #line default
 #line hidden
@@ -139,21 +138,18 @@ using TalleRex.Core.WebDavPortal.Client.Shared.Ui;
 #nullable disable
 #nullable restore
 #line 20 "X:\VS\TalleRex.WebDavPortal\TalleRex.Core.WebDavPortal\TalleRex.Core.WebDavPortal.Client\_Imports.razor"
-using TalleRex.Core.WebDavPortal.Utilities;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 21 "X:\VS\TalleRex.WebDavPortal\TalleRex.Core.WebDavPortal\TalleRex.Core.WebDavPortal.Client\_Imports.razor"
-using TalleRex.Core.WebDavPortal.Client.Shared.Layout;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 22 "X:\VS\TalleRex.WebDavPortal\TalleRex.Core.WebDavPortal\TalleRex.Core.WebDavPortal.Client\_Imports.razor"
-using TalleRex.Core.WebDavPortal.Client.Store;
 
 #line default
 #line hidden
