@@ -132,10 +132,10 @@ public static partial class WebMapper
 
     #region PackageSettings
 
-    [MapperIgnoreSource(nameof(PackageSettings.Item))]
+    [MapperIgnoreSource("Item")]
     [MapperIgnoreSource(nameof(PackageSettings.KeyValuePairs))]
     [MapperIgnoreSource(nameof(PackageSettings.ContainsKey))]
-    [MapperIgnoreSource(nameof(PackageSettings.ToCsv))]
+    [MapperIgnoreSource("ToCsv")]
     [MapperIgnoreTarget(nameof(PackageSettingModel.ChildSpacesFolder))]
     [MapperIgnoreTarget(nameof(PackageSettingModel.NameServers))]
     [MapperIgnoreTarget(nameof(PackageSettingModel.ExchangeServer))]
@@ -163,10 +163,10 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(PackageSettingModel.NameServers))]
     [MapperIgnoreSource(nameof(PackageSettingModel.ExchangeServer))]
     [MapperIgnoreSource(nameof(PackageSettingModel.TempDomain))]
-    [MapperIgnoreTarget(nameof(PackageSettings.Item))]
+    [MapperIgnoreTarget("Item")]
     [MapperIgnoreTarget(nameof(PackageSettings.KeyValuePairs))]
     [MapperIgnoreTarget(nameof(PackageSettings.ContainsKey))]
-    [MapperIgnoreTarget(nameof(PackageSettings.ToCsv))]
+    [MapperIgnoreTarget("ToCsv")]
     private static partial void FillPackageSettingsCore(PackageSettingModel source, PackageSettings target);
     
     public static PackageSettings? ToPackageSettings(PackageSettingModel? source)

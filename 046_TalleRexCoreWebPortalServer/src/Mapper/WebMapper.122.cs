@@ -74,7 +74,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Servers.ServiceInfoEntryUi? ToServiceInfoEntryUi(this TalleRex.EnterpriseServer.Base.Servers.ServiceInfo? source);
         public static partial TalleRex.EnterpriseServer.Base.Servers.ServiceInfo? ToServiceInfo(this TalleRex.Core.WebPortal.Dto.Settings.Servers.ServiceInfoEntryUi? source);
 
-		[MapperIgnoreSource(nameof(TalleRex.Providers.Base.FTP.FtpSite.Item))]
+		[MapperIgnoreSource("Item")]
 		private static partial TalleRex.Core.WebPortal.Dto.Settings.Servers.FtpSiteEntryUi? ToFtpSiteEntryUiCore(this TalleRex.Providers.Base.FTP.FtpSite? source);
 
         /// <summary>

@@ -317,6 +317,6 @@ public static partial class WebMapper
 	/// <summary>
 	/// The User member is not carried into the dashboard form.
 	/// </summary>
-	[MapperIgnoreSource(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.AzureBackupsProtectedItemsSettings.User))]
+	[MapperIgnoreSource("User")]
 	public static partial TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Azure.AzureBackupsProtectedItemsSettingsUi? ToAzureBackupsProtectedItemsSettingsUi(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.AzureBackupsProtectedItemsSettings? source);
 }

@@ -97,8 +97,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi.InfoUrl))]
         [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi.DisplayValue))]
         [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi.SettingValue))]
-        [MapperIgnoreSource(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceSetting.ScanInterval))]
-        [MapperIgnoreSource(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceSetting.AllowedValues))]
+        [MapperIgnoreSource("ScanInterval")]
+        [MapperIgnoreSource("AllowedValues")]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
         public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi ToIntuneComplianceSettingUi(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceSetting source);
 
@@ -109,8 +109,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi.InfoUrl))]
         [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi.DisplayValue))]
         [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi.SettingValue))]
-        [MapperIgnoreTarget(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceSetting.ScanInterval))]
-        [MapperIgnoreTarget(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceSetting.AllowedValues))]
+        [MapperIgnoreTarget("ScanInterval")]
+        [MapperIgnoreTarget("AllowedValues")]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
         public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceSetting ToIntuneComplianceSetting(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceSettingUi source);
 

@@ -256,12 +256,12 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static CustomerPaymentProfileCeditAccount ToCustomerPaymentProfileCeditAccount(CustomerPaymentProfileCreditAccountUi source)
+	public static CustomerPaymentProfileCreditAccount ToCustomerPaymentProfileCeditAccount(CustomerPaymentProfileCreditAccountUi source)
 	{
 		if (source is null)
 			return null;
 
-		var target = new CustomerPaymentProfileCeditAccount
+		var target = new CustomerPaymentProfileCreditAccount
 		{
 			CreditAccountName = source.CreditAccountName
 		};
@@ -270,7 +270,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static CustomerPaymentProfileCreditAccountUi ToCustomerPaymentProfileCreditAccountUi(CustomerPaymentProfileCeditAccount source)
+	public static CustomerPaymentProfileCreditAccountUi ToCustomerPaymentProfileCreditAccountUi(CustomerPaymentProfileCreditAccount source)
 	{
 		if (source is null)
 			return null;

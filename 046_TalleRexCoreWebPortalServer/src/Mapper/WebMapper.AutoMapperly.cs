@@ -418,9 +418,8 @@ public static partial class WebMapper
 	/// Name is a key/value pair: its Value becomes Name, its LocalizedValue becomes LocalizedName,
 	/// and its Key is dropped.
 	/// </summary>
-	[MapperIgnoreSource(nameof(MetricDefinition.Name) + "." + nameof(KeyValue.Key))]
-	[MapProperty(nameof(MetricDefinition.Name) + "." + nameof(KeyValue.Value), nameof(MetricDefinitionUi.Name))]
-	[MapProperty(nameof(MetricDefinition.Name) + "." + nameof(KeyValue.LocalizedValue), nameof(MetricDefinitionUi.LocalizedName))]
+	[MapProperty(nameof(MetricDefinition.Name) + "." + nameof(LocalizableString.Value), nameof(MetricDefinitionUi.Name))]
+	[MapProperty(nameof(MetricDefinition.Name) + "." + nameof(LocalizableString.LocalizedValue), nameof(MetricDefinitionUi.LocalizedName))]
 	public static partial MetricDefinitionUi? ToMetricDefinitionUi(this MetricDefinition? source);
 
 	#endregion

@@ -6,4 +6,5 @@ namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 public class ExchangeOnlineUmMailboxPolicy
 {
     public string Id { get; set; }
+    public ExchangeOnlineUmDialPlan UmDialPlan { get; set; }
 }

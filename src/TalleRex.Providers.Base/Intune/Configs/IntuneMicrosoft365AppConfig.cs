@@ -15,7 +15,7 @@ public class IntuneMicrosoft365AppConfig : IIntuneAppConfig
     public InstallProgressDisplayLevel InstallProgressDisplayLevel { get; set; }
     public bool UseSharedComputerActivation { get; set; }
     public string[] ProductIds { get; set; } = ["o365ProPlusRetail"];
-    public ExcludedApps ExcludedApps { get; set; } = new ExcludedApps();
+    public ExcludedAppsConfig ExcludedApps { get; set; } = new ExcludedAppsConfig();
     public OfficeSuiteUpdateChannel UpdateChannel { get; set; } = OfficeSuiteUpdateChannel.Current;
     public OfficePlatformArchitecture OfficePlatformArchitecture { get; set; } = OfficePlatformArchitecture.x64;
     public string[] LocalesToInstall { get; set; } = ["en-US"];

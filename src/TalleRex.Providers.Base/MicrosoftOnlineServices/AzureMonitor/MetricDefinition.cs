@@ -15,4 +15,5 @@ public class MetricDefinition
     public string PrimaryAggregationType { get; set; }
     public string[] SupportedAggregationTypes { get; set; }
     public bool IsDimensionRequired { get; set; }
+    public MetricAvailability[] MetricAvailabilities { get; set; }
 }

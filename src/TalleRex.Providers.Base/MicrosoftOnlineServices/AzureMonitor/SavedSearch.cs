@@ -8,11 +8,4 @@ public class SavedSearch
     public string? Id { get; set; }
     public string? Name { get; set; }
     public SavedSearchProperties? Properties { get; set; }
-
-    public class SavedSearchProperties
-    {
-        public string? Category { get; set; }
-        public string? DisplayName { get; set; }
-        public string? Query { get; set; }
-    }
 }

@@ -3,7 +3,7 @@ namespace TalleRex.Providers.Base.Intune.Configs.Microsoft365;
 /// <summary>
 /// The Office apps left out of a Microsoft 365 Apps install (true = not installed).
 /// </summary>
-public class ExcludedApps
+public class ExcludedAppsConfig
 {
     public bool Access { get; set; }
     public bool Bing { get; set; }

@@ -3,7 +3,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 /// <summary>
 /// Teams Audio Message Enabled setting.
 /// </summary>
-public enum AudioMessageEnabledType
+public enum AudioMessageEnabledTypeEnum
 {
     UserOverride,
 }

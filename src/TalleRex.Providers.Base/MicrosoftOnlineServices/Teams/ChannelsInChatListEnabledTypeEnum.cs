@@ -3,7 +3,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 /// <summary>
 /// Teams Channels In Chat List Enabled setting.
 /// </summary>
-public enum ChannelsInChatListEnabledType
+public enum ChannelsInChatListEnabledTypeEnum
 {
     Disabled,
 }

@@ -1,4 +1,6 @@
-namespace TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+
+namespace TalleRex.Providers.Base.HostedSolution;
 
 /// <summary>
 /// Mail of a deleted Exchange Online user forwarded to another recipient.
