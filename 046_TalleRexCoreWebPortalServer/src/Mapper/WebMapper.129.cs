@@ -7,7 +7,7 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Database;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Base.Users.Helpers;
+using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Riok.Mapperly.Abstractions;
 

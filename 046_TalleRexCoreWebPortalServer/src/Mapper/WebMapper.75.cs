@@ -1,7 +1,6 @@
 using System.Linq;
 using Riok.Mapperly.Abstractions;
 using System.ComponentModel.DataAnnotations;
-using Server = TalleRex.EnterpriseServer.Base.Dtos.Server;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {

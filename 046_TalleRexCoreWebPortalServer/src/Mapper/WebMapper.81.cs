@@ -12,7 +12,6 @@ using TalleRex.EnterpriseServer.Base.Azure;
 using System.Runtime.CompilerServices;
 using TalleRex.EnterpriseServer.Base.ResourcesChart;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using TalleRex.Providers.Base.UsageReport;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
@@ -191,7 +190,7 @@ public static partial class WebMapper
     /// </summary>
     /// <param name="source">The source value to transform.</param>
     /// <returns>The mapped Stack Data value.</returns>
-    [MapperIgnoreSource(nameof(StackData.Color))]
+    [MapperIgnoreSource("Color")]
     public static partial StackDataUi ToStackDataUi(StackData source);
 
     /// <summary>
