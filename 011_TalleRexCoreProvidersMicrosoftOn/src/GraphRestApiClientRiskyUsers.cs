@@ -12,7 +12,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 /// Reads Identity Protection risk data and risky sign-ins; every call goes through the long-timeout
 /// client.
 /// </summary>
-public class GraphRestApiClientRiskyUsers : GraphRestApiClientBase
+public partial class GraphRestApiClientRiskyUsers : GraphRestApiClientBase
 {
     private const int MaxGraphPageSize = 500;
 

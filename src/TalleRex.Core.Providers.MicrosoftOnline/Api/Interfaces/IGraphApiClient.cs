@@ -26,6 +26,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces
         Task DeleteAutopilotDevice(string deviceId);
         Task<bool> IsDeviceAutopilotRegistered(string azureAdDeviceId);
         Task<string> FindManagedDeviceIdByAzureAdDeviceId(string azureAdDeviceId);
+        Task<bool> IsAzureAdDeviceExists(string azureAdDeviceId);
         DeviceGroupOperationResult AddDevicesToGroup(O365Group group, string[] devicesIds, ManagedDeviceInfo[] existingDevices);
         void AddGroupOwner(string groupId, string ownerUserUpn);
         void AddUserToGroup(O365Group group, string upn, string objectId = null);

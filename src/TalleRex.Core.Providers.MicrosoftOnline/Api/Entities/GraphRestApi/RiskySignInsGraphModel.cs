@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi
+{
+    /// <summary>
+    /// The risky auditLogs/signIns read for a set of users, gathered across the pages Graph returned, or the error of the
+    /// page that failed (check HasErrors first; Url is then the failed request).
+    /// </summary>
+    public class RiskySignInsGraphModel : RestApiErrorModel
+    {
+        public List<GraphRiskySignInsItem> Items { get; set; } = new();
+    }
+}
