@@ -28,7 +28,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
         {
             try
             {
-                MicrosoftGraphApiClientUsersRoles graphClient = GetGraphRestApiClientGroups(settings);
+                GraphRestApiClientGroups graphClient = GetGraphRestApiClientGroups(settings);
                 GraphAccessGroupRecord[] rawGroups = graphClient.GetSecurityGroupsForAccessAsync().GetAwaiter().GetResult();
 
                 // Records without an Id are dropped first, because they could not be addressed
@@ -53,7 +53,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
         {
             try
             {
-                MicrosoftGraphApiClientUsersRoles graphClient = GetGraphRestApiClientGroups(settings);
+                GraphRestApiClientGroups graphClient = GetGraphRestApiClientGroups(settings);
                 GraphAccessGroupRecord? group = graphClient.GetAccessGroupAsync(groupId).GetAwaiter().GetResult();
                 // A group the client does not return becomes null despite the non-nullable return
                 // type, so callers must check for null rather than expect an exception.
@@ -70,7 +70,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
         {
             try
             {
-                MicrosoftGraphApiClientUsersRoles graphClient = GetGraphRestApiClientGroups(settings);
+                GraphRestApiClientGroups graphClient = GetGraphRestApiClientGroups(settings);
                 GraphGroupMemberRecord[] members = graphClient.GetDirectUserMembersAsync(groupId).GetAwaiter().GetResult();
                 return members
                     .Select(m => new EntraGroupMember
@@ -92,7 +92,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
         {
             try
             {
-                MicrosoftGraphApiClientUsersRoles graphClient = GetGraphRestApiClientGroups(settings);
+                GraphRestApiClientGroups graphClient = GetGraphRestApiClientGroups(settings);
                 bool added = graphClient.TryAddMemberAsync(groupId, memberId).GetAwaiter().GetResult();
                 // A false result from the client means the member was already present, not a
                 // failure. Real failures surface as exceptions.
@@ -109,7 +109,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
         {
             try
             {
-                MicrosoftGraphApiClientUsersRoles graphClient = GetGraphRestApiClientGroups(settings);
+                GraphRestApiClientGroups graphClient = GetGraphRestApiClientGroups(settings);
                 bool removed = graphClient.TryRemoveMemberAsync(groupId, memberId).GetAwaiter().GetResult();
                 // A false result means the member was not in the group. This lets repeated
                 // removals succeed without error.
