@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
+using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 using TalleRex.Providers.Base.HostedSolution;
@@ -17,18 +21,22 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.RecoveryServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Sql;
@@ -590,4 +598,73 @@ public interface IMicrosoftOnlineServices
     EnterpriseStateRoaming GetEnterpriseStateRoamingModel(OrganizationO365Settings settings);
     AppSignInActivityItem[] GetServicePrincipalSignInActivities(string tenantId);
     AppSignInActivitiesPage GetServicePrincipalSignInActivitiesPage(string tenantId, int pageSize, string pageToken);
+
+    // MicrosoftOnlineServicesController.5
+    DirectoryRole[] GetDirectoryRoleTemplates(OrganizationO365Settings settings);
+
+    // MicrosoftOnlineServicesController.11
+    Task<NewCreatedSubscription> CreateSubscriptionInAzurePlan(OrganizationO365Settings settings, string subscriptionFriendlyName, string aliasForNewSubscription);
+    ExchangeOnlineMailboxSendOnBehalfItem[] GetMailboxSendOnBehalfUsers(ExchangeOnlineCredentials credentials, string mailboxName);
+    ExchangeOnlineMailboxFullAccessItem[] GetMailboxFullAccessUsers(ExchangeOnlineCredentials credentials, string mailboxName);
+    ExchangeOnlineMailboxSendAsItem[] GetMailboxSendAsUsers(ExchangeOnlineCredentials credentials, string mailboxName);
+    Task<UserMfaStateEnum?> GetUserMfaState(OrganizationO365Settings settings, string azureObjectId);
+    Task UpdateUserMfaState(OrganizationO365Settings settings, string azureObjectId, UserMfaStateEnum mfaState);
+    Task<UserStrongAuthentication> GetAADUserStrongAuthenticationData(OrganizationO365Settings settings, string azureObjectId);
+    IntuneAppleVppTokensModel GetIntuneAppleVppTokens(OrganizationO365Settings settings);
+    List<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroups(ExchangeOnlineCredentials credentials, DistributionGroupType distributionGroupType);
+    PstSearchChunkResult SearchPstArchiveChunk(FileNameContainer sourcePstPath, FileNameContainer resultPstPath, FileNameContainer checkpointFilePath, PstSearchFilters filters, int timeBudgetSeconds);
+    void WriteLocalFileChunk(FileNameContainer path, byte[] data, bool append);
+
+    // MicrosoftOnlineServicesController.12
+    void ReleaseQuarantineMessage(ExchangeOnlineCredentials credentials, ReleaseQuarantineMessageRequest request);
+    void DeleteQuarantineMessage(ExchangeOnlineCredentials credentials, DeleteQuarantineMessageRequest request);
+    List<ExchangeOnlineTenantAllowBlockListItem> NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request);
+    void RemoveTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, RemoveTenantAllowBlockListItemRequest request);
+    EntraGroupInfo[] GetEntraSecurityGroupsForAccess(OrganizationO365Settings settings);
+    EntraGroupInfo GetEntraGroupInfo(OrganizationO365Settings settings, string groupId);
+    EntraGroupMember[] GetEntraGroupDirectMembers(OrganizationO365Settings settings, string groupId);
+    EntraGroupMembershipChange AddEntraGroupMember(OrganizationO365Settings settings, string groupId, string memberId);
+    EntraGroupMembershipChange RemoveEntraGroupMember(OrganizationO365Settings settings, string groupId, string memberId);
+    TenantSensitivityLabel[] GetTenantSensitivityLabels(OrganizationO365Settings settings);
+    SensitivityLabelDeploymentResult DeployDefaultSensitivityLabels(OrganizationO365Settings settings, string tenantDomain, SensitivityLabelDefinition[] labels, string policyName);
+    SensitivityLabelComplianceStatus CheckSensitivityLabelCompliance(OrganizationO365Settings settings, string[] expectedLabelNames);
+
+    // MicrosoftOnlineServicesController.6
+    IntuneAndroidManagedStoreSettings GetIntuneAndroidManagedStoreSettings(OrganizationO365Settings settings);
+    IntuneApplePushNotificationCertificate GetIntuneApplePushNotificationCertificate(OrganizationO365Settings settings);
+    PasswordResetPoliciesModel GetPasswordResetPoliciesModel(OrganizationO365Settings settings);
+    ExchangeOnlineMailboxDelegation GetMailboxDelegation(ExchangeOnlineCredentials credentials, string mailboxName);
+    ExchangeOnlineMailboxDelegation GetMailboxesDelegation(ExchangeOnlineCredentials credentials);
+    Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesContactsAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    void SetMailboxDelegation(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxDelegationUpdate delegation);
+    Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesCalendarAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineMailboxSendOnBehalfItem> GetMailboxesSendOfBehalfUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineMailboxFullAccessItem> GetMailboxesFullAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineMailboxSendAsItem> GetMailboxesSensAsUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroupsByMember(ExchangeOnlineCredentials credentials, string memberPrimaryEmailAddress);
+    ExchangeOnlineMailboxMemberOf? GetMailboxMemberOf(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailboxMemberOf(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxMemberOfUpdate memberOfList);
+    ExchangeOnlineMailoboxFeatures GetMailboxFeatures(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailboxFeatures(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailoboxFeatures features);
+    ExchangeOnlineArchiveEnableResult EnableMailboxArchive(ExchangeOnlineCredentials credentials, string mailboxName, bool enableAutoExpandingArchive);
+    void CreateDistributionGroup(ExchangeOnlineCredentials credentials, ExchangeOnlineCreateDistributionGroup model);
+    ExchangeOnlineDistributionGroupGeneralSettings GetDistributionGroupGeneralSettings(ExchangeOnlineCredentials credentials, string identity);
+    void SetDistributionGroupGeneralSettings(ExchangeOnlineCredentials credentials, ExchangeOnlineDistributionGroupGeneralSettings newSettings);
+    ExchangeOnlineMailbox GetExchangeOnlineMailbox(ExchangeOnlineCredentials credentials, string identity);
+    ExchangeOnlineDistributionGroup GetExchangeOnlineDistributionGroup(ExchangeOnlineCredentials credentials, string identity);
+    void UpdateDistributionGroupMemberOf(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineDistributionGroupMemberOfUpdate updates);
+    ExchangeOnlineDistributionGroupPermissions GetDistributionGroupPermissions(ExchangeOnlineCredentials credentials, string identity);
+    void SetDistributionGroupPermissions(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineDistributionGroupPermissions permissions);
+    ExchangeOnlineOutOfOffice GetMailboxOofSettings(ExchangeOnlineCredentials credentials, string identity);
+    void SetMailboxOofSettings(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineOutOfOffice settings);
+    ExchangeOnlineDistributionGroupMailFlow GetDistributionGroupMailFlow(ExchangeOnlineCredentials credentials, string identity);
+    void SetDistributionGroupMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineDistributionGroupMailFlow mailFlow);
+    List<ExchangeOnlineContactsTableItem> GetMailContacts(ExchangeOnlineCredentials credentials, long filter);
+    void CreateContact(ExchangeOnlineCredentials credentials, ExchangeOnlineCreateContact newContact);
+    ExchangeOnlineContact GetContact(ExchangeOnlineCredentials credentials, string identity);
+    void SetContact(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineContact contact);
+    ExchangeOnlineContactMailFlow GetContactMailFlow(ExchangeOnlineCredentials credentials, string identity);
+    void SetContactMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineContactMailFlow contactFlow);
+    ExchangeOnlineMailboxMailFlow? GetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity);
+    void SetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineMailboxMailFlow mailFlow);
 }

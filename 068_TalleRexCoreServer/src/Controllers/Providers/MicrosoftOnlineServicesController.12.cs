@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.Diagnostics;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage;
 using TalleRex.Providers.Base.HostedSolution;

@@ -117,7 +117,7 @@ namespace TalleRex.Core.Server.Controllers.Providers
         /// </summary>
         [HttpPost]
         public Providers.Base.ExchangeOnlineServices.ExchangeOnlineDistributionGroupTableItem[]? GetExchangeOnlineDistributionGroups(
-            Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) => this.Provider.GetExchangeOnlineDistributionGroups(credentials)?.ToArray();
+            Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials) => this.Provider.GetExchangeOnlineDistributionGroups(credentials, Providers.Base.ExchangeOnlineServices.DistributionGroups.DistributionGroupType.Distribution)?.ToArray();
 
         /// <summary>
         /// Reports whether a group already uses the address. Creation endpoints do not call this

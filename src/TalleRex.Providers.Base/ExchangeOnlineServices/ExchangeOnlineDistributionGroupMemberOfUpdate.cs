@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
+namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
 public class ExchangeOnlineDistributionGroupMemberOfUpdate
 {
