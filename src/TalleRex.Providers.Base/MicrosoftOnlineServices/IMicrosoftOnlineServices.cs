@@ -22,8 +22,11 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
@@ -45,6 +48,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.SharePointOnlineServices;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 
@@ -667,4 +671,60 @@ public interface IMicrosoftOnlineServices
     void SetContactMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineContactMailFlow contactFlow);
     ExchangeOnlineMailboxMailFlow? GetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity);
     void SetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineMailboxMailFlow mailFlow);
+
+    // MicrosoftOnlineServicesController.10
+    List<ExchangeOnlinePublicFolder> GetExchangeOnlinePublicFolders(ExchangeOnlineCredentials credentials);
+    ExchangeOnlineMailboxGeneral GetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName);
+    void CreateMailbox(ExchangeOnlineCredentials credentials, string mailboxName, string password, ExchangeOnlineMailboxShortGeneral generalInformation);
+    void SetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxShortGeneral generalInformation);
+    ExchangeOnlineMailboxContactInformation GetMailBoxContactInformation(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailBoxContactInformation(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxContactInformation contactInformation);
+    void SetMailBoxCustomAttributes(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailBoxCustomAttributes attributes);
+    ExchangeOnlineMailboxMailTips GetMailBoxMailTip(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailBoxMailTip(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxMailTips mailTip);
+    ExchangeOnlineMailboxOrganization? GetMailboxOrganization(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailboxOrganization(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxOrganizationUpdate organization);
+    ExchangeOnlineMailboxUsage? GetMailboxUsage(ExchangeOnlineCredentials credentials, string mailboxName);
+    string UpdateDataCollectionRule(OrganizationO365Settings o365Settings, UpdateDataCollectionRuleRequest request, string subscriptionId);
+    DataCollectionRuleModel[] GetDataCollectionRules(OrganizationO365Settings o365Settings, string resourceGroup, string subscriptionId);
+    AssociateDataCollectionRuleResponse AssociateDataCollectionRule(OrganizationO365Settings o365Settings, AssociateDataCollectionRuleRequest request, string subscriptionId);
+    Task<CustomerSnapshotReportScoresModel> GetCustomerSnapshotReportData(OrganizationO365Settings o365Settings);
+    SecurityAlertsModel GetSecurityAlerts(OrganizationO365Settings settings, int? startWithinLastXDays, string vendorProvider, SecurityAlertStatus? status);
+    SecurityAlert GetSecurityAlertById(OrganizationO365Settings settings, string alertId);
+    void UpdateSecurityAlertStatus(OrganizationO365Settings settings, SecurityAlertUpdateStatusModel securityAlertUpdateStatusModel);
+
+    // MicrosoftOnlineServicesController.4
+    AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings, string subscriptionId);
+    AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings, string subscriptionId);
+    ActionGroupObject CreateOrUpdateAzureEmailActionGroup(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, ActionGroupObject actionGroupEntity);
+    ActivityLogAlertTemplate CreateOrUpdateAzureActivityLogAlert(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, string name, string description, string resourceId, AlertCategory category, string operationName, string savedSearchName, string savedSearchQuery, AlertEventLevel[] eventLevels, AlertStatus[] statuses, string caller, string actionGroupId, bool enabled);
+    MetricAlertTemplate CreateOrUpdateAzureMetricAlert(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, string name, string description, string resourceId, string actionGroupId, bool enabled, int severity, string savedSearchName, string savedSearchQuery, string evaluationFrequency, string windowSize, MetricCriteria[] metricCriterias);
+    ActivityLogAlertTemplate GetAzureActivityLogAlert(OrganizationO365Settings o365Settings, string resourceGroup, string name);
+    AlertTemplate[] GetAzureAlertRules(OrganizationO365Settings o365Settings);
+    AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(OrganizationO365Settings o365Settings);
+    AzureResource[] GetAzureResources(OrganizationO365Settings o365Settings);
+    AzureResourcesPage GetAzureResourcesPage(OrganizationO365Settings o365Settings, int pageSize, int pageIndex);
+    ActivityLogOperation[] GetAzureActivityLogOperations(OrganizationO365Settings o365Settings, string resourceType);
+    LogAlertActionTemplate CreateOrUpdateAzureLogAlertAction(OrganizationO365Settings o365Settings, LogAlertRuleRequest request);
+    SharePointOnlineSiteCollection[] GetAllSharePointOnlineSiteCollections(OrganizationO365Settings settings, bool withDetails);
+    void CreateSharePointOnlineSiteCollection(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings);
+    void DeleteSharePointOnlineSiteCollection(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings);
+    void UpdateSharePointOnlineStorageQuotas(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings);
+    SharePointOnlineSiteDiskSpace[] GetSharePointOnlineSitesDiskSpaces(OrganizationO365Settings settings);
+    SharePointOnlineSiteCollection GetSiteCollection(int siteId, OrganizationO365Settings settings);
+    Task<MSCloudAgreement[]> GetCustomerAgreements(string customerId);
+    bool FileExists(FileNameContainer fileNameWithPath);
+    void FileCreate(FileNameContainer fileNameWithPath);
+    void FileDelete(FileNameContainer fileNameWithPath);
+    void PersonalStorageTryOpen(FileNameContainer pstFileName);
+    void PersonalStorageCreate(FileNameContainer pstFileName);
+    void CreateFoldersInPst(string pstFileName, EwsFolder[] folders, EwsFolderChange[] foldersChanges, string primaryPstMailboxFolder);
+    string? GetFolderIdFromPst(string pstFileName, string primaryPstMailboxFolder, EwsFolderChange[] foldersChanges, EwsFolder fcFolder);
+    void AddItemsToPst(string pstFileName, MessageForSavingToPst[] mapiMessages);
+    void WriteExportMailboxProcessItem(FileNameContainer processInfoFileName, string itemId);
+    ExchangeOnlineMailboxRuleMessageClassification[] GetMessageClassification(ExchangeOnlineCredentials credentials);
+    ExchangeOnlineMailboxRuleInstance[] GetMailboxRules(ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity);
+    ExchangeOnlineTransportRule[] GetTransportRules(ExchangeOnlineCredentials credentials, string identity, bool getOnlyBasicInfo = false);
+    string CreateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
+    bool UpdateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
 }
