@@ -15,7 +15,7 @@ namespace TalleRex.Core.Server.Client
     /// with the same body. A change to one member of a pair has to be mirrored in the other, or the
     /// sync and async callers will reach the server differently.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy : Base.BaseProxy.Base.ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy : Base.BaseProxy.Base.ServiceProxy
     {
         public ExchangeOnlineMailboxUsage GetMailboxUsage(ExchangeOnlineCredentials credentials, string mailboxName)
         {
