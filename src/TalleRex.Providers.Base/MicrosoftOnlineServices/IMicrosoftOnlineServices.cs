@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
+using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
 using TalleRex.Providers.Base.ExchangeOnlineServices.EmailTriage;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Retentions;
 using TalleRex.Providers.Base.HostedSolution;
@@ -17,18 +21,25 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureStorageAccounts;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Copilot;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.CustomerSnapshotReport;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataProtection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Databases;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderForCloud;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailSubmission;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.RecoveryServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Sql;
@@ -37,6 +48,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Web;
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.SharePointOnlineServices;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 
@@ -590,4 +602,129 @@ public interface IMicrosoftOnlineServices
     EnterpriseStateRoaming GetEnterpriseStateRoamingModel(OrganizationO365Settings settings);
     AppSignInActivityItem[] GetServicePrincipalSignInActivities(string tenantId);
     AppSignInActivitiesPage GetServicePrincipalSignInActivitiesPage(string tenantId, int pageSize, string pageToken);
+
+    // MicrosoftOnlineServicesController.5
+    DirectoryRole[] GetDirectoryRoleTemplates(OrganizationO365Settings settings);
+
+    // MicrosoftOnlineServicesController.11
+    Task<NewCreatedSubscription> CreateSubscriptionInAzurePlan(OrganizationO365Settings settings, string subscriptionFriendlyName, string aliasForNewSubscription);
+    ExchangeOnlineMailboxSendOnBehalfItem[] GetMailboxSendOnBehalfUsers(ExchangeOnlineCredentials credentials, string mailboxName);
+    ExchangeOnlineMailboxFullAccessItem[] GetMailboxFullAccessUsers(ExchangeOnlineCredentials credentials, string mailboxName);
+    ExchangeOnlineMailboxSendAsItem[] GetMailboxSendAsUsers(ExchangeOnlineCredentials credentials, string mailboxName);
+    Task<UserMfaStateEnum?> GetUserMfaState(OrganizationO365Settings settings, string azureObjectId);
+    Task UpdateUserMfaState(OrganizationO365Settings settings, string azureObjectId, UserMfaStateEnum mfaState);
+    Task<UserStrongAuthentication> GetAADUserStrongAuthenticationData(OrganizationO365Settings settings, string azureObjectId);
+    IntuneAppleVppTokensModel GetIntuneAppleVppTokens(OrganizationO365Settings settings);
+    List<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroups(ExchangeOnlineCredentials credentials, DistributionGroupType distributionGroupType);
+    PstSearchChunkResult SearchPstArchiveChunk(FileNameContainer sourcePstPath, FileNameContainer resultPstPath, FileNameContainer checkpointFilePath, PstSearchFilters filters, int timeBudgetSeconds);
+    void WriteLocalFileChunk(FileNameContainer path, byte[] data, bool append);
+
+    // MicrosoftOnlineServicesController.12
+    void ReleaseQuarantineMessage(ExchangeOnlineCredentials credentials, ReleaseQuarantineMessageRequest request);
+    void DeleteQuarantineMessage(ExchangeOnlineCredentials credentials, DeleteQuarantineMessageRequest request);
+    List<ExchangeOnlineTenantAllowBlockListItem> NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request);
+    void RemoveTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, RemoveTenantAllowBlockListItemRequest request);
+    EntraGroupInfo[] GetEntraSecurityGroupsForAccess(OrganizationO365Settings settings);
+    EntraGroupInfo GetEntraGroupInfo(OrganizationO365Settings settings, string groupId);
+    EntraGroupMember[] GetEntraGroupDirectMembers(OrganizationO365Settings settings, string groupId);
+    EntraGroupMembershipChange AddEntraGroupMember(OrganizationO365Settings settings, string groupId, string memberId);
+    EntraGroupMembershipChange RemoveEntraGroupMember(OrganizationO365Settings settings, string groupId, string memberId);
+    TenantSensitivityLabel[] GetTenantSensitivityLabels(OrganizationO365Settings settings);
+    SensitivityLabelDeploymentResult DeployDefaultSensitivityLabels(OrganizationO365Settings settings, string tenantDomain, SensitivityLabelDefinition[] labels, string policyName);
+    SensitivityLabelComplianceStatus CheckSensitivityLabelCompliance(OrganizationO365Settings settings, string[] expectedLabelNames);
+
+    // MicrosoftOnlineServicesController.6
+    IntuneAndroidManagedStoreSettings GetIntuneAndroidManagedStoreSettings(OrganizationO365Settings settings);
+    IntuneApplePushNotificationCertificate GetIntuneApplePushNotificationCertificate(OrganizationO365Settings settings);
+    PasswordResetPoliciesModel GetPasswordResetPoliciesModel(OrganizationO365Settings settings);
+    ExchangeOnlineMailboxDelegation GetMailboxDelegation(ExchangeOnlineCredentials credentials, string mailboxName);
+    ExchangeOnlineMailboxDelegation GetMailboxesDelegation(ExchangeOnlineCredentials credentials);
+    Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesContactsAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    void SetMailboxDelegation(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxDelegationUpdate delegation);
+    Collection<ExchangeOnlineMailboxFolderAccessItem> GetMailboxesCalendarAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineMailboxSendOnBehalfItem> GetMailboxesSendOfBehalfUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineMailboxFullAccessItem> GetMailboxesFullAccessUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineMailboxSendAsItem> GetMailboxesSensAsUsers(ExchangeOnlineCredentials credentials, string userPrincipalName = null);
+    Collection<ExchangeOnlineDistributionGroupTableItem> GetExchangeOnlineDistributionGroupsByMember(ExchangeOnlineCredentials credentials, string memberPrimaryEmailAddress);
+    ExchangeOnlineMailboxMemberOf? GetMailboxMemberOf(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailboxMemberOf(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxMemberOfUpdate memberOfList);
+    ExchangeOnlineMailoboxFeatures GetMailboxFeatures(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailboxFeatures(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailoboxFeatures features);
+    ExchangeOnlineArchiveEnableResult EnableMailboxArchive(ExchangeOnlineCredentials credentials, string mailboxName, bool enableAutoExpandingArchive);
+    void CreateDistributionGroup(ExchangeOnlineCredentials credentials, ExchangeOnlineCreateDistributionGroup model);
+    ExchangeOnlineDistributionGroupGeneralSettings GetDistributionGroupGeneralSettings(ExchangeOnlineCredentials credentials, string identity);
+    void SetDistributionGroupGeneralSettings(ExchangeOnlineCredentials credentials, ExchangeOnlineDistributionGroupGeneralSettings newSettings);
+    ExchangeOnlineMailbox GetExchangeOnlineMailbox(ExchangeOnlineCredentials credentials, string identity);
+    ExchangeOnlineDistributionGroup GetExchangeOnlineDistributionGroup(ExchangeOnlineCredentials credentials, string identity);
+    void UpdateDistributionGroupMemberOf(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineDistributionGroupMemberOfUpdate updates);
+    ExchangeOnlineDistributionGroupPermissions GetDistributionGroupPermissions(ExchangeOnlineCredentials credentials, string identity);
+    void SetDistributionGroupPermissions(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineDistributionGroupPermissions permissions);
+    ExchangeOnlineOutOfOffice GetMailboxOofSettings(ExchangeOnlineCredentials credentials, string identity);
+    void SetMailboxOofSettings(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineOutOfOffice settings);
+    ExchangeOnlineDistributionGroupMailFlow GetDistributionGroupMailFlow(ExchangeOnlineCredentials credentials, string identity);
+    void SetDistributionGroupMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineDistributionGroupMailFlow mailFlow);
+    List<ExchangeOnlineContactsTableItem> GetMailContacts(ExchangeOnlineCredentials credentials, long filter);
+    void CreateContact(ExchangeOnlineCredentials credentials, ExchangeOnlineCreateContact newContact);
+    ExchangeOnlineContact GetContact(ExchangeOnlineCredentials credentials, string identity);
+    void SetContact(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineContact contact);
+    ExchangeOnlineContactMailFlow GetContactMailFlow(ExchangeOnlineCredentials credentials, string identity);
+    void SetContactMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineContactMailFlow contactFlow);
+    ExchangeOnlineMailboxMailFlow? GetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity);
+    void SetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineMailboxMailFlow mailFlow);
+
+    // MicrosoftOnlineServicesController.10
+    List<ExchangeOnlinePublicFolder> GetExchangeOnlinePublicFolders(ExchangeOnlineCredentials credentials);
+    ExchangeOnlineMailboxGeneral GetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName);
+    void CreateMailbox(ExchangeOnlineCredentials credentials, string mailboxName, string password, ExchangeOnlineMailboxShortGeneral generalInformation);
+    void SetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxShortGeneral generalInformation);
+    ExchangeOnlineMailboxContactInformation GetMailBoxContactInformation(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailBoxContactInformation(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxContactInformation contactInformation);
+    void SetMailBoxCustomAttributes(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailBoxCustomAttributes attributes);
+    ExchangeOnlineMailboxMailTips GetMailBoxMailTip(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailBoxMailTip(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxMailTips mailTip);
+    ExchangeOnlineMailboxOrganization? GetMailboxOrganization(ExchangeOnlineCredentials credentials, string mailboxName);
+    void SetMailboxOrganization(ExchangeOnlineCredentials credentials, string mailboxName, ExchangeOnlineMailboxOrganizationUpdate organization);
+    ExchangeOnlineMailboxUsage? GetMailboxUsage(ExchangeOnlineCredentials credentials, string mailboxName);
+    string UpdateDataCollectionRule(OrganizationO365Settings o365Settings, UpdateDataCollectionRuleRequest request, string subscriptionId);
+    DataCollectionRuleModel[] GetDataCollectionRules(OrganizationO365Settings o365Settings, string resourceGroup, string subscriptionId);
+    AssociateDataCollectionRuleResponse AssociateDataCollectionRule(OrganizationO365Settings o365Settings, AssociateDataCollectionRuleRequest request, string subscriptionId);
+    Task<CustomerSnapshotReportScoresModel> GetCustomerSnapshotReportData(OrganizationO365Settings o365Settings);
+    SecurityAlertsModel GetSecurityAlerts(OrganizationO365Settings settings, int? startWithinLastXDays, string vendorProvider, SecurityAlertStatus? status);
+    SecurityAlert GetSecurityAlertById(OrganizationO365Settings settings, string alertId);
+    void UpdateSecurityAlertStatus(OrganizationO365Settings settings, SecurityAlertUpdateStatusModel securityAlertUpdateStatusModel);
+
+    // MicrosoftOnlineServicesController.4
+    AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings, string subscriptionId);
+    AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings, string subscriptionId);
+    ActionGroupObject CreateOrUpdateAzureEmailActionGroup(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, ActionGroupObject actionGroupEntity);
+    ActivityLogAlertTemplate CreateOrUpdateAzureActivityLogAlert(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, string name, string description, string resourceId, AlertCategory category, string operationName, string savedSearchName, string savedSearchQuery, AlertEventLevel[] eventLevels, AlertStatus[] statuses, string caller, string actionGroupId, bool enabled);
+    MetricAlertTemplate CreateOrUpdateAzureMetricAlert(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, string name, string description, string resourceId, string actionGroupId, bool enabled, int severity, string savedSearchName, string savedSearchQuery, string evaluationFrequency, string windowSize, MetricCriteria[] metricCriterias);
+    ActivityLogAlertTemplate GetAzureActivityLogAlert(OrganizationO365Settings o365Settings, string resourceGroup, string name);
+    AlertTemplate[] GetAzureAlertRules(OrganizationO365Settings o365Settings);
+    AzureAlertRuleDetails[] GetAzureAlertRulesWithDetails(OrganizationO365Settings o365Settings);
+    AzureResource[] GetAzureResources(OrganizationO365Settings o365Settings);
+    AzureResourcesPage GetAzureResourcesPage(OrganizationO365Settings o365Settings, int pageSize, int pageIndex);
+    ActivityLogOperation[] GetAzureActivityLogOperations(OrganizationO365Settings o365Settings, string resourceType);
+    LogAlertActionTemplate CreateOrUpdateAzureLogAlertAction(OrganizationO365Settings o365Settings, LogAlertRuleRequest request);
+    SharePointOnlineSiteCollection[] GetAllSharePointOnlineSiteCollections(OrganizationO365Settings settings, bool withDetails);
+    void CreateSharePointOnlineSiteCollection(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings);
+    void DeleteSharePointOnlineSiteCollection(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings);
+    void UpdateSharePointOnlineStorageQuotas(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings);
+    SharePointOnlineSiteDiskSpace[] GetSharePointOnlineSitesDiskSpaces(OrganizationO365Settings settings);
+    SharePointOnlineSiteCollection GetSiteCollection(int siteId, OrganizationO365Settings settings);
+    Task<MSCloudAgreement[]> GetCustomerAgreements(string customerId);
+    bool FileExists(FileNameContainer fileNameWithPath);
+    void FileCreate(FileNameContainer fileNameWithPath);
+    void FileDelete(FileNameContainer fileNameWithPath);
+    void PersonalStorageTryOpen(FileNameContainer pstFileName);
+    void PersonalStorageCreate(FileNameContainer pstFileName);
+    void CreateFoldersInPst(string pstFileName, EwsFolder[] folders, EwsFolderChange[] foldersChanges, string primaryPstMailboxFolder);
+    string? GetFolderIdFromPst(string pstFileName, string primaryPstMailboxFolder, EwsFolderChange[] foldersChanges, EwsFolder fcFolder);
+    void AddItemsToPst(string pstFileName, MessageForSavingToPst[] mapiMessages);
+    void WriteExportMailboxProcessItem(FileNameContainer processInfoFileName, string itemId);
+    ExchangeOnlineMailboxRuleMessageClassification[] GetMessageClassification(ExchangeOnlineCredentials credentials);
+    ExchangeOnlineMailboxRuleInstance[] GetMailboxRules(ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity);
+    ExchangeOnlineTransportRule[] GetTransportRules(ExchangeOnlineCredentials credentials, string identity, bool getOnlyBasicInfo = false);
+    string CreateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
+    bool UpdateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
 }
