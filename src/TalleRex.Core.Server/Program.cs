@@ -48,6 +48,7 @@ public class Program
 		builder.Services.AddControllersWithViews(options =>
 		{
 			PostJsonModelBinderProvider.Register(options);
+			options.Conventions.Add(new PostJsonParameterConvention());
 			options.Filters.Add<HttpResponseExceptionFilter>();
 		}).AddNewtonsoftJson(options =>
 		{
