@@ -149,7 +149,7 @@ namespace TalleRex.Core.Server.Client
             // the server side changes with it.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<ExchangeOnlineMailboxMemberOf, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxMemberOf"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName }));
+                new { credentials = credentials, mailboxName = mailboxName }));
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -168,7 +168,7 @@ namespace TalleRex.Core.Server.Client
             // This uses the same exchangeOnlineCredentials field name as GetMailboxMemberOf. The
             // async and blocking forms of each call must not drift apart.
             var result = await this.SendPostRequestAsync<ExchangeOnlineMailboxMemberOf, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxMemberOf"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName });
+                new { credentials = credentials, mailboxName = mailboxName });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -188,7 +188,7 @@ namespace TalleRex.Core.Server.Client
             // failure is read back, and nothing from the server's reply is returned to the caller.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/SetMailboxMemberOf"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName, memberOfList = memberOfList }));
+                new { credentials = credentials, mailboxName = mailboxName, memberOfList = memberOfList }));
 
             // Because the method returns nothing, this check is the only way a failed update
             // reaches the caller.
@@ -209,7 +209,7 @@ namespace TalleRex.Core.Server.Client
             // The whole update object is sent under memberOfList, together with the mailbox name.
             // The body must match the blocking version.
             var result = await this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/SetMailboxMemberOf"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName, memberOfList = memberOfList });
+                new { credentials = credentials, mailboxName = mailboxName, memberOfList = memberOfList });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -265,7 +265,7 @@ namespace TalleRex.Core.Server.Client
             // other per-mailbox calls.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<ExchangeOnlineMailoboxFeatures, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxFeatures"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName }));
+                new { credentials = credentials, mailboxName = mailboxName }));
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -282,7 +282,7 @@ namespace TalleRex.Core.Server.Client
         public async System.Threading.Tasks.Task<ExchangeOnlineMailoboxFeatures> GetMailboxFeaturesAsync(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string mailboxName)
         {
             var result = await this.SendPostRequestAsync<ExchangeOnlineMailoboxFeatures, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxFeatures"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName });
+                new { credentials = credentials, mailboxName = mailboxName });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -302,7 +302,7 @@ namespace TalleRex.Core.Server.Client
             // the same type, so a value read there can be sent back here.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/SetMailboxFeatures"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName, features = features }));
+                new { credentials = credentials, mailboxName = mailboxName, features = features }));
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -320,7 +320,7 @@ namespace TalleRex.Core.Server.Client
         {
             // This body must match the blocking SetMailboxFeatures request.
             var result = await this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/SetMailboxFeatures"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName, features = features });
+                new { credentials = credentials, mailboxName = mailboxName, features = features });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -342,7 +342,7 @@ namespace TalleRex.Core.Server.Client
                 this.SendPostRequestAsync<ExchangeOnlineArchiveEnableResult, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/EnableMailboxArchive"),
                 new
                 {
-                    exchangeOnlineCredentials = credentials,
+                    credentials = credentials,
                     mailboxName = mailboxName,
                     enableAutoExpandingArchive = enableAutoExpandingArchive
                 }));
@@ -368,7 +368,7 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync<ExchangeOnlineArchiveEnableResult, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/EnableMailboxArchive"),
                 new
                 {
-                    exchangeOnlineCredentials = credentials,
+                    credentials = credentials,
                     mailboxName = mailboxName,
                     enableAutoExpandingArchive = enableAutoExpandingArchive
                 });
@@ -389,7 +389,7 @@ namespace TalleRex.Core.Server.Client
             // This call has no response type. Only the success flag is checked.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/StartManagedFolderAssistant"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName }));
+                new { credentials = credentials, mailboxName = mailboxName }));
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -406,7 +406,7 @@ namespace TalleRex.Core.Server.Client
         {
             // This body must match the blocking StartManagedFolderAssistant request.
             var result = await this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/StartManagedFolderAssistant"),
-                new { exchangeOnlineCredentials = credentials, mailboxName = mailboxName });
+                new { credentials = credentials, mailboxName = mailboxName });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -425,7 +425,7 @@ namespace TalleRex.Core.Server.Client
             // example with DistributionGroupWithEmailAddressExists.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateDistributionGroup"),
-                new { exchangeOnlineCredentials = credentials, newDistributionGroup = newDistributionGroup }));
+                new { credentials = credentials, newDistributionGroup = newDistributionGroup }));
 
             // A failed create is raised as an exception and never ignored silently, because
             // nothing else is returned to signal it.
@@ -443,7 +443,7 @@ namespace TalleRex.Core.Server.Client
         {
             // This body must match the blocking CreateDistributionGroup request.
             var result = await this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateDistributionGroup"),
-                new { exchangeOnlineCredentials = credentials, newDistributionGroup = newDistributionGroup });
+                new { credentials = credentials, newDistributionGroup = newDistributionGroup });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -459,7 +459,7 @@ namespace TalleRex.Core.Server.Client
             // name is used by GetDistributionGroupGeneralSettings.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteDistributionGroup"),
-                new { exchangeOnlineCredentials = credentials, identity = identity }));
+                new { credentials = credentials, identity = identity }));
 
             // A failed delete throws. On success the method simply returns.
             if (result.IsSuccess is false)
@@ -476,7 +476,7 @@ namespace TalleRex.Core.Server.Client
         {
             // This body must match the blocking DeleteDistributionGroup request.
             var result = await this.SendPostRequestAsync(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteDistributionGroup"),
-                new { exchangeOnlineCredentials = credentials, identity = identity });
+                new { credentials = credentials, identity = identity });
 
             if (result.IsSuccess is false)
                 throw result.GetException();
@@ -493,7 +493,7 @@ namespace TalleRex.Core.Server.Client
             // works for one call is therefore the same form the other expects.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<ExchangeOnlineDistributionGroupGeneralSettings, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetDistributionGroupGeneralSettings"),
-                new { exchangeOnlineCredentials = credentials, identity = identity }));
+                new { credentials = credentials, identity = identity }));
 
             // The exception comes from the server result. Data is not read on failure.
             if (result.IsSuccess is false)
@@ -511,7 +511,7 @@ namespace TalleRex.Core.Server.Client
         {
             // This body must match the blocking GetDistributionGroupGeneralSettings request.
             var result = await this.SendPostRequestAsync<ExchangeOnlineDistributionGroupGeneralSettings, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetDistributionGroupGeneralSettings"),
-                new { exchangeOnlineCredentials = credentials, identity = identity });
+                new { credentials = credentials, identity = identity });
 
             if (result.IsSuccess is false)
                 throw result.GetException();

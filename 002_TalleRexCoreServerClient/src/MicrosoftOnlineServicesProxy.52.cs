@@ -25,10 +25,10 @@ namespace TalleRex.Core.Server.Client
             var response = await this.SendPostRequestAsync<PhoneAuthMethod, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/CreatePhoneAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneNumber = phoneNumber,
-                    PhoneType = phoneType
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneNumber = phoneNumber,
+                    phoneType = phoneType
                 });
 
             // Any unsuccessful response becomes an exception built by the response itself. Callers
@@ -52,9 +52,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeletePhoneAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneMethodId = phoneMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneMethodId = phoneMethodId
                 }));
 
             // Operations without a return value report failure only by throwing. On success the
@@ -70,9 +70,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeletePhoneAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneMethodId = phoneMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneMethodId = phoneMethodId
                 });
 
             if (!result.IsSuccess)
@@ -90,9 +90,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/PhoneAuthMethodEnableSmsSignIn"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneMethodId = phoneMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneMethodId = phoneMethodId
                 }));
 
             if (!result.IsSuccess)
@@ -106,9 +106,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/PhoneAuthMethodEnableSmsSignIn"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneMethodId = phoneMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneMethodId = phoneMethodId
                 });
 
             if (!result.IsSuccess)
@@ -126,9 +126,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/PhoneAuthMethodDisableSmsSignIn"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneMethodId = phoneMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneMethodId = phoneMethodId
                 }));
 
             if (!result.IsSuccess)
@@ -142,9 +142,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/PhoneAuthMethodDisableSmsSignIn"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    PhoneMethodId = phoneMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    phoneMethodId = phoneMethodId
                 });
 
             if (!result.IsSuccess)
@@ -165,11 +165,11 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() => this.SendPostRequestAsync<TemporaryAccessPassAuthMethod, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateTemporaryAccessPassAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    LifeTimeMinutes = lifeTimeMinutes,
-                    IsUsableOnce = isUsableOnce,
-                    StartDateTime = startDateTime
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    lifeTimeMinutes = lifeTimeMinutes,
+                    isUsableOnce = isUsableOnce,
+                    startDateTime = startDateTime
                 }));
 
             if (!response.IsSuccess)
@@ -191,11 +191,11 @@ namespace TalleRex.Core.Server.Client
             var response = await this.SendPostRequestAsync<TemporaryAccessPassAuthMethod, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateTemporaryAccessPassAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    LifeTimeMinutes = lifeTimeMinutes,
-                    IsUsableOnce = isUsableOnce,
-                    StartDateTime = startDateTime
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    lifeTimeMinutes = lifeTimeMinutes,
+                    isUsableOnce = isUsableOnce,
+                    startDateTime = startDateTime
                 });
 
             if (!response.IsSuccess)
@@ -215,9 +215,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteTemporaryAccessPassAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    TemporaryAccessPassMethodId = temporaryAccessPassMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    temporaryAccessPassMethodId = temporaryAccessPassMethodId
                 }));
 
             if (!result.IsSuccess)
@@ -231,9 +231,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteTemporaryAccessPassAuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    TemporaryAccessPassMethodId = temporaryAccessPassMethodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    temporaryAccessPassMethodId = temporaryAccessPassMethodId
                 });
 
             if (!result.IsSuccess)
@@ -252,9 +252,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteFido2AuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 }));
 
             if (!result.IsSuccess)
@@ -268,9 +268,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteFido2AuthMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 });
 
             if (!result.IsSuccess)
@@ -288,9 +288,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteMicrosoftAuthenticatorMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 }));
 
             if (!result.IsSuccess)
@@ -304,9 +304,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteMicrosoftAuthenticatorMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 });
 
             if (!result.IsSuccess)
@@ -323,9 +323,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteSoftwareOathMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 }));
 
             if (!result.IsSuccess)
@@ -339,9 +339,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteSoftwareOathMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 });
 
             if (!result.IsSuccess)
@@ -358,9 +358,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteWindowsHelloForBusinessMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 }));
 
             if (!result.IsSuccess)
@@ -374,9 +374,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/DeleteWindowsHelloForBusinessMethod"),
                 new
                 {
-                    Settings = settings,
-                    UserPrincipalName = userPrincipalName,
-                    MethodId = methodId
+                    settings = settings,
+                    userPrincipalName = userPrincipalName,
+                    methodId = methodId
                 });
 
             if (!result.IsSuccess)
@@ -401,9 +401,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/RemoveDisclaimer"),
                 new
                 {
-                    Credentials = credentials,
-                    Identity = identity,
-                    Name = name
+                    credentials = credentials,
+                    identity = identity,
+                    name = name
                 }));
 
             if (!result.IsSuccess)
@@ -417,9 +417,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/RemoveDisclaimer"),
                 new
                 {
-                    Credentials = credentials,
-                    Identity = identity,
-                    Name = name
+                    credentials = credentials,
+                    identity = identity,
+                    name = name
                 });
 
             if (!result.IsSuccess)
@@ -436,9 +436,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/RemoveDisclaimerMember"),
                 new
                 {
-                    Credentials = credentials,
-                    MemberEmail = memberEmail,
-                    DisclaimerName = disclaimerName
+                    credentials = credentials,
+                    memberEmail = memberEmail,
+                    disclaimerName = disclaimerName
                 }));
 
             if (!result.IsSuccess)
@@ -452,9 +452,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/RemoveDisclaimerMember"),
                 new
                 {
-                    Credentials = credentials,
-                    MemberEmail = memberEmail,
-                    DisclaimerName = disclaimerName
+                    credentials = credentials,
+                    memberEmail = memberEmail,
+                    disclaimerName = disclaimerName
                 });
 
             if (!result.IsSuccess)
@@ -472,9 +472,9 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/AddDisclaimerMember"),
                 new
                 {
-                    Credentials = credentials,
-                    MemberEmail = memberEmail,
-                    DisclaimerName = disclaimerName
+                    credentials = credentials,
+                    memberEmail = memberEmail,
+                    disclaimerName = disclaimerName
                 }));
 
             if (!result.IsSuccess)
@@ -488,9 +488,9 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/AddDisclaimerMember"),
                 new
                 {
-                    Credentials = credentials,
-                    MemberEmail = memberEmail,
-                    DisclaimerName = disclaimerName
+                    credentials = credentials,
+                    memberEmail = memberEmail,
+                    disclaimerName = disclaimerName
                 });
 
             if (!result.IsSuccess)
@@ -511,9 +511,9 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() => this.SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/SyncDisclaimerMembers"),
                 new
                 {
-                    Credentials = credentials,
-                    DisclaimerName = disclaimerName,
-                    MemberEmails = memberEmails
+                    credentials = credentials,
+                    disclaimerName = disclaimerName,
+                    memberEmails = memberEmails
                 }));
 
             if (!response.IsSuccess)
@@ -534,9 +534,9 @@ namespace TalleRex.Core.Server.Client
             var response = await this.SendPostRequestAsync<string[], object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/SyncDisclaimerMembers"),
                 new
                 {
-                    Credentials = credentials,
-                    DisclaimerName = disclaimerName,
-                    MemberEmails = memberEmails
+                    credentials = credentials,
+                    disclaimerName = disclaimerName,
+                    memberEmails = memberEmails
                 });
 
             if (!response.IsSuccess)
@@ -556,8 +556,8 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateDisclaimer"),
                 new
                 {
-                    Credentials = credentials,
-                    Disclaimer = disclaimer
+                    credentials = credentials,
+                    disclaimer = disclaimer
                 }));
 
             if (!result.IsSuccess)
@@ -571,8 +571,8 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateDisclaimer"),
                 new
                 {
-                    Credentials = credentials,
-                    Disclaimer = disclaimer
+                    credentials = credentials,
+                    disclaimer = disclaimer
                 });
 
             if (!result.IsSuccess)
@@ -589,8 +589,8 @@ namespace TalleRex.Core.Server.Client
             var result = AsyncHelpers.RunSync(() => this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateDisclaimer"),
                 new
                 {
-                    Credentials = credentials,
-                    Disclaimer = disclaimer
+                    credentials = credentials,
+                    disclaimer = disclaimer
                 }));
 
             if (!result.IsSuccess)
@@ -608,8 +608,8 @@ namespace TalleRex.Core.Server.Client
             var result = await this.SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateDisclaimer"),
                 new
                 {
-                    Credentials = credentials,
-                    Disclaimer = disclaimer
+                    credentials = credentials,
+                    disclaimer = disclaimer
                 });
 
             if (!result.IsSuccess)
