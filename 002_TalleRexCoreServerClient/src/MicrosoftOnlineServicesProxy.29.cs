@@ -142,11 +142,8 @@ namespace TalleRex.Core.Server.Client
         /// <returns></returns>
         public ExchangeOnlineMailboxMemberOf GetMailboxMemberOf(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string mailboxName)
         {
-            // This body names the credentials field exchangeOnlineCredentials, while the
-            // distribution group list, lookup and by-member calls above name it credentials. The
-            // property names of the anonymous object become the field names of the posted body, so
-            // renaming either one changes what the server receives. Keep each name as it is unless
-            // the server side changes with it.
+            // The property names of the anonymous object become the field names of the posted body,
+            // which the server binds to the action's parameters by name (credentials, mailboxName).
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<ExchangeOnlineMailboxMemberOf, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxMemberOf"),
                 new { credentials = credentials, mailboxName = mailboxName }));
@@ -165,7 +162,7 @@ namespace TalleRex.Core.Server.Client
         /// <returns></returns>
         public async System.Threading.Tasks.Task<ExchangeOnlineMailboxMemberOf> GetMailboxMemberOfAsync(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string mailboxName)
         {
-            // This uses the same exchangeOnlineCredentials field name as GetMailboxMemberOf. The
+            // This uses the same credentials field name as GetMailboxMemberOf. The
             // async and blocking forms of each call must not drift apart.
             var result = await this.SendPostRequestAsync<ExchangeOnlineMailboxMemberOf, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxMemberOf"),
                 new { credentials = credentials, mailboxName = mailboxName });
@@ -225,7 +222,7 @@ namespace TalleRex.Core.Server.Client
         public string[] GetArchiveEnabledMailboxes(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
             // As with the distribution group listing, the credentials object is the entire body.
-            // It is not nested under exchangeOnlineCredentials.
+            // It is not nested under a credentials field.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<string[], object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetArchiveEnabledMailboxes"), credentials));
 
@@ -261,7 +258,7 @@ namespace TalleRex.Core.Server.Client
         /// <returns></returns>
         public ExchangeOnlineMailoboxFeatures GetMailboxFeatures(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string mailboxName)
         {
-            // This uses the exchangeOnlineCredentials and mailboxName field names shared by the
+            // This uses the credentials and mailboxName field names shared by the
             // other per-mailbox calls.
             var result = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<ExchangeOnlineMailoboxFeatures, object>(this.EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxFeatures"),

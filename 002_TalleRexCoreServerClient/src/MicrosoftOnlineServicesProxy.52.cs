@@ -20,8 +20,8 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public async Task<PhoneAuthMethod> CreatePhoneAuthMethodAsync(OrganizationO365Settings settings, string userPrincipalName, string phoneNumber, AuthPhoneType phoneType)
         {
-            // The anonymous object's member names make up the request body. Renaming Settings,
-            // UserPrincipalName, PhoneNumber or PhoneType changes what the service receives.
+            // The anonymous object's member names make up the request body. Renaming settings,
+            // userPrincipalName, phoneNumber or phoneType changes what the service receives.
             var response = await this.SendPostRequestAsync<PhoneAuthMethod, object>(EnviromentHelper.GetUri("MicrosoftOnlineServices/CreatePhoneAuthMethod"),
                 new
                 {
@@ -244,7 +244,7 @@ namespace TalleRex.Core.Server.Client
 
         /// <summary>
         /// The delete calls for security keys, authenticator apps, software OATH tokens and Windows
-        /// Hello all share this pattern. Settings, the user principal name and MethodId are posted
+        /// Hello all share this pattern. settings, userPrincipalName and methodId are posted
         /// to an endpoint named after the method type.
         /// </summary>
         public void DeleteFido2AuthMethod(OrganizationO365Settings settings, string userPrincipalName, string methodId)
@@ -391,8 +391,8 @@ namespace TalleRex.Core.Server.Client
         #region ExchangeDisclaimer
 
         /// <summary>
-        /// The disclaimer calls authenticate with ExchangeOnlineCredentials sent under Credentials.
-        /// The auth method calls send OrganizationO365Settings under Settings instead.
+        /// The disclaimer calls authenticate with ExchangeOnlineCredentials sent under credentials.
+        /// The auth method calls send OrganizationO365Settings under settings instead.
         /// </summary>
         public void RemoveDisclaimer(ExchangeOnlineCredentials credentials, string identity, string name)
         {
