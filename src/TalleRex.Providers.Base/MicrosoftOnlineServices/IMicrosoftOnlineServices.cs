@@ -19,6 +19,8 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AuditLog;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAdvisor;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureCost;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
@@ -38,7 +40,9 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAccessGroups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.KeyVault;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.RecoveryServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SecurityCenter;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.ServicesHealth;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
@@ -727,4 +731,28 @@ public interface IMicrosoftOnlineServices
     ExchangeOnlineTransportRule[] GetTransportRules(ExchangeOnlineCredentials credentials, string identity, bool getOnlyBasicInfo = false);
     string CreateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
     bool UpdateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
+
+    // MicrosoftOnlineServicesController.7
+    List<O365OneDriveInfo> GetO365OneDrivesInfo(OrganizationO365Settings o365Settings, string[] usersPrincipalNames);
+    SiteUser[] GetSiteCollectionAdmins(OrganizationO365Settings settings, string userPrincipalName);
+    List<SiteList> GetSiteContexts(OrganizationO365Settings o365Settings, string siteUrl);
+    ListUserMappedDrive GetSharePointListUserMappedDrive(OrganizationO365Settings o365Settings, string upn, string siteUrl, Guid id);
+    ExternalLogResult<List<LibraryUserPermission>> GetListUserPermissions(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount[] accounts, string listName);
+    ExternalLogResult<List<LibraryUserPermission>> GetListUserPermissionsById(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount[] accounts, Guid listId);
+    ExternalLogResult<LibraryUserPermission> GetListOneUserPermissions(OrganizationO365Settings o365Settings, string siteUrl, ExchangeAccount account, Guid listId);
+    MsolUserPasswordExpiryInfo GetUserPasswordExpiryInfo(OrganizationO365Settings o365Settings, string userPrincipalName);
+    List<O365OneDriveInfo> GetO365OneDrivesInfoWithItemsNumber(OrganizationO365Settings o365Settings, string[] usersPrincipalNames);
+    Task<UtilizationRecordAzurePlan[]> GetAzurePlanUtilizationRecordsV2(string currency, AzurePlanInvoicePeriod period);
+    Task<PartnerInvoice[]> GetPartnerInvoicesAsync(int daysBefore);
+    PartnerSubscription[] GetAzurePlanSubscriptionsFullInfo(string? customerId, string? azurePlanSubscriptionId);
+    Task<PartnerSubscription> CancelAzurePlanEntitlement(string? customerId, string azurePlanSubscriptionId, string entitlementId);
+    Task<PartnerSubscription> ReactivateAzurePlanEntitlement(string? customerId, string azurePlanSubscriptionId, string entitlementId);
+    Task<PartnerSubscription?> GetCustomerSubscription(string? customerId, string? subscriptionId);
+    Task<PartnerBillingProfile> GetPartnerBillingProfile();
+    void UpdateSubscriptionSecurityPolicy(OrganizationO365Settings orgSettings, SecurityPolicy securityPolicy);
+    SecurityPolicy GetSecurityPolicy(OrganizationO365Settings o365Settings, string subscriptionId);
+    Task<AzureBackupPackage> GetAzureBackupPackage(OrganizationO365Settings o365Settings);
+    Task<AzureBackupPackage> GetMicrosoft365BackupPackage(OrganizationO365Settings o365Settings);
+    Task<M365BackupServiceAppStatus> GetM365BackupServiceAppStatus(OrganizationO365Settings o365Settings);
+    Task<M365BackupOnboardingResult> EnableM365BackupBilling(OrganizationO365Settings o365Settings);
 }
