@@ -15,7 +15,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public async Task<Providers.Base.MicrosoftOnlineServices.AzureAD.GuestUser> GetGuestUserAsync(OrganizationO365Settings o365Settings, string objectId)
         {
-            var response = await SendPostRequestAsync<Providers.Base.MicrosoftOnlineServices.AzureAD.GuestUser>(
+            var response = await SendPostRequestAsync<Providers.Base.MicrosoftOnlineServices.AzureAD.GuestUser, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetGuestUser"),
                 new { o365Settings, objectId });
             // Every call follows this rule: an unsuccessful response becomes the exception it
@@ -94,7 +94,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public string InviteGuestUser(Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, string email, string inviteMessage, string redirectUrl, string displayName)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<string>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/InviteGuestUser"),
                 new { o365Settings, email, inviteMessage, redirectUrl, displayName }));
 
@@ -108,7 +108,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<string> InviteGuestUserAsync(Providers.Base.HostedSolution.OrganizationO365Settings o365Settings, string email, string inviteMessage, string redirectUrl, string displayName)
         {
-            var response = await SendPostRequestAsync<string>(
+            var response = await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/InviteGuestUser"),
                 new { o365Settings, email, inviteMessage, redirectUrl, displayName });
             if (!response.IsSuccess)
@@ -121,7 +121,7 @@ namespace TalleRex.Core.Server.Client
 
         public bool IsMfaEnabled(string userPrincipalName)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<bool>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/IsMfaEnabled"),
                 userPrincipalName));
             if (!response.IsSuccess)
@@ -134,7 +134,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<bool> IsMfaEnabledAsync(string userPrincipalName)
         {
-            var response = await SendPostRequestAsync<bool>(
+            var response = await SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/IsMfaEnabled"),
                 userPrincipalName);
             if (!response.IsSuccess)
@@ -152,7 +152,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Providers.Base.ResultObjects.ResultObject RemoveMailboxRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/RemoveMailboxRule"),
                 new { credentials, organizationId, accountName, identity }));
 
@@ -166,7 +166,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Providers.Base.ResultObjects.ResultObject> RemoveMailboxRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity)
         {
-            var response = await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject>(
+            var response = await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/RemoveMailboxRule"),
                 new { credentials, organizationId, accountName, identity });
 
@@ -183,7 +183,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Providers.Base.ResultObjects.ResultObject UpdateMailboxRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule rule, string identity)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateMailboxRule"),
                 new { credentials, organizationId, accountName, rule, identity }));
 
@@ -197,7 +197,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Providers.Base.ResultObjects.ResultObject> UpdateMailboxRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule rule, string identity)
         {
-            var response = await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject>(
+            var response = await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/UpdateMailboxRule"),
                 new { credentials, organizationId, accountName, rule, identity });
 
@@ -215,7 +215,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Providers.Base.ResultObjects.ResultObject MoveMailboxRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity, bool moveUp)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/MoveMailboxRule"),
                 new { credentials, organizationId, accountName, identity, moveUp }));
 
@@ -229,7 +229,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Providers.Base.ResultObjects.ResultObject> MoveMailboxRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, string identity, bool moveUp)
         {
-            var response = await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject>(
+            var response = await SendPostRequestAsync<Providers.Base.ResultObjects.ResultObject, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/MoveMailboxRule"),
                 new { credentials, organizationId, accountName, identity, moveUp });
 
@@ -246,7 +246,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public string CreateMailboxRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule rule)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<string>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateMailboxRule"),
                 new { credentials, organizationId, accountName, rule }));
             if (!response.IsSuccess)
@@ -259,7 +259,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<string> CreateMailboxRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationId, string accountName, Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule rule)
         {
-            var response = await SendPostRequestAsync<string>(
+            var response = await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateMailboxRule"),
                 new { credentials, organizationId, accountName, rule });
 
@@ -276,7 +276,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleMessageClassification[] GetMessageClassification(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleMessageClassification[]>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleMessageClassification[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMessageClassification"),
                 credentials));
             if (!response.IsSuccess)
@@ -289,7 +289,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleMessageClassification[]> GetMessageClassificationAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials)
         {
-            var response = await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleMessageClassification[]>(
+            var response = await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleMessageClassification[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMessageClassification"),
                 credentials);
             if (!response.IsSuccess)
@@ -305,7 +305,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleInstance[] GetMailboxRules(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationid, string accountName, string identity)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleInstance[]>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleInstance[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxRules"),
                 new { credentials, organizationid, accountName, identity }));
             if (!response.IsSuccess)
@@ -318,7 +318,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleInstance[]> GetMailboxRulesAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string organizationid, string accountName, string identity)
         {
-            var response = await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleInstance[]>(
+            var response = await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRuleInstance[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetMailboxRules"),
                 new { credentials, organizationid, accountName, identity });
             if (!response.IsSuccess)
@@ -331,7 +331,7 @@ namespace TalleRex.Core.Server.Client
 
         public bool EnableMailboxRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string accountName, string identity)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<bool>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/EnableMailboxRule"),
                 new { credentials, accountName, identity }));
             if (!response.IsSuccess)
@@ -344,7 +344,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<bool> EnableMailboxRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string accountName, string identity)
         {
-            var response = await SendPostRequestAsync<bool>(
+            var response = await SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/EnableMailboxRule"),
                 new { credentials, accountName, identity });
             if (!response.IsSuccess)
@@ -357,7 +357,7 @@ namespace TalleRex.Core.Server.Client
 
         public bool DisableMailboxRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string accountName, string identity)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<bool>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/DisableMailboxRule"),
                 new { credentials, accountName, identity }));
             if (!response.IsSuccess)
@@ -370,7 +370,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<bool> DisableMailboxRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string accountName, string identity)
         {
-            var response = await SendPostRequestAsync<bool>(
+            var response = await SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/DisableMailboxRule"),
                 new { credentials, accountName, identity });
             if (!response.IsSuccess)
@@ -387,7 +387,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule[] GetTransportRules(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity, bool getOnlyBasicInfo = false)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule[]>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetTransportRules"),
                 new { credentials, identity, getOnlyBasicInfo }));
 
@@ -401,7 +401,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule[]> GetTransportRulesAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, string identity, bool getOnlyBasicInfo = false)
         {
-            var response = await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule[]>(
+            var response = await SendPostRequestAsync<Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetTransportRules"),
                 new { credentials, identity, getOnlyBasicInfo });
 
@@ -419,7 +419,7 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public string CreateTransportRule(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule rule)
         {
-            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<string>(
+            var response = AsyncHelpers.RunSync(async () => await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateTransportRule"),
                 new { credentials, rule }));
 
@@ -433,7 +433,7 @@ namespace TalleRex.Core.Server.Client
 
         public async Task<string> CreateTransportRuleAsync(Providers.Base.ExchangeOnlineServices.ExchangeOnlineCredentials credentials, Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRule rule)
         {
-            var response = await SendPostRequestAsync<string>(
+            var response = await SendPostRequestAsync<string, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/CreateTransportRule"),
                 new { credentials, rule });
 

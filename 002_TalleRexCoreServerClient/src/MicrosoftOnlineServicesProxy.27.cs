@@ -1,13 +1,9 @@
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Helpers;
-using TalleRex.Providers.Base.GoogleProvider;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.HostedSolution.ClusterManagers.Settings;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Enum;
-using TalleRex.Providers.Base.Modals;
 using System;
 using System.Threading.Tasks;
 

@@ -21,8 +21,8 @@ namespace TalleRex.Core.Server.Client
         {
             // Anonymous object property names become the request field names, so renaming a local
             // such as identity changes what the server receives.
-            var response = await SendPostRequestAsync<ExchangeOnlineOutOfOffice>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetMailboxOofSettings")}",
+            var response = await SendPostRequestAsync<ExchangeOnlineOutOfOffice, object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetMailboxOofSettings"),
                 new
                 {
                     credentials,
@@ -53,7 +53,7 @@ namespace TalleRex.Core.Server.Client
                 // Uses the non-generic SendPostRequestAsync because the set call expects no data
                 // back, only success or failure.
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxOofSettings")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxOofSettings"),
                     new
                     {
                         credentials,
@@ -78,7 +78,7 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineOutOfOffice settings)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxOofSettings")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxOofSettings"),
                 new
                 {
                     credentials,
@@ -101,8 +101,8 @@ namespace TalleRex.Core.Server.Client
             // response.
             var response = AsyncHelpers.RunSync(() =>
             {
-                return SendPostRequestAsync<ExchangeOnlineDistributionGroupMailFlow>(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetDistributionGroupMailFlow")}",
+                return SendPostRequestAsync<ExchangeOnlineDistributionGroupMailFlow, object>(
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetDistributionGroupMailFlow"),
                     new
                     {
                         credentials,
@@ -123,8 +123,8 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCredentials credentials,
             string identity)
         {
-            var response = await SendPostRequestAsync<ExchangeOnlineDistributionGroupMailFlow>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetDistributionGroupMailFlow")}",
+            var response = await SendPostRequestAsync<ExchangeOnlineDistributionGroupMailFlow, object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetDistributionGroupMailFlow"),
                 new
                 {
                     credentials,
@@ -149,7 +149,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
             {
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetDistributionGroupMailFlow")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetDistributionGroupMailFlow"),
                     new
                     {
                         credentials,
@@ -172,7 +172,7 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineDistributionGroupMailFlow mailFlow)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetDistributionGroupMailFlow")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetDistributionGroupMailFlow"),
                 new
                 {
                     credentials,
@@ -193,8 +193,8 @@ namespace TalleRex.Core.Server.Client
             // ExchangeOnlineAccount.
             var response = AsyncHelpers.RunSync(() =>
             {
-                return SendPostRequestAsync<ExchangeOnlineAccount>(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetAccount")}",
+                return SendPostRequestAsync<ExchangeOnlineAccount, object>(
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetAccount"),
                     new
                     {
                         credentials,
@@ -215,8 +215,8 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCredentials credentials,
             string identity)
         {
-            var response = await SendPostRequestAsync<ExchangeOnlineAccount>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetAccount")}",
+            var response = await SendPostRequestAsync<ExchangeOnlineAccount, object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetAccount"),
                 new
                 {
                     credentials,
@@ -241,8 +241,8 @@ namespace TalleRex.Core.Server.Client
             // matched.
             var response = AsyncHelpers.RunSync(() =>
             {
-                return SendPostRequestAsync<bool>(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/ContactExistWithEmail")}",
+                return SendPostRequestAsync<bool, object>(
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/ContactExistWithEmail"),
                     new
                     {
                         credentials,
@@ -264,8 +264,8 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCredentials credentials,
             string email)
         {
-            var response = await SendPostRequestAsync<bool>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/ContactExistWithEmail")}",
+            var response = await SendPostRequestAsync<bool, object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/ContactExistWithEmail"),
                 new
                 {
                     credentials,
@@ -290,8 +290,8 @@ namespace TalleRex.Core.Server.Client
             // absent list.
             var response = AsyncHelpers.RunSync(() =>
             {
-                return SendPostRequestAsync<ExchangeOnlineContactsTableItem[]>(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetMailContacts")}",
+                return SendPostRequestAsync<ExchangeOnlineContactsTableItem[], object>(
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetMailContacts"),
                     new
                     {
                         credentials,
@@ -312,8 +312,8 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCredentials credentials,
             long filter)
         {
-            var response = await SendPostRequestAsync<ExchangeOnlineContactsTableItem[]>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetMailContacts")}",
+            var response = await SendPostRequestAsync<ExchangeOnlineContactsTableItem[], object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetMailContacts"),
                 new
                 {
                     credentials,
@@ -337,7 +337,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
             {
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/RemoveContact")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/RemoveContact"),
                     new
                     {
                         credentials,
@@ -357,7 +357,7 @@ namespace TalleRex.Core.Server.Client
             string identity)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/RemoveContact")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/RemoveContact"),
                 new
                 {
                     credentials,
@@ -379,7 +379,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
             {
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/CreateContact")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/CreateContact"),
                     new
                     {
                         credentials,
@@ -399,7 +399,7 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCreateContact newContact)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/CreateContact")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/CreateContact"),
                 new
                 {
                     credentials,
@@ -419,8 +419,8 @@ namespace TalleRex.Core.Server.Client
         {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return SendPostRequestAsync<ExchangeOnlineContact>(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContact")}",
+                return SendPostRequestAsync<ExchangeOnlineContact, object>(
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContact"),
                     new
                     {
                         credentials,
@@ -441,8 +441,8 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCredentials credentials,
             string identity)
         {
-            var response = await SendPostRequestAsync<ExchangeOnlineContact>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContact")}",
+            var response = await SendPostRequestAsync<ExchangeOnlineContact, object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContact"),
                 new
                 {
                     credentials,
@@ -467,7 +467,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
             {
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetContact")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetContact"),
                     new
                     {
                         credentials,
@@ -489,7 +489,7 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineContact contact)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetContact")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetContact"),
                 new
                 {
                     credentials,
@@ -513,7 +513,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
             {
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSentAsEnabled")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSentAsEnabled"),
                     new
                     {
                         credentials,
@@ -535,7 +535,7 @@ namespace TalleRex.Core.Server.Client
             bool messageCopyForSentAsEnabled)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSentAsEnabled")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSentAsEnabled"),
                 new
                 {
                     credentials,
@@ -559,7 +559,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
             {
                 return SendPostRequestAsync(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSendOnBehalfEnabled")}",
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSendOnBehalfEnabled"),
                     new
                     {
                         credentials,
@@ -581,7 +581,7 @@ namespace TalleRex.Core.Server.Client
             bool messageCopyForSendOnBehalfEnabled)
         {
             var response = await SendPostRequestAsync(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSendOnBehalfEnabled")}",
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/SetMailboxMessageCopyForSendOnBehalfEnabled"),
                 new
                 {
                     credentials,
@@ -603,8 +603,8 @@ namespace TalleRex.Core.Server.Client
         {
             var response = AsyncHelpers.RunSync(() =>
             {
-                return SendPostRequestAsync<ExchangeOnlineContactMailFlow>(
-                    $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContactMailFlow")}",
+                return SendPostRequestAsync<ExchangeOnlineContactMailFlow, object>(
+                    base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContactMailFlow"),
                     new
                     {
                         credentials,
@@ -625,8 +625,8 @@ namespace TalleRex.Core.Server.Client
             ExchangeOnlineCredentials credentials,
             string identity)
         {
-            var response = await SendPostRequestAsync<ExchangeOnlineContactMailFlow>(
-                $"{base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContactMailFlow")}",
+            var response = await SendPostRequestAsync<ExchangeOnlineContactMailFlow, object>(
+                base.EnviromentHelper.GetUri($"MicrosoftOnlineServices/GetContactMailFlow"),
                 new
                 {
                     credentials,

@@ -31,8 +31,7 @@ namespace TalleRex.Core.Server.Client
                     siteUrl = siteUrl,
                     account = account,
                     listId = listId,
-                },
-                isPostAsync: true);
+                });
 
             // A failed response is turned into an exception, so callers never see a partial
             // result. Data is read only after this check.
@@ -65,8 +64,7 @@ namespace TalleRex.Core.Server.Client
                    userPrincipalName = userPrincipalName,
                    listId = listId,
                    roleDefinition = roleDefinition
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -90,8 +88,7 @@ namespace TalleRex.Core.Server.Client
                     userPrincipalName = userPrincipalName,
                     listId = listId,
                     roleDefinition = roleDefinition
-                },
-                isPostAsync: true);
+                });
 
                 if (!response.IsSuccess)
                 {
@@ -114,8 +111,7 @@ namespace TalleRex.Core.Server.Client
                    userPrincipalName = userPrincipalName,
                    listId = listId,
                    roleDefinition = roleDefinition
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -138,8 +134,7 @@ namespace TalleRex.Core.Server.Client
                     userPrincipalName = userPrincipalName,
                     listId = listId,
                     roleDefinition = roleDefinition
-                },
-                isPostAsync: true);
+                });
 
             if (!response.IsSuccess)
             {
@@ -169,8 +164,7 @@ namespace TalleRex.Core.Server.Client
                    shortcutName = shortcutName,
                    siteUrl = siteUrl,
                    listId = listId
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -196,8 +190,7 @@ namespace TalleRex.Core.Server.Client
                     shortcutName = shortcutName,
                     siteUrl = siteUrl,
                     listId = listId
-                },
-                isPostAsync: true);
+                });
 
             if (!response.IsSuccess)
             {
@@ -222,8 +215,7 @@ namespace TalleRex.Core.Server.Client
                    o365Settings = o365Settings,
                    userPrincipalName = userPrincipalName,
                    driveItemId = driveItemId
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -247,8 +239,7 @@ namespace TalleRex.Core.Server.Client
                     o365Settings = o365Settings,
                     userPrincipalName = userPrincipalName,
                     driveItemId = driveItemId
-                },
-                isPostAsync: true);
+                });
 
             if (!response.IsSuccess)
             {
@@ -273,8 +264,7 @@ namespace TalleRex.Core.Server.Client
                    userPrincipalName = userPrincipalName,
                    driveItemId = driveItemId,
                    shortcutName = shortcutName
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -298,8 +288,7 @@ namespace TalleRex.Core.Server.Client
                     userPrincipalName = userPrincipalName,
                     driveItemId = driveItemId,
                     shortcutName = shortcutName
-                },
-                isPostAsync: true);
+                });
 
             if (!response.IsSuccess)
             {
@@ -327,8 +316,7 @@ namespace TalleRex.Core.Server.Client
                {
                    o365Settings = o365Settings,
                    userPrincipalName = userPrincipalName
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -349,8 +337,7 @@ namespace TalleRex.Core.Server.Client
                 {
                     o365Settings = o365Settings,
                     userPrincipalName = userPrincipalName
-                },
-                isPostAsync: true);
+                });
 
 
             if (!response.IsSuccess)
@@ -373,8 +360,7 @@ namespace TalleRex.Core.Server.Client
                {
                    o365Settings = o365Settings,
                    usersPrincipalNames = usersPrincipalNames
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -395,8 +381,7 @@ namespace TalleRex.Core.Server.Client
                 {
                     o365Settings = o365Settings,
                     usersPrincipalNames = usersPrincipalNames
-                },
-                isPostAsync: true);
+                });
 
             if (!response.IsSuccess)
             {
@@ -414,8 +399,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<bool, object>(
                EnviromentHelper.GetUri("MicrosoftOnlineServices/OrgAdminImpersonationAssignmentIfNotYet"),
-               o365Settings,
-               isPostAsync: true)
+               o365Settings)
             );
 
             if (!response.IsSuccess)
@@ -436,8 +420,7 @@ namespace TalleRex.Core.Server.Client
             // Keep both overloads in step if the payload shape ever changes.
             var response = await this.SendPostRequestAsync<bool, object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/OrgAdminImpersonationAssignmentIfNotYet"),
-                o365Settings,
-                isPostAsync: true);
+                o365Settings);
 
 
             if (!response.IsSuccess)
@@ -460,8 +443,7 @@ namespace TalleRex.Core.Server.Client
                {
                    o365Settings = o365Settings,
                    userPrincipalName = userPrincipalName
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -483,8 +465,7 @@ namespace TalleRex.Core.Server.Client
                 {
                     o365Settings = o365Settings,
                     userPrincipalName = userPrincipalName
-                },
-                isPostAsync: true);
+                });
 
 
             if (!response.IsSuccess)
@@ -507,8 +488,7 @@ namespace TalleRex.Core.Server.Client
                {
                    currency = currency,
                    period = period
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -529,8 +509,7 @@ namespace TalleRex.Core.Server.Client
                 {
                     currency = currency,
                     period = period
-                },
-                isPostAsync: true);
+                });
 
 
             if (!response.IsSuccess)
@@ -548,8 +527,7 @@ namespace TalleRex.Core.Server.Client
             var response = AsyncHelpers.RunSync(() =>
                 this.SendPostRequestAsync<PartnerInvoice[], object>(
                EnviromentHelper.GetUri("MicrosoftOnlineServices/GetPartnerInvoices"),
-                daysBefore,
-               isPostAsync: true)
+                daysBefore)
             );
 
             if (!response.IsSuccess)
@@ -567,8 +545,7 @@ namespace TalleRex.Core.Server.Client
             // Posts the bare integer as the body, matching the synchronous overload.
             var response = await this.SendPostRequestAsync<PartnerInvoice[], object>(
                 EnviromentHelper.GetUri("MicrosoftOnlineServices/GetPartnerInvoices"),
-                daysBefore,
-                isPostAsync: true);
+                daysBefore);
 
 
             if (!response.IsSuccess)
@@ -593,8 +570,7 @@ namespace TalleRex.Core.Server.Client
                {
                    customerId = customerId,
                     subscriptionId = subscriptionId
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -615,8 +591,7 @@ namespace TalleRex.Core.Server.Client
                 {
                     customerId = customerId,
                     subscriptionId = subscriptionId
-                },
-                isPostAsync: true);
+                });
 
 
             if (!response.IsSuccess)
@@ -639,8 +614,7 @@ namespace TalleRex.Core.Server.Client
                {
                    customerId = customerId,
                    azurePlanSubscriptionId = azurePlanSubscriptionId
-               },
-               isPostAsync: true)
+               })
             );
 
             if (!response.IsSuccess)
@@ -661,8 +635,7 @@ namespace TalleRex.Core.Server.Client
                 {
                     customerId = customerId,
                     azurePlanSubscriptionId = azurePlanSubscriptionId
-                },
-                isPostAsync: true);
+                });
 
 
             if (!response.IsSuccess)

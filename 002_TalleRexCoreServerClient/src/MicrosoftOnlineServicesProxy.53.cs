@@ -8,7 +8,6 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzurePlanSubscriptions;
 using System.Threading.Tasks;
 using System.Net.Http.Json;
 using System;
-using TalleRex.Base.BaseProxy.Base.Models.Base;
 using TalleRex.Base.BaseProxy.Helpers;
 
 

@@ -1,15 +1,12 @@
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Helpers;
-using TalleRex.Base.BaseProxy.Http.Interfaces;
-using TalleRex.Base.BaseProxy.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
 using System;
 using System.Threading.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.Intune.Assignments;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Aad;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using System.Runtime.InteropServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EmailRemediation;
