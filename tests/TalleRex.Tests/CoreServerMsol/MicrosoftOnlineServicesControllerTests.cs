@@ -9,7 +9,9 @@ using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 using TalleRex.Tests.CoreServer;
 
 namespace TalleRex.Tests.CoreServerMsol;
@@ -66,5 +68,41 @@ public class MicrosoftOnlineServicesControllerTests : IAsyncLifetime
 		Assert.Equal(tenant, Assert.IsType<OrganizationO365Settings>(args[0]).TenantId);
 		Assert.Equal(["u-1", "u-2"], (string[])args[1]!);
 		Assert.Equal((true, HttpStatusCode.TooManyRequests, "https://graph.example.com/riskyUsers"), (result.HasErrors, result.ErrorStatusCode, result.ApiUrl));
+	}
+
+	private static void SetAnswer(string member, object? answer) => typeof(RecordingProvider).GetMethod(nameof(RecordingProvider.SetAnswer))!
+		.MakeGenericMethod(RecordingMicrosoftOnlineServices.Type).Invoke(null, [member, answer]);
+
+	private MicrosoftOnlineServicesProxy Proxy()
+	{
+		var proxy = new MicrosoftOnlineServicesProxy();
+		proxy.Configure(new Config(_url, $"ProviderType={RecordingMicrosoftOnlineServices.Type.AssemblyQualifiedName}"));
+		return proxy;
+	}
+
+	[Fact]
+	public async Task GetAzurePlanUtilizationRecordsV2_ReachesTheProvider_AndTheRecordsComeBack()
+	{
+		SetAnswer(nameof(IMicrosoftOnlineServices.GetAzurePlanUtilizationRecordsV2), Task.FromResult(new[]
+		{
+			new UtilizationRecordAzurePlan { CustomerId = "c-1", Quantity = 2.5, Tags = new() { ["env"] = "prod" } }
+		}));
+
+		UtilizationRecordAzurePlan[] result = await Proxy().GetAzurePlanUtilizationRecordsV2Async("EUR", AzurePlanInvoicePeriod.Last);
+
+		Assert.Equal(["EUR", AzurePlanInvoicePeriod.Last], CallOf(nameof(IMicrosoftOnlineServices.GetAzurePlanUtilizationRecordsV2))!);
+		var record = Assert.Single(result);
+		Assert.Equal(("c-1", 2.5, "prod"), (record.CustomerId, record.Quantity, record.Tags["env"]));
+	}
+
+	[Fact]
+	public void ContactExistWithEmail_PostsToItsRoute_AndReturnsTheAnswer()
+	{
+		SetAnswer(nameof(IMicrosoftOnlineServices.ContactExistWithEmail), true);
+
+		bool exists = Proxy().ContactExistWithEmail(new ExchangeOnlineCredentials(), "a@contoso.example");
+
+		Assert.True(exists);
+		Assert.Equal("a@contoso.example", CallOf(nameof(IMicrosoftOnlineServices.ContactExistWithEmail))![1]);
 	}
 }
