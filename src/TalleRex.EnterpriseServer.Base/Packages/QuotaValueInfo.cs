@@ -19,5 +19,5 @@ public class QuotaValueInfo
     public int GroupId { get; set; }
     public bool Allowed { get; set; }
     public int? DefaultValue { get; set; }
-    public QuotaInfo Quota { get; set; }
+    public TalleRex.Base.Access.Quota Quota { get; set; }
 }
