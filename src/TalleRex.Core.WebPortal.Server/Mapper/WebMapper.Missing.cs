@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Riok.Mapperly.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.VeeamO365;
@@ -14,6 +15,9 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 /// </summary>
 public static partial class WebMapper
 {
+    // Format of the setting values that WebMapper.68, .69 and .73 read and write (culture); invariant, as .74 and .129 write theirs.
+    private static readonly CultureInfo culture = CultureInfo.InvariantCulture;
+
     // PackageContext.QuotasArray -> PackageContextUi.QuotasArray (WebMapper.116)
     private static partial List<QuotaValueInfoUi> MapToListOfQuotaValueInfoUi(QuotaValueInfo[] source);
 

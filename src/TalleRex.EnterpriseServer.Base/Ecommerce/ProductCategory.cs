@@ -7,7 +7,7 @@ public class ProductCategory
 {
     public int Id { get; set; }
     public int UserId { get; set; }
-    public int ImageId { get; set; }
+    public int? ImageId { get; set; }
     public string Name { get; set; }
     public string Description { get; set; }
     public int? ParentId { get; set; }

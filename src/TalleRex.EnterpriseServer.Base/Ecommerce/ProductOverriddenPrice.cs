@@ -1,8 +1,10 @@
 namespace TalleRex.EnterpriseServer.Base.Ecommerce;
 
 /// <summary>
-/// A price of a product overridden for one subscription. No caller reads a member of it yet.
+/// A price and setup fee of a product overridden for one subscription.
 /// </summary>
 public class ProductOverriddenPrice
 {
+    public decimal? Price { get; set; }
+    public decimal? SetupFee { get; set; }
 }

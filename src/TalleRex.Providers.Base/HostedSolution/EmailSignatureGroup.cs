@@ -10,4 +10,5 @@ public class EmailSignatureGroup
     public string Description { get; set; }
     public int OrgItemId { get; set; }
     public EmailSignature[] EmailSignatures { get; set; }
+    public TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem[] Accounts { get; set; }
 }

@@ -65,9 +65,9 @@ public class OrganizationGeneralSettings
     public bool AllowDisableUkgLeaveUser { get; set; }
     public bool NotifyAboutEmptyDistributionListsEnabled { get; set; }
     public string NotifyAboutEmptyDistributionListsEmailAddressToNotify { get; set; }
-    public DayOfWeek NotifyAboutEmptyDistributionListsAtDayOfWeek { get; set; }
+    public int? NotifyAboutEmptyDistributionListsAtDayOfWeek { get; set; }
     public bool SendEmptyDistributionListsNotificationToGroupManager { get; set; }
-    public DayOfWeek SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek { get; set; }
+    public int? SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek { get; set; }
     public bool GoogleDomainSharedContactsSyncEnabled { get; set; }
     public string GoogleDomainSharedContactsSyncClientId { get; set; }
     public string GoogleDomainSharedContactsSyncClientSecret { get; set; }
@@ -104,7 +104,7 @@ public class OrganizationGeneralSettings
     public bool SendAzureAppsReportToCustomer { get; set; }
     public string AzureAppsReportEmailToNotify { get; set; }
     public int[] AzureAppsReportNotificationGroupIds { get; set; }
-    public DayOfWeek AzureAppsReportDayOfWeek { get; set; }
+    public int? AzureAppsReportDayOfWeek { get; set; }
     public bool IgnoreOversizedMailbox { get; set; }
     public bool AddManagerAsMember { get; set; }
     public int? DefaultDistributionListManagerAccountId { get; set; }

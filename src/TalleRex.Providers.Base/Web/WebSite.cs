@@ -1,3 +1,5 @@
+using TalleRex.Providers.Base.Common;
+
 namespace TalleRex.Providers.Base.Web;
 
 /// <summary>
@@ -9,6 +11,10 @@ public class WebSite : WebVirtualDirectory
     public string SiteId { get; set; }
     public string SiteIPAddress { get; set; }
     public bool IsDedicatedIP { get; set; }
+    public ServerState SiteState { get; set; }
+    public int UserId { get; set; }
+    public string UserName { get; set; }
+    public string[] CustomErrors { get; set; }
     public bool SecuredFoldersInstalled { get; set; }
     public bool SniEnabled { get; set; }
     public string PhpSessionsAndErrorPath { get; set; }

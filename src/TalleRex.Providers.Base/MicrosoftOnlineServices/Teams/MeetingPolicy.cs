@@ -15,7 +15,7 @@ public class MeetingPolicy : TeamsPolicyBase
     public string IPAudioMode { get; set; }
     public string IPVideoMode { get; set; }
     public bool AllowIPVideo { get; set; }
-    public bool AllowNdiStreaming { get; set; }
+    public bool AllowNDIStreaming { get; set; }
     public string ScreenSharingMode { get; set; }
     public bool AllowParticipantGiveRequestControl { get; set; }
     public bool AllowExternalParticipantGiveRequestControl { get; set; }
