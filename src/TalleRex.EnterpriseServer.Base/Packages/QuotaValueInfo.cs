@@ -6,7 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.Packages;
 public class QuotaValueInfo
 {
     public string QuotaTitle { get; set; }
-    public string MosQuotaNamePrefix { get; set; }
+    /// <summary>Prefix of the quota names of Microsoft 365 offers: "Mos.O." plus the offer id.</summary>
+    public const string MosQuotaNamePrefix = "Mos.O.";
     public int QuotaAllocatedValue { get; set; }
     public int QuotaUsedValueCurrentOrganization { get; set; }
     public int QuotaUsedValue { get; set; }
