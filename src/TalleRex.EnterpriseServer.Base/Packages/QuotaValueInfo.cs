@@ -6,7 +6,8 @@ namespace TalleRex.EnterpriseServer.Base.Packages;
 public class QuotaValueInfo
 {
     public string QuotaTitle { get; set; }
-    public string MosQuotaNamePrefix { get; set; }
+    /// <summary>Prefix of the quota names of Microsoft 365 offers: "Mos.O." plus the offer id.</summary>
+    public const string MosQuotaNamePrefix = "Mos.O.";
     public int QuotaAllocatedValue { get; set; }
     public int QuotaUsedValueCurrentOrganization { get; set; }
     public int QuotaUsedValue { get; set; }
@@ -19,5 +20,5 @@ public class QuotaValueInfo
     public int GroupId { get; set; }
     public bool Allowed { get; set; }
     public int? DefaultValue { get; set; }
-    public QuotaInfo Quota { get; set; }
+    public TalleRex.Base.Access.Quota Quota { get; set; }
 }
