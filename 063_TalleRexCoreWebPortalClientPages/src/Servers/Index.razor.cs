@@ -30,7 +30,7 @@ using System.Threading.Tasks;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Servers;
 
 [Route("/organizations/organization/rds/servers")]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Authorize]
 public partial class Index
 {

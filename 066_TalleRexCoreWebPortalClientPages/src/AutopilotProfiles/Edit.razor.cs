@@ -14,7 +14,7 @@ using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.AutopilotProfiles;
 
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Route("/organizations/devices/windows-autopilot-profiles/edit")]
 public partial class Edit
 {

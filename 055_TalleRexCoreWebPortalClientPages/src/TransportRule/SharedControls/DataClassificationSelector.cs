@@ -22,7 +22,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
-            InnerPlaceHolder = Multiple ? Shared.Helpers.LocalizationHelper.Localize<DataClassificationSelector>(this, "PlaceHolder.Multiple") : Shared.Helpers.LocalizationHelper.Localize<DataClassificationSelector>(this, "PlaceHolder.One");
+            InnerPlaceHolder = Multiple ? WebPortal.Shared.Helpers.LocalizationHelper.Localize<DataClassificationSelector>(this, "PlaceHolder.Multiple") : WebPortal.Shared.Helpers.LocalizationHelper.Localize<DataClassificationSelector>(this, "PlaceHolder.One");
 
             // The list is fetched in OnInitializedAsync, which runs once per component instance,
             // so it is fetched once for the OrgItemId given at that point.
@@ -35,7 +35,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
                 items = items.Prepend(new()
                 {
                     Identity = string.Empty,
-                    Name = Shared.Helpers.LocalizationHelper.Localize<DataClassificationSelector>(this, "Label.None")
+                    Name = WebPortal.Shared.Helpers.LocalizationHelper.Localize<DataClassificationSelector>(this, "Label.None")
                 }).ToArray();
             }
 

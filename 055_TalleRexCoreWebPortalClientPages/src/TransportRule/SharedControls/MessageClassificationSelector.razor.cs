@@ -22,7 +22,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
-            InnerPlaceHolder = Multiple ? Shared.Helpers.LocalizationHelper.Localize<MessageClassificationSelector>(this, "PlaceHolder.Multiple") : Shared.Helpers.LocalizationHelper.Localize<MessageClassificationSelector>(this, "PlaceHolder.One");
+            InnerPlaceHolder = Multiple ? WebPortal.Shared.Helpers.LocalizationHelper.Localize<MessageClassificationSelector>(this, "PlaceHolder.Multiple") : WebPortal.Shared.Helpers.LocalizationHelper.Localize<MessageClassificationSelector>(this, "PlaceHolder.One");
             // The list is fetched once, in OnInitializedAsync, for the OrgItemId set at that
             // point.
             var items = (await MailboxRulesController.GetExchangeOnlineMessageClassification(OrgItemId));
@@ -34,7 +34,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
                 items = items.Prepend(new()
                 {
                     Identity = string.Empty,
-                    DisplayName = Shared.Helpers.LocalizationHelper.Localize<MessageClassificationSelector>(this, "Label.None")
+                    DisplayName = WebPortal.Shared.Helpers.LocalizationHelper.Localize<MessageClassificationSelector>(this, "Label.None")
                 }).ToArray();
             }
 

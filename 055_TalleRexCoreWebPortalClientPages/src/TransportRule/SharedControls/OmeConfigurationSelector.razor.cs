@@ -22,7 +22,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
-            InnerPlaceHolder = Multiple ? Shared.Helpers.LocalizationHelper.Localize<OmeConfigurationSelector>(this, "PlaceHolder.Multiple") : Shared.Helpers.LocalizationHelper.Localize<OmeConfigurationSelector>(this, "PlaceHolder.One");
+            InnerPlaceHolder = Multiple ? WebPortal.Shared.Helpers.LocalizationHelper.Localize<OmeConfigurationSelector>(this, "PlaceHolder.Multiple") : WebPortal.Shared.Helpers.LocalizationHelper.Localize<OmeConfigurationSelector>(this, "PlaceHolder.One");
             
             // The list is fetched once, in OnInitializedAsync, for the OrgItemId set at that
             // point.
@@ -35,7 +35,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
                 items = items.Prepend(new()
                 {
                     Identity = string.Empty,
-                    Name = Shared.Helpers.LocalizationHelper.Localize<OmeConfigurationSelector>(this, "Label.None")
+                    Name = WebPortal.Shared.Helpers.LocalizationHelper.Localize<OmeConfigurationSelector>(this, "Label.None")
                 }).ToArray();
             }
 

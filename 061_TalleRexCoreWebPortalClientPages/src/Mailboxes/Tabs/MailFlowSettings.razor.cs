@@ -18,7 +18,7 @@ using AccountsSelector = TalleRex.Core.WebPortal.Client.Pages.Organizations.Orga
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mailboxes.Tabs;
 
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Route("/organizations/exchange-server/mailboxes/mailflow")]
 public partial class MailFlowSettings : EditMailboxBase
 {

@@ -28,7 +28,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
     /// </summary>
     [Authorize]
     [Route("/organizations/organization/rds/collections/edit/servers")]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     public class ServersTab : ComponentBase
     {
         #region Unser controls

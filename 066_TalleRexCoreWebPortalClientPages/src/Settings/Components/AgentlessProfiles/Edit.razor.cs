@@ -38,7 +38,7 @@ using EditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFo
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Components.AgentlessProfiles;
 
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Route("/organizations/devices/agentless-profiles/edit")]
 public class Edit : IntuneSettingsBase
 {
