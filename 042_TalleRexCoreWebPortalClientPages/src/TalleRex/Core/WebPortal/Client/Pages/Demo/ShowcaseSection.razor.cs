@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
-namespace TalleRex.Core.WebPortal.Client.Pages.Demo
+namespace TalleRex.Core.WebPortal.Client.Pages.Demo.Showcases
 {
     public class ShowcaseSection : ComponentBase
     {
