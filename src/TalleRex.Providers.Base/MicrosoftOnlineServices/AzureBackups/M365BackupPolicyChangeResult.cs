@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.Common;
 using System.Collections.Generic;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
@@ -7,6 +8,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupPolicyChangeResult
 {
+    /// <summary>What the operation did, step by step, for the panel to show.</summary>
+    public ExternalLog Log { get; set; } = new();
+
     public string PolicyId { get; set; }
     public string DisplayName { get; set; }
     public string Workload { get; set; }

@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.Common;
 using System.Collections.Generic;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
@@ -7,6 +8,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupPreflightResult
 {
+    /// <summary>What the operation did, step by step, for the panel to show.</summary>
+    public ExternalLog Log { get; set; } = new();
+
     public List<string> RequiredRoles { get; set; }
     public List<string> RecommendedRoles { get; set; }
     public List<string> GrantedRoles { get; set; }

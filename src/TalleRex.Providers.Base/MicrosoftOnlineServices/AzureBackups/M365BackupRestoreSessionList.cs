@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.Common;
 using System.Collections.Generic;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
@@ -7,6 +8,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupRestoreSessionList
 {
+    /// <summary>What the operation did, step by step, for the panel to show.</summary>
+    public ExternalLog Log { get; set; } = new();
+
     public string ErrorMessage { get; set; }
     public bool Succeeded { get; set; }
     public bool MissingConsent { get; set; }

@@ -1,3 +1,5 @@
+using TalleRex.Providers.Base.Common;
+
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 
 /// <summary>
@@ -5,6 +7,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupRuleResult
 {
+    /// <summary>What the operation did, step by step, for the panel to show.</summary>
+    public ExternalLog Log { get; set; } = new();
+
     public bool Deleted { get; set; }
     public bool UnprotectedEnrolledItems { get; set; }
     public string RuleId { get; set; }
