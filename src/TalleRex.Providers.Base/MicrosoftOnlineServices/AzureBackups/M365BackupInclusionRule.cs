@@ -6,8 +6,10 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 public class M365BackupInclusionRule
 {
     public string Id { get; set; }
+    public string DisplayName { get; set; }
     public string Expression { get; set; }
     public string Status { get; set; }
+    public bool? IsAutoApplyEnabled { get; set; }
     public string ErrorCode { get; set; }
     public bool IsDynamic { get; set; }
 }

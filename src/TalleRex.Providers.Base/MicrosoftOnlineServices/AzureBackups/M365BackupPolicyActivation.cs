@@ -10,6 +10,7 @@ public class M365BackupPolicyActivation
     public string DisplayName { get; set; }
     public string StatusBefore { get; set; }
     public string StatusAfter { get; set; }
+    public int UnitCount { get; set; }
     public string Outcome { get; set; }
     public string ErrorMessage { get; set; }
 }

@@ -7,6 +7,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupProtectionUnitList
 {
+    public string Workload { get; set; }
+    public string PolicyId { get; set; }
     public List<M365BackupProtectionUnit> Units { get; set; } = new List<M365BackupProtectionUnit>();
     public int RestorableCount { get; set; }
     public string NameResolutionMessage { get; set; }

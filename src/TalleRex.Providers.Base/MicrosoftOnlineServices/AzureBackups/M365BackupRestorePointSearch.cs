@@ -13,6 +13,9 @@ public class M365BackupRestorePointSearch
 
     public List<M365BackupRestorePoint> RestorePoints { get; set; } = new List<M365BackupRestorePoint>();
     public List<string> UnitsWithoutRestorePoints { get; set; } = new List<string>();
+    public DateTime SearchStartDateTime { get; set; }
+    public DateTime SearchEndDateTime { get; set; }
+    public string Preference { get; set; }
     public string SearchResponseId { get; set; }
     public string ErrorMessage { get; set; }
     public bool Succeeded { get; set; }

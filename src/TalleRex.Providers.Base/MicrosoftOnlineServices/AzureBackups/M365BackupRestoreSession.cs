@@ -30,4 +30,7 @@ public class M365BackupRestoreSession
     public bool IsInProgress { get; set; }
     public int PercentComplete { get; set; }
     public List<M365BackupRestoreArtifact> Artifacts { get; set; } = new List<M365BackupRestoreArtifact>();
+
+    /// <summary>The artifacts of the session that failed.</summary>
+    public List<M365BackupRestoreArtifact> FailedArtifactDetails => Artifacts.Where(a => a.Failed).ToList();
 }

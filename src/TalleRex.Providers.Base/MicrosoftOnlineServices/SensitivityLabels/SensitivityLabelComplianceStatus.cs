@@ -9,5 +9,6 @@ public class SensitivityLabelComplianceStatus
     public string[] MissingLabels { get; set; } = [];
     public string[] MatchedLabels { get; set; } = [];
     public int TenantLabelCount { get; set; }
+    public TenantSensitivityLabel[] TenantLabels { get; set; } = [];
     public string? Exception { get; set; }
 }

@@ -16,4 +16,17 @@ public class SensitivityLabelDeploymentResult
     public string LabelsUpdated { get; set; }
     public string[] ErrorMessages { get; set; } = [];
     public string? Exception { get; set; }
+
+    /// <summary>
+    /// Records an error or warning message; an exception, when given, is kept as the result's Exception text.
+    /// Does not touch IsSuccess: callers decide whether the deployment failed.
+    /// </summary>
+    public void AddError(string message, System.Exception? ex = null)
+    {
+        ErrorMessages = [.. ErrorMessages, message];
+        if (ex != null)
+        {
+            Exception = ex.ToString();
+        }
+    }
 }

@@ -9,4 +9,14 @@ public class AzureSqlLongTermRetentionPolicy
     public string Name { get; set; }
     public string Type { get; set; }
     public string Location { get; set; }
+    public RetentionProperties Properties { get; set; }
+
+    /// <summary>The properties block of the long-term retention policy resource (retentions as ISO 8601 durations).</summary>
+    public class RetentionProperties
+    {
+        public string WeeklyRetention { get; set; }
+        public string MonthlyRetention { get; set; }
+        public string YearlyRetention { get; set; }
+        public int? WeekOfYear { get; set; }
+    }
 }

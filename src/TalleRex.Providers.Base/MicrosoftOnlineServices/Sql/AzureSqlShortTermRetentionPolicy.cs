@@ -9,4 +9,12 @@ public class AzureSqlShortTermRetentionPolicy
     public string Name { get; set; }
     public string Type { get; set; }
     public string Location { get; set; }
+    public RetentionProperties Properties { get; set; }
+
+    /// <summary>The properties block of the short-term retention policy resource.</summary>
+    public class RetentionProperties
+    {
+        public int? RetentionDays { get; set; }
+        public int? DiffBackupIntervalInHours { get; set; }
+    }
 }

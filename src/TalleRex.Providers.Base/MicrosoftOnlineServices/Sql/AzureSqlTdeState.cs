@@ -9,4 +9,11 @@ public class AzureSqlTdeState
     public string Name { get; set; }
     public string Type { get; set; }
     public string Location { get; set; }
+    public TdeProperties Properties { get; set; }
+
+    /// <summary>The properties block of the transparent data encryption resource.</summary>
+    public class TdeProperties
+    {
+        public string State { get; set; }
+    }
 }

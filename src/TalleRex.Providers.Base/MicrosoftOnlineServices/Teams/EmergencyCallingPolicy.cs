@@ -9,4 +9,13 @@ public class EmergencyCallingPolicy : TeamsPolicyBase
     public string NotificationDialOutNumber { get; set; }
     public string NotificationMode { get; set; }
     public string TeamsUserPlanUserModel { get; set; }
+
+    /// <summary>
+    /// A policy can be set only with somewhere to send the emergency call notification: a notification
+    /// group or a dial-out number (or both).
+    /// </summary>
+    public bool IsValid()
+    {
+        return !string.IsNullOrWhiteSpace(NotificationGroup) || !string.IsNullOrWhiteSpace(NotificationDialOutNumber);
+    }
 }

@@ -15,7 +15,6 @@ public class MeetingPolicy : TeamsPolicyBase
     public string IPAudioMode { get; set; }
     public string IPVideoMode { get; set; }
     public bool AllowIPVideo { get; set; }
-    public bool AllowNdiStreaming { get; set; }
     public string ScreenSharingMode { get; set; }
     public bool AllowParticipantGiveRequestControl { get; set; }
     public bool AllowExternalParticipantGiveRequestControl { get; set; }
@@ -26,6 +25,7 @@ public class MeetingPolicy : TeamsPolicyBase
     public string DesignatedPresenterRoleMode { get; set; }
     public bool AllowPSTNUsersToBypassLobby { get; set; }
     public bool AllowPrivateMeetNow { get; set; }
+    public bool AllowNDIStreaming { get; set; }
     public string AutoAdmittedUsers { get; set; }
     public string LiveCaptionsEnabledType { get; set; }
     public string MeetingChatEnabledType { get; set; }

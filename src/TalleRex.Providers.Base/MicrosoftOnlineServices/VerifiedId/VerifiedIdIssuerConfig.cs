@@ -7,6 +7,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;
 /// </summary>
 public class VerifiedIdIssuerConfig
 {
+    public string TenantId { get; set; }
+    public string ClientId { get; set; }
+    public string ClientSecret { get; set; }
     public string IssuerDid { get; set; }
     public string CredentialType { get; set; }
     public string ManifestUrl { get; set; }
