@@ -11,6 +11,6 @@ public class M365BackupPolicyActivation
     public string StatusBefore { get; set; }
     public string StatusAfter { get; set; }
     public int UnitCount { get; set; }
-    public string Outcome { get; set; }
+    public M365BackupActivationOutcome Outcome { get; set; }
     public string ErrorMessage { get; set; }
 }

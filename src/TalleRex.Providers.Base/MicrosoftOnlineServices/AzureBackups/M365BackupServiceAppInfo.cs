@@ -6,7 +6,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 public class M365BackupServiceAppInfo
 {
     public string Id { get; set; }
-    public string Status { get; set; }
+    public M365BackupServiceAppStatusType Status { get; set; }
     public string RawStatus { get; set; }
     public System.DateTime? EffectiveDateTime { get; set; }
     public bool IsOurApp { get; set; }

@@ -12,7 +12,7 @@ public class M365BackupServiceAppStatus
     public ExternalLog Log { get; set; } = new();
 
     public string ServiceAppId { get; set; }
-    public string Status { get; set; }
+    public M365BackupServiceAppStatusType Status { get; set; }
     public System.DateTime? EffectiveDateTime { get; set; }
     public string ErrorMessage { get; set; }
     public string TenantId { get; set; }
