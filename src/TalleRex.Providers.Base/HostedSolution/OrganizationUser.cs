@@ -100,6 +100,8 @@ public class OrganizationUser
     public string[] UserRolesIssues { get; set; }
     public string[] UserRolesWarnings { get; set; }
     public string UserRolesStatus { get; set; }
+    public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserRoles AzureRole { get; set; }
+    public bool UserNotFoundInAzure { get; set; }
     public bool EnableSmsVerification { get; set; }
     public int OrgItemId { get; set; }
     public bool SimpleValidation { get; set; }
