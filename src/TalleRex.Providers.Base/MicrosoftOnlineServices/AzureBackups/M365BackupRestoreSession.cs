@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.Common;
 using System.Collections.Generic;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
@@ -7,6 +8,9 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupRestoreSession
 {
+    /// <summary>What the operation did, step by step, for the panel to show.</summary>
+    public ExternalLog Log { get; set; } = new();
+
     public string SessionId { get; set; }
     public string Workload { get; set; }
     public string Status { get; set; }
@@ -26,4 +30,7 @@ public class M365BackupRestoreSession
     public bool IsInProgress { get; set; }
     public int PercentComplete { get; set; }
     public List<M365BackupRestoreArtifact> Artifacts { get; set; } = new List<M365BackupRestoreArtifact>();
+
+    /// <summary>The artifacts of the session that failed.</summary>
+    public List<M365BackupRestoreArtifact> FailedArtifactDetails => Artifacts.Where(a => a.Failed).ToList();
 }

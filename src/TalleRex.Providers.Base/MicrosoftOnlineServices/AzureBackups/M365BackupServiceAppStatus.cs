@@ -1,3 +1,4 @@
+using TalleRex.Providers.Base.Common;
 using System.Collections.Generic;
 
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
@@ -7,8 +8,11 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 /// </summary>
 public class M365BackupServiceAppStatus
 {
+    /// <summary>What the operation did, step by step, for the panel to show.</summary>
+    public ExternalLog Log { get; set; } = new();
+
     public string ServiceAppId { get; set; }
-    public string Status { get; set; }
+    public M365BackupServiceAppStatusType Status { get; set; }
     public System.DateTime? EffectiveDateTime { get; set; }
     public string ErrorMessage { get; set; }
     public string TenantId { get; set; }
