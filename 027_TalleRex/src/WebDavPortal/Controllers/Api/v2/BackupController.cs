@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Core.WebDavPortal.Server.ApiModel.Backup;
-using TalleRex.Core.WebDavPortal.Server.Attributes;
 using TalleRex.Core.WebDavPortal.Server.Common;
 using TalleRex.Core.WebDavPortal.Server.Controllers.Api.Base;
 using TalleRex.Core.WebDavPortal.Server.CustomAttributes;
