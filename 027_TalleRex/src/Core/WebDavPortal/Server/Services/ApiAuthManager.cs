@@ -1,5 +1,6 @@
 #pragma warning disable keepthisline
 
+using Microsoft.Extensions.Caching.Memory;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using TalleRex.Base.Log;
@@ -171,8 +172,8 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
                 // A login containing "@" is checked as an organization user; any other login is
                 // checked as a userless agent credential.
                 valid = login.Contains("@") ? await _proxyProvider.Organizations
-                        .ValidateCredentialsWithExceptionsAsync(login, password)
-                    : await _proxyProvider.WindowsAgent.CheckUserlessCredentialsWithExceptionsAsync(login, password);
+                        .ValidateCredentialsWithExceptionsAsync(login, password, null)
+                    : await _proxyProvider.WindowsAgent.CheckUserlessCredentialsWithExceptionsAsync(login, password, null);
             }
             catch (Exception ex)
             {

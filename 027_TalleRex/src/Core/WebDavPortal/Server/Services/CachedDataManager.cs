@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Caching.Memory;
 using Microsoft.AspNetCore.Http;
 using TalleRex.Core.WebDavPortal.Server.Common;
 using TalleRex.EnterpriseServer.Base.System;
