@@ -1,6 +1,6 @@
 namespace TalleRex.Core.WebDavPortal.Server;
 
-/// <summary>The WebDavPortal server: runs its Startup (as far as it is built), serves its API controllers and hosts the Blazor WebAssembly client.</summary>
+/// <summary>The WebDavPortal server: runs its Startup, serves its API controllers and hosts the Blazor WebAssembly client.</summary>
 public class Program
 {
 	public static void Main(string[] args)
@@ -14,12 +14,17 @@ public class Program
 		WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
-		builder.Services.AddControllers();
+		builder.Services.ConfigureServices(builder.Configuration);
 		WebApplication app = builder.Build();
 		app.UseBlazorFrameworkFiles();
 		app.UseStaticFiles();
 		app.UseRouting();
+		app.UseCors();
+		app.UseSession();
+		app.UseAuthentication();
+		app.UseAuthorization();
 		app.MapControllers();
+		app.MapRazorPages();
 		app.MapFallbackToFile("index.html");
 		return app;
 	}

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 /// </summary>
 public class DiagnosticBundleRedemption
 {
-    public string Status { get; set; }
+    public DiagnosticBundleRedemptionStatus Status { get; set; }
     public string DownloadUri { get; set; }
     public string FileName { get; set; }
     public long SizeBytes { get; set; }

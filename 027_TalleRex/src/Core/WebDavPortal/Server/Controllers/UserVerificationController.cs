@@ -244,7 +244,7 @@ public class UserVerificationController(IProxyProvider proxyProvider, IDistribut
     {
         return new()
         {
-            Status = info.Status,
+            Status = (VerifiedIdPresentationStatusUi)info.Status,
             Url = info.Url,
             Expiry = info.Expiry
         };
