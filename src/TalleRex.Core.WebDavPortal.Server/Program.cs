@@ -15,6 +15,9 @@ public class Program
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
 		builder.Services.ConfigureServices(builder.Configuration);
+		// The built-in Enterprise Server client (AddEsClient) registers every es* class, whose Code.* controllers are
+		// not all in this process yet: they are resolved when a request needs them, not checked when the app is built.
+		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
 		WebApplication app = builder.Build();
 		app.UseBlazorFrameworkFiles();
 		app.UseStaticFiles();

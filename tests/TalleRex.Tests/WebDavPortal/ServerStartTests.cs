@@ -71,6 +71,6 @@ public class ServerStartTests : IAsyncLifetime
 		string body = await response.Content.ReadAsStringAsync();
 
 		Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
-		Assert.Matches("\"RefId\":\"\\d+\"", body);
+		Assert.Matches("\"refId\":\"\\d+\"", body);
 	}
 }
