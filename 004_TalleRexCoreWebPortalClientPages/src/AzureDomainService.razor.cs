@@ -77,7 +77,7 @@ public partial class AzureDomainService : ComponentBase
 	private DropdownSelectorItem<string>[] Subnets => _subnets.ToArray();
 
 	private readonly List<DropdownSelectorItem<string>> _subnets = new();
-	private EditForm? _editForm = null;
+	private global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm? _editForm = null;
 
 	protected override async Task OnInitializedAsync()
 	{

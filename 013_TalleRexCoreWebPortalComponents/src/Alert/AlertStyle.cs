@@ -38,6 +38,12 @@ public enum AlertStyle
     Success,
 
     /// <summary>
+    /// Get or set the info <see cref="AlertStyle"/> to <see cref="Alert"/> component
+    /// </summary>
+    [Text("alert-info")]
+    Info,
+
+    /// <summary>
     /// The name callers use for the danger <see cref="AlertStyle"/>: the same value as Error
     /// </summary>
     [Text("alert-danger")]
