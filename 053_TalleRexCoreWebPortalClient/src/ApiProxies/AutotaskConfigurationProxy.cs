@@ -1,5 +1,4 @@
 using TalleRex.Core.WebPortal.Controllers;
-using TalleRex.Core.WebPortal.Dto.PsaCompanyMappings;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies;
 

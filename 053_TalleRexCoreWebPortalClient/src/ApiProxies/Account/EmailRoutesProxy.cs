@@ -1,8 +1,6 @@
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Shared.Mail;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.Core.WebPortal.Dto.Users.Acl;
-using TalleRex.Core.WebPortal.Dto.Users.Acl.Save;
 using System;
 using System.Threading.Tasks;
 

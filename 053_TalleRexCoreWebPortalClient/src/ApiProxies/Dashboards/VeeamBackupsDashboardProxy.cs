@@ -19,7 +19,7 @@ public class VeeamBackupsDashboardProxy : ProxyBase<IVeeamBackupsDashboardContro
     /// The HTTP client factory and navigation manager go straight to the base class, which performs
     /// all requests.
     /// </summary>
-    public VeeamBackupsDashboardProxy(Services.IHttpClientFactory httpClientFactory, NavigationManager navigationManager)
+    public VeeamBackupsDashboardProxy(IHttpClientFactory httpClientFactory, NavigationManager navigationManager)
         : base(httpClientFactory, navigationManager)
     {
     }

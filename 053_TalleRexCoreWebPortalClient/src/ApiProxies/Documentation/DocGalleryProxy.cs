@@ -1,4 +1,4 @@
-using TalleRex.Core.WebPortal.Client.ApiProxies.Base;
+using TalleRex.Core.WebPortal.Client.ApiProxies;
 using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Dto.Documentation;

@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Shared;
-using TalleRex.Core.WebPortal.Client.Shared.Services;
+using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Packages;

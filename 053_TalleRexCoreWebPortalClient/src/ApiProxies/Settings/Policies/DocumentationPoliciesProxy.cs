@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
 

@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Ecommerce;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies.Settings.Policies;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using TalleRex.Core.WebPortal.Client.ApiProxies.Base;
+using TalleRex.Core.WebPortal.Client.ApiProxies;
 using TalleRex.Core.WebPortal.Controllers.Settings.Servers;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Dto.Server;

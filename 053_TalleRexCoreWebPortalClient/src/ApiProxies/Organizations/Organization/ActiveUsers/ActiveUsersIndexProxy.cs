@@ -1,6 +1,6 @@
 using System;
 using System.Net.Http;
-using TalleRex.Core.WebPortal.Client.ApiProxies.Base;
+using TalleRex.Core.WebPortal.Client.ApiProxies;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Demo;

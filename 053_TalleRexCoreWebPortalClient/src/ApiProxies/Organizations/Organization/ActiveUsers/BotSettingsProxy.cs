@@ -1,7 +1,7 @@
 using System.Net.Http.Json;
 using System.Text.Json;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers;
-using TalleRex.Core.WebPortal.Dto.Exceptions;
+using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Bot;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Dto.Common;

@@ -1,7 +1,7 @@
 using System.Net.Http.Json;
 using System.Text.Json;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers;
-using TalleRex.Core.WebPortal.Dto.Exceptions;
+using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods;
 using Microsoft.AspNetCore.Components;
 
