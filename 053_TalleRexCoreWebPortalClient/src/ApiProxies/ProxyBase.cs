@@ -51,6 +51,14 @@ public abstract class ProxyBase<TController> : ICancellableProxy<TController>
         _navigationManager = navigationManager;
     }
 
+    /// <summary>
+    /// The controller's route below api/: its namespace below Controllers, then its name without "I" and "Controller"
+    /// (IDocGalleryController in Controllers.Documentation is "Documentation/DocGallery").
+    /// </summary>
+    protected string ControllerName => string.Join("/",
+        typeof(TController).Namespace!.Split('.').SkipWhile(part => part != "Controllers").Skip(1)
+            .Append(typeof(TController).Name[1..^"Controller".Length]));
+
     protected async Task<T> PostNullable<T>(string url, object arg, CancellationToken? cancellationToken = null,
         TimeSpan? timeout = null)
     {
