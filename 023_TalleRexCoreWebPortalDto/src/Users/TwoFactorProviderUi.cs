@@ -9,6 +9,4 @@ public enum TwoFactorProviderUi
     EmailCode = 1,
     OneTimePassword = 2,
     SmsCode = 3,
-    /// <summary>Authenticator app: the one-time password provider.</summary>
-    Authenticator = OneTimePassword,
 }

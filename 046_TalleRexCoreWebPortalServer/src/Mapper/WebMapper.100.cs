@@ -199,7 +199,7 @@ public static partial class WebMapper
         {
             return Enum.Parse<TwoFactorProviderUi>(twoFactorProviderStr);
         }
-        return TwoFactorProviderUi.TOTP_APP;
+        return TwoFactorProviderUi.OneTimePassword;
     }
     /// <summary>
     /// TryParse never throws. Anything other than "true" or "false" in any letter case gives false,

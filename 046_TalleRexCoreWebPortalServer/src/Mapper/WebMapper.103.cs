@@ -23,7 +23,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 
 public static partial class WebMapper
 {
-    public static IIntuneAppConfig? ToIIntuneAppConfig(IIntuneAppConfigUi? source)
+    public static IIntuneAppConfig ToIIntuneAppConfig(IIntuneAppConfigUi source)
     {
         // A null input maps to null. Any other config type not listed here throws, and the message
         // carries its runtime type name, so each new UI config subtype needs its own case.

@@ -269,7 +269,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: NotNullIfNotNull(nameof(source))]
-        public static RdsCollection? ToRdsCollection(UserRdsCollectionCreationModel? source)
+        public static RdsCollection? ToRdsCollection(this UserRdsCollectionCreationModel? source)
         {
             if (source == null)
             {

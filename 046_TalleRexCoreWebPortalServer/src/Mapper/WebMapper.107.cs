@@ -48,7 +48,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(WebEOAccount.UniversalDistributionGroup))]
     [MapperIgnoreSource(nameof(WebEOAccount.GlobalAddressList))]
     [MapperIgnoreSource(nameof(WebEOAccount.UserManagedBy))]
-    public static partial ProvidersEODistributionGroup? ToExchangeOnlineDistributionGroup(WebEOAccount? source);
+    public static partial ProvidersEODistributionGroup? ToExchangeOnlineDistributionGroup(this WebEOAccount? source);
 
     /// <summary>
     /// A null source gives null. Members are matched by name.

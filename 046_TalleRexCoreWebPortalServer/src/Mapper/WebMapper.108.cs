@@ -30,7 +30,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.NotifyInvalidFileNamesEmail = source.NotifyInvalidFileNamesEmail;
             target.OverrideNotifyDomainExpirationNotificationEmail = source.OverrideNotifyDomainExpirationNotificationEmail;
             target.PasswordChangesPendingEmail = source.PasswordChangesPendingEmail;
-            target.AdSyncDirection = source.AdSyncDirection;
+            target.AdSyncDirection = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.ADSyncDirection)(source.AdSyncDirection);
             target.MaxUsersArchivesAge = source.MaxUsersArchivesAge;
             target.SignInPageBackground = source.SignInPageBackground;
             target.BannerLogo = source.BannerLogo;
@@ -46,7 +46,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.NotifyInvalidFileNames = source.NotifyInvalidFileNames;
             target.EnablePasswordChangesPendingNotifications = source.EnablePasswordChangesPendingNotifications;
             target.DeviceProfileOverride = source.DeviceProfileOverride;
-            target.EmailProtectionReportFrequency = source.EmailProtectionReportFrequency;
+            target.EmailProtectionReportFrequency = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.EmailSecurityRecipientProtectionReportFrequency)(source.EmailProtectionReportFrequency);
             target.UltimateSyncEnabled = source.UltimateSyncEnabled;
             target.UltimateApiKey = source.UltimateApiKey;
             target.UseExistingUltimateApiKey = source.UseExistingUltimateApiKey;

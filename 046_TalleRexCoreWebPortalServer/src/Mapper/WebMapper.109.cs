@@ -65,7 +65,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.NotifyInvalidFileNamesEmail = source.NotifyInvalidFileNamesEmail;
             target.OverrideNotifyDomainExpirationNotificationEmail = source.OverrideNotifyDomainExpirationNotificationEmail;
             target.PasswordChangesPendingEmail = source.PasswordChangesPendingEmail;
-            target.AdSyncDirection = source.AdSyncDirection;
+            target.AdSyncDirection = (global::TalleRex.Providers.Base.HostedSolution.ADSyncDirection)(source.AdSyncDirection);
             target.MaxUsersArchivesAge = source.MaxUsersArchivesAge;
             target.SignInPageBackground = source.SignInPageBackground;
             target.BannerLogo = source.BannerLogo;
@@ -81,7 +81,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.NotifyInvalidFileNames = source.NotifyInvalidFileNames;
             target.EnablePasswordChangesPendingNotifications = source.EnablePasswordChangesPendingNotifications;
             target.DeviceProfileOverride = source.DeviceProfileOverride;
-            target.EmailProtectionReportFrequency = source.EmailProtectionReportFrequency;
+            target.EmailProtectionReportFrequency = (global::TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum)(source.EmailProtectionReportFrequency);
             target.UltimateSyncEnabled = source.UltimateSyncEnabled;
             // Each secret here is copied together with its UseExisting flag. The same pairing
             // appears for the Ultimate password, the Google and ManageEngine client secret and
@@ -378,7 +378,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.UserPrincipalName = source.UserPrincipalName;
             target.RoleDefinitionId = source.RoleDefinitionId;
             target.RoleDisplayName = source.RoleDisplayName;
-            target.AssignmentType = source.AssignmentType;
+            target.AssignmentType = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraRolesPim.RoleAssignmentType?)(source.AssignmentType);
             target.ScheduleId = source.ScheduleId;
             return target;
         }

@@ -26,17 +26,17 @@ public static partial class WebMapper
     public static partial EmergencyCallRoutingPolicyUi? ToEmergencyCallRoutingPolicyUi(EmergencyCallRoutingPolicy? source);
     public static partial EmergencyCallRoutingPolicy? ToEmergencyCallRoutingPolicy(EmergencyCallRoutingPolicyUi? source);
     public static partial NormalizationRuleUi? ToNormalizationRuleUi(NormalizationRule? source);
-    public static partial NormalizationRule? ToNormalizationRule(NormalizationRuleUi? source);
+    public static partial NormalizationRule? ToNormalizationRule(this NormalizationRuleUi? source);
     #endregion
 
     #region Online PSTN Usages    
     public static partial OnlinePstnUsageUi? ToOnlinePstnUsageUi(OnlinePstnUsage? source);
-    public static partial OnlinePstnUsage? ToOnlinePstnUsage(OnlinePstnUsageUi? source);
+    public static partial OnlinePstnUsage? ToOnlinePstnUsage(this OnlinePstnUsageUi? source);
     #endregion    
 
     #region Emergency Numbers
     public static partial EmergencyNumberUi? ToEmergencyNumberUi(EmergencyNumber? source);
-    public static partial EmergencyNumber? ToEmergencyNumber(EmergencyNumberUi? source);
+    public static partial EmergencyNumber? ToEmergencyNumber(this EmergencyNumberUi? source);
     #endregion
 
     #region Enums

@@ -157,14 +157,14 @@ public static partial class WebMapper
 
                 if (!string.IsNullOrEmpty(src.ExcludeFilePath))
                 {
-                    tmp.StoreSetup = ProfileDiskStoreSetupUi.UseOnlyTheFollowingFolderAndThatFolderSubfolders;
+                    tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreAll;
 
                     destt.AddRange(src.ExcludeFilePath.Split('|')
                         .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Files }));
                 }
                 if (!string.IsNullOrEmpty(src.ExcludeFolderPath))
                 {
-                    tmp.StoreSetup = ProfileDiskStoreSetupUi.UseOnlyTheFollowingFolderAndThatFolderSubfolders;
+                    tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreAll;
 
                     destt.AddRange(src.ExcludeFolderPath.Split('|')
                         .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folders }));
@@ -179,14 +179,14 @@ public static partial class WebMapper
                 var destt = new List<ProfileDiskItemUi>();
                 if (!string.IsNullOrEmpty(src.IncludeFilePath))
                 {
-                    tmp.StoreSetup = ProfileDiskStoreSetupUi.UseTheFollowingFolderAndThatFolderSubfolders;
+                    tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreFolders;
 
                     destt.AddRange(src.IncludeFilePath.Split('|')
                         .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Files }));
                 }
                 if (!string.IsNullOrEmpty(src.IncludeFolderPath))
                 {
-                    tmp.StoreSetup = ProfileDiskStoreSetupUi.UseTheFollowingFolderAndThatFolderSubfolders;
+                    tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreFolders;
 
                     var dc = src.IncludeFolderPath.Split('|')
                         .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folders });
@@ -215,7 +215,7 @@ public static partial class WebMapper
 
                 if (!string.IsNullOrEmpty(src.IncludeFolderPath))
                 {
-                    tmp.StoreSetup = ProfileDiskStoreSetupUi.UseTheFollowingFolderAndThatFolderSubfolders;
+                    tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreFolders;
 
                     foreach (var dd in src.IncludeFolderPath.Split('|')
                         .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folders })
@@ -271,14 +271,14 @@ public static partial class WebMapper
             // Only the path lists belonging to the chosen setup are written. The other pair is
             // cleared, so a disk never carries both include and exclude paths. A setup with no
             // items joins to an empty string.
-            if (source.StoreSetup == ProfileDiskStoreSetupUi.UseOnlyTheFollowingFolderAndThatFolderSubfolders)
+            if (source.StoreSetup == ProfileDiskStoreSetupUi.StoreAll)
             {
                 dest.IncludeFilePath = string.Empty;
                 dest.IncludeFolderPath = string.Empty;
                 dest.ExcludeFilePath = string.Join("|", source.ExcludedItems.Where(x => x.Type == ProfileDiskTypeUi.Files).Select(x => x.Path));
                 dest.ExcludeFolderPath = string.Join("|", source.ExcludedItems.Where(x => x.Type == ProfileDiskTypeUi.Folders).Select(x => x.Path));
             }
-            else if (source.StoreSetup == ProfileDiskStoreSetupUi.UseTheFollowingFolderAndThatFolderSubfolders)
+            else if (source.StoreSetup == ProfileDiskStoreSetupUi.StoreFolders)
             {
                 dest.ExcludeFilePath = string.Empty;
                 dest.ExcludeFolderPath = string.Empty;

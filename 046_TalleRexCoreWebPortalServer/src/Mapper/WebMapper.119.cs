@@ -49,7 +49,7 @@ public static partial class WebMapper
 
         // Each field gets its own Safe call, so a failure in one leaves the other fields as they
         // are.
-        dst.Type = Safe(() => source.Type);
+        dst.Type = (global::TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups.SchedulingGroupSettingsType?)(Safe(() => source.Type));
         // ToArray copies into a new array, so the UI model shares no collection with the source; a
         // null collection makes it throw inside Safe.
         dst.RestrictedConnectWiseBoardsIds = Safe(() => source.RestrictedConnectWiseBoardsIds.ToArray());
@@ -83,7 +83,7 @@ public static partial class WebMapper
         var dst = ToSchedulingGroupExtCore(source);
         // Type is nullable on the UI side; reading Value when it is null throws
         // InvalidOperationException, which stays inside Safe.
-        dst.Type = Safe(() => source.Type!.Value);
+        dst.Type = (global::TalleRex.EnterpriseServer.Base.SchedulingGroups.SchedulingGroupSettingsType)(Safe(() => source.Type!.Value));
         // ToList copies the array, so the server model owns its own list.
         dst.ConnectWiseBoardsIds = Safe(() => source.ConnectWiseBoardsIds.ToList());
         dst.RestrictedConnectWiseBoardsIds = Safe(() => source.RestrictedConnectWiseBoardsIds.ToList());

@@ -128,7 +128,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.DateFrom = source.DateFrom;
             target.DateTo = source.DateTo;
             target.Reason = source.Reason;
-            target.Status = source.Status;
+            target.Status = (global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestStatusUi)(source.Status);
             target.CreatedDate = source.CreatedDate;
             target.UpdatedDate = source.UpdatedDate;
             target.ApprovedBy = source.ApprovedBy;
@@ -180,7 +180,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.Id = source.Id;
             target.Name = source.Name;
             target.Url = source.Url;
-            target.Status = source.Status;
+            target.Status = (global::TalleRex.Core.WebPortal.Dto.Settings.ChocoFeeds.ChocoSourceStatusUi)(source.Status);
             return target;
         }
 
@@ -193,7 +193,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.Id = source.Id;
             target.Name = source.Name;
             target.Url = source.Url;
-            target.Status = source.Status;
+            target.Status = (global::TalleRex.Providers.Base.RemoteDesktopServices.Chocolatey.ChocoPackageStatus)(source.Status);
             return target;
         }
 

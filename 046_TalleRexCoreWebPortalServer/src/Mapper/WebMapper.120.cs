@@ -180,7 +180,7 @@ public static partial class WebMapper
     /// </summary>
     [MapProperty(nameof(Microsoft365SecuritySafeLinksUrlsUi.Url), nameof(EsSafeLinksDoNotRewriteUrlsModel.Url))]
     [MapProperty(nameof(Microsoft365SecuritySafeLinksUrlsUi.IsGlobal), nameof(EsSafeLinksDoNotRewriteUrlsModel.IsGlobal))]
-    public static partial EsSafeLinksDoNotRewriteUrlsModel? ToEsSafeLinksDoNotRewriteUrlsModel(Microsoft365SecuritySafeLinksUrlsUi? source);
+    public static partial EsSafeLinksDoNotRewriteUrlsModel? ToEsSafeLinksDoNotRewriteUrlsModel(this Microsoft365SecuritySafeLinksUrlsUi? source);
     
     // Anti-Malware Policy mapping methods
     [MapperIgnoreSource(nameof(Microsoft365SecurityAntiMalwarePolicy.FileTypes))]

@@ -59,9 +59,9 @@ public static partial class WebMapper
         return value switch
         {
             RoleAccessType.None => RoleAccessTypeUi.None,
-            RoleAccessType.Enterprise => RoleAccessTypeUi.Enterprise,
-            RoleAccessType.Authenticated => RoleAccessTypeUi.Authenticated,
-            RoleAccessType.Cloud => RoleAccessTypeUi.Cloud,
+            RoleAccessType.View => RoleAccessTypeUi.View,
+            RoleAccessType.Edit => RoleAccessTypeUi.Edit,
+            RoleAccessType.Add => RoleAccessTypeUi.Add,
             RoleAccessType.All => RoleAccessTypeUi.All,
             _ => default
         };
@@ -299,7 +299,7 @@ public static partial class WebMapper
 
     [MapProperty(nameof(SiteListPermissionUi.Permission), nameof(SiteListPermission.Permission))]
     [UserMapping(Default = true)]
-    public static partial SiteListPermission? ToSiteListPermission(SiteListPermissionUi? source);
+    public static partial SiteListPermission? ToSiteListPermission(this SiteListPermissionUi? source);
 
     [UserMapping(Default = true)]
     public static partial SiteListOfSiteUi? ToSiteListOfSiteUi(SiteListOfSite? source);

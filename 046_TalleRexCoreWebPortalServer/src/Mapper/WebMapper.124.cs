@@ -58,8 +58,8 @@ public static partial class WebMapper
         // Only a null source gives a null result here, so source is non-null when Level and Source
         // are read.
         if (result is null) return result;
-        result.Level = Safe(() => source!.Level);
-        result.Source = Safe(() => source!.Source);
+        result.Level = (global::TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions.SkillLevelUi)(Safe(() => source!.Level));
+        result.Source = (global::TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions.SkillSourceTypeUi)(Safe(() => source!.Source));
         return result;
     }
 
@@ -82,8 +82,8 @@ public static partial class WebMapper
         // then Level and Source are set separately.
         UserSkillAssignment? result = ToUserSkillAssignmentCore(source);
         if (result is null) return result;
-        result.Level = Safe(() => source!.Level);
-        result.Source = Safe(() => source!.Source);
+        result.Level = (global::TalleRex.EnterpriseServer.Base.SkillsetDefinitions.SkillLevel)(Safe(() => source!.Level));
+        result.Source = (global::TalleRex.EnterpriseServer.Base.SkillsetDefinitions.SkillSourceType)(Safe(() => source!.Source));
         return result;
     }
 
@@ -125,7 +125,7 @@ public static partial class WebMapper
         // result exists.
         CertificationSkillsetAssignmentUi? result = ToCertificationSkillsetAssignmentUiCore(source);
         if (result is null) return result;
-        result.GrantedSkillLevel = Safe(() => source!.GrantedSkillLevel);
+        result.GrantedSkillLevel = (global::TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions.SkillLevelUi)(Safe(() => source!.GrantedSkillLevel));
         return result;
     }
 
@@ -142,7 +142,7 @@ public static partial class WebMapper
         // GrantedSkillLevel is set after the core mapping, mirroring the other direction.
         CertificationSkillsetAssignment? result = ToCertificationSkillsetAssignmentCore(source);
         if (result is null) return result;
-        result.GrantedSkillLevel = Safe(() => source!.GrantedSkillLevel);
+        result.GrantedSkillLevel = (global::TalleRex.EnterpriseServer.Base.SkillsetDefinitions.SkillLevel)(Safe(() => source!.GrantedSkillLevel));
         return result;
     }
 

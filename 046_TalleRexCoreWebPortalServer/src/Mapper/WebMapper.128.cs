@@ -40,7 +40,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             target.PartnerType = Safe<CloudSolutionPartnerType>(partnerTypeMapper.GetPartnerType);
 
             // The subscription type is always Csp, whatever the stored settings hold.
-            target.SubscriptionType = Safe(() => SubscriptionType.Csp);
+            target.SubscriptionType = Safe(() => SubscriptionType.CspSubscription);
             target.BillingPeriodEndOffset = Safe(() => new AzurePolicy(source).BillingPeriodEndOffset);
             target.PartnerApplicationClientId = Safe(() => new AzurePolicy(source).PartnerApplicationClientId);
             target.PartnerApplicationName = Safe(() => new AzurePolicy(source).PartnerApplicationName);

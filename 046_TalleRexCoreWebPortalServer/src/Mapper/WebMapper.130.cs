@@ -87,7 +87,7 @@ public static partial class WebMapper {
 			);
 		// A missing or unparsable value falls back to One_hour, and this value is also stored as a
 		// number on save.
-		result.PamAvailableHours = Safe (() => Enum.TryParse(source[UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_DEFAULT_TIME_TO_LIVE_HOURS], out TimeToLiveUi temp) ? temp : TimeToLiveUi.One_hour);
+		result.PamAvailableHours = Safe (() => Enum.TryParse(source[UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_DEFAULT_TIME_TO_LIVE_HOURS], out TimeToLiveUi temp) ? temp : TimeToLiveUi.OneHour);
 		result.PamSendAuthorizationRequestsForAuthorizers = Safe(() => Convert.ToBoolean(source[UserSettings.PAM_SEND_AUTHORIZATION_REQUESTS_FOR_AUTHORIZERS], CultureInfo.InvariantCulture));
 		result.PamRequestConfirmationLinkExpiresInHours = Safe (() => int.TryParse (source[UserSettings.PAM_REQUEST_CONFIRMATION_LINK_EXPIRATION_IN_HOURS], CultureInfo.InvariantCulture, out int temp )
 			? temp

@@ -181,8 +181,8 @@ public static partial class WebMapper
 		// writes only the include keys in that mode.
 		target.StoreSetup = Safe(() => string.IsNullOrEmpty(source["IncludeFilePath"]) 
 		                               && string.IsNullOrEmpty(source["IncludeFolderPath"])
-			? ProfileDiskStoreSetupUi.Default
-			: ProfileDiskStoreSetupUi.Include);
+			? ProfileDiskStoreSetupUi.StoreAll
+			: ProfileDiskStoreSetupUi.StoreFolders);
 		return target;
 	}
 
@@ -306,10 +306,10 @@ public static partial class WebMapper
 			{
 				["ProfileDisksMaxSize"] = $"{src?.MaximumSize}",
 				["EnableProfileDisks"] = $"{src?.EnableProfileDisks}",
-				["ExcludeFilePath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.Default ? string.Join("|", DiskItemsToString(src.ExcludeItems, ProfileDiskTypeUi.File)) : string.Empty,
-				["ExcludeFolderPath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.Default ? string.Join("|", DiskItemsToString(src.ExcludeItems, ProfileDiskTypeUi.Folder)) : string.Empty,
-				["IncludeFilePath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.Include ? string.Join("|", DiskItemsToString(src.IncludeItems, ProfileDiskTypeUi.File)) : string.Empty,
-				["IncludeFolderPath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.Include 
+				["ExcludeFilePath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.StoreAll ? string.Join("|", DiskItemsToString(src.ExcludeItems, ProfileDiskTypeUi.File)) : string.Empty,
+				["ExcludeFolderPath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.StoreAll ? string.Join("|", DiskItemsToString(src.ExcludeItems, ProfileDiskTypeUi.Folder)) : string.Empty,
+				["IncludeFilePath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.StoreFolders ? string.Join("|", DiskItemsToString(src.IncludeItems, ProfileDiskTypeUi.File)) : string.Empty,
+				["IncludeFolderPath"] = src?.StoreSetup == ProfileDiskStoreSetupUi.StoreFolders 
 					? string.Join("|", DiskItemsToString(src.IncludeItems, ProfileDiskTypeUi.Folder)
 						.Union(GetStringsFromEnum(src.PredefinedSelection, GetKeyByValue)))
 					: string.Empty

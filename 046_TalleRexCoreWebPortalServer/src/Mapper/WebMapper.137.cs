@@ -80,7 +80,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 			var target = new global::TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines.VirtualMachineTemplateUi();
 			target.Name = source.Name;
 			target.CpuCores = source.CpuCores;
-			target.RamSize = source.RamSize;
+			target.RamSize = (int)(source.RamSize);
 			target.HddSize = source.HddSize;
 			target.Generation = (global::TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines.GenerationType?)source.Generation;
 			target.HddIoPsMinValue = source.IOPSmin;
@@ -162,7 +162,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 			var target = new global::TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines.VmReplicationUi();
 			target.Thumbprint = source.Thumbprint;
 			target.VhdToReplicate = AsAutoMapper716(source.VhdToReplicate);
-			target.ReplicaFrequency = source.ReplicaFrequency;
+			target.ReplicaFrequency = (global::TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines.ReplicaFrequencyUi?)(source.ReplicaFrequency);
 			target.AdditionalRecoveryPoints = source.AdditionalRecoveryPoints;
 			target.VssSnapshotFrequencyHour = source.VSSSnapshotFrequencyHour;
 			return target;
@@ -199,9 +199,9 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 			target.PrimaryServerName = source.PrimaryServerName;
 			target.ReplicaServerName = source.ReplicaServerName;
 			target.LastSynhronizedAt = source.LastSynhronizedAt;
-			target.Health = source.Health;
-			target.State = source.State;
-			target.Mode = source.Mode;
+			target.Health = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ReplicationHealthUi)(source.Health);
+			target.State = (global::TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines.ReplicationStateUi)(source.State);
+			target.Mode = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.VmReplicationModeUi)(source.Mode);
 			target.HealthDetails = source.HealthDetails;
 			target.FromTime = source.FromTime;
 			target.ToTime = source.ToTime;

@@ -292,20 +292,20 @@ public static partial class WebMapper
     
     // ==================== AZURE INTEGRATION MAPPING ====================
     
-    public static partial AzureBackupReplicationHealthUi ToAzureBackupReplicationHealthUi(AzureBackupReplicationHealth source);
+    public static partial AzureBackupReplicationHealthUi ToAzureBackupReplicationHealthUi(this AzureBackupReplicationHealth source);
 
     /// <summary>
     /// With no enum strategy configured, Mapperly maps these enums by numeric value in both
     /// directions. A member added on only one side must keep its number in step with the other
     /// side.
     /// </summary>
-    public static partial AzureBackupReplicationHealth ToAzureBackupReplicationHealth(AzureBackupReplicationHealthUi source);
+    public static partial AzureBackupReplicationHealth ToAzureBackupReplicationHealth(this AzureBackupReplicationHealthUi source);
 
-    public static partial AzureBackupStatusUi ToAzureBackupStatusUi(AzureBackupStatus source);
+    public static partial AzureBackupStatusUi ToAzureBackupStatusUi(this AzureBackupStatus source);
 
-    public static partial AzureBackupStatus ToAzureBackupStatus(AzureBackupStatusUi source);
+    public static partial AzureBackupStatus ToAzureBackupStatus(this AzureBackupStatusUi source);
 
-    public static partial AzureProtectedItemTypeUi ToAzureProtectedItemTypeUi(AzureProtectedItemType source);
+    public static partial AzureProtectedItemTypeUi ToAzureProtectedItemTypeUi(this AzureProtectedItemType source);
 
-    public static partial AzureProtectedItemType ToAzureProtectedItemType(AzureProtectedItemTypeUi source);
+    public static partial AzureProtectedItemType ToAzureProtectedItemType(this AzureProtectedItemTypeUi source);
 }

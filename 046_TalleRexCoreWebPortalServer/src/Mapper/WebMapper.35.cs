@@ -277,12 +277,12 @@ public static partial class WebMapper
         {
             return body() ?? EmptyCollection<T>();
         }
-        public static List<TDest> ToList<TSource, TDest>(IEnumerable<TSource>? source, System.Func<TSource, TDest> map)
+        public static List<TDest> ToList<TSource, TDest>(this IEnumerable<TSource>? source, System.Func<TSource, TDest> map)
         {
             return source == null ? new List<TDest>() : source.Select(map).ToList();
         }
 
-        public static TDest[] ToArray<TSource, TDest>(IEnumerable<TSource>? source, System.Func<TSource, TDest> map)
+        public static TDest[] ToArray<TSource, TDest>(this IEnumerable<TSource>? source, System.Func<TSource, TDest> map)
         {
             return source == null ? System.Array.Empty<TDest>() : source.Select(map).ToArray();
         }

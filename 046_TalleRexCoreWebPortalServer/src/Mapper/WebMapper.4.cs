@@ -214,7 +214,7 @@ public static partial class WebMapper
         target.Name = source.Name;
         target.Start = source.Start;
         target.End = source.End;
-        target.Result = source.Result.ToBackupReportEventResultType();
+        target.Result = (global::TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportObjectResult)(source.Result.ToBackupReportEventResultType());
         target.AllDay = source.AllDay;
         target.EventOrder = source.EventOrder;
         target.PolicyValue = source.PolicyValue;

@@ -427,7 +427,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             var target = new global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.ScreenConnectTelemetryUi();
             target.Name = source.Name;
             target.Time = source.Time;
-            target.Type = source.Type;
+            target.Type = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.SCHostSessionEventTypeUi)(source.Type);
             return target;
         }
 

@@ -24,7 +24,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // The explicit bool? type argument is needed so that default gives null rather than
             // false. The connectivity-check flag is only set when the join type is not
             // EntraIdJoin. For EntraIdJoin it is sent as null, whatever the screen held.
-            windowsAutopilotTemplate.HybridAzureADJoinSkipConnectivityCheck = Safe<bool?>(() => { if (source.AzureAdJoinType != TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.EntraIdJoin) return source.HybridAzureADJoinSkipConnectivityCheck == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes; else return default; });
+            windowsAutopilotTemplate.HybridAzureADJoinSkipConnectivityCheck = Safe<bool?>(() => { if (source.AzureAdJoinType != TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined) return source.HybridAzureADJoinSkipConnectivityCheck == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes; else return default; });
             // Only Hide gives true. Any other value of the show/hide choice gives false, so the
             // screen's "show" wording is inverted into the backend's "hidden" flag.
             windowsAutopilotTemplate.EulaHidden = Safe(() => { return source.ShowMicrosoftSoftwareLicenseTerms == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide; });
@@ -38,7 +38,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // The name template is only sent when the join type is EntraIdJoin and
             // ApplyDeviceNameTemplate is Yes. In every other case it is null, even if text was
             // typed in the field.
-            windowsAutopilotTemplate.DeviceNameTemplate = Safe(() => { if (source.AzureAdJoinType == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.EntraIdJoin && source.ApplyDeviceNameTemplate == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes) { return source.DeviceNameTemplate; } return null; });
+            windowsAutopilotTemplate.DeviceNameTemplate = Safe(() => { if (source.AzureAdJoinType == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined && source.ApplyDeviceNameTemplate == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes) { return source.DeviceNameTemplate; } return null; });
             windowsAutopilotTemplate.ConvertAllTargetedDevicesToAutopilot = Safe(() => { return source.ConvertAllTargetedDevicesToAutopilot == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes; });
             return windowsAutopilotTemplate;
         }

@@ -71,11 +71,11 @@ public static partial class WebMapper
 
     public static partial ProductPriceEditModel? ToProductPriceEditModel(ProductPrice? source);
 
-    public static partial ProductPrice? ToProductPrice(ProductPriceEditModel? source);
+    public static partial ProductPrice? ToProductPrice(this ProductPriceEditModel? source);
 
     public static partial ProductPriceQuantityIntervalEditModel? ToProductPriceQuantityIntervalEditModel(ProductPriceQuantityInterval? source);
 
-    public static partial ProductPriceQuantityInterval? ToProductPriceQuantityInterval(ProductPriceQuantityIntervalEditModel? source);
+    public static partial ProductPriceQuantityInterval? ToProductPriceQuantityInterval(this ProductPriceQuantityIntervalEditModel? source);
 
     public static partial ProductDropDownModel? ToProductDropDownModel(Product? source);
 

@@ -81,7 +81,7 @@ public static partial class WebMapper
             return PaymentProfileTypeUi.BankAccount;
         }
 
-        return paymentProfile.ACHBankAccount is not null ? PaymentProfileTypeUi.ACH : PaymentProfileTypeUi.None;
+        return paymentProfile.ACHBankAccount is not null ? PaymentProfileTypeUi.AchBankAccount : PaymentProfileTypeUi.None;
     }
 
     #region EnterpriseServer.Base.Ecommerce.EcAddonDomainInfo

@@ -11,8 +11,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 
 public static partial class WebMapper
 {
-    public static partial Microsoft365BackupPropertiesUi? ToMicrosoft365BackupPropertiesUi(Microsoft365BackupProperties? source);
-    public static partial Microsoft365BackupProperties? ToMicrosoft365BackupProperties(Microsoft365BackupPropertiesUi? source);
+    public static partial Microsoft365BackupPropertiesUi? ToMicrosoft365BackupPropertiesUi(this Microsoft365BackupProperties? source);
+    public static partial Microsoft365BackupProperties? ToMicrosoft365BackupProperties(this Microsoft365BackupPropertiesUi? source);
 
     public static partial Microsoft365BackupUnitTypeUi ToMicrosoft365BackupUnitTypeUi(Microsoft365BackupUnitType source);
     public static partial Microsoft365BackupUnitType ToMicrosoft365BackupUnitType(Microsoft365BackupUnitTypeUi source);

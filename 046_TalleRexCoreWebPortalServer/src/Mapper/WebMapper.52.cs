@@ -84,7 +84,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
             return new MobileDeviceUi
             {
-                Status = source.Status,
+                Status = (global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi)(source.Status),
                 FirstSyncTime = source.FirstSyncTime,
                 LastPolicyUpdateTime = source.LastPolicyUpdateTime,
                 LastSyncAttemptTime = source.LastSyncAttemptTime,
@@ -118,7 +118,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
             return new ExchangeMobileDevice
             {
-                Status = source.Status,
+                Status = (global::TalleRex.Providers.Base.HostedSolution.MobileDeviceStatus)(source.Status),
                 FirstSyncTime = source.FirstSyncTime,
                 LastPolicyUpdateTime = source.LastPolicyUpdateTime,
                 LastSyncAttemptTime = source.LastSyncAttemptTime,
@@ -318,7 +318,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
                 EmailSecurityEnabled = source.Security,
                 LitigationHoldEnabled = source.AllowLitigationHold,
                 DailyJournalEmailEnabled = source.DailyJournalEmailEnabled,
-                AccountStatus = source.AccountStatus,
+                AccountStatus = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountStatusUi)(source.AccountStatus),
                 IsO365Account = source.IsO365Account,
                 IsO365PasswordSynced = source.IsO365PasswordSynced,
                 O365WrongAccount = source.O365WrongAccount,

@@ -388,9 +388,9 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             {
                 Id = source.Id,
                 Name = source.Name,
-                Type = source.Type,
+                Type = (global::TalleRex.Core.WebPortal.Dto.Organizations.RetentionPolicy.ExchangeRetentionPolicyTagType?)(source.Type),
                 AgeLimitForRetention = source.AgeLimitForRetention,
-                RetentionAction = source.RetentionAction,
+                RetentionAction = (global::TalleRex.Core.WebPortal.Dto.Organizations.RetentionPolicy.ExchangeRetentionPolicyTagAction?)(source.RetentionAction),
                 RetentionEnabled = source.RetentionEnabled,
             };
             return target;

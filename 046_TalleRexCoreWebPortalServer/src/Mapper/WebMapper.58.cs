@@ -291,7 +291,7 @@ public static partial class WebMapper
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: NotNullIfNotNull("source")]
-    public static ExchangeOnlineAccount? ToExchangeOnlineAccount(EOAccount? source)
+    public static ExchangeOnlineAccount? ToExchangeOnlineAccount(this EOAccount? source)
     {
         if (source == null)
         {

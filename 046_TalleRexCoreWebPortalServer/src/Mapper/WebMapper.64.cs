@@ -359,13 +359,13 @@ public static partial class WebMapper
         exchangeRetentionPolicyTag.TagName = source.TagName;
         if (source.TagType != null)
         {
-            exchangeRetentionPolicyTag.TagType = (int)(source.TagType.Value);
+            exchangeRetentionPolicyTag.TagType = (global::TalleRex.Providers.Base.HostedSolution.ExchangeRetentionPolicyTagType)((int)(source.TagType.Value));
         }
 
         exchangeRetentionPolicyTag.AgeLimitForRetention = source.AgeLimitForRetention;
         if (source.RetentionAction != null)
         {
-            exchangeRetentionPolicyTag.RetentionAction = (int)(source.RetentionAction.Value);
+            exchangeRetentionPolicyTag.RetentionAction = (global::TalleRex.Providers.Base.HostedSolution.ExchangeRetentionPolicyTagAction)((int)(source.RetentionAction.Value));
         }
 
         return exchangeRetentionPolicyTag;

@@ -214,7 +214,7 @@ public static partial class WebMapper
         var dest = new TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailSecurityResultUi
         {
             Result = source.Result,
-            Status = source.Status
+            Status = (global::TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailSecurityStatusUi?)(source.Status)
         };
 
         return dest;
@@ -390,8 +390,8 @@ public static partial class WebMapper
             Type = source.Type,
             Route = source.Route,
             UserId = source.UserId,
-            RouteType = source.RouteType,
-            SmartHostAuthMechanism = source.SmartHostAuthMechanism,
+            RouteType = (global::TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailSecurityType)(source.RouteType),
+            SmartHostAuthMechanism = (global::TalleRex.Core.WebPortal.Dto.Shared.AuthMechanismsUi)(source.SmartHostAuthMechanism),
             RequireTls = source.RequireTls,
             AuthUsername = source.AuthUsername,
             AuthPassword = source.AuthPassword,
@@ -438,8 +438,8 @@ public static partial class WebMapper
             Type = source.Type,
             Route = source.Route,
             UserId = IntOrDefault(source.UserId),
-            RouteType = source.RouteType,
-            SmartHostAuthMechanism = source.SmartHostAuthMechanism,
+            RouteType = (global::TalleRex.EnterpriseServer.Base.EmailSecurity.EmailSecurityType)(source.RouteType),
+            SmartHostAuthMechanism = (global::TalleRex.Providers.Base.HostedSolution.Journaling.AuthMechanisms)(source.SmartHostAuthMechanism),
             RequireTls = source.RequireTls,
             AuthUsername = source.AuthUsername,
             UseExistingAuthPassword = source.UseExistingAuthPassword,

@@ -52,7 +52,7 @@ public static partial class WebMapper
                 return TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Contact;
             case DocTagType.Customer:
                 return TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Customer;
-            case DocTagType.Asset:
+            case DocTagType.Assets:
                 return TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Asset;
             default:
                 return TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.None;
@@ -239,7 +239,7 @@ public static partial class WebMapper
         ).Union(
             source.ImageTags.SelectedAssetsTags.Select(item => new DocTag
                 {
-                    Type = DocTagType.Asset,
+                    Type = DocTagType.Assets,
                     Id = (int)item.ItemId,
                     Name = item.ItemName
                 }

@@ -143,7 +143,7 @@ public static partial class WebMapper
         {
             SiteIPAddress = source.SiteIPAddress,
             IsDedicatedIP = source.IsDedicatedIP,
-            SiteState = source.WebSiteStatus,
+            SiteState = (global::TalleRex.Providers.Base.Common.ServerState)(source.WebSiteStatus),
             SecuredFoldersInstalled = source.SecuredFoldersInstalled,
             SniEnabled = source.SniEnabled,
             AnonymousUsername = source.AnonymousUsername,

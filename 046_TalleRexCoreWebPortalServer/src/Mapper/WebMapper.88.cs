@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     // Organization Microsoft365
     public static partial Microsoft365GroupUi? ToMicrosoft365GroupUi(Microsoft365Group? source);
 
-    public static partial Microsoft365Group? ToMicrosoft365Group(Microsoft365GroupUi? source);
+    public static partial Microsoft365Group? ToMicrosoft365Group(this Microsoft365GroupUi? source);
 
     // Organization Microsoft365 Backup
 

@@ -325,7 +325,7 @@ public static partial class WebMapper
         target.Name = source.Name;
         target.Digits = source.Digits;
         target.SipResourceIdentifierRequired = source.SipResourceIdentifierRequired;
-        target.UriType = source.UriType;
+        target.UriType = (global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineUmDialPlanUriTypesUi)(source.UriType);
         return target;
     }
 

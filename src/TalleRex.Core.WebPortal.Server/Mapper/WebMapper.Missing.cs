@@ -3,10 +3,12 @@ using System.Globalization;
 using Riok.Mapperly.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.VeeamO365;
+using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
+using TalleRex.Providers.Base.RemoteDesktopServices;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
@@ -39,4 +41,12 @@ public static partial class WebMapper
 
     [MapEnum(EnumMappingStrategy.ByValue)]
     private static partial VeeamO365ObjectTypeUi ToVeeamObjectTypeUiRc(VeeamO365ObjectType source);
+
+    // RemoteApplication(Ui).CommandLineSettings, non-nullable on both sides: WebMapper.115 declares only the
+    // nullable pair, whose nullable result Mapperly would assign to the non-nullable property
+    [UserMapping(Default = true)]
+    private static partial CommandLineSettingsUi ToCommandLineSettingsUiRc(CommandLineSettings source);
+
+    [UserMapping(Default = true)]
+    private static partial CommandLineSettings ToCommandLineSettingsRc(CommandLineSettingsUi source);
 }

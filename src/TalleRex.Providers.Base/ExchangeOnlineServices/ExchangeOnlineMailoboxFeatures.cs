@@ -10,6 +10,7 @@ public class ExchangeOnlineMailoboxFeatures
     public bool AutoExpandingArchiveEnabled { get; set; }
     public string CurrentAddressBookPolicy { get; set; }
     public string CurrentRetentionPolicy { get; set; }
+    public string PrevRetentionPolicy { get; set; }
     public string CurrentRoleAssignmentPolicy { get; set; }
     public string CurrentUmMailboxPolicy { get; set; }
     public bool DeliverToMailboxAndForward { get; set; }

@@ -1084,7 +1084,7 @@ public class Login : ComponentBase, IAsyncDisposable
             builder.CloseElement();
 
             // No resend button for authenticator codes, because there is nothing to send.
-            if (_selectedTwoFactor != TwoFactorProviderUi.Authenticator)
+            if (_selectedTwoFactor != TwoFactorProviderUi.OneTimePassword)
             {
                 builder.OpenElement(191, "div");
                 builder.AddAttribute(192, "class", "form-group");

@@ -5,14 +5,14 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
 /// </summary>
 public class WindowsAutopilotTemplate
 {
-    public WindowsAutopilotTemplateYesNoType ConvertAllTargetedDevicesToAutopilot { get; set; }
+    public bool ConvertAllTargetedDevicesToAutopilot { get; set; }
     public string DeviceNameTemplate { get; set; }
-    public WindowsAutopilotTemplateYesNoType KeyboardSelectionPageSkipped { get; set; }
-    public WindowsAutopilotTemplateYesNoType PreprovisioningAllowed { get; set; }
+    public bool KeyboardSelectionPageSkipped { get; set; }
+    public bool PreprovisioningAllowed { get; set; }
     public bool? EscapeLinkHidden { get; set; }
     public bool? PrivacySettingsHidden { get; set; }
     public bool? EulaHidden { get; set; }
-    public WindowsAutopilotTemplateYesNoType HybridAzureADJoinSkipConnectivityCheck { get; set; }
+    public bool? HybridAzureADJoinSkipConnectivityCheck { get; set; }
     public WindowsAutopilotTemplateAzureAdJoinType AzureAdJoinType { get; set; }
     public int Id { get; set; }
     public int? ItemId { get; set; }

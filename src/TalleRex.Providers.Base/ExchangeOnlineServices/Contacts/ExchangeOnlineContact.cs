@@ -3,13 +3,12 @@ using TalleRex.Providers.Base.ExchangeOnlineServices.Enums;
 
 namespace TalleRex.Providers.Base.ExchangeOnlineServices.Contacts;
 
-public class ExchangeOnlineContact
+public class ExchangeOnlineContact : ExchangeOnlineAccount
 {
     public string City { get; set; }
     public string Company { get; set; }
     public string CountryOrRegion { get; set; }
     public string Department { get; set; }
-    public string DisplayName { get; set; }
     public string Fax { get; set; }
     public string FirstName { get; set; }
     public bool HiddenFromAddressLists { get; set; }

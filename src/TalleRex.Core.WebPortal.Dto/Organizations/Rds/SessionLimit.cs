@@ -1,4 +1,4 @@
-namespace TalleRex.Core.WebPortal.Dto.Settings;
+namespace TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 
 /// <summary>
 /// Written from its callers: the members that the portal pages, server mappers and DTOs name.
