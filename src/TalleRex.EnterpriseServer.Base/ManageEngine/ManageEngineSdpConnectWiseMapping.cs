@@ -13,6 +13,8 @@ public class ManageEngineSdpConnectWiseMapping
     public ManageEngineSdpMappingFieldType? FieldType { get; set; }
     public string ManageEngineValue { get; set; }
     public string CwValue { get; set; }
+    public string FromValue { get; set; }
+    public string ToValue { get; set; }
     public string HintMsg { get; set; }
     public bool IsNew { get; set; }
     public string WebPortalBaseUrl { get; set; }
