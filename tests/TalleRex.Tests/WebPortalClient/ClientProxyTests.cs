@@ -25,6 +25,17 @@ public class ClientProxyTests
 	}
 
 	[Fact]
+	public async Task ProxiesOfAnArea_PostBelowTheAreaOfTheirControllersNamespace()
+	{
+		var server = new FakeServer(HttpStatusCode.OK, "null");
+
+		await new TalleRex.Core.WebPortal.Client.ApiProxies.Documentation.DocLinkedNotesProxy(server, new TestNavigation())
+			.UnlinkNote(1, 2, default, 3);
+
+		Assert.Equal("http://portal.test/api/Documentation/DocLinkedNotes/UnlinkNote", Assert.Single(server.Requests).RequestUri!.ToString());
+	}
+
+	[Fact]
 	public async Task Unauthorized_SendsTheUserToLoginWithTheWayBack()
 	{
 		var navigation = new TestNavigation("http://portal.test/audit-log");
