@@ -6,6 +6,8 @@ namespace TalleRex.Core.WebDavPortal.Dto.Appointments
 		Invalid,
 		Expired,
 		Cancelled,
-		TicketClosed
+		TicketClosed,
+		NotFound,
+		LimitReached
 	}
 }

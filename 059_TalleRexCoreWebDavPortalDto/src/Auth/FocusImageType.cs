@@ -2,7 +2,7 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
     public enum FocusImageType
     {
-        Default,
+        Login,
         ResetPassword
     }
 }

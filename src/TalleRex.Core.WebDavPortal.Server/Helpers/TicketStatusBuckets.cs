@@ -1,3 +1,5 @@
+using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
+
 namespace TalleRex.Core.WebDavPortal.Server.Helpers;
 
 /// <summary>
@@ -9,6 +11,20 @@ public class TicketStatusBuckets
 {
 	/// <summary>No names in any bucket: only the ticket's own closed flag decides.</summary>
 	public static TicketStatusBuckets Empty { get; } = new TicketStatusBuckets();
+
+	public TicketStatusBuckets()
+	{
+	}
+
+	/// <summary>The buckets of the tenant's taxonomy; a kind it leaves out is an empty bucket.</summary>
+	public TicketStatusBuckets(ConnectWiseApiCustomerTicketTaxonomy taxonomy)
+	{
+		ClosedNames = taxonomy.ClosedStatuses ?? Array.Empty<string>();
+		ScheduledNames = taxonomy.ScheduledStatuses ?? Array.Empty<string>();
+		WaitingNames = taxonomy.WaitingStatuses ?? Array.Empty<string>();
+		NewNames = taxonomy.NewStatuses ?? Array.Empty<string>();
+		InProgressNames = taxonomy.InProgressStatuses ?? Array.Empty<string>();
+	}
 
 	public IReadOnlyCollection<string> ClosedNames { get; init; } = Array.Empty<string>();
 	public IReadOnlyCollection<string> ScheduledNames { get; init; } = Array.Empty<string>();

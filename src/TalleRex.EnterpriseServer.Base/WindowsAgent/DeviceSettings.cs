@@ -1,3 +1,4 @@
+using System.Data.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
@@ -46,4 +47,42 @@ public class DeviceSettings
     public char[] ExcludedLowSpaceDrives { get; set; }
     public bool AzureIotDisabled { get; set; }
     public DeviceOwnerTypeEnum IntuneDeviceOwnership { get; set; }
+
+    /// <summary>
+    /// The connection string the agent opens the Veeam database with: SQL Server keys for MsSql, Npgsql keys for
+    /// PostgreSql; Windows authentication when VeeamTrusted, else VeeamLogin/VeeamPass.
+    /// </summary>
+    public string GetVeeamConnectionString()
+    {
+        var builder = new DbConnectionStringBuilder();
+        if (VeeamDatabaseType == VeeamDatabaseType.PostgreSql)
+        {
+            builder["Host"] = VeeamServer;
+            builder["Database"] = VeeamDb;
+            if (VeeamTrusted)
+            {
+                builder["Integrated Security"] = true;
+            }
+            else
+            {
+                builder["Username"] = VeeamLogin;
+                builder["Password"] = VeeamPass;
+            }
+        }
+        else
+        {
+            builder["Data Source"] = VeeamServer;
+            builder["Initial Catalog"] = VeeamDb;
+            if (VeeamTrusted)
+            {
+                builder["Integrated Security"] = true;
+            }
+            else
+            {
+                builder["User ID"] = VeeamLogin;
+                builder["Password"] = VeeamPass;
+            }
+        }
+        return builder.ConnectionString;
+    }
 }

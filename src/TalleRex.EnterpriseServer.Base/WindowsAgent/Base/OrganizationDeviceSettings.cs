@@ -17,4 +17,6 @@ public class OrganizationDeviceSettings
     public WindowsPatchManagement WindowsPatchManagement { get; set; }
     public bool CheckOSVersion { get; set; }
     public CloudUpdateModeEnum CloudUpdateTemplateMode { get; set; }
+    public int MaxUploadSize { get; set; }
+    public TrustedSite[] TrustedSites { get; set; }
 }

@@ -24,7 +24,7 @@ public class CloudFoldersController : BaseApiController
 		await AuthenticationService.Login(model.Login, model.Password);
 
 		// Get user's accessible volumes
-		var accessibleVolumes = await ProxyProvider.CynedexCloudFolders.GetUserFoldersAsync(model.Login, getVolumes: true);
+		var accessibleVolumes = await ProxyProvider.CynedexCloudFolders.GetUserFoldersAsync(model.Login, true);
 		
 		var folders = accessibleVolumes.Select(folder => new RootFolderModel
 		{

@@ -93,7 +93,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
             var ui = Map(invitation);
             // A successful booking is always reported as Found, whatever link state the returned
             // invitation carries.
-            ui.LinkState = AppointmentLinkStateUi.Found;
+            ui.LinkState = AppointmentLinkStateUi.Active;
             return ui;
         }
 
@@ -208,7 +208,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
         {
             return state switch
             {
-                SchedulingInvitationLinkState.Found => AppointmentLinkStateUi.Found,
+                SchedulingInvitationLinkState.Found => AppointmentLinkStateUi.Active,
                 SchedulingInvitationLinkState.Expired => AppointmentLinkStateUi.Expired,
                 SchedulingInvitationLinkState.LimitReached => AppointmentLinkStateUi.LimitReached,
                 SchedulingInvitationLinkState.Invalid => AppointmentLinkStateUi.Invalid,

@@ -584,7 +584,7 @@ public class ConnectWiseTicketsController : ControllerBase, IConnectWiseTicketsC
     {
         TicketPriorityUi.Low    => CustomerTicketPriority.Low,
         TicketPriorityUi.High   => CustomerTicketPriority.High,
-        TicketPriorityUi.Urgent => CustomerTicketPriority.Urgent,
+        TicketPriorityUi.Critical => CustomerTicketPriority.Urgent,
         _                       => CustomerTicketPriority.Normal,
     };
 
