@@ -1,9 +1,10 @@
 namespace TalleRex.Providers.Base.OS
 {
-    /// <summary>How an FSRM folder quota is enforced: Hard refuses writes over the limit, Soft only reports.</summary>
+    /// <summary>How an FSRM folder quota is enforced: Hard refuses writes over the limit, Soft only reports; NoQuota sets none.</summary>
     public enum QuotaType
     {
         Hard,
-        Soft
+        Soft,
+        NoQuota
     }
 }

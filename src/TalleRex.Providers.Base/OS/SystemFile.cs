@@ -32,6 +32,10 @@ namespace TalleRex.Providers.Base.OS
 
         public string Url { get; set; }
 
+        public string Domain { get; set; }
+
+        public string RelativeUrl { get; set; }
+
         public string UncPath { get; set; }
 
         public string UncRootPath { get; set; }
