@@ -98,7 +98,7 @@ public class HeaderConditionEditor<T> : ConditionEditorBase<T>
         builder.AddComponentParameter(1, "For", For);
         // Delete from the container goes through this editor's override, so fields are cleared
         // before ConditionDeleted reaches the parent.
-        builder.AddComponentParameter(2, "ConditionDeleted", EventCallback.Factory.Create(this, DeleteConditionAsync));
+        builder.AddComponentParameter(2, "DeleteConditionButtonClicked", EventCallback.Factory.Create(this, DeleteConditionAsync));
         builder.AddComponentParameter(3, "Visible", Visible);
         builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(content =>
         {

@@ -118,7 +118,7 @@ public class HtmlDisclaimerConditionEditor<T> : ConditionEditorBase<T>
     {
         builder.OpenComponent<ConditionContainerFor<T>>(0);
         builder.AddComponentParameter(1, "For", For);
-        builder.AddComponentParameter(2, "ConditionDeleted", EventCallback.Factory.Create(this, DeleteConditionAsync));
+        builder.AddComponentParameter(2, "DeleteConditionButtonClicked", EventCallback.Factory.Create(this, DeleteConditionAsync));
         builder.AddComponentParameter(3, "Visible", Visible);
         builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(content =>
         {
