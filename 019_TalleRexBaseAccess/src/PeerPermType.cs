@@ -8,6 +8,10 @@ namespace TalleRex.Base.Access
         RoleAccessType,
         Bool,
         ViewEdit,
-        OnlyAdd
+        OnlyAdd,
+        Full,
+        Read,
+        PublicAccess,
+        Table
     }
 }

@@ -7,6 +7,10 @@ namespace TalleRex.Core.WebPortal.Dto.CheckIn
     {
         CheckIn,
         CheckOut,
-        Lunch
+        Lunch,
+        Regular,
+        Training,
+        Break,
+        StopWork
     }
 }

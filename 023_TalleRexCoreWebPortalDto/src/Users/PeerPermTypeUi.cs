@@ -9,4 +9,8 @@ public enum PeerPermTypeUi
     Bool = 1,
     ViewEdit = 2,
     OnlyAdd = 3,
+    Full = 4,
+    Read = 5,
+    PublicAccess = 6,
+    Table = 7,
 }

@@ -83,9 +83,9 @@ public partial class RequestConfirm
                     _confirmTypes = new SortedDictionary<DocAccessRequestConfirmType, string>(confirmTypes.ToDictionary(key => key, key => key.Localize()));
                     // The authenticator app is preferred whenever it is offered. Sending a code
                     // for it straight away skips the choice screen.
-                    if (confirmTypes.Contains(DocAccessRequestConfirmType.Otp))
+                    if (confirmTypes.Contains(DocAccessRequestConfirmType.AuthenticatorOtp))
                     {
-                        _confirmType = DocAccessRequestConfirmType.Otp;
+                        _confirmType = DocAccessRequestConfirmType.AuthenticatorOtp;
                         await SendCode();
                     }
                     else
@@ -224,7 +224,7 @@ public partial class RequestConfirm
 
         // When the default is the app, switching to "other options" preselects the first non-app
         // type. Otherwise the radio would open on the option the user just left.
-        if (_defaultType == DocAccessRequestConfirmType.Otp && _confirmTypes.Count > 1)
+        if (_defaultType == DocAccessRequestConfirmType.AuthenticatorOtp && _confirmTypes.Count > 1)
         {
             _confirmType = _confirmTypes.First(t => t.Key != _defaultType).Key;
         }

@@ -10,4 +10,6 @@ public enum TimeEntryPointType
     Lunch,
     Regular,
     Training,
+    Break,
+    StopWork,
 }

@@ -42,7 +42,7 @@ public partial class DeleteModal
         if (_folderNodes is not null && _folderNodes.Any(x => x.Path == "\\"))
         {
             await JsHelper.ToastError(Js, string.Format(this.Localize("HomeFolderDeleteMessage"), this.Localize("Home")),
-                displayTime: 5000);
+                timeout: 5000);
             return;
         }
 
@@ -51,7 +51,7 @@ public partial class DeleteModal
         if (_folderNodes is not null && _folderNodes.Any(x => x.Name == MainWebsiteFolderName))
         {
             await JsHelper.ToastError(Js, string.Format(this.Localize("CriticalFolderDeleteMessage"), MainWebsiteFolderName),
-                displayTime: 5000);
+                timeout: 5000);
             return;
         }
 
@@ -64,13 +64,13 @@ public partial class DeleteModal
             if (paths != null)
             {
                 await FileManagerController.Delete(PackageId, paths);
-                await JsHelper.ToastSuccess(Js, this.Localize("ItemDeletedSuccessfully"), displayTime: 5000);
+                await JsHelper.ToastSuccess(Js, this.Localize("ItemDeletedSuccessfully"), timeout: 5000);
                 await OnExecuted.InvokeAsync();
             }
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, displayTime: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
     }
 }

@@ -244,7 +244,7 @@ public class BackupDatabase : ScheduleTaskBase
             // Only accounts with the User role are offered; administrators and resellers under the
             // owner are filtered out.
             _usersDropDown = (await UsersController.GetCustomersAll(ownerId))
-                .Where(user => user.RoleId == Dto.Users.UserRoleUi.User)
+                .Where(user => user.RoleId == Dto.Users.UserRoleUi.Customer)
                 .Select(user => new DropdownItem<int>(user.UserId, user.UserName ?? string.Empty))
                 .ToArray();
         }
