@@ -61,7 +61,7 @@ public class Index : ComponentBase
             // case here shows a fixed unlocalized message.
             switch (publicLink.PublicLinkType)
             {
-                case PublicLinkType.PasswordView:
+                case PublicLinkType.Passwords:
                     builder.OpenComponent<PasswordsListView>(13);
                     builder.AddComponentParameter(14, "Link", LinkCode);
                     builder.CloseComponent();

@@ -197,7 +197,7 @@ public class EditDetails : Microsoft.AspNetCore.Components.ComponentBase
             // the selected user is neither an Administrator nor a RegularReseller, and the
             // logged-in user can view customer networks.
             _visibleReseller = EffectiveUser.RoleId == UserRoleUi.Administrator &&
-                               SelectedUser.Role != UserRoleUi.Administrator && SelectedUser.Role != UserRoleUi.Reseller &&
+                               SelectedUser.Role != UserRoleUi.Administrator && SelectedUser.Role != UserRoleUi.RegularReseller &&
                                _canViewUserCustomers;
             _isPeerOwner = SelectedUser.IsPeer && SelectedUser.UserId == EffectiveUser.UserId;
             // The ConnectWise company panel is shown only for a non-peer Customer whose UserId is
@@ -264,17 +264,17 @@ public class EditDetails : Microsoft.AspNetCore.Components.ComponentBase
         };
         if (SelectedUser != null && LoggedUser != null)
         {
-            if (SelectedUser.Role is not UserRoleUi.Reseller
+            if (SelectedUser.Role is not UserRoleUi.RegularReseller
                 && SelectedUser.Role is not UserRoleUi.Customer)
             {
                 tempRoleListOption.Add(new DropdownItem<UserRoleUi>(UserRoleUi.Administrator,
                     LocUserRole[UserRoleUi.Administrator.ToString()]));
             }
 
-            if (LoggedUser.Role is UserRoleUi.Administrator or UserRoleUi.Reseller)
+            if (LoggedUser.Role is UserRoleUi.Administrator or UserRoleUi.RegularReseller)
             {
-                tempRoleListOption.Add(new DropdownItem<UserRoleUi>(UserRoleUi.Reseller,
-                    LocUserRole[UserRoleUi.Reseller.ToString()]));
+                tempRoleListOption.Add(new DropdownItem<UserRoleUi>(UserRoleUi.RegularReseller,
+                    LocUserRole[UserRoleUi.RegularReseller.ToString()]));
             }
         }
 
@@ -381,7 +381,7 @@ public class EditDetails : Microsoft.AspNetCore.Components.ComponentBase
 
         Model.Policy = Model.RoleId switch
         {
-            UserRoleUi.Reseller => await PoliciesController.GetResellerAccountProfilePolicyHostSettings(Model.UserId),
+            UserRoleUi.RegularReseller => await PoliciesController.GetResellerAccountProfilePolicyHostSettings(Model.UserId),
             UserRoleUi.Customer => await PoliciesController.GetCustomerAccountProfilePolicyHostSettings(Model.UserId),
             _ => null
         };

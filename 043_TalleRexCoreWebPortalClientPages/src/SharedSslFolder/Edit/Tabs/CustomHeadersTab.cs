@@ -10,6 +10,7 @@ using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Web;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Web.SharedSslFolder.Edit.Tabs;
 

@@ -255,7 +255,7 @@ public class AddMultipleRecordsDialog : ComponentBase
     {
         // These types get a one-line input. All other types, including TXT and the structured
         // provider types, get a two-row text area for longer data.
-        if (record.RecordType is DnsRecordType.A or DnsRecordType.AAAA or DnsRecordType.Caa or DnsRecordType.Uri)
+        if (record.RecordType is DnsRecordType.A or DnsRecordType.Aaaa or DnsRecordType.Caa or DnsRecordType.Uri)
         {
             builder.OpenComponent<TextInput<string>>(0);
             builder.AddComponentParameter(1, "Class", "form-control");
@@ -298,7 +298,7 @@ public class AddMultipleRecordsDialog : ComponentBase
             AddNumberEditor(builder, 2, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "MxPriorityLabel"), record.MxPriority, value => record.MxPriority = value);
         }
 
-        if (record.RecordType == DnsRecordType.SRV)
+        if (record.RecordType == DnsRecordType.Srv)
         {
             AddNumberEditor(builder, 3, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SrvPriorityLabel"), record.SrvPriority, value => record.SrvPriority = value);
             AddNumberEditor(builder, 4, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SrvWeightLabel"), record.SrvWeight, value => record.SrvWeight = value);
@@ -405,7 +405,7 @@ public class AddMultipleRecordsDialog : ComponentBase
     }
 
     private static bool IsCloudflareProxyEligible(DnsRecordUi record)
-        => record.RecordType is DnsRecordType.A or DnsRecordType.AAAA or DnsRecordType.Cname;
+        => record.RecordType is DnsRecordType.A or DnsRecordType.Aaaa or DnsRecordType.Cname;
 
     private static bool IsCloudflareStructuredOptionsSupported(DnsRecordUi record)
         => record.RecordType is DnsRecordType.Svcb or DnsRecordType.Https or DnsRecordType.Loc
@@ -478,12 +478,12 @@ public class AddMultipleRecordsDialog : ComponentBase
     private void InitDropdownValues()
     {
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.A, "A"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.AAAA, "AAAA"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Aaaa, "AAAA"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Mx, "MX"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Ns, "NS"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Txt, "TXT"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Cname, "CNAME"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.SRV, "SRV"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Srv, "SRV"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Caa, "CAA"));
 
         // The keys are the raw CAA tag values stored on the record. Only the displayed text is
@@ -695,7 +695,7 @@ public class AddMultipleRecordsDialog : ComponentBase
                     return new ValidationErrorInfo { ColumnIndex = 2, Error = ValidationError.InvalidIp };
                 }
                 break;
-            case DnsRecordType.AAAA:
+            case DnsRecordType.Aaaa:
                 if (!IPAddress.TryParse(record.RecordData, out var ipAddress6) || ipAddress6.AddressFamily != AddressFamily.InterNetworkV6)
                 {
                     return new ValidationErrorInfo { ColumnIndex = 2, Error = ValidationError.InvalidIp };

@@ -15,6 +15,7 @@ using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks;
 

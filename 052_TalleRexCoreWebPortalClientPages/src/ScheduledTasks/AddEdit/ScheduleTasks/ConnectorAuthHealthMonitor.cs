@@ -5,6 +5,7 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks;
 

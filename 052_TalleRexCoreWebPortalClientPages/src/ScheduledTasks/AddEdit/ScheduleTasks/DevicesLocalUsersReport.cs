@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks
 {

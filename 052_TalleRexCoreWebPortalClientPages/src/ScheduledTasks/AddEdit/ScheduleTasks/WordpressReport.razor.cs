@@ -112,7 +112,7 @@ public class WordpressReport : ScheduleTaskBase
             {
                 var customer = await UsersController.GetCustomersAll(user.UserId);
                 // Null user names become empty strings so every item has a label.
-                users.AddRange(customer.Where(c => c.RoleId == UserRoleUi.Customer).OrderBy(customer => customer.UserName).Select(cust => new DropdownItem<int>(cust.UserId, cust.UserName ?? string.Empty)));
+                users.AddRange(customer.Where(c => c.RoleId == UserRoleUi.User).OrderBy(customer => customer.UserName).Select(cust => new DropdownItem<int>(cust.UserId, cust.UserName ?? string.Empty)));
             }
             else
                 users.Add(new DropdownItem<int>(user.UserId, user.UserName ?? string.Empty));
