@@ -60,7 +60,7 @@ public partial class CreateFileModal
             // raised in that case.
             if (await ModalsHelper.NameExists(FileManagerController, PackageId, _selectedPath, _file.FileName))
             {
-                await JsHelper.ToastError(Js, string.Format(CultureInfo.CurrentCulture,this.Localize("FileAlreadyExists"), _file.FileName), displayTime: 5000);
+                await JsHelper.ToastError(Js, string.Format(CultureInfo.CurrentCulture,this.Localize("FileAlreadyExists"), _file.FileName), timeout: 5000);
                 return;
             }
 
@@ -77,7 +77,7 @@ public partial class CreateFileModal
                 await FileManagerController.CreateFileWithContent(PackageId, path, _file.FileContent);
             }
 
-            await JsHelper.ToastSuccess(Js, this.Localize("FileCreatedSuccessfully"), displayTime: 5000);
+            await JsHelper.ToastSuccess(Js, this.Localize("FileCreatedSuccessfully"), timeout: 5000);
             // Clearing the fields and the path only after success keeps the typed input when
             // creation fails.
             _file.FileName = null;
@@ -89,7 +89,7 @@ public partial class CreateFileModal
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, displayTime: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
             await OnExecuted.InvokeAsync();
         }
     }

@@ -59,13 +59,13 @@ public partial class CreateFolderModal
             // event is raised.
             if (await ModalsHelper.NameExists(FileManagerController, PackageId, _selectedPath, _folder.FolderName))
             {
-                await JsHelper.ToastError(Js, string.Format(CultureInfo.CurrentCulture,this.Localize("FolderAlreadyExists"), _folder.FolderName), displayTime: 5000);
+                await JsHelper.ToastError(Js, string.Format(CultureInfo.CurrentCulture,this.Localize("FolderAlreadyExists"), _folder.FolderName), timeout: 5000);
                 return;
             }
             await OnExecuteStarted.InvokeAsync();
             await FileManagerController.CreateFolder(PackageId, path);
 
-            await JsHelper.ToastSuccess(Js, this.Localize("FolderCreatedSuccessfully"), displayTime: 5000);
+            await JsHelper.ToastSuccess(Js, this.Localize("FolderCreatedSuccessfully"), timeout: 5000);
             // A fresh model replaces the old one so the next opening starts with an empty name.
             _folder = new();
 
@@ -75,7 +75,7 @@ public partial class CreateFolderModal
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, displayTime: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
             await OnExecuted.InvokeAsync();
         }
     }
