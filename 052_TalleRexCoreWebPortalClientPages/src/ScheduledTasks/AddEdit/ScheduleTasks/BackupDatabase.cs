@@ -15,6 +15,7 @@ using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks;
 
@@ -244,7 +245,7 @@ public class BackupDatabase : ScheduleTaskBase
             // Only accounts with the User role are offered; administrators and resellers under the
             // owner are filtered out.
             _usersDropDown = (await UsersController.GetCustomersAll(ownerId))
-                .Where(user => user.RoleId == Dto.Users.UserRoleUi.User)
+                .Where(user => user.RoleId == Dto.Users.UserRoleUi.Customer)
                 .Select(user => new DropdownItem<int>(user.UserId, user.UserName ?? string.Empty))
                 .ToArray();
         }
