@@ -46,6 +46,16 @@ public enum AuthAccessType
     Create = Add,
     Update = Edit,
     None = Read + 1,
+
+    /// <summary>
+    /// More names the page parts use: Modify, Full (the full page operations, see Edit) and Admin (a
+    /// page only administrators act on, e.g. adjusting a subscription) are Edit; User (a page every
+    /// user who sees it may use, e.g. paying) is View.
+    /// </summary>
+    Modify = Edit,
+    Full = Edit,
+    Admin = Edit,
+    User = View,
 }
 
 /// <summary>

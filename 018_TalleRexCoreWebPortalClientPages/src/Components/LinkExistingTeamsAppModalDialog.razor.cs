@@ -92,7 +92,7 @@ public partial class LinkExistingTeamsAppModalDialog : ComponentBase
     // Checks locally so blank or whitespace-only credentials never reach the server.
     if (string.IsNullOrWhiteSpace(_model.ClientId) || string.IsNullOrWhiteSpace(_model.ClientSecret))
     {
-      await JsHelper.ToastError(JS, LocalizationHelper.Localize<LinkExistingTeamsAppModalDialog>(this, "Error_MissingFields"), ms: 5000);
+      await JsHelper.ToastError(JS, LocalizationHelper.Localize<LinkExistingTeamsAppModalDialog>(this, "Error_MissingFields"), timeout: 5000);
       return;
     }
 
@@ -110,7 +110,7 @@ public partial class LinkExistingTeamsAppModalDialog : ComponentBase
         await JsHelper.ToastSuccess(
             JS,
             LocalizationHelper.Localize<LinkExistingTeamsAppModalDialog>(this, "Success_Linked"),
-            ms: 5000);
+            timeout: 5000);
 
         if (OnLinked.HasDelegate)
         {

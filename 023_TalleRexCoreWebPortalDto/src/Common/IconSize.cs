@@ -17,6 +17,9 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         Small = Sm,
         Medium = Default,
         Large = Lg,
-        lg = Lg
+        lg = Lg,
+        // Normal and x16 (16px, the base font size) are the icon's own size too.
+        Normal = Default,
+        x16 = Default
     }
 }

@@ -454,4 +454,11 @@ public enum IconUi
     CircleInformation = InformationCircle,
     FloppyDisk = Save,
     CloudArrowDown = CloudDownload,
+    Warning = Attention,
+    Email = Envelope,
+    ActionsEdit = Edit,
+    Plus2 = Plus,
+    // Icons of their own that the page parts name, appended so the numbers above stay.
+    Link = CinderellaProviderPackageOrg + 1,
+    AddTask,
 }

@@ -8,5 +8,7 @@ public enum PricingSchemeUi
     UnitPricing = 0,
     Volume = 1,
     Tiered = 2,
-    Stairstep = 3
+    Stairstep = 3,
+    /// <summary>A fixed price per unit: the unit pricing scheme.</summary>
+    Fixed = UnitPricing
 }

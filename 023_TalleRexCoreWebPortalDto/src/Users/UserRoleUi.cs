@@ -18,5 +18,7 @@ public enum UserRoleUi
     ExternalPowerUser = 7,
     /// <summary>Roles whose mandatory profile fields the system settings choose (user creation); not held by UserRole either.</summary>
     Technician = 8,
-    Auditor = 9
+    Auditor = 9,
+    /// <summary>The system administrator is the Administrator role.</summary>
+    SystemAdministrator = Administrator
 }

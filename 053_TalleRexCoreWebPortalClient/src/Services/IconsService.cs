@@ -239,6 +239,8 @@ public class IconsService
         { IconUi.Upload2, "brilalin-cloud-arrow" },
         { IconUi.Lock2, "brilalin-lock" },
         { IconUi.Edit2, "brilalin-pencil" },
+        { IconUi.Link, "fas fa-link" },
+        { IconUi.AddTask, "fas fa-tasks" },
         { IconUi.MoreActions, "brilalin-context-menu" },
         { IconUi.ProgressArrow, "brilalin-arrow-progress" },
         { IconUi.CollapseAction, "brilalin-collapse-1" },

@@ -350,7 +350,7 @@ public partial class O365DomainSettings : IDisposable
     {
         // The back target depends on the package's Exchange 2007 quota.
         var control = _isExchange2007MailboxesEnabled ? Control.SpaceExchangeServer_Domains : Control.SpaceExchangeServer_OrgDomains;
-        Nav.NavigateTo(UrlInfo.BuildUrl(control, packageId: PackageId, organizationItemId: OrgItemId));
+        Nav.NavigateTo(UrlInfo.BuildUrl(control, packageId: PackageId, orgItemId: OrgItemId));
     }
 
     public void Dispose()

@@ -15,5 +15,8 @@ public enum TransactionTypeUi
     AdjustmentCredit = 7,
     Check = 8,
     WireTransfer = 9,
-    Removal = 10
+    Removal = 10,
+    /// <summary>A financial record added by hand (Offline payment); CashPayment is an offline payment.</summary>
+    AddFinancialRecord = 11,
+    CashPayment = OfflinePayment
 }

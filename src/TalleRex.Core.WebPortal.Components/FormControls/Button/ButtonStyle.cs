@@ -27,5 +27,7 @@ public enum ButtonStyle
     [Text("btn-icon")] Icon,
     [Text("btn-normal")] Normal,
     [Text("btn-cancel")] Cancel,
-    [Text("btn-solid-green")] SolidGreen
+    [Text("btn-solid-green")] SolidGreen,
+    [Text("btn-solid")] Solid,
+    [Text("btn-light-info")] LightInfo
 }

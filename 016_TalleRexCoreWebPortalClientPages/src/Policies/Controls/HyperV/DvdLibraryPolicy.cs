@@ -106,7 +106,7 @@ public class DvdLibraryPolicy : ControlBase<DvdLibraryPolicyUi>
     {
         return UrlInfo.BuildUrl(Control.UserAccountPolicySettings_EditSettings,
             UserId,
-            additionalParams: new QueryParams
+            queryParams: new QueryParams
             {
                 {QueryParam.SpaceSettings_EditSettings_SettingsName, "VpsPolicy"},
                 {QueryParam.SpaceSettings_EditSettings_SettingsControl, "SettingsVpsPolicy"}
