@@ -66,6 +66,8 @@ internal class Program
 		services.AddSingleton<IErrorHandler, ErrorHandler>();
 		services.AddWebPortalComponents(baseAddress);
 		services.AddSingleton<ComponentBus>();
+		// The menu context that the pages inject, one for the app like the bus it publishes on.
+		services.AddSingleton<MenuSingleton>();
 		services.AddBlazoredLocalStorage(config => { config.JsonSerializerOptions.WriteIndented = true; });
 		services.AddGenericLocalization(options =>
 		{

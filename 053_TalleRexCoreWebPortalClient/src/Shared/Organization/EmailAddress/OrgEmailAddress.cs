@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using TalleRex.Core.WebPortal.Dto.Organizations.Domain;
 
 namespace TalleRex.Core.WebPortal.Client.Shared.Organization.EmailAddress;
 
