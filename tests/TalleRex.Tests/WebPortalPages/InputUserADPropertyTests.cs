@@ -14,6 +14,7 @@ public class InputUserADPropertyTests : BunitContext
 	{
 		JSInterop.Mode = JSRuntimeMode.Loose;
 		Services.AddLocalization();
+		Services.AddSingleton(new TalleRex.Core.WebPortal.Components.CommonJS(JSInterop.JSRuntime));
 		Services.AddSingleton(DispatchProxy.Create<IOrganizationSharedController, DirectoryValues>());
 	}
 
