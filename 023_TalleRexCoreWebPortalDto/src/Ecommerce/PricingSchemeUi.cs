@@ -10,5 +10,7 @@ public enum PricingSchemeUi
     Tiered = 2,
     Stairstep = 3,
     /// <summary>A fixed price per unit: the unit pricing scheme.</summary>
-    Fixed = UnitPricing
+    Fixed = UnitPricing,
+    /// <summary>The band price times the quantity (EcommerceHelper.GetPrice); the server holds no such scheme.</summary>
+    Calculated = 4
 }

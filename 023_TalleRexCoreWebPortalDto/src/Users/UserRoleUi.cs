@@ -20,5 +20,7 @@ public enum UserRoleUi
     Technician = 8,
     Auditor = 9,
     /// <summary>The system administrator is the Administrator role.</summary>
-    SystemAdministrator = Administrator
+    SystemAdministrator = Administrator,
+    /// <summary>The owner is the Administrator role: the account that manages billing and owns every other user.</summary>
+    Owner = Administrator
 }

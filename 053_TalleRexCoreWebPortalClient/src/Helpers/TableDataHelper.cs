@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Components.Pagination;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Helpers;

@@ -18,5 +18,9 @@ public enum TransactionTypeUi
     Removal = 10,
     /// <summary>A financial record added by hand (Offline payment); CashPayment is an offline payment.</summary>
     AddFinancialRecord = 11,
-    CashPayment = OfflinePayment
+    CashPayment = OfflinePayment,
+    /// <summary>Payment kinds the portal names (receipts are shown for them); the server holds none of them.</summary>
+    AdvancePayment = 12,
+    DownPayment = 13,
+    FoundationPayment = 14
 }

@@ -58,7 +58,7 @@ public static class EcommerceHelper
         var priceInterval1 =
             price.QuantityIntervals?.Find(o => o.StartingQuantity <= quantity && o.EndingQuantity >= quantity);
 
-        if (price.PricingScheme == PricingSchemeUi.Flat)
+        if (price.PricingScheme == PricingSchemeUi.Stairstep)
         {
             // Flat returns the band price once, regardless of quantity.
             return overridenPrice?.Price ?? priceInterval1?.Price ?? 0;
@@ -99,7 +99,7 @@ public static class EcommerceHelper
     /// </summary>
     public static string CartDataKey(int userId, bool isChangingQuantity = false)
     {
-        return $"ShoppingCartData_{userId}_{(isChangingQuantity ? CartDataType.Cart : CartDataType.New)}";
+        return $"ShoppingCartData_{userId}_{(isChangingQuantity ? CartDataType.ChangeQty : CartDataType.General)}";
     }
 
     public static bool CanManageBilling(AuthUser? user)
@@ -115,7 +115,7 @@ public static class EcommerceHelper
     {
         if (user is null) return false;
         return user.IsPeer
-            ? AuthHelper.GetPermission(user, PeerPerm.ProductBundlePriceOverride).HasFlag(RoleAccessTypeUi.Edit)
+            ? AuthHelper.GetPermission(user, PeerPerm.EcommercePriceOverrideAllowed).HasFlag(RoleAccessTypeUi.Edit)
             : user.Role == UserRoleUi.Owner;
     }
 
@@ -126,7 +126,7 @@ public static class EcommerceHelper
     {
         if (user is null) return false;
         return user.IsPeer
-            ? AuthHelper.GetPermission(user, PeerPerm.ProductBundleSpaceAttachment).HasFlag(RoleAccessTypeUi.Edit)
+            ? AuthHelper.GetPermission(user, PeerPerm.EcommerceAttachSpaceAddon).HasFlag(RoleAccessTypeUi.Edit)
             : effectiveUserRole.Equals(UserRoleUi.Owner) || selectedUserOwnerId == user.UserId;
     }
 
@@ -135,7 +135,7 @@ public static class EcommerceHelper
     {
         if (user is null) return false;
         return user.IsPeer
-            ? AuthHelper.GetPermission(user, PeerPerm.ProductBundleStartBillingDate).HasFlag(RoleAccessTypeUi.Edit)
+            ? AuthHelper.GetPermission(user, PeerPerm.EcommerceTxtStartBillingAt).HasFlag(RoleAccessTypeUi.Edit)
             : effectiveUserRole.Equals(UserRoleUi.Owner) || selectedUserOwnerId == user.UserId;
     }
 
