@@ -12,5 +12,8 @@ public enum DocTagType
     Note = 6,
     Password,
     Assets,
-    Documents
+    Documents,
+    /// <summary>Link tags to knowledge base articles and folders; the tags input passes them through.</summary>
+    Article,
+    Folder
 }

@@ -22,5 +22,7 @@ public enum UserRoleUi
     /// <summary>The system administrator is the Administrator role.</summary>
     SystemAdministrator = Administrator,
     /// <summary>The owner is the Administrator role: the account that manages billing and owns every other user.</summary>
-    Owner = Administrator
+    Owner = Administrator,
+    /// <summary>User is the customer role, as UserRole.User is 3.</summary>
+    User = Customer
 }

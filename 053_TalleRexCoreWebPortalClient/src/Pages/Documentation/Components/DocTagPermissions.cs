@@ -10,7 +10,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components;
 public static class DocTagPermissions
 {
     private static bool CanReadOrganizations(this AuthUser user) =>
-        user.HasPermission(PeerPerm.Organizations, RoleAccessTypeUi.Read);
+        user.HasPermission(PeerPerm.SpaceExchangeServerOrganizations, RoleAccessTypeUi.Read);
 
     public static bool CanTagOrgUsers(this AuthUser user) =>
         CanReadOrganizations(user);
@@ -21,10 +21,10 @@ public static class DocTagPermissions
     /// </summary>
     public static bool CanTagLocations(this AuthUser user) =>
         CanReadOrganizations(user) &&
-        (user.HasPermission(PeerPerm.OrganizationDevices, RoleAccessTypeUi.Read) ||
-         user.HasPermission(PeerPerm.OrganizationContacts, RoleAccessTypeUi.Read) ||
-         user.HasPermission(PeerPerm.OrganizationLocations, RoleAccessTypeUi.Read));
+        (user.HasPermission(PeerPerm.SpaceExchangeServerDevices, RoleAccessTypeUi.Read) ||
+         user.HasPermission(PeerPerm.SpaceExchangeServerContacts, RoleAccessTypeUi.Read) ||
+         user.HasPermission(PeerPerm.SpaceExchangeServerLocations, RoleAccessTypeUi.Read));
 
     public static bool CanTagDevices(this AuthUser user) =>
-        CanReadOrganizations(user) && user.HasPermission(PeerPerm.OrganizationDevices, RoleAccessTypeUi.Read);
+        CanReadOrganizations(user) && user.HasPermission(PeerPerm.SpaceExchangeServerDevices, RoleAccessTypeUi.Read);
 }

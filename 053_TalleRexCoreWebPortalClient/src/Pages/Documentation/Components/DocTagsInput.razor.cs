@@ -48,11 +48,11 @@ public class DocTagsInput : ComponentBase
         // Every call rebuilds the combined list from the per-type fields. Ids parsed back from
         // selector items must be numeric strings, or int.Parse throws. Location tags carry an
         // empty name because only their ids are kept.
-        get => _orgUsers.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.User })
+        get => _orgUsers.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.OrgUser })
             .Union(_locationIds.Select(o => new DocTag { Id = o, Name = "", Type = DocTagType.Location }))
             .Union(_devices.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.Device }))
-            .Union(_assets.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.Asset }))
-            .Union(_documents.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.Document }))
+            .Union(_assets.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.Assets }))
+            .Union(_documents.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.Documents }))
             .Union(_peers.Select(o => new DocTag { Id = int.Parse(o.Id), Name = o.Text, Type = DocTagType.Peer }))
             .Union(_linkTags).ToArray();
         set
@@ -63,11 +63,11 @@ public class DocTagsInput : ComponentBase
 
             // Before the user info has loaded, _user is null. Both this block and the peer block
             // below then run, so incoming tags are held in both shapes until the role is known.
-            if (_user == null || _user.Role == User)
+            if (_user == null || _user.Role == UserRoleUi.User)
             {
                 // For customer users, Peer tags are shown as org users. On the next change report
                 // they come back with type User.
-                _orgUsers = value.Where(o => o.Type is DocTagType.User or DocTagType.Peer)
+                _orgUsers = value.Where(o => o.Type is DocTagType.OrgUser or DocTagType.Peer)
                     .Select(o => new Select2Item { Id = o.Id.ToString(), Text = o.Name ?? "" }).ToArray();
 
                 _locationIds = value.Where(o => o.Type == DocTagType.Location).Select(o => o.Id).ToArray();
@@ -75,18 +75,18 @@ public class DocTagsInput : ComponentBase
                 _devices = value.Where(o => o.Type == DocTagType.Device)
                     .Select(o => new Select2Item { Id = o.Id.ToString(), Text = o.Name ?? "" }).ToArray();
 
-                _assets = value.Where(o => o.Type == DocTagType.Asset)
+                _assets = value.Where(o => o.Type == DocTagType.Assets)
                     .Select(o => new Select2Item { Id = o.Id.ToString(), Text = o.Name ?? "" }).ToArray();
 
-                _documents = value.Where(o => o.Type == DocTagType.Document)
+                _documents = value.Where(o => o.Type == DocTagType.Documents)
                     .Select(o => new Select2Item { Id = o.Id.ToString(), Text = o.Name ?? "" }).ToArray();
             }
 
             // For any role other than User, including an unknown one, User and Peer tags both go
             // into the peer selector. On the way out they are reported as Peer.
-            if (_user?.Role != User)
+            if (_user?.Role != UserRoleUi.User)
             {
-                _peers = value.Where(o => o.Type is DocTagType.User or DocTagType.Peer)
+                _peers = value.Where(o => o.Type is DocTagType.OrgUser or DocTagType.Peer)
                     .Select(o => new Select2Item { Id = o.Id.ToString(), Text = o.Name ?? "" }).ToArray();
             }
         }
@@ -111,7 +111,7 @@ public class DocTagsInput : ComponentBase
     {
         // Only the role decides which layout is used. Customer users get the per-type selectors
         // and everyone else gets the single peer selector.
-        if (_user?.Role == User)
+        if (_user?.Role == UserRoleUi.User)
         {
             // If no permission or policy allows any customer field, nothing at all is rendered,
             // not even the grid wrapper.
@@ -268,7 +268,7 @@ public class DocTagsInput : ComponentBase
         });
 
         // _user is dereferenced here without a null check, so GetUserInfo must return a user.
-        if (_user.Role == User)
+        if (_user.Role == UserRoleUi.User)
         {
             // Customer users never see peers, so any peer selection from an earlier user is
             // dropped.
