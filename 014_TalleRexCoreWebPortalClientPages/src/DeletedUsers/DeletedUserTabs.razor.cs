@@ -296,8 +296,8 @@ public class DeletedUserTabs : ComponentBase
 			Url = UrlInfo.BuildUrl(
 				GetControl(tab),
 				packageId: PackageId,
-				itemId: OrgItemId,
-				additionalParams: AdditionalParams),
+				orgItemId: OrgItemId,
+				queryParams: AdditionalParams),
 		};
 	}
 
@@ -352,7 +352,7 @@ public class DeletedUserTabs : ComponentBase
 		NavigationManager.NavigateTo(UrlInfo.BuildUrl(
 			Control.SpaceExchangeServer_DeletedUsers,
 			packageId: PackageId,
-			itemId: OrgItemId));
+			orgItemId: OrgItemId));
 	}
 
 	private static Control GetControl(DeletedUserTabType tab)
