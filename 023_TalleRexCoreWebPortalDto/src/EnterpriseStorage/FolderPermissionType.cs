@@ -6,5 +6,8 @@ namespace TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 public enum FolderPermissionType
 {
 	ReadOnly = 11,
-	ReadWrite = 12
+	ReadWrite = 12,
+	// The names the cloud folder mappers use.
+	Read = ReadOnly,
+	Change = ReadWrite
 }

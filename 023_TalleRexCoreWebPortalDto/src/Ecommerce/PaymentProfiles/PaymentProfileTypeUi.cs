@@ -9,5 +9,7 @@ public enum PaymentProfileTypeUi
     CreditCard = 1,
     CreditAccount = 2,
     AchBankAccount = 3,
-    ConnectWise = 4
+    ConnectWise = 4,
+    PurchaseOrder = 5,
+    None = 6
 }

@@ -9,5 +9,7 @@ public enum SecurityLayerValuesUi
     //Specifies that the server should negotiate SSL, and if SSL fails, use RDP to established the connection.
     Negotiate,
     //Specifies that the client and server should both use SSL.
-    SSL
+    SSL,
+    // The name the RDS mappers use.
+    Rdp = RDP
 }

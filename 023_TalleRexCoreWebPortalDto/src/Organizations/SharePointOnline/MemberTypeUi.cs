@@ -6,5 +6,8 @@ public enum MemberTypeUi
     /// </summary>
     Users = 0,
     Group = 1,
-    Microsoft365Group = 2
+    Microsoft365Group = 2,
+    // The names the SharePoint Online mappers use.
+    User = Users,
+    SecurityGroup = Group
 }

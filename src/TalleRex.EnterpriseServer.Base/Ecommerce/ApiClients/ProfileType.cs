@@ -8,4 +8,5 @@ public enum ProfileType
     Authorize = 0,
     WellsFargo = 1,
     ConnectWise = 2,
+    Purchase = 3
 }

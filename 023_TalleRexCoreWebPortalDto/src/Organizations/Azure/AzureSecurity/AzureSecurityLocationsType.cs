@@ -11,5 +11,7 @@ public enum AzureSecurityLocationsType
     // The name the Azure security pages use for None.
     NoneLocation = None,
     // The name the Azure security mappers use for All.
-    AllLocations = All
+    AllLocations = All,
+    // Selected, with no location chosen.
+    SelectedNone = 3
 }

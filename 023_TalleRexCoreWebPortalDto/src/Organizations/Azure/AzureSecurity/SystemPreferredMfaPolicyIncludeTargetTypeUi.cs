@@ -6,5 +6,8 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
 public enum SystemPreferredMfaPolicyIncludeTargetTypeUi
 {
     AllUsers = 0,
-    SelectedGroup = 1
+    SelectedGroup = 1,
+    // The names the Azure security mappers use.
+    All = AllUsers,
+    Custom = SelectedGroup
 }

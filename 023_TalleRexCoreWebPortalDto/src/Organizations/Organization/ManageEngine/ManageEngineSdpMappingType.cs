@@ -7,5 +7,7 @@ public enum ManageEngineSdpMappingType
 	/// </summary>
 	ManageEngineSdpToConnectWise = 1,
     ConnectWiseToManageEngineSdp,
-    BiDirectional
+    BiDirectional,
+    // The name the ManageEngine mappers use.
+    CwToSdp = ConnectWiseToManageEngineSdp
 }
