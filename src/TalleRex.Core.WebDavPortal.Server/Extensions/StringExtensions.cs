@@ -15,4 +15,13 @@ public static class StringExtensions
 
 		return value.Substring(0, length) + "...";
 	}
+
+	/// <summary>
+	/// Reads a configuration value such as "JWT:Lifetime" as a whole number (Convert.ToInt32: an empty or
+	/// non-numeric text throws).
+	/// </summary>
+	public static int ToInt32(this string value)
+	{
+		return Convert.ToInt32(value);
+	}
 }

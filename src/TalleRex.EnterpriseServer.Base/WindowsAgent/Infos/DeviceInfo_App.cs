@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 
 /// <summary>
@@ -5,4 +9,9 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 /// </summary>
 public class DeviceInfo_App
 {
+    /// <summary>
+    /// The fields the agent reports for it, kept as they came (no caller reads them by name yet).
+    /// </summary>
+    [JsonExtensionData]
+    public IDictionary<string, JToken>? AdditionalData { get; set; }
 }

@@ -31,6 +31,16 @@ public interface IAuthController
     Base.Auth.JwtTokenResponse IssueJwtToken(Base.Auth.JwtTokenRequest request, string ip);
     Base.Auth.JwtTokenResponse RefreshJwtToken(string refreshToken, string ip);
     bool RevokeJwtRefreshToken(int userId);
+    /// <summary>
+    /// Issues a refresh token for the named user (a device sign-in that the user completed in the browser), so the
+    /// agent can renew its JWT without another login.
+    /// </summary>
+    Base.Auth.JwtAuthResult GenerateRefreshTokenForUser(string userName);
+    /// <summary>
+    /// Redeems a device agent's refresh token: the result names the user it was issued to and carries the next
+    /// refresh token.
+    /// </summary>
+    Base.Auth.JwtAuthResult RefreshDeviceAgentToken(string refreshToken, string ip);
     Base.Auth.AuthResultBase<Base.Users.UserPasswordPolicy> GetPasswordPolicyByPassword(string username, string password, bool isExternalLogin, string recaptcha, string ip);
     Base.Auth.ExternalAuthResult ExternalLogin(Base.ExternalLogin.ExternalLoginDest dest, Base.Users.ExternalLoginType type, TalleRex.Providers.Base.Common.KeyValue[] args);
     string SaveExternalLoginIdentitySession(Base.ExternalLogin.ExternalLoginDest dest, Base.Users.ExternalLoginType type, TalleRex.Providers.Base.Common.KeyValue[] args);

@@ -13,7 +13,6 @@ using TalleRex.EnterpriseServer.Base.Security;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code.Auth;
-using TalleRex.EnterpriseServer.Code.DataRequest;
 
 using Microsoft.Extensions.Configuration;
 using TalleRex.Core.WebDavPortal.Server.Common;

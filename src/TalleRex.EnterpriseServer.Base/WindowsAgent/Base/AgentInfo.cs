@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+
+/// <summary>
+/// The agent's report on its device, as stored (JSON) in the device's Info. Parts that this model does not name
+/// are kept in <see cref="AdditionalData"/>, so reading and writing a report back keeps the whole of it.
+/// </summary>
+public class AgentInfo
+{
+    public DeviceInfo_SystemInfo? SystemInfo { get; set; }
+    public LocalUsersInfo? LocalUsersInfo { get; set; }
+
+    [JsonExtensionData]
+    public IDictionary<string, JToken>? AdditionalData { get; set; }
+}
