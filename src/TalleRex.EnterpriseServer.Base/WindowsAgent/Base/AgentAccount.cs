@@ -14,6 +14,9 @@ public class AgentAccount
 
     public string ApiKey { get; set; }
 
+    /// <summary>The organization from the agent's token; 0 when it carries none.</summary>
+    public int OrgItemId { get; set; }
+
     /// <summary>Null when the agent does not send it.</summary>
     public DeviceType? DeviceType { get; set; }
 

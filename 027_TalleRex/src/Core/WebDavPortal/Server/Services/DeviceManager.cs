@@ -59,7 +59,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
                 // Lazy means the device lookup only runs when something needs it, and every later
                 // await shares the same task. At this point the lookup is by device guid alone.
                 var device = new Lazy<Task<DeviceInfoLite>>(() =>
-                    _proxyProvider.WindowsAgent.GetDeviceLiteAsync(agentAccount.DeviceGuid));
+                    _proxyProvider.WindowsAgent.GetDeviceLiteAsync(agentAccount.DeviceGuid, false));
 
                 // For userless registration, Login holds an organization domain name, not a user
                 // login.
@@ -334,7 +334,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         /// An empty login fails without touching the throttle. While the throttle is locked out
         /// this throws PasswordCheckThrottledException instead of returning.
         /// </summary>
-        public async Task<bool> ValidateCredentials(string login, string password, int? orgItemId)
+        public async Task<bool> ValidateCredentials(string login, string password, int? orgItemId = null)
         {
             if (string.IsNullOrEmpty(login))
                 return false;

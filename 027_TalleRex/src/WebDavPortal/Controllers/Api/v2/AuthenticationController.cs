@@ -123,16 +123,16 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
 
             if (userIsValid && apiKeyIsValid)
             {
-                authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentUser));
-                authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentService));
+                authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentUser));
+                authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentService));
             }
             else if (userIsValid)
             {
-                authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentUser));
+                authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentUser));
             }
             else if (apiKeyIsValid)
             {
-                authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentService));
+                authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentService));
             }
 
             var authSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(_configuration["JWT:Secret"]));
@@ -212,7 +212,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
 
             HttpContext.SetAgentTelemetry(item: orgItemId.Value, outcome: "ok");
             authClaims.Add(new Claim("OrgItemId", orgItemId.Value.ToString()));
-            authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentService));
+            authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentService));
 
             var authSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(_configuration["JWT:Secret"]));
 
@@ -290,7 +290,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
 
             HttpContext.SetAgentTelemetry(item: orgItemId.Value, outcome: "ok");
             authClaims.Add(new Claim("OrgItemId", orgItemId.Value.ToString()));
-            authClaims.Add( new Claim(ClaimTypes.Role, AgentRoles.AgentUser));
+            authClaims.Add( new Claim(ClaimTypes.Role, AgentRolesConsts.AgentUser));
 
             var authSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(_configuration["JWT:Secret"]));
 
@@ -365,7 +365,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
 
             var authClaims = new List<Claim>
             {
-                new Claim(ClaimTypes.Role, AgentRoles.SignatureAddin),
+                new Claim(ClaimTypes.Role, AgentRolesConsts.SignatureAddin),
                 new Claim("signature_addin_upn", user.UserPrincipalName)
             };
 
@@ -418,7 +418,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
             var authSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(_configuration["JWT:Secret"]));
             var authClaims = new List<Claim>
             {
-                new Claim(ClaimTypes.Role, AgentRoles.SignatureAddin)
+                new Claim(ClaimTypes.Role, AgentRolesConsts.SignatureAddin)
             };
 
             var token = new JwtSecurityToken(
@@ -446,7 +446,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
                 return Unauthorized();
             }
 
-            var sourceFolders = await _proxyProvider.CynedexCloudFolders.GetUserFoldersAsync(model.Login, ignoreSyncFolders: true);
+            var sourceFolders = await _proxyProvider.CynedexCloudFolders.GetUserFoldersAsync(model.Login, onlyMappedDriveFolders: true);
 
             if (sourceFolders.All(f => f.DriveLetter != model.ExpectedDrive))
                 return NotFound();
@@ -604,7 +604,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
                 new Claim("DeviceType", DeviceType.Windows.ToString())
             };
             authClaims.Add(new Claim("OrgItemId", orgItemId.ToString()));
-            authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentUser));
+            authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentUser));
 
             var authSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(_configuration["JWT:Secret"]));
             var accessToken = new JwtSecurityToken(
@@ -687,7 +687,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
                 new Claim("DeviceType", DeviceType.Windows.ToString())
             };
             authClaims.Add(new Claim("OrgItemId", orgItemId.ToString()));
-            authClaims.Add(new Claim(ClaimTypes.Role, AgentRoles.AgentUser));
+            authClaims.Add(new Claim(ClaimTypes.Role, AgentRolesConsts.AgentUser));
 
             var authSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(_configuration["JWT:Secret"]));
             var accessToken = new JwtSecurityToken(
