@@ -755,4 +755,61 @@ public interface IMicrosoftOnlineServices
     Task<AzureBackupPackage> GetMicrosoft365BackupPackage(OrganizationO365Settings o365Settings);
     Task<M365BackupServiceAppStatus> GetM365BackupServiceAppStatus(OrganizationO365Settings o365Settings);
     Task<M365BackupOnboardingResult> EnableM365BackupBilling(OrganizationO365Settings o365Settings);
+
+    // MicrosoftOnlineServicesController.2
+    TalleRex.Providers.Base.MicrosoftOnlineServices.Network.AzureNetworkInterfaceItem[] GetNetworkInterfaces(OrganizationO365Settings o365Settings);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.LogAnalytics.AzureLogAnalyticsTableItem[] GetLogAnalyticsWorkspaceTables(OrganizationO365Settings o365Settings, string resourceGroupName, string workspaceName);
+    AzureDataCollectionEndpointItem[] GetDataCollectionEndpoints(OrganizationO365Settings o365Settings);
+    DataCollectionRuleAssociationModel[] GetDataCollectionRuleAssociations(OrganizationO365Settings o365Settings, string resourceGroupName);
+    SharePointTenantSettingsModel GetSharePointTenantSettings(OrganizationO365Settings o365Settings);
+    AzureBackupVaultConfig GetBackupVaultConfig(OrganizationO365Settings o365Settings, string resourceGroupName, string vaultName);
+    List<SentinelWatchlist> GetSentinelWatchLists(OrganizationO365Settings o365Settings, GetSentinelWatchlistsRequest request);
+    SentinelWatchlist CreateOrUpdateSentinelWatchList(OrganizationO365Settings o365Settings, CreateOrUpdateSentinelWatchlistRequest request);
+    void DeleteSentinelWatchList(OrganizationO365Settings o365Settings, DeleteSentinelWatchlistRequest request);
+    List<SentinelWatchlistItem> GetSentinelWatchListItems(OrganizationO365Settings o365Settings, GetSentinelWatchlistItemsRequest request);
+    void DeleteSentinelWatchListItem(OrganizationO365Settings o365Settings, DeleteSentinelWatchlistItemRequest request);
+    List<AzureSubscriptionModel> GetAzureSubscriptions(OrganizationO365Settings o365Settings);
+    List<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureOMSWorkspace> GetAzureWorkspacesSimplify(OrganizationO365Settings o365Settings, string subscriptionId);
+    MdmApplicationModel GetMdmApplication(OrganizationO365Settings o365Settings, string? appId);
+    SecureScoresModel GetSecureScores(OrganizationO365Settings o365Settings, int? top);
+
+    // MicrosoftOnlineServicesController.8
+    Task<M365BackupServiceAppStatus> RegisterAndActivateM365BackupServiceApp(OrganizationO365Settings o365Settings, string authCode, string redirectUri, bool confirmTakeover);
+    Task<M365BackupServiceAppStatus> CancelM365BackupServiceAppTakeover(OrganizationO365Settings o365Settings, string authCode, string redirectUri, string serviceAppId);
+    Task<M365BackupServiceAppStatus> RemoveM365BackupServiceApp(OrganizationO365Settings o365Settings, string serviceAppId);
+    Task<BprtTokenResult> GenerateBprtToken(OrganizationO365Settings o365Settings, string authCode, string redirectUrl, int expirationDays);
+    M365BackupBillingPolicyResult EnsureM365BackupBillingPolicy(OrganizationO365Settings o365Settings, string subscriptionId, string resourceGroup, string region);
+    M365BackupBillingPolicyResult GetM365BackupBillingPolicies(OrganizationO365Settings o365Settings);
+    Task<M365BackupPolicyChangeResult> CreateM365BackupPolicy(OrganizationO365Settings o365Settings, string workloadName, string displayName, string[] resourceIds);
+    Task<M365BackupRuleResult> CreateM365BackupInclusionRule(OrganizationO365Settings o365Settings, string workloadName, string policyId, string expression);
+    Task<M365BackupRuleResult> DeleteM365BackupInclusionRule(OrganizationO365Settings o365Settings, string workloadName, string policyId, string ruleId, bool unprotectEnrolledItems, bool confirmDeletion);
+    Task<M365BackupRuleResult> UpdateM365BackupInclusionRule(OrganizationO365Settings o365Settings, string workloadName, string policyId, string ruleId, string expression);
+    Task<M365BackupPolicyChangeResult> ActivateM365BackupPolicy(OrganizationO365Settings o365Settings, string workloadName, string policyId);
+    Task<M365BackupPolicyChangeResult> DeactivateM365BackupPolicy(OrganizationO365Settings o365Settings, string workloadName, string policyId);
+    Task<M365BackupPolicyChangeResult> DeleteM365BackupPolicy(OrganizationO365Settings o365Settings, string workloadName, string policyId, bool confirmDeletion);
+    Task<M365BackupPolicyChangeResult> RenameM365BackupPolicy(OrganizationO365Settings o365Settings, string workloadName, string policyId, string displayName);
+    Task<M365BackupPolicyChangeResult> UpdateM365BackupPolicyUnits(OrganizationO365Settings o365Settings, string workloadName, string policyId, string[] addResourceIds, string[] removeUnitIds);
+    Task<M365BackupPolicyChangeResult> BulkProtectM365BackupUnits(OrganizationO365Settings o365Settings, string workloadName, string policyId, string displayName, string[] resourceIds);
+    Task<M365BackupPolicyChangeResult> GetM365BackupBulkJobStatus(OrganizationO365Settings o365Settings, string workloadName, string policyId, string jobId);
+    Task<M365BackupProtectionOverview> GetM365BackupProtectionOverview(OrganizationO365Settings o365Settings);
+    Task<M365BackupProtectionOverview> GetM365BackupProtectionOverviewWithUnits(OrganizationO365Settings o365Settings);
+    Task<M365BackupOnboardingResult> ReactivateM365BackupPolicies(OrganizationO365Settings o365Settings);
+    Task<M365BackupProtectionUnitList> GetM365BackupProtectionUnits(OrganizationO365Settings o365Settings, string workloadName, string policyId);
+    Task<M365BackupPreflightResult> CheckM365BackupPreflight(OrganizationO365Settings o365Settings);
+    Task<M365BackupSiteListResult> GetM365BackupSites(OrganizationO365Settings o365Settings);
+    Task<M365BackupRestoreSessionList> GetM365BackupRestoreSessions(OrganizationO365Settings o365Settings);
+    Task<M365BackupRestoreSession> GetM365BackupRestoreSession(OrganizationO365Settings o365Settings, string workloadName, string restoreSessionId);
+    Task<M365BackupRestorePointSearch> SearchM365BackupRestorePoints(OrganizationO365Settings o365Settings, string[] protectionUnitIds, DateTime startDateTime, DateTime endDateTime, string preference);
+    Task<M365BackupRestorePointSearch> BrowseM365BackupRestorePoints(OrganizationO365Settings o365Settings, string protectionUnitId, DateTime startDateTime, DateTime endDateTime, string queryExpression);
+    Task<M365BackupRestoreSession> StartM365BackupRestore(OrganizationO365Settings o365Settings, string workloadName, string[] restorePointIds, string destinationType, bool activate);
+    Task<M365BackupRestoreSession> StartM365BackupGranularRestore(OrganizationO365Settings o365Settings, string workloadName, string restorePointId, string searchResponseId, string destinationType, bool activate);
+    Task<M365BackupNotificationEnrolmentResult> EnrolM365BackupNotificationRecipientInternal(string email, OrganizationO365Settings o365Settings, string redirectUri, string authCode);
+    CreateO365UserResult CreateO365User(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId, string orgDistinguishedName, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired, OrganizationUser organizationUser);
+    CreateUserInAADResult CreateUserInAAD(OrganizationO365Settings settings, string userPrincipalName, string country, bool passwordNeverExpired);
+    CreateO365UserResult RestoreO365UserFromRecycleBin(OrganizationO365Settings settings, string userPrincipalName, string azureObjectId);
+    O365AddressHolder[] FindO365AddressHolders(OrganizationO365Settings settings, string[] addresses);
+    UsersResponse GetAADUsers(Guid tenantId, string deltaUrl);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User[] GetAADUsersFullData(Guid tenantId);
+    TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User GetAADUser(OrganizationO365Settings o365Settings, string userIdentifier);
+    UsersStrongAuthenticationModel GetAADUsersStrongAuthenticationData(OrganizationO365Settings settings);
 }

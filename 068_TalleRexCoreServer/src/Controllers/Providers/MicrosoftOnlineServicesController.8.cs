@@ -257,7 +257,7 @@ namespace TalleRex.Core.Server.Controllers.Providers
         public async Task<TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.M365BackupNotificationEnrolmentResult> EnrolM365BackupNotificationRecipient(
             OrganizationO365Settings o365Settings, string authCode, string redirectUri, string email)
         {
-            return await Provider.EnrolM365BackupNotificationRecipient(o365Settings, authCode, redirectUri, email);
+            return await Provider.EnrolM365BackupNotificationRecipientInternal(email, o365Settings, redirectUri, authCode);
         }
 
         [HttpPost]
@@ -433,13 +433,13 @@ namespace TalleRex.Core.Server.Controllers.Providers
         }
 
         [HttpPost]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.User[] GetAADUsersFullData(Guid tenantId)
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User[] GetAADUsersFullData(Guid tenantId)
         {
             return Provider.GetAADUsersFullData(tenantId);
         }
 
         [HttpPost]
-        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.User GetAADUser(OrganizationO365Settings o365Settings, string userPrincipalName)
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User GetAADUser(OrganizationO365Settings o365Settings, string userPrincipalName)
         {
             return Provider.GetAADUser(o365Settings, userPrincipalName);
         }
