@@ -2,14 +2,9 @@ using TalleRex.Base.BaseProxy;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Helpers;
-using TalleRex.Providers.Base.CloudConsole;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Base.HostedSolution.EmailServer;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.VerifiedId;
-using TalleRex.Providers.Base.Security;
-using TalleRex.Providers.Base.Security.WindowsDefenderATP;
-using TalleRex.Providers.Base.Terminal;
 using System;
 using System.Threading.Tasks;
 

@@ -7,6 +7,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using User = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User;
 
 namespace TalleRex.Core.Server.Client
 {
@@ -15,7 +16,7 @@ namespace TalleRex.Core.Server.Client
     /// in a blocking and an awaitable form that post to the same route with the same body, so a
     /// route or parameter change has to be made in both.
     /// </summary>
-    public class MicrosoftOnlineServicesProxy: ServiceProxy
+    public partial class MicrosoftOnlineServicesProxy: ServiceProxy
     {
         public async Task<O365DomainVerificationDns> GetO365DomainVerificationDnsAsync(OrganizationO365Settings orgSettings, string domainName)
         {

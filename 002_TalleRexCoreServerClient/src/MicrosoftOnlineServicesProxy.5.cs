@@ -5,6 +5,9 @@ using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.BaseProxy;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using AzureAD = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using Compute = TalleRex.Providers.Base.MicrosoftOnlineServices.Compute;
+using Network = TalleRex.Providers.Base.MicrosoftOnlineServices.Network;
 
 namespace TalleRex.Core.Server.Client
 {
