@@ -12,6 +12,9 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.LogAnalytics;
+using User = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MainOperations.User;
 using TalleRex.Tests.CoreServer;
 
 namespace TalleRex.Tests.CoreServerMsol;
@@ -104,5 +107,42 @@ public class MicrosoftOnlineServicesControllerTests : IAsyncLifetime
 
 		Assert.True(exists);
 		Assert.Equal("a@contoso.example", CallOf(nameof(IMicrosoftOnlineServices.ContactExistWithEmail))![1]);
+	}
+
+	[Fact]
+	public async Task GetLogAnalyticsWorkspaceTables_SendsTheWorkspaceByName_AndTheTablesComeBack()
+	{
+		SetAnswer(nameof(IMicrosoftOnlineServices.GetLogAnalyticsWorkspaceTables), new[] { new AzureLogAnalyticsTableItem { Name = "SecurityEvent" } });
+
+		AzureLogAnalyticsTableItem[] tables = await Proxy().GetLogAnalyticsWorkspaceTablesAsync(new OrganizationO365Settings(), "rg-logs", "ws-1");
+
+		Assert.Equal(["rg-logs", "ws-1"], CallOf(nameof(IMicrosoftOnlineServices.GetLogAnalyticsWorkspaceTables))![1..]);
+		Assert.Equal("SecurityEvent", Assert.Single(tables).Name);
+	}
+
+	[Fact]
+	public async Task EnrolM365BackupNotificationRecipient_HandsItsArgumentsToTheProvider_InTheProvidersOrder()
+	{
+		SetAnswer(nameof(IMicrosoftOnlineServices.EnrolM365BackupNotificationRecipientInternal),
+			Task.FromResult(new M365BackupNotificationEnrolmentResult { Email = "ops@contoso.example", Succeeded = true }));
+
+		var result = await Proxy().EnrolM365BackupNotificationRecipientAsync(new OrganizationO365Settings(), "code-1", "https://portal.example/cb", "ops@contoso.example");
+
+		object?[] args = CallOf(nameof(IMicrosoftOnlineServices.EnrolM365BackupNotificationRecipientInternal))!;
+		Assert.Equal(("ops@contoso.example", "https://portal.example/cb", "code-1"), (args[0], args[2], args[3]));
+		Assert.IsType<OrganizationO365Settings>(args[1]);
+		Assert.True(result.Succeeded);
+	}
+
+	[Fact]
+	public void GetAADUsersFullData_PostsTheBareTenantId_AndTheUsersComeBack()
+	{
+		SetAnswer(nameof(IMicrosoftOnlineServices.GetAADUsersFullData), new[] { new User { Id = "u-1", UserPrincipalName = "ann@contoso.example" } });
+		var tenant = Guid.NewGuid();
+
+		User[] users = Proxy().GetAADUsersFullData(tenant);
+
+		Assert.Equal(tenant, CallOf(nameof(IMicrosoftOnlineServices.GetAADUsersFullData))![0]);
+		Assert.Equal("ann@contoso.example", Assert.Single(users).UserPrincipalName);
 	}
 }
