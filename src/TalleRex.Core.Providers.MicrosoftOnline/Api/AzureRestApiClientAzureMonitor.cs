@@ -24,7 +24,14 @@ public class AzureRestApiClientAzureMonitor(string tenantId, string subscription
     private const string ApiVersionDataCollection = "2022-06-01";
     private const string ApiVersionMetrics = "2023-10-01";
     private const string MicrosoftInsights = "Microsoft.Insights";
+    private const string ApiVersionMonitoredObjects = "2021-09-01-preview";
     private const int MaxListPages = 100;
+
+    /// <summary>
+    /// The tenant's monitored object (the Azure Monitor resource that stands for the tenant's
+    /// Windows client devices) is named by the tenant id.
+    /// </summary>
+    private readonly string _tenantId = tenantId;
 
     /// <summary>
     /// Gets the data collection endpoints of the whole subscription.
@@ -62,6 +69,39 @@ public class AzureRestApiClientAzureMonitor(string tenantId, string subscription
         return GetAllPages<DataCollectionRuleAssociation>(
             $"{objectId.TrimStart('/')}/providers/{MicrosoftInsights}/dataCollectionRuleAssociations?api-version={ApiVersionDataCollection}",
             "data collection rule associations");
+    }
+
+    /// <summary>
+    /// Associates a data collection rule with the tenant's monitored object, so that the Azure
+    /// Monitor agent on the tenant's Windows client devices collects what the rule names: the
+    /// monitored object is created (or updated) in azureLocation, then the association, named
+    /// after the rule, is put on it. The caller needs the Monitored Objects Contributor role.
+    /// </summary>
+    public AssociateDataCollectionRuleResponse AssociateDataCollectionRule(string azureLocation, string resourceGroupName, string ruleName)
+    {
+        var requiredHeaders = GetRequiredHeaders();
+        var monitoredObject = $"providers/{MicrosoftInsights}/monitoredObjects/{_tenantId}";
+
+        Task.Run(async () =>
+        {
+            return await RequestManager.Put($"{monitoredObject}?api-version={ApiVersionMonitoredObjects}", "application/json", requiredHeaders,
+                new { properties = new { location = azureLocation } });
+        }).Wait();
+
+        var association = new
+        {
+            properties = new
+            {
+                dataCollectionRuleId = $"/subscriptions/{SubscriptionId}/resourceGroups/{resourceGroupName}/providers/{MicrosoftInsights}/dataCollectionRules/{ruleName}"
+            }
+        };
+
+        return Task.Run(async () =>
+        {
+            return await RequestManager.Put<AssociateDataCollectionRuleResponse>(
+                $"{monitoredObject}/providers/{MicrosoftInsights}/dataCollectionRuleAssociations/{ruleName}?api-version={ApiVersionMonitoredObjects}",
+                "application/json", requiredHeaders, association);
+        }).Result;
     }
 
     /// <summary>
