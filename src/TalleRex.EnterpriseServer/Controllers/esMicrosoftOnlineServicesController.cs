@@ -631,6 +631,11 @@ namespace TalleRex.EnterpriseServer.Controllers
             return _azureChartsController.GetAzureBurnRateData(organizationItemId, billingYear, billingMonth, currentDay, isSystemLevelMode, resourceGroups, subscriptions);
         }
 
+        public TalleRex.EnterpriseServer.Base.ResourcesChart.AzureResourcesDataChart GetAzureCostByResourcesData(int organizationItemId, int billingYear, int billingMonth, int currentDay, string resourceCategory, string resourceGroup, bool isSystemLevelMode, string[] resourceGroups, string[] subscriptions)
+        {
+            return _azureChartsController.GetAzureCostByResourcesData(organizationItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, subscriptions);
+        }
+
         public void SetMinAzureBillingDate(int packageId, System.DateTime minAzureBillingDate)
         {
             _azureChartsController.SetMinAzureBillingDate(packageId, minAzureBillingDate);
