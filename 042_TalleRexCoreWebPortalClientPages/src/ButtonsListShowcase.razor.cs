@@ -1,4 +1,5 @@
 using TalleRex.Core.WebPortal.Components.FormControls;
+using Button = TalleRex.Core.WebPortal.Components.FormControls.Button;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Demo.Showcases;
 

@@ -43,7 +43,7 @@ public class DropdownSelectorShowcase : ComponentBase
     [
         new("support", "Support"),
         new("billing", "Billing"),
-        new("locked", "Locked option", Disabled: true),
+        new("locked", "Locked option", disabled: true),
         new("north", "North region"),
     ];
 

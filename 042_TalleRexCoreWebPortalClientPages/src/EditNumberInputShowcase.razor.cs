@@ -104,7 +104,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Demo.Showcases
         }
 
         private void AddSwatch<TValue>(RenderTreeBuilder builder, int sequence, string label, TValue value,
-            Action<TValue> setValue, string? flag = null, Action? onReset = null)
+            Action<TValue> setValue, string? flag = null, Action? onReset = null) where TValue : System.Numerics.INumber<TValue>
         {
             // The region gives AddSwatch its own sequence space starting at 0, so several swatches
             // can share the inner numbers 0–9 without clashing.

@@ -53,7 +53,7 @@ public class MaskedInputShowcase : ComponentBase
             body.OpenComponent<MaskedInput>(22);
             // The cast to the nullable enum matches the parameter's declared type; passing the
             // bare enum value would not match a nullable parameter when the parameter is set.
-            body.AddComponentParameter(23, "Alias", (MaskedInputAlias?)MaskedInputAlias.Ip);
+            body.AddComponentParameter(23, "Alias", (MaskedInputAlias?)MaskedInputAlias.IP);
             body.AddComponentParameter(24, "Value", _ip);
             body.AddComponentParameter(25, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _ip = value));
             body.CloseComponent();

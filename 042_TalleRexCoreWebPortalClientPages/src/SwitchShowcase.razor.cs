@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.RenderTree;
-using TalleRex.Core.WebPortal.Components.Base;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Client.Pages.Demo;

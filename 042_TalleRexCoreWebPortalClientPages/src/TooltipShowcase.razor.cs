@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
-using TalleRex.Core.WebPortal.Components.FormControls.Numeric;
-using TalleRex.Core.WebPortal.Components.FormControls.TextBox;
 using TalleRex.Core.WebPortal.Components.FormControls.Tooltip;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Demo.Showcases;

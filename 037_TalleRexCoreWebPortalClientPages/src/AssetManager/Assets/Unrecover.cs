@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Dto.AssetManager;
 using Components = TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets.Components;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets

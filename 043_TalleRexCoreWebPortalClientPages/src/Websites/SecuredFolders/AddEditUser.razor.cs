@@ -156,7 +156,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.SecuredFolders
                 queryParams: new()
                 {
                     { QueryParam.Websites_ItemId, WebsiteId.ToString() },
-                    { new("tab"), Dto.Web.WebsiteTabsUi.Folders.ToString() }
+                    { new("tab"), Dto.Web.WebsiteTabsUi.SecuredFolders.ToString() }
                 }
             ));
         }

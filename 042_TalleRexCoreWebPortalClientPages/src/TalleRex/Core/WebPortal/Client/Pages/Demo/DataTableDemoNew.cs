@@ -10,7 +10,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Demo;
 using TalleRex.Core.WebPortal.Dto.Demo;
-using TalleRex.Core.WebPortal.Shared.Consts.Control;
+using static TalleRex.Core.WebPortal.Shared.Consts.Control;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Demo
 {   

@@ -137,7 +137,7 @@ public class LicensingStepGetLicenseEditor : ComponentBase
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "GetLicenseError"),timeout:5000);
+                await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "GetLicenseError"),timeoutMs:5000);
             }
             finally
             {

@@ -10,6 +10,7 @@ using TalleRex.Core.WebPortal.Dto.Menu;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Backup;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 

@@ -948,7 +948,7 @@ public class Settings : ComponentBase
         _removeConfirmationInput = value;
         // The Result Is Discarded; The OK Button State Is Pushed To The Open Dialog On Every
         // Keystroke Rather Than Waiting For A Re-Render
-        _ = _removeDialog?.SetOkButtonDisabled(!IsRemoveConfirmationTyped);
+        _removeDialog?.SetOkButtonDisabled(!IsRemoveConfirmationTyped);
     }
 
     private async Task RegisterServiceApp()

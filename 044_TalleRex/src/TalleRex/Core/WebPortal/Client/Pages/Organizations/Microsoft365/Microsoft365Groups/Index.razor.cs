@@ -120,7 +120,7 @@ public class Index : ComponentBase
     {
         var qParams = new QueryParams();
         qParams.Add(QueryParam.Id, id ?? "");
-        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_Microsoft365_Group_Edit, orgItemId: OrgItemId, qParams: qParams);
+        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_Microsoft365_Group_Edit, orgItemId: OrgItemId, queryParams: qParams);
     }
 
     /// <summary>
