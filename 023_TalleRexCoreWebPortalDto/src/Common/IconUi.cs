@@ -458,6 +458,9 @@ public enum IconUi
     Email = Envelope,
     ActionsEdit = Edit,
     Plus2 = Plus,
+    Info = InformationCircle,
+    Error = Attention,
+    Update = Refresh,
     // Icons of their own that the page parts name, appended so the numbers above stay.
     Link = CinderellaProviderPackageOrg + 1,
     AddTask,

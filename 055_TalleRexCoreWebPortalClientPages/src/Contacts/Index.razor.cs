@@ -99,7 +99,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Cont
 
             // The spinner cannot be closed by the user; the finally block is what closes it, on
             // success and on failure alike.
-            var spinner = await JsHelper.ShowSpinner(JS, Loc["RemovingAccountSpinner"], preventClosing: true);
+            var spinner = await JsHelper.ShowSpinner(JS, Loc["RemovingAccountSpinner"], modal: true);
             try
             {
                 await ExchangeOnlineController.RemoveContact(OrgItemId!.Value, account.Id);
@@ -108,7 +108,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Cont
 
                 // The page index is kept so the user stays on the same page after the row
                 // disappears.
-                await _tableRef.Reload(resetPageIndex: false);
+                await _tableRef.Reload(gotoFirstPage: false);
             }
             catch (Exception ex)
             {
@@ -136,7 +136,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Cont
 
             return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoContactGeneralSettings, 
                 packageId: PackageId, 
-                orgId: OrgItemId, 
+                orgItemId: OrgItemId, 
                 queryParams: queryParams);
         }
     }

@@ -117,14 +117,14 @@ public partial class Index : ComponentBase
         var selectedItems = _table.Selected;
         if (selectedItems.Count == 0)
         {
-            await JsHelper.ToastWarning(JS, Loc["SelectMessageName"], dismissDelay: 5000);
+            await JsHelper.ToastWarning(JS, Loc["SelectMessageName"], timeout: 5000);
             return;
         }
 
         // Moving applies to a single rule at a time because the move calls take one rule name.
         if (selectedItems.Count > 1)
         {
-            await JsHelper.ToastWarning(JS, Loc["MoveMessageName"], dismissDelay: 5000);
+            await JsHelper.ToastWarning(JS, Loc["MoveMessageName"], timeout: 5000);
             return;
         }
 
@@ -140,13 +140,13 @@ public partial class Index : ComponentBase
         var selectedItems = _table.Selected;
         if (selectedItems.Count == 0)
         {
-            await JsHelper.ToastWarning(JS, Loc["SelectMessageName"], dismissDelay: 5000);
+            await JsHelper.ToastWarning(JS, Loc["SelectMessageName"], timeout: 5000);
             return;
         }
 
         if (selectedItems.Count > 1)
         {
-            await JsHelper.ToastWarning(JS, Loc["MoveMessageName"], dismissDelay: 5000);
+            await JsHelper.ToastWarning(JS, Loc["MoveMessageName"], timeout: 5000);
             return;
         }
 
@@ -183,7 +183,7 @@ public partial class Index : ComponentBase
             { QueryParam.SpaceExchangeServer_Name, name }
         };
         return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoTransportRulesEdit,
-            packageId: PackageId, orgItemId: OrgItemId, query: query);
+            packageId: PackageId, orgItemId: OrgItemId, queryParams: query);
     }
 
     private async Task ShowImportDialog()
@@ -216,7 +216,7 @@ public partial class Index : ComponentBase
     {
         if (!OrgItemId.HasValue || _importTable.Selected.Count == 0)
         {
-            await JsHelper.ToastWarning(JS, Loc["ImportDialog_SelectRules"], dismissDelay: 5000);
+            await JsHelper.ToastWarning(JS, Loc["ImportDialog_SelectRules"], timeout: 5000);
             return;
         }
 
@@ -242,11 +242,11 @@ public partial class Index : ComponentBase
             // toast reports zero imports.
             if (successCount == result.Count)
             {
-                await JsHelper.ToastSuccess(JS, Loc["Success_Imported", successCount], dismissDelay: 5000);
+                await JsHelper.ToastSuccess(JS, Loc["Success_Imported", successCount], timeout: 5000);
             }
             else
             {
-                await JsHelper.ToastWarning(JS, Loc["Warning_ImportPartial", successCount, result.Count], dismissDelay: 5000);
+                await JsHelper.ToastWarning(JS, Loc["Warning_ImportPartial", successCount, result.Count], timeout: 5000);
             }
         }
         catch (Exception e)

@@ -85,7 +85,7 @@ public class Policy : ComponentBase
                 // Save-and-exit navigates only after this await returns, so the update has been
                 // handed to BackgroundActions before the page is left.
                 await BackgroundActions.RunActionAsync(
-                    callback: async () =>
+                    action: async () =>
                     {
                         // _model is non-null here because the form only renders once it is loaded.
                         // The fallback only guards the lambda's nullable type.
@@ -93,7 +93,7 @@ public class Policy : ComponentBase
                     },
                     initMessage: LocalizationHelper.Localize<Policy>(this, "Init.Update"),
                     successMessage: LocalizationHelper.Localize<Policy>(this, "Success.Update"),
-                    errorMessage: ""
+                    errorMessagePrefix: ""
                 );
 
                 if (_buttonsPanel!.IsSaveAndExitSubmit)

@@ -157,7 +157,7 @@ public partial class Index
             {
                 { QueryParam.Id, dynamicDistributionList.Id.ToString() }
             },
-            orgId: OrgItemId,
+            orgItemId: OrgItemId,
             packageId: PackageId
         );
     }

@@ -167,9 +167,9 @@ public partial class Create : ComponentBase
                         // user stays on this form.
                         NavigationManager.NavigateTo(nextURl);
                     },
-                    initializeToast: LocalizationHelper.Localize<Create>(this, "Init.Create"),
-                    successToast: LocalizationHelper.Localize<Create>(this, "Success.Create"),
-                    errorToast: ""
+                    initMessage: LocalizationHelper.Localize<Create>(this, "Init.Create"),
+                    successMessage: LocalizationHelper.Localize<Create>(this, "Success.Create"),
+                    errorMessagePrefix: ""
                 );
             }
         }

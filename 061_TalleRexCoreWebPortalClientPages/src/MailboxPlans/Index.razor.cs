@@ -121,7 +121,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
 
         private string GetAddNewPage()
         {
-            return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EditMailboxPlan, packageId: PackageId, itemId: OrgItemId);
+            return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EditMailboxPlan, packageId: PackageId, orgItemId: OrgItemId);
         }
 
         private async Task DeletePlan(int id, string name)
@@ -137,7 +137,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             {
                 // The spinner is disposed when the try block ends, so it is hidden even if the
                 // delete throws.
-                await using var spinner = await JsHelper.ShowSpinner(Js, ignoreFocus: false);
+                await using var spinner = await JsHelper.ShowSpinner(Js);
                 await Controller.DeleteExchangeMailboxPlan(OrgItemId, id);
                 await JsHelper.ToastSuccess(Js);
 
@@ -190,7 +190,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             {
                 try
                 {
-                    await using var spinner = await JsHelper.ShowSpinner(Js, ignoreFocus: false);
+                    await using var spinner = await JsHelper.ShowSpinner(Js);
                     // An unselected source or target becomes 0 through GetValueOrDefault, and that
                     // 0 is sent to the server as a plan id.
                     await Controller.RestampOrganizationMailboxes(OrgItemId, _sourcePlanId.GetValueOrDefault(), _targetPlanId.GetValueOrDefault());
@@ -216,7 +216,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
         {
             return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EditMailboxPlan,
                 packageId: PackageId,
-                itemId: OrgItemId,
+                orgItemId: OrgItemId,
                 queryParams: new()
                 {
                     { QueryParam.Id, context.MailboxPlanId.ToString(System.Globalization.CultureInfo.InvariantCulture) }

@@ -74,7 +74,7 @@ public class Edit : ComponentBase
         {
             // Only the first 1000 profiles are fetched, so any beyond that never appear as
             // templates.
-            var tr = await Controller.GetEspProfiles(new TableSearchPagedFilter { PageSize = 1000 });
+            var tr = await Controller.GetEspProfiles(new TableSearchPagedFilter { PageSize = 1000 }, OrgItemId);
             // A null Data yields an empty template list, leaving only the placeholder entry.
             _templates = tr.Data?.ToList() ?? new();
             PopulateTemplateItems();
@@ -178,13 +178,13 @@ public class Edit : ComponentBase
                         await Controller.DeployEspProfile(OrgItemId, TemplateId);
                     }
                 },
-                startMsg: TemplateId > 0
+                initMessage: TemplateId > 0
                     ? LocalizationHelper.Localize<Edit>(this, "Init.Edit")
                     : LocalizationHelper.Localize<Edit>(this, "Init.Deploy"),
-                successMsg: TemplateId > 0
+                successMessage: TemplateId > 0
                     ? LocalizationHelper.Localize<Edit>(this, "Success.Edit")
                     : LocalizationHelper.Localize<Edit>(this, "Success.Deploy"),
-                failMsg: ""
+                errorMessagePrefix: ""
             );
 
             // The redirect happens only after the background action completes without throwing. On

@@ -180,7 +180,7 @@ public class Index : ComponentBase
                 // error toast appears.
                 await using var spinner = await JsHelper.ShowSpinner(JS);
 
-                await SiteCollectionProxy.SetOneDriveShortcut(OrgItemId, item.SiteUrl, item.ListId, item.ListName);
+                await SiteCollectionProxy.SetOneDriveShortcut(OrgItemId, item.SiteUrl, item.ListId, item.ListName, null);
                 await JsHelper.ToastSuccess(JS);
 
                 // The reload sits inside the try block, so a failure while refetching shows the
@@ -214,7 +214,7 @@ public class Index : ComponentBase
             control: Control.SpaceExchangeServer_SharepointOnlineListPermissions,
             packageId: PackageId,
             orgItemId: OrgItemId,
-            qparams: qparams);
+            queryParams: qparams);
 
         NavManager.NavigateTo(url);
 

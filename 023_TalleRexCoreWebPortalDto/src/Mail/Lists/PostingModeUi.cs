@@ -8,5 +8,7 @@ public enum PostingModeUi
     MembersCanPost = 0,
     AnyoneCanPost = 1,
     PasswordProtectedPosting = 2,
-    ModeratorCanPost = 3
+    ModeratorCanPost = 3,
+    // the name the hMailServer editors give it
+    PasswordProtectedPost = PasswordProtectedPosting
 }

@@ -47,9 +47,9 @@ public class MailTip : EditBase
             {
                 await Controller.UpdateMailTip(OrgItemId, _model);
             },
-                loadingMessage: LocalizationHelper.Localize<MailTip>(this, "Init.MailTip"),
+                initMessage: LocalizationHelper.Localize<MailTip>(this, "Init.MailTip"),
                 successMessage: LocalizationHelper.Localize<MailTip>(this, "Success.MailTip"),
-                errorMessage: LocalizationHelper.Localize<MailTip>(this, "Error.MailTip"));
+                errorMessagePrefix: LocalizationHelper.Localize<MailTip>(this, "Error.MailTip"));
         }
         catch (Exception ex)
         {

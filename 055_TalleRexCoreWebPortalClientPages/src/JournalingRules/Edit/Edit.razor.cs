@@ -121,7 +121,7 @@ public partial class Index
     {
         var url = UrlInfo.BuildUrl(
             Control.SpaceExchangeServer_EoJournalingRules,
-            spaceId: null, PackageId, OrgItemId);
+            userId: null, PackageId, OrgItemId);
 
         NavigationManager.NavigateTo(url);
     }

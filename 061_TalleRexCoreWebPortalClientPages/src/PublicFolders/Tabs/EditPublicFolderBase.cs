@@ -94,7 +94,7 @@ public class EditPublicFolderBase : ComponentBase
 
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(Js, isBlocked: true);
+            await using var spinner = await JsHelper.ShowSpinner(Js, modal: true);
 
             // execute background action
             await BackgroundActions.RunActionAsync(ruleAction, initMessage, successMessage);

@@ -226,7 +226,7 @@ public partial class Edit : ComponentBase
     {
         // The domain id is passed as ItemId and formatted with the invariant culture so the URL
         // does not depend on the user's locale.
-        Nav.NavigateTo(UrlInfo.BuildUrl(Control.SpaceMailDomains_AddPoinder, packageId: PackageId, queryParameters: new QueryParams
+        Nav.NavigateTo(UrlInfo.BuildUrl(Control.SpaceMailDomains_AddPoinder, packageId: PackageId, queryParams: new QueryParams
         {
             {QueryParam.ItemId, DomainId.ToString(CultureInfo.InvariantCulture) }
         }));

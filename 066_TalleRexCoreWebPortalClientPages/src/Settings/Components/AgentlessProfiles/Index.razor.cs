@@ -65,7 +65,7 @@ public partial class Index : ComponentBase
             await DevicesController.DeleteIntuneAgentlessDeviceProfile(profileId);
             // _table is set by @ref only after the first render, so it can still be null.
             if (_table is not null)
-                await _table.Reload(allowFirstPage: true);
+                await _table.Reload(gotoFirstPage: true);
         }
         catch (Exception err)
         {
