@@ -6,6 +6,7 @@ using System.Linq;
 using System.Management.Automation;
 using Aspose.Email.Mapi;
 using Microsoft.Graph.Models.ODataErrors;
+using TalleRex.Base.Common;
 using TalleRex.Base.Extensions;
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;

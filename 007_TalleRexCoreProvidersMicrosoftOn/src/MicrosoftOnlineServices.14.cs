@@ -2,6 +2,8 @@ using System.Data;
 using System.Globalization;
 using Encoding = System.Text.Encoding;
 using Convert = System.Convert;
+using OperationResult = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.PartnerCenterRestApi.BillingV2.OperationResult;
+using AzureLocation = TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.AzureLocation;
 using TalleRex.Base.Extensions;
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
@@ -178,7 +180,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             PartnerCenterRestApiClientBillingV2 client = new(TalleRexApplicationDisplayName!, CSPartnerId!,
                                                              TalleRexApplicationClientId!,
                                                              TalleRexApplicationClientSecret!,
-                                                             ApiAuthRefreshToken!);
+                                                             ApiAuthRefreshToken!, HttpClientFactory);
             Log.WriteInfo("Request OperationLocation");
             string operationLocation = await client.GetConsumptionItemsOperationLocation(currency, period);
             Log.WriteInfo($"OperationLocation: '{operationLocation}'");

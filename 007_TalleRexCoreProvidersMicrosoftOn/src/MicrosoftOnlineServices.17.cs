@@ -397,7 +397,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
             {
                 var client = GetClientMonitor(o365Settings);
                 var activityLogAlert = client.GetActivityLogAlert(resourceGroup, name);
-                return Convert(client, activityLogAlert );
+                return Convert(client, activityLogAlert, null);
             }
             catch (Exception ex)
             {

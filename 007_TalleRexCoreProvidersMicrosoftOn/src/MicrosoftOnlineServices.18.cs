@@ -197,7 +197,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     .FirstOrDefault(a => a.Name.EqualsCI(name))?.ResourceGroup ?? resourceGroup;
 
                 // The location only matters when the resource group has to be created.
-                this.EnsureResourceGroupExists(client, resourceGroup, locationForNewResourceGroup);
+                EnsureResourceGroupExists(client, resourceGroup, locationForNewResourceGroup);
 
                 ActivityLogAlertResource alert = client.CreateOrUpdateActivityLogAlert(
                     resourceGroup, name, description, resourceId, category, operationName,
@@ -261,7 +261,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                 resourceGroup = client.GetMetricAlerts()
                     .FirstOrDefault(a => a.Name.EqualsCI(name))?.ResourceGroup ?? resourceGroup;
 
-                this.EnsureResourceGroupExists(client, resourceGroup, locationForNewResourceGroup);
+                EnsureResourceGroupExists(client, resourceGroup, locationForNewResourceGroup);
 
                 MetricAlertResource alert = client.CreateOrUpdateMetricAlert(resourceGroup, name, description,
                     resourceId, actionGroupId, enabled, severity, savedSearchName, savedSearchQuery,

@@ -12,6 +12,7 @@ using TalleRex.Base;
 using TalleRex.Base.Extensions;
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
+using TalleRex.Core.Providers.MicrosoftOnline.Api.Constants;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi;

@@ -23,6 +23,7 @@ using Microsoft.Graph.Models;
 using Microsoft.Graph.Models.ODataErrors;
 using DelegatedAdminRelationship = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.DelegatedAdminRelationship;
 using DirectoryRole = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.DirectoryRole;
+using UnifiedRole = TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.UnifiedRole;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline
 {

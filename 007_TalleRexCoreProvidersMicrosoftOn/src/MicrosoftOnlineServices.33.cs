@@ -660,7 +660,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
 
                 licenses =
                     graphLicensesClient.GetUserLicenses(userPrincipalName,
-                        azureObjectId: azureObjectId);
+                        userObjectId: azureObjectId);
 
                 return licenses;
             }

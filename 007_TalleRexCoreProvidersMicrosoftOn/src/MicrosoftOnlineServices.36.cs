@@ -375,7 +375,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             // Strings use ToString instead of ChangeType so that any value type can be read as
             // text.
             if (typeof(T) == typeof(string)) return (T)(object)prop.Value.ToString()!;
-            return (T)Convert.ChangeType(prop.Value, typeof(T));
+            return (T)System.Convert.ChangeType(prop.Value, typeof(T));
         }
         catch
         {
@@ -707,7 +707,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             if (!MsolTenantApplicationClientCertificate.IsNullOrEmpty()) 
             {
                 // The configured value is a base64 PKCS#12 blob, loaded here with a null password.
-                byte[] decodedBytes = Convert.FromBase64String(MsolTenantApplicationClientCertificate);
+                byte[] decodedBytes = System.Convert.FromBase64String(MsolTenantApplicationClientCertificate);
                 appCreds.TenantCertificate = X509CertificateLoader.LoadPkcs12(decodedBytes, null,
                     X509KeyStorageFlags.DefaultKeySet); // the certificate has no password
             }

@@ -53,7 +53,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             // Without a tenant, the result is an empty list.
             if (settings.TenantId.HasValue)
             {
-                var subs = await GetMosSubscriptions(settings);
+                var subs = await GetMosSubscriptions(settings, null);
                 result = subs.Select(s =>
                 {
                     var r = new MosSubscriptionExtra(s);

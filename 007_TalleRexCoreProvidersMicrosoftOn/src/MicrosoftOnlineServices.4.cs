@@ -162,7 +162,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             
             // The immutable id is the Base64 of the directory object's GUID bytes; a user without
             // a GUID gets a fresh random GUID, so that id matches no existing cloud user.
-            var immutableId = Convert.ToBase64String(organizationUser.Guid.GetValueOrDefault(Guid.NewGuid()).ToByteArray());
+            var immutableId = System.Convert.ToBase64String(organizationUser.Guid.GetValueOrDefault(Guid.NewGuid()).ToByteArray());
             resultUser = graphClient.GetUserByObjectId(azureObjectId, userPrincipalName, immutableId);
             if (resultUser != null)
             {

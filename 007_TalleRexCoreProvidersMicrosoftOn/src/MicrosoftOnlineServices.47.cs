@@ -42,7 +42,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
         /// AppNotRegistered is logged, not thrown; a failure listing service apps other than
         /// NotFound propagates to the caller.
         /// </summary>
-        private async Task ReadBackupServiceAppStatusAsync(BackupRestoreGraphClient client, M365BackupServiceAppStatus result)
+        private async Task ReadTenantBackupStateAsync(BackupRestoreGraphClient client, M365BackupServiceAppStatus result)
         {
             var serviceStatusRead = false;
             var appNotRegistered = false;

@@ -50,9 +50,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     // means at most one retry, after a fixed delay. The last attempt's result
                     // stays in riskDetections for the check below.
                     Utils.RepeatingRunAttempts(
-                        repetitionsAmount: 2,
-                        delayBetweenAttemptsInMs: delayBetweenAttemptsInMs,
-                        onRepeatAction: () =>
+                        maxAttempts: 2,
+                        delayBetweenAttemptsInMsDefault: delayBetweenAttemptsInMs,
+                        func: () =>
                         {
                             // Risk details and event types are sent as empty arrays and filtered
                             // locally after every chunk has been read. Only the age, level, state
@@ -62,7 +62,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                             riskDetections = riskDetectionsResult;
                             return !riskDetections.HasErrors;
                         },
-                        onDelayBetweenAttempts: () =>
+                        delayBetweenAttemptsInMsFunc: () =>
                         {
                             return delayBetweenAttemptsInMs;
                         });
@@ -173,9 +173,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     // This uses the same one-retry pattern as detections. riskSignIns keeps the
                     // result of the last attempt.
                     Utils.RepeatingRunAttempts(
-                        repetitionsAmount: 2,
-                        delayBetweenAttemptsInMs: delayBetweenAttemptsInMs,
-                        onRepeatAction: () =>
+                        maxAttempts: 2,
+                        delayBetweenAttemptsInMsDefault: delayBetweenAttemptsInMs,
+                        func: () =>
                         {
                             // Risk states and the age filter are passed to the API for each chunk.
                             // No further filtering is done locally, unlike for detections.
@@ -184,7 +184,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                             riskSignIns = riskSignInsResult;
                             return !riskSignIns.HasErrors;
                         },
-                        onDelayBetweenAttempts: () =>
+                        delayBetweenAttemptsInMsFunc: () =>
                         {
                             return delayBetweenAttemptsInMs;
                         });

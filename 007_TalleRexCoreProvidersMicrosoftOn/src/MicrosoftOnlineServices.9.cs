@@ -129,7 +129,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                 var apiClient = GetGraphApiClient(settings);
                 var result = new SystemPreferredMfaPolicy
                 {
-                    State = GraphRestApiParsingHelper.ParseEnum<SystemPreferredMfaPolicyState>(data.SystemCredentialPreferences.State),
+                    State = GraphRestApiParsingHelper.ParseEnum(data.SystemCredentialPreferences.State, SystemPreferredMfaPolicyState.Default),
                     IncludeAllUsers = IsSystemPreferredMfaPolicyIncludeAllUsers(data.SystemCredentialPreferences),
                     IncludeTargets = data.SystemCredentialPreferences.IncludeTargets?
                         .Select(x => BuildSystemPreferredMfaPolicyTarget(apiClient, x)).ToArray(),

@@ -33,7 +33,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
             // update below writes an empty credential set.
             if (!MsolTenantApplicationClientCertificate.IsNullOrEmpty())
             {
-                X509Certificate2 certificate = X509CertificateLoader.LoadPkcs12(Convert.FromBase64String(MsolTenantApplicationClientCertificate), null, X509KeyStorageFlags.DefaultKeySet);
+                X509Certificate2 certificate = X509CertificateLoader.LoadPkcs12(System.Convert.FromBase64String(MsolTenantApplicationClientCertificate), null, X509KeyStorageFlags.DefaultKeySet);
                 certificates.Add(certificate);
             }
 
@@ -63,7 +63,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     KeyId = Guid.NewGuid().ToString("D", CultureInfo.InvariantCulture),
                     Type = "AsymmetricX509Cert",
                     Usage = "Verify",
-                    Key = Convert.ToBase64String(certificate.Export(X509ContentType.Cert))
+                    Key = System.Convert.ToBase64String(certificate.Export(X509ContentType.Cert))
                 };
                 updatedKeyCredentials.Add(keyCredential);
             }

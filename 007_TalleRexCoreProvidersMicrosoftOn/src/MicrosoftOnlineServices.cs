@@ -281,8 +281,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                         // principal's id is used as the resource, not the resource app id.
                         // Whatever AddAppRoleAssignment does with an existing assignment decides
                         // what a repeated call does.
-                        client.AddAppRoleAssignment(principalId: clientSp.Id,
-                                                     resourceId: resourceSp.Id,
+                        client.AddAppRoleAssignment(appServicePrincipalId: clientSp.Id,
+                                                     resourceServicePrincipalId: resourceSp.Id,
                                                      appRoleId: role.Id);
                     }
 
@@ -311,9 +311,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                         {
                             // All delegated scopes for one resource go into a single
                             // space-separated grant, for example "User.Read Mail.Read".
-                            client.AddOAuth2PermissionGrant(clientId: clientSp.Id,
-                                                             resourceId: resourceSp.Id,
-                                                             scope: string.Join(" ", scopeValues));
+                            client.AddOAuth2PermissionGrant(clientServicePrincipalId: clientSp.Id,
+                                                             resourceServicePrincipalId: resourceSp.Id,
+                                                             scopes: string.Join(" ", scopeValues));
                         }
                     }
                 }

@@ -35,17 +35,17 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         #region " ServicePrincipal "
         public ServicePrincipal GetServicePrincipal(string appId)
         {
-            return GetOrCreateServicePrincipal(appId, createNewIfNotExists: false);
+            return GetOrCreateServicePrincipal(appId, createIfMissing: false);
         }
         /// <summary>
-        /// Looks up by appId and takes the first match; with createNewIfNotExists it posts a new
+        /// Looks up by appId and takes the first match; with createIfMissing (the default) it posts a new
         /// principal for that appId when none exists.
         /// </summary>
-        public ServicePrincipal GetOrCreateServicePrincipal(string appId, bool createNewIfNotExists)
+        public ServicePrincipal GetOrCreateServicePrincipal(string appId, bool createIfMissing = true)
         {
             var url = $"https://graph.microsoft.com/v1.0/servicePrincipals?$filter=appId eq '{appId}'";
             var appServicePrincipal = Task.Run(async () => await this.RestApiClient.GetAsync<ServicePrincipals>(url)).Result.Value.FirstOrDefault();
-            if (appServicePrincipal == null && createNewIfNotExists)
+            if (appServicePrincipal == null && createIfMissing)
             {
                 url = $"https://graph.microsoft.com/v1.0/servicePrincipals";
                 var newPrincipal = new ServicePrincipal()

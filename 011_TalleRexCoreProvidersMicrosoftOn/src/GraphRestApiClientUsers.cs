@@ -11,7 +11,7 @@ using System.Net;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 
-public class GraphRestApiClientUsers: GraphRestApiClientBase
+public partial class GraphRestApiClientUsers: GraphRestApiClientBase
 {
     public GraphRestApiClientUsers(string applicationDisplayName, string partnerId, string tenantId, string cspApplicationId, string cspApplicationSecret, string partnerAdminRefreshToken, IHttpClientFactory httpClientFactory)
         : base(applicationDisplayName, partnerId, tenantId, cspApplicationId, cspApplicationSecret, partnerAdminRefreshToken, httpClientFactory, true, false)

@@ -13,6 +13,8 @@ namespace TalleRex.Providers.Base.Common
 
         public ExternalLog Info(string message) => Add(ExternalLogLevel.Info, message);
 
+        public ExternalLog WriteInfo(string message) => Info(message);
+
         public ExternalLog Warning(string message) => Add(ExternalLogLevel.Warning, message);
 
         public ExternalLog Error(string message) => Add(ExternalLogLevel.Error, message);

@@ -48,7 +48,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces
         IEnumerable<DomainDnsRecord> GetDomainDnsRecord(string domain);
         O365Group GetGroup(string groupNameOrId);
         O365Group GetGroup(string groupNameOrId, bool? mailEnabled);
-        O365Group GetGroupByObjectId(string objectId, string groupName);
+        O365Group GetGroupByObjectId(string objectId, string groupName = null);
         IEnumerable<string> GetGroupDevicesIds(string groupName);
         List<string> GetGroupTransitiveMemberIds(string groupNameOrId);
         IEnumerable<O365User> GetGroupUsers(string groupNameOrId);
@@ -59,7 +59,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces
         O365ServicePrincipal GetServicePrincipal(string appId);
         O365ServicePrincipal GetServicePrincipalByName(string appName);
         O365User GetUser(string userPrincipalName);
-        O365User GetUserByObjectId(string objectId, string userPrincipalName, string immutableId = null);
+        O365User GetUserByObjectId(string objectId, string userPrincipalName = null, string immutableId = null);
         byte[] GetUserThumbnailPhoto(string objectId, string userPrincipalName);
         IEnumerable<IReadOnlyList<O365User>> GetUsersPaged();
         IEnumerable<IReadOnlyList<O365User>> GetUsersPaged(string[] extraUserProperties, string licenseSkuIdForFilter);

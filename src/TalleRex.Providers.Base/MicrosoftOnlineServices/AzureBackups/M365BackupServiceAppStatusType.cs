@@ -2,7 +2,8 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 
 /// <summary>
 /// Where the tenant's Microsoft 365 Backup service app stands: not registered, registered and waiting
-/// for activation, active, removed, or unreadable (Error).
+/// for activation, active, removed, or unreadable (Error). Inactive and PendingInactive are Graph's
+/// states of a registered app that is not (or is ceasing to be) the controller.
 /// </summary>
 public enum M365BackupServiceAppStatusType
 {
@@ -10,5 +11,7 @@ public enum M365BackupServiceAppStatusType
     PendingActive,
     Active,
     Removed,
-    Error
+    Error,
+    Inactive,
+    PendingInactive
 }

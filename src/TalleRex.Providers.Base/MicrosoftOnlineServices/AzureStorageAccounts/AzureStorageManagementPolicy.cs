@@ -17,11 +17,6 @@ public class AzureStorageManagementPolicy
 
     public class ManagementPolicySchema
     {
-        public ManagementPolicyRule[] Rules { get; set; }
-    }
-
-    public class ManagementPolicyRule
-    {
-        public string Name { get; set; }
+        public AzureStorageLifecycleRule[] Rules { get; set; }
     }
 }

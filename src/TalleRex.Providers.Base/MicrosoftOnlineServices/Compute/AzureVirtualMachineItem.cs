@@ -9,4 +9,5 @@ public class AzureVirtualMachineItem
     public string Name { get; set; }
     public string Type { get; set; }
     public string Location { get; set; }
+    public string PowerState { get; set; }
 }

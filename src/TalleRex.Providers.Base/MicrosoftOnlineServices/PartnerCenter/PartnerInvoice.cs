@@ -13,4 +13,5 @@ public class PartnerInvoice
     public DateTimeOffset BillingPeriodStartDate { get; set; }
     public DateTimeOffset BillingPeriodEndDate { get; set; }
     public string PdfDownloadLink { get; set; }
+    public PartnerInvoiceItem[] Items { get; set; }
 }

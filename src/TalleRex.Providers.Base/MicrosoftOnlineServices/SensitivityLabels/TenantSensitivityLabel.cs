@@ -11,6 +11,7 @@ public class TenantSensitivityLabel
     public string? ParentId { get; set; }
     public string ParentName { get; set; } = string.Empty;
     public int Priority { get; set; }
+    public bool IsActive { get; set; }
     public string? Tooltip { get; set; }
     public bool EncryptionEnabled { get; set; }
     public string? EncryptionProtectionType { get; set; }

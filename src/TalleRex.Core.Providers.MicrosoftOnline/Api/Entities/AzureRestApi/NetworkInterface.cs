@@ -9,6 +9,7 @@ public class NetworkInterface
 {
     [JsonProperty("id")] public string? Id { get; set; }
     [JsonProperty("name")] public string? Name { get; set; }
+    [JsonProperty("type")] public string? Type { get; set; }
     [JsonProperty("location")] public string? LocationName { get; set; }
     [JsonProperty("properties")] public NetworkInterfaceProperties? Properties { get; set; }
 }
