@@ -317,7 +317,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             }
 
             //try check by UPN
-            return graphApiClient.GetDeletedUserId(userPrincipalName) != null;
+            return graphApiClient.GetDeletedUserId(userPrincipalName, null) != null;
         }
         finally
         {

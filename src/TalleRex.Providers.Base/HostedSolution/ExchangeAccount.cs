@@ -64,6 +64,7 @@ public class ExchangeAccount
     public string CompanyName { get; set; }
     public string ContactBy { get; set; }
     public string ContactEmailAddress { get; set; }
+    public string Country { get; set; }
     public DateTime? CreationDateTime { get; set; }
     public string CreationType { get; set; }
     public string CustomAttribute1 { get; set; }

@@ -106,6 +106,9 @@ public class OrganizationUser
     public int OrgItemId { get; set; }
     public bool SimpleValidation { get; set; }
     public bool AllowVerifiedId { get; set; }
+    public DateTimeOffset? LastPasswordChangeDateTime { get; set; }
+    public DateTimeOffset? LastSignInDateTime { get; set; }
+    public DateTimeOffset? CreatedDateTime { get; set; }
     public bool CanOfferVerifiedId { get; set; }
     public string DisplayNameSource { get; set; }
     public string Email { get; set; }

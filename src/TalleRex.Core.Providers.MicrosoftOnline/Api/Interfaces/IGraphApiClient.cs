@@ -71,8 +71,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces
         O365User RestoreDeletedUser(string azureObjectId);
         string SetAadUserLocationAttributes(OrganizationUser adUser, string objectId);
         Collection<string> SetGroupMembers(string groupNameOrId, Collection<ExchangeAccount> newMembers, Collection<ExchangeAccount> oldMembers, GraphRestApiClientGroups restClient);
-        Collection<string> SetGroupMembers(string groupNameOrId, Collection<ExchangeAccount> newMembers, Collection<ExchangeAccount> oldMembers, GraphRestApiClientGroups restClient, bool? mailEnabled, bool throwOnNotFoundUser = true);
-        Task<Collection<string>> SetGroupMembersAsync(string groupNameOrId, Collection<ExchangeAccount> newMembers, Collection<ExchangeAccount> oldMembers, GraphRestApiClientGroups restClient, bool? mailEnabled, bool throwOnNotFoundUser = true);
+        Collection<string> SetGroupMembers(string groupNameOrId, Collection<ExchangeAccount> newMembers, Collection<ExchangeAccount> oldMembers, GraphRestApiClientGroups restClient, bool? mailEnabled = null, bool throwOnNotFoundUser = true);
+        Task<Collection<string>> SetGroupMembersAsync(string groupNameOrId, Collection<ExchangeAccount> newMembers, Collection<ExchangeAccount> oldMembers, GraphRestApiClientGroups restClient, bool? mailEnabled = null, bool throwOnNotFoundUser = true);
         void SetImmutableId(string userPrincipalName, Guid objectId);
         Task SetManagedDevicePrimaryUser(string managedDeviceId, string azureObjectId);
         void SetUserEnabling(string userPrincipalName, string azureObjectId, bool isEnable);
