@@ -2,10 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Components.FormControls.Badge;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
-using TalleRex.Core.WebPortal.Components.FormControls.Icon;
-using TalleRex.Core.WebPortal.Components.Shared;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents.Components

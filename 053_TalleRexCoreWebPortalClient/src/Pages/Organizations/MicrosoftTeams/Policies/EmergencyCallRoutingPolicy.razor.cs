@@ -6,13 +6,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Poli
 	using System.Linq.Expressions;
 	using System.Threading.Tasks;
 	using TalleRex.Core.WebPortal.Components;
-	using TalleRex.Core.WebPortal.Components.Edit;
 	using TalleRex.Core.WebPortal.Components.FormControls;
 	using TalleRex.Core.WebPortal.Components.FormControls.Button;
 	using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 	using TalleRex.Core.WebPortal.Components.FormControls.InputGroup;
 	using TalleRex.Core.WebPortal.Components.FormGroups;
-	using TalleRex.Core.WebPortal.Components.Header;
 	using TalleRex.Core.WebPortal.Components.Helpers;
 	using TalleRex.Core.WebPortal.Components.Popover;
 	using TalleRex.Core.WebPortal.Components.SimpleTable;

@@ -4,15 +4,10 @@ using Microsoft.AspNetCore.Components.Web;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Components.NotificationMessages;
 using TalleRex.Core.WebPortal.Controllers.Packages;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.Core.WebPortal.Shared;
-using TalleRex.Core.WebPortal.Shared.Component;
-using TalleRex.Core.WebPortal.Dto.Layout;
-using TalleRex.Core.WebPortal.Controllers.Layout;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
 {

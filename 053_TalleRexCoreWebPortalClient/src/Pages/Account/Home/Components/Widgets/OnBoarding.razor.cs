@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Base.Access;
-using TalleRex.Core.WebPortal.Client.Components.Widgets;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Widgets;
 using TalleRex.Core.WebPortal.Shared.Consts;

@@ -1,13 +1,9 @@
 using System.Globalization;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Helpers.DTO;
-using TalleRex.Core.WebPortal.Client.Pages.Shared.ExpandableText;
-using TalleRex.Core.WebPortal.Client.Pages.Shared.WhyNecessary;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Azure;
 using TalleRex.Core.WebPortal.Dto.Azure;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Validators.Attributes.Enums;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

@@ -1,10 +1,6 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Components.FormControls.Checkbox;
-using TalleRex.Core.WebPortal.Components.FormControls.DateTime;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.Numeric;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization.MailboxRules;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization.MailboxRules.MailboxRuleFields;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalMailboxRules.Components;

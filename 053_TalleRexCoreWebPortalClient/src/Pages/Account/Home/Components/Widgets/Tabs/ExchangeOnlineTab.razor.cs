@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Params;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets.Tabs;
 

@@ -1,5 +1,4 @@
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using NodaTime;
