@@ -3,16 +3,10 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers;
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Controllers.Organizations.Spaces;
-using TalleRex.Base.Access.Serializers;
 using TalleRex.Base.Access;
-using TalleRex.Records.Any.Common.Settings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.UserVerification;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.VerifiedId;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.VerifiedId;
-using TalleRex.Base.Crypto.Ecdsa;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies.Organizations.Organization.ActiveUsers
 {

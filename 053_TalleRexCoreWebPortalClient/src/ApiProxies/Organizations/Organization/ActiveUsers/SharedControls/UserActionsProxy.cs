@@ -4,32 +4,11 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers.SharedControls;
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Controllers.Organizations.Spaces;
-using TalleRex.Base.Access.Serializers;
 using TalleRex.Base.Access;
-using TalleRex.Records.Any.Common.Settings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.MailboxSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.ContactSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.DistributionListSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.ExchangeOrganizationSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.PublicFolderSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.ExchangeDisclaimerSettings.TemplateSettings;
-using TalleRex.Core.WebPortal.Dto.Servers.Server.ESXi;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeServer.MobileDeviceSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.SharePointServer.OrganizationSettings;
-using Weltero.Workloads.LyncServer;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.LyncServer.SfBOnlineRetentionPolicySettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.LyncServer.SfBOnlineRetentionPolicySettings.SfBOnlineRetentionPolicyTagSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.LyncServer.SfBOnlineMeetingConfigurationSettings.CloudVideoInteropPolicySettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.LyncServer.SfBOnlineMeetingConfigurationSettings.CloudMeetingPolicySettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.LyncServer.SfBOnlineMeetingConfigurationSettings.CloudMeetingBrandingPolicySettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.LyncServer.SfBOnlineMeetingConfigurationSettings.CloudMeetingConfigurationSettings;
 
 namespace TalleRex.Core.WebPortal.Client.ApiProxies.Organizations.Organization.ActiveUsers.SharedControls
 {
