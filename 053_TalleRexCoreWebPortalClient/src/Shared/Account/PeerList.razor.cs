@@ -1,3 +1,4 @@
+using TalleRex.Base.Access.Roles;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormGroups;

@@ -11,6 +11,7 @@ using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Helpers.Helpers;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Collections.Generic;
