@@ -12,7 +12,7 @@ using Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Shared.Helpers;
+using global::TalleRex.Core.WebPortal.Shared.Helpers;
 using Services;
 
 /// <summary>

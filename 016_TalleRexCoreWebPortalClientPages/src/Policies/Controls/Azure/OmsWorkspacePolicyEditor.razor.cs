@@ -11,7 +11,7 @@ using Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Shared.Helpers;
+using global::TalleRex.Core.WebPortal.Shared.Helpers;
 
 /// <summary>
 /// Settings panel for event-log collection and watch-list syncing. The tenant and workspace fields

@@ -9,7 +9,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
     /// submit. Both panels edit the same RiskDetectionPolicyUi instance, so a change in one is
     /// visible to the other and to the save.
     /// </summary>
-    public class RiskDetectionPolicy : TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.ControlBase<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>
+    public class RiskDetectionPolicy : global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.ControlBase<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>
     {
         #region Methods
 
@@ -20,34 +20,34 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             // is attempted.
             __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.RiskDetectionPolicy.TypeInference.CreateFormBase_0(__builder, 0, 1, Model, 2, IsLoading, 3, UserId, 4, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, HandleSubmit), 5, context =>
             (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.CollapsedPanel>(6);
+                __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.CollapsedPanel>(6);
                 __builder2.AddComponentParameter(7, "BodyClass", "w-card-body ml-auto mr-auto");
                 __builder2.AddAttribute(8, "Header", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.AddContent(9, L["RiskDetectionPolicy"]);
                 }
                 ));
                 __builder2.AddAttribute(10, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components.RiskDetection>(11);
-                    __builder3.AddComponentParameter(12, "Model", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(Model));
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components.RiskDetection>(11);
+                    __builder3.AddComponentParameter(12, "Model", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(Model));
                     // ModelChanged replaces Model with the instance the child reports. The second
                     // panel binds the same property, so both panels always render from the latest
                     // model.
-                    __builder3.AddComponentParameter(13, "ModelChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model = __value, Model))));
+                    __builder3.AddComponentParameter(13, "ModelChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model = __value, Model))));
                     __builder3.CloseComponent();
                 }
                 ));
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(14, "\r\n    ");
-                __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.CollapsedPanel>(15);
+                __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.CollapsedPanel>(15);
                 __builder2.AddComponentParameter(16, "BodyClass", "w-card-body ml-auto mr-auto");
                 __builder2.AddAttribute(17, "Header", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.AddContent(18, L["RiskSigninPolicy"]);
                 }
                 ));
                 __builder2.AddAttribute(19, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components.RiskSignin>(20);
-                    __builder3.AddComponentParameter(21, "Model", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(Model));
-                    __builder3.AddComponentParameter(22, "ModelChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model = __value, Model))));
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components.RiskSignin>(20);
+                    __builder3.AddComponentParameter(21, "Model", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(Model));
+                    __builder3.AddComponentParameter(22, "ModelChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetectionPolicyUi>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model = __value, Model))));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -93,7 +93,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             }
             catch (System.Exception e)
             {
-                await TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, e);
+                await global::TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, e);
             }
         }
 
@@ -103,7 +103,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
 
         [global::Microsoft.AspNetCore.Components.InjectAttribute] private Microsoft.Extensions.Localization.IStringLocalizer<RiskDetectionPolicy> L { get; set; }
         [global::Microsoft.AspNetCore.Components.InjectAttribute] private Microsoft.JSInterop.IJSRuntime Js { get; set; }
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private TalleRex.Core.WebPortal.Controllers.Settings.Policies.Azure.IRiskDetectionPolicyController PolicyController { get; set; }
+        [global::Microsoft.AspNetCore.Components.InjectAttribute] private global::TalleRex.Core.WebPortal.Controllers.Settings.Policies.Azure.IRiskDetectionPolicyController PolicyController { get; set; }
         #endregion
     }
 }

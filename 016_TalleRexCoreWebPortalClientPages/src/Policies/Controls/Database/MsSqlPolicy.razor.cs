@@ -1,12 +1,12 @@
 using System;
 using System.Threading.Tasks;
-using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.Database;
+using global::TalleRex.Core.WebPortal.Client.Helpers;
+using global::TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+using global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Database;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Shared.Helpers;
+using global::TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Database
 {
@@ -14,7 +14,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Databa
     {
         [Inject] protected IDatabasePoliciesController PoliciesController { get; set; } = null!;
 
-        [Inject] private IStringLocalizer<FormBase<TalleRex.Core.WebPortal.Dto.Settings.Policies.PolicyUiBase>> Loc { get; set; } = null!;
+        [Inject] private IStringLocalizer<FormBase<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.PolicyUiBase>> Loc { get; set; } = null!;
         [Inject] private IJSRuntime JS { get; set; } = null!;
         
         protected override async Task OnInitializedAsync()

@@ -12,22 +12,22 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Docume
     using Microsoft.AspNetCore.Components.Web;
     using Microsoft.Extensions.Localization;
     using Microsoft.JSInterop;
-    using TalleRex.Core.WebPortal.Client.Helpers;
-    using TalleRex.Core.WebPortal.Client.Pages.Documentation.Components;
-    using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls;
-    using TalleRex.Core.WebPortal.Components.FormControls;
-    using TalleRex.Core.WebPortal.Components.FormControls.Select2;
-    using TalleRex.Core.WebPortal.Components.Helpers;
-    using TalleRex.Core.WebPortal.Controllers.Account;
-    using TalleRex.Core.WebPortal.Controllers.Documentation;
-    using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
-    using TalleRex.Core.WebPortal.Dto.Account;
-    using TalleRex.Core.WebPortal.Dto.Settings.Policies;
-    using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
-    using TalleRex.Core.WebPortal.Shared.Account;
-    using TalleRex.Core.WebPortal.Shared.Helpers;
-    using TalleRex.Core.WebPortal.Shared.Policies;
-    using TalleRex.Core.WebPortal.Shared.UserPermissions;
+    using global::TalleRex.Core.WebPortal.Client.Helpers;
+    using global::TalleRex.Core.WebPortal.Client.Pages.Documentation.Components;
+    using global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls;
+    using global::TalleRex.Core.WebPortal.Components.FormControls;
+    using global::TalleRex.Core.WebPortal.Components.FormControls.Select2;
+    using global::TalleRex.Core.WebPortal.Components.Helpers;
+    using global::TalleRex.Core.WebPortal.Controllers.Account;
+    using global::TalleRex.Core.WebPortal.Controllers.Documentation;
+    using global::TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+    using global::TalleRex.Core.WebPortal.Dto.Account;
+    using global::TalleRex.Core.WebPortal.Dto.Settings.Policies;
+    using global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
+    using global::TalleRex.Core.WebPortal.Shared.Account;
+    using global::TalleRex.Core.WebPortal.Shared.Helpers;
+    using global::TalleRex.Core.WebPortal.Shared.Policies;
+    using global::TalleRex.Core.WebPortal.Shared.UserPermissions;
 
     public partial class AuthorizerPolicy : ControlBase<AuthorizerPolicyUi>, IDisposable
     {

@@ -11,17 +11,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Docume
     using Microsoft.JSInterop;
     using Microsoft.Extensions.Localization;
     using Microsoft.AspNetCore.Authorization;
-    using TalleRex.Core.WebPortal.Client;
-    using TalleRex.Core.WebPortal.Client.Shared;
-    using TalleRex.Core.WebPortal.Components;
-    using TalleRex.Core.WebPortal.Components.FormControls;
-    using TalleRex.Core.WebPortal.Shared.Helpers;
+    using global::TalleRex.Core.WebPortal.Client;
+    using global::TalleRex.Core.WebPortal.Client.Shared;
+    using global::TalleRex.Core.WebPortal.Components;
+    using global::TalleRex.Core.WebPortal.Components.FormControls;
+    using global::TalleRex.Core.WebPortal.Shared.Helpers;
 #nullable restore
-    using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;
-    using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
-    using TalleRex.Core.WebPortal.Controllers;
-    using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
-    using TalleRex.Core.WebPortal.Dto.Documentation;
+    using global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;
+    using global::TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+    using global::TalleRex.Core.WebPortal.Controllers;
+    using global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
+    using global::TalleRex.Core.WebPortal.Dto.Documentation;
     public partial class PhotosPolicy : ControlBase<PhotosPolicyUi>
     {
 

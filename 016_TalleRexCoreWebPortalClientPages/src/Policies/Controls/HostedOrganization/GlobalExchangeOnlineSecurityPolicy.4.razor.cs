@@ -2,10 +2,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
 
 using System.Linq;
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Client.Services;
-using TalleRex.Core.WebPortal.Components.FormControls.Select2;
-using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization;
+using global::TalleRex.Core.WebPortal.Client.Services;
+using global::TalleRex.Core.WebPortal.Components.FormControls.Select2;
+using global::TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security;
+using global::TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization;
 
 public partial class GlobalExchangeOnlineSecurityPolicy : ControlBase<GlobalExchangeOnlineSecurityPolicyUi>
 {

@@ -11,7 +11,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
     using Dto.Settings.Policies.HostedOrganization;
     using Microsoft.AspNetCore.Components;
     using Microsoft.AspNetCore.Components.Forms;
-    using TalleRex.Core.WebPortal.Shared.Helpers;
+    using global::TalleRex.Core.WebPortal.Shared.Helpers;
     using System;
     using System.Linq.Expressions;
     using System.Threading.Tasks;

@@ -11,10 +11,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
     using Microsoft.AspNetCore.Components.Forms;
     using Microsoft.AspNetCore.Components.Rendering;
     using Microsoft.Extensions.Localization;
-    using TalleRex.Core.WebPortal.Client.Helpers;
-    using TalleRex.Core.WebPortal.Components.FormControls;
-    using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
-    using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ScheduledTasks;
+    using global::TalleRex.Core.WebPortal.Client.Helpers;
+    using global::TalleRex.Core.WebPortal.Components.FormControls;
+    using global::TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+    using global::TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ScheduledTasks;
     using Microsoft.AspNetCore.Authorization;
     using Microsoft.JSInterop;
 
