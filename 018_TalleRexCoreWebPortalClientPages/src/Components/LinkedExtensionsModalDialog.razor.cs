@@ -166,7 +166,7 @@ public partial class LinkedExtensionsModalDialog : ComponentBase
     var confirmed = await JsHelper.Confirm(
         JS,
         LocalizationHelper.LocalizeFormat<LinkedExtensionsModalDialog>(this, "Confirm_BulkUnlink", _selected.Count),
-        isCaptionVisible: false);
+        iconClass: null);
     if (!confirmed)
     {
       return;
@@ -186,7 +186,7 @@ public partial class LinkedExtensionsModalDialog : ComponentBase
         await JsHelper.ToastSuccess(
             JS,
             LocalizationHelper.LocalizeFormat<LinkedExtensionsModalDialog>(this, "Success_BulkUnlinked", result.SuccessCount),
-            ms: 5000);
+            timeout: 5000);
       }
       else
       {
@@ -196,7 +196,7 @@ public partial class LinkedExtensionsModalDialog : ComponentBase
             JS,
             LocalizationHelper.LocalizeFormat<LinkedExtensionsModalDialog>(this, "Error_BulkUnlinkPartial",
                 result.SuccessCount, result.Failures.Count, firstReason),
-            ms: 5000);
+            timeout: 5000);
       }
 
       // Raised on both full and partial success, because any successful unlink changes the
