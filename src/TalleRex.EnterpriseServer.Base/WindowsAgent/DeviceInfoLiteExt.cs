@@ -3,6 +3,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// <summary>
 /// Windows agent: device info lite ext.
 /// </summary>
-public class DeviceInfoLiteExt
+public class DeviceInfoLiteExt : DeviceInfoLite
 {
 }

@@ -14,6 +14,9 @@ public class AgentAccount
 
     public string ApiKey { get; set; }
 
+    /// <summary>The call's own argument, e.g. a ScreenConnect client name or session id, or a device's new name.</summary>
+    public string Arg { get; set; }
+
     /// <summary>The organization from the agent's token; 0 when it carries none.</summary>
     public int OrgItemId { get; set; }
 

@@ -6,7 +6,6 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebDavPortal.Server.Common;
-using TalleRex.Core.WebDavPortal.Server.Services.Support;
 using TalleRex.Base.Log;
 using Newtonsoft.Json.Linq;
 using System;
@@ -17,8 +16,6 @@ using log = TalleRex.Providers.Base.Common.ExternalLog;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Configuration;
 using TalleRex.EnterpriseServer.Code;
-using TalleRex.EnterpriseServer.Base.Clouds;
-using TalleRex.EnterpriseServer.Base.Helpers;
 
 namespace TalleRex.Core.WebDavPortal.Server.Services;
 
