@@ -43,16 +43,16 @@ public partial class ConfirmRequest : ComponentBase
     /// <summary>
     /// This is used until the default period for the selected user has been loaded.
     /// </summary>
-    private DocAccessPeriod _selectedPeriod = DocAccessPeriod.H1;
+    private DocAccessPeriod _selectedPeriod = DocAccessPeriod.Hours1;
     private string _comment;
     private DropdownItem<DocAccessPeriod>[] _periods =
     [
-        new(DocAccessPeriod.H1, LocalizationHelper.Localize(DocAccessPeriod.H1)),
-        new(DocAccessPeriod.H12, LocalizationHelper.Localize(DocAccessPeriod.H12)),
-        new(DocAccessPeriod.H24, LocalizationHelper.Localize(DocAccessPeriod.H24)),
-        new(DocAccessPeriod.H168, LocalizationHelper.Localize(DocAccessPeriod.H168)),
-        new(DocAccessPeriod.H720, LocalizationHelper.Localize(DocAccessPeriod.H720)),
-        new(DocAccessPeriod.HMax, LocalizationHelper.Localize(DocAccessPeriod.HMax))
+        new(DocAccessPeriod.Hours1, LocalizationHelper.Localize(DocAccessPeriod.Hours1)),
+        new(DocAccessPeriod.Hours12, LocalizationHelper.Localize(DocAccessPeriod.Hours12)),
+        new(DocAccessPeriod.Hours24, LocalizationHelper.Localize(DocAccessPeriod.Hours24)),
+        new(DocAccessPeriod.Week, LocalizationHelper.Localize(DocAccessPeriod.Week)),
+        new(DocAccessPeriod.Month, LocalizationHelper.Localize(DocAccessPeriod.Month)),
+        new(DocAccessPeriod.Forever, LocalizationHelper.Localize(DocAccessPeriod.Forever))
     ];
 
     #endregion

@@ -176,7 +176,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.AzureBackupsDashboard
                         Url = UrlInfo.BuildUrl(_isTopView ? Control.AzureBackupReport_Event : Control.SpaceExchangeServer_AzureBackupReportEvent,
                             userId: _menu.UserId,
                             packageId: _menu.PackageId,
-                            orgId: _menu.OrgId,
+                            orgItemId: _menu.OrgId,
                             new QueryParams
                             {
                                 {QueryParam.Id, x.Id},

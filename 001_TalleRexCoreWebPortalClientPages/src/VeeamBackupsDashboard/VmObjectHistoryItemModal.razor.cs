@@ -59,7 +59,7 @@ public partial class VmObjectHistoryItemModal
         try
         {
             await VeeamBackupsProxy.SetLastBackupReportObjectHistoryItem(_deviceId, _objectId, _model!);
-            await JsHelper.ToastSuccess(JS, duration: 5000);
+            await JsHelper.ToastSuccess(JS, timeout: 5000);
 
             // Close only after a successful save; on failure the dialog stays open with the edits
             // kept.
@@ -67,7 +67,7 @@ public partial class VmObjectHistoryItemModal
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
         finally
         {

@@ -153,7 +153,7 @@ public partial class NewTenant
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, timeout: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {

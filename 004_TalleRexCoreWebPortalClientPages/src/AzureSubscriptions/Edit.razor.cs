@@ -93,7 +93,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSubscrip
             UrlInfo.BuildUrl(
                 Consts.Control.SpaceExchangeServer_OrganizationSettingsO365Settings,
                 packageId: PackageId,
-                orgId: OrgItemId);
+                orgItemId: OrgItemId);
 
         /// <summary>
         /// False while Model is null, so the badge falls back to the inactive style during loading.
@@ -217,7 +217,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSubscrip
             NavigationManager.NavigateTo(UrlInfo.BuildUrl(
                 Consts.Control.SpaceExchangeServer_AzureSubscriptions,
                 packageId: PackageId,
-                orgId: OrgItemId));
+                orgItemId: OrgItemId));
 
         // Keeps optional read-only identity fields visually complete when the backend has no value.
         private string ValueOrDash(string value) =>

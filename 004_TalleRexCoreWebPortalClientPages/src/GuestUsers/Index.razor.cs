@@ -95,7 +95,7 @@ public class Index : ComponentBase
     /// </summary>
     private async Task OnSaved(GuestUserUi guestUser)
     {
-        await _table.Reload(goToFirstPage: true);
+        await _table.Reload(gotoFirstPage: true);
     }
 
     /// <summary>
@@ -251,7 +251,7 @@ public class Index : ComponentBase
         _selectedNoLoginFilter = value.GetValueOrDefault();
         // Changing the filter returns to the first page, since the old page index may be past the
         // end of the filtered results.
-        await _table.Reload(goToFirstPage: true);
+        await _table.Reload(gotoFirstPage: true);
     }
 
     private void SendGuestUsersReport()

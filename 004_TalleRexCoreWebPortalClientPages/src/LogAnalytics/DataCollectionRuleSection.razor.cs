@@ -84,11 +84,11 @@ public partial class DataCollectionRuleSection
 
             await _table.Reload();
 
-            await Js.ToastSuccess(LocalizationHelper.Localize<DataCollectionRuleSection>(this, "Success.Delete"), duration: 5000);
+            await Js.ToastSuccess(LocalizationHelper.Localize<DataCollectionRuleSection>(this, "Success.Delete"), timeout: 5000);
         }
         catch (Exception exception)
         {
-            await ErrorHelper.ToastError(Js, exception, duration: 5000);
+            await ErrorHelper.ToastError(Js, exception, timeoutMs: 5000);
         }
         finally
         {

@@ -212,13 +212,13 @@ public partial class DeleteConfirmation : ComponentBase
         }
         catch (ApiException ex) when (ex.Errors.Length != 0 && ex.Errors.All(e => e.Severity == ApiErrorSeverity.Error))
         {
-            await ErrorHelper.ToastError(JS, ex, timeout: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
             NavigationManager.NavigateTo(RedirectUrl());
         }
         catch (Exception ex)
         {
             _deleteFailed = true;
-            await ErrorHelper.ToastError(JS, ex, timeout: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
         finally
         {

@@ -91,7 +91,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 					// saved.
 					if (reportBytes == null || reportBytes.Length <= 0)
 					{
-						await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "Message_ReportFailed"), durationMs: 5000);
+						await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "Message_ReportFailed"), timeout: 5000);
 						return;
 					}
 
@@ -103,7 +103,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 			}
 			catch (Exception e)
 			{
-				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_ReportFailed"), durationMs: 5000);
+				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_ReportFailed"), timeoutMs: 5000);
 			}
 		}
 
@@ -152,7 +152,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 					// The row changes only after the server accepts the new level, so the table
 					// never shows a level that was not saved.
 					row.RiskLevel = level;
-					await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "Message_RiskUpdated"), durationMs: 5000);
+					await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "Message_RiskUpdated"), timeout: 5000);
 				}
 			}
 			catch (Exception e2)
@@ -160,7 +160,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 				// On failure the row goes back to its previous level. The select's options are
 				// re-rendered with that level marked selected.
 				row.RiskLevel = previous;
-				await ErrorHelper.ToastError(Js, e2, LocalizationHelper.Localize<Index>(this, "Message_UpdateFailed"), durationMs: 5000);
+				await ErrorHelper.ToastError(Js, e2, LocalizationHelper.Localize<Index>(this, "Message_UpdateFailed"), timeoutMs: 5000);
 			}
 		}
 
@@ -177,7 +177,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 			}
 			catch (Exception e)
 			{
-				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_LoadFailed"), durationMs: 5000);
+				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_LoadFailed"), timeoutMs: 5000);
 				// An empty list replaces null on failure, so the dialog shows the "no customers"
 				// text instead of spinning forever.
 				_customers = new List<AzureApplicationCustomerUi>();
@@ -207,7 +207,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 			}
 			catch (Exception e)
 			{
-				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_LoadFailed"), durationMs: 5000);
+				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_LoadFailed"), timeoutMs: 5000);
 				// On load failure the dialog shows "no groups". Any ticks from an earlier row stay
 				// in the set but have no checkboxes.
 				_allGroups = new List<AzureApplicationGroupUi>();
@@ -244,12 +244,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 					// The dialog closes only after a successful save. On failure it stays open
 					// with the user's ticks intact.
 					_groupsOpen = false;
-					await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "Message_GroupsUpdated"), durationMs: 5000);
+					await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "Message_GroupsUpdated"), timeout: 5000);
 				}
 			}
 			catch (Exception e)
 			{
-				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_UpdateFailed"), durationMs: 5000);
+				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_UpdateFailed"), timeoutMs: 5000);
 			}
 			finally
 			{

@@ -35,7 +35,7 @@ public partial class Index : ComponentBase
         // can parse the query value the same way for every user locale.
         return UrlInfo.BuildUrl(
             Control.AzureConsentApprovals_Detail,
-            qp: new()
+            queryParams: new()
             {
                 { QueryParam.Id, id.ToString(CultureInfo.InvariantCulture) },
             });

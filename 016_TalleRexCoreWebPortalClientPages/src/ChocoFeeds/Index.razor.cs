@@ -170,13 +170,13 @@ public class Index : ComponentBase
             // Reload runs only after the delete succeeds, so a failed delete leaves the current
             // rows on screen.
             await _table.Reload(true);
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "SuccessfullyDeletedItem"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "SuccessfullyDeletedItem"), timeout: 5000);
         }
         catch (Exception e)
         {
             // If the delete succeeds but the reload or toast throws, the error toast still appears
             // even though the feed is already gone.
-            await ErrorHelper.ToastError(Js, e, duration: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
         }
     }
 }

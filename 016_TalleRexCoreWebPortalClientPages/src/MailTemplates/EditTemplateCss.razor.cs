@@ -99,7 +99,7 @@ public partial class EditTemplateCss
             _isSaving = true;
             // The spinner lives until this scope ends, so it stays up through the toast and is
             // disposed even when the save throws.
-            await using var _ = await JsHelper.ShowSpinner(JS, null, backdrop: false);
+            await using var _ = await JsHelper.ShowSpinner(JS, null, modal: false);
             await MailTemplateEditorController.SetMailTemplateCssSettings(SelectedUser!.UserId, SettingsName!, Model!);
             await JsHelper.ToastSuccess(JS, Loc["Message_SettingUpdateSuccess"], null, 5000);
             // Navigation happens only after a successful save; on failure the user stays on the
@@ -132,7 +132,7 @@ public partial class EditTemplateCss
         try
         {
             _isSaving = true;
-            await using var _ = await JsHelper.ShowSpinner(JS, null, backdrop: false);
+            await using var _ = await JsHelper.ShowSpinner(JS, null, modal: false);
             // Unlike save-and-exit, a successful save keeps the user on this page for further
             // edits.
             await MailTemplateEditorController.SetMailTemplateCssSettings(SelectedUser!.UserId, SettingsName!, Model!);

@@ -103,7 +103,7 @@ public partial class EditTemplateFooter
         {
             _isSaving = true;
             // The spinner is disposed when this scope ends, including when SaveAsync throws.
-            await using var _ = await JsHelper.ShowSpinner(Js, null, backdrop: false);
+            await using var _ = await JsHelper.ShowSpinner(Js, null, modal: false);
             await SaveAsync();
             await JsHelper.ToastSuccess(Js, Loc["Message_SettingUpdateSuccess"], null, 5000);
             // Navigation happens only after a successful save; on failure the error toast is shown
@@ -134,7 +134,7 @@ public partial class EditTemplateFooter
         try
         {
             _isSaving = true;
-            await using var _ = await JsHelper.ShowSpinner(Js, null, backdrop: false);
+            await using var _ = await JsHelper.ShowSpinner(Js, null, modal: false);
             // Same save as save-and-exit, but the user stays on this page afterwards.
             await SaveAsync();
             await JsHelper.ToastSuccess(Js, Loc["Message_SettingUpdateSuccess"]!, null, 5000);

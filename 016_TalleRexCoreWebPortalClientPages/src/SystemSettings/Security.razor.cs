@@ -277,7 +277,7 @@ public class Security : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            await Js.ToastError(ex, timeout: 5000);
+            await Js.ToastError(ex, timeoutMs: 5000);
         }
     }
 
@@ -299,7 +299,7 @@ public class Security : ComponentBase, IDisposable
             }
             catch (Exception ex)
             {
-                await Js.ToastError(ex, timeout: 5000);
+                await Js.ToastError(ex, timeoutMs: 5000);
             }
             finally
             {
@@ -327,7 +327,7 @@ public class Security : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            await Js.ToastError(ex, timeout: 5000);
+            await Js.ToastError(ex, timeoutMs: 5000);
         }
         finally
         {
@@ -370,7 +370,7 @@ public class Security : ComponentBase, IDisposable
             }
             catch (Exception ex)
             {
-                await Js.ToastError(ex, timeout: 5000);
+                await Js.ToastError(ex, timeoutMs: 5000);
             }
             finally
             {
@@ -400,7 +400,7 @@ public class Security : ComponentBase, IDisposable
             }
             catch (Exception ex)
             {
-                await Js.ToastError(ex, timeout: 5000);
+                await Js.ToastError(ex, timeoutMs: 5000);
             }
             finally
             {

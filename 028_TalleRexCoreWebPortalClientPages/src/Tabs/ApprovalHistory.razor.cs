@@ -259,7 +259,7 @@ public partial class ApprovalHistory : ComponentBase
         }
         catch (Exception)
         {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<ApprovalHistory>(this, "ErrorLoadingDetails"), duration: 5000);
+            await JsHelper.ToastError(Js, LocalizationHelper.Localize<ApprovalHistory>(this, "ErrorLoadingDetails"), timeout: 5000);
             CloseDetailsModal();
         }
         finally

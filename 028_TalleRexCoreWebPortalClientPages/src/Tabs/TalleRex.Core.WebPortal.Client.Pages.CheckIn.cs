@@ -472,7 +472,7 @@ public partial class CheckIn : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(CommonJs, ex, timeout: 5000);
+            await ErrorHelper.ToastError(CommonJs, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -624,7 +624,7 @@ public partial class CheckIn : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(CommonJs, ex, timeout: 5000);
+            await ErrorHelper.ToastError(CommonJs, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -666,7 +666,7 @@ public partial class CheckIn : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(CommonJs, ex, timeout: 5000);
+            await ErrorHelper.ToastError(CommonJs, ex, timeoutMs: 5000);
         }
         finally
         {

@@ -409,7 +409,7 @@ public class Index : ComponentBase
     private string BuildEditUrl(int id)
         => Url.UrlInfo.BuildUrl(Control.DocumentationNotes_Edit,
                                  userId: UserId,
-                                 qp: new QueryParams
+                                 queryParams: new QueryParams
                                  {
                                      { QueryParam.DocumentationNotes_NoteId, $"{id}" }
                                  });

@@ -133,7 +133,7 @@ public partial class View : IDisposable
         {
             if (IsCurrentContext(contextVersion))
             {
-                await ErrorHelper.ToastError(Js, ex, durationMs: 5000);
+                await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
             }
         }
         finally
@@ -238,14 +238,14 @@ public partial class View : IDisposable
                 // The check icon is shown only when there was real text to copy; a blank
                 // description still copies an empty string but keeps the copy icon.
                 _descriptionCopied = !string.IsNullOrWhiteSpace(description);
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<View>(this, "CopiedToClipboard"), durationMs: 5000);
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<View>(this, "CopiedToClipboard"), timeout: 5000);
             }
         }
         catch (Exception ex)
         {
             if (IsCurrentContext(contextVersion))
             {
-                await ErrorHelper.ToastError(Js, ex, durationMs: 5000);
+                await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
             }
         }
     }

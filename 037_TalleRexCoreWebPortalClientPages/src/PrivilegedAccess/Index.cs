@@ -165,12 +165,12 @@ public partial class Index
             var requestStatusToShow = MemoryCache.Get<CreatePamRequestResultUi?>("PrivilegedAccessRequest_ShowSuccessNotification");
             if (requestStatusToShow is CreatePamRequestResultUi.RequestedApprovalNotRequired)
             {
-                await JsHelper.ToastSuccess(JS, this.Localize("CreateRequest") ?? "CreateRequest", duration: 5000);
+                await JsHelper.ToastSuccess(JS, this.Localize("CreateRequest") ?? "CreateRequest", timeout: 5000);
             }
 
             if (requestStatusToShow is CreatePamRequestResultUi.RequestedApprovalRequired)
             {
-                await JsHelper.ToastSuccess(JS, this.Localize("CreateRequestForAuth") ?? "CreateRequestForAuth", duration: 5000);
+                await JsHelper.ToastSuccess(JS, this.Localize("CreateRequestForAuth") ?? "CreateRequestForAuth", timeout: 5000);
             }
             // Any stored status is cleared, not only the two that show a toast.
             if (requestStatusToShow != null)
@@ -182,7 +182,7 @@ public partial class Index
         {
             // Any load failure is shown as a toast. The page still finishes loading with whatever
             // data was set before the failure.
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
     }
 
@@ -247,11 +247,11 @@ public partial class Index
                                        || UserData?.RequestEntraRoles?.Length > 0;
 
             if (requestId > 0 && !hasActivePermissions) await PrivilegedAccessController.SetPamCurrentAccessStatusRevoked(requestId, UserId);
-            await JsHelper.ToastSuccess(JS, this.Localize("CancelAssignment") ?? "CancelAssignment", duration: 5000);
+            await JsHelper.ToastSuccess(JS, this.Localize("CancelAssignment") ?? "CancelAssignment", timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
     }
 
@@ -273,17 +273,17 @@ public partial class Index
             await BindData();
 
             if (requestId > 0 && totalPermissions <= _pendingEntraRemovalCount) await PrivilegedAccessController.SetPamCurrentAccessStatusRevoked(requestId, UserId);
-            await JsHelper.ToastSuccess(JS, this.Localize("CancelAssignmentAfter5Minutes") ?? "CancelAssignmentAfter5Minutes", duration: 5000);
+            await JsHelper.ToastSuccess(JS, this.Localize("CancelAssignmentAfter5Minutes") ?? "CancelAssignmentAfter5Minutes", timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
     }
 
     private async Task OnErrorCancelRequest(Exception ex)
     {
-        await ErrorHelper.ToastError(JS, ex, duration: 5000);
+        await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
     }
 
     /// <summary>
@@ -341,7 +341,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
     }
 
@@ -395,7 +395,7 @@ public partial class Index
         try
         {
             await PrivilegedAccessController.EvaluateUserPermissionsToPAM(accessTokenGuid, false, this.Localize("CancelledByUser"));
-            await JsHelper.ToastSuccess(JS, this.Localize("RequestCancelled"), duration: 5000);
+            await JsHelper.ToastSuccess(JS, this.Localize("RequestCancelled"), timeout: 5000);
             // The cancelled request is dropped from the local list instead of reloading all data.
             // The event then lets other components refresh their status.
             if (UserData?.PendingRequests is not null)
@@ -408,7 +408,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -474,7 +474,7 @@ public partial class Index
         catch (Exception ex)
         {
             _hasAccessToAuthorizerSettings = false;
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
     }
 
@@ -493,7 +493,7 @@ public partial class Index
         catch (Exception ex)
         {
             _hasAccessToPAMHistory = false;
-            await ErrorHelper.ToastError(JS, ex, duration: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
 
         // The pending count depends on _hasAccessToPAMHistory, so it must run after that flag is

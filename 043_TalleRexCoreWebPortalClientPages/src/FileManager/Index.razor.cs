@@ -328,7 +328,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
             if (!CanEditContent(node))
             {
                 // ZIP_REFRESH_TIME is reused here as the toast duration, 5000 ms.
-                await JsHelper.ToastWarning(Js, string.Format(CultureInfo.CurrentCulture, LocalizationHelper.Localize<Index>(this, "FileCannotBeOpened"), node.Name), duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastWarning(Js, string.Format(CultureInfo.CurrentCulture, LocalizationHelper.Localize<Index>(this, "FileCannotBeOpened"), node.Name), timeout: ZIP_REFRESH_TIME);
                 return;
             }
 
@@ -603,7 +603,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
 
             if (node.IsDirectory)
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "SelectedItemIsNotAFile"), duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "SelectedItemIsNotAFile"), timeout: ZIP_REFRESH_TIME);
                 return;
             }
 
@@ -629,11 +629,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
                     await CommonJs.SaveByLink(node.Name, GenerateDownloadLink(node.Path));
                 }
 
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "DownloadSuccess"), duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "DownloadSuccess"), timeout: ZIP_REFRESH_TIME);
             }
             catch (Exception ex)
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "DownloadError"), ex.Message, duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "DownloadError"), ex.Message, timeout: ZIP_REFRESH_TIME);
             }
             finally
             {
@@ -665,11 +665,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
                 }
 
                 await CommonJs.SaveByLink("archive.zip", GenerateDownloadLinkForMultipleFiles(nodes.Select(x => x.Path).ToArray()));
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "DownloadSuccess"), duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "DownloadSuccess"), timeout: ZIP_REFRESH_TIME);
             }
             catch (Exception ex)
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "DownloadError"), ex.Message, duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<Index>(this, "DownloadError"), ex.Message, timeout: ZIP_REFRESH_TIME);
             }
             finally
             {
@@ -909,7 +909,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
                 // afterwards.
                 await FileManagerController.CalculateDiskSpace(PackageId);
 
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "CalculateDiskSpaceTask"), duration: ZIP_REFRESH_TIME);
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "CalculateDiskSpaceTask"), timeout: ZIP_REFRESH_TIME);
             }
             catch (Exception ex)
             {

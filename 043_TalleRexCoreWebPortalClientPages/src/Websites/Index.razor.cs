@@ -402,7 +402,7 @@ public class Index : ComponentBase, IDisposable
 
         if (allowedIds.Count == 0)
         {
-            await JsHelper.ToastWarning(JS, Loc["AppPoolRestartSkippedWarning", skippedCount], displayTime: 5000);
+            await JsHelper.ToastWarning(JS, Loc["AppPoolRestartSkippedWarning", skippedCount], timeout: 5000);
 
             return;
         }
@@ -426,7 +426,7 @@ public class Index : ComponentBase, IDisposable
         await ChangeWebSitesAppPoolStatus(allowedIds, AppPoolStatusUi.Recycle);
 
         if (skippedCount > 0)
-            await JsHelper.ToastWarning(JS, Loc["AppPoolRestartSkippedWarning", skippedCount], displayTime: 5000);
+            await JsHelper.ToastWarning(JS, Loc["AppPoolRestartSkippedWarning", skippedCount], timeout: 5000);
     }
 
     /// <summary>
@@ -447,7 +447,7 @@ public class Index : ComponentBase, IDisposable
 
         if (allowedIds.Count == 0)
         {
-            await JsHelper.ToastWarning(JS, Loc["StartStopSkippedWarning", skippedCount], displayTime: 5000);
+            await JsHelper.ToastWarning(JS, Loc["StartStopSkippedWarning", skippedCount], timeout: 5000);
 
             return;
         }
@@ -470,7 +470,7 @@ public class Index : ComponentBase, IDisposable
         await ChangeWebSitesStatus(allowedIds, status);
 
         if (skippedCount > 0)
-            await JsHelper.ToastWarning(JS, Loc["StartStopSkippedWarning", skippedCount], displayTime: 5000);
+            await JsHelper.ToastWarning(JS, Loc["StartStopSkippedWarning", skippedCount], timeout: 5000);
     }
 
     /// <summary>

@@ -94,7 +94,7 @@ public partial class Settings
 
         private void RedirectBack()
         {
-                var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Jrules, packageId: PackageId, orgId: OrgItemId);
+                var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Jrules, packageId: PackageId, orgItemId: OrgItemId);
                 NavigationManager.NavigateTo(url);
         }
 
@@ -139,7 +139,7 @@ public partial class Settings
                 // button started the submit.
                 if (_buttonsPanel.IsSaveAndExitSubmit)
                 {
-                        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Jrules, packageId: PackageId, orgId: OrgItemId);
+                        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Jrules, packageId: PackageId, orgItemId: OrgItemId);
                         NavigationManager.NavigateTo(url);
                 }
         }

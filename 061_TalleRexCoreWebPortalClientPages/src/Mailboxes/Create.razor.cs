@@ -128,7 +128,7 @@ public class Create : ComponentBase
 
 						string url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Mailboxes,
 							packageId: PackageId,
-							orgId: OrgItemId);
+							orgItemId: OrgItemId);
 						
 						// Navigation runs only after RunActionAsync returns without throwing, so
 						// the mailbox list opens only after creation succeeds.

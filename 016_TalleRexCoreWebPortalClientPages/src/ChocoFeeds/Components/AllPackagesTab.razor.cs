@@ -129,7 +129,7 @@ public class AllPackagesTab : ComponentBase
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, duration: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
 
             return new SimpleTablePagedData<ChocoPackageUi>();
         }
@@ -153,21 +153,21 @@ public class AllPackagesTab : ComponentBase
             // render; it returns early, but the finally still clears the flag.
             if (!_table.Selected.Any())
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<AllPackagesTab>(this, "SelectedPackagesEmpty"), duration: 5000);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<AllPackagesTab>(this, "SelectedPackagesEmpty"), timeout: 5000);
                 
                 return;
             }
             
             var selectedIds = _table.Selected.Select(x => x.Id).ToArray();
             await ChocoSourceController.UpdateChocoPackages(selectedIds, ChocoPackageStatusUi.Exclude);
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<AllPackagesTab>(this, "ExcludePackagesSuccess"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<AllPackagesTab>(this, "ExcludePackagesSuccess"), timeout: 5000);
             // The success toast is shown before the reload, so a reload failure shows the exclude
             // error toast even though the update was applied.
             await _table.Reload(true);
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<AllPackagesTab>(this, "ExcludePackagesError"), duration: 5000);
+            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<AllPackagesTab>(this, "ExcludePackagesError"), timeoutMs: 5000);
         }
         finally
         {

@@ -77,7 +77,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
 
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(JS, withBackgroundFilling: true);
+            await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
             // With UseExistingApiToken set and no token entered, an empty string is sent and the
             // stored token is expected to be used.
             await Controller.AddNexusAddresses(UserId, ApiToken ?? string.Empty, UseExistingApiToken, _currentAddress);
@@ -110,7 +110,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
 
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(JS, withBackgroundFilling: true);
+            await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
             await Controller.UpdateNexusAddresses(UserId, ApiToken ?? string.Empty, UseExistingApiToken, _currentAddress);
             await JsHelper.ToastSuccess(
                 JS,
@@ -147,7 +147,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
             {
                 // The spinner is disposed at the end of the try block, so it closes on both
                 // success and failure; the catch shows the error toast after the spinner is gone.
-                await using var spinner = await JsHelper.ShowSpinner(JS, withBackgroundFilling: true);
+                await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
                 // Delete passes only the Id; it needs neither a token nor HasToken.
                 await Controller.DeleteNexusAddresses(address.Id);
                 await JsHelper.ToastSuccess(

@@ -120,7 +120,7 @@ public class Index : ComponentBase {
         Consts.Control    control = Consts.Control.UserAccountPolicySettings_GlobalExchangeMailboxRulesEdit;
         Consts.QueryParams param   = new() {{Consts.QueryParam.Id, $"{id}"}};
 
-        return UrlInfo.BuildUrl(control, queryParameters: param);
+        return UrlInfo.BuildUrl(control, queryParams: param);
     }
 
     private async Task Delete(int id, string name) {

@@ -70,7 +70,7 @@ public partial class Edit : ComponentBase
         {
             // On a load failure the model stays null, so the markup shows the not-found message
             // once loading ends.
-            await Helpers.ErrorHelper.ToastError(Js, ex, duration: 5000);
+            await Helpers.ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -142,7 +142,7 @@ public partial class Edit : ComponentBase
         }
         catch (Exception ex)
         {
-            await Helpers.ErrorHelper.ToastError(Js, ex, duration: 5000);
+            await Helpers.ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {

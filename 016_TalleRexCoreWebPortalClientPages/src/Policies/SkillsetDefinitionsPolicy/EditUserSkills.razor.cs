@@ -68,7 +68,7 @@ public partial class EditUserSkills : ComponentBase
         {
             // This leaves before _isLoading is set, so the page only shows its spinner while
             // navigation happens.
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<EditUserSkills>(this, "UserIdentifierRequired"), duration: 5000);
+            await JsHelper.ToastError(Js, LocalizationHelper.Localize<EditUserSkills>(this, "UserIdentifierRequired"), timeout: 5000);
             NavigateBack();
             return;
         }
@@ -90,7 +90,7 @@ public partial class EditUserSkills : ComponentBase
 
             if (matchingMember == null)
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<EditUserSkills>(this, "UserNotFound"), duration: 5000);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<EditUserSkills>(this, "UserNotFound"), timeout: 5000);
                 NavigateBack();
                 return;
             }
@@ -148,7 +148,7 @@ public partial class EditUserSkills : ComponentBase
         }
         catch (Exception ex)
         {
-            await JsHelper.ToastError(Js, $"Error loading user skills: {ex.Message}", duration: 5000);
+            await JsHelper.ToastError(Js, $"Error loading user skills: {ex.Message}", timeout: 5000);
             NavigateBack();
         }
         finally
@@ -205,7 +205,7 @@ public partial class EditUserSkills : ComponentBase
         var skill = _assignedSkills.FirstOrDefault(s => s.SkillsetDefinitionId == skillsetDefinitionId);
         if (skill == null)
         {
-            await JsHelper.ToastWarning(Js, LocalizationHelper.Localize<EditUserSkills>(this, "SkillNotFound"), duration: 5000);
+            await JsHelper.ToastWarning(Js, LocalizationHelper.Localize<EditUserSkills>(this, "SkillNotFound"), timeout: 5000);
             return;
         }
 
@@ -258,7 +258,7 @@ public partial class EditUserSkills : ComponentBase
         }
         catch (Exception ex)
         {
-            await JsHelper.ToastError(Js, ex.Message, duration: 5000);
+            await JsHelper.ToastError(Js, ex.Message, timeout: 5000);
         }
     }
 
@@ -266,7 +266,7 @@ public partial class EditUserSkills : ComponentBase
     {
         if (_userSkillsModel is null || _userSkills is null)
         {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<EditUserSkills>(this, "No_User_Selected"), duration: 5000);
+            await JsHelper.ToastError(Js, LocalizationHelper.Localize<EditUserSkills>(this, "No_User_Selected"), timeout: 5000);
             return;
         }
 
@@ -277,12 +277,12 @@ public partial class EditUserSkills : ComponentBase
             // Every row is sent, including rows at None. The server receives the complete level
             // state for all skillsets, not just a diff.
             await SkillsetDefinitionsController.UpdateUserSkills(UserId, _userSkillsModel.Identifier, _userSkills);
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<EditUserSkills>(this, "User_Skills_Updated_Successfully"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<EditUserSkills>(this, "User_Skills_Updated_Successfully"), timeout: 5000);
             NavigateBack();
         }
         catch (Exception ex)
         {
-            await JsHelper.ToastError(Js, ex.Message, duration: 5000);
+            await JsHelper.ToastError(Js, ex.Message, timeout: 5000);
         }
         finally
         {
@@ -336,14 +336,14 @@ public partial class EditUserSkills : ComponentBase
                 await _skillsTable.Reload(true);
             }
             
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<EditUserSkills>(this, "Certification_Added_Successfully"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<EditUserSkills>(this, "Certification_Added_Successfully"), timeout: 5000);
             
             // Update _userSkillsModel with new skill assignments
             UpdateSelectedUserSkillsData();
         }
         catch (Exception ex)
         {
-            await JsHelper.ToastError(Js, ex.Message, duration: 5000);
+            await JsHelper.ToastError(Js, ex.Message, timeout: 5000);
         }
     }
 
@@ -384,7 +384,7 @@ public partial class EditUserSkills : ComponentBase
                     await _skillsTable.Reload(true);
                 }
                 
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<EditUserSkills>(this, "Certification_Removed_Successfully"), duration: 5000);
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<EditUserSkills>(this, "Certification_Removed_Successfully"), timeout: 5000);
                 
                 // Update _userSkillsModel with new skill assignments
                 UpdateSelectedUserSkillsData();
@@ -392,7 +392,7 @@ public partial class EditUserSkills : ComponentBase
         }
         catch (Exception ex)
         {
-            await JsHelper.ToastError(Js, ex.Message, duration: 5000);
+            await JsHelper.ToastError(Js, ex.Message, timeout: 5000);
         }
     }
 
@@ -442,7 +442,7 @@ public partial class EditUserSkills : ComponentBase
             }
             catch (Exception ex)
             {
-                await JsHelper.ToastError(Js, ex.Message, duration: 5000);
+                await JsHelper.ToastError(Js, ex.Message, timeout: 5000);
             }
         }
     }

@@ -132,12 +132,12 @@ public partial class Browse : EditBase
                     await Controller.UninstallChocoPackageOnRdsServer(_model!.Id, application.PackageId);
                 }
 
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<Browse>(this, "Message_UninstallCustomApplicationsSuccess"), displayTime: 5_000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<Browse>(this, "Message_UninstallCustomApplicationsSuccess"), timeout: 5_000);
                 await RefreshTable();
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Browse>(this, "Message_UninstallCustomApplicationsFailed"), displayTime: 5_000);
+                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Browse>(this, "Message_UninstallCustomApplicationsFailed"), timeoutMs: 5_000);
             }
             finally
             {
@@ -173,12 +173,12 @@ public partial class Browse : EditBase
                     await Controller.UpgradeChocoPackageOnRdsServer(_model!.Id, application.PackageId);
                 }
 
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<Browse>(this, "Message_UpgradeCustomApplicationsSuccess"), displayTime: 5_000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<Browse>(this, "Message_UpgradeCustomApplicationsSuccess"), timeout: 5_000);
                 await RefreshTable();
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Browse>(this, "Message_UpgradeCustomApplicationsFailed"), displayTime: 5_000);
+                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Browse>(this, "Message_UpgradeCustomApplicationsFailed"), timeoutMs: 5_000);
             }
             finally
             {
@@ -212,12 +212,12 @@ public partial class Browse : EditBase
                     await Controller.InstallChocoPackageOnRdsServer(_model!.Id, application.PackageId);
                 }
 
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<Browse>(this, "Message_InstallCustomApplicationsSuccess"), displayTime: 5_000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<Browse>(this, "Message_InstallCustomApplicationsSuccess"), timeout: 5_000);
                 await RefreshTable();
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Browse>(this, "Message_InstallCustomApplicationsFailed"), displayTime: 5_000);
+                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Browse>(this, "Message_InstallCustomApplicationsFailed"), timeoutMs: 5_000);
             }
             finally
             {

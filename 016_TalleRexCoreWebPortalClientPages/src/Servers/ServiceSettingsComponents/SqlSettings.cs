@@ -41,7 +41,7 @@ public partial class SqlSettings : BaseServiceSettingsComponent<MySqlSettingsUi>
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JsRuntime, ex, duration: 5000);
+            await ErrorHelper.ToastError(JsRuntime, ex, timeoutMs: 5000);
         }
     }
 
@@ -90,7 +90,7 @@ public partial class SqlSettings : BaseServiceSettingsComponent<MySqlSettingsUi>
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(JsRuntime, ex, duration: 5000);
+                await ErrorHelper.ToastError(JsRuntime, ex, timeoutMs: 5000);
             }
         }
 

@@ -153,11 +153,11 @@ public class CloudFoldersTab : ComponentBase
             // keys show.
             await StorageSpaceMigrationsController.CreateFolderStructure(folderIds, _filter.DestinationServiceId, _filter.DestinationSpaceId);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "Step1FolderStructureCreated"), timeoutInMilliseconds: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "Step1FolderStructureCreated"), timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "Step1FolderStructureError"), timeoutInMilliseconds: 5000);
+            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "Step1FolderStructureError"), timeoutMs: 5000);
         }
         finally
         {
@@ -177,11 +177,11 @@ public class CloudFoldersTab : ComponentBase
 
             await StorageSpaceMigrationsController.SwitchOnNewSpace(folderIds, _filter.DestinationServiceId, _filter.DestinationSpaceId);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "Step2FoldersRelinked"), timeoutInMilliseconds: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "Step2FoldersRelinked"), timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "Step2FoldersRelinkError"), timeoutInMilliseconds: 5000);
+            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "Step2FoldersRelinkError"), timeoutMs: 5000);
         }
         finally
         {
@@ -198,11 +198,11 @@ public class CloudFoldersTab : ComponentBase
             // This action acts on the whole organization, not on the selected rows.
             await StorageSpaceMigrationsController.SwitchRootWebDavFolderToSpace(_filter.OrganizationId, _filter.DestinationServiceId, _filter.DestinationSpaceId);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "SwitchRootWebDavFolderSuccess"), timeoutInMilliseconds: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "SwitchRootWebDavFolderSuccess"), timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "SwitchRootWebDavFolderError"), timeoutInMilliseconds: 5000);
+            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "SwitchRootWebDavFolderError"), timeoutMs: 5000);
         }
         finally
         {
@@ -215,7 +215,7 @@ public class CloudFoldersTab : ComponentBase
         // The folder name, not an id, is passed as the FolderId query value.
         var url = UrlInfo.BuildUrl(
             Control.SpaceExchangeServer_EnterpriseStorageFolderSettings,
-            packageId: packageId, orgId: _filter.OrganizationId,
+            packageId: packageId, orgItemId: _filter.OrganizationId,
             queryParams: new QueryParams
             {
                 { QueryParam.SpaceExchangeServer_EnterprisestorageFolderSettings_FolderId, folderName }

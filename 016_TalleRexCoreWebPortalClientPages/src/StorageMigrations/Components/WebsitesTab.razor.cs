@@ -195,25 +195,25 @@ public class WebsitesTab : ComponentBase
             _isMigrateWebsitesLoading = true;
             if (!_table.Selected.Any())
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<WebsitesTab>(this, "WebsitesEmpty"), duration: 5000);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<WebsitesTab>(this, "WebsitesEmpty"), timeout: 5000);
                 return;
             }
 
             // Id 0 comes from InitStorageSpaces when the service has no spaces.
             if (_filter.DestinationSpaceId == 0)
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<WebsitesTab>(this, "PleaseSelectDestinationSpace"), duration: 5000);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<WebsitesTab>(this, "PleaseSelectDestinationSpace"), timeout: 5000);
                 return;
             }
 
             var ids = _table.Selected.Select(x => x.Id).ToArray();
             await StorageSpaceMigrationsController.MigrateWebsites(ids, _filter.DestinationServiceId, _filter.DestinationSpaceId, _filter.PackageId);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "MigrateWebsitesSuccess"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "MigrateWebsitesSuccess"), timeout: 5000);
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<WebsitesTab>(this, "MigrateWebsitesError"), duration: 5000);
+            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<WebsitesTab>(this, "MigrateWebsitesError"), timeoutMs: 5000);
         }
         finally
         {
@@ -233,18 +233,18 @@ public class WebsitesTab : ComponentBase
             _isSwitchDnsLoading = true;
             if (!_table.Selected.Any())
             {
-                await JsHelper.ToastError(Js, LocalizationHelper.Localize<WebsitesTab>(this, "WebsitesEmpty"), duration: 5000);
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<WebsitesTab>(this, "WebsitesEmpty"), timeout: 5000);
                 return;
             }
 
             var ids = _table.Selected.Select(x => x.Id).ToArray();
             await StorageSpaceMigrationsController.MigrationWebSiteSwitchDns(ids);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchDnsSuccess"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchDnsSuccess"), timeout: 5000);
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchDnsError"), duration: 5000);
+            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchDnsError"), timeoutMs: 5000);
         }
         finally
         {
@@ -266,11 +266,11 @@ public class WebsitesTab : ComponentBase
             await StorageSpaceMigrationsController.SwitchCustomerService(_filter.PackageId,
                 _filter.DestinationServiceId, ResourceGroupsUi.Web);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchCustomerToDestinationWebServiceSuccess"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchCustomerToDestinationWebServiceSuccess"), timeout: 5000);
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchCustomerToDestinationWebServiceError"), duration: 5000);
+            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchCustomerToDestinationWebServiceError"), timeoutMs: 5000);
         }
         finally
         {
@@ -291,11 +291,11 @@ public class WebsitesTab : ComponentBase
 
             await StorageSpaceMigrationsController.SwitchCustomerService(_filter.PackageId, _selectedFtpServiceId, ResourceGroupsUi.Ftp);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchCustomerToAnotherFtpServiceSuccess"), duration: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<WebsitesTab>(this, "SwitchCustomerToAnotherFtpServiceSuccess"), timeout: 5000);
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, duration: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
         }
         finally
         {
@@ -321,7 +321,7 @@ public class WebsitesTab : ComponentBase
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, duration: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
         }
     }
 

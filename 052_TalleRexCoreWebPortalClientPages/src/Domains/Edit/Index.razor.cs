@@ -197,7 +197,7 @@ public partial class Index
         var url = UrlInfo.BuildUrl(Control.SpaceDomains_Index,
             userId: UserId,
             packageId: PackageId,
-            orgId: OrgId);
+            orgItemId: OrgId);
         NavigationManager.NavigateTo(url);
     }
 

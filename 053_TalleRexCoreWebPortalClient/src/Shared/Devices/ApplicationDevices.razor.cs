@@ -196,6 +196,6 @@ public partial class ApplicationDevices
     {
         // Returns to the parent page, passing the organization id on so the parent keeps the same
         // organization scope.
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(ParentControl, orgId: OrgItemId));
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(ParentControl, orgItemId: OrgItemId));
     }
 }

@@ -709,7 +709,7 @@ __builder3.AddContent(9, LocalizationHelper.Localize<IntuneAppDeviceSettings>(th
 
             if (_buttonsPanel.IsSaveAndExitSubmit)
             {
-                NavigationManager.NavigateTo(UrlInfo.BuildUrl(ParentControl, orgId: OrgItemId));
+                NavigationManager.NavigateTo(UrlInfo.BuildUrl(ParentControl, orgItemId: OrgItemId));
             }
             else
             {

@@ -247,7 +247,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
         {
             // The list URL carries the same package and organization, so the user returns to the
             // list they came from.
-            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoDynamicDistributionLists, packageId: PackageId, orgId: OrgItemId);
+            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoDynamicDistributionLists, packageId: PackageId, orgItemId: OrgItemId);
 
             NavigationManager.NavigateTo(url);
         }

@@ -129,7 +129,7 @@ public partial class Addresses : EditBase
 
         if (IsLoginAlias(item))
         {
-            await JsHelper.ToastError(Js, this.Localize("CannotRemoveLoginAlias"), durationMs: 5000);
+            await JsHelper.ToastError(Js, this.Localize("CannotRemoveLoginAlias"), timeout: 5000);
             return;
         }
 
@@ -149,7 +149,7 @@ public partial class Addresses : EditBase
         // A single login alias in the selection blocks the whole batch, and nothing is removed.
         if (_table.Selected.Any(IsLoginAlias))
         {
-            await JsHelper.ToastError(Js, this.Localize("CannotRemoveLoginAlias"), durationMs: 5000);
+            await JsHelper.ToastError(Js, this.Localize("CannotRemoveLoginAlias"), timeout: 5000);
             return;
         }
 
@@ -186,7 +186,7 @@ public partial class Addresses : EditBase
             if (_model is not null)
             {
                 await ExchangeOnlineMailboxController.SaveMailBoxAddresses(OrgItemId, AccountId, Name ?? string.Empty, _model);
-                await JsHelper.ToastSuccess(Js, this.Localize("SuccessfullyUpdated"), durationMs: 5000);
+                await JsHelper.ToastSuccess(Js, this.Localize("SuccessfullyUpdated"), timeout: 5000);
 
                 // Reloading replaces _model with new objects from the server, so earlier
                 // selections no longer refer to items in it.
@@ -209,7 +209,7 @@ public partial class Addresses : EditBase
                 _model = _model?.Where(x => x != newAddedAddress).ToArray();
             }
 
-            await ErrorHelper.ToastError(Js, ex, durationMs: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
 
         return false;

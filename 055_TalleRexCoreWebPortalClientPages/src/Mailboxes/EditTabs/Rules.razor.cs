@@ -101,7 +101,7 @@ public partial class Rules : EditBase
         // before the success toast is shown.
         if (_saveAndExit)
         {
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_EoMailboxes, packageId: PackageId, orgId: OrgItemId));
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_EoMailboxes, packageId: PackageId, orgItemId: OrgItemId));
         }
 
         await JsHelper.ToastSuccess(Js);

@@ -187,7 +187,7 @@ public partial class Index : ComponentBase
     private void NavigateToListPage()
     {
         string navUrl = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoTransportRules, packageId: PackageId,
-            orgId: OrgItemId);
+            orgItemId: OrgItemId);
         NavigationManager.NavigateTo(navUrl);
     }
 

@@ -162,7 +162,7 @@ public class Index:ComponentBase
         var url = UrlInfo.BuildUrl(
             Consts.Control.SpaceExchangeServer_EoTransportRules,
             pkgItemId: PackageId,
-            orgId: OrgItemId
+            orgItemId: OrgItemId
         );
         NavigationManager.NavigateTo(url);
     }
@@ -177,7 +177,7 @@ public class Index:ComponentBase
         var url = UrlInfo.BuildUrl(
             Consts.Control.SpaceExchangeServer_EoTransportRulesEdit,
             pkgItemId: PackageId,
-            orgId: OrgItemId,
+            orgItemId: OrgItemId,
             queryParams: queryParams
         );
         NavigationManager.NavigateTo(url);

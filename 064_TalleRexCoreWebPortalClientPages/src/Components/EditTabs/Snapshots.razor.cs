@@ -127,11 +127,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components
                 // stays on screen.
                 await BaseOnInitializedAsync();
 
-                await JsHelper.ToastSuccess(Js, duration: 5000);
+                await JsHelper.ToastSuccess(Js, timeout: 5000);
             }
             catch (Exception e)
             {
-                await ErrorHelper.ToastError(Js, e, duration: 5000);
+                await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
             }
             finally
             {

@@ -139,7 +139,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
                 await PoliciesController.EnqueueReapplyGlobalSpamFilteringPolicy(UserId);
                 // Success here means only that the re-application was queued, not that it has
                 // finished; the toast stays for 5000 milliseconds.
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<GlobalExchangeOnlineSecurityPolicy>(this, "Success_ReapplyGlobalSpamFilteringPolicy"), duration: 5000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<GlobalExchangeOnlineSecurityPolicy>(this, "Success_ReapplyGlobalSpamFilteringPolicy"), timeout: 5000);
             }
             catch (System.Exception ex)
             {

@@ -67,7 +67,7 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(JS, e, Loc["Message_SettingsLoadingFailed"], toastTimeout: 5000);
+            await ErrorHelper.ToastError(JS, e, Loc["Message_SettingsLoadingFailed"], timeoutMs: 5000);
         }
         finally
         {
@@ -105,7 +105,7 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
         catch (Exception e)
         {
             IsDownloading = false;
-            await ErrorHelper.ToastError(JS, e, e.Message, toastTimeout: 5000);
+            await ErrorHelper.ToastError(JS, e, e.Message, timeoutMs: 5000);
         }
     }
 
@@ -119,7 +119,7 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
             {
                 // Import needs the bytes of a selected file; nothing is sent to the server without
                 // one, and the finally block still clears the busy flag.
-                await JsHelper.ToastError(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelNotUploaded"), toastTimeout: 5000);
+                await JsHelper.ToastError(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelNotUploaded"), timeout: 5000);
 
                 return;
             }
@@ -132,13 +132,13 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
             var isSuccess = await PoliciesController.SetCompanyTeamsExcelReport(_importedReport);
 
             if (isSuccess)
-                await JsHelper.ToastSuccess(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelSuccessfullyImported"), toastTimeout: 5000);
+                await JsHelper.ToastSuccess(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelSuccessfullyImported"), timeout: 5000);
             else
-                await JsHelper.ToastWarning(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelWarningImport"), toastTimeout: 5000);
+                await JsHelper.ToastWarning(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelWarningImport"), timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, ex.Message, toastTimeout: 5000);
+            await ErrorHelper.ToastError(JS, ex, ex.Message, timeoutMs: 5000);
         }
         finally
         {
@@ -167,7 +167,7 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
         catch (Exception e)
         {
             IsDownloading = false;
-            await ErrorHelper.ToastError(JS, e, e.Message, toastTimeout: 5000);
+            await ErrorHelper.ToastError(JS, e, e.Message, timeoutMs: 5000);
         }
     }
 

@@ -74,7 +74,7 @@ public partial class Review : ComponentBase
         }
         catch (Exception exc)
         {
-            await ErrorHelper.ToastError(Js, exc, toastLife: 5000);
+            await ErrorHelper.ToastError(Js, exc, timeoutMs: 5000);
         }
         finally
         {
@@ -95,14 +95,14 @@ public partial class Review : ComponentBase
         {
             _isApproving = true;
             await SkillsetDefinitionsController.ApproveSkillsetUpdateRequest(UserId, RequestId, _comment);
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "RequestApproved"), toastLife: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "RequestApproved"), timeout: 5000);
             // Navigation happens only after the server call and toast succeed. On failure the page
             // stays open, with the comment kept, so the decision can be retried.
             GoBack();
         }
         catch (Exception exc)
         {
-            await ErrorHelper.ToastError(Js, exc, toastLife: 5000);
+            await ErrorHelper.ToastError(Js, exc, timeoutMs: 5000);
         }
         finally
         {
@@ -119,12 +119,12 @@ public partial class Review : ComponentBase
         {
             _isRejecting = true;
             await SkillsetDefinitionsController.RejectSkillsetUpdateRequest(UserId, RequestId, _comment);
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "RequestRejected"), toastLife: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "RequestRejected"), timeout: 5000);
             GoBack();
         }
         catch (Exception exc)
         {
-            await ErrorHelper.ToastError(Js, exc, toastLife: 5000);
+            await ErrorHelper.ToastError(Js, exc, timeoutMs: 5000);
         }
         finally
         {
@@ -156,7 +156,7 @@ public partial class Review : ComponentBase
         }
         catch (Exception exc)
         {
-            await ErrorHelper.ToastError(Js, exc, toastLife: 5000);
+            await ErrorHelper.ToastError(Js, exc, timeoutMs: 5000);
         }
     }
 

@@ -273,7 +273,7 @@ public class DnsButtonsPanel : ComponentBase
                 // The overlay spinner is closed before the success toast is shown, so the toast is
                 // not covered.
                 await spinner.DisposeAsync();
-                await JsHelper.ToastSuccess(JS, successMessage, duration: 5_000);
+                await JsHelper.ToastSuccess(JS, successMessage, timeout: 5_000);
 
                 // Domain is fetched first because CheckDomainIsRegisteredAsync derives _dnsIsLocal
                 // from Domain.ZoneItemId. The remaining checks depend on that result, as they do
@@ -287,11 +287,11 @@ public class DnsButtonsPanel : ComponentBase
             }
             catch (ApiException ex) when (IsCloudflareZoneNotConfigured(ex))
             {
-                await JsHelper.ToastWarning(JS, Loc["Warning_CloudflareZoneNotConfigured"], duration: 5_000);
+                await JsHelper.ToastWarning(JS, Loc["Warning_CloudflareZoneNotConfigured"], timeout: 5_000);
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(JS, ex, duration: 5_000);
+                await ErrorHelper.ToastError(JS, ex, timeoutMs: 5_000);
             }
         }
     }
@@ -318,7 +318,7 @@ public class DnsButtonsPanel : ComponentBase
             }
 
             await spinner.DisposeAsync();
-            await JsHelper.ToastSuccess(JS, successMessage, duration: 5_000);
+            await JsHelper.ToastSuccess(JS, successMessage, timeout: 5_000);
 
             // Only the zone state is reloaded here, because suspending or activating does not
             // change registration, locality or quotas.
@@ -328,7 +328,7 @@ public class DnsButtonsPanel : ComponentBase
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, duration: 5_000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5_000);
         }
         finally
         {

@@ -77,19 +77,19 @@ public partial class CopyDataBetweenCustomers : ScheduleTaskBase
         // Zero means no customer was picked in a dropdown, since the ids start at the int default.
         if (_sourceCustomerId <= 0 || _destinationCustomerId <= 0)
         {
-            JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "Error_CustomersRequired"), displayTime: 5000);
+            JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "Error_CustomersRequired"), timeout: 5000);
             return false;
         }
         if (_sourceCustomerId == _destinationCustomerId)
         {
-            JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "Error_SameCustomer"), displayTime: 5000);
+            JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "Error_SameCustomer"), timeout: 5000);
             return false;
         }
         // Removal alone is not enough: with neither copy box checked the task would move nothing,
         // so at least one kind of data is required.
         if (!_copyPasswords && !_copyNotes)
         {
-            JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "Error_NothingSelected"), displayTime: 5000);
+            JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "Error_NothingSelected"), timeout: 5000);
             return false;
         }
         return true;

@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
         private bool _currentUserIsPeer;
         private DocAccessItem[] _accessItems = [];
         private bool _isInitializing = true;
-        private DocAccessPeriod _selectedPeriod = DocAccessPeriod.OneHour;
+        private DocAccessPeriod _selectedPeriod = DocAccessPeriod.Hours1;
         private string _currentUserName = "";
 
         [Parameter] public DocAccessItem[] AccessItems { get; set; } = [];
@@ -65,7 +65,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
         /// period starting at 10:00 UTC it reads 11:00 UTC in the viewer's zone.
         /// </summary>
         private string GetExpirationString(DocAccessItem item) =>
-            item.Period == DocAccessPeriod.Infinity
+            item.Period == DocAccessPeriod.Forever
                 ? LocalizationHelper.Localize<DocAccessItemsInput>(this, "Never")
                 : item.StartDate
                     .AddHours(DocumetationHelper.Hours(item.Period))
@@ -77,7 +77,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
         /// current moment already counts as expired.
         /// </summary>
         private string GetRowClass(DocAccessItem item) =>
-            item.Period != DocAccessPeriod.Infinity &&
+            item.Period != DocAccessPeriod.Forever &&
             DateTime.UtcNow >= item.StartDate.AddHours(DocumetationHelper.Hours(item.Period))
                 ? "text-danger"
                 : "";
@@ -112,7 +112,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
         private void OnPeriodChanged(DocAccessPeriod? period)
         {
             // Clearing the dropdown falls back to one hour.
-            _selectedPeriod = period.GetValueOrDefault(DocAccessPeriod.OneHour);
+            _selectedPeriod = period.GetValueOrDefault(DocAccessPeriod.Hours1);
         }
 
         private async Task OnDeleteClick(int userId)
@@ -143,7 +143,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
                     UserId = _selectedPeerId,
                     UserName = _peerSelector?.SelectedLabel ?? "",
                     Period = _selectedPeerId == _currentUserId
-                        ? DocAccessPeriod.Infinity
+                        ? DocAccessPeriod.Forever
                         : _selectedPeriod,
                     StartDate = DateTime.UtcNow
                 })
@@ -247,7 +247,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
                     {
                         UserId = _currentUserId,
                         UserName = _currentUserName,
-                        Period = DocAccessPeriod.Infinity,
+                        Period = DocAccessPeriod.Forever,
                         StartDate = DateTime.UtcNow
                     })
                     .ToArray();

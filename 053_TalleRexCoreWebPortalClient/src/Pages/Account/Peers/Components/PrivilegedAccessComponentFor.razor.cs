@@ -110,7 +110,7 @@ public partial class PrivilegedAccessComponentFor : ComponentBase
         {
             // Errors are shown as a toast rather than thrown so the busy flag below is always
             // reset.
-            await ErrorHelper.ToastError(Js, ex, durationMs: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -193,7 +193,7 @@ public partial class PrivilegedAccessComponentFor : ComponentBase
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, durationMs: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
     }
 

@@ -122,7 +122,7 @@ public class NoteCreationModal : ComponentBase, IDisposable
         catch (Exception ex)
         {
             if (!_disposed)
-                await ErrorHelper.ToastError(Js, ex, timeout: 5000);
+                await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {

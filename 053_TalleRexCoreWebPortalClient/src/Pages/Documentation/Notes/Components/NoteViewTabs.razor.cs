@@ -172,7 +172,7 @@ public partial class NoteViewTabs : IDisposable
                     if (!IsCurrentLoad(loadVersion)) return;
                     if (!IsStillCurrentRequest(screenUserId, menuDefaults)) continue;
 
-                    await ErrorHelper.ToastError(Js, exception, timeout: 5000);
+                    await ErrorHelper.ToastError(Js, exception, timeoutMs: 5000);
                     return;
                 }
             }

@@ -60,7 +60,7 @@ public partial class PhotoGallery
         // on.
         if (!status.IsAvailable && !string.IsNullOrWhiteSpace(status.Message))
         {
-            await JsHelper.ToastError(js, status.Message, duration: 5000);
+            await JsHelper.ToastError(js, status.Message, timeout: 5000);
         }
 
         // A null or non-positive AlbumId falls through to the album list.

@@ -94,7 +94,7 @@ public class EmergencyCallingPolicy : ComponentBase
         }
         catch (System.Exception e)
         {
-            await JsHelper.ToastError(Js,e.Message, duration: 5000);
+            await JsHelper.ToastError(Js,e.Message, timeout: 5000);
         }
 
         await base.OnInitializedAsync();

@@ -101,12 +101,12 @@ public class Tickets : WidgetBase, IDisposable,IAsyncDisposable
         catch (ApiException e)
         {
             _ticketsCount = new Dictionary<TicketScoresUi, double>();
-            await ErrorHelper.ToastError(Js, e, delay: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
             return;
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, delay: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
             _ticketsCount = new Dictionary<TicketScoresUi, double>();
             return;
         }

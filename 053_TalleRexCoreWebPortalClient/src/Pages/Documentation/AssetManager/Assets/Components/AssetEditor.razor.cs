@@ -336,7 +336,7 @@ public partial class AssetEditor : ComponentBase
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, toastTimeout: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -376,7 +376,7 @@ public partial class AssetEditor : ComponentBase
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, toastTimeout: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
     }
 
@@ -413,7 +413,7 @@ public partial class AssetEditor : ComponentBase
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, toastTimeout: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
     }
 
@@ -591,7 +591,7 @@ public partial class AssetEditor : ComponentBase
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, toastTimeout: 5000);
+            await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
         }
     }
 

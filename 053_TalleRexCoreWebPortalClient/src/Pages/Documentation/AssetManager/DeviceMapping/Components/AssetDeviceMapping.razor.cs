@@ -48,7 +48,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Device
             }
             catch (Exception e)
             {
-                await ErrorHelper.ToastError(Js, e, timeout: 5000);
+                await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
             }
             finally
             {
@@ -113,7 +113,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Device
             }
             catch (Exception e)
             {
-                await ErrorHelper.ToastError(Js, e, timeout: 5000);
+                await ErrorHelper.ToastError(Js, e, timeoutMs: 5000);
             }
             finally
             {

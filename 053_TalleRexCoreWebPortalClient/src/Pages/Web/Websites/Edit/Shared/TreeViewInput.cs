@@ -172,7 +172,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Shared
             }
             catch (System.Exception e)
             {
-                await ErrorHelper.ToastError(JS, e,duration: 5000);
+                await ErrorHelper.ToastError(JS, e,timeoutMs: 5000);
             }
             finally
             {

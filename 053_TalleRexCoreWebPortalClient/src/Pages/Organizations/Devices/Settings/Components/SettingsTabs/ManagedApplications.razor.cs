@@ -98,7 +98,7 @@ public class ManagedApplications : ComponentBase
         }
         catch (Exception err)
         {
-            await JS.ToastError(err, timeOut: 5000);
+            await JS.ToastError(err, timeoutMs: 5000);
         }
     }
 
@@ -203,7 +203,7 @@ public class ManagedApplications : ComponentBase
         }
         catch (Exception err)
         {
-            await JS.ToastError(err, timeOut: 5000);
+            await JS.ToastError(err, timeoutMs: 5000);
         }
     }
 

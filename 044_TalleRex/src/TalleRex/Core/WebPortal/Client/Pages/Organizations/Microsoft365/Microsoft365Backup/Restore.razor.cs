@@ -118,7 +118,7 @@ public partial class Restore : ComponentBase, IDisposable
         if (!_orgItemId.HasValue || !SingleExchangeUnitSelected || string.IsNullOrWhiteSpace(_granularQuery)) return;
         if (_windowEnd <= _windowStart)
         {
-            await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "WindowEndsBeforeStart"), duration: 5000);
+            await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "WindowEndsBeforeStart"), timeout: 5000);
             return;
         }
 
@@ -150,7 +150,7 @@ public partial class Restore : ComponentBase, IDisposable
         // started, so the user is told instead of the call being made.
         if (string.IsNullOrEmpty(_browse.SearchResponseId))
         {
-            await JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "GranularNoSearchId"), duration: 5000);
+            await JsHelper.ToastError(JS, LocalizationHelper.Localize(this, "GranularNoSearchId"), timeout: 5000);
             return;
         }
         if (!await JsHelper.ConfirmYesNo(JS, LocalizationHelper.LocalizeFormat(this, "ConfirmGranularRestore", rp.ArtifactHitCount ?? 0,
@@ -172,11 +172,11 @@ public partial class Restore : ComponentBase, IDisposable
                 confirmed: true);
             if (!session.Succeeded)
             {
-                await JsHelper.ToastError(JS, session.ErrorMessage ?? LocalizationHelper.Localize(this, "RestoreStartFailed"), duration: 5000);
+                await JsHelper.ToastError(JS, session.ErrorMessage ?? LocalizationHelper.Localize(this, "RestoreStartFailed"), timeout: 5000);
             }
             else if (session.IsDraft)
             {
-                await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "RestoreStillDraft"), duration: 5000);
+                await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "RestoreStillDraft"), timeout: 5000);
             }
             else
             {
@@ -324,7 +324,7 @@ public partial class Restore : ComponentBase, IDisposable
         // An empty or reversed window is rejected here instead of being sent to the service.
         if (_windowEnd <= _windowStart)
         {
-            await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "WindowEndsBeforeStart"), duration: 5000);
+            await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "WindowEndsBeforeStart"), timeout: 5000);
             return;
         }
 
@@ -370,11 +370,11 @@ public partial class Restore : ComponentBase, IDisposable
                 protectionUnitIds: unitIds, destination: _destination, confirmed: true);
             if (!session.Succeeded)
             {
-                await JsHelper.ToastError(JS, session.ErrorMessage ?? LocalizationHelper.Localize(this, "RestoreStartFailed"), duration: 5000);
+                await JsHelper.ToastError(JS, session.ErrorMessage ?? LocalizationHelper.Localize(this, "RestoreStartFailed"), timeout: 5000);
             }
             else if (session.IsDraft)
             {
-                await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "RestoreStillDraft"), duration: 5000);
+                await JsHelper.ToastWarning(JS, LocalizationHelper.Localize(this, "RestoreStillDraft"), timeout: 5000);
             }
             else
             {
