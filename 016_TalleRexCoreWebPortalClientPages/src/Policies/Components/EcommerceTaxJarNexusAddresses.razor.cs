@@ -84,7 +84,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
             await JsHelper.ToastSuccess(
                 JS,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressCreateSuccess"),
-                delay: 5000);
+                timeout: 5000);
 
             await _table!.Reload(true);
             Reset();
@@ -95,7 +95,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                 JS,
                 ex,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressCreateFailed"),
-                delay: 5000);
+                timeoutMs: 5000);
         }
     }
 
@@ -115,7 +115,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
             await JsHelper.ToastSuccess(
                 JS,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressUpdateSuccess"),
-                delay: 5000);
+                timeout: 5000);
 
             await _table!.Reload(true);
             Reset();
@@ -126,7 +126,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                 JS,
                 ex,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressUpdateFailed"),
-                delay: 5000);
+                timeoutMs: 5000);
         }
     }
 
@@ -153,7 +153,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                 await JsHelper.ToastSuccess(
                     JS,
                     LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressDeleteSuccess"),
-                    delay: 5000);
+                    timeout: 5000);
 
                 await _table!.Reload(true);
             }
@@ -163,7 +163,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                     JS,
                     ex,
                     LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressDeleteFailed"),
-                    delay: 5000);
+                    timeoutMs: 5000);
             }
         }
     }

@@ -109,7 +109,7 @@ public partial class Edit : ComponentBase
 
                 await JsHelper.ToastSuccess(Js,
                     message: LocalizationHelper.LocalizeFormat<Edit>(this, "Success_Updated", _model.Name!),
-                    duration: 5000);
+                    timeout: 5000);
             }
             else
             {
@@ -119,7 +119,7 @@ public partial class Edit : ComponentBase
 
                 await JsHelper.ToastSuccess(Js,
                     message: LocalizationHelper.LocalizeFormat<Edit>(this, "Success_Added", _model.Name!),
-                    duration: 5000);
+                    timeout: 5000);
             }
 
             if (_submitButtonsPanel.IsSaveAndExitSubmit)

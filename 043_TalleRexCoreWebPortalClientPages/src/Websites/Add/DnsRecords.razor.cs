@@ -110,7 +110,7 @@ public partial class DnsRecords : ComponentBase
         {
             // A failed lookup shows a toast and falls through to the empty result, so the page
             // still opens with no global rows.
-            await ErrorHelper.ToastError(JS, ex, autohideDelay: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
 
         // This is reached when no id is positive or a call throws. The table then holds only the
@@ -155,20 +155,20 @@ public partial class DnsRecords : ComponentBase
 
                 _dnsRecords?.Add(localDnsRecord);
                 WebsiteDnsRecords?.Add(localDnsRecord.DnsRecord);
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "AddDNSRecordSuccess"), autohideDelay: 5000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "AddDNSRecordSuccess"), timeout: 5000);
             }
             else
             {
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "UpdateDNSRecordSuccess"), autohideDelay: 5000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "UpdateDNSRecordSuccess"), timeout: 5000);
             }
 
             // The table reads _dnsRecords through its Data delegate, so the list changes appear
             // only after this reload.
-            await _table!.Reload(resetPageNumber: true);
+            await _table!.Reload(gotoFirstPage: true);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, autohideDelay: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
         finally
         {
@@ -191,13 +191,13 @@ public partial class DnsRecords : ComponentBase
             _dnsRecords?.Remove(_dnsRecordForDelete!);
             WebsiteDnsRecords?.Remove(_dnsRecordForDelete!.DnsRecord);
 
-            await _table!.Reload(resetPageNumber: true);
+            await _table!.Reload(gotoFirstPage: true);
 
-            await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "DeleteDNSRecordSuccess"), autohideDelay: 5000);
+            await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "DeleteDNSRecordSuccess"), timeout: 5000);
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(JS, ex, autohideDelay: 5000);
+            await ErrorHelper.ToastError(JS, ex, timeoutMs: 5000);
         }
         finally
         {

@@ -87,7 +87,7 @@ public partial class ProfileDisksTab : ComponentBase
 
             await JsHelper.ToastSuccess(JS,
                 SharedHelpers.LocalizationHelper.Localize<ProfileDisksTab>(this,
-                    "Message_SaveCollectionDiskProfileSuccess"), timeoutMs: 5000);
+                    "Message_SaveCollectionDiskProfileSuccess"), timeout: 5000);
             // Reloads after a successful save so the form shows the stored values instead of the
             // edited ones.
             await LoadData();

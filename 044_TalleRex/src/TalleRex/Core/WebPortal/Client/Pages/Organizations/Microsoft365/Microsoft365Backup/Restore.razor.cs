@@ -181,7 +181,7 @@ public partial class Restore : ComponentBase, IDisposable
             else
             {
                 await JsHelper.ToastSuccess(JS, LocalizationHelper.LocalizeFormat(this, "RestoreStarted", session.TotalArtifacts),
-                    duration: 5000);
+                    timeout: 5000);
             }
             // The search id belongs to a finished search, so the browse result is cleared and a
             // new search is needed for the next restore.
@@ -379,7 +379,7 @@ public partial class Restore : ComponentBase, IDisposable
             else
             {
                 await JsHelper.ToastSuccess(JS, LocalizationHelper.LocalizeFormat(this, "RestoreStarted", session.TotalArtifacts),
-                    duration: 5000);
+                    timeout: 5000);
             }
             _search = null;
             // Units are cleared after a start, so a second click cannot restart the same
