@@ -77,14 +77,14 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
 
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(JS, withBackgroundFilling: true);
+            await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
             // With UseExistingApiToken set and no token entered, an empty string is sent and the
             // stored token is expected to be used.
             await Controller.AddNexusAddresses(UserId, ApiToken ?? string.Empty, UseExistingApiToken, _currentAddress);
             await JsHelper.ToastSuccess(
                 JS,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressCreateSuccess"),
-                delay: 5000);
+                timeout: 5000);
 
             await _table!.Reload(true);
             Reset();
@@ -95,7 +95,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                 JS,
                 ex,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressCreateFailed"),
-                delay: 5000);
+                timeoutMs: 5000);
         }
     }
 
@@ -110,12 +110,12 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
 
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(JS, withBackgroundFilling: true);
+            await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
             await Controller.UpdateNexusAddresses(UserId, ApiToken ?? string.Empty, UseExistingApiToken, _currentAddress);
             await JsHelper.ToastSuccess(
                 JS,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressUpdateSuccess"),
-                delay: 5000);
+                timeout: 5000);
 
             await _table!.Reload(true);
             Reset();
@@ -126,7 +126,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                 JS,
                 ex,
                 LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressUpdateFailed"),
-                delay: 5000);
+                timeoutMs: 5000);
         }
     }
 
@@ -147,13 +147,13 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
             {
                 // The spinner is disposed at the end of the try block, so it closes on both
                 // success and failure; the catch shows the error toast after the spinner is gone.
-                await using var spinner = await JsHelper.ShowSpinner(JS, withBackgroundFilling: true);
+                await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
                 // Delete passes only the Id; it needs neither a token nor HasToken.
                 await Controller.DeleteNexusAddresses(address.Id);
                 await JsHelper.ToastSuccess(
                     JS,
                     LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressDeleteSuccess"),
-                    delay: 5000);
+                    timeout: 5000);
 
                 await _table!.Reload(true);
             }
@@ -163,7 +163,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
                     JS,
                     ex,
                     LocalizationHelper.Localize<EcommerceTaxJarNexusAddresses>(this, "Message_AddressDeleteFailed"),
-                    delay: 5000);
+                    timeoutMs: 5000);
             }
         }
     }
