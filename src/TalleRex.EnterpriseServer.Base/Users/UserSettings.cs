@@ -1328,6 +1328,45 @@ public class UserSettings
 
     public int ProductEligibilityPolicyOffset { get; set; }
 
+    // Default values of settings no part gives a value for: each is the setting's plain default
+    // (0, false or an empty string; day-of-week settings 0 = Sunday), used when nothing valid is stored.
+    public const int AuthorizerPolicy_DocumentationRequestConfirmationLinkExpirationInHours_DefaultValue = 0;
+    public const int AuthorizerPolicy_PAMRequestConfirmationLinkExpirationInHours_DefaultValue = 0;
+    public const int AzureKeyVaultPolicy_ExpirationOfPasswordsListViewLinkInHours = 0;
+    public const string DomainPolicy_ExternalDnsResolversDefaultValue = "";
+    public const int DomainPolicy_ExternalDnsRetriesDefaultValue = 0;
+    public const int DomainPolicy_ExternalDnsTimeoutMsDefaultValue = 0;
+    public const int DomainPolicy_NewlyRegisteredDomainDaysDefaultValue = 0;
+    public const int DomainPolicy_NumberOfDaysBetweenDomainRefreshDefaultValue = 0;
+    public const bool DomainPolicy_PublicSuffixAutoSyncDefaultValue = false;
+    public const bool DomainPolicy_PublicSuffixIncludePrivateDefaultValue = false;
+    public const int DomainPolicy_WhoisDirectTcpTimeoutMsDefaultValue = 0;
+    public const int DomainPolicy_WhoisQueryPortDefaultValue = 0;
+    public const int DomainPolicy_WhoisQueryRetriesDefaultValue = 0;
+    public const int DomainPolicy_WhoisQueryTimeoutMsDefaultValue = 0;
+    public const int DomainPolicy_WidgetSettingsDomainsExpiringThresholdDefaultValue = 0;
+    public const int ExchangePolicy_SendEmptyDistributionListsNotificationToCustomerAtDayOfWeek_DefaultValue = 0;
+    public const int ExchangePolicy_SendEmptyDistributionListsNotificationToGroupMaangerAtDayOfWeek_DefaultValue = 0;
+    public const int IpGeolocationPolicy_NumberOfDaysBetweenIpRefreshDefaultValue = 0;
+    public const int PasswordManagerPolicy_GeneratePasswordDefaultLength = 0;
+    public const string SecurityCompliancePolicy_AiCustomerPostureAnalysisPrompt_DefaultValue = "";
+    public const string SecurityCompliancePolicy_AiGlobalPortfolioSummaryPrompt_DefaultValue = "";
+    public const int SecurityCompliancePolicy_AzureConsentResendAfterDays_DefaultValue = 0;
+    public const bool SecurityCompliancePolicy_BaselineStandardProtectionEnabled_DefaultValue = false;
+    public const bool SecurityCompliancePolicy_BaselineUnifiedAuditLogEnabled_DefaultValue = false;
+    public const int SecurityCompliancePolicy_SendReportToCustomerAtDayOfWeek_DefaultValue = 0;
+
+    /// <summary>The key a bot ticket runbook's text is stored under: "BotPolicyTicketRunbook" followed by the runbook name.</summary>
+    public static string BotPolicyTicketRunbook(string name) => "BotPolicyTicketRunbook" + name;
+
+    /// <summary>The label stored for a ticket priority (key = the priority's name, e.g. "Priority1");
+    /// the priority's name when none is stored.</summary>
+    public string GetTicketPriority(ConnectWise.TicketPriority priority)
+    {
+        var label = this[priority.ToString()];
+        return string.IsNullOrEmpty(label) ? priority.ToString() : label;
+    }
+
     public bool WinServer { get; set; }
 
     public bool LinuxServer { get; set; }
