@@ -36,4 +36,20 @@ public class ExchangeOnlineMailboxTableItem
     public bool SelectedByDefaultInGrid { get; set; }
     public string SharingPolicy { get; set; }
     public string StatusesText { get; set; }
+
+    // Members the portal's mapper (WebMapper.g: ToEOMailboxRow, ToExchangeOnlineMailboxTableItemUi) reads.
+    public string Identity { get; set; }
+    public TalleRex.Providers.Base.HostedSolution.ExchangeAccountType AccountType { get; set; }
+    public int AccountId { get; set; }
+    public int? OrganizationLocationId { get; set; }
+    public bool ArchiveEnabled { get; set; }
+    public bool ForwardingEnabled { get; set; }
+    public bool EmailSecurityEnabled { get; set; }
+    public bool DailyJournalEmailEnabled { get; set; }
+    public TalleRex.Providers.Base.HostedSolution.ExchangeAccountStatus AccountStatus { get; set; }
+    public bool IsO365Account { get; set; }
+    public bool IsO365PasswordSynced { get; set; }
+    public bool O365WrongAccount { get; set; }
+    public int LevelId { get; set; }
+    public ExchangeOnlineRecipientTypeDetails TypeDetails { get; set; }
 }

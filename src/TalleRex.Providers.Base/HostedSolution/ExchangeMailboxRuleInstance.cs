@@ -68,4 +68,18 @@ public class ExchangeMailboxRuleInstance
     public MailboxrRuleSensitivity? WithSensitivity { get; set; }
     public int? WithinSizeRangeMaximum { get; set; }
     public int? WithinSizeRangeMinimum { get; set; }
+
+    // Members the portal's mapper (WebMapper.50) copies to ExchangeMailboxRuleInstanceUi, typed as there.
+    public int? ItemId { get; set; }
+    public bool AddToNewMailboxesAutomatically { get; set; }
+    public bool ValidateOnly { get; set; }
+    public bool AlwaysDeleteOutlookRulesBlob { get; set; }
+    public bool Confirm { get; set; }
+    public string DomainController { get; set; }
+    public string ExceptIfFromSubscription { get; set; }
+    public bool Force { get; set; }
+    public string FromSubscription { get; set; }
+    public string SendTextMessageNotificationTo { get; set; }
+    public bool WhatIf { get; set; }
+    public string Comments { get; set; }
 }
