@@ -49,4 +49,14 @@ public static partial class WebMapper
 
     [UserMapping(Default = true)]
     private static partial CommandLineSettings ToCommandLineSettingsRc(CommandLineSettingsUi source);
+
+    // Holds the stored settings whose partner type ToAzureCspPolicyFullModel (WebMapper.128) reads: the
+    // billing policy's partner-type position, as AzurePolicy parses it, by number.
+    private sealed class CloudPartnerTypeMapper
+    {
+        public TalleRex.EnterpriseServer.Base.Users.UserSettings userSettings;
+
+        public TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.CloudSolutionPartnerType GetPartnerType() =>
+            (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.CloudSolutionPartnerType)new TalleRex.EnterpriseServer.Base.Azure.AzurePolicy(userSettings).PartnerType;
+    }
 }
