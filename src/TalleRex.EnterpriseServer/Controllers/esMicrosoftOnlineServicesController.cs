@@ -2720,5 +2720,376 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             return _verifiedIdService.IsVerifiedIdConfigured(itemId);
         }
+    
+
+        public ResultObject AdjustTenantApplication(int itemId, string refreshToken)
+        {
+            return _microsoftOnlineServicesController.AdjustTenantApplication(itemId, refreshToken);
+        }
+
+        public Task<string> GetTenantAdminRefreshToken(int itemId, string tenantId, string authorizationCode, string redirectUri)
+        {
+            return _microsoftOnlineServicesController.GetTenantAdminRefreshToken(itemId, tenantId, authorizationCode, redirectUri);
+        }
+
+        public bool CheckApplicationExistence(int itemId)
+        {
+            return _microsoftOnlineServicesController.CheckApplicationExistence(itemId);
+        }
+
+        public void AddApplicationApiPermissions(int itemId, TenantAppPermissionsScope permissionsScope)
+        {
+            _microsoftOnlineServicesController.AddApplicationApiPermissions(itemId, permissionsScope);
+        }
+
+        public void AddApplicationApiPermissionsOnBehalfOfTenantAdmin(int itemId, TenantAppPermissionsScope permissionsScope, string tenantAdminRefreshToken)
+        {
+            _microsoftOnlineServicesController.AddApplicationApiPermissionsOnBehalfOfTenantAdmin(itemId, permissionsScope, tenantAdminRefreshToken);
+        }
+
+        public bool RemoveApplicationApiPermissions(int itemId)
+        {
+            return _microsoftOnlineServicesController.RemoveApplicationApiPermissions(itemId);
+        }
+
+        public bool RemoveApplicationApiPermissionsOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken)
+        {
+            return _microsoftOnlineServicesController.RemoveApplicationApiPermissionsOnBehalfOfTenantAdmin(itemId, tenantAdminRefreshToken);
+        }
+
+        public void RegenerateApplicationCredentials(int itemId)
+        {
+            _microsoftOnlineServicesController.RegenerateApplicationCredentials(itemId);
+        }
+
+        public string[] GetMissingMailboxArchiveExportPermissions(int itemId)
+        {
+            return _microsoftOnlineServicesController.GetMissingMailboxArchiveExportPermissions(itemId);
+        }
+
+        public TenantAppPermissionsScope GetApiPermissionsScope(int itemId)
+        {
+            return _microsoftOnlineServicesController.GetApiPermissionsScope(itemId);
+        }
+
+        public TenantAppPermissionsScope GetApiPermissionsScopeOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken)
+        {
+            return _microsoftOnlineServicesController.GetApiPermissionsScopeOnBehalfOfTenantAdmin(itemId, tenantAdminRefreshToken);
+        }
+
+        public void AssignRolesForTenantApplication(int itemId)
+        {
+            _microsoftOnlineServicesController.AssignRolesForTenantApplication(itemId);
+        }
+
+        public void AssignRolesForTenantApplicationOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken)
+        {
+            _microsoftOnlineServicesController.AssignRolesForTenantApplicationOnBehalfOfTenantAdmin(itemId, tenantAdminRefreshToken);
+        }
+
+        public void DeleteRolesForTenantApplication(int itemId)
+        {
+            _microsoftOnlineServicesController.DeleteRolesForTenantApplication(itemId);
+        }
+
+        public void DeleteRolesForTenantApplicationOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken)
+        {
+            _microsoftOnlineServicesController.DeleteRolesForTenantApplicationOnBehalfOfTenantAdmin(itemId, tenantAdminRefreshToken);
+        }
+
+        public Task<EmailAuthMethod> CreateEmailAuthMethod(int orgItemId, string userPrincipalName, string emailAddress)
+        {
+            return _entraAuthenticationController.CreateEmailAuthMethod(orgItemId, userPrincipalName, emailAddress);
+        }
+
+        public Task DeleteEmailAuthMethod(int orgItemId, string userPrincipalName, string emailMethodId)
+        {
+            return _entraAuthenticationController.DeleteEmailAuthMethod(orgItemId, userPrincipalName, emailMethodId);
+        }
+
+        public Task<PhoneAuthMethod> CreatePhoneAuthMethod(int orgItemId, string userPrincipalName, string phoneNumber, AuthPhoneType phoneType)
+        {
+            return _entraAuthenticationController.CreatePhoneAuthMethod(orgItemId, userPrincipalName, phoneNumber, phoneType);
+        }
+
+        public Task DeletePhoneAuthMethod(int orgItemId, string userPrincipalName, string phoneMethodId)
+        {
+            return _entraAuthenticationController.DeletePhoneAuthMethod(orgItemId, userPrincipalName, phoneMethodId);
+        }
+
+        public Task PhoneAuthMethodEnableSmsSignIn(int orgItemId, string userPrincipalName, string phoneMethodId)
+        {
+            return _entraAuthenticationController.PhoneAuthMethodEnableSmsSignIn(orgItemId, userPrincipalName, phoneMethodId);
+        }
+
+        public Task PhoneAuthMethodDisableSmsSignIn(int orgItemId, string userPrincipalName, string phoneMethodId)
+        {
+            return _entraAuthenticationController.PhoneAuthMethodDisableSmsSignIn(orgItemId, userPrincipalName, phoneMethodId);
+        }
+
+        public Task<TemporaryAccessPassAuthMethod> CreateTemporaryAccessPassAuthMethod(int orgItemId, string userPrincipalName, int? lifeTimeMinutes, bool? isUsableOnce, DateTimeOffset? startDateTime)
+        {
+            return _entraAuthenticationController.CreateTemporaryAccessPassAuthMethod(orgItemId, userPrincipalName, lifeTimeMinutes, isUsableOnce, startDateTime);
+        }
+
+        public Task DeleteTemporaryAccessPassAuthMethod(int orgItemId, string userPrincipalName, string temporaryAccessPassMethodId)
+        {
+            return _entraAuthenticationController.DeleteTemporaryAccessPassAuthMethod(orgItemId, userPrincipalName, temporaryAccessPassMethodId);
+        }
+
+        public Task DeleteFido2AuthMethod(int orgItemId, string userPrincipalName, string methodId)
+        {
+            return _entraAuthenticationController.DeleteFido2AuthMethod(orgItemId, userPrincipalName, methodId);
+        }
+
+        public Task DeleteMicrosoftAuthenticatorAuthMethod(int orgItemId, string userPrincipalName, string methodId)
+        {
+            return _entraAuthenticationController.DeleteMicrosoftAuthenticatorAuthMethod(orgItemId, userPrincipalName, methodId);
+        }
+
+        public Task DeleteSoftwareOathAuthMethod(int orgItemId, string userPrincipalName, string methodId)
+        {
+            return _entraAuthenticationController.DeleteSoftwareOathAuthMethod(orgItemId, userPrincipalName, methodId);
+        }
+
+        public Task DeleteWindowsHelloForBusinessAuthMethod(int orgItemId, string userPrincipalName, string methodId)
+        {
+            return _entraAuthenticationController.DeleteWindowsHelloForBusinessAuthMethod(orgItemId, userPrincipalName, methodId);
+        }
+
+        public ResultObject SynchronizeAadUsersAdditionalAttributes(int itemId, int accountId)
+        {
+            return _office365SyncController.SynchronizeAadUsersAdditionalAttributes(itemId, accountId);
+        }
+
+        public bool IsO365AccountWithOnPremiseSyncDisabled(int itemId, int accountId)
+        {
+            return _office365SyncController.IsO365AccountWithOnPremiseSyncDisabled(itemId, accountId);
+        }
+
+        public bool CheckExistenceActiveTaskForProcessLicenses(int itemId, string offerIdRegex)
+        {
+            return _office365LicensesController.CheckExistenceActiveTaskForProcessLicenses(itemId, offerIdRegex);
+        }
+
+        public bool CheckExistenceActiveScheduleTaskForProcessLicenses(int itemId, string offerIdRegex)
+        {
+            return _office365LicensesController.CheckExistenceActiveScheduleTaskForProcessLicenses(itemId, offerIdRegex);
+        }
+
+        public Task<bool> CheckDeltaLinkFailed(int orgItemId)
+        {
+            return _office365SyncController.CheckDeltaLinkFailed(orgItemId);
+        }
+
+        public Task ResetDeltaLink(int orgItemId)
+        {
+            return _office365SyncController.ResetDeltaLink(orgItemId);
+        }
+
+        public Task<bool> BeginTwoWayAuthentication(int orgItemId, int accountId)
+        {
+            return _entraAuthenticationController.BeginTwoWayAuthentication(orgItemId, accountId);
+        }
+
+        public Task<bool> CheckGetUserAuthenticatorMethod(int orgItemId, int accountId)
+        {
+            return _entraAuthenticationController.CheckGetUserAuthenticatorMethod(orgItemId, accountId);
+        }
+
+        public Task<UserVerificationInfo> LastVerificationSecondsAgo(int orgItemId, int accountId)
+        {
+            return _entraAuthenticationController.LastVerificationSecondsAgo(orgItemId, accountId);
+        }
+
+        public Task<Dictionary<int, UserVerificationInfo>> LastVerificationSecondsAgoBatch(int orgItemId, int[] accountIds)
+        {
+            return _entraAuthenticationController.LastVerificationSecondsAgoBatch(orgItemId, accountIds);
+        }
+
+        public IntResult SetUserSynchronizationWithO365(int itemId, int accountId, bool syncStatus)
+        {
+            return _office365SyncController.SetUserSynchronizationWithO365(itemId, accountId, syncStatus);
+        }
+
+        public IntResult RecreateO365Account(int itemId, int accountId)
+        {
+            return _office365SyncController.RecreateO365Account(itemId, accountId);
+        }
+
+        public ResultObject SetO365UserPassword(int itemId, int accountId, string password)
+        {
+            return _microsoftOnlineServicesController.SetO365UserPassword(itemId, accountId, password);
+        }
+
+        public int RunSyncUsersWithO365Task(int itemId, int[] accountIds, bool syncStatus)
+        {
+            return _office365SyncController.RunSyncUsersWithO365Task(itemId, accountIds, syncStatus);
+        }
+
+        public List<O365UserLicense> GetUserO365Licenses(int itemId, int accountId, bool useExtraData, bool withFullOfferPath)
+        {
+            return _office365LicensesController.GetUserO365Licenses(itemId, accountId, useExtraData, withFullOfferPath);
+        }
+
+        public Dictionary<int, O365UserLicense[]> GetUsersO365Licenses(int itemId, int[] accountIds, bool withFullOfferPath)
+        {
+            return _office365LicensesController.GetUsersO365Licenses(itemId, accountIds, withFullOfferPath);
+        }
+
+        public O365ResourceGroup[] GetOrgUsersO365ResourceGroups(int itemId)
+        {
+            return _office365LicensesController.GetOrgUsersO365ResourceGroups(itemId);
+        }
+
+        public ResultObject DeleteUserO365License(int itemId, int licenseId)
+        {
+            return _office365LicensesController.DeleteUserO365License(itemId, licenseId);
+        }
+
+        public ResultObject DeleteUserO365ExternalLicense(int itemId, int licenseId)
+        {
+            return _office365LicensesController.DeleteUserO365ExternalLicense(itemId, licenseId);
+        }
+
+        public ResultObject UpdateO365UserAttributes(OrganizationUser orgUser, int itemId, int accountId, string managerAccountName)
+        {
+            return _microsoftOnlineServicesController.UpdateO365UserAttributes(orgUser, itemId, accountId, managerAccountName);
+        }
+
+        public O365UserLicense GetUserO365LicenseById(int licenseId)
+        {
+            return _office365LicensesController.GetUserO365LicenseById(licenseId);
+        }
+
+        public ResultObject UpdateUserThumbnailPhoto(int itemId, int accountId, byte[] photo)
+        {
+            return _microsoftOnlineServicesController.UpdateUserThumbnailPhoto(itemId, accountId, photo);
+        }
+
+        public byte[] GetUserThumbnailPhoto(int itemId, int accountId)
+        {
+            return _microsoftOnlineServicesController.GetUserThumbnailPhoto(itemId, accountId);
+        }
+
+        public ResultObject UpdateAzureADUserMobilePhone(int itemId, int accountId, string mobilePhone)
+        {
+            return _microsoftOnlineServicesController.UpdateAzureADUserMobilePhone(itemId, accountId, mobilePhone);
+        }
+
+        public ResultObject ChangeUserO365License(O365UserLicense licenseToAdd, int licenseToRemoveId)
+        {
+            return _office365LicensesController.ChangeUserO365License(licenseToAdd, licenseToRemoveId);
+        }
+
+        public ResultObject UpdateUserO365Licenses(int itemId, int accountId, List<O365UserLicense> licenses)
+        {
+            return _office365LicensesController.UpdateUserO365Licenses(itemId, accountId, licenses);
+        }
+
+        public ResultObject SyncUserO365Licenses(int itemId, int accountId)
+        {
+            return _office365LicensesController.SyncUserO365Licenses(itemId, accountId);
+        }
+
+        public O365UserLicense[] GetLocalO365UserLicenses(int itemId, int accountId)
+        {
+            return _office365LicensesController.GetLocalO365UserLicenses(itemId, accountId);
+        }
+
+        public O365UserLicense[] GetRemoteO365UserLicenses(int itemId, int accountId)
+        {
+            return _office365LicensesController.GetRemoteO365UserLicenses(itemId, accountId);
+        }
+
+        public O365UserLicense[] GetRemoteO365UserLicensesByUpn(int itemId, string userPrincipalName)
+        {
+            return _office365LicensesController.GetRemoteO365UserLicensesByUpn(itemId, userPrincipalName);
+        }
+
+        public void SetUserO365Roles(int itemId, int accountId, O365UserRoles roles)
+        {
+            _microsoftOnlineServicesController.SetUserO365Roles(itemId, accountId, roles);
+        }
+
+        public O365UserRoles GetUserO365Roles(int itemId, int accountId)
+        {
+            return _microsoftOnlineServicesController.GetUserO365Roles(itemId, accountId);
+        }
+
+        public O365UserRolesResult SyncUserO365Roles(int itemId, int accountId)
+        {
+            return _microsoftOnlineServicesController.SyncUserO365Roles(itemId, accountId);
+        }
+
+        public List<ExchangeAccount> GetO365UsersForImport(int itemId)
+        {
+            return _office365SyncController.GetO365UsersForImport(itemId);
+        }
+
+        public Dictionary<string, string> GetAlternateEmailsForAllUsers(int itemId)
+        {
+            return _office365SyncController.GetAlternateEmailsForAllUsers(itemId);
+        }
+
+        public List<string> GetO365Users(int itemId, string tenantId)
+        {
+            return _office365SyncController.GetO365Users(itemId, tenantId);
+        }
+
+        public IntResult ImportO365Users(int itemId, List<ExchangeAccount> accounts, int locationId, int serviceLevelId, UserInfo selectedUser, bool forceResetPassword)
+        {
+            return _office365SyncController.ImportO365Users(itemId, accounts, locationId, serviceLevelId, selectedUser, forceResetPassword);
+        }
+
+        public int RunImportAADUsersTask(int itemId, List<ExchangeAccount> accounts, int locationId, int serviceLevelId, UserInfo selectedUser, bool forceResetPassword)
+        {
+            return _office365SyncController.RunImportAADUsersTask(itemId, accounts, locationId, serviceLevelId, selectedUser, forceResetPassword);
+        }
+
+        public void SetExternalEmail(int itemId, int accountId, string userPrincipalName, string primaryEmailAddress)
+        {
+            _microsoftOnlineServicesController.SetExternalEmail(itemId, accountId, userPrincipalName, primaryEmailAddress);
+        }
+
+        public bool O365UserHasMailbox(int itemId, string userPrincipalName)
+        {
+            return _microsoftOnlineServicesController.O365UserHasMailbox(itemId, userPrincipalName);
+        }
+
+        public void UpdateExchangeAccountAzureObjectId(int accountId, string azureObjectId)
+        {
+            _microsoftOnlineServicesController.UpdateExchangeAccountAzureObjectId(accountId, azureObjectId);
+        }
+
+        public void SetO365UserEnabling(int itemId, int accountId, bool enabled)
+        {
+            _microsoftOnlineServicesController.SetO365UserEnabling(itemId, accountId, enabled);
+        }
+
+        public void SetO365UserEnablingByUpn(int itemId, string userPrincipalName, string azureObjectId, bool enabled)
+        {
+            _microsoftOnlineServicesController.SetO365UserEnablingByUpn(itemId, userPrincipalName, azureObjectId, enabled);
+        }
+
+        public ChangeO365LicenseResultObject[] ChangeO365UsersLicenses(string[] actionsData, UserInfo selectedUser)
+        {
+            return _office365LicensesController.ChangeO365UsersLicenses(actionsData, selectedUser);
+        }
+
+        public int RunChangeO365LicensesTask(int itemId, string[] actionsData, UserInfo selectedUser)
+        {
+            return _office365LicensesController.RunChangeO365LicensesTask(itemId, actionsData, selectedUser);
+        }
+
+        public ChangeO365LicenseResultObject[] ChangeO365UsersServicePlans(string[] actionsData)
+        {
+            return _office365LicensesController.ChangeO365UsersServicePlans(actionsData);
+        }
+
+        public VerifiedIdCredentialInfo CreateVerifiedIdIssuanceRequest(int itemId, int accountId)
+        {
+            return _verifiedIdService.CreateVerifiedIdIssuanceRequest(itemId, accountId);
+        }
     }
 }

@@ -71,4 +71,20 @@ public interface IEntraAuthenticationController
     SystemPreferredMfaPolicy GetSystemPreferredMfaPolicy(int itemId);
     void UpdateSystemPreferredMfaPolicy(int itemId, SystemPreferredMfaPolicy policy);
     Task<AuthMethod[]> GetUserAuthMethods(int orgItemId, string userPrincipalName);
+    Task<EmailAuthMethod> CreateEmailAuthMethod(int orgItemId, string userPrincipalName, string emailAddress);
+    Task DeleteEmailAuthMethod(int orgItemId, string userPrincipalName, string emailMethodId);
+    Task<PhoneAuthMethod> CreatePhoneAuthMethod(int orgItemId, string userPrincipalName, string phoneNumber, AuthPhoneType phoneType);
+    Task DeletePhoneAuthMethod(int orgItemId, string userPrincipalName, string phoneMethodId);
+    Task PhoneAuthMethodEnableSmsSignIn(int orgItemId, string userPrincipalName, string phoneMethodId);
+    Task PhoneAuthMethodDisableSmsSignIn(int orgItemId, string userPrincipalName, string phoneMethodId);
+    Task<TemporaryAccessPassAuthMethod> CreateTemporaryAccessPassAuthMethod(int orgItemId, string userPrincipalName, int? lifeTimeMinutes, bool? isUsableOnce, DateTimeOffset? startDateTime);
+    Task DeleteTemporaryAccessPassAuthMethod(int orgItemId, string userPrincipalName, string temporaryAccessPassMethodId);
+    Task DeleteFido2AuthMethod(int orgItemId, string userPrincipalName, string methodId);
+    Task DeleteMicrosoftAuthenticatorAuthMethod(int orgItemId, string userPrincipalName, string methodId);
+    Task DeleteSoftwareOathAuthMethod(int orgItemId, string userPrincipalName, string methodId);
+    Task DeleteWindowsHelloForBusinessAuthMethod(int orgItemId, string userPrincipalName, string methodId);
+    Task<bool> BeginTwoWayAuthentication(int orgItemId, int accountId);
+    Task<bool> CheckGetUserAuthenticatorMethod(int orgItemId, int accountId);
+    Task<UserVerificationInfo> LastVerificationSecondsAgo(int orgItemId, int accountId);
+    Task<Dictionary<int, UserVerificationInfo>> LastVerificationSecondsAgoBatch(int orgItemId, int[] accountIds);
 }

@@ -113,4 +113,21 @@ public interface IOffice365LicensesController
     List<O365ResourceGroup> GetO365OfferResourceGroups(string offerId);
     void SaveO365ResourceGroups(string offerId, List<O365ResourceGroup> groups);
     bool CheckMosOfferResourceGroup(string resourceGroup, List<string> offerIds);
+    bool CheckExistenceActiveTaskForProcessLicenses(int itemId, string offerIdRegex);
+    bool CheckExistenceActiveScheduleTaskForProcessLicenses(int itemId, string offerIdRegex);
+    List<O365UserLicense> GetUserO365Licenses(int itemId, int accountId, bool useExtraData, bool withFullOfferPath);
+    Dictionary<int, O365UserLicense[]> GetUsersO365Licenses(int itemId, int[] accountIds, bool withFullOfferPath);
+    O365ResourceGroup[] GetOrgUsersO365ResourceGroups(int itemId);
+    ResultObject DeleteUserO365License(int itemId, int licenseId);
+    ResultObject DeleteUserO365ExternalLicense(int itemId, int licenseId);
+    O365UserLicense GetUserO365LicenseById(int licenseId);
+    ResultObject ChangeUserO365License(O365UserLicense licenseToAdd, int licenseToRemoveId);
+    ResultObject UpdateUserO365Licenses(int itemId, int accountId, List<O365UserLicense> licenses);
+    ResultObject SyncUserO365Licenses(int itemId, int accountId);
+    O365UserLicense[] GetLocalO365UserLicenses(int itemId, int accountId);
+    O365UserLicense[] GetRemoteO365UserLicenses(int itemId, int accountId);
+    O365UserLicense[] GetRemoteO365UserLicensesByUpn(int itemId, string userPrincipalName);
+    ChangeO365LicenseResultObject[] ChangeO365UsersLicenses(string[] actionsData, UserInfo selectedUser);
+    int RunChangeO365LicensesTask(int itemId, string[] actionsData, UserInfo selectedUser);
+    ChangeO365LicenseResultObject[] ChangeO365UsersServicePlans(string[] actionsData);
 }

@@ -71,4 +71,16 @@ public interface IOffice365SyncController
     ResultObject SyncGroupWithO365(int itemId, int accountId, List<ExchangeAccount> usersToDelete, ExchangeAccount[] guestUsers, string[] memberAccountIdentitiesOverride);
     ResultObject UnSyncGroupWithO365(int itemId, int accountId);
     ResultObject CleanUpO365LocalOnly(int itemId);
+    ResultObject SynchronizeAadUsersAdditionalAttributes(int itemId, int accountId);
+    bool IsO365AccountWithOnPremiseSyncDisabled(int itemId, int accountId);
+    Task<bool> CheckDeltaLinkFailed(int orgItemId);
+    Task ResetDeltaLink(int orgItemId);
+    IntResult SetUserSynchronizationWithO365(int itemId, int accountId, bool syncStatus);
+    IntResult RecreateO365Account(int itemId, int accountId);
+    int RunSyncUsersWithO365Task(int itemId, int[] accountIds, bool syncStatus);
+    List<ExchangeAccount> GetO365UsersForImport(int itemId);
+    Dictionary<string, string> GetAlternateEmailsForAllUsers(int itemId);
+    List<string> GetO365Users(int itemId, string tenantId);
+    IntResult ImportO365Users(int itemId, List<ExchangeAccount> accounts, int locationId, int serviceLevelId, UserInfo selectedUser, bool forceResetPassword);
+    int RunImportAADUsersTask(int itemId, List<ExchangeAccount> accounts, int locationId, int serviceLevelId, UserInfo selectedUser, bool forceResetPassword);
 }

@@ -72,4 +72,5 @@ public interface IVerifiedIdService
     VerifiedIdCredentialInfo GetVerifiedIdStatus(int itemId, int accountId);
     void ResetVerifiedId(int itemId, int accountId);
     bool IsVerifiedIdConfigured(int itemId);
+    VerifiedIdCredentialInfo CreateVerifiedIdIssuanceRequest(int itemId, int accountId);
 }
