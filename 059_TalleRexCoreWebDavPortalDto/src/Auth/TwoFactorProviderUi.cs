@@ -8,6 +8,10 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
         None,
         EmailCode,
         OneTimePassword,
-        SmsCode
+        SmsCode,
+        /// <summary>No two-factor provider (None).</summary>
+        Off = None,
+        /// <summary>Authenticator app: the one-time password provider.</summary>
+        OTP = OneTimePassword
     }
 }

@@ -26,6 +26,9 @@ public class OrganizationUser
     public bool PasswordNeverExpires { get; set; }
     public bool ExcludeFromMFACompliance { get; set; }
     public string ExclusionReasonMFACompliance { get; set; }
+    public int? ExclusionReasonMFAComplianceUpdatedBy { get; set; }
+    public bool ExcludeFromMFAEnforcement { get; set; }
+    public bool ExcludedFromIUReport { get; set; }
     public bool IgnoreOversizedMailboxCondition { get; set; }
     public DateTime RealPasswordExpirationDateTime { get; set; }
     public DateTime PasswordExpirationDateTime { get; set; }

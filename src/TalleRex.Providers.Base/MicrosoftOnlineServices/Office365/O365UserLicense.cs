@@ -15,4 +15,5 @@ public class O365UserLicense
     public bool IsExternal { get; set; }
     public string OfferUrl { get; set; }
     public List<O365LicenseServicePlan> ServicePlans { get; set; } = new List<O365LicenseServicePlan>();
+    public List<O365ResourceGroup> ResourceGroups { get; set; }
 }

@@ -14,6 +14,10 @@ namespace TalleRex.WebDav.Core.Security.Authorization.Enums
         Read = 2,
         Write = 4,
         OwaRead = 8,
-        OwaEdit= 16
+        OwaEdit= 16,
+        /// <summary>An Office licence without the desktop apps: documents open for reading in Office.</summary>
+        OfficeRead = 32,
+        /// <summary>An Office licence with the desktop apps (ProPlus/Business): Office reading plus editing in Office Online (OwaEdit).</summary>
+        OfficeReadWrite = OfficeRead | OwaEdit
     }
 }
