@@ -713,7 +713,7 @@ namespace TalleRex.EnterpriseServer.ClientBuiltin
             string jobTitle, string company, string department, string office, string managerAccountName, string businessPhone,
             string fax, string homePhone, string mobilePhone, string extension1, string directPhone, string extension2, string pager,
             string webPage, string notes, string externalEmail, string subscriberNumber, int levelId, bool isVIP,
-            bool userMustChangePassword, bool passwordNeverExpires, int? organizationLocationId, string twoFactorProvider, bool excludeFromMaichimpSync,
+            bool userMustChangePassword, bool passwordNeverExpires, int? organizationLocationId, string twoFactorProvider, bool excludeFromMailchimpSync,
             int? deviceProfileOverride, bool autoRenewPassword, bool savePasswordToVault, bool excludeFromUsersWithoutManagerReport,
             bool excludeFromMFACompliance, string exclusionReasonMFACompliance, int? exclusionReasonMFAComplianceUpdatedBy,
             bool excludeFromMFAEnforcement, bool excludeFromBlockLegacyAuthentication, bool ignoreOversizedMailboxCondition
@@ -728,7 +728,7 @@ namespace TalleRex.EnterpriseServer.ClientBuiltin
                 jobTitle, company, department, office, managerAccountName, businessPhone,
                 fax, homePhone, mobilePhone, extension1, directPhone, extension2, pager,
                 webPage, notes, externalEmail, subscriberNumber, levelId, isVIP,
-                userMustChangePassword, passwordNeverExpires, organizationLocationId, twoFactorProvider, excludeFromMaichimpSync,
+                userMustChangePassword, passwordNeverExpires, organizationLocationId, twoFactorProvider, excludeFromMailchimpSync,
                 deviceProfileOverride, autoRenewPassword, savePasswordToVault, excludeFromUsersWithoutManagerReport,
                 excludeFromMFACompliance, exclusionReasonMFACompliance, exclusionReasonMFAComplianceUpdatedBy,
                 excludeFromMFAEnforcement, excludeFromBlockLegacyAuthentication, ignoreOversizedMailboxCondition

@@ -262,10 +262,10 @@ public class UsersController : ControllerBase, IUsersController
             autoRenewPassword: currentUser.AutoRenewPassword,
             savePasswordToVault: currentUser.SavePasswordToVault,
             excludeFromUsersWithoutManagerReport: currentUser.ExcludeFromUsersWithoutManagerReport,
-            excludeFromMfaCompliance: currentUser.ExcludeFromMFACompliance,
-            exclusionReasonMfaCompliance: currentUser.ExclusionReasonMFACompliance,
-            exclusionReasonMfaComplianceUpdatedBy: currentUser.ExclusionReasonMFAComplianceUpdatedBy,
-            excludeFromMfaEnforcement: currentUser.ExcludeFromMFAEnforcement,
+            excludeFromMFACompliance: currentUser.ExcludeFromMFACompliance,
+            exclusionReasonMFACompliance: currentUser.ExclusionReasonMFACompliance,
+            exclusionReasonMFAComplianceUpdatedBy: currentUser.ExclusionReasonMFAComplianceUpdatedBy,
+            excludeFromMFAEnforcement: currentUser.ExcludeFromMFAEnforcement,
             excludeFromBlockLegacyAuthentication: currentUser.ExcludeFromBlockLegacyAuthentication,
             ignoreOversizedMailboxCondition: currentUser.IgnoreOversizedMailboxCondition
         );
