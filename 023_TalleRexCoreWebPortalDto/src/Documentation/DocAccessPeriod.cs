@@ -10,5 +10,6 @@ public enum DocAccessPeriod
     Hours24 = 24,
     Week = 24 * 7,
     Month = 24 * 30,
-    Forever = -1
+    Forever = -1,
+    Hours72 = 72
 }

@@ -15,5 +15,7 @@ public enum DocTagType
     Documents,
     /// <summary>Link tags to knowledge base articles and folders; the tags input passes them through.</summary>
     Article,
-    Folder
+    Folder,
+    Contact,
+    Customer
 }

@@ -37,7 +37,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             partnerTypeMapper.userSettings = source;
             // userSettings must be assigned before GetPartnerType is passed in, because the
             // partner type is derived from those settings.
-            target.PartnerType = Safe<CloudSolutionPartnerType>(partnerTypeMapper.GetPartnerType);
+            target.PartnerType = Safe<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.CloudSolutionPartnerType>(partnerTypeMapper.GetPartnerType);
 
             // The subscription type is always Csp, whatever the stored settings hold.
             target.SubscriptionType = Safe(() => SubscriptionType.CspSubscription);

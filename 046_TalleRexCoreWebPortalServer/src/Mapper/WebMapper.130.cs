@@ -66,7 +66,7 @@ public static partial class WebMapper {
 			);
 		// Enum.TryParse accepts a member name or a numeric string, which matches the numeric form
 		// written back at save. A missing or unparsable value falls back to One_day.
-		result.DocAvailableHours = Safe( () => Enum.TryParse(source[UserSettings.DOCUMENTATION_AUTHORIZER_AVAILABLE_HOURS], out DocAccessPeriod temp) ? temp : DocAccessPeriod.One_day);
+		result.DocAvailableHours = Safe( () => Enum.TryParse(source[UserSettings.DOCUMENTATION_AUTHORIZER_AVAILABLE_HOURS], out DocAccessPeriod temp) ? temp : DocAccessPeriod.Hours24);
 		result.DocOverrideAuthorizerPeerEnabled = Safe (() => Convert.ToBoolean(source[UserSettings.DOCUMENTATION_ENABLE_OVERRIDE_AUTHORIZER_PEER_FOR_ORG], CultureInfo.InvariantCulture));
 		result.DocAllowDisableAuthorizationMessageSending = Safe(() => Convert.ToBoolean(source[UserSettings.DOCUMENTATION_ALLOW_TO_DISABLE_SENDING_AUTHORIZATION_MESSAGE], CultureInfo.InvariantCulture));
 		// The value must parse as an invariant-culture integer. "48" gives 48, while a missing,

@@ -123,8 +123,8 @@ public static partial class WebMapper
 
     public static Dto.Documentation.DocRowAccessType ToDocRowAccessType(EnterpriseServer.Base.Documentation.Access.AccessStatus value) => value switch
     {
-        EnterpriseServer.Base.Documentation.Access.AccessStatus.Granted => Dto.Documentation.DocRowAccessType.Granted,
-        EnterpriseServer.Base.Documentation.Access.AccessStatus.RequestPending => Dto.Documentation.DocRowAccessType.RequestPending,
+        EnterpriseServer.Base.Documentation.Access.AccessStatus.Granted => Dto.Documentation.DocRowAccessType.HasAccess,
+        EnterpriseServer.Base.Documentation.Access.AccessStatus.RequestPending => Dto.Documentation.DocRowAccessType.RequestSent,
         _ => Dto.Documentation.DocRowAccessType.NoAccess,
     };
 

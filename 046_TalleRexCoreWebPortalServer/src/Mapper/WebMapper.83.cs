@@ -223,7 +223,7 @@ public static partial class WebMapper
         ).Union(
             source.ImageTags.SelectedUsersTags.Select(item => new DocTag
                 {
-                    Type = item.TagType == "PeerAccess" ? DocTagType.ShareTag : DocTagType.Users,
+                    Type = item.TagType == "PeerAccess" ? DocTagType.Peer : DocTagType.OrgUser,
                     Id = (int)item.ItemId,
                     Name = item.ItemName
                 }

@@ -44,12 +44,12 @@ public static partial class WebMapper
         target.EmailSecurityEnabled = source.EmailSecurityEnabled;
         target.LitigationHoldEnabled = source.LitigationHoldEnabled;
         target.DailyJournalEmailEnabled = source.DailyJournalEmailEnabled;
-        target.AccountStatus = source.AccountStatus;
+        target.AccountStatus = (global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountStatusUi)source.AccountStatus;
         target.IsO365Account = source.IsO365Account;
         target.IsO365PasswordSynced = source.IsO365PasswordSynced;
         target.O365WrongAccount = source.O365WrongAccount;
         target.LevelId = source.LevelId;
-        target.TypeDetails = source.TypeDetails;
+        target.TypeDetails = (global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineRecipientTypeDetails)source.TypeDetails;
         return target;
     }
 

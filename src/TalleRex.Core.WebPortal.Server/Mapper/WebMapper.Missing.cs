@@ -50,6 +50,35 @@ public static partial class WebMapper
     [UserMapping(Default = true)]
     private static partial CommandLineSettings ToCommandLineSettingsRc(CommandLineSettingsUi source);
 
+    // RiskDetectionPolicy lists -> RiskDetectionPolicyUi (WebMapper.2.Generated); the enums have the same members
+    private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetailUi ToRiskDetailUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskDetail source);
+
+    private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskEventTypeUi ToRiskEventTypeUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskEventType source);
+
+    private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskLevelUi ToRiskLevelUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskLevel source);
+
+    private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskStateUi ToRiskStateUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskState source);
+
+    // Prompt text as compared by PromptOrBlank (WebMapper.74): line endings unified and outer white space
+    // trimmed, so a prompt that differs from the default only in those counts as the default; null as empty
+    private static string NormalizeText(string text) =>
+        (text ?? string.Empty).Replace("\r\n", "\n").Trim();
+
+    // PAM history Status (WebMapper.83): the stored request status (1 pending, 2 approved, 3 declined, 4 expired,
+    // 5 withdrawn) by value, and the access state it leaves: a pending request is a request, an approved one is
+    // active access, an expired one expired; a declined or withdrawn request leaves no access state
+    private static TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamRequestStatus MapPamRequestStatus(int status) =>
+        (TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamRequestStatus)status;
+
+    private static TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi? MapPamAccessStatusUi(int status) =>
+        MapPamRequestStatus(status) switch
+        {
+            TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamRequestStatus.Pending => TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi.Request,
+            TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamRequestStatus.Approved => TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi.Active,
+            TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamRequestStatus.Expired => TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi.Expired,
+            _ => null
+        };
+
     // Holds the stored settings whose partner type ToAzureCspPolicyFullModel (WebMapper.128) reads: the
     // billing policy's partner-type position, as AzurePolicy parses it, by number.
     private sealed class CloudPartnerTypeMapper
@@ -58,5 +87,17 @@ public static partial class WebMapper
 
         public TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.CloudSolutionPartnerType GetPartnerType() =>
             (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.CloudSolutionPartnerType)new TalleRex.EnterpriseServer.Base.Azure.AzurePolicy(userSettings).PartnerType;
+    }
+
+    // Holds the stored settings whose baseline user consent ToSecurityCompliancePolicyUi (WebMapper.70) reads:
+    // the integer value of the setting, as WebMapper.70 writes it; a missing or unreadable value reads as 0
+    private sealed class UserConsentMapper
+    {
+        public TalleRex.EnterpriseServer.Base.Users.UserSettings src;
+
+        public TalleRex.Core.WebPortal.Dto.MicrosoftOnline.AuthorizationPolicyUserConsentUi ResolveUserConsent() =>
+            (TalleRex.Core.WebPortal.Dto.MicrosoftOnline.AuthorizationPolicyUserConsentUi)(int.TryParse(
+                src[TalleRex.EnterpriseServer.Base.Users.UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_USER_CONSENT_SETTINGS],
+                NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : 0);
     }
 }

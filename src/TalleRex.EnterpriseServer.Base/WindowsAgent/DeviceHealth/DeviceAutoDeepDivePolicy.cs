@@ -21,4 +21,34 @@ public class DeviceAutoDeepDivePolicy
     public List<int> CoveredServiceLevelIds { get; set; }
     public bool? ServiceLevelCovered { get; set; }
     public string ServiceLevelName { get; set; }
+
+    /// <summary>
+    /// A copy whose hours, minutes and counts are not below zero (a negative number of them means nothing);
+    /// the portal's mapper (WebMapper.69) stores the policy through it.
+    /// </summary>
+    public DeviceAutoDeepDivePolicy Clamped()
+    {
+        var copy = (DeviceAutoDeepDivePolicy)MemberwiseClone();
+        copy.HysteresisMinutes = Math.Max(0, HysteresisMinutes);
+        copy.CooldownHours = Math.Max(0, CooldownHours);
+        copy.MaxPerHourPerOrganization = Math.Max(0, MaxPerHourPerOrganization);
+        copy.MaxPerHourPlatform = Math.Max(0, MaxPerHourPlatform);
+        copy.MaxConcurrentPerOrganization = Math.Max(0, MaxConcurrentPerOrganization);
+        copy.MaxConcurrentPlatform = Math.Max(0, MaxConcurrentPlatform);
+        copy.ReuseBundleHours = Math.Max(0, ReuseBundleHours);
+        return copy;
+    }
+
+    /// <summary>
+    /// The service level ids of the stored comma-separated list, each once, in order; parts that are not
+    /// numbers are skipped and a missing list holds none.
+    /// </summary>
+    public static List<int> ParseServiceLevelIds(string value) =>
+        (value ?? string.Empty)
+            .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+            .Select(part => int.TryParse(part, out var id) ? (int?)id : null)
+            .Where(id => id.HasValue)
+            .Select(id => id.Value)
+            .Distinct()
+            .ToList();
 }

@@ -1,0 +1,41 @@
+namespace TalleRex.EnterpriseServer.Base.Servers;
+
+/// <summary>
+/// The names resource groups are stored under (PackageContext.Groups keys, GroupName), one constant per
+/// ResourceGroupsUi member of the same name (the portal's mapper, WebMapper.116 and .118, matches them by
+/// reflection, by name one way and by value the other). The values the project's parts use are taken from
+/// them ("OS", "FTP", "DNS", "Hosted Organizations", "Sharepoint Enterprise Server", "Service Levels");
+/// every other group is stored under its own name.
+/// </summary>
+public static class ResourceGroups
+{
+    public const string Os = "OS";
+    public const string Web = "Web";
+    public const string Ftp = "FTP";
+    public const string Mail = "Mail";
+    public const string MsSqlServer = "MsSqlServer";
+    public const string MsSqlServerLinux = "MsSqlServerLinux";
+    public const string MySQL = "MySQL";
+    public const string MySQLLinux = "MySQLLinux";
+    public const string Dns = "DNS";
+    public const string Statistics = "Statistics";
+    public const string SharePoint = "SharePoint";
+    public const string SharepointEnterpriseServer = "Sharepoint Enterprise Server";
+    public const string SharepointServer = "SharepointServer";
+    public const string SharepointOnline = "SharepointOnline";
+    public const string Exchange = "Exchange";
+    public const string HostedOrganizations = "Hosted Organizations";
+    public const string VirtualPrivateServers = "VirtualPrivateServers";
+    public const string CynedexCloudFolders = "CynedexCloudFolders";
+    public const string ElraLia = "ElraLia";
+    public const string ServiceLevels = "Service Levels";
+    public const string RDS = "RDS";
+    public const string MicrosoftOnlineServices = "MicrosoftOnlineServices";
+    public const string ExchangeOnline = "ExchangeOnline";
+    public const string EmailSecurity = "EmailSecurity";
+    public const string Ecommerce = "Ecommerce";
+    public const string DomainRegistrar = "DomainRegistrar";
+    public const string System = "System";
+    public const string Wsus = "Wsus";
+    public const string Pbx = "Pbx";
+}
