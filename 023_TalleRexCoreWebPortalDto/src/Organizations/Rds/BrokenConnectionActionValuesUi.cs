@@ -10,5 +10,7 @@ public enum BrokenConnectionActionValuesUi
     Disconnect = 0,
 
     //Specifies logging off the user from the session.
-    LogOff = 1
+    LogOff = 1,
+    //Specifies leaving the session as it is, so the client can reconnect to it.
+    Ignore = 2
 }

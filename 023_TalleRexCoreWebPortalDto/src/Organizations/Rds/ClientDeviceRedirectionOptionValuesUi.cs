@@ -15,5 +15,10 @@ public enum ClientDeviceRedirectionOptionValuesUi
     /// <summary>
     /// All combines the six bits into 63; a new bit must be added here too.
     /// </summary>
-    All = AudioVideoPlayBack | AudioRecording | SmartCard | PlugAndPlayDevice | Drive | Clipboard
+    All = AudioVideoPlayBack | AudioRecording | SmartCard | PlugAndPlayDevice | Drive | Clipboard,
+    /// <summary>
+    /// Not a device redirection but a security option stored with them (the mapper leaves it out of the
+    /// valid redirections), so it is not part of All.
+    /// </summary>
+    CloseFocusedLessSecureRedirections = 1 << 6
 }
