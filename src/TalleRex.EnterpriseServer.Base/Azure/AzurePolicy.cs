@@ -24,7 +24,7 @@ public class AzurePolicy
     public string AipAccountName => settings[UserSettings.AIP_ACCOUNT_NAME];
     public string AipClientId => settings[UserSettings.AIP_APP_CLIENT_ID];
     public string AipAppDisplayName => settings[UserSettings.AIP_APP_DISPLAY_NAME];
-    public bool AipEnabled => Bool(settings[UserSettings.AIP_ENABLED]);
+    public bool AipEnabled => settings.GetBool(UserSettings.AIP_ENABLED);
     public string AipTenantId => settings[UserSettings.AIP_TENANT_ID];
     public string AipLabelId => settings["MsolAipLabelId"];
 
@@ -55,8 +55,8 @@ public class AzurePolicy
     public string AzureRegion => settings["MsolAzureRegion"];
     public int DefaultMsolServiceId => Int(settings["DefaultMsolServiceId"]);
 
-    public bool AzureDeviceLogAnalyticsEnabled => Bool(settings[UserSettings.AZURE_DEVICE_LOG_ANALYTICS_ENABLED]);
-    public bool AzureSyncSentinelWatchLists => Bool(settings[UserSettings.AZURE_POLICY_SYNC_SENTINEL_WATCHLISTS]);
+    public bool AzureDeviceLogAnalyticsEnabled => settings.GetBool(UserSettings.AZURE_DEVICE_LOG_ANALYTICS_ENABLED);
+    public bool AzureSyncSentinelWatchLists => settings.GetBool(UserSettings.AZURE_POLICY_SYNC_SENTINEL_WATCHLISTS);
     public string AzureSyncSentinelWatchListsTenantsSelectedValue => settings[UserSettings.AZURE_POLICY_SYNC_SENTINEL_WATCHLISTS_TENANT_ID];
     public string AzureSyncSentinelWatchListsWorkspaceId => settings[UserSettings.AZURE_POLICY_SYNC_SENTINEL_WATCHLISTS_WORKSPACE_ID];
 
