@@ -105,6 +105,59 @@ public class AzureRestApiClientAzureMonitor(string tenantId, string subscription
     }
 
     /// <summary>
+    /// Gets the data collection rules of a resource group, in the portal's form (see
+    /// <see cref="DataCollectionRuleConverter"/>). subscriptionId names the subscription to list
+    /// (the client's own when empty).
+    /// </summary>
+    public DataCollectionRuleModel[] GetDataCollectionRules(string resourceGroupName, string subscriptionId)
+    {
+        var subscription = string.IsNullOrEmpty(subscriptionId) ? SubscriptionId : subscriptionId;
+        return GetAllPages<DataCollectionRule>(
+                $"subscriptions/{subscription}/resourceGroups/{resourceGroupName}/providers/{MicrosoftInsights}/dataCollectionRules?api-version={ApiVersionDataCollection}",
+                "data collection rules")
+            .Select(DataCollectionRuleConverter.ToModel)
+            .ToArray();
+    }
+
+    /// <summary>
+    /// Creates or updates (PUT) a Windows data collection rule: an existing rule is written at its
+    /// resource id keeping its location, a new one is made by name in the request's resource group
+    /// and location. Returns the rule's resource id.
+    /// </summary>
+    public string UpdateDataCollectionRule(UpdateDataCollectionRuleRequest request)
+    {
+        var requiredHeaders = GetRequiredHeaders();
+        var model = request.DataCollectionRule;
+        var path = !string.IsNullOrEmpty(model.Id)
+            ? model.Id.TrimStart('/')
+            : $"subscriptions/{SubscriptionId}/resourceGroups/{request.ResourceGroupName}/providers/{MicrosoftInsights}/dataCollectionRules/{model.Name}";
+
+        var location = request.Location;
+        if (!string.IsNullOrEmpty(model.Id))
+        {
+            var existing = Task.Run(async () =>
+            {
+                return await RequestManager.Get<DataCollectionRule>($"{path}?api-version={ApiVersionDataCollection}", "application/json", requiredHeaders);
+            }).Result;
+            location = existing?.Location ?? location;
+        }
+
+        var body = new
+        {
+            location,
+            kind = "Windows",
+            properties = DataCollectionRuleConverter.ToProperties(model, request.WorkspaceResourceId)
+        };
+
+        var saved = Task.Run(async () =>
+        {
+            return await RequestManager.Put<DataCollectionRule>($"{path}?api-version={ApiVersionDataCollection}", "application/json", requiredHeaders, body);
+        }).Result;
+
+        return saved?.Id;
+    }
+
+    /// <summary>
     /// Deletes an association. Id is the association's resource id as listed (it ends with its
     /// name); an id that does not end with the name is taken as the associated resource, and the
     /// association below it is deleted.

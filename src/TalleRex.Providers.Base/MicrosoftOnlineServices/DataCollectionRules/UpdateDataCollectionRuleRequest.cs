@@ -1,10 +1,14 @@
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
 
 /// <summary>
-/// The change to an Azure Monitor data collection rule that UpdateDataCollectionRule hands to the
-/// Azure Monitor client unread. No part sets or reads a member of it (the client that does is not
-/// in the first commit), so it has none yet.
+/// A data collection rule to create or update (the portal's form of it: DataCollectionRule.Id is
+/// empty for a new rule, which is then made in ResourceGroupName at Location), sending what it
+/// collects to the Log Analytics workspace named by its resource id.
 /// </summary>
 public class UpdateDataCollectionRuleRequest
 {
+    public DataCollectionRuleModel DataCollectionRule { get; set; }
+    public string ResourceGroupName { get; set; }
+    public string Location { get; set; }
+    public string WorkspaceResourceId { get; set; }
 }
