@@ -10,7 +10,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 /// levels per log, custom lines) and the rule's Resource Manager properties (counter specifiers,
 /// XPath queries, one Log Analytics destination).
 /// </summary>
-internal static class DataCollectionRuleConverter
+public static class DataCollectionRuleConverter
 {
     internal const string PerfStream = "Microsoft-Perf";
     internal const string EventStream = "Microsoft-Event";
@@ -71,7 +71,10 @@ internal static class DataCollectionRuleConverter
             if (match.Groups[1].Value == "Application") application = levels; else system = levels;
         }
 
-        var standard = CpuCounters.Concat(MemoryCounters).Concat(DiskCounters).Concat(NetworkCounters).Concat(SystemCounters).Concat(ProcessCounters);
+        // A standard set counts only when all its counters are there; counters of a partial set
+        // stay as custom lines, so that saving the rule again keeps them.
+        var included = new[] { CpuCounters, MemoryCounters, DiskCounters, NetworkCounters, SystemCounters, ProcessCounters }
+            .Where(set => set.All(counters.Contains)).SelectMany(set => set);
         return new DataCollectionRuleModel
         {
             Id = rule.Id,
@@ -85,7 +88,7 @@ internal static class DataCollectionRuleConverter
                 IncludeNetworkData = NetworkCounters.All(counters.Contains),
                 IncludeSystemData = SystemCounters.All(counters.Contains),
                 IncludeProcessData = ProcessCounters.All(counters.Contains),
-                Custom = counters.Except(standard).ToArray()
+                Custom = counters.Except(included).ToArray()
             },
             EventLogs = queries.Count == 0 ? null : new EventLogsModel
             {
