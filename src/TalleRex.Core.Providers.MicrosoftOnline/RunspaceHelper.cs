@@ -24,6 +24,27 @@ public class RunspaceHelper
         return runspace.ExecuteShellCommand(command, false, null, out errors);
     }
 
+    /// <summary>
+    /// Runs the script lines as one script (one line after another, sharing their variables) in the
+    /// runspace, after importing the named modules (none for a bare script), and hands back what it wrote
+    /// and the error records raised; a failed import runs nothing.
+    /// </summary>
+    public Collection<PSObject> ExecuteLocalScript(Runspace runspace, IEnumerable<string> scripts, out object[] errors, string[] modules)
+    {
+        if (modules != null && modules.Length > 0)
+        {
+            var import = new Command("Import-Module");
+            import.Parameters.Add("Name", modules);
+            ExecuteShellCommand(runspace, import, out errors);
+            if (errors.Length > 0)
+            {
+                return new Collection<PSObject>();
+            }
+        }
+
+        return runspace.ExecuteShellCommand(new[] { string.Join(Environment.NewLine, scripts) }, out errors);
+    }
+
     public void CloseRunspace(Runspace? runspace)
     {
         if (runspace == null)

@@ -1,4 +1,5 @@
 using System.DirectoryServices;
+using System.DirectoryServices.AccountManagement;
 using System.Security.Principal;
 
 namespace TalleRex.Providers.Base.HostedSolution;
@@ -45,5 +46,16 @@ public interface IAdManager : IDisposable
         };
         var result = searcher.FindOne();
         return result?.Properties["nETBIOSName"].Count > 0 ? (string)result.Properties["nETBIOSName"][0] : null;
+    }
+
+    /// <summary>
+    /// The user of the domain with this user principal name (e.g. jdoe@acme.local), looked up under the
+    /// container of this distinguished name (e.g. OU=Users,DC=acme,DC=local), or in the whole domain when
+    /// it is null; null when there is none. The principal keeps the context it was found in open.
+    /// </summary>
+    UserPrincipal GetUser(string userPrincipalName, string container)
+    {
+        var context = new PrincipalContext(ContextType.Domain, DomainController, container);
+        return UserPrincipal.FindByIdentity(context, IdentityType.UserPrincipalName, userPrincipalName);
     }
 }

@@ -34,6 +34,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Interfaces
         void AddUserToMicrosoft365Group(string groupId, string upn, string objectId, GraphRestApiClientGroups restClient);
         string CreateGroup(string groupName, string description, string mailNickname, bool mailEnabled = false, bool securityEnabled = true);
         string CreateMicrosoft365Group(string displayName, string mailNickname, string description);
+        string CreateMicrosoft365Group(string displayName, string mailNickname, string description, bool isPublic);
         O365User CreateUser(OrganizationUser user, bool syncImmutableId, string managerPrincipalName, string managerAzureObjectId, bool passwordNeverExpired = false);
         O365User CreateUserInAAD(string userPrincipalName, string country, bool passwordNeverExpired = false);
         void DeleteGroup(string groupName);

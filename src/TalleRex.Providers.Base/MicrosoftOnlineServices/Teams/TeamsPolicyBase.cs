@@ -12,4 +12,11 @@ public abstract class TeamsPolicyBase
     public string OriginName { get; set; }
     public bool CanBeDefinedOnlyInsideOrg { get; set; }
     public string OrganizationModifyHash { get; set; }
+
+    /// <summary>
+    /// The policy's own name, its type's (e.g. "CallingPolicy"): the provider names a plan's copy of the
+    /// policy on the service by the plan name followed by it ("Gold" + "CallingPolicy"), both when it
+    /// creates the policy and when it grants it. Not stored: it follows from the type.
+    /// </summary>
+    public string Name => GetType().Name;
 }

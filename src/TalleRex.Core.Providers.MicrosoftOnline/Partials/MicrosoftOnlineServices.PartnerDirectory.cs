@@ -1,0 +1,20 @@
+using TalleRex.Core.Providers.MicrosoftOnline.Api;
+using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
+using TalleRex.Providers.Base.SharePointOnlineServices;
+
+namespace TalleRex.Core.Providers.MicrosoftOnline;
+
+/// <summary>
+/// Graph reads that name no customer tenant (.45 reads the Entra role definitions, which are built in and
+/// the same in every directory) go to the partner's own directory, through the TalleRex application the
+/// way .26 looks up the partner user there.
+/// </summary>
+public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,
+                                               IExchangeOnlineServer, ITeamsService
+{
+    private MicrosoftGraphApiClient MsGraphApi =>
+        new MicrosoftGraphApiClient(TalleRexApplicationClientId, TalleRexApplicationClientSecret, CSPartnerId, true, HttpClientFactory);
+}
