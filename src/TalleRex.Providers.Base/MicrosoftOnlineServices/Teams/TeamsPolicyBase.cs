@@ -14,9 +14,10 @@ public abstract class TeamsPolicyBase
     public string OrganizationModifyHash { get; set; }
 
     /// <summary>
-    /// The policy's own name, its type's (e.g. "CallingPolicy"): the provider names a plan's copy of the
-    /// policy on the service by the plan name followed by it ("Gold" + "CallingPolicy"), both when it
-    /// creates the policy and when it grants it. Not stored: it follows from the type.
+    /// The policy's own name, its type's without the "Policy" suffix (e.g. "Calling"): the provider names a
+    /// plan's copy of the policy on the service by the plan name followed by it ("Gold" + "Calling" gives
+    /// "GoldCalling", as the provider's comments say), both when it creates the policy and when it grants it.
+    /// Not stored: it follows from the type.
     /// </summary>
-    public string Name => GetType().Name;
+    public string Name => GetType().Name is var name && name.EndsWith("Policy") ? name[..^"Policy".Length] : GetType().Name;
 }
