@@ -542,10 +542,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Http
         }
 
         /// <summary>
-        /// Returns true only for a model without errors; the out delay is set only when an error
-        /// carries a Retry-After header in seconds, e.g. "5" gives 5000 ms.
+        /// Returns true when an error carries a Retry-After header in seconds, e.g. "5" gives a delay of
+        /// 5000 ms: the caller waits that long and tries again.
         /// </summary>
-        public static bool CheckRetryAfterError(RestApiErrorModel? restApiErrorModel, out int delayBetweenAttemptsInMs)
+        public static bool CheckRetryAfterError(RestApiErrorModel? restApiErrorModel, ref int delayBetweenAttemptsInMs)
         {
             delayBetweenAttemptsInMs = 0;
             if (restApiErrorModel is { HasErrors: true })
@@ -559,8 +559,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Http
                 }
             }
 
-            // A null model returns false with a zero delay.
-            return restApiErrorModel is { HasErrors: false };
+            // A null model, a model without errors or an error without Retry-After returns false.
+            return delayBetweenAttemptsInMs > 0;
         }
 
         /// <summary>

@@ -66,8 +66,11 @@ public class RestErrorAndAssignmentTests
             ErrorHeaders = new Dictionary<string, string> { ["Retry-After"] = "5" }
         };
 
-        Assert.False(RestApiCalls.CheckRetryAfterError(model, out var delay));
+        var delay = 0;
+        Assert.True(RestApiCalls.CheckRetryAfterError(model, ref delay));
         Assert.Equal(5000, delay);
+        model.HasErrors = false;
+        Assert.False(RestApiCalls.CheckRetryAfterError(model, ref delay));
     }
 
     [Fact]
