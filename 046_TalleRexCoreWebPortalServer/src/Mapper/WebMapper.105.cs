@@ -84,7 +84,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static List<OrganizationObjectUi> ToOrganizationObjectUiList(IDataReader reader)
         {
-            return ReadRows(reader, (src, row) =>
+            return ReadRows<OrganizationObjectUi>(reader, (src, row) =>
                 {
                     row.ObjectId = int.Parse(src["ObjectID"].ToString() ?? "0", CultureInfo.InvariantCulture);
                     row.OwnerId = int.Parse(src["OwnerID"].ToString() ?? "0", CultureInfo.InvariantCulture);

@@ -22,7 +22,6 @@ using GroupTask =  TalleRex.EnterpriseServer.Base.SchedulingGroups.GroupTask;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper;
 
-using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;
 
 public static partial class WebMapper
 {

@@ -12,6 +12,7 @@ using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
 using TalleRex.Providers.Base.RemoteDesktopServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 
 namespace TalleRex.Core.WebPortal.Server.Mapper
 {

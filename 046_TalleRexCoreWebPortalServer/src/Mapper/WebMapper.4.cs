@@ -194,7 +194,7 @@ public static partial class WebMapper
         target.End = source.End;
         // Result is the only field converted here. Start, End, AllDay and EventOrder are copied
         // unchanged, so any time-zone handling of Start and End happens outside this mapper.
-        target.Result = source.Result.ToBackupReportEventResultTypeUi();
+        target.Result = ToBackupReportEventResultTypeUi(source.Result);
         target.AllDay = source.AllDay;
         target.EventOrder = source.EventOrder;
         target.PolicyValue = source.PolicyValue;
@@ -351,7 +351,7 @@ public static partial class WebMapper
         target.EarliestRestoreDate = source.EarliestRestoreDate;
         // The backup list is converted by AsAutoMapper270, and the reverse direction uses
         // AsAutoMapper4. Element mapping changes must be kept in step on both sides.
-        target.Backups = source.Backups.AsAutoMapper270();
+        target.Backups = AsAutoMapper270(source.Backups);
         target.Status = source.Status.ToSqlBackupStatusUi();
         target.IsReplica = source.IsReplica;
         return target;
@@ -369,7 +369,7 @@ public static partial class WebMapper
         target.LastBackupTime = source.LastBackupTime;
         target.RetentionDays = source.RetentionDays;
         target.EarliestRestoreDate = source.EarliestRestoreDate;
-        target.Backups = source.Backups.AsAutoMapper4();
+        target.Backups = AsAutoMapper4(source.Backups);
         target.Status = source.Status.ToSqlBackupStatus();
         target.IsReplica = source.IsReplica;
         return target;
@@ -390,7 +390,7 @@ public static partial class WebMapper
         }
         var target = new global::TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Azure.StoragePropertiesUi();
         target.Name = source.Name;
-        target.RestorableTimeRanges = source.RestorableTimeRanges.AsAutoMapper272();
+        target.RestorableTimeRanges = AsAutoMapper272(source.RestorableTimeRanges);
         target.ProtectionStatus = source.ProtectionStatus.ToStorageProtectionStatusUi();
         target.ProvisioningStatus = source.ProvisioningStatus.ToStorageProvisioningStatusUi();
         return target;
@@ -518,7 +518,7 @@ public static partial class WebMapper
         target.LastBackupTime = source.LastBackupTime;
         // Recovery points are converted by AsAutoMapper268, and the reverse direction uses
         // AsAutoMapper2. The two must treat elements alike for a round trip to keep them.
-        target.RecoveryPoints = source.RecoveryPoints.AsAutoMapper268();
+        target.RecoveryPoints = AsAutoMapper268(source.RecoveryPoints);
         return target;
     }
 
@@ -532,7 +532,7 @@ public static partial class WebMapper
         var target = new global::TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.VmProperties();
         target.LastBackupStatus = source.LastBackupStatus.ToAzureBackupStatus();
         target.LastBackupTime = source.LastBackupTime;
-        target.RecoveryPoints = source.RecoveryPoints.AsAutoMapper2();
+        target.RecoveryPoints = AsAutoMapper2(source.RecoveryPoints);
         return target;
     }
 

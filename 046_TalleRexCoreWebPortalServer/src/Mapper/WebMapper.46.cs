@@ -203,7 +203,6 @@ public static partial class WebMapper
 
 		var target = new SubscriptionBillingAddressUi
 		{
-			Id = source.Id,
 			UserId = source.UserId,
 			Email = source.Email,
 			Fax = StringAsIs(source.Fax),

@@ -4,6 +4,7 @@ using Riok.Mapperly.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Documentation.Documents;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.Rds;
+using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments;
 using System;
 using System.Linq;

@@ -100,4 +100,45 @@ public static partial class WebMapper
                 src[TalleRex.EnterpriseServer.Base.Users.UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_USER_CONSENT_SETTINGS],
                 NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : 0);
     }
+
+    // CheckInApprovalDaySummary.EntryPoints -> CheckInApprovalDaySummaryUi.EntryPoints (WebMapper.12): each point
+    // mapped in order; a null list gives an empty one, as the other list helpers do
+    private static List<TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalRequestEntryPointUi> AsAutoMapper473(
+        List<TalleRex.EnterpriseServer.Base.CheckIn.CheckInApprovalRequestEntryPoint> source)
+    {
+        if (source != null)
+        {
+            return source.Select(x => ToCheckInApprovalRequestEntryPointUi(x)).ToList();
+        }
+
+        return new List<TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalRequestEntryPointUi>();
+    }
+
+    // OrgUserCreationModel.EmailProtectionReportFrequency (text) -> CreateUserTaskExecuteDataModel (WebMapper.105):
+    // the form holds the member's number as text (ActiveUsersCreateService writes ((int)frequency).ToString());
+    // Enum.Parse takes that number or a member name
+    private static TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum MapToEmailSecurityRecipientProtectionReportFrequencyEnum(string source) =>
+        Enum.Parse<TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum>(source);
+
+    // Stored anti-phish / anti-spam settings -> their views (WebMapper.71, .72): the core copy of the settings'
+    // own members; the wrappers then fill every policy value from the keyed settings
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security.Microsoft365SecurityAntiPhishPolicyUi ToMicrosoft365SecurityAntiPhishPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source);
+
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security.Microsoft365SecurityAntiSpamPolicyUi ToMicrosoft365SecurityAntiSpamPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source);
+
+    // PamRequest.CurrentAccessStatus (WebMapper.84): the request's stored access state, by value (1 request,
+    // 2 active, 3 revoked, 4 expired)
+    private static TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi GetStatusHistory(
+        TalleRex.EnterpriseServer.Base.System.PrivilegedAccessManagementRequest source) =>
+        (TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi)source.CurrentAccessStatus;
+
+    // Holds the publishing result whose type ToPublishingResultUi (WebMapper.AutoMapperly) reads: the provider's
+    // publishing type by value (the two enums list the same members in the same order)
+    private sealed class PublishingResultScope
+    {
+        public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.PublishingResult src;
+
+        public TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi GetPublishingType() =>
+            (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi)src.PublishingType;
+    }
 }

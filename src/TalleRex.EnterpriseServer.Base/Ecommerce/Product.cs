@@ -9,7 +9,7 @@ public class Product
     public string Name { get; set; }
     public string Description { get; set; }
     public string ProductInfo { get; set; }
-    public bool Popular { get; set; }
+    public bool? Popular { get; set; }
     public int? ImageId { get; set; }
     public decimal? Cost { get; set; }
     public decimal? SetupFee { get; set; }

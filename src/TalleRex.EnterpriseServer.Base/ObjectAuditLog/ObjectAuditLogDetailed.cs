@@ -8,7 +8,7 @@ public class ObjectAuditLogDetailed
     public string PrevContent { get; set; }
     public string Content { get; set; }
     public string Message { get; set; }
-    public DateTime CreateDate { get; set; }
+    public DateTime CreateDateUtc { get; set; }
     public int ActorId { get; set; }
     public string ActorName { get; set; }
     public bool IsScheduler { get; set; }

@@ -9,7 +9,7 @@ public class ObjectAuditLogGridRow
     public int ActorId { get; set; }
     public string ActorName { get; set; }
     public string Message { get; set; }
-    public DateTime CreateDate { get; set; }
+    public DateTime CreateDateUtc { get; set; }
     public bool HasDetails { get; set; }
     public bool IsScheduler { get; set; }
 }

@@ -18,4 +18,6 @@ public class PrivilegedAccessManagementRequest
     public string ReasonForElevation { get; set; }
     public DateTime ExpirationDate { get; set; }
     public string IPAddress { get; set; }
+    // State of the granted access (the entity's CurrentAccessStatus: 1 request, 2 active, 3 revoked, 4 expired), beside AccessStatus, the approval state
+    public int CurrentAccessStatus { get; set; }
 }

@@ -816,7 +816,8 @@ public class UserSettings
     public const string IP_GEOLOCATION_POLICY_AZURE_MAPS_SUBSCRIPTION_ID = "IpGeolocationPolicyAzureMapsSubscriptionId";
     public const string IP_GEOLOCATION_POLICY_ENABLE_API = "IpGeolocationPolicyEnableApi";
     public const string IP_GEOLOCATION_POLICY_NUMBER_OF_DAYS_BETWEEN_IP_REFRESH = "IpGeolocationPolicyNumberOfDaysBetweenIpRefresh";
-    public const string ITEMS_PER_PAGE_DEFAULT = "ItemsPerPageDefault";
+    // Page size used when GRID_ITEMS holds no number (the 15 the data-table controller falls back to for the same key)
+    public const int ITEMS_PER_PAGE_DEFAULT = 15;
     public const string JWT_AUTH_POLICY = "JwtAuthPolicy";
     public const string JWT_AUTH_POLICY_ACCESS_TOKEN_EXPIRATION_MINUTES = "JwtAuthPolicyAccessTokenExpirationMinutes";
     public const string JWT_AUTH_POLICY_AUDIENCE = "JwtAuthPolicyAudience";

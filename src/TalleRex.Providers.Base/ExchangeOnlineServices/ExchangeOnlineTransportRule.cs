@@ -108,6 +108,7 @@ public class ExchangeOnlineTransportRule
     public List<ExchangeOnlineAccount> ExceptIfAnyOfToHeader { get; set; }
     public List<ExchangeOnlineAccount> ExceptIfAnyOfToHeaderMemberOf { get; set; }
     public string ExceptIfAttachmentContainsWords { get; set; }
+    public List<ExchangeOnlineTransportSensitiveInfoParameter> ExceptIfMessageContainsDataClassifications { get; set; }
     public string ExceptIfAttachmentExtensionMatchesWords { get; set; }
     public bool ExceptIfAttachmentHasExecutableContent { get; set; }
     public bool ExceptIfAttachmentIsPasswordProtected { get; set; }

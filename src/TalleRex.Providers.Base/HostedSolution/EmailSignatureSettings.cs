@@ -6,5 +6,5 @@ public class EmailSignatureSettings
     public int SignatureId { get; set; }
     public int ReplySignatureId { get; set; }
     public bool BlockLocalSignatures { get; set; }
-    public bool AutoSignatureEnabled { get; set; }
+    public bool? AutoSignatureEnabled { get; set; }
 }

@@ -8,7 +8,7 @@ public class AccessItem
     public int Id { get; set; }
     public int AccessUserId { get; set; }
     public DateTime? SettedAccessAvailable { get; set; }
-    public int ViewAvaialbleHours { get; set; }
+    public int? ViewAvaialbleHours { get; set; }
     public DateTime CreatedDate { get; set; }
     public DateTime UpdatedDate { get; set; }
     public int UpdatedBy { get; set; }

@@ -20,6 +20,6 @@ public class MessagingPolicy : TeamsPolicyBase
     public bool AllowPriorityMessages { get; set; }
     public bool AllowSmartReply { get; set; }
     public string ReadReceiptsEnabledType { get; set; }
-    public AudioMessageEnabledTypeEnum? AudioMessageEnabledType { get; set; }
-    public ChannelsInChatListEnabledTypeEnum? ChannelsInChatListEnabledType { get; set; }
+    public AudioMessageEnabledTypeEnum AudioMessageEnabledType { get; set; }
+    public ChannelsInChatListEnabledTypeEnum ChannelsInChatListEnabledType { get; set; }
 }

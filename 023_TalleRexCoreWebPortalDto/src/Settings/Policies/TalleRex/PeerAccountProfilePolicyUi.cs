@@ -42,7 +42,7 @@ public class PeerAccountProfilePolicyUi : PolicyUiBase, IUserProfilePolicyUi
 	/// </summary>
 	public UserLoginStatusUi? DefaultLoginStatus { get; set; }
 
-	public TwoFactorProviderUi? DefaultTwoFactorProvider { get; set; }
+	public TwoFactorProviderUi DefaultTwoFactorProvider { get; set; }
 
 	public CountryUi? DefaultCountry { get; set; }
 }

@@ -6,7 +6,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 /// </summary>
 public class ExchangeOnlineMailboxMailTipsUi
 {
-    public string Id { get; set; }
+    public Guid Id { get; set; }
     public string DisplayName { get; set; }
     public string MailTips { get; set; }
 }

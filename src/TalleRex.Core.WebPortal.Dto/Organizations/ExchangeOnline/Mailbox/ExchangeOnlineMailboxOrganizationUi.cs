@@ -9,6 +9,6 @@ public class ExchangeOnlineMailboxOrganizationUi
     public string Department { get; set; }
     public string Company { get; set; }
     public string Manager { get; set; }
-    public string[] DirectReports { get; set; }
+    public string DirectReports { get; set; }
     public ExchangeOnlineMailboxTableItemUi[] ManagerCandidates { get; set; }
 }

@@ -22,5 +22,6 @@ public interface IUserProfilePolicyUi
     bool MobilePhoneRequired { get; set; }
     bool FaxRequired { get; set; }
     MailFormatUi DefaultMailFormat { get; set; }
+    TwoFactorProviderUi DefaultTwoFactorProvider { get; set; }
     CountryUi DefaultCountry { get; set; }
 }
