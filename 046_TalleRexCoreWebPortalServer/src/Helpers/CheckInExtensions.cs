@@ -1,5 +1,3 @@
-using TalleRex.Base.Common.Constants;
-using TalleRex.Base.Common.Extensions;
 using TalleRex.Core.WebPortal.Dto.CheckIn;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Server.Mapper;
