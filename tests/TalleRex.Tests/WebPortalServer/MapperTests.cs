@@ -1,4 +1,5 @@
 using TalleRex.Core.WebPortal.Server.Mapper;
+using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
 using TalleRex.EnterpriseServer.Base.Users;
 
 namespace TalleRex.Tests.WebPortalServer;
@@ -17,5 +18,28 @@ public class MapperTests
 		Assert.Contains(nameof(UnmappedModel), error.Message);
 		Assert.Contains(nameof(UserSettings), error.Message);
 		Assert.Throws<ArgumentNullException>(() => WebMapperDispatch.ToUserSettings(null));
+	}
+
+	// The audit log grid (ObjectAuditLogController) shows the stored UTC time in the server's local time.
+	[Fact]
+	public void Audit_log_row_shows_its_utc_time_as_local_time()
+	{
+		var utc = new DateTime(2024, 3, 1, 10, 0, 0, DateTimeKind.Unspecified);
+
+		var row = WebMapper.ToObjectAuditLogGridRowUi(new ObjectAuditLogGridRow { Id = 7, Message = "changed", CreateDateUtc = utc });
+
+		Assert.Equal(DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime(), row.CreateDate);
+		Assert.Equal("changed", row.Message);
+		Assert.Equal(7, row.Id);
+	}
+
+	// Display preferences: a page size that is no number falls back to the default.
+	[Fact]
+	public void Display_policy_falls_back_to_the_default_page_size_for_text_that_is_no_number()
+	{
+		var settings = new UserSettings();
+		settings[UserSettings.GRID_ITEMS] = "abc";
+
+		Assert.Equal(UserSettings.ITEMS_PER_PAGE_DEFAULT, WebMapper.ToDisplayPolicyUi(settings).GridItemsPerPage);
 	}
 }
