@@ -1,13 +1,10 @@
 using System.ComponentModel.DataAnnotations;
 using System.Globalization;
 using TalleRex.Core.WebPortal.Client.Shared.Organization.EmailAddress;
-using TalleRex.Core.WebPortal.Client.Shared.Validators;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
-using TalleRex.Core.WebPortal.Client.Shared.Organization.Validators;
-using TalleRex.Core.WebPortal.Client.Shared.Validators.LocalisedValidators;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Shared;

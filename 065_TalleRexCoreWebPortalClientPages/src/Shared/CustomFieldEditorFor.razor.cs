@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Components.Validation;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.CustomFields;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 

@@ -2,7 +2,6 @@
 
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Services;
-using TalleRex.Core.WebPortal.Components.Filter;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
