@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Shared.Mail;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.WebApplication;
 
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Shared.Mail;

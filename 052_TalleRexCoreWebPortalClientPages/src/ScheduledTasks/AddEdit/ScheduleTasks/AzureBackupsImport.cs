@@ -29,7 +29,7 @@ public class AzureBackupsImport : ScheduleTaskBase
         __builder.AddComponentParameter(1, "Label", LocalizationHelper.Localize<AzureBackupsImport>(this, nameof(OrgId)));
         __builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <TextInput>
-            __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput<string>>(3);
+            __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
             __builder2.AddComponentParameter(4, "Value", _orgId);
             __builder2.AddComponentParameter(5, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _orgId = __value, _orgId)));
             __builder2.CloseComponent();

@@ -86,7 +86,7 @@ public class AzureBudget : ScheduleTaskBase
         __builder.AddComponentParameter(18, "Label", LocalizationHelper.Localize<AzureBudget>(this, "AdminEmails"));
         __builder.AddAttribute(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <TextInput>
-            __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput<string>>(20);
+            __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(20);
             __builder2.AddComponentParameter(21, "Value", _adminEmails);
             __builder2.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _adminEmails = __value, _adminEmails)));
             __builder2.CloseComponent();

@@ -43,7 +43,7 @@ public class AzurePlanUtilizationRecordsUpdate : ScheduleTaskBase
             __builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(0);
             __builder.AddComponentParameter(1, "Label", (object?)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(LocalizationHelper.Localize<AzurePlanUtilizationRecordsUpdate>(this, "Email", (string?)null)));
             __builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
-                                          __builder2!.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput<string>>(3);
+                                          __builder2!.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
                                           __builder2.AddComponentParameter(4, "Value", (object?)_email);
                                           __builder2.AddComponentParameter(5, "ValueChanged", (object?)Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object) this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, _email)));
                                           __builder2.CloseComponent();

@@ -4,7 +4,6 @@ using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Account;
-using TalleRex.Core.WebPortal.Controllers.Logging;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 

@@ -1,13 +1,10 @@
-using TalleRex.Base.IoC;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Azure;
-using TalleRex.Core.WebPortal.Controllers.Organizations.Azure.Base;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure;
-using TalleRex.Core.WebPortal.Dto.Organizations.Azure.Base;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
