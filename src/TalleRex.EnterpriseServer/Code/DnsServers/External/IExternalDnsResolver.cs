@@ -8,6 +8,11 @@ namespace TalleRex.EnterpriseServer.Code.DnsServers.External;
 /// </summary>
 public interface IExternalDnsResolver
 {
+    /// <summary>
+    /// The records of <paramref name="name"/> of the given type. <paramref name="itemId"/> is the organization whose
+    /// domain policy (resolvers, timeout, retries) applies; 0 when the lookup is for no organization (the WebDAV
+    /// portal's RDS feed discovery by a login's domain), which takes the system's policy.
+    /// </summary>
     Task<ExternalDnsLookupResult> LookupDnsRecords(int itemId, string name, DnsRecordType recordType);
     Task<DnssecStatusResult> GetDnssecStatus(int itemId, string domain);
 }
