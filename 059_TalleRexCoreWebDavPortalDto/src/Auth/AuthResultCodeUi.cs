@@ -1,7 +1,7 @@
 namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
     /// <summary>
-    /// Value 4 is skipped and InvalidRecaprcha is pinned to 5, so the values that follow it are 6
+    /// InvalidModel is 4 and InvalidRecaprcha is pinned to 5, so the values that follow it are 6
     /// and 7.
     /// </summary>
     public enum AuthResultCodeUi
@@ -10,6 +10,7 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
         TwoFactorRequired,
         InvalidLoginPassword,
         InvalidTwoFactor,
+        InvalidModel,
         InvalidRecaprcha = 5,
         AuthenticatorOtpNotSetup,
         TwoFactorResendTooSoon

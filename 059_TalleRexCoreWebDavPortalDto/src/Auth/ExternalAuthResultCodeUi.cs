@@ -1,13 +1,14 @@
 namespace TalleRex.Core.WebDavPortal.Dto.Auth
 {
     /// <summary>
-    /// Value 3 is skipped and Error is pinned to 4.
+    /// Failed is 3 and Error is pinned to 4.
     /// </summary>
     public enum ExternalAuthResultCodeUi
 	{
 		Success,
 		NotAssociated,
 		Redirect,
+		Failed,
 		Error = 4
 	}
 }

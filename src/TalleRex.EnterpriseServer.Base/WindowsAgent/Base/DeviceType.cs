@@ -8,4 +8,6 @@ public enum DeviceType
     AzureVM,
     Windows,
     AndroidPhone,
+    /// <summary>A device signed in through the portal's device code flow (AuthController.CompleteDeviceAuth).</summary>
+    Agent,
 }

@@ -233,8 +233,8 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
                 severity: ClientAuditLogPolicy.Severity(severity.ToAuditLogSeverity(), isAuthenticated),
                 source: AuditLogSource.WebDAVPortalClient,
                 taskName: taskName.ToString(),
-                itemExtId: refId?.ToString("D9"),
-                description: ClientAuditLogPolicy.Message(message, GetClientIP(), isAuthenticated));
+                itemName: refId?.ToString("D9"),
+                message: ClientAuditLogPolicy.Message(message, GetClientIP(), isAuthenticated));
         }
 
         private string GetClientIP()
@@ -335,7 +335,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
             catch (Exception ex)
             {
                 await _proxies.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.WebDAVPortal,
-                    "ExternalLoginAssociation", description: ex.Message);
+                    "ExternalLoginAssociation", null, ex.Message);
                 CleanupExternalLoginSessionValues();
                 Response.Redirect(basePath + "?externalLoginAssociated=false");
             }
@@ -365,7 +365,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
                         return;
                     }
                     await _proxies.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.WebDAVPortal,
-                        "ExternalLogin", description: "External login redirect retry limit reached.");
+                        "ExternalLogin", null, "External login redirect retry limit reached.");
                     authResult = new ExternalAuthResultUi
                     {
                         Result = ExternalAuthResultCodeUi.Failed
@@ -379,7 +379,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
             catch (Exception ex)
             {
                 await _proxies.Auth.WriteAuditLogAsync(AuditLogSeverity.Warning, AuditLogSource.WebDAVPortal,
-                    "ExternalLogin", description: ex.Message);
+                    "ExternalLogin", null, ex.Message);
                 authResult = new ExternalAuthResultUi
                 {
                     Result = ExternalAuthResultCodeUi.Failed
@@ -540,7 +540,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
         [HttpPost]
         public async Task<PasswordPolicy> GetPasswordPolicy(string userName, string code)
         {
-            var authResult = await _proxies.WebDavAuth.GetPasswordPolicyAsync(userName, code, clientIP: GetClientIP());
+            var authResult = await _proxies.WebDavAuth.GetPasswordPolicyAsync(userName, code, recaptcha: null, ip: GetClientIP());
             return authResult.Result.ToPasswordPolicy();
         }
 
@@ -624,7 +624,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
         [HttpPost]
         public async Task<AuthResultBaseUi<DropDownItem[]>> GetPasswordRestoreTypes(string userName, string recaptcha)
         {
-            var result = await _proxies.WebDavAuth.GetPasswordRestoreTypesAsync(userName, recaptcha, clientIP: GetClientIP());
+            var result = await _proxies.WebDavAuth.GetPasswordRestoreTypesAsync(userName, recaptcha, ip: GetClientIP());
             return new AuthResultBaseUi<DropDownItem[]>
             {
                 IsRecaptchaRequired = result.IsRecaptchaRequired,
@@ -844,7 +844,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
             try
             {
                 var refreshResult = _esAuth.GenerateRefreshTokenForUser(userName);
-                if (refreshResult.Result == JwtAuthResultCode.Ok)
+                if (refreshResult.Result == JwtAuthResultCode.Successful)
                 {
                     tokenResult.RefreshToken = refreshResult.RefreshToken;
                     tokenResult.RefreshTokenExpiration = refreshResult.RefreshTokenExpires;

@@ -16,7 +16,7 @@ public static partial class WebDavMapper
     /// Builds the login DTO from the model, then stamps the caller's IP, which the model does not
     /// carry, so the generated mapping never sees it.
     /// </summary>
-    public static WebDavAuthLogin ToWebDavAuthLogin(LoginModel login, string ip)
+    public static WebDavAuthLogin ToWebDavAuthLogin(this LoginModel login, string ip)
     {
         var result = ToWebDavAuthLoginWithoutIp(login);
         result.Ip = ip;
@@ -31,19 +31,19 @@ public static partial class WebDavMapper
     [MapProperty(nameof(LoginModel.TwoFactorProvider), nameof(WebDavAuthLogin.TwoFactorProvider))]
     private static partial WebDavAuthLogin ToWebDavAuthLoginWithoutIp(LoginModel login);
 
-    public static partial AuthResultUi ToAuthResultUi(WebDavAuthResult result);
+    public static partial AuthResultUi ToAuthResultUi(this WebDavAuthResult result);
 
-    public static partial ExternalAuthResultUi ToExternalAuthResultUi(ExternalAuthResult result);
+    public static partial ExternalAuthResultUi ToExternalAuthResultUi(this ExternalAuthResult result);
 
-    public static partial PasswordPolicy ToPasswordPolicy(UserPasswordPolicy policy);
+    public static partial PasswordPolicy ToPasswordPolicy(this UserPasswordPolicy policy);
 
     public static partial UserPasswordPolicy ToUserPasswordPolicy(PasswordPolicy policy);
 
     public static partial AuthResultBaseUi<ReissueRestoreCodeResultUi> ToUi(
-        AuthResultBase<ReissueRestoreCodeResult> result);
+        this AuthResultBase<ReissueRestoreCodeResult> result);
 
     public static partial AuthResultBaseUi<RestorePasswordResultCodeUi> ToUi(
-        AuthResultBase<RestorePasswordResultCode> result);
+        this AuthResultBase<RestorePasswordResultCode> result);
 
     /// <summary>
     /// A null array yields an empty array rather than null, so callers can enumerate the result
@@ -92,7 +92,7 @@ public static partial class WebDavMapper
     /// Every branding field is read by key from the settings indexer, so a missing key behaves as
     /// that indexer does; settings must not be null.
     /// </summary>
-    public static BrandingPolicy ToBrandingPolicy(UserSettings settings)
+    public static BrandingPolicy ToBrandingPolicy(this UserSettings settings)
     {
         return new BrandingPolicy()
         {
@@ -112,9 +112,9 @@ public static partial class WebDavMapper
         };
     }
 
-    public static partial AuditLogSeverity ToAuditLogSeverity(AuditLogSeverityUi severity);
+    public static partial AuditLogSeverity ToAuditLogSeverity(this AuditLogSeverityUi severity);
 
-    public static partial ExternalLoginType ToExternalLoginType(ExternalLoginTypeUi type);
+    public static partial ExternalLoginType ToExternalLoginType(this ExternalLoginTypeUi type);
 
     private static partial ExternalAuthResultCodeUi ToExternalAuthResultCodeUi(ExternalAuthResultCode code);
 
