@@ -13,22 +13,23 @@ using TalleRex.Tests.Providers;
 
 namespace TalleRex.Tests.WebDavPortal;
 
+/// <summary>Answers a TXT lookup of one name with a SPF record and the given text; other names have no records.</summary>
+internal sealed class TxtResolver(string name, string text) : IExternalDnsResolver
+{
+	public Task<ExternalDnsLookupResult> LookupDnsRecords(int itemId, string recordName, DnsRecordType recordType) =>
+		Task.FromResult(new ExternalDnsLookupResult
+		{
+			Records = recordName == name && recordType == DnsRecordType.TXT
+				? [new DnsRecord { RecordType = DnsRecordType.TXT, RecordData = "v=spf1 -all" }, new DnsRecord { RecordType = DnsRecordType.TXT, RecordData = text }]
+				: []
+		});
+
+	public Task<DnssecStatusResult> GetDnssecStatus(int itemId, string domain) => Task.FromResult(new DnssecStatusResult());
+}
+
 /// <summary>The WebDAV portal's remote app list: feed found by the login's _msradc TXT record, read, cached.</summary>
 public class RdsFeedServiceTests
 {
-	private sealed class TxtResolver(string name, string text) : IExternalDnsResolver
-	{
-		public Task<ExternalDnsLookupResult> LookupDnsRecords(int itemId, string recordName, DnsRecordType recordType) =>
-			Task.FromResult(new ExternalDnsLookupResult
-			{
-				Records = recordName == name && recordType == DnsRecordType.TXT
-					? [new DnsRecord { RecordType = DnsRecordType.TXT, RecordData = "v=spf1 -all" }, new DnsRecord { RecordType = DnsRecordType.TXT, RecordData = text }]
-					: []
-			});
-
-		public Task<DnssecStatusResult> GetDnssecStatus(int itemId, string domain) => Task.FromResult(new DnssecStatusResult());
-	}
-
 	private static (int, string, string) Reply(LoopbackHost.Request request, string feedXml) => request.PathAndQuery.Split('?')[0] switch
 	{
 		"/RDWeb/TalleRexFeedLogin/WebDavWebFeedLogin.aspx" => (200, " cookie-1 ", "text/plain"),
