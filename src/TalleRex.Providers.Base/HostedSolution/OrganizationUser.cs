@@ -10,6 +10,9 @@ public class OrganizationUser
     public string DomainUserName { get; set; }
     public int AccountId { get; set; }
     public string SamAccountName { get; set; }
+
+    /// <summary>The user's distinguished name in the directory it was read from (a remote AD synced by the Windows agent).</summary>
+    public string DistinguishedName { get; set; }
     public string DisplayName { get; set; }
     public bool IsO365Account { get; set; }
     public string AlternateEmailAddress { get; set; }

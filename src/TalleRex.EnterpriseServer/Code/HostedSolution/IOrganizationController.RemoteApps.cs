@@ -8,4 +8,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 public partial interface IOrganizationController
 {
     void SetExchangeAccountsRdsToken(int accountId, string tokenHash);
+
+    /// <summary>Whether the hash matches the one stored on the login's Exchange account in that organization.</summary>
+    TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps.ValidateRdsTokenResult ValidateRdsToken(string login, string tokenHash, int orgItemId);
 }
