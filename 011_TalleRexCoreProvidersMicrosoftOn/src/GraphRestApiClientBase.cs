@@ -14,7 +14,7 @@ using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 
-public class GraphRestApiClientBase
+public partial class GraphRestApiClientBase
 {
     /// <summary>
     /// Partner Center resource URL

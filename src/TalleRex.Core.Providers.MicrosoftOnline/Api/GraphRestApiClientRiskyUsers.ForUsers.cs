@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Helpers;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
@@ -13,6 +14,14 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api;
 /// </summary>
 public partial class GraphRestApiClientRiskyUsers
 {
+    /// <summary>
+    /// A client for a Graph access token already issued, with the same 300-second read window.
+    /// </summary>
+    public GraphRestApiClientRiskyUsers(string accessToken, IHttpClientFactory httpClientFactory) : base(accessToken, httpClientFactory)
+    {
+        RestApiClientLongTimeout.Timepout = IdentityProtectionReadTimeout;
+    }
+
     /// <summary>
     /// The risky-user records of these users. Only the first page (500 items) is read unless
     /// <paramref name="readAllPages"/> is set.

@@ -1,4 +1,5 @@
 using TalleRex.Core.Providers.MicrosoftOnline.Api;
+using TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
@@ -17,4 +18,13 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
 {
     private MicrosoftGraphApiClient MsGraphApi =>
         new MicrosoftGraphApiClient(TalleRexApplicationClientId, TalleRexApplicationClientSecret, CSPartnerId, true, HttpClientFactory);
+
+    /// <summary>
+    /// A Graph access token for the same directory and application (app-only, cached by OAuth2Utils until it
+    /// expires), for the REST clients built from a token (.46's risky-user reads, which name no tenant).
+    /// </summary>
+    private string MicrosoftGraphClientAccessToken =>
+        Task.Run(async () => await OAuth2Utils.GetAccessTokenForApp(CSPartnerId, "https://graph.microsoft.com/.default",
+            TalleRexApplicationClientId, TalleRexApplicationClientSecret, HttpClientFactory)).Result?["access_token"]?.ToString()
+        ?? throw new InvalidOperationException("Failed to obtain access token for Microsoft Graph.");
 }

@@ -13,6 +13,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi
         public string NextLink { get; set; }
         [JsonProperty("value")]
         public GraphRiskySignInsItem[] Items { get; set; }
+        /// <summary>The page's items under Graph's name for them (the same array as Items).</summary>
+        [JsonIgnore]
+        public GraphRiskySignInsItem[] Value => Items;
     }
 
     public class GraphRiskySignInsItem

@@ -14,6 +14,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi
         public string NextLink { get; set; }
         [JsonProperty("value")]
         public GraphRiskyUsersItem[] Items { get; set; }
+        /// <summary>The page's items under Graph's name for them (the same array as Items).</summary>
+        [JsonIgnore]
+        public GraphRiskyUsersItem[] Value => Items;
     }
 
     public class GraphRiskyUsersItem
@@ -36,5 +39,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi
         public string UserDisplayName { get; set; }
         [JsonProperty("userPrincipalName")]
         public string UserPrincipalName { get; set; }
+        /// <summary>Riskyusers items do not carry it (it is the user's own property): null unless the response holds it.</summary>
+        [JsonProperty("accountEnabled")]
+        public bool? AccountEnabled { get; set; }
+        [JsonIgnore]
+        public string DisplayName => UserDisplayName;
     }
 }
