@@ -1,12 +1,9 @@
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 /// <summary>
-/// One network adapter address of a device in a Defender device package.
+/// One network adapter address of a device in a Defender device package (the same fields as a Defender
+/// for Endpoint device's address).
 /// </summary>
-public class DefenderMachineIpAddress
+public class DefenderMachineIpAddress : WindowsDefenderMachineIpAddress
 {
-    public string IpAddress { get; set; }
-    public string MacAddress { get; set; }
-    public string OperationalStatus { get; set; }
-    public string Type { get; set; }
 }
