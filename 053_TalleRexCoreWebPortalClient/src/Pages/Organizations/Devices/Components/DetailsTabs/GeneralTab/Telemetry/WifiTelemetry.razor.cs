@@ -64,7 +64,7 @@ public partial class WifiTelemetry : ComponentBase
                     _dates = telemetryInfoUis.Select(x => x.Date).ToArray();
                     // A missing WifiSignal is plotted as 0 rather than skipped, which keeps
                     // _points aligned index-for-index with _dates.
-                    _points = telemetryInfoUis.Select(x => Math.Round(x.WifiSignal != null ? x.WifiSignal.SignalQuality : 0, 0)).ToArray();
+                    _points = telemetryInfoUis.Select(x => Math.Round(x.WifiSignal != null ? x.WifiSignal.SignalQuality : 0d, 0)).ToArray();
                 }
             }
         }
