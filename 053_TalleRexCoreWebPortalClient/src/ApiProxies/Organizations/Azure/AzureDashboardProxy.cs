@@ -29,14 +29,14 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// the field names the server binds, so renaming a parameter here changes the request.
     /// </summary>
     public virtual async Task<AzureResourcesDataChartUi> GetAzureCostByResourcesData(int orgItemId, int billingYear, int billingMonth, int currentDay, string resourceCategory, string resourceGroup, bool isSystemLevelMode, string[] resourceGroups, string subscriptions) =>
-        await Post<AzureResourcesDataChartUi>("Organizations/Azure/AzureDashboard/GetAzureCostByResourcesData", args: new { orgItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, subscriptions });
+        await Post<AzureResourcesDataChartUi>("Organizations/Azure/AzureDashboard/GetAzureCostByResourcesData", request: new { orgItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, subscriptions });
 
     /// <summary>
     /// Overload that forwards an optional cancellation token and timeout to the base call; the
     /// shorter overload sends neither.
     /// </summary>
     public virtual async Task<AzureResourcesDataChartUi> GetAzureCostByResourcesData(int orgItemId, int billingYear, int billingMonth, int currentDay, string resourceCategory, string resourceGroup, bool isSystemLevelMode, string[] resourceGroups, string subscriptions, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureResourcesDataChartUi>("Organizations/Azure/AzureDashboard/GetAzureCostByResourcesData", args: new { orgItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, subscriptions }, cancellationToken, timeout);
+        await Post<AzureResourcesDataChartUi>("Organizations/Azure/AzureDashboard/GetAzureCostByResourcesData", request: new { orgItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, subscriptions }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -44,10 +44,10 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// the two need different formatting on the caller side.
     /// </summary>
     public virtual async Task<FileInfoForDownload> GetConsumptionReportForDownload(int packageId, int orgItemId, DateTime workDate) =>
-        await Post<FileInfoForDownload>("Organizations/Azure/AzureDashboard/GetConsumptionReportForDownload", args: new { packageId, orgItemId, workDate });
+        await Post<FileInfoForDownload>("Organizations/Azure/AzureDashboard/GetConsumptionReportForDownload", request: new { packageId, orgItemId, workDate });
 
     public virtual async Task<FileInfoForDownload> GetConsumptionReportForDownload(int packageId, int orgItemId, DateTime workDate, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<FileInfoForDownload>("Organizations/Azure/AzureDashboard/GetConsumptionReportForDownload", args: new { packageId, orgItemId, workDate }, cancellationToken, timeout);
+        await Post<FileInfoForDownload>("Organizations/Azure/AzureDashboard/GetConsumptionReportForDownload", request: new { packageId, orgItemId, workDate }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -55,10 +55,10 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// them is left to the server.
     /// </summary>
     public virtual async Task<int> GenerateConsumptionReport(int orgItemId, int billingYearFrom, int billingMonthFrom, int billingYearTo, int billingMonthTo) =>
-        await Post<int>("Organizations/Azure/AzureDashboard/GenerateConsumptionReport", args: new { orgItemId, billingYearFrom, billingMonthFrom, billingYearTo, billingMonthTo });
+        await Post<int>("Organizations/Azure/AzureDashboard/GenerateConsumptionReport", request: new { orgItemId, billingYearFrom, billingMonthFrom, billingYearTo, billingMonthTo });
 
     public virtual async Task<int> GenerateConsumptionReport(int orgItemId, int billingYearFrom, int billingMonthFrom, int billingYearTo, int billingMonthTo, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<int>("Organizations/Azure/AzureDashboard/GenerateConsumptionReport", args: new { orgItemId, billingYearFrom, billingMonthFrom, billingYearTo, billingMonthTo }, cancellationToken, timeout);
+        await Post<int>("Organizations/Azure/AzureDashboard/GenerateConsumptionReport", request: new { orgItemId, billingYearFrom, billingMonthFrom, billingYearTo, billingMonthTo }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -66,17 +66,17 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// action must bind a single value, not a named field.
     /// </summary>
     public virtual async Task<DateTime?> GetAzureUtilizationLastTimeRecords(int orgItemId) =>
-        await PostNullable<DateTime?>("Organizations/Azure/AzureDashboard/GetAzureUtilizationLastTimeRecords", args: orgItemId);
+        await PostNullable<DateTime?>("Organizations/Azure/AzureDashboard/GetAzureUtilizationLastTimeRecords", arg: orgItemId);
 
     public virtual async Task<DateTime?> GetAzureUtilizationLastTimeRecords(int orgItemId, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await PostNullable<DateTime?>("Organizations/Azure/AzureDashboard/GetAzureUtilizationLastTimeRecords", args: orgItemId, cancellationToken, timeout);
+        await PostNullable<DateTime?>("Organizations/Azure/AzureDashboard/GetAzureUtilizationLastTimeRecords", arg: orgItemId, cancellationToken, timeout);
 
 
     public virtual async Task<BurnRateDataUi> GetAzureBurnRateData(int orgItemId, int billingYear, int billingMonth, int currentDay, bool isSystemLevelMode, string[] resourceGroups, string subscriptions) =>
-        await Post<BurnRateDataUi>("Organizations/Azure/AzureDashboard/GetAzureBurnRateData", args: new { orgItemId, billingYear, billingMonth, currentDay, isSystemLevelMode, resourceGroups, subscriptions });
+        await Post<BurnRateDataUi>("Organizations/Azure/AzureDashboard/GetAzureBurnRateData", request: new { orgItemId, billingYear, billingMonth, currentDay, isSystemLevelMode, resourceGroups, subscriptions });
 
     public virtual async Task<BurnRateDataUi> GetAzureBurnRateData(int orgItemId, int billingYear, int billingMonth, int currentDay, bool isSystemLevelMode, string[] resourceGroups, string subscriptions, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<BurnRateDataUi>("Organizations/Azure/AzureDashboard/GetAzureBurnRateData", args: new { orgItemId, billingYear, billingMonth, currentDay, isSystemLevelMode, resourceGroups, subscriptions }, cancellationToken, timeout);
+        await Post<BurnRateDataUi>("Organizations/Azure/AzureDashboard/GetAzureBurnRateData", request: new { orgItemId, billingYear, billingMonth, currentDay, isSystemLevelMode, resourceGroups, subscriptions }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -84,10 +84,10 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// field name must match the server parameter, not the sibling methods.
     /// </summary>
     public virtual async Task<PerDayStackDataUi> GetAzurePerDayPerResourceData(int orgItemId, int billingYear, int billingMonth, int currentDay, bool isAdminReport, string[] resourceGroups, string subscriptions) =>
-        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerResourceData", args: new { orgItemId, billingYear, billingMonth, currentDay, isAdminReport, resourceGroups, subscriptions });
+        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerResourceData", request: new { orgItemId, billingYear, billingMonth, currentDay, isAdminReport, resourceGroups, subscriptions });
 
     public virtual async Task<PerDayStackDataUi> GetAzurePerDayPerResourceData(int orgItemId, int billingYear, int billingMonth, int currentDay, bool isAdminReport, string[] resourceGroups, string subscriptions, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerResourceData", args: new { orgItemId, billingYear, billingMonth, currentDay, isAdminReport, resourceGroups, subscriptions }, cancellationToken, timeout);
+        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerResourceData", request: new { orgItemId, billingYear, billingMonth, currentDay, isAdminReport, resourceGroups, subscriptions }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -95,24 +95,24 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// year, month and current day.
     /// </summary>
     public virtual async Task<PerDayStackDataUi> GetAzurePerDayPerOrganizationData(int billingYear, int billingMonth, int currentDay) =>
-        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerOrganizationData", args: new { billingYear, billingMonth, currentDay });
+        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerOrganizationData", request: new { billingYear, billingMonth, currentDay });
 
     public virtual async Task<PerDayStackDataUi> GetAzurePerDayPerOrganizationData(int billingYear, int billingMonth, int currentDay, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerOrganizationData", args: new { billingYear, billingMonth, currentDay }, cancellationToken, timeout);
+        await Post<PerDayStackDataUi>("Organizations/Azure/AzureDashboard/GetAzurePerDayPerOrganizationData", request: new { billingYear, billingMonth, currentDay }, cancellationToken, timeout);
 
 
     public virtual async Task<ConsumedReportItemUi[]> GetAzureConsumedReports(int orgItemId, string date, bool isAdmin) =>
-        await Post<ConsumedReportItemUi[]>("Organizations/Azure/AzureDashboard/GetAzureConsumedReports", args: new { orgItemId, date, isAdmin });
+        await Post<ConsumedReportItemUi[]>("Organizations/Azure/AzureDashboard/GetAzureConsumedReports", request: new { orgItemId, date, isAdmin });
 
     public virtual async Task<ConsumedReportItemUi[]> GetAzureConsumedReports(int orgItemId, string date, bool isAdmin, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<ConsumedReportItemUi[]>("Organizations/Azure/AzureDashboard/GetAzureConsumedReports", args: new { orgItemId, date, isAdmin }, cancellationToken, timeout);
+        await Post<ConsumedReportItemUi[]>("Organizations/Azure/AzureDashboard/GetAzureConsumedReports", request: new { orgItemId, date, isAdmin }, cancellationToken, timeout);
 
 
     public virtual async Task<OrgUi[]> GetAllHostedOrganizations(int packageId, bool includeOrgWithEmptySettings) =>
-        await Post<OrgUi[]>("Organizations/Azure/AzureDashboard/GetAllHostedOrganizations", args: new { packageId, includeOrgWithEmptySettings });
+        await Post<OrgUi[]>("Organizations/Azure/AzureDashboard/GetAllHostedOrganizations", request: new { packageId, includeOrgWithEmptySettings });
 
     public virtual async Task<OrgUi[]> GetAllHostedOrganizations(int packageId, bool includeOrgWithEmptySettings, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<OrgUi[]>("Organizations/Azure/AzureDashboard/GetAllHostedOrganizations", args: new { packageId, includeOrgWithEmptySettings }, cancellationToken, timeout);
+        await Post<OrgUi[]>("Organizations/Azure/AzureDashboard/GetAllHostedOrganizations", request: new { packageId, includeOrgWithEmptySettings }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -120,8 +120,8 @@ public class AzureDashboardProxy : ProxyBase<IAzureDashboardController>, IAzureD
     /// named field.
     /// </summary>
     public virtual async Task<OrganizationUi[]> GetCloudFolderOrganizations(int userId) =>
-        await Post<OrganizationUi[]>("Organizations/Azure/AzureDashboard/GetCloudFolderOrganizations", args: userId);
+        await Post<OrganizationUi[]>("Organizations/Azure/AzureDashboard/GetCloudFolderOrganizations", request: userId);
 
     public virtual async Task<OrganizationUi[]> GetCloudFolderOrganizations(int userId, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<OrganizationUi[]>("Organizations/Azure/AzureDashboard/GetCloudFolderOrganizations", args: userId, cancellationToken, timeout);
+        await Post<OrganizationUi[]>("Organizations/Azure/AzureDashboard/GetCloudFolderOrganizations", request: userId, cancellationToken, timeout);
 }

@@ -25,10 +25,10 @@ public class AzureDomainServiceProxy : ProxyBase<IAzureDomainServiceController>,
     /// should use afterwards, not the one they sent.
     /// </summary>
     public virtual async Task<AzureDomainServiceModel> BindAzureDomainServiceControls(AzureDomainServiceModel model, int orgItemId) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/BindAzureDomainServiceControls", args: new { model, orgItemId });
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/BindAzureDomainServiceControls", request: new { model, orgItemId });
 
     public virtual async Task<AzureDomainServiceModel> BindAzureDomainServiceControls(AzureDomainServiceModel model, int orgItemId, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/BindAzureDomainServiceControls", args: new { model, orgItemId }, cancellationToken, timeout);
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/BindAzureDomainServiceControls", request: new { model, orgItemId }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -36,10 +36,10 @@ public class AzureDomainServiceProxy : ProxyBase<IAzureDomainServiceController>,
     /// resourceGroupName is sent as given.
     /// </summary>
     public virtual async Task<AzureVirtualNetworkUi[]> GetAzureVirtualNetworks(int orgItemId, string resourceGroupName) =>
-        await Post<AzureVirtualNetworkUi[]>("Organizations/Azure/AzureDomainService/GetAzureVirtualNetworks", args: new { orgItemId, resourceGroupName });
+        await Post<AzureVirtualNetworkUi[]>("Organizations/Azure/AzureDomainService/GetAzureVirtualNetworks", request: new { orgItemId, resourceGroupName });
 
     public virtual async Task<AzureVirtualNetworkUi[]> GetAzureVirtualNetworks(int orgItemId, string resourceGroupName, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureVirtualNetworkUi[]>("Organizations/Azure/AzureDomainService/GetAzureVirtualNetworks", args: new { orgItemId, resourceGroupName }, cancellationToken, timeout);
+        await Post<AzureVirtualNetworkUi[]>("Organizations/Azure/AzureDomainService/GetAzureVirtualNetworks", request: new { orgItemId, resourceGroupName }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -47,17 +47,17 @@ public class AzureDomainServiceProxy : ProxyBase<IAzureDomainServiceController>,
     /// answered by an updated model.
     /// </summary>
     public virtual async Task<AzureDomainServiceModel> CreateDomainService(int orgItemId, AzureDomainServiceModel model) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CreateDomainService", args: new { orgItemId, model });
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CreateDomainService", request: new { orgItemId, model });
 
     public virtual async Task<AzureDomainServiceModel> CreateDomainService(int orgItemId, AzureDomainServiceModel model, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CreateDomainService", args: new { orgItemId, model }, cancellationToken, timeout);
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CreateDomainService", request: new { orgItemId, model }, cancellationToken, timeout);
 
 
     public virtual async Task<AzureDomainServiceModel> RemoveDomainService(int orgItemId, AzureDomainServiceModel model) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/RemoveDomainService", args: new { orgItemId, model });
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/RemoveDomainService", request: new { orgItemId, model });
 
     public virtual async Task<AzureDomainServiceModel> RemoveDomainService(int orgItemId, AzureDomainServiceModel model, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/RemoveDomainService", args: new { orgItemId, model }, cancellationToken, timeout);
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/RemoveDomainService", request: new { orgItemId, model }, cancellationToken, timeout);
 
 
     /// <summary>
@@ -65,15 +65,15 @@ public class AzureDomainServiceProxy : ProxyBase<IAzureDomainServiceController>,
     /// one reaches a different server action.
     /// </summary>
     public virtual async Task<AzureDomainServiceModel> CancelPendingCreateDomainService(int orgItemId, AzureDomainServiceModel model) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingCreateDomainService", args: new { orgItemId, model });
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingCreateDomainService", request: new { orgItemId, model });
 
     public virtual async Task<AzureDomainServiceModel> CancelPendingCreateDomainService(int orgItemId, AzureDomainServiceModel model, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingCreateDomainService", args: new { orgItemId, model }, cancellationToken, timeout);
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingCreateDomainService", request: new { orgItemId, model }, cancellationToken, timeout);
 
 
     public virtual async Task<AzureDomainServiceModel> CancelPendingRemoveDomainService(int orgItemId, AzureDomainServiceModel model) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingRemoveDomainService", args: new { orgItemId, model });
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingRemoveDomainService", request: new { orgItemId, model });
 
     public virtual async Task<AzureDomainServiceModel> CancelPendingRemoveDomainService(int orgItemId, AzureDomainServiceModel model, CancellationToken? cancellationToken, TimeSpan? timeout) =>
-        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingRemoveDomainService", args: new { orgItemId, model }, cancellationToken, timeout);
+        await Post<AzureDomainServiceModel>("Organizations/Azure/AzureDomainService/CancelPendingRemoveDomainService", request: new { orgItemId, model }, cancellationToken, timeout);
 }
