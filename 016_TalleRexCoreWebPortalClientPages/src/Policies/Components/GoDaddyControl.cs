@@ -1,5 +1,4 @@
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
-using TalleRex.Core.WebPortal.Components.FormControls.EditorWithLabelFor;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;

@@ -19,7 +19,7 @@ public class TwoFactorProvidersSelector : Select2Base<Select2Item, string>
     /// All providers.
     /// </summary>
     private static IEnumerable<TwoFactorProviders> AllProviders =>
-        Enum.GetValues<TwoFactorProviders>().Where(x => x != TwoFactorProviders.None);
+        Enum.GetValues<TwoFactorProviders>().Where(x => x != TwoFactorProviders.NoneCode);
 
     /// <inheritdoc />
     protected override async Task OnInitializedAsync()

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Services;
-using TalleRex.Core.WebPortal.Components.Core;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.SimpleTable;

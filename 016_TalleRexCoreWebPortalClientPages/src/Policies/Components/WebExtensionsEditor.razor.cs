@@ -1,6 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Client.Components;
-using TalleRex.Core.WebPortal.Components.Core;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.WebPolicies;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;

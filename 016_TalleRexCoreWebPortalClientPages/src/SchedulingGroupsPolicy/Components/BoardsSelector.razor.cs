@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
-using TalleRex.Core.WebPortal.Components.FormControls.Select2.Dropdown;
 using TalleRex.Core.WebPortal.Controllers.ConnectWise;
 using TalleRex.Core.WebPortal.Dto.ConnectWise;
 using TalleRex.Core.WebPortal.Shared.Helpers;

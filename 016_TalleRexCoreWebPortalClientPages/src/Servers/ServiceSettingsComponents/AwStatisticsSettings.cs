@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsCompo
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Dto.ServiceItemSettings.ServiceSettings;
 using EditContext = Microsoft.AspNetCore.Components.Forms.EditContext;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents

@@ -15,7 +15,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Components.FormElements;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 using PortalEditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm;

@@ -9,7 +9,6 @@ using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsCompo
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Controllers.Web;
-using TalleRex.Core.WebPortal.Dto.ServiceItemSettings.ServiceSettings;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using EditContext = Microsoft.AspNetCore.Components.Forms.EditContext;
 

@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Core.WebPortal.Components.ActionMenu;
-using TalleRex.Core.WebPortal.Components.Calendar;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.SystemSettings;

@@ -21,13 +21,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Docume
     using global::TalleRex.Core.WebPortal.Controllers.Account;
     using global::TalleRex.Core.WebPortal.Controllers.Documentation;
     using global::TalleRex.Core.WebPortal.Controllers.Settings.Policies;
-    using global::TalleRex.Core.WebPortal.Dto.Account;
     using global::TalleRex.Core.WebPortal.Dto.Settings.Policies;
     using global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
-    using global::TalleRex.Core.WebPortal.Shared.Account;
     using global::TalleRex.Core.WebPortal.Shared.Helpers;
-    using global::TalleRex.Core.WebPortal.Shared.Policies;
-    using global::TalleRex.Core.WebPortal.Shared.UserPermissions;
 
     public partial class AuthorizerPolicy : ControlBase<AuthorizerPolicyUi>, IDisposable
     {

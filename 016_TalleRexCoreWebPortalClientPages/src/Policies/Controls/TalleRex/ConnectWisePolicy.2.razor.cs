@@ -1,12 +1,8 @@
 using BlazorComponentBus;
 using Microsoft.AspNetCore.Components.Forms;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Services.Settings.Policies.TalleRex;
-using TalleRex.Core.WebPortal.Client.Services.Settings.Policies.TalleRex.Componenets;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
-using TalleRex.Core.WebPortal.Dto.Settings.Policies.BrilalinMonitors;
-using TalleRex.Core.WebPortal.Shared.Helpers.OptionalValue;
 using Newtonsoft.Json;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleRex;

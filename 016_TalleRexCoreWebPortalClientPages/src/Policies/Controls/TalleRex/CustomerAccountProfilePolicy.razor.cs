@@ -12,8 +12,6 @@ using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Dto.Authentication;
-using TalleRex.Core.WebPortal.Dto.Channels;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleRex

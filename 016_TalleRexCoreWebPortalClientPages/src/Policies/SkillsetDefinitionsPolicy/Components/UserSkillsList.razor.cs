@@ -16,7 +16,6 @@ using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 

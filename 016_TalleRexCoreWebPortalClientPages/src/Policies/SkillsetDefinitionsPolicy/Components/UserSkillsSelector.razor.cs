@@ -2,10 +2,8 @@ using BlazorComponentBus;
 
 using Microsoft.AspNetCore.Components;
 
-using TalleRex.Core.WebPortal.Components.Base;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
-using TalleRex.Core.WebPortal.Components.Interface;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.ConnectWise;
 using TalleRex.Core.WebPortal.Dto.SchedulingGroups;
