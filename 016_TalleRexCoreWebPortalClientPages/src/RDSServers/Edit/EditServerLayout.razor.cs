@@ -4,7 +4,6 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.NavTabs;
 using TalleRex.Core.WebPortal.Shared.Common;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Consts.Types;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 

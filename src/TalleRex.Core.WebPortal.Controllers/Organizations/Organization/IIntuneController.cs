@@ -29,7 +29,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization
 
         Task<IntuneComplianceAgentlessProfileUi> GetIntuneComplianceAgentlessProfile(int profileId);
 
-        Task<TablePagedDataUi<IntuneEspProfileUi>> GetEspProfiles(TableSearchPagedFilter filter, int? orgItemId);
+        Task<TablePagedDataUi<IntuneEspProfileUi>> GetEspProfiles(TableSearchPagedFilter filter, int? orgItemId = null);
 
         Task<IntuneEspProfileUi> GetEspProfile(int id);
 

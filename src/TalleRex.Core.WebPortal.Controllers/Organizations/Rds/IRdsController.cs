@@ -59,7 +59,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Rds
 
         Task DetachRdsServer(int serverId);
 
-        Task AddRdsServer(RdsServerUi model, int? orgItemId);
+        Task AddRdsServer(RdsServerUi model, int? orgItemId = null);
 
         Task<ServiceInfoUi[]> GetAzureServices();
 

@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Settings.Policies
 
         Task<int> AddRetentionPolicyTag(int? itemId, RetentionPolicyTagUi tag);
 
-        Task<RetentionPolicyTagUi[]> GetRetentionPolicyTags(int? itemId);
+        Task<RetentionPolicyTagUi[]> GetRetentionPolicyTags(int? itemId = null);
 
         Task<RetentionPolicyTagUi> GetRetentionPolicyTag(int? itemId, int tagId);
 

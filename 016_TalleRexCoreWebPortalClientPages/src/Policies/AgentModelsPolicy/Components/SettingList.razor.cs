@@ -96,7 +96,7 @@ public class SettingList : ComponentBase
                 AgentModelSettings chatCompletionModel = list.First();
                 // `Type.Value` throws on a null type. That exception is caught below and shown as
                 // an error toast, not as the type-mismatch warning.
-                if (chatCompletionModel.Type.Value != AgentModelType.CHAT_COMPLETION)
+                if (chatCompletionModel.Type.Value != AgentModelType.Completion)
                 {
                     await JsHelper.ToastError(Js,
                         LocalizationHelper.Localize<SettingList>(this, "SetNotCompletionModelSelectedError"));
@@ -143,7 +143,7 @@ public class SettingList : ComponentBase
                 // An embedding model selected for this action is rejected here, as a completion
                 // model is in the chat default action, so each default only ever receives its own
                 // model type.
-                if (model.Type.Value != AgentModelType.EMBEDDING)
+                if (model.Type.Value != AgentModelType.Embedding)
                 {
                     await JsHelper.ToastError(Js,
                         LocalizationHelper.Localize<SettingList>(this, "SetNotEmbeddingModelSelectedError"));

@@ -13,18 +13,13 @@ using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Documentation.Components;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleRex.UserAutomationIntegrationPolicy.Components;
-using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Shared.Components;
-using TalleRex.Core.WebPortal.Client.Shared.Components;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Components.Loading;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
-using TalleRex.Core.WebPortal.Components.FormControls.Typeahead;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.AutomationIntegration;
-using TalleRex.Core.WebPortal.Controllers.AutomationIntegration.Models;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.AutomationIntegration;
 using TalleRex.Core.WebPortal.Dto.Common;
@@ -84,7 +79,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
 
                 // A provider with no stored client gets an empty one tagged with its provider, so
                 // the panels and the later save always have an object to bind to.
-                _microsoftPowerAutomateClient = await AutomationController.GetAutomationClient(AutomationConnectorProviderUi.MicrosoftPowerAutomate) ?? new AutomationClientUi { Provider = AutomationConnectorProviderUi.MicrosoftPowerAutomate };
+                _microsoftPowerAutomateClient = await AutomationController.GetAutomationClient(AutomationConnectorProviderUi.PowerAutomate) ?? new AutomationClientUi { Provider = AutomationConnectorProviderUi.PowerAutomate };
                 _zapierClient = await AutomationController.GetAutomationClient(AutomationConnectorProviderUi.Zapier) ?? new AutomationClientUi { Provider = AutomationConnectorProviderUi.Zapier };
 
                 await base.OnInitializedAsync();
@@ -223,7 +218,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
             {
                 // Each connector gets its own getter and setter pairs for its replace flag and
                 // table, so one RenderConnectorPanel method can serve both connectors.
-                RenderConnectorPanel(builder, 0, "MicrosoftPowerAutomateSection", AutomationConnectorProviderUi.MicrosoftPowerAutomate, _microsoftPowerAutomateClient,
+                RenderConnectorPanel(builder, 0, "MicrosoftPowerAutomateSection", AutomationConnectorProviderUi.PowerAutomate, _microsoftPowerAutomateClient,
                     () => _replacePowerAutomateSecret, value => _replacePowerAutomateSecret = value,
                     () => _powerAutomateTable, table => _powerAutomateTable = table);
 
