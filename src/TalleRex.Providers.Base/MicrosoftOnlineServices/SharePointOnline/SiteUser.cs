@@ -9,4 +9,7 @@ public class SiteUser
     public string UserPrincipalName { get; set; }
     public string Title { get; set; }
     public string Email { get; set; }
+    public bool IsSiteAdmin { get; set; }
+    public int Id { get; set; }
+    public string TypeId { get; set; }
 }

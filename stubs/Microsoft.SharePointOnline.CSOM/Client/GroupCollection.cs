@@ -1,0 +1,24 @@
+// Stand-in for the SharePoint Online client object model (package Microsoft.SharePointOnline.CSOM): the real one talks to
+// SharePoint Online, a remote service not reachable here, and is not rebuilt. Written from the calls of the project's own
+// code (SharePointOnlineApiClient) so that this code runs: client objects hold the values the code sets, Load and the
+// object methods queue a request on the context, ExecuteQuery runs and records the queued requests, collections start empty.
+namespace Microsoft.SharePoint.Client;
+
+public class GroupCollection : ClientObjectCollection<Group>
+{
+    public GroupCollection(ClientRuntimeContext context = null) : base(context)
+    {
+    }
+
+    /// <summary>The group with this name; for a name the site does not hold, a group object that is not in the site.</summary>
+    public Group GetByName(string name)
+    {
+        return Items.FirstOrDefault(g => string.Equals(g.Title, name, StringComparison.OrdinalIgnoreCase))
+               ?? new Group(Context) { Title = name, LoginName = name };
+    }
+
+    public void Add(Group group)
+    {
+        Items.Add(group);
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the SharePoint Online client object model (package Microsoft.SharePointOnline.CSOM): the real one talks to
+// SharePoint Online, a remote service not reachable here, and is not rebuilt. Written from the calls of the project's own
+// code (SharePointOnlineApiClient) so that this code runs: client objects hold the values the code sets, Load and the
+// object methods queue a request on the context, ExecuteQuery runs and records the queued requests, collections start empty.
+namespace Microsoft.SharePoint.Client;
+
+/// <summary>The permission levels of one role assignment.</summary>
+public class RoleDefinitionBindingCollection : ClientObjectCollection<RoleDefinition>
+{
+    public RoleDefinitionBindingCollection(ClientRuntimeContext context = null) : base(context)
+    {
+    }
+
+    public void Add(RoleDefinition roleDefinition)
+    {
+        Items.Add(roleDefinition);
+    }
+
+    public void Remove(RoleDefinition roleDefinition)
+    {
+        Items.Remove(roleDefinition);
+    }
+}

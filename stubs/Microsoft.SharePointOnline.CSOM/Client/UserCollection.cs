@@ -1,0 +1,20 @@
+// Stand-in for the SharePoint Online client object model (package Microsoft.SharePointOnline.CSOM): the real one talks to
+// SharePoint Online, a remote service not reachable here, and is not rebuilt. Written from the calls of the project's own
+// code (SharePointOnlineApiClient) so that this code runs: client objects hold the values the code sets, Load and the
+// object methods queue a request on the context, ExecuteQuery runs and records the queued requests, collections start empty.
+namespace Microsoft.SharePoint.Client;
+
+public class UserCollection : ClientObjectCollection<User>
+{
+    public UserCollection(ClientRuntimeContext context = null) : base(context)
+    {
+    }
+
+    /// <summary>Adds the user (once) to the site users or to the group that holds this collection.</summary>
+    public User AddUser(User user)
+    {
+        if (!Items.Contains(user))
+            Items.Add(user);
+        return user;
+    }
+}

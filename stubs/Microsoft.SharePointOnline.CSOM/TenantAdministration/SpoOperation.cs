@@ -1,0 +1,17 @@
+// Stand-in for the SharePoint Online client object model (package Microsoft.SharePointOnline.CSOM): the real one talks to
+// SharePoint Online, a remote service not reachable here, and is not rebuilt. Written from the calls of the project's own
+// code (SharePointOnlineApiClient) so that this code runs: client objects hold the values the code sets, Load and the
+// object methods queue a request on the context, ExecuteQuery runs and records the queued requests, collections start empty.
+using Microsoft.SharePoint.Client;
+
+namespace Microsoft.Online.SharePoint.TenantAdministration;
+
+/// <summary>A tenant operation (site creation or removal); complete once the query that carries it is executed.</summary>
+public class SpoOperation : ClientObject
+{
+    public SpoOperation(ClientRuntimeContext context = null) : base(context)
+    {
+    }
+
+    public bool IsComplete { get; set; }
+}
