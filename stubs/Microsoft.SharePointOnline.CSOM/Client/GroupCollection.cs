@@ -16,9 +16,4 @@ public class GroupCollection : ClientObjectCollection<Group>
         return Items.FirstOrDefault(g => string.Equals(g.Title, name, StringComparison.OrdinalIgnoreCase))
                ?? new Group(Context) { Title = name, LoginName = name };
     }
-
-    public void Add(Group group)
-    {
-        Items.Add(group);
-    }
 }

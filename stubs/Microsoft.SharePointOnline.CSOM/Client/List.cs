@@ -19,7 +19,6 @@ public class List : ClientObject
     public int ItemCount { get; set; }
     public DateTime LastItemModifiedDate { get; set; }
     public string DefaultViewUrl { get; set; }
-    public bool HasUniqueRoleAssignments { get; set; }
     public RoleAssignmentCollection RoleAssignments { get; }
 
     /// <summary>The items the query selects; the list holds no items here, so the collection is empty.</summary>
@@ -36,7 +35,6 @@ public class List : ClientObject
         {
             if (!copyRoleAssignments)
                 RoleAssignments.Clear();
-            HasUniqueRoleAssignments = true;
         }
 
         if (Context == null)

@@ -16,9 +16,4 @@ public class ListCollection : ClientObjectCollection<List>
         return Items.FirstOrDefault(l => string.Equals(l.Title, title, StringComparison.OrdinalIgnoreCase))
                ?? new List(Context) { Title = title };
     }
-
-    public void Add(List list)
-    {
-        Items.Add(list);
-    }
 }
