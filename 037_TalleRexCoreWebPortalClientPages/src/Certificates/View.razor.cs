@@ -552,7 +552,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Certificates
         string GetEditPage() => UrlInfo.BuildUrl(
             Control.DocumentationCertificates_Edit,
             userId: UserId,
-            parameters: new QueryParams
+            queryParams: new QueryParams
             {
                 { QueryParam.DocumentationCertificates_CertificateId, $"{CertificateId}" },
             });

@@ -173,7 +173,7 @@ public partial class View : IDisposable
 
     private string GetEditPage()
     {
-        return UrlInfo.BuildUrl(Control.DocumentationPasswords_Edit, UserId, qs: new QueryParams
+        return UrlInfo.BuildUrl(Control.DocumentationPasswords_Edit, UserId, queryParams: new QueryParams
         {
             { QueryParam.DocumentationPasswords_PasswordId, $"{PasswordId}" }
         });

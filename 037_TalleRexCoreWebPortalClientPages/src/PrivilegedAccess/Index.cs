@@ -337,7 +337,7 @@ public partial class Index
             if (NavigationManager is null)
                 throw new Exception("NavigationManager is not injected");
 
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.DocumentationPrivilegedAccessManagement_RequestConfirm, UserId, qps: qps));
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.DocumentationPrivilegedAccessManagement_RequestConfirm, UserId, queryParams: qps));
         }
         catch (Exception ex)
         {

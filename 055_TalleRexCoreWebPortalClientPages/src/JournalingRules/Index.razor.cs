@@ -139,7 +139,7 @@ public class Index : ComponentBase
             { QueryParam.SpaceExchangeServer_Name, name }
         };
 
-        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoJournalingRuleEdit, spaceId: OrgItemId, packageId: PackageId, additionalParams: queryParams);
+        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoJournalingRuleEdit, orgItemId: OrgItemId, packageId: PackageId, queryParams: queryParams);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -184,7 +184,7 @@ public class Index : ComponentBase
         // The add button is governed by add access, separately from the page's view access.
         builder.AddComponentParameter(13, "Access", (AuthAccessType?)AuthAccessType.Add);
         builder.AddComponentParameter(14, "IconClass", Icons.Class(IconUi.OperatingTimes, IconSize.Medium));
-        builder.AddComponentParameter(15, "Url", UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoJournalingRuleCreate, spaceId: OrgItemId, packageId: PackageId));
+        builder.AddComponentParameter(15, "Url", UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoJournalingRuleCreate, orgItemId: OrgItemId, packageId: PackageId));
         builder.AddAttribute(16, "ChildContent", (RenderFragment)(label => label.AddContent(17, this.Localize("Button_Add"))));
         builder.CloseComponent();
     }

@@ -20,7 +20,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
 
 [Authorize]
 [Route("/organizations/exchange-online/mail-enabled-security-groups/create")]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 public partial class Create
 {
     private TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm? _form;
@@ -107,7 +107,7 @@ public partial class Create
                     Control.SpaceExchangeServer_EoMailEnabledSecurityGroupsGeneralSettings,
                     packageId: PackageId,
                     orgItemId: OrgItemId,
-                    parameters: new QueryParams
+                    queryParams: new QueryParams
                     {
                         { QueryParam.SpaceExchangeServer_EoDistributionGroup_Name, Model.Email! }
                     });

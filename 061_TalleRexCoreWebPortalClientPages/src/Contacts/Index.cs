@@ -92,7 +92,7 @@ public class Index : ComponentBase
         var Parameters = new QueryParams();
         // The invariant culture keeps the id free of culture-specific formatting in the URL.
         Parameters.Add(QueryParam.Id, context.AccountId.ToString(CultureInfo.InvariantCulture));
-        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_ContactSettings, packageId: PackageId, orgItemId: OrgItemId, parameters: Parameters);
+        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_ContactSettings, packageId: PackageId, orgItemId: OrgItemId, queryParams: Parameters);
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ public class Index : ComponentBase
                 __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Button.Button>(12);
                 __builder3.AddComponentParameter(13, "Style", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(TalleRex.Core.WebPortal.Components.FormControls.Button.ButtonStyle.Primary));
                 __builder3.AddComponentParameter(14, "IconClass", "fas fa-plus");
-                __builder3.AddComponentParameter(15, "NavigateUrl", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(TalleRex.Core.WebPortal.Shared.Url.UrlInfo.BuildUrl(Control.SpaceExchangeServer_CreateContact, packageId: PackageId, orgItemId: OrgItemId, parameters: null)));
+                __builder3.AddComponentParameter(15, "NavigateUrl", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(TalleRex.Core.WebPortal.Shared.Url.UrlInfo.BuildUrl(Control.SpaceExchangeServer_CreateContact, packageId: PackageId, orgItemId: OrgItemId, queryParams: null)));
                 // Creating contacts requires Write access, which is stricter than the page's
                 // ReadAccess.
                 __builder3.AddComponentParameter(16, "Access", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TalleRex.Core.WebPortal.Components.AuthAccessType?>(TalleRex.Core.WebPortal.Components.AuthAccessType.Write));

@@ -260,7 +260,7 @@ public class Delete : ComponentBase
 
     private string GetDeletedUserLink()
     {
-        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_ViewDeletedUser, packageId: PackageId, orgItemId: OrgItemId, queryParamValues: new QueryParams
+        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_ViewDeletedUser, packageId: PackageId, orgItemId: OrgItemId, queryParams: new QueryParams
         {
             { QueryParam.Context, "user" },
             { QueryParam.AccountId, MailboxId.ToString(CultureInfo.InvariantCulture) }

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Client.Shared.Quotas;
-using TalleRex.Core.WebPortal.Components.Extensions;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
@@ -72,7 +71,7 @@ public partial class Index : ComponentBase
         string url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_TransportRulesEdit,
             packageId: PackageId,
             orgItemId: OrgItemId,
-            queries: queries);
+            queryParams: queries);
         return url;
     }
 

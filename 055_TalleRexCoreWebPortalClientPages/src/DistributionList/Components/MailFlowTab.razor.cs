@@ -140,7 +140,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
                     // submit reaches here; the flag tells Save from Save and Exit.
                     if (_buttonsPanel!.IsSaveAndExitSubmit)
                     {
-                        var url = UrlInfo.BuildUrl(AccessControl, packageId: PackageId, itemId: OrgItemId);
+                        var url = UrlInfo.BuildUrl(AccessControl, packageId: PackageId, orgItemId: OrgItemId);
                         NavigationManager.NavigateTo(url);
                     }
 

@@ -20,7 +20,7 @@ using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxe
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.EditTabs;
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Route("/organizations/exchange-online/mailboxes/addresses")]
 public partial class Addresses : EditBase
 {

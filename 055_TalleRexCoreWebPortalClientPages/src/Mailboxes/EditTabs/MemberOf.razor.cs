@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Controls;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared.FormControls;
 using TalleRex.Core.WebPortal.Components;
@@ -19,7 +18,7 @@ using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.EditTabs
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/organizations/exchange-online/mailboxes/memberof")]
     public partial class MemberOf : EditBase
     {

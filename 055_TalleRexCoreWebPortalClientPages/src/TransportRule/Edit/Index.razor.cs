@@ -161,7 +161,7 @@ public class Index:ComponentBase
     {
         var url = UrlInfo.BuildUrl(
             Consts.Control.SpaceExchangeServer_EoTransportRules,
-            pkgItemId: PackageId,
+            packageId: PackageId,
             orgItemId: OrgItemId
         );
         NavigationManager.NavigateTo(url);
@@ -176,7 +176,7 @@ public class Index:ComponentBase
 
         var url = UrlInfo.BuildUrl(
             Consts.Control.SpaceExchangeServer_EoTransportRulesEdit,
-            pkgItemId: PackageId,
+            packageId: PackageId,
             orgItemId: OrgItemId,
             queryParams: queryParams
         );

@@ -81,7 +81,7 @@ public class MobileDeviceDetails : ComponentBase
     {
         // Builds the URL of the mailbox's device list, carrying the organization item and package
         // so the back button returns to the same mailbox.
-        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_MailboxMobile, itemId: OrgItemId, packageId: PackageId);
+        return UrlInfo.BuildUrl(Control.SpaceExchangeServer_MailboxMobile, orgItemId: OrgItemId, packageId: PackageId);
     }
 
     /// <summary>

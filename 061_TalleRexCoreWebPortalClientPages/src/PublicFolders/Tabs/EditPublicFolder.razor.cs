@@ -62,7 +62,7 @@ public class General : EditPublicFolderBase
             { QueryParam.Id, PublicFolderId.ToString(CultureInfo.InvariantCulture) }
         };
         var url =
-            UrlInfo.BuildUrl(Control.SpaceExchangeServer_PublicFolderMailenable, PackageId: PackageId, OrgItemId: OrgItemId, Params: queryParams);
+            UrlInfo.BuildUrl(Control.SpaceExchangeServer_PublicFolderMailenable, packageId: PackageId, orgItemId: OrgItemId, queryParams: queryParams);
 
         NavigationManager.NavigateTo(url, false, false);
     }

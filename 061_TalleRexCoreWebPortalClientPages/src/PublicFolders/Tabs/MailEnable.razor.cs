@@ -91,7 +91,7 @@ public class MailEnable : ComponentBase
         };
 
         var url =
-            UrlInfo.BuildUrl(Control.SpaceExchangeServer_PublicFolderSettings, PackageId: PackageId, OrgItemId: OrgItemId, Params: queryParams);
+            UrlInfo.BuildUrl(Control.SpaceExchangeServer_PublicFolderSettings, packageId: PackageId, orgItemId: OrgItemId, queryParams: queryParams);
 
         NavigationManager.NavigateTo(url, false, false);
     }

@@ -81,7 +81,7 @@ public class AddMailboxRule : ComponentBase
             IsExchangeOnline
                 ? Control.SpaceExchangeServer_ExchangeOnlineMailboxRules
                 : Control.SpaceExchangeServer_Exchangemailboxrules,
-            itemId: OrgItemId,
+            orgItemId: OrgItemId,
             packageId: PackageId));
     }
 

@@ -94,7 +94,7 @@ public class EditMailboxRule : ComponentBase
             IsExchangeOnline
                 ? Control.SpaceExchangeServer_ExchangeOnlineMailboxRules
                 : Control.SpaceExchangeServer_Exchangemailboxrules,
-            itemId: OrgItemId,
+            orgItemId: OrgItemId,
             packageId: PackageId));
     }
 

@@ -96,14 +96,14 @@ public class SignaturesList : ComponentBase
         EditControl,
         userId: UserId,
         packageId: PackageId,
-        itemId: OrgItemId,
+        orgItemId: OrgItemId,
         queryParams: new() { [QueryParam.Id] = signatureId.ToString(CultureInfo.InvariantCulture) });
 
     private string BuildAddSignaturePage() => UrlInfo.BuildUrl(
         AddControl,
         userId: UserId,
         packageId: PackageId,
-        itemId: OrgItemId);
+        orgItemId: OrgItemId);
 
     private async Task DeleteSignatureAsync(int signatureId, string signatureName)
     {
@@ -151,7 +151,7 @@ public class SignaturesList : ComponentBase
         Control.SpaceExchangeServer_EoMailboxEditFeatures,
         userId: UserId,
         packageId: PackageId,
-        itemId: OrgItemId,
+        orgItemId: OrgItemId,
         queryParams: new()
         {
             [QueryParam.SpaceExchangeServer_EoMailboxEditFeatures_AccountId] = accountId.ToString(),

@@ -381,7 +381,7 @@ _isOpen ? "rotate-180" : ""
             return UrlInfo.BuildUrl(
                 Control.SpaceExchangeServer_EoMailboxEditFeatures,
                 packageId: PackageId,
-                itemId: OrgItemId,
+                orgItemId: OrgItemId,
                 queryParams: new QueryParams
                 {
                     { QueryParam.SpaceExchangeServer_EoMailboxEditFeatures_Name, _userInfo?.PrimaryEmailAddress },

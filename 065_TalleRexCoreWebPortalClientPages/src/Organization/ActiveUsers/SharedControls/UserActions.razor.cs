@@ -801,8 +801,8 @@ public partial class UserActions : ComponentBase, IAsyncDisposable
         string redirectUrl = UrlInfo.BuildUrl(
             control: Control.SpaceExchangeServer_ChangeUsersServicePlans,
             packageId: PackageId,
-            itemId: OrgItemId,
-            options: new QueryParams()
+            orgItemId: OrgItemId,
+            queryParams: new QueryParams()
             {
                 { QueryParam.SpaceExchangeServer_AccountIds, accountIds }
             }
@@ -819,8 +819,8 @@ public partial class UserActions : ComponentBase, IAsyncDisposable
         string redirectUrl = UrlInfo.BuildUrl(
             control: Control.SpaceExchangeServer_ChangeUsersLicenses,
             packageId: PackageId,
-            itemId: OrgItemId,
-            options: new QueryParams()
+            orgItemId: OrgItemId,
+            queryParams: new QueryParams()
             {
                 { QueryParam.SpaceExchangeServer_AccountIds, accountIds }
             }

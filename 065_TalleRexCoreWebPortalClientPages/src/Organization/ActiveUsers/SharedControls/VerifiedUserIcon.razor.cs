@@ -40,7 +40,7 @@ public class VerifiedUserIcon : ComponentBase
                 : "LastVerificationSecondAgo"], $"{days}{hours}{minutes}");
             __builder.OpenComponent<Tooltip>(0);
             __builder.AddComponentParameter(1, "Title", title);
-            __builder.AddComponentParameter(2, "Placement", TooltipPlacement.right);
+            __builder.AddComponentParameter(2, "Placement", TooltipPlacement.Right);
             __builder.AddAttribute(3, "ChildContent", (RenderFragment)(__builder2 =>
             {
                 __builder2.AddMarkupContent(4, "<i class=\"brilalin-check color-success-300\"></i>");

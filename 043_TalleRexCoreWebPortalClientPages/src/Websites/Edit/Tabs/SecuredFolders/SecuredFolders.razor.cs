@@ -4,20 +4,14 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Add.Steps.SelectDocumentRoot;
-using TalleRex.Core.WebPortal.Components.Attributes.Validators;
-using TalleRex.Core.WebPortal.Components.Extensions.ComponentBase;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
-using TalleRex.Core.WebPortal.Components.FormControls.TextBox;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.RenderTree;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Web;
 using TalleRex.Core.WebPortal.Dto.Web;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
-using TalleRex.Core.WebPortal.Shared.Exceptions.Validation;
 using TalleRex.Core.WebPortal.Shared.Url;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.SecuredFolders;
@@ -174,7 +168,7 @@ public partial class SecuredFolders: ComponentBase
     {
         // A null userName leaves Websites_Name empty, which opens the page in add mode. A name
         // opens that user for editing. The folder and group variants follow the same pattern.
-        return UrlInfo.BuildUrl(Control.SpaceWebSites_AddEditWebUser, packageId: PackageId, queryParamsSecondPart: new QueryParams
+        return UrlInfo.BuildUrl(Control.SpaceWebSites_AddEditWebUser, packageId: PackageId, queryParams: new QueryParams
         {
             { QueryParam.PackageId, PackageId.ToString() },
             { QueryParam.Websites_ItemId, Website?.Id.ToString() },
@@ -189,7 +183,7 @@ public partial class SecuredFolders: ComponentBase
 
     private string GetAddEditFolderUrl(string? folderPath)
     {
-        return UrlInfo.BuildUrl(Control.SpaceWebSites_AddEditWebFolder, packageId: PackageId, queryParamsSecondPart: new QueryParams
+        return UrlInfo.BuildUrl(Control.SpaceWebSites_AddEditWebFolder, packageId: PackageId, queryParams: new QueryParams
         {
             { QueryParam.PackageId, PackageId.ToString() },
             { QueryParam.Websites_ItemId, Website?.Id.ToString() },
@@ -204,7 +198,7 @@ public partial class SecuredFolders: ComponentBase
 
     private string GetAddEditGroupUrl(string? groupName)
     {
-        return UrlInfo.BuildUrl(Control.SpaceWebSites_AddEditWebGroup, packageId: PackageId, queryParamsSecondPart: new QueryParams
+        return UrlInfo.BuildUrl(Control.SpaceWebSites_AddEditWebGroup, packageId: PackageId, queryParams: new QueryParams
         {
             { QueryParam.PackageId, PackageId.ToString() },
             { QueryParam.Websites_ItemId, Website?.Id.ToString() },
