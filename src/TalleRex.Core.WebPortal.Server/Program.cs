@@ -1,8 +1,10 @@
 using Microsoft.AspNetCore.Authentication.Cookies;
+using NodaTime;
 using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Configurations;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Shared.Services.Localizer;
 
 namespace TalleRex.Core.WebPortal.Server;
 
@@ -25,12 +27,24 @@ public class Program
 		// AddCynedexValidation() join once the es*/I*Controller services they need are registered.
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
-		// AddCynedexServices (ServicesConfigurations) registers these and the other IScopedService classes once its
-		// telemetry services build; until then the ones the built controllers take are registered here.
+		// AddCynedexServices (ServicesConfigurations) registers these and the IScopedService classes once its telemetry
+		// services build; until then they are registered here.
 		builder.Services.AddMemoryCache();
 		builder.Services.AddDistributedMemoryCache();
 		builder.Services.AddSingleton<CacheService>();
-		builder.Services.AddScoped<AuthorizedUserProvider>();
+		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
+		// scoped under its own type, as AddCynedexServices registers them.
+		typeof(IScopedService).Assembly.GetTypes()
+			.Where(type => typeof(IScopedService).IsAssignableFrom(type) && !type.IsInterface)
+			.ToList()
+			.ForEach(type => builder.Services.AddScoped(type));
+		builder.Services.AddSingleton<IClock>(SystemClock.Instance);
+		// The page services' IStringLocalizer<T> read the Dto resource sets, set up as in the WebDAV server.
+		builder.Services.AddGenericLocalization(options =>
+		{
+			options.ResourcesPath = string.Empty;
+			options.UseGenericResources = false;
+		});
 		// AuthorizedUserProvider keeps the signed-in user in the session (held in the distributed memory cache).
 		builder.Services.AddCynedexSession();
 

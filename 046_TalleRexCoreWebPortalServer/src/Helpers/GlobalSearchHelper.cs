@@ -4,6 +4,7 @@ using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using StringHelper = TalleRex.Core.WebPortal.Shared.Helpers.StringHelper;
+using Url = TalleRex.Core.WebPortal.Shared.Url;
 
 namespace TalleRex.Core.WebPortal.Server.Helpers
 {

@@ -83,5 +83,62 @@ namespace TalleRex.Core.WebPortal.Server.Common
         esSkillsetDefinitions SkillsetDefinitions { get; }
 
         esTasks Tasks { get; }
+    
+
+        esAssetManager AssetManager { get; }
+
+        esAuth Auth { get; }
+
+        esAutomationIntegrationActions AutomationIntegrationActions { get; }
+
+        esBotService Bot { get; }
+
+        esCheckIn CheckIn { get; }
+
+        esConnectWise ConnectWise { get; }
+
+        esCynedexCloudFolders CynedexCloudFolders { get; }
+
+        esDatabaseServers DatabaseServers { get; }
+
+        esDocuments Documents { get; }
+
+        esDomainRegistrar DomainRegistrar { get; }
+
+        esEcommerce Ecommerce { get; }
+
+        esElraLia ElraLia { get; }
+
+        esEmailSecurity EmailSecurity { get; }
+
+        esEmailTriage EmailTriage { get; }
+
+        esExchangeOnline ExchangeOnline { get; }
+
+        esExchangeServer ExchangeServer { get; }
+
+        esMicrosoftOnlineServices MicrosoftOnline { get; }
+
+        esMicrosoftOnlineServicesOpen MicrosoftOnlineOpen { get; }
+
+        esOrganizations Organizations { get; }
+
+        esPackages Packages { get; }
+
+        esRemoteDesktopServices RDS { get; }
+
+        esSchedulingGroups SchedulingGroups { get; }
+
+        esServers Servers { get; }
+
+        esSharePointOnline SharePointOnline { get; }
+
+        esSharePointServers SharePointServers { get; }
+
+        esVirtualizationServer VirtualizationServer { get; }
+
+        esWebServers WebServers { get; }
+
+        esWindowsAgent WindowsAgent { get; }
     }
 }
