@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Components.Shared;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using AlertTemplatesEditor = TalleRex.Core.WebPortal.Client.Shared.AzureAlertTemplates.AlertTemplates;
 

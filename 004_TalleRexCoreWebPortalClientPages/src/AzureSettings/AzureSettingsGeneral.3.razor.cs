@@ -25,7 +25,6 @@ using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSettings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSubscriptions;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 
 using EditContext = Microsoft.AspNetCore.Components.Forms.EditContext;
 

@@ -1,17 +1,12 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
-using TalleRex.Core.WebPortal.Client.Components;
-using TalleRex.Core.WebPortal.Client.Components.Forms.Helpers;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared;
-using TalleRex.Core.WebPortal.Components.Accounts;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Controllers.ConnectedTenants;
 using TalleRex.Core.WebPortal.Controllers.Organizations;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Azure;
 using TalleRex.Core.WebPortal.Controllers.Packages;
-using TalleRex.Core.WebPortal.Dto.ConnectedTenants;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureGdap;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSettings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSubscriptions;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using TalleRex.Base.Access.Roles;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Azure.AzureSettings;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;

@@ -463,7 +463,7 @@ public class Index : ComponentBase
             if (enabled)
             {
                 content.OpenComponent<LinkButton>(75);
-                content.AddComponentParameter(76, "Access", (AuthAccessType?)AuthAccessType.Manage);
+                content.AddComponentParameter(76, "Access", (AuthAccessType?)AuthAccessType.Edit);
                 content.AddComponentParameter(77, "Class", "guest-user-row-action");
                 content.AddComponentParameter(78, "IconClass", "brilalin-lock");
                 content.AddComponentParameter(79, "Title", L["Disable"].Value);
@@ -475,7 +475,7 @@ public class Index : ComponentBase
             else
             {
                 content.OpenComponent<LinkButton>(82);
-                content.AddComponentParameter(83, "Access", (AuthAccessType?)AuthAccessType.Manage);
+                content.AddComponentParameter(83, "Access", (AuthAccessType?)AuthAccessType.Edit);
                 content.AddComponentParameter(84, "Class", "guest-user-row-action");
                 content.AddComponentParameter(85, "IconClass", "brilalin-lock-open");
                 content.AddComponentParameter(86, "Title", L["Enable"].Value);
@@ -486,7 +486,7 @@ public class Index : ComponentBase
             }
 
             content.OpenComponent<LinkButton>(89);
-            content.AddComponentParameter(90, "Access", (AuthAccessType?)AuthAccessType.Manage);
+            content.AddComponentParameter(90, "Access", (AuthAccessType?)AuthAccessType.Edit);
             content.AddComponentParameter(91, "Class", "guest-user-row-action guest-user-row-action--delete");
             content.AddComponentParameter(92, "IconClass", "brilalin-trash");
             content.AddComponentParameter(93, "Title", L["Delete"].Value);

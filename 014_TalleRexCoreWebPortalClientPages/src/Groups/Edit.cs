@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Shared;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;

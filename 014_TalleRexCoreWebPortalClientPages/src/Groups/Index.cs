@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Logic.Organizations.Organization;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.HostedOrganizations.CreateEdit;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.OrganizationStatistics;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;

@@ -96,7 +96,7 @@ public partial class Index : ComponentBase
     {
         // An initial reload refetches with the new flag. The package and user columns follow the
         // same flag.
-        await _table.Reload(initial: true);
+        await _table.Reload(reloadFromZero: true);
     }
 
     private async Task SetDefault(HostedOrgUi org)
@@ -122,7 +122,7 @@ public partial class Index : ComponentBase
                     this, "Success_SetDefault", org.Name));
             // A non-initial reload refreshes the rows so the default star moves to this
             // organization.
-            await _table.Reload(initial: false);
+            await _table.Reload(reloadFromZero: false);
         }
         catch (Exception ex)
         {

@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Controllers.Connectors;
 using TalleRex.Core.WebPortal.Dto.Connectors;
-using TalleRex.Core.WebPortal.Dto.Security;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;

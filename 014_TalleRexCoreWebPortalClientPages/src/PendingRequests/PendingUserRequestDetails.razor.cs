@@ -313,7 +313,7 @@ public class PendingUserRequestDetails : ComponentBase
         builder.OpenComponent<Button>(16);
         builder.AddComponentParameter(17, "Style", ButtonStyle.Primary);
         builder.AddComponentParameter(18, "Access", (AuthAccessType?)AuthAccessType.Read);
-        builder.AddComponentParameter(19, "IconClass", Icons.Class(IconUi.Redo, IconSize.Large));
+        builder.AddComponentParameter(19, "IconClass", Icons.Class(IconUi.RedoLight, IconSize.Large));
         builder.AddComponentParameter(20, "OnClick", EventCallback.Factory.Create(this, LoadAsync));
         builder.AddComponentParameter(21, "ChildContent", (RenderFragment)(content =>
             content.AddContent(0, LocalizationHelper.Localize<PendingUserRequestDetails>(this, "Retry"))));
@@ -454,7 +454,7 @@ public class PendingUserRequestDetails : ComponentBase
             builder.OpenComponent<Button>(59);
             builder.AddComponentParameter(60, "Style", ButtonStyle.Danger);
             builder.AddComponentParameter(61, "Access", (AuthAccessType?)AuthAccessType.Read);
-            builder.AddComponentParameter(62, "IconClass", Icons.Class(IconUi.Ban, IconSize.Large));
+            builder.AddComponentParameter(62, "IconClass", Icons.Class(IconUi.BanSolid, IconSize.Large));
             // Both buttons are disabled while either an approve or a decline call is in flight,
             // which prevents a second submission of the same request.
             builder.AddComponentParameter(63, "Disabled", _isProcessing);

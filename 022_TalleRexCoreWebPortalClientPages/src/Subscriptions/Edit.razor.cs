@@ -9,7 +9,6 @@ using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.Tabs;
 using TalleRex.Core.WebPortal.Dto.Auth;
-using TalleRex.Core.WebPortal.Dto.Shopping;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 

@@ -13,7 +13,6 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.DateInput;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
-using TalleRex.Core.WebPortal.Components.FormControls.FormValidations;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;

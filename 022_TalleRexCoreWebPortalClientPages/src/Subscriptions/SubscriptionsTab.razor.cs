@@ -9,7 +9,6 @@ using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.Ecommerce;
-using TalleRex.Core.WebPortal.Dto.Account.Users;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
 using TalleRex.Core.WebPortal.Shared.Consts;

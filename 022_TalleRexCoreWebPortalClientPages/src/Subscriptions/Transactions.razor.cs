@@ -19,7 +19,6 @@ using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Client.Services;
-using TalleRex.Core.WebPortal.Client.Helpers.Components;
 using AuthHelper = TalleRex.Core.WebPortal.Client.Helpers.AuthHelper;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions;

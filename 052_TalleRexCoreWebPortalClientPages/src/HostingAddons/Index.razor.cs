@@ -4,7 +4,6 @@ using Microsoft.JSInterop;
 using System.Threading.Tasks;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;
-using TalleRex.Core.WebPortal.Client.Shared.Model;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.Helpers;

@@ -74,7 +74,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingPlan
         /// <summary>
         /// Creating needs write access, while opening an existing plan only needs read access.
         /// </summary>
-        private AuthAccessType PageAccess => IsCreationFlow ? AuthAccessType.Write : AuthAccessType.ReadOnly;
+        private AuthAccessType PageAccess => IsCreationFlow ? AuthAccessType.Write : AuthAccessType.View;
         private string GetShellTitle(string _) => LocalizationHelper.Localize<Edit>(this, IsCopy ? "CopyPageTitle" : IsImport ? "ImportPageTitle" : IsCreationFlow ? "CreatePageTitle" : "EditPageTitle");
 
         protected override async Task OnInitializedAsync()

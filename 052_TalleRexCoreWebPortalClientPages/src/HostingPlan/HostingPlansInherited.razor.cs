@@ -103,7 +103,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingPlan
         {
             builder.OpenComponent<Shared.Authorize>(0);
             builder.AddComponentParameter(1, "Control", Control.HostingPlans_InheritedPlans);
-            builder.AddComponentParameter(2, "Access", (AuthAccessType?)AuthAccessType.ReadOnly);
+            builder.AddComponentParameter(2, "Access", (AuthAccessType?)AuthAccessType.View);
             // The permission value is not used; the authorization wrapper alone decides whether
             // the table is shown.
             builder.AddAttribute(3, "ChildContent", (RenderFragment<RoleAccessTypeUi>)(perm => RenderTable));

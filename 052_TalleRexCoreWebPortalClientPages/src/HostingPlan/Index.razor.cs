@@ -29,7 +29,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingPlan
     using TalleRex.Core.WebPortal.Dto.Users;
     using TalleRex.Core.WebPortal.Shared.Consts;
     using static TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper;
-    using TalleRex.Core.WebPortal.Shared.ApiResponses;
     using TalleRex.Core.WebPortal.Shared.Url;
 
     /// <summary>

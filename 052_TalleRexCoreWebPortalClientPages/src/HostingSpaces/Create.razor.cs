@@ -1,8 +1,4 @@
-using TalleRex.Base.Access.Helpers.Helpers;
-using TalleRex.Core.WebPortal.Client.Authorization.Resources;
-using TalleRex.Core.WebPortal.Client.Constants;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.ViewModels.Organizations.Organization;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;

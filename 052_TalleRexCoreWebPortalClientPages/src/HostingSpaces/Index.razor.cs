@@ -26,7 +26,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingSpaces
             builder.AddComponentParameter(1, "Control", Control.UserSpaces_Index);
             // Read-only is enough here, so users without write rights on this control still see
             // the list.
-            builder.AddComponentParameter(2, "Access", (AuthAccessType?)AuthAccessType.ReadOnly);
+            builder.AddComponentParameter(2, "Access", (AuthAccessType?)AuthAccessType.View);
             builder.AddAttribute(3, "ChildContent", (RenderFragment<RoleAccessTypeUi>)(perm => content =>
             {
                 content.OpenComponent<HostingSpaceList>(4);

@@ -68,7 +68,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.NotificationGroups
 
             // The group id goes in the Id query parameter, so each tab's page must read it from
             // there.
-            return UrlInfo.BuildUrl(page, userId: UserId, additionalQueryParams: new() {
+            return UrlInfo.BuildUrl(page, userId: UserId, queryParams: new() {
                 { QueryParam.Id, NotificationGroupId.ToString() }
             });
         }

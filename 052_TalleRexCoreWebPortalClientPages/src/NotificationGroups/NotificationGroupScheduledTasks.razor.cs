@@ -33,7 +33,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.NotificationGroups
         {
             // The edit link carries both the task's package id and its schedule id, so the edit
             // page gets the package from the path builder and the schedule from the query string.
-            return UrlInfo.BuildUrl(Control.ScheduledTasks_Edit, userId: UserId, packageId: scheduleInfo.PackageId, additionalQueryParams: new() {
+            return UrlInfo.BuildUrl(Control.ScheduledTasks_Edit, userId: UserId, packageId: scheduleInfo.PackageId, queryParams: new() {
                 { QueryParam.ScheduledTasks_ScheduleId, scheduleInfo.ScheduleId.ToString() }
             });
         }

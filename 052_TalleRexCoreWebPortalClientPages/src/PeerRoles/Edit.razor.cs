@@ -4,7 +4,6 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
-using TalleRex.Core.WebPortal.Client.Validators;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.Alert;
 using TalleRex.Core.WebPortal.Components.FormControls;

@@ -11,7 +11,6 @@ using TalleRex.Core.WebPortal.Components.Alert;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.Input;
 using TalleRex.Core.WebPortal.Dto.Shared.Address;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;

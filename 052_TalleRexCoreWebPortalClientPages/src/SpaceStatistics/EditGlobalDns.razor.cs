@@ -27,7 +27,7 @@ public class EditGlobalDns : ComponentBase
         builder.OpenComponent<PageContainerExt>(0);
         builder.AddComponentParameter(1, "Control", Control.SpaceSettings_EditGlobalDns);
         builder.AddComponentParameter(2, "AccessControl", Control.SpaceSettings_EditGlobalDns);
-        builder.AddComponentParameter(3, "Access", Components.AuthAccessType.ViewPage);
+        builder.AddComponentParameter(3, "Access", Components.AuthAccessType.View);
         builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.OpenComponent<GlobalDNSRecords>(5);

@@ -175,7 +175,7 @@ public class EditSettings : ComponentBase
         builder.OpenComponent<PageContainerExt>(0);
         builder.AddComponentParameter(1, "Control", Control.SpaceSettings_EditSettings);
         builder.AddComponentParameter(2, "AccessControl", Control.SpaceSettings_EditSettings);
-        builder.AddComponentParameter(3, "Access", Components.AuthAccessType.ViewPage);
+        builder.AddComponentParameter(3, "Access", Components.AuthAccessType.View);
         builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(__builder2 =>
         {
             // Until settings load, or if loading failed or no name was given, only a spinner is

@@ -11,8 +11,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Shared;
-using Shared.Consts;
-using Shared.Url;
 
 [Authorize]
 [Layout(typeof(Shared.MainLayout))]

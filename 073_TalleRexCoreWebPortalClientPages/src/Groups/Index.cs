@@ -3,8 +3,6 @@ using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Package;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Colors;
-using TalleRex.Core.WebPortal.Components.Colors.Tailwind;
 
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Packages;

@@ -42,7 +42,8 @@ namespace TalleRex.Core.WebPortal.Controllers.Ecommerce
 
         Task<ProductPriceEditModel> GetProductPrice(Int32 priceId);
 
-        Task<ProductPriceEditModel[]> GetProductPrices(Int32 planId, Boolean includeArchivedPrices);
+        /// <summary>Most callers (carts, plan lists) leave includeArchivedPrices out: they offer only current prices.</summary>
+        Task<ProductPriceEditModel[]> GetProductPrices(Int32 planId, Boolean includeArchivedPrices = false);
 
         Task<Boolean> VerifyAuthorizeSettings(Int32 userId, String apiLoginId, String apiTransactionKey, Boolean useExistingTransactionKey, String environment);
 

@@ -33,7 +33,8 @@ namespace TalleRex.Core.WebPortal.Controllers.Packages
 
         Task DetachPackageItem(int itemId);
 
-        Task<HostingPlanInfoRow[]> GetHostingPlansArray(int userId, bool? inheritableByReseller, bool importAll);
+        /// <summary>The lists of inherited plans and add-ons leave importAll out: plans for import are not asked for by default.</summary>
+        Task<HostingPlanInfoRow[]> GetHostingPlansArray(int userId, bool? inheritableByReseller, bool importAll = false);
 
         Task<PackageDetailsUi[]> GetMyPackages(int userId);
 
@@ -43,7 +44,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Packages
 
         Task<ServerShortInfoUi[]> GetRawAllServers();
 
-        Task<HostingAddonInfoUi[]> GetHostingAddonsArray(int userId, bool? inheritableByReseller, bool importAl);
+        Task<HostingAddonInfoUi[]> GetHostingAddonsArray(int userId, bool? inheritableByReseller, bool importAl = false);
 
         Task<bool> HasAvailableInheritableAddons(int userId);
 

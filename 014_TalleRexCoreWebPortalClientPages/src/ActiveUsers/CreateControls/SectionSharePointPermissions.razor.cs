@@ -10,9 +10,6 @@ using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Organizations.SharePointOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
 using TalleRex.Core.WebPortal.Dto.Organizations.SharePointOnline;
-using TalleRex.Core.WebPortal.Dto.Organizations.SharePointOnline.Drive;
-using TalleRex.Core.WebPortal.Result;
-using TalleRex.Core.WebPortal.Shared.Shared;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.CreateControls;

@@ -69,7 +69,7 @@ public class AuditLog : ComponentBase
         // no icon.
         content.AddComponentParameter(18, "Icon", (IconUi?)null);
         // The user object type, together with ObjectId, selects which entries the log shows.
-        content.AddComponentParameter(19, "ObjectType", (ObjectAuditLogObjectTypeUi?)ObjectAuditLogObjectTypeUi.User);
+        content.AddComponentParameter(19, "ObjectType", (ObjectAuditLogObjectTypeUi?)ObjectAuditLogObjectTypeUi.OrganizationUser);
         // The object id is passed as text. Invariant culture keeps it plain digits, with no
         // culture-specific group separators; for example, 12345 stays "12345".
         content.AddComponentParameter(20, "ObjectId", AccountId.ToString(CultureInfo.InvariantCulture));

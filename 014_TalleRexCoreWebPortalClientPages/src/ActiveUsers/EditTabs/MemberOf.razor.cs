@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using TalleRex.Base.Access.WebPortal;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Client.Services;

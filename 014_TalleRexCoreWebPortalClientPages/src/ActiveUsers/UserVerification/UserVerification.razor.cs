@@ -64,7 +64,7 @@ public class UserVerification : ComponentBase
         {
             // Guards against a submit arriving with no loaded model. It throws a localised
             // ApiException instead of sending null.
-            throw new ApiException(LocalizationHelper.Localize<UserVerification>(this, label: "LostInitialization"));
+            throw new ApiException(LocalizationHelper.Localize<UserVerification>(this, key: "LostInitialization"));
         }
         
         await UserVerificationController.UserVerificationRequest(_model);
@@ -75,7 +75,7 @@ public class UserVerification : ComponentBase
         builder.OpenComponent<PageContainer>(0);
         builder.AddComponentParameter(1, "IconClass", IconsHelper.Class(Control.SpaceExchangeServer_UserVerification.Icon));
         // While _model is null, the title ends with " - " and no display name.
-        builder.AddComponentParameter(2, "Title", LocalizationHelper.Localize<UserVerification>(this, label: "Title") + " - " + _model?.DisplayName);
+        builder.AddComponentParameter(2, "Title", LocalizationHelper.Localize<UserVerification>(this, key: "Title") + " - " + _model?.DisplayName);
         builder.AddComponentParameter(3, "ContainerClass", "container-fluid");
         builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(content =>
         {

@@ -131,7 +131,7 @@ public class UserVerificationRequest : ComponentBase
                 form.AddComponentParameter(9, "For", (Expression<Func<bool>>)(() => Model.AllowVerifiedId));
                 // AllowVerifiedId can only be changed when CanOfferVerifiedId is true.
                 form.AddComponentParameter(10, "Enabled", Model.CanOfferVerifiedId);
-                form.AddComponentParameter(11, "Hint", LocalizationHelper.Localize<UserVerificationRequest>(this, label: "AllowVerifiedIdHint"));
+                form.AddComponentParameter(11, "Hint", LocalizationHelper.Localize<UserVerificationRequest>(this, key: "AllowVerifiedIdHint"));
                 form.AddComponentParameter(12, "Value", Model.AllowVerifiedId);
                 form.AddComponentParameter(13, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.AllowVerifiedId = value));
                 form.CloseComponent();
@@ -149,7 +149,7 @@ public class UserVerificationRequest : ComponentBase
                 form.AddComponentParameter(20, "Style", ButtonStyle.Primary);
                 form.AddComponentParameter(21, "IconClass", "far fa-paper-plane");
                 form.AddComponentParameter(22, "IsLoading", _isSending);
-                form.AddComponentParameter(23, "ChildContent", (RenderFragment)(content => content.AddContent(24, LocalizationHelper.Localize<UserVerificationRequest>(this, label: "SendRequest"))));
+                form.AddComponentParameter(23, "ChildContent", (RenderFragment)(content => content.AddContent(24, LocalizationHelper.Localize<UserVerificationRequest>(this, key: "SendRequest"))));
                 form.CloseComponent();
             }));
             // The reference is captured after the first render, so _form is null until then.

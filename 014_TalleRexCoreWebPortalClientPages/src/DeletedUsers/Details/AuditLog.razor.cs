@@ -64,7 +64,7 @@ public class AuditLog : ComponentBase
                 contentBuilder.OpenComponent<ObjectAuditLog<OrgUserEditModel>>(13);
                 contentBuilder.AddComponentParameter(14, "Title", (string)loc["Title"]);
                 contentBuilder.AddComponentParameter(15, "Icon", (IconUi?)null);
-                contentBuilder.AddComponentParameter(16, "ObjectType", (ObjectAuditLogObjectTypeUi?)ObjectAuditLogObjectTypeUi.User);
+                contentBuilder.AddComponentParameter(16, "ObjectType", (ObjectAuditLogObjectTypeUi?)ObjectAuditLogObjectTypeUi.OrganizationUser);
                 // Formatted with the invariant culture so the object id string is the same
                 // whatever the user's culture.
                 contentBuilder.AddComponentParameter(17, "ObjectId", AccountId.ToString(CultureInfo.InvariantCulture));

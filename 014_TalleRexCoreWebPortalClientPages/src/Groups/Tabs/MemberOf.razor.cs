@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Core.WebPortal.Components.Shell.Background;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups.Tabs
 {

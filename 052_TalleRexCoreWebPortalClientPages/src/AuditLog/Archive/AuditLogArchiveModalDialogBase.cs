@@ -5,7 +5,6 @@ using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Dto.AuditLog;
-using TalleRex.Core.WebPortal.Client.Pages.Task;
 using TalleRex.Core.WebPortal.Dto.Shared;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog.Archive

@@ -27,7 +27,6 @@ using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.WebPolicies;
 using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Managers;
 using TalleRex.Core.WebPortal.Shared.Url;
 using System.Globalization;
 using System.Linq.Expressions;
@@ -261,7 +260,7 @@ public class Index : ComponentBase
         if (!await ValidateDataAsync())
             return;
 
-        await JsHelper.ToastInfo(JS, _model.DomainType == DomainType.TopLevelDomain ? Loc["CreatingDomainInfo"] : Loc["CreatingSubDomainInfo"]);
+        await JsHelper.ToastInfo(JS, _model.DomainType == DomainType.Domain ? Loc["CreatingDomainInfo"] : Loc["CreatingSubDomainInfo"]);
         await AddDomainAsync();
     }
 
@@ -478,8 +477,8 @@ public class Index : ComponentBase
 
         builder.OpenElement(65, "div");
         builder.AddAttribute(66, "class", "da-type-cards");
-        BuildDomainTypeCard(builder, 67, DomainType.TopLevelDomain, "brilalin-world", "TopLevelButton", "TopLevelChoiceDesc");
-        BuildDomainTypeCard(builder, 68, DomainType.SubDomain, "brilalin-www", "SubDomainButton", "SubDomainChoiceDesc");
+        BuildDomainTypeCard(builder, 67, DomainType.Domain, "brilalin-world", "TopLevelButton", "TopLevelChoiceDesc");
+        BuildDomainTypeCard(builder, 68, DomainType.Subdomain, "brilalin-www", "SubDomainButton", "SubDomainChoiceDesc");
         builder.CloseElement();
 
         builder.CloseElement();

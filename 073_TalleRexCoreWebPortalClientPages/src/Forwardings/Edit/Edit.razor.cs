@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using System.Linq.Expressions;
 using TalleRex.Core.WebPortal.Dto.Common;
-using TalleRex.Core.WebPortal.Client.Pages.Mail.Components.DomainPointers;
 using TalleRex.Core.WebPortal.Client.Pages.Mail.Forwardings.Edit.Components;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;

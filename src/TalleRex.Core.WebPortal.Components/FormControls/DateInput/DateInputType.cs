@@ -7,5 +7,7 @@ public enum DateInputType
 {
     Date,
     DateTime,
-    Time
+    Time,
+    /// <summary>A date with a time of day in the user's own zone (the HTML datetime-local input): the DateTime editor.</summary>
+    DateTimeLocal = DateTime
 }

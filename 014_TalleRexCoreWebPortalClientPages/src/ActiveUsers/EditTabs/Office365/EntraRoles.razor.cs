@@ -12,7 +12,6 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Shared.Url.SpaceExchangeServer;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.EditTabs.Office365;
 

@@ -13,7 +13,6 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Url.SpaceExchangeServer;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.EditTabs.Office365;
 

@@ -11,7 +11,6 @@ using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Dto.Users;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Constants;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components;
 

@@ -86,7 +86,7 @@ public class DomainInput : ComponentBase
 
         // Example: label "shop" with parent "example.com" gives "shop.example.com"; an empty label
         // stays empty so the required check still fires.
-        Value = string.IsNullOrEmpty(_domainName) || DomainType != DomainType.SubDomain
+        Value = string.IsNullOrEmpty(_domainName) || DomainType != DomainType.Subdomain
             ? _domainName
             : _domainName + "." + selectedDomain;
 
@@ -97,11 +97,11 @@ public class DomainInput : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<TrailingWrapper>(0);
-        __builder.AddComponentParameter(1, "Class", (string)("d-flex da-domain-input " + (DomainType == DomainType.SubDomain ? "da-domain-input--joined" : string.Empty)));
+        __builder.AddComponentParameter(1, "Class", (string)("d-flex da-domain-input " + (DomainType == DomainType.Subdomain ? "da-domain-input--joined" : string.Empty)));
         __builder.AddComponentParameter(2, "IsBgTransparent", false);
         // The dot and parent dropdown are disabled for non-subdomain types, and the value is then
         // only the typed text.
-        __builder.AddComponentParameter(3, "IsTrailingContentDisabled", DomainType != DomainType.SubDomain);
+        __builder.AddComponentParameter(3, "IsTrailingContentDisabled", DomainType != DomainType.Subdomain);
         __builder.AddAttribute(4, "Body", (RenderFragment)((__builder2) =>
         {
             __builder2.OpenComponent<TextInput<string>>(5);

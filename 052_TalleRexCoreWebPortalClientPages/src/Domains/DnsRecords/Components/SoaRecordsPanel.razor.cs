@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using TalleRex.Base.Access;
-using TalleRex.Core.WebPortal.Client.Access;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.Alert;

@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared.NotificationGroups;
-using TalleRex.Core.WebPortal.Client.Shared.ScheduledTasks;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Azure;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Shared.Helpers;

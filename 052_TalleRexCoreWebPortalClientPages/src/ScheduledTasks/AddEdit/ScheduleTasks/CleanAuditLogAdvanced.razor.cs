@@ -4,10 +4,8 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
-using TalleRex.Core.WebPortal.Components.RefreshableComponents;
 using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
-using TalleRex.Core.WebPortal.Shared.Dto;
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks;
 
 public partial class CleanAuditLogAdvanced : ScheduleTaskBase

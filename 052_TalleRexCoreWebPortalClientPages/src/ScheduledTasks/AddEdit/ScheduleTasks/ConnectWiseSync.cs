@@ -8,8 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Account;
-using TalleRex.Core.WebPortal.Dto.Customers;
-using TalleRex.Core.WebPortal.Dto.Enums;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Shared.Helpers;

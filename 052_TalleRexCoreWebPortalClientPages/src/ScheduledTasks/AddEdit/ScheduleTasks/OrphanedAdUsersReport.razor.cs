@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Client.Components.PopUps;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;

@@ -1,5 +1,3 @@
-using TalleRex.Base.Access.RestApi.Account;
-using TalleRex.Base.Access.RestApi.Account.ScheduledTasks;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using Microsoft.AspNetCore.Components;
@@ -8,7 +6,6 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Azure;
-using TalleRex.Core.WebPortal.Controllers.ScheduledTask;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using static TalleRex.Core.WebPortal.Dto.Organizations.Organization.Organization;

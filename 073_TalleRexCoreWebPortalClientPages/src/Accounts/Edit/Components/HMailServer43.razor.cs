@@ -14,10 +14,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Accounts.Edit.Components
     using Microsoft.AspNetCore.Components.WebAssembly.Http;
     using Microsoft.JSInterop;
     using TalleRex.Core.WebPortal.Client;
-    using TalleRex.Core.WebPortal.Client.Services.Providers;
     using TalleRex.Core.WebPortal.Components.FormControls;
     using Dto.Mail.Accounts;
-    using TalleRex.Core.WebPortal.Client.Services.Models;
     using TalleRex.Core.WebPortal.Shared.Helpers;
     using TalleRex.Core.WebPortal.Client.Pages.Mail.Components;
 

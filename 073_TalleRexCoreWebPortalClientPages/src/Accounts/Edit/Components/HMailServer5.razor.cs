@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Pages.Mail.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Mail;
-using TalleRex.Core.WebPortal.Dto.Base;
 using TalleRex.Core.WebPortal.Dto.Mail.Accounts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 

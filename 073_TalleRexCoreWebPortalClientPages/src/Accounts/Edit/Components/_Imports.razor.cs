@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Pages.Mail.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Controllers.Mail.Accounts;
 using TalleRex.Core.WebPortal.Dto.Mail.Accounts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Accounts.Edit.Components;

@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Controllers.Mail;
 using TalleRex.Core.WebPortal.Dto.Mail;
 using TalleRex.Core.WebPortal.Dto.Mail.Lists;
-using TalleRex.Core.WebPortal.Dto.Mail.Properties.SmarterMail60;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components;
