@@ -759,5 +759,16 @@ namespace TalleRex.Base.Access
         /// </summary>
         [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "RebuildWmiRepository", PeerPermType.Bool)]
         DevicesRebuildWmiRepository = 294,
+        /// <summary>
+        /// Appended with the next free values for the notification group components: the messaging
+        /// and notifications settings page, the site's system message groups and a reseller's
+        /// notification groups.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "settings", "messaging-and-notifications", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        Settings_MessagingAndNotifications = 295,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "SiteSystemMessageGroups", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        SiteSystemMessageGroups = 296,
+        [PeerPermAttribute(PeerPermGroup.Account, "NotificationGroups", "reseller", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        NotificationGroupReseller = 297,
     }
 }

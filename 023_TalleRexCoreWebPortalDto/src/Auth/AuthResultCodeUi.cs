@@ -70,9 +70,10 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         Deny = None,
         Allow = View,
         /// <summary>
-        /// Read, Write, Create and FullAccess are the same levels as View, Edit, Add and All.
+        /// Read (ReadOnly), Write, Create and FullAccess are the same levels as View, Edit, Add and All.
         /// </summary>
         Read = View,
+        ReadOnly = View,
         Write = Edit,
         Create = Add,
         FullAccess = All,

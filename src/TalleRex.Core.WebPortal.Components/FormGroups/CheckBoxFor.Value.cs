@@ -1,0 +1,19 @@
+using Microsoft.AspNetCore.Components;
+
+namespace TalleRex.Core.WebPortal.Components.FormGroups;
+
+/// <summary>
+/// The page callers bind <c>@bind-Value</c> and set <c>ClassList</c>: the same state as Checked,
+/// CheckedChanged and Class under those names.
+/// </summary>
+public partial class CheckBoxFor<T>
+{
+    [Parameter]
+    public bool Value { get => Checked; set => Checked = value; }
+
+    [Parameter]
+    public EventCallback<bool> ValueChanged { get => CheckedChanged; set => CheckedChanged = value; }
+
+    [Parameter]
+    public string ClassList { get => Class; set => Class = value; }
+}
