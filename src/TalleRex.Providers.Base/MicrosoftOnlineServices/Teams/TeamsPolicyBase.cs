@@ -19,5 +19,5 @@ public abstract class TeamsPolicyBase
     /// "GoldCalling", as the provider's comments say), both when it creates the policy and when it grants it.
     /// Not stored: it follows from the type.
     /// </summary>
-    public string Name => GetType().Name is var name && name.EndsWith("Policy") ? name[..^"Policy".Length] : GetType().Name;
+    public string Name => System.Text.RegularExpressions.Regex.Replace(GetType().Name, "Policy$", "");
 }
