@@ -11,5 +11,6 @@ public enum PasswordPolicyType
     MsSqlUser,
     MySqlUser,
     Vps,
-    Ftp
+    Ftp,
+    Default
 }
