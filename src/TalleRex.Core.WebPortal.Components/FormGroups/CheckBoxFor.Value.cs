@@ -16,4 +16,10 @@ public partial class CheckBoxFor<T>
 
     [Parameter]
     public string ClassList { get => Class; set => Class = value; }
+
+    /// <summary>
+    /// Some callers name the label's field Expression: it is For.
+    /// </summary>
+    [Parameter]
+    public System.Linq.Expressions.Expression<Func<T>> Expression { get => For; set => For = value; }
 }
