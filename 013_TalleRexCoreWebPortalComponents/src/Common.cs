@@ -56,6 +56,11 @@ public enum AuthAccessType
     Full = Edit,
     Admin = Edit,
     User = View,
+    // The names the Exchange Online pages (055) use: Manage, FullAccess and ViewAndAssign (assigning rules) are Edit; ReadAccess is Read.
+    Manage = Edit,
+    FullAccess = Edit,
+    ViewAndAssign = Edit,
+    ReadAccess = Read,
 }
 
 /// <summary>

@@ -20,6 +20,9 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         lg = Lg,
         // Normal and x16 (16px, the base font size) are the icon's own size too.
         Normal = Default,
-        x16 = Default
+        x16 = Default,
+        // Md and _2XL (the Exchange Online pages) are the icon's own size and Xxl.
+        Md = Default,
+        _2XL = Xxl,
     }
 }

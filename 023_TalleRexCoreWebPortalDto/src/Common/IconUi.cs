@@ -464,4 +464,12 @@ public enum IconUi
     // Icons of their own that the page parts name, appended so the numbers above stay.
     Link = CinderellaProviderPackageOrg + 1,
     AddTask,
+    // Names the Exchange Online pages (055) give existing icons (same numbers).
+    Activity = ChartLineSolid,
+    Calendar = CalendarDate,
+    OperatingTimes = Clock,
+    TrashCan = Trash,
+    SOLID_PLUS = PlusSolid,
+    FaSquarePlus = PlusSquareSolid,
+    People = UsersSolid,
 }

@@ -17,6 +17,7 @@ using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Menu;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DynamicDistributionGroups;
 using TalleRex.Core.WebPortal.Shared.Consts;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 
@@ -99,8 +100,8 @@ public partial class Index : ComponentBase
         // user has confirmed.
         await BackgroundActions.RunActionAsync(
             () => { return DeleteActionAsync(dynamicDistributionGroup); }
-            , infoText: infoText
-            , successText: successText);
+            , initMessage: infoText
+            , successMessage: successText);
     }
 
     private async Task DeleteActionAsync(ExchangeOnlineDynamicDistributionGroupUi dynamicDistributionGroup)

@@ -27,15 +27,15 @@ public class DisplayNameIcon : ComponentBase
     {
       case RecipientTypeDetails.UserMailbox:
       case RecipientTypeDetails.LinkedUser:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "Tooltip.User");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "Tooltip.User");
       case RecipientTypeDetails.SharedMailbox:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "Tooltip.Shared");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "Tooltip.Shared");
       case RecipientTypeDetails.RoomMailbox:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "Tooltip.Room");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "Tooltip.Room");
       case RecipientTypeDetails.EquipmentMailbox:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "Tooltip.Equipment");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "Tooltip.Equipment");
       default:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "Tooltip.Other");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "Tooltip.Other");
     }
   }
 
@@ -50,13 +50,13 @@ public class DisplayNameIcon : ComponentBase
     {
       case RecipientTypeDetails.UserMailbox:
       case RecipientTypeDetails.LinkedUser:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "fa-user");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "fa-user");
       case RecipientTypeDetails.SharedMailbox:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "fa-user-friends");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "fa-user-friends");
       case RecipientTypeDetails.RoomMailbox:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "fa-door-closed");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "fa-door-closed");
       default:
-        return LocalizationHelper.Localize<DisplayNameIcon>((ComponentBase) this, "fa-envelope");
+        return LocalizationHelper.Localize<DisplayNameIcon>(this, "fa-envelope");
     }
   }
 

@@ -88,7 +88,7 @@ public class Index : ComponentBase
 
     private void NavigateToListPage()
     {
-        var url = UrlInfo.BuildUrl(control: Control.SpaceExchangeServer_EoJournalingRules, orgItemId: null,
+        var url = UrlInfo.BuildUrl(control: Control.SpaceExchangeServer_EoJournalingRules, userId: null,
             packageId: PackageId, orgItemId: OrgItemId);
         NavigationManager.NavigateTo(url);
     }
