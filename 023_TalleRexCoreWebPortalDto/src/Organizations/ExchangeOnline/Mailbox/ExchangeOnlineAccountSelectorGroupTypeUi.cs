@@ -11,5 +11,7 @@ public enum ExchangeOnlineAccountSelectorGroupTypeUi
     Contact = 3,
     User = 4,
     SecurityGroup = 5,
-    Other = 6
+    Other = 6,
+    // accounts passed in from outside the loaded lists (ExchangeOnlineAccountSelector's ExtraAccounts)
+    Unknown = 7
 }

@@ -352,7 +352,7 @@ _isOpen ? "rotate-180" : ""
                     _dotNetRef = DotNetObjectReference.Create(this);
                     _clickOutsideHandler = await CommonJs.InitMenuClickOutside(
                         _actionsDropdown,
-                        initiallyVisible: false,
+                        isMenuPositionFixed: false,
                         dotNetRef: _dotNetRef);
                     _isClickOutsideInitialized = true;
                 }

@@ -262,7 +262,7 @@ item.IsActive ? "active" : ""
                 _dotNetRef = DotNetObjectReference.Create(this);
                 _clickOutsideHandler = await CommonJs.InitMenuClickOutside(
                     _mobileDropdownRef,
-                    initiallyVisible: false,
+                    isMenuPositionFixed: false,
                     dotNetRef: _dotNetRef);
             }
         }

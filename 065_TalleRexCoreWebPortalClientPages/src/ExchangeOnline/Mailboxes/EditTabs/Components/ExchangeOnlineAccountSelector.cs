@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Client.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
