@@ -36,10 +36,10 @@ public class SetManagerDialog : ComponentBase
         builder.AddAttribute(1, "class", "sl-dialog");
 
         builder.OpenComponent<ModalDialog>(2);
-        builder.AddComponentParameter(3, "Title", Localize<SetManagerDialog>(this, "Dialog.Title"));
+        builder.AddComponentParameter(3, "Title", this.Localize<SetManagerDialog>("Dialog.Title"));
         builder.AddComponentParameter(4, "Width", "800px");
         builder.AddComponentParameter(5, "ShowMessageBox", true);
-        builder.AddComponentParameter(6, "OkButtonCaption", Localize<SetManagerDialog>(this, "Button.SetManager"));
+        builder.AddComponentParameter(6, "OkButtonCaption", this.Localize<SetManagerDialog>("Button.SetManager"));
         builder.AddComponentParameter(7, "OnOkButtonClick", EventCallback.Factory.Create(this, OnOkClicked));
         builder.AddAttribute(8, "ChildContent", (RenderFragment)(content =>
         {
@@ -51,7 +51,7 @@ public class SetManagerDialog : ComponentBase
             content.AddAttribute(4, "class", "form-label");
             // The label and id reuse the "location" naming from the location dialog.
             content.AddAttribute(5, "for", "location");
-            content.AddContent(6, Localize<SetManagerDialog>(this, "SelectManager"));
+            content.AddContent(6, this.Localize<SetManagerDialog>("SelectManager"));
             content.CloseElement();
 
             content.OpenElement(7, "div");
@@ -59,7 +59,7 @@ public class SetManagerDialog : ComponentBase
 
             content.OpenElement(9, "div");
             content.AddAttribute(10, "class", "location-label");
-            content.AddContent(11, Localize<SetManagerDialog>(this, "Manager"));
+            content.AddContent(11, this.Localize<SetManagerDialog>("Manager"));
             content.CloseElement();
 
             content.OpenComponent<DropdownSelector<int>>(12);
@@ -119,7 +119,7 @@ public class SetManagerDialog : ComponentBase
             Text = item.OrgItemName,
             Items = new[]
             {
-                new DropdownSelectorItem<int>(0, Localize<SetManagerDialog>(this, "None")),
+                new DropdownSelectorItem<int>(0, this.Localize<SetManagerDialog>("None")),
             }.Concat(item.Entities
                 .OrderBy(ent => ent.Value, StringComparer.CurrentCultureIgnoreCase)
                 .Select(ent =>
