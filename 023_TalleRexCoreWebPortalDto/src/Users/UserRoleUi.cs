@@ -24,5 +24,7 @@ public enum UserRoleUi
     /// <summary>The owner is the Administrator role: the account that manages billing and owns every other user.</summary>
     Owner = Administrator,
     /// <summary>User is the customer role, as UserRole.User is 3.</summary>
-    User = Customer
+    User = Customer,
+    /// <summary>A role the cloud folders drive maps page names; not held by UserRole either.</summary>
+    Manager = 10
 }

@@ -11,5 +11,8 @@ public enum PasswordPolicyType
     MsSqlUser,
     MySqlUser,
     Vps,
-    Ftp
+    Ftp,
+    /// <summary>Temporary and authentication passwords have no stored policy: the generator uses its defaults.</summary>
+    Temporary,
+    Authentication
 }
