@@ -465,4 +465,5 @@ public enum IconUi
     Link = CinderellaProviderPackageOrg + 1,
     AddTask,
     UmbrellaBeach = UmbrellaBeachSolid,
+    FloppyDiskBack = Save,
 }
