@@ -12,6 +12,7 @@ public enum PasswordPolicyType
     MySqlUser,
     Vps,
     Ftp,
+    Default,
     /// <summary>Temporary and authentication passwords have no stored policy: the generator uses its defaults.</summary>
     Temporary,
     Authentication
