@@ -472,4 +472,6 @@ public enum IconUi
     SOLID_PLUS = PlusSolid,
     FaSquarePlus = PlusSquareSolid,
     People = UsersSolid,
+    UmbrellaBeach = UmbrellaBeachSolid,
+    FloppyDiskBack = Save,
 }

@@ -12,5 +12,8 @@ public enum PasswordPolicyType
     MySqlUser,
     Vps,
     Ftp,
-    Default
+    Default,
+    /// <summary>Temporary and authentication passwords have no stored policy: the generator uses its defaults.</summary>
+    Temporary,
+    Authentication
 }
