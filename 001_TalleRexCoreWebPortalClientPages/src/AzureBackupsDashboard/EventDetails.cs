@@ -82,7 +82,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.AzureBackupsDashboard
         /// parameter at sequence + 1.
         /// </summary>
         private static void AddDetails<TComponent>(RenderTreeBuilder builder, int sequence, object properties)
-            where TComponent : IComponent
+            where TComponent : Microsoft.AspNetCore.Components.IComponent
         {
             builder.OpenComponent<TComponent>(sequence);
             builder.AddComponentParameter(sequence + 1, "Properties", properties);

@@ -199,7 +199,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.AzureBackupsDashboard
             return type switch
             {
                 BackupReportEventResultTypeUi.Success => "bg-success text-white",
-                BackupReportEventResultTypeUi.Failed => "bg-danger text-white",
+                BackupReportEventResultTypeUi.Error => "bg-danger text-white",
                 BackupReportEventResultTypeUi.Warning => "bg-warning text-dark",
                 _ => "bg-dark text-white"
             };

@@ -910,7 +910,7 @@ public partial class AzureSecuritySettings : ComponentBase
         builder.CloseRegion();
     }
 
-    private void AddTenantComponent<TComponent>(RenderTreeBuilder builder, int sequence, Action onLoaded) where TComponent : IComponent
+    private void AddTenantComponent<TComponent>(RenderTreeBuilder builder, int sequence, Action onLoaded) where TComponent : Microsoft.AspNetCore.Components.IComponent
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<TComponent>(0);
@@ -925,7 +925,7 @@ public partial class AzureSecuritySettings : ComponentBase
     /// The heading key is localised at render time. The component renders in its own subsection
     /// under that heading.
     /// </summary>
-    private void AddRiskPolicy<TComponent>(RenderTreeBuilder builder, int sequence, string headingKey) where TComponent : IComponent
+    private void AddRiskPolicy<TComponent>(RenderTreeBuilder builder, int sequence, string headingKey) where TComponent : Microsoft.AspNetCore.Components.IComponent
     {
         builder.OpenRegion(sequence);
         builder.OpenElement(0, "div");

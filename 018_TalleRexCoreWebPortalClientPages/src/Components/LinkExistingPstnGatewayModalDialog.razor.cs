@@ -185,7 +185,7 @@ public class LinkExistingPstnGatewayModalDialog : ComponentBase
                 PackageId, PbxTenantId,
                 pstnGatewayIdentity: _selected,
                 voiceRouteIdentity: null,
-                policyPackageIdentity: null);
+                voiceRoutingPolicyIdentity: null);
 
             // The page gets the new status before the dialog closes.
             if (OnLinked.HasDelegate)

@@ -184,7 +184,7 @@ public class LinkExistingVoiceRouteModalDialog : ComponentBase
                 PackageId, PbxTenantId,
                 pstnGatewayIdentity: null,
                 voiceRouteIdentity: _selected,
-                policyPackageIdentity: null);
+                voiceRoutingPolicyIdentity: null);
 
             // The page gets the new status before the dialog closes.
             if (OnLinked.HasDelegate)

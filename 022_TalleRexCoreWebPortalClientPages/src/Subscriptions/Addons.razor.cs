@@ -82,7 +82,7 @@ public partial class Addons
         // Only two states exist for the query: Canceled asks for cancelled add-ons, any other
         // status for active ones.
         return await EcommerceController!
-            .GetSubscriptionsDataSource(UserId, RecordId, _selectedStatus == SubscriptionStatus.Canceled);
+            .GetSubscriptionsDataSource(UserId, RecordId, _selectedStatus == SubscriptionStatus.Cancelled);
     }
 
     private async Task SubscriptionStatusChanged(SubscriptionStatus? status)

@@ -129,7 +129,7 @@ public class Edit : ComponentBase
     /// accept all three parameters.
     /// </summary>
     private void AddTabPanel<TComponent>(RenderTreeBuilder builder, SubscriptionViewTab tab)
-        where TComponent : IComponent
+        where TComponent : Microsoft.AspNetCore.Components.IComponent
     {
         builder.OpenComponent<TabPanel<SubscriptionViewTab>>(0);
         builder.AddComponentParameter(1, "Id", tab);

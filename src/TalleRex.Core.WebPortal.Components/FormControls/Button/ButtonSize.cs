@@ -10,5 +10,6 @@ public enum ButtonSize
     [Text("")] Default,
     [Text("btn-sm")] Small,
     [Text("btn-lg")] Large,
-    [Text("btn-compact")] Compact
+    [Text("btn-compact")] Compact,
+    [Text("btn-sm")] Sm = Small
 }

@@ -29,5 +29,6 @@ public enum ButtonStyle
     [Text("btn-cancel")] Cancel,
     [Text("btn-solid-green")] SolidGreen,
     [Text("btn-solid")] Solid,
-    [Text("btn-light-info")] LightInfo
+    [Text("btn-light-info")] LightInfo,
+    [Text("btn-outline-danger")] Outline_Danger = OutlineDanger
 }

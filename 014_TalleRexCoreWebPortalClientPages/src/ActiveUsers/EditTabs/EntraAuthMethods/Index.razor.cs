@@ -226,7 +226,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
 		}
 
 		private static void RenderModelComponent<TComponent>(RenderTreeBuilder builder, int sequence, object model)
-			where TComponent : IComponent
+			where TComponent : Microsoft.AspNetCore.Components.IComponent
 		{
 			// The region scopes sequence numbers, so every method component can open at 0 inside
 			// it without clashing with the sibling branches.
@@ -275,7 +275,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
 		}
 
 		private void RenderAddForm<TEditor>(RenderTreeBuilder builder, int sequence, object model)
-			where TEditor : IComponent
+			where TEditor : Microsoft.AspNetCore.Components.IComponent
 		{
 			builder.OpenRegion(sequence);
 			builder.OpenComponent<TEditor>(0);
