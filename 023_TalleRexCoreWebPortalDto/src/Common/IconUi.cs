@@ -464,4 +464,5 @@ public enum IconUi
     // Icons of their own that the page parts name, appended so the numbers above stay.
     Link = CinderellaProviderPackageOrg + 1,
     AddTask,
+    VoicePbx = Phone,
 }
