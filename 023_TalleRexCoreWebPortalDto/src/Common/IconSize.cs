@@ -24,5 +24,7 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // Md and _2XL (the Exchange Online pages) are the icon's own size and Xxl.
         Md = Default,
         _2XL = Xxl,
+        // An icon inside a button is the small size.
+        Button = Sm
     }
 }

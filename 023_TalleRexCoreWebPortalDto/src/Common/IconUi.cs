@@ -474,4 +474,5 @@ public enum IconUi
     People = UsersSolid,
     UmbrellaBeach = UmbrellaBeachSolid,
     FloppyDiskBack = Save,
+    VoicePbx = Phone,
 }

@@ -30,5 +30,6 @@ public enum ButtonStyle
     [Text("btn-solid-green")] SolidGreen,
     [Text("btn-solid")] Solid,
     [Text("btn-light-info")] LightInfo,
-    [Text("btn-outline-primary")] PrimaryOutline
+    [Text("btn-outline-primary")] PrimaryOutline,
+    [Text("btn-outline-danger")] Outline_Danger = OutlineDanger
 }
