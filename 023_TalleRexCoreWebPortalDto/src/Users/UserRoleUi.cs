@@ -24,5 +24,9 @@ public enum UserRoleUi
     /// <summary>The owner is the Administrator role: the account that manages billing and owns every other user.</summary>
     Owner = Administrator,
     /// <summary>User is the customer role, as UserRole.User is 3.</summary>
-    User = Customer
+    User = Customer,
+    /// <summary>The system administrator role (system role 1) is the Administrator role.</summary>
+    SystemAdmin = Administrator,
+    /// <summary>The integrator support role (system role 2) is the Reseller role.</summary>
+    IntegratorSupport = Reseller
 }
