@@ -158,14 +158,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingPlan
         {
             NavigationManager.NavigateTo(UrlInfo.BuildUrl(
                 Control.HostingPlans_Add,
-                param1: this.UserId));
+                userId: this.UserId));
         }
 
         private void ShowTemplateGalleryClick()
         {
             NavigationManager.NavigateTo(UrlInfo.BuildUrl(
                 Control.HostingPlans_InheritedPlans,
-                param1: this.UserId));
+                userId: this.UserId));
         }
 
         // Customers modal for selected hosting plan.

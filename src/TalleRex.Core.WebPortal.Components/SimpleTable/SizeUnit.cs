@@ -13,5 +13,6 @@ public enum SizeUnit
     [Text("vw")] vw,
     // The names the page parts give px (with its text, as ToString may name either).
     [Text("px")] Pixel = px,
-    [Text("px")] Px = px
+    [Text("px")] Px = px,
+    [Text("px")] Pixels = px
 }
