@@ -26,5 +26,9 @@ public enum UserRoleUi
     /// <summary>User is the customer role, as UserRole.User is 3.</summary>
     User = Customer,
     /// <summary>A role the cloud folders drive maps page names; not held by UserRole either.</summary>
-    Manager = 10
+    Manager = 10,
+    /// <summary>The system administrator role (system role 1) is the Administrator role.</summary>
+    SystemAdmin = Administrator,
+    /// <summary>The integrator support role (system role 2) is the Reseller role.</summary>
+    IntegratorSupport = Reseller
 }
