@@ -770,5 +770,11 @@ namespace TalleRex.Base.Access
         SiteSystemMessageGroups = 296,
         [PeerPermAttribute(PeerPermGroup.Account, "NotificationGroups", "reseller", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         NotificationGroupReseller = 297,
+        /// <summary>
+        /// Whether a peer may override the authorizer settings of documentation access (the override right
+        /// the user settings service grants to peers).
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "settings", "auth-security-access", PeerPermType.RoleAccessType)]
+        SettingsAuthSecurityAccess = 298,
     }
 }

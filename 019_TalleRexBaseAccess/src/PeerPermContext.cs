@@ -13,6 +13,8 @@ namespace TalleRex.Base.Access
         Reseller = 2,
         Customer = 4,
         AdminOrReseller = Admin | Reseller,
-        All = Admin | Reseller | Customer
+        All = Admin | Reseller | Customer,
+        Everywhere = Admin,
+        User = Customer,
     }
 }

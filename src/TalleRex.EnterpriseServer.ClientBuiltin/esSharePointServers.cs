@@ -1,5 +1,6 @@
 using TalleRex.EnterpriseServer.Code.SharePoint;
 using TalleRex.EnterpriseServer.Controllers;
+using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.EnterpriseServer.ClientBuiltin
 {
@@ -19,6 +20,11 @@ namespace TalleRex.EnterpriseServer.ClientBuiltin
             // The controller is built once per wrapper instance, so every call on this object goes
             // through the same controller and the injected ISharePointServerController.
             _base = new esSharePointServersController(sharePointServerController);
+        }
+
+        public async Task<SharePointSite[]> GetSharePointSitesAsync(int packageId, bool recursive)
+        {
+            return await Task.Run(() => _base.GetSharePointSites(packageId, recursive));
         }
     }
 }

@@ -83,7 +83,8 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// </summary>
         WriteAllowed = Edit,
         ExecuteAllowed = Add,
-        ReadAllowed = View
+        ReadAllowed = View,
+        Full = All,
     }
 
     /// <summary>

@@ -7,5 +7,14 @@ public enum HomeIconType
 {
     Hide = 0,
     Show = 1,
-    System = 2
+    System = 2,
+    Default,
+    None,
+    ThisMenu,
+    Account,
+    Organization,
+    Standard,
+    Disks2,
+    ControlPanel,
+    Stack,
 }

@@ -1,7 +1,6 @@
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Common;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using TalleRex.Providers.Base.Catalog;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Core.WebPortal.Server.Common;

@@ -71,7 +71,7 @@ public static partial class WebMapper
     /// The int is cast without a range check, so an undefined number ends in the fallback arm of
     /// the switch.
     /// </summary>
-    public static RoleAccessTypeUi ToRoleAccessTypeUi(int source)
+    public static RoleAccessTypeUi ToRoleAccessTypeUi(this int source)
     {
         RoleAccessTypeUi Construct(int value)
         {

@@ -82,7 +82,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Total is copied from the source and is not counted from Data. A page of 25 rows can
         /// therefore report a Total of 250. A null source gives null, not an empty page.
         /// </summary>
-        public static TablePagedDataUi<TDest>? ToTablePagedDataUi<TSource, TDest>(PagedData<TSource>? source, Func<TSource, TDest> map)
+        public static TablePagedDataUi<TDest>? ToTablePagedDataUi<TSource, TDest>(this PagedData<TSource>? source, Func<TSource, TDest> map)
         {
             if (source == null)
                 return null;

@@ -134,7 +134,7 @@ public class PeerRoleService : IScopedService
 		var roles = await GetSystemPeerRoles();
 		// Returns 0 when no system role matches; callers treat 0 as the master administrator and
 		// grant Full access.
-		return roles.FirstOrDefault(r => r.SystemRole == systemRole)?.Id ?? 0;
+		return roles.FirstOrDefault(r => r.SystemRole == (int)systemRole)?.Id ?? 0;
 	}
 
 	/// <summary>
@@ -174,7 +174,7 @@ public class PeerRoleService : IScopedService
 			return true;
 
 		var roles = await GetSystemPeerRoles();
-		return roles.Any(r => r.Id == user.PeerRoleId && r.SystemRole == SystemPeerRole.Administrator);
+		return roles.Any(r => r.Id == user.PeerRoleId && r.SystemRole == (int)SystemPeerRole.Administrator);
 	}
 
 	public async Task<bool> HasPerm(UserInfo loggedUser, PeerPerm peerParam, RoleAccessTypeUi roleAccessType = RoleAccessTypeUi.Read, bool logOnError = false)
@@ -360,7 +360,7 @@ public class PeerRoleService : IScopedService
 					PageControlName = string.IsNullOrEmpty(permAttribute.Control)
 						? permAttribute.Page
 						: $"{permAttribute.Page}.{permAttribute.Control}",
-					PermType = permAttribute.Type,
+					PermType = (PeerPermTypeUi)permAttribute.Type,
 				});
 			}
 

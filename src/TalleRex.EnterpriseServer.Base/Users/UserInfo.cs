@@ -81,4 +81,8 @@ public class UserInfo : ITinyUser
     public string PeerRoles { get; set; }
     public string PeerScopes { get; set; }
     public string PrimaryEmailAddress { get; set; }
+
+    /// <summary>The typed view of TwoFactorProvider (held by name); empty or unknown names are None.</summary>
+    public TwoFactorProvider GetTwoFactorProviderTyped()
+        => Enum.TryParse(TwoFactorProvider, true, out TwoFactorProvider provider) ? provider : Users.TwoFactorProvider.None;
 }

@@ -1,4 +1,5 @@
 using TalleRex.EnterpriseServer.Code.SharePoint;
+using TalleRex.Providers.Base.SharePoint;
 
 namespace TalleRex.EnterpriseServer.Controllers;
 
@@ -13,4 +14,7 @@ public class esSharePointServersController
     {
         _sharePointServerController = sharePointServerController;
     }
+
+    public SharePointSite[] GetSharePointSites(int packageId, bool recursive)
+        => _sharePointServerController.GetSharePointSites(packageId, recursive);
 }

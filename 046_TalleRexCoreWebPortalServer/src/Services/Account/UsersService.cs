@@ -1,7 +1,6 @@
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
-using TalleRex.Core.WebPortal.Server.Services.Packages;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.EnterpriseServer.Base;
@@ -12,20 +11,15 @@ using System.Linq;
 using TalleRex.Core.WebPortal.Server.Services.Package;
 using System.Security.Claims;
 using TalleRex.Core.WebPortal.Dto.Packages;
-using TalleRex.Core.WebPortal.Dto.SharePoint;
 using TalleRex.Core.WebPortal.Server.Controllers;
-using TalleRex.Core.WebPortal.Server.Services.ExchangeOnline;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.Providers.Base.Common;
 using DevicesFilterPaged = TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilterPaged;
 using UserInfo = TalleRex.EnterpriseServer.Base.Users.UserInfo;
-using TalleRex.Core.WebPortal.Server.Services.Selections;
-using TalleRex.Core.WebPortal.Dto.Selections;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Core.WebPortal.Shared.Consts;
 
-using TalleRex.Core.WebPortal.Common.Client.WindowsAgent;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Account;
 
@@ -55,7 +49,7 @@ public class UsersService(
         if (result > 0 && userInfo.GetTwoFactorProviderTyped() != TwoFactorProvider.None)
         {
             userInfo.UserId = result;
-            await proxyProvider.Users.UpdateUserAsyncAsync(userInfo);
+            await proxyProvider.Users.UpdateUserAsyncAsync(userInfo, false);
         }
 
         if (result.IsError())
@@ -114,7 +108,7 @@ public class UsersService(
         await userSettingsService.UpdateUserSettings(model.UserId, UserSettings.DISPLAY_PREFS, new DisplayPolicyUi
         {
             GridItemsPerPage = (int)(model.ItemsPerPage ?? ItemsPerPage.PerPage10)
-        });
+        }, null);
     }
 
     /// <summary>
@@ -335,7 +329,7 @@ public class UsersService(
         var deletedUsersCountTask = proxyProvider.Organizations.GetOrganizationDeletedUsersCountAsync(organization.Id);
         // Uses empty filters and a page of 0 to int.MaxValue, so only RecordsCount matters; it is
         // the total number of groups, not a page size.
-        var groupsTask = proxyProvider.Organizations.GetOrganizationSecurityGroupsPagedAsync(organization.Id, string.Empty, string.Empty, string.Empty, 0, int.MaxValue);
+        var groupsTask = proxyProvider.Organizations.GetOrganizationSecurityGroupsPagedAsync(organization.Id, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, 0);
         var locationsTask = proxyProvider.Organizations.GetOrganizationLocationsAsync(organization.Id);
         var domainsTask = proxyProvider.Organizations.GetOrganizationDomainsAsync(organization.Id);
         var eoMailboxesTask = proxyProvider.ExchangeOnline.GetExchangeOnlineAccountsAsync(organization.Id, "21,15,13,14");

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Menu;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
-using TalleRex.Core.WebPortal.Server.Providers;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;

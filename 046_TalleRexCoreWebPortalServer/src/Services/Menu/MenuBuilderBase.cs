@@ -119,7 +119,7 @@ public class MenuBuilderBase
         return new MenuItem
         {
             Title = control.Title,
-            Url = Shared.Url.UrlInfo.BuildUrl(control, userId:selectedUserId,packageId:packageId,orgId:orgId),
+            Url = Shared.Url.UrlInfo.BuildUrl(control, userId:selectedUserId,packageId:packageId,orgItemId:orgId),
             Icon = control.Icon,
             HomeIcon = home
         };

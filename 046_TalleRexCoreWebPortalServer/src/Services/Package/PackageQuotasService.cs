@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.EnterpriseServer.Base.Packages;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using System;
 using System.Collections.Generic;

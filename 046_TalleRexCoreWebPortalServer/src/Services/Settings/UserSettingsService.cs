@@ -5,15 +5,8 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
-using TalleRex.Core.WebPortal.Server.Mapper.Settings.Devices;
-using TalleRex.Core.WebPortal.Server.Mapper.Settings.DevicesPolicy;
-using TalleRex.Core.WebPortal.Server.Mapper.Settings.Policies;
-using TalleRex.Core.WebPortal.Server.Mapper.Settings.UserAccount;
-using TalleRex.Core.WebPortal.Server.Services.Settings.SettingsUi;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Enums;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
 
@@ -112,7 +105,7 @@ public class UserSettingsService : IScopedService
         }
         else
         {
-            userAuthorizerDocPolicyUi.OverrideEnabled = user.Role == UserRole.SystemAdministrator ||
+            userAuthorizerDocPolicyUi.OverrideEnabled = user.Role == UserRole.Administrator ||
                                                         docPolicyUi.DocEnableOverrideAuthorizerPeer;
         }
 

@@ -1,3 +1,5 @@
+using TalleRex.Providers.Base.SharePoint;
+
 namespace TalleRex.EnterpriseServer.Code.SharePoint;
 
 /// <summary>
@@ -6,4 +8,6 @@ namespace TalleRex.EnterpriseServer.Code.SharePoint;
 /// </summary>
 public interface ISharePointServerController
 {
+    /// <summary>The SharePoint sites of a package (and of its sub-packages when recursive).</summary>
+    SharePointSite[] GetSharePointSites(int packageId, bool recursive);
 }

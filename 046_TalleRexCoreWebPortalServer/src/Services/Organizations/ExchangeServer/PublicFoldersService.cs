@@ -8,7 +8,6 @@ using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.Providers.Base.HostedSolution;
-using TalleRex.Providers.Common;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeServer
 {

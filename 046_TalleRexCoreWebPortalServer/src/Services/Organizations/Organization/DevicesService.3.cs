@@ -11,9 +11,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune;
 using TalleRex.Core.WebPortal.Server.Mapper;
-using TalleRex.Core.WebPortal.Server.Mapper.OrganizationAzure;
 using Microsoft.AspNetCore.SignalR;
-using TalleRex.Core.WebPortal.Server.Logic;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization

@@ -5,29 +5,11 @@ using System.Text.RegularExpressions;
 
 using TalleRex.Base;
 using TalleRex.Base.Access;
-using TalleRex.Base.Base.CustomExceptions;
-using TalleRex.Base.Entities;
-using TalleRex.Base.Services;
-using TalleRex.Core.NewtonSoft;
-using TalleRex.Core.SmartEnum;
 using TalleRex.Core.WebPortal.Dto;
-using TalleRex.Core.WebPortal.Dto.Entities;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AgentSettings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Language;
-using TalleRex.Core.WebPortal.Dto.Page;
-using TalleRex.Core.WebPortal.Server.Exceptions.Base;
-using TalleRex.Core.WebPortal.Server.Extensions;
 using TalleRex.Core.WebPortal.Server.Mapper;
-using TalleRex.Core.WebPortal.Server.Models;
-using TalleRex.Core.WebPortal.Server.MSGraph.Beta;
-using TalleRex.Core.WebPortal.Server.MSGraph.Beta.Entities.Device;
-using TalleRex.Core.WebPortal.Server.MSGraph.Entities;
-using TalleRex.Core.WebPortal.Server.Security;
-using TalleRex.Core.WebPortal.Server.Services.Organizations.Common;
-using TalleRex.Core.WebPortal.Server.Services.ScriptLibrary.Repository;
-using TalleRex.Core.WebPortal.Server.Services.ScriptLibrary.Script;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Scheduling;
@@ -36,10 +18,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.AzureIoT;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using TalleRex.Providers.Base;
-using TalleRex.Providers.Base.Configuration;
-using TalleRex.Providers.Base.Synchronization;
 
-using MsResults;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
 {

@@ -1,4 +1,3 @@
-using TalleRex.Base.Access.Security.Principal;
 using TalleRex.Core.WebPortal.Dto.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.EnterpriseServer.Base.Validation;
 using System.Security.Cryptography;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
