@@ -39,6 +39,8 @@ public class Program
 			.ToList()
 			.ForEach(type => builder.Services.AddScoped(type));
 		builder.Services.AddSingleton<IClock>(SystemClock.Instance);
+		// Page services that call outside APIs (AipPolicyService) take an IHttpClientFactory.
+		builder.Services.AddHttpClient();
 		// The page services' IStringLocalizer<T> read the Dto resource sets, set up as in the WebDAV server.
 		builder.Services.AddGenericLocalization(options =>
 		{
