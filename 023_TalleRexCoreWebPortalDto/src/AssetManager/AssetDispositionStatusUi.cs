@@ -10,7 +10,9 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         Unissued,
         Uncollected,
         Unrecoverable,
-        Decommissioned
+        Decommissioned,
+        CheckedInUsedByOtherUser,
+        CheckedOutLocked,
     }
 
     /// <summary>

@@ -15,6 +15,11 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         MultiLineTextField,
         Date,
         Image,
-        Email
+        Email,
+        Bool = CheckBox,
+        DateTime = Date,
+        Phone = PhoneNumber,
+        Text = TextField,
+        TextArea = MultiLineTextField,
     }
 }

@@ -8,5 +8,6 @@ public enum AuditLogSeverityUi
     Info,
     Warning,
     Error,
-    Critical
+    Critical,
+    Information = Info,
 }

@@ -83,7 +83,12 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// </summary>
         WriteAllowed = Edit,
         ExecuteAllowed = Add,
-        ReadAllowed = View
+        ReadAllowed = View,
+        VIEW = View,
+        CanView = View,
+        Access = View,
+        CHANGE = Edit,
+        CanCreate = Add,
     }
 
     /// <summary>

@@ -464,4 +464,12 @@ public enum IconUi
     // Icons of their own that the page parts name, appended so the numbers above stay.
     Link = CinderellaProviderPackageOrg + 1,
     AddTask,
+    CircleCheck = CheckCircle,
+    CheckmarkOutline = CheckCircle,
+    Eye = EyeAction,
+    View = EyeAction,
+    DesktopScreen = Desktop,
+    MdiPlus = Plus,
+    MdiClose = Close,
+    Pause = PauseCircle,
 }

@@ -17,6 +17,16 @@ namespace TalleRex.Core.WebPortal.Dto.ConnectWise
         NotAssigned,
         HighPriority,
         EmergencyOver48h,
-        HighPriorityOver48h
+        HighPriorityOver48h,
+        TotalNotCanceled,
+        ScheduleAdherence,
+        IntentTime,
+        ApprovalQuoteTime,
+        SLAStatementMet,
+        ResponseSLA,
+        ResolutionSLA,
+        ResolutionPlanSLA,
+        FirstResponseSLA,
+        FirstResolutionSLA,
     }
 }

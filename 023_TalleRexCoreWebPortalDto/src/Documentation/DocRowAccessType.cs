@@ -7,6 +7,13 @@ namespace TalleRex.Core.WebPortal.Dto.Documentation
     {
         HasAccess,
         RequestSent,
-        NoAccess
+        NoAccess,
+        Allowed = HasAccess,
+        Available = HasAccess,
+        Show = HasAccess,
+        ReadWrite = HasAccess,
+        Requested = RequestSent,
+        ReadRequested = RequestSent,
+        None = NoAccess,
     }
 }

@@ -17,5 +17,9 @@ public enum DocTagType
     Article,
     Folder,
     Contact,
-    Customer
+    Customer,
+    Group,
+    Topic,
+    Count,
+    Total,
 }

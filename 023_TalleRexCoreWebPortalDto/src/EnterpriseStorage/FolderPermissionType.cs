@@ -9,5 +9,7 @@ public enum FolderPermissionType
 	ReadWrite = 12,
 	// The names the cloud folder mappers use.
 	Read = ReadOnly,
-	Change = ReadWrite
+	Change = ReadWrite,
+	ApplyToLabelAndItemPermissions,
+	ReplaceAccountsPermissions,
 }

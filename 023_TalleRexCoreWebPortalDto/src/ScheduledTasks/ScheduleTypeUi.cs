@@ -12,5 +12,7 @@ public enum ScheduleTypeUi
     Daily = 4,
     Weekly = 8,
     Monthly = 16,
-    NotDefined = 32
+    NotDefined = 32,
+    Hourly = 64,
+    ManualExecution = 128,
 }

@@ -7,5 +7,7 @@ public enum SettingsSource
     /// </summary>
     None = 0,
     platform,
-    OverrideHost
+    OverrideHost,
+    Own,
+    PersonalizedView,
 }

@@ -24,5 +24,9 @@ public enum UserRoleUi
     /// <summary>The owner is the Administrator role: the account that manages billing and owns every other user.</summary>
     Owner = Administrator,
     /// <summary>User is the customer role, as UserRole.User is 3.</summary>
-    User = Customer
+    User = Customer,
+    ClientAdmin = Customer,
+    Member = Customer,
+    ResourcesManager = 10,
+    Support = 11,
 }

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using TalleRex.Base.Services.Interfaces;
 using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Dto.Organizations;
 

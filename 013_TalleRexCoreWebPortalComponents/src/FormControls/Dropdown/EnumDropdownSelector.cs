@@ -10,15 +10,15 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 /// <summary>
 /// Component that renders a <see cref="DropdownSelector{TValue}"/> of Enum values.
 /// </summary>
-public class EnumDropdownSelector<T> : ComponentBase where T : struct, Enum
+public class EnumDropdownSelector<TEnum> : ComponentBase where TEnum : struct, Enum
 {
     /// <inheritdoc />
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
-        __builder.OpenComponent<DropdownSelector<T?>>(0);
+        __builder.OpenComponent<DropdownSelector<TEnum?>>(0);
         __builder.AddComponentParameter(1, "Class", Class);
         __builder.AddComponentParameter(2, "SelectedValue", Value);
-        __builder.AddComponentParameter(3, "SelectedValueChanged", EventCallback.Factory.Create<T?>(this, ValueChanged));
+        __builder.AddComponentParameter(3, "SelectedValueChanged", EventCallback.Factory.Create<TEnum?>(this, ValueChanged));
         __builder.AddComponentParameter(4, "Items", GetItems());
         __builder.AddComponentParameter(5, "Disabled", Disabled);
         __builder.AddComponentParameter(6, "IsLoading", IsLoading);
@@ -32,13 +32,13 @@ public class EnumDropdownSelector<T> : ComponentBase where T : struct, Enum
     /// The selected value.
     /// </summary>
     [Parameter]
-    public T? Value { get; set; }
+    public TEnum? Value { get; set; }
 
     /// <summary>
     /// An <see cref="EventCallback{TValue}" /> that is raised when the <see cref="Value"/> is changed.
     /// </summary>
     [Parameter]
-    public EventCallback<T?> ValueChanged { get; set; }
+    public EventCallback<TEnum?> ValueChanged { get; set; }
 
     /// <summary>
     /// Classes applied to the Dropdown.
@@ -80,13 +80,13 @@ public class EnumDropdownSelector<T> : ComponentBase where T : struct, Enum
     /// Flags that we're going to exclude from the list.
     /// </summary>
     [Parameter]
-    public T? Exclude { get; set; }
+    public TEnum? Exclude { get; set; }
 
     /// <summary>
     /// Individual enum values to exclude from the list.
     /// </summary>
     [Parameter]
-    public T[] ExcludeArray { get; set; }
+    public TEnum[] ExcludeArray { get; set; }
 
     /// <summary>
     /// When True, the first enum value in the enum definition is automatically selected.
@@ -101,9 +101,9 @@ public class EnumDropdownSelector<T> : ComponentBase where T : struct, Enum
         // selected again.
         if (IsFirstSelectedByDefault && !Value.HasValue)
         {
-            // Casting to T? makes FirstOrDefault return null for an enum with no members instead
+            // Casting to TEnum? makes FirstOrDefault return null for an enum with no members instead
             // of its zero value.
-            var firstValue = Enum.GetValues(typeof(T)).Cast<T?>().FirstOrDefault();
+            var firstValue = Enum.GetValues(typeof(TEnum)).Cast<TEnum?>().FirstOrDefault();
             if (firstValue.HasValue)
             {
                 Value = firstValue;
@@ -117,15 +117,15 @@ public class EnumDropdownSelector<T> : ComponentBase where T : struct, Enum
     /// Items are sorted by underlying numeric value, so the list follows enum order rather than
     /// label order.
     /// </summary>
-    private IReadOnlyList<DropdownSelectorItem<T?>> GetItems() =>
-        Enum.GetValues(typeof(T))
-            .Cast<T>()
+    private IReadOnlyList<DropdownSelectorItem<TEnum?>> GetItems() =>
+        Enum.GetValues(typeof(TEnum))
+            .Cast<TEnum>()
             .Where(IsIncluded)
             .OrderBy(v => v)
-            .Select(v => new DropdownSelectorItem<T?>(v, Localizer[v.ToString()]))
+            .Select(v => new DropdownSelectorItem<TEnum?>(v, Localizer[v.ToString()]))
             .ToArray();
 
-    private bool IsIncluded(T value)
+    private bool IsIncluded(TEnum value)
     {
         // HasFlag is true when every bit of value is set in Exclude, so a zero-valued member is
         // always excluded whenever Exclude has a value.
@@ -136,5 +136,5 @@ public class EnumDropdownSelector<T> : ComponentBase where T : struct, Enum
     }
 
     [Inject]
-    private IStringLocalizer<T> Localizer { get; set; }
+    private IStringLocalizer<TEnum> Localizer { get; set; }
 }

@@ -7,5 +7,6 @@ public enum NoteViewTab
 {
     General = 0,
     Logs = 1,
-    Passwords = 2
+    Passwords = 2,
+    Main = General,
 }

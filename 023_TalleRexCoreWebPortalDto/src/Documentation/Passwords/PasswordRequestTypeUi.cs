@@ -7,5 +7,6 @@ public enum PasswordRequestTypeUi
 {
 	View = 0,
 	Copy = 1,
-	Other = 2
+	Other = 2,
+	Show = View,
 }

@@ -9,5 +9,7 @@ public enum PasswordViewTab
     History = 1,
     ShareHistory = 2,
     Logs = 3,
-    Notes = 4
+    Notes = 4,
+    View = General,
+    PasswordHistory = History,
 }

@@ -1,4 +1,3 @@
-using TalleRex.Base.Access.Roles;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormGroups;

@@ -3,7 +3,6 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.AccessChecker;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
@@ -12,7 +11,6 @@ using TalleRex.Core.WebPortal.Controllers.MicrosoftOnline;
 using TalleRex.Core.WebPortal.Dto.MicrosoftOnline;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Enums;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Shared.AzureAlertTemplates;

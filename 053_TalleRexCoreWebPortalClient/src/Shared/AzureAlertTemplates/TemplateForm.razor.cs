@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.MicrosoftOnline;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates;
 using TalleRex.Core.WebPortal.Dto.Users;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 using Microsoft.AspNetCore.Components;

@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Clinet.Language.SharedComponents.Devices.IntuneApps;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.Tabs;
-using TalleRex.Core.WebPortal.Components.Tabs.Components;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Shared.Consts;

@@ -11,7 +11,6 @@ using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Helpers.Helpers;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Collections.Generic;

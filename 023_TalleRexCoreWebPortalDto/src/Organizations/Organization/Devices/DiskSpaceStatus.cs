@@ -6,5 +6,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 public enum DiskSpaceStatus
 {
     Ok = 1,
-    LowSpace = 2
+    LowSpace = 2,
+    Low = LowSpace,
 }

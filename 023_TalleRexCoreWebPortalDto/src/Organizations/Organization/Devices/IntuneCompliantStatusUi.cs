@@ -7,5 +7,6 @@ public enum IntuneCompliantStatusUi
 {
     NotAvailable = 0,
     Compliant = 1,
-    NotCompliant = 2
+    NotCompliant = 2,
+    NotSet = NotAvailable,
 }

@@ -10,4 +10,5 @@ public enum ProcessRingModeUi
     Off = 0,
     On,
     ByHealthBand,
+    HealthBased = ByHealthBand,
 }

@@ -5,5 +5,6 @@ public enum UserlessKeyLifetimeUi
     /// <summary>
     /// Values are 0 to 4 in the listed order, TwoDays first, Year last.
     /// </summary>
-    TwoDays, Week, Month, HalfYear, Year
+    TwoDays, Week, Month, HalfYear, Year,
+    OneWeek = Week,
 }

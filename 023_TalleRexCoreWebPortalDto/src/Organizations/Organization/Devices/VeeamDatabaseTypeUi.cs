@@ -5,5 +5,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 /// </summary>
 public enum VeeamDatabaseTypeUi
 {
-    MsSql, PostgreSql
+    MsSql, PostgreSql,
+    SqlServer = MsSql,
 }

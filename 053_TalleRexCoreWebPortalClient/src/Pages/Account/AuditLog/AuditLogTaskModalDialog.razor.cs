@@ -7,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Dto.AuditLog;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers;
-using TalleRex.Core.WebPortal.Dto.AuditLog.Interfaces;
 using TalleRex.Core.WebPortal.Dto.Auth;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog;

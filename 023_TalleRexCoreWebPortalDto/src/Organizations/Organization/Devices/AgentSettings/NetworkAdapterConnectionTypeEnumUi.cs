@@ -8,5 +8,7 @@ public enum NetworkAdapterConnectionTypeEnumUi
 	Unknown = 0,
 	Wired = 1,
 	Wifi = 2,
-	Virtual = 3
+	Virtual = 3,
+	Ethernet = Wired,
+	WiFi = Wifi,
 }

@@ -6,4 +6,6 @@ public enum WindowsAutopilotTemplateAzureAdJoinTypeUi
 {
     MicrosoftEntraJoined = 1,
     MicrosoftEntraHybridJoined,
+    AzureAD = MicrosoftEntraJoined,
+    Domain = MicrosoftEntraHybridJoined,
 }

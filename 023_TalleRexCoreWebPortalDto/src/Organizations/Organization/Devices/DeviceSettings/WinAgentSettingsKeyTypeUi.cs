@@ -8,5 +8,6 @@ public enum WinAgentSettingsKeyTypeUi
     Security,
     Other,
     Application,
-    Intune
+    Intune,
+    CheckBox = Bool,
 }

@@ -9,7 +9,6 @@ using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraRolesPim;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Validator.Attributes;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using System;

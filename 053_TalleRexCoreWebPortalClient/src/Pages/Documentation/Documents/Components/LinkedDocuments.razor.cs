@@ -15,7 +15,6 @@ using TalleRex.Core.WebPortal.Components.FilesUpload;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.Input;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Account;

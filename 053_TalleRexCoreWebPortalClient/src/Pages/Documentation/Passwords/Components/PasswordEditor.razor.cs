@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using TalleRex.Core.WebPortal.Client.Pages.Documentation.Models;
-using TalleRex.Core.WebPortal.Client.Pages.Documentation.Models.DtoExtentions.Passwords;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Dto.Documentation;

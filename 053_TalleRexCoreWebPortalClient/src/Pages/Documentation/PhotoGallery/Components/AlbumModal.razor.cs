@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.Documentation.Gallery;
-using TalleRex.Core.WebPortal.Dto.Global.Validators;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PhotoGallery.Components;

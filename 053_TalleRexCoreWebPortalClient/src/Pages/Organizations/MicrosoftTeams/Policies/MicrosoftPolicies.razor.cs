@@ -1,10 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Core.WebPortal.Client.Jobs.Interfaces;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Common;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Policies.CallerIdPolicies.Components;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams;
-using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Policies

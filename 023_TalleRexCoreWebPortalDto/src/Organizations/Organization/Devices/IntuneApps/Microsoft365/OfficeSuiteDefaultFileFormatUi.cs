@@ -6,5 +6,7 @@ public enum OfficeSuiteDefaultFileFormatUi
     /// </summary>
     NotConfigured = 0,
     OfficeOpenXMLFormat = 1,
-    OfficeOpenDocumentFormat = 2
+    OfficeOpenDocumentFormat = 2,
+    Office_open_XML_format = OfficeOpenXMLFormat,
+    Office_openDocument_format = OfficeOpenDocumentFormat,
 }

@@ -10,7 +10,6 @@ using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Shared;
-using TalleRex.Core.WebPortal.Shared.Dns;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 using System.ComponentModel.DataAnnotations;
 using System.Net;

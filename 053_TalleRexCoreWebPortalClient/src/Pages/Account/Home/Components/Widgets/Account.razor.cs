@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Dto.WebSettings;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;

@@ -2,12 +2,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Components.FormControls.RadzenWrappers;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Components.FormControls.DateInput;
 using TalleRex.Core.WebPortal.Components.FormControls.MaskedInput;
-using TalleRex.Core.WebPortal.Client.Localization;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets.Components

@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.Popover;
-using TalleRex.Core.WebPortal.Components.SimpleAsyncArea;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.NumberInputs;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using System.Globalization;
 

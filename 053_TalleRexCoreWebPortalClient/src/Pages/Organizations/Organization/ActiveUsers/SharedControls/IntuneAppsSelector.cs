@@ -5,8 +5,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 
 using Components.FormControls.Dropdown;
-using Shared.Consts;
-using Shared.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.Radio;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
-using TalleRex.Core.WebPortal.Dto.Validators;
 using TalleRex.Core.WebPortal.Validators.Attributes;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups.Components;

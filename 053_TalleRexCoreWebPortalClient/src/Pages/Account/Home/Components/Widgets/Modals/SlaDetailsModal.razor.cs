@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.Glyphs;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.ConnectWise;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;

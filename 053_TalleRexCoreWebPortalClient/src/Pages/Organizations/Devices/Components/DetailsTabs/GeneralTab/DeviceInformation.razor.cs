@@ -3,8 +3,6 @@ using Microsoft.JSInterop;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.TableActions;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.TableActions.DevicesActions.Devices;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.TableActions.UsersActions.Users;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls;
@@ -17,7 +15,6 @@ using TalleRex.Core.WebPortal.Dto.Menu;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AgentSettings;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Enums;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 
