@@ -56,6 +56,8 @@ public enum AuthAccessType
     Full = Edit,
     Admin = Edit,
     User = View,
+    Editor = Edit,
+    GeneralView = View,
 }
 
 /// <summary>

@@ -10,4 +10,5 @@ public enum MaskedInputAlias
     /// </summary>
     [Text("ip")]
     IP,
+    Ip = IP,
 }

@@ -34,5 +34,6 @@ namespace TalleRex.Core.WebPortal.Components.FilesUpload
         /// File error has been happened while uploading
         /// </summary>
         Error,
+        Failed = Error,
     }
 }

@@ -13,6 +13,10 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         Decommissioned,
         CheckedInUsedByOtherUser,
         CheckedOutLocked,
+        Active,
+        Pending,
+        Disposed,
+        Discarded,
     }
 
     /// <summary>
@@ -26,6 +30,13 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         Abandoned,
         Destroyed,
         DisposedOf,
-        Donated
+        Donated,
+        Repairable,
+        Refurbish,
+        Thrift,
+        Recycled,
+        NotRepairable,
+        NotFit,
+        Shelved,
     }
 }

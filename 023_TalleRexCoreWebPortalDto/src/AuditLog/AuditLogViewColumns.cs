@@ -15,6 +15,7 @@ namespace TalleRex.Core.WebPortal.Dto.AuditLog
         TaskName,
         ItemName,
         Username,
-        UsernameCustomerOrganization
+        UsernameCustomerOrganization,
+        Date = StartDate,
     }
 }

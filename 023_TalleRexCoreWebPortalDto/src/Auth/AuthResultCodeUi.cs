@@ -89,6 +89,9 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         Access = View,
         CHANGE = Edit,
         CanCreate = Add,
+        EditData = Edit,
+        Update = Edit,
+        List = View,
     }
 
     /// <summary>

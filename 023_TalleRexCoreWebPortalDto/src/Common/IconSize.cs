@@ -20,6 +20,7 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         lg = Lg,
         // Normal and x16 (16px, the base font size) are the icon's own size too.
         Normal = Default,
-        x16 = Default
+        x16 = Default,
+        Square16 = Default,
     }
 }

@@ -472,4 +472,7 @@ public enum IconUi
     MdiPlus = Plus,
     MdiClose = Close,
     Pause = PauseCircle,
+    link = Link,
+    Plus3 = Plus,
+    Refresh3 = Refresh,
 }

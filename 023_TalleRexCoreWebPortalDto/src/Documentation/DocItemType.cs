@@ -10,5 +10,6 @@ public enum DocItemType
     Gallery = 4,
     Certificate,
     Asset = 7,
-    Documents
+    Documents,
+    TeamsChannelDriveItem,
 }

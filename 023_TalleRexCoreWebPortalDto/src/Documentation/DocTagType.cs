@@ -22,4 +22,9 @@ public enum DocTagType
     Topic,
     Count,
     Total,
+    Experience_Level,
+    Duration,
+    Disposed,
+    User = OrgUser,
+    Asset = Assets,
 }

@@ -38,7 +38,6 @@ public enum ResourceGroupsUi
 	Pbx,
 	BackupM365Copilot,
 	Cloud,
-	DNS,
 	Domains,
 	Email,
 	ExchangeArchiving,
@@ -60,4 +59,6 @@ public enum ResourceGroupsUi
 	Storage,
 	Vdi,
 	WebHosting,
+	DNS = Dns,
+	DnsServers = Dns,
 }

@@ -29,4 +29,6 @@ public enum UserRoleUi
     Member = Customer,
     ResourcesManager = 10,
     Support = 11,
+    Manager = 12,
+    CustomerSupport = 13,
 }

@@ -13,5 +13,6 @@ public enum UrlRewriteConditionGroupingTypesUi
     /// <summary>
     /// Gets or sets a value that indicates that URL Rewrite module should match any of the provided conditions.
     /// </summary>
-    MatchAny = 1
+    MatchAny = 1,
+    All = MatchAll,
 }

@@ -10,5 +10,7 @@ public enum UrlRewriteConditionMatchTypesUi
     IsDirectory = 2,
     IsNotDirectory = 3,
     IsPattern = 4,
-    IsNotPattern = 5
+    IsNotPattern = 5,
+    Pattern = IsPattern,
+    NegativePattern = IsNotPattern,
 }

@@ -9,5 +9,6 @@ public enum UrlRewritePatternTypesUi
 
     Wildcard = 1,
 
-    ExactMatch = 2
+    ExactMatch = 2,
+    Regex = ECMAScript,
 }

@@ -9,4 +9,5 @@ public enum NoteViewTab
     Logs = 1,
     Passwords = 2,
     Main = General,
+    Details = General,
 }

@@ -8,5 +8,6 @@ public enum IpAddressAllocateMethodUi
     /// Random is 0 and the unset default; List is 1.
     /// </summary>
     Random = 0,
-    List
+    List,
+    Select = List,
 }

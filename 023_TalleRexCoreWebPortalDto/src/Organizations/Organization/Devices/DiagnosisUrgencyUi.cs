@@ -7,5 +7,6 @@ public enum DiagnosisUrgencyUi
     Unknown = 0,
     Now = 1,
     Soon = 2,
-    Monitor = 3
+    Monitor = 3,
+    Unspecified = Unknown,
 }

@@ -9,5 +9,8 @@ public enum SlaBreachReasonUi
     None = 0,
     Overdue = 1 << 0,
     Failing = 1 << 1,
-    Health = 1 << 2
+    Health = 1 << 2,
+    OsTooOld = 1 << 3,
+    RebootPastSla = 1 << 4,
+    HasUnapprovedPatches = 1 << 5,
 }

@@ -9,5 +9,9 @@ public enum PublishingTypeUi
     HalfPublished,
     FullPublished,
     Deleted,
-    AccessDenied
+    AccessDenied,
+    Actual,
+    Outdated,
+    Deactivated,
+    DeactivatedInPolicy,
 }
