@@ -25,6 +25,5 @@ public enum DocTagType
     Experience_Level,
     Duration,
     Disposed,
-    User = OrgUser,
-    Asset = Assets,
+    User,
 }

@@ -59,6 +59,6 @@ public enum ResourceGroupsUi
 	Storage,
 	Vdi,
 	WebHosting,
-	DNS = Dns,
-	DnsServers = Dns,
+	DNS,
+	DnsServers,
 }
