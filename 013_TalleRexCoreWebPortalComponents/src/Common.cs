@@ -61,6 +61,8 @@ public enum AuthAccessType
     FullAccess = Edit,
     ViewAndAssign = Edit,
     ReadAccess = Read,
+    Editor = Edit,
+    GeneralView = View,
 }
 
 /// <summary>

@@ -12,7 +12,13 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         Unrecoverable,
         Decommissioned,
         /// <summary>An unrecovered asset recorded as destroyed.</summary>
-        Destroyed
+        Destroyed,
+        CheckedInUsedByOtherUser,
+        CheckedOutLocked,
+        Active,
+        Pending,
+        Disposed,
+        Discarded,
     }
 
     /// <summary>
@@ -26,6 +32,13 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         Abandoned,
         Destroyed,
         DisposedOf,
-        Donated
+        Donated,
+        Repairable,
+        Refurbish,
+        Thrift,
+        Recycled,
+        NotRepairable,
+        NotFit,
+        Shelved,
     }
 }

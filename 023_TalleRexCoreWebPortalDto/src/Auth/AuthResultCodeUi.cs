@@ -85,6 +85,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         ExecuteAllowed = Add,
         ReadAllowed = View,
         Full = All,
+        VIEW = View,
+        CanView = View,
+        Access = View,
+        CHANGE = Edit,
+        CanCreate = Add,
+        EditData = Edit,
+        Update = Edit,
+        List = View,
     }
 
     /// <summary>

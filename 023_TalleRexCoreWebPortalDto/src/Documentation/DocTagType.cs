@@ -17,5 +17,13 @@ public enum DocTagType
     Article,
     Folder,
     Contact,
-    Customer
+    Customer,
+    Group,
+    Topic,
+    Count,
+    Total,
+    Experience_Level,
+    Duration,
+    Disposed,
+    User,
 }

@@ -12,4 +12,6 @@ public enum FolderPermissionType
 	Change = ReadWrite,
 	// The cloud folder section of a new mailbox (061) names the read-write access Editor.
 	Editor = ReadWrite,
+	ApplyToLabelAndItemPermissions,
+	ReplaceAccountsPermissions,
 }

@@ -30,5 +30,10 @@ public enum UserRoleUi
     /// <summary>The system administrator role (system role 1) is the Administrator role.</summary>
     SystemAdmin = Administrator,
     /// <summary>The integrator support role (system role 2) is the Reseller role.</summary>
-    IntegratorSupport = Reseller
+    IntegratorSupport = Reseller,
+    ClientAdmin = Customer,
+    Member = Customer,
+    ResourcesManager = 11,
+    Support = 12,
+    CustomerSupport = 13,
 }
