@@ -56,6 +56,20 @@ public enum AuthAccessType
     Full = Edit,
     Admin = Edit,
     User = View,
+    /// <summary>
+    /// More names the settings pages use: Allowed, AccessGranted and Readonly are View; ReadWrite and
+    /// AccessEditing are Edit; Creatable and AccessCreateNew are Add; Deletable is Delete; GlobalAdmin
+    /// (a server-wide action only administrators take) is Admin.
+    /// </summary>
+    Allowed = View,
+    AccessGranted = View,
+    Readonly = View,
+    ReadWrite = Edit,
+    AccessEditing = Edit,
+    Creatable = Add,
+    AccessCreateNew = Add,
+    Deletable = Delete,
+    GlobalAdmin = Admin,
 }
 
 /// <summary>

@@ -83,7 +83,13 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// </summary>
         WriteAllowed = Edit,
         ExecuteAllowed = Add,
-        ReadAllowed = View
+        ReadAllowed = View,
+        /// <summary>
+        /// ReadWrite is Edit; Control (taking over a running session, e.g. shadowing a remote desktop
+        /// session) needs Edit too.
+        /// </summary>
+        ReadWrite = Edit,
+        Control = Edit
     }
 
     /// <summary>

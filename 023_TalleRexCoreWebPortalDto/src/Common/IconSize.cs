@@ -20,6 +20,10 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         lg = Lg,
         // Normal and x16 (16px, the base font size) are the icon's own size too.
         Normal = Default,
-        x16 = Default
+        x16 = Default,
+        // extraExtraSmall is Xxs; One (fa-1x) is the icon's own size.
+        extraExtraSmall = Xxs,
+        One = Default,
+        SizeLarge = Lg
     }
 }

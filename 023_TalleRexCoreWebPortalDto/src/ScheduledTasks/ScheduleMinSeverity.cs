@@ -10,5 +10,9 @@ public enum ScheduleMinSeverity
     /// </summary>
     InformationAndMore = 0,
     WarningAndMore = 1,
-    ErrorOnly = 2
+    ErrorOnly = 2,
+    /// <summary>The names the policy schedule editor lists: the least severity a record needs to be saved.</summary>
+    Info = InformationAndMore,
+    Warning = WarningAndMore,
+    Critical = ErrorOnly
 }

@@ -11,5 +11,7 @@ public enum SchedulePriorityUi
     AboveNormal = 0x2,
     Normal = 0x4,
     BelowNormal = 0x8,
-    Lowest = 0x10
+    Lowest = 0x10,
+    /// <summary>Above Highest; the schedule editor offers it to administrators only.</summary>
+    Realtime = 0x20
 }

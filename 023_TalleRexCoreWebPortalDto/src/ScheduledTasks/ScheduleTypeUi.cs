@@ -12,5 +12,11 @@ public enum ScheduleTypeUi
     Daily = 4,
     Weekly = 8,
     Monthly = 16,
-    NotDefined = 32
+    NotDefined = 32,
+    // Names the policy schedule editor uses: Unkown is no type (0, the editor's null choice); Once
+    // keeps the number of the server's ScheduleType.Once; Weekdays (every workday at a fixed time) is a
+    // bit of its own.
+    Unkown = 0,
+    Once = 64,
+    Weekdays = 512
 }

@@ -22,4 +22,11 @@ public partial class CheckBoxFor<T>
     /// </summary>
     [Parameter]
     public System.Linq.Expressions.Expression<Func<T>> Expression { get => For; set => For = value; }
+
+    /// <summary>
+    /// What <c>@bind-Value</c> passes along with Value: the bound field, which is also the label's
+    /// field when the caller names no For (and lets the compiler infer T from the binding alone).
+    /// </summary>
+    [Parameter]
+    public System.Linq.Expressions.Expression<Func<T>> ValueExpression { get => For; set => For ??= value; }
 }

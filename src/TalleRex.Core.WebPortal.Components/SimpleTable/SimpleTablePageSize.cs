@@ -8,5 +8,7 @@ public enum SimpleTablePageSize
     Size10 = 10,
     Size25 = 25,
     Size50 = 50,
-    Size100 = 100
+    Size100 = 100,
+    TenItems = Size10,
+    S50 = Size50
 }

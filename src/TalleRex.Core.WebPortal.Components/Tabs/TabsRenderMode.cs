@@ -7,5 +7,6 @@ public enum TabsRenderMode
 {
     Default,
     LazyLoad,
-    LazyReload
+    LazyReload,
+    Lazy = LazyLoad
 }

@@ -29,5 +29,14 @@ public enum ButtonStyle
     [Text("btn-cancel")] Cancel,
     [Text("btn-solid-green")] SolidGreen,
     [Text("btn-solid")] Solid,
-    [Text("btn-light-info")] LightInfo
+    [Text("btn-light-info")] LightInfo,
+    // Names the settings pages give the styles above: boxed and plain variants share their class.
+    [Text("btn-secondary")] Grey = Secondary,
+    [Text("btn-default")] Standard = Default,
+    [Text("btn-link")] LinkDark = Link,
+    [Text("btn-outline-danger")] DestructiveSecondary = OutlineDanger,
+    [Text("btn-danger")] DarkRed = Danger,
+    [Text("btn-primary")] BoxedPrimary = Primary,
+    [Text("btn-secondary")] BoxedSecondary = Secondary,
+    [Text("btn-danger")] BoxedDanger = Danger
 }

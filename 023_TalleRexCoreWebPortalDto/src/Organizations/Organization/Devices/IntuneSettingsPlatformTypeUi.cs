@@ -7,5 +7,6 @@ public enum IntuneSettingsPlatformTypeUi
     Windows = 0,
     Mac = 1,
     iOS = 2,
-    Android = 3
+    Android = 3,
+    Windows10AndLater = Windows
 }

@@ -8,4 +8,11 @@ public enum RefreshTokenState
 	Failed,
 	NoRefreshTokenExists,
 	NotSet,
+	// The names the policy editors use: Active/OK is Ok, Missing is NoRefreshTokenExists; Processing
+	// (also Loading) is the state while the token is still being checked.
+	Active = Ok,
+	OK = Ok,
+	Missing = NoRefreshTokenExists,
+	Processing = NotSet + 1,
+	Loading = Processing,
 }

@@ -7,5 +7,12 @@ public enum O365AgreementTypeUi
     Corporate       = 0,
     Government,
     Academic,
-    Trial
+    Trial,
+    /// <summary>
+    /// None is the unset default (Corporate) a new offer starts with; Csp and Nce are the agreements of
+    /// offers that come from the partner programs, which the offer form does not let users pick.
+    /// </summary>
+    None = Corporate,
+    Csp,
+    Nce
 }
