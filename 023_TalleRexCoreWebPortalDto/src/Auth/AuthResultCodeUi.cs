@@ -93,6 +93,12 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         EditData = Edit,
         Update = Edit,
         List = View,
+        /// <summary>
+        /// ReadWrite is Edit; Control (taking over a running session, e.g. shadowing a remote desktop
+        /// session) needs Edit too.
+        /// </summary>
+        ReadWrite = Edit,
+        Control = Edit
     }
 
     /// <summary>

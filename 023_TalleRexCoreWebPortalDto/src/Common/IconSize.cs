@@ -27,5 +27,9 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // An icon inside a button is the small size.
         Button = Sm,
         Square16 = Default,
+        // extraExtraSmall is Xxs; One (fa-1x) is the icon's own size.
+        extraExtraSmall = Xxs,
+        One = Default,
+        SizeLarge = Lg
     }
 }

@@ -13,6 +13,11 @@ public enum ScheduleTypeUi
     Weekly = 8,
     Monthly = 16,
     NotDefined = 32,
-    Hourly = 64,
-    ManualExecution = 128,
+    // Names the pages use, with the numbers of the server's ScheduleType: Unkown is no type (0, the
+    // editor's null choice); Weekdays (every workday at a fixed time) is a bit of its own.
+    Unkown = 0,
+    Once = 64,
+    Hourly = 128,
+    ManualExecution = 256,
+    Weekdays = 512
 }

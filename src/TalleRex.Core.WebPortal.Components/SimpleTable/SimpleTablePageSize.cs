@@ -11,4 +11,6 @@ public enum SimpleTablePageSize
     Size100 = 100,
     Ten = Size10,
     TwentyFive = Size25,
+    TenItems = Size10,
+    S50 = Size50
 }

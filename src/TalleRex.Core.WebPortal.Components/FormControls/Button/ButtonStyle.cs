@@ -31,5 +31,14 @@ public enum ButtonStyle
     [Text("btn-solid")] Solid,
     [Text("btn-light-info")] LightInfo,
     [Text("btn-outline-primary")] PrimaryOutline,
-    [Text("btn-outline-danger")] Outline_Danger = OutlineDanger
+    [Text("btn-outline-danger")] Outline_Danger = OutlineDanger,
+    // Names the settings pages give the styles above: boxed and plain variants share their class.
+    [Text("btn-secondary")] Grey = Secondary,
+    [Text("btn-default")] Standard = Default,
+    [Text("btn-link")] LinkDark = Link,
+    [Text("btn-outline-danger")] DestructiveSecondary = OutlineDanger,
+    [Text("btn-danger")] DarkRed = Danger,
+    [Text("btn-primary")] BoxedPrimary = Primary,
+    [Text("btn-secondary")] BoxedSecondary = Secondary,
+    [Text("btn-danger")] BoxedDanger = Danger
 }

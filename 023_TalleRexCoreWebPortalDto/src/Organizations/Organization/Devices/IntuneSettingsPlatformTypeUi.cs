@@ -9,4 +9,5 @@ public enum IntuneSettingsPlatformTypeUi
     iOS = 2,
     Android = 3,
     Windows10And11 = Windows,
+    Windows10AndLater = Windows
 }
