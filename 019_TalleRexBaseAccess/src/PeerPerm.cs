@@ -770,5 +770,7 @@ namespace TalleRex.Base.Access
         SiteSystemMessageGroups = 296,
         [PeerPermAttribute(PeerPermGroup.Account, "NotificationGroups", "reseller", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         NotificationGroupReseller = 297,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "mailbox_plans", PeerPermType.RoleAccessType)]
+        PortalPermissions_Organizations_ExchangeOnline_ExchangeMailboxPlans = 298,
     }
 }

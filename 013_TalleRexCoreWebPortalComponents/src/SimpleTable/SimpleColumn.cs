@@ -47,6 +47,12 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         [Parameter] public RenderFragment<ISimpleColumn>? TitleContent { get; set; }
         [Parameter] public Expression<Func<TData, object>>? For { get; set; }
         [Parameter] public string? Class { get; set; }
+        /// <summary>
+        /// Field, Template and HeaderTemplate: the names some pages give For, ChildContent and a plain header fragment.
+        /// </summary>
+        [Parameter] public Expression<Func<TData, object>>? Field { get => For; set => For = value; }
+        [Parameter] public RenderFragment<TData>? Template { get => ChildContent; set => ChildContent = value; }
+        [Parameter] public RenderFragment? HeaderTemplate { get; set; }
         internal Func<TData, object>? CompiledFor
         {
             get
@@ -86,6 +92,8 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
 
             if (TitleContent != null)
                 builder.AddContent(4, TitleContent(this));
+            else if (HeaderTemplate != null)
+                builder.AddContent(6, HeaderTemplate);
             else
                 builder.AddContent(5, Title);
 

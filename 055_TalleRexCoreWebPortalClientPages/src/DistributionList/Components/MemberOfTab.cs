@@ -14,7 +14,6 @@ using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups;
-using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.MailboxUsers;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;

@@ -9,5 +9,6 @@ public enum DirectoryEntryForImportFilter
 	Mailboxes = 2,
 	Groups    = 3,
 	DistributionLists   = 4,
-	Contacts    = 5
+	Contacts    = 5,
+	Service
 }
