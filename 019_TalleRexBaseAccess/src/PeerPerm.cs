@@ -776,5 +776,7 @@ namespace TalleRex.Base.Access
         /// </summary>
         [PeerPermAttribute(PeerPermGroup.Configuration, "settings", "auth-security-access", PeerPermType.RoleAccessType)]
         SettingsAuthSecurityAccess = 298,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "mailbox_plans", PeerPermType.RoleAccessType)]
+        PortalPermissions_Organizations_ExchangeOnline_ExchangeMailboxPlans = 299,
     }
 }
