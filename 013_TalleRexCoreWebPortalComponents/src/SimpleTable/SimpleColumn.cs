@@ -10,15 +10,15 @@ using System.Linq.Expressions;
 namespace TalleRex.Core.WebPortal.Components.SimpleTable
 {
     /// <summary>
-    /// Lets Blazor infer TData for child components from this column's generic argument.
+    /// Lets Blazor infer TItem for child components from this column's generic argument.
     /// </summary>
-    [CascadingTypeParameter(nameof(TData))]
-    public class SimpleColumn<TData> : ComponentBase, IDisposable, ISimpleColumn
+    [CascadingTypeParameter(nameof(TItem))]
+    public class SimpleColumn<TItem> : ComponentBase, IDisposable, ISimpleColumn
     {
         private bool? _asc = null;
-        private Func<TData, object> _compiledFor = null;
+        private Func<TItem, object> _compiledFor = null;
 
-        [CascadingParameter] internal SimpleTable<TData>? SimpleTable { get; set; }
+        [CascadingParameter] internal SimpleTable<TItem>? SimpleTable { get; set; }
         /// <summary>
         /// Column Title
         /// </summary>
@@ -42,18 +42,18 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Generate Custom Content
         /// </summary>
-        [Parameter] public RenderFragment<TData>? ChildContent { get; set; }
-        [Parameter] public RenderFragment<RowDataActions<TData>>? ActionsContent { get; set; }
+        [Parameter] public RenderFragment<TItem>? ChildContent { get; set; }
+        [Parameter] public RenderFragment<RowDataActions<TItem>>? ActionsContent { get; set; }
         [Parameter] public RenderFragment<ISimpleColumn>? TitleContent { get; set; }
-        [Parameter] public Expression<Func<TData, object>>? For { get; set; }
+        [Parameter] public Expression<Func<TItem, object>>? For { get; set; }
         [Parameter] public string? Class { get; set; }
         /// <summary>
         /// Field, Template and HeaderTemplate: the names some pages give For, ChildContent and a plain header fragment.
         /// </summary>
-        [Parameter] public Expression<Func<TData, object>>? Field { get => For; set => For = value; }
-        [Parameter] public RenderFragment<TData>? Template { get => ChildContent; set => ChildContent = value; }
+        [Parameter] public Expression<Func<TItem, object>>? Field { get => For; set => For = value; }
+        [Parameter] public RenderFragment<TItem>? Template { get => ChildContent; set => ChildContent = value; }
         [Parameter] public RenderFragment? HeaderTemplate { get; set; }
-        internal Func<TData, object>? CompiledFor
+        internal Func<TItem, object>? CompiledFor
         {
             get
             {
@@ -62,7 +62,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 return _compiledFor ??= For?.AddNullPropagations().Compile();
             }
         }
-        [Inject] private IStringLocalizer<TData> LocData { get; set; } = null!;
+        [Inject] private IStringLocalizer<TItem> LocData { get; set; } = null!;
 
         private string? SortingClass
         {

@@ -19,17 +19,17 @@ using Microsoft.Extensions.Localization;
 
 namespace TalleRex.Core.WebPortal.Components.SimpleTable
 {
-    [CascadingTypeParameter(nameof(TData))]
-    public class SimpleTable<TData> : ComponentBase, ISimpleTable, IDisposable, IAsyncDisposable
+    [CascadingTypeParameter(nameof(TItem))]
+    public class SimpleTable<TItem> : ComponentBase, ISimpleTable, IDisposable, IAsyncDisposable
     {
 
         #region Injects
 
         [Inject]
-        protected IStringLocalizer<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleTable<TData>> Loc { get; set; } = null!;
+        protected IStringLocalizer<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleTable<TItem>> Loc { get; set; } = null!;
 
         [Inject]
-        protected IStringLocalizer<TData> LocData { get; set; } = null!;
+        protected IStringLocalizer<TItem> LocData { get; set; } = null!;
 
         [Inject]
         protected IPageSizeProvider PageSizeProvider { get; set; } = null!;
@@ -38,7 +38,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         protected IErrorHandler ErrorHandler { get; set; } = null!;
 
         [Inject]
-        protected IInnerJS<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleTable<TData>> JS { get; set; } = null!;
+        protected IInnerJS<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleTable<TItem>> JS { get; set; } = null!;
 
         [Inject]
         protected CommonJS CommonJs { get; set; } = null!;
@@ -54,7 +54,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Currently selected rows
         /// </summary>
-        public IReadOnlyList<TData> Selected => _selected;
+        public IReadOnlyList<TItem> Selected => _selected;
 
         /// <summary>
         /// Header content. Usually start with the SimpleTHead control
@@ -81,7 +81,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// Table details using enable details column. Row data passed as context
         /// </summary>
         [Parameter]
-        public RenderFragment<TData>? Details { get; set; }
+        public RenderFragment<TItem>? Details { get; set; }
         [Parameter]
         public bool ShowInPanel { get; set; } = true;
 
@@ -126,30 +126,30 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         public string DefaultOrderBy { get; set; } = null!;
 
         [Parameter]
-        public Expression<Func<TData, object>>? DefaultOrderByAsc { get; set; }
+        public Expression<Func<TItem, object>>? DefaultOrderByAsc { get; set; }
 
         [Parameter]
         public bool DetailsColumnVisible { get; set; }
 
         [Parameter]
-        public Expression<Func<TData, object>>? DefaultOrderByDesc { get; set; }
+        public Expression<Func<TItem, object>>? DefaultOrderByDesc { get; set; }
 
         [Parameter]
         public string ActionsBarClass { get; set; } = "";
 
         [Parameter]
-        public Func<Task<TData[]>>? Data { get; set; }
+        public Func<Task<TItem[]>>? Data { get; set; }
 
         [Parameter]
-        public Func<TData, bool>? DataFilter { get; set; }
+        public Func<TItem, bool>? DataFilter { get; set; }
 
         /// <summary>Server-side paged data. Preferred over a full list for large datasets.</summary>
         [Parameter]
-        public Func<SimpleTablePagedFilter, Task<SimpleTablePagedData<TData>>>? PagedData { get; set; }
+        public Func<SimpleTablePagedFilter, Task<SimpleTablePagedData<TItem>>>? PagedData { get; set; }
 
         /// <summary>Server-side paged data that supports cancellation of superseded requests.</summary>
         [Parameter]
-        public Func<SimpleTablePagedFilter, CancellationToken, Task<SimpleTablePagedData<TData>>>? PagedDataCancellable { get; set; }
+        public Func<SimpleTablePagedFilter, CancellationToken, Task<SimpleTablePagedData<TItem>>>? PagedDataCancellable { get; set; }
 
         [Parameter]
         public string FilterValueFormat { get; set; } = @"%{0}%";
@@ -161,10 +161,10 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// Allow select only some rows (apply to all select methods)
         /// </summary>
         [Parameter]
-        public Func<TData, bool>? SelectableItem { get; set; }
+        public Func<TItem, bool>? SelectableItem { get; set; }
 
         [Parameter]
-        public EventCallback<TData[]> OnSelectedChanged { get; set; }
+        public EventCallback<TItem[]> OnSelectedChanged { get; set; }
 
         /// <summary>
         /// Raised after the table has completed a data refresh.
@@ -183,31 +183,31 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// refreshes, reloads, and data replacement.
         /// </summary>
         [Parameter]
-        public Func<TData, object?>? SelectionKey { get; set; }
+        public Func<TItem, object?>? SelectionKey { get; set; }
 
         /// <summary>
         /// Async actions available for each row
         /// </summary>
         [Parameter]
-        public Dictionary<string, Func<TData, Task>>? RowActionsAsync { get; set; }
+        public Dictionary<string, Func<TItem, Task>>? RowActionsAsync { get; set; }
 
         /// <summary>
         /// Actions available for each row
         /// </summary>
         [Parameter]
-        public Dictionary<string, Action<TData>>? RowActions { get; set; }
+        public Dictionary<string, Action<TItem>>? RowActions { get; set; }
 
         /// <summary>
         /// Rows func delegate of Async task returning rows
         /// </summary>
         [Parameter]
-        public List<IAsyncRowFunc<TData>>? AsyncRows { get; set; }
+        public List<IAsyncRowFunc<TItem>>? AsyncRows { get; set; }
 
         /// <summary>
         /// func delegate of class for table row
         /// </summary>
         [Parameter]
-        public Func<TData, string>? RowClass { get; set; }
+        public Func<TItem, string>? RowClass { get; set; }
 
         /// <summary>
         /// Enable auto refresh data when printed from database for online status
@@ -231,7 +231,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// Row attributes delegate
         /// </summary>
         [Parameter]
-        public Action<RowRenderEventArgs<TData>>? RowRender { get; set; }
+        public Action<RowRenderEventArgs<TItem>>? RowRender { get; set; }
 
         /// <summary>
         /// Indicates server-side paging
@@ -269,7 +269,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         private bool _layoutReadyRequested;
         private bool _layoutReadyNotified;
 
-        private DotNetObjectReference<SimpleTable<TData>>? _dotNetObjRef;
+        private DotNetObjectReference<SimpleTable<TItem>>? _dotNetObjRef;
 
         /// <summary>
         /// Reference the ToolBar
@@ -279,12 +279,12 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Columns definitions
         /// </summary>
-        private List<SimpleColumn<TData>> _columns = new();
+        private List<SimpleColumn<TItem>> _columns = new();
 
         /// <summary>
         /// Rows definitions
         /// </summary>
-        private List<SimpleRow<TData>> _rows = new();
+        private List<SimpleRow<TItem>> _rows = new();
 
         /// <summary>
         /// Order by property or complete expression if propery is null
@@ -326,13 +326,13 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
 
         private bool _isLoading = true;
 
-        private TData[]? _data;
-        private TData[]? _pendingData;
+        private TItem[]? _data;
+        private TItem[]? _pendingData;
 
         /// <summary>
         /// used when internal data change is needed
         /// </summary>
-        private TData[]? _allData;
+        private TItem[]? _allData;
 
         /// <summary>
         /// Cached searchable columns property names
@@ -342,7 +342,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Cached columns definitions by column property name
         /// </summary>
-        private Dictionary<string, SimpleColumn<TData>>? _columnsDic;
+        private Dictionary<string, SimpleColumn<TItem>>? _columnsDic;
 
         private int _renderedColumnsCount = 0;
 
@@ -363,11 +363,11 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
 
         private int[] _renderdInvisibleCollumnsIndexes = Array.Empty<int>();
 
-        private List<TData> _selected = new();
-        private List<TData> _expandedRows = new();
+        private List<TItem> _selected = new();
+        private List<TItem> _expandedRows = new();
         private DebounceDispatcher _searchDebounceDispatcher = new();
         private bool _isDisposed = false;
-        private TData? _detailsRow = default;
+        private TItem? _detailsRow = default;
 
         private PeriodicTimer? _autoRefreshTimer;
 
@@ -380,7 +380,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
 
         #endregion
 
-        public void ToggleDetailsRow(TData row)
+        public void ToggleDetailsRow(TItem row)
         {
             if (row.Equals(_detailsRow))
             {
@@ -395,7 +395,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
 
         const int NoGutterExpandAreaWidth = 16;
 
-        private void ToggleDetailsRow(MouseEventArgs e, TData row)
+        private void ToggleDetailsRow(MouseEventArgs e, TItem row)
         {
             // Icon-only expand cell: the full TD is the icon gutter; rows without Details should not toggle there.
             if (IsCollapsed && IsExpandArea(e))
@@ -416,7 +416,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         private bool HasControlGutter => IsCollapsed && Details == null && (!Selectable || SeparateResponsiveControl);
 
         /// <summary>True for the first data column while it doubles as the collapsed-row control gutter.</summary>
-        private bool IsControlGutterColumn(SimpleColumn<TData> column) =>
+        private bool IsControlGutterColumn(SimpleColumn<TItem> column) =>
             HasControlGutter && !Selectable && _columns.Count > 0 && _columns[0] == column;
 
         /// <summary>Service columns occupying the leading indexes: Details + selectable checkbox column.</summary>
@@ -434,7 +434,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 !_hiddenColumns.Contains(index + 1 + ServiceColumnsCount)
                 && !_collapsedColumns.Contains(index + 1 + ServiceColumnsCount)).Count());
 
-        private IEnumerable<SimpleColumn<TData>> GetCollapsedColumns()
+        private IEnumerable<SimpleColumn<TItem>> GetCollapsedColumns()
         {
             return _columns.Where((column, index) =>
                 _collapsedColumns.Contains(index + 1 + ServiceColumnsCount)
@@ -450,13 +450,13 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             || ShowColumnVisibility
             || (ActionsBar != null && ActionBarPosition == ActionBarPosition.Top);
 
-        private DotNetObjectReference<SimpleTable<TData>> DotNetObjRef => _dotNetObjRef ??= DotNetObjectReference.Create(this);
+        private DotNetObjectReference<SimpleTable<TItem>> DotNetObjRef => _dotNetObjRef ??= DotNetObjectReference.Create(this);
         #endregion
 
 
         private Dictionary<string, string> GetSearchableColumns()
         {
-            var type = typeof(TData);
+            var type = typeof(TItem);
 
             // For client-side Data, once any column is marked Searchable every string property
             // column becomes searchable too; columns without a title are excluded.
@@ -492,7 +492,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 .ToArray();
         }
 
-        private Dictionary<string, SimpleColumn<TData>> ColumnsDic => _columnsDic ??= _columns.Where(x => !string.IsNullOrEmpty(x.Property))
+        private Dictionary<string, SimpleColumn<TItem>> ColumnsDic => _columnsDic ??= _columns.Where(x => !string.IsNullOrEmpty(x.Property))
             .ToDictionary(x => x.Property!, x => x);
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Select or unselect cell row
         /// </summary>
-        private async Task OnSelectableCellClick(MouseEventArgs e, TData item)
+        private async Task OnSelectableCellClick(MouseEventArgs e, TItem item)
         {
             // Same rule as for details: the expand area of the checkbox cell must not also toggle
             // the selection.
@@ -535,7 +535,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Select row checkbox selected
         /// </summary>
-        private async Task ItemCheckedChanged(TData item, bool val)
+        private async Task ItemCheckedChanged(TItem item, bool val)
         {
             // Respect selectability for checkbox-driven UI too, not just the cell/"Select*" API calls.
             if (SelectableItem != null && !SelectableItem(item))
@@ -685,7 +685,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 FilterValue = string.Format(FilterValueFormat, filter),
             };
 
-            SimpleTablePagedData<TData> data;
+            SimpleTablePagedData<TItem> data;
             try
             {
                 data = IsCancellable
@@ -759,7 +759,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                     .Select(column => new
                     {
                         Delegate = (column.Column.For == null) ? null : column.Column.CompiledFor,
-                        Property = (column.Column.For == null || column.Key.Contains('.')) ? null : typeof(TData).GetProperty(column.Key),
+                        Property = (column.Column.For == null || column.Key.Contains('.')) ? null : typeof(TItem).GetProperty(column.Key),
                         Name = column.Key
                     });
                 res = res.Where(item =>
@@ -787,7 +787,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 }
                 else
                 {
-                    var prop = propName.Contains('.') ? null : typeof(TData).GetProperty(propName);
+                    var prop = propName.Contains('.') ? null : typeof(TItem).GetProperty(propName);
                     res = descending
                         ? res.OrderByDescending(item => prop == null ? ExpressionHelper.GetValue(item, propName) : prop.GetValue(item))
                         : res.OrderBy(item => prop == null ? ExpressionHelper.GetValue(item, propName) : prop.GetValue(item));
@@ -924,7 +924,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         public async Task Refresh(bool changeState = false)
         {
             // A newer refresh cancels the one still in flight before queuing; the semaphore is
-            // static, so refreshes of every table instance for this TData run one at a time.
+            // static, so refreshes of every table instance for this TItem run one at a time.
             _refreshCancelTokenSource?.Cancel();
             await _refreshSemaphore.WaitAsync();
             // A token source is created only for cancellable paged loading; for all other sources
@@ -1098,7 +1098,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             }
         }
 
-        internal void AddColumn(SimpleColumn<TData> column)
+        internal void AddColumn(SimpleColumn<TItem> column)
         {
             if (!_columns.Contains(column))
             {
@@ -1108,7 +1108,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             }
         }
 
-        internal void RemoveColumn(SimpleColumn<TData> column)
+        internal void RemoveColumn(SimpleColumn<TItem> column)
         {
             if (_columns.Contains(column))
             {
@@ -1118,7 +1118,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             }
         }
 
-        internal void AddRow(SimpleRow<TData> row)
+        internal void AddRow(SimpleRow<TItem> row)
         {
             if (!_rows.Contains(row))
             {
@@ -1126,7 +1126,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             }
         }
 
-        internal void RemoveRow(SimpleRow<TData> row)
+        internal void RemoveRow(SimpleRow<TItem> row)
         {
             if (_rows.Contains(row))
             {
@@ -1176,7 +1176,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Replace table data without rebuilding rows (client-side only data replacement)
         /// </summary>
-        public async Task ReplaceData(TData[] data)
+        public async Task ReplaceData(TItem[] data)
         {
             if (IsPaged)
             {
@@ -1225,7 +1225,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         {
             // During the two-step publish the rows may still be in _pendingData. Keys are matched
             // by equality, so selected items become the current page's instances.
-            var visible = _data ?? _pendingData ?? Array.Empty<TData>();
+            var visible = _data ?? _pendingData ?? Array.Empty<TItem>();
             var keys = _selected.Select(SelectionKey!).ToHashSet();
             var restored = visible.Where(item => keys.Contains(SelectionKey!(item))).ToList();
             // Notifies only when some selected keys are no longer present on the page.
@@ -1242,7 +1242,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Select rows at client
         /// </summary>
-        public async Task SelectWhere(Func<TData, bool> predicate)
+        public async Task SelectWhere(Func<TItem, bool> predicate)
         {
             // Rows rejected by SelectableItem can still be selected here, because only the
             // predicate is applied.
@@ -1263,7 +1263,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// <summary>
         /// Select rows at server
         /// </summary>
-        public async Task Select(Func<TData[], Task<TData[]>> data)
+        public async Task Select(Func<TItem[], Task<TItem[]>> data)
         {
             if (_data == null || !Selectable) return;
             var spinner = await JsHelper.ShowSpinner(JS, Title);
@@ -1352,7 +1352,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             return InvokeAsync(() => OnLayoutReady.InvokeAsync());
         }
 
-        private void ExpandRowClick(MouseEventArgs e, TData item)
+        private void ExpandRowClick(MouseEventArgs e, TItem item)
         {
             if (IsExpandArea(e))
             {
@@ -1373,11 +1373,11 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// </summary>
         private bool IsExpandArea(MouseEventArgs e) => e.OffsetX <= (HasControlGutter ? ExpandAreaWidth : NoGutterExpandAreaWidth);
 
-        private IReadOnlyDictionary<string, object> RowAttributes(TData item)
+        private IReadOnlyDictionary<string, object> RowAttributes(TItem item)
         {
             if (RowRender != null && _data != null)
             {
-                var args = new RowRenderEventArgs<TData>()
+                var args = new RowRenderEventArgs<TItem>()
                 {
                     Data = _data,
                     Item = item
@@ -1429,7 +1429,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(panelBuilder =>
             {
                 panelBuilder.AddContent(5, HeaderContent);
-                panelBuilder.OpenComponent<CascadingValue<SimpleTable<TData>>>(7);
+                panelBuilder.OpenComponent<CascadingValue<SimpleTable<TItem>>>(7);
                 panelBuilder.AddComponentParameter(8, "Value", this);
                 panelBuilder.AddComponentParameter(9, "ChildContent", (RenderFragment)BuildTableContent);
                 panelBuilder.CloseComponent();
@@ -1550,14 +1550,14 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 }
                 else
                 {
-                    foreach (var item in _data ?? Enumerable.Empty<TData>())
+                    foreach (var item in _data ?? Enumerable.Empty<TItem>())
                     {
                         var isExpanded = IsCollapsed && _expandedRows.Contains(item);
                         var attributes = RowAttributes(item);
 
-                        builder.OpenComponent<SimpleRow<TData>>(82);
+                        builder.OpenComponent<SimpleRow<TItem>>(82);
                         builder.AddComponentParameter(83, "Item", item);
-                        builder.AddComponentParameter(84, "ChildContent", (RenderFragment<TData>)(context => rowBuilder => BuildRow(rowBuilder, item, isExpanded, attributes)));
+                        builder.AddComponentParameter(84, "ChildContent", (RenderFragment<TItem>)(context => rowBuilder => BuildRow(rowBuilder, item, isExpanded, attributes)));
                         builder.CloseComponent();
 
                         // Details render for a single row at a time, the one that matches
@@ -1609,7 +1609,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             builder.CloseElement();
         }
 
-        private void BuildRow(RenderTreeBuilder builder, TData item, bool isExpanded, IReadOnlyDictionary<string, object> attributes)
+        private void BuildRow(RenderTreeBuilder builder, TItem item, bool isExpanded, IReadOnlyDictionary<string, object> attributes)
         {
             builder.OpenElement(85, "tr");
             builder.AddAttribute(86, "role", "row");
@@ -1656,7 +1656,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                     + (IsControlGutterColumn(column) ? "dtr-control dtr-control-gutter" : "")
                     + " " + column.Class
                     + " " + (column.Align.HasValue ? EnumHelper.GetText(column.Align.Value) : null));
-                builder.OpenComponent<SimpleCell<TData>>(113);
+                builder.OpenComponent<SimpleCell<TItem>>(113);
                 builder.AddComponentParameter(114, "Column", column);
                 builder.AddComponentParameter(115, "Item", item);
                 builder.CloseComponent();
@@ -1668,15 +1668,15 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
             {
                 builder.OpenElement(116, "tr");
                 builder.AddAttribute(117, "class", "child");
-                builder.OpenComponent<SimpleRow<TData>>(119);
+                builder.OpenComponent<SimpleRow<TItem>>(119);
                 builder.AddComponentParameter(120, "Item", item);
-                builder.AddComponentParameter(121, "ChildContent", (RenderFragment<TData>)(childRow => childBuilder => BuildChildRow(childBuilder, item)));
+                builder.AddComponentParameter(121, "ChildContent", (RenderFragment<TItem>)(childRow => childBuilder => BuildChildRow(childBuilder, item)));
                 builder.CloseComponent();
                 builder.CloseElement();
             }
         }
 
-        private void BuildChildRow(RenderTreeBuilder builder, TData item)
+        private void BuildChildRow(RenderTreeBuilder builder, TItem item)
         {
             builder.OpenElement(122, "td");
             builder.AddAttribute(123, "class", "child");
@@ -1693,7 +1693,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 builder.CloseElement();
                 builder.OpenElement(137, "span");
                 builder.AddAttribute(138, "class", "dtr-data owrap-anywhere");
-                builder.OpenComponent<SimpleCell<TData>>(140);
+                builder.OpenComponent<SimpleCell<TItem>>(140);
                 builder.AddComponentParameter(141, "Column", column);
                 builder.AddComponentParameter(142, "Item", item);
                 builder.CloseComponent();

@@ -29,4 +29,10 @@ public partial class CheckBoxFor<T>
     /// </summary>
     [Parameter]
     public System.Linq.Expressions.Expression<Func<T>> ValueExpression { get => For; set => For ??= value; }
+
+    /// <summary>
+    /// Whether the label shows; the callers only ever ask for it (true), which is what it does unset.
+    /// </summary>
+    [Parameter]
+    public bool ShowLabel { get; set; } = true;
 }
