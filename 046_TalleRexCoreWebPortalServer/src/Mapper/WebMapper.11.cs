@@ -197,7 +197,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve.Title))]
         private static partial LunchReserveUi ToLunchReserveUiCore(TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve source);
-        public static LunchReserveUi ToLunchReserveUi(TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve source)
+        public static LunchReserveUi ToLunchReserveUi(this TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve source)
         {
             if (source == null)
             {

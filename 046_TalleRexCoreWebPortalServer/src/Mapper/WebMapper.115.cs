@@ -205,7 +205,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper {
 
         #region RemoteApplication <-> RemoteApplicationUi
 
-        public static partial RemoteApplicationUi? ToRemoteApplicationUi(RemoteApplication? source);
+        public static partial RemoteApplicationUi? ToRemoteApplicationUi(this RemoteApplication? source);
         public static partial RemoteApplication? ToRemoteApplication(RemoteApplicationUi? source);
         public static partial RemoteApplication? ToRemoteApplication(StartMenuApp? source);
         public static partial StartMenuApp? ToStartMenuApp(RemoteApplication? source);

@@ -125,7 +125,7 @@ public static partial class WebMapper
     /// The details view keeps the address as flat fields, unlike the peer edit model. Only the
     /// country and the mail format need extra handling.
     /// </summary>
-    public static UserPeerEditDetailsModel ToUserPeerEditDetailsModel(UserInfo source)
+    public static UserPeerEditDetailsModel ToUserPeerEditDetailsModel(this UserInfo source)
     {
         if (source == null) return null!;
         var result = ToUserPeerEditDetailsModelCore(source);

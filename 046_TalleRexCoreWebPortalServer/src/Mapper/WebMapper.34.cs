@@ -153,7 +153,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [UserMapping(Default = false)]
         [return: NotNullIfNotNull("source")]
-        public static partial ServiceLevelUi? ToServiceLevelUi(ServiceLevel? source);
+        public static partial ServiceLevelUi? ToServiceLevelUi(this ServiceLevel? source);
 
         [UserMapping(Default = false)]
         [return: NotNullIfNotNull("source")]

@@ -23,7 +23,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// A null input gives a null output. The same holds for the other nullable mappings in this
         /// class.
         /// </summary>
-        public static partial IntuneAppOrgUi? ToIntuneAppOrgUi(IntuneAppOrg? source);
+        public static partial IntuneAppOrgUi? ToIntuneAppOrgUi(this IntuneAppOrg? source);
         public static partial IntuneAppOrg? ToIntuneAppOrg(IntuneAppOrgUi? source);
 
         public static partial IntuneAppMembershipStatusUi? ToIntuneAppMembershipStatusUi(IntuneAppMembershipStatus? source);

@@ -196,7 +196,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static SubscriptionBillingAddressUi ToSubscriptionBillingAddressUi(UserInfo source)
+	public static SubscriptionBillingAddressUi ToSubscriptionBillingAddressUi(this UserInfo source)
 	{
 		if (source is null)
 			return null;
@@ -304,7 +304,7 @@ public static partial class WebMapper
 		return target;
 	}
 
-	public static PaymentProfileModel ToPaymentProfileModel(UserInfo source)
+	public static PaymentProfileModel ToPaymentProfileModel(this UserInfo source)
 	{
 		if (source is null)
 			return null;

@@ -85,4 +85,7 @@ public class UserInfo : ITinyUser
     /// <summary>The typed view of TwoFactorProvider (held by name); empty or unknown names are None.</summary>
     public TwoFactorProvider GetTwoFactorProviderTyped()
         => Enum.TryParse(TwoFactorProvider, true, out TwoFactorProvider provider) ? provider : Users.TwoFactorProvider.None;
+
+    /// <summary>The user's id under the name the WebPortal server's callers use; the same value as UserId.</summary>
+    public int Id => UserId;
 }

@@ -8,6 +8,7 @@ using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.Providers.Base.HostedSolution;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeServer
 {

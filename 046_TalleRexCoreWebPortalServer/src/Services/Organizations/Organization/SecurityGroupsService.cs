@@ -6,6 +6,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.SecurityGroups;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Providers.Base.HostedSolution;
+using ExchangeAccountType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountType;
 using System;
 using System.Collections.Generic;
 using System.Linq;

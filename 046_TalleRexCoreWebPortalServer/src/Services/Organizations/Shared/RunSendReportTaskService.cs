@@ -7,6 +7,7 @@ using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.Providers.Base.HostedSolution;
+using ScheduleTypeUi = TalleRex.Core.WebPortal.Dto.Organizations.Shared.ScheduleTypeUi;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Shared;
 

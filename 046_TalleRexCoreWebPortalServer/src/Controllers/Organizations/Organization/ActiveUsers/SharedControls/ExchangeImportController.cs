@@ -5,6 +5,7 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Providers.Base.HostedSolution.Import;
+using DirectoryEntryForImportFilter = TalleRex.Providers.Base.HostedSolution.Import.DirectoryEntryForImportFilter;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;

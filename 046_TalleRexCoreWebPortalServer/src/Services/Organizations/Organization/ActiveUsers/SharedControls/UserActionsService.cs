@@ -24,6 +24,7 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.EmailSecurity;
 using TalleRex.Providers.Base.HostedSolution;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
 using TalleRex.Providers.Base.HostedSolution.Journaling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.OS;
