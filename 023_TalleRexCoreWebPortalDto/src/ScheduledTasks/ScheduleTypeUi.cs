@@ -12,5 +12,6 @@ public enum ScheduleTypeUi
     Daily = 4,
     Weekly = 8,
     Monthly = 16,
-    NotDefined = 32
+    NotDefined = 32,
+    Once = 64
 }

@@ -11,4 +11,12 @@ public enum ScheduleTaskParameterType
     DateTime,
     MultiString,
     List,
+    /// <summary>
+    /// The names the WebPortal server's callers give parameter types (Bool, Int, Number, Text, DateTypeString).
+    /// </summary>
+    Bool,
+    Int,
+    Number,
+    Text,
+    DateTypeString,
 }
