@@ -61,6 +61,8 @@ public enum AuthAccessType
     FullAccess = Edit,
     ViewAndAssign = Edit,
     ReadAccess = Read,
+    // NotSpecified (the organization delete page) asks for no permission, like None.
+    NotSpecified = None,
 }
 
 /// <summary>

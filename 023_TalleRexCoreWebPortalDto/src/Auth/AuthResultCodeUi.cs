@@ -83,7 +83,15 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// </summary>
         WriteAllowed = Edit,
         ExecuteAllowed = Add,
-        ReadAllowed = View
+        ReadAllowed = View,
+        /// <summary>
+        /// Other names the page parts use: Modify is Edit, Crud is every level (All), and Use/UseAccess
+        /// are the yes/no grant (Allow).
+        /// </summary>
+        Modify = Edit,
+        Crud = All,
+        Use = Allow,
+        UseAccess = Allow
     }
 
     /// <summary>

@@ -25,6 +25,7 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         Md = Default,
         _2XL = Xxl,
         // An icon inside a button is the small size.
-        Button = Sm
+        Button = Sm,
+        S = Sm
     }
 }

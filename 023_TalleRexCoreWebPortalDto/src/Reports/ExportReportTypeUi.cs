@@ -6,5 +6,9 @@ public enum ExportReportTypeUi
     /// </summary>
     Overusage = 0,
     DiskspaceOverusage,
-    BandwidthOverusage
+    BandwidthOverusage,
+    // Other names the overusage report page uses for the same reports.
+    Summary = Overusage,
+    Diskspace = DiskspaceOverusage,
+    Bandwidth = BandwidthOverusage
 }

@@ -12,5 +12,10 @@ public enum ScheduleTypeUi
     Daily = 4,
     Weekly = 8,
     Monthly = 16,
-    NotDefined = 32
+    NotDefined = 32,
+    EveryWorkday = 64,
+    Minute30 = 128,
+    Month3 = 256,
+    Month6 = 512,
+    Year1 = 1024
 }

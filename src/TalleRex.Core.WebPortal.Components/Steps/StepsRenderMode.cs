@@ -7,5 +7,7 @@ public enum StepsRenderMode
 {
     Default,
     LazyLoad,
-    LazyReload
+    LazyReload,
+    // A wizard renders only the step it is on.
+    Wizard = LazyReload
 }

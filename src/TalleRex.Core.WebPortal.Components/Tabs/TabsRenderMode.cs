@@ -7,5 +7,8 @@ public enum TabsRenderMode
 {
     Default,
     LazyLoad,
-    LazyReload
+    LazyReload,
+    // Other names callers give: Lazy loads once shown; ActiveOnly renders only the active panel.
+    Lazy = LazyLoad,
+    ActiveOnly = LazyReload
 }

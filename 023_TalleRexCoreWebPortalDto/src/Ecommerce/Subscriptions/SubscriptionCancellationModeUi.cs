@@ -7,5 +7,8 @@ public enum SubscriptionCancellationModeUi
 {
     DoNotCancel = 0,
     EndOfPeriod = 1,
-    Immediately = 2
+    Immediately = 2,
+    // Other names the cancel pages use.
+    EndOfBillingPeriod = EndOfPeriod,
+    Immediate = Immediately
 }

@@ -6,5 +6,8 @@ namespace TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
 public enum SubscriptionStatus
 {
     Active = 0,
-    Cancelled = 1
+    Cancelled = 1,
+    Canceled = Cancelled,
+    // All is the list filter that takes every status.
+    All = 2
 }

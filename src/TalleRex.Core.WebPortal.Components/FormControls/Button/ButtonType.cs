@@ -7,5 +7,7 @@ public enum ButtonType
 {
     Button,
     Submit,
-    Reset
+    Reset,
+    // The primary (form-sending) button is the submit button.
+    Primary = Submit
 }

@@ -14,5 +14,7 @@ public enum ExchangeOnlineAccountOptions
     Contacts = 4,
     SecurityGroups = 8,
     DefaultSecurityGroups = 16,
-    GuestUsers = 32
+    GuestUsers = 32,
+    // No option bits set.
+    None = 0
 }

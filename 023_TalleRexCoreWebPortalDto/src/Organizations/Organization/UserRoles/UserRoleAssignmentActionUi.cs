@@ -6,4 +6,5 @@ public enum UserRoleAssignmentActionUi
     /// </summary>
     Assigned,
     Removed,
+    Added = Assigned,
 }

@@ -13,4 +13,5 @@ public enum UserRoleAssignmentSourceUi
     TemplatePush,
     RecordOnly,
     UserDeleted,
+    Unknown,
 }

@@ -9,4 +9,8 @@ public enum UserRoleComparisonStatusUi
 	OnlyInOrganization,
 	Different,
 	NotFoundInTenant,
+	Incompatible,
+	// Other names the comparison view gives existing statuses.
+	Identical = Same,
+	OnlyApplied = OnlyInOrganization,
 }

@@ -7,4 +7,6 @@ public enum UserRoleConditionType
     JobTitle,
     Department,
     Location,
+    UserPropertyValue,
+    OrgItemIdDynamic,
 }

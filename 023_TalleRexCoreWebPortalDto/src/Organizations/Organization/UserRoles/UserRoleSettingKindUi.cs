@@ -17,4 +17,9 @@ public enum UserRoleSettingKindUi
     /// </summary>
     Flag = 20,
     Value = 21,
+    // SharePoint is the page parts' name for SharePointPermission.
+    SharePoint = SharePointPermission,
+    MailboxSize = 22,
+    ActionsRestrictedForPerformers = 23,
+    Agreements = 24,
 }
