@@ -36,22 +36,8 @@ public enum ResourceGroupsUi
 	System,
 	Wsus,
 	Pbx,
-	// Other names the page parts give existing groups (same numbers).
-	ServiceLevel = ServiceLevels,
-	RemoteDesktopServices = RDS,
-	CloudFolders = CynedexCloudFolders,
-	HostedSharePointServer = SharepointServer,
-	HostedSharePointServerEnt = SharepointEnterpriseServer,
-	SharepointFoundationServer2013 = SharepointServer,
-	SharepointServer2013 = SharepointEnterpriseServer,
-	ExchangeServer2007 = Exchange,
-	Office365 = MicrosoftOnlineServices,
 	// Groups of their own that the page parts name.
 	BlackBerryES = Pbx + 1,
 	OfficeOnline,
 	ManagementSuite,
-	// Other spellings the database pages (041) use.
-	MySql = MySQL,
-	MySqlLinux = MySQLLinux,
-	SpaceMsSqlServer = MsSqlServer,
 }

@@ -38,20 +38,8 @@ public static class ResourceGroups
     public const string System = "System";
     public const string Wsus = "Wsus";
     public const string Pbx = "Pbx";
-    // Other names the portal's ResourceGroupsUi gives the groups above, so its by-name mapping finds a field.
-    public const string ServiceLevel = ServiceLevels;
-    public const string RemoteDesktopServices = RDS;
-    public const string CloudFolders = CynedexCloudFolders;
-    public const string HostedSharePointServer = SharepointServer;
-    public const string HostedSharePointServerEnt = SharepointEnterpriseServer;
-    public const string SharepointFoundationServer2013 = SharepointServer;
-    public const string SharepointServer2013 = SharepointEnterpriseServer;
-    public const string ExchangeServer2007 = Exchange;
-    public const string Office365 = MicrosoftOnlineServices;
+    // Groups the portal's ResourceGroupsUi names beyond the ones above, so its by-name mapping finds a field.
     public const string BlackBerryES = "BlackBerry";
     public const string OfficeOnline = "OfficeOnline";
     public const string ManagementSuite = "ManagementSuite";
-    public const string MySql = MySQL;
-    public const string MySqlLinux = MySQLLinux;
-    public const string SpaceMsSqlServer = MsSqlServer;
 }
