@@ -77,6 +77,8 @@ public enum AuthAccessType
     AccessCreateNew = Add,
     Deletable = Delete,
     GlobalAdmin = Admin,
+    // NotSpecified (the organization delete page) asks for no permission, like None.
+    NotSpecified = None,
 }
 
 /// <summary>

@@ -98,7 +98,15 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// session) needs Edit too.
         /// </summary>
         ReadWrite = Edit,
-        Control = Edit
+        Control = Edit,
+        /// <summary>
+        /// Other names the page parts use: Modify is Edit, Crud is every level (All), and Use/UseAccess
+        /// are the yes/no grant (Allow).
+        /// </summary>
+        Modify = Edit,
+        Crud = All,
+        Use = Allow,
+        UseAccess = Allow
     }
 
     /// <summary>

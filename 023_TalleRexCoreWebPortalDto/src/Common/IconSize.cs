@@ -30,6 +30,7 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // extraExtraSmall is Xxs; One (fa-1x) is the icon's own size.
         extraExtraSmall = Xxs,
         One = Default,
-        SizeLarge = Lg
+        SizeLarge = Lg,
+        S = Sm
     }
 }

@@ -61,4 +61,8 @@ public enum ResourceGroupsUi
 	WebHosting,
 	DNS,
 	DnsServers,
+	// Groups of their own that the page parts name.
+	BlackBerryES,
+	OfficeOnline,
+	ManagementSuite,
 }

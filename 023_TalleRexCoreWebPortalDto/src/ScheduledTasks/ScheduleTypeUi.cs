@@ -19,5 +19,11 @@ public enum ScheduleTypeUi
     Once = 64,
     Hourly = 128,
     ManualExecution = 256,
-    Weekdays = 512
+    Weekdays = 512,
+    // Schedules of their own that the organization pages (014) name, as the next bits.
+    EveryWorkday = 1024,
+    Minute30 = 2048,
+    Month3 = 4096,
+    Month6 = 8192,
+    Year1 = 16384
 }

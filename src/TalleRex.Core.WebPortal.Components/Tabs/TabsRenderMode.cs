@@ -9,4 +9,6 @@ public enum TabsRenderMode
     LazyLoad,
     LazyReload,
     Lazy = LazyLoad,
+    // Other names callers give: Lazy loads once shown; ActiveOnly renders only the active panel.
+    ActiveOnly = LazyReload
 }

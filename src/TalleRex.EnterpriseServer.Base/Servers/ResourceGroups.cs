@@ -38,4 +38,8 @@ public static class ResourceGroups
     public const string System = "System";
     public const string Wsus = "Wsus";
     public const string Pbx = "Pbx";
+    // Groups the portal's ResourceGroupsUi names beyond the ones above, so its by-name mapping finds a field.
+    public const string BlackBerryES = "BlackBerry";
+    public const string OfficeOnline = "OfficeOnline";
+    public const string ManagementSuite = "ManagementSuite";
 }
