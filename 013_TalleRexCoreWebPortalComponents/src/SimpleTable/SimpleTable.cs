@@ -1556,7 +1556,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                         var attributes = RowAttributes(item);
 
                         builder.OpenComponent<SimpleRow<TItem>>(82);
-                        builder.AddComponentParameter(83, "Item", item);
+                        builder.AddComponentParameter(83, "Data", item);
                         builder.AddComponentParameter(84, "ChildContent", (RenderFragment<TItem>)(context => rowBuilder => BuildRow(rowBuilder, item, isExpanded, attributes)));
                         builder.CloseComponent();
 
@@ -1658,7 +1658,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                     + " " + (column.Align.HasValue ? EnumHelper.GetText(column.Align.Value) : null));
                 builder.OpenComponent<SimpleCell<TItem>>(113);
                 builder.AddComponentParameter(114, "Column", column);
-                builder.AddComponentParameter(115, "Item", item);
+                builder.AddComponentParameter(115, "Data", item);
                 builder.CloseComponent();
                 builder.CloseElement();
             }
@@ -1669,7 +1669,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 builder.OpenElement(116, "tr");
                 builder.AddAttribute(117, "class", "child");
                 builder.OpenComponent<SimpleRow<TItem>>(119);
-                builder.AddComponentParameter(120, "Item", item);
+                builder.AddComponentParameter(120, "Data", item);
                 builder.AddComponentParameter(121, "ChildContent", (RenderFragment<TItem>)(childRow => childBuilder => BuildChildRow(childBuilder, item)));
                 builder.CloseComponent();
                 builder.CloseElement();
@@ -1695,7 +1695,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 builder.AddAttribute(138, "class", "dtr-data owrap-anywhere");
                 builder.OpenComponent<SimpleCell<TItem>>(140);
                 builder.AddComponentParameter(141, "Column", column);
-                builder.AddComponentParameter(142, "Item", item);
+                builder.AddComponentParameter(142, "Data", item);
                 builder.CloseComponent();
                 builder.CloseElement();
                 builder.CloseElement();
