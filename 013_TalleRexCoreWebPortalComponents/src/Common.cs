@@ -120,7 +120,19 @@ public enum BackgroundStyle
     /// Default background bar color to using by user. Any user's CSS class can be used
     /// </summary>
     [Attributes.Text("bg-secondary")]
-    Secondary
+    Secondary,
+    [Attributes.Text("bg-light")]
+    Light,
+    [Attributes.Text("bg-dark")]
+    Dark,
+    [Attributes.Text("bg-primary")]
+    BgPrimary = Primary,
+    [Attributes.Text("bg-danger")]
+    BgDanger = Danger,
+    [Attributes.Text("bg-dark")]
+    BgDark = Dark,
+    [Attributes.Text("bg-secondary")]
+    BgSecondary = Secondary,
 }
 
 /// <summary>

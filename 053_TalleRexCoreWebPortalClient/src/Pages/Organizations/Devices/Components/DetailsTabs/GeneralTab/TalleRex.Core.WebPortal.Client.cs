@@ -63,7 +63,7 @@ public partial class DeviceNotificationGroups : ComponentBase
         try
         {
             var userId = (await Menu.Defaults.Value).UserId;
-            var result = await Controller.GetAllNotificationGroups(userId, all: true);
+            var result = await Controller.GetAllNotificationGroups(userId, includeGlobal: true);
             // Ids of groups this user may choose from; linked groups outside this set are shown
             // only as read-only names.
             var optionIds = result.Data.Select(g => g.Id).ToHashSet();

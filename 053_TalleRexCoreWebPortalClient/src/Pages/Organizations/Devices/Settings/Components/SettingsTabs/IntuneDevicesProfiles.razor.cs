@@ -16,7 +16,7 @@ public partial class IntuneDevicesProfiles
     [Inject] private IJSRuntime Js {   get; set; } = null!;
     [Inject] private CommonJS CommonJs { get; set; } = null!;
 
-    [Parameter, EditorRequired] public IntuneSettingsPlatformTypeUi Platform { get; set; } = null!;
+    [Parameter, EditorRequired] public IntuneSettingsPlatformTypeUi Platform { get; set; }
     [Parameter] public int OrgItemId { get; set; }
     [Parameter] public EventCallback<ImportedIntuneSettingsUi> ImportClicked { get; set; }
 
