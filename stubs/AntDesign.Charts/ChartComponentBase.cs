@@ -71,6 +71,9 @@ public class ChartComponentBase<TConfig> : ComponentBase where TConfig : class, 
         await Draw();
     }
 
+    /// <summary>Draws the current config and data again.</summary>
+    public Task Render() => Draw();
+
     private async Task Draw()
     {
         var data = Data ?? ChartSvg.Read(Config, "Data");

@@ -6,5 +6,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboar
 public enum PerDaysChartType
 {
     PerResourcesCategory,
-    PerOrganization
+    PerOrganization,
+    PerResource = PerResourcesCategory,
 }
