@@ -95,7 +95,7 @@ public class LocalAdmin : ComponentBase
         builder.AddComponentParameter(1, "For", (Expression<Func<bool>>)(() => DeviceLocalAdminEnabled));
         builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(content =>
         {
-            content.OpenComponent<Dropdown.DropdownEnum<AutoRunStatus>>(3);
+            content.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownEnum<AutoRunStatus>>(3);
             content.AddComponentParameter(4, "Value", _localAdminEnabled);
             content.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<AutoRunStatus?>(this, DeviceLocalAdminEnabledValueChanged));
             content.AddComponentParameter(6, "Disabled", Disabled);
@@ -108,7 +108,7 @@ public class LocalAdmin : ComponentBase
         builder.AddComponentParameter(9, "For", (Expression<Func<string>>)(() => DeviceLocalAdmin));
         builder.AddComponentParameter(10, "ChildContent", (RenderFragment)(content =>
         {
-            content.OpenComponent<TextInput.TextInput<string>>(11);
+            content.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(11);
             content.AddComponentParameter(12, "Value", DeviceLocalAdmin);
             content.AddComponentParameter(13, "ValueChanged", EventCallback.Factory.Create<string>(this, LocalAdminChanged));
             // The name, rotate and interval inputs are locked whenever the whole panel is disabled

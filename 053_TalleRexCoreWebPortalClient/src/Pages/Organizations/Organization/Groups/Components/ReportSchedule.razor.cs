@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Shared.Schedule;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.Radio;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Validators.Attributes;
