@@ -1,6 +1,6 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.CustomFields;
 
-using Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormControls;
 using Controllers.Settings.Policies;
 using Dto.Settings.Policies.CustomFields;
 using Helpers;
@@ -10,10 +10,10 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.JSInterop;
 using Shared;
-using Shared.Consts;
-using Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Helpers;
 using Shared.Notifications;
-using Shared.Url;
+using TalleRex.Core.WebPortal.Shared.Url;
 
 [Authorize, Authorize(Policy = "AccessToPolicies"), Layout(typeof(MainLayout)), Route("/settings/policies/custom-fields")]
 public class Editor : ComponentBase

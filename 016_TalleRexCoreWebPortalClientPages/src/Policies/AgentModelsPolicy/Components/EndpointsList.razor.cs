@@ -6,8 +6,6 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Components.Labels;
-using TalleRex.Core.WebPortal.Components.Panels;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Dto.Common;

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Client.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared.Address;
 using TalleRex.Core.WebPortal.Components.FormControls;

@@ -1,10 +1,10 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Ecommerce.InvoiceTermsPolicy;
 
 using System.Linq.Expressions;
-using Components.FormControls;
-using Components.FormControls.Button;
-using Components.Helpers;
-using Components.SimpleTable;
+using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormControls.Button;
+using TalleRex.Core.WebPortal.Components.Helpers;
+using TalleRex.Core.WebPortal.Components.SimpleTable;
 using Controllers.Ecommerce;
 using Dto.Common;
 using Dto.Ecommerce;
@@ -15,8 +15,8 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using Services;
 using Shared;
-using Shared.Consts;
-using Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Helpers;
 
 /// <summary>
 /// Page listing invoice payment terms; every change is confirmed first and then reloads the table

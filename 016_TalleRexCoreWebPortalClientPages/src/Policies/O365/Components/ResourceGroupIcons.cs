@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Shared.IconWithPopover;
-using TalleRex.Core.WebPortal.Client.Shared.IconWithPopover.CrossPageModel;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.O365Offers;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using System;
