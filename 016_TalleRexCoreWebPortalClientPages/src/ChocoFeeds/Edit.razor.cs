@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using TalleRex.Core.WebPortal.Client.Pages.Settings.ChocoFeeds.Types;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.Tabs;
 using TalleRex.Core.WebPortal.Shared.Consts;

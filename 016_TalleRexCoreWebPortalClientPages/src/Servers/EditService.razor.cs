@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Client.Pages.Settings.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.Helpers;

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Client.Pages.Customers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;

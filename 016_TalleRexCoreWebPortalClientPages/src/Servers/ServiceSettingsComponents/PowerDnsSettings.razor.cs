@@ -2,6 +2,7 @@ using BlazorComponentBus;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Settings.Servers;
+using TalleRex.Core.WebPortal.Dto.Setting.Servers.ServiceSettingsValues;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using System.Globalization;
 using System.Text.Encodings.Web;

@@ -4,9 +4,11 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.BaseServiceSettingsComponent;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Models.Services.ServiceSettings.SpamExperts;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using TalleRex.Core.WebPortal.Components.Helpers;
+using TalleRex.Core.WebPortal.Client.Components;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents;
 

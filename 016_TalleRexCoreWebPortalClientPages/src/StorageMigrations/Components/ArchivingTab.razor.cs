@@ -12,6 +12,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Resources;
 using TalleRex.Core.WebPortal.Dto.Settings.StorageSpaces;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.StorageMigrations.Components;

@@ -18,6 +18,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations;
 using TalleRex.Core.WebPortal.Dto.Settings.StorageSpaces;
 using TalleRex.Core.WebPortal.Dto.StorageSpace;
 using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Consts.Url;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 

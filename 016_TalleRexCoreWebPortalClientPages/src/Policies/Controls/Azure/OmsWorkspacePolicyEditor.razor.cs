@@ -1,8 +1,9 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure;
 
 using System.Linq.Expressions;
-using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Components.FormControls.Select2;
+using Components.FormControls;
+using Components.FormControls.Select2;
+using Components.Validation;
 using Controllers.Settings.Policies.Azure;
 using Dto.Common;
 using Dto.Settings.Policies.Azure;

@@ -1,10 +1,11 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.HostedOrganization
 {
-    using TalleRex.Core.WebPortal.Components.FormControls;
-    using TalleRex.Core.WebPortal.Components.FormControls.Button;
-    using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-    using TalleRex.Core.WebPortal.Components.FormControls.Select2;
-    using TalleRex.Core.WebPortal.Components.FormGroups;
+    using Components.FormControls;
+    using Components.FormControls.Button;
+    using Components.FormControls.ControlGroups;
+    using Components.FormControls.Dropdown;
+    using Components.FormControls.Select2;
+    using Components.FormGroups;
     using Dto.Common;
     using Dto.Organizations.Microsoft365.Microsoft365Security;
     using Dto.Settings.Policies.HostedOrganization;

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
+using TalleRex.Core.WebPortal.Client.Components.Settings;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;
 using TalleRex.Core.WebPortal.Client.Services;

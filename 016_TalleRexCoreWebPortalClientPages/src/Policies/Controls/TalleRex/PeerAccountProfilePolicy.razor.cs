@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Client.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared.Address;
 using TalleRex.Core.WebPortal.Components.FormControls;

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Client.Pages.Common.ComponentBase;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;

@@ -2,6 +2,8 @@ using Microsoft.AspNetCore.Components;
 
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
+using TalleRex.Core.WebPortal.Components.Interface;
+using TalleRex.Core.WebPortal.Components.Base;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Shared.Helpers;

@@ -2,6 +2,7 @@ using System.Linq.Expressions;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxList;
+using TalleRex.Core.WebPortal.Controllers.Access.Organizations.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.Rds;

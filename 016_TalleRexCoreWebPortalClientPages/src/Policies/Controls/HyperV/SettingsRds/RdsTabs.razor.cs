@@ -4,6 +4,7 @@ using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Models.Identity;
 using TalleRex.Core.WebPortal.Shared.Url;
 using TabComponents = TalleRex.Core.WebPortal.Components.Tabs;
 
