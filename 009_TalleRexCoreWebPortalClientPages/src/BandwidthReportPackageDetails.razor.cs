@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.Reports;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Timing;
 using TalleRex.Core.WebPortal.Shared.Url;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -23,7 +23,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Reports
     using TalleRex.Core.WebPortal.Dto.Reports;
     using TalleRex.Core.WebPortal.Shared.Consts;
     using TalleRex.Core.WebPortal.Shared.Helpers;
-    using TalleRex.Core.WebPortal.Shared.Timing;
     using TalleRex.Core.WebPortal.Client.Shared;
     using TalleRex.Core.WebPortal.Shared.Url;
     public partial class BandwidthReportPackageDetails : Microsoft.AspNetCore.Components.ComponentBase

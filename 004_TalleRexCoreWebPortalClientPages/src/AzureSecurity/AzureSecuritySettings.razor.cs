@@ -27,7 +27,7 @@ using EditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFo
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity;
 
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Route("/organizations/azure/security-settings")]
 public partial class AzureSecuritySettings
 {

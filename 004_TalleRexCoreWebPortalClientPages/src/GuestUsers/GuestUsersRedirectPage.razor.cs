@@ -6,7 +6,7 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.Azure;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.GuestUsers;
 
-[Layout(typeof(Shared.EmptyLayout))]
+[Layout(typeof(Client.Shared.EmptyLayout))]
 [Route("/guest-user-redirect-page")]
 public partial class GuestUsersRedirectPage : ComponentBase
 {

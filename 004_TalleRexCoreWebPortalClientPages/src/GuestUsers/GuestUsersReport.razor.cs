@@ -20,7 +20,7 @@ using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.GuestUsers;
 
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 public partial class GuestUsersReport
 {
     private ReportScheduleModel Model = new();

@@ -42,7 +42,7 @@ public partial class DataCollectionRuleSection
     public AzureWorkspaceSimplifyUi? Workspace { get; set; }
 
     [CascadingParameter]
-    public Shared.Notifications.BackgroundActions? BackgroundActions { get; set; }
+    public Client.Shared.Notifications.BackgroundActions? BackgroundActions { get; set; }
 
     private DataCollectionRuleModal? _modalDialog;
 

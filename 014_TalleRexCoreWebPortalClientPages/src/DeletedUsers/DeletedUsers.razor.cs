@@ -34,7 +34,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Delete
     /// controller call.
     /// </summary>
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/organizations/organization/deleted-users")]
     public class DeletedUsers : ComponentBase
     {

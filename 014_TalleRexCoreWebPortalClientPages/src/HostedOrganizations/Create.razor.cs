@@ -13,7 +13,7 @@ using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.HostedOrganizations
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/organizations/organization/hosted-organizations/create")]
     public partial class Create
     {

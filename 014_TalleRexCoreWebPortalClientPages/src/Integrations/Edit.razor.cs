@@ -15,7 +15,7 @@ using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Integrations;
 
 [Authorize]
-[Layout(typeof(Shared.MainLayout))]
+[Layout(typeof(Client.Shared.MainLayout))]
 [Route("/organizations/organization/integrations/edit")]
 public partial class Edit
 {

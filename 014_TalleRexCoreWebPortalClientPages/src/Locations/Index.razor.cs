@@ -23,7 +23,7 @@ using Newtonsoft.Json;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locations
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/organizations/organization/locations")]
     public partial class Index : ComponentBase
     {

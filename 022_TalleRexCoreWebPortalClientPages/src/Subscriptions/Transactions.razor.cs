@@ -9,7 +9,6 @@ using CM = TalleRex.Core.WebPortal.Shared.Consts.Control;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
-using static TalleRex.Core.WebPortal.Shared.Consts.Const;
 using ECR = TalleRex.Core.WebPortal.Controllers.Ecommerce.IEcommerceController;
 using TalleRex.Core.WebPortal.Dto.Ecommerce;
 using TalleRex.Core.WebPortal.Controllers;

@@ -543,4 +543,8 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    // Names the AD sync user edit page (014) gives the person, list and phone icons.
+    Person = User,
+    ViewList = ListAlt,
+    Telephone = Phone,
 }
