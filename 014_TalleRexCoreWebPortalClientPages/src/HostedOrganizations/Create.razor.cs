@@ -165,7 +165,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Hosted
                     Control.SpaceExchangeServer_OrganizationHome,
                     userId: UserId,
                     packageId: PackageId,
-                    organizationId: orgId));
+                    orgItemId: orgId));
             }
             catch (Exception e)
             {

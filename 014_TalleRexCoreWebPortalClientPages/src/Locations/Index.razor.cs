@@ -62,7 +62,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
                 await JsHelper.ToastSuccess(JS, Localize["Message_DeleteLocationSuccess", locationName]);
                 // fromStart: false keeps the user on the current page of the table after the row
                 // disappears instead of jumping back to the first page.
-                await _table!.Reload(fromStart: false);
+                await _table!.Reload(reloadFromZero: false);
             }
             catch (Exception ex)
             {

@@ -547,4 +547,9 @@ public enum IconUi
     Person = User,
     ViewList = ListAlt,
     Telephone = Phone,
+    // The organization create page's warning icon: the exclamation circle (fas fa-exclamation-circle).
+    WarningCircle = BellAlert,
+    // The locations page's export and delete icons.
+    data_export = DownloadDoc,
+    trash = TrashAlt,
 }
