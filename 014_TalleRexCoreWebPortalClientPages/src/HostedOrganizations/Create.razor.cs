@@ -13,7 +13,7 @@ using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.HostedOrganizations
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/organizations/organization/hosted-organizations/create")]
     public partial class Create
     {
@@ -165,7 +165,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Hosted
                     Control.SpaceExchangeServer_OrganizationHome,
                     userId: UserId,
                     packageId: PackageId,
-                    organizationId: orgId));
+                    orgItemId: orgId));
             }
             catch (Exception e)
             {

@@ -543,4 +543,13 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    // Names the AD sync user edit page (014) gives the person, list and phone icons.
+    Person = User,
+    ViewList = ListAlt,
+    Telephone = Phone,
+    // The organization create page's warning icon: the exclamation circle (fas fa-exclamation-circle).
+    WarningCircle = BellAlert,
+    // The locations page's export and delete icons.
+    data_export = DownloadDoc,
+    trash = TrashAlt,
 }
