@@ -543,4 +543,6 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    Default,
+    DeleteFile3,
 }

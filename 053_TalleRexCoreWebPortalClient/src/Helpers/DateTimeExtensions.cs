@@ -118,7 +118,7 @@ public static class DateTimeExtensions
     /// <summary>
     /// Ranges end exclusively at tomorrow's midnight, so "Week" covers seven days including today.
     /// </summary>
-    public static (DateTime from, DateTime to) GetDatesByDateRangePeriod(DateRangePeriod period)
+    public static (DateTime dateFrom, DateTime dateTo) GetDatesByDateRangePeriod(this DateRangePeriod period)
     {
         var dateNow = DateTime.Today;
         switch (period)

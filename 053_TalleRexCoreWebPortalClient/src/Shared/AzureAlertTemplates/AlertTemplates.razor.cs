@@ -83,7 +83,7 @@ public partial class AlertTemplates : ComponentBase
                     await JsHelper.ToastWarning(
                         Js,
                         LocalizationHelper.Localize<AlertTemplates>(this, "DeleteImportedTemplateBlocked"),
-                        showProgressBar: 5000
+                        timeout: 5000
                     );
                     
                     return;
@@ -94,7 +94,7 @@ public partial class AlertTemplates : ComponentBase
             await JsHelper.ToastSuccess(
                 Js,
                 LocalizationHelper.Localize<AlertTemplates>(this, "DeleteTemplateSuccess"),
-                showProgressBar: 5000
+                timeout: 5000
             );
             
             await ReloadTable();
@@ -248,7 +248,7 @@ public partial class AlertTemplates : ComponentBase
             await JsHelper.ToastSuccess(
                 Js,
                 LocalizationHelper.Localize<AlertTemplates>(this, "RuleAddSuccess"),
-                showProgressBar: 5000
+                timeout: 5000
             );
         }
         catch (Exception e)

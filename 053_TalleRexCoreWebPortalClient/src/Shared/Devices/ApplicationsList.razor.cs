@@ -140,11 +140,11 @@ public partial class ApplicationsList
             // Apps with no owning org fall through to the global edit page.
             if (application.IntuneOrgItemId is not null)
             {
-                return UrlInfo.BuildUrl(OrgEditControl, orgItemId: application.IntuneOrgItemId.Value, query: queryParams);
+                return UrlInfo.BuildUrl(OrgEditControl, orgItemId: application.IntuneOrgItemId.Value, queryParams: queryParams);
             }
         }
 
-        return UrlInfo.BuildUrl(EditControl, orgItemId: OrgItemId, query: queryParams);
+        return UrlInfo.BuildUrl(EditControl, orgItemId: OrgItemId, queryParams: queryParams);
     }
 
     private string GetOwnerOrgUrl(ApplicationUi application)

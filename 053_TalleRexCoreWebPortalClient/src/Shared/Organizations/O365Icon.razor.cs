@@ -6,6 +6,8 @@ using TalleRex.Core.WebPortal.Dto.Organizations;
 
 namespace TalleRex.Core.WebPortal.Client.Shared.Organizations;
 
+using Organization = TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+
 /// <summary>
 /// Office 365 icon tinted by the organisation icon type, with extra classes added by the caller.
 /// </summary>

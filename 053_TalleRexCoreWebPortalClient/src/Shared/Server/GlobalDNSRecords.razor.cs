@@ -7,7 +7,6 @@ using Microsoft.JSInterop;
 using Components.FormControls;
 using Components.FormControls.Button;
 using Components.FormControls.EditForm;
-using Components.FormControls.Switch;
 using Components.Helpers;
 using Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Settings.Servers;

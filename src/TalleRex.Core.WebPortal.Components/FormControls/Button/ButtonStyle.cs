@@ -40,5 +40,7 @@ public enum ButtonStyle
     [Text("btn-danger")] DarkRed = Danger,
     [Text("btn-primary")] BoxedPrimary = Primary,
     [Text("btn-secondary")] BoxedSecondary = Secondary,
-    [Text("btn-danger")] BoxedDanger = Danger
+    [Text("btn-danger")] BoxedDanger = Danger,
+    [Text("btn-tertiary btn-ghost")] TertiaryGhost,
+    [Text("btn-transparent-on-hover")] TransparentOnHover
 }

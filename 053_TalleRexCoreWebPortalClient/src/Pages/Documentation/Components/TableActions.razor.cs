@@ -798,7 +798,7 @@ public class TableActions<TItem> : ComponentBase, IDisposable where TItem : IDoc
     /// </summary>
     private void AddSelectorField<TSelector>(RenderTreeBuilder builder, int sequence, string labelKey, Select2Item[] selectedItems,
                                              Action<Select2Item[]> selectedItemsChanged, bool addParentUserPeersRecursive = false)
-        where TSelector : IComponent
+        where TSelector : Microsoft.AspNetCore.Components.IComponent
     {
         builder.OpenComponent<EditorWithLabel>(sequence);
         builder.AddComponentParameter(sequence + 1, "Label", LocalizationHelper.Localize<TableActions<TItem>>(this, labelKey));

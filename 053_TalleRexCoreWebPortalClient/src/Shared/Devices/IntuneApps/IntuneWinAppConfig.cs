@@ -1,9 +1,8 @@
 using System;
 using System.Linq.Expressions;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Components.FormControls.CheckBox;
+using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.NumberInput;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Components.FormControls.Tooltip;
 using TalleRex.Core.WebPortal.Shared.Helpers;

@@ -281,7 +281,7 @@ public class LinkedDocuments : ComponentBase
             DocTagType.Location => await Documents.GetLocationDocuments(LinkedItemId),
             DocTagType.Device => await Documents.GetDeviceDocuments(LinkedItemId),
             DocTagType.OrgUser => await Documents.GetActiveUserDocuments(LinkedItemId),
-            DocTagType.Asset => await Documents.GetAssetDocuments(LinkedItemId),
+            DocTagType.Assets => await Documents.GetAssetDocuments(LinkedItemId),
             _ => throw new ArgumentOutOfRangeException("LinkedItemType", LinkedItemType, null),
         };
     }
@@ -539,7 +539,7 @@ public class LinkedDocuments : ComponentBase
             DocTagType.Location => await GetLocationFolder(),
             DocTagType.Device => await GetDeviceFolder(),
             DocTagType.OrgUser => await GetOrgUserFolder(),
-            DocTagType.Asset => await GetAssetFolder(),
+            DocTagType.Assets => await GetAssetFolder(),
             _ => throw new ArgumentOutOfRangeException("LinkedItemType", LinkedItemType, null),
         };
     }

@@ -759,7 +759,7 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
     private void OnAssetFilterChanged(int[] assets)
     {
         FilterByTags = assets
-            .Select(o => new DocTag { Type = DocTagType.Asset, Id = o })
+            .Select(o => new DocTag { Type = DocTagType.Assets, Id = o })
             .ToList();
         FilterImages();
     }

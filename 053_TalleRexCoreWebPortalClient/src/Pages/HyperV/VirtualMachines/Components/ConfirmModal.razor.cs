@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Core.WebPortal.Components.FormControls.ModalDialog;
+using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components;

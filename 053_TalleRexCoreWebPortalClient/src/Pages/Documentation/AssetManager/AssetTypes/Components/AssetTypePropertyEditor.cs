@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using TalleRex.Core.WebPortal.Components.FormControls;
-using TalleRex.Core.WebPortal.Components.FormControls.Checkbox;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;

@@ -1,0 +1,65 @@
+// Written from its callers (MicrosoftLinks, AccountInfo) after the other admin-portal links of this folder.
+using Microsoft.AspNetCore.Components;
+using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
+
+namespace TalleRex.Core.WebPortal.Client.Shared.Organization;
+
+public partial class MicrosoftExchangeAdminPortal
+{
+    #region [- Fields -]
+
+    /// <summary>
+    /// Stays false until a tenant id is found, so the markup renders nothing for organizations
+    /// without one.
+    /// </summary>
+    private bool _isMicrosoftAdminPortalsVisible = false;
+    private string _microsoftExchangeAdminPortalUrl;
+
+    #endregion
+
+    #region [- Properties -]
+
+    [Parameter] public int? OrgItemId { get; set; }
+
+    [Parameter] public Guid? TenantId { get; set; }
+
+    [Parameter] public RenderFragment ChildContent { get; set; }
+
+    #endregion
+
+    #region [- Dependency injection -]
+
+    [Inject] private IOrganizationSharedController OrganizationSharedProxy { get; set; }
+
+    #endregion
+
+    #region [- Blazor lifecycle -]
+
+    protected override async Task OnInitializedAsync()
+    {
+        await SetData();
+        await base.OnInitializedAsync();
+    }
+
+    #endregion
+
+    #region [- Base methods -]
+
+    private async Task SetData()
+    {
+        // An explicit TenantId skips the lookup; otherwise a null OrgItemId is sent as 0. A null
+        // result leaves the link hidden.
+        var o365TenantId = TenantId ?? await OrganizationSharedProxy.GetOrganizationO365TenantIdCashed(OrgItemId.GetValueOrDefault());
+
+        if (o365TenantId != null)
+        {
+            _isMicrosoftAdminPortalsVisible = true;
+            StateHasChanged();
+            // As for Teams, the Exchange admin center is delegated by the onmicrosoft.com domain.
+            var defaultDomain = await OrganizationSharedProxy.GetOrganizationOnMicrosoftComDomain(OrgItemId.GetValueOrDefault());
+            _microsoftExchangeAdminPortalUrl = "https://admin.exchange.microsoft.com/?delegatedOrg=" + defaultDomain;
+        }
+    }
+
+    #endregion
+}

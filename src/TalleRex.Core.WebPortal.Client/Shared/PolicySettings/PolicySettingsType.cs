@@ -1,0 +1,19 @@
+namespace TalleRex.Core.WebPortal.Client.Shared.PolicySettings;
+
+/// <summary>
+/// The name policy that TextInputWithPolicySettings applies (its prefix and suffix come from the
+/// package's web or database policy); the members without a policy case add none.
+/// </summary>
+public enum PolicySettingsType
+{
+    VirtDirNamePolicy,
+    MsSQLNamePolicy,
+    MySQLNamePolicy,
+    MsSQLUserNamePolicy,
+    MySQLUserNamePolicy,
+    NameLimitedTo128CharsMsSql,
+    NameLimitedTo128CharsMySql,
+    SqlUserMsSql,
+    SqlUser,
+    VirtualDirectoryName
+}
