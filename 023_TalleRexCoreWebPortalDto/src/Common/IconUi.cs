@@ -543,6 +543,8 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    Default,
+    DeleteFile3,
     // Names the AD sync user edit page (014) gives the person, list and phone icons.
     Person = User,
     ViewList = ListAlt,
