@@ -25,7 +25,7 @@ namespace TalleRex.Base.Access {
         /// </para>
         /// </summary>
         /// <param name="perms">Permissions that the user has insufficiently.</param>
-        public ForbiddenAccessException(PeerPerm[] perms) : this(
+        public ForbiddenAccessException(params PeerPerm[] perms) : this(
             "The user does not have permission "
             + string.Join(", ", perms)
             + " to perform the operation."

@@ -778,5 +778,177 @@ namespace TalleRex.Base.Access
         SettingsAuthSecurityAccess = 298,
         [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "mailbox_plans", PeerPermType.RoleAccessType)]
         PortalPermissions_Organizations_ExchangeOnline_ExchangeMailboxPlans = 299,
+        /// <summary>
+        /// Appended from 300 for the names the WebPortal server checks (menus, user tabs, dashboard
+        /// widgets, check-in, PAM, e-commerce, VM actions). Each is its own grant: the widget and
+        /// check-in entries here are RoleAccessType grants checked at View/Read, distinct from the
+        /// Bool widget and timesheet entries above.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "employees_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_Employees_View = 300,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "employees_timecard_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_Employees_Timecard_View = 301,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "sla_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_SLA_View = 302,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "sla_view_all_employees", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_SLA_ViewAllEmployees = 303,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "smile_back_csat_score_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_SmileBackCSAT_Score_View = 304,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "tickets_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_Tickets_View = 305,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "tickets_view_all_employees", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_Tickets_ViewAllEmployees = 306,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "top_customers_by_tickets_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_TopCustomersByTickets_View = 307,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "top_tickets_by_type_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_TopTicketsByType_View = 308,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "documentation_view", PeerPermType.RoleAccessType)]
+        Documentation_Dashboard_Widgets_Documentation_View = 309,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "sentiment_grading_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_SentimentGrading_View = 310,
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "service_watch_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Documentation_Dashboard_Widgets_ServiceWatch_View = 311,
+        [PeerPermAttribute(PeerPermGroup.Account, "EmailSecurity", "view", PeerPermType.Bool)]
+        AT_View_email_security = 312,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "audit_log", PeerPermType.RoleAccessType)]
+        AuditLogAccess = 313,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "documents", PeerPermType.RoleAccessType)]
+        DocumentsAccess = 314,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "notes", PeerPermType.RoleAccessType)]
+        NotesAccess = 315,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "passwords", PeerPermType.RoleAccessType)]
+        PasswordsAccess = 316,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "photos", PeerPermType.RoleAccessType)]
+        PhotosAccess = 317,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "personal_folder", PeerPermType.RoleAccessType)]
+        PersonalFolderAccess = 318,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "member_of", PeerPermType.RoleAccessType)]
+        MemberOfAccess = 319,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "o365_licenses", PeerPermType.RoleAccessType)]
+        O365LicensesAccess = 320,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "entra_roles", PeerPermType.RoleAccessType)]
+        EntraRolesAccess = 321,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "user_roles", PeerPermType.RoleAccessType)]
+        UserRolesAccess = 322,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "integrations", PeerPermType.RoleAccessType)]
+        IntegrationsAccess = 323,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "app_deployment", PeerPermType.RoleAccessType)]
+        AppDeploymentAccess = 324,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "AzurePolicy", "general", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        AzurePolicy_General_Read = 325,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "Common", "global_full_access", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Common_GlobalFullAccess = 326,
+        [PeerPermAttribute(PeerPermGroup.Org, "Connectors", "action_assign_license", PeerPermType.RoleAccessType)]
+        Connectors_ActionAssignLicense = 327,
+        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "system_get_registered_domain", PeerPermType.Bool, PeerPermContext.Admin)]
+        DomainRegistratorSystemGetRegisteredDomain = 328,
+        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "whois_own", PeerPermType.Bool)]
+        DomainWhoisOwn = 329,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_view", PeerPermType.RoleAccessType)]
+        ECommerce_Subscriptions = 330,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "", PeerPermType.RoleAccessType)]
+        Ecommerce = 331,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "credit_management", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        Ecommerce_CreditManagement = 332,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceDomains", "exchange_get_domain", PeerPermType.Bool)]
+        ExchangeGetDomain = 333,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "add_virtual_machine_networks", PeerPermType.RoleAccessType)]
+        HostingSolution_AddVirtualMachineNetworks = 334,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "assign_external_ip_address_to_virtual_machine", PeerPermType.RoleAccessType)]
+        HostingSolution_AssignExternalIPAddressToVirtualMachine = 335,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "assign_private_ip_address_to_virtual_machine", PeerPermType.RoleAccessType)]
+        HostingSolution_AssignPrivateIPAddressToVirtualMachine = 336,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "detach_and_move_vm_to_another_area", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        HostingSolution_DetachAndMoveVmToAnotherArea = 337,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationListView", "email_send", PeerPermType.RoleAccessType)]
+        ListViewEmailSend = 338,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "lock", PeerPermType.Bool, PeerPermContext.Admin)]
+        Lock = 339,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "unlock", PeerPermType.Bool, PeerPermContext.Admin)]
+        Unlock = 340,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "manage_my_time_entries", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ManageMyTimeEntries = 341,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "manage_time_backwards", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ManageTimeBackwards = 342,
+        [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "view_pto_request_list", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        PERM_VIEW_PTO_REQUEST_LIST = 343,
+        [PeerPermAttribute(PeerPermGroup.Account, "PeersLocations", "", PeerPermType.RoleAccessType)]
+        ManagePeerLocations = 344,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "ManagedDevices", "azure_log_analytics", PeerPermType.RoleAccessType)]
+        ManagedDevices_AzureLogAnalytics = 345,
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "active_users_read", PeerPermType.RoleAccessType)]
+        ORGANIZATION_ACTIVE_USERS_READ = 346,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Organization", "application_access_read", PeerPermType.RoleAccessType)]
+        ORGANIZATION_APPLICATION_ACCESS_READ = 347,
+        [PeerPermAttribute(PeerPermGroup.OrgCloud, "Organization", "cloud_folders_read", PeerPermType.RoleAccessType)]
+        ORGANIZATION_CLOUD_FOLDERS_READ = 348,
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "user_roles_manage", PeerPermType.RoleAccessType)]
+        ORGANIZATION_USER_ROLES_MANAGE = 349,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "Organization", "use_rds_admin", PeerPermType.Bool)]
+        ORGANIZATION_USE_RDS_ADMIN = 350,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "Organization", "azure_settings", PeerPermType.RoleAccessType)]
+        ORG_AZURE_SETTINGS = 351,
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "view_connector_licenses", PeerPermType.Bool)]
+        Org_ViewConnectorLicensesInActiveUsers = 352,
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "view_user_roles", PeerPermType.Bool)]
+        Org_ViewUserRolesInActiveUsers = 353,
+        [PeerPermAttribute(PeerPermGroup.Org, "OrganizationADSync", "", PeerPermType.RoleAccessType)]
+        OrganizationADSyncView = 354,
+        [PeerPermAttribute(PeerPermGroup.Org, "OrganizationUserRoleTemplate", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        OrganizationUserRoleTemplate = 355,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "ActiveUsers", "device_app_management", PeerPermType.Bool)]
+        OrganizationUsersDeviceAppManagement = 356,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "StorageSpaceVolumes", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        PERM_STORAGE_SPACE_VOLUMES = 357,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "pending", PeerPermType.RoleAccessType)]
+        PamPending = 358,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "result", PeerPermType.RoleAccessType)]
+        PamResult = 359,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "user_requests_management", PeerPermType.RoleAccessType)]
+        UserPamRequestsManagement = 360,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "view_audit_logs_user_requests", PeerPermType.RoleAccessType)]
+        ViewAuditLogsUserRequests = 361,
+        [PeerPermAttribute(PeerPermGroup.Account, "PeerPermissions", "", PeerPermType.RoleAccessType)]
+        PeerPermissions = 362,
+        [PeerPermAttribute(PeerPermGroup.Account, "PeerRoles", "assign_active_user_peers", PeerPermType.RoleAccessType)]
+        Role_AssignActiveUserPeers = 363,
+        [PeerPermAttribute(PeerPermGroup.Account, "ScheduledTasks", "", PeerPermType.RoleAccessType)]
+        ScheduledTasks = 364,
+        [PeerPermAttribute(PeerPermGroup.Account, "RunningTasks", "view", PeerPermType.RoleAccessType)]
+        TasksRunningView = 365,
+        [PeerPermAttribute(PeerPermGroup.Org, "Security", "change_org_password", PeerPermType.RoleAccessType)]
+        SecuritySChangeOrgPassword = 366,
+        [PeerPermAttribute(PeerPermGroup.Org, "Security", "reset_org_password", PeerPermType.RoleAccessType)]
+        SecuritySResetOrgPassword = 367,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "Server", "", PeerPermType.Bool, PeerPermContext.Admin)]
+        Server = 368,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "TenantAdminRelationships", "", PeerPermType.RoleAccessType)]
+        TenantAdminRelationships = 369,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserAccounts", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserAccounts = 370,
+        [PeerPermAttribute(PeerPermGroup.Org, "UserRoles", "view_action_users", PeerPermType.RoleAccessType)]
+        UserRoles_ViewActionUsers = 371,
+        [PeerPermAttribute(PeerPermGroup.Account, "AutomationIntegration", "connector_management", PeerPermType.RoleAccessType)]
+        User_AutomationConnectorManagement = 372,
+        [PeerPermAttribute(PeerPermGroup.ConnectWise, "ConnectWise", "association_edition", PeerPermType.RoleAccessType)]
+        User_ConnectWiseAssociationEdition = 373,
+        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_change_settings", PeerPermType.RoleAccessType)]
+        Users_ActionChangeSettings = 374,
+        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_display_and_enable_organization_private_folders", PeerPermType.RoleAccessType)]
+        Users_ActionDisplayAndEnableOrganizationPrivateFolders = 375,
+        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_set_signatures", PeerPermType.RoleAccessType)]
+        Users_ActionSetSignatures = 376,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "MicrosoftOnline", "view", PeerPermType.RoleAccessType)]
+        View = 377,
+        [PeerPermAttribute(PeerPermGroup.Voice, "VoicePbx", "system_admin_read", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Vo_PS_09_QW = 378,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "WindowsSecurityAndOrchestration", "", PeerPermType.Bool, PeerPermContext.Admin)]
+        WindowsSecurityAndOrchestration = 379,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPasswords", "create", PeerPermType.RoleAccessType)]
+        pwCreate = 380,
+        [PeerPermAttribute(PeerPermGroup.Account, "TwoFactorAuth", "manage", PeerPermType.RoleAccessType)]
+        ManageTwoFactorAuth = 381,
+        [PeerPermAttribute(PeerPermGroup.Documentation, "SpaceExchangeServer", "authorizer_settings_access", PeerPermType.RoleAccessType)]
+        AuthorizerSettings = 382,
     }
 }

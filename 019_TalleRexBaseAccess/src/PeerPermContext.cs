@@ -16,5 +16,12 @@ namespace TalleRex.Base.Access
         All = Admin | Reseller | Customer,
         Everywhere = Admin,
         User = Customer,
+        /// <summary>
+        /// Account types under the names the WebPortal server compares with: the service admin and
+        /// the admin account (AnyPeer) are Admin; a client acting on its own account is Customer.
+        /// </summary>
+        ServiceAdmin = Admin,
+        AnyPeer = Admin,
+        ClientSelf = Customer,
     }
 }

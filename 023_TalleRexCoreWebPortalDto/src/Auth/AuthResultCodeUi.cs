@@ -106,7 +106,33 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         Modify = Edit,
         Crud = All,
         Use = Allow,
-        UseAccess = Allow
+        UseAccess = Allow,
+        /// <summary>
+        /// Names the WebPortal server uses: NoAccess, Hidden, Forbidden and NotAvailable are no access
+        /// (None); Get, CanRead, User, Organization, ORGANIZATION_READ and Own (a view-only grant,
+        /// which sees its own items only) are View; ReadEdit and ORGANIZATION_RW are Edit; Execute
+        /// (as ExecuteAllowed) and ReadAdd are Add; DeleteData, ReadDelete, Uninstall and
+        /// ORGANIZATION_READ_WRITE_DELETE are Delete; Administer is All.
+        /// </summary>
+        NoAccess = None,
+        Hidden = None,
+        Forbidden = None,
+        NotAvailable = None,
+        Get = View,
+        CanRead = View,
+        User = View,
+        Organization = View,
+        ORGANIZATION_READ = View,
+        Own = View,
+        ReadEdit = Edit,
+        ORGANIZATION_RW = Edit,
+        Execute = Add,
+        ReadAdd = Add,
+        DeleteData = Delete,
+        ReadDelete = Delete,
+        Uninstall = Delete,
+        ORGANIZATION_READ_WRITE_DELETE = Delete,
+        Administer = All
     }
 
     /// <summary>

@@ -543,4 +543,15 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    // Names the server menu builders give their entries, appended at the end.
+    AccountBalanceWalletFilled,
+    ClipboardList,
+    Console,
+    Device,
+    Globe5,
+    Layers,
+    Microsoft,
+    PieChart,
+    Stack,
+    Workspace,
 }

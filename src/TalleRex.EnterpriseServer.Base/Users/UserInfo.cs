@@ -88,4 +88,8 @@ public class UserInfo : ITinyUser
 
     /// <summary>The user's id under the name the WebPortal server's callers use; the same value as UserId.</summary>
     public int Id => UserId;
+
+    /// <summary>First and last name joined by a space, trimmed when either is missing.</summary>
+    public string GetFullName()
+        => $"{FirstName} {LastName}".Trim();
 }

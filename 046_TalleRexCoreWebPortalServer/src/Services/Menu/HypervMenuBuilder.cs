@@ -44,7 +44,7 @@ public class HypervMenuBuilder:MenuBuilderBase,IScopedService
 
         // Without a package id there is no context, so the whole VPS block is skipped and the list
         // stays empty.
-        var cntx=packageId.HasValue? await _packageContextService.GetCachedPackageContext(packageId.Value, attrs: true):null;
+        var cntx=packageId.HasValue? await _packageContextService.GetCachedPackageContext(packageId.Value, true):null;
        
         if (cntx!=null && cntx.HasGroup("VPS"))
         {

@@ -31,7 +31,7 @@ public class MailMenuBuilder:MenuBuilderBase,IScopedService
     private async Task<List<MenuItem>> GetMenuItems(UserInfo currentUser, ITinyUser selectedUser,int? packageId)
     {
         var result = new List<MenuItem>();
-        var cntx = packageId.HasValue ? await _packageContextService.GetCachedPackageContext(packageId.Value, attrs: true) : null;
+        var cntx = packageId.HasValue ? await _packageContextService.GetCachedPackageContext(packageId.Value, true) : null;
 
         // A null context (no package id) and an administrator both yield an empty list, so Build
         // returns null.

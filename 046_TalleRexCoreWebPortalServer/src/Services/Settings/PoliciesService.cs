@@ -710,7 +710,7 @@ public class PoliciesService : IScopedService {
 
         // The selected user id is passed separately from the query parameters, so every link
         // carries it even when both optional values are missing.
-        string link = UrlInfo.BuildUrl(control, userId: selectedUserId, qParams: qParams);
+        string link = UrlInfo.BuildUrl(control, userId: selectedUserId, queryParams: qParams);
         return link;
     }
 }

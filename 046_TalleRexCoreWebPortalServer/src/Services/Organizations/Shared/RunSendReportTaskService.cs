@@ -111,7 +111,7 @@ public class RunSendReportTaskService : IScopedService
 
         if (uiModel.WeeklyVisible && uiModel.WeekDays == ScheduleWeekDaysUi.None)
         {
-            uiModel.WeekDays = ScheduleWeekDaysUi.Su;
+            uiModel.WeekDays = ScheduleWeekDaysUi.Sunday;
         }
     }
 
