@@ -32,6 +32,9 @@ public class Program
 		builder.Services.AddMemoryCache();
 		builder.Services.AddDistributedMemoryCache();
 		builder.Services.AddSingleton<CacheService>();
+		// The token health caches keep their last check across requests (SystemAlertsService, AipPolicyController).
+		builder.Services.AddSingleton<MsolTokenHealthCache>();
+		builder.Services.AddSingleton<AipTokenHealthCache>();
 		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
 		// scoped under its own type, as AddCynedexServices registers them.
 		typeof(IScopedService).Assembly.GetTypes()
