@@ -545,6 +545,17 @@ public enum IconUi
     Users3,
     Default,
     DeleteFile3,
+    // Names the server menu builders give their entries, appended at the end.
+    AccountBalanceWalletFilled,
+    ClipboardList,
+    Console,
+    Device,
+    Globe5,
+    Layers,
+    Microsoft,
+    PieChart,
+    Stack,
+    Workspace,
     // Names the AD sync user edit page (014) gives the person, list and phone icons.
     Person = User,
     ViewList = ListAlt,
