@@ -8,23 +8,23 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
     /// Offers every member of the enumeration as a radio option, each labelled by its localized
     /// name.
     /// </summary>
-    public class RadioEnum<T> : ComponentBase where T : struct, Enum
+    public class RadioEnum<TEnum> : ComponentBase where TEnum : struct, Enum
     {
         /// <summary>
         /// Built once on first use and kept for the component's lifetime, so a culture change after
         /// first render does not relabel the options.
         /// </summary>
-        private SortedDictionary<T, string>? _items;
+        private SortedDictionary<TEnum, string>? _items;
 
-        private SortedDictionary<T, string> Items => _items ??= GetItems();
+        private SortedDictionary<TEnum, string> Items => _items ??= GetItems();
 
-        [Inject] public IStringLocalizer<T> Localizer { get; set; } = default!;
+        [Inject] public IStringLocalizer<TEnum> Localizer { get; set; } = default!;
 
         [Parameter] public bool Inline { get; set; } = true;
 
-        [Parameter] public T SelectedItem { get; set; }
+        [Parameter] public TEnum SelectedItem { get; set; }
 
-        [Parameter] public EventCallback<T> SelectedItemChanged { get; set; }
+        [Parameter] public EventCallback<TEnum> SelectedItemChanged { get; set; }
 
         [Parameter] public bool Disabled { get; set; }
 
@@ -32,19 +32,19 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
 
         [Parameter] public string? ItemClass { get; set; }
 
-        [Parameter] public RenderFragment<T>? ItemsContent { get; set; }
+        [Parameter] public RenderFragment<TEnum>? ItemsContent { get; set; }
 
-        [Parameter] public T[]? DisabledItems { get; set; }
+        [Parameter] public TEnum[]? DisabledItems { get; set; }
 
         /// <summary>
         /// Sorted by the underlying enum value, not by label; Enum.GetValues yields each value
         /// once, but two members sharing a value would make Add throw.
         /// </summary>
-        private SortedDictionary<T, string> GetItems()
+        private SortedDictionary<TEnum, string> GetItems()
         {
-            var dictionary = new SortedDictionary<T, string>();
+            var dictionary = new SortedDictionary<TEnum, string>();
 
-            foreach (var enumValue in Enum.GetValues(typeof(T)).Cast<T>())
+            foreach (var enumValue in Enum.GetValues(typeof(TEnum)).Cast<TEnum>())
             {
                 // The localizer key is the member name, so renaming a member needs a matching
                 // resource entry or the raw name is shown.
@@ -56,7 +56,7 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
-            __builder.OpenComponent<Radio<T>>(0);
+            __builder.OpenComponent<Radio<TEnum>>(0);
             __builder.AddComponentParameter(1, "Class", Class);
             __builder.AddComponentParameter(2, "Disabled", Disabled);
             __builder.AddComponentParameter(3, "Inline", Inline);
@@ -65,11 +65,11 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
             // when the selection changes.
             __builder.AddComponentParameter(5, "SelectedItemChanged", EventCallback.Factory.Create(this, SelectedItemChanged));
             __builder.AddComponentParameter(6, "ItemClass", ItemClass);
-            __builder.AddComponentParameter(7, "Items", (IDictionary<T, string>)Items);
+            __builder.AddComponentParameter(7, "Items", (IDictionary<TEnum, string>)Items);
             __builder.AddComponentParameter(8, "DisabledItems", DisabledItems);
             // Always passes a template, even when ItemsContent is null; the inner lambda then
             // renders nothing for each item.
-            __builder.AddAttribute(9, "ItemsContent", (RenderFragment<T>)((context) => (__builder2) => {
+            __builder.AddAttribute(9, "ItemsContent", (RenderFragment<TEnum>)((context) => (__builder2) => {
                 __builder2.AddContent(10, ItemsContent?.Invoke(context));
             }));
             __builder.CloseComponent();

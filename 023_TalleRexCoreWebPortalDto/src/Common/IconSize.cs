@@ -31,6 +31,7 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         extraExtraSmall = Xxs,
         One = Default,
         SizeLarge = Lg,
-        S = Sm
+        S = Sm,
+        ExtraSmall = Xs
     }
 }

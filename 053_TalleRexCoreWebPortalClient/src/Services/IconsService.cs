@@ -99,6 +99,7 @@ public class IconsService
         { IconUi.MapMarked, "fas fa-map-marked" },
         { IconUi.MapSigns, "fas fa-map-signs" },
         { IconUi.Map, "fas fa-map" },
+        { IconUi.MapMarker, "fas fa-map-marker" },
         { IconUi.MinusCircle, "fas fa-minus-circle" },
         { IconUi.MoneyCheck, "fas fa-money-check" },
         { IconUi.MonitorHeartRate, "fal fa-monitor-heart-rate" },

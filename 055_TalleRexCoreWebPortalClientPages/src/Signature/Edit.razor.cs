@@ -1,18 +1,11 @@
-using TalleRex.Core.WebPortal.Client.Components.Tabs;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.HelpersUI;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Core.WebPortal.Client.Components.Objects;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared.SignatureManagement;
-using TalleRex.Core.WebPortal.Components.FormControls.Editor;
-using TalleRex.Core.WebPortal.Components.FormControls.RadioButton;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
-using TalleRex.Core.WebPortal.Components.Syncfusion;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Client.Services.Organizations;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Signature
 {

@@ -1,30 +1,12 @@
-using TalleRex.Core.WebPortal.Client.Components.Tabs;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.HelpersUI;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Client.Components.Base;
-using TalleRex.Core.WebPortal.Client.Components.Objects;
-using TalleRex.Core.WebPortal.Client.Components.Objects.Loading;
-using TalleRex.Core.WebPortal.Client.Models;
-using TalleRex.Core.WebPortal.Client.Models.Organizations;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared.SignatureManagement;
-using TalleRex.Core.WebPortal.Client.Services.Notifications;
-using TalleRex.Core.WebPortal.Client.Services.Organizations;
-using TalleRex.Core.WebPortal.Client.Services.Users;
-using TalleRex.Core.WebPortal.Components.FormControls.Editor;
-using TalleRex.Core.WebPortal.Components.FormControls.RadioButton;
-using TalleRex.Core.WebPortal.Components.FormControls.Select;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
-using TalleRex.Core.WebPortal.Components.Modals.AddUserToUse;
-using TalleRex.Core.WebPortal.Components.Modals.SelectUsers;
-using TalleRex.Core.WebPortal.Services.Utils;
 using TalleRex.Core.WebPortal.Shared;
-using TalleRex.Core.WebPortal.Shared.Components.Base;
-using TalleRex.Core.WebPortal.Dto.SpaceServicesDto.ExchangeDto;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Signature
 {

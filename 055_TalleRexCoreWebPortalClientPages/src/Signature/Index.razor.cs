@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared.SignatureManagement;
-using TalleRex.Core.WebPortal.HelpersUI;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Signature
 {

@@ -10,7 +10,6 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
-using TalleRex.Core.WebPortal.Settings;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;

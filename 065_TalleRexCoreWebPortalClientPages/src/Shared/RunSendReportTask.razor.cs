@@ -18,6 +18,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Shared;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using ScheduleTypeUi = TalleRex.Core.WebPortal.Dto.Organizations.Shared.ScheduleTypeUi;
 using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.Core.WebPortal.Client.Shared.NotificationGroups;
 using TalleRex.Core.WebPortal.Client.Shared.Schedule;

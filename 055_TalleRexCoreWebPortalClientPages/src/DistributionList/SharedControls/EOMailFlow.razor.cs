@@ -118,7 +118,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
                 // null or empty list keeps the enum's default value.
                 if (acceptAccounts != null && acceptAccounts.Count > 0)
                 {
-                    _acceptMessagesTypeSelected = AcceptMessagesType.FromSpecified;
+                    _acceptMessagesTypeSelected = AcceptMessagesType.OnlySelected;
                 }
 
                 // reject messages settings
@@ -127,7 +127,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
                 // empty reject list keeps the default value.
                 if (rejectAccounts != null && rejectAccounts.Count > 0)
                 {
-                    _rejectMessagesTypeSelected = RejectMessagesType.SpecifiedSenders;
+                    _rejectMessagesTypeSelected = RejectMessagesType.Sender;
                 }
 
                 // reload accounts

@@ -28,7 +28,7 @@ public class MembersSection : ComponentBase
     {
         get
         {
-            if (_includedRecipientType == EoDynamicDistributionGroupIncludedRecipients.AllRecipients)
+            if (_includedRecipientType == EoDynamicDistributionGroupIncludedRecipients.All)
             {
                 return ExchangeOnlineDynamicDistributionGroupRecipientsType.AllRecipients.ToString();
             }
@@ -57,8 +57,8 @@ public class MembersSection : ComponentBase
         // ignored.
         _includedRecipientType = includedTypes.Count > 0 &&
                                  includedTypes[0] == ExchangeOnlineDynamicDistributionGroupRecipientsType.AllRecipients
-            ? EoDynamicDistributionGroupIncludedRecipients.AllRecipients
-            : EoDynamicDistributionGroupIncludedRecipients.Selected;
+            ? EoDynamicDistributionGroupIncludedRecipients.All
+            : EoDynamicDistributionGroupIncludedRecipients.Following;
 
         // The fields must be ready before the base call, because the first render reads them.
         base.OnInitialized();
@@ -90,7 +90,7 @@ public class MembersSection : ComponentBase
 
         // Switching to AllRecipients clears every checkbox, so switching back to Selected starts
         // from none checked. The previous choice is not restored.
-        if (_includedRecipientType == EoDynamicDistributionGroupIncludedRecipients.AllRecipients)
+        if (_includedRecipientType == EoDynamicDistributionGroupIncludedRecipients.All)
         {
             foreach (var item in _recipientTypes)
             {
@@ -134,7 +134,7 @@ public class MembersSection : ComponentBase
                 // The boxes stay visible but are disabled under AllRecipients, where their values
                 // do not affect IncludedRecipientTypes.
                 body.AddComponentParameter(18, "Disabled",
-                    _includedRecipientType == EoDynamicDistributionGroupIncludedRecipients.AllRecipients);
+                    _includedRecipientType == EoDynamicDistributionGroupIncludedRecipients.All);
                 body.AddComponentParameter(19, "Checked", item.Checked);
                 body.AddComponentParameter(20, "CheckedChanged",
                     EventCallback.Factory.Create<bool>(this, value => { item.Checked = value; }));

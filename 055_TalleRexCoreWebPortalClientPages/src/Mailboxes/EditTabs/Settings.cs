@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.TableActions;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.Tabs;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared.Signature;

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Base;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.EditTabs.Components;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization;
 using TalleRex.Core.WebPortal.Client.Shared;

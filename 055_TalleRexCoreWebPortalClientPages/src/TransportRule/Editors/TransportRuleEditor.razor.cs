@@ -7,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.TransportRule.Editors.Sections;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.Internals;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.DateInput;

@@ -62,13 +62,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Cont
             // The starting choice comes from whether the stored list has entries, so a null or
             // empty list opens as Everyone.
             _acceptMessagesFrom = _model.AcceptAccounts is not null && _model.AcceptAccounts.Any()
-                ? AcceptMessagesType.OnlySenders
-                : AcceptMessagesType.Everyone;
+                ? AcceptMessagesType.OnlySelected
+                : AcceptMessagesType.All;
 
             // A null or empty reject list opens as NoOne.
             _rejectMessagesFrom = _model.RejectAccounts is not null && _model.RejectAccounts.Any()
-                ? RejectMessagesType.Senders
-                : RejectMessagesType.NoOne;
+                ? RejectMessagesType.Sender
+                : RejectMessagesType.None;
 
             // The working lists stay null when the model has none; the submit helpers and
             // AccountsList must cope with null.
@@ -146,7 +146,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Cont
             // OnlySenders becomes an empty array, never null.
             return _acceptMessagesFrom switch
             {
-                AcceptMessagesType.OnlySenders => _acceptAccounts?.ToArray() ?? [],
+                AcceptMessagesType.OnlySelected => _acceptAccounts?.ToArray() ?? [],
                 _ => []
             };
         }
@@ -157,7 +157,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Cont
             // list becomes an empty array.
             return _rejectMessagesFrom switch
             {
-                RejectMessagesType.Senders => _rejectAccounts?.ToArray() ?? [],
+                RejectMessagesType.Sender => _rejectAccounts?.ToArray() ?? [],
                 _ => []
             };
         }
@@ -205,7 +205,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Cont
 
                     // The list is drawn only for OnlySenders. Hiding it keeps _acceptAccounts, so
                     // going back to OnlySenders brings the earlier picks back.
-                    if (_acceptMessagesFrom == AcceptMessagesType.OnlySenders)
+                    if (_acceptMessagesFrom == AcceptMessagesType.OnlySelected)
                     {
                         body.OpenComponent<AccountsList>(19);
                         body.AddComponentParameter(20, "Options", _acceptAccountsOptions);
@@ -251,7 +251,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Cont
 
                     // As on the accept side, a hidden reject list keeps its entries but is sent
                     // only while Senders is chosen.
-                    if (_rejectMessagesFrom == RejectMessagesType.Senders)
+                    if (_rejectMessagesFrom == RejectMessagesType.Sender)
                     {
                         body.OpenComponent<AccountsList>(40);
                         body.AddComponentParameter(41, "Options", _rejectAccountsOptions);

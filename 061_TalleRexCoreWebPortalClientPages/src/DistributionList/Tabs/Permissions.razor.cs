@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using TalleRex.Core.WebPortal.Client.Components.FormControls;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;

@@ -232,7 +232,7 @@ public class Index : ComponentBase
     {
         // This check must stay ahead of the background action. Without it, a Custom list with an
         // empty type set would be saved.
-        if (_dynamicDistributionGroupIncludedRecipients == DynamicDistributionGroupIncludedRecipients.Custom && GetCheckedCustomRecipientTypes().Count == 0)
+        if (_dynamicDistributionGroupIncludedRecipients == DynamicDistributionGroupIncludedRecipients.Selected && GetCheckedCustomRecipientTypes().Count == 0)
         {
             _isMessageBoxVisble = true;
             return;
@@ -313,7 +313,7 @@ public class Index : ComponentBase
     /// </summary>
     private string GetIncludeRecipientsValue()
     {
-        if (_dynamicDistributionGroupIncludedRecipients == DynamicDistributionGroupIncludedRecipients.AllRecipients)
+        if (_dynamicDistributionGroupIncludedRecipients == DynamicDistributionGroupIncludedRecipients.All)
         {
             return DynamicDistributionGroupRecipientsType.All.ToString();
         }
@@ -400,7 +400,7 @@ public class Index : ComponentBase
         // A new choice dismisses the "pick a recipient type" box shown by a failed submit.
         _isMessageBoxVisble = false;
         _dynamicDistributionGroupIncludedRecipients = value;
-        if (value == DynamicDistributionGroupIncludedRecipients.Custom)
+        if (value == DynamicDistributionGroupIncludedRecipients.Selected)
         {
             _isDisabledIncludedRecipients = false; ;
             return;

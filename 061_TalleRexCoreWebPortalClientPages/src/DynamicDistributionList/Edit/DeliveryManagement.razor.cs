@@ -22,7 +22,6 @@ using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.DynamicDistributionList;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Client.Shared;
-using TalleRex.Core.WebPortal.Client.Shared.Access;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
@@ -91,9 +90,9 @@ public class DeliveryManagement : EditBase
       await BackgroundActions.RunActionAsync(async () =>
       {
         await Controller.UpdateDeliveryManagement(OrgItemId, _model);
-      }, init: LocalizationHelper.Localize(this, "Init.Management"),
-        success: LocalizationHelper.Localize(this, "Success.Management"),
-        exception: LocalizationHelper.Localize(this, "Error.Management"));
+      }, initMessage: LocalizationHelper.Localize(this, "Init.Management"),
+        successMessage: LocalizationHelper.Localize(this, "Success.Management"),
+        errorMessagePrefix: LocalizationHelper.Localize(this, "Error.Management"));
     }
     catch (Exception e)
     {

@@ -15,7 +15,6 @@ using TalleRex.Core.WebPortal.Client.Shared.Quotas;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Components.Validation;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Journaling;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;

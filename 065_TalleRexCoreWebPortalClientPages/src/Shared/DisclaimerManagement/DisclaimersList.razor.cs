@@ -18,7 +18,6 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Layouts;
 using TalleRex.Core.WebPortal.Shared.Url;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared.DisclaimerManagement;

@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
-using TalleRex.Core.WebPortal.Controllers.Organizations.Packages;
 using TalleRex.Core.WebPortal.Dto.Shared.Mail;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;

@@ -6,8 +6,5 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionG
 public enum AcceptMessagesType
 {
     All = 0,
-    OnlySelected = 1,
-    // The names the contact mail flow tab (061) gives these.
-    Everyone = All,
-    OnlySenders = OnlySelected,
+    OnlySelected = 1
 }

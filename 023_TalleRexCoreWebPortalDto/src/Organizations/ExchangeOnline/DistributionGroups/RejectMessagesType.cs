@@ -6,8 +6,5 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionG
 public enum RejectMessagesType
 {
     None = 0,
-    Sender = 1,
-    // The names the contact mail flow tab (061) gives these.
-    NoOne = None,
-    Senders = Sender,
+    Sender = 1
 }

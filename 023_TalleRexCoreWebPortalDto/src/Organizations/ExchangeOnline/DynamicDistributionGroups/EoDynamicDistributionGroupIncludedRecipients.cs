@@ -6,8 +6,5 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DynamicDistri
 public enum EoDynamicDistributionGroupIncludedRecipients
 {
     All = 0,
-    Following = 1,
-    // The names the dynamic distribution list members section (055) gives these.
-    AllRecipients = All,
-    Selected = Following,
+    Following = 1
 }

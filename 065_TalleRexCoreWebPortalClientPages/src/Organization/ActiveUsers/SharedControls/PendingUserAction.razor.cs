@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.DeleteUser;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Users;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using ProgressBarComponent = TalleRex.Core.WebPortal.Components.FormControls.ProgressBar.ProgressBar;
 

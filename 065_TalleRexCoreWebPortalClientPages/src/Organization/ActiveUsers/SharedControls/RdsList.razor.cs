@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Client.Resx;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;

@@ -1,10 +1,7 @@
 using TalleRex.Base.Exceptions;
-using TalleRex.Base.Logs;
-using TalleRex.Core.DataContracts.Bases;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.ImageUpload;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers.SharedControls;
-using TalleRex.Core.WebPortal.Services.Bases;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;

@@ -1,11 +1,8 @@
 using TalleRex.Base.Exceptions;
-using TalleRex.Base.Logs;
-using TalleRex.Core.DataContracts.Bases;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
-using TalleRex.Core.WebPortal.Services.Bases;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.Linq;

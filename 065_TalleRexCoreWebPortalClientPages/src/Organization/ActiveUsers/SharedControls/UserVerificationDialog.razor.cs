@@ -1,16 +1,12 @@
 using TalleRex.Base.Exceptions;
-using TalleRex.Base.Logs;
-using TalleRex.Core.DataContracts.Bases;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
-using TalleRex.Core.WebPortal.Components.FormControls.RadioInput;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.UserVerification;
 using TalleRex.Core.WebPortal.Dto.Shared;
-using TalleRex.Core.WebPortal.Services.Bases;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
