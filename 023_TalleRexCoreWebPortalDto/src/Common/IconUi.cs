@@ -556,6 +556,7 @@ public enum IconUi
     PieChart,
     Stack,
     Workspace,
+    MapMarker,
     // Names the AD sync user edit page (014) gives the person, list and phone icons.
     Person = User,
     ViewList = ListAlt,
