@@ -543,4 +543,5 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    SquareCheck,
 }
