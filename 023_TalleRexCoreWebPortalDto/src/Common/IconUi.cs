@@ -557,6 +557,7 @@ public enum IconUi
     Stack,
     Workspace,
     MapMarker,
+    SquareCheck,
     // Names the AD sync user edit page (014) gives the person, list and phone icons.
     Person = User,
     ViewList = ListAlt,
