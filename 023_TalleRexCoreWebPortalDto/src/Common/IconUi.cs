@@ -543,4 +543,6 @@ public enum IconUi
     Arrow,
     ActionsAdd,
     Users3,
+    Restore = ArrowRotateLeft,
+    DatabaseUsers = Users,
 }

@@ -1,9 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
-using TalleRex.Core.WebPortal.Controllers.Passwords;
-using TalleRex.Core.WebPortal.Dto.EntraUsers;
-using TalleRex.Core.WebPortal.Dto.Passwords.Models;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Public.PublicLinks.Components;

@@ -35,7 +35,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.MySql
             builder.AddComponentParameter(4, "PackageId", PackageId);
             builder.AddComponentParameter(5, "DatabaseId", DatabaseId);
             // Fixes the engine as MySQL; the Linux MySQL group uses its own set of controls.
-            builder.AddComponentParameter(6, "ResourceGroup", ResourceGroupsUi.MySql);
+            builder.AddComponentParameter(6, "ResourceGroup", ResourceGroupsUi.MySQL);
             builder.AddComponentParameter(7, "IndexControl", Control.SpaceMySQL_Index);
             builder.AddComponentParameter(8, "AddEditControl", Control.SpaceMySQL_AddEdit);
             builder.AddComponentParameter(9, "BackupControl", Control.SpaceMySQL_Backup);

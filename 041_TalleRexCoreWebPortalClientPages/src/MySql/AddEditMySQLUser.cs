@@ -39,7 +39,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.MySql
             builder.OpenComponent<AddEditUser>(3);
             builder.AddComponentParameter(4, "SQLUserId", SQLUserId);
             builder.AddComponentParameter(5, "PackageId", PackageId);
-            builder.AddComponentParameter(6, "ResourceGroup", ResourceGroupsUi.MySql);
+            builder.AddComponentParameter(6, "ResourceGroup", ResourceGroupsUi.MySQL);
             builder.AddComponentParameter(7, "IndexControl", Control.SpaceMySQL_Index);
             builder.AddComponentParameter(8, "IndexQueryParams", indexQueryParams);
             builder.AddComponentParameter(9, "AddEditControl", Control.SpaceMySQLUsers_AddEdit);

@@ -30,7 +30,7 @@ public class AddEdit : ComponentBase
         builder.AddComponentParameter(5, "DatabaseId", DatabaseId);
         // Group and controls must all be the MySQL Linux ones, since the shared component uses
         // them for permissions and navigation.
-        builder.AddComponentParameter(6, "ResourceGroup", ResourceGroupsUi.MySqlLinux);
+        builder.AddComponentParameter(6, "ResourceGroup", ResourceGroupsUi.MySQLLinux);
         builder.AddComponentParameter(7, "IndexControl", Control.SpaceMySQLLinux_Index);
         builder.AddComponentParameter(8, "AddEditControl", Control.SpaceMySQLLinux_AddEdit);
         builder.AddComponentParameter(9, "BackupControl", Control.SpaceMySQLLinux_Backup);

@@ -29,7 +29,7 @@ public class AddEditMySQLLinuxUser : ComponentBase
         builder.AddComponentParameter(2, "PackageId", PackageId);
         // ResourceGroup and both controls must name the MySQL Linux group; the user edit control
         // differs from the database one.
-        builder.AddComponentParameter(3, "ResourceGroup", ResourceGroupsUi.MySqlLinux);
+        builder.AddComponentParameter(3, "ResourceGroup", ResourceGroupsUi.MySQLLinux);
         builder.AddComponentParameter(4, "IndexControl", Control.SpaceMySQLLinux_Index);
         builder.AddComponentParameter(5, "AddEditControl", Control.SpaceMySQLLinuxUsers_AddEdit);
         builder.CloseComponent();

@@ -55,7 +55,7 @@ public class Index : ComponentBase
             // parameters, not LocalizedString.
             content.AddComponentParameter(6, "DBTitle", (string)Loc["DatabaseTitle"]);
             content.AddComponentParameter(7, "DBUsersTitle", (string)Loc["DatabaseUserTitle"]);
-            content.AddComponentParameter(8, "GroupName", ResourceGroupsUi.MySqlLinux);
+            content.AddComponentParameter(8, "GroupName", ResourceGroupsUi.MySQLLinux);
             // Database and user quotas are passed separately so each list enforces its own limit.
             content.AddComponentParameter(9, "DBQuota", QuotaUi.MySqlLinuxDatabases);
             content.AddComponentParameter(10, "DBUsersQuota", QuotaUi.MySqlLinuxUsers);

@@ -671,7 +671,7 @@ public class AddEditDatabase : ComponentBase
             return UrlInfo.BuildUrl(
                 control: BackupControl,
                 packageId: PackageId,
-                additionalParams: new QueryParams
+                queryParams: new QueryParams
                 {
                     { QueryParam.Databases_Id, DatabaseId.ToString() }
                 });
@@ -688,7 +688,7 @@ public class AddEditDatabase : ComponentBase
             return UrlInfo.BuildUrl(
                 control: RestoreControl,
                 packageId: PackageId,
-                additionalParams: new QueryParams
+                queryParams: new QueryParams
                 {
                     { QueryParam.Databases_Id, DatabaseId.ToString() }
                 });
@@ -785,7 +785,7 @@ public class AddEditDatabase : ComponentBase
             await DatabaseController.ActivateDatabase(DatabaseId);
             // As with suspend, Active is set only after the controller call returns without an
             // error.
-            _databaseState = DatabaseStateUi.Active;
+            _databaseState = DatabaseStateUi.Online;
             await JsHelper.ToastSuccess(JS, Loc["ActivateDatabaseSuccess"], null, 5000);
         }
         catch (Exception ex)

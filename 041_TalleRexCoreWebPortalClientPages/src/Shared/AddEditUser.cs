@@ -22,7 +22,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.TagInput;
 using TalleRex.Core.WebPortal.Components.FormControls.Tooltip;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Dto.Database;
-using TalleRex.Core.WebPortal.Dto.FileManager;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using TalleRex.Core.WebPortal.Client.Exceptions;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Shared;
@@ -11,7 +10,6 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.Interfaces;
 using TalleRex.Core.WebPortal.Controllers.Database;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Database;
@@ -221,7 +219,7 @@ public class BackupDatabase : ComponentBase
             // A missing user id is sent as 0. When the server refuses, only SaveToServerFolder is
             // disabled. If the resource group is null, _disabledBackupOptions stays null.
             _disabledBackupOptions = await DatabaseController.IsSaveBackupToServerFolderEnabled(userId ?? 0,
-                _database.ResourceGroup ?? ResourceGroupsUi.SpaceMsSqlServer)
+                _database.ResourceGroup ?? ResourceGroupsUi.MsSqlServer)
                 ? []
                 : [BackupOptions.SaveToServerFolder];
         }
@@ -297,19 +295,19 @@ public class BackupDatabase : ComponentBase
         // Each supported resource group maps to its own add/edit control.
         switch (_database?.ResourceGroup)
         {
-            case ResourceGroupsUi.SpaceMsSqlServer:
+            case ResourceGroupsUi.MsSqlServer:
                 control = Control.SpaceMsSqlServer_AddEdit;
                 break;
 
-            case ResourceGroupsUi.SpaceMsSqlServerLinux:
+            case ResourceGroupsUi.MsSqlServerLinux:
                 control = Control.SpaceMsSqlServerLinux_AddEdit;
                 break;
 
-            case ResourceGroupsUi.SpaceMySQL:
+            case ResourceGroupsUi.MySQL:
                 control = Control.SpaceMySQL_AddEdit;
                 break;
 
-            case ResourceGroupsUi.SpaceMySQLLinux:
+            case ResourceGroupsUi.MySQLLinux:
                 control = Control.SpaceMySQLLinux_AddEdit;
                 break;
 

@@ -355,13 +355,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.Shared
                 case ResourceGroupsUi.MsSqlServer:
                     control = Control.SpaceMsSqlServer_AddEdit;
                     break;
-                case ResourceGroupsUi.SqlServerLinux:
+                case ResourceGroupsUi.MsSqlServerLinux:
                     control = Control.SpaceMsSqlServerLinux_AddEdit;
                     break;
-                case ResourceGroupsUi.MySql:
+                case ResourceGroupsUi.MySQL:
                     control = Control.SpaceMySQL_AddEdit;
                     break;
-                case ResourceGroupsUi.MySqlLinux:
+                case ResourceGroupsUi.MySQLLinux:
                     control = Control.SpaceMySQLLinux_AddEdit;
                     break;
             }

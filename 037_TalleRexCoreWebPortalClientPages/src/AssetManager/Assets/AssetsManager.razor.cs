@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Client.Shared.IconWithPopover;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Extensions;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;

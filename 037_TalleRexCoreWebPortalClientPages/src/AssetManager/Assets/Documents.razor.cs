@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Base.Access.Interfaces.Access;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.MessageBox;

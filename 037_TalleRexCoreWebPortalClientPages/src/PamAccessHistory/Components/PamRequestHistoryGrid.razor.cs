@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Dto.Documentation.PamHistory;
-using TalleRex.Core.WebPortal.Dto.Documentation.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
