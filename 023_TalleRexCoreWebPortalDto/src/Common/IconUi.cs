@@ -567,4 +567,6 @@ public enum IconUi
     // The locations page's export and delete icons.
     data_export = DownloadDoc,
     trash = TrashAlt,
+    Restore = ArrowRotateLeft,
+    DatabaseUsers = Users,
 }
