@@ -3,6 +3,7 @@ using NodaTime;
 using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Configurations;
+using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Shared.Services.Localizer;
 
@@ -35,6 +36,7 @@ public class Program
 		// The token health caches keep their last check across requests (SystemAlertsService, AipPolicyController).
 		builder.Services.AddSingleton<MsolTokenHealthCache>();
 		builder.Services.AddSingleton<AipTokenHealthCache>();
+		builder.Services.AddSingleton<PhoneNumberFormattingHelper>();
 		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
 		// scoped under its own type, as AddCynedexServices registers them.
 		typeof(IScopedService).Assembly.GetTypes()
