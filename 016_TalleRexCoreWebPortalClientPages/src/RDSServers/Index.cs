@@ -117,7 +117,7 @@ public class Index : ComponentBase
       {
         // The spinner is disposed when the try block ends, whether it succeeds or throws, so the
         // overlay is gone before the error toast is shown.
-        await using var spinner = await JsHelper.ShowSpinner(JS, overlay: true);
+        await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
         // Restart and shutdown identify the server by ItemId, FqdName, ServerId and
         // AzureServiceId. Detach and remove use only the row Id.
         await RdsController.RestartRdsServer(server.ItemId, server.FqdName, server.ServerId, server.AzureServiceId);
@@ -142,7 +142,7 @@ public class Index : ComponentBase
     {
       try
       {
-        await using var spinner = await JsHelper.ShowSpinner(JS, overlay: true);
+        await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
         await RdsController.ShutdownRdsServer(server.ItemId, server.FqdName, server.ServerId, server.AzureServiceId);
         await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize(this, "Message_ShutdownServersSuccess"));
         await RefreshTable();
@@ -163,7 +163,7 @@ public class Index : ComponentBase
     {
       try
       {
-        await using var spinner = await JsHelper.ShowSpinner(JS, overlay: true);
+        await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
         await RdsController.InstallSessionHostsCertificate(server);
         await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize(this, "Message_CertificateInstallSuccess"));
         await RefreshTable();
@@ -187,7 +187,7 @@ public class Index : ComponentBase
     {
       try
       {
-        await using var spinner = await JsHelper.ShowSpinner(JS, overlay: true);
+        await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
         await RdsController.DetachRdsServer(serverId);
         await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize(this, "Message_DetachRdsServerSuccess"));
         await RefreshTable();
@@ -208,7 +208,7 @@ public class Index : ComponentBase
     {
       try
       {
-        await using var spinner = await JsHelper.ShowSpinner(JS, overlay: true);
+        await using var spinner = await JsHelper.ShowSpinner(JS, modal: true);
         await RdsController.RemoveRdsServer(serverId);
         await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize(this, "Message_RemoveRdsServerSuccess"));
         await RefreshTable();
@@ -226,7 +226,7 @@ public class Index : ComponentBase
   private string GetEditPage(RdsServerUi server)
   {
     return UrlInfo.BuildUrl(Control.RDSServers_Index_Edit,
-      args: new QueryParams { { QueryParam.Id, server.Id.ToString() } });
+      queryParams: new QueryParams { { QueryParam.Id, server.Id.ToString() } });
   }
 
   /// <summary>
