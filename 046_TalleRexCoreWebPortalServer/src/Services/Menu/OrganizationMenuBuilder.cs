@@ -14,10 +14,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Consts = TalleRex.Core.WebPortal.Shared.Consts.Control;
 using MenuItem = TalleRex.Core.WebPortal.Dto.Menu.MenuItem;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Menu;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts.Control;
 
 
 /// <summary>

@@ -35,7 +35,7 @@ public class ExchangeDistributionListService : IScopedService
 	public async Task<TablePagedDataUi<DistributionListRow>> GetDistributionListsPaged(DistributionListTableFilter filter)
 	{
 		var result = await _proxyProvider.ExchangeServer.GetAccountsPagedAsync(
-			orgId: filter.OrgItemId,
+			itemId: filter.OrgItemId,
 			accountTypes: ((int)filter.AccountType).ToString(CultureInfo.InvariantCulture),
 			filterColumn: filter.FilterColumn,
 			filterValue: filter.FilterValue,
@@ -58,7 +58,7 @@ public class ExchangeDistributionListService : IScopedService
 		var user = await _authorizedUser.GetUser();
 
 		await _proxyProvider.Organizations.SetLocationForMultipleAccountsBackgroundAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				accountIds: accountIds,
 				location: location,
 				currentUserId: user.UserId
@@ -72,7 +72,7 @@ public class ExchangeDistributionListService : IScopedService
 		foreach (var id in accountIds)
 		{
 			await _proxyProvider.ExchangeServer.SetExchangeAccountJournalingRuleIdAsync(
-					organizationId: orgItemId,
+					itemId: orgItemId,
 					accountId: id,
 					ruleId: journalingRuleId,
 					scope: WebMapper.MapEnum<JournalingRuleScope>(journalingRuleScope)
@@ -97,11 +97,11 @@ public class ExchangeDistributionListService : IScopedService
 	public async Task<int> CreateDistributionList(int orgItemId, DistributionListCreateUi model)
 	{
 		var accountId = await _proxyProvider.ExchangeServer.CreateDistributionListAsync(
-			orgId: orgItemId,
+			itemId: orgItemId,
 			displayName: model.DisplayName,
 			name: model.Name,
 			domain: model.DomainName,
-			managedBy: model.ManagedBy?.ToArray());
+			managerId: model.ManagedBy?.ToArray());
 
 		ApiExceptionHelper.ThrowApiExceptionIfError(accountId);
 
@@ -111,7 +111,7 @@ public class ExchangeDistributionListService : IScopedService
 		if (accountId > 0 && model != null && model.EnableJournaling && model.JournalingRuleId > 0)
 		{
 			await _proxyProvider.ExchangeServer.SetExchangeAccountJournalingRuleIdAsync(
-					organizationId: orgItemId,
+					itemId: orgItemId,
 					accountId: accountId,
 					ruleId: model.JournalingRuleId,
 					scope: WebMapper.MapEnum<JournalingRuleScope>(model.JournalingRuleScope)
@@ -134,7 +134,7 @@ public class ExchangeDistributionListService : IScopedService
 	{
 		var model = WebMapper.ToDistributionListEditGeneralUi(
 				await _proxyProvider.ExchangeServer.GetDistributionListGeneralSettingsAsync(
-						orgId: orgItemId, accountId: distributionListId
+						itemId: orgItemId, accountId: distributionListId
 					)
 			);
 
@@ -148,8 +148,8 @@ public class ExchangeDistributionListService : IScopedService
 		// values.
 		if (model != null && model.EnableJournaling && model.JournalingRuleId > 0)
 		{
-			model.JournalingRuleId = await _proxyProvider.ExchangeServer.GetExchangeAccountJournalingRuleIdAsync(orgId: orgItemId, accountId: distributionListId);
-			var rule = await _proxyProvider.ExchangeServer.GetExchangeAccountJournalingRuleAsync(orgId: orgItemId, accountId: distributionListId);
+			model.JournalingRuleId = await _proxyProvider.ExchangeServer.GetExchangeAccountJournalingRuleIdAsync(itemId: orgItemId, accountId: distributionListId);
+			var rule = await _proxyProvider.ExchangeServer.GetExchangeAccountJournalingRuleAsync(itemId: orgItemId, accountId: distributionListId);
 			model.JournalingRuleScope = WebMapper.ToJournalingRuleScopeUi(rule.Scope);
 		}
 
@@ -159,7 +159,7 @@ public class ExchangeDistributionListService : IScopedService
 	public async Task UpdateDistributionListGeneralSettings(int orgItemId, int distributionListId, DistributionListEditGeneralUi model)
 	{
 		var result = await _proxyProvider.ExchangeServer.SetDistributionListGeneralSettingsAsync(
-			orgId: orgItemId,
+			itemId: orgItemId,
 			accountId: distributionListId,
 			displayName: model.DisplayName,
 			hideFromAddressBook: model.HideFromAddressBook,
@@ -176,7 +176,7 @@ public class ExchangeDistributionListService : IScopedService
 		if (model != null && model.EnableJournaling && model.JournalingRuleId > 0)
 		{
 			await _proxyProvider.ExchangeServer.SetExchangeAccountJournalingRuleIdAsync(
-					organizationId: orgItemId,
+					itemId: orgItemId,
 					accountId: distributionListId,
 					ruleId: model.JournalingRuleId,
 					scope: WebMapper.MapEnum<JournalingRuleScope>(model.JournalingRuleScope)
@@ -186,7 +186,7 @@ public class ExchangeDistributionListService : IScopedService
 
 	public async Task<ExchangeEmailAddressUi[]> GetEmailAddresses(int orgItemId, int distributionListId)
 	{
-		var result = await _proxyProvider.ExchangeServer.GetDistributionListEmailAddressesAsync(orgId: orgItemId, accountId: distributionListId);
+		var result = await _proxyProvider.ExchangeServer.GetDistributionListEmailAddressesAsync(itemId: orgItemId, accountId: distributionListId);
 
 		return result.ToArray(WebMapper.ToExchangeEmailAddressUi);
 	}
@@ -204,7 +204,7 @@ public class ExchangeDistributionListService : IScopedService
 		foreach (var address in addressesToAdd)
 		{
 			await _proxyProvider.ExchangeServer.AddDistributionListEmailAddressAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				accountId: distributionListId,
 				emailAddress: address);
 		}
@@ -212,12 +212,12 @@ public class ExchangeDistributionListService : IScopedService
 		// The new primary is set after additions so it can be one of the addresses added just
 		// above, and before deletions so the current primary is never removed while still primary.
 		await _proxyProvider.ExchangeServer.SetDistributionListPrimaryEmailAddressAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				accountId: distributionListId,
 				emailAddress: primary);
 
 		await _proxyProvider.ExchangeServer.DeleteDistributionListEmailAddressesAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				accountId: distributionListId,
 				emailAddresses: addressesToDelete);
 	}
@@ -225,16 +225,16 @@ public class ExchangeDistributionListService : IScopedService
 	public async Task<DistributionListMailFlowUi> GetDistributionListMailFlowSettings(int distributionListId, int orgItemId)
 	{
 		var settings = WebMapper.ToDistributionListMailFlowUi(
-				await _proxyProvider.ExchangeServer.GetDistributionListMailFlowSettingsAsync(orgId: orgItemId, accountId: distributionListId)
+				await _proxyProvider.ExchangeServer.GetDistributionListMailFlowSettingsAsync(itemId: orgItemId, accountId: distributionListId)
 			);
 
 		// The mail-flow mode is derived from the lists rather than stored: any accept account
 		// means Selected, none means AnyBody; likewise reject falls back to None.
 		settings.AcceptMessagesType = settings.AcceptAccounts != null && settings.AcceptAccounts.Any()
-			? DistributionGroups.AcceptMessagesType.Selected : DistributionGroups.AcceptMessagesType.AnyBody;
+			? DistributionGroups.AcceptMessagesType.OnlySelected : DistributionGroups.AcceptMessagesType.All;
 
 		settings.RejectMessagesType = settings.RejectAccounts != null && settings.RejectAccounts.Any()
-			? DistributionGroups.RejectMessagesType.Selected : DistributionGroups.RejectMessagesType.None;
+			? DistributionGroups.RejectMessagesType.Sender : DistributionGroups.RejectMessagesType.None;
 
 		return settings;
 	}
@@ -242,7 +242,7 @@ public class ExchangeDistributionListService : IScopedService
 	public async Task UpdateDistributionListMailFlowSettings(int distributionListId, int orgItemId, DistributionListMailFlowUi model)
 	{
 		await _proxyProvider.ExchangeServer.SetDistributionListMailFlowSettingsAsync(
-			orgId: orgItemId,
+			itemId: orgItemId,
 			accountId: distributionListId,
 			acceptAccounts: model.AcceptAccounts == null ? Array.Empty<string>() : model.AcceptAccounts.Select(a => a.AccountName).ToArray(),
 			rejectAccounts: model.RejectAccounts == null ? Array.Empty<string>() : model.RejectAccounts.Select(a => a.AccountName).ToArray(),
@@ -251,7 +251,7 @@ public class ExchangeDistributionListService : IScopedService
 
 	public async Task<DistributionListPermissionsUi> GetDistributionListPermissions(int distributionListId, int orgItemId)
 	{
-		var result = await _proxyProvider.ExchangeServer.GetDistributionListPermissionsAsync(orgId: orgItemId, accountId: distributionListId);
+		var result = await _proxyProvider.ExchangeServer.GetDistributionListPermissionsAsync(itemId: orgItemId, accountId: distributionListId);
 
 		return WebMapper.ToDistributionListPermissionsUi(result.Value);
 	}
@@ -259,7 +259,7 @@ public class ExchangeDistributionListService : IScopedService
 	public async Task UpdateDistributionListPermissions(int distributionListId, int orgItemId, DistributionListPermissionsUi model)
 	{
 		await _proxyProvider.ExchangeServer.SetDistributionListPermissionsAsync(
-			orgId: orgItemId,
+			itemId: orgItemId,
 			accountId: distributionListId,
 			sendAsAccounts: model.SendAsAccounts == null ? Array.Empty<string>() : model.SendAsAccounts.Select(a => a.AccountName).ToArray(),
 			sendOnBehalfAccounts: model.SendOnBehalfAccounts == null ? Array.Empty<string>() : model.SendOnBehalfAccounts.Select(a => a.AccountName).ToArray()
@@ -337,7 +337,7 @@ public class ExchangeDistributionListService : IScopedService
 		if (accountUi.AccountType == ExchangeAccountType.DistributionList)
 		{
 			await _proxyProvider.ExchangeServer.AddDistributionListMemberAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				memberName: accountUi.AccountName,
 				distributionListId: distributionListId);
 
@@ -345,7 +345,7 @@ public class ExchangeDistributionListService : IScopedService
 		}
 
 		var result = await _proxyProvider.Organizations.AddObjectToSecurityGroupAsync(
-			orgId: orgItemId,
+			itemId: orgItemId,
 			securityGroupId: distributionListId,
 			memberName: accountUi.AccountName);
 
@@ -357,14 +357,14 @@ public class ExchangeDistributionListService : IScopedService
 		if (accountUi.AccountType == ExchangeAccountType.DistributionList)
 		{
 			await _proxyProvider.ExchangeServer.DeleteDistributionListMemberAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				memberName: accountUi.AccountName,
 				distributionListId: distributionListId);
 		}
 		else
 		{
 			await _proxyProvider.Organizations.DeleteObjectFromSecurityGroupAsync(
-				orgId: orgItemId,
+				itemId: orgItemId,
 				securityGroupId: distributionListId,
 				memberName: accountUi.AccountName);
 		}
