@@ -45,7 +45,7 @@ public class AuthorizationHandler : IAuthorizationHandler
                     // menu for resellers; every other role fails.
                     switch (role)
                     {
-                        case UserRoleUi.Admin:
+                        case UserRoleUi.Administrator:
                             context.Succeed(requirement);
                             break;
                         case UserRoleUi.Reseller:
@@ -68,7 +68,7 @@ public class AuthorizationHandler : IAuthorizationHandler
                     var role = (await _authStateProvider.GetCurrentUser()).Role;
                     switch (role)
                     {
-                        case UserRoleUi.Admin:
+                        case UserRoleUi.Administrator:
                             context.Succeed(requirement);
                             break;
                         case UserRoleUi.Reseller:
@@ -90,7 +90,7 @@ public class AuthorizationHandler : IAuthorizationHandler
                     switch (role)
                     {
                         // Unlike the other menus, Provider is also granted here.
-                        case UserRoleUi.Admin or UserRoleUi.Provider:
+                        case UserRoleUi.Administrator or UserRoleUi.Provider:
                             context.Succeed(requirement);
                             break;
                         case UserRoleUi.Reseller:
@@ -111,7 +111,7 @@ public class AuthorizationHandler : IAuthorizationHandler
                     var role = (await _authStateProvider.GetCurrentUser()).Role;
                     switch (role)
                     {
-                        case UserRoleUi.Admin:
+                        case UserRoleUi.Administrator:
                             context.Succeed(requirement);
                             break;
                         case UserRoleUi.Reseller:

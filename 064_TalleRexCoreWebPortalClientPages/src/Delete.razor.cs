@@ -50,7 +50,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines
             }
         
             _currentUser = await AuthStateProvider.GetCurrentUser();
-            if (_currentUser.Role == Dto.Users.UserRoleUi.SystemAdministrator)
+            if (_currentUser.Role == Dto.Users.UserRoleUi.Administrator)
             {
                 // Only system administrators get the pre-filled export path; for anyone else,
                 // ExportPath keeps whatever the model starts with.

@@ -34,7 +34,7 @@ public partial class Index
         var user = await Auth.GetCurrentUser();
         // Only admins may stay on this page; [Authorize] alone admits any signed-in user, so other
         // roles are warned, signed out and sent to login.
-        if (user.Role != UserRoleUi.Admin)
+        if (user.Role != UserRoleUi.Administrator)
         {
             await JsHelper.ToastError(Js, Loc["UnauthorizedAccess"]);
             await Auth.Logout();

@@ -631,7 +631,7 @@ public partial class AzureSecuritySettings : ComponentBase
             builder.AddComponentParameter(4, "Data",
                 new Func<Task<SecurityComplianceDataColumnValueSnapshotUi[]>>(() => Task.FromResult(SecurityComplianceSnapshotData)));
             builder.AddComponentParameter(5, "ShowInPanel", false);
-            builder.AddComponentParameter(6, "DefaultPageSize", (SimpleTablePageSize?)SimpleTablePageSize.Ten);
+            builder.AddComponentParameter(6, "DefaultPageSize", (SimpleTablePageSize?)SimpleTablePageSize.Size10);
             builder.AddComponentParameter(7, "Columns", (RenderFragment)RenderSnapshotColumns);
             builder.CloseComponent();
         }

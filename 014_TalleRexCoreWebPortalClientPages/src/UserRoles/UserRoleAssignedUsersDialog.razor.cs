@@ -81,7 +81,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.UserRo
                           {
                               UserRolesStatusUi.Issues => 0,
                               UserRolesStatusUi.CouldNotVerify => 1,
-                              UserRolesStatusUi.NotAssigned or UserRolesStatusUi.UpToDate => 3,
+                              UserRolesStatusUi.None or UserRolesStatusUi.UpToDate => 3,
                               _ => 2
                           }
                 };
@@ -504,7 +504,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.UserRo
             {
                 cell.OpenElement(180, "span");
                 cell.AddAttribute(181, "class",
-                    "badge " + (entry.Action == UserRoleAssignmentActionUi.Added ? "badge-success" : "badge-secondary"));
+                    "badge " + (entry.Action == UserRoleAssignmentActionUi.Assigned ? "badge-success" : "badge-secondary"));
                 cell.AddContent(182, LocalizationHelper.Localize(entry.Action));
                 cell.CloseElement();
             }));
@@ -801,7 +801,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.UserRo
         /// </summary>
         private static bool IsNotChecked(UserRolesStatusUi status)
         {
-            return status == UserRolesStatusUi.NotChecked || status == UserRolesStatusUi.NotAssigned;
+            return status == UserRolesStatusUi.NotChecked || status == UserRolesStatusUi.None;
         }
 
         /// <summary>

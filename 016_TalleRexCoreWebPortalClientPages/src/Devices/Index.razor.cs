@@ -23,7 +23,7 @@ public class Index : ComponentBase
         // name and SimpleTablePageSize? type, or they get no value.
         builder.OpenComponent<CascadingValue<SimpleTablePageSize?>>(0);
         builder.AddComponentParameter(1, "Name", "SimpleTableDefaultPageSize");
-        builder.AddComponentParameter(2, "Value", (SimpleTablePageSize?)SimpleTablePageSize.S50);
+        builder.AddComponentParameter(2, "Value", (SimpleTablePageSize?)SimpleTablePageSize.Size50);
         // IsFixed means the value is never re-sent, so changing it after the first render does not
         // reach the grid.
         builder.AddComponentParameter(3, "IsFixed", true);

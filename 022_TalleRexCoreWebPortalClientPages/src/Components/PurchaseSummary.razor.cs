@@ -108,7 +108,7 @@ public partial class PurchaseSummary
             AuthUser currentUser = await AuthStateProvider.GetCurrentUser();
             // Attaching to an existing package is allowed only for admins or the user's owner. It
             // is never allowed when changing quantity.
-            var allowAttachSpace = (editModel.RoleId.Equals(UserRoleUi.Admin) || user.OwnerId == currentUser.UserId) && !_isChangingQuantity;
+            var allowAttachSpace = (editModel.RoleId.Equals(UserRoleUi.Administrator) || user.OwnerId == currentUser.UserId) && !_isChangingQuantity;
             // A custom first billing date needs create access for this permission. It applies only
             // to a new subscription, never to a change of an existing one.
             _isSettingBillingDateEnabled = AuthHelper.GetPermission(currentUser, PeerPerm.Ecommerce_EcUsr_Subscriptions_Create_SetBillingDate).HasFlag(RoleAccessTypeUi.Create) && _cartData.ParentSubscriptionId == 0;

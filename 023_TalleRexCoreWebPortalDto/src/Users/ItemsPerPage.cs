@@ -8,8 +8,5 @@ public enum ItemsPerPage
     Ten = 10,
     TwentyFive = 25,
     Fifty = 50,
-    Hundred = 100,
-    PerPage10 = Ten,
-    PerPage25 = TwentyFive,
-    PerPage50 = Fifty,
+    Hundred = 100
 }

@@ -101,7 +101,7 @@ public class CustomerTickets : ComponentBase
         // Admins get the first customer whose user or company name contains "sytera" in any
         // case, replacing any passed-in selection. If none matches, the passed-in selection is
         // kept.
-        if (role is UserRoleUi.Admin)
+        if (role is UserRoleUi.Administrator)
         {
             var syteraCustomer = _allCustomers.FirstOrDefault(x =>
                 x.UserName?.ToLower().Contains("sytera") == true ||

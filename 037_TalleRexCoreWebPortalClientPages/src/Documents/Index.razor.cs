@@ -136,7 +136,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents
                     }
                 }
 
-                _isCurrentUserAdmin = currentUser.Role == UserRoleUi.Admin;
+                _isCurrentUserAdmin = currentUser.Role == UserRoleUi.Administrator;
                 _showTagsFilter = !UsesMultipleTagFilters
                     || DocTagPermissions.CanTagOrgUsers(currentUser)
                     || DocTagPermissions.CanTagLocations(currentUser)
@@ -817,7 +817,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents
         private string HostingSpaceIsRequiredMessage =>
             _user?.Role switch
             {
-                UserRoleUi.Admin => Loc["HostingSpaceIsRequiredForAdministrator"],
+                UserRoleUi.Administrator => Loc["HostingSpaceIsRequiredForAdministrator"],
                 UserRoleUi.Reseller => Loc["HostingSpaceIsRequiredForReseller"],
                 UserRoleUi.Customer => Loc["HostingSpaceIsRequiredForCustomer"],
                 _ => Loc["HostingSpaceIsRequired"]

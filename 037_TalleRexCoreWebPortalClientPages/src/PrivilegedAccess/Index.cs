@@ -428,7 +428,7 @@ public partial class Index
 
     private async Task<bool> HasAccessToAuthorizerSettingsByRoleAsync(UserUi selectedUser)
     {
-        if (selectedUser.Role is not (UserRoleUi.Admin or UserRoleUi.Freelance))
+        if (selectedUser.Role is not (UserRoleUi.Administrator or UserRoleUi.Freelance))
         {
             return false;
         }

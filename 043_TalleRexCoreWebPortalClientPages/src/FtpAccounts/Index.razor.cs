@@ -241,7 +241,7 @@ public partial class Index : ComponentBase
     {
         // The role check repeats the markup condition that shows the detach column, and the flag
         // blocks a second detach while one is in progress.
-        if (_isDetaching || _loggedUser?.Role != UserRoleUi.Admin)
+        if (_isDetaching || _loggedUser?.Role != UserRoleUi.Administrator)
         {
             return;
         }

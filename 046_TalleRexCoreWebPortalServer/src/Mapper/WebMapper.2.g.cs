@@ -12,10 +12,10 @@ public static partial class WebMapper
         if (source == null)
             return null;
         var result = ToManageEngineSdpConnectWiseMappingCore(source);
-        result.FromValue = Safe<string>(() => (source.MappingType == TalleRex.Core.WebPortal.Dto.Organizations.Organization.ManageEngine.ManageEngineSdpMappingType.CwToSdp
+        result.FromValue = Safe<string>(() => (source.MappingType == TalleRex.Core.WebPortal.Dto.Organizations.Organization.ManageEngine.ManageEngineSdpMappingType.ConnectWiseToManageEngineSdp
                                     ? source.CwValue
                                     : source.ManageEngineValue));
-        result.ToValue = Safe<string>(() => (source.MappingType == TalleRex.Core.WebPortal.Dto.Organizations.Organization.ManageEngine.ManageEngineSdpMappingType.CwToSdp
+        result.ToValue = Safe<string>(() => (source.MappingType == TalleRex.Core.WebPortal.Dto.Organizations.Organization.ManageEngine.ManageEngineSdpMappingType.ConnectWiseToManageEngineSdp
                                     ? source.ManageEngineValue
                                     : source.CwValue));
         return result;

@@ -68,7 +68,7 @@ public partial class Index
 
             var user = await UsersController.GetUserInfo(UserId);
             _userName = user.UserName;
-            _isAdmin = user.Role == UserRoleUi.Admin;
+            _isAdmin = user.Role == UserRoleUi.Administrator;
         }
         catch (Exception ex)
         {

@@ -89,7 +89,7 @@ public class Index : ComponentBase
     private IReadOnlyList<DropdownSelectorItem<UserRoleUi?>> RolesForFilter =>
     [
         new DropdownSelectorItem<UserRoleUi?>(null, Loc["DefaultRole"]),
-        new DropdownSelectorItem<UserRoleUi?>(UserRoleUi.User, LocUserRole[UserRoleUi.User.ToString()]),
+        new DropdownSelectorItem<UserRoleUi?>(UserRoleUi.Customer, LocUserRole[UserRoleUi.Customer.ToString()]),
         new DropdownSelectorItem<UserRoleUi?>(UserRoleUi.SuperUser, LocUserRole[UserRoleUi.SuperUser.ToString()])
     ];
 
@@ -236,7 +236,7 @@ public class Index : ComponentBase
         var authUser = await Auth.GetCurrentUser();
         // Ordinary users get a toast and are sent home. _isInitializing is left true, so the table
         // is never built for them.
-        if (authUser.Role == UserRoleUi.User)
+        if (authUser.Role == UserRoleUi.Customer)
         {
             await JsHelper.ToastError(Js, Loc["UnauthorizedAccess"], null, 5000);
             NavManager.NavigateTo(UrlInfoAddressHelper.Home);

@@ -470,7 +470,7 @@ public partial class Index :
         var records = await DomainDnsController.GetDnsZoneRecords(domain.Id);
         var sb = new System.Text.StringBuilder();
 
-        var isPlatformAdmin = _loggedUser?.Role == UserRoleUi.Admin;
+        var isPlatformAdmin = _loggedUser?.Role == UserRoleUi.Administrator;
 
         // Show registrar only if it's enabled or if the user is a platform admin
         if (!string.IsNullOrEmpty(domain.RegistrarName) && (!_isRegistrarInfoDisabled || isPlatformAdmin))

@@ -233,7 +233,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.PeerRoles
             // Only Admin and Operator may set inheritance; any other role, including one added
             // later, hides the checkbox.
             _canSetInheritable = role is (
-                TalleRex.Core.WebPortal.Dto.Users.UserRoleUi.Admin or
+                TalleRex.Core.WebPortal.Dto.Users.UserRoleUi.Administrator or
                     TalleRex.Core.WebPortal.Dto.Users.UserRoleUi.Operator
                 );
             ModuleGroups = await PeerRolesController.GetModuleGroupsList(UserId);

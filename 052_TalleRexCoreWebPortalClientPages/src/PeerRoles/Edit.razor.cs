@@ -72,7 +72,7 @@ public partial class Edit : ComponentBase
         && IsReadOnly
         && Model.Inheritable
         && !Model.IsSystem
-        && _selectedUserRole == UserRoleUi.Admin;
+        && _selectedUserRole == UserRoleUi.Administrator;
     /// <summary>
     /// Checks run in order, so the admin system role in read-only mode wins over the generic
     /// read-only text. An editable system role gets its own text.
@@ -90,7 +90,7 @@ public partial class Edit : ComponentBase
             _selectedUserRole = rootUser.Role;
             // Only Admin and SubAdmin users may mark a role inheritable. The markup hides the
             // checkbox for everyone else.
-            _canSetInheritable = rootUser.Role is UserRoleUi.Admin or UserRoleUi.SubAdmin;
+            _canSetInheritable = rootUser.Role is UserRoleUi.Administrator or UserRoleUi.SubAdmin;
 
             Model = await PeerRolesController.GetPeerRoleById(PeerRoleId, UserId);
             var currentUser = await AuthStateProvider.GetCurrentUser();

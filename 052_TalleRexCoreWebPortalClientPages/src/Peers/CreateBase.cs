@@ -110,7 +110,7 @@ public abstract partial class CreateBase : Microsoft.AspNetCore.Components.Compo
         {
             switch (parentUser.Role)
             {
-                case UserRoleUi.Admin:
+                case UserRoleUi.Administrator:
                     roleList.Insert(
                         0,
                         new DropdownSelectorItem<int>(0, LocUserPeerRole[UserPeerRoleUi.Admin.ToString()], false));
@@ -253,7 +253,7 @@ public abstract partial class CreateBase : Microsoft.AspNetCore.Components.Compo
         var user = await UsersController.GetUserInfo(UserId);
         // Only Admin parents are checked against the global quota; for any other role the save
         // button is always shown.
-        if (user is not null && user.Role == UserRoleUi.Admin)
+        if (user is not null && user.Role == UserRoleUi.Administrator)
         {
             var systemQuotas = await SystemController.GetAccountManagementQuotas();
             var globalQuota = systemQuotas.FirstOrDefault(x => x.QuotaName?.Contains("Technicians") == true);

@@ -81,8 +81,8 @@ internal static class PeerRoleDropdownItems
     {
         var systemRole = accountRole switch
         {
-            UserRoleUi.SystemAdmin => 1,
-            UserRoleUi.IntegratorSupport => 2,
+            UserRoleUi.Administrator => 1,
+            UserRoleUi.Reseller => 2,
             _ => CustomerSystemRole
         };
 

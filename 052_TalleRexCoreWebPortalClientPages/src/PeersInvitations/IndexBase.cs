@@ -73,7 +73,7 @@ public abstract class IndexBase : ComponentBase
     /// </summary>
     private bool IsCustomerNameVisible =>
         _user is { Role: UserRoleUi.SuperAdmin } ||
-        (_user is { Role: UserRoleUi.Admin, IsPeer: false });
+        (_user is { Role: UserRoleUi.Administrator, IsPeer: false });
 
     /// <summary>
     /// The table is not rendered until this finishes, so CustomerContext and IsCustomerNameVisible

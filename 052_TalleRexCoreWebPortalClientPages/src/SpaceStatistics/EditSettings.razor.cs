@@ -50,7 +50,7 @@ public class EditSettings : ComponentBase
 
     private DynamicComponent _dcRef;
     private Type _controlType = null;
-    private EditSettingsMode _editSettingsMode = EditSettingsMode.Global;
+    private EditSettingsMode _editSettingsMode = EditSettingsMode.UseHost;
     private PackageSettingModel _settings = null;
     private EditForm _form = null;
     private bool _isSaveButtonLoading = false;
@@ -76,8 +76,8 @@ public class EditSettings : ComponentBase
         // space has its own copy, otherwise they are inherited.
         _settings = await PackageController.GetPackageSettings(PackageId, SettingsName);
         _editSettingsMode = _settings.PackageId == PackageId
-            ? EditSettingsMode.SpecificSite
-            : EditSettingsMode.Global;
+            ? EditSettingsMode.OverrideHost
+            : EditSettingsMode.UseHost;
 
         // The editor type is found by name as SettingsName inside the child Settings namespace, so
         // the query value must match a class name there.
@@ -106,7 +106,7 @@ public class EditSettings : ComponentBase
         {
             // The flag tells the editor whether its values belong to this space rather than being
             // inherited.
-            cSettingsEditControl.BindSettings(_settings, _editSettingsMode == EditSettingsMode.SpecificSite);
+            cSettingsEditControl.BindSettings(_settings, _editSettingsMode == EditSettingsMode.OverrideHost);
         }
     }
 
@@ -117,7 +117,7 @@ public class EditSettings : ComponentBase
         _isSaveButtonLoading = true;
         try
         {
-            if (_editSettingsMode == EditSettingsMode.SpecificSite)
+            if (_editSettingsMode == EditSettingsMode.OverrideHost)
             {
                 // Only space-specific mode assigns this space's id and collects values from the
                 // editor; in inherited mode the model is sent as loaded.
@@ -151,7 +151,7 @@ public class EditSettings : ComponentBase
     {
         // Assumes the dropdown never sends null; a null mode would throw here.
         _editSettingsMode = mode.Value;
-        if (_editSettingsMode == EditSettingsMode.Global)
+        if (_editSettingsMode == EditSettingsMode.UseHost)
         {
             // Switching to inherited saves a model carrying only the space id and name, then
             // reloads so the inherited values and mode are shown.

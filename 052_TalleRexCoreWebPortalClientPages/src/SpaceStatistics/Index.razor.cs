@@ -78,7 +78,7 @@ public partial class Index : ComponentBase
     /// True only for the Administrator and Reseller roles. It is false when no user is signed in.
     /// </summary>
     private bool IsAdminOrReseller => LoggedUser?.Role == UserRoleUi.Administrator ||                                      LoggedUser?.Role == UserRoleUi.Reseller;
-    private bool IsCustomerWithQuota => LoggedUser?.Role == UserRoleUi.User && HasQuota;
+    private bool IsCustomerWithQuota => LoggedUser?.Role == UserRoleUi.Customer && HasQuota;
 
     // --- ACTIONS DISPONIBILIDAD ---
     private bool CanManageStatus => IsNotOwner;
@@ -87,7 +87,7 @@ public partial class Index : ComponentBase
     /// <summary>
     /// Also true when SelectedUser is null, because the null role is not equal to User.
     /// </summary>
-    private bool CanViewOverusageReport => !(SelectedUser?.Role == UserRoleUi.User);
+    private bool CanViewOverusageReport => !(SelectedUser?.Role == UserRoleUi.Customer);
     private bool CanEditDetails => IsNotOwner && IsChildPackage;
     private bool CanDelete => IsNotOwner && IsChildPackage && IsAdminOrReseller;
     /// <summary>

@@ -8,10 +8,6 @@ namespace TalleRex.Core.WebDavPortal.Dto.Auth
         None,
         EmailCode,
         OneTimePassword,
-        SmsCode,
-        /// <summary>No two-factor provider (None).</summary>
-        Off = None,
-        /// <summary>Authenticator app: the one-time password provider.</summary>
-        OTP = OneTimePassword
+        SmsCode
     }
 }

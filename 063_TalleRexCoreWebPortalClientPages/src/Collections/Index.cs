@@ -86,7 +86,7 @@ public partial class Index
 
         var user = await AuthStateProvider.GetCurrentUser();
 
-        _isServerAdmin = user.Role.GetValueOrDefault() == UserRoleUi.Admin;
+        _isServerAdmin = user.Role.GetValueOrDefault() == UserRoleUi.Administrator;
 
         _canViewRdsServers = PermissionHelper.HasConfiguredPermission(user, PeerPerm.SpaceExchangeServer_RdsServers, RoleAccessTypeUi.View);
         _canViewOrganization = PermissionHelper.HasConfiguredPermission(user, PeerPerm.Organizations_Organization, RoleAccessTypeUi.View);

@@ -73,7 +73,7 @@ public partial class Index
             return;
 
         var user = await AuthStateProvider.GetCurrentUser();
-        _isServerAdmin = user.Role == UserRoleUi.Admin;
+        _isServerAdmin = user.Role == UserRoleUi.Administrator;
         _canAddRdsServersFromPool = user.HasConfiguredPermission(PeerPerm.MsRds_Servers, RoleAccessTypeUi.CreateOrganizationServers);
         _canViewOrganizationStatistics = user.HasConfiguredPermission(PeerPerm.ResellerSide_Organization_Quotas, RoleAccessTypeUi.Read) ||
                                          user.HasConfiguredPermission(PeerPerm.MsRds_Collections, RoleAccessTypeUi.Read);

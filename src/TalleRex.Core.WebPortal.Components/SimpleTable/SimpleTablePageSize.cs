@@ -8,9 +8,5 @@ public enum SimpleTablePageSize
     Size10 = 10,
     Size25 = 25,
     Size50 = 50,
-    Size100 = 100,
-    Ten = Size10,
-    TwentyFive = Size25,
-    TenItems = Size10,
-    S50 = Size50
+    Size100 = 100
 }

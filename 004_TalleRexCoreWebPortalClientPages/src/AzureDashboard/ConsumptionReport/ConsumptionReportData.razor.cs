@@ -241,7 +241,7 @@ public class ConsumptionReportData : ComponentBase
     {
         var user = await Auth.GetCurrentUser();
         // Only the Admin role counts as administrator here.
-        _isAdmin = user.Role == UserRoleUi.Admin;
+        _isAdmin = user.Role == UserRoleUi.Administrator;
     }
 
     private async Task GetTitle()

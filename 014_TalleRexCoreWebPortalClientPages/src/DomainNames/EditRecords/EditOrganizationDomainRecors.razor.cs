@@ -267,7 +267,7 @@ public class EditOrganizationDomainRecors : ComponentBase
             var menu = await Menu.Defaults.Value;
 
             // check user
-            if ((await UsersController.GetUserInfo(menu.UserId)).Role == UserRoleUi.User)
+            if ((await UsersController.GetUserInfo(menu.UserId)).Role == UserRoleUi.Customer)
             {
                 // Only users with the User role are limited by the package quota; any other role
                 // keeps add, edit and delete enabled. If the lookup throws, the flag keeps its

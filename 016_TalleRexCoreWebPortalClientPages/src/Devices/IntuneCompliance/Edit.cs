@@ -117,7 +117,7 @@ public class Edit : ComponentBase
                 this._profile = new IntuneComplianceProfileUi
                 {
                     Name = string.Empty,
-                    Platform = IntuneSettingsPlatformTypeUi.Windows10AndLater,
+                    Platform = IntuneSettingsPlatformTypeUi.Windows,
                     Settings = [],
                 };
             }

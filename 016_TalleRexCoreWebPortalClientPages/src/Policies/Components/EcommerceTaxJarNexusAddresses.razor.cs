@@ -58,7 +58,7 @@ public partial class EcommerceTaxJarNexusAddresses : ComponentBase
         var user = await AuthStateProvider.GetCurrentUser();
         // A missing user leaves _isAdmin false, hiding the edit and delete columns and the editor
         // panel.
-        _isAdmin = user?.Role == UserRoleUi.Admin;
+        _isAdmin = user?.Role == UserRoleUi.Administrator;
     }
 
     private void StartEdit(IdentityAddressUi address)

@@ -100,7 +100,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.O365
                 // out Csp and Nce, so they cannot be picked here.
                 _offerEdit = _isEdit
                     ? await MicrosoftOnlineSharedController.GetO365OfferByIdWithPrices(offerId)
-                    : new O365OfferEditUi { LicenseAgreementType = O365AgreementTypeUi.None };
+                    : new O365OfferEditUi { LicenseAgreementType = O365AgreementTypeUi.Corporate };
 
                 var resourceGroups = await MicrosoftOnlineSharedController.GetAllO365ResourceGroups();
                 _resourceGroupItems = resourceGroups

@@ -96,7 +96,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.TeamsUserPlanPo
                     // gives Customer, and every other role gives BRILALIN.
                     _model.PlanType = user.RoleId switch
                     {
-                        UserRoleUi.Admin => TeamsUserPlanTypeUi.MyLicense,
+                        UserRoleUi.Administrator => TeamsUserPlanTypeUi.MyLicense,
                         UserRoleUi.Customer => TeamsUserPlanTypeUi.Customer,
                         _ => TeamsUserPlanTypeUi.BRILALIN
                     };

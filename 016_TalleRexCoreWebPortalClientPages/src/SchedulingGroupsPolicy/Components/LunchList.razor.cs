@@ -48,7 +48,7 @@ public partial class LunchList
         var curUser = await Auth.GetCurrentUser();
         // Non-admins are signed out and redirected, but the table markup may already have started
         // loading data for this user.
-        if (curUser.Role != UserRoleUi.Admin)
+        if (curUser.Role != UserRoleUi.Administrator)
         {
             await JsHelper.ToastError(Js, Loc["UnauthorizedAccess"]);
             await Auth.Logout();

@@ -46,7 +46,7 @@ public partial class SettingList
     {
         await base.OnInitializedAsync();
         // Only admins may stay; anyone else is told why, logged out and sent to login.
-        if ((await Auth.GetCurrentUser()).Role != UserRoleUi.Admin)
+        if ((await Auth.GetCurrentUser()).Role != UserRoleUi.Administrator)
         {
             await JsHelper.ToastError(Js, Loc["UnauthorizedAccess"]); 
             await Auth.Logout();

@@ -136,7 +136,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions.Component
                 var user = await UsersController.GetUserInfo(UserId);
                 var cu = await HomeController.GetEffectiveUserEditDetails();
                 var currentUser = await AuthStateProvider.GetCurrentUser();
-                _allowAttachSpace = cu.RoleId.Equals(UserRoleUi.Admin) || user.OwnerId == currentUser.UserId
+                _allowAttachSpace = cu.RoleId.Equals(UserRoleUi.Administrator) || user.OwnerId == currentUser.UserId
                                       ? !_isChangingQuantity
                                       : false;
 

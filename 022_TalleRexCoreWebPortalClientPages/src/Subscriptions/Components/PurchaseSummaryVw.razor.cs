@@ -139,7 +139,7 @@ public class PurchaseSummaryVw : ComponentBase
         // The conditional operator binds looser than ||, so this reads as (admin || owner is the
         // signed-in user) ? !_isChangingQuantity : false. Attaching to existing space is therefore
         // never allowed in quantity-change mode.
-        var allowAttachSpace = peer.RoleId.Equals(UserRoleUi.SystemAdministrator)
+        var allowAttachSpace = peer.RoleId.Equals(UserRoleUi.Administrator)
             || owner.OwnerId == authUser.UserId
                 ? !_isChangingQuantity
                 : false;

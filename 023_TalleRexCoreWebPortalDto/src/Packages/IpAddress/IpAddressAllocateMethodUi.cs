@@ -8,6 +8,5 @@ public enum IpAddressAllocateMethodUi
     /// Random is 0 and the unset default; List is 1.
     /// </summary>
     Random = 0,
-    List,
-    Select = List,
+    List
 }

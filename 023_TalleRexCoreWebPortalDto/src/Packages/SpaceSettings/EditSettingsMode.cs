@@ -6,8 +6,5 @@ public enum EditSettingsMode
     /// UseHost is 0 here but 1 in SettingsSource, where None takes 0.
     /// </summary>
     UseHost,
-    OverrideHost,
-    /// <summary>Global: the space inherits its settings (UseHost); SpecificSite: the space has its own copy (OverrideHost).</summary>
-    Global = UseHost,
-    SpecificSite = OverrideHost
+    OverrideHost
 }

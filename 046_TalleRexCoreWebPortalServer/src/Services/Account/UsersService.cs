@@ -78,10 +78,10 @@ public class UsersService(
 
         return itemsPerPage switch
         {
-            >= 20 and < 40 => ItemsPerPage.PerPage25,
-            >= 40 and < 80 => ItemsPerPage.PerPage50,
-            >= 80 => ItemsPerPage.PerPage50,
-            _ => ItemsPerPage.PerPage10
+            >= 20 and < 40 => ItemsPerPage.TwentyFive,
+            >= 40 and < 80 => ItemsPerPage.Fifty,
+            >= 80 => ItemsPerPage.Fifty,
+            _ => ItemsPerPage.Ten
         };
     }
 
@@ -107,7 +107,7 @@ public class UsersService(
         // uses, so the two stay consistent.
         await userSettingsService.UpdateUserSettings(model.UserId, UserSettings.DISPLAY_PREFS, new DisplayPolicyUi
         {
-            GridItemsPerPage = (int)(model.ItemsPerPage ?? ItemsPerPage.PerPage10)
+            GridItemsPerPage = (int)(model.ItemsPerPage ?? ItemsPerPage.Ten)
         }, null);
     }
 

@@ -95,7 +95,7 @@ public class EditComponent : ComponentBase
     /// </summary>
     private bool? SelectedUserIsAdmin => _selectedUser is null
         ? null
-        : _selectedUser.Role == UserRoleUi.Admin;
+        : _selectedUser.Role == UserRoleUi.Administrator;
 
     private bool HasSourceHostingAddon => Id is > 0;
 

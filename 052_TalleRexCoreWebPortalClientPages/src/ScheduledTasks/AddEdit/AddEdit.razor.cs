@@ -204,7 +204,7 @@ public partial class AddEdit : ComponentBase
     private async Task CheckPermissions()
     {
         var user = await Auth.GetCurrentUser();
-        _isCurrentUserAdmin = user.Role == UserRoleUi.Admin;
+        _isCurrentUserAdmin = user.Role == UserRoleUi.Administrator;
         _intervalQuotaAllowed = await PackageQuotasController.PackageHasQuota(PackageId, QuotaUi.AllowScheduleTaskWithInterval);
     }
 

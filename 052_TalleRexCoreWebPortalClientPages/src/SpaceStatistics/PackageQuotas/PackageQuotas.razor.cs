@@ -38,7 +38,7 @@ public class PackageQuotas : ComponentBase
     protected List<QuotaValueInfoUi>? O365OffersQuotas { get; set; }
     protected List<QuotaValueInfoUi>? ServiceLevelQuotas { get; set; }
 
-    private bool ShowQuotaLinks => LoggedUser?.Role != UserRoleUi.User || !HasQuota;
+    private bool ShowQuotaLinks => LoggedUser?.Role != UserRoleUi.Customer || !HasQuota;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -49,7 +49,7 @@ public class PackageQuotas : ComponentBase
         builder.AddAttribute(4, "ChildContent", (RenderFragment)RenderPanelContent);
         builder.CloseComponent();
 
-        if (LoggedUser?.Role != UserRoleUi.User && SelectedUser?.Role != UserRoleUi.User)
+        if (LoggedUser?.Role != UserRoleUi.Customer && SelectedUser?.Role != UserRoleUi.Customer)
         {
             builder.OpenComponent<PackageNestedSummary>(78);
             builder.AddComponentParameter(79, "PackageId", PackageId);

@@ -105,7 +105,7 @@ public static class EcommerceHelper
     public static bool CanManageBilling(AuthUser? user)
     {
         if (user is null) return false;
-        return user.IsPeer || user.Role == UserRoleUi.Owner;
+        return user.IsPeer || user.Role == UserRoleUi.Administrator;
     }
 
     /// <summary>
@@ -116,7 +116,7 @@ public static class EcommerceHelper
         if (user is null) return false;
         return user.IsPeer
             ? AuthHelper.GetPermission(user, PeerPerm.EcommercePriceOverrideAllowed).HasFlag(RoleAccessTypeUi.Edit)
-            : user.Role == UserRoleUi.Owner;
+            : user.Role == UserRoleUi.Administrator;
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ public static class EcommerceHelper
         if (user is null) return false;
         return user.IsPeer
             ? AuthHelper.GetPermission(user, PeerPerm.EcommerceAttachSpaceAddon).HasFlag(RoleAccessTypeUi.Edit)
-            : effectiveUserRole.Equals(UserRoleUi.Owner) || selectedUserOwnerId == user.UserId;
+            : effectiveUserRole.Equals(UserRoleUi.Administrator) || selectedUserOwnerId == user.UserId;
     }
 
     public static bool IsStartBillingDateAllowed(AuthUser? user, UserRoleUi effectiveUserRole,
@@ -136,7 +136,7 @@ public static class EcommerceHelper
         if (user is null) return false;
         return user.IsPeer
             ? AuthHelper.GetPermission(user, PeerPerm.EcommerceTxtStartBillingAt).HasFlag(RoleAccessTypeUi.Edit)
-            : effectiveUserRole.Equals(UserRoleUi.Owner) || selectedUserOwnerId == user.UserId;
+            : effectiveUserRole.Equals(UserRoleUi.Administrator) || selectedUserOwnerId == user.UserId;
     }
 
     public static bool IsPaymentTransaction(TransactionTypeUi? transactionType)

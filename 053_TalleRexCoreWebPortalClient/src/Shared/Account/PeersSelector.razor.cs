@@ -157,7 +157,7 @@ public class PeersSelector : DropdownSelectorBase<int>
         }
         return peer.RoleId switch
         {
-            UserRoleUi.CustomerAdmin => LocPeerRole["CustomerAdmin"],
+            UserRoleUi.Customer => LocPeerRole["CustomerAdmin"],
             UserRoleUi.Reseller => LocPeerRole["Reseller"],
             UserRoleUi.Administrator => LocPeerRole["Administrator"],
             _ => LocalizationHelper.Localize(peer.RoleId)

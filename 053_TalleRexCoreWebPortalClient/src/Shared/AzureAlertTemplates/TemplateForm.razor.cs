@@ -130,7 +130,7 @@ public partial class TemplateForm : ComponentBase
                 // The condition panels appear only when the dialog is opened for the signed-in
                 // user's own effective account and that user is an admin. An admin opening another
                 // user's templates gets no condition panels.
-                _isAdmin = UserId.Equals(user.EffectiveUserId) && UserRoleUi.Admin.Equals(user.Role);
+                _isAdmin = UserId.Equals(user.EffectiveUserId) && UserRoleUi.Administrator.Equals(user.Role);
 
                 StateHasChanged();
                 await _modal!.OpenDialog();

@@ -61,7 +61,7 @@ public partial class PackageIpAddresses : ComponentBase, IDisposable
     #endregion Fields
 
     private bool IsVps => Pool is IPAddressPoolUi.VPS or IPAddressPoolUi.VPSForPC;
-    private bool IsUserSelected => _selectedUser?.Role == UserRoleUi.User;
+    private bool IsUserSelected => _selectedUser?.Role == UserRoleUi.Customer;
 
     protected override void OnInitialized()
     {

@@ -273,7 +273,7 @@ public class ServiceItemsTable : ComponentBase, IAsyncDisposable
             builder.AddContent(9, EmailActions);
         // The nested-space toggle is shown only once the user is loaded and the user's role is not
         // User.
-        if (_user is not null && _user.Role != UserRoleUi.User)
+        if (_user is not null && _user.Role != UserRoleUi.Customer)
         {
             builder.OpenComponent<CheckBox>(10);
             builder.AddComponentParameter(11, "Checked", _filter.Recursive);

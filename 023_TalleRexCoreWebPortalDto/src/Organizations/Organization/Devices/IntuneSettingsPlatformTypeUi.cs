@@ -7,7 +7,5 @@ public enum IntuneSettingsPlatformTypeUi
     Windows = 0,
     Mac = 1,
     iOS = 2,
-    Android = 3,
-    Windows10And11 = Windows,
-    Windows10AndLater = Windows
+    Android = 3
 }

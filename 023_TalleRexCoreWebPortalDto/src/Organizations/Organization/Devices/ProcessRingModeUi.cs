@@ -10,5 +10,4 @@ public enum ProcessRingModeUi
     Off = 0,
     On,
     ByHealthBand,
-    HealthBased = ByHealthBand,
 }

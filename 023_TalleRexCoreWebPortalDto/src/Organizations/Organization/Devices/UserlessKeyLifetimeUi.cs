@@ -5,6 +5,5 @@ public enum UserlessKeyLifetimeUi
     /// <summary>
     /// Values are 0 to 4 in the listed order, TwoDays first, Year last.
     /// </summary>
-    TwoDays, Week, Month, HalfYear, Year,
-    OneWeek = Week,
+    TwoDays, Week, Month, HalfYear, Year
 }

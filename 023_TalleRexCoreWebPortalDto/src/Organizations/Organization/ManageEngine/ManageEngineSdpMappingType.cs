@@ -7,7 +7,5 @@ public enum ManageEngineSdpMappingType
 	/// </summary>
 	ManageEngineSdpToConnectWise = 1,
     ConnectWiseToManageEngineSdp,
-    BiDirectional,
-    // The name the ManageEngine mappers use.
-    CwToSdp = ConnectWiseToManageEngineSdp
+    BiDirectional
 }

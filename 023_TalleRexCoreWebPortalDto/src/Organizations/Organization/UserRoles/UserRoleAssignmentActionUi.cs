@@ -6,5 +6,4 @@ public enum UserRoleAssignmentActionUi
     /// </summary>
     Assigned,
     Removed,
-    Added = Assigned,
 }

@@ -4,7 +4,5 @@ public enum UserRolesStatusUi
 	/// <summary>
 	/// None is 0 and NotChecked 1; CouldNotVerify is 4.
 	/// </summary>
-	None, NotChecked, UpToDate, Issues, CouldNotVerify,
-	// A user with no roles assigned has status None.
-	NotAssigned = None
+	None, NotChecked, UpToDate, Issues, CouldNotVerify
 }

@@ -204,7 +204,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
                 return new IntuneComplianceDeviceTemplateUi
                 {
                     Settings = [],
-                    Platform = IntuneSettingsPlatformTypeUi.Windows10AndLater
+                    Platform = IntuneSettingsPlatformTypeUi.Windows
                 };
             }
 

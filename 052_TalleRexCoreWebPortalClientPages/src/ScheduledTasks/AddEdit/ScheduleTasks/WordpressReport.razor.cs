@@ -108,11 +108,11 @@ public class WordpressReport : ScheduleTaskBase
             var menuDefaults = await Menu.Defaults.Value;
             var user = await UsersController.GetUserInfo(menuDefaults.UserId);
 
-            if (user.Role is UserRoleUi.Admin or UserRoleUi.SubAdmin)
+            if (user.Role is UserRoleUi.Administrator or UserRoleUi.SubAdmin)
             {
                 var customer = await UsersController.GetCustomersAll(user.UserId);
                 // Null user names become empty strings so every item has a label.
-                users.AddRange(customer.Where(c => c.RoleId == UserRoleUi.User).OrderBy(customer => customer.UserName).Select(cust => new DropdownItem<int>(cust.UserId, cust.UserName ?? string.Empty)));
+                users.AddRange(customer.Where(c => c.RoleId == UserRoleUi.Customer).OrderBy(customer => customer.UserName).Select(cust => new DropdownItem<int>(cust.UserId, cust.UserName ?? string.Empty)));
             }
             else
                 users.Add(new DropdownItem<int>(user.UserId, user.UserName ?? string.Empty));

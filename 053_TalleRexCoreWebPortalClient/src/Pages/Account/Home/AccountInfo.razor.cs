@@ -304,7 +304,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
 
             // The account summary link is hidden when the viewed user is an Admin, and also until
             // a user is loaded.
-            if (_selectedUser is not null && _selectedUser.Role is not UserRoleUi.Admin)
+            if (_selectedUser is not null && _selectedUser.Role is not UserRoleUi.Administrator)
             {
                 builder.OpenElement(64, "div");
                 builder.AddAttribute(65, "class", "mb-3");
@@ -335,9 +335,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
             builder.CloseElement();
 
             // Delete is offered only when an Admin or SuperAdmin is viewing someone other than
-            // their own effective user. The pattern `is UserRoleUi.Admin or UserRoleUi.SuperAdmin`
+            // their own effective user. The pattern `is UserRoleUi.Administrator or UserRoleUi.SuperAdmin`
             // is a single pattern, so it applies only to Role and does not split the && chain.
-            if (_loggedUser is not null && _selectedUser is not null && _loggedUser.EffectiveUserId != _selectedUser.UserId && _loggedUser.Role is UserRoleUi.Admin or UserRoleUi.SuperAdmin)
+            if (_loggedUser is not null && _selectedUser is not null && _loggedUser.EffectiveUserId != _selectedUser.UserId && _loggedUser.Role is UserRoleUi.Administrator or UserRoleUi.SuperAdmin)
             {
                 builder.OpenElement(86, "div");
                 builder.AddAttribute(87, "class", "mb-3");
@@ -359,7 +359,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
 
                 // Same rule as the delete link, plus the AccountSuspension Edit permission read at
                 // init. Users therefore never get suspend or resume buttons for themselves.
-                if (_loggedUser is not null && _selectedUser is not null && _loggedUser.EffectiveUserId != _selectedUser.UserId && _loggedUser.Role is UserRoleUi.Admin or UserRoleUi.SuperAdmin && IsAccountSuspensionButtonVisible)
+                if (_loggedUser is not null && _selectedUser is not null && _loggedUser.EffectiveUserId != _selectedUser.UserId && _loggedUser.Role is UserRoleUi.Administrator or UserRoleUi.SuperAdmin && IsAccountSuspensionButtonVisible)
                 {
                     content.OpenElement(100, "div");
                     content.AddAttribute(101, "class", "pt-2");

@@ -38,7 +38,7 @@ public class HomeAdmin : IndexBase
 	[Inject]
 	private ITelrivanSettingsController TelrivanSettingsController { get; set; } = null!;
 
-	private bool IsAdmin => SelectedUser?.Role == UserRoleUi.Admin;
+	private bool IsAdmin => SelectedUser?.Role == UserRoleUi.Administrator;
 
 	protected override async Task OnInitializedAsync()
 	{

@@ -156,7 +156,7 @@ public class Index : ComponentBase
             return;
         }
 
-        _isAdmin = _selectedUser?.Role == UserRoleUi.Admin;
+        _isAdmin = _selectedUser?.Role == UserRoleUi.Administrator;
         _isReseller = _selectedUser?.Role == UserRoleUi.Reseller;
     }
 }

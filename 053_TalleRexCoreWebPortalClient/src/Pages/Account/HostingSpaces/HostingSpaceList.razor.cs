@@ -81,10 +81,10 @@ public partial class HostingSpaceList : ComponentBase
             var actualUserInfo = await UsersController.GetUserInfo(UserId);
             _selectedUser = actualUserInfo;
 
-            _isServerNameVisible = currentUser.Role == UserRoleUi.Admin;
+            _isServerNameVisible = currentUser.Role == UserRoleUi.Administrator;
             // The button is hidden for admin accounts and for the signed-in user's own effective
             // account.
-            _isCreateHostingSpaceButtonVisible = actualUserInfo.Role != UserRoleUi.Admin && actualUserInfo.UserId != currentUser.EffectiveUserId;
+            _isCreateHostingSpaceButtonVisible = actualUserInfo.Role != UserRoleUi.Administrator && actualUserInfo.UserId != currentUser.EffectiveUserId;
 
             _initializedUserId = UserId;
         }

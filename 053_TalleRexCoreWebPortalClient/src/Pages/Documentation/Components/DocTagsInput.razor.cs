@@ -63,7 +63,7 @@ public class DocTagsInput : ComponentBase
 
             // Before the user info has loaded, _user is null. Both this block and the peer block
             // below then run, so incoming tags are held in both shapes until the role is known.
-            if (_user == null || _user.Role == UserRoleUi.User)
+            if (_user == null || _user.Role == UserRoleUi.Customer)
             {
                 // For customer users, Peer tags are shown as org users. On the next change report
                 // they come back with type User.
@@ -84,7 +84,7 @@ public class DocTagsInput : ComponentBase
 
             // For any role other than User, including an unknown one, User and Peer tags both go
             // into the peer selector. On the way out they are reported as Peer.
-            if (_user?.Role != UserRoleUi.User)
+            if (_user?.Role != UserRoleUi.Customer)
             {
                 _peers = value.Where(o => o.Type is DocTagType.OrgUser or DocTagType.Peer)
                     .Select(o => new Select2Item { Id = o.Id.ToString(), Text = o.Name ?? "" }).ToArray();
@@ -111,7 +111,7 @@ public class DocTagsInput : ComponentBase
     {
         // Only the role decides which layout is used. Customer users get the per-type selectors
         // and everyone else gets the single peer selector.
-        if (_user?.Role == UserRoleUi.User)
+        if (_user?.Role == UserRoleUi.Customer)
         {
             // If no permission or policy allows any customer field, nothing at all is rendered,
             // not even the grid wrapper.
@@ -268,7 +268,7 @@ public class DocTagsInput : ComponentBase
         });
 
         // _user is dereferenced here without a null check, so GetUserInfo must return a user.
-        if (_user.Role == UserRoleUi.User)
+        if (_user.Role == UserRoleUi.Customer)
         {
             // Customer users never see peers, so any peer selection from an earlier user is
             // dropped.

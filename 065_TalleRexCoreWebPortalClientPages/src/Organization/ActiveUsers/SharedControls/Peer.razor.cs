@@ -379,7 +379,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             {
                 UserRoleUi.Administrator => LocUserPeerRole[nameof(UserPeerRoleUi.Administrator)],
                 UserRoleUi.Reseller => LocUserPeerRole[nameof(UserPeerRoleUi.Reseller)],
-                UserRoleUi.CustomerAdmin => LocUserPeerRole[nameof(UserPeerRoleUi.CustomerAdmin)],
+                UserRoleUi.Customer => LocUserPeerRole[nameof(UserPeerRoleUi.CustomerAdmin)],
                 _ => LocalizationHelper.Localize(peer.RoleId),
             };
         }
@@ -546,7 +546,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                     break;
                 case "CUSR":
                     _creationPeer.PeerRole = 0;
-                    _creationPeer.RoleId = UserRoleUi.CustomerAdmin;
+                    _creationPeer.RoleId = UserRoleUi.Customer;
                     break;
                 // Server-admin custom roles always create an Administrator-level peer.
                 case "SPR":

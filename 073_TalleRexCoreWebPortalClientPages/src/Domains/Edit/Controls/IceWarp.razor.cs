@@ -114,7 +114,7 @@ public class IceWarp : ComponentBase, IMailDomainEditControl
 
         // The role is resolved before the domain is assigned, so the first render that shows the
         // dropdown already includes or omits the limits.
-        _advancedSettingsVisible = authUser.Role == UserRoleUi.Admin;
+        _advancedSettingsVisible = authUser.Role == UserRoleUi.Administrator;
         _mailDomain = mailDomain;
         await Task.CompletedTask;
 

@@ -32,7 +32,7 @@ public partial class SmarterMail50 : ComponentBase, IMailDomainEditControl
     {
         // Check user role
         var user = await AuthStateProvider.GetCurrentUser();
-        _advancedSettingsVisible = user.Role == UserRoleUi.Admin;
+        _advancedSettingsVisible = user.Role == UserRoleUi.Administrator;
 
         _mailDomain = mailDomain;
         // The domain is passed in by a method call rather than a parameter, so a re-render is

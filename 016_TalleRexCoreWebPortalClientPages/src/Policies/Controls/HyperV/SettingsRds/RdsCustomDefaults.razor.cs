@@ -149,10 +149,10 @@ public static class RdsCustomDefaultsAvailability
         AuthUser authUser = await authStateProvider.GetCurrentUser();
         // Role of the signed-in user is checked first, so the account lookup is skipped for
         // non-administrators.
-        if (authUser.Role != UserRoleUi.Admin) return false;
+        if (authUser.Role != UserRoleUi.Administrator) return false;
 
         UserUi? user = await usersController.GetUserInfo(userId);
         // An account that is not found yields null and counts as unavailable.
-        return user?.Role == UserRoleUi.Admin;
+        return user?.Role == UserRoleUi.Administrator;
     }
 }

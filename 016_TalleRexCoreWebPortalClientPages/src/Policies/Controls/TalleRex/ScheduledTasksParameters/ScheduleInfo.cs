@@ -34,7 +34,7 @@ public partial class ScheduleInfo : ComponentBase
 
         var user = await Auth.GetCurrentUser();
         // Only admins get Realtime in the priority dropdown.
-        _isCurrentUserAdmin = user.Role.GetValueOrDefault() == UserRoleUi.Admin;
+        _isCurrentUserAdmin = user.Role.GetValueOrDefault() == UserRoleUi.Administrator;
 
         await base.OnInitializedAsync();
     }

@@ -9,10 +9,9 @@ public enum O365AgreementTypeUi
     Academic,
     Trial,
     /// <summary>
-    /// None is the unset default (Corporate) a new offer starts with; Csp and Nce are the agreements of
-    /// offers that come from the partner programs, which the offer form does not let users pick.
+    /// Csp and Nce are the agreements of offers that come from the partner programs, which the offer
+    /// form does not let users pick.
     /// </summary>
-    None = Corporate,
     Csp,
     Nce
 }

@@ -130,7 +130,7 @@ public class UsersController : ControllerBase, IUsersController
             var profile = await GetProfile();
             // A provider of Off or null is reported as no provider (null). It is not reported as
             // "Off".
-            if (profile is { TwoFactorProvider: not null and not TwoFactorProviderUi.Off })
+            if (profile is { TwoFactorProvider: not null and not TwoFactorProviderUi.None })
             {
                 provider = profile.TwoFactorProvider.ToString();
             }
@@ -181,7 +181,7 @@ public class UsersController : ControllerBase, IUsersController
 
         // OTP can only be chosen once an authenticator is registered for this account. Otherwise
         // the user could select a method they cannot complete.
-        if (model.TwoFactorProvider == TwoFactorProviderUi.OTP)
+        if (model.TwoFactorProvider == TwoFactorProviderUi.OneTimePassword)
         {
             var hasOtp = await _proxies.Organizations.HasAuthOtpAsync(orgItemId, accountId);
             if (!hasOtp)
@@ -189,7 +189,7 @@ public class UsersController : ControllerBase, IUsersController
                 throw new ArgumentException("Authenticator OTP is not configured. Set up the authenticator app before selecting this option.");
             }
         }
-        else if (model.TwoFactorProvider == TwoFactorProviderUi.Off)
+        else if (model.TwoFactorProvider == TwoFactorProviderUi.None)
         {
             var principalUserName = User.Identity?.Name
                 ?? throw new UnauthorizedAccessException("User is not authenticated.");
@@ -253,7 +253,7 @@ public class UsersController : ControllerBase, IUsersController
             userMustChangePassword: currentUser.UserMustChangePassword,
             passwordNeverExpires: currentUser.PasswordNeverExpires,
             organizationLocationId: currentUser.OrganizationLocationId,
-            twoFactorProvider: model.TwoFactorProvider == TwoFactorProviderUi.OTP || model.TwoFactorProvider == TwoFactorProviderUi.Off
+            twoFactorProvider: model.TwoFactorProvider == TwoFactorProviderUi.OneTimePassword || model.TwoFactorProvider == TwoFactorProviderUi.None
                 ? null
                 : model.TwoFactorProvider?.ToString(),
 

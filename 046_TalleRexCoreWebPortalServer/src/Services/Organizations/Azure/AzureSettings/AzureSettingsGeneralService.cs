@@ -94,7 +94,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 				await CheckGdapGlobalAdminRoleExistence(orgItemId, model, settings);
 			}
 
-			model.ExcludeFromServerAdminReportVisible = loggedUserRole == UserRoleUi.Admin;
+			model.ExcludeFromServerAdminReportVisible = loggedUserRole == UserRoleUi.Administrator;
 			model.OtherSettingsVisible =
 				await GroupsContains("Exchange", packageId) &&
 				await GroupsContains("MicrosoftOnlineServices", packageId);
@@ -348,9 +348,9 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 			model.IsTenantOnPremiseSyncEnabled = settings.IsTenantOnPremiseSyncEnabled;
 			model.O365PasswordSync = settings.SyncPasswords;
 			model.FullQuotaSubscription = settings.FullQuotaSubscription;
-			model.FullQuotaSubscriptionVisible = userRole == UserRoleUi.Admin;
-			model.UnbindCustomerIdVisible = userRole == UserRoleUi.Admin;
-			model.RegenerateApiCredVisible = userRole == UserRoleUi.Admin;
+			model.FullQuotaSubscriptionVisible = userRole == UserRoleUi.Administrator;
+			model.UnbindCustomerIdVisible = userRole == UserRoleUi.Administrator;
+			model.RegenerateApiCredVisible = userRole == UserRoleUi.Administrator;
 			model.AppPermissionsReadOnly = settings.AppPermissionsReadOnly;
 			model.AppPermissionsAllowUserManagement = settings.AppPermissionsAllowUserManagement;
 			model.SyncAdminUnits = settings.SyncAdministrativeUnits;

@@ -209,7 +209,7 @@ public class LinkedDocuments : ComponentBase
 
         // Owners get per-type tag actions, and asset tags only when the assets policy is on; any
         // other role, or an unknown user, gets only peer tags.
-        if (_user?.Role != UserRoleUi.Owner)
+        if (_user?.Role != UserRoleUi.Administrator)
         {
             actionTypes.Add(TableActionType.AddPeersTag);
             actionTypes.Add(TableActionType.DeletePeersTag);

@@ -53,7 +53,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
             builder.AddComponentParameter(7, "ShowInPanel", false);
             builder.AddComponentParameter(8, "ShowPager", ModernLayout);
             builder.AddComponentParameter(9, "ShowPageSize", ModernLayout);
-            builder.AddComponentParameter(10, "DefaultPageSize", SimpleTablePageSize.Ten);
+            builder.AddComponentParameter(10, "DefaultPageSize", SimpleTablePageSize.Size10);
             // Sequence numbers inside the nested fragments carry on from the outer ones (12-27
             // here, 29-67 for columns). They must stay fixed literals so the renderer's diffing
             // can match frames between renders.

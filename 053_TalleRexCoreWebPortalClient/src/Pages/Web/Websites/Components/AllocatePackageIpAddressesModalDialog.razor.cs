@@ -166,7 +166,7 @@ public partial class AllocatePackageIpAddressesModalDialog
             return;
         }
 
-        var selectedCount = Model.AllocateMethod == IpAddressAllocateMethodUi.Select
+        var selectedCount = Model.AllocateMethod == IpAddressAllocateMethodUi.List
           ? Model.SelectedAddressIds.Length
           : Model.AmountOfRandomAddresses;
         // For the Random method the number input has Min and Max, but a typed value can still fall

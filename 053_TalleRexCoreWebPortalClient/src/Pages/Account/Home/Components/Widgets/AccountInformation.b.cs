@@ -42,7 +42,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
         /// <summary>
         /// Hidden for owner accounts and for the logged user's own effective account.
         /// </summary>
-        private bool _isCreateSpaceButtonVisible => _selectedUser != null && _loggedUser != null && _selectedUser.Role != UserRoleUi.Owner && _selectedUser.UserId != _loggedUser.EffectiveUserId;
+        private bool _isCreateSpaceButtonVisible => _selectedUser != null && _loggedUser != null && _selectedUser.Role != UserRoleUi.Administrator && _selectedUser.UserId != _loggedUser.EffectiveUserId;
 
         /// <summary>
         /// Shown only to owners and managers, and never for their own effective account.
@@ -51,7 +51,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
 
             _selectedUser != null && _loggedUser != null && _loggedUser.EffectiveUserId != _selectedUser.UserId &&
 
-            _loggedUser.Role is UserRoleUi.Owner or UserRoleUi.Manager;
+            _loggedUser.Role is UserRoleUi.Administrator or UserRoleUi.Manager;
 
         private bool _isAccountDataVisible = true;
 

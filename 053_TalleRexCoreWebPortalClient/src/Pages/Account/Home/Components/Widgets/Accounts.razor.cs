@@ -66,7 +66,7 @@ public class Accounts : WidgetBase, IDisposable
 
     private readonly UserRoleUi[] _userRoles = new[]
     {
-        UserRoleUi.Admin, UserRoleUi.Member
+        UserRoleUi.Administrator, UserRoleUi.Customer
     };
 
     private UsersSummary _usersSummary;

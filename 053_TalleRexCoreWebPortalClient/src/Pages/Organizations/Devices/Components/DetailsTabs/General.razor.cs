@@ -39,7 +39,7 @@ public partial class General : ComponentBase, IAsyncDisposable
     private bool _liveTelemetryConfigured => _liveTelemetryProblem == null;
 
     private bool CanConfigureTelemetry =>
-        _user?.Role == Dto.Users.UserRoleUi.SystemAdministrator;
+        _user?.Role == Dto.Users.UserRoleUi.Administrator;
 
     protected override async Task OnInitializedAsync()
     {

@@ -43,7 +43,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
         private ModalDialog _showUserLessKeyDialog = null!;
         private string? _userLessCredentialsUserName;
         private string? _userLessCredentialsKey;
-        private UserlessKeyLifetimeUi? _lifetime = UserlessKeyLifetimeUi.OneWeek;
+        private UserlessKeyLifetimeUi? _lifetime = UserlessKeyLifetimeUi.Week;
         private TimeSpan _userLessCredentialsKeyAlertExpires;
         private static readonly List<DropdownSelectorItem<UserlessKeyLifetimeUi?>> _lifetimeItems = [.. Enum.GetValues<UserlessKeyLifetimeUi>().Select(x => new DropdownSelectorItem<UserlessKeyLifetimeUi?>(x, x.Localize()))];
         private System.Timers.Timer? aTimer;

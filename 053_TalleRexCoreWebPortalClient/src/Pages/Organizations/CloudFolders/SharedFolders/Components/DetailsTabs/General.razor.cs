@@ -186,7 +186,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
 
                     // Share settings are pushed only for client admins, matching the UNC path and
                     // full name fields that are shown only to them.
-                    if (_user?.Role == UserRoleUi.ClientAdmin)
+                    if (_user?.Role == UserRoleUi.Customer)
                     {
                         await EnterpriseStorageFoldersController.SetEsFolderShareSettings(OrgItemId, _folder);
                     }
@@ -331,7 +331,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
             AddEditorFor(builder, 53, () => _folder.Url,
                 editor => AddReadOnlyTextInput(editor, 56, _folder.Url));
 
-            if (_user?.Role == UserRoleUi.ClientAdmin)
+            if (_user?.Role == UserRoleUi.Customer)
             {
                 AddEditorFor(builder, 59, () => _folder.UncPath,
                     editor => AddReadOnlyTextInput(editor, 62, _folder.UncPath));

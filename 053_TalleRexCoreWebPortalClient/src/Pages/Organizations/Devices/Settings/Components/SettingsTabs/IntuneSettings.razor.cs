@@ -62,7 +62,7 @@ public class IntuneSettings : IntuneSettingsBase
             if (Settings?.IntuneSettings?.Value != null)
             {
                 var settings = await Controller.LoadTemplateIntuneCatalogSettings(Settings.IntuneSettings.Value,
-                    IntuneSettingsPlatformTypeUi.Windows10And11);
+                    IntuneSettingsPlatformTypeUi.Windows);
                 _intuneCatalogSettings = new List<IntuneSettingUi>(settings);
                 _intuneSettingsByCategory = [.. _intuneCatalogSettings.GroupBy(s => s.Category)];
                 // Dependent settings are requested only when the template already has catalog
@@ -98,7 +98,7 @@ public class IntuneSettings : IntuneSettingsBase
         try
         {
             _isLoading = true;
-            var importedSettings = await Controller.LoadIntuneCatalogSettingsFromFile(_fileData, IntuneSettingsPlatformTypeUi.Windows10And11);
+            var importedSettings = await Controller.LoadIntuneCatalogSettingsFromFile(_fileData, IntuneSettingsPlatformTypeUi.Windows);
             await ProcessImportedSettings(importedSettings);
         }
         catch (Exception ex)
@@ -271,7 +271,7 @@ public class IntuneSettings : IntuneSettingsBase
         {
             _isLoading = true;
             var importedSettings = await Controller.LoadIntuneCatalogSettingsFromTemplates(
-                templates.Select(t => t.Id).ToArray(), IntuneSettingsPlatformTypeUi.Windows10And11);
+                templates.Select(t => t.Id).ToArray(), IntuneSettingsPlatformTypeUi.Windows);
             await ProcessImportedSettings(importedSettings);
         }
         catch (Exception ex)
@@ -468,7 +468,7 @@ public class IntuneSettings : IntuneSettingsBase
         {
             _isLoading = true;
             var importedSettings = await Controller.LoadIntuneCatalogSettingsFromBaselineTemplates(
-                IntuneSettingsPlatformTypeUi.Windows10And11);
+                IntuneSettingsPlatformTypeUi.Windows);
             await ProcessImportedSettings(importedSettings);
         }
         catch (Exception ex)
@@ -680,7 +680,7 @@ public class IntuneSettings : IntuneSettingsBase
             if (OrgItemId != null)
             {
                 __builder.OpenComponent<IntuneDevicesProfiles>(30);
-                __builder.AddComponentParameter(31, "Platform", IntuneSettingsPlatformTypeUi.Windows10And11);
+                __builder.AddComponentParameter(31, "Platform", IntuneSettingsPlatformTypeUi.Windows);
                 __builder.AddComponentParameter(32, "ImportClicked", EventCallback.Factory.Create<ImportedIntuneSettingsUi>(this, OnProfileImported));
                 __builder.AddComponentParameter(33, "OrgItemId", OrgItemId.Value);
                 __builder.AddComponentReferenceCapture(34, value => _existingProfiles = (IntuneDevicesProfiles)value);
@@ -764,14 +764,14 @@ public class IntuneSettings : IntuneSettingsBase
             __builder.CloseComponent();
 
             __builder.OpenComponent<IntuneSettingsSelector>(89);
-            __builder.AddComponentParameter(90, "Platform", IntuneSettingsPlatformTypeUi.Windows10And11);
+            __builder.AddComponentParameter(90, "Platform", IntuneSettingsPlatformTypeUi.Windows);
             __builder.AddComponentParameter(91, "TemplateId", TemplateId);
             __builder.AddComponentParameter(92, "AddSelectedClicked", EventCallback.Factory.Create<IntuneSettingUi[]>(this, OnIntuneSettingsSelected));
             __builder.AddComponentReferenceCapture(93, value => _intuneSettingsSelector = (IntuneSettingsSelector)value);
             __builder.CloseComponent();
 
             __builder.OpenComponent<IntuneTemplatesSelector>(94);
-            __builder.AddComponentParameter(95, "Platform", IntuneSettingsPlatformTypeUi.Windows10And11);
+            __builder.AddComponentParameter(95, "Platform", IntuneSettingsPlatformTypeUi.Windows);
             __builder.AddComponentParameter(96, "AddSelectedClicked", EventCallback.Factory.Create<IntuneDeviceTemplateUi[]>(this, OnIntuneTemplatesSelected));
             __builder.AddComponentReferenceCapture(97, value => _intuneTemplatesSelector = (IntuneTemplatesSelector)value);
             __builder.CloseComponent();
