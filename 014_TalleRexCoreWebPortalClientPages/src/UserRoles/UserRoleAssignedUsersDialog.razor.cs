@@ -797,7 +797,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.UserRo
         }
 
         /// <summary>
-        /// Treats NotAssigned the same as NotChecked for the summary count and the explaining note.
+        /// Treats None (no roles assigned) the same as NotChecked for the summary count and the explaining note.
         /// </summary>
         private static bool IsNotChecked(UserRolesStatusUi status)
         {

@@ -71,9 +71,9 @@ public class UsersService(
         var settings = await userSettingsService.GetUserSettings<DisplayPolicyUi>(userId, UserSettings.DISPLAY_PREFS);
         var itemsPerPage = settings.GridItemsPerPage;
         // Stored values that match an ItemsPerPage member are used as they are. Anything else is
-        // mapped to the nearest size: 30 becomes PerPage25 and 100 becomes PerPage50, because
+        // mapped to the nearest size: 30 becomes TwentyFive and 100 becomes Fifty, because
         // there is no larger size in this mapping. Values below 20, including zero and negatives,
-        // become PerPage10.
+        // become Ten.
         if (Enum.IsDefined(typeof(ItemsPerPage), itemsPerPage)) return (ItemsPerPage)itemsPerPage;
 
         return itemsPerPage switch
@@ -103,7 +103,7 @@ public class UsersService(
             throw ApiExceptionHelper.CreateApiException(result);
         }
 
-        // A missing page-size choice is stored as PerPage10, the same fallback GetItemPerPage
+        // A missing page-size choice is stored as Ten, the same fallback GetItemPerPage
         // uses, so the two stay consistent.
         await userSettingsService.UpdateUserSettings(model.UserId, UserSettings.DISPLAY_PREFS, new DisplayPolicyUi
         {
