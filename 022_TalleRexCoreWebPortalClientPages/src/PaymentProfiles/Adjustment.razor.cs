@@ -73,7 +73,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.PaymentProfiles
             {
                 Id = RecordId,
                 UserId = UserId,
-                AdjustmentType = AdjustmentType.Add
+                AdjustmentType = AdjustmentType.Credit
             };
         }
 

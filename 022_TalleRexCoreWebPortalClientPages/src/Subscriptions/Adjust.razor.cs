@@ -52,7 +52,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
             _currentBalance = await EcommerceController.GetSubscriptionBalance(UserId, RecordId);
             // The model is created only after the balance is fetched, and the markup shows a
             // spinner until _model is set, so the form never renders against a missing balance.
-            _model = new AdjustmentModel { Id = RecordId, UserId = UserId, AdjustmentType = AdjustmentType.Removing }; // по умолчанию снимаем деньги
+            _model = new AdjustmentModel { Id = RecordId, UserId = UserId, AdjustmentType = AdjustmentType.Debit }; // по умолчанию снимаем деньги
         }
 
         private void Back()

@@ -100,7 +100,7 @@ public class OfflinePayment : ComponentBase
             UserId = UserId,
             SubscriptionId = RecordId,
             PaymentProfileId = _canRecordPayments ? -(int)TransactionTypeUi.AddFinancialRecord : _paymentProfiles?.FirstOrDefault()?.Key ?? 0,
-            TransactionType = _canRecordPayments ? TransactionTypeUi.AddFinancialRecord : TransactionTypeUi.CashPayment
+            TransactionType = _canRecordPayments ? TransactionTypeUi.AddFinancialRecord : TransactionTypeUi.OfflinePayment
         };
     }
 
@@ -249,7 +249,7 @@ public class OfflinePayment : ComponentBase
         _model.PaymentProfileId = paymentProfileId;
         // A negative key maps back to its TransactionTypeUi by negation. Any positive key is a
         // real profile and is recorded as a cash payment.
-        _model.TransactionType = paymentProfileId < 0 ? (TransactionTypeUi)Enum.ToObject(typeof(TransactionTypeUi), -paymentProfileId) : TransactionTypeUi.CashPayment;
+        _model.TransactionType = paymentProfileId < 0 ? (TransactionTypeUi)Enum.ToObject(typeof(TransactionTypeUi), -paymentProfileId) : TransactionTypeUi.OfflinePayment;
         // The check number belongs only to add-financial-record, so it is cleared when the user
         // switches away and it is not submitted with another type.
         if(_model.TransactionType != TransactionTypeUi.AddFinancialRecord)

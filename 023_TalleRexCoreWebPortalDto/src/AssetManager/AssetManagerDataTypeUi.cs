@@ -15,11 +15,6 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         MultiLineTextField,
         Date,
         Image,
-        Email,
-        Bool = CheckBox,
-        DateTime = Date,
-        Phone = PhoneNumber,
-        Text = TextField,
-        TextArea = MultiLineTextField,
+        Email
     }
 }

@@ -9,6 +9,5 @@ public enum ServiceWatchDateRangePeriod
     Last7Days = 1,
     Last30Days = 2,
     Last6Months = 3,
-    ThisYear = 4,
-    YearToDate = ThisYear,
+    ThisYear = 4
 }

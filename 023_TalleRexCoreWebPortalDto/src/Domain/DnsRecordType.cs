@@ -40,17 +40,5 @@ public enum DnsRecordType : int
     CDNSKEY = 29,
     DNAME = 30,
     HINFO = 31,
-    Spf,
-    Aaaa = AAAA,
-    Ns = NS,
-    Mx = MX,
-    Srv = SRV,
-    Caa = CAA,
-    Ptr = PTR,
-    Cert = CERT,
-    Ds = DS,
-    Sshfp = SSHFP,
-    Tlsa = TLSA,
-    Uri = URI,
-    Openpgpkey = OPENPGPKEY,
+    Spf
 }

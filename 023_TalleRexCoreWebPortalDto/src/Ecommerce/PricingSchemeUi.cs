@@ -9,8 +9,6 @@ public enum PricingSchemeUi
     Volume = 1,
     Tiered = 2,
     Stairstep = 3,
-    /// <summary>A fixed price per unit: the unit pricing scheme.</summary>
-    Fixed = UnitPricing,
     /// <summary>The band price times the quantity (EcommerceHelper.GetPrice); the server holds no such scheme.</summary>
     Calculated = 4
 }

@@ -7,11 +7,6 @@ public enum FolderPermissionType
 {
 	ReadOnly = 11,
 	ReadWrite = 12,
-	// The names the cloud folder mappers use.
-	Read = ReadOnly,
-	Change = ReadWrite,
-	// The cloud folder section of a new mailbox (061) names the read-write access Editor.
-	Editor = ReadWrite,
 	ApplyToLabelAndItemPermissions,
 	ReplaceAccountsPermissions,
 }

@@ -13,6 +13,5 @@ public enum UrlRewriteConditionGroupingTypesUi
     /// <summary>
     /// Gets or sets a value that indicates that URL Rewrite module should match any of the provided conditions.
     /// </summary>
-    MatchAny = 1,
-    All = MatchAll,
+    MatchAny = 1
 }

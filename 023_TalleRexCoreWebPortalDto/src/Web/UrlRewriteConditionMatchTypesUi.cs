@@ -10,7 +10,5 @@ public enum UrlRewriteConditionMatchTypesUi
     IsDirectory = 2,
     IsNotDirectory = 3,
     IsPattern = 4,
-    IsNotPattern = 5,
-    Pattern = IsPattern,
-    NegativePattern = IsNotPattern,
+    IsNotPattern = 5
 }

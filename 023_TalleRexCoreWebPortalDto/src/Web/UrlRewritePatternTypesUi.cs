@@ -9,6 +9,5 @@ public enum UrlRewritePatternTypesUi
 
     Wildcard = 1,
 
-    ExactMatch = 2,
-    Regex = ECMAScript,
+    ExactMatch = 2
 }

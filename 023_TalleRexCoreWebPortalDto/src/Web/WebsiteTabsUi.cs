@@ -19,7 +19,5 @@ public enum WebsiteTabsUi
     Ssl = 11,
     AntiVirus = 12,
     WordPress = 13,
-    IPAccess = 14,
-    // The name the website pointer pages use.
-    WebsitePointer = WebsitePointers
+    IPAccess = 14
 }

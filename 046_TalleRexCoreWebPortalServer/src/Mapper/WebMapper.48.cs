@@ -111,15 +111,15 @@ public static partial class WebMapper
     public static partial TalleRex.Core.WebPortal.Dto.EnterpriseStorage.CloudFolderReportModel ToCloudFolderReportModel(TalleRex.Core.WebPortal.Dto.EnterpriseStorage.ReportScheduleModel source);
 
     /// <summary>
-    /// Maps back-end access strings to screen values: "Read-Only" to Read, "Read-Write" to Change,
+    /// Maps back-end access strings to screen values: "Read-Only" to ReadOnly, "Read-Write" to ReadWrite,
     /// anything else, null included, to null.
     /// </summary>
     private static TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType? GetFolderPermissionType(string type)
     {
         return (type) switch
         {
-            "Read-Only" => TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.Read,
-            "Read-Write" => TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.Change,
+            "Read-Only" => TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.ReadOnly,
+            "Read-Write" => TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.ReadWrite,
             _ => null
         };
     }
@@ -131,8 +131,8 @@ public static partial class WebMapper
     {
         return type switch
         {
-            TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.Read => "Read-Only",
-            TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.Change => "Read-Write",
+            TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.ReadOnly => "Read-Only",
+            TalleRex.Core.WebPortal.Dto.EnterpriseStorage.FolderPermissionType.ReadWrite => "Read-Write",
             _ => ""
         };
     }

@@ -9,7 +9,5 @@ public enum PasswordViewTab
     History = 1,
     ShareHistory = 2,
     Logs = 3,
-    Notes = 4,
-    View = General,
-    PasswordHistory = History,
+    Notes = 4
 }

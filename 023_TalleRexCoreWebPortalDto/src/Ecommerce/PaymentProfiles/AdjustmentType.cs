@@ -6,8 +6,5 @@ namespace TalleRex.Core.WebPortal.Dto.Ecommerce.PaymentProfiles;
 public enum AdjustmentType
 {
 	Debit = 0,
-	Credit = 1,
-	// Add puts money on the balance (Credit); Removing takes it off (Debit).
-	Add = Credit,
-	Removing = Debit
+	Credit = 1
 }

@@ -7,7 +7,6 @@ public enum SubscriptionStatus
 {
     Active = 0,
     Cancelled = 1,
-    Canceled = Cancelled,
     // All is the list filter that takes every status.
     All = 2
 }

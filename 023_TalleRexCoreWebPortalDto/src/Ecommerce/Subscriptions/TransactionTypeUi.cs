@@ -16,9 +16,8 @@ public enum TransactionTypeUi
     Check = 8,
     WireTransfer = 9,
     Removal = 10,
-    /// <summary>A financial record added by hand (Offline payment); CashPayment is an offline payment.</summary>
+    /// <summary>A financial record added by hand (Offline payment).</summary>
     AddFinancialRecord = 11,
-    CashPayment = OfflinePayment,
     /// <summary>Payment kinds the portal names (receipts are shown for them); the server holds none of them.</summary>
     AdvancePayment = 12,
     DownPayment = 13,

@@ -8,7 +8,5 @@ public enum PostingModeUi
     MembersCanPost = 0,
     AnyoneCanPost = 1,
     PasswordProtectedPosting = 2,
-    ModeratorCanPost = 3,
-    // the name the hMailServer editors give it
-    PasswordProtectedPost = PasswordProtectedPosting
+    ModeratorCanPost = 3
 }

@@ -7,8 +7,5 @@ public enum ReplyToUi
 {
     RepliesToList = 0,
     RepliesToSender = 1,
-    RepliesToModerator = 2,
-    // the names the SmarterMail editors give them
-    ReplyToList = RepliesToList,
-    ReplyToSender = RepliesToSender
+    RepliesToModerator = 2
 }

@@ -264,8 +264,8 @@ public partial class DnsRecords : ComponentBase
         return _dnsRecordDto?.RecordType switch
         {
             DnsRecordType.A => LocalizationHelper.Localize<DnsRecords>(this, "IpV4"),
-            DnsRecordType.Aaaa => LocalizationHelper.Localize<DnsRecords>(this, "IpV6"),
-            DnsRecordType.Srv => LocalizationHelper.Localize<DnsRecords>(this, "HostOffer"),
+            DnsRecordType.AAAA => LocalizationHelper.Localize<DnsRecords>(this, "IpV6"),
+            DnsRecordType.SRV => LocalizationHelper.Localize<DnsRecords>(this, "HostOffer"),
             _ => LocalizationHelper.Localize<DnsRecords>(this, "RecordData")
         };
     }

@@ -76,8 +76,8 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Server
             return GlobalDnsRecord?.RecordType switch
             {
                 DnsRecordType.A => this.Localize("IpV4"),
-                DnsRecordType.Aaaa => this.Localize("IpV6"),
-                DnsRecordType.Srv => this.Localize("HostOffer"),
+                DnsRecordType.AAAA => this.Localize("IpV6"),
+                DnsRecordType.SRV => this.Localize("HostOffer"),
                 _ => this.Localize("RecordData")
             };
         }
@@ -107,7 +107,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Server
 
                     // The IP picker appears only for A and AAAA records and writes IpAddressId,
                     // next to the free-text data field.
-                    if (GlobalDnsRecord.RecordType == DnsRecordType.A || GlobalDnsRecord.RecordType == DnsRecordType.Aaaa)
+                    if (GlobalDnsRecord.RecordType == DnsRecordType.A || GlobalDnsRecord.RecordType == DnsRecordType.AAAA)
                     {
                         childBuilder.OpenComponent<SelectIPAddress>(21);
                         childBuilder.AddComponentParameter(22, "ServerId", ServerId);
@@ -124,7 +124,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Server
 
                 // MX and SRV fields are rendered only for their own record type; the values of
                 // other types stay on the record and are not cleared when the type changes.
-                if (GlobalDnsRecord.RecordType == DnsRecordType.Mx)
+                if (GlobalDnsRecord.RecordType == DnsRecordType.MX)
                 {
                     builder.OpenComponent<EditorWithLabel>(28);
                     builder.AddComponentParameter(29, "Label", this.Localize("MXPriority"));
@@ -142,7 +142,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Server
                     builder.CloseComponent();
                 }
 
-                if (GlobalDnsRecord.RecordType == DnsRecordType.Srv)
+                if (GlobalDnsRecord.RecordType == DnsRecordType.SRV)
                 {
                     builder.OpenComponent<EditorWithLabel>(36);
                     builder.AddComponentParameter(37, "Label", this.Localize("SRVPriority"));

@@ -33,7 +33,7 @@ public partial class CloudFoldersSection : ComponentBase
     /// Access type is held as its localized text, and that text is both the Select2 value and what
     /// PopulateModel writes to the model.
     /// </summary>
-    private string _selectedFolderAccessType = LocalizationHelper.Localize(FolderPermissionType.Editor);
+    private string _selectedFolderAccessType = LocalizationHelper.Localize(FolderPermissionType.ReadWrite);
     private FolderQuotaType _selectedFolderQuotaType = FolderQuotaType.Warning;
     private CloudFolderOption _selectedFolderOption;
     private string[] _selectedFolders = [];

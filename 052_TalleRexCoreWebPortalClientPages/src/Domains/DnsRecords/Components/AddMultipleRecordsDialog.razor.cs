@@ -255,7 +255,7 @@ public class AddMultipleRecordsDialog : ComponentBase
     {
         // These types get a one-line input. All other types, including TXT and the structured
         // provider types, get a two-row text area for longer data.
-        if (record.RecordType is DnsRecordType.A or DnsRecordType.Aaaa or DnsRecordType.Caa or DnsRecordType.Uri)
+        if (record.RecordType is DnsRecordType.A or DnsRecordType.AAAA or DnsRecordType.CAA or DnsRecordType.URI)
         {
             builder.OpenComponent<TextInput<string>>(0);
             builder.AddComponentParameter(1, "Class", "form-control");
@@ -293,19 +293,19 @@ public class AddMultipleRecordsDialog : ComponentBase
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", "dmd-extra");
 
-        if (record.RecordType == DnsRecordType.Mx)
+        if (record.RecordType == DnsRecordType.MX)
         {
             AddNumberEditor(builder, 2, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "MxPriorityLabel"), record.MxPriority, value => record.MxPriority = value);
         }
 
-        if (record.RecordType == DnsRecordType.Srv)
+        if (record.RecordType == DnsRecordType.SRV)
         {
             AddNumberEditor(builder, 3, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SrvPriorityLabel"), record.SrvPriority, value => record.SrvPriority = value);
             AddNumberEditor(builder, 4, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SrvWeightLabel"), record.SrvWeight, value => record.SrvWeight = value);
             AddNumberEditor(builder, 5, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SrvPortLabel"), record.SrvPort, value => record.SrvPort = value);
         }
 
-        if (record.RecordType == DnsRecordType.Caa)
+        if (record.RecordType == DnsRecordType.CAA)
         {
             builder.OpenComponent<EditorWithLabel>(6);
             builder.AddComponentParameter(7, "Label", LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "CaaTagLabel"));
@@ -393,7 +393,7 @@ public class AddMultipleRecordsDialog : ComponentBase
         {
             // Removal has to happen before sorting. AddRecordTypeIfMissing never adds NS, so it
             // cannot come back.
-            _recordTypes.RemoveAll(x => x.Key == DnsRecordType.Ns);
+            _recordTypes.RemoveAll(x => x.Key == DnsRecordType.NS);
         }
 
         if (_isCloudflareDns)
@@ -405,12 +405,12 @@ public class AddMultipleRecordsDialog : ComponentBase
     }
 
     private static bool IsCloudflareProxyEligible(DnsRecordUi record)
-        => record.RecordType is DnsRecordType.A or DnsRecordType.Aaaa or DnsRecordType.Cname;
+        => record.RecordType is DnsRecordType.A or DnsRecordType.AAAA or DnsRecordType.Cname;
 
     private static bool IsCloudflareStructuredOptionsSupported(DnsRecordUi record)
         => record.RecordType is DnsRecordType.Svcb or DnsRecordType.Https or DnsRecordType.Loc
-            or DnsRecordType.CloudflareSpf or DnsRecordType.Dnskey or DnsRecordType.Ds
-            or DnsRecordType.Tlsa or DnsRecordType.Sshfp or DnsRecordType.Sspfp
+            or DnsRecordType.CloudflareSpf or DnsRecordType.Dnskey or DnsRecordType.DS
+            or DnsRecordType.TLSA or DnsRecordType.SSHFP or DnsRecordType.Sspfp
             or DnsRecordType.Naptr or DnsRecordType.Csync;
 
     private static bool IsProxied(DnsRecordUi record)
@@ -478,13 +478,13 @@ public class AddMultipleRecordsDialog : ComponentBase
     private void InitDropdownValues()
     {
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.A, "A"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Aaaa, "AAAA"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Mx, "MX"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Ns, "NS"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.AAAA, "AAAA"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.MX, "MX"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.NS, "NS"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Txt, "TXT"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Cname, "CNAME"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Srv, "SRV"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Caa, "CAA"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.SRV, "SRV"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.CAA, "CAA"));
 
         // The keys are the raw CAA tag values stored on the record. Only the displayed text is
         // localized.
@@ -499,15 +499,15 @@ public class AddMultipleRecordsDialog : ComponentBase
         AddRecordTypeIfMissing(DnsRecordType.Loc);
         AddRecordTypeIfMissing(DnsRecordType.Svcb);
         AddRecordTypeIfMissing(DnsRecordType.Https);
-        AddRecordTypeIfMissing(DnsRecordType.Tlsa);
+        AddRecordTypeIfMissing(DnsRecordType.TLSA);
         AddRecordTypeIfMissing(DnsRecordType.Csync);
         AddRecordTypeIfMissing(DnsRecordType.Dnskey);
-        AddRecordTypeIfMissing(DnsRecordType.Ds);
+        AddRecordTypeIfMissing(DnsRecordType.DS);
         AddRecordTypeIfMissing(DnsRecordType.CloudflareSpf);
-        AddRecordTypeIfMissing(DnsRecordType.Sshfp);
+        AddRecordTypeIfMissing(DnsRecordType.SSHFP);
         AddRecordTypeIfMissing(DnsRecordType.Sspfp);
         AddRecordTypeIfMissing(DnsRecordType.Naptr);
-        AddRecordTypeIfMissing(DnsRecordType.Uri);
+        AddRecordTypeIfMissing(DnsRecordType.URI);
     }
 
     private void AddRecordTypeIfMissing(DnsRecordType type)
@@ -695,7 +695,7 @@ public class AddMultipleRecordsDialog : ComponentBase
                     return new ValidationErrorInfo { ColumnIndex = 2, Error = ValidationError.InvalidIp };
                 }
                 break;
-            case DnsRecordType.Aaaa:
+            case DnsRecordType.AAAA:
                 if (!IPAddress.TryParse(record.RecordData, out var ipAddress6) || ipAddress6.AddressFamily != AddressFamily.InterNetworkV6)
                 {
                     return new ValidationErrorInfo { ColumnIndex = 2, Error = ValidationError.InvalidIp };

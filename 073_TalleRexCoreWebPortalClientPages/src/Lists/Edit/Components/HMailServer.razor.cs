@@ -55,7 +55,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                 content.AddComponentParameter(4, "Class", "styled-as-input");
                 // Both moderated and password posting are hidden here, so the moderator address
                 // field never appears in this panel.
-                content.AddComponentParameter(5, "ExcludeArray", new[] { PostingModeUi.ModeratorCanPost, PostingModeUi.PasswordProtectedPost });
+                content.AddComponentParameter(5, "ExcludeArray", new[] { PostingModeUi.ModeratorCanPost, PostingModeUi.PasswordProtectedPosting });
                 content.AddComponentParameter(6, "Value", _mailList.PostingMode);
                 content.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<PostingModeUi?>(this, value => _mailList.PostingMode = value));
                 content.CloseComponent();

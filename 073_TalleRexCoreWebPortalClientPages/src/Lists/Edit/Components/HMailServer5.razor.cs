@@ -50,7 +50,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                 content.AddComponentParameter(4, "Class", "styled-as-input");
                 // Only password posting is hidden; choosing ModeratorCanPost shows the moderator
                 // field below.
-                content.AddComponentParameter(5, "ExcludeArray", new[] { PostingModeUi.PasswordProtectedPost });
+                content.AddComponentParameter(5, "ExcludeArray", new[] { PostingModeUi.PasswordProtectedPosting });
                 content.AddComponentParameter(6, "Value", _mailList.PostingMode);
                 content.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<PostingModeUi?>(this, value => _mailList.PostingMode = value));
                 content.CloseComponent();

@@ -52,7 +52,7 @@ public partial class SmarterMail50 : MailEditControlBase, IMailListEditControl
     {
         if (_mailList is not null)
         {
-            _mailList.ReplyToMode = replyToList ? ReplyToUi.ReplyToList : ReplyToUi.ReplyToSender;
+            _mailList.ReplyToMode = replyToList ? ReplyToUi.RepliesToList : ReplyToUi.RepliesToSender;
         }
     }
 }

@@ -82,7 +82,7 @@ public class SmarterMail60 : MailEditControlBase, IMailListEditControl
     {
         if (_mailList is not null)
         {
-            _mailList.ReplyToMode = replyToList ? ReplyToUi.ReplyToList : ReplyToUi.ReplyToSender;
+            _mailList.ReplyToMode = replyToList ? ReplyToUi.RepliesToList : ReplyToUi.RepliesToSender;
         }
     }
 
@@ -160,7 +160,7 @@ public class SmarterMail60 : MailEditControlBase, IMailListEditControl
         builder.OpenComponent<CheckBox>(92);
         builder.AddComponentParameter(93, "Label", LocalizationHelper.Localize(this, "ReplyToList"));
         // Only ReplyToList shows as checked, so any other mode appears unchecked.
-        builder.AddComponentParameter(94, "Checked", _mailList.ReplyToMode == ReplyToUi.ReplyToList);
+        builder.AddComponentParameter(94, "Checked", _mailList.ReplyToMode == ReplyToUi.RepliesToList);
         builder.AddComponentParameter(95, "CheckedChanged", EventCallback.Factory.Create<bool>(this, ReplyToModeChanged));
         builder.CloseComponent();
         builder.CloseElement();

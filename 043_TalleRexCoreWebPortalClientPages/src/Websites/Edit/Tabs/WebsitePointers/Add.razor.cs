@@ -140,7 +140,7 @@ public partial class Add : ComponentBase
     private void RedirectBack()
     {
         Nav.NavigateTo(UrlInfo.BuildUrl(Control.SpaceWebSites_EditItem, packageId: PackageId,
-            queryParams: new() { [QueryParam.Websites_ItemId] = WebsiteId.ToString(), [new("tab")] = WebsiteTabsUi.WebsitePointer.ToString() }));
+            queryParams: new() { [QueryParam.Websites_ItemId] = WebsiteId.ToString(), [new("tab")] = WebsiteTabsUi.WebsitePointers.ToString() }));
     }
 
     [Inject]

@@ -187,8 +187,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Passwords.Component
         {
             return tab switch
             {
-                PasswordViewTab.View => Control.DocumentationPasswords_View,
-                PasswordViewTab.PasswordHistory => Control.DocumentationPasswords_History,
+                PasswordViewTab.General => Control.DocumentationPasswords_View,
+                PasswordViewTab.History => Control.DocumentationPasswords_History,
                 PasswordViewTab.ShareHistory => Control.DocumentationPasswords_ShareHistory,
                 PasswordViewTab.Logs => Control.DocumentationPasswords_Logs,
                 PasswordViewTab.Notes => Control.DocumentationPasswords_Notes,

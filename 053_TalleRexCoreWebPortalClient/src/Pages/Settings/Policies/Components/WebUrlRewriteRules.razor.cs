@@ -233,12 +233,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
             // them required to match.
             var newRule = new UrlRewriteRuleUi()
             {
-                MatchThePatternType = UrlRewritePatternTypesUi.Regex,
+                MatchThePatternType = UrlRewritePatternTypesUi.ECMAScript,
                 IgnoreCase = true,
                 ActionType = UrlRewriteActionTypesUi.Redirect,
                 AppendQueryString = true,
                 RedirectType = UrlRewriteRedirectTypesUi.Permanent,
-                ConditionGroupingType = UrlRewriteConditionGroupingTypesUi.All,
+                ConditionGroupingType = UrlRewriteConditionGroupingTypesUi.MatchAll,
                 Conditions = []
             };
             await _addEditRuleModal.OpenDialog(newRule, false);

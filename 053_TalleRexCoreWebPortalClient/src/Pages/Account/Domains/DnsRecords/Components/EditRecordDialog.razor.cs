@@ -122,7 +122,7 @@ public partial class EditRecordDialog
         if (_isCloudflareDns || _isAzureDns)
         {
             // Azure/CloudFlare does not allow NS records to be managed from DNS section.
-            _recordTypes.RemoveAll(x => x.Key == DnsRecordType.Ns);
+            _recordTypes.RemoveAll(x => x.Key == DnsRecordType.NS);
         }
 
         if (_isCloudflareDns)
@@ -156,17 +156,17 @@ public partial class EditRecordDialog
     private bool IsCloudflareStructuredOptionsSupported =>
         _isCloudflareDns
         && !_isRegistrarRecord
-        && (_selectedRecordType == DnsRecordType.Cert
-            || _selectedRecordType == DnsRecordType.Ds
+        && (_selectedRecordType == DnsRecordType.CERT
+            || _selectedRecordType == DnsRecordType.DS
             || _selectedRecordType == DnsRecordType.NAPTR
             || _selectedRecordType == DnsRecordType.SMIMEA
             || _selectedRecordType == DnsRecordType.SVCB
             || _selectedRecordType == DnsRecordType.HTTPS
-            || _selectedRecordType == DnsRecordType.Tlsa
-            || _selectedRecordType == DnsRecordType.Sshfp
-            || _selectedRecordType == DnsRecordType.Uri
+            || _selectedRecordType == DnsRecordType.TLSA
+            || _selectedRecordType == DnsRecordType.SSHFP
+            || _selectedRecordType == DnsRecordType.URI
             || _selectedRecordType == DnsRecordType.Spf
-            || _selectedRecordType == DnsRecordType.Ptr);
+            || _selectedRecordType == DnsRecordType.PTR);
 
    
 
@@ -224,7 +224,7 @@ public partial class EditRecordDialog
         // Restricted NS records can be viewed but not saved or deleted. The markup disables both
         // buttons and shows a warning when this flag is set.
         _isNsRecordRestricted = (_isCloudflareDns || _isAzureDns)
-            && _selectedRecordType == DnsRecordType.Ns
+            && _selectedRecordType == DnsRecordType.NS
             && !_isRegistrarRecord;
 
         StateHasChanged();
@@ -262,7 +262,7 @@ public partial class EditRecordDialog
         }
 
         _isNsRecordRestricted = (_isCloudflareDns || _isAzureDns)
-            && _selectedRecordType == DnsRecordType.Ns
+            && _selectedRecordType == DnsRecordType.NS
             && !_isRegistrarRecord;
 
         StateHasChanged();
@@ -275,11 +275,11 @@ public partial class EditRecordDialog
         _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.A, "A"));
         _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.AAAA, "AAAA"));
         _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.MX, "MX"));
-        _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.Ns, "NS"));
+        _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.NS, "NS"));
         _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.TXT, "TXT"));
         _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.CNAME, "CNAME"));
-        _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.Srv, "SRV"));
-        _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.Caa, "CAA"));
+        _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.SRV, "SRV"));
+        _recordTypes.Add(new DropdownItem<DnsRecordType>(DnsRecordType.CAA, "CAA"));
         
         _caaTagTypes.Add(new DropdownItem<CaaTagType>(CaaTagType.Issue, Loc["CaaTag_Issue"]));
         _caaTagTypes.Add(new DropdownItem<CaaTagType>(CaaTagType.Issuewild, Loc["CaaTag_Issuewild"]));
@@ -311,18 +311,18 @@ public partial class EditRecordDialog
     private void EnsureCloudflareRecordTypes()
     {
         // Cloudflare supports additional record types.
-        AddRecordTypeIfMissing(DnsRecordType.Cert);
-        AddRecordTypeIfMissing(DnsRecordType.Ds);
+        AddRecordTypeIfMissing(DnsRecordType.CERT);
+        AddRecordTypeIfMissing(DnsRecordType.DS);
         AddRecordTypeIfMissing(DnsRecordType.NAPTR);
         AddRecordTypeIfMissing(DnsRecordType.SMIMEA);
         AddRecordTypeIfMissing(DnsRecordType.SVCB);
         AddRecordTypeIfMissing(DnsRecordType.HTTPS);
-        AddRecordTypeIfMissing(DnsRecordType.Tlsa);
-        AddRecordTypeIfMissing(DnsRecordType.Sshfp);
-        AddRecordTypeIfMissing(DnsRecordType.Uri);
-        AddRecordTypeIfMissing(DnsRecordType.Openpgpkey);
+        AddRecordTypeIfMissing(DnsRecordType.TLSA);
+        AddRecordTypeIfMissing(DnsRecordType.SSHFP);
+        AddRecordTypeIfMissing(DnsRecordType.URI);
+        AddRecordTypeIfMissing(DnsRecordType.OPENPGPKEY);
         AddRecordTypeIfMissing(DnsRecordType.Spf);
-        AddRecordTypeIfMissing(DnsRecordType.Ptr);
+        AddRecordTypeIfMissing(DnsRecordType.PTR);
     }
 
     private void AddRecordTypeIfMissing(DnsRecordType type)
@@ -384,9 +384,9 @@ public partial class EditRecordDialog
         {
             DnsRecordType.A => Loc["Ipv4DataLabel"],
             DnsRecordType.AAAA => Loc["Ipv6DataLabel"],
-            DnsRecordType.Srv => Loc["SrvDataLabel"],
-            DnsRecordType.Caa => Loc["CaaDataLabel"],
-            DnsRecordType.Openpgpkey => Loc["OpenpgpkeyPublicKeyLabel"],
+            DnsRecordType.SRV => Loc["SrvDataLabel"],
+            DnsRecordType.CAA => Loc["CaaDataLabel"],
+            DnsRecordType.OPENPGPKEY => Loc["OpenpgpkeyPublicKeyLabel"],
             _ => Loc["RecordDataLabel"]
         };
     }
@@ -584,7 +584,7 @@ public partial class EditRecordDialog
             switch (_selectedRecordType)
             {
                 case DnsRecordType.SMIMEA:
-                case DnsRecordType.Tlsa:
+                case DnsRecordType.TLSA:
                     if (data.TryGetProperty("usage", out var usage) && usage.ValueKind == JsonValueKind.Number &&
                         data.TryGetProperty("selector", out var selector) && selector.ValueKind == JsonValueKind.Number &&
                         data.TryGetProperty("matching_type", out var matchingType) && matchingType.ValueKind == JsonValueKind.Number &&
@@ -596,7 +596,7 @@ public partial class EditRecordDialog
                         derived = $"{usage.GetInt32()} {selector.GetInt32()} {matchingType.GetInt32()} {certificate.GetString()}";
                     }
                     break;
-                case DnsRecordType.Sshfp:
+                case DnsRecordType.SSHFP:
                     if (data.TryGetProperty("algorithm", out var algorithm) && algorithm.ValueKind == JsonValueKind.Number &&
                         data.TryGetProperty("type", out var fpType) && fpType.ValueKind == JsonValueKind.Number &&
                         data.TryGetProperty("fingerprint", out var fingerprint) && fingerprint.ValueKind == JsonValueKind.String)
@@ -605,7 +605,7 @@ public partial class EditRecordDialog
                         derived = $"{algorithm.GetInt32()} {fpType.GetInt32()} {fingerprint.GetString()}";
                     }
                     break;
-                case DnsRecordType.Uri:
+                case DnsRecordType.URI:
                     if (data.TryGetProperty("priority", out var priority) && priority.ValueKind == JsonValueKind.Number &&
                         data.TryGetProperty("weight", out var weight) && weight.ValueKind == JsonValueKind.Number &&
                         data.TryGetProperty("target", out var target) && target.ValueKind == JsonValueKind.String)

@@ -25,7 +25,7 @@ public static class ServiceWatchDateRangeHelper
                 (today.AddDays(-29), today.AddDays(1)),
             ServiceWatchDateRangePeriod.Last6Months =>
                 (today.AddMonths(-6).Date, today.AddDays(1)),
-            ServiceWatchDateRangePeriod.YearToDate =>
+            ServiceWatchDateRangePeriod.ThisYear =>
                 (new DateTime(today.Year, 1, 1), today.AddDays(1)),
             _ =>
                 (today.AddDays(-29), today.AddDays(1))

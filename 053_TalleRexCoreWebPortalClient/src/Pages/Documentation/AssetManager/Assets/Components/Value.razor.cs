@@ -52,7 +52,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
                 {
                     // Any type not listed here renders an empty body with no editor; the tooltip
                     // is still rendered.
-                    if (ValueType == AssetManagerDataTypeUi.Text)
+                    if (ValueType == AssetManagerDataTypeUi.TextField)
                     {
                         body.OpenComponent<TextInput<string>>(5);
                         // AddValueBinding uses two sequence numbers (n and n+1). That is why each
@@ -69,7 +69,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
                         body.AddComponentParameter(12, "Disabled", Disabled);
                         body.CloseComponent();
                     }
-                    else if (ValueType == AssetManagerDataTypeUi.TextArea)
+                    else if (ValueType == AssetManagerDataTypeUi.MultiLineTextField)
                     {
                         body.OpenComponent<TextAreaInput>(13);
                         AddValueBinding(body, 14);
@@ -123,7 +123,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
                         body.AddComponentParameter(43, "Disabled", Disabled);
                         body.CloseComponent();
                     }
-                    else if (ValueType == AssetManagerDataTypeUi.Phone)
+                    else if (ValueType == AssetManagerDataTypeUi.PhoneNumber)
                     {
                         body.OpenComponent<PhoneInputExt>(44);
                         AddValueBinding(body, 45);

@@ -45,7 +45,7 @@ public class DevicePropertySelector : ComponentBase
 	{
 		arg = Nullable.GetUnderlyingType(arg) ?? arg;
 
-		if (assetDataType == AssetManagerDataTypeUi.Bool)
+		if (assetDataType == AssetManagerDataTypeUi.CheckBox)
 		{
 			return arg == typeof(bool);
 		}
@@ -71,7 +71,7 @@ public class DevicePropertySelector : ComponentBase
 					return false;
 			}
 		}
-		else if (assetDataType == AssetManagerDataTypeUi.DateTime)
+		else if (assetDataType == AssetManagerDataTypeUi.Date)
 		{
 			return arg == typeof(DateTime) || arg == typeof(DateTimeOffset);
 		}

@@ -67,7 +67,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite
 
             // New rows start as Pattern with IgnoreCase on, so their pattern and case inputs are
             // enabled.
-            _conditions.Add(new UrlRewriteConditionUi { MatchType = UrlRewriteConditionMatchTypesUi.Pattern, IgnoreCase = true });
+            _conditions.Add(new UrlRewriteConditionUi { MatchType = UrlRewriteConditionMatchTypesUi.IsPattern, IgnoreCase = true });
             await _table.Reload();
         }
 
@@ -112,6 +112,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite
         /// A null match type counts as disabled too.
         /// </summary>
         private static bool IsPatternDisabled(UrlRewriteConditionMatchTypesUi? conditionType) => 
-            conditionType != UrlRewriteConditionMatchTypesUi.Pattern && conditionType != UrlRewriteConditionMatchTypesUi.NegativePattern;
+            conditionType != UrlRewriteConditionMatchTypesUi.IsPattern && conditionType != UrlRewriteConditionMatchTypesUi.IsNotPattern;
     }
 }
