@@ -42,5 +42,6 @@ public enum ButtonStyle
     [Text("btn-secondary")] BoxedSecondary = Secondary,
     [Text("btn-danger")] BoxedDanger = Danger,
     [Text("btn-tertiary btn-ghost")] TertiaryGhost,
-    [Text("btn-transparent-on-hover")] TransparentOnHover
+    [Text("btn-transparent-on-hover")] TransparentOnHover,
+    [Text("btn-secondary btn-ghost")] SecondaryGhost
 }

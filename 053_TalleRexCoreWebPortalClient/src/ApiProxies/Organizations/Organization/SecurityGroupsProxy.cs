@@ -125,4 +125,56 @@ public class SecurityGroupsProxy(IHttpClientFactory httpClientFactory, Navigatio
     }
 
     #endregion
+
+    #region ISecurityGroupsController Impl
+
+    /// <inheritdoc />
+    public async Task<TablePagedDataUi<ExchangeAccountUi>> GetSecurityGroups(SecurityGroupsTableFilter filter) => await Post<TablePagedDataUi<ExchangeAccountUi>>($"Organizations/Organization/SecurityGroups/GetSecurityGroups", filter);
+
+    /// <inheritdoc />
+    public async Task DeleteSecurityGroup(int orgItemId, int securityGroupId) => await Post($"Organizations/Organization/SecurityGroups/DeleteSecurityGroup", new { orgItemId, securityGroupId });
+
+    /// <inheritdoc />
+    public async Task SyncGroup(int orgItemId, int accountId) => await Post($"Organizations/Organization/SecurityGroups/SyncGroup", new { orgItemId, accountId });
+
+    /// <inheritdoc />
+    public async Task UnsyncGroup(int orgItemId, int accountId) => await Post($"Organizations/Organization/SecurityGroups/UnsyncGroup", new { orgItemId, accountId });
+
+    /// <inheritdoc />
+    public async Task<bool> LocationsAvailable(int packageId) => await Post<bool>($"Organizations/Organization/SecurityGroups/LocationsAvailable", packageId);
+
+    /// <inheritdoc />
+    public async Task CleanReportsDirectory(int packageId, string fileName) => await Post($"Organizations/Organization/SecurityGroups/CleanReportsDirectory", new { packageId, fileName });
+
+    /// <inheritdoc />
+    public async Task<SecurityGroupsReport> GetSecurityGroupsReport(int orgItemId) => await Post<SecurityGroupsReport>($"Organizations/Organization/SecurityGroups/GetSecurityGroupsReport", orgItemId);
+
+    /// <inheritdoc />
+    public async Task<SecurityGroupAzureUi> InitializeO365(int orgItemId, int packageId) => await Post<SecurityGroupAzureUi>($"Organizations/Organization/SecurityGroups/InitializeO365", new { orgItemId, packageId });
+
+    /// <inheritdoc />
+    public async Task<bool> CreateSecurityGroup(int orgItemId, SecurityGroupAzureUi model) => await Post<bool>($"Organizations/Organization/SecurityGroups/CreateSecurityGroup", new { orgItemId, model });
+
+    /// <inheritdoc />
+    public async Task UpdateSecurityGroupGeneralSettings(int orgItemId, int securityGroupId, OrganizationSecurityGroupUi model) => await Post($"Organizations/Organization/SecurityGroups/UpdateSecurityGroupGeneralSettings", new { orgItemId, securityGroupId, model });
+
+    /// <inheritdoc />
+    public async Task<ExchangeAccountUi[]> GetSecurityGroupAccounts(int orgItemId, int packageId, int securityGroupId) => await Post<ExchangeAccountUi[]>($"Organizations/Organization/SecurityGroups/GetSecurityGroupAccounts", new { orgItemId, packageId, securityGroupId });
+
+    /// <inheritdoc />
+    public async Task UpdateSecurityGroupAccounts(int orgItemId, int packageId, int securityGroupId, ExchangeAccountUi[] accounts) => await Post($"Organizations/Organization/SecurityGroups/UpdateSecurityGroupAccounts", new { orgItemId, packageId, securityGroupId, accounts });
+
+    /// <inheritdoc />
+    public async Task SendSecurityGroupsReport(int orgItemId, int packageId, ReportScheduleModel model) => await Post($"Organizations/Organization/SecurityGroups/SendSecurityGroupsReport", new { orgItemId, packageId, model });
+
+    /// <inheritdoc />
+    public async Task SaveScheduleSecurityGroupsReport(int orgItemId, int packageId, ReportScheduleModel model) => await Post($"Organizations/Organization/SecurityGroups/SaveScheduleSecurityGroupsReport", new { orgItemId, packageId, model });
+
+    /// <inheritdoc />
+    public async Task<ReportScheduleModel?> GetSecurityGroupsReportScheduleTask(int orgItemId, int packageId) => await Post<ReportScheduleModel>($"Organizations/Organization/SecurityGroups/GetSecurityGroupsReportScheduleTask", new { orgItemId, packageId });
+
+    /// <inheritdoc />
+    public async Task<bool> CheckO365GroupExistence(int orgItemId, string groupId) => await Post<bool>($"Organizations/Organization/SecurityGroups/CheckO365GroupExistence", new { orgItemId, groupId });
+
+    #endregion
 }

@@ -42,4 +42,23 @@ public class ServiceLevelsProxy(IHttpClientFactory httpClientFactory, Navigation
         await Post($"Organizations/Organization/ServiceLevels/UpdateServiceLevel", serviceLevel, cancellationToken, timeout);
     }
     #endregion
+
+    #region IServiceLevelsController Impl
+
+    /// <inheritdoc />
+    public async Task<ServiceLevelUi[]> GetServiceLevels() => await Post<ServiceLevelUi[]>($"Organizations/Organization/ServiceLevels/GetServiceLevels", new { });
+
+    /// <inheritdoc />
+    public async Task<int> AddServiceLevel(ServiceLevelUi serviceLevel) => await Post<int>($"Organizations/Organization/ServiceLevels/AddServiceLevel", serviceLevel);
+
+    /// <inheritdoc />
+    public async Task<ServiceLevelUi> GetServiceLevel(int serviceLevelId) => await Post<ServiceLevelUi>($"Organizations/Organization/ServiceLevels/GetServiceLevel", serviceLevelId);
+
+    /// <inheritdoc />
+    public async Task DeleteServiceLevel(int serviceLevelId) => await Post($"Organizations/Organization/ServiceLevels/DeleteServiceLevel", serviceLevelId);
+
+    /// <inheritdoc />
+    public async Task UpdateServiceLevel(ServiceLevelUi serviceLevel) => await Post($"Organizations/Organization/ServiceLevels/UpdateServiceLevel", serviceLevel);
+
+    #endregion
 }

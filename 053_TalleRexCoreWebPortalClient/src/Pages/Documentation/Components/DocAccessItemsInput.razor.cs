@@ -125,7 +125,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
 
             _accessItems = _accessItems.Where(o => o.UserId != userId).ToArray();
             await OnAccessItemsChanged(_accessItems);
-            await _table.Reload(force: true);
+            await _table.Reload();
         }
 
         private async Task Add()
@@ -150,7 +150,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
                 .ToArray();
                 
             await OnAccessItemsChanged(_accessItems);
-            await _table.Reload(force: true);
+            await _table.Reload();
         }
 
         private async Task DeleteSelected()
@@ -172,7 +172,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
 
             _accessItems = _accessItems.Where(o => !selectedIds.Contains(o.UserId)).ToArray();
             await OnAccessItemsChanged(_accessItems);
-            await _table.Reload(force: true);
+            await _table.Reload();
         }
 
         private async Task UpdateSelected()
@@ -190,7 +190,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
             }
 
             await OnAccessItemsChanged(_accessItems);
-            await _table.Reload(force: true);
+            await _table.Reload();
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
             await IsAuthorizationRequiredChanged.InvokeAsync(value);
 
             if (value)
-                await _table.Reload(force: true);
+                await _table.Reload();
         }
 
         protected override async Task OnParametersSetAsync()
@@ -270,7 +270,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
             {
                 _accessItems = AccessItems;
                 if (_table != null)
-                    await _table.Reload(force: true);
+                    await _table.Reload();
             }
 
             UpdateButtonsDisabled();
