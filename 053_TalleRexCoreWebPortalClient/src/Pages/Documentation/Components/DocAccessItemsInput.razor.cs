@@ -214,7 +214,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Components
                            Js,
                            LocalizationHelper.Localize<DocAccessItemsInput>(this, "ConfirmRemoveAccess"),
                            Icons.Class(Dto.Common.IconUi.DeleteFile3),
-                           smooth: SmoothConfirmations) &&
+                           smoothAnimation: SmoothConfirmations) &&
                        IsEditable &&
                        UserId == userId &&
                        AccessItems == accessItems;
