@@ -569,4 +569,7 @@ public enum IconUi
     trash = TrashAlt,
     Restore = ArrowRotateLeft,
     DatabaseUsers = Users,
+    // The remote-access users grid marks an administrator; the Intune apps list retries its refresh.
+    Admin,
+    Retry,
 }

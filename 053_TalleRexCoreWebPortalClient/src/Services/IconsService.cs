@@ -251,7 +251,9 @@ public class IconsService
         { IconUi.UnlinkDoc, "fal fa-unlink" },
         { IconUi.ListBullet, "fal fa-list-ul" },
         { IconUi.PlusCircleWithPlus, "fal fa-plus-circle" },
-        { IconUi.MarkerLocationWithPlus, "fal fa-map-marker-alt" }
+        { IconUi.MarkerLocationWithPlus, "fal fa-map-marker-alt" },
+        { IconUi.Admin, "fas fa-user-shield" },
+        { IconUi.Retry, "fas fa-redo" }
     };
 
     /// <summary>

@@ -42,5 +42,7 @@ public enum ButtonStyle
     [Text("btn-secondary")] BoxedSecondary = Secondary,
     [Text("btn-danger")] BoxedDanger = Danger,
     [Text("btn-tertiary btn-ghost")] TertiaryGhost,
-    [Text("btn-transparent-on-hover")] TransparentOnHover
+    [Text("btn-transparent-on-hover")] TransparentOnHover,
+    // The remote-support button greyed out while it has nothing to connect to.
+    [Text("btn-secondary disabled")] Disabled
 }

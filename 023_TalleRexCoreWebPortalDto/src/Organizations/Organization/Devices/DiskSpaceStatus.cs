@@ -8,4 +8,5 @@ public enum DiskSpaceStatus
     Ok = 1,
     LowSpace = 2,
     Low = LowSpace,
+    NotOk = LowSpace,
 }

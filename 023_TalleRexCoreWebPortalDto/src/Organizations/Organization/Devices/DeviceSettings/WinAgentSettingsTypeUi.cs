@@ -6,4 +6,6 @@ public enum WinAgentSettingsTypeUi
     /// </summary>
     Workstation, Server, Custom, Default = 99,
     Device,
+    GroupOnly,
+    Organization,
 }

@@ -154,7 +154,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
                     // hides the ticket line instead of aborting the whole diagnosis load.
                     try
                     {
-                        DeviceTicketInfoUi[] tickets = await DevicesController.GetDeviceTickets(_diagnosis.DeviceId, includeResolved: false);
+                        DeviceTicketInfoUi[] tickets = await DevicesController.GetDeviceTickets(_diagnosis.DeviceId, refresh: false);
 
                         // A ticket is linked when this diagnosis was either its first or its
                         // latest analysis. Only unresolved tickets are fetched, so a resolved

@@ -72,7 +72,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
             // here, so the button does not follow permission changes until the component is
             // created again.
             _isShowUserLessKeyButtonDisabled = !AuthHelper
-                    .GetPermission(user, PeerPerm.DevicesUserlessKey)
+                    .GetPermission(user, PeerPerm.DevicesUserlessKeyExpiration)
                     .HasFlag(RoleAccessTypeUi.VIEW);
 
             await base.OnInitializedAsync();
@@ -88,7 +88,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
             // Renewing needs CHANGE; without it the lifetime dropdown and the Renew button are
             // rendered disabled.
             _allowEdit = AuthHelper
-                    .GetPermission(user, PeerPerm.DevicesUserlessKey)
+                    .GetPermission(user, PeerPerm.DevicesUserlessKeyExpiration)
                     .HasFlag(RoleAccessTypeUi.CHANGE);
 
             // Each open builds a fresh timer; the old one is disposed first so two timers cannot

@@ -110,7 +110,7 @@ public partial class PolicyReport : ComponentBase
     {
         try
         {
-            _organizations = await AzureDashboardController.GetAllHostedOrganizations(await GetPackageId());
+            _organizations = await AzureDashboardController.GetAllHostedOrganizations(await GetPackageId(), true);
             // Item 0 is reserved for "All customers" and stays first; only the organizations are
             // sorted by label.
             _selectItems = new[]
@@ -132,7 +132,7 @@ public partial class PolicyReport : ComponentBase
     private async Task GetNotificationGroups()
     {
         var userId = (await Menu.Defaults.Value).UserId;
-        var response = await NotificationGroupsController.GetAllNotificationGroups(userId);
+        var response = await NotificationGroupsController.GetAllNotificationGroups(userId, true);
         NotificationGroupUi[] items = response.Data;
 
         _notificationGroupItems = items

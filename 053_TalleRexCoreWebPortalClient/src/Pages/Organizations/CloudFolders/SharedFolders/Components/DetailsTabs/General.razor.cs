@@ -182,7 +182,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
 
                 if (_folder != null)
                 {
-                    await EnterpriseStorageFoldersController.SetEnterpriseFolderGeneralSettings(OrgItemId, _folder);
+                    await EnterpriseStorageFoldersController.SetEnterpriseFolderGeneralSettings(OrgItemId, _folder, false);
 
                     // Share settings are pushed only for client admins, matching the UNC path and
                     // full name fields that are shown only to them.
