@@ -44,7 +44,7 @@ public class ScreenConnectButton : ComponentBase
         // A null user skips this check, so the button stays visible; only a known user lacking
         // view access on remote support hides it.
         if (User is not null &&
-            !User.GetPermission(PeerPerm.RmmScreenConnect).HasFlag(RoleAccessTypeUi.View))
+            !User.GetPermission(PeerPerm.DevicesScreenconnectConnection).HasFlag(RoleAccessTypeUi.View))
         {
             _screenConnectButtonVisible = false;
             return;

@@ -126,8 +126,8 @@ public class RemoteAccess : ComponentBase
         AuthUser user = await AuthStateProvider.GetCurrentUser();
         // Permissions are read once at initialization, and a flag check counts only an explicit
         // Allow. Changes to the user's role show up only after the component is recreated.
-        _allowAdd = AuthHelper.GetPermission(user, PeerPerm.DeviceRemoteAccessModify).HasFlag(RoleAccessTypeUi.Allow);
-        _allowRemove = AuthHelper.GetPermission(user, PeerPerm.DeviceRemoteAccessRemove).HasFlag(RoleAccessTypeUi.Allow);
+        _allowAdd = AuthHelper.GetPermission(user, PeerPerm.DevicesAddRemoteAccessUsers).HasFlag(RoleAccessTypeUi.Allow);
+        _allowRemove = AuthHelper.GetPermission(user, PeerPerm.DevicesRemoveRemoteAccessUsers).HasFlag(RoleAccessTypeUi.Allow);
         await base.OnInitializedAsync();
     }
 
