@@ -43,5 +43,7 @@ public enum ButtonStyle
     [Text("btn-danger")] BoxedDanger = Danger,
     [Text("btn-tertiary btn-ghost")] TertiaryGhost,
     [Text("btn-transparent-on-hover")] TransparentOnHover,
-    [Text("btn-secondary btn-ghost")] SecondaryGhost
+    [Text("btn-secondary btn-ghost")] SecondaryGhost,
+    // The remote-support button greyed out while it has nothing to connect to.
+    [Text("btn-secondary disabled")] Disabled
 }
