@@ -160,14 +160,14 @@ public static partial class WebMapper
                     tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreAll;
 
                     destt.AddRange(src.ExcludeFilePath.Split('|')
-                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Files }));
+                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.File }));
                 }
                 if (!string.IsNullOrEmpty(src.ExcludeFolderPath))
                 {
                     tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreAll;
 
                     destt.AddRange(src.ExcludeFolderPath.Split('|')
-                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folders }));
+                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folder }));
                 }
                 return destt;
             }
@@ -182,14 +182,14 @@ public static partial class WebMapper
                     tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreFolders;
 
                     destt.AddRange(src.IncludeFilePath.Split('|')
-                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Files }));
+                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.File }));
                 }
                 if (!string.IsNullOrEmpty(src.IncludeFolderPath))
                 {
                     tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreFolders;
 
                     var dc = src.IncludeFolderPath.Split('|')
-                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folders });
+                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folder });
 
                     // Predefined folder names are left out of IncludedItems. PredefinedSelection
                     // carries them instead, so they are not listed twice.
@@ -218,7 +218,7 @@ public static partial class WebMapper
                     tmp.StoreSetup = ProfileDiskStoreSetupUi.StoreFolders;
 
                     foreach (var dd in src.IncludeFolderPath.Split('|')
-                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folders })
+                        .Select((a) => new ProfileDiskItemUi { Path = a, Type = ProfileDiskTypeUi.Folder })
                         .ToList())
                     {
                         var key = dd.Path.ToLower();
@@ -275,16 +275,16 @@ public static partial class WebMapper
             {
                 dest.IncludeFilePath = string.Empty;
                 dest.IncludeFolderPath = string.Empty;
-                dest.ExcludeFilePath = string.Join("|", source.ExcludedItems.Where(x => x.Type == ProfileDiskTypeUi.Files).Select(x => x.Path));
-                dest.ExcludeFolderPath = string.Join("|", source.ExcludedItems.Where(x => x.Type == ProfileDiskTypeUi.Folders).Select(x => x.Path));
+                dest.ExcludeFilePath = string.Join("|", source.ExcludedItems.Where(x => x.Type == ProfileDiskTypeUi.File).Select(x => x.Path));
+                dest.ExcludeFolderPath = string.Join("|", source.ExcludedItems.Where(x => x.Type == ProfileDiskTypeUi.Folder).Select(x => x.Path));
             }
             else if (source.StoreSetup == ProfileDiskStoreSetupUi.StoreFolders)
             {
                 dest.ExcludeFilePath = string.Empty;
                 dest.ExcludeFolderPath = string.Empty;
-                dest.IncludeFilePath = string.Join("|", source.IncludedItems.Where(x => x.Type == ProfileDiskTypeUi.Files).Select(x => x.Path));
+                dest.IncludeFilePath = string.Join("|", source.IncludedItems.Where(x => x.Type == ProfileDiskTypeUi.File).Select(x => x.Path));
 
-                var l = new List<string>(source.IncludedItems.Where(x => x.Type == ProfileDiskTypeUi.Folders).Select(x => x.Path));
+                var l = new List<string>(source.IncludedItems.Where(x => x.Type == ProfileDiskTypeUi.Folder).Select(x => x.Path));
                 // Predefined flags are appended after the user's folders, using the lower-case key
                 // as the path.
                 foreach (var c in PredefinedProfileDiskItems)

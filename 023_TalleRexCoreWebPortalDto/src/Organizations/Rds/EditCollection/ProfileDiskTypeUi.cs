@@ -6,8 +6,5 @@ public enum ProfileDiskTypeUi
     /// Folder is 0 and File is 1, so unset values read as Folder.
     /// </summary>
     Folder = 0,
-    File,
-    // The plural names the RDS collection mappers use.
-    Files = File,
-    Folders = Folder
+    File
 }
