@@ -200,7 +200,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
             {
                 return UrlInfo.BuildUrl(Control.SpaceExchangeServer_SecurGroupSettings, 
                     packageId: PackageId,
-                    itemId: OrgItemId,
+                    orgItemId: OrgItemId,
                     queryParams: new() { {QueryParam.SpaceExchangeServer_EnterprisestorageFolderSettings_FolderId, FolderName}, {QueryParam.Id, groupAccountId.ToString()} });
             }
             return null;
@@ -237,7 +237,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
 
         private async Task RefreshData()
         {
-            await Table.Reload(force: true);
+            await Table.Reload();
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -75,7 +75,7 @@ public partial class SettingList
         if (OrgItemId == null)
         {
             url = UrlInfo.BuildUrl(Control.Settings_DevicesSettings_Add,
-                parameters: new QueryParams
+                queryParams: new QueryParams
                 {
                     { QueryParam.SpaceExchangeServer_DevicesSettingsEdit_CopyFromId, id.ToString() }
                 });
@@ -83,11 +83,11 @@ public partial class SettingList
         else
         {
             url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_DevicesSettingsAdd,
-                parameters: new QueryParams
+                queryParams: new QueryParams
                 {
                     { QueryParam.SpaceExchangeServer_DevicesSettingsEdit_CopyFromId, id.ToString() }
                 },
-                organizationId: OrgItemId,
+                orgItemId: OrgItemId,
                 packageId: PackageId);
         }
 
@@ -173,20 +173,20 @@ public partial class SettingList
     {
         return id == 0
             ? orgItemId == null
-                ? UrlInfo.BuildUrl(Control.Settings_DevicesSettings_Add, parameters: copyFromId == null
+                ? UrlInfo.BuildUrl(Control.Settings_DevicesSettings_Add, queryParams: copyFromId == null
                     ? new QueryParams()
                     : new QueryParams { { QueryParam.SpaceExchangeServer_DevicesSettingsEdit_CopyFromId, copyFromId.ToString() } })
                 : UrlInfo.BuildUrl(Control.SpaceExchangeServer_DevicesSettingsAdd,
-                    organizationId: orgItemId, packageId: packageId, parameters: copyFromId == null
+                    orgItemId: orgItemId, packageId: packageId, queryParams: copyFromId == null
                         ? new QueryParams()
                         : new QueryParams { { QueryParam.SpaceExchangeServer_DevicesSettingsEdit_CopyFromId, copyFromId.ToString() } })
             : orgItemId == null
-                ? UrlInfo.BuildUrl(Control.Settings_DevicesSettings_Edit, parameters: new QueryParams
+                ? UrlInfo.BuildUrl(Control.Settings_DevicesSettings_Edit, queryParams: new QueryParams
                 {
                     { QueryParam.Id, id.ToString() }
                 })
                 : UrlInfo.BuildUrl(Control.SpaceExchangeServer_DevicesSettingsEdit,
-                    organizationId: orgItemId, packageId: packageId, parameters: new QueryParams
+                    orgItemId: orgItemId, packageId: packageId, queryParams: new QueryParams
                     {
                         { QueryParam.Id, id.ToString() }
                     });

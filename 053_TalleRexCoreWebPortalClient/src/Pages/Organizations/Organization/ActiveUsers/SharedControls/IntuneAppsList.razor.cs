@@ -161,7 +161,7 @@ public partial class IntuneAppsList : ComponentBase
         await Load();
         // The table reads its data through a delegate, so it must be forced to re-query after Load
         // replaces the lists.
-        _table?.Reload(forceReload: true);
+        _table?.Reload();
         StateHasChanged();
     }
 

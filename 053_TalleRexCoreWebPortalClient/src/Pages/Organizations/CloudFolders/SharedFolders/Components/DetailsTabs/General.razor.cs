@@ -199,7 +199,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
                         // a name that no longer exists.
                         if (!string.Equals(FolderName, _folder.Name, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterpriseStorageFolderSettings, packageId: PackageId, itemId: OrgItemId, queryParams: new QueryParams
+                            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterpriseStorageFolderSettings, packageId: PackageId, orgItemId: OrgItemId, queryParams: new QueryParams
                             {
                                 {QueryParam.SpaceExchangeServer_EnterprisestorageFolderSettings_FolderId, folder?.Name}
                             });
@@ -245,7 +245,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
 
         private void CancelClick()
         {
-            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterpriseStorageFolders, packageId: PackageId, itemId: OrgItemId);
+            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterpriseStorageFolders, packageId: PackageId, orgItemId: OrgItemId);
             NavigationManager.NavigateTo(url);
         }
 

@@ -55,7 +55,7 @@ public partial class UsersInfo : ComponentBase
             ? TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_ViewDeletedUser
             : TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_EditUser;
 
-        return UrlInfo.BuildUrl(control, tenantId: PackageId, serviceId: OrgItemId,
+        return UrlInfo.BuildUrl(control, packageId: PackageId, orgItemId: OrgItemId,
             queryParams: new QueryParams
             {
                 { QueryParam.SpaceExchangeServer_DeviceDetails_AccountId,

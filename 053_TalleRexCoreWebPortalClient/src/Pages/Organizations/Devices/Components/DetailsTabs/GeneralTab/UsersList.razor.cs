@@ -29,7 +29,7 @@ public partial class UsersList : ComponentBase
             ? TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_ViewDeletedUser
             : TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_EditUser;
 
-        return UrlInfo.BuildUrl(pageControl, tenantId: PackageId, serviceId: OrgItemId,
+        return UrlInfo.BuildUrl(pageControl, packageId: PackageId, orgItemId: OrgItemId,
             queryParams: new QueryParams
             {
                 { QueryParam.SpaceExchangeServer_DeviceDetails_AccountId,

@@ -54,7 +54,7 @@ public class Devices : ComponentBase
 
         return UrlInfo.BuildUrl(Control.SpaceExchangeServer_DeviceDetails,
             packageId: packageId,
-            itemId: itemId,
+            orgItemId: itemId,
             queryParams: queryParams);
     }
     

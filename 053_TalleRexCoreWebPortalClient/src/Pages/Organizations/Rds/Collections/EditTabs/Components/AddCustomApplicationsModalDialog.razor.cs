@@ -98,7 +98,7 @@ public class AddCustomApplicationsModalDialog : ComponentBase
     {
         if (_table is not null)
         {
-            await _table.Reload(force: true);
+            await _table.Reload();
         }
     }
 
