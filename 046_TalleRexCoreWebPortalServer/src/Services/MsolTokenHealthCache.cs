@@ -3,7 +3,7 @@ namespace TalleRex.Core.WebPortal.Server.Services;
 /// <summary>
 /// Caches MSOL token health check results, with a grace period at startup, and re-checking only every RefreshInterval.
 /// </summary>
-public sealed class MsolTokenHealthCache
+public class MsolTokenHealthCache
 {
     private static readonly TimeSpan StartupGrace = TimeSpan.FromMinutes(5);
     private static readonly TimeSpan RefreshInterval = TimeSpan.FromMinutes(5);
@@ -11,8 +11,8 @@ public sealed class MsolTokenHealthCache
     private readonly DateTime _startedUtc = DateTime.UtcNow;
     private readonly SemaphoreSlim _gate = new SemaphoreSlim(1, 1);
 
-    private bool _lastResultHealthy = true;
-    private DateTime? _lastCheckedUtc;
+    protected bool _lastResultHealthy = true;
+    protected DateTime? _lastCheckedUtc;
 
     public async Task<bool> GetIsHealthyAsync(Func<Task<bool>> check)
     {
