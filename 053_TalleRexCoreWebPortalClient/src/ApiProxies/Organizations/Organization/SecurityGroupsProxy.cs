@@ -129,52 +129,52 @@ public class SecurityGroupsProxy(IHttpClientFactory httpClientFactory, Navigatio
     #region ISecurityGroupsController Impl
 
     /// <inheritdoc />
-    public async Task<TablePagedDataUi<ExchangeAccountUi>> GetSecurityGroups(SecurityGroupsTableFilter filter) => await Post<TablePagedDataUi<ExchangeAccountUi>>($"Organizations/Organization/SecurityGroups/GetSecurityGroups", filter);
+    public Task<TablePagedDataUi<ExchangeAccountUi>> GetSecurityGroups(SecurityGroupsTableFilter filter) => GetSecurityGroups(filter, null, null);
 
     /// <inheritdoc />
-    public async Task DeleteSecurityGroup(int orgItemId, int securityGroupId) => await Post($"Organizations/Organization/SecurityGroups/DeleteSecurityGroup", new { orgItemId, securityGroupId });
+    public Task DeleteSecurityGroup(int orgItemId, int securityGroupId) => DeleteSecurityGroup(orgItemId, securityGroupId, null, null);
 
     /// <inheritdoc />
-    public async Task SyncGroup(int orgItemId, int accountId) => await Post($"Organizations/Organization/SecurityGroups/SyncGroup", new { orgItemId, accountId });
+    public Task SyncGroup(int orgItemId, int accountId) => SyncGroup(orgItemId, accountId, null, null);
 
     /// <inheritdoc />
-    public async Task UnsyncGroup(int orgItemId, int accountId) => await Post($"Organizations/Organization/SecurityGroups/UnsyncGroup", new { orgItemId, accountId });
+    public Task UnsyncGroup(int orgItemId, int accountId) => UnsyncGroup(orgItemId, accountId, null, null);
 
     /// <inheritdoc />
-    public async Task<bool> LocationsAvailable(int packageId) => await Post<bool>($"Organizations/Organization/SecurityGroups/LocationsAvailable", packageId);
+    public Task<bool> LocationsAvailable(int packageId) => LocationsAvailable(packageId, null, null);
 
     /// <inheritdoc />
-    public async Task CleanReportsDirectory(int packageId, string fileName) => await Post($"Organizations/Organization/SecurityGroups/CleanReportsDirectory", new { packageId, fileName });
+    public Task CleanReportsDirectory(int packageId, string fileName) => CleanReportsDirectory(packageId, fileName, null, null);
 
     /// <inheritdoc />
-    public async Task<SecurityGroupsReport> GetSecurityGroupsReport(int orgItemId) => await Post<SecurityGroupsReport>($"Organizations/Organization/SecurityGroups/GetSecurityGroupsReport", orgItemId);
+    public Task<SecurityGroupsReport> GetSecurityGroupsReport(int orgItemId) => GetSecurityGroupsReport(orgItemId, null, null);
 
     /// <inheritdoc />
-    public async Task<SecurityGroupAzureUi> InitializeO365(int orgItemId, int packageId) => await Post<SecurityGroupAzureUi>($"Organizations/Organization/SecurityGroups/InitializeO365", new { orgItemId, packageId });
+    public Task<SecurityGroupAzureUi> InitializeO365(int orgItemId, int packageId) => InitializeO365(orgItemId, packageId, null, null);
 
     /// <inheritdoc />
-    public async Task<bool> CreateSecurityGroup(int orgItemId, SecurityGroupAzureUi model) => await Post<bool>($"Organizations/Organization/SecurityGroups/CreateSecurityGroup", new { orgItemId, model });
+    public Task<bool> CreateSecurityGroup(int orgItemId, SecurityGroupAzureUi model) => CreateSecurityGroup(orgItemId, model, null, null);
 
     /// <inheritdoc />
-    public async Task UpdateSecurityGroupGeneralSettings(int orgItemId, int securityGroupId, OrganizationSecurityGroupUi model) => await Post($"Organizations/Organization/SecurityGroups/UpdateSecurityGroupGeneralSettings", new { orgItemId, securityGroupId, model });
+    public Task UpdateSecurityGroupGeneralSettings(int orgItemId, int securityGroupId, OrganizationSecurityGroupUi model) => UpdateSecurityGroupGeneralSettings(orgItemId, securityGroupId, model, null, null);
 
     /// <inheritdoc />
-    public async Task<ExchangeAccountUi[]> GetSecurityGroupAccounts(int orgItemId, int packageId, int securityGroupId) => await Post<ExchangeAccountUi[]>($"Organizations/Organization/SecurityGroups/GetSecurityGroupAccounts", new { orgItemId, packageId, securityGroupId });
+    public Task<ExchangeAccountUi[]> GetSecurityGroupAccounts(int orgItemId, int packageId, int securityGroupId) => GetSecurityGroupAccounts(orgItemId, packageId, securityGroupId, null, null);
 
     /// <inheritdoc />
-    public async Task UpdateSecurityGroupAccounts(int orgItemId, int packageId, int securityGroupId, ExchangeAccountUi[] accounts) => await Post($"Organizations/Organization/SecurityGroups/UpdateSecurityGroupAccounts", new { orgItemId, packageId, securityGroupId, accounts });
+    public Task UpdateSecurityGroupAccounts(int orgItemId, int packageId, int securityGroupId, ExchangeAccountUi[] accounts) => UpdateSecurityGroupAccounts(orgItemId, packageId, securityGroupId, accounts, null, null);
 
     /// <inheritdoc />
-    public async Task SendSecurityGroupsReport(int orgItemId, int packageId, ReportScheduleModel model) => await Post($"Organizations/Organization/SecurityGroups/SendSecurityGroupsReport", new { orgItemId, packageId, model });
+    public Task SendSecurityGroupsReport(int orgItemId, int packageId, ReportScheduleModel model) => SendSecurityGroupsReport(orgItemId, packageId, model, null, null);
 
     /// <inheritdoc />
-    public async Task SaveScheduleSecurityGroupsReport(int orgItemId, int packageId, ReportScheduleModel model) => await Post($"Organizations/Organization/SecurityGroups/SaveScheduleSecurityGroupsReport", new { orgItemId, packageId, model });
+    public Task SaveScheduleSecurityGroupsReport(int orgItemId, int packageId, ReportScheduleModel model) => SaveScheduleSecurityGroupsReport(orgItemId, packageId, model, null, null);
 
     /// <inheritdoc />
-    public async Task<ReportScheduleModel?> GetSecurityGroupsReportScheduleTask(int orgItemId, int packageId) => await Post<ReportScheduleModel>($"Organizations/Organization/SecurityGroups/GetSecurityGroupsReportScheduleTask", new { orgItemId, packageId });
+    public Task<ReportScheduleModel?> GetSecurityGroupsReportScheduleTask(int orgItemId, int packageId) => GetSecurityGroupsReportScheduleTask(orgItemId, packageId, null, null);
 
     /// <inheritdoc />
-    public async Task<bool> CheckO365GroupExistence(int orgItemId, string groupId) => await Post<bool>($"Organizations/Organization/SecurityGroups/CheckO365GroupExistence", new { orgItemId, groupId });
+    public Task<bool> CheckO365GroupExistence(int orgItemId, string groupId) => CheckO365GroupExistence(orgItemId, groupId, null, null);
 
     #endregion
 }

@@ -46,19 +46,19 @@ public class ServiceLevelsProxy(IHttpClientFactory httpClientFactory, Navigation
     #region IServiceLevelsController Impl
 
     /// <inheritdoc />
-    public async Task<ServiceLevelUi[]> GetServiceLevels() => await Post<ServiceLevelUi[]>($"Organizations/Organization/ServiceLevels/GetServiceLevels", new { });
+    public Task<ServiceLevelUi[]> GetServiceLevels() => GetServiceLevels(null, null);
 
     /// <inheritdoc />
-    public async Task<int> AddServiceLevel(ServiceLevelUi serviceLevel) => await Post<int>($"Organizations/Organization/ServiceLevels/AddServiceLevel", serviceLevel);
+    public Task<int> AddServiceLevel(ServiceLevelUi serviceLevel) => AddServiceLevel(serviceLevel, null, null);
 
     /// <inheritdoc />
-    public async Task<ServiceLevelUi> GetServiceLevel(int serviceLevelId) => await Post<ServiceLevelUi>($"Organizations/Organization/ServiceLevels/GetServiceLevel", serviceLevelId);
+    public Task<ServiceLevelUi> GetServiceLevel(int serviceLevelId) => GetServiceLevel(serviceLevelId, null, null);
 
     /// <inheritdoc />
-    public async Task DeleteServiceLevel(int serviceLevelId) => await Post($"Organizations/Organization/ServiceLevels/DeleteServiceLevel", serviceLevelId);
+    public Task DeleteServiceLevel(int serviceLevelId) => DeleteServiceLevel(serviceLevelId, null, null);
 
     /// <inheritdoc />
-    public async Task UpdateServiceLevel(ServiceLevelUi serviceLevel) => await Post($"Organizations/Organization/ServiceLevels/UpdateServiceLevel", serviceLevel);
+    public Task UpdateServiceLevel(ServiceLevelUi serviceLevel) => UpdateServiceLevel(serviceLevel, null, null);
 
     #endregion
 }
