@@ -26,8 +26,8 @@ public partial class TenantAddress : ComponentBase
         // country code is shown instead.
         _countryItems = _countries
             .Select(c => new TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItem<string>(
-                ItemId: c.Code,
-                Label: System.Web.HttpUtility.HtmlDecode(c.Name) ?? c.Code))
+                key: c.Code,
+                label: System.Web.HttpUtility.HtmlDecode(c.Name) ?? c.Code))
             .ToArray();
 
         await base.OnInitializedAsync();

@@ -54,7 +54,7 @@ public class Index : ComponentBase
     private string BuildDetailsUrl(int id) => UrlInfo.BuildUrl(
         Control.SpaceExchangeServer_LogAnalyticsWorkspacesEdit,
         orgItemId: OrgItemId, packageId: PackageId,
-        extraParams: new() { [QueryParam.Id] = id.ToString() });
+        queryParams: new() { [QueryParam.Id] = id.ToString() });
 
     /// <summary>
     /// Opens the edit page without an Id, which is the path used for creating a new workspace.

@@ -63,7 +63,7 @@ public class Add : ComponentBase
         // The permission is read once at initialisation. A change to the user's rights later is
         // not reflected until the page is loaded again.
         _canAdd = AuthHelper.HasPermission(await AuthStateProvider.GetCurrentUser(),
-            PeerPerm.SpaceExchangeServer_AllLocationsIpAddresses_AddNew,
+            PeerPerm.SpaceExchangeServerAllLocationsIpAddresses,
             RoleAccessTypeUi.Add);
         // The page waits for the locations before the loading flag is cleared. The dropdown shows
         // its loading state until then.

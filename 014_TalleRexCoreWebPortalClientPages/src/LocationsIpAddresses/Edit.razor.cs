@@ -71,7 +71,7 @@ public partial class Edit : ComponentBase
         var currentUser = await AuthStateProvider.GetCurrentUser();
         // Only controls whether the Update button appears; the page itself also stays reachable
         // for users without edit permission.
-        _canEdit = AuthHelper.HasPermission(currentUser, PeerPerm.SpaceExchangeServer_AllLocationsIpAddresses, RoleAccessTypeUi.Edit);
+        _canEdit = AuthHelper.HasPermission(currentUser, PeerPerm.SpaceExchangeServerAllLocationsIpAddresses, RoleAccessTypeUi.Edit);
         await LoadAsync();
     }
 

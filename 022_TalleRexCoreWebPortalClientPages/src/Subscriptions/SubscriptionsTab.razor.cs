@@ -50,7 +50,7 @@ public partial class SubscriptionsTab
         //Checks what permissions the user has
         if (User != null)
         {
-            _isCancelAllowed = User.GetPermission(PeerPerm.Ecommerce_Subscriptions).HasFlag(RoleAccessTypeUi.Edit);
+            _isCancelAllowed = User.GetPermission(PeerPerm.ECommerce_Subscriptions).HasFlag(RoleAccessTypeUi.Edit);
         }
 
         //Checks if the selected user can buy another plan

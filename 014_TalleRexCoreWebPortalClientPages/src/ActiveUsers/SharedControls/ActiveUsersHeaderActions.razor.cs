@@ -97,7 +97,7 @@ public class ActiveUsersHeaderActions : ComponentBase
             builder.OpenComponent<ExchangeImport>(21);
             builder.AddComponentParameter(22, "PackageId", PackageId);
             builder.AddComponentParameter(23, "OrgItemId", OrgItemId);
-            builder.AddComponentParameter(24, "ImportType", DirectoryEntryForImportFilter.Users);
+            builder.AddComponentParameter(24, "ImportType", DirectoryEntryForImportFilter.UserAndMailboxes);
             builder.AddComponentParameter(25, "OnImportFinished", EventCallback.Factory.Create<MessageEventArgs>(this, OnImportAdUsersFinished));
             builder.CloseComponent();
         }
@@ -150,7 +150,7 @@ public class ActiveUsersHeaderActions : ComponentBase
                     menu.OpenComponent<ExchangeImport>(46);
                     menu.AddComponentParameter(47, "PackageId", PackageId);
                     menu.AddComponentParameter(48, "OrgItemId", OrgItemId);
-                    menu.AddComponentParameter(49, "ImportType", DirectoryEntryForImportFilter.Users);
+                    menu.AddComponentParameter(49, "ImportType", DirectoryEntryForImportFilter.UserAndMailboxes);
                     menu.AddComponentParameter(50, "OnImportFinished", EventCallback.Factory.Create<MessageEventArgs>(this, OnImportAdUsersFinished));
                     menu.AddComponentParameter(51, "RenderAsMenuItem", true);
                     menu.CloseComponent();

@@ -34,7 +34,7 @@ public class TempAccessPassAuthMethod : ComponentBase
         __builder.AddComponentParameter(13, "Label", (object?)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)L["Valid until"]));
         __builder.AddComponentParameter(14, "WidthClass", (object?)"w-75");
         __builder.AddAttribute(15, "Body", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-            __builder2.AddContent(16, global::Microsoft.AspNetCore.Components.Web.BindConverter.FormatValue(ValidUntil, "G", global::System.Globalization.CultureInfo.CurrentCulture));
+            __builder2.AddContent(16, global::Microsoft.AspNetCore.Components.BindConverter.FormatValue(ValidUntil, "G", global::System.Globalization.CultureInfo.CurrentCulture));
         }));
         __builder.CloseComponent();
         __builder.AddMarkupContent(17, "\r\n");
