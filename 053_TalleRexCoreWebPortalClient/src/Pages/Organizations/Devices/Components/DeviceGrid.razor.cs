@@ -131,7 +131,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components
             _currentUser = await AuthStateProvider.GetCurrentUser();
             // Rechecking cloud update status requires write access to device management. A missing
             // user gives false.
-            _canRecheckCloudUpdateStatus = _currentUser?.HasPermission(PeerPerm.ManageDevices, RoleAccessTypeUi.Write) == true;
+            _canRecheckCloudUpdateStatus = _currentUser?.HasPermission(PeerPerm.SpaceExchangeServerDevices, RoleAccessTypeUi.Write) == true;
             _bandFilterItems = Enum.GetValues<DexBandUi>()
                 .Select(b => new DropdownSelectorItem<DexBandUi>(b, LocalizationHelper.Localize(b)))
                 .ToList();
@@ -187,7 +187,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components
         {
             // The migration button appears only on an organization page, and only for users with
             // write access to Exchange organizations.
-            _isMigrationDashboardVisible = OrgItemId.HasValue && PackageId.HasValue && AuthHelper.HasPermission(_currentUser, PeerPerm.ManageExchangeOrg, RoleAccessTypeUi.Write);
+            _isMigrationDashboardVisible = OrgItemId.HasValue && PackageId.HasValue && AuthHelper.HasPermission(_currentUser, PeerPerm.SpaceExchangeServerOrganizations, RoleAccessTypeUi.Write);
             return Task.CompletedTask;
         }
 

@@ -141,7 +141,7 @@ public class RetentionPolicyEditor : ComponentBase
         // the policy without it.
         _tags = _tags.Where(x => x.Id != tagId).ToList();
         Model.Tags = _tags.ToArray();
-        await _tagsTable.Reload(clearFilter: true);
+        await _tagsTable.Reload(reloadFromZero: true);
     }
 
     private async Task OnAddTagClick()
@@ -167,7 +167,7 @@ public class RetentionPolicyEditor : ComponentBase
                 _tag = DEFAULT_SELECT_TAG_OPTION;
             }
 
-            await _tagsTable.Reload(clearFilter: true);
+            await _tagsTable.Reload(reloadFromZero: true);
         }
         catch (Exception e)
         {

@@ -16,7 +16,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboar
 
 public class AzureCostByResourcesChart : ComponentBase
 {
-    private Components.Chart.PieChart _chart;
+    private TalleRex.Core.WebPortal.Components.Chart.PieChart _chart;
     private List<ResourcesDatasetChartUi> _datasets;
     private string _totalCost;
     private string _dimension;
@@ -44,7 +44,7 @@ public class AzureCostByResourcesChart : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<Components.FormControls.Panel>(0);
+        builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Panel>(0);
         builder.AddComponentParameter(1, "Title", (string)Loc["Title"]);
         builder.AddAttribute(2, "ChildContent", (RenderFragment)(content =>
         {
@@ -59,7 +59,7 @@ public class AzureCostByResourcesChart : ComponentBase
             content.AddAttribute(11, "class", "d-inline");
             if (_isChartLoading)
             {
-                content.OpenComponent<Components.FormControls.Spinner>(12);
+                content.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Spinner>(12);
                 content.AddComponentParameter(13, "DisplayLabel", true);
                 content.CloseComponent();
             }
@@ -95,8 +95,8 @@ public class AzureCostByResourcesChart : ComponentBase
             content.AddMarkupContent(30, "\r\n        ");
             content.OpenElement(31, "div");
             content.AddAttribute(32, "class", "col-sm-6 px-md-0");
-            content.OpenComponent<Components.Chart.PieChart>(33);
-            content.AddComponentReferenceCapture(34, value => _chart = (Components.Chart.PieChart)value);
+            content.OpenComponent<TalleRex.Core.WebPortal.Components.Chart.PieChart>(33);
+            content.AddComponentReferenceCapture(34, value => _chart = (TalleRex.Core.WebPortal.Components.Chart.PieChart)value);
             content.CloseComponent();
             content.CloseElement();
             content.CloseElement();

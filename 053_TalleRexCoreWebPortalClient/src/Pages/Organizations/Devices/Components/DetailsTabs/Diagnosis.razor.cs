@@ -1608,7 +1608,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
                 content.AddComponentParameter(9, nameof(SimpleTable<DiagnosticSignatureFleetDeviceUi>.Columns), (RenderFragment)(columns =>
                 {
                     columns.OpenComponent<SimpleColumn<DiagnosticSignatureFleetDeviceUi>>(0);
-                    columns.AddComponentParameter(1, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Item), null);
                     columns.AddComponentParameter(2, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Field), (Expression<Func<DiagnosticSignatureFleetDeviceUi, object>>)(x => x.DeviceName));
                     columns.AddComponentParameter(3, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Title), LocalizationHelper.Localize<Diagnosis>(this, "FleetColDevice"));
                     columns.AddComponentParameter(4, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.ChildContent), (RenderFragment<DiagnosticSignatureFleetDeviceUi>)(context => cell =>
@@ -1630,13 +1629,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
                     columns.CloseComponent();
 
                     columns.OpenComponent<SimpleColumn<DiagnosticSignatureFleetDeviceUi>>(5);
-                    columns.AddComponentParameter(6, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Item), null);
                     columns.AddComponentParameter(7, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Field), (Expression<Func<DiagnosticSignatureFleetDeviceUi, object>>)(x => x.OrganizationName));
                     columns.AddComponentParameter(8, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Title), LocalizationHelper.Localize<Diagnosis>(this, "FleetColOrganization"));
                     columns.CloseComponent();
 
                     columns.OpenComponent<SimpleColumn<DiagnosticSignatureFleetDeviceUi>>(9);
-                    columns.AddComponentParameter(10, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Item), null);
                     columns.AddComponentParameter(11, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Field), (Expression<Func<DiagnosticSignatureFleetDeviceUi, object>>)(x => x.LastSeenUtc));
                     columns.AddComponentParameter(12, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Title), LocalizationHelper.Localize<Diagnosis>(this, "FleetColLastSeen"));
                     columns.AddComponentParameter(13, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.ChildContent), (RenderFragment<DiagnosticSignatureFleetDeviceUi>)(context => cell =>
@@ -1644,7 +1641,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
                     columns.CloseComponent();
 
                     columns.OpenComponent<SimpleColumn<DiagnosticSignatureFleetDeviceUi>>(14);
-                    columns.AddComponentParameter(15, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Item), null);
                     columns.AddComponentParameter(16, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Field), (Expression<Func<DiagnosticSignatureFleetDeviceUi, object>>)(x => x.Count));
                     columns.AddComponentParameter(17, nameof(SimpleColumn<DiagnosticSignatureFleetDeviceUi>.Title), LocalizationHelper.Localize<Diagnosis>(this, "FleetColCount"));
                     columns.CloseComponent();

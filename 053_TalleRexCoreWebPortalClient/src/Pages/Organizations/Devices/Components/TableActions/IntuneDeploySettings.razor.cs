@@ -62,7 +62,7 @@ public class IntuneDeploySettings:ComponentBase
   protected override async Task OnInitializedAsync()
   {
     var authUser =await AuthStateProvider.GetCurrentUser();
-    _isViewPermissionMissing = !AuthHelper.GetPermission(authUser, Perm.Permissions.INTUNE_WIN_DEPLOY).HasFlag(RoleAccessTypeUi.View);
+    _isViewPermissionMissing = !AuthHelper.GetPermission(authUser, PeerPerm.DevicesIntuneDeploySettings).HasFlag(RoleAccessTypeUi.View);
     
     _isIntuneDeployAllowedForOrg = await DevicesController.OrgHasIntuneOffer(OrgItemId);
     await base.OnInitializedAsync();
@@ -82,7 +82,7 @@ public class IntuneDeploySettings:ComponentBase
     
     // Editing needs both the Edit right and organization settings that are not read-only; either
     // one alone leaves the dialog view-only.
-    _allowEdit = AuthHelper.GetPermission(user, Perm.Permissions.INTUNE_WIN_DEPLOY).HasFlag(RoleAccessTypeUi.Edit) && !_sharedOrgSettings.AppPermissionsReadOnly;
+    _allowEdit = AuthHelper.GetPermission(user, PeerPerm.DevicesIntuneDeploySettings).HasFlag(RoleAccessTypeUi.Edit) && !_sharedOrgSettings.AppPermissionsReadOnly;
     _model = await DevicesController.GetWindowsAgentIntuneDeploySettings(OrgItemId);
   }
   

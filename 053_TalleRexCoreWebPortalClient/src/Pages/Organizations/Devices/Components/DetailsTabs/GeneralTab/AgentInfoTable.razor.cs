@@ -21,7 +21,7 @@ public partial class AgentInfoTable<T> : ComponentBase
     public string Class { get; set; }
 
     [Parameter]
-    public T Info { get; set; }
+    public T Item { get; set; }
 
     #endregion Component Parameters
 

@@ -229,7 +229,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
                     Tooltip = new Tooltip(),
                     Statistic = null
                 },
-                Data = items.Select(x => new cd<string, int>(x.Name, x.Count)).ToArray()
+                Data = items.Select(x => new { name = x.Name, value = x.Count }).ToArray()
             };
         }
 

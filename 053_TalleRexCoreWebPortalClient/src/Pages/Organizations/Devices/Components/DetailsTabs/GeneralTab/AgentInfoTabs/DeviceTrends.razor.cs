@@ -71,7 +71,7 @@ public partial class DeviceTrends : ComponentBase
         // length as _dates.
         var rendered = ordered.Where(d => !d.Suppressed).ToArray();
         _dates = rendered.Select(d => d.DateUtc).ToArray();
-        _scorePoints = rendered.Select(d => d.ScoreOverall).ToArray();
+        _scorePoints = rendered.Select(d => (double)d.ScoreOverall).ToArray();
         _cpuPoints = rendered.Select(d => d.CpuP95Percent).ToArray();
         _memoryPoints = rendered.Select(d => d.MemoryP95UsedPercent).ToArray();
         // Carry forward the last known value through days without a reading,

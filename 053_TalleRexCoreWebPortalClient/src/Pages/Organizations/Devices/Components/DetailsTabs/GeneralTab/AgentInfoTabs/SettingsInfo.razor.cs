@@ -273,7 +273,7 @@ public partial class SettingsInfo : ComponentBase {
 
     private async Task SaveDisableIpBasedLocation() {
         try {
-            await using var spinner = await JsHelper.ShowSpinner(Js, showControlsOnly: false);
+            await using var spinner = await JsHelper.ShowSpinner(Js);
 
             if (DeviceInfo is not null) {
                 await DevicesController.UpdateDeviceDisableIpBasedLocation(DeviceInfo.Id, _disableIpBasedLocation);
@@ -290,7 +290,7 @@ public partial class SettingsInfo : ComponentBase {
 
     private async Task SaveExclusionReason() {
         try {
-            await using var spinner = await JsHelper.ShowSpinner(Js, showControlsOnly: false);
+            await using var spinner = await JsHelper.ShowSpinner(Js);
 
             if (DeviceInfo is not null) {
                 // The reason is sent only when excluding. Turning the exclusion off sends an empty

@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
+using Radzen;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.TimeLine;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
@@ -89,7 +90,7 @@ public class TimelineTelemetry : ComponentBase
                         itemsBuilder.OpenComponent<TimeLineItem>(7);
                         itemsBuilder.AddComponentParameter(8, "PointVariant", Variant.Outlined);
                         itemsBuilder.AddComponentParameter(9, "PointShadow", 0);
-                        itemsBuilder.AddComponentParameter(10, "PointSize", PointSize.ExtraLarge);
+                        itemsBuilder.AddComponentParameter(10, "PointSize", PointSize.Large);
                         itemsBuilder.AddComponentParameter(11, "PointStyle", PointStyle.Success);
                         itemsBuilder.AddComponentParameter(12, "Label", $"{item.Time.ToLocalTime():G}");
                         itemsBuilder.AddComponentParameter(13, "Text", item.Name + " Connected");
@@ -103,7 +104,7 @@ public class TimelineTelemetry : ComponentBase
                         itemsBuilder.OpenComponent<TimeLineItem>(16);
                         itemsBuilder.AddComponentParameter(17, "PointVariant", Variant.Outlined);
                         itemsBuilder.AddComponentParameter(18, "PointShadow", 0);
-                        itemsBuilder.AddComponentParameter(19, "PointSize", PointSize.ExtraLarge);
+                        itemsBuilder.AddComponentParameter(19, "PointSize", PointSize.Large);
                         itemsBuilder.AddComponentParameter(20, "PointStyle", PointStyle.Warning);
                         itemsBuilder.AddComponentParameter(21, "Label", $"{item.Time.ToLocalTime():G}");
                         itemsBuilder.AddComponentParameter(22, "Text", item.Name + " Disconnected");
