@@ -38,11 +38,11 @@ public partial class WindowsUpdateSettings
         // stored Enable. Null becomes NotConfigured.
         Settings.NoAutoUpdate = Settings.NoAutoUpdate switch
         {
-            NoAutoUpdate.Enable => NoAutoUpdate.Disable,
-            null => NoAutoUpdate.NotConfigured,
-            _ => NoAutoUpdate.Enable
+            NoAutoUpdate.Enabled => NoAutoUpdate.Disabled,
+            null => NoAutoUpdate.Default,
+            _ => NoAutoUpdate.Enabled
         };
-        Settings.AuOptions ??= WindowsUpdateOptionsUi.AutoDownloadAutomaticlyInstallSetDateSetTime;
+        Settings.AuOptions ??= WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall;
         Settings.ScheduledInstallDay ??= WindowsUpdateDayOfWeenUi.EveryDay;
         Settings.AutoRestartRequiredNotificationDismissal ??= AutoRestartRequiredNotificationDismissalEnumUi.NoPersist;
         // Zero is treated as unset and raised to the 15-minute minimum; other values, including
