@@ -104,8 +104,8 @@ public class Index : ComponentBase
 
         try
         {
-            if (approve) await Controller.Approve(row.Id);
-            else await Controller.Decline(row.Id);
+            if (approve) await Controller.Approve(row.Id, null);
+            else await Controller.Decline(row.Id, null);
             await JsHelper.ToastSuccess(Js,
                 LocalizationHelper.Localize<Index>(this, approve ? "Success_Approved" : "Success_Declined"));
         }
@@ -140,8 +140,8 @@ public class Index : ComponentBase
         {
             var ids = pending.Select(r => r.Id).ToArray();
             var result = approve
-                ? await Controller.ApproveMany(ids)
-                : await Controller.DeclineMany(ids);
+                ? await Controller.ApproveMany(ids, null)
+                : await Controller.DeclineMany(ids, null);
 
             // A bulk call can succeed in part. The success toast appears only if at least one
             // request was decided, and each failed request then gets its own warning.

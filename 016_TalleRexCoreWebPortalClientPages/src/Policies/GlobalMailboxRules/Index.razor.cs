@@ -155,7 +155,7 @@ public class Index : ComponentBase {
             try {
                 await using GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);
                 {
-                    await RulesProxy.MailboxRuleApplyToAll(id);
+                    await RulesProxy.MailboxRuleApplyToAll(id, null);
                     await JsHelper.ToastSuccess(Js);
                 }
             }
@@ -174,7 +174,7 @@ public class Index : ComponentBase {
             try {
                 await using GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);
                 {
-                    await RulesProxy.MailboxRuleRemoveFromAll(id);
+                    await RulesProxy.MailboxRuleRemoveFromAll(id, null);
                     await JsHelper.ToastSuccess(Js);
                 }
             }

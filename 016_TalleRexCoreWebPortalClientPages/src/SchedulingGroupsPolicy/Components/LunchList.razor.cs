@@ -98,9 +98,9 @@ public partial class LunchList
             {
                 { QueryParam.Type, $"{Dto.Settings.SchedulingGroups.SchedulingGroupSettingsType.Lunch}" }
             };
-            return UrlInfo.BuildUrl(Shared.Consts.Control.SchedulingGroupsSettings_Add, UserId, queryParams: queryParams);
+            return UrlInfo.BuildUrl(WebPortal.Shared.Consts.Control.SchedulingGroupsSettings_Add, UserId, queryParams: queryParams);
         }
-        return UrlInfo.BuildUrl(Shared.Consts.Control.SchedulingGroupsSettings_Edit, UserId,
+        return UrlInfo.BuildUrl(WebPortal.Shared.Consts.Control.SchedulingGroupsSettings_Edit, UserId,
             queryParams: new QueryParams {{ QueryParam.Id, id.ToString() }});
     }
 }

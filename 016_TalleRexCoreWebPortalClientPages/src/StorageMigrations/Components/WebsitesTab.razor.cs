@@ -331,8 +331,8 @@ public class WebsitesTab : ComponentBase
     /// </summary>
     private void GoToWebsite(int packageId, int websiteId)
     {
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Shared.Consts.Control.SpaceWebSites_EditItem,
-            pid: packageId, parameters: new QueryParams
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(WebPortal.Shared.Consts.Control.SpaceWebSites_EditItem,
+            packageId: packageId, queryParams: new QueryParams
             {
                 { QueryParam.Websites_ItemId, websiteId.ToString(CultureInfo.InvariantCulture) }
             }));
@@ -408,7 +408,7 @@ public class WebsitesTab : ComponentBase
             builder.OpenComponent<SimpleTable<SpaceMigrationWebsiteUi>>(33);
             builder.AddComponentParameter(34, "Selectable", true);
             builder.AddComponentParameter(35, "Title", LocalizationHelper.Localize<WebsitesTab>(this, "TableTitle"));
-            builder.AddComponentParameter(36, "IconClass", IconsHelper.Class(Shared.Consts.Control.StorageSpaceVolumes_Index.Icon));
+            builder.AddComponentParameter(36, "IconClass", IconsHelper.Class(WebPortal.Shared.Consts.Control.StorageSpaceVolumes_Index.Icon));
             builder.AddComponentParameter(37, "PagedData", new Func<SimpleTablePagedFilter, Task<SimpleTablePagedData<SpaceMigrationWebsiteUi>>>(LoadWebsites));
             builder.AddComponentParameter(38, "FilterValueFormat", "{0}");
             builder.AddAttribute(39, "ActionsBar", (RenderFragment)(bar =>

@@ -76,7 +76,7 @@ public class DocumentIndexingPolicy : ControlBase<DocumentIndexingPolicyUi>
     {
         builder.OpenComponent<CollapsedPanel>(6);
         builder.AddAttribute(7, "Header", (RenderFragment)(header =>
-            header.AddContent(8, Shared.Helpers.LocalizationHelper.Localize(this, "Section_Header", null))));
+            header.AddContent(8, WebPortal.Shared.Helpers.LocalizationHelper.Localize(this, "Section_Header", null))));
         builder.AddAttribute(9, "Body", (RenderFragment)RenderBody);
         builder.CloseComponent();
     }

@@ -61,7 +61,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
                 if (VerifiedId is not null) {
                     editBuilder.OpenComponent<CollapsedPanel>(8);
                     editBuilder.AddAttribute(9, "Header", (RenderFragment)(headerBuilder => {
-                        headerBuilder.AddContent(10, Shared.Helpers.LocalizationHelper.Localize<ExternalLoginSettings>(this, "VerifiedId_Section_Header"));
+                        headerBuilder.AddContent(10, WebPortal.Shared.Helpers.LocalizationHelper.Localize<ExternalLoginSettings>(this, "VerifiedId_Section_Header"));
                     }));
                     editBuilder.AddAttribute(11, "Body", (RenderFragment)(bodyBuilder => {
                         bodyBuilder.OpenComponent<VerifiedIdSettingsEditor>(12);
@@ -81,7 +81,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
         private RenderFragment<(MsAccountLoginSettingsUi Value, string Scope)> EditSection => input => builder => {
             builder.OpenComponent<CollapsedPanel>(14);
             builder.AddAttribute(15, "Header", (RenderFragment)(headerBuilder => {
-                headerBuilder.AddContent(16, string.Format(Shared.Helpers.LocalizationHelper.Localize<ExternalLoginSettings>(this, "Section_Header"), Shared.Helpers.LocalizationHelper.Localize<ExternalLoginSettingsUi>(input.Scope)));
+                headerBuilder.AddContent(16, string.Format(WebPortal.Shared.Helpers.LocalizationHelper.Localize<ExternalLoginSettings>(this, "Section_Header"), WebPortal.Shared.Helpers.LocalizationHelper.Localize<ExternalLoginSettingsUi>(input.Scope)));
             }));
             builder.AddAttribute(17, "Body", (RenderFragment)(bodyBuilder => {
                 bodyBuilder.OpenComponent<MsAccountLoginSettingsEditor>(18);
