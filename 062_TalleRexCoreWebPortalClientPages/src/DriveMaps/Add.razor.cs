@@ -73,7 +73,7 @@ public partial class Add
         {
             _isSubmitting = true;
             await EnterpriseStorageFoldersController.CreateMappedDrive(OrgItemId, _model);
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterprisestorageDriveMaps, packageId: PackageId, itemId: OrgItemId), false);
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterprisestorageDriveMaps, packageId: PackageId, orgItemId: OrgItemId), false);
         }
         catch (Exception ex)
         {

@@ -66,7 +66,7 @@ public partial class PermissionsReport
     private void NavigateBack()
     {
         NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_SharepointOnlineSitecollections,
-            packageId: PackageId, serviceId: OrgItemId));
+            packageId: PackageId, orgItemId: OrgItemId));
     }
 
     /// <summary>
