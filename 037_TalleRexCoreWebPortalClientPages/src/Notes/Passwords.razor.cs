@@ -74,7 +74,7 @@ public partial class Passwords : IDisposable
 
         try
         {
-            var hasAccess = await DocAccess.HasDocumentationAccess(DocItemType.note, NoteId);
+            var hasAccess = await DocAccess.HasDocumentationAccess(DocItemType.Note, NoteId);
 
             if (!_disposed && version == _loadVersion)
             {

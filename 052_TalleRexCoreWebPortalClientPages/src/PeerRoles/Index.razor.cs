@@ -52,7 +52,7 @@ public partial class Index
             { QueryParam.PeerRoles_PeerRoleId, id.ToString() }
         };
 
-        return UrlInfo.BuildUrl(Control.PeerRoles_Edit, userId: UserId, query: queryParams);
+        return UrlInfo.BuildUrl(Control.PeerRoles_Edit, userId: UserId, queryParams: queryParams);
     }
 
     protected override async Task OnInitializedAsync()

@@ -10,6 +10,8 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Url;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 using Shared;
 
 [Authorize]

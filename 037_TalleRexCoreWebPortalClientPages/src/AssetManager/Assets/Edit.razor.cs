@@ -14,7 +14,7 @@ using Microsoft.JSInterop;
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/documentation/assets/edit/general")]
     public partial class Edit
     {

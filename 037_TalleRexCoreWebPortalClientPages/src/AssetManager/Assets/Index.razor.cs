@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components;
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/documentation/assets/index")]
     public partial class Index
     {

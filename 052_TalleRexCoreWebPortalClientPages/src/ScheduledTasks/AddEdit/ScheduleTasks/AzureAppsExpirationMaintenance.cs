@@ -108,7 +108,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
         __builder.AddComponentParameter(20, "Label", L["EmailAddressToNotify"]);
         __builder.AddAttribute(21, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <TextInput>
-            __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput<string>>(22);
+            __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(22);
             __builder2.AddComponentParameter(23, "Value", _emailAddressToNotify);
             __builder2.AddComponentParameter(24, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
             __builder2.CloseComponent();
