@@ -572,4 +572,11 @@ public enum IconUi
     // The remote-access users grid marks an administrator; the Intune apps list retries its refresh.
     Admin,
     Retry,
+    // The Intune apps list, the address editor, the Microsoft 365 icon, the service level selector and the note editor.
+    Intune,
+    Mailbox,
+    Office365,
+    ServiceLevel,
+    ObjectAdd,
+    ObjectEdit,
 }

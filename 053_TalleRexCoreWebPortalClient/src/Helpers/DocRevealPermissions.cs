@@ -7,12 +7,12 @@ public static class DocRevealPermissions
 {
     public static bool CanShowPasswordValue(this AuthUser user)
     {
-        return user.HasPermission(PeerPerm.Doc_Read_ShowPasswordValue, RoleAccessTypeUi.Read);
+        return user.HasPermission(PeerPerm.DocumentationPasswordsAllowShowPassword, RoleAccessTypeUi.Read);
     }
 
     public static bool CanShowMfaCode(this AuthUser user)
     {
-        return user.HasPermission(PeerPerm.Doc_Read_ShowMfaOTP, RoleAccessTypeUi.Read);
+        return user.HasPermission(PeerPerm.DocumentationPasswordsAllowShowTotPassword, RoleAccessTypeUi.Read);
     }
 
     /// <summary>
@@ -28,6 +28,6 @@ public static class DocRevealPermissions
     /// </summary>
     public static bool CanShowCertificatePassword(this AuthUser user)
     {
-        return user.HasPermission(PeerPerm.Doc_Read_ShowCertificatePassword, RoleAccessTypeUi.Read);
+        return user.HasPermission(PeerPerm.DocumentationCertificatesAllowShowPassword, RoleAccessTypeUi.Read);
     }
 }

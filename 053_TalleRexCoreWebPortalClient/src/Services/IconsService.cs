@@ -253,7 +253,13 @@ public class IconsService
         { IconUi.PlusCircleWithPlus, "fal fa-plus-circle" },
         { IconUi.MarkerLocationWithPlus, "fal fa-map-marker-alt" },
         { IconUi.Admin, "fas fa-user-shield" },
-        { IconUi.Retry, "fas fa-redo" }
+        { IconUi.Retry, "fas fa-redo" },
+        { IconUi.Intune, "fal fa-mobile-alt" },
+        { IconUi.Mailbox, "fal fa-mailbox" },
+        { IconUi.Office365, "fab fa-microsoft" },
+        { IconUi.ServiceLevel, "fal fa-layer-group" },
+        { IconUi.ObjectAdd, "fal fa-plus" },
+        { IconUi.ObjectEdit, "fal fa-edit" }
     };
 
     /// <summary>

@@ -9,6 +9,7 @@ using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Shared.Mail;
 using TalleRex.Core.WebPortal.Shared;
+using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Core.WebPortal.Client.Shared.EmailRoutes
@@ -84,8 +85,8 @@ namespace TalleRex.Core.WebPortal.Client.Shared.EmailRoutes
             // A set UserId selects the customer-scoped page, otherwise the general one; PackageId
             // is passed through only when present.
             var control = UserId != null
-                ? Consts.Control.CustomerEmailSecurityRoutes_Create
-                : Consts.Control.EmailSecurityRoutes_Create;
+                ? Control.CustomerEmailSecurityRoutes_Create
+                : Control.EmailSecurityRoutes_Create;
 
             return PackageId != null
                 ? UrlInfo.BuildUrl(control, UserId, PackageId.Value)
@@ -94,14 +95,14 @@ namespace TalleRex.Core.WebPortal.Client.Shared.EmailRoutes
 
         public string EditPageRedirect(int routeId)
         {
-            var parameters = new Consts.QueryParams
+            var parameters = new QueryParams
             {
-                { Consts.QueryParam.Id, $"{routeId}" }
+                { QueryParam.Id, $"{routeId}" }
             };
 
             var control = UserId != null
-                ? Consts.Control.CustomerEmailSecurityRoutes_Edit
-                : Consts.Control.EmailSecurityRoutes_Edit;
+                ? Control.CustomerEmailSecurityRoutes_Edit
+                : Control.EmailSecurityRoutes_Edit;
 
             return PackageId != null
                 ? UrlInfo.BuildUrl(control, UserId, PackageId.Value, null, parameters)

@@ -45,5 +45,10 @@ public enum ButtonStyle
     [Text("btn-transparent-on-hover")] TransparentOnHover,
     [Text("btn-secondary btn-ghost")] SecondaryGhost,
     // The remote-support button greyed out while it has nothing to connect to.
-    [Text("btn-secondary disabled")] Disabled
+    [Text("btn-secondary disabled")] Disabled,
+    [Text("btn-minimal")] Minimal,
+    [Text("btn-error-outline-on-hover")] ErrorOutlineOnHover,
+    [Text("btn-circle-rounded")] CircleRounded,
+    [Text("btn-colored-tiny-square")] ColoredTinySquare,
+    [Text("btn-sm")] Small
 }

@@ -5,7 +5,9 @@ using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.Documentation.Certificates;
 using TalleRex.Core.WebPortal.Dto.Documentation.Passwords;
 using TalleRex.Core.WebPortal.Shared;
+using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
+using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.Core.WebPortal.Client.Pages.Documentation.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -157,7 +159,7 @@ public class CertificateEditor : ComponentBase
                 // Cancel navigates straight to the certificate list for UserId without saving;
                 // unsaved edits are dropped.
                 builder.AddComponentParameter(10, "OnCancelAndExitClick", EventCallback.Factory.Create(this, () =>
-                    NavigationManager.NavigateTo(Url.UrlInfo.BuildUrl(Consts.Control.DocumentationCertificates_Index, UserId, null, null, null))));
+                    NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.DocumentationCertificates_Index, UserId, null, null, null))));
                 builder.CloseComponent();
             }
         };

@@ -132,7 +132,7 @@ public class WidgetControls : WidgetBase
         _isSaving = true;
         // The save button stays disabled while the parent handles the change. If the callback
         // throws, neither flag is reset.
-        Ref.SetInProcess();
+        Ref.SetInProcess(true);
         await OnSettingsChanged.InvokeAsync();
         _isSaving = false;
         Ref.SetInProcess(false);

@@ -52,7 +52,7 @@ public partial class AssetTypeEditor
             if (OnSave != null)
                 redirectUrl = await OnSave();
 
-            await JsHelper.ToastSuccess(Js, ToastDurationMs: 5000);
+            await JsHelper.ToastSuccess(Js, timeout: 5000);
 
             // Save-and-exit wins over any URL returned by OnSave; without either, the current page
             // is reloaded with forceLoad to show the saved state.
@@ -67,7 +67,7 @@ public partial class AssetTypeEditor
         {
             // Any failure from OnSave or the success toast is shown as an error toast and no
             // navigation happens.
-            await ErrorHelper.ToastError(Js, ex, ToastDurationMs: 5000);
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
         finally
         {

@@ -130,7 +130,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetT
 
                     await _propertyModal.Close();
                     
-                    await _tableProperties!.Reload(resetPageIndex: true);
+                    await _tableProperties!.Reload(gotoFirstPage: true);
                 } 
                 
             }

@@ -244,7 +244,7 @@ public class OrganizationTab : BaseTab
                 var user = await AuthStateProvider.GetCurrentUser();
 
                 // A null user, or one without Users access, skips the three user-count requests.
-                if(user != null && user.GetPermission(PeerPerm.Control_SpaceExchangeServer_Users).HasFlag(RoleAccessTypeUi.Access))
+                if(user != null && user.GetPermission(PeerPerm.SpaceExchangeServerUsers).HasFlag(RoleAccessTypeUi.Access))
                 {
                     _totalUsersCount = await ExchangeAccountController.GetOrganizationUsersCount((int)OrgItemId);
                     _activeUsersCount = await ExchangeAccountController.GetOrganizationActiveUsersCount((int)OrgItemId);
@@ -252,7 +252,7 @@ public class OrganizationTab : BaseTab
                 }
                 // The deleted count uses a separate permission from the other counts, so it can
                 // load even when the Users counts don't.
-                var hasSpaceExchangeServerDeletedUsers = user != null && user.GetPermission(PeerPerm.Control_SpaceExchangeServer_DeletedUsers).HasFlag(RoleAccessTypeUi.Access);
+                var hasSpaceExchangeServerDeletedUsers = user != null && user.GetPermission(PeerPerm.SpaceExchangeServerDeletedUsers).HasFlag(RoleAccessTypeUi.Access);
                 if(hasSpaceExchangeServerDeletedUsers)
                 {
                     _deletedUsersCount = await DeletedUsersController.GetDeletedUsersCount((int)OrgItemId);
