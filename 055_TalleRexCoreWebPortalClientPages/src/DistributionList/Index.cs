@@ -296,7 +296,7 @@ public class Index : ComponentBase
                     {
                         // The cache is cleared so the deleted list is not served again from a
                         // cached page.
-                        await _table.Reload(clearCache: true);
+                        await _table.Reload(true);
                     }
 
                     await JsHelper.ToastSuccess(Js,
@@ -338,5 +338,5 @@ public class Index : ComponentBase
     /// <summary>
     /// Reload with the cache cleared so imported lists show up.
     /// </summary>
-    private async Task OnImported() => await _table!.Reload(clearCache: true);
+    private async Task OnImported() => await _table!.Reload(true);
 }

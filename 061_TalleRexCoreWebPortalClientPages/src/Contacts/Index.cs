@@ -79,7 +79,7 @@ public class Index : ComponentBase
         await JsHelper.ToastSuccess(Js, message.Message);
         // _table is set by the reference capture during rendering. This runs only after the page
         // has rendered, because the import control is itself part of the rendered output.
-        await _table.Reload(reloadData:true);
+        await _table.Reload(true);
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ public class Index : ComponentBase
                 // The reload runs only after the delete succeeds. If the delete throws, the table
                 // is left as it was and only the error toast is shown.
                 await Controller.DeleteContact(OrgItemId, contact.AccountId);
-                await _table.Reload(reloadData: true);
+                await _table.Reload(true);
                 await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "Success.Delete"));
                 StateHasChanged();
             }

@@ -36,7 +36,7 @@ public class Edit : ComponentBase
 
 	protected override void BuildRenderTree(RenderTreeBuilder builder)
 	{
-		builder.OpenComponent<Settings>(0);
+		builder.OpenComponent<Organizations.Shared.DisclaimerManagement.Settings>(0);
 		// The sequence numbers match the parameter order here; they need not match the order used
 		// on the other disclaimer pages.
 		builder.AddComponentParameter(1, "SettingsControl", Control.SpaceExchangeServer_DisclaimerEdit);

@@ -106,7 +106,7 @@ public partial class Index
     {
         // Filter.Location has already been updated by the binding when this runs, so the reload
         // uses the new location.
-        await _table.Reload(optimizeSize: false);
+        await _table.Reload(false);
     }
 
     private DistributionListRow[] GetSelectedItems()
@@ -167,7 +167,7 @@ public partial class Index
                     await Controller.DeleteDistributionList(OrgItemId, distributionList.AccountId);
                     // Reloads before the success toast, so the deleted row is gone by the time the
                     // message appears.
-                    await _table.Reload(optimizeSize: true);
+                    await _table.Reload(true);
                     await Components.Helpers.JsHelper.ToastSuccess(
                         Js, LocalizationHelper.Localize<Index>(this, "Success.Delete"), null, 5000);
                     StateHasChanged();

@@ -11,6 +11,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.DateInput;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormGroups;
+using TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxList;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Shared;
 using TalleRex.Core.WebPortal.Dto.Common;
@@ -113,7 +114,7 @@ public class RunSendReportTask : ComponentBase
             builder.AddAttribute(9, "aria-hidden", "true");
             builder.AddAttribute(10, CssScope);
             builder.OpenElement(11, "i");
-            builder.AddAttribute(12, "class", Icons.Class(IconUi.ExclamationTriangle, IconSize.Large));
+            builder.AddAttribute(12, "class", Icons.Class(IconUi.TriangleExclamation, IconSize.Large));
             builder.AddAttribute(13, CssScope);
             builder.CloseElement();
             builder.CloseElement();

@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.DistributionList.SharedControls;
+using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.DynamicDistributionList;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Components.FormControls;
@@ -57,7 +58,7 @@ public class DeliveryManagement : EditBase
             // means only inside senders, otherwise everyone.
             _selectedType = _model.RequireSenderAuthenticationEnabled
                 ? DeliveryManagementSenders.Inside
-                : DeliveryManagementSenders.Everyone;
+                : DeliveryManagementSenders.All;
 
             // Null account arrays leave the editable lists null rather than empty, and the list
             // editors receive that null as is.

@@ -109,9 +109,9 @@ public class General : EditBase
             {
                 await Controller.UpdateDynamicDistributionGroup(OrgItemId, _model);
             },
-                loadingMessage: LocalizationHelper.Localize<General>(this, "Init.General"),
+                initMessage: LocalizationHelper.Localize<General>(this, "Init.General"),
                 successMessage: LocalizationHelper.Localize<General>(this, "Success.General"),
-                errorMessage: LocalizationHelper.Localize<General>(this, "Error.General"));
+                errorMessagePrefix: LocalizationHelper.Localize<General>(this, "Error.General"));
         }
         catch (Exception ex)
         {

@@ -88,9 +88,9 @@ public class GroupDelegation : EditBase
             {
                 await Controller.UpdateGroupDelegation(OrgItemId, _model);
             },
-                loadingMessage: LocalizationHelper.Localize<GroupDelegation>(this, "Init.Delegation"),
+                initMessage: LocalizationHelper.Localize<GroupDelegation>(this, "Init.Delegation"),
                 successMessage: LocalizationHelper.Localize<GroupDelegation>(this, "Success.Delegation"),
-                errorMessage: LocalizationHelper.Localize<GroupDelegation>(this, "Error.Delegation"));
+                errorMessagePrefix: LocalizationHelper.Localize<GroupDelegation>(this, "Error.Delegation"));
         }
         catch (Exception ex)
         {

@@ -60,41 +60,41 @@ public partial class RulesSection : ComponentBase
     public void PopulateModel()
     {
         Model.ConditionalCompany =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCompany);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Company);
         Model.ConditionalDepartment =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalDepartment);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Department);
         Model.ConditionalStateOrProvince =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalStateOrProvince);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.StateOrProvince);
         Model.ConditionalCustomAttribute1 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute1);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute1);
         Model.ConditionalCustomAttribute2 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute2);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute2);
         Model.ConditionalCustomAttribute3 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute3);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute3);
         Model.ConditionalCustomAttribute4 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute4);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute4);
         Model.ConditionalCustomAttribute5 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute5);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute5);
         Model.ConditionalCustomAttribute6 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute6);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute6);
         Model.ConditionalCustomAttribute7 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute7);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute7);
         Model.ConditionalCustomAttribute8 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute8);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute8);
         Model.ConditionalCustomAttribute9 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute9);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute9);
         Model.ConditionalCustomAttribute10 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute10);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute10);
         Model.ConditionalCustomAttribute11 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute11);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute11);
         Model.ConditionalCustomAttribute12 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute12);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute12);
         Model.ConditionalCustomAttribute13 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute13);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute13);
         Model.ConditionalCustomAttribute14 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute14);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute14);
         Model.ConditionalCustomAttribute15 =
-            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute15);
+            GetConditionalValue(EODynamicDistributionGroupConditionalAttributes.Attribute15);
     }
 
     private string? GetConditionalValue(EODynamicDistributionGroupConditionalAttributes attribute)
@@ -113,41 +113,41 @@ public partial class RulesSection : ComponentBase
     private IEnumerable<MemberRule> InitializeRules()
     {
         yield return new MemberRule("ConditionalCompany", Model.ConditionalCompany,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCompany);
+            EODynamicDistributionGroupConditionalAttributes.Company);
         yield return new MemberRule("ConditionalStateOrProvince", Model.ConditionalStateOrProvince,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalStateOrProvince);
+            EODynamicDistributionGroupConditionalAttributes.StateOrProvince);
         yield return new MemberRule("ConditionalDepartment", Model.ConditionalDepartment,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalDepartment);
+            EODynamicDistributionGroupConditionalAttributes.Department);
         yield return new MemberRule("ConditionalCustomAttribute1", Model.ConditionalCustomAttribute1,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute1);
+            EODynamicDistributionGroupConditionalAttributes.Attribute1);
         yield return new MemberRule("ConditionalCustomAttribute2", Model.ConditionalCustomAttribute2,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute2);
+            EODynamicDistributionGroupConditionalAttributes.Attribute2);
         yield return new MemberRule("ConditionalCustomAttribute3", Model.ConditionalCustomAttribute3,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute3);
+            EODynamicDistributionGroupConditionalAttributes.Attribute3);
         yield return new MemberRule("ConditionalCustomAttribute4", Model.ConditionalCustomAttribute4,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute4);
+            EODynamicDistributionGroupConditionalAttributes.Attribute4);
         yield return new MemberRule("ConditionalCustomAttribute5", Model.ConditionalCustomAttribute5,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute5);
+            EODynamicDistributionGroupConditionalAttributes.Attribute5);
         yield return new MemberRule("ConditionalCustomAttribute6", Model.ConditionalCustomAttribute6,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute6);
+            EODynamicDistributionGroupConditionalAttributes.Attribute6);
         yield return new MemberRule("ConditionalCustomAttribute7", Model.ConditionalCustomAttribute7,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute7);
+            EODynamicDistributionGroupConditionalAttributes.Attribute7);
         yield return new MemberRule("ConditionalCustomAttribute8", Model.ConditionalCustomAttribute8,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute8);
+            EODynamicDistributionGroupConditionalAttributes.Attribute8);
         yield return new MemberRule("ConditionalCustomAttribute9", Model.ConditionalCustomAttribute9,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute9);
+            EODynamicDistributionGroupConditionalAttributes.Attribute9);
         yield return new MemberRule("ConditionalCustomAttribute10", Model.ConditionalCustomAttribute10,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute10);
+            EODynamicDistributionGroupConditionalAttributes.Attribute10);
         yield return new MemberRule("ConditionalCustomAttribute11", Model.ConditionalCustomAttribute11,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute11);
+            EODynamicDistributionGroupConditionalAttributes.Attribute11);
         yield return new MemberRule("ConditionalCustomAttribute12", Model.ConditionalCustomAttribute12,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute12);
+            EODynamicDistributionGroupConditionalAttributes.Attribute12);
         yield return new MemberRule("ConditionalCustomAttribute13", Model.ConditionalCustomAttribute13,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute13);
+            EODynamicDistributionGroupConditionalAttributes.Attribute13);
         yield return new MemberRule("ConditionalCustomAttribute14", Model.ConditionalCustomAttribute14,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute14);
+            EODynamicDistributionGroupConditionalAttributes.Attribute14);
         yield return new MemberRule("ConditionalCustomAttribute15", Model.ConditionalCustomAttribute15,
-            EODynamicDistributionGroupConditionalAttributes.ConditionalCustomAttribute15);
+            EODynamicDistributionGroupConditionalAttributes.Attribute15);
     }
 
     private void OnValueChanged(EODynamicDistributionGroupConditionalAttributes? attribute)

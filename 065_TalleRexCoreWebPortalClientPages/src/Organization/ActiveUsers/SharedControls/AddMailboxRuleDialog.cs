@@ -33,7 +33,7 @@ public partial class AddMailboxRuleDialog
         // Rules are fetched only when the current user's view permission includes Allow; otherwise
         // the dropdown stays empty and no request is sent.
         var currentUser = await AuthStateProvider.GetCurrentUser();
-        var permission = AuthHelper.GetPermission(currentUser, PeerPerm.ExchangeMailboxRule_ExchangeMailboxRule_View_View);
+        var permission = AuthHelper.GetPermission(currentUser, PeerPerm.SpaceExchangeServerExchangemailboxrules);
         ExchangeMailboxRuleUi[] rules =
             permission.HasFlag(RoleAccessTypeUi.Allow)
                 ? await RulesController.GetExchangeMailboxRules(OrgItemId)

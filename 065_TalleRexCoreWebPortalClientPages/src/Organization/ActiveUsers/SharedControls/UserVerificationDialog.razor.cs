@@ -1,4 +1,3 @@
-using TalleRex.Base.Exceptions;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Components.FormGroups;
