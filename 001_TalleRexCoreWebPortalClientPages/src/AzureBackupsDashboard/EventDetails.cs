@@ -41,29 +41,29 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.AzureBackupsDashboard
             }
 
             // A Type matching none of these branches renders nothing.
-            if (_model.Type == AzureProtectedItemTypeUi.VmProtectedItem)
+            if (_model.Type == AzureProtectedItemTypeUi.Vm)
             {
                 // Each branch reserves two sequence numbers (n and n+1) for AddDetails, so the
                 // starting values step by two and must not overlap.
                 AddDetails<Details.VM>(builder, 3, _model.Vm);
             }
-            else if (_model.Type == AzureProtectedItemTypeUi.DpmProtectedItem)
+            else if (_model.Type == AzureProtectedItemTypeUi.Dpm)
             {
                 AddDetails<Details.DPM>(builder, 5, _model.Dpm);
             }
-            else if (_model.Type == AzureProtectedItemTypeUi.AzureStorageProtectedItem)
+            else if (_model.Type == AzureProtectedItemTypeUi.Storage)
             {
                 AddDetails<Details.Storage>(builder, 7, _model.Storage);
             }
-            else if (_model.Type == AzureProtectedItemTypeUi.MabFileFolderProtectedItem)
+            else if (_model.Type == AzureProtectedItemTypeUi.BackupAgent)
             {
                 AddDetails<Details.BackupAgent>(builder, 9, _model.BackupAgent);
             }
-            else if (_model.Type == AzureProtectedItemTypeUi.AzureSqlProtectedItem)
+            else if (_model.Type == AzureProtectedItemTypeUi.SqlDatabase)
             {
                 AddDetails<Details.SQL>(builder, 11, _model.Sql);
             }
-            else if (_model.Type == AzureProtectedItemTypeUi.GenericProtectedItem)
+            else if (_model.Type == AzureProtectedItemTypeUi.ReplicationItems)
             {
                 AddDetails<Details.ReplicationItem>(builder, 13, _model.ReplicationItem);
             }
