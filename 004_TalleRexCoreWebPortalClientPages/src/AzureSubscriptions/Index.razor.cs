@@ -78,8 +78,8 @@ public partial class Index : ComponentBase
 
 		return UrlInfo.BuildUrl(
 			Control.SpaceExchangeServer_AzureSubscriptionEdit,
-			additionalQueryParamsObject: PackageId,
-			mainQueryParamsObject: OrgItemId,
+			packageId: PackageId,
+			orgItemId: OrgItemId,
 			queryParams: queryParams
 		);
 	}
@@ -180,7 +180,7 @@ public partial class Index : ComponentBase
 		bool proceed = await JsHelper.Confirm(
 			Js,
 			LocalizationHelper.Localize(this, "AzurePlanWillBeCreated"),
-			icon: "brilalin-info-circle");
+			iconClass: "brilalin-info-circle");
 
 		if (!proceed)
 		{
@@ -199,7 +199,7 @@ public partial class Index : ComponentBase
 			bool orderNow = await JsHelper.Confirm(
 				Js,
 				LocalizationHelper.Localize(this, "AzurePlanUnavailable_OrderNewPrompt"),
-				icon: "brilalin-info-circle");
+				iconClass: "brilalin-info-circle");
 
 			if (orderNow)
 			{
@@ -276,7 +276,7 @@ public partial class Index : ComponentBase
 		bool confirmed = await JsHelper.Confirm(
 			Js,
 			LocalizationHelper.Localize(this, "ConfirmCancelRenaming"),
-			icon: "brilalin-info-circle");
+			iconClass: "brilalin-info-circle");
 
 		if (!confirmed)
 		{
@@ -314,7 +314,7 @@ public partial class Index : ComponentBase
 		bool confirmed = await JsHelper.Confirm(
 			Js,
 			LocalizationHelper.LocalizeFormat(this, "ConfirmRename", friendlyName ?? subscriptionId),
-			icon: "brilalin-edit");
+			iconClass: "brilalin-edit");
 
 		if (!confirmed)
 		{

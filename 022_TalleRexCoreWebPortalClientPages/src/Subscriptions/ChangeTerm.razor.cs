@@ -182,7 +182,7 @@ public partial class ChangeTerm
             GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);
             try
             {
-                await EcommerceController.UpdateEcSubscription(_model);
+                await EcommerceController.UpdateEcSubscription(_model, null);
                 // Navigation happens only after the update returns without throwing, so a failed
                 // save keeps the user's selections on screen.
                 NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.Ecommerce_Subscriptions, UserId), replace: false);
