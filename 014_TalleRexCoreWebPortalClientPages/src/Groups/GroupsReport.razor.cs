@@ -162,7 +162,7 @@ public partial class GroupsReport
             await JsHelper.ToastSuccess(
                 Js,
                 LocalizationHelper.Localize<GroupsReport>(this, "ScheduleDisabled"),
-                displayDurationMs: 5000);
+                timeout: 5000);
         }
         catch (Exception ex)
         {
@@ -194,7 +194,7 @@ public partial class GroupsReport
             await JsHelper.ToastSuccess(
                 Js,
                 LocalizationHelper.Localize<GroupsReport>(this, "SuccessSaveScheduleMessage"),
-                displayDurationMs: 5000);
+                timeout: 5000);
             NavigateBack();
         }
         catch (Exception ex)
@@ -232,7 +232,7 @@ public partial class GroupsReport
             await JsHelper.ToastSuccess(
                 Js,
                 LocalizationHelper.Localize<GroupsReport>(this, "SuccessSendSecurityGroupsReportMessage"),
-                displayDurationMs: 5000);
+                timeout: 5000);
             NavigateBack();
         }
         catch (Exception ex)

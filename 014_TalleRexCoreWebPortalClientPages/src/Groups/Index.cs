@@ -169,7 +169,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             return UrlInfo.BuildUrl(
                 Control.SpaceExchangeServer_SecurGroupSettings,
                 packageId: PackageId,
-                organizationId: OrgItemId,
+                orgItemId: OrgItemId,
                 queryParams: new QueryParams {{QueryParam.Id, context.AccountId.ToString(CultureInfo.InvariantCulture)}});
         }
         
@@ -271,7 +271,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
 
         private void SendSecurityGroupsReport()
         {
-            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_SecurGroupsReport, packageId: PackageId, organizationId: OrgItemId);
+            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_SecurGroupsReport, packageId: PackageId, orgItemId: OrgItemId);
             NavigationManager.NavigateTo(url);
         }
 
@@ -418,7 +418,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             // Creation is blocked in the UI once the allocation is used up. It also still requires
             // Create access.
             builder.AddComponentParameter(8, "Disabled", !_createAvailable);
-            builder.AddComponentParameter(9, "NavigateUrl", UrlInfo.BuildUrl(Control.SpaceExchangeServer_CreateSecurGroup, packageId: PackageId, organizationId: OrgItemId));
+            builder.AddComponentParameter(9, "NavigateUrl", UrlInfo.BuildUrl(Control.SpaceExchangeServer_CreateSecurGroup, packageId: PackageId, orgItemId: OrgItemId));
             builder.AddComponentParameter(10, "ChildContent", (RenderFragment)(content => content.AddContent(0, LocalizationHelper.Localize<Index>(this, "Button.Create"))));
             builder.CloseComponent();
 

@@ -270,7 +270,7 @@ public partial class CheckDomain
             }
 
             Nav.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_Microsoft365_Group_Edit,
-                                            spaceId: OrgItemId,
+                                            orgItemId: OrgItemId,
                                             packageId: PackageId,
                                             queryParams: new()
                                             {
@@ -316,7 +316,7 @@ public partial class CheckDomain
         }
 
         Nav.NavigateTo(UrlInfo.BuildUrl(control,
-                                        spaceId: OrgItemId,
+                                        orgItemId: OrgItemId,
                                         packageId: PackageId,
                                         queryParams: new()
                                         {
@@ -352,7 +352,7 @@ public partial class CheckDomain
         }
 
         Nav.NavigateTo(UrlInfo.BuildUrl(control,
-                                        spaceId: OrgItemId,
+                                        orgItemId: OrgItemId,
                                         packageId: PackageId,
                                         queryParams: new()
                                         {
@@ -371,7 +371,7 @@ public partial class CheckDomain
 
         Nav.NavigateTo(UrlInfo.BuildUrl(control,
                                         packageId: PackageId,
-                                        spaceId: OrgItemId),
+                                        orgItemId: OrgItemId),
                        replace: false,
                        forceLoad: false);
     }
