@@ -7,6 +7,7 @@ using TalleRex.Core.WebPortal.Client.Pages.Mail.Forwardings.Edit.Components;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
+using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Mail;
 using TalleRex.Core.WebPortal.Controllers.Packages;
@@ -196,7 +197,7 @@ public partial class Edit : ComponentBase
     {
         try
         {
-            if (await JsHelper.ConfirmYesNo(Js, LocalizationHelper.Localize<Edit>(this, "DeleteMailAliasConfirm"), icon: Icons.Class(IconUi.Trash, IconSize.Normal)))
+            if (await JsHelper.ConfirmYesNo(Js, LocalizationHelper.Localize<Edit>(this, "DeleteMailAliasConfirm"), iconClass: Icons.Class(IconUi.Trash, IconSize.Normal)))
             {
                 // Set only after the user confirms, so cancelling the dialog never shows the
                 // delete spinner.
@@ -221,6 +222,6 @@ public partial class Edit : ComponentBase
 
     private void RedirectBack()
     {
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceMailForwardings_Index, packageId: PackageId));
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceMailForwardings_Index, packageId: PackageId));
     }
 }

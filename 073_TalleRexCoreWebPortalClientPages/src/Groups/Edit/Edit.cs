@@ -18,7 +18,6 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Groups.Edit;
@@ -42,7 +41,7 @@ public partial class Edit : ComponentBase
     [Inject] protected NavigationManager NavigationManager { get; set; } = null!;
     [Inject] protected IconsService Icons { get; set; } = null!;
 
-    private AuthAccessType SaveAccess => ItemId <= 0 /*insert*/ ? AuthAccessType.Insert : AuthAccessType.Edit;
+    private AuthAccessType SaveAccess => ItemId <= 0 /*insert*/ ? AuthAccessType.Add : AuthAccessType.Edit;
 
     private DynamicComponent? _dcRef = null!;
     private Type? _controlType;
