@@ -76,7 +76,7 @@ public class ServerTools : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<CollapsedPanel>(0);
-        builder.AddAttribute(1, "Header", (RenderFragment)(header => header.AddContent(2, Localize(this, "ServerTools"))));
+        builder.AddAttribute(1, "Header", (RenderFragment)(header => header.AddContent(2, this.Localize("ServerTools"))));
         builder.AddAttribute(3, "Body", (RenderFragment)RenderToolLinks);
         builder.CloseComponent();
     }
@@ -111,7 +111,7 @@ public class ServerTools : ComponentBase
         builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenElement(5, "span");
-            content.AddContent(6, Localize(this, tool.Name));
+            content.AddContent(6, this.Localize(tool.Name));
             content.CloseElement();
         }));
         builder.CloseComponent();

@@ -54,7 +54,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ExchangePolicy.
                 }
                 catch (Exception ex)
                 {
-                    await ToastError(JS, ex);
+                    await JS.ToastError(ex);
                 }
             }
         }
@@ -72,7 +72,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ExchangePolicy.
             }
             catch (Exception ex)
             {
-                await ToastError(JS, ex);
+                await JS.ToastError(ex);
             }
         }
 
