@@ -17,7 +17,7 @@ using Microsoft.JSInterop;
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
 {
     [Authorize]
-    [Layout(typeof(Shared.MainLayout))]
+    [Layout(typeof(Client.Shared.MainLayout))]
     [Route("/documentation/assets/edit/photos")]
     public partial class Photos
     {
@@ -64,7 +64,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
                 // _selectedAlbum stays null.
                 _hasAccess = await DocAccessController.HasDocumentationAccess(DocItemType.Asset, AssetId);
                 _selectedAlbum = _hasAccess
-                    ? await DocGalleryController.GetSystemAlbumByType(UserId, GalleryAlbumTypeUi.AssetPhotos, AssetId)
+                    ? await DocGalleryController.GetSystemAlbumByType(UserId, GalleryAlbumTypeUi.Assets, AssetId)
                     : null;
             }
             catch (Exception ex)

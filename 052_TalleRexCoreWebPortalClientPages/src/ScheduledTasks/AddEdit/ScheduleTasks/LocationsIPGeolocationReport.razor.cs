@@ -192,7 +192,7 @@ public class LocationsIpAddressesReport : ScheduleTaskBase
 		__builder.AddComponentParameter(41, "Label", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<LocationsIpAddressesReport>(this, "EmailAddressToNotify", (string)null)));
 
 		__builder.AddAttribute(42, "ChildContent", (System.MulticastDelegate)new Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
-			__builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput<string>>(43);
+			__builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(43);
 
 			__builder2.AddComponentParameter(44, "Value", (object)_emailAddressToNotify);
 
