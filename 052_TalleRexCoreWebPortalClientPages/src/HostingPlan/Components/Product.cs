@@ -1012,7 +1012,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingPlan.Components
                             // Private domain tier prices appear only for volume pricing on domain
                             // products. The header and body cells are still emitted empty
                             // otherwise, so the column count stays fixed.
-                            var showPrivateDomainPrices = item.PricingScheme == PricingSchemeUi.VolumePricing && IsDomain;
+                            var showPrivateDomainPrices = item.PricingScheme == PricingSchemeUi.Volume && IsDomain;
 
                             builder.OpenElement(347, "div");
                             builder.AddAttribute(348, "class", "quantity-intervals");
