@@ -108,7 +108,7 @@ public partial class HostingSpaceList : ComponentBase
     {
         return status switch
         {
-            PackageStatusUi.Enabled => "hosting-space-state hosting-space-state--enabled",
+            PackageStatusUi.Active => "hosting-space-state hosting-space-state--enabled",
             PackageStatusUi.Suspended => "hosting-space-state hosting-space-state--warning",
             PackageStatusUi.Cancelled => "hosting-space-state hosting-space-state--danger",
             _ => "hosting-space-state hosting-space-state--accent"
@@ -119,7 +119,7 @@ public partial class HostingSpaceList : ComponentBase
     {
         return status switch
         {
-            PackageStatusUi.Enabled => "brilalin-check",
+            PackageStatusUi.Active => "brilalin-check",
             PackageStatusUi.Suspended => "brilalin-attention",
             PackageStatusUi.Cancelled => "brilalin-cross",
             _ => "brilalin-info-circle"
