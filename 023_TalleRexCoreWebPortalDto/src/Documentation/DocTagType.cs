@@ -26,4 +26,13 @@ public enum DocTagType
     Duration,
     Disposed,
     User,
+    Reseller,
+    Operation,
+    Application,
+    HardwareType,
+    ProductKey,
+    Manufacturer,
+    Warranty,
+    Environment,
+    SiteLabel,
 }

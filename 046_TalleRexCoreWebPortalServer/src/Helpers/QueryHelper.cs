@@ -43,7 +43,7 @@ public static class QueryHelper
 			var column = requestData.Columns[order.Column];
 			var customColumnName = column.Data!.ToLower();
 
-			sourceItems = action(sourceItems, customColumnName, order.Dir == "asc" ? OrderDirection.Ascending : OrderDirection.Descending);
+			sourceItems = action(sourceItems, customColumnName, order.Dir == "asc" ? OrderDirection.Asc : OrderDirection.Desc);
 		}
 
 		return sourceItems;

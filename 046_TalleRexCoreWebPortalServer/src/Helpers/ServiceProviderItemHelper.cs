@@ -7,10 +7,10 @@ public static class ServiceProviderItemHelper
 {
 	static readonly Dictionary<ServiceProviderItemType, Type> types = new()
 	{
-		{ ServiceProviderItemType.List, typeof(MailList) },
-		{ ServiceProviderItemType.Group, typeof(MailGroup) },
-		{ ServiceProviderItemType.Account, typeof(MailAccount) },
-		{ ServiceProviderItemType.Alias, typeof(MailAlias) },
+		{ ServiceProviderItemType.MailList, typeof(MailList) },
+		{ ServiceProviderItemType.MailGroup, typeof(MailGroup) },
+		{ ServiceProviderItemType.MailAccount, typeof(MailAccount) },
+		{ ServiceProviderItemType.MailAlias, typeof(MailAlias) },
 	};
 
 	public static Type GetType(ServiceProviderItemType type)

@@ -110,7 +110,7 @@ public static partial class WebMapper
 
     [return: NotNullIfNotNull(nameof(source))]
     [MapProperty(nameof(O365LicenseStatistics.Items), nameof(O365LicenseStatisticsUi.Items))]
-    public static partial O365LicenseStatisticsUi? ToO365LicenseStatisticsUi(O365LicenseStatistics? source);
+    public static partial O365LicenseStatisticsUi? ToO365LicenseStatisticsUi(this O365LicenseStatistics? source);
 
     [return: NotNullIfNotNull(nameof(source))]
     [MapperIgnoreTarget(nameof(O365UserLicenseUi.DisplayNameExtraSuffix))]

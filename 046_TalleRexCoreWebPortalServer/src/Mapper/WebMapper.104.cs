@@ -54,7 +54,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof (OrganizationUserUi.Manager))]
     private static partial OrganizationUserUi ToOrganizationUserUiCore(Providers.Base.HostedSolution.OrganizationUser source);
 
-    public static OrganizationUserUi? ToOrganizationUserUi(Providers.Base.HostedSolution.OrganizationUser? source)
+    public static OrganizationUserUi? ToOrganizationUserUi(this Providers.Base.HostedSolution.OrganizationUser? source)
     {
         // A null user maps to null rather than an empty screen model.
         if (source == null)

@@ -124,7 +124,7 @@ public static partial global::TalleRex.Core.WebPortal.Dto.Shared.IpAddressDdlMod
 /// The declarations from here down have no attributes, so properties pair up only by matching
 /// names. Renaming a property on one side leaves it unmapped unless a MapProperty is added.
 /// </summary>
-public static partial global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ExchangeEmailAddressUi? ToExchangeEmailAddressUi(global::TalleRex.Providers.Base.HostedSolution.ExchangeEmailAddress? source);
+public static partial global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ExchangeEmailAddressUi? ToExchangeEmailAddressUi(this global::TalleRex.Providers.Base.HostedSolution.ExchangeEmailAddress? source);
 
 public static partial global::TalleRex.Providers.Base.HostedSolution.ExchangeEmailAddress? ToExchangeEmailAddress(global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ExchangeEmailAddressUi? source);
 

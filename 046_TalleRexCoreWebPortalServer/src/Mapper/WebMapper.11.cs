@@ -95,7 +95,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.Common.TableSearchPagedFilter.AllowCalculatePages))]
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.CheckIn.ApprovalRequestFilters.Ranges))]
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.CheckIn.ApprovalRequestFilters.Total))]
-        public static partial TalleRex.EnterpriseServer.Base.CheckIn.ApprovalRequestFilters ToApprovalRequestFilters(CheckInApprovalRequestFilters source);
+        public static partial TalleRex.EnterpriseServer.Base.CheckIn.ApprovalRequestFilters ToApprovalRequestFilters(this CheckInApprovalRequestFilters source);
 
         /// <summary>
         /// Day summaries, totals and entry points are not carried into the history item. Type is
@@ -236,7 +236,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return returnValue;
         }
 
-        public static partial TimeEntryPointUi ToTimeEntryPointUi(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint source);
+        public static partial TimeEntryPointUi ToTimeEntryPointUi(this TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint source);
 
         /// <summary>
         /// Audit fields, Status, Editor and the parent TimeEntry are never taken from the UI. The
@@ -247,7 +247,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint.Status))]
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint.Editor))]
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint.TimeEntry))]
-        public static partial TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint ToTimeEntryPoint(TimeEntryPointUi source);
+        public static partial TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint ToTimeEntryPoint(this TimeEntryPointUi source);
         
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry.StartDateString))]
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry.EndDateString))]
@@ -257,10 +257,10 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry.EntriesCount))]
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry.HasLunchReserve))]
         [MapProperty(nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry.TimeEntryPoints), nameof(TimeEntryUi.CheckPoints))]
-        public static partial TimeEntryUi? ToTimeEntryUi(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry source);
+        public static partial TimeEntryUi? ToTimeEntryUi(this TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry source);
 
         [MapProperty(nameof(TimeEntryUi.CheckPoints), nameof(TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry.TimeEntryPoints))]
-        public static partial TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry ToTimeEntry(TimeEntryUi source);
+        public static partial TalleRex.EnterpriseServer.Base.CheckIn.TimeEntry ToTimeEntry(this TimeEntryUi source);
 
         /// <summary>
         /// EndDate is read by neither direction of the hours mapping.

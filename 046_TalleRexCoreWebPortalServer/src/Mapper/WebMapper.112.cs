@@ -55,7 +55,7 @@ public static partial class WebMapper
 
 
     public static partial ObjectAuditLogActionTypeUi ToObjectAuditLogActionTypeUi(TalleRex.EnterpriseServer.Base.ObjectAuditLog.ObjectAuditLogActionType source);
-    public static partial TalleRex.EnterpriseServer.Base.ObjectAuditLog.ObjectAuditLogActionType ToObjectAuditLogActionType(ObjectAuditLogActionTypeUi source);
+    public static partial TalleRex.EnterpriseServer.Base.ObjectAuditLog.ObjectAuditLogActionType ToObjectAuditLogActionType(this ObjectAuditLogActionTypeUi source);
     #endregion
 
 
@@ -73,7 +73,7 @@ public static partial class WebMapper
     /// MapProperty applies only to the method it decorates, so the phone mapping repeats it.
     /// </summary>
     [MapProperty(nameof(AuthMethod.SerializedObject), nameof(AuthMethodUi.SerializedObject), Use = nameof(StringAsIs))]
-    public static partial PhoneAuthMethodUi? ToPhoneAuthMethodUi(PhoneAuthMethod? source);
+    public static partial PhoneAuthMethodUi? ToPhoneAuthMethodUi(this PhoneAuthMethod? source);
     public static partial PhoneAuthMethod? ToPhoneAuthMethod(PhoneAuthMethodUi? source);
     #endregion
 

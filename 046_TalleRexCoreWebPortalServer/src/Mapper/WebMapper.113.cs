@@ -12,13 +12,13 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 public static partial class WebMapper
 {
     /// <summary>Maps <see cref="TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.EmailAuthMethod"/> → <see cref="TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.EmailAuthMethodUi"/>.</summary>
-    public static partial Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.EmailAuthMethodUi? ToEmailAuthMethodUi(Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.EmailAuthMethod? source);
+    public static partial Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.EmailAuthMethodUi? ToEmailAuthMethodUi(this Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.EmailAuthMethod? source);
 
     /// <summary>Maps <see cref="TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.EmailAuthMethodUi"/> → <see cref="TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.EmailAuthMethod"/>.</summary>
     public static partial Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.EmailAuthMethod? ToEmailAuthMethod(Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.EmailAuthMethodUi? source);
 
     /// <summary>Maps <see cref="TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.TemporaryAccessPassAuthMethod"/> → <see cref="TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.TemporaryAccessPassAuthMethodUi"/>.</summary>
-    public static partial Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.TemporaryAccessPassAuthMethodUi? ToTemporaryAccessPassAuthMethodUi(Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.TemporaryAccessPassAuthMethod? source);
+    public static partial Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.TemporaryAccessPassAuthMethodUi? ToTemporaryAccessPassAuthMethodUi(this Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.TemporaryAccessPassAuthMethod? source);
 
     /// <summary>Maps <see cref="TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.TemporaryAccessPassAuthMethodUi"/> → <see cref="TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.TemporaryAccessPassAuthMethod"/>.</summary>
     public static partial Providers.Base.MicrosoftOnlineServices.EntraAuthMethods.TemporaryAccessPassAuthMethod? ToTemporaryAccessPassAuthMethod(Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraAuthMethods.TemporaryAccessPassAuthMethodUi? source);

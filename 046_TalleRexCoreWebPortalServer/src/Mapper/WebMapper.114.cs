@@ -13,7 +13,7 @@ public static partial class WebMapper
     /// </summary>
     public static partial UserRoleTemplateApplyResultUi ToUserRoleTemplateApplyResultUi(UserRoleTemplateApplyResult source);
 
-    public static partial UserRoleTemplatePushStatusUi ToUserRoleTemplatePushStatusUi(UserRoleTemplatePushStatus source);
+    public static partial UserRoleTemplatePushStatusUi ToUserRoleTemplatePushStatusUi(this UserRoleTemplatePushStatus source);
 
     public static partial UserRoleTemplateResolveUi ToUserRoleTemplateResolveUi(UserRoleTemplateResolveResult source);
 

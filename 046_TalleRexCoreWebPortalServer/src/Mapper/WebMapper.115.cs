@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper {
         /// Returns null for a null source. Otherwise it copies the plain properties first and then
         /// sets the four converted ones, so those four never keep values from the generated copy.
         /// </summary>
-        public static RdsCollectionSettingsUi? ToRdsCollectionSettingsUi(RdsCollectionSettings? source) {
+        public static RdsCollectionSettingsUi? ToRdsCollectionSettingsUi(this RdsCollectionSettings? source) {
             if (source is null) return null;
             var ret = ToRdsCollectionSettingsUiCore(source);
             ret.BrokenConnectionAction = Safe(() => ToBrokenConnectionActionValuesUi(source.BrokenConnectionAction));
@@ -84,7 +84,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper {
         [MapperIgnoreTarget(nameof(RdsCollectionSettings.ClientDeviceRedirectionOptions))]
         private static partial RdsCollectionSettings ToRdsCollectionSettingsCore(RdsCollectionSettingsUi source);
 
-        public static RdsCollectionSettings? ToRdsCollectionSettings(RdsCollectionSettingsUi? source) {
+        public static RdsCollectionSettings? ToRdsCollectionSettings(this RdsCollectionSettingsUi? source) {
             if (source is null) return null;
             var ret = ToRdsCollectionSettingsCore(source);
             // Enum ToString writes the member name, which the case-insensitive parse above reads
@@ -206,8 +206,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper {
         #region RemoteApplication <-> RemoteApplicationUi
 
         public static partial RemoteApplicationUi? ToRemoteApplicationUi(this RemoteApplication? source);
-        public static partial RemoteApplication? ToRemoteApplication(RemoteApplicationUi? source);
-        public static partial RemoteApplication? ToRemoteApplication(StartMenuApp? source);
+        public static partial RemoteApplication? ToRemoteApplication(this RemoteApplicationUi? source);
+        public static partial RemoteApplication? ToRemoteApplication(this StartMenuApp? source);
         public static partial StartMenuApp? ToStartMenuApp(RemoteApplication? source);
 
         #endregion

@@ -173,7 +173,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(OperatingSystemInfo.ProcessorArchitecture))]
     [MapperIgnoreSource(nameof(OperatingSystemInfo.OSInfo))]
     [MapperIgnoreSource(nameof(Transportable.IsNull))]
-    public static partial ServerInfoEntryUi? ToServerInfoEntryUi(ServerInfo? source);
+    public static partial ServerInfoEntryUi? ToServerInfoEntryUi(this ServerInfo? source);
 
     /// <summary>
     /// The ignored targets are not set from the entry model. On the returned ServerInfo they hold
@@ -202,7 +202,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(OperatingSystemInfo.ProcessorArchitecture))]
     [MapperIgnoreTarget(nameof(OperatingSystemInfo.OSInfo))]
     [MapperIgnoreTarget(nameof(Transportable.IsNull))]
-    public static partial ServerInfo? ToServerInfo(ServerInfoEntryUi? source);
+    public static partial ServerInfo? ToServerInfo(this ServerInfoEntryUi? source);
 
     /// <summary>
     /// The edit model takes no groups, quotas, fees or server names from the plan.
@@ -267,7 +267,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(HostingPlanInfo.PlanRecurringFee))]
     [MapperIgnoreTarget(nameof(HostingPlanInfo.DefaultTopPackage))]
     [MapperIgnoreTarget(nameof(Transportable.IsNull))]
-    public static partial HostingPlanInfo? ToHostingPlanInfo(HostingPlanEditModel? source);
+    public static partial HostingPlanInfo? ToHostingPlanInfo(this HostingPlanEditModel? source);
 
     /// <summary>
     /// This excludes the same members as ToHostingPlanEditModel, so an add-on is read from
@@ -331,7 +331,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(HostingPlanInfo.PlanRecurringFee))]
     [MapperIgnoreTarget(nameof(HostingPlanInfo.DefaultTopPackage))]
     [MapperIgnoreTarget(nameof(Transportable.IsNull))]
-    public static partial HostingPlanInfo? ToHostingPlanInfo(HostingAddonEditModel? source);
+    public static partial HostingPlanInfo? ToHostingPlanInfo(this HostingAddonEditModel? source);
 
     /// <summary>
     /// Unlike the edit mappings, this list does not exclude IsNull, Groups or Quotas, but it does

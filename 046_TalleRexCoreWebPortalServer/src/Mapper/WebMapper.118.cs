@@ -56,13 +56,13 @@ public static partial class WebMapper
     /// <summary>
     /// A null input returns null; otherwise the call is delegated to the non-nullable overload.
     /// </summary>
-    public static string? ToStringValue(ResourceGroupsUi? source)
+    public static string? ToStringValue(this ResourceGroupsUi? source)
         =>
             source == null
             ? null
             : ToStringValue(source.Value);
 
-    public static string? ToStringValue(ResourceGroupsUi source)
+    public static string? ToStringValue(this ResourceGroupsUi source)
     {
         return Construct(source);
 
@@ -142,7 +142,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(PackageSettingModel.TempDomain))]
     private static partial PackageSettingModel? ToPackageSettingModelCore(PackageSettings? source);
 
-    public static PackageSettingModel? ToPackageSettingModel(PackageSettings? source)
+    public static PackageSettingModel? ToPackageSettingModel(this PackageSettings? source)
     {
         if (source is null) return null;
 
@@ -169,7 +169,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget("ToCsv")]
     private static partial void FillPackageSettingsCore(PackageSettingModel source, PackageSettings target);
     
-    public static PackageSettings? ToPackageSettings(PackageSettingModel? source)
+    public static PackageSettings? ToPackageSettings(this PackageSettingModel? source)
     {
         if (source == null) return null;
 
@@ -278,7 +278,7 @@ public static partial class WebMapper
     /// </summary>
     [MapperIgnoreSource(nameof(PublicLinkTypeResponse.Error))]
     [MapperIgnoreTarget(nameof(PublicLinkTypeResponseUi.Error))]
-    public static partial PublicLinkTypeResponseUi? ToPublicLinkTypeResponseUi(PublicLinkTypeResponse? source);
+    public static partial PublicLinkTypeResponseUi? ToPublicLinkTypeResponseUi(this PublicLinkTypeResponse? source);
     
     [MapperIgnoreSource(nameof(PublicLinkTypeResponseUi.Error))]
     [MapperIgnoreTarget(nameof(PublicLinkTypeResponse.Error))]
@@ -298,7 +298,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(QuotaValueInfoUi.IsCloudQuota))]
     private static partial QuotaValueInfoUi? ToQuotaValueInfoUiCore(QuotaValueInfo? source);
     
-    public static QuotaValueInfoUi? ToQuotaValueInfoUi(QuotaValueInfo? source)
+    public static QuotaValueInfoUi? ToQuotaValueInfoUi(this QuotaValueInfo? source)
     {
         if (source is null) return null;
 
@@ -319,7 +319,7 @@ public static partial class WebMapper
         return ui;
     }
 
-    public static string? ToStringValue(QuotaUi source)
+    public static string? ToStringValue(this QuotaUi source)
     {
         return Construct(source);
 

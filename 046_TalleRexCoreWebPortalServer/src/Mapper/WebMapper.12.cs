@@ -104,7 +104,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekRequest? ToLockWeekRequest(global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest? source)
+        public static global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekRequest? ToLockWeekRequest(this global::TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.EnterpriseServer.Base.CheckIn.LockWeekRequest();
@@ -139,7 +139,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return target;
         }
 
-        public static global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi? ToPtoRequestUi(global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? source)
+        public static global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestUi? ToPtoRequestUi(this global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? source)
         {
             if (source is null) return default;
             var target = ToPtoRequestUiCore(source);
@@ -157,7 +157,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? ToPtoRequest(global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestCreateUi? source)
+        public static global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest? ToPtoRequest(this global::TalleRex.Core.WebPortal.Dto.CheckIn.Pto.PtoRequestCreateUi? source)
         {
             if (source is null) return default;
             var target = new global::TalleRex.EnterpriseServer.Base.CheckIn.PtoRequest();

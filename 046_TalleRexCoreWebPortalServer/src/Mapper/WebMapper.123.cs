@@ -209,7 +209,7 @@ public static partial class WebMapper
     #region IPAddressInfo
 
     [UserMapping(Default = true)]
-    public static partial IPAddressInfoUi? ToIPAddressInfoUi(IPAddressInfo? source);
+    public static partial IPAddressInfoUi? ToIPAddressInfoUi(this IPAddressInfo? source);
 
     /// <summary>
     /// Pool and AddressFrom have no same-named source, so they are bound to PoolId and ExternalIP.
@@ -218,7 +218,7 @@ public static partial class WebMapper
     [MapProperty(nameof(IPAddressInfo.PoolId), nameof(IpAddressEditModel.Pool))]
     [MapProperty(nameof(IPAddressInfo.ExternalIP), nameof(IpAddressEditModel.AddressFrom))]
     [UserMapping(Default = true)]
-    public static partial IpAddressEditModel? ToIpAddressEditModel(IPAddressInfo? source);
+    public static partial IpAddressEditModel? ToIpAddressEditModel(this IPAddressInfo? source);
 
     #endregion
 
@@ -248,10 +248,10 @@ public static partial class WebMapper
     #region SharePointOnlineSiteCollection
 
     [UserMapping(Default = true)]
-    public static partial SharePointOnlineSiteUi? ToSharePointOnlineSiteUi(SharePointOnlineSiteCollection? source);
+    public static partial SharePointOnlineSiteUi? ToSharePointOnlineSiteUi(this SharePointOnlineSiteCollection? source);
 
     [UserMapping(Default = true)]
-    public static partial SharePointOnlineSiteCollection? ToSharePointOnlineSiteCollection(SharePointOnlineSiteUi? source);
+    public static partial SharePointOnlineSiteCollection? ToSharePointOnlineSiteCollection(this SharePointOnlineSiteUi? source);
 
     #endregion
 
@@ -276,10 +276,10 @@ public static partial class WebMapper
     public static partial LibraryUserPermission? ToLibraryUserPermission(LibraryUserPermissionUi? source);
 
     [UserMapping(Default = true)]
-    public static partial RoleDefinitionUi ToRoleDefinitionUi(RoleDefinition source);
+    public static partial RoleDefinitionUi ToRoleDefinitionUi(this RoleDefinition source);
 
     [UserMapping(Default = true)]
-    public static partial RoleDefinition ToRoleDefinition(RoleDefinitionUi source);
+    public static partial RoleDefinition ToRoleDefinition(this RoleDefinitionUi source);
 
     #endregion
 

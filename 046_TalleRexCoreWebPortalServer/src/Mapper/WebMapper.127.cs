@@ -186,7 +186,7 @@ public static partial class WebMapper
     /// This is the reverse of ToUserPeerEditDetailsModel. Only the mail format is set after the
     /// generated mapping.
     /// </summary>
-    public static UserInfo ToUserInfo(UserPeerEditDetailsModel source)
+    public static UserInfo ToUserInfo(this UserPeerEditDetailsModel source)
     {
         if (source == null) return null!;
         var result = ToUserInfoCore(source);

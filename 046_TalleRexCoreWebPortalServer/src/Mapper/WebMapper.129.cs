@@ -32,7 +32,7 @@ public static partial class WebMapper
     /// Returns null for a null source. Otherwise the generated core fills every field except
     /// EnableLetter, and this method then sets that one field.
     /// </summary>
-    public static AccountSummaryLetter ToAccountSummaryLetter(UserSettings source)
+    public static AccountSummaryLetter ToAccountSummaryLetter(this UserSettings source)
     {
         if (source is null)
         {
@@ -89,10 +89,10 @@ public static partial class WebMapper
     /// No is excluded in both directions, so it is never read from or written to UserSettings.
     /// </summary>
     [MapperIgnoreTarget(nameof(IpRestrictUi.No))]
-    public static partial IpRestrictUi ToIpRestrictUi(UserSettings source);
+    public static partial IpRestrictUi ToIpRestrictUi(this UserSettings source);
 
     [MapperIgnoreSource(nameof(IpRestrictUi.No))]
-    public static partial UserSettings ToUserSettings(IpRestrictUi source);
+    public static partial UserSettings ToUserSettings(this IpRestrictUi source);
 
     #endregion
 

@@ -248,7 +248,7 @@ public static partial class WebMapper
 	/// here. For example, Success and Warning set gives Success | Warning. All three false leaves
 	/// the enum's zero value.
 	/// </summary>
-	public static TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportNotificationSettings? ToBackupReportNotificationSettings(TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportNotificationSettingsUi? source)
+	public static TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportNotificationSettings? ToBackupReportNotificationSettings(this TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportNotificationSettingsUi? source)
 	{
 		if (source is null)
 		{
@@ -312,7 +312,7 @@ public static partial class WebMapper
 	}
 
 	public static partial TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportViewTypeUi ToBackupReportViewTypeUi(TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportViewType source);
-	public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportViewType ToBackupReportViewType(TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportViewTypeUi source);
+	public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportViewType ToBackupReportViewType(this TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportViewTypeUi source);
 
 	/// <summary>
 	/// The User member is not carried into the dashboard form.

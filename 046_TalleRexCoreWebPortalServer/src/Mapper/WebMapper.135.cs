@@ -29,13 +29,13 @@ public static partial class WebMapper
     /// Links are never set by this mapping.
     /// </summary>
     [MapperIgnoreTarget(nameof(BackupJobSessionUi.Links))]
-    public static partial BackupJobSessionUi? ToBackupJobSessionUi(BackupJobSession? source);
+    public static partial BackupJobSessionUi? ToBackupJobSessionUi(this BackupJobSession? source);
 
     [MapProperty(nameof(BackupJobSessionUi.LogXml), nameof(BackupJobSession.LogXml))]
     [MapperIgnoreSource(nameof(BackupJobSessionUi.Links))]    
     public static partial BackupJobSession? ToBackupJobSession(BackupJobSessionUi? source);
 
-    public static partial BackupStorageUi? ToBackupStorageUi(BackupStorage? source);
+    public static partial BackupStorageUi? ToBackupStorageUi(this BackupStorage? source);
 
     public static partial BackupStorage? ToBackupStorage(BackupStorageUi? source);
 
@@ -44,7 +44,7 @@ public static partial class WebMapper
     /// </summary>
     [MapperIgnoreTarget(nameof(BackupJob.LatestResultReason))]
     [MapperIgnoreSource(nameof(BackupJobUi.LatestResultReason))]
-    public static partial BackupJobUi? ToBackupJobUi(BackupJob? source);
+    public static partial BackupJobUi? ToBackupJobUi(this BackupJob? source);
 
     [MapperIgnoreSource(nameof(BackupJobUi.LatestResultReason))]
     [MapperIgnoreTarget(nameof(BackupJob.LatestResultReason))]
@@ -77,9 +77,9 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(BackupRestorePointUi.Links))]
     public static partial BackupRestorePointUi? ToBackupRestorePointUi(BackupRestorePoint? source);
 
-    public static partial BackupReportObjectHistoryItemUi? ToBackupReportObjectHistoryItemUi(BackupReportObjectHistoryItem? source);
+    public static partial BackupReportObjectHistoryItemUi? ToBackupReportObjectHistoryItemUi(this BackupReportObjectHistoryItem? source);
 
-    public static partial BackupReportObjectHistoryItem? ToBackupReportObjectHistoryItem(BackupReportObjectHistoryItemUi? source);
+    public static partial BackupReportObjectHistoryItem? ToBackupReportObjectHistoryItem(this BackupReportObjectHistoryItemUi? source);
 
     public static partial BackupReportObjectReasonCodeUi ToBackupReportObjectReasonCodeUi(BackupReportObjectReasonCode source);
 
@@ -89,7 +89,7 @@ public static partial class WebMapper
 
     public static partial BackupReportObjectStatusCode ToBackupReportObjectStatusCode(BackupReportObjectStatusCodeUi source);
 
-    public static partial BackupReportPolicyUi? ToBackupReportPolicyUi(BackupReportPolicy? source);
+    public static partial BackupReportPolicyUi? ToBackupReportPolicyUi(this BackupReportPolicy? source);
 
     public static partial BackupReportPolicy? ToBackupReportPolicy(BackupReportPolicyUi? source);
 

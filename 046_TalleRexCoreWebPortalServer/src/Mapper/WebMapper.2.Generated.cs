@@ -98,7 +98,7 @@ public static partial class WebMapper
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-    public static TalleRex.Core.WebPortal.Dto.NotificationGroups.NotificationGroupUi ToNotificationGroupUi(TalleRex.EnterpriseServer.Base.Users.NotificationGroupInfo source)
+    public static TalleRex.Core.WebPortal.Dto.NotificationGroups.NotificationGroupUi ToNotificationGroupUi(this TalleRex.EnterpriseServer.Base.Users.NotificationGroupInfo source)
     {
         if (source == null)
         {
@@ -116,7 +116,7 @@ public static partial class WebMapper
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-    public static TalleRex.EnterpriseServer.Base.Users.NotificationGroupInfo ToNotificationGroupInfo(TalleRex.Core.WebPortal.Dto.NotificationGroups.NotificationGroupUi source)
+    public static TalleRex.EnterpriseServer.Base.Users.NotificationGroupInfo ToNotificationGroupInfo(this TalleRex.Core.WebPortal.Dto.NotificationGroups.NotificationGroupUi source)
     {
         if (source == null)
         {

@@ -85,7 +85,7 @@ public static partial class WebMapper
     public static partial ArchivedAssetTags? ToArchivedAssetTags(DocTag? source);
 
     // ArchivedAssetInfo ↔ Ui
-    public static partial ArchivedAssetInfoUi? ToArchivedAssetInfoUi(ArchivedAssetInfo? source);
+    public static partial ArchivedAssetInfoUi? ToArchivedAssetInfoUi(this ArchivedAssetInfo? source);
     public static partial ArchivedAssetInfo? ToArchivedAssetInfo(ArchivedAssetInfoUi? source);
 
     // ArchivedAssetLogs ↔ Ui

@@ -57,7 +57,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(TalleRex.Providers.Base.HostedSolution.OrganizationUser.ExchangeGuid))]
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.UserVerification.UserVerificationRequestModel ToUserVerificationRequestModelCore(TalleRex.Providers.Base.HostedSolution.OrganizationUser source);
 
-    public static TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.UserVerification.UserVerificationRequestModel ToUserVerificationRequestModel(TalleRex.Providers.Base.HostedSolution.OrganizationUser source)
+    public static TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.UserVerification.UserVerificationRequestModel ToUserVerificationRequestModel(this TalleRex.Providers.Base.HostedSolution.OrganizationUser source)
     {
         if (source == null)
             return null;
@@ -173,7 +173,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleDefinitionUi.Conditions))]
     private static partial TalleRex.EnterpriseServer.Base.HostedSolution.UserRoleDefinition ToUserRoleDefinitionCore(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleDefinitionUi source);
 
-    public static TalleRex.EnterpriseServer.Base.HostedSolution.UserRoleDefinition ToUserRoleDefinition(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleDefinitionUi source)
+    public static TalleRex.EnterpriseServer.Base.HostedSolution.UserRoleDefinition ToUserRoleDefinition(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleDefinitionUi source)
     {
         if (source == null)
             return null;
@@ -286,7 +286,7 @@ public static partial class WebMapper
     [MapProperty(nameof(TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplate.OwnerUsername), nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateUi.OwnerUsername))]
     [MapProperty(nameof(TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplate.IsEditable), nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateUi.IsEditable))]
     [MapProperty(nameof(TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplate.OrganizationsCount), nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateUi.OrganizationsCount))]
-    public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateUi ToUserRoleTemplateUi(TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplate source);
+    public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateUi ToUserRoleTemplateUi(this TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplate source);
 
     [MapProperty(nameof(TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplateOrgResult.OrgItemId), nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateOrgResultUi.OrgItemId))]
     [MapProperty(nameof(TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles.UserRoleTemplateOrgResult.OrganizationName), nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleTemplateOrgResultUi.OrganizationName))]

@@ -163,7 +163,7 @@ public static partial class WebMapper
     [return: NotNullIfNotNull(nameof(source))]
     private static partial AuditLogRow? ToAuditLogRowCore(LogRecord? source);
 
-    public static AuditLogRow? ToAuditLogRow(LogRecord? source)
+    public static AuditLogRow? ToAuditLogRow(this LogRecord? source)
     {
         if (source is null) return null;
         // Not null here, because the generated method returns non-null whenever its source is
@@ -185,7 +185,7 @@ public static partial class WebMapper
     /// wrapper is non-null, and it receives Result even when Result is null.
     /// </summary>
     public static AuthResultBaseUi<TDest>? ToAuthResultBaseUi<TSource, TDest>(
-        AuthResultBase<TSource>? source,
+        this AuthResultBase<TSource>? source,
         System.Func<TSource, TDest> map)
     {
         if (source is null) return null;

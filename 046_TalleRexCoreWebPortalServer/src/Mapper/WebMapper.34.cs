@@ -157,7 +157,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [UserMapping(Default = false)]
         [return: NotNullIfNotNull("source")]
-        public static partial ServiceLevel? ToServiceLevel(ServiceLevelUi? source);
+        public static partial ServiceLevel? ToServiceLevel(this ServiceLevelUi? source);
 
         /// <summary>
         /// CustomFieldId is left out because the wrapper below sets it by casting the number to
@@ -201,7 +201,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapProperty(nameof(DataQueryOptionsUi.SearchableColumns), nameof(DataQueryOptions.SearchableColumns), Use = nameof(AsAutoMapper719))]
         [UserMapping(Default = false)]
         [return: NotNullIfNotNull("source")]
-        public static partial DataQueryOptions? ToDataQueryOptions(DataQueryOptionsUi? source);
+        public static partial DataQueryOptions? ToDataQueryOptions(this DataQueryOptionsUi? source);
 
         [UserMapping(Default = false)]
         [return: NotNullIfNotNull("source")]
@@ -257,7 +257,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// nearby mappers. Callers must pass an instance.
         /// </summary>
         [UserMapping(Default = false)]
-        public static partial TicketScoresUi ToTicketScoresUi(ConnectWiseApiTicketScores source);
+        public static partial TicketScoresUi ToTicketScoresUi(this ConnectWiseApiTicketScores source);
 
         /// <summary>
         /// As with the ticket scores, a source instance is required and null is not passed through.
@@ -267,7 +267,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [UserMapping(Default = false)]
         [return: NotNullIfNotNull("source")]
-        public static partial SmileBackDataUi? ToSmileBackDataUi(ConnectWiseSmileBackData? source);
+        public static partial SmileBackDataUi? ToSmileBackDataUi(this ConnectWiseSmileBackData? source);
 
         /// <summary>
         /// DailyScores goes through AsAutoMapper336, and the customer name and id go through

@@ -62,7 +62,7 @@ public static partial class WebMapper
 
         [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.SentimentWidgetDataUi? ToSentimentWidgetDataUi(global::TalleRex.EnterpriseServer.Base.ConnectWise.SentimentWidgetData? source)
+        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.SentimentWidgetDataUi? ToSentimentWidgetDataUi(this global::TalleRex.EnterpriseServer.Base.ConnectWise.SentimentWidgetData? source)
         {
             if (source == null)
             {
@@ -85,7 +85,7 @@ public static partial class WebMapper
 
         [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.SlaModelUi? ToSlaModelUi(global::TalleRex.EnterpriseServer.Base.ConnectWise.Api.ConnectWiseApiTicketTiny? source)
+        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.SlaModelUi? ToSlaModelUi(this global::TalleRex.EnterpriseServer.Base.ConnectWise.Api.ConnectWiseApiTicketTiny? source)
         {
             if (source == null)
             {
@@ -178,7 +178,7 @@ public static partial class WebMapper
 
         [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.ServiceWatchDataUi? ToServiceWatchDataUi(global::TalleRex.EnterpriseServer.Base.ConnectWise.ServiceWatchData? source)
+        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.ServiceWatchDataUi? ToServiceWatchDataUi(this global::TalleRex.EnterpriseServer.Base.ConnectWise.ServiceWatchData? source)
         {
             if (source == null)
             {
@@ -193,7 +193,7 @@ public static partial class WebMapper
 
         [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.ServiceWatchTicketUi? ToServiceWatchTicketUi(global::TalleRex.EnterpriseServer.Base.ConnectWise.ServiceWatchTicket? source)
+        public static global::TalleRex.Core.WebPortal.Dto.ConnectWise.ServiceWatchTicketUi? ToServiceWatchTicketUi(this global::TalleRex.EnterpriseServer.Base.ConnectWise.ServiceWatchTicket? source)
         {
             if (source == null)
             {
@@ -363,7 +363,7 @@ public static partial class WebMapper
             return MapEnum<global::TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.SubscriptionStatus>(value);
         }
 
-        public static T MapEnum<T>(object? value)
+        public static T MapEnum<T>(this object? value)
             where T : struct, Enum
         {
             return MapNullableEnum<T>(value) ?? default(T);

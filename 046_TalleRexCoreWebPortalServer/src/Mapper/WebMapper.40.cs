@@ -562,7 +562,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static global::TalleRex.Core.WebPortal.Dto.Settings.ApplicationUi? ToApplicationUi(global::TalleRex.EnterpriseServer.Base.WindowsAgent.ApplicationInfo? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Settings.ApplicationUi? ToApplicationUi(this global::TalleRex.EnterpriseServer.Base.WindowsAgent.ApplicationInfo? source)
         {
             if (source == null)
             {

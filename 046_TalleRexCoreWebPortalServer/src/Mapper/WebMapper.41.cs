@@ -42,10 +42,10 @@ public static partial class WebMapper
     /// Mapperly reports it at build time as an unmapped member.
     /// </summary>
     public static partial CleanupSettings ToCleanupSettings(
-        CoreDevices.CleanupSettingsUi source);
+        this CoreDevices.CleanupSettingsUi source);
 
     public static partial CoreDevices.CleanupSettingsUi ToCleanupSettingsUi(
-        CleanupSettings source);
+        this CleanupSettings source);
 
     /// <summary>
     /// Mapperly maps enums by underlying value by default, so the int values of both enums must
@@ -96,16 +96,16 @@ public static partial class WebMapper
         TaskSchedule source);
 
     public static partial WingetSettings ToWingetSettings(
-        CoreDevices.WingetSettingsUi source);
+        this CoreDevices.WingetSettingsUi source);
 
     public static partial CoreDevices.WingetSettingsUi ToWingetSettingsUi(
-        WingetSettings source);
+        this WingetSettings source);
 
     public static partial FirewallSettings ToFirewallSettings(
-        CoreDevices.FirewallSettingsUi source);
+        this CoreDevices.FirewallSettingsUi source);
 
     public static partial CoreDevices.FirewallSettingsUi ToFirewallSettingsUi(
-        FirewallSettings source);
+        this FirewallSettings source);
 
     /// <summary>
     /// No Use is given for the threshold. Mapperly picks ToDexBand from the source and target
@@ -116,7 +116,7 @@ public static partial class WebMapper
     [MapProperty(nameof(CoreDevices.DiagnosticsSettingsUi.ProcessRingHealthBandThreshold),
         nameof(DiagnosticsSettings.ProcessRingHealthBandThreshold))]
     public static partial DiagnosticsSettings ToDiagnosticsSettings(
-        CoreDevices.DiagnosticsSettingsUi source);
+        this CoreDevices.DiagnosticsSettingsUi source);
 
     /// <summary>
     /// ToDexBandUi must exist on this partial class, or the Use reference fails to compile.

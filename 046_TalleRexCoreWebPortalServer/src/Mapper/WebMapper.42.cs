@@ -26,7 +26,7 @@ public static partial class WebMapper
         nameof(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceIntuneSettingsUi.TextSettings),
         Use = nameof(TextSettingsToUi))]
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceIntuneSettingsUi? ToDeviceIntuneSettingsUi(
-        TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceIntuneSettings? source);
+        this TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceIntuneSettings? source);
 
     /// <summary>
     /// This is the reverse of the mapping above, through TextSettingsFromUi. Keep the two
@@ -37,7 +37,7 @@ public static partial class WebMapper
         nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceIntuneSettings.TextSettings),
         Use = nameof(TextSettingsFromUi))]
     public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceIntuneSettings? ToDeviceIntuneSettings(
-        TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceIntuneSettingsUi? source);
+        this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceIntuneSettingsUi? source);
 
 
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.ImportedItemUi? ToImportedItemUi(
@@ -132,5 +132,5 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.Intune.IntuneApp.OdataType))]
     [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.Intune.IntuneApp.IsAssigned))]
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppUi ToIntuneAppUi(
-        TalleRex.EnterpriseServer.Base.Intune.IntuneApp source);
+        this TalleRex.EnterpriseServer.Base.Intune.IntuneApp source);
 }

@@ -17,7 +17,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// <summary>
         /// Only the UI-to-back-end direction is declared for IntuneApp.
         /// </summary>
-        public static partial IntuneApp? ToIntuneApp(IntuneAppUi? source);
+        public static partial IntuneApp? ToIntuneApp(this IntuneAppUi? source);
 
         /// <summary>
         /// A null input gives a null output. The same holds for the other nullable mappings in this
@@ -26,7 +26,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial IntuneAppOrgUi? ToIntuneAppOrgUi(this IntuneAppOrg? source);
         public static partial IntuneAppOrg? ToIntuneAppOrg(IntuneAppOrgUi? source);
 
-        public static partial IntuneAppMembershipStatusUi? ToIntuneAppMembershipStatusUi(IntuneAppMembershipStatus? source);
+        public static partial IntuneAppMembershipStatusUi? ToIntuneAppMembershipStatusUi(this IntuneAppMembershipStatus? source);
         public static partial IntuneAppMembershipStatus? ToIntuneAppMembershipStatus(IntuneAppMembershipStatusUi? source);
 
         #endregion

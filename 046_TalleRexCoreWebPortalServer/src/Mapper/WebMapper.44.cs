@@ -143,7 +143,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceProfileBase.ProfileItemId))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceProfileUi ToIntuneComplianceProfileUi(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDevicesProfile source);
+        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceProfileUi ToIntuneComplianceProfileUi(this TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDevicesProfile source);
 
         /// <summary>
         /// ProfileItemId stays unset on the backend profile built here, because the screen model
@@ -151,22 +151,22 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceProfileBase.ProfileItemId))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDevicesProfile ToIntuneComplianceDevicesProfile(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceProfileUi source);
+        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDevicesProfile ToIntuneComplianceDevicesProfile(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceProfileUi source);
 
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceProfileBase.ProfileItemId))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceAgentlessProfileUi ToIntuneComplianceAgentlessProfileUi(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceAgentlessProfile source);
+        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceAgentlessProfileUi ToIntuneComplianceAgentlessProfileUi(this TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceAgentlessProfile source);
 
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceProfileBase.ProfileItemId))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceAgentlessProfile ToIntuneComplianceAgentlessProfile(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceAgentlessProfileUi source);
+        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceAgentlessProfile ToIntuneComplianceAgentlessProfile(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceAgentlessProfileUi source);
 
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceProfileBase.ProfileItemId))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceDeviceTemplateUi ToIntuneComplianceDeviceTemplateUi(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDeviceTemplate source);
+        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceDeviceTemplateUi ToIntuneComplianceDeviceTemplateUi(this TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDeviceTemplate source);
 
         [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceProfileBase.ProfileItemId))]
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDeviceTemplate ToIntuneComplianceDeviceTemplate(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceDeviceTemplateUi source);
+        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneComplianceDeviceTemplate ToIntuneComplianceDeviceTemplate(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune.IntuneComplianceDeviceTemplateUi source);
     }
 }

@@ -41,9 +41,9 @@ public static partial class WebMapper
         return bool.TryParse(value, out var result) ? result : null;
     }
 
-    public static partial BrilalinFileInfo? ToBrilalinFileInfo(FileInfoUi? source);
+    public static partial BrilalinFileInfo? ToBrilalinFileInfo(this FileInfoUi? source);
 
-    public static partial FileInfoUi? ToFileInfoUi(BrilalinFileInfo? source);
+    public static partial FileInfoUi? ToFileInfoUi(this BrilalinFileInfo? source);
 
     /// <summary>
     /// Address goes to Street and ZipCode goes to Zip; the other properties map by matching name.
@@ -52,7 +52,7 @@ public static partial class WebMapper
 
     [MapProperty(nameof(AddressUi.ZipCode), nameof(TaxJarAddress.Zip))]
     [UserMapping(Default = true)]
-    public static partial TaxJarAddress? ToTaxJarAddress(AddressUi? source);
+    public static partial TaxJarAddress? ToTaxJarAddress(this AddressUi? source);
 
     [MapProperty(nameof(TaxJarAddress.Street), nameof(IdentityAddressUi.Address))]
     [MapProperty(nameof(TaxJarAddress.Zip), nameof(IdentityAddressUi.ZipCode))]
@@ -62,14 +62,14 @@ public static partial class WebMapper
     [MapProperty(nameof(IdentityAddressUi.Address), nameof(TaxJarAddress.Street))]
     [MapProperty(nameof(IdentityAddressUi.ZipCode), nameof(TaxJarAddress.Zip))]
     [MapProperty(nameof(IdentityAddressUi.Id), nameof(TaxJarAddress.Id))]
-    public static partial TaxJarAddress? ToTaxJarAddress(IdentityAddressUi? source);
+    public static partial TaxJarAddress? ToTaxJarAddress(this IdentityAddressUi? source);
 
 
     public static partial ProductCategoryDropDownModel? ToProductCategoryDropDownModel(ProductCategory? source);
 
     public static partial TaxJarCategoryUi? ToTaxJarCategoryUi(TaxJarCategory? source);
 
-    public static partial ProductPriceEditModel? ToProductPriceEditModel(ProductPrice? source);
+    public static partial ProductPriceEditModel? ToProductPriceEditModel(this ProductPrice? source);
 
     public static partial ProductPrice? ToProductPrice(this ProductPriceEditModel? source);
 
@@ -90,7 +90,7 @@ public static partial class WebMapper
     /// ProductEditModel conversion, so Popular is filled there too.
     /// </summary>
     [UserMapping(Default = true)]
-    public static ProductEditModel? ToProductEditModel(Product? source)
+    public static ProductEditModel? ToProductEditModel(this Product? source)
     {
       if (source == null)
       {
@@ -113,7 +113,7 @@ public static partial class WebMapper
     /// conversion, so the ImageId rule applies there too.
     /// </summary>
     [UserMapping(Default = true)]
-    public static Product? ToProduct(ProductEditModel? source)
+    public static Product? ToProduct(this ProductEditModel? source)
     {
       if (source == null)
       {

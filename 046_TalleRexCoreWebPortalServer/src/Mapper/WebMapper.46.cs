@@ -64,7 +64,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static ProductOverriddenPrice ToProductOverriddenPrice(ProductOverridenPriceUi source)
+	public static ProductOverriddenPrice ToProductOverriddenPrice(this ProductOverridenPriceUi source)
 	{
 		if (source is null)
 			return null;
@@ -79,7 +79,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static ProductOverridenPriceUi ToProductOverridenPriceUi(ProductOverriddenPrice source)
+	public static ProductOverridenPriceUi ToProductOverridenPriceUi(this ProductOverriddenPrice source)
 	{
 		if (source is null)
 			return null;
@@ -114,7 +114,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static EcSubscriptionBillingAddress ToEcSubscriptionBillingAddress(SubscriptionBillingAddressUi source)
+	public static EcSubscriptionBillingAddress ToEcSubscriptionBillingAddress(this SubscriptionBillingAddressUi source)
 	{
 		if (source is null)
 			return null;
@@ -136,7 +136,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static SubscriptionBillingAddressUi ToSubscriptionBillingAddressUi(EcSubscriptionBillingAddress source)
+	public static SubscriptionBillingAddressUi ToSubscriptionBillingAddressUi(this EcSubscriptionBillingAddress source)
 	{
 		if (source is null)
 			return null;
@@ -158,7 +158,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static TaxJarAddress ToTaxJarAddress(SubscriptionBillingAddressUi source)
+	public static TaxJarAddress ToTaxJarAddress(this SubscriptionBillingAddressUi source)
 	{
 		if (source is null)
 			return null;
@@ -415,7 +415,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static PaymentProfileModel ToPaymentProfileModel(EsCustomerPaymentProfile source)
+	public static PaymentProfileModel ToPaymentProfileModel(this EsCustomerPaymentProfile source)
 	{
 		if (source is null)
 			return null;

@@ -29,15 +29,15 @@ public static partial class WebMapper
     /// </summary>
     [MapProperty(nameof(AddressUi.ZipCode), nameof(CustomerPaymentProfile.Zip))]
     [MapProperty(nameof(AddressWithPhonesUi.PhoneNumber), nameof(CustomerPaymentProfile.Phone))]
-    public static partial EsCustomerPaymentProfile? ToEsCustomerPaymentProfile(PaymentProfileModel? source);
+    public static partial EsCustomerPaymentProfile? ToEsCustomerPaymentProfile(this PaymentProfileModel? source);
 
-    public static partial PaymentProfileTypeUi ToPaymentProfileTypeUi(PaymentProfileType source);
+    public static partial PaymentProfileTypeUi ToPaymentProfileTypeUi(this PaymentProfileType source);
     public static partial PaymentProfileType ToPaymentProfileType(PaymentProfileTypeUi source);
     public static partial BankAccountType ToBankAccountType(WellsFargo.BankAccountType source);
     public static partial WellsFargo.BankAccountType ToBankAccountType(BankAccountType source);
     #endregion
 
-    public static partial ProductPriceValueType ToProductPriceValueType(ProductPriceValueTypeUi source);
+    public static partial ProductPriceValueType ToProductPriceValueType(this ProductPriceValueTypeUi source);
     public static partial EsTransactionType ToEsTransactionType(TransactionTypeUi source);
     public static partial TransactionTypeUi ToTransactionTypeUi(EsTransactionType source);
 

@@ -229,24 +229,24 @@ public static partial class WebMapper
 
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups.DynamicDistributionGroupUi ToDynamicDistributionGroupUi(TalleRex.Providers.Base.HostedSolution.ExchangeDynamicDistributionGroup source);
 
-    public static partial TalleRex.Providers.Base.HostedSolution.ExchangeDynamicDistributionGroup ToExchangeDynamicDistributionGroup(TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups.DynamicDistributionGroupUi source);
+    public static partial TalleRex.Providers.Base.HostedSolution.ExchangeDynamicDistributionGroup ToExchangeDynamicDistributionGroup(this TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups.DynamicDistributionGroupUi source);
 
     #endregion
 
     #region ExchangeDisclaimer
 
-    public static partial ExchangeDisclaimerUi ToExchangeDisclaimerUi(TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimer source);
+    public static partial ExchangeDisclaimerUi ToExchangeDisclaimerUi(this TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimer source);
 
-    public static partial TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimer ToExchangeDisclaimer(ExchangeDisclaimerUi source);
+    public static partial TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimer ToExchangeDisclaimer(this ExchangeDisclaimerUi source);
 
     public static partial ExchangeDisclaimerSettingsUi ToExchangeDisclaimerSettingsUi(TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimerSettings source);
 
-    public static partial TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimerSettings ToExchangeDisclaimerSettings(ExchangeDisclaimerSettingsUi source);
+    public static partial TalleRex.Providers.Base.HostedSolution.ExchangeDisclaimerSettings ToExchangeDisclaimerSettings(this ExchangeDisclaimerSettingsUi source);
 
     #endregion
 
     #region ExchangeContacts
 
-    public static partial ExchangeContactUi ToExchangeContactUi(TalleRex.Providers.Base.HostedSolution.ExchangeContact source);
+    public static partial ExchangeContactUi ToExchangeContactUi(this TalleRex.Providers.Base.HostedSolution.ExchangeContact source);
     #endregion
 }

@@ -31,7 +31,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(HostedSolution.ExchangeContact.BypassListDelivery))]
     [MapperIgnoreSource(nameof(HostedSolution.ExchangeContact.EmailAddresses))]
     [MapperIgnoreSource(nameof(HostedSolution.ExchangeContact.IsUcsEnabled))]
-    public static partial Dto.Organizations.ExchangeServer.ContactsMailFlowUi ToContactsMailFlowUi(HostedSolution.ExchangeContact source);
+    public static partial Dto.Organizations.ExchangeServer.ContactsMailFlowUi ToContactsMailFlowUi(this HostedSolution.ExchangeContact source);
 
 
 
@@ -224,7 +224,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(HostedSolution.ExchangeDynamicDistributionGroupDeliveryManagement.SendDeliveryReportsTo))]
     [MapperIgnoreTarget(nameof(HostedSolution.ExchangeDynamicDistributionGroupDeliveryManagement.SendOofMessageToOriginatorEnabled))]
     [MapperIgnoreTarget(nameof(HostedSolution.ExchangeDynamicDistributionGroupDeliveryManagement.SimpleExternalMembers))]
-    public static partial HostedSolution.ExchangeDynamicDistributionGroupDeliveryManagement ToExchangeDynamicDistributionGroupDeliveryManagement(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.DeliveryManagementUi source);
+    public static partial HostedSolution.ExchangeDynamicDistributionGroupDeliveryManagement ToExchangeDynamicDistributionGroupDeliveryManagement(this Dto.Organizations.ExchangeServer.DynamicDistributionGroups.DeliveryManagementUi source);
 
     /// <summary>
     /// Every member is matched only by case-insensitive name, with nothing ignored or renamed. A
@@ -255,7 +255,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MessageApprovalUi.ExchangeDynamicDistributionGroupId))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MessageApprovalUi.ExchangeDynamicDistributionGroup))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MessageApprovalUi.Item))]
-    public static partial HostedSolution.ExchangeDynamicDistributionGroupMessageApproval ToExchangeDynamicDistributionGroupMessageApproval(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MessageApprovalUi source);
+    public static partial HostedSolution.ExchangeDynamicDistributionGroupMessageApproval ToExchangeDynamicDistributionGroupMessageApproval(this Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MessageApprovalUi source);
 
     /// <summary>
     /// The backend names Email and Primary differ from the screen names EmailAddress and IsPrimary,
@@ -292,7 +292,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.EmailOptionsUi.ExchangeDynamicDistributionGroupId))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.EmailOptionsUi.ExchangeDynamicDistributionGroup))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.EmailOptionsUi.Item))]
-    public static partial HostedSolution.ExchangeDynamicDistributionGroupEmailOptions ToExchangeDynamicDistributionGroupEmailOptions(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.EmailOptionsUi source);
+    public static partial HostedSolution.ExchangeDynamicDistributionGroupEmailOptions ToExchangeDynamicDistributionGroupEmailOptions(this Dto.Organizations.ExchangeServer.DynamicDistributionGroups.EmailOptionsUi source);
 
     /// <summary>
     /// The mail tip screen model gets no group id, group object or Item from this mapping. Those
@@ -310,7 +310,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MailTipUi.ExchangeDynamicDistributionGroupId))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MailTipUi.ExchangeDynamicDistributionGroup))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MailTipUi.Item))]
-    public static partial HostedSolution.ExchangeDynamicDistributionGroupMailTip ToExchangeDynamicDistributionGroupMailTip(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MailTipUi source);
+    public static partial HostedSolution.ExchangeDynamicDistributionGroupMailTip ToExchangeDynamicDistributionGroupMailTip(this Dto.Organizations.ExchangeServer.DynamicDistributionGroups.MailTipUi source);
 
     /// <summary>
     /// Only the group id and the group object are ignored. Unlike the other group screens, Item is
@@ -326,5 +326,5 @@ public static partial class WebMapper
     /// </summary>
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.GroupDelegationUi.ExchangeDynamicDistributionGroupId))]
     [MapperIgnoreSource(nameof(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.GroupDelegationUi.ExchangeDynamicDistributionGroup))]
-    public static partial HostedSolution.ExchangeDynamicDistributionGroupDelegation ToExchangeDynamicDistributionGroupDelegation(Dto.Organizations.ExchangeServer.DynamicDistributionGroups.GroupDelegationUi source);
+    public static partial HostedSolution.ExchangeDynamicDistributionGroupDelegation ToExchangeDynamicDistributionGroupDelegation(this Dto.Organizations.ExchangeServer.DynamicDistributionGroups.GroupDelegationUi source);
 }

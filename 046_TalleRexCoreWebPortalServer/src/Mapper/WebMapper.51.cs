@@ -26,7 +26,7 @@ public static partial class WebMapper
     /// </summary>
     [MapProperty(nameof(ExchangePublicFolder.SAMAccountName), nameof(PublicFolderUi.SamAccountName))]
     [MapProperty(nameof(ExchangePublicFolder.NETBIOS), nameof(PublicFolderUi.NetBios))]
-    public static partial PublicFolderUi? ToPublicFolderUi(ExchangePublicFolder? source);
+    public static partial PublicFolderUi? ToPublicFolderUi(this ExchangePublicFolder? source);
 
     [MapProperty(nameof(PublicFolderUi.SamAccountName), nameof(ExchangePublicFolder.SAMAccountName))]
     [MapProperty(nameof(PublicFolderUi.NetBios), nameof(ExchangePublicFolder.NETBIOS))]

@@ -145,7 +145,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Copies address book visibility, disabled state, ExchangeGuid and archiving; keep it in
         /// step with the settings overload of ToExchangeMailbox.
         /// </summary>
-        public static ExchangeMailboxSettingsUi ToExchangeMailboxSettingsUi(ExchangeMailbox source)
+        public static ExchangeMailboxSettingsUi ToExchangeMailboxSettingsUi(this ExchangeMailbox source)
         {
             if (source == null)
                 return null;
@@ -216,7 +216,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Sizes are copied without unit conversion, so each size field must use the same unit on
         /// both types.
         /// </summary>
-        public static ExchangeMailboxStatsUi ToExchangeMailboxStatsUi(ExchangeMailboxStatistics source)
+        public static ExchangeMailboxStatsUi ToExchangeMailboxStatsUi(this ExchangeMailboxStatistics source)
         {
             if (source == null)
                 return null;
@@ -283,7 +283,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Classifications from either source type become the same UI shape and carry only Identity
         /// and DisplayName. The screen therefore cannot tell which source a row came from.
         /// </summary>
-        public static MailboxrRuleMessageClassificationUi ToMailboxrRuleMessageClassificationUi(ExchangeOnlineMailboxRuleMessageClassification source)
+        public static MailboxrRuleMessageClassificationUi ToMailboxrRuleMessageClassificationUi(this ExchangeOnlineMailboxRuleMessageClassification source)
         {
             if (source == null)
                 return null;
@@ -373,7 +373,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             };
         }
 
-        public static ActiveSyncMailboxPolicyUi ToActiveSyncMailboxPolicyUi(ExchangeActiveSyncPolicy source)
+        public static ActiveSyncMailboxPolicyUi ToActiveSyncMailboxPolicyUi(this ExchangeActiveSyncPolicy source)
         {
             if (source == null)
                 return null;
@@ -510,7 +510,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// <summary>
         /// Frequency goes through its own enum converter; every other field is copied as is.
         /// </summary>
-        public static EmailSecurityRecipientProtectionReportUi ToEmailSecurityRecipientProtectionReportUi(EmailSecurityRecipientProtectionReport source)
+        public static EmailSecurityRecipientProtectionReportUi ToEmailSecurityRecipientProtectionReportUi(this EmailSecurityRecipientProtectionReport source)
         {
             if (source == null)
                 return null;

@@ -74,7 +74,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(ExchangeOnlineAccountUi.PermissionItems))]
     [MapperIgnoreTarget(nameof(ExchangeOnlineAccountUi.SelectedByDefault))]
     [MapProperty(nameof(ExchangeOnlineMailboxTableItem.PrimaryEmailAddress), nameof(ExchangeOnlineAccountUi.Id))]
-    public static partial ExchangeOnlineAccountUi? ToExchangeOnlineAccountUi(ExchangeOnlineMailboxTableItem? source);
+    public static partial ExchangeOnlineAccountUi? ToExchangeOnlineAccountUi(this ExchangeOnlineMailboxTableItem? source);
 
     /// <summary>
     /// The Id is the primary e-mail address here too.

@@ -10,5 +10,5 @@ public static partial class WebMapper
     /// matching needs this explicit link.
     /// </summary>
     [MapProperty(nameof(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule.SetStateAction), nameof(TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxRuleUi.SetState))]
-    public static partial ExchangeOnlineMailboxRuleUi? ToExchangeOnlineMailboxRuleUi(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule? source);
+    public static partial ExchangeOnlineMailboxRuleUi? ToExchangeOnlineMailboxRuleUi(this TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule? source);
 }

@@ -41,7 +41,7 @@ public static partial class WebMapper
     /// <returns>
     /// An <see cref="ExchangeOnlineMailboxUsageUi"/> instance representing the converted mailbox usage data, or <see langword="null"/> if the source is null.
     /// </returns>
-    public static partial ExchangeOnlineMailboxUsageUi? ToExchangeOnlineMailboxUsageUi(ExchangeOnlineMailboxUsage? source);
+    public static partial ExchangeOnlineMailboxUsageUi? ToExchangeOnlineMailboxUsageUi(this ExchangeOnlineMailboxUsage? source);
     
     /// <summary>
     /// Converts an ExchangeOnlineMailboxMailTips object to its UI representation.
@@ -49,7 +49,7 @@ public static partial class WebMapper
     /// <param name="source">The source ExchangeOnlineMailboxMailTips object to convert. Can be null.</param>
     /// <returns>An ExchangeOnlineMailboxMailTipsUi object representing the UI data, or null if the source is null.</returns>
     public static partial ExchangeOnlineMailboxMailTipsUi? ToExchangeOnlineMailboxMailTipsUi(
-        ExchangeOnlineMailboxMailTips? source);
+        this ExchangeOnlineMailboxMailTips? source);
 
     /// <summary>
     /// Converts an ExchangeOnlineMailboxMailTipsUi object to its corresponding ExchangeOnlineMailboxMailTips
@@ -59,7 +59,7 @@ public static partial class WebMapper
     /// <returns>An ExchangeOnlineMailboxMailTips object containing the mapped properties from the source, or null if the
     /// source is null.</returns>
     public static partial ExchangeOnlineMailboxMailTips? ToExchangeOnlineMailboxMailTips(
-        ExchangeOnlineMailboxMailTipsUi? source);
+        this ExchangeOnlineMailboxMailTipsUi? source);
 
     /// <summary>
     /// Converts an ExchangeOnlineMailboxMemberOf object to its corresponding ExchangeOnlineMailboxMemberOfUi
@@ -69,7 +69,7 @@ public static partial class WebMapper
     /// <returns>An ExchangeOnlineMailboxMemberOfUi object representing the UI data for the Exchange Online mailbox member, or
     /// null if the source is null.</returns>
     public static partial ExchangeOnlineMailboxMemberOfUi? ToExchangeOnlineMailboxMemberOfUi(
-        ExchangeOnlineMailboxMemberOf? source);
+        this ExchangeOnlineMailboxMemberOf? source);
     
     /// <summary>
     /// Converts an ExchangeOnlineDistributionGroupTableItem instance to its corresponding UI representation.
@@ -92,7 +92,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(ExchangeOnlineMobileDeviceUi.DevicesAccessState))]
     [MapperIgnoreTarget(nameof(ExchangeOnlineMobileDeviceUi.DevicesAccessStateReason))]
     [MapperIgnoreTarget(nameof(ExchangeOnlineMobileDeviceUi.Blocked))]
-    public static partial ExchangeOnlineMobileDeviceUi? ToExchangeOnlineMobileDeviceUi(ExchangeOnlineMobileDevice? source);
+    public static partial ExchangeOnlineMobileDeviceUi? ToExchangeOnlineMobileDeviceUi(this ExchangeOnlineMobileDevice? source);
 
     /// <summary>
     /// Converts an ExchangeOnlineOutOfOffice instance to an ExchangeOnlineOutOfOfficeUi DTO, mapping relevant
@@ -100,7 +100,7 @@ public static partial class WebMapper
     /// </summary>
     /// <param name="source">The source ExchangeOnlineOutOfOffice object to convert.</param>
     /// <returns>An ExchangeOnlineOutOfOfficeUi instance containing the mapped properties from the source.</returns>
-    public static partial ExchangeOnlineOutOfOfficeUi? ToExchangeOnlineOutOfOfficeUi(ExchangeOnlineOutOfOffice? source);
+    public static partial ExchangeOnlineOutOfOfficeUi? ToExchangeOnlineOutOfOfficeUi(this ExchangeOnlineOutOfOffice? source);
 
     /// <summary>
     /// Converts an <see cref="ExchangeOnlineOutOfOfficeUi"/> to an <see cref="ExchangeOnlineOutOfOffice"/>.
@@ -109,7 +109,7 @@ public static partial class WebMapper
     /// <returns>The converted <see cref="ExchangeOnlineOutOfOffice"/>, or <see langword="null"/> if <paramref name="source"/> is <see langword="null"/>.</returns>
     [MapperIgnoreSource(nameof(ExchangeOnlineOutOfOfficeUi.IsEnabled))]
     [MapperIgnoreTarget(nameof(ExchangeOnlineOutOfOffice.IsEnabled))]
-    public static partial ExchangeOnlineOutOfOffice? ToExchangeOnlineOutOfOffice(ExchangeOnlineOutOfOfficeUi? source);
+    public static partial ExchangeOnlineOutOfOffice? ToExchangeOnlineOutOfOffice(this ExchangeOnlineOutOfOfficeUi? source);
     
     /// <summary>
     /// Both enums are value types, so unlike the class mappings above there is no null path: every

@@ -24,7 +24,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNullAttribute("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.EOContact ToEOContact(global::TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContact? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.EOContact ToEOContact(this global::TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContact? source)
         {
             // A null source gives null, as NotNullIfNotNull tells callers. Any other source gives
             // a new object.
@@ -81,7 +81,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNullAttribute("source")]
-        public static global::TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContact ToExchangeOnlineContact(global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.EOContact? source)
+        public static global::TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineContact ToExchangeOnlineContact(this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.EOContact? source)
         {
             // A null source gives null. Any other source gives a new record.
             if (source == null)
@@ -132,7 +132,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNullAttribute("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicy.ExchangeOnlineRetentionPolicyUi ToExchangeOnlineRetentionPolicyUi(global::TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicy.ExchangeOnlineRetentionPolicyUi ToExchangeOnlineRetentionPolicyUi(this global::TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy? source)
         {
             if (source == null)
             {
@@ -297,7 +297,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNullAttribute("source")]
-        public static global::TalleRex.Providers.Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRuleContact ToExchangeOnlineJournalingRuleContact(global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.ExchangeOnlineJournalingRuleEditUi? source)
+        public static global::TalleRex.Providers.Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRuleContact ToExchangeOnlineJournalingRuleContact(this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.ExchangeOnlineJournalingRuleEditUi? source)
         {
             if (source == null)
             {
@@ -375,7 +375,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNullAttribute("source")]
-        public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicyTag.ExchangeOnlineRetentionPolicyTagEdit ToExchangeOnlineRetentionPolicyTagEdit(global::TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicyTag.ExchangeOnlineRetentionPolicyTagEdit ToExchangeOnlineRetentionPolicyTagEdit(this global::TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag? source)
         {
             if (source == null)
             {
@@ -398,7 +398,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNullAttribute("source")]
-        public static global::TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag ToExchangeOnlineRetentionPolicyTag(global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicyTag.ExchangeOnlineRetentionPolicyTagEdit? source)
+        public static global::TalleRex.Providers.Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag ToExchangeOnlineRetentionPolicyTag(this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.RetentionPolicyTag.ExchangeOnlineRetentionPolicyTagEdit? source)
         {
             if (source == null)
             {

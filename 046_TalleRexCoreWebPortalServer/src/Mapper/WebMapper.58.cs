@@ -159,7 +159,7 @@ public static partial class WebMapper
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: NotNullIfNotNull("source")]
-    public static ExchangeOnlineEmailAddress? ToExchangeOnlineEmailAddress(ExchangeOnlineEmailAddressUi? source)
+    public static ExchangeOnlineEmailAddress? ToExchangeOnlineEmailAddress(this ExchangeOnlineEmailAddressUi? source)
     {
         if (source == null)
         {
@@ -269,7 +269,7 @@ public static partial class WebMapper
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: NotNullIfNotNull("source")]
-    public static EOAccount? ToEOAccount(ExchangeOnlineAccount? source)
+    public static EOAccount? ToEOAccount(this ExchangeOnlineAccount? source)
     {
         if (source == null)
         {
@@ -388,7 +388,7 @@ public static partial class WebMapper
 
     [GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: NotNullIfNotNull("source")]
-    public static ExchangeTransportRuleMinMaxPriorityUi? ToExchangeTransportRuleMinMaxPriorityUi(ExchangeTransportRuleMinMaxPriorityModel? source)
+    public static ExchangeTransportRuleMinMaxPriorityUi? ToExchangeTransportRuleMinMaxPriorityUi(this ExchangeTransportRuleMinMaxPriorityModel? source)
     {
         if (source == null)
         {

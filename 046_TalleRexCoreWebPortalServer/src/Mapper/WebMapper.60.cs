@@ -8,7 +8,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     public static partial class WebMapper
     {
         public static ExchangeOnlineTransportRuleUi? ToExchangeOnlineTransportRuleUi(
-            ExchangeOnlineTransportRule? source)
+            this ExchangeOnlineTransportRule? source)
         {
             if (source is null)
             {
@@ -31,7 +31,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             ExchangeOnlineTransportRuleUi? source);
 
         public static ExchangeOnlineTransportRule? ToExchangeOnlineTransportRule(
-            ExchangeOnlineTransportRuleUi? source)
+            this ExchangeOnlineTransportRuleUi? source)
         {
             if (source is null)
             {

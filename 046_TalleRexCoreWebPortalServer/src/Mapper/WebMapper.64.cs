@@ -46,7 +46,7 @@ public static partial class WebMapper
     /// </summary>
     /// <param name="source">Source object. </param>
     /// <returns>Result object.</returns>
-    public static GlobalExchangeOnlineTransportRuleTemplateUi? ToGlobalExchangeOnlineTransportRuleTemplateUi(GlobalExchangeOnlineTransportRuleTemplate? source)
+    public static GlobalExchangeOnlineTransportRuleTemplateUi? ToGlobalExchangeOnlineTransportRuleTemplateUi(this GlobalExchangeOnlineTransportRuleTemplate? source)
     {
         if (source == null)
         {
@@ -79,7 +79,7 @@ public static partial class WebMapper
     /// </summary>
     /// <param name="source">Source object. </param>
     /// <returns>Result object.</returns>
-    public static GlobalExchangeOnlineTransportRuleTemplate? ToGlobalExchangeOnlineTransportRuleTemplate(GlobalExchangeOnlineTransportRuleTemplateUi? source)
+    public static GlobalExchangeOnlineTransportRuleTemplate? ToGlobalExchangeOnlineTransportRuleTemplate(this GlobalExchangeOnlineTransportRuleTemplateUi? source)
     {
         if (source != null)
         {

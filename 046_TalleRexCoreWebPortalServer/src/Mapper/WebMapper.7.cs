@@ -220,7 +220,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreTarget(nameof(ConversationHistoryItemDetails.RecsSingleEntryType))]
         [MapperIgnoreTarget(nameof(ConversationHistoryItemDetails.RecsSingleEntryId))]
         [MapperIgnoreTarget(nameof(ConversationHistoryItemDetails.RecsSingleEntryDetails))]
-        public static partial BotConversationItemDetails? ToBotConversationItemDetails(ConversationHistoryItemDetails? source);
+        public static partial BotConversationItemDetails? ToBotConversationItemDetails(this ConversationHistoryItemDetails? source);
 
         /// <summary>
         /// Full namespaces are needed because both imported Bot namespaces declare PromptUsageInfo.
@@ -240,7 +240,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// The name is fully qualified because the imported Teams and Bot namespaces both declare
         /// TeamsAppInstallationStatus.
         /// </summary>
-        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Bot.TeamsAppInstallationStatus? ToTeamsAppInstallationStatus(TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsAppInstallationStatus? source);
+        public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.Bot.TeamsAppInstallationStatus? ToTeamsAppInstallationStatus(this TalleRex.Providers.Base.MicrosoftOnlineServices.Teams.TeamsAppInstallationStatus? source);
 
         /// <summary>
         /// The three bot policy collections on the settings are not copied. BotPromptPolicies is

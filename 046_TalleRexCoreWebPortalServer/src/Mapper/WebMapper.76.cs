@@ -221,7 +221,7 @@ public static partial class WebMapper
     }
 
 
-    public static TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailSecurityRecipientProtectionReportFrequencyEnumUi ToEmailSecurityRecipientProtectionReportFrequencyEnumUi(TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum source)
+    public static TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailSecurityRecipientProtectionReportFrequencyEnumUi ToEmailSecurityRecipientProtectionReportFrequencyEnumUi(this TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum source)
     {
         
         // This is a plain numeric cast, so members match only while both enums keep the same
@@ -450,7 +450,7 @@ public static partial class WebMapper
         
         return dest;
     }
-    public static TalleRex.EnterpriseServer.Base.EmailSecurity.EmailSecurityRoute? ToEmailSecurityRoute(TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailRouteUi? source)
+    public static TalleRex.EnterpriseServer.Base.EmailSecurity.EmailSecurityRoute? ToEmailSecurityRoute(this TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailRouteUi? source)
     {
         if (source == null)
             return null;

@@ -48,8 +48,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return null;
         }
 
-        public static partial ExchangeMailboxRule ToExchangeMailboxRule(ExchangeMailboxRuleUi source);
-        public static partial ExchangeMailboxRuleUi ToExchangeMailboxRuleUi(ExchangeMailboxRule source);
-        public static partial ExchangeOnlineMailboxRule ToExchangeOnlineMailboxRule(ExchangeMailboxRuleUi source);
+        public static partial ExchangeMailboxRule ToExchangeMailboxRule(this ExchangeMailboxRuleUi source);
+        public static partial ExchangeMailboxRuleUi ToExchangeMailboxRuleUi(this ExchangeMailboxRule source);
+        public static partial ExchangeOnlineMailboxRule ToExchangeOnlineMailboxRule(this ExchangeMailboxRuleUi source);
     }
 }

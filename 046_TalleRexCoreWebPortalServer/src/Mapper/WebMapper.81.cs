@@ -27,7 +27,7 @@ public static partial class WebMapper
     /// <returns>The No UI DTO filled with source values.</returns>
     [MapperIgnoreSource(nameof(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule.ExchangeOnlineConnextion))]
     [MapperIgnoreSource(nameof(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxRule.CustomerOrganizationDomainName))]
-    public static partial ExchangeMailboxRuleUi ToExchangeMailboxRuleUi(ExchangeOnlineMailboxRule source);
+    public static partial ExchangeMailboxRuleUi ToExchangeMailboxRuleUi(this ExchangeOnlineMailboxRule source);
 
     /// <summary>
     /// Maps Exchange Online additional model Ui to Business shape.
@@ -107,7 +107,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.Settings.MailTemplates.SettingMailTemplateItemEditUi.SmsNotificationTemplateRow))]
     [MapperIgnoreTarget(nameof(TalleRex.Core.WebPortal.Dto.Settings.MailTemplates.SettingMailTemplateItemEditUi.EmailNotificationTemplateRow))]
     [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplateItem.Template))]
-    public static partial SettingMailTemplateItemEditUi ToSettingMailTemplateItemEditUi(MailTemplateItem source);
+    public static partial SettingMailTemplateItemEditUi ToSettingMailTemplateItemEditUi(this MailTemplateItem source);
     /// <summary>
     /// Template is not set on the result, so a template taken to the UI and mapped back loses its
     /// Template value; callers that save the result must restore Template from the stored item.
@@ -117,7 +117,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Settings.MailTemplates.SettingMailTemplateItemEditUi.SmsNotificationTemplateRow))]
     [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Settings.MailTemplates.SettingMailTemplateItemEditUi.EmailNotificationTemplateRow))]
     [MapperIgnoreTarget(nameof(TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplateItem.Template))]
-    public static partial MailTemplateItem ToMailTemplateItem(SettingMailTemplateItemEditUi source);
+    public static partial MailTemplateItem ToMailTemplateItem(this SettingMailTemplateItemEditUi source);
     /// <summary>
     /// Private so that callers go through ToAzureResourcesDataChartUi, which also fills Datasets.
     /// The four ignored members hold the resource tree, the selected category and the query, none

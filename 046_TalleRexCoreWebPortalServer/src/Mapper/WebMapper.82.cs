@@ -20,7 +20,7 @@ public static partial class WebMapper
     /// Null in gives null out. MixedEmailAddresses and TenantId are never copied, and Type is
     /// always "organization" whatever the source holds.
     /// </summary>
-    public static Dto.Organizations.Azure.AzureSettings.TenantProfileUi ToTenantProfileUi(Providers.Base.MicrosoftOnlineServices.Office365.O365Profile source)
+    public static Dto.Organizations.Azure.AzureSettings.TenantProfileUi ToTenantProfileUi(this Providers.Base.MicrosoftOnlineServices.Office365.O365Profile source)
     {
         if (source is null)
             return null;
@@ -38,7 +38,7 @@ public static partial class WebMapper
     /// </summary>
     [MapperIgnoreTarget(nameof(Providers.Base.MicrosoftOnlineServices.Office365.O365Profile.MixedEmailAddresses))]
     [MapperIgnoreTarget(nameof(Providers.Base.MicrosoftOnlineServices.Office365.O365Profile.TenantId))]
-    public static partial Providers.Base.MicrosoftOnlineServices.Office365.O365Profile ToO365Profile(Dto.Organizations.Azure.AzureSettings.TenantProfileUi source);
+    public static partial Providers.Base.MicrosoftOnlineServices.Office365.O365Profile ToO365Profile(this Dto.Organizations.Azure.AzureSettings.TenantProfileUi source);
 
     [MapperIgnoreSource(nameof(TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365Address.Type))]
     private static partial Dto.Organizations.Azure.AzureSettings.TenantAddressUi ToTenantAddressUiCore(Providers.Base.MicrosoftOnlineServices.Office365.O365Address source);
@@ -199,11 +199,11 @@ public static partial class WebMapper
     /// PasswordsReset is not exposed to the UI model.
     /// </summary>
     [MapperIgnoreSource(nameof(EnterpriseServer.Base.System.PasswordsListViewModel.PasswordsReset))]
-    public static partial Dto.Documentation.Passwords.PasswordsListViewModelUi ToPasswordsListViewModelUi(EnterpriseServer.Base.System.PasswordsListViewModel source);
+    public static partial Dto.Documentation.Passwords.PasswordsListViewModelUi ToPasswordsListViewModelUi(this EnterpriseServer.Base.System.PasswordsListViewModel source);
 
     public static partial Dto.Documentation.Passwords.PasswordsListViewItem ToPasswordsListViewItem(EnterpriseServer.Base.System.PasswordsAccessTokenViewDbModel source);
 
-    public static partial Dto.Documentation.Passwords.PasswordManagerButtonUi ToPasswordManagerButtonUi(EnterpriseServer.Base.Documentation.Passwords.PasswordManagerButton source);
+    public static partial Dto.Documentation.Passwords.PasswordManagerButtonUi ToPasswordManagerButtonUi(this EnterpriseServer.Base.Documentation.Passwords.PasswordManagerButton source);
 
     public static partial Dto.Documentation.Passwords.PasswordShareHistoryUi ToPasswordShareHistoryUi(EnterpriseServer.Base.Documentation.Passwords.PasswordShareHistory source);
 
@@ -218,12 +218,12 @@ public static partial class WebMapper
     /// matching underlying values.
     /// </summary>
     public static partial Dto.Documentation.DocTagType ToDocTagType(EnterpriseServer.Base.Documentation.Tags.TagType source);
-    public static partial EnterpriseServer.Base.Documentation.Tags.TagType ToTagType(Dto.Documentation.DocTagType source);
+    public static partial EnterpriseServer.Base.Documentation.Tags.TagType ToTagType(this Dto.Documentation.DocTagType source);
     /// <summary>
     /// Overload for a nullable tag type. A missing value maps to TagType.Remote, and a present one
     /// goes through the generated non-nullable mapping.
     /// </summary>
-    public static EnterpriseServer.Base.Documentation.Tags.TagType ToTagType(Dto.Documentation.DocTagType? source)
+    public static EnterpriseServer.Base.Documentation.Tags.TagType ToTagType(this Dto.Documentation.DocTagType? source)
         => source is not null ? ToTagType((Dto.Documentation.DocTagType)source) : EnterpriseServer.Base.Documentation.Tags.TagType.Remote;
 
     [MapProperty(source: nameof(TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.TaggedItem.TagTypeName), target: nameof(TalleRex.Core.WebPortal.Dto.Documentation.DocTag.Name))]

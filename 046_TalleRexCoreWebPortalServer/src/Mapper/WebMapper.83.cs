@@ -86,7 +86,7 @@ public static partial class WebMapper
     [MapProperty(nameof(Certificate.TagItemModels), nameof(DocCertificateEditionModel.Tags), Use = nameof(MapToDocTagArray))]
     [MapProperty(nameof(Certificate.CreatedDate), nameof(DocCertificateEditionModel.CreatedDate))]
     [MapProperty(nameof(Certificate.UpdatedDate), nameof(DocCertificateEditionModel.UpdatedDate))]
-    public static partial DocCertificateEditionModel? ToDocCertificateEditionModel(Certificate? source);
+    public static partial DocCertificateEditionModel? ToDocCertificateEditionModel(this Certificate? source);
     [MapProperty(nameof(CertificateHistory.Version), nameof(DocCertificateHistory.Version), Use = nameof(StringAsIs))]
     [MapProperty(nameof(CertificateHistory.Updated), nameof(DocCertificateHistory.Updated))] 
     [MapProperty(nameof(CertificateHistory.Enabled), nameof(DocCertificateHistory.Enabled))] 

@@ -135,7 +135,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [MapperIgnoreTarget(nameof(LicenseFile.Country))]
         private static partial LicenseFile? ToLicenseFileCore(LicenseFileUi? source);
-        public static LicenseFile? ToLicenseFile(LicenseFileUi? source)
+        public static LicenseFile? ToLicenseFile(this LicenseFileUi? source)
         {
             if (source == null) return null;
             var dest = ToLicenseFileCore(source);

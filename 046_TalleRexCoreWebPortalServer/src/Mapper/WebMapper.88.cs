@@ -25,7 +25,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     public static partial McpServerPolicyItem? ToMcpServerPolicyItem(McpServerItemUi? source);
 
     // Organization Microsoft365
-    public static partial Microsoft365GroupUi? ToMicrosoft365GroupUi(Microsoft365Group? source);
+    public static partial Microsoft365GroupUi? ToMicrosoft365GroupUi(this Microsoft365Group? source);
 
     public static partial Microsoft365Group? ToMicrosoft365Group(this Microsoft365GroupUi? source);
 

@@ -35,11 +35,11 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static partial CustomerPaymentProfile ToCustomerPaymentProfile(CustomerPaymentProfileUi source);
 
-        public static partial CustomerProfileUi ToCustomerProfileUi(CustomerProfile source);
+        public static partial CustomerProfileUi ToCustomerProfileUi(this CustomerProfile source);
 
         public static partial CustomerProfile ToCustomerProfile(CustomerProfileUi source);
 
-        public static partial InvoiceTermUi ToInvoiceTermUi(InvoiceTerm source);
+        public static partial InvoiceTermUi ToInvoiceTermUi(this InvoiceTerm source);
 
         public static partial InvoiceTerm ToInvoiceTerm(InvoiceTermUi source);
 
@@ -81,14 +81,14 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return result;
         }
 
-        public static partial SubscriptionUi ToSubscriptionUi(Subscription source);
+        public static partial SubscriptionUi ToSubscriptionUi(this Subscription source);
 
-        public static partial Subscription ToSubscription(SubscriptionUi source);
+        public static partial Subscription ToSubscription(this SubscriptionUi source);
 
         public static List<SubscriptionRow> ToSubscriptionRowList(IDataReader reader) =>
             ReadRows<SubscriptionRow>(reader);
 
-        public static partial SubscriptionsBriefInfoUi ToSubscriptionsBriefInfoUi(SubscriptionsBriefInfo source);
+        public static partial SubscriptionsBriefInfoUi ToSubscriptionsBriefInfoUi(this SubscriptionsBriefInfo source);
 
         public static partial LiveAzureEntitlementUi ToLiveAzureEntitlementUi(LiveAzureEntitlement source);
 
@@ -138,7 +138,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreTarget(nameof(TransactionDetailsUi.SubmitTime))]
         private static partial TransactionDetailsUi ToTransactionDetailsUiCore(TransactionDetails source);
 
-        public static TransactionDetailsUi ToTransactionDetailsUi(TransactionDetails source)
+        public static TransactionDetailsUi ToTransactionDetailsUi(this TransactionDetails source)
         {
             if (source == null)
                 return null;

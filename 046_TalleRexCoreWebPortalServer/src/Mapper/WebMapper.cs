@@ -85,7 +85,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// <summary>
         /// Public entry point: the Core model plus the notification email. Null source gives null.
         /// </summary>
-        public static ActiveUserResetPasswordRequestModel? ToActiveUserResetPasswordRequestModel(activeUsers.OrganizationUser? source)
+        public static ActiveUserResetPasswordRequestModel? ToActiveUserResetPasswordRequestModel(this activeUsers.OrganizationUser? source)
         {
             if (source == null) return null;
 

@@ -27,7 +27,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.EOMailboxRow? ToEOMailboxRow(
-        global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem? source
+        this global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxTableItem? source
     )
     {
         if (source == null)
@@ -56,7 +56,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeMailboxPlanUi? ToExchangeMailboxPlanUi(
-        global::TalleRex.Providers.Base.HostedSolution.ExchangeMailboxPlan? source
+        this global::TalleRex.Providers.Base.HostedSolution.ExchangeMailboxPlan? source
     )
     {
         if (source == null)
@@ -99,7 +99,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Providers.Base.HostedSolution.ExchangeMailboxPlan? ToExchangeMailboxPlan(
-        global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeMailboxPlanUi? source
+        this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeMailboxPlanUi? source
     )
     {
         if (source == null)
@@ -196,7 +196,7 @@ public static partial class WebMapper
 
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Journaling.JournalingRuleScopeUi ToJournalingRuleScopeUi(
-        global::TalleRex.Providers.Base.HostedSolution.Journaling.JournalingRuleScope source
+        this global::TalleRex.Providers.Base.HostedSolution.Journaling.JournalingRuleScope source
     )
     {
         return (global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Journaling.JournalingRuleScopeUi)source;
@@ -222,7 +222,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailBoxFeaturesUi? ToExchangeOnlineMailBoxFeaturesUi(
-        global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailoboxFeatures? source
+        this global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailoboxFeatures? source
     )
     {
         if (source == null)
@@ -261,7 +261,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailoboxFeatures? ToExchangeOnlineMailoboxFeatures(
-        global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailBoxFeaturesUi? source
+        this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailBoxFeaturesUi? source
     )
     {
         if (source == null)
@@ -332,7 +332,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxOrganizationUi? ToExchangeOnlineMailboxOrganizationUi(
-        global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxOrganization? source
+        this global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxOrganization? source
     )
     {
         if (source == null)
@@ -369,7 +369,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxOrganizationUpdate? ToExchangeOnlineMailboxOrganizationUpdate(
-        global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxOrganizationUi? source
+        this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxOrganizationUi? source
     )
     {
         if (source == null)
@@ -386,7 +386,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxMailFlowUi? ToExchangeOnlineMailboxMailFlowUi(
-        global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow? source
+        this global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow? source
     )
     {
         if (source == null)
@@ -405,7 +405,7 @@ public static partial class WebMapper
     [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
     [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
     public static global::TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxMailFlow? ToExchangeOnlineMailboxMailFlow(
-        global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxMailFlowUi? source
+        this global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMailboxMailFlowUi? source
     )
     {
         if (source == null)

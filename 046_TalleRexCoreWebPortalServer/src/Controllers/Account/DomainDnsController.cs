@@ -1,12 +1,10 @@
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Server.Common;
-using TalleRex.Core.WebPortal.Server.DtoMappers.Domain;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.DomainsRegistrar;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.DNS;

@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Dto.Shared.Tasks;
 using TalleRex.Core.WebPortal.Controllers.Account;
-using TalleRex.Core.WebPortal.Server.Authentication;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.Tasks;

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;

@@ -29,7 +29,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DataQueryOptions = TalleRex.EnterpriseServer.Base.Common.DataQueryOptions;
-using Date = TalleRex.Core.WebPortal.Shared.Helpers.Date;
+using LockWeekRequest = TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.CheckIn;
 

@@ -68,7 +68,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.CheckIn
         public async Task<TimeEntryPointUi> GetLunchByDate(int? accountId, DateTimeOffset date)
         {
             // Only the local calendar day is passed, with the time set to midnight.
-            var result = await Proxies.CheckIn.GetLunchAsync(accountId, date.ToLocalTime().Date);
+            var result = await Proxies.CheckIn.GetLunchAsync(accountId, date.ToLocalTime().Date, null);
             return result.ToTimeEntryPointUi();
         }
     }

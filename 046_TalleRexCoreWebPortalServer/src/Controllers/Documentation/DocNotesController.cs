@@ -45,7 +45,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
                     filter.PageSize,
                     filter.Tags?.Select(tag => new TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.TaggedItem()
                     {
-                        TagType = tag.Type,
+                        TagType = tag.Type.ToTagType(),
                         TagTypeId = tag.Id
                     }).ToArray(),
                     true

@@ -183,7 +183,7 @@ public class SkillsetDefinitionsController(
             userId,
             UserSettings.SKILLSET_UPDATE_POLICY,
             policy,
-            Shared.Consts.Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy);
+            Consts.Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy);
 
         // Re-reads the stored policy rather than echoing the input, so the caller sees exactly
         // what was persisted, including anything the settings service changed or filled in.

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
-using TalleRex.Core.WebPortal.Server.Services.Authorization;
 using System.Threading.Tasks;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Settings;

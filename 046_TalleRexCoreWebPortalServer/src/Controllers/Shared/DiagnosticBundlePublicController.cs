@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Shared
             var redemption = await Proxies.WindowsAgent.RedeemDiagnosticBundlePublicLinkAsync(linkCode, HttpRequestHelper.GetClientIP(Request));
 
             if (redemption == null
-                || redemption.Status != DiagnosticBundleReadyStatus.Ready
+                || redemption.Status != DiagnosticBundleRedemptionStatus.Ready
                 || string.IsNullOrEmpty(redemption.DownloadUri))
             {
                 return null;

@@ -160,7 +160,7 @@ public class DocService : IScopedService
                 var note = await _proxies.Notes.GetNoteByIdAsync(id);
                 return note.NoteText;
             case DocTagType.Device:
-                var device = await _proxies.WindowsAgent.GetDeviceByIdAsync(id);
+                var device = await _proxies.WindowsAgent.GetDeviceByIdAsync(id, false);
                 return device.Name;
             case DocTagType.Location:
                 var location = await _proxies.Organizations.GetOrganizationLocationFastAsync(id);
@@ -171,7 +171,7 @@ public class DocService : IScopedService
             case DocTagType.Reseller:
                 var reseller = await _proxies.Users.GetUserByIdAsync(id);
                 return reseller.GetFullName();
-            case DocTagType.Asset:
+            case DocTagType.Assets:
                 var asset = await _proxies.AssetManager.GetAssetAsync(id);
                 return asset.Name;
         }

@@ -16,6 +16,7 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using NodaTime;
 using System.Globalization;
 

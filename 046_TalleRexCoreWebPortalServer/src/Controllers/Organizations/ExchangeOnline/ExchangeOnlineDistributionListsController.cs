@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
@@ -193,7 +194,7 @@ public class ExchangeOnlineDistributionListsController : ControllerBaseExt, IExc
         // Requests every on-premises distribution list in one page, starting at 0 with
         // int.MaxValue as the size, so the import view covers the full set rather than one page.
         // The account type filter is sent as the enum's numeric value written as a string.
-        var onPremiseGroups = await Proxies.ExchangeServer.GetAccountsPagedAsync(itemId, $"{(int)Providers.Base.HostedSolution.ExchangeAccountType.DistributionList}", null, null, null, 0, int.MaxValue);
+        var onPremiseGroups = await Proxies.ExchangeServer.GetAccountsPagedAsync(itemId, $"{(int)Providers.Base.HostedSolution.ExchangeAccountType.DistributionList}", null, null, null, 0, int.MaxValue, false, -1);
 
         if (onPremiseGroups != null)
         {

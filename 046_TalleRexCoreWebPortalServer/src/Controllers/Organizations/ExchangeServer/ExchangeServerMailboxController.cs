@@ -1,7 +1,6 @@
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Stats;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;

@@ -135,11 +135,11 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 		switch (role)
 		{
 			case EnterpriseServerUserRole.Reseller:
-				planMapped.MailboxPlanType = ExchangeMailboxPlanType.ResellerDefault;
+				planMapped.MailboxPlanType = (int)ExchangeMailboxPlanType.ResellerDefault;
 				break;
 
 			case EnterpriseServerUserRole.User:
-				planMapped.MailboxPlanType = ExchangeMailboxPlanType.OrganizationDefault;
+				planMapped.MailboxPlanType = (int)ExchangeMailboxPlanType.OrganizationDefault;
 				break;
 		}
 

@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
-using TalleRex.Core.WebPortal.Dto.Cloud;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
-using TalleRex.Core.WebPortal.Dto.Security;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.Rds;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.SystemPolicies;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -11,10 +9,7 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.EnterpriseServer.Base.Cloud;
-using TalleRex.EnterpriseServer.Base.Osl;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.Providers.Base.Acl;
 using TalleRex.Providers.Base.RemoteDesktopServices;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies;

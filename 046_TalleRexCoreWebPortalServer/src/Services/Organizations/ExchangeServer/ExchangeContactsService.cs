@@ -32,9 +32,9 @@ public class ExchangeContactsService : IScopedService
 
         // Get paged accounts
         var pagedAccounts = await _proxyProvider.ExchangeServer.GetAccountsPagedAsync(orgItemId,
-            ((int)HostedSolutionAccountTypes.Contact).ToString(CultureInfo.InvariantCulture),
+            ((int)TalleRex.Providers.Base.HostedSolution.ExchangeAccountType.Contact).ToString(CultureInfo.InvariantCulture),
             filter.FilterColumn, filter.FilterValue, filter.OrderBy?.ToUpper(CultureInfo.InvariantCulture),
-            filter.PageIndex * filter.PageSize, filter.PageSize, false);
+            filter.PageIndex * filter.PageSize, filter.PageSize, false, -1);
 
         return new TablePagedDataUi<ExchangeAccountUi>
         {

@@ -25,7 +25,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeServer
 
         public async Task<PublicFolderListUi> GetPublicFolders(int orgItemId)
         {
-            Organization organization = await _proxyProvider.Organizations.GetOrganizationAsync(orgItemId);
+            var organization = await _proxyProvider.Organizations.GetOrganizationAsync(orgItemId);
             List<PublicFolderNode> nodes = new()
             {
                 new()
