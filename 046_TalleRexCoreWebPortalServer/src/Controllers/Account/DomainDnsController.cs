@@ -53,7 +53,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 				ZoneName = x.ZoneName,
 				RecordName = x.HostName,
 				RecordData = x.RecordData,
-				RecordType = x.RecordType,
+				RecordType = x.RecordType.MapEnum<TalleRex.Core.WebPortal.Dto.Domain.DnsRecordType>(),
 				Timestamp = x.Timestamp,
 				TimeToLive = x.TimeToLive,
 			}).ToArray();
@@ -241,7 +241,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 			return proxyResult.Select(x => new DomainDnsStateUi
 			{
 				DomainId = x.Key,
-				State = x.Value,
+				State = x.Value.MapEnum<DnsZoneStateUi>(),
 			}).ToArray();
 		}
 

@@ -289,7 +289,7 @@ public class AssetManagerAssetsController : ControllerBaseExt, IAssetManagerAsse
     [HttpPost]
     public async Task SetInactiveAsset(int assetId, AssetDispositionStatusUi status)
     {
-        await Proxies.AssetManager.SetInactiveAssetAsync(assetId, status);
+        await Proxies.AssetManager.SetInactiveAssetAsync(assetId, WebMapper.ToAssetDispositionStatus(status));
     }
 
     [HttpPost]
