@@ -105,14 +105,14 @@ public class AuthController : ControllerBaseExt, IAuthController
     }
 
     [HttpGet]
-    public async Task<FileResult> FocusImage(FocusImageType type = FocusImageType.Default)
+    public async Task<FileResult> FocusImage(FocusImageType type = FocusImageType.Login)
     {
         return await _cacheService.GetOrCreateAbsolute($"FocusImage:{type}", TimeSpan.FromHours(1), async () =>
         {
             var brandingPolicy = await GetBrandingPolicy();
             var dataUrl = brandingPolicy == null ? null : type switch
             {
-                FocusImageType.Default => brandingPolicy.FocusImage,
+                FocusImageType.Login => brandingPolicy.FocusImage,
                 FocusImageType.ResetPassword => brandingPolicy.FocusImageResetPassword,
                 _ => null
             };

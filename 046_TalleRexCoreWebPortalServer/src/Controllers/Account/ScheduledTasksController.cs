@@ -10,6 +10,7 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Localizing;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Account;

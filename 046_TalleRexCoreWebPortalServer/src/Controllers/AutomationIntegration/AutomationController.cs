@@ -36,7 +36,7 @@ public class AutomationController : ControllerBaseExt, IAutomationController
     [HttpPost]
     public async Task<AutomationClientUi> GetAutomationClient(AutomationConnectorProviderUi providerType)
     {
-        var resultUi = await Proxies.AutomationIntegration.GetAutomationClientAsync(providerType);
+        var resultUi = await Proxies.AutomationIntegration.GetAutomationClientAsync(providerType.MapEnum<TalleRex.EnterpriseServer.Base.AutomationIntegration.AutomationConnectorProvider>());
         return WebMapper.ToAutomationClientUi(resultUi);
     }
 

@@ -29,7 +29,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DataQueryOptions = TalleRex.EnterpriseServer.Base.Common.DataQueryOptions;
-using LockWeekRequest = TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest;
+using Date = TalleRex.Core.WebPortal.Shared.Helpers.Date;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.CheckIn;
 

@@ -379,7 +379,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Database
         public async Task<DatabaseStateUi> GetDatabaseState(int databaseId)
         {
             var result = await Proxies.DatabaseServers.GetDatabaseStateAsync(databaseId);
-            return result;
+            return result.MapEnum<DatabaseStateUi>();
         }
 
         [HttpPost]

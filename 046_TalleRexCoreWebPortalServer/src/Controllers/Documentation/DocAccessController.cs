@@ -13,6 +13,7 @@ using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Documentation;
+using TalleRex.Core.WebPortal.Server.SignalR;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;

@@ -22,6 +22,7 @@ using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.ClientBuiltin;
+using TalleRex.EnterpriseServer.Client.Extensions;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation;
 

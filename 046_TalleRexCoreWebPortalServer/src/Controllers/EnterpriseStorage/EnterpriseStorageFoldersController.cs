@@ -2,7 +2,6 @@ using TalleRex.Base.Extensions;
 using TalleRex.Core.WebPortal.Controllers.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Base;
 using TalleRex.Core.WebPortal.Controllers.Settings;
+using TalleRex.Core.WebPortal.Dto.ReportsDashboard;
 using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;

@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Controllers.Common;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;

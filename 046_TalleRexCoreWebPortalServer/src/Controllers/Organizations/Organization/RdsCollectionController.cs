@@ -14,6 +14,7 @@ using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Rds;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
+using TalleRex.Providers.Base.Storage;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;

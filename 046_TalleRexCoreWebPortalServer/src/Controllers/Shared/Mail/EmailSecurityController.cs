@@ -8,6 +8,7 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.EmailSecurity;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Shared;
 using TalleRex.Providers.Base.EmailSecurity;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Shared.Mail

@@ -15,7 +15,9 @@ using TalleRex.Providers.Base.ResultObjects;
 using System.Collections.Concurrent;
 using System.Globalization;
 using static TalleRex.Core.WebPortal.Server.Helpers.DeviceInfoHelper;
+using static TalleRex.Core.WebPortal.Server.Helpers.PlatformInfoHelper;
 using static TalleRex.Core.WebPortal.Server.Helpers.TablePagedFilterHelper;
+using static TalleRex.Core.WebPortal.Shared.Helpers.DynamicExpressions;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
 

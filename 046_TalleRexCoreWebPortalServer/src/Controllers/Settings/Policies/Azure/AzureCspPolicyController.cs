@@ -6,6 +6,7 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure;
+using TalleRex.Core.WebPortal.Server.Services.Shared;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using Microsoft.ApplicationInsights;
