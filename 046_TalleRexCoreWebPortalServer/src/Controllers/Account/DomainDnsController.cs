@@ -1,12 +1,10 @@
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Server.Common;
-using TalleRex.Core.WebPortal.Server.DtoMappers.Domain;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Common;
-using TalleRex.EnterpriseServer.Base.DomainsRegistrar;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.Providers.Base.DNS;
@@ -55,7 +53,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 				ZoneName = x.ZoneName,
 				RecordName = x.HostName,
 				RecordData = x.RecordData,
-				RecordType = x.RecordType,
+				RecordType = x.RecordType.MapEnum<TalleRex.Core.WebPortal.Dto.Domain.DnsRecordType>(),
 				Timestamp = x.Timestamp,
 				TimeToLive = x.TimeToLive,
 			}).ToArray();
@@ -243,7 +241,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 			return proxyResult.Select(x => new DomainDnsStateUi
 			{
 				DomainId = x.Key,
-				State = x.Value,
+				State = x.Value.MapEnum<DnsZoneStateUi>(),
 			}).ToArray();
 		}
 

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.EnterpriseServer.Base.Access;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Base.Documentation.Access;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
@@ -290,7 +289,7 @@ public class AssetManagerAssetsController : ControllerBaseExt, IAssetManagerAsse
     [HttpPost]
     public async Task SetInactiveAsset(int assetId, AssetDispositionStatusUi status)
     {
-        await Proxies.AssetManager.SetInactiveAssetAsync(assetId, status);
+        await Proxies.AssetManager.SetInactiveAssetAsync(assetId, WebMapper.ToAssetDispositionStatus(status));
     }
 
     [HttpPost]
