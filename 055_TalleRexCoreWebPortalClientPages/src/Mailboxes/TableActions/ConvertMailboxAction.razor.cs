@@ -16,7 +16,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using static TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.OrganizationConstantTranslations;
 using Dto = TalleRex.Core.WebPortal.Dto;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.TableActions;
@@ -142,7 +141,7 @@ public class ConvertMailboxAction : ComponentBase
         {
             builder.OpenComponent<PasswordComponentFor>(20);
             builder.AddComponentParameter(21, "UserId", (int?)OrgItemId);
-            builder.AddComponentParameter(22, "PasswordPolicyType", PasswordPolicyType.Organization);
+            builder.AddComponentParameter(22, "PasswordPolicyType", PasswordPolicyType.OrganizationUser);
             builder.AddComponentParameter(23, "IsPasswordGenerate", true);
             builder.AddComponentParameter(24, "Password", _model.Password);
             builder.AddComponentParameter(25, "PasswordChanged", EventCallback.Factory.Create<string>(this, value => _model.Password = value));
@@ -237,7 +236,7 @@ public class ConvertMailboxAction : ComponentBase
     {
         // Declared with await using, so the spinner is disposed on every exit path, including the
         // early return after a failed validation.
-        await using var spinner = await JsHelper.ShowSpinner(Js, Loc["SpinnerTitle"], isClosable: true);
+        await using var spinner = await JsHelper.ShowSpinner(Js, Loc["SpinnerTitle"]);
         try
         {
             // The form reference is only meaningful while the options form is rendered, so
