@@ -570,7 +570,7 @@ public enum IconUi
     Restore = ArrowRotateLeft,
     DatabaseUsers = Users,
     // The remote-access users grid marks an administrator; the Intune apps list retries its refresh.
-    Admin,
+    Admin = SquareCheck + 1,
     Retry,
     // The Intune apps list, the address editor, the Microsoft 365 icon, the service level selector and the note editor.
     Intune,

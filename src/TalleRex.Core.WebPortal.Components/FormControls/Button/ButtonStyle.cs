@@ -41,7 +41,7 @@ public enum ButtonStyle
     [Text("btn-primary")] BoxedPrimary = Primary,
     [Text("btn-secondary")] BoxedSecondary = Secondary,
     [Text("btn-danger")] BoxedDanger = Danger,
-    [Text("btn-tertiary btn-ghost")] TertiaryGhost,
+    [Text("btn-tertiary btn-ghost")] TertiaryGhost = PrimaryOutline + 1,
     [Text("btn-transparent-on-hover")] TransparentOnHover,
     [Text("btn-secondary btn-ghost")] SecondaryGhost,
     // The remote-support button greyed out while it has nothing to connect to.
