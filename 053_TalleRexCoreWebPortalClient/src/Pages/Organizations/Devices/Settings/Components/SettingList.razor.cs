@@ -59,7 +59,7 @@ public partial class SettingList
                 new DropdownItem<int?>
                 {
                     Key = null,
-                    Label = "--Select Parent for Creation--".Localize(this).Localize(this)
+                    Label = this.Localize(this.Localize("--Select Parent for Creation--"))
                 }
             }.Union(parents);
         }
@@ -98,7 +98,7 @@ public partial class SettingList
     {
         try
         {
-            if (await JsHelper.Confirm(Js, string.Format("Confirm.Delete".Localize(this), name)))
+            if (await JsHelper.Confirm(Js, string.Format(this.Localize("Confirm.Delete"), name)))
             {
                 // For an organization, the device profile groups are removed before the settings
                 // record. If that call throws, the settings delete is skipped and the catch shows
