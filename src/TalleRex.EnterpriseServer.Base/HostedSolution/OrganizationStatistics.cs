@@ -119,4 +119,8 @@ public class OrganizationStatistics
     public int CreatedTransportRulesCurrentOrganization { get; set; }
     public int AllocatedTransportRules { get; set; }
     public int CreatedTransportRules { get; set; }
+    /// <summary>The organization's Microsoft 365 offer quotas (names "Mos.O." plus the offer id).</summary>
+    public List<Packages.QuotaValueInfo> O365Offers { get; set; } = new List<Packages.QuotaValueInfo>();
+    /// <summary>The organization's service level quotas (names "ServiceLevel." plus the level name).</summary>
+    public List<Packages.QuotaValueInfo> ServiceLevels { get; set; } = new List<Packages.QuotaValueInfo>();
 }

@@ -49,4 +49,9 @@ public class HostingPlanInfo
     public string QuotasUsedSummary { get; set; }
     public string QuotasUsedSummaryInfo { get; set; }
     public int StatusId { get; set; }
+    public bool Available { get; set; }
+    public decimal SetupPrice { get; set; }
+    public decimal RecurringPrice { get; set; }
+    public int RecurrenceLength { get; set; }
+    public int RecurrenceUnit { get; set; }
 }

@@ -21,4 +21,5 @@ public class QuotaValueInfo
     public bool Allowed { get; set; }
     public int? DefaultValue { get; set; }
     public TalleRex.Base.Access.Quota Quota { get; set; }
+    public int QuotaId { get; set; }
 }

@@ -175,4 +175,5 @@ public class ExchangeAccount
     public string UserTimeZone { get; set; }
     public string WarningSendQuota { get; set; }
     public string WarningStatus { get; set; }
+    public string SubscriberNumber { get; set; }
 }

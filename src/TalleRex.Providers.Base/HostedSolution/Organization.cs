@@ -15,4 +15,7 @@ public class Organization : ServiceProviderItem
     public bool RemovePartnerRelationship { get; set; }
     public string RoomsAddressList { get; set; }
     public string SecurityGroup { get; set; }
+    /// <summary>The space's default organization.</summary>
+    public bool IsDefault { get; set; }
+    public int UserId { get; set; }
 }

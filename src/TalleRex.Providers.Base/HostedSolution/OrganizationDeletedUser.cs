@@ -26,4 +26,14 @@ public class OrganizationDeletedUser
     public bool IsOneDriveExists { get; set; }
     public int? OneDriveRetentionDays { get; set; }
     public string OneDriveNewOwner { get; set; }
+    public bool IsAzureADUser { get; set; }
+    public string KindOfLicenses { get; set; }
+    public string EmailAliases { get; set; }
+    public bool EnableEmailSecurity { get; set; }
+    public bool EnableEmailProtectionReport { get; set; }
+    public int EmailSignatureId { get; set; }
+    public string GroupsAndDistributionLists { get; set; }
+    public bool AccessToRDS { get; set; }
+    public string AccessToCloudFolder { get; set; }
+    public bool HavePersonalFolderWithInformation { get; set; }
 }

@@ -8,6 +8,8 @@ public class ResultObject
     public bool IsSuccess { get; set; }
     public List<string> ErrorCodes { get; set; } = new List<string>();
     public List<string> InfoMessages { get; set; } = new List<string>();
+    /// <summary>A value that the operation hands back besides success, such as the path of what it created.</summary>
+    public string AdditionalInfo { get; set; }
 
     /// <summary>
     /// Records an error and marks the result failed; the exception's message follows the error

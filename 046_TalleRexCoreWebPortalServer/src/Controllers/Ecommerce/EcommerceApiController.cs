@@ -1,6 +1,4 @@
-using TalleRex.Common;
 using TalleRex.Core.WebPortal.Server.Common;
-using TalleRex.Core.WebPortal.Server.Controllers.Base;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.EnterpriseServer.Base.Ecommerce;

@@ -3,12 +3,12 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Base;
 using TalleRex.Core.WebPortal.Controllers.Settings;
-using TalleRex.Core.WebPortal.Dto.ReportsDashboard;
 using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.SchedulingGroups;
+using SchedulingGroupSettingsType = TalleRex.EnterpriseServer.Base.SchedulingGroups.SchedulingGroupSettingsType;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Settings;
 
@@ -47,7 +47,7 @@ public class SchedulingGroupsController : ControllerBaseExt, ISchedulingGroupsCo
         List<SchedulingGroupSettingsModelExt> result = new();
         foreach (SchedulingGroupLite groupLite in lunchGroups)
         {
-            SchedulingGroupExt groupExt = await Proxies.SchedulingGroups.GetSchedulingGroupAsync(userId, groupLite.SchedulingGroupId);
+            SchedulingGroupExt groupExt = await Proxies.SchedulingGroups.GetSchedulingGroupAsync(userId, groupLite.Id);
             result.Add(WebMapper.ToSchedulingGroupSettingsModelExt(groupExt));
         }
 
@@ -86,7 +86,7 @@ public class SchedulingGroupsController : ControllerBaseExt, ISchedulingGroupsCo
 		SchedulingGroupLite schedulingGroupLite =
 			await Proxies.SchedulingGroups.AddSchedulingGroupAsync(userId, schedulingGroupExt);
 
-		return schedulingGroupLite.SchedulingGroupId;
+		return schedulingGroupLite.Id;
 	}
 
 	[HttpPost]

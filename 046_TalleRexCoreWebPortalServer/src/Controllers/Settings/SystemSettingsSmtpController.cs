@@ -39,11 +39,11 @@ public class SystemSettingsSmtpController : ControllerBaseExt, ISystemSettingsSm
 
         var state = checkResult
             ? hasRefreshToken
-                ? RefreshTokenState.Valid
-                : RefreshTokenState.Unknown
+                ? RefreshTokenState.Ok
+                : RefreshTokenState.NotSet
             : hasRefreshToken
-                ? RefreshTokenState.Invalid
-                : RefreshTokenState.Unknown;
+                ? RefreshTokenState.Failed
+                : RefreshTokenState.NotSet;
 
         return state;
     }

@@ -81,14 +81,14 @@ public class GoogleApiService : IScopedService
            (!googleApiSettings.UseExistingGoogleDomainSharedContactsSyncClientRefreshToken &&
             string.IsNullOrWhiteSpace(googleApiSettings.GoogleDomainSharedContactsSyncClientRefreshToken)))
         {
-            return GoogleApiRefreshTokenState.Missing;
+            return GoogleApiRefreshTokenState.NoRefreshTokenExists;
         }
 
         bool hasValidGoogleApiRefreshToken = await _proxyProvider.Organizations
             .VerifyOrgGoogleDomainSharedContactsSyncClientRefreshTokenAsync(orgItemId);
         return hasValidGoogleApiRefreshToken
-            ? GoogleApiRefreshTokenState.Valid
-            : GoogleApiRefreshTokenState.Invalid;
+            ? GoogleApiRefreshTokenState.Ok
+            : GoogleApiRefreshTokenState.Failed;
     }
     
     public static string GetGoogleApiRedirectUri(string portalUrl) =>

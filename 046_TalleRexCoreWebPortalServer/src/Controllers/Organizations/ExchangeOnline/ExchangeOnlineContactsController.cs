@@ -61,13 +61,13 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.ExchangeOnlin
         public async Task<EOMailFlowUi> GetContactMailFlow(int orgItemId, string accountName)
         {
             var mailFlow = await Proxies.ExchangeOnline.GetContactMailFlowAsync(orgItemId, accountName);
-            return mailFlow.ToEOMailFlowUi();
+            return WebMapper.ToEOMailFlowUi(mailFlow);
         }
 
         [HttpPost]
         public async Task UpdateContactMailFlow(int orgItemId, string accountName, EOMailFlowUi mailFlow)
         {
-            var exchangeContact = mailFlow.ToExchangeOnlineContactMailFlow();
+            var exchangeContact = WebMapper.ToExchangeOnlineContactMailFlow(mailFlow);
             await Proxies.ExchangeOnline.SetContactMailFlowAsync(orgItemId, accountName, exchangeContact);
         }
 

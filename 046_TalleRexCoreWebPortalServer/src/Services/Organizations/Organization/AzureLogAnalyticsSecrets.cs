@@ -2,6 +2,7 @@ using System;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using SystemSettings = TalleRex.Core.WebPortal.Server.Services.Settings.SystemSettings;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
 

@@ -60,9 +60,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
             // between Valid and Invalid.
             return (actuallyVerified, hasRefreshToken) switch
             {
-                (true, true) => RefreshTokenState.Valid,
-                (false, true) => RefreshTokenState.Invalid,
-                _ => RefreshTokenState.LoginRequired
+                (true, true) => RefreshTokenState.Ok,
+                (false, true) => RefreshTokenState.Failed,
+                _ => RefreshTokenState.NoRefreshTokenExists
             };
         }
 

@@ -63,15 +63,15 @@ public class CustomerAgreementService : IScopedService
 		if (cloudAgreement is null)
 			return model;
 
-		if (cloudAgreement.DateAgreed != null) model.CustomerAgreementDate = cloudAgreement.DateAgreed.Value.ToString(CultureInfo.CurrentCulture);
+		if (cloudAgreement.DateAgreedUtc != null) model.CustomerAgreementDate = cloudAgreement.DateAgreedUtc.Value.ToString(CultureInfo.CurrentCulture);
 		model.CustomerAgreementDisplayName = cloudAgreement.FirstName + " " + cloudAgreement.LastName;
 		model.CustomerAgreementEmail = cloudAgreement.Email;
 		model.CustomerAgreementPhone = cloudAgreement.Phone;
 		model.CustomerAgreementIp = "from IP: " + cloudAgreement.Ip;
-		model.DateAgreed = cloudAgreement.DateAgreed;
+		model.DateAgreed = cloudAgreement.DateAgreedUtc;
 		// Overdue only when both dates exist and the signature predates the policy minimum; a
 		// missing date on either side never counts as overdue.
-		model.AgreementOverdue = cloudAgreement.DateAgreed != null && policyUi.MinimumSignaturesDate != null && cloudAgreement.DateAgreed.Value < policyUi.MinimumSignaturesDate;
+		model.AgreementOverdue = cloudAgreement.DateAgreedUtc != null && policyUi.MinimumSignaturesDate != null && cloudAgreement.DateAgreedUtc.Value < policyUi.MinimumSignaturesDate;
 
 		return model;
 	}

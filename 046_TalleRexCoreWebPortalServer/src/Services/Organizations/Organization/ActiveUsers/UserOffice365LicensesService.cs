@@ -780,7 +780,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.Act
                     }
                 }
 
-                ValueResultObject<int> syncResult = await _proxies.MicrosoftOnline.SetUserSynchronizationWithO365Async(
+                IntResult syncResult = await _proxies.MicrosoftOnline.SetUserSynchronizationWithO365Async(
                     model.OrganizationUser.ItemId, model.OrganizationUser.AccountId, model.IsO365Account);
 
                 // The fixed 5 second pause comes before the follow-up actions and the user reload,
@@ -802,7 +802,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.Act
             return model;
         }
 
-        private async Task PostSyncUserActions(OrgUserOffice365Model model, ValueResultObject<int> syncResult)
+        private async Task PostSyncUserActions(OrgUserOffice365Model model, IntResult syncResult)
         {
             if (syncResult.IsSuccess)
             {

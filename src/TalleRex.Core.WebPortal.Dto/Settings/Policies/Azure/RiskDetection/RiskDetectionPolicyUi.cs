@@ -5,7 +5,7 @@ namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection;
 /// over the last RiskDetectionDays days) and which risky sign-ins (by state, over the last RiskSigninDays
 /// days) are reported. Empty filter arrays mean no filter.
 /// </summary>
-public class RiskDetectionPolicyUi
+public class RiskDetectionPolicyUi : PolicyUiBase
 {
     public RiskDetailUi[] RiskDetectionDetails { get; set; }
     public RiskEventTypeUi[] RiskDetectionEventTypes { get; set; }
