@@ -579,4 +579,6 @@ public enum IconUi
     ServiceLevel,
     ObjectAdd,
     ObjectEdit,
+    // The VIP mark beside a user's name.
+    Vip,
 }

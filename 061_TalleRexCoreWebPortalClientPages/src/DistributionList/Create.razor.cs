@@ -102,9 +102,9 @@ public partial class Create
                     {
                         await DistributionListController.CreateDistributionList(OrgItemId, _model);
                     },
-                    headerBegun: this.Localize("Init.Create"),
-                    headerComplete: this.Localize("Success.Create"),
-                    headerFailed: this.Localize("Error.Create")
+                    initMessage: this.Localize("Init.Create"),
+                    successMessage: this.Localize("Success.Create"),
+                    errorMessagePrefix: this.Localize("Error.Create")
                 );
                 // Navigation runs only after RunActionAsync returns and only when validation
                 // passed; if saving throws here, the catch shows a toast and the page stays on the

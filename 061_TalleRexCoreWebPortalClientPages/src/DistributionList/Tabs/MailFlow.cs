@@ -180,7 +180,7 @@ public class MailFlow : EditDistributionListBase
 
         // The picker shows only for this mode. The accepted accounts are still kept and saved when
         // another mode is chosen.
-        if (_model.AcceptMessagesType == AcceptMessagesType.SpecifiedSendersOnly)
+        if (_model.AcceptMessagesType == AcceptMessagesType.OnlySelected)
         {
             builder.OpenComponent<AccountsList>(22);
             builder.AddComponentParameter(23, "Options", _acceptAccountsOptions);
@@ -217,7 +217,7 @@ public class MailFlow : EditDistributionListBase
 
         // As with the accept list, rejected accounts are hidden but not cleared when the mode
         // changes.
-        if (_model.RejectMessagesType == RejectMessagesType.MessagesFromSpecifiedSendersOnly)
+        if (_model.RejectMessagesType == RejectMessagesType.Sender)
         {
             builder.OpenComponent<AccountsList>(43);
             builder.AddComponentParameter(44, "Options", _rejectAccountsOptions);

@@ -1,4 +1,3 @@
-using TalleRex.Base.Exceptions;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Common;
