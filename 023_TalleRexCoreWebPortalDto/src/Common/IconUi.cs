@@ -579,4 +579,6 @@ public enum IconUi
     ServiceLevel,
     ObjectAdd,
     ObjectEdit,
+    // The virtual directory edit page.
+    VirtualDirectory,
 }

@@ -57,13 +57,13 @@ public partial class Edit
     protected IconsService Icons { get; set; } = default!;
 
     /// <summary>
-    /// Access required for saving this form: <see cref="AuthAccessType.CreateEdit"/> when an
+    /// Access required for saving this form: <see cref="AuthAccessType.Edit"/> when an
     /// existing mail list row is loaded (<see cref="ItemId"/> &gt; 0), otherwise
-    /// <see cref="AuthAccessType.CreateOnly"/> for the add flow.
+    /// <see cref="AuthAccessType.Add"/> for the add flow.
     /// </summary>
     AuthAccessType SaveAccess => ItemId > 0
-        ? AuthAccessType.CreateEdit
-        : AuthAccessType.CreateOnly;
+        ? AuthAccessType.Edit
+        : AuthAccessType.Add;
 
     protected override async Task OnInitializedAsync()
     {

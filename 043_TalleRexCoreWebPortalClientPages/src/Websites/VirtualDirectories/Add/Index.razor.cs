@@ -93,7 +93,7 @@ public partial class Index : ComponentBase
             queryParams: new QueryParams
             {
                 {QueryParam.Websites_ItemId, WebsiteId.ToString()},
-                {new QueryParam("tab"), WebsiteTabsUi.VirDirs.ToString()},
+                {new QueryParam("tab"), WebsiteTabsUi.VirtualDirectories.ToString()},
             }));
     }
 }
