@@ -581,4 +581,6 @@ public enum IconUi
     ObjectEdit,
     // The VIP mark beside a user's name.
     Vip,
+    // The virtual directory edit page.
+    VirtualDirectory,
 }

@@ -260,7 +260,8 @@ public class IconsService
         { IconUi.ServiceLevel, "fal fa-layer-group" },
         { IconUi.ObjectAdd, "fal fa-plus" },
         { IconUi.ObjectEdit, "fal fa-edit" },
-        { IconUi.Vip, "fas fa-user-check" }
+        { IconUi.Vip, "fas fa-user-check" },
+        { IconUi.VirtualDirectory, "fal fa-folder-tree" }
     };
 
     /// <summary>
