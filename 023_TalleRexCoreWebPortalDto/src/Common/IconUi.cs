@@ -579,4 +579,7 @@ public enum IconUi
     ServiceLevel,
     ObjectAdd,
     ObjectEdit,
+    // The database backup panel and the space quotas panel.
+    Backup = 469,
+    Quotas = 470,
 }

@@ -259,7 +259,9 @@ public class IconsService
         { IconUi.Office365, "fab fa-microsoft" },
         { IconUi.ServiceLevel, "fal fa-layer-group" },
         { IconUi.ObjectAdd, "fal fa-plus" },
-        { IconUi.ObjectEdit, "fal fa-edit" }
+        { IconUi.ObjectEdit, "fal fa-edit" },
+        { IconUi.Backup, "fal fa-hdd" },
+        { IconUi.Quotas, "fal fa-tachometer-alt" }
     };
 
     /// <summary>
