@@ -319,7 +319,7 @@ public class BackupDatabase : ComponentBase
         }
 
         Nav.NavigateTo(UrlInfo.BuildUrl(control,
-            packageConsts: PackageId,
+            packageId: PackageId,
             queryParams: new QueryParams
             {
                 { QueryParam.Databases_Id, DatabaseId.ToString(CultureInfo.InvariantCulture) }

@@ -1,4 +1,7 @@
 using Control = TalleRex.Core.WebPortal.Shared.Consts.Control;
+using TalleRex.Core.WebPortal.Controllers.AssetManager;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Url;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets;
 

@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
-using TalleRex.Core.WebPortal.Components.FormControls.CheckBox;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
-using TalleRex.Core.WebPortal.Components.FormControls.Input;
 using TalleRex.Core.WebPortal.Components.Steps;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Address;
