@@ -583,4 +583,7 @@ public enum IconUi
     Vip,
     // The virtual directory edit page.
     VirtualDirectory,
+    // The database backup panel and the space quotas panel.
+    Backup,
+    Quotas,
 }

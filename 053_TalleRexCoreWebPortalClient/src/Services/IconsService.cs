@@ -261,7 +261,9 @@ public class IconsService
         { IconUi.ObjectAdd, "fal fa-plus" },
         { IconUi.ObjectEdit, "fal fa-edit" },
         { IconUi.Vip, "fas fa-user-check" },
-        { IconUi.VirtualDirectory, "fal fa-folder-tree" }
+        { IconUi.VirtualDirectory, "fal fa-folder-tree" },
+        { IconUi.Backup, "fal fa-hdd" },
+        { IconUi.Quotas, "fal fa-tachometer-alt" }
     };
 
     /// <summary>
