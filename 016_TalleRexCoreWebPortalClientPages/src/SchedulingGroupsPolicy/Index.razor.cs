@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.ComponentModel.DataAnnotations;
 using static TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper;
+using IComponent = Microsoft.AspNetCore.Components.IComponent;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SchedulingGroupsPolicy
 {
@@ -66,7 +67,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SchedulingGroupsPolicy
         {
             builder.OpenComponent<Tab<SchedulingGroupsTabs>>(0);
             builder.AddComponentParameter(1, "Id", tab);
-            builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(title => title.AddContent(3, Localize(this, titleKey))));
+            builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(title => title.AddContent(3, this.Localize(titleKey))));
             builder.CloseComponent();
         }
 

@@ -25,6 +25,7 @@ using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using EditContext = Microsoft.AspNetCore.Components.Forms.EditContext;
+using IComponent = Microsoft.AspNetCore.Components.IComponent;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
 {

@@ -15,6 +15,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
@@ -137,9 +138,9 @@ public class Edit : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<PageContainerExt>(0);
-        builder.AddComponentParameter(1, "Control", Consts.Control.IntuneComplianceTemplates);
+        builder.AddComponentParameter(1, "Control", Control.IntuneComplianceTemplates);
         builder.AddComponentParameter(2, "ShowSpinner", this._isLoading);
-        builder.AddComponentParameter(3, "AccessControl", Consts.Control.IntuneComplianceTemplates);
+        builder.AddComponentParameter(3, "AccessControl", Control.IntuneComplianceTemplates);
         builder.AddComponentParameter(4, "Access", (AuthAccessType?)AuthAccessType.Write);
         builder.AddComponentParameter(5, "ChildContent", (RenderFragment)this.RenderPageContent);
         builder.CloseComponent();
@@ -247,9 +248,9 @@ public class Edit : ComponentBase
                         this._profile.Id = this.TemplateId;
                     }
                 },
-                loadingText: this.TemplateId > 0 ? this.Localize("Init.Edit") : this.Localize("Init.Add"),
-                successText: this.TemplateId > 0 ? this.Localize("Success.Edit") : this.Localize("Success.Add"),
-                errorText: string.Empty);
+                initMessage: this.TemplateId > 0 ? this.Localize("Init.Edit") : this.Localize("Init.Add"),
+                successMessage: this.TemplateId > 0 ? this.Localize("Success.Edit") : this.Localize("Success.Add"),
+                errorMessagePrefix: string.Empty);
 
             // Save-and-exit leaves only after RunActionAsync returns. A plain save stays on the
             // page with the updated profile.
@@ -270,7 +271,7 @@ public class Edit : ComponentBase
 
     private void RedirectBack()
     {
-        var backUrl = UrlInfo.BuildUrl(Consts.Control.IntuneComplianceTemplates);
+        var backUrl = UrlInfo.BuildUrl(Control.IntuneComplianceTemplates);
 
         this.NavigationManager.NavigateTo(backUrl);
     }

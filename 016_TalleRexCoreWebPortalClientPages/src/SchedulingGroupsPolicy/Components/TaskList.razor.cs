@@ -42,7 +42,7 @@ public class TaskList : ComponentBase
 
     public void Reload()
     {
-        _table?.Reload(userAction: true);
+        _table?.Reload(true);
     } 
 
     /// <summary>

@@ -58,7 +58,7 @@ public class AuthorizePolicyEditor : ComponentBase
         }
         catch (Exception e)
         {
-            await TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, e);
+            await global::TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, e);
         }
         await base.OnInitializedAsync();
     }

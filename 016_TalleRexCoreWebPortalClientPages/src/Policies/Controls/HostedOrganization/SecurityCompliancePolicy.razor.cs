@@ -904,7 +904,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
                 return;
             }
 
-            builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(0);
+            builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(0);
             builder.AddComponentParameter(1, "Model", _editingDataSecurityComplianceDataColumn);
             builder.AddAttribute(2, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {

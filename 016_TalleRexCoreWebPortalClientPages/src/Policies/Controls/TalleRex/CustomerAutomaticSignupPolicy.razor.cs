@@ -16,8 +16,6 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Dto.Authentication;
-using TalleRex.Core.WebPortal.Dto.Channels;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using System.Linq;
 using System.Linq.Expressions;

@@ -11,6 +11,7 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Tooltip;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 

@@ -119,7 +119,7 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
             {
                 // Import needs the bytes of a selected file; nothing is sent to the server without
                 // one, and the finally block still clears the busy flag.
-                await JsHelper.ToastError(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelNotUploaded"), timeout: 5000);
+                await JsHelper.ToastError(JS, WebPortal.Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelNotUploaded"), timeout: 5000);
 
                 return;
             }
@@ -132,9 +132,9 @@ public partial class ServiceTicketsBotPolicy : ControlBase<BotPolicyUi>
             var isSuccess = await PoliciesController.SetCompanyTeamsExcelReport(_importedReport);
 
             if (isSuccess)
-                await JsHelper.ToastSuccess(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelSuccessfullyImported"), timeout: 5000);
+                await JsHelper.ToastSuccess(JS, WebPortal.Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelSuccessfullyImported"), timeout: 5000);
             else
-                await JsHelper.ToastWarning(JS, Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelWarningImport"), timeout: 5000);
+                await JsHelper.ToastWarning(JS, WebPortal.Shared.Helpers.LocalizationHelper.Localize<ServiceTicketsBotPolicy>(this, "ExcelWarningImport"), timeout: 5000);
         }
         catch (Exception ex)
         {
