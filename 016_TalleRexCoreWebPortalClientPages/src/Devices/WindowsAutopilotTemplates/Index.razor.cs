@@ -10,9 +10,7 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.Message;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
-using TalleRex.Core.WebPortal.Components.SimpleTable.Column;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles;
@@ -57,7 +55,7 @@ public partial class Index
         {
             { QueryParam.Id, id.ToString() }
         };
-        return UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Edit, qparams: qparam);
+        return UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Edit, queryParams: qparam);
     }
 
     /// <summary>
@@ -70,7 +68,7 @@ public partial class Index
         {
             { QueryParam.CopyFromId, id.ToString() }
         };
-        var url = UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Add, qparams: qparam);
+        var url = UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Add, queryParams: qparam);
         NavigationManager.NavigateTo(url);
     }
 
@@ -87,14 +85,14 @@ public partial class Index
             var success = await DevicesController.RemoveWindowsAutopilotTemplate(null, id);
             if (!success)
             {
-                await JsHelper.ToastWarning(Js, Loc["WarningMessage.Delete"], autohide: 5000);
+                await JsHelper.ToastWarning(Js, Loc["WarningMessage.Delete"], timeout: 5000);
                 return;
             }
             // Reload runs before the success toast, so the deleted row is gone from the list by
             // the time the message appears; _table is set by the @ref in the markup.
             if (_table is not null)
                 await _table.Reload(true);
-            await JsHelper.ToastSuccess(Js, Loc["SuccessMessage.Delete"], autohide: 5000);
+            await JsHelper.ToastSuccess(Js, Loc["SuccessMessage.Delete"], timeout: 5000);
         }
         catch (Exception ex)
         {
@@ -112,7 +110,7 @@ public partial class Index
             // The table is not reloaded after a reset, so any column values the reset changes stay
             // as shown until the list is reloaded.
             await DevicesController.ResetWindowsAutopilotTemplateToDefault(null, id);
-            await JsHelper.ToastSuccess(Js, Loc["SuccessMessage.ResetToDefault"], autohide: 5000);
+            await JsHelper.ToastSuccess(Js, Loc["SuccessMessage.ResetToDefault"], timeout: 5000);
         }
         catch (Exception ex)
         {
