@@ -76,10 +76,10 @@ public class General : EditBase, IDisposable
         try
         {
             _serverInfo = await RdsController.GetRdsServerInfo(
-                iRdsProviderId: null,
-                fqdnName: _model.FqdName,
+                orgItemId: null,
+                serverName: _model.FqdName,
                 serverId: _model.ServerId,
-                connectionPoolId: null);
+                azureServiceId: null);
             
             // Only the first adapter is kept and shown; with an empty adapter list _adapter stays
             // null and the network subsection is skipped.
@@ -127,9 +127,9 @@ public class General : EditBase, IDisposable
         {
             await BackgroundActions.RunActionAsync(
                 action: async () => await Controller.UpdateRdsServer(_model),
-                initTitle: LocalizationHelper.Localize<General>(this, "Init.General"),
-                successTitle: LocalizationHelper.Localize<General>(this, "Success.General"),
-                errorTitle: LocalizationHelper.Localize<General>(this, "Error.General")
+                initMessage: LocalizationHelper.Localize<General>(this, "Init.General"),
+                successMessage: LocalizationHelper.Localize<General>(this, "Success.General"),
+                errorMessagePrefix: LocalizationHelper.Localize<General>(this, "Error.General")
             );
         }
         catch (Exception ex)

@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.Pages;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
