@@ -91,7 +91,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSubscrip
 
         private string AzureSettingsUrl =>
             UrlInfo.BuildUrl(
-                Consts.Control.SpaceExchangeServer_OrganizationSettingsO365Settings,
+                Control.SpaceExchangeServer_OrganizationSettingsO365Settings,
                 packageId: PackageId,
                 orgItemId: OrgItemId);
 
@@ -215,7 +215,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSubscrip
         // Returns to the organization's subscription list.
         private void Exit() =>
             NavigationManager.NavigateTo(UrlInfo.BuildUrl(
-                Consts.Control.SpaceExchangeServer_AzureSubscriptions,
+                Control.SpaceExchangeServer_AzureSubscriptions,
                 packageId: PackageId,
                 orgItemId: OrgItemId));
 

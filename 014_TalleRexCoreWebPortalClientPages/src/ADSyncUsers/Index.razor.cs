@@ -143,8 +143,7 @@ public partial class Index : ComponentBase
                                                                                                   string.Format(
                                                                                                                 CultureInfo.InvariantCulture,
                                                                                                                 LocalizationHelper.Localize(this, "LastCheckIn"),
-                                                                                                                device.LastHeartbeat),
-                                                                                                  translate: false),
+                                                                                                                device.LastHeartbeat)),
                                                                                               ColorStyle.Success),
             DeviceConnectStatusUi.Battery => IconWithPopoverHelper.GetStatusIconWithMessage(
                                                                                             LocalizationHelper.Localize(DeviceConnectStatusUi.Battery),
@@ -152,8 +151,7 @@ public partial class Index : ComponentBase
                                                                                                 string.Format(
                                                                                                               CultureInfo.InvariantCulture,
                                                                                                               LocalizationHelper.Localize(this, "LastSeen"),
-                                                                                                              device.LastHeartbeat),
-                                                                                                translate: true),
+                                                                                                              device.LastHeartbeat)),
                                                                                             ColorStyle.Warning),
             DeviceConnectStatusUi.Disconnected => IconWithPopoverHelper.GetStatusIconWithMessage(
                                                                                                  LocalizationHelper.Localize(DeviceConnectStatusUi.Disconnected),
@@ -161,8 +159,7 @@ public partial class Index : ComponentBase
                                                                                                      string.Format(
                                                                                                                    CultureInfo.InvariantCulture,
                                                                                                                    LocalizationHelper.Localize(this, "LastSeen"),
-                                                                                                                   device.LastHeartbeat),
-                                                                                                     translate: true),
+                                                                                                                   device.LastHeartbeat)),
                                                                                                  ColorStyle.Danger),
             _ => new IconWithPopoverModel()
         };

@@ -9,4 +9,5 @@ public class TabItemUi
     public string Key { get; set; }
     public string Text { get; set; }
     public string Url { get; set; }
+    public bool IsFloatRight { get; set; }
 }
