@@ -32,6 +32,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         One = Default,
         SizeLarge = Lg,
         S = Sm,
-        ExtraSmall = Xs
+        ExtraSmall = Xs,
+        // The note details header icon (24px).
+        Size_24x24
     }
 }

@@ -579,4 +579,6 @@ public enum IconUi
     ServiceLevel,
     ObjectAdd,
     ObjectEdit,
+    // The note details header.
+    NotesEdition,
 }

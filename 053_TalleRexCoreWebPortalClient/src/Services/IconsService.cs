@@ -259,7 +259,8 @@ public class IconsService
         { IconUi.Office365, "fab fa-microsoft" },
         { IconUi.ServiceLevel, "fal fa-layer-group" },
         { IconUi.ObjectAdd, "fal fa-plus" },
-        { IconUi.ObjectEdit, "fal fa-edit" }
+        { IconUi.ObjectEdit, "fal fa-edit" },
+        { IconUi.NotesEdition, "brilalin-note" }
     };
 
     /// <summary>
@@ -277,6 +278,7 @@ public class IconsService
         { IconSize.Lg, "fa-lg" },
         { IconSize.Xl, "fa-xl" },
         { IconSize.Xxl, "fa-2xl" },
+        { IconSize.Size_24x24, "fa-xl" },
     };
 
     /// <summary>

@@ -56,9 +56,9 @@ public class PrincipalNameEditor : TalleRex.Core.WebPortal.Components.FormContro
     {
         get
         {
-            if (this.FieldIdentifier is { } field && this.EditContext is { } context)
+            if (this.FieldIdentifier is { } @field && this.EditContext is { } context)
             {
-                return context.GetValidationMessages(field).Any();
+                return context.GetValidationMessages(@field).Any();
             }
             return false;
         }

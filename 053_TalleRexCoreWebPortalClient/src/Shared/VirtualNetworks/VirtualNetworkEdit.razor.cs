@@ -122,7 +122,7 @@ public partial class VirtualNetworkEdit : ComponentBase
         // Only package ids above 1 are put in the return URL; 0 or 1 go back to the plain page.
         if (PackageId > 1)
         {
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(RedirectControl, hostingPackageId: PackageId));
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(RedirectControl, packageId: PackageId));
             return;
         }
 

@@ -21,7 +21,7 @@ public static class AuditLogDataPresentationHelper
     {
         // Looks up a key such as "AuditLogSource.Billing". When the resource is missing, the raw
         // name is title-cased instead.
-        var key = $"{nameof(AuditLogSource)}.{sourceName}";
+        var key = $"AuditLogSource.{sourceName}";
         var localizedSourceName = loc[key];
         return !localizedSourceName.ResourceNotFound ? localizedSourceName.Value : ToTitleCase(sourceName);
     }
@@ -29,7 +29,7 @@ public static class AuditLogDataPresentationHelper
     public static string GetLocalizedTaskName(this IStringLocalizer<AuditLogRow> loc, string sourceName, string taskName)
     {
         // The key joins source and task with an underscore, as in "AuditLogTask.Billing_Export".
-        var key = $"{nameof(AuditLogTask)}.{sourceName}_{taskName}";
+        var key = $"AuditLogTask.{sourceName}_{taskName}";
         var localizedTaskName = loc[key];
         return !localizedTaskName.ResourceNotFound ? localizedTaskName.Value : ToTitleCase(taskName);
     }

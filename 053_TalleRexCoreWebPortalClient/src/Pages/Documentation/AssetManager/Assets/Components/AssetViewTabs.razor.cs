@@ -36,7 +36,7 @@ public class AssetViewTabs : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenElement(0, "nav");
-        builder.AddAttribute(1, "aria-label", Localize(this, "AssetTabs"));
+        builder.AddAttribute(1, "aria-label", this.Localize("AssetTabs"));
         builder.AddAttribute(2, "class", "asset-view-tabs " + (_isLoadingTabs ? "asset-view-tabs--loading" : null));
         builder.AddAttribute(3, "aria-busy", _isLoadingTabs);
 
@@ -121,7 +121,7 @@ public class AssetViewTabs : ComponentBase
         _tabItems = tabs
             .Select(tab => new NavTabItem
             {
-                Text = Localize(tab),
+                Text = tab.Localize(),
                 IsActive = tab == ActiveTab,
                 Url = _isLoadingTabs ? null : BuildUrl(tab, UserId, AssetId)
             })
@@ -130,7 +130,7 @@ public class AssetViewTabs : ComponentBase
         _mobileTabs = tabs
             .Select(tab => new DropdownSelectorItem<AssetViewTab>(
                 tab,
-                Localize(tab),
+                tab.Localize(),
                 _isLoadingTabs || tab == ActiveTab))
             .ToArray();
     }
