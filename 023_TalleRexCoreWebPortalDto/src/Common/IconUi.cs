@@ -581,4 +581,6 @@ public enum IconUi
     ObjectEdit,
     // The note details header.
     NotesEdition,
+    // The linked certificates list.
+    ShieldCheck,
 }

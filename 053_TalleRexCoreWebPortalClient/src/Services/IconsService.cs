@@ -260,7 +260,8 @@ public class IconsService
         { IconUi.ServiceLevel, "fal fa-layer-group" },
         { IconUi.ObjectAdd, "fal fa-plus" },
         { IconUi.ObjectEdit, "fal fa-edit" },
-        { IconUi.NotesEdition, "brilalin-note" }
+        { IconUi.NotesEdition, "brilalin-note" },
+        { IconUi.ShieldCheck, "fal fa-shield-check" }
     };
 
     /// <summary>
