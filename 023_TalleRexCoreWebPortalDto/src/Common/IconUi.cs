@@ -586,4 +586,8 @@ public enum IconUi
     // The database backup panel and the space quotas panel.
     Backup,
     Quotas,
+    // The note details header.
+    NotesEdition,
+    // The linked certificates list.
+    ShieldCheck,
 }

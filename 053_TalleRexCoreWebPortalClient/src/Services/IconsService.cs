@@ -263,7 +263,9 @@ public class IconsService
         { IconUi.Vip, "fas fa-user-check" },
         { IconUi.VirtualDirectory, "fal fa-folder-tree" },
         { IconUi.Backup, "fal fa-hdd" },
-        { IconUi.Quotas, "fal fa-tachometer-alt" }
+        { IconUi.Quotas, "fal fa-tachometer-alt" },
+        { IconUi.NotesEdition, "brilalin-note" },
+        { IconUi.ShieldCheck, "fal fa-shield-check" }
     };
 
     /// <summary>
@@ -281,6 +283,7 @@ public class IconsService
         { IconSize.Lg, "fa-lg" },
         { IconSize.Xl, "fa-xl" },
         { IconSize.Xxl, "fa-2xl" },
+        { IconSize.Size_24x24, "fa-xl" },
     };
 
     /// <summary>
