@@ -33,7 +33,7 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         SizeLarge = Lg,
         S = Sm,
         ExtraSmall = Xs,
-        // The note details header icon (24px).
-        Size_24x24
+        // The note details header icon (24px), Font Awesome's xl.
+        Size_24x24 = Xl
     }
 }

@@ -283,7 +283,6 @@ public class IconsService
         { IconSize.Lg, "fa-lg" },
         { IconSize.Xl, "fa-xl" },
         { IconSize.Xxl, "fa-2xl" },
-        { IconSize.Size_24x24, "fa-xl" },
     };
 
     /// <summary>
