@@ -590,4 +590,6 @@ public enum IconUi
     NotesEdition,
     // The linked certificates list.
     ShieldCheck,
+    // The RDS setup letter's address fields.
+    CircleQuestion,
 }

@@ -265,7 +265,8 @@ public class IconsService
         { IconUi.Backup, "fal fa-hdd" },
         { IconUi.Quotas, "fal fa-tachometer-alt" },
         { IconUi.NotesEdition, "brilalin-note" },
-        { IconUi.ShieldCheck, "fal fa-shield-check" }
+        { IconUi.ShieldCheck, "fal fa-shield-check" },
+        { IconUi.CircleQuestion, "far fa-circle-question" }
     };
 
     /// <summary>

@@ -145,7 +145,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
 
             var confirmed = await JsHelper.Confirm(JS,
                 string.Format(LocalizationHelper.Localize<EditRemoteApplicationModalDialog>(this, "Message_ConfirmRemoveUserFromApp"), userGroup.DisplayName),
-                okButtonIcon: I.Class(IconUi.Xmark));
+                iconClass: I.Class(IconUi.Close));
             if (!confirmed)
                 return;
 
