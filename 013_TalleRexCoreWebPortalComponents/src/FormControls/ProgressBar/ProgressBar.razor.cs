@@ -203,7 +203,8 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.ProgressBar
         WithPercentLabel,
         LabelFree,
         WithNowOfTotalLabel,
-        LabelAsSuffix
+        LabelAsSuffix,
+        Info
     }
 
 }

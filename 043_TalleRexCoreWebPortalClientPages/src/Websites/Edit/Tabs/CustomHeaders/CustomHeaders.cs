@@ -8,6 +8,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.WebPolicies;
 using TalleRex.Core.WebPortal.Dto.Web;
+using HttpHeaderUi = TalleRex.Core.WebPortal.Dto.Web.HttpHeaderUi;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.CustomHeaders;
 
