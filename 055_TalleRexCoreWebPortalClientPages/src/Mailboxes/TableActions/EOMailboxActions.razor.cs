@@ -138,38 +138,38 @@ public partial class EOMailboxActions
 
         switch (action)
         {
-            case EOMailboxActionTypes.ConvertMailboxToShared:
+            case EOMailboxActionTypes.ConvertMailbox:
                 await _convertMailboxAction.OpenConvertMailboxDialog();
                 break;
 
-            case EOMailboxActionTypes.SetMandatoryEmailSecurity:
+            case EOMailboxActionTypes.SetEmailSecurity:
                 await _securityMailboxAction.SetEmailSecurity(true);
                 break;
 
-            case EOMailboxActionTypes.RemoveMandatoryEmailSecurity:
+            case EOMailboxActionTypes.UnsetEmailSecurity:
                 await _securityMailboxAction.SetEmailSecurity(false);
                 break;
 
-            case EOMailboxActionTypes.SetJournal:
+            case EOMailboxActionTypes.EnableDailyJournalEmail:
                 await _dailyJournalMailboxAction.OpenDailyJournalEmailDialog();
                 break;
 
-            case EOMailboxActionTypes.RemoveJournal:
+            case EOMailboxActionTypes.DisableDailyJournalEmail:
                 await _dailyJournalMailboxAction.EnableDailyJournalEmail(false);
                 break;
 
-            case EOMailboxActionTypes.SetDefaultDomainSignature:
+            case EOMailboxActionTypes.SetSignature:
                 await _signatureMailboxAction.OpenSignatureDialog();
                 break;
-            case EOMailboxActionTypes.ManageServiceLevels:
+            case EOMailboxActionTypes.SetServiceLevel:
                 await _setServiceLevelDialog.OpenSetServiceLevelDialog();
                 break;
 
-            case EOMailboxActionTypes.ArchiveMailbox:
+            case EOMailboxActionTypes.EnableArchiving:
                 await _archiveMailboxAction.OpenArchiveDialog();
                 break;
 
-            case EOMailboxActionTypes.ChangeLocation:
+            case EOMailboxActionTypes.SetLocation:
                 await _setLocationDialog.OpenSetLocationDialog();
                 break;
         }
@@ -239,7 +239,7 @@ public partial class EOMailboxActions
         // dialogs reach DoAction.
         return _pendingDialogAction switch
         {
-            EOMailboxActionTypes.ChangeLocation => UserActionTypes.UpdateLocation,
+            EOMailboxActionTypes.SetLocation => UserActionTypes.UpdateLocation,
             _ => UserActionTypes.ManageServiceLevels
         };
     }
