@@ -97,7 +97,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Devices
         public Task ReloadStatuses() => LoadStatusesAsync();
         private string GetSettingUrl(WinAgentSettingsModel setting)
         {
-            return SettingsComponents.SettingList.BuildEditUrl(setting.Id, OrgItemId, PackageId);
+            return SettingsComponents.SettingList.BuildEditUrl(setting.Id, OrgItemId, PackageId, null);
         }
 
         private bool IsAssigned(WinAgentSettingsModel setting)

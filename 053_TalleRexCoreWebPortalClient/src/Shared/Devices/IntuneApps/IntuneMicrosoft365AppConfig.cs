@@ -20,10 +20,10 @@ public class IntuneMicrosoft365AppConfig : ComponentBase
     /// their enum.
     /// </summary>
     private readonly DropdownItem<OfficeSuiteDefaultFileFormatUi>[] _fileFormats =
-        EnumExtensions.GetDropdownItems(
+        EnumExtensions.GetDropdownItems([
             OfficeSuiteDefaultFileFormatUi.Office_open_XML_format,
             OfficeSuiteDefaultFileFormatUi.Office_openDocument_format
-        );
+        ]);
     private readonly DropdownItem<InstallProgressDisplayLevelUi>[] _displayLevels = EnumExtensions.GetDropdownItems<InstallProgressDisplayLevelUi>();
 
     /// <summary>

@@ -111,7 +111,7 @@ public partial class AllocatePackageIpAddressesModalDialog
 
         try
         {
-            var addressesTask = Controller.GetUnallocatedIpAddresses(Model.PackageId, Model.ResourceGroup, Model.Pool);
+            var addressesTask = Controller.GetUnallocatedIpAddresses(Model.PackageId, Model.ResourceGroup, Pool);
             var statsTask = Controller.GetUnallocatedIpAddressesStats(Model.PackageId, Model.ResourceGroup);
             await Task.WhenAll(addressesTask, statsTask);
 
@@ -183,7 +183,7 @@ public partial class AllocatePackageIpAddressesModalDialog
 
         try
         {
-            if (!await JsHelper.ConfirmYesNo(JS, LocalizationHelper.Localize(this, "ConfirmAllocate"), I.Class(IconUi.link, IconSize._24)))
+            if (!await JsHelper.ConfirmYesNo(JS, LocalizationHelper.Localize(this, "ConfirmAllocate"), I.Class(IconUi.link, IconSize.Size_24x24)))
             {
                 return;
             }

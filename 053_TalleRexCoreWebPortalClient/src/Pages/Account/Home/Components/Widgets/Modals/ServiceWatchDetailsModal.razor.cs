@@ -388,7 +388,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets.M
                 // The trailing space left when the ticket is not exceeded is harmless in a class
                 // list.
                 builder.AddAttribute(9, "class", "ticket-age " + (ticket.IsExceeded ? "ticket-age--exceeded" : string.Empty));
-                builder.AddContent(10, LocalizationHelper.LocalizeFormat<ServiceWatchDetailsModal>(this, "AgeDays", ticket.AgeDays.GetValueOrDefault()));
+                builder.AddContent(10, LocalizationHelper.LocalizeFormat<ServiceWatchDetailsModal>(this, "AgeDays", ticket.AgeDays));
 
                 if (ticket.IsExceeded)
                 {

@@ -71,7 +71,7 @@ public class NegativePerResourceTab : ComponentBase
                 builder.AddAttribute(28, ScopeAttribute);
                 // Math.Round uses banker's rounding by default: 2.5 shows "2" and 3.5 shows "4".
                 // F0 then drops the trailing ".0".
-                builder.AddContent(29, Math.Round(resource.NegativeSentimentCount).ToString("F0"));
+                builder.AddContent(29, Math.Round((double)resource.NegativeSentimentCount).ToString("F0"));
                 builder.CloseElement();
 
                 builder.CloseElement();
