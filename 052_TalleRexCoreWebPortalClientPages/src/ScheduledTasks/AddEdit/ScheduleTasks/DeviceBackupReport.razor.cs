@@ -20,7 +20,7 @@ public partial class DeviceBackupReport : ScheduleTaskBase
     public override void SetParameters(ScheduleTaskParameterInfoUi[] parameters)
     {
         base.SetParameters(parameters);
-        _creationDate = SetDateTimeParameter(CreationDate);
+        _creationDate = SetDateTimeParameter(CreationDate, false);
         _daysCount = SetIntegerParameter(DaysCount);
         _objectId = SetStringParameter(ObjectId);
         StateHasChanged();
@@ -33,7 +33,7 @@ public partial class DeviceBackupReport : ScheduleTaskBase
         // call pushes it another day forward.
         _creationDate = _creationDate == null ? null : _creationDate.Value.AddDays(1).AddSeconds(-1);
 
-        var creationDateParameterInfo = GetParameter(_creationDate, CreationDate);
+        var creationDateParameterInfo = GetParameter(_creationDate, CreationDate, false);
         var daysCountParameterInfo = GetParameter(_daysCount, DaysCount);
         // The object id has no input here; null is stored as an empty string so the parameter is
         // always present.
