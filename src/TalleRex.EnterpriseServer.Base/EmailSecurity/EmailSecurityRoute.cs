@@ -13,6 +13,7 @@ public class EmailSecurityRoute
     public string Type { get; set; }
     public string Route { get; set; }
     public int UserId { get; set; }
+    public string Username { get; set; }
     public EmailSecurityType RouteType { get; set; }
     public AuthMechanisms SmartHostAuthMechanism { get; set; }
     public bool RequireTls { get; set; }

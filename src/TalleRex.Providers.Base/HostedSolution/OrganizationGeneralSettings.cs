@@ -85,6 +85,7 @@ public class OrganizationGeneralSettings
     public string HuntressAccountKey { get; set; }
     public string HuntressOrganizationKey { get; set; }
     public bool UseExistingHuntressAccountKey { get; set; }
+    public DateTime? HuntressKeysUpdatedUtc { get; set; }
     public string AzureStorageAccountResourceId { get; set; }
     public string AzureStorageAccountKey { get; set; }
     public bool UseExistingAzureStorageAccountKey { get; set; }

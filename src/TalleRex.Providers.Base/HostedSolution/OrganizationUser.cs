@@ -15,6 +15,7 @@ public class OrganizationUser
     public string DistinguishedName { get; set; }
     public string DisplayName { get; set; }
     public bool IsO365Account { get; set; }
+    public MicrosoftOnlineServices.Office365.O365OneDriveInfo O365OneDriveInfo { get; set; }
     public string AlternateEmailAddress { get; set; }
     public bool Disabled { get; set; }
     public string DisabledTicketNumber { get; set; }

@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Controllers.Common;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
@@ -60,7 +59,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
                 generalSettingsUi.NotifyAboutEmptyDistributionListsAtDayOfWeek = GetPolicySettingSendEmptyDistributionListsNotificationToCustomerAtDayOfWeek(policySendEmptyDistributionListsNotification);
                 generalSettingsUi.SendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek = GetPolicySettingSendEmptyDistributionListsNotificationToGroupManagerAtDayOfWeek(policySendEmptyDistributionListsNotification);
                 generalSettingsUi.AdSyncDirection = ADSyncDirection.Bidirectional;
-                generalSettingsUi.EmailProtectionReportFrequency = await Proxies.Servers.GetDailyJournalEmailsSettingsFrequencyAsync(packageId);
+                generalSettingsUi.EmailProtectionReportFrequency = (EmailSecurityRecipientProtectionReportFrequency)await Proxies.Servers.GetDailyJournalEmailsSettingsFrequencyAsync(packageId);
                 generalSettingsUi.ManageEngineSdpAccountsServerRedirectUri = ManageEngineSdpService.GetManageEngineSdpApiRedirectUri(GetPortalUrl(Request));
                 generalSettingsUi.GoogleDomainSharedContactsSyncRedirectUri = GoogleApiService.GetGoogleApiRedirectUri(GetPortalUrl(Request));
                 await PopulateConnectWisePolicyIntegrationSettings(generalSettingsUi);
@@ -478,7 +477,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         }
 
         [HttpPost]
-        public async Task<ManageEngineSdpRefreshTokenState> GetManageEngineSdpRefreshTokenState(int orgItemId)
+        public async Task<ManageEngineSdpRefreshTokenState?> GetManageEngineSdpRefreshTokenState(int orgItemId)
         {
             return await _manageEngingeSdpService.GetRefreshTokenState(orgItemId);
         }
@@ -512,7 +511,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         }
 
         [HttpPost]
-        public async Task<GoogleApiRefreshTokenState> GetGoogleApiRefreshTokenState(int orgItemId)
+        public async Task<GoogleApiRefreshTokenState?> GetGoogleApiRefreshTokenState(int orgItemId)
         {
             return await _googleApiService.GetRefreshTokenState(orgItemId);
         }

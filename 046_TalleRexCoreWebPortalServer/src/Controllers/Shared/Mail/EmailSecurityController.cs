@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.EmailSecurity;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
-using TalleRex.EnterpriseServer.Shared;
 using TalleRex.Providers.Base.EmailSecurity;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Shared.Mail
@@ -110,7 +109,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Shared.Mail
                         Route = e.Route,
                         UserId = e.UserId,
                         Username = e.Username,
-                        RouteType = e.RouteType,
+                        RouteType = (Dto.Shared.Mail.EmailSecurityType)e.RouteType,
                         RequireTls = e.RequireTls,
                         AuthUsername = e.AuthUsername,
                         Port = e.Port,
