@@ -37,7 +37,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers
 		[HttpPost]
 		public async Task ChangeSystemServiceStatus(int serverId, string id, SystemServiceStatusEntryUi status)
 		{
-			await Proxies.Servers.ChangeSystemServiceStatusAsync(serverId, id, status);
+			await Proxies.Servers.ChangeSystemServiceStatusAsync(serverId, id, (TalleRex.Providers.Base.Common.SystemServiceStatus)status);
 		}
 	}
 }
