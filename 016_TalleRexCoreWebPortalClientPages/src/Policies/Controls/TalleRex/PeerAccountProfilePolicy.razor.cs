@@ -1,4 +1,3 @@
-using TalleRex.Core.WebPortal.Client.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared.Address;
 using TalleRex.Core.WebPortal.Components.FormControls;
@@ -176,7 +175,7 @@ public class PeerAccountProfilePolicy : ControlBase<PeerAccountProfilePolicyUi>
         builder.OpenComponent<EditorWithLabel>(129);
         builder.AddComponentParameter(130, "Label", L("Status"));
         builder.AddAttribute(131, "ChildContent", (RenderFragment)(content =>
-            RenderSelectInput(content, _statusList, Model.DefaultLoginStatus, value => Model.DefaultLoginStatus = value)));
+            RenderSelectInput<UserLoginStatusUi>(content, _statusList, Model.DefaultLoginStatus ?? default, value => Model.DefaultLoginStatus = value)));
         builder.CloseComponent();
 
         builder.OpenComponent<CollapsedPanel>(137);
