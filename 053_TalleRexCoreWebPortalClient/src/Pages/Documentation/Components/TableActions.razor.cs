@@ -123,8 +123,8 @@ public class TableActions<TItem> : ComponentBase, IDisposable where TItem : IDoc
     private CheckBox? _ckbRequiresAuthorization;
     private CheckBox? _ckbSendPasswordsRequiresAuthorization;
 
-    private DocAccessPeriod _selectedPeriod = DocAccessPeriod.MoreThenDay;
-    private DocAccessPeriod _selectedPeriodDefault = DocAccessPeriod.MoreThenDay;
+    private DocAccessPeriod _selectedPeriod = DocAccessPeriod.Hours72;
+    private DocAccessPeriod _selectedPeriodDefault = DocAccessPeriod.Hours72;
     private string _emailToSendPasswords = string.Empty;
 
     private PasswordExpirationPeriod _tokenExpirationHours = PasswordExpirationPeriod.EightHours;
@@ -588,7 +588,7 @@ public class TableActions<TItem> : ComponentBase, IDisposable where TItem : IDoc
 
     private DocTagType GetDocTagType() => _selectedAction switch
     {
-        TableActionType.AddAssetsTag or TableActionType.DeleteAssetsTag => DocTagType.Asset,
+        TableActionType.AddAssetsTag or TableActionType.DeleteAssetsTag => DocTagType.Assets,
         TableActionType.AddOrgUsersTag or TableActionType.DeleteOrgUsersTag => DocTagType.OrgUser,
         TableActionType.AddPeersTag or TableActionType.DeletePeersTag => DocTagType.Peer,
         TableActionType.AddDevicesTag or TableActionType.DeleteDevicesTag => DocTagType.Device,
@@ -654,7 +654,7 @@ public class TableActions<TItem> : ComponentBase, IDisposable where TItem : IDoc
         builder.OpenComponent<ModalDialog>(15);
         builder.AddComponentParameter(16, "Title", _selectedAction.Localize());
         // The Document type never shows a title icon, even when ShowActionIcons is set.
-        builder.AddComponentParameter(17, "TitleIconClass", ShowActionIcons && DocItemType != DocItemType.Document ? GetActionIcon(_selectedAction) : null);
+        builder.AddComponentParameter(17, "TitleIconClass", ShowActionIcons && DocItemType != DocItemType.Documents ? GetActionIcon(_selectedAction) : null);
         builder.AddComponentParameter(18, "Width", "560px");
         builder.AddComponentParameter(19, "Centered", true);
         builder.AddComponentParameter(20, "OnOkButtonClick", EventCallback.Factory.Create(this, OnDialogOk));

@@ -493,7 +493,7 @@ public class LinkedDocuments : ComponentBase
         }
         else
         {
-            return await UploadTeamsChannelDocument(file, bytes, result);
+            return await UploadTeamsChannelDocument(file, bytes, (DriveItemConflictBehaviorUi)result);
         }
         
         await _filesUpload!.CallStateHasChanged();
@@ -619,7 +619,7 @@ public class LinkedDocuments : ComponentBase
         await using GlobalSpinner? spinner = await JsHelper.ShowSpinner(Js);
         // skipLoading is passed because this method already shows its own spinner and sets
         // _isLoading.
-        await _table!.Reload(skipLoading: true);
+        await _table!.Reload();
         _isLoading = false;
     }
 

@@ -130,7 +130,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Passwords.Component
             // password list.
             if (!string.IsNullOrEmpty(RedirectPage)) return RedirectPage;
 
-            return UrlInfo.BuildUrl(Consts.Control.DocumentationPasswords_Index, UserId, null, null, null);
+            return UrlInfo.BuildUrl(Control.DocumentationPasswords_Index, UserId, null, null, null);
         }
     }
 }

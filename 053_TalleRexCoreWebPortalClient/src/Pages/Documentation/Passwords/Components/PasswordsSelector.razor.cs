@@ -2,6 +2,7 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.Documentation.Passwords;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
  using System.Linq;

@@ -269,7 +269,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PhotoGallery.Compon
             await using var spinner = await js.ShowSpinner();
             await docGallery.RequestAccess(
                 albumId: albumId,
-                userId: UserId);
+                albumUserId: UserId);
 
             // Updates the cached album instead of fetching again. On the next render the lock
             // overlay disappears because the access is no longer None. The id comes from a
@@ -294,8 +294,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PhotoGallery.Compon
             {
                 _albums = await docGallery.GetAlbums(
                     userId: UserId,
-                    linkedType: LinkedItemType,
-                    linkedId: LinkedItemId
+                    linkedItemType: LinkedItemType,
+                    linkedItemId: LinkedItemId
                 );
 
                 // A null ShowPhotoCount counts as false. For example, albums with 4, 0 and 7
@@ -312,7 +312,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PhotoGallery.Compon
 
         private async Task OnAddClick()
         {
-            await _albumModal.OpenDialog();
+            await _albumModal.OpenDialog(null);
         }
 
         private async Task OnAddSuccess(long albumId)

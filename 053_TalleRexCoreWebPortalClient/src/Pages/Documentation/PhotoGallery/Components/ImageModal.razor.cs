@@ -144,7 +144,7 @@ public class ImageModal : ComponentBase
         // null, so the dialog is left showing the spinner, but the busy state is still cleared.
         try
         {
-            var albums = await docGallery.GetAlbums(UserId);
+            var albums = await docGallery.GetAlbums(UserId, null, null);
 
             // A null album name is shown as "-". That same label is what HandleSubmit later saves
             // as the album name.

@@ -49,7 +49,7 @@ public partial class AssetSections
             string.Format(
                 LocalizationHelper.Localize<AssetSections>(
                     this,
-                    nameof(Consts.Localization.AssetSections.ConfirmDelete)
+                    nameof(Localization.AssetSections.ConfirmDelete)
                 ),
                 title
             )
@@ -92,7 +92,7 @@ public partial class AssetSections
         else
         {
             var url = UrlInfo.BuildUrl(
-                Consts.Control.UserAccountPolicySettings_AssetManagerSectionsEdit,
+                Control.UserAccountPolicySettings_AssetManagerSectionsEdit,
                 queryParams: new()
                 {
                     { QueryParam.Id, $"{id}"}
@@ -112,14 +112,14 @@ public partial class AssetSections
             await _usageModal.Show(
                 LocalizationHelper.Localize<AssetSections>(
                     this,
-                    nameof(Consts.Localization.AssetSections.UsageModalCaption)
+                    nameof(Localization.AssetSections.UsageModalCaption)
                 ),
                 LocalizationHelper.LocalizeFormat<AssetSections>(
                     this,
-                    nameof(Consts.Localization.AssetSections.UsageModalExcelCaption),
+                    nameof(Localization.AssetSections.UsageModalExcelCaption),
                     item.Name
                 ),
-                nameof(Consts.Behaviors.AssetsUsingSection),
+                nameof(Behaviors.AssetsUsingSection),
                 () => AssetManagerAssetsController.GetAssetUsageBySection(item.Id)
             );
         }
