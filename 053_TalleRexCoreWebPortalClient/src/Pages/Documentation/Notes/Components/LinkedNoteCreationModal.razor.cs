@@ -199,7 +199,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Notes.Components
     {
       // Active users with a positive org item id get their display name; any other case, including
       // a null or zero id, uses the generic lookup.
-      if (LinkedItemType == DocTagType.ActiveUser && OrgItemId is int orgItemId && orgItemId > 0)
+      if (LinkedItemType == DocTagType.OrgUser && OrgItemId is int orgItemId && orgItemId > 0)
         return await GetActiveUserTagName(orgItemId, LinkedItemId);
 
       return await doc.GetTagName(UserId, LinkedItemType, LinkedItemId);

@@ -130,7 +130,7 @@ public partial class LinkedPasswordCreationModal : IDisposable
 
         try
         {
-            if (!await JsHelper.Confirm(js, LocalizationHelper.Localize<LinkedPasswordCreationModal>(this, "ConfirmCreate"), Icons.Class(IconUi.Plus3Square)))
+            if (!await JsHelper.Confirm(js, LocalizationHelper.Localize<LinkedPasswordCreationModal>(this, "ConfirmCreate"), Icons.Class(IconUi.PlusSquare)))
             {
                 return;
             }
@@ -145,7 +145,7 @@ public partial class LinkedPasswordCreationModal : IDisposable
             var spinner = await JsHelper.ShowSpinner(js);
             try
             {
-                await docPasswords.Create(model);
+                await docPasswords.Create(model, null);
 
                 // The parent may have re-targeted the creation when the save call returned.
                 if (_disposed || context != (UserId, LinkedItemId, LinkedItemType, OrgItemId))
@@ -212,7 +212,7 @@ public partial class LinkedPasswordCreationModal : IDisposable
     {
         // Accounts with an organisation item are named through the active-user lookup; everything
         // else uses the generic tag name.
-        if (LinkedItemType == DocTagType.Account && OrgItemId is > 0)
+        if (LinkedItemType == DocTagType.OrgUser && OrgItemId is > 0)
         {
             return await GetActiveUserTagName(OrgItemId.Value, LinkedItemId);
         }
