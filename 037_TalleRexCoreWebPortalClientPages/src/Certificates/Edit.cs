@@ -97,7 +97,7 @@ public class Edit : ComponentBase, IDisposable
         builder.AddAttribute(9, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenComponent<CertificateViewTabs>(10);
-            content.AddComponentParameter(11, "ActiveTab", CertificateViewTab.Details);
+            content.AddComponentParameter(11, "ActiveTab", CertificateViewTab.General);
             content.AddComponentParameter(12, "UserId", UserId);
             content.AddComponentParameter(13, "CertificateId", CertificateId);
             content.CloseComponent();

@@ -394,11 +394,11 @@ partial class Details
         {
             var severities = new List<int>();
             if (IsError)
-                severities.Add((int)AuditLogSeverity.Error);
+                severities.Add((int)AuditLogSeverityUi.Error);
             if (IsWarning)
-                severities.Add((int)AuditLogSeverity.Warning);
+                severities.Add((int)AuditLogSeverityUi.Warning);
             if (IsInformation)
-                severities.Add((int)AuditLogSeverity.Information);
+                severities.Add((int)AuditLogSeverityUi.Info);
 
             // With every box cleared, the array is empty.
             return [.. severities];

@@ -86,12 +86,12 @@ public partial class AzureManagedDevicesSync : ScheduleTaskBase
             List<DropdownItem<string>> dropdownItems    = [];
             // With no package in the menu defaults this uses package zero.
             int                        packageId        = (await Menu.Defaults.Value).PackageId.GetValueOrDefault();
-            Organization.OrgUi[]       hostedOrgsAzure = await AzureDashboardController.GetAllHostedOrganizations(packageId, true);
+            Dto.Organizations.Organization.OrgUi[] hostedOrgsAzure = await AzureDashboardController.GetAllHostedOrganizations(packageId, true);
             
             // Goes first with a null key, so all customers is both the top choice and the default.
             dropdownItems.Add(new(null,  LocalizationHelper.Localize<AzureManagedDevicesSync>(this, "AllCustomers")));
             
-            foreach (Organization.OrgUi azure in hostedOrgsAzure)
+            foreach (Dto.Organizations.Organization.OrgUi azure in hostedOrgsAzure)
             {
                 // Keys on the organization id string, unlike the other panels, which key on the
                 // integer item id.
