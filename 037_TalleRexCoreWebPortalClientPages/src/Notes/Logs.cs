@@ -68,7 +68,7 @@ public class Logs : ComponentBase, IDisposable
             authBuilder.AddComponentParameter(7, "Control", Control.DocumentationNotes_Logs);
             authBuilder.AddComponentParameter(8, "AccessControl", Control.DocumentationNotes_Logs);
             authBuilder.AddComponentParameter(9, "Access", (AuthAccessType?)AuthAccessType.Read);
-            authBuilder.AddComponentParameter(10, "CustomIconClass", Icons.Class(IconUi.History, IconSize.Large));
+            authBuilder.AddComponentParameter(10, "CustomIconClass", Icons.Class(IconUi.TimeHistory, IconSize.Large));
             authBuilder.AddComponentParameter(11, "ContainerClass", "");
             authBuilder.AddAttribute(12, "ChildContent", (RenderFragment)(pageBuilder =>
             {
@@ -83,7 +83,7 @@ public class Logs : ComponentBase, IDisposable
                     pageBuilder.OpenComponent<SimpleTable<DocLog>>(17);
                     pageBuilder.AddComponentParameter(18, "ShowInPanel", false);
                     pageBuilder.AddComponentParameter(19, "Title", Control.DocumentationNotes_Logs.Title);
-                    pageBuilder.AddComponentParameter(20, "IconClass", Icons.Class(IconUi.History, IconSize.Large));
+                    pageBuilder.AddComponentParameter(20, "IconClass", Icons.Class(IconUi.TimeHistory, IconSize.Large));
                     pageBuilder.AddComponentParameter(21, "PagedData",
                         new Func<SimpleTablePagedFilter, Task<SimpleTablePagedData<DocLog>>>(filter => GetLogsAsync(noteId, contextVersion, filter)));
                     pageBuilder.AddComponentParameter(22, "DefaultOrderByDesc", (Expression<Func<DocLog, object>>)(x => x.CreatedDate));
@@ -93,7 +93,7 @@ public class Logs : ComponentBase, IDisposable
                         columns.OpenComponent<SimpleColumn<DocLog>>(25);
                         columns.AddComponentParameter(26, "Field", (Expression<Func<DocLog, object>>)(x => x.UserName));
                         columns.AddComponentParameter(27, "Sortable", true);
-                        columns.AddComponentParameter(28, "Filterable", true);
+                        columns.AddComponentParameter(28, "Searchable", true);
                         columns.AddComponentParameter(29, "Width", (int?)210);
                         columns.AddAttribute(30, "Template", (RenderFragment<DocLog>)(log => cell =>
                         {
@@ -130,7 +130,7 @@ public class Logs : ComponentBase, IDisposable
                         columns.OpenComponent<SimpleColumn<DocLog>>(45);
                         columns.AddComponentParameter(46, "Field", (Expression<Func<DocLog, object>>)(x => x.Comment));
                         columns.AddComponentParameter(47, "Sortable", true);
-                        columns.AddComponentParameter(48, "Filterable", true);
+                        columns.AddComponentParameter(48, "Searchable", true);
                         columns.AddComponentParameter(49, "Width", (int?)260);
                         columns.AddAttribute(50, "Template", (RenderFragment<DocLog>)(log => cell =>
                         {
