@@ -48,10 +48,12 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         [Parameter] public Expression<Func<TItem, object>>? For { get; set; }
         [Parameter] public string? Class { get; set; }
         /// <summary>
-        /// Field, Template and HeaderTemplate: the names some pages give For, ChildContent and a plain header fragment.
+        /// Field, Template, Filterable and HeaderTemplate: the names some pages give For, ChildContent, Searchable and a
+        /// plain header fragment.
         /// </summary>
         [Parameter] public Expression<Func<TItem, object>>? Field { get => For; set => For = value; }
         [Parameter] public RenderFragment<TItem>? Template { get => ChildContent; set => ChildContent = value; }
+        [Parameter] public bool Filterable { get => Searchable; set => Searchable = value; }
         [Parameter] public RenderFragment? HeaderTemplate { get; set; }
         internal Func<TItem, object>? CompiledFor
         {
