@@ -592,4 +592,8 @@ public enum IconUi
     ShieldCheck,
     // The RDS setup letter's address fields.
     CircleQuestion,
+    // The location IP addresses tab's compact actions menu.
+    Menu,
+    // The location general tab's retry button.
+    ArrowRotateRight,
 }

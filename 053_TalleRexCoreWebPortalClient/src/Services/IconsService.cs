@@ -266,7 +266,9 @@ public class IconsService
         { IconUi.Quotas, "fal fa-tachometer-alt" },
         { IconUi.NotesEdition, "brilalin-note" },
         { IconUi.ShieldCheck, "fal fa-shield-check" },
-        { IconUi.CircleQuestion, "far fa-circle-question" }
+        { IconUi.CircleQuestion, "far fa-circle-question" },
+        { IconUi.Menu, "fal fa-bars" },
+        { IconUi.ArrowRotateRight, "fal fa-arrow-rotate-right" }
     };
 
     /// <summary>

@@ -89,7 +89,7 @@ public class UserVerificationRequest : ComponentBase
 
                 // Any request type other than Email gets the SMS message.
                 var messageKey = UserRequestModel.RequestType == UserRequestType.Email ? "EmailIsSent" : "SmsIsSent";
-                var message = LocalizationHelper.Localize<UserVerificationRequest>(this, label: messageKey);
+                var message = LocalizationHelper.Localize<UserVerificationRequest>(this, key: messageKey);
                 
                 await JsHelper.ToastSuccess(Js, message);
                 
@@ -130,7 +130,7 @@ public class UserVerificationRequest : ComponentBase
                 form.OpenComponent<CheckBoxFor<bool>>(8);
                 form.AddComponentParameter(9, "For", (Expression<Func<bool>>)(() => Model.AllowVerifiedId));
                 // AllowVerifiedId can only be changed when CanOfferVerifiedId is true.
-                form.AddComponentParameter(10, "Enabled", Model.CanOfferVerifiedId);
+                form.AddComponentParameter(10, "Disabled", !Model.CanOfferVerifiedId);
                 form.AddComponentParameter(11, "Hint", LocalizationHelper.Localize<UserVerificationRequest>(this, key: "AllowVerifiedIdHint"));
                 form.AddComponentParameter(12, "Value", Model.AllowVerifiedId);
                 form.AddComponentParameter(13, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.AllowVerifiedId = value));

@@ -25,7 +25,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Utils = TalleRex.Core.WebPortal.Client.Helpers.Utils;
 using PortalEditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locations.Components.DetailsTabs;
@@ -275,7 +274,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
             builder.AddAttribute(4, "class", "location-general-error-icon");
             builder.AddAttribute(5, "aria-hidden", "true");
             builder.OpenElement(6, "i");
-            builder.AddAttribute(7, "class", Icons.Class(IconUi.ExclamationTriangle, IconSize.Medium));
+            builder.AddAttribute(7, "class", Icons.Class(IconUi.TriangleExclamation, IconSize.Medium));
             builder.CloseElement();
             builder.CloseElement();
 

@@ -178,7 +178,7 @@ public class IpAddresses : ComponentBase
             return;
         }
 
-        await _table.Reload(refreshData: true);
+        await _table.Reload();
     }
 
     /// <summary>
@@ -372,7 +372,7 @@ public class IpAddresses : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<Button>(20);
-        builder.AddComponentParameter(21, "Style", ButtonStyle.DangerOutline);
+        builder.AddComponentParameter(21, "Style", ButtonStyle.OutlineDanger);
         builder.AddComponentParameter(22, "Class", "lip-bulk-action lip-inline-bulk");
         builder.AddComponentParameter(23, "Access", (AuthAccessType?)AuthAccessType.Write);
         builder.AddComponentParameter(24, "IconClass", IconsService.Class(IconUi.Minus, IconSize.Small));
