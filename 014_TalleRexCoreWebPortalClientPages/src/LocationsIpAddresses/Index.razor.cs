@@ -112,8 +112,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
             // and Delete stay unavailable rather than being granted by default.
             if (userTask.IsCompletedSuccessfully)
             {
-                _canAdd = AuthHelper.HasPermission(userTask.Result, PeerPerm.LocationIPAddressesList, RoleAccessTypeUi.CreateData);
-                _canDelete = AuthHelper.HasPermission(userTask.Result, PeerPerm.LocationIPAddressesList, RoleAccessTypeUi.DeleteData);
+                _canAdd = AuthHelper.HasPermission(userTask.Result, PeerPerm.SpaceExchangeServerAllLocationsIpAddresses, RoleAccessTypeUi.Add);
+                _canDelete = AuthHelper.HasPermission(userTask.Result, PeerPerm.SpaceExchangeServerAllLocationsIpAddresses, RoleAccessTypeUi.DeleteData);
             }
 
             if (geolocationTask.IsCompletedSuccessfully)
@@ -234,7 +234,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
             _selectedLocationId = locationId;
             // Jumps back to the first page, because the previous page number may not exist in the
             // newly filtered result.
-            await Table.Reload(resetPage: true);
+            await Table.Reload(gotoFirstPage: true);
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
 
             // The current page is kept so the user stays where they were after a bulk or row
             // action.
-            await Table.Reload(resetPage: false);
+            await Table.Reload(gotoFirstPage: false);
         }
 
         private async Task DownloadReport()

@@ -596,4 +596,6 @@ public enum IconUi
     Menu,
     // The location general tab's retry button.
     ArrowRotateRight,
+    // The all-locations IP addresses grid's address column.
+    IpAddress,
 }

@@ -268,7 +268,8 @@ public class IconsService
         { IconUi.ShieldCheck, "fal fa-shield-check" },
         { IconUi.CircleQuestion, "far fa-circle-question" },
         { IconUi.Menu, "fal fa-bars" },
-        { IconUi.ArrowRotateRight, "fal fa-arrow-rotate-right" }
+        { IconUi.ArrowRotateRight, "fal fa-arrow-rotate-right" },
+        { IconUi.IpAddress, "fal fa-network-wired" }
     };
 
     /// <summary>
