@@ -592,4 +592,10 @@ public enum IconUi
     ShieldCheck,
     // The RDS setup letter's address fields.
     CircleQuestion,
+    // The location IP addresses tab's compact actions menu.
+    Menu,
+    // The location general tab's retry button.
+    ArrowRotateRight,
+    // The all-locations IP addresses grid's address column.
+    IpAddress,
 }
