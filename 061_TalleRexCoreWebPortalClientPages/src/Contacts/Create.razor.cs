@@ -36,7 +36,7 @@ public partial class Create
     private EOCreateContact? _model;
     private bool _isUpdating;
 
-    private FormControls.EditForm.EditForm _editForm = null!;
+    private TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm _editForm = null!;
 
     protected override void OnInitialized()
     {

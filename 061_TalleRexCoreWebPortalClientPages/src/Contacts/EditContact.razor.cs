@@ -74,7 +74,7 @@ public partial class EditContact<[DynamicallyAccessedMembers(DynamicallyAccessed
         return Control.SpaceExchangeServer_ContactMailflow;
     }
 
-    private FormControls.EditForm.EditForm _editForm = null!;
+    private TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm _editForm = null!;
 
     private SubmitButtonsPanel _submitButtons = null!;
 

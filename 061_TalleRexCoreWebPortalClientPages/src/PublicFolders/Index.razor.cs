@@ -112,7 +112,7 @@ public partial class Index : ComponentBase
 
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(Js, isBlocked: true);
+            await using var spinner = await JsHelper.ShowSpinner(Js, modal: true);
 
             // Root nodes are filtered out again here, so a checked root is never sent for
             // deletion; a null selection sends an empty array.

@@ -124,7 +124,7 @@ public partial class PolicyEditor
 				if (tag is not null)
 				{
 					_tags.Add(tag);
-					Model.SelectedTags = _tags.ToArray();
+					Model.SelectedTags = _tags.ToList();
 					// The added tag is dropped from the dropdown so it cannot be added twice.
 					// Removing it does not put it back in the dropdown.
 					_selectedTags = _selectedTags?.Where(x => x.Key != _selectedTag).ToArray();
@@ -159,7 +159,7 @@ public partial class PolicyEditor
 		}
 
 		_tags = _tags.Where(x => x.TagId != tagId).ToList();
-		Model.SelectedTags = _tags.ToArray();
+		Model.SelectedTags = _tags.ToList();
 
 		if (_tagsTable != null)
 		{

@@ -134,13 +134,12 @@ public class General : EditContactBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "ContactId", ContactId);
-        builder.AddComponentParameter(4, "ShowTabs", true);
-        builder.AddComponentParameter(5, "ActiveTab", EditTabs.General);
+        builder.AddComponentParameter(5, "CurrentTab", EditTabs.General);
         builder.AddComponentParameter(6, "Model", _model);
         builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
         // PopulateModel is wired as OnBeforeSubmit so the dropdown, country and address cleanup
         // are copied into _model before validation and SubmitAsync see it.
-        builder.AddComponentParameter(8, "OnBeforeSubmit", EventCallback.Factory.Create(this, new Action(PopulateModel)));
+        builder.AddComponentParameter(8, "OnPopulateModel", EventCallback.Factory.Create(this, new Action(PopulateModel)));
         builder.AddComponentParameter(9, "ChildContent", (RenderFragment)BuildFormContent);
         builder.CloseComponent();
     }

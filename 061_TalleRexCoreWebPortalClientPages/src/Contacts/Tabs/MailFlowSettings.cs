@@ -172,7 +172,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Cont
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);
             builder.AddComponentParameter(3, "ContactId", ContactId);
-            builder.AddComponentParameter(4, "ActiveTab", EditTabs.MailFlow);
+            builder.AddComponentParameter(4, "CurrentTab", EditTabs.MailFlow);
             builder.AddComponentParameter(5, "Model", _model);
             builder.AddComponentParameter(6, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
             builder.AddComponentParameter(7, "ChildContent", (RenderFragment)(content =>

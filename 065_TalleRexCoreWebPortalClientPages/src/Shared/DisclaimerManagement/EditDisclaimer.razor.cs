@@ -78,7 +78,7 @@ public partial class EditDisclaimer<TEditorModel> : ComponentBase
 
     private void RedirectBack()
     {
-        var url = RedirectControl.BuildUrl(UserId, PackageId, OrgItemId);
+        var url = UrlInfo.BuildUrl(RedirectControl, UserId, PackageId, OrgItemId);
         NavigationManager.NavigateTo(url);
     }
 
@@ -98,7 +98,7 @@ public partial class EditDisclaimer<TEditorModel> : ComponentBase
 
         // Tab links pass no user id, unlike RedirectBack, and carry the disclaimer id as an
         // invariant-culture query value so the target page reopens the same disclaimer.
-        return control.BuildUrl(
+        return UrlInfo.BuildUrl(control,
             null,
             PackageId,
             OrgItemId,

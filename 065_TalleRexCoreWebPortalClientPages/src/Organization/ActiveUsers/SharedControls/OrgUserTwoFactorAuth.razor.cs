@@ -36,11 +36,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             // selected without a stored secret. This keeps the warning matching the current
             // parameters.
             _messageBox?.Hide();
-            if (TwoFactor == TwoFactorProviderUi.AuthOtp && !HasAuthOtpSecret)
+            if (TwoFactor == TwoFactorProviderUi.OneTimePassword && !HasAuthOtpSecret)
             {
                 // The returned task is not awaited, so rendering is not held up by the message
                 // box.
-                _ = _messageBox?.ShowMessage(MessageBoxType.Warning, LocalizationHelper.Localize<OrgUserTwoFactorAuth>(this, "AuthOtpIsRequired"));
+                _messageBox?.ShowMessage(MessageBoxType.Warning, LocalizationHelper.Localize<OrgUserTwoFactorAuth>(this, "AuthOtpIsRequired"));
             }
         }
 

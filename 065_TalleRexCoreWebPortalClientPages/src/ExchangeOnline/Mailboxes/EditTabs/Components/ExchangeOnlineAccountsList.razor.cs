@@ -98,7 +98,7 @@ public partial class ExchangeOnlineAccountsList : ComponentBase
 
         // Each added account starts at OwnerFull, and this sets it on the shared instance from
         // _allAccounts, so the permission column shows a value straight away.
-        account.PublicFolderPermission = PublicFolderPermissionType.OwnerFull;
+        account.PublicFolderPermission = PublicFolderPermissionType.Owner;
         // A new array is assigned, not the old one changed, so the parent gets a new reference
         // through AccountsChanged.
         Accounts = [.. Accounts, account];
