@@ -15,10 +15,10 @@ using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations;
+using Organization = TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Settings.StorageSpaces;
 using TalleRex.Core.WebPortal.Dto.StorageSpace;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Consts.Url;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 

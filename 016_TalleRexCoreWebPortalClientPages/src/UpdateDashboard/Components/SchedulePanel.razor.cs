@@ -16,7 +16,7 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using TalleRex.Core.WebPortal.Client.Pages.Account.Organization;
+using TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Controllers.Account;
