@@ -1,8 +1,8 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure;
 
 using System.Linq.Expressions;
-using Components.FormControls;
-using Components.FormControls.Select2;
+using global::TalleRex.Core.WebPortal.Components.FormControls;
+using global::TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using Controllers.Settings.Policies.Azure;
 using Dto.Settings.Policies.Azure;
 using Dto.Settings.SystemSettings;
@@ -10,7 +10,7 @@ using Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using Shared.Helpers;
+using global::TalleRex.Core.WebPortal.Shared.Helpers;
 using SystemSettings.Components;
 
 /// <summary>

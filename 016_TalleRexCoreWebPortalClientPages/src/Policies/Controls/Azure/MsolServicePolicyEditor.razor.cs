@@ -1,10 +1,10 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure;
 
 using System.Linq.Expressions;
-using Components.FormControls;
-using Components.FormControls.Button;
-using Components.FormControls.Dropdown;
-using Components.Helpers;
+using global::TalleRex.Core.WebPortal.Components.FormControls;
+using global::TalleRex.Core.WebPortal.Components.FormControls.Button;
+using global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+using global::TalleRex.Core.WebPortal.Components.Helpers;
 using Controllers.Settings.Policies.Azure;
 using Dto.Common;
 using Dto.Settings.Policies.Azure;

@@ -1,9 +1,8 @@
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure;
 
 using System.Linq.Expressions;
-using Components.FormControls;
-using Components.FormControls.Select2;
-using Components.Validation;
+using global::TalleRex.Core.WebPortal.Components.FormControls;
+using global::TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using Controllers.Settings.Policies.Azure;
 using Dto.Common;
 using Dto.Settings.Policies.Azure;

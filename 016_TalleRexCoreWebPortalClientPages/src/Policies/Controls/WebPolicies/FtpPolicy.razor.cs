@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Common.ComponentBase;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
@@ -39,7 +38,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.WebPol
             {
                 // A load failure is shown as a five-second toast instead of being thrown, so the
                 // form still renders with IsLoading cleared.
-                await ErrorHelper.ToastError(JS, ex, Loc["Message_SettingsLoadingFailed"], displayTimeMilliseconds: 5_000);
+                await ErrorHelper.ToastError(JS, ex, Loc["Message_SettingsLoadingFailed"], timeoutMs: 5_000);
             }
             finally
             {
@@ -129,10 +128,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.WebPol
         {
             builder.OpenComponent<CheckBoxFor<bool>>(26);
             builder.AddComponentParameter(27, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => Model.IsCustomerAllowedUnlockUser));
-            builder.AddComponentParameter(28, "Value", Model.IsCustomerAllowedUnlockUser);
+            builder.AddComponentParameter(28, "Checked", Model.IsCustomerAllowedUnlockUser);
             // Writes straight into Model, so the change is only persisted on the next valid
             // submit.
-            builder.AddComponentParameter(29, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { Model.IsCustomerAllowedUnlockUser = value; }));
+            builder.AddComponentParameter(29, "CheckedChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { Model.IsCustomerAllowedUnlockUser = value; }));
             builder.CloseComponent();
         }
 
