@@ -1,9 +1,6 @@
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Components.FormControls.Checkbox;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.NumberInput;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
-using TalleRex.Core.WebPortal.Dto.FormControls.NumberInput;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization;
 
