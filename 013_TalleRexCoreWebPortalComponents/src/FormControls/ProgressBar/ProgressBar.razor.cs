@@ -204,7 +204,9 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.ProgressBar
         LabelFree,
         WithNowOfTotalLabel,
         LabelAsSuffix,
-        Info
+        Info,
+        Default,
+        ColorQuarter
     }
 
 }
