@@ -6,7 +6,7 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Shared.Skillset
 {
-    public class SkillLevelSelector : Select2Base<Select2Item, SkillLevelUi>
+    public partial class SkillLevelSelector : Select2Base<Select2Item, SkillLevelUi>
     {
         [Parameter]
         public bool IncludeNoneLevel { get; set; }

@@ -213,7 +213,7 @@ public partial class DexDashboardPanel : ComponentBase
         _osTypes.Clear();
         _locations.Clear();
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OnRankingRowClick(DexRankingRowUi row)
@@ -230,7 +230,7 @@ public partial class DexDashboardPanel : ComponentBase
         // to that single location.
         _locations = new HashSet<string> { row.GroupName };
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OnBandStatClick(DexBandUi band)
@@ -240,7 +240,7 @@ public partial class DexDashboardPanel : ComponentBase
         _bandFilter = _bandFilter == band ? null : band;
         _noScoreFilter = false;
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OnNoScoreStatClick()
@@ -248,7 +248,7 @@ public partial class DexDashboardPanel : ComponentBase
         _noScoreFilter = !_noScoreFilter;
         _bandFilter = null;
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OnFactorClick(DexReasonUi reason)
@@ -257,21 +257,21 @@ public partial class DexDashboardPanel : ComponentBase
         // reasons mask.
         _factorFilter = _factorFilter == reason ? null : reason;
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OnClearFactorFilter()
     {
         _factorFilter = null;
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OnConnectionTypeSelected(NetworkAdapterConnectionTypeEnumUi? value)
     {
         _connectionType = value;
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private void ToggleFilter(string key) => _openFilter = _openFilter == key ? null : key;
@@ -283,7 +283,7 @@ public partial class DexDashboardPanel : ComponentBase
         // added.
         if (!set.Remove(value)) set.Add(value);
         await LoadAggregates();
-        if (_table is not null) await _table.Reload(forceReloadTotal: true);
+        if (_table is not null) await _table.Reload(gotoFirstPage: true);
     }
 
     private async Task OpenDrawer(DexDeviceUi device)

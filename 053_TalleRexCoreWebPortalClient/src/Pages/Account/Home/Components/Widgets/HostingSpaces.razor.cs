@@ -71,7 +71,7 @@ public class HostingSpaces : WidgetBase
     }
 
     private string GetSpaceHomeUrl(int id)
-        => Control.SpaceHome_Index.BuildUrl(UserId, id);
+        => UrlInfo.BuildUrl(Control.SpaceHome_Index, UserId, id);
     
     #endregion
 
