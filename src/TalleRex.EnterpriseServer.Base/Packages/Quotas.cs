@@ -11,4 +11,7 @@ public static class Quotas
     public const string MAIL_FORWARDINGS = "Mail.Forwardings";
     public const string MAIL_GROUPS = "Mail.Groups";
     public const string MAIL_LISTS = "Mail.Lists";
+    public const string WEB_SITES = "Web.Sites";
+    public const string OS_DISKSPACE = "OS.Diskspace";
+    public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
 }

@@ -158,4 +158,8 @@ public enum QuotaUi
     Web_CommonHeaders,
     Web_CustomHeaders,
     WebsiteRestartEnabled,
+    // The account home page's Web widget.
+    Web_Sites,
+    OSDiskSpace,
+    Web_IPAddresses,
 }

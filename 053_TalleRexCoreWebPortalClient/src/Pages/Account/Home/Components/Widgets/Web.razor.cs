@@ -56,7 +56,7 @@ public partial class Web : WidgetBase
             if (PackageId.HasValue)
             {
                 _webSitesQuota = await ResolveQuotaAsync(Quota.Web_Sites);
-                _ftpAccountsQuota = await ResolveQuotaAsync(Quota.FTP_Accounts);
+                _ftpAccountsQuota = await ResolveQuotaAsync(Quota.FtpAccounts);
                 _osDiskSpaceQuota = await ResolveQuotaAsync(Quota.OSDiskSpace);
                 _IPAddressesQuota = await ResolveQuotaAsync(Quota.Web_IPAddresses);
             }
