@@ -60,7 +60,7 @@ public partial class IntuneAppEdit : ComponentBase
     /// <summary>
     /// Makes the author fields read-only for Microsoft 365, whose values come from the preset.
     /// </summary>
-    private bool IsFixedAuthor => Model.Type == IntuneAppTypeUi.Microsoft365;
+    private bool IsFixedAuthor => Model.Type == IntuneAppTypeUi.Win365;
 
     protected override async Task OnInitializedAsync()
     {
@@ -141,7 +141,7 @@ public partial class IntuneAppEdit : ComponentBase
         // survive re-rendering. Switching to another type and back resets the fields again.
         // Existing apps always keep the loaded config, and the cast assumes its stored type
         // matches Model.Type.
-        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.Win32)
+        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.WinApp)
         {
             Model.Config = new IntuneWinAppConfigUi();
             Model.Name = "";
@@ -153,11 +153,11 @@ public partial class IntuneAppEdit : ComponentBase
             Model.PrivacyInformationUrl = "";
             
             //Set default logo for Win32 apps
-            _initializedConfigType = IntuneAppTypeUi.Win32;
+            _initializedConfigType = IntuneAppTypeUi.WinApp;
             // Fire-and-forget: the logo arrives after this render and the load calls
             // StateHasChanged itself. It overwrites any logo the user picked earlier, and it marks
             // the logo as changed, so the default is uploaded on save.
-            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.Win32);
+            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.WinApp);
         }
         return (IntuneWinAppConfigUi) Model.Config;
     }
@@ -166,7 +166,7 @@ public partial class IntuneAppEdit : ComponentBase
     {
         // Same once-per-type reset as the Win32 preset, with fixed installer values. The {Version}
         // placeholder in the URL is kept literally here and is not filled in by this component.
-        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.Autopilot)
+        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.WinAppAutopilot)
         {
             Model.Config = new IntuneWinAppConfigUi
             {
@@ -181,15 +181,15 @@ public partial class IntuneAppEdit : ComponentBase
             Model.Owner = "Sytera";
             
             //Set default logo for Autopilot apps
-            _initializedConfigType = IntuneAppTypeUi.Autopilot;
-            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.Autopilot);
+            _initializedConfigType = IntuneAppTypeUi.WinAppAutopilot;
+            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.WinAppAutopilot);
         }
         return (IntuneWinAppConfigUi) Model.Config;
     }
     
     protected IntuneWinAppConfigUi GetAutopilotBetaAppConfig()
     {
-        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.AutopilotBeta)
+        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.WinAppAutopilotBeta)
         {
             Model.Config = new IntuneWinAppConfigUi
             {
@@ -204,8 +204,8 @@ public partial class IntuneAppEdit : ComponentBase
             Model.Owner = "Sytera";
             
             //Set default logo for AutopilotBeta apps
-            _initializedConfigType = IntuneAppTypeUi.AutopilotBeta;
-            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.AutopilotBeta);
+            _initializedConfigType = IntuneAppTypeUi.WinAppAutopilotBeta;
+            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.WinAppAutopilotBeta);
         }
         return (IntuneWinAppConfigUi) Model.Config;
     }
@@ -214,7 +214,7 @@ public partial class IntuneAppEdit : ComponentBase
     {
         // Only this type makes Publisher, Developer and Owner read-only (IsFixedAuthor), so the
         // values set below cannot be edited in the form.
-        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.Microsoft365)
+        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.Win365)
         {
             Model.Config = new IntuneMicrosoft365AppConfigUi();
             Model.Name = "Microsoft 365 Apps";
@@ -226,15 +226,15 @@ public partial class IntuneAppEdit : ComponentBase
             Model.PrivacyInformationUrl = "https://privacy.microsoft.com/privacystatement";
             
             //Set default logo for Microsoft365 apps
-            _initializedConfigType = IntuneAppTypeUi.Microsoft365;
-            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.Microsoft365);
+            _initializedConfigType = IntuneAppTypeUi.Win365;
+            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.Win365);
         }
         return (IntuneMicrosoft365AppConfigUi) Model.Config;
     }
     
     protected IntuneWinAppConfigUi GetPureviewAppConfig()
     {
-        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.Pureview)
+        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.PureviewInfoProtection)
         {
             Model.Config = new IntuneWinAppConfigUi
             {
@@ -252,15 +252,15 @@ public partial class IntuneAppEdit : ComponentBase
             Model.PrivacyInformationUrl = "https://privacy.microsoft.com/privacystatement";
             
             //Set default logo for Pureview apps
-            _initializedConfigType = IntuneAppTypeUi.Pureview;
-            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.Pureview);
+            _initializedConfigType = IntuneAppTypeUi.PureviewInfoProtection;
+            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.PureviewInfoProtection);
         }
         return (IntuneWinAppConfigUi) Model.Config;
     }
 
     protected IntuneWinAppConfigUi GetHuntressAppConfig()
     {
-        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.Huntress)
+        if (IntuneAppId is null or <= 0 && _initializedConfigType != IntuneAppTypeUi.WinAppHuntress)
         {
             // InstallerArgs is the literal "<dynamic>". This component never replaces it, so
             // whatever expands it lies outside this form.
@@ -281,8 +281,8 @@ public partial class IntuneAppEdit : ComponentBase
             Model.InformationUrl = "https://www.huntress.com";
             
             //Set default logo for Huntress apps
-            _initializedConfigType = IntuneAppTypeUi.Huntress;
-            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.Huntress);
+            _initializedConfigType = IntuneAppTypeUi.WinAppHuntress;
+            _ = LoadDefaultLogoAsync(IntuneAppTypeUi.WinAppHuntress);
         }
         return (IntuneWinAppConfigUi) Model.Config;
     }

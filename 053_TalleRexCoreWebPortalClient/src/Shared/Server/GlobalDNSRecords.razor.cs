@@ -76,7 +76,7 @@ public partial class GlobalDNSRecords : ComponentBase
             // set lists service records.
             if (IsServiceDnsRecordsByPackageId && PackageId > 0)
             {
-                return await ServerController.GetServiceDnsRecordsByPackageId(PackageId);
+                return await ServerController.GetServiceDnsRecordsByPackageId(PackageId, ResourceGroupsUi.Web);
             }
             else if (ServiceId > 0)
             {
@@ -105,7 +105,7 @@ public partial class GlobalDNSRecords : ComponentBase
     {
         try
         {
-            _addEditDNSRecordModal.SetInProcess();
+            _addEditDNSRecordModal.SetInProcess(true);
             await _addEditDnsRecordForm?.SaveDnsRecord();
             await _table.Reload();
         }
@@ -154,7 +154,7 @@ public partial class GlobalDNSRecords : ComponentBase
     {
         try
         {
-            _deleteDNSRecordModal.SetInProcess();
+            _deleteDNSRecordModal.SetInProcess(true);
             await ServerController.DeleteDnsRecord(_dnsRecordIdForDelete);
             await _table.Reload();
             await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<GlobalDNSRecords>(this, "DeleteDNSRecordSuccess"));
