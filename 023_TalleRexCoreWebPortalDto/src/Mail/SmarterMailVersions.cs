@@ -26,5 +26,10 @@ public enum SmarterMailVersions
     /// <summary>
     /// 10.x versions.
     /// </summary>
-    SmarterMail10 = 8
+    SmarterMail10 = 8,
+
+    /// <summary>
+    /// 7.x versions.
+    /// </summary>
+    Version70 = 16
 }

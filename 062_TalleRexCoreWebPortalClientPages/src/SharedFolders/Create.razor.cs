@@ -49,7 +49,7 @@ public partial class Create : ComponentBase
         if (!isUsersDomainExists)
         {
             NavigationManager.NavigateTo(
-                UrlInfo.BuildUrl(Shared.Consts.Control.SpaceExchangeServer_EnterpriseStorageFolders,
+                UrlInfo.BuildUrl(TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_EnterpriseStorageFolders,
                     packageId: PackageId, orgItemId: OrgItemId)
             );
         }
@@ -108,7 +108,7 @@ public partial class Create : ComponentBase
                 // Navigation happens only after the folder is created, so a failed create keeps
                 // the user on the form.
                 NavigationManager.NavigateTo(
-                    UrlInfo.BuildUrl(Shared.Consts.Control.SpaceExchangeServer_EnterpriseStorageFolders,
+                    UrlInfo.BuildUrl(TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_EnterpriseStorageFolders,
                         packageId: PackageId, orgItemId: OrgItemId)
                 );
             },

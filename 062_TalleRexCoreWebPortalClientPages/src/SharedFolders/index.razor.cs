@@ -55,9 +55,9 @@ public partial class Index
     private DropdownSelectorItem<FolderReportType?>[] FolderReportItems =>
         new DropdownSelectorItem<FolderReportType?>[]
         {
-            new(FolderReportType.SelectReport, LocalizationHelper.Localize(FolderReportType.SelectReport)),
-            new(FolderReportType.GeneralReport, LocalizationHelper.Localize(FolderReportType.GeneralReport)),
-            new(FolderReportType.FolderFileCheckReport, LocalizationHelper.Localize(FolderReportType.FolderFileCheckReport))
+            new(FolderReportType.None, LocalizationHelper.Localize(FolderReportType.None)),
+            new(FolderReportType.Folders, LocalizationHelper.Localize(FolderReportType.Folders)),
+            new(FolderReportType.FolderFileCheck, LocalizationHelper.Localize(FolderReportType.FolderFileCheck))
         };
 
     private SimpleTable<SharedFolderRow>? _table;
@@ -211,21 +211,21 @@ public partial class Index
         // SelectReport, the placeholder entry, and null fall through without navigating.
         switch (folderReportType)
         {
-            case FolderReportType.GeneralReport:
+            case FolderReportType.Folders:
                 NavigationManager.NavigateTo(
-                    UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_CloudFoldersReport,
+                    UrlInfo.BuildUrl(Control.SpaceExchangeServer_CloudFoldersReport,
                         packageId: PackageId, orgItemId: OrgItemId));
                 break;
-            case FolderReportType.FolderFileCheckReport:
+            case FolderReportType.FolderFileCheck:
                 NavigationManager.NavigateTo(
-                    UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_CloudFolderFileCheckReport,
+                    UrlInfo.BuildUrl(Control.SpaceExchangeServer_CloudFolderFileCheckReport,
                         packageId: PackageId, orgItemId: OrgItemId));
                 break;
         }
     }
 
     private string BuildEditUrl(string folderName) =>
-        UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_EnterpriseStorageFolderSettings,
+        UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterpriseStorageFolderSettings,
             packageId: PackageId, orgItemId: OrgItemId,
             queryParams: new QueryParams
             {

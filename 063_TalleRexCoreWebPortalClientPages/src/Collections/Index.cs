@@ -88,13 +88,13 @@ public partial class Index
 
         _isServerAdmin = user.Role.GetValueOrDefault() == UserRoleUi.Administrator;
 
-        _canViewRdsServers = PermissionHelper.HasConfiguredPermission(user, PeerPerm.SpaceExchangeServer_RdsServers, RoleAccessTypeUi.View);
-        _canViewOrganization = PermissionHelper.HasConfiguredPermission(user, PeerPerm.Organizations_Organization, RoleAccessTypeUi.View);
+        _canViewRdsServers = PermissionHelper.HasConfiguredPermission(user, PeerPerm.SpaceExchangeServerRdsServers, RoleAccessTypeUi.View);
+        _canViewOrganization = PermissionHelper.HasConfiguredPermission(user, PeerPerm.SpaceExchangeServerOrganizations, RoleAccessTypeUi.View);
 
         // Organization view rights also grant the statistics view, so the quota footer shows for
         // either permission.
         _canViewOrganizationStatistics = _canViewOrganization ||
-                                         PermissionHelper.HasConfiguredPermission(user, PeerPerm.OrganizationStatistics, RoleAccessTypeUi.View);
+                                         PermissionHelper.HasConfiguredPermission(user, PeerPerm.SpaceExchangeServerOrganizationStatistics, RoleAccessTypeUi.View);
 
         await ReloadStats();
 

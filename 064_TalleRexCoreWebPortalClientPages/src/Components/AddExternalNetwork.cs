@@ -68,7 +68,7 @@ public class AddExternalNetwork : ComponentBase
             {
                 // The 0 argument is passed as is; the result is the package's unallocated
                 // addresses, used for both the count limit and the pick list.
-                var ips = await PackageIpAddressesController.GetPackageUnallocatedIpAddresses(PackageId, 0);
+                var ips = await PackageIpAddressesController.GetPackageUnallocatedIpAddresses(PackageId, 0, TalleRex.Core.WebPortal.Dto.Shared.IPAddressPoolUi.Public);
                 _ipAddresses = ips.Select(x => new Select2Item()
                 {
                     Value = x.AddressId,

@@ -198,7 +198,7 @@ public partial class AddEdit : ComponentBase, IDisposable
             // another site while the dialog is open, and that must not save the old model.
             if (!IsCurrent(editorVersion) || !await JsHelper.ConfirmYesNo(JS,
                     Loc[websiteId == 0 ? "CreateConfirm" : "SaveConfirm"],
-                    Icons.Class(websiteId == 0 ? IconUi.Create : IconUi.Save, IconSize.Large))
+                    Icons.Class(websiteId == 0 ? IconUi.Add : IconUi.Save, IconSize.Large))
                 || !IsCurrent(editorVersion))
                 return;
 
@@ -260,7 +260,7 @@ public partial class AddEdit : ComponentBase, IDisposable
     }
     private AuthAccessType GetAccessType() => WebsiteId == 0 ? AuthAccessType.Create : AuthAccessType.Update;
     private void RedirectBack() => NavigationManagerHelper.RedirectTo(Nav,
-        UrlInfo.BuildUrl(Consts.Control.SpaceAdvancedStatistics_Index, packageId: PackageId));
+        UrlInfo.BuildUrl(Control.SpaceAdvancedStatistics_Index, packageId: PackageId));
     public void Dispose()
     {
         _disposed = true;

@@ -301,7 +301,7 @@ public class HomeTab : ComponentBase
     private static void AddEditor<TValue>(RenderTreeBuilder builder, int sequence, Expression<Func<TValue>> field, RenderFragment content)
     {
         builder.OpenRegion(sequence);
-        builder.OpenComponent<EditorWithLabel<TValue>>(0);
+        builder.OpenComponent<EditorWithLabelFor<TValue>>(0);
         builder.AddComponentParameter(1, "For", field);
         builder.AddComponentParameter(2, "ChildContent", content);
         builder.CloseComponent();

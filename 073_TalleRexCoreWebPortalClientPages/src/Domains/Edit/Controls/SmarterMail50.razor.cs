@@ -57,10 +57,10 @@ public partial class SmarterMail50 : ComponentBase, IMailDomainEditControl
         else
         {
             // Save the regular user settings
-            SmarterMailFeatures.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.SM50);
+            SmarterMailFeatures.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.SmarterMail5);
             SmarterMailSharing.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain);
             SmarterMailThrottling.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain);
-            SmarterMailLimits.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.SM50);
+            SmarterMailLimits.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.SmarterMail5);
         }
 
         // Keeps the async interface signature; all saves here are synchronous.

@@ -53,7 +53,7 @@ public partial class RebuildPublishingProfile : ComponentBase
 
     private async Task GetSqlDatabases()
     {
-        var databases = await DatabaseController.GetSqlDatabases(PackageId);
+        var databases = await DatabaseController.GetSqlDatabases(PackageId, null, false);
         _sqlDatabases = [new(0, Loc["ChooseDatabase"])];
         _sqlDatabases.AddRange(databases.OrderBy(database => database.Name)
                 .Select(database => new DropdownSelectorItem<int>(database.Id, database.Name ?? string.Empty)));
@@ -78,7 +78,7 @@ public partial class RebuildPublishingProfile : ComponentBase
 
     private async Task GetFtpUsers()
     {
-        var ftpAccounts = await FtpController.GetFtpAccounts(PackageId);
+        var ftpAccounts = await FtpController.GetFtpAccounts(PackageId, false);
         _ftpAccounts = [new(0, Loc["ChooseFTPAccount"])];
         // Only FTP accounts whose folder exactly equals VirDirContentPath are offered; when that
         // path is null, only accounts with a null folder match.

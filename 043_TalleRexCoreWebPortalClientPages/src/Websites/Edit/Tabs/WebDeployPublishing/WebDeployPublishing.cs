@@ -347,7 +347,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.WebDeployP
                 Password = string.Empty,
                 ConfirmPassword = string.Empty,
                 WebDeployPublishingEnabled = IsPublishingEnabled,
-                WebPasswordType = WebPasswordTypesUi.MsDeploy, // used as a placeholder as there is no extra password selection in the form
+                WebPasswordType = WebPasswordTypesUi.WebPublishing, // used as a placeholder as there is no extra password selection in the form
                 UserId = (await Menu.Defaults.Value).UserId.GetValueOrDefault()
             };
         }

@@ -35,12 +35,12 @@ public class SmarterMailFeatures : ComponentBase
 
         // Each version block is tested on its own, so a flags value with several versions set
         // shows every matching group together.
-        if (DisplaySettingsFor.HasFlag(SmarterMailVersions.SM10))
+        if (DisplaySettingsFor.HasFlag(SmarterMailVersions.SmarterMail10))
         {
             AddFeatureCheckBox(builder, 7, "ShowsStatsMenu", MailDomain!.ShowsStatsMenu, value => MailDomain!.ShowsStatsMenu = value);
         }
 
-        if (DisplaySettingsFor.HasFlag(SmarterMailVersions.SM50))
+        if (DisplaySettingsFor.HasFlag(SmarterMailVersions.SmarterMail5))
         {
             // A null nullable flag shows as unchecked. Ticking the box stores a concrete true or
             // false.
@@ -49,7 +49,7 @@ public class SmarterMailFeatures : ComponentBase
             AddFeatureCheckBox(builder, 10, "EnableCatchAlls", MailDomain!.EnableCatchAlls.GetValueOrDefault(), value => MailDomain!.EnableCatchAlls = value);
         }
 
-        if (DisplaySettingsFor.HasFlag(SmarterMailVersions.SM60))
+        if (DisplaySettingsFor.HasFlag(SmarterMailVersions.SmarterMail6))
         {
             AddFeatureCheckBox(builder, 11, "EnableImapRetreival", MailDomain!.EnableImapRetreival.GetValueOrDefault(), value => MailDomain!.EnableImapRetreival = value);
             AddFeatureCheckBox(builder, 12, "EnableMailSigning", MailDomain!.EnableMailSigning.GetValueOrDefault(), value => MailDomain!.EnableMailSigning = value);
@@ -106,17 +106,17 @@ public class SmarterMailFeatures : ComponentBase
         destMailDomain.ShowListMenu = srcMailDomain.ShowListMenu;
         destMailDomain.ShowSpamMenu = srcMailDomain.ShowSpamMenu;
 
-        if (settingsForVersions.HasFlag(SmarterMailVersions.SM10))
+        if (settingsForVersions.HasFlag(SmarterMailVersions.SmarterMail10))
         {
             SaveSmarterMail10(srcMailDomain, destMailDomain);
         }
 
-        if (settingsForVersions.HasFlag(SmarterMailVersions.SM50))
+        if (settingsForVersions.HasFlag(SmarterMailVersions.SmarterMail5))
         {
             SaveSmarterMail50(srcMailDomain, destMailDomain);
         }
 
-        if (settingsForVersions.HasFlag(SmarterMailVersions.SM60))
+        if (settingsForVersions.HasFlag(SmarterMailVersions.SmarterMail6))
         {
             SaveSmarterMail60(srcMailDomain, destMailDomain);
         }

@@ -29,7 +29,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualNetworks
             builder.AddComponentParameter(1, "Control", Control.SpaceVPS2016_VdcVirtualNetwork);
             // The cast to the nullable type matches the parameter's declared type. Passing a plain
             // enum value would fail the parameter type check at runtime.
-            builder.AddComponentParameter(2, "Access", (AuthAccessType?)AuthAccessType.OnlyView);
+            builder.AddComponentParameter(2, "Access", (AuthAccessType?)AuthAccessType.View);
             // The permission argument is not used here. The grid gets its access from the
             // surrounding Authorize component.
             builder.AddComponentParameter(3, "ChildContent", (RenderFragment<RoleAccessTypeUi>)(perm => content =>

@@ -11,7 +11,6 @@ using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
-using TalleRex.Core.WebPortal.Components.FormControls.Editor;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualNetworks;
@@ -158,7 +157,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualNetworks
 
         private void BuildFormContent(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<EditorWithLabel<int>>(11);
+            builder.OpenComponent<EditorWithLabelFor<int>>(11);
             // This binds validation messages to NetworkId on the same model that the form
             // validates.
             builder.AddComponentParameter(12, "For", (System.Linq.Expressions.Expression<Func<int>>)(() => _model.NetworkId));
