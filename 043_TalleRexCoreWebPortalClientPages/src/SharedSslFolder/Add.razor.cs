@@ -116,7 +116,7 @@ public class Add : ComponentBase, IDisposable
 
             // The three requests are started together and awaited as a group; if any of them
             // fails, WhenAll throws and the whole load goes to the error branch.
-            var websitesTask = WebsiteController.GetWebsites(packageId);
+            var websitesTask = WebsiteController.GetWebsites(packageId, false);
             var domainsTask = DomainController.GetSharedSslDomains(packageId);
             var policyTask = WebPoliciesController.GetWebPolicySettings(userId);
 
@@ -379,7 +379,7 @@ public class Add : ComponentBase, IDisposable
             return;
         }
 
-        builder.OpenComponent<EditForm>(30);
+        builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(30);
         builder.AddComponentParameter(31, "Model", model);
         builder.AddComponentParameter(32, "ValidationType", FormValidationType.DataAnnotations);
         builder.AddComponentParameter(33, "OnValidSubmit",

@@ -193,12 +193,11 @@ public class AddExternalNetwork : ComponentBase
             // Rendered in every state except loading, so the user can skip this step even when no
             // addresses are available.
             __builder2.OpenComponent<CheckBoxWithValidatorFor<bool>>(39);
-            __builder2.AddComponentParameter(40, "ShowLabel", true);
             __builder2.AddComponentParameter(41, "LabelClass", "form-label");
             __builder2.AddComponentParameter(42, "Disabled", IsSummaryMode);
             __builder2.AddComponentParameter(43, "For", (Expression<Func<bool>>)(() => Model.Skip));
-            __builder2.AddComponentParameter(44, "Value", Model.Skip);
-            __builder2.AddComponentParameter(45, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.Skip = value));
+            __builder2.AddComponentParameter(44, "Checked", Model.Skip);
+            __builder2.AddComponentParameter(45, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => Model.Skip = value));
             __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
