@@ -449,7 +449,7 @@ public class Add : ComponentBase, IDisposable
 
         builder.OpenComponent<EditorWithLabelFor<string>>(11);
         builder.AddComponentParameter(12, "For", (Expression<Func<string>>)(() => model.VdirName));
-        builder.AddComponentParameter(13, "InputId", "shared-ssl-folder-name");
+        builder.AddComponentParameter(13, "ForAttr", "shared-ssl-folder-name");
         builder.AddComponentParameter(14, "ChildContent", (RenderFragment)(editor =>
         {
             editor.OpenElement(0, "div");
