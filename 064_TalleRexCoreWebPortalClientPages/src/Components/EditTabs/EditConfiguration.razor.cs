@@ -55,7 +55,7 @@ public partial class EditConfiguration : EditBase
         NavigationManager.NavigateTo(
             UrlInfo.BuildUrl(Control.SpaceVPS2016_VpcConfig,
                 packageId: PackageId,
-                parameters: new QueryParams
+                queryParams: new QueryParams
                 {
                     { QueryParam.SpaceVPS2016_ItemId, Id.ToString(CultureInfo.InvariantCulture) }
                 }));

@@ -154,7 +154,7 @@ public partial class EditTabs : ComponentBase
                 {
                     itemsBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Tabs.Tab<Tabs>>(3);
                     itemsBuilder.AddComponentParameter(4, "Id", item);
-                    itemsBuilder.AddComponentParameter(5, "Url", BuildUrl(item));
+                    itemsBuilder.AddComponentParameter(5, "NavigateUrl", BuildUrl(item));
                     itemsBuilder.AddComponentParameter(6, "ChildContent", (RenderFragment)(contentBuilder =>
                     {
                         contentBuilder.AddContent(7, GetControl(item).Title);
