@@ -68,7 +68,7 @@ public class AddExternalNetwork : ComponentBase
             {
                 // The 0 argument is passed as is; the result is the package's unallocated
                 // addresses, used for both the count limit and the pick list.
-                var ips = await PackageIpAddressesController.GetPackageUnallocatedIpAddresses(PackageId, 0);
+                var ips = await PackageIpAddressesController.GetPackageUnallocatedIpAddresses(PackageId, 0, TalleRex.Core.WebPortal.Dto.Shared.IPAddressPoolUi.Public);
                 _ipAddresses = ips.Select(x => new Select2Item()
                 {
                     Value = x.AddressId,
@@ -193,12 +193,11 @@ public class AddExternalNetwork : ComponentBase
             // Rendered in every state except loading, so the user can skip this step even when no
             // addresses are available.
             __builder2.OpenComponent<CheckBoxWithValidatorFor<bool>>(39);
-            __builder2.AddComponentParameter(40, "ShowLabel", true);
             __builder2.AddComponentParameter(41, "LabelClass", "form-label");
             __builder2.AddComponentParameter(42, "Disabled", IsSummaryMode);
             __builder2.AddComponentParameter(43, "For", (Expression<Func<bool>>)(() => Model.Skip));
-            __builder2.AddComponentParameter(44, "Value", Model.Skip);
-            __builder2.AddComponentParameter(45, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.Skip = value));
+            __builder2.AddComponentParameter(44, "Checked", Model.Skip);
+            __builder2.AddComponentParameter(45, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => Model.Skip = value));
             __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
