@@ -270,7 +270,7 @@ public static partial class WebMapper
     /// </summary>
     [MapperIgnoreSource(nameof(InviteUserPasswordPolicyResult.PasswordPolicy))]
     [return: NotNullIfNotNull(nameof(source))]
-    public static partial InviteUserPasswordPolicyResultUi? ToInviteUserPasswordPolicyResultUi(InviteUserPasswordPolicyResult? source);
+    public static partial InviteUserPasswordPolicyResultUi? ToInviteUserPasswordPolicyResultUi(this InviteUserPasswordPolicyResult? source);
     
     // ==================== AUTOMATION INTEGRATION MAPPING ====================
     

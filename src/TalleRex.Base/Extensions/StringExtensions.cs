@@ -33,6 +33,14 @@ namespace TalleRex.Base.Extensions
         }
 
         /// <summary>
+        /// <see cref="string.IsNullOrWhiteSpace(string)"/> as a call on the text.
+        /// </summary>
+        public static bool IsNullOrWhiteSpace(this string text)
+        {
+            return string.IsNullOrWhiteSpace(text);
+        }
+
+        /// <summary>
         /// The text, or <paramref name="fallback"/> when the text is null or empty.
         /// </summary>
         public static string IsNullOrEmptyThen(this string text, string fallback)
@@ -54,6 +62,17 @@ namespace TalleRex.Base.Extensions
         public static int? ToInt(this string text)
         {
             return int.TryParse(text?.Trim(), out int value) ? value : null;
+        }
+
+        /// <summary>
+        /// Up to <paramref name="length"/> characters from <paramref name="startIndex"/>, cut where the text ends;
+        /// null for a null text, empty when the text ends before <paramref name="startIndex"/>.
+        /// </summary>
+        public static string SafeSubstring(this string text, int startIndex, int length)
+        {
+            if (text == null) return null;
+            if (startIndex >= text.Length) return string.Empty;
+            return text.Substring(startIndex, Math.Min(length, text.Length - startIndex));
         }
     }
 }

@@ -12,4 +12,5 @@ public class InviteUserPasswordPolicyResult
     public UserPasswordPolicy? Policy { get; set; }
     public UserPasswordPolicy? PasswordPolicy { get; set; }
     public string? ErrorName { get; set; }
+    public int ErrorCode { get; set; }
 }

@@ -7,7 +7,7 @@ public class ConnectorCredentialDescriptorInfo
 {
     public string? Key { get; set; }
     public string? Label { get; set; }
-    public string? Kind { get; set; }
+    public int Kind { get; set; }
     public string? HelpText { get; set; }
     public bool Required { get; set; }
     public bool IsSecret { get; set; }

@@ -7,8 +7,8 @@ public class ConnectorSettingDescriptorInfo
 {
     public string? Key { get; set; }
     public string? Label { get; set; }
-    public string? Kind { get; set; }
-    public string? Scope { get; set; }
+    public int Kind { get; set; }
+    public int Scope { get; set; }
     public string? HelpText { get; set; }
     public string? DefaultValue { get; set; }
     public bool Required { get; set; }

@@ -6,7 +6,9 @@ namespace TalleRex.EnterpriseServer.Base.DomainRegistrar;
 /// </summary>
 public class PolicyTopLevelDoman
 {
+    public int Id { get; set; }
     public string Name { get; set; }
     public int? ProductId { get; set; }
     public long Flag { get; set; }
+    public DateTime? DeletedAt { get; set; }
 }

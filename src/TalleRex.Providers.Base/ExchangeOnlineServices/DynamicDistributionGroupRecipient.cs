@@ -1,9 +1,9 @@
 namespace TalleRex.Providers.Base.ExchangeOnlineServices;
 
 /// <summary>
-/// A recipient that a dynamic distribution group resolves to (Get-Recipient -RecipientPreviewFilter). No caller reads a member of it yet.
+/// A recipient that a dynamic distribution group resolves to (Get-Recipient -RecipientPreviewFilter). The portal reads it as the account it is.
 /// </summary>
-public class DynamicDistributionGroupRecipient
+public class DynamicDistributionGroupRecipient : ExchangeOnlineAccount
 {
 
 }

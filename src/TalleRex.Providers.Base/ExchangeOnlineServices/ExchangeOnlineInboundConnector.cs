@@ -15,4 +15,5 @@ public class ExchangeOnlineInboundConnector
     public string[] EFSkipIPs { get; set; }
     public bool EFSkipLastIP { get; set; }
     public string[] EFUsers { get; set; }
+    public bool IsEmailRouteAttached { get; set; }
 }

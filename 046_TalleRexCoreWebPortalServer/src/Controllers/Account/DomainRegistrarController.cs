@@ -1,7 +1,6 @@
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Server.Common;
-using TalleRex.Core.WebPortal.Server.Filters;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.DomainRegistrar;
 using TalleRex.Providers.Base.DNS;
@@ -98,7 +97,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
         /// </summary>
         private static DnsRecord ToEntity(DnsRecordUi dnsRecord)
         {
-            var recordType = dnsRecord.RecordType;
+            var recordType = (TalleRex.Providers.Base.DNS.DnsRecordType)dnsRecord.RecordType;
 
             return new DnsRecord
             {

@@ -68,10 +68,10 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
                 ? this.LocalizeFormat("DeleteInUse", string.IsNullOrWhiteSpace(result.Result) ? this.Localize("UnknownConsumer") : result.Result)
                 : this.Localize("DeleteFailed");
 
-            throw new Shared.Exceptions.ApiException(new Shared.Exceptions.ApiError
+            throw new WebPortal.Shared.Exceptions.ApiException(new WebPortal.Shared.Exceptions.ApiError
             {
                 Message = message,
-                Severity = isInUse ? Shared.Exceptions.ApiErrorSeverity.Warning : Shared.Exceptions.ApiErrorSeverity.Error
+                Severity = isInUse ? WebPortal.Shared.Exceptions.ApiErrorSeverity.Warning : WebPortal.Shared.Exceptions.ApiErrorSeverity.Error
             });
         }
 

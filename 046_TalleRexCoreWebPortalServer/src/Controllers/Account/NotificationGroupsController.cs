@@ -51,7 +51,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 				var globalGroups = (await getGroupsOfOwner(1)).Data;
 				notificationGroups = notificationGroups
 					.Union(globalGroups.Where(g => notificationGroups.All(n => n.Id != g.Id)))
-					.ToArray();
+					.ToList();
 			}
 
 			return new TablePagedDataUi<NotificationGroupUi>

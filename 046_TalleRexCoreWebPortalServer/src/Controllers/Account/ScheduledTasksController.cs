@@ -10,7 +10,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
-using TalleRex.Core.WebPortal.Server.Services.Localizing;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Account;
@@ -295,7 +294,7 @@ public class ScheduledTasksController(IProxyProvider proxies,
 	{
 		if (!Enum.IsDefined(typeof(EnterpriseServer.Base.Scheduling.ScheduleActionResult), result))
 		{
-			return ScheduleActionResultUi.Exception;
+			return ScheduleActionResultUi.Unknown;
 		}
 
 		return (ScheduleActionResultUi)result;

@@ -22,7 +22,6 @@ using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.ClientBuiltin;
-using TalleRex.EnterpriseServer.Client.Extensions;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation;
 
@@ -65,7 +64,7 @@ public class DocPasswordsController(IProxyProvider proxies, AuthorizedUserProvid
             TablePagedFilterHelper.StartRow(filter),
             filter.PageSize,
             filter.Tags?
-                .Select(tag => new TaggedItem { TagType = tag.Type, TagTypeId = tag.Id })
+                .Select(tag => new TaggedItem { TagType = tag.Type.ToTagType(), TagTypeId = tag.Id })
                 .ToArray(),
             filter.ShowDisabled,
             true);
@@ -79,7 +78,7 @@ public class DocPasswordsController(IProxyProvider proxies, AuthorizedUserProvid
     [HttpPost]
     public async Task<string> GetValue(int id, PasswordRequestTypeUi passwordRequestType)
     {
-        var result = await Proxies.Passwords.GetPasswordValueByIdAsync(id, passwordRequestType);
+        var result = await Proxies.Passwords.GetPasswordValueByIdAsync(id, WebMapper.MapEnum<EnterpriseServer.Base.Documentation.Passwords.PasswordRequestType>(passwordRequestType));
         return result;
     }
     
@@ -247,7 +246,7 @@ public class DocPasswordsController(IProxyProvider proxies, AuthorizedUserProvid
     {
         try
         {
-            return await Proxies.Passwords.GetMfaSecretKeyByPasswordIdAsync(id, passwordRequestType);
+            return await Proxies.Passwords.GetMfaSecretKeyByPasswordIdAsync(id, WebMapper.MapEnum<EnterpriseServer.Base.Documentation.Passwords.PasswordRequestType>(passwordRequestType));
         }
         catch (Exception ex)
         {
@@ -263,7 +262,7 @@ public class DocPasswordsController(IProxyProvider proxies, AuthorizedUserProvid
     [HttpPost]
     public async Task<AuthOtpCodeUi> GetTotPassword(int id, PasswordRequestTypeUi passwordRequestType)
     {
-        var result = await Proxies.Passwords.GetTotPasswordAsync(id, passwordRequestType);
+        var result = await Proxies.Passwords.GetTotPasswordAsync(id, WebMapper.MapEnum<EnterpriseServer.Base.Documentation.Passwords.PasswordRequestType>(passwordRequestType));
         return WebMapper.ToAuthOtpCodeUi(result);
     }
     

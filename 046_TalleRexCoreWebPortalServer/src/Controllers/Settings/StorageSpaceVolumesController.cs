@@ -138,7 +138,7 @@ public sealed class StorageSpaceVolumesController(IProxyProvider proxies, Author
         {
             Name = storageVolume.Name,
             ServiceId = storageVolume.ServiceId,
-            FileSystem = Enum.GetName(typeof(VolumeFileSystem), storageVolume.FileSystem),
+            FileSystem = WebMapper.MapEnum<TalleRex.Providers.Base.HostedSolution.ElraLia.S2D.VolumeFileSystem>(storageVolume.FileSystem),
             SizeBytesCapacity = storageVolume.SizeBytesCapacity,
             SizeBytesPerformance = storageVolume.SizeBytesPerformance,
         };

@@ -25,6 +25,7 @@ public class Password
     public DateTime? DeletedAt { get; set; }
     public DateTime? CreatedDate { get; set; }
     public DateTime? UpdatedDate { get; set; }
+    public int CreatedBy { get; set; }
     public string CreatedByUsername { get; set; }
     public string UpdatedByUsername { get; set; }
 }

@@ -6,10 +6,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.ExchangeOnlin
     using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;
     using TalleRex.Core.WebPortal.Server.Mapper;
     using TalleRex.Core.WebPortal.Server.Common;
-    using TalleRex.Core.WebPortal.Server.Authorization;
     using TalleRex.Core.WebPortal.Server.Services;
     using Microsoft.AspNetCore.Mvc;
-    using TalleRex.Core.WebPortal.Server.Services.Users;
     using Microsoft.AspNetCore.Authorization;
 
     /// <summary>

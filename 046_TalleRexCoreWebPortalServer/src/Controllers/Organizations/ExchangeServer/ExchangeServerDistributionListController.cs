@@ -65,7 +65,7 @@ public class ExchangeServerDistributionListController : ControllerBaseExt, IExch
     /// The same rule and scope are applied to all the listed accounts in one service call.
     /// </summary>
     [HttpPost]
-    public async Task SetJournaling(int[] accountIds, int orgItemId, int journalingRuleId, JournalingRuleScopeUi journalingRuleScope)
+    public async Task SetJournaling(int[] accountIds, int orgItemId, int journalingRuleId, JournalingRuleScopeUi? journalingRuleScope)
     {
         await _exchangeDistributionListService.SetJournaling(accountIds, orgItemId, journalingRuleId, journalingRuleScope);
     }

@@ -42,8 +42,8 @@ public class ExchangeDistributionListService : IScopedService
 			sortColumn: filter.OrderBy?.ToUpper(CultureInfo.InvariantCulture),
 			startRow: filter.PageIndex * filter.PageSize,
 			maximumRows: filter.PageSize,
-			forceLocationName: false,
-			location: filter.Location,
+			archiving: false,
+			organizationLocationId: filter.Location,
 			false);
 
 		return new TablePagedDataUi<DistributionListRow>
@@ -59,13 +59,13 @@ public class ExchangeDistributionListService : IScopedService
 
 		await _proxyProvider.Organizations.SetLocationForMultipleAccountsBackgroundAsync(
 				itemId: orgItemId,
-				accountIds: accountIds,
-				location: location,
-				currentUserId: user.UserId
+				accountsIds: accountIds,
+				locationId: location,
+				createdBy: user.UserId
 			);
 	}
 
-	public async Task SetJournaling(int[] accountIds, int orgItemId, int journalingRuleId, JournalingRuleScopeUi journalingRuleScope)
+	public async Task SetJournaling(int[] accountIds, int orgItemId, int journalingRuleId, JournalingRuleScopeUi? journalingRuleScope)
 	{
 		// One call per account, in order; a failure part-way leaves the earlier accounts already
 		// updated.
@@ -74,7 +74,7 @@ public class ExchangeDistributionListService : IScopedService
 			await _proxyProvider.ExchangeServer.SetExchangeAccountJournalingRuleIdAsync(
 					itemId: orgItemId,
 					accountId: id,
-					ruleId: journalingRuleId,
+					newExchangeJournalingRuleId: journalingRuleId,
 					scope: WebMapper.MapEnum<JournalingRuleScope>(journalingRuleScope)
 				);
 		}
@@ -113,7 +113,7 @@ public class ExchangeDistributionListService : IScopedService
 			await _proxyProvider.ExchangeServer.SetExchangeAccountJournalingRuleIdAsync(
 					itemId: orgItemId,
 					accountId: accountId,
-					ruleId: model.JournalingRuleId,
+					newExchangeJournalingRuleId: model.JournalingRuleId,
 					scope: WebMapper.MapEnum<JournalingRuleScope>(model.JournalingRuleScope)
 				);
 		}
@@ -162,9 +162,9 @@ public class ExchangeDistributionListService : IScopedService
 			itemId: orgItemId,
 			accountId: distributionListId,
 			displayName: model.DisplayName,
-			hideFromAddressBook: model.HideFromAddressBook,
-			managedBy: model.ManagerAccount == null ? Array.Empty<string>() : model.ManagerAccount.Select(m => m.AccountName).ToArray(),
-			members: model.MembersAccounts == null ? Array.Empty<string>() : model.MembersAccounts.Select(m => m.AccountName).ToArray(),
+			hideAddressBook: model.HideFromAddressBook,
+			managerAccount: model.ManagerAccount == null ? Array.Empty<string>() : model.ManagerAccount.Select(m => m.AccountName).ToArray(),
+			memberAccounts: model.MembersAccounts == null ? Array.Empty<string>() : model.MembersAccounts.Select(m => m.AccountName).ToArray(),
 			notes: model.Notes,
 			organizationLocationId: model.OrganizationLocationId
 			);
@@ -178,7 +178,7 @@ public class ExchangeDistributionListService : IScopedService
 			await _proxyProvider.ExchangeServer.SetExchangeAccountJournalingRuleIdAsync(
 					itemId: orgItemId,
 					accountId: distributionListId,
-					ruleId: model.JournalingRuleId,
+					newExchangeJournalingRuleId: model.JournalingRuleId,
 					scope: WebMapper.MapEnum<JournalingRuleScope>(model.JournalingRuleScope)
 				);
 		}
@@ -338,16 +338,16 @@ public class ExchangeDistributionListService : IScopedService
 		{
 			await _proxyProvider.ExchangeServer.AddDistributionListMemberAsync(
 				itemId: orgItemId,
-				memberName: accountUi.AccountName,
-				distributionListId: distributionListId);
+				distributionListName: accountUi.AccountName,
+				memberId: distributionListId);
 
 			return 0;
 		}
 
 		var result = await _proxyProvider.Organizations.AddObjectToSecurityGroupAsync(
 			itemId: orgItemId,
-			securityGroupId: distributionListId,
-			memberName: accountUi.AccountName);
+			accountId: distributionListId,
+			groupName: accountUi.AccountName);
 
 		return result;
 	}
@@ -358,15 +358,15 @@ public class ExchangeDistributionListService : IScopedService
 		{
 			await _proxyProvider.ExchangeServer.DeleteDistributionListMemberAsync(
 				itemId: orgItemId,
-				memberName: accountUi.AccountName,
-				distributionListId: distributionListId);
+				distributionListName: accountUi.AccountName,
+				memberId: distributionListId);
 		}
 		else
 		{
 			await _proxyProvider.Organizations.DeleteObjectFromSecurityGroupAsync(
 				itemId: orgItemId,
-				securityGroupId: distributionListId,
-				memberName: accountUi.AccountName);
+				accountId: distributionListId,
+				groupName: accountUi.AccountName);
 		}
 	}
 	#endregion

@@ -42,7 +42,7 @@ public class RunSendReportTaskService : IScopedService
                 uiModel.MailForSchedule = uiModel.Mail = summuryLetter?.WelcomeUserEmail;
             }
 
-            Organization? org = await _proxies.Organizations.GetOrganizationAsync(orgItemId);
+            var org = await _proxies.Organizations.GetOrganizationAsync(orgItemId);
 
             uiModel.OrgItemId = orgItemId;
             uiModel.OrganizationId = org.OrganizationId;
@@ -80,7 +80,7 @@ public class RunSendReportTaskService : IScopedService
             uiModel.NotificationGroupIds =
                 await _proxies.Scheduler.GetScheduleNotificationGroupsAsync(schedule.ScheduleId);
             uiModel.StartTime = schedule.StartTime;
-            uiModel.WeekDays = schedule.WeekDays;
+            uiModel.WeekDays = (ScheduleWeekDaysUi)schedule.WeekDays;
             uiModel.MonthDay = schedule.MonthDay;
             uiModel.MaxExecutionTimeInSeconds = schedule.MaxExecutionTime;
 
@@ -230,7 +230,7 @@ public class RunSendReportTaskService : IScopedService
             PriorityId = "Normal",
             Enabled = true,
             MonthDay = model.MonthDay,
-            WeekDays = model.WeekDays,
+            WeekDays = (ScheduleWeekDays)model.WeekDays,
             HistoriesNumber = 0,
             ScheduleId = Convert.ToInt32(model.ScheduleId)
         };

@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure;
-using TalleRex.Core.WebPortal.Server.Services.Shared;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using Microsoft.ApplicationInsights;
@@ -101,9 +100,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
             // LoginRequired.
             return (isVerified, hasRefreshToken) switch
             {
-                (true, true) => RefreshTokenState.Valid,
-                (false, true) => RefreshTokenState.Invalid,
-                _ => RefreshTokenState.LoginRequired
+                (true, true) => RefreshTokenState.Ok,
+                (false, true) => RefreshTokenState.Failed,
+                _ => RefreshTokenState.NoRefreshTokenExists
             };
         }
 
