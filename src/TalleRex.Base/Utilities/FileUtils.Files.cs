@@ -60,6 +60,32 @@ namespace TalleRex.Base.Utilities
         }
 
         /// <summary>
+        /// Reads a file of a package into memory chunk by chunk through readChunk (packageId, path, offset, length),
+        /// until a chunk comes back shorter than asked; null when a chunk cannot be read. The stream is at position 0.
+        /// </summary>
+        public static async Task<MemoryStream> GetFileMemoryStream(int packageId, string path, Func<int, string, int, int, Task<byte[]>> readChunk)
+        {
+            const int chunkLength = 262144;
+            var stream = new MemoryStream();
+            byte[] chunk;
+            do
+            {
+                chunk = await readChunk(packageId, path, (int)stream.Length, chunkLength);
+                if (chunk == null)
+                {
+                    stream.Dispose();
+                    return null;
+                }
+
+                stream.Write(chunk, 0, chunk.Length);
+            }
+            while (chunk.Length == chunkLength);
+
+            stream.Position = 0;
+            return stream;
+        }
+
+        /// <summary>
         /// Writes the bytes as the whole content of the file, creating it (and its folder) when missing.
         /// </summary>
         public static void UpdateFileBinaryContent(string path, byte[] content)

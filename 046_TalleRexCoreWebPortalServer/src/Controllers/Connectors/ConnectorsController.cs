@@ -347,14 +347,14 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Connectors
             var r = await Proxies.Connectors.GetEntraAccessGroupCandidatesAsync(orgItemId);
             return new EntraAccessGroupCandidatesUi
             {
-                Availability = r.Availability,
+                Availability = (EntraAccessGroupAvailabilityUi)r.Availability,
                 Message = r.Message ?? string.Empty,
                 Groups = (r.Groups ?? new List<EntraAccessGroupCandidateInfo>())
                     .Select(g => new EntraAccessGroupCandidateUi
                     {
                         GroupId = g.GroupId,
                         DisplayName = g.DisplayName,
-                        UnusableReason = g.UnusableReason
+                        UnusableReason = (EntraAccessGroupUnusableReasonUi)g.UnusableReason
                     })
                     .ToArray()
             };
@@ -373,7 +373,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Connectors
                 GroupName = r.GroupName,
                 IsMember = r.IsMember,
                 AsOf = r.AsOf,
-                GroupStatus = r.GroupStatus
+                GroupStatus = (ConnectorAccessGroupStatusUi)r.GroupStatus
             }).ToArray();
         }
 

@@ -55,7 +55,7 @@ public class RdsCollectionEditService(
         }
         else
         {
-            var userSessions = await _proxies.RDS.GetRdsUserSessionsAsync(collectionId);
+            var userSessions = await _proxies.RDS.GetRdsUserSessionsAsync(collectionId, null);
             foreach (var session in userSessions)
             {
                 recipients.Add(new RdsMessageRecipient
@@ -128,7 +128,7 @@ public class RdsCollectionEditService(
     }
     public async Task<OrganizationUser[]> GetOrganizationUsersSimple(int orgItemId)
     {
-        var orgUsers = await _proxies.Organizations.GetOrganizationUsersPagedSimpleAsync(orgItemId, null, null, null, 0, int.MaxValue);
+        var orgUsers = await _proxies.Organizations.GetOrganizationUsersPagedSimpleAsync(orgItemId, null, null, null, 0, int.MaxValue, -1, 0, null, string.Empty, null, null);
         return orgUsers.PageUsers;
     }
 

@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Globalization;
+using UserRoleConditionType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles.UserRoleConditionType;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.UserRoles;
 
