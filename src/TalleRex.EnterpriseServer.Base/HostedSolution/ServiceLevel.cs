@@ -10,6 +10,7 @@ public class ServiceLevel
     public string LevelDescription { get; set; }
     public string Color { get; set; }
     public string[] LicenseOffers { get; set; }
+    public string[] LicenseOffersWithUpgrades { get; set; }
     public string ConnectWiseContactTypeName { get; set; }
     public bool ConnectWiseContactsSyncDisabled { get; set; }
     public bool EnforceLicenseAssignment { get; set; }

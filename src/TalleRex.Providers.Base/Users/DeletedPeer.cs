@@ -8,4 +8,6 @@ public class DeletedPeer
 {
     public int AccountId { get; set; }
     public string Email { get; set; }
+    public int? PeerId { get; set; }
+    public string Identifier { get; set; }
 }

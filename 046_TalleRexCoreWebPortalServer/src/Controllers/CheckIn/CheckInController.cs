@@ -29,7 +29,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DataQueryOptions = TalleRex.EnterpriseServer.Base.Common.DataQueryOptions;
-using Date = TalleRex.Core.WebPortal.Shared.Helpers.Date;
+using LockWeekRequest = TalleRex.Core.WebPortal.Dto.CheckIn.LockWeekRequest;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.CheckIn;
 
@@ -100,7 +100,7 @@ public class CheckInController : ControllerBaseExt, ICheckInController
             {
                 return new ButtonModel { IsCheckedIn = false };
             }
-            TimeEntry? timeEntry = await this.Proxies.CheckIn.GetCheckInAsync();
+            TimeEntry? timeEntry = await this.Proxies.CheckIn.GetCheckInAsync(null);
             if (timeEntry == null)
             {
                 return new ButtonModel
@@ -245,7 +245,7 @@ public class CheckInController : ControllerBaseExt, ICheckInController
     [HttpPost]
     public async Task<WeekModel> GetWeekModel(DateTime weekDate)
     {
-        var weekTimeEntries = await this.Proxies.CheckIn.GetTimeEntriesAsync(weekStart: weekDate.MondayStart(), weekEnd: weekDate.SundayEnd());
+        var weekTimeEntries = await this.Proxies.CheckIn.GetTimeEntriesAsync(accountId: null, startDate: weekDate.MondayStart(), endDate: weekDate.SundayEnd());
         if (weekTimeEntries?.TimeEntries != null)
         {
             // Declined points are removed, and then any entry left with no points is dropped, so
@@ -280,7 +280,7 @@ public class CheckInController : ControllerBaseExt, ICheckInController
     [HttpPost]
     public async Task<DayModel> GetDayModel(int? accountId, DateTime date)
     {
-        var dayTimeEntries = await this.Proxies.CheckIn.GetTimeEntriesAsync(accountId: accountId, weekStart: date.GetDayStart(), weekEnd: date.GetDayEnd());
+        var dayTimeEntries = await this.Proxies.CheckIn.GetTimeEntriesAsync(accountId: accountId, startDate: date.GetDayStart(), endDate: date.GetDayEnd());
         if (dayTimeEntries?.TimeEntries != null)
         {
             dayTimeEntries.TimeEntries = dayTimeEntries.TimeEntries.Select(FilterDeclinedPoints).Where(x => x.TimeEntryPoints.Any()).ToArray();
@@ -310,7 +310,7 @@ public class CheckInController : ControllerBaseExt, ICheckInController
 
         // The totals are always fetched for the Monday-to-Sunday week, whatever start day the
         // policy sets. The start day is used only for the lock and approval lookups.
-        var total = await this.Proxies.CheckIn.GetTotalTimeEntriesAsync(weekStart: totalDate.MondayStart(), weekEnd: totalDate.SundayEnd());
+        var total = await this.Proxies.CheckIn.GetTotalTimeEntriesAsync(startDate: totalDate.MondayStart(), endDate: totalDate.SundayEnd());
         var deletedPeers = await this.Proxies.Users.GetDeletedPeersAsync();
         if (total?.TimeEntries != null)
         {
@@ -535,7 +535,7 @@ public class CheckInController : ControllerBaseExt, ICheckInController
     [HttpPost]
     public async Task CheckOut()
     {
-        await this.Proxies.CheckIn.CheckOutAsync();
+        await this.Proxies.CheckIn.CheckOutAsync(null);
     }
 
     [HttpPost]

@@ -61,4 +61,9 @@ public enum ExchangeAccountType
     ActiveUser,
     GroupMailbox,
     JournalingRule,
+    ExchangeOnline,
+    ExchangeOnlineArchiving,
+    ExchangeOnlineSharedMailbox,
+    ExchangeOnlineRoomMailbox,
+    ExchangeOnlineDistributionList,
 }

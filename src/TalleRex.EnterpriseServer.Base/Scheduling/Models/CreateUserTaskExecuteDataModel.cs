@@ -2,6 +2,7 @@ using TalleRex.EnterpriseServer.Base.Connectors;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
 using TalleRex.Providers.Base.EmailSecurity;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution.Journaling;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 using TalleRex.Providers.Base.RemoteDesktopServices;
@@ -30,6 +31,8 @@ public class CreateUserTaskExecuteDataModel
     public string SendWelcomeUserEmail { get; set; }
     public string TwoFactorProvider { get; set; }
     public bool IsMailboxUser { get; set; }
+    public string SubscruberNumber { get; set; }
+    public Tuple<int, JournalingRuleScope> JournalingRule { get; set; }
     public ExchangeAccountType AccountType { get; set; }
     public bool IsSendEmailSetupInstructions { get; set; }
     public string SendEmailSetupInstructions { get; set; }

@@ -133,7 +133,7 @@ public class MailboxesService : IScopedService
                 null,
                 0,
                 int.MaxValue,
-                -1
+                -1, 0, null, string.Empty, null, null
             )).PageUsers;
 
         return WebMapper.ToArray(users, WebMapper.ToOrganizationUserUi);

@@ -26,7 +26,6 @@ using TalleRex.EnterpriseServer.Base.Common;
 using Microsoft.ApplicationInsights;
 using Microsoft.ApplicationInsights.DataContracts;
 using TalleRex.Core.WebPortal.Dto.Users;
-using Sku = TalleRex.EnterpriseServer.Base.HostedSolution.Sku;
 using DtoExchangeAccountType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountType;
 using TalleRex.Core.WebPortal.Server.Mapper;
 
@@ -495,7 +494,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.Act
         {
             // Without a letter, the text defaults are left unset, while the checkbox defaults
             // below still come from quotas.
-            var letter = await _proxyProvider.Organizations.GetOrganizationUserSummuryLetterAsync(orgItemId, accountId);
+            var letter = await _proxyProvider.Organizations.GetOrganizationUserSummuryLetterAsync(orgItemId, accountId, false, false, false);
             if (letter is not null)
             {
                 options.WelcomeUserEmail = letter.WelcomeUserEmail;
