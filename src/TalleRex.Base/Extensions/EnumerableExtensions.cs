@@ -15,5 +15,16 @@ namespace TalleRex.Base.Extensions
                 action(item);
             }
         }
+
+        /// <summary>
+        /// Adds the items to the end of the list, in order, as List.AddRange does.
+        /// </summary>
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (T item in items)
+            {
+                list.Add(item);
+            }
+        }
     }
 }

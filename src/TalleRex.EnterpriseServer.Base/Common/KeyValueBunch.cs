@@ -6,4 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.Common;
 public class KeyValueBunch
 {
     public Dictionary<string, string> Settings { get; set; } = new();
+
+    /// <summary>The values as [name, value] pairs.</summary>
+    public string[][] KeyValueArray => Settings.Select(s => new[] { s.Key, s.Value }).ToArray();
 }

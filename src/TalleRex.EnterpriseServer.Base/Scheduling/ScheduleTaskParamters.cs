@@ -63,4 +63,11 @@ public static class ScheduleTaskParamters
     {
         public const string ScheduleTaskId = "SCHEDULE_TASK_REAPPLY_GLOBAL_SPAM_FILTERING_POLICY";
     }
+
+    /// <summary>The web policy's URL rewrite rules (as JSON) applied to every website.</summary>
+    public static class CommonUrlRewriteForAllWebsitesTask
+    {
+        public const string TaskId = "SCHEDULE_TASK_URL_REWRITE_FOR_ALL_WEBSITES";
+        public const string RulesJson = "RULES_JSON";
+    }
 }

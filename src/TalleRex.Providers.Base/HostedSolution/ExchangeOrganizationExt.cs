@@ -1,8 +1,10 @@
 namespace TalleRex.Providers.Base.HostedSolution;
 
 /// <summary>
-/// Extended data of an Exchange organization; callers pass it through without reading members.
+/// An Exchange organization as the organization pickers list it: its item id and name.
 /// </summary>
 public class ExchangeOrganizationExt
 {
+    public int ItemId { get; set; }
+    public string OrganizationName { get; set; }
 }

@@ -215,7 +215,7 @@ public class RdsController : ControllerBaseExt, IRdsController
         // When no filter column is given, the filter defaults to FqdName.
         var filterColumn = string.IsNullOrEmpty(filter.FilterColumn) ? nameof(RdsServerUi.FqdName) : filter.FilterColumn;
 
-        var serversPaged = await Proxies.RDS.GetOrganizationRdsServersPagedAsync(filter.OrgItemId, filterValue: filter.FilterValue, sortColumn: filter.OrderBy, startRow: filter.StartRow(), maximumRows: filter.PageSize, filterColumn: filterColumn);
+        var serversPaged = await Proxies.RDS.GetOrganizationRdsServersPagedAsync(filter.OrgItemId, collectionId: null, filterValue: filter.FilterValue, sortColumn: filter.OrderBy, startRow: filter.StartRow(), maximumRows: filter.PageSize, filterColumn: filterColumn);
 
         var dataUi = WebMapper.ToArray<RdsServer, RdsServerUi>(serversPaged.Servers, WebMapper.ToRdsServerUi);
 

@@ -10,7 +10,6 @@ using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
-using TalleRex.EnterpriseServer.Base.Domains;
 using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
