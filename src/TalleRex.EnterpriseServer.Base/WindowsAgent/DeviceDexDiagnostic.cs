@@ -1,0 +1,27 @@
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+
+/// <summary>
+/// A device row of the DEX dashboard: the device, its organization and location, its DEX score and band,
+/// and its top issue (TopIssueFactor is the bit of the reason).
+/// </summary>
+public class DeviceDexDiagnostic
+{
+    public int DeviceId { get; set; }
+    public Guid Guid { get; set; }
+    public string Name { get; set; }
+    public bool Online { get; set; }
+    public string OrganizationName { get; set; }
+    public int OrgItemId { get; set; }
+    public string LocationName { get; set; }
+    public string CurrentUser { get; set; }
+    public string OsCaption { get; set; }
+    public int? DexScoreOverall { get; set; }
+    public DexBand? DexBand { get; set; }
+    public short? TopIssueFactor { get; set; }
+    public string TopIssueText { get; set; }
+    public DexRollupIssue? RollupIssue { get; set; }
+    public string ScreenConnectId { get; set; }
+    public bool ScreenConnectIntegration { get; set; }
+}
