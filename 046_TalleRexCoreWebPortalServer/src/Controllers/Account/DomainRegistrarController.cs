@@ -64,6 +64,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 
             for (var i = 0; i < ecProductTopLevelDomains.Length; i++)
             {
+                domains[i] = new PolicyTopLevelDomainInfo();
                 domains[i].Id = ecProductTopLevelDomains[i].Id;
                 domains[i].ProductId = ecProductTopLevelDomains[i].ProductId;
                 domains[i].Flag = ecProductTopLevelDomains[i].Flag;
