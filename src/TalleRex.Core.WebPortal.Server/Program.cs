@@ -43,6 +43,13 @@ public class Program
 			.Where(type => typeof(IScopedService).IsAssignableFrom(type) && !type.IsInterface)
 			.ToList()
 			.ForEach(type => builder.Services.AddScoped(type));
+		// Controllers and services that take another controller (CheckIn, Rds, WebPolicies, the user-create service)
+		// get it by the controller interface that it implements.
+		typeof(IScopedService).Assembly.GetTypes()
+			.Where(type => typeof(Microsoft.AspNetCore.Mvc.ControllerBase).IsAssignableFrom(type) && !type.IsAbstract)
+			.SelectMany(type => type.GetInterfaces().Where(contract => contract.Name.EndsWith("Controller")).Select(contract => (contract, type)))
+			.ToList()
+			.ForEach(pair => builder.Services.AddScoped(pair.contract, pair.type));
 		builder.Services.AddSingleton<IClock>(SystemClock.Instance);
 		// Page services that call outside APIs (AipPolicyService) take an IHttpClientFactory.
 		builder.Services.AddHttpClient();
