@@ -269,7 +269,25 @@ public class IconsService
         { IconUi.CircleQuestion, "far fa-circle-question" },
         { IconUi.Menu, "fal fa-bars" },
         { IconUi.ArrowRotateRight, "fal fa-arrow-rotate-right" },
-        { IconUi.IpAddress, "fal fa-network-wired" }
+        { IconUi.IpAddress, "fal fa-network-wired" },
+        // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
+        // PlusSolid is Add): pages name both.
+        { IconUi.Trash, "far fa-trash-alt" },
+        { IconUi.BrilalinTrash, "brilalin-trash" },
+        { IconUi.Play, "fa fa-play" },
+        { IconUi.PauseCircle, "fa fa-pause-circle" },
+        { IconUi.FileImport, "far fa-file-import" },
+        { IconUi.Send, "fa fa-send" },
+        { IconUi.RedoLight, "fal fa-redo" },
+        { IconUi.BanSolid, "fas fa-ban" },
+        { IconUi.BrilalinInfoCircle, "brilalin-info-circle" },
+        { IconUi.BrilalinPlus, "brilalin-plus" },
+        { IconUi.BrilalinStarStroke, "brilalin-star-stroke" },
+        { IconUi.BrilalinStar, "brilalin-star" },
+        { IconUi.BrilalinEdit, "brilalin-edit" },
+        { IconUi.UmbrellaBeachSolid, "fas fa-umbrella-beach" },
+        { IconUi.PlusSquareSolid, "fas fa-plus-square" },
+        { IconUi.PlusSolid, "fas fa-plus" }
     };
 
     /// <summary>
