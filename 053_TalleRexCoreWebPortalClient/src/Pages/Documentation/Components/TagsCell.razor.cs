@@ -19,7 +19,7 @@ public class TagsCell : ComponentBase
         // The loader ignores the cancellation token it is given, so a cancelled load still runs
         // the tag request to completion. Count and Total tags are filtered out here and never
         // reach the tag list.
-        __builder.AddComponentParameter(1, "Loader",
+        __builder.AddComponentParameter(1, "Data",
             (Func<CancellationToken, Task<DocTag[]>>)(_ => SimpleTableDataHelper.Where(this.Doc.GetTags(this.RecordType, this.RecordId), (Func<DocTag, bool>) (o => o.Type != DocTagType.Count && o.Type != DocTagType.Total))));
         __builder.AddComponentParameter(2, "ChildContent",
             (RenderFragment<DocTag[]>)(tags => (__builder2 => {

@@ -385,7 +385,7 @@ public class RetentionPolicyEditor : ComponentBase
         builder.OpenComponent<SimpleColumn<ExchangeOnlineRetentionPolicyTagUi>>(40);
         builder.AddComponentParameter(41, "Title",
             LocalizationHelper.Localize<RetentionPolicyEditor>(this, "TagColumnTitle"));
-        builder.AddComponentParameter(42, "SortBy",
+        builder.AddComponentParameter(42, "For",
             (Expression<Func<ExchangeOnlineRetentionPolicyTagUi, object>>)(x => x.Name));
         builder.AddComponentParameter(43, "Sortable", true);
         builder.AddAttribute(44, "ChildContent", (RenderFragment<ExchangeOnlineRetentionPolicyTagUi>)(tag =>

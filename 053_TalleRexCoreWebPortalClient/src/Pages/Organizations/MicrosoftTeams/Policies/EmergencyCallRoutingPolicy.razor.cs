@@ -449,7 +449,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Poli
 		{
 			builder.OpenComponent<CheckBoxFor<bool>>(sequence);
 			builder.AddAttribute(sequence + 1, "For", field);
-			builder.AddAttribute(sequence + 2, "OnChange", EventCallback.Factory.Create<bool>(this, this.HandleOnChange));
+			builder.AddAttribute(sequence + 2, "OnChanged", EventCallback.Factory.Create<bool>(this, this.HandleOnChange));
 			builder.AddAttribute(sequence + 3, "Disabled", this.Disabled);
 			builder.AddAttribute(sequence + 4, "Value", value);
 			builder.AddAttribute(sequence + 5, "ValueChanged", EventCallback.Factory.Create(this, setValue));

@@ -303,7 +303,7 @@ public class OnlineVoiceRoutingPolicy : ComponentBase
     {
         builder.OpenComponent<CheckBoxFor<bool>>(5);
         builder.AddComponentParameter(6, "For", (Expression<Func<bool>>)(() => Model.UseDefault));
-        builder.AddComponentParameter(7, "OnChange", EventCallback.Factory.Create<bool>(this, HandleOnChange));
+        builder.AddComponentParameter(7, "OnChanged", EventCallback.Factory.Create<bool>(this, HandleOnChange));
         builder.AddComponentParameter(8, "Disabled", Disabled);
         builder.AddComponentParameter(9, "Value", Model.UseDefault);
         builder.AddComponentParameter(10, "ValueChanged",

@@ -44,7 +44,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Poli
         {
             builder.OpenComponent<CheckBoxFor<bool>>(5);
             builder.AddComponentParameter(6, "For", (Expression<Func<bool>>)(() => Model.UseDefault));
-            builder.AddComponentParameter(7, "OnChange", EventCallback.Factory.Create<bool>(this, HandleOnChange));
+            builder.AddComponentParameter(7, "OnChanged", EventCallback.Factory.Create<bool>(this, HandleOnChange));
             builder.AddComponentParameter(8, "Disabled", Disabled);
             builder.AddComponentParameter(9, "Value", Model.UseDefault);
             // This setter writes straight into the parent's model object, so the parent sees the
@@ -58,7 +58,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Poli
             {
                 builder.OpenComponent<CheckBoxFor<bool>>(11);
                 builder.AddComponentParameter(12, "For", (Expression<Func<bool>>)(() => Model.AllowPreview));
-                builder.AddComponentParameter(13, "OnChange", EventCallback.Factory.Create<bool>(this, HandleOnChange));
+                builder.AddComponentParameter(13, "OnChanged", EventCallback.Factory.Create<bool>(this, HandleOnChange));
                 builder.AddComponentParameter(14, "Disabled", Disabled);
                 builder.AddComponentParameter(15, "Value", Model.AllowPreview);
                 builder.AddComponentParameter(16, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.AllowPreview = value));

@@ -310,9 +310,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
             AddEditorFor(builder, 37, () => _folder.FsrmQuotaType, editor =>
             {
                 editor.OpenComponent<Radio<FolderQuotaType>>(40);
-                editor.AddComponentParameter(41, "Options", _folderQuoteTypes);
-                editor.AddComponentParameter(42, "Value", _folder.FsrmQuotaType);
-                editor.AddComponentParameter(43, "ValueChanged",
+                editor.AddComponentParameter(41, "Items", _folderQuoteTypes);
+                editor.AddComponentParameter(42, "SelectedItem", _folder.FsrmQuotaType);
+                editor.AddComponentParameter(43, "SelectedItemChanged",
                     EventCallback.Factory.Create<FolderQuotaType>(this, value => _folder.FsrmQuotaType = value));
                 editor.CloseComponent();
             });
@@ -417,8 +417,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
         {
             builder.OpenComponent<CheckBoxWithValidatorFor<bool>>(sequence);
             builder.AddComponentParameter(sequence + 1, "For", field);
-            builder.AddComponentParameter(sequence + 2, "Value", value);
-            builder.AddComponentParameter(sequence + 3, "ValueChanged", EventCallback.Factory.Create<bool>(this, valueChanged));
+            builder.AddComponentParameter(sequence + 2, "Checked", value);
+            builder.AddComponentParameter(sequence + 3, "CheckedChanged", EventCallback.Factory.Create<bool>(this, valueChanged));
             builder.CloseComponent();
         }
     }

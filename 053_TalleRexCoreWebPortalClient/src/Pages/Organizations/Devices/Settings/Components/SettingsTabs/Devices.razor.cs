@@ -110,7 +110,7 @@ public class Devices : ComponentBase
         builder.AddAttribute(3, "Columns", (RenderFragment)(columns =>
         {
             columns.OpenComponent<SimpleColumn<SettingsPageDeviceRow>>(4);
-            columns.AddComponentParameter(5, "Property", (Expression<Func<SettingsPageDeviceRow, object>>)(x => x.Name));
+            columns.AddComponentParameter(5, "For", (Expression<Func<SettingsPageDeviceRow, object>>)(x => x.Name));
             columns.AddComponentParameter(6, "Sortable", true);
             columns.AddComponentParameter(7, "Filterable", true);
             // The Name cell renders as a link to the device details page rather than plain text.
@@ -124,7 +124,7 @@ public class Devices : ComponentBase
             columns.CloseComponent();
 
             columns.OpenComponent<SimpleColumn<SettingsPageDeviceRow>>(13);
-            columns.AddComponentParameter(14, "Property", (Expression<Func<SettingsPageDeviceRow, object>>)(x => x.ConnectStatus));
+            columns.AddComponentParameter(14, "For", (Expression<Func<SettingsPageDeviceRow, object>>)(x => x.ConnectStatus));
             columns.AddComponentParameter(15, "Sortable", true);
             columns.AddComponentParameter(16, "Filterable", true);
             columns.AddComponentParameter(17, "Template", (RenderFragment<SettingsPageDeviceRow>)(context => cell =>

@@ -628,7 +628,7 @@ public class IntuneSettings : IntuneSettingsBase
             __builder.AddAttribute(7, "Columns", (RenderFragment)(__builder2 =>
             {
                 __builder2.OpenComponent<SimpleColumn<ISetting>>(8);
-                __builder2.AddComponentParameter(9, "PropExpr", (Expression<Func<ISetting, object>>)(x => x.Key));
+                __builder2.AddComponentParameter(9, "For", (Expression<Func<ISetting, object>>)(x => x.Key));
                 __builder2.AddAttribute(10, "ChildContent", (RenderFragment<ISetting>)(context => __builder3 =>
                 {
                     __builder3.AddContent(11, LocalizationHelper.Localize<IntuneSettings>(this, context.Key));
@@ -636,7 +636,7 @@ public class IntuneSettings : IntuneSettingsBase
                 __builder2.CloseComponent();
 
                 __builder2.OpenComponent<SimpleColumn<ISetting>>(12);
-                __builder2.AddComponentParameter(13, "Header", LocalizationHelper.Localize<IntuneSettings>(this, "Enabled"));
+                __builder2.AddComponentParameter(13, "Title", LocalizationHelper.Localize<IntuneSettings>(this, "Enabled"));
                 __builder2.AddAttribute(14, "ChildContent", (RenderFragment<ISetting>)(context => __builder3 =>
                 {
                     if (context is Setting<bool> setting)
@@ -656,7 +656,7 @@ public class IntuneSettings : IntuneSettingsBase
                 __builder2.CloseComponent();
 
                 __builder2.OpenComponent<SimpleColumn<ISetting>>(20);
-                __builder2.AddComponentParameter(21, "PropExpr", (Expression<Func<ISetting, object>>)(x => x.AllowUserControl));
+                __builder2.AddComponentParameter(21, "For", (Expression<Func<ISetting, object>>)(x => x.AllowUserControl));
                 __builder2.AddComponentParameter(22, "Visible", IsTopLevelPolicy);
                 __builder2.AddAttribute(23, "ChildContent", (RenderFragment<ISetting>)(context => __builder3 =>
                 {

@@ -61,7 +61,7 @@ public class SecurityHardening : ComponentBase
         builder.AddAttribute(6, "Columns", (RenderFragment)(columns =>
         {
             columns.OpenComponent<SimpleColumn<ISetting>>(7);
-            columns.AddComponentParameter(8, "Property", (Expression<Func<ISetting, object>>)(x => x.Key));
+            columns.AddComponentParameter(8, "For", (Expression<Func<ISetting, object>>)(x => x.Key));
             columns.AddComponentParameter(9, "ChildContent", (RenderFragment<ISetting>)(context => content =>
             {
                 content.AddContent(10, this.Localize(context.Key));
@@ -116,7 +116,7 @@ public class SecurityHardening : ComponentBase
             columns.AddMarkupContent(29, "\r\n                ");
 
             columns.OpenComponent<SimpleColumn<ISetting>>(30);
-            columns.AddComponentParameter(31, "Property", (Expression<Func<ISetting, object>>)(x => x.AllowUserControl));
+            columns.AddComponentParameter(31, "For", (Expression<Func<ISetting, object>>)(x => x.AllowUserControl));
             // The override column only makes sense on top-level policies, where lower levels
             // inherit from it.
             columns.AddComponentParameter(32, "Visible", IsTopLevelPolicy);

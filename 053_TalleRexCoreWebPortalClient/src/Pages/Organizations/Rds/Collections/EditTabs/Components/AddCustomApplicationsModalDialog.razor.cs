@@ -192,7 +192,7 @@ public class AddCustomApplicationsModalDialog : ComponentBase
     private static void AddColumn(RenderTreeBuilder builder, int sequence, Expression<Func<ChocoApplicationUi, object>> property)
     {
         builder.OpenComponent<SimpleColumn<ChocoApplicationUi>>(sequence);
-        builder.AddComponentParameter(sequence + 1, "Property", property);
+        builder.AddComponentParameter(sequence + 1, "For", property);
         builder.AddComponentParameter(sequence + 2, "Sortable", true);
         builder.AddComponentParameter(sequence + 3, "Searchable", true);
         builder.CloseComponent();

@@ -58,8 +58,7 @@ public class Recommendations : ComponentBase
     private static void AddColumn(RenderTreeBuilder builder, int sequence, Expression<Func<DeviceDefenderRecommendationUi, object>> property, bool sortable, bool? filterable = null)
     {
         builder.OpenComponent<SimpleColumn<DeviceDefenderRecommendationUi>>(sequence);
-        builder.AddComponentParameter(sequence + 1, "Item", null);
-        builder.AddComponentParameter(sequence + 2, "Property", property);
+        builder.AddComponentParameter(sequence + 2, "For", property);
         builder.AddComponentParameter(sequence + 3, "Sortable", sortable);
         // When filterable is null, Filterable is not set at all, so the column keeps its own
         // default rather than false.
