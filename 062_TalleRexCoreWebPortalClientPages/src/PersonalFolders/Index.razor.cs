@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.MessageBox;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
-using TalleRex.Core.WebPortal.Components.UiStates;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Shared.Consts;
@@ -91,14 +90,14 @@ public partial class Index
     }
 
     /// <summary>
-    /// The edit link targets the personal folder control, with OrgItemId passed as spaceId and the
+    /// The edit link targets the personal folder control, with OrgItemId passed as orgItemId and the
     /// row's account id in the query.
     /// </summary>
     private string BuildEditUrl(int accountId) => UrlInfo.BuildUrl(
             control: Control.SpaceExchangeServer_UserPersonalFolder,
             packageId: PackageId,
-            spaceId: OrgItemId,
-            qrs: new QueryParams
+            orgItemId: OrgItemId,
+            queryParams: new QueryParams
             {
                 { QueryParam.SpaceExchangeServer_All_AccountId, accountId.ToString() },
             });

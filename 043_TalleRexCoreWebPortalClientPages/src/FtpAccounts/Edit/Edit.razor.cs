@@ -536,7 +536,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FtpAccounts.Edit
 
             builder.OpenComponent<EditorWithLabelFor<string>>(65);
             builder.AddComponentParameter(66, "For", (Expression<Func<string>>)(() => editorModel.Name));
-            builder.AddComponentParameter(67, "Id", "ftp-account-name");
+            builder.AddComponentParameter(67, "ForAttr", "ftp-account-name");
             builder.AddComponentParameter(68, "ChildContent", (RenderFragment)(editor =>
             {
                 editor.OpenComponent<UsernameInput>(69);

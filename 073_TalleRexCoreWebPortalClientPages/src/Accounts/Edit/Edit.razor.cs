@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Mail.Accounts;
 using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Server;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Dto.Users;
@@ -148,7 +149,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Accounts.Edit
                 PackageContextUi packageContext = await PackageController.GetPackageContext(PackageId);
 
                 // Check if the mailbox security feature is available in the package
-                _isSecurityVisible = packageContext.Groups.Contains(ResourceGroupsUi.Filters);
+                _isSecurityVisible = packageContext.Groups.Contains(ResourceGroupsUi.EmailSecurity);
 
                 // Check the disable size editing quota
                 QuotaValueInfoUi? quotaValueInfo = await PackageQuotasController.GetQuota(PackageId, QuotaUi.Mail_DisableSizeEditing);
@@ -223,7 +224,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Accounts.Edit
                 string pakageServiceProviderEditorName = typeof(Edit).Namespace + ".Components";
 
                 // Find the pakage service provider
-                PackageServiceProviderUi? packageServiceProvider = await PackageController.GetPackageServiceProvider(PackageId, ResourceGroupsUi.Mail);
+                ProviderInfoUi? packageServiceProvider = await PackageController.GetPackageServiceProvider(PackageId, ResourceGroupsUi.Mail);
                 string? pakageServiceProviderControlName = packageServiceProvider?.EditorControl;
                 string controlName = $"{pakageServiceProviderEditorName}.{pakageServiceProviderControlName}";
                 Type? pakageServiceProviderControlType = Type.GetType(controlName);

@@ -105,11 +105,10 @@ public class HomeFolder : ComponentBase
         if (_isWebRedirectionEnabled)
         {
             builder.OpenComponent<Radio<HomeFolderSettings>>(2);
-            builder.AddComponentParameter(3, "Name", "website-home-folder-location");
-            builder.AddComponentParameter(4, "Options", _websiteLocationRadio);
+            builder.AddComponentParameter(4, "Items", _websiteLocationRadio);
             builder.AddComponentParameter(5, "Inline", true);
-            builder.AddComponentParameter(6, "Value", _selectedSettings);
-            builder.AddComponentParameter(7, "ValueChanged",
+            builder.AddComponentParameter(6, "SelectedItem", _selectedSettings);
+            builder.AddComponentParameter(7, "SelectedItemChanged",
                 EventCallback.Factory.Create<HomeFolderSettings>(this, value => _selectedSettings = value));
             builder.CloseComponent();
         }
@@ -291,7 +290,7 @@ public class HomeFolder : ComponentBase
         // own default.
         if (readOnly.HasValue)
         {
-            builder.AddComponentParameter(2, "ReadOnly", readOnly.Value);
+            builder.AddComponentParameter(2, "Disabled", readOnly.Value);
         }
         builder.AddComponentParameter(3, "Checked", value);
         builder.AddComponentParameter(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, setValue));
