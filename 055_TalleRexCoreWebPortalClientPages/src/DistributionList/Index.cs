@@ -169,7 +169,7 @@ public class Index : ComponentBase
         builder.AddComponentParameter(73, "Width", (int?)13);
         builder.AddComponentParameter(74, "WidthUnit", SizeUnit.Percent);
         builder.AddComponentParameter(75, "Title", LocalizationHelper.Localize<Index>(this, "Actions"));
-        builder.AddComponentParameter(76, "CssClass", "text-right");
+        builder.AddComponentParameter(76, "Class", "text-right");
         builder.AddAttribute(77, "ChildContent", (RenderFragment<EODistributionGroupRow>)BuildActionsCell);
         builder.CloseComponent();
     }

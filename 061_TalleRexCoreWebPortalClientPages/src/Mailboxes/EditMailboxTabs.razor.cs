@@ -96,8 +96,8 @@ public class EditMailboxTabs : ComponentBase
       {
         items.OpenComponent<Tab<EditTabs>>(8);
         items.AddComponentParameter(9, "Id", item);
-        items.AddComponentParameter(10, "Class", item == EditTabs.UserGeneral ? "nav-item ml-auto" : "nav-item");
-        items.AddComponentParameter(11, "Href", GetTabPage(item));
+        items.AddComponentParameter(10, "NavItemClass", item == EditTabs.UserGeneral ? "nav-item ml-auto" : "nav-item");
+        items.AddComponentParameter(11, "NavigateUrl", GetTabPage(item));
         items.AddComponentParameter(12, "ChildContent", (RenderFragment)(tabContent =>
         {
           tabContent.AddContent(13, LocalizationHelper.Localize<EditTabs>(item));

@@ -743,8 +743,8 @@ public class ActionsSection : ComponentBase
     {
         content.OpenComponent<Dropdown<string>>(0);
         content.AddComponentParameter(1, "Items", items);
-        content.AddComponentParameter(2, "Value", getValue());
-        content.AddComponentParameter(3, "ValueChanged", EventCallback.Factory.Create(this, setValue));
+        content.AddComponentParameter(2, "SelectedKey", getValue());
+        content.AddComponentParameter(3, "SelectedKeyChanged", EventCallback.Factory.Create(this, setValue));
         content.CloseComponent();
     };
 

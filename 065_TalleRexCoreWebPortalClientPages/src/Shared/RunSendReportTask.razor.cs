@@ -280,7 +280,6 @@ public class RunSendReportTask : ComponentBase
                 AddEditorWithLabelFor(builder, 162, () => Model!.WeekDays, editor =>
                 {
                     editor.OpenComponent<CheckBoxEnum<ScheduleWeekDaysUi>>(165);
-                    editor.AddComponentParameter(166, "Class", "send-report-weekday");
                     editor.AddComponentParameter(167, "Value", Model!.WeekDays);
                     editor.AddComponentParameter(168, "ValueChanged",
                         EventCallback.Factory.Create<ScheduleWeekDaysUi>(this, value => Model!.WeekDays = value));

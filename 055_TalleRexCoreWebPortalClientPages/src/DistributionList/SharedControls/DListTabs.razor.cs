@@ -32,7 +32,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
             {
                 builder.OpenComponent<Tab<DistributionListViewTab>>(0);
                 builder.AddComponentParameter(1, "TabId", item.Item1);
-                builder.AddComponentParameter(2, "Href", BuildUrl(item.Item1, item.Item2, item.Item3, item.Item4));
+                builder.AddComponentParameter(2, "NavigateUrl", BuildUrl(item.Item1, item.Item2, item.Item3, item.Item4));
                 builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(content =>
                 {
                     content.AddContent(4, LocalizationHelper.Localize(item.Item1));

@@ -128,11 +128,10 @@ public class General : EditBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "Identity", Identity);
-        builder.AddComponentParameter(4, "IsDynamic", true);
-        builder.AddComponentParameter(5, "ActiveTab", EditTabs.General);
+        builder.AddComponentParameter(5, "CurrentTab", EditTabs.General);
         builder.AddComponentParameter(6, "Model", _model);
         builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-        builder.AddComponentParameter(8, "BeforeSubmit", EventCallback.Factory.Create(this, PopulateModel));
+        builder.AddComponentParameter(8, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
         builder.AddComponentParameter(9, "ChildContent", (RenderFragment)(content =>
         {
             // While loading, only a spinner is rendered, so the member and rules sections are not

@@ -107,10 +107,10 @@ public class GroupDelegation : EditBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "Identity", Identity);
-        builder.AddComponentParameter(4, "ActiveTab", EditTabs.GroupDelegation);
+        builder.AddComponentParameter(4, "CurrentTab", EditTabs.GroupDelegation);
         builder.AddComponentParameter(5, "Model", _model);
         builder.AddComponentParameter(6, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-        builder.AddComponentParameter(7, "BeforeSubmit", EventCallback.Factory.Create(this, PopulateModel));
+        builder.AddComponentParameter(7, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
         builder.AddComponentParameter(8, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenComponent<EditorWithLabelFor<EOAccount[]>>(9);

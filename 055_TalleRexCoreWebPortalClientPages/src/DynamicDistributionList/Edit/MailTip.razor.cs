@@ -66,8 +66,7 @@ public class MailTip : EditBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "Identity", Identity);
-        builder.AddComponentParameter(4, "IsDynamic", true);
-        builder.AddComponentParameter(5, "ActiveTab", EditTabs.MailTip);
+        builder.AddComponentParameter(5, "CurrentTab", EditTabs.MailTip);
         builder.AddComponentParameter(6, "Model", _model);
         builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
         // Unlike the other tabs, no spinner is shown while loading, so the content renders against

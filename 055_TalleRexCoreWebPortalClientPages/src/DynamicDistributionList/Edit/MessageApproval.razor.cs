@@ -102,10 +102,10 @@ public class MessageApproval : EditBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "Identity", Identity);
-        builder.AddComponentParameter(4, "ActiveTab", EditTabs.MessageApproval);
+        builder.AddComponentParameter(4, "CurrentTab", EditTabs.MessageApproval);
         builder.AddComponentParameter(5, "Model", _model);
         builder.AddComponentParameter(6, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-        builder.AddComponentParameter(7, "OnBeforeSubmit", EventCallback.Factory.Create(this, PopulateModel));
+        builder.AddComponentParameter(7, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
         builder.AddComponentParameter(8, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenComponent<CollapsedPanel>(9);

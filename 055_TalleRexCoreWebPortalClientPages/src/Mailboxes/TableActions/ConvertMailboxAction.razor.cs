@@ -112,8 +112,8 @@ public class ConvertMailboxAction : ComponentBase
         builder.OpenComponent<Radio<Dto.Organizations.Organization.ExchangeAccountType>>(0);
         builder.AddComponentParameter(1, "Items", _mailboxTypesRadio);
         builder.AddComponentParameter(2, "Disabled", false);
-        builder.AddComponentParameter(3, "Value", _selectedAccountType);
-        builder.AddComponentParameter(4, "ValueChanged",
+        builder.AddComponentParameter(3, "SelectedItem", _selectedAccountType);
+        builder.AddComponentParameter(4, "SelectedItemChanged",
             EventCallback.Factory.Create<Dto.Organizations.Organization.ExchangeAccountType>(this, value => _selectedAccountType = value));
         builder.CloseComponent();
 

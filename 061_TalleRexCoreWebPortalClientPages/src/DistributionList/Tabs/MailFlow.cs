@@ -125,12 +125,12 @@ public class MailFlow : EditDistributionListBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "DistributionListId", DistributionListId);
-        builder.AddComponentParameter(4, "Tab", EditTabs.MailFlow);
+        builder.AddComponentParameter(4, "CurrentTab", EditTabs.MailFlow);
         builder.AddComponentParameter(5, "Model", _model);
         builder.AddComponentParameter(6, "IsLoading", IsLoading);
         builder.AddComponentParameter(7, "LoadFailed", LoadFailed);
-        builder.AddComponentParameter(8, "SubmitChanges", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-        builder.AddComponentParameter(9, "PopulateModel", EventCallback.Factory.Create(this, PopulateModel));
+        builder.AddComponentParameter(8, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
+        builder.AddComponentParameter(9, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
         builder.AddComponentParameter(10, "ChildContent", new RenderFragment(BuildContent));
         builder.CloseComponent();
     }

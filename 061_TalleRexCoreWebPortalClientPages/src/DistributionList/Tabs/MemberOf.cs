@@ -93,12 +93,12 @@ public class MemberOf : EditDistributionListBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "DistributionListId", DistributionListId);
-        builder.AddComponentParameter(4, "PopulateModel", EventCallback.Factory.Create(this, PopulateModel));
-        builder.AddComponentParameter(5, "Tab", EditTabs.MemberOf);
+        builder.AddComponentParameter(4, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
+        builder.AddComponentParameter(5, "CurrentTab", EditTabs.MemberOf);
         builder.AddComponentParameter(6, "Model", _model);
         builder.AddComponentParameter(7, "IsLoading", IsLoading);
         builder.AddComponentParameter(8, "LoadFailed", LoadFailed);
-        builder.AddComponentParameter(9, "SubmitChanges", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
+        builder.AddComponentParameter(9, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
         builder.AddComponentParameter(10, "ChildContent", new RenderFragment(BuildContent));
         builder.CloseComponent();
     }

@@ -90,11 +90,11 @@ public class Permissions : EditDistributionListBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "DistributionListId", (int?)DistributionListId);
-        builder.AddComponentParameter(4, "Tab", EditTabs.Permissions);
+        builder.AddComponentParameter(4, "CurrentTab", EditTabs.Permissions);
         builder.AddComponentParameter(5, "Model", _model);
         builder.AddComponentParameter(6, "IsLoading", IsLoading);
         builder.AddComponentParameter(7, "LoadFailed", LoadFailed);
-        builder.AddComponentParameter(8, "OnSubmit",
+        builder.AddComponentParameter(8, "OnValidSubmit",
             EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
         builder.AddComponentParameter(9, "OnPopulateModel",
             EventCallback.Factory.Create(this, PopulateModel));

@@ -147,13 +147,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
                 content.AddComponentParameter(5, "OrgItemId", OrgItemId);
                 content.AddComponentParameter(6, "PackageId", PackageId);
                 content.AddComponentParameter(7, "Identity", Identity);
-                content.AddComponentParameter(8, "IsDynamic", true);
-                content.AddComponentParameter(9, "ActiveTab", EditTabs.General);
+                content.AddComponentParameter(9, "CurrentTab", EditTabs.General);
                 content.AddComponentParameter(10, "Model", _model);
                 content.AddComponentParameter(11, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
                 // OnBeforeSubmit copies the section state into the model before OnValidSubmit
                 // sends it.
-                content.AddComponentParameter(12, "OnBeforeSubmit", EventCallback.Factory.Create(this, PopulateModel));
+                content.AddComponentParameter(12, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
                 content.AddComponentParameter(13, "ChildContent", (RenderFragment)BuildForm);
                 content.CloseComponent();
             }));

@@ -111,10 +111,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);
             builder.AddComponentParameter(3, "Identity", Identity);
-            builder.AddComponentParameter(4, "ActiveTab", EditTabs.GroupDelegation);
+            builder.AddComponentParameter(4, "CurrentTab", EditTabs.GroupDelegation);
             builder.AddComponentParameter(5, "Model", _model);
             builder.AddComponentParameter(6, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-            builder.AddComponentParameter(7, "OnBeforeSubmit", EventCallback.Factory.Create(this, PopulateModel));
+            builder.AddComponentParameter(7, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
             builder.AddComponentParameter(8, "ChildContent", (RenderFragment)BuildForm);
             builder.CloseComponent();
         }

@@ -66,8 +66,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);
             builder.AddComponentParameter(3, "Identity", Identity);
-            builder.AddComponentParameter(4, "IsDynamic", true);
-            builder.AddComponentParameter(5, "ActiveTab", EditTabs.MailTip);
+            builder.AddComponentParameter(5, "CurrentTab", EditTabs.MailTip);
             builder.AddComponentParameter(6, "Model", _model);
             builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
             builder.AddComponentParameter(8, "ChildContent", (RenderFragment)BuildForm);

@@ -158,12 +158,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
                     tableGroup.AddAttribute(30, "Columns", (RenderFragment)(columns =>
                     {
                         columns.OpenComponent<SimpleColumn<EOAccount>>(31);
-                        columns.AddComponentParameter(32, "Item", (EOAccount?)null);
                         columns.AddComponentParameter(33, "Field", (Expression<Func<EOAccount, object>>)(x => x.DisplayName));
                         columns.CloseComponent();
 
                         columns.OpenComponent<SimpleColumn<EOAccount>>(34);
-                        columns.AddComponentParameter(35, "Item", (EOAccount?)null);
                         columns.AddComponentParameter(36, "Field", (Expression<Func<EOAccount, object>>)(x => x.PrimaryEmailAddress));
                         columns.CloseComponent();
                     }));

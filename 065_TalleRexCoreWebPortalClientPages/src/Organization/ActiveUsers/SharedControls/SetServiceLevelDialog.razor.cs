@@ -43,8 +43,8 @@ public class SetServiceLevelDialog : ComponentBase
             content.AddAttribute(16, "id", "serviceLevel");
             content.OpenComponent<Dropdown<object>>(17);
             content.AddComponentParameter(18, "Items", ServiceLevels.ToDropDownItems());
-            content.AddComponentParameter(19, "Value", SelectedServiceLevelKey);
-            content.AddComponentParameter(20, "ValueChanged", EventCallback.Factory.Create<object>(this, value => { SelectedServiceLevelKey = value; }));
+            content.AddComponentParameter(19, "SelectedKey", SelectedServiceLevelKey);
+            content.AddComponentParameter(20, "SelectedKeyChanged", EventCallback.Factory.Create<object>(this, value => { SelectedServiceLevelKey = value; }));
             content.CloseComponent();
             content.CloseElement();
             content.CloseElement();

@@ -84,9 +84,9 @@ public class UserVerificationDialog : ComponentBase
                     __builder4.OpenComponent<Radio<UserRequestType>>(19);
                     __builder4.AddComponentParameter(20, "Items", RequestTypes);
                     __builder4.AddComponentParameter(21, "Inline", false);
-                    __builder4.AddComponentParameter(22, "CssClass", "my-2");
-                    __builder4.AddComponentParameter(23, "Value", Model.RequestType);
-                    __builder4.AddComponentParameter(24, "ValueChanged", EventCallback.Factory.Create<UserRequestType>(this, value => Model.RequestType = value));
+                    __builder4.AddComponentParameter(22, "Class", "my-2");
+                    __builder4.AddComponentParameter(23, "SelectedItem", Model.RequestType);
+                    __builder4.AddComponentParameter(24, "SelectedItemChanged", EventCallback.Factory.Create<UserRequestType>(this, value => Model.RequestType = value));
                     __builder4.CloseComponent();
                 }));
                 __builder3.CloseComponent();
