@@ -140,6 +140,7 @@ public class Index : ComponentBase
 		builder.AddComponentParameter(5, "Title", this.Localize("Title"));
 		builder.AddComponentParameter(6, "IconClass", IconsHelper.Class(Control.StorageSpaces_Index.Icon));
 		builder.AddComponentParameter(7, "PagedData", new Func<SimpleTablePagedFilter, Task<SimpleTablePagedData<StorageSpaceUi>>>(LoadPagedData));
+		builder.AddComponentParameter(9, "DefaultOrderBy", nameof(StorageSpaceUi.Name));
 		builder.AddAttribute(8, "ActionsBar", (RenderFragment)RenderActionsBar);
 		builder.AddAttribute(16, "Columns", (RenderFragment)RenderColumns);
 		// Captures the rendered table so DeleteItem can reload it; _table stays null until the
@@ -171,7 +172,6 @@ public class Index : ComponentBase
 		builder.OpenComponent<SimpleColumn<StorageSpaceUi>>(17);
 		builder.AddComponentParameter(18, "Field", (Expression<Func<StorageSpaceUi, object>>)(x => x.Name));
 		builder.AddComponentParameter(19, "Sortable", true);
-		builder.AddComponentParameter(20, "DefaultSort", true);
 		// The name cell is a link to the edit page for that row's id.
 		builder.AddAttribute(21, "ChildContent", (RenderFragment<StorageSpaceUi>)(item => content =>
 		{

@@ -304,8 +304,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
       builder.OpenRegion(sequence);
       builder.OpenComponent<CheckBoxFor<bool>>(0);
       builder.AddComponentParameter(1, "For", field);
-      builder.AddComponentParameter(2, "ContainerClass", "input-group");
-      builder.AddComponentParameter(3, "DisplayLabel", true);
+      builder.AddComponentParameter(2, "Class", "input-group");
+      builder.AddComponentParameter(3, "ShowLabel", true);
       builder.AddComponentParameter(4, "Value", value);
       builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<bool>(this, setValue));
       builder.CloseComponent();

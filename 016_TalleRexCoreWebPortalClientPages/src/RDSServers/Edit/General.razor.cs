@@ -152,13 +152,11 @@ public class General : EditBase, IDisposable
         // The shared edit shell supplies the tabs, the save and cancel buttons and the submit
         // handling; this page only provides the General tab's content as ChildContent.
         builder.OpenComponent<EditRDSServer<RdsServerUi>>(0);
-        builder.AddComponentParameter(1, "IsEdit", true);
-        builder.AddComponentParameter(2, "ActiveTab", EditTabs.General);
+        builder.AddComponentParameter(2, "CurrentTab", EditTabs.General);
         builder.AddComponentParameter(3, "Model", _model);
         builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-        builder.AddComponentParameter(5, "ShowSave", true);
-        builder.AddComponentParameter(6, "ShowCancel", true);
-        builder.AddComponentParameter(7, "ShowTabs", true);
+        builder.AddComponentParameter(5, "ShowSaveButton", true);
+        builder.AddComponentParameter(6, "ShowCancelAndExitButton", true);
         builder.AddComponentParameter(8, "ChildContent", (RenderFragment)BuildContent);
         builder.CloseComponent();
     }

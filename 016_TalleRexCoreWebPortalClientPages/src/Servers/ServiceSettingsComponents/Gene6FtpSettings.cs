@@ -80,11 +80,11 @@ public class Gene6FtpSettings : BaseServiceSettingsComponent.BaseServiceSettings
                 formContent.AddComponentParameter(22, "For", (Expression<Func<string>>)(() => Model.SiteId));
                 formContent.AddComponentParameter(23, "ChildContent", (RenderFragment)(editor =>
                 {
-                    // Only SelectedValue is passed, with no change callback, so picking another
+                    // Only SelectedKey is passed, with no change callback, so picking another
                     // site here does not write back to Model.SiteId.
                     editor.OpenComponent<Dropdown<string>>(24);
                     editor.AddComponentParameter(25, "Items", _sites);
-                    editor.AddComponentParameter(26, "SelectedValue", Model.SiteId);
+                    editor.AddComponentParameter(26, "SelectedKey", Model.SiteId);
                     editor.CloseComponent();
                 }));
                 formContent.CloseComponent();

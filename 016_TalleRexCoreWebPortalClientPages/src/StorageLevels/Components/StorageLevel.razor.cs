@@ -272,9 +272,6 @@ public class StorageLevel : ComponentBase
     private void BuildResourceGroupColumns(RenderTreeBuilder builder)
     {
         builder.OpenComponent<SimpleColumn<ResourceGroup>>(0);
-        // Item is set to null only to fix the column's generic type; each row's item reaches the
-        // cell through the ChildContent argument.
-        builder.AddComponentParameter(1, "Item", (ResourceGroup)null);
         builder.AddComponentParameter(2, "Field", (Expression<Func<ResourceGroup, object>>)(x => x.Id));
         builder.AddComponentParameter(3, "Width", (int?)50);
         builder.AddComponentParameter(4, "ChildContent", (RenderFragment<ResourceGroup>)(resourceGroup => checkBox =>
@@ -289,7 +286,6 @@ public class StorageLevel : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<ResourceGroup>>(5);
-        builder.AddComponentParameter(6, "Item", (ResourceGroup)null);
         builder.AddComponentParameter(7, "Field", (Expression<Func<ResourceGroup, object>>)(x => x.Name));
         builder.AddComponentParameter(8, "Sortable", true);
         builder.CloseComponent();

@@ -233,8 +233,7 @@ public class SettingList : ComponentBase
     private void RenderColumns(RenderTreeBuilder builder)
     {
         builder.OpenComponent<SimpleColumn<AgentModelSettings>>(0);
-        builder.AddAttribute(1, "Item", (AgentModelSettings)null);
-        builder.AddAttribute(2, "Property", (Expression<Func<AgentModelSettings, object>>)(x => x.Name));
+        builder.AddAttribute(2, "For", (Expression<Func<AgentModelSettings, object>>)(x => x.Name));
         builder.AddAttribute(3, "Sortable", true);
         builder.AddAttribute(4, "Filterable", true);
         // The name links to the edit page for that row's id.
@@ -248,8 +247,7 @@ public class SettingList : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<AgentModelSettings>>(6);
-        builder.AddAttribute(7, "Item", (AgentModelSettings)null);
-        builder.AddAttribute(8, "Property", (Expression<Func<AgentModelSettings, object>>)(x => x.IsDefault));
+        builder.AddAttribute(8, "For", (Expression<Func<AgentModelSettings, object>>)(x => x.IsDefault));
         builder.AddAttribute(9, "ChildContent", (RenderFragment<AgentModelSettings>)(context => content =>
         {
             content.OpenComponent<CheckBox>(0);
@@ -262,8 +260,7 @@ public class SettingList : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<AgentModelSettings>>(10);
-        builder.AddAttribute(11, "Item", (AgentModelSettings)null);
-        builder.AddAttribute(12, "Property", (Expression<Func<AgentModelSettings, object>>)(x => x.IsDefaultEmbedding));
+        builder.AddAttribute(12, "For", (Expression<Func<AgentModelSettings, object>>)(x => x.IsDefaultEmbedding));
         builder.AddAttribute(13, "ChildContent", (RenderFragment<AgentModelSettings>)(context => content =>
         {
             content.OpenComponent<CheckBox>(0);
@@ -274,8 +271,7 @@ public class SettingList : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<AgentModelSettings>>(14);
-        builder.AddAttribute(15, "Item", (AgentModelSettings)null);
-        builder.AddAttribute(16, "Property", (Expression<Func<AgentModelSettings, object>>)(x => x.Type));
+        builder.AddAttribute(16, "For", (Expression<Func<AgentModelSettings, object>>)(x => x.Type));
         builder.AddAttribute(17, "Sortable", true);
         builder.AddAttribute(18, "Filterable", true);
         builder.AddAttribute(19, "ChildContent", (RenderFragment<AgentModelSettings>)(context => content =>
@@ -283,7 +279,6 @@ public class SettingList : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<AgentModelSettings>>(20);
-        builder.AddAttribute(21, "Item", (AgentModelSettings)null);
         builder.AddAttribute(22, "Title", LocalizationHelper.Localize<SettingList>(this, "Actions"));
         builder.AddAttribute(23, "ChildContent", (RenderFragment<AgentModelSettings>)(context => content =>
         {

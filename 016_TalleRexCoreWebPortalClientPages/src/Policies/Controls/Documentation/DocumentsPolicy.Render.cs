@@ -46,7 +46,7 @@ public partial class DocumentsPolicy
                 body.OpenComponent<CheckBoxFor<bool>>(10);
                 // The expression identifies the field for validation and labels. Checked passes
                 // the current value to display.
-                body.AddAttribute(11, "CheckedExpression", (Expression<Func<bool>>)(() => Model.DocumentsEnabled));
+                body.AddAttribute(11, "For", (Expression<Func<bool>>)(() => Model.DocumentsEnabled));
                 body.AddAttribute(12, "Checked", Model.DocumentsEnabled);
                 // Edits write straight into Model. Nothing is sent to the server until submit.
                 body.AddAttribute(13, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => Model.DocumentsEnabled = value));
@@ -55,7 +55,7 @@ public partial class DocumentsPolicy
                 // This numbering is separate from the checkbox above because each builder has its
                 // own sequence. Sharing a number across builders does not clash.
                 body.OpenComponent<CheckBoxFor<bool>>(15);
-                body.AddAttribute(16, "CheckedExpression", (Expression<Func<bool>>)(() => Model.HideNewTeamFromAddressLists));
+                body.AddAttribute(16, "For", (Expression<Func<bool>>)(() => Model.HideNewTeamFromAddressLists));
                 body.AddAttribute(17, "Checked", Model.HideNewTeamFromAddressLists);
                 body.AddAttribute(18, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => Model.HideNewTeamFromAddressLists = value));
                 body.CloseComponent();

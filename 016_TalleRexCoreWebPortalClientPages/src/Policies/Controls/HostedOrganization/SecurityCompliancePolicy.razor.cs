@@ -687,11 +687,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
                 editor.AddComponentParameter(1, "Items", UserConsentTypesDictionary);
                 editor.AddComponentParameter(2, "Inline", false);
                 editor.AddComponentParameter(3, "Class", "my-2");
-                editor.AddComponentParameter(4, "ItemTooltips", UserConsentTypesTooltips);
+                editor.AddComponentParameter(4, "Tooltips", UserConsentTypesTooltips);
                 editor.AddComponentParameter(5, "TooltipPlacement", TooltipPlacement.Top);
-                editor.AddComponentParameter(6, "ItemLinks", UserConsentTypesLinks);
-                editor.AddComponentParameter(7, "Value", Model.BaselineUserConsentSettings);
-                editor.AddComponentParameter(8, "ValueChanged",
+                editor.AddComponentParameter(6, "Links", UserConsentTypesLinks);
+                editor.AddComponentParameter(7, "SelectedItem", Model.BaselineUserConsentSettings);
+                editor.AddComponentParameter(8, "SelectedItemChanged",
                     EventCallback.Factory.Create<AuthorizationPolicyUserConsentUi>(this, value => Model.BaselineUserConsentSettings = value));
                 editor.CloseComponent();
             });

@@ -125,8 +125,8 @@ public class DvdLibraryPolicy : ControlBase<DvdLibraryPolicyUi>
         builder.AddComponentParameter(1, "Model", Model);
         builder.AddComponentParameter(2, "IsLoading", IsLoading);
         builder.AddComponentParameter(3, "UserId", UserId);
-        builder.AddComponentParameter(4, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
-        builder.AddComponentParameter(5, "BackUrl", GetBackUrl());
+        builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
+        builder.AddComponentParameter(5, "CustomBackUrl", GetBackUrl());
         builder.AddComponentParameter(6, "ChildContent", (RenderFragment<EditContext>)(context => BuildFormContent));
         builder.CloseComponent();
     }

@@ -52,10 +52,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
             builder.AddComponentParameter(1, "Model", Model);
             builder.AddComponentParameter(2, "IsLoading", IsLoading);
             builder.AddComponentParameter(3, "UserId", UserId);
-            builder.AddComponentParameter(4, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
+            builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
             // Sequence numbers 6 to 19 are shared by this template and EditSection; they must stay
             // fixed and distinct so the diff keeps each panel matched to its earlier render.
-            builder.AddComponentParameter(5, "EditTemplate", (RenderFragment<EditContext>)(context => editBuilder => {
+            builder.AddComponentParameter(5, "ChildContent", (RenderFragment<EditContext>)(context => editBuilder => {
                 editBuilder.AddContent(6, EditSection((Model.CorePortal, "CorePortal")));
                 editBuilder.AddContent(7, EditSection((Model.WebDav, "WebDav")));
                 if (VerifiedId is not null) {

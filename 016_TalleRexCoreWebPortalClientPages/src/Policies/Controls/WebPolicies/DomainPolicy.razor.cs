@@ -114,7 +114,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.WebPol
             builder.AddComponentParameter(1, "Model", Model);
             builder.AddComponentParameter(2, "IsLoading", IsLoading);
             builder.AddComponentParameter(3, "UserId", UserId);
-            builder.AddComponentParameter(4, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
+            builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
             // The EditContext argument is ignored. The panels read and write Model directly rather
             // than going through the context.
             builder.AddComponentParameter(5, "ChildContent", (RenderFragment<EditContext>)(context => RenderPanels));

@@ -123,13 +123,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
                 __builder.AddAttribute(33, "ChildContent", (RenderFragment)(builder =>
                 {
                     builder.OpenComponent<Radio<bool>>(34);
-                    // Enumerable is false, so Items is passed as a key-to-label dictionary with
-                    // bool keys matching Value.
-                    builder.AddComponentParameter(35, "Enumerable", false);
                     builder.AddComponentParameter(36, "Items", GetSyncGroupsMode());
                     builder.AddComponentParameter(37, "Class", "ml-3");
-                    builder.AddComponentParameter(38, "Value", Model.GroupAdMasterSyncMode);
-                    builder.AddComponentParameter(39, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => Model.GroupAdMasterSyncMode = __value));
+                    builder.AddComponentParameter(38, "SelectedItem", Model.GroupAdMasterSyncMode);
+                    builder.AddComponentParameter(39, "SelectedItemChanged", EventCallback.Factory.Create<bool>(this, __value => Model.GroupAdMasterSyncMode = __value));
                     builder.CloseComponent();
                 }));
                 __builder.CloseComponent();
@@ -164,11 +161,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
                 __builder.AddAttribute(58, "ChildContent", (RenderFragment)(builder =>
                 {
                     builder.OpenComponent<Radio<bool>>(59);
-                    builder.AddComponentParameter(60, "Enumerable", false);
                     builder.AddComponentParameter(61, "Items", GetUserSyncPriorities());
                     builder.AddComponentParameter(62, "Class", "ml-3");
-                    builder.AddComponentParameter(63, "Value", Model.AadUserSyncPriority);
-                    builder.AddComponentParameter(64, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => Model.AadUserSyncPriority = __value));
+                    builder.AddComponentParameter(63, "SelectedItem", Model.AadUserSyncPriority);
+                    builder.AddComponentParameter(64, "SelectedItemChanged", EventCallback.Factory.Create<bool>(this, __value => Model.AadUserSyncPriority = __value));
                     builder.CloseComponent();
                 }));
                 __builder.CloseComponent();
