@@ -340,7 +340,7 @@ public abstract class IndexBase : ComponentBase
         RenderFragment<PeerInvitationUi>? template = null)
     {
         builder.OpenComponent<SimpleColumn<PeerInvitationUi>>(sequence);
-        builder.AddComponentParameter(sequence + 1, "PropertyName", propertyName);
+        builder.AddComponentParameter(sequence + 1, "For", propertyName);
         builder.AddComponentParameter(sequence + 2, "Sortable", sortable);
         builder.AddComponentParameter(sequence + 3, "Searchable", searchable);
         if (template is not null)

@@ -121,7 +121,7 @@ public class EmailSecuritySettingsPanel : ComponentBase
             // The checkbox is locked whenever no route is available, and the label then explains
             // why.
             body.AddComponentParameter(14, "Disabled", !_hasEmailSecurityRoutes);
-            body.AddComponentParameter(15, "Label", _hasEmailSecurityRoutes
+            body.AddComponentParameter(15, "Hint", _hasEmailSecurityRoutes
                 ? Loc["EmailSecurityCheckboxDesc"].Value
                 : Loc["EmailSecurityNoRoutes"].Value);
             body.AddComponentParameter(16, "Value", Model.EnableEmailSecurity);
@@ -228,7 +228,7 @@ public class EmailSecuritySettingsPanel : ComponentBase
             body.AddAttribute(62, "class", "da-option");
             body.OpenComponent<CheckBoxFor<bool>>(64);
             body.AddComponentParameter(65, "For", (Expression<Func<bool>>)(() => Model.ExcludeDomainFromDmarcAutoCorrection));
-            body.AddComponentParameter(66, "Label", Loc["ExcludeFromDmarcAutoCorrectionDesc"].Value);
+            body.AddComponentParameter(66, "Hint", Loc["ExcludeFromDmarcAutoCorrectionDesc"].Value);
             body.AddComponentParameter(67, "Value", Model.ExcludeDomainFromDmarcAutoCorrection);
             body.AddComponentParameter(68, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) =>
             {

@@ -118,8 +118,8 @@ public class CloudFilesCheckupReport : ScheduleTaskBase
 			// that call fails, so this line depends on how ToDropdownSelectorItems treats a null
 			// array.
 			content.AddComponentParameter(30, "Items", _organizations.ToDropdownSelectorItems());
-			content.AddComponentParameter(31, "Value", _organizationItemId);
-			content.AddComponentParameter(32, "ValueChanged", EventCallback.Factory.Create<int>(this, value => _organizationItemId = value));
+			content.AddComponentParameter(31, "SelectedValue", _organizationItemId);
+			content.AddComponentParameter(32, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, value => _organizationItemId = value));
 			content.CloseComponent();
 		}));
 		builder.CloseComponent();

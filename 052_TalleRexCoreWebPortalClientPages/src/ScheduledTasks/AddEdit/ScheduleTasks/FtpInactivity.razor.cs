@@ -116,8 +116,8 @@ public class FtpInactivity : ScheduleTaskBase
             // The list is read on every render, so it must be loaded before the first render that
             // reaches this line.
             __builder2.AddComponentParameter(13, "Items", _organizations.ToDropdownSelectorItems());
-            __builder2.AddComponentParameter(14, "Value", _organizationId);
-            __builder2.AddComponentParameter(15, "ValueChanged", EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _organizationId = __value, _organizationId)));
+            __builder2.AddComponentParameter(14, "SelectedValue", _organizationId);
+            __builder2.AddComponentParameter(15, "SelectedValueChanged", EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _organizationId = __value, _organizationId)));
             __builder2.CloseComponent();
         }
         ));

@@ -378,8 +378,8 @@ public class MosO365UserSync : ScheduleTaskBase
             content.OpenComponent<Radio<bool>>(sequence + 4);
             content.AddComponentParameter(sequence + 5, "Inline", false);
             content.AddComponentParameter(sequence + 6, "Items", items);
-            content.AddComponentParameter(sequence + 7, "Value", value);
-            content.AddComponentParameter(sequence + 8, "ValueChanged", EventCallback.Factory.Create(this, setValue));
+            content.AddComponentParameter(sequence + 7, "SelectedItem", value);
+            content.AddComponentParameter(sequence + 8, "SelectedItemChanged", EventCallback.Factory.Create(this, setValue));
             content.CloseComponent();
         }));
         builder.CloseComponent();

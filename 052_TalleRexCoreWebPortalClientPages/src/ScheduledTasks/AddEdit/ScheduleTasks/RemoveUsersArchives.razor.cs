@@ -79,8 +79,8 @@ public class RemoveUsersArchives : ScheduleTaskBase
             // Item 0 is the "All" entry added in GetOrganizations, so an _organizationId of 0
             // means all organizations.
             content.AddComponentParameter(8, "Items", _organizations.ToDropdownSelectorItems());
-            content.AddComponentParameter(9, "Value", _organizationId);
-            content.AddComponentParameter(10, "ValueChanged", EventCallback.Factory.Create<int>(this, value => _organizationId = value));
+            content.AddComponentParameter(9, "SelectedValue", _organizationId);
+            content.AddComponentParameter(10, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, value => _organizationId = value));
             content.CloseComponent();
         }));
         builder.CloseComponent();

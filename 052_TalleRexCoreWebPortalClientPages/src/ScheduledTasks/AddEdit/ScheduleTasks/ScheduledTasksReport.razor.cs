@@ -144,8 +144,8 @@ public class ScheduledTasksReport : ScheduleTaskBase
             __builder2.AddComponentParameter(12, "Class", "styled-as-input");
             // The dropdown needs _organizations to be set by the time the form renders.
             __builder2.AddComponentParameter(13, "Items", _organizations.ToDropdownSelectorItems());
-            __builder2.AddComponentParameter(14, "Value", _organizationId);
-            __builder2.AddComponentParameter(15, "ValueChanged", EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _organizationId = __value, _organizationId)));
+            __builder2.AddComponentParameter(14, "SelectedValue", _organizationId);
+            __builder2.AddComponentParameter(15, "SelectedValueChanged", EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _organizationId = __value, _organizationId)));
             __builder2.CloseComponent();
         }
         ));

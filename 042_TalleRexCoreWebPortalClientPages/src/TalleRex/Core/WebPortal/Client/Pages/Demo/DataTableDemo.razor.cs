@@ -152,9 +152,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Demo
         private void BuildColumns(RenderTreeBuilder builder)
         {
             builder.OpenComponent<CynedexColumn<Person>>(0);
-            builder.AddComponentParameter(1, "Data", "name Template");
-            builder.AddComponentParameter(2, "Title", "Name");
-            builder.AddComponentParameter(3, "Orderable", true);
+            builder.AddComponentParameter(1, "ModelProperty", "name Template");
+            builder.AddComponentParameter(2, "Header", "Name");
+            builder.AddComponentParameter(3, "Sortable", true);
             builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(templateBuilder =>
             {
                 templateBuilder.OpenComponent<CynedexColumnTemplate<Person>>(0);
@@ -165,30 +165,30 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Demo
             builder.CloseComponent();
 
             builder.OpenComponent<CynedexColumn<Person>>(5);
-            builder.AddComponentParameter(6, "Data", "position");
-            builder.AddComponentParameter(7, "Title", "Position");
-            builder.AddComponentParameter(8, "Orderable", true);
+            builder.AddComponentParameter(6, "ModelProperty", "position");
+            builder.AddComponentParameter(7, "Header", "Position");
+            builder.AddComponentParameter(8, "Sortable", true);
             builder.CloseComponent();
 
             builder.OpenComponent<CynedexColumn<Person>>(9);
-            builder.AddComponentParameter(10, "Data", "office");
-            builder.AddComponentParameter(11, "Title", "Office");
-            builder.AddComponentParameter(12, "Orderable", true);
+            builder.AddComponentParameter(10, "ModelProperty", "office");
+            builder.AddComponentParameter(11, "Header", "Office");
+            builder.AddComponentParameter(12, "Sortable", true);
             builder.CloseComponent();
 
             builder.OpenComponent<CynedexColumn<Person>>(13);
-            builder.AddComponentParameter(14, "Data", "salary");
-            builder.AddComponentParameter(15, "Title", "Salary");
-            builder.AddComponentParameter(16, "Orderable", true);
+            builder.AddComponentParameter(14, "ModelProperty", "salary");
+            builder.AddComponentParameter(15, "Header", "Salary");
+            builder.AddComponentParameter(16, "Sortable", true);
             builder.AddComponentParameter(17, "ClassName", "text-right");
             builder.CloseComponent();
 
             builder.OpenComponent<CynedexColumn<Person>>(18);
             // With an empty Data value the column is bound to no field, so it is filled only by
             // its child content and cannot be ordered.
-            builder.AddComponentParameter(19, "Data", "");
+            builder.AddComponentParameter(19, "ModelProperty", "");
             builder.AddComponentParameter(20, "ClassName", "text-right");
-            builder.AddComponentParameter(21, "Orderable", false);
+            builder.AddComponentParameter(21, "Sortable", false);
             builder.AddComponentParameter(22, "ChildContent", (RenderFragment)(iconsBuilder =>
             {
                 AddAsyncIcon(iconsBuilder, 0, GetAppleIcon, AppleIcon);
