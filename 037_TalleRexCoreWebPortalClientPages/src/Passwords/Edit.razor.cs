@@ -83,7 +83,7 @@ public class Edit : ComponentBase, IDisposable
         builder.AddAttribute(4, "HeaderContent", (RenderFragment)(headerBuilder =>
         {
             headerBuilder.OpenComponent<PasswordViewTabs>(5);
-            headerBuilder.AddComponentParameter(6, "ActiveTab", PasswordViewTab.Details);
+            headerBuilder.AddComponentParameter(6, "ActiveTab", PasswordViewTab.General);
             headerBuilder.AddComponentParameter(7, "UserId", UserId);
             headerBuilder.AddComponentParameter(8, "PasswordId", PasswordId);
             headerBuilder.CloseComponent();
@@ -198,7 +198,7 @@ public class Edit : ComponentBase, IDisposable
             return string.Empty;
         }
 
-        await using var spinner = await JsHelper.ShowSpinner(Js, isGoingToReload: false);
+        await using var spinner = await JsHelper.ShowSpinner(Js);
 
         if (!IsCurrentContext(contextVersion) || !_hasAccess)
         {
@@ -216,7 +216,7 @@ public class Edit : ComponentBase, IDisposable
             return string.Empty;
         }
 
-        await using var spinner = await JsHelper.ShowSpinner(Js, isGoingToReload: false);
+        await using var spinner = await JsHelper.ShowSpinner(Js);
 
         if (!IsCurrentContext(contextVersion) || !_hasAccess)
         {

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
-using TalleRex.Core.WebPortal.Client.Shared.IdentityManagement.UserControls;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Microsoft365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365;
