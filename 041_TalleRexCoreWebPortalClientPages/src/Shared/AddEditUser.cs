@@ -350,7 +350,7 @@ public class AddEditUser : ComponentBase
     {
         try
         {
-            var databases = await DatabaseController.GetSqlDatabases(PackageId, ResourceGroup);
+            var databases = await DatabaseController.GetSqlDatabases(PackageId, ResourceGroup, false);
             // Sorting by name gives both database pickers the same order.
             _sqlDatabases = databases.OrderBy(x => x.Name).ToArray();
         }
@@ -537,7 +537,7 @@ public class AddEditUser : ComponentBase
 
     private PasswordPolicyType GetPasswordPolicyType()
     {
-        return IsMsSQLServer() ? PasswordPolicyType.MsSqlServerUser : PasswordPolicyType.MySqlServerUser;
+        return IsMsSQLServer() ? PasswordPolicyType.MsSqlUser : PasswordPolicyType.MySqlUser;
     }
     
     /// <summary>
@@ -586,7 +586,6 @@ public class AddEditUser : ComponentBase
                     IndexControl,
                     _userId,
                     PackageId,
-                    userToken: null,
                     queryParams: IndexQueryParams));
         }
     }
