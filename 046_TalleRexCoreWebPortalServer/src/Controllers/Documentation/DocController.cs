@@ -53,7 +53,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
       if (addGlobalAdminIfAllowed)
       {
         var user = await AuthorizedUser.GetUser();
-        if (user.Role is UserRole.GlobalAdmin)
+        if (user.Role is UserRole.Administrator)
         {
           var globAdmin = await Proxies.Users.GetUserByIdAsync(1);
           
@@ -107,7 +107,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
       int userIdInt = userId ?? (await AuthorizedUser.GetUser()).UserId;
       userId = userIdInt;
 
-      if (type == DocItemType.Image)
+      if (type == DocItemType.Gallery)
       {
         await Proxies.Gallery.DeleteImagesAsync(ids.Select(o => (long)o).ToArray(), userId.Value);
         return;

@@ -99,7 +99,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Voice
             var user = await AuthorizedUser.GetUser();
             // Only a user whose role is exactly SystemAdministrator gets past this check; the
             // permission is not consulted for any other role.
-            var isSysAdmin = user.Role == EnterpriseServer.Base.Users.UserRole.SystemAdministrator;
+            var isSysAdmin = user.Role == EnterpriseServer.Base.Users.UserRole.Administrator;
             // Both conditions must hold, and the && short-circuits, so HasPerm runs only for
             // system administrators. Holding read access on Vo_PS_09_QW is enough; the trailing
             // false is passed through as given.

@@ -40,7 +40,7 @@ public class WebMenuBuilder : MenuBuilderBase, IScopedService
         // The package context is fetched before the peer check, so a peer selection still costs
         // one cached lookup.
         var packageContext = await _packageContextService.GetCachedPackageContext(packageId.Value, true);
-        if (selectedUser.Role == UserRole.Peer)
+        if (selectedUser.IsPeer)
         {
             return result;
         }
