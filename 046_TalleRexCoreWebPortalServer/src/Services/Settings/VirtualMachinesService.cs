@@ -163,7 +163,7 @@ public class VirtualMachinesService : IScopedService
 
                 if (package.UserId != user.UserId)
                 {
-                    var parentPackageContext = await _packageContextService.GetCachedPackageContext(package.ParentPackageId);
+                    var parentPackageContext = await _packageContextService.GetCachedPackageContext(package.ParentPackageId.Value);
 
                     manageAllowed = PackageContextHelper.IsQuotaEnabled(parentPackageContext, "VPS2016.ManagingAllowed");
                 }
