@@ -1136,8 +1136,8 @@ public class Login : ComponentBase, IAsyncDisposable
             builder.AddComponentParameter(218, "Items", _twoFactors);
             builder.AddComponentParameter(219, "Disabled", IsLoading);
             builder.AddComponentParameter(220, "Class", "mb-4");
-            builder.AddComponentParameter(221, "Value", _selectedTwoFactor);
-            builder.AddComponentParameter(222, "ValueChanged", EventCallback.Factory.Create<TwoFactorProviderUi>(this, value => _selectedTwoFactor = value));
+            builder.AddComponentParameter(221, "SelectedItem", _selectedTwoFactor);
+            builder.AddComponentParameter(222, "SelectedItemChanged", EventCallback.Factory.Create<TwoFactorProviderUi>(this, value => _selectedTwoFactor = value));
             builder.CloseComponent();
 
             // Select both switches the method and sends a new code through the resend path.

@@ -85,7 +85,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Address
         {
             builder.OpenComponent<EditorWithLabelFor<string>>(sequence);
             builder.AddComponentParameter(sequence + 1, "For", field);
-            builder.AddComponentParameter(sequence + 2, "Label", label);
+            builder.AddComponentParameter(sequence + 2, "ForAttr", label);
             builder.AddComponentParameter(sequence + 3, "ChildContent", (RenderFragment)(content =>
             {
                 // In the compact view mode the input is rendered bare with withIcon false, so

@@ -67,14 +67,14 @@ public class ObjectAuditLogDetails<TObjectType> : ComponentBase
             columns.AddComponentParameter(10, "Title", LocalizationHelper.Localize(this, "Property"));
             columns.AddComponentParameter(11, "Sortable", true);
             columns.AddComponentParameter(12, "Filterable", true);
-            columns.AddComponentParameter(13, "Property", (Expression<Func<Row, object>>)(x => x.Name));
+            columns.AddComponentParameter(13, "For", (Expression<Func<Row, object>>)(x => x.Name));
             columns.CloseComponent();
 
             columns.OpenComponent<SimpleColumn<Row>>(14);
             columns.AddComponentParameter(15, "Title", LocalizationHelper.Localize(this, "OldValue"));
             columns.AddComponentParameter(16, "Sortable", true);
             columns.AddComponentParameter(17, "Filterable", true);
-            columns.AddComponentParameter(18, "Property", (Expression<Func<Row, object>>)(x => x.Prev));
+            columns.AddComponentParameter(18, "For", (Expression<Func<Row, object>>)(x => x.Prev));
             columns.AddComponentParameter(19, "Template", (RenderFragment<Row>)(context => cell =>
             {
                 // Rendered as raw markup because GetRows has already HTML-encoded every value and
@@ -88,7 +88,7 @@ public class ObjectAuditLogDetails<TObjectType> : ComponentBase
             columns.AddComponentParameter(22, "Title", LocalizationHelper.Localize(this, "NewValue"));
             columns.AddComponentParameter(23, "Sortable", true);
             columns.AddComponentParameter(24, "Filterable", true);
-            columns.AddComponentParameter(25, "Property", (Expression<Func<Row, object>>)(x => x.Current));
+            columns.AddComponentParameter(25, "For", (Expression<Func<Row, object>>)(x => x.Current));
             columns.AddComponentParameter(26, "Template", (RenderFragment<Row>)(context => cell =>
             {
                 cell.AddContent(27, (MarkupString)(context.Current ?? string.Empty));

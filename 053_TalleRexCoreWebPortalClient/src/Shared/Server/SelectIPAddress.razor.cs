@@ -48,8 +48,8 @@ public class SelectIPAddress : ComponentBase
         builder.AddComponentParameter(1, "Style", Style);
         builder.AddComponentParameter(2, "Class", Class);
         builder.AddComponentParameter(3, "Items", _ipAddresses);
-        builder.AddComponentParameter(4, "Value", IPAdressId);
-        builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<int>(this, IPAdressIdChanged));
+        builder.AddComponentParameter(4, "SelectedKey", IPAdressId);
+        builder.AddComponentParameter(5, "SelectedKeyChanged", EventCallback.Factory.Create<int>(this, IPAdressIdChanged));
         builder.CloseComponent();
     }
 

@@ -160,8 +160,8 @@ public class IntuneMicrosoft365AppConfig : ComponentBase
         builder.OpenComponent<CheckBoxWithValidatorFor<bool>>(sequence);
         builder.AddAttribute(sequence + 1, "For", field);
         builder.AddAttribute(sequence + 2, "Disabled", Disabled);
-        builder.AddAttribute(sequence + 3, "Value", value);
-        builder.AddAttribute(sequence + 4, "ValueChanged", EventCallback.Factory.Create(this, setValue));
+        builder.AddAttribute(sequence + 3, "Checked", value);
+        builder.AddAttribute(sequence + 4, "CheckedChanged", EventCallback.Factory.Create(this, setValue));
         builder.CloseComponent();
     }
 }

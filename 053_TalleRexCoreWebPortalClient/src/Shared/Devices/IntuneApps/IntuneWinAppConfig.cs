@@ -111,10 +111,10 @@ public class IntuneWinAppConfig : ComponentBase
         builder.OpenComponent<CheckBoxWithValidatorFor<bool>>(0);
         builder.AddComponentParameter(1, "For", field);
         builder.AddComponentParameter(2, "Disabled", Disabled);
-        builder.AddComponentParameter(3, "Value", value);
+        builder.AddComponentParameter(3, "Checked", value);
         // Creating the callback with this as receiver makes the component re-render after the
         // value is set, so the checkbox shows the new Config value.
-        builder.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create(this, setValue));
+        builder.AddComponentParameter(4, "CheckedChanged", EventCallback.Factory.Create(this, setValue));
         builder.CloseComponent();
         builder.CloseRegion();
     }

@@ -246,10 +246,10 @@ public class Accounts : WidgetBase, IDisposable
             builder.AddAttribute(65, ScopeAttribute);
             builder.OpenComponent<Radio<UsersSummaryFilter>>(66);
             builder.AddComponentParameter(67, "Items", _radioFilter);
-            builder.AddComponentParameter(68, "Value", _selectedFilter);
+            builder.AddComponentParameter(68, "SelectedItem", _selectedFilter);
             // Only stores the choice. The component's own event callback triggers the re-render
             // that switches tiles.
-            builder.AddComponentParameter(69, "ValueChanged",
+            builder.AddComponentParameter(69, "SelectedItemChanged",
                 EventCallback.Factory.Create<UsersSummaryFilter>(this, value => _selectedFilter = value));
             builder.CloseComponent();
             builder.CloseElement();

@@ -323,16 +323,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
         private void RenderColumns(RenderTreeBuilder builder)
         {
             builder.OpenComponent<SimpleColumn<ConnectWiseSystemMemberCheckInDetailsUi>>(70);
-            builder.AddComponentParameter(71, "Item", null);
-            builder.AddComponentParameter(72, "Property",
+            builder.AddComponentParameter(72, "For",
                 (System.Linq.Expressions.Expression<Func<ConnectWiseSystemMemberCheckInDetailsUi, object>>)(x => x.Identifier));
             builder.AddComponentParameter(73, "Title", Text("MemberId"));
             builder.AddComponentParameter(74, "Template", (RenderFragment<ConnectWiseSystemMemberCheckInDetailsUi>)RenderEmployee);
             builder.CloseComponent();
 
             builder.OpenComponent<SimpleColumn<ConnectWiseSystemMemberCheckInDetailsUi>>(90);
-            builder.AddComponentParameter(91, "Item", null);
-            builder.AddComponentParameter(92, "Property",
+            builder.AddComponentParameter(92, "For",
                 (System.Linq.Expressions.Expression<Func<ConnectWiseSystemMemberCheckInDetailsUi, object>>)(x => x.CheckInStatus));
             builder.AddComponentParameter(93, "Title", Text("CheckInStatus"));
             // Only the status column gets a fixed width.
@@ -340,15 +338,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
             builder.CloseComponent();
 
             builder.OpenComponent<SimpleColumn<ConnectWiseSystemMemberCheckInDetailsUi>>(95);
-            builder.AddComponentParameter(96, "Item", null);
-            builder.AddComponentParameter(97, "Property",
+            builder.AddComponentParameter(97, "For",
                 (System.Linq.Expressions.Expression<Func<ConnectWiseSystemMemberCheckInDetailsUi, object>>)(x => x.LunchTime));
             builder.AddComponentParameter(98, "Title", Text("Lunch"));
             builder.CloseComponent();
 
             builder.OpenComponent<SimpleColumn<ConnectWiseSystemMemberCheckInDetailsUi>>(99);
-            builder.AddComponentParameter(100, "Item", null);
-            builder.AddComponentParameter(101, "Property",
+            builder.AddComponentParameter(101, "For",
                 (System.Linq.Expressions.Expression<Func<ConnectWiseSystemMemberCheckInDetailsUi, object>>)(x => x.Tickets));
             builder.AddComponentParameter(102, "Title", Text("Tickets"));
             builder.AddComponentParameter(103, "Template", (RenderFragment<ConnectWiseSystemMemberCheckInDetailsUi>)RenderTickets);

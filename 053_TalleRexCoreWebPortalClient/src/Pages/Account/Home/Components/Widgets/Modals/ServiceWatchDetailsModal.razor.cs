@@ -353,7 +353,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets.M
             // otherwise.
             if (hidden.HasValue)
             {
-                builder.AddComponentParameter(4, "Hidden", hidden.Value);
+                builder.AddComponentParameter(4, "Visible", !hidden.Value);
             }
 
             if (template != null)
