@@ -38,7 +38,7 @@ public class VeeamBackupReportPolicy : ControlBase<VeeamBackupReportPolicyUi>
         builder.AddComponentParameter(1, "Model", Model);
         builder.AddComponentParameter(2, "IsLoading", IsLoading);
         builder.AddComponentParameter(3, "UserId", UserId);
-        builder.AddComponentParameter(4, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
+        builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
         // The edit context passed in is ignored; the panel reads and writes the component's own
         // Model.
         builder.AddComponentParameter(5, "ChildContent", (RenderFragment<EditContext>)(context => BuildPanel));
