@@ -240,7 +240,7 @@ public class AddNewGuestUser : ComponentBase
         builder.OpenComponent<CheckBoxFor<bool>>(63);
         builder.AddComponentParameter(64, "For", (Expression<Func<bool>>)(() => _addNewModel.IsExpirationDefined));
         builder.AddComponentParameter(65, "Class", "guest-user-expiration-toggle");
-        builder.AddComponentParameter(66, "Label", this.Localize("ExpirationHint"));
+        builder.AddComponentParameter(66, "Hint", this.Localize("ExpirationHint"));
         builder.AddComponentParameter(67, "Disabled", _isSaving);
         builder.AddComponentParameter(68, "Value", _addNewModel.IsExpirationDefined);
         builder.AddComponentParameter(69, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _addNewModel.IsExpirationDefined = value));

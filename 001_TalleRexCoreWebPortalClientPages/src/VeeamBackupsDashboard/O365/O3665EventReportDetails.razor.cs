@@ -37,7 +37,6 @@ public class O3665EventReportDetails : ComponentBase, IAsyncDisposable
             AddColumn(columns, 25, x => x.ObjectStatus, 100);
 
             columns.OpenComponent<SimpleColumn<VeeamO365ReportObjectSessionRowUi>>(30);
-            columns.AddComponentParameter(31, "Item", (VeeamO365ReportObjectSessionRowUi?)null);
             columns.AddComponentParameter(32, "Sortable", false);
             columns.AddComponentParameter(33, "Width", (int?)200);
             columns.AddComponentParameter(34, "ChildContent", (RenderFragment<VeeamO365ReportObjectSessionRowUi>)(row => cell =>
@@ -57,7 +56,6 @@ public class O3665EventReportDetails : ComponentBase, IAsyncDisposable
         Expression<Func<VeeamO365ReportObjectSessionRowUi, object>> field, int? width = null)
     {
         builder.OpenComponent<SimpleColumn<VeeamO365ReportObjectSessionRowUi>>(sequence);
-        builder.AddComponentParameter(sequence + 1, "Item", (VeeamO365ReportObjectSessionRowUi?)null);
         builder.AddComponentParameter(sequence + 2, "Field", field);
         builder.AddComponentParameter(sequence + 3, "Sortable", false);
         // Width is added only when given, so the column keeps SimpleColumn's own default instead

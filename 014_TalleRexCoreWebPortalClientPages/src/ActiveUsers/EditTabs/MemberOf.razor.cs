@@ -465,13 +465,13 @@ public class MemberOf : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<ExchangeAccountUi>>(66);
-        builder.AddComponentParameter(67, "PropertyName", "AccountType");
+        builder.AddComponentParameter(67, "Property", "AccountType");
         builder.AddComponentParameter(68, "Template", (RenderFragment<ExchangeAccountUi>)(context => cellBuilder =>
             cellBuilder.AddContent(69, FormatAccountType(context.AccountType))));
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<ExchangeAccountUi>>(71);
-        builder.AddComponentParameter(72, "PropertyName", "");
+        builder.AddComponentParameter(72, "Property", "");
         builder.AddComponentParameter(73, "Template", (RenderFragment<ExchangeAccountUi>)(context => cellBuilder =>
         {
             cellBuilder.OpenElement(74, "button");

@@ -114,9 +114,6 @@ public class SharedFolders : ComponentBase
     private void RenderColumns(RenderTreeBuilder builder)
     {
         builder.OpenComponent<SimpleColumn<SharedFolderRow>>(0);
-        // Each column takes a default row as Item only so the generic type is fixed; the real row
-        // arrives as the context of ChildContent.
-        builder.AddComponentParameter(1, "Item", default(SharedFolderRow));
         builder.AddComponentParameter(2, "Title", LocalizationHelper.Localize<SharedFolders>(this, "FolderName"));
         builder.AddComponentParameter(3, "ChildContent", (RenderFragment<SharedFolderRow>)(context => content =>
         {
@@ -125,7 +122,6 @@ public class SharedFolders : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<SharedFolderRow>>(4);
-        builder.AddComponentParameter(5, "Item", default(SharedFolderRow));
         builder.AddComponentParameter(6, "Title", LocalizationHelper.Localize<SharedFolders>(this, "AllowRead"));
         builder.AddComponentParameter(7, "ChildContent", (RenderFragment<SharedFolderRow>)(context => content =>
         {
@@ -139,7 +135,6 @@ public class SharedFolders : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<SharedFolderRow>>(8);
-        builder.AddComponentParameter(9, "Item", default(SharedFolderRow));
         builder.AddComponentParameter(10, "Title", LocalizationHelper.Localize<SharedFolders>(this, "AllowWrite"));
         builder.AddComponentParameter(11, "ChildContent", (RenderFragment<SharedFolderRow>)(context => content =>
         {
@@ -151,7 +146,6 @@ public class SharedFolders : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<SharedFolderRow>>(12);
-        builder.AddComponentParameter(13, "Item", default(SharedFolderRow));
         builder.AddComponentParameter(14, "Title", LocalizationHelper.Localize<SharedFolders>(this, "Actions"));
         builder.AddComponentParameter(15, "ChildContent", (RenderFragment<SharedFolderRow>)(context => content =>
         {
