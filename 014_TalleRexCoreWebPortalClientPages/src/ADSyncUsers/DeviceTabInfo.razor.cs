@@ -83,9 +83,9 @@ public partial class DeviceTabInfo : ComponentBase
 
         var commands = new List<DropdownSelectorItem<DeviceCommands?>>();
         if (AuthControl != null && await AuthControl.HasAccess(AuthAccessType.Delete))
-            commands.Add(new DropdownSelectorItem<DeviceCommands?>(DeviceCommands.Detach, LocalizationHelper.Localize<DeviceTabInfo>(this, "DetachCommand"), false, IconClass: I.Class(IconUi.DevicesMinus)));
+            commands.Add(new DropdownSelectorItem<DeviceCommands?>(DeviceCommands.Detach, LocalizationHelper.Localize<DeviceTabInfo>(this, "DetachCommand"), false, iconClass: I.Class(IconUi.DevicesMinus)));
         if (AuthControl != null && await AuthControl.HasAccess(AuthAccessType.Add))
-            commands.Add(new DropdownSelectorItem<DeviceCommands?>(DeviceCommands.AddNew, LocalizationHelper.Localize<DeviceTabInfo>(this, "AddNewCommand"), false, IconClass: I.Class(IconUi.DevicesPlus)));
+            commands.Add(new DropdownSelectorItem<DeviceCommands?>(DeviceCommands.AddNew, LocalizationHelper.Localize<DeviceTabInfo>(this, "AddNewCommand"), false, iconClass: I.Class(IconUi.DevicesPlus)));
         _commandItems = [.. commands];
 
         var accounts = await RemoteAdController.GetAccounts(OrgItemId);
@@ -135,7 +135,7 @@ public partial class DeviceTabInfo : ComponentBase
     private async Task DetachSelected(int[] userIds)
     {
         // Returns with no server call if the user cancels the confirmation.
-        if (!await JsHelper.Confirm(JS, LocalizationHelper.Localize<DeviceTabInfo>(this, "ConfirmDetachSelected"), IconClass: I.Class(IconUi.DevicesMinus)))
+        if (!await JsHelper.Confirm(JS, LocalizationHelper.Localize<DeviceTabInfo>(this, "ConfirmDetachSelected"), iconClass: I.Class(IconUi.DevicesMinus)))
             return;
 
         try
@@ -152,7 +152,7 @@ public partial class DeviceTabInfo : ComponentBase
 
     private async Task DetachItem(int userId)
     {
-        if (!await JsHelper.Confirm(JS, LocalizationHelper.Localize<DeviceTabInfo>(this, "ConfirmDetach"), IconClass: I.Class(IconUi.DevicesMinus)))
+        if (!await JsHelper.Confirm(JS, LocalizationHelper.Localize<DeviceTabInfo>(this, "ConfirmDetach"), iconClass: I.Class(IconUi.DevicesMinus)))
             return;
 
         try
@@ -317,7 +317,7 @@ public partial class DeviceTabInfo : ComponentBase
         // Service levels are offered only when the package context includes the ServiceLevel
         // resource group; otherwise the cached list is left as it was and its dropdown is not
         // rendered.
-        _serviceLevelsVisible = _packageContext != null && _packageContext.Groups.Contains(ResourceGroupsUi.ServiceLevel);
+        _serviceLevelsVisible = _packageContext != null && _packageContext.Groups.Contains(ResourceGroupsUi.ServiceLevels);
         if (_serviceLevelsVisible)
         {
             _cachedServiceLevels = await OrganizationSharedController.GetOrganizationServiceLevels(OrgItemId);
