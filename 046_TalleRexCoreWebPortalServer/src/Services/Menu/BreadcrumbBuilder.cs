@@ -423,7 +423,7 @@ public class BreadcrumbBuilder(
         else if (control == Consts.Control.UserAccountPolicySettings_AssetManagerAssetTypesEdit)
         {
             var item = await proxyProvider.AssetManager.GetAssetTypeAsync(int.Parse(url.Query[QueryParam.Id] ?? "0"));
-            categoryId = item.CategoryId.Value;
+            categoryId = item.CategoryId;
         }
 
         AddBreadcrumb(result, new BreadcrumbItem
@@ -452,17 +452,17 @@ public class BreadcrumbBuilder(
         else if (control == Consts.Control.UserAccountPolicySettings_AssetManagerCategoriesEdit)
         {
             var item = await proxyProvider.AssetManager.GetCategoryAsync(int.Parse(url.Query[QueryParam.Id] ?? "0"));
-            sectionId = item.SectionId.Value;
+            sectionId = item.SectionId;
         }
         else if (control == Consts.Control.UserAccountPolicySettings_AssetManagerAssetTypesAdd)
         {
             var item = await proxyProvider.AssetManager.GetCategoryAsync(int.Parse(url.Query[QueryParam.DocumentationAssets_CategoryId] ?? "0"));
-            sectionId = item.SectionId.Value;
+            sectionId = item.SectionId;
         }
         else
         {
             var item = await proxyProvider.AssetManager.GetAssetTypeAsync(int.Parse(url.Query[QueryParam.Id] ?? "0"));
-            sectionId = (await proxyProvider.AssetManager.GetCategoryAsync(item.CategoryId.Value)).SectionId.Value;
+            sectionId = (await proxyProvider.AssetManager.GetCategoryAsync(item.CategoryId)).SectionId;
         }
 
         AddBreadcrumb(result, new BreadcrumbItem
