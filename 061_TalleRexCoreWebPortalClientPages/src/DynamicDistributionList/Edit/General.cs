@@ -150,7 +150,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
                 content.AddComponentParameter(9, "CurrentTab", EditTabs.General);
                 content.AddComponentParameter(10, "Model", _model);
                 content.AddComponentParameter(11, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
-                // OnBeforeSubmit copies the section state into the model before OnValidSubmit
+                // OnPopulateModel copies the section state into the model before OnValidSubmit
                 // sends it.
                 content.AddComponentParameter(12, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
                 content.AddComponentParameter(13, "ChildContent", (RenderFragment)BuildForm);

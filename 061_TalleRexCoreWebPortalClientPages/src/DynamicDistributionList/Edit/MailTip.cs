@@ -61,7 +61,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // No OnBeforeSubmit is passed, because the text area writes straight into _model.
+            // No OnPopulateModel is passed, because the text area writes straight into _model.
             builder.OpenComponent<EditDistributionList<MailTipUi>>(0);
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);

@@ -38,8 +38,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             _messageBox?.Hide();
             if (TwoFactor == TwoFactorProviderUi.OneTimePassword && !HasAuthOtpSecret)
             {
-                // The returned task is not awaited, so rendering is not held up by the message
-                // box.
                 _messageBox?.ShowMessage(MessageBoxType.Warning, LocalizationHelper.Localize<OrgUserTwoFactorAuth>(this, "AuthOtpIsRequired"));
             }
         }

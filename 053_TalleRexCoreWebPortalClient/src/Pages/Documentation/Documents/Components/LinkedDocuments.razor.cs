@@ -617,8 +617,6 @@ public class LinkedDocuments : ComponentBase
     {
         _isLoading = true;
         await using GlobalSpinner? spinner = await JsHelper.ShowSpinner(Js);
-        // skipLoading is passed because this method already shows its own spinner and sets
-        // _isLoading.
         await _table!.Reload();
         _isLoading = false;
     }

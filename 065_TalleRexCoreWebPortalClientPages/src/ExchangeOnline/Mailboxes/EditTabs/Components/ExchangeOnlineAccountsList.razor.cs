@@ -96,7 +96,7 @@ public partial class ExchangeOnlineAccountsList : ComponentBase
             return;
         }
 
-        // Each added account starts at OwnerFull, and this sets it on the shared instance from
+        // Each added account starts at Owner, and this sets it on the shared instance from
         // _allAccounts, so the permission column shows a value straight away.
         account.PublicFolderPermission = PublicFolderPermissionType.Owner;
         // A new array is assigned, not the old one changed, so the parent gets a new reference
