@@ -11,5 +11,9 @@ namespace TalleRex.Core.WebPortal.Dto.ConnectWise
         /// Score keyed by day string.
         /// </summary>
         public Dictionary<string, double> DailyScores { get; set; } = new();
+        /// <summary>
+        /// The average of the daily scores; 0 when there are none.
+        /// </summary>
+        public double OverallAverageScore => DailyScores.Count == 0 ? 0 : DailyScores.Values.Average();
     }
 }
