@@ -13,4 +13,7 @@ public enum SlaBreachReasonUi
     OsTooOld = 1 << 3,
     RebootPastSla = 1 << 4,
     HasUnapprovedPatches = 1 << 5,
+    DaysNoSuccess = 1 << 6,
+    OutdatedOver24h = 1 << 7,
+    PushBlocked = 1 << 8,
 }

@@ -10,6 +10,7 @@ using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
+using TalleRex.Base.Access;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.TableActions;
 
@@ -41,7 +42,7 @@ public partial class DevicesReportsGeneral : ComponentBase
 		var user = await Auth.GetCurrentUser();
 		// An account with no AccountType falls back to its role, so both shapes of administrator
 		// see the local accounts report.
-		var isAdministrator = user.AccountType == AccountType.Administrator ||
+		var isAdministrator = user.AccountType == (int)PeerPermContext.Admin ||
 		                      (user.AccountType == null && user.Role == UserRoleUi.Administrator);
 
 		_reportItems = Enum.GetValues<DeviceReportType>()

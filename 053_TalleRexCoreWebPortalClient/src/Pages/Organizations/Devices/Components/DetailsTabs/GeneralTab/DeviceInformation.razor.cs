@@ -42,14 +42,14 @@ public partial class DeviceInformation : ComponentBase
     /// </summary>
     private bool CanRecheckCloudUpdateStatus =>
         this.User is not null &&
-        AuthHelper.HasPermission(this.User, PeerPerm.DevicesCloudUpdateStatus_Recheck, RoleAccessTypeUi.Read);
+        AuthHelper.HasPermission(this.User, PeerPerm.SpaceExchangeServerDevices, RoleAccessTypeUi.Read);
 
     /// <summary>
     /// Same rule as above: Read access on the rebuild permission, and false when User is null.
     /// </summary>
     private bool CanRebuildWmiRepository =>
         this.User is not null &&
-        AuthHelper.HasPermission(this.User, PeerPerm.DevicesWmiRepository_Rebuild, RoleAccessTypeUi.Read);
+        AuthHelper.HasPermission(this.User, PeerPerm.DevicesRebuildWmiRepository, RoleAccessTypeUi.Read);
 
     [Parameter]
     public int PackageId { get; set; }
@@ -177,18 +177,18 @@ public partial class DeviceInformation : ComponentBase
 
     private string GetSoftwareInstallationStatus()
     {
-        // Yes is matched as the whole value. The other flags are tested bit by bit and joined, so
+        // Success is matched as the whole value. The other flags are tested bit by bit and joined, so
         // with no matching bits the text is empty.
-        if (DeviceInfo?.SoftwareInstallationStatus == (int)SoftwareInstallationStatusFlagUi.Yes)
+        if (DeviceInfo?.SoftwareInstallationStatus == (int)SoftwareInstallationStatusFlagUi.Success)
         {
-            return LocalizationHelper.Localize(SoftwareInstallationStatusFlagUi.Yes);
+            return LocalizationHelper.Localize(SoftwareInstallationStatusFlagUi.Success);
         }
 
         return string.Join(
             ", ",
             Enum.GetValues(typeof(SoftwareInstallationStatusFlagUi))
                 .Cast<SoftwareInstallationStatusFlagUi>()
-                .Where(o => o != SoftwareInstallationStatusFlagUi.Yes)
+                .Where(o => o != SoftwareInstallationStatusFlagUi.Success)
                 .Where(o => DeviceInfo is not null && (DeviceInfo.SoftwareInstallationStatus & (int)o) == (int)o)
                 .Select(o => LocalizationHelper.Localize(o))
             );
@@ -229,7 +229,7 @@ public partial class DeviceInformation : ComponentBase
 
         // `&&` binds tighter than `||`, so the permission check runs only when a user is present.
         // A null User still sees firewall data, and a missing FirewallInfo always shows "NoInfo".
-        if (this.User != null && !AuthHelper.GetPermission(this.User, PeerPerm.DevicesFirewall).HasFlag(RoleAccessTypeUi.Read) || firewall == null)
+        if (this.User != null && !AuthHelper.GetPermission(this.User, PeerPerm.DevicesFirewallAccess).HasFlag(RoleAccessTypeUi.Read) || firewall == null)
         {
             return ("neutral", "brilalin-info-circle", LocalizationHelper.Localize<DeviceInformation>(this, "NoInfo"));
         }
@@ -346,8 +346,8 @@ public partial class DeviceInformation : ComponentBase
 
     private (string Chip, string Icon, string Text) GetSoftwareStatusChip()
     {
-        // Green only when the status is exactly Yes, matching the single-value case of the text.
-        var (chip, icon) = GetStatusChip(DeviceInfo?.SoftwareInstallationStatus == (int)SoftwareInstallationStatusFlagUi.Yes);
+        // Green only when the status is exactly Success, matching the single-value case of the text.
+        var (chip, icon) = GetStatusChip(DeviceInfo?.SoftwareInstallationStatus == (int)SoftwareInstallationStatusFlagUi.Success);
         return (chip, icon, GetSoftwareInstallationStatus());
     }
 
