@@ -2,8 +2,6 @@ using Microsoft.AspNetCore.Components;
 
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
-using TalleRex.Core.WebPortal.Components.Interface;
-using TalleRex.Core.WebPortal.Components.Base;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Shared.Helpers;
@@ -81,19 +79,19 @@ public partial class CertificationEditModal : ComponentBase
     {
         if (Certification is null)
         {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "No_Certification_Selected"), del: 5000);
+            await JsHelper.ToastError(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "No_Certification_Selected"), timeout: 5000);
             return;
         }
 
         if (string.IsNullOrWhiteSpace(Certification.Name))
         {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "Certification_Name_Required"), del: 5000);
+            await JsHelper.ToastError(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "Certification_Name_Required"), timeout: 5000);
             return;
         }
 
         if (Certification.SkillsetAssignments is null || !Certification.SkillsetAssignments.Any())
         {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "AtLeastOneSkillsetRequired"), del: 5000);
+            await JsHelper.ToastError(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "AtLeastOneSkillsetRequired"), timeout: 5000);
             return;
         }
 
@@ -110,7 +108,7 @@ public partial class CertificationEditModal : ComponentBase
                 var result = await SkillsetDefinitionsController.AddCertification(UserId, Certification);
             }
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "Certification_Updated_Successfully"), del: 5000);
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<CertificationEditModal>(this, "Certification_Updated_Successfully"), timeout: 5000);
 
 
             // The parent receives the edited object itself, not a copy returned by the server.
@@ -126,7 +124,7 @@ public partial class CertificationEditModal : ComponentBase
         {
             // Any save failure shows the exception message and skips the success toast, the
             // callback and the table reload.
-            await JsHelper.ToastError(Js, ex.Message, del: 5000);
+            await JsHelper.ToastError(Js, ex.Message, timeout: 5000);
         }
     }
 }
