@@ -229,7 +229,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
 
 			        columns.OpenComponent<SimpleColumn<string>>(60);
 			        columns.AddComponentParameter(61, "Width", (string?)null);
-			        columns.AddComponentParameter(62, "Property", (Expression<Func<string, object>>)(x => x));
+			        columns.AddComponentParameter(62, "For", (Expression<Func<string, object>>)(x => x));
 			        columns.AddComponentParameter(63, "Sortable", false);
 			        columns.AddComponentParameter(64, "Filterable", false);
 			        columns.AddComponentParameter(64, "Title", LocalizationHelper.Localize<GoDaddyControl>(this, "Text_Column_NSDomain"));

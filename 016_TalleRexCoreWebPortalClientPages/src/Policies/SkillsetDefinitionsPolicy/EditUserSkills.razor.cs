@@ -162,7 +162,7 @@ public partial class EditUserSkills : ComponentBase
     private void NavigateBack()
     {
         NavigationManager.NavigateTo(
-            UrlInfo.BuildUrl(Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy, id: UserId));
+            UrlInfo.BuildUrl(Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy, userId: UserId));
     }
 
     private void UpdateSelectorStates()

@@ -173,7 +173,7 @@ public class RestrictedBoardsList : ComponentBase
                 __builder2.AddAttribute(31, "Columns", (RenderFragment)((__builder3) =>
                 {
                     __builder3.OpenComponent<SimpleColumn<global::TalleRex.Core.WebPortal.Dto.ConnectWise.ConnectWiseBoardsUi>>(32);
-                    __builder3.AddComponentParameter(33, "Property", (Expression<Func<global::TalleRex.Core.WebPortal.Dto.ConnectWise.ConnectWiseBoardsUi, object>>)(x => x.Name));
+                    __builder3.AddComponentParameter(33, "For", (Expression<Func<global::TalleRex.Core.WebPortal.Dto.ConnectWise.ConnectWiseBoardsUi, object>>)(x => x.Name));
                     __builder3.CloseComponent();
                 }
                 ));

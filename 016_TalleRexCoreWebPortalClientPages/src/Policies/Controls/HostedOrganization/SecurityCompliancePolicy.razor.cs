@@ -885,13 +885,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
             builder.CloseComponent();
 
             builder.OpenComponent<SimpleColumn<SecurityComplianceDataColumnUi>>(6);
-            builder.AddComponentParameter(7, "Property", (Expression<Func<SecurityComplianceDataColumnUi, object>>)(x => x.Name));
+            builder.AddComponentParameter(7, "For", (Expression<Func<SecurityComplianceDataColumnUi, object>>)(x => x.Name));
             builder.AddComponentParameter(8, "Sortable", true);
             builder.AddComponentParameter(9, "Searchable", true);
             builder.CloseComponent();
 
             builder.OpenComponent<SimpleColumn<SecurityComplianceDataColumnUi>>(10);
-            builder.AddComponentParameter(11, "Property", (Expression<Func<SecurityComplianceDataColumnUi, object>>)(x => x.ShortDescription));
+            builder.AddComponentParameter(11, "For", (Expression<Func<SecurityComplianceDataColumnUi, object>>)(x => x.ShortDescription));
             builder.AddComponentParameter(12, "Sortable", true);
             builder.AddComponentParameter(13, "Searchable", true);
             builder.CloseComponent();
