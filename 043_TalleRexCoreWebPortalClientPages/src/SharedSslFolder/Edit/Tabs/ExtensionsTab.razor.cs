@@ -94,7 +94,7 @@ public partial class ExtensionsTab
                 .ToArray();
         }
 
-        var phpVersions = await WebsiteController.GetWebsitePhpVersions(PackageId);
+        var phpVersions = await WebsiteController.GetWebsitePhpVersions(PackageId, 0);
         // Each PHP value is the handler name with a "5|" prefix, so Model.PhpInstalled must use
         // that same form or the dropdown shows no selection.
         _phpItems = phpVersions
