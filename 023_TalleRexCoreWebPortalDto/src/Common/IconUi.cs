@@ -598,4 +598,6 @@ public enum IconUi
     ArrowRotateRight,
     // The all-locations IP addresses grid's address column.
     IpAddress,
+    // The online contact general tab's pager field.
+    Pager,
 }

@@ -111,8 +111,8 @@ public partial class GeneralSettingsTab
         {
             return new DropdownItem<MapiRichTextFormat>
             { 
-                Value = value, 
-                DisplayName = displayName
+                Key = value, 
+                Label = displayName
             };
         }
     }
@@ -161,7 +161,7 @@ public partial class GeneralSettingsTab
             // Only the save-and-exit button leaves the page; a plain save stays on the tab.
             if (_buttonsPanel.IsSaveAndExitSubmit)
             {
-                var url = UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_EoContacts, packageId: PackageId, orgItemId: OrgItemId);
+                var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoContacts, packageId: PackageId, orgItemId: OrgItemId);
                 NavigationManager.NavigateTo(url);
             }
             
