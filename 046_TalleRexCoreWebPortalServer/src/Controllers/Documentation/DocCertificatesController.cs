@@ -40,7 +40,7 @@ public class DocCertificatesController : ControllerBaseExt, IDocCertificatesCont
     [HttpPost]
     public async Task<TablePagedDataUi<DocCertificateRow>> GetCertificates(DocCertificateTablePagedFilter filter)
     {
-        // The page start row comes from the filter, and certificate values are always requested
+        // The page start row comes from the filter, and user access is always filled
         // for the table rows.
         var response = await Proxies.Certificates.GetCertificatesPagedAsync(
                 filter.UserId,
@@ -49,8 +49,8 @@ public class DocCertificatesController : ControllerBaseExt, IDocCertificatesCont
                 filter.OrderBy,
                 filter.StartRow(),
                 filter.PageSize,
-                filter.Tags?.Select(tag => new TaggedItem(){TagType = tag.Type, TagTypeId = tag.Id}).ToArray()
-                ,filter.ShowDisabled,showCertificateValue: true);
+                filter.Tags?.Select(tag => new TaggedItem(){TagType = tag.Type.ToTagType(), TagTypeId = tag.Id}).ToArray()
+                ,filter.ShowDisabled,true);
         
         // Total is the full matching count from the backend, not the size of this page, so the
         // client can compute the page count.
@@ -144,7 +144,7 @@ public class DocCertificatesController : ControllerBaseExt, IDocCertificatesCont
     [HttpPost]
     public async Task<string?> GetPasswordValue(int id,PasswordRequestTypeUi passwordRequestType)
     {
-        var crt = await Proxies.Certificates.GetPasswordValueByIdAsync(id,passwordRequestType);
+        var crt = await Proxies.Certificates.GetPasswordValueByIdAsync(id, WebMapper.MapEnum<EnterpriseServer.Base.Documentation.Passwords.PasswordRequestType>(passwordRequestType));
        
         return crt;
     }
