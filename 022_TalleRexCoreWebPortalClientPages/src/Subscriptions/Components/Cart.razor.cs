@@ -233,7 +233,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions.Component
                                                              1,
                                                              _cartData.HostingPlans
                                                                       .Select(o => o.Value.OverridenPrice)
-                                                                      .FirstOrDefault());
+                                                                      .FirstOrDefault(), 0);
 
                 // An overridden setup fee wins over the plan's own fee, and a missing fee counts
                 // as 0.

@@ -169,7 +169,7 @@ public partial class CartVw
             var planSetupFee = overridenPrice?.SetupFee ?? _parentHostingPlan.SetupFee ?? 0;
             var planPricea = (planPrice != null
                 ? EcommerceHelper.GetPrice(planPrice, 1, _cartData.HostingPlans.Select(o => o.Value.OverridenPrice)
-                    .FirstOrDefault())
+                    .FirstOrDefault(), 0)
                 : decimal.Zero);
             cartItems.Add(new ShoppingCartModel()
             {
@@ -474,7 +474,7 @@ public partial class CartVw
     private async Task ContinueShopping()
     {
         await LocalStorage.SetItemAsync(EcommerceHelper.CartDataKey(UserId, _isChangingQuantity), _cartData);
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Consts.Control.Ecommerce_SubscriptionsBuy, UserId, null, null,
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.Ecommerce_SubscriptionsBuy, UserId, null, null,
             new QueryParams
             {
                 { QueryParam.Ecommerce_All_PackageId, (_cartData?.PackageId ?? 0).ToString(CultureInfo.InvariantCulture) },
@@ -499,7 +499,7 @@ public partial class CartVw
         // otherwise it goes to the cart package.
         var packageId = _cartData?.ParentSubscriptionId > 0 ? _parentSubscription?.PackageId : _cartData?.PackageId;
         
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Consts.Control.DomainRegistrar_DomainsEdit, UserId, null, null,
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.DomainRegistrar_DomainsEdit, UserId, null, null,
             new QueryParams
             {
                 { QueryParam.Domains_SpaceId, packageId.ToString() }
@@ -520,9 +520,9 @@ public partial class CartVw
         // Users who are not yet ecommerce customers go to payment profile setup with the checkout
         // flag first. Others go straight to the summary.
         var url = !isEcommerceCustomer
-            ? UrlInfo.BuildUrl(Consts.Control.Ecommerce_PaymentProfilesEdit, UserId, null, null,
+            ? UrlInfo.BuildUrl(Control.Ecommerce_PaymentProfilesEdit, UserId, null, null,
                 new QueryParams { {QueryParam.Context, Context}, { QueryParam.Ecommerce_All_Checkout, true.ToString(CultureInfo.InvariantCulture)} })
-            : UrlInfo.BuildUrl(Consts.Control.Ecommerce_SubscriptionsAddSummary, UserId, null, null,
+            : UrlInfo.BuildUrl(Control.Ecommerce_SubscriptionsAddSummary, UserId, null, null,
                 new QueryParams { {QueryParam.Context, Context} });
         
         NavigationManager.NavigateTo(url);
