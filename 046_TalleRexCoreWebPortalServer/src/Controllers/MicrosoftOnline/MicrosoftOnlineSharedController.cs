@@ -201,7 +201,7 @@ public class MicrosoftOnlineSharedController(
         // An offer passes when any of its resource groups has a name equal to the enum member's
         // name. The comparison is case-sensitive, so the group names must be spelled exactly like
         // the members of O365ResourceGroupsUi.
-        if (o365OfferFilter.ResourceGroup != O365ResourceGroupsUi.All)
+        if (o365OfferFilter.ResourceGroup != O365ResourceGroupsUi.None)
         {
             result = result.Where(x => x.ResourceGroups.Exists(a => a.Name.Equals(o365OfferFilter.ResourceGroup.ToString(), StringComparison.InvariantCulture)));
         }
@@ -331,7 +331,7 @@ public class MicrosoftOnlineSharedController(
 
         var sortColumn = string.IsNullOrEmpty(filter.FilterColumn)
                             ? null
-                            : TablePagedFilterHelper.MapPropertyToDb<MeterRow>(filter.FilterColumn);
+                            : TablePagedFilterHelper.MapPropertyToDb<MeterRow>([filter.FilterColumn]);
 
         var page = await Proxies.MicrosoftOnline.GetAzureRateCadrMetersPagedAsync(
             sortColumn, filter.FilterValue, filter.CurrencyRegionExpression,
@@ -601,8 +601,8 @@ public class MicrosoftOnlineSharedController(
     [HttpPost]
     public async Task<IntuneWindowsAutopilotProfileUi[]> GetWindowsAutopilotProfiles(int orgItemId)
     {
-        // The proxy is called with onlyOnce set to true.
-        var profiles = await Proxies.MicrosoftOnline.GetWindowsAutopilotProfilesAsync(orgItemId, onlyOnce: true);
+        // The proxy is called with includeAssignments set to true.
+        var profiles = await Proxies.MicrosoftOnline.GetWindowsAutopilotProfilesAsync(orgItemId, includeAssignments: true);
 
         return WebMapper.ToArray(profiles, WebMapper.ToIntuneWindowsAutopilotProfileUi);
     }
