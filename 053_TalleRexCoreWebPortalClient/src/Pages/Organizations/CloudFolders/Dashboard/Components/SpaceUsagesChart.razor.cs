@@ -50,7 +50,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Dashbo
 			_chartData = await EnterpriseStorageFoldersController.GetResourcesData(OrgItemId);
 			var tuple = GetData(_chartData);
 			var resourcesConfig = JsonConvert.SerializeObject(ChartConfig(tuple, _chartData?.Dimension, _chartData?.BackgroundColor));
-			await _chart.UpdateChart(jsonData: resourcesConfig);
+			await _chart.UpdateChart(otherConfig: resourcesConfig);
 			await _chart.Render();
 		}
 
