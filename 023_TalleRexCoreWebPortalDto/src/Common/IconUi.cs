@@ -602,4 +602,6 @@ public enum IconUi
     Pager,
     // The shared SSL folder edit page's header.
     CircleChevronRight,
+    // The FTP accounts list's header.
+    FtpAccount,
 }

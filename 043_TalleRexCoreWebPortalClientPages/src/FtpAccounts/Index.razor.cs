@@ -19,7 +19,6 @@ using TalleRex.Core.WebPortal.Controllers.Web;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Packages;
-using TalleRex.Core.WebPortal.Dto.Servers;
 using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Dto.Web;

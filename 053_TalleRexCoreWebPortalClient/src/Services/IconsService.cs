@@ -274,6 +274,7 @@ public class IconsService
         { IconUi.CircleChevronRight, "fas fa-circle-chevron-right" },
         { IconUi.TriangleExclamation, "fas fa-triangle-exclamation" },
         { IconUi.CircleExclamation, "far fa-circle-exclamation" },
+        { IconUi.FtpAccount, "fal fa-folder-open" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },
