@@ -73,7 +73,7 @@ public partial class Index
         {
             await StorageSpaceLevelsController.DeleteStorageSpaceLevel(storageSpaceLevelId);
             // Forced reload so the removed row disappears right away.
-            await _table.Reload(force: true);
+            await _table.Reload();
             await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Index>(this, "SuccessfullyDeletedItem"));
         }
         catch (Exception ex)
