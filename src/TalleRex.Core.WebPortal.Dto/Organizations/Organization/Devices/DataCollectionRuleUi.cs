@@ -8,6 +8,7 @@ public class DataCollectionRuleUi
 {
     public string Id { get; set; }
     public string Name { get; set; }
+    public string SubscriptionId { get; set; }
     public PerformanceCountersUi PerformanceCounters { get; set; }
     public EventLogsUi EventLogs { get; set; }
 }
