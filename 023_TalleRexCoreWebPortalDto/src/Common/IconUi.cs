@@ -600,4 +600,6 @@ public enum IconUi
     IpAddress,
     // The online contact general tab's pager field.
     Pager,
+    // The virtual machines grid's move action.
+    Move,
 }

@@ -271,6 +271,7 @@ public class IconsService
         { IconUi.ArrowRotateRight, "fal fa-arrow-rotate-right" },
         { IconUi.IpAddress, "fal fa-network-wired" },
         { IconUi.Pager, "fal fa-pager" },
+        { IconUi.Move, "fal fa-arrows-alt" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },

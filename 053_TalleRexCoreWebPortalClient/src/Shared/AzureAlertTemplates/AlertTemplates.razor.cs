@@ -158,11 +158,11 @@ public partial class AlertTemplates : ComponentBase
             {
                 await BackgroundActions.RunActionAsync(
                     () => MicrosoftOnlineSharedController.SyncAlertRulesFromAzure(OrganizationItemId),
-                    spinnerContent: LocalizationHelper.Localize<AlertTemplates>(this, "ImportFromAzureInProgress"),
-                    afterResult: changes => changes.Length == 0
+                    initMessage: LocalizationHelper.Localize<AlertTemplates>(this, "ImportFromAzureInProgress"),
+                    successMessage: changes => changes.Length == 0
                         ? LocalizationHelper.Localize<AlertTemplates>(this, "ImportFromAzureNoChanges")
                         : LocalizationHelper.LocalizeFormat<AlertTemplates>(this, "ImportFromAzureChanges", changes.Length),
-                    errorMessage: LocalizationHelper.Localize<AlertTemplates>(this, "ImportFromAzureFailure")
+                    errorMessagePrefix: LocalizationHelper.Localize<AlertTemplates>(this, "ImportFromAzureFailure")
                 );
             }
             catch (Exception)

@@ -108,7 +108,7 @@ public partial class IntuneAppUsersList : ComponentBase
 		await Load();
 		// The table pulls data through a delegate, so it must be told to reload after the assigned
 		// list is rebuilt.
-		_table?.Reload(refresh: true);
+		_table?.Reload();
 		StateHasChanged();
 	}
 

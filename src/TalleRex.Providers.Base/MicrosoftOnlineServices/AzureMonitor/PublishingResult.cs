@@ -6,4 +6,5 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 public class PublishingResult
 {
     public PublishingType PublishingType { get; set; }
+    public string ResourceGroup { get; set; }
 }

@@ -44,7 +44,7 @@ public partial class WindowsUpdateDashboardPanel : ComponentBase
     {
         _currentUser = await AuthStateProvider.GetCurrentUser();
         _canEditSettings = _currentUser?.Role == UserRoleUi.Administrator
-            && AuthHelper.HasPermission(_currentUser!, PeerPerm.WindowsUpdate_Settings_Update);
+            && AuthHelper.HasPermission(_currentUser!, PeerPerm.WindowsUpdateDashboard, RoleAccessTypeUi.Edit);
 
         // Thresholds are started first so that, on the general dashboard, they load alongside the
         // org list rather than one after the other.

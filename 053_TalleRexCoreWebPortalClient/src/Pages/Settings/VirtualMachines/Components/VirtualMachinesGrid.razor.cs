@@ -129,7 +129,7 @@ public partial class VirtualMachinesGrid
 				QueryParam.SpaceVPS2016_ItemId, itemId.ToString(System.Globalization.CultureInfo.InvariantCulture)
 			}
 		};
-		return UrlInfo.BuildUrl(Control.SpaceVPS2016_VpcGeneral, packageId: packageId, query: query);
+		return UrlInfo.BuildUrl(Control.SpaceVPS2016_VpcGeneral, packageId: packageId, queryParams: query);
 	}
 
 	private static string BuildVirtualMachineNetworkTabUrl(int itemId, int packageId)
@@ -140,7 +140,7 @@ public partial class VirtualMachinesGrid
 				QueryParam.SpaceVPS2016_ItemId, itemId.ToString(System.Globalization.CultureInfo.InvariantCulture)
 			}
 		};
-		return UrlInfo.BuildUrl(Control.SpaceVPS2016_VpcNetwork, packageId: packageId, query: query);
+		return UrlInfo.BuildUrl(Control.SpaceVPS2016_VpcNetwork, packageId: packageId, queryParams: query);
 	}
 
 	private static string BuildSpaceHomeUrl(int packageId)
@@ -164,7 +164,7 @@ public partial class VirtualMachinesGrid
 			}
 		};
 		NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceVPS2016_VpsToolsMove, packageId: packageId,
-			query: query));
+			queryParams: query));
 	}
 
 	private async Task Delete(int itemId)
@@ -184,7 +184,7 @@ public partial class VirtualMachinesGrid
 		// Navigates with the component's PackageId, not the row's, so in the all-spaces view the
 		// page is built without a package.
 		NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceVPS2016_VpsToolsDelete, packageId: PackageId,
-			query: query));
+			queryParams: query));
 	}
 
 	private async Task Detach(int itemId)

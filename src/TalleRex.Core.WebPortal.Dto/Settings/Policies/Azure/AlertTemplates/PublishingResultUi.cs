@@ -6,4 +6,5 @@ namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates;
 public class PublishingResultUi
 {
     public PublishingTypeUi PublishingType { get; set; }
+    public string ResourceGroup { get; set; }
 }
