@@ -604,4 +604,6 @@ public enum IconUi
     CircleChevronRight,
     // The FTP accounts list's header.
     FtpAccount,
+    // The virtual machines grid's move action.
+    Move,
 }

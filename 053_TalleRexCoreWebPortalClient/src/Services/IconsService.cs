@@ -275,6 +275,7 @@ public class IconsService
         { IconUi.TriangleExclamation, "fas fa-triangle-exclamation" },
         { IconUi.CircleExclamation, "far fa-circle-exclamation" },
         { IconUi.FtpAccount, "fal fa-folder-open" },
+        { IconUi.Move, "fal fa-arrows-alt" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },
