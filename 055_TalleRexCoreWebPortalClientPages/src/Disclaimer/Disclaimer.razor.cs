@@ -142,7 +142,7 @@ public class Edit : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<Settings>(0);
+        builder.OpenComponent<Pages.Organizations.Shared.DisclaimerManagement.Settings>(0);
         builder.AddComponentParameter(1, "SettingsControl", Control.SpaceExchangeOnline_DisclaimerEdit);
         builder.AddComponentParameter(2, "RedirectControl", Control.SpaceExchangeOnline_Disclaimers);
         builder.AddComponentParameter(3, "ExchangeOnline", true);

@@ -17,4 +17,5 @@ public class ExchangeOnlineAccountUi
     public PublicFolderPermissionType? PublicFolderPermission { get; set; }
     public bool SelectedByDefault { get; set; }
     public string PermissionItems { get; set; }
+    public string UserPrincipalName { get; set; }
 }
