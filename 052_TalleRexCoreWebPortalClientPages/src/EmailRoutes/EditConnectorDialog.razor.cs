@@ -57,7 +57,7 @@ public partial class EditConnectorDialog : ComponentBase
 
     private async Task GetDomainsByCustomer(int customerId)
     {
-        var customerDomains = await DomainSelectorController.GetOrganizationDomains(customerId, filterHosted: false);
+        var customerDomains = await DomainSelectorController.GetOrganizationDomains(customerId, false);
 
         DomainsList = customerDomains
             .Select(x => new DropdownSelectorItem<string>(x.DomainName ?? "", x.DomainName ?? ""))

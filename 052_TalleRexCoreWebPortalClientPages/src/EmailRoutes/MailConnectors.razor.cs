@@ -18,7 +18,7 @@ public partial class MailConnectors
 {
     private AddConnectorDialog _addNewConnectorDialogRef;
     private EditConnectorDialog _editConnectorDialogRef;
-    private Components.FormControls.ModalDialog _enhancedFilteringDialogRef;
+    private TalleRex.Core.WebPortal.Components.FormControls.ModalDialog _enhancedFilteringDialogRef;
     private SimpleTable<InboudMailConnectorUI> _tableRef;
     private SimpleTable<string> _skipIPsTableRef;
     private EditForm _enhancedFiltersForm;

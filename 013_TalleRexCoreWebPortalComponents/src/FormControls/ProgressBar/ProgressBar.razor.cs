@@ -206,7 +206,8 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.ProgressBar
         LabelAsSuffix,
         Info,
         Default,
-        ColorQuarter
+        ColorQuarter,
+        Dynamic
     }
 
 }

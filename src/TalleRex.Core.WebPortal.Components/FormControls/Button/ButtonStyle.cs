@@ -50,5 +50,6 @@ public enum ButtonStyle
     [Text("btn-error-outline-on-hover")] ErrorOutlineOnHover,
     [Text("btn-circle-rounded")] CircleRounded,
     [Text("btn-colored-tiny-square")] ColoredTinySquare,
-    [Text("btn-sm")] Small
+    [Text("btn-sm")] Small,
+    [Text("btn-text")] Text
 }

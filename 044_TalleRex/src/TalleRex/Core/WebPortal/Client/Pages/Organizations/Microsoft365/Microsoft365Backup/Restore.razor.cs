@@ -165,11 +165,11 @@ public partial class Restore : ComponentBase, IDisposable
         try
         {
             var session = await BackupProxy.StartM365BackupGranularRestore(_orgItemId.Value,
-                workload: "Exchange",
-                protectionUnitId: rp.Id,
-                queryFilterSearchResponseId: _browse.SearchResponseId,
-                destination: _destination,
-                confirmed: true);
+                workloadName: "Exchange",
+                restorePointId: rp.Id,
+                searchResponseId: _browse.SearchResponseId,
+                destinationType: _destination,
+                activate: true);
             if (!session.Succeeded)
             {
                 await JsHelper.ToastError(JS, session.ErrorMessage ?? LocalizationHelper.Localize(this, "RestoreStartFailed"), timeout: 5000);
@@ -366,8 +366,8 @@ public partial class Restore : ComponentBase, IDisposable
         StateHasChanged();
         try
         {
-            var session = await BackupProxy.StartM365BackupRestore(_orgItemId.Value, workload: workload,
-                protectionUnitIds: unitIds, destination: _destination, confirmed: true);
+            var session = await BackupProxy.StartM365BackupRestore(_orgItemId.Value, workloadName: workload,
+                restorePointIds: unitIds, destinationType: _destination, activate: true);
             if (!session.Succeeded)
             {
                 await JsHelper.ToastError(JS, session.ErrorMessage ?? LocalizationHelper.Localize(this, "RestoreStartFailed"), timeout: 5000);
