@@ -52,5 +52,6 @@ public enum ButtonStyle
     [Text("btn-colored-tiny-square")] ColoredTinySquare,
     [Text("btn-sm")] Small,
     [Text("btn-black")] Black,
-    [Text("btn-light-dark")] LightDark
+    [Text("btn-light-dark")] LightDark,
+    [Text("btn-text")] Text
 }
