@@ -153,12 +153,12 @@ public class Index : ComponentBase
         // unavailable label.
         if (orgItem.IsStatusUnavailable)
         {
-            return nameof(ResWebClientTelrivanIndex.StatusUnavailable);
+            return "StatusUnavailable";
         }
 
         return orgItem.IsBotInstalled
-            ? nameof(ResWebClientTelrivanIndex.BotInstalled)
-            : nameof(ResWebClientTelrivanIndex.BotNotInstalled);
+            ? "BotInstalled"
+            : "BotNotInstalled";
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ public class AzureIoTMessages : ScheduleTaskBase
 
             // The loaded value overwrites the DateTime.Now default, so the default only applies
             // before parameters are set.
-            _startDate = SetDateTimeParameter(StartDate);
+            _startDate = SetDateTimeParameter(StartDate, false);
             StateHasChanged();
         }
 
@@ -48,7 +48,7 @@ public class AzureIoTMessages : ScheduleTaskBase
         {
             // A cleared date is saved as DateTime.MinValue instead of null, so the stored
             // parameter always holds a date.
-            var annualOption = GetParameter((_startDate ?? DateTime.MinValue), StartDate);
+            var annualOption = GetParameter((_startDate ?? DateTime.MinValue), StartDate, false);
             return [annualOption];
         }
         
