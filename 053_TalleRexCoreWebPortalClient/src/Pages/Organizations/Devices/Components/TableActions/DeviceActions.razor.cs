@@ -262,61 +262,61 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
                 LocalizationHelper.Localize(DeviceActionTypes.Select))
         ];
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_RepairSettings).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesRepairSettings).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RepairSettings,
                 LocalizationHelper.Localize(DeviceActionTypes.RepairSettings)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_Reboot).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesRebootMachines).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RebootDevice,
                 LocalizationHelper.Localize(DeviceActionTypes.RebootDevice)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_Delete).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesDeleteDevice).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.DeleteDevice,
                 LocalizationHelper.Localize(DeviceActionTypes.DeleteDevice)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_InstallUpdates).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesInstallWinUpdates).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.InstallUpdates,
                 LocalizationHelper.Localize(DeviceActionTypes.InstallUpdates)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_UpdateAgents).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesUpdateAgent).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.UpdateAgent,
                 LocalizationHelper.Localize(DeviceActionTypes.UpdateAgent)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_UnmapDrives).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesUnmap).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.UnmapDrives,
                 LocalizationHelper.Localize(DeviceActionTypes.UnmapDrives)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_RemapDrives).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesRemap).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RemapDrives,
                 LocalizationHelper.Localize(DeviceActionTypes.RemapDrives)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_RenewScreenConnectClient).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesReinstallScreenconnect).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.ReinstallScreenConnect,
                 LocalizationHelper.Localize(DeviceActionTypes.ReinstallScreenConnect)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_SendLogs).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesSendLogs).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.SendLogs,
                 LocalizationHelper.Localize(DeviceActionTypes.SendLogs)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_ResetAIPSettings).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesResetAipSettings).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.ResetAIPSettings,
                 LocalizationHelper.Localize(DeviceActionTypes.ResetAIPSettings)));
@@ -325,7 +325,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         // Template and location actions need an organisation. They are offered to customer
         // support, or to anyone with at least List on reports.
         if (OrgItemId is > 0 && (user?.Role == UserRoleUi.CustomerSupport ||
-                                 AuthHelper.GetPermission(user, PeerPerm.Reports_ReadWrite)
+                                 AuthHelper.GetPermission(user, PeerPerm.SpaceExchangeServerDevicesSettings)
                                      .HasFlag(RoleAccessTypeUi.List)))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.ApplyLocalTemplate,
@@ -335,41 +335,41 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         }
 
         if (OrgItemId is > 0 &&
-            AuthHelper.GetPermission(user, PeerPerm.Devices_ChangeRemoteAccessUser).HasFlag(RoleAccessTypeUi.Edit))
+            AuthHelper.GetPermission(user, PeerPerm.DevicesAddRemoteAccessUsers).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.AddRemoteAccessUsers,
                 LocalizationHelper.Localize(DeviceActionTypes.AddRemoteAccessUsers)));
         }
 
         if (OrgItemId is > 0 &&
-            AuthHelper.GetPermission(user, PeerPerm.Devices_RemoveRemoteAccessUser).HasFlag(RoleAccessTypeUi.Edit))
+            AuthHelper.GetPermission(user, PeerPerm.DevicesRemoveRemoteAccessUsers).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RemoveRemoteAccessUsers,
                 LocalizationHelper.Localize(DeviceActionTypes.RemoveRemoteAccessUsers)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_ReinstallScreenConnectClient)
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesRunWindowsDiskCleanup)
             .HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RunWindowsDiskCleaup,
                 LocalizationHelper.Localize(DeviceActionTypes.RunWindowsDiskCleaup)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_RunWingetUpdates).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.RunWingetUpdates).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RunWingetUpdates,
                 LocalizationHelper.Localize(DeviceActionTypes.RunWingetUpdates)));
         }
 
         if (OrgItemId is > 0 &&
-            AuthHelper.GetPermission(user, PeerPerm.Devices_CreateAsset).HasFlag(RoleAccessTypeUi.Edit))
+            AuthHelper.GetPermission(user, PeerPerm.DevicesCreateAsset).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.CreateAsset,
                 LocalizationHelper.Localize(DeviceActionTypes.CreateAsset)));
         }
 
         if (OrgItemId is > 0 &&
-            AuthHelper.GetPermission(user, PeerPerm.Devices_LinkAsset).HasFlag(RoleAccessTypeUi.Edit))
+            AuthHelper.GetPermission(user, PeerPerm.DevicesLinkAsset).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.LinkAsset,
                 LocalizationHelper.Localize(DeviceActionTypes.LinkAsset)));
@@ -378,19 +378,19 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         // The server is asked about migration only when OrgItemId is positive, because the &&
         // short-circuits. This keeps a request from being made without an organisation.
         if (OrgItemId is > 0 && await DevicesController.IsOrgAzureAdMigrationEnabled(OrgItemId.Value) &&
-            AuthHelper.GetPermission(user, PeerPerm.Devices_EnableAzureAdMigration).HasFlag(RoleAccessTypeUi.Edit))
+            AuthHelper.GetPermission(user, PeerPerm.DevicesEnableAzureAdMigration).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.EnableAzureAdMigration,
                 LocalizationHelper.Localize(DeviceActionTypes.EnableAzureAdMigration)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_EnableAzureAdMigration).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesEnableAzureAdMigration).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.DisableAzureAdMigration,
                 LocalizationHelper.Localize(DeviceActionTypes.DisableAzureAdMigration)));
         }
 
-        if (AuthHelper.GetPermission(user, PeerPerm.Devices_RemediateWindowsUpdate).HasFlag(RoleAccessTypeUi.Edit))
+        if (AuthHelper.GetPermission(user, PeerPerm.DevicesRemediateWindowsUpdate).HasFlag(RoleAccessTypeUi.Edit))
         {
             items.Add(new KeyValuePair<DeviceActionTypes, string>(DeviceActionTypes.RemediateWindowsUpdate,
                 LocalizationHelper.Localize(DeviceActionTypes.RemediateWindowsUpdate)));
@@ -419,8 +419,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
                 // the "device not selected" warning instead.
                 if (selectedIds.Count <= 0 ||
                     await JsHelper.Confirm(Js,
-                        LocalizationHelper.LocalizeFormat<DeviceActions>(this, "Confirm_RebootDevice", selectedIds.Count),
-                        bootstrap5: false))
+                        LocalizationHelper.LocalizeFormat<DeviceActions>(this, "Confirm_RebootDevice", selectedIds.Count)))
                 {
                     await ExecuteAction(x => DevicesController.RebootDevice(x));
                 }
@@ -433,8 +432,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
                 await UpdateAgents();
                 break;
             case DeviceActionTypes.DeleteDevice:
-                if (await JsHelper.Confirm(Js, LocalizationHelper.Localize<DeviceActions>(this, "Confirm_DeleteDevice"),
-                        bootstrap5: false))
+                if (await JsHelper.Confirm(Js, LocalizationHelper.Localize<DeviceActions>(this, "Confirm_DeleteDevice")))
                 {
                     await ExecuteAction(x => DevicesController.SendDeleteDeviceCommand(x));
                     // The table is reloaded with true after deletion so deleted rows leave the
@@ -483,7 +481,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
                 await ExecuteAction(x => DevicesController.RunWingetUpdates(x));
                 break;
             case DeviceActionTypes.EnableAzureAdMigration:
-                if (await JsHelper.Confirm(Js, LocalizationHelper.Localize<DeviceActions>(this, "Confirm_EnableAzureAdMigration"), bootstrap5: false))
+                if (await JsHelper.Confirm(Js, LocalizationHelper.Localize<DeviceActions>(this, "Confirm_EnableAzureAdMigration")))
                 {
                     // Migration changes per-device state shown in the grid, so this overload
                     // reloads the table afterwards.
@@ -572,7 +570,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
 
             // The spinner covers only the server-side validation. If validation throws, the catch
             // below shows the error and no navigation happens.
-            await using (await JsHelper.ShowSpinner(Js, bootstrap5: false))
+            await using (await JsHelper.ShowSpinner(Js))
             {
                 await DevicesController.ValidateAssetCreationByDevice(deviceId.Value);
             }
@@ -732,7 +730,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         {
             // The spinner is disposed when the method exits, so in the background path it covers
             // only handing the work over.
-            await using var spinner = await JsHelper.ShowSpinner(Js, bootstrap5: false);
+            await using var spinner = await JsHelper.ShowSpinner(Js);
 
             if (BackgroundActions is not null)
             {
@@ -784,7 +782,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
     {
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(Js, bootstrap5: false);
+            await using var spinner = await JsHelper.ShowSpinner(Js);
             var ids = GetSelectedDeviceIds();
 
             if (ids.Count == 0)
@@ -834,7 +832,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
     {
         try
         {
-            await using var spinner = await JsHelper.ShowSpinner(Js, bootstrap5: false);
+            await using var spinner = await JsHelper.ShowSpinner(Js);
             var ids = GetSelectedDeviceIds();
 
             if (ids.Count == 0)
@@ -891,7 +889,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         _sendLogsDialogEmail = user.Email ?? "";
         // Without Edit on full logs, Full is disabled in the picker. A null list leaves every
         // profile enabled.
-        _sendLogsDisabledProfiles = AuthHelper.GetPermission(user, PeerPerm.Devices_FullLogs)
+        _sendLogsDisabledProfiles = AuthHelper.GetPermission(user, PeerPerm.DevicesSendLogsFull)
             .HasFlag(RoleAccessTypeUi.Edit)
             ? null
             : [DiagnosticCollectionProfileUi.Full];
@@ -1113,7 +1111,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
                 return;
             }
 
-            await using (await JsHelper.ShowSpinner(Js, bootstrap5: false))
+            await using (await JsHelper.ShowSpinner(Js))
             {
                 await DevicesController.ValidateAssetLink(deviceId.Value, _assetId);
             }
