@@ -37,6 +37,8 @@ public class Program
 		builder.Services.AddSingleton<MsolTokenHealthCache>();
 		builder.Services.AddSingleton<AipTokenHealthCache>();
 		builder.Services.AddSingleton<PhoneNumberFormattingHelper>();
+		// AuthController keeps the signed-in user's password in the token vault, as AddCynedexServices registers it.
+		builder.Services.AddSingleton<ICurrentUserTokenVault, CurrentUserTokenVault>();
 		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
 		// scoped under its own type, as AddCynedexServices registers them.
 		typeof(IScopedService).Assembly.GetTypes()

@@ -105,14 +105,14 @@ public class AuthController : ControllerBaseExt, IAuthController
     }
 
     [HttpGet]
-    public async Task<FileResult> FocusImage(FocusImageType type = FocusImageType.Login)
+    public async Task<FileResult> FocusImage(FocusImageType type = FocusImageType.Default)
     {
         return await _cacheService.GetOrCreateAbsolute($"FocusImage:{type}", TimeSpan.FromHours(1), async () =>
         {
             var brandingPolicy = await GetBrandingPolicy();
             var dataUrl = brandingPolicy == null ? null : type switch
             {
-                FocusImageType.Login => brandingPolicy.FocusImage,
+                FocusImageType.Default => brandingPolicy.FocusImage,
                 FocusImageType.ResetPassword => brandingPolicy.FocusImageResetPassword,
                 _ => null
             };
@@ -203,7 +203,7 @@ public class AuthController : ControllerBaseExt, IAuthController
 
         var arguments = HttpUtility.ParseQueryString(Request.QueryString.Value ?? "").ToKeyValueArray();
 
-        var currentExternalLoginType = (ExternalLoginTypeUi?)HttpContext.Session.GetInt32(SessionExternalLoginTypeKey) ?? ExternalLoginTypeUi.AzureB2C;
+        var currentExternalLoginType = (ExternalLoginTypeUi?)HttpContext.Session.GetInt32(SessionExternalLoginTypeKey) ?? ExternalLoginTypeUi.Microsoft;
         var externalLoginType = WebMapper.ToExternalLoginType(currentExternalLoginType);
 
         var callbackType = (ExternalLoginCallbackTypeUi?)HttpContext.Session.GetInt32(SessionExternalLoginCallbackTypeKey) ?? ExternalLoginCallbackTypeUi.Autorization;
@@ -234,9 +234,9 @@ public class AuthController : ControllerBaseExt, IAuthController
         {
             new(System.Security.Claims.ClaimTypes.NameIdentifier, ssoLoginId)
         };
-        var identitySso = new System.Security.Claims.ClaimsIdentity(claimsSso, Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
+        var identitySso = new System.Security.Claims.ClaimsIdentity(claimsSso, AuthConsts.MicrosoftExternalLoginCookieScheme);
         var principalSso = new System.Security.Claims.ClaimsPrincipal(identitySso);
-        await HttpContext.SignInAsync(Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme, principalSso, new AuthenticationProperties
+        await HttpContext.SignInAsync(AuthConsts.MicrosoftExternalLoginCookieScheme, principalSso, new AuthenticationProperties
         {
             IsPersistent = false,
             ExpiresUtc = DateTimeOffset.UtcNow.AddMinutes(10)
@@ -282,7 +282,7 @@ public class AuthController : ControllerBaseExt, IAuthController
 
         var authData = WebUtility.UrlEncode(JsonConvert.SerializeObject(authResult));
 
-        Response.Cookies.Append(Shared.Auth.AuthConsts.ExternalLoginCookieName, authData, new CookieOptions
+        Response.Cookies.Append(AuthConsts.ExternalLoginCookieName, authData, new CookieOptions
         {
             MaxAge = TimeSpan.FromSeconds(60)
         });
@@ -485,7 +485,7 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpPost]
     public async Task<bool> IsMicrosoftAuthenticated()
     {
-        var result = await HttpContext.AuthenticateAsync(Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
+        var result = await HttpContext.AuthenticateAsync(AuthConsts.MicrosoftExternalLoginCookieScheme);
         return result.Succeeded && result.Principal != null;
     }
 
@@ -646,14 +646,14 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpPost]
     public async Task<PasswordPolicy> GetPasswordPolicy(string userName, string code)
     {
-        var response = await _proxies.Auth.GetPasswordPolicyAsync(userName, code, clientIp: GetClientIP());
+        var response = await _proxies.Auth.GetPasswordPolicyAsync(userName, code, recaptcha: null, ip: GetClientIP());
         return WebMapper.ToPasswordPolicy(response.Result);
     }
 
     [HttpPost]
     public async Task<PasswordPolicy> GetPasswordPolicyByPassword(string userName, string password, bool isExternalLogin)
     {
-        var response = await _proxies.Auth.GetPasswordPolicyByPasswordAsync(userName, password, isExternalLogin, clientIp: GetClientIP());
+        var response = await _proxies.Auth.GetPasswordPolicyByPasswordAsync(userName, password, isExternalLogin, recaptcha: null, ip: GetClientIP());
         return WebMapper.ToPasswordPolicy(response.Result);
     }
 

@@ -97,11 +97,11 @@ public static partial class WebMapper
     //
     // TEAM CHANNELS documents
     //
-    public static partial Dto.Documentation.Documents.TeamChannelDocumentUi ToTeamChannelDocumentUi(EnterpriseServer.Base.Documentation.Documents.TeamChannelDocumentExt source);
+    public static partial Dto.Documentation.Documents.TeamChannelDocumentUi ToTeamChannelDocumentUi(this EnterpriseServer.Base.Documentation.Documents.TeamChannelDocumentExt source);
 
     public static partial Dto.Documentation.Documents.DriveItemConflictBehaviorUi ToDriveItemConflictBehaviorUi(Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments.DriveItemConflictBehavior source);
     public static partial Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments.DriveItemConflictBehavior ToDriveItemConflictBehavior(Dto.Documentation.Documents.DriveItemConflictBehaviorUi source);
-    public static partial Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments.DocumentsTablePagedFilter ToDocumentsTablePagedFilter(Dto.Documentation.Documents.DocumentsTablePagedFilter source);
+    public static partial Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments.DocumentsTablePagedFilter ToDocumentsTablePagedFilter(this Dto.Documentation.Documents.DocumentsTablePagedFilter source);
 
     /// <summary>
     /// Dispatches on the runtime type. Only TeamChannelDocumentExt has a UI mapping, so any other
@@ -115,7 +115,7 @@ public static partial class WebMapper
         _ => throw new InvalidOperationException($"No mapping from {source.GetType().Name} to {nameof(Dto.Documentation.Documents.TeamChannelDocumentUi)}."),
     };
 
-    public static partial Dto.Common.TablePagedDataUi<Dto.Documentation.Documents.TeamChannelDocumentUi> ToTablePagedDataUiTeamChannelDocumentUi(Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments.TeamChannelDocumentsPaged source);
+    public static partial Dto.Common.TablePagedDataUi<Dto.Documentation.Documents.TeamChannelDocumentUi> ToTablePagedDataUiTeamChannelDocumentUi(this Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments.TeamChannelDocumentsPaged source);
 
     //
     // PASSWORDS

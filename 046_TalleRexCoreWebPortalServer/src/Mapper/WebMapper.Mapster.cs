@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreTarget(nameof(TeamChannelSettingsUi.ClientCertificate))]
         [MapperIgnoreTarget(nameof(TeamChannelSettingsUi.ClientCertificateBase64))]
         [MapperIgnoreTarget(nameof(TeamChannelSettingsUi.ClientCertificatePassword))]
-        public static partial TeamChannelSettingsUi? ToTeamChannelSettingsUi(TeamChannelSettings? source);
+        public static partial TeamChannelSettingsUi? ToTeamChannelSettingsUi(this TeamChannelSettings? source);
 
 
         // EF UserSettings → TeamChannelSettingsUi
@@ -66,7 +66,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// Builds the screen model for the document team and channel selection from stored per-user
         /// settings. A null source gives null.
         /// </summary>
-        public static TeamChannelSettingsUi? ToTeamChannelSettingsUi(UserSettings? source)
+        public static TeamChannelSettingsUi? ToTeamChannelSettingsUi(this UserSettings? source)
         {
             if (source == null) return null;
 

@@ -8,6 +8,7 @@ namespace TalleRex.Providers.Base.HostedSolution;
 public class OrganizationDomainName
 {
     public int DomainId { get; set; }
+    public int DomainTypeId { get; set; }
     public int ItemId { get; set; }
     public string DomainName { get; set; }
     public bool IsDefault { get; set; }

@@ -10,6 +10,7 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.DomainLookup;
@@ -149,7 +150,7 @@ public class DomainController : ControllerBaseExt, IDomainController
         return new DomainWebSiteUi
         {
             DomainId = domainWithWebSite.DomainId,
-            WebSiteId = domainWithWebSite.WebSiteId,
+            WebSiteId = domainWithWebSite.WebSiteId ?? 0,
             WebSiteName = domainWithWebSite.WebSiteName
         };
     }
@@ -170,7 +171,7 @@ public class DomainController : ControllerBaseExt, IDomainController
             {
                 Id = entity.Id,
                 DomainId = entity.DomainId,
-                RecordType = entity.RecordType,
+                RecordType = entity.RecordType.MapEnum<TalleRex.Core.WebPortal.Dto.Domain.DnsRecordType>(),
                 RecordData = entity.Value,
                 DnsServer = entity.DnsServer,
                 CreatedDate = entity.Date
@@ -202,7 +203,7 @@ public class DomainController : ControllerBaseExt, IDomainController
                 DomainTypeId = domain.DomainTypeId,
                 OrgItemId = domain.ItemId,
                 MosIsVerified = domain.MosIsVerified,
-                MosDomainType = domain.MosDomainType
+                MosDomainType = domain.MosDomainType.MapEnum<TalleRex.Core.WebPortal.Dto.Domain.MosDomainType>()
             };
     }
 
@@ -265,7 +266,7 @@ public class DomainController : ControllerBaseExt, IDomainController
     public async Task<int> AddDomain(int packageId, AddDomainUi options)
     {
         var result = await Proxies.Servers.AddDomainWithProvisioningAsync(packageId, options.DomainName,
-            options.DomainType,
+            options.DomainType.MapEnum<TalleRex.EnterpriseServer.Base.Servers.DomainType>(),
             options.CreateWebSite,
             options.EnableSslForWebSite, options.PointWebSiteId, options.PointMailDomainId, options.CreateDnsZone,
             options.AllowSubDomains, options.HostName, options.IsExpirationNotificationsDisabled,
@@ -307,7 +308,7 @@ public class DomainController : ControllerBaseExt, IDomainController
 
         if (domainInfo == null)
         {
-            throw new Shared.Exceptions.ApiException($"Could not find domain with ID {domain.Id}");
+            throw new ApiException($"Could not find domain with ID {domain.Id}");
         }
 
         // The domain is loaded and changed field by field, rather than built from the DTO, so that
@@ -407,7 +408,7 @@ public class DomainController : ControllerBaseExt, IDomainController
 
         if (domainInfo == null)
         {
-            throw new Shared.Exceptions.ApiException($"Could not find domain with ID {domainId}");
+            throw new ApiException($"Could not find domain with ID {domainId}");
         }
 
         // Turning security on overwrites the route and email every time. Null or empty values from
@@ -431,7 +432,7 @@ public class DomainController : ControllerBaseExt, IDomainController
 
         if (domainInfo == null)
         {
-            throw new Shared.Exceptions.ApiException($"Could not find domain with ID {domainId}");
+            throw new ApiException($"Could not find domain with ID {domainId}");
         }
 
         // Only the flag is cleared. The route, email and password stay stored, so enabling
@@ -452,7 +453,7 @@ public class DomainController : ControllerBaseExt, IDomainController
         var domainInfo = await Proxies.Servers.GetDomainAsync(domainId);
         if (domainInfo == null)
         {
-            throw new Shared.Exceptions.ApiException($"Could not find domain with ID {domainId}");
+            throw new ApiException($"Could not find domain with ID {domainId}");
         }
 
         domainInfo.EmailSecurityPassword = password;
@@ -483,7 +484,7 @@ public class DomainController : ControllerBaseExt, IDomainController
         {
             DomainId = domainId,
             RecordName = entity.RecordName,
-            RecordType = entity.RecordType,
+            RecordType = entity.RecordType.MapEnum<TalleRex.Core.WebPortal.Dto.Domain.DnsRecordType>(),
             RecordData = entity.RecordData,
             RecordText = entity.RecordText,
             MxPriority = entity.MxPriority,

@@ -13,7 +13,6 @@ using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Documentation;
-using TalleRex.Core.WebPortal.Server.SignalR;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
@@ -55,8 +54,8 @@ public class DocAccessController : ControllerBaseExt, IDocAccessController
       return types.Select(p => p switch
       {
         TwoFactorProvider.Email => DocAccessRequestConfirmType.Email,
-        TwoFactorProvider.Authenticator => DocAccessRequestConfirmType.Authenticator,
-        TwoFactorProvider.SMS => DocAccessRequestConfirmType.SMS,
+        TwoFactorProvider.Authenticator => DocAccessRequestConfirmType.AuthenticatorOtp,
+        TwoFactorProvider.SMS => DocAccessRequestConfirmType.Sms,
         _ => throw new ArgumentOutOfRangeException(nameof(TwoFactorProvider))
       }).ToArray();
     }
@@ -75,7 +74,7 @@ public class DocAccessController : ControllerBaseExt, IDocAccessController
       {
         res = await Proxies.AccessItems.SendRequestItemAccessCreationConfirmEmailAsync(requestId);
       }
-      if (type == DocAccessRequestConfirmType.SMS)
+      if (type == DocAccessRequestConfirmType.Sms)
       {
         res = await Proxies.AccessItems.SendRequestItemAccessCreationConfirmSmsAsync(requestId);
       }
@@ -164,7 +163,7 @@ public class DocAccessController : ControllerBaseExt, IDocAccessController
       // rejection can link straight to it; any other type throws before the request is confirmed.
       var exCode = type switch
       {
-            DocItemType.Passwords => (
+            DocItemType.Password => (
                 Control: Control.DocumentationPasswords_View,
                 QueryId: QueryParam.DocumentationPasswords_LinkedItemId
                 ),
@@ -172,15 +171,15 @@ public class DocAccessController : ControllerBaseExt, IDocAccessController
                  Control: Control.DocumentationCertificates_View,
                 QueryId: QueryParam.DocumentationCertificates_LinkedItemId                
                ),
-            DocItemType.Notes=> (
+            DocItemType.Note=> (
                  Control: Control.DocumentationNotes_View,
                 QueryId: QueryParam.DocumentationNotes_LinkedItemId
                ),
-            DocItemType.Photo => (
+            DocItemType.Gallery => (
                  Control: Control.DocumentationPhotoGallery_Index,
                 QueryId: QueryParam.DocumentationPhotoGallery_LinkedItemId
                ),
-            DocItemType.Assets => (
+            DocItemType.Asset => (
                  Control: Control.DocumentationAssetManager_AssetEditGeneral,
                 QueryId: QueryParam.Id
                ),

@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Documentation.Documents;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
@@ -114,7 +115,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
 		{
 			// The whole file arrives as one byte array in the request and is passed on unchanged,
 			// together with the caller's choice of what to do on a name conflict.
-			var result = await Proxies.Documents.UploadTeamsChannelDocumentAsync(userId, parentFolderId, fileName, buffer, conflictBehavior);
+			var result = await Proxies.Documents.UploadTeamsChannelDocumentAsync(userId, parentFolderId, fileName, buffer, WebMapper.ToDriveItemConflictBehavior(conflictBehavior));
 			return result.ToTeamChannelDocumentUi();
 		}
 
