@@ -74,7 +74,10 @@ public class Program
 				context.Response.StatusCode = StatusCodes.Status401Unauthorized;
 				return Task.CompletedTask;
 			};
-		});
+		})
+		// The Microsoft sign-in keeps its short-lived external identity in a cookie scheme of its own
+		// (AuthController signs in to it, PasswordsListViewController reads it).
+		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
 		builder.Services.AddAuthorization();
 		builder.Services.AddControllers();
 
