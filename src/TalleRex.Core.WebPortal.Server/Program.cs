@@ -37,6 +37,8 @@ public class Program
 		builder.Services.AddSingleton<MsolTokenHealthCache>();
 		builder.Services.AddSingleton<AipTokenHealthCache>();
 		builder.Services.AddSingleton<PhoneNumberFormattingHelper>();
+		// AuthController keeps the signed-in user's password in the token vault, as AddCynedexServices registers it.
+		builder.Services.AddSingleton<ICurrentUserTokenVault, CurrentUserTokenVault>();
 		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
 		// scoped under its own type, as AddCynedexServices registers them.
 		typeof(IScopedService).Assembly.GetTypes()
@@ -72,7 +74,10 @@ public class Program
 				context.Response.StatusCode = StatusCodes.Status401Unauthorized;
 				return Task.CompletedTask;
 			};
-		});
+		})
+		// The Microsoft sign-in keeps its short-lived external identity in a cookie scheme of its own
+		// (AuthController signs in to it, PasswordsListViewController reads it).
+		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
 		builder.Services.AddAuthorization();
 		builder.Services.AddControllers();
 
