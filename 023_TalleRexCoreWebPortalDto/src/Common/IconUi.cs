@@ -606,4 +606,6 @@ public enum IconUi
     FtpAccount,
     // The virtual machines grid's move action.
     Move,
+    // The RDS collections list's add button.
+    Library,
 }

@@ -276,6 +276,7 @@ public class IconsService
         { IconUi.CircleExclamation, "far fa-circle-exclamation" },
         { IconUi.FtpAccount, "fal fa-folder-open" },
         { IconUi.Move, "fal fa-arrows-alt" },
+        { IconUi.Library, "fal fa-books" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },
