@@ -12,7 +12,7 @@ public class ConnectorLicenseUi
     public string Name { get; set; } = string.Empty;
     public int Total { get; set; }
     public int Assigned { get; set; }
-    public int Available { get; set; }
+    public int? Available { get; set; }
     public decimal? UnitCostMonthly { get; set; }
     public string? Currency { get; set; }
 }

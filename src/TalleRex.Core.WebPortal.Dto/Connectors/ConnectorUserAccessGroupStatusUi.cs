@@ -10,7 +10,7 @@ public class ConnectorUserAccessGroupStatusUi
     public string ConnectorKey { get; set; } = string.Empty;
     public string? GroupId { get; set; }
     public string? GroupName { get; set; }
-    public bool IsMember { get; set; }
+    public bool? IsMember { get; set; }
     public DateTime? AsOf { get; set; }
     public ConnectorAccessGroupStatusUi GroupStatus { get; set; }
 }

@@ -181,7 +181,7 @@ public partial class UserIntegrations
 
         // The group's sync status is appended only when it is not Ok, for example "Member — "
         // followed by the localized status.
-        return row.GroupStatus == ConnectorAccessGroupStatusUi.Ok
+        return row.GroupStatus == ConnectorAccessGroupStatusUi.Healthy
             ? state
             : $"{state} — {LocalizationHelper.Localize(row.GroupStatus)}";
     }
