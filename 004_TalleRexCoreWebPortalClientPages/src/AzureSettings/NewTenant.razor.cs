@@ -64,7 +64,7 @@ public partial class NewTenant
     {
         // Restores the tenant list when the model already arrives in AttachExisting mode, since
         // ModeChanged only fires on user selection.
-        if (Model.NewTenantMode == NewTenantMode.AttachExisting)
+        if (Model.NewTenantMode == NewTenantMode.AttachExistingTenant)
             await EnsureFreeTenantsLoaded();
 
         await base.OnInitializedAsync();
@@ -101,10 +101,8 @@ public partial class NewTenant
             _freeTenantItems = _freeTenants
                 .Where(t => !string.IsNullOrEmpty(t.Value))
                 .Select(t => new DropdownSelectorItem<string>(
-                    value: t.Value,
-                    text: t.Text ?? string.Empty,
-                    isDefault: false,
-                    @group: null))
+                    key: t.Value,
+                    label: t.Text ?? string.Empty))
                 .ToArray();
         }
         finally
@@ -122,10 +120,10 @@ public partial class NewTenant
         // The parent is notified before the free-tenant load so the mode switch renders without
         // waiting for the fetch.
         await ModelChanged.InvokeAsync(Model);
-        if (mode == NewTenantMode.AttachExisting)
+        if (mode == NewTenantMode.AttachExistingTenant)
             await EnsureFreeTenantsLoaded();
 
-        if (mode == NewTenantMode.CreateNew)
+        if (mode == NewTenantMode.CreateNewTenant)
             Model.AdminUpn.SerDefaultAdminName();
     }
 
