@@ -80,6 +80,8 @@ public class Program
 		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
 		builder.Services.AddAuthorization();
 		builder.Services.AddControllers();
+		// The automation connectors read the API's "automation" OpenAPI document.
+		builder.Services.AddSwagger();
 
 		WebApplication app = builder.Build();
 		app.UseBlazorFrameworkFiles();
@@ -89,6 +91,7 @@ public class Program
 		app.UseAuthentication();
 		app.UseAuthorization();
 		app.MapControllers();
+		app.UseSwagger();
 		app.MapFallbackToFile("index.html");
 		return app;
 	}

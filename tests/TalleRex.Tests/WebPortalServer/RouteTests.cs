@@ -27,4 +27,16 @@ public class RouteTests
 
 		Assert.Equal(System.Net.HttpStatusCode.Unauthorized, response.StatusCode);
 	}
+
+	[Fact]
+	public async Task Automation_document_lists_the_automation_actions_only()
+	{
+		using var factory = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>();
+		HttpClient client = factory.CreateClient();
+
+		string document = await client.GetStringAsync("/swagger/automation/swagger.json");
+
+		Assert.Contains("/api/automation/lookup/organizations", document);
+		Assert.DoesNotContain("/api/Shared/PdfViewer/Get", document);
+	}
 }
