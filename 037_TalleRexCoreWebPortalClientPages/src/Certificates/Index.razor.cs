@@ -210,7 +210,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Certificates
 
         private async Task RequestAccess(int id)
         {
-            await _accessCreationModal.OpenDialog(id, DocItemType.Certificate);
+            await _accessCreationModal.OpenDialog(id, DocItemType.Certificate, false);
         }
 
         private async Task OnAccessRequestSuccess()
