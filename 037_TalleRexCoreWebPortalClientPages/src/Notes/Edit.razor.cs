@@ -48,7 +48,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Notes
                     headerBuilder.OpenComponent<NoteViewTabs>(11);
                     // The Edit tab is marked as the active view; the same ids are passed so the
                     // other tabs point to this note.
-                    headerBuilder.AddComponentParameter(12, "ActiveTab", NoteViewTab.Edit);
+                    headerBuilder.AddComponentParameter(12, "ActiveTab", NoteViewTab.General);
                     headerBuilder.AddComponentParameter(13, "UserId", UserId);
                     headerBuilder.AddComponentParameter(14, "NoteId", NoteId);
                     headerBuilder.CloseComponent();

@@ -202,7 +202,7 @@ public class ActiveAccess : ComponentBase
         try
         {
             // Удаление процесса выполняем в зависимости от типа
-            var status = EntraAccessAssignmentRemovingTypeUi.NotSet;
+            var status = EntraAccessAssignmentRemovingTypeUi.Immediately;
 
             // The group-id removal returns no status, so status stays NotSet and the card reports
             // an immediate cancel.
@@ -214,7 +214,7 @@ public class ActiveAccess : ComponentBase
 
             // NotSet means the removal finished now. Any other status means it is scheduled for
             // later, so the card hides the button and keeps showing itself.
-            if (status == EntraAccessAssignmentRemovingTypeUi.NotSet)
+            if (status == EntraAccessAssignmentRemovingTypeUi.Immediately)
             {
                 if (OnSuccessCancelRequest.HasDelegate) await OnSuccessCancelRequest.InvokeAsync();
             }
