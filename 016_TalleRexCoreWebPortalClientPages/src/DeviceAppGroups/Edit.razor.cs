@@ -150,7 +150,7 @@ public partial class Edit : ComponentBase
             await JsHelper.ToastSuccess(Js, this.Localize("Message_RemoveSuccess"));
             // The add table can be null when the member panel renders without it; reloading it
             // lets a just-removed app appear again as available.
-            if (_addTable != null) await _addTable.Reload(forceRefresh: true);
+            if (_addTable != null) await _addTable.Reload();
             StateHasChanged();
         }
         catch (Exception e)
@@ -188,7 +188,7 @@ public partial class Edit : ComponentBase
             _model.AppCount = _memberApps.Count;
 
             await JsHelper.ToastSuccess(Js, this.Localize("Message_AddSuccess"));
-            await _addTable.Reload(forceRefresh: true);
+            await _addTable.Reload();
             StateHasChanged();
         }
         catch (Exception e)
@@ -203,7 +203,7 @@ public partial class Edit : ComponentBase
         {
             IsIntuneAppsOnly = false,
         });
-        var result = await ApplicationsController.GetApplicationsPaged(filter: dtoFilter);
+        var result = await ApplicationsController.GetApplicationsPaged(orgItemId: null, filter: dtoFilter);
         var memberSet = new HashSet<string>(_memberApps, StringComparer.OrdinalIgnoreCase);
         // Members are matched ignoring case, so an app whose name differs from a member only by
         // case is hidden too. Filtering happens after paging, so a page can show fewer rows than

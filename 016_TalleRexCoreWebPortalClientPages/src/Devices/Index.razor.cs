@@ -4,10 +4,7 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
-using TalleRex.Core.WebPortal.Dto.Devices;
-using TalleRex.Core.WebPortal.Dto.Devices.DeviceInfo;
 using TalleRex.Core.WebPortal.Dto.Organizations;
-using TalleRex.Core.WebPortal.Dto.Organizations.Intune;
 using TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Devices;

@@ -53,5 +53,6 @@ public enum ButtonStyle
     [Text("btn-sm")] Small,
     [Text("btn-black")] Black,
     [Text("btn-light-dark")] LightDark,
-    [Text("btn-text")] Text
+    [Text("btn-text")] Text,
+    [Text("btn-outline-warning")] WarningOutline
 }

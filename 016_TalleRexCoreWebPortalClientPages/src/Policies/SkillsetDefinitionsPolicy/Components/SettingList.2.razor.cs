@@ -43,7 +43,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.SkillsetDefinit
         private UserSkillsModel[] _userSkills = Array.Empty<UserSkillsModel>();
         private bool _isExporting = false;
         private SkillsetUpdatePolicyUi _policy = null!;
-        private bool _isPolicySaving = false;
         private bool _isCurrentUserAuthorizer = false;
 
         private async Task CreateItem()
@@ -89,30 +88,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.SkillsetDefinit
 
         private async Task SavePolicy()
         {
-            try
+            // FormBase toasts the success or, when this throws, the error, and blocks a second
+            // submit while the save runs.
+            // The saved policy returned by the controller replaces the edited one, so the form
+            // shows whatever the server stored.
+            _policy = await SkillsetDefinitionsController.SaveSkillsetUpdatePolicy(UserId, _policy);
+            // Authorizer status is rechecked after saving because the edited authorizer list
+            // may have added or removed the current user.
+            var currentUser = await AuthController.CurrentUserInfo();
+            if (currentUser.UserId.HasValue)
             {
-                _isPolicySaving = true;
-                // The saved policy returned by the controller replaces the edited one, so the form
-                // shows whatever the server stored.
-                _policy = await SkillsetDefinitionsController.SaveSkillsetUpdatePolicy(UserId, _policy);
-                // Authorizer status is rechecked after saving because the edited authorizer list
-                // may have added or removed the current user.
-                var currentUser = await AuthController.CurrentUserInfo();
-                if (currentUser.UserId.HasValue)
-                {
-                    _isCurrentUserAuthorizer = await SkillsetDefinitionsController.IsSkillsetUpdateAuthorizer(UserId, currentUser.UserId.Value);
-                }
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<SettingList>(this, "PolicySavedSuccessfully"));
-            }
-            catch (Exception ex)
-            {
-                await ErrorHelper.ToastError(Js, ex);
-            }
-            finally
-            {
-                // Runs on success and failure alike, so the save button never stays in the saving
-                // state.
-                _isPolicySaving = false;
+                _isCurrentUserAuthorizer = await SkillsetDefinitionsController.IsSkillsetUpdateAuthorizer(UserId, currentUser.UserId.Value);
             }
         }
 
