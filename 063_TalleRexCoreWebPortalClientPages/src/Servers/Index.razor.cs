@@ -74,9 +74,9 @@ public partial class Index
 
         var user = await AuthStateProvider.GetCurrentUser();
         _isServerAdmin = user.Role == UserRoleUi.Administrator;
-        _canAddRdsServersFromPool = user.HasConfiguredPermission(PeerPerm.MsRds_Servers, RoleAccessTypeUi.CreateOrganizationServers);
-        _canViewOrganizationStatistics = user.HasConfiguredPermission(PeerPerm.ResellerSide_Organization_Quotas, RoleAccessTypeUi.Read) ||
-                                         user.HasConfiguredPermission(PeerPerm.MsRds_Collections, RoleAccessTypeUi.Read);
+        _canAddRdsServersFromPool = user.HasConfiguredPermission(PeerPerm.SpaceExchangeServerRdsServers, RoleAccessTypeUi.Create);
+        _canViewOrganizationStatistics = user.HasConfiguredPermission(PeerPerm.SpaceExchangeServerOrganizationStatistics, RoleAccessTypeUi.Read) ||
+                                         user.HasConfiguredPermission(PeerPerm.SpaceExchangeServerRdsCollections, RoleAccessTypeUi.Read);
         await ReloadStats();
         await InvokeAsync(StateHasChanged);
     }
@@ -125,7 +125,7 @@ public partial class Index
             { QueryParam.Id, server.Id.ToString() }
         };
 
-        return UrlInfo.BuildUrl(Control.RDSServers_Index_Edit, parameters: parameters);
+        return UrlInfo.BuildUrl(Control.RDSServers_Index_Edit, queryParams: parameters);
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public partial class Index
 
         var confirmed = await JsHelper.Confirm(JS,
             LocalizationHelper.Localize<Index>(this, "Message_ConfirmDeleteServer"),
-            Icons.Class(IconUi.Unauthorized));
+            Icons.Class(IconUi.Delete));
 
         if (!confirmed)
             return;
