@@ -2,6 +2,7 @@ using TalleRex.Base.Extensions;
 using TalleRex.Core.WebPortal.Controllers.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
@@ -74,7 +75,7 @@ public class EnterpriseStorageFoldersController : ControllerBaseExt, IEnterprise
     [HttpPost]
     public async Task SetEnterpriseFolderPermissions(int itemId, string folderName, PermissionWithHashUi permissions)
     {
-        var httpClient = Proxies.GetProxy<TalleRex.EnterpriseServer.Client.esCynedexCloudFolders>(TimeSpan.FromMinutes(60));
+        var httpClient = Proxies.CynedexCloudFolders;
         await httpClient.SetEnterpriseFolderPermissionSettingsAsync(
             itemId, folderName, WebMapper.ToEsPermissionsWithHash(permissions));
     }
@@ -101,7 +102,7 @@ public class EnterpriseStorageFoldersController : ControllerBaseExt, IEnterprise
     {
         ArgumentNullException.ThrowIfNull(model, nameof(model));
         var result = await Proxies.CynedexCloudFolders.CreateEnterpriseFolderAsync(model.OrgItemId, model.Name, (int)model.FolderSize.GbToMb(),
-            model.FsrmQuotaType, model.AddDefaultGroup, model.DriveLetter);
+            model.FsrmQuotaType == FolderQuotaType.Soft ? Providers.Base.OS.QuotaType.Soft : Providers.Base.OS.QuotaType.Hard, model.AddDefaultGroup, model.DriveLetter);
         if (!result.IsSuccess)
         {
             throw new ApiException(result.ErrorCodes.FirstOrDefault() ?? "ENTERPRISE_STORAGE_CREATE_CLOUD_FOLDER");
@@ -113,7 +114,7 @@ public class EnterpriseStorageFoldersController : ControllerBaseExt, IEnterprise
             var esPermissions = await Proxies.CynedexCloudFolders.GetEnterpriseFolderPermissionsAsync(
                 model.OrgItemId, model.Name);
             esPermissions.Permissions = esPermissions.Permissions
-                .Append(model.Permissions.Permissions.ToArray(WebMapper.ToESPermission)).ToArray();
+                .Concat(model.Permissions.Permissions.ToArray(WebMapper.ToESPermission)).ToArray();
             await Proxies.CynedexCloudFolders.SetEnterpriseFolderPermissionSettingsAsync(
                 model.OrgItemId, model.Name, esPermissions);
         }

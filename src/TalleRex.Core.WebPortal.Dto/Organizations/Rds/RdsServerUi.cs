@@ -18,4 +18,8 @@ public class RdsServerUi
     public bool ConnectionEnabled { get; set; }
     public int? ServerId { get; set; }
     public int? AzureServiceId { get; set; }
+    // Filled in by the collection's server list from the status request; not stored.
+    public string Status { get; set; }
+    public RdsServerStatusFailureKindUi? StatusFailureKind { get; set; }
+    public string StatusFailureReason { get; set; }
 }

@@ -14,7 +14,6 @@ using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Rds;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.ResultObjects;
-using TalleRex.Providers.Base.Storage;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;
@@ -39,7 +38,7 @@ public class RdsCollectionController : ControllerBaseExt, IRdsCollectionControll
     public async Task<RdsCollectionUi> GetRdsCollection(int collectionId)
     {
         var coll = await Proxies.RDS.GetRdsCollectionAsync(collectionId);
-        return coll.ToRdsCollectionUi();
+        return WebMapper.ToRdsCollectionUi(coll);
     }
     [HttpPost]
     public async Task<RdsMessageUi[]> GetRdsMessagesByCollectionId(int collectionId)
@@ -66,7 +65,7 @@ public class RdsCollectionController : ControllerBaseExt, IRdsCollectionControll
             // A user is marked as admin when any administrator has the same AccountId. For
             // example, users 5, 7 and 9 with admins 7 and 12 give IsAdmin true only for 7. This is
             // O(users × admins).
-            collectionUsersUi.ForEach(x => x.IsAdmin = admins.Any(y => x.AccountId == y.AccountId));
+            Array.ForEach(collectionUsersUi, x => x.IsAdmin = admins.Any(y => x.AccountId == y.AccountId));
         }
 
         return collectionUsersUi;
@@ -80,7 +79,7 @@ public class RdsCollectionController : ControllerBaseExt, IRdsCollectionControll
     [HttpPost]
     public async Task<ExchangeAccountUi[]> GetOgranizationGroups(int orgItemId)
     {
-        var groups = await Proxies.ExchangeServer.GetAccountsAsync(orgItemId, ExchangeAccountType.SecurityGroup);
+        var groups = await Proxies.ExchangeServer.GetAccountsAsync(orgItemId, Providers.Base.HostedSolution.ExchangeAccountType.SecurityGroup);
         // Unlike the other list endpoints, a null result here is not replaced with an empty array.
         return groups.ToArray(WebMapper.ToExchangeAccountUi);
     }
@@ -138,7 +137,7 @@ public class RdsCollectionController : ControllerBaseExt, IRdsCollectionControll
             if (ct.IsCancellationRequested)
                 return;
 
-            var r = (await Proxies.RDS.GetRdsServerStatusAsync(collection.ItemId, server.FqdName, server.ServerId, server.AzureServiceId)).ToRdsServerStatusUi();
+            var r = WebMapper.ToRdsServerStatusUi(await Proxies.RDS.GetRdsServerStatusAsync(collection.ItemId, server.FqdName, server.ServerId, server.AzureServiceId));
             server.Status = r.Status;
             server.StatusFailureKind = r.FailureKind;
             server.StatusFailureReason = r.FailureReason;
@@ -220,7 +219,7 @@ public class RdsCollectionController : ControllerBaseExt, IRdsCollectionControll
         var collectionProfileDisk = await Proxies.RDS.GetRdsCollectionProfileDiskAsync(collectionId);
         // A missing profile disk comes back as a default model rather than null, so the client
         // always receives an object.
-        var collectionProfileDiskUi = collectionProfileDisk == null ? new EditRdsCollectionProfileDiskUi() : collectionProfileDisk.ToEditRdsCollectionProfileDiskUi();
+        var collectionProfileDiskUi = collectionProfileDisk == null ? new EditRdsCollectionProfileDiskUi() : WebMapper.ToEditRdsCollectionProfileDiskUi(collectionProfileDisk);
         collectionProfileDiskUi.RdsCollectionId = collectionId;
         collectionProfileDiskUi.OrgItemId = orgItemId;
         // Enabled is derived only from whether a profile disk record exists. It is never taken
@@ -232,7 +231,7 @@ public class RdsCollectionController : ControllerBaseExt, IRdsCollectionControll
     [HttpPost]
     public async Task UpdateRdsCollectionProfileDisk(EditRdsCollectionProfileDiskUi model)
     {
-        var p = model.ToRdsCollectionProfileDisk();
+        var p = WebMapper.ToRdsCollectionProfileDisk(model);
 
         // model.Enabled is passed separately, so the same call both sets and turns off the profile
         // disk.
