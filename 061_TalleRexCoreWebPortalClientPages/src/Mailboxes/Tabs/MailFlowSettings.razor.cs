@@ -100,14 +100,14 @@ public partial class MailFlowSettings : EditMailboxBase
         // The radio choice is derived from the loaded list: a non-empty list means "specific
         // senders", an empty or null one means all senders.
         _acceptMessages = _model.AcceptAccounts != null && _model.AcceptAccounts.Any()
-            ? AcceptMessagesType.SpecificSenders
-            : AcceptMessagesType.AllSenders;
+            ? AcceptMessagesType.OnlySelected
+            : AcceptMessagesType.All;
 
         // Likewise, a non-empty reject list means "specific senders", otherwise no senders are
         // rejected.
         _rejectMessages = _model.RejectAccounts != null && _model.RejectAccounts.Any()
-            ? RejectMessagesType.SpecificSenders
-            : RejectMessagesType.NoSenders;
+            ? RejectMessagesType.Sender
+            : RejectMessagesType.None;
 
         _forwardingAccountName = _model.ForwardingAccount?.AccountName;
     }

@@ -348,7 +348,12 @@ public class MailboxEmailAddresses : EditMailboxBase
                 {
                     // The column widths are 70 and 30 percent, which add up to 100. Change them
                     // together.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mailboxes.Tabs.MailboxEmailAddresses.TypeInference.CreateSimpleColumn_0<ExchangeEmailAddressUi>(__builder3, 108, null, 109, 70, 110, SizeUnit.Percent, 111, LocalizationHelper.Localize<MailboxEmailAddresses>(this, "EmailAddress"), 112, "EmailAddress", 113, (RenderFragment<ExchangeEmailAddressUi>)(context => __builder4 =>
+                    __builder3.OpenComponent<SimpleColumn<ExchangeEmailAddressUi>>(108);
+                    __builder3.AddComponentParameter(109, "Width", (int?)70);
+                    __builder3.AddComponentParameter(110, "WidthUnit", SizeUnit.Percent);
+                    __builder3.AddComponentParameter(111, "Title", LocalizationHelper.Localize<MailboxEmailAddresses>(this, "EmailAddress"));
+                    __builder3.AddComponentParameter(112, "Property", "EmailAddress");
+                    __builder3.AddComponentParameter(113, "ChildContent", (RenderFragment<ExchangeEmailAddressUi>)(context => __builder4 =>
                     {
                         __builder4.OpenElement(114, "span");
                         __builder4.AddAttribute(115, "class", "mailbox-email-address-value");
@@ -356,8 +361,14 @@ public class MailboxEmailAddresses : EditMailboxBase
                         __builder4.AddContent(117, context.EmailAddress);
                         __builder4.CloseElement();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(118, "\r\n                                ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mailboxes.Tabs.MailboxEmailAddresses.TypeInference.CreateSimpleColumn_1<ExchangeEmailAddressUi>(__builder3, 119, null, 120, 30, 121, SizeUnit.Percent, 122, LocalizationHelper.Localize<MailboxEmailAddresses>(this, "Status"), 123, "IsPrimary", 124, (RenderFragment<ExchangeEmailAddressUi>)(context => __builder4 =>
+                    __builder3.OpenComponent<SimpleColumn<ExchangeEmailAddressUi>>(119);
+                    __builder3.AddComponentParameter(120, "Width", (int?)30);
+                    __builder3.AddComponentParameter(121, "WidthUnit", SizeUnit.Percent);
+                    __builder3.AddComponentParameter(122, "Title", LocalizationHelper.Localize<MailboxEmailAddresses>(this, "Status"));
+                    __builder3.AddComponentParameter(123, "Property", "IsPrimary");
+                    __builder3.AddComponentParameter(124, "ChildContent", (RenderFragment<ExchangeEmailAddressUi>)(context => __builder4 =>
                     {
                         // Only the IsPrimary flag decides the label. After SetPrimaryAddress this
                         // reflects the local flags until the list is fetched again.
@@ -379,6 +390,7 @@ public class MailboxEmailAddresses : EditMailboxBase
                             __builder4.CloseElement();
                         }
                     }));
+                    __builder3.CloseComponent();
                 }));
                 // The table reference exists only while _emailAddresses is non-null. That is why
                 // every Reload call uses ?. and is skipped if the table never rendered.

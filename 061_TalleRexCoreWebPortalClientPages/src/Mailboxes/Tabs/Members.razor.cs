@@ -73,7 +73,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);
             builder.AddComponentParameter(3, "MailboxId", (int?)MailboxId);
-            builder.AddComponentParameter(4, "Tab", EditTabs.MemberOf);
+            builder.AddComponentParameter(4, "CurrentTab", EditTabs.MemberOf);
             builder.AddComponentParameter(5, "Model", _model);
             builder.AddComponentParameter(6, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));
             builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitData));

@@ -101,7 +101,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);
             builder.AddComponentParameter(3, "MailboxId", MailboxId);
-            builder.AddComponentParameter(4, "Tab", EditTabs.OutOfOffice);
+            builder.AddComponentParameter(4, "CurrentTab", EditTabs.OutOfOffice);
             builder.AddComponentParameter(5, "Model", _model);
             builder.AddComponentParameter(6, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitData));
             builder.AddComponentParameter(7, "OnPopulateModel", EventCallback.Factory.Create(this, PopulateModel));

@@ -96,7 +96,7 @@ public partial class Permissions : EditMailboxBase
         __builder.AddComponentParameter(3, nameof(EditMailbox<MailboxPermissionsUi>.MailboxId), MailboxId);
         // Tells the shared EditMailbox frame which tab is active; the frame also receives the
         // organization, package and mailbox ids.
-        __builder.AddComponentParameter(4, nameof(EditMailbox<MailboxPermissionsUi>.Tab), EditTabs.Permissions);
+        __builder.AddComponentParameter(4, nameof(EditMailbox<MailboxPermissionsUi>.CurrentTab), EditTabs.Permissions);
         __builder.AddComponentParameter(5, nameof(EditMailbox<MailboxPermissionsUi>.Model), _model);
         // The callback is created with this page as receiver, so Blazor re-renders the page after
         // a submit.

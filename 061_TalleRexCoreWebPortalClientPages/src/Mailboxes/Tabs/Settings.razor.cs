@@ -119,8 +119,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(2, "PackageId", PackageId);
             builder.AddComponentParameter(3, "MailboxId", (int?)MailboxId);
-            builder.AddComponentParameter(4, "IsExchangeServer", true);
-            builder.AddComponentParameter(5, "ActiveTab", EditTabs.Settings);
+            builder.AddComponentParameter(5, "CurrentTab", EditTabs.Settings);
             builder.AddComponentParameter(6, "Model", _model);
             builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
             builder.AddComponentParameter(8, "ChildContent", (RenderFragment)BuildForm);

@@ -86,11 +86,10 @@ public class General : EditPublicFolderBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "PublicFolderId", PublicFolderId);
-        builder.AddComponentParameter(4, "IsEdit", true);
-        builder.AddComponentParameter(5, "ActiveTab", PublicFolderTabs.General);
+        builder.AddComponentParameter(5, "CurrentTab", PublicFolderTabs.General);
         builder.AddComponentParameter(6, "Model", Model);
-        builder.AddComponentParameter(7, "MailEnabled", MailEnabled);
-        builder.AddComponentParameter(8, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
+        builder.AddComponentParameter(7, "MailEnabledVisible", MailEnabledVisible);
+        builder.AddComponentParameter(8, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
         builder.AddAttribute(9, "ChildContent", (RenderFragment)(formBuilder =>
         {
             // While loading, only a spinner is rendered and the fields below are skipped, so

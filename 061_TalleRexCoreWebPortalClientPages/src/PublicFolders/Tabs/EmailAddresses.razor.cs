@@ -181,9 +181,8 @@ public class EmailAddresses : EditPublicFolderBase
 		builder.AddComponentParameter(2, "PackageId", PackageId);
 		// Cast to int? to match the nullable parameter type of the wrapper component.
 		builder.AddComponentParameter(3, "PublicFolderId", (int?)PublicFolderId);
-		builder.AddComponentParameter(4, "HideSaveButton", true);
-		builder.AddComponentParameter(5, "HideCancelButton", true);
-		builder.AddComponentParameter(6, "ActiveTab", PublicFolderTabs.EmailAddresses);
+		builder.AddComponentParameter(4, "HideSaveButtons", true);
+		builder.AddComponentParameter(6, "CurrentTab", PublicFolderTabs.EmailAddresses);
 		builder.AddComponentParameter(7, "Model", _addresses);
 		builder.AddComponentParameter(8, "MailEnabledVisible", MailEnabledVisible);
 		builder.AddAttribute(9, "ChildContent", (RenderFragment)(content =>

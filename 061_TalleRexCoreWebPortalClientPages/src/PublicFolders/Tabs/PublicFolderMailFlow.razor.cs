@@ -54,8 +54,8 @@ public class PublicFolderMailFlow : EditPublicFolderBase
         _model = await Controller.GetMailFlowSettings(OrgItemId, PublicFolderId);
 
         // A list that is null or empty loads as All, so a saved empty custom list reopens as All.
-        _acceptMessagesFrom = _model.AcceptAccounts != null && _model.AcceptAccounts.Any() ? AcceptMessagesType.Custom : AcceptMessagesType.All;
-        _rejectMessagesFrom = _model.RejectAccounts != null && _model.RejectAccounts.Any() ? RejectMessagesType.Custom : RejectMessagesType.All;
+        _acceptMessagesFrom = _model.AcceptAccounts != null && _model.AcceptAccounts.Any() ? AcceptMessagesType.OnlySelected : AcceptMessagesType.All;
+        _rejectMessagesFrom = _model.RejectAccounts != null && _model.RejectAccounts.Any() ? RejectMessagesType.Sender : RejectMessagesType.None;
 
         if (_model.AcceptAccounts != null)
             _acceptAccounts = _model.AcceptAccounts.ToList();
@@ -70,7 +70,7 @@ public class PublicFolderMailFlow : EditPublicFolderBase
     /// </summary>
     private ExchangeAccountUi[] GetAcceptAccounts()
     {
-        if (_acceptMessagesFrom != AcceptMessagesType.Custom)
+        if (_acceptMessagesFrom != AcceptMessagesType.OnlySelected)
             return [];
         return _acceptAccounts?.ToArray() ?? [];
     }
@@ -81,7 +81,7 @@ public class PublicFolderMailFlow : EditPublicFolderBase
     /// </summary>
     private ExchangeAccountUi[] GetRejectAccounts()
     {
-        if (_rejectMessagesFrom != RejectMessagesType.Custom)
+        if (_rejectMessagesFrom != RejectMessagesType.Sender)
             return [];
         return _rejectAccounts?.ToArray() ?? [];
     }
@@ -124,8 +124,7 @@ public class PublicFolderMailFlow : EditPublicFolderBase
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(2, "PackageId", PackageId);
         builder.AddComponentParameter(3, "PublicFolderId", (int?)PublicFolderId);
-        builder.AddComponentParameter(4, "IsEdit", true);
-        builder.AddComponentParameter(5, "ActiveTab", PublicFolderTabs.MailFlow);
+        builder.AddComponentParameter(5, "CurrentTab", PublicFolderTabs.MailFlow);
         builder.AddComponentParameter(6, "Model", _model);
         builder.AddComponentParameter(7, "MailEnabledVisible", MailEnabledVisible);
         builder.AddComponentParameter(8, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitData));
@@ -172,7 +171,7 @@ public class PublicFolderMailFlow : EditPublicFolderBase
 
         // The picker renders only under Custom. Its list is kept when hidden, but the Get methods
         // drop it while All is chosen.
-        if (_acceptMessagesFrom == AcceptMessagesType.Custom)
+        if (_acceptMessagesFrom == AcceptMessagesType.OnlySelected)
         {
             builder.OpenComponent<AccountsList>(21);
             builder.AddComponentParameter(22, "Options", _accountOptions);
@@ -204,7 +203,7 @@ public class PublicFolderMailFlow : EditPublicFolderBase
         builder.CloseComponent();
         builder.CloseElement();
 
-        if (_rejectMessagesFrom == RejectMessagesType.Custom)
+        if (_rejectMessagesFrom == RejectMessagesType.Sender)
         {
             builder.OpenComponent<AccountsList>(42);
             builder.AddComponentParameter(43, "Options", _accountOptions);
