@@ -3,11 +3,15 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.SkillsetDefinitionsPolicy.Components;
 using TalleRex.Core.WebPortal.Controllers;
+using TalleRex.Core.WebPortal.Controllers.Account;
+using TalleRex.Core.WebPortal.Controllers.ConnectWise;
 using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.SchedulingGroups;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
+using TalleRex.Core.WebPortal.Dto.Users;
 
 namespace TalleRex.Tests.WebPortalPages;
 
@@ -33,6 +37,8 @@ public class SkillsetPolicyFormTests
 		context.Services.AddSingleton(skillsets);
 		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);
 		context.Services.AddSingleton(ControllerFake.Create<IDocController>((_, _) => Task.FromResult(Array.Empty<KeyValueGroup>())).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IConnectWiseController>((_, _) => Task.FromResult<IEnumerable<SchedulingGroupMemberLiteUi>>([])).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IPeersController>((_, _) => Task.FromResult(Array.Empty<PeerRow>())).Controller);
 
 		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?userId=1");
 		var cut = context.Render<SettingList>();
