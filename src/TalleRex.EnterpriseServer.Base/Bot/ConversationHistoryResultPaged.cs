@@ -1,8 +1,11 @@
 namespace TalleRex.EnterpriseServer.Base.Bot;
 
 /// <summary>
-/// Bot: conversation history result paged (a result of esBotService; no caller reads its members yet).
+/// Bot: one page of a user's conversation history (a result of esBotService), with the count of all items that
+/// the filter matches (the portal's BotSettingsController reads both).
 /// </summary>
 public class ConversationHistoryResultPaged
 {
+    public BotConversationHistoryItem[] Items { get; set; }
+    public int TotalCount { get; set; }
 }

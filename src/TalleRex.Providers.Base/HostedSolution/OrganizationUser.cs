@@ -96,6 +96,7 @@ public class OrganizationUser
     public bool IsPendingPassword { get; set; }
     public ExchangeAccountStatus AccountStatus { get; set; }
     public bool IsAdmin { get; set; }
+    public bool IsBotAdmin { get; set; }
     public bool IsBotDebugEnabled { get; set; }
     public int? EmailSignatureId { get; set; }
     public int? EmailReplySignatureId { get; set; }

@@ -89,7 +89,7 @@ public class DashboardsMenuBuilder : MenuBuilderBase, IScopedService
         // The backup report needs the role, view permission on Windows servers, and at least one
         // recorded backup report date. The cheaper checks come first, so the remote call is
         // skipped when they fail.
-        if (UserInfoHelper.HasRole(currentUser, "Administrator,Reseller") && await this.PeerRoleService.HasPerm(currentUser, BasePerms.WindowsServers, RoleAccessTypeUi.View)
+        if (UserInfoHelper.HasRole(currentUser, "Administrator,Reseller") && await this.PeerRoleService.HasPerm(currentUser, PeerPerm.Servers, RoleAccessTypeUi.View)
             && (await ProxyProvider.WindowsAgent.GetLatestDeviceBackupReportDateAsync() != null))
         {
             await AddMenuItemIfAllowed(result, currentUser, Consts.Control.VeeamBackupReport_Index, null, null, null, HomeIconType.Standard);

@@ -60,7 +60,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.
         {
             var organizationUser = await Proxies.Organizations.GetUserGeneralSettingsWithExtraDataAsync(filter.OrgItemId, filter.AccountId);
             var result = await Proxies.Bot.GetBotHistoryPagedAsync(filter.OrgItemId, organizationUser.AzureObjectId, filter.PageIndex, filter.PageSize, filter.StartDate, filter.EndDate, filter.SearchQuery);
-            var logs = result.Items.ToList(item => item.ToBotConversationItemRow());
+            var logs = result.Items.ToList(item => WebMapper.ToBotConversationItemRow(item));
             return new TablePagedDataUi<BotConversationItemRow>()
             {
                 Total = result.TotalCount,
