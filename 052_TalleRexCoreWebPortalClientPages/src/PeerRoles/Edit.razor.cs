@@ -16,7 +16,7 @@ using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
-using static TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.PeerRoles;
 

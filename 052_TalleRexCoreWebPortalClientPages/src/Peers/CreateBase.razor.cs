@@ -294,7 +294,7 @@ public abstract partial class CreateBase
     }
 
     private void AddCheckBox<TCheckBox>(RenderTreeBuilder builder, int sequence, Expression<Func<bool>> field, bool value, Action<bool> setValue)
-        where TCheckBox : IComponent
+        where TCheckBox : Microsoft.AspNetCore.Components.IComponent
     {
         builder.OpenRegion(sequence);
         // Both checkbox components share the same parameter names, so one helper can add either of

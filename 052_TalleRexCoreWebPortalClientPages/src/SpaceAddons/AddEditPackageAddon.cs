@@ -17,6 +17,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.SpaceAddons
     using TalleRex.Core.WebPortal.Controllers.Shared.Quotas;
     using TalleRex.Core.WebPortal.Dto.Ecommerce;
     using TalleRex.Core.WebPortal.Dto.Packages;
+    using Consts = TalleRex.Core.WebPortal.Shared.Consts;
     using TalleRex.Core.WebPortal.Client.Helpers;
     using TalleRex.Base.Access;
     using TalleRex.Core.WebPortal.Controllers.Ecommerce;
@@ -411,7 +412,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.SpaceAddons
             var currentUser = await AuthStateProvider.GetCurrentUser();
             // Client-role users get an error toast and are sent home before any add-on data is
             // loaded.
-            if (currentUser.Role == UserRoleUi.Client)
+            if (currentUser.Role == UserRoleUi.Customer)
             {
                 await JsHelper.ToastError(CommonJs, LocalizationHelper.Localize<AddEditPackageAddon>(this, "UnauthorizedAccess"));
                 Nav.NavigateTo(UrlInfoAddressHelper.Home);

@@ -25,7 +25,7 @@ public class PendingDomainAction : ComponentBase
 
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
-        if (domainStatus == DomainStatusUi.Creating)
+        if (domainStatus == DomainStatusUi.Pending)
         {
             __builder.OpenComponent<Spinner>(0);
             __builder.AddComponentParameter(1, "CustomLabel", (string)((global::Microsoft.Extensions.Localization.IStringLocalizer)Loc)["DomainCreationInProgress"]);
@@ -37,7 +37,7 @@ public class PendingDomainAction : ComponentBase
     {
         // Stops on the first non-Creating status, including null; a failed lookup also ends
         // polling for good.
-        while (domainStatus == DomainStatusUi.Creating)
+        while (domainStatus == DomainStatusUi.Pending)
         {
             try
             {
@@ -48,7 +48,7 @@ public class PendingDomainAction : ComponentBase
                 await ErrorHelper.ToastError(JS, ex);
                 break;
             }
-            if (domainStatus != DomainStatusUi.Creating)
+            if (domainStatus != DomainStatusUi.Pending)
             {
                 // Called through InvokeAsync because this loop runs outside the render cycle.
                 await InvokeAsync(StateHasChanged);

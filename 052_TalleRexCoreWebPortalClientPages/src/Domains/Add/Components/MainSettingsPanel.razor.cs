@@ -96,7 +96,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components
             if (!PackageId.HasValue || Model.DomainType != DomainType.MainDomain)
                 return;
 
-            var items = await WebsiteController.GetWebsites(PackageId.Value);
+            var items = await WebsiteController.GetWebsites(PackageId.Value, false);
 
             _webSitesList.Clear();
 
@@ -113,7 +113,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components
             if (!PackageId.HasValue || Model.DomainType != DomainType.MainDomain)
                 return;
 
-            var items = await MailController.GetMailDomains(PackageId.Value);
+            var items = await MailController.GetMailDomains(PackageId.Value, false);
 
             _mailDomainsList.Clear();
 
@@ -152,9 +152,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components
             _hostNameInputVisible = hasQuota;
             // Creating a site needs only the web resource group, while attaching one also requires
             // a main domain.
-            _createWebSiteSectionVisible = PackageContext.Groups.Contains(ResourceGroupsUi.Iis);
-            _assignWebSiteSectionVisible = Model.DomainType == DomainType.MainDomain && PackageContext.Groups.Contains(ResourceGroupsUi.Iis);
-            _assignMailDomainSectionVisible = Model.DomainType == DomainType.MainDomain && PackageContext.Groups.Contains(ResourceGroupsUi.MailAccounts);
+            _createWebSiteSectionVisible = PackageContext.Groups.Contains(ResourceGroupsUi.Web);
+            _assignWebSiteSectionVisible = Model.DomainType == DomainType.MainDomain && PackageContext.Groups.Contains(ResourceGroupsUi.Web);
+            _assignMailDomainSectionVisible = Model.DomainType == DomainType.MainDomain && PackageContext.Groups.Contains(ResourceGroupsUi.Mail);
         }
 
         private async Task CheckEnableDnsByDefaultAsync()

@@ -180,7 +180,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
                 _isRepairDnsZoneLoading = true;
                 if (Domain!.Name is not null)
                 {
-                    await DomainDnsController.RepairDnsZone(PackageId!.Value, Domain.Name);
+                    await DomainDnsController.RepairDnsZone(PackageId!.Value, Domain.Name, false);
                     await JsHelper.ToastSuccess(JS, Loc["RepairDnsSuccess"]);
                 }
             }
