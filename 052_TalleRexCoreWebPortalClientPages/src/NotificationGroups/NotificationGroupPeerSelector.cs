@@ -56,9 +56,9 @@ public class NotificationGroupPeerSelector : Select2Base<Select2Group, int>
             ? peer.PeerRoleName
             : peer.RoleId switch
             {
-                Dto.Users.UserRoleUi.GlobalAdmin => Dto.Users.UserPeerRoleUi.GlobalAdmin.Localize(),
-                Dto.Users.UserRoleUi.ResellerAdmin => Dto.Users.UserPeerRoleUi.ResellerAdmin.Localize(),
-                Dto.Users.UserRoleUi.CompanyAdmin => Dto.Users.UserPeerRoleUi.CompanyAdmin.Localize(),
+                Dto.Users.UserRoleUi.Administrator => Dto.Users.UserPeerRoleUi.Administrator.Localize(),
+                Dto.Users.UserRoleUi.Reseller => Dto.Users.UserPeerRoleUi.Reseller.Localize(),
+                Dto.Users.UserRoleUi.Customer => Dto.Users.UserPeerRoleUi.CustomerAdmin.Localize(),
                 _ => peer.RoleId.Localize()
             };
 }
