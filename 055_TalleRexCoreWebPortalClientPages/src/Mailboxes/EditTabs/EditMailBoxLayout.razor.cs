@@ -46,8 +46,9 @@ public class EditMailBoxLayout : LayoutComponentBase
             }
 
             // Cascades this layout so that a page's Layout parameter receives this instance.
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.EditTabs.EditMailBoxLayout.TypeInference.CreateCascadingValue_0<EditMailBoxLayout>(__builder2, 7, 8, 
-this, 9, (RenderFragment)(__builder3 =>
+            __builder2.OpenComponent<CascadingValue<EditMailBoxLayout>>(7);
+            __builder2.AddComponentParameter(8, "Value", this);
+            __builder2.AddComponentParameter(9, "ChildContent", (RenderFragment)(__builder3 =>
             {
                 __builder3.OpenComponent<EditTabs>(10);
                 __builder3.AddComponentParameter(11, "ActiveTab", ActiveTab);
@@ -61,6 +62,7 @@ this, 9, (RenderFragment)(__builder3 =>
                 __builder3.AddContent(18, Body);
             }
 ));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
     }

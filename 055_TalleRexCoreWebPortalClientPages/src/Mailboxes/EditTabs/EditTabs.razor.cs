@@ -76,13 +76,17 @@ public class EditTabs : ComponentBase
             foreach (var item in Enum.GetValues(typeof(Tabs)).Cast<Tabs>())
             {
                 // ml-auto pushes the UserGeneral tab to the far end of the strip.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.EditTabs.EditTabs.TypeInference.CreateTab_0<Tabs>(__builder2, 3, 4, item, 5, item == Tabs.UserGeneral ? "nav-item ml-auto" : "nav-item", 6, 
-BuildUrl(item), 7, (RenderFragment)(__builder3 =>
+                __builder2.OpenComponent<Tab<Tabs>>(3);
+                __builder2.AddComponentParameter(4, "Id", item);
+                __builder2.AddComponentParameter(5, "NavItemClass", item == Tabs.UserGeneral ? "nav-item ml-auto" : "nav-item");
+                __builder2.AddComponentParameter(6, "NavigateUrl", BuildUrl(item));
+                __builder2.AddComponentParameter(7, "ChildContent", (RenderFragment)(__builder3 =>
                 {
                     // The label is the Title of the tab's control.
                     __builder3.AddContent(8, GetControl(item).Title);
                 }
 ));
+                __builder2.CloseComponent();
             }
         }));
         __builder.CloseComponent();

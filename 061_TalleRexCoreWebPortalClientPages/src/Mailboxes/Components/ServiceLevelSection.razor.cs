@@ -48,7 +48,7 @@ public partial class ServiceLevelSection : ComponentBase
         _packageContext = await PackageController.GetPackageContext(PackageId);
 
         if (_packageContext != null &&
-            _packageContext.Groups.Contains(ResourceGroupsUi.SharePointForm))
+            _packageContext.Groups.Contains(ResourceGroupsUi.SharePoint))
         {
             _cachedServiceLevels = await SharedController.GetOrganizationServiceLevels(OrgItemId);
 

@@ -86,7 +86,7 @@ public class UserTitle : ComponentBase
                 builder.AddMarkupContent(7, spacer);
 
                 builder.OpenElement(8, "i");
-                builder.AddAttribute(9, "class", IconsService.Class(IconUi.ContactService, IconSize.Medium));
+                builder.AddAttribute(9, "class", IconsService.Class(IconUi.ServiceLevel, IconSize.Medium));
                 // Color is appended after "#", so it is expected without the leading hash, e.g.
                 // "ff0000" gives "color: #ff0000".
                 builder.AddAttribute(10, "style", "color: #" + _serviceLevel?.Color);
