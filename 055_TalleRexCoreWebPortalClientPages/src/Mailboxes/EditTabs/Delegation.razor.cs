@@ -6,6 +6,7 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Authorization;
@@ -221,7 +222,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
                                 // _mailboxes as extra choices, while the send and full access
                                 // panels offer the whole list. The filtered array is rebuilt on
                                 // each render, so it is never the same instance as _mailboxes.
-                                bodyBuilder.AddComponentParameter(84, "ExtraAccounts", _mailboxes?.Where(m => m.AccountType != ExchangeAccountType.Mailbox).ToArray());
+                                bodyBuilder.AddComponentParameter(84, "ExtraAccounts", _mailboxes?.Where(m => m.Type != ExchangeOnlineRecipientTypeUi.UserMailbox).ToArray());
                                 bodyBuilder.AddComponentParameter(85, "Accounts", _calendarAccessUsers);
                                 bodyBuilder.AddComponentParameter(86, "AccountsChanged", EventCallback.Factory.Create<ExchangeOnlineAccountUi[]>(this, value => _calendarAccessUsers = value));
                                 bodyBuilder.CloseComponent();
@@ -243,7 +244,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
                                 bodyBuilder.AddComponentParameter(98, "OrgItemId", OrgItemId);
                                 // Same filter as the calendar panel, so calendar and contacts
                                 // offer the same extra accounts.
-                                bodyBuilder.AddComponentParameter(99, "ExtraAccounts", _mailboxes?.Where(m => m.AccountType != ExchangeAccountType.Mailbox).ToArray());
+                                bodyBuilder.AddComponentParameter(99, "ExtraAccounts", _mailboxes?.Where(m => m.Type != ExchangeOnlineRecipientTypeUi.UserMailbox).ToArray());
                                 bodyBuilder.AddComponentParameter(100, "Accounts", _contactsAccessUsers);
                                 bodyBuilder.AddComponentParameter(101, "AccountsChanged", EventCallback.Factory.Create<ExchangeOnlineAccountUi[]>(this, value => _contactsAccessUsers = value));
                                 bodyBuilder.CloseComponent();

@@ -100,7 +100,7 @@ public partial class Rules : EditBase
         // before the success toast is shown.
         if (_saveAndExit)
         {
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_EoMailboxes, packageId: PackageId, orgItemId: OrgItemId));
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_EoMailboxes, packageId: PackageId, orgItemId: OrgItemId));
         }
 
         await JsHelper.ToastSuccess(Js);
@@ -255,7 +255,7 @@ public partial class Rules : EditBase
                 await action.Invoke();
                 await JsHelper.ToastSuccess(Js);
                 await PrepareData();
-                await _table.Reload(force: true);
+                await _table.Reload();
             });
         }
         catch (Exception ex)
