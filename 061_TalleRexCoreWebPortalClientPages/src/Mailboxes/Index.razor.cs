@@ -81,7 +81,7 @@ public partial class Index : ComponentBase
         {
             var authUser = await AuthStateProvider.GetCurrentUser();
             _hasPermEmailSecurityRoutes = 
-                AuthHelper.GetPermission(authUser, PeerPerm.EmailSecurityIntegration)
+                AuthHelper.GetPermission(authUser, PeerPerm.EmailSecurityRoutes)
                     .HasFlag(RoleAccessTypeUi.View);
 
             // The filter must exist before the table first asks for data, because the table's data

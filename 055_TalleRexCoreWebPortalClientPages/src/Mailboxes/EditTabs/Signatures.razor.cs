@@ -77,7 +77,7 @@ public class Signatures : EditBase
             var data = await SignatureController.GetSignaturesPaged(OrgItemId, AccountId, true, filter.ToDto());
             return new SimpleTablePagedData<EmailSignatureUi>
             {
-                Data = ((TableDataUi<EmailSignatureUi>)data).Data,
+                Data = ((TablePagedDataUi<EmailSignatureUi>)data).Data,
                 Total = data.Total
             };
         }
