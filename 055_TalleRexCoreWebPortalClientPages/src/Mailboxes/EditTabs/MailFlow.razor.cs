@@ -33,12 +33,12 @@ public partial class MailFlow : EditBase
 
     protected override async Task OnInitializedAsync()
     {
-        _forwardingAddressOptions = ExchangeOnlineAccountOptions.IncludeContacts
-                                    | ExchangeOnlineAccountOptions.IncludeDistributionLists
-                                    | ExchangeOnlineAccountOptions.IncludeSharedMailboxes;
+        _forwardingAddressOptions = ExchangeOnlineAccountOptions.Contacts
+                                    | ExchangeOnlineAccountOptions.DistributionLists
+                                    | ExchangeOnlineAccountOptions.Mailboxes;
         // Sender lists also offer user mailboxes; the forwarding dropdown offers only contacts,
         // distribution lists and shared mailboxes.
-        _accountsOptions = _forwardingAddressOptions | ExchangeOnlineAccountOptions.IncludeMailboxes;
+        _accountsOptions = _forwardingAddressOptions | ExchangeOnlineAccountOptions.Mailboxes;
 
         // Options are set before the base call, which may call PrepareData and read them.
         await base.OnInitializedAsync();
@@ -64,22 +64,22 @@ public partial class MailFlow : EditBase
         if (!string.IsNullOrEmpty(_model.ForwardingSmtpAddress))
         {
             _enabledForwarding = true;
-            _forwardingTargetType = ExchangeOnlineForwardingTargetTypeUi.SmtpAddress;
+            _forwardingTargetType = ExchangeOnlineForwardingTargetTypeUi.External;
         }
         else
         {
             // Forwarding counts as enabled only when an account or SMTP target is present, so a
             // stored DeliverToMailboxAndForward alone leaves the box unchecked.
             _enabledForwarding = !string.IsNullOrEmpty(_model.ForwardingAddress);
-            _forwardingTargetType = ExchangeOnlineForwardingTargetTypeUi.Account;
+            _forwardingTargetType = ExchangeOnlineForwardingTargetTypeUi.Internal;
         }
 
         _acceptMessagesRadioSelectedItem = _model.AcceptAccounts?.Any() == true
-            ? AcceptMessagesOption.FromTheFollowingSenders
-            : AcceptMessagesOption.FromEveryone;
+            ? AcceptMessagesOption.OnlySendersInTheList
+            : AcceptMessagesOption.AllSenders;
         _rejectMessagesRadioSelectedItem = _model.RejectAccounts?.Any() == true
-            ? RejectMessagesOption.FromTheFollowingSenders
-            : RejectMessagesOption.Off;
+            ? RejectMessagesOption.OnlySendersInTheList
+            : RejectMessagesOption.NoSenders;
     }
 
     private Task HandleSubmit()
@@ -106,7 +106,7 @@ public partial class MailFlow : EditBase
         if (_model is null)
             return;
 
-        if (value == ExchangeOnlineForwardingTargetTypeUi.Account)
+        if (value == ExchangeOnlineForwardingTargetTypeUi.Internal)
             _model.ForwardingSmtpAddress = null;
         else
             _model.ForwardingAddress = null;
@@ -117,7 +117,7 @@ public partial class MailFlow : EditBase
         _acceptMessagesRadioSelectedItem = value;
         // Choosing "from everyone" empties the stored list, so saving sends no sender restriction
         // rather than a hidden stale one.
-        if (value == AcceptMessagesOption.FromEveryone && _model != null)
+        if (value == AcceptMessagesOption.AllSenders && _model != null)
             _model.AcceptAccounts = [];
     }
 
@@ -125,7 +125,7 @@ public partial class MailFlow : EditBase
     {
         _rejectMessagesRadioSelectedItem = value;
         // Turning rejection off empties the list for the same reason.
-        if (value == RejectMessagesOption.Off && _model != null)
+        if (value == RejectMessagesOption.NoSenders && _model != null)
             _model.RejectAccounts = [];
     }
 
