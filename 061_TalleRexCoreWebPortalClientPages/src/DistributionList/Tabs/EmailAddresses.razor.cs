@@ -62,7 +62,7 @@ public class EmailAddresses : EditDistributionListBase
             e.IsPrimary = _selectedAddresses.Contains(e);
         // Reload with the selection event raised so the buttons' enabled state is recomputed from
         // the new flags.
-        _table?.Reload(raiseOnSelectedChanged: true);
+        _table?.Reload();
     }
 
     private void DeleteEmail()
@@ -71,7 +71,7 @@ public class EmailAddresses : EditDistributionListBase
             _emailAddresses = _emailAddresses
                 .Except(_selectedAddresses.Where(a => !a.IsPrimary)).ToArray();
 
-        _table?.Reload(raiseOnSelectedChanged: true);
+        _table?.Reload();
         StateHasChanged();
     }
 
@@ -100,7 +100,7 @@ public class EmailAddresses : EditDistributionListBase
             EmailAddress = _emailEditor.Email.Email,
             IsPrimary = false
         }).ToArray();
-        _table?.Reload(raiseOnSelectedChanged: true);
+        _table?.Reload();
 
         _emailEditor.Email.AccountName = string.Empty;
         StateHasChanged();
