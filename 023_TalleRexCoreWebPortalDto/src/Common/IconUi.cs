@@ -608,4 +608,6 @@ public enum IconUi
     Move,
     // The RDS collections list's add button.
     Library,
+    // The EO journaling rule edit page's name field (a required field).
+    Required,
 }

@@ -277,6 +277,7 @@ public class IconsService
         { IconUi.FtpAccount, "fal fa-folder-open" },
         { IconUi.Move, "fal fa-arrows-alt" },
         { IconUi.Library, "fal fa-books" },
+        { IconUi.Required, "fas fa-asterisk" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },

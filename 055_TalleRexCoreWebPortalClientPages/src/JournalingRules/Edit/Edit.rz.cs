@@ -30,32 +30,35 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Jour
                     // The name editor is bound to _model.Name, so it shows whatever the fetched
                     // rule carried; when no name query value is given the model stays new and the
                     // field starts empty.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.Edit.Index.TypeInference.CreateEditorWithLabelFor_0<string>(__builder3, 11, 12,
-                        () => _model.Name, 13, __builder4 => {
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(11);
+                    __builder3.AddComponentParameter(12, "For", (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => _model.Name));
+                    __builder3.AddAttribute(13, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)(__builder4 => {
                         __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TrailingIconWrapper>(14);
                         __builder4.AddComponentParameter(15, "IconClass", Icon.Class(global::TalleRex.Core.WebPortal.Dto.Common.IconUi.Required, global::TalleRex.Core.WebPortal.Dto.Common.IconSize.Lg));
                         __builder4.AddAttribute(16, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             // The first argument passed here is true, which is what shows the rule
                             // name read-only instead of letting it be renamed.
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.Edit.Index.TypeInference.CreateTextInput_1<string>(__builder5, 17, 18,
-                                true,
-                                19,
-                                _model.Name,
-                                20, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<global::System.String>(this,
+                            __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(17);
+                            __builder5.AddComponentParameter(18, "ReadOnly", true);
+                            __builder5.AddComponentParameter(19, "Value", _model.Name);
+                            __builder5.AddComponentParameter(20, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<global::System.String>(this,
                                 __value => _model.Name = __value, _model.Name)));
+                            __builder5.CloseComponent();
                         }
                         ));
                         __builder4.CloseComponent();
                     }
-                    );
+                    ));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(21, "\r\n        ");
                     // Toggling this checkbox re-renders the radios below, since their disabled
                     // state is computed from TlsAuthEnabled on every render.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.Edit.Index.TypeInference.CreateCheckBoxFor_2<bool>(__builder3, 22, 23,
-                        () => _model.TlsAuthEnabled, 24,
-                        _model.TlsAuthEnabled,
-                        25, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<global::System.Boolean>(this,
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(22);
+                    __builder3.AddComponentParameter(23, "For", (global::System.Linq.Expressions.Expression<global::System.Func<bool>>)(() => _model.TlsAuthEnabled));
+                    __builder3.AddComponentParameter(24, "Checked", _model.TlsAuthEnabled);
+                    __builder3.AddComponentParameter(25, "CheckedChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<global::System.Boolean>(this,
                         __value => _model.TlsAuthEnabled = __value, _model.TlsAuthEnabled)));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(26, "\r\n        ");
                     __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.FormGroup>(27);
                     __builder3.AddAttribute(28, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
@@ -72,25 +75,21 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Jour
                             // Both level radios are disabled while TLS authentication is off; the
                             // stored level is kept, not cleared, so turning TLS back on restores
                             // the previous choice.
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.Edit.Index.TypeInference.CreateMicrosoft_AspNetCore_Components_Forms_InputRadio_3<global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi>(__builder5, 34, 35,
-                                global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi.EncryptionOnly,
-                                36,
-                                "mr-3 w-auto",
-                                37,
-                                !_model.TlsAuthEnabled
-                            );
+                            __builder5.OpenComponent<global::Microsoft.AspNetCore.Components.Forms.InputRadio<global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi>>(34);
+                            __builder5.AddComponentParameter(35, "Value", global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi.EncryptionOnly);
+                            __builder5.AddAttribute(36, "class", "mr-3 w-auto");
+                            __builder5.AddAttribute(37, "disabled", !_model.TlsAuthEnabled);
+                            __builder5.CloseComponent();
                             __builder5.AddMarkupContent(38, "\r\n                ");
                             __builder5.AddContent(39,
                                 Loc["EncryptionOnly"]
                             );
                             __builder5.AddMarkupContent(40, "\r\n                <br>\r\n                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.Edit.Index.TypeInference.CreateMicrosoft_AspNetCore_Components_Forms_InputRadio_4<global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi>(__builder5, 41, 42,
-                                global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi.CertificateValidation,
-                                43,
-                                "mr-3 w-auto",
-                                44,
-                                !_model.TlsAuthEnabled
-                            );
+                            __builder5.OpenComponent<global::Microsoft.AspNetCore.Components.Forms.InputRadio<global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi>>(41);
+                            __builder5.AddComponentParameter(42, "Value", global::TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.JournalingRule.TlsAuthLevelUi.CertificateValidation);
+                            __builder5.AddAttribute(43, "class", "mr-3 w-auto");
+                            __builder5.AddAttribute(44, "disabled", !_model.TlsAuthEnabled);
+                            __builder5.CloseComponent();
                             __builder5.AddMarkupContent(45, "\r\n                ");
                             __builder5.AddContent(46,
                                 Loc["CertificateValidation"]
@@ -105,7 +104,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Jour
                     __builder3.AddMarkupContent(48, "\r\n        ");
                     // The smart host editor edits the same model instance, so its changes to
                     // SmartHosts land directly in _model.
-                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.Edit.SmartHostEditor>(49);
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.JournalingRules.SmartHostEditor>(49);
                     __builder3.AddComponentParameter(50, "Model", _model);
                     // The callback forces a re-render so the save button state tracks the number
                     // of smart hosts.
