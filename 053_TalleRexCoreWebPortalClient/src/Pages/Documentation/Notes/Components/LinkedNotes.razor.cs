@@ -244,7 +244,7 @@ public partial class LinkedNotes : ComponentBase, IDisposable
             // Only notes the user fully controls can be linked; the others are filtered out of the
             // choices.
             _noteOptions = notes.Data
-                .Where(note => note.Access == DocRowAccessType.Full)
+                .Where(note => note.Access == DocRowAccessType.HasAccess)
                 .Select(note => new DropdownSelectorItem<int>(note.Id, GetNoteLabel(note.Note)))
                 .ToList();
         }
@@ -278,7 +278,7 @@ public partial class LinkedNotes : ComponentBase, IDisposable
         // dropped; an empty result stops here without a confirmation.
         var tags = _noteOptions
             .Where(note => _selectedNoteIds.Contains(note.Key))
-            .Select(note => new DocTag { Id = note.Key, Name = note.Label, Type = DocTagType.DocumentationNote })
+            .Select(note => new DocTag { Id = note.Key, Name = note.Label, Type = DocTagType.Note })
             .ToArray();
         if (tags.Length == 0)
             return Task.CompletedTask;

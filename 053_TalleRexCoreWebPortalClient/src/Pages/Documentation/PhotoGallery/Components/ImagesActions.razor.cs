@@ -74,7 +74,7 @@ public partial class ImagesActions
     [EditorRequired]
     public EventCallback OnReload { get; set; }
 
-    public DocItemType DocItemType => DocItemType.Image;
+    public DocItemType DocItemType => DocItemType.Gallery;
 
     protected override async Task OnInitializedAsync()
     {
@@ -82,7 +82,7 @@ public partial class ImagesActions
         // A null role falls back to the enum's default value and is compared like any other role.
         // Only Organization gets the asset, staff, location and device tags; all other roles get
         // peer tags.
-        if (UserRole.GetValueOrDefault() != UserRoleUi.Organization)
+        if (UserRole.GetValueOrDefault() != UserRoleUi.Customer)
         {
             actions.Add(ImagesActionType.AddPeersTag);
             actions.Add(ImagesActionType.DeletePeersTag);
@@ -151,7 +151,7 @@ public partial class ImagesActions
             switch (_selectedAction)
             {
                 case ImagesActionType.ChangeAlbum:
-                    DocGalleryAlbum[] albums = await DocGallery.GetAlbums(UserId);
+                    DocGalleryAlbum[] albums = await DocGallery.GetAlbums(UserId, null, null);
                     _albums = albums.Select(album => new DropdownSelectorItem<long>(album.Id, album.Name ?? "-")).ToArray();
                     // The current album is preselected, so OK stays disabled until a different
                     // album is chosen.
@@ -304,7 +304,7 @@ public partial class ImagesActions
     private DocTagType GetDocTagType() =>
         _selectedAction switch
         {
-            ImagesActionType.AddAssetsTag or ImagesActionType.DeleteAssetsTag => DocTagType.Asset,
+            ImagesActionType.AddAssetsTag or ImagesActionType.DeleteAssetsTag => DocTagType.Assets,
             ImagesActionType.AddOrgUsersTag or ImagesActionType.DeleteOrgUsersTag => DocTagType.OrgUser,
             ImagesActionType.AddPeersTag or ImagesActionType.DeletePeersTag => DocTagType.User,
             ImagesActionType.AddDevicesTag or ImagesActionType.DeleteDevicesTag => DocTagType.Device,

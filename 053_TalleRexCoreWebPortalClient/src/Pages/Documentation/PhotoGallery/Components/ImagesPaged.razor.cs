@@ -208,7 +208,7 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
             builder.OpenElement(57, "div");
             builder.AddAttribute(58, "class", "images-controls-right");
             builder.OpenComponent<Button>(60);
-            builder.AddComponentParameter(61, "Type", ButtonType.Link);
+            builder.AddComponentParameter(61, "Type", ButtonType.Button);
             builder.AddComponentParameter(62, "Style", ButtonStyle.Primary);
             builder.AddComponentParameter(63, "Class", "images-paged-btn");
             builder.AddComponentParameter(64, "IconClass", "brilalin-plus");
@@ -219,7 +219,7 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
             builder.CloseComponent();
             builder.AddMarkupContent(70, "\n");
             builder.OpenComponent<Button>(71);
-            builder.AddComponentParameter(72, "Type", ButtonType.Link);
+            builder.AddComponentParameter(72, "Type", ButtonType.Button);
             builder.AddComponentParameter(73, "Style", ButtonStyle.Outline);
             builder.AddComponentParameter(74, "Class", "images-paged-btn");
             builder.AddComponentParameter(75, "IconClass", "brilalin-photo");
@@ -474,8 +474,8 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
     {    
         // Edit needs an existing album and the EditData flag. Delete additionally requires edit to
         // be allowed, so a Delete flag without EditData never enables deletion.
-        _allowEdit = AlbumId != -1 && AuthHelper.GetPermission(_authUser, PeerPerm.DocGalleryAdministration).HasFlag(RoleAccessTypeUi.EditData);
-        _allowDelete = _allowEdit && AuthHelper.GetPermission(_authUser, PeerPerm.DocGalleryAdministration).HasFlag(RoleAccessTypeUi.Delete);
+        _allowEdit = AlbumId != -1 && AuthHelper.GetPermission(_authUser, PeerPerm.DocumentationPhotoGallery).HasFlag(RoleAccessTypeUi.EditData);
+        _allowDelete = _allowEdit && AuthHelper.GetPermission(_authUser, PeerPerm.DocumentationPhotoGallery).HasFlag(RoleAccessTypeUi.Delete);
     }
     
     protected override async Task OnParametersSetAsync()
@@ -702,7 +702,7 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
             return;
         }
 
-        bool confirm = await JsHelper.Confirm(CommonJs, LocalizationHelper.Localize<ImagesPaged>(this, "DeleteConfirm"), Icons.Class(IconUi.FileExclamation));
+        bool confirm = await JsHelper.Confirm(CommonJs, LocalizationHelper.Localize<ImagesPaged>(this, "DeleteConfirm"), Icons.Class(IconUi.CircleExclamation));
         if (!confirm)
         {
             return;
