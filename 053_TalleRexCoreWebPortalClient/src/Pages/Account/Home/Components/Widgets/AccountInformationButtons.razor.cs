@@ -60,7 +60,7 @@ public class AccountInformationButtons : ComponentBase, IAsyncDisposable
         // Suspend and Activate need the Write flag on the Users permission. Read access alone
         // hides them.
         _isAccountSuspensionButtonVisible = AuthHelper
-            .GetPermission(authUser, PeerPerm.Users)
+            .GetPermission(authUser, PeerPerm.AccountSuspension)
             .HasFlag(RoleAccessTypeUi.Write);
 
         await base.OnInitializedAsync();

@@ -182,7 +182,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
                         // Organizations_Devices and a positive server check; the server is only
                         // called when the first two pass.
                         if (menuItems.Contains(MenuItemKey.Organizations_Devices) &&
-                            AuthHelper.HasPermission(loggedUser, PeerPerm.Organizations_Devices, RoleAccessTypeUi.Read))
+                            AuthHelper.HasPermission(loggedUser, PeerPerm.SpaceExchangeServerDevices, RoleAccessTypeUi.Read))
                         {
                             if (await DevicesController.CheckDevicesAccess(OrgItemId.Value))
                             {
@@ -198,7 +198,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
                         // security
                         if (AuthHelper.HasPermission(
                                 loggedUser,
-                                PeerPerm.Organizations_Security,
+                                PeerPerm.SpaceExchangeServerOrganizationOffice365SecuritySettings,
                                 RoleAccessTypeUi.Read) &&
                             quotasRights[QuotaUi.O365ProjectedUsers] &&
                             quotasRights[QuotaUi.O365AllocatedUsers]

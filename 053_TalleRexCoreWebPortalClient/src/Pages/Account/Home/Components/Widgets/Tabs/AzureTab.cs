@@ -199,7 +199,7 @@ public class AzureTab : BaseTab
         var user = await AuthStateProvider.GetCurrentUser();
         // Read access to the burn-rate page is enough to show the chart; no other role level is
         // checked here.
-        _canViewBurnRate = AuthHelper.HasPermission(user, PeerPerm.PageOrgAzureBurnRate, WebPortal.Dto.Auth.RoleAccessTypeUi.Read);
+        _canViewBurnRate = AuthHelper.HasPermission(user, PeerPerm.SpaceExchangeServerOrganizationAzureDashboard, WebPortal.Dto.Auth.RoleAccessTypeUi.Read);
     }
 
     protected override async System.Threading.Tasks.Task OnAfterRenderAsync(bool firstRender)
