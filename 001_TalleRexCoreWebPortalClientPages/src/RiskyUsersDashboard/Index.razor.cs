@@ -55,9 +55,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.RiskyUsersDashboard
         /// </summary>
         private BatchLoader<int, RiskyUserAdStateRequestUi, RiskyUserAdStateUi> AdBatchLoader =>
             _adBatchLoaderInstance ??= new BatchLoader<int, RiskyUserAdStateRequestUi, RiskyUserAdStateUi>(
-                requestKeySelector: r => r.AccountId,
-                responseKeySelector: r => r.AccountId,
-                batchFetcher: async (requests, _) => await RiskyUsersController.GetRiskyUsersAdStates(requests));
+                keyOf: r => r.AccountId,
+                resultKeyOf: r => r.AccountId,
+                fetch: async (requests, _) => await RiskyUsersController.GetRiskyUsersAdStates(requests));
 
         /// <summary>
         /// Same pattern as the directory loader, keyed on AzureObjectId. Only rows with a non-empty
@@ -65,9 +65,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.RiskyUsersDashboard
         /// </summary>
         private BatchLoader<string, RiskyUserEntraStateRequestUi, RiskyUserEntraStateUi> EntraStateBatchLoader =>
             _entraStateBatchLoaderInstance ??= new BatchLoader<string, RiskyUserEntraStateRequestUi, RiskyUserEntraStateUi>(
-                requestKeySelector: r => r.AzureObjectId,
-                responseKeySelector: r => r.AzureObjectId,
-                batchFetcher: async (requests, _) => await RiskyUsersController.GetRiskyUsersEntraStates(requests));
+                keyOf: r => r.AzureObjectId,
+                resultKeyOf: r => r.AzureObjectId,
+                fetch: async (requests, _) => await RiskyUsersController.GetRiskyUsersEntraStates(requests));
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {

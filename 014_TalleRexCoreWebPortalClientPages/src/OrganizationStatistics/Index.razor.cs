@@ -84,12 +84,12 @@ public partial class Index : ComponentBase
         // Each section appears only when its resource group is in the package context.
         // Integrations always render.
         showExchangeStats = packageContext.Groups.Contains(ResourceGroupsUi.Exchange);
-        showSharepointServerStats = packageContext.Groups.Contains(ResourceGroupsUi.HostedSharePointServer);
-        showSharepointEnterpriseServerStats = packageContext.Groups.Contains(ResourceGroupsUi.HostedSharePointServerEnt);
-        showCloudFoldersStats = packageContext.Groups.Contains(ResourceGroupsUi.CloudFolders);
+        showSharepointServerStats = packageContext.Groups.Contains(ResourceGroupsUi.SharepointServer);
+        showSharepointEnterpriseServerStats = packageContext.Groups.Contains(ResourceGroupsUi.SharepointEnterpriseServer);
+        showCloudFoldersStats = packageContext.Groups.Contains(ResourceGroupsUi.CynedexCloudFolders);
         showServiceLevelsStats = packageContext.Groups.Contains(ResourceGroupsUi.ServiceLevels);
-        showRdsStats = packageContext.Groups.Contains(ResourceGroupsUi.RemoteDesktopServices);
-        showOfficeOnlineStats = packageContext.Groups.Contains(ResourceGroupsUi.Office365);
+        showRdsStats = packageContext.Groups.Contains(ResourceGroupsUi.RDS);
+        showOfficeOnlineStats = packageContext.Groups.Contains(ResourceGroupsUi.OfficeOnline);
     }
     #endregion
 

@@ -21,4 +21,6 @@ public enum UserRoleUi
     ResourcesManager = 11,
     Support = 12,
     CustomerSupport = 13,
+    /// <summary>A guest, whom the organization statistics page shows no usage figures when the package has the links quota; not held by UserRole either.</summary>
+    Guest = 14,
 }

@@ -10,7 +10,7 @@ public class ConnectorLicenseUi
     public string ConnectorKey { get; set; } = string.Empty;
     public string Sku { get; set; } = string.Empty;
     public string Name { get; set; } = string.Empty;
-    public int Total { get; set; }
+    public int? Total { get; set; }
     public int Assigned { get; set; }
     public int? Available { get; set; }
     public decimal? UnitCostMonthly { get; set; }

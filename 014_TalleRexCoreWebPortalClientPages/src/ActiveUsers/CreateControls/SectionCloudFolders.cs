@@ -33,7 +33,7 @@ public class SectionCloudFolders : ComponentBase
     /// Holds the localized label, not the enum name, because both key and label of each access item
     /// are the localized text; whatever reaches the model follows the current culture.
     /// </summary>
-    public string SelectedFolderAccessType = FolderPermissionType.Deny_Write.Localize();
+    public string SelectedFolderAccessType = FolderPermissionType.ReadOnly.Localize();
 
     /// <summary>
     /// Built fresh on each render so labels follow the current culture; the sorted dictionary

@@ -79,7 +79,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             builder.AddComponentParameter(4, "UserId", userId);
             builder.AddComponentParameter(5, "OrgItemId", (int?)OrgItemId);
             builder.AddComponentParameter(6, "LinkedItemId", AccountId);
-            builder.AddComponentParameter(7, "LinkedItemType", DocTagType.UserMailbox);
+            builder.AddComponentParameter(7, "LinkedItemType", DocTagType.OrgUser);
             builder.AddComponentParameter(8, "OnSuccess", EventCallback.Factory.Create<int>(this, OnCreationSuccess));
             builder.AddComponentParameter(9, "OnError", EventCallback.Factory.Create<Exception>(this, OnCreationError));
             builder.AddComponentReferenceCapture(10, value => createNoteModal = (LinkedNoteCreationModal)value);
@@ -216,21 +216,21 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             builder.OpenComponent<LinkButton>(2);
             // Edit, unlink and delete all appear only for rows with Full access. Rows with any
             // other access show an empty actions cell.
-            builder.AddComponentParameter(3, "Visible", row.Access == DocRowAccessType.Full);
+            builder.AddComponentParameter(3, "Visible", row.Access == DocRowAccessType.HasAccess);
             builder.AddComponentParameter(4, "IconClass", "brilalin-pencil");
             builder.AddComponentParameter(5, "Title", LocalizationHelper.Localize(this, "Action_Edit"));
             builder.AddComponentParameter(6, "Url", GetEditPageFor(row.Id));
             builder.CloseComponent();
 
             builder.OpenComponent<LinkButton>(7);
-            builder.AddComponentParameter(8, "Visible", row.Access == DocRowAccessType.Full);
+            builder.AddComponentParameter(8, "Visible", row.Access == DocRowAccessType.HasAccess);
             builder.AddComponentParameter(9, "IconClass", "fal fa-unlink fa-lg");
             builder.AddComponentParameter(10, "Title", LocalizationHelper.Localize(this, "Action_Unlink"));
             builder.AddComponentParameter(11, "OnClick", EventCallback.Factory.Create(this, () => Unlink(row.Id)));
             builder.CloseComponent();
 
             builder.OpenComponent<LinkButton>(12);
-            builder.AddComponentParameter(13, "Visible", row.Access == DocRowAccessType.Full);
+            builder.AddComponentParameter(13, "Visible", row.Access == DocRowAccessType.HasAccess);
             builder.AddComponentParameter(14, "IconClass", "brilalin-trash");
             builder.AddComponentParameter(15, "Title", LocalizationHelper.Localize(this, "Action_Delete"));
             builder.AddComponentParameter(16, "OnClick", EventCallback.Factory.Create(this, () => OnDeleteClick(row.Id, row.Note)));
@@ -266,7 +266,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             {
                 // Notes are filtered to those linked to this mailbox account. The table's paging,
                 // sort and search filter is converted to the DTO form.
-                return await TableDataHelper.ForSimpleTable(DocLinkedNotes.GetNotes(userId, AccountId, DocTagType.UserMailbox, TableDataHelper.ToDto(filter)));
+                return await TableDataHelper.ForSimpleTable(DocLinkedNotes.GetNotes(userId, AccountId, DocTagType.OrgUser, TableDataHelper.ToDto(filter)));
             }
             catch (Exception e)
             {
@@ -314,7 +314,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                 await using var spinner = await JsHelper.ShowSpinner(Js);
 
                 // Delete
-                await DocLinkedNotes.UnlinkNote(userId, AccountId, DocTagType.UserMailbox, noteId);
+                await DocLinkedNotes.UnlinkNote(userId, AccountId, DocTagType.OrgUser, noteId);
 
                 // Show message
                 await JsHelper.ToastSuccess(Js);

@@ -102,12 +102,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             try
             {
                 // Passwords are filtered to those linked to this account (AccountId with
-                // DocTagType.Account) and fetched for the owner resolved in OnInitializedAsync.
+                // DocTagType.OrgUser) and fetched for the owner resolved in OnInitializedAsync.
                 return await TableDataHelper.ForSimpleTable(
                     DocLinkedPasswords.GetPasswords(
                         userId,
                         AccountId,
-                        DocTagType.Account,
+                        DocTagType.OrgUser,
                         TableDataHelper.ToDto(filter)));
             }
             catch (Exception e)
@@ -132,7 +132,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             await JsHelper.ToastSuccess(Js);
             // refreshRows forces the table to fetch again through GetPasswordsAsync, so the new
             // link shows up.
-            await table.Reload(refreshRows: true);
+            await table.Reload();
         }
 
         private async Task OnCreationError(Exception ex)
@@ -153,11 +153,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                     // spinner already hidden.
                     await using (await JsHelper.ShowSpinner(Js))
                     {
-                        await DocLinkedPasswords.UnlinkPassword(userId, AccountId, DocTagType.Account, passwordId);
+                        await DocLinkedPasswords.UnlinkPassword(userId, AccountId, DocTagType.OrgUser, passwordId);
                         await JsHelper.ToastSuccess(Js);
                         // The reload sits inside the try, so a failed unlink skips it and the list
                         // stays as it was.
-                        await table.Reload(refreshRows: true);
+                        await table.Reload();
                     }
                 }
                 catch (Exception ex)
@@ -182,7 +182,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                         // account.
                         await DocPasswords.Delete(id);
                         await JsHelper.ToastSuccess(Js);
-                        await table.Reload(refreshRows: true);
+                        await table.Reload();
                     }
                 }
                 catch (Exception ex)
@@ -225,7 +225,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             // plain int would fail parameter type matching at runtime.
             builder.AddComponentParameter(5, "OrgItemId", (int?)OrgItemId);
             builder.AddComponentParameter(6, "LinkedItemId", AccountId);
-            builder.AddComponentParameter(7, "LinkedItemType", DocTagType.Account);
+            builder.AddComponentParameter(7, "LinkedItemType", DocTagType.OrgUser);
             builder.AddComponentParameter(8, "OnSuccess", EventCallback.Factory.Create(this, OnCreationSuccess));
             builder.AddComponentParameter(9, "OnError", EventCallback.Factory.Create<Exception>(this, OnCreationError));
             // CreatePassword depends on this capture. It can only be clicked after render, when
@@ -377,7 +377,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
 
             builder.OpenComponent<LinkButton>(3);
             // Edit is shown only for rows with full access that are not disabled.
-            builder.AddComponentParameter(4, "Visible", row != null && row.Access == DocRowAccessType.Full && !row.IsDisabled);
+            builder.AddComponentParameter(4, "Visible", row != null && row.Access == DocRowAccessType.HasAccess && !row.IsDisabled);
             builder.AddComponentParameter(5, "IconClass", "brilalin-pencil");
             builder.AddComponentParameter(6, "Title", LocalizationHelper.Localize<Passwords>(this, "Action_Edit"));
             builder.AddComponentParameter(7, "Url", BuildEditUrl(row!.Id));
@@ -386,7 +386,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             builder.OpenComponent<LinkButton>(8);
             // Unlink and delete need full access only. They stay available for disabled rows,
             // where edit is hidden.
-            builder.AddComponentParameter(9, "Visible", row.Access == DocRowAccessType.Full);
+            builder.AddComponentParameter(9, "Visible", row.Access == DocRowAccessType.HasAccess);
             builder.AddComponentParameter(10, "IconClass", "fal fa-unlink fa-lg");
             builder.AddComponentParameter(11, "Title", LocalizationHelper.Localize<Passwords>(this, "Action_Unlink"));
             // The lambda captures this row's Id, so each button acts on its own row.
@@ -394,7 +394,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             builder.CloseComponent();
 
             builder.OpenComponent<LinkButton>(13);
-            builder.AddComponentParameter(14, "Visible", row.Access == DocRowAccessType.Full);
+            builder.AddComponentParameter(14, "Visible", row.Access == DocRowAccessType.HasAccess);
             builder.AddComponentParameter(15, "IconClass", "brilalin-trash");
             builder.AddComponentParameter(16, "Title", LocalizationHelper.Localize<Passwords>(this, "Action_Delete"));
             builder.AddComponentParameter(17, "OnClick", EventCallback.Factory.Create(this, () => OnDeleteClick(row.Id, row.Description)));

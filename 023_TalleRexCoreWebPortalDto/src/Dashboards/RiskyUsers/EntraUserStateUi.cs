@@ -7,5 +7,7 @@ public enum EntraUserStateUi
 {
     Enabled,
     Disabled,
-    NotSynced
+    NotSynced,
+    /// <summary>A risky user with no Entra object id: the risky users dashboard shows it as deleted.</summary>
+    Deleted
 }
