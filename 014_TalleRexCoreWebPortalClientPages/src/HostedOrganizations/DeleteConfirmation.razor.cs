@@ -145,11 +145,11 @@ public partial class DeleteConfirmation : ComponentBase
 
             // Each statistics section is shown only when the package includes its resource group;
             // cloud-folder stats follow the BlackBerryES group as written.
-            _showExchangeStats = package.Groups.Contains(ResourceGroupsUi.ExchangeServer2007);
-            _showSharepointServerStats = package.Groups.Contains(ResourceGroupsUi.SharepointFoundationServer2013);
-            _showSharepointEnterpriseServerStats = package.Groups.Contains(ResourceGroupsUi.SharepointServer2013);
+            _showExchangeStats = package.Groups.Contains(ResourceGroupsUi.Exchange);
+            _showSharepointServerStats = package.Groups.Contains(ResourceGroupsUi.SharepointServer);
+            _showSharepointEnterpriseServerStats = package.Groups.Contains(ResourceGroupsUi.SharepointEnterpriseServer);
             _showCloudFoldersStats = package.Groups.Contains(ResourceGroupsUi.BlackBerryES);
-            _showRdsStats = package.Groups.Contains(ResourceGroupsUi.RemoteDesktopServices);
+            _showRdsStats = package.Groups.Contains(ResourceGroupsUi.RDS);
             _showOfficeOnlineStats = package.Groups.Contains(ResourceGroupsUi.OfficeOnline);
 
             // A null organization with no exception still counts as a failed load, so the page
