@@ -220,9 +220,9 @@ public partial class Edit : ComponentBase
                 // continues as an edit rather than adding a duplicate on the next save.
                 NavigationManagerHelper.RedirectTo(NavigationManager,
                     UrlInfo.BuildUrl(Control.SpaceExchangeServer_LogAnalyticsWorkspacesEdit,
-                        OrgItemId: OrgItemId,
-                        PackageId: PackageId,
-                        QueryParams: new()
+                        orgItemId: OrgItemId,
+                        packageId: PackageId,
+                        queryParams: new()
                         {
                             { QueryParam.Id, id.ToString() }
                         }));
@@ -241,8 +241,8 @@ public partial class Edit : ComponentBase
     private void GoBack()
     {
         NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_LogAnalyticsWorkspaces,
-            PackageId: PackageId,
-            OrgItemId: OrgItemId));
+            packageId: PackageId,
+            orgItemId: OrgItemId));
     }
 
     private async Task OnWorkspaceChanged(string workspaceId)
