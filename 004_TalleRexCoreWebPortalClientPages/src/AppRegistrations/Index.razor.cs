@@ -186,7 +186,7 @@ public partial class Index : ComponentBase
         return $"{kind} — {row.DecidedByName} ({row.DecidedDateUtc:g})";
     }
 
-    private string GetRiskLabel(RiskLevelUi level) => level switch
+    private string GetRiskLabel(RiskLevelUi? level) => level switch
     {
         RiskLevelUi.None => LocalizationHelper.Localize<Index>(this, "Risk_None"),
         RiskLevelUi.Low => LocalizationHelper.Localize<Index>(this, "Risk_Low"),
@@ -196,7 +196,7 @@ public partial class Index : ComponentBase
         _ => level.ToString()
     };
 
-    private static string GetRiskBadgeClass(RiskLevelUi level) => level switch
+    private static string GetRiskBadgeClass(RiskLevelUi? level) => level switch
     {
         RiskLevelUi.None => "app-registration-risk app-registration-risk--none",
         RiskLevelUi.Low => "app-registration-risk app-registration-risk--low",
