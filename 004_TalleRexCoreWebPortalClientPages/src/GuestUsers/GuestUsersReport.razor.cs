@@ -152,7 +152,7 @@ public partial class GuestUsersReport
         UrlInfo.BuildUrl(
             Control.SpaceExchangeServer_OrganizationAzureGuestUsers,
             packageId: PackageId,
-            objectId: OrgItemId));
+            orgItemId: OrgItemId));
 
     private void OnNotificationGroupsChanged(IReadOnlyList<int> values) => Model.NotificationGroupIds = [.. values];
 
@@ -166,7 +166,7 @@ public partial class GuestUsersReport
         // This page offers only the monthly and weekly flows, so an unset type and the daily,
         // weekday or exact-date types all fall back to monthly when the schedule is turned on.
         if (!Model.ScheduleType.HasValue ||
-            Model.ScheduleType is ScheduleTypeUi.Daily or ScheduleTypeUi.WeekDay or ScheduleTypeUi.ExactDate)
+            Model.ScheduleType is ScheduleTypeUi.Daily or ScheduleTypeUi.Weekdays or ScheduleTypeUi.OneTime)
             Model.ScheduleType = ScheduleTypeUi.Monthly;
 
         // An unset start time would keep the default date and time value, so it becomes the
