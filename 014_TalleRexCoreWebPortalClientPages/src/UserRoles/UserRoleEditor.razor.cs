@@ -671,7 +671,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.UserRo
 
         private async Task LoadMailboxAccountsAsync()
         {
-            ExchangeOnlineAccountUi[] accounts = await MailboxController.GetAccounts(OrgItemId);
+            ExchangeOnlineAccountUi[] accounts = await MailboxController.GetAccounts(OrgItemId, ExchangeOnlineAccountOptions.Mailboxes);
             // The key is the primary address, or the account id when there is none. The label adds
             // the address in parentheses when one exists.
             _mailboxAccountItems = [.. accounts.Select(a => new DropdownSelectorItem<string>(string.IsNullOrEmpty(a.PrimaryEmailAddress) ? a.Id : a.PrimaryEmailAddress, string.IsNullOrEmpty(a.PrimaryEmailAddress) ? a.DisplayName ?? string.Empty : $"{a.DisplayName} ({a.PrimaryEmailAddress})"))];
