@@ -8,7 +8,6 @@ using TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboard.Ch
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboard.ConsumptionReport;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboard;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboard.Components;
-using TalleRex.Core.WebPortal.Client.Pages.Organizations.OrgBillingAgreement;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
@@ -161,7 +160,7 @@ public class Index : ComponentBase
 			builder.OpenComponent<PerDaysChart>(102);
 			// Id 0 means all hosted organizations, which are shown as a bar chart. A single
 			// organization is shown as a column chart.
-			builder.AddComponentParameter(103, "ChartType", _selectedOrganizationId == 0 ? PerDaysChartType.BarChart : PerDaysChartType.ColumnChart);
+			builder.AddComponentParameter(103, "ChartType", _selectedOrganizationId == 0 ? PerDaysChartType.PerOrganization : PerDaysChartType.PerResourcesCategory);
 			builder.AddComponentParameter(104, "OrgItemId", _selectedOrganizationId);
 			builder.AddComponentParameter(105, "SelectedSubscriptions", _selectedSubscriptions);
 			builder.AddComponentParameter(106, "SelectedResourceGroups", _selectedResourceGroups);
@@ -288,7 +287,7 @@ public class Index : ComponentBase
 			content.OpenElement(194, "div");
 			content.AddAttribute(195, "class", "col-sm-12 col-lg-6 px-0");
 			content.OpenComponent<PerDaysChart>(197);
-			content.AddComponentParameter(198, "ChartType", _selectedOrganizationId == 0 ? PerDaysChartType.BarChart : PerDaysChartType.ColumnChart);
+			content.AddComponentParameter(198, "ChartType", _selectedOrganizationId == 0 ? PerDaysChartType.PerOrganization : PerDaysChartType.PerResourcesCategory);
 			content.AddComponentParameter(199, "OrgItemId", _selectedOrganizationId);
 			content.AddComponentParameter(200, "SelectedResourceGroups", _selectedResourceGroups);
 			content.AddComponentParameter(201, "SelectedSubscriptions", _selectedSubscriptions);

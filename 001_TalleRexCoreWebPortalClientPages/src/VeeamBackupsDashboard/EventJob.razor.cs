@@ -11,7 +11,7 @@ using Components.FormGroups;
 using Components.Helpers;
 using Components.SimpleTable;
 using Controllers.Dashboards;
-using Dto.Common.Exceptions;
+using TalleRex.Core.WebPortal.Shared.Exceptions;
 using Dto.Dashboards.Backups.Veeam;
 using Helpers;
 using Microsoft.AspNetCore.Authorization;
