@@ -1,4 +1,4 @@
-using TalleRex.Core.WebPortal.Applications.Controls;
+using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Telrivan;
