@@ -73,13 +73,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<CreateFormBase<ScheduledTasksParametersPolicyUi>>(0);
+            builder.OpenComponent<FormBase<ScheduledTasksParametersPolicyUi>>(0);
             builder.AddComponentParameter(1, "Model", this.Model);
             builder.AddComponentParameter(2, "IsLoading", this.IsLoading);
             builder.AddComponentParameter(3, "UserId", this.UserId);
             builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, this.HandleSubmit));
             // The edit context is ignored. Every render of the form gets the same field builder.
-            builder.AddComponentParameter(5, "FormFields", (RenderFragment<EditContext>)(context => this.BuildFormFields));
+            builder.AddComponentParameter(5, "ChildContent", (RenderFragment<EditContext>)(context => this.BuildFormFields));
             builder.CloseComponent();
         }
 
