@@ -12,7 +12,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Resources;
 using TalleRex.Core.WebPortal.Dto.Settings.StorageSpaces;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.StorageMigrations.Components;
@@ -140,6 +139,6 @@ public partial class ArchivingTab
 
     private void GoToHomePage(int userId)
     {
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Home_Index.Route, userId));
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Home_Index, userId));
     }
 }
