@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Settings.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.Helpers;
@@ -232,7 +231,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
         {
             // When no settings component is rendered, or it does not implement the settings
             // interface, the save counts as successful so install still runs.
-            return await ((_serviceSettingsComponent?.Instance as BaseServiceSettingsComponent.IBaseServiceSettingsComponent)?.UpdateSettings()
+            return await ((_serviceSettingsComponent?.Instance as ServiceSettingsComponents.BaseServiceSettingsComponent.IBaseServiceSettingsComponent)?.UpdateSettings()
                           ?? Task.FromResult(true));
         }
     }
