@@ -11,7 +11,7 @@ using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
-using static TalleRex.Core.WebPortal.Client.Pages.FormBase<TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.VirtualPrivateServersPolicyUi>;
+using static TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.FormBase<TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.VirtualPrivateServersPolicyUi>;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.HyperV;
 
