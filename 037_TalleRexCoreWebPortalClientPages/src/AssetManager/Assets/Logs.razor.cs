@@ -46,7 +46,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
 		{
 			try
 			{
-				_hasAccess = await DocAccess.HasDocumentationAccess(DocItemType.AssetInDivision, Id);
+				_hasAccess = await DocAccess.HasDocumentationAccess(DocItemType.Asset, Id);
 			}
 			catch (Exception ex)
 			{

@@ -80,7 +80,7 @@ public partial class Predecessors : IDisposable
     {
         try
         {
-            _hasAccess = await DocAccessController.HasDocumentationAccess(DocItemType.AssetManagerAsset, Id);
+            _hasAccess = await DocAccessController.HasDocumentationAccess(DocItemType.Asset, Id);
         }
         catch (Exception ex)
         {

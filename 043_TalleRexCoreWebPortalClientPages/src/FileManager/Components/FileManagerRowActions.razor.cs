@@ -73,14 +73,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager.Components
             switch (action)
             {
                 case FileRowAction.Delete:
-                    return AuthAccessType.UpdateAccess;
+                    return AuthAccessType.Update;
 
                 case FileRowAction.Reload:
                 case FileRowAction.Download:
-                    return AuthAccessType.GetAccess;
+                    return AuthAccessType.View;
 
                 default:
-                    return AuthAccessType.EditAccess;
+                    return AuthAccessType.Edit;
             }
         }
     }

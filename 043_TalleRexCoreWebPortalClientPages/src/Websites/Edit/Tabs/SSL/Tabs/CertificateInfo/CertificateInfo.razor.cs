@@ -239,7 +239,7 @@ public class CertificateInfo : ComponentBase
             }
             else
             {
-                await SelectedTabChanged.InvokeAsync(SslTabsUi.UploadCertificate);
+                await SelectedTabChanged.InvokeAsync(SslTabsUi.NewCertificate);
             }
         }
         catch (Exception ex)

@@ -269,7 +269,7 @@ public partial class GenerateCSR
 
             // Goes back to the tab that fits the site: the no-certificate tab when none existed
             // before, otherwise the certificate view tab.
-            await SelectedTabChanged.InvokeAsync(ExistingSSLCertificate is null ? SslTabsUi.NoCrtTab : SslTabsUi.VisualUpDateTab);
+            await SelectedTabChanged.InvokeAsync(ExistingSSLCertificate is null ? SslTabsUi.NewCertificate : SslTabsUi.InstalledCertificate);
 
             await OnSSLInstalled.InvokeAsync();
         }
