@@ -194,7 +194,7 @@ public partial class ConfirmRequest : ComponentBase
                 DocItemType.Password => Control.DocumentationPasswords_Index,
                 DocItemType.Certificate => Control.DocumentationCertificates_Index,
                 DocItemType.Note => Control.DocumentationNotes_Index,
-                DocItemType.Photo => Control.DocumentationPhotoGallery_Index,
+                DocItemType.Gallery => Control.DocumentationPhotoGallery_Index,
                 DocItemType.Asset => Control.DocumentationAssetManager_AssetIndex,
                 _ => throw new IndexOutOfRangeException(nameof(DocType))
             };
