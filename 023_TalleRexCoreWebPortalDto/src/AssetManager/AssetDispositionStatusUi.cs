@@ -26,6 +26,8 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
     /// </summary>
     public enum AssetDispositionSubStatusUi
     {
+        // No sub-status (the deleted assets page hides it).
+        None = 0,
         Lost = 1,
         Stolen,
         AccidentalDestruction,
