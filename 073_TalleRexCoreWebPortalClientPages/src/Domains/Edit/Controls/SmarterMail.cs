@@ -70,7 +70,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
             {
                 childBuilder.OpenComponent<SmarterMailFeatures>(7);
                 childBuilder.AddComponentParameter(8, "MailDomain", _mailDomain);
-                childBuilder.AddComponentParameter(9, "DisplaySettingsFor", SmarterMailVersions.v1);
+                childBuilder.AddComponentParameter(9, "DisplaySettingsFor", SmarterMailVersions.SmarterMail1);
                 childBuilder.AddComponentReferenceCapture(10, value => _featuresRef = (SmarterMailFeatures)value);
                 childBuilder.CloseComponent();
             }));
@@ -98,7 +98,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
             {
                 childBuilder.OpenComponent<SmarterMailLimits>(20);
                 childBuilder.AddComponentParameter(21, "MailDomain", _mailDomain);
-                childBuilder.AddComponentParameter(22, "DisplaySettingsFor", SmarterMailVersions.v1);
+                childBuilder.AddComponentParameter(22, "DisplaySettingsFor", SmarterMailVersions.SmarterMail1);
                 childBuilder.AddComponentReferenceCapture(23, value => _limitsRef = (SmarterMailLimits)value);
                 childBuilder.CloseComponent();
             }));
@@ -114,7 +114,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
             // The role is read before the domain is stored, so the first render of the form
             // already knows whether to show the advanced sections.
             var currentUser = await AuthStateProvider.GetCurrentUser();
-            _advancedSettingsVisible = currentUser.Role == Dto.Users.UserRoleUi.SysAdmin;
+            _advancedSettingsVisible = currentUser.Role == Dto.Users.UserRoleUi.Administrator;
             _mailDomain = mailDomain;
             
             StateHasChanged();
@@ -141,9 +141,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
             {
                 // The sections were hidden, so the static helpers copy the unedited bound values.
                 // An empty MailDomainUi stands in if nothing is bound.
-                SmarterMailFeatures.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.v1);
+                SmarterMailFeatures.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.SmarterMail1);
                 SmarterMailSharing.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain);
-                SmarterMailLimits.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.v1);
+                SmarterMailLimits.SaveDomain(_mailDomain ?? new MailDomainUi(), mailDomain, SmarterMailVersions.SmarterMail1);
             }
             
             await Task.CompletedTask;

@@ -63,7 +63,7 @@ public class SmarterMail : MailEditControlBase, IMailListEditControl
         if (_mailList != null)
         {
             // Unticking always writes Sender, replacing whatever mode was stored before.
-            _mailList.ReplyToMode = replyToList ? ReplyToUi.List : ReplyToUi.Sender;
+            _mailList.ReplyToMode = replyToList ? ReplyToUi.RepliesToList : ReplyToUi.RepliesToSender;
         }
     }
 
@@ -114,7 +114,7 @@ public class SmarterMail : MailEditControlBase, IMailListEditControl
             content.AddComponentParameter(24, "Class", "styled-as-input");
             // ModeratorsOnly is left out of the choices, but a list already holding that mode
             // keeps it until the admin picks another.
-            content.AddComponentParameter(25, "ExcludeArray", new[] { PostingModeUi.ModeratorsOnly });
+            content.AddComponentParameter(25, "ExcludeArray", new[] { PostingModeUi.ModeratorCanPost });
             content.AddComponentParameter(26, "Value", _mailList.PostingMode);
             content.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<PostingModeUi?>(this, value => _mailList.PostingMode = value));
             content.CloseComponent();
@@ -188,7 +188,7 @@ public class SmarterMail : MailEditControlBase, IMailListEditControl
         builder.AddComponentParameter(75, "Label", this.Localize("ReplyToList"));
         // The box is ticked only for ReplyToUi.List. Any other stored mode shows unticked, and
         // toggling it sets either List or Sender.
-        builder.AddComponentParameter(76, "Checked", _mailList.ReplyToMode == ReplyToUi.List);
+        builder.AddComponentParameter(76, "Checked", _mailList.ReplyToMode == ReplyToUi.RepliesToList);
         builder.AddComponentParameter(77, "CheckedChanged", EventCallback.Factory.Create<bool>(this, ReplyToModeChanged));
         builder.CloseComponent();
         builder.CloseElement();
