@@ -246,7 +246,7 @@ public class QuotasUsagePopup : ComponentBase
 
         // Cloud-office quotas appear only when the package context loaded and includes that
         // resource group. If the package fetch failed, only the user quota is shown.
-        if (_packageContext != null && _packageContext.Groups.Contains(ResourceGroupsUi.Office365))
+        if (_packageContext != null && _packageContext.Groups.Contains(ResourceGroupsUi.MicrosoftOnlineServices))
         {
             builder.OpenRegion(41);
             RenderQuotaItem(builder, Localize["O365UsersQuota"].Value, statistics.O365Users, statistics.AllocatedO365Users,
