@@ -505,7 +505,7 @@ public partial class Delete
         var url = UrlInfo.BuildUrl(
             TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_Users,
             packageId: PackageId,
-            itemId: OrgItemId,
+            orgItemId: OrgItemId,
             queryParams: new QueryParams
             {
                 { QueryParam.UserId, $"{_menuDefaults?.UserId}" }
@@ -519,7 +519,7 @@ public partial class Delete
         var url = UrlInfo.BuildUrl(
             TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_ViewDeletedUser,
             packageId: PackageId,
-            itemId: OrgItemId,
+            orgItemId: OrgItemId,
             queryParams: new QueryParams
             {
                 { QueryParam.Context, "user" },

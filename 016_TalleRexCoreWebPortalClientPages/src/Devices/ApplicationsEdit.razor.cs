@@ -5,9 +5,9 @@ using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Devices;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Dto.Devices;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Dto.Organizations;
-using TalleRex.Core.WebPortal.Dto.Organizations.Intune;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Intune;
 using TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Devices;

@@ -9,7 +9,7 @@ public class ConnectorOffboardPreviewItemUi
     public string ConnectorKey { get; set; } = string.Empty;
     public string ConnectionName { get; set; } = string.Empty;
     public int LicenseCount { get; set; }
-    public decimal MonthlyCostRecoverable { get; set; }
+    public decimal? MonthlyCostRecoverable { get; set; }
     public string? Currency { get; set; }
     public bool CanDeleteAccount { get; set; }
     public string? CannotDeleteReason { get; set; }

@@ -181,7 +181,7 @@ public class ExportExchangeOnlineMailbox : ScheduleTaskBase
         {
             _itemId = orgId;
 
-            var users = await ActiveUserDeleteController.GetOrganizationUsers(orgId);
+            var users = await ActiveUserDeleteController.GetOrganizationUsers(orgId, TalleRex.Core.WebPortal.Dto.Organizations.Organization.OrganizationLocationsUi.All);
 
             _mailboxesDropDown = users
                 .Where(u => u.IsO365Account)
