@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using FormControls = TalleRex.Core.WebPortal.Components.FormControls;
-using TypeInference = __Blazor.TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components.MailEnable.TypeInference;
+using FormGroups = TalleRex.Core.WebPortal.Components.FormGroups;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
 {
@@ -45,8 +45,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                 // The numeric arguments are render-tree sequence numbers. Blazor diffs by these,
                 // so each one must stay unique and fixed for its position across renders. When
                 // inserting a field, renumber the following ones rather than reusing a number.
-                TypeInference.CreateEditorWithLabelFor_0<string>(builder, 0, 1, "mail-form-field-wide", 2,
-                    () => _mailList.Description, 3, content =>
+                builder.OpenComponent<FormGroups.EditorWithLabelFor<string>>(0);
+                builder.AddComponentParameter(1, "Class", "mail-form-field-wide");
+                builder.AddComponentParameter(2, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.Description));
+                builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(content =>
                     {
                         content.OpenComponent<FormControls.TextAreaInput>(4);
                         // The description gets a short three-row box. The header and footer texts
@@ -56,13 +58,15 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                         content.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create<string>(this,
                             RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.Description = value, _mailList.Description)));
                         content.CloseComponent();
-                    });
+                    }));
+                builder.CloseComponent();
                 builder.AddMarkupContent(8, "\r\n    ");
 
                 // The value is nullable, so an unset reply-to mode is passed through as it is and
                 // not forced to a default.
-                TypeInference.CreateEditorWithLabelFor_1<Dto.Mail.Lists.ReplyToUi?>(builder, 9, 10,
-                    () => _mailList.ReplyToMode, 11, content =>
+                builder.OpenComponent<FormGroups.EditorWithLabelFor<Dto.Mail.Lists.ReplyToUi?>>(9);
+                builder.AddComponentParameter(10, "For", (System.Linq.Expressions.Expression<System.Func<Dto.Mail.Lists.ReplyToUi?>>)(() => _mailList.ReplyToMode));
+                builder.AddComponentParameter(11, "ChildContent", (RenderFragment)(content =>
                     {
                         content.OpenComponent<FormControls.Dropdown.EnumDropdownSelector<Dto.Mail.Lists.ReplyToUi>>(12);
                         content.AddComponentParameter(13, "Class", "styled-as-input");
@@ -70,11 +74,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                         content.AddComponentParameter(15, "ValueChanged", EventCallback.Factory.Create<Dto.Mail.Lists.ReplyToUi?>(this,
                             RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.ReplyToMode = value, _mailList.ReplyToMode)));
                         content.CloseComponent();
-                    });
+                    }));
+                builder.CloseComponent();
                 builder.AddMarkupContent(16, "\r\n    ");
 
-                TypeInference.CreateEditorWithLabelFor_2<Dto.Mail.Lists.PostingModeUi?>(builder, 17, 18,
-                    () => _mailList.PostingMode, 19, content =>
+                builder.OpenComponent<FormGroups.EditorWithLabelFor<Dto.Mail.Lists.PostingModeUi?>>(17);
+                builder.AddComponentParameter(18, "For", (System.Linq.Expressions.Expression<System.Func<Dto.Mail.Lists.PostingModeUi?>>)(() => _mailList.PostingMode));
+                builder.AddComponentParameter(19, "ChildContent", (RenderFragment)(content =>
                     {
                         content.OpenComponent<FormControls.Dropdown.EnumDropdownSelector<Dto.Mail.Lists.PostingModeUi>>(20);
                         content.AddComponentParameter(21, "Class", "styled-as-input");
@@ -85,11 +91,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                         content.AddComponentParameter(24, "ValueChanged", EventCallback.Factory.Create<Dto.Mail.Lists.PostingModeUi?>(this,
                             RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.PostingMode = value, _mailList.PostingMode)));
                         content.CloseComponent();
-                    });
+                    }));
+                builder.CloseComponent();
                 builder.AddMarkupContent(25, "\r\n    ");
 
-                TypeInference.CreateEditorWithLabelFor_3<Dto.Mail.Lists.PrefixOptionUi?>(builder, 26, 27,
-                    () => _mailList.PrefixOption, 28, content =>
+                builder.OpenComponent<FormGroups.EditorWithLabelFor<Dto.Mail.Lists.PrefixOptionUi?>>(26);
+                builder.AddComponentParameter(27, "For", (System.Linq.Expressions.Expression<System.Func<Dto.Mail.Lists.PrefixOptionUi?>>)(() => _mailList.PrefixOption));
+                builder.AddComponentParameter(28, "ChildContent", (RenderFragment)(content =>
                     {
                         content.OpenComponent<FormControls.Dropdown.EnumDropdownSelector<Dto.Mail.Lists.PrefixOptionUi>>(29);
                         content.AddComponentParameter(30, "Class", "styled-as-input");
@@ -97,35 +105,47 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                         content.AddComponentParameter(32, "ValueChanged", EventCallback.Factory.Create<Dto.Mail.Lists.PrefixOptionUi?>(this,
                             RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.PrefixOption = value, _mailList.PrefixOption)));
                         content.CloseComponent();
-                    });
+                    }));
+                builder.CloseComponent();
                 builder.AddMarkupContent(33, "\r\n    ");
 
                 // The subject prefix and the moderator address are plain single-line text inputs
                 // with no formatting applied here.
-                TypeInference.CreateEditorWithLabelFor_4<string>(builder, 34, 35,
-                    () => _mailList.SubjectPrefix, 36, content =>
+                builder.OpenComponent<FormGroups.EditorWithLabelFor<string>>(34);
+                builder.AddComponentParameter(35, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.SubjectPrefix));
+                builder.AddComponentParameter(36, "ChildContent", (RenderFragment)(content =>
                     {
-                        TypeInference.CreateTextInput_5<string>(content, 37, 38, _mailList.SubjectPrefix, 39,
-                            EventCallback.Factory.Create<string>(this,
+                        content.OpenComponent<FormControls.TextInput.TextInput<string>>(37);
+                        content.AddComponentParameter(38, "Value", _mailList.SubjectPrefix);
+                        content.AddComponentParameter(39, "ValueChanged", EventCallback.Factory.Create<string>(this,
                                 RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.SubjectPrefix = value, _mailList.SubjectPrefix)));
-                    });
+                        content.CloseComponent();
+                    }));
+                builder.CloseComponent();
                 builder.AddMarkupContent(40, "\r\n    ");
 
-                TypeInference.CreateEditorWithLabelFor_6<string>(builder, 41, 42,
-                    () => _mailList.ModeratorAddress, 43, content =>
+                builder.OpenComponent<FormGroups.EditorWithLabelFor<string>>(41);
+                builder.AddComponentParameter(42, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.ModeratorAddress));
+                builder.AddComponentParameter(43, "ChildContent", (RenderFragment)(content =>
                     {
-                        TypeInference.CreateTextInput_7<string>(content, 44, 45, _mailList.ModeratorAddress, 46,
-                            EventCallback.Factory.Create<string>(this,
+                        content.OpenComponent<FormControls.TextInput.TextInput<string>>(44);
+                        content.AddComponentParameter(45, "Value", _mailList.ModeratorAddress);
+                        content.AddComponentParameter(46, "ValueChanged", EventCallback.Factory.Create<string>(this,
                                 RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.ModeratorAddress = value, _mailList.ModeratorAddress)));
-                    });
+                        content.CloseComponent();
+                    }));
+                builder.CloseComponent();
                 builder.AddMarkupContent(47, "\r\n    ");
 
                 // The moderated flag sits beside the preceding fields ("check-aside") rather than
                 // in its own wide row.
-                TypeInference.CreateCheckBoxFor_8<bool>(builder, 48, 49, "mail-form-check-aside", 50,
-                    () => _mailList.Moderated, 51, _mailList.Moderated, 52,
-                    EventCallback.Factory.Create<bool>(this,
+                builder.OpenComponent<FormGroups.CheckBoxFor<bool>>(48);
+                builder.AddComponentParameter(49, "Class", "mail-form-check-aside");
+                builder.AddComponentParameter(50, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => _mailList.Moderated));
+                builder.AddComponentParameter(51, "Checked", _mailList.Moderated);
+                builder.AddComponentParameter(52, "CheckedChanged", EventCallback.Factory.Create<bool>(this,
                         RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.Moderated = value, _mailList.Moderated)));
+                builder.CloseComponent();
                 builder.AddMarkupContent(53, "\r\n    ");
 
                 // Password entry. The option to keep the existing password is offered only when Id
@@ -172,14 +192,19 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                     {
                         // Each attach flag is a separate checkbox from its text and HTML bodies.
                         // The bodies stay editable whether or not the flag is set.
-                        TypeInference.CreateCheckBoxFor_9<bool>(section, 70, 71, "mail-form-field-wide mail-form-check", 72,
-                            () => _mailList.AttachHeader, 73, _mailList.AttachHeader, 74,
-                            EventCallback.Factory.Create<bool>(this,
+                        section.OpenComponent<FormGroups.CheckBoxFor<bool>>(70);
+                        section.AddComponentParameter(71, "Class", "mail-form-field-wide mail-form-check");
+                        section.AddComponentParameter(72, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => _mailList.AttachHeader));
+                        section.AddComponentParameter(73, "Checked", _mailList.AttachHeader);
+                        section.AddComponentParameter(74, "CheckedChanged", EventCallback.Factory.Create<bool>(this,
                                 RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.AttachHeader = value, _mailList.AttachHeader)));
+                        section.CloseComponent();
                         section.AddMarkupContent(75, "\r\n            ");
 
-                        TypeInference.CreateEditorWithLabelFor_10<string>(section, 76, 77, "mail-form-field-wide", 78,
-                            () => _mailList.TextHeader, 79, content =>
+                        section.OpenComponent<FormGroups.EditorWithLabelFor<string>>(76);
+                        section.AddComponentParameter(77, "Class", "mail-form-field-wide");
+                        section.AddComponentParameter(78, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.TextHeader));
+                        section.AddComponentParameter(79, "ChildContent", (RenderFragment)(content =>
                             {
                                 content.OpenComponent<FormControls.TextAreaInput>(80);
                                 content.AddComponentParameter(81, "Rows", (int?)7);
@@ -187,11 +212,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                                 content.AddComponentParameter(83, "ValueChanged", EventCallback.Factory.Create<string>(this,
                                     RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.TextHeader = value, _mailList.TextHeader)));
                                 content.CloseComponent();
-                            });
+                            }));
+                        section.CloseComponent();
                         section.AddMarkupContent(84, "\r\n            ");
 
-                        TypeInference.CreateEditorWithLabelFor_11<string>(section, 85, 86, "mail-form-field-wide", 87,
-                            () => _mailList.HtmlHeader, 88, content =>
+                        section.OpenComponent<FormGroups.EditorWithLabelFor<string>>(85);
+                        section.AddComponentParameter(86, "Class", "mail-form-field-wide");
+                        section.AddComponentParameter(87, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.HtmlHeader));
+                        section.AddComponentParameter(88, "ChildContent", (RenderFragment)(content =>
                             {
                                 content.OpenComponent<FormControls.TextAreaInput>(89);
                                 content.AddComponentParameter(90, "Rows", (int?)7);
@@ -199,17 +227,23 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                                 content.AddComponentParameter(92, "ValueChanged", EventCallback.Factory.Create<string>(this,
                                     RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.HtmlHeader = value, _mailList.HtmlHeader)));
                                 content.CloseComponent();
-                            });
+                            }));
+                        section.CloseComponent();
                         section.AddMarkupContent(93, "\r\n            ");
 
-                        TypeInference.CreateCheckBoxFor_12<bool>(section, 94, 95, "mail-form-field-wide mail-form-check", 96,
-                            () => _mailList.AttachFooter, 97, _mailList.AttachFooter, 98,
-                            EventCallback.Factory.Create<bool>(this,
+                        section.OpenComponent<FormGroups.CheckBoxFor<bool>>(94);
+                        section.AddComponentParameter(95, "Class", "mail-form-field-wide mail-form-check");
+                        section.AddComponentParameter(96, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => _mailList.AttachFooter));
+                        section.AddComponentParameter(97, "Checked", _mailList.AttachFooter);
+                        section.AddComponentParameter(98, "CheckedChanged", EventCallback.Factory.Create<bool>(this,
                                 RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.AttachFooter = value, _mailList.AttachFooter)));
+                        section.CloseComponent();
                         section.AddMarkupContent(99, "\r\n            ");
 
-                        TypeInference.CreateEditorWithLabelFor_13<string>(section, 100, 101, "mail-form-field-wide", 102,
-                            () => _mailList.TextFooter, 103, content =>
+                        section.OpenComponent<FormGroups.EditorWithLabelFor<string>>(100);
+                        section.AddComponentParameter(101, "Class", "mail-form-field-wide");
+                        section.AddComponentParameter(102, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.TextFooter));
+                        section.AddComponentParameter(103, "ChildContent", (RenderFragment)(content =>
                             {
                                 content.OpenComponent<FormControls.TextAreaInput>(104);
                                 content.AddComponentParameter(105, "Rows", (int?)7);
@@ -217,11 +251,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                                 content.AddComponentParameter(107, "ValueChanged", EventCallback.Factory.Create<string>(this,
                                     RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.TextFooter = value, _mailList.TextFooter)));
                                 content.CloseComponent();
-                            });
+                            }));
+                        section.CloseComponent();
                         section.AddMarkupContent(108, "\r\n            ");
 
-                        TypeInference.CreateEditorWithLabelFor_14<string>(section, 109, 110, "mail-form-field-wide", 111,
-                            () => _mailList.HtmlFooter, 112, content =>
+                        section.OpenComponent<FormGroups.EditorWithLabelFor<string>>(109);
+                        section.AddComponentParameter(110, "Class", "mail-form-field-wide");
+                        section.AddComponentParameter(111, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _mailList.HtmlFooter));
+                        section.AddComponentParameter(112, "ChildContent", (RenderFragment)(content =>
                             {
                                 content.OpenComponent<FormControls.TextAreaInput>(113);
                                 content.AddComponentParameter(114, "Rows", (int?)7);
@@ -229,7 +266,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                                 content.AddComponentParameter(116, "ValueChanged", EventCallback.Factory.Create<string>(this,
                                     RuntimeHelpers.CreateInferredEventCallback(this, value => _mailList.HtmlFooter = value, _mailList.HtmlFooter)));
                                 content.CloseComponent();
-                            });
+                            }));
+                        section.CloseComponent();
                     }));
                     builder.CloseComponent();
                 }
