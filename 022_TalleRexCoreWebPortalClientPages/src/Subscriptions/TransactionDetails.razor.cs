@@ -11,6 +11,7 @@ using TalleRex.Core.WebPortal.Shared.Url;
 using ECR = TalleRex.Core.WebPortal.Controllers.Ecommerce.IEcommerceController;
 using CM = TalleRex.Core.WebPortal.Shared.Consts.Control;
 using QPR = TalleRex.Core.WebPortal.Shared.Consts.QueryParam;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 using FB = TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Components;
@@ -57,7 +58,7 @@ public partial class TransactionDetails
         // SubscriptionId goes there, not the transaction id, and ParentId is passed on so that
         // page can still find its own way back.
         NavigationManager.NavigateTo(UrlInfo.BuildUrl(TalleRex.Core.WebPortal.Shared.Consts.Control.Ecommerce_SubscriptionsTransactions, UserId
-            , c: new Consts.QueryParams
+            , queryParams: new Consts.QueryParams
                  {
                       { Consts.QueryParam.Ecommerce_All_RecordId, SubscriptionId.ToString(System.Globalization.CultureInfo.InvariantCulture) },
                       { Consts.QueryParam.Ecommerce_All_ParentId, ParentId.ToString(System.Globalization.CultureInfo.InvariantCulture) }

@@ -51,7 +51,7 @@ public partial class SectionUserRoles
             .OrderBy(r => r.Name)
             .Select(r => new DropdownSelectorItem<int>(
                 r.Id,
-                r.IsManualOnly ? r.Name + " (" + Localize<SectionUserRoles>(this, "ManualOnly") + ")" : r.Name ?? string.Empty))
+                r.IsManualOnly ? r.Name + " (" + LocalizationHelper.Localize<SectionUserRoles>(this, "ManualOnly") + ")" : r.Name ?? string.Empty))
             .ToArray();
         // The reasons depend on SelectedIds, MatchedIds, Explanations and Items, so they are
         // rebuilt on every parameter change and never cached across renders.
@@ -83,7 +83,7 @@ public partial class SectionUserRoles
         string ConditionsOf(int id) =>
             explanations.TryGetValue(id, out UserRoleMatchExplanationUi? e)
                 ? string.Join(", ", e.MatchedOn.Select(c =>
-                    Localize<UserRoleConditionType>(c.ConditionType) + " = " + UserRoleMatchText.ConditionValue(c, Localize<SectionUserRoles>(this, "DefaultLocation"))))
+                    LocalizationHelper.Localize<UserRoleConditionType>(c.ConditionType) + " = " + UserRoleMatchText.ConditionValue(c, LocalizationHelper.Localize<SectionUserRoles>(this, "DefaultLocation"))))
                 : string.Empty;
 
         List<SelectionReason> reasons = new();
@@ -94,15 +94,15 @@ public partial class SectionUserRoles
         foreach (int id in matched.Where(names.ContainsKey).OrderBy(id => names[id], StringComparer.OrdinalIgnoreCase))
         {
             reasons.Add(selected.Contains(id)
-                ? new SelectionReason(names[id], Localize<SectionUserRoles>(this, "Badge_Automatic"), "badge-info", ConditionsOf(id))
-                : new SelectionReason(names[id], Localize<SectionUserRoles>(this, "Badge_RemovedByHand"), "badge-secondary", ConditionsOf(id)));
+                ? new SelectionReason(names[id], LocalizationHelper.Localize<SectionUserRoles>(this, "Badge_Automatic"), "badge-info", ConditionsOf(id))
+                : new SelectionReason(names[id], LocalizationHelper.Localize<SectionUserRoles>(this, "Badge_RemovedByHand"), "badge-secondary", ConditionsOf(id)));
         }
 
         // Only roles that were selected but not matched land here. No match explains them, so they
         // carry no conditions.
         foreach (int id in selected.Where(id => !matched.Contains(id) && names.ContainsKey(id)).OrderBy(id => names[id], StringComparer.OrdinalIgnoreCase))
         {
-            reasons.Add(new SelectionReason(names[id], Localize<SectionUserRoles>(this, "Badge_ByHand"), "badge-secondary", string.Empty));
+            reasons.Add(new SelectionReason(names[id], LocalizationHelper.Localize<SectionUserRoles>(this, "Badge_ByHand"), "badge-secondary", string.Empty));
         }
 
         return reasons.ToArray();
@@ -116,10 +116,10 @@ public partial class SectionUserRoles
     /// <summary>Turns the structured warning into its localized sentence.</summary>
     private string WarningText(UserRoleWarning warning) => warning.Kind switch
     {
-        UserRoleWarningKind.NotMicrosoft365User => LocalizeFormat<SectionUserRoles>(this, "Warn_NotMicrosoft365", new object[] { warning.RoleName, CategoryList(warning.Categories) }),
-        UserRoleWarningKind.SharePointWithoutLicense => LocalizeFormat<SectionUserRoles>(this, "Warn_SharePointNoLicense", new object[] { warning.RoleName }),
-        UserRoleWarningKind.MailboxWithoutLicense => LocalizeFormat<SectionUserRoles>(this, "Warn_MailboxNoLicense", new object[] { warning.RoleName }),
-        UserRoleWarningKind.LicenseNotAvailable => LocalizeFormat<SectionUserRoles>(this, "Warn_LicenseUnavailable", new object[] { warning.RoleName, warning.LicenseName ?? string.Empty }),
+        UserRoleWarningKind.NotMicrosoft365User => LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Warn_NotMicrosoft365", new object[] { warning.RoleName, CategoryList(warning.Categories) }),
+        UserRoleWarningKind.SharePointWithoutLicense => LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Warn_SharePointNoLicense", new object[] { warning.RoleName }),
+        UserRoleWarningKind.MailboxWithoutLicense => LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Warn_MailboxNoLicense", new object[] { warning.RoleName }),
+        UserRoleWarningKind.LicenseNotAvailable => LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Warn_LicenseUnavailable", new object[] { warning.RoleName, warning.LicenseName ?? string.Empty }),
         _ => string.Empty
     };
 
@@ -130,19 +130,19 @@ public partial class SectionUserRoles
         // combination. A value with none of these flags yields an empty string.
         if (categories.HasFlag(UserRoleMicrosoft365Category.Licenses))
         {
-            parts.Add(Localize<SectionUserRoles>(this, "Category_Licenses"));
+            parts.Add(LocalizationHelper.Localize<SectionUserRoles>(this, "Category_Licenses"));
         }
         if (categories.HasFlag(UserRoleMicrosoft365Category.ExchangeOnline))
         {
-            parts.Add(Localize<SectionUserRoles>(this, "Category_ExchangeOnline"));
+            parts.Add(LocalizationHelper.Localize<SectionUserRoles>(this, "Category_ExchangeOnline"));
         }
         if (categories.HasFlag(UserRoleMicrosoft365Category.Microsoft365Groups))
         {
-            parts.Add(Localize<SectionUserRoles>(this, "Category_Microsoft365Groups"));
+            parts.Add(LocalizationHelper.Localize<SectionUserRoles>(this, "Category_Microsoft365Groups"));
         }
         if (categories.HasFlag(UserRoleMicrosoft365Category.SharePoint))
         {
-            parts.Add(Localize<SectionUserRoles>(this, "Category_SharePoint"));
+            parts.Add(LocalizationHelper.Localize<SectionUserRoles>(this, "Category_SharePoint"));
         }
         return string.Join(", ", parts);
     }
@@ -160,7 +160,7 @@ public partial class SectionUserRoles
     {
         if (conflict.Kind is UserRoleSettingKindUi.SharePoint)
         {
-            return LocalizeFormat<SectionUserRoles>(
+            return LocalizationHelper.LocalizeFormat<SectionUserRoles>(
                 this,
                 "Conflict_SharePoint",
                 new object[] { conflict.DisplayName ?? string.Empty });
@@ -170,12 +170,12 @@ public partial class SectionUserRoles
         // Without one it falls through to the generic field title.
         if (conflict.Field == "SharedFoldersPermission" && !string.IsNullOrEmpty(conflict.DisplayName))
         {
-            return LocalizeFormat<SectionUserRoles>(this, "Conflict_SharedFolder", new object[] { conflict.DisplayName });
+            return LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Conflict_SharedFolder", new object[] { conflict.DisplayName });
         }
 
         // The resource key is built from the field name, so each conflicting Field needs a
         // matching "Field_" entry.
-        return Localize<SectionUserRoles>(this, "Field_" + conflict.Field);
+        return LocalizationHelper.Localize<SectionUserRoles>(this, "Field_" + conflict.Field);
     }
 
     private string ConflictSentence(UserRoleConflictUi conflict)
@@ -183,8 +183,8 @@ public partial class SectionUserRoles
         // Each role's requested value becomes its own clause, and the clauses are joined with "; "
         // into one sentence.
         IEnumerable<string> parts = conflict.Values.Select(v =>
-            LocalizeFormat<SectionUserRoles>(this, "ConflictRoleAsks", new object[] { v.RoleName ?? string.Empty, FormatValue(conflict, v.Value) }));
-        return LocalizeFormat<SectionUserRoles>(this, "ConflictSentence", new object[] { string.Join("; ", parts) });
+            LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "ConflictRoleAsks", new object[] { v.RoleName ?? string.Empty, FormatValue(conflict, v.Value) }));
+        return LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "ConflictSentence", new object[] { string.Join("; ", parts) });
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ public partial class SectionUserRoles
         // than a blank.
         if (string.IsNullOrWhiteSpace(value))
         {
-            return Localize<SectionUserRoles>(this, "Value_None");
+            return LocalizationHelper.Localize<SectionUserRoles>(this, "Value_None");
         }
 
         switch (conflict.Field)
@@ -206,19 +206,19 @@ public partial class SectionUserRoles
                 // it. Otherwise the raw id is shown rather than dropping the value.
                 return int.TryParse(value, out int levelId) && ServiceLevelNames.TryGetValue(levelId, out string? levelName)
                     ? levelName
-                    : LocalizeFormat<SectionUserRoles>(this, "Value_Id", new object[] { value });
+                    : LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Value_Id", new object[] { value });
             case "MailboxType":
                 // IsDefined guards the cast, so an unknown number never reaches Localize as an
                 // undefined enum value.
                 return int.TryParse(value, out int mailboxType) && Enum.IsDefined(typeof(ExchangeAccountType), mailboxType)
-                    ? Localize((ExchangeAccountType)mailboxType)
-                    : LocalizeFormat<SectionUserRoles>(this, "Value_Id", new object[] { value });
+                    ? LocalizationHelper.Localize((ExchangeAccountType)mailboxType)
+                    : LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Value_Id", new object[] { value });
             // These identifiers have no name lookup here, so they are shown as labelled ids.
             case "DeclaimerId":
             case "EmailSignatureId":
             case "ReplySignatureId":
             case "DeviceProfileOverride":
-                return LocalizeFormat<SectionUserRoles>(this, "Value_Id", new object[] { value });
+                return LocalizationHelper.LocalizeFormat<SectionUserRoles>(this, "Value_Id", new object[] { value });
             default:
                 return value;
         }
