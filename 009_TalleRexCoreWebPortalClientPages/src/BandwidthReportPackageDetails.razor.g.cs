@@ -54,13 +54,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Reports
                 __builder2.AddComponentParameter(17, "ShowInPanel", (System.Boolean)(false));
                 __builder2.AddComponentParameter(18, "OnRefreshed", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => StateHasChanged())));
                 __builder2.AddAttribute(19, "Columns", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_0_CaptureParameters<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(null, out var resourceItem, x => x.Resource, out var resourceField);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_0<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(__builder3, 20, resourceItem, 21, resourceField, 22, context => (__builder4) => {
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>>(20);
+                    __builder3.AddComponentParameter(21, "For", (System.Linq.Expressions.Expression<System.Func<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi, object>>)(x => x.Resource));
+                    __builder3.AddComponentParameter(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>)(context => (__builder4) => {
                         __builder4.AddContent(23, context.Resource);
-                    });
+                    }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(24, "\r\n                ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_1_CaptureParameters<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(null, out var totalItem, x => x.MegaBytesTotal, out var totalField);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_1<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(__builder3, 25, totalItem, 26, totalField, 27, context => (__builder4) => {
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>>(25);
+                    __builder3.AddComponentParameter(26, "For", (System.Linq.Expressions.Expression<System.Func<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi, object>>)(x => x.MegaBytesTotal));
+                    __builder3.AddComponentParameter(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>)(context => (__builder4) => {
                         __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.ProgressBar.ProgressBar>(28);
                         __builder4.AddComponentParameter(29, "ProgressBarVisible", (System.Boolean)(true));
                         __builder4.AddComponentParameter(30, "ValueMax", (System.Int64)(_bandwidthTotal));
@@ -72,23 +75,28 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Reports
                         __builder4.AddAttribute(35, "title", $"{context.BytesTotal} {LocalizationHelper.Localize<BandwidthReportPackageDetails>(this, "lblBytes", null)}");
                         __builder4.AddContent(36, $"{context.MegaBytesTotal} {LocalizationHelper.Localize<BandwidthReportPackageDetails>(this, "lblMB", null)}");
                         __builder4.CloseElement();
-                    });
+                    }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(37, "\r\n                ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_2_CaptureParameters<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(null, out var sentItem, x => x.MegaBytesSent, out var sentField);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_2<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(__builder3, 38, sentItem, 39, sentField, 40, context => (__builder4) => {
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>>(38);
+                    __builder3.AddComponentParameter(39, "For", (System.Linq.Expressions.Expression<System.Func<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi, object>>)(x => x.MegaBytesSent));
+                    __builder3.AddComponentParameter(40, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>)(context => (__builder4) => {
                         __builder4.OpenElement(41, "span");
                         __builder4.AddAttribute(42, "title", $"{context.BytesSent} {LocalizationHelper.Localize<BandwidthReportPackageDetails>(this, "lblBytes", null)}");
                         __builder4.AddContent(43, $"{context.MegaBytesSent} {LocalizationHelper.Localize<BandwidthReportPackageDetails>(this, "lblMB", null)}");
                         __builder4.CloseElement();
-                    });
+                    }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(44, "\r\n                ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_3_CaptureParameters<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(null, out var receivedItem, x => x.MegaBytesReceived, out var receivedField);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Reports.BandwidthReportPackageDetails.TypeInference.CreateSimpleColumn_3<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>(__builder3, 45, receivedItem, 46, receivedField, 47, context => (__builder4) => {
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>>(45);
+                    __builder3.AddComponentParameter(46, "For", (System.Linq.Expressions.Expression<System.Func<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi, object>>)(x => x.MegaBytesReceived));
+                    __builder3.AddComponentParameter(47, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Reports.BandwidthDetailsReportRowUi>)(context => (__builder4) => {
                         __builder4.OpenElement(48, "span");
                         __builder4.AddAttribute(49, "title", $"{context.BytesReceived} {LocalizationHelper.Localize<BandwidthReportPackageDetails>(this, "lblBytes", null)}");
                         __builder4.AddContent(50, $"{context.MegaBytesReceived} {LocalizationHelper.Localize<BandwidthReportPackageDetails>(this, "lblMB", null)}");
                         __builder4.CloseElement();
-                    });
+                    }));
+                    __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(51, "\r\n        ");

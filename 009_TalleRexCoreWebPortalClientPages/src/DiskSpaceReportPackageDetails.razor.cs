@@ -11,6 +11,7 @@ using TalleRex.Core.WebPortal.Dto.Reports;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Reports;
 

@@ -44,7 +44,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
 
         private async Task ResetDeltaLink()
         {
-            if (await Js.Confirm(L["Are you sure you want to reset delta link?"], msPluginIcon: "brilalin-reset"))
+            if (await Js.Confirm(L["Are you sure you want to reset delta link?"], iconClass: "brilalin-reset"))
             {
                 // The flag is set and rendered before the spinner is awaited, so the reset control
                 // is disabled while the request runs. The finally block always clears it, so a
@@ -184,7 +184,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
         /// </summary>
         private async Task RepairCaPolicies()
         {
-            if (!await Js.Confirm(L["Are you sure you want to exclude the package user from all flagged CA policies?"], msPluginIcon: "fal fa-wrench"))
+            if (!await Js.Confirm(L["Are you sure you want to exclude the package user from all flagged CA policies?"], iconClass: "fal fa-wrench"))
             {
                 return;
             }
@@ -214,7 +214,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
 
         private async Task RepairDeviceQuota()
         {
-            if (!await Js.Confirm(L["Are you sure you want to set the device join quota to unlimited?"], msPluginIcon: "fal fa-wrench"))
+            if (!await Js.Confirm(L["Are you sure you want to set the device join quota to unlimited?"], iconClass: "fal fa-wrench"))
             {
                 return;
             }
@@ -242,7 +242,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
 
         private async Task RepairWcdConsent()
         {
-            if (!await Js.Confirm(L["Are you sure you want to provision the Windows Configuration Designer app and grant it admin consent to Intune?"], msPluginIcon: "fal fa-wrench"))
+            if (!await Js.Confirm(L["Are you sure you want to provision the Windows Configuration Designer app and grant it admin consent to Intune?"], iconClass: "fal fa-wrench"))
             {
                 return;
             }

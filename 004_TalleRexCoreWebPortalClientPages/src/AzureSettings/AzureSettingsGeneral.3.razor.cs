@@ -230,7 +230,7 @@ public partial class AzureSettingsGeneral : ComponentBase
 
         // In new-tenant mode, tenant details show only while finding a connected tenant. Outside
         // new-tenant mode they always show.
-        var showTenantDetails = !Model.IsNewTenantMode || Model.NewTenant.NewTenantMode == NewTenantMode.FindConnectedTenant;
+        var showTenantDetails = !Model.IsNewTenantMode || Model.NewTenant.NewTenantMode == NewTenantMode.AttachExternalTenant;
 
         if (showTenantDetails)
         {
@@ -812,7 +812,7 @@ public partial class AzureSettingsGeneral : ComponentBase
             builder.AddComponentParameter(50, "ShowInPanel", false);
             // ShowToolBar is passed as the string "false", not a bool.
             builder.AddComponentParameter(51, "ShowToolBar", "false");
-            builder.AddComponentParameter(52, "DefaultPageSize", (SimpleTablePageSize?)SimpleTablePageSize.TenPerPage);
+            builder.AddComponentParameter(52, "DefaultPageSize", (SimpleTablePageSize?)SimpleTablePageSize.Size10);
             builder.AddComponentParameter(53, "Columns", (RenderFragment)(columns =>
             {
                 AddCaPolicyColumn(columns, 0, x => x.PolicyName, L["HealthCheck_Col_PolicyName"], null);

@@ -24,6 +24,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using EditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
 {
@@ -146,8 +147,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
             _isLoadingFirstStep = true;
 
             _alertSettings = new DropdownSelectorItem<AlertSettingUi>[] {
-                new(AlertSettingUi.On, L["AzureBudgetAlertYes"]),
-                new(AlertSettingUi.Off, L["AzureBudgetAlertNo"]),
+                new(AlertSettingUi.Yes, L["AzureBudgetAlertYes"]),
+                new(AlertSettingUi.No, L["AzureBudgetAlertNo"]),
                 new(AlertSettingUi.SystemPolicy, L["AzureBudgetAlertSystemPolicy"]),
             };
 
@@ -368,7 +369,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
                     // Attaching an existing tenant cannot be saved directly. It starts the OAuth
                     // flow and leaves the page, and OnInitializedAsync finishes the work on return
                     // through the cookie.
-                    if (Model.IsNewTenantMode && Model.NewTenant.NewTenantMode == NewTenantMode.ExitingTenant)
+                    if (Model.IsNewTenantMode && Model.NewTenant.NewTenantMode == NewTenantMode.AttachExistingTenant)
                     {
                         string urlRedirect = await AzureSettingsGeneralController.GetAuthProcessStartUrl(Model, AzureSettingsModel.AttachMode, OrgItemId, UserId, PackageId);
                         NavigationManager.NavigateTo(urlRedirect, false);

@@ -34,11 +34,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                 __builder.AddAttribute(1, "disabled", ReadOnly ? "disabled" : null);
                 __builder.OpenElement(2, "div");
                 __builder.AddAttribute(3, "class", "asec-checkbox-field");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateCheckBoxFor_0(__builder, 4, 5,
-                    () => Model.IdentityProtectionLowRiskySignInRequireMfaEnabled,
-                    6, true,
-                    7, Model.IdentityProtectionLowRiskySignInRequireMfaEnabled,
-                    8, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskySignInRequireMfaEnabled = __value, Model.IdentityProtectionLowRiskySignInRequireMfaEnabled)));
+                __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<global::System.Boolean>>(4);
+                __builder.AddComponentParameter(5, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.Boolean>>)(() => Model.IdentityProtectionLowRiskySignInRequireMfaEnabled));
+                __builder.AddComponentParameter(6, "ShowLabel", true);
+                __builder.AddComponentParameter(7, "Value", Model.IdentityProtectionLowRiskySignInRequireMfaEnabled);
+                __builder.AddComponentParameter(8, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskySignInRequireMfaEnabled = __value, Model.IdentityProtectionLowRiskySignInRequireMfaEnabled)));
+                __builder.CloseComponent();
                 __builder.CloseElement();
                 // The scope and exclusion fields appear only while the rule is on. Turning the
                 // rule off hides them but leaves their values in Model, so they reappear unchanged
@@ -47,9 +48,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                 {
                     __builder.OpenElement(9, "div");
                     __builder.AddAttribute(10, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_1(__builder, 11, 12,
-                        () => Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType,
-                        13, "mb-0", 14, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(11);
+                    __builder.AddComponentParameter(12, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>)(() => Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType));
+                    __builder.AddComponentParameter(13, "Class", "mb-0");
+                    __builder.AddComponentParameter(14, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenElement(15, "p");
                         __builder2.AddAttribute(16, "class", "asec-field-hint");
                         // All four rules show the same help text key.
@@ -57,15 +59,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                         __builder2.CloseElement();
                         // Only whitespace between the hint and the radio group.
                         __builder2.AddMarkupContent(18, "\r\n                    ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateRadio_2(__builder2, 19, 20,
-                            IdentityProtectionIncludeUsersTypesDictionary,
-                            21, false,
-                            22, "asec-radio-group", 23,
-                            Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType,
-                            24, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType = __value, Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType)));
+                        __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Radio<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(19);
+                        __builder2.AddComponentParameter(20, "Items", IdentityProtectionIncludeUsersTypesDictionary);
+                        __builder2.AddComponentParameter(21, "Inline", false);
+                        __builder2.AddComponentParameter(22, "Class", "asec-radio-group");
+                        __builder2.AddComponentParameter(23, "SelectedItem", Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType);
+                        __builder2.AddComponentParameter(24, "SelectedItemChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType = __value, Model.IdentityProtectionLowRiskySignInRequireMfaIncludeUsersType)));
+                        __builder2.CloseComponent();
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                     // The locations picker appears only for the Selected scope. Switching back to
                     // All keeps the chosen locations in Model rather than clearing them.
@@ -83,9 +87,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                     }
                     __builder.OpenElement(31, "div");
                     __builder.AddAttribute(32, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_3(__builder, 33, 34,
-                        () => Model.IdentityProtectionLowRiskySignInRequireMfaExcludeUsers,
-                        35, "asec-ip-a-exclude", 36, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::System.String[]>>(33);
+                    __builder.AddComponentParameter(34, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String[]>>)(() => Model.IdentityProtectionLowRiskySignInRequireMfaExcludeUsers));
+                    __builder.AddComponentParameter(35, "ForAttr", "asec-ip-a-exclude");
+                    __builder.AddComponentParameter(36, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<System.String>>(37);
                         __builder2.AddComponentParameter(38, "Id", (global::System.Object)("asec-ip-a-exclude"));
                         __builder2.AddComponentParameter(39, "Class", (global::System.Object)("styled-as-input"));
@@ -113,17 +118,19 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                 }
                 // Second rule, the password change for low-risk users. It follows the same
                 // pattern: checkbox, then scope, optional locations and exclusions while enabled.
                 __builder.OpenElement(48, "div");
                 __builder.AddAttribute(49, "class", "asec-checkbox-field");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateCheckBoxFor_4(__builder, 50, 51,
-                    () => Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled,
-                    52, true,
-                    53, Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled,
-                    54, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled = __value, Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled)));
+                __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<global::System.Boolean>>(50);
+                __builder.AddComponentParameter(51, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.Boolean>>)(() => Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled));
+                __builder.AddComponentParameter(52, "ShowLabel", true);
+                __builder.AddComponentParameter(53, "Value", Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled);
+                __builder.AddComponentParameter(54, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled = __value, Model.IdentityProtectionLowRiskyUserRequirePwChangeEnabled)));
+                __builder.CloseComponent();
                 __builder.CloseElement();
                 // Same rule as the first section: sub-fields only while enabled, and hidden values
                 // kept in Model.
@@ -131,23 +138,26 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                 {
                     __builder.OpenElement(55, "div");
                     __builder.AddAttribute(56, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_5(__builder, 57, 58,
-                        () => Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType,
-                        59, "mb-0", 60, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(57);
+                    __builder.AddComponentParameter(58, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>)(() => Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType));
+                    __builder.AddComponentParameter(59, "Class", "mb-0");
+                    __builder.AddComponentParameter(60, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenElement(61, "p");
                         __builder2.AddAttribute(62, "class", "asec-field-hint");
                         __builder2.AddContent(63, this.Localize("IdentityProtectionSettings_HelpText"));
                         __builder2.CloseElement();
                         __builder2.AddMarkupContent(64, "\r\n                    ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateRadio_6(__builder2, 65, 66,
-                            IdentityProtectionIncludeUsersTypesDictionary,
-                            67, false,
-                            68, "asec-radio-group", 69,
-                            Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType,
-                            70, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType = __value, Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType)));
+                        __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Radio<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(65);
+                        __builder2.AddComponentParameter(66, "Items", IdentityProtectionIncludeUsersTypesDictionary);
+                        __builder2.AddComponentParameter(67, "Inline", false);
+                        __builder2.AddComponentParameter(68, "Class", "asec-radio-group");
+                        __builder2.AddComponentParameter(69, "SelectedItem", Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType);
+                        __builder2.AddComponentParameter(70, "SelectedItemChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType = __value, Model.IdentityProtectionLowRiskyUserRequirePwChangeIncludeUsersType)));
+                        __builder2.CloseComponent();
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                     // Locations only for the Selected scope. Stored locations survive a switch to
                     // All.
@@ -164,9 +174,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                     }
                     __builder.OpenElement(77, "div");
                     __builder.AddAttribute(78, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_7(__builder, 79, 80,
-                        () => Model.IdentityProtectionLowRiskyUserRequirePwChangeExcludeUsers,
-                        81, "asec-ip-b-exclude", 82, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::System.String[]>>(79);
+                    __builder.AddComponentParameter(80, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String[]>>)(() => Model.IdentityProtectionLowRiskyUserRequirePwChangeExcludeUsers));
+                    __builder.AddComponentParameter(81, "ForAttr", "asec-ip-b-exclude");
+                    __builder.AddComponentParameter(82, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<System.String>>(83);
                         __builder2.AddComponentParameter(84, "Id", (global::System.Object)("asec-ip-b-exclude"));
                         __builder2.AddComponentParameter(85, "Class", (global::System.Object)("styled-as-input"));
@@ -187,39 +198,44 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                 }
                 // Third rule, blocking medium- and high-risk sign-ins, built like the sections
                 // above.
                 __builder.OpenElement(94, "div");
                 __builder.AddAttribute(95, "class", "asec-checkbox-field");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateCheckBoxFor_8(__builder, 96, 97,
-                    () => Model.IdentityProtectionMedHighRiskySignInBlockEnabled,
-                    98, true,
-                    99, Model.IdentityProtectionMedHighRiskySignInBlockEnabled,
-                    100, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskySignInBlockEnabled = __value, Model.IdentityProtectionMedHighRiskySignInBlockEnabled)));
+                __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<global::System.Boolean>>(96);
+                __builder.AddComponentParameter(97, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.Boolean>>)(() => Model.IdentityProtectionMedHighRiskySignInBlockEnabled));
+                __builder.AddComponentParameter(98, "ShowLabel", true);
+                __builder.AddComponentParameter(99, "Value", Model.IdentityProtectionMedHighRiskySignInBlockEnabled);
+                __builder.AddComponentParameter(100, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskySignInBlockEnabled = __value, Model.IdentityProtectionMedHighRiskySignInBlockEnabled)));
+                __builder.CloseComponent();
                 __builder.CloseElement();
                 if (Model.IdentityProtectionMedHighRiskySignInBlockEnabled)
                 {
                     __builder.OpenElement(101, "div");
                     __builder.AddAttribute(102, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_9(__builder, 103, 104,
-                        () => Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType,
-                        105, "mb-0", 106, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(103);
+                    __builder.AddComponentParameter(104, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>)(() => Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType));
+                    __builder.AddComponentParameter(105, "Class", "mb-0");
+                    __builder.AddComponentParameter(106, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenElement(107, "p");
                         __builder2.AddAttribute(108, "class", "asec-field-hint");
                         __builder2.AddContent(109, this.Localize("IdentityProtectionSettings_HelpText"));
                         __builder2.CloseElement();
                         __builder2.AddMarkupContent(110, "\r\n                    ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateRadio_10(__builder2, 111, 112,
-                            IdentityProtectionIncludeUsersTypesDictionary,
-                            113, false,
-                            114, "asec-radio-group", 115,
-                            Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType,
-                            116, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType = __value, Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType)));
+                        __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Radio<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(111);
+                        __builder2.AddComponentParameter(112, "Items", IdentityProtectionIncludeUsersTypesDictionary);
+                        __builder2.AddComponentParameter(113, "Inline", false);
+                        __builder2.AddComponentParameter(114, "Class", "asec-radio-group");
+                        __builder2.AddComponentParameter(115, "SelectedItem", Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType);
+                        __builder2.AddComponentParameter(116, "SelectedItemChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType = __value, Model.IdentityProtectionMedHighRiskySignInBlockIncludeUsersType)));
+                        __builder2.CloseComponent();
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                     // Locations only for the Selected scope. Stored locations survive a switch to
                     // All.
@@ -236,9 +252,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                     }
                     __builder.OpenElement(123, "div");
                     __builder.AddAttribute(124, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_11(__builder, 125, 126,
-                        () => Model.IdentityProtectionMedHighRiskySignInBlockExcludeUsers,
-                        127, "asec-ip-c-exclude", 128, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::System.String[]>>(125);
+                    __builder.AddComponentParameter(126, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String[]>>)(() => Model.IdentityProtectionMedHighRiskySignInBlockExcludeUsers));
+                    __builder.AddComponentParameter(127, "ForAttr", "asec-ip-c-exclude");
+                    __builder.AddComponentParameter(128, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<System.String>>(129);
                         __builder2.AddComponentParameter(130, "Id", (global::System.Object)("asec-ip-c-exclude"));
                         __builder2.AddComponentParameter(131, "Class", (global::System.Object)("styled-as-input"));
@@ -259,39 +276,44 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                 }
                 // Fourth rule, blocking medium- and high-risk users, built like the sections
                 // above.
                 __builder.OpenElement(140, "div");
                 __builder.AddAttribute(141, "class", "asec-checkbox-field");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateCheckBoxFor_12(__builder, 142, 143,
-                    () => Model.IdentityProtectionMedHighRiskyUserBlockEnabled,
-                    144, true,
-                    145, Model.IdentityProtectionMedHighRiskyUserBlockEnabled,
-                    146, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskyUserBlockEnabled = __value, Model.IdentityProtectionMedHighRiskyUserBlockEnabled)));
+                __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<global::System.Boolean>>(142);
+                __builder.AddComponentParameter(143, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.Boolean>>)(() => Model.IdentityProtectionMedHighRiskyUserBlockEnabled));
+                __builder.AddComponentParameter(144, "ShowLabel", true);
+                __builder.AddComponentParameter(145, "Value", Model.IdentityProtectionMedHighRiskyUserBlockEnabled);
+                __builder.AddComponentParameter(146, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskyUserBlockEnabled = __value, Model.IdentityProtectionMedHighRiskyUserBlockEnabled)));
+                __builder.CloseComponent();
                 __builder.CloseElement();
                 if (Model.IdentityProtectionMedHighRiskyUserBlockEnabled)
                 {
                     __builder.OpenElement(147, "div");
                     __builder.AddAttribute(148, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_13(__builder, 149, 150,
-                        () => Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType,
-                        151, "mb-0", 152, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(149);
+                    __builder.AddComponentParameter(150, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>)(() => Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType));
+                    __builder.AddComponentParameter(151, "Class", "mb-0");
+                    __builder.AddComponentParameter(152, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenElement(153, "p");
                         __builder2.AddAttribute(154, "class", "asec-field-hint");
                         __builder2.AddContent(155, this.Localize("IdentityProtectionSettings_HelpText"));
                         __builder2.CloseElement();
                         __builder2.AddMarkupContent(156, "\r\n                    ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateRadio_14(__builder2, 157, 158,
-                            IdentityProtectionIncludeUsersTypesDictionary,
-                            159, false,
-                            160, "asec-radio-group", 161,
-                            Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType,
-                            162, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType = __value, Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType)));
+                        __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Radio<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>>(157);
+                        __builder2.AddComponentParameter(158, "Items", IdentityProtectionIncludeUsersTypesDictionary);
+                        __builder2.AddComponentParameter(159, "Inline", false);
+                        __builder2.AddComponentParameter(160, "Class", "asec-radio-group");
+                        __builder2.AddComponentParameter(161, "SelectedItem", Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType);
+                        __builder2.AddComponentParameter(162, "SelectedItemChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.IdentityProtectionIncludeUsersTypeUi>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType = __value, Model.IdentityProtectionMedHighRiskyUserBlockIncludeUsersType)));
+                        __builder2.CloseComponent();
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                     // Locations only for the Selected scope. Stored locations survive a switch to
                     // All.
@@ -308,9 +330,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                     }
                     __builder.OpenElement(169, "div");
                     __builder.AddAttribute(170, "class", "asec-field asec-field--indent");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity.Components.IdentityProtectionSettings.TypeInference.CreateEditorWithLabelFor_15(__builder, 171, 172,
-                        () => Model.IdentityProtectionMedHighRiskyUserBlockExcludeUsers,
-                        173, "asec-ip-d-exclude", 174, new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
+                    __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<global::System.String[]>>(171);
+                    __builder.AddComponentParameter(172, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String[]>>)(() => Model.IdentityProtectionMedHighRiskyUserBlockExcludeUsers));
+                    __builder.AddComponentParameter(173, "ForAttr", "asec-ip-d-exclude");
+                    __builder.AddComponentParameter(174, "ChildContent", new global::Microsoft.AspNetCore.Components.RenderFragment((__builder2) => {
                         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<System.String>>(175);
                         __builder2.AddComponentParameter(176, "Id", (global::System.Object)("asec-ip-d-exclude"));
                         __builder2.AddComponentParameter(177, "Class", (global::System.Object)("styled-as-input"));
@@ -331,6 +354,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                         return ;
                     }
                     ));
+                    __builder.CloseComponent();
                     __builder.CloseElement();
                 }
                 __builder.CloseElement();
