@@ -65,7 +65,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
             // early return leaves it that way.
             DiagnosticSettingsDetailsErrorMessage = String.Empty;
             DiagnosticSettingsDetailsShowRepairButton = false;
-            DiagnosticSettingsDetailsStatus = DiagnosticSettingsStatusEnum.Error;
+            DiagnosticSettingsDetailsStatus = DiagnosticSettingsStatusEnum.Misconfigured;
 
             // The sentinel value is handled as an action rather than a real selection.
             if (this.Model.DiagnosticSettingsMonitorSettingWithName == NewDropdownItemValue)
@@ -99,7 +99,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
             }
 
 
-            DiagnosticSettingsDetailsStatus = selectedSetting.MeetRequirements ? DiagnosticSettingsStatusEnum.Ok : DiagnosticSettingsStatusEnum.Error;
+            DiagnosticSettingsDetailsStatus = selectedSetting.MeetRequirements ? DiagnosticSettingsStatusEnum.Configured : DiagnosticSettingsStatusEnum.Misconfigured;
             // The repair button is shown exactly when the selected setting fails the requirements.
             DiagnosticSettingsDetailsShowRepairButton = !selectedSetting.MeetRequirements;
 

@@ -27,10 +27,7 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
-using static TalleRex.Core.WebPortal.Client.Services.EndpointService;
-using static TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity.AzureSecurityEnums;
 using EditContext = Microsoft.AspNetCore.Components.Forms.EditContext;
-using FeatureType = TalleRex.Core.WebPortal.Dto.Enums.FeatureType;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity;
 

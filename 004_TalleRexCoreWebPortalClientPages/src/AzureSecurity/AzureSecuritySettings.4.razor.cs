@@ -8,9 +8,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity;
 
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/organizations/azure/security-settings")]
 public partial class AzureSecuritySettings : ComponentBase
 {
     [Inject] private IRiskDetectionPolicyController PolicyController { get; set; }

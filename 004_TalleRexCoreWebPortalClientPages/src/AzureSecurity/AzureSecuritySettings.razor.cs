@@ -130,7 +130,7 @@ public partial class AzureSecuritySettings
     private bool _isRepairingDiagnosticSettings;
     private string _expectedWorkspaceName = null!;
 
-    private bool IsDiagnosticConfigured => DiagnosticSettingsDetailsStatus == DiagnosticSettingsStatusEnum.Success;
+    private bool IsDiagnosticConfigured => DiagnosticSettingsDetailsStatus == DiagnosticSettingsStatusEnum.Configured;
     private string DiagnosticStatusBadgeClass => IsDiagnosticConfigured ? "asec-status asec-status--active" : "asec-status asec-status--danger";
     private string DiagnosticStatusBadgeIcon => IsDiagnosticConfigured ? "brilalin-check" : "brilalin-cross";
 
@@ -356,22 +356,22 @@ public partial class AzureSecuritySettings
 
     private SortedDictionary<AuthorizationPolicyUserConsentUi, string> UserConsentTypesDictionary => new()
     {
-        { AuthorizationPolicyUserConsentUi.DoNotAllow, LocUserConsent[AuthorizationPolicyUserConsentUi.DoNotAllow.ToString()] },
-        { AuthorizationPolicyUserConsentUi.AllowLowImpactRequests, LocUserConsent[AuthorizationPolicyUserConsentUi.AllowLowImpactRequests.ToString()] },
-        { AuthorizationPolicyUserConsentUi.MicrosoftManaged, LocUserConsent[AuthorizationPolicyUserConsentUi.MicrosoftManaged.ToString()] },
+        { AuthorizationPolicyUserConsentUi.DoNotAllowUserConsent, LocUserConsent[AuthorizationPolicyUserConsentUi.DoNotAllowUserConsent.ToString()] },
+        { AuthorizationPolicyUserConsentUi.AllowUserConsentLowImpact, LocUserConsent[AuthorizationPolicyUserConsentUi.AllowUserConsentLowImpact.ToString()] },
+        { AuthorizationPolicyUserConsentUi.MicrosoftManagedRecommended, LocUserConsent[AuthorizationPolicyUserConsentUi.MicrosoftManagedRecommended.ToString()] },
     };
 
     private Dictionary<AuthorizationPolicyUserConsentUi, string> UserConsentTypesTooltips => new()
     {
-        { AuthorizationPolicyUserConsentUi.DoNotAllow, LocUserConsent["DoNotAllowUserConsent.Tooltip"] },
-        { AuthorizationPolicyUserConsentUi.AllowLowImpactRequests, LocUserConsent["AllowUserConsentLowImpact.Tooltip"] },
-        { AuthorizationPolicyUserConsentUi.MicrosoftManaged, LocUserConsent["MicrosoftManagedRecommended.Tooltip"] },
+        { AuthorizationPolicyUserConsentUi.DoNotAllowUserConsent, LocUserConsent["DoNotAllowUserConsent.Tooltip"] },
+        { AuthorizationPolicyUserConsentUi.AllowUserConsentLowImpact, LocUserConsent["AllowUserConsentLowImpact.Tooltip"] },
+        { AuthorizationPolicyUserConsentUi.MicrosoftManagedRecommended, LocUserConsent["MicrosoftManagedRecommended.Tooltip"] },
     };
 
     private Dictionary<AuthorizationPolicyUserConsentUi, (string Url, string Text)> UserConsentTypesLinks => new()
     {
         {
-            AuthorizationPolicyUserConsentUi.AllowLowImpactRequests,
+            AuthorizationPolicyUserConsentUi.AllowUserConsentLowImpact,
             (LocUserConsent["AllowUserConsentLowImpact.LinkUrl"], LocUserConsent["AllowUserConsentLowImpact.LinkText"])
         }
     };

@@ -230,7 +230,7 @@ public partial class AzureSettingsGeneral : ComponentBase
 
         // In new-tenant mode, tenant details show only while finding a connected tenant. Outside
         // new-tenant mode they always show.
-        var showTenantDetails = !Model.IsNewTenantMode || Model.NewTenant.NewTenantMode == NewTenantMode.AttachExternalTenant;
+        var showTenantDetails = !Model.IsNewTenantMode || Model.NewTenant.NewTenantMode == NewTenantMode.AttachExistingTenant;
 
         if (showTenantDetails)
         {

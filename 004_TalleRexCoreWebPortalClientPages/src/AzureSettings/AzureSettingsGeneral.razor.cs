@@ -369,7 +369,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
                     // Attaching an existing tenant cannot be saved directly. It starts the OAuth
                     // flow and leaves the page, and OnInitializedAsync finishes the work on return
                     // through the cookie.
-                    if (Model.IsNewTenantMode && Model.NewTenant.NewTenantMode == NewTenantMode.AttachExistingTenant)
+                    if (Model.IsNewTenantMode && Model.NewTenant.NewTenantMode == NewTenantMode.AttachExternalTenant)
                     {
                         string urlRedirect = await AzureSettingsGeneralController.GetAuthProcessStartUrl(Model, AzureSettingsModel.AttachMode, OrgItemId, UserId, PackageId);
                         NavigationManager.NavigateTo(urlRedirect, false);

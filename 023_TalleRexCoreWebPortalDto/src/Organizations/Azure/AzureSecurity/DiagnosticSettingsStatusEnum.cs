@@ -6,5 +6,9 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSecurity;
 public enum DiagnosticSettingsStatusEnum
 {
     Configured = 0,
-    Misconfigured = 1
+    Misconfigured = 1,
+    /// <summary>
+    /// The security settings page shows this while it fetches the selected diagnostic setting.
+    /// </summary>
+    Loading = 2
 }
