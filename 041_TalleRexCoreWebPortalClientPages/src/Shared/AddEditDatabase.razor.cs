@@ -320,7 +320,7 @@ public class AddEditDatabase : ComponentBase
             builder.AddComponentParameter(128, "DisplayLabel", true);
             builder.CloseComponent();
         }
-        else if (ResourceGroup == ResourceGroupsUi.MySql8)
+        else if (ResourceGroup == ResourceGroupsUi.MySQL)
         {
             builder.OpenComponent<DropdownSelector<string>>(129);
             builder.AddComponentParameter(130, "Class", "styled-as-input database-users-selector");

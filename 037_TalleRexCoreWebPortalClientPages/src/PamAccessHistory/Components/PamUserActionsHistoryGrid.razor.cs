@@ -65,28 +65,28 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PamAccessHistory.Co
         /// </summary>
         private static void AddColumn(RenderTreeBuilder builder, int sequence, Expression<Func<PamUserActionsHistoryRow, object>> valueSelector, RenderFragment<PamUserActionsHistoryRow> rowTemplate = null)
         {
-            builder.OpenComponent<SimpleTableColumn<PamUserActionsHistoryRow>>(sequence);
+            builder.OpenComponent<SimpleColumn<PamUserActionsHistoryRow>>(sequence);
             builder.AddComponentParameter(sequence + 1, "ChildContent", null);
-            builder.AddComponentParameter(sequence + 2, "ValueSelector", valueSelector);
-            builder.AddComponentParameter(sequence + 3, "IsSortable", true);
+            builder.AddComponentParameter(sequence + 2, "For", valueSelector);
+            builder.AddComponentParameter(sequence + 3, "Sortable", true);
             // Columns with a custom row template are sortable but not filterable; only plain value
             // columns get IsFilterable.
             if (rowTemplate == null)
             {
-                builder.AddComponentParameter(sequence + 4, "IsFilterable", true);
+                builder.AddComponentParameter(sequence + 4, "Searchable", true);
             }
             else
             {
                 // This shares sequence + 4 with IsFilterable; that works because exactly one of
                 // the two branches runs for a column.
-                builder.AddComponentParameter(sequence + 4, "RowTemplate", rowTemplate);
+                builder.AddComponentParameter(sequence + 4, "Template", rowTemplate);
             }
             builder.CloseComponent();
         }
 
         string FormatAction(PamUserActionsHistoryRow item)
         {
-            if (item.ActionId == PamRequestHistoryAction.CancelledByUser)
+            if (item.ActionId == PamRequestHistoryAction.RemovePermissionsByUser)
             {
                 return "Permissions Cancelled By User";
             }

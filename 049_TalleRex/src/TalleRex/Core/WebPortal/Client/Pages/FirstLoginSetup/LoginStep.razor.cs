@@ -169,14 +169,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.FirstLoginSetup
                     {
                         Login = username,
                         Password = password,
-                        ExternalLoginType = ExternalLoginTypeUi.Password
+                        IsExternal = false
                     };
 
                     AuthResultUi loginResult = await AuthController.Login(loginUi);
 
                     // The account may already be changed at this point even though sign-in failed;
                     // the next button stays disabled.
-                    if (loginResult == null || loginResult.Result != AuthResultCodeUi.OK)
+                    if (loginResult == null || loginResult.Result != AuthResultCodeUi.Success)
                     {
                         await JsHelper.ToastError(Js, LocalizationHelper.Localize<LoginStep>(this, "FIRST_USER_SETUP_LOGIN"));
                         return;
