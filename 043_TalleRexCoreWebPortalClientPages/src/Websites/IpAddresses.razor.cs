@@ -4,7 +4,6 @@ using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Package;
 using TalleRex.Core.WebPortal.Client.Shared.Quotas;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Extensions;
 using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Dto.Shared;

@@ -14,7 +14,6 @@ using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Web;
 using TalleRex.Core.WebPortal.Dto.Web;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
 using System;
@@ -281,7 +280,7 @@ public class AddEditGroup : ComponentBase
                      queryParams: new()
                      {
                          { QueryParam.Websites_ItemId, WebsiteId.ToString() },
-                         { new QueryParam("tab"), WebsiteTabsUi.Advanced.ToString() },
+                         { new QueryParam("tab"), WebsiteTabsUi.SecuredFolders.ToString() },
                      })
          );
     }

@@ -21,7 +21,7 @@ public class NewCertificate : ComponentBase
 {
     private const string CssScope = "b-bv111wtbt4";
 
-    private Components.FormControls.ModalDialog _uploadCertificateModal;
+    private ModalDialog _uploadCertificateModal;
     private byte[] _fileData;
     private string _pfxPassword;
     private bool _isButtonsLoading;
@@ -129,7 +129,7 @@ public class NewCertificate : ComponentBase
                 builder.OpenComponent<Button>(40);
                 builder.AddComponentParameter(41, "Style", ButtonStyle.Primary);
                 builder.AddComponentParameter(42, "IsLoading", _isButtonsLoading);
-                builder.AddComponentParameter(43, "OnClick", EventCallback.Factory.Create(this, () => ChangeSelectedTab(SslTabsUi.GenerateCsr)));
+                builder.AddComponentParameter(43, "OnClick", EventCallback.Factory.Create(this, () => ChangeSelectedTab(SslTabsUi.GenerateRequest)));
                 builder.AddAttribute(44, "ChildContent", (RenderFragment)(content => content.AddContent(45, Loc["GenerateCSR"].Value)));
                 builder.CloseComponent();
                 builder.AddMarkupContent(46, "\r\n                ");
@@ -145,7 +145,7 @@ public class NewCertificate : ComponentBase
                     builder.AddComponentParameter(54, "Class", "ml-1");
                     builder.AddComponentParameter(55, "Style", ButtonStyle.Primary);
                     builder.AddComponentParameter(56, "IsLoading", _isButtonsLoading);
-                    builder.AddComponentParameter(57, "OnClick", EventCallback.Factory.Create(this, () => ChangeSelectedTab(SslTabsUi.LetsEncrypt)));
+                    builder.AddComponentParameter(57, "OnClick", EventCallback.Factory.Create(this, () => ChangeSelectedTab(SslTabsUi.InstallLetsEncryptCertificate)));
                     builder.AddAttribute(58, "ChildContent", (RenderFragment)(content => content.AddContent(59, Loc["InstallLetsEncrypt"].Value)));
                     builder.CloseComponent();
                 }
@@ -154,7 +154,7 @@ public class NewCertificate : ComponentBase
         }
         builder.CloseElement();
         builder.AddMarkupContent(60, "\r\n\r\n");
-        builder.OpenComponent<Components.FormControls.ModalDialog>(61);
+        builder.OpenComponent<ModalDialog>(61);
         builder.AddComponentParameter(62, "CloseOnBackdropClick", true);
         builder.AddComponentParameter(63, "Title", Loc["UploadCertificate"].Value);
         builder.AddComponentParameter(64, "OkButtonCaption", Loc["Install"].Value);
@@ -165,7 +165,7 @@ public class NewCertificate : ComponentBase
         builder.AddAttribute(67, "ChildContent", (RenderFragment)BuildUploadForm);
         // The sequence number 87 follows the form's 68–86 so that every frame in this component
         // keeps a unique sequence; reusing a number would confuse the renderer's diffing.
-        builder.AddComponentReferenceCapture(87, value => _uploadCertificateModal = (Components.FormControls.ModalDialog)value);
+        builder.AddComponentReferenceCapture(87, value => _uploadCertificateModal = (ModalDialog)value);
         builder.CloseComponent();
     }
 
@@ -281,7 +281,7 @@ public class NewCertificate : ComponentBase
             _uploadCertificateModal.SetInProcess(true);
             // A missing website is sent as id 0.
             await WebsiteController.InstallPfx(_fileData, Website?.Id ?? 0, _pfxPassword);
-            await JsHelper.ToastSuccess(Js, Loc["InstallCertificateSuccess"], autoCloseMilliseconds: 5000);
+            await JsHelper.ToastSuccess(Js, Loc["InstallCertificateSuccess"], timeout: 5000);
             // The dialog is closed before OnSSLInstalled so the parent's reaction runs with the
             // modal already dismissed.
             await _uploadCertificateModal.Close();
@@ -315,7 +315,7 @@ public class NewCertificate : ComponentBase
         {
             _isButtonsLoading = true;
             await WebsiteController.ImportCertificate(Website?.Id ?? 0);
-            await JsHelper.ToastSuccess(Js, Loc["InstallCertificateSuccess"], autoCloseMilliseconds: 5000);
+            await JsHelper.ToastSuccess(Js, Loc["InstallCertificateSuccess"], timeout: 5000);
             // OnSSLInstalled is raised after import and after delete as well, so the parent
             // refreshes its certificate state in every case.
             await OnSSLInstalled.InvokeAsync();
@@ -345,7 +345,7 @@ public class NewCertificate : ComponentBase
                 // The delete is sent with an empty SslCertificateUi, so only the website id
                 // identifies what is removed.
                 await WebsiteController.DeleteCertificate(Website?.Id ?? 0, new SslCertificateUi());
-                await JsHelper.ToastSuccess(Js, Loc["DeleteCertificateSuccess"], autoCloseMilliseconds: 5000);
+                await JsHelper.ToastSuccess(Js, Loc["DeleteCertificateSuccess"], timeout: 5000);
                 await OnSSLInstalled.InvokeAsync();
             }
         }
