@@ -45,8 +45,8 @@ public partial class Backup : ComponentBase
             _isLoading = true;
 
             _backupSummary = await BackupController.GetBackupContentSummary(UserId, PackageId,
-                locationId: 0,
-                domainId: 0);
+                serviceId: 0,
+                serverId: 0);
 
             // Invariant ddMMyyyy keeps the suggested name free of culture-specific separators,
             // e.g. 5 March 2024 gives "05032024".
@@ -102,7 +102,7 @@ public partial class Backup : ComponentBase
                 // as 0 so the backup is scoped by package alone.
                 await BackupController.Backup(
                     PackageId == -1 ? UserId : 0, 
-                    PackageId, locationId: 0, domainId: 0, _model);
+                    PackageId, serviceId: 0, serverId: 0, _model);
 
                 await JsHelper.ToastSuccess(JsRuntime);
             }

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Domain;
@@ -83,41 +84,51 @@ public class AdditionalSettingsPanel : ComponentBase
                 {
                     // Each checkbox writes through to the shared Model, so the parent form sees
                     // changes without a separate callback.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_0(__builder2, 8, 9, 
-() => Model.AllowSubDomains, 10, 
-                        Loc["AllowSubDomainDesc"], 11, 
-Model.AllowSubDomains, 12, EventCallback.Factory.CreateInferred<bool>(this, 
+                    __builder2.OpenComponent<CheckBoxFor<bool>>(8);
+                    __builder2.AddComponentParameter(9, "For", (Expression<Func<bool>>)(() => Model.AllowSubDomains));
+                    __builder2.AddComponentParameter(10, "Hint", (string)Loc["AllowSubDomainDesc"]);
+                    __builder2.AddComponentParameter(11, "Value", Model.AllowSubDomains);
+                    __builder2.AddComponentParameter(12, "ValueChanged", EventCallback.Factory.CreateInferred<bool>(this, 
 __value => Model.AllowSubDomains = __value, Model.AllowSubDomains));
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_1(__builder2, 13, 14, 
-() => Model.AllowInstanceAliasHostnames, 15, 
-                        Loc["AllowInstantAliasHostnameDesc"], 16, 
-Model.AllowInstanceAliasHostnames, 17, EventCallback.Factory.CreateInferred<bool>(this, 
+                    __builder2.CloseComponent();
+                    __builder2.OpenComponent<CheckBoxFor<bool>>(13);
+                    __builder2.AddComponentParameter(14, "For", (Expression<Func<bool>>)(() => Model.AllowInstanceAliasHostnames));
+                    __builder2.AddComponentParameter(15, "Hint", (string)Loc["AllowInstantAliasHostnameDesc"]);
+                    __builder2.AddComponentParameter(16, "Value", Model.AllowInstanceAliasHostnames);
+                    __builder2.AddComponentParameter(17, "ValueChanged", EventCallback.Factory.CreateInferred<bool>(this, 
 __value => Model.AllowInstanceAliasHostnames = __value, Model.AllowInstanceAliasHostnames));
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_2(__builder2, 18, 19, 
-() => Model.AllowHypervHostnames, 20, 
-                        Loc["AllowHypervHostnameDesc"], 21, 
-Model.AllowHypervHostnames, 22, EventCallback.Factory.CreateInferred<bool>(this, 
+                    __builder2.CloseComponent();
+                    __builder2.OpenComponent<CheckBoxFor<bool>>(18);
+                    __builder2.AddComponentParameter(19, "For", (Expression<Func<bool>>)(() => Model.AllowHypervHostnames));
+                    __builder2.AddComponentParameter(20, "Hint", (string)Loc["AllowHypervHostnameDesc"]);
+                    __builder2.AddComponentParameter(21, "Value", Model.AllowHypervHostnames);
+                    __builder2.AddComponentParameter(22, "ValueChanged", EventCallback.Factory.CreateInferred<bool>(this, 
 __value => Model.AllowHypervHostnames = __value, Model.AllowHypervHostnames));
+                    __builder2.CloseComponent();
 
                     // Read on every render, so checking Hyper-V hostnames shows the all-customers
                     // option immediately.
                     if (Model.AllowHypervHostnames)
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_3(__builder2, 23, 24, 
-() => Model.AllowHypervForAllCustomers, 25, 
-                            Loc["AllowHypervHostnameForAllCustomersDesc"], 26, 
-Model.AllowHypervForAllCustomers, 27, EventCallback.Factory.CreateInferred<bool>(this, 
+                        __builder2.OpenComponent<CheckBoxFor<bool>>(23);
+                        __builder2.AddComponentParameter(24, "For", (Expression<Func<bool>>)(() => Model.AllowHypervForAllCustomers));
+                        __builder2.AddComponentParameter(25, "Hint", (string)Loc["AllowHypervHostnameForAllCustomersDesc"]);
+                        __builder2.AddComponentParameter(26, "Value", Model.AllowHypervForAllCustomers);
+                        __builder2.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.CreateInferred<bool>(this, 
 __value => Model.AllowHypervForAllCustomers = __value, Model.AllowHypervForAllCustomers));
+                        __builder2.CloseComponent();
                     }
                 }
 
                 if (_autoRenewInputVisible)
                 {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Add.Components.AdditionalSettingsPanel.TypeInference.CreateCheckBoxFor_4(__builder2, 28, 29, 
-() => Model.IsDisableExpirationNotifications, 30, 
-                        Loc["AllowAutoRenewDesc"], 31, 
-Model.IsDisableExpirationNotifications, 32, EventCallback.Factory.CreateInferred<bool>(this, 
+                    __builder2.OpenComponent<CheckBoxFor<bool>>(28);
+                    __builder2.AddComponentParameter(29, "For", (Expression<Func<bool>>)(() => Model.IsDisableExpirationNotifications));
+                    __builder2.AddComponentParameter(30, "Hint", (string)Loc["AllowAutoRenewDesc"]);
+                    __builder2.AddComponentParameter(31, "Value", Model.IsDisableExpirationNotifications);
+                    __builder2.AddComponentParameter(32, "ValueChanged", EventCallback.Factory.CreateInferred<bool>(this, 
 __value => Model.IsDisableExpirationNotifications = __value, Model.IsDisableExpirationNotifications));
+                    __builder2.CloseComponent();
                 }
 
                 __builder2.CloseElement();
@@ -132,13 +143,13 @@ __value => Model.IsDisableExpirationNotifications = __value, Model.IsDisableExpi
         // option stays hidden.
         if (PackageId is not null && PackageContext is not null)
         {
-            _autoRenewInputVisible = await PackageQuotasController.PackageHasQuota(PackageId.Value, PackageQuota.IsAllowedChangeAutoRenew);
+            _autoRenewInputVisible = await PackageQuotasController.PackageHasQuota(PackageId.Value, QuotaUi.Domain_AutomaticDomainRenewal);
         }
 
         // Computed once at initialization, so a later change of Model.DomainType or User does not
         // show or hide these options.
         _allowSubDomainInputVisible =
-            Model.DomainType == DomainType.Primary && User?.Role == AuthUserRoleUi.PackageOwner;
+            Model.DomainType == DomainType.Domain && User?.Role == AuthUserRoleUi.PackageOwner;
 
         // A failed quota call leaves every flag false, so the panel renders nothing and the error
         // is only toasted.

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Dto.Domain;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Edit.Components;
@@ -47,15 +48,17 @@ public class AutoRenewPanel : ComponentBase
             // Two-way binding to Domain.IsDisableExpirationNotifications: the lambda gives the
             // field expression, the current value sets the checked state, and the callback writes
             // the toggled value back onto the Domain object. Domain must be set before rendering.
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.Domains.Edit.Components.AutoRenewPanel.TypeInference.CreateCheckBoxFor_0(__builder2, 8, 9, 
-                () => Domain.IsDisableExpirationNotifications, 10, 
-                (string) Loc["AutoRenewChkDesc"], 11, 
-                Domain.IsDisableExpirationNotifications, 12, 
+            __builder2.OpenComponent<CheckBoxFor<bool>>(8);
+            __builder2.AddComponentParameter(9, "For", (Expression<Func<bool>>)(() => Domain.IsDisableExpirationNotifications));
+            __builder2.AddComponentParameter(10, "Hint", (string) Loc["AutoRenewChkDesc"]);
+            __builder2.AddComponentParameter(11, "Value", Domain.IsDisableExpirationNotifications);
+            __builder2.AddComponentParameter(12, "ValueChanged", 
                 EventCallback.Factory.Create<bool>(this,
                     EventCallback.Factory.CreateInferred(
                         this, 
                         __value => Domain.IsDisableExpirationNotifications = __value, 
                         Domain.IsDisableExpirationNotifications)));
+            __builder2.CloseComponent();
             // Closes the checkbox-group div; it must pair with the OpenElement above.
             __builder2.CloseElement();
         }));

@@ -220,7 +220,10 @@ public class ConnectWiseSync : ScheduleTaskBase
             __builder.AddAttribute(48, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 // The day count is bound as an int. This control sets no minimum or maximum, so
                 // any value the input produces is stored as it is.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.ConnectWiseSync.TypeInference.CreateNumberInput_0<System.Int32>(__builder2, 49, 50, _getIncidentsWithinLastXDays, 51, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _getIncidentsWithinLastXDays = __value, _getIncidentsWithinLastXDays)));
+                __builder2.OpenComponent<NumberInput<int>>(49);
+                __builder2.AddComponentParameter(50, "Value", _getIncidentsWithinLastXDays);
+                __builder2.AddComponentParameter(51, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _getIncidentsWithinLastXDays = __value, _getIncidentsWithinLastXDays)));
+                __builder2.CloseComponent();
             }
             ));
             __builder.CloseComponent();
@@ -434,7 +437,10 @@ public class ConnectWiseSync : ScheduleTaskBase
         __builder.AddAttribute(176, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // The notification address is kept as free text. This control does not validate its
             // format, and null is passed back unchanged if nothing was loaded.
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.ConnectWiseSync.TypeInference.CreateTextInput_1<System.String>(__builder2, 177, 178, _emailAddressToNotify, 179, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.OpenComponent<TextInput<string>>(177);
+            __builder2.AddComponentParameter(178, "Value", _emailAddressToNotify);
+            __builder2.AddComponentParameter(179, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();

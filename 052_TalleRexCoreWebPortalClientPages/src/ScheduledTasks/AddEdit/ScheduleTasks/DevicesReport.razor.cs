@@ -117,7 +117,10 @@ public class DevicesReport : ScheduleTaskBase
 			__builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(0);
 			__builder.AddComponentParameter(1, "Label", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<DevicesReport>(this, "Email")));
 			__builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
-				__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.DevicesReport.TypeInference.CreateTextInput_0(__builder2, 3, 4, _email, 5, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, _email)));
+				__builder2.OpenComponent<TextInput<string>>(3);
+				__builder2.AddComponentParameter(4, "Value", _email);
+				__builder2.AddComponentParameter(5, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, _email)));
+				__builder2.CloseComponent();
 			}));
 			__builder.CloseComponent();
 			__builder.AddMarkupContent(6, "\r\n\r\n");
@@ -142,7 +145,10 @@ public class DevicesReport : ScheduleTaskBase
 			__builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(17);
 			__builder.AddComponentParameter(18, "Label", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<DevicesReport>(this, "Subject")));
 			__builder.AddAttribute(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
-				__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.DevicesReport.TypeInference.CreateTextInput_1(__builder2, 20, 21, _subject, 22, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _subject = __value, _subject)));
+				__builder2.OpenComponent<TextInput<string>>(20);
+				__builder2.AddComponentParameter(21, "Value", _subject);
+				__builder2.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _subject = __value, _subject)));
+				__builder2.CloseComponent();
 			}));
 			__builder.CloseComponent();
 			__builder.AddMarkupContent(23, "\r\n\r\n");
@@ -351,7 +357,10 @@ public class DevicesReport : ScheduleTaskBase
 			__builder.AddAttribute(158, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
 				// The OS version threshold is kept as free text. Nothing here checks its format
 				// before it is saved.
-				__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.DevicesReport.TypeInference.CreateTextInput_2(__builder2, 159, 160, _osVersionLessThan, 161, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _osVersionLessThan = __value, _osVersionLessThan)));
+				__builder2.OpenComponent<TextInput<string>>(159);
+				__builder2.AddComponentParameter(160, "Value", _osVersionLessThan);
+				__builder2.AddComponentParameter(161, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _osVersionLessThan = __value, _osVersionLessThan)));
+				__builder2.CloseComponent();
 			}));
 			__builder.CloseComponent();
 			__builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.FormGroup>(162);

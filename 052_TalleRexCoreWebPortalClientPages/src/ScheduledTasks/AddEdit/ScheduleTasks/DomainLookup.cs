@@ -65,7 +65,10 @@ public class DomainLookup : ScheduleTaskBase
         __builder.AddComponentParameter(12, "Label", LocalizationHelper.Localize<DomainLookup>(this, "MailTo"));
         __builder.AddAttribute(13, "ChildContent", (RenderFragment) ((RenderTreeBuilder __builder2) =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.DomainLookup.TypeInference.CreateTextInput_0(__builder2, 14, 15, _mailTo, 16, EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _mailTo = __value, _mailTo)));
+            __builder2.OpenComponent<TextInput<string>>(14);
+            __builder2.AddComponentParameter(15, "Value", _mailTo);
+            __builder2.AddComponentParameter(16, "ValueChanged", EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _mailTo = __value, _mailTo)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
         __builder.AddMarkupContent(17, "\r\n\r\n");
@@ -73,7 +76,10 @@ public class DomainLookup : ScheduleTaskBase
         __builder.AddComponentParameter(19, "Label", LocalizationHelper.Localize<DomainLookup>(this, "PauseBetweenQueries"));
         __builder.AddAttribute(20, "ChildContent", (RenderFragment) ((RenderTreeBuilder __builder2) =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.DomainLookup.TypeInference.CreateNumberInput_1(__builder2, 21, 22, _pauseBetweenQueries, 23, EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _pauseBetweenQueries = __value, _pauseBetweenQueries)));
+            __builder2.OpenComponent<NumberInput<int>>(21);
+            __builder2.AddComponentParameter(22, "Value", _pauseBetweenQueries);
+            __builder2.AddComponentParameter(23, "ValueChanged", EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _pauseBetweenQueries = __value, _pauseBetweenQueries)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
     }

@@ -32,7 +32,12 @@ public class EcommerceCharge : ScheduleTaskBase
         __builder.AddComponentParameter(1, "Label", LocalizationHelper.Localize<EcommerceCharge>(this, "BillThruDays"));
         __builder.AddAttribute(2, "ChildContent", (RenderFragment) ((RenderTreeBuilder __builder2) =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.EcommerceCharge.TypeInference.CreateNumberInput_0(__builder2, 3, 4, 30, 5, 0, 6, _billThruDays, 7, EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _billThruDays = __value, _billThruDays)));
+            __builder2.OpenComponent<NumberInput<int>>(3);
+            __builder2.AddComponentParameter(4, "Max", 30);
+            __builder2.AddComponentParameter(5, "Min", 0);
+            __builder2.AddComponentParameter(6, "Value", _billThruDays);
+            __builder2.AddComponentParameter(7, "ValueChanged", EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _billThruDays = __value, _billThruDays)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
     }

@@ -47,7 +47,10 @@ public class EcommerceCreditLimitExceed : ScheduleTaskBase
         __builder.AddComponentParameter(8, "Label", LocalizationHelper.Localize<EcommerceCreditLimitExceed>(this, "AdminEmailAddressesToNotify"));
         __builder.AddAttribute(9, "ChildContent", (RenderFragment) ((RenderTreeBuilder __builder2) =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.EcommerceCreditLimitExceed.TypeInference.CreateTextInput_0(__builder2, 10, 11, _adminEmailAddressesToNotify, 12, EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _adminEmailAddressesToNotify = __value, _adminEmailAddressesToNotify)));
+            __builder2.OpenComponent<TextInput<string>>(10);
+            __builder2.AddComponentParameter(11, "Value", _adminEmailAddressesToNotify);
+            __builder2.AddComponentParameter(12, "ValueChanged", EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _adminEmailAddressesToNotify = __value, _adminEmailAddressesToNotify)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
     }

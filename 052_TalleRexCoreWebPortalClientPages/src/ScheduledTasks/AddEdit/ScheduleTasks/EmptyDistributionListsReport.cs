@@ -83,7 +83,10 @@ public class EmptyDistributionListsReport : ScheduleTaskBase
         __builder.AddComponentParameter(21, "Label", LocalizationHelper.Localize<EmptyDistributionListsReport>(this, "EmailAddressToNotify"));
         __builder.AddAttribute(22, "ChildContent", (RenderFragment) ((RenderTreeBuilder __builder2) =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.EmptyDistributionListsReport.TypeInference.CreateTextInput_0(__builder2, 23, 24, _emailAddressToNotify, 25, EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.OpenComponent<TextInput<string>>(23);
+            __builder2.AddComponentParameter(24, "Value", _emailAddressToNotify);
+            __builder2.AddComponentParameter(25, "ValueChanged", EventCallback.Factory.Create(this, EventCallback.Factory.CreateInferred(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
     }

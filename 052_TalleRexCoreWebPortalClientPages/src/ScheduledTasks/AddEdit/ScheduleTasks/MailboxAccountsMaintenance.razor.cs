@@ -113,7 +113,10 @@ public class MailboxAccountsMaintenance : ScheduleTaskBase
         __builder.AddComponentParameter(19, "Label", LocalizationHelper.Localize<MailboxAccountsMaintenance>(this, "EmailAddressToNotify", null));
         __builder.AddAttribute(20, "ChildContent", new RenderFragment(__builder2 =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.MailboxAccountsMaintenance.TypeInference.CreateTextInput_0(__builder2, 21, 22, _emailAddressToNotify, 23, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.OpenComponent<TextInput<string>>(21);
+            __builder2.AddComponentParameter(22, "Value", _emailAddressToNotify);
+            __builder2.AddComponentParameter(23, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
         __builder.AddMarkupContent(24, "\r\n\r\n");

@@ -42,7 +42,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.Sc
                 __builder.AddComponentParameter(7, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(LocalizationHelper.Localize<MaintenanceIpAddresses>(this, "DaysToKeepUnallocatedIPs")));
                 __builder.AddAttribute(8, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.MaintenanceIpAddresses.TypeInference.CreateNumberInput_0(__builder2, 9, 10, 0, 11, _daysToKeepUnallocatedIPs, 12, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _daysToKeepUnallocatedIPs = __value, _daysToKeepUnallocatedIPs)));
+                    __builder2.OpenComponent<NumberInput<int>>(9);
+                    __builder2.AddComponentParameter(10, "Min", 0);
+                    __builder2.AddComponentParameter(11, "Value", _daysToKeepUnallocatedIPs);
+                    __builder2.AddComponentParameter(12, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _daysToKeepUnallocatedIPs = __value, _daysToKeepUnallocatedIPs)));
+                    __builder2.CloseComponent();
                 }));
                 __builder.CloseComponent();
             }

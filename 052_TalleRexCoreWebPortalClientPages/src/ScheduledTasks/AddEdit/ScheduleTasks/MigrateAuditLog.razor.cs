@@ -73,13 +73,14 @@ public class MigrateAuditLog : ScheduleTaskBase
     __builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(14);
     __builder.AddComponentParameter(15, "Label", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(LocalizationHelper.Localize<MigrateAuditLog>(this, "DbSuffix")));
     __builder.AddAttribute(16, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.MigrateAuditLog.TypeInference.CreateTextInput_0(__builder2, 17, 18, 
-                        _dbSuffix
-        , 19, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
+        __builder2.OpenComponent<TextInput<string>>(17);
+        __builder2.AddComponentParameter(18, "Value", _dbSuffix);
+        __builder2.AddComponentParameter(19, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
                                                             _dbSuffix = __value
         , 
                                                                                           _dbSuffix
         )));
+        __builder2.CloseComponent();
         __builder2.AddMarkupContent(20, "\r\n        ");
         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Note>(21);
         __builder2.AddComponentParameter(22, "Text", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(LocalizationHelper.Localize<MigrateAuditLog>(this, "DbSuffix_Note")));
@@ -92,17 +93,16 @@ public class MigrateAuditLog : ScheduleTaskBase
     __builder.AddAttribute(25, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
         // The input limits batch size to the range 100 to 50000; SetParameters only replaces
         // values of zero or below, so a stored value outside this range is still loaded.
-        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.MigrateAuditLog.TypeInference.CreateNumberInput_1(__builder2, 26, 27, 
-                           100
-        , 28, 
-                                  50000
-        , 29, 
-                                                          _batchSize
-        , 30, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Int32>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
+        __builder2.OpenComponent<NumberInput<int>>(26);
+        __builder2.AddComponentParameter(27, "Min", 100);
+        __builder2.AddComponentParameter(28, "Max", 50000);
+        __builder2.AddComponentParameter(29, "Value", _batchSize);
+        __builder2.AddComponentParameter(30, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Int32>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
                                                                                                          _batchSize = __value
         , 
                                                                                                                     _batchSize
         )));
+        __builder2.CloseComponent();
         __builder2.AddMarkupContent(31, "\r\n        ");
         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Note>(32);
         __builder2.AddComponentParameter(33, "Text", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(LocalizationHelper.Localize<MigrateAuditLog>(this, "BatchSize_Note")));
@@ -115,17 +115,16 @@ public class MigrateAuditLog : ScheduleTaskBase
     __builder.AddAttribute(36, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
         // The pause runs from 0 to 60000 milliseconds, so zero means no pause between batches and
         // the maximum is one minute.
-        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.MigrateAuditLog.TypeInference.CreateNumberInput_2(__builder2, 37, 38, 
-                          0
-        , 39, 
-                                 60000
-        , 40, 
-                                                         _batchPauseMs
-        , 41, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Int32>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
+        __builder2.OpenComponent<NumberInput<int>>(37);
+        __builder2.AddComponentParameter(38, "Min", 0);
+        __builder2.AddComponentParameter(39, "Max", 60000);
+        __builder2.AddComponentParameter(40, "Value", _batchPauseMs);
+        __builder2.AddComponentParameter(41, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Int32>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
                                                                                                             _batchPauseMs = __value
         , 
                                                                                                                          _batchPauseMs
         )));
+        __builder2.CloseComponent();
         __builder2.AddMarkupContent(42, "\r\n        ");
         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Note>(43);
         __builder2.AddComponentParameter(44, "Text", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(LocalizationHelper.Localize<MigrateAuditLog>(this, "BatchPauseMs_Note")));

@@ -48,13 +48,14 @@ public class MosMissingO365UserNotification : ScheduleTaskBase
     __builder.AddAttribute(2, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
         // The addresses are kept as one free-text string and passed on unchanged; no splitting or
         // validation happens in this panel.
-        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.MosMissingO365UserNotification.TypeInference.CreateTextInput_0(__builder2, 3, 4, 
-                        _emailAddressesToNotify
-        , 5, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
+        __builder2.OpenComponent<TextInput<string>>(3);
+        __builder2.AddComponentParameter(4, "Value", _emailAddressesToNotify);
+        __builder2.AddComponentParameter(5, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
                                                             _emailAddressesToNotify = __value
         , 
                                                                                                    _emailAddressesToNotify
         )));
+        __builder2.CloseComponent();
     }
     ));
     __builder.CloseComponent();

@@ -31,7 +31,10 @@ public class WeeklyTimesheetLockReminder : ScheduleTaskBase
         __builder.AddComponentParameter(1, "Label", (object?) LocalizationHelper.Localize(this, "Email"));
         __builder.AddAttribute(2, "ChildContent", (RenderFragment) (__builder2 =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.WeeklyTimesheetLockReminder.TypeInference.CreateTextInput_0(__builder2, 3, 4, _summaryEmailList, 5, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _summaryEmailList = __value, _summaryEmailList)));
+            __builder2.OpenComponent<TextInput<string>>(3);
+            __builder2.AddComponentParameter(4, "Value", _summaryEmailList);
+            __builder2.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _summaryEmailList = __value, _summaryEmailList)));
+            __builder2.CloseComponent();
             __builder2.AddMarkupContent(6, "\r\n    ");
             __builder2.OpenComponent<Components.FormControls.Note>(7);
             __builder2.AddComponentParameter(8, "Text", (object?) LocalizationHelper.Localize(this, "SummaryEmailListNote"));

@@ -53,7 +53,12 @@ public class WordpressReport : ScheduleTaskBase
         {
             // _users is null until GetUsers finishes or after it fails; the dropdown is rendered
             // from whatever is present at that moment.
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.WordpressReport.TypeInference.CreateDropdownSelector_0(__builder2, 4, 5, "styled-as-input", 6, ((IEnumerable<DropdownItem<int>>?) _users).ToDropdownSelectorItems(), 7, _userId, 8, EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _userId = __value, _userId)));
+            __builder2.OpenComponent<DropdownSelector<int>>(4);
+            __builder2.AddComponentParameter(5, "Class", "styled-as-input");
+            __builder2.AddComponentParameter(6, "Items", ((IEnumerable<DropdownItem<int>>?) _users).ToDropdownSelectorItems());
+            __builder2.AddComponentParameter(7, "SelectedValue", _userId);
+            __builder2.AddComponentParameter(8, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _userId = __value, _userId)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
         __builder.AddMarkupContent(9, "\r\n\r\n");
@@ -61,7 +66,10 @@ public class WordpressReport : ScheduleTaskBase
         __builder.AddComponentParameter(11, "Label", (object?) LocalizationHelper.Localize(this, "EmailAddressToNotify"));
         __builder.AddAttribute(12, "ChildContent", (RenderFragment) (__builder2 =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.WordpressReport.TypeInference.CreateTextInput_1(__builder2, 13, 14, _emailAddressToNotify, 15, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.OpenComponent<TextInput<string>>(13);
+            __builder2.AddComponentParameter(14, "Value", _emailAddressToNotify);
+            __builder2.AddComponentParameter(15, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, _emailAddressToNotify)));
+            __builder2.CloseComponent();
         }));
         __builder.CloseComponent();
     }

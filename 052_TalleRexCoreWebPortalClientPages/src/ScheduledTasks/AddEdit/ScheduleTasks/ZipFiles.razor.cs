@@ -33,7 +33,10 @@ public class ZipFiles : ScheduleTaskBase
         __builder.AddComponentParameter(1, "Label", (object?) LocalizationHelper.Localize(this, "Folder"));
         __builder.AddAttribute(2, "ChildContent", (RenderFragment) (__builder2 =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.ZipFiles.TypeInference.CreateTextInput_0(__builder2, 3, 4, _folder, 5, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _folder = __value, _folder)));
+            __builder2.OpenComponent<TextInput<string>>(3);
+            __builder2.AddComponentParameter(4, "Value", _folder);
+            __builder2.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _folder = __value, _folder)));
+            __builder2.CloseComponent();
             __builder2.AddMarkupContent(6, "\r\n    ");
             __builder2.OpenComponent<Note>(7);
             // Both path fields show the same note because both accept variables.
@@ -46,7 +49,10 @@ public class ZipFiles : ScheduleTaskBase
         __builder.AddComponentParameter(11, "Label", (object?) LocalizationHelper.Localize(this, "ZipFile"));
         __builder.AddAttribute(12, "ChildContent", (RenderFragment) (__builder2 =>
         {
-            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.ZipFiles.TypeInference.CreateTextInput_1(__builder2, 13, 14, _zipFile, 15, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _zipFile = __value, _zipFile)));
+            __builder2.OpenComponent<TextInput<string>>(13);
+            __builder2.AddComponentParameter(14, "Value", _zipFile);
+            __builder2.AddComponentParameter(15, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _zipFile = __value, _zipFile)));
+            __builder2.CloseComponent();
             __builder2.AddMarkupContent(16, "\r\n    ");
             __builder2.OpenComponent<Note>(17);
             __builder2.AddComponentParameter(18, "Text", (object?) LocalizationHelper.Localize(this, "VariablesNote"));

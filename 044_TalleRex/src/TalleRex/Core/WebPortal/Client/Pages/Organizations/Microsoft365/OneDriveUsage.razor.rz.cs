@@ -25,8 +25,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365
                     // The capture call evaluates the column arguments before the column is built.
                     // The null row argument only fixes the row type. Here they are the Width
                     // expression on Owner and the class "col-sm-3".
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_0_CaptureParameters<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>(null, out var __typeInferenceArg_0, (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.Owner), out var __typeInferenceArg_1, "col-sm-3", out var __typeInferenceArg_2);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_0(__builder3, 7, __typeInferenceArg_0, 8, __typeInferenceArg_1, 9, __typeInferenceArg_2, 10, (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>>(7);
+                    __builder3.AddComponentParameter(8, "For", (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.Owner));
+                    __builder3.AddComponentParameter(9, "Class", "col-sm-3");
+                    __builder3.AddComponentParameter(10, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
                         // The owner cell shows the name, a line break, and then a link whose text
                         // is UrlTitle and whose target is Url.
                         __builder4.AddContent(11, context.Owner);
@@ -39,33 +41,42 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365
                         }));
                         __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(18, "\r\n            ");
                     // This column passes only its Owner-style expression on ItemsNumber, with no
                     // cell template, so the table decides how the raw value is shown.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_1_CaptureParameters<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>(null, out var __typeInferenceArg_3, (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.ItemsNumber), out var __typeInferenceArg_4);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_1(__builder3, 19, __typeInferenceArg_3, 20, __typeInferenceArg_4);
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>>(19);
+                    __builder3.AddComponentParameter(20, "For", (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.ItemsNumber));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(21, "\r\n            ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_2_CaptureParameters<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>(null, out var __typeInferenceArg_5, (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.StorageUsageCurrentMB), out var __typeInferenceArg_6);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_2(__builder3, 22, __typeInferenceArg_5, 23, __typeInferenceArg_6, 24, (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>>(22);
+                    __builder3.AddComponentParameter(23, "For", (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.StorageUsageCurrentMB));
+                    __builder3.AddComponentParameter(24, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
                         // N0 rounds to whole MB with group separators, using the current culture.
                         // For example, 1234.6 is shown as "1,235".
                         __builder4.AddContent(25, $"{context.StorageUsageCurrentMB:N0}");
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(26, "\r\n            ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_3_CaptureParameters<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>(null, out var __typeInferenceArg_7, (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.StorageAvailableMB), out var __typeInferenceArg_8);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_3(__builder3, 27, __typeInferenceArg_7, 28, __typeInferenceArg_8, 29, (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>>(27);
+                    __builder3.AddComponentParameter(28, "For", (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.StorageAvailableMB));
+                    __builder3.AddComponentParameter(29, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
                         __builder4.AddContent(30, $"{context.StorageAvailableMB:N0}");
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(31, "\r\n            ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_4_CaptureParameters<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>(null, out var __typeInferenceArg_9, (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.StorageQuotaMB), out var __typeInferenceArg_10);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_4(__builder3, 32, __typeInferenceArg_9, 33, __typeInferenceArg_10, 34, (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>>(32);
+                    __builder3.AddComponentParameter(33, "For", (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.StorageQuotaMB));
+                    __builder3.AddComponentParameter(34, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow context) => (__builder4) => {
                         __builder4.AddContent(35, $"{context.StorageQuotaMB:N0}");
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(36, "\r\n            ");
                     // The last-modified column has no template, so the table renders
                     // LastContentModifiedDateLocal as it is.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_5_CaptureParameters<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>(null, out var __typeInferenceArg_11, (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.LastContentModifiedDateLocal), out var __typeInferenceArg_12);
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.OneDriveUsage.TypeInference.CreateSimpleColumn_5(__builder3, 37, __typeInferenceArg_11, 38, __typeInferenceArg_12);
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow>>(37);
+                    __builder3.AddComponentParameter(38, "For", (global::System.Linq.Expressions.Expression<Func<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow, object>>)((global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.O365OneDriveInfoRow x) => x.LastContentModifiedDateLocal));
+                    __builder3.CloseComponent();
                 }));
                 __builder2.CloseComponent();
                 // The summary labels below read fields filled in OnInitializedAsync. They show
