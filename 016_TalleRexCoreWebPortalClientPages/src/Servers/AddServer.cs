@@ -133,35 +133,34 @@ public class AddServer : ComponentBase
                 (Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)(
                     (context) => (__builder3) =>
                     {
-                        global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.AddServer.TypeInference
-                            .CreateEditorWithLabelFor_0(__builder3, 8, 9,
-                                () => _model.ServerName, 10,
-                                (__builder4) =>
+                        __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(8);
+                        __builder3.AddComponentParameter(9, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => _model.ServerName));
+                        __builder3.AddAttribute(10, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                                 {
-                                    global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.AddServer
-                                        .TypeInference.CreateTextInput_1(__builder4, 11, 12,
-                                            _model.ServerName, 13,
-                                            Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this,
+                                    __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(11);
+                                    __builder4.AddComponentParameter(12, "Value", _model.ServerName);
+                                    __builder4.AddComponentParameter(13, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this,
                                                 Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers
                                                     .CreateInferredEventCallback(this,
                                                         __value => _model.ServerName = __value, _model.ServerName)));
-                                }
-                            );
+                                    __builder4.CloseComponent();
+                                }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(14, "\r\n        ");
-                        global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.AddServer.TypeInference
-                            .CreateEditorWithLabelFor_2(__builder3, 15, 16,
-                                () => _model.ServerUrl, 17, (__builder4) =>
+                        __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<System.Uri>>(15);
+                        __builder3.AddComponentParameter(16, "For", (System.Linq.Expressions.Expression<System.Func<System.Uri>>)(() => _model.ServerUrl));
+                        __builder3.AddAttribute(17, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                                 {
-                                    global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.AddServer
-                                        .TypeInference.CreateTextInput_3(__builder4, 18, 19,
-                                            _model.ServerUrl, 20,
-                                            Microsoft.AspNetCore.Components.EventCallback.Factory.Create<
+                                    __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<System.Uri>>(18);
+                                    __builder4.AddComponentParameter(19, "Value", _model.ServerUrl);
+                                    __builder4.AddComponentParameter(20, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<
                                                 System.Uri>(this,
                                                 Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers
                                                     .CreateInferredEventCallback(this,
                                                         __value => _model.ServerUrl = __value, _model.ServerUrl)));
-                                }
-                            );
+                                    __builder4.CloseComponent();
+                                }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(21, "\r\n        ");
                         // Password rules handed to the block: 6 to 128 characters with at least 1
                         // symbol. The empty check in AddServerAction runs on top of whatever the
@@ -196,9 +195,9 @@ public class AddServer : ComponentBase
                         __builder3.AddMarkupContent(29, "\r\n        ");
                         // The checkbox is bound only through the expression, so AutoDiscovery is
                         // read and written through the model property itself.
-                        global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.AddServer.TypeInference
-                            .CreateCheckBoxFor_4(__builder3, 30, 31,
-                                () => _model.AutoDiscovery);
+                        __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(30);
+                        __builder3.AddComponentParameter(31, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => _model.AutoDiscovery));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(32, "\r\n        ");
                         __builder3.OpenComponent<SubmitButtonsPanel>(33);
                         __builder3.AddComponentParameter(34, "ShowSaveButton",

@@ -213,13 +213,13 @@ public class AddService : ComponentBase
                         __builder3.AddAttribute(21, "ChildContent",
                             (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                             {
-                                global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.AddService
-                                    .TypeInference.CreateTextInput_0(__builder4, 22, 23,
-                                        _model.ServiceName, 24,
-                                        Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this,
+                                __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(22);
+                                __builder4.AddComponentParameter(23, "Value", _model.ServiceName);
+                                __builder4.AddComponentParameter(24, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this,
                                             Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers
                                                 .CreateInferredEventCallback(this,
                                                     __value => _model.ServiceName = __value, _model.ServiceName)));
+                                __builder4.CloseComponent();
                             }));
                         __builder3.CloseComponent();
                         __builder3.AddMarkupContent(25, "\r\n        ");

@@ -64,16 +64,25 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
                         // The expression passed here identifies the bound property, for example
                         // Model.BackupFileName, so the label and validation attach to that member.
                         // The expression must name the same property the inner input writes to.
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_0(__builder4, 21, 22, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.BackupFileName), 23, (__builder5) => {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateTextInput_1(__builder5, 24, 25, Model.BackupFileName, 26, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.BackupFileName = __value, Model.BackupFileName)));
-                        });
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(21);
+                        __builder4.AddComponentParameter(22, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.BackupFileName));
+                        __builder4.AddAttribute(23, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
+                            __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(24);
+                            __builder5.AddComponentParameter(25, "Value", Model.BackupFileName);
+                            __builder5.AddComponentParameter(26, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.BackupFileName = __value, Model.BackupFileName)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(27, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_2(__builder4, 28, 29, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.BackupPassword), 30, (__builder5) => {
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(28);
+                        __builder4.AddComponentParameter(29, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.BackupPassword));
+                        __builder4.AddAttribute(30, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.PasswordBlock>(31);
                             __builder5.AddComponentParameter(32, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Model.BackupPassword));
                             __builder5.AddComponentParameter(33, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<string>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.BackupPassword = __value, Model.BackupPassword))));
                             __builder5.CloseComponent();
-                        });
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(34, "\r\n                ");
                         __builder4.OpenElement(35, "div");
                         __builder4.AddAttribute(36, "class", "w-100");
@@ -110,12 +119,19 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
                         __builder4.AddComponentParameter(56, "Class", "font-weight-bold");
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(57, "\r\n            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_3(__builder4, 58, 59, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreWithPassword), 60, (__builder5) => {
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(58);
+                        __builder4.AddComponentParameter(59, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreWithPassword));
+                        __builder4.AddAttribute(60, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             // The restore password field uses a Password-type text input and not
                             // the PasswordBlock used for new passwords. The value it binds is the
                             // one sent by RestoreWithPassword.
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateTextInput_4(__builder5, 61, 62, global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Password, 63, Model.RestoreWithPassword, 64, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreWithPassword = __value, Model.RestoreWithPassword)));
-                        });
+                            __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(61);
+                            __builder5.AddComponentParameter(62, "Type", global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Password);
+                            __builder5.AddComponentParameter(63, "Value", Model.RestoreWithPassword);
+                            __builder5.AddComponentParameter(64, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreWithPassword = __value, Model.RestoreWithPassword)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(65, "\r\n            ");
                         __builder4.OpenElement(66, "div");
                         // The mb-4 spacing separates the restore-with-password action from the
@@ -137,17 +153,33 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
                         __builder4.AddComponentParameter(78, "Class", "font-weight-bold");
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(79, "\r\n            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_5(__builder4, 80, 81, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreKeyFileName), 82, (__builder5) => {
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(80);
+                        __builder4.AddComponentParameter(81, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreKeyFileName));
+                        __builder4.AddAttribute(82, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             // A plain Text input holds the key file name, which is sent unchanged
                             // as the first argument of RestoreMasterKey.
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateTextInput_6(__builder5, 83, 84, global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Text, 85, Model.RestoreKeyFileName, 86, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreKeyFileName = __value, Model.RestoreKeyFileName)));
-                        });
+                            __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(83);
+                            __builder5.AddComponentParameter(84, "Type", global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Text);
+                            __builder5.AddComponentParameter(85, "Value", Model.RestoreKeyFileName);
+                            __builder5.AddComponentParameter(86, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreKeyFileName = __value, Model.RestoreKeyFileName)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(87, "\r\n            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_7(__builder4, 88, 89, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreKeyDecryptionPassword), 90, (__builder5) => {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateTextInput_8(__builder5, 91, 92, global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Password, 93, Model.RestoreKeyDecryptionPassword, 94, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreKeyDecryptionPassword = __value, Model.RestoreKeyDecryptionPassword)));
-                        });
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(88);
+                        __builder4.AddComponentParameter(89, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreKeyDecryptionPassword));
+                        __builder4.AddAttribute(90, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
+                            __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(91);
+                            __builder5.AddComponentParameter(92, "Type", global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Password);
+                            __builder5.AddComponentParameter(93, "Value", Model.RestoreKeyDecryptionPassword);
+                            __builder5.AddComponentParameter(94, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreKeyDecryptionPassword = __value, Model.RestoreKeyDecryptionPassword)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(95, "\r\n            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_9(__builder4, 96, 97, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreKeyRecoveryPassword), 98, (__builder5) => {
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(96);
+                        __builder4.AddComponentParameter(97, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.RestoreKeyRecoveryPassword));
+                        __builder4.AddAttribute(98, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             // PasswordBlock is used for the passwords being set: the backup
                             // password, the recovery password set during key-file restore, and the
                             // new reset password. Passwords that are only entered to be checked
@@ -156,7 +188,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
                             __builder5.AddComponentParameter(100, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Model.RestoreKeyRecoveryPassword));
                             __builder5.AddComponentParameter(101, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<string>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.RestoreKeyRecoveryPassword = __value, Model.RestoreKeyRecoveryPassword))));
                             __builder5.CloseComponent();
-                        });
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(102, "\r\n            ");
                         __builder4.OpenElement(103, "div");
                         __builder4.AddAttribute(104, "class", "w-100");
@@ -184,16 +217,26 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings
                         __builder4.AddComponentParameter(120, "Class", "mb-2");
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(121, "\r\n            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_10(__builder4, 122, 123, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.ResetPasswordOld), 124, (__builder5) => {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateTextInput_11(__builder5, 125, 126, global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Password, 127, Model.ResetPasswordOld, 128, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.ResetPasswordOld = __value, Model.ResetPasswordOld)));
-                        });
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(122);
+                        __builder4.AddComponentParameter(123, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.ResetPasswordOld));
+                        __builder4.AddAttribute(124, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
+                            __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(125);
+                            __builder5.AddComponentParameter(126, "Type", global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInputType.Password);
+                            __builder5.AddComponentParameter(127, "Value", Model.ResetPasswordOld);
+                            __builder5.AddComponentParameter(128, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.ResetPasswordOld = __value, Model.ResetPasswordOld)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(129, "\r\n            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.BackupKey.TypeInference.CreateEditorWithLabelFor_12(__builder4, 130, 131, (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.ResetPasswordNew), 132, (__builder5) => {
+                        __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(130);
+                        __builder4.AddComponentParameter(131, "For", (global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>)(() => Model.ResetPasswordNew));
+                        __builder4.AddAttribute(132, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                             __builder5.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.PasswordBlock>(133);
                             __builder5.AddComponentParameter(134, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Model.ResetPasswordNew));
                             __builder5.AddComponentParameter(135, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<string>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.ResetPasswordNew = __value, Model.ResetPasswordNew))));
                             __builder5.CloseComponent();
-                        });
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(136, "\r\n            ");
                         __builder4.OpenElement(137, "div");
                         __builder4.AddAttribute(138, "class", "w-100");

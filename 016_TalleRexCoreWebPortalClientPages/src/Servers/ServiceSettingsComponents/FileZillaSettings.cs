@@ -31,7 +31,13 @@ public class FileZillaSettings : BaseServiceSettingsComponent<FileZillaSettingsU
                     // The lambda expression names the bound field for labels and validation, while
                     // the value and callback carry the actual two-way binding; all three must
                     // point at the same property.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.FileZillaSettings.TypeInference.CreateCheckBoxFor_0<bool>(__builder3, 7, 8, "form-label", 9, "mb-0 mr-2", 10, (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.BuildUncFilesPath), 11, base.Model.BuildUncFilesPath, 12, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.BuildUncFilesPath = __value), base.Model.BuildUncFilesPath)));
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(7);
+                    __builder3.AddComponentParameter(8, "LabelClass", "form-label");
+                    __builder3.AddComponentParameter(9, "Class", "mb-0 mr-2");
+                    __builder3.AddComponentParameter(10, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.BuildUncFilesPath));
+                    __builder3.AddComponentParameter(11, "Checked", base.Model.BuildUncFilesPath);
+                    __builder3.AddComponentParameter(12, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.BuildUncFilesPath = __value), base.Model.BuildUncFilesPath)));
+                    __builder3.CloseComponent();
                 })));
                 // Keeps a reference to the rendered form in Form, so code outside this render
                 // method can reach the form's validation and state.

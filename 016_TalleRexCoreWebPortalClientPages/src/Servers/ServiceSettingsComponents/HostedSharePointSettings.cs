@@ -32,13 +32,21 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                 {
                     // Editor for the root web application address; the expression drives the label
                     // and validation messages, the inner text input does the binding.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateEditorWithLabelFor_0<string>(__builder3, 7, 8, (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.RootWebApplicationUri), 9, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateTextInput_1<string>(__builder4, 10, 11, base.Model.RootWebApplicationUri, 12, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.RootWebApplicationUri = __value), base.Model.RootWebApplicationUri)));
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(7);
+                    __builder3.AddComponentParameter(8, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.RootWebApplicationUri));
+                    __builder3.AddComponentParameter(9, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
+                        __builder4.AddComponentParameter(11, "Value", base.Model.RootWebApplicationUri);
+                        __builder4.AddComponentParameter(12, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.RootWebApplicationUri = __value), base.Model.RootWebApplicationUri)));
+                        __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(13, "\r\n            ");
                     // The IP address is stored as an int id, not as text, so the editor is typed
                     // as int to match the picker's value.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateEditorWithLabelFor_2<int>(__builder3, 14, 15, (System.Linq.Expressions.Expression<System.Func<int>>)(() => Model.RootWebApplicationIpAddress), 16, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<int>>(14);
+                    __builder3.AddComponentParameter(15, "For", (System.Linq.Expressions.Expression<System.Func<int>>)(() => Model.RootWebApplicationIpAddress));
+                    __builder3.AddComponentParameter(16, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<SelectIPAddress>(17);
                         // The picker needs the server id to know which server's addresses to
                         // offer.
@@ -51,19 +59,32 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                         __builder4.AddComponentParameter(22, "IPAdressIdChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>((object)this, (System.Action<int>)((int __value) => base.Model.RootWebApplicationIpAddress = __value), base.Model.RootWebApplicationIpAddress))));
                         __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(23, "\r\n            ");
                     // A FormGroup is used here instead of a labelled editor because the check box
                     // draws its own label.
                     __builder3.OpenComponent<FormGroup>(24);
                     __builder3.AddAttribute(25, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateCheckBoxFor_3<bool>(__builder4, 26, 27, "form-label", 28, "mb-0 mr-2", 29, (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.LocalHostFile), 30, base.Model.LocalHostFile, 31, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.LocalHostFile = __value), base.Model.LocalHostFile)));
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(26);
+                        __builder4.AddComponentParameter(27, "LabelClass", "form-label");
+                        __builder4.AddComponentParameter(28, "Class", "mb-0 mr-2");
+                        __builder4.AddComponentParameter(29, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.LocalHostFile));
+                        __builder4.AddComponentParameter(30, "Checked", base.Model.LocalHostFile);
+                        __builder4.AddComponentParameter(31, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.LocalHostFile = __value), base.Model.LocalHostFile)));
+                        __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(32, "\r\n            ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateEditorWithLabelFor_4<string>(__builder3, 33, 34, (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.SharedSslRoot), 35, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateTextInput_5<string>(__builder4, 36, 37, base.Model.SharedSslRoot, 38, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.SharedSslRoot = __value), base.Model.SharedSslRoot)));
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(33);
+                    __builder3.AddComponentParameter(34, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.SharedSslRoot));
+                    __builder3.AddComponentParameter(35, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(36);
+                        __builder4.AddComponentParameter(37, "Value", base.Model.SharedSslRoot);
+                        __builder4.AddComponentParameter(38, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.SharedSslRoot = __value), base.Model.SharedSslRoot)));
+                        __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(39, "\r\n\r\n            ");
                     // Backup options sit in a collapsible panel whose header text comes from
                     // localization, so the key must exist in this component's resources.
@@ -74,9 +95,15 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                     }));
                     __builder3.AddAttribute(43, "Body", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateEditorWithLabelFor_6<string>(__builder4, 44, 45, (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.BackupTempFolder), 46, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.HostedSharePointSettings.TypeInference.CreateTextInput_7<string>(__builder5, 47, 48, base.Model.BackupTempFolder, 49, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.BackupTempFolder = __value), base.Model.BackupTempFolder)));
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(44);
+                        __builder4.AddComponentParameter(45, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.BackupTempFolder));
+                        __builder4.AddComponentParameter(46, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
+                            __builder5.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(47);
+                            __builder5.AddComponentParameter(48, "Value", base.Model.BackupTempFolder);
+                            __builder5.AddComponentParameter(49, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.BackupTempFolder = __value), base.Model.BackupTempFolder)));
+                            __builder5.CloseComponent();
                         }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(50, "\r\n                ");
                         // An empty label keeps the description lined up under the input column
                         // without repeating a field name.

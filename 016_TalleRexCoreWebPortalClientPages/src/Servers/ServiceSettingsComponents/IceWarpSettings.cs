@@ -32,7 +32,9 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                 {
                     // The server address is an int id chosen from a list, not free text, so the
                     // editor is typed as int.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateEditorWithLabelFor_0<int>(__builder3, 7, 8, (System.Linq.Expressions.Expression<System.Func<int>>)(() => Model.ServerIpAddress), 9, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<int>>(7);
+                    __builder3.AddComponentParameter(8, "For", (System.Linq.Expressions.Expression<System.Func<int>>)(() => Model.ServerIpAddress));
+                    __builder3.AddComponentParameter(9, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<SelectIPAddress>(10);
                         // The server id limits the choices to addresses of the server being
                         // edited.
@@ -45,11 +47,17 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                         __builder4.AddComponentParameter(15, "IPAdressIdChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<int>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<int>((object)this, (System.Action<int>)((int __value) => base.Model.ServerIpAddress = __value), base.Model.ServerIpAddress))));
                         __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(16, "\r\n            ");
                     // The message size is bound as a string, so any text passes through unchanged;
                     // parsing, if any, happens outside this panel.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateEditorWithLabelFor_1<string>(__builder3, 17, 18, (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.MaxMessageSize), 19, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateTextInput_2<string>(__builder4, 20, 21, base.Model.MaxMessageSize, 22, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.MaxMessageSize = __value), base.Model.MaxMessageSize)));
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(17);
+                    __builder3.AddComponentParameter(18, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.MaxMessageSize));
+                    __builder3.AddComponentParameter(19, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(20);
+                        __builder4.AddComponentParameter(21, "Value", base.Model.MaxMessageSize);
+                        __builder4.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.MaxMessageSize = __value), base.Model.MaxMessageSize)));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(23, "\r\n                ");
                         // The hint column next to the input explains the allowed values, with one
                         // localized line each for the unlimited case and for overriding the value.
@@ -66,27 +74,46 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                         __builder4.CloseElement();
                         __builder4.CloseElement();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(33, "\r\n            ");
                     // Each check box sits in its own FormGroup because the check box renders its
                     // own label and layout.
                     __builder3.OpenComponent<FormGroup>(34);
                     __builder3.AddAttribute(35, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateCheckBoxFor_3<bool>(__builder4, 36, 37, "form-label", 38, "mb-0 mr-2", 39, (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseDomainDiskQuota), 40, base.Model.UseDomainDiskQuota, 41, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseDomainDiskQuota = __value), base.Model.UseDomainDiskQuota)));
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(36);
+                        __builder4.AddComponentParameter(37, "LabelClass", "form-label");
+                        __builder4.AddComponentParameter(38, "Class", "mb-0 mr-2");
+                        __builder4.AddComponentParameter(39, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseDomainDiskQuota));
+                        __builder4.AddComponentParameter(40, "Checked", base.Model.UseDomainDiskQuota);
+                        __builder4.AddComponentParameter(41, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseDomainDiskQuota = __value), base.Model.UseDomainDiskQuota)));
+                        __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(42, "\r\n            ");
                     __builder3.OpenComponent<FormGroup>(43);
                     __builder3.AddAttribute(44, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateCheckBoxFor_4<bool>(__builder4, 45, 46, "form-label", 47, "mb-0 mr-2", 48, (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseDomainLimits), 49, base.Model.UseDomainLimits, 50, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseDomainLimits = __value), base.Model.UseDomainLimits)));
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(45);
+                        __builder4.AddComponentParameter(46, "LabelClass", "form-label");
+                        __builder4.AddComponentParameter(47, "Class", "mb-0 mr-2");
+                        __builder4.AddComponentParameter(48, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseDomainLimits));
+                        __builder4.AddComponentParameter(49, "Checked", base.Model.UseDomainLimits);
+                        __builder4.AddComponentParameter(50, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseDomainLimits = __value), base.Model.UseDomainLimits)));
+                        __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(51, "\r\n            ");
                     __builder3.OpenComponent<FormGroup>(52);
                     __builder3.AddAttribute(53, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateCheckBoxFor_5<bool>(__builder4, 54, 55, "form-label", 56, "mb-0 mr-2", 57, (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseUserLimits), 58, base.Model.UseUserLimits, 59, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseUserLimits = __value), base.Model.UseUserLimits)));
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(54);
+                        __builder4.AddComponentParameter(55, "LabelClass", "form-label");
+                        __builder4.AddComponentParameter(56, "Class", "mb-0 mr-2");
+                        __builder4.AddComponentParameter(57, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseUserLimits));
+                        __builder4.AddComponentParameter(58, "Checked", base.Model.UseUserLimits);
+                        __builder4.AddComponentParameter(59, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseUserLimits = __value), base.Model.UseUserLimits)));
+                        __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(60, "\r\n            ");
@@ -95,19 +122,37 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                     __builder3.OpenComponent<FormGroup>(61);
                     __builder3.AddAttribute(62, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(__builder4 =>
                     {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateCheckBoxFor_6<bool>(__builder4, 63, 64, "form-label", 65, "mb-0 mr-2", 66, (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.OverrideGlobal), 67, base.Model.OverrideGlobal, 68, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.OverrideGlobal = __value), base.Model.OverrideGlobal)));
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(63);
+                        __builder4.AddComponentParameter(64, "LabelClass", "form-label");
+                        __builder4.AddComponentParameter(65, "Class", "mb-0 mr-2");
+                        __builder4.AddComponentParameter(66, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.OverrideGlobal));
+                        __builder4.AddComponentParameter(67, "Checked", base.Model.OverrideGlobal);
+                        __builder4.AddComponentParameter(68, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.OverrideGlobal = __value), base.Model.OverrideGlobal)));
+                        __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
                     __builder3.AddMarkupContent(69, "\r\n            ");
                     // Warning thresholds are bound as strings like the size limit, so text passes
                     // through unchecked here.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateEditorWithLabelFor_7<string>(__builder3, 70, 71, (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.WarnDomainSize), 72, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateTextInput_8<string>(__builder4, 73, 74, base.Model.WarnDomainSize, 75, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.WarnDomainSize = __value), base.Model.WarnDomainSize)));
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(70);
+                    __builder3.AddComponentParameter(71, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.WarnDomainSize));
+                    __builder3.AddComponentParameter(72, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(73);
+                        __builder4.AddComponentParameter(74, "Value", base.Model.WarnDomainSize);
+                        __builder4.AddComponentParameter(75, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.WarnDomainSize = __value), base.Model.WarnDomainSize)));
+                        __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                     __builder3.AddMarkupContent(76, "\r\n            ");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateEditorWithLabelFor_9<string>(__builder3, 77, 78, (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.WarnMailboxUsage), 79, new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.IceWarpSettings.TypeInference.CreateTextInput_10<string>(__builder4, 80, 81, base.Model.WarnMailboxUsage, 82, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.WarnMailboxUsage = __value), base.Model.WarnMailboxUsage)));
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(77);
+                    __builder3.AddComponentParameter(78, "For", (System.Linq.Expressions.Expression<System.Func<string>>)(() => Model.WarnMailboxUsage));
+                    __builder3.AddComponentParameter(79, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                        __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(80);
+                        __builder4.AddComponentParameter(81, "Value", base.Model.WarnMailboxUsage);
+                        __builder4.AddComponentParameter(82, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.WarnMailboxUsage = __value), base.Model.WarnMailboxUsage)));
+                        __builder4.CloseComponent();
                     }));
+                    __builder3.CloseComponent();
                 })));
                 // Keeps the rendered form in Form so code outside this render method can reach it
                 // for validation or saving.
