@@ -181,135 +181,135 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Compon
     {
         public static void CreateEditorWithLabelFor_0<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_1<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_2<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_3<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_4<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_5<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_6<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_7<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_8<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_9<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_10<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_11<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_12<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_13<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_14<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_15<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_16<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq1, System.String __arg1, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.EditorWithLabelFor<TValue>>(seq);
-        __builder.AddComponentParameter(__seq0, "Property", __arg0);
-        __builder.AddComponentParameter(__seq1, "CssClass", __arg1);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
+        __builder.AddComponentParameter(__seq0, "For", __arg0);
+        __builder.AddComponentParameter(__seq1, "Class", __arg1);
         __builder.AddAttribute(__seq2, "ChildContent", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateTextInput_17<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();

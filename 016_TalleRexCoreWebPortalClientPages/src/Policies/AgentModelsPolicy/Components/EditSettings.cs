@@ -33,7 +33,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.AgentModelsPoli
                 __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(0);
                 __builder.AddComponentParameter(1, "Model", (object)Model);
                 __builder.AddComponentParameter(2, "IsLoading", (bool)(IsLoading));
-                __builder.AddComponentParameter(3, "Id", Id);
+                __builder.AddComponentParameter(3, "Id", Id.ToString());
                 __builder.AddComponentParameter(4, "OnValidSubmit", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::Microsoft.AspNetCore.Components.Forms.EditContext>(this, HandleSubmit));
                 __builder.AddAttribute(5, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder2) => {
                     __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.CollapsedPanel>(6);
@@ -70,7 +70,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.AgentModelsPoli
                         __builder3.CloseComponent();
                         // Provider and reasoning fields show only for AIAssistant; switching type
                         // hides them but leaves their values on the model.
-                        if(Model.Type == AgentModelType.AIAssistant)
+                        if(Model.Type == AgentModelType.Completion)
                         {
                             __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(30);
                             __builder3.AddComponentParameter(31, "Label", LocalizationHelper.Localize<EditSettings>(this, "Provider"));
@@ -182,7 +182,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.AgentModelsPoli
             // conditional fields start visible and filled.
             if (Id == 0)
             {
-                Model = new AgentModelSettingsExt { Type = AgentModelType.AIAssistant, Provider = AgentModelProvider.OpenAI };
+                Model = new AgentModelSettingsExt { Type = AgentModelType.Completion, Provider = AgentModelProvider.AzureOpenAI };
             }
             else
             {
@@ -227,11 +227,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.AgentModelsPoli
 
             if (Model != null)
             {
-                if (Model.Type == AgentModelType.AIAssistant)
+                if (Model.Type == AgentModelType.Completion)
                 {
                     // An AIAssistant entry is never saved without a provider; a cleared provider
                     // falls back to OpenAI.
-                    Model.Provider ??= AgentModelProvider.OpenAI;
+                    Model.Provider ??= AgentModelProvider.AzureOpenAI;
                 }
 
                 if (Model.Id == 0)
@@ -292,7 +292,7 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.AgentM
         }
         public static void CreateTextInput_1<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int __seq0, int __seq1, TValue __arg0, int __seq2, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput<TValue>>(__seq0);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(__seq0);
         __builder.AddAttribute(__seq1, "Value", __arg0);
         __builder.AddAttribute(__seq2, "ValueChanged", __arg1);
         __builder.CloseComponent();
@@ -310,10 +310,10 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.AgentM
         /// </summary>
         public static void CreateCheckBoxWithValidatorFor_3<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int __seq0, int __seq1, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq2, TValue __arg1, int __seq3, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg2)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.CheckBoxWithValidatorFor<TValue>>(__seq0);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxWithValidatorFor<TValue>>(__seq0);
         __builder.AddAttribute(__seq1, "For", __arg0);
-        __builder.AddAttribute(__seq2, "Value", __arg1);
-        __builder.AddAttribute(__seq3, "ValueChanged", __arg2);
+        __builder.AddAttribute(__seq2, "Checked", __arg1);
+        __builder.AddAttribute(__seq3, "CheckedChanged", __arg2);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_4<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int __seq0, int __seq1, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg0, int __seq2, global::Microsoft.AspNetCore.Components.RenderFragment __arg1)

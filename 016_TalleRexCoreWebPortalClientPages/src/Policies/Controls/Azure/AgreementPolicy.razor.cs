@@ -68,11 +68,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             // FormBase gets Model, IsLoading, UserId, HandleSubmit as the submit callback, and the
             // field markup as FormBody. The sequence numbers are fixed per position so the
             // renderer can diff the tree between renders.
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.AgreementPolicy.TypeInference.CreateFormBase_0<TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AgreementPolicyUi>(__builder, 0, 1, Model, 2, IsLoading, 3, UserId, 4, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, HandleSubmit), 5, (Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder2) => {
+            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.AgreementPolicy.TypeInference.CreateFormBase_0<global::TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AgreementPolicyUi>(__builder, 0, 1, Model, 2, IsLoading, 3, UserId, 4, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, HandleSubmit), 5, (Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder2) => {
             // The For expression points the label wrapper at the property, and the checkbox inside
             // binds the same property two ways.
             global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.AgreementPolicy.TypeInference.CreateEditorWithLabelFor_1<System.Boolean>(__builder2, 6, 7, (System.Linq.Expressions.Expression<System.Func<System.Boolean>>)(() => Model.SendAcceptanceToAdmin), 8, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.CheckBox>(9);
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.CheckBox>(9);
                 __builder3.AddComponentParameter(10, "Checked", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(Model.SendAcceptanceToAdmin));
                 // Each change assigns the new value to Model.SendAcceptanceToAdmin and then
                 // triggers a re-render of this component.
@@ -95,7 +95,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             // MinimumSignaturesDate is nullable, so the date input can hand back null and that
             // null is stored in Model as is.
             global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.AgreementPolicy.TypeInference.CreateEditorWithLabelFor_6<System.Nullable<System.DateTime>>(__builder2, 31, 32, (System.Linq.Expressions.Expression<System.Func<System.Nullable<System.DateTime>>>)(() => Model.MinimumSignaturesDate), 33, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DateInput.DateInput>(34);
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.DateInput.DateInput>(34);
                 __builder3.AddComponentParameter(35, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Nullable<System.DateTime>>(Model.MinimumSignaturesDate));
                 __builder3.AddComponentParameter(36, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Nullable<System.DateTime>>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Nullable<System.DateTime>>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.MinimumSignaturesDate = __value, Model.MinimumSignaturesDate))));
                 __builder3.CloseComponent();
@@ -104,7 +104,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             // The agreement text is edited as HTML in CustomizedHtmlEditor and saved as the string
             // the editor returns.
             global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.AgreementPolicy.TypeInference.CreateEditorWithLabelFor_7<System.String>(__builder2, 38, 39, (System.Linq.Expressions.Expression<System.Func<System.String>>)(() => Model.AgreementMessage), 40, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                __builder3.OpenComponent<TalleRex.Core.WebPortal.Client.Shared.CustomizedHtmlEditor>(41);
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.CustomizedHtmlEditor>(41);
                 __builder3.AddComponentParameter(42, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(Model.AgreementMessage));
                 __builder3.AddComponentParameter(43, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.String>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.AgreementMessage = __value, Model.AgreementMessage))));
                 __builder3.CloseComponent();
@@ -113,7 +113,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             // The thank-you text uses the same HTML editor and two-way binding as the agreement
             // text.
             global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure.AgreementPolicy.TypeInference.CreateEditorWithLabelFor_8<System.String>(__builder2, 45, 46, (System.Linq.Expressions.Expression<System.Func<System.String>>)(() => Model.ThankYouMessage), 47, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                __builder3.OpenComponent<TalleRex.Core.WebPortal.Client.Shared.CustomizedHtmlEditor>(48);
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.CustomizedHtmlEditor>(48);
                 __builder3.AddComponentParameter(49, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(Model.ThankYouMessage));
                 __builder3.AddComponentParameter(50, "ValueChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.String>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Model.ThankYouMessage = __value, Model.ThankYouMessage))));
                 __builder3.CloseComponent();
@@ -134,14 +134,14 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Contro
         /// Opens FormBase for TModel and passes its five parameters by name. The names must match
         /// FormBase's parameter names.
         /// </summary>
-        public static void CreateFormBase_0<TModel>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1, int __seq2, global::System.Object __arg2, int __seq3, global::System.Object __arg3, int __seq4, global::System.Object __arg4)
+        public static void CreateFormBase_0<TModel>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1, int __seq2, global::System.Object __arg2, int __seq3, global::System.Object __arg3, int __seq4, global::System.Object __arg4) where TModel : global::TalleRex.Core.WebPortal.Dto.Settings.Policies.PolicyUiBase
         {
         __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.FormBase<TModel>>(seq);
         __builder.AddComponentParameter(__seq0, "Model", __arg0);
         __builder.AddComponentParameter(__seq1, "IsLoading", __arg1);
         __builder.AddComponentParameter(__seq2, "UserId", __arg2);
-        __builder.AddComponentParameter(__seq3, "HandleSubmit", __arg3);
-        __builder.AddComponentParameter(__seq4, "FormBody", __arg4);
+        __builder.AddComponentParameter(__seq3, "OnValidSubmit", __arg3);
+        __builder.AddComponentParameter(__seq4, "ChildContent", __arg4);
         __builder.CloseComponent();
         }
         /// <summary>
@@ -150,42 +150,42 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Contro
         /// </summary>
         public static void CreateEditorWithLabelFor_1<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.EditorWithLabelFor<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "For", __arg0);
         __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_2<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.EditorWithLabelFor<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "For", __arg0);
         __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_4<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.EditorWithLabelFor<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "For", __arg0);
         __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_6<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.EditorWithLabelFor<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "For", __arg0);
         __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_7<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.EditorWithLabelFor<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "For", __arg0);
         __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
         __builder.CloseComponent();
         }
         public static void CreateEditorWithLabelFor_8<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.EditorWithLabelFor<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "For", __arg0);
         __builder.AddComponentParameter(__seq1, "ChildContent", __arg1);
         __builder.CloseComponent();
@@ -195,7 +195,7 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Contro
         /// </summary>
         public static void CreateNumberInput_3<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1, int __seq2, global::System.Object __arg2, int __seq3, global::System.Object __arg3)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.NumberInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.NumberInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Min", __arg0);
         __builder.AddComponentParameter(__seq1, "Max", __arg1);
         __builder.AddComponentParameter(__seq2, "Value", __arg2);
@@ -204,7 +204,7 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Contro
         }
         public static void CreateNumberInput_5<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, global::System.Object __arg1, int __seq2, global::System.Object __arg2, int __seq3, global::System.Object __arg3)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Forms.NumberInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.NumberInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Min", __arg0);
         __builder.AddComponentParameter(__seq1, "Max", __arg1);
         __builder.AddComponentParameter(__seq2, "Value", __arg2);

@@ -112,13 +112,13 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Contro
 {
     internal static class TypeInference
     {
-        public static void CreateFormBase_0<TModel>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TModel __arg0, int __seq1, System.Boolean __arg1, int __seq2, global::System.String __arg2, int __seq3, global::Microsoft.AspNetCore.Components.EventCallback<global::Microsoft.AspNetCore.Components.Forms.EditContext> __arg3, int __seq4, global::Microsoft.AspNetCore.Components.RenderFragment<global::Microsoft.AspNetCore.Components.Forms.EditContext> __arg4)
+        public static void CreateFormBase_0<TModel>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TModel __arg0, int __seq1, System.Boolean __arg1, int __seq2, global::System.Int32 __arg2, int __seq3, global::Microsoft.AspNetCore.Components.EventCallback<global::Microsoft.AspNetCore.Components.Forms.EditContext> __arg3, int __seq4, global::Microsoft.AspNetCore.Components.RenderFragment<global::Microsoft.AspNetCore.Components.Forms.EditContext> __arg4) where TModel : global::TalleRex.Core.WebPortal.Dto.Settings.Policies.PolicyUiBase
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Forms.FormBase<TModel>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.FormBase<TModel>>(seq);
         __builder.AddComponentParameter(__seq0, "Model", __arg0);
         __builder.AddComponentParameter(__seq1, "IsLoading", __arg1);
         __builder.AddComponentParameter(__seq2, "UserId", __arg2);
-        __builder.AddAttribute(__seq3, "HandleValidSubmit", __arg3);
+        __builder.AddAttribute(__seq3, "OnValidSubmit", __arg3);
         __builder.AddAttribute(__seq4, "ChildContent", __arg4);
         __builder.CloseComponent();
         }

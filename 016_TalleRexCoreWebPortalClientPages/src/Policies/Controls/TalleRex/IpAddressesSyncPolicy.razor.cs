@@ -13,7 +13,6 @@ using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TypeInference = __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleRex.IpAddressesSyncPolicy.TypeInference;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleRex;
 
@@ -73,9 +72,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
             // The numeric arguments are render tree sequence numbers. Each must stay fixed for its
             // call site so the renderer can match elements between renders, so do not renumber
             // them when inserting controls.
-            TypeInference.CreateFormBase_0(builder, 0, 1, Model, 2, IsLoading, 3, UserId,
-                4, EventCallback.Factory.Create<EditContext>(this, HandleSubmit),
-                5, context => formBuilder =>
+            builder.OpenComponent<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.FormBase<IpAddressesSyncPolicyUi>>(0);
+            builder.AddComponentParameter(1, "Model", Model);
+            builder.AddComponentParameter(2, "IsLoading", IsLoading);
+            builder.AddComponentParameter(3, "UserId", UserId);
+            builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
+            builder.AddComponentParameter(5, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
                 {
                     // All the settings sit in one collapsible panel, with a localized header.
                     formBuilder.OpenComponent<CollapsedPanel>(6);
@@ -85,29 +87,42 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
                     }));
                     formBuilder.AddAttribute(9, "Body", (RenderFragment)(bodyBuilder =>
                     {
-                        TypeInference.CreateCheckBoxFor_1(bodyBuilder, 10, 11, () => Model.EnableIpBan, 12, "mb-4",
-                            13, Model.EnableIpBan,
-                            14, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.EnableIpBan = value, Model.EnableIpBan)));
+                        bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(10);
+                        bodyBuilder.AddComponentParameter(11, "For", (global::System.Linq.Expressions.Expression<global::System.Func<bool>>)(() => Model.EnableIpBan));
+                        bodyBuilder.AddComponentParameter(12, "Class", "mb-4");
+                        bodyBuilder.AddComponentParameter(13, "Checked", Model.EnableIpBan);
+                        bodyBuilder.AddComponentParameter(14, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.EnableIpBan = value, Model.EnableIpBan)));
+                        bodyBuilder.CloseComponent();
 
                         // Every ban server field is rendered only while the ban option is on, so
                         // turning it off hides them but leaves their values in the model, and they
                         // are still sent on save.
                         if (Model.EnableIpBan)
                         {
-                            TypeInference.CreateEditorWithLabelFor_2(bodyBuilder, 15, 16, () => Model.IpBanServerAddress, 17, (RenderFragment)(editorBuilder =>
+                            bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(15);
+                            bodyBuilder.AddComponentParameter(16, "For", (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.IpBanServerAddress));
+                            bodyBuilder.AddComponentParameter(17, "ChildContent", (RenderFragment)(editorBuilder =>
                             {
-                                TypeInference.CreateTextInput_3(editorBuilder, 18, 19, Model.IpBanServerAddress,
-                                    20, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.IpBanServerAddress = value, Model.IpBanServerAddress)));
+                                editorBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(18);
+                                editorBuilder.AddComponentParameter(19, "Value", Model.IpBanServerAddress);
+                                editorBuilder.AddComponentParameter(20, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.IpBanServerAddress = value, Model.IpBanServerAddress)));
+                                editorBuilder.CloseComponent();
                             }));
+                            bodyBuilder.CloseComponent();
                             // Whitespace markup between the editors keeps the spacing that the
                             // markup layout would produce.
                             bodyBuilder.AddMarkupContent(21, "\r\n            ");
 
-                            TypeInference.CreateEditorWithLabelFor_4(bodyBuilder, 22, 23, () => Model.IpBanUserName, 24, (RenderFragment)(editorBuilder =>
+                            bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(22);
+                            bodyBuilder.AddComponentParameter(23, "For", (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.IpBanUserName));
+                            bodyBuilder.AddComponentParameter(24, "ChildContent", (RenderFragment)(editorBuilder =>
                             {
-                                TypeInference.CreateTextInput_5(editorBuilder, 25, 26, Model.IpBanUserName,
-                                    27, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.IpBanUserName = value, Model.IpBanUserName)));
+                                editorBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(25);
+                                editorBuilder.AddComponentParameter(26, "Value", Model.IpBanUserName);
+                                editorBuilder.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.IpBanUserName = value, Model.IpBanUserName)));
+                                editorBuilder.CloseComponent();
                             }));
+                            bodyBuilder.CloseComponent();
                             bodyBuilder.AddMarkupContent(28, "\r\n            ");
 
                             // The password uses SecretInputFor instead of a plain text input, so
@@ -127,38 +142,56 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
                             bodyBuilder.CloseComponent();
                             bodyBuilder.AddMarkupContent(35, "\r\n            ");
 
-                            TypeInference.CreateCheckBoxFor_6(bodyBuilder, 36, 37, () => Model.SyncAllocatedIp, 38, "mb-4",
-                                39, Model.SyncAllocatedIp,
-                                40, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.SyncAllocatedIp = value, Model.SyncAllocatedIp)));
+                            bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(36);
+                            bodyBuilder.AddComponentParameter(37, "For", (global::System.Linq.Expressions.Expression<global::System.Func<bool>>)(() => Model.SyncAllocatedIp));
+                            bodyBuilder.AddComponentParameter(38, "Class", "mb-4");
+                            bodyBuilder.AddComponentParameter(39, "Checked", Model.SyncAllocatedIp);
+                            bodyBuilder.AddComponentParameter(40, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.SyncAllocatedIp = value, Model.SyncAllocatedIp)));
+                            bodyBuilder.CloseComponent();
                             bodyBuilder.AddMarkupContent(41, "\r\n            ");
 
-                            TypeInference.CreateCheckBoxFor_7(bodyBuilder, 42, 43, () => Model.SyncUnallocatedIp, 44, "mb-4",
-                                45, Model.SyncUnallocatedIp,
-                                46, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.SyncUnallocatedIp = value, Model.SyncUnallocatedIp)));
+                            bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(42);
+                            bodyBuilder.AddComponentParameter(43, "For", (global::System.Linq.Expressions.Expression<global::System.Func<bool>>)(() => Model.SyncUnallocatedIp));
+                            bodyBuilder.AddComponentParameter(44, "Class", "mb-4");
+                            bodyBuilder.AddComponentParameter(45, "Checked", Model.SyncUnallocatedIp);
+                            bodyBuilder.AddComponentParameter(46, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.SyncUnallocatedIp = value, Model.SyncUnallocatedIp)));
+                            bodyBuilder.CloseComponent();
                             bodyBuilder.AddMarkupContent(47, "\r\n            ");
 
-                            TypeInference.CreateCheckBoxFor_8(bodyBuilder, 48, 49, () => Model.SendNewDeviceIpAddressesToIpBanRealtime, 50, "mb-4",
-                                51, Model.SendNewDeviceIpAddressesToIpBanRealtime,
-                                52, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.SendNewDeviceIpAddressesToIpBanRealtime = value, Model.SendNewDeviceIpAddressesToIpBanRealtime)));
+                            bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(48);
+                            bodyBuilder.AddComponentParameter(49, "For", (global::System.Linq.Expressions.Expression<global::System.Func<bool>>)(() => Model.SendNewDeviceIpAddressesToIpBanRealtime));
+                            bodyBuilder.AddComponentParameter(50, "Class", "mb-4");
+                            bodyBuilder.AddComponentParameter(51, "Checked", Model.SendNewDeviceIpAddressesToIpBanRealtime);
+                            bodyBuilder.AddComponentParameter(52, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.SendNewDeviceIpAddressesToIpBanRealtime = value, Model.SendNewDeviceIpAddressesToIpBanRealtime)));
+                            bodyBuilder.CloseComponent();
                             bodyBuilder.AddMarkupContent(53, "\r\n            ");
 
-                            TypeInference.CreateCheckBoxFor_9(bodyBuilder, 54, 55, () => Model.IpAddressExpirationEnabled, 56, "mb-4",
-                                57, Model.IpAddressExpirationEnabled,
-                                58, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.IpAddressExpirationEnabled = value, Model.IpAddressExpirationEnabled)));
+                            bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(54);
+                            bodyBuilder.AddComponentParameter(55, "For", (global::System.Linq.Expressions.Expression<global::System.Func<bool>>)(() => Model.IpAddressExpirationEnabled));
+                            bodyBuilder.AddComponentParameter(56, "Class", "mb-4");
+                            bodyBuilder.AddComponentParameter(57, "Checked", Model.IpAddressExpirationEnabled);
+                            bodyBuilder.AddComponentParameter(58, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.IpAddressExpirationEnabled = value, Model.IpAddressExpirationEnabled)));
+                            bodyBuilder.CloseComponent();
 
                             // The expiry days input appears only when expiry is enabled;
                             // DaysToExpire keeps its last value while hidden.
                             if (Model.IpAddressExpirationEnabled)
                             {
-                                TypeInference.CreateEditorWithLabelFor_10(bodyBuilder, 59, 60, () => Model.DaysToExpire, 61, (RenderFragment)(editorBuilder =>
+                                bodyBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<int>>(59);
+                                bodyBuilder.AddComponentParameter(60, "For", (global::System.Linq.Expressions.Expression<global::System.Func<int>>)(() => Model.DaysToExpire));
+                                bodyBuilder.AddComponentParameter(61, "ChildContent", (RenderFragment)(editorBuilder =>
                                 {
-                                    TypeInference.CreateNumberInput_11(editorBuilder, 62, 63, Model.DaysToExpire,
-                                        64, EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.DaysToExpire = value, Model.DaysToExpire)));
+                                    editorBuilder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.NumberInput<int>>(62);
+                                    editorBuilder.AddComponentParameter(63, "Value", Model.DaysToExpire);
+                                    editorBuilder.AddComponentParameter(64, "ValueChanged", EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => Model.DaysToExpire = value, Model.DaysToExpire)));
+                                    editorBuilder.CloseComponent();
                                 }));
+                                bodyBuilder.CloseComponent();
                             }
                         }
                     }));
                     formBuilder.CloseComponent();
-                });
+                }));
+            builder.CloseComponent();
         }
     }
