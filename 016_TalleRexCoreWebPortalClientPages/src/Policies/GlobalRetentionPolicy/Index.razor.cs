@@ -22,6 +22,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
     {
         [Inject] private IJSRuntime Js { get; set; }
         [Inject] private IRetentionPolicyController PlansProxy { get; set; }
+        [Inject] private Microsoft.Extensions.Localization.IStringLocalizer<Index> _L { get; set; }
 
         private ISimpleTable _table;
         private RetentionPolicyEditor _editor;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
-using TalleRex.Core.WebPortal.Client.Components.Settings;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components;
 using TalleRex.Core.WebPortal.Client.Services;
@@ -86,16 +85,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.HyperV
             UrlInfo.BuildUrl(Control.UserAccountPolicySettings_EditSettings, UserId,
                 queryParams: new QueryParams
                 {
-                    { QueryParam.SpaceSettings_EditSettings_SettingsControl, nameof(SettingsSCVMMDVDLibraryPolicy) },
-                    { QueryParam.SpaceSettings_EditSettings_SettingsName, nameof(VpsPolicy) }
+                    { QueryParam.SpaceSettings_EditSettings_SettingsControl, global::TalleRex.Core.WebPortal.Shared.Users.UserSettingsControl.VIRT_SCVMM_DVD_LIBRARY_POLICY },
+                    { QueryParam.SpaceSettings_EditSettings_SettingsName, "VpsPolicy" }
                 }));
 
         private void RedirectToDVDLibraryPolicy() => NavigationManagerHelper.RedirectTo(NavigationManager,
             UrlInfo.BuildUrl(Control.UserAccountPolicySettings_EditSettings, UserId,
                 queryParams: new QueryParams
                 {
-                    { QueryParam.SpaceSettings_EditSettings_SettingsControl, nameof(SettingsDVDLibraryPolicy) },
-                    { QueryParam.SpaceSettings_EditSettings_SettingsName, nameof(VpsPolicy) }
+                    { QueryParam.SpaceSettings_EditSettings_SettingsControl, global::TalleRex.Core.WebPortal.Shared.Users.UserSettingsControl.VIRT_DVD_LIBRARY_POLICY },
+                    { QueryParam.SpaceSettings_EditSettings_SettingsName, "VpsPolicy" }
                 }));
     }
 }

@@ -63,7 +63,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
             builder.AddComponentParameter(1, "Model", Model);
             builder.AddComponentParameter(2, "IsLoading", IsLoading);
             builder.AddComponentParameter(3, "UserId", UserId);
-            builder.AddComponentParameter(4, "OnSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
+            builder.AddComponentParameter(4, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleSubmit));
             builder.AddComponentParameter(5, "ChildContent", (RenderFragment<EditContext>)FormContent);
             builder.CloseComponent();
         }
