@@ -3,7 +3,7 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models;
-using TalleRex.Core.WebPortal.Shared.Exceptions.Models;
+using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
@@ -213,7 +213,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
 
 		private async Task<Select2Item[]> BindExchangeServices()
 		{
-			return (await ServiceController.GetRawServicesByGroupName(ServiceId, ResourceGroupsUi.Mailbox))
+			return (await ServiceController.GetRawServicesByGroupName(ServiceId, ResourceGroupsUi.Exchange))
 				.Select(x => new Select2Item(x.Key, x.Value))
 				.ToArray();
 		}

@@ -25,7 +25,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
     /// <summary>
     /// Registers this component as the settings editor for the service whose abbreviation is "RDS".
     /// </summary>
-    [ServiceSettingsComponent(serviceAbbreviation: "RDS")]
+    [ServiceSettingsComponent("RDS")]
     public class RdsSettings : BaseServiceSettingsComponent<RdsSettingsUi>
     {
         #region Properties

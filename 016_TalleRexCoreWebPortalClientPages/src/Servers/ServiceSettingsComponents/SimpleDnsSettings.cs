@@ -14,7 +14,6 @@ using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.Schedule;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Components.FormElements;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 using PortalEditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm;
