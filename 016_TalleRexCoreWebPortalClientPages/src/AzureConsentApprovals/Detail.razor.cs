@@ -95,12 +95,12 @@ public partial class Detail
                 if (approve)
                 {
                     await Controller.Approve(Id, _comment);
-                    await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Message_Approved)));
+                    await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Detail>(this, "Message_Approved"));
                 }
                 else
                 {
                     await Controller.Deny(Id, _comment);
-                    await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Message_Denied)));
+                    await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<Detail>(this, "Message_Denied"));
                 }
 
                 // Reached only after the controller call and the toast succeed. On an exception
@@ -110,7 +110,7 @@ public partial class Detail
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Message_DecisionFailed)));
+            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize<Detail>(this, "Message_DecisionFailed"));
         }
         finally
         {
@@ -124,10 +124,10 @@ public partial class Detail
     /// </summary>
     private string StatusLabel(int status) => status switch
     {
-        1 => LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Status_Pending)),
-        2 => LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Status_Approved)),
-        3 => LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Status_Declined)),
-        4 => LocalizationHelper.Localize<Detail>(this, nameof(ResourceFile.Status_Expired)),
+        1 => LocalizationHelper.Localize<Detail>(this, "Status_Pending"),
+        2 => LocalizationHelper.Localize<Detail>(this, "Status_Approved"),
+        3 => LocalizationHelper.Localize<Detail>(this, "Status_Declined"),
+        4 => LocalizationHelper.Localize<Detail>(this, "Status_Expired"),
         _ => status.ToString(),
     };
 }
