@@ -177,7 +177,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static SubscriptionBillingAddressUi ToSubscriptionBillingAddressUi(TaxJarAddress source)
+	public static SubscriptionBillingAddressUi ToSubscriptionBillingAddressUi(this TaxJarAddress source)
 	{
 		if (source is null)
 			return null;
@@ -219,7 +219,7 @@ public static partial class WebMapper
 
 	[GeneratedCode("Riok.Mapperly", "4.3.1.0")]
 	[return: NotNullIfNotNull(nameof(source))]
-	public static TaxJarOrderPriceUi ToTaxJarOrderPriceUi(TaxJarOrderPrice source)
+	public static TaxJarOrderPriceUi ToTaxJarOrderPriceUi(this TaxJarOrderPrice source)
 	{
 		if (source is null)
 			return null;

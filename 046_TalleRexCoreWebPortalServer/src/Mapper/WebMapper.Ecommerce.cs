@@ -85,7 +85,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static partial Subscription ToSubscription(this SubscriptionUi source);
 
-        public static List<SubscriptionRow> ToSubscriptionRowList(IDataReader reader) =>
+        public static List<SubscriptionRow> ToSubscriptionRowList(this IDataReader reader) =>
             ReadRows<SubscriptionRow>(reader);
 
         public static partial SubscriptionsBriefInfoUi ToSubscriptionsBriefInfoUi(this SubscriptionsBriefInfo source);
@@ -113,7 +113,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return result;
         }
 
-        public static List<TransactionRow> ToTransactionRowList(IDataReader reader) =>
+        public static List<TransactionRow> ToTransactionRowList(this IDataReader reader) =>
             ReadRows<TransactionRow>(reader, (src, row) =>
             {
                 // Attachments arrive as comma-separated ids, and empty entries are dropped: ""

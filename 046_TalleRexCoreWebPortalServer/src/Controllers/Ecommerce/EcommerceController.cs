@@ -477,7 +477,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Ecommerce
                 filter.OrderBy,
                 filter.PageSize * filter.PageIndex,
                 filter.PageSize,
-                filter.InvoiceStatusFilter.Equals(Dto.Ecommerce.Subscriptions.InvoiceStatusFilterUi.InProgress));
+                filter.InvoiceStatusFilter.Equals(Dto.Ecommerce.Subscriptions.InvoiceStatusFilterUi.OpenInvoices));
 
             var info = transaction.CreateDataReader().ToTransactionRowList().ToArray();
 
@@ -486,7 +486,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Ecommerce
             // Data holds one page.
             return new TablePagedDataUi<TransactionRow>
             {
-                Total = await Proxies.Ecommerce.GetTransactionsDataSourceCountAsync(filter.UserId, filter.SubscriptionId, filter.InvoiceStatusFilter.Equals(Dto.Ecommerce.Subscriptions.InvoiceStatusFilterUi.InProgress)),
+                Total = await Proxies.Ecommerce.GetTransactionsDataSourceCountAsync(filter.UserId, filter.SubscriptionId, filter.InvoiceStatusFilter.Equals(Dto.Ecommerce.Subscriptions.InvoiceStatusFilterUi.OpenInvoices)),
                 Data = info.ToArray(x => x)
             };
         }
@@ -760,7 +760,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Ecommerce
                 case PaymentProfileTypeUi.CreditCard:
                     paymentProfile.CreditCard = new CustomerPaymentProfileCreditCardUi();
                     break;
-                case PaymentProfileTypeUi.ACH:
+                case PaymentProfileTypeUi.AchBankAccount:
                     paymentProfile.ACHBankAccount = new BankInformationUi();
                     break;
             }
