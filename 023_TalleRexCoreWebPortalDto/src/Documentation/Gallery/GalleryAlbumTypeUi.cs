@@ -10,4 +10,7 @@ public enum GalleryAlbumTypeUi
     Computers = 2,
     Infrastructure = 3,
     Assets = 4,
+    // The server's own album kinds (DocGalleryController), numbered as the Enterprise Server's GalleryAlbumType.
+    User = 5,
+    Unique = 6,
 }

@@ -4,7 +4,6 @@ using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Controllers.ConnectWise;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.ConnectWise;
-using TalleRex.Core.WebPortal.Dto.Company;
 
 using TalleRex.Core.WebPortal.Dto.SchedulingGroups;
 

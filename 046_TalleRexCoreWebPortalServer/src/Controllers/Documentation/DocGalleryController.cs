@@ -51,7 +51,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
                 if (docAlbum is not null && (!docAlbum.IsAuthorizationRequired || docAlbum.Access == DocRowAccessType.None))
                 {
                     var accessItems = await Proxies.AccessItems.GetAccessItemsByLinkedItemIdAndLinkedItemTypeAsync((int)albumId,
-                        LinkedItemType.GalleryAlbum);
+                        (int)LinkedItemType.GalleryAlbum);
 
 
                     docAlbum.AccessItems = WebMapper.ToArray(accessItems, WebMapper.ToDocAccessItem);
@@ -78,7 +78,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
                 if (docAlbum.IsAuthorizationRequired && docAlbum.Access == DocRowAccessType.None)
                 {
                     var accessItems = await Proxies.AccessItems.GetAccessItemsByLinkedItemIdAndLinkedItemTypeAsync((int)docAlbum.Id,
-                        LinkedItemType.GalleryAlbum);
+                        (int)LinkedItemType.GalleryAlbum);
 
 
                     docAlbum.AccessItems = WebMapper.ToArray(accessItems, WebMapper.ToDocAccessItem);
@@ -200,7 +200,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
                 Id = model.Id,
                 UserId = model.UserId,
                 Name = model.Name,
-                Type = model.Type,
+                Type = WebMapper.MapEnum<GalleryAlbumType>(model.Type),
                 IsPrivate = model.IsPrivate,
                 AvailablePeersIds = []
             });
@@ -243,7 +243,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
             await Proxies.Gallery.UpdateImagesTagsAsync(model.UserId, new ImagesTagsViewModel
             {
                 ImagesIds = [model.Id],
-                SelectedAssetsTags = model.Tags.Where(o => o.Type == DocTagType.ITAsset).Select(tag => new ImageTagViewModel {
+                SelectedAssetsTags = model.Tags.Where(o => o.Type == DocTagType.Assets).Select(tag => new ImageTagViewModel {
                     ItemId = tag.Id,
                     ItemName = tag.Name,
                     TagType = tag.Type.ToString()
@@ -321,7 +321,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
                     albumId = await Proxies.Gallery.AddAlbumAsync(new GalleryAlbumViewModel
                     {
                         AvailablePeersIds = [], UserId = userId, IsPrivate = false, Name = albumName,
-                        Type = albumType
+                        Type = WebMapper.MapEnum<GalleryAlbumType>(albumType)
                     });
                 }
             }
