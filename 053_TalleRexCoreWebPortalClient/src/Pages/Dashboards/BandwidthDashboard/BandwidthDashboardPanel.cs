@@ -167,8 +167,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
                          false
                     );
                     __builder2.AddAttribute(49, "Columns", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_0<BandwidthReportUi>(__builder3, 50, null, 51, 
-                                     context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(50);
+                        __builder3.AddComponentParameter(51, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                     __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.LinkButton>(52);
                     __builder4.AddAttribute(53, "OnClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, 
                                                                       () => NavigateToEdit(context)
@@ -178,13 +178,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
                     }
                     ));
                     __builder4.CloseComponent();
-                }
-            );
+                }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(56, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_1<BandwidthReportUi>(__builder3, 57, null, 58, 
-                                                    x => x.PackageName
-                    , 59, 
-                                     context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(57);
+                        __builder3.AddComponentParameter(58, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.PackageName));
+                        __builder3.AddComponentParameter(59, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                              // The package name is a link to the hosting space only when the row
                              // has sub-spaces. Otherwise it is shown as plain text.
                              if(context.PackagesNumber > 0)
@@ -207,58 +206,53 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
                                   context.PackageName
                         );
                             }
-                }
-            );
+                }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(65, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_2<BandwidthReportUi>(__builder3, 66, null, 67, 
-                                           x => x.StatusID
-                    , 68, 
-                                                        context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(66);
+                        __builder3.AddComponentParameter(67, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.StatusID));
+                        __builder3.AddComponentParameter(68, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                             __builder4.AddContent(69, 
                              GetPackageStatusName(context.StatusID)
                             );
-                        }
-                    );
+                        }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(70, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_3<BandwidthReportUi>(__builder3, 71, null, 72, 
-                                              x => x.QuotaValue
-                    , 73, 
-                                              context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(71);
+                        __builder3.AddComponentParameter(72, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.QuotaValue));
+                        __builder3.AddComponentParameter(73, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                             __builder4.AddContent(74, 
                              GetAllocatedValue(context.QuotaValue)
                             );
-                        }
-                    );
+                        }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(75, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_4<BandwidthReportUi>(__builder3, 76, null, 77, 
-                                            x => x.Bandwidth
-                    , 78, 
-                                            context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(76);
+                        __builder3.AddComponentParameter(77, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.Bandwidth));
+                        __builder3.AddComponentParameter(78, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                             __builder4.AddContent(79, 
                              context.Bandwidth
                             );
-                        }
-                    );
+                        }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(80, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_5<BandwidthReportUi>(__builder3, 81, null, 82, 
-                                                 x => x.UsagePercentage
-                    , 83, 
-                                                 context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(81);
+                        __builder3.AddComponentParameter(82, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.UsagePercentage));
+                        __builder3.AddComponentParameter(83, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                             __builder4.AddContent(84, 
                             context.UsagePercentage
                             );
-                        }
-                    );
+                        }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(85, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_6<BandwidthReportUi>(__builder3, 86, null, 87, 
-                                           x => x.Username
-                    , 88, 
-                                         context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(86);
+                        __builder3.AddComponentParameter(87, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.Username));
+                        __builder3.AddComponentParameter(88, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                             __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.LinkButton>(89);
                             // The owner link is built as a URL, not an OnClick handler, so it can
                             // be opened in a new tab.
                             __builder4.AddAttribute(90, "Url", 
-                                           UrlInfo.BuildUrl(Control.Home_Index, userID: context.UserID)
+                                           UrlInfo.BuildUrl(Control.Home_Index, userId: context.UserID)
                             );
                             __builder4.AddAttribute(91, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
                                 __builder5.AddContent(92, 
@@ -267,18 +261,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
                             }
                             ));
                             __builder4.CloseComponent();
-                        }
-                    );
+                        }));
+                        __builder3.CloseComponent();
                         __builder3.AddMarkupContent(93, "\r\n                ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel.TypeInference.CreateSimpleColumn_7<BandwidthReportUi>(__builder3, 94, null, 95, 
-                                             x => x.PackagesNumber
-                    , 96, 
-                                             context => __builder4 => {
+                        __builder3.OpenComponent<SimpleColumn<BandwidthReportUi>>(94);
+                        __builder3.AddComponentParameter(95, "For", (System.Linq.Expressions.Expression<Func<BandwidthReportUi, object>>)(x => x.PackagesNumber));
+                        __builder3.AddComponentParameter(96, "ChildContent", (RenderFragment<BandwidthReportUi>)(context => __builder4 => {
                             __builder4.AddContent(97, 
                              context.PackagesNumber
                             );
-                        }
-                    );
+                        }));
+                        __builder3.CloseComponent();
                     }
                     ));
                     __builder2.CloseComponent();

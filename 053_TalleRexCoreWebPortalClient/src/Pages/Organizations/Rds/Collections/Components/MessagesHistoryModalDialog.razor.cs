@@ -63,7 +63,13 @@ public class MessagesHistoryModalDialog : ComponentBase
                 __builder2.AddAttribute(19, "Columns", (Microsoft.AspNetCore.Components.RenderFragment)(__builder3 => {
                 // Column widths are 55, 20 and 25 percent, summing to 100 so the three columns
                 // fill the table.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Components.MessagesHistoryModalDialog.TypeInference.CreateSimpleColumn_0<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>(__builder3, 20, null, 21, x => x.MessageText, 22, false, 23, false, 24, 55, 25, global::TalleRex.Core.WebPortal.Components.SimpleTable.SizeUnit.Percent, 26, (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>)((context) => (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                __builder3.OpenComponent<SimpleColumn<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>>(20);
+                __builder3.AddComponentParameter(21, "For", (System.Linq.Expressions.Expression<Func<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi, object>>)(x => x.MessageText));
+                __builder3.AddComponentParameter(22, "Sortable", false);
+                __builder3.AddComponentParameter(23, "Searchable", false);
+                __builder3.AddComponentParameter(24, "Width", (int?)55);
+                __builder3.AddComponentParameter(25, "WidthUnit", global::TalleRex.Core.WebPortal.Components.SimpleTable.SizeUnit.Percent);
+                __builder3.AddComponentParameter(26, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>)((context) => (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenElement(27, "span");
                         __builder4.AddAttribute(28, "class", "rhm-message");
                         __builder4.AddAttribute(29, "b-z0g7ftrvo5");
@@ -71,8 +77,15 @@ public class MessagesHistoryModalDialog : ComponentBase
             __builder4.CloseElement();
         }
         ));
+                __builder3.CloseComponent();
                 __builder3.AddMarkupContent(31, "\r\n                ");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Components.MessagesHistoryModalDialog.TypeInference.CreateSimpleColumn_1<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>(__builder3, 32, null, 33, x => x.UserName, 34, false, 35, false, 36, 20, 37, global::TalleRex.Core.WebPortal.Components.SimpleTable.SizeUnit.Percent, 38, (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>)((context) => (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                __builder3.OpenComponent<SimpleColumn<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>>(32);
+                __builder3.AddComponentParameter(33, "For", (System.Linq.Expressions.Expression<Func<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi, object>>)(x => x.UserName));
+                __builder3.AddComponentParameter(34, "Sortable", false);
+                __builder3.AddComponentParameter(35, "Searchable", false);
+                __builder3.AddComponentParameter(36, "Width", (int?)20);
+                __builder3.AddComponentParameter(37, "WidthUnit", global::TalleRex.Core.WebPortal.Components.SimpleTable.SizeUnit.Percent);
+                __builder3.AddComponentParameter(38, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>)((context) => (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenElement(39, "span");
                         __builder4.AddAttribute(40, "class", "rhm-user");
                         __builder4.AddAttribute(41, "b-z0g7ftrvo5");
@@ -80,8 +93,16 @@ public class MessagesHistoryModalDialog : ComponentBase
             __builder4.CloseElement();
         }
         ));
+                __builder3.CloseComponent();
                 __builder3.AddMarkupContent(43, "\r\n                ");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Components.MessagesHistoryModalDialog.TypeInference.CreateSimpleColumn_2<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>(__builder3, 44, null, 45, x => x.Date, 46, false, 47, false, 48, 25, 49, global::TalleRex.Core.WebPortal.Components.SimpleTable.SizeUnit.Percent, 50, global::TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<global::TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Components.MessagesHistoryModalDialog>(this, "Column_Date", (string)null), 51, (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>)((context) => (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
+                __builder3.OpenComponent<SimpleColumn<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>>(44);
+                __builder3.AddComponentParameter(45, "For", (System.Linq.Expressions.Expression<Func<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi, object>>)(x => x.Date));
+                __builder3.AddComponentParameter(46, "Sortable", false);
+                __builder3.AddComponentParameter(47, "Searchable", false);
+                __builder3.AddComponentParameter(48, "Width", (int?)25);
+                __builder3.AddComponentParameter(49, "WidthUnit", global::TalleRex.Core.WebPortal.Components.SimpleTable.SizeUnit.Percent);
+                __builder3.AddComponentParameter(50, "Title", global::TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<global::TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Components.MessagesHistoryModalDialog>(this, "Column_Date", (string)null));
+                __builder3.AddComponentParameter(51, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection.RdsMessageUi>)((context) => (Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenElement(52, "span");
                         __builder4.AddAttribute(53, "class", "rhm-date");
                         __builder4.AddAttribute(54, "b-z0g7ftrvo5");
@@ -91,6 +112,7 @@ public class MessagesHistoryModalDialog : ComponentBase
             __builder4.CloseElement();
         }
         ));
+                __builder3.CloseComponent();
             }
             
             ));

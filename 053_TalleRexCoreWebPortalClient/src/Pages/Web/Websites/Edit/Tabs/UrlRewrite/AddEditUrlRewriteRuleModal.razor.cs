@@ -163,9 +163,16 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                     __builder3.OpenElement(15, "div");
                     __builder3.AddAttribute(16, "class", "url-rewrite-modal-name");
                     __builder3.AddAttribute(17, "b-pslpke9bq2");
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_0(__builder3, 18, 19, () => _urlRewriteRule.Name, 20, (__builder4) => {
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateTextInput_1(__builder4, 21, 22, _nameEditorDisabled, 23, _urlRewriteRule.Name, 24, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.Name = __value, _urlRewriteRule.Name)));
-                    });
+                    __builder3.OpenComponent<EditorWithLabelFor<string>>(18);
+                    __builder3.AddComponentParameter(19, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => _urlRewriteRule.Name));
+                    __builder3.AddComponentParameter(20, "ChildContent", (RenderFragment)((__builder4) => {
+                        __builder4.OpenComponent<TextInput<string>>(21);
+                        __builder4.AddComponentParameter(22, "Disabled", _nameEditorDisabled);
+                        __builder4.AddComponentParameter(23, "Value", _urlRewriteRule.Name);
+                        __builder4.AddComponentParameter(24, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.Name = __value, _urlRewriteRule.Name)));
+                        __builder4.CloseComponent();
+                    }));
+                    __builder3.CloseComponent();
                     __builder3.CloseElement();
                     __builder3.AddMarkupContent(25, "\r\n\r\n                ");
                     __builder3.OpenComponent<UrlRewriteRuleSection>(26);
@@ -175,7 +182,9 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                         __builder4.OpenElement(30, "div");
                         __builder4.AddAttribute(31, "class", "url-rewrite-modal-grid");
                         __builder4.AddAttribute(32, "b-pslpke9bq2");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_2(__builder4, 33, 34, () => _urlRewriteRule.NegateThePattern, 35, (__builder5) => {
+                        __builder4.OpenComponent<EditorWithLabelFor<bool>>(33);
+                        __builder4.AddComponentParameter(34, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.NegateThePattern));
+                        __builder4.AddComponentParameter(35, "ChildContent", (RenderFragment)((__builder5) => {
                             // Both branches bind NegateThePattern two ways. Only the control type
                             // and its item list differ between layouts.
                             if (ModernLayout)
@@ -200,9 +209,12 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                                 }));
                                 __builder5.CloseComponent();
                             }
-                        });
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(48, "\r\n\r\n                            ");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_3(__builder4, 49, 50, () => _urlRewriteRule.MatchThePatternType, 51, (__builder5) => {
+                        __builder4.OpenComponent<EditorWithLabelFor<UrlRewritePatternTypesUi?>>(49);
+                        __builder4.AddComponentParameter(50, "For", (System.Linq.Expressions.Expression<Func<UrlRewritePatternTypesUi?>>)(() => _urlRewriteRule.MatchThePatternType));
+                        __builder4.AddComponentParameter(51, "ChildContent", (RenderFragment)((__builder5) => {
                             if (ModernLayout)
                             {
                                 __builder5.OpenComponent<EnumDropdownSelector<UrlRewritePatternTypesUi>>(52);
@@ -224,21 +236,32 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                                 }));
                                 __builder5.CloseComponent();
                             }
-                        });
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.AddMarkupContent(63, "\r\n\r\n                            ");
                         __builder4.OpenElement(64, "div");
                         __builder4.AddAttribute(65, "class", "url-rewrite-modal-grid-full");
                         __builder4.AddAttribute(66, "b-pslpke9bq2");
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_4(__builder4, 67, 68, () => _urlRewriteRule.Pattern, 69, (__builder5) => {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateTextInput_5(__builder5, 70, 71, _urlRewriteRule.Pattern, 72, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.Pattern = __value, _urlRewriteRule.Pattern)));
-                        });
+                        __builder4.OpenComponent<EditorWithLabelFor<string>>(67);
+                        __builder4.AddComponentParameter(68, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => _urlRewriteRule.Pattern));
+                        __builder4.AddComponentParameter(69, "ChildContent", (RenderFragment)((__builder5) => {
+                            __builder5.OpenComponent<TextInput<string>>(70);
+                            __builder5.AddComponentParameter(71, "Value", _urlRewriteRule.Pattern);
+                            __builder5.AddComponentParameter(72, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.Pattern = __value, _urlRewriteRule.Pattern)));
+                            __builder5.CloseComponent();
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.CloseElement();
                         __builder4.AddMarkupContent(73, "\r\n\r\n                            ");
                         __builder4.OpenElement(74, "div");
                         __builder4.AddAttribute(75, "class", "url-rewrite-modal-grid-full");
                         __builder4.AddAttribute(76, "b-pslpke9bq2");
                         // The case-insensitivity flag is shown for every action type.
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateCheckBoxFor_6(__builder4, 77, 78, () => _urlRewriteRule.IgnoreCase, 79, _urlRewriteRule.IgnoreCase, 80, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.IgnoreCase = __value, _urlRewriteRule.IgnoreCase)));
+                        __builder4.OpenComponent<CheckBoxFor<bool>>(77);
+                        __builder4.AddComponentParameter(78, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.IgnoreCase));
+                        __builder4.AddComponentParameter(79, "Checked", _urlRewriteRule.IgnoreCase);
+                        __builder4.AddComponentParameter(80, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.IgnoreCase = __value, _urlRewriteRule.IgnoreCase)));
+                        __builder4.CloseComponent();
                         __builder4.CloseElement();
                         __builder4.CloseElement();
                     }));
@@ -296,7 +319,9 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                         // Changing the action type re-renders the blocks below. Only the fields of
                         // the selected action are shown, and fields that get hidden keep their
                         // values unless GetDefaultValuesByActionType clears them on save.
-                        __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_7(__builder4, 113, 114, () => _urlRewriteRule.ActionType, 115, (__builder5) => {
+                        __builder4.OpenComponent<EditorWithLabelFor<UrlRewriteActionTypesUi?>>(113);
+                        __builder4.AddComponentParameter(114, "For", (System.Linq.Expressions.Expression<Func<UrlRewriteActionTypesUi?>>)(() => _urlRewriteRule.ActionType));
+                        __builder4.AddComponentParameter(115, "ChildContent", (RenderFragment)((__builder5) => {
                             if (ModernLayout)
                             {
                                 __builder5.OpenComponent<EnumDropdownSelector<UrlRewriteActionTypesUi>>(116);
@@ -318,7 +343,8 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                                 }));
                                 __builder5.CloseComponent();
                             }
-                        });
+                        }));
+                        __builder4.CloseComponent();
                         __builder4.CloseElement();
                         // Rewrite and Redirect bind the same ActionUrl and AppendQueryString.
                         // Switching between them carries those values over.
@@ -327,23 +353,45 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                             __builder4.OpenElement(127, "div");
                             __builder4.AddAttribute(128, "class", "url-rewrite-modal-grid-full");
                             __builder4.AddAttribute(129, "b-pslpke9bq2");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_8(__builder4, 130, 131, () => _urlRewriteRule.ActionUrl, 132, (__builder5) => {
-                                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateTextInput_9(__builder5, 133, 134, _urlRewriteRule.ActionUrl, 135, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.ActionUrl = __value, _urlRewriteRule.ActionUrl)));
-                            });
+                            __builder4.OpenComponent<EditorWithLabelFor<string>>(130);
+                            __builder4.AddComponentParameter(131, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => _urlRewriteRule.ActionUrl));
+                            __builder4.AddComponentParameter(132, "ChildContent", (RenderFragment)((__builder5) => {
+                                __builder5.OpenComponent<TextInput<string>>(133);
+                                __builder5.AddComponentParameter(134, "Value", _urlRewriteRule.ActionUrl);
+                                __builder5.AddComponentParameter(135, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.ActionUrl = __value, _urlRewriteRule.ActionUrl)));
+                                __builder5.CloseComponent();
+                            }));
+                            __builder4.CloseComponent();
                             __builder4.CloseElement();
                             __builder4.AddMarkupContent(136, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateCheckBoxFor_10(__builder4, 137, 138, () => _urlRewriteRule.AppendQueryString, 139, _urlRewriteRule.AppendQueryString, 140, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.AppendQueryString = __value, _urlRewriteRule.AppendQueryString)));
+                            __builder4.OpenComponent<CheckBoxFor<bool>>(137);
+                            __builder4.AddComponentParameter(138, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.AppendQueryString));
+                            __builder4.AddComponentParameter(139, "Checked", _urlRewriteRule.AppendQueryString);
+                            __builder4.AddComponentParameter(140, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.AppendQueryString = __value, _urlRewriteRule.AppendQueryString)));
+                            __builder4.CloseComponent();
                             __builder4.AddMarkupContent(141, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateCheckBoxFor_11(__builder4, 142, 143, () => _urlRewriteRule.LogRewrittenUrl, 144, _urlRewriteRule.LogRewrittenUrl, 145, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.LogRewrittenUrl = __value, _urlRewriteRule.LogRewrittenUrl)));
+                            __builder4.OpenComponent<CheckBoxFor<bool>>(142);
+                            __builder4.AddComponentParameter(143, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.LogRewrittenUrl));
+                            __builder4.AddComponentParameter(144, "Checked", _urlRewriteRule.LogRewrittenUrl);
+                            __builder4.AddComponentParameter(145, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.LogRewrittenUrl = __value, _urlRewriteRule.LogRewrittenUrl)));
+                            __builder4.CloseComponent();
                             __builder4.AddMarkupContent(146, "\r\n                                ");
                             // Only Rewrite and None show this checkbox. Redirect, CustomResponse
                             // and AbortRequest have it forced on when the rule is saved.
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateCheckBoxFor_12(__builder4, 147, 148, () => _urlRewriteRule.StopProcessing, 149, _urlRewriteRule.StopProcessing, 150, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StopProcessing = __value, _urlRewriteRule.StopProcessing)));
+                            __builder4.OpenComponent<CheckBoxFor<bool>>(147);
+                            __builder4.AddComponentParameter(148, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.StopProcessing));
+                            __builder4.AddComponentParameter(149, "Checked", _urlRewriteRule.StopProcessing);
+                            __builder4.AddComponentParameter(150, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StopProcessing = __value, _urlRewriteRule.StopProcessing)));
+                            __builder4.CloseComponent();
                         }
                         // None shows only the stop-processing choice. Its URL is cleared on save.
                         if (_urlRewriteRule.ActionType == UrlRewriteActionTypesUi.None)
                         {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateCheckBoxFor_13(__builder4, 151, 152, () => _urlRewriteRule.StopProcessing, 153, _urlRewriteRule.StopProcessing, 154, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StopProcessing = __value, _urlRewriteRule.StopProcessing)));
+                            __builder4.OpenComponent<CheckBoxFor<bool>>(151);
+                            __builder4.AddComponentParameter(152, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.StopProcessing));
+                            __builder4.AddComponentParameter(153, "Checked", _urlRewriteRule.StopProcessing);
+                            __builder4.AddComponentParameter(154, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StopProcessing = __value, _urlRewriteRule.StopProcessing)));
+                            __builder4.CloseComponent();
                         }
                         // Redirect shows a URL, the query string option and a redirect type. Stop
                         // processing is set on save, not here.
@@ -352,14 +400,26 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                             __builder4.OpenElement(155, "div");
                             __builder4.AddAttribute(156, "class", "url-rewrite-modal-grid-full");
                             __builder4.AddAttribute(157, "b-pslpke9bq2");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_14(__builder4, 158, 159, () => _urlRewriteRule.ActionUrl, 160, (__builder5) => {
-                                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateTextInput_15(__builder5, 161, 162, _urlRewriteRule.ActionUrl, 163, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.ActionUrl = __value, _urlRewriteRule.ActionUrl)));
-                            });
+                            __builder4.OpenComponent<EditorWithLabelFor<string>>(158);
+                            __builder4.AddComponentParameter(159, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => _urlRewriteRule.ActionUrl));
+                            __builder4.AddComponentParameter(160, "ChildContent", (RenderFragment)((__builder5) => {
+                                __builder5.OpenComponent<TextInput<string>>(161);
+                                __builder5.AddComponentParameter(162, "Value", _urlRewriteRule.ActionUrl);
+                                __builder5.AddComponentParameter(163, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.ActionUrl = __value, _urlRewriteRule.ActionUrl)));
+                                __builder5.CloseComponent();
+                            }));
+                            __builder4.CloseComponent();
                             __builder4.CloseElement();
                             __builder4.AddMarkupContent(164, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateCheckBoxFor_16(__builder4, 165, 166, () => _urlRewriteRule.AppendQueryString, 167, _urlRewriteRule.AppendQueryString, 168, EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.AppendQueryString = __value, _urlRewriteRule.AppendQueryString)));
+                            __builder4.OpenComponent<CheckBoxFor<bool>>(165);
+                            __builder4.AddComponentParameter(166, "For", (System.Linq.Expressions.Expression<Func<bool>>)(() => _urlRewriteRule.AppendQueryString));
+                            __builder4.AddComponentParameter(167, "Checked", _urlRewriteRule.AppendQueryString);
+                            __builder4.AddComponentParameter(168, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.AppendQueryString = __value, _urlRewriteRule.AppendQueryString)));
+                            __builder4.CloseComponent();
                             __builder4.AddMarkupContent(169, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_17(__builder4, 170, 171, () => _urlRewriteRule.RedirectType, 172, (__builder5) => {
+                            __builder4.OpenComponent<EditorWithLabelFor<UrlRewriteRedirectTypesUi?>>(170);
+                            __builder4.AddComponentParameter(171, "For", (System.Linq.Expressions.Expression<Func<UrlRewriteRedirectTypesUi?>>)(() => _urlRewriteRule.RedirectType));
+                            __builder4.AddComponentParameter(172, "ChildContent", (RenderFragment)((__builder5) => {
                                 if (ModernLayout)
                                 {
                                     __builder5.OpenComponent<EnumDropdownSelector<UrlRewriteRedirectTypesUi>>(173);
@@ -381,29 +441,54 @@ public class AddEditUrlRewriteRuleModal : ComponentBase
                                     }));
                                     __builder5.CloseComponent();
                                 }
-                            });
+                            }));
+                            __builder4.CloseComponent();
                         }
                         // Status code, sub-status, reason and description are bound only for this
                         // action. AbortRequest has no extra fields.
                         if (_urlRewriteRule.ActionType == UrlRewriteActionTypesUi.CustomResponse)
                         {
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_18(__builder4, 184, 185, () => _urlRewriteRule.StatusCode, 186, (__builder5) => {
+                            __builder4.OpenComponent<EditorWithLabelFor<int>>(184);
+                            __builder4.AddComponentParameter(185, "For", (System.Linq.Expressions.Expression<Func<int>>)(() => _urlRewriteRule.StatusCode));
+                            __builder4.AddComponentParameter(186, "ChildContent", (RenderFragment)((__builder5) => {
                                 // The number input binds an int, so an empty field cannot be
                                 // represented here.
-                                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateNumberInput_19(__builder5, 187, 188, _urlRewriteRule.StatusCode, 189, EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StatusCode = __value, _urlRewriteRule.StatusCode)));
-                            });
+                                __builder5.OpenComponent<NumberInput<int>>(187);
+                                __builder5.AddComponentParameter(188, "Value", _urlRewriteRule.StatusCode);
+                                __builder5.AddComponentParameter(189, "ValueChanged", EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StatusCode = __value, _urlRewriteRule.StatusCode)));
+                                __builder5.CloseComponent();
+                            }));
+                            __builder4.CloseComponent();
                             __builder4.AddMarkupContent(190, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_20(__builder4, 191, 192, () => _urlRewriteRule.SubStatusCode, 193, (__builder5) => {
-                                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateNumberInput_21(__builder5, 194, 195, _urlRewriteRule.SubStatusCode, 196, EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.SubStatusCode = __value, _urlRewriteRule.SubStatusCode)));
-                            });
+                            __builder4.OpenComponent<EditorWithLabelFor<int>>(191);
+                            __builder4.AddComponentParameter(192, "For", (System.Linq.Expressions.Expression<Func<int>>)(() => _urlRewriteRule.SubStatusCode));
+                            __builder4.AddComponentParameter(193, "ChildContent", (RenderFragment)((__builder5) => {
+                                __builder5.OpenComponent<NumberInput<int>>(194);
+                                __builder5.AddComponentParameter(195, "Value", _urlRewriteRule.SubStatusCode);
+                                __builder5.AddComponentParameter(196, "ValueChanged", EventCallback.Factory.Create<int>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.SubStatusCode = __value, _urlRewriteRule.SubStatusCode)));
+                                __builder5.CloseComponent();
+                            }));
+                            __builder4.CloseComponent();
                             __builder4.AddMarkupContent(197, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_22(__builder4, 198, 199, () => _urlRewriteRule.StatusReason, 200, (__builder5) => {
-                                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateTextInput_23(__builder5, 201, 202, _urlRewriteRule.StatusReason, 203, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StatusReason = __value, _urlRewriteRule.StatusReason)));
-                            });
+                            __builder4.OpenComponent<EditorWithLabelFor<string>>(198);
+                            __builder4.AddComponentParameter(199, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => _urlRewriteRule.StatusReason));
+                            __builder4.AddComponentParameter(200, "ChildContent", (RenderFragment)((__builder5) => {
+                                __builder5.OpenComponent<TextInput<string>>(201);
+                                __builder5.AddComponentParameter(202, "Value", _urlRewriteRule.StatusReason);
+                                __builder5.AddComponentParameter(203, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StatusReason = __value, _urlRewriteRule.StatusReason)));
+                                __builder5.CloseComponent();
+                            }));
+                            __builder4.CloseComponent();
                             __builder4.AddMarkupContent(204, "\r\n                                ");
-                            __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateEditorWithLabelFor_24(__builder4, 205, 206, () => _urlRewriteRule.StatusDescription, 207, (__builder5) => {
-                                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Tabs.UrlRewrite.AddEditUrlRewriteRuleModal.TypeInference.CreateTextInput_25(__builder5, 208, 209, _urlRewriteRule.StatusDescription, 210, EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StatusDescription = __value, _urlRewriteRule.StatusDescription)));
-                            });
+                            __builder4.OpenComponent<EditorWithLabelFor<string>>(205);
+                            __builder4.AddComponentParameter(206, "For", (System.Linq.Expressions.Expression<Func<string>>)(() => _urlRewriteRule.StatusDescription));
+                            __builder4.AddComponentParameter(207, "ChildContent", (RenderFragment)((__builder5) => {
+                                __builder5.OpenComponent<TextInput<string>>(208);
+                                __builder5.AddComponentParameter(209, "Value", _urlRewriteRule.StatusDescription);
+                                __builder5.AddComponentParameter(210, "ValueChanged", EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, __value => _urlRewriteRule.StatusDescription = __value, _urlRewriteRule.StatusDescription)));
+                                __builder5.CloseComponent();
+                            }));
+                            __builder4.CloseComponent();
                         }
                         __builder4.CloseElement();
                     }));
