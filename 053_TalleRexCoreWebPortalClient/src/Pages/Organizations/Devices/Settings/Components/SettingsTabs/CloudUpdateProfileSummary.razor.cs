@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using static TalleRex.Core.WebPortal.Client.Helpers.AuthHelper;
-using static TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Components.SettingsTabs
 {
