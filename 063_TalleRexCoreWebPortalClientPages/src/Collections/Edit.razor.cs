@@ -7,7 +7,6 @@ using TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.EditTab
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Auth;
 using TalleRex.Core.WebPortal.Components.Alert;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
@@ -18,7 +17,6 @@ using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto;
 using TalleRex.Core.WebPortal.Dto.Auth;
-using TalleRex.Core.WebPortal.Dto.Organizations.Rds.Collections;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;

@@ -6,7 +6,6 @@ using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Rds;
-using TalleRex.Core.WebPortal.Dto.IO;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Authorization;

@@ -5,14 +5,12 @@ using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared;
-using TalleRex.Core.WebPortal.Components.Fabrics.Svg;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
-using TalleRex.Core.WebPortal.Models.Admin;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using System.Linq.Expressions;
 
