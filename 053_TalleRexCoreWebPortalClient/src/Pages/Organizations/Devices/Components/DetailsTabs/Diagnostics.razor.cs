@@ -76,7 +76,7 @@ public partial class Diagnostics : ComponentBase, IDisposable
 
         // Polling runs only while some bundle is still collecting. An empty list also ends here,
         // so an idle tab never reloads.
-        if (_bundles.All(b => b.Status != DiagnosticBundleStatusUi.Collecting))
+        if (_bundles.All(b => b.Status != DiagnosticBundleStatusUi.Pending))
         {
             return;
         }
@@ -87,7 +87,7 @@ public partial class Diagnostics : ComponentBase, IDisposable
         if (_diagnosisForBundleId != null)
         {
             var sel = _bundles.FirstOrDefault(b => b.Id == _diagnosisForBundleId.Value);
-            if (sel != null && sel.Status != DiagnosticBundleStatusUi.Collecting)
+            if (sel != null && sel.Status != DiagnosticBundleStatusUi.Pending)
             {
                 return;
             }
@@ -127,7 +127,7 @@ public partial class Diagnostics : ComponentBase, IDisposable
         // Reload calls LoadBundles, which replaces _bundles. The open diagnosis is then looked up
         // in the fresh list: its details row is opened again if the bundle still exists, or the
         // selection is cleared if it is gone.
-        await _table.Reload(resetCurrentPage: false);
+        await _table.Reload(gotoFirstPage: false);
         if (_diagnosisForBundleId != null)
         {
             var bundle = _bundles.FirstOrDefault(b => b.Id == _diagnosisForBundleId.Value);
@@ -205,7 +205,7 @@ public partial class Diagnostics : ComponentBase, IDisposable
 
     private string FormatProgress(DeviceDiagnosticBundleUi bundle)
     {
-        if (bundle.Status != DiagnosticBundleStatusUi.Collecting)
+        if (bundle.Status != DiagnosticBundleStatusUi.Pending)
         {
             return "—";
         }
@@ -259,7 +259,7 @@ public partial class Diagnostics : ComponentBase, IDisposable
 
     private string FormatCompleteness(DeviceDiagnosticBundleUi bundle)
     {
-        if (bundle.Status != DiagnosticBundleStatusUi.Completed)
+        if (bundle.Status != DiagnosticBundleStatusUi.Available)
         {
             return "—";
         }
