@@ -19,24 +19,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetT
     using Microsoft.JSInterop;
     using TalleRex.Core.WebPortal.Client;
     using TalleRex.Core.WebPortal.Client.Shared;
-    using TalleRex.Core.WebPortal.Client.Shared.Dialogs;
     using TalleRex.Core.WebPortal.Components;
-    using TalleRex.Core.WebPortal.Components.Dialogs;
-    using TalleRex.Core.WebPortal.Components.Draggable;
     using TalleRex.Core.WebPortal.Components.FormControls;
-    using TalleRex.Core.WebPortal.Components.FormControls.Checkboxes;
-    using TalleRex.Core.WebPortal.Components.FormControls.DateTimeSelector;
-    using TalleRex.Core.WebPortal.Components.FormControls.ListSelectorShared;
-    using TalleRex.Core.WebPortal.Components.FormControls.MultipleFilesUpload;
-    using TalleRex.Core.WebPortal.Components.FormControls.MultipleFilesUpload.FilesList;
-    using TalleRex.Core.WebPortal.Components.FormControls.MultipleFilesUpload.FilesList.ListItems;
-    using TalleRex.Core.WebPortal.Components.FormControls.MultipleFilesUpload.Models;
-    using TalleRex.Core.WebPortal.Components.FormControls.MultipleItemsEditor;
-    using TalleRex.Core.WebPortal.Components.FormControls.RichTextEditor;
-    using TalleRex.Core.WebPortal.Components.FormControls.TimeZonePicker;
     using TalleRex.Core.WebPortal.Components.SimpleTable;
     using TalleRex.Core.WebPortal.Dto.AssetManager;
-    using TalleRex.Core.WebPortal.Shared.ControllerParams.Documentation.AssetManager;
     using TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetTypes.Components;
     using TalleRex.Core.WebPortal.Shared.Helpers;
 

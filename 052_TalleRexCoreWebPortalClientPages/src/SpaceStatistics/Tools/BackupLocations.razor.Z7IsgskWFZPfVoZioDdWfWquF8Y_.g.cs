@@ -97,7 +97,7 @@ using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 #line default
 #line hidden
 #line 3 "C:\Code\TalleRex\Web\TalleRex.Core.WebPortal.Client\Pages\Account\SpaceStatistics\Tools\BackupLocations.razor"
-using TalleRex.Core.WebPortal.Components.FormControls.Textbox;
+using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 
 #line default
 #line hidden
@@ -281,7 +281,7 @@ namespace __Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.SpaceStatistics.
     {
         public static void CreateTextInput_0<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.String __arg0, int __seq1, global::Microsoft.AspNetCore.Components.EventCallback<global::System.String> __arg1)
         {
-        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Textbox.TextInput<TValue>>(seq);
+        __builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<TValue>>(seq);
         __builder.AddComponentParameter(__seq0, "Value", __arg0);
         __builder.AddComponentParameter(__seq1, "ValueChanged", __arg1);
         __builder.CloseComponent();
