@@ -43,7 +43,7 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #nullable disable
             ));
             __builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput<string>>(3);
+                __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
                 __builder2.AddAttribute(4, "Value", _emailAddressesToNotify);
                 __builder2.AddAttribute(5, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressesToNotify = __value, _emailAddressesToNotify)));
                 __builder2.CloseComponent();
@@ -64,9 +64,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(9, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(10);
                 __builder2.AddAttribute(11, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(12);
-                    __builder3.AddAttribute(13, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(14, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(12);
+                    __builder3.AddAttribute(13, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(14, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 16 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -75,8 +75,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(15, "SelectedValueString", _minimumLengthIsMore);
-                    __builder3.AddAttribute(16, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _minimumLengthIsMore = __value, _minimumLengthIsMore)));
+                    __builder3.AddAttribute(15, "SelectedValue", _minimumLengthIsMore);
+                    __builder3.AddAttribute(16, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _minimumLengthIsMore = __value, _minimumLengthIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -105,9 +105,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(24, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(25);
                 __builder2.AddAttribute(26, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(27);
-                    __builder3.AddAttribute(28, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(29, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(27);
+                    __builder3.AddAttribute(28, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(29, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 21 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -116,8 +116,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(30, "SelectedValueString", _maximumLengthIsMore);
-                    __builder3.AddAttribute(31, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _maximumLengthIsMore = __value, _maximumLengthIsMore)));
+                    __builder3.AddAttribute(30, "SelectedValue", _maximumLengthIsMore);
+                    __builder3.AddAttribute(31, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _maximumLengthIsMore = __value, _maximumLengthIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -146,9 +146,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(39, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(40);
                 __builder2.AddAttribute(41, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(42);
-                    __builder3.AddAttribute(43, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(44, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(42);
+                    __builder3.AddAttribute(43, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(44, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 27 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -157,8 +157,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(45, "SelectedValueString", _enforcePasswordHistoryIsMore);
-                    __builder3.AddAttribute(46, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _enforcePasswordHistoryIsMore = __value, _enforcePasswordHistoryIsMore)));
+                    __builder3.AddAttribute(45, "SelectedValue", _enforcePasswordHistoryIsMore);
+                    __builder3.AddAttribute(46, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _enforcePasswordHistoryIsMore = __value, _enforcePasswordHistoryIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -187,9 +187,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(54, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(55);
                 __builder2.AddAttribute(56, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(57);
-                    __builder3.AddAttribute(58, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(59, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(57);
+                    __builder3.AddAttribute(58, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(59, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 33 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -198,8 +198,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(60, "SelectedValueString", _notificationDaysIsMore);
-                    __builder3.AddAttribute(61, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _notificationDaysIsMore = __value, _notificationDaysIsMore)));
+                    __builder3.AddAttribute(60, "SelectedValue", _notificationDaysIsMore);
+                    __builder3.AddAttribute(61, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _notificationDaysIsMore = __value, _notificationDaysIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -228,9 +228,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(69, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(70);
                 __builder2.AddAttribute(71, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(72);
-                    __builder3.AddAttribute(73, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(74, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(72);
+                    __builder3.AddAttribute(73, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(74, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 39 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -239,8 +239,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(75, "SelectedValueString", _maxPasswordAgeIsMore);
-                    __builder3.AddAttribute(76, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _maxPasswordAgeIsMore = __value, _maxPasswordAgeIsMore)));
+                    __builder3.AddAttribute(75, "SelectedValue", _maxPasswordAgeIsMore);
+                    __builder3.AddAttribute(76, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _maxPasswordAgeIsMore = __value, _maxPasswordAgeIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -269,9 +269,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(84, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(85);
                 __builder2.AddAttribute(86, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(87);
-                    __builder3.AddAttribute(88, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(89, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(87);
+                    __builder3.AddAttribute(88, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(89, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 45 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -280,8 +280,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(90, "SelectedValueString", _minPasswordAgeIsMore);
-                    __builder3.AddAttribute(91, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _minPasswordAgeIsMore = __value, _minPasswordAgeIsMore)));
+                    __builder3.AddAttribute(90, "SelectedValue", _minPasswordAgeIsMore);
+                    __builder3.AddAttribute(91, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _minPasswordAgeIsMore = __value, _minPasswordAgeIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -364,9 +364,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(113, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(114);
                 __builder2.AddAttribute(115, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(116);
-                    __builder3.AddAttribute(117, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(118, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(116);
+                    __builder3.AddAttribute(117, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(118, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 58 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -375,8 +375,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(119, "SelectedValueString", _accountLockoutDurationIsMore);
-                    __builder3.AddAttribute(120, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _accountLockoutDurationIsMore = __value, _accountLockoutDurationIsMore)));
+                    __builder3.AddAttribute(119, "SelectedValue", _accountLockoutDurationIsMore);
+                    __builder3.AddAttribute(120, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _accountLockoutDurationIsMore = __value, _accountLockoutDurationIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -405,9 +405,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(128, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(129);
                 __builder2.AddAttribute(130, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(131);
-                    __builder3.AddAttribute(132, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(133, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(131);
+                    __builder3.AddAttribute(132, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(133, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 64 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -416,8 +416,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(134, "SelectedValueString", _accountLockoutThresholdIsMore);
-                    __builder3.AddAttribute(135, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _accountLockoutThresholdIsMore = __value, _accountLockoutThresholdIsMore)));
+                    __builder3.AddAttribute(134, "SelectedValue", _accountLockoutThresholdIsMore);
+                    __builder3.AddAttribute(135, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _accountLockoutThresholdIsMore = __value, _accountLockoutThresholdIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -446,9 +446,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(143, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(144);
                 __builder2.AddAttribute(145, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(146);
-                    __builder3.AddAttribute(147, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(148, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(146);
+                    __builder3.AddAttribute(147, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(148, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 70 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -457,8 +457,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(149, "SelectedValueString", _resetAccountLockoutCounterAfterIsMore);
-                    __builder3.AddAttribute(150, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _resetAccountLockoutCounterAfterIsMore = __value, _resetAccountLockoutCounterAfterIsMore)));
+                    __builder3.AddAttribute(149, "SelectedValue", _resetAccountLockoutCounterAfterIsMore);
+                    __builder3.AddAttribute(150, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _resetAccountLockoutCounterAfterIsMore = __value, _resetAccountLockoutCounterAfterIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -514,9 +514,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(165, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(166);
                 __builder2.AddAttribute(167, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(168);
-                    __builder3.AddAttribute(169, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(170, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(168);
+                    __builder3.AddAttribute(169, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(170, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 79 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -525,8 +525,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(171, "SelectedValueString", _uppercaseLettersIsMore);
-                    __builder3.AddAttribute(172, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _uppercaseLettersIsMore = __value, _uppercaseLettersIsMore)));
+                    __builder3.AddAttribute(171, "SelectedValue", _uppercaseLettersIsMore);
+                    __builder3.AddAttribute(172, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _uppercaseLettersIsMore = __value, _uppercaseLettersIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -555,9 +555,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(180, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(181);
                 __builder2.AddAttribute(182, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(183);
-                    __builder3.AddAttribute(184, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(185, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(183);
+                    __builder3.AddAttribute(184, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(185, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 85 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -566,8 +566,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(186, "SelectedValueString", _numbersIsMore);
-                    __builder3.AddAttribute(187, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _numbersIsMore = __value, _numbersIsMore)));
+                    __builder3.AddAttribute(186, "SelectedValue", _numbersIsMore);
+                    __builder3.AddAttribute(187, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _numbersIsMore = __value, _numbersIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
@@ -596,9 +596,9 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
             __builder.AddAttribute(195, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TrailingContentWrapper>(196);
                 __builder2.AddAttribute(197, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.DropdownSelector<string>>(198);
-                    __builder3.AddAttribute(199, "CustomCssClasses", "input-group-prepend styled-as-input");
-                    __builder3.AddAttribute(200, "DropdownItems", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
+                    __builder3.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(198);
+                    __builder3.AddAttribute(199, "Class", "input-group-prepend styled-as-input");
+                    __builder3.AddAttribute(200, "Items", TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItemExtensions.ToDropdownSelectorItems<string>(
 #nullable restore
 #line 91 "D:\VSCode\TalleRexAutotasks\TalleRex.Core.WebPortal\Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\MaxPasswordAge.razor"
                           GetComparisonSigns()
@@ -607,8 +607,8 @@ TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize<MaxPasswordAg
 #line hidden
 #nullable disable
                     ));
-                    __builder3.AddAttribute(201, "SelectedValueString", _nonAlphanumericSymbolsIsMore);
-                    __builder3.AddAttribute(202, "SelectedValueStringChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _nonAlphanumericSymbolsIsMore = __value, _nonAlphanumericSymbolsIsMore)));
+                    __builder3.AddAttribute(201, "SelectedValue", _nonAlphanumericSymbolsIsMore);
+                    __builder3.AddAttribute(202, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _nonAlphanumericSymbolsIsMore = __value, _nonAlphanumericSymbolsIsMore)));
                     __builder3.CloseComponent();
                 }
                 ));
