@@ -47,7 +47,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.SqlServer
             __builder.AddComponentParameter(6, "ResourceGroup", 
 #nullable restore
 #line 22 "E:\TalleRex\TalleRex.Core.WebPortal\TalleRex.Core.WebPortal.Client\Pages\Databases\SqlServer\AddEdit.razor"
-                                 GroupsUi.SpaceMsSqlServer
+                                 GroupsUi.MsSqlServer
 
 #line default
 #line hidden

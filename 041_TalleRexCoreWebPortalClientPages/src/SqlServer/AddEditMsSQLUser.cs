@@ -46,7 +46,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.SqlServer
             __builder.AddComponentParameter(3, "ResourceGroup", 
 #nullable restore
 #line 18 "E:\TalleRex\TalleRex.Core.WebPortal\TalleRex.Core.WebPortal.Client\Pages\Databases\SqlServer\AddEditMsSQLUser.razor"
-                                 GroupsUi.SpaceMsSqlServer
+                                 GroupsUi.MsSqlServer
 
 #line default
 #line hidden

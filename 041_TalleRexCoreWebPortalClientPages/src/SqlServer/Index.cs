@@ -84,7 +84,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.SqlServer
                 __builder2.AddComponentParameter(8, "GroupName", 
 #nullable restore
 #line 27 "E:\TalleRex\TalleRex.Core.WebPortal\TalleRex.Core.WebPortal.Client\Pages\Databases\SqlServer\Index.razor"
-                                  GroupsUi.SpaceMsSqlServer
+                                  GroupsUi.MsSqlServer
 
 #line default
 #line hidden

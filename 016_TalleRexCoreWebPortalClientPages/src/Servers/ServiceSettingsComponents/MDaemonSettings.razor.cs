@@ -28,7 +28,8 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
                 __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(4);
                 __builder2.AddComponentParameter(5, "Model", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Object>(this.Model));
                 __builder2.AddAttribute(6, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder3) => {
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.MDaemonSettings.TypeInference.CreateEditorWithLabelFor_0<int>(__builder3, 7, 8, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<int>>(7);
+                __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 8 "MDaemonSettings.razor"
            () => Model.ServerIpAddress
@@ -36,7 +37,8 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 9, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+);
+                __builder3.AddComponentParameter(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                     // The IP picker is scoped to ServerId, so it lists addresses of this server
                     // only, and it binds two-way to ServerIpAddress as an integer id, not as an
                     // address string.
@@ -50,10 +52,12 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
                     __builder4.AddComponentParameter(15, "IPAdressIdChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Int32>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.Int32>(this, __value => Model.ServerIpAddress = __value, Model.ServerIpAddress))));
                     __builder4.CloseComponent();
                 }));
+                __builder3.CloseComponent();
                 __builder3.AddMarkupContent(16, "\r\n            ");
                 // The relay checkbox binds two-way to RelayAliasedMail; the two class strings
                 // style its label and its wrapper.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.MDaemonSettings.TypeInference.CreateCheckBoxFor_1<System.Boolean>(__builder3, 17, 18, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<System.Boolean>>(17);
+                __builder3.AddComponentParameter(18, "LabelClass", 
 #nullable restore
 #line 9 "MDaemonSettings.razor"
                               "form-label"
@@ -61,7 +65,8 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 19, 
+);
+                __builder3.AddComponentParameter(19, "Class", 
 #nullable restore
 #line 10 "MDaemonSettings.razor"
                        "mb-0 mr-2"
@@ -69,7 +74,9 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 20, () => Model.RelayAliasedMail, 21, 
+);
+                __builder3.AddComponentParameter(20, "For", () => Model.RelayAliasedMail);
+                __builder3.AddComponentParameter(21, "Checked", 
 #nullable restore
 #line 11 "MDaemonSettings.razor"
                                               Model.RelayAliasedMail
@@ -77,7 +84,9 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 22, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.Boolean>(this, __value => Model.RelayAliasedMail = __value, Model.RelayAliasedMail)));
+);
+                __builder3.AddComponentParameter(22, "CheckedChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.Boolean>(this, __value => Model.RelayAliasedMail = __value, Model.RelayAliasedMail)));
+                __builder3.CloseComponent();
                 }));
                 // The captured EditForm reference is stored in Form, which the base class can use
                 // to validate before settings are collected.

@@ -29,7 +29,8 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
                 __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(4);
                 __builder2.AddComponentParameter(5, "Model", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Object>(this.Model));
                 __builder2.AddAttribute(6, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder3) => {
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.MerakSettings.TypeInference.CreateEditorWithLabelFor_0<int>(__builder3, 7, 8, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<int>>(7);
+                __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 9 "MerakSettings.razor"
            () => Model.ServerIpAddress
@@ -37,7 +38,8 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 9, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+);
+                __builder3.AddComponentParameter(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                     __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Client.Shared.Server.SelectIPAddress>(10);
                     __builder4.AddComponentParameter(11, "ServerId", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(this.ServerId));
                     __builder4.AddComponentParameter(12, "Style", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::TalleRex.Core.WebPortal.Components.FormControls.Button.ButtonStyle>(global::TalleRex.Core.WebPortal.Components.FormControls.Button.ButtonStyle.Primary));
@@ -46,8 +48,10 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
                     __builder4.AddComponentParameter(15, "IPAdressIdChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.Int32>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.Int32>(this, __value => Model.ServerIpAddress = __value, Model.ServerIpAddress))));
                     __builder4.CloseComponent();
                 }));
+                __builder3.CloseComponent();
                 __builder3.AddMarkupContent(16, "\r\n            ");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.MerakSettings.TypeInference.CreateEditorWithLabelFor_1<int>(__builder3, 17, 18, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<int>>(17);
+                __builder3.AddComponentParameter(18, "For", 
 #nullable restore
 #line 12 "MerakSettings.razor"
                  () => Model.ServerAccountType
@@ -55,7 +59,8 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 19, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+);
+                __builder3.AddComponentParameter(19, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                     // The dropdown binds to _accountType, not to Model, so a choice reaches the
                     // model only when GetSettingsDictionary copies it back.
                     __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownEnum<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models.AccountType>>(20);
@@ -66,6 +71,7 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
                     __builder4.AddComponentParameter(23, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models.AccountType?>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models.AccountType?>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<global::TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models.AccountType?>(this, __value => _accountType = __value, _accountType))));
                     __builder4.CloseComponent();
                 }));
+                __builder3.CloseComponent();
                 }));
                 // The EditForm reference is kept in Form so the base class can reach the form.
                 __builder2.AddComponentReferenceCapture(24, (__value) => {

@@ -31,7 +31,8 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
                     __builder3.AddMarkupContent(8, "\r\n            ");
                     // Each path is a plain text box bound two-way to its model property; any
                     // format checks come from validation on the model, not from this form.
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.UnixSettings.TypeInference.CreateEditorWithLabelFor_0<string>(__builder3, 9, 10, 
+                    __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(9);
+                    __builder3.AddComponentParameter(10, "For", 
 #nullable restore
 #line 6 "UnixSettings.razor"
                () => Model.UsersHome
@@ -39,8 +40,10 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 11, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.UnixSettings.TypeInference.CreateTextInput_1<string>(__builder4, 12, 13, 
+);
+                    __builder3.AddComponentParameter(11, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+                    __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(12);
+                    __builder4.AddComponentParameter(13, "Value", 
 #nullable restore
 #line 7 "UnixSettings.razor"
                 Model.UsersHome
@@ -48,12 +51,16 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 14, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.UsersHome = __value, Model.UsersHome)));
+);
+                    __builder4.AddComponentParameter(14, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.UsersHome = __value, Model.UsersHome)));
+                    __builder4.CloseComponent();
                 }));
+                    __builder3.CloseComponent();
                 __builder3.AddMarkupContent(15, "\r\n            ");
                 // The log directory follows the same pattern as the home field and writes straight
                 // into Model.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.UnixSettings.TypeInference.CreateEditorWithLabelFor_2<string>(__builder3, 16, 17, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(16);
+                __builder3.AddComponentParameter(17, "For", 
 #nullable restore
 #line 11 "UnixSettings.razor"
                 () => Model.LogDirectory
@@ -61,8 +68,10 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 18, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.UnixSettings.TypeInference.CreateTextInput_3<string>(__builder4, 19, 20, 
+);
+                __builder3.AddComponentParameter(18, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+                    __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(19);
+                    __builder4.AddComponentParameter(20, "Value", 
 #nullable restore
 #line 12 "UnixSettings.razor"
                 Model.LogDirectory
@@ -70,8 +79,11 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 21, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.LogDirectory = __value, Model.LogDirectory)));
+);
+                    __builder4.AddComponentParameter(21, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.LogDirectory = __value, Model.LogDirectory)));
+                    __builder4.CloseComponent();
                 }));
+                __builder3.CloseComponent();
                 }));
                 // The reference is kept in Form so the base class can validate the form.
                 __builder2.AddComponentReferenceCapture(22, (__value) => {

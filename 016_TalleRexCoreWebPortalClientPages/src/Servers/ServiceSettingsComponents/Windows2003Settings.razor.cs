@@ -25,7 +25,8 @@ public class Windows2003Settings : BaseServiceSettingsComponent<Windows2003Setti
                 __builder2.AddAttribute(6, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder3) => {
                 // The home path text box binds two-way to UsersHome; there is no validation
                 // summary here, unlike the Unix form.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Windows2003Settings.TypeInference.CreateEditorWithLabelFor_0<string>(__builder3, 7, 8, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(7);
+                __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 8 "Windows2003Settings.razor"
            () => Model.UsersHome
@@ -33,8 +34,10 @@ public class Windows2003Settings : BaseServiceSettingsComponent<Windows2003Setti
 #line default
 #line hidden
 #nullable disable
-, 9, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Windows2003Settings.TypeInference.CreateTextInput_1<string>(__builder4, 10, 11, 
+);
+                __builder3.AddComponentParameter(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+                    __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
+                    __builder4.AddComponentParameter(11, "Value", 
 #nullable restore
 #line 9 "Windows2003Settings.razor"
                 Model.UsersHome
@@ -42,8 +45,11 @@ public class Windows2003Settings : BaseServiceSettingsComponent<Windows2003Setti
 #line default
 #line hidden
 #nullable disable
-, 12, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.UsersHome = __value, Model.UsersHome)));
+);
+                    __builder4.AddComponentParameter(12, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.UsersHome = __value, Model.UsersHome)));
+                    __builder4.CloseComponent();
                 }));
+                __builder3.CloseComponent();
                 }));
                 // The EditForm reference is kept in Form so the base class can use this form.
                 __builder2.AddComponentReferenceCapture(13, (__value) => {

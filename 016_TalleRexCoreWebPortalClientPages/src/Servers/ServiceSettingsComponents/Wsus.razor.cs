@@ -36,7 +36,8 @@ public class Wsus : BaseServiceSettingsComponent<WsusSettingsUi>
                 __builder2.AddComponentParameter(5, "Model", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Object>(this.Model));
                 __builder2.AddAttribute(6, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment<global::Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder3) => {
                 // Root computer group name, a free text box bound to AutopilotRootComputerGroup.
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Wsus.TypeInference.CreateEditorWithLabelFor_0<string>(__builder3, 7, 8, 
+                __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(7);
+                __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 7 "Wsus.razor"
                () => Model.AutopilotRootComputerGroup
@@ -44,8 +45,10 @@ public class Wsus : BaseServiceSettingsComponent<WsusSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 9, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                    __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Wsus.TypeInference.CreateTextInput_1<string>(__builder4, 10, 11, 
+);
+                __builder3.AddComponentParameter(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
+                    __builder4.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
+                    __builder4.AddComponentParameter(11, "Value", 
 #nullable restore
 #line 8 "Wsus.razor"
                     Model.AutopilotRootComputerGroup
@@ -53,8 +56,11 @@ public class Wsus : BaseServiceSettingsComponent<WsusSettingsUi>
 #line default
 #line hidden
 #nullable disable
-, 12, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.AutopilotRootComputerGroup = __value, Model.AutopilotRootComputerGroup)));
+);
+                    __builder4.AddComponentParameter(12, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<System.String>(this, __value => Model.AutopilotRootComputerGroup = __value, Model.AutopilotRootComputerGroup)));
+                    __builder4.CloseComponent();
                 }));
+                __builder3.CloseComponent();
                 }));
                 __builder2.AddComponentReferenceCapture(13, (__value) => {
 #nullable restore
@@ -70,7 +76,8 @@ Form = (global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFor
                 // validation does not cover it.
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(14, "\r\n        ");
-                __Blazor.TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Wsus.TypeInference.CreateEditorWithLabelFor_2<string>(__builder2, 15, 16, 
+                __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabelFor<string>>(15);
+                __builder2.AddComponentParameter(16, "For", 
 #nullable restore
 #line 13 "Wsus.razor"
                   () => Model.CertificateSerialNumber
@@ -78,7 +85,8 @@ Form = (global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFor
 #line default
 #line hidden
 #nullable disable
-, 17, (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
+);
+                __builder2.AddComponentParameter(17, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     // An empty serial number means no certificate: the file picker is shown.
                     // Otherwise the serial and a delete link are shown, so only one certificate is
                     // held.
@@ -144,6 +152,7 @@ Form = (global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFor
                         __builder3.CloseComponent();
                     }
                 }));
+                __builder2.CloseComponent();
             }
         }));
         __builder.CloseComponent();
