@@ -43,7 +43,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.SqlServerLinux
             __builder.AddComponentParameter(3, "ResourceGroup", 
 #nullable restore
 #line 18 "E:\TalleRex\TalleRex.Core.WebPortal\TalleRex.Core.WebPortal.Client\Pages\Databases\SqlServerLinux\AddEditMsSQLUser.razor"
-                                 GroupsUi.SpaceMsSqlServerLinux
+                                 GroupsUi.MsSqlServerLinux
 
 #line default
 #line hidden

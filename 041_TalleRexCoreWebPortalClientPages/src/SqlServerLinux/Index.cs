@@ -83,7 +83,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.SqlServerLinux
                 __builder2.AddComponentParameter(8, "GroupName", 
 #nullable restore
 #line 27 "E:\TalleRex\TalleRex.Core.WebPortal\TalleRex.Core.WebPortal.Client\Pages\Databases\SqlServerLinux\Index.razor"
-                                  GroupsUi.SpaceMsSqlServerLinux
+                                  GroupsUi.MsSqlServerLinux
 
 #line default
 #line hidden
