@@ -36,7 +36,8 @@ public class RdsLocalAdminsReport : ScheduleTaskBase
         // Typed text is stored as entered, with no format check on the address.
         __builder.AddAttribute(2, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.RdsLocalAdminsReport.TypeInference.CreateTextInput_0(__builder2, 3, 4, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
+            __builder2.AddComponentParameter(4, "Value", 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\RdsLocalAdminsReport.razor"
             _email
@@ -44,7 +45,8 @@ public class RdsLocalAdminsReport : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 5, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, 
+            );
+            __builder2.AddComponentParameter(5, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\RdsLocalAdminsReport.razor"
             _email
@@ -53,6 +55,7 @@ public class RdsLocalAdminsReport : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();
@@ -63,7 +66,8 @@ public class RdsLocalAdminsReport : ScheduleTaskBase
                                                                                                                                                                                                                             """)));
         __builder.AddAttribute(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.RdsLocalAdminsReport.TypeInference.CreateTextInput_1(__builder2, 10, 11, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
+            __builder2.AddComponentParameter(11, "Value", 
 #nullable restore
 #line (17,14)-(20,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\RdsLocalAdminsReport.razor"
             _subject
@@ -71,7 +75,8 @@ public class RdsLocalAdminsReport : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 12, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _subject = __value, 
+            );
+            __builder2.AddComponentParameter(12, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _subject = __value, 
 #nullable restore
 #line (17,14)-(20,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\RdsLocalAdminsReport.razor"
             _subject
@@ -80,6 +85,7 @@ public class RdsLocalAdminsReport : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();

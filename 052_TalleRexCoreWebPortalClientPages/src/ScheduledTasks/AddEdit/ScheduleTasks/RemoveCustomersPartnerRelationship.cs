@@ -38,7 +38,8 @@ public class RemoveCustomersPartnerRelationship : ScheduleTaskBase
                                                                                                                                                                                                                                                               """)));
         __builder.AddAttribute(2, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.RemoveCustomersPartnerRelationship.TypeInference.CreateTextInput_0(__builder2, 3, 4, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
+            __builder2.AddComponentParameter(4, "Value", 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\RemoveCustomersPartnerRelationship.razor"
             _notifyEmail
@@ -46,7 +47,8 @@ public class RemoveCustomersPartnerRelationship : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 5, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _notifyEmail = __value, 
+            );
+            __builder2.AddComponentParameter(5, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _notifyEmail = __value, 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\RemoveCustomersPartnerRelationship.razor"
             _notifyEmail
@@ -55,6 +57,7 @@ public class RemoveCustomersPartnerRelationship : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();

@@ -46,7 +46,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
         // admin enters, including an empty string or an invalid pattern, is returned as typed.
         __builder.AddAttribute(2, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.SolvitiaProgramReport.TypeInference.CreateTextInput_0(__builder2, 3, 4, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
+            __builder2.AddComponentParameter(4, "Value", 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _emailAddressToNotify
@@ -54,7 +55,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 5, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, 
+            );
+            __builder2.AddComponentParameter(5, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _emailAddressToNotify
@@ -63,6 +65,7 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();
@@ -75,7 +78,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
                                                                                                                                                                                                                           """)));
         __builder.AddAttribute(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.SolvitiaProgramReport.TypeInference.CreateTextInput_1(__builder2, 10, 11, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
+            __builder2.AddComponentParameter(11, "Value", 
 #nullable restore
 #line (17,14)-(20,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _officeAppRegex
@@ -83,7 +87,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 12, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _officeAppRegex = __value, 
+            );
+            __builder2.AddComponentParameter(12, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _officeAppRegex = __value, 
 #nullable restore
 #line (17,14)-(20,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _officeAppRegex
@@ -92,6 +97,7 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();
@@ -102,7 +108,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
                                                                                                                                                                                                                           """)));
         __builder.AddAttribute(16, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.SolvitiaProgramReport.TypeInference.CreateTextInput_2(__builder2, 17, 18, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(17);
+            __builder2.AddComponentParameter(18, "Value", 
 #nullable restore
 #line (24,14)-(27,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _projectAppRegex
@@ -110,7 +117,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 19, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _projectAppRegex = __value, 
+            );
+            __builder2.AddComponentParameter(19, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _projectAppRegex = __value, 
 #nullable restore
 #line (24,14)-(27,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _projectAppRegex
@@ -119,6 +127,7 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();
@@ -129,7 +138,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
                                                                                                                                                                                                                           """)));
         __builder.AddAttribute(23, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.SolvitiaProgramReport.TypeInference.CreateTextInput_3(__builder2, 24, 25, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(24);
+            __builder2.AddComponentParameter(25, "Value", 
 #nullable restore
 #line (31,14)-(34,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _visioAppRegex
@@ -137,7 +147,8 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 26, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _visioAppRegex = __value, 
+            );
+            __builder2.AddComponentParameter(26, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _visioAppRegex = __value, 
 #nullable restore
 #line (31,14)-(34,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaProgramReport.razor"
             _visioAppRegex
@@ -146,6 +157,7 @@ public class SolvitiaProgramReport : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();

@@ -37,7 +37,8 @@ public class SolvitiaReportNotCompliantAccounts : ScheduleTaskBase
         // returned unchanged.
         __builder.AddAttribute(2, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.SolvitiaReportNotCompliantAccounts.TypeInference.CreateTextInput_0(__builder2, 3, 4, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(3);
+            __builder2.AddComponentParameter(4, "Value", 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaReportNotCompliantAccounts.razor"
             _emailAddressToNotify
@@ -45,7 +46,8 @@ public class SolvitiaReportNotCompliantAccounts : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 5, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, 
+            );
+            __builder2.AddComponentParameter(5, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _emailAddressToNotify = __value, 
 #nullable restore
 #line (10,14)-(13,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaReportNotCompliantAccounts.razor"
             _emailAddressToNotify
@@ -54,6 +56,7 @@ public class SolvitiaReportNotCompliantAccounts : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();
@@ -64,7 +67,8 @@ public class SolvitiaReportNotCompliantAccounts : ScheduleTaskBase
                                                                                                                                                                                                                                         """)));
         __builder.AddAttribute(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
         {
-            global::__Blazor.TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks.AddEdit.ScheduleTasks.SolvitiaReportNotCompliantAccounts.TypeInference.CreateTextInput_1(__builder2, 10, 11, 
+            __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
+            __builder2.AddComponentParameter(11, "Value", 
 #nullable restore
 #line (17,14)-(20,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaReportNotCompliantAccounts.razor"
             _officeAppRegex
@@ -72,7 +76,8 @@ public class SolvitiaReportNotCompliantAccounts : ScheduleTaskBase
 #line default
 #line hidden
 #nullable disable
-            , 12, global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _officeAppRegex = __value, 
+            );
+            __builder2.AddComponentParameter(12, "ValueChanged", global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _officeAppRegex = __value, 
 #nullable restore
 #line (17,14)-(20,2) 18 "D:\Projects\WebPortal\Workspace\TalleRex.Core.WebPortal.Client\Pages\Account\ScheduledTasks\AddEdit\ScheduleTasks\SolvitiaReportNotCompliantAccounts.razor"
             _officeAppRegex
@@ -81,6 +86,7 @@ public class SolvitiaReportNotCompliantAccounts : ScheduleTaskBase
 #line hidden
 #nullable disable
             )));
+            __builder2.CloseComponent();
         }
         ));
         __builder.CloseComponent();
