@@ -1,11 +1,8 @@
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Dto.Settings.HyperV;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
 using AntDesign;
 using Microsoft.AspNetCore.Components;
-using TalleRex.Core.WebPortal.Components.Messenger;
 using TalleRex.Core.WebPortal.Dto;
-using TalleRex.Core.WebPortal.Dto.Network;
 using TalleRex.Core.WebPortal.Dto.Server;
 using Microsoft.AspNetCore.Authorization;
 using TalleRex.Core.WebPortal.Client.Shared;
