@@ -177,44 +177,44 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
         {
             ConditionalAttributesList =new DropdownItem<EODynamicDistributionGroupConditionalAttributes>[]
             {
-                new(EODynamicDistributionGroupConditionalAttributes.Select,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Select.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.None,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.None.ToString()]),
                 new(EODynamicDistributionGroupConditionalAttributes.Company,
                     LocEodd[EODynamicDistributionGroupConditionalAttributes.Company.ToString()]),
                 new(EODynamicDistributionGroupConditionalAttributes.Department,
                     LocEodd[EODynamicDistributionGroupConditionalAttributes.Department.ToString()]),
                 new(EODynamicDistributionGroupConditionalAttributes.StateOrProvince,
                     LocEodd[EODynamicDistributionGroupConditionalAttributes.StateOrProvince.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute1,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute1.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute2,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute2.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute3,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute3.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute4,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute4.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute5,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute5.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute6,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute6.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute7,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute7.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute8,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute8.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute9,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute9.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute10,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute10.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute11,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute11.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute12,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute12.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute13,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute13.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute14,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute14.ToString()]),
-                new(EODynamicDistributionGroupConditionalAttributes.CustomAttribute15,
-                    LocEodd[EODynamicDistributionGroupConditionalAttributes.CustomAttribute15.ToString()])
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute1,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute1.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute2,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute2.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute3,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute3.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute4,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute4.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute5,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute5.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute6,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute6.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute7,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute7.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute8,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute8.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute9,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute9.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute10,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute10.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute11,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute11.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute12,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute12.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute13,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute13.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute14,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute14.ToString()]),
+                new(EODynamicDistributionGroupConditionalAttributes.Attribute15,
+                    LocEodd[EODynamicDistributionGroupConditionalAttributes.Attribute15.ToString()])
             };
         }
 
@@ -258,7 +258,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
         /// </summary>
         private async Task Create()
         {
-            if (_eoDynamicDistributionGroupIncludedRecipients == EoDynamicDistributionGroupIncludedRecipients.Custom &&
+            if (_eoDynamicDistributionGroupIncludedRecipients == EoDynamicDistributionGroupIncludedRecipients.Following &&
                 GetCheckedCustomRecipientTypes().Count == 0)
             {
                 _isMessageBoxVisble = true;
@@ -358,7 +358,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
         {
             if (_eoDynamicDistributionGroupIncludedRecipients == EoDynamicDistributionGroupIncludedRecipients.All)
             {
-                return ExchangeOnlineDynamicDistributionGroupRecipientsType.All.ToString();
+                return ExchangeOnlineDynamicDistributionGroupRecipientsType.AllRecipients.ToString();
             }
 
             var checkedTypes = GetCheckedCustomRecipientTypes();
@@ -438,7 +438,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
 
             _eoDynamicDistributionGroupIncludedRecipients = value;
 
-            if (value == EoDynamicDistributionGroupIncludedRecipients.Custom)
+            if (value == EoDynamicDistributionGroupIncludedRecipients.Following)
             {
                 // Switching to Custom keeps the current ticks, which are all false after a
                 // non-custom choice.
@@ -474,7 +474,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
         /// The dropdown's bound value. It is reset to Select after every pick, so the same control
         /// can add the next rule.
         /// </summary>
-        private EODynamicDistributionGroupConditionalAttributes _attributes = EODynamicDistributionGroupConditionalAttributes.Select;
+        private EODynamicDistributionGroupConditionalAttributes _attributes = EODynamicDistributionGroupConditionalAttributes.None;
         /// <summary>
         /// Undoes an added rule. The attribute goes back to the end of the dropdown list, its model
         /// value becomes an empty string rather than null, and its editor is hidden.
@@ -489,63 +489,63 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
                     _model.ConditionalCompany = string.Empty;
                     _isCompnayConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute1:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute1:
                     _model.ConditionalCustomAttribute1 = string.Empty;
                     _isAttribute1ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute2:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute2:
                     _model.ConditionalCustomAttribute2 = string.Empty;
                     _isAttribute2ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute3:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute3:
                     _model.ConditionalCustomAttribute3 = string.Empty;
                     _isAttribute3ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute4:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute4:
                     _model.ConditionalCustomAttribute4 = string.Empty;
                     _isAttribute4ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute5:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute5:
                     _model.ConditionalCustomAttribute5 = string.Empty;
                     _isAttribute5ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute6:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute6:
                     _model.ConditionalCustomAttribute6 = string.Empty;
                     _isAttribute6ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute7:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute7:
                     _model.ConditionalCustomAttribute7 = string.Empty;
                     _isAttribute7ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute8:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute8:
                     _model.ConditionalCustomAttribute8 = string.Empty;
                     _isAttribute8ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute9:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute9:
                     _model.ConditionalCustomAttribute9 = string.Empty;
                     _isAttribute9ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute10:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute10:
                     _model.ConditionalCustomAttribute10 = string.Empty;
                     _isAttribute10ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute11:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute11:
                     _model.ConditionalCustomAttribute11 = string.Empty;
                     _isAttribute11ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute12:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute12:
                     _model.ConditionalCustomAttribute12 = string.Empty;
                     _isAttribute12ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute13:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute13:
                     _model.ConditionalCustomAttribute13 = string.Empty;
                     _isAttribute13ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute14:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute14:
                     _model.ConditionalCustomAttribute14 = string.Empty;
                     _isAttribute14ConditionalVisible = false;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute15:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute15:
                     _model.ConditionalCustomAttribute15 = string.Empty;
                     _isAttribute15ConditionalVisible = false;
                     break;
@@ -590,7 +590,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
             ConditionalAttributesList = ConditionalAttributesList
                 .Where(x => x.Key != selectedValue).ToArray();
 
-            _attributes = EODynamicDistributionGroupConditionalAttributes.Select;
+            _attributes = EODynamicDistributionGroupConditionalAttributes.None;
             StateHasChanged();
 
             // Each case shows only the editor for that attribute. The value typed into it is
@@ -600,49 +600,49 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
                 case EODynamicDistributionGroupConditionalAttributes.Company:
                     _isCompnayConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute1:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute1:
                     _isAttribute1ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute2:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute2:
                     _isAttribute2ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute3:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute3:
                     _isAttribute3ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute4:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute4:
                     _isAttribute4ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute5:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute5:
                     _isAttribute5ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute6:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute6:
                     _isAttribute6ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute7:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute7:
                     _isAttribute7ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute8:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute8:
                     _isAttribute8ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute9:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute9:
                     _isAttribute9ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute10:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute10:
                     _isAttribute10ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute11:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute11:
                     _isAttribute11ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute12:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute12:
                     _isAttribute12ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute13:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute13:
                     _isAttribute13ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute14:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute14:
                     _isAttribute14ConditionalVisible = true;
                     break;
-                case EODynamicDistributionGroupConditionalAttributes.CustomAttribute15:
+                case EODynamicDistributionGroupConditionalAttributes.Attribute15:
                     _isAttribute15ConditionalVisible = true;
                     break;
                 case EODynamicDistributionGroupConditionalAttributes.Department:
@@ -697,7 +697,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
             RenderEditorFor(builder, 0, () => _model.DisplayName, null, content =>
             {
                 content.OpenComponent<TrailingIconWrapper>(0);
-                content.AddComponentParameter(1, "IconClass", Icon.Class(IconUi.Group, IconSize.Large));
+                content.AddComponentParameter(1, "IconClass", Icon.Class(IconUi.Users, IconSize.Large));
                 content.AddAttribute(2, "ChildContent", (RenderFragment)(wrapper =>
                     RenderTextInput(wrapper, _model.DisplayName, value => _model.DisplayName = value)));
                 content.CloseComponent();
@@ -860,79 +860,79 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
             if (_isAttribute1ConditionalVisible)
             {
                 RenderCondition(builder, 6, () => _model.ConditionalCustomAttribute1, _model.ConditionalCustomAttribute1,
-                    value => _model.ConditionalCustomAttribute1 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute1);
+                    value => _model.ConditionalCustomAttribute1 = value, EODynamicDistributionGroupConditionalAttributes.Attribute1);
             }
             if (_isAttribute2ConditionalVisible)
             {
                 RenderCondition(builder, 7, () => _model.ConditionalCustomAttribute2, _model.ConditionalCustomAttribute2,
-                    value => _model.ConditionalCustomAttribute2 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute2);
+                    value => _model.ConditionalCustomAttribute2 = value, EODynamicDistributionGroupConditionalAttributes.Attribute2);
             }
             if (_isAttribute3ConditionalVisible)
             {
                 RenderCondition(builder, 8, () => _model.ConditionalCustomAttribute3, _model.ConditionalCustomAttribute3,
-                    value => _model.ConditionalCustomAttribute3 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute3);
+                    value => _model.ConditionalCustomAttribute3 = value, EODynamicDistributionGroupConditionalAttributes.Attribute3);
             }
             if (_isAttribute4ConditionalVisible)
             {
                 RenderCondition(builder, 9, () => _model.ConditionalCustomAttribute4, _model.ConditionalCustomAttribute4,
-                    value => _model.ConditionalCustomAttribute4 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute4);
+                    value => _model.ConditionalCustomAttribute4 = value, EODynamicDistributionGroupConditionalAttributes.Attribute4);
             }
             if (_isAttribute5ConditionalVisible)
             {
                 RenderCondition(builder, 10, () => _model.ConditionalCustomAttribute5, _model.ConditionalCustomAttribute5,
-                    value => _model.ConditionalCustomAttribute5 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute5);
+                    value => _model.ConditionalCustomAttribute5 = value, EODynamicDistributionGroupConditionalAttributes.Attribute5);
             }
             if (_isAttribute6ConditionalVisible)
             {
                 RenderCondition(builder, 11, () => _model.ConditionalCustomAttribute6, _model.ConditionalCustomAttribute6,
-                    value => _model.ConditionalCustomAttribute6 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute6);
+                    value => _model.ConditionalCustomAttribute6 = value, EODynamicDistributionGroupConditionalAttributes.Attribute6);
             }
             if (_isAttribute7ConditionalVisible)
             {
                 RenderCondition(builder, 12, () => _model.ConditionalCustomAttribute7, _model.ConditionalCustomAttribute7,
-                    value => _model.ConditionalCustomAttribute7 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute7);
+                    value => _model.ConditionalCustomAttribute7 = value, EODynamicDistributionGroupConditionalAttributes.Attribute7);
             }
             if (_isAttribute8ConditionalVisible)
             {
                 // CustomAttribute8 is the only rule rendered with the text area before the delete
                 // button.
                 RenderCondition(builder, 13, () => _model.ConditionalCustomAttribute8, _model.ConditionalCustomAttribute8,
-                    value => _model.ConditionalCustomAttribute8 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute8, inputFirst: true);
+                    value => _model.ConditionalCustomAttribute8 = value, EODynamicDistributionGroupConditionalAttributes.Attribute8, inputFirst: true);
             }
             if (_isAttribute9ConditionalVisible)
             {
                 RenderCondition(builder, 14, () => _model.ConditionalCustomAttribute9, _model.ConditionalCustomAttribute9,
-                    value => _model.ConditionalCustomAttribute9 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute9);
+                    value => _model.ConditionalCustomAttribute9 = value, EODynamicDistributionGroupConditionalAttributes.Attribute9);
             }
             if (_isAttribute10ConditionalVisible)
             {
                 RenderCondition(builder, 15, () => _model.ConditionalCustomAttribute10, _model.ConditionalCustomAttribute10,
-                    value => _model.ConditionalCustomAttribute10 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute10);
+                    value => _model.ConditionalCustomAttribute10 = value, EODynamicDistributionGroupConditionalAttributes.Attribute10);
             }
             if (_isAttribute11ConditionalVisible)
             {
                 RenderCondition(builder, 16, () => _model.ConditionalCustomAttribute11, _model.ConditionalCustomAttribute11,
-                    value => _model.ConditionalCustomAttribute11 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute11);
+                    value => _model.ConditionalCustomAttribute11 = value, EODynamicDistributionGroupConditionalAttributes.Attribute11);
             }
             if (_isAttribute12ConditionalVisible)
             {
                 RenderCondition(builder, 17, () => _model.ConditionalCustomAttribute12, _model.ConditionalCustomAttribute12,
-                    value => _model.ConditionalCustomAttribute12 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute12);
+                    value => _model.ConditionalCustomAttribute12 = value, EODynamicDistributionGroupConditionalAttributes.Attribute12);
             }
             if (_isAttribute13ConditionalVisible)
             {
                 RenderCondition(builder, 18, () => _model.ConditionalCustomAttribute13, _model.ConditionalCustomAttribute13,
-                    value => _model.ConditionalCustomAttribute13 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute13);
+                    value => _model.ConditionalCustomAttribute13 = value, EODynamicDistributionGroupConditionalAttributes.Attribute13);
             }
             if (_isAttribute14ConditionalVisible)
             {
                 RenderCondition(builder, 19, () => _model.ConditionalCustomAttribute14, _model.ConditionalCustomAttribute14,
-                    value => _model.ConditionalCustomAttribute14 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute14);
+                    value => _model.ConditionalCustomAttribute14 = value, EODynamicDistributionGroupConditionalAttributes.Attribute14);
             }
             if (_isAttribute15ConditionalVisible)
             {
                 RenderCondition(builder, 20, () => _model.ConditionalCustomAttribute15, _model.ConditionalCustomAttribute15,
-                    value => _model.ConditionalCustomAttribute15 = value, EODynamicDistributionGroupConditionalAttributes.CustomAttribute15);
+                    value => _model.ConditionalCustomAttribute15 = value, EODynamicDistributionGroupConditionalAttributes.Attribute15);
             }
         }
 
