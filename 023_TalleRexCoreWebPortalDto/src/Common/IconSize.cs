@@ -34,6 +34,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         S = Sm,
         ExtraSmall = Xs,
         // The note details header icon (24px), Font Awesome's xl.
-        Size_24x24 = Xl
+        Size_24x24 = Xl,
+        // Font Awesome's 5x (the organization password-policy page's load-error icons), larger than Xxl.
+        x5 = Xxl + 1
     }
 }
