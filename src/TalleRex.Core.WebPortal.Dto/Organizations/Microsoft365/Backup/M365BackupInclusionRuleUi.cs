@@ -6,6 +6,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Backup;
 public class M365BackupInclusionRuleUi
 {
     public string Id { get; set; }
+    public string DisplayName { get; set; }
     public string Expression { get; set; }
     public string Status { get; set; }
     public string ErrorCode { get; set; }

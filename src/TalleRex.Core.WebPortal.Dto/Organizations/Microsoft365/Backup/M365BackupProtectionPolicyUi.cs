@@ -20,4 +20,8 @@ public class M365BackupProtectionPolicyUi
     public List<M365BackupInclusionRuleUi> InclusionRules { get; set; } = new List<M365BackupInclusionRuleUi>();
     public List<M365BackupProtectionUnitUi> Units { get; set; } = new List<M365BackupProtectionUnitUi>();
     public string UnitNameResolutionMessage { get; set; }
+    public System.DateTime? LastModifiedDateTime { get; set; }
+    public string LastModifiedByApplication { get; set; }
+    public string LastModifiedByUser { get; set; }
+    public List<string> RetentionSummary { get; set; } = new List<string>();
 }
