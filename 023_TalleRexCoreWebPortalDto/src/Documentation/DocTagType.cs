@@ -35,4 +35,9 @@ public enum DocTagType
     Warranty,
     Environment,
     SiteLabel,
+    /// <summary>Server and connection tags, which a password's view does not count as visible tags.</summary>
+    Server,
+    Connection,
+    /// <summary>The password-request-type tag, which a certificate's view does not count as a visible tag.</summary>
+    PasswordRequestType,
 }

@@ -19,6 +19,8 @@ using Microsoft.JSInterop;
 using DocumentationPermissions = TalleRex.Core.WebPortal.Client.Helpers;
 using DocumentationHelpers = TalleRex.Core.WebPortal.Components.Helpers;
 using DocumentationSharedHelpers = TalleRex.Core.WebPortal.Shared.Helpers;
+using Button = TalleRex.Core.WebPortal.Components.FormControls.Button;
+using MessageBox = TalleRex.Core.WebPortal.Components.FormControls.MessageBox;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Certificates
 {

@@ -237,9 +237,9 @@ public class Create : ComponentBase
         }
 
         _model.QrCodeSerialNumber = QrCodeSerialNumber;
-        _model.DispositionStatus = AssetDispositionStatusUi.Undefined;
+        _model.DispositionStatus = AssetDispositionStatusUi.None;
 
-        UserTableRow[] customers = await UsersController.GetCustomersAll();
+        UserTableRow[] customers = await UsersController.GetCustomersAll(null);
         if (!customers.Any())
         {
             return;
@@ -336,14 +336,14 @@ public class Create : ComponentBase
         {
             Id = assetId,
             Name = _model.Name,
-            Type = DocTagType.DocFromAsset,
+            Type = DocTagType.Assets,
         };
 
         // Every file is marked Pending before any work starts, so the list shows the whole batch
         // as queued while files upload one at a time.
         foreach (UploadingFileInfo uploadingFile in documentsToUpload)
         {
-            await uploadingFile.SetState(FileUploadState.Pending);
+            await uploadingFile.SetState(FileUploadState.Waiting);
         }
 
         foreach (var doc in documentsToUpload)
@@ -359,12 +359,12 @@ public class Create : ComponentBase
                     continue;
                 }
 
-                await doc.SetState(FileUploadState.InProgress);
+                await doc.SetState(FileUploadState.Uploading);
                 // The file is decrypted with its own per-file password just before upload.
                 var fileBodyBytes = await CryptoService.DecryptAsync(uploadingFile.FileBodyEncrypted, doc.Password);
-                var document = await Documents.UploadTeamsChannelDocument(UserId, folder.DriveItemId, doc.Name, fileBodyBytes);
+                var document = await Documents.UploadTeamsChannelDocument(UserId, folder.DriveItemId, doc.Name, fileBodyBytes, DriveItemConflictBehaviorUi.Fail);
                 docIds.Add(document.Id);
-                await doc.SetState(FileUploadState.Completed);
+                await doc.SetState(FileUploadState.Uploaded);
             }
             catch (Exception ex)
             {
