@@ -19,6 +19,7 @@ using System.Threading.Tasks;
 
 using static TalleRex.Core.WebPortal.Components.Helpers.JsHelper;
 using static TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper;
+using EditForm = TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.IpSecureFolders.Add;
 
@@ -124,7 +125,7 @@ public partial class Index : ComponentBase
 
             await WebsiteController.AddIpSecurityRangeForLocation(WebsiteId, relativePath, _ipSecurityAddresses.ToArray());
 
-            await ToastSuccess(JS, LocalizationHelper.Localize(this, "AddIpSecureFolderSuccess"), null, 5000);
+            await JS.ToastSuccess(LocalizationHelper.Localize(this, "AddIpSecureFolderSuccess"), null, 5000);
             // Runs only after the save and its toast succeed. On error the user stays on the page
             // with their list intact.
             RedirectBack();
@@ -180,7 +181,7 @@ public partial class Index : ComponentBase
                 new QueryParams
                 {
                     { QueryParam.Websites_ItemId, WebsiteId.ToString() },
-                    { new QueryParam("tab"), WebsiteTabsUi.IpSecureFolders.ToString() }
+                    { new QueryParam("tab"), WebsiteTabsUi.IPAccess.ToString() }
                 }),
             forceLoad: false);
     }
