@@ -43,7 +43,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce
             await base.OnInitializedAsync();
             _user = await AuthStateProvider.GetCurrentUser();
             
-            var permission = AuthHelper.GetPermission(_user, PeerPerm.Ecommerce_CreditTab);
+            var permission = AuthHelper.GetPermission(_user, PeerPerm.Ecommerce_CreditManagement);
             // Editing needs both an Administrator or Support role and Read on the credit tab
             // permission; any other role gets a read-only form even with the permission.
             _isFormEditable = (_user.Role == UserRoleUi.Administrator || _user.Role == UserRoleUi.Support) && 
@@ -73,7 +73,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce
         private bool IsInvoiceTermsChangeAllowed()
         {
             return _user != null &&
-                   AuthHelper.GetPermission(_user, PeerPerm.Ecommerce_Credit_InvoiceTermsChange)
+                   AuthHelper.GetPermission(_user, PeerPerm.EcommerceDdlInvoiceTerms)
                        .HasFlag(RoleAccessTypeUi.Read);
         }
 

@@ -55,7 +55,7 @@ public class TransactionsTab : ComponentBase
         // The Comment column is shown only with Read access on this permission. The check runs
         // once at initialization, so a permission change takes effect only after the component is
         // recreated.
-        _isCommentAllowed = AuthHelper.GetPermission(authUser, PeerPerm.Ecommerce_TransactionsGrid_Comment)
+        _isCommentAllowed = AuthHelper.GetPermission(authUser, PeerPerm.EcommerceRowCommentPayment)
             .HasFlag(RoleAccessTypeUi.Read);
     }
 

@@ -111,7 +111,7 @@ public partial class PurchaseSummary
             var allowAttachSpace = (editModel.RoleId.Equals(UserRoleUi.Administrator) || user.OwnerId == currentUser.UserId) && !_isChangingQuantity;
             // A custom first billing date needs create access for this permission. It applies only
             // to a new subscription, never to a change of an existing one.
-            _isSettingBillingDateEnabled = AuthHelper.GetPermission(currentUser, PeerPerm.Ecommerce_EcUsr_Subscriptions_Create_SetBillingDate).HasFlag(RoleAccessTypeUi.Create) && _cartData.ParentSubscriptionId == 0;
+            _isSettingBillingDateEnabled = AuthHelper.GetPermission(currentUser, PeerPerm.EcommerceTxtStartBillingAt).HasFlag(RoleAccessTypeUi.Create) && _cartData.ParentSubscriptionId == 0;
             _email = Model.Address?.Email ?? user.Email;
             Model.PlanId = _parentHostingPlan?.PlanId ?? 0;
             Model.PriceId = _cartData.HostingPlanPriceId;
@@ -239,7 +239,7 @@ public partial class PurchaseSummary
         if (_cartData.ParentSubscriptionId <= 0 && _parentHostingPlan is not null)
         {
             var planPriceAmount = planPrice is not null
-              ? EcommerceHelper.GetPrice(planPrice, 1, _cartData.HostingPlans.Select(o => o.Value.OverridenPrice).FirstOrDefault())
+              ? EcommerceHelper.GetPrice(planPrice, 1, _cartData.HostingPlans.Select(o => o.Value.OverridenPrice).FirstOrDefault(), 0)
               : 0;
 
             purchaseItems.Add(new PurchaseItemModel
@@ -248,7 +248,7 @@ public partial class PurchaseSummary
                 NextBillingAt = _nextBillingAt,
                 Name = _parentHostingPlan.Name,
                 TermValue = term,
-                CurCh = surcharge.OrderItems?.Where(p => p.Id == _parentHostingPlan.PlanId).Sum(x => x.UnitPrice) ?? 0,
+                CurCh = surcharge.OrderItems?.Where(p => p.Id == _parentHostingPlan.PlanId.ToString()).Sum(x => x.UnitPrice) ?? 0,
                 Quantity = 1,
                 Price = planPriceAmount,
                 Subtotal = planPriceAmount,
@@ -279,7 +279,7 @@ public partial class PurchaseSummary
                     TermValue = product.Prices?.FirstOrDefault(o => o.PriceId == addon.Value.PriceId)?.Name,
                     CurCh = _isChangingQuantity
                       ? surcharge.Amount
-                      : surcharge.OrderItems?.Where(p => p.Id == product.PlanId).Sum(x => x.UnitPrice * x.Quantity) ?? 0,
+                      : surcharge.OrderItems?.Where(p => p.Id == product.PlanId.ToString()).Sum(x => x.UnitPrice * x.Quantity) ?? 0,
                     Quantity = addon.Value.Qty,
                     Price = priceAmount / addon.Value.Qty,
                     Subtotal = priceAmount,

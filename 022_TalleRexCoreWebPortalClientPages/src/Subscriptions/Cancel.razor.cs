@@ -85,7 +85,7 @@ public class Cancel : ComponentBase
         // data. The permission lookup is skipped when policy forbids it.
         if (subscriptionsPolicy.SubscriptionSettings.ImmediateCancelAllowed)
         {
-            var permission = AuthHelper.GetPermission(await AuthStateProvider.GetCurrentUser(), PeerPerm.Ecommerce_Subscriptions_Data);
+            var permission = AuthHelper.GetPermission(await AuthStateProvider.GetCurrentUser(), PeerPerm.EcommerceSubscriptions);
             var hasCreatePermission = permission.HasFlag(RoleAccessTypeUi.Create);
             
             if (hasCreatePermission)

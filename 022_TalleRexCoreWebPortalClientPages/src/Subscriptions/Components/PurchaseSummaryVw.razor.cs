@@ -144,7 +144,7 @@ public class PurchaseSummaryVw : ComponentBase
                 ? !_isChangingQuantity
                 : false;
 
-        _isSettingBillingDateEnabled = AuthHelper.GetPermission(authUser, PeerPerm.EcSubscription_OtherBillingDates).HasFlag(RoleAccessTypeUi.Allow)
+        _isSettingBillingDateEnabled = AuthHelper.GetPermission(authUser, PeerPerm.EcommerceTxtStartBillingAt).HasFlag(RoleAccessTypeUi.Allow)
             && _cartData.ParentSubscriptionId == 0;
 
         _email = Model.Address?.Email ?? owner.Email;
@@ -310,7 +310,7 @@ public class PurchaseSummaryVw : ComponentBase
                 NextBillingAt = _nextBillingAt,
                 Name = _parentHostingPlan.Name,
                 TermValue = hostingPlanName,
-                CurCh = surcharge.OrderItems?.Where(p => p.Id == _parentHostingPlan.PlanId).Sum(x => x.UnitPrice) ?? decimal.Zero,
+                CurCh = surcharge.OrderItems?.Where(p => p.Id == _parentHostingPlan.PlanId.ToString()).Sum(x => x.UnitPrice) ?? decimal.Zero,
                 Quantity = 1,
                 Price = hostingPlanPrice,
                 Subtotal = hostingPlanPrice,
@@ -346,7 +346,7 @@ public class PurchaseSummaryVw : ComponentBase
                     TermValue = product.Prices?.FirstOrDefault(o => o.PriceId == addon.Value.PriceId)?.Name,
                     CurCh = _isChangingQuantity
                         ? surcharge.Amount
-                        : (surcharge.OrderItems?.Where(p => p.Id == product.PlanId).Sum(x => x.UnitPrice * x.Quantity) ?? decimal.Zero),
+                        : (surcharge.OrderItems?.Where(p => p.Id == product.PlanId.ToString()).Sum(x => x.UnitPrice * x.Quantity) ?? decimal.Zero),
                     Quantity = addon.Value.Qty,
                     Price = price / addon.Value.Qty,
                     Subtotal = price,
