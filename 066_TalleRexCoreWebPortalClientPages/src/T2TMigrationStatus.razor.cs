@@ -5,18 +5,14 @@ using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
-using TalleRex.Core.WebPortal.Shared.BL.Controls;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Authorization;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.DetailsTabs.GeneralTab;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Dto.Auth;
-using TalleRex.Core.WebPortal.Dto.Support;
 using TalleRex.Core.WebPortal.Shared.Consts;
-using TalleRex.Core.WebPortal.Shared.Extensions;
 using TalleRex.Core.WebPortal.Shared.Url;
-using TalleRex.Core.WebPortal.Shared.Url.Query;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices;
 
@@ -139,7 +135,7 @@ public partial class T2TMigrationStatus : ComponentBase
 
             result.Add(new T2TMigrationStatusSummaryUi
             {
-                RowType = T2TMigrationRowType.MigrationStatus,
+                RowType = T2TMigrationRowType.StatusTotal,
                 MigrationStatus = status,
                 CountDevices = statusTotalIds.Count
             });
@@ -150,7 +146,7 @@ public partial class T2TMigrationStatus : ComponentBase
 
                 result.Add(new T2TMigrationStatusSummaryUi
                 {
-                    RowType = T2TMigrationRowType.MigrationDescription,
+                    RowType = T2TMigrationRowType.DescriptionTotal,
                     MigrationStatus = status,
                     MigrationDescription = description,
                     CountDevices = byDescription.Count()
@@ -160,7 +156,7 @@ public partial class T2TMigrationStatus : ComponentBase
                 {
                     result.Add(new T2TMigrationStatusSummaryUi
                     {
-                        RowType = T2TMigrationRowType.Device,
+                        RowType = T2TMigrationRowType.DeviceRow,
                         MigrationStatus = status,
                         MigrationDescription = description,
                         Device = item.Device
@@ -170,7 +166,7 @@ public partial class T2TMigrationStatus : ComponentBase
                     // until that device's history is expanded.
                     result.Add(new T2TMigrationStatusSummaryUi
                     {
-                        RowType = T2TMigrationRowType.History,
+                        RowType = T2TMigrationRowType.DeviceHistory,
                         MigrationStatus = status,
                         MigrationDescription = description,
                         Device = item.Device
@@ -181,7 +177,7 @@ public partial class T2TMigrationStatus : ComponentBase
 
         result.Add(new T2TMigrationStatusSummaryUi
         {
-            RowType = T2TMigrationRowType.Total,
+            RowType = T2TMigrationRowType.GrandTotal,
             CountDevices = totalDeviceIds.Count
         });
 
@@ -203,13 +199,13 @@ public partial class T2TMigrationStatus : ComponentBase
         // Expanding a device's history therefore expands it everywhere that device appears.
         return row.RowType switch
         {
-            T2TMigrationRowType.MigrationStatus => true,
-            T2TMigrationRowType.Total => true,
-            T2TMigrationRowType.MigrationDescription => _expandedStatuses.Contains(row.MigrationStatus),
-            T2TMigrationRowType.Device => _expandedStatuses.Contains(row.MigrationStatus) &&
+            T2TMigrationRowType.StatusTotal => true,
+            T2TMigrationRowType.GrandTotal => true,
+            T2TMigrationRowType.DescriptionTotal => _expandedStatuses.Contains(row.MigrationStatus),
+            T2TMigrationRowType.DeviceRow => _expandedStatuses.Contains(row.MigrationStatus) &&
                                           _expandedDescriptions.Contains(BuildDescriptionKey(row.MigrationStatus,
                                               row.MigrationDescription)),
-            T2TMigrationRowType.History => row.Device is not null &&
+            T2TMigrationRowType.DeviceHistory => row.Device is not null &&
                                            _expandedStatuses.Contains(row.MigrationStatus) &&
                                            _expandedDescriptions.Contains(
                                                BuildDescriptionKey(row.MigrationStatus, row.MigrationDescription)) &&
@@ -307,8 +303,8 @@ public partial class T2TMigrationStatus : ComponentBase
     
     private string BuildDeviceDetailsUrl(T2TMigrationDeviceLinkUi device)
     {
-        return global::TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_DeviceDetails
-            .BuildUrl(packageId: device.PackageId, itemId: device.ItemId, queryParams: new QueryParams
+        return UrlInfo.BuildUrl(global::TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_DeviceDetails,
+            packageId: device.PackageId, orgItemId: device.ItemId, queryParams: new QueryParams
             {
                 {
                     QueryParam.SpaceExchangeServer_All_AccountId, device.Guid.ToString()

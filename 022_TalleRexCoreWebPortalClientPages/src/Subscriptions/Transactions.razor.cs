@@ -19,6 +19,7 @@ using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Client.Services;
 using AuthHelper = TalleRex.Core.WebPortal.Client.Helpers.AuthHelper;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions;
 
@@ -65,9 +66,9 @@ public partial class Transactions
 
         // Each action needs its own permission to carry the Allow flag; one right never unlocks
         // another.
-        _isAdjustButtonVisible = AuthHelper.GetPermission(loggedUser, PR.EC_Subscriptions_Adjust).HasFlag(RAT.Allow);
-        _isRefundButtonVisible = AuthHelper.GetPermission(loggedUser, PR.EC_Subscriptions_Refund).HasFlag(RAT.Allow);
-        _isPaymentButtonVisible = AuthHelper.GetPermission(loggedUser, PR.EC_Subscriptions_OfflinePayment).HasFlag(RAT.Allow);
+        _isAdjustButtonVisible = AuthHelper.GetPermission(loggedUser, PR.EcommerceSubscriptionsAdjust).HasFlag(RAT.Allow);
+        _isRefundButtonVisible = AuthHelper.GetPermission(loggedUser, PR.EcommerceSubscriptionsRefund).HasFlag(RAT.Allow);
+        _isPaymentButtonVisible = AuthHelper.GetPermission(loggedUser, PR.EcommerceSubscriptionsOfflinePayment).HasFlag(RAT.Allow);
 
         // Must run after the three visibility flags are set, because the button list is built from
         // them once and not rebuilt later.
@@ -81,7 +82,7 @@ public partial class Transactions
     private void ManageSubscription(CM control)
     {
         NavigationManager.NavigateTo(UrlInfo.BuildUrl(control, UserId
-            , c: new Consts.QueryParams {
+            , queryParams: new Consts.QueryParams {
                 { Consts.QueryParam.Ecommerce_All_RecordId, RecordId.ToString(System.Globalization.CultureInfo.InvariantCulture) },
                 { Consts.QueryParam.Ecommerce_All_ParentId, ParentId.ToString(System.Globalization.CultureInfo.InvariantCulture) }
             }));
@@ -95,7 +96,7 @@ public partial class Transactions
     private string GetTransactionDetailsUrl(string transactionId)
     {
         return UrlInfo.BuildUrl(TalleRex.Core.WebPortal.Shared.Consts.Control.Ecommerce_SubscriptionsTransactionDetails, UserId
-            , c: new Consts.QueryParams
+            , queryParams: new Consts.QueryParams
             {
                 { Consts.QueryParam.Ecommerce_All_RecordId, transactionId },
                 { Consts.QueryParam.Ecommerce_All_SubscriptionId, RecordId.ToString(System.Globalization.CultureInfo.InvariantCulture) },
@@ -150,7 +151,7 @@ public partial class Transactions
         if(ParentId > 0)
         {
             NavigationManager.NavigateTo(UrlInfo.BuildUrl(TalleRex.Core.WebPortal.Shared.Consts.Control.Ecommerce_SubscriptionsEdit, UserId
-                , c: new Consts.QueryParams
+                , queryParams: new Consts.QueryParams
                 {
                     { Consts.QueryParam.Ecommerce_All_RecordId, ParentId.ToString(System.Globalization.CultureInfo.InvariantCulture) },
                     { Consts.QueryParam.Tab, ((int)SubscriptionViewTab.AddOns).ToString() }

@@ -10,7 +10,6 @@ using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Components.SettingsTabs;
 using TalleRex.Core.WebPortal.Components;
-using TalleRex.Core.WebPortal.Components.Enums;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
@@ -22,8 +21,6 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps;
-using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.Policies;
-using TalleRex.Core.WebPortal.Shared.Attributes;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
@@ -118,12 +115,12 @@ public class Edit : IntuneSettingsBase
             {
                 Name = string.Empty,
                 Settings = [],
-                Platform = IntuneSettingsPlatformTypeUi.Windows10,
-                OwnershipType = IntuneDeviceOwnershipTypeUi.All,
+                Platform = IntuneSettingsPlatformTypeUi.Windows,
+                OwnershipType = IntuneDeviceOwnershipTypeUi.Both,
                 OrgItemId = OrgItemId
             };
-            _profile.Platform ??= IntuneSettingsPlatformTypeUi.Windows10;
-            _profile.OwnershipType ??= IntuneDeviceOwnershipTypeUi.All;
+            _profile.Platform ??= IntuneSettingsPlatformTypeUi.Windows;
+            _profile.OwnershipType ??= IntuneDeviceOwnershipTypeUi.Both;
 
 
             _deviceIntuneSettings = new DeviceIntuneSettingsUi()
@@ -138,7 +135,7 @@ public class Edit : IntuneSettingsBase
             // This replaces the minimal entries added by ProcessDeviceIntuneSettings with the full
             // catalog records matched from the filled dictionaries.
             _intuneCatalogSettings = (await Controller.LoadTemplateIntuneCatalogSettings(_deviceIntuneSettings,
-                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows10)).ToList();
+                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows)).ToList();
 
             if (_intuneCatalogSettings.Any())
             {
@@ -462,7 +459,7 @@ public class Edit : IntuneSettingsBase
 
     private void RedirectBack()
     {
-        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_AgentlessDevicesProfiles, organizationId: OrgItemId);
+        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_AgentlessDevicesProfiles, orgItemId: OrgItemId);
         NavigationManager.NavigateTo(url);
     }
 
@@ -475,8 +472,8 @@ public class Edit : IntuneSettingsBase
                 Name = string.Empty,
                 Settings = [],
                 OrgItemId = OrgItemId,
-                Platform = IntuneSettingsPlatformTypeUi.Windows10,
-                OwnershipType = IntuneDeviceOwnershipTypeUi.All,
+                Platform = IntuneSettingsPlatformTypeUi.Windows,
+                OwnershipType = IntuneDeviceOwnershipTypeUi.Both,
             };
     }
     #endregion Methods
@@ -594,7 +591,7 @@ public class Edit : IntuneSettingsBase
             _isLoading = true;
             var settings = await Controller.LoadIntuneCatalogSettingsFromTemplates(
                 templates.Select(t => t.Id).ToArray(),
-                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows10);
+                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows);
             await ProcessImportedSettings(settings);
         }
         catch (Exception e)
@@ -752,7 +749,7 @@ public class Edit : IntuneSettingsBase
         {
             _isLoading = true;
             var settings = await Controller.LoadIntuneCatalogSettingsFromFile(_fileData,
-                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows10);
+                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows);
             await ProcessImportedSettings(settings);
         }
         catch (Exception e)
@@ -768,7 +765,7 @@ public class Edit : IntuneSettingsBase
         try
         {
             _isLoading = true;
-            var settings = await Controller.LoadIntuneCatalogSettingsFromBaselineTemplates(_profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows10);
+            var settings = await Controller.LoadIntuneCatalogSettingsFromBaselineTemplates(_profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows);
             await ProcessImportedSettings(settings);
         }
         catch (Exception e)
@@ -790,8 +787,8 @@ public class Edit : IntuneSettingsBase
         {
             Name = string.Empty,
             Settings = [],
-            Platform = IntuneSettingsPlatformTypeUi.Windows10,
-            OwnershipType = IntuneDeviceOwnershipTypeUi.All,
+            Platform = IntuneSettingsPlatformTypeUi.Windows,
+            OwnershipType = IntuneDeviceOwnershipTypeUi.Both,
             OrgItemId = OrgItemId
         };
         _profile.Settings = Array.Empty<IntuneDeviceTemplateSettingUi>();
@@ -813,7 +810,7 @@ public class Edit : IntuneSettingsBase
         {
             _isExporting = true;
             var payload = await Controller.ExportIntuneDevicesPolicy(_profile?.Settings ?? Array.Empty<IntuneDeviceTemplateSettingUi>(),
-                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows10);
+                _profile?.Platform ?? IntuneSettingsPlatformTypeUi.Windows);
             // The file is offered for download only when the server returns a non-empty payload.
             if (payload.Any())
             {
