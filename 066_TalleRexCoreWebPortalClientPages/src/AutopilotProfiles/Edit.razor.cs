@@ -135,12 +135,12 @@ public partial class Edit
         {
             case WindowsAutopilotTemplateDeploymentModeUi.SelfDeploying:
 
-                Model.AzureAdJoinType                   = WindowsAutopilotTemplateAzureAdJoinTypeUi.AzureAdJoin;
+                Model.AzureAdJoinType                   = WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined;
                 Model.HybridAzureADJoinSkipConnectivityCheck= WindowsAutopilotTemplateYesNoTypeUi.No;
                 Model.ShowMicrosoftSoftwareLicenseTerms = WindowsAutopilotTemplateShowHideTypeUi.Hide;
                 Model.ShowPrivacySettings               = WindowsAutopilotTemplateShowHideTypeUi.Hide;
                 Model.HideChangeAccountOptions          = WindowsAutopilotTemplateShowHideTypeUi.Hide;
-                Model.UserAccountType                   = WindowsAutopilotTemplateUserAccountTypeUi.StandardUser;
+                Model.UserAccountType                   = WindowsAutopilotTemplateUserAccountTypeUi.Standard;
                 Model.PreprovisioningAllowed            = WindowsAutopilotTemplateYesNoTypeUi.No;
 
                 break;

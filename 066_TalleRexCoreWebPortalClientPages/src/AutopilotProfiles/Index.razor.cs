@@ -71,7 +71,7 @@ public partial class Index
         // Passing null lists templates for no single org item; DefaultForNewDevices entries are
         // excluded, so they can never be chosen as a copy source from this page.
         var items = (await DevicesController.GetWindowsAutopilotTemplates(null))
-            .Where(x => x.Type != WindowsAutopilotTemplateTypeUi.DefaultForNewDevices)
+            .Where(x => x.Type != WindowsAutopilotTemplateTypeUi.Default)
             .OrderBy(x => x.Name)
             .Select(x => new DropdownItem<int?>
             {
@@ -103,7 +103,7 @@ public partial class Index
             Control.SpaceExchangeServer_WindowsAutopilotProfilesAdd,
             packageId: PackageId,
             orgItemId: OrgItemId,
-            qps: qps);
+            queryParams: qps);
 
         NavigationManager.NavigateTo(route);
     }
@@ -115,7 +115,7 @@ public partial class Index
             Control.SpaceExchangeServer_WindowsAutopilotProfilesEdit,
             packageId: PackageId,
             orgItemId: OrgItemId,
-            qps: qps);
+            queryParams: qps);
     }
 
     void CopyTemplate(int id)
@@ -125,7 +125,7 @@ public partial class Index
             Control.SpaceExchangeServer_WindowsAutopilotProfilesAdd,
             packageId: PackageId,
             orgItemId: OrgItemId,
-            qps: qps);
+            queryParams: qps);
 
         NavigationManager.NavigateTo(route);
     }
@@ -152,7 +152,7 @@ public partial class Index
             // The table is reloaded with its cache cleared so the removed row does not reappear
             // from cached data; the null check covers a call before the table reference is set.
             if (_table is not null)
-                await _table.Reload(clearCache: true);
+                await _table.Reload();
 
             await JsHelper.ToastSuccess(Js, Loc["SuccessMessage.Delete"]);
         }
