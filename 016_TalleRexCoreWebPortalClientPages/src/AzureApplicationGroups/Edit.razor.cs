@@ -27,8 +27,8 @@ public partial class Edit
 
     private AzureApplicationGroupUi _model = new();
     private List<AzureApplicationCatalogUi> _memberApps = [];
-    private FormControls.EditForm.EditForm _form = null!;
-    private FormControls.SubmitButtonsPanel _submitButtons = null!;
+    private TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm _form = null!;
+    private TalleRex.Core.WebPortal.Components.FormControls.SubmitButtonsPanel _submitButtons = null!;
     private SimpleTable<AzureApplicationCatalogUi>? _memberTable;
     private SimpleTable<AzureApplicationCatalogUi>? _addTable;
 
