@@ -72,7 +72,7 @@ public partial class DelegatedAdminRelationships : ComponentBase
             // The flag is cleared before reloading so the error block doesn't linger while the
             // retry runs. GetRelationships sets it again if the call fails.
             _relationshipsLoadError = false;
-            await _table.Reload(animate: true);
+            await _table.Reload();
         }
         finally
         {
@@ -84,13 +84,13 @@ public partial class DelegatedAdminRelationships : ComponentBase
     private async Task OnlyActiveChanged(bool value)
     {
         _onlyActive = value;
-        await _table.Reload(animate: true);
+        await _table.Reload();
     }
 
     private async Task OnlyCreatedInControlPanelChanged(bool value)
     {
         _onlyCreatedInControlPanel = value;
-        await _table.Reload(animate: true);
+        await _table.Reload();
     }
 
     private async Task OnlyPolicyNonCompliantChanged(bool value)
@@ -326,7 +326,7 @@ public partial class DelegatedAdminRelationships : ComponentBase
                 LocalizationHelper.Localize<DelegatedAdminRelationships>(this, "AdminRelationshipTerminating"), true);
             await RelationshipsController.CreateAdminRelationshipTerminateRequest(relationship.Id);
             // Reloads so the row shows its new status, which may also hide the terminate action.
-            await _table.Reload(animate: false);
+            await _table.Reload();
             await JsHelper.ToastSuccess(Js,
                 LocalizationHelper.LocalizeFormat<DelegatedAdminRelationships>(this,
                     "AdminRelationshipTerminated", DisplayText(relationship.DisplayName)), null, 5000);
