@@ -21,6 +21,9 @@ public partial class CheckInTrackingHistory
     [Inject]
     private CommonJS CommonJS { get; set; } = default!;
 
+    [Inject]
+    private IJSRuntime JS { get; set; } = default!;
+
     private bool _isDownloading = false;
 
     /// <summary>
@@ -49,7 +52,7 @@ public partial class CheckInTrackingHistory
         {
             _isDownloading = false;
 
-            await ToastError(CommonJS, ex, ex.Message);
+            await JS.ToastError(ex, ex.Message);
         }
     }
 }

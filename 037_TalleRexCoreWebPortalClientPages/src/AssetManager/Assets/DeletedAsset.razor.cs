@@ -48,9 +48,9 @@ public partial class DeletedAsset : ComponentBase
             _model = await ArchivedAssetsController.GetArchivedAsset(Id);
 
             // Built after _model is set, because GetTags reads _model.Tags.
-            _orgUsersTags = GetTags(DocTagType.OrgUsers);
-            _devicesTags = GetTags(DocTagType.Devises);
-            _locationTags = GetTags(DocTagType.Locations);
+            _orgUsersTags = GetTags(DocTagType.OrgUser);
+            _devicesTags = GetTags(DocTagType.Device);
+            _locationTags = GetTags(DocTagType.Location);
         }
         finally
         {

@@ -152,7 +152,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.IpSecureFolders.Edit
                     {QueryParam.Websites_ItemId, WebsiteId.ToString()},
                     {
                         new QueryParam("tab"),
-                        WebsiteTabsUi.IpSecureFolders.ToString()
+                        WebsiteTabsUi.IPAccess.ToString()
                     }
                 }));
         }
