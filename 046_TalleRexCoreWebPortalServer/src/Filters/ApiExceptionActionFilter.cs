@@ -4,6 +4,7 @@ using System.Linq;
 using TalleRex.Base.Access;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.Exceptions;
+using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
@@ -11,17 +12,16 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.Providers.Base.Common;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
-using Microsoft.Extensions.Configuration;
 
 namespace TalleRex.Core.WebPortal.Server.Filters;
 
 public class ApiExceptionActionFilter : IActionFilter, IOrderedFilter
 {
-	private readonly IConfiguration _configuration;
+	private readonly IProxyProvider _proxies;
 
-	public ApiExceptionActionFilter(IConfiguration configuration)
+	public ApiExceptionActionFilter(IProxyProvider proxies)
 	{
-		_configuration = configuration;
+		_proxies = proxies;
 	}
 
 	public int Order { get; }
@@ -40,7 +40,7 @@ public class ApiExceptionActionFilter : IActionFilter, IOrderedFilter
 		BusinessErrorException brilalinError = exception as BusinessErrorException;
 		int[] int32Errors = brilalinError?.Errors?.Select((BusinessError err) => BusinessErrorCodes.GetIndex(err.Code)).ToArray();
 		bool isUnauthorizedException = exception is UnauthorizedAccessException || exception.Message.Contains((typeof(InvalidTokenException).FullName ?? "InvalidTokenException")) || (int32Errors?.Any(BusinessErrorCodes.IsAccountNotActive)).GetValueOrDefault();
-		string refId = (isUnauthorizedException ? null : _configuration.WriteAuditLogError(FindEnterpriseServerReference(exception) == null ? exception.ToString() : ($"Enterprise Server audit log reference: {FindEnterpriseServerReference(exception)}{System.Environment.NewLine}{exception}")));
+		string refId = (isUnauthorizedException ? null : _proxies.WriteAuditLogError(FindEnterpriseServerReference(exception) == null ? exception.ToString() : ($"Enterprise Server audit log reference: {FindEnterpriseServerReference(exception)}{System.Environment.NewLine}{exception}")));
 		bool isForbiddenAccessException = exception is ForbiddenAccessException;
 		if (brilalinError != null)
 		{

@@ -5,12 +5,12 @@ using System.Threading.Tasks;
 using FluentValidation;
 using FluentValidation.Internal;
 using FluentValidation.Results;
+using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Validators.DependencyInjection;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
-using Microsoft.Extensions.Configuration;
 
 namespace TalleRex.Core.WebPortal.Server.Filters;
 
@@ -18,12 +18,12 @@ public class ApiValidationFilter : IAsyncActionFilter
 {
 	private readonly IFluentValidatorFactory _validatorFactory;
 
-	private readonly IConfiguration _configuration;
+	private readonly IProxyProvider _proxies;
 
-	public ApiValidationFilter(IFluentValidatorFactory validatorFactory, IConfiguration configuration)
+	public ApiValidationFilter(IFluentValidatorFactory validatorFactory, IProxyProvider proxies)
 	{
 		_validatorFactory = validatorFactory;
-		_configuration = configuration;
+		_proxies = proxies;
 	}
 
 	public async Task OnActionExecutionAsync(ActionExecutingContext context, ActionExecutionDelegate next)
@@ -48,7 +48,7 @@ public class ApiValidationFilter : IAsyncActionFilter
 			return;
 		}
 		BadRequest responseModel = GetResponseModel(validationFailures);
-		responseModel.RefId = _configuration.WriteAuditLogError(responseModel.ToString());
+		responseModel.RefId = _proxies.WriteAuditLogError(responseModel.ToString());
 		context.Result = new ObjectResult(responseModel)
 		{
 			StatusCode = 400,

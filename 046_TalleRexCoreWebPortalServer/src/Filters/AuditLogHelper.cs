@@ -1,19 +1,15 @@
-using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.ClientBuiltin;
-using Microsoft.Extensions.Configuration;
+using TalleRex.Core.WebPortal.Server.Common;
 
 namespace TalleRex.Core.WebPortal.Server.Filters;
 
 public static class AuditLogHelper
 {
-	public static string WriteAuditLogError(this IConfiguration config, string message)
+	public static string WriteAuditLogError(this IProxyProvider proxies, string message)
 	{
-		esAuth esAuth = new esAuth
-		{
-			EnviromentHelper = new ApiEnviromentHelper(config.GetSection("EnterpriseServerUrl").Get<string>())
-		};
+		esAuth esAuth = proxies.Auth;
 		string errorRefId = ErrorRefIdHelper.GetErrorRefId();
 		esAuth.WriteAuditLogAsync(AuditLogSeverity.Error, AuditLogSource.WebPortal, "UnhandledError", errorRefId, message);
 		return errorRefId;
