@@ -79,7 +79,9 @@ public class Program
 		// (AuthController signs in to it, PasswordsListViewController reads it).
 		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
 		builder.Services.AddAuthorization();
-		builder.Services.AddControllers();
+		// Exceptions that an action throws reach the client as its ApiError list (ApiExceptionActionFilter), as the
+		// WebDAV server adds its own; ApiValidationFilter joins with AddCynedexValidation().
+		builder.Services.AddControllers(options => options.Filters.Add<TalleRex.Core.WebPortal.Server.Filters.ApiExceptionActionFilter>());
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();
 
