@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Customers;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
@@ -239,7 +238,7 @@ public partial class Browse : EditBase
     {
         if (_table is not null)
         {
-            await _table.Reload(openPage: true);
+            await _table.Reload(gotoFirstPage: true);
         }
     }
 }
