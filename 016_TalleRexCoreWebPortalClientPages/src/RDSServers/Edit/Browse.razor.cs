@@ -238,7 +238,7 @@ public partial class Browse : EditBase
     {
         if (_table is not null)
         {
-            await _table.Reload(gotoFirstPage: true);
+            await _table.Reload();
         }
     }
 }
