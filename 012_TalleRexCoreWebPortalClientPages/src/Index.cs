@@ -162,8 +162,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
 
                     // Either view access to skillsets or edit access to update requests is enough
                     // to qualify.
-                    var canApproveRequests = AuthHelper.HasPermission(_loggedUser, PeerPerm.Skillsets, RoleAccessTypeUi.View)
-                        || AuthHelper.HasPermission(_loggedUser, PeerPerm.SkillsetUpdateRequests, RoleAccessTypeUi.Edit);
+                    var canApproveRequests = AuthHelper.HasPermission(_loggedUser, PeerPerm.SkillsetApproveRequests, RoleAccessTypeUi.View)
+                        || AuthHelper.HasPermission(_loggedUser, PeerPerm.SkillsetApproveRequests, RoleAccessTypeUi.Edit);
                     // Users without an owner are treated as their own owner, so the signed-in
                     // user's id doubles as the owner id.
                     var ownerId = _loggedUser.OwnerId ?? _loggedUser.UserId.Value;
@@ -718,7 +718,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
             // Cast to a nullable int to match the component's parameter type. A mismatched type
             // would fail when parameters are set.
             builder.AddComponentParameter(245, "UserId", (int?)_model.UserId);
-            builder.AddComponentParameter(246, "PasswordPolicyType", PasswordPolicyType.User);
+            builder.AddComponentParameter(246, "PasswordPolicyType", PasswordPolicyType.Customer);
             builder.AddComponentParameter(247, "GeneratePasswordButtonStyle", ButtonStyle.Outline);
             builder.AddComponentParameter(248, "GeneratePasswordIconClass", "brilalin-refresh");
             builder.AddComponentParameter(249, "IsPasswordGenerate", true);

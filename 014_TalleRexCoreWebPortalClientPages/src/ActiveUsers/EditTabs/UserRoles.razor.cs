@@ -261,8 +261,8 @@ public class UserRoles : ComponentBase
             // count -1 and the account filter narrow the request to this one account. The result
             // is still matched on AccountId because the filter alone is not relied on.
             var users = await ActiveUsersIndexController.GetAllUsersDtoWithAdditionalFilters(
-                OrgItemId, PackageId, start: 0, count: -1, filter: "8",
-                accountFilter: AccountId.ToString(CultureInfo.InvariantCulture));
+                OrgItemId, PackageId, selectedUserId: 0, locationId: -1, userStatus: "8",
+                selectedAccountIds: AccountId.ToString(CultureInfo.InvariantCulture));
 
             return users.Data?.FirstOrDefault(u => u.AccountId == AccountId);
         }
@@ -893,12 +893,12 @@ public class UserRoles : ComponentBase
     {
         if (_rolesTable != null)
         {
-            await _rolesTable.Reload(hardReload: false);
+            await _rolesTable.Reload();
         }
 
         if (_issuesTable != null)
         {
-            await _issuesTable.Reload(hardReload: false);
+            await _issuesTable.Reload();
         }
     }
 
