@@ -23,6 +23,7 @@ public class DeviceInfo
     public string ExclusionReason { get; set; }
     public int OrganizationLocationId { get; set; }
     public bool DisableIpBasedLocation { get; set; }
+    public bool IsRemoteAd { get; set; }
     public string SettingName { get; set; }
     public bool Deleted { get; set; }
     public string AgentVersion { get; set; }

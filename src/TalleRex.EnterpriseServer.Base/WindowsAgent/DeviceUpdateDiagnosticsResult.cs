@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
@@ -8,4 +10,5 @@ public class DeviceUpdateDiagnosticsResult
     public int Count { get; set; }
     public int CurrentMaxDays { get; set; }
     public int ExposedMaxDays { get; set; }
+    public List<DeviceUpdateDiagnostic> Items { get; set; }
 }

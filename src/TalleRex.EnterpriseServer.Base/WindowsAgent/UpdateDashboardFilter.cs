@@ -14,4 +14,9 @@ public class UpdateDashboardFilter
     public string NameSearch { get; set; }
     public int? QualityCurrentMaxDays { get; set; }
     public int? QualityExposedMaxDays { get; set; }
+    public string[] OsTypes { get; set; }
+    public string[] OsEditions { get; set; }
+    public string[] OsDisplayVersions { get; set; }
+    public string[] Locations { get; set; }
+    public WindowsUpdateDashboardStatus? StatusFilter { get; set; }
 }

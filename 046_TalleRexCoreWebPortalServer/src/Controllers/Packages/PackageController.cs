@@ -11,7 +11,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Package;
 using Microsoft.AspNetCore.Authorization;
-using TalleRex.Core.WebPortal.Dto.Actions;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Dto.Packages.SpaceSettings;

@@ -10,7 +10,6 @@ using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
-using TalleRex.Core.WebPortal.Shared.Comparers;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using System;

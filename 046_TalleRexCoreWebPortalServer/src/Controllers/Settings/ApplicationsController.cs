@@ -427,10 +427,10 @@ public class ApplicationsController(IProxyProvider proxies, AuthorizedUserProvid
 	private static readonly Dictionary<IntuneAppTypeUi, string> DefaultLogoEmbeddedResources = new()
 	{
 		{ IntuneAppTypeUi.WinApp, "TalleRex.Core.WebPortal.Server.Resources.Intune.win_app_logo.png" },
-		{ IntuneAppTypeUi.Microsoft365Apps, "TalleRex.Core.WebPortal.Server.Resources.Intune.microsoft365_logo.png" },
-		{ IntuneAppTypeUi.WindowsAutopilotDeviceIdentity, "TalleRex.Core.WebPortal.Server.Resources.Intune.sytera_autopilot_logo.png" },
-		{ IntuneAppTypeUi.AutopilotCheck, "TalleRex.Core.WebPortal.Server.Resources.Intune.sytera_autopilot_logo.png" },
-		{ IntuneAppTypeUi.PurviewDlp, "TalleRex.Core.WebPortal.Server.Resources.Intune.purview_logo.png" },
-		{ IntuneAppTypeUi.HuntressRmm, "TalleRex.Core.WebPortal.Server.Resources.Intune.huntress_logo.png" },
+		{ IntuneAppTypeUi.Win365, "TalleRex.Core.WebPortal.Server.Resources.Intune.microsoft365_logo.png" },
+		{ IntuneAppTypeUi.WinAppAutopilot, "TalleRex.Core.WebPortal.Server.Resources.Intune.sytera_autopilot_logo.png" },
+		{ IntuneAppTypeUi.WinAppAutopilotBeta, "TalleRex.Core.WebPortal.Server.Resources.Intune.sytera_autopilot_logo.png" },
+		{ IntuneAppTypeUi.PureviewInfoProtection, "TalleRex.Core.WebPortal.Server.Resources.Intune.purview_logo.png" },
+		{ IntuneAppTypeUi.WinAppHuntress, "TalleRex.Core.WebPortal.Server.Resources.Intune.huntress_logo.png" },
 	};
 }

@@ -20,7 +20,6 @@ using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Base.CodeResult;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Tasks;

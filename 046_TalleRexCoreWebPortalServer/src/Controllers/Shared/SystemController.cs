@@ -4,6 +4,7 @@ using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Server.Common;

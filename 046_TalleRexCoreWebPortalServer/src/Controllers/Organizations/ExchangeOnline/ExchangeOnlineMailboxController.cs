@@ -495,7 +495,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.ExchangeOnlin
             var res = await Proxies.ExchangeOnline.GetMailboxEmailAddressAsync(orgItemId, mailboxName);
             // Case-insensitive match on "smtp:" anywhere in the string, so both the primary
             // ("SMTP:") and secondary ("smtp:") forms are picked up.
-            var smtp = res.Where(x => x.EmailAddress.ToLowerInvariant().Contains(SmtpProtocol)).ToArray();
+            var smtp = res.Where(x => x.EmailAddress.ToLowerInvariant().Contains(SmtpProtocol)).ToList();
             // Only entries with no colon at all are kept as "other". Entries with a prefix other
             // than smtp (for example "x500:") are left out of the result, yet SaveMailBoxAddresses
             // puts them back on save.
@@ -544,7 +544,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.ExchangeOnlin
             // Mutates the incoming model in place: every entry gets a lowercase "smtp:" prefix, so
             // every address the client sends is saved as an SMTP address. Entries must arrive
             // without a prefix, or they end up as "smtp:smtp:...".
-            model.ForEach(x => x.EmailAddress = SmtpProtocol + x.EmailAddress);
+            Array.ForEach(model, x => x.EmailAddress = SmtpProtocol + x.EmailAddress);
 
             // The result is the client's SMTP list plus the old non-SMTP addresses that carry some
             // other "type:" prefix. Old SMTP entries are dropped, so leaving an address out of the

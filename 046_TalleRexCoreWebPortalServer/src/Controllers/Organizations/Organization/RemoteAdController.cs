@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.RemoteAd;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -31,7 +32,7 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 		var adSyncEnabledDevices = await Proxies.WindowsAgent.GetAdSyncEnabledDevicesAsync(orgItemId);
 
 		// A null result from the agent yields an empty array rather than null.
-		return (adSyncEnabledDevices ?? []).ToArray(x => x.ToDeviceInfoUi());
+		return (adSyncEnabledDevices ?? []).ToArray(WebMapper.ToDeviceInfoUi);
 	}
 
 	[HttpPost]
@@ -40,13 +41,13 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 		// Offset 0 with int.MaxValue as the page size fetches every device in one call, so
 		// filtering below sees the whole set.
 		var allDevices = await Proxies.WindowsAgent.GetDevicesPagedAsync(orgItemId, null, null, null, 0,
-			int.MaxValue);
+			int.MaxValue, false, (int)OrganizationLocationsUi.All, null);
 
 		// A null page collapses to an empty result instead of throwing; only devices flagged
 		// IsRemoteAd are kept.
 		var devices = (allDevices?.Items.Where(x => x.IsRemoteAd) ?? []).ToArray();
 
-		return devices.ToArray(x => x.ToDeviceInfoUi());
+		return devices.ToArray(WebMapper.ToDeviceInfoUi);
 	}
 
 	[HttpPost]
@@ -55,14 +56,14 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 		// The true argument selects the same user set as GetRemoteAdUsers;
 		// GetRemoteAdUsersToImport passes false for users not yet imported.
 		var managers = await Proxies.WindowsAgent.GetRemoteAdUsersPagedAsync(deviceId, true, null, null, null, 0,
-			int.MaxValue);
+			int.MaxValue, true);
 
 		// Only remote users already mapped to an account (MappedAccountId above zero) can be
 		// returned as the manager; the principal name match ignores case.
 		var manager = managers.Items.Where(ru => ru.MappedAccountId > 0).FirstOrDefault(ru =>
 			ru.UserPrincipalName.Equals(managerUserPrincipalName, StringComparison.InvariantCultureIgnoreCase));
 
-		return manager?.ToRemoteAdUserUi();
+		return WebMapper.ToRemoteAdUserUi(manager);
 	}
 
 	[HttpPost]
@@ -70,7 +71,7 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 	{
 		var user = await Proxies.WindowsAgent.GetRemoteAdUserAsync(deviceId, userId);
 
-		return user?.ToRemoteAdUserUi();
+		return WebMapper.ToRemoteAdUserUi(user);
 	}
 
 	[HttpPost]
@@ -86,7 +87,7 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 			// device's query threw.
 			if (ct.IsCancellationRequested) return;
 			var usersPaged = await Proxies.WindowsAgent.GetRemoteAdUsersPagedAsync(id, true, null, null, null, 0,
-				int.MaxValue);
+				int.MaxValue, true);
 
 			foreach (var user in usersPaged.Items)
 			{
@@ -94,7 +95,7 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 			}
 		});
 
-		var remoteAdUsersUi = remoteAdUsers.ToArray(u => u.ToRemoteAdUserUi());
+		var remoteAdUsersUi = remoteAdUsers.ToArray(WebMapper.ToRemoteAdUserUi);
 
 		return remoteAdUsersUi;
 	}
@@ -103,9 +104,9 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 	public async Task<RemoteAdUserUi[]> GetRemoteAdUsersToImport(int deviceId)
 	{
 		var pagedUsers = await Proxies.WindowsAgent.GetRemoteAdUsersPagedAsync(deviceId, false, null, null, null, 0,
-			int.MaxValue);
+			int.MaxValue, true);
 
-		return pagedUsers.Items.ToArray(u => u.ToRemoteAdUserUi());
+		return pagedUsers.Items.ToArray(WebMapper.ToRemoteAdUserUi);
 	}
 
 	[HttpPost]
@@ -143,7 +144,7 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 	{
 		var remoteAdUsers = await Proxies.WindowsAgent.GetOrgUserRemoteUsersAsync(orgItemId, accountId);
 
-		return (remoteAdUsers ?? []).ToArray(u => u.ToRemoteAdUserUi());
+		return (remoteAdUsers ?? []).ToArray(WebMapper.ToRemoteAdUserUi);
 	}
 
 	[HttpPost]
@@ -169,7 +170,7 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 	[HttpPost]
 	public async Task UpdateRemoteAdUser(int deviceId, RemoteAdUserEditModelUi user)
 	{
-		await Proxies.WindowsAgent.UpdateRemoteAdUserAsync(deviceId, user.ToRemoteAdUserEditModel());
+		await Proxies.WindowsAgent.UpdateRemoteAdUserAsync(deviceId, WebMapper.ToRemoteAdUserEditModel(user));
 	}
 
 	[HttpPost]
@@ -177,6 +178,6 @@ public class RemoteAdController : ControllerBaseExt, IRemoteAdController
 	{
 		var model = await Proxies.WindowsAgent.GetRemoteAdUserEditModelAsync(deviceId, accountId);
 
-		return model.ToRemoteAdUserEditModelUi();
+		return WebMapper.ToRemoteAdUserEditModelUi(model);
 	}
 }

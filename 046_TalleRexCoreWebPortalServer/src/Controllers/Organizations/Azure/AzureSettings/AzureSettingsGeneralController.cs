@@ -112,7 +112,7 @@ public class AzureSettingsGeneralController : ControllerBaseExt, IAzureSettingsG
     public async Task<ListItem[]?> GetFreeTenants(int orgItemId)
     {
         var tenants = await Proxies.MicrosoftOnline.GetResellerFreeContractsAsync(orgItemId);
-        return tenants.Value.Select(t => new ListItem { Value = t.TenantId.Value.ToString("D"), Text = t.DefaultDomainName }).ToArray();
+        return tenants.Value.Select(t => new ListItem { Value = t.TenantId.ToString("D"), Text = t.DefaultDomainName }).ToArray();
     }
 
     [HttpPost]

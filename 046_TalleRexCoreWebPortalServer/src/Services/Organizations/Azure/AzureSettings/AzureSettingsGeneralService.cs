@@ -163,7 +163,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 			// Only the newest active relationship is inspected, and the role name is matched
 			// exactly and case-sensitively.
 			var relationship = relationships
-				.Where(r => r.StatusType == TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap.DelegatedAdminRelationshipStatus.Active)
+				.Where(r => string.Equals(r.Status, "active", StringComparison.OrdinalIgnoreCase))
 				.MaxBy(r => r.CreatedDateTime);
 
 			if (relationship != null)
@@ -180,7 +180,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 					.Select(i => i.AccessItemId).ToArray();
 
 			//O365 tenant roles
-			model.PimAuthorizationRequiredRolesIds = (await _proxies.MicrosoftOnline.GetAuthorizationRequiredPimItemsAsync(orgItemId, PimAccessItemType.Role))
+			model.PimAuthorizationRequiredRolesIds = (await _proxies.MicrosoftOnline.GetAuthorizationRequiredPimItemsAsync(orgItemId, PimAccessItemType.DirectoryRole))
 					.Select(i => i.AccessItemId).ToArray();
 		}
 
@@ -539,7 +539,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 					new TalleRex.EnterpriseServer.Base.Azure.PimAuthorizationRequiredItem { AccessItemId = g, AccessItemType = TalleRex.EnterpriseServer.Base.Azure.PimAccessItemType.Group, OrgItemId = orgItemId }
 					).Union(
 						model.PimAuthorizationRequiredRolesIds.Select(g =>
-						new TalleRex.EnterpriseServer.Base.Azure.PimAuthorizationRequiredItem { AccessItemId = g, AccessItemType = TalleRex.EnterpriseServer.Base.Azure.PimAccessItemType.Role, OrgItemId = orgItemId })
+						new TalleRex.EnterpriseServer.Base.Azure.PimAuthorizationRequiredItem { AccessItemId = g, AccessItemType = TalleRex.EnterpriseServer.Base.Azure.PimAccessItemType.DirectoryRole, OrgItemId = orgItemId })
 					).ToArray();
 				await _proxies.MicrosoftOnline.UpdateAuthorizationRequiredPimItemsAsync(orgItemId, orgItems);
 
@@ -604,7 +604,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 			}
 		}
 
-		public async Task SaveAppPermissionsSettings(bool appPermissionsReadOnly, bool appPermissionsAllowUserManagement, int orgItemId, string accessTokenRefreshToken)
+		public async Task SaveAppPermissionsSettings(bool appPermissionsReadOnly, bool appPermissionsAllowUserManagement, int orgItemId, string accessTokenRefreshToken = null)
 		{
 			var settings = await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId);
 
@@ -1379,7 +1379,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 						{
 							foreach (var policy in allPolicies)
 							{
-								if (policy.State != AadConditionalAccessPolicyState.Enabled)
+								if (policy.State != AadConditionalAccessPolicyState.enabled)
 									continue;
 
 								bool userExcluded = policy.ExcludeUsers?.Contains(packageUserObjectId, StringComparer.OrdinalIgnoreCase) == true;
@@ -1394,7 +1394,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 									continue;
 
 								// Policy requires MFA
-								if (policy.BuiltInControls?.Contains(AadConditionalAccessGrantControl.Mfa) == true)
+								if (policy.BuiltInControls?.Contains(AadConditionalAccessGrantControl.mfa) == true)
 								{
 									caResults.Add(new BprtCaPolicyCheckResult
 									{
@@ -1406,7 +1406,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 								}
 
 								// Policy blocks legacy authentication (exchangeActiveSync or other client apps)
-								if (policy.BuiltInControls?.Contains(AadConditionalAccessGrantControl.Block) == true &&
+								if (policy.BuiltInControls?.Contains(AadConditionalAccessGrantControl.block) == true &&
 									policy.ClientAppTypes?.Any() == true &&
 									(policy.ClientAppTypes.Contains("exchangeActiveSync") || policy.ClientAppTypes.Contains("other")))
 								{
