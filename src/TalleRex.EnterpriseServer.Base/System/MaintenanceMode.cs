@@ -2,12 +2,13 @@ namespace TalleRex.EnterpriseServer.Base.System;
 
 /// <summary>
 /// Whether the portal is in maintenance mode (esSystem.GetMaintenanceMode / SetMaintenanceMode).
-/// Callers name each state two ways: Off is Disabled, Maintenance is Enabled.
+/// Callers name each state more than one way: Off is Disabled; Maintenance and On (the WebPortal's MaintenanceModeUi) are Enabled.
 /// </summary>
 public enum MaintenanceMode
 {
     Disabled = 0,
     Enabled = 1,
     Off = Disabled,
-    Maintenance = Enabled
+    Maintenance = Enabled,
+    On = Enabled
 }

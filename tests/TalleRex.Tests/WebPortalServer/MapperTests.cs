@@ -1,5 +1,7 @@
 using TalleRex.Core.WebPortal.Server.Mapper;
+using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.EnterpriseServer.Base.ObjectAuditLog;
+using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 
 namespace TalleRex.Tests.WebPortalServer;
@@ -41,5 +43,27 @@ public class MapperTests
 		settings[UserSettings.GRID_ITEMS] = "abc";
 
 		Assert.Equal(UserSettings.ITEMS_PER_PAGE_DEFAULT, WebMapper.ToDisplayPolicyUi(settings).GridItemsPerPage);
+	}
+
+	// The update dashboard reads the portal's maintenance mode through this mapping, in either state.
+	[Fact]
+	public void Maintenance_mode_maps_both_states_to_the_portal()
+	{
+		Assert.Equal(MaintenanceModeUi.Off, WebMapper.ToMaintenanceModeUi(MaintenanceMode.Disabled));
+		Assert.Equal(MaintenanceModeUi.On, WebMapper.ToMaintenanceModeUi(MaintenanceMode.Enabled));
+	}
+
+	// Account types cross between the Enterprise Server and the pages by number (WebMapper.g.cs): each kind keeps its name.
+	[Fact]
+	public void Account_type_keeps_its_kind_across_the_mapping()
+	{
+		foreach (var type in Enum.GetValues<TalleRex.Providers.Base.HostedSolution.ExchangeAccountType>())
+		{
+			if (Enum.TryParse(type.ToString(), out TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountType portalType))
+			{
+				Assert.Equal(portalType, WebMapper.ToExchangeAccountType(type));
+				Assert.Equal(type, WebMapper.ToExchangeAccountType(portalType));
+			}
+		}
 	}
 }
