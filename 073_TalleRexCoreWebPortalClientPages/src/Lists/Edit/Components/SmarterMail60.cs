@@ -54,13 +54,13 @@ public class SmarterMail60 : MailEditControlBase, IMailListEditControl
         // address. Both share one string value space on the model. The To choices leave out
         // subscriber addresses and then append the moderator accounts.
         _listToAddressOptions = [.. Enum.GetValues<MailListAddressOptions>()
-            .Where(x => x != MailListAddressOptions.listsubscriberAddresses)
+            .Where(x => x != MailListAddressOptions.SubscriberAddress)
             .Select(x => new DropdownSelectorItem<string>(x.ToString().ToUpperInvariant(), LocalizationHelper.Localize(x)))
             .Concat(moderators)];
         // Only the list address and subscriber addresses are valid generic senders, followed by
         // the same moderator accounts.
         _listFromAddressOptions = [.. Enum.GetValues<MailListAddressOptions>()
-            .Where(x => x == MailListAddressOptions.listemailAddress || x == MailListAddressOptions.listsubscriberAddresses)
+            .Where(x => x == MailListAddressOptions.ListAddress || x == MailListAddressOptions.SubscriberAddress)
             .Select(x => new DropdownSelectorItem<string>(x.ToString().ToUpperInvariant(), LocalizationHelper.Localize(x)))
             .Concat(moderators)];
         // Reply-To offers the same choices as From, but as a separate copy so the two lists never
@@ -123,7 +123,7 @@ public class SmarterMail60 : MailEditControlBase, IMailListEditControl
             editor.AddComponentParameter(1, "Class", "styled-as-input");
             // ModeratorsOnly is never offered as a posting mode here, but a value already stored
             // is still passed through as Value.
-            editor.AddComponentParameter(2, "ExcludeArray", new PostingModeUi[] { PostingModeUi.ModeratorsOnly });
+            editor.AddComponentParameter(2, "ExcludeArray", new PostingModeUi[] { PostingModeUi.ModeratorCanPost });
             editor.AddComponentParameter(3, "Value", _mailList.PostingMode);
             editor.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create<PostingModeUi?>(this, value => _mailList.PostingMode = value));
             editor.CloseComponent();
