@@ -223,12 +223,12 @@ public partial class Index :
 
             // The email security link is enabled for users with View access on the routes
             // permission.
-            var mailRoutesPermission = AuthHelper.GetPermission(_loggedUser, PeerPerm.SpaceEmailSecurityRoutes);
+            var mailRoutesPermission = AuthHelper.GetPermission(_loggedUser, PeerPerm.EmailSecurityRoutes);
             _hasPermEmailSecurityRoutes = mailRoutesPermission.HasFlag(RoleAccessTypeUi.View);
 
             // Suspend and resume actions need Full access on this permission. View access alone is
             // not enough.
-            var domainsSetPermission = AuthHelper.GetPermission(_loggedUser, PeerPerm.SpaceDomains_SetAsPrimaryDomain);
+            var domainsSetPermission = AuthHelper.GetPermission(_loggedUser, PeerPerm.SpaceDomains);
             _canEditDomains = domainsSetPermission.HasFlag(RoleAccessTypeUi.Full);
 
             InitActionsDropdown(_packageContext);
@@ -322,7 +322,7 @@ public partial class Index :
 
         // Email security actions are listed only when the package includes the email-security
         // resource group.
-        if (package.Groups.Contains(ResourceGroupsUi.MsMailEmailSecurity))
+        if (package.Groups.Contains(ResourceGroupsUi.EmailSecurity))
         {
             _actionsList.Add(new DropdownSelectorItem<DomainAction?>(
                 DomainAction.EnableEmailSecurity, Loc["EnableEmailSecurityAction"]));
@@ -876,7 +876,7 @@ public partial class Index :
         var confirmKey = suspend ? "SuspendDnsConfirm" : "ActivateDnsConfirm";
         var confirmationText = LocalizationHelper.LocalizeFormat<Index>(this, confirmKey, domainNames);
 
-        var isConfirmed = await JS.ConfirmYesNo(confirmationText, Icons.Class(suspend ? IconUi.FaExclamationTriangle : IconUi.FaPlay, IconSize.Medium));
+        var isConfirmed = await JS.ConfirmYesNo(confirmationText, Icons.Class(suspend ? IconUi.TriangleExclamation : IconUi.Play, IconSize.Medium));
         if (!isConfirmed)
             return;
 
@@ -970,7 +970,7 @@ public partial class Index :
         // A null name is replaced with an empty string so the formatted confirmation can still be
         // built.
         var confirmationText = Loc["DetachConfirm", domain.Name ?? string.Empty];
-        var isConfirmed = await JS.Confirm(confirmationText, Icons.Class(IconUi.MdiUnlink, IconSize.Medium));
+        var isConfirmed = await JS.Confirm(confirmationText, Icons.Class(IconUi.Unlink, IconSize.Medium));
         if (!isConfirmed)
             return;
 

@@ -179,7 +179,7 @@ partial class Index
             cell.AddComponentParameter(7, "ChildContent", (RenderFragment)(content => content.AddContent(0, task.ScheduleName)));
             cell.CloseComponent();
             cell.CloseElement();
-        }, ("Sortable", true), ("Searchable", true), ("Width", 28), ("SizeUnit", SizeUnit.Percent));
+        }, ("Sortable", true), ("Searchable", true), ("Width", 28), ("WidthUnit", SizeUnit.Percent));
 
         AddColumn(builder, 1, x => x.TaskType, task => cell =>
         {
@@ -320,12 +320,12 @@ partial class Index
             // Hidden by default, so these columns appear only when enabled in the table's column
             // chooser.
             cell.AddContent(0, task.EmailForSend);
-        }, ("Sortable", true), ("Searchable", true), ("DefaultVisible", false));
+        }, ("Sortable", true), ("Searchable", true), ("Visible", false));
 
         AddColumn(builder, 11, x => x.NotificationGroups, task => cell =>
         {
             cell.AddContent(0, task.NotificationGroups);
-        }, ("Sortable", true), ("Searchable", true), ("DefaultVisible", false));
+        }, ("Sortable", true), ("Searchable", true), ("Visible", false));
 
         // The actions column is bound to no property, so it can't be sorted or searched and
         // AddColumn skips the Property parameter.
@@ -365,7 +365,7 @@ partial class Index
             cell.CloseComponent();
 
             cell.CloseElement();
-        }, ("Title", LocalizationHelper.Localize<Index>(this, "Actions")), ("Width", 162), ("SizeUnit", SizeUnit.Pt), ("Align", ColumnAlign.Center));
+        }, ("Title", LocalizationHelper.Localize<Index>(this, "Actions")), ("Width", 162), ("WidthUnit", SizeUnit.Pt), ("Align", ColumnAlign.Center));
     };
 
     private static void AddColumn(RenderTreeBuilder builder, int sequence,
@@ -378,14 +378,14 @@ partial class Index
         builder.OpenRegion(sequence);
         builder.OpenComponent<SimpleColumn<ScheduledTaskRow>>(0);
         if (property != null)
-            builder.AddComponentParameter(1, "Property", property);
+            builder.AddComponentParameter(1, "For", property);
         // Option parameters take sequences from 2 upward in array order, and TemplateCell comes
         // right after them. Example: three options use 2, 3 and 4, and the template gets 5. A
         // column must keep the same options in the same order between renders for the diff to stay
         // stable.
         for (var i = 0; i < options.Length; i++)
             builder.AddComponentParameter(2 + i, options[i].Name, options[i].Value);
-        builder.AddComponentParameter(2 + options.Length, "TemplateCell", template);
+        builder.AddComponentParameter(2 + options.Length, "Template", template);
         builder.CloseComponent();
         builder.CloseRegion();
     }

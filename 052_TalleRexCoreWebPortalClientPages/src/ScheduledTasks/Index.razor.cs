@@ -215,19 +215,19 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
             _scheduledTaskEnabledState = state;
             // A background reload is used, so changing a filter refreshes the data without the
             // foreground loading state.
-            return _table.Reload(isBackgroundReload: true);
+            return _table.Reload();
         }
 
         private Task ResultStateFilterChanged(ScheduledTaskResultState state)
         {
             _scheduledTaskResultState = state;
-            return _table.Reload(isBackgroundReload: true);
+            return _table.Reload();
         }
 
         private async Task ShowNestedSpaceItemsChanged(bool isChecked)
         {
             _recursively = isChecked;
-            await _table.Reload(isBackgroundReload: true);
+            await _table.Reload();
         }
 
         private async Task OnTimerCallback()
@@ -250,7 +250,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
                 // also recomputes _activeScheduleIds, and once every task has stopped that ends
                 // further polling calls.
                 if (statuses.Values.Any(status => status == ScheduleStatusUi.Idle))
-                    await _table.Reload(isBackgroundReload: false);
+                    await _table.Reload();
             }
             catch (Exception ex)
             {
@@ -291,7 +291,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
         private string StatusClass(ScheduleStatusUi status) => status switch
         {
             ScheduleStatusUi.Running => "scheduled-task-state scheduled-task-state--accent",
-            ScheduleStatusUi.SigtermPending or ScheduleStatusUi.Disabling => "scheduled-task-state scheduled-task-state--warning",
+            ScheduleStatusUi.Stopping or ScheduleStatusUi.Paused => "scheduled-task-state scheduled-task-state--warning",
             _ => "scheduled-task-state scheduled-task-state--neutral"
         };
 
@@ -302,8 +302,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
         private string StatusIcon(ScheduleStatusUi status) => status switch
         {
             ScheduleStatusUi.Running => "brilalin-arrow-progress",
-            ScheduleStatusUi.SigtermPending => StopIcon,
-            ScheduleStatusUi.Disabling => "fal fa-pause",
+            ScheduleStatusUi.Stopping => StopIcon,
+            ScheduleStatusUi.Paused => "fal fa-pause",
             _ => "brilalin-time"
         };
 
@@ -312,14 +312,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
         /// a SigtermPending task is worded as a force stop.
         /// </summary>
         private static bool IsStopAction(ScheduleStatusUi status) =>
-            status == ScheduleStatusUi.Running || status == ScheduleStatusUi.SigtermPending;
+            status == ScheduleStatusUi.Running || status == ScheduleStatusUi.Stopping;
 
         private string RunIcon(ScheduleStatusUi status) => IsStopAction(status) ? StopIcon : "fal fa-play";
 
         private string RunTitle(ScheduleStatusUi status) => status switch
         {
             ScheduleStatusUi.Running => LocalizationHelper.Localize<Index>(this, "StopTask"),
-            ScheduleStatusUi.SigtermPending => LocalizationHelper.Localize<Index>(this, "ForceStopTask"),
+            ScheduleStatusUi.Stopping => LocalizationHelper.Localize<Index>(this, "ForceStopTask"),
             _ => LocalizationHelper.Localize<Index>(this, "RunTask"),
         };
 
@@ -330,7 +330,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
             bool isStop = IsStopAction(status);
             // The key is also computed for starts, but the confirmation is shown only when
             // stopping, and a start runs without asking.
-            string messageKey = status == ScheduleStatusUi.SigtermPending ? "ConfirmForceStopTask" : "ConfirmStopTask";
+            string messageKey = status == ScheduleStatusUi.Stopping ? "ConfirmForceStopTask" : "ConfirmStopTask";
             string message = LocalizationHelper.Localize<Index>(this, messageKey);
 
             if (isStop && !await JsHelper.Confirm(Js,
@@ -360,7 +360,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
                 _statusChangingScheduleId = null;
                 // The table is always reloaded, even after an error, so the row shows the status
                 // the server now reports.
-                await _table.Reload(isBackgroundReload: false);
+                await _table.Reload();
             }
         }
 
@@ -433,7 +433,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
             }
             finally
             {
-                await _table.Reload(isBackgroundReload: false);
+                await _table.Reload();
             }
         }
 

@@ -11,6 +11,7 @@ public enum SizeUnit
     [Text("%")] Percent,
     [Text("rem")] Rem,
     [Text("vw")] vw,
+    [Text("pt")] Pt,
     // The names the page parts give px (with its text, as ToString may name either).
     [Text("px")] Pixel = px,
     [Text("px")] Px = px,

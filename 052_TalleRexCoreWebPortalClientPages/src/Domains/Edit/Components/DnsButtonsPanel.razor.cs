@@ -139,7 +139,7 @@ public class DnsButtonsPanel : ComponentBase
         // suspend/activate button hidden.
         _dnsZoneState = _dnsIsLocal
             ? await DomainDnsController.GetDomainDnsState(Domain!.Id)
-            : DnsZoneStateUi.Inactive;
+            : DnsZoneStateUi.Unknown;
     }
 
     private async Task CheckButtonsVisibilityAsync()
@@ -149,7 +149,7 @@ public class DnsButtonsPanel : ComponentBase
         if (PackageId is null)
             return;
 
-        var topLevelDomains = RegistrarEnabled ? await DomainRegistrarController.GetEcProductTopLevelDomains(PackageId.Value) : [];
+        var topLevelDomains = RegistrarEnabled ? await DomainRegistrarController.GetEcProductTopLevelDomains(PackageId.Value, null) : [];
         var hasDnsEditorQuota = await PackageQuotasController.PackageHasQuota(PackageId.Value, QuotaUi.DnsEditor);
         var hasTransferQuota = await PackageQuotasController.PackageHasQuota(PackageId.Value, QuotaUi.DomainTransfer);
 
@@ -167,7 +167,7 @@ public class DnsButtonsPanel : ComponentBase
         var queryParams = new QueryParams();
         var userId = UserId;
         var packageId = PackageId;
-        var control = null as Control?;
+        var control = null as Control;
 
         switch (pageType)
         {
@@ -212,16 +212,16 @@ public class DnsButtonsPanel : ComponentBase
     /// needs a local zone whose state is one of those two values; any other state hides it.
     /// </summary>
     private bool SuspendActivateButtonVisible =>
-        _dnsIsLocal && _dnsZoneState is DnsZoneStateUi.Active or DnsZoneStateUi.Suspended;
+        _dnsIsLocal && _dnsZoneState is DnsZoneStateUi.Running or DnsZoneStateUi.Paused;
 
     /// <summary>
     /// Any state other than Active, Suspended included, shows the Activate wording.
     /// </summary>
     private string GetSuspendActivateButtonDesc() =>
-        _dnsZoneState == DnsZoneStateUi.Active ? Loc["SuspendDnsButton"] : Loc["ActivateDnsButton"];
+        _dnsZoneState == DnsZoneStateUi.Running ? Loc["SuspendDnsButton"] : Loc["ActivateDnsButton"];
 
     private string GetSuspendActivateDialogDesc() =>
-        _dnsZoneState == DnsZoneStateUi.Active ? Loc["SuspendDnsDesc"] : Loc["ActivateDnsDesc"];
+        _dnsZoneState == DnsZoneStateUi.Running ? Loc["SuspendDnsDesc"] : Loc["ActivateDnsDesc"];
 
     /// <summary>
     /// The dialog reference is only set after the first render captures it. A click before that
@@ -233,7 +233,7 @@ public class DnsButtonsPanel : ComponentBase
 
     private async Task ToggleDnsAsync()
     {
-        var spinner = await JsHelper.ShowSpinner(JS, Loc["MovingDnsSpinner"], asOverlay: true);
+        var spinner = await JsHelper.ShowSpinner(JS, Loc["MovingDnsSpinner"], modal: true);
 
         await using (spinner)
         {
@@ -298,7 +298,7 @@ public class DnsButtonsPanel : ComponentBase
 
     private async Task ToggleSuspendDnsAsync()
     {
-        var spinner = await JsHelper.ShowSpinner(JS, Loc["MovingDnsSpinner"], asOverlay: true);
+        var spinner = await JsHelper.ShowSpinner(JS, Loc["MovingDnsSpinner"], modal: true);
 
         try
         {
@@ -306,7 +306,7 @@ public class DnsButtonsPanel : ComponentBase
 
             // Any state other than Active is treated as suspended, so the button activates the
             // zone.
-            if (_dnsZoneState == DnsZoneStateUi.Active)
+            if (_dnsZoneState == DnsZoneStateUi.Running)
             {
                 await DomainDnsController.SuspendDomainDns(Domain!.Id);
                 successMessage = Loc["DnsSuspendedSuccess"];
