@@ -191,7 +191,7 @@ public partial class Index
     private async Task OnDisableClick(int id, string title)
     {
         var confirmText = string.Format(Loc["ConfirmDisable"], title);
-        var confirm = await JsHelper.Confirm(Js, confirmText, Icons.Class(IconUi.Ban));
+        var confirm = await JsHelper.Confirm(Js, confirmText, Icons.Class(IconUi.BanSolid));
 
         if (!confirm)
         {
@@ -251,7 +251,7 @@ public partial class Index
         {
             await using var spinner = await JsHelper.ShowSpinner(Js);
 
-            var result = await DocPasswords.GetTotPassword(id, PasswordRequestTypeUi.Manual);
+            var result = await DocPasswords.GetTotPassword(id, PasswordRequestTypeUi.Copy);
 
             // A null code is copied as an empty string, but the row is only marked as copied when
             // a non-blank code came back.
@@ -278,7 +278,7 @@ public partial class Index
         {
             await using var spinner = await JsHelper.ShowSpinner(Js);
 
-            var value = await DocPasswords.GetValue(id, PasswordRequestTypeUi.Manual);
+            var value = await DocPasswords.GetValue(id, PasswordRequestTypeUi.Copy);
 
             await JsHelper.CopyToClipboard(Js, value);
 
@@ -301,6 +301,6 @@ public partial class Index
     /// </summary>
     private async Task RequestAccess(int id)
     {
-        await _accessCreationModal.OpenDialog(id, DocItemType.Password);
+        await _accessCreationModal.OpenDialog(id, DocItemType.Password, false);
     }
 }

@@ -26,7 +26,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.Globalization;
 using System.Linq.Expressions;
-using AssetsFiltersComponent = TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetTypes.Components.AssetFilter;
+using AssetsFiltersComponent = TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Shared.Components.AssetFilter;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets;
 
