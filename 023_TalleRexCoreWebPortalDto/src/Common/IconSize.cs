@@ -35,7 +35,9 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         ExtraSmall = Xs,
         // The note details header icon (24px), Font Awesome's xl.
         Size_24x24 = Xl,
-        // Font Awesome's 5x (the organization password-policy page's load-error icons), larger than Xxl.
-        x5 = Xxl + 1
+        // Font Awesome's 3x (the linked passwords' buttons and confirmations), larger than Xxl.
+        _3x = Xxl + 1,
+        // Font Awesome's 5x (the organization password-policy page's load-error icons), larger than 3x.
+        x5 = _3x + 1
     }
 }

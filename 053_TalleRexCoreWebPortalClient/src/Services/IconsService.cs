@@ -313,6 +313,7 @@ public class IconsService
         { IconSize.Lg, "fa-lg" },
         { IconSize.Xl, "fa-xl" },
         { IconSize.Xxl, "fa-2xl" },
+        { IconSize._3x, "fa-3x" },
         { IconSize.x5, "fa-5x" },
     };
 

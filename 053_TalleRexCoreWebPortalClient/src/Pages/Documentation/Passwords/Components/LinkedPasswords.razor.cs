@@ -284,7 +284,7 @@ public partial class LinkedPasswords : IDisposable
             // Only authorized passwords not yet linked to this item are offered; an empty result
             // makes NoAvailableOptions true and disables the selector.
             _passwordOptions = result.Data.Where(item =>
-                item.Access == DocRowAccessType.Authorized && !linkedIds.Contains(item.Id))
+                item.Access == DocRowAccessType.HasAccess && !linkedIds.Contains(item.Id))
                 .Select(item => new DropdownSelectorItem<int>(item.Id, item.Description))
                 .ToList();
         }
