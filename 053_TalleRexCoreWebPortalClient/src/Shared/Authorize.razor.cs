@@ -175,6 +175,7 @@ public class Authorize : ComponentBase, IAuthorizeControl
             AuthAccessType.Write => RoleAccessTypeUi.WriteAllowed,
             AuthAccessType.Read => RoleAccessTypeUi.ReadAllowed,
             AuthAccessType.Execute => RoleAccessTypeUi.ExecuteAllowed,
+            AuthAccessType.Delete => RoleAccessTypeUi.Delete,
             AuthAccessType.View => RoleAccessTypeUi.View,
             AuthAccessType.None => RoleAccessTypeUi.None,
             _ => throw new ArgumentOutOfRangeException(nameof(access))
