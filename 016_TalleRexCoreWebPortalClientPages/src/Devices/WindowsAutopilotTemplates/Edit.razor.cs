@@ -47,7 +47,7 @@ public partial class Edit : WindowsAutopilotTemplateBase
                 .ToArray();
             // Locale items load before the model so the Select2 has its list when the form first
             // renders; an exception here ends initialisation with the default empty model.
-            Model = await DevicesController.GetWindowsAutopilotTemplate(WindowsAutopilotTemplateId);
+            Model = await DevicesController.GetWindowsAutopilotTemplate(null, WindowsAutopilotTemplateId);
         }
         finally
         {
@@ -65,7 +65,7 @@ public partial class Edit : WindowsAutopilotTemplateBase
 
             // On failure the error is toasted and the page stays open with the user's edits
             // intact.
-            await DevicesController.EditWindowsAutopilotTemplate(WindowsAutopilotTemplateId, Model);
+            await DevicesController.UpdateWindowsAutopilotTemplate(Model);
             await JsHelper.ToastSuccess(Js, Loc["SuccessMessage"]);
             ReturnBack();
         }
@@ -85,9 +85,8 @@ public partial class Edit : WindowsAutopilotTemplateBase
         {
             _isDeleteLoading = true;
 
-            await DevicesController.DeleteWindowsAutopilotTemplate(WindowsAutopilotTemplateId);
-            // After a successful delete, ReturnBack still builds the view URL from Model.Id, which
-            // now points to a deleted template.
+            await DevicesController.RemoveWindowsAutopilotTemplate(null, WindowsAutopilotTemplateId);
+            // After a successful delete, ReturnBack goes to the templates list.
             ReturnBack();
         }
         catch (Exception ex)
@@ -109,7 +108,7 @@ public partial class Edit : WindowsAutopilotTemplateBase
         {
             // Azure_Ad also disables the Apply Device Name Template radio and hides the hybrid
             // connectivity-check field.
-            Model.AzureAdJoinType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.Azure_Ad;
+            Model.AzureAdJoinType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined;
             Model.HybridAzureADJoinSkipConnectivityCheck = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes;
             Model.ShowMicrosoftSoftwareLicenseTerms = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide;
             Model.ShowPrivacySettings = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide;
@@ -123,8 +122,7 @@ public partial class Edit : WindowsAutopilotTemplateBase
 
     private void ReturnBack()
     {
-        // Navigates to the view page of this template by Model.Id, so Model must have come back
-        // with an Id.
-        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_View, id: Model.Id));
+        // Goes to the templates list: no page shows a single template but this one.
+        NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Index));
     }
 }

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
-using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.HyperV.SettingsCommon;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxList;
-using TalleRex.Core.WebPortal.Controllers.Access.Organizations.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HyperV.Rds;
@@ -61,7 +60,7 @@ public class RdsProfileDisks : ControlBase<SettingsRdsProfileDisks>
             // them. Each call site needs its own unchanging number even inside a conditional
             // branch. Renumbering or reusing them can make Blazor match the wrong frames between
             // renders.
-            builder.AddComponentParameter(8, "FormBody", (RenderFragment<EditContext>)(context => (RenderFragment)(builder2 =>
+            builder.AddComponentParameter(8, "ChildContent", (RenderFragment<EditContext>)(context => (RenderFragment)(builder2 =>
             {
                 builder2.OpenComponent<CollapsedPanel>(9);
                 builder2.AddComponentParameter(10, "ThinLayout", true);
@@ -114,7 +113,7 @@ public class RdsProfileDisks : ControlBase<SettingsRdsProfileDisks>
                     builder3.AddAttribute(37, "ItemsContent", (RenderFragment<ProfileDiskStoreSetupUi>)(selectedAction => (RenderFragment)(builder4 =>
                     {
                         // With IncludeExclude, only the paths to exclude can be edited.
-                        if (selectedAction == ProfileDiskStoreSetupUi.IncludeExclude)
+                        if (selectedAction == ProfileDiskStoreSetupUi.StoreAll)
                         {
                             builder4.OpenComponent<EditorWithLabel>(38);
                             builder4.AddComponentParameter(39, "Label", LocalizationHelper.Localize<RdsProfileDisks>(this, "ItemsToExclude"));
@@ -131,7 +130,7 @@ public class RdsProfileDisks : ControlBase<SettingsRdsProfileDisks>
                         }
                         // With PredefinedItems, the predefined folder flags and the extra include
                         // paths can be edited together.
-                        if (selectedAction == ProfileDiskStoreSetupUi.PredefinedItems)
+                        if (selectedAction == ProfileDiskStoreSetupUi.StoreFolders)
                         {
                             builder4.OpenComponent<EditorWithLabelFor<PredefinedProfileDiskItems>>(43);
                             builder4.AddComponentParameter(44, "For", (Expression<Func<PredefinedProfileDiskItems>>)(() => Model.PredefinedSelection));

@@ -4,7 +4,6 @@ using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using TalleRex.Core.WebPortal.Shared.Models.Identity;
 using TalleRex.Core.WebPortal.Shared.Url;
 using TabComponents = TalleRex.Core.WebPortal.Components.Tabs;
 
@@ -90,7 +89,7 @@ public class RdsTabs : ComponentBase
 		builder.AddComponentParameter(sequence + 1, "Id", tab);
 		// The tab enum name doubles as the settings name in the URL, so renaming an enum member
 		// changes the link.
-		builder.AddComponentParameter(sequence + 2, "Url", GetUrl(UserId, settingsControl, tab.ToString()));
+		builder.AddComponentParameter(sequence + 2, "NavigateUrl", GetUrl(UserId, settingsControl, tab.ToString()));
 		builder.AddComponentParameter(sequence + 3, "ChildContent", (RenderFragment)(contentBuilder =>
 			contentBuilder.AddContent(sequence + 4, LocalizationHelper.Localize(tab, null))));
 		builder.CloseComponent();
