@@ -240,7 +240,7 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
             Total = (int)BytesConverter.ConvertBytesToGb(totalSize.PhysicalTotalSize),
             Progress = (int)BytesConverter.ConvertBytesToGb(totalSize.VolumesUsedSize),
             Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, LocalizationHelper
-                    .Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.TotalSizePattern)),
+                    .Localize(this, "TotalSizePattern"),
                 BytesConverter.BytesSizeToString(totalSize.PhysicalAllocatedSize),
                 BytesConverter.BytesSizeToString(totalSize.PhysicalTotalSize),
                 BytesConverter.BytesSizeToString(totalSize.VolumesUsedSize))
@@ -253,34 +253,34 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
 
     private void FillFreeSizes(StorageTiersInfoUi tierSizes)
     {
-        // A missing tier info passes null into the formatter for that tier's free size.
+        // A missing tier info passes 0 into the formatter, which gives an empty free size text.
         _capacityStorageSize.FreeSize = string.Format(System.Globalization.CultureInfo.InvariantCulture, LocalizationHelper
-            .Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.FreeSizePattern)), BytesConverter.BytesSizeToString(tierSizes.CapacityTierInfo?.PhysicalFreeSize));
+            .Localize(this, "FreeSizePattern"), BytesConverter.BytesSizeToString(tierSizes.CapacityTierInfo?.PhysicalFreeSize ?? 0));
 
         _performanceStorageSize.FreeSize = string.Format(System.Globalization.CultureInfo.InvariantCulture, LocalizationHelper
-            .Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.FreeSizePattern)), BytesConverter.BytesSizeToString(tierSizes.PerformanceTierInfo?.PhysicalFreeSize));
+            .Localize(this, "FreeSizePattern"), BytesConverter.BytesSizeToString(tierSizes.PerformanceTierInfo?.PhysicalFreeSize ?? 0));
     }
 
     private void FillCapacityRangeSize(StorageTiersInfoUi tierSizes)
     {
         // The allowed range is in GB. The tier's free space is the upper bound and its divisor
         // size is the lower bound.
-        _capacityStorageSize.RangeSize.MaximumValue = BytesConverter.ConvertBytesToGb(tierSizes.CapacityTierInfo?.PhysicalFreeSize);
-        _capacityStorageSize.RangeSize.MinimumValue = BytesConverter.ConvertBytesToGb(tierSizes.CapacityTierInfo?.PhysicalDivisorSize);
+        _capacityStorageSize.RangeSize.MaximumValue = BytesConverter.ConvertBytesToGb(tierSizes.CapacityTierInfo?.PhysicalFreeSize ?? 0);
+        _capacityStorageSize.RangeSize.MinimumValue = BytesConverter.ConvertBytesToGb(tierSizes.CapacityTierInfo?.PhysicalDivisorSize ?? 0);
         // The hint text and the error message are the same string, naming the minimum and the
         // maximum.
         _capacityStorageSize.RangeSize.Text = _capacityStorageSize.RangeSize.ErrorMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture,
-            LocalizationHelper.Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.WrongSizePattern)), BytesConverter.BytesSizeToString(tierSizes.CapacityTierInfo?.PhysicalDivisorSize),
-            BytesConverter.BytesSizeToString(tierSizes.CapacityTierInfo?.PhysicalFreeSize));
+            LocalizationHelper.Localize(this, "WrongSizePattern"), BytesConverter.BytesSizeToString(tierSizes.CapacityTierInfo?.PhysicalDivisorSize ?? 0),
+            BytesConverter.BytesSizeToString(tierSizes.CapacityTierInfo?.PhysicalFreeSize ?? 0));
     }
 
     private void FillPerformanceRangeSize(StorageTiersInfoUi tierSizes)
     {
-        _performanceStorageSize.RangeSize.MaximumValue = BytesConverter.ConvertBytesToGb(tierSizes.PerformanceTierInfo?.PhysicalFreeSize);
-        _performanceStorageSize.RangeSize.MinimumValue = BytesConverter.ConvertBytesToGb(tierSizes.PerformanceTierInfo?.PhysicalDivisorSize);
+        _performanceStorageSize.RangeSize.MaximumValue = BytesConverter.ConvertBytesToGb(tierSizes.PerformanceTierInfo?.PhysicalFreeSize ?? 0);
+        _performanceStorageSize.RangeSize.MinimumValue = BytesConverter.ConvertBytesToGb(tierSizes.PerformanceTierInfo?.PhysicalDivisorSize ?? 0);
         _performanceStorageSize.RangeSize.Text = _performanceStorageSize.RangeSize.ErrorMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture,
-            LocalizationHelper.Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.WrongSizePattern)), BytesConverter.BytesSizeToString(tierSizes.PerformanceTierInfo?.PhysicalDivisorSize),
-            BytesConverter.BytesSizeToString(tierSizes.PerformanceTierInfo?.PhysicalFreeSize));
+            LocalizationHelper.Localize(this, "WrongSizePattern"), BytesConverter.BytesSizeToString(tierSizes.PerformanceTierInfo?.PhysicalDivisorSize ?? 0),
+            BytesConverter.BytesSizeToString(tierSizes.PerformanceTierInfo?.PhysicalFreeSize ?? 0));
     }
 
     /// <summary>
@@ -401,7 +401,7 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
 
             await StorageSpaceVolumesController.CreateStorageVolume(_storageVolume);
 
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.Message_StorageVolumeUpdateSuccess)));
+            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "Message_StorageVolumeUpdateSuccess"));
 
             // Plain save stays on the page after success. Save-and-exit returns to the list.
             if (_submitButtonsPanel.IsSaveAndExitSubmit)
@@ -411,7 +411,7 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
         }
         catch (Exception ex)
         {
-            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, nameof(LocalizationKeys.Settings.StorageSpaceVolumes.Add.Message_StorageVolumeUpdateError)));
+            await ErrorHelper.ToastError(Js, ex, LocalizationHelper.Localize(this, "Message_StorageVolumeUpdateError"));
         }
         finally
         {
@@ -493,16 +493,16 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
                 formBuilder.AddAttribute(44, "ChildContent", (RenderFragment)(groupBuilder =>
                 {
                     groupBuilder.OpenComponent<Radio<StorageType>>(45);
-                    groupBuilder.AddComponentParameter(46, "IsVertical", false);
+                    groupBuilder.AddComponentParameter(46, "Inline", true);
                     groupBuilder.AddComponentParameter(47, "Class", "my-2");
                     groupBuilder.AddComponentParameter(48, "Items", _storageTypes);
                     groupBuilder.AddComponentParameter(49, "Disabled", IsDisabled);
                     // This is null when every layout is allowed, and holds the two parity-based
                     // layouts when parity is unsupported.
                     groupBuilder.AddComponentParameter(50, "DisabledItems", _disabledStorageTypes);
-                    groupBuilder.AddComponentParameter(51, "SelectedKey", SelectedStorageType);
+                    groupBuilder.AddComponentParameter(51, "SelectedItem", SelectedStorageType);
                     // Goes through the property so tier visibility follows the new choice.
-                    groupBuilder.AddComponentParameter(52, "SelectedKeyChanged", EventCallback.Factory.Create<StorageType>(this, value => SelectedStorageType = value));
+                    groupBuilder.AddComponentParameter(52, "SelectedItemChanged", EventCallback.Factory.Create<StorageType>(this, value => SelectedStorageType = value));
                     groupBuilder.CloseComponent();
 
                     groupBuilder.OpenElement(54, "div");
