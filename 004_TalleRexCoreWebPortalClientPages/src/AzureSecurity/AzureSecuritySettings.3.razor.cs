@@ -477,8 +477,8 @@ public partial class AzureSecuritySettings : ComponentBase
             inner.AddComponentParameter(4, "Tooltips", UserConsentTypesTooltips);
             inner.AddComponentParameter(5, "TooltipPlacement", TooltipPlacement.Top);
             inner.AddComponentParameter(6, "Links", UserConsentTypesLinks);
-            inner.AddComponentParameter(7, "Value", Model.BaselineUserConsentSettings);
-            inner.AddComponentParameter(8, "ValueChanged",
+            inner.AddComponentParameter(7, "SelectedItem", Model.BaselineUserConsentSettings);
+            inner.AddComponentParameter(8, "SelectedItemChanged",
                 EventCallback.Factory.Create<AuthorizationPolicyUserConsentUi>(this, value => Model.BaselineUserConsentSettings = value));
             inner.CloseComponent();
         });
@@ -776,7 +776,7 @@ public partial class AzureSecuritySettings : ComponentBase
         {
             // OnValueChanged runs in addition to ValueChanged. Callers that need side effects on a
             // toggle pass it, and the diagnostics toggle passes only this.
-            builder.AddComponentParameter(4, "OnValueChanged", EventCallback.Factory.Create(this, onValueChanged));
+            builder.AddComponentParameter(4, "OnChanged", EventCallback.Factory.Create(this, onValueChanged));
         }
         // A null isSwitch leaves the parameter unset, so CheckBoxFor uses its own default. The
         // report dialog passes null to get that default instead of a switch.
@@ -817,7 +817,7 @@ public partial class AzureSecuritySettings : ComponentBase
         }
         if (inputId != null)
         {
-            builder.AddComponentParameter(5, "InputId", inputId);
+            builder.AddComponentParameter(5, "ForAttr", inputId);
         }
         builder.AddComponentParameter(6, "ChildContent", input);
         builder.CloseComponent();
@@ -846,8 +846,8 @@ public partial class AzureSecuritySettings : ComponentBase
         builder.AddComponentParameter(1, "Items", items);
         builder.AddComponentParameter(2, "Inline", false);
         builder.AddComponentParameter(3, "Class", "asec-radio-group");
-        builder.AddComponentParameter(4, "Value", value);
-        builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create(this, valueChanged));
+        builder.AddComponentParameter(4, "SelectedItem", value);
+        builder.AddComponentParameter(5, "SelectedItemChanged", EventCallback.Factory.Create(this, valueChanged));
         builder.CloseComponent();
     };
 

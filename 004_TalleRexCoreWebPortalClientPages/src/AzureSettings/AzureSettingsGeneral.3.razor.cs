@@ -893,7 +893,7 @@ public partial class AzureSettingsGeneral : ComponentBase
         builder.AddComponentParameter(1, "For", field);
         if (labelAccessibleFor is not null)
         {
-            builder.AddComponentParameter(2, "LabelAccessibleFor", labelAccessibleFor);
+            builder.AddComponentParameter(2, "ForAttr", labelAccessibleFor);
         }
         builder.AddComponentParameter(3, "ChildContent", content);
         builder.CloseComponent();

@@ -185,11 +185,11 @@ public class Cancel : ComponentBase
             editor.OpenComponent<Radio<SubscriptionCancellationModeUi>>(33);
             // The whole dictionary is passed as Options: keys are the values and entries are the
             // localized labels shown.
-            editor.AddComponentParameter(34, "Options", _cancelOptions);
+            editor.AddComponentParameter(34, "Items", _cancelOptions);
             editor.AddComponentParameter(35, "Inline", false);
             editor.AddComponentParameter(36, "Class", "my-2");
-            editor.AddComponentParameter(37, "Value", _selectedCancellationMode);
-            editor.AddComponentParameter(38, "ValueChanged", EventCallback.Factory.Create<SubscriptionCancellationModeUi>(this, value => _selectedCancellationMode = value));
+            editor.AddComponentParameter(37, "SelectedItem", _selectedCancellationMode);
+            editor.AddComponentParameter(38, "SelectedItemChanged", EventCallback.Factory.Create<SubscriptionCancellationModeUi>(this, value => _selectedCancellationMode = value));
             editor.CloseComponent();
         }));
         form.CloseComponent();

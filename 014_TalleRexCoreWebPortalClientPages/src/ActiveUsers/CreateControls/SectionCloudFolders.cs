@@ -160,8 +160,8 @@ public class SectionCloudFolders : ComponentBase
             content.OpenComponent<Radio<CloudFolderOption>>(3);
             content.AddComponentParameter(4, "Items", FolderOptions);
             content.AddComponentParameter(5, "Class", "mb-3");
-            content.AddComponentParameter(6, "Value", _selectedFolderOption);
-            content.AddComponentParameter(7, "ValueChanged",
+            content.AddComponentParameter(6, "SelectedItem", _selectedFolderOption);
+            content.AddComponentParameter(7, "SelectedItemChanged",
                 EventCallback.Factory.Create<CloudFolderOption>(this, value => _selectedFolderOption = value));
             content.CloseComponent();
         }));
@@ -209,8 +209,8 @@ public class SectionCloudFolders : ComponentBase
                 content.OpenComponent<Radio<FolderQuotaType>>(29);
                 content.AddComponentParameter(30, "Items", QuotaOptions);
                 content.AddComponentParameter(31, "Class", "mb-3");
-                content.AddComponentParameter(32, "Value", _selectedFolderQuotaType);
-                content.AddComponentParameter(33, "ValueChanged",
+                content.AddComponentParameter(32, "SelectedItem", _selectedFolderQuotaType);
+                content.AddComponentParameter(33, "SelectedItemChanged",
                     EventCallback.Factory.Create<FolderQuotaType>(this, value => _selectedFolderQuotaType = value));
                 content.CloseComponent();
             }));

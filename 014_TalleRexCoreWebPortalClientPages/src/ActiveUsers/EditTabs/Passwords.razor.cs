@@ -315,7 +315,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             builder.OpenComponent<SimpleColumn<DocPasswordRow>>(0);
             builder.AddComponentParameter(1, "Field", (Expression<Func<DocPasswordRow, object>>)(x => x.Description));
             builder.AddComponentParameter(2, "Sortable", true);
-            builder.AddComponentParameter(3, "AlwaysVisible", true);
+            builder.AddComponentParameter(3, "Collapsible", false);
             builder.AddComponentParameter(4, "ChildContent", (RenderFragment<DocPasswordRow>)RenderDescription);
             builder.CloseComponent();
 

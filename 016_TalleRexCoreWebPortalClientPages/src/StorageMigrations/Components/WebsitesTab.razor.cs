@@ -536,7 +536,7 @@ public class WebsitesTab : ComponentBase
                 {
                     group.OpenComponent<Dropdown<int>>(117);
                     group.AddComponentParameter(118, "Items", _ftpServices);
-                    group.AddComponentParameter(119, "ButtonStyle", ButtonStyle.Secondary);
+                    group.AddComponentParameter(119, "Style", ButtonStyle.Secondary);
                     group.AddComponentParameter(120, "SelectedKey", _selectedFtpServiceId);
                     group.AddComponentParameter(121, "SelectedKeyChanged", EventCallback.Factory.Create<int>(this, value => _selectedFtpServiceId = value));
                     group.CloseComponent();

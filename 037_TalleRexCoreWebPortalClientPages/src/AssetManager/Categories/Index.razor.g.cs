@@ -54,7 +54,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Catego
             );
             __builder.AddAttribute(6, "Columns", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.AssetManager.AssetManagerCategoryUi>>(7);
-                __builder2.AddComponentParameter(8, "PropertyToSort", (Expression<Func<AssetManagerCategoryUi, object>>)(x => x.Name));
+                __builder2.AddComponentParameter(8, "Field", (Expression<Func<AssetManagerCategoryUi, object>>)(x => x.Name));
                 __builder2.AddComponentParameter(9, "Sortable", true);
                 __builder2.AddComponentParameter(10, "Filterable", true);
                 __builder2.AddAttribute(11, "Template", new global::Microsoft.AspNetCore.Components.RenderFragment<global::TalleRex.Core.WebPortal.Dto.AssetManager.AssetManagerCategoryUi>((context) => (__builder3) => {
@@ -74,7 +74,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Catego
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(16, "\r\n        ");
                 __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.SimpleTable.SimpleColumn<global::TalleRex.Core.WebPortal.Dto.AssetManager.AssetManagerCategoryUi>>(17);
-                __builder2.AddComponentParameter(18, "PropertyToSort", (Expression<Func<AssetManagerCategoryUi, object>>)(x => x.Section.Name));
+                __builder2.AddComponentParameter(18, "Field", (Expression<Func<AssetManagerCategoryUi, object>>)(x => x.Section.Name));
                 __builder2.AddComponentParameter(19, "Sortable", true);
                 __builder2.AddComponentParameter(20, "Filterable", true);
                 __builder2.CloseComponent();
