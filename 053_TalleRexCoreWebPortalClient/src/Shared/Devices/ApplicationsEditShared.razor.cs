@@ -109,10 +109,10 @@ public class ApplicationsEditShared : ComponentBase
         // class.
         builder.OpenComponent<global::TalleRex.Core.WebPortal.Components.Tabs.Tabs<Tabs>>(0);
         builder.AddComponentParameter(1, "RenderMode", TabsRenderMode.Lazy);
-        builder.AddComponentParameter(2, "ActiveTab", _activeTab);
+        builder.AddComponentParameter(2, "SelectedTabId", _activeTab);
         builder.AddComponentParameter(3, "ContentClass", "border border-top-0");
-        builder.AddComponentParameter(4, "TabHeaders", (RenderFragment)BuildTabHeaders);
-        builder.AddComponentParameter(5, "TabPanels", (RenderFragment)BuildTabPanels);
+        builder.AddComponentParameter(4, "Items", (RenderFragment)BuildTabHeaders);
+        builder.AddComponentParameter(5, "Content", (RenderFragment)BuildTabPanels);
         builder.CloseComponent();
     }
 
@@ -202,7 +202,7 @@ public class ApplicationsEditShared : ComponentBase
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<Tab<Tabs>>(0);
-        builder.AddComponentParameter(1, "Value", value);
+        builder.AddComponentParameter(1, "TabId", value);
         builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(title => title.AddContent(0, LocalizationHelper.Localize(this, titleKey, null))));
         builder.CloseComponent();
         builder.CloseRegion();
@@ -212,7 +212,7 @@ public class ApplicationsEditShared : ComponentBase
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<TabPanel<Tabs>>(0);
-        builder.AddComponentParameter(1, "Value", value);
+        builder.AddComponentParameter(1, "TabId", value);
         // Sequence 2 is skipped for null, so sequence 3 still stays stable between renders.
         if (cssClass != null)
         {

@@ -1220,17 +1220,17 @@ public class Edit : IntuneSettingsBase
         builder.OpenComponent<Tabs<TabType>>(1);
         builder.AddComponentParameter(2, "RenderMode", TabsRenderMode.Lazy);
         builder.AddComponentParameter(3, "Class", "border border-top-0");
-        builder.AddComponentParameter(4, "ActiveTab", _activeTab);
-        builder.AddComponentParameter(5, "ActiveTabChanged", EventCallback.Factory.Create<TabType>(this, value => _activeTab = value));
-        builder.AddComponentParameter(6, "Headers", (RenderFragment)RenderTabHeaders);
-        builder.AddComponentParameter(7, "Panels", (RenderFragment)RenderTabPanels);
+        builder.AddComponentParameter(4, "SelectedTabId", _activeTab);
+        builder.AddComponentParameter(5, "SelectedTabIdChanged", EventCallback.Factory.Create<TabType>(this, value => _activeTab = value));
+        builder.AddComponentParameter(6, "Items", (RenderFragment)RenderTabHeaders);
+        builder.AddComponentParameter(7, "Content", (RenderFragment)RenderTabPanels);
         builder.CloseComponent();
     }
 
     private void RenderTabHeaders(RenderTreeBuilder builder)
     {
         builder.OpenComponent<Tab<TabType>>(0);
-        builder.AddComponentParameter(1, "Value", TabType.Settings);
+        builder.AddComponentParameter(1, "TabId", TabType.Settings);
         builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(content =>
             content.AddContent(0, LocalizationHelper.Localize<Edit>(this, "Tab.Settings"))));
         builder.CloseComponent();
@@ -1239,7 +1239,7 @@ public class Edit : IntuneSettingsBase
         if (ProfileId > 0)
         {
             builder.OpenComponent<Tab<TabType>>(3);
-            builder.AddComponentParameter(4, "Value", TabType.Applications);
+            builder.AddComponentParameter(4, "TabId", TabType.Applications);
             builder.AddComponentParameter(5, "ChildContent", (RenderFragment)(content =>
                 content.AddContent(0, LocalizationHelper.Localize<Edit>(this, "Tab.Applications"))));
             builder.CloseComponent();
@@ -1249,7 +1249,7 @@ public class Edit : IntuneSettingsBase
     private void RenderTabPanels(RenderTreeBuilder builder)
     {
         builder.OpenComponent<TabPanel<TabType>>(0);
-        builder.AddComponentParameter(1, "Value", TabType.Settings);
+        builder.AddComponentParameter(1, "TabId", TabType.Settings);
         builder.AddComponentParameter(2, "Class", "p-3");
         builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(panel =>
         {
@@ -1265,7 +1265,7 @@ public class Edit : IntuneSettingsBase
         if (ProfileId > 0)
         {
             builder.OpenComponent<TabPanel<TabType>>(4);
-            builder.AddComponentParameter(5, "Value", TabType.Applications);
+            builder.AddComponentParameter(5, "TabId", TabType.Applications);
             builder.AddComponentParameter(6, "Class", "p-3");
             builder.AddComponentParameter(7, "ChildContent", (RenderFragment)(panel =>
             {
