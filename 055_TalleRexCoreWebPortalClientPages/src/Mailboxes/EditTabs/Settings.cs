@@ -352,14 +352,14 @@ public partial class Settings : EditBase
         builder.OpenComponent<CheckBoxFor<bool>>(37);
         builder.AddComponentParameter(38, "For", (Expression<Func<bool>>)(() => _model.EmailSecurity));
         // The daily journal box needs both the security group and the server flag to be enabled.
-        builder.AddComponentParameter(39, "Enabled", _model.IsEmailSecurityGroupExist);
+        builder.AddComponentParameter(39, "Disabled", !_model.IsEmailSecurityGroupExist);
         builder.AddComponentParameter(40, "Value", _model.EmailSecurity);
         builder.AddComponentParameter(41, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _model.EmailSecurity = value));
         builder.CloseComponent();
 
         builder.OpenComponent<CheckBoxFor<bool>>(43);
         builder.AddComponentParameter(44, "For", (Expression<Func<bool>>)(() => _model.DailyJournalEmail));
-        builder.AddComponentParameter(45, "Enabled", _model.IsEmailSecurityGroupExist && _model.IsDailyJournalEmailEnabled);
+        builder.AddComponentParameter(45, "Disabled", !(_model.IsEmailSecurityGroupExist && _model.IsDailyJournalEmailEnabled));
         builder.AddComponentParameter(46, "Value", _model.DailyJournalEmail);
         builder.AddComponentParameter(47, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _model.DailyJournalEmail = value));
         builder.CloseComponent();
