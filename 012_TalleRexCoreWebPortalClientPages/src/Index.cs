@@ -160,8 +160,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
                     _isPeerOrgUser = await UsersController.IsPeerOrgUser(_model.UserId);
                     _showSelfAssess = await SkillsetDefinitionsController.IsIncludedInSelfAssessment();
 
-                    // Either view access to skillsets or edit access to update requests is enough
-                    // to qualify.
+                    // Either view or edit access to approving skillset requests is enough to
+                    // qualify.
                     var canApproveRequests = AuthHelper.HasPermission(_loggedUser, PeerPerm.SkillsetApproveRequests, RoleAccessTypeUi.View)
                         || AuthHelper.HasPermission(_loggedUser, PeerPerm.SkillsetApproveRequests, RoleAccessTypeUi.Edit);
                     // Users without an owner are treated as their own owner, so the signed-in
