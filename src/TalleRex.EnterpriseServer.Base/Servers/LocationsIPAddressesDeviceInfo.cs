@@ -10,4 +10,5 @@ public class LocationsIPAddressesDeviceInfo
     public string Comments { get; set; }
     public DateTime? LastHeartbeat { get; set; }
     public List<string> AssociatedDevices { get; set; }
+    public bool IsDeleted { get; set; }
 }

@@ -9,6 +9,6 @@ public class UnallocatedIPAddressComment
     public int ItemID { get; set; }
     public string ExternalIP { get; set; }
     public string Comments { get; set; }
-    public DateTime LastSeen { get; set; }
+    public DateTime? LastSeen { get; set; }
     public DateTime CreatedDate { get; set; }
 }

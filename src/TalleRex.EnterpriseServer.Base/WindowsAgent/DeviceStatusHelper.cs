@@ -1,4 +1,6 @@
 using System;
+using Newtonsoft.Json;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
@@ -20,5 +22,19 @@ public class DeviceStatusHelper
     public static bool IsDeviceOnline(DateTime lastHeartbeat)
     {
         return lastHeartbeat.Add(OnlineWindow) >= DateTime.UtcNow;
+    }
+
+    /// <summary>
+    /// What the device's agent last sent (its Info), once read by DeserializeDeviceInfo.
+    /// </summary>
+    private AgentInfo _agentInfo;
+
+    /// <summary>
+    /// Reads a device's Info as the agent's report (AgentInfo); empty Info reads as none. Info that is not such a
+    /// report throws, so callers can tell usable info from unusable.
+    /// </summary>
+    public void DeserializeDeviceInfo(string jsonInfo)
+    {
+        _agentInfo = string.IsNullOrEmpty(jsonInfo) ? null : JsonConvert.DeserializeObject<AgentInfo>(jsonInfo);
     }
 }

@@ -15,7 +15,6 @@ using TalleRex.Providers.Base.ResultObjects;
 using System.Collections.Concurrent;
 using System.Globalization;
 using static TalleRex.Core.WebPortal.Server.Helpers.DeviceInfoHelper;
-using static TalleRex.Core.WebPortal.Server.Helpers.PlatformInfoHelper;
 using static TalleRex.Core.WebPortal.Server.Helpers.TablePagedFilterHelper;
 using static TalleRex.Core.WebPortal.Shared.Helpers.DynamicExpressions;
 
@@ -33,7 +32,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
     public Task<PackageIPAddressesPaged> GetLocationIPAddressesPaged(int packageId, int orgItemId, int locationId,
         string filterColumn, string filterValue, string sortColumn, int maximumRows, int startRowIndex)
         => _proxyProvider.Servers.GetLocationPackageIPAddressesAsync(packageId, orgItemId, IPAddressPool.HostedEnterpriseStorage, locationId,
-            filterColumn, filterValue, sortColumn, startRowIndex, maximumRows);
+            filterColumn, filterValue, sortColumn, startRowIndex, maximumRows, false);
 
     public async Task AddLocationIPAddresses(int packageId, int orgItemId, int locationId,
         string startIpAddress, string? endIpAddress, string? natAddress, string? subnetMask, string? gatewayAddress, string? comments)
@@ -181,7 +180,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
     {
         var addressesList =
             await _proxyProvider.Servers.GetAllLocationsIPAddressesAsync(packageId, orgItemId, IPAddressPool.HostedEnterpriseStorage,
-                string.Empty, string.Empty, string.Empty, 0, int.MaxValue);
+                string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0);
 
         // Addresses with LocationId 0 are not bound to any location, so only bound ones are kept.
         // They are what the candidate list must exclude.
@@ -224,7 +223,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
             {
                 // An address not yet in the pool is added to it first. If adding fails, the
                 // address is left out of the allocation without an error.
-                var result = await _proxyProvider.Servers.AddIPAddressAsync(pool, 0, selectedIp);
+                var result = await _proxyProvider.Servers.AddIPAddressAsync(pool, 0, selectedIp, null, null, null, null);
                 if (result.IsSuccess)
                 {
                     ids.Add(result.Value);
@@ -388,7 +387,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
         // Fetches every device in one page. A locationAware value of -1 appears to mean no
         // filtering on that flag.
         var devices = await _proxyProvider.WindowsAgent.GetDevicesPagedAsync(orgItemId, string.Empty, string.Empty, string.Empty, 0,
-            int.MaxValue, locationAware: -1, skipVirtualProperties: true);
+            int.MaxValue, deleted: false, organizationLocationId: -1, settingId: null);
 
         var result = devices.Items.Where(device => !device.Deleted);
         return result;
@@ -406,7 +405,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
                     if (ct.IsCancellationRequested) return;
                     var addr = await _proxyProvider.Servers.GetIPAddressAsync(id);
                     if (addr != null)
-                        await _proxyProvider.Servers.CheckAndUpdateIpGeolocationDataFromApiAsync(addr.ExternalIP?.Trim(), 0, orgItemId);
+                        await _proxyProvider.Servers.CheckAndUpdateIpGeolocationDataFromApiAsync(addr.ExternalIP?.Trim(), 0, orgItemId, false);
                 });
             }
         }
@@ -568,7 +567,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
     {
         var addressesPaged =
             await _proxyProvider.Servers.GetAllLocationsIPAddressesAsync(packageId, orgItemId, IPAddressPool.HostedEnterpriseStorage,
-                string.Empty, string.Empty, string.Empty, 0, int.MaxValue);
+                string.Empty, string.Empty, string.Empty, 0, int.MaxValue, false, 0);
 
         var locationAddresses = addressesPaged.Items;
 
