@@ -6,7 +6,7 @@ public partial class DevicesService : IScopedService
     /// Maps the portal's Windows Update choices to agent settings. It returns null when there is
     /// nothing to apply, so callers must handle a null result.
     /// </summary>
-    private static TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsUpdateSettings GetWindowsUpdateSettings(
+    private static TalleRex.EnterpriseServer.Base.WindowsAgent.Base.WindowsUpdateSettings GetWindowsUpdateSettings(
         TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.WindowsUpdateSettingsUi windowsUpdateSettingsUi)
     {
         // A null input and an explicit None selection are treated the same way: no Windows Update
@@ -21,7 +21,7 @@ public partial class DevicesService : IScopedService
 
         // The reboot defaults, off and 15 minutes, hold unless the scheduled-install option
         // replaces them below.
-        var windowsUpdateSettings = new TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsUpdateSettings
+        var windowsUpdateSettings = new TalleRex.EnterpriseServer.Base.WindowsAgent.Base.WindowsUpdateSettings
         {
             NoAutoUpdate = !isNoAutoUpdate,
             AlwaysAutoRebootAtScheduledTime = false,
