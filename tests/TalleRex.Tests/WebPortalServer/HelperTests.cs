@@ -4,6 +4,7 @@ using Microsoft.Extensions.Caching.Memory;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -45,5 +46,18 @@ public class HelperTests
 
 		context.User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.Name, "alice")], "Cookies"));
 		Assert.Equal("pw", vault.GetPassword());
+	}
+
+	[Fact]
+	public void Device_external_address_is_read_by_version_and_missing_system_info_reads_as_none()
+	{
+		var v4 = new DeviceInfoHelper("{\"SystemInfo\":{\"Ip\":{\"ExternalIp\":\" 203.0.113.5 \"}}}");
+		var v6 = new DeviceInfoHelper("{\"SystemInfo\":{\"Ip\":{\"ExternalIp\":\"2001:db8::1\"}}}");
+
+		Assert.Equal("203.0.113.5", v4.GetExternalIpAddress());
+		Assert.Null(v4.GetExternalIpAddress(DevicePropertyFilter.ExternalIpV6));
+		Assert.Null(v6.GetExternalIpAddress());
+		Assert.Equal("2001:db8::1", v6.GetExternalIpAddress(DevicePropertyFilter.ExternalIpV6));
+		Assert.Null(new DeviceInfoHelper("{\"SystemInfo\":null}").GetExternalIpAddress());
 	}
 }
