@@ -81,7 +81,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Shared
 				}
 			}
 			var mode = await Proxies.System.GetMaintenanceModeAsync();
-			return mode;
+			return WebMapper.ToMaintenanceModeUi(mode);
 		}
 
 		/// <summary>
