@@ -24,8 +24,12 @@ public class Program
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
 
-		// The controllers reach the Enterprise Server layer through IProxyProvider. AddEsClient() and
-		// AddCynedexValidation() join once the es*/I*Controller services they need are registered.
+		// The controllers reach the Enterprise Server layer through IProxyProvider. AddEsClient() joins once the
+		// es*/I*Controller services it needs are registered. AddCynedexValidation() (ValidationConfigurations) joins once
+		// every controller interface that its validators take is served: ISystemController now is (SystemController),
+		// but six validators still take controllers out of the build (IPackageController: MailAccountUi/MailListUi,
+		// IPackageAddonsController, IPackageIpAddressesController, IDevicesController, IWebsiteController), and the
+		// development host's ValidateOnBuild refuses to start with them registered.
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
 		// AddCynedexServices (ServicesConfigurations) registers these and the IScopedService classes once its telemetry
