@@ -39,5 +39,11 @@ public enum ExchangeAccountType
     Group,
     DefaultGroup,
     Alias,
-    NotAUSerId
+    NotAUSerId,
+    // The online mailbox kinds that the portal's twin enum (Dto ExchangeAccountType) names; WebMapper maps the
+    // two by number, so they take the twin's numbers.
+    OnlineMailbox = 42,
+    OnlineSharedMailbox = 49,
+    OnlineRoomMailbox = 50,
+    OnlineEquipmentMailbox = 51
 }

@@ -27,4 +27,23 @@ public static class ExchangeAccountTypeExtensions
                 return true;
         }
     }
+
+    /// <summary>
+    /// True for the four online mailbox kinds, as the portal's IsOnlineMailboxType reads its twin enum.
+    /// </summary>
+    public static bool IsOnlineMailboxType(this ExchangeAccountType accountType)
+    {
+        return accountType == ExchangeAccountType.OnlineMailbox
+               || accountType == ExchangeAccountType.OnlineSharedMailbox
+               || accountType == ExchangeAccountType.OnlineRoomMailbox
+               || accountType == ExchangeAccountType.OnlineEquipmentMailbox;
+    }
+
+    /// <summary>
+    /// True for a plain user and for the online mailbox kinds (the accounts that have no on-premise mailbox).
+    /// </summary>
+    public static bool IsUserOrOnlineMailbox(this ExchangeAccountType accountType)
+    {
+        return accountType == ExchangeAccountType.User || accountType.IsOnlineMailboxType();
+    }
 }

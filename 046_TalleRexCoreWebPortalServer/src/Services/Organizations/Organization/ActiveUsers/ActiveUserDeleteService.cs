@@ -1,6 +1,7 @@
 using TalleRex.Core.WebPortal.Dto.Connectors;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.DeleteUser;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -24,6 +25,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ExchangeAccountType = TalleRex.Providers.Base.HostedSolution.ExchangeAccountType;
+using ExchangeOnlineRecipientTypeDetails = TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineRecipientTypeDetails;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveUsers;
 
@@ -188,7 +191,7 @@ public class ActiveUserDeleteService : IScopedService
             string.Empty,
             string.Empty,
             0,
-            int.MaxValue)).PageItems;
+            int.MaxValue, false, -1)).PageItems;
         if (exchangeAccounts == null)
             return [];
 
@@ -199,7 +202,7 @@ public class ActiveUserDeleteService : IScopedService
 
     public async Task<OrganizationUserUi[]> GetOrganizationUsers(int orgItemId, OrganizationLocationsUi orgLocation)
     {
-        var organizationUser = (await _proxyProvider.Organizations.GetOrganizationUsersPagedAsync(orgItemId, null, null, null, 0, int.MaxValue, (int)orgLocation)).PageUsers;
+        var organizationUser = (await _proxyProvider.Organizations.GetOrganizationUsersPagedAsync(orgItemId, null, null, null, 0, int.MaxValue, (int)orgLocation, 0, null, string.Empty)).PageUsers;
         if (organizationUser == null)
             return [];
 
@@ -408,7 +411,7 @@ public class ActiveUserDeleteService : IScopedService
 
     private async Task SetPersonalFolder(OrgUserDeletionOptions options)
     {
-        var personalFolder = await _proxyProvider.CynedexCloudFolders.GetPersonalFolderAsync(options.OrgItemId, options.AccountId);
+        var personalFolder = await _proxyProvider.CynedexCloudFolders.GetPersonalFolderAsync(options.OrgItemId, options.AccountId, false);
         // Permission loading and the permissions section follow the personal folder's existence.
         // With no folder, the delete option is also hidden and unchecked, overriding SetDefaults.
         options.LoadUserPermissions = personalFolder != null;
