@@ -147,7 +147,7 @@ public class AzureSubscriptionsService : IScopedService
         {
             AzurePlanId = await GetAzurePlanId(orgItemId),
             SubscriptionId = subscriptionId,
-            State = settings.OrganizationAzureSettings.MosSubscriptionState,
+            State = settings.OrganizationAzureSettings.MosSubscriptionState == Providers.Base.MicrosoftOnlineServices.MosSubscriptionState.Suspended ? MosSubscriptionStateUi.Suspended : MosSubscriptionStateUi.Active,
             FriendlyName = partnerSubscription?.FriendlyName,
             StatusStr = partnerSubscription?.StatusStr,
             CreatedDate = customerAzureSub.EffectiveStartDate,
@@ -219,15 +219,15 @@ public class AzureSubscriptionsService : IScopedService
         string azureOfferId = offers.FirstOrDefault()?.OfferId;
 
         int userId = (await _authorizedUserProvider.GetEffectiveUser()).Id;
-        ResultObject result = await _proxies.MicrosoftOnline.AddOrAttachAzureSubscriptionAsync(orgItemId, azureOfferId, userId);
+        ResultObject result = await _proxies.MicrosoftOnline.AddOrAttachAzureSubscriptionAsync(orgItemId, azureOfferId, userId, null);
 
         if (result.IsSuccess)
         {
             // to always set our default budget for new orgs
-            string value = await _proxies.Users.GetUserSettingsAsync(userId, UserSettings.AZURE_POLICY);
+            UserSettings value = await _proxies.Users.GetUserSettingsAsync(userId, UserSettings.AZURE_POLICY);
             // Reads the element at index 1 of the ';'-separated AZURE_BILLING_POLICY value,
             // falling back to 0.
-            int defaultBudget = value.GetIntArrayElementOrZero(UserSettings.AZURE_BILLING_POLICY, ';', 1);
+            int defaultBudget = (int)new EnterpriseServer.Base.Azure.AzurePolicy(value).DefaultBudget;
 
             var settings = await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId);
             // Unlike OrderNewAzurePlan, this assumes OrganizationAzureSettings exists after a
@@ -253,8 +253,8 @@ public class AzureSubscriptionsService : IScopedService
         if (result.IsSuccess)
         {
             // to always set our default budget for new orgs
-            string value = await _proxies.Users.GetUserSettingsAsync(userId, UserSettings.AZURE_POLICY);
-            int defaultBudget = value.GetIntArrayElementOrZero(UserSettings.AZURE_BILLING_POLICY, ';', 1);
+            UserSettings value = await _proxies.Users.GetUserSettingsAsync(userId, UserSettings.AZURE_POLICY);
+            int defaultBudget = (int)new EnterpriseServer.Base.Azure.AzurePolicy(value).DefaultBudget;
 
             var settings = await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId);
             // The budget is saved only when Azure settings exist, but the sync runs in either
