@@ -28,7 +28,7 @@ public class ServerEventViewerController : ControllerBaseExt, IServerEventViewer
 	{
 		// The table filter is mapped to the server-side log filter, and the result comes back in
 		// paged table form.
-		var entries = await Proxies.Servers.GetSystemLogEntriesAsync(serverId, filter.ToSystemLogEntriesFilter());
+		var entries = await Proxies.Servers.GetLogEntriesPagedExtAsync(serverId, filter.LogName, filter.LogTypeUi.ToSystemLogEntryType(), filter.FilterColumn, filter.FilterValue, filter.PageIndex * filter.PageSize, filter.PageSize);
 		return entries.ToSystemLogEntriesPagedUi();
 	}
 
