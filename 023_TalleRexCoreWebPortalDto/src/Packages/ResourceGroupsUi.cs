@@ -65,4 +65,6 @@ public enum ResourceGroupsUi
 	BlackBerryES,
 	OfficeOnline,
 	ManagementSuite,
+	// No group: what a service's group name that matches no member reads as (ServiceController.GetServiceInfo).
+	Unknown,
 }

@@ -11,6 +11,7 @@ public class RdsCertificate
     public string Content { get; set; }
     public string Hash { get; set; }
     public string IssuedBy { get; set; }
-    public string ExpiryDate { get; set; }
+    public DateTime? ExpiryDate { get; set; }
+    public string SubjectName { get; set; }
     public string SanName { get; set; }
 }
