@@ -810,8 +810,10 @@ public partial class AzureSettingsGeneral : ComponentBase
             // as it is at that moment.
             builder.AddComponentParameter(49, "Data", new Func<Task<BprtCaPolicyCheckResult[]>>(() => Task.FromResult(Model.AzureBulkToken.CaPolicyResults)));
             builder.AddComponentParameter(50, "ShowInPanel", false);
-            // ShowToolBar is passed as the string "false", not a bool.
-            builder.AddComponentParameter(51, "ShowToolBar", "false");
+            // No toolbar: the built SimpleTable has no ShowToolBar; it shows its toolbar while the
+            // page size or column visibility controls are on.
+            builder.AddComponentParameter(51, "ShowPageSize", false);
+            builder.AddComponentParameter(51, "ShowColumnVisibility", false);
             builder.AddComponentParameter(52, "DefaultPageSize", (SimpleTablePageSize?)SimpleTablePageSize.Size10);
             builder.AddComponentParameter(53, "Columns", (RenderFragment)(columns =>
             {

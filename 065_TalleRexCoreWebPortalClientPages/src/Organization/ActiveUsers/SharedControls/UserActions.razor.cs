@@ -931,7 +931,7 @@ public partial class UserActions : ComponentBase, IAsyncDisposable
         _isActionActive = true;
         SetDialogInProcess(true);
         await using var spinner =
-            await JsHelper.ShowSpinner(Js, Localize["ActionInProgress"], showOverlay: false);
+            await JsHelper.ShowSpinner(Js, Localize["ActionInProgress"], modal: false);
 
         await OnActionMessageInvoke(MessageType.Check, null, null);
 
@@ -1071,7 +1071,7 @@ public partial class UserActions : ComponentBase, IAsyncDisposable
                 _clickOutsideHandler = await CommonJs.InitMenuClickOutside(
                     _actionsDropdown,
                     false,
-                    dotNetReference: _dotNetRef
+                    dotNetRef: _dotNetRef
                 );
             }
         }

@@ -92,8 +92,8 @@ public partial class UserRolesFixDialog : ComponentBase, IDisposable
     /// Both checks must hold: the kind is ticked and at least one applicable group of that kind
     /// exists, since IncludedGroups already drops groups that cannot be applied.
     /// </summary>
-    private bool IncludesLicenses => _includedKinds.Contains(UserRoleSettingKindUi.Licenses)
-        && IncludedGroups.Any(g => g.Kind == UserRoleSettingKindUi.Licenses);
+    private bool IncludesLicenses => _includedKinds.Contains(UserRoleSettingKindUi.License)
+        && IncludedGroups.Any(g => g.Kind == UserRoleSettingKindUi.License);
 
     /// <summary>
     /// Lists each included kind once, in the order of _groups.
@@ -407,7 +407,7 @@ public partial class UserRolesFixDialog : ComponentBase, IDisposable
 
         // The license warning shows whenever any licenses group exists, even one that cannot be
         // applied.
-        if (_groups.Any(g => g.Kind == UserRoleSettingKindUi.Licenses))
+        if (_groups.Any(g => g.Kind == UserRoleSettingKindUi.License))
         {
             builder.OpenComponent<Alert>(51);
             builder.AddComponentParameter(52, "Style", AlertStyle.Warning);
