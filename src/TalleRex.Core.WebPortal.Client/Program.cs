@@ -68,6 +68,10 @@ internal class Program
 		services.AddSingleton<ComponentBus>();
 		// The menu context that the pages inject, one for the app like the bus it publishes on.
 		services.AddSingleton<MenuSingleton>();
+		// The note tab cache that NoteViewTabs injects, and the map token cache that the map pages and
+		// GeoLocationViewer inject: one per session, as their comments ask.
+		services.AddScoped<NoteViewTabsState>();
+		services.AddScoped<TalleRex.Core.WebPortal.Components.LocationViewer.IMapTokenProvider, MapTokenProvider>();
 		services.AddBlazoredLocalStorage(config => { config.JsonSerializerOptions.WriteIndented = true; });
 		services.AddGenericLocalization(options =>
 		{

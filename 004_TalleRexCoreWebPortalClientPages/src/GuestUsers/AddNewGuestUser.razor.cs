@@ -295,7 +295,7 @@ public class AddNewGuestUser : ComponentBase
     private void BuildTextInput(RenderTreeBuilder builder, int sequence, string placeholderKey, string value, Action<string> valueChanged)
     {
         builder.OpenComponent<TextInput<string>>(sequence);
-        builder.AddComponentParameter(sequence + 1, "Type", "string");
+        builder.AddComponentParameter(sequence + 1, "Type", TextInputType.Text);
         builder.AddComponentParameter(sequence + 2, "Disabled", _isSaving);
         builder.AddComponentParameter(sequence + 3, "Placeholder", this.Localize(placeholderKey));
         builder.AddComponentParameter(sequence + 4, "Value", value);

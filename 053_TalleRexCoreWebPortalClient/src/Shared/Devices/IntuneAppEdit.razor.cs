@@ -55,7 +55,7 @@ public partial class IntuneAppEdit : ComponentBase
     [CascadingParameter]
     private BackgroundActions BackgroundActions { get; set; } = default!;
     
-    private IntuneAppUi Model { get; set; } = null!;
+    private IntuneAppUi Model { get; set; } = new();
     
     /// <summary>
     /// Makes the author fields read-only for Microsoft 365, whose values come from the preset.

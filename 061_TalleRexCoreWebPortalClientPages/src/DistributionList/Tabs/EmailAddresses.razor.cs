@@ -170,8 +170,8 @@ public class EmailAddresses : EditDistributionListBase
         __builder.AddComponentParameter(1, "OrgItemId", RuntimeHelpers.TypeCheck<int>(OrgItemId));
         __builder.AddComponentParameter(2, "PackageId", RuntimeHelpers.TypeCheck<int>(PackageId));
         __builder.AddComponentParameter(3, "Model", _emailAddresses);
-        __builder.AddComponentParameter(4, "Tab", RuntimeHelpers.TypeCheck<EditTabs>(EditTabs.EmailAddresses));
-        __builder.AddComponentParameter(5, "ItemId", RuntimeHelpers.TypeCheck<int?>(DistributionListId));
+        __builder.AddComponentParameter(4, "CurrentTab", RuntimeHelpers.TypeCheck<EditTabs>(EditTabs.EmailAddresses));
+        __builder.AddComponentParameter(5, "DistributionListId", RuntimeHelpers.TypeCheck<int?>(DistributionListId));
         __builder.AddComponentParameter(6, "IsLoading", RuntimeHelpers.TypeCheck<bool>(IsLoading));
         __builder.AddComponentParameter(7, "LoadFailed", RuntimeHelpers.TypeCheck<bool>(LoadFailed));
         __builder.AddComponentParameter(8, "OnValidSubmit", RuntimeHelpers.TypeCheck<EventCallback<EditContext>>(EventCallback.Factory.Create<EditContext>(this, SubmitAsync)));
@@ -249,7 +249,7 @@ public class EmailAddresses : EditDistributionListBase
                         __builder4.OpenComponent<SimpleColumn<ExchangeEmailAddressUi>>(48);
                         __builder4.AddComponentParameter(49, "Width", RuntimeHelpers.TypeCheck<int?>(29));
                         __builder4.AddComponentParameter(50, "WidthUnit", RuntimeHelpers.TypeCheck<SizeUnit>(SizeUnit.Percent));
-                        __builder4.AddComponentParameter(51, "Field", "EmailAddress");
+                        __builder4.AddComponentParameter(51, "Property", "EmailAddress");
                         __builder4.AddAttribute(52, "ChildContent", (RenderFragment<ExchangeEmailAddressUi>) (context => __builder5 =>
                         {
                             if (context != null)
@@ -260,7 +260,7 @@ public class EmailAddresses : EditDistributionListBase
                         __builder4.OpenComponent<SimpleColumn<ExchangeEmailAddressUi>>(55);
                         __builder4.AddComponentParameter(56, "Width", RuntimeHelpers.TypeCheck<int?>(29));
                         __builder4.AddComponentParameter(57, "WidthUnit", RuntimeHelpers.TypeCheck<SizeUnit>(SizeUnit.Percent));
-                        __builder4.AddComponentParameter(58, "Field", "IsPrimary");
+                        __builder4.AddComponentParameter(58, "Property", "IsPrimary");
                         __builder4.AddAttribute(59, "ChildContent", (RenderFragment<ExchangeEmailAddressUi>) (context => __builder5 =>
                         {
                             if (context != null && context.IsPrimary)

@@ -262,7 +262,7 @@ public class EmailAddresses : EditPublicFolderBase
 						columns.OpenComponent<SimpleColumn<ExchangeEmailAddressUi>>(51);
 						columns.AddComponentParameter(52, "Width", (int?)29);
 						columns.AddComponentParameter(53, "WidthUnit", SizeUnit.Percent);
-						columns.AddComponentParameter(54, "Field", "EmailAddress");
+						columns.AddComponentParameter(54, "Property", "EmailAddress");
 						columns.AddAttribute(55, "ChildContent", (RenderFragment<ExchangeEmailAddressUi>)(context => cell =>
 						{
 							if (context != null)
@@ -275,7 +275,7 @@ public class EmailAddresses : EditPublicFolderBase
 						columns.OpenComponent<SimpleColumn<ExchangeEmailAddressUi>>(58);
 						columns.AddComponentParameter(59, "Width", (int?)29);
 						columns.AddComponentParameter(60, "WidthUnit", SizeUnit.Percent);
-						columns.AddComponentParameter(61, "Field", "IsPrimary");
+						columns.AddComponentParameter(61, "Property", "IsPrimary");
 						columns.AddAttribute(62, "ChildContent", (RenderFragment<ExchangeEmailAddressUi>)(context => cell =>
 						{
 							if (context != null && context.IsPrimary)
