@@ -32,7 +32,7 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
                 __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 8 "MDaemonSettings.razor"
-           () => Model.ServerIpAddress
+           (global::System.Linq.Expressions.Expression<global::System.Func<int>>)(() => Model.ServerIpAddress)
 
 #line default
 #line hidden
@@ -75,7 +75,7 @@ public class MDaemonSettings : BaseServiceSettingsComponent<MDaemonSettingsUi>
 #line hidden
 #nullable disable
 );
-                __builder3.AddComponentParameter(20, "For", () => Model.RelayAliasedMail);
+                __builder3.AddComponentParameter(20, "For", (global::System.Linq.Expressions.Expression<global::System.Func<System.Boolean>>)(() => Model.RelayAliasedMail));
                 __builder3.AddComponentParameter(21, "Checked", 
 #nullable restore
 #line 11 "MDaemonSettings.razor"

@@ -33,7 +33,7 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
                 __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 9 "MerakSettings.razor"
-           () => Model.ServerIpAddress
+           (global::System.Linq.Expressions.Expression<global::System.Func<int>>)(() => Model.ServerIpAddress)
 
 #line default
 #line hidden
@@ -54,7 +54,7 @@ public class MerakSettings : BaseServiceSettingsComponent<MerakSettingsUi>
                 __builder3.AddComponentParameter(18, "For", 
 #nullable restore
 #line 12 "MerakSettings.razor"
-                 () => Model.ServerAccountType
+                 (global::System.Linq.Expressions.Expression<global::System.Func<int>>)(() => Model.ServerAccountType)
 
 #line default
 #line hidden

@@ -35,7 +35,7 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
                     __builder3.AddComponentParameter(10, "For", 
 #nullable restore
 #line 6 "UnixSettings.razor"
-               () => Model.UsersHome
+               (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.UsersHome)
 
 #line default
 #line hidden
@@ -63,7 +63,7 @@ public class UnixSettings : BaseServiceSettingsComponent<UnixSettingsUi>
                 __builder3.AddComponentParameter(17, "For", 
 #nullable restore
 #line 11 "UnixSettings.razor"
-                () => Model.LogDirectory
+                (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.LogDirectory)
 
 #line default
 #line hidden

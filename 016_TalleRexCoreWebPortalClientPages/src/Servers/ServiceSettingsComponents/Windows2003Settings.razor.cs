@@ -29,7 +29,7 @@ public class Windows2003Settings : BaseServiceSettingsComponent<Windows2003Setti
                 __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 8 "Windows2003Settings.razor"
-           () => Model.UsersHome
+           (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.UsersHome)
 
 #line default
 #line hidden

@@ -40,7 +40,7 @@ public class Wsus : BaseServiceSettingsComponent<WsusSettingsUi>
                 __builder3.AddComponentParameter(8, "For", 
 #nullable restore
 #line 7 "Wsus.razor"
-               () => Model.AutopilotRootComputerGroup
+               (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.AutopilotRootComputerGroup)
 
 #line default
 #line hidden
@@ -80,7 +80,7 @@ Form = (global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFor
                 __builder2.AddComponentParameter(16, "For", 
 #nullable restore
 #line 13 "Wsus.razor"
-                  () => Model.CertificateSerialNumber
+                  (global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => Model.CertificateSerialNumber)
 
 #line default
 #line hidden

@@ -68,7 +68,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder) {
         // Component <EditorWithLabel>
         __builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(0);
-        __builder.AddComponentParameter(1, "Label", L["OrganizationItemId"]);
+        __builder.AddComponentParameter(1, "Label", L["OrganizationItemId"].Value);
         __builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <DropdownSelector>
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<int>>(3);
@@ -76,7 +76,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
             // This throws if the render runs while the array is still null, for example before the
             // load has finished or after it has failed.
             __builder2.AddComponentParameter(5, "Items", _organizations!.ToDropdownSelectorItems<int>());
-            __builder2.AddComponentParameter(6, "DefaultLabel", L["PlaceHolder.AllOrganizations"]);
+            __builder2.AddComponentParameter(6, "DefaultLabel", L["PlaceHolder.AllOrganizations"].Value);
             __builder2.AddComponentParameter(7, "AllowClear", true);
             __builder2.AddComponentParameter(8, "ShowSearch", true);
             // An organization id of zero matches no listed item, so the dropdown shows the "all
@@ -105,7 +105,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
         __builder.AddMarkupContent(18, "\r\n\r\n");
         // Component <EditorWithLabel>
         __builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(19);
-        __builder.AddComponentParameter(20, "Label", L["EmailAddressToNotify"]);
+        __builder.AddComponentParameter(20, "Label", L["EmailAddressToNotify"].Value);
         __builder.AddAttribute(21, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <TextInput>
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(22);
@@ -121,7 +121,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
         __builder.AddAttribute(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <EditorWithLabel>
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(28);
-            __builder2.AddComponentParameter(29, "Label", L["Label.NotificationGroups"]);
+            __builder2.AddComponentParameter(29, "Label", L["Label.NotificationGroups"].Value);
             __builder2.AddAttribute(30, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                 // Component <NotificationGroupsSelector>
                 __builder3.OpenComponent<TalleRex.Core.WebPortal.Client.Shared.NotificationGroups.NotificationGroupsSelector>(31);
@@ -140,7 +140,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
         __builder.AddMarkupContent(35, "\r\n\r\n");
         // Component <EditorWithLabel>
         __builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(36);
-        __builder.AddComponentParameter(37, "Label", L["Only Show Expiring Applications within X days of Expire"]);
+        __builder.AddComponentParameter(37, "Label", L["Only Show Expiring Applications within X days of Expire"].Value);
         __builder.AddAttribute(38, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <NumberInput>
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.NumberInput<int>>(39);
@@ -154,7 +154,7 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
         __builder.AddMarkupContent(43, "\r\n\r\n");
         // Component <EditorWithLabel>
         __builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.EditorWithLabel>(44);
-        __builder.AddComponentParameter(45, "Label", L["White List"]);
+        __builder.AddComponentParameter(45, "Label", L["White List"].Value);
         __builder.AddAttribute(46, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
             // Component <TextAreaInput>
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextAreaInput>(47);
