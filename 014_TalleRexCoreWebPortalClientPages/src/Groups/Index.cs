@@ -510,7 +510,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             builder.AddComponentParameter(1, "Width", (int?)35);
             builder.AddComponentParameter(2, "WidthUnit", SizeUnit.Percent);
             builder.AddComponentParameter(3, "MinWidth", (int?)220);
-            builder.AddComponentParameter(4, "Field", "DisplayName");
+            builder.AddComponentParameter(4, "Property", "DisplayName");
             builder.AddComponentParameter(5, "Sortable", true);
             builder.AddComponentParameter(6, "Filterable", true);
             builder.AddComponentParameter(7, "ChildContent", (RenderFragment<ExchangeAccountUi>)(context => cell =>
@@ -531,7 +531,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             builder.AddComponentParameter(9, "Width", (int?)50);
             builder.AddComponentParameter(10, "WidthUnit", SizeUnit.Percent);
             builder.AddComponentParameter(11, "MinWidth", (int?)200);
-            builder.AddComponentParameter(12, "Field", "Notes");
+            builder.AddComponentParameter(12, "Property", "Notes");
             builder.AddComponentParameter(13, "ChildContent", (RenderFragment<ExchangeAccountUi>)(context => cell =>
             {
                 // Null, empty or whitespace-only notes show a dash placeholder instead of an empty

@@ -191,19 +191,19 @@ public class SectionSharePointPermissions : ComponentBase
     private void BuildColumns(RenderTreeBuilder builder)
     {
         builder.OpenComponent<SimpleColumn<SiteListPermissionUi>>(10);
-        builder.AddComponentParameter(11, "Property",
+        builder.AddComponentParameter(11, "For",
             (Expression<Func<SiteListPermissionUi, object>>)(permission => permission.SiteList.SiteUrl));
         builder.AddComponentParameter(12, "Title", L["Site"].Value);
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<SiteListPermissionUi>>(14);
-        builder.AddComponentParameter(15, "Property",
+        builder.AddComponentParameter(15, "For",
             (Expression<Func<SiteListPermissionUi, object>>)(permission => permission.SiteList.Name));
         builder.AddComponentParameter(16, "Title", L["Document Library"].Value);
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<SiteListPermissionUi>>(18);
-        builder.AddComponentParameter(19, "Property",
+        builder.AddComponentParameter(19, "For",
             (Expression<Func<SiteListPermissionUi, object>>)(permission => permission.Permission));
         builder.CloseComponent();
     }
