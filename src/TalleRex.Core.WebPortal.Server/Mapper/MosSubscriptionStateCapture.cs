@@ -12,7 +12,12 @@ internal sealed class MosSubscriptionStateCapture
 {
     public MosSubscription src;
 
-    public MosSubscriptionStateUi GetState() => src.State == MosSubscriptionState.Suspended
+    public MosSubscriptionStateUi GetState() => ToUi(src.State);
+
+    /// <summary>
+    /// The rule itself, for callers that hold only a state (AzureSubscriptionsService's plan).
+    /// </summary>
+    public static MosSubscriptionStateUi ToUi(MosSubscriptionState state) => state == MosSubscriptionState.Suspended
         ? MosSubscriptionStateUi.Suspended
         : MosSubscriptionStateUi.Active;
 }

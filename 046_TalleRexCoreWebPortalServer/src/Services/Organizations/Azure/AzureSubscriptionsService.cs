@@ -147,7 +147,7 @@ public class AzureSubscriptionsService : IScopedService
         {
             AzurePlanId = await GetAzurePlanId(orgItemId),
             SubscriptionId = subscriptionId,
-            State = settings.OrganizationAzureSettings.MosSubscriptionState == Providers.Base.MicrosoftOnlineServices.MosSubscriptionState.Suspended ? MosSubscriptionStateUi.Suspended : MosSubscriptionStateUi.Active,
+            State = MosSubscriptionStateCapture.ToUi(settings.OrganizationAzureSettings.MosSubscriptionState),
             FriendlyName = partnerSubscription?.FriendlyName,
             StatusStr = partnerSubscription?.StatusStr,
             CreatedDate = customerAzureSub.EffectiveStartDate,
