@@ -1,0 +1,60 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components;
+using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.EditTabs;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Controllers.Settings;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Url;
+
+namespace TalleRex.Tests.WebPortalPages;
+
+/// <summary>Hyper-V virtual machine edit tabs (part 064): the configuration tab saves the edited configuration
+/// only while the package allows managing its machines, and then returns to the machine's configuration page.</summary>
+public class VirtualMachineEditTabsTests
+{
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public async Task TheConfigurationIsSavedOnlyWhenManagementIsAllowed(bool allowed)
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<EditTabs>();
+		context.ComponentFactories.AddStub<VirtualMachineTemplateInfo>();
+		var configuration = new VirtualMachineTemplateUi { CpuCores = 2, RamSize = 2048, HddSize = 40, Generation = GenerationType.Generation1 };
+		var (controller, fake) = ControllerFake.Create<IVirtualMachinesController>((name, _) => name switch
+		{
+			nameof(IVirtualMachinesController.GetVirtualMachineConfigurationDetails) => Task.FromResult(configuration),
+			nameof(IVirtualMachinesController.IsVirtualMachineManagementAllowed) => Task.FromResult(allowed),
+			nameof(IVirtualMachinesController.UpdateVirtualMachineConfiguration) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+		var navigation = context.Services.GetRequiredService<NavigationManager>();
+		var page = navigation.ToAbsoluteUri("hyper-v/virtual-machines/edit-config?id=5&packageId=2").ToString();
+		navigation.NavigateTo(page);
+
+		var cut = context.Render<EditConfiguration>();
+		await cut.Find("form").SubmitAsync();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IVirtualMachinesController.IsVirtualMachineManagementAllowed) && (int)c.Args[0]! == 2));
+		var updates = fake.Calls.Where(c => c.Name == nameof(IVirtualMachinesController.UpdateVirtualMachineConfiguration)).ToList();
+		var back = UrlInfo.BuildUrl(Control.SpaceVPS2016_VpcConfig, packageId: 2, queryParams: new QueryParams { { QueryParam.SpaceVPS2016_ItemId, "5" } });
+		if (allowed)
+		{
+			Assert.Equal(new object?[] { 5, configuration }, Assert.Single(updates).Args);
+			Assert.Equal(navigation.ToAbsoluteUri(back).ToString(), navigation.Uri);
+		}
+		else
+		{
+			Assert.Empty(updates);
+			Assert.Equal(page, navigation.Uri);
+		}
+	}
+}
