@@ -4,6 +4,8 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components;
 using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.EditTabs;
+using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.EditTabs.Components;
+using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
@@ -13,7 +15,8 @@ using TalleRex.Core.WebPortal.Shared.Url;
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>Hyper-V virtual machine edit tabs (part 064): the configuration tab saves the edited configuration
-/// only while the package allows managing its machines, and then returns to the machine's configuration page.</summary>
+/// only while the package allows managing its machines, and then returns to the machine's configuration page; the
+/// network tab's external panel shows a spinner while the addresses load, then the primary address.</summary>
 public class VirtualMachineEditTabsTests
 {
 	[Theory]
@@ -56,5 +59,27 @@ public class VirtualMachineEditTabsTests
 			Assert.Empty(updates);
 			Assert.Equal(page, navigation.Uri);
 		}
+	}
+
+	[Fact]
+	public async Task TheExternalPanelSpinsWhileLoading_ThenShowsThePrimaryAddress()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<AddExternalNetwork>();
+		var addresses = new TaskCompletionSource<NetworkAdapterIPAddressUi[]>();
+		var (controller, fake) = ControllerFake.Create<IVirtualMachinesController>((name, _) =>
+			name == nameof(IVirtualMachinesController.GetExternalNetworkAdapterIpAddresses) ? addresses.Task : throw new InvalidOperationException(name));
+		context.Services.AddSingleton(controller);
+
+		var cut = context.Render<ExternalNetwork>(p => p.Add(x => x.Id, 5).Add(x => x.PackageId, 2));
+		Assert.Equal(5, Assert.Single(fake.Calls).Args[0]);
+		Assert.Single(cut.FindComponents<Spinner>());
+
+		addresses.SetResult([new() { AddressId = 1, IPAddress = "203.0.113.9" }, new() { AddressId = 2, IPAddress = "203.0.113.7", IsPrimary = true }]);
+
+		cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<Spinner>()));
+		Assert.Equal("203.0.113.7", cut.Find("input[readonly]").GetAttribute("value"));
 	}
 }

@@ -70,7 +70,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components
         /// </summary>
         private async Task GetIpAddresses() {
             try {
-                _isLoading = false;
+                _isLoading = true;
                 _ipAddresses = await VirtualMachinesController.GetExternalNetworkAdapterIpAddresses(Id);
                 // Null when no address is primary; the markup then hides the address, mask and
                 // gateway fields but still shows the table.
