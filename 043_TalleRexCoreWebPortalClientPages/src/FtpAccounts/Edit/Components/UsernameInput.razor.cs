@@ -184,9 +184,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FtpAccounts.Edit.Components
                     _suffix = ReplaceStringVariable(_suffix, "user_id", $"{policyUser.UserId}");
                     _suffix = ReplaceStringVariable(_suffix, "user_name", $"{policyUser.UserName}");
 
-                    // The suffix length is taken from the minimum, but the maximum is not reduced,
-                    // so maxlength on the input only allows for the prefix.
-                    _minLength -= _suffix.Length;
+                    _maxLength -= _suffix.Length;
                 }
             }
         }
