@@ -21,9 +21,11 @@ public class DocAccessConfirmPageTests
 		await using var context = new BunitContext();
 		var calls = Open(context, new DocConfirmModel { User = "ann", Type = "Certificate" });
 		var cut = context.Render<ConfirmRequest>();
+		var approve = () => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Approve");
 		cut.WaitForAssertion(() => Assert.Contains(calls, c => c.Name == nameof(IDocController.GetDefaultPeerAccessHours)));
+		cut.WaitForAssertion(() => Assert.False(approve().HasAttribute("disabled")));
 
-		cut.FindAll("button").Single(b => b.TextContent.Trim() == "Approve").Click();
+		approve().Click();
 
 		cut.WaitForAssertion(() => Assert.Contains(calls, c => c.Name == nameof(IDocAccessController.ConfirmAccessRequest)));
 		Assert.Equal(new object?[] { DocItemType.Certificate, 12, 3, 9, null, DocAccessPeriod.Week, true },

@@ -1,11 +1,14 @@
 using Bunit;
 using Bunit.TestDoubles;
 using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Documentation.PrivilegedAccess;
-using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Client.Shared;
+using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Documentation;
+using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.Core.WebPortal.Dto.Documentation.PrivilegedAccess;
 using TalleRex.Core.WebPortal.Shared.Consts;
@@ -36,9 +39,15 @@ public class PamRequestConfirmPageTests
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(pam);
-		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.View));
 		var cache = context.Services.GetRequiredService<IMemoryCache>();
-		cache.Set("PrivilegedAccessRequest_r1", new CreatePamRequestData { ConfirmationRequestToken = token, AccessUserId = 3 });
+		cache.Set("PrivilegedAccessRequest_r1", new CreatePamRequestData
+		{
+			ConfirmationRequestToken = token, AccessUserId = 3, ReasonForElevation = "patching",
+			PrivilegeIdentities = new PrivilegeIdentitiesUi { ShadowGroupsIds = [4] }
+		});
 
 		var navigation = context.Services.GetRequiredService<BunitNavigationManager>();
 		navigation.NavigateTo("/?id=r1&userId=5");
