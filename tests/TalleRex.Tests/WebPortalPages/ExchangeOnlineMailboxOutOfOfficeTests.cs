@@ -1,0 +1,55 @@
+using Bunit;
+using Bunit.TestDoubles;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mailboxes.EditTabs;
+using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
+using TalleRex.Core.WebPortal.Client.Shared;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
+
+namespace TalleRex.Tests.WebPortalPages;
+
+/// <summary>An Exchange Online mailbox's out-of-office tab (part 055): a scheduled reply keeps its schedule on saving
+/// only when the server gave both its start and its end; without an end it is saved as a plain enabled reply.</summary>
+public class ExchangeOnlineMailboxOutOfOfficeTests
+{
+	[Theory]
+	[InlineData(true, MailboxOutOfOfficeState.Scheduled)]
+	[InlineData(false, MailboxOutOfOfficeState.Enabled)]
+	public async Task AScheduledReply_StaysScheduledOnlyWithBothBounds(bool hasEnd, MailboxOutOfOfficeState saved)
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (mailboxes, fake) = ControllerFake.Create<IExchangeOnlineMailboxController>((name, _) => name switch
+		{
+			nameof(IExchangeOnlineMailboxController.GetMailboxOofSettings) => Task.FromResult(new ExchangeOnlineOutOfOfficeUi
+			{
+				AutoReplyState = MailboxOutOfOfficeState.Scheduled,
+				StartTime = new DateTime(2026, 7, 1, 8, 0, 0),
+				EndTime = hasEnd ? new DateTime(2026, 7, 15, 8, 0, 0) : null,
+				ExternalMessage = "Away",
+			}),
+			nameof(IExchangeOnlineMailboxController.SetMailboxOofSettings) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(mailboxes);
+		context.ComponentFactories.AddStub<ActiveUserLayout>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<MailboxTabs>();
+		context.ComponentFactories.AddStub<CustomizedHtmlEditor>();
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/organizations/exchange-online/mailboxes/outofoffice?orgItemId=3&name=ann");
+
+		var cut = context.Render<OutOfOffice>();
+		cut.WaitForAssertion(() => cut.Find("form"));
+		cut.Find("form").Submit();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IExchangeOnlineMailboxController.SetMailboxOofSettings)));
+		var save = fake.Calls.Single(c => c.Name == nameof(IExchangeOnlineMailboxController.SetMailboxOofSettings)).Args;
+		Assert.Equal((3, "ann"), ((int)save[0]!, (string)save[1]!));
+		Assert.Equal(saved, ((ExchangeOnlineOutOfOfficeUi)save[2]!).AutoReplyState);
+	}
+}

@@ -1,0 +1,75 @@
+using Bunit;
+using Bunit.TestDoubles;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Controllers.Organizations.MicrosoftTeams;
+using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams;
+using PlanEdit = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Plans.Edit;
+using UsersIndex = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Users.Index;
+
+namespace TalleRex.Tests.WebPortalPages;
+
+/// <summary>Microsoft Teams pages (part 048): saving a read-only plan sends it as a new plan (id 0) of the page's
+/// organization and customer, leaving the original as it was; the users list asks only for the users of its
+/// organization, and links a user's name to the Teams user page and the principal name to the user page.</summary>
+public class TeamsPagesTests
+{
+	[Fact]
+	public async Task AReadOnlyPlan_IsSavedAsANewCopy()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (teams, fake) = ControllerFake.Create<IMicrosoftTeamUsersController>((name, _) => name switch
+		{
+			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlan) => Task.FromResult(new TeamsUserPlanUi { Id = 5, PlanName = "Standard", IsReadOnly = true }),
+			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlans) => Task.FromResult(new[] { new TeamsUserPlanUi { Id = 5, IsReadOnly = true } }),
+			nameof(IMicrosoftTeamUsersController.AddOrUpdateTeamsUserPlan) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(teams);
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		var navigation = context.Services.GetRequiredService<BunitNavigationManager>();
+		navigation.NavigateTo("/organizations/teams/plans/edit?id=5&userId=7&packageId=2&orgItemId=3");
+
+		var cut = context.Render<PlanEdit>();
+		cut.WaitForAssertion(() => cut.Find("form"));
+		cut.Find("form").Submit();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IMicrosoftTeamUsersController.AddOrUpdateTeamsUserPlan)));
+		var sent = (TeamsUserPlanUi)fake.Calls.Single(c => c.Name == nameof(IMicrosoftTeamUsersController.AddOrUpdateTeamsUserPlan)).Args[0]!;
+		Assert.Equal((0, 3, 7), (sent.Id, sent.ItemId, sent.CustomerId));
+		Assert.NotEqual("Standard", sent.PlanName);
+	}
+
+	[Fact]
+	public async Task TheUsersList_AsksForItsOrganizationsUsers_AndLinksEachName()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (teams, fake) = ControllerFake.Create<IMicrosoftTeamUsersController>((name, _) => name switch
+		{
+			nameof(IMicrosoftTeamUsersController.GetTeamsUsersPaged) => Task.FromResult(new TablePagedDataUi<TeamsUserUi>
+			{
+				Data = [new TeamsUserUi { AccountId = 11, DisplayName = "Ann", UserPrincipalName = "ann@contoso.test" }],
+				Total = 1
+			}),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(teams);
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/organizations/teams/users/index?userId=7&packageId=2&orgItemId=3");
+
+		var cut = context.Render<UsersIndex>();
+
+		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("a"), a => a.TextContent.Trim() == "Ann"));
+		Assert.Equal(3, ((TeamsUserTableFilter)fake.Calls.First(c => c.Name == nameof(IMicrosoftTeamUsersController.GetTeamsUsersPaged)).Args[0]!).OrgItemId);
+		var nameLink = cut.FindAll("a").Single(a => a.TextContent.Trim() == "Ann").GetAttribute("href")!;
+		var principalLink = cut.FindAll("a").Single(a => a.TextContent.Trim() == "ann@contoso.test").GetAttribute("href")!;
+		Assert.Contains("id=11", nameLink, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("accountId=11", principalLink, StringComparison.OrdinalIgnoreCase);
+		Assert.NotEqual(nameLink.Split('?')[0], principalLink.Split('?')[0]);
+	}
+}
