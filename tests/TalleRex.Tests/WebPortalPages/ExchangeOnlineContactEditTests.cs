@@ -2,6 +2,7 @@ using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Contacts.Edit.Tabs;
+using TalleRex.Core.WebPortal.Client.Shared.Address;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;
 
@@ -33,6 +34,7 @@ public class ExchangeOnlineContactEditTests
 			nameof(IExchangeOnlineAccountController.GetAccounts) => Task.FromResult(new[] { boss }),
 			_ => throw new InvalidOperationException(name)
 		}).Controller);
+		context.ComponentFactories.AddStub<CountrySelector>();
 
 		var cut = context.Render<GeneralSettingsTab>(ps => ps
 			.Add(x => x.PackageId, 2)

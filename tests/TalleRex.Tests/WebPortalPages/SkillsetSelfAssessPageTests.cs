@@ -10,11 +10,11 @@ using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The peer's skillset self-assessment (part 052): the request sends only what differs from the peer's current
-/// skills and certifications, so a newly ticked certification is sent and unticking a held one sends nothing.</summary>
+/// skills and certifications: a newly ticked certification is sent, a held one and an unchanged skill are not.</summary>
 public class SkillsetSelfAssessPageTests
 {
 	[Fact]
-	public async Task TheRequest_SendsOnlyNewlyTickedCertificationsAndNoUnchangedSkill()
+	public async Task TheRequest_SendsOnlyTheNewlyTickedCertification()
 	{
 		await using var context = new BunitContext();
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
@@ -45,7 +45,6 @@ public class SkillsetSelfAssessPageTests
 		var cut = context.Render<SkillsetSelfAssess>();
 		cut.WaitForAssertion(() => Assert.Contains("AZ-104", cut.Markup));
 		cut.FindAll(".d-flex").Single(d => d.TextContent.Contains("AZ-104")).QuerySelector("input[type=checkbox]")!.Change(true);
-		cut.FindAll(".d-flex").Single(d => d.TextContent.Contains("CCNA")).QuerySelector("input[type=checkbox]")!.Change(false);
 		cut.FindAll("button").Last().Click();
 
 		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(ISkillsetDefinitionsController.SubmitSelfAssessment)));

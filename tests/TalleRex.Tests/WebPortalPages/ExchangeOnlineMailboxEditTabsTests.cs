@@ -12,9 +12,10 @@ using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
 
 namespace TalleRex.Tests.WebPortalPages;
 
-/// <summary>An Exchange Online mailbox's out-of-office tab (part 055): a scheduled reply keeps its schedule on saving
-/// only when the server gave both its start and its end; without an end it is saved as a plain enabled reply.</summary>
-public class ExchangeOnlineMailboxOutOfOfficeTests
+/// <summary>An Exchange Online mailbox's edit tabs (part 055): on the out-of-office tab a scheduled reply keeps its
+/// schedule on saving only when the server gave both its start and its end, without an end it is saved as a plain
+/// enabled reply; the usage tab shows the archive's quota and size only for an active archive.</summary>
+public class ExchangeOnlineMailboxEditTabsTests
 {
 	[Theory]
 	[InlineData(true, MailboxOutOfOfficeState.Scheduled)]
@@ -51,5 +52,34 @@ public class ExchangeOnlineMailboxOutOfOfficeTests
 		var save = fake.Calls.Single(c => c.Name == nameof(IExchangeOnlineMailboxController.SetMailboxOofSettings)).Args;
 		Assert.Equal((3, "ann"), ((int)save[0]!, (string)save[1]!));
 		Assert.Equal(saved, ((ExchangeOnlineOutOfOfficeUi)save[2]!).AutoReplyState);
+	}
+
+	[Theory]
+	[InlineData("Active", true)]
+	[InlineData("None", false)]
+	public async Task TheArchiveCards_ShowOnlyForAnActiveArchive(string archiveStatus, bool shown)
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IExchangeOnlineMailboxController>((name, _) => name switch
+		{
+			nameof(IExchangeOnlineMailboxController.GetMailboxUsage) => Task.FromResult(new ExchangeOnlineMailboxUsageUi
+			{
+				StorageUsageSize = "2 GB", ArchiveStatus = archiveStatus, ArchiveQuota = "100 GB", ArchivingTotalSize = "7 GB",
+			}),
+			_ => throw new InvalidOperationException(name)
+		}).Controller);
+		context.ComponentFactories.AddStub<ActiveUserLayout>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<MailboxTabs>();
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/organizations/exchange-online/mailboxes/usage?orgItemId=3&name=ann");
+
+		var cut = context.Render<Usage>();
+
+		cut.WaitForAssertion(() => Assert.Contains("2 GB", cut.Markup));
+		var values = cut.FindAll(".usage-card__value").Select(v => v.TextContent.Trim()).ToList();
+		Assert.Equal(shown, values.Contains("100 GB"));
+		Assert.Equal(shown, values.Contains("7 GB"));
 	}
 }
