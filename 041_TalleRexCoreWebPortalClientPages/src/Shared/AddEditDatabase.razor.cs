@@ -700,9 +700,9 @@ public class AddEditDatabase : ComponentBase
     private PolicySettingsType GetPolicySettingsType()
     {
         if (ResourceGroup.ToString().StartsWith("mssql", StringComparison.OrdinalIgnoreCase))
-            return PolicySettingsType.NameLimitedTo128CharsMsSql;
+            return PolicySettingsType.MsSQLNamePolicy;
         else
-            return PolicySettingsType.NameLimitedTo128CharsMySql;
+            return PolicySettingsType.MySQLNamePolicy;
     }
 
     private bool IsButtonsDisabled()

@@ -532,7 +532,7 @@ public class AddEditUser : ComponentBase
 
     private PolicySettingsType GetPolicySettingsType()
     {
-        return IsMsSQLServer() ? PolicySettingsType.SqlUserMsSql : PolicySettingsType.SqlUser;
+        return IsMsSQLServer() ? PolicySettingsType.MsSQLUserNamePolicy : PolicySettingsType.MySQLUserNamePolicy;
     }
 
     private PasswordPolicyType GetPasswordPolicyType()

@@ -2,7 +2,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.PolicySettings;
 
 /// <summary>
 /// The name policy that TextInputWithPolicySettings applies (its prefix and suffix come from the
-/// package's web or database policy); the members without a policy case add none.
+/// package's web or database policy).
 /// </summary>
 public enum PolicySettingsType
 {
@@ -10,10 +10,5 @@ public enum PolicySettingsType
     MsSQLNamePolicy,
     MySQLNamePolicy,
     MsSQLUserNamePolicy,
-    MySQLUserNamePolicy,
-    NameLimitedTo128CharsMsSql,
-    NameLimitedTo128CharsMySql,
-    SqlUserMsSql,
-    SqlUser,
-    VirtualDirectoryName
+    MySQLUserNamePolicy
 }
