@@ -56,9 +56,8 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Organization
 
 		protected override void OnParametersSet()
 		{
-			OrganizationDomainNameUi[] filteredOrgDomains = [];
+			OrganizationDomainNameUi[] filteredOrgDomains = _domains;
 
-			// The option list is filled only when ExcludedDomain is set. Otherwise it stays empty.
 			if (ExcludedDomain != null)
 			{
 				filteredOrgDomains = [.. _domains.Where(i => i.DomainName != ExcludedDomain)];
