@@ -50,10 +50,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServerTools
 			{
 				string[] logNames = await EventViewerController.GetLogNames(ServerId);
 
-				// The empty-key item leads the list so an unselected log reads as a prompt; Union
-				// also drops duplicate log names.
+				// The empty-key item leads the list so an unselected log reads as a prompt; Distinct
+				// drops duplicate log names (the items themselves compare by reference).
 				_logNames = new[] { new DropdownItem<string>(string.Empty, "Select Event Log...") }
-					.Union(logNames.Select(n => new DropdownItem<string>(n, n)).ToArray())
+					.Union(logNames.Distinct().Select(n => new DropdownItem<string>(n, n)).ToArray())
 					.ToArray();
 
 				_logTypes = Enum.GetValues<SystemLogEntryTypeUi>()
