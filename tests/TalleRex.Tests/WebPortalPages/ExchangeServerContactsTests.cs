@@ -7,8 +7,10 @@ using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Contacts
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Controllers;
+using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Auth;
+using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
 
@@ -24,6 +26,7 @@ public class ExchangeServerContactsTests
 		await using var context = new BunitContext();
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IPrivilegedAccessController>((_, _) => Task.FromResult(new PamResponseDataUi())).Controller);
 		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
 		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
 		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);

@@ -8,10 +8,12 @@ using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUser
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Client.Shared.Notifications;
 using TalleRex.Core.WebPortal.Controllers;
+using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.Users;
 
 namespace TalleRex.Tests.WebPortalPages;
 
@@ -26,6 +28,7 @@ public class ExchangeServerDynamicDistributionListEditTests
 		await using var context = new BunitContext();
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IPrivilegedAccessController>((_, _) => Task.FromResult(new PamResponseDataUi())).Controller);
 		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
 		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
 		context.ComponentFactories.AddStub<AccountsList>();
