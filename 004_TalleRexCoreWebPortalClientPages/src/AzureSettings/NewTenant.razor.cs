@@ -86,10 +86,10 @@ public partial class NewTenant
         {
             var items = await AzureSettingsGeneralController.GetFreeTenants(OrgItemId);
             
-            // The empty-value placeholder is always first; Union also drops duplicate items, so a
-            // tenant listed twice appears once.
+            // The empty-value placeholder is always first; DistinctBy drops a tenant listed twice
+            // (the items themselves compare by reference).
             _freeTenants = new[] { new Select2Item(string.Empty, L["Select Tenant for attach..."]) }
-                .Union(items?.Select(x => new Select2Item
+                .Union(items?.DistinctBy(x => x.Value).Select(x => new Select2Item
                 {
                     Value = x.Value,
                     Text = x.Text

@@ -11,7 +11,7 @@ using TalleRex.Core.WebPortal.Dto.Shared;
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The new-tenant section of the Azure settings (part 004): choosing to attach an existing tenant loads the
-/// organization's free tenants, and picking one writes both its id and its domain into the model.</summary>
+/// organization's free tenants (each once), and picking one writes both its id and its domain into the model.</summary>
 public class AzureNewTenantTests
 {
 	[Fact]
@@ -25,6 +25,7 @@ public class AzureNewTenantTests
 			nameof(IAzureSettingsGeneralController.GetFreeTenants) => Task.FromResult<ListItem[]?>(
 			[
 				new ListItem { Value = "t-1", Text = "alpha.onmicrosoft.com" },
+				new ListItem { Value = "t-2", Text = "beta.onmicrosoft.com" },
 				new ListItem { Value = "t-2", Text = "beta.onmicrosoft.com" },
 			]),
 			_ => throw new InvalidOperationException(name)
