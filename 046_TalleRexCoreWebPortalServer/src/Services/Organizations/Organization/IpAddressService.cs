@@ -384,8 +384,8 @@ public class IpAddressService(IProxyProvider proxyProvider,
 
     private async Task<IEnumerable<DeviceInfo>> GetAllNotDeletedDevices(int orgItemId)
     {
-        // Fetches every device in one page. A locationAware value of -1 appears to mean no
-        // filtering on that flag.
+        // Fetches every device in one page. An organizationLocationId of -1 means no filtering
+        // by location, as in ExchangeHelper.
         var devices = await _proxyProvider.WindowsAgent.GetDevicesPagedAsync(orgItemId, string.Empty, string.Empty, string.Empty, 0,
             int.MaxValue, deleted: false, organizationLocationId: -1, settingId: null);
 
