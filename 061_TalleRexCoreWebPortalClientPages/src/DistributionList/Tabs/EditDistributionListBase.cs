@@ -47,14 +47,17 @@ public abstract class EditDistributionListBase : ComponentBase
 
     protected bool LoadFailed { get; private set; }
 
-    protected override void OnParametersSet()
+    public override Task SetParametersAsync(ParameterView parameters)
     {
+        parameters.SetParameterProperties(this);
+
         // Links may carry only accountId; it is used as the list id when id is missing or not
-        // positive, so a positive id always wins.
+        // positive, so a positive id always wins. This runs on every parameter set before
+        // OnInitializedAsync, so the tab loads the list that the link names.
         if (DistributionListId <= 0 && AccountId > 0)
             DistributionListId = AccountId;
 
-        base.OnParametersSet();
+        return base.SetParametersAsync(ParameterView.Empty);
     }
 
     protected override async Task OnInitializedAsync()

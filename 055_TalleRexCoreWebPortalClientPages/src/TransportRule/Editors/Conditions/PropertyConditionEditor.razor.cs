@@ -48,6 +48,9 @@ public partial class PropertyConditionEditor<T> : ConditionEditorBase<T>
             property.Id = list.Count == 0 ? 1 : list.Max(x => x.Id) + 1;
             list.Add(property);
             Properties = list.ToArray();
+            // The added row keeps the dialog's model, so the dialog gets a new one for the next
+            // property; its reset on open would otherwise rewrite this row.
+            _model = new();
 
             // The parent is told first, then the edit context, and only then is the table reloaded
             // so it reads the new array.
