@@ -45,8 +45,9 @@ public partial class SensitivePropertyAddModal
     {
         if (_modal is not null)
         {
-            // The same Model instance is reused across openings, so every field is blanked before
-            // showing the dialog; without this the previous entry would reappear.
+            // The same Model instance can come back across openings (after a cancel), so every
+            // field is blanked before showing the dialog; without this the previous entry would
+            // reappear.
             Model.Name = string.Empty;
             Model.Identity = string.Empty;
 

@@ -62,6 +62,9 @@ public partial class SensitivePropertyConditionEditor<T> : ConditionEditorBase<T
             // A new array is assigned instead of mutating the old one, so the parent bound through
             // PropertiesChanged receives a distinct reference. Duplicates are not checked here.
             Properties = items.ToArray();
+            // The added row keeps the dialog's model, so the dialog gets a new one for the next
+            // entry; its blanking on open would otherwise rewrite this row.
+            _model = new();
             await PropertiesChanged.InvokeAsync(Properties);
             NotifyFieldChanged();
 
