@@ -740,6 +740,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components
             StatusFilterValue = DeviceFilterStatusUi.None;
             BandFilterValues = new List<DexBandUi>();
             PropertyFilterValue = DevicePropertyFilterUi.None.ToString();
+            _propertyFilterValue = new();
         }
 
         private void NavigateToT2TMigrationStatus()
