@@ -82,11 +82,11 @@ public class Steps<T> : ComponentBase
     /// <inheritdoc />
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
-        // The label list is only emitted once at least one step label has registered, so the first
-        // render shows content without an empty breadcrumb.
+        // The step labels register with this instance only as they render inside the label list, so
+        // the list is emitted whenever Items is given.
         RenderFragment body = builder =>
         {
-            if (Items is not null && _stepItems.Count > 0)
+            if (Items is not null)
             {
                 builder.OpenElement(10, "ol");
                 // The arrow style is added only when the view mode is not the one that GetIsVw

@@ -1,0 +1,61 @@
+using System.Web;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components;
+using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.CreateByTemplate;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Components.Steps;
+using TalleRex.Core.WebPortal.Controllers.Settings;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
+
+namespace TalleRex.Tests.WebPortalPages;
+
+/// <summary>The new virtual machine wizard (part 064): it offers a network step only for the networks whose quota
+/// the space has (none when the space uses virtual networks), sends the others as skipped, and after the create goes
+/// to the new machine's task with a way back to the machine.</summary>
+public class CreateVmWizardTests
+{
+	[Fact]
+	public async Task OnlyNetworksUnderQuotaAreOffered_AndTheCreateLeadsToItsTask()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<AddExternalNetwork>();
+		context.ComponentFactories.AddStub<AddPrivateNetwork>();
+		context.ComponentFactories.AddStub<Configuration>();
+		var (machines, fake) = ControllerFake.Create<IVirtualMachinesController>((name, _) => name switch
+		{
+			nameof(IVirtualMachinesController.GetNetworkPolicies) => Task.FromResult(new NetworkPoliciesModel
+			{
+				IsExternalNetworkQuotaEnabled = true,
+				IsPrivateNetworkQuotaEnabled = false,
+				IsManagementNetworkQuotaEnabled = true,
+			}),
+			nameof(IVirtualMachinesController.CreateVirtualMachine) => Task.FromResult(new VirtualMachineUi { Id = 55, CurrentTaskId = "task-7" }),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(machines);
+
+		var cut = context.Render<CreateVm>(p => p.Add(x => x.PackageId, 2));
+
+		cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".done-button")));
+		var offered = cut.FindAll("li").Where(li => li.GetAttribute("style") != "display: none").Select(li => li.TextContent.Trim());
+		Assert.Equal(["NameAndOs", "Configuration", "ExternalNetwork", "ManagementNetwork", "Summary"], offered);
+
+		var steps = cut.FindComponent<Steps<string>>();
+		await cut.InvokeAsync(() => steps.Instance.SelectedStepIdChanged.InvokeAsync("Summary"));
+		await cut.Find(".done-button").ClickAsync(new());
+
+		var sent = (CreateVirtualMachineModel)fake.Calls.Single(c => c.Name == nameof(IVirtualMachinesController.CreateVirtualMachine)).Args[0]!;
+		Assert.Equal((2, false, true, false), (sent.PackageId, sent.ExternalNetwork.Skip, sent.PrivateNetwork.Skip, sent.SkipAddManagementNetwork));
+		var task = new Uri(context.Services.GetRequiredService<NavigationManager>().Uri);
+		var query = HttpUtility.ParseQueryString(task.Query);
+		Assert.Equal(("task-7", "2"), (query["id"], query["packageId"]));
+		var back = HttpUtility.ParseQueryString(new Uri(new Uri("http://localhost/"), query["returnUrl"]).Query);
+		Assert.Equal(("55", "2"), (back["id"], back["packageId"]));
+	}
+}
