@@ -14,7 +14,8 @@ namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The new virtual machine wizard (part 064): it offers a network step only for the networks whose quota
 /// the space has (none when the space uses virtual networks), sends the others as skipped, and after the create goes
-/// to the new machine's task with a way back to the machine.</summary>
+/// to the new machine's task with a way back to the machine; its private network panel asks for the network's
+/// details only under private network quota, and then starts the random address count at one.</summary>
 public class CreateVmWizardTests
 {
 	[Fact]
@@ -57,5 +58,30 @@ public class CreateVmWizardTests
 		Assert.Equal(("task-7", "2"), (query["id"], query["packageId"]));
 		var back = HttpUtility.ParseQueryString(new Uri(new Uri("http://localhost/"), query["returnUrl"]).Query);
 		Assert.Equal(("55", "2"), (back["id"], back["packageId"]));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public async Task ThePrivateNetworkPanelNeedsItsQuota(bool hasQuota)
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (machines, fake) = ControllerFake.Create<IVirtualMachinesController>((name, _) => name switch
+		{
+			nameof(IVirtualMachinesController.GetNetworkPolicies) => Task.FromResult(new NetworkPoliciesModel { IsPrivateNetworkQuotaEnabled = hasQuota, PrivateIpAddressesCount = 4 }),
+			nameof(IVirtualMachinesController.GetPrivateNetworkDetails) => Task.FromResult(new NetworkAdapterDetailsUi { IsDhcp = false, NetworkFormat = "10.8.0.0/24", SubnetMask = "255.255.255.0" }),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(machines);
+		var model = new PrivateNetworkEditModel();
+
+		var cut = context.Render<AddPrivateNetwork>(p => p.Add(x => x.PackageId, 2).Add(x => x.Model, model));
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IVirtualMachinesController.GetNetworkPolicies)));
+		cut.WaitForAssertion(() => Assert.Equal(hasQuota, cut.Markup.Contains("255.255.255.0")));
+		Assert.Equal(hasQuota, fake.Calls.Any(c => c.Name == nameof(IVirtualMachinesController.GetPrivateNetworkDetails)));
+		Assert.Equal(hasQuota ? 1 : null, model.RandomAddressesCount);
 	}
 }
