@@ -185,7 +185,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             var removed = oldAccounts.ExceptBy(accounts.Select(a => a.AccountName), e => e.AccountName);
             foreach (var acc in removed)
             {
-                await _proxyProvider.Organizations.DeleteObjectFromSecurityGroupAsync(orgItemId, acc.AccountId, acc.AccountName);
+                await _proxyProvider.Organizations.DeleteObjectFromSecurityGroupAsync(orgItemId, securityGroupId, acc.AccountName);
             }
             IEnumerable<ExchangeAccountUi> added = accounts.ExceptBy(oldAccounts.Select(a => a.AccountName), e => e.AccountName);
             // Only the first failing add is kept. Later additions are still attempted, and the
