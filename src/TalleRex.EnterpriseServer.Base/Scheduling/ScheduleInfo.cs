@@ -12,7 +12,15 @@ public class ScheduleInfo
     public string Name { get; set; }
     public string Description { get; set; }
     public string ScheduleDescription { get; set; }
-    public ScheduleType ScheduleType { get; set; }
+    /// <summary>
+    /// The stored ScheduleTypeId read as its member (the ids are the members' names, as ScheduleInfoUi.ScheduleTypeId
+    /// writes them); setting it sets the id.
+    /// </summary>
+    public ScheduleType ScheduleType
+    {
+        get => Enum.TryParse(ScheduleTypeId, out ScheduleType type) ? type : default;
+        set => ScheduleTypeId = value.ToString();
+    }
     public string ScheduleTypeId { get; set; }
     public string ScheduleTypeName { get; set; }
     public DateTimeOffset StartTime { get; set; }

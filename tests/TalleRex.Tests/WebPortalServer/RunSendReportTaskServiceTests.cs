@@ -1,7 +1,9 @@
+using System.Data;
 using TalleRex.Core.WebPortal.Dto.Organizations.Shared;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Shared;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -43,5 +45,29 @@ public class RunSendReportTaskServiceTests
 		// A refused one-time schedule is an error.
 		fakes.On("AddScheduleWithNoRestrictions", -700);
 		await Assert.ThrowsAsync<ApiException>(() => service.SendNow(model, "SEND_REPORT", "Report"));
+	}
+
+	[Fact]
+	public async Task The_organizations_stored_schedule_shows_with_the_type_it_was_stored_with()
+	{
+		var schedules = new DataTable();
+		foreach (var (name, type) in new[] { ("ScheduleID", typeof(int)), ("TaskID", typeof(string)), ("ScheduleTypeID", typeof(string)), ("FromTime", typeof(DateTimeOffset)), ("ToTime", typeof(DateTimeOffset)),
+			("StartTime", typeof(DateTimeOffset)), ("MonthDay", typeof(int)), ("WeekDays", typeof(int)), ("Interval", typeof(int)), ("MaxExecutionTime", typeof(int)) })
+			schedules.Columns.Add(name, type);
+		schedules.Rows.Add(9, "SEND_REPORT", "Monthly", DateTimeOffset.Now, DateTimeOffset.Now, DateTimeOffset.Now, 15, 1, 0, 3600);
+		var parameters = new DataTable();
+		parameters.Columns.Add("ScheduleID", typeof(int));
+		parameters.Columns.Add("ParameterId", typeof(string));
+		parameters.Columns.Add("ParameterValue", typeof(string));
+		parameters.Rows.Add(9, "ORGANIZATION_ID", "contoso");
+		var data = new DataSet();
+		data.Tables.Add(schedules);
+		data.Tables.Add(parameters);
+		var fakes = new OrganizationServiceFakes().On("GetSchedules", data).On("GetOrganization", new Organization { OrganizationId = "contoso", PackageId = 7 });
+
+		var model = await new RunSendReportTaskService(fakes.Provider).GetModel(null, 5, 7, "SEND_REPORT");
+
+		// The schedule is read from its stored ScheduleTypeID, so its monthly day shows.
+		Assert.Equal(("9", ScheduleTypeUi.Monthly, true, 15), (model.ScheduleId, model.Schedule, model.MonthlyVisible, model.MonthDay));
 	}
 }
