@@ -28,7 +28,7 @@ public class PackageContextService(IProxyProvider proxyProvider, IHttpContextAcc
         }
         else
         {
-            packageContext = new PackageContext();
+            packageContext = new PackageContext { GroupsArray = [], QuotasArray = [] };
         }
 
         // Adds combined MsSQL and MySQL database quotas so callers find these names even when only

@@ -1,0 +1,102 @@
+using System.Reflection;
+using Microsoft.AspNetCore.Http;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.ClientBuiltin;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Packages;
+
+namespace TalleRex.Tests.WebPortalServer;
+
+/// <summary>
+/// The package context that the menus and pages read: groups and quotas by name, combined database
+/// quotas over the server versions, and one lookup per request.
+/// </summary>
+public class PackageContextServiceTests
+{
+	// Answers GetPackageContext from a factory and counts the calls.
+	public class Packages : DispatchProxy
+	{
+		public Func<PackageContext?> Context = () => null;
+		public int Calls;
+
+		protected override object? Invoke(MethodInfo? method, object?[]? args)
+		{
+			if (method!.Name != nameof(IPackageController.GetPackageContext))
+				throw new NotSupportedException(method.Name);
+			Calls++;
+			return Context();
+		}
+	}
+
+	// Gives the service the packages client only.
+	public class Proxies : DispatchProxy
+	{
+		public esPackages Packages = null!;
+
+		protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+			method!.Name == "get_Packages" ? Packages : throw new NotSupportedException(method.Name);
+	}
+
+	private static (PackageContextService, Packages) Service(Func<PackageContext?> context)
+	{
+		var packages = DispatchProxy.Create<IPackageController, Packages>();
+		((Packages)(object)packages).Context = context;
+		var proxies = DispatchProxy.Create<IProxyProvider, Proxies>();
+		((Proxies)(object)proxies).Packages = new esPackages(packages, null!, new SecurityContext(), null!);
+		var accessor = new HttpContextAccessor { HttpContext = new DefaultHttpContext() };
+		return (new PackageContextService(proxies, accessor), (Packages)(object)packages);
+	}
+
+	private static QuotaValueInfo Quota(string name, int allocated, int used) =>
+		new() { QuotaName = name, QuotaAllocatedValue = allocated, QuotaUsedValue = used, QuotaDescription = name };
+
+	[Fact]
+	public async Task Database_quotas_of_the_server_versions_add_up_to_a_combined_quota_once_per_request()
+	{
+		var (service, packages) = Service(() => new PackageContext
+		{
+			GroupsArray = [new() { GroupName = "MsSQL2019", GroupId = 1 }, new() { GroupName = "MsSQL2019", GroupId = 2 }],
+			QuotasArray =
+			[
+				Quota("MsSQL2019.Databases", 10, 2), Quota("MsSQL2022.Databases", 5, 1), Quota("MsSQL2016.Databases", 0, 4),
+				Quota("MySQL.Databases", 3, 3), Quota("MySQL8.Databases", 7, 1)
+			]
+		});
+
+		var context = await service.GetCachedPackageContext(12);
+
+		// The first group of a name is kept.
+		Assert.Equal(1, context.Groups["MsSQL2019"].GroupId);
+		// Versions with an allocation add up; one with none is left out, used values too.
+		var msSql = context.Quotas["MsSQL.Databases"];
+		Assert.Equal((15, 3), (msSql.QuotaAllocatedValue, msSql.QuotaUsedValue));
+		Assert.Contains(context.QuotasArray, q => q.QuotaName == "MsSQL.Databases");
+		// A combined quota already there is left as it is.
+		Assert.Equal(3, context.Quotas["MySQL.Databases"].QuotaAllocatedValue);
+
+		// The same package and flag are looked up once per request; the other flag apart.
+		Assert.Same(context, await service.GetCachedPackageContext(12));
+		await service.GetCachedPackageContext(12, true);
+		Assert.Equal(2, packages.Calls);
+	}
+
+	[Fact]
+	public async Task An_unlimited_version_makes_the_combined_quota_unlimited_and_an_unknown_package_reads_as_empty()
+	{
+		var (service, _) = Service(() => new PackageContext
+		{
+			GroupsArray = [],
+			QuotasArray = [Quota("MsSQL2019.Databases", 10, 2), Quota("MsSQL2022.Databases", -1, 1), Quota("MsSQL2025.Databases", 5, 0)]
+		});
+		Assert.Equal(-1, (await service.GetCachedPackageContext(12)).Quotas["MsSQL.Databases"].QuotaAllocatedValue);
+
+		// No context from the Enterprise Server: an empty one, with empty combined quotas.
+		var (empty, _) = Service(() => null);
+		var context = await empty.GetCachedPackageContext(13);
+		Assert.Empty(context.Groups);
+		Assert.Equal(0, context.Quotas["MySQL.Databases"].QuotaAllocatedValue);
+		Assert.Equal(2, context.QuotasArray.Length);
+	}
+}

@@ -1,0 +1,29 @@
+using TalleRex.Core.WebPortal.Dto.Shared.Quota;
+using TalleRex.Core.WebPortal.Server.Services.Package;
+
+namespace TalleRex.Tests.WebPortalServer;
+
+/// <summary>
+/// The portal's quota names and the database's: paired by name, underscores and case ignored, both ways.
+/// </summary>
+public class QuotaNameMapTests
+{
+	[Fact]
+	public void Quotas_pair_with_their_database_names_by_name_and_unpaired_ones_are_refused()
+	{
+		// Paired whatever the underscores and the case of the two names.
+		Assert.Equal("Web.Sites", QuotaUi.Web_Sites.ToDbName());
+		Assert.Equal("FTP.Accounts", QuotaUi.FtpAccounts.ToDbName());
+		Assert.Equal("OS.Diskspace", QuotaUi.OSDiskSpace.ToDbName());
+		Assert.Equal(QuotaUi.Web_IPAddresses, QuotaNameMap.ToQuotaUi("Web.IPAddresses"));
+
+		// A database name with no portal quota, or none at all, gives none.
+		Assert.Null(QuotaNameMap.ToQuotaUi("Web.Unknown"));
+		Assert.Null(QuotaNameMap.ToQuotaUi(""));
+
+		// A portal quota with no database name is listed as unmapped and can't be sent.
+		Assert.Contains(QuotaUi.Azure, QuotaNameMap.UnmappedQuotas);
+		Assert.DoesNotContain(QuotaUi.MailAccounts, QuotaNameMap.UnmappedQuotas);
+		Assert.Throws<InvalidOperationException>(() => QuotaUi.Azure.ToDbName());
+	}
+}
