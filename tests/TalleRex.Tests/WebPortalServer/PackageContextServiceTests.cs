@@ -53,7 +53,7 @@ public class PackageContextServiceTests
 		new() { QuotaName = name, QuotaAllocatedValue = allocated, QuotaUsedValue = used, QuotaDescription = name };
 
 	[Fact]
-	public async Task Database_quotas_of_the_server_versions_add_up_to_a_combined_quota_once_per_request()
+	public async Task Database_quotas_of_the_server_versions_add_up_to_a_combined_quota_and_an_unknown_package_reads_as_empty()
 	{
 		var (service, packages) = Service(() => new PackageContext
 		{
@@ -80,23 +80,20 @@ public class PackageContextServiceTests
 		Assert.Same(context, await service.GetCachedPackageContext(12));
 		await service.GetCachedPackageContext(12, true);
 		Assert.Equal(2, packages.Calls);
-	}
 
-	[Fact]
-	public async Task An_unlimited_version_makes_the_combined_quota_unlimited_and_an_unknown_package_reads_as_empty()
-	{
-		var (service, _) = Service(() => new PackageContext
+		// An unlimited version makes the combined quota unlimited.
+		var (unlimited, _) = Service(() => new PackageContext
 		{
 			GroupsArray = [],
 			QuotasArray = [Quota("MsSQL2019.Databases", 10, 2), Quota("MsSQL2022.Databases", -1, 1), Quota("MsSQL2025.Databases", 5, 0)]
 		});
-		Assert.Equal(-1, (await service.GetCachedPackageContext(12)).Quotas["MsSQL.Databases"].QuotaAllocatedValue);
+		Assert.Equal(-1, (await unlimited.GetCachedPackageContext(12)).Quotas["MsSQL.Databases"].QuotaAllocatedValue);
 
 		// No context from the Enterprise Server: an empty one, with empty combined quotas.
 		var (empty, _) = Service(() => null);
-		var context = await empty.GetCachedPackageContext(13);
-		Assert.Empty(context.Groups);
-		Assert.Equal(0, context.Quotas["MySQL.Databases"].QuotaAllocatedValue);
-		Assert.Equal(2, context.QuotasArray.Length);
+		var none = await empty.GetCachedPackageContext(13);
+		Assert.Empty(none.Groups);
+		Assert.Equal(0, none.Quotas["MySQL.Databases"].QuotaAllocatedValue);
+		Assert.Equal(2, none.QuotasArray.Length);
 	}
 }
