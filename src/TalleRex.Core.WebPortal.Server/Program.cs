@@ -41,6 +41,10 @@ public class Program
 		builder.Services.AddSingleton<MsolTokenHealthCache>();
 		builder.Services.AddSingleton<AipTokenHealthCache>();
 		builder.Services.AddSingleton<PhoneNumberFormattingHelper>();
+		// The controllers' emailed links read the public portal address (PortalAddress) from this service.
+		builder.Services.AddSingleton<PortalAddressService>();
+		// The anonymous client audit-log endpoint (AuthController.WriteAuditLog) is capped by its rate-limit policy.
+		builder.Services.AddClientAuditLogRateLimit();
 		// AuthController keeps the signed-in user's password in the token vault, as AddCynedexServices registers it.
 		builder.Services.AddSingleton<ICurrentUserTokenVault, CurrentUserTokenVault>();
 		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
@@ -96,6 +100,7 @@ public class Program
 		app.UseSession();
 		app.UseAuthentication();
 		app.UseAuthorization();
+		app.UseRateLimiter();
 		app.MapControllers();
 		app.UseSwagger();
 		app.MapFallbackToFile("index.html");

@@ -145,7 +145,7 @@ namespace TalleRex.Core.WebPortal.Server.Helpers
 
 		private static string GetSpaceHomeIndexAddress(TextSearchItem item)
 		{
-			return Url.UrlInfo.BuildUrl(Control.SpaceHome_Index, null, null, item.PackageId);
+			return Url.UrlInfo.BuildUrl(Control.SpaceHome_Index, null, item.PackageId);
 		}
 
 		private static string GetLocationsDetailsAddress(TextSearchItem item)
