@@ -63,6 +63,8 @@ public static partial class WebMapper
 			bool.TryParse(source[EsBase.Users.UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_UNIFIED_AUDIT_LOG_ENABLED], out var enabled)
 				? enabled
 				: EsBase.Users.UserSettings.SecurityCompliancePolicy_BaselineUnifiedAuditLogEnabled_DefaultValue);
+		target.BaselineUnifiedAuditLogMinimumDays = Safe<int>(() =>
+			int.TryParse(source[EsBase.Users.UserSettings.SECURITY_COMPLIANCE_POLICY_BASELINE_UNIFIED_AUDIT_LOG_MINIMUM_DAYS], out var minimumDays) ? minimumDays : 0);
 
 		var userConsent = new UserConsentMapper();
 		userConsent.src = source;

@@ -44,13 +44,12 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // Missing or non-numeric text gives null, not 0.
             ui.TicketBudgetHours = Safe(() => double.TryParse(source[UserSettings.CONNECT_WISE_POLICY_TICKET_BUDGET_HOURS], out var budget) ? budget : (double?)null);
 
-            // Each priority level calls GetTicketPriorities again, five calls in all. Keeping the
-            // call inside each lambda keeps it under that field's own Safe wrapper.
-            ui.TicketIncidentPriorityInformational = Safe(() => GetTicketPriorities(source)[TicketPriorityDto.Informational]);
-            ui.TicketIncidentPriorityLow = Safe(() => GetTicketPriorities(source)[TicketPriorityDto.Low]);
-            ui.TicketIncidentPriorityMedium = Safe(() => GetTicketPriorities(source)[TicketPriorityDto.Medium]);
-            ui.TicketIncidentPriorityHigh = Safe(() => GetTicketPriorities(source)[TicketPriorityDto.High]);
-            ui.TicketIncidentPriorityEmergency = Safe(() => GetTicketPriorities(source)[TicketPriorityDto.Emergency]);
+            // Each priority level is read from the key that MapToUserSettings writes it under.
+            ui.TicketIncidentPriorityInformational = Safe(() => source[UserSettings.CONNECT_WISE_POLICY_TICKET_INCIDENT_PRIORITY_INFORMATIONAL] ?? string.Empty);
+            ui.TicketIncidentPriorityLow = Safe(() => source[UserSettings.CONNECT_WISE_POLICY_TICKET_INCIDENT_PRIORITY_LOW] ?? string.Empty);
+            ui.TicketIncidentPriorityMedium = Safe(() => source[UserSettings.CONNECT_WISE_POLICY_TICKET_INCIDENT_PRIORITY_MEDIUM] ?? string.Empty);
+            ui.TicketIncidentPriorityHigh = Safe(() => source[UserSettings.CONNECT_WISE_POLICY_TICKET_INCIDENT_PRIORITY_HIGH] ?? string.Empty);
+            ui.TicketIncidentPriorityEmergency = Safe(() => source[UserSettings.CONNECT_WISE_POLICY_TICKET_INCIDENT_PRIORITY_EMERGENCY] ?? string.Empty);
             // Missing or unparsable text gives false. bool.TryParse ignores case and surrounding
             // whitespace, so "TRUE" and " true " are on, while "yes" and "1" are off.
             ui.TicketIncidentAutoCloseEnabled = Safe(() => bool.TryParse(source[UserSettings.CONNECT_WISE_POLICY_TICKET_INCIDENT_AUTOCLOSE_ENABLED], out var enabled) ? enabled : false);
