@@ -42,7 +42,7 @@ public class ServiceController(IProxyProvider proxies, AuthorizedUserProvider au
     private readonly AuthorizedUserProvider _authorizedUser = authorizedUser;
 
     private const string DefaultScheduleTaskId = "SCHEDULE_TASK_ANTIVIRUS_SCAN";
-    private readonly string _scheduleNamePattern = $"Anti Virus Web Sites scan.{0}";
+    private readonly string _scheduleNamePattern = "Anti Virus Web Sites scan.{0}";
 
     [HttpPost]
     public async Task<ServiceInfoEntryUi> GetServiceInfo(int serviceId)
