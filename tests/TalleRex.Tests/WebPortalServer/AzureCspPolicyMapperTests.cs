@@ -38,9 +38,8 @@ public class AzureCspPolicyMapperTests
 		Assert.Equal(3, back.BillingPeriodEndOffset);
 		Assert.True(back.SyncAdministrativeUnits);
 
-		// The stored secret stays on the server: the page's copy has it blank.
+		// The stored secret stays on the server: the page's copy of the loaded policy has it blank.
 		Assert.Equal("secret", back.PartnerApplicationClientSecret);
-		policy.AipRefreshToken = new RefreshTokenModel();
-		Assert.Equal(string.Empty, WebMapper.ToAzureCspPolicyUi(policy).PartnerApplicationClientSecret);
+		Assert.Equal(string.Empty, WebMapper.ToAzureCspPolicyUi(back).PartnerApplicationClientSecret);
 	}
 }

@@ -15,7 +15,7 @@ public class AzureCspPolicyUi : PolicyUiBase
     public const string AzureOAuthSessionKey = "AzureOAuthSessionKey";
     public const string AipOAuthSessionKey = "AipOAuthSessionKey";
 
-    public RefreshTokenModel AipRefreshToken { get; set; }
+    public RefreshTokenModel AipRefreshToken { get; set; } = new();
     public string AipAccountName { get; set; }
     public string AipAppClientId { get; set; }
     public string AipAppClientSecret { get; set; }
