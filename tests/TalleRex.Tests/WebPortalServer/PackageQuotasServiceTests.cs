@@ -31,5 +31,7 @@ public class PackageQuotasServiceTests
 		Assert.Equal("Web sites", await service.GetQuotaTitle("Web.Sites", "ignored", false, null));
 		Assert.Equal("Quota.FTP.Accounts", await service.GetQuotaTitle("FTP.Accounts", "FTP", false, null));
 		await Assert.ThrowsAsync<ArgumentException>(() => service.GetQuotaTitle("", "x", null, null));
+		// The quota lists' titles read the server's own (empty) resources and fall back to the quota's description.
+		Assert.Equal("FTP", service.LocalizeQuotaTitle("FTP.Accounts", "FTP"));
 	}
 }
