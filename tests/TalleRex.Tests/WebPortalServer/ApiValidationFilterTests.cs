@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Reflection;
 using FluentValidation;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -40,19 +39,6 @@ public class ApiValidationFilterTests
 		public IValidator GetValidatorFor(Type type) => type == typeof(Model) ? new ModelValidator() : null;
 	}
 
-	// Records the audit log writes that reach the Enterprise Server's auth service.
-	public class AuditRecorder : DispatchProxy
-	{
-		public static readonly List<object[]> Writes = new();
-
-		protected override object Invoke(MethodInfo targetMethod, object[] args)
-		{
-			if (targetMethod.Name == "WriteAuditLog")
-				lock (Writes) Writes.Add(args);
-			return null;
-		}
-	}
-
 	private static async Task<(IActionResult, bool)> Run(ApiValidationFilter filter, object argument)
 	{
 		var context = new ActionExecutingContext(new ActionContext(new DefaultHttpContext(), new RouteData(), new ActionDescriptor()), [], new Dictionary<string, object> { ["model"] = argument }, new object());
@@ -64,8 +50,10 @@ public class ApiValidationFilterTests
 	[Fact]
 	public async Task Invalid_arguments_answer_400_with_their_failures_by_property_and_the_audit_reference()
 	{
+		// Records the audit log writes that reach the Enterprise Server's auth service.
+		var server = new OrganizationServiceFakes();
 		var services = new ServiceCollection()
-			.AddSingleton<esAuth>(_ => new esAuth(DispatchProxy.Create<TalleRex.EnterpriseServer.Code.Auth.IAuthController, AuditRecorder>(), null, null))
+			.AddSingleton<esAuth>(_ => new esAuth(server.Of<TalleRex.EnterpriseServer.Code.Auth.IAuthController>(), null, null))
 			.BuildServiceProvider();
 		var filter = new ApiValidationFilter(new Factory(), new ProxyProvider(new HttpContextAccessor(), services));
 
@@ -83,8 +71,9 @@ public class ApiValidationFilterTests
 		Assert.Equal("Size must be positive.", Assert.Single(body.Errors["Size"]));
 
 		// The reference answered is the one of the error entry written to the audit log.
-		Assert.True(SpinWait.SpinUntil(() => { lock (AuditRecorder.Writes) return AuditRecorder.Writes.Count > 0; }, TimeSpan.FromSeconds(5)));
-		object[] write = AuditRecorder.Writes.Single();
+		Assert.True(SpinWait.SpinUntil(() => { lock (server.Calls) return server.Calls.Any(c => c.Name == "WriteAuditLog"); }, TimeSpan.FromSeconds(5)));
+		object[] write;
+		lock (server.Calls) write = server.ArgsOf("WriteAuditLog");
 		Assert.Equal(AuditLogSeverity.Error, write[0]);
 		Assert.Equal(body.RefId, write[3]);
 	}

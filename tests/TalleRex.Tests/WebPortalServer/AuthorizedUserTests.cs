@@ -1,6 +1,5 @@
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
 using Microsoft.Extensions.Caching.Memory;
 using Newtonsoft.Json;
 using TalleRex.Base.Access;
@@ -8,32 +7,15 @@ using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Users;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
 public class AuthorizedUserTests
 {
-	// An in-memory session for the request, as the session middleware would give.
-	private class TestSession : ISession
-	{
-		private readonly Dictionary<string, byte[]> _values = new();
-		public bool IsAvailable => true;
-		public string Id => "test";
-		public IEnumerable<string> Keys => _values.Keys;
-		public void Clear() => _values.Clear();
-		public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-		public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-		public void Remove(string key) => _values.Remove(key);
-		public void Set(string key, byte[] value) => _values[key] = value;
-		public bool TryGetValue(string key, out byte[] value) => _values.TryGetValue(key, out value);
-	}
-
 	private static (AuthorizedUserProvider, DefaultHttpContext) Provider(params Claim[] claims)
 	{
-		var context = new DefaultHttpContext();
-		context.Features.Set<ISessionFeature>(new DefaultSessionFeature { Session = new TestSession() });
-		if (claims.Length > 0)
-			context.User = new ClaimsPrincipal(new ClaimsIdentity(claims, "Cookies"));
+		var context = Request(claims);
 		// No proxy: every answer below must come from the claims, the user itself or the session.
 		return (new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = context }, null), context);
 	}

@@ -1,6 +1,4 @@
-using System.Reflection;
 using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Menu;
@@ -13,6 +11,7 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -22,28 +21,6 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class DatabasesMenuBuilderTests
 {
-	// Answers each call of the interface it stands for through one function of the member name.
-	public class Fake : DispatchProxy
-	{
-		public Func<string, object?[]?, object?> Answer = null!;
-
-		protected override object? Invoke(MethodInfo? method, object?[]? args) => Answer(method!.Name, args);
-	}
-
-	private static T Make<T>(Func<string, object?[]?, object?> answer) where T : class
-	{
-		var fake = DispatchProxy.Create<T, Fake>();
-		((Fake)(object)fake).Answer = answer;
-		return fake;
-	}
-
-	private class Localizer : IStringLocalizer<DatabasesMenuBuilder>
-	{
-		public LocalizedString this[string name] => new(name, name);
-		public LocalizedString this[string name, params object[] arguments] => new(name, name);
-		public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => [];
-	}
-
 	// A space with SQL Server, MySQL showing its services 12 and 15, and the OS group without ODBC.
 	// Service 12 is named, the lookup of service 15 fails.
 	private static DatabasesMenuBuilder Builder()
@@ -61,17 +38,11 @@ public class DatabasesMenuBuilderTests
 		var servers = Make<IServerController>((name, args) => name == nameof(IServerController.GetServiceInfo) && (int)args![0]! == 12
 			? new ServiceInfo { ServiceName = "MySQL 8" }
 			: throw new InvalidOperationException("no service"));
-		var esPackages = new esPackages(packages, null!, new SecurityContext(), null!);
-		var esServers = new esServers(servers, null!, new SecurityContext());
-		var proxies = Make<IProxyProvider>((name, _) => name switch
-		{
-			"get_Packages" => esPackages,
-			"get_Servers" => esServers,
-			_ => throw new NotSupportedException(name)
-		});
+		var proxies = Proxies(("Packages", new esPackages(packages, null!, new SecurityContext(), null!)),
+			("Servers", new esServers(servers, null!, new SecurityContext())));
 		var accessor = new HttpContextAccessor { HttpContext = new DefaultHttpContext() };
 		// No control of this menu names a permission, so no peer role service is asked.
-		return new DatabasesMenuBuilder(new Localizer(), null!, accessor, proxies, new PackageContextService(proxies, accessor));
+		return new DatabasesMenuBuilder(new Keys<DatabasesMenuBuilder>(), null!, accessor, proxies, new PackageContextService(proxies, accessor));
 	}
 
 	[Fact]

@@ -1,11 +1,10 @@
-using System.Reflection;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Ecommerce;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
-using static TalleRex.Tests.WebPortalServer.MailTemplatesEditorControllerTests;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -16,16 +15,16 @@ public class EcommerceControllerTests
 {
 	private static async Task<(object? PaymentProfileId, object? SubscriptionId)> Send(int? paymentProfileId, int subscriptionId)
 	{
-		var ecommerce = DispatchProxy.Create<IEcommerceController, Answers<IEcommerceController>>();
-		var proxies = DispatchProxy.Create<IProxyProvider, Answers<IProxyProvider>>();
-		((Answers<IProxyProvider>)(object)proxies).Values["get_Ecommerce"] = new esEcommerce(ecommerce, null!, null!, new SecurityContext());
+		var (ecommerce, calls) = Answering<IEcommerceController>();
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
+		proxyAnswers.Values["get_Ecommerce"] = new esEcommerce(ecommerce, null!, null!, new SecurityContext());
 
 		await new EcommerceController(proxies, null!, null!).NewSubscription(new NewSubscriptionUi
 		{
 			PaymentProfileId = paymentProfileId, SubscriptionId = subscriptionId, Addons = [], Address = new(),
 		});
 
-		object?[] args = ((Answers<IEcommerceController>)(object)ecommerce).Calls.Single(c => c.Name == "NewSubscription").Args;
+		object?[] args = calls.Calls.Single(c => c.Name == "NewSubscription").Args;
 		return (args[4], args[8]);
 	}
 

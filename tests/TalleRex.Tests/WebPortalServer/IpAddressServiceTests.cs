@@ -1,4 +1,3 @@
-using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 
@@ -10,19 +9,11 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class IpAddressServiceTests
 {
-	// Gives each text its key, so the chosen message can be read back.
-	private class Keys : IStringLocalizer<IpAddressService>
-	{
-		public LocalizedString this[string name] => new(name, name);
-		public LocalizedString this[string name, params object[] arguments] => new(name, name);
-		public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => [];
-	}
-
 	[Fact]
 	public async Task A_range_or_a_single_address_picks_its_message_and_nothing_stored_means_it_already_exists()
 	{
 		var fakes = new OrganizationServiceFakes().On("AddLocationIPAddresses", Array.Empty<int>());
-		var service = new IpAddressService(fakes.Provider, new Keys());
+		var service = new IpAddressService(fakes.Provider, new ServerFakes.Keys<IpAddressService>());
 
 		var single = await Assert.ThrowsAsync<ApiException>(() => service.AddLocationIPAddresses(7, 3, 1, " 203.0.113.5 ", " ", null, null, null, null));
 		var range = await Assert.ThrowsAsync<ApiException>(() => service.AddLocationIPAddresses(7, 3, 1, "203.0.113.0/28", null, null, null, null, null));

@@ -1,4 +1,3 @@
-using System.Reflection;
 using TalleRex.Core.WebPortal.Dto.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings.MailTemplates;
@@ -8,6 +7,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Users;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -17,30 +17,16 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class MailTemplatesEditorControllerTests
 {
-	// Answers each call on T by method name and keeps the arguments of the calls.
-	public class Answers<T> : DispatchProxy where T : class
-	{
-		public Dictionary<string, object?> Values = new();
-		public List<(string Name, object?[] Args)> Calls = new();
-
-		protected override object? Invoke(MethodInfo? targetMethod, object?[]? args)
-		{
-			Calls.Add((targetMethod!.Name, args ?? []));
-			return Values.GetValueOrDefault(targetMethod.Name);
-		}
-	}
-
 	private static (MailTemplatesEditorController, Answers<IUserController>) New(MailTemplateItem stored)
 	{
-		var users = DispatchProxy.Create<IUserController, Answers<IUserController>>();
-		var answers = (Answers<IUserController>)(object)users;
+		var (users, answers) = Answering<IUserController>();
 		answers.Values["GetUserById"] = new UserInfo { UserId = 12 };
 		answers.Values["GetMailTemplate"] = stored;
 		answers.Values["GetMailTemplateVariables"] = new List<string>();
 		answers.Values["SetMailTemplate"] = 0;
 
-		var proxies = DispatchProxy.Create<IProxyProvider, Answers<IProxyProvider>>();
-		((Answers<IProxyProvider>)(object)proxies).Values["get_Users"] = new esUsers(users, null!, null!, null!, null!, new SecurityContext());
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
+		proxyAnswers.Values["get_Users"] = new esUsers(users, null!, null!, null!, null!, new SecurityContext());
 		return (new MailTemplatesEditorController(proxies, null!, new MailTemplatesEditorService(proxies)), answers);
 	}
 

@@ -1,10 +1,9 @@
-using System.Reflection;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.MicrosoftOnline;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
-using static TalleRex.Tests.WebPortalServer.MailTemplatesEditorControllerTests;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -16,15 +15,15 @@ public class MicrosoftOnlineSharedControllerTests
 {
 	private static async Task<(string Levels, string Statuses)> Send(ActivityLogEventLevelUi[] levels, ActivityLogStatusUi[] statuses)
 	{
-		var alerts = DispatchProxy.Create<IAzureAlertsController, Answers<IAzureAlertsController>>();
-		var proxies = DispatchProxy.Create<IProxyProvider, Answers<IProxyProvider>>();
-		((Answers<IProxyProvider>)(object)proxies).Values["get_MicrosoftOnline"] = new esMicrosoftOnlineServices(null!, null!, null!, null!, alerts,
+		var (alerts, calls) = Answering<IAzureAlertsController>();
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
+		proxyAnswers.Values["get_MicrosoftOnline"] = new esMicrosoftOnlineServices(null!, null!, null!, null!, alerts,
 			null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!);
 
 		await new MicrosoftOnlineSharedController(proxies, null!, null!).AddOrUpdateAzureActivityLogAlertTemplate(
 			new AlertTemplateUi { Levels = levels, Statuses = statuses });
 
-		object?[] args = ((Answers<IAzureAlertsController>)(object)alerts).Calls.Single().Args;
+		object?[] args = calls.Calls.Single().Args;
 		return ((string)args[12]!, (string)args[13]!);
 	}
 

@@ -73,6 +73,9 @@ internal class OrganizationServiceFakes
 
 	public object[] ArgsOf(string method) => Calls.Single(c => c.Name == method).Args;
 
+	/// <summary>A faked <typeparamref name="T"/> answering from the table, for a client built by hand.</summary>
+	public T Of<T>() where T : class => (T)Fake(typeof(T));
+
 	private object Fake(Type interfaceType)
 	{
 		var fake = DispatchProxy.Create(interfaceType, typeof(Answers));

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Microsoft.AspNetCore.Http;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -6,6 +5,7 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Packages;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -15,38 +15,25 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class PackageContextServiceTests
 {
-	// Answers GetPackageContext from a factory and counts the calls.
-	public class Packages : DispatchProxy
+	// Counts the GetPackageContext calls.
+	private class Counter
 	{
-		public Func<PackageContext?> Context = () => null;
 		public int Calls;
+	}
 
-		protected override object? Invoke(MethodInfo? method, object?[]? args)
+	// The service over packages that answer GetPackageContext from a factory, and the count of those calls.
+	private static (PackageContextService, Counter) Service(Func<PackageContext?> context)
+	{
+		var packages = new Counter();
+		var proxies = Proxies(("Packages", new esPackages(Make<IPackageController>((name, _) =>
 		{
-			if (method!.Name != nameof(IPackageController.GetPackageContext))
-				throw new NotSupportedException(method.Name);
-			Calls++;
-			return Context();
-		}
-	}
-
-	// Gives the service the packages client only.
-	public class Proxies : DispatchProxy
-	{
-		public esPackages Packages = null!;
-
-		protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-			method!.Name == "get_Packages" ? Packages : throw new NotSupportedException(method.Name);
-	}
-
-	private static (PackageContextService, Packages) Service(Func<PackageContext?> context)
-	{
-		var packages = DispatchProxy.Create<IPackageController, Packages>();
-		((Packages)(object)packages).Context = context;
-		var proxies = DispatchProxy.Create<IProxyProvider, Proxies>();
-		((Proxies)(object)proxies).Packages = new esPackages(packages, null!, new SecurityContext(), null!);
+			if (name != nameof(IPackageController.GetPackageContext))
+				throw new NotSupportedException(name);
+			packages.Calls++;
+			return context();
+		}), null!, new SecurityContext(), null!)));
 		var accessor = new HttpContextAccessor { HttpContext = new DefaultHttpContext() };
-		return (new PackageContextService(proxies, accessor), (Packages)(object)packages);
+		return (new PackageContextService(proxies, accessor), packages);
 	}
 
 	private static QuotaValueInfo Quota(string name, int allocated, int used) =>

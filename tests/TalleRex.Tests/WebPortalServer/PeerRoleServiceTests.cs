@@ -1,7 +1,5 @@
-using System.Reflection;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Caching.Memory;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -11,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Users;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -20,21 +19,6 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class PeerRoleServiceTests
 {
-	// Answers each call of the interface it stands for through one function of the member name.
-	public class Fake : DispatchProxy
-	{
-		public Func<string, object?[]?, object?> Answer = null!;
-
-		protected override object? Invoke(MethodInfo? method, object?[]? args) => Answer(method!.Name, args);
-	}
-
-	private static T Make<T>(Func<string, object?[]?, object?> answer) where T : class
-	{
-		var fake = DispatchProxy.Create<T, Fake>();
-		((Fake)(object)fake).Answer = answer;
-		return fake;
-	}
-
 	// System roles: 8 for resellers, 9 for administrators. Role 5 is a custom role.
 	private static readonly List<PeerRoleTiny> SystemRoles =
 		[new() { Id = 8, SystemRole = (int)SystemPeerRole.Reseller }, new() { Id = 9, SystemRole = (int)SystemPeerRole.Administrator }];
@@ -52,20 +36,15 @@ public class PeerRoleServiceTests
 	// The service as the given user signed in, of the given account type.
 	private static PeerRoleService Service(UserInfo? signedIn = null, PeerPermContext accountType = PeerPermContext.Customer)
 	{
-		var users = Make<IUserController>((name, args) => name switch
+		var proxies = UsersServer((name, args) => name switch
 		{
 			nameof(IUserController.GetSystemPeerRoles) => SystemRoles,
 			nameof(IUserController.GetPeerRoleModules) => Modules((int)args![0]!),
 			_ => throw new NotSupportedException(name)
 		});
-		var es = new esUsers(users, null!, null!, null!, null!, new SecurityContext());
-		var proxies = Make<IProxyProvider>((name, _) => name == "get_Users" ? es : throw new NotSupportedException(name));
-		var context = new DefaultHttpContext();
-		if (signedIn is not null)
-			context.User = new ClaimsPrincipal(new ClaimsIdentity(
-				[new Claim("userid", signedIn.UserId.ToString()), new Claim("accounttype", ((int)accountType).ToString())], "Cookies"));
-		var authorized = new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = context }, proxies);
-		return new PeerRoleService(proxies, new MemoryCache(new MemoryCacheOptions()), null!, null!, authorized);
+		var (_, service) = SignedIn(proxies, signedIn is null ? []
+			: [new Claim("userid", signedIn.UserId.ToString()), new Claim("accounttype", ((int)accountType).ToString())]);
+		return service;
 	}
 
 	[Fact]

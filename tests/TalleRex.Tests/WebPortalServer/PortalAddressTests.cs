@@ -1,4 +1,3 @@
-using System.Reflection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -18,26 +17,14 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class PortalAddressTests
 {
-	// The Enterprise Server's system settings: the account settings hold the portal address, or fail to load.
-	public class SystemSettingsStub : DispatchProxy
-	{
-		public static string PortalUrl;
-
-		protected override object Invoke(MethodInfo targetMethod, object[] args)
-		{
-			if (targetMethod.Name == "GetSystemSettings" && (string)args[0] == SystemSettings.AccountSettings)
-				return PortalUrl == null ? throw new InvalidOperationException("no settings") : new SystemSettings { ["PortalUrl"] = PortalUrl };
-			if (targetMethod.Name == "GetSystemSettings")
-				return new SystemSettings();
-			return targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void) ? Activator.CreateInstance(targetMethod.ReturnType) : null;
-		}
-	}
-
 	private static async Task<string> RedirectAddress(string portalUrl)
 	{
-		SystemSettingsStub.PortalUrl = portalUrl;
+		// The Enterprise Server's system settings: the account settings hold the portal address, or fail to load.
+		var server = new OrganizationServiceFakes();
+		server.Table["GetSystemSettings"] = args => (string)args[0] != SystemSettings.AccountSettings ? new SystemSettings()
+			: portalUrl == null ? throw new InvalidOperationException("no settings") : new SystemSettings { ["PortalUrl"] = portalUrl };
 		using var factory = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>().WithWebHostBuilder(host => host.ConfigureServices(services =>
-			services.AddSingleton(new esSystem(DispatchProxy.Create<ISystemController, SystemSettingsStub>(), null, null, null))));
+			services.AddSingleton(new esSystem(server.Of<ISystemController>(), null, null, null))));
 		using IServiceScope scope = factory.Services.CreateScope();
 		var http = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
 		http.Request.Scheme = "https";

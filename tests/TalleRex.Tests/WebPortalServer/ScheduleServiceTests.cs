@@ -1,5 +1,4 @@
 using System.Data;
-using System.Reflection;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -7,6 +6,7 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Scheduling;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -16,28 +16,6 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class ScheduleServiceTests
 {
-	// Answers the scheduler calls from an in-memory set of schedules; every other call is not expected.
-	public class Scheduler : DispatchProxy
-	{
-		public DataSet Schedules = new();
-
-		protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
-		{
-			nameof(ISchedulerController.GetSchedules) => Schedules,
-			nameof(ISchedulerController.GetScheduleNotificationGroups) => Task.FromResult(new[] { (int)args![0]! * 10 }),
-			_ => throw new NotSupportedException(method.Name)
-		};
-	}
-
-	// Gives the service the scheduler client only.
-	public class Proxies : DispatchProxy
-	{
-		public esScheduler Scheduler = null!;
-
-		protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-			method!.Name == "get_Scheduler" ? Scheduler : throw new NotSupportedException(method.Name);
-	}
-
 	private static ScheduleService Service(params (int Id, string Task, string Type, string OrgId)[] schedules)
 	{
 		var data = new DataSet();
@@ -59,10 +37,14 @@ public class ScheduleServiceTests
 			parameters.Rows.Add(id, "ORG_ID", orgId);
 		}
 
-		var scheduler = DispatchProxy.Create<ISchedulerController, Scheduler>();
-		((Scheduler)(object)scheduler).Schedules = data;
-		var proxies = DispatchProxy.Create<IProxyProvider, Proxies>();
-		((Proxies)(object)proxies).Scheduler = new esScheduler(scheduler, new SecurityContext());
+		// Answers the scheduler calls from the in-memory set of schedules; every other call is not expected.
+		var scheduler = new esScheduler(Make<ISchedulerController>((name, args) => name switch
+		{
+			nameof(ISchedulerController.GetSchedules) => data,
+			nameof(ISchedulerController.GetScheduleNotificationGroups) => Task.FromResult(new[] { (int)args![0]! * 10 }),
+			_ => throw new NotSupportedException(name)
+		}), new SecurityContext());
+		var proxies = Proxies(("Scheduler", scheduler));
 		return new ScheduleService(proxies);
 	}
 

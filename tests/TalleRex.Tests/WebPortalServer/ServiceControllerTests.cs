@@ -1,8 +1,6 @@
 using System.Data;
-using System.Reflection;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
 using Newtonsoft.Json;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers;
@@ -14,7 +12,7 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Servers;
-using static TalleRex.Tests.WebPortalServer.MailTemplatesEditorControllerTests;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -23,26 +21,10 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class ServiceControllerTests
 {
-	// An in-memory session for the request, as the session middleware would give.
-	private class TestSession : ISession
-	{
-		private readonly Dictionary<string, byte[]> _values = new();
-		public bool IsAvailable => true;
-		public string Id => "test";
-		public IEnumerable<string> Keys => _values.Keys;
-		public void Clear() => _values.Clear();
-		public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-		public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-		public void Remove(string key) => _values.Remove(key);
-		public void Set(string key, byte[] value) => _values[key] = value;
-		public bool TryGetValue(string key, out byte[] value) => _values.TryGetValue(key, out value!);
-	}
-
 	[Fact]
 	public async Task The_scan_schedule_is_the_one_named_after_the_services_server()
 	{
-		var servers = DispatchProxy.Create<IServerController, Answers<IServerController>>();
-		var serverAnswers = (Answers<IServerController>)(object)servers;
+		var (servers, serverAnswers) = Answering<IServerController>();
 		serverAnswers.Values["GetServiceInfo"] = new ServiceInfo { ServerName = "web01", GroupName = "Web", ResourceGroup = "Web" };
 		serverAnswers.Values["GetProvider"] = new ProviderInfo();
 		serverAnswers.Values["GetResourceGroup"] = new ResourceGroupInfo { GroupName = "Web" };
@@ -56,20 +38,16 @@ public class ServiceControllerTests
 		schedules.Rows.Add("SCHEDULE_TASK_ANTIVIRUS_SCAN", "Anti Virus Web Sites scan.web01", 3);
 		var dataSet = new DataSet();
 		dataSet.Tables.Add(schedules);
-		var scheduler = DispatchProxy.Create<ISchedulerController, Answers<ISchedulerController>>();
-		var schedulerAnswers = (Answers<ISchedulerController>)(object)scheduler;
+		var (scheduler, schedulerAnswers) = Answering<ISchedulerController>();
 		schedulerAnswers.Values["GetSchedules"] = dataSet;
 		schedulerAnswers.Values["GetSchedule"] = new ScheduleInfo { ScheduleId = 3 };
 
-		var proxies = DispatchProxy.Create<IProxyProvider, Answers<IProxyProvider>>();
-		var proxyAnswers = (Answers<IProxyProvider>)(object)proxies;
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
 		proxyAnswers.Values["get_Servers"] = new esServers(servers, null!, new SecurityContext());
 		proxyAnswers.Values["get_Scheduler"] = new esScheduler(scheduler, new SecurityContext());
 
 		// The signed-in user, as the session keeps it.
-		var context = new DefaultHttpContext();
-		context.Features.Set<ISessionFeature>(new DefaultSessionFeature { Session = new TestSession() });
-		context.User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.Name, "alice"), new Claim("peerroleid", "0")], "Cookies"));
+		var context = Request(new Claim(ClaimTypes.Name, "alice"), new Claim("peerroleid", "0"));
 		context.Session.SetString("AuthorizedUserProvider_User", JsonConvert.SerializeObject(new UserInfo { UserId = 5, Username = "alice" }));
 
 		var entry = await new ServiceController(proxies, new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = context }, null)).GetScheduleInfoEntry(8);

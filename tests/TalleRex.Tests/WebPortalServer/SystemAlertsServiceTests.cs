@@ -1,10 +1,7 @@
-using System.Reflection;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
-using Microsoft.Extensions.Caching.Memory;
-using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging.Abstractions;
+using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.SystemAlerts;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -14,6 +11,7 @@ using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Users;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -23,49 +21,11 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class SystemAlertsServiceTests
 {
-	// Answers each call of the interface it stands for through one function of the member name.
-	public class Fake : DispatchProxy
-	{
-		public Func<string, object?[]?, object?> Answer = null!;
-
-		protected override object? Invoke(MethodInfo? method, object?[]? args) => Answer(method!.Name, args);
-	}
-
-	private static T Make<T>(Func<string, object?[]?, object?> answer) where T : class
-	{
-		var fake = DispatchProxy.Create<T, Fake>();
-		((Fake)(object)fake).Answer = answer;
-		return fake;
-	}
-
-	// An in-memory session for the request, as the session middleware would give.
-	private class TestSession : ISession
-	{
-		private readonly Dictionary<string, byte[]> _values = new();
-		public bool IsAvailable => true;
-		public string Id => "test";
-		public IEnumerable<string> Keys => _values.Keys;
-		public void Clear() => _values.Clear();
-		public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-		public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-		public void Remove(string key) => _values.Remove(key);
-		public void Set(string key, byte[] value) => _values[key] = value;
-		public bool TryGetValue(string key, out byte[] value) => _values.TryGetValue(key, out value!);
-	}
-
-	// Gives every text its key.
-	private class Localizer : IStringLocalizer<SystemAlertsService>
-	{
-		public LocalizedString this[string name] => new(name, name);
-		public LocalizedString this[string name, params object[] arguments] => new(name, name);
-		public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => [];
-	}
-
 	// The service for the signed-in user, with the given migration error stored. No system peer role
 	// and no module is defined; the Microsoft Online checks have no client and are skipped.
 	private static SystemAlertsService Service(UserInfo user, string? migrationError)
 	{
-		var users = Make<IUserController>((name, args) => name switch
+		var proxies = UsersServer((name, args) => name switch
 		{
 			nameof(IUserController.GetCurrentLoggedPeer) => user,
 			nameof(IUserController.GetSystemPeerRoles) => new List<PeerRoleTiny>(),
@@ -75,15 +35,8 @@ public class SystemAlertsServiceTests
 			nameof(IUserController.GetUserSettings) => null,
 			_ => throw new NotSupportedException(name)
 		});
-		var es = new esUsers(users, null!, null!, null!, null!, new SecurityContext());
-		var proxies = Make<IProxyProvider>((name, _) => name == "get_Users" ? es : throw new NotSupportedException(name));
-		var context = new DefaultHttpContext();
-		context.Features.Set<ISessionFeature>(new DefaultSessionFeature { Session = new TestSession() });
-		context.User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.Name, user.Username),
-			new Claim("peerroleid", user.PeerRoleId.ToString()), new Claim("userid", user.UserId.ToString()), new Claim("accounttype", "1")], "Cookies"));
-		var authorized = new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = context }, proxies);
-		var peerRoles = new PeerRoleService(proxies, new MemoryCache(new MemoryCacheOptions()), null!, null!, authorized);
-		return new SystemAlertsService(proxies, authorized, new UserSettingsService(proxies, authorized, null!), new Localizer(),
+		var (authorized, peerRoles) = SignedIn(proxies, Claims(user, PeerPermContext.Admin));
+		return new SystemAlertsService(proxies, authorized, new UserSettingsService(proxies, authorized, null!), new Keys<SystemAlertsService>(),
 			new AipTokenHealthCache(), new MsolTokenHealthCache(), peerRoles, NullLogger<SystemAlertsService>.Instance);
 	}
 
