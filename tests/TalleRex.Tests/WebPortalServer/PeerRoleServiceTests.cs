@@ -1,13 +1,9 @@
 using System.Security.Claims;
-using Microsoft.AspNetCore.Http;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Auth;
-using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
-using TalleRex.EnterpriseServer.ClientBuiltin;
-using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Users;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 

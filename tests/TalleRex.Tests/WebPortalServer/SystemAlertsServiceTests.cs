@@ -1,5 +1,3 @@
-using System.Security.Claims;
-using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging.Abstractions;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.SystemAlerts;
@@ -8,8 +6,6 @@ using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
-using TalleRex.EnterpriseServer.ClientBuiltin;
-using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Users;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
