@@ -10,9 +10,4 @@ public enum TicketPriorityDto
     Priority3,
     Priority4,
     Priority5,
-    Informational,
-    Low,
-    Medium,
-    High,
-    Emergency,
 }
