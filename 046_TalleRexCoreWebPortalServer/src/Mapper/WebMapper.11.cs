@@ -197,6 +197,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve.Title))]
         private static partial LunchReserveUi ToLunchReserveUiCore(TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve source);
+        [UserMapping(Default = true)]
         public static LunchReserveUi ToLunchReserveUi(this TalleRex.EnterpriseServer.Base.CheckIn.LunchReserve source)
         {
             if (source == null)
@@ -236,7 +237,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return returnValue;
         }
 
-        public static partial TimeEntryPointUi ToTimeEntryPointUi(this TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint source);
+        public static partial TimeEntryPointUi? ToTimeEntryPointUi(this TalleRex.EnterpriseServer.Base.CheckIn.TimeEntryPoint? source);
 
         /// <summary>
         /// Audit fields, Status, Editor and the parent TimeEntry are never taken from the UI. The

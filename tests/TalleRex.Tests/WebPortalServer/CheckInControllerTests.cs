@@ -18,8 +18,8 @@ public class CheckInControllerTests
 	{
 		var entry = new TimeEntry
 		{
-			// The lunch reserve and day lunch are given: the hours mapper does not take an entry without them.
-			Id = 5, StartDate = Day.AddHours(7), LunchReserve = new LunchReserve(), DayLunch = new TimeEntryPoint(),
+			// No lunch reserve or day lunch: the hours mapper takes an entry without them.
+			Id = 5, StartDate = Day.AddHours(7),
 			TimeEntryPoints = points.Select(p => new TimeEntryPoint
 			{
 				Date = Day.AddHours(p.Hour).AddMinutes(p.Minute), Type = p.Type, HasDeclinedApprovalRequest = p.Declined,
