@@ -88,8 +88,14 @@ public class Program
 		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
 		builder.Services.AddAuthorization();
 		// Exceptions that an action throws reach the client as its ApiError list (ApiExceptionActionFilter), as the
-		// WebDAV server adds its own; ApiValidationFilter joins with AddCynedexValidation().
-		builder.Services.AddControllers(options => options.Filters.Add<TalleRex.Core.WebPortal.Server.Filters.ApiExceptionActionFilter>());
+		// WebDAV server adds its own; ApiValidationFilter joins with AddCynedexValidation(). The client's proxies post an
+		// action's arguments as one JSON object keyed by parameter name (one argument: the value itself), which
+		// PostJsonModelBinder reads, as in the WebDAV server and Core.Server.
+		builder.Services.AddControllers(options =>
+		{
+			options.Filters.Add<TalleRex.Core.WebPortal.Server.Filters.ApiExceptionActionFilter>();
+			TalleRex.Base.MvcWebApi.PostJsonModelBinderProvider.Register(options);
+		});
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();
 

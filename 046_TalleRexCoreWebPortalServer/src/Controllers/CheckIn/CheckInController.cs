@@ -684,14 +684,14 @@ public class CheckInController : ControllerBaseExt, ICheckInController
         return isUnlocked;
     }
 
-    [HttpPost]
+    [HttpPost, ActionName(nameof(GetLockedWeekStatusForEmployeesAsync))]
     public async Task<bool[]> GetLockedWeekStatusForEmployeesAsync(int[] employeeIds, DateTime weekDate, DayOfWeek startOfWeekDay)
     {
         var result = await this.Proxies.CheckIn.GetLockedWeekStatusForEmployeesAsync(employeeIds, weekDate, startOfWeekDay);
         return result;
     }
 
-    [HttpPost]
+    [HttpPost, ActionName(nameof(GetWeekApprovalInfoForEmployeesAsync))]
     public async Task<Dictionary<int, WeekApprovalInfoUi>?> GetWeekApprovalInfoForEmployeesAsync(int[] employeeIds, DateTime weekDate, DayOfWeek startOfWeekDay)
     {
         var result = await this.Proxies.CheckIn.GetWeekApprovalInfoForEmployeesAsync(employeeIds, weekDate, startOfWeekDay);

@@ -25,15 +25,14 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
 
     public async Task<DocTag[]> GetTags(DocItemType type, int id)
     {
-        // Arguments are sent as an anonymous object with positional names arg1, arg2 and so on,
-        // not with the parameter names. Reordering these properties, or the parameters on the
-        // controller side, silently swaps values on the server.
+        // Arguments are sent as an anonymous object keyed by the parameter names, which the
+        // controller's action binds by name.
         return await Post<DocTag[]>(
             "Documentation/Doc/" + nameof(GetTags),
             new
             {
-                arg1 = type,
-                arg2 = id
+                type,
+                id
             });
     }
 
@@ -48,8 +47,8 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
             "Documentation/Doc/" + nameof(GetTags),
             new
             {
-                arg1 = type,
-                arg2 = id
+                type,
+                id
             },
             cancellationToken,
             timeout
@@ -69,8 +68,8 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
             "Documentation/Doc/" + nameof(GetGroupedAncestorsPeersTags),
             new
             {
-                arg1 = userId,
-                arg2 = addGlobalAdminIfAllowed
+                userId,
+                addGlobalAdminIfAllowed
             });
     }
 
@@ -85,8 +84,8 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
             "Documentation/Doc/" + nameof(GetGroupedAncestorsPeersTags),
             new
             {
-                arg1 = userId,
-                arg2 = addGlobalAdminIfAllowed
+                userId,
+                addGlobalAdminIfAllowed
             },
             cancellationToken,
             timeout
@@ -95,15 +94,15 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
 
     public async Task AddTags(int userId, DocItemType type, int[] ids, DocTag[] tags)
     {
-        // The arg1 to arg4 order here is userId, type, ids, tags. It differs from DeleteTags,
+        // The order here is userId, type, ids, tags. It differs from DeleteTags,
         // where type comes first and there is no user id.
         await Post("Documentation/Doc/" + nameof(AddTags),
             new
             {
-                arg1 = userId,
-                arg2 = type,
-                arg3 = ids,
-                arg4 = tags
+                userId,
+                type,
+                ids,
+                tags
             });
     }
 
@@ -112,10 +111,10 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
         await Post("Documentation/Doc/" + nameof(AddTags),
             new
             {
-                arg1 = userId,
-                arg2 = type,
-                arg3 = ids,
-                arg4 = tags
+                userId,
+                type,
+                ids,
+                tags
             },
             cancellationToken, timeout);
     }
@@ -125,9 +124,9 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
         await Post("Documentation/Doc/" + nameof(DeleteTags),
             new
             {
-                arg1 = type,
-                arg2 = ids,
-                arg3 = tags
+                type,
+                ids,
+                tags
             });
     }
 
@@ -136,15 +135,15 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
         await Post("Documentation/Doc/" + nameof(DeleteTags),
             new
             {
-                arg1 = type,
-                arg2 = ids,
-                arg3 = tags
+                type,
+                ids,
+                tags
             },
             cancellationToken, timeout);
     }
 
     /// <summary>
-    /// The user id is nullable and is still sent as arg2 when it is null, so the server sees an
+    /// The user id is nullable and is still sent as userId when it is null, so the server sees an
     /// explicit null rather than a missing field.
     /// </summary>
     public async Task DeleteMultiple(DocItemType type, int? userId, int[] ids)
@@ -152,9 +151,9 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
         await Post("Documentation/Doc/" + nameof(DeleteMultiple),
             new
             {
-                arg1 = type,
-                arg2 = userId,
-                arg3 = ids
+                type,
+                userId,
+                ids
             });
     }
 
@@ -163,9 +162,9 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
         await Post("Documentation/Doc/" + nameof(DeleteMultiple),
             new
             {
-                arg1 = type,
-                arg2 = userId,
-                arg3 = ids
+                type,
+                userId,
+                ids
             },
             cancellationToken, timeout);
     }
@@ -174,9 +173,9 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(SetRequiresAuthorizationMultiple), new
         {
-            arg1 = type,
-            arg2 = ids,
-            arg3 = required
+            type,
+            ids,
+            required
         });
     }
 
@@ -184,24 +183,24 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(SetRequiresAuthorizationMultiple), new
         {
-            arg1 = type,
-            arg2 = ids,
-            arg3 = required
+            type,
+            ids,
+            required
         }, cancellationToken, timeout);
     }
 
     /// <summary>
     /// DeletePeersWidthAccess and AddPeersWidthAccess share the type, ids, users layout. The add
-    /// call also sends the access period as arg4. The "Width" spelling is part of the route through
+    /// call also sends the access period. The "Width" spelling is part of the route through
     /// nameof, so it has to match the controller's method name.
     /// </summary>
     public async Task DeletePeersWidthAccess(DocItemType type, int[] ids, IntKeyValueUi[] users)
     {
         await Post("Documentation/Doc/" + nameof(DeletePeersWidthAccess), new
         {
-            arg1 = type,
-            arg2 = ids,
-            arg3 = users
+            type,
+            ids,
+            users
         });
     }
 
@@ -209,9 +208,9 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(DeletePeersWidthAccess), new
         {
-            arg1 = type,
-            arg2 = ids,
-            arg3 = users
+            type,
+            ids,
+            users
         }, cancellationToken, timeout);
     }
 
@@ -219,10 +218,10 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(AddPeersWidthAccess), new
         {
-            arg1 = type,
-            arg2 = ids,
-            arg3 = users,
-            arg4 = period
+            type,
+            ids,
+            users,
+            period
         });
     }
 
@@ -230,17 +229,17 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(AddPeersWidthAccess), new
         {
-            arg1 = type,
-            arg2 = ids,
-            arg3 = users,
-            arg4 = period
+            type,
+            ids,
+            users,
+            period
         }, cancellationToken, timeout);
     }
 
     public async Task<DocAccessPeriod> GetDefaultPeerAccessHours(int? userId)
     {
         // Unlike the other calls, the nullable user id is posted as the raw body value instead of
-        // being wrapped in an argN object. The same holds for GetPasswordGenerationOptions.
+        // being wrapped in an object. The same holds for GetPasswordGenerationOptions.
         return await Post<DocAccessPeriod>(
             "Documentation/Doc/" + nameof(GetDefaultPeerAccessHours), userId);
     }
@@ -252,7 +251,7 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     }
 
     /// <summary>
-    /// expirationHours defaults to null in this overload and is always sent as arg5, even when no
+    /// expirationHours defaults to null in this overload and is always sent as expirationHours, even when no
     /// value is given. The overload that takes a cancellation token has no default, so callers must
     /// pass it explicitly there.
     /// </summary>
@@ -260,11 +259,11 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(SendPasswordsListViewEmail), new
         {
-            arg1 = userId,
-            arg2 = email,
-            arg3 = ids,
-            arg4 = requiresAuthorization,
-            arg5 = expirationHours
+            userId,
+            email,
+            ids,
+            requiresAuthorization,
+            expirationHours
         });
     }
 
@@ -272,11 +271,11 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         await Post("Documentation/Doc/" + nameof(SendPasswordsListViewEmail), new
         {
-            arg1 = userId,
-            arg2 = email,
-            arg3 = ids,
-            arg4 = requiresAuthorization,
-            arg5 = expirationHours
+            userId,
+            email,
+            ids,
+            requiresAuthorization,
+            expirationHours
         }, cancellationToken, timeout);
     }
 
@@ -306,12 +305,12 @@ public class DocProxy : ProxyBase<IDocController>, IDocController
     {
         // The arguments are laid out as userId, tagType, id. tagType is a DocTagType here, not the
         // DocItemType that the tag-list calls use.
-        return await Post<string>("Documentation/Doc/" + nameof(GetTagName), new { arg1 = userId, arg2 = tagType, arg3 = id });
+        return await Post<string>("Documentation/Doc/" + nameof(GetTagName), new { userId, tagType, id });
     }
 
     public async Task<string> GetTagName(int userId, DocTagType tagType, int id, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        return await Post<string>("Documentation/Doc/" + nameof(GetTagName), new { arg1 = userId, arg2 = tagType, arg3 = id },
+        return await Post<string>("Documentation/Doc/" + nameof(GetTagName), new { userId, tagType, id },
             cancellationToken, timeout);
     }
 

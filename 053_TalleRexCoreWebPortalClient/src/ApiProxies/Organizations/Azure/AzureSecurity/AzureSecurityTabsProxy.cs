@@ -30,8 +30,8 @@ public class AzureSecurityTabsProxy : ProxyBase<IAzureSecurityTabsController>, I
     {
         return await Post<TabItemUi[]?>("Organizations/Azure/AzureSecurity/AzureSecurityTabs/GetAzureSecurityTabs", new
         {
-            OrgItemId = orgItemId
-            , PackageId = packageId
+            orgItemId
+            , packageId
         });
     }
 
@@ -39,8 +39,8 @@ public class AzureSecurityTabsProxy : ProxyBase<IAzureSecurityTabsController>, I
     {
         return await Post<TabItemUi[]?>("Organizations/Azure/AzureSecurity/AzureSecurityTabs/GetAzureSecurityTabs", new
         {
-            OrgItemId = orgItemId
-            , PackageId = packageId
+            orgItemId
+            , packageId
         }, cancellationToken, timeout);
     }
 
