@@ -40,7 +40,7 @@ public class SettingsMenuBuilderTests
 		Assert.Contains(UrlInfo.BuildUrl(Control.IPAddresses_Index), Urls(admin));
 		Assert.DoesNotContain(UrlInfo.BuildUrl(Control.VirtualNetworks_Index), Urls(admin));
 		Assert.DoesNotContain(UrlInfo.BuildUrl(Control.EmailSecurityRoutes_Index), Urls(admin));
-		// Groups: devices and system settings always, storage and Azure apps only with their provider.
+		// Groups: devices, documentation and system settings always; storage and Azure apps only with their provider.
 		Assert.Equal(["Devices", "Documentation", "SystemSettings"], admin!.Items.Where(i => i.Url == null).Select(i => i.Title));
 		// The policies of a customer open without a user; hiding them does not touch an administrator.
 		Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_Index), Urls(admin));

@@ -38,7 +38,7 @@ public class UserSettingsServiceTests
 		await service.UpdateUserSettings(new UserSettings { UserId = 9, SettingsName = "P", SettingsArray = [["k", "v"]] }, null, SettingsSource.platform);
 		var cleared = (UserSettings)fakes.ArgsOf("UpdateUserSettings")[1];
 		Assert.Equal((9, "P", null), (cleared.UserId, cleared.SettingsName, cleared.SettingsArray));
-		// A page of the policy settings saves through the account policy call, with the values given.
+		// A view of the policy settings page saves through the account policy call, with the values given.
 		await service.UpdateUserSettings(new UserSettings { UserId = 9, SettingsName = "P", SettingsArray = [["k", "v"]] },
 			Control.Parse(Page.UserAccountPolicySettings.Name, "EditSettings"), SettingsSource.OverrideHost);
 		Assert.Equal("v", ((UserSettings)fakes.ArgsOf("UpdateUserAccountPolicySettings")[1])["k"]);
