@@ -8,7 +8,8 @@ public enum UserRequestType
 {
     Email,
     Mobile,
-    Sms,
     ResetPasswordByEmail,
-    Other
+    Other,
+    // The request forms send Mobile; the verification and peer controllers check the same request as Sms.
+    Sms = Mobile
 }
