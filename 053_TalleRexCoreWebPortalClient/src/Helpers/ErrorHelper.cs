@@ -127,7 +127,7 @@ public static class ErrorHelper
                     else
                     {
                         await JsHelper.ToastError(js,
-                            string.Join(", ", badRequest.Error.Errors?.Select(err => $"{err.Key}: {err.Value}") ?? [LocalizationHelper.Localize(typeof(ErrorHelper), "UndefinedError")]),
+                            string.Join(", ", badRequest.Error.Errors?.Select(err => $"{err.Key}: {string.Join("; ", err.Value)}") ?? [LocalizationHelper.Localize(typeof(ErrorHelper), "UndefinedError")]),
                             caption ?? badRequest.Error.Title ?? LocalizationHelper.Localize(typeof(ErrorHelper), "BadRequest"), timeoutMs);
                     }
 
