@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
-using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.TransportRule.Editors.Conditions;
 
 namespace TalleRex.Tests.WebPortalClient;
@@ -17,8 +16,6 @@ public class TransportRuleConditionEditorTests
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(context.Services, "http://portal.test/");
 		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
-		// The editors inject MenuSingleton, which Program.AddServices does not register yet.
-		context.Services.AddSingleton<MenuSingleton>();
 		return context;
 	}
 
