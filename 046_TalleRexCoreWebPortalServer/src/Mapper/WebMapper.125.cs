@@ -177,9 +177,13 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 		public static partial PasswordPolicy? ToPasswordPolicy(UserPasswordPolicy? source);
 
 		/// <summary>
-		/// Enum mappings take and return plain values, so they have no null case.
+		/// Enum mappings take and return plain values, so they have no null case. The roles go by
+		/// value: the customer role is UserRole.User and UserRoleUi.Customer.
 		/// </summary>
+		[MapEnum(EnumMappingStrategy.ByValue)]
 		public static partial UserRoleUi ToUserRoleUi(UserRole source);
+		[MapEnum(EnumMappingStrategy.ByValue)]
+		public static partial UserRole ToUserRole(UserRoleUi source);
 		public static partial UserStatusUi ToUserStatusUi(UserStatus source);
 
 		public static partial UserStatus ToUserStatus(UserStatusUi source);

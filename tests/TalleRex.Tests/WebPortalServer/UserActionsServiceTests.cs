@@ -1,0 +1,63 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging.Abstractions;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
+using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveUsers.SharedControls;
+using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.WebPortalServer;
+
+/// <summary>
+/// The User Role bulk action: each account once, in chunks of 25; every account gets an outcome, and a
+/// provider failure after the first chunk leaves the rest reported as not processed.
+/// </summary>
+public class UserActionsServiceTests
+{
+	private static UserActionsService Service(OrganizationServiceFakes fakes) =>
+		new(fakes.Provider, new Keys<UserActionsService>(), null!, new HttpContextAccessor(), null!, null!, NullLogger<UserActionsService>.Instance);
+
+	// Every account of a chunk succeeds, but account 7 has a failed setting and account 8 no outcome;
+	// the chunk of the given number throws.
+	private static OrganizationServiceFakes Provider(int? failingChunk = null)
+	{
+		var fakes = new OrganizationServiceFakes();
+		var chunk = 0;
+		fakes.Table["AssignUserRoleBulk"] = args =>
+		{
+			if (chunk++ == failingChunk)
+				throw new InvalidOperationException("provider down");
+			return ((List<int>)args[1]).Where(id => id != 8)
+				.Select(id => new UserRoleBulkResult { AccountId = id, Success = true, Failed = id == 7 ? new List<string> { "Licence E3", " " } : new List<string>() })
+				.ToList();
+		};
+		return fakes;
+	}
+
+	// 55 accounts, one of them twice, and ids that name no account.
+	private static DoActionOptions Assign() => new()
+	{
+		SelectedAction = UserActionTypes.AssignUserRole, UserRoleId = 5, OrgItemId = 3, AccountIds = [.. Enumerable.Range(1, 55), 3, 0, -1],
+	};
+
+	[Fact]
+	public async Task Accounts_go_once_in_chunks_and_a_failure_after_the_first_chunk_marks_the_rest_not_processed()
+	{
+		var fakes = Provider();
+		var result = await Service(fakes).DoUserRoleBulkAction(Assign());
+
+		Assert.Equal([25, 25, 5], fakes.Calls.Where(c => c.Name == "AssignUserRoleBulk").Select(c => ((List<int>)c.Args[1]).Count));
+		Assert.Equal(Enumerable.Range(1, 55), result.Users.Select(u => u.AccountId));
+		Assert.Equal([7, 8], result.Users.Where(u => !u.Success).Select(u => u.AccountId));
+		// A failed setting is its own detail (blank ones dropped); no outcome gets the generic message.
+		Assert.Equal(["Licence E3"], result.Users.Single(u => u.AccountId == 7).Failed);
+		Assert.Equal("Error.UserRolesUser", result.Users.Single(u => u.AccountId == 8).Message);
+
+		// The second chunk fails: the first keeps its outcomes, the other 30 are not processed.
+		var partial = await Service(Provider(failingChunk: 1)).DoUserRoleBulkAction(Assign());
+		Assert.Equal(55, partial.Users.Count);
+		Assert.True(partial.Users[0].Success);
+		Assert.All(partial.Users.Skip(25), u => Assert.Equal((false, "Error.UserRolesNotProcessed"), (u.Success, u.Message)));
+		// The first chunk fails: nothing was changed and the failure goes to the caller.
+		await Assert.ThrowsAsync<InvalidOperationException>(() => Service(Provider(failingChunk: 0)).DoUserRoleBulkAction(Assign()));
+	}
+}
