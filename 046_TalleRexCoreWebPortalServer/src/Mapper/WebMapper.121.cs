@@ -99,6 +99,17 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         private static partial Microsoft365SecurityAntiPhishPolicy ToMicrosoft365SecurityAntiPhishPolicyCore(
             Microsoft365SecurityAntiPhishPolicyUi source);
 
+        /// <summary>
+        /// The generated cores read every quarantine tag they copy through this, so a tag that is
+        /// missing or names no member gives DefaultFullAccessPolicy instead of failing the whole
+        /// mapping (the wrappers then set their own fallbacks on the tags they handle).
+        /// </summary>
+        [UserMapping(Default = true)]
+        private static Microsoft365SecurityQuarantineTagUi ToMicrosoft365SecurityQuarantineTagUi(string source) =>
+            Enum.IsDefined(typeof(Microsoft365SecurityQuarantineTagUi), source ?? string.Empty)
+                ? Enum.Parse<Microsoft365SecurityQuarantineTagUi>(source!)
+                : Microsoft365SecurityQuarantineTagUi.DefaultFullAccessPolicy;
+
         // ========== Microsoft365SecurityAntiSpamPolicy ==========
 
         public static Microsoft365SecurityAntiSpamPolicyUi ToMicrosoft365SecurityAntiSpamPolicyUi(Microsoft365SecurityAntiSpamPolicy source)
