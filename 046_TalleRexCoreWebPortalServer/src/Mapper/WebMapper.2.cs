@@ -9,8 +9,10 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 
 public static partial class WebMapper
 {
-    // AssetManagerAssetUi → AssetManagerAsset; Device is set after the generated mapping
+    // AssetManagerAssetUi → AssetManagerAsset; Device is set after the generated mapping, and
+    // Access (the viewer's access, shown by ToDocRowAccessType) is not sent back
     [MapperIgnoreTarget(nameof(AssetManagerAsset.Device))]
+    [MapperIgnoreTarget(nameof(AssetManagerAsset.Access))]
     [MapProperty(nameof(AssetManagerAssetUi.AssetTypeId), nameof(AssetManagerAsset.AssetTypeId),
         Use = nameof(IntOrDefault))]
     [MapProperty(nameof(AssetManagerAssetUi.IsAuthorizationRequired), nameof(AssetManagerAsset.IsPrivate))]

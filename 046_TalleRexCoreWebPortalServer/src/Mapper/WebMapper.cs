@@ -185,6 +185,10 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static partial TalleRex.EnterpriseServer.Base.AssetManager.AssetUsage? ToAssetUsage(TalleRex.Core.WebPortal.Dto.AssetManager.AssetUsageUi? source);
 
+        /// <summary>
+        /// By value: 0, an asset with no sub status, is the UI's None.
+        /// </summary>
+        [MapEnum(EnumMappingStrategy.ByValue)]
         public static partial TalleRex.Core.WebPortal.Dto.AssetManager.AssetDispositionSubStatusUi ToAssetDispositionSubStatusUi(TalleRex.EnterpriseServer.Base.AssetManager.AssetDispositionSubStatus source);
 
         public static partial TalleRex.EnterpriseServer.Base.AssetManager.AssetDispositionSubStatus ToAssetDispositionSubStatus(TalleRex.Core.WebPortal.Dto.AssetManager.AssetDispositionSubStatusUi source);
