@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Localization;
 using NodaTime;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.AuditLog;
@@ -14,15 +15,23 @@ using static TalleRex.Tests.WebPortalServer.ServerFakes;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// Running tasks as the page shows them: the title names the item in quotes when there is one, the
-/// status is matched by name, the duration runs from the start to the clock's now and a log
-/// record's time from the task's start; a task that is gone reads as completed.
+/// Running tasks as the page shows them: a task name with no text of its own shows as it is, the
+/// title names the item in quotes when there is one, the status is matched by name, the duration
+/// runs from the start to the clock's now and a log record's time from the task's start; a task
+/// that is gone reads as completed.
 /// </summary>
 public class RunningTasksControllerTests
 {
 	private class At(Instant now) : IClock
 	{
 		public Instant GetCurrentInstant() => now;
+	}
+
+	private class NoTexts : IStringLocalizer<RunningTasksController>
+	{
+		public LocalizedString this[string name] => new(name, name, resourceNotFound: true);
+		public LocalizedString this[string name, params object[] arguments] => this[name];
+		public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => [];
 	}
 
 	[Fact]
@@ -44,11 +53,11 @@ public class RunningTasksControllerTests
 		var authorized = new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request(Claims(admin, PeerPermContext.Admin)) }, fakes.Provider);
 		var peerRoles = new PeerRoleService(fakes.Provider, new MemoryCache(new MemoryCacheOptions()), null!, null!, authorized);
 		var now = Instant.FromDateTimeUtc(start.AddDays(1).AddHours(2).AddMinutes(3).AddSeconds(4));
-		var controller = new RunningTasksController(fakes.Provider, authorized, new Keys<RunningTasksController>(), peerRoles, new At(now));
+		var controller = new RunningTasksController(fakes.Provider, authorized, new NoTexts(), peerRoles, new At(now));
 
 		var tasks = await controller.GetTasks(7);
 
-		Assert.Equal([tasks[0].TaskName + " \"box\"", tasks[1].TaskName], tasks.Select(t => t.TaskTitle));
+		Assert.Equal(["CREATE_MAILBOX \"box\"", "BACKUP"], tasks.Select(t => t.TaskTitle));
 		Assert.Equal([BackgroundTaskStatusUi.WaitingForResources, BackgroundTaskStatusUi.Running], tasks.Select(t => t.Status));
 		Assert.Equal(("01.02:03:04", AuditLogSeverityUi.Error), (tasks[0].Duration, tasks[0].Severity));
 

@@ -151,7 +151,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 		private BackgroundTaskUi MapTaskToBackgroundTaskUi(BackgroundTaskTinyView task)
 		{
 			var taskNameResult = _loc["AuditLogTask." + task.Source + "_" + task.TaskName];
-			string taskName = taskNameResult != null ? taskNameResult : task.TaskName;
+			string taskName = taskNameResult.ResourceNotFound ? task.TaskName : taskNameResult;
 			return new BackgroundTaskUi
 			{
 				TaskId = task.TaskId,
@@ -171,7 +171,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 		private BackgroundTaskUi MapTaskToBackgroundTaskUi(BackgroundTask task)
 		{
 			var taskNameResult = _loc["AuditLogTask." + task.Source + "_" + task.TaskName];
-			string taskName = taskNameResult != null ? taskNameResult : task.TaskName;
+			string taskName = taskNameResult.ResourceNotFound ? task.TaskName : taskNameResult;
 			return new BackgroundTaskUi
 			{
 				TaskId = task.TaskId,
