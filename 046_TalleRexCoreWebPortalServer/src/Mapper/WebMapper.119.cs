@@ -1,3 +1,4 @@
+using Riok.Mapperly.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Settings.SchedulingGroups;
 using TalleRex.EnterpriseServer.Base.SchedulingGroups;
 using UiScheduleStatus = TalleRex.Core.WebPortal.Dto.ScheduledTasks.ScheduleStatusUi;
@@ -103,6 +104,14 @@ public static partial class WebMapper
     public static partial SchedulingGroupMember? ToSchedulingGroupMember(SchedulingGroupMemberLite? source);
     
     public static partial UiGroupTask? ToGroupTaskUi(GroupTask? source);
+
+    /// <summary>
+    /// The diagnostics level of a group or task passes by value: the two enums name no member.
+    /// </summary>
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    public static partial TicketDiagnosticsLevelUi ToTicketDiagnosticsLevelUi(TicketDiagnosticsLevel source);
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    public static partial TicketDiagnosticsLevel ToTicketDiagnosticsLevel(TicketDiagnosticsLevelUi source);
 
 
 
