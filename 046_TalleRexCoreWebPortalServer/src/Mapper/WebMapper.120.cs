@@ -134,6 +134,14 @@ public static partial class WebMapper
     [MapProperty(nameof(SchedulingInvitationUi.MembersAndScoresJson), nameof(SchedulingInvitation.MembersAndScoresJson))]
     public static partial SchedulingInvitation? ToSchedulingInvitation(SchedulingInvitationUi? source);
 
+    /// <summary>
+    /// The link state passes by value: the page's enum names no member.
+    /// </summary>
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    public static partial SchedulingInvitationLinkStateUi ToSchedulingInvitationLinkStateUi(SchedulingInvitationLinkState source);
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    public static partial SchedulingInvitationLinkState ToSchedulingInvitationLinkState(SchedulingInvitationLinkStateUi source);
+
     // CalendarSlot mapping methods
     public static partial CalendarSlotUi? ToCalendarSlotUi(CalendarSlot? source);
     /// <summary>
