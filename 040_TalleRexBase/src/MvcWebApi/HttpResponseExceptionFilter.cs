@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using NewtonsoftJsonJsonConvert = Newtonsoft.Json.JsonConvert;
 using NewtonsoftJsonJsonSerializer = Newtonsoft.Json.JsonSerializer;
 using NewtonsoftJsonJsonSerializerSettings = Newtonsoft.Json.JsonSerializerSettings;
+using NewtonsoftJsonLinqJObject = Newtonsoft.Json.Linq.JObject;
 using NewtonsoftJsonLinqJProperty = Newtonsoft.Json.Linq.JProperty;
 using NewtonsoftJsonLinqJToken = Newtonsoft.Json.Linq.JToken;
 using NewtonsoftJsonLinqJTokenType = Newtonsoft.Json.Linq.JTokenType;
@@ -420,11 +421,11 @@ namespace TalleRex.Base.MvcWebApi
                     else
                     {
                         // With one parameter the whole token binds to it. The exception is an
-                        // object with exactly one property named like the parameter, which binds
-                        // that property's value: {"id":5} gives 5, while {"x":1,"y":2} binds
-                        // whole.
+                        // object with exactly one property named like the parameter (in any case),
+                        // which binds that property's value: {"id":5} gives 5, while {"x":1,"y":2}
+                        // binds whole.
                         if (bindingContext.ActionContext.ActionDescriptor.Parameters.Count == 1
-                            && (!token.HasValues || token.First != token.Last || (token.First as NewtonsoftJsonLinqJProperty)?.Name != bindingContext.FieldName))
+                            && (!token.HasValues || token.First != token.Last || !string.Equals((token.First as NewtonsoftJsonLinqJProperty)?.Name, bindingContext.FieldName, StringComparison.OrdinalIgnoreCase)))
                         {
                             var value = ConvertToken(token, bindingContext.ModelType);
 
@@ -433,8 +434,9 @@ namespace TalleRex.Base.MvcWebApi
                         else
                         {
                             // With several parameters the body must be an object keyed by
-                            // parameter names. A missing name binds null.
-                            var value = ConvertToken(token[bindingContext.FieldName], bindingContext.ModelType);
+                            // parameter names, matched in any case as ASP.NET Core's own binders
+                            // match them. A missing name binds null.
+                            var value = ConvertToken(((NewtonsoftJsonLinqJObject)token).GetValue(bindingContext.FieldName, StringComparison.OrdinalIgnoreCase), bindingContext.ModelType);
 
                             bindingContext.Result = ModelBindingResult.Success(value);
                         }

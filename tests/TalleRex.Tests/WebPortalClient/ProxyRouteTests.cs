@@ -78,17 +78,17 @@ public class ProxyRouteTests
 
 	/// <summary>
 	/// Null unless the body misses the action's parameters as PostJsonModelBinder reads them: with several parameters the
-	/// body is an object keyed by their names; with one, the whole body binds to it, or an object holding only its name.
+	/// body is an object keyed by their names, in any case; with one, the whole body binds to it, or an object holding only its name.
 	/// </summary>
 	private static string? BodyProblem(ControllerActionDescriptor action, string? body)
 	{
 		var parameters = action.Parameters.Select(p => p.BindingInfo?.BinderModelName ?? p.Name).ToList();
 		var token = body == null ? null : JToken.Parse(body);
 		var keys = (token as JObject)?.Properties().Select(p => p.Name).ToList();
-		if (parameters.Count == 0 || parameters.Count == 1 && (keys == null || !IsSimple(action.Parameters[0].ParameterType) || keys.SequenceEqual(parameters)))
+		if (parameters.Count == 0 || parameters.Count == 1 && (keys == null || !IsSimple(action.Parameters[0].ParameterType) || keys.SequenceEqual(parameters, StringComparer.OrdinalIgnoreCase)))
 			return null;
 		// ProxyBase's TypeNameHandling.Objects adds "$type" to each object, which the binder does not look for.
-		if (parameters.Count > 1 && keys != null && keys.Where(k => k != "$type").Order().SequenceEqual(parameters.Order()))
+		if (parameters.Count > 1 && keys != null && keys.Where(k => k != "$type").Order(StringComparer.OrdinalIgnoreCase).SequenceEqual(parameters.Order(StringComparer.OrdinalIgnoreCase), StringComparer.OrdinalIgnoreCase))
 			return null;
 		return $"posts {(keys == null ? token?.Type.ToString() ?? "no body" : "{" + string.Join(", ", keys) + "}")}, " +
 			$"served by {action.ControllerName}.{action.ActionName}({string.Join(", ", parameters)})";

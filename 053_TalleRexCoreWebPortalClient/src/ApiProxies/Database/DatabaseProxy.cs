@@ -24,9 +24,9 @@ public class DatabaseProxy(
     public async Task<SqlDatabaseUi[]> GetSqlDatabases(int packageId, ResourceGroupsUi? resourceGroups, bool recursive)
         => await Post<SqlDatabaseUi[]>("Database/Database/" + nameof(GetSqlDatabases), new
     {
-        packageId,
-        resourceGroups ,
-        recursive
+        PackageId = packageId,
+        ResourceGroups = resourceGroups ,
+        Recursive = recursive
     });
     /// <summary>
     /// This overload sends the same body as the one above, with the token and timeout added.
@@ -34,9 +34,9 @@ public class DatabaseProxy(
     public async Task<SqlDatabaseUi[]> GetSqlDatabases(int packageId, ResourceGroupsUi? resourceGroups, bool recursive, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<SqlDatabaseUi[]>("Database/Database/" + nameof(GetSqlDatabases), new
         {
-            packageId,
-            resourceGroups,
-            recursive
+            PackageId = packageId,
+            ResourceGroups = resourceGroups,
+            Recursive = recursive
         },cancellationToken, timeout);
 
     /// <summary>
@@ -70,75 +70,75 @@ public class DatabaseProxy(
     public async Task UpdateSqlUserHosts(int sqlUserId, string[] hosts)
         => await Post("Database/Database/" + nameof(UpdateSqlUserHosts), new
         {
-            sqlUserId,
-            hosts
+            SqlUserId = sqlUserId,
+            Hosts = hosts
         });
 
     public async Task UpdateSqlUserHosts(int sqlUserId, string[] hosts, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post("Database/Database/" + nameof(UpdateSqlUserHosts), new
         {
-            sqlUserId,
-            hosts
+            SqlUserId = sqlUserId,
+            Hosts = hosts
         },cancellationToken, timeout);
 
     /// <summary>
-    /// Both the package id and the database id are sent, under the keys packageId and databaseId.
+    /// Both the package id and the database id are sent, under the keys PackageId and DatabaseId.
     /// </summary>
     public async Task<SqlUserUi[]> GetSqlUsersByDatabaseId(int packageId, int databaseId)
         => await Post<SqlUserUi[]>("Database/Database/" + nameof(GetSqlUsersByDatabaseId), new
         {
-            packageId,
-            databaseId,
+            PackageId = packageId,
+            DatabaseId = databaseId,
         });
     public async Task<SqlUserUi[]> GetSqlUsersByDatabaseId(int packageId, int databaseId, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<SqlUserUi[]>("Database/Database/" + nameof(GetSqlUsersByDatabaseId), new
         {
-            packageId,
-            databaseId,
+            PackageId = packageId,
+            DatabaseId = databaseId,
         }, cancellationToken, timeout);
 
     public async Task<DatabaseBrowserConfigurationUi> GetDatabaseBrowserConfiguration(int packageId, ResourceGroupsUi group)
         => await Post<DatabaseBrowserConfigurationUi>("Database/Database/" + nameof(GetDatabaseBrowserConfiguration), new
         {
-            packageId,
-            group
+            PackageId = packageId,
+            Group = group
         });
     public async Task<DatabaseBrowserConfigurationUi> GetDatabaseBrowserConfiguration(int packageId, ResourceGroupsUi group, CancellationToken? cancellationToken, TimeSpan? timeout)
     => await Post<DatabaseBrowserConfigurationUi>("Database/Database/" + nameof(GetDatabaseBrowserConfiguration), new
     {
-        packageId,
-        group
+        PackageId = packageId,
+        Group = group
     }, cancellationToken, timeout);
 
     /// <summary>
-    /// DbUsername is sent alongside the package id and group, under the key dbUsername.
+    /// DbUsername is sent alongside the package id and group, under the key DbUsername.
     /// </summary>
     public async Task<DatabaseBrowserConfigurationUi> GetViewModeConfiguration(int packageId, ResourceGroupsUi group, string dbUsername)
         => await Post<DatabaseBrowserConfigurationUi>("Database/Database/" + nameof(GetViewModeConfiguration), new
         {
-            packageId,
-            group,
-            dbUsername
+            PackageId = packageId,
+            Group = group,
+            DbUsername = dbUsername
         });
     public async Task<DatabaseBrowserConfigurationUi> GetViewModeConfiguration(int packageId, ResourceGroupsUi group, string dbUsername, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<DatabaseBrowserConfigurationUi>("Database/Database/" + nameof(GetViewModeConfiguration), new
         {
-            packageId,
-            group,
-            dbUsername
+            PackageId = packageId,
+            Group = group,
+            DbUsername = dbUsername
         }, cancellationToken, timeout);
 
     public async Task<SqlUserUi[]> GetSqlUsers(int packageId, ResourceGroupsUi group)
         => await Post<SqlUserUi[]>("Database/Database/" + nameof(GetSqlUsers), new
         {
-            packageId,
-            group,
+            PackageId = packageId,
+            Group = group,
         });
     public async Task<SqlUserUi[]> GetSqlUsers(int packageId, ResourceGroupsUi group, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<SqlUserUi[]>("Database/Database/" + nameof(GetSqlUsers), new
         {
-            packageId,
-            group,
+            PackageId = packageId,
+            Group = group,
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -152,14 +152,14 @@ public class DatabaseProxy(
     public async Task<ApplicationPoolUserInfoUi[]> GetApplicationPoolUsers(int packageId, ResourceGroupsUi group)
         => await Post<ApplicationPoolUserInfoUi[]>("Database/Database/" + nameof(GetApplicationPoolUsers), new
         {
-            packageId,
-            group 
+            PackageId = packageId,
+            Group = group 
         });
     public async Task<ApplicationPoolUserInfoUi[]> GetApplicationPoolUsers(int packageId, ResourceGroupsUi group, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<ApplicationPoolUserInfoUi[]>("Database/Database/" + nameof(GetApplicationPoolUsers), new
         {
-            packageId,
-            group
+            PackageId = packageId,
+            Group = group
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -182,19 +182,19 @@ public class DatabaseProxy(
 
     /// <summary>
     /// The database and its resource group travel together in one body, under the keys
-    /// sqlDatabaseUi and resourceGroup.
+    /// SqlDatabaseUi and ResourceGroup.
     /// </summary>
     public async Task AddSqlDatabase(SqlDatabaseUi sqlDatabaseUi, ResourceGroupsUi resourceGroup)
         => await Post("Database/Database/" + nameof(AddSqlDatabase), new
         {
-            sqlDatabaseUi,
-            resourceGroup
+            SqlDatabaseUi = sqlDatabaseUi,
+            ResourceGroup = resourceGroup
         });
     public async Task AddSqlDatabase(SqlDatabaseUi sqlDatabaseUi, ResourceGroupsUi resourceGroup, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post("Database/Database/" + nameof(AddSqlDatabase), new
         {
-            sqlDatabaseUi,
-            resourceGroup
+            SqlDatabaseUi = sqlDatabaseUi,
+            ResourceGroup = resourceGroup
         }, cancellationToken, timeout);
 
     public async Task UpdateSqlDatabase(SqlDatabaseUi sqlDatabaseUi)
@@ -214,14 +214,14 @@ public class DatabaseProxy(
     public async Task<MySqlServiceHostConfigUi> GetMySqlServiceHostConfig(int packageId, ResourceGroupsUi resourceGroup)
         => await Post<MySqlServiceHostConfigUi>("Database/Database/" + nameof(GetMySqlServiceHostConfig), new
         {
-            packageId,
-            resourceGroup
+            PackageId = packageId,
+            ResourceGroup = resourceGroup
         });
     public async Task<MySqlServiceHostConfigUi> GetMySqlServiceHostConfig(int packageId, ResourceGroupsUi resourceGroup, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<MySqlServiceHostConfigUi>("Database/Database/" + nameof(GetMySqlServiceHostConfig), new
         {
-            packageId,
-            resourceGroup
+            PackageId = packageId,
+            ResourceGroup = resourceGroup
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -233,19 +233,19 @@ public class DatabaseProxy(
         => await Post("Database/Database/" + nameof(SyncMySqlServiceUserHosts), serviceId, cancellationToken, timeout);
 
     /// <summary>
-    /// Pass the user id here, not the package id; the body key is userId.
+    /// Pass the user id here, not the package id; the body key is UserId.
     /// </summary>
     public async Task<bool> IsSaveBackupToServerFolderEnabled(int userId, ResourceGroupsUi resourceGroup)
         => await Post<bool>("Database/Database/" + nameof(IsSaveBackupToServerFolderEnabled), new
         {
-            userId,
-            resourceGroup
+            UserId = userId,
+            ResourceGroup = resourceGroup
         });
     public async Task<bool> IsSaveBackupToServerFolderEnabled(int userId, ResourceGroupsUi resourceGroup, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<bool>("Database/Database/" + nameof(IsSaveBackupToServerFolderEnabled), new
         {
-            userId,
-            resourceGroup
+            UserId = userId,
+            ResourceGroup = resourceGroup
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -255,26 +255,26 @@ public class DatabaseProxy(
     public async Task<string> BackupSqlDatabase(int databaseId, string backupName, bool zipBackup, bool download, string folderPath, bool isBacpac)
         => await Post<string>("Database/Database/" + nameof(BackupSqlDatabase), new
         {
-            databaseId,
-            backupName,
-            zipBackup,
-            download,
-            folderPath,
-            isBacpac
+            DatabaseId = databaseId,
+            BackupName = backupName,
+            ZipBackup = zipBackup,
+            Download = download,
+            FolderPath = folderPath,
+            IsBacpac = isBacpac
         });
     public async Task<string> BackupSqlDatabase(int databaseId, string backupName, bool zipBackup, bool download, string folderPath, bool isBacpac, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<string>("Database/Database/" + nameof(BackupSqlDatabase), new
         {
-            databaseId,
-            backupName,
-            zipBackup,
-            download,
-            folderPath,
-            isBacpac
+            DatabaseId = databaseId,
+            BackupName = backupName,
+            ZipBackup = zipBackup,
+            Download = download,
+            FolderPath = folderPath,
+            IsBacpac = isBacpac
         }, cancellationToken, timeout);
 
     /// <summary>
-    /// The property names in the anonymous object become the keys of the request body, so lenght
+    /// The property names in the anonymous object become the keys of the request body, so Lenght
     /// reaches the server spelled exactly as written here. Renaming it, or the other properties,
     /// changes what the server binds. Offset and lenght are ints, so a single request can only
     /// address a position and size within the int range.
@@ -282,18 +282,18 @@ public class DatabaseProxy(
     public async Task<byte[]> GetSqlBackupBinaryChunk(int databaseId, string filePath, int offset, int lenght)
         => await Post<byte[]>("Database/Database/" + nameof(GetSqlBackupBinaryChunk), new
         {
-            databaseId,
-            filePath,
-            offset,
-            lenght
+            DatabaseId = databaseId,
+            FilePath = filePath,
+            Offset = offset,
+            Lenght = lenght
         });
     public async Task<byte[]> GetSqlBackupBinaryChunk(int databaseId, string filePath, int offset, int lenght, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<byte[]>("Database/Database/" + nameof(GetSqlBackupBinaryChunk), new
         {
-            databaseId,
-            filePath,
-            offset,
-            lenght
+            DatabaseId = databaseId,
+            FilePath = filePath,
+            Offset = offset,
+            Lenght = lenght
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -303,18 +303,18 @@ public class DatabaseProxy(
     public async Task<string> AppendSqlBackupBinaryChunk(int databaseId, string fileName, string path, byte[] buffer)
         => await Post<string>("Database/Database/" + nameof(AppendSqlBackupBinaryChunk), new
         {
-            databaseId,
-            fileName,
-            path,
-            buffer
+            DatabaseId = databaseId,
+            FileName = fileName,
+            Path = path,
+            Buffer = buffer
         });
     public async Task<string> AppendSqlBackupBinaryChunk(int databaseId, string fileName, string path, byte[] buffer, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<string>("Database/Database/" + nameof(AppendSqlBackupBinaryChunk), new
         {
-            databaseId,
-            fileName,
-            path,
-            buffer
+            DatabaseId = databaseId,
+            FileName = fileName,
+            Path = path,
+            Buffer = buffer
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -323,14 +323,14 @@ public class DatabaseProxy(
     public async Task RestoreSqlDatabaseFromUploadedFiles(int databaseId, string[] uploadedFiles)
         => await Post("Database/Database/" + nameof(RestoreSqlDatabaseFromUploadedFiles), new
         {
-            databaseId,
-            uploadedFiles
+            DatabaseId = databaseId,
+            UploadedFiles = uploadedFiles
         });
     public async Task RestoreSqlDatabaseFromUploadedFiles(int databaseId, string[] uploadedFiles, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post("Database/Database/" + nameof(RestoreSqlDatabaseFromUploadedFiles), new
         {
-            databaseId,
-            uploadedFiles
+            DatabaseId = databaseId,
+            UploadedFiles = uploadedFiles
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -339,14 +339,14 @@ public class DatabaseProxy(
     public async Task RestoreSqlDatabaseFromPackageFiles(int databaseId, string[] packageFiles)
         => await Post("Database/Database/" + nameof(RestoreSqlDatabaseFromPackageFiles), new
         {
-            databaseId,
-            packageFiles
+            DatabaseId = databaseId,
+            PackageFiles = packageFiles
         });
     public async Task RestoreSqlDatabaseFromPackageFiles(int databaseId, string[] packageFiles, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post("Database/Database/" + nameof(RestoreSqlDatabaseFromPackageFiles), new
         {
-            databaseId,
-            packageFiles
+            DatabaseId = databaseId,
+            PackageFiles = packageFiles
         }, cancellationToken, timeout);
 
     /// <summary>
@@ -375,15 +375,15 @@ public class DatabaseProxy(
     public async Task<Dictionary<int, DatabaseStateUi>> GetDatabaseStates(int packageId, ResourceGroupsUi group, int[] databaseIds)
         => await Post<Dictionary<int, DatabaseStateUi>>("Database/Database/" + nameof(GetDatabaseStates), new
         {
-            packageId,
-            group,
-            databaseIds
+            PackageId = packageId,
+            Group = group,
+            DatabaseIds = databaseIds
         });
     public async Task<Dictionary<int, DatabaseStateUi>> GetDatabaseStates(int packageId, ResourceGroupsUi group, int[] databaseIds, CancellationToken? cancellationToken ,TimeSpan? timeout)
         => await Post<Dictionary<int, DatabaseStateUi>>("Database/Database/" + nameof(GetDatabaseStates), new
         {
-            packageId,
-            group,
-            databaseIds
+            PackageId = packageId,
+            Group = group,
+            DatabaseIds = databaseIds
         }, cancellationToken, timeout);
 }

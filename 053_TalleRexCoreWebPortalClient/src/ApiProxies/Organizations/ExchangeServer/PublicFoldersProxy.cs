@@ -43,18 +43,18 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task DeletePublicFolders(int orgItemId, int[] accountIds)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/DeletePublicFolders",
-            new { orgItemId, accountIds });
+            new { OrgItemId = orgItemId, AccountIds = accountIds });
     }
 
     /// <summary>
-    /// Same body shape as the overload above, with the property names orgItemId and accountIds that
+    /// Same body shape as the overload above, with the property names OrgItemId and AccountIds that
     /// the server binds by name.
     /// </summary>
     public async Task DeletePublicFolders(int orgItemId, int[] accountIds,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/DeletePublicFolders",
-            new { orgItemId, accountIds }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, AccountIds = accountIds }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     {
         return await Post<PublicFolderCreateUi>(
             "Organizations/ExchangeServer/PublicFolders/InitializeCreateModel",
-            new { packageId, orgItemId });
+            new { PackageId = packageId, OrgItemId = orgItemId });
     }
 
     public async Task<PublicFolderCreateUi> InitializeCreateModel(int packageId, int orgItemId,
@@ -73,7 +73,7 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     {
         return await Post<PublicFolderCreateUi>(
             "Organizations/ExchangeServer/PublicFolders/InitializeCreateModel",
-            new { packageId, orgItemId }, cancellationToken, timeout);
+            new { PackageId = packageId, OrgItemId = orgItemId }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -83,14 +83,14 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task<int> CreatePublicFolder(int orgItemId, PublicFolderCreateUi model)
     {
         return await Post<int>("Organizations/ExchangeServer/PublicFolders/CreatePublicFolder",
-            new { orgItemId, model });
+            new { OrgItemId = orgItemId, Model = model });
     }
 
     public async Task<int> CreatePublicFolder(int orgItemId, PublicFolderCreateUi model,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         return await Post<int>("Organizations/ExchangeServer/PublicFolders/CreatePublicFolder",
-            new { orgItemId, model }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, Model = model }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -116,14 +116,14 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task<PublicFolderUi> GetGeneralSettings(int orgItemId, int publicFolderId)
     {
         return await Post<PublicFolderUi>("Organizations/ExchangeServer/PublicFolders/GetGeneralSettings",
-            new { orgItemId, publicFolderId });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId });
     }
 
     public async Task<PublicFolderUi> GetGeneralSettings(int orgItemId, int publicFolderId,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         return await Post<PublicFolderUi>("Organizations/ExchangeServer/PublicFolders/GetGeneralSettings",
-            new { orgItemId, publicFolderId }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -133,27 +133,27 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task UpdateGeneralSettings(int orgItemId, int publicFolderId, PublicFolderUi model)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/UpdateGeneralSettings",
-            new { orgItemId, publicFolderId, model });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Model = model });
     }
 
     public async Task UpdateGeneralSettings(int orgItemId, int publicFolderId, PublicFolderUi model,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/UpdateGeneralSettings",
-            new { orgItemId, publicFolderId, model }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Model = model }, cancellationToken, timeout);
     }
 
     public async Task<ExchangeEmailAddressUi[]> GetEmailAddresses(int orgItemId, int publicFolderId)
     {
         return await Post<ExchangeEmailAddressUi[]>("Organizations/ExchangeServer/PublicFolders/GetEmailAddresses",
-            new { orgItemId, publicFolderId });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId });
     }
 
     public async Task<ExchangeEmailAddressUi[]> GetEmailAddresses(int orgItemId, int publicFolderId,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         return await Post<ExchangeEmailAddressUi[]>("Organizations/ExchangeServer/PublicFolders/GetEmailAddresses",
-            new { orgItemId, publicFolderId }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -162,14 +162,14 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task DisableMailPublicFolder(int orgItemId, int publicFolderId)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/DisableMailPublicFolder",
-            new { orgItemId, publicFolderId });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId });
     }
 
     public async Task DisableMailPublicFolder(int orgItemId, int publicFolderId,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/DisableMailPublicFolder",
-            new { orgItemId, publicFolderId }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -179,14 +179,14 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task MailEnable(int orgItemId, int publicFolderId, PublicFolderMailEnableUi model)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/MailEnable",
-            new { orgItemId, publicFolderId, model });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Model = model });
     }
 
     public async Task MailEnable(int orgItemId, int publicFolderId, PublicFolderMailEnableUi model,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/MailEnable",
-            new { orgItemId, publicFolderId, model }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Model = model }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -195,46 +195,46 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task SetPrimaryEmailAddress(int orgItemId, int publicFolderId, string address)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/SetPrimaryEmailAddress",
-            new { orgItemId, publicFolderId, address });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Address = address });
     }
 
     public async Task SetPrimaryEmailAddress(int orgItemId, int publicFolderId, string address,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/SetPrimaryEmailAddress",
-            new { orgItemId, publicFolderId, address }, cancellationToken,
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Address = address }, cancellationToken,
             timeout);
     }
 
     public async Task AddEmailAddress(int orgItemId, int publicFolderId, string address)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/AddEmailAddress",
-            new { orgItemId, publicFolderId, address });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Address = address });
     }
 
     public async Task AddEmailAddress(int orgItemId, int publicFolderId, string address,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/AddEmailAddress",
-            new { orgItemId, publicFolderId, address }, cancellationToken,
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Address = address }, cancellationToken,
             timeout);
     }
 
     /// <summary>
-    /// All addresses go in one request under the property name addresses, plural, unlike the
-    /// address property used for a single address.
+    /// All addresses go in one request under the property name Addresses, plural, unlike the
+    /// Address property used for a single address.
     /// </summary>
     public async Task DeleteEmailAddresses(int orgItemId, int publicFolderId, string[] addresses)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/DeleteEmailAddresses",
-            new { orgItemId, publicFolderId, addresses });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Addresses = addresses });
     }
 
     public async Task DeleteEmailAddresses(int orgItemId, int publicFolderId, string[] addresses,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/DeleteEmailAddresses",
-            new { orgItemId, publicFolderId, addresses }, cancellationToken,
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Addresses = addresses }, cancellationToken,
             timeout);
     }
 
@@ -245,14 +245,14 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task<PublicFolderUi> GetMailFlowSettings(int orgItemId, int publicFolderId)
     {
         return await Post<PublicFolderUi>("Organizations/ExchangeServer/PublicFolders/GetMailFlowSettings",
-            new { orgItemId, publicFolderId });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId });
     }
 
     public async Task<PublicFolderUi> GetMailFlowSettings(int orgItemId, int publicFolderId,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         return await Post<PublicFolderUi>("Organizations/ExchangeServer/PublicFolders/GetMailFlowSettings",
-            new { orgItemId, publicFolderId }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -262,13 +262,13 @@ public class PublicFoldersProxy(IHttpClientFactory httpClientFactory, Navigation
     public async Task UpdateMailFlowSettings(int orgItemId, int publicFolderId, PublicFolderUi model)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/UpdateMailFlowSettings",
-            new { orgItemId, publicFolderId, model });
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Model = model });
     }
 
     public async Task UpdateMailFlowSettings(int orgItemId, int publicFolderId, PublicFolderUi model,
         CancellationToken? cancellationToken, TimeSpan? timeout)
     {
         await Post("Organizations/ExchangeServer/PublicFolders/UpdateMailFlowSettings",
-            new { orgItemId, publicFolderId, model }, cancellationToken, timeout);
+            new { OrgItemId = orgItemId, PublicFolderId = publicFolderId, Model = model }, cancellationToken, timeout);
     }
 }

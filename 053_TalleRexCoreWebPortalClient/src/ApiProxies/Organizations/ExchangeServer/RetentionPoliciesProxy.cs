@@ -19,12 +19,12 @@ public class RetentionPoliciesProxy(IHttpClientFactory httpClientFactory, Naviga
     /// </summary>
     public async Task CreateRetentionPolicyTag(int orgItemId, RetentionTagUi tag)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/CreateRetentionPolicyTag",new  { orgItemId, tag });
+        await Post("Organizations/ExchangeServer/RetentionPolicies/CreateRetentionPolicyTag",new  { OrgItemId = orgItemId, Tag = tag });
     }
 
     public async Task CreateRetentionPolicyTag(int orgItemId, RetentionTagUi tag, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/CreateRetentionPolicyTag", new  { orgItemId, tag },cancellationToken,timeout);
+        await Post("Organizations/ExchangeServer/RetentionPolicies/CreateRetentionPolicyTag", new  { OrgItemId = orgItemId, Tag = tag },cancellationToken,timeout);
     }
 
     /// <summary>
@@ -47,12 +47,12 @@ public class RetentionPoliciesProxy(IHttpClientFactory httpClientFactory, Naviga
     /// </summary>
     public async Task UpdateRetentionPolicyTag(int orgItemId, RetentionTagUi tag)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicyTag",new  { orgItemId, tag });
+        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicyTag",new  { OrgItemId = orgItemId, Tag = tag });
     }
 
     public async Task UpdateRetentionPolicyTag(int orgItemId, RetentionTagUi tag, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicyTag",new  { orgItemId, tag },cancellationToken,timeout);
+        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicyTag",new  { OrgItemId = orgItemId, Tag = tag },cancellationToken,timeout);
     }
 
     /// <summary>
@@ -60,22 +60,22 @@ public class RetentionPoliciesProxy(IHttpClientFactory httpClientFactory, Naviga
     /// </summary>
     public async Task DeleteRetentionPolicyTag(int orgItemId, int tagId)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicyTag",new  { orgItemId, tagId });
+        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicyTag",new  { OrgItemId = orgItemId, TagId = tagId });
     }
 
     public async Task DeleteRetentionPolicyTag(int orgItemId, int tagId, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicyTag", new  { orgItemId, tagId },cancellationToken,timeout);
+        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicyTag", new  { OrgItemId = orgItemId, TagId = tagId },cancellationToken,timeout);
     }
 
     public async Task<RetentionTagUi> GetRetentionPolicyTag(int orgItemId, int tagId)
     {
-        return await Post<RetentionTagUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicyTag", new  { orgItemId, tagId });
+        return await Post<RetentionTagUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicyTag", new  { OrgItemId = orgItemId, TagId = tagId });
     }
 
     public async Task<RetentionTagUi> GetRetentionPolicyTag(int orgItemId, int tagId, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        return await Post<RetentionTagUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicyTag", new  { orgItemId, tagId },cancellationToken,timeout);
+        return await Post<RetentionTagUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicyTag", new  { OrgItemId = orgItemId, TagId = tagId },cancellationToken,timeout);
     }
 
     /// <summary>
@@ -84,22 +84,22 @@ public class RetentionPoliciesProxy(IHttpClientFactory httpClientFactory, Naviga
     /// </summary>
     public async Task DeleteRetentionPolicy(int orgItemId, int planId)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicy", new { orgItemId, planId });
+        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicy", new { OrgItemId = orgItemId, PlanId = planId });
     }
 
     public async Task DeleteRetentionPolicy(int orgItemId, int planId, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicy", new { orgItemId, planId }, cancellationToken, timeout);
+        await Post("Organizations/ExchangeServer/RetentionPolicies/DeleteRetentionPolicy", new { OrgItemId = orgItemId, PlanId = planId }, cancellationToken, timeout);
     }
 
     public async Task<RetentionPolicyUi> GetRetentionPolicy(int orgItemId, int planId)
     {
-        return await Post<RetentionPolicyUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicy", new { orgItemId, planId });
+        return await Post<RetentionPolicyUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicy", new { OrgItemId = orgItemId, PlanId = planId });
     }
 
     public async Task<RetentionPolicyUi> GetRetentionPolicy(int orgItemId, int planId, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        return await Post<RetentionPolicyUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicy", new { orgItemId, planId }, cancellationToken, timeout);
+        return await Post<RetentionPolicyUi>("Organizations/ExchangeServer/RetentionPolicies/GetRetentionPolicy", new { OrgItemId = orgItemId, PlanId = planId }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -121,12 +121,12 @@ public class RetentionPoliciesProxy(IHttpClientFactory httpClientFactory, Naviga
     /// </summary>
     public async Task UpdateRetentionPolicy(int orgItemId, RetentionPolicyUi model)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicy", new { orgItemId, model });
+        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicy", new { OrgItemId = orgItemId, Model = model });
     }
 
     public async Task UpdateRetentionPolicy(int orgItemId, RetentionPolicyUi model, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicy", new { orgItemId, model }, cancellationToken, timeout);
+        await Post("Organizations/ExchangeServer/RetentionPolicies/UpdateRetentionPolicy", new { OrgItemId = orgItemId, Model = model }, cancellationToken, timeout);
     }
 
     /// <summary>
@@ -134,12 +134,12 @@ public class RetentionPoliciesProxy(IHttpClientFactory httpClientFactory, Naviga
     /// </summary>
     public async Task AddRetentionPolicy(int orgItemId, RetentionPolicyUi model)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/AddRetentionPolicy", new { orgItemId, model });
+        await Post("Organizations/ExchangeServer/RetentionPolicies/AddRetentionPolicy", new { OrgItemId = orgItemId, Model = model });
     }
 
     public async Task AddRetentionPolicy(int orgItemId, RetentionPolicyUi model, CancellationToken? cancellationToken, TimeSpan? timeout)
     {
-        await Post("Organizations/ExchangeServer/RetentionPolicies/AddRetentionPolicy", new { orgItemId, model }, cancellationToken, timeout);
+        await Post("Organizations/ExchangeServer/RetentionPolicies/AddRetentionPolicy", new { OrgItemId = orgItemId, Model = model }, cancellationToken, timeout);
     }
 
     public async Task<RetentionPolicyUi[]> GetRetentionPolicies(int orgItemId)

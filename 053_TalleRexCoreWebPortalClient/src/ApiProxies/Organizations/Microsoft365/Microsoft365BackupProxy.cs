@@ -40,14 +40,14 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 
 	public async Task<BackupReportEventUi[]?> GetM365BackupHistoryEvents(int orgItemId, DateTime startDate, DateTime endDate)
 	{
-		// Multi-argument calls post an anonymous object. Its property names, such as orgItemId,
-		// startDate and endDate, are the wire field names the server binds: the action's parameter
-		// names. Renaming a property silently drops that value on the server side.
+		// Multi-argument calls post an anonymous object. Its property names, such as OrgItemId,
+		// StartDate and EndDate, are the wire field names the server binds. Renaming a property
+		// silently drops that value on the server side. The C# parameter names do not matter.
 		return await Post<BackupReportEventUi[]?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupHistoryEvents)}", new
 		{
-			orgItemId,
-			startDate,
-			endDate
+			OrgItemId = orgItemId,
+			StartDate = startDate,
+			EndDate = endDate
 		});
 	}
 
@@ -55,9 +55,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<BackupReportEventUi[]?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupHistoryEvents)}", new
 		{
-			orgItemId,
-			startDate,
-			endDate
+			OrgItemId = orgItemId,
+			StartDate = startDate,
+			EndDate = endDate
 		}, cancellationToken, timeout);
 	}
 
@@ -69,9 +69,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupHistoryRowUi[]?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupHistoryObjects)}", new
 		{
-			orgItemId,
-			date,
-			result
+			OrgItemId = orgItemId,
+			Date = date,
+			Result = result
 		});
 	}
 
@@ -79,9 +79,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupHistoryRowUi[]?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupHistoryObjects)}", new
 		{
-			orgItemId,
-			date,
-			result
+			OrgItemId = orgItemId,
+			Date = date,
+			Result = result
 		}, cancellationToken, timeout);
 	}
 
@@ -113,9 +113,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupProtectionUnitListUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupProtectionUnits)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId
 		});
 	}
 
@@ -123,9 +123,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupProtectionUnitListUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupProtectionUnits)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId
 		}, cancellationToken, timeout);
 	}
 
@@ -137,11 +137,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestorePointSearchUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.SearchM365BackupRestorePoints)}", new
 		{
-			orgItemId,
-			protectionUnitIds,
-			startDateTime,
-			endDateTime,
-			preference
+			OrgItemId = orgItemId,
+			ProtectionUnitIds = protectionUnitIds,
+			StartDateTime = startDateTime,
+			EndDateTime = endDateTime,
+			Preference = preference
 		});
 	}
 
@@ -149,11 +149,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestorePointSearchUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.SearchM365BackupRestorePoints)}", new
 		{
-			orgItemId,
-			protectionUnitIds,
-			startDateTime,
-			endDateTime,
-			preference
+			OrgItemId = orgItemId,
+			ProtectionUnitIds = protectionUnitIds,
+			StartDateTime = startDateTime,
+			EndDateTime = endDateTime,
+			Preference = preference
 		}, cancellationToken, timeout);
 	}
 
@@ -165,11 +165,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestoreSessionUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.StartM365BackupRestore)}", new
 		{
-			orgItemId,
-			workloadName,
-			restorePointIds,
-			destinationType,
-			activate
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			RestorePointIds = restorePointIds,
+			DestinationType = destinationType,
+			Activate = activate
 		});
 	}
 
@@ -177,11 +177,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestoreSessionUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.StartM365BackupRestore)}", new
 		{
-			orgItemId,
-			workloadName,
-			restorePointIds,
-			destinationType,
-			activate
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			RestorePointIds = restorePointIds,
+			DestinationType = destinationType,
+			Activate = activate
 		}, cancellationToken, timeout);
 	}
 
@@ -193,12 +193,12 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestoreSessionUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.StartM365BackupGranularRestore)}", new
 		{
-			orgItemId,
-			workloadName,
-			restorePointId,
-			searchResponseId,
-			destinationType,
-			activate
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			RestorePointId = restorePointId,
+			SearchResponseId = searchResponseId,
+			DestinationType = destinationType,
+			Activate = activate
 		});
 	}
 
@@ -206,12 +206,12 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestoreSessionUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.StartM365BackupGranularRestore)}", new
 		{
-			orgItemId,
-			workloadName,
-			restorePointId,
-			searchResponseId,
-			destinationType,
-			activate
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			RestorePointId = restorePointId,
+			SearchResponseId = searchResponseId,
+			DestinationType = destinationType,
+			Activate = activate
 		}, cancellationToken, timeout);
 	}
 
@@ -223,9 +223,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestoreSessionUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupRestoreSession)}", new
 		{
-			orgItemId,
-			workloadName,
-			restoreSessionId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			RestoreSessionId = restoreSessionId
 		});
 	}
 
@@ -233,9 +233,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestoreSessionUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupRestoreSession)}", new
 		{
-			orgItemId,
-			workloadName,
-			restoreSessionId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			RestoreSessionId = restoreSessionId
 		}, cancellationToken, timeout);
 	}
 
@@ -257,11 +257,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.BulkProtectM365BackupUnits)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			displayName,
-			resourceIds
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			DisplayName = displayName,
+			ResourceIds = resourceIds
 		});
 	}
 
@@ -269,11 +269,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.BulkProtectM365BackupUnits)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			displayName,
-			resourceIds
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			DisplayName = displayName,
+			ResourceIds = resourceIds
 		}, cancellationToken, timeout);
 	}
 
@@ -285,11 +285,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRuleResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.UpdateM365BackupInclusionRule)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			ruleId,
-			expression
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			RuleId = ruleId,
+			Expression = expression
 		});
 	}
 
@@ -297,11 +297,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRuleResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.UpdateM365BackupInclusionRule)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			ruleId,
-			expression
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			RuleId = ruleId,
+			Expression = expression
 		}, cancellationToken, timeout);
 	}
 
@@ -313,12 +313,12 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRuleResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.DeleteM365BackupInclusionRule)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			ruleId,
-			unprotectEnrolledItems,
-			confirmDeletion
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			RuleId = ruleId,
+			UnprotectEnrolledItems = unprotectEnrolledItems,
+			ConfirmDeletion = confirmDeletion
 		});
 	}
 
@@ -326,12 +326,12 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRuleResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.DeleteM365BackupInclusionRule)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			ruleId,
-			unprotectEnrolledItems,
-			confirmDeletion
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			RuleId = ruleId,
+			UnprotectEnrolledItems = unprotectEnrolledItems,
+			ConfirmDeletion = confirmDeletion
 		}, cancellationToken, timeout);
 	}
 
@@ -339,10 +339,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.RenameM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			displayName
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			DisplayName = displayName
 		});
 	}
 
@@ -350,10 +350,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.RenameM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			displayName
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			DisplayName = displayName
 		}, cancellationToken, timeout);
 	}
 
@@ -364,10 +364,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.DeleteM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			confirmDeletion
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			ConfirmDeletion = confirmDeletion
 		});
 	}
 
@@ -375,10 +375,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.DeleteM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			confirmDeletion
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			ConfirmDeletion = confirmDeletion
 		}, cancellationToken, timeout);
 	}
 
@@ -386,9 +386,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.DeactivateM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId
 		});
 	}
 
@@ -396,9 +396,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.DeactivateM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId
 		}, cancellationToken, timeout);
 	}
 
@@ -454,8 +454,8 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<string>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupNotifyOAuthStartUrl)}", new
 		{
-			orgItemId,
-			email
+			OrgItemId = orgItemId,
+			Email = email
 		});
 	}
 
@@ -463,8 +463,8 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<string>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupNotifyOAuthStartUrl)}", new
 		{
-			orgItemId,
-			email
+			OrgItemId = orgItemId,
+			Email = email
 		}, cancellationToken, timeout);
 	}
 
@@ -476,8 +476,8 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupNotificationEnrolmentUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupNotificationEnrolment)}", new
 		{
-			sessionKey,
-			orgItemId
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId
 		});
 	}
 
@@ -485,8 +485,8 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupNotificationEnrolmentUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupNotificationEnrolment)}", new
 		{
-			sessionKey,
-			orgItemId
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId
 		}, cancellationToken, timeout);
 	}
 	/// <summary>
@@ -544,10 +544,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupBillingPolicyResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.ProvisionM365BackupBillingPolicy)}", new
 		{
-			orgItemId,
-			subscriptionId,
-			resourceGroup,
-			region
+			OrgItemId = orgItemId,
+			SubscriptionId = subscriptionId,
+			ResourceGroup = resourceGroup,
+			Region = region
 		});
 	}
 
@@ -555,10 +555,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupBillingPolicyResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.ProvisionM365BackupBillingPolicy)}", new
 		{
-			orgItemId,
-			subscriptionId,
-			resourceGroup,
-			region
+			OrgItemId = orgItemId,
+			SubscriptionId = subscriptionId,
+			ResourceGroup = resourceGroup,
+			Region = region
 		}, cancellationToken, timeout);
 	}
 
@@ -589,9 +589,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.ActivateM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId
 		});
 	}
 
@@ -599,9 +599,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.ActivateM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId
 		}, cancellationToken, timeout);
 	}
 
@@ -613,10 +613,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.CreateM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			displayName,
-			resourceIds
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			DisplayName = displayName,
+			ResourceIds = resourceIds
 		});
 	}
 
@@ -624,10 +624,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.CreateM365BackupPolicy)}", new
 		{
-			orgItemId,
-			workloadName,
-			displayName,
-			resourceIds
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			DisplayName = displayName,
+			ResourceIds = resourceIds
 		}, cancellationToken, timeout);
 	}
 
@@ -639,11 +639,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.UpdateM365BackupPolicyUnits)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			addResourceIds,
-			removeUnitIds
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			AddResourceIds = addResourceIds,
+			RemoveUnitIds = removeUnitIds
 		});
 	}
 
@@ -651,11 +651,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.UpdateM365BackupPolicyUnits)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			addResourceIds,
-			removeUnitIds
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			AddResourceIds = addResourceIds,
+			RemoveUnitIds = removeUnitIds
 		}, cancellationToken, timeout);
 	}
 
@@ -667,10 +667,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupBulkJobStatus)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			jobId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			JobId = jobId
 		});
 	}
 
@@ -678,10 +678,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupPolicyChangeResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupBulkJobStatus)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			jobId
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			JobId = jobId
 		}, cancellationToken, timeout);
 	}
 
@@ -692,10 +692,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRuleResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.CreateM365BackupInclusionRule)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			expression
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			Expression = expression
 		});
 	}
 
@@ -703,10 +703,10 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRuleResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.CreateM365BackupInclusionRule)}", new
 		{
-			orgItemId,
-			workloadName,
-			policyId,
-			expression
+			OrgItemId = orgItemId,
+			WorkloadName = workloadName,
+			PolicyId = policyId,
+			Expression = expression
 		}, cancellationToken, timeout);
 	}
 
@@ -718,11 +718,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestorePointSearchUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.BrowseM365BackupRestorePoints)}", new
 		{
-			orgItemId,
-			protectionUnitId,
-			startDateTime,
-			endDateTime,
-			queryExpression
+			OrgItemId = orgItemId,
+			ProtectionUnitId = protectionUnitId,
+			StartDateTime = startDateTime,
+			EndDateTime = endDateTime,
+			QueryExpression = queryExpression
 		});
 	}
 
@@ -730,11 +730,11 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupRestorePointSearchUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.BrowseM365BackupRestorePoints)}", new
 		{
-			orgItemId,
-			protectionUnitId,
-			startDateTime,
-			endDateTime,
-			queryExpression
+			OrgItemId = orgItemId,
+			ProtectionUnitId = protectionUnitId,
+			StartDateTime = startDateTime,
+			EndDateTime = endDateTime,
+			QueryExpression = queryExpression
 		}, cancellationToken, timeout);
 	}
 
@@ -746,8 +746,8 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<string>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupOAuthStartUrl)}", new
 		{
-			orgItemId,
-			confirmTakeover
+			OrgItemId = orgItemId,
+			ConfirmTakeover = confirmTakeover
 		});
 	}
 
@@ -755,8 +755,8 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<string>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.GetM365BackupOAuthStartUrl)}", new
 		{
-			orgItemId,
-			confirmTakeover
+			OrgItemId = orgItemId,
+			ConfirmTakeover = confirmTakeover
 		}, cancellationToken, timeout);
 	}
 
@@ -768,9 +768,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupServiceAppStatusUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupServiceAppRegistration)}", new
 		{
-			sessionKey,
-			orgItemId,
-			confirmTakeover
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId,
+			ConfirmTakeover = confirmTakeover
 		});
 	}
 
@@ -778,9 +778,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupServiceAppStatusUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupServiceAppRegistration)}", new
 		{
-			sessionKey,
-			orgItemId,
-			confirmTakeover
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId,
+			ConfirmTakeover = confirmTakeover
 		}, cancellationToken, timeout);
 	}
 
@@ -792,9 +792,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupTakeoverResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupGuidedTakeover)}", new
 		{
-			sessionKey,
-			orgItemId,
-			confirmTakeover
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId,
+			ConfirmTakeover = confirmTakeover
 		});
 	}
 
@@ -802,9 +802,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupTakeoverResultUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupGuidedTakeover)}", new
 		{
-			sessionKey,
-			orgItemId,
-			confirmTakeover
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId,
+			ConfirmTakeover = confirmTakeover
 		}, cancellationToken, timeout);
 	}
 
@@ -829,9 +829,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupServiceAppStatusUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupServiceAppTakeoverCancellation)}", new
 		{
-			sessionKey,
-			orgItemId,
-			serviceAppId
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId,
+			ServiceAppId = serviceAppId
 		});
 	}
 
@@ -839,9 +839,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupServiceAppStatusUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.FinishM365BackupServiceAppTakeoverCancellation)}", new
 		{
-			sessionKey,
-			orgItemId,
-			serviceAppId
+			SessionKey = sessionKey,
+			OrgItemId = orgItemId,
+			ServiceAppId = serviceAppId
 		}, cancellationToken, timeout);
 	}
 	/// <summary>
@@ -852,9 +852,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupServiceAppStatusUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.RemoveM365BackupServiceApp)}", new
 		{
-			orgItemId,
-			serviceAppId,
-			confirmRemoval
+			OrgItemId = orgItemId,
+			ServiceAppId = serviceAppId,
+			ConfirmRemoval = confirmRemoval
 		});
 	}
 
@@ -862,9 +862,9 @@ public class Microsoft365BackupProxy(IHttpClientFactory httpClientFactory, Navig
 	{
 		return await Post<M365BackupServiceAppStatusUi?>($"{ControllerPath}/{nameof(IMicrosoft365BackupController.RemoveM365BackupServiceApp)}", new
 		{
-			orgItemId,
-			serviceAppId,
-			confirmRemoval
+			OrgItemId = orgItemId,
+			ServiceAppId = serviceAppId,
+			ConfirmRemoval = confirmRemoval
 		}, cancellationToken, timeout);
 	}
 }

@@ -39,7 +39,7 @@ public class EcommercePoliciesProxy(
     public async Task SaveCreditLimitPolicySettings(int userId, CreditLimitPolicyUi model) =>
         await Post(
             Route + nameof(IEcommercePoliciesController.SaveCreditLimitPolicySettings),
-            new { userId, model });
+            new { UserId = userId, model });
 
     public async Task SaveCreditLimitPolicySettings(
         int userId,
@@ -48,5 +48,5 @@ public class EcommercePoliciesProxy(
         TimeSpan? timeout) =>
         await Post(
             Route + nameof(IEcommercePoliciesController.SaveCreditLimitPolicySettings),
-            new { userId, model }, cancellationToken, timeout);
+            new { UserId = userId, model }, cancellationToken, timeout);
 }

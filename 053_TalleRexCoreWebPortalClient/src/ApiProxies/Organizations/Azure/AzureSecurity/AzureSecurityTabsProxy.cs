@@ -30,8 +30,8 @@ public class AzureSecurityTabsProxy : ProxyBase<IAzureSecurityTabsController>, I
     {
         return await Post<TabItemUi[]?>("Organizations/Azure/AzureSecurity/AzureSecurityTabs/GetAzureSecurityTabs", new
         {
-            orgItemId
-            , packageId
+            OrgItemId = orgItemId
+            , PackageId = packageId
         });
     }
 
@@ -39,8 +39,8 @@ public class AzureSecurityTabsProxy : ProxyBase<IAzureSecurityTabsController>, I
     {
         return await Post<TabItemUi[]?>("Organizations/Azure/AzureSecurity/AzureSecurityTabs/GetAzureSecurityTabs", new
         {
-            orgItemId
-            , packageId
+            OrgItemId = orgItemId
+            , PackageId = packageId
         }, cancellationToken, timeout);
     }
 
