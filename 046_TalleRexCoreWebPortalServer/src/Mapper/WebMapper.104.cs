@@ -70,8 +70,10 @@ public static partial class WebMapper
     }
 
     /// <summary>
-    /// The nullable signature makes the generated code return null for a null source.
+    /// The nullable signature makes the generated code return null for a null source; a row's user
+    /// goes through the null-safe ToOrganizationUserUi, since a deleted user's account may be gone.
     /// </summary>
+    [MapProperty(nameof(Providers.Base.HostedSolution.OrganizationDeletedUser.User), nameof(OrganizationDeletedUserRow.User), Use = nameof(ToOrganizationUserUi))]
     public static partial OrganizationDeletedUserRow? ToOrganizationDeletedUserRow(
         this Providers.Base.HostedSolution.OrganizationDeletedUser? source);
     public static partial LicenseRestoreMatchUi? ToLicenseRestoreMatchUi(

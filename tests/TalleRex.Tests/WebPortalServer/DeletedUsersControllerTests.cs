@@ -41,5 +41,14 @@ public class DeletedUsersControllerTests
 		Assert.True(await controller.IsSeatPurchaseRequired(3));
 		fakes.On("GetOrganizationO365Settings", new OrganizationO365Settings { FullQuotaSubscription = true });
 		Assert.False(await controller.IsSeatPurchaseRequired(3));
+
+		// A listed deleted user whose account record is gone has no user, and one of the default location is shown so.
+		fakes.On("GetOrganizationDeletedUsersPaged", new OrganizationDeletedUsersPaged
+		{
+			PageDeletedUsers = [new OrganizationDeletedUser { AccountId = 4 }, new OrganizationDeletedUser { AccountId = 5, User = new OrganizationUser { OrganizationLocationId = 0, OrganizationLocationName = "HQ" } }],
+		});
+		var rows = await controller.GetDeletedUsersAll(3);
+		Assert.Null(rows[0].User);
+		Assert.Equal("Default", rows[1].User!.OrganizationLocationName);
 	}
 }
