@@ -1,8 +1,12 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.DynamicDistributionGroups;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// Which senders receive moderation notices: the members of the provider's
+/// ExchangeDynamicDistributionGroupTransportModerationNotificationFlags, which the server maps by name.
 /// </summary>
 public enum TransportModerationNotificationFlagsUi
 {
+    Never,
+    Internal,
+    Always
 }
