@@ -2,6 +2,7 @@ using NodaTime;
 using TalleRex.Core.WebPortal.Dto.Organizations.Azure.GuestUsers;
 using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Azure;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -12,11 +13,6 @@ namespace TalleRex.Tests.WebPortalServer;
 public class AzureGuestUsersControllerTests
 {
 	// A clock standing at one instant.
-	private class Clock(Instant now) : IClock
-	{
-		public Instant GetCurrentInstant() => now;
-	}
-
 	[Fact]
 	public async Task Expiry_days_count_from_now_disabling_sends_not_enabled_and_bulk_reports_the_failures()
 	{
@@ -26,7 +22,7 @@ public class AzureGuestUsersControllerTests
 			? new GuestUser { DisplayName = "never" }
 			: new GuestUser { DisplayName = "soon", ExpirationTime = new DateTime(2024, 1, 11, 0, 0, 0, DateTimeKind.Utc) };
 		fakes.Table["SetO365UserEnablingByUpn"] = args => (string)args[1] == "bad@x.test" ? throw new InvalidOperationException("refused") : null;
-		var controller = new AzureGuestUsersController(fakes.Provider, null!, new Clock(now), null!);
+		var controller = new AzureGuestUsersController(fakes.Provider, null!, new At(now), null!);
 
 		// An expiry ten days after now gives ten days; none gives no expiry.
 		var soon = await controller.GetGuestUser(1, Guid.NewGuid());

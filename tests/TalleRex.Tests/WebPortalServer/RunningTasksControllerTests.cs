@@ -22,11 +22,6 @@ namespace TalleRex.Tests.WebPortalServer;
 /// </summary>
 public class RunningTasksControllerTests
 {
-	private class At(Instant now) : IClock
-	{
-		public Instant GetCurrentInstant() => now;
-	}
-
 	private class NoTexts : IStringLocalizer<RunningTasksController>
 	{
 		public LocalizedString this[string name] => new(name, name, resourceNotFound: true);

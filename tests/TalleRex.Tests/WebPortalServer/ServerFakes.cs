@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Localization;
+using NodaTime;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -61,6 +62,12 @@ internal static class ServerFakes
 		public LocalizedString this[string name] => new(name, name);
 		public LocalizedString this[string name, params object[] arguments] => new(name, name);
 		public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => [];
+	}
+
+	// A clock stopped at one instant.
+	public class At(Instant now) : IClock
+	{
+		public Instant GetCurrentInstant() => now;
 	}
 
 	// An in-memory session for the request, as the session middleware would give.
