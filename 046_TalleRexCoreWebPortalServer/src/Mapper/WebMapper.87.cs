@@ -35,8 +35,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial HttpErrorsExistingResponse ToHttpErrorsExistingResponse(Dto.Web.HttpErrorsExistingResponseUi source);
         public static partial Dto.Web.HttpHeaderUi ToWebHttpHeaderUi(HttpHeader source);
         public static partial HttpHeader ToHttpHeader(Dto.Web.HttpHeaderUi source);
-        public static partial Dto.Settings.Policies.WebPolicies.CommonHeadersUi ToCommonHeadersUi(CommonHeaders source);
-        public static partial CommonHeaders ToCommonHeaders(Dto.Settings.Policies.WebPolicies.CommonHeadersUi source);
+        public static partial Dto.Settings.Policies.WebPolicies.CommonHeadersUi? ToCommonHeadersUi(CommonHeaders? source);
+        public static partial CommonHeaders? ToCommonHeaders(Dto.Settings.Policies.WebPolicies.CommonHeadersUi? source);
 
         public static partial Dto.Web.FtpAccountUi ToFtpAccountUi(FtpAccount source);
 

@@ -49,9 +49,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Dashboards
             TalleRex.Core.WebPortal.Dto.Dashboards.Backups.BackupReportObjectCategoryUi? category)
         {
             // Nullable result and category filters are converted to the server-side enums by name
-            // through MapEnum before the call.
+            // through MapNullableEnum before the call, so an open filter stays null.
             var rows = await Proxies.WindowsAgent.GetVeeamO365ReportObjectsByDateAsync(
-                userId, date, WebMapper.MapEnum<TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportObjectResult>(result), WebMapper.MapEnum<TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportObjectCategory>(category));
+                userId, date, WebMapper.MapNullableEnum<TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportObjectResult>(result), WebMapper.MapNullableEnum<TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportObjectCategory>(category));
             // Each report row is converted to its UI DTO, and the order from the proxy is kept.
             return WebMapper.ToArray(rows, WebMapper.ToVeeamO365ReportObjectRowUi);
         }
