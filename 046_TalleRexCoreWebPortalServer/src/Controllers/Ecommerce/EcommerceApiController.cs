@@ -59,7 +59,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Ecommerce
 					contentString = Convert.ToBase64String(ms.ToArray());
 				}
 
-				fileIds.Add(await Proxies.Ecommerce.AddFileAsync(new BrilalinFileInfo() { Name = file.Name, Base64 = contentString }));
+				fileIds.Add(await Proxies.Ecommerce.AddFileAsync(new BrilalinFileInfo() { Name = file.FileName, Base64 = contentString }));
 			}
 
 			return fileIds.ToArray();
