@@ -6,8 +6,9 @@ using TalleRex.Providers.Base.Web;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// A shared SSL folder saved with "keep the existing anonymous password" sends no password, an
-/// empty new folder is ignored, and an error code of the Enterprise Server is thrown.
+/// A shared SSL folder saved with "keep the existing anonymous password" sends no password (and one
+/// without common headers saves none), an empty new folder is ignored, and an error code of the
+/// Enterprise Server is thrown.
 /// </summary>
 public class SharedSslFolderControllerTests
 {
@@ -17,11 +18,13 @@ public class SharedSslFolderControllerTests
 		var fakes = new OrganizationServiceFakes().On("UpdateSharedSSLFolder", 0);
 		var controller = new SharedSslFolderController(fakes.Provider, null!);
 
+		// The folders posted carry no common headers, as the provider's folders don't.
 		await controller.UpdateSharedSslFolder(new SharedSslFolderUi { Name = "kept", AnonymousUserPassword = "old", UseExistingAnonymousUserPassword = true });
 		await controller.UpdateSharedSslFolder(new SharedSslFolderUi { Name = "new", AnonymousUserPassword = "new", UseExistingAnonymousUserPassword = false });
 		var saved = fakes.Calls.Where(c => c.Name == "UpdateSharedSSLFolder").Select(c => (SharedSSLFolder)c.Args[0]).ToArray();
 		Assert.Equal((true, null), (saved[0].UseExistingAnonymousUserPassword, saved[0].AnonymousUserPassword));
 		Assert.Equal((false, "new"), (saved[1].UseExistingAnonymousUserPassword, saved[1].AnonymousUserPassword));
+		Assert.Null(saved[0].CommonHeaders);
 
 		// No folder posted: nothing is added.
 		await controller.AddSharedSslFolder(null);
