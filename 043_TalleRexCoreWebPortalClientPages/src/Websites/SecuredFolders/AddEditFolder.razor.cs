@@ -69,7 +69,7 @@ public partial class AddEditFolder : ComponentBase
         
         // A missing website toasts an error and leaves the page before the folder is loaded, so
         // _model stays empty.
-        if (WebsiteController.GetWebsite(WebsiteId) is null)
+        if (await WebsiteController.GetWebsite(WebsiteId) is null)
         {
             await JsHelper.ToastError(JS, $"{LocalizationHelper.Localize<AddEditFolder>(this, "WebsiteNotFound")}");
             RedirectBack();
