@@ -75,6 +75,13 @@ public static partial class WebMapper
     [MapProperty(nameof(AuthMethod.SerializedObject), nameof(AuthMethodUi.SerializedObject), Use = nameof(StringAsIs))]
     public static partial PhoneAuthMethodUi? ToPhoneAuthMethodUi(this PhoneAuthMethod? source);
     public static partial PhoneAuthMethod? ToPhoneAuthMethod(PhoneAuthMethodUi? source);
+    /// <summary>
+    /// The kinds go by name, but Windows Hello for Business is Whfb on the provider's side.
+    /// </summary>
+    [MapEnumValue(AuthMethodType.Whfb, AuthMethodTypeUi.WindowsHelloForBusiness)]
+    private static partial AuthMethodTypeUi ToAuthMethodTypeUi(AuthMethodType source);
+    [MapEnumValue(AuthMethodTypeUi.WindowsHelloForBusiness, AuthMethodType.Whfb)]
+    private static partial AuthMethodType ToAuthMethodType(AuthMethodTypeUi source);
     #endregion
 
 

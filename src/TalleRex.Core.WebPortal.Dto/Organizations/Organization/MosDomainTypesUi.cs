@@ -1,7 +1,7 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' MosDomainTypes, which the server's mappers convert to and from by name.
 /// </summary>
 public enum MosDomainTypesUi
 {
@@ -9,4 +9,9 @@ public enum MosDomainTypesUi
     NotSet,
     Unsupported,
     None,
+    Managed,
+    Federated,
+    AzureDs,
+    Authenticating,
+    Unknown,
 }
