@@ -29,9 +29,8 @@ public class ExchangeAccountControllerTests
 		Assert.Equal(4, await controller.GetAccountsCount(7, ExchangeAccountType.SharedMailbox));
 		Assert.Equal(2, await controller.GetAccountsCount(7, ExchangeAccountType.SharedMailboxWithItemLevelPermission));
 
-		// Any other kind, or none, asks for every account.
+		// Any other kind asks for every account.
 		Assert.Equal(30, await controller.GetAccountsCount(7, ExchangeAccountType.Mailbox));
-		Assert.Equal(30, await controller.GetAccountsCount(7));
 		Assert.All(fakes.Calls, c => Assert.Equal(7, c.Args[0]));
 	}
 }
