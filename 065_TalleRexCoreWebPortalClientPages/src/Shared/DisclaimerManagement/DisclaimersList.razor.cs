@@ -70,6 +70,7 @@ public partial class DisclaimersList
             _isLoading = true;
             _settings = await Controller.GetOrganizationEmailDisclaimerSettings(OrgItemId);
             _disclaimers = await Controller.GetDisclaimers(OrgItemId);
+            _isLoading = false;
             // The settings panel and the quota gauge render outside the table, so they need an
             // explicit re-render. A table refresh alone would not update them.
             StateHasChanged();
