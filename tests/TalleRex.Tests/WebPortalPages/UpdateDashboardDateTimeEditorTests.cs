@@ -23,11 +23,13 @@ public class UpdateDashboardDateTimeEditorTests
 		var inputs = cut.FindComponents<NumberInput<int>>();
 		Assert.Equal([8, 30], inputs.Select(i => i.Instance.Value));
 
+		var today = DateTime.Now.Date;
 		await cut.InvokeAsync(() => inputs[0].Instance.ValueChanged.InvokeAsync(25));
+		Assert.Equal([today.AddHours(23).AddMinutes(30)], reported);
 		await cut.InvokeAsync(() => inputs[0].Instance.ValueChanged.InvokeAsync(23));
+		Assert.Single(reported);
 		await cut.InvokeAsync(() => inputs[1].Instance.ValueChanged.InvokeAsync(-5));
 
-		var today = DateTime.Now.Date;
 		Assert.Equal([today.AddHours(23).AddMinutes(30), today.AddHours(23)], reported);
 		Assert.Equal([23, 0], cut.FindComponents<NumberInput<int>>().Select(i => i.Instance.Value));
 	}
