@@ -102,7 +102,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return new List<ExchangeTransportRulePropertyParameter>();
         }
 
-        private static List<ExchangeTransportRulePropertyParameter> AsAutoMapper51(TransportRulePropertyParameter[]? source)
+        [Riok.Mapperly.Abstractions.UserMapping(Default = true)]
+        private static List<ExchangeTransportRulePropertyParameter> AsAutoMapper51(TransportRulePropertyParameter[] source)
         {
             if (source != null)
             {
@@ -122,7 +123,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return new List<ExchangeTransportSensitiveInfoParameter>();
         }
 
-        private static List<ExchangeTransportSensitiveInfoParameter> AsAutoMapper53(TransportSensitiveInfoParameter[]? source)
+        [Riok.Mapperly.Abstractions.UserMapping(Default = true)]
+        private static List<ExchangeTransportSensitiveInfoParameter> AsAutoMapper53(TransportSensitiveInfoParameter[] source)
         {
             if (source != null)
             {

@@ -59,7 +59,8 @@ public static partial class WebMapper
     /// <summary>
     /// This has the same body as AsAutoMapper80, including the fresh empty List for null.
     /// </summary>
-    static System.Collections.Generic.List<TalleRex.Providers.Base.HostedSolution.ExchangeAccount> AsAutoMapper81(TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountUi[]? source)
+    [Riok.Mapperly.Abstractions.UserMapping(Default = true)]
+    static System.Collections.Generic.List<TalleRex.Providers.Base.HostedSolution.ExchangeAccount> AsAutoMapper81(TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountUi[] source)
         => ((source is not null) ? source.Select(x => ToExchangeAccount(x)).ToList() : new System.Collections.Generic.List<TalleRex.Providers.Base.HostedSolution.ExchangeAccount>());
     /// <summary>
     /// The ManageEngine source enums carry no Ui suffix and share their names with the targets.

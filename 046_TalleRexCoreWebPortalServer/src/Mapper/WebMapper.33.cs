@@ -624,7 +624,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 		/// </summary>
 		/// <param name="source"></param>
 		/// <returns></returns>
-		private static List<string> AsAutoMapper714(string[]? source)
+		[Riok.Mapperly.Abstractions.UserMapping(Default = true)]
+		private static List<string> AsAutoMapper714(string[] source)
 		{
 			if (source is null)
 			{

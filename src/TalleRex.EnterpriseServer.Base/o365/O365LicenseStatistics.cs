@@ -7,5 +7,5 @@ namespace TalleRex.EnterpriseServer.Base.o365;
 /// </summary>
 public class O365LicenseStatistics
 {
-    public List<O365LicenseStatisticsItem> Items { get; set; }
+    public List<O365LicenseStatisticsItem>? Items { get; set; }
 }
