@@ -60,7 +60,9 @@ public static partial class WebMapper
     private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskStateUi ToRiskStateUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskState source);
 
     // Prompt text as compared by PromptOrBlank (WebMapper.74): line endings unified and outer white space
-    // trimmed, so a prompt that differs from the default only in those counts as the default; null as empty
+    // trimmed, so a prompt that differs from the default only in those counts as the default; null as empty.
+    // Not a mapping: Mapperly would otherwise copy every string through it.
+    [UserMapping(Ignore = true)]
     private static string NormalizeText(string text) =>
         (text ?? string.Empty).Replace("\r\n", "\n").Trim();
 

@@ -66,4 +66,14 @@ public class MapperTests
 			}
 		}
 	}
+
+	// Generated mappings copy strings as they stand: no trimming, no line-ending change, null stays null.
+	[Fact]
+	public void Mapped_strings_are_copied_as_they_stand()
+	{
+		var header = WebMapper.ToWebHttpHeaderUi(new TalleRex.Providers.Base.Web.HttpHeader { Key = " X-Key\r\n", Value = null });
+
+		Assert.Equal(" X-Key\r\n", header.Key);
+		Assert.Null(header.Value);
+	}
 }
