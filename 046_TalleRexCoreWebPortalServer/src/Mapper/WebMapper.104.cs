@@ -18,8 +18,8 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof (Providers.Base.HostedSolution.ExchangeDistributionList.PublicFolderAvailability))]
     [MapperIgnoreTarget(nameof (Providers.Base.HostedSolution.ExchangeDistributionList.ReportToManagerEnabled))]
     [MapperIgnoreTarget(nameof (Providers.Base.HostedSolution.ExchangeDistributionList.ReportToOriginatorEnabled))]
-    public static partial Providers.Base.HostedSolution.ExchangeAccount ToExchangeAccount(
-        this ExchangeAccountUi source);
+    public static partial Providers.Base.HostedSolution.ExchangeAccount? ToExchangeAccount(
+        this ExchangeAccountUi? source);
 
     /// <summary>
     /// Mapperly generates this mapping and its reverse by matching member names, so renaming a

@@ -1,8 +1,11 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ReplicationHealth, in its order: the server's mapper casts the value across.
 /// </summary>
 public enum ReplicationHealthUi
 {
+    Normal,
+    Warning,
+    Error
 }

@@ -1,8 +1,13 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' VmReplicationMode, in its order: the server's mapper casts the value across.
 /// </summary>
 public enum VmReplicationModeUi
 {
+    None,
+    Primary,
+    Replica,
+    TestReplica,
+    ExtendedReplica
 }

@@ -1,8 +1,12 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleAddManagerAsRecipientTypeEnum, which the server's mappers convert to and from by name.
 /// </summary>
 public enum ExchangeTransportRuleAddManagerAsRecipientTypeEnumUi
 {
+    To,
+    Cc,
+    Bcc,
+    Redirect
 }

@@ -1,8 +1,11 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleDisclaimerFallbackActionEnum, which the server's mappers convert to and from by name.
 /// </summary>
 public enum ExchangeTransportRuleDisclaimerFallbackActionEnumUi
 {
+    Wrap,
+    Ignore,
+    Reject
 }

@@ -1,8 +1,10 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleDisclaimerLocationEnum, which the server's mappers convert to and from by name.
 /// </summary>
 public enum ExchangeTransportRuleDisclaimerLocationEnumUi
 {
+    Append,
+    Prepend
 }

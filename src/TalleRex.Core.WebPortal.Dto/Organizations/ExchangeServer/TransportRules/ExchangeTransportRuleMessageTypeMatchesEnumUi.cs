@@ -1,8 +1,17 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleMessageTypeMatchesEnum, in its order: the server casts the value to the page and maps it back by name.
 /// </summary>
 public enum ExchangeTransportRuleMessageTypeMatchesEnumUi
 {
+    OOF,
+    AutoForward,
+    Encrypted,
+    Calendaring,
+    PermissionControlled,
+    Voicemail,
+    Signed,
+    ApprovalRequest,
+    ReadReceipt
 }

@@ -1,8 +1,10 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleSenderManagementRelationshipEnum, in its order: the server's mappers cast the value across.
 /// </summary>
 public enum ExchangeTransportRuleSenderManagementRelationshipEnumUi
 {
+    Manager,
+    DirectReport
 }

@@ -1,8 +1,12 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleSentToScopeEnum, in its order: the server's mappers cast the value across.
 /// </summary>
 public enum ExchangeTransportRuleSentToScopeEnumUi
 {
+    InOrganization,
+    NotInOrganization,
+    ExternalPartner,
+    ExternalNonPartner
 }

@@ -1,8 +1,11 @@
 namespace TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization.MailboxRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' MailboxrRuleImportance, which the server's mappers convert to and from by name.
 /// </summary>
 public enum MailboxrRuleImportanceUi
 {
+    Low,
+    Normal,
+    High
 }
