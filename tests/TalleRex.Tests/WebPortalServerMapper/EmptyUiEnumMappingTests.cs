@@ -1,6 +1,7 @@
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization.MailboxRules;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.Virtualization;
@@ -94,10 +95,13 @@ public class EmptyUiEnumMappingTests
 	}
 
 	[Fact]
-	public void Virtual_machine_heartbeat_maps_by_name()
+	public void Virtual_machine_states_map_by_name()
 	{
-		var vm = WebMapper.ToVirtualMachineUi(new VirtualMachine { Name = "vm1", State = VirtualMachineState.Running, ReplicationState = ReplicationState.Suspended, Heartbeat = OperationalStatus.LostCommunication });
+		var vm = WebMapper.ToVirtualMachineUi(new VirtualMachine { Name = "vm1", State = VirtualMachineState.Starting, ReplicationState = ReplicationState.NotReplicated, Heartbeat = OperationalStatus.LostCommunication });
 
 		Assert.Equal(OperationalStatusUi.LostCommunication, vm!.Heartbeat);
+		Assert.Equal(VirtualMachineStateUi.Starting, vm.State);
+		// a machine that isn't replicated is not shown as suspended (the replication tab offers Resume for that)
+		Assert.Equal(ReplicationStateUi.NotReplicated, vm.ReplicationState);
 	}
 }

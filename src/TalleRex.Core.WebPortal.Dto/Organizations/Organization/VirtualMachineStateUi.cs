@@ -1,12 +1,22 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' VirtualMachineState, in its order (its alias SavedState is Saved), which the server's mapper converts from by name.
 /// </summary>
 public enum VirtualMachineStateUi
 {
-    Off,
-    Saved,
+    Unknown = 0,
+    Other,
     Running,
+    Off,
+    Stopping,
+    Saved,
     Paused,
+    Starting,
+    Reset,
+    Saving,
+    Pausing,
+    Resuming,
+    FastSaved,
+    FastSaving
 }
