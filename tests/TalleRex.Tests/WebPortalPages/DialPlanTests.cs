@@ -7,7 +7,7 @@ namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The Teams dial plan's normalization rules (053): the conditions typed in the rule form give its pattern and
 /// translation (digits removed from the start stay outside the group, the group spans the rest of the exact length),
-/// and a saved new rule joins the plan after the last one.</summary>
+/// and a saved new rule joins the plan after the last one; deleting a rule numbers the rest again without a gap.</summary>
 public class DialPlanTests
 {
 	[Fact]
@@ -43,5 +43,24 @@ public class DialPlanTests
 		Assert.Equal((3, 2, 5), (added.Rank, added.Index, added.DialPlanId));
 		Assert.Equal(@"^1(2\d{8})$", added.Pattern);
 		Assert.True(added.LengthExactly);
+	}
+
+	[Fact]
+	public async Task DeletingARule_RenumbersTheRestWithoutAGap()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		context.JSInterop.Setup<bool>("swalFire", _ => true).SetResult(true);
+		Program.AddServices(context.Services, "http://portal.test/");
+		var plan = new DialPlanUi
+		{
+			NormalizationRules = [new NormalizationRuleUi { Description = "a" }, new NormalizationRuleUi { Description = "b" }, new NormalizationRuleUi { Description = "c" }],
+		};
+		var cut = context.Render<DialPlan>(p => p.Add(x => x.Model, plan));
+
+		cut.FindAll("button").Where(b => b.QuerySelector(".fa-trash-alt") is not null).ElementAt(1).Click();
+
+		cut.WaitForAssertion(() => Assert.Equal(["a", "c"], plan.NormalizationRules.Select(r => r.Description)));
+		Assert.Equal([(1, 0), (2, 1)], plan.NormalizationRules.Select(r => (r.Rank, r.Index)));
 	}
 }
