@@ -1,9 +1,11 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the providers' ExchangeTransportRuleSenderAddressLocationEnum, in its order: the server's mappers cast it by value.
 /// </summary>
 public enum ExchangeTransportRuleSenderAddressLocationEnumUi
 {
     Header,
+    Envelope,
+    HeaderOrEnvelope,
 }

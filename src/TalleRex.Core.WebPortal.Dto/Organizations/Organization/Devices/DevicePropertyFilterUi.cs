@@ -1,7 +1,7 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the Enterprise Server's DevicePropertyFilter, in its order, which the server's mappers convert by name.
 /// </summary>
 public enum DevicePropertyFilterUi
 {
@@ -10,4 +10,11 @@ public enum DevicePropertyFilterUi
     FriendlyName,
     None,
     AzureAdMigrationStatus,
+    Domain,
+    ExtensionsStatus,
+    ExternalIpV4,
+    ExternalIpV6,
+    LocationAware,
+    PolicyComplianceState,
+    ReportingErrorsExists,
 }

@@ -1,11 +1,12 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// The members of the Enterprise Server's DeviceType, in its order: the server's mappers cast it by value.
 /// </summary>
 public enum DeviceTypeUi
 {
     AzureVM,
     Windows,
     AndroidPhone,
+    Agent,
 }

@@ -1,0 +1,53 @@
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
+using TalleRex.Core.WebPortal.Server.Mapper;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.Virtualization.Replication;
+using Xunit;
+
+namespace TalleRex.Tests.WebPortalServerMapper;
+
+/// <summary>
+/// Portal enums that WebMapper casts from their provider or Enterprise Server counterparts by value, or
+/// converts by name, carry those counterparts' members at the same numbers: a value reaches the page as
+/// the member it is, not as another member or a bare number, and a by-name conversion doesn't throw.
+/// </summary>
+public class UiEnumOrderMappingTests
+{
+	[Fact]
+	public void Replica_frequency_is_cast_by_its_seconds_and_goes_back_by_name()
+	{
+		// The provider's frequency is Hyper-V's ReplicationFrequencySec (30, 300, 900); the page shows the same member.
+		var ui = WebMapper.ToVmReplicationUi(new VmReplication { ReplicaFrequency = ReplicaFrequency.Seconds30 })!;
+		Assert.Equal(ReplicaFrequencyUi.Seconds30, ui.ReplicaFrequency);
+		Assert.Equal(ReplicaFrequencyUi.Minutes5, WebMapper.ToVmReplicationUi(new VmReplication { ReplicaFrequency = ReplicaFrequency.Minutes5 })!.ReplicaFrequency);
+
+		// The page's choice goes back to the provider as the same frequency.
+		var back = WebMapper.ToVmReplication(new VmReplicationUi { ReplicaFrequency = ReplicaFrequencyUi.Minutes15 })!;
+		Assert.Equal(ReplicaFrequency.Minutes15, back.ReplicaFrequency);
+	}
+
+	[Fact]
+	public void Device_type_and_property_filter_keep_every_server_member()
+	{
+		// An agent device is cast by value: it reaches the page as Agent, not as a number with no name.
+		Assert.Equal(DeviceTypeUi.Agent, WebMapper.ToDeviceTypeUi(DeviceType.Agent));
+
+		// A saved property filter on a member the page's enum lacked threw in the by-name mapping.
+		var filter = WebMapper.ToDevicePropertyFilterModelUi(new DevicePropertyFilterModel { Name = "Domain", Value = DevicePropertyFilter.Domain })!;
+		Assert.Equal(DevicePropertyFilterUi.Domain, filter.Value);
+		Assert.Equal(DevicePropertyFilter.ReportingErrorsExists, WebMapper.ToDevicePropertyFilterModel(new DevicePropertyFilterModelUi { Value = DevicePropertyFilterUi.ReportingErrorsExists })!.Value);
+	}
+
+	[Fact]
+	public void Transport_rule_sender_address_location_is_cast_to_its_own_member()
+	{
+		var ui = WebMapper.ToTransportRuleUi(new ExchangeTransportRule { Name = "Envelope check", SenderAddressLocation = ExchangeTransportRuleSenderAddressLocationEnum.HeaderOrEnvelope })!;
+
+		Assert.Equal(ExchangeTransportRuleSenderAddressLocationEnumUi.HeaderOrEnvelope, ui.SenderAddressLocation);
+		Assert.Equal(ExchangeTransportRuleSenderAddressLocationEnum.HeaderOrEnvelope, WebMapper.ToExchangeTransportRule(ui)!.SenderAddressLocation);
+	}
+}
