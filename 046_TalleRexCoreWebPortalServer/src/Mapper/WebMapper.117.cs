@@ -80,6 +80,8 @@ public static partial class WebMapper
     /// the two tuple elements would point each path at the other type. The tuple is a value type,
     /// so this overload returns a non-nullable PackageDetailsUi and has no null-in, null-out case.
     /// </summary>
+    [MapNestedProperties(nameof(ValueTuple<PackageInfo, HostingPlanInfo>.Item1))]
+    [MapNestedProperties(nameof(ValueTuple<PackageInfo, HostingPlanInfo>.Item2))]
     [MapperIgnoreSource(nameof(ValueTuple<PackageInfo, HostingPlanInfo>.Item1) + "." + nameof(PackageInfo.PackagesBandwidthUpdated))]
     [MapperIgnoreSource(nameof(ValueTuple<PackageInfo, HostingPlanInfo>.Item2) + "." + nameof(HostingPlanInfo.AddonPlan))]
     [MapperIgnoreSource(nameof(ValueTuple<PackageInfo, HostingPlanInfo>.Item2) + "." + nameof(HostingPlanInfo.EcommerceEnabled))]
@@ -101,6 +103,8 @@ public static partial class WebMapper
     /// differs from the HostingPlanInfo overload, so keep each list in step with its own Item2
     /// type.
     /// </summary>
+    [MapNestedProperties(nameof(ValueTuple<PackageInfo, PackagePlanSummary>.Item1))]
+    [MapNestedProperties(nameof(ValueTuple<PackageInfo, PackagePlanSummary>.Item2))]
     [MapperIgnoreSource(nameof(ValueTuple<PackageInfo, PackagePlanSummary>.Item1) + "." + nameof(PackageInfo.PackagesBandwidthUpdated))]
     [MapperIgnoreSource(nameof(ValueTuple<PackageInfo, PackagePlanSummary>.Item2) + "." + nameof(PackagePlanSummary.IsAddon))]
     [MapperIgnoreSource(nameof(ValueTuple<PackageInfo, PackagePlanSummary>.Item2) + "." + nameof(PackagePlanSummary.PlanCount))]

@@ -4,6 +4,6 @@ public class ExchangeOnlineCreateDistributionGroup
 {
     public string Email { get; set; }
     public DistributionGroupType GroupType { get; set; }
-    public string ManagedBy { get; set; }
+    public List<string> ManagedBy { get; set; }
     public string Name { get; set; }
 }
