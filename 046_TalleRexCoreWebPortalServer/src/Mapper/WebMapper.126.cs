@@ -21,6 +21,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             if (source == null)
                 return null;
             var ret = ToUserInfoCore(source);
+            ret.Country = Safe(() => source.Country.Code);
             ret.HtmlMail = Safe(() => source.MailFormat == MailFormatUi.Html);
             return ret;
         }

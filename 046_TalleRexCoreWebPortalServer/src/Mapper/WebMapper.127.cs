@@ -298,6 +298,7 @@ public static partial class WebMapper
         var result = ToUserInfoCore(source);
         // These assignments run after the core mapping, so they replace whatever the generated
         // code put in the same fields. Moving them before the ToUserInfoCore call would lose them.
+        result.Address = Safe(()=>source.Address.Address);
         result.Fax = Safe(()=>source.Address.Fax);
         result.PrimaryPhone = Safe(()=>source.Address.PhoneNumber);
         result.SecondaryPhone = Safe(()=>source.Address.SecondaryPhone);

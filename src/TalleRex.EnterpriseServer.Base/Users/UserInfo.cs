@@ -38,7 +38,7 @@ public class UserInfo : ITinyUser
     public int FailedLogins { get; set; }
     public string SubscriberNumber { get; set; }
     public bool PeerAllLocations { get; set; }
-    public string TwoFactorProvider { get; set; }
+    public string? TwoFactorProvider { get; set; }
     public DateTime? PasswordChanged { get; set; }
     public DateTime? LastLoginDate { get; set; }
     public int? PhotoFileId { get; set; }

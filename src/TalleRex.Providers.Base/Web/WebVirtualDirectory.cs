@@ -54,7 +54,7 @@ public class WebVirtualDirectory : ServiceProviderItem
     public HttpErrorsMode ErrorMode { get; set; }
     public HttpErrorsExistingResponse ExistingResponse { get; set; }
     public HttpHeader[] HttpHeaders { get; set; }
-    public CommonHeaders CommonHeaders { get; set; }
+    public CommonHeaders? CommonHeaders { get; set; }
     public MimeMap[] MimeMaps { get; set; }
 
     /// <summary>

@@ -1,4 +1,6 @@
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DistributionGroups;
+using TalleRex.Core.WebPortal.Dto.Shared.Address;
+using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.EnterpriseServer.Base.Packages;
 using Xunit;
@@ -38,5 +40,18 @@ public class ComposedModelMappingTests
 		})!;
 
 		Assert.Equal(["ann@contoso.test", "bob@contoso.test"], group.ManagedBy);
+	}
+
+	[Fact]
+	public void User_models_give_the_account_its_street_and_country_code()
+	{
+		// The edit model nests the address; the account stores its parts flat, the street line included.
+		var edited = WebMapper.ToUserInfo(new UserEditModel { Address = new AddressWithPhonesUi { Address = "1 Main St", City = "Springfield", Country = "US" } });
+		Assert.Equal("1 Main St", edited.Address);
+		Assert.Equal("US", edited.Country);
+
+		// The creation model picks a country; the account stores its code, as the edit mapping reads it back.
+		var created = WebMapper.ToUserInfo(new UserCreationModel { Country = new CountryUi { Code = "DE", Name = "Germany" } })!;
+		Assert.Equal("DE", created.Country);
 	}
 }
