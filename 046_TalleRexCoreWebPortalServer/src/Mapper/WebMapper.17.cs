@@ -164,7 +164,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         {
             if ((source != null))
             {
-                return MapEnum<TalleRex.Providers.Base.Web.UrlRewriteConditionMatchTypes>(source.Value);
+                return ToUrlRewriteConditionMatchTypes(source.Value);
             }
             // A missing match type becomes the match type's zero value.
             return ((TalleRex.Providers.Base.Web.UrlRewriteConditionMatchTypes)(0));

@@ -178,6 +178,8 @@ public static partial class WebMapper
     
     // ==================== AUTH MAPPING ====================
     
+    // A login on a password past its age is signed in like Success (AuthController.Login), and the page goes on only on Success.
+    [MapEnumValue(AuthResultCode.OldPasswordExpired, AuthResultCodeUi.Success)]
     public static partial AuthResultCodeUi ToAuthResultCodeUi(AuthResultCode source);
     
     /// <summary>

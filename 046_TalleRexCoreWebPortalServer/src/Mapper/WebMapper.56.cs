@@ -113,13 +113,14 @@ public static partial class WebMapper
     
     /// <summary>
     /// Both enums are value types, so unlike the class mappings above there is no null path: every
-    /// input value yields an enum value of the target type. No member-level attributes pair the
-    /// members here, so Mapperly decides the pairing itself, by name or by numeric value depending
-    /// on the enum mapping strategy set for the mapper. Renaming, reordering or renumbering a
+    /// input value yields an enum value of the target type. Default is paired with Exchange's own
+    /// UseDefaultSettings by attribute; Mapperly pairs the other members by name, the enum mapping
+    /// strategy set for the mapper. Renaming, reordering or renumbering a
     /// member in either enum can therefore change the result of this line without any edit to it. A
     /// member added to one enum needs a matching member in the other, or it will not pair and
     /// Mapperly will report it.
     /// </summary>
+    [MapEnumValue(UseMapiRichTextFormats.UseDefaultSettings, MapiRichTextFormat.Default)]
     public static partial MapiRichTextFormat ToMapiRichTextFormat(UseMapiRichTextFormats source);
 
     /// <summary>
@@ -129,6 +130,7 @@ public static partial class WebMapper
     /// name or numeric value on either side breaks that one-to-one pairing, so check both
     /// directions after changing either enum.
     /// </summary>
+    [MapEnumValue(MapiRichTextFormat.Default, UseMapiRichTextFormats.UseDefaultSettings)]
     public static partial UseMapiRichTextFormats ToUseMapiRichTextFormats(MapiRichTextFormat source);
     #endregion
 }

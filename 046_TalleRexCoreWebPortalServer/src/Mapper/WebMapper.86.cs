@@ -20,30 +20,40 @@ public static partial class WebMapper
   public static partial UrlRewriteServerVariable ToUrlRewriteServerVariable(UrlRewriteServerVariableUi source);
 
   /// <summary>
-  /// Mapperly maps enums by numeric value unless configured otherwise. The provider and portal
-  /// enums in these pairs therefore need matching values, not just matching names.
+  /// The mapper converts enums by name. Where the provider's name differs from the portal's (the
+  /// IIS provider's Pattern, And, Custom, Matches and DoesNotMatch), the pair is given below.
   /// </summary>
+  [MapEnumValue(UrlRewritePatternTypes.Pattern, UrlRewritePatternTypesUi.ECMAScript)]
   public static partial UrlRewritePatternTypesUi ToUrlRewritePatternTypesUi(UrlRewritePatternTypes source);
 
+  [MapEnumValue(UrlRewritePatternTypesUi.ECMAScript, UrlRewritePatternTypes.Pattern)]
   public static partial UrlRewritePatternTypes ToUrlRewritePatternTypes(UrlRewritePatternTypesUi source);
 
+  [MapEnumValue(UrlRewriteConditionGroupingTypes.And, UrlRewriteConditionGroupingTypesUi.MatchAll)]
   public static partial UrlRewriteConditionGroupingTypesUi ToUrlRewriteConditionGroupingTypesUi(
       UrlRewriteConditionGroupingTypes source);
 
+  [MapEnumValue(UrlRewriteConditionGroupingTypesUi.MatchAll, UrlRewriteConditionGroupingTypes.And)]
   public static partial UrlRewriteConditionGroupingTypes ToUrlRewriteConditionGroupingTypes(
       UrlRewriteConditionGroupingTypesUi source);
 
+  [MapEnumValue(UrlRewriteActionTypes.Custom, UrlRewriteActionTypesUi.CustomResponse)]
   public static partial UrlRewriteActionTypesUi ToUrlRewriteActionTypesUi(UrlRewriteActionTypes source);
 
+  [MapEnumValue(UrlRewriteActionTypesUi.CustomResponse, UrlRewriteActionTypes.Custom)]
   public static partial UrlRewriteActionTypes ToUrlRewriteActionTypes(UrlRewriteActionTypesUi source);
 
   public static partial UrlRewriteRedirectTypesUi ToUrlRewriteRedirectTypesUi(UrlRewriteRedirectTypes source);
 
   public static partial UrlRewriteRedirectTypes ToUrlRewriteRedirectTypes(UrlRewriteRedirectTypesUi source);
 
+  [MapEnumValue(UrlRewriteConditionMatchTypes.Matches, UrlRewriteConditionMatchTypesUi.IsPattern)]
+  [MapEnumValue(UrlRewriteConditionMatchTypes.DoesNotMatch, UrlRewriteConditionMatchTypesUi.IsNotPattern)]
   public static partial UrlRewriteConditionMatchTypesUi ToUrlRewriteConditionMatchTypesUi(
       UrlRewriteConditionMatchTypes source);
 
+  [MapEnumValue(UrlRewriteConditionMatchTypesUi.IsPattern, UrlRewriteConditionMatchTypes.Matches)]
+  [MapEnumValue(UrlRewriteConditionMatchTypesUi.IsNotPattern, UrlRewriteConditionMatchTypes.DoesNotMatch)]
   public static partial UrlRewriteConditionMatchTypes ToUrlRewriteConditionMatchTypes(
       UrlRewriteConditionMatchTypesUi source);
 

@@ -59,6 +59,19 @@ public static partial class WebMapper
 
     private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskStateUi ToRiskStateUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskState source);
 
+    // AuthResult.TwoFactorProviders (ToAuthResultUi) and AuthLoginUi.TwoFactorProvider (ToAuthLogin): the login's second
+    // factors; the numbers match (None 0, Email(Code) 1, OTP / OneTimePassword 2, SMS / SmsCode 3), the names don't
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial TalleRex.Core.WebPortal.Dto.Users.TwoFactorProviderUi ToTwoFactorProviderUiRc(TalleRex.EnterpriseServer.Base.Users.TwoFactorProvider source);
+
+    [MapEnum(EnumMappingStrategy.ByValue)]
+    private static partial TalleRex.EnterpriseServer.Base.Users.TwoFactorProvider ToTwoFactorProviderRc(TalleRex.Core.WebPortal.Dto.Users.TwoFactorProviderUi source);
+
+    // ExternalAuthResult.LoginType (ToExternalAuthResultUi): the Microsoft sign-in, as ToExternalLoginType (WebMapper.33)
+    // casts it the other way; WebDAVAuth belongs to the WebDAV portal and has no member here
+    [MapEnumValue(TalleRex.EnterpriseServer.Base.Users.ExternalLoginType.AzureADOAuth, TalleRex.Core.WebPortal.Dto.Auth.ExternalLoginTypeUi.Microsoft)]
+    private static partial TalleRex.Core.WebPortal.Dto.Auth.ExternalLoginTypeUi ToExternalLoginTypeUiRc(TalleRex.EnterpriseServer.Base.Users.ExternalLoginType source);
+
     // Prompt text as compared by PromptOrBlank (WebMapper.74): line endings unified and outer white space
     // trimmed, so a prompt that differs from the default only in those counts as the default; null as empty.
     // Not a mapping: Mapperly would otherwise copy every string through it.

@@ -10,5 +10,7 @@ public enum UserStatus
     Cancelled = 3,
     Pending = 4,
     PendingDeletion = 5,
-    DeleteError = 6
+    DeleteError = 6,
+    Inactive = 7,
+    Invited = 8
 }

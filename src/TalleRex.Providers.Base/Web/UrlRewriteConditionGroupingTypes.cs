@@ -5,5 +5,6 @@ namespace TalleRex.Providers.Base.Web;
 /// </summary>
 public enum UrlRewriteConditionGroupingTypes
 {
-    And = 0
+    And = 0,
+    MatchAny = 1
 }

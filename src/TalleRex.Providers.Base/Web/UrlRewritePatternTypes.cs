@@ -5,5 +5,7 @@ namespace TalleRex.Providers.Base.Web;
 /// </summary>
 public enum UrlRewritePatternTypes
 {
-    Pattern = 0
+    Pattern = 0,
+    Wildcard = 1,
+    ExactMatch = 2
 }

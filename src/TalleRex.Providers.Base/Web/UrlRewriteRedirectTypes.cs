@@ -5,5 +5,8 @@ namespace TalleRex.Providers.Base.Web;
 /// </summary>
 public enum UrlRewriteRedirectTypes
 {
-    Permanent = 301
+    Permanent = 301,
+    Found = 302,
+    SeeOther = 303,
+    Temporary = 307
 }
