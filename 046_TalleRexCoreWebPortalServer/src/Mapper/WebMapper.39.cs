@@ -256,6 +256,7 @@ public static partial class WebMapper
     /// </summary>
     public static partial DexBandUi ToDexBandUi(EnterpriseServer.Base.WindowsAgent.DeviceHealth.DexBand source);
 
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial DexReasonUi ToDexReasonUi(EnterpriseServer.Base.WindowsAgent.DeviceHealth.DexReason source);
 
     public static partial DexRollupIssueUi ToDexRollupIssueUi(EnterpriseServer.Base.WindowsAgent.DeviceHealth.DexRollupIssue source);

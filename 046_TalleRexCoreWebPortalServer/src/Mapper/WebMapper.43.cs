@@ -53,7 +53,9 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial OfficeSuiteUpdateChannelUi ToOfficeSuiteUpdateChannelUi(OfficeSuiteUpdateChannel source);
         public static partial OfficeSuiteUpdateChannel ToOfficeSuiteUpdateChannel(OfficeSuiteUpdateChannelUi source);
 
+        [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
         public static partial OfficePlatformArchitectureUi ToOfficePlatformArchitectureUi(OfficePlatformArchitecture source);
+        [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
         public static partial OfficePlatformArchitecture ToOfficePlatformArchitecture(OfficePlatformArchitectureUi source);
 
         public static partial OfficeSuiteDefaultFileFormatUi ToOfficeSuiteDefaultFileFormatUi(OfficeSuiteDefaultFileFormat source);

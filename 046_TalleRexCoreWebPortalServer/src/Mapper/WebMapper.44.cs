@@ -81,8 +81,12 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
         public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateLocaleListItemUi ToWindowsAutopilotTemplateLocaleListItemUi(TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate.WindowsAutopilotTemplateLocaleListItem source);
 
+        [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+        [MapEnumValue(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceProfilePlatform.MacOs, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneSettingsPlatformTypeUi.Mac)]
         public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneSettingsPlatformTypeUi ToIntuneSettingsPlatformTypeUi(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceProfilePlatform source);
 
+        [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+        [MapEnumValue(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneSettingsPlatformTypeUi.Mac, TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceProfilePlatform.MacOs)]
         public static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.IntuneComplianceProfilePlatform ToIntuneComplianceProfilePlatform(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneSettingsPlatformTypeUi source);
 
         public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneCompliancePlatformTypeUi ToIntuneCompliancePlatformTypeUi(TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneCompliancePlatformType source);

@@ -143,4 +143,39 @@ public static partial class WebMapper
         public TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi GetPublishingType() =>
             (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi)src.PublishingType;
     }
+
+    // IntuneApp(Ui).Type (WebMapper.42): the provider's Huntress (IntuneAppService) is the page's WinAppHuntress
+    [MapEnumValue(TalleRex.Providers.Base.Intune.Base.IntuneAppType.Huntress, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi.WinAppHuntress)]
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi ToIntuneAppTypeUi(TalleRex.Providers.Base.Intune.Base.IntuneAppType source);
+
+    [MapEnumValue(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi.WinAppHuntress, TalleRex.Providers.Base.Intune.Base.IntuneAppType.Huntress)]
+    private static partial TalleRex.Providers.Base.Intune.Base.IntuneAppType ToIntuneAppType(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi source);
+
+    // IntuneWinAppConfig(Ui) InstallBehavior/RestartBehavior (WebMapper.43): the provider spells Graph's values
+    // (system, basedOnReturnCode), the page the same members capitalised
+    [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp.RunAsAccountUi ToRunAsAccountUi(TalleRex.Providers.Base.Intune.Configs.WinApp.RunAsAccount source);
+
+    [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+    private static partial TalleRex.Providers.Base.Intune.Configs.WinApp.RunAsAccount ToRunAsAccount(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp.RunAsAccountUi source);
+
+    [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp.DeviceRestartBehaviorUi ToDeviceRestartBehaviorUi(TalleRex.Providers.Base.Intune.Configs.WinApp.DeviceRestartBehavior source);
+
+    [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+    private static partial TalleRex.Providers.Base.Intune.Configs.WinApp.DeviceRestartBehavior ToDeviceRestartBehavior(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp.DeviceRestartBehaviorUi source);
+
+    // ExchangeOnlineMobileDevice.Status (WebMapper.56): the provider's Confirm (a wipe requested or sent) and Wiped
+    // (a wipe acknowledged) are the page's PendingWipe and WipeSuccessful
+    [MapEnumValue(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDeviceStatus.Confirm, TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi.PendingWipe)]
+    [MapEnumValue(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDeviceStatus.Wiped, TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi.WipeSuccessful)]
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi ToExchangeOnlineMobileDeviceStatusUi(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDeviceStatus source);
+
+    // WinAgentSettings.Type (WebMapper.38): DevicesService's names for the level default, a single device's
+    // settings and a devices profile (what a new or copied profile is saved as, which the settings list lets
+    // its organization delete) are the page's Default, Device and Organization
+    [MapEnumValue(WinAgentSettingsType.WinAgentSettingsDefault, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Default)]
+    [MapEnumValue(WinAgentSettingsType.SingleDeviceSetting, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Device)]
+    [MapEnumValue(WinAgentSettingsType.WinAgentSettingsDevice, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Organization)]
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi ToWinAgentSettingsTypeUi(WinAgentSettingsType source);
 }

@@ -1,11 +1,11 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
 
 /// <summary>
-/// Windows agent: windows autopilot template azure ad join type.
+/// Windows agent: windows autopilot template azure ad join type; AzureAdJoin (WebMapper.43's name) is the Entra join.
 /// </summary>
 public enum WindowsAutopilotTemplateAzureAdJoinType
 {
     MicrosoftEntraJoined,
     MicrosoftEntraHybridJoined,
-    AzureAdJoin,
+    AzureAdJoin = MicrosoftEntraJoined,
 }

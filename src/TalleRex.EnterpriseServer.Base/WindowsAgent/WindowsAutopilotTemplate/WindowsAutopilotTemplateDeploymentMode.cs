@@ -5,6 +5,6 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
 /// </summary>
 public enum WindowsAutopilotTemplateDeploymentMode
 {
-    User,
+    UserDriven,
     SelfDeploying,
 }
