@@ -479,6 +479,11 @@ public static partial class WebMapper
     /// Mapperly maps enums by underlying value by default, so the numeric values of both enums must
     /// line up.
     /// </summary>
+    [MapEnumValue(ScheduleTaskParameterType.Bool, ScheduleTaskParameterTypeUi.Boolean)]
+    [MapEnumValue(ScheduleTaskParameterType.Int, ScheduleTaskParameterTypeUi.Integer)]
+    [MapEnumValue(ScheduleTaskParameterType.Number, ScheduleTaskParameterTypeUi.Integer)]
+    [MapEnumValue(ScheduleTaskParameterType.Text, ScheduleTaskParameterTypeUi.String)]
+    [MapEnumValue(ScheduleTaskParameterType.DateTypeString, ScheduleTaskParameterTypeUi.String)]
     public static partial ScheduleTaskParameterTypeUi ToScheduleTaskParameterTypeUi(ScheduleTaskParameterType source);
 
     /// <summary>

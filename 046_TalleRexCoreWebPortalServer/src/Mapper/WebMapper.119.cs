@@ -26,6 +26,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 
 public static partial class WebMapper
 {
+    [MapEnumValue(EsScheduleStatus.Planned, UiScheduleStatus.Idle)]
     public static partial UiScheduleStatus ToScheduleStatusUi(EsScheduleStatus source);
     public static partial EsScheduleStatus ToScheduleStatus(UiScheduleStatus source);
     public static partial UiScheduledTasksCountResult? ToScheduledTasksCountResultUi(EsScheduledTasksCountResult? source);

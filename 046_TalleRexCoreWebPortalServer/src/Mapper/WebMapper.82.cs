@@ -212,11 +212,15 @@ public static partial class WebMapper
     // TAGS
     //
 
+    [MapEnumValue(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.GalleryAlbum, Dto.Documentation.DocItemType.Gallery)]
+    [MapEnumValue(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.AssetManager, Dto.Documentation.DocItemType.Asset)]
     public static partial Dto.Documentation.DocItemType ToDocItemType(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType source);
     /// <summary>
     /// Mapperly maps enums by numeric value by default, so DocTagType and TagType must keep
     /// matching underlying values.
     /// </summary>
+    [MapEnumValue(EnterpriseServer.Base.Documentation.Tags.TagType.Users, Dto.Documentation.DocTagType.OrgUser)]
+    [MapEnumValue(EnterpriseServer.Base.Documentation.Tags.TagType.Devices, Dto.Documentation.DocTagType.Device)]
     public static partial Dto.Documentation.DocTagType ToDocTagType(EnterpriseServer.Base.Documentation.Tags.TagType source);
     public static partial EnterpriseServer.Base.Documentation.Tags.TagType ToTagType(this Dto.Documentation.DocTagType source);
     /// <summary>

@@ -10,5 +10,12 @@ public enum AssetDispositionStatus
     Unissued,
     Uncollected,
     Unrecoverable,
-    Decommissioned
+    Decommissioned,
+    Destroyed,
+    CheckedInUsedByOtherUser,
+    CheckedOutLocked,
+    Active,
+    Pending,
+    Disposed,
+    Discarded
 }

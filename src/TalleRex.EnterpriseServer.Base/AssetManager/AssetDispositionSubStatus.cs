@@ -1,15 +1,23 @@
 namespace TalleRex.EnterpriseServer.Base.AssetManager;
 
 /// <summary>
-/// Why an asset was disposed of; starts at 1, so 0 names no reason.
+/// Why an asset was disposed of; None (0) names no reason.
 /// </summary>
 public enum AssetDispositionSubStatus
 {
+    None = 0,
     Lost = 1,
     Stolen,
     AccidentalDestruction,
     Abandoned,
     Destroyed,
     DisposedOf,
-    Donated
+    Donated,
+    Repairable,
+    Refurbish,
+    Thrift,
+    Recycled,
+    NotRepairable,
+    NotFit,
+    Shelved
 }

@@ -37,6 +37,7 @@ namespace TalleRex.Providers.Base.DNS
         CDS = 28,
         CDNSKEY = 29,
         DNAME = 30,
-        HINFO = 31
+        HINFO = 31,
+        Spf = 32
     }
 }

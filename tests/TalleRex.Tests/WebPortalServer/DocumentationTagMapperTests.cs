@@ -5,8 +5,8 @@ using TalleRex.EnterpriseServer.Base.Documentation.Tags;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// Documentation tags reach the tag picker with the picker's own type (its number, not the
-/// portal's), any type it has no counterpart for becoming a location tag.
+/// Documentation tags reach the tag picker with the picker's own type (at the portal's number),
+/// any type it has no counterpart for becoming a location tag.
 /// </summary>
 public class DocumentationTagMapperTests
 {
@@ -19,9 +19,9 @@ public class DocumentationTagMapperTests
 			new DocTag { Id = 2, Name = null, Type = DocTagType.Article },
 		]);
 
-		// Mapped by name: the number is the picker's one.
+		// Mapped by name: the picker's type keeps the portal's number.
 		Assert.Equal((1, "Backup", TagType.Operation, (int)TagType.Operation), (items[0].Id, items[0].Text, items[0].TagType, items[0].TagTypeInt));
-		Assert.NotEqual((int)DocTagType.Operation, items[0].TagTypeInt);
+		Assert.Equal((int)DocTagType.Operation, items[0].TagTypeInt);
 
 		// No counterpart: a location tag with an empty text.
 		Assert.Equal((TagType.Location, (int)TagType.Location, ""), (items[1].TagType, items[1].TagTypeInt, items[1].Text));

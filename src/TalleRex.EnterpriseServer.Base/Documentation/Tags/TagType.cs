@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.Documentation.Tags;
 
 /// <summary>
-/// What a documentation tag points at.
+/// What a documentation tag points at; Location to PasswordRequestType keep the numbers of the portal's DocTagType.
 /// </summary>
 public enum TagType
 {
@@ -14,16 +14,19 @@ public enum TagType
     Asset = 8,
     Assets = Asset,
     Documents = 9,
-    Users,
-    Devices,
-    GlobalAdmin,
-    Customer,
+    Article,
+    Folder,
     Contact,
-    Reseller,
+    Customer,
+    Group,
+    Topic,
+    Count,
+    Total,
+    Experience_Level,
+    Duration,
+    Disposed,
     User,
-    ITAsset,
-    ShareTag,
-    Unique,
+    Reseller,
     Operation,
     Application,
     HardwareType,
@@ -32,5 +35,14 @@ public enum TagType
     Warranty,
     Environment,
     SiteLabel,
+    Server,
+    Connection,
+    PasswordRequestType,
+    Users,
+    Devices,
+    GlobalAdmin,
+    ITAsset,
+    ShareTag,
+    Unique,
     Remote,
 }
