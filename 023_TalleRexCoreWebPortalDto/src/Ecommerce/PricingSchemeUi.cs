@@ -9,6 +9,6 @@ public enum PricingSchemeUi
     Volume = 1,
     Tiered = 2,
     Stairstep = 3,
-    /// <summary>The band price times the quantity (EcommerceHelper.GetPrice); the server holds no such scheme.</summary>
+    /// <summary>The band price times the quantity (EcommerceHelper.GetPrice).</summary>
     Calculated = 4
 }

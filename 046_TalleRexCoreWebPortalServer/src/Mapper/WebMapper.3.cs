@@ -248,6 +248,7 @@ public static partial class WebMapper
     
     public static partial RestorePasswordResultCodeUi ToRestorePasswordResultCodeUi(RestorePasswordResultCode source);
     
+    [MapEnumValue(AuditLogSeverityUi.Critical, AuditLogSeverity.Exception)]
     public static partial AuditLogSeverity ToAuditLogSeverity(AuditLogSeverityUi source);
     
     /// <summary>
@@ -301,11 +302,15 @@ public static partial class WebMapper
     /// </summary>
     public static partial AzureBackupReplicationHealth ToAzureBackupReplicationHealth(this AzureBackupReplicationHealthUi source);
 
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial AzureBackupStatusUi ToAzureBackupStatusUi(this AzureBackupStatus source);
 
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial AzureBackupStatus ToAzureBackupStatus(this AzureBackupStatusUi source);
 
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial AzureProtectedItemTypeUi ToAzureProtectedItemTypeUi(this AzureProtectedItemType source);
 
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial AzureProtectedItemType ToAzureProtectedItemType(this AzureProtectedItemTypeUi source);
 }

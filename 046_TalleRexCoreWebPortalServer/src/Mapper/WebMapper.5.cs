@@ -1,3 +1,4 @@
+using Riok.Mapperly.Abstractions;
 using System.Diagnostics.CodeAnalysis;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Azure;
@@ -14,7 +15,9 @@ public static partial class WebMapper
     public static partial Microsoft365BackupPropertiesUi? ToMicrosoft365BackupPropertiesUi(this Microsoft365BackupProperties? source);
     public static partial Microsoft365BackupProperties? ToMicrosoft365BackupProperties(this Microsoft365BackupPropertiesUi? source);
 
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial Microsoft365BackupUnitTypeUi ToMicrosoft365BackupUnitTypeUi(Microsoft365BackupUnitType source);
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial Microsoft365BackupUnitType ToMicrosoft365BackupUnitType(Microsoft365BackupUnitTypeUi source);
 
     public static partial GuestUserUi? ToGuestUserUi(GuestUser? source);

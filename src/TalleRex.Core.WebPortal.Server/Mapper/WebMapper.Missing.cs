@@ -59,6 +59,15 @@ public static partial class WebMapper
 
     private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskStateUi ToRiskStateUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskState source);
 
+    // AlertTemplate(Ui).AlertType (WebMapper.AutoMapperly): the provider's log alert (Log, or O365LogAlertRule for a
+    // scheduled-query rule read back from Azure) is the page's LogAlertAction
+    [MapEnumValue(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType.Log, TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi.LogAlertAction)]
+    [MapEnumValue(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType.O365LogAlertRule, TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi.LogAlertAction)]
+    private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi ToAlertTypeUi(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType source);
+
+    [MapEnumValue(TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi.LogAlertAction, TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType.Log)]
+    private static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType ToAlertType(TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi source);
+
     // Prompt text as compared by PromptOrBlank (WebMapper.74): line endings unified and outer white space
     // trimmed, so a prompt that differs from the default only in those counts as the default; null as empty.
     // Not a mapping: Mapperly would otherwise copy every string through it.

@@ -16,4 +16,8 @@ public enum EsTransactionType
     Check = 8,
     WireTransfer = 9,
     Removal = 10,
+    AddFinancialRecord = 11,
+    AdvancePayment = 12,
+    DownPayment = 13,
+    FoundationPayment = 14,
 }

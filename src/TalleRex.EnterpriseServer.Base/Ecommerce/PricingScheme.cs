@@ -9,4 +9,5 @@ public enum PricingScheme
     Volume = 1,
     Tiered = 2,
     Stairstep = 3,
+    Calculated = 4,
 }

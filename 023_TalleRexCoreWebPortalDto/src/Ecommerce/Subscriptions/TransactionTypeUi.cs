@@ -18,7 +18,7 @@ public enum TransactionTypeUi
     Removal = 10,
     /// <summary>A financial record added by hand (Offline payment).</summary>
     AddFinancialRecord = 11,
-    /// <summary>Payment kinds the portal names (receipts are shown for them); the server holds none of them.</summary>
+    /// <summary>Payment kinds the portal names (receipts are shown for them).</summary>
     AdvancePayment = 12,
     DownPayment = 13,
     FoundationPayment = 14

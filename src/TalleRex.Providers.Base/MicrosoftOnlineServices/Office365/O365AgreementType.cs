@@ -9,5 +9,7 @@ public enum O365AgreementType
     Corporate = 0,
     Government,
     Academic,
-    Trial
+    Trial,
+    Csp,
+    Nce
 }
