@@ -143,4 +143,27 @@ public static partial class WebMapper
         public TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi GetPublishingType() =>
             (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi)src.PublishingType;
     }
+
+    // ExchangeOnlineTransportRule(Ui) ADComparisonAttribute (WebMapper.66 and the template mappings): the provider
+    // spells the cmdlet's POBox, the portal's enum PoBox; every other member has the same name (and number)
+    [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+    private static partial TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule.Enums.ExchangeOnlineTransportRuleAdComparisonAttribute ToExchangeOnlineTransportRuleAdComparisonAttributeRc(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRuleADComparisonAttributeEnum source);
+
+    [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
+    private static partial TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRuleADComparisonAttributeEnum ToExchangeOnlineTransportRuleADComparisonAttributeEnumRc(TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule.Enums.ExchangeOnlineTransportRuleAdComparisonAttribute source);
+
+    // DataSetQuotaValue(Ui).Quota (WebMapper.117): the quota key and the portal's quota share no member name; both
+    // stand for a database quota name (the key's Quota attribute, QuotaNameMap for the portal's), through which
+    // ToQuotaValueInfoUi (WebMapper.118) resolves the portal's quota. None, no quota, is null on the page (no quota
+    // kind), as is a name that the portal doesn't list; back, a quota with no key is None
+    private static TalleRex.Core.WebPortal.Dto.Shared.Quota.QuotaUi? ToQuotaUiRc(TalleRex.Base.Access.Quota source) =>
+        source == TalleRex.Base.Access.Quota.None
+            ? null
+            : TalleRex.Core.WebPortal.Server.Services.Package.QuotaNameMap.ToQuotaUi(TalleRex.Base.Access.AccessExtensions.GetName(source));
+
+    private static TalleRex.Base.Access.Quota ToQuotaRc(TalleRex.Core.WebPortal.Dto.Shared.Quota.QuotaUi source) =>
+        Array.IndexOf(TalleRex.Core.WebPortal.Server.Services.Package.QuotaNameMap.UnmappedQuotas, source) >= 0
+            ? TalleRex.Base.Access.Quota.None
+            : Enum.GetValues<TalleRex.Base.Access.Quota>().FirstOrDefault(quota => quota != TalleRex.Base.Access.Quota.None
+                && TalleRex.Base.Access.AccessExtensions.GetName(quota) == TalleRex.Core.WebPortal.Server.Services.Package.QuotaNameMap.ToDbName(source));
 }
