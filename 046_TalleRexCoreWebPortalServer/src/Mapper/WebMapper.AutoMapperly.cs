@@ -302,6 +302,7 @@ public static partial class WebMapper
 	[MapperIgnoreTarget(nameof(AlertTemplateUi.WindowSize))]
 	[MapperIgnoreTarget(nameof(AlertTemplateUi.Criterias))]
 	[MapperIgnoreTarget(nameof(AlertTemplateUi.AutoMitigate))]
+	[MapperIgnoreTarget(nameof(AlertTemplateUi.Severity))]
 	[MapProperty(
 		nameof(LogAlertActionTemplate.Severity),
 		nameof(AlertTemplateUi.LogAlertSeverity))]

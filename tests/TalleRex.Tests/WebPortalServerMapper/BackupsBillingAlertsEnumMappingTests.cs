@@ -53,9 +53,14 @@ public class BackupsBillingAlertsEnumMappingTests
 	[Fact]
 	public void Log_alert_template_is_the_pages_log_alert_action()
 	{
-		// A scheduled-query rule read back from Azure carries O365LogAlertRule.
-		var ui = WebMapper.ToAlertTemplateUi(new AlertTemplate { Name = "Failed sign-ins", AlertType = AlertType.O365LogAlertRule })!;
+		// A scheduled-query rule read back from Azure carries O365LogAlertRule and its severity's name.
+		var ui = WebMapper.ToAlertTemplateUi(new LogAlertActionTemplate
+		{
+			AlertTemplate = new AlertTemplate { Name = "Failed sign-ins", AlertType = AlertType.O365LogAlertRule },
+			Severity = nameof(LogAlertSeverityUi.Warning), ThresholdOperator = nameof(LogAlertConditionUi.GreaterThan)
+		})!;
 		Assert.Equal(AlertTypeUi.LogAlertAction, ui.AlertType);
+		Assert.Equal(LogAlertSeverityUi.Warning, ui.LogAlertSeverity);
 
 		// The page's log alert goes back as the provider's Log.
 		Assert.Equal(AlertType.Log, WebMapper.ToAlertTemplate(new AlertTemplateUi { Name = "Failed sign-ins", AlertType = AlertTypeUi.LogAlertAction })!.AlertType);
