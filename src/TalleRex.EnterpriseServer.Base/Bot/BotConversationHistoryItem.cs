@@ -14,7 +14,7 @@ public class BotConversationHistoryItem
     public string BotMessage { get; set; }
     public string UsedPrompts { get; set; }
     public List<string> Exceptions { get; set; }
-    public List<PromptUsageInfo> PromptUsageInfos { get; set; }
+    public List<PromptUsageInfo>? PromptUsageInfos { get; set; }
     public int? TotalCompletionTokens { get; set; }
     public int? TotalPromptTokens { get; set; }
     public bool IsExceptionExists { get; set; }
