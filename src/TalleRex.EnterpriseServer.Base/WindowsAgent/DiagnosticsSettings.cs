@@ -16,6 +16,6 @@ public class DiagnosticsSettings
     public int EventLogDaysStandard { get; set; }
     public int EventLogDaysFull { get; set; }
     public ProcessRingMode? ProcessRing { get; set; }
-    public DexBand? ProcessRingHealthBandThreshold { get; set; }
+    public DexBand ProcessRingHealthBandThreshold { get; set; }
     public bool AutoEscalateFull { get; set; }
 }
