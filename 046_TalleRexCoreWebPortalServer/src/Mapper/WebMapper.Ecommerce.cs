@@ -11,7 +11,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// <summary>
         /// Mapperly generates the bodies of these partial declarations from matching member names.
         /// </summary>
-        public static partial CustomerPaymentProfileBankAccountUi ToCustomerPaymentProfileBankAccountUi(CustomerPaymentProfileBankAccount source);
+        public static partial CustomerPaymentProfileBankAccountUi? ToCustomerPaymentProfileBankAccountUi(CustomerPaymentProfileBankAccount? source);
 
         public static partial CustomerPaymentProfileBankAccount ToCustomerPaymentProfileBankAccount(CustomerPaymentProfileBankAccountUi source);
 
@@ -19,7 +19,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static partial MonthCode ToMonthCode(MonthCodeUi source);
 
-        public static partial CustomerPaymentProfileCreditCardUi ToCustomerPaymentProfileCreditCardUi(CustomerPaymentProfileCreditCard source);
+        public static partial CustomerPaymentProfileCreditCardUi? ToCustomerPaymentProfileCreditCardUi(CustomerPaymentProfileCreditCard? source);
 
         public static partial CustomerPaymentProfileCreditCard ToCustomerPaymentProfileCreditCard(CustomerPaymentProfileCreditCardUi source);
 

@@ -8,5 +8,5 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution;
 public class PAMServiceModel
 {
     public int ServiceId { get; set; }
-    public List<ServicePAMShadowGroup> ShadowGroups { get; set; }
+    public List<ServicePAMShadowGroup>? ShadowGroups { get; set; }
 }

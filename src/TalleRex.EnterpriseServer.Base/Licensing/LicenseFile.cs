@@ -20,5 +20,5 @@ public class LicenseFile
     public global::System.DateTime CreatedDate { get; set; }
     public global::System.DateTime? ExpirationDate { get; set; }
     public string LicenseTemplate { get; set; }
-    public LicenseFileQuota[] Quotas { get; set; }
+    public LicenseFileQuota[]? Quotas { get; set; }
 }

@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Base.System;
 /// </summary>
 public class PasswordsListViewModel
 {
-    public List<PasswordsAccessTokenViewDbModel> Passwords { get; set; }
+    public List<PasswordsAccessTokenViewDbModel>? Passwords { get; set; }
     public ErrorType ErrorType { get; set; }
     public string ErrorMessage { get; set; }
 

@@ -10,9 +10,9 @@ namespace TalleRex.EnterpriseServer.Base.System;
 /// </summary>
 public class PrivilegedAccessManagementUserData
 {
-    public PAMServiceModel PAMService { get; set; }
+    public PAMServiceModel? PAMService { get; set; }
     public PrivilegedAccessManagementRequest Request { get; set; }
-    public List<PrivilegedAccessManagementUserDataGroup> GroupsActiveAccess { get; set; }
+    public List<PrivilegedAccessManagementUserDataGroup>? GroupsActiveAccess { get; set; }
     public UserPimEligibleRole[] UserEligibleRoles { get; set; }
     public UserPimEligibleGroup[] UserEligibleGroups { get; set; }
     public PamRequestEntraRole[] RequestEntraRoles { get; set; }

@@ -16,7 +16,7 @@ public class PackageIPAddress
     public string Comments { get; set; }
     public int LocationId { get; set; }
     public string LocationName { get; set; }
-    public IpGeolocationDataDbModel GeolocationData { get; set; }
+    public IpGeolocationDataDbModel? GeolocationData { get; set; }
     public bool Default { get; set; }
     public int ItemTypeId { get; set; }
     public int NumberOfUsed { get; set; }

@@ -41,6 +41,6 @@ public class OrganizationO365Settings
     public bool DisplayConcealedNames { get; set; }
     public int AdminServiceLevel { get; set; }
     public int AdminLocationId { get; set; }
-    public OrganizationAzureSettings OrganizationAzureSettings { get; set; }
+    public OrganizationAzureSettings? OrganizationAzureSettings { get; set; }
     public OrganizationO365SettingsAzureBulkToken AzureBulkToken { get; set; }
 }

@@ -19,7 +19,7 @@ public class CustomerPaymentProfile
     public string Country { get; set; }
     public string Phone { get; set; }
     public string Fax { get; set; }
-    public CustomerPaymentProfileCreditCard CreditCard { get; set; }
-    public CustomerPaymentProfileBankAccount BankAccount { get; set; }
+    public CustomerPaymentProfileCreditCard? CreditCard { get; set; }
+    public CustomerPaymentProfileBankAccount? BankAccount { get; set; }
     public WellsFargo.BankInformation ACHBankAccount { get; set; }
 }

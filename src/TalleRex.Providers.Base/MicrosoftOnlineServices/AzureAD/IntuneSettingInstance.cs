@@ -9,6 +9,6 @@ public class IntuneSettingInstance
     public string RootDefinitionId { get; set; }
     public string SettingType { get; set; }
     public IntuneChoiceSettingValue ChoiceSettingValue { get; set; }
-    public List<IntuneSimpleSettingValue> SimpleSettingCollectionValue { get; set; }
+    public List<IntuneSimpleSettingValue>? SimpleSettingCollectionValue { get; set; }
     public IntuneSimpleSettingValue SimpleSettingValue { get; set; }
 }

@@ -8,7 +8,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 /// </summary>
 public class LibraryUserPermission
 {
-    public ExchangeAccount User { get; set; }
+    public ExchangeAccount? User { get; set; }
     public string UserPrincipalName { get; set; }
     public string SharePointLoginName { get; set; }
     public MemberType MemberType { get; set; }
