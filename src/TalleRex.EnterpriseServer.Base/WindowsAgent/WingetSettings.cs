@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class WingetSettings
 {
-    public TaskSchedule TaskSchedule { get; set; }
+    public TaskSchedule? TaskSchedule { get; set; }
     public bool AutoRebootWithLoggedUsers { get; set; }
     public bool ShowRestartNotification { get; set; }
     public bool RunUnderUserContext { get; set; }
