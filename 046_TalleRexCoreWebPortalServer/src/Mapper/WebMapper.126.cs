@@ -12,6 +12,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
     {
         [return: NotNullIfNotNull(nameof(source))]
         [MapperRequiredMapping(RequiredMappingStrategy.None)]
+        [MapperIgnoreTarget("Country")]
         private static partial TalleRex.EnterpriseServer.Base.Users.UserInfo ToUserInfoCore(TalleRex.Core.WebPortal.Dto.Users.UserCreationModel? source);
 
         public static TalleRex.EnterpriseServer.Base.Users.UserInfo? ToUserInfo(TalleRex.Core.WebPortal.Dto.Users.UserCreationModel? source)
