@@ -144,6 +144,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Servers.CertificateEntryUi? ToCertificateEntryUi(this TalleRex.Providers.Base.RemoteDesktopServices.RdsCertificate? source);
 
         
+        // ExpiryDate is the display text of ToCertificateEntryUi; an uploaded certificate has none
+        [MapperIgnoreTarget(nameof(TalleRex.Providers.Base.RemoteDesktopServices.RdsCertificate.ExpiryDate))]
         public static partial TalleRex.Providers.Base.RemoteDesktopServices.RdsCertificate? ToRdsCertificate(this TalleRex.Core.WebPortal.Dto.Settings.Servers.CertificateEntryUi? source);
 
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Servers.ServerConnectionInfoEntryUi? ToServerConnectionInfoEntryUi(this TalleRex.Base.Core.Web.ServerConnectionInfoInstance? source);

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using TalleRex.Core.WebPortal.Dto.Settings.Servers;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Server.Mapper;
@@ -41,5 +42,15 @@ public class DevicesAndUsersNullMemberMappingTests
 		Assert.Equal("tech", created.Username);
 		Assert.Equal("Ann", created.FirstName);
 		Assert.True(created.HtmlMail);
+	}
+
+	[Fact]
+	public void Uploaded_rds_certificate_without_an_expiry_text_reaches_the_server()
+	{
+		// The upload page sends the file's content, name and service; the expiry is only ever shown, never sent.
+		var certificate = WebMapper.ToRdsCertificate(new CertificateEntryUi { ServiceId = 4, FileName = "rds.pfx", Content = "MIIK" })!;
+
+		Assert.Equal((4, "rds.pfx", "MIIK"), (certificate.ServiceId, certificate.FileName, certificate.Content));
+		Assert.Null(certificate.ExpiryDate);
 	}
 }
