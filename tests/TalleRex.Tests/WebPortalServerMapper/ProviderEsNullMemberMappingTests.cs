@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SharePointOnline;
 using Xunit;
 using EsSystem = TalleRex.EnterpriseServer.Base.System;
@@ -169,5 +170,18 @@ public class ProviderEsNullMemberMappingTests
 		var card = WebMapper.ToPaymentProfileModel(new CustomerPaymentProfile { CreditCard = new CustomerPaymentProfileCreditCard { CardNumber = "XXXX1111" } });
 		Assert.Equal("XXXX1111", card.CreditCard.CardNumber);
 		Assert.Null(card.BankAccount);
+	}
+
+	[Fact]
+	public void Log_alert_rule_without_a_criterion_maps_without_an_operator()
+	{
+		// The provider reads a scheduled-query rule with no criterion back with a null operator.
+		var ui = WebMapper.ToAlertTemplateUi(new LogAlertActionTemplate
+		{
+			AlertTemplate = new AlertTemplate { Name = "Quiet rule", AlertType = AlertType.Log },
+			Severity = "Warning"
+		})!;
+
+		Assert.Equal("Quiet rule", ui.Name);
 	}
 }

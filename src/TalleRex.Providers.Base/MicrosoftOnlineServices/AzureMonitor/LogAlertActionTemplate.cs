@@ -13,7 +13,7 @@ public class LogAlertActionTemplate
     public SavedSearchObject SavedSearchEntity { get; set; }
     public int Interval { get; set; }
     public int QueryTimeSpan { get; set; }
-    public string ThresholdOperator { get; set; }
+    public string? ThresholdOperator { get; set; }
     public decimal ThresholdValue { get; set; }
     public string Severity { get; set; }
     public string CustomEmailSubject { get; set; }
