@@ -276,7 +276,7 @@ public static partial class WebMapper
     [MapProperty(nameof(UserEditModel.FirstName), nameof(UserInfo.FirstName))]
     [MapProperty(nameof(UserEditModel.Email), nameof(UserInfo.Email))]
     [MapProperty(nameof(UserEditModel.SecondaryEmail), nameof(UserInfo.SecondaryEmail))]
-    [MapProperty(nameof(UserEditModel.Address), nameof(UserInfo.Address))]
+    [MapProperty(nameof(UserEditModel.Address) + "." + nameof(AddressUi.Address), nameof(UserInfo.Address))]
     [MapProperty(nameof(UserEditModel.CompanyName), nameof(UserInfo.CompanyName))]
     [MapProperty(nameof(UserEditModel.TwoFactorProvider), nameof(UserInfo.TwoFactorProvider), Use = nameof(ToNullableTwoFactorProviderNameFromNullable))]
     [MapProperty(nameof(UserEditModel.PhotoFileId), nameof(UserInfo.PhotoFileId))]
@@ -298,7 +298,6 @@ public static partial class WebMapper
         var result = ToUserInfoCore(source);
         // These assignments run after the core mapping, so they replace whatever the generated
         // code put in the same fields. Moving them before the ToUserInfoCore call would lose them.
-        result.Address = Safe(()=>source.Address.Address);
         result.Fax = Safe(()=>source.Address.Fax);
         result.PrimaryPhone = Safe(()=>source.Address.PhoneNumber);
         result.SecondaryPhone = Safe(()=>source.Address.SecondaryPhone);
