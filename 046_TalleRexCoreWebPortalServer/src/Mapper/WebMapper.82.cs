@@ -214,6 +214,7 @@ public static partial class WebMapper
 
     [MapEnumValue(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.GalleryAlbum, Dto.Documentation.DocItemType.Gallery)]
     [MapEnumValue(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.AssetManager, Dto.Documentation.DocItemType.Asset)]
+    [MapperIgnoreSourceValue(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Asset)] // the same value as AssetManager
     public static partial Dto.Documentation.DocItemType ToDocItemType(EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType source);
     /// <summary>
     /// Mapperly maps enums by numeric value by default, so DocTagType and TagType must keep
@@ -254,6 +255,7 @@ public static partial class WebMapper
     [MapProperty(source: nameof(TalleRex.EnterpriseServer.Base.Documentation.Tags.TagItemModel.Id), target: nameof(TalleRex.Core.WebPortal.Dto.Documentation.DocTag.Id))]
     private static partial Dto.Documentation.DocTag ToDocTagCore(EnterpriseServer.Base.Documentation.Tags.TagItemModel source);
 
+    [UserMapping(Default = true)]
     public static Dto.Documentation.DocTag ToDocTag(EnterpriseServer.Base.Documentation.Tags.TagItemModel source)
     {
         if (source is null)

@@ -31,4 +31,14 @@ public class DocAccessControllerTests
 
 		await Assert.ThrowsAsync<ApiException>(() => controller.SendRequestItemAccessCreationConfirm(DocAccessRequestConfirmType.Sms));
 	}
+
+	[Fact]
+	public async Task An_assets_access_is_checked_under_the_linked_type_that_the_asset_manager_grants_it()
+	{
+		var fakes = new OrganizationServiceFakes();
+		await new DocAccessController(fakes.Provider, null!, null!).HasDocumentationAccess(DocItemType.Asset, 5);
+
+		// AssetManagerAssetsController keeps an asset's access items under AssetManager.
+		Assert.Equal(TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.AssetManager, fakes.ArgsOf("HasDocumentationAccess")[0]);
+	}
 }

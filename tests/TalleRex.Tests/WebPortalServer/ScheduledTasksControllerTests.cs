@@ -61,4 +61,16 @@ public class ScheduledTasksControllerTests
 		adminFakes.On("StopSchedule", 7);
 		Assert.Equal(ScheduleActionResultUi.Unknown, await admin.StopSchedule(4));
 	}
+
+	[Fact]
+	public async Task A_polled_schedule_back_to_planned_reads_as_idle_as_its_own_status_does()
+	{
+		// The page reloads its table once a watched schedule reads as idle.
+		var (controller, fakes) = Controller(peer: true);
+		fakes.On("GetSchedulesStatuses", new Dictionary<int, TalleRex.EnterpriseServer.Base.Scheduling.ScheduleStatus> { [4] = TalleRex.EnterpriseServer.Base.Scheduling.ScheduleStatus.Planned });
+		fakes.On("GetScheduleStatus", TalleRex.EnterpriseServer.Base.Scheduling.ScheduleStatus.Planned);
+
+		Assert.Equal(ScheduleStatusUi.Idle, (await controller.GetScheduleStatuses([4]))[4]);
+		Assert.Equal(ScheduleStatusUi.Idle, await controller.GetScheduleStatus(4));
+	}
 }

@@ -35,6 +35,20 @@ public class DocAssetScheduleEnumMappingTests
 	}
 
 	[Fact]
+	public void A_password_edited_and_saved_keeps_its_tag_types()
+	{
+		// The edit form gets each tag with its type, and the update sends it back as the same type, not as a location.
+		var password = new TalleRex.EnterpriseServer.Base.Documentation.Passwords.Password
+		{
+			TagItemModels = [new TagItemModel { Id = 7, Text = "Production", TagType = TagType.Environment }]
+		};
+		var edited = WebMapper.ToDocPasswordEditionModel(password);
+
+		Assert.Equal((DocTagType.Environment, 7, "Production"), (edited.Tags[0].Type, edited.Tags[0].Id, edited.Tags[0].Name));
+		Assert.Equal(TagType.Environment, TalleRex.Core.WebPortal.Server.Helpers.DocumentationTagMapper.ToTagItemModels(edited.Tags)[0].TagType);
+	}
+
+	[Fact]
 	public void Gallery_albums_and_assets_are_their_documentation_item_types()
 	{
 		Assert.Equal(DocItemType.Gallery, WebMapper.ToDocItemType(LinkedItemType.GalleryAlbum));

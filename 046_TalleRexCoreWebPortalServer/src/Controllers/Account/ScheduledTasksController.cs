@@ -256,7 +256,7 @@ public class ScheduledTasksController(IProxyProvider proxies,
 		}
 
 		var status = await Proxies.Scheduler.GetSchedulesStatusesAsync(scheduleIds);
-		return status?.ToDictionary(x => x.Key, x => WebMapper.MapEnum<ScheduleStatusUi>(x.Value)) ?? [];
+		return status?.ToDictionary(x => x.Key, x => WebMapper.ToScheduleStatusUi(x.Value)) ?? [];
 	}
 
 	[HttpPost]

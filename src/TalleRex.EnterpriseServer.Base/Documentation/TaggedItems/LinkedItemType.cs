@@ -15,5 +15,6 @@ public enum LinkedItemType
     Documents = 8,
     Contact,
     Customer,
-    Asset,
+    /// <summary>An asset of the asset manager, as the portal's document and access calls name it.</summary>
+    Asset = AssetManager,
 }
