@@ -50,4 +50,24 @@ public class UiEnumOrderMappingTests
 		Assert.Equal(ExchangeTransportRuleSenderAddressLocationEnumUi.HeaderOrEnvelope, ui.SenderAddressLocation);
 		Assert.Equal(ExchangeTransportRuleSenderAddressLocationEnum.HeaderOrEnvelope, WebMapper.ToExchangeTransportRule(ui)!.SenderAddressLocation);
 	}
+
+	[Fact]
+	public void Mail_settings_cast_by_number_keep_their_meaning()
+	{
+		// An out-of-office reply switched on in the page is switched on in Exchange, and read back as such.
+		Assert.Equal(ExchangeOOFState.Enabled, WebMapper.ToExchangeOOFState(TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.MailboxOutOfOfficeState.Enabled));
+		Assert.Equal(TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.MailboxOutOfOfficeState.Disabled, WebMapper.ToMailboxOutOfOfficeState(ExchangeOOFState.Disabled));
+
+		// A smart host route that logs in sends basic authentication; one that doesn't, none.
+		static TalleRex.Providers.Base.HostedSolution.Journaling.AuthMechanisms Mechanism(TalleRex.Core.WebPortal.Dto.Shared.AuthMechanismsUi ui) =>
+			WebMapper.ToEmailSecurityRoute(new TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailRouteUi { SmartHostAuthMechanism = ui })!.SmartHostAuthMechanism;
+		Assert.Equal(TalleRex.Providers.Base.HostedSolution.Journaling.AuthMechanisms.BasicAuth, Mechanism(TalleRex.Core.WebPortal.Dto.Shared.AuthMechanismsUi.Login));
+		Assert.Equal(TalleRex.Providers.Base.HostedSolution.Journaling.AuthMechanisms.None, Mechanism(TalleRex.Core.WebPortal.Dto.Shared.AuthMechanismsUi.None));
+
+		// Moderation notifications reach PowerShell by name; a forwarding to a distribution list goes to a distribution group.
+		Assert.Equal("Internal", WebMapper.ToExchangeOnlineDynamicDistributionGroupTransportModerationNotificationFlags(
+			TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.DynamicDistributionGroups.ExchangeOnlineTransportModerationNotificationFlagsUi.Internal).ToString());
+		Assert.Equal(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineRecipientType.DistributionGroup,
+			WebMapper.ToExchangeOnlineRecipientType(TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ExchangeOnlineRecipientTypeUi.DistributionList));
+	}
 }

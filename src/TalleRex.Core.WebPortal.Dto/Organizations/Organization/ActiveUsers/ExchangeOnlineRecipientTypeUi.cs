@@ -1,11 +1,13 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// Written from its callers: the members that the portal pages, server mappers and DTOs name, at the
+/// numbers of the provider's ExchangeOnlineRecipientType, which the server's mapper casts to and from
+/// (a distribution list is its DistributionGroup).
 /// </summary>
 public enum ExchangeOnlineRecipientTypeUi
 {
-    DistributionList,
-    UserMailbox,
-    Undefined,
+    UserMailbox = 1,
+    Undefined = 10,
+    DistributionList = 14,
 }
