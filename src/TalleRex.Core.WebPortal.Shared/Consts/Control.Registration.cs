@@ -6,7 +6,8 @@ namespace TalleRex.Core.WebPortal.Shared.Consts;
 
 /// <summary>
 /// The part of Control that the two halves leave open: a view declared by its address becomes the page route
-/// before the last slash and the view name after it, so BlazorUrl gives the address back; and once every static
+/// before the last slash and the view name after it, of the route that its page answers at (BlazorAddresses) or
+/// else of the address itself, so BlazorUrl gives that back; and once every static
 /// field is built (static field initializers of all halves run before the static constructor), each declared
 /// view is registered in Controls, ByUrl and ByPageName.
 /// </summary>
@@ -33,10 +34,10 @@ public partial class Control
 
     private static Page PageOfUrl(string url)
     {
-        var trimmed = StringHelper.TrimUrl(url);
+        var trimmed = StringHelper.TrimUrl(BlazorAddressOf(url));
         var slash = trimmed.LastIndexOf('/');
         return Page.Parse(slash < 0 ? "" : trimmed.Substring(0, slash));
     }
 
-    private static string ViewOfUrl(string url) => StringHelper.GetLastPathSegment(url);
+    private static string ViewOfUrl(string url) => StringHelper.GetLastPathSegment(BlazorAddressOf(url));
 }

@@ -22,22 +22,33 @@ public class ControlUrlTests
     }
 
     [Fact]
-    public void Control_BuiltFromAddress_KeepsTheAddressEvenWhereTheNamesDiffer()
+    public void A_views_address_is_the_route_of_its_page()
     {
-        Assert.Equal("home/index", Control.Home_Index.BlazorUrl);
-        Assert.Equal("loggedinuserdetails/index", UrlInfo.BuildUrl(Control.LoggedUserDetails_Index));
-        Assert.Contains(Control.SpaceFileManager_Index, Control.Controls);
+        // The group's Page field and the action with dashes, as the pages' routes are written.
+        var routes = typeof(TalleRex.Core.WebPortal.Client.Pages.Index).Assembly.GetTypes()
+            .SelectMany(t => t.GetCustomAttributes(typeof(Microsoft.AspNetCore.Components.RouteAttribute), false))
+            .Select(r => ((Microsoft.AspNetCore.Components.RouteAttribute)r).Template.TrimStart('/'))
+            .ToHashSet(StringComparer.OrdinalIgnoreCase);
+        Assert.Contains(UrlInfo.BuildUrl(Control.SpaceSettings_EditSettings), routes);
+        Assert.Contains(UrlInfo.BuildUrl(Control.SpaceDomains_Index), routes);
+
+        // The home page's domains widget looks for the menu link whose page is the domains page.
+        Assert.Equal(Page.SpaceDomains, UrlInfo.Parse("/" + UrlInfo.BuildUrl(Control.SpaceDomains_Index, packageId: 3)).Control.Page);
+
+        // Two groups' views under one route: the first declared takes it, the other keeps its own address.
+        Assert.Equal("spacewebipaddresses/index", UrlInfo.BuildUrl(Control.SpaceWebIPAddresses_Index));
+        Assert.Contains(Control.SpaceWebIPAddresses_Index, Control.Controls);
     }
 
     [Fact]
     public void Parse_UnregisteredView_GetsANewControl_AndGetDefaultPrefersIndex()
     {
-        var unknown = Control.Parse("scheduledtasks", "nosuchview");
+        var unknown = Control.Parse("account/notification-groups", "nosuchview");
 
         Assert.DoesNotContain(unknown, Control.Controls);
-        Assert.Equal("scheduledtasks/nosuchview", unknown.BlazorUrl);
-        Assert.Same(Control.ScheduledTasks_Index, Control.GetDefault(Control.ScheduledTasks_Edit.Page));
-        Assert.Same(Control.ScheduledTasks_Index, Control.Parse("scheduledtasks", null));
+        Assert.Equal("account/notification-groups/nosuchview", unknown.BlazorUrl);
+        Assert.Same(Control.NotificationGroups_Index, Control.GetDefault(Control.NotificationGroups_Edit.Page));
+        Assert.Same(Control.NotificationGroups_Index, Control.Parse("account/notification-groups", null));
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public class EmailRoutesTableTests
 		Assert.Equal("a.com", destinations.QuerySelector(".email-route-host")!.TextContent.Trim());
 		Assert.Single(row.QuerySelectorAll(".email-route-hosts"));
 		Assert.Contains("NotSet", row.TextContent);
-		Assert.EndsWith("emailsecurityroutes/edit?id=5", row.QuerySelector("a.email-route-name")!.GetAttribute("href"), StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("settings/email-routes/edit?id=5", row.QuerySelector("a.email-route-name")!.GetAttribute("href"), StringComparison.OrdinalIgnoreCase);
 		Assert.Null(fake.Calls.Single().Args[0]);
 	}
 }

@@ -25,14 +25,14 @@ public class LunchListTests
 
 		var cut = context.Render<LunchList>();
 		cut.WaitForAssertion(() => Assert.Contains("Noon", cut.Find("table").TextContent));
-		var edit = new Uri(new Uri(navigation.BaseUri), cut.Find("table a[href*='schedulinggroupssettings']").GetAttribute("href"));
+		var edit = new Uri(new Uri(navigation.BaseUri), cut.Find("table a[href*='scheduling-groups']").GetAttribute("href"));
 		cut.FindAll("button").Single(b => b.TextContent.Contains("Create")).Click();
 
-		Assert.EndsWith("/schedulinggroupssettings/edit", edit.AbsolutePath, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("/settings/scheduling-groups/edit", edit.AbsolutePath, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("id=8", edit.Query);
 		Assert.Contains("userId=4", edit.Query);
 		var add = new Uri(navigation.Uri);
-		Assert.EndsWith("/schedulinggroupssettings/add", add.AbsolutePath, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("/settings/scheduling-groups/add", add.AbsolutePath, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("=Lunch", add.Query);
 		Assert.Contains("userId=4", add.Query);
 	}

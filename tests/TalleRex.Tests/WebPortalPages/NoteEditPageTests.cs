@@ -58,6 +58,6 @@ public class NoteEditPageTests
 
 		var update = fake.Calls.Single(c => c.Name == nameof(IDocNotesController.Update));
 		Assert.Equal(3, ((DocNoteEditionModel)update.Args[0]!).UserId);
-		Assert.Contains("documentationnotes/index", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("documentation/notes/index", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 	}
 }

@@ -41,6 +41,6 @@ public class VirtualNetworkEditTests
 
 		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IVirtualNetworksController.CreateOrUpdateVirtualNetwork)));
 		Assert.Same(network, fake.Calls.Single(c => c.Name == nameof(IVirtualNetworksController.CreateOrUpdateVirtualNetwork)).Args[0]);
-		Assert.Equal("http://localhost/virtualnetworks/index?packageId=5", navigation.Uri);
+		Assert.Equal("http://localhost/settings/virtual-networks/index?packageId=5", navigation.Uri);
 	}
 }
