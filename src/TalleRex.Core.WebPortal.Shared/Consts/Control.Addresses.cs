@@ -7,10 +7,12 @@ public partial class Control
 {
     /// <summary>
     /// The portal's pages answer at routes that the Control fields don't spell: a field gives the address of its
-    /// page group and action ("spacesettings/editsettings"), while the group's Page field holds the route of its
-    /// pages (Page.SpaceSettings is "account/space-statistics") and the page takes the action in lower case with
-    /// dashes ("account/space-statistics/edit-settings"). This gives that route for each field where a page answers
-    /// at it and no other field takes it; any other field keeps its own address.
+    /// page group and action ("spacesettings/editsettings"), while a page takes the action in lower case with dashes
+    /// under a route of its own: the route of the group's Page field (Page.SpaceSettings is
+    /// "account/space-statistics", so "account/space-statistics/edit-settings"), or else the route of the page that
+    /// renders the field as its page container's Control. This gives that route for each field where a page answers
+    /// at it; where two fields' actions fall on one route, the field that the page renders takes it, or neither does.
+    /// Any other field keeps its own address.
     /// </summary>
     private static class BlazorAddresses
     {
@@ -58,6 +60,7 @@ public partial class Control
             ["documentationcertificates/logs"] = "documentation/certificates/logs",
             ["documentationcertificates/view"] = "documentation/certificates/view",
             ["documentationconfirmation/confirmrequest"] = "documentation/confirm-request",
+            ["documentationdocuments/index"] = "documentation/documents/index",
             ["documentationnotes/edit"] = "documentation/notes/edit",
             ["documentationnotes/index"] = "documentation/notes/index",
             ["documentationnotes/logs"] = "documentation/notes/logs",
@@ -118,7 +121,19 @@ public partial class Control
             ["spaceadvancedstatistics/index"] = "web/advanced-statistics/index",
             ["spacedomains/add"] = "account/domains/add",
             ["spacedomains/index"] = "account/domains/index",
+            ["spaceexchangeserver/alllocationsipaddresses"] = "organizations/organization/all-locations-ip-addresses",
+            ["spaceexchangeserver/alllocationsunallocatedipscomments"] = "organizations/organization/all-locations-unallocated-ips-comments",
             ["spaceexchangeserver/authorizersettings"] = "organizations/authorizer-settings",
+            ["spaceexchangeserver/azuredomainservice"] = "organizations/azure/azure-domain-service",
+            ["spaceexchangeserver/changeuserslicenses"] = "organizations/organization/active-users/change-users-licenses",
+            ["spaceexchangeserver/checkdomain"] = "organizations/organization/domains/check-domain",
+            ["spaceexchangeserver/deletedusers"] = "organizations/organization/deleted-users",
+            ["spaceexchangeserver/dexDashboard"] = "organizations/devices/dex-dashboard",
+            ["spaceexchangeserver/domains"] = "organizations/organization/domains",
+            ["spaceexchangeserver/locations"] = "organizations/organization/locations",
+            ["spaceexchangeserver/o365domainsettings"] = "organizations/organization/domains/o365-domain-settings",
+            ["spaceexchangeserver/storageusage"] = "organizations/exchange-server/mailboxes/storage-usage",
+            ["spaceexchangeserver/windowsupdateDashboard"] = "organizations/devices/windows-update-dashboard",
             ["spacefilemanager/index"] = "web/file-manager/index",
             ["spaceftpaccounts/index"] = "web/ftp-accounts/index",
             ["spacehome/delete"] = "account/space-statistics/delete",
@@ -147,9 +162,12 @@ public partial class Control
             ["spacesharedssl/add"] = "web/shared-ssl-folders/add",
             ["spacesharedssl/edit"] = "web/shared-ssl-folders/edit",
             ["spacesharedssl/index"] = "web/shared-ssl-folders/index",
+            ["spacetools/backup"] = "account/space-statistics/backup",
+            ["spacetools/restore"] = "account/space-statistics/restore",
             ["spacevoicepbxtenants/edit"] = "voice/pbx-tenants/edit",
             ["spacewebsites/add"] = "web/websites/add",
             ["spacewebsites/addpointer"] = "web/websites/add-pointer",
+            ["spacewebsites/index"] = "web/websites/index",
             ["storagemigrations/index"] = "settings/storage-migrations/index",
             ["storagespacelevels/add"] = "settings/storage-levels/add",
             ["storagespacelevels/edit"] = "settings/storage-levels/edit",
@@ -185,6 +203,9 @@ public partial class Control
             ["virtualnetworks/edit"] = "settings/virtual-networks/edit",
             ["virtualnetworks/import"] = "settings/virtual-networks/import",
             ["virtualnetworks/index"] = "settings/virtual-networks/index",
+            ["virtualservers/add"] = "settings/virtual-servers/add",
+            ["virtualservers/addservices"] = "settings/virtual-servers/add-services",
+            ["virtualservers/edit"] = "settings/virtual-servers/edit",
             ["vmtemplates/add"] = "settings/vm-templates/add",
             ["vmtemplates/edit"] = "settings/vm-templates/edit",
             ["vmtemplates/index"] = "settings/vm-templates/index",
