@@ -51,4 +51,13 @@ public class DocControllerTests
 		Assert.Equal(4, fakes.ArgsOf("MoveAssetToArchive")[0]);
 		Assert.DoesNotContain(fakes.Calls, c => c.Name is "DeleteNote" or "DeleteCertificate");
 	}
+
+	[Fact]
+	public async Task Files_uploaded_to_a_teams_channel_are_tagged_as_channel_files_not_contacts()
+	{
+		var (controller, fakes) = Controller(UserRole.User);
+		await controller.AddTags(7, DocItemType.TeamsChannelDriveItem, [41], [new DocTag { Id = 3, Name = "Site A", Type = DocTagType.Location }]);
+
+		Assert.Equal(TalleRex.EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.TeamsChannelDriveItem, fakes.ArgsOf("AddTaggedItemIfNotExists")[3]);
+	}
 }

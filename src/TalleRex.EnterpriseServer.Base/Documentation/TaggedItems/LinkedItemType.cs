@@ -13,6 +13,8 @@ public enum LinkedItemType
     Certificate = 5,
     AssetManager = 7,
     Documents = 8,
+    /// <summary>A file of a Teams channel's drive, at the number that the portal's DocItemType gives it.</summary>
+    TeamsChannelDriveItem = 9,
     Contact,
     Customer,
     /// <summary>An asset of the asset manager, as the portal's document and access calls name it.</summary>
