@@ -19,6 +19,11 @@ public class Program
 		// not all in this process yet: they are resolved when a request needs them, not checked when the app is built.
 		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
 		WebApplication app = builder.Build();
+		// A new database gets its schema and the administrator that the WebPortal's first-install wizard sets up.
+		using (var scope = app.Services.CreateScope())
+		{
+			scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.DataBase.IMigrationManager>().EnsureDatabase();
+		}
 		app.UseBlazorFrameworkFiles();
 		app.UseStaticFiles();
 		app.UseRouting();

@@ -6,6 +6,9 @@ using TalleRex.Core.WebPortal.Server.Configurations;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Shared.Services.Localizer;
+using TalleRex.EnterpriseServer.ClientBuiltin.DependencyInjection;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.DataBase;
 
 namespace TalleRex.Core.WebPortal.Server;
 
@@ -24,13 +27,14 @@ public class Program
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
 
-		// The controllers reach the Enterprise Server layer through IProxyProvider. AddEsClient() joins once the
-		// es*/I*Controller services it needs are registered. AddCynedexValidation() (ValidationConfigurations) joins once
+		// The controllers reach the Enterprise Server layer through IProxyProvider, over the built-in es* client and the
+		// Enterprise Server's services and database (AddEsClient). AddCynedexValidation() (ValidationConfigurations) joins once
 		// every controller interface that its validators take is served: ISystemController now is (SystemController),
 		// but six validators still take controllers out of the build (IPackageController: MailAccountUi/MailListUi,
 		// IPackageAddonsController, IPackageIpAddressesController, IDevicesController, IWebsiteController), and the
 		// development host's ValidateOnBuild refuses to start with them registered.
 		builder.Services.AddHttpContextAccessor();
+		builder.Services.AddEsClient();
 		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
 		// AddCynedexServices (ServicesConfigurations) registers these and the IScopedService classes once its telemetry
 		// services build; until then they are registered here.
@@ -99,12 +103,36 @@ public class Program
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();
 
+		// The es* facades of the services not written yet take services that nothing registers: they are resolved
+		// when a request needs them, not checked when the app is built.
+		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
+
 		WebApplication app = builder.Build();
+		// A new database gets its schema and the administrator that the first-install wizard sets up.
+		using (var scope = app.Services.CreateScope())
+		{
+			scope.ServiceProvider.GetRequiredService<IMigrationManager>().EnsureDatabase();
+		}
 		app.UseBlazorFrameworkFiles();
 		app.UseStaticFiles();
 		app.UseRouting();
 		app.UseSession();
 		app.UseAuthentication();
+		// The Enterprise Server's services see the signed-in user through the scope's SecurityContext.
+		app.Use(async (context, next) =>
+		{
+			var user = context.User;
+			if (user.Identity?.IsAuthenticated == true && int.TryParse(user.FindFirst("userid")?.Value, out var userId))
+			{
+				int.TryParse(user.FindFirst("effectiveuserid")?.Value, out var effectiveUserId);
+				// UserRoleUi's Administrator, Reseller and Customer stand at UserRole's numbers.
+				Enum.TryParse<TalleRex.Core.WebPortal.Dto.Users.UserRoleUi>(user.FindFirst(System.Security.Claims.ClaimTypes.Role)?.Value, out var role);
+				bool.TryParse(user.FindFirst("ispeer")?.Value, out var isPeer);
+				context.RequestServices.GetRequiredService<SecurityContext>()
+					.SetUser(userId, effectiveUserId, (TalleRex.EnterpriseServer.Base.Users.UserRole)(int)role, isPeer, user.Identity.Name);
+			}
+			await next();
+		});
 		app.UseAuthorization();
 		app.UseRateLimiter();
 		app.MapControllers();

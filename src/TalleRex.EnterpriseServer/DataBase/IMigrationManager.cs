@@ -6,5 +6,10 @@ namespace TalleRex.EnterpriseServer.DataBase
     /// </summary>
     public interface IMigrationManager
     {
+        /// <summary>
+        /// Creates the database from the context's model when it doesn't exist yet, with what the first install
+        /// needs; gives whether it was created.
+        /// </summary>
+        bool EnsureDatabase();
     }
 }

@@ -1,3 +1,8 @@
+using System;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
 namespace TalleRex.EnterpriseServer.DataBase
 {
     /// <summary>
@@ -5,5 +10,43 @@ namespace TalleRex.EnterpriseServer.DataBase
     /// </summary>
     public class MigrationManager : IMigrationManager
     {
+        /// <summary>
+        /// The administrator that the first-install wizard renames and gives its first password
+        /// (FirstSetupController's USER_ADMIN_ID).
+        /// </summary>
+        public const int AdministratorUserId = 1;
+
+        private readonly EnterpriseServerContext _db;
+
+        public MigrationManager(EnterpriseServerContext db)
+        {
+            _db = db;
+        }
+
+        /// <summary>
+        /// A new database holds the administrator alone, with no password: the state that makes the sign-in
+        /// page lead to the first-install wizard.
+        /// </summary>
+        public bool EnsureDatabase()
+        {
+            if (!_db.Database.EnsureCreated())
+                return false;
+
+            _db.Users.Add(new UsersEntity
+            {
+                UserID = AdministratorUserId,
+                Username = "serveradmin",
+                RoleID = (int)UserRole.Administrator,
+                StatusID = (int)UserStatus.Active,
+                LoginStatusID = (int)UserLoginStatus.Enabled,
+                FirstName = "Server",
+                LastName = "Administrator",
+                Email = "",
+                Created = DateTime.UtcNow,
+                Changed = DateTime.UtcNow,
+            });
+            _db.SaveChanges();
+            return true;
+        }
     }
 }
