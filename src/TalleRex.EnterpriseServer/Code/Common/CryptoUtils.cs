@@ -57,6 +57,24 @@ namespace TalleRex.EnterpriseServer.Code.Common
             return cryptoController.Encrypt(value);
         }
 
+        /// <summary>
+        /// A new random salt for <see cref="HashPassword"/>, kept beside the hash (the user's <c>Salt</c>).
+        /// </summary>
+        public static string NewSalt() => Convert.ToBase64String(RandomNumberGenerator.GetBytes(16));
+
+        /// <summary>
+        /// The stored form of a user's password: PBKDF2-SHA256 of the password under the user's salt, in Base64.
+        /// </summary>
+        public static string HashPassword(string password, string salt) =>
+            Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password ?? "", Convert.FromBase64String(salt), 100_000, HashAlgorithmName.SHA256, 32));
+
+        /// <summary>
+        /// Whether the password gives the stored hash; a user with no password or no salt matches nothing.
+        /// </summary>
+        public static bool VerifyPassword(string password, string? storedHash, string? salt) =>
+            !string.IsNullOrEmpty(storedHash) && !string.IsNullOrEmpty(salt)
+            && CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(HashPassword(password, salt)), Convert.FromBase64String(storedHash));
+
         private static Aes CreateAgentAes()
         {
             var aes = Aes.Create();
