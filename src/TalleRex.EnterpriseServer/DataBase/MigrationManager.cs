@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.DataBase
     /// <summary>
     /// The scoped <see cref="IMigrationManager"/> that <c>AddEsClient</c> registers.
     /// </summary>
-    public class MigrationManager : IMigrationManager
+    public partial class MigrationManager : IMigrationManager
     {
         /// <summary>
         /// The administrator that the first-install wizard renames and gives its first password
