@@ -950,5 +950,51 @@ namespace TalleRex.Base.Access
         ManageTwoFactorAuth = 381,
         [PeerPermAttribute(PeerPermGroup.Documentation, "SpaceExchangeServer", "authorizer_settings_access", PeerPermType.RoleAccessType)]
         AuthorizerSettings = 382,
+        /// <summary>
+        /// The account home page's widget grants: the administrator's home checks the first three, the
+        /// reseller's home the next three and the customer's home ViewTasks to QuotaUpdated, each
+        /// available to the account types that can open that home; the last three gate parts of the
+        /// widgets that every home shows.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserCustomers", "accessible_to", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        AccessibleTo = 383,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "Users", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        Users = 384,
+        [PeerPermAttribute(PeerPermGroup.ConnectWise, "ConnectWise", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ConnectWiseControl = 385,
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserCustomers", "account", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        Account = 386,
+        [PeerPermAttribute(PeerPermGroup.Account, "ScheduledTasks", "scheduled_task", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        ScheduledTask = 387,
+        [PeerPermAttribute(PeerPermGroup.Account, "UserSpaces", "domain_space", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        DomainSpace = 388,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "MicrosoftOnline", "view_tasks", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        ViewTasks = 389,
+        [PeerPermAttribute(PeerPermGroup.HyperV, "SpaceVPS2016", "fax", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        Fax = 390,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceDomains", "domain_contacts_updated", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        DomainContactsUpdated = 391,
+        [PeerPermAttribute(PeerPermGroup.Account, "UserSpaces", "hosted_hosting_spaces_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        HostedHostingSpacesCreated = 392,
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "ftp_accounts_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        FTPAccountsCreated = 393,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMsSqlServer", "mssql_server_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        MSSQLServerCreated = 394,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMySQL", "mysql_server_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        MySQLServerCreated = 395,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMySQL", "mariadb_server_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        MariaDBServerCreated = 396,
+        [PeerPermAttribute(PeerPermGroup.Databases, "SpaceMsSqlServer", "mssql_backups_location_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        MSSQLBackupsLocationCreated = 397,
+        [PeerPermAttribute(PeerPermGroup.Mail, "SpaceMailAccounts", "rd_gateway_created", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        RDGatewayCreated = 398,
+        [PeerPermAttribute(PeerPermGroup.Org, "OrganizationsOnBoarding", "quota_updated", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        QuotaUpdated = 399,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "MicrosoftOnline", "admin_portals", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        OrgMicrosoftAdmPortals = 400,
+        [PeerPermAttribute(PeerPermGroup.Org, "ServiceLevels", "access", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        ServiceLevel_Access = 401,
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "meta_read", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        ORGPG_METAREAD = 402,
     }
 }

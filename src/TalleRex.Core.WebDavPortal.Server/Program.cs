@@ -1,3 +1,6 @@
+using Microsoft.Extensions.Caching.Distributed;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+
 namespace TalleRex.Core.WebDavPortal.Server;
 
 /// <summary>The WebDavPortal server: runs its Startup, serves its API controllers and hosts the Blazor WebAssembly client.</summary>
@@ -15,6 +18,9 @@ public class Program
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
 		builder.Services.ConfigureServices(builder.Configuration);
+		// The session store that ConfigureServices puts on SQL Server (the Enterprise Server's connection string) is held
+		// in memory here, where the Enterprise Server's database is a SQLite file and no SQL Server runs.
+		builder.Services.Replace(ServiceDescriptor.Singleton<IDistributedCache, MemoryDistributedCache>());
 		// The built-in Enterprise Server client (AddEsClient) registers every es* class, whose Code.* controllers are
 		// not all in this process yet: they are resolved when a request needs them, not checked when the app is built.
 		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);

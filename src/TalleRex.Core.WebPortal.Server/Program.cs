@@ -35,6 +35,8 @@ public class Program
 		// development host's ValidateOnBuild refuses to start with them registered.
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddEsClient();
+		// Scheduled tasks run at their times while the portal server runs.
+		builder.Services.AddHostedService<TalleRex.EnterpriseServer.Code.Scheduling.SchedulerHostedService>();
 		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
 		// AddCynedexServices (ServicesConfigurations) registers these and the IScopedService classes once its telemetry
 		// services build; until then they are registered here.

@@ -132,7 +132,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         ReadDelete = Delete,
         Uninstall = Delete,
         ORGANIZATION_READ_WRITE_DELETE = Delete,
-        Administer = All
+        Administer = All,
+        /// <summary>
+        /// Names the account home page checks: UserElevated is the level above a plain user (User,
+        /// View), which the reseller's home asks of its widgets' areas: Edit; Self, like Own, is the
+        /// view grant on the user's own items: View.
+        /// </summary>
+        UserElevated = Edit,
+        Self = View
     }
 
     /// <summary>

@@ -29,6 +29,13 @@ namespace TalleRex.EnterpriseServer.DataBase
         /// </summary>
         public bool EnsureDatabase()
         {
+            // Two starts in one process (the portal and a test host) don't create the same schema at once.
+            lock (typeof(MigrationManager))
+                return CreateDatabase();
+        }
+
+        private bool CreateDatabase()
+        {
             if (!_db.Database.EnsureCreated())
                 return false;
 
@@ -45,6 +52,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 Created = DateTime.UtcNow,
                 Changed = DateTime.UtcNow,
             });
+            SeedRegionalData();
             _db.SaveChanges();
             return true;
         }

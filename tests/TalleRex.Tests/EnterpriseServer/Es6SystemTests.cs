@@ -56,7 +56,7 @@ public class Es6SystemTests
     }
 
     private static esSystem NewSystem(ISystemController system, ISmtpSettingsController smtp) =>
-        new(system, new MigrationManager(), smtp, new SecurityContext());
+        new(system, new MigrationManager(null!), smtp, new SecurityContext());
 
     /// <summary>Records each call on the interface and answers with one fixed value.</summary>
     public class Recorder<T> : DispatchProxy where T : class

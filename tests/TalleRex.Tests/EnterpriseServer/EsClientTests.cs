@@ -21,7 +21,8 @@ public class EsClientTests
     [Fact]
     public void AddEsClient_resolves_every_es_class_it_registers()
     {
-        var services = new ServiceCollection().AddEsClient();
+        var services = new ServiceCollection().AddSingleton<Microsoft.Extensions.Configuration.IConfiguration>(
+            new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build()).AddEsClient();
         var esTypes = services.Select(d => d.ServiceType)
             .Where(t => t.Namespace == "TalleRex.EnterpriseServer.ClientBuiltin" && t.Name.StartsWith("es")).ToList();
         var missing = esTypes.SelectMany(t => t.GetConstructors().Single().GetParameters())

@@ -18,6 +18,7 @@ using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.Tests.Providers;
 using static TalleRex.Tests.WebDavPortal.ScreenConnectTests;
+using AuthController = TalleRex.Core.WebDavPortal.Server.Controllers.AuthController;
 
 namespace TalleRex.Tests.WebDavPortal;
 

@@ -14,6 +14,7 @@ public class ServerStartTests : IAsyncLifetime
 	private const string Secret = "a-test-signing-secret-of-at-least-32-bytes";
 	private WebApplication _app = null!;
 	private HttpClient _http = null!;
+	private readonly string _database = Path.Combine(Path.GetTempPath(), $"tallerex-webdav-{Guid.NewGuid():N}.db");
 
 	public async Task InitializeAsync()
 	{
@@ -23,7 +24,7 @@ public class ServerStartTests : IAsyncLifetime
 		probe.Stop();
 		_app = TalleRex.Core.WebDavPortal.Server.Program.CreateApp(["--applicationName=TalleRex.Core.WebDavPortal.Server", "--urls", url,
 			"--JWT:Secret=" + Secret, "--JWT:ValidIssuer=portal", "--JWT:ValidAudience=agents",
-			"--ConnectionStrings:EnterpriseServer=Server=db.invalid;Database=none", "--WebDavExplorerConfigurationSettings:OfficeOnline:CobaltFileTtl=0"]);
+			"--ConnectionStrings:EnterpriseServer=Data Source=" + _database, "--WebDavExplorerConfigurationSettings:OfficeOnline:CobaltFileTtl=0"]);
 		await _app.StartAsync();
 		_http = new HttpClient { BaseAddress = new Uri(url) };
 	}
@@ -32,6 +33,8 @@ public class ServerStartTests : IAsyncLifetime
 	{
 		_http.Dispose();
 		await _app.DisposeAsync();
+		Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+		File.Delete(_database);
 	}
 
 	private static string Token(string role) => new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(

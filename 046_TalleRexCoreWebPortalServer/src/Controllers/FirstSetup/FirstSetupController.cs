@@ -9,6 +9,7 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Helpers;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
+using SystemSettings = TalleRex.Core.WebPortal.Server.Services.Settings.SystemSettings;
 using System;
 using System.Threading.Tasks;
 

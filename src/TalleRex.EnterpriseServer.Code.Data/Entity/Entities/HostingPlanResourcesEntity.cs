@@ -13,4 +13,8 @@ public class HostingPlanResourcesEntity
 
     [Key]
     public int GroupID { get; set; }
+
+    public bool CalculateDiskSpace { get; set; }
+
+    public bool CalculateBandwidth { get; set; }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -9,6 +10,39 @@ public class HostingPlansEntity
 {
     [Key]
     public int PlanID { get; set; }
+
+    /// <summary>The reseller space the plan draws its resources from; null for the administrator's plans.</summary>
+    public int? PackageID { get; set; }
+
+    public int? ServerID { get; set; }
+
+    [StringLength(200)]
+    public string? PlanName { get; set; }
+
+    public string? PlanDescription { get; set; }
+
+    public bool Available { get; set; }
+
+    public decimal SetupPrice { get; set; }
+
+    public decimal RecurringPrice { get; set; }
+
+    public int RecurrenceUnit { get; set; }
+
+    public int RecurrenceLength { get; set; }
+
+    public bool IsAddon { get; set; }
+
+    /// <summary>The plan this one was imported from (a reseller's copy of its owner's plan).</summary>
+    public int? ParentPlanID { get; set; }
+
+    public bool InheritableByReseller { get; set; }
+
+    public bool HideAddons { get; set; }
+
+    public bool Hidden { get; set; }
+
+    public DateTime? LastModified { get; set; }
 
     public int UserID { get; set; }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -9,6 +10,30 @@ public class PackagesEntity
 {
     [Key]
     public int PackageID { get; set; }
+
+    public int? ParentPackageID { get; set; }
+
+    [StringLength(300)]
+    public string? PackageName { get; set; }
+
+    public string? PackageComments { get; set; }
+
+    public int? ServerID { get; set; }
+
+    public int StatusID { get; set; }
+
+    public int? PlanID { get; set; }
+
+    public DateTime? PurchaseDate { get; set; }
+
+    /// <summary>Whether the space keeps its own quotas (PackageQuotas) instead of its plan's.</summary>
+    public bool OverrideQuotas { get; set; }
+
+    public DateTime? BandwidthUpdated { get; set; }
+
+    public bool DefaultTopPackage { get; set; }
+
+    public DateTime? StatusIDchangeDate { get; set; }
 
     public int UserID { get; set; }
 

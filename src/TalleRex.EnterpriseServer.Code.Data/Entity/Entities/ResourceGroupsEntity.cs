@@ -10,6 +10,16 @@ public class ResourceGroupsEntity
     [Key]
     public int GroupID { get; set; }
 
+    [StringLength(100)]
+    public string GroupName { get; set; } = null!;
+
+    public int GroupOrder { get; set; }
+
+    [StringLength(1000)]
+    public string? GroupController { get; set; }
+
+    public bool ShowGroup { get; set; }
+
     [InverseProperty("Group")]
     public virtual ICollection<PackageResourcesEntity> PackageResources { get; set; } = new List<PackageResourcesEntity>();
 

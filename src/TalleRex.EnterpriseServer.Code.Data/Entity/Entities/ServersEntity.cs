@@ -10,6 +10,9 @@ public class ServersEntity
     [Key]
     public int ServerID { get; set; }
 
+    [StringLength(100)]
+    public string? ServerName { get; set; }
+
     [InverseProperty("Server")]
     public virtual ICollection<VirtualGroupsEntity> VirtualGroups { get; set; } = new List<VirtualGroupsEntity>();
 

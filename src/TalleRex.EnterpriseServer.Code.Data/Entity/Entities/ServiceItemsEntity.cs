@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -9,6 +10,17 @@ public class ServiceItemsEntity
 {
     [Key]
     public int ItemID { get; set; }
+
+    public int? PackageID { get; set; }
+
+    public int? ItemTypeID { get; set; }
+
+    public int? ServiceID { get; set; }
+
+    [StringLength(500)]
+    public string? ItemName { get; set; }
+
+    public DateTime? CreatedDate { get; set; }
 
     [InverseProperty("Item")]
     public virtual ExchangeOrganizationsEntity? ExchangeOrganizations { get; set; }

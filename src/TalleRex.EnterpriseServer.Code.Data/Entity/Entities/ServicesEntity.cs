@@ -10,6 +10,17 @@ public class ServicesEntity
     [Key]
     public int ServiceID { get; set; }
 
+    public int ServerID { get; set; }
+
+    public int? ProviderID { get; set; }
+
+    [StringLength(50)]
+    public string? ServiceName { get; set; }
+
+    public string? Comments { get; set; }
+
+    public int? ServiceQuotaValue { get; set; }
+
     public int? ClusterID { get; set; }
 
     [ForeignKey("ClusterID")]

@@ -17,6 +17,7 @@ using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Dto.Settings.Widgets;
 using TalleRex.Core.WebPortal.Shared;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home;
 

@@ -162,7 +162,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
                             {
                                 // Only non-empty results count; a null array or an empty array
                                 // both leave Organizations out.
-                                var orgs = await HostedOrganizationsController.GetHostedOrganizations(PackageId.Value);
+                                var orgs = await HostedOrganizationsController.GetHostedOrganizations(PackageId.Value, recursive: false);
                                 if (orgs?.Length > 0)
                                 {
                                     _widgetList.Add("Organizations");

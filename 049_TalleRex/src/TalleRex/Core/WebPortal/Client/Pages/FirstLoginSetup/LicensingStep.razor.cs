@@ -81,9 +81,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.FirstLoginSetup
 
         private async Task LicenseUploaded()
         {
-            // Skips the usual licence existence check, because during first setup no licence may
-            // have been active yet.
-            _license = await SystemController.GetCurrentLicense(ignoreLicenceExistantCheck: true);
+            // Read as the licence editor beside it reads it: with its quotas, verified by the server.
+            _license = await SystemController.GetCurrentLicense(true, false);
             if (_license != null)
             {
                 // The next button is enabled only when a licence was actually read back; a null

@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using System.Text;
+using TalleRex.EnterpriseServer.Base.Packages;
+
+namespace TalleRex.EnterpriseServer.Code.Packages;
+
+/// <summary>
+/// A space made with its first resources, and the summary letters of an account and of a space: their text filled in
+/// from the records, sent through the system's mail settings.
+/// </summary>
+public partial class PackageController
+{
+    /// <summary>
+    /// The space on the plan; its resources (domain, web site, FTP and mail accounts) are items on the providers'
+    /// hosts, which the servers and hosting services make, so only the space itself is made here.
+    /// </summary>
+    public PackageResult AddPackageWithResources(int userId, int planId, string spaceName, int statusId, bool sendLetter, bool createResources, string domainName, bool createWebSite, bool createFtpAccount, string ftpAccountName, bool createMailAccount, string hostName)
+    {
+        var result = AddPackage(userId, planId, spaceName, null!, statusId, DateTime.UtcNow);
+        if (result.Result > 0 && sendLetter)
+        {
+            var email = _db.Users.Where(u => u.UserID == userId).Select(u => u.Email).FirstOrDefault();
+            if (!string.IsNullOrEmpty(email))
+                SendPackageSummaryLetter(result.Result, email, null!);
+        }
+        return result;
+    }
+
+    /// <summary>Replaces the [Name] fields of the template with the user's and the space's values.</summary>
+    public string EvaluateUserPackageTempate(int userId, int packageId, string template)
+    {
+        if (string.IsNullOrEmpty(template))
+            return template;
+        _security.CheckUserAccess(_db, userId);
+        var user = _db.Users.FirstOrDefault(u => u.UserID == userId);
+        var package = packageId > 0 ? ReadPackage(packageId) : null;
+        var planName = package == null ? null : _db.HostingPlans.Where(p => p.PlanID == package.PlanID).Select(p => p.PlanName).FirstOrDefault();
+        var fields = new (string Name, string? Value)[]
+        {
+            ("Username", user?.Username), ("FirstName", user?.FirstName), ("LastName", user?.LastName), ("FullName", FullName(user)),
+            ("Email", user?.Email), ("CompanyName", user?.CompanyName), ("PackageId", package?.PackageID.ToString()),
+            ("PackageName", package?.PackageName), ("PlanName", planName), ("PurchaseDate", package?.PurchaseDate?.ToString("d")),
+        };
+        var text = new StringBuilder(template);
+        foreach (var (name, value) in fields)
+            text.Replace($"[{name}]", value ?? "");
+        return text.ToString();
+    }
+
+    public string GetEvaluatedAccountTemplateBody(int userId)
+    {
+        _security.CheckUserAccess(_db, userId);
+        var user = _db.Users.FirstOrDefault(u => u.UserID == userId);
+        if (user == null)
+            return null!;
+        var text = new StringBuilder();
+        text.AppendLine($"Account: {user.Username} ({FullName(user)})");
+        text.AppendLine($"E-mail: {user.Email}");
+        foreach (var package in _db.Packages.Where(p => p.UserID == userId).OrderBy(p => p.PackageID).ToList())
+            text.AppendLine().Append(PackageSummary(package));
+        return text.ToString();
+    }
+
+    public string GetEvaluatedPackageTemplateBody(int packageId)
+    {
+        var package = ReadPackage(packageId);
+        return package == null ? null! : PackageSummary(package);
+    }
+
+    private string PackageSummary(Data.Entity.Entities.PackagesEntity package)
+    {
+        var context = GetPackageContext(package.PackageID, true);
+        var text = new StringBuilder();
+        text.AppendLine($"Space: {package.PackageName} (plan {context.PlanName}), status {(PackageStatus)package.StatusID}");
+        foreach (var quota in context.QuotasArray.Where(q => q.QuotaAllocatedValue != 0))
+            text.AppendLine($"  {quota.QuotaDescription ?? quota.QuotaName}: {quota.QuotaUsedValue} of {(quota.QuotaAllocatedValue == -1 ? "unlimited" : quota.QuotaAllocatedValue.ToString())}");
+        return text.ToString();
+    }
+
+    public int SendAccountSummaryLetter(int userId, string to, string cc) =>
+        SendLetter("Account summary", GetEvaluatedAccountTemplateBody(userId), to, cc);
+
+    public int SendPackageSummaryLetter(int packageId, string to, string cc) =>
+        SendLetter("Hosting space summary", GetEvaluatedPackageTemplateBody(packageId), to, cc);
+
+    private int SendLetter(string subject, string? body, string to, string cc)
+    {
+        if (body == null)
+            return ErrorPackageNotFound;
+        var result = _systemController.SendMail(null!, to, subject, body, false, null!);
+        if (result >= 0 && !string.IsNullOrWhiteSpace(cc))
+            result = _systemController.SendMail(null!, cc, subject, body, false, null!);
+        return result;
+    }
+}

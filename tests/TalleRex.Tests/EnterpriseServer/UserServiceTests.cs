@@ -1,0 +1,103 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Users;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Account;
+using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Account;
+using TalleRex.Core.WebPortal.Server.Services.Settings;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.Users.Helpers;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Users;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// The users half of the users service on a new SQLite database: customers and resellers handled from the portal's
+/// customers pages, the access rule and the password policy.
+/// </summary>
+public class UserServiceTests
+{
+    private static readonly UserInfo Admin = new() { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator };
+
+    private static (IProxyProvider Proxies, UsersController Page) Portal(IServiceScope scope, UserInfo user, PeerPermContext type)
+    {
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(user, type)) };
+        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
+        var authorized = new AuthorizedUserProvider(accessor, proxies);
+        var settings = new UserSettingsService(proxies, authorized, scope.ServiceProvider);
+        var users = new UsersService(proxies, settings, null!, authorized, NullLogger<UsersService>.Instance);
+        return (proxies, new UsersController(proxies, authorized, users, null!, null!, accessor, null!));
+    }
+
+    [Fact]
+    public async Task A_reseller_and_its_customer_are_created_edited_listed_and_deleted_from_the_customers_pages()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var (proxies, page) = Portal(scope, Admin, PeerPermContext.Admin);
+
+        var reseller = await page.AddCustomer(new UserCreationModel { Username = "north", Role = UserRoleUi.Reseller, OwnerId = 1, Password = "Str0ng!Pass", Email = "north@example.test" });
+        var customer = await page.AddCustomer(new UserCreationModel { Username = "acme", OwnerId = reseller, Password = "Str0ng!Pass", CompanyName = "Acme" });
+
+        await page.UpdateUserAccount(new UserEditModel { UserId = customer, UserName = "acme", FirstName = "Ann", CompanyName = "Acme Ltd", OwnerId = reseller, Role = UserRoleUi.Customer, Status = UserStatusUi.Active }, false, false);
+        var edited = await page.GetUserInfo(customer);
+        Assert.Equal(("Ann", "Acme Ltd"), (edited.FirstName, edited.CompanyName));
+
+        // Direct children only; the recursive pages reach the customer, filtered and paged.
+        Assert.Equal(["north"], (await page.GetCustomersAll(1)).Select(r => r.UserName));
+        var filtered = await proxies.Users.GetUsersPagedRecursiveAsync(1, "CompanyName", "ltd", 0, 0, "Username", 0, 10);
+        Assert.Equal((1, "acme"), ((int)filtered.Tables[0].Rows[0][0], (string)filtered.Tables[1].Rows[0]["Username"]));
+        var second = await proxies.Users.GetUsersPagedRecursiveAsync(1, "", "", 0, 0, "Username DESC", 1, 1);
+        Assert.Equal((2, "acme"), ((int)second.Tables[0].Rows[0][0], (string)second.Tables[1].Rows[0]["Username"]));
+        var resellers = await proxies.Users.GetUsersPagedAsync(1, "", "", 0, (int)UserRole.Reseller, "", 0, 10);
+        Assert.Equal(reseller, (int)Assert.Single(resellers.Tables[1].Rows.Cast<System.Data.DataRow>())["UserID"]);
+
+        await page.DeleteUser(new UserDeletionOptions { UserId = reseller });
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        Assert.False(context.Users.Any(u => u.UserID == reseller || u.UserID == customer));
+    }
+
+    [Fact]
+    public async Task A_customer_reaches_only_its_own_account_and_passwords_must_meet_the_policy()
+    {
+        using var db = new EsDatabase();
+        int a, b;
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
+            context.Users.AddRange(alpha, bravo);
+            context.SaveChanges();
+            (a, b) = (alpha.UserID, bravo.UserID);
+
+            var policy = new UserPasswordPolicyExtended { PolicyEnabled = true, MinLength = 12, MinNumbers = 1 };
+            var users = Portal(scope, Admin, PeerPermContext.Admin).Proxies.Users;
+            Assert.Equal(0, await users.UpdateUserSettingsAsync(1, new UserSettings
+            {
+                UserId = 1, SettingsName = UserSettings.TalleRex_POLICY,
+                SettingsArray = [[UserSettings.TALLEREX_POLICY_PASSWORD_POLICY, UserPasswordPolicyHelper.FormatUserPasswordPolicy(policy, true, true, true)]]
+            }));
+            Assert.Equal(UserController.ErrorPasswordPolicy, await users.AddUserAsync(1, new UserInfo { Username = "charlie" }, false, "short1"));
+        }
+
+        using (var scope = db.Scope(a, UserRole.User))
+        {
+            var alpha = new UserInfo { UserId = a, Username = "alpha", Role = UserRole.User };
+            var users = Portal(scope, alpha, PeerPermContext.Customer).Proxies.Users;
+            Assert.Equal(12, (await users.GetPasswordPolicyAsync(a)).MinLength);
+            Assert.Equal(UserController.ErrorPasswordPolicy, await users.ChangeUserPasswordAsync(a, "no-digits-here"));
+            Assert.Equal(0, await users.ChangeUserPasswordAsync(a, "long enough 1"));
+
+            Assert.False(await users.HasAccessToUserAsync(b));
+            await Assert.ThrowsAnyAsync<Exception>(() => users.GetUserByIdAsync(b));
+            await Assert.ThrowsAnyAsync<Exception>(() => users.ChangeUserPasswordAsync(b, "long enough 1"));
+        }
+    }
+}
