@@ -101,6 +101,9 @@ public class Program
 		{
 			options.Filters.Add<TalleRex.Core.WebPortal.Server.Filters.ApiExceptionActionFilter>();
 			TalleRex.Base.MvcWebApi.PostJsonModelBinderProvider.Register(options);
+			// The actions' string parameters may come empty (the sign-in page asks IsCaptchaRequired before a name is
+			// typed): the build's nullable annotations don't make them required.
+			options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
 		});
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();

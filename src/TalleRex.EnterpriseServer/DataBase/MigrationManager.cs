@@ -53,6 +53,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 Changed = DateTime.UtcNow,
             });
             SeedRegionalData();
+            SeedProviders();
             _db.SaveChanges();
             return true;
         }

@@ -57,7 +57,7 @@ public class PackageServiceTests
     };
 
     private static int OsGroup(IServiceScope scope) =>
-        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ResourceGroups.Single().GroupID;
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ResourceGroups.Single(g => g.GroupName == "OS").GroupID;
 
     [Fact]
     public async Task A_customer_gets_a_space_on_a_plan_from_the_hosting_space_page_and_its_quotas_show()

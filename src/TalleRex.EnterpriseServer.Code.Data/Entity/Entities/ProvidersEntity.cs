@@ -18,6 +18,17 @@ public class ProvidersEntity
     [StringLength(200)]
     public string? DisplayName { get; set; }
 
+    /// <summary>
+    /// The provider class as Core.Server resolves it ("Type, Assembly"), sent to it as the ProviderType setting.
+    /// </summary>
+    [StringLength(400)]
+    public string? ProviderType { get; set; }
+
+    [StringLength(100)]
+    public string? EditorControl { get; set; }
+
+    public bool? DisableAutoDiscovery { get; set; }
+
     [InverseProperty("Provider")]
     public virtual ICollection<ServiceDefaultPropertiesEntity> ServiceDefaultProperties { get; set; } = new List<ServiceDefaultPropertiesEntity>();
 }
