@@ -326,8 +326,8 @@ public class MenuController : ControllerBaseExt, IMenuController
 
             await Proxies.Auth.WriteAuditLogAsync(
                 EnterpriseServer.Base.Tasks.AuditLogSeverity.Error,
-                EnterpriseServer.Base.Tasks.AuditLogSource.PortalServer, nameof(GetPackageIdByUserId), message: null,
-                description: message);
+                EnterpriseServer.Base.Tasks.AuditLogSource.PortalServer, nameof(GetPackageIdByUserId), itemName: null,
+                message: message);
 
             // With no selected user, an empty menu with zero ids is returned and allowed into the
             // cache, so repeated requests for the same key do not repeat the lookup or the audit
@@ -391,8 +391,8 @@ public class MenuController : ControllerBaseExt, IMenuController
                 await Proxies.Auth.WriteAuditLogAsync(
                     EnterpriseServer.Base.Tasks.AuditLogSeverity.Warning,
                     EnterpriseServer.Base.Tasks.AuditLogSource.PortalServer, nameof(GetMenuInternal),
-                    message: $"user={currentUser.UserId},pkg={packageId},org={orgId}",
-                    description: $"Sign-in rejected while building menu sections {
+                    itemName: $"user={currentUser.UserId},pkg={packageId},org={orgId}",
+                    message: $"Sign-in rejected while building menu sections {
                         string.Join(", ", rejected.Select(i => builders[i].Name))}; " +
                         $"built again: {string.Join(", ", rejected.Select(i =>
                             $"{builders[i].Name}={(timedResults[i].Error == null ? "ok" : "failed")}"))}");
@@ -422,8 +422,8 @@ public class MenuController : ControllerBaseExt, IMenuController
                 await Proxies.Auth.WriteAuditLogAsync(
                     EnterpriseServer.Base.Tasks.AuditLogSeverity.Error,
                     EnterpriseServer.Base.Tasks.AuditLogSource.PortalServer, nameof(GetMenuInternal),
-                    message: $"user={currentUser.UserId},pkg={packageId},org={orgId},builder={failed.Name}",
-                    description: $"Menu builder '{failed.Name}' failed and its section was omitted: {failed.Error}");
+                    itemName: $"user={currentUser.UserId},pkg={packageId},org={orgId},builder={failed.Name}",
+                    message: $"Menu builder '{failed.Name}' failed and its section was omitted: {failed.Error}");
             }
             catch
             {
@@ -448,8 +448,8 @@ public class MenuController : ControllerBaseExt, IMenuController
                 await Proxies.Auth.WriteAuditLogAsync(
                     EnterpriseServer.Base.Tasks.AuditLogSeverity.SlowCall,
                     EnterpriseServer.Base.Tasks.AuditLogSource.PortalServer, nameof(GetMenuInternal),
-                    message: $"user={currentUser.UserId},pkg={packageId},org={orgId},total={totalSw.ElapsedMilliseconds}ms",
-                    description: "Pre: " + pre + "; Builders: " + builderTimings);
+                    itemName: $"user={currentUser.UserId},pkg={packageId},org={orgId},total={totalSw.ElapsedMilliseconds}ms",
+                    message: "Pre: " + pre + "; Builders: " + builderTimings);
             }
             catch
             {

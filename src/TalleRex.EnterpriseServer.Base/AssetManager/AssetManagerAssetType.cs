@@ -7,7 +7,7 @@ public class AssetManagerAssetType
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public int? CategoryId { get; set; }
+    public int CategoryId { get; set; }
     public bool RequireDocumentationUpload { get; set; }
     public AssetManagerCategory Category { get; set; }
     public List<AssetManagerAssetTypeProperty> Properties { get; set; }

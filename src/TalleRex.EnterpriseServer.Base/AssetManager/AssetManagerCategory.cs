@@ -7,7 +7,7 @@ public class AssetManagerCategory
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public int? SectionId { get; set; }
+    public int SectionId { get; set; }
     public bool IsActive { get; set; }
     public bool RequireDocumentationUpload { get; set; }
     public AssetManagerSection Section { get; set; }

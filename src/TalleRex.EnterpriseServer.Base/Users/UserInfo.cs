@@ -6,6 +6,15 @@ namespace TalleRex.EnterpriseServer.Base.Users;
 /// </summary>
 public class UserInfo : ITinyUser
 {
+    public UserInfo() { }
+
+    /// <summary>A shallow copy of another user, on which the menu sets a peer's lesser role.</summary>
+    public UserInfo(UserInfo source)
+    {
+        foreach (var p in typeof(UserInfo).GetProperties().Where(p => p.CanRead && p.CanWrite))
+            p.SetValue(this, p.GetValue(source));
+    }
+
     public int UserId { get; set; }
     public int OwnerId { get; set; }
     public int RoleId { get; set; }

@@ -7,5 +7,8 @@ public enum UserRole
 {
     Administrator = 1,
     Reseller = 2,
-    User = 3
+    User = 3,
+    /// <summary>Roles that the menu builders name beside the three above; no user is given them, and UserRoleUi holds no counterpart.</summary>
+    Admin = 15,
+    Consultative = 16
 }

@@ -22,3 +22,49 @@ window.getViewMode = function () {
     }
     return mode;
 };
+
+// initDotNet(ref) (MainLayout): keeps the layout's reference for its [JSInvokable] callbacks (SettingsSaved re-reads
+// getViewMode), and calls SettingsSaved when another tab of this browser saves a new view mode.
+window.initDotNet = function (ref) {
+    window.dotNetMainLayout = ref;
+    if (window.dotNetMainLayoutStorageHook) return;
+    window.dotNetMainLayoutStorageHook = function (e) {
+        if (e.key === "viewMode" && window.dotNetMainLayout) window.dotNetMainLayout.invokeMethodAsync("SettingsSaved");
+    };
+    window.addEventListener("storage", window.dotNetMainLayoutStorageHook);
+};
+
+// initLeftNav() (NavMenuItem, once the menu's last item is drawn): a click on an item of the left menu (#js-nav-menu)
+// that holds a branch opens or closes it (items draw their branches hidden), and the branches marked open show.
+window.initLeftNav = function () {
+    var nav = document.getElementById("js-nav-menu");
+    if (!nav) return;
+    nav.querySelectorAll("li.open > ul").forEach(ul => ul.style.display = "");
+    if (nav.dataset.leftNav) return;
+    nav.dataset.leftNav = "1";
+    nav.addEventListener("click", e => {
+        var link = e.target.closest("a");
+        if (!link || !nav.contains(link)) return;
+        var branch = link.parentElement.querySelector(":scope > ul");
+        if (!branch) return;
+        if (link.getAttribute("href") === "#") e.preventDefault();
+        var open = !link.parentElement.classList.contains("open");
+        link.parentElement.classList.toggle("open", open);
+        branch.style.display = open ? "" : "none";
+    });
+};
+
+// selectNavMenuItem(id) (NavMenu, NavMenuItem): marks the menu item of that id active, alone, and opens the branches
+// that hold it.
+window.selectNavMenuItem = function (id) {
+    var nav = document.getElementById("js-nav-menu");
+    if (!nav) return;
+    nav.querySelectorAll("li.active").forEach(li => li.classList.remove("active"));
+    var item = id && document.getElementById(id);
+    if (!item || !nav.contains(item)) return;
+    item.classList.add("active");
+    for (var p = item.parentElement; p && p !== nav; p = p.parentElement) {
+        if (p.tagName === "UL") p.style.display = "";
+        if (p.tagName === "LI") p.classList.add("open");
+    }
+};

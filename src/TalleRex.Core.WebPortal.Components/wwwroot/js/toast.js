@@ -63,3 +63,82 @@ window.copyToClipboard = function (text) {
     document.body.removeChild(area);
     return Promise.resolve(ok);
 };
+
+// showSpinner(id, modal, text) / hideSpinner(id): the global spinner of GlobalSpinner; one overlay stays while any id
+// is shown. autoHideSpinner(id, ms, trace) hides a spinner whose owner never disposed it, and logs where it was opened.
+(function () {
+    var shown = {};
+    function overlay() {
+        var el = document.getElementById("global-spinner");
+        if (!el) {
+            el = document.createElement("div");
+            el.id = "global-spinner";
+            el.setAttribute("role", "status");
+            el.setAttribute("style", "position:fixed;top:.75rem;left:50%;transform:translateX(-50%);z-index:10001;padding:.4rem .9rem;" +
+                "border-radius:.25rem;background:#fff;box-shadow:0 .25rem .75rem rgba(0,0,0,.2);display:none;");
+            document.body.appendChild(el);
+        }
+        return el;
+    }
+    function refresh() {
+        var ids = Object.keys(shown);
+        var el = overlay();
+        el.style.display = ids.length ? "" : "none";
+        el.textContent = ids.length ? (shown[ids[ids.length - 1]].text || "") : "";
+    }
+    window.showSpinner = function (id, modal, text) {
+        shown[id] = { text: text, timer: null };
+        refresh();
+    };
+    window.autoHideSpinner = function (id, ms, trace) {
+        if (!shown[id]) return;
+        shown[id].timer = setTimeout(function () {
+            if (!shown[id]) return;
+            console.warn("spinner " + id + " was never hidden; opened at " + trace);
+            window.hideSpinner(id);
+        }, ms);
+    };
+    window.hideSpinner = function (id) {
+        if (shown[id] && shown[id].timer) clearTimeout(shown[id].timer);
+        delete shown[id];
+        refresh();
+    };
+})();
+
+// swalFire(title, message, okTitle, cancelTitle, iconClass, smoothAnimation): JsHelper.Confirm's dialog; resolves to
+// true when OK is chosen. The message is HTML.
+window.swalFire = function (title, message, okTitle, cancelTitle, iconClass, smoothAnimation) {
+    return new Promise(function (resolve) {
+        var back = document.createElement("div");
+        back.className = "confirm-dialog-backdrop";
+        back.setAttribute("style", "position:fixed;inset:0;z-index:10002;background:rgba(0,0,0,.4);display:flex;align-items:center;justify-content:center;");
+        var box = document.createElement("div");
+        box.className = "confirm-dialog";
+        box.setAttribute("role", "dialog");
+        box.setAttribute("style", "background:#fff;padding:1.25rem;border-radius:.3rem;max-width:480px;");
+        if (title) {
+            var h = document.createElement("h5");
+            h.textContent = title;
+            box.appendChild(h);
+        }
+        var body = document.createElement("div");
+        body.innerHTML = message == null ? "" : String(message);
+        box.appendChild(body);
+        var bar = document.createElement("div");
+        bar.setAttribute("style", "margin-top:1rem;text-align:right;");
+        function button(text, result, cls) {
+            var b = document.createElement("button");
+            b.type = "button";
+            b.className = "btn " + cls;
+            b.textContent = text;
+            b.style.marginLeft = ".5rem";
+            b.onclick = function () { back.remove(); resolve(result); };
+            bar.appendChild(b);
+        }
+        button(cancelTitle || "Cancel", false, "btn-secondary confirm-cancel");
+        button(okTitle || "OK", true, "btn-primary confirm-ok");
+        box.appendChild(bar);
+        back.appendChild(box);
+        document.body.appendChild(back);
+    });
+};

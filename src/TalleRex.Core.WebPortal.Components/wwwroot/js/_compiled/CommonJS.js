@@ -17,3 +17,151 @@ export function getCookie(name) {
     var found = document.cookie.split(";").map(c => c.trim()).find(c => c.startsWith(prefix));
     return found === undefined ? null : decodeURIComponent(found.substring(prefix.length));
 }
+
+// importCss(path): links the stylesheet once (pages and components ask for theirs on first use).
+export function importCss(path) {
+    var href = new URL(path, document.baseURI).href;
+    if ([...document.querySelectorAll("link[rel=stylesheet]")].some(l => l.href === href)) return;
+    var link = document.createElement("link");
+    link.rel = "stylesheet";
+    link.href = href;
+    document.head.appendChild(link);
+}
+
+// importJs(path): loads the classic script once.
+export function importJs(path) {
+    var src = new URL(path, document.baseURI).href;
+    if ([...document.scripts].some(s => s.src === src)) return Promise.resolve();
+    return new Promise((resolve, reject) => {
+        var script = document.createElement("script");
+        script.src = src;
+        script.onload = () => resolve();
+        script.onerror = () => reject(new Error("cannot load " + path));
+        document.head.appendChild(script);
+    });
+}
+
+export function getScrollPosition() {
+    return Math.round(window.scrollY || document.documentElement.scrollTop || 0);
+}
+
+export function setScrollPosition(top) {
+    window.scrollTo(0, top || 0);
+}
+
+// initMenuClickOutside(element, isMenuPositionFixed, dotNetRef): a click outside the element tells the component
+// (dotNetRef.OnClickOutside), or, with no component to tell, closes the element's open menu itself.
+export function initMenuClickOutside(element, isMenuPositionFixed, dotNetRef) {
+    var handler = e => {
+        if (!element || element.contains(e.target)) return;
+        if (dotNetRef) {
+            dotNetRef.invokeMethodAsync("OnClickOutside");
+        } else {
+            element.classList.remove("show");
+            element.querySelectorAll(".dropdown-menu.show").forEach(m => m.classList.remove("show"));
+        }
+    };
+    document.addEventListener("mousedown", handler, true);
+    return { dispose: () => document.removeEventListener("mousedown", handler, true) };
+}
+
+// adjustDropdownPopupPosition(element): opens the popup upwards when it would run past the bottom of the window.
+export function adjustDropdownPopupPosition(element) {
+    var popup = element && element.querySelector(".dropdown-menu, .dropdown-popup");
+    if (!popup) return;
+    popup.classList.remove("dropup-popup");
+    var rect = element.getBoundingClientRect();
+    if (rect.bottom + popup.offsetHeight > window.innerHeight && rect.top > popup.offsetHeight)
+        popup.classList.add("dropup-popup");
+}
+
+// adjustDropdownSelectorTags(element): in a multi-select, hides the tags that overflow the box and shows their count.
+export function adjustDropdownSelectorTags(element) {
+    var box = element && element.querySelector(".dropdown-selector-tags, .selected-tags");
+    if (!box) return;
+    var tags = [...box.children].filter(t => !t.classList.contains("tags-more"));
+    tags.forEach(t => t.style.display = "");
+    var hidden = 0;
+    for (var i = tags.length - 1; i > 0 && box.scrollWidth > box.clientWidth; i--) {
+        tags[i].style.display = "none";
+        hidden++;
+    }
+    var more = box.querySelector(".tags-more");
+    if (hidden > 0) {
+        if (!more) { more = document.createElement("span"); more.className = "tags-more"; box.appendChild(more); }
+        more.textContent = "+" + hidden;
+    } else if (more) {
+        more.remove();
+    }
+}
+
+// installBootstrapDropdownAutoFlip(menu): flips a Bootstrap dropdown menu upwards while it would not fit below.
+export function installBootstrapDropdownAutoFlip(menu) {
+    var observer = new MutationObserver(() => {
+        if (!menu.classList.contains("show")) return;
+        var parent = menu.parentElement;
+        var rect = parent.getBoundingClientRect();
+        parent.classList.toggle("dropup", rect.bottom + menu.offsetHeight > window.innerHeight && rect.top > menu.offsetHeight);
+    });
+    observer.observe(menu, { attributes: true, attributeFilter: ["class"] });
+    return { dispose: () => observer.disconnect() };
+}
+
+// domReadyMisc() (MainLayout, after its first render): wires the layout's data-action links and dropdowns once, through
+// one listener on the document, so that parts drawn later are served too:
+// data-action="toggle" toggles data-class on data-target (the body when none) and focuses the data-focus element;
+// "app-reset" drops the saved view mode and tells the layout (initDotNet) to read it again; "app-fullscreen" and
+// "app-print"; data-toggle="dropdown" opens the .dropdown-menu beside the link, and a click elsewhere closes it.
+export function domReadyMisc() {
+    if (document.documentElement.dataset.domReadyMisc) return;
+    document.documentElement.dataset.domReadyMisc = "1";
+
+    var closeDropdowns = except => document.querySelectorAll(".dropdown-menu.show").forEach(m => {
+        if (m !== except) { m.classList.remove("show"); m.parentElement && m.parentElement.classList.remove("show"); }
+    });
+
+    document.addEventListener("click", e => {
+        var link = e.target.closest && e.target.closest("[data-action], [data-toggle='dropdown']");
+        if (!link) {
+            if (!e.target.closest || !e.target.closest(".dropdown-menu")) closeDropdowns(null);
+            return;
+        }
+
+        if (link.dataset.toggle === "dropdown") {
+            e.preventDefault();
+            var menu = link.nextElementSibling && link.nextElementSibling.classList.contains("dropdown-menu")
+                ? link.nextElementSibling
+                : link.parentElement && link.parentElement.querySelector(".dropdown-menu");
+            closeDropdowns(menu);
+            if (menu) {
+                menu.classList.toggle("show");
+                menu.parentElement.classList.toggle("show", menu.classList.contains("show"));
+            }
+            return;
+        }
+
+        switch (link.dataset.action) {
+            case "toggle":
+                e.preventDefault();
+                var target = link.dataset.target ? document.querySelector(link.dataset.target) : document.body;
+                if (target && link.dataset.class) target.classList.toggle(link.dataset.class);
+                var focus = link.dataset.focus && document.getElementById(link.dataset.focus);
+                if (focus) focus.focus();
+                break;
+            case "app-reset":
+                e.preventDefault();
+                window.localStorage.removeItem("viewMode");
+                if (window.dotNetMainLayout) window.dotNetMainLayout.invokeMethodAsync("SettingsSaved");
+                break;
+            case "app-fullscreen":
+                e.preventDefault();
+                if (document.fullscreenElement) document.exitFullscreen();
+                else if (document.documentElement.requestFullscreen) document.documentElement.requestFullscreen();
+                break;
+            case "app-print":
+                e.preventDefault();
+                window.print();
+                break;
+        }
+    });
+}
