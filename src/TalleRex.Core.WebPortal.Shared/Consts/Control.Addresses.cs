@@ -12,7 +12,8 @@ public partial class Control
     /// "account/space-statistics", so "account/space-statistics/edit-settings"), or else the route of the page that
     /// renders the field as its page container's Control. This gives that route for each field where a page answers
     /// at it; where two fields' actions fall on one route, the field that the page renders takes it, or neither does.
-    /// The home view (Home_Index), where "/" and the sign-in lead, takes the account home page's route, "account/home".
+    /// The home view (Home_Index), where "/" and the sign-in lead, takes the account home page's route, "account/home";
+    /// the sign-in, sign-out and password-reset views take the routes of their pages under "auth".
     /// Any other field keeps its own address.
     /// </summary>
     private static class BlazorAddresses
@@ -85,6 +86,9 @@ public partial class Control
             ["emailsecurityroutes/edit"] = "settings/email-routes/edit",
             ["emailsecurityroutes/index"] = "settings/email-routes/index",
             ["home/index"] = "account/home",
+            ["login/index"] = "auth/login",
+            ["login/logout"] = "auth/logout",
+            ["password/reset"] = "auth/password-reset",
             ["hostingaddons/edit"] = "account/hosting-addons/edit",
             ["hostingaddons/index"] = "account/hosting-addons/index",
             ["hostingplans/edit"] = "account/hosting-plans/edit",

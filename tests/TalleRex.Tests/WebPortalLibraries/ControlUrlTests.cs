@@ -31,6 +31,8 @@ public class ControlUrlTests
             .ToHashSet(StringComparer.OrdinalIgnoreCase);
         Assert.Contains(UrlInfo.BuildUrl(Control.SpaceSettings_EditSettings), routes);
         Assert.Contains(UrlInfo.BuildUrl(Control.SpaceDomains_Index), routes);
+        // Signing out leads to the sign-in page.
+        Assert.Contains(UrlInfo.BuildUrl(Control.Login), routes);
 
         // The home page's domains widget looks for the menu link whose page is the domains page.
         Assert.Equal(Page.SpaceDomains, UrlInfo.Parse("/" + UrlInfo.BuildUrl(Control.SpaceDomains_Index, packageId: 3)).Control.Page);
