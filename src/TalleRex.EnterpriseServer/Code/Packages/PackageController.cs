@@ -89,29 +89,20 @@ public partial class PackageController : IPackageController
     #region Trees
 
     /// <summary>The user and every account below it in the owner tree.</summary>
-    private List<int> UserTree(int userId)
-    {
-        var result = new List<int> { userId };
-        var level = new List<int> { userId };
-        for (var depth = 0; level.Count > 0 && depth < 64; depth++)
-        {
-            var current = level;
-            level = _db.Users.Where(u => u.OwnerID != null && current.Contains(u.OwnerID.Value)).Select(u => u.UserID).ToList();
-            level.RemoveAll(result.Contains);
-            result.AddRange(level);
-        }
-        return result;
-    }
+    private List<int> UserTree(int userId) => Log.AuditLogController.UserTree(_db, userId).ToList();
 
     /// <summary>The space and every space nested below it (ParentPackageID).</summary>
-    private List<int> NestedPackageIds(int packageId)
+    private List<int> NestedPackageIds(int packageId) => NestedPackageIds(_db, packageId);
+
+    /// <summary>The space and every space nested below it (ParentPackageID); the domains of a space read it too.</summary>
+    internal static List<int> NestedPackageIds(EnterpriseServerContext db, int packageId)
     {
         var result = new List<int> { packageId };
         var level = new List<int> { packageId };
         for (var depth = 0; level.Count > 0 && depth < 64; depth++)
         {
             var current = level;
-            level = _db.Packages.Where(p => p.ParentPackageID != null && current.Contains(p.ParentPackageID.Value)).Select(p => p.PackageID).ToList();
+            level = db.Packages.Where(p => p.ParentPackageID != null && current.Contains(p.ParentPackageID.Value)).Select(p => p.PackageID).ToList();
             level.RemoveAll(result.Contains);
             result.AddRange(level);
         }

@@ -88,19 +88,7 @@ public partial class ServerController
     }
 
     /// <summary>The space and the spaces nested below it.</summary>
-    private List<int> DomainPackageTree(int packageId)
-    {
-        var result = new List<int> { packageId };
-        var level = new List<int> { packageId };
-        for (var depth = 0; level.Count > 0 && depth < 64; depth++)
-        {
-            var current = level;
-            level = _db.Packages.Where(p => p.ParentPackageID != null && current.Contains(p.ParentPackageID.Value)).Select(p => p.PackageID).ToList();
-            level.RemoveAll(result.Contains);
-            result.AddRange(level);
-        }
-        return result;
-    }
+    private List<int> DomainPackageTree(int packageId) => Packages.PackageController.NestedPackageIds(_db, packageId);
 
     /// <summary>The spaces above the space, nearest first.</summary>
     private List<int> DomainParentPackages(int packageId)
