@@ -471,7 +471,7 @@ public class FilesController : IFilesController
             return check;
         return Os.InTask(_tasks, Source, "APPLY_ENABLEHARDQUOTAFEATURE", packageId.ToString(global::System.Globalization.CultureInfo.InvariantCulture), () =>
         {
-            foreach (var id in Os.NestedPackages(_db, packageId))
+            foreach (var id in Packages.PackageController.NestedPackageIds(_db, packageId))
             {
                 if (Open(id, false, true, out var space) < 0)
                     continue;

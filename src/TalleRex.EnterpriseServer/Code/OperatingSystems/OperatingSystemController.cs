@@ -235,7 +235,7 @@ namespace TalleRex.EnterpriseServer.Code.OperatingSystems
             var quota = _packages.GetPackageQuota(item.PackageId, OdbcQuota);
             if (quota != null && quota.QuotaAllocatedValue != -1)
             {
-                var spaces = NestedPackages(_db, item.PackageId);
+                var spaces = Packages.PackageController.NestedPackageIds(_db, item.PackageId);
                 var used = _db.ServiceItems.Count(i => i.PackageID != null && spaces.Contains(i.PackageID.Value) && i.ItemTypeID == typeId);
                 if (used >= quota.QuotaAllocatedValue)
                     return ErrorQuotaExceeded;
@@ -315,21 +315,6 @@ namespace TalleRex.EnterpriseServer.Code.OperatingSystems
                 _db.SaveChanges();
                 return 0;
             });
-        }
-
-        /// <summary>The space and every space nested below it.</summary>
-        internal static List<int> NestedPackages(EnterpriseServerContext db, int packageId)
-        {
-            var result = new List<int> { packageId };
-            var level = new List<int> { packageId };
-            for (var depth = 0; level.Count > 0 && depth < 64; depth++)
-            {
-                var current = level;
-                level = db.Packages.Where(p => p.ParentPackageID != null && current.Contains(p.ParentPackageID.Value)).Select(p => p.PackageID).ToList();
-                level.RemoveAll(result.Contains);
-                result.AddRange(level);
-            }
-            return result;
         }
 
         #endregion
