@@ -97,18 +97,14 @@ public class PackageContextService(IProxyProvider proxyProvider, IHttpContextAcc
         // The key joins id and flag as text, e.g. 12 and true give "GetPackageContext_12True", so
         // the two flag values cache apart.
         var key = "GetPackageContext_" + packageId + excludeMSOQuotas;
-        var context = httpContextAccessor.HttpContext;
         // Per-request cache in HttpContext.Items; it lasts only for the current request.
-        var cached = httpContextAccessor.HttpContext?.Items[key] as PackageContext;
+        var cached = Item(key) as PackageContext;
 
         if (cached == null)
         {
             var res = await GetPackageContext(packageId, excludeMSOQuotas);
             cached = res;
-            if (context != null)
-            {
-                context.Items[key] = cached;
-            }
+            SetItem(key, cached);
         }
     }
 
@@ -123,22 +119,18 @@ public class PackageContextService(IProxyProvider proxyProvider, IHttpContextAcc
         var key = "GetPackageContext_" + packageId + excludeMSOQuotas;
         // Without an HttpContext, or for an id of zero or below, an empty context is returned
         // instead of null.
-        return httpContextAccessor.HttpContext?.Items[key] as PackageContext ?? new PackageContext();
+        return Item(key) as PackageContext ?? new PackageContext();
     }
 
     public async Task<OrganizationStatistics> GetCachedOrgStatistics(int orgId)
     {
         var key = "CachedOrgStatistics" + orgId;
-        var context = httpContextAccessor.HttpContext;
-        var cached = httpContextAccessor.HttpContext?.Items[key] as OrganizationStatistics;
+        var cached = Item(key) as OrganizationStatistics;
         if (cached == null)
         {
             var res = await proxyProvider.Organizations.GetOrganizationStatisticsByOrganizationAsync(orgId);
             cached = res;
-            if (context != null)
-            {
-                context.Items[key] = cached;
-            }
+            SetItem(key, cached);
         }
 
         return cached;
@@ -153,20 +145,32 @@ public class PackageContextService(IProxyProvider proxyProvider, IHttpContextAcc
     public async Task<int> GetCachedPackageQuotaUsage(int packageId, int quotaId)
     {
         var key = $"GetPackageQuotaUsage_{packageId}_{quotaId}";
-        var context = httpContextAccessor.HttpContext;
         // A stored 0 boxes to a non-null int?, so zero usage is cached too and is not fetched
         // again.
-        var cached = httpContextAccessor.HttpContext?.Items[key] as int?;
+        var cached = Item(key) as int?;
         if (cached == null)
         {
             var res = await GetPackageQuotaUsage(packageId, quotaId);
             cached = res;
-            if (context != null)
-            {
-                context.Items[key] = cached;
-            }
+            SetItem(key, cached);
         }
 
         return cached.Value;
+    }
+
+    // Callers run these side by side (Task.WhenAll) and the es* client completes each on its own
+    // thread, while the request's Items is a plain dictionary: each read and write holds its lock.
+    private object? Item(string key)
+    {
+        var items = httpContextAccessor.HttpContext?.Items;
+        if (items == null) return null;
+        lock (items) return items[key];
+    }
+
+    private void SetItem(string key, object? value)
+    {
+        var items = httpContextAccessor.HttpContext?.Items;
+        if (items == null) return;
+        lock (items) items[key] = value;
     }
 }
