@@ -996,5 +996,13 @@ namespace TalleRex.Base.Access
         ServiceLevel_Access = 401,
         [PeerPermAttribute(PeerPermGroup.Org, "Organization", "meta_read", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ORGPG_METAREAD = 402,
+        /// <summary>
+        /// Named by the account's edit-details page: moving a customer to another reseller, and the DNS host
+        /// credentials that the account's domains use.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserCustomers", "customer_networks", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        CustomerNetworks = 403,
+        [PeerPermAttribute(PeerPermGroup.Configuration, "Servers", "connect_to_cpanel", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        ServerConnectToCpanel = 404,
     }
 }

@@ -28,11 +28,10 @@ public class Program
 		builder.WebHost.UseStaticWebAssets();
 
 		// The controllers reach the Enterprise Server layer through IProxyProvider, over the built-in es* client and the
-		// Enterprise Server's services and database (AddEsClient). AddCynedexValidation() (ValidationConfigurations) joins once
-		// every controller interface that its validators take is served: ISystemController now is (SystemController),
-		// but six validators still take controllers out of the build (IPackageController: MailAccountUi/MailListUi,
-		// IPackageAddonsController, IPackageIpAddressesController, IDevicesController, IWebsiteController), and the
-		// development host's ValidateOnBuild refuses to start with them registered.
+		// Enterprise Server's services and database (AddEsClient). The validators (AddCynedexValidation) come first: they take
+		// the controller interfaces, which the controllers registered below serve; IntuneDeviceTemplateUiValidator's
+		// IDevicesController is not built yet (DevicesService), so that one validator resolves only once it is.
+		builder.Services.AddCynedexValidation();
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddEsClient();
 		// Scheduled tasks run at their times while the portal server runs.
@@ -49,6 +48,8 @@ public class Program
 		builder.Services.AddSingleton<PhoneNumberFormattingHelper>();
 		// The controllers' emailed links read the public portal address (PortalAddress) from this service.
 		builder.Services.AddSingleton<PortalAddressService>();
+		// The settings page, the device pages and the telemetry hub share one reading of the telemetry setup.
+		builder.Services.AddSingleton<TalleRex.Core.WebPortal.Server.Services.Telemetry.TelemetrySettingsProvider>();
 		// The anonymous client audit-log endpoint (AuthController.WriteAuditLog) is capped by its rate-limit policy.
 		builder.Services.AddClientAuditLogRateLimit();
 		// AuthController keeps the signed-in user's password in the token vault, as AddCynedexServices registers it.
@@ -94,12 +95,13 @@ public class Program
 		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
 		builder.Services.AddAuthorization();
 		// Exceptions that an action throws reach the client as its ApiError list (ApiExceptionActionFilter), as the
-		// WebDAV server adds its own; ApiValidationFilter joins with AddCynedexValidation(). The client's proxies post an
+		// WebDAV server adds its own, and the actions' arguments are checked by their validators (ApiValidationFilter). The client's proxies post an
 		// action's arguments as one JSON object keyed by parameter name (one argument: the value itself), which
 		// PostJsonModelBinder reads, as in the WebDAV server and Core.Server.
 		builder.Services.AddControllers(options =>
 		{
 			options.Filters.Add<TalleRex.Core.WebPortal.Server.Filters.ApiExceptionActionFilter>();
+			options.Filters.Add<TalleRex.Core.WebPortal.Server.Filters.ApiValidationFilter>();
 			TalleRex.Base.MvcWebApi.PostJsonModelBinderProvider.Register(options);
 			// The actions' string parameters may come empty (the sign-in page asks IsCaptchaRequired before a name is
 			// typed): the build's nullable annotations don't make them required.

@@ -5,5 +5,7 @@ namespace TalleRex.Core.WebPortal.Dto.Auth;
 /// </summary>
 public enum ExternalLoginTypeUi
 {
-    Microsoft = 1
+    Microsoft = 1,
+    /// <summary>The create-customer page's name for the Microsoft (Entra ID) sign-in.</summary>
+    MicrosoftAzureOAuth = Microsoft
 }

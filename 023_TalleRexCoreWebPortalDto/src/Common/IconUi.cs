@@ -610,4 +610,6 @@ public enum IconUi
     Library,
     // The EO journaling rule edit page's name field (a required field).
     Required,
+    // The hosting plan editor's header.
+    HostingPlans,
 }

@@ -6,11 +6,21 @@ namespace TalleRex.Core.WebPortal.Dto.Users;
 public enum UserStatusUi
 {
     Active = 1,
+    /// <summary>
+    /// Names that the customers pages give statuses: the list's filter (the same three that the accounts widget
+    /// links to it with: active, inactive, invited) and the create page's system-only pair (the deletion's two
+    /// states). Each stays right after its status, so the status's own name is still the one ToString gives.
+    /// </summary>
+    Activate = Active,
     Suspended = 2,
     Cancelled = 3,
     Pending = 4,
     PendingDeletion = 5,
+    AdministratorStart = PendingDeletion,
     DeleteError = 6,
+    AdministratorDelete = DeleteError,
     Inactive = 7,
+    Deactivate = Inactive,
     Invited = 8,
+    NewUser = Invited,
 }

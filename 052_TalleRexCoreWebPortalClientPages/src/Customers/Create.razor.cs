@@ -591,8 +591,8 @@ public class Create : ComponentBase
             builder.AddAttribute(16, "class", "cc-field-wide cc-checkbox-field");
             builder.OpenComponent<CheckBoxWithValidatorFor<bool>>(17);
             builder.AddComponentParameter(18, "For", (Expression<Func<bool>>)(() => Model.RequireExternalLogin));
-            builder.AddComponentParameter(19, "Value", Model.RequireExternalLogin);
-            builder.AddComponentParameter(20, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.RequireExternalLogin = value));
+            builder.AddComponentParameter(19, "Checked", Model.RequireExternalLogin);
+            builder.AddComponentParameter(20, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => Model.RequireExternalLogin = value));
             builder.CloseComponent();
             builder.CloseElement();
         }
@@ -619,8 +619,8 @@ public class Create : ComponentBase
         // them.
         builder.AddComponentParameter(6, "Disabled", _accountSummaryEmailDisabled);
         builder.AddComponentParameter(7, "For", (Expression<Func<bool>>)(() => Model.SendAccountSummaryLetter));
-        builder.AddComponentParameter(8, "Value", Model.SendAccountSummaryLetter);
-        builder.AddComponentParameter(9, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => Model.SendAccountSummaryLetter = value));
+        builder.AddComponentParameter(8, "Checked", Model.SendAccountSummaryLetter);
+        builder.AddComponentParameter(9, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => Model.SendAccountSummaryLetter = value));
         builder.CloseComponent();
         builder.CloseElement();
 

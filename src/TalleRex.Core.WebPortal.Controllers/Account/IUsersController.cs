@@ -18,7 +18,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Account
     {
         Task<UserEditModel> GetCurrentUserInfo();
 
-        Task<UserUi> GetUserInfo(int? userId);
+        Task<UserUi> GetUserInfo(int? userId = null);
 
         Task<UserUi> GetUserInfoIfAvailable(int? userId);
 

@@ -29,4 +29,6 @@ public class PackageAddonInfo
     public decimal PlanRecurringFee { get; set; }
     public string PlanCurrency { get; set; }
     public int RowCount { get; set; }
+    /// <summary>The support ticket that asked for the change (the add-on history's Ticket).</summary>
+    public string Ticket { get; set; }
 }

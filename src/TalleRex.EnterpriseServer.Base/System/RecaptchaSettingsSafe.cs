@@ -5,8 +5,9 @@ namespace TalleRex.EnterpriseServer.Base.System;
 /// </summary>
 public class RecaptchaSettingsSafe
 {
-    public bool EnableRecaptcha { get; set; }
+    public bool Enable { get; set; }
     public string? PublicKey { get; set; }
-    public int FailedAttempts { get; set; }
+    /// <summary>The wrong passwords after which the sign-in asks for the captcha (the settings page's name).</summary>
+    public int AttempsCount { get; set; }
     public int RememberMinutes { get; set; }
 }

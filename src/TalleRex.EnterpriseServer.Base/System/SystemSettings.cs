@@ -91,6 +91,11 @@ public class SystemSettings
     /// The value stored under the name (names compare case-insensitively), or null when there is none.
     /// Setting a value replaces the pair of that name or adds one.
     /// </summary>
+    /// <summary>Whether a pair of that name is stored, even with an empty value.</summary>
+    public bool Contains(string settingName) =>
+        SettingsArray != null && global::System.Array.Exists(SettingsArray,
+            pair => pair != null && pair.Length > 0 && string.Equals(pair[0], settingName, global::System.StringComparison.OrdinalIgnoreCase));
+
     public string this[string settingName]
     {
         get

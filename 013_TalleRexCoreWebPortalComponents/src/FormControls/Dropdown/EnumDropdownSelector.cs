@@ -120,6 +120,7 @@ public class EnumDropdownSelector<TEnum> : ComponentBase where TEnum : struct, E
     private IReadOnlyList<DropdownSelectorItem<TEnum?>> GetItems() =>
         Enum.GetValues(typeof(TEnum))
             .Cast<TEnum>()
+            .Distinct() // an alias name lists its value once
             .Where(IsIncluded)
             .OrderBy(v => v)
             .Select(v => new DropdownSelectorItem<TEnum?>(v, Localizer[v.ToString()]))

@@ -103,7 +103,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
             var packageAddon = await Proxies.Packages.GetPackageAddonAsync((int)packageAddonUi.PackageAddonId);
             packageAddon.PlanId = packageAddonUi.PlanId;
             packageAddon.Quantity = packageAddonUi.Quantity;
-            packageAddon.StatusId = (int)packageAddonUi.StatusId;
+            packageAddon.StatusId = (TalleRex.EnterpriseServer.Base.Packages.PackageStatus)packageAddonUi.StatusId;
             packageAddon.PurchaseDate = (DateTime)packageAddonUi.PurchaseDate;
             packageAddon.Comments = packageAddonUi.Comments;
             // The modifier is the signed-in user, whatever the client sent.
@@ -177,7 +177,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 
             // The task starts only when the space has the SpaceAddons resource group. Otherwise
             // the call does nothing and reports no error.
-            if (packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.SpaceAddons)))
+            if (packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.MicrosoftOnlineServices)))
             {
                 await Proxies.MicrosoftOnline.StartSetFullQuotaTaskAsync(packageId);
             }

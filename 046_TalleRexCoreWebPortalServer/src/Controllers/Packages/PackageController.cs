@@ -181,7 +181,7 @@ public class PackageController : ControllerBaseExt, IPackageController
     [HttpPost]
     public async Task ChangePackageStatus(int packageId, PackageStatusUi status)
     {
-        await Proxies.Packages.ChangePackageStatusAsync(packageId, status);
+        await Proxies.Packages.ChangePackageStatusAsync(packageId, (TalleRex.EnterpriseServer.Base.Packages.PackageStatus)status);
     }
 
     [HttpPost]
@@ -204,9 +204,9 @@ public class PackageController : ControllerBaseExt, IPackageController
                     type = typeof(SharedSSLFolder);
                     break;
                 case ResourceGroupsUi.Dns:
-                case ResourceGroupsUi.MsSql:
-                case ResourceGroupsUi.MsSql2012:
-                case ResourceGroupsUi.MsSql2014:
+                case ResourceGroupsUi.MsSqlServer:
+                case ResourceGroupsUi.MsSql2016:
+                case ResourceGroupsUi.MsSql2022:
                     // For these groups the filter's IsDatabase flag picks between database and
                     // database-user items.
                     type = filter.IsDatabase ? typeof(SqlDatabase) : typeof(SqlUser);

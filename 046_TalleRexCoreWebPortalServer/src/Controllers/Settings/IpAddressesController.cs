@@ -124,7 +124,7 @@ public class IpAddressesController : ControllerBaseExt, IIpAddressesController
         // A null pool falls back to the internal pool, the same default used by the add and bulk
         // update actions.
         var res = await Proxies.Servers.UpdateIPAddressAsync(
-            id, model.Pool ?? IpAddressPoolFilter.Internal, model.ServerId, model.AddressFrom, model.InternalIp, 
+            id, model.Pool ?? IpAddressPoolFilter.General, model.ServerId, model.AddressFrom, model.InternalIp, 
             model.SubnetMask, model.DefaultGateway, model.Comments);
             
         // A failed result from the service is turned into a localized API error instead of
@@ -154,7 +154,7 @@ public class IpAddressesController : ControllerBaseExt, IIpAddressesController
         // Unlike the single-address update, this call carries no address or internal IP, so only
         // the pool, server, mask, gateway and comments are applied to every listed address.
         var res = await Proxies.Servers.UpdateIPAddressesAsync(addressIds,
-            model.Pool ?? IpAddressPoolFilter.Internal, model.ServerId, model.SubnetMask, 
+            model.Pool ?? IpAddressPoolFilter.General, model.ServerId, model.SubnetMask, 
             model.DefaultGateway, model.Comments);
             
         if (!res.IsSuccess)
@@ -178,7 +178,7 @@ public class IpAddressesController : ControllerBaseExt, IIpAddressesController
             (!string.IsNullOrEmpty(model.AddressFrom) && model.AddressFrom.Contains('/', StringComparison.InvariantCulture)))
         {
             var res = await Proxies.Servers.AddIPAddressesRangeAsync(
-                model.Pool ?? IpAddressPoolFilter.Internal,
+                model.Pool ?? IpAddressPoolFilter.General,
                 model.ServerId, model.AddressFrom, model.AddressTo, model.InternalIp,
                 model.SubnetMask, model.DefaultGateway, model.Comments);
 
@@ -190,7 +190,7 @@ public class IpAddressesController : ControllerBaseExt, IIpAddressesController
         else
         {
             var res = await Proxies.Servers.AddIPAddressAsync(
-                model.Pool ?? IpAddressPoolFilter.Internal,
+                model.Pool ?? IpAddressPoolFilter.General,
                 model.ServerId, model.AddressFrom, model.InternalIp,
                 model.SubnetMask, model.DefaultGateway, model.Comments);
 

@@ -14,6 +14,7 @@ using System.Linq;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.SystemSettings;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.Shared.Address;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.Core.WebPortal.Server.Services.Telemetry;
 using Microsoft.Extensions.Logging;

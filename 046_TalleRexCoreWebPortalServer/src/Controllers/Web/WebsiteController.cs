@@ -185,7 +185,7 @@ public class WebsiteController : ControllerBaseExt, IWebsiteController
     [HttpPost]
     public async Task<AppPoolStatusUi> GetAppPoolStatus(int siteId)
     {
-        var state = await Proxies.WebServers.GetAppPoolStateAsync(siteId);
+        var state = (AppPoolStatusUi)await Proxies.WebServers.GetAppPoolStateAsync(siteId);
         return state;
     }
 
@@ -197,7 +197,7 @@ public class WebsiteController : ControllerBaseExt, IWebsiteController
     [HttpPost]
     public async Task<WebsiteStatus> GetWebsiteStatus(int siteId)
     {
-        var state = await Proxies.WebServers.GetSiteStateAsync(siteId);
+        var state = (WebsiteStatus)await Proxies.WebServers.GetSiteStateAsync(siteId);
         return state;
     }
 
@@ -307,7 +307,7 @@ public class WebsiteController : ControllerBaseExt, IWebsiteController
     [HttpPost]
     public async Task ChangeWebsiteStatus(int siteId, WebsiteStatus status)
     {
-        var result = await Proxies.WebServers.ChangeSiteStateAsync(siteId, status);
+        var result = await Proxies.WebServers.ChangeSiteStateAsync(siteId, (TalleRex.Providers.Base.Common.ServerState)status);
         if (ApiExceptionHelper.IsError(result))
         {
             throw ApiExceptionHelper.CreateApiException(result);
@@ -323,7 +323,7 @@ public class WebsiteController : ControllerBaseExt, IWebsiteController
     [HttpPost]
     public async Task ChangeAppPoolStatus(int siteId, AppPoolStatusUi status)
     {
-        var result = await Proxies.WebServers.ChangeAppPoolStateAsync(siteId, status);
+        var result = await Proxies.WebServers.ChangeAppPoolStateAsync(siteId, (TalleRex.Providers.Base.Common.AppPoolState)status);
         if (ApiExceptionHelper.IsError(result))
         {
             throw ApiExceptionHelper.CreateApiException(result);
@@ -639,7 +639,7 @@ public class WebsiteController : ControllerBaseExt, IWebsiteController
         website.CgiBinInstalled = websiteUi.CgiBinInstalled;
         website.Enable32BitAppOnWin64 = websiteUi.Enable32BitAppOnWin64;
 
-        website.ErrorMode = websiteUi.ErrorMode;
+        website.ErrorMode = (TalleRex.Providers.Base.Web.HttpErrorsMode)websiteUi.ErrorMode;
         // These collections replace the server's lists as a whole rather than being merged.
         website.HttpErrors = websiteUi.HttpErrors.ToArray(WebMapper.ToHttpError);
         website.HttpHeaders = websiteUi.HttpHeaders.ToArray(x => WebMapper.ToHttpHeader(x));

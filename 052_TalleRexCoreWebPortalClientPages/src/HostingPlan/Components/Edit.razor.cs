@@ -33,7 +33,7 @@ public partial class EditComponent : ComponentBase
     [Inject] public required IJSRuntime Js { get; set; }
     [Inject] public required IPackageController PackageController { get; set; }
     [Inject] public required IPackageQuotasController PackageQuotasController { get; set; }
-    [Inject] private required MenuSingleton Menu { get; set; }
+    [Inject] public required MenuSingleton Menu { get; set; }
     [Inject] public required NavigationManager NavigationManager { get; set; }
     [Inject] public required IUsersController UsersController { get; set; }
     [Inject] public required ISystemController SystemController { get; set; }

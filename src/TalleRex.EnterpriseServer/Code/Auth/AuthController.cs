@@ -356,9 +356,9 @@ public partial class AuthController : IAuthController
         var settings = GetRecaptchaSystemSettings();
         return new Base.System.RecaptchaSettingsSafe
         {
-            EnableRecaptcha = settings.GetValueOrDefault(SystemSettings.RechaptchaEnable, false),
+            Enable = settings.GetValueOrDefault(SystemSettings.RechaptchaEnable, false),
             PublicKey = settings[SystemSettings.RechaptchaPublicKey],
-            FailedAttempts = settings.GetValueOrDefault(SystemSettings.RechaptchaAttemptsCount, DefaultCaptchaAttempts),
+            AttempsCount = settings.GetValueOrDefault(SystemSettings.RechaptchaAttemptsCount, DefaultCaptchaAttempts),
             RememberMinutes = settings.GetValueOrDefault(SystemSettings.RechaptchaRememberMinutes, DefaultCaptchaRememberMinutes)
         };
     }
@@ -367,9 +367,9 @@ public partial class AuthController : IAuthController
     private bool IsCaptchaRequired(UsersEntity user, DateTime now)
     {
         var settings = GetRecaptchaSettings();
-        if (!settings.EnableRecaptcha || string.IsNullOrEmpty(settings.PublicKey))
+        if (!settings.Enable || string.IsNullOrEmpty(settings.PublicKey))
             return false;
-        return (user.FailedLogins ?? 0) >= settings.FailedAttempts
+        return (user.FailedLogins ?? 0) >= settings.AttempsCount
             && user.FailedLoginUtc is DateTime last && now - last < TimeSpan.FromMinutes(settings.RememberMinutes);
     }
 
