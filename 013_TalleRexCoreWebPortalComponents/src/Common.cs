@@ -79,6 +79,10 @@ public enum AuthAccessType
     GlobalAdmin = Admin,
     // NotSpecified (the organization delete page) asks for no permission, like None.
     NotSpecified = None,
+    // The scheduled task add/edit page: reading a schedule, writing a new one, updating one.
+    AccessForRead = Read,
+    AccessForWrite = Write,
+    AccessForUpdate = Update,
 }
 
 /// <summary>

@@ -38,6 +38,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // Font Awesome's 3x (the linked passwords' buttons and confirmations), larger than Xxl.
         _3x = Xxl + 1,
         // Font Awesome's 5x (the organization password-policy page's load-error icons), larger than 3x.
-        x5 = _3x + 1
+        x5 = _3x + 1,
+        // 12px (the scheduled task page's field icons), Font Awesome's sm.
+        Em12 = Sm
     }
 }

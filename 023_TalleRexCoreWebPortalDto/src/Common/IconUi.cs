@@ -612,4 +612,7 @@ public enum IconUi
     Required,
     // The hosting plan editor's header.
     HostingPlans,
+    // The scheduled task page's month-day field and its notification groups' remove action.
+    Table,
+    Trash3 = Trash,
 }

@@ -14,5 +14,7 @@ public enum ScheduleMinSeverity
     /// <summary>The names the policy schedule editor lists: the least severity a record needs to be saved.</summary>
     Info = InformationAndMore,
     Warning = WarningAndMore,
-    Critical = ErrorOnly
+    Critical = ErrorOnly,
+    // The add/edit page's default: every record is saved.
+    Success = InformationAndMore
 }

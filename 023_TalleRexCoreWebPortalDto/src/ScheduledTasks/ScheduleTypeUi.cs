@@ -9,8 +9,13 @@ public enum ScheduleTypeUi
     /// </summary>
     OneTime = 1,
     Interval = 2,
+    // EveryDay, SpecificDays and EveryMonth are the names that the scheduled task add/edit page gives these; each stands
+    // before its type, so that the type's own name is the one written (the server reads the schedule type by name).
+    EveryDay = 4,
     Daily = 4,
+    SpecificDays = 8,
     Weekly = 8,
+    EveryMonth = 16,
     Monthly = 16,
     NotDefined = 32,
     // Names the pages use, with the numbers of the server's ScheduleType: Unkown is no type (0, the
@@ -25,5 +30,7 @@ public enum ScheduleTypeUi
     Minute30 = 2048,
     Month3 = 4096,
     Month6 = 8192,
-    Year1 = 16384
+    Year1 = 16384,
+    // An interval between two times, which the scheduled task add/edit page never offers: a flag of its own.
+    IntervalFromTo = 32768
 }

@@ -14,5 +14,6 @@ public enum ScheduleWeekDaysUi
     Thursday = 8,
     Friday = 16,
     Saturday = 32,
-    Sunday = 64
+    Sunday = 64,
+    All = Monday | Tuesday | Wednesday | Thursday | Friday | Saturday | Sunday
 }

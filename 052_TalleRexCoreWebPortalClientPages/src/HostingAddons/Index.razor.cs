@@ -102,7 +102,7 @@ public partial class Index : ComponentBase
 
     private string BuildHostingAddonUrl(int planId, int userId)
     {
-        return UrlInfo.BuildUrl(Control.HostingAddons_Edit, userId, parameters: new QueryParams
+        return UrlInfo.BuildUrl(Control.HostingAddons_Edit, userId, queryParams: new QueryParams
         {
             { QueryParam.HostingAddons_PlanId, planId.ToString() }
         });
@@ -110,7 +110,7 @@ public partial class Index : ComponentBase
 
     private string BuildHostingAddonCopyUrl(int planId, int userId)
     {
-        return UrlInfo.BuildUrl(Control.HostingAddons_Edit, userId, parameters: new QueryParams
+        return UrlInfo.BuildUrl(Control.HostingAddons_Edit, userId, queryParams: new QueryParams
         {
             { QueryParam.HostingAddons_PlanId, planId.ToString() },
             { QueryParam.HostingAddons_TargetAction, "Copy" }

@@ -278,6 +278,7 @@ public class IconsService
         { IconUi.Move, "fal fa-arrows-alt" },
         { IconUi.Library, "fal fa-books" },
         { IconUi.Required, "fas fa-asterisk" },
+        { IconUi.Table, "far fa-table" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },

@@ -54,5 +54,10 @@ public enum ButtonStyle
     [Text("btn-black")] Black,
     [Text("btn-light-dark")] LightDark,
     [Text("btn-text")] Text,
-    [Text("btn-outline-warning")] WarningOutline
+    [Text("btn-outline-warning")] WarningOutline,
+    // The scheduled task add/edit page's back and retry buttons, and the hosting add-ons list's outlined actions.
+    [Text("btn-default")] Regular = Default,
+    [Text("btn-primary")] AccentBlue = Primary,
+    [Text("btn-outline-primary")] OutlineBlue = OutlinePrimary,
+    [Text("btn-outline-success")] OutlineGreen = WarningOutline + 1,
 }

@@ -6,5 +6,7 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.TwoColumnWrapper;
 public enum TwoColumnWrapperColumnWidth
 {
     Half = 50,
+    // The server edit page's settings column.
+    TC70 = 70,
     Full = 100
 }

@@ -21,7 +21,7 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// reached through the owner of its space: a customer its own, a reseller its customers', an administrator all.
 /// Reads of what the caller may not reach throw; changes answer the negative codes below.
 /// </summary>
-public partial class OrganizationController
+public partial class OrganizationController : IOrganizationController
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;

@@ -429,7 +429,7 @@ public partial class WebServerController : IWebServerController
             if (host.Length == 0)
                 domain.WebSiteID = id;
             else
-                _db.Domains.Add(new DomainsEntity { PackageID = settings.PackageId, DomainName = name, WebSiteID = id, IsDomainPointer = true, CreationDate = DateTime.UtcNow });
+                _db.Domains.Add(new DomainsEntity { PackageID = settings.PackageId, DomainName = name, WebSiteID = id, IsDomainPointer = true, RegistrarName = domain.RegistrarName ?? "", CreationDate = DateTime.UtcNow });
             if (addressId != null)
                 foreach (var a in _db.PackageIPAddresses.Where(a => a.PackageAddressID == settings.PackageAddressId))
                     a.ItemID = id;
@@ -695,7 +695,7 @@ public partial class WebServerController : IWebServerController
             if (host.Length == 0)
                 domain.WebSiteID = siteItemId;
             else
-                _db.Domains.Add(new DomainsEntity { PackageID = item.PackageID!.Value, DomainName = name, WebSiteID = siteItemId, IsDomainPointer = true, CreationDate = DateTime.UtcNow });
+                _db.Domains.Add(new DomainsEntity { PackageID = item.PackageID!.Value, DomainName = name, WebSiteID = siteItemId, IsDomainPointer = true, RegistrarName = domain.RegistrarName ?? "", CreationDate = DateTime.UtcNow });
             _db.SaveChanges();
             UpdateBindings(item, proxy);
             return 0;

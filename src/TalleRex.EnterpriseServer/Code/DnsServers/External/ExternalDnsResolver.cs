@@ -137,7 +137,8 @@ public class ExternalDnsResolver : IExternalDnsResolver
                 record.RecordData = caa.Value;
                 break;
             case PtrRecord ptr: record.RecordData = Name(ptr.PtrDomainName); break;
-            default: record.RecordData = answer.ToString()[(answer.ToString().IndexOf(answer.RecordType.ToString(), StringComparison.Ordinal) + answer.RecordType.ToString().Length)..].Trim(); break;
+            // The record's text form is "name ttl class type data...": the data is what follows the first four fields.
+            default: record.RecordData = string.Join(" ", answer.ToString().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(4)); break;
         }
         return record;
     }
