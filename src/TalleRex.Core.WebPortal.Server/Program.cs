@@ -106,6 +106,13 @@ public class Program
 			// The actions' string parameters may come empty (the sign-in page asks IsCaptchaRequired before a name is
 			// typed): the build's nullable annotations don't make them required.
 			options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
+		})
+		// The client's proxies read the answers with Newtonsoft (data tables, cultures by name): the server writes them
+		// so, as the WebDAV server does, skipping reference cycles.
+		.AddNewtonsoftJson(options =>
+		{
+			options.SerializerSettings.Converters.Insert(0, new TalleRex.Base.BaseProxy.Base.DataTableJsonConverter());
+			options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore;
 		});
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();

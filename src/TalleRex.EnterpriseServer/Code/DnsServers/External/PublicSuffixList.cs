@@ -105,14 +105,14 @@ public class PublicSuffixList : IPublicSuffixList
         row = new PublicSuffixListEntity
         {
             Content = content,
-            ListVersion = version!,
-            ListCommit = commit!,
+            ListVersion = version ?? "",
+            ListCommit = commit ?? "",
             IcannRuleCount = icann,
             PrivateRuleCount = @private,
             SourceUrl = DefaultSourceUrl,
             IsEmbeddedSeed = true,
             SyncedUtc = DateTime.UtcNow,
-            SyncedBy = null!,
+            SyncedBy = "",
         };
         if (content.Length > 0)
         {
@@ -186,8 +186,8 @@ public class PublicSuffixList : IPublicSuffixList
         if (row.Id == 0)
             _db.PublicSuffixList.Add(row);
         row.Content = content;
-        row.ListVersion = version!;
-        row.ListCommit = commit!;
+        row.ListVersion = version ?? "";
+        row.ListCommit = commit ?? "";
         row.IcannRuleCount = icann;
         row.PrivateRuleCount = @private;
         row.SourceUrl = source;
