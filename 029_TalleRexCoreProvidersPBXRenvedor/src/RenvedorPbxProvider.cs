@@ -278,7 +278,7 @@ namespace TalleRex.Core.Providers.PBX.Renvedor
 				JsonElement root = doc.RootElement;
 
 				// The payload may be wrapped in .data
-				if (root.TryGetProperty("data", out var data))
+				if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("data", out var data))
 					root = data;
 
 				if (root.ValueKind == JsonValueKind.Array)
@@ -489,7 +489,7 @@ namespace TalleRex.Core.Providers.PBX.Renvedor
 				CheckError(doc.RootElement, raw);
 				JsonElement root = doc.RootElement;
 
-				if (root.TryGetProperty("data", out var data))
+				if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("data", out var data))
 					root = data;
 
 				// Iterate and decide per row whether to issue a Tier-2 get.
@@ -666,7 +666,7 @@ namespace TalleRex.Core.Providers.PBX.Renvedor
 				CheckError(doc.RootElement, raw);
 				JsonElement root = doc.RootElement;
 
-				if (root.TryGetProperty("data", out var data))
+				if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("data", out var data))
 					root = data;
 
 				if (root.ValueKind == JsonValueKind.Array)
@@ -735,7 +735,7 @@ namespace TalleRex.Core.Providers.PBX.Renvedor
 			{
 				CheckError(doc.RootElement, raw);
 				JsonElement root = doc.RootElement;
-				if (root.TryGetProperty("data", out var data))
+				if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("data", out var data))
 					root = data;
 
 				if (root.ValueKind == JsonValueKind.Array)

@@ -54,6 +54,7 @@ namespace TalleRex.EnterpriseServer.DataBase
             });
             SeedRegionalData();
             SeedProviders();
+            SeedQuotas();
             _db.SaveChanges();
             return true;
         }

@@ -49,13 +49,13 @@ public class DatabaseServerServiceTests : IAsyncLifetime
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
         var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
-        var mysql = new ResourceGroupsEntity { GroupName = "MySQL", GroupOrder = 1, ShowGroup = true };
+        var mysql = context.ResourceGroups.Single(g => g.GroupName == "MySQL");
         var server = new ServersEntity { ServerName = "sql01", ServerUrl = _url, Password = Password };
-        context.AddRange(alpha, bravo, mysql, server);
+        context.AddRange(alpha, bravo, server);
         context.SaveChanges();
         var provider = new ProvidersEntity { GroupID = mysql.GroupID, ProviderName = "MySQL", DisplayName = "MySQL", ProviderType = typeof(RecordingSqlProvider).AssemblyQualifiedName };
-        var quota = new QuotasEntity { GroupID = mysql.GroupID, QuotaName = "MySQL.Databases", QuotaDescription = "Databases", QuotaTypeID = 2 };
-        context.AddRange(provider, quota);
+        var quota = context.Quotas.Single(q => q.QuotaName == "MySQL.Databases");
+        context.Add(provider);
         context.SaveChanges();
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "MySQL" };
         var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };

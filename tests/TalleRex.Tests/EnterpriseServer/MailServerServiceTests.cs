@@ -48,13 +48,13 @@ public class MailServerServiceTests : IAsyncLifetime
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
         var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
-        var mail = new ResourceGroupsEntity { GroupName = "Mail", GroupOrder = 1, ShowGroup = true };
+        var mail = context.ResourceGroups.Single(g => g.GroupName == "Mail");
         var server = new ServersEntity { ServerName = "mail01", ServerUrl = _url, Password = Password };
-        context.AddRange(alpha, bravo, mail, server);
+        context.AddRange(alpha, bravo, server);
         context.SaveChanges();
         var provider = new ProvidersEntity { GroupID = mail.GroupID, ProviderName = "SmarterMail", DisplayName = "SmarterMail", ProviderType = typeof(RecordingMailServer).AssemblyQualifiedName };
-        var quota = new QuotasEntity { GroupID = mail.GroupID, QuotaName = "Mail.Accounts", QuotaDescription = "Accounts", QuotaTypeID = 2 };
-        context.AddRange(provider, quota);
+        var quota = context.Quotas.Single(q => q.QuotaName == "Mail.Accounts");
+        context.Add(provider);
         context.SaveChanges();
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "Mail" };
         var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
@@ -64,7 +64,8 @@ public class MailServerServiceTests : IAsyncLifetime
         context.AddRange(domain,
             new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID },
             new PackageResourcesEntity { PackageID = space.PackageID, GroupID = mail.GroupID },
-            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 2 });
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 2 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "Mail.Forwardings").QuotaID, QuotaValue = 2 });
         context.SaveChanges();
         return (alpha.UserID, bravo.UserID, space.PackageID, domain.DomainID);
     }

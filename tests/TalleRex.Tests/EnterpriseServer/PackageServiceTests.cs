@@ -30,7 +30,7 @@ public class PackageServiceTests
         return (proxies, new PackageContextService(proxies, accessor));
     }
 
-    /// <summary>Users below the administrator, the OS group and its customers quota (a new database holds none).</summary>
+    /// <summary>Users below the administrator; the customers quota of the new database's catalogue.</summary>
     private static (int Reseller, int Alpha, int Bravo, int CustomersQuota) Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
@@ -40,13 +40,9 @@ public class PackageServiceTests
         context.SaveChanges();
         var alpha = new UsersEntity { OwnerID = reseller.UserID, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
         var bravo = new UsersEntity { OwnerID = reseller.UserID, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
-        var os = new ResourceGroupsEntity { GroupName = "OS", GroupOrder = 1, ShowGroup = true };
-        context.AddRange(alpha, bravo, os);
+        context.AddRange(alpha, bravo);
         context.SaveChanges();
-        var quota = new QuotasEntity { GroupID = os.GroupID, QuotaName = "AccountManagement.Customers", QuotaDescription = "Customers", QuotaTypeID = 2 };
-        context.Quotas.Add(quota);
-        context.SaveChanges();
-        return (reseller.UserID, alpha.UserID, bravo.UserID, quota.QuotaID);
+        return (reseller.UserID, alpha.UserID, bravo.UserID, context.Quotas.Single(q => q.QuotaName == "AccountManagement.Customers").QuotaID);
     }
 
     private static HostingPlanInfo Plan(string name, int userId, int packageId, int quotaId, int value) => new()
@@ -56,8 +52,8 @@ public class PackageServiceTests
         Quotas = [new HostingPlanQuotaInfo { QuotaId = quotaId, QuotaValue = value }],
     };
 
-    private static int OsGroup(IServiceScope scope) =>
-        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ResourceGroups.Single(g => g.GroupName == "OS").GroupID;
+    private static int CustomersGroup(IServiceScope scope) =>
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Quotas.Single(q => q.QuotaName == "AccountManagement.Customers").GroupID;
 
     [Fact]
     public async Task A_customer_gets_a_space_on_a_plan_from_the_hosting_space_page_and_its_quotas_show()
@@ -68,7 +64,7 @@ public class PackageServiceTests
         var (proxies, page) = Portal(scope, new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin);
 
         var plan = Plan("Gold", 1, 0, quotaId, 5);
-        plan.Groups[0].GroupId = OsGroup(scope);
+        plan.Groups[0].GroupId = CustomersGroup(scope);
         var planId = await proxies.Packages.AddHostingPlanAsync(plan);
         Assert.True(planId > 0);
         Assert.True(await proxies.Packages.AddHostingPlanAsync(Plan(" ", 1, 0, quotaId, 1)) < 0);
@@ -95,7 +91,7 @@ public class PackageServiceTests
         {
             var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
             var plan = Plan("Reseller", 1, 0, quotaId, 2);
-            plan.Groups[0].GroupId = OsGroup(scope);
+            plan.Groups[0].GroupId = CustomersGroup(scope);
             var planId = await proxies.Packages.AddHostingPlanAsync(plan);
             resellerSpace = (await proxies.Packages.AddPackageWithResourcesAsync(reseller, planId, "North", 1, false, false, "", false, false, null, false, "")).Result;
 
@@ -107,11 +103,11 @@ public class PackageServiceTests
         {
             var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
             var tooMuch = Plan("Big", reseller, resellerSpace, quotaId, 10);
-            tooMuch.Groups[0].GroupId = OsGroup(scope);
+            tooMuch.Groups[0].GroupId = CustomersGroup(scope);
             Assert.Equal(-302, await proxies.Packages.AddHostingPlanAsync(tooMuch));
 
             var fits = Plan("Small", reseller, resellerSpace, quotaId, 1);
-            fits.Groups[0].GroupId = OsGroup(scope);
+            fits.Groups[0].GroupId = CustomersGroup(scope);
             var planId = await proxies.Packages.AddHostingPlanAsync(fits);
             bravoSpace = (await proxies.Packages.AddPackageWithResourcesAsync(bravo, planId, "Bravo", 1, false, false, "", false, false, null, false, "")).Result;
             Assert.True(bravoSpace > 0);

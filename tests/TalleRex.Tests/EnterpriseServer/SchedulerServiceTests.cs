@@ -58,7 +58,8 @@ public class SchedulerServiceTests
         {
             TaskId = "SCHEDULE_TASK_BACKUP", PackageId = space, ScheduleName = "Nightly backup", ScheduleType = ScheduleTypeUi.Daily,
             StartTime = new DateTimeOffset(2000, 1, 1, 3, 0, 0, TimeSpan.Zero),
-            Parameters = [new ScheduleTaskParameterInfoUi { ParameterId = "BACKUP_FOLDER", ParameterValue = "/backups" }]
+            Parameters = [new ScheduleTaskParameterInfoUi { ParameterId = "BACKUP_FILE_NAME", ParameterValue = "nightly.zip" },
+                new ScheduleTaskParameterInfoUi { ParameterId = "DELETE_TEMP_BACKUP", ParameterValue = "true" }]
         });
 
         var listed = await page.GetScheduledTasks(new ScheduledTaskTablePagedFilter { PackageId = space, PageSize = 10 },
@@ -66,7 +67,7 @@ public class SchedulerServiceTests
         var row = Assert.Single(listed.Data);
         Assert.Equal((1, "Nightly backup", "alpha", true), (listed.Total, row.ScheduleName, row.Username, row.Enabled));
         Assert.Equal(3, row.NextRun!.Value.ToOffset(TimeSpan.Zero).Hour);
-        Assert.Equal("/backups", Assert.Single(await page.GetScheduleParameters("SCHEDULE_TASK_BACKUP", row.ScheduleId)).ParameterValue);
+        Assert.Equal("nightly.zip", (await page.GetScheduleParameters("SCHEDULE_TASK_BACKUP", row.ScheduleId)).Single(p => p.ParameterId == "BACKUP_FILE_NAME").ParameterValue);
 
         Assert.Equal(ScheduleActionResultUi.Success, await page.StartSchedule(row.ScheduleId));
         // The run goes on in a scope of its own: its result reaches the list once it has finished.
@@ -81,7 +82,8 @@ public class SchedulerServiceTests
 
         var task = Assert.Single((await proxies.Tasks.GetUserCompletedTasksAsync(customer)).Where(t => t.TaskName == "SCHEDULE_TASK_BACKUP"));
         Assert.Equal(("Nightly backup", row.ScheduleId), (task.ItemName, task.ScheduleId));
-        Assert.Contains("no runner", (await proxies.Tasks.GetTaskWithLogRecordsAsync(task.TaskId, DateTime.MinValue)).Log.Single().Text);
+        // The backup's work ran, and failed: the space has no files service to store the archive in.
+        Assert.Contains((await proxies.Tasks.GetTaskWithLogRecordsAsync(task.TaskId, DateTime.MinValue)).Log, r => r.Text.Contains("The backup of space"));
     }
 
     [Fact]

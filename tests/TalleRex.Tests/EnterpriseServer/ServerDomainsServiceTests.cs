@@ -28,18 +28,15 @@ public class ServerDomainsServiceTests
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
         var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
-        var os = new ResourceGroupsEntity { GroupName = "OS", GroupOrder = 1, ShowGroup = true };
-        context.AddRange(alpha, bravo, os);
+        context.AddRange(alpha, bravo);
         context.SaveChanges();
-        var quota = new QuotasEntity { GroupID = os.GroupID, QuotaName = "OS.Domains", QuotaDescription = "Domains", QuotaTypeID = 2 };
-        context.Quotas.Add(quota);
-        context.SaveChanges();
+        var quota = context.Quotas.Single(q => q.QuotaName == "OS.Domains");
 
         var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
         var planId = await proxies.Packages.AddHostingPlanAsync(new HostingPlanInfo
         {
             PlanName = "Domains", UserId = 1, Available = true,
-            Groups = [new HostingPlanGroupInfo { GroupId = os.GroupID, Enabled = true }],
+            Groups = [new HostingPlanGroupInfo { GroupId = quota.GroupID, Enabled = true }],
             Quotas = [new HostingPlanQuotaInfo { QuotaId = quota.QuotaID, QuotaValue = 1 }],
         });
         async Task<int> Space(int userId, string name) =>

@@ -24,7 +24,7 @@ public class ServerIPAddressesServiceTests
             sp.GetRequiredService<ITaskManager>(), sp.GetRequiredService<IPackageController>());
     }
 
-    /// <summary>A server, and customers alpha and bravo of the administrator, each with a space on it.</summary>
+    /// <summary>A server, and customers alpha and bravo of the administrator, each with a space on it (alpha's allowed 2 web addresses).</summary>
     private static (int Server, int Alpha, int AlphaSpace, int BravoSpace) Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
@@ -34,9 +34,13 @@ public class ServerIPAddressesServiceTests
         var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
         context.AddRange(server, alpha, bravo);
         context.SaveChanges();
-        var alphaSpace = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha space", ServerID = server.ServerID, StatusID = 1 };
+        var alphaSpace = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha space", ServerID = server.ServerID, StatusID = 1, OverrideQuotas = true };
         var bravoSpace = new PackagesEntity { UserID = bravo.UserID, PackageName = "Bravo space", ServerID = server.ServerID, StatusID = 1 };
         context.AddRange(alphaSpace, bravoSpace);
+        context.SaveChanges();
+        var ipQuota = context.Quotas.Single(q => q.QuotaName == "Web.IPAddresses");
+        context.AddRange(new PackageResourcesEntity { PackageID = alphaSpace.PackageID, GroupID = ipQuota.GroupID },
+            new PackageQuotasEntity { PackageID = alphaSpace.PackageID, QuotaID = ipQuota.QuotaID, QuotaValue = 2 });
         context.SaveChanges();
         return (server.ServerID, alpha.UserID, alphaSpace.PackageID, bravoSpace.PackageID);
     }

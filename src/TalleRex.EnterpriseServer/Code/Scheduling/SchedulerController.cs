@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.Scheduling
@@ -27,17 +28,21 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         private const int AccessDenied = -55;
         private const int ScopeTooLow = -53;
 
-        /// <summary>The task kinds that the Base models name (the portal server schedules them itself), with their parameters and minimum role.</summary>
-        private static readonly (string TaskId, UserRole Role, string[] Parameters)[] KnownTasks =
+        /// <summary>
+        /// The task kinds that the Base models name (the portal server schedules them itself) and those that this server
+        /// runs, with their parameters, minimum role and the work that runs them (TaskType).
+        /// </summary>
+        private static readonly (string TaskId, UserRole Role, string[] Parameters, string? TaskType)[] KnownTasks =
         [
-            (ScheduleTaskParamters.CloudReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CloudReportTask.EmailParameter, ScheduleTaskParamters.CloudReportTask.OrganizationIdParameter, ScheduleTaskParamters.CloudReportTask.IncludeSharedFolders, ScheduleTaskParamters.CloudReportTask.IncludePersonalFolders]),
-            (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter]),
-            (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SecurityGroupsReportTask.EmailParameter, ScheduleTaskParamters.SecurityGroupsReportTask.OrganizationIdParameter]),
-            (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter]),
-            (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter]),
-            (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID]),
-            (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, []),
-            (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson]),
+            (ScheduleTaskParamters.CloudReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CloudReportTask.EmailParameter, ScheduleTaskParamters.CloudReportTask.OrganizationIdParameter, ScheduleTaskParamters.CloudReportTask.IncludeSharedFolders, ScheduleTaskParamters.CloudReportTask.IncludePersonalFolders], null),
+            (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter], null),
+            (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SecurityGroupsReportTask.EmailParameter, ScheduleTaskParamters.SecurityGroupsReportTask.OrganizationIdParameter], null),
+            (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], null),
+            (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], null),
+            (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], null),
+            (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, [], null),
+            (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], null),
+            (BackupTask.TaskId, UserRole.User, [BackupTask.BackupFileName, BackupTask.StorePackageId, BackupTask.StorePackageFolder, BackupTask.StoreServerFolder, BackupTask.DeleteTempBackup], typeof(BackupTask).FullName),
         ];
 
         /// <summary>The list columns, as the portal's ScheduledTaskRow reads them.</summary>
@@ -331,6 +336,9 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         private int RegisterTaskKind(ScheduleInfo schedule, bool restricted)
         {
             var taskId = schedule.TaskId.Trim();
+            // A known kind is recorded as known (its role, parameters and work), not as the schedule brings it.
+            if (KnownTasks.Any(t => t.TaskId == taskId))
+                EnsureKnownTasks();
             var role = _db.ScheduleTasks.AsNoTracking().Where(t => t.TaskID == taskId).Select(t => (int?)t.RoleID).FirstOrDefault();
             if (role != null)
             {
@@ -364,7 +372,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
                 return;
             foreach (var known in missing)
             {
-                var kind = new ScheduleTasksEntity { TaskID = known.TaskId, RoleID = (int)known.Role };
+                var kind = new ScheduleTasksEntity { TaskID = known.TaskId, RoleID = (int)known.Role, TaskType = known.TaskType };
                 for (var i = 0; i < known.Parameters.Length; i++)
                     AddKindParameter(kind, known.Parameters[i], null, i + 1);
                 _db.ScheduleTasks.Add(kind);

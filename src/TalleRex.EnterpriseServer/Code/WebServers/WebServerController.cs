@@ -749,6 +749,8 @@ public partial class WebServerController : IWebServerController
         vdir.ParentSiteName = item.ItemName!;
         vdir.PackageId = item.PackageID ?? 0;
         vdir.ServiceId = item.ServiceID ?? 0;
+        // The portal's editors read the common headers as a model; a provider that keeps none gives them unset.
+        vdir.CommonHeaders ??= new CommonHeaders();
         return vdir;
     }
 

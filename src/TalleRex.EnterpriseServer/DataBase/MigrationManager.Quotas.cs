@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.WebServers;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.Web;
+
+namespace TalleRex.EnterpriseServer.DataBase
+{
+    public partial class MigrationManager
+    {
+        private const int OnOff = 1, Count = 2, SizeMb = 3;
+
+        /// <summary>
+        /// The quota catalogue that plans, add-ons and spaces set values for: the quota names that the services and
+        /// the portal read, in the resource groups that those names' prefixes stand for. Items count against a quota
+        /// through its service (the item types are added as the services first make items). Saved by the caller.
+        /// </summary>
+        private void SeedQuotas()
+        {
+            if (_db.Quotas.Any())
+                return;
+
+            (string Group, string Name, int Type)[] quotas =
+            [
+                (ResourceGroups.Os, "OS.Diskspace", SizeMb),
+                (ResourceGroups.Os, "OS.Bandwidth", SizeMb),
+                (ResourceGroups.Os, "OS.Domains", Count),
+                (ResourceGroups.Os, "OS.SubDomains", Count),
+                (ResourceGroups.Os, "OS.DomainPointers", Count),
+                (ResourceGroups.Os, "OS.ODBC", Count),
+                (ResourceGroups.Os, "OS.FileManager", OnOff),
+                (ResourceGroups.Os, "OS.MinimumTaskInterval", Count),
+                (ResourceGroups.Os, "OS.BrandingPolicyImagesAllow", OnOff),
+                (ResourceGroups.System, "AccountManagement.Customers", Count),
+                (ResourceGroups.Web, "Web.Sites", Count),
+                (ResourceGroups.Web, "Web.IPAddresses", Count),
+                (ResourceGroups.Web, "Web.SharedSSL", Count),
+                (ResourceGroups.Web, "Web.EnableHostNameSupport", OnOff),
+                (ResourceGroups.Ftp, "FTP.Accounts", Count),
+                (ResourceGroups.Mail, "Mail.Accounts", Count),
+                (ResourceGroups.Mail, "Mail.Forwardings", Count),
+                (ResourceGroups.Mail, "Mail.Groups", Count),
+                (ResourceGroups.Mail, "Mail.Lists", Count),
+                (ResourceGroups.MsSqlServer, "MsSqlServer.Databases", Count),
+                (ResourceGroups.MsSqlServerLinux, "MsSqlServerLinux.Databases", Count),
+                (ResourceGroups.MySQL, "MySQL.Databases", Count),
+                (ResourceGroups.MySQL, "MySQL.ShowServiceName", OnOff),
+                (ResourceGroups.Dns, "DNS.CustomCredentials", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.Organizations", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.Users", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.Domains", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.SecurityGroups", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.Locations", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.Devices", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.DeletedUsers", Count),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.DeletedUsersBackupStorageSpace", SizeMb),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.AdSyncUsers", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.AllowChangeUPN", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.ForceUserArchivingOnDeletion", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.SendNewUserWelcomeLetter", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.DeviceBackupReportEnabled", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.DeviceBackupSettingsOverride", OnOff),
+                (ResourceGroups.Exchange, "Exchange2007.Mailboxes", Count),
+                (ResourceGroups.Exchange, "Exchange2007.Contacts", Count),
+                (ResourceGroups.Exchange, "Exchange2007.DistributionLists", Count),
+                (ResourceGroups.Exchange, "Exchange2007.PublicFolders", Count),
+                (ResourceGroups.Exchange, "Exchange2007.MailEnabledPublicFolders", OnOff),
+                (ResourceGroups.Exchange, "Exchange2007.DiskSpace", SizeMb),
+                (ResourceGroups.Exchange, "Exchange2007.ActiveSyncAllowed", OnOff),
+                (ResourceGroups.Exchange, "Exchange2007.DisclaimersAllowed", OnOff),
+                (ResourceGroups.Exchange, "Exchange2007.IsConsumer", OnOff),
+                (ResourceGroups.Exchange, "Exchange2013.SharedMailboxes", Count),
+                (ResourceGroups.Exchange, "Exchange2013.ResourceMailboxes", Count),
+                (ResourceGroups.Exchange, "Exchange2013.DynamicDistributionLists", Count),
+                (ResourceGroups.Exchange, "Exchange2013.MailboxRulesCount", Count),
+                (ResourceGroups.Exchange, "Exchange2013.TransportRules", Count),
+                (ResourceGroups.Exchange, "Exchange2013.JournalingRulesUsers", Count),
+                (ResourceGroups.Exchange, "Exchange2013.AllowRetentionPolicy", OnOff),
+                (ResourceGroups.Exchange, "Exchange2013.EmailForwardingOnDeletion", OnOff),
+                (ResourceGroups.Exchange, "Exchange2013.EnableMailboxArchivingOnDeletion", OnOff),
+                (ResourceGroups.Exchange, "Exchange2013.ForceEmailForwardingOnUserDeletion", OnOff),
+                (ResourceGroups.Exchange, "Exchange2013.ForceMailboxArchivingOnUserDeletion", OnOff),
+                (ResourceGroups.Exchange, "Exchange2013.SendMailboxSetupLetter", OnOff),
+                (ResourceGroups.SharePoint, "HostedSharePoint.Sites", Count),
+                (ResourceGroups.SharepointEnterpriseServer, "HostedSharePointEnterprise.Sites", Count),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.NumberOfVirtualNetworks", Count),
+                (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.Folders", Count),
+                (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.DiskStorageSpace", SizeMb),
+                (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.PersonalFolders", OnOff),
+                (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.PersonalFoldersDiskStorageSpace", SizeMb),
+                (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.DriveMaps", OnOff),
+                (ResourceGroups.RDS, "RDS.Users", Count),
+                (ResourceGroups.RDS, "RDS.Servers", Count),
+                (ResourceGroups.RDS, "RDS.Collections", Count),
+                (ResourceGroups.Pbx, "PBX.Tenants", Count),
+                (ResourceGroups.EmailSecurity, "EmailSecurity.Emails", Count),
+                (ResourceGroups.EmailSecurity, "EmailSecurity.DailyJournalEmails", Count),
+                (ResourceGroups.EmailSecurity, "EmailSecurity.InboundCustomerRoutesAllowed", OnOff),
+                (ResourceGroups.EmailSecurity, "EmailSecurity.OutboundCustomerRoutesAllowed", OnOff),
+                (ResourceGroups.EmailSecurity, "EmailSecurity.ForceEnableEmailSecurityOnCreation", OnOff),
+                (ResourceGroups.EmailSecurity, "EmailSecurity.ForceEnableDailyEmailJournalOnCreation", OnOff),
+            ];
+
+            var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
+            var order = groups.Count == 0 ? 0 : groups.Values.Max(g => g.GroupOrder);
+            foreach (var name in quotas.Select(q => q.Group).Distinct())
+            {
+                if (groups.ContainsKey(name))
+                    continue;
+                var group = new ResourceGroupsEntity { GroupName = name, GroupOrder = ++order, ShowGroup = true };
+                _db.ResourceGroups.Add(group);
+                groups[name] = group;
+            }
+            _db.SaveChanges();
+
+            // The packages service counts a quota's use by its item type: the sites and FTP accounts that their services check.
+            var itemTypes = new Dictionary<string, int>
+            {
+                ["Web.Sites"] = WebServerController.ItemTypeId(_db, typeof(WebSite), ResourceGroups.Web),
+                ["FTP.Accounts"] = WebServerController.ItemTypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
+            };
+            var orderInGroup = 0;
+            foreach (var q in quotas)
+                _db.Quotas.Add(new QuotasEntity
+                {
+                    GroupID = groups[q.Group].GroupID, QuotaName = q.Name, QuotaTypeID = q.Type, QuotaOrder = ++orderInGroup,
+                    ItemTypeID = itemTypes.TryGetValue(q.Name, out var itemType) ? itemType : null,
+                    // The portal shows "Quota.<name>" from its resources, else this: the name's last part in words.
+                    QuotaDescription = Regex.Replace(q.Name[(q.Name.IndexOf('.') + 1)..], "(?<=[a-z])(?=[A-Z])", " "),
+                });
+        }
+    }
+}
