@@ -12,7 +12,7 @@ namespace TalleRex.Core.Server.Client
     /// true, and a failed response is rethrown as the exception built by GetException rather than
     /// returned.
     /// </summary>
-    public class HostedSharePointServerEntProxy : ServiceProxy
+    public partial class HostedSharePointServerEntProxy : ServiceProxy
     {
         public int[] Enterprise_GetSupportedLanguages()
         {

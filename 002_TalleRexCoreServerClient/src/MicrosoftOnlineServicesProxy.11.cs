@@ -3,8 +3,6 @@ using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
-using TalleRex.Providers.Base.Quota;
 using System;
 using System.Security.Cryptography.X509Certificates;
 

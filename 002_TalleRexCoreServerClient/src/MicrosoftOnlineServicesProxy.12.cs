@@ -1,11 +1,9 @@
 using System.Threading.Tasks;
-using TalleRex.Base.BaseProxy.Base.Exceptions;
 using TalleRex.Base.BaseProxy.Helpers;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;

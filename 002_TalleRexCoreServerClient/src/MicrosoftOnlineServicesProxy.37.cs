@@ -12,7 +12,7 @@ using TalleRex.Base.BaseProxy.Helpers;
 /// MicrosoftOnlineServices path with autoLog on, throw the response's own exception when IsSuccess
 /// is false, and otherwise return Data.
 /// </summary>
-public class MicrosoftOnlineServicesProxy : ServiceProxy
+public partial class MicrosoftOnlineServicesProxy : ServiceProxy
 {
     /// <summary>
     /// Reaches GetAzureBackupPackage, a different endpoint from GetMicrosoft365BackupPackage below,

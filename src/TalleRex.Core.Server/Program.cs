@@ -41,6 +41,21 @@ public class Program
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddTransient<TalleRex.Providers.HostedSolution.ExchangeSE>();
 		builder.Services.AddTransient<TalleRex.Providers.HostedSolution.Exchange2019>();
+		// The Microsoft Online provider: its PowerShell runspace caches live for the server's lifetime; its REST
+		// clients take HttpClients from the factory, the threat-intelligence one at ThreatIntelligence:Url when set.
+		builder.Services.AddMemoryCache();
+		builder.Services.AddHttpClient();
+		string threatIntelligenceUrl = builder.Configuration["ThreatIntelligence:Url"];
+		if (!string.IsNullOrWhiteSpace(threatIntelligenceUrl))
+		{
+			builder.Services.AddHttpClient(TalleRex.Core.Providers.MicrosoftOnline.Api.TiMisp.HttpClientName, c => c.BaseAddress = new Uri(threatIntelligenceUrl));
+		}
+		builder.Services.AddSingleton<NodaTime.IClock>(NodaTime.SystemClock.Instance);
+		builder.Services.AddSingleton<TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers.EoRunspaceCache>();
+		builder.Services.AddSingleton<TalleRex.Core.Providers.MicrosoftOnline.TeamsRunspacesHelpers.TeamsRunspaceCache>();
+		builder.Services.AddSingleton<TalleRex.Core.Providers.MicrosoftOnline.SecurityCompliance.IppsRunspaceCache>();
+		builder.Services.AddTransient<TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices>();
+		builder.Services.AddTransient<TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServicesV2>();
 
 		// Bodies come from ServiceProxy: Newtonsoft JSON whose properties bind to the action's parameters
 		// by name; a failure answers with the FailedApiResponse that ServiceProxy reads back.

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TalleRex.Base.Log;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DefenderTriage;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api
@@ -21,6 +22,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
         /// <summary>Alerts of this status are closed; any other (New, InProgress) is active.</summary>
         private const string ResolvedAlertStatus = "Resolved";
+
+        /// <summary>The severity of a weakness that makes its product exposed critical software.</summary>
+        private const string CriticalSeverity = "Critical";
 
         /// <summary>The most alerts the API hands out in one page.</summary>
         private const int AlertsPageSize = 10000;
@@ -63,6 +67,52 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 .Select(a => a.Value<string>("machineId"))
                 .Where(id => !string.IsNullOrWhiteSpace(id))
                 .ToHashSet(StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Every device with its default baseline: api/machines, then the weaknesses of the devices
+        /// (vulnerabilities/machinesVulnerabilities) and the security configurations they fail
+        /// (machines/baselineComplianceAssessmentByMachine). Critical-severity products are the exposed critical
+        /// software; a weakness with a fixing KB is a pending security patch, one without is a weakness no patch
+        /// fixes yet. The other kinds of pending update are not reported by the API and stay null.
+        /// </summary>
+        public async Task<WindowsDefenderAtpMachineBaselineJson[]> GetMachineDefaultBaseline()
+        {
+            var machines = await ReadValues<WindowsDefenderAtpMachineBaselineJson>("machines");
+            if (machines == null || machines.Length == 0)
+            {
+                return machines ?? [];
+            }
+
+            var weaknesses = (await ReadValues<WindowsDefenderAtpMachineVulnerabilityJson>("vulnerabilities/machinesVulnerabilities") ?? [])
+                .Where(v => !string.IsNullOrWhiteSpace(v.MachineId))
+                .ToLookup(v => v.MachineId, StringComparer.OrdinalIgnoreCase);
+            var failedSettings = (await ReadValues<WindowsDefenderAtpBaselineAssessmentJson>("machines/baselineComplianceAssessmentByMachine") ?? [])
+                .Where(a => a.IsApplicable != false && a.IsCompliant == false && !string.IsNullOrWhiteSpace(a.DeviceId))
+                .ToLookup(a => a.DeviceId, StringComparer.OrdinalIgnoreCase);
+
+            foreach (var machine in machines)
+            {
+                machine.OsBuildJson = new WindowsDefenderAtpOsBuildJson { OsBuild = machine.OsVersion ?? machine.OsBuild?.ToString(), OsBuildId = machine.OsBuild };
+
+                var own = machine.Id == null ? [] : weaknesses[machine.Id].ToArray();
+                var critical = own.Where(v => string.Equals(v.Severity, CriticalSeverity, StringComparison.OrdinalIgnoreCase))
+                    .GroupBy(v => (v.ProductVendor + "-" + v.ProductName).Trim('-'), StringComparer.OrdinalIgnoreCase)
+                    .Select(g => new DefenderExposedSoftware { Id = g.Key, Name = g.First().ProductName })
+                    .ToList();
+                machine.ExposedSoftware = critical;
+                machine.ExposedCriticalSoftwareUpdates = critical.Count;
+                machine.SecurityPatchesProviderUpdates = own.Where(v => !string.IsNullOrWhiteSpace(v.FixingKbId))
+                    .Select(v => v.FixingKbId).Distinct(StringComparer.OrdinalIgnoreCase).Count();
+                machine.NoPatchUpdates = own.Where(v => string.IsNullOrWhiteSpace(v.FixingKbId))
+                    .Select(v => v.CveId).Distinct(StringComparer.OrdinalIgnoreCase).Count();
+
+                machine.KnownIssues = (machine.Id == null ? [] : failedSettings[machine.Id])
+                    .Select(a => new DefenderKnownIssue { Id = a.ConfigurationId, Name = a.ConfigurationId, Category = a.ProfileId })
+                    .ToList();
+            }
+
+            return machines;
         }
 
         /// <summary>The device joined to Entra ID under this device id, or null when Defender has none.</summary>

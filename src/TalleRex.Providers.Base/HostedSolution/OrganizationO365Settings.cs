@@ -43,4 +43,13 @@ public class OrganizationO365Settings
     public int AdminLocationId { get; set; }
     public OrganizationAzureSettings? OrganizationAzureSettings { get; set; }
     public OrganizationO365SettingsAzureBulkToken AzureBulkToken { get; set; }
+
+    /// <summary>The organization the settings belong to, for provider work that is scoped to it.</summary>
+    public OrganizationO365SettingsCustomer Customer { get; set; }
+}
+
+/// <summary>The organization (its OrganizationId) whose tenant settings these are.</summary>
+public class OrganizationO365SettingsCustomer
+{
+    public string OrganizationId { get; set; }
 }

@@ -64,7 +64,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 /// signature of the MicrosoftOnlineServices (or ExchangeOnlineService) member that the controller
 /// calls; the members whose models are not written yet join when their models do.
 /// </summary>
-public interface IMicrosoftOnlineServices
+public partial interface IMicrosoftOnlineServices
 {
     WindowsAutopilotProfilesCountModel GetWindowsAutopilotProfilesCount(OrganizationO365Settings settings);
     IntuneWindowsAutopilotProfile[] GetWindowsAutopilotProfiles(OrganizationO365Settings settings, bool includeAssignments);

@@ -10,7 +10,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
-using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 namespace TalleRex.Core.Server.Controllers.Providers
 {

@@ -185,8 +185,8 @@ public partial class OrganizationController
     {
         to.LocationName = name;
         to.LocationId = string.IsNullOrWhiteSpace(from.LocationId) ? name : from.LocationId.Trim();
-        to.LocationCode = from.LocationCode;
-        to.WebsiteUrl = from.WebsiteUrl;
+        to.LocationCode = from.LocationCode ?? "";
+        to.WebsiteUrl = from.WebsiteUrl ?? "";
         to.ManagerAccountId = from.ManagerAccountId > 0 ? from.ManagerAccountId : null;
         to.ExcludeFromManagerRequirement = from.ExcludeFromManagerRequirement;
         to.UpdateAddressOfAllAssociatedLocationUsers = from.UpdateAddressOfAllAssociatedLocationUsers;

@@ -74,6 +74,9 @@ public partial class OrganizationController
         {
             Type = (int)type,
             OrganizationId = orgId,
+            Username = "",
+            Email = "",
+            RejectionReason = "",
             Payload = global::System.Text.Json.JsonSerializer.Serialize(data),
             SubmittedByUserId = _security.IsAuthenticated ? _security.UserId : null,
             CreatedDate = DateTimeOffset.UtcNow,

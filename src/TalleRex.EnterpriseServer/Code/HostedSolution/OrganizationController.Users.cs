@@ -36,9 +36,9 @@ public partial class OrganizationController
         if (row == null)
             _db.ExchangeAccountPasswordResetState.Add(row = new ExchangeAccountPasswordResetStateEntity { AccountID = account.AccountID });
         row.NotifyAfter = passwordResetState.NotifyAfter;
-        row.RestoreType = passwordResetState.RestoreType;
-        row.Address = passwordResetState.Address;
-        row.ResetReason = passwordResetState.ResetReason;
+        row.RestoreType = passwordResetState.RestoreType ?? "";
+        row.Address = passwordResetState.Address ?? "";
+        row.ResetReason = passwordResetState.ResetReason ?? "";
         row.NumberOfReminders = passwordResetState.NumberOfReminders;
         row.LastReminderTime = passwordResetState.LastReminderTime;
         _db.SaveChanges();

@@ -60,7 +60,9 @@ public partial class SystemController : ISystemController
             }
             else
             {
-                settings[row.PropertyName] = row.PropertyValue;
+                // The column holds no null here (SQLite's schema makes it required): an empty value is an unset one, and
+                // the pages tell unset (null) from a value given (the SMTP server's check passes null, not empty).
+                settings[row.PropertyName] = row.PropertyValue.Length == 0 ? null : row.PropertyValue;
             }
         }
         settings.UseExistingKeys = masked.ToArray();

@@ -461,7 +461,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             var folder = new StorageSpaceFoldersEntity
             {
                 Name = folderName, StorageSpaceId = root.Id, Path = path, ItemId = itemId, AccountId = accountId,
-                FolderType = accountId == null ? SharedFolder : PersonalFolder, Domain = domain,
+                FolderType = accountId == null ? SharedFolder : PersonalFolder, Domain = domain, AdministratorEmail = "",
                 UncPath = path, FsrmQuotaType = (int)quotaType, FsrmQuotaSizeBytes = Math.Max(quota, 0) * 1024L * 1024L, UpdatedAt = DateTime.UtcNow,
             };
             _db.StorageSpaceFolders.Add(folder);
@@ -1362,8 +1362,30 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         }
     }
 
-    public List<SpaceMigrationWebsite> GetMigrationWebsites(int packageId, int destinationSpaceId, int destServiceId) =>
-        throw new NotSupportedException("Moving web sites between storage roots is not kept by this server (see README).");
+    /// <summary>The space's web sites with their folders as their records hold them; a site already under the destination root is marked moved.</summary>
+    public List<SpaceMigrationWebsite> GetMigrationWebsites(int packageId, int destinationSpaceId, int destServiceId)
+    {
+        if (!_security.IsAdministrator)
+            throw new UnauthorizedAccessException("Only an administrator moves web sites between services.");
+        var root = _db.StorageSpaces.Where(s => s.Id == destinationSpaceId).Select(s => s.Path).FirstOrDefault();
+        var typeName = typeof(global::TalleRex.Providers.Base.Web.WebSite).FullName;
+        var sites = (from i in _db.ServiceItems
+                     join t in _db.ServiceItemTypes on i.ItemTypeID equals t.ItemTypeID
+                     where i.PackageID == packageId && t.TypeName!.StartsWith(typeName!)
+                     orderby i.ItemName
+                     select new { i.ItemID, i.ItemName }).ToList();
+        return sites.Select(site =>
+        {
+            string? P(string name) => Prop(site.ItemID, name);
+            var content = P("ContentPath");
+            var moved = root != null && content != null && content.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+            return new SpaceMigrationWebsite
+            {
+                Id = site.ItemID, Name = site.ItemName, PackageId = packageId, StorageSpaceId = destinationSpaceId, ContentPath = content,
+                LogsPath = P("LogsPath"), DataPath = P("DataPath"), StatusText = moved ? "Moved" : "",
+            };
+        }).ToList();
+    }
 
     public void MigrateWebsites(int[] siteIds, int destinationSpaceId, int destinationPackageId, int destinationServiceId) =>
         throw new NotSupportedException("Moving web sites between storage roots is not kept by this server (see README).");

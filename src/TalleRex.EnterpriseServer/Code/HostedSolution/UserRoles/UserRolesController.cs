@@ -24,7 +24,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.UserRoles;
 public class UserRolesController : IUserRolesController
 {
     private const string SourceManual = "Manual";
-    private const string SourceCreate = "UserCreation";
+    private const string SourceCreate = "CreateWizard";
+    private const string SourceBulk = "BulkAssign";
     private const string SourceRecordOnly = "RecordOnly";
 
     /// <summary>Template pushes by id; a push lives as long as the process.</summary>
@@ -123,7 +124,7 @@ public class UserRolesController : IUserRolesController
     /// <summary>Copies a definition onto a row, its lists replaced whole.</summary>
     private static void Fill(UserRolesEntity r, UserRoleDefinition d)
     {
-        r.Name = d.Name?.Trim() ?? ""; r.JobTitle = d.JobTitle?.Trim(); r.Department = d.Department?.Trim(); r.LocationId = d.LocationId;
+        r.Name = d.Name?.Trim() ?? ""; r.JobTitle = d.JobTitle?.Trim() ?? ""; r.Department = d.Department?.Trim() ?? ""; r.LocationId = d.LocationId;
         r.ServiceLevelId = d.ServiceLevelId > 0 ? d.ServiceLevelId : null; r.IsVip = d.IsVip;
         r.SendPasswordRequestToEmail = d.SendPasswordRequestToEmail; r.SendPasswordRequestToMobile = d.SendPasswordRequestToMobile;
         r.PasswordNeverExpired = d.PasswordNeverExpired; r.UserMustChangePassword = d.UserMustChangePassword; r.SavePassword = d.SavePassword;
@@ -248,7 +249,7 @@ public class UserRolesController : IUserRolesController
         }
         else
         {
-            row = new UserRolesEntity { OrgItemId = itemId };
+            row = new UserRolesEntity { OrgItemId = itemId, TemplateAppliedHash = "" };
             _db.UserRoles.Add(row);
         }
         Fill(row, userRole);
@@ -271,7 +272,7 @@ public class UserRolesController : IUserRolesController
         var row = DemandRole(itemId, userRoleId);
         var assignments = _db.UserRoleAssignments.Include(a => a.Account).Where(a => a.UserRoleId == userRoleId).ToList();
         foreach (var a in assignments)
-            History(itemId, a.Account, row, "Removed", "RoleDeleted", null);
+            History(itemId, a.Account, row, "Removed", SourceManual, "Role deleted");
         _db.UserRoleAssignments.RemoveRange(assignments);
         _db.UserRoles.Remove(row);
         _db.SaveChanges();
@@ -435,7 +436,7 @@ public class UserRolesController : IUserRolesController
     }
 
     private static string StatusOf(UserRoleComplianceStatusEntity? s) =>
-        s == null ? "NotChecked" : s.IssueCount > 0 ? "Drifted" : s.WarningCount > 0 ? "Unverified" : "Compliant";
+        s == null ? "NotChecked" : s.IssueCount > 0 ? "Issues" : s.WarningCount > 0 ? "CouldNotVerify" : "UpToDate";
 
     public int[] GetUsersWithUserRoleIds(int itemId)
     {
@@ -484,7 +485,7 @@ public class UserRolesController : IUserRolesController
         if (rows.Count == 0)
             return false;
         _db.UserRoleAssignments.RemoveRange(rows);
-        History(itemId, account, role, "Unassigned", source, null);
+        History(itemId, account, role, "Removed", source, null);
         return true;
     }
 
@@ -634,21 +635,27 @@ public class UserRolesController : IUserRolesController
         return result;
     }
 
-    public Task<UserRoleApplyResult> AssignUserRole(int itemId, int accountId, int userRoleId, string[] changeKeys)
+    public Task<UserRoleApplyResult> AssignUserRole(int itemId, int accountId, int userRoleId, string[] changeKeys) =>
+        Assign(itemId, accountId, userRoleId, changeKeys, SourceManual);
+
+    private Task<UserRoleApplyResult> Assign(int itemId, int accountId, int userRoleId, string[] changeKeys, string source)
     {
         var preview = Preview(itemId, accountId, userRoleId, true);
         var result = Apply(itemId, accountId, preview.Changes, changeKeys);
-        Record(itemId, DemandAccount(itemId, accountId), DemandRole(itemId, userRoleId), SourceManual, null);
+        Record(itemId, DemandAccount(itemId, accountId), DemandRole(itemId, userRoleId), source, null);
         _db.SaveChanges();
         result.Compliance = Compliance(itemId, DemandAccount(itemId, accountId));
         return Task.FromResult(result);
     }
 
-    public Task<UserRoleApplyResult> UnassignUserRole(int itemId, int accountId, int userRoleId, string[] changeKeys)
+    public Task<UserRoleApplyResult> UnassignUserRole(int itemId, int accountId, int userRoleId, string[] changeKeys) =>
+        Unassign(itemId, accountId, userRoleId, changeKeys, SourceManual);
+
+    private Task<UserRoleApplyResult> Unassign(int itemId, int accountId, int userRoleId, string[] changeKeys, string source)
     {
         var preview = Preview(itemId, accountId, userRoleId, false);
         var result = Apply(itemId, accountId, preview.Changes, changeKeys);
-        Forget(itemId, DemandAccount(itemId, accountId), DemandRole(itemId, userRoleId), SourceManual);
+        Forget(itemId, DemandAccount(itemId, accountId), DemandRole(itemId, userRoleId), source);
         _db.SaveChanges();
         result.Compliance = Compliance(itemId, DemandAccount(itemId, accountId));
         return Task.FromResult(result);
@@ -685,11 +692,11 @@ public class UserRolesController : IUserRolesController
 
     /// <summary>Without licences, the licence changes are left out of the bulk assignment.</summary>
     public Task<IList<UserRoleBulkResult>> AssignUserRoleBulk(int itemId, List<int> accountIds, int userRoleId, bool includeLicenses = false) =>
-        Bulk(accountIds, id => AssignUserRole(itemId, id, userRoleId,
-            Preview(itemId, id, userRoleId, true).Changes.Where(c => includeLicenses || c.Kind != UserRoleSettingKind.License).Select(c => c.Key).ToArray()));
+        Bulk(accountIds, id => Assign(itemId, id, userRoleId,
+            Preview(itemId, id, userRoleId, true).Changes.Where(c => includeLicenses || c.Kind != UserRoleSettingKind.License).Select(c => c.Key).ToArray(), SourceBulk));
 
     public Task<IList<UserRoleBulkResult>> UnassignUserRoleBulk(int itemId, List<int> accountIds, int userRoleId) =>
-        Bulk(accountIds, id => UnassignUserRole(itemId, id, userRoleId, null!));
+        Bulk(accountIds, id => Unassign(itemId, id, userRoleId, null!, SourceBulk));
 
     public Task<IList<UserRoleBulkResult>> AssignUserRoleRecordOnly(int itemId, List<int> accountIds, int userRoleId)
     {
@@ -781,10 +788,10 @@ public class UserRolesController : IUserRolesController
             var row = new UserRoleDriftReportRow
             { AccountId = id, DisplayName = account.DisplayName, UserPrincipalName = account.UserPrincipalName, UserRoles = names, CheckedDate = r.CheckedDate };
             if (r.Issues.Count == 0)
-                rows.Add(Copy(row, r.RoleWarnings.Count + r.Warnings.Count > 0 ? "Unverified" : "Compliant"));
+                rows.Add(Copy(row, r.RoleWarnings.Count + r.Warnings.Count > 0 ? "CouldNotVerify" : "UpToDate"));
             foreach (var i in r.Issues)
             {
-                var x = Copy(row, "Drifted");
+                var x = Copy(row, "Issues");
                 x.IssueKind = i.Kind; x.IssueDescription = i.Description; x.CanFix = i.CanFix; x.CannotFixReason = i.CannotFixReason;
                 x.IsConflict = i.IsConflict; x.IsPending = i.IsPending;
                 rows.Add(x);
@@ -844,7 +851,7 @@ public class UserRolesController : IUserRolesController
                 row.UserRoleFullAccessUsers, row.UserRoleSendAsUsers, row.UserRoleSendOnBehalfUsers);
         }
         else
-            _db.UserRoles.Add(row = new UserRolesEntity { OwnerUserId = userId });
+            _db.UserRoles.Add(row = new UserRolesEntity { OwnerUserId = userId, TemplateAppliedHash = "" });
         Fill(row, template);
         row.TemplateAppliedHash = Hash(WithoutConditions(ToDefinition(row)));
         _db.SaveChanges();
@@ -903,7 +910,7 @@ public class UserRolesController : IUserRolesController
                 var copyDef = copy == null ? null : ToDefinition(RolesQuery().First(x => x.Id == copy.Id));
                 var copyHash = copyDef == null ? null : Hash(WithoutConditions(copyDef));
                 r.UserRoleId = copy?.Id;
-                r.HasLocalChanges = copy != null && copy.TemplateAppliedHash != null && copyHash != copy.TemplateAppliedHash;
+                r.HasLocalChanges = copy != null && !string.IsNullOrEmpty(copy.TemplateAppliedHash) && copyHash != copy.TemplateAppliedHash;
                 if (copy != null && copyHash == hash)
                     r.Outcome = preview ? UserRoleTemplateApplyOutcome.WouldSkip : UserRoleTemplateApplyOutcome.Unchanged;
                 else if (copy != null && r.HasLocalChanges && !overwrite)
@@ -1048,14 +1055,14 @@ public class UserRolesController : IUserRolesController
         {
             UserRoleId = role.Id, UserRoleName = role.Name, TemplateId = template.Id, TemplateName = template.Name, TemplateAppliedDate = role.TemplateAppliedDate,
             MatchesTemplate = diff == 0, DifferencesCount = diff, Rows = rows,
-            HasLocalChanges = role.TemplateAppliedHash != null && role.TemplateAppliedHash != Hash(WithoutConditions(roleDef)),
+            HasLocalChanges = !string.IsNullOrEmpty(role.TemplateAppliedHash) && role.TemplateAppliedHash != Hash(WithoutConditions(roleDef)),
         };
     }
 
     public void DetachUserRoleFromTemplate(int itemId, int userRoleId)
     {
         var role = DemandRole(itemId, userRoleId);
-        role.TemplateId = null; role.TemplateAppliedDate = null; role.TemplateAppliedHash = null;
+        role.TemplateId = null; role.TemplateAppliedDate = null; role.TemplateAppliedHash = "";
         _db.SaveChanges();
     }
 
@@ -1087,8 +1094,8 @@ public class UserRolesController : IUserRolesController
             {
                 OrgItemId = c.OrgItemId!.Value, OrganizationName = _db.ServiceItems.Where(i => i.ItemID == c.OrgItemId).Select(i => i.ItemName).FirstOrDefault(),
                 OrganizationId = c.OrgItemId.Value, UserRoleId = c.Id, UserRoleName = c.Name, TemplateAppliedDate = c.TemplateAppliedDate,
-                State = h == hash ? UserRoleTemplateCopyState.Matches : c.TemplateAppliedHash == null ? UserRoleTemplateCopyState.Unknown : UserRoleTemplateCopyState.Changed,
-                HasLocalChanges = c.TemplateAppliedHash != null && c.TemplateAppliedHash != h, AssignedUsersCount = accounts.Count,
+                State = h == hash ? UserRoleTemplateCopyState.Matches : string.IsNullOrEmpty(c.TemplateAppliedHash) ? UserRoleTemplateCopyState.Unknown : UserRoleTemplateCopyState.Changed,
+                HasLocalChanges = !string.IsNullOrEmpty(c.TemplateAppliedHash) && c.TemplateAppliedHash != h, AssignedUsersCount = accounts.Count,
                 UsersWithIssuesCount = _db.UserRoleComplianceStatus.Count(s => accounts.Contains(s.AccountId) && s.IssueCount > 0),
             });
         }

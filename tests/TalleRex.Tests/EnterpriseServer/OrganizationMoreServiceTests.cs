@@ -1,0 +1,163 @@
+using System;
+using System.Linq;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution;
+using Xunit;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// The organization service's deferred on/off schedules, e-mail signatures, automation requests and verification
+/// tokens, on the service class with a customer's organization and another customer's.
+/// </summary>
+public class OrganizationMoreServiceTests
+{
+    private sealed record Org(int CustomerId, int OtherCustomerId, int ItemId, int AliceId, int BobId);
+
+    private static Org Seed(EsDatabase db)
+    {
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+        var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
+        context.AddRange(alpha, bravo);
+        context.SaveChanges();
+        var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "A", StatusID = 1 };
+        context.Add(space);
+        context.SaveChanges();
+        var org = new ServiceItemsEntity { PackageID = space.PackageID, ItemName = "Acme", CreatedDate = DateTime.UtcNow };
+        context.Add(org);
+        context.SaveChanges();
+        context.Add(new ExchangeOrganizationsEntity { ItemID = org.ItemID, OrganizationID = "acme" });
+        var alice = Account(org.ItemID, "alice");
+        var bob = Account(org.ItemID, "bob");
+        context.AddRange(alice, bob);
+        context.SaveChanges();
+        return new Org(alpha.UserID, bravo.UserID, org.ItemID, alice.AccountID, bob.AccountID);
+    }
+
+    private static ExchangeAccountsEntity Account(int itemId, string name) => new()
+    {
+        ItemID = itemId, AccountType = (int)ExchangeAccountType.User, AccountName = name, SamAccountName = name, DisplayName = name,
+        UserPrincipalName = $"{name}@acme.test", PrimaryEmailAddress = $"{name}@acme.test", CreatedDate = DateTime.UtcNow,
+    };
+
+    private static OrganizationController Service(IServiceScope scope) =>
+        ActivatorUtilities.CreateInstance<OrganizationController>(scope.ServiceProvider);
+
+    [Fact]
+    public void A_customer_schedules_a_user_off_and_the_users_list_reads_one_schedule_an_account()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using (var scope = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var orgs = Service(scope);
+            var first = orgs.ScheduleOrgUserDeferredOnOff(org.ItemId, org.AliceId, DateTime.UtcNow.AddDays(2), false);
+            var second = orgs.ScheduleOrgUserDeferredOnOff(org.ItemId, org.AliceId, DateTime.UtcNow.AddDays(3), true);
+            Assert.True(first > 0 && second > first);
+
+            var all = orgs.GetAllOrgUserDeferredOnOffSchedules(org.ItemId);
+            var only = Assert.Single(all);
+            Assert.Equal("True", only.Parameters.Single(p => p.ParameterId == "ACTIVATE").ParameterValue);
+            Assert.Equal(second, orgs.GetScheduledOrgUserDeferredOnOff(org.AliceId).ScheduleId);
+
+            orgs.CancelScheduledOrgUserDeferredOnOff(org.AliceId);
+            Assert.Empty(orgs.GetAllOrgUserDeferredOnOffSchedules(org.ItemId));
+        }
+        using (var other = db.Scope(org.OtherCustomerId, UserRole.User))
+        {
+            Assert.Equal(OrganizationController.ErrorAccessDenied,
+                Service(other).ScheduleOrgUserDeferredOnOff(org.ItemId, org.AliceId, DateTime.UtcNow.AddDays(1), true));
+            Assert.Throws<UnauthorizedAccessException>(() => Service(other).GetAllOrgUserDeferredOnOffSchedules(org.ItemId));
+        }
+    }
+
+    [Fact]
+    public void Default_signatures_reach_only_accounts_without_one_and_a_deleted_signature_leaves_its_accounts()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var orgs = Service(scope);
+        var standard = new EmailSignature { ItemID = org.ItemId, Name = "Standard", Html = "<p>Acme</p>" };
+        var personal = new EmailSignature { ItemID = org.ItemId, Name = "Mine", AccountId = org.BobId };
+        orgs.AddEmailSignature(standard);
+        orgs.AddEmailSignature(personal);
+        orgs.SetExchangeAccountEmailSignature(org.BobId, personal.ID);
+        Assert.Throws<ArgumentException>(() => orgs.SetExchangeAccountEmailSignature(org.AliceId, personal.ID));
+
+        orgs.UpdateOrganizationEmailSignatureSettings(org.ItemId, new EmailSignatureSettings { SignatureId = standard.ID }, true);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        Assert.Equal(standard.ID, context.ExchangeAccounts.Single(a => a.AccountID == org.AliceId).EmailSignatureId);
+        Assert.Equal(personal.ID, context.ExchangeAccounts.Single(a => a.AccountID == org.BobId).EmailSignatureId);
+        Assert.Equal(["Standard"], orgs.GetOrganizationEmailSignatures(org.ItemId).Select(s => s.Name));
+        Assert.Equal(2, orgs.GetEmailSignaturesPaged(org.ItemId, org.BobId, true, 10, 0, null!, null!, "Name DESC").Result.Total);
+
+        orgs.DeleteEmailSignature(standard.ID, org.ItemId);
+        Assert.Null(context.ExchangeAccounts.Single(a => a.AccountID == org.AliceId).EmailSignatureId);
+    }
+
+    [Fact]
+    public void A_queued_create_request_is_listed_declined_once_and_hidden_from_another_customer()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        int id;
+        using (var scope = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var orgs = Service(scope);
+            var queued = orgs.AddCreateUserRequest(new CreateActiveUserRequestData { OrganizationId = org.ItemId }).Result;
+            Assert.True(queued.IsSuccess);
+            id = queued.Value;
+            Assert.True(orgs.IsPendingActiveUserRequestsEnabled());
+            var page = orgs.GetPendingActiveUserRequests(org.ItemId, new DataQueryOptions { PageSize = 10 }).Result;
+            Assert.Equal(ActiveUserRequestStatus.Pending, Assert.Single(page.Data).Status);
+
+            orgs.RejectActiveUserRequest(id, "Not hired").Wait();
+            Assert.Equal("Not hired", orgs.GetActiveUserRequestById(id).Result.RejectionReason);
+            Assert.ThrowsAsync<InvalidOperationException>(() => orgs.ApproveActiveUserRequest(id)).Wait();
+        }
+        using (var other = db.Scope(org.OtherCustomerId, UserRole.User))
+        {
+            Assert.False(Service(other).IsPendingActiveUserRequestsEnabled());
+            Assert.ThrowsAsync<UnauthorizedAccessException>(() => Service(other).GetActiveUserRequestById(id)).Wait();
+        }
+    }
+
+    [Fact]
+    public void A_verification_link_works_until_it_expires_or_is_deleted()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        var open = Guid.NewGuid();
+        var expired = Guid.NewGuid();
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.AccessTokens.AddRange(
+                new AccessTokensEntity { AccessTokenGuid = open, AccountID = org.AliceId, ItemID = org.ItemId, ExpirationDate = DateTime.UtcNow.AddHours(1) },
+                new AccessTokensEntity { AccessTokenGuid = expired, AccountID = org.AliceId, ItemID = org.ItemId, ExpirationDate = DateTime.UtcNow.AddHours(-1) });
+            context.SaveChanges();
+        }
+        using var anonymous = db.Scope(0);
+        var orgs = Service(anonymous);
+        Assert.Equal("alice@acme.test", orgs.GetPasswordResetTokenUserName(open));
+        Assert.Null(orgs.GetUserVerificationAccessToken(expired));
+        Assert.False(orgs.IsVerifiedIdAllowedForToken(open));
+
+        orgs.CreateUserVerification(open, UserVerificationMethod.AuthenticatorApp, UserVerificationStatus.Success);
+        var context2 = anonymous.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        Assert.Equal(org.AliceId, context2.UserVerifications.Single().AccountId);
+
+        orgs.DeleteUserVerificationAccessToken(open);
+        Assert.Null(orgs.GetUserVerificationAccessToken(open));
+    }
+}

@@ -1,0 +1,167 @@
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.Virtualization;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Virtualization;
+using TalleRex.Providers.Base.Virtualization;
+using TalleRex.Tests.CoreServer;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// A customer's virtual machines through the Enterprise Server's virtualization service and Core.Server on loopback,
+/// to a recording Hyper-V provider: two machines made from a template and listed, one started, stopped and
+/// snapshotted; a machine with no name refused; the plan's VPS quotas. The service class is not yet registered under
+/// its interface (not all members are written), so the tests make it in the request scope instead of going
+/// through the portal's VirtualMachinesController.
+/// </summary>
+public class VirtualizationServiceTests : IAsyncLifetime
+{
+    private const string Password = "vps-s3cret";
+    private WebApplication _core = null!;
+    private string _url = null!;
+
+    public async Task InitializeAsync()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        _url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _url, "--Security:Password=" + Password]);
+        await _core.StartAsync();
+    }
+
+    public async Task DisposeAsync() => await _core.DisposeAsync();
+
+    /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas given.</summary>
+    private (int Alpha, int Space, int Service) Seed(EsDatabase db, params (string Name, int Value)[] quotas)
+    {
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var groupId = context.Quotas.Single(q => q.QuotaName == "VPS2016.NumberOfVirtualNetworks").GroupID;
+        var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+        var server = new ServersEntity { ServerName = "hv01", ServerUrl = _url, Password = Password };
+        var provider = new ProvidersEntity { GroupID = groupId, ProviderName = "HyperV2012R2", DisplayName = "Hyper-V", ProviderType = typeof(RecordingVirtualization).AssemblyQualifiedName };
+        context.AddRange(alpha, server, provider);
+        context.SaveChanges();
+        var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "Hyper-V" };
+        var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+        context.AddRange(service, space);
+        context.SaveChanges();
+        context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
+        context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = groupId });
+        foreach (var (name, value) in quotas)
+        {
+            // The seeded catalogue has no VPS machine quotas yet; the plan's are added as a plan would carry them.
+            var quota = new QuotasEntity { GroupID = groupId, QuotaName = name, QuotaTypeID = name.EndsWith("Allowed") ? 1 : 2, QuotaOrder = 100 };
+            context.Quotas.Add(quota);
+            context.SaveChanges();
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = value });
+        }
+        context.SaveChanges();
+        return (alpha.UserID, space.PackageID, service.ServiceID);
+    }
+
+    private static VirtualizationServerController Service(IServiceScope scope) =>
+        ActivatorUtilities.CreateInstance<VirtualizationServerController>(scope.ServiceProvider);
+
+    private static IntResultOf Create(VirtualizationServerController vps, int space, string name, VmTemplate t, int ramMb = 0)
+    {
+        RecordingProvider.SetAnswer<RecordingVirtualization>(nameof(RecordingVirtualization.CreateVirtualMachine),
+            new VirtualMachine { VirtualMachineId = "vm-" + name });
+        var r = vps.CreateVirtualMachine(space, "", name, t.FileTemplateName, "P@ssw0rd!", null!,
+            int.Parse(t[VmTemplateParameterKey.CpuCores].Value), ramMb > 0 ? ramMb : int.Parse(t[VmTemplateParameterKey.RamSize].Value),
+            int.Parse(t[VmTemplateParameterKey.HddSize].Value), 0, 0, int.Parse(t[VmTemplateParameterKey.Snapshots].Value),
+            false, false, true, 0, false, [], 0, false, [], true, new VirtualMachine(), [], null!);
+        return new(r.IsSuccess, r.Value, string.Join(";", r.ErrorCodes));
+    }
+
+    private record IntResultOf(bool Ok, int Id, string Errors);
+
+    private static int Template(EsDatabase db, int serviceId)
+    {
+        using var scope = db.Scope(1, UserRole.Administrator);
+        var t = new VmTemplate { Name = "Windows 2022 small", FileTemplateName = "win2022.vhdx", ServiceId = serviceId };
+        t[VmTemplateParameterKey.CpuCores].Value = "2";
+        t[VmTemplateParameterKey.RamSize].Value = "2048";
+        t[VmTemplateParameterKey.HddSize].Value = "40";
+        t[VmTemplateParameterKey.Snapshots].Value = "1";
+        return Service(scope).SetVmTemplate(t);
+    }
+
+    [Fact]
+    public void Two_machines_are_made_from_a_template_and_listed_and_one_is_started_stopped_and_snapshotted()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db);
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var template = Assert.Single(vps.GetVmTemplatesByPackageId(space));
+
+        var web = Create(vps, space, "web01", template);
+        Assert.True(web.Ok, web.Errors);
+        Assert.True(Create(vps, space, "db01", template).Ok);
+        var sent = (VirtualMachine)RecordingProvider.CallOf<RecordingVirtualization>(nameof(RecordingVirtualization.CreateVirtualMachine))![1]!;
+        Assert.Equal(("db01", "win2022.vhdx", 2048L), (sent.Name, sent.OperatingSystemTemplate, sent.RamSize));
+
+        var list = vps.GetVirtualMachines(space, "", "", "", 0, 10, false);
+        Assert.Equal(new[] { "db01", "web01" }, list.Items.Select(i => i.ItemName));
+        Assert.Equal("alpha", list.Items[0].Username);
+
+        Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.Start).IsSuccess);
+        Assert.Equal(new object?[] { "vm-web01", VirtualMachineRequestedState.Start }, RecordingProvider.CallOf<RecordingVirtualization>(nameof(RecordingVirtualization.ChangeVirtualMachineState)));
+        Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
+        Assert.Equal(VirtualMachineRequestedState.TurnOff, RecordingProvider.CallOf<RecordingVirtualization>(nameof(RecordingVirtualization.ChangeVirtualMachineState))![1]);
+        RecordingProvider.SetAnswer<RecordingVirtualization>(nameof(RecordingVirtualization.GetVirtualMachineSnapshots), Array.Empty<VirtualMachineSnapshot>());
+        Assert.True(vps.CreateSnapshot(web.Id).IsSuccess);
+        Assert.Equal("vm-web01", RecordingProvider.CallOf<RecordingVirtualization>(nameof(RecordingVirtualization.CreateSnapshot))![0]);
+    }
+
+    [Fact]
+    public void A_machine_with_no_name_is_refused_by_the_page_and_by_the_service()
+    {
+        var page = new TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator(new NameLocalizer(), 15)
+            .Validate(new TalleRex.Core.WebPortal.Dto.Shared.PrincipalName { Name = "", Domain = "alpha.test" });
+        Assert.Equal("NameNotEmpty", Assert.Single(page.Errors).ErrorMessage);
+
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db);
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var refused = Create(vps, space, " ", vps.GetVmTemplatesByPackageId(space)[0]);
+        Assert.Equal((false, VirtualizationServerController.ErrorHostNameMissing), (refused.Ok, refused.Errors));
+        Assert.Empty(vps.GetVirtualMachines(space, "", "", "", 0, 10, false).Items);
+    }
+
+    [Fact]
+    public void The_plans_VPS_quotas_refuse_a_machine_over_the_count_or_the_RAM_and_a_start_it_forbids()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db, ("VPS2016.ServersNumber", 2), ("VPS2016.Ram", 5000), ("VPS2016.StartShutdownAllowed", 0));
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var template = vps.GetVmTemplatesByPackageId(space)[0];
+
+        var first = Create(vps, space, "a1", template);
+        Assert.True(first.Ok, first.Errors);
+        Assert.Equal(VirtualizationServerController.ErrorRamQuota, Create(vps, space, "a2", template, ramMb: 4096).Errors);
+        Assert.True(Create(vps, space, "a3", template).Ok);
+        Assert.Equal(VirtualizationServerController.ErrorServersQuota, Create(vps, space, "a4", template, ramMb: 1).Errors);
+        Assert.Equal(VirtualizationServerController.ErrorStateNotAllowed,
+            Assert.Single(vps.ChangeVirtualMachineState(first.Id, VirtualMachineRequestedState.Start).ErrorCodes));
+    }
+
+    private sealed class NameLocalizer : Microsoft.Extensions.Localization.IStringLocalizer<TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator>
+    {
+        public Microsoft.Extensions.Localization.LocalizedString this[string name] => new(name, name, true);
+        public Microsoft.Extensions.Localization.LocalizedString this[string name, params object[] arguments] => new(name, name, true);
+        public IEnumerable<Microsoft.Extensions.Localization.LocalizedString> GetAllStrings(bool includeParentCultures) => [];
+    }
+}
