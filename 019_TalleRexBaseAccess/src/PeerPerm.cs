@@ -1004,5 +1004,8 @@ namespace TalleRex.Base.Access
         CustomerNetworks = 403,
         [PeerPermAttribute(PeerPermGroup.Configuration, "Servers", "connect_to_cpanel", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         ServerConnectToCpanel = 404,
+        /// <summary>Named by the account home's status change of a customer (Perms.Users.ChangeUserStatus), which asks for Edit.</summary>
+        [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserCustomers", "change_user_status", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        UserChangeStatus = 405,
     }
 }

@@ -7,5 +7,7 @@ public enum DocAccessRequestConfirmType
 {
     Email,
     Sms,
-    AuthenticatorOtp
+    AuthenticatorOtp,
+    /// <summary>No confirmation: the PAM request page sends no code. Appended so the others keep their numbers.</summary>
+    None
 }

@@ -48,6 +48,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static partial PamResponseDataUi? ToPamResponseDataUi(PamResponseData? source);
 
+        [MapEnum(EnumMappingStrategy.ByValue)]
         public static partial PamRequestStatusUi ToPamRequestStatusUi(PrivilegedAccessManagementRequestStatusEnum source);
 
         public static partial PrivilegedAccessManagementRequestStatusEnum ToPrivilegedAccessManagementRequestStatusEnum(PamRequestStatusUi source);

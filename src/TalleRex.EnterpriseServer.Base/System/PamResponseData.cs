@@ -11,4 +11,6 @@ public class PamResponseData
     public string Comment { get; set; }
     public int TotalPendingCount { get; set; }
     public int AllPendingCount { get; set; }
+    /// <summary>Set when AllPendingCount is left to the portal, which counts by the peer's own PAM grants.</summary>
+    public bool CountsPendingRequests { get; set; }
 }

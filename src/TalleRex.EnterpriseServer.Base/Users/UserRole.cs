@@ -8,7 +8,9 @@ public enum UserRole
     Administrator = 1,
     Reseller = 2,
     User = 3,
-    /// <summary>Roles that the menu builders name beside the three above; no user is given them, and UserRoleUi holds no counterpart.</summary>
+    /// <summary>Roles that the menu builders and the home and PAM controllers name beside the three above; no user is given them, and UserRoleUi holds no counterpart.</summary>
     Admin = 15,
-    Consultative = 16
+    Consultative = 16,
+    FinanceAdmin = 17,
+    AdminTechnical = 18
 }

@@ -160,7 +160,7 @@ public class UserSettingsService : IScopedService
     }
 
     public async Task UpdateUserSettings<TSettingsModel>(int userId, string settingsName,
-        TSettingsModel settingsModel, Control? currentControl) where TSettingsModel : PolicyUiBase
+        TSettingsModel settingsModel, Control? currentControl = null) where TSettingsModel : PolicyUiBase
     {
         var userSettings = WebMapperDispatch.ToUserSettings(settingsModel);
         userSettings.UserId = userId;

@@ -22,13 +22,14 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeServer;
 /// through <see cref="IOrganizationController"/>, so a caller reaches only the organizations of the spaces it reaches.
 /// Reads of what the caller may not reach throw; changes answer the negative codes below.
 /// </summary>
-public partial class ExchangeServerController
+public partial class ExchangeServerController : IExchangeServerController
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
     private readonly IOrganizationController _orgs;
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Packages.IPackageController _packages;
+    private readonly System.ISystemController _system;
 
     public const int ErrorAccessDenied = -55;
     public const int ErrorQuotaExceeded = -302;
@@ -57,13 +58,14 @@ public partial class ExchangeServerController
     };
 
     public ExchangeServerController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager, Packages.IPackageController packages)
+        Tasks.ITaskManager taskManager, Packages.IPackageController packages, System.ISystemController system)
     {
         _db = db;
         _security = security;
         _orgs = orgs;
         _taskManager = taskManager;
         _packages = packages;
+        _system = system;
     }
 
     #region Organization, access and provider

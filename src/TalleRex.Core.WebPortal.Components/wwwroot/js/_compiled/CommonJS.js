@@ -165,3 +165,21 @@ export function domReadyMisc() {
         }
     });
 }
+
+// installSelect2AutoFlip(select): a select2 box whose dropdown opens inside its control (Select2Base's dropdownParent)
+// opens it upwards while it would not fit below.
+export function installSelect2AutoFlip(select) {
+    var $select = window.jQuery && window.jQuery(select);
+    if (!$select) return { dispose: () => { } };
+    var onOpen = () => requestAnimationFrame(() => {
+        var container = $select.next(".select2-container")[0];
+        var dropdown = document.querySelector(".select2-container--open .select2-dropdown");
+        if (!container || !dropdown) return;
+        var rect = container.getBoundingClientRect();
+        var above = rect.bottom + dropdown.offsetHeight > window.innerHeight && rect.top > dropdown.offsetHeight;
+        dropdown.classList.toggle("select2-dropdown--above", above);
+        dropdown.classList.toggle("select2-dropdown--below", !above);
+    });
+    $select.on("select2:open", onOpen);
+    return { dispose: () => $select.off("select2:open", onOpen) };
+}
