@@ -243,9 +243,10 @@ public class UserRolesController : IUserRolesController
         if (userRole.Id > 0)
         {
             row = DemandRole(itemId, userRole.Id);
-            _db.RemoveRange(row.UserRoleGroups, row.UserRoleDLists, row.UserRoleMicrosoft365Groups, row.UserRoleRdsCollections,
-                row.UserRoleShareFolders, row.UserRoleSharePointPermissions, row.UserRoleLicenses, row.UserRoleIntuneAppsOrgs,
-                row.UserRoleFullAccessUsers, row.UserRoleSendAsUsers, row.UserRoleSendOnBehalfUsers);
+            _db.RemoveRange(new IEnumerable<object>[] { row.UserRoleGroups, row.UserRoleDLists, row.UserRoleMicrosoft365Groups,
+                row.UserRoleRdsCollections, row.UserRoleShareFolders, row.UserRoleSharePointPermissions, row.UserRoleLicenses,
+                row.UserRoleIntuneAppsOrgs, row.UserRoleFullAccessUsers, row.UserRoleSendAsUsers, row.UserRoleSendOnBehalfUsers }
+                .SelectMany(list => list));
         }
         else
         {
@@ -846,9 +847,10 @@ public class UserRolesController : IUserRolesController
         if (template.Id > 0)
         {
             row = DemandTemplate(userId, template.Id);
-            _db.RemoveRange(row.UserRoleGroups, row.UserRoleDLists, row.UserRoleMicrosoft365Groups, row.UserRoleRdsCollections,
-                row.UserRoleShareFolders, row.UserRoleSharePointPermissions, row.UserRoleLicenses, row.UserRoleIntuneAppsOrgs,
-                row.UserRoleFullAccessUsers, row.UserRoleSendAsUsers, row.UserRoleSendOnBehalfUsers);
+            _db.RemoveRange(new IEnumerable<object>[] { row.UserRoleGroups, row.UserRoleDLists, row.UserRoleMicrosoft365Groups,
+                row.UserRoleRdsCollections, row.UserRoleShareFolders, row.UserRoleSharePointPermissions, row.UserRoleLicenses,
+                row.UserRoleIntuneAppsOrgs, row.UserRoleFullAccessUsers, row.UserRoleSendAsUsers, row.UserRoleSendOnBehalfUsers }
+                .SelectMany(list => list));
         }
         else
             _db.UserRoles.Add(row = new UserRolesEntity { OwnerUserId = userId, TemplateAppliedHash = "" });

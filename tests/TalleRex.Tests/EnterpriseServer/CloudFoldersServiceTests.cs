@@ -1,0 +1,158 @@
+using System.Net;
+using System.Text;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.EnterpriseStorage;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.Providers.Base.OS;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+using WebDavProxies = TalleRex.Core.WebDavPortal.Server.Common.ProxyProvider;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// Cloud folders of an organization, from the cloud folders page and the WebDavPortal through the es* clients to the
+/// cloud folders service on SQLite; the file server is stood in for at Core.Server's OS routes, which record what
+/// they are asked.
+/// </summary>
+public class CloudFoldersServiceTests
+{
+    /// <summary>Answers "OperatingSystem/*" as a file server would (no folder exists yet); records route and body.</summary>
+    private sealed class FileServer : HttpMessageHandler
+    {
+        public List<(string Route, string Body)> Calls { get; } = new();
+
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var route = request.RequestUri!.AbsolutePath.Split('/').Last();
+            Calls.Add((route, request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)));
+            var body = route switch
+            {
+                "DirectoryExists" or "FileExists" => "false",
+                "GetQuotaOnFolder" => "{\"Size\":100,\"Usage\":3,\"UsageInBytes\":3145728}",
+                _ => "null",
+            };
+            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
+        }
+    }
+
+    /// <summary>The organization of <see cref="UserRolesServiceTests.SeedOrganization"/>, its space with a cloud folders service and an OS service on fs01.</summary>
+    private static UserRolesServiceTests.Org Seed(EsDatabase db) => UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+    {
+        var server = new ServersEntity { ServerName = "fs01", ServerUrl = "http://fs01.test", Password = "s3cret" };
+        context.Servers.Add(server);
+        context.SaveChanges();
+        foreach (var (group, provider) in new[] { ("CynedexCloudFolders", "CloudFolders"), ("OS", "Windows") })
+        {
+            var g = context.ResourceGroups.Single(r => r.GroupName == group);
+            var p = new ProvidersEntity { GroupID = g.GroupID, ProviderName = provider, DisplayName = provider, ProviderType = provider };
+            context.Providers.Add(p);
+            context.SaveChanges();
+            var s = new ServicesEntity { ServerID = server.ServerID, ProviderID = p.ProviderID, ServiceName = group };
+            context.Services.Add(s);
+            context.SaveChanges();
+            context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = s.ServiceID });
+            if (group == "CynedexCloudFolders")
+                context.ServiceProperties.AddRange(
+                    new ServicePropertiesEntity { ServiceID = s.ServiceID, PropertyName = "UsersHome", PropertyValue = @"C:\CloudFolders" },
+                    new ServicePropertiesEntity { ServiceID = s.ServiceID, PropertyName = "UsersDomain", PropertyValue = "files.acme.test" });
+            context.SaveChanges();
+        }
+    });
+
+    private static EnterpriseStorageFoldersController Page(IServiceScope scope, int userId)
+    {
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, _) = SignedIn(proxies, Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer));
+        return new EnterpriseStorageFoldersController(proxies, authorized, null!);
+    }
+
+    /// <summary>Runs work as the WebDavPortal does: no panel user, in a WebDavPortal process.</summary>
+    private static async Task<T> AsWebDavPortal<T>(EsDatabase db, Func<WebDavProxies, Task<T>> work)
+    {
+        SecurityContext.IsWebDav = true;
+        try
+        {
+            using var scope = db.Scope();
+            return await work(new WebDavProxies(scope.ServiceProvider));
+        }
+        finally
+        {
+            SecurityContext.IsWebDav = false;
+        }
+    }
+
+    [Fact]
+    public async Task A_customer_creates_a_cloud_folder_for_a_user_and_the_WebDavPortal_lists_it_for_that_user_only()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using (var scope = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var page = Page(scope, org.CustomerId);
+            await page.CreateEnterpriseFolder(new SharedFolderAdd
+            {
+                OrgItemId = org.ItemId, Name = "Projects", FolderSize = 1, FsrmQuotaType = FolderQuotaType.Hard,
+                Permissions = new PermissionWithHashUi { Permissions = [new PermissionUi { Account = "ann", Access = FolderPermissionType.ReadWrite }] },
+            });
+            var listed = await page.GetEnterpriseFolders(new EnterpriseStorageFoldersFilter { OrgItemId = org.ItemId, PageSize = 10 });
+            Assert.Equal((1, "Projects"), (listed.Total, listed.Data.Single().Name));
+        }
+        Assert.Contains("CreateDirectory", host.Calls.Select(c => c.Route));
+        Assert.Contains(host.Calls, c => c.Route == "GrantGroupPermissions" && c.Body.Contains("ann"));
+
+        var annFolders = await AsWebDavPortal(db, p => p.CynedexCloudFolders.GetUserFoldersAsync("ann@acme.test", false));
+        var folder = Assert.Single(annFolders);
+        Assert.Equal(("https://files.acme.test/acme/Projects", 3L), (folder.Url, folder.Size));
+        Assert.Empty(await AsWebDavPortal(db, p => p.CynedexCloudFolders.GetUserFoldersAsync("ben@acme.test", false)));
+    }
+
+    [Fact]
+    public void A_personal_folder_is_its_owners_alone_and_a_read_only_user_can_not_write_into_a_shared_one()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using (var scope = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var folders = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
+            Assert.True(folders.CreatePersonalFolder(org.ItemId, org.Ben, "ben", 100, QuotaType.Hard).IsSuccess);
+            Assert.False(folders.CreatePersonalFolder(org.ItemId, org.Ben, "ben2", 100, QuotaType.Hard).IsSuccess);
+            Assert.True(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 0, QuotaType.NoQuota, false, "").IsSuccess);
+            Assert.False(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 0, QuotaType.NoQuota, false, "").IsSuccess);
+            var read = folders.GetEnterpriseFolderPermissions(org.ItemId, "Docs");
+            read.Permissions = [new ESPermission { Account = "ann", Access = "Read-Only" }, new ESPermission { Account = "ben", Access = "Read-Write" }];
+            Assert.True(folders.SetEnterpriseFolderPermissionSettings(org.ItemId, "Docs", read).IsSuccess);
+            // A second save on the permissions read before the first is refused.
+            Assert.False(folders.SetEnterpriseFolderPermissionSettings(org.ItemId, "Docs", read).IsSuccess);
+
+            folders.UploadFile("ben@acme.test", "acme/Docs/plan.txt", [1, 2]);
+            Assert.Throws<UnauthorizedAccessException>(() => folders.UploadFile("ann@acme.test", "Docs/plan.txt", [1]));
+            Assert.Throws<UnauthorizedAccessException>(() => folders.GetFileBytes("ann@acme.test", "ben/notes.txt"));
+            Assert.Throws<ArgumentException>(() => folders.GetFileBytes("ann@acme.test", "Docs/../ben/notes.txt"));
+            Assert.Equal(new[] { "Docs" }, folders.GetUserFolders("ann@acme.test", false).Select(f => f.Name));
+            Assert.Equal(new[] { "Docs", "ben" }, folders.GetUserFolders("ben@acme.test", false).Select(f => f.Name));
+        }
+        Assert.Contains(host.Calls, c => c.Route == "UpdateFileBinaryContent" && c.Body.Contains("plan.txt"));
+
+        using var stranger = db.Scope(org.OtherCustomerId, UserRole.User);
+        var other = stranger.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
+        Assert.Throws<UnauthorizedAccessException>(() => other.GetEnterpriseFoldersPaged(org.ItemId, false, false, 0, "", "", 0, 10, false));
+        Assert.Throws<UnauthorizedAccessException>(() => other.GetUserFolders("ann@acme.test", false));
+    }
+}
