@@ -2,7 +2,8 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity;
 
-public partial class EnterpriseServerContext : DbContext
+/// <summary>The context is the data access that the Exchange facades are handed as <see cref="IDataProvider"/>.</summary>
+public partial class EnterpriseServerContext : DbContext, IDataProvider
 {
     /// <summary>
     /// The entities carry their mapping in attributes; the IEntityTypeConfiguration classes of the

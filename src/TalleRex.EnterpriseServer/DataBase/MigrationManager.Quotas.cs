@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.WebServers;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.Web;
 
@@ -119,8 +119,8 @@ namespace TalleRex.EnterpriseServer.DataBase
             // The packages service counts a quota's use by its item type: the sites and FTP accounts that their services check.
             var itemTypes = new Dictionary<string, int>
             {
-                ["Web.Sites"] = WebServerController.ItemTypeId(_db, typeof(WebSite), ResourceGroups.Web),
-                ["FTP.Accounts"] = WebServerController.ItemTypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
+                ["Web.Sites"] = SpaceItems.TypeId(_db, typeof(WebSite), ResourceGroups.Web),
+                ["FTP.Accounts"] = SpaceItems.TypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
             };
             var orderInGroup = 0;
             foreach (var q in quotas)

@@ -26,6 +26,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
                     provider.GetService<IHostEnvironment>()?.ContentRootPath)));
             services.AddScoped<IDbContextFactory, DbContextFactory>();
             services.AddScoped<TalleRex.EnterpriseServer.Code.Data.DomainRegistrarDataProvider>();
+            services.AddScoped<IDataProvider>(provider => provider.GetRequiredService<EnterpriseServerContext>());
 
             // Each service class of TalleRex.EnterpriseServer.Code.* is scoped under the interface named like it with
             // an I in front (UserController : IUserController).

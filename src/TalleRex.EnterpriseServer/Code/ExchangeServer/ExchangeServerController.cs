@@ -378,42 +378,6 @@ public partial class ExchangeServerController : IExchangeServerController
 
     #region Tables
 
-    private static DataTable ToTable<T>(string name, IEnumerable<T> rows)
-    {
-        var table = new DataTable(name);
-        var props = typeof(T).GetProperties().Where(p => p.GetIndexParameters().Length == 0).ToArray();
-        foreach (var prop in props)
-            table.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
-        foreach (var row in rows)
-            table.Rows.Add(props.Select(p => p.GetValue(row) ?? DBNull.Value).ToArray());
-        return table;
-    }
-
-    /// <summary>Whether the text matches a LIKE style pattern ('%' and '*' as wildcards), case-insensitively.</summary>
-    private static bool Like(string? text, string? pattern)
-    {
-        var p = (pattern ?? "").Replace("*", "%").Trim('%');
-        if (p.Length == 0)
-            return true;
-        if (text == null)
-            return false;
-        var at = 0;
-        foreach (var part in p.Split('%', StringSplitOptions.RemoveEmptyEntries))
-        {
-            var i = text.IndexOf(part, at, StringComparison.OrdinalIgnoreCase);
-            if (i < 0)
-                return false;
-            at = i + part.Length;
-        }
-        return true;
-    }
-
-    private static string? ColumnText<T>(T row, string? column)
-    {
-        var prop = typeof(T).GetProperties().FirstOrDefault(p => string.Equals(p.Name, column, StringComparison.OrdinalIgnoreCase));
-        return prop?.GetValue(row)?.ToString();
-    }
-
     /// <summary>Filters rows on a column (any of the name columns when none is named) and orders them ("Name [DESC]").</summary>
     private static IEnumerable<T> FilterSort<T>(IEnumerable<T> rows, string? filterColumn, string? filterValue, string? sortColumn, params string[] defaultColumns)
     {
@@ -422,14 +386,7 @@ public partial class ExchangeServerController : IExchangeServerController
             var columns = string.IsNullOrEmpty(filterColumn) ? defaultColumns : new[] { filterColumn };
             rows = rows.Where(r => columns.Any(c => Like(ColumnText(r, c), filterValue)));
         }
-        if (string.IsNullOrWhiteSpace(sortColumn))
-            return rows;
-        var parts = sortColumn.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var prop = typeof(T).GetProperties().FirstOrDefault(p => string.Equals(p.Name, parts[0], StringComparison.OrdinalIgnoreCase));
-        if (prop == null)
-            return rows;
-        var desc = parts.Length > 1 && parts[1].Equals("DESC", StringComparison.OrdinalIgnoreCase);
-        return desc ? rows.OrderByDescending(r => prop.GetValue(r)) : rows.OrderBy(r => prop.GetValue(r));
+        return SortBy(rows, sortColumn);
     }
 
     #endregion

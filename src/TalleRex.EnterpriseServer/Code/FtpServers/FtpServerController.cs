@@ -48,7 +48,7 @@ public class FtpServerController : IFtpServerController
         _tasks = tasks;
     }
 
-    private int TypeId => Web.ItemTypeId(_db, typeof(FtpAccount), Group);
+    private int TypeId => SpaceItems.TypeId(_db, typeof(FtpAccount), Group);
 
     private FTPServerProxy Proxy(int serviceId) => ServiceProxyFactory.GetServiceProxy<FTPServerProxy>(_db, serviceId);
 
@@ -57,7 +57,7 @@ public class FtpServerController : IFtpServerController
 
     private FtpAccount FromRecord(ServiceItemsEntity item)
     {
-        var props = Web.ItemProperties(_db, item.ItemID);
+        var props = SpaceItems.Properties(_db, item.ItemID);
         return new FtpAccount
         {
             Id = item.ItemID,
@@ -187,7 +187,7 @@ public class FtpServerController : IFtpServerController
         return Os.InTask(_tasks, TaskSource, "ADD", name, () =>
         {
             proxy.CreateAccount(item);
-            return Web.AddItem(_db, item.PackageId, serviceId, typeId, name, Properties(item));
+            return SpaceItems.Add(_db, item.PackageId, serviceId, typeId, name, Properties(item));
         });
     }
 
@@ -212,7 +212,7 @@ public class FtpServerController : IFtpServerController
             proxy.UpdateAccount(item);
             if (!item.Enabled)
                 proxy.DisableAccount(item);
-            Web.SetItemProperties(_db, entity.ItemID, Properties(item));
+            SpaceItems.SetProperties(_db, entity.ItemID, Properties(item));
             return 0;
         });
     }
@@ -225,7 +225,7 @@ public class FtpServerController : IFtpServerController
         return Os.InTask(_tasks, TaskSource, "DELETE", entity.ItemName!, () =>
         {
             Proxy(entity.ServiceID ?? 0).DeleteAccount(entity.ItemName!);
-            Web.DeleteItem(_db, itemId);
+            SpaceItems.Remove(_db, itemId);
             return 0;
         });
     }

@@ -50,17 +50,9 @@ public partial class OrganizationController
     {
         if (string.IsNullOrWhiteSpace(to))
             return ErrorInvalidData;
-        // The constructor has no ISystemController; SendMail of SystemController reads only the database.
-        var system = new TalleRex.EnterpriseServer.Code.System.SystemController(_db, _security, NoServices.Instance);
-        var result = system.SendMail(null!, to, subject, body, false, Array.Empty<TalleRex.EnterpriseServer.Base.EmailAttachment>());
+        var result = _system.SendMail(null!, to, subject, body, false, Array.Empty<TalleRex.EnterpriseServer.Base.EmailAttachment>());
         _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Subject={subject};Result={result}");
         return result;
-    }
-
-    private sealed class NoServices : IServiceProvider
-    {
-        public static readonly NoServices Instance = new();
-        public object? GetService(Type serviceType) => null;
     }
 
     private static ResultObject Result(int code, string? message = null) => code >= 0

@@ -28,6 +28,7 @@ public partial class OrganizationController : IOrganizationController
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Packages.IPackageController _packages;
     private readonly Servers.IServerController _servers;
+    private readonly System.ISystemController _system;
 
     public const int ErrorAccessDenied = -55;
     public const int ErrorUserNotFound = -101;
@@ -55,9 +56,10 @@ public partial class OrganizationController : IOrganizationController
     internal const string SecurityGroupsQuota = "HostedSolution.SecurityGroups";
 
     public OrganizationController(EnterpriseServerContext db, SecurityContext security, Tasks.ITaskManager taskManager,
-        Packages.IPackageController packages, Servers.IServerController servers)
+        Packages.IPackageController packages, Servers.IServerController servers, System.ISystemController system)
     {
         _db = db;
+        _system = system;
         _security = security;
         _taskManager = taskManager;
         _packages = packages;
@@ -70,29 +72,7 @@ public partial class OrganizationController : IOrganizationController
     private int OrganizationItemTypeId() => ItemTypeId(typeof(Organization), OrganizationsGroup);
 
     /// <summary>The ServiceItemTypes row of a provider item class, matched by its type name; added where missing.</summary>
-    private int ItemTypeId(Type type, string groupName)
-    {
-        var prefix = type.FullName!;
-        var id = _db.ServiceItemTypes.Where(t => t.TypeName != null && (t.TypeName == prefix || t.TypeName.StartsWith(prefix + ",")))
-            .Select(t => (int?)t.ItemTypeID).FirstOrDefault();
-        if (id != null)
-            return id.Value;
-        var row = new ServiceItemTypesEntity
-        {
-            GroupID = _db.ResourceGroups.Where(g => g.GroupName == groupName).Select(g => (int?)g.GroupID).FirstOrDefault(),
-            DisplayName = type.Name,
-            TypeName = $"{type.FullName}, {type.Assembly.GetName().Name}",
-            TypeOrder = 1,
-            CalculateDiskspace = false,
-            CalculateBandwidth = false,
-            Suspendable = true,
-            Disposable = true,
-            Searchable = true,
-        };
-        _db.ServiceItemTypes.Add(row);
-        _db.SaveChanges();
-        return row.ItemTypeID;
-    }
+    private int ItemTypeId(Type type, string groupName) => SpaceItems.TypeId(_db, type, groupName);
 
     /// <summary>The organization's service item (with its ExchangeOrganizations row), or null; no access check.</summary>
     private ServiceItemsEntity? FindOrgItem(int itemId) =>
@@ -181,9 +161,7 @@ public partial class OrganizationController : IOrganizationController
     #region Item properties
 
     /// <summary>The values kept for the item (ServiceItemProperties), by name.</summary>
-    private Dictionary<string, string> ItemProperties(int itemId) =>
-        _db.ServiceItemProperties.Where(p => p.ItemID == itemId).ToList()
-            .ToDictionary(p => p.PropertyName, p => p.PropertyValue, StringComparer.OrdinalIgnoreCase);
+    private Dictionary<string, string> ItemProperties(int itemId) => SpaceItems.Properties(_db, itemId);
 
     private string? GetItemProperty(int itemId, string name) =>
         _db.ServiceItemProperties.Where(p => p.ItemID == itemId && p.PropertyName == name).Select(p => p.PropertyValue).FirstOrDefault();
@@ -383,72 +361,6 @@ public partial class OrganizationController : IOrganizationController
     internal const string GeneralSettingsName = "OrganizationGeneralSettings";
     internal const string O365SettingsName = "OrganizationO365Settings";
     internal const string PasswordSettingsName = "OrganizationPasswordSettings";
-
-    #endregion
-
-    #region Tables
-
-    /// <summary>A table with a column for each property of <typeparamref name="T"/> (so an empty list keeps its columns).</summary>
-    private static global::System.Data.DataTable ToTable<T>(string name, IEnumerable<T> rows)
-    {
-        var table = new global::System.Data.DataTable(name);
-        var props = typeof(T).GetProperties();
-        foreach (var prop in props)
-            table.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
-        foreach (var row in rows)
-            table.Rows.Add(props.Select(p => p.GetValue(row) ?? DBNull.Value).ToArray());
-        return table;
-    }
-
-    private static global::System.Data.DataSet ToDataSet(params global::System.Data.DataTable[] tables)
-    {
-        var ds = new global::System.Data.DataSet();
-        foreach (var table in tables)
-            ds.Tables.Add(table);
-        return ds;
-    }
-
-    /// <summary>Whether the text matches a SQL LIKE style pattern ('%' and '*' as wildcards), case-insensitively.</summary>
-    private static bool Like(string? text, string? pattern)
-    {
-        var p = (pattern ?? "").Replace("*", "%").Trim('%');
-        if (p.Length == 0)
-            return true;
-        if (text == null)
-            return false;
-        var at = 0;
-        foreach (var part in p.Split('%', StringSplitOptions.RemoveEmptyEntries))
-        {
-            var i = text.IndexOf(part, at, StringComparison.OrdinalIgnoreCase);
-            if (i < 0)
-                return false;
-            at = i + part.Length;
-        }
-        return true;
-    }
-
-    /// <summary>Orders rows by the named property, "Name" or "Name DESC"; an unknown name keeps the order given.</summary>
-    private static IEnumerable<T> SortBy<T>(IEnumerable<T> rows, string? sortColumn)
-    {
-        if (string.IsNullOrWhiteSpace(sortColumn))
-            return rows;
-        var parts = sortColumn.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var prop = typeof(T).GetProperties().FirstOrDefault(p => string.Equals(p.Name, parts[0], StringComparison.OrdinalIgnoreCase));
-        if (prop == null)
-            return rows;
-        var desc = parts.Length > 1 && parts[1].Equals("DESC", StringComparison.OrdinalIgnoreCase);
-        return desc ? rows.OrderByDescending(r => prop.GetValue(r)) : rows.OrderBy(r => prop.GetValue(r));
-    }
-
-    private static IEnumerable<T> Page<T>(IEnumerable<T> rows, int startRow, int maximumRows) =>
-        rows.Skip(Math.Max(0, startRow)).Take(maximumRows > 0 ? maximumRows : int.MaxValue);
-
-    /// <summary>The text of the named property of the row, for a filter on a column.</summary>
-    private static string? ColumnText<T>(T row, string? column)
-    {
-        var prop = typeof(T).GetProperties().FirstOrDefault(p => string.Equals(p.Name, column, StringComparison.OrdinalIgnoreCase));
-        return prop?.GetValue(row)?.ToString();
-    }
 
     #endregion
 

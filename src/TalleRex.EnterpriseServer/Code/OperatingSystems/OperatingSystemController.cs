@@ -90,29 +90,7 @@ namespace TalleRex.EnterpriseServer.Code.OperatingSystems
         /// The ServiceItemTypes row of the provider item class, matched by its type name; added (in the OS group) where
         /// a new database holds none yet, so that the space's items of it can be kept and counted.
         /// </summary>
-        internal static int ItemTypeId(EnterpriseServerContext db, Type type)
-        {
-            var prefix = type.FullName!;
-            var id = db.ServiceItemTypes.Where(t => t.TypeName != null && (t.TypeName == prefix || t.TypeName.StartsWith(prefix + ",")))
-                .Select(t => (int?)t.ItemTypeID).FirstOrDefault();
-            if (id != null)
-                return id.Value;
-            var row = new ServiceItemTypesEntity
-            {
-                GroupID = db.ResourceGroups.Where(g => g.GroupName == OsGroup).Select(g => (int?)g.GroupID).FirstOrDefault(),
-                DisplayName = type.Name,
-                TypeName = $"{type.FullName}, {type.Assembly.GetName().Name}",
-                TypeOrder = 1,
-                CalculateDiskspace = false,
-                CalculateBandwidth = false,
-                Suspendable = false,
-                Disposable = true,
-                Searchable = true,
-            };
-            db.ServiceItemTypes.Add(row);
-            db.SaveChanges();
-            return row.ItemTypeID;
-        }
+        internal static int ItemTypeId(EnterpriseServerContext db, Type type) => SpaceItems.TypeId(db, type, OsGroup);
 
         /// <summary>The service's settings as its provider gets them (the provider's defaults under the service's own).</summary>
         internal static Dictionary<string, string> ServiceSettings(EnterpriseServerContext db, int serviceId) =>

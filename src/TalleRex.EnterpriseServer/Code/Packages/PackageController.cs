@@ -179,68 +179,7 @@ public partial class PackageController : IPackageController
         }).ToList();
     }
 
-    /// <summary>A table with a column for each property of <typeparamref name="T"/> (so an empty list keeps its columns).</summary>
-    private static DataTable ToTable<T>(string name, IEnumerable<T> rows)
-    {
-        var table = new DataTable(name);
-        var props = typeof(T).GetProperties();
-        foreach (var prop in props)
-            table.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
-        foreach (var row in rows)
-            table.Rows.Add(props.Select(p => p.GetValue(row) ?? DBNull.Value).ToArray());
-        return table;
-    }
-
-    private static DataSet ToDataSet(params DataTable[] tables)
-    {
-        var ds = new DataSet();
-        foreach (var table in tables)
-            ds.Tables.Add(table);
-        return ds;
-    }
-
     private static DataTable CountTable(int count) => ToTable("Total", new[] { new { Total = count } });
-
-    /// <summary>Filters rows on one named property, SQL LIKE style ('%' and '*' as wildcards), case-insensitively.</summary>
-    private static IEnumerable<T> FilterLike<T>(IEnumerable<T> rows, string? column, string? value)
-    {
-        var pattern = (value ?? "").Replace("*", "%").Trim('%');
-        if (string.IsNullOrEmpty(pattern))
-            return rows;
-        var props = typeof(T).GetProperties().Where(p => string.IsNullOrEmpty(column) || string.Equals(p.Name, column, StringComparison.OrdinalIgnoreCase)).ToList();
-        var parts = pattern.Split('%', StringSplitOptions.RemoveEmptyEntries);
-        return rows.Where(r => props.Any(p =>
-        {
-            var text = p.GetValue(r)?.ToString();
-            if (text == null)
-                return false;
-            var at = 0;
-            foreach (var part in parts)
-            {
-                var i = text.IndexOf(part, at, StringComparison.OrdinalIgnoreCase);
-                if (i < 0)
-                    return false;
-                at = i + part.Length;
-            }
-            return true;
-        }));
-    }
-
-    /// <summary>Orders rows by "Column" or "Column DESC"; an unknown or empty column keeps the order given.</summary>
-    private static IEnumerable<T> SortBy<T>(IEnumerable<T> rows, string? sortColumn)
-    {
-        if (string.IsNullOrWhiteSpace(sortColumn))
-            return rows;
-        var parts = sortColumn.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var prop = typeof(T).GetProperties().FirstOrDefault(p => string.Equals(p.Name, parts[0], StringComparison.OrdinalIgnoreCase));
-        if (prop == null)
-            return rows;
-        var desc = parts.Length > 1 && parts[1].Equals("DESC", StringComparison.OrdinalIgnoreCase);
-        return desc ? rows.OrderByDescending(r => prop.GetValue(r)) : rows.OrderBy(r => prop.GetValue(r));
-    }
-
-    private static IEnumerable<T> Page<T>(IEnumerable<T> rows, int startRow, int maximumRows) =>
-        rows.Skip(Math.Max(0, startRow)).Take(maximumRows > 0 ? maximumRows : int.MaxValue);
 
     private static string FullName(UsersEntity? user) =>
         user == null ? "" : $"{user.FirstName} {user.LastName}".Trim();

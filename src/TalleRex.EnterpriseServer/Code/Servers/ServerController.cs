@@ -926,12 +926,6 @@ public partial class ServerController : IServerController
         return descending ? rows.OrderByDescending(r => prop.GetValue(r)) : rows.OrderBy(r => prop.GetValue(r));
     }
 
-    private static IEnumerable<T> Page<T>(IEnumerable<T> rows, int startRow, int maximumRows)
-    {
-        var page = rows.Skip(Math.Max(startRow, 0));
-        return maximumRows > 0 ? page.Take(maximumRows) : page;
-    }
-
     private int OnServerOs(int serverId, Action<OperatingSystemProxy> action)
     {
         if (!IsAdmin)

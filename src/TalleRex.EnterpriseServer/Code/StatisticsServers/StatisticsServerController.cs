@@ -48,7 +48,7 @@ public class StatisticsServerController : IStatisticsServerController
         _tasks = tasks;
     }
 
-    private int TypeId => Web.ItemTypeId(_db, typeof(StatsSite), Group);
+    private int TypeId => SpaceItems.TypeId(_db, typeof(StatsSite), Group);
 
     private StatisticsServerProxy Proxy(ServiceItemsEntity item) =>
         ServiceProxyFactory.GetServiceProxy<StatisticsServerProxy>(_db, item.ServiceID ?? 0);
@@ -64,7 +64,7 @@ public class StatisticsServerController : IStatisticsServerController
 
     private StatsSite FromRecord(ServiceItemsEntity item)
     {
-        var props = Web.ItemProperties(_db, item.ItemID);
+        var props = SpaceItems.Properties(_db, item.ItemID);
         var siteId = props.GetValueOrDefault(SiteIdProperty) ?? "";
         return new StatsSite
         {
@@ -151,7 +151,7 @@ public class StatisticsServerController : IStatisticsServerController
         if (serviceId == 0)
             return ErrorNoStatisticsService;
         var name = (item.Name ?? "").Trim().ToLowerInvariant();
-        var siteType = Web.ItemTypeId(_db, typeof(WebSite), ResourceGroups.Web);
+        var siteType = SpaceItems.TypeId(_db, typeof(WebSite), ResourceGroups.Web);
         var nested = PackageController.NestedPackageIds(_db, item.PackageId);
         if (!_db.ServiceItems.Any(i => i.ItemTypeID == siteType && i.ItemName == name && i.PackageID != null && nested.Contains(i.PackageID.Value))
             && !_db.Domains.Any(d => d.DomainName == name && nested.Contains(d.PackageID)))
@@ -166,7 +166,7 @@ public class StatisticsServerController : IStatisticsServerController
         return Os.InTask(_tasks, TaskSource, "ADD", name, () =>
         {
             var siteId = proxy.AddSite(item);
-            return Web.AddItem(_db, item.PackageId, serviceId, typeId, name, new Dictionary<string, string?>
+            return SpaceItems.Add(_db, item.PackageId, serviceId, typeId, name, new Dictionary<string, string?>
             {
                 [SiteIdProperty] = siteId,
                 [UsersProperty] = WriteUsers(users),
@@ -191,7 +191,7 @@ public class StatisticsServerController : IStatisticsServerController
         return Os.InTask(_tasks, TaskSource, "UPDATE", record.Name, () =>
         {
             Proxy(entity).UpdateSite(item);
-            Web.SetItemProperties(_db, entity.ItemID, new Dictionary<string, string?> { [UsersProperty] = WriteUsers(item.Users ?? []) });
+            SpaceItems.SetProperties(_db, entity.ItemID, new Dictionary<string, string?> { [UsersProperty] = WriteUsers(item.Users ?? []) });
             return 0;
         });
     }
@@ -206,7 +206,7 @@ public class StatisticsServerController : IStatisticsServerController
         {
             if (!string.IsNullOrEmpty(record.SiteId))
                 Proxy(entity).DeleteSite(record.SiteId);
-            Web.DeleteItem(_db, itemId);
+            SpaceItems.Remove(_db, itemId);
             return 0;
         });
     }

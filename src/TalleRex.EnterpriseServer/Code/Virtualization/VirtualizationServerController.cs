@@ -63,7 +63,7 @@ public class VirtualizationServerController
 
     #region Records
 
-    private int VmTypeId => Web.ItemTypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers);
+    private int VmTypeId => SpaceItems.TypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers);
 
     /// <summary>The space's Hyper-V service, 0 when its plan gives none.</summary>
     internal static int VpsServiceId(EnterpriseServerContext db, int packageId) =>
@@ -80,7 +80,7 @@ public class VirtualizationServerController
     private (ServiceItemsEntity Item, string VmId) DemandMachine(int itemId, bool write = false)
     {
         var item = Web.DemandItem(_db, _security, itemId, VmTypeId, write);
-        return (item, Web.ItemProperties(_db, itemId).GetValueOrDefault(VmIdProperty) ?? "");
+        return (item, SpaceItems.Properties(_db, itemId).GetValueOrDefault(VmIdProperty) ?? "");
     }
 
     /// <summary>A failed result with the code, and the exception's message after it.</summary>
@@ -100,7 +100,7 @@ public class VirtualizationServerController
         var check = Web.CheckItem(_db, _security, itemId, VmTypeId, true, out var item);
         if (check < 0)
             return Fail<ResultObject>(check.ToString(CultureInfo.InvariantCulture));
-        var vmId = Web.ItemProperties(_db, itemId).GetValueOrDefault(VmIdProperty) ?? "";
+        var vmId = SpaceItems.Properties(_db, itemId).GetValueOrDefault(VmIdProperty) ?? "";
         try
         {
             return FromJob(change(Proxy(item.ServiceID ?? 0), vmId));
@@ -175,7 +175,7 @@ public class VirtualizationServerController
         var check = Web.CheckItem(_db, _security, itemId, VmTypeId, false, out var item);
         if (check < 0)
             return null!;
-        var p = Web.ItemProperties(_db, itemId);
+        var p = SpaceItems.Properties(_db, itemId);
         var vm = SpaceItemsFill(new VirtualMachine(), item);
         vm.VirtualMachineId = p.GetValueOrDefault(VmIdProperty) ?? "";
         vm.Hostname = p.GetValueOrDefault(nameof(VirtualMachine.Hostname)) ?? item.ItemName ?? "";
@@ -252,7 +252,7 @@ public class VirtualizationServerController
 
         var typeId = VmTypeId;
         var machines = SpaceItemsOf(packageId, typeId);
-        var totals = machines.Select(m => Web.ItemProperties(_db, m.ItemID)).ToList();
+        var totals = machines.Select(m => SpaceItems.Properties(_db, m.ItemID)).ToList();
         var over = OverQuota(packageId, QuotaServersNumber, machines.Count, 1, ErrorServersQuota)
             ?? OverQuota(packageId, QuotaCpuNumber, totals.Sum(p => Int(p, nameof(VirtualMachine.CpuCores))), cpuCores, ErrorCpuQuota)
             ?? OverQuota(packageId, QuotaRam, totals.Sum(p => Int(p, nameof(VirtualMachine.RamSize))), ramMB, ErrorRamQuota)
@@ -289,7 +289,7 @@ public class VirtualizationServerController
         {
             return Fail<IntResult>(ErrorProvider, ex);
         }
-        var itemId = Web.AddItem(_db, packageId, serviceId, typeId, hostname, new Dictionary<string, string?>
+        var itemId = SpaceItems.Add(_db, packageId, serviceId, typeId, hostname, new Dictionary<string, string?>
         {
             [VmIdProperty] = created.VirtualMachineId,
             [nameof(VirtualMachine.Hostname)] = hostname,
@@ -348,7 +348,7 @@ public class VirtualizationServerController
         var item = _db.ServiceItems.First(i => i.ItemID == itemId);
         item.ItemName = hostname;
         _db.SaveChanges();
-        Web.SetItemProperties(_db, itemId, new Dictionary<string, string?> { [nameof(VirtualMachine.Hostname)] = hostname });
+        SpaceItems.SetProperties(_db, itemId, new Dictionary<string, string?> { [nameof(VirtualMachine.Hostname)] = hostname });
         return result;
     }
 
@@ -362,7 +362,7 @@ public class VirtualizationServerController
             return saveFiles ? proxy.DeleteVirtualMachine(vmId) : proxy.DeleteVirtualMachineEx(vmId);
         });
         if (result.IsSuccess)
-            Web.DeleteItem(_db, itemId);
+            SpaceItems.Remove(_db, itemId);
         return result;
     }
 
@@ -436,7 +436,7 @@ public class VirtualizationServerController
         var check = Web.CheckItem(_db, _security, itemId, VmTypeId, true, out var item);
         if (check < 0)
             return Fail<ResultObject>(check.ToString(CultureInfo.InvariantCulture));
-        var p = Web.ItemProperties(_db, itemId);
+        var p = SpaceItems.Properties(_db, itemId);
         if (p.ContainsKey(QuotaSnapshotsNumber))
         {
             var allowed = Int(p, QuotaSnapshotsNumber);

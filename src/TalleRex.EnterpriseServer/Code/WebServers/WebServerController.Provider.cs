@@ -1,3 +1,4 @@
+using TalleRex.EnterpriseServer.Code.Common;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -51,13 +52,13 @@ public partial class WebServerController
     public int InstallSecuredFolders(int siteItemId) => Pass(siteItemId, "INSTALL_SECURED_FOLDERS", (item, proxy, id) =>
     {
         proxy.InstallSecuredFolders(id);
-        SetItemProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(WebSite.SecuredFoldersInstalled)] = bool.TrueString });
+        SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(WebSite.SecuredFoldersInstalled)] = bool.TrueString });
     });
 
     public int UninstallSecuredFolders(int siteItemId) => Pass(siteItemId, "UNINSTALL_SECURED_FOLDERS", (item, proxy, id) =>
     {
         proxy.UninstallSecuredFolders(id);
-        SetItemProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(WebSite.SecuredFoldersInstalled)] = null });
+        SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(WebSite.SecuredFoldersInstalled)] = null });
     });
 
     public WebFolder[] GetSecuredFolders(int siteItemId) => Read(siteItemId, (p, id) => p.GetFolders(id) ?? []);
@@ -99,7 +100,7 @@ public partial class WebServerController
         var code = Pass(siteItemId, "GRANT_WEB_DEPLOY", (item, p, id) =>
         {
             p.GrantWebDeployPublishingAccess(id, accountName, accountPassword);
-            SetItemProperties(_db, item.ItemID, new Dictionary<string, string?>
+            SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?>
             {
                 [nameof(WebSite.WebDeployPublishingAccount)] = accountName,
                 [nameof(WebSite.WebDeploySitePublishingEnabled)] = bool.TrueString,
@@ -125,7 +126,7 @@ public partial class WebServerController
         Pass(siteItemId, "REVOKE_WEB_DEPLOY", (item, p, id) =>
         {
             p.RevokeWebDeployPublishingAccess(id, account);
-            SetItemProperties(_db, item.ItemID, new Dictionary<string, string?>
+            SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?>
             {
                 [nameof(WebSite.WebDeployPublishingAccount)] = null,
                 [nameof(WebSite.WebDeploySitePublishingEnabled)] = null,
@@ -144,7 +145,7 @@ public partial class WebServerController
         var ids = (serviceItemIds ?? []).Distinct().ToList();
         if (_db.ServiceItems.Count(i => ids.Contains(i.ItemID) && i.PackageID == item.PackageID) != ids.Count)
             return Fail(result, ErrorItemNotFound);
-        SetItemProperties(_db, item.ItemID, new Dictionary<string, string?>
+        SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?>
         {
             [nameof(WebSite.WebDeploySitePublishingProfile)] = string.Join(",", ids.Select(i => i.ToString(CultureInfo.InvariantCulture))),
         });
@@ -187,7 +188,7 @@ public partial class WebServerController
         var code = Pass(siteItemId, "GRANT_WEB_MANAGEMENT", (i, p, id) =>
         {
             p.GrantWebManagementAccess(id, accountName, accountPassword);
-            SetItemProperties(_db, i.ItemID, new Dictionary<string, string?> { [nameof(WebSite.WmSvcAccountName)] = accountName });
+            SpaceItems.SetProperties(_db, i.ItemID, new Dictionary<string, string?> { [nameof(WebSite.WmSvcAccountName)] = accountName });
         });
         return code < 0 ? Fail(result, code) : result;
     }
@@ -200,7 +201,7 @@ public partial class WebServerController
         Pass(siteItemId, "REVOKE_WEB_MANAGEMENT", (item, p, id) =>
         {
             p.RevokeWebManagementAccess(id, account);
-            SetItemProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(WebSite.WmSvcAccountName)] = null });
+            SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(WebSite.WmSvcAccountName)] = null });
         });
     }
 

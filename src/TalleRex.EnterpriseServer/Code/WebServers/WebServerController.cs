@@ -69,67 +69,6 @@ public partial class WebServerController : IWebServerController
 
     #region Records
 
-    /// <summary>
-    /// The ServiceItemTypes row of the provider item class (its assembly-qualified short name, which the portal's item
-    /// lists ask by), added in the group where a new database holds none yet.
-    /// </summary>
-    internal static int ItemTypeId(EnterpriseServerContext db, Type type, string groupName)
-    {
-        var typeName = $"{type.FullName}, {type.Assembly.GetName().Name}";
-        var id = db.ServiceItemTypes.Where(t => t.TypeName == typeName || (t.TypeName != null && t.TypeName.StartsWith(type.FullName + ",")))
-            .Select(t => (int?)t.ItemTypeID).FirstOrDefault();
-        if (id != null)
-            return id.Value;
-        var row = new ServiceItemTypesEntity
-        {
-            GroupID = db.ResourceGroups.Where(g => g.GroupName == groupName).Select(g => (int?)g.GroupID).FirstOrDefault(),
-            DisplayName = type.Name,
-            TypeName = typeName,
-            TypeOrder = 1,
-            Suspendable = true,
-            Disposable = true,
-            Searchable = true,
-        };
-        db.ServiceItemTypes.Add(row);
-        db.SaveChanges();
-        return row.ItemTypeID;
-    }
-
-    internal static Dictionary<string, string> ItemProperties(EnterpriseServerContext db, int itemId) =>
-        db.ServiceItemProperties.Where(p => p.ItemID == itemId).ToList()
-            .GroupBy(p => p.PropertyName, StringComparer.OrdinalIgnoreCase)
-            .ToDictionary(g => g.Key, g => g.Last().PropertyValue ?? "", StringComparer.OrdinalIgnoreCase);
-
-    /// <summary>Writes the values given (null removes one); the others stay.</summary>
-    internal static void SetItemProperties(EnterpriseServerContext db, int itemId, IDictionary<string, string?> values)
-    {
-        var existing = db.ServiceItemProperties.Where(p => p.ItemID == itemId).ToList();
-        foreach (var (name, value) in values)
-        {
-            db.ServiceItemProperties.RemoveRange(existing.Where(p => string.Equals(p.PropertyName, name, StringComparison.OrdinalIgnoreCase)));
-            if (value != null)
-                db.ServiceItemProperties.Add(new ServiceItemPropertiesEntity { ItemID = itemId, PropertyName = name, PropertyValue = value });
-        }
-        db.SaveChanges();
-    }
-
-    /// <summary>Adds the item record of the space and its properties; gives its id.</summary>
-    internal static int AddItem(EnterpriseServerContext db, int packageId, int serviceId, int typeId, string name, IDictionary<string, string?> properties)
-    {
-        var item = new ServiceItemsEntity { PackageID = packageId, ServiceID = serviceId, ItemTypeID = typeId, ItemName = name, CreatedDate = DateTime.UtcNow };
-        db.ServiceItems.Add(item);
-        db.SaveChanges();
-        SetItemProperties(db, item.ItemID, properties);
-        return item.ItemID;
-    }
-
-    internal static void DeleteItem(EnterpriseServerContext db, int itemId)
-    {
-        db.ServiceItemProperties.RemoveRange(db.ServiceItemProperties.Where(p => p.ItemID == itemId));
-        db.ServiceItems.RemoveRange(db.ServiceItems.Where(i => i.ItemID == itemId));
-        db.SaveChanges();
-    }
-
     /// <summary>The items of the type in the space (recursive: and its nested spaces), for a caller that reaches it.</summary>
     internal static List<ServiceItemsEntity> PackageItems(EnterpriseServerContext db, SecurityContext security, int packageId, bool recursive, int typeId)
     {
@@ -195,9 +134,9 @@ public partial class WebServerController : IWebServerController
         return path.Trim('\\').Length == 0 ? spaceFolder : spaceFolder + "\\" + path.Trim('\\');
     }
 
-    private int SiteTypeId => ItemTypeId(_db, typeof(WebSite), WebGroup);
+    private int SiteTypeId => SpaceItems.TypeId(_db, typeof(WebSite), WebGroup);
 
-    private int SslFolderTypeId => ItemTypeId(_db, typeof(SharedSSLFolder), WebGroup);
+    private int SslFolderTypeId => SpaceItems.TypeId(_db, typeof(SharedSSLFolder), WebGroup);
 
     private WebServerProxy Proxy(ServiceItemsEntity item) =>
         ServiceProxyFactory.GetServiceProxy<WebServerProxy>(_db, item.ServiceID ?? 0);
@@ -208,7 +147,7 @@ public partial class WebServerController : IWebServerController
 
     /// <summary>The IIS site's id that the record keeps (the site's name where it keeps none).</summary>
     private string SiteId(ServiceItemsEntity item) =>
-        ItemProperties(_db, item.ItemID).GetValueOrDefault(SiteIdProperty) is { Length: > 0 } id ? id : item.ItemName!;
+        SpaceItems.Properties(_db, item.ItemID).GetValueOrDefault(SiteIdProperty) is { Length: > 0 } id ? id : item.ItemName!;
 
     private static bool ReadBool(Dictionary<string, string> props, string name) =>
         bool.TryParse(props.GetValueOrDefault(name), out var value) && value;
@@ -216,7 +155,7 @@ public partial class WebServerController : IWebServerController
     /// <summary>The site as its record holds it (no provider call).</summary>
     private WebSite SiteFromRecord(ServiceItemsEntity item)
     {
-        var props = ItemProperties(_db, item.ItemID);
+        var props = SpaceItems.Properties(_db, item.ItemID);
         var owner = _db.Packages.Where(p => p.PackageID == item.PackageID)
             .Join(_db.Users, p => p.UserID, u => u.UserID, (p, u) => new { u.UserID, u.Username }).FirstOrDefault();
         return new WebSite
@@ -416,7 +355,7 @@ public partial class WebServerController : IWebServerController
         var newId = InTask("ADD", name, () =>
         {
             var siteId = proxy.CreateSite(site);
-            var id = AddItem(_db, settings.PackageId, serviceId, typeId, name, new Dictionary<string, string?>
+            var id = SpaceItems.Add(_db, settings.PackageId, serviceId, typeId, name, new Dictionary<string, string?>
             {
                 [SiteIdProperty] = string.IsNullOrEmpty(siteId) ? name : siteId,
                 [nameof(WebSite.ContentPath)] = site.ContentPath,
@@ -480,7 +419,7 @@ public partial class WebServerController : IWebServerController
         return InTask("UPDATE", item.ItemName!, () =>
         {
             Proxy(item).UpdateSite(site);
-            SetItemProperties(_db, item.ItemID, new Dictionary<string, string?>
+            SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?>
             {
                 [nameof(WebSite.ApplicationPool)] = site.ApplicationPool ?? record.ApplicationPool,
                 [nameof(WebSite.ContentPath)] = site.ContentPath ?? record.ContentPath,
@@ -508,7 +447,7 @@ public partial class WebServerController : IWebServerController
             foreach (var address in _db.PackageIPAddresses.Where(a => a.ItemID == siteItemId))
                 address.ItemID = null;
             _db.SaveChanges();
-            DeleteItem(_db, siteItemId);
+            SpaceItems.Remove(_db, siteItemId);
             return 0;
         });
     }
@@ -526,7 +465,7 @@ public partial class WebServerController : IWebServerController
             if (!proxy.SiteExists(site.SiteId))
             {
                 var siteId = proxy.CreateSite(site);
-                SetItemProperties(_db, item.ItemID, new Dictionary<string, string?> { [SiteIdProperty] = string.IsNullOrEmpty(siteId) ? site.Name : siteId });
+                SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?> { [SiteIdProperty] = string.IsNullOrEmpty(siteId) ? site.Name : siteId });
             }
             UpdateBindings(item, proxy);
             return 0;
@@ -570,7 +509,7 @@ public partial class WebServerController : IWebServerController
             foreach (var a in _db.PackageIPAddresses.Where(a => a.ItemID == item.ItemID || a.PackageAddressID == packageAddressId))
                 a.ItemID = a.PackageAddressID == packageAddressId ? item.ItemID : null;
             _db.SaveChanges();
-            SetItemProperties(_db, item.ItemID, new Dictionary<string, string?>
+            SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?>
             {
                 [nameof(WebSite.SiteIPAddress)] = ip,
                 ["IPAddressID"] = addressId?.ToString(CultureInfo.InvariantCulture),
@@ -845,7 +784,7 @@ public partial class WebServerController : IWebServerController
 
     private SharedSSLFolder FolderFromRecord(ServiceItemsEntity item)
     {
-        var props = ItemProperties(_db, item.ItemID);
+        var props = SpaceItems.Properties(_db, item.ItemID);
         return new SharedSSLFolder
         {
             Id = item.ItemID,
@@ -918,7 +857,7 @@ public partial class WebServerController : IWebServerController
         return InTask("ADD_SSL_FOLDER", itemName, () =>
         {
             proxy.CreateVirtualDirectory(sslSite, new WebVirtualDirectory { Name = name!, ParentSiteName = sslSite, ContentPath = path, EnableAnonymousAccess = true });
-            return AddItem(_db, packageId, serviceId, typeId, itemName, new Dictionary<string, string?>
+            return SpaceItems.Add(_db, packageId, serviceId, typeId, itemName, new Dictionary<string, string?>
             {
                 [nameof(SharedSSLFolder.ParentSiteName)] = sslSite,
                 [nameof(SharedSSLFolder.ContentPath)] = path,
@@ -942,7 +881,7 @@ public partial class WebServerController : IWebServerController
         return InTask("UPDATE_SSL_FOLDER", item.ItemName!, () =>
         {
             Proxy(item).UpdateVirtualDirectory(record.ParentSiteName, vdir);
-            SetItemProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(SharedSSLFolder.ContentPath)] = vdir.ContentPath ?? record.ContentPath });
+            SpaceItems.SetProperties(_db, item.ItemID, new Dictionary<string, string?> { [nameof(SharedSSLFolder.ContentPath)] = vdir.ContentPath ?? record.ContentPath });
             return 0;
         });
     }
@@ -956,7 +895,7 @@ public partial class WebServerController : IWebServerController
         return InTask("DELETE_SSL_FOLDER", item.ItemName!, () =>
         {
             Proxy(item).DeleteVirtualDirectory(record.ParentSiteName, FolderName(record));
-            DeleteItem(_db, itemId);
+            SpaceItems.Remove(_db, itemId);
             return 0;
         });
     }

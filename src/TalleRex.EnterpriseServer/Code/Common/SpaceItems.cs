@@ -6,10 +6,10 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.Providers.Base.Common;
 
-namespace TalleRex.EnterpriseServer.Code.MailServers;
+namespace TalleRex.EnterpriseServer.Code.Common;
 
 /// <summary>
-/// The service items that the mail and database services keep for a space: one row per provider object, typed by
+/// The service items that the services keep for a space: one row per provider object, typed by
 /// the provider class, so that the space's quotas count them and the package pages list them.
 /// </summary>
 internal static class SpaceItems

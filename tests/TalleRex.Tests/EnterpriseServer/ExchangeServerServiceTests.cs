@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.ExchangeServer;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.Providers.Base.HostedSolution;
+using Xunit;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// Exchange Server work on an organization: mailboxes, a distribution list and a mailbox plan, from the portal's es*
+/// client down to the service and SQLite. The hosts (Active Directory, Exchange) are stood in for at Core.Server's HTTP
+/// routes, which record what they are asked.
+/// </summary>
+public class ExchangeServerServiceTests
+{
+    /// <summary>Answers Core.Server's "Organizations/*" and "ExchangeServer/*" routes; records the route and body of each call.</summary>
+    private sealed class ExchangeHost : HttpMessageHandler
+    {
+        public List<(string Route, string Body)> Calls { get; } = new();
+
+        public string Body(string route) => Calls.Last(c => c.Route == route).Body;
+
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var parts = request.RequestUri!.AbsolutePath.Split('/');
+            var route = parts[^2] == "ExchangeServer" ? parts[^1] : $"{parts[^2]}/{parts[^1]}";
+            Calls.Add((route, request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)));
+            var body = route switch
+            {
+                "Organizations/CreateOrganization" => "{\"DistinguishedName\":\"OU=acme,DC=test\",\"OrganizationId\":\"acme\"}",
+                "Organizations/CreateUser" => "0",
+                "CreateMailEnableUser" => "{\"Result\":\"ok\"}",
+                _ => "null",
+            };
+            return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
+        }
+    }
+
+    private sealed record Space(int CustomerId, int OtherCustomerId, int PackageId);
+
+    /// <summary>Customers alpha (a space with organizations and Exchange, domain acme.test) and bravo.</summary>
+    private static Space Seed(EsDatabase db, int diskSpaceMB)
+    {
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+        var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
+        var orgGroup = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations");
+        var exGroup = context.ResourceGroups.Single(g => g.GroupName == "Exchange");
+        var server = new ServersEntity { ServerName = "ex01", ServerUrl = "http://ex01.test", Password = "s3cret" };
+        context.AddRange(alpha, bravo, server);
+        context.SaveChanges();
+        var orgProvider = new ProvidersEntity { GroupID = orgGroup.GroupID, ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = "Organizations" };
+        var exProvider = new ProvidersEntity { GroupID = exGroup.GroupID, ProviderName = "Exchange2019", DisplayName = "Exchange 2019", ProviderType = "Exchange2019" };
+        var disk = context.Quotas.Single(q => q.QuotaName == "Exchange2007.DiskSpace");
+        var orgs = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations");
+        var users = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Users");
+        context.AddRange(orgProvider, exProvider);
+        context.SaveChanges();
+        var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
+        var exService = new ServicesEntity { ServerID = server.ServerID, ProviderID = exProvider.ProviderID, ServiceName = "Exchange" };
+        var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+        context.AddRange(orgService, exService, space);
+        context.SaveChanges();
+        context.AddRange(
+            new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
+            new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
+            new PackageServicesEntity { PackageID = space.PackageID, ServiceID = exService.ServiceID },
+            new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgGroup.GroupID },
+            new PackageResourcesEntity { PackageID = space.PackageID, GroupID = exGroup.GroupID },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = disk.QuotaID, QuotaValue = diskSpaceMB },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = orgs.QuotaID, QuotaValue = 1 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = users.QuotaID, QuotaValue = 5 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "Exchange2007.Mailboxes").QuotaID, QuotaValue = -1 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "Exchange2007.DistributionLists").QuotaID, QuotaValue = -1 });
+        context.SaveChanges();
+        return new Space(alpha.UserID, bravo.UserID, space.PackageID);
+    }
+
+    /// <summary>An organization "acme" of the space with users ann and ben; answers its item and the users' accounts.</summary>
+    private static (int ItemId, int Ann, int Ben) Organization(IServiceScope scope, Space space)
+    {
+        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(scope.ServiceProvider);
+        var itemId = orgs.CreateOrganization(space.PackageId, "acme", "Acme", "acme.test", null);
+        var ann = orgs.CreateUser(itemId, "Ann Lee", "ann", "acme.test", "Passw0rd!x", null, null, true, false, null, false, null, null);
+        var ben = orgs.CreateUser(itemId, "Ben Ray", "ben", "acme.test", "Passw0rd!y", null, null, true, false, null, false, null, null);
+        Assert.True(itemId > 0 && ann > 0 && ben > 0, $"organization {itemId}, users {ann} {ben}");
+        return (itemId, ann, ben);
+    }
+
+    private static ProxyProvider Portal(IServiceScope scope, int userId, string name)
+    {
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = name, Role = UserRole.User }, PeerPermContext.Customer)) };
+        return new ProxyProvider(accessor, scope.ServiceProvider);
+    }
+
+    private static Task<int> CreateMailbox(TalleRex.EnterpriseServer.ClientBuiltin.esExchangeServer exchange, int itemId, int accountId, string name) =>
+        exchange.CreateMailboxAsync(itemId, accountId, ExchangeAccountType.Mailbox, null!, null!, name, "acme.test", null!, null!, false, null!,
+            0, 0, null!, false, false, false, null!, null!, null);
+
+    [Fact]
+    public async Task Two_users_get_mailboxes_a_list_holds_both_one_gets_a_plan_an_empty_address_is_refused_and_one_is_deleted()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, diskSpaceMB: -1);
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(space.CustomerId, UserRole.User);
+        var (itemId, ann, ben) = Organization(scope, space);
+        var exchange = Portal(scope, space.CustomerId, "alpha").ExchangeServer;
+
+        Assert.Equal(ann, await CreateMailbox(exchange, itemId, ann, "ann"));
+        Assert.Equal(ben, await CreateMailbox(exchange, itemId, ben, "ben"));
+        Assert.Equal(new[] { "ann@acme.test", "ben@acme.test" },
+            (await exchange.GetAccountsAsync(itemId, ExchangeAccountType.Mailbox)).Select(a => a.PrimaryEmailAddress).OrderBy(a => a));
+
+        var listId = await exchange.CreateDistributionListAsync(itemId, "Team", "team", "acme.test", new[] { ann });
+        Assert.True(listId > 0, $"CreateDistributionList answered {listId}");
+        var names = (await exchange.GetAccountsAsync(itemId, ExchangeAccountType.Mailbox)).Select(a => a.AccountName).ToArray();
+        Assert.Equal(0, await exchange.SetDistributionListGeneralSettingsAsync(itemId, listId, "Team", false, new[] { names[0] }, names, null!, 0));
+        Assert.All(names, n => Assert.Contains($"\"{n}\"", host.Body("SetDistributionListGeneralSettings")));
+
+        var planId = await exchange.AddExchangeMailboxPlanAsync(itemId, new ExchangeMailboxPlan { MailboxPlan = "Basic", MailboxSizeMB = 1024, IssueWarningPct = 90, ProhibitSendPct = 95, ProhibitSendReceivePct = 100, EnableOWA = true });
+        Assert.Equal(0, await exchange.SetExchangeMailboxPlanAsync(itemId, ann, planId, 0, false));
+        Assert.Equal(planId, (await exchange.GetAccountAsync(itemId, ann)).MailboxPlanId);
+
+        Assert.Equal(ExchangeServerController.ErrorInvalidData, await CreateMailbox(exchange, itemId, ben, ""));
+
+        Assert.Equal(0, await exchange.DeleteMailboxAsync(itemId, ben));
+        Assert.Null(await exchange.GetAccountAsync(itemId, ben));
+        Assert.Equal(new[] { "CreateMailEnableUser", "CreateMailEnableUser", "CreateDistributionList", "SetDistributionListGeneralSettings", "SetMailboxAdvancedSettings", "DeleteMailbox" },
+            host.Calls.Select(c => c.Route).Where(r => !r.Contains('/')));
+    }
+
+    [Fact]
+    public void A_plan_is_kept_within_the_space_quota_and_gives_the_mailbox_its_quotas_in_KB()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, diskSpaceMB: 1024);
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(space.CustomerId, UserRole.User);
+        var (itemId, ann, _) = Organization(scope, space);
+        var exchange = ActivatorUtilities.CreateInstance<ExchangeServerController>(scope.ServiceProvider);
+
+        var planId = exchange.AddExchangeMailboxPlan(itemId, new ExchangeMailboxPlan { MailboxPlan = "Big", MailboxSizeMB = 4096, IssueWarningPct = 90, ProhibitSendPct = 95, ProhibitSendReceivePct = 100 });
+        Assert.Equal((1024, true), (exchange.GetExchangeMailboxPlan(itemId, planId).MailboxSizeMB, exchange.GetExchangeMailboxPlan(itemId, planId).IsDefault));
+        Assert.Equal(ann, exchange.CreateMailbox(itemId, ann, ExchangeAccountType.Mailbox, null!, null!, "ann", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+
+        Assert.Matches("\"issueWarningKB\":\\s*943718", host.Body("CreateMailEnableUser"));
+        Assert.Matches("\"prohibitSendReceiveKB\":\\s*1048576", host.Body("CreateMailEnableUser"));
+        Assert.Equal(planId, exchange.GetAccount(itemId, ann).MailboxPlanId);
+        Assert.Equal(ExchangeServerController.ErrorPlanInUse, exchange.DeleteExchangeMailboxPlan(itemId, planId));
+    }
+
+    [Fact]
+    public void Another_customer_can_not_reach_the_organization_s_mailboxes()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, diskSpaceMB: -1);
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        int itemId, ann;
+        using (var owner = db.Scope(space.CustomerId, UserRole.User))
+        {
+            (itemId, ann, _) = Organization(owner, space);
+            Assert.Equal(ann, ActivatorUtilities.CreateInstance<ExchangeServerController>(owner.ServiceProvider).CreateMailbox(itemId, ann,
+                ExchangeAccountType.Mailbox, null!, null!, "ann", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+        }
+        using var scope = db.Scope(space.OtherCustomerId, UserRole.User);
+        var exchange = ActivatorUtilities.CreateInstance<ExchangeServerController>(scope.ServiceProvider);
+
+        Assert.Throws<UnauthorizedAccessException>(() => exchange.GetAccount(itemId, ann));
+        Assert.Throws<UnauthorizedAccessException>(() => exchange.GetAccountsPaged(itemId, "1", null!, null!, null!, 0, 10, false, 0));
+        Assert.Equal(ExchangeServerController.ErrorAccessDenied, exchange.DeleteMailbox(itemId, ann));
+        Assert.Equal(ExchangeServerController.ErrorAccessDenied, exchange.SetExchangeMailboxPlan(itemId, ann, 1, 0, false));
+        Assert.DoesNotContain(host.Calls, c => c.Route == "DeleteMailbox");
+    }
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Servers;
+using Xunit;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>Reset tokens, user summaries and privileged-access requests, on the service class.</summary>
+public class OrganizationAccessServiceTests
+{
+    private sealed class OrgHost : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var body = request.RequestUri!.AbsolutePath.EndsWith("/CreateOrganization")
+                ? "{\"DistinguishedName\":\"OU=acme,DC=test\",\"OrganizationId\":\"acme\"}" : "0";
+            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body, Encoding.UTF8, "application/json") });
+        }
+    }
+
+    private static (int Alpha, int Bravo, int PackageId) Seed(EsDatabase db)
+    {
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+        var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
+        var group = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations");
+        var server = new ServersEntity { ServerName = "org01", ServerUrl = "http://org01.test", Password = "s3cret" };
+        context.AddRange(alpha, bravo, server);
+        context.SaveChanges();
+        var provider = new ProvidersEntity { GroupID = group.GroupID, ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = "Organizations" };
+        context.Add(provider);
+        context.SaveChanges();
+        var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "Organizations" };
+        var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+        context.AddRange(service, space);
+        context.SaveChanges();
+        context.AddRange(new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
+            new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID },
+            new PackageResourcesEntity { PackageID = space.PackageID, GroupID = group.GroupID });
+        context.AddRange(context.Quotas.Where(q => q.QuotaName == "HostedSolution.Organizations" || q.QuotaName == "HostedSolution.Users").ToList()
+            .Select(q => new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = q.QuotaID, QuotaValue = -1 }));
+        context.SaveChanges();
+        return (alpha.UserID, bravo.UserID, space.PackageID);
+    }
+
+    private static OrganizationController Service(IServiceScope scope) => ActivatorUtilities.CreateInstance<OrganizationController>(scope.ServiceProvider);
+
+    [Fact]
+    public async Task A_reset_token_is_kept_until_deleted_and_summaries_stay_in_reach()
+    {
+        using var db = new EsDatabase();
+        var (alpha, bravo, packageId) = Seed(db);
+        using var client = new HttpClient(new OrgHost());
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        int itemId, ann;
+        using (var scope = db.Scope(alpha, UserRole.User))
+        {
+            var orgs = Service(scope);
+            itemId = orgs.CreateOrganization(packageId, "acme", "Acme", "acme.test", null);
+            ann = orgs.CreateUser(itemId, "Ann Lee", "ann", "acme.test", "Passw0rd!x", null, null, true, false, null, false, null, null);
+            var token = orgs.CreatePasswordResetAccessToken(itemId, ann);
+            orgs.SetAccessTokenResponse(itemId, token.AccessTokenGuid, "123456");
+            Assert.Equal(ann, orgs.GetPasswordresetAccessToken(itemId, token.AccessTokenGuid).AccountId);
+            orgs.DeletePasswordresetAccessToken(itemId, token.AccessTokenGuid);
+            Assert.Null(orgs.GetPasswordresetAccessToken(itemId, token.AccessTokenGuid));
+            Assert.Equal(new[] { "ann@acme.test" }, (await orgs.GetOrganizationUserSummariesByIds(itemId, new[] { ann })).PageUsers.Select(u => u.UserPrincipalName));
+        }
+        using (var other = db.Scope(bravo, UserRole.User))
+        {
+            var orgs = Service(other);
+            Assert.Empty(orgs.GetOrganizationUserSummariesByUpns(new[] { "ann@acme.test" }));
+            await Assert.ThrowsAsync<UnauthorizedAccessException>(() => orgs.GetOrganizationUserSummariesByIds(itemId, new[] { ann }));
+        }
+    }
+
+    [Fact]
+    public void A_pam_request_is_decided_only_by_an_authorizer_of_its_customer_and_once()
+    {
+        using var db = new EsDatabase();
+        var (alpha, bravo, _) = Seed(db);
+        Guid token = Guid.NewGuid();
+        using (var scope = db.Scope(bravo, UserRole.User))
+        {
+            var result = Service(scope).CreatePrivilegedAccessManagementRequest(new CreatePAMRequestData
+            { CustomerId = alpha, AccessUserId = bravo, TimeToLeave = 2, ReasonForElevation = "fix", ConfirmationRequestToken = token });
+            Assert.Equal(CreatePamRequestResult.RequestCreated, result);
+        }
+        using (var admin = db.Scope(1))
+        {
+            var orgs = Service(admin);
+            Assert.Equal(OrganizationController.ErrorAccessDenied, orgs.EvaluateUserPermissionsToPAM(token, true, "no", bravo, 2, "127.0.0.1"));
+            Assert.Equal(1, orgs.GetPamResponseData().TotalPendingCount);
+            Assert.Equal(0, orgs.EvaluateUserPermissionsToPAM(token, true, "ok", 1, 3, "127.0.0.1"));
+            Assert.Equal(OrganizationController.ErrorPamRequestNotPending, orgs.EvaluateUserPermissionsToPAM(token, false, "again", 1, 3, "127.0.0.1"));
+            Assert.Equal(PrivilegedAccessManagementRequestStatusEnum.Approved, orgs.GetPrivilegedAccessManagementRequestData(token).Request.AccessStatus);
+            Assert.Equal(0, orgs.RevokePamAccess(token, 1));
+            Assert.Equal(0, orgs.GetPrivilegedAccessManagementUserData(bravo).Request.CurrentAccessStatus);
+        }
+    }
+}
