@@ -26,12 +26,23 @@ public static class BusinessErrorCodes
         [AccountNotActiveCode] = "The user account is not active.",
         [-57] = "The channel does not accept requests.",
         [-119] = "The peer invitation code has expired.",
+        [-700] = "The server is not found.",
+        [-701] = "The server does not answer at its address.",
+        [-702] = "The server refused the password.",
+        [-703] = "The server still has services.",
+        [-704] = "The service is not found.",
+        [-705] = "The service is still used by spaces.",
+        [-706] = "The server name is required.",
+        [-707] = "The server address is required.",
+        [-708] = "The provider is not found.",
+        [-709] = "The cluster still has services.",
+        [-710] = "A server with this name exists.",
         [-5319] = "The role name is required.",
         [-5321] = "Every role condition needs a value.",
         [-5327] = "Only administrators and resellers can manage user role templates.",
     };
 
-    /// <summary>The message of the code; a code without one gives "Error" and the code, e.g. "Error -700".</summary>
+    /// <summary>The message of the code; a code without one gives "Error" and the code, e.g. "Error -799".</summary>
     public static string Localize(int code) =>
         Messages.TryGetValue(code, out var message) ? message : $"Error {code}";
 

@@ -32,6 +32,6 @@ public class BusinessErrorCodesTests
     {
         Assert.True(BusinessErrorCodes.IsAccountNotActive(-56));
         Assert.False(BusinessErrorCodes.IsAccessDenied(-56));
-        Assert.Equal("Error -700", BusinessErrorCodes.Localize(-700));
+        Assert.Equal("Error -799", BusinessErrorCodes.Localize(-799));
     }
 }

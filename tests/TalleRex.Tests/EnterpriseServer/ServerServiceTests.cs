@@ -66,6 +66,7 @@ public class ServerServiceTests
         var iis = servers.GetProvidersByGroupId(web.GroupId).Single(p => p.ProviderName == "IIS10");
 
         var serviceId = servers.AddService(new ServiceInfo { ServerId = serverId, ProviderId = iis.ProviderId });
+        Assert.Equal((serverId, serviceId), servers.GetRawServers().Tables[1].Rows.Cast<System.Data.DataRow>().Select(r => ((int)r["ServerID"], (int)r["ServiceID"])).Single());
         Assert.Equal(0, servers.UpdateServiceSettings(serviceId, ["SharedIP=", "WebGroupName=TRWebUsers", "bad"]));
 
         var service = servers.GetServiceInfo(serviceId);

@@ -84,7 +84,17 @@ public partial class ServerController : IServerController
         return ReadServers(_db.Servers.Where(s => !s.VirtualServer));
     }
 
-    public DataSet GetRawServers() => ToDataSet(GetServers().Select(ServerRow));
+    /// <summary>The servers, and in a second table their services (the servers list shows each server's services).</summary>
+    public DataSet GetRawServers()
+    {
+        var servers = GetServers();
+        var ds = ToDataSet(servers.Select(ServerRow));
+        var ids = servers.Select(s => s.ServerId).ToList();
+        var services = ToDataSet(ServiceRows(_db.Services.Where(s => ids.Contains(s.ServerID)))).Tables[0].Copy();
+        services.TableName = "Services";
+        ds.Tables.Add(services);
+        return ds;
+    }
 
     public DataSet GetRawServersWithInfo() => ToDataSet(GetServers().Select(s => new
     {
