@@ -97,4 +97,34 @@ public class ServerServiceTests
         Assert.Equal(ServerController.ErrorAccessDenied,
             Controller(customer).AddServer(new ServerInfo { ServerName = "X", VirtualServer = true }, false));
     }
+
+    [Fact]
+    public async Task A_virtual_server_takes_a_service_of_a_real_server_and_lists_it_under_its_group()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var real = new TalleRex.EnterpriseServer.Code.Data.Entity.Entities.ServersEntity { ServerName = "web1", ServerUrl = "http://web1.test", Password = "" };
+        context.Add(real);
+        context.SaveChanges();
+        var servers = Controller(scope);
+        var iis = servers.GetProviders().Single(p => p.ProviderName == "IIS10");
+        var serviceId = servers.AddService(new ServiceInfo { ServerId = real.ServerID, ProviderId = iis.ProviderId });
+        var virtualId = servers.AddVirtualServer(new ServerInfo { ServerName = "Cluster" }, false);
+        var accessor = new Microsoft.AspNetCore.Http.HttpContextAccessor
+        {
+            HttpContext = TalleRex.Tests.WebPortalServer.ServerFakes.Request(TalleRex.Tests.WebPortalServer.ServerFakes.Claims(
+                new TalleRex.EnterpriseServer.Base.Users.UserInfo { UserId = 1, Username = "serveradmin", Role = TalleRex.EnterpriseServer.Base.Users.UserRole.Administrator },
+                TalleRex.Base.Access.PeerPermContext.Admin)),
+        };
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers.VirtualServersController(
+            new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(accessor, scope.ServiceProvider), null!);
+
+        var available = Assert.Single((await page.GetAvailableVirtualServices(virtualId)).Servers);
+        Assert.Equal(("web1", serviceId), (available.ServerName, available.Services.Single().ServiceId));
+        Assert.Equal(0, servers.AddVirtualServices(virtualId, [serviceId]));
+        var web = (await page.GetVirtualServers()).Single().GroupedServices.Single(g => g.Services.Count > 0);
+        Assert.Equal((ResourceGroups.Web, "web1"), (web.GroupName, web.Services.Single().ServerName));
+        Assert.Empty((await page.GetAvailableVirtualServices(virtualId)).Servers);
+    }
 }

@@ -88,12 +88,8 @@ public partial class ServerController : IServerController
     public DataSet GetRawServers()
     {
         var servers = GetServers();
-        var ds = ToDataSet(servers.Select(ServerRow));
         var ids = servers.Select(s => s.ServerId).ToList();
-        var services = ToDataSet(ServiceRows(_db.Services.Where(s => ids.Contains(s.ServerID)))).Tables[0].Copy();
-        services.TableName = "Services";
-        ds.Tables.Add(services);
-        return ds;
+        return WithTable(ToDataSet(servers.Select(ServerRow)), "Services", ServiceRows(_db.Services.Where(s => ids.Contains(s.ServerID))));
     }
 
     public DataSet GetRawServersWithInfo() => ToDataSet(GetServers().Select(s => new
@@ -386,19 +382,23 @@ public partial class ServerController : IServerController
         return ReadServers(_db.Servers.Where(s => s.VirtualServer));
     }
 
-    /// <summary>The services of real servers that the virtual server doesn't hold yet.</summary>
+    /// <summary>The services of real servers that the virtual server doesn't hold yet: the servers, then their services.</summary>
     public DataSet GetAvailableVirtualServices(int serverId)
     {
         DemandAdmin();
         var held = _db.VirtualServices.Where(v => v.ServerID == serverId).Select(v => v.ServiceID);
-        return ToDataSet(ServiceRows(_db.Services.Where(s => !held.Contains(s.ServiceID) && s.ServerID != serverId)));
+        var services = ReadServices(_db.Services.Where(s => !held.Contains(s.ServiceID) && s.ServerID != serverId));
+        var serverIds = services.Select(s => s.ServerId).Distinct().ToList();
+        return WithTable(ToDataSet(ReadServers(_db.Servers.Where(s => serverIds.Contains(s.ServerID))).Select(ServerRow)),
+            "Services", services.Select(ServiceRow));
     }
 
+    /// <summary>The resource groups with the virtual server's distribution of each, then the services it holds.</summary>
     public DataSet GetVirtualServices(int serverId)
     {
         DemandAdmin();
         var held = _db.VirtualServices.Where(v => v.ServerID == serverId).Select(v => v.ServiceID);
-        var ds = ToDataSet(ServiceRows(_db.Services.Where(s => held.Contains(s.ServiceID))));
+        var groupOfProvider = _db.Providers.ToDictionary(p => p.ProviderID, p => p.GroupID);
         var groups = (from g in _db.ResourceGroups
                       join vg in _db.VirtualGroups.Where(v => v.ServerID == serverId) on g.GroupID equals vg.GroupID into vgs
                       from vg in vgs.DefaultIfEmpty()
@@ -406,13 +406,20 @@ public partial class ServerController : IServerController
                       select new
                       {
                           GroupID = g.GroupID, g.GroupName,
-                          DistributionType = vg == null ? null : vg.DistributionType,
+                          DistributionType = vg == null ? 0 : vg.DistributionType ?? 0,
                           BindDistributionToPrimary = vg != null && vg.BindDistributionToPrimary == true,
                           IsClusterGroup = vg != null && vg.IsClusterGroup == true,
                       }).ToList();
-        var groupsTable = ToDataSet(groups).Tables[0].Copy();
-        groupsTable.TableName = "Groups";
-        ds.Tables.Add(groupsTable);
+        return WithTable(ToDataSet(groups), "Services", ReadServices(_db.Services.Where(s => held.Contains(s.ServiceID)))
+            .Select(s => new { GroupID = groupOfProvider.GetValueOrDefault(s.ProviderId), ServiceID = s.ServiceId, s.ServiceName, s.ServerName, ServerID = s.ServerId }));
+    }
+
+    /// <summary>The data set with the rows added as a second table.</summary>
+    private static DataSet WithTable<T>(DataSet ds, string name, IEnumerable<T> rows)
+    {
+        var table = ToDataSet(rows).Tables[0].Copy();
+        table.TableName = name;
+        ds.Tables.Add(table);
         return ds;
     }
 
