@@ -1,6 +1,11 @@
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualNetworks;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Virtualization;
@@ -9,6 +14,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Virtualization;
 using TalleRex.Providers.Base.Virtualization;
 using TalleRex.Tests.CoreServer;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
@@ -156,6 +162,76 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(VirtualizationServerController.ErrorServersQuota, Create(vps, space, "a4", template, ramMb: 1).Errors);
         Assert.Equal(VirtualizationServerController.ErrorStateNotAllowed,
             Assert.Single(vps.ChangeVirtualMachineState(first.Id, VirtualMachineRequestedState.Start).ErrorCodes));
+    }
+
+    private static VirtualNetworksController NetworksPage(IServiceScope scope, int userId, bool admin)
+    {
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, _) = SignedIn(proxies, Claims(new UserInfo { UserId = userId, Username = admin ? "serveradmin" : "alpha", Role = admin ? UserRole.Administrator : UserRole.User },
+            admin ? PeerPermContext.Admin : PeerPermContext.Customer));
+        return new VirtualNetworksController(proxies, authorized, null!);
+    }
+
+    [Fact]
+    public async Task An_administrator_hands_a_virtual_network_to_the_space_within_its_plan_and_the_customer_lists_it()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, _) = Seed(db);
+        using (var setup = db.Scope(1))
+        {
+            var context = setup.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var quota = context.Quotas.Single(q => q.QuotaName == "VPS2016.NumberOfVirtualNetworks");
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space, QuotaID = quota.QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+        }
+        using (var scope = db.Scope(1))
+        {
+            var page = NetworksPage(scope, 1, admin: true);
+            await page.CreateOrUpdateVirtualNetwork(new VirtualNetworkUi { Ip = "192.0.2.0/28", Vlan = 12, Comment = "web" });
+            await page.CreateOrUpdateVirtualNetwork(new VirtualNetworkUi { Ip = "198.51.100.0/28", Vlan = 13, Comment = "db" });
+            var all = scope.ServiceProvider.GetRequiredService<IVirtualizationServerController>().GetVirtualNetworks(null);
+            await page.AllocateVirtualNetwork(space, new VirtualNetworkAllocationModel { NetworkId = all[0].Id });
+            await Assert.ThrowsAnyAsync<Exception>(() => page.AllocateVirtualNetwork(space, new VirtualNetworkAllocationModel { NetworkId = all[1].Id }));
+        }
+        using var customer = db.Scope(alpha, UserRole.User);
+        var listed = Assert.Single(await NetworksPage(customer, alpha, admin: false).GetVirtualNetworks(space));
+        Assert.Equal(("192.0.2.0/28", 12), (listed.Ip, listed.Vlan));
+        await Assert.ThrowsAnyAsync<Exception>(() => NetworksPage(customer, alpha, admin: false).DeleteVirtualNetwork(listed.Id));
+    }
+
+    [Fact]
+    public void Private_addresses_come_from_the_services_network_and_a_new_configuration_keeps_within_the_RAM_quota()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db, ("VPS2016.Ram", 5000));
+        using (var setup = db.Scope(1))
+        {
+            var context = setup.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.ServiceProperties.AddRange(
+                new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = "PrivateNetworkFormat", PropertyValue = "192.0.2.0/29" },
+                new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = "PrivateDefaultGateway", PropertyValue = "192.0.2.1" });
+            context.SaveChanges();
+        }
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = scope.ServiceProvider.GetRequiredService<IVirtualizationServerController>();
+        var service = (VirtualizationServerController)vps;
+        var template = vps.GetVmTemplatesByPackageId(space)[0];
+        var web = Create(service, space, "web01", template);
+        Assert.True(Create(service, space, "db01", template).Ok);
+
+        Assert.True(vps.AddVirtualMachinePrivateIPAddresses(web.Id, true, 2, null!).IsSuccess);
+        Assert.False(vps.AddVirtualMachinePrivateIPAddresses(web.Id, false, 0, ["192.0.2.9"]).IsSuccess);
+        Assert.False(vps.AddVirtualMachinePrivateIPAddresses(web.Id, false, 0, ["192.0.2.2"]).IsSuccess);
+        var addresses = vps.GetPrivateNetworkAdapterDetails(web.Id).IPAddresses;
+        Assert.Equal(new[] { ("192.0.2.2", true), ("192.0.2.3", false) }, addresses.Select(a => (a.IPAddress, a.IsPrimary)));
+        Assert.True(vps.DeleteVirtualMachinePrivateIPAddresses(web.Id, [addresses[0].AddressId]).IsSuccess);
+        Assert.Equal(("192.0.2.3", true), vps.GetPackagePrivateIPAddresses(space).Select(a => (a.IPAddress, a.IsPrimary)).Single());
+
+        Assert.True(vps.UpdateVirtualMachineConfiguration(web.Id, 2, 2900, 40, 0, 0, 1, false, false, true, new VirtualMachine()).IsSuccess);
+        Assert.Equal(VirtualizationServerController.ErrorRamQuota,
+            Assert.Single(vps.UpdateVirtualMachineConfiguration(web.Id, 2, 3000, 40, 0, 0, 1, false, false, true, new VirtualMachine()).ErrorCodes));
+        Assert.Equal(2900, vps.GetVirtualMachineItem(web.Id).RamSize);
     }
 
     private sealed class NameLocalizer : Microsoft.Extensions.Localization.IStringLocalizer<TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator>

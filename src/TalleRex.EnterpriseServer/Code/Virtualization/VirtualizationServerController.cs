@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Code.Virtualization;
 /// VmTemplates rows that the settings pages keep. Not all members of <see cref="IVirtualizationServerController"/>
 /// are written yet, so the class does not declare it.
 /// </summary>
-public class VirtualizationServerController
+public partial class VirtualizationServerController
 {
     public const string QuotaServersNumber = "VPS2016.ServersNumber";
     public const string QuotaCpuNumber = "VPS2016.CpuNumber";

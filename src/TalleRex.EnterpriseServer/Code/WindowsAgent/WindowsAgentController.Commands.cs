@@ -16,10 +16,13 @@ public partial class WindowsAgentController
     /// Queues a command for the device's agent: it takes the lowest bit that no waiting command of the device holds,
     /// sets it in the device's heartbeat flag and answers the command's row id.
     /// </summary>
-    private int QueueCommand(int deviceId, string commandName, object? content)
+    private int QueueCommand(int deviceId, string commandName, object? content) => Queue(_db, AccessibleDevice(deviceId), commandName, content);
+
+    /// <summary>The queueing itself, for a device already checked (or reached by its own agent).</summary>
+    internal static int Queue(Data.Entity.EnterpriseServerContext db, DeviceEntity device, string commandName, object? content)
     {
-        var device = AccessibleDevice(deviceId);
-        var used = _db.Set<DeviceCommandsEntity>().Where(c => c.DeviceId == deviceId && c.Executed == null).Select(c => c.Flag).ToList()
+        var deviceId = device.ID;
+        var used = db.Set<DeviceCommandsEntity>().Where(c => c.DeviceId == deviceId && c.Executed == null).Select(c => c.Flag).ToList()
             .Aggregate(device.HeartbeatCommandFlag, (a, f) => a | f);
         var flag = Enumerable.Range(0, 30).Select(b => 1 << b).FirstOrDefault(b => (used & b) == 0);
         if (flag == 0)
@@ -31,9 +34,9 @@ public partial class WindowsAgentController
             CommandType = CommandsNamespace + commandName + CommandsAssembly,
             SerializedContent = content == null ? null : JsonConvert.SerializeObject(content),
         };
-        _db.Add(command);
+        db.Add(command);
         device.HeartbeatCommandFlag |= flag;
-        _db.SaveChanges();
+        db.SaveChanges();
         return command.ID;
     }
 

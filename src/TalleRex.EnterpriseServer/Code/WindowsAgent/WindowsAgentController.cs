@@ -19,6 +19,7 @@ public partial class WindowsAgentController
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
+    private readonly IServiceProvider _services;
 
     /// <summary>Answered by RegisterDevice when the device's organization has been deleted.</summary>
     public const int ErrorOrganizationDeleted = -3704;
@@ -29,11 +30,16 @@ public partial class WindowsAgentController
     /// <summary>A device is online while its last heartbeat is younger than this.</summary>
     internal static readonly TimeSpan OnlineWindow = TimeSpan.FromMinutes(10);
 
-    public WindowsAgentController(EnterpriseServerContext db, SecurityContext security)
+    public WindowsAgentController(EnterpriseServerContext db, SecurityContext security, IServiceProvider services)
     {
         _db = db;
         _security = security;
+        _services = services;
     }
+
+    /// <summary>Another service of the request, taken when a member needs it (mail, system settings).</summary>
+    private T Service<T>() where T : notnull => (T)(_services.GetService(typeof(T))
+        ?? throw new InvalidOperationException($"{typeof(T).Name} is not registered."));
 
     /// <summary>
     /// The schema made from the model holds the entities' plain string columns as NOT NULL; a new row gets "" where

@@ -183,3 +183,91 @@ export function installSelect2AutoFlip(select) {
     $select.on("select2:open", onOpen);
     return { dispose: () => $select.off("select2:open", onOpen) };
 }
+
+// scrollElementIntoView(element, block, inline): scrolls the element into view ("nearest", "start", "center", "end").
+export function scrollElementIntoView(element, block, inline) {
+    if (element && element.scrollIntoView) element.scrollIntoView({ block: block || "nearest", inline: inline || "nearest", behavior: "smooth" });
+}
+
+// clickElement(element): clicks the element (a hidden file input, a link).
+export function clickElement(element) {
+    if (element && element.click) element.click();
+}
+
+// saveAsFile(filename, data): downloads the bytes (a Uint8Array, or base64 text) as a file of that name.
+export function saveAsFile(filename, data) {
+    if (typeof data === "string") data = Uint8Array.from(atob(data), c => c.charCodeAt(0));
+    var url = URL.createObjectURL(new Blob([data || new Uint8Array(0)], { type: "application/octet-stream" }));
+    saveFileByLink(filename, url);
+    setTimeout(() => URL.revokeObjectURL(url), 10000);
+}
+
+// saveFileByLink(filename, link): downloads what the address serves, under that file name.
+export function saveFileByLink(filename, link) {
+    var a = document.createElement("a");
+    a.href = link;
+    a.download = filename || "";
+    a.rel = "noopener";
+    a.style.display = "none";
+    document.body.appendChild(a);
+    a.click();
+    a.remove();
+}
+
+// navigateBack(): the previous page of the browser's history.
+export function navigateBack() {
+    window.history.back();
+}
+
+// deleteCookie(name): removes the cookie (for the site's root path).
+export function deleteCookie(name) {
+    document.cookie = encodeURIComponent(name) + "=; expires=Thu, 01 Jan 1970 00:00:00 GMT; path=/";
+}
+
+// scrollIntoViewFirstValidationError(isShowToast): scrolls to the first field that shows a validation error and
+// focuses it; with isShowToast, also shows that error's text as a toast.
+export function scrollIntoViewFirstValidationError(isShowToast) {
+    setTimeout(() => {
+        var error = document.querySelector(".validation-message, .invalid-feedback.d-block, .field-validation-error, .is-invalid, .invalid");
+        if (!error) return;
+        var group = error.closest(".form-group") || error.parentElement;
+        (group || error).scrollIntoView({ block: "center", behavior: "smooth" });
+        var field = error.matches("input, select, textarea") ? error : group && group.querySelector("input:not([type=hidden]), select, textarea");
+        if (field) field.focus({ preventScroll: true });
+        if (isShowToast && window.showToast) {
+            var text = error.matches(".validation-message, .invalid-feedback, .field-validation-error") ? error.textContent.trim() : "";
+            if (text) window.showToast("error", text);
+        }
+    }, 0);
+}
+
+// initMenuHideWhenScroll(element): closes the element's open menu when the page or a box around it scrolls.
+export function initMenuHideWhenScroll(element) {
+    var handler = e => {
+        if (!element || (e.target !== document && element.contains(e.target))) return;
+        element.classList.remove("show");
+        element.querySelectorAll(".dropdown-menu.show").forEach(m => m.classList.remove("show"));
+    };
+    window.addEventListener("scroll", handler, true);
+    return { dispose: () => window.removeEventListener("scroll", handler, true) };
+}
+
+// getTimezone(): the browser's IANA time zone (e.g. "Europe/Berlin").
+export function getTimezone() {
+    return Intl.DateTimeFormat().resolvedOptions().timeZone || "";
+}
+
+// getBodyClassName(): the body's classes (the layout's theme and mode classes).
+export function getBodyClassName() {
+    return document.body.className || "";
+}
+
+// getSpaceBelow(element): pixels between the element's bottom and the window's bottom.
+export function getSpaceBelow(element) {
+    return element ? window.innerHeight - element.getBoundingClientRect().bottom : 0;
+}
+
+// getSpaceRight(element): pixels between the element's right edge and the window's right edge.
+export function getSpaceRight(element) {
+    return element ? window.innerWidth - element.getBoundingClientRect().right : 0;
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
+
+/// <summary>
+/// The device list's status counts and the states kept from the device's last report (DeviceInfo's columns), and the
+/// notification groups that a device's alerts go to.
+/// </summary>
+public partial class WindowsAgentController
+{
+    #region Status from the last report
+
+    /// <summary>Devices not heard from for this long count as orphaned unless their profile says otherwise.</summary>
+    private const int DefaultOrphanedDays = 30;
+
+    /// <summary>
+    /// The list's status tabs with how many of the filtered devices each holds; the filter's own status is not applied,
+    /// so that every tab counts the same devices.
+    /// </summary>
+    public Dictionary<DeviceFilterStatus, int> GetDeviceGridStatusFilters(DevicesFilter filter)
+    {
+        var query = FilteredDevices(new DevicesFilter
+        {
+            OrgItemId = filter.OrgItemId, Deleted = filter.Deleted, OrganizationLocationId = filter.OrganizationLocationId, SettingId = filter.SettingId,
+            FilterColumn = filter.FilterColumn, FilterValue = filter.FilterValue,
+        });
+        var online = DateTime.UtcNow - OnlineWindow;
+        var orphaned = DateTime.UtcNow.AddDays(-(Effective(null, false).GetValue(nameof(WinAgentSettingsKey.NumberOfDaysBeforeOrphaned)).IntValue is int d && d > 0 ? d : DefaultOrphanedDays));
+        var latest = GetLatestAgentVersionNumber();
+        var lowSpace = Effective(null, false).GetValue(nameof(WinAgentSettingsKey.LowSpaceAlert)).IntValue ?? 0;
+        var rows = query.Select(x => new
+        {
+            x.LastHeartbeat, x.DeviceType, x.IntuneCompliantStatus, Av = x.DeviceInfo != null && x.DeviceInfo.IsAntivirusOptimal, Fw = x.DeviceInfo != null && x.DeviceInfo.IsFirewallOptimal,
+            Aad = x.DeviceInfo != null && x.DeviceInfo.AzureAdJoined, Sla = x.DeviceInfo != null && x.DeviceInfo.IsOperationSystemMeetSla,
+            Updates = x.DeviceInfo != null && x.DeviceInfo.CriticalUpdatesEarliestDate != null, Version = x.DeviceInfo.AgentVersion,
+            LowSpace = x.DeviceInfo != null && x.DeviceInfo.LowestDiskFreeSpace != null && x.DeviceInfo.LowestDiskFreeSpace < lowSpace,
+        }).ToList();
+        return new Dictionary<DeviceFilterStatus, int>
+        {
+            [DeviceFilterStatus.All] = rows.Count,
+            [DeviceFilterStatus.AgentOnline] = rows.Count(r => r.LastHeartbeat >= online),
+            [DeviceFilterStatus.AgentOffline] = rows.Count(r => r.LastHeartbeat < online),
+            [DeviceFilterStatus.Orphaned] = rows.Count(r => r.LastHeartbeat < orphaned),
+            [DeviceFilterStatus.AntiVirusNotCompliant] = rows.Count(r => !r.Av),
+            [DeviceFilterStatus.FirewallNotCompliant] = rows.Count(r => !r.Fw),
+            [DeviceFilterStatus.NotAzureAdJoined] = rows.Count(r => !r.Aad),
+            [DeviceFilterStatus.AgentNotUpToDate] = latest == "" ? 0 : rows.Count(r => r.Version != latest),
+            [DeviceFilterStatus.MissingUpdates] = rows.Count(r => r.Updates),
+            [DeviceFilterStatus.LowDriveSpace] = rows.Count(r => r.LowSpace),
+            [DeviceFilterStatus.NotMeetSizeSla] = rows.Count(r => !r.Sla),
+            [DeviceFilterStatus.Server] = rows.Count(r => r.DeviceType == (int)DeviceType.AzureVM),
+            [DeviceFilterStatus.Workstation] = rows.Count(r => r.DeviceType != (int)DeviceType.AzureVM),
+        };
+    }
+
+    /// <summary>
+    /// For the list's property filters, the values that the filtered devices hold with how many hold each: friendly
+    /// name, external IPv4 and IPv6, Azure AD migration state and domain (from the report).
+    /// </summary>
+    public Dictionary<DevicePropertyFilter, Dictionary<string, int>> GetDeviceGridPropertyFilters(DevicesFilter filter)
+    {
+        var rows = FilteredDevices(new DevicesFilter
+        {
+            OrgItemId = filter.OrgItemId, Deleted = filter.Deleted, OrganizationLocationId = filter.OrganizationLocationId, SettingId = filter.SettingId,
+            FilterColumn = filter.FilterColumn, FilterValue = filter.FilterValue, IsOnlineOnly = filter.IsOnlineOnly,
+        }).Select(d => new { d.FriendlyName, d.AzureAdMigrationStatus, Ip = d.DeviceInfo.ExternalIp, IpV6 = d.DeviceInfo.ExternalIpV6, d.DeviceInfo.Info }).ToList();
+        static Dictionary<string, int> Count(IEnumerable<string?> values) =>
+            values.Where(v => !string.IsNullOrEmpty(v)).GroupBy(v => v!).OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.Count());
+        return new Dictionary<DevicePropertyFilter, Dictionary<string, int>>
+        {
+            [DevicePropertyFilter.FriendlyName] = Count(rows.Select(r => r.FriendlyName)),
+            [DevicePropertyFilter.ExternalIpV4] = Count(rows.Select(r => r.Ip)),
+            [DevicePropertyFilter.ExternalIpV6] = Count(rows.Select(r => r.IpV6)),
+            [DevicePropertyFilter.AzureAdMigrationStatus] = Count(rows.Select(r => ((Base.WindowsAgent.AzureAdMigrationStatus)r.AzureAdMigrationStatus).ToString())),
+            [DevicePropertyFilter.Domain] = Count(rows.Select(r => DomainOf(r.Info))),
+        };
+    }
+
+    private static string? DomainOf(string? info)
+    {
+        if (string.IsNullOrEmpty(info))
+            return null;
+        try { return (Newtonsoft.Json.Linq.JObject.Parse(info).SelectToken("SystemInfo.Domain") ?? Newtonsoft.Json.Linq.JObject.Parse(info).SelectToken("SystemInfo.Os.Domain"))?.ToString(); }
+        catch (Newtonsoft.Json.JsonException) { return null; }
+    }
+
+    public bool IsDeviceOperationSystemMeetSla(int deviceId)
+    {
+        var device = AccessibleDevice(deviceId);
+        return _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.IsOperationSystemMeetSla).FirstOrDefault();
+    }
+
+    public DexRollupIssue? GetDeviceRollupIssue(int deviceId)
+    {
+        var device = AccessibleDevice(deviceId);
+        return _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.DexRollupIssue).FirstOrDefault() is byte b ? (DexRollupIssue)b : null;
+    }
+
+    /// <summary>The geolocation key of the platform's settings, for the map of devices.</summary>
+    public string GetGeoLocationApiKey() => Effective(null, true).GetValue(nameof(WinAgentSettingsKey.GeolocationApiKey)).Value ?? "";
+
+    #endregion
+
+    #region Notification groups
+
+    private static NotificationGroupInfo ToGroup(NotificationGroupsEntity g) => new() { Id = g.Id, Name = g.Name, Description = g.Description, UserId = g.UserId, Recipients = [] };
+
+    public async Task<int[]> GetDeviceNotificationGroups(int deviceId)
+    {
+        AccessibleDevice(deviceId);
+        return await _db.Device.Where(d => d.ID == deviceId).SelectMany(d => d.NotificationGroup).Select(g => g.Id).OrderBy(i => i).ToArrayAsync();
+    }
+
+    public async Task<NotificationGroupInfo[]> GetDeviceLinkedGlobalNotificationGroups(int deviceId)
+    {
+        AccessibleDevice(deviceId);
+        return (await _db.Device.Where(d => d.ID == deviceId).SelectMany(d => d.NotificationGroup).OrderBy(g => g.Name).ToListAsync()).Select(ToGroup).ToArray();
+    }
+
+    /// <summary>The device's alerts go to these groups (only groups of users that the caller reaches).</summary>
+    public async Task SetDeviceNotificationGroups(int deviceId, int[] notificationGroupIds)
+    {
+        AccessibleDevice(deviceId);
+        var device = await _db.Device.Include(d => d.NotificationGroup).FirstAsync(d => d.ID == deviceId);
+        var ids = notificationGroupIds ?? [];
+        var groups = (await _db.NotificationGroups.Where(g => ids.Contains(g.Id)).ToListAsync()).Where(g => _security.CanAccessUser(_db, g.UserId)).ToList();
+        device.NotificationGroup.Clear();
+        foreach (var g in groups)
+            device.NotificationGroup.Add(g);
+        await _db.SaveChangesAsync();
+    }
+
+    public async Task DeleteDeviceNotificationGroupConnection(int deviceId, int notificationGroupId)
+    {
+        AccessibleDevice(deviceId);
+        var device = await _db.Device.Include(d => d.NotificationGroup).FirstAsync(d => d.ID == deviceId);
+        foreach (var g in device.NotificationGroup.Where(g => g.Id == notificationGroupId).ToList())
+            device.NotificationGroup.Remove(g);
+        await _db.SaveChangesAsync();
+    }
+
+    public async Task<PagedData<DeviceInfo>> GetNotificationGroupDevices(int notificationGroupId, string filterValue, string orderBy, int pageSize, int pageIndex)
+    {
+        var group = await _db.NotificationGroups.FirstOrDefaultAsync(g => g.Id == notificationGroupId)
+                    ?? throw new ArgumentException($"Notification group {notificationGroupId} doesn't exist.", nameof(notificationGroupId));
+        _security.CheckUserAccess(_db, group.UserId);
+        var devices = FilteredDevices(new DevicesFilter { FilterValue = filterValue }).Where(d => d.NotificationGroup.Any(g => g.Id == notificationGroupId));
+        var rows = DeviceRows(devices, false);
+        var (column, desc) = SortOf(orderBy);
+        rows = column == "lastheartbeat"
+            ? desc ? rows.OrderByDescending(r => r.LastHeartbeat) : rows.OrderBy(r => r.LastHeartbeat)
+            : desc ? rows.OrderByDescending(r => r.Name) : rows.OrderBy(r => r.Name);
+        var total = await rows.CountAsync();
+        if (pageSize > 0)
+            rows = rows.Skip(Math.Max(0, pageIndex) * pageSize).Take(pageSize);
+        return new PagedData<DeviceInfo> { Data = await rows.ToListAsync(), Total = total };
+    }
+
+    #endregion
+}
