@@ -155,4 +155,64 @@ public class CloudFoldersServiceTests
         Assert.Throws<UnauthorizedAccessException>(() => other.GetEnterpriseFoldersPaged(org.ItemId, false, false, 0, "", "", 0, 10, false));
         Assert.Throws<UnauthorizedAccessException>(() => other.GetUserFolders("ann@acme.test", false));
     }
+
+    [Fact]
+    public void An_administrator_moves_a_web_site_to_another_storage_root_and_points_its_domain_at_the_new_web_service()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        int siteId, rootId, webId;
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var server = context.Servers.Single(s => s.ServerName == "fs01");
+            int Service(string group)
+            {
+                var p = new ProvidersEntity { GroupID = context.ResourceGroups.Single(r => r.GroupName == group).GroupID, ProviderName = group, DisplayName = group, ProviderType = group };
+                context.Providers.Add(p);
+                context.SaveChanges();
+                var s = new ServicesEntity { ServerID = server.ServerID, ProviderID = p.ProviderID, ServiceName = group };
+                context.Services.Add(s);
+                context.SaveChanges();
+                return s.ServiceID;
+            }
+            webId = Service("Web");
+            var dnsId = Service("DNS");
+            context.IPAddresses.Add(new IPAddressesEntity { ServerID = server.ServerID, ExternalIP = "192.0.2.10" });
+            var root = new StorageSpacesEntity { ServiceId = context.Services.Single(s => s.ServiceName == "CynedexCloudFolders").ServiceID, Path = @"D:\Sites", Name = "D" };
+            context.StorageSpaces.Add(root);
+            context.SaveChanges();
+            rootId = root.Id;
+            var type = new ServiceItemTypesEntity { TypeName = typeof(TalleRex.Providers.Base.Web.WebSite).FullName, DisplayName = "WebSite" };
+            context.ServiceItemTypes.Add(type);
+            context.SaveChanges();
+            var site = new ServiceItemsEntity { PackageID = org.PackageId, ServiceID = webId, ItemTypeID = type.ItemTypeID, ItemName = "acme.test", CreatedDate = DateTime.UtcNow };
+            context.ServiceItems.Add(site);
+            context.SaveChanges();
+            siteId = site.ItemID;
+            context.ServiceItemProperties.AddRange(
+                new ServiceItemPropertiesEntity { ItemID = siteId, PropertyName = "ContentPath", PropertyValue = @"C:\HostingSpaces\alpha\acme.test\wwwroot" },
+                new ServiceItemPropertiesEntity { ItemID = siteId, PropertyName = "LogsPath", PropertyValue = @"C:\HostingSpaces\alpha\acme.test\logs" });
+            var zone = new ServiceItemsEntity { PackageID = org.PackageId, ServiceID = dnsId, ItemName = "acme.test", CreatedDate = DateTime.UtcNow };
+            context.ServiceItems.Add(zone);
+            context.SaveChanges();
+            context.Domains.Add(new DomainsEntity { PackageID = org.PackageId, DomainName = "acme.test", WebSiteID = siteId, ZoneItemID = zone.ItemID, RegistrarName = "" });
+            context.SaveChanges();
+        }
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using (var customer = db.Scope(org.CustomerId, UserRole.User))
+            Assert.Throws<UnauthorizedAccessException>(() => customer.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>().MigrateWebsites([1], rootId, org.PackageId, webId));
+        using (var admin = db.Scope(1))
+        {
+            var folders = admin.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
+            folders.MigrateWebsites([siteId], rootId, org.PackageId, webId);
+            var site = folders.GetMigrationWebsites(org.PackageId, rootId, webId).Single();
+            Assert.Equal((@"D:\Sites\acme.test\wwwroot", @"D:\Sites\acme.test\logs", "Moved"), (site.ContentPath, site.LogsPath, site.StatusText));
+            folders.MigrationWebSiteSwitchDNS([siteId]);
+        }
+        Assert.Contains(host.Calls, c => c.Route == "CreateDirectory" && c.Body.Contains("acme.test") && c.Body.Contains("wwwroot"));
+        Assert.Equal(2, host.Calls.Count(c => c.Route == "AddZoneRecord" && c.Body.Contains("192.0.2.10")));
+    }
 }

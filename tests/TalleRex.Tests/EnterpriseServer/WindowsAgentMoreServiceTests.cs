@@ -292,4 +292,31 @@ public class WindowsAgentMoreServiceTests
         Assert.Equal((DiagnosticCollectionProfile.Triage, DiagnosticBundleStatus.Pending), (bundle.Profile, bundle.Status));
         Assert.Contains("CollectDiagnosticsCommand", Assert.Single(Service(page).GetDeviceCommandsByDeviceId(s.DeviceId)).CommandType);
     }
+
+    [Fact]
+    public async Task Mailed_download_link_gives_the_bundle_only_with_its_pincode_while_it_lives()
+    {
+        using var db = new EsDatabase();
+        var s = Seed(db);
+        using (var page = db.Scope(s.CustomerId, UserRole.User))
+            Service(page).RequestDeviceDiagnostics(s.DeviceId, DiagnosticCollectionProfile.Standard, false, "slow start", null);
+        using (var agent = db.Scope())
+        {
+            await Service(agent).BeginDiagnosticBundleUpload(s.DeviceGuid, new DiagnosticBundleUploadBeginRequest(), s.OrgItemId);
+            await Service(agent).CompleteDiagnosticBundleUpload(s.DeviceGuid, new DiagnosticBundleUploadCompleteRequest());
+        }
+
+        using var scope = db.Scope(s.CustomerId, UserRole.User);
+        var bundleId = Assert.Single(await Service(scope).GetDeviceDiagnosticBundles(s.DeviceId, s.OrgItemId)).Id;
+        await Service(scope).CreateDiagnosticBundleDownloadLink(bundleId, "help@acme.test", s.OrgItemId);
+        var row = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().DeviceDiagnosticBundles.Single(b => b.Id == bundleId);
+        var token = row.DownloadTokenGuid!.Value;
+
+        Assert.Equal(DiagnosticBundleRedemptionStatus.PincodeRequired, (await Service(scope).RedeemDiagnosticBundlePublicLink(token.ToString(), "")).Status);
+        Assert.Equal(DiagnosticBundleRedemptionStatus.Invalid, (await Service(scope).RedeemDiagnosticBundleDownloadLink(token, "x" + row.DownloadPincode)).Status);
+        Assert.Equal(DiagnosticBundleRedemptionStatus.Success, (await Service(scope).RedeemDiagnosticBundleDownloadLink(token, row.DownloadPincode)).Status);
+        row.DownloadTokenExpiresAtUtc = DateTime.UtcNow.AddMinutes(-1);
+        await scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().SaveChangesAsync();
+        Assert.Equal(DiagnosticBundleRedemptionStatus.Expired, (await Service(scope).RedeemDiagnosticBundleDownloadLink(token, row.DownloadPincode)).Status);
+    }
 }

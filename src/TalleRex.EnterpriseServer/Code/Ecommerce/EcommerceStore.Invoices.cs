@@ -125,9 +125,12 @@ public partial class EcommerceStore
     {
         if (value == null)
             return;
+        // The key is (UserId, Id): the user's next number, counting the rows added and not saved yet.
+        var id = Math.Max(_db.EcSubscriptionOverriddenPrice.Where(o => o.UserId == s.UserId).Max(o => (int?)o.Id) ?? 0,
+            _db.EcSubscriptionOverriddenPrice.Local.Where(o => o.UserId == s.UserId).Max(o => (int?)o.Id) ?? 0) + 1;
         _db.EcSubscriptionOverriddenPrice.Add(new EcSubscriptionOverriddenPriceEntity
         {
-            UserId = s.UserId, SubscriptionId = s.Id, CreatedByUserId = _security.EffectiveUserId, CreatedOn = now, Price = value, ValueType = (int)type,
+            Id = id, UserId = s.UserId, SubscriptionId = s.Id, CreatedByUserId = _security.EffectiveUserId, CreatedOn = now, Price = value, ValueType = (int)type,
         });
     }
 

@@ -359,8 +359,22 @@ public partial class OrganizationController
             AllocatedGroups = Allocated(packageId, SecurityGroupsQuota),
             CreatedGroups = Count(groupTypes, false),
             CreatedGroupsCurrentOrganization = Count(groupTypes, true),
+            AllocatedRdsServers = Allocated(packageId, RemoteDesktopServices.RemoteDesktopServicesController.QuotaServers),
+            CreatedRdsServers = _db.RDSServers.Count(s => s.ItemID != null && orgIds.Contains(s.ItemID.Value)),
+            CreatedRdsServersCurrentOrganization = _db.RDSServers.Count(s => s.ItemID == itemId),
+            AllocatedRdsCollections = Allocated(packageId, RemoteDesktopServices.RemoteDesktopServicesController.QuotaCollections),
+            CreatedRdsCollections = _db.RDSCollections.Count(c => orgIds.Contains(c.ItemID)),
+            CreatedRdsCollectionsCurrentOrganization = _db.RDSCollections.Count(c => c.ItemID == itemId),
+            AllocatedRdsUsers = Allocated(packageId, RemoteDesktopServices.RemoteDesktopServicesController.QuotaUsers),
+            CreatedRdsUsers = RdsUsers(orgIds),
+            CreatedRdsUsersCurrentOrganization = RdsUsers([itemId]),
         };
     }
+
+    /// <summary>The distinct accounts in the organizations' RDS collections (those marked for removal left out), as RDS.Users counts them.</summary>
+    private int RdsUsers(List<int> orgIds) =>
+        _db.RDSCollectionUsers.Where(u => orgIds.Contains(u.RdsCollection.ItemID) && u.MarkedForDeletion != true)
+            .Select(u => u.AccountID).Distinct().Count();
 
     #endregion
 

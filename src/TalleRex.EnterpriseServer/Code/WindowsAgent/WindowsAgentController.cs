@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 /// WebDavPortal server's agent API, whose own authentication stands for the device (no panel user is signed in there);
 /// the portal's pages reach a device through the owner of its organization's space, as organizations are reached.
 /// </summary>
-public partial class WindowsAgentController
+public partial class WindowsAgentController : IWindowsAgentController
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;

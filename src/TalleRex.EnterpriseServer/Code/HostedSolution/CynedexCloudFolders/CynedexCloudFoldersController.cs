@@ -1387,9 +1387,142 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         }).ToList();
     }
 
-    public void MigrateWebsites(int[] siteIds, int destinationSpaceId, int destinationPackageId, int destinationServiceId) =>
-        throw new NotSupportedException("Moving web sites between storage roots is not kept by this server (see README).");
+    private const string MigrationWebServiceProp = "MigrationWebServiceId";
+    private static readonly string[] SiteFolderProps = ["ContentPath", "LogsPath", "DataPath"];
 
-    public void MigrationWebSiteSwitchDNS(int[] siteIds) =>
-        throw new NotSupportedException("Moving web sites between storage roots is not kept by this server (see README).");
+    private ServiceItemsEntity DemandWebSite(int siteId)
+    {
+        var typeName = typeof(global::TalleRex.Providers.Base.Web.WebSite).FullName!;
+        return (from i in _db.ServiceItems
+                join t in _db.ServiceItemTypes on i.ItemTypeID equals t.ItemTypeID
+                where i.ItemID == siteId && (t.TypeName == typeName || t.TypeName!.StartsWith(typeName + ","))
+                select i).FirstOrDefault() ?? throw new InvalidOperationException($"Web site {siteId} is not found.");
+    }
+
+    private bool IsWebService(int serviceId) =>
+        (from s in _db.Services
+         join p in _db.Providers on s.ProviderID equals p.ProviderID
+         join g in _db.ResourceGroups on p.GroupID equals g.GroupID
+         where s.ServiceID == serviceId && g.GroupName == Base.Servers.ResourceGroups.Web
+         select s.ServiceID).Any();
+
+    /// <summary>
+    /// The site's folders are made under the destination root (files are copied by the host's sync), its record and
+    /// the web server's site then point there. The web service that is to serve the site (the destination service
+    /// where it is a web service, else the destination space's) is kept for the DNS switch.
+    /// </summary>
+    public void MigrateWebsites(int[] siteIds, int destinationSpaceId, int destinationPackageId, int destinationServiceId)
+    {
+        var root = DestinationRoot(destinationServiceId, destinationSpaceId);
+        var os = ServiceProxyFactory.GetServiceProxy<OperatingSystemProxy>(_db, OsServiceOnServerOf(root.ServiceId ?? destinationServiceId));
+        var webServiceId = IsWebService(destinationServiceId) ? destinationServiceId
+            : destinationPackageId > 0 ? ServiceProxyFactory.GetPackageServiceId(_db, destinationPackageId, Base.Servers.ResourceGroups.Web) : 0;
+        foreach (var id in siteIds ?? [])
+        {
+            var site = DemandWebSite(id);
+            var props = SpaceItems.Properties(_db, site.ItemID);
+            var siteRoot = Combine(root.Path!, site.ItemName!);
+            var moved = new Dictionary<string, string?>(StringComparer.OrdinalIgnoreCase);
+            foreach (var name in SiteFolderProps)
+            {
+                var old = props.GetValueOrDefault(name);
+                if (string.IsNullOrWhiteSpace(old) || old.StartsWith(root.Path!, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                var leaf = old.TrimEnd('\\', '/').Split('\\', '/').Last();
+                var path = string.Equals(leaf, site.ItemName, StringComparison.OrdinalIgnoreCase) ? siteRoot : Combine(siteRoot, leaf);
+                if (!os.DirectoryExists(path))
+                    os.CreateDirectory(path);
+                moved[name] = path;
+            }
+            if (moved.TryGetValue("ContentPath", out var content) && site.ServiceID is int serviceId)
+            {
+                var web = ServiceProxyFactory.GetServiceProxy<WebServerProxy>(_db, serviceId);
+                var provided = web.GetSite(props.GetValueOrDefault("SiteId") is { Length: > 0 } siteKey ? siteKey : site.ItemName!);
+                if (provided != null)
+                {
+                    provided.ContentPath = content;
+                    web.UpdateSite(provided);
+                }
+            }
+            if (webServiceId > 0)
+                moved[MigrationWebServiceProp] = webServiceId.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            SpaceItems.SetProperties(_db, site.ItemID, moved);
+        }
+    }
+
+    /// <summary>The public address of a web service: its SharedIP setting (an address or an address id), else its server's first address.</summary>
+    private string WebServiceAddress(int serviceId)
+    {
+        var shared = Os.ServiceSettings(_db, serviceId).GetValueOrDefault("SharedIP")?.Trim();
+        if (global::System.Net.IPAddress.TryParse(shared, out _))
+            return shared!;
+        if (int.TryParse(shared, out var addressId)
+            && _db.IPAddresses.Where(a => a.AddressID == addressId).Select(a => a.ExternalIP).FirstOrDefault() is { Length: > 0 } byId)
+            return byId;
+        var serverId = _db.Services.Where(s => s.ServiceID == serviceId).Select(s => s.ServerID).FirstOrDefault();
+        return _db.IPAddresses.Where(a => a.ServerID == serverId).OrderBy(a => a.AddressID).Select(a => a.ExternalIP).FirstOrDefault()
+            ?? throw new InvalidOperationException($"Web service {serviceId} has no address (SharedIP setting or server address).");
+    }
+
+    /// <summary>
+    /// The A records of the names the site answers to (its domains, with their www) are pointed at the address of
+    /// the web service that the move chose (else the site's own service); a name without an A record gets one.
+    /// </summary>
+    public void MigrationWebSiteSwitchDNS(int[] siteIds)
+    {
+        if (!_security.IsAdministrator)
+            throw new UnauthorizedAccessException("Only an administrator moves web sites between services.");
+        foreach (var id in siteIds ?? [])
+        {
+            var site = DemandWebSite(id);
+            var props = SpaceItems.Properties(_db, site.ItemID);
+            var serviceId = int.TryParse(props.GetValueOrDefault(MigrationWebServiceProp), out var chosen) ? chosen : site.ServiceID ?? 0;
+            var address = WebServiceAddress(serviceId);
+            var names = _db.Domains.Where(d => d.WebSiteID == site.ItemID).Select(d => d.DomainName).ToList();
+            foreach (var name in names.Append(site.ItemName!).Distinct(StringComparer.OrdinalIgnoreCase))
+            {
+                var zone = ZoneOf(name);
+                if (zone == null)
+                    continue;
+                var (zoneName, dns) = zone.Value;
+                var relative = name.Length > zoneName.Length ? name[..^(zoneName.Length + 1)].ToLowerInvariant() : "";
+                var hosts = relative.Length == 0 ? new[] { "", "www" } : [relative];
+                var records = dns.GetZoneRecords(zoneName) ?? [];
+                foreach (var host in hosts)
+                {
+                    var fqdn = host.Length == 0 ? zoneName.ToLowerInvariant() : $"{host}.{zoneName}".ToLowerInvariant();
+                    var current = records.Where(r => r.RecordType == global::TalleRex.Providers.Base.DNS.DnsRecordType.A
+                        && (r.RecordName ?? "").Trim().TrimEnd('.').ToLowerInvariant() is var key
+                        && (key == fqdn || key == host || (host.Length == 0 && key == "@"))).ToArray();
+                    if (current.Length == 1 && current[0].RecordData == address)
+                        continue;
+                    if (current.Length > 0)
+                        dns.DeleteZoneRecords(zoneName, current);
+                    dns.AddZoneRecord(zoneName, new global::TalleRex.Providers.Base.DNS.DnsRecord
+                    {
+                        RecordName = host, RecordType = global::TalleRex.Providers.Base.DNS.DnsRecordType.A, RecordData = address,
+                        TimeToLive = current.FirstOrDefault()?.TimeToLive ?? 0,
+                    });
+                }
+            }
+        }
+    }
+
+    /// <summary>The zone that holds the name: the zone item of the name's own domain or of the nearest parent domain that has one.</summary>
+    private (string Zone, DNSServerProxy Dns)? ZoneOf(string name)
+    {
+        var candidates = new List<string>();
+        for (var n = name; n.Contains('.'); n = n[(n.IndexOf('.') + 1)..])
+            candidates.Add(n);
+        var domains = _db.Domains.Where(d => candidates.Contains(d.DomainName) && d.ZoneItemID != null)
+            .Select(d => new { d.DomainName, d.ZoneItemID }).ToList();
+        foreach (var candidate in candidates)
+        {
+            var domain = domains.FirstOrDefault(d => string.Equals(d.DomainName, candidate, StringComparison.OrdinalIgnoreCase));
+            var item = domain == null ? null : _db.ServiceItems.FirstOrDefault(i => i.ItemID == domain.ZoneItemID && i.ServiceID != null);
+            if (item != null)
+                return (item.ItemName ?? domain!.DomainName, ServiceProxyFactory.GetServiceProxy<DNSServerProxy>(_db, item.ServiceID!.Value));
+        }
+        return null;
+    }
 }
