@@ -16,6 +16,6 @@ public class PackageContext
     public PackageInfo Package { get; set; }
     public Dictionary<string, HostingPlanGroupInfo> Groups { get; set; } = new Dictionary<string, HostingPlanGroupInfo>();
     public Dictionary<string, QuotaValueInfo> Quotas { get; set; } = new Dictionary<string, QuotaValueInfo>();
-    public HostingPlanGroupInfo[] GroupsArray { get; set; }
-    public QuotaValueInfo[] QuotasArray { get; set; }
+    public HostingPlanGroupInfo[] GroupsArray { get; set; } = [];
+    public QuotaValueInfo[] QuotasArray { get; set; } = [];
 }

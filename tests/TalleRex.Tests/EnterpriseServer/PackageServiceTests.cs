@@ -79,6 +79,8 @@ public class PackageServiceTests
         var customers = context.Quotas["AccountManagement.Customers"];
         // Two customers sit below the reseller.
         Assert.Equal((5, 2), (customers.QuotaAllocatedValue, customers.QuotaUsedValue));
+        // A page of no space (a user without one) gets an empty context.
+        Assert.Empty(TalleRex.Core.WebPortal.Server.Mapper.WebMapper.ToPackageContextUi(await page.GetCachedPackageContext(0))!.Groups);
     }
 
     [Fact]
