@@ -94,7 +94,7 @@ public partial class MicrosoftOnlineServicesController
         var overview = GetM365BackupProtectionOverview(itemId);
         var unprotected = overview.TotalUnits - overview.ProtectedUnits;
         if (!overview.Succeeded || overview.ErroredUnits > 0 || unprotected > 0 || !overview.IsProtecting)
-            _taskManager.WriteWarning("MICROSOFT_ONLINE", "CHECK_M365_BACKUP", MsolOrganization2(itemId).Name,
+            _taskManager.WriteWarning("MICROSOFT_ONLINE", "CHECK_M365_BACKUP", MsoOrganization(itemId).Name,
                 "The Microsoft 365 backup protection has fallen back.", $"ItemID={itemId};Protecting={overview.IsProtecting};Unprotected={unprotected};Errored={overview.ErroredUnits};Error={overview.ErrorMessage}");
         return new M365BackupRegressionReport();
     }
@@ -325,7 +325,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>The takeover's progress kept for the organization; a fresh one when none was run.</summary>
     private M365BackupTakeoverProgress MsolTakeoverProgress2(int itemId)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var json = _db.ServiceItemProperties.Where(p => p.ItemID == itemId && p.PropertyName == M365BackupTakeoverProperty)
             .Select(p => p.PropertyValue).FirstOrDefault();
         return string.IsNullOrEmpty(json)
@@ -418,7 +418,7 @@ public partial class MicrosoftOnlineServicesController
     /// </summary>
     private List<M365BackupUnit2> MsolM365BackupUnits2(int itemId)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var accounts = _db.ExchangeAccounts.AsNoTracking().Where(a => a.ItemID == itemId)
             .Select(a => new { a.AzureObjectId, a.PrimaryEmailAddress, a.UserPrincipalName, a.DisplayName }).ToList();
         var byObject = accounts.Where(a => !string.IsNullOrEmpty(a.AzureObjectId)).GroupBy(a => a.AzureObjectId!, StringComparer.OrdinalIgnoreCase)

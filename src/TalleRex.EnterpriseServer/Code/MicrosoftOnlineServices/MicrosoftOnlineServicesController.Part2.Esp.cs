@@ -82,7 +82,7 @@ public partial class MicrosoftOnlineServicesController
     public Task<PagedData<IntuneEspProfile>?> GetEspProfiles(string filterValue, string orderBy, int pageSize, int pageIndex, int? orgItemId)
     {
         if (orgItemId != null)
-            MsolOrganization2(orgItemId.Value);
+            MsoOrganization(orgItemId.Value);
         var query = _db.IntuneEspProfile.AsNoTracking().Include(p => p.IntuneEspOrganizationProfile).ThenInclude(o => o.IntuneEspProfileAssignment)
             .Where(p => p.OrgItemId == null || p.OrgItemId == orgItemId);
         if (!string.IsNullOrWhiteSpace(filterValue))
@@ -229,7 +229,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Writes the profile into the organization's tenant (updated when already there) and records the deployment.</summary>
     public Task<IntuneEspOrganizationProfile> DeployEspProfile(int orgItemId, int espProfileId)
     {
-        MsolOrganization2(orgItemId);
+        MsoOrganization(orgItemId);
         var profile = _db.IntuneEspProfile.FirstOrDefault(p => p.Id == espProfileId && (p.OrgItemId == null || p.OrgItemId == orgItemId))
             ?? throw new InvalidOperationException($"Enrollment Status Page profile {espProfileId} is not found for organization {orgItemId}.");
         var deployment = _db.IntuneEspOrganizationProfile.Include(o => o.IntuneEspProfileAssignment)
@@ -298,7 +298,7 @@ public partial class MicrosoftOnlineServicesController
 
     private IntuneEspOrganizationProfileEntity EspDeployment(int orgItemId, int espOrgProfileId)
     {
-        MsolOrganization2(orgItemId);
+        MsoOrganization(orgItemId);
         return _db.IntuneEspOrganizationProfile.Include(o => o.IntuneEspProfileAssignment)
             .FirstOrDefault(o => o.Id == espOrgProfileId && o.OrgItemId == orgItemId)
             ?? throw new InvalidOperationException($"Deployment {espOrgProfileId} of organization {orgItemId} is not found.");
@@ -323,7 +323,7 @@ public partial class MicrosoftOnlineServicesController
     private void EspDemandRead(IntuneEspProfileEntity row)
     {
         if (row.OrgItemId != null)
-            MsolOrganization2(row.OrgItemId.Value);
+            MsoOrganization(row.OrgItemId.Value);
         else if (!_security.IsAuthenticated)
             throw new UnauthorizedAccessException("Sign in to read Enrollment Status Page templates.");
     }
@@ -332,7 +332,7 @@ public partial class MicrosoftOnlineServicesController
     private void EspDemandChange(IntuneEspProfileEntity row)
     {
         if (row.OrgItemId != null)
-            MsolOrganization2(row.OrgItemId.Value);
+            MsoOrganization(row.OrgItemId.Value);
         else if (!_security.IsAdministrator)
             throw new UnauthorizedAccessException("Only an administrator changes Enrollment Status Page templates.");
     }

@@ -378,7 +378,7 @@ public partial class MicrosoftOnlineServicesController
         if (accounts.Count != wanted.Count)
             throw new InvalidOperationException("Some of the accounts are not found in the organization.");
         foreach (var org in accounts.Select(a => a.ItemID).Distinct())
-            MsolOrganization2(org);
+            MsoOrganization(org);
         IntuneSetMembers(orgItemId, intuneAppId, accounts, a => a.ItemID, o => o.Account);
         return Task.CompletedTask;
     }
@@ -391,7 +391,7 @@ public partial class MicrosoftOnlineServicesController
         if (profiles.Count != wanted.Count)
             throw new InvalidOperationException("Some of the device policies are not found in the organization.");
         foreach (var org in profiles.Select(p => p.OrgItemId).Distinct())
-            MsolOrganization2(org);
+            MsoOrganization(org);
         IntuneSetMembers(orgItemId, intuneAppId, profiles, p => p.OrgItemId, o => o.Profile);
         return Task.CompletedTask;
     }
@@ -428,7 +428,7 @@ public partial class MicrosoftOnlineServicesController
         if (settings.Count != wanted.Count)
             throw new InvalidOperationException("Some of the device settings are not found in the organization.");
         foreach (var org in settings.Select(s => s.ItemId!.Value).Distinct())
-            MsolOrganization2(org);
+            MsoOrganization(org);
         IntuneSetMembers(orgItemId, intuneAppId, settings, s => s.ItemId!.Value, o => o.DeviceSetting);
         foreach (var setting in settings)
             IntuneReconcile(IntuneSettingMembers(setting.Id), setting.ItemId!.Value, o => o.DeviceSetting.Any(s => s.Id == setting.Id) && o.IntuneAppId == intuneAppId,
@@ -677,7 +677,7 @@ public partial class MicrosoftOnlineServicesController
     private void IntuneDemandScope(int? orgItemId, bool change)
     {
         if (orgItemId is > 0)
-            MsolOrganization2(orgItemId.Value);
+            MsoOrganization(orgItemId.Value);
         else if (change ? !_security.IsAdministrator : !_security.IsAuthenticated)
             throw new UnauthorizedAccessException(change ? "Only an administrator changes the panel's Intune app catalog." : "Sign in to read Intune apps.");
     }
@@ -687,7 +687,7 @@ public partial class MicrosoftOnlineServicesController
         var query = track ? _db.ExchangeAccounts : _db.ExchangeAccounts.AsNoTracking();
         var account = query.FirstOrDefault(a => a.AccountID == accountId && (orgItemId == null || a.ItemID == orgItemId))
             ?? throw new InvalidOperationException($"Account {accountId} is not found.");
-        MsolOrganization2(account.ItemID);
+        MsoOrganization(account.ItemID);
         return account;
     }
 
@@ -696,7 +696,7 @@ public partial class MicrosoftOnlineServicesController
         var query = track ? _db.IntuneAgentlessDeviceProfile : _db.IntuneAgentlessDeviceProfile.AsNoTracking();
         var profile = query.FirstOrDefault(p => p.Id == profileId && (orgItemId == null || p.OrgItemId == orgItemId))
             ?? throw new InvalidOperationException($"Device policy {profileId} is not found.");
-        MsolOrganization2(profile.OrgItemId);
+        MsoOrganization(profile.OrgItemId);
         return profile;
     }
 
@@ -705,7 +705,7 @@ public partial class MicrosoftOnlineServicesController
         var query = track ? _db.WinAgentSettings : _db.WinAgentSettings.AsNoTracking();
         var setting = query.FirstOrDefault(s => s.Id == settingId && s.ItemId != null && (orgItemId == null || s.ItemId == orgItemId))
             ?? throw new InvalidOperationException($"Device setting {settingId} of an organization is not found.");
-        MsolOrganization2(setting.ItemId!.Value);
+        MsoOrganization(setting.ItemId!.Value);
         return setting;
     }
 

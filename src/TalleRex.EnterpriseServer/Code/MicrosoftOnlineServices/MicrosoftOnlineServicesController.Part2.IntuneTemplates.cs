@@ -77,7 +77,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Writes the device template into the tenant as a Settings Catalog policy of the same name.</summary>
     public Task SyncIntuneDevicesTemplateSettings(int orgItemId, int templateId)
     {
-        MsolOrganization2(orgItemId);
+        MsoOrganization(orgItemId);
         var template = _db.IntuneDeviceTemplate.AsNoTracking().Include(t => t.IntuneDeviceTemplateSetting).ThenInclude(s => s.SettingsCatalog)
             .FirstOrDefault(t => t.Id == templateId) ?? throw new InvalidOperationException($"Device template {templateId} is not found.");
         var platform = (IntuneSettingsPlatformType)template.PlatformType;
@@ -102,7 +102,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Writes the compliance template into the tenant as a compliance policy of the same name.</summary>
     public Task SyncIntuneComplianceTemplateSettings(int orgItemId, int templateId)
     {
-        MsolOrganization2(orgItemId);
+        MsoOrganization(orgItemId);
         var template = _db.IntuneComplianceProfile.AsNoTracking().Include(t => t.IntuneComplianceProfileSettings).ThenInclude(s => s.Setting)
             .FirstOrDefault(t => t.Id == templateId) ?? throw new InvalidOperationException($"Compliance template {templateId} is not found.");
         var platform = (IntuneComplianceProfilePlatform)template.Platform;

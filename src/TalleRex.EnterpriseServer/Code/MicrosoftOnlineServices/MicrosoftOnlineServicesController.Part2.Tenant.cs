@@ -118,7 +118,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>The organization's licensed accounts whose OneDrive the tenant answers for.</summary>
     public List<OrganizationUser> GetO365UserPrincipalNamesWithOneDriveLicenses(int itemId)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var licensed = _db.ExchangeAccounts.AsNoTracking()
             .Where(a => a.ItemID == itemId && a.UserPrincipalName != null && _db.O365UserLicenses.Any(l => l.AccountID == a.AccountID))
             .Select(a => new { a.AccountID, a.UserPrincipalName, a.DisplayName, a.AzureObjectId }).ToList();
@@ -270,7 +270,7 @@ public partial class MicrosoftOnlineServicesController
     public async Task<string> GetTenantAdminRefreshToken(int itemId, string tenantId, string authorizationCode, string redirectUri)
     {
         var tenant = string.IsNullOrEmpty(tenantId) ? MsolTenantId2(itemId) : tenantId;
-        var org = MsolOrganization2(itemId);
+        var org = MsoOrganization(itemId);
         var serviceId = Servers.ServiceProxyFactory.GetPackageServiceId(_db, org.PackageId, ResourceGroups.MicrosoftOnlineServices);
         if (serviceId == 0)
             throw new InvalidOperationException($"The space of organization {itemId} has no Microsoft Online service.");

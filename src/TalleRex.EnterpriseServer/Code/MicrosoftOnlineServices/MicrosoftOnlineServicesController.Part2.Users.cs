@@ -142,7 +142,7 @@ public partial class MicrosoftOnlineServicesController
     {
         var account = _db.ExchangeAccounts.FirstOrDefault(a => a.AccountID == accountId)
             ?? throw new InvalidOperationException($"Account {accountId} is not found.");
-        MsolOrganization2(account.ItemID);
+        MsoOrganization(account.ItemID);
         if (!string.IsNullOrEmpty(azureObjectId) && !Guid.TryParse(azureObjectId, out _))
             throw new ArgumentException("A cloud object ID is a GUID.", nameof(azureObjectId));
         account.AzureObjectId = string.IsNullOrEmpty(azureObjectId) ? null : azureObjectId;
@@ -168,7 +168,7 @@ public partial class MicrosoftOnlineServicesController
     }
 
     private MicrosoftOnlineUserProxy MsolUserProxy2(int itemId) =>
-        Servers.ServiceProxyFactory.GetPackageServiceProxy<MicrosoftOnlineUserProxy>(_db, MsolOrganization2(itemId).PackageId,
+        Servers.ServiceProxyFactory.GetPackageServiceProxy<MicrosoftOnlineUserProxy>(_db, MsoOrganization(itemId).PackageId,
             TalleRex.EnterpriseServer.Base.Servers.ResourceGroups.MicrosoftOnlineServices);
 
     #endregion
@@ -229,7 +229,7 @@ public partial class MicrosoftOnlineServicesController
 
     public PimEligibleEntraGroup[] GetPimEligibleGroupsForOrg(int itemId)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         return _db.PimEligibleEntraGroups.AsNoTracking().Where(g => g.OrgItemId == itemId).OrderBy(g => g.GroupDisplayName).ToList()
             .Select(g => new PimEligibleEntraGroup { Id = g.Id, OrgItemId = g.OrgItemId, GroupId = g.GroupId, GroupDisplayName = g.GroupDisplayName })
             .ToArray();
@@ -238,7 +238,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>The organization's PIM-eligible groups become the given ones (names cut to the column's 64 characters).</summary>
     public void UpdatePimEligibleGroupsForOrg(int itemId, PimEligibleEntraGroup[] groups)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var wanted = (groups ?? Array.Empty<PimEligibleEntraGroup>()).Where(g => !string.IsNullOrWhiteSpace(g.GroupId))
             .GroupBy(g => g.GroupId.Trim(), StringComparer.OrdinalIgnoreCase).Select(g => g.First()).ToList();
         if (wanted.Any(g => !Guid.TryParse(g.GroupId, out _)))
@@ -260,7 +260,7 @@ public partial class MicrosoftOnlineServicesController
 
     public PimAuthorizationRequiredItem[] GetAuthorizationRequiredPimItems(int itemId, PimAccessItemType pimAccessItemType)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var rowType = pimAccessItemType == PimAccessItemType.DirectoryRole ? PimRoleRow : PimGroupRow;
         return _db.PimAuthorizationRequiredItems.AsNoTracking().Where(i => i.OrgItemId == itemId && i.AccessItemType == rowType).ToList()
             .Select(i => new PimAuthorizationRequiredItem { OrgItemId = i.OrgItemId, AccessItemId = i.AccessItemId, AccessItemType = pimAccessItemType })
@@ -273,7 +273,7 @@ public partial class MicrosoftOnlineServicesController
     /// </summary>
     public void UpdateAuthorizationRequiredPimItems(int itemId, PimAuthorizationRequiredItem[] items)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var list = items ?? Array.Empty<PimAuthorizationRequiredItem>();
         if (list.Any(i => i.OrgItemId != 0 && i.OrgItemId != itemId))
             throw new UnauthorizedAccessException($"The items of another organization are not changed through organization {itemId}.");
@@ -316,7 +316,7 @@ public partial class MicrosoftOnlineServicesController
 
     public Dictionary<int, int> GetOrganizationUserRiskyTicketIds(int itemId, int[] accountIds)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         var ids = (accountIds ?? Array.Empty<int>()).Distinct().ToList();
         var accounts = _db.ExchangeAccounts.AsNoTracking().Where(a => a.ItemID == itemId && ids.Contains(a.AccountID) && a.AzureObjectId != null)
             .Select(a => new { a.AccountID, a.AzureObjectId }).ToList();

@@ -81,14 +81,10 @@ public partial class MicrosoftOnlineServicesController
 
     #region Organization, tenant and provider
 
-    /// <summary>The organization; throws when there is none, or (from the organizations service) when the caller may not reach it.</summary>
-    private Organization MsolOrganization2(int itemId) =>
-        _orgs.GetOrganization(itemId) ?? throw new InvalidOperationException($"Organization {itemId} is not found.");
-
     /// <summary>The tenant settings of a reachable organization, carrying the organization for the provider.</summary>
     private OrganizationO365Settings MsolTenantSettings2(int itemId)
     {
-        var org = MsolOrganization2(itemId);
+        var org = MsoOrganization(itemId);
         var settings = _orgs.GetOrganizationO365SettingsWithoutCache(itemId);
         if (settings.TenantId == null)
             throw new InvalidOperationException($"Organization {itemId} is not joined to a Microsoft 365 tenant.");
@@ -100,11 +96,7 @@ public partial class MicrosoftOnlineServicesController
         MsolTenantSettings2(itemId).TenantId!.Value.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture);
 
     /// <summary>The provider of the organization's space; the organization is checked first.</summary>
-    private MicrosoftOnlineServicesProxy MsolOrgProxy2(int itemId)
-    {
-        var packageId = MsolOrganization2(itemId).PackageId;
-        return ServiceProxyFactory.GetPackageServiceProxy<MicrosoftOnlineServicesProxy>(_db, packageId, ResourceGroups.MicrosoftOnlineServices);
-    }
+    private MicrosoftOnlineServicesProxy MsolOrgProxy2(int itemId) => MsoProxyForPackage(MsoOrganization(itemId).PackageId);
 
     /// <summary>A provider call on the organization's tenant.</summary>
     private T MsolTenantCall2<T>(int itemId, Func<MicrosoftOnlineServicesProxy, OrganizationO365Settings, T> call)
@@ -127,12 +119,7 @@ public partial class MicrosoftOnlineServicesController
     {
         if (!_security.IsAuthenticated)
             throw new UnauthorizedAccessException("Partner-wide Microsoft Online calls need a signed-in user.");
-        var serviceId = (from s in _db.Services
-                         join p in _db.Providers on s.ProviderID equals p.ProviderID
-                         join g in _db.ResourceGroups on p.GroupID equals g.GroupID
-                         where g.GroupName == ResourceGroups.MicrosoftOnlineServices
-                         orderby s.ServiceID
-                         select s.ServiceID).FirstOrDefault();
+        var serviceId = MsoAllServiceIds().FirstOrDefault();
         if (serviceId == 0)
             throw new InvalidOperationException("No Microsoft Online service is set up.");
         return ServiceProxyFactory.GetServiceProxy<MicrosoftOnlineServicesProxy>(_db, serviceId);
@@ -141,7 +128,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>An account of a reachable organization.</summary>
     private ExchangeAccountsEntity MsolAccount2(int itemId, int accountId)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         return _db.ExchangeAccounts.FirstOrDefault(a => a.AccountID == accountId && a.ItemID == itemId)
             ?? throw new InvalidOperationException($"Account {accountId} of organization {itemId} is not found.");
     }
@@ -272,7 +259,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>The groups the panel keeps for the organization (its Microsoft 365 group accounts).</summary>
     public Microsoft365Group[] GetAllMicrosoft365Groups(int itemId)
     {
-        MsolOrganization2(itemId);
+        MsoOrganization(itemId);
         return _db.ExchangeAccounts.AsNoTracking()
             .Where(a => a.ItemID == itemId && a.AccountType == (int)ExchangeAccountType.Microsoft365Group)
             .OrderBy(a => a.DisplayName).ToList()
