@@ -35,12 +35,9 @@ public class ProviderFamilyTests : IAsyncLifetime
 
 	public async Task InitializeAsync()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		_url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-		probe.Stop();
-		_app = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _url, "--Security:Password=" + Password]);
+		_app = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
 		await _app.StartAsync();
+		_url = _app.Urls.First() + "/";
 	}
 
 	public async Task DisposeAsync() => await _app.DisposeAsync();

@@ -32,12 +32,9 @@ public class OsFilesServiceTests : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        _url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
-        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _url, "--Security:Password=" + Password]);
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
         await _core.StartAsync();
+        _url = _core.Urls.First() + "/";
     }
 
     public async Task DisposeAsync() => await _core.DisposeAsync();

@@ -7,10 +7,12 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Dto.Shared.Comment;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Shared.Address;
+using TalleRex.Core.WebPortal.Server.Controllers.Settings;
 using TalleRex.Core.WebPortal.Server.Controllers.Shared.Comment;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.GuardedActions;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Cryptography;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -134,6 +136,42 @@ public class SmallServicesTests
         Assert.Throws<InvalidOperationException>(() => approvals.DeclineEmailActionRequest(pending.Id, "too late"));
         Assert.Empty(approvals.GetEmailActionApprovals(null, false));
         Assert.Single(approvals.GetEmailActionApprovals(null, true));
+    }
+
+    [Fact]
+    public async Task A_guarded_action_runs_once_on_its_approved_request_and_the_approvals_page_shows_the_incident_s_investigation()
+    {
+        using var db = new EsDatabase();
+        var org = UserRolesServiceTests.SeedOrganization(db, (context, _) =>
+        {
+            context.ExchangeAccounts.ToList().ForEach(a => a.IsO365Account = true);
+            context.SaveChanges();
+        });
+        using (var customer = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var triage = customer.ServiceProvider.GetRequiredService<esEmailTriage>();
+            await triage.SaveSocIncidentInvestigationAsync(org.ItemId, 77, "Phishing sent from ann's mailbox");
+            await triage.RequestEmailActionApprovalAsync(org.ItemId, "DisableCompromisedUserAccount", "ann@acme.test", "Compromised", 77);
+            await Assert.ThrowsAsync<UnauthorizedAccessException>(() => triage.DisableCompromisedUserAccountAsync(org.ItemId, "ann@acme.test", 1, 77));
+        }
+
+        using (var admin = db.Scope(1))
+        {
+            var page = Portal(admin, (p, a) => new EmailActionApprovalsController(p, a));
+            var incident = Assert.Single(await page.GetIncidents(false));
+            Assert.Equal(("Phishing sent from ann's mailbox", (int?)77), (incident.Investigation, incident.TicketId));
+            await page.Approve(Assert.Single(incident.Requests).Id, "go");
+        }
+
+        using (var customer = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var triage = customer.ServiceProvider.GetRequiredService<esEmailTriage>();
+            await triage.DisableCompromisedUserAccountAsync(org.ItemId, "ann@acme.test", 1, 77);
+            await Assert.ThrowsAsync<UnauthorizedAccessException>(() => triage.DisableCompromisedUserAccountAsync(org.ItemId, "ann@acme.test", 1, 77));
+            var context = customer.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            Assert.True(context.ExchangeAccounts.Single(a => a.AccountID == org.Ann).DisabledByCustomer == true);
+            Assert.Equal((byte)1, Assert.Single(context.GuardedActionExecution).Status);
+        }
     }
 
     [Fact]

@@ -7,7 +7,9 @@ using Newtonsoft.Json.Linq;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.AzureIoT;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
@@ -130,5 +132,27 @@ public class WindowsAgentServiceTests
         Assert.Throws<UnauthorizedAccessException>(() => Service(other).GetDeviceById(id, false));
         Assert.Throws<UnauthorizedAccessException>(() => Service(other).RebootDevice(id));
         Assert.Throws<UnauthorizedAccessException>(() => Service(other).GetDevicesPagedByFilter(new DevicesFilterPaged { OrgItemId = orgs.OrgItemId }));
+    }
+
+    [Fact]
+    public async Task Twin_of_a_device_on_the_IoT_hub_holds_the_page_s_desired_and_the_device_s_reported_properties()
+    {
+        using var db = new EsDatabase();
+        var orgs = Seed(db);
+        var guid = Guid.NewGuid();
+        int id;
+        using (var agent = db.Scope())
+            id = Service(agent).RegisterDevice(Guid.Empty, guid, DeviceType.Windows, "", "PC-04", orgs.OrgItemId, 0, true, true, null);
+        AzureIoTHub.IoTHub.Instance.GetDevice(guid.ToString()).Report(new Dictionary<string, string> { ["AgentVersion"] = "5.1" });
+
+        using var page = db.Scope(orgs.CustomerId, UserRole.User);
+        var es = page.ServiceProvider.GetRequiredService<esWindowsAgent>();
+        await es.UpdateIoTDesiredProperiesAsync(id, [new TwinProperty("TelemetryInterval", "30")]);
+        var twin = await es.GetIoTTwinAsync(id);
+        Assert.Equal(("30", "5.1", true), (twin.GetDesiredProperty("TelemetryInterval"), twin.GetReportedProperty("AgentVersion"), twin.IsOnline));
+
+        await es.RemoveDeviceFromAzureIoTHubAsync(guid, orgs.OrgItemId);
+        Assert.False((await es.GetDeviceByIdAsync(id, false)).IoTEnabled);
+        Assert.Throws<KeyNotFoundException>(() => AzureIoTHub.IoTHub.Instance.GetDevice(guid.ToString()));
     }
 }

@@ -18,14 +18,11 @@ public class ServerStartTests : IAsyncLifetime
 
 	public async Task InitializeAsync()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-		probe.Stop();
-		_app = TalleRex.Core.WebDavPortal.Server.Program.CreateApp(["--applicationName=TalleRex.Core.WebDavPortal.Server", "--urls", url,
+		_app = TalleRex.Core.WebDavPortal.Server.Program.CreateApp(["--applicationName=TalleRex.Core.WebDavPortal.Server", "--urls", "http://127.0.0.1:0",
 			"--JWT:Secret=" + Secret, "--JWT:ValidIssuer=portal", "--JWT:ValidAudience=agents",
 			"--ConnectionStrings:EnterpriseServer=Data Source=" + _database, "--WebDavExplorerConfigurationSettings:OfficeOnline:CobaltFileTtl=0"]);
 		await _app.StartAsync();
+		string url = _app.Urls.First() + "/";
 		_http = new HttpClient { BaseAddress = new Uri(url) };
 	}
 

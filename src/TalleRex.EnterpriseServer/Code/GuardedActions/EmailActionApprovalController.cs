@@ -179,7 +179,7 @@ public class EmailActionApprovalController : IEmailActionApprovalController
     }
 
     /// <summary>Hex SHA-256 of the target: the indexed stand-in for the unbounded Target column.</summary>
-    private static string HashTarget(string target) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(target)));
+    internal static string HashTarget(string target) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(target)));
 
     private static EmailActionApprovalInfo ToInfo(EmailActionApprovalRequestEntity r) => new()
     {

@@ -44,6 +44,8 @@ public partial class WindowsAgentController
         device.DeviceType = (int)deviceType;
         if (settingId != null)
             device.SettingId = settingId;
+        if (needAzureIoT && string.IsNullOrEmpty(device.IoTName))
+            device.IoTName = AzureIoTHub.IoTHub.Instance.AddDevice(deviceGuid.ToString()).Id;
         device.LastHeartbeat = now;
         _db.SaveChanges();
 

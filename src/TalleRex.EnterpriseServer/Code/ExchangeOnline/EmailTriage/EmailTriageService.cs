@@ -104,17 +104,17 @@ public class EmailTriageService : IEmailTriageService
 
     #region Tenant
 
-    private Organization DemandOrg(int itemId) =>
+    internal Organization DemandOrg(int itemId) =>
         _orgs.GetOrganization(itemId) ?? throw new InvalidOperationException($"Organization {itemId} is not found.");
 
-    private T Tenant<T>(int itemId, Func<MicrosoftOnlineServicesProxy, ExchangeOnlineCredentials, T> read)
+    internal T Tenant<T>(int itemId, Func<MicrosoftOnlineServicesProxy, ExchangeOnlineCredentials, T> read)
     {
         var org = DemandOrg(itemId);
         var credentials = ExchangeOnlineController.TenantCredentials(_orgs.GetOrganizationO365Settings(itemId), org, _security.UserId);
         return read(ExchangeOnlineController.TenantProxy(_db, org), credentials);
     }
 
-    private OrganizationO365Settings TenantSettings(int itemId)
+    internal OrganizationO365Settings TenantSettings(int itemId)
     {
         var settings = _orgs.GetOrganizationO365Settings(itemId);
         if (settings?.TenantId == null)
@@ -125,7 +125,7 @@ public class EmailTriageService : IEmailTriageService
     private static string[] One(string? value) =>
         string.IsNullOrWhiteSpace(value) ? Array.Empty<string>() : new[] { value.Trim() };
 
-    private static string Required(string? value, string name) =>
+    internal static string Required(string? value, string name) =>
         string.IsNullOrWhiteSpace(value) ? throw new ArgumentException($"{name} is required.", name) : value.Trim();
 
     #endregion
@@ -253,7 +253,7 @@ public class EmailTriageService : IEmailTriageService
     #region SpamExperts
 
     /// <summary>The organization's domain (one of its own) at its space's email security service.</summary>
-    private (Organization Org, string Domain) FilteredDomain(int itemId, string domain)
+    internal (Organization Org, string Domain) FilteredDomain(int itemId, string domain)
     {
         var org = DemandOrg(itemId);
         var name = Required(domain, nameof(domain)).ToLowerInvariant();
@@ -264,7 +264,7 @@ public class EmailTriageService : IEmailTriageService
         return (org, name);
     }
 
-    private EmailSecurityProxy Filter(Organization org) =>
+    internal EmailSecurityProxy Filter(Organization org) =>
         ServiceProxyFactory.GetPackageServiceProxy<EmailSecurityProxy>(_db, org.PackageId, ResourceGroups.EmailSecurity);
 
     public SpamExpertsListsResult GetSpamExpertsLists(int itemId, string domain)
