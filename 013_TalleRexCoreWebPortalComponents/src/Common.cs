@@ -44,6 +44,7 @@ public enum AuthAccessType
     /// (Authorize grants it to everyone), e.g. for a Back or Retry button.
     /// </summary>
     Create = Add,
+    Insert = Add,
     Update = Edit,
     None = Read + 1,
 
@@ -76,6 +77,7 @@ public enum AuthAccessType
     Creatable = Add,
     AccessCreateNew = Add,
     Deletable = Delete,
+    Remove = Delete,
     GlobalAdmin = Admin,
     // NotSpecified (the organization delete page) asks for no permission, like None.
     NotSpecified = None,

@@ -797,6 +797,55 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureGdap
             builder.CloseElement();
         }
 
+        /// <summary>
+        /// The relationships table's columns, as the delegated admin relationships page draws them
+        /// (name, status, start and end dates, policy compliance, row actions), without its customer
+        /// column: every row here is the organization's own tenant.
+        /// </summary>
+        private void BuildColumns(RenderTreeBuilder builder)
+        {
+            builder.OpenComponent<SimpleColumn<DelegatedAdminRelationshipUi>>(105);
+            builder.AddComponentParameter(106, "Field", (Expression<Func<DelegatedAdminRelationshipUi, object>>)(x => x.DisplayName));
+            builder.AddComponentParameter(107, "Sortable", true);
+            builder.AddComponentParameter(108, "Title", LocalizationHelper.Localize<TenantAdminRelationships>(this, "Col_Name"));
+            builder.AddComponentParameter(109, "Template", (RenderFragment<DelegatedAdminRelationshipUi>)IdentityCell);
+            builder.CloseComponent();
+
+            builder.OpenComponent<SimpleColumn<DelegatedAdminRelationshipUi>>(130);
+            builder.AddComponentParameter(131, "Field", (Expression<Func<DelegatedAdminRelationshipUi, object>>)(x => x.Status));
+            builder.AddComponentParameter(132, "Sortable", true);
+            builder.AddComponentParameter(133, "Title", LocalizationHelper.Localize<TenantAdminRelationships>(this, "Col_Status"));
+            builder.AddComponentParameter(134, "Template", (RenderFragment<DelegatedAdminRelationshipUi>)StatusCell);
+            builder.CloseComponent();
+
+            builder.OpenComponent<SimpleColumn<DelegatedAdminRelationshipUi>>(147);
+            builder.AddComponentParameter(148, "Field", (Expression<Func<DelegatedAdminRelationshipUi, object>>)(x => x.ActivatedDateTime));
+            builder.AddComponentParameter(149, "Sortable", true);
+            builder.AddComponentParameter(150, "Title", LocalizationHelper.Localize<TenantAdminRelationships>(this, "Col_StartDate"));
+            builder.AddComponentParameter(151, "Template", (RenderFragment<DelegatedAdminRelationshipUi>)StartDateCell);
+            builder.CloseComponent();
+
+            builder.OpenComponent<SimpleColumn<DelegatedAdminRelationshipUi>>(157);
+            builder.AddComponentParameter(158, "Field", (Expression<Func<DelegatedAdminRelationshipUi, object>>)(x => x.EndDateTime));
+            builder.AddComponentParameter(159, "Sortable", true);
+            builder.AddComponentParameter(160, "Title", LocalizationHelper.Localize<TenantAdminRelationships>(this, "Col_EndDate"));
+            builder.AddComponentParameter(161, "Template", (RenderFragment<DelegatedAdminRelationshipUi>)EndDateCell);
+            builder.CloseComponent();
+
+            builder.OpenComponent<SimpleColumn<DelegatedAdminRelationshipUi>>(167);
+            builder.AddComponentParameter(168, "Field", (Expression<Func<DelegatedAdminRelationshipUi, object>>)(x => x.ComplianceStatus));
+            builder.AddComponentParameter(169, "Sortable", true);
+            builder.AddComponentParameter(170, "Title", LocalizationHelper.Localize<TenantAdminRelationships>(this, "Col_PolicyCompliance"));
+            builder.AddComponentParameter(171, "Template", (RenderFragment<DelegatedAdminRelationshipUi>)PolicyComplianceCell);
+            builder.CloseComponent();
+
+            builder.OpenComponent<SimpleColumn<DelegatedAdminRelationshipUi>>(193);
+            builder.AddComponentParameter(194, "Title", "");
+            builder.AddComponentParameter(195, "Width", (int?)115);
+            builder.AddComponentParameter(196, "Template", (RenderFragment<DelegatedAdminRelationshipUi>)RowActionsCell);
+            builder.CloseComponent();
+        }
+
         private void BuildCreateDialogContent(RenderTreeBuilder builder)
         {
             builder.OpenElement(266, "div");

@@ -48,4 +48,8 @@ public enum AlertStyle
     /// </summary>
     [Text("alert-danger")]
     Danger = Error,
+
+    // The user roles page's neutral notice.
+    [Text("alert-secondary")]
+    Secondary = Info + 1,
 }

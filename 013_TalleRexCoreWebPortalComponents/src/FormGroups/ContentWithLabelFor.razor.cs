@@ -19,9 +19,12 @@ public partial class ContentWithLabelFor<T> : ComponentBase
     public string Class { get; set; }
 
     /// <summary>
-    /// Computed on each render from For; an empty string is used when For is null.
+    /// The caller's label text when it gives one (the domain edit page's panels do); else computed
+    /// on each render from For, an empty string when For is null.
     /// </summary>
-    private string Label => EditorHelper.GetDisplayName(For);
+    [Parameter]
+    public string Label { get => _label ?? EditorHelper.GetDisplayName(For); set => _label = value; }
+    private string _label;
 
     [Parameter]
     public string LabelClass { get; set; } = "form-label mr-2";

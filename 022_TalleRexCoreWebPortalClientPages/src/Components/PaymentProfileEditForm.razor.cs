@@ -119,7 +119,7 @@ public partial class PaymentProfileEditForm
                   {
                       return new DropdownItem<string>(x.CustomerProfileId, x.Email ?? string.Empty);
                   }).ToList();
-                    options.Insert(0, new DropdownItem<string>(string.Empty, Shared.Helpers.LocalizationHelper.Localize<PaymentProfileEditForm>(this, "SelectPaymentProfile", null)));
+                    options.Insert(0, new DropdownItem<string>(string.Empty, WebPortal.Shared.Helpers.LocalizationHelper.Localize<PaymentProfileEditForm>(this, "SelectPaymentProfile", null)));
                     _freeCustomerProfiles = options.ToArray();
                     // The first option is the "select" placeholder, so import is offered only when
                     // at least one real profile exists.
@@ -156,7 +156,7 @@ public partial class PaymentProfileEditForm
                         (p == PaymentProfileTypeUi.AchBankAccount && subscriptionPolicy.WellsFargoGatewaySettings.WellsFargoGwEnabled)
         )
             .Distinct()
-            .Select(o => new DropdownItem<PaymentProfileTypeUi>(o, Shared.Helpers.LocalizationHelper.Localize(o)))
+            .Select(o => new DropdownItem<PaymentProfileTypeUi>(o, WebPortal.Shared.Helpers.LocalizationHelper.Localize(o)))
             .ToArray();
     }
 
@@ -244,7 +244,7 @@ public partial class PaymentProfileEditForm
                 PaymentProfileTypeUi.CreditCard => ProfileTypeUi.Echeck,
                 PaymentProfileTypeUi.AchBankAccount => ProfileTypeUi.WellsFargo,
                 PaymentProfileTypeUi.CreditAccount => ProfileTypeUi.CreditAccount,
-                _ => throw new ArgumentOutOfRangeException("", Shared.Helpers.LocalizationHelper.Localize(this, "Not supported payment type"))
+                _ => throw new ArgumentOutOfRangeException("", WebPortal.Shared.Helpers.LocalizationHelper.Localize(this, "Not supported payment type"))
             };
         }
     }
@@ -259,7 +259,7 @@ public partial class PaymentProfileEditForm
             _paymentProfiles = _profiles
               ?.FirstOrDefault(p => p.CustomerProfileId == newVal)
               ?.PaymentProfiles
-              ?.Select(p => new DropdownItem<string>(p.CustomerPaymentProfileId, Shared.Helpers.LocalizationHelper.LocalizeFormat(this, "CardNumber", p.CreditCard?.CardNumber)))
+              ?.Select(p => new DropdownItem<string>(p.CustomerPaymentProfileId, WebPortal.Shared.Helpers.LocalizationHelper.LocalizeFormat(this, "CardNumber", p.CreditCard?.CardNumber)))
               .ToArray();
 
             _selectedPaymentProfile = _paymentProfiles?.FirstOrDefault()?.Key;

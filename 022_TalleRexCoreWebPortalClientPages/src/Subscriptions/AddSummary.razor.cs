@@ -276,13 +276,13 @@ public class AddSummary : ComponentBase
   {
     builder.OpenComponent<Steps<string>>(13);
     builder.AddComponentParameter(14, "RenderMode", StepsRenderMode.Wizard);
-    builder.AddComponentParameter(15, "ShowNavigation", true);
-    builder.AddComponentParameter(16, "ShowCancel", true);
-    builder.AddComponentParameter(17, "CancelNavigateUrl", GetCancelNavigateUrl());
+    builder.AddComponentParameter(15, "IsDoneButtonVisible", true);
+    builder.AddComponentParameter(16, "IsCancelButtonVisible", true);
+    builder.AddComponentParameter(17, "CancelButtonNavigateUrl", GetCancelNavigateUrl());
     builder.AddComponentParameter(18, "SelectedStepId", _selectedStepId);
     builder.AddComponentParameter(19, "SelectedStepIdChanged", EventCallback.Factory.Create<string>(this, value => _selectedStepId = value));
-    builder.AddComponentParameter(20, "Steps", (RenderFragment)BuildStepHeaders);
-    builder.AddComponentParameter(30, "ChildContent", (RenderFragment)BuildStepPanels);
+    builder.AddComponentParameter(20, "Items", (RenderFragment)BuildStepHeaders);
+    builder.AddComponentParameter(30, "Content", (RenderFragment)BuildStepPanels);
     builder.CloseComponent();
   }
 
@@ -296,12 +296,12 @@ public class AddSummary : ComponentBase
     }
 
     builder.OpenComponent<Step<string>>(21);
-    builder.AddComponentParameter(22, "Id", "SubscriptionBillingAddress");
+    builder.AddComponentParameter(22, "StepId", "SubscriptionBillingAddress");
     builder.AddComponentParameter(23, "ChildContent", (RenderFragment)(content => content.AddContent(24, LocalizationHelper.Localize(this, "BillingAddress"))));
     builder.CloseComponent();
 
     builder.OpenComponent<Step<string>>(26);
-    builder.AddComponentParameter(27, "Id", "PurchaseSummary");
+    builder.AddComponentParameter(27, "StepId", "PurchaseSummary");
     builder.AddComponentParameter(28, "ChildContent", (RenderFragment)(content => content.AddContent(29, LocalizationHelper.Localize(this, "PurchaseSummary"))));
     builder.CloseComponent();
   }
@@ -311,8 +311,8 @@ public class AddSummary : ComponentBase
     if (_isBillingAddressEnabled)
     {
       builder.OpenComponent<StepPanel<string>>(31);
-      builder.AddComponentParameter(32, "Id", "SubscriptionBillingAddress");
-      builder.AddComponentParameter(33, "OnNext", new Func<Task<bool>>(OnStepChange));
+      builder.AddComponentParameter(32, "StepId", "SubscriptionBillingAddress");
+      builder.AddComponentParameter(33, "BeforeStepChanged", new Func<Task<bool>>(OnStepChange));
       builder.AddComponentParameter(34, "ChildContent", (RenderFragment)(content =>
       {
         content.OpenComponent<SubscriptionBillingAddress>(35);
@@ -323,10 +323,10 @@ public class AddSummary : ComponentBase
     }
 
     builder.OpenComponent<StepPanel<string>>(37);
-    builder.AddComponentParameter(38, "Id", "PurchaseSummary");
+    builder.AddComponentParameter(38, "StepId", "PurchaseSummary");
     // In Vw mode the panel has no OnNext. The purchase is triggered through PurchaseSummaryVw's
     // own Purchase callback instead.
-    builder.AddComponentParameter(39, "OnNext", ViewModeHelper.GetIsVw(ViewMode) ? null : new Func<Task<bool>>(Purchase));
+    builder.AddComponentParameter(39, "BeforeStepChanged", ViewModeHelper.GetIsVw(ViewMode) ? null : new Func<Task<bool>>(Purchase));
     builder.AddComponentParameter(40, "ChildContent", (RenderFragment)BuildPurchaseSummary);
     builder.CloseComponent();
   }

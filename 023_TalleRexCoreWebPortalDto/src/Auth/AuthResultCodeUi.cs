@@ -139,7 +139,12 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// view grant on the user's own items: View.
         /// </summary>
         UserElevated = Edit,
-        Self = View
+        Self = View,
+        /// <summary>
+        /// The user roles page's letters: R (read) is View, X (execute, as ExecuteAllowed) is Add.
+        /// </summary>
+        R = View,
+        X = Add
     }
 
     /// <summary>

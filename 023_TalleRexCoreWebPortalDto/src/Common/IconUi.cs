@@ -615,4 +615,17 @@ public enum IconUi
     // The scheduled task page's month-day field and its notification groups' remove action.
     Table,
     Trash3 = Trash,
+    // The Exchange Online mailbox's addresses tab (primary mark, add, set as primary, delete) and
+    // member-of tab (add, remove selected, delete).
+    SuccessTick = Table + 1,
+    MailCircleFill,
+    MailCheckFill,
+    MailTrashFill,
+    REGULAR_UI_KEYBOARD_RETURN,
+    REGULAR_ESSENTIAL_GROUPED_TASK_REMOVE,
+    REGULAR_UI_TRASH_4,
+    // The software subscription dashboard's activate (t-shirt), cancel (ban) and auto-renew (sync) buttons.
+    Icontshirt,
+    IconBan = BanSolid,
+    IconSync = Sync,
 }

@@ -12,6 +12,7 @@ namespace TalleRex.Core.WebPortal.Dto.Documentation
         Available = HasAccess,
         Show = HasAccess,
         ReadWrite = HasAccess,
+        Full = HasAccess,
         Requested = RequestSent,
         ReadRequested = RequestSent,
         None = NoAccess,

@@ -40,4 +40,16 @@ public enum DocTagType
     Connection,
     /// <summary>The password-request-type tag, which a certificate's view does not count as a visible tag.</summary>
     PasswordRequestType,
+    /// <summary>
+    /// The linked items' tags that the device details page colours (customer, mailbox, public folder,
+    /// domain, login, file storage item, account user); numbered after the Enterprise Server's own
+    /// TagType names (Users to Remote, 32-38), which they are not.
+    /// </summary>
+    Client = 39,
+    Mailbox,
+    PublicFolder,
+    Domain,
+    Login,
+    SpaceFileStorageItem,
+    AccountUser,
 }

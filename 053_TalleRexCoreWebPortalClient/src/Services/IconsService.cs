@@ -296,7 +296,15 @@ public class IconsService
         { IconUi.BrilalinEdit, "brilalin-edit" },
         { IconUi.UmbrellaBeachSolid, "fas fa-umbrella-beach" },
         { IconUi.PlusSquareSolid, "fas fa-plus-square" },
-        { IconUi.PlusSolid, "fas fa-plus" }
+        { IconUi.PlusSolid, "fas fa-plus" },
+        { IconUi.SuccessTick, "fas fa-check" },
+        { IconUi.MailCircleFill, "fas fa-envelope" },
+        { IconUi.MailCheckFill, "fas fa-envelope-open" },
+        { IconUi.MailTrashFill, "fas fa-trash-alt" },
+        { IconUi.REGULAR_UI_KEYBOARD_RETURN, "far fa-level-down-alt fa-rotate-90" },
+        { IconUi.REGULAR_ESSENTIAL_GROUPED_TASK_REMOVE, "far fa-users-slash" },
+        { IconUi.REGULAR_UI_TRASH_4, "far fa-trash-alt" },
+        { IconUi.Icontshirt, "fas fa-tshirt" }
     };
 
     /// <summary>

@@ -620,7 +620,7 @@ public class Permissions : ComponentBase
             {
                 // The Add button is disabled unless both an account and a level are chosen, which
                 // is why the level can be read without a check here.
-                await SiteCollectionProxy.AddUserPermmissions(OrgItemId, _upn, _siteCollection?.Url, Id, _perm!.Value);
+                await SiteCollectionProxy.AddUserPermmissions(OrgItemId, _upn, _siteCollection?.Url, Id, new[] { _perm!.Value });
                 await _table!.Reload(true);
                 // Calling this reloads the selectable levels for the same account, so a level it
                 // now holds can drop out of the list. It also clears the chosen level.

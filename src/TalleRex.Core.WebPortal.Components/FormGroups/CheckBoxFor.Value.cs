@@ -35,4 +35,17 @@ public partial class CheckBoxFor<T>
     /// </summary>
     [Parameter]
     public bool ShowLabel { get; set; } = true;
+
+    /// <summary>
+    /// The domain edit page's panels give the label's text (in place of For's display name) and
+    /// bind the box as SelectedValue: the same state as Checked and CheckedChanged.
+    /// </summary>
+    [Parameter]
+    public string Label { get; set; }
+
+    [Parameter]
+    public bool SelectedValue { get => Checked; set => Checked = value; }
+
+    [Parameter]
+    public EventCallback<bool> SelectedValueChanged { get => CheckedChanged; set => CheckedChanged = value; }
 }

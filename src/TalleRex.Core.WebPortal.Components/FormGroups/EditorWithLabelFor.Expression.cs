@@ -13,4 +13,11 @@ public partial class EditorWithLabelFor<T>
 
     [Parameter]
     public Expression<Func<T>> Expr { get => For; set => For = value; }
+
+    /// <summary>
+    /// The label text that a caller gives in place of For's display name (the domain edit page's
+    /// panels); unset, the label is For's display name.
+    /// </summary>
+    [Parameter]
+    public string Label { get; set; }
 }

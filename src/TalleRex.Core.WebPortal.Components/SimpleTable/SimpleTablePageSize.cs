@@ -8,5 +8,7 @@ public enum SimpleTablePageSize
     Size10 = 10,
     Size25 = 25,
     Size50 = 50,
-    Size100 = 100
+    Size100 = 100,
+    // The user roles page's name for 25 rows.
+    _25 = Size25
 }

@@ -15,5 +15,7 @@ public enum SizeUnit
     // The names the page parts give px (with its text, as ToString may name either).
     [Text("px")] Pixel = px,
     [Text("px")] Px = px,
-    [Text("px")] Pixels = px
+    [Text("px")] Pixels = px,
+    // The user roles page's name for a percentage.
+    [Text("%")] pct = Percent
 }

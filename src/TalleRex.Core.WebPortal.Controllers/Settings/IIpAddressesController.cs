@@ -14,7 +14,8 @@ namespace TalleRex.Core.WebPortal.Controllers.Settings
 
         Task DeleteIPAddresses(int[] selectedAddresses);
 
-        Task<byte[]> GenerateSystemIPAddressesReportExcel(int serverId);
+        /// <summary>The system IP addresses report of one server, or of all servers for 0 (the IP addresses page's).</summary>
+        Task<byte[]> GenerateSystemIPAddressesReportExcel(int serverId = 0);
 
         Task<IntKeyValueUi[]> GetServersList();
 

@@ -51,6 +51,9 @@ public static class IpAddressPoolMapping
     public static Task<PackageIPAddressesPaged> GetPackageIPAddressesAsync(this esServers servers, int packageId, int orgId, IPAddressPoolUi pool, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, bool recursive) =>
         servers.GetPackageIPAddressesAsync(packageId, orgId, pool.ToPool(), filterColumn, filterValue, sortColumn, startRow, maximumRows, recursive);
 
+    public static Task<IPAddressInfo[]> GetUnallottedIPAddressesAsync(this esServers servers, int packageId, string groupName, IPAddressPoolUi pool, int orgId = 0) =>
+        servers.GetUnallottedIPAddressesAsync(packageId, groupName, pool.ToPool(), orgId);
+
     public static Task<PackageIPAddress[]> GetPackageUnassignedIPAddressesAsync(this esServers servers, int packageId, int orgId, IPAddressPoolUi pool) =>
         servers.GetPackageUnassignedIPAddressesAsync(packageId, orgId, pool.ToPool());
 

@@ -11,5 +11,6 @@ public enum PaymentProfileTypeUi
     AchBankAccount = 3,
     ConnectWise = 4,
     PurchaseOrder = 5,
-    None = 6
+    None = 6,
+    PayPal = 7
 }

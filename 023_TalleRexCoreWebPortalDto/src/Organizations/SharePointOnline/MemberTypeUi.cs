@@ -9,5 +9,9 @@ public enum MemberTypeUi
     Microsoft365Group = 2,
     // The names the SharePoint Online mappers use.
     User = Users,
-    SecurityGroup = Group
+    SecurityGroup = Group,
+    // The names the site permissions page uses: a SharePoint (site or security) group and an
+    // Entra ID (Microsoft 365) group.
+    SharePointGroup = Group,
+    AzureADGroup = Microsoft365Group
 }

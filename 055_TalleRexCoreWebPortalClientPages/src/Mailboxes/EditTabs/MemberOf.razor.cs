@@ -97,7 +97,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
             // the table's data callback returns _rows, which BindGroups rebuilds.
             BindGroups();
             if (_table is not null)
-                await _table.Reload(refreshData: true);
+                await _table.Reload();
         }
 
         private async Task RemoveGroup(string email)
@@ -110,7 +110,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
 
             BindGroups();
             if (_table is not null)
-                await _table.Reload(refreshData: true);
+                await _table.Reload();
         }
 
         private async Task DeleteSelected()
@@ -129,7 +129,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
 
             BindGroups();
             if (_table is not null)
-                await _table.Reload(refreshData: true);
+                await _table.Reload();
         }
 
         private async Task HandleSubmit()
@@ -148,7 +148,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
                     if (_saveAndExit)
                     {
                         NavigationManager.NavigateTo(UrlInfo.BuildUrl(
-                            Consts.Control.SpaceExchangeServer_EoMailboxes,
+                            Control.SpaceExchangeServer_EoMailboxes,
                             null,
                             PackageId, OrgItemId),
                             forceLoad: false);
@@ -160,7 +160,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
                     // state.
                     await PrepareData();
                     if (_table is not null)
-                        await _table.Reload(refreshData: true);
+                        await _table.Reload();
                 }
             }
             catch (Exception ex)

@@ -60,4 +60,11 @@ public enum ButtonStyle
     [Text("btn-primary")] AccentBlue = Primary,
     [Text("btn-outline-primary")] OutlineBlue = OutlinePrimary,
     [Text("btn-outline-success")] OutlineGreen = WarningOutline + 1,
+    // The user roles page's access buttons and the domain edit panels' add (Filled), delete
+    // (MonochromeXDanger, a plain button that shows danger) and neutral outlined buttons.
+    [Text("btn-primary")] PrimaryAccess = Primary,
+    [Text("btn-secondary")] SecondaryAccess = Secondary,
+    [Text("btn-primary")] Filled = Primary,
+    [Text("btn-link btn-link-danger")] MonochromeXDanger = LinkDanger,
+    [Text("btn-outline-secondary")] NeutralOutlined = OutlineSecondary,
 }

@@ -7,5 +7,7 @@ public enum MosSubscriptionStateUi
 {
     Active = 0,
     Suspended = 1,
-    Deleted = 2
+    Deleted = 2,
+    Disabled = 3,
+    Other = 4
 }

@@ -153,7 +153,7 @@ public class InstantAliasPanel : ComponentBase
         }
         await BackgroundActions.RunActionAsync(
            CreateInstantAliasAsync,
-           infoMessage: Loc["CreateInstantAliasInfo"],
+           initMessage: Loc["CreateInstantAliasInfo"],
            successMessage: Loc["CreateInstantAliasSuccess"]
        );
     }
@@ -169,7 +169,7 @@ public class InstantAliasPanel : ComponentBase
 
         await BackgroundActions.RunActionAsync(
            DeleteInstantAliasAsync,
-           infoMessage: Loc["DeleteInstantAliasInfo"],
+           initMessage: Loc["DeleteInstantAliasInfo"],
            successMessage: Loc["DeleteInstantAliasSuccess"]
        );
     }

@@ -10,6 +10,7 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Microsoft365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365;
+using TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSubscriptions;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
