@@ -40,7 +40,8 @@ public class TenantAdminRelationshipsTests
 		});
 		context.Services.AddSingleton<IDelegatedAdminRelationshipsController>(relationships);
 
-		var cut = context.Render<TenantAdminRelationships>(p => p.Add(x => x.OrgItemId, 7));
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/organizations/azure/gdap/delegated-admin-relationships?orgItemId=7");
+		var cut = context.Render<TenantAdminRelationships>();
 
 		cut.WaitForAssertion(() => Assert.Contains("Contoso GDAP", cut.Find("tbody").TextContent));
 		Assert.Equal([7, true, false, true], fake.Calls.First(c => c.Name == nameof(IDelegatedAdminRelationshipsController.GetDelegatedAdminRelationshipsForTenant)).Args);

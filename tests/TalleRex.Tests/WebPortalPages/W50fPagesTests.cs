@@ -64,7 +64,8 @@ public class W50fPagesTests
 		});
 		context.Services.AddSingleton(invitations);
 
-		var cut = context.Render<InvitationList>(p => p.Add(x => x.UserId, 9));
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/settings/policies/scheduling-invitations?userId=9");
+		var cut = context.Render<InvitationList>();
 
 		cut.WaitForAssertion(() => Assert.Contains("tech.anna", cut.Markup));
 		Assert.Contains("4711", cut.Markup);
