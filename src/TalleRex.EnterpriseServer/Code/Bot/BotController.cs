@@ -44,7 +44,7 @@ namespace TalleRex.EnterpriseServer.Code.Bot;
 /// models itself: it reads their endpoints here (<see cref="GetAgentEndpoints"/>), so no answer here is made by a model.
 /// Organizations are reached through the organizations service, which refuses one that the caller may not reach.
 /// </summary>
-public partial class BotController : MicrosoftOnlineSatelliteBase
+public partial class BotController : MicrosoftOnlineSatelliteBase, IBotController
 {
     private const string TaskSource = "BOT";
 
