@@ -97,14 +97,7 @@ public partial class BotController : MicrosoftOnlineSatelliteBase, IBotControlle
     {
         if (!Security.IsAuthenticated)
             return [];
-        var root = Security.EffectiveUserId > 0 ? Security.EffectiveUserId : Security.UserId;
-        var ids = new List<int> { root };
-        for (var i = 0; i < ids.Count && i < 100000; i++)
-        {
-            var parent = ids[i];
-            ids.AddRange(Db.Users.Where(u => u.OwnerID == parent).Select(u => u.UserID).ToList().Where(id => !ids.Contains(id)));
-        }
-        return ids;
+        return Log.AuditLogController.UserTree(Db, Security.EffectiveUserId > 0 ? Security.EffectiveUserId : Security.UserId).ToList();
     }
 
     /// <summary>The account of an e-mail address: its primary address, sign-in name or one of its other addresses.</summary>
