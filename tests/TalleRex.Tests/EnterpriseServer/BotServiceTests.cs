@@ -83,6 +83,53 @@ public class BotServiceTests
         return (proxies, new AuthorizedUserProvider(accessor, proxies));
     }
 
+    /// <summary>A plain HTTP stand-in on a free loopback port: answers each request by its method and path, and records them.</summary>
+    private sealed class Host : IDisposable
+    {
+        private readonly TcpListener _listener = new(IPAddress.Loopback, 0);
+
+        public List<(string Method, string Path, string Head, string Body)> Calls { get; } = new();
+
+        public string Url { get; }
+
+        public Host(Func<string, string, string> answer)
+        {
+            _listener.Start();
+            Url = $"http://127.0.0.1:{((IPEndPoint)_listener.LocalEndpoint).Port}";
+            _ = Task.Run(async () =>
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try { client = await _listener.AcceptTcpClientAsync(); }
+                    catch (Exception) { return; }
+                    using (client)
+                    {
+                        var stream = client.GetStream();
+                        var data = new List<byte>();
+                        var buffer = new byte[8192];
+                        int end;
+                        while ((end = Encoding.ASCII.GetString(data.ToArray()).IndexOf("\r\n\r\n", StringComparison.Ordinal)) < 0)
+                            data.AddRange(buffer.Take(await stream.ReadAsync(buffer)));
+                        var head = Encoding.ASCII.GetString(data.ToArray(), 0, end);
+                        var length = head.Split("\r\n").Where(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                            .Select(l => int.Parse(l[15..].Trim())).FirstOrDefault();
+                        while (data.Count < end + 4 + length)
+                            data.AddRange(buffer.Take(await stream.ReadAsync(buffer)));
+                        var body = Encoding.UTF8.GetString(data.ToArray(), end + 4, length);
+                        var line = head.Split("\r\n")[0].Split(' ');
+                        lock (Calls) Calls.Add((line[0], line[1], head, body));
+                        var bytes = Encoding.UTF8.GetBytes(answer(line[0], line[1]) ?? "null");
+                        await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: {bytes.Length}\r\nConnection: close\r\n\r\n"));
+                        await stream.WriteAsync(bytes);
+                    }
+                }
+            });
+        }
+
+        public void Dispose() => _listener.Stop();
+    }
+
     private static void SetSetting(EsDatabase db, int userId, string group, string name, string value)
     {
         using var scope = db.Scope(1);
@@ -136,29 +183,10 @@ public class BotServiceTests
     {
         using var db = new EsDatabase();
         var org = Seed(db);
-        using var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/history";
-        var asked = new List<string>();
-        var host = Task.Run(async () =>
-        {
-            while (true)
-            {
-                using var client = await listener.AcceptTcpClientAsync();
-                using var stream = client.GetStream();
-                var buffer = new byte[8192];
-                var read = await stream.ReadAsync(buffer);
-                var head = Encoding.ASCII.GetString(buffer, 0, read);
-                lock (asked) asked.Add(head.Split("\r\n")[0] + " " + (head.Contains("x-api-key: key-1") ? "keyed" : "no key"));
-                var body = "[{\"id\":1,\"aadObjectId\":\"aad-ann\",\"userMessage\":\"reset my password\",\"botMessage\":\"done\",\"dateTime\":\"2026-01-01T10:00:00\"},"
-                    + "{\"id\":2,\"aadObjectId\":\"aad-ann\",\"userMessage\":\"printer jam\",\"botMessage\":\"ticket 5\",\"dateTime\":\"2026-01-02T10:00:00\"},"
-                    + "{\"id\":3,\"aadObjectId\":\"aad-ann\",\"userMessage\":\"password expired\",\"botMessage\":\"reset\",\"dateTime\":\"2026-01-03T10:00:00\"}]";
-                var bytes = Encoding.UTF8.GetBytes(body);
-                await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: {bytes.Length}\r\nConnection: close\r\n\r\n"));
-                await stream.WriteAsync(bytes);
-            }
-        });
-        SetSetting(db, org.Alpha, UserSettings.BOT_POLICY, UserSettings.BOT_POLICY_GET_HISTORY_API_ENDPOINT, url);
+        using var history = new Host((_, _) => "[{\"id\":1,\"aadObjectId\":\"aad-ann\",\"userMessage\":\"reset my password\",\"botMessage\":\"done\",\"dateTime\":\"2026-01-01T10:00:00\"},"
+            + "{\"id\":2,\"aadObjectId\":\"aad-ann\",\"userMessage\":\"printer jam\",\"botMessage\":\"ticket 5\",\"dateTime\":\"2026-01-02T10:00:00\"},"
+            + "{\"id\":3,\"aadObjectId\":\"aad-ann\",\"userMessage\":\"password expired\",\"botMessage\":\"reset\",\"dateTime\":\"2026-01-03T10:00:00\"}]");
+        SetSetting(db, org.Alpha, UserSettings.BOT_POLICY, UserSettings.BOT_POLICY_GET_HISTORY_API_ENDPOINT, history.Url + "/history");
         SetSetting(db, org.Alpha, UserSettings.BOT_POLICY, UserSettings.BOT_POLICY_GET_HISTORY_API_KEY, "key-1");
 
         using var scope = db.Scope(org.Alpha, UserRole.User);
@@ -171,9 +199,36 @@ public class BotServiceTests
 
         Assert.Equal((3, "3,2"), (first.Total, string.Join(",", first.Data.Select(r => r.Id))));
         Assert.Equal((2, "3,1"), (found.Total, string.Join(",", found.Data.Select(r => r.Id))));
-        Assert.All(asked, a => Assert.Contains("aadObjectId=aad-ann", a));
-        Assert.All(asked, a => Assert.EndsWith("keyed", a));
-        listener.Stop();
+        Assert.All(history.Calls, c => Assert.Contains("aadObjectId=aad-ann", c.Path));
+        Assert.All(history.Calls, c => Assert.Contains("x-api-key: key-1", c.Head));
+    }
+
+    [Fact]
+    public async Task The_bot_moves_a_ticket_to_a_status_of_its_board_by_name_and_notes_it_on_connectwise()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var cw = new Host((method, path) => path switch
+        {
+            _ when path.StartsWith("/apis/service/tickets/5/notes") => "{\"id\":70}",
+            _ when path.StartsWith("/apis/service/tickets/5") => "{\"id\":5,\"summary\":\"Printer\",\"board\":{\"id\":2,\"name\":\"Help\"}}",
+            _ when path.StartsWith("/apis/service/boards/2/statuses") => "[{\"id\":10,\"name\":\"New\"},{\"id\":11,\"name\":\"Waiting\"}]",
+            _ => "null",
+        });
+        SetSetting(db, 1, UserSettings.CONNECT_WISE_POLICY, UserSettings.CONNECT_WISE_POLICY_INTEGRATION_ENABLED, "True");
+        SetSetting(db, 1, UserSettings.CONNECT_WISE_POLICY, UserSettings.CONNECT_WISE_POLICY_API_URL, cw.Url + "/apis/");
+
+        using var scope = db.Scope(1);
+        var (proxies, _) = Portal(scope, 1, "serveradmin", UserRole.Administrator);
+        await proxies.Bot.UpdateTicketStatusAsync(5, "waiting");
+        await proxies.Bot.AddTicketInternalNoteAsync(5, "Asked the user to restart.");
+        await Assert.ThrowsAsync<ArgumentException>(() => proxies.Bot.UpdateTicketStatusAsync(5, "Closed"));
+
+        var patch = Assert.Single(cw.Calls, c => c.Method == "PATCH");
+        Assert.Equal("/apis/service/tickets/5", patch.Path);
+        Assert.Contains("\"path\":\"status\",\"value\":{\"id\":11}", patch.Body);
+        var note = Assert.Single(cw.Calls, c => c.Method == "POST");
+        Assert.Contains("\"internalAnalysisFlag\":true", note.Body);
     }
 
     [Fact]
@@ -214,6 +269,8 @@ public class BotServiceTests
         await Assert.ThrowsAsync<ArgumentException>(() => mcp.AddMcpServer(org.Alpha, new McpServerPolicyItem { Name = " ", Endpoint = "https://files.test" }));
         Assert.Equal("ann@acme.test", bot.LookupEmailFromAccountName("ann"));
         Assert.Null(bot.LookupEmailFromAccountName("bob"));
+        Assert.Empty(await bot.GetUserByEmail("bob@bco.test"));
+        Assert.Equal("acme", Assert.Single(await bot.GetUserByEmail("ann@acme.test"))["OrganizationId"]);
         Assert.Throws<UnauthorizedAccessException>(() => bot.LookupEmailFromAccountNameByOrg(org.BravoItemId, "bob"));
 
         using var admin = db.Scope(1);

@@ -180,7 +180,7 @@ public partial class BotController
     public string UploadUserLogsInBackground(int ticketId, string email)
     {
         var account = AccountByEmail(email) ?? throw new InvalidOperationException($"No user of {email} is found.");
-        _ = Cw;
+        _ = Cw; // refused here, not in the background, while the ConnectWise integration is off
         var taskId = Guid.NewGuid().ToString("N");
         Uploads[taskId] = null;
         var (userId, effective, role, isPeer, name) = (Security.UserId, Security.EffectiveUserId, Security.Role, Security.IsPeer, Security.UserName);
