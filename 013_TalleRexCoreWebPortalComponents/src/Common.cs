@@ -83,6 +83,8 @@ public enum AuthAccessType
     AccessForRead = Read,
     AccessForWrite = Write,
     AccessForUpdate = Update,
+    // The mailbox mobile device details page (055): writing the device's state (wipe, cancel a wipe).
+    BaseWrite = Write,
 }
 
 /// <summary>

@@ -36,30 +36,20 @@ public class Program
 		builder.Services.AddEsClient();
 		// Scheduled tasks run at their times while the portal server runs.
 		builder.Services.AddHostedService<TalleRex.EnterpriseServer.Code.Scheduling.SchedulerHostedService>();
-		builder.Services.AddSingleton<IProxyProvider, ProxyProvider>();
-		// AddCynedexServices (ServicesConfigurations) registers these and the IScopedService classes once its telemetry
-		// services build; until then they are registered here.
+		// AddCynedexServices (ServicesConfigurations) registers the proxies, caches, token vault, the IScopedService classes
+		// (scoped under their own type) and the telemetry services; the rest are registered here.
+		builder.Services.AddCynedexServices();
 		builder.Services.AddMemoryCache();
 		builder.Services.AddDistributedMemoryCache();
-		builder.Services.AddSingleton<CacheService>();
 		// The token health caches keep their last check across requests (SystemAlertsService, AipPolicyController).
 		builder.Services.AddSingleton<MsolTokenHealthCache>();
 		builder.Services.AddSingleton<AipTokenHealthCache>();
-		builder.Services.AddSingleton<PhoneNumberFormattingHelper>();
 		// The controllers' emailed links read the public portal address (PortalAddress) from this service.
 		builder.Services.AddSingleton<PortalAddressService>();
-		// The settings page, the device pages and the telemetry hub share one reading of the telemetry setup.
-		builder.Services.AddSingleton<TalleRex.Core.WebPortal.Server.Services.Telemetry.TelemetrySettingsProvider>();
+		// The telemetry relay sends the devices' live telemetry to the viewers through the hub (TelemetryHub).
+		builder.Services.AddSignalR();
 		// The anonymous client audit-log endpoint (AuthController.WriteAuditLog) is capped by its rate-limit policy.
 		builder.Services.AddClientAuditLogRateLimit();
-		// AuthController keeps the signed-in user's password in the token vault, as AddCynedexServices registers it.
-		builder.Services.AddSingleton<ICurrentUserTokenVault, CurrentUserTokenVault>();
-		// Every built IScopedService class (AuthorizedUserProvider, the page services the controllers take) is
-		// scoped under its own type, as AddCynedexServices registers them.
-		typeof(IScopedService).Assembly.GetTypes()
-			.Where(type => typeof(IScopedService).IsAssignableFrom(type) && !type.IsInterface)
-			.ToList()
-			.ForEach(type => builder.Services.AddScoped(type));
 		// Controllers and services that take another controller (CheckIn, Rds, WebPolicies, the user-create service)
 		// get it by the controller interface that it implements.
 		typeof(IScopedService).Assembly.GetTypes()
@@ -67,7 +57,6 @@ public class Program
 			.SelectMany(type => type.GetInterfaces().Where(contract => contract.Name.EndsWith("Controller")).Select(contract => (contract, type)))
 			.ToList()
 			.ForEach(pair => builder.Services.AddScoped(pair.contract, pair.type));
-		builder.Services.AddSingleton<IClock>(SystemClock.Instance);
 		// Page services that call outside APIs (AipPolicyService) take an IHttpClientFactory.
 		builder.Services.AddHttpClient();
 		// The page services' IStringLocalizer<T> read the Dto resource sets, set up as in the WebDAV server.
@@ -150,6 +139,7 @@ public class Program
 		app.UseAuthorization();
 		app.UseRateLimiter();
 		app.MapControllers();
+		app.MapHub<TalleRex.Core.WebPortal.Server.Hubs.TelemetryHub>("/hubs/telemetry");
 		app.UseSwagger();
 		app.MapFallbackToFile("index.html");
 		return app;

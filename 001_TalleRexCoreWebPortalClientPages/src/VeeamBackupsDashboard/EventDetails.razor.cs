@@ -79,7 +79,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
                     categories.Insert(0, new DropdownItem<BackupReportObjectCategoryUi?>(null, LocalizationHelper.Localize<EventDetails>(this, "All.Text")));
                     _categories = categories.ToArray();
                     // An empty last part selects Other rather than all categories.
-                    _category = string.IsNullOrEmpty(parts.Last()) ? BackupReportObjectCategoryUi.Other : (BackupReportObjectCategoryUi)int.Parse(parts.Last());
+                    _category = string.IsNullOrEmpty(parts.Last()) ? BackupReportObjectCategoryUi.None : (BackupReportObjectCategoryUi)int.Parse(parts.Last());
                 }
 
                 int? defaultUserId = _menu.UserId;

@@ -31,7 +31,6 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
-using NotificationSettings = TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard.Components.NotificationSettings;
 using ButtonComponent = TalleRex.Core.WebPortal.Components.FormControls.Button.Button;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
@@ -171,7 +170,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
                 _metrics?.OfflineCount, VeeamBackupMetricType.Offline);
             RenderMetric(builder, 18,
                 LocalizationHelper.Localize(_metrics, x => x.DbConnectionErrorCount, null),
-                _metrics?.DbConnectionErrorCount, VeeamBackupMetricType.DbConnectionError);
+                _metrics?.DbConnectionErrorCount, VeeamBackupMetricType.ConnectError);
             RenderMetric(builder, 19,
                 LocalizationHelper.Localize(_metrics, x => x.LowSpaceCount, null),
                 _metrics?.LowSpaceCount, VeeamBackupMetricType.LowSpace);
@@ -180,7 +179,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
             RenderMetric(builder, 20,
                 LocalizationHelper.LocalizeFormat(_metrics, x => x.NotSeenVmCount,
                     new[] { _metrics?.NotSeenHours?.ToString() ?? "-" }),
-                _metrics?.NotSeenVmCount, VeeamBackupMetricType.NotSeenVmsRate);
+                _metrics?.NotSeenVmCount, VeeamBackupMetricType.NotSeen);
 
             builder.CloseElement();
             builder.CloseElement();
@@ -292,7 +291,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
                 AddPropertyColumn(builder, 13, x => x.VeeamLicenseExpirationDate);
             }
 
-            if (_selectedMetric == VeeamBackupMetricType.DbConnectionError)
+            if (_selectedMetric == VeeamBackupMetricType.ConnectError)
             {
                 AddPropertyColumn(builder, 14, x => x.VeeamLastConnectMessage);
             }
@@ -416,9 +415,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
                     .Select(x =>
                         new FullCalendarEvent()
                         {
-                            AllDay = _viewType != BackupReportViewTypeUi.MonthTable,
-                            Start = _viewType != BackupReportViewTypeUi.MonthTable ? x.Start.Date : x.Start,
-                            End = _viewType == BackupReportViewTypeUi.MonthTable ? x.End : null,
+                            AllDay = _viewType != BackupReportViewTypeUi.Job,
+                            Start = _viewType != BackupReportViewTypeUi.Job ? x.Start.Date : x.Start,
+                            End = _viewType == BackupReportViewTypeUi.Job ? x.End : null,
                             Title = string.Format(LocalizationHelper.Localize(this,
                                         "BackupReport.EventNameFormat." +
                                         (x.Id?.StartsWith("O365|") == true ? "O365." : "") +
@@ -470,7 +469,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
             // The not-seen metric opens no detail dialog. Instead it navigates to the event page
             // for the latest report day, with a day-month report type and the metric name in the
             // query.
-            if (type == VeeamBackupMetricType.NotSeenVmsRate)
+            if (type == VeeamBackupMetricType.NotSeen)
             {
                 // Falls back to today when the service returns no latest report date. The id is
                 // the date plus a trailing "|", for example "2024-03-05|", which matches the
@@ -482,7 +481,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
                     { QueryParam.Id, id },
                     { QueryParam.VeeamBackupsDashboard_CustomerId, _userId.ToString() },
                     { QueryParam.VeeamBackupsDashboard_Metric, _selectedMetric.ToString()! },
-                    { QueryParam.VeeamBackupsDashboard_ReportType, BackupReportViewTypeUi.DayMonth.ToString() }
+                    { QueryParam.VeeamBackupsDashboard_ReportType, BackupReportViewTypeUi.VM.ToString() }
                 };
                 var url = UrlInfo.BuildUrl(_isTopView
                     ? Control.VeeamBackupReport_Event

@@ -15,6 +15,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Genera
 public partial class AddEditManageEngineSdpConnectWiseMappingForm : ComponentBase
 {
     private EditContext? _editContext;
+    private TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm? _form;
     [Inject]
     private IStringLocalizer<AddEditManageEngineSdpConnectWiseMappingForm> Loc { get; set; } = null!;
     [Inject]
@@ -37,7 +38,7 @@ public partial class AddEditManageEngineSdpConnectWiseMappingForm : ComponentBas
     {
         // Returns false without saving when the form has not rendered its context yet or
         // validation fails; callers treat false as "keep the form open".
-        if (MappingField == null || _editContext == null || !await _editContext.ValidateAsync())
+        if (MappingField == null || _editContext == null || _form == null || !await _form.Validate())
         {
             return false;
         }

@@ -614,5 +614,9 @@ public enum IconUi
     HostingPlans,
     // The scheduled task page's month-day field and its notification groups' remove action.
     Table,
+    // The check-in tab's export to Excel.
+    Excel,
     Trash3 = Trash,
+    // The check-in tab's mark of a day on PTO (the check-in edit page marks it with Vacation).
+    Pto = Vacation,
 }

@@ -188,7 +188,7 @@ public partial class CheckIn : ComponentBase, IDisposable
             {
                 lastCheckIn = point.Date;
             }
-            else if (point.Type is TimeEntryPointTypeUi.CheckOut or TimeEntryPointTypeUi.StartLunch)
+            else if (point.Type is TimeEntryPointTypeUi.CheckOut or TimeEntryPointTypeUi.Lunch)
             {
                 lastCheckIn = null;
             }
@@ -345,7 +345,7 @@ public partial class CheckIn : ComponentBase, IDisposable
             {
                 TimeEntryId = _hoursModel.Id,
                 Date = DateTimeOffset.Now,
-                Type = TimeEntryPointTypeUi.StartLunch
+                Type = TimeEntryPointTypeUi.Lunch
             });
 
             await Bus.Publish(new CheckInEvent());

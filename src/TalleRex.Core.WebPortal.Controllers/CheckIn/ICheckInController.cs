@@ -19,7 +19,7 @@ namespace TalleRex.Core.WebPortal.Controllers.CheckIn
 
         Task<PermissionsModel> GetPermissionsModel();
 
-        Task<TimeEntryHoursModel?> GetTimeEntryHoursModel(int? accountId, int? id);
+        Task<TimeEntryHoursModel?> GetTimeEntryHoursModel(int? accountId = null, int? id = null);
 
         Task<WeekModel> GetWeekModel(DateTime weekDate);
 

@@ -58,8 +58,8 @@ public partial class Add : WindowsAutopilotTemplateBase
                 Name = string.Empty,
                 Description = string.Empty,
                 Type = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateTypeUi.CloudAssigned,
-                DeploymentMode = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateDeploymentModeUi.User,
-                AzureAdJoinType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.Azure_Ad,
+                DeploymentMode = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateDeploymentModeUi.UserDriven,
+                AzureAdJoinType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined,
                 HybridAzureADJoinSkipConnectivityCheck = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes,
                 ShowMicrosoftSoftwareLicenseTerms = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide,
                 ShowPrivacySettings = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide,
@@ -114,7 +114,7 @@ public partial class Add : WindowsAutopilotTemplateBase
         {
             // With Azure_Ad forced, the hybrid connectivity-check field is no longer rendered,
             // though its value is still set below.
-            Model.AzureAdJoinType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.Azure_Ad;
+            Model.AzureAdJoinType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined;
             Model.HybridAzureADJoinSkipConnectivityCheck = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes;
             Model.ShowMicrosoftSoftwareLicenseTerms = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide;
             Model.ShowPrivacySettings = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateShowHideTypeUi.Hide;

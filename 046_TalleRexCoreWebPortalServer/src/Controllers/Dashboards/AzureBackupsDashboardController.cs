@@ -27,7 +27,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Dashboards
         {
             // Only events of the AzureBackupService type are requested; a null userId is passed
             // through unchanged to the scoped query.
-            var backupEvents = await Proxies.MicrosoftOnline.GetScopedBackupReportEventsAsync(BackupReportViewType.None, userId, startDate, endDate, (int)BackupReportEventType.AzureBackupService);
+            var backupEvents = await Proxies.MicrosoftOnline.GetScopedBackupReportEventsAsync(BackupReportViewType.None, userId, startDate, endDate, (int)AzureProtectedItemTypeUi.AzureBackupService);
             return WebMapper.ToArray(backupEvents, WebMapper.ToBackupReportEventUi);
         }
 
@@ -60,7 +60,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Dashboards
         {
             // The UI result enum is sent as its integer value, so its numbering has to match the
             // backend's result codes.
-            var events = await Proxies.MicrosoftOnline.GetBackupReportObjectsByDateAsync(userId, date, (int)result);
+            var events = await Proxies.MicrosoftOnline.GetBackupReportObjectsByDateAsync(userId, date, (int)result, null, BackupReportMetric.None);
 
             // Column values are cast directly; a missing column or a DBNull in Id, ItemId or Type
             // throws, while ToString on a DBNull text column yields an empty string.
@@ -116,7 +116,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Dashboards
             if (!settings.MinSqlRetentionDaysCount.HasValue)
             {
                 var policy = await Proxies.Users.GetAdminAzureBackupReportPolicyAsync();
-                settings.MinSqlRetentionDaysCount = new AzureBackupPolicy(policy).MinSqlRetentionDaysCount;
+                settings.MinSqlRetentionDaysCount = WebMapper.ToAzureBackupReportPolicyUi(policy).MinSqlRetentionDaysCount;
             }
 
             return WebMapper.ToAzureBackupsProtectedItemsSettingsUi(settings);

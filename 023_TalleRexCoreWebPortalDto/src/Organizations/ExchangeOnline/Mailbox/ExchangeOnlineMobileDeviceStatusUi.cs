@@ -12,4 +12,13 @@ public enum ExchangeOnlineMobileDeviceStatusUi
     Ok = OK,
     DeviceRequestInProgress = PendingWipe,
     DeviceWiped = WipeSuccessful,
+    // The names the Exchange Online mailbox mobile pages (055) give them: Pending a wipe requested, Wiped a wipe done.
+    Pending = PendingWipe,
+    Wiped = WipeSuccessful,
+    // Device access states those pages and 061's device list colour (approval pending, approved, blocked, an error);
+    // no provider reports them yet, so they show in their own colour only once one does.
+    ApprovalPending = 3,
+    Approved = 4,
+    Blocked = 5,
+    Error = 6,
 }

@@ -6,4 +6,7 @@ public enum WindowsAutopilotTemplateTypeUi
 {
     Default = 1,
     Custom,
+    // The type the settings page's add form (016) gives a new template; the Enterprise Server stores every added
+    // template as Custom, so it is never read back.
+    CloudAssigned,
 }
