@@ -626,6 +626,10 @@ public enum IconUi
     REGULAR_UI_TRASH_4,
     // The software subscription dashboard's activate (t-shirt), cancel (ban) and auto-renew (sync) buttons.
     Icontshirt,
+    // The check-in tab's export to Excel.
+    Excel,
     IconBan = BanSolid,
     IconSync = Sync,
+    // The check-in tab's mark of a day on PTO (the check-in edit page marks it with Vacation).
+    Pto = Vacation,
 }
