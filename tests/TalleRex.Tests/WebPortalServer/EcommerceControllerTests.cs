@@ -5,6 +5,7 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Ecommerce;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
+using EcommerceController = TalleRex.Core.WebPortal.Server.Controllers.Ecommerce.EcommerceController;
 
 namespace TalleRex.Tests.WebPortalServer;
 

@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 /// What a new subscription will cost before it is bought: the first period (or the part up to a chosen billing
 /// date) and setup fees, for the plan and its addons. No tax service is reachable, so no tax is added.
 /// </summary>
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     public TaxJarOrderPrice? GetNewSubscriptionPrice(int userId, int planId, int priceId, ProductOverriddenPrice? overridenPrice, EcAddonInfo[] addons,
         int? subscriptionId, TaxJarAddress address) =>

@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 /// invoices, oldest first unless told which), refunds, adjustments and write-offs. Money through the gateway is
 /// declined, since none is reachable; a credit account of the store pays from its own balance.
 /// </summary>
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     public DataTable GetTransactionsDataSource(int userId, int? subscriptionId, string sortColumn, int startRow, int maximumRows, bool openInvoices)
     {

@@ -5,7 +5,7 @@ using TalleRex.EnterpriseServer.Base.Ecommerce;
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
 /// <summary>Who takes part in the store: sellers (accounts whose plans are sold) and their customers, and the addons a plan offers.</summary>
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     /// <summary>An account sells when one of its own plans is a product.</summary>
     public bool IsEcommerceOwner(int userId)

@@ -11,18 +11,25 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
 /// <summary>
 /// The store of an account that sells hosting plans: product categories, products (a hosting plan of the seller with
-/// its prices), invoice terms, tax nexus addresses and stored files, and the invoices new subscriptions raise. It
-/// becomes EcommerceController : IEcommerceController once all of that interface's members are written.
+/// its prices), invoice terms, tax nexus addresses and stored files, and the invoices new subscriptions raise.
 /// </summary>
-public partial class EcommerceStore
+public partial class EcommerceController : IEcommerceController
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
 
-    public EcommerceStore(EnterpriseServerContext db, SecurityContext security)
+    /// <summary>The payment gateway and tax service; their stand-in declines unless a test gives its own.</summary>
+    private readonly IBillingHosts _billing;
+
+    public EcommerceController(EnterpriseServerContext db, SecurityContext security) : this(db, security, new BillingHosts())
+    {
+    }
+
+    public EcommerceController(EnterpriseServerContext db, SecurityContext security, IBillingHosts billing)
     {
         _db = db;
         _security = security;
+        _billing = billing;
     }
 
     #region Product categories

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 /// (and the setup fee) with a charge transaction, left unpaid for the full amount; only a payment (through the
 /// payment gateway, or recorded offline) settles it.
 /// </summary>
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     public void NewSubscription(int userId, int planId, int priceId, ProductOverriddenPrice? overriddenPrice, int? paymentProfileId,
         DateTime nextBillingAt, int packageId, EcAddonInfo[] addons, int? subscriptionId, EcSubscriptionBillingAddress address)

@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 /// store's own credit accounts). A credit account holds a balance moved by payments into it and by adjustments.
 /// No payment gateway is reachable from here, so a charge through one is declined and nothing becomes paid by it.
 /// </summary>
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     #region Customer profiles
 

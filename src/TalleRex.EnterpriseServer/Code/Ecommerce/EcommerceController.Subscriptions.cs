@@ -7,7 +7,9 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
@@ -15,13 +17,18 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 /// A customer's subscriptions: reading them, their billing address and overridden prices, changes of quantity and
 /// price, cancelling and reactivating. A change that costs more raises an invoice left unpaid, as a new one does.
 /// </summary>
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     private readonly IPackageController? _packages;
+    private readonly IOrganizationController? _organizations;
+    private readonly ITaskManager? _tasks;
 
-    public EcommerceStore(EnterpriseServerContext db, SecurityContext security, IPackageController packages) : this(db, security)
+    public EcommerceController(EnterpriseServerContext db, SecurityContext security, IPackageController packages, IOrganizationController organizations,
+        ITaskManager tasks, IBillingHosts billing) : this(db, security, billing)
     {
         _packages = packages;
+        _organizations = organizations;
+        _tasks = tasks;
     }
 
     public DataTable GetSubscriptionsDataSource(int userId, int? parentId, bool canceled)

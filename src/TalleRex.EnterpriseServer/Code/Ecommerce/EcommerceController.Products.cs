@@ -6,7 +6,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
-public partial class EcommerceStore
+public partial class EcommerceController
 {
     /// <summary>Sells a hosting plan of the caller's reach, with its prices.</summary>
     public void CreateEcProduct(Product product)
