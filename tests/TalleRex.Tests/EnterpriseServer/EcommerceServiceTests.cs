@@ -2,7 +2,7 @@ using System.Text;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
-using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Common;
 using PortalEcommerce = TalleRex.Core.WebPortal.Server.Controllers.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;

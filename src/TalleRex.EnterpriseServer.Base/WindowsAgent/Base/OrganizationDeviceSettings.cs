@@ -19,4 +19,6 @@ public class OrganizationDeviceSettings
     public CloudUpdateModeEnum CloudUpdateTemplateMode { get; set; }
     public int MaxUploadSize { get; set; }
     public TrustedSite[] TrustedSites { get; set; }
+    public string RemoteAppFolderName { get; set; }
+    public string WsusServerUrl { get; set; }
 }

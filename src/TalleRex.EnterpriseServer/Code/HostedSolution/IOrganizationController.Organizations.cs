@@ -120,6 +120,7 @@ public partial interface IOrganizationController
     void SetMigrationDestinationAccountId(int accountId, int? destinationAccountId);
     int? GetMigrationDestinationAccountId(int accountId);
     string GetMigrationDestinationUpn(int accountId);
+    bool IsMigrationDestinationOfOrganization(int orgItemId, int accountId);
     void RenewPasswordForUser(int accountId, int itemId);
     void SetUserPasswordAutorenewed(int itemId, string upn, string password);
     int MoveUserAnotherOrganization(int oldItemId, int destinationItemID, int accountId, string displayName, string accountName, string domainName, string password);

@@ -955,6 +955,13 @@ public partial class OrganizationController
         GetMigrationDestinationAccountId(accountId) is int d ? ReadAccount(d)?.UserPrincipalName! : null!;
 
     /// <summary>
+    /// Whether an account of the organization migrates to the account. The device agent asks it before handing out
+    /// another organization's key, with no signed-in user, so it reads no more than that answer.
+    /// </summary>
+    public bool IsMigrationDestinationOfOrganization(int orgItemId, int accountId) =>
+        _db.ExchangeAccounts.Any(a => a.ItemID == orgItemId && a.MigrationDestinationAccountId == accountId);
+
+    /// <summary>
     /// The organization's users, filtered (a column or the names and addresses, LIKE style), by location (-1 or 0 all),
     /// by the chosen account IDs, sorted and paged.
     /// </summary>

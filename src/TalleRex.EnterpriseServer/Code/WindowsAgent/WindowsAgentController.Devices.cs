@@ -353,6 +353,7 @@ public partial class WindowsAgentController
                     AccountId = u.AccountID ?? 0,
                     AccountType = u.Account != null ? (ExchangeAccountType)u.Account.AccountType : default,
                     AccountDisplayName = u.Account.DisplayName,
+                    UserPrincipalName = (u.Account != null ? u.Account.UserPrincipalName : u.Name) ?? "",
                 }).ToList();
     }
 

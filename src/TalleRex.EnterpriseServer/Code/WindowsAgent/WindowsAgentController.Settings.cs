@@ -362,6 +362,8 @@ public partial class WindowsAgentController
         CloudUpdateSettings = Read<CloudUpdateSettings>(s, nameof(WinAgentSettingsKey.CloudUpdateSettings)),
         CloudUpdateTemplateMode = Enum.TryParse<CloudUpdateModeEnum>(s.GetValue(nameof(WinAgentSettingsKey.CloudUpdateMode)).Value, out var mode) ? mode : CloudUpdateModeEnum.SystemDefault,
         TrustedSites = Read<TrustedSite[]>(s, nameof(WinAgentSettingsKey.TrustedSites)) ?? [],
+        RemoteAppFolderName = s.GetValue(nameof(WinAgentSettingsKey.RemoteAppFolderName)).StringValue!,
+        WsusServerUrl = s.GetValue(nameof(WinAgentSettingsKey.WsusServerUrl)).StringValue!,
     };
 
     private static T Read<T>(WinAgentSettings s, string key)

@@ -239,7 +239,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api
             var isUserlessCredentialsCorrect = await AuthenticationService.ValidateAuthenticationData(agentAccount.Login, agentAccount.Password);
             if (!isUserlessCredentialsCorrect)
             {
-                throw new Core.WebDavPortal.Server.Exceptions.HttpException(System.Net.HttpStatusCode.Unauthorized);
+                return Unauthorized();
             }
 
             // The device must belong to the organization of the login, otherwise the account login has access to ANY
@@ -259,7 +259,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api
                 throw new TalleRex.Base.Access.ForbiddenAccessException("The device does not belong to the organization of the login.");
             }
 
-            var deviceUsers = await ProxyProvider.WindowsAgent.GetDeviceUsersAsync(device.Id, 0);
+            var deviceUsers = await ProxyProvider.WindowsAgent.GetDeviceUsersAsync(device.Id, device.ItemId);
             // A userless registration may fetch the key of any device in its organization;
             // otherwise the login must be one of the device's users, compared case-insensitively.
             if (!(agentAccount.IsUserlessRegistration || deviceUsers.Any(du => du.UserPrincipalName.Equals(agentAccount.Login, StringComparison.InvariantCultureIgnoreCase))))
@@ -421,7 +421,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api
                 var file = HttpContext.Request.Form.Files[0];
                 var file_byte = new Byte[file.Length];
                 file.OpenReadStream().ReadExactly(file_byte);
-                await ProxyProvider.WindowsAgent.SendLogsEmailAsync(deviceGuid, file_byte);
+                await ProxyProvider.WindowsAgent.SendLogsEmailAsync(deviceGuid, file_byte, null);
             }
             catch (Exception ex)
             {

@@ -77,10 +77,10 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
                 TalleRex.EnterpriseServer.Base.StorageSpaces.UserDrive[]? cloudFoldersDrives = null;
                 try
                 {
-                    // Only this endpoint asks for Microsoft 365 placement to be ensured.
-                    // GetUserDrivesWithErrors passes false.
+                    // A folder that can't be read throws here, into the error flag below;
+                    // GetUserDrivesWithErrors lists such folders instead.
                     var foldersOutcome = await proxyProvider.CynedexCloudFolders.GetUserFoldersWithErrorsAsync(
-                        this.UserName, true, null, ensureMicrosoft365Placement: true);
+                        this.UserName, true, null, throwOnError: true);
                     // The "C" prefix on the Id marks these drives as coming from cloud folders.
                     // For example, folder 12 becomes "C12".
                     cloudFoldersDrives = foldersOutcome.Folders.Select(x => new TalleRex.EnterpriseServer.Base.StorageSpaces.UserDrive
@@ -121,7 +121,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
         {
             // The drives the agent has already mapped are passed along. The result splits into
             // folders that resolved and entries that did not.
-            var folders = (await proxyProvider.CynedexCloudFolders.GetUserFoldersWithErrorsAsync(this.UserName, true, mappedDrivesUrls, ensureMicrosoft365Placement: false));
+            var folders = (await proxyProvider.CynedexCloudFolders.GetUserFoldersWithErrorsAsync(this.UserName, true, mappedDrivesUrls, throwOnError: false));
             var foldersInfo = folders.Folders.Select(folder => new RootFolderModel
             {
                 Url = folder.Url,
@@ -147,7 +147,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
             // settings are found by device Guid alone.
             var deviceSettings = await proxyProvider.WindowsAgent.GetOrganizationDeviceSettingsByDeviceGuidAsync(this.DeviceGuid, this.OrgItemId > 0 ? this.OrgItemId : (int?)null);
             // Missing trusted sites give an empty array rather than null.
-            return (deviceSettings.TrustedSites ?? new TalleRex.EnterpriseServer.Base.WindowsAgent.Base.TrustedSite[] { }).Select(o => o.Url).ToArray();
+            return (deviceSettings.TrustedSites ?? new TalleRex.EnterpriseServer.Base.WindowsAgent.TrustedSite[] { }).Select(o => o.Url).ToArray();
         }
 
         [HttpPost]
@@ -204,7 +204,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
             // to first-time generation below.
             if (!this.IsUserlessRegistration && !string.IsNullOrEmpty(device.ApiKey))
             {
-                var users = await this.proxyProvider.WindowsAgent.GetDeviceUsersAsync(device.Id);
+                var users = await this.proxyProvider.WindowsAgent.GetDeviceUsersAsync(device.Id, device.ItemId);
                 // A device that already has a key but whose user list lacks the signed-in UPN gets
                 // a fresh key, so a key issued for one user is never returned to a different user
                 // of the same device. The UPN match ignores case.
@@ -233,7 +233,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
         [JwtAuthorize(AgentRoles.ApiKey)]
         public async Task<TalleRex.EnterpriseServer.Base.WindowsAgent.Base.AgentResult> AdSync(TalleRex.EnterpriseServer.Base.WindowsAgent.Base.AdSyncModel model)
         {
-            var device = await this.proxyProvider.WindowsAgent.GetDeviceLiteAsync(this.DeviceGuid, includeAdUsers: false);
+            var device = await this.proxyProvider.WindowsAgent.GetDeviceLiteAsync(this.DeviceGuid, deleted: false);
             if (device == null)
                 throw new Exception($"Device {this.DeviceGuid} not found.");
 
@@ -807,7 +807,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
         {
             // The organization whose credentials are checked comes from the device record, not
             // from the request.
-            var device = await this.proxyProvider.WindowsAgent.GetDeviceLiteAsync(this.DeviceGuid, includeAdUsers: false);
+            var device = await this.proxyProvider.WindowsAgent.GetDeviceLiteAsync(this.DeviceGuid, deleted: false);
 
             var validCredentials = await this.deviceManager.ValidateCredentials(
                 model.Login,
