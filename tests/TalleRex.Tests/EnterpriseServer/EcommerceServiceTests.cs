@@ -94,6 +94,8 @@ public class EcommerceServiceTests
     private sealed class AcceptingHosts : IBillingHosts
     {
         public bool VerifyGatewayCredentials(string apiLoginId, string transactionKey, string environment) => environment == "SANDBOX";
+        public bool VerifyWellsFargo(TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo.WellsFargoCredentials credentials,
+            TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients.WellsFargo.WellsFargoEnvironment environment) => true;
         public TaxJarAddress? ValidateTaxAddress(string apiToken, TaxJarAddress address) => address;
         public TaxJarCategory[] TaxCategories(string apiToken) => [new TaxJarCategory { Name = "Software", ProductTaxCode = "30070" }];
     }
