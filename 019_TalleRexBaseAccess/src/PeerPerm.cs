@@ -1007,5 +1007,53 @@ namespace TalleRex.Base.Access
         /// <summary>Named by the account home's status change of a customer (Perms.Users.ChangeUserStatus), which asks for Edit.</summary>
         [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserCustomers", "change_user_status", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         UserChangeStatus = 405,
+        /// <summary>
+        /// Named by the organization's users list: editing a user, sending the organization's reports, and the columns
+        /// it shows. EoMailboxesView, Office365ServicesView, ServiceLevelsView and UserRolesView are the grants of those
+        /// pages (eo_mailboxes, organization_o365_licenses, ServiceLevels access, user_roles_manage) under the list's names.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "edit_user", PeerPermType.RoleAccessType)]
+        UsersEditUser = 406,
+        [PeerPermAttribute(PeerPermGroup.Org, "Reports", "send_organization_reports", PeerPermType.RoleAccessType)]
+        ReportsSendOrganizationReports = 407,
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_mailboxes", PeerPermType.RoleAccessType)]
+        EoMailboxesView = 408,
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "organization_o365_licenses", PeerPermType.RoleAccessType)]
+        Office365ServicesView = 409,
+        [PeerPermAttribute(PeerPermGroup.Org, "ServiceLevels", "access", PeerPermType.RoleAccessType, PeerPermContext.All)]
+        ServiceLevelsView = 410,
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "user_roles_manage", PeerPermType.RoleAccessType)]
+        UserRolesView = 411,
+        /// <summary>
+        /// Named by the subscriptions pages: writing off a customer's balance (the billing admin menu, full access),
+        /// removing a subscription's Azure entitlements (the Azure subscriptions and cloud agreement entitlements
+        /// pages), and recording offline payments (the grants of subscriptions_offline_payment, rowOfflineMode and
+        /// rowCommentPayment under that page's names).
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "billing_admin_menu", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        BRILALINBilling_BillingAdminMenu = 412,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "organizations", "/azure/azure-subscriptions/index", PeerPermType.RoleAccessType)]
+        ViewAzureSubscriptions = 413,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "CloudAgreementEntitlements", "", PeerPermType.RoleAccessType)]
+        ViewCloudAgreementEntitlements = 414,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool)]
+        OfflinePayment_Enable = 415,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowOfflineMode", PeerPermType.Bool, PeerPermContext.Admin)]
+        OfflinePayment_OfflineMode = 416,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowCommentPayment", PeerPermType.Bool)]
+        OfflinePayment_Comment = 417,
+        /// <summary>Named by the device settings' cloud update summary: either grant lets it load the update figures.</summary>
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "update_general_settings", PeerPermType.RoleAccessType)]
+        OrganizationsUpdateOrganizationDeviceGeneralSettings = 418,
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "update_timezone_settings", PeerPermType.RoleAccessType)]
+        OrganizationsUpdateOrganizationDeviceTimezoneSettings = 419,
+        /// <summary>Named by the user detail and peer panels of the organization's users: the peers shown beside a user.</summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "integrate_phone_system", PeerPermType.RoleAccessType)]
+        IntegratePhoneSystem = 420,
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "o365_peer", PeerPermType.RoleAccessType)]
+        o365Peer = 421,
+        /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
+        WEB_EnableAutoApplyEditWebsiteChanges = 422,
     }
 }

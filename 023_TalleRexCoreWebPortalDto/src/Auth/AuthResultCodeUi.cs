@@ -139,7 +139,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// view grant on the user's own items: View.
         /// </summary>
         UserElevated = Edit,
-        Self = View
+        Self = View,
+        /// <summary>
+        /// Names the users' peer panels and the device settings use: Denied is no access (None); SeeOnly and Select
+        /// are the view grant (View).
+        /// </summary>
+        Denied = None,
+        SeeOnly = View,
+        Select = View
     }
 
     /// <summary>

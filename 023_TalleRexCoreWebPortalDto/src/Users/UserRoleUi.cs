@@ -18,6 +18,8 @@ public enum UserRoleUi
     ResellerAdmin = Reseller,
     Customer = 3,
     CustomerAdministrator = Customer,
+    /// <summary>The owner of a hosting space, whom the add-domain page offers sub-domains (AuthUserRoleUi.PackageOwner): the customer.</summary>
+    PackageOwner = Customer,
     /// <summary>Roles that the portal names but UserRole does not hold; the server never maps a user to them.</summary>
     SuperAdmin = 4,
     Partner = 5,
@@ -35,4 +37,16 @@ public enum UserRoleUi
     Guest = 14,
     /// <summary>A role that the hosting add-on edit page turns away; not held by UserRole either.</summary>
     UserTh = 15,
+    /// <summary>
+    /// Roles that pages of another version check (PAM authorizer settings, notes, a domain's reseller panel and
+    /// edit page, peer roles, scheduled tasks); not held by UserRole either, so the server never maps a user to them.
+    /// </summary>
+    OrganizationAdmin = 16,
+    Peer = 17,
+    AISpecialist = 18,
+    SubResellerAdmin = 19,
+    NonResellers = 20,
+    SubAdmin = 21,
+    BrilalinAdmin = 22,
+    BrilalinSuperAdmin = 23,
 }
