@@ -74,7 +74,7 @@ public class Index : ComponentBase
         _selectedUser = await UsersController.GetUserInfo(UserId);
 
         // verify the feature is not available in current context
-        _featureIsNotAvailableInThisContext = UserHelper.HasRole(_user, nameof(UserRole.Reseller), nameof(UserRole.Administrator))
+        _featureIsNotAvailableInThisContext = UserHelper.HasRole(_user, nameof(UserRoleUi.Reseller), nameof(UserRoleUi.Administrator))
             && _user.UserId == _selectedUser.UserId;
     }
 

@@ -13,4 +13,8 @@ public partial class EditorWithLabelFor<T>
 
     [Parameter]
     public Expression<Func<T>> Expr { get => For; set => For = value; }
+
+    /// <summary>The Exchange Online retention tag editor names the editor's content FormEditorContent: it is ChildContent.</summary>
+    [Parameter]
+    public RenderFragment FormEditorContent { get => ChildContent; set => ChildContent = value; }
 }

@@ -91,7 +91,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Ecommerce
 
         Task<Decimal> GetCurrentBalanceForUser(Int32 userId);
 
-        Task<SubscriptionRow[]> GetSubscriptionsDataSource(Int32 userId, Int32? parentId, Boolean isCancelled);
+        Task<SubscriptionRow[]> GetSubscriptionsDataSource(Int32 userId, Int32? parentId, Boolean isCancelled = false);
 
         Task<SubscriptionsBriefInfoUi> GetSubscriptionsBriefInfo(Int32 userId);
 

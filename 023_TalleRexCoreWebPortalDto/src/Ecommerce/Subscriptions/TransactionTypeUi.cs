@@ -21,5 +21,7 @@ public enum TransactionTypeUi
     /// <summary>Payment kinds the portal names (receipts are shown for them).</summary>
     AdvancePayment = 12,
     DownPayment = 13,
-    FoundationPayment = 14
+    FoundationPayment = 14,
+    /// <summary>A financial record corrected by hand (Offline payment offers it beside AddFinancialRecord).</summary>
+    EditFinancialRecord = 15
 }

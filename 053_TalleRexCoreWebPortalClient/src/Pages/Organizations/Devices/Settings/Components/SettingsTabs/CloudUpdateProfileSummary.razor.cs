@@ -114,9 +114,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Co
 
                 // Either of the two device-settings view permissions is enough to load the
                 // figures; without both, _summary stays null.
-                if (HasPermission(authUser, Base.Access.PeerPerm.OrganizationsUpdateOrganizationDeviceGeneralSettings,
+                if (AuthHelper.HasPermission(authUser, Base.Access.PeerPerm.OrganizationsUpdateOrganizationDeviceGeneralSettings,
                         Core.WebPortal.Dto.Auth.RoleAccessTypeUi.Select) ||
-                    HasPermission(authUser, Base.Access.PeerPerm.OrganizationsUpdateOrganizationDeviceTimezoneSettings,
+                    AuthHelper.HasPermission(authUser, Base.Access.PeerPerm.OrganizationsUpdateOrganizationDeviceTimezoneSettings,
                         Core.WebPortal.Dto.Auth.RoleAccessTypeUi.Select))
                 {
                     var response = await WindowsUpdateDashboardController.GetUpdateAggregates(
