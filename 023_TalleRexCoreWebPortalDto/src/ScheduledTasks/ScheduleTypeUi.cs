@@ -21,6 +21,8 @@ public enum ScheduleTypeUi
     // Names the pages use, with the numbers of the server's ScheduleType: Unkown is no type (0, the
     // editor's null choice); Weekdays (every workday at a fixed time) is a bit of its own.
     Unkown = 0,
+    // RunOnce is the name that a task forced to run once (copying data between customers) gives the page's once type.
+    RunOnce = 64,
     Once = 64,
     Hourly = 128,
     ManualExecution = 256,

@@ -192,7 +192,7 @@ public class Index : ComponentBase, IDisposable
         if (user is not { IsPeer: true })
             return true;
 
-        PeerPerm perms = AuthHelper.GetPermission(user, PeerPerm.WEB_EnableAutoApplyEditWebsiteChanges);
+        RoleAccessTypeUi perms = AuthHelper.GetPermission(user, PeerPerm.WEB_EnableAutoApplyEditWebsiteChanges);
 
         // Both of the two lowest bits of the returned permission must be set; a value with only
         // one of them set denies editing.

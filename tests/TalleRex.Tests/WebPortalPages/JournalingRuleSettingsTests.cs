@@ -1,0 +1,33 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.JournalingRules;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
+
+namespace TalleRex.Tests.WebPortalPages;
+
+/// <summary>The Exchange journaling rule's settings page (part 061): the rule that the query names is read and its
+/// name shown for editing.</summary>
+public class JournalingRuleSettingsTests
+{
+	[Fact]
+	public async Task TheQueriedRuleIsReadAndItsNameShown()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (controller, fake) = ControllerFake.Create<IJournalingRulesController>((name, _) => name == nameof(IJournalingRulesController.GetJournaligRuleSettings)
+			? Task.FromResult(new ExchangeJournalingRuleUi { DisplayName = "Legal journal", SendConnector = new ExchangeSendConnectorUi { MaxMessageSize = 10 * 1024 * 1024, SmartHosts = ["relay.contoso.com"] } })
+			: throw new InvalidOperationException(name));
+		context.Services.AddSingleton(controller);
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/organizations/exchange-server/journaling-rules/settings?packageId=2&orgItemId=4&id=7");
+
+		var cut = context.Render<Settings>();
+
+		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("input"), i => i.GetAttribute("value") == "Legal journal"));
+		Assert.Equal([4, 7], fake.Calls.Single().Args);
+	}
+}
