@@ -144,7 +144,13 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// The user roles page's letters: R (read) is View, X (execute, as ExecuteAllowed) is Add.
         /// </summary>
         R = View,
-        X = Add
+        X = Add,
+        /// Names the users' peer panels and the device settings use: Denied is no access (None); SeeOnly and Select
+        /// are the view grant (View).
+        /// </summary>
+        Denied = None,
+        SeeOnly = View,
+        Select = View
     }
 
     /// <summary>

@@ -20,4 +20,8 @@ public partial class EditorWithLabelFor<T>
     /// </summary>
     [Parameter]
     public string Label { get; set; }
+
+    /// <summary>The Exchange Online retention tag editor names the editor's content FormEditorContent: it is ChildContent.</summary>
+    [Parameter]
+    public RenderFragment FormEditorContent { get => ChildContent; set => ChildContent = value; }
 }
