@@ -90,7 +90,7 @@ public class Edit : ComponentBase
                 container.CloseComponent();
                 // Sequence number 14 is skipped; the numbers only need to be unique and keep the
                 // same order from one render to the next.
-                container.OpenComponent<GeneralSettings>(15);
+                container.OpenComponent<SharedControls.GeneralSettings>(15);
                 container.AddComponentParameter(16, "OrgItemId", OrgItemId);
                 container.AddComponentParameter(17, "PackageId", PackageId);
                 container.AddComponentParameter(18, "AccountId", AccountId);

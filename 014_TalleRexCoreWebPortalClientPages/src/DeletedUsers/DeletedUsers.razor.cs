@@ -23,7 +23,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using ColumnInference = __Blazor.TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.DeletedUsers.DeletedUsers.TypeInference;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.DeletedUsers
 {
@@ -116,7 +115,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Delete
                 await LoadOrganizationStatistics();
 
                 var packageContextItem = await PackageController.GetPackageContext(PackageId);
-            _isServiceLevelGroup = packageContextItem.Groups.Contains(ResourceGroupsUi.SpaceServiceLevel);
+            _isServiceLevelGroup = packageContextItem.Groups.Contains(ResourceGroupsUi.ServiceLevels);
             }
             catch (Exception ex)
             {
@@ -146,8 +145,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Delete
             if (!await JsHelper.ConfirmYesNo(
                 Js,
                 string.Format((string)Localize["ConfirmDelete"], user.DisplayName),
-                "brilalin-trash",
-                danger: true))
+                "brilalin-trash"))
             {
                 return;
             }
@@ -353,7 +351,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Delete
         private async Task OnUserRestored(int accountId)
         {
             _restoringAccountIds.Add(accountId);
-            await Table.Reload(silence: false);
+            await Table.Reload();
         }
 
         /// <summary>
@@ -452,26 +450,27 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Delete
 
         private void RenderColumns(RenderTreeBuilder builder)
         {
-            // null! fills the value slot of the generated helper, which types the column by its
-            // first argument. The other arguments follow the helper's parameter order exactly, and
-            // the last one is the cell renderer.
-            ColumnInference.CreateSimpleColumn_0<OrganizationDeletedUserRow>(builder, 31,
-                null!, 32, x => x.DisplayName, 33, 150, 34, true, 35, true, 36, RenderNameCell);
+            // The data columns: each sortable and searchable, with its field, width and cell; the principal name is
+            // hidden by default (the name cell shows it under the display name).
+            void Column(int seq, Expression<Func<OrganizationDeletedUserRow, object>> field, int? width, bool visible,
+                Func<OrganizationDeletedUserRow, RenderFragment> cell)
+            {
+                builder.OpenComponent<SimpleColumn<OrganizationDeletedUserRow>>(seq);
+                builder.AddComponentParameter(seq + 1, "For", field);
+                builder.AddComponentParameter(seq + 2, "Width", width);
+                builder.AddComponentParameter(seq + 3, "Visible", visible);
+                builder.AddComponentParameter(seq + 4, "Sortable", true);
+                builder.AddComponentParameter(seq + 5, "Searchable", true);
+                builder.AddAttribute(seq + 6, "ChildContent", (RenderFragment<OrganizationDeletedUserRow>)(user => cell(user)));
+                builder.CloseComponent();
+            }
 
-            ColumnInference.CreateSimpleColumn_1<OrganizationDeletedUserRow>(builder, 65,
-                null!, 66, x => x.UserPrincipalName, 67, false, 68, true, 69, true, 70, RenderPrincipalNameCell);
-
-            ColumnInference.CreateSimpleColumn_2<OrganizationDeletedUserRow>(builder, 76,
-                null!, 77, x => x.PrimaryEmailAddress, 78, true, 79, true, 80, RenderEmailCell);
-
-            ColumnInference.CreateSimpleColumn_3<OrganizationDeletedUserRow>(builder, 86,
-                null!, 87, x => x.DeletedByDisplayName, 88, 120, 89, true, 90, true, 91, RenderDeletedByCell);
-
-            ColumnInference.CreateSimpleColumn_4<OrganizationDeletedUserRow>(builder, 98,
-                null!, 99, x => x.DeletedOn, 100, 120, 101, true, 102, true, 103, RenderDeletedOnCell);
-
-            ColumnInference.CreateSimpleColumn_5<OrganizationDeletedUserRow>(builder, 116,
-                null!, 117, x => x.OneDriveNewOwner, 118, true, 119, true, 120, RenderOneDriveOwnerCell);
+            Column(31, x => x.DisplayName, 150, true, RenderNameCell);
+            Column(65, x => x.UserPrincipalName, null, false, RenderPrincipalNameCell);
+            Column(76, x => x.PrimaryEmailAddress, null, true, RenderEmailCell);
+            Column(86, x => x.DeletedByDisplayName, 120, true, RenderDeletedByCell);
+            Column(98, x => x.DeletedOn, 120, true, RenderDeletedOnCell);
+            Column(116, x => x.OneDriveNewOwner, null, true, RenderOneDriveOwnerCell);
 
             builder.OpenComponent<SimpleColumn<OrganizationDeletedUserRow>>(130);
             builder.AddComponentParameter(131, "Title", (string)Localize["Actions"]);

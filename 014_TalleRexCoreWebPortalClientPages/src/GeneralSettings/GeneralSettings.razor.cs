@@ -29,8 +29,8 @@ public partial class Index : ComponentBase
     private CustomAttributesSection _customAttributesSection = null!;
     private CustomerSnapshotReportSection _reportSection = null!;
 
-    private TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ManageEngineSdpRefreshTokenState _manageEngineSdpClientRefreshTokenState = null!;
-    private GoogleApiRefreshTokenState _googleApiRefreshTokenState = null!;
+    private TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ManageEngineSdpRefreshTokenState? _manageEngineSdpClientRefreshTokenState = null!;
+    private GoogleApiRefreshTokenState? _googleApiRefreshTokenState = null!;
     private int? _managerAccountId;
 
     private bool _locationsLoaded;

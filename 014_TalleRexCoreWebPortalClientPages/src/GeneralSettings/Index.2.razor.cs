@@ -9,9 +9,6 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.CustomFields;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.GeneralSettings;
 
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/organizations/organization/general-settings")]
 public partial class Index : ComponentBase
 {
     /// <summary>

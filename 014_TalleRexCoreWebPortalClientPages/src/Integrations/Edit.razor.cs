@@ -455,7 +455,7 @@ public partial class Edit
                     usable
                         ? group.DisplayName
                         : $"{group.DisplayName} ({LocalizationHelper.Localize(group.UnusableReason)})",
-                    IsDisabled: !usable));
+                    disabled: !usable));
         }
 
         var current = _edit?.EntraAccessGroupId;

@@ -488,10 +488,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Integr
             var tasks = new List<Task>();
             // A ref stays null until its table has rendered. The shared-storage table only exists
             // while the storage section is shown.
-            if (_connectionsTable != null)   tasks.Add(_connectionsTable.Reload(showLoading: false));
-            if (_licensesTable != null)      tasks.Add(_licensesTable.Reload(showLoading: false));
-            if (_recommendationsTable != null) tasks.Add(_recommendationsTable.Reload(showLoading: false));
-            if (_sharedStorageTable != null) tasks.Add(_sharedStorageTable.Reload(showLoading: false));
+            if (_connectionsTable != null)   tasks.Add(_connectionsTable.Reload(false));
+            if (_licensesTable != null)      tasks.Add(_licensesTable.Reload(false));
+            if (_recommendationsTable != null) tasks.Add(_recommendationsTable.Reload(false));
+            if (_sharedStorageTable != null) tasks.Add(_sharedStorageTable.Reload(false));
             // Reloads run in parallel without the loading overlay, so the current rows stay
             // visible until replaced.
             await Task.WhenAll(tasks);

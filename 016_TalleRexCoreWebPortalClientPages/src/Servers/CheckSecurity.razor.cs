@@ -10,13 +10,11 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.Edit_Acl;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Settings.Servers;
-using TalleRex.Core.WebPortal.Dto.Settings.EnterpriseServers;
 using TalleRex.Core.WebPortal.Dto.Settings.Servers;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
@@ -195,6 +193,6 @@ public partial class CheckSecurity : ComponentBase
         // The package id can be null, and the URL is built with whatever comes back.
         int? organizationPackage = await ServiceController.GetOrganizationPackageId(itemId.ToString());
         return UrlInfo.BuildUrl(Control.SpaceExchangeServer_Organizations, packageId: organizationPackage,
-            childrenId: itemId);
+            orgItemId: itemId);
     }
 }

@@ -615,4 +615,8 @@ public enum IconUi
     // The scheduled task page's month-day field and its notification groups' remove action.
     Table,
     Trash3 = Trash,
+    // The integration edit page's error icon.
+    ExclamationTriangle = TriangleExclamation,
+    // The server security check page's fix buttons.
+    Configure = Wrench,
 }

@@ -17,5 +17,11 @@ namespace TalleRex.Core.WebPortal.Dto.Connectors
         AccessGroupMemberWithoutSeat,
         SeatHolderNotInAccessGroup,
         AccessGroupUnhealthy,
+        // The integrations page's account-level kinds (a stale account, a licence on an inactive or a sharing-only
+        // user, a licence on a deleted user).
+        StaleUserAccount,
+        InactiveUserLicense,
+        SharingOnlyLicensedUser,
+        DeletedUserLicense,
     }
 }

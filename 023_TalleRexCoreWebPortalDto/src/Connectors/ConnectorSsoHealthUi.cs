@@ -11,4 +11,6 @@ public enum ConnectorSsoHealthUi
     Warning,
     Expiring,
     Broken,
+    // The integrations page's health while it can't tell (shown like Expiring).
+    Unknown,
 }

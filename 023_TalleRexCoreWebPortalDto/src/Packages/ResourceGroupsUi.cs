@@ -67,4 +67,6 @@ public enum ResourceGroupsUi
 	ManagementSuite,
 	// No group: what a service's group name that matches no member reads as (ServiceController.GetServiceInfo).
 	Unknown,
+	// A licence's shared mailbox resource group (the edit-user page's external e-mail check).
+	SharedMailbox,
 }

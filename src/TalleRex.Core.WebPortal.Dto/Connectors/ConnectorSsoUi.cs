@@ -23,6 +23,6 @@ public class ConnectorSsoUi
     public string[] AppliesTo { get; set; } = [];
     public string[] BypassedBy { get; set; } = [];
     public string[] Findings { get; set; } = [];
-    public DateTime? LastCheckedAt { get; set; }
+    public DateTimeOffset? LastCheckedAt { get; set; }
     public string? ErrorMessage { get; set; }
 }

@@ -17,4 +17,6 @@ public class ConnectorUserLicenseInfo
     public string? Status { get; set; }
     public decimal? UnitCostMonthly { get; set; }
     public string? Currency { get; set; }
+    // The account the connector's user maps back to (null while unmatched).
+    public int? CynedexAccountId { get; set; }
 }

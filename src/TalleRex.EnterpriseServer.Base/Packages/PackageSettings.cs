@@ -19,4 +19,7 @@ public class PackageSettings
     }
 
     public bool ContainsKey(string settingName) => KeyValuePairs.ContainsKey(settingName);
+
+    /// <summary>A setting read as a bool, as UserSettings.GetBool reads it: a missing or unreadable value is false.</summary>
+    public bool GetBool(string settingName) => bool.TryParse(this[settingName], out var value) && value;
 }

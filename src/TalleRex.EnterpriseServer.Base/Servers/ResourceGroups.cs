@@ -42,4 +42,6 @@ public static class ResourceGroups
     public const string BlackBerryES = "BlackBerry";
     public const string OfficeOnline = "OfficeOnline";
     public const string ManagementSuite = "ManagementSuite";
+    // A licence's shared mailbox resource group, compared with the O365 resource groups' names.
+    public const string SharedMailbox = "SharedMailbox";
 }

@@ -207,7 +207,9 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.ProgressBar
         Info,
         Default,
         ColorQuarter,
-        Dynamic
+        Dynamic,
+        // No label (the integrations page's shared storage writes the sizes beside the bar itself).
+        Bytes
     }
 
 }

@@ -60,4 +60,6 @@ public enum ButtonStyle
     [Text("btn-primary")] AccentBlue = Primary,
     [Text("btn-outline-primary")] OutlineBlue = OutlinePrimary,
     [Text("btn-outline-success")] OutlineGreen = WarningOutline + 1,
+    // The main (primary) action of a split button: the user's licence buttons on a phone.
+    [Text("btn-primary")] Main = Primary,
 }

@@ -9,5 +9,8 @@ public enum ButtonType
     Submit,
     Reset,
     // The primary (form-sending) button is the submit button.
-    Primary = Submit
+    Primary = Submit,
+    // The server security check page's back button (outside any form, so it submits nothing); its own value, so
+    // that the name written for Button stays "button".
+    Flat = 3
 }

@@ -385,6 +385,7 @@ public class ConnectorsController : IConnectorsController
                     Status = u.Status,
                     UnitCostMonthly = license?.UnitCostMonthly,
                     Currency = license?.Currency,
+                    CynedexAccountId = u.CynedexAccountId,
                 };
             }).ToList();
     }

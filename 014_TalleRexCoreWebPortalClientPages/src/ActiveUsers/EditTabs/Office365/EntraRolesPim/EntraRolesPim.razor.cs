@@ -205,7 +205,7 @@ public class EntraRolesPim : ComponentBase
         return UrlInfo.BuildUrl(
             Control.SpaceExchangeServer_EntraRolesPim,
             packageId: PackageId,
-            itemId: OrgItemId,
+            orgItemId: OrgItemId,
             queryParams: queryParameters);
     }
 
@@ -215,7 +215,7 @@ public class EntraRolesPim : ComponentBase
     /// </summary>
     private void ExitToActiveUsers()
     {
-        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Users, packageId: PackageId, itemId: OrgItemId);
+        var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_Users, packageId: PackageId, orgItemId: OrgItemId);
         NavigationManager.NavigateTo(url, forceLoad: false, replace: false);
     }
 }

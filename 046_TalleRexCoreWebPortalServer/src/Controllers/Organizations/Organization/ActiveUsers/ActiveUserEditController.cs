@@ -9,11 +9,6 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveUsers;
-using TalleRex.Core.WebPortal.Server.Tasks;
-using TalleRex.Core.WebPortal.Server.Utils;
-using TalleRex.Core.WebPortal.Dto.Definitions;
-using TalleRex.Core.WebPortal.Dto.Security.Otp;
-using TalleRex.Core.WebPortal.Dto.UserClaims;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
@@ -22,7 +17,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using WebPortal.Dto.MicrosoftOnline.ActiveUsers;
 using NodaTime;
 using TalleRex.EnterpriseServer.Base.Users;
 using ExchangeAccountType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountType;
@@ -73,9 +67,9 @@ public class ActiveUserEditController : ControllerBaseExt, IActiveUserEditContro
 
         // The edit model and its detail and address parts are built from the same settings object
         // before the service call, which receives both the model and the raw result.
-        var user = userResult.ToOrgUserEditModel();
-        user.OrgUserDetail = userResult.ToOrgUserDetailModel();
-        user.OrgUserDetail.LocationAddressModel = userResult.ToLocationAddressModel();
+        var user = WebMapper.ToOrgUserEditModel(userResult);
+        user.OrgUserDetail = WebMapper.ToOrgUserDetailModel(userResult);
+        user.OrgUserDetail.LocationAddressModel = WebMapper.ToLocationAddressModel(userResult);
 
         var result = await _activeUserEditService.GetActiveUser(packageId, orgItemId, accountId, user, userResult);
         // Example value: "GetUserGeneralSettingsWithExtraData: 1,234; <service profile>;
@@ -182,7 +176,7 @@ public class ActiveUserEditController : ControllerBaseExt, IActiveUserEditContro
     public async Task<AuthOtpSetupUi> GetAuthOtpSetup(int orgItemId, int accountId)
     {
         var setup = await Proxies.Organizations.GetAuthOtpSetupAsync(orgItemId, accountId);
-        return setup.ToAuthOtpSetupUi();
+        return WebMapper.ToAuthOtpSetupUi(setup);
     }
 
     [HttpPost]

@@ -103,7 +103,7 @@ public class ActiveUserEditService : IScopedService
 
         var webDavSettings = await _proxies.Organizations.GetWebDavSystemSettingsAsync();
         user.ResetUserPasswordButtonVisible = webDavSettings != null &&
-                                              TalleRex.Providers.Base.Common.Utils.ParseBool(webDavSettings["WebdavPswResetEnabled"], false);
+                                              bool.TryParse(webDavSettings["WebdavPswResetEnabled"], out var pswResetEnabled) && pswResetEnabled;
 
         user.ExcludeFromBlockLegacyAuthenticationVisible =
             azureSecuritySettings?.EmsSettingsBlockLegacyAuthentication ?? false;
@@ -339,7 +339,7 @@ public class ActiveUserEditService : IScopedService
 		{
 			return false;
 		}
-		TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense[] licenses = await _proxies.MicrosoftOnline.GetUserO365LicensesAsync(orgItemId, accountId, onlyActive: false, fromCrm: false);
+		TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense[] licenses = await _proxies.MicrosoftOnline.GetUserO365LicensesAsync(orgItemId, accountId, false, false);
 		bool result = !licenses.Any((TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserLicense l) => l.ResourceGroups.Any((TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365ResourceGroup r) => r.Name == WebMapper.ToStringValue(ResourceGroupsUi.SharedMailbox)));
 		return result;
 	}
@@ -834,6 +834,9 @@ public class ActiveUserEditService : IScopedService
         _logger.LogInformation("[CountryDiag][WebPortal.SetUserGeneralSettingsAsync->ES] AccountId={AccountId}, Country.Code={Country}, OrganizationLocationId={LocationId}",
             model.AccountId, model.OrgUserDetail.LocationAddressModel.Country?.Code ?? "<null>", model.OrgUserDetail.OrganizationLocationId?.ToString() ?? "<null>");
 
+        // The model doesn't carry the MFA enforcement exclusion: the user's current one is kept.
+        var current = await _proxies.Organizations.GetUserGeneralSettingsAsync(model.OrgItemId, model.AccountId);
+
         return await _proxies.Organizations.SetUserGeneralSettingsAsync(
             model.OrgItemId,
             model.AccountId,
@@ -883,7 +886,7 @@ public class ActiveUserEditService : IScopedService
             model.ExcludeFromMFACompliance,
             model.ExcludeFromMFACompliance ? model.ExclusionReasonMFACompliance : string.Empty,
             loginUser.UserId,
-            blockAllAuthentication: false,
+            current.ExcludeFromMFAEnforcement,
             model.ExcludeFromBlockLegacyAuthentication,
             model.IgnoreOversizedMailboxCondition);
     }

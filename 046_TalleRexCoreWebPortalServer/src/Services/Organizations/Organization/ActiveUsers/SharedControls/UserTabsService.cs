@@ -77,13 +77,13 @@ public class UserTabsService : IScopedService
 
 		AddUserAddressesTab(packageId, orgItemId, accountId, settings, packageContext, tabsList);
 
-		var isMosEnabled = packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.M365));
+		var isMosEnabled = packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.MicrosoftOnlineServices));
 		// Microsoft 365 counts as set up only when there is a tenant id and a non-empty
 		// application client id. Together with the M365 resource group, this gates every Microsoft
 		// 365 tab below.
 		var isO365SetUp = o365Settings.TenantId is not null && !o365Settings.TenantApplicationClientId.IsNullOrEmpty();
 
-		var isEnterpriseStorageEnabled = packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.EnterpriseStorage));
+		var isEnterpriseStorageEnabled = packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.CynedexCloudFolders));
 		var isExchangeEnabled = packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.Exchange));
 
 		// The bot policy and the Telrivan package setting are read for the signed-in operator, not
@@ -372,7 +372,7 @@ public class UserTabsService : IScopedService
 
 	private async Task AddVoiceTabAsync(int packageId, int orgItemId, int accountId, PackageContext packageContext, ICollection<TabItemUi> tabsList)
 	{
-		if (!packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.RenvedorPbx)))
+		if (!packageContext.Groups.ContainsKey(WebMapper.ToStringValue(ResourceGroupsUi.Pbx)))
 		{
 			return;
 		}
@@ -672,7 +672,7 @@ public class UserTabsService : IScopedService
 					queryParams: new()
 					{
 						{ QueryParam.SpaceExchangeServer_All_AccountId, accountId.ToString(CultureInfo.InvariantCulture) },
-						{ QueryParam.EntraRolesPim_AssignType, ((int)EntraRolesPimAssignTypeUi.Calendar).ToString(CultureInfo.InvariantCulture) }
+						{ QueryParam.EntraRolesPim_AssignType, ((int)TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.EntraRolesPim.RoleAssignmentType.Eligible).ToString(CultureInfo.InvariantCulture) }
 					}),
 				Key = UserTabType.EntraRolesPim.ToString(),
 			});
