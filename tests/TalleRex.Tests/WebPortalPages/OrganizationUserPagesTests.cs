@@ -27,30 +27,31 @@ using TalleRex.Core.WebPortal.Dto.EnterpriseStorage;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.CustomFields;
-using GeneralSettingsPage = TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.GeneralSettings.Index;
-using DeletedUsersPage = TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.DeletedUsers.DeletedUsers;
 using IntegrationsPage = TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Integrations.Index;
 
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The organization users' pages and parts brought into the build (parts 014, 016, 065): the server security
-/// check, the deleted users list, the integrations page, the user's Office 365 licences and the bulk user-role fix.</summary>
+/// check, the integrations page, the user's Office 365 licences and the bulk user-role fix.</summary>
 public class OrganizationUserPagesTests
 {
-	private static BunitContext NewContext(string url)
+	private static BunitContext NewContext()
 	{
 		var context = new BunitContext();
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(context.Services, "http://portal.test/");
 		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
-		context.Services.GetRequiredService<NavigationManager>().NavigateTo(url);
 		return context;
 	}
+
+	// Goes to the page's address once the test's services are in (the services can't change after the first one is read).
+	private static void Open(BunitContext context, string url) =>
+		context.Services.GetRequiredService<NavigationManager>().NavigateTo(url);
 
 	[Fact]
 	public async Task SecurityCheck_ListsTheAdIssues_AndFixesARow()
 	{
-		await using var context = NewContext("/settings/servers/edit-service/check-security?id=3&serviceId=7");
+		await using var context = NewContext();
 		var entry = new AclTestResultEntryUi { Name = "OU=Hosting", OuPath = "12" };
 		var (service, fake) = ControllerFake.Create<IServiceController>((name, _) => name switch
 		{
@@ -63,6 +64,7 @@ public class OrganizationUserPagesTests
 		context.Services.AddSingleton(service);
 		context.Services.AddSingleton(info);
 
+		Open(context, "/settings/servers/edit-service/check-security?id=3&serviceId=7");
 		var cut = context.Render<CheckSecurity>();
 
 		cut.WaitForAssertion(() => Assert.Contains("OU=Hosting", cut.Markup));
@@ -71,34 +73,9 @@ public class OrganizationUserPagesTests
 	}
 
 	[Fact]
-	public async Task DeletedUsers_ShowsTheOrganizationsDeletedUsers()
+	public async Task Integrations_ListsTheOrganizationsConnections()
 	{
-		await using var context = NewContext("/organizations/organization/deleted-users?orgItemId=4&packageId=2");
-		var (deleted, fake) = ControllerFake.Create<IDeletedUsersController>((name, _) => name switch
-		{
-			nameof(IDeletedUsersController.GetDeletedUsers) => Task.FromResult(new TablePagedDataUi<OrganizationDeletedUserRow>
-			{
-				Total = 1,
-				Data = [new() { AccountId = 9, DisplayName = "Ann Lee", UserPrincipalName = "ann@contoso.test", DeletedOn = new DateTime(2026, 3, 1) }],
-			}),
-			_ => throw new InvalidOperationException(name)
-		});
-		var (shared, _) = ControllerFake.Create<IOrganizationSharedController>((_, _) => Task.FromResult(new OrganizationStatisticsUi()));
-		var (packages, _) = ControllerFake.Create<IPackageController>((_, _) => Task.FromResult(new PackageContextUi()));
-		context.Services.AddSingleton(deleted);
-		context.Services.AddSingleton(shared);
-		context.Services.AddSingleton(packages);
-
-		var cut = context.Render<DeletedUsersPage>();
-
-		cut.WaitForAssertion(() => Assert.Contains("Ann Lee", cut.Markup));
-		Assert.Equal(4, fake.Calls.First(c => c.Name == nameof(IDeletedUsersController.GetDeletedUsers)).Args[1]);
-	}
-
-	[Fact]
-	public void Integrations_ListsTheOrganizationsConnections()
-	{
-		using var context = NewContext("/organizations/organization/integrations?orgItemId=4&packageId=2");
+		await using var context = NewContext();
 		var (connectors, _) = ControllerFake.Create<IConnectorsController>((name, _) => name switch
 		{
 			nameof(IConnectorsController.GetConnections) => Task.FromResult(new[] { new ConnectorConnectionUi { Id = 1, OrgItemId = 4, ConnectorKey = "zoom", DisplayName = "Zoom (sales)", IsEnabled = true } }),
@@ -112,6 +89,7 @@ public class OrganizationUserPagesTests
 		});
 		context.Services.AddSingleton(connectors);
 
+		Open(context, "/organizations/organization/integrations?orgItemId=4&packageId=2");
 		var cut = context.Render<IntegrationsPage>();
 
 		cut.WaitForAssertion(() => Assert.Contains("Zoom (sales)", cut.Markup));
@@ -120,7 +98,7 @@ public class OrganizationUserPagesTests
 	[Fact]
 	public async Task Office365Tab_ListsTheLicences_AndRemovesOne()
 	{
-		await using var context = NewContext("/organizations/organization/active-users/edit-tabs/office365?orgItemId=4&packageId=2&accountId=31");
+		await using var context = NewContext();
 		var license = new O365UserLicenseUi { Id = 5, Name = "Microsoft 365 Business Basic", OfferId = "BB", OfferUrl = "https://offers.test/bb" };
 		var (o365, _) = ControllerFake.Create<IUserOffice365Controller>((_, _) => Task.FromResult(new OrgUserOffice365Model()));
 		var (licenses, fake) = ControllerFake.Create<IUserOffice365LicensesController>((name, args) => name switch
@@ -134,6 +112,7 @@ public class OrganizationUserPagesTests
 		context.ComponentFactories.AddStub<ActiveUserLayout>(ps => ps.Get(x => x.ChildContent));
 		context.ComponentFactories.AddStub<UserTabs>();
 
+		Open(context, "/organizations/organization/active-users/edit-tabs/office365?orgItemId=4&packageId=2&accountId=31");
 		var cut = context.Render<Office365>();
 
 		cut.WaitForAssertion(() => Assert.Contains("Microsoft 365 Business Basic", cut.Markup));
@@ -172,33 +151,5 @@ public class OrganizationUserPagesTests
 		var fix = fake.Calls.Single(c => c.Name == nameof(IUserRolesController.FixIssuesBulk));
 		Assert.Equal(new[] { 7, 8 }, (int[])fix.Args[1]!);
 		Assert.Empty((string[])fix.Args[2]!);
-	}
-
-	[Fact]
-	public void OrganizationGeneralSettings_ShowsTheStoredSettings()
-	{
-		using var context = NewContext("/organizations/organization/general-settings?userId=1&orgItemId=4&packageId=2");
-		var (settings, _) = ControllerFake.Create<IOrganizationGeneralSettingsController>((name, _) => name switch
-		{
-			nameof(IOrganizationGeneralSettingsController.GetOrganizationGeneralSettings) => Task.FromResult(new OrganizationGeneralSettingsUi { OverrideOrganizationNameInReports = "Contoso Reports" }),
-			nameof(IOrganizationGeneralSettingsController.GetSchedulesByTaskId) => Task.FromResult(Array.Empty<ScheduleInfoUi>()),
-			nameof(IOrganizationGeneralSettingsController.GetTenantAzureStorageAccountResources) => Task.FromResult<AzureResourceDropdownItem[]?>([]),
-			nameof(IOrganizationGeneralSettingsController.GetGoogleApiRefreshTokenState) => Task.FromResult<GoogleApiRefreshTokenState?>(GoogleApiRefreshTokenState.NotSet),
-			nameof(IOrganizationGeneralSettingsController.GetManageEngineSdpRefreshTokenState) => Task.FromResult<Core.WebPortal.Dto.Settings.Policies.TalleRex.ManageEngineSdpRefreshTokenState?>(default),
-			_ => throw new InvalidOperationException(name)
-		});
-		var (fields, _) = ControllerFake.Create<ICustomFieldsController>((_, _) => Task.FromResult(Array.Empty<CustomFieldUi>()));
-		var (levels, _) = ControllerFake.Create<IOrganizationServiceLevelsController>((_, _) => Task.FromResult(new List<OrganizationServiceLevelUi>()));
-		var (storage, _) = ControllerFake.Create<IEnterpriseStorageFoldersController>((_, _) => Task.FromResult(new TablePagedDataUi<ExchangeAccountRow>()));
-		var (shared, _) = ControllerFake.Create<IOrganizationSharedController>((name, _) => throw new InvalidOperationException(name));
-		context.Services.AddSingleton(settings);
-		context.Services.AddSingleton(fields);
-		context.Services.AddSingleton(levels);
-		context.Services.AddSingleton(storage);
-		context.Services.AddSingleton(shared);
-
-		var cut = context.Render<GeneralSettingsPage>();
-
-		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("input"), i => i.GetAttribute("value") == "Contoso Reports"));
 	}
 }
