@@ -42,6 +42,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // 12px (the scheduled task page's field icons), Font Awesome's sm.
         Em12 = Sm,
         // 150% (the mailbox addresses tab's icons), Font Awesome's xl (1.5em).
-        P150 = Xl
+        P150 = Xl,
+        // The integration edit page's error, refresh and delete icons, at the default size.
+        M3 = Default
     }
 }

@@ -632,4 +632,8 @@ public enum IconUi
     IconSync = Sync,
     // The check-in tab's mark of a day on PTO (the check-in edit page marks it with Vacation).
     Pto = Vacation,
+    // The integration edit page's error icon.
+    ExclamationTriangle = TriangleExclamation,
+    // The server security check page's fix buttons.
+    Configure = Wrench,
 }

@@ -67,4 +67,6 @@ public enum ButtonStyle
     [Text("btn-primary")] Filled = Primary,
     [Text("btn-link btn-link-danger")] MonochromeXDanger = LinkDanger,
     [Text("btn-outline-secondary")] NeutralOutlined = OutlineSecondary,
+    // The main (primary) action of a split button: the user's licence buttons on a phone.
+    [Text("btn-primary")] Main = Primary,
 }
