@@ -26,7 +26,7 @@ public static class MailHelper
         }
     }
 
-    public static string GetDomainName(string email)
+    public static string GetDomainName(this string email)
     {
         if (!string.IsNullOrEmpty(email))
         {

@@ -19,6 +19,9 @@ namespace TalleRex.Core.WebPortal.Dto.AssetManager
         Pending,
         Disposed,
         Discarded,
+        /// <summary>An asset collected back from its user (the collect page), and one free to be reassigned (the reassign page).</summary>
+        Used,
+        Available,
     }
 
     /// <summary>

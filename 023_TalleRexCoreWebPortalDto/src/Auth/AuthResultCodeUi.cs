@@ -139,7 +139,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// view grant on the user's own items: View.
         /// </summary>
         UserElevated = Edit,
-        Self = View
+        Self = View,
+        /// <summary>
+        /// The CRUD letters the documents page combines: R is View, U is Edit, C is Add and D is Delete.
+        /// </summary>
+        R = View,
+        U = Edit,
+        C = Add,
+        D = Delete
     }
 
     /// <summary>

@@ -40,5 +40,13 @@ public enum DnsRecordType : int
     CDNSKEY = 29,
     DNAME = 30,
     HINFO = 31,
-    Spf
+    Spf,
+    /// <summary>Types the portal's pages name that no provider holds (the type selectors leave them out or offer them for Cloudflare only).</summary>
+    SaveAbleTxt,
+    Nothing,
+    Url,
+    Csync,
+    Sspfp,
+    SystemReserved,
+    CloudflareSpf
 }

@@ -7,5 +7,8 @@ public enum UserPeerRoleUi
 {
     Administrator = 1,
     Reseller = 2,
-    CustomerAdmin = 3
+    CustomerAdmin = 3,
+    /// <summary>The built-in roles that the create-peer page offers a support user's and a customer's peers.</summary>
+    Support = 4,
+    ReadOnly = 5
 }

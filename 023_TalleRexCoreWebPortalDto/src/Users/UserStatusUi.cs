@@ -23,4 +23,8 @@ public enum UserStatusUi
     Deactivate = Inactive,
     Invited = 8,
     NewUser = Invited,
+    /// <summary>Statuses of a peer account that the peers list shows; UserStatus does not hold them.</summary>
+    Disabled = 9,
+    Locked = 10,
+    Removed = 11,
 }

@@ -33,5 +33,10 @@ public enum SslTabsUi
     /// <summary>
     /// Install Let's Encrypt certificate
     /// </summary>
-    InstallLetsEncryptCertificate = 5
+    InstallLetsEncryptCertificate = 5,
+
+    /// <summary>
+    /// Import a certificate (shown only while selected)
+    /// </summary>
+    ImportCertificate = 6
 }

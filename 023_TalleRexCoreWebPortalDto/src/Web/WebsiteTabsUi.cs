@@ -19,5 +19,16 @@ public enum WebsiteTabsUi
     Ssl = 11,
     AntiVirus = 12,
     WordPress = 13,
-    IPAccess = 14
+    IPAccess = 14,
+    /// <summary>Tabs that the tab bar shows only for a package with their quota (WebsiteTabs.IsTabEnabled).</summary>
+    Aliases = 15,
+    Directories = 16,
+    Headers = 17,
+    Redirects = 18,
+    Restrictions = 19,
+    SecureSockets = 20,
+    Webmail = 21,
+    WordpressPlugins = 22,
+    WordpressThemes = 23,
+    Metrics = 24
 }

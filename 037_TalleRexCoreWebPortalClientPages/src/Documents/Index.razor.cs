@@ -486,7 +486,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents
         {
             var item = await Documents
                 .UploadTeamsChannelDocument(UserId, CurrentFolderId, file.FileData.Name, bytes, conflictBehavior);
-            file.State = FileUploadState.Success;
+            file.State = FileUploadState.Uploaded;
             switch (conflictBehavior)
             {
                 case DriveItemConflictBehaviorUi.Replace:

@@ -113,7 +113,7 @@ public abstract partial class CreateBase : Microsoft.AspNetCore.Components.Compo
                 case UserRoleUi.Administrator:
                     roleList.Insert(
                         0,
-                        new DropdownSelectorItem<int>(0, LocUserPeerRole[UserPeerRoleUi.Admin.ToString()], false));
+                        new DropdownSelectorItem<int>(0, LocUserPeerRole[UserPeerRoleUi.Administrator.ToString()], false));
                     break;
                 case UserRoleUi.Support:
                     roleList.Insert(
@@ -138,7 +138,7 @@ public abstract partial class CreateBase : Microsoft.AspNetCore.Components.Compo
 
         // RoleId and StatusId start from the parent's values; a null on the parent leaves the
         // model default unchanged.
-        if (parentUser.Role != null) Model.RoleId = parentUser.Role.Value;
+        if (parentUser.Role != null) Model.RoleId = parentUser.Role;
 
         if (parentUser.Status != null) Model.StatusId = parentUser.Status.Value;
     }
@@ -155,7 +155,7 @@ public abstract partial class CreateBase : Microsoft.AspNetCore.Components.Compo
         var orgLocation = await OrganizationSharedController.GetDefaultOrganizationLocationByUserId(UserId);
 
         Model.MailFormat = Model.Policy.DefaultMailFormat;
-        Model.LoginStatus = Model.Policy.DefaultLoginStatus;
+        Model.LoginStatus = Model.Policy.DefaultLoginStatus ?? Model.LoginStatus;
         Model.TwoFactorProvider = Model.Policy.DefaultTwoFactorProvider;
         // When the policy names a default country, the organisation address is copied only if its
         // country matches that code, compared without regard to case. Otherwise only the country

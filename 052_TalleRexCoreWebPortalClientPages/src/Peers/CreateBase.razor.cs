@@ -108,7 +108,7 @@ public abstract partial class CreateBase
         builder.AddAttribute(17, "class", "pc-submit-actions");
 
         builder.OpenComponent<Button>(18);
-        builder.AddComponentParameter(19, "Type", ButtonType.Link);
+        builder.AddComponentParameter(19, "Type", ButtonType.Button);
         builder.AddComponentParameter(20, "Style", ButtonStyle.Secondary);
         builder.AddComponentParameter(21, "NavigateUrl", UrlInfo.BuildUrl(UserPeersIndexControl, UserId));
         // Cancel is disabled while a save is in progress, so the user cannot leave the page before

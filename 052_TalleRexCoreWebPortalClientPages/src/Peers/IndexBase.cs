@@ -138,13 +138,13 @@ public abstract class IndexBase : ComponentBase
     /// A custom peer role name takes precedence. The localized enum name is used only when
     /// PeerRoleName is null; an empty string is shown as is.
     /// </summary>
-    private string GetRole(UserPeerRoleUi role, string? peerRole)
-        => peerRole ?? LocUserPeerRole[role.ToString()];
+    private string GetRole(UserRoleUi role, string? peerRole)
+        => peerRole ?? LocUserPeerRole[((UserPeerRoleUi)role).ToString()];
 
     private static string GetLoginStatusClass(UserLoginStatusUi status) => status switch
     {
         UserLoginStatusUi.Disabled => "peer-login-status--disabled",
-        UserLoginStatusUi.Locked => "peer-login-status--locked",
+        UserLoginStatusUi.LockedOut => "peer-login-status--locked",
         _ => "peer-login-status--enabled",
     };
 
@@ -154,8 +154,8 @@ public abstract class IndexBase : ComponentBase
     private static string GetAccountStatusClass(UserStatusUi status) => status switch
     {
         UserStatusUi.Active => "peer-status--success",
-        UserStatusUi.Disabled or UserStatusUi.Locked or UserStatusUi.Deleting => "peer-status--warning",
-        UserStatusUi.ErrorDeleting or UserStatusUi.Removed => "peer-status--danger",
+        UserStatusUi.Disabled or UserStatusUi.Locked or UserStatusUi.PendingDeletion => "peer-status--warning",
+        UserStatusUi.DeleteError or UserStatusUi.Removed => "peer-status--danger",
         _ => "peer-status--neutral",
     };
 
@@ -533,7 +533,7 @@ public abstract class IndexBase : ComponentBase
 
         // Rows in Deleting or ErrorDeleting state show an operation banner above the name. Other
         // statuses show none.
-        if (peer.StatusId == UserStatusUi.Deleting)
+        if (peer.StatusId == UserStatusUi.PendingDeletion)
         {
             builder.OpenElement(17, "span");
             builder.AddAttribute(18, "class", "peer-operation peer-operation--pending");
@@ -542,7 +542,7 @@ public abstract class IndexBase : ComponentBase
             builder.AddContent(21, (string)Loc["UserDeletingInProgress"]);
             builder.CloseElement();
         }
-        else if (peer.StatusId == UserStatusUi.ErrorDeleting)
+        else if (peer.StatusId == UserStatusUi.DeleteError)
         {
             builder.OpenElement(22, "span");
             builder.AddAttribute(23, "class", "peer-operation peer-operation--error");

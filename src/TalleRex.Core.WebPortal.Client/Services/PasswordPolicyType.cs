@@ -15,5 +15,7 @@ public enum PasswordPolicyType
     Default,
     /// <summary>Temporary and authentication passwords have no stored policy: the generator uses its defaults.</summary>
     Temporary,
-    Authentication
+    Authentication,
+    /// <summary>A peer account's password (create-peer page): no stored policy either.</summary>
+    Peer
 }

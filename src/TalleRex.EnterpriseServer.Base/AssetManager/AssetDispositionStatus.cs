@@ -17,5 +17,7 @@ public enum AssetDispositionStatus
     Active,
     Pending,
     Disposed,
-    Discarded
+    Discarded,
+    Used,
+    Available
 }

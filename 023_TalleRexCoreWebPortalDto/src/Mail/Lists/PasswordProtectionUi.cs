@@ -7,5 +7,7 @@ public enum PasswordProtectionUi
 {
     NoProtection = 0,
     ClientModerated = 1,
-    ServerModerated = 2
+    ServerModerated = 2,
+    /// <summary>The list's own password (IceWarp), which the password field appears for.</summary>
+    Dedicated = 3
 }

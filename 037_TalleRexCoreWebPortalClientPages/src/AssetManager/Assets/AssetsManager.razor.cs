@@ -63,7 +63,7 @@ public class AssetsManager : ComponentBase
     /// <summary>
     /// The list starts on existing assets until the user picks another state.
     /// </summary>
-    private AssetState _assetState = AssetState.Existing;
+    private AssetState _assetState = AssetState.Active;
     private AssetFiltersUi _filters = new();
 
     protected override async Task OnInitializedAsync()
@@ -186,7 +186,7 @@ public class AssetsManager : ComponentBase
     private Task RequestAccess(int id)
     {
         // This opens the access-request dialog for this single asset.
-        return _accessCreationModal!.OpenDialog(id, DocItemType.AssetManagerAssets, true);
+        return _accessCreationModal!.OpenDialog(id, DocItemType.Asset, true);
     }
 
     private async Task NavigateToReplacePage(int id)
@@ -302,7 +302,7 @@ public class AssetsManager : ComponentBase
             builder.OpenComponent<TableActions<AssetManagerAssetUi>>(20);
             builder.AddComponentParameter(21, "UserRole", _user.Role);
             builder.AddComponentParameter(22, "UserId", (int?)UserId);
-            builder.AddComponentParameter(23, "DocItemType", DocItemType.AssetManagerAssets);
+            builder.AddComponentParameter(23, "DocItemType", DocItemType.Asset);
             builder.AddComponentParameter(24, "ActionTypes", _actionTypes);
             builder.AddComponentParameter(25, "ApplyOnSelect", true);
             builder.AddComponentParameter(26, "ShowActionIcons", true);

@@ -1,3 +1,9 @@
+using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+using TalleRex.Core.WebPortal.Dto.AssetManager;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Url;
 using Helper = TalleRex.Core.WebPortal.Components.Helpers.JsHelper;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets;

@@ -1,3 +1,8 @@
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+using TalleRex.Core.WebPortal.Controllers.AssetManager;
+using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.AssetManager;
+
 namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets;
 
 [Authorize]

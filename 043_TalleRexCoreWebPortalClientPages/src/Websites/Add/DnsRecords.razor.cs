@@ -88,7 +88,7 @@ public partial class DnsRecords : ComponentBase
             // ServerId defaults to -1, so it is skipped unless the caller sets it.
             if (IsServiceDNSRecordsByPackageId && PackageId > 0)
             {
-                return await ServerController.GetServiceDnsRecordsByPackageId(PackageId, ResourceGroupsUi.Websites);
+                return await ServerController.GetServiceDnsRecordsByPackageId(PackageId, ResourceGroupsUi.Web);
             }
 
             if (ServiceId > 0)
@@ -164,7 +164,7 @@ public partial class DnsRecords : ComponentBase
 
             // The table reads _dnsRecords through its Data delegate, so the list changes appear
             // only after this reload.
-            await _table!.Reload(gotoFirstPage: true);
+            await _table!.Reload(reloadFromZero: true);
         }
         catch (Exception ex)
         {
@@ -191,7 +191,7 @@ public partial class DnsRecords : ComponentBase
             _dnsRecords?.Remove(_dnsRecordForDelete!);
             WebsiteDnsRecords?.Remove(_dnsRecordForDelete!.DnsRecord);
 
-            await _table!.Reload(gotoFirstPage: true);
+            await _table!.Reload(reloadFromZero: true);
 
             await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<DnsRecords>(this, "DeleteDNSRecordSuccess"), timeout: 5000);
         }

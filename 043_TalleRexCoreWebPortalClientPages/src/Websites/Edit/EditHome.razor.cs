@@ -390,7 +390,7 @@ public class EditHome : ComponentBase, IDisposable
 
                 if (_selectedTab == WebsiteTabsUi.VirtualDirectories)
                 {
-                    content.OpenComponent<VirtualDirectories>(168);
+                    content.OpenComponent<Tabs.VirtualDirectories.VirtualDirectories>(168);
                     content.AddComponentParameter(169, "WebsiteId", WebsiteId);
                     content.AddComponentParameter(170, "PackageId", PackageId);
                     content.AddComponentParameter(171, "NavigateRequested", EventCallback.Factory.Create<string>(this, NavigateFromEditWebsite));
@@ -399,7 +399,7 @@ public class EditHome : ComponentBase, IDisposable
 
                 if (_selectedTab == WebsiteTabsUi.SecuredFolders)
                 {
-                    content.OpenComponent<SecuredFolders>(172);
+                    content.OpenComponent<Tabs.SecuredFolders.SecuredFolders>(172);
                     content.AddComponentParameter(173, "PackageId", PackageId);
                     content.AddComponentParameter(174, "Website", _website);
                     // These tabs save on their own and ask for a full reload afterwards, so the
@@ -458,7 +458,7 @@ public class EditHome : ComponentBase, IDisposable
                     content.CloseComponent();
                 }
 
-                if (_selectedTab == WebsiteTabsUi.MIMETypes)
+                if (_selectedTab == WebsiteTabsUi.MimeTypes)
                 {
                     content.OpenComponent<MIMETypes>(199);
                     content.AddComponentParameter(200, "WebVirtualDirectory", (WebVirtualDirectoryUi)_website);
@@ -475,7 +475,7 @@ public class EditHome : ComponentBase, IDisposable
                     content.CloseComponent();
                 }
 
-                if (_selectedTab == WebsiteTabsUi.SSL)
+                if (_selectedTab == WebsiteTabsUi.Ssl)
                 {
                     content.OpenComponent<SSL>(206);
                     content.AddComponentParameter(207, "Website", _website);
@@ -501,7 +501,7 @@ public class EditHome : ComponentBase, IDisposable
                     content.CloseComponent();
                 }
 
-                if (_selectedTab == WebsiteTabsUi.IpFolderSecurity)
+                if (_selectedTab == WebsiteTabsUi.IPAccess)
                 {
                     content.OpenComponent<IpFolderSecurity>(217);
                     content.AddComponentParameter(218, "WebsiteId", WebsiteId);
@@ -916,7 +916,7 @@ public class EditHome : ComponentBase, IDisposable
             }
         }
 
-        var ipAddressItems = await PackageController.GetPackageUnassignedIPAddresses(PackageId);
+        var ipAddressItems = await PackageController.GetPackageUnassignedIPAddresses(PackageId, 0, IPAddressPoolUi.WebSites);
 
         _unassignedIPAddresses = [];
         foreach (var item in ipAddressItems)

@@ -405,13 +405,13 @@ public class AddMultipleRecordsDialog : ComponentBase
     }
 
     private static bool IsCloudflareProxyEligible(DnsRecordUi record)
-        => record.RecordType is DnsRecordType.A or DnsRecordType.AAAA or DnsRecordType.Cname;
+        => record.RecordType is DnsRecordType.A or DnsRecordType.AAAA or DnsRecordType.CNAME;
 
     private static bool IsCloudflareStructuredOptionsSupported(DnsRecordUi record)
-        => record.RecordType is DnsRecordType.Svcb or DnsRecordType.Https or DnsRecordType.Loc
-            or DnsRecordType.CloudflareSpf or DnsRecordType.Dnskey or DnsRecordType.DS
+        => record.RecordType is DnsRecordType.SVCB or DnsRecordType.HTTPS or DnsRecordType.LOC
+            or DnsRecordType.CloudflareSpf or DnsRecordType.DNSKEY or DnsRecordType.DS
             or DnsRecordType.TLSA or DnsRecordType.SSHFP or DnsRecordType.Sspfp
-            or DnsRecordType.Naptr or DnsRecordType.Csync;
+            or DnsRecordType.NAPTR or DnsRecordType.Csync;
 
     private static bool IsProxied(DnsRecordUi record)
     {
@@ -481,8 +481,8 @@ public class AddMultipleRecordsDialog : ComponentBase
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.AAAA, "AAAA"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.MX, "MX"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.NS, "NS"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Txt, "TXT"));
-        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.Cname, "CNAME"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.TXT, "TXT"));
+        _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.CNAME, "CNAME"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.SRV, "SRV"));
         _recordTypes.Add(new DropdownSelectorItem<DnsRecordType>(DnsRecordType.CAA, "CAA"));
 
@@ -496,17 +496,17 @@ public class AddMultipleRecordsDialog : ComponentBase
 
     private void EnsureCloudflareRecordTypes()
     {
-        AddRecordTypeIfMissing(DnsRecordType.Loc);
-        AddRecordTypeIfMissing(DnsRecordType.Svcb);
-        AddRecordTypeIfMissing(DnsRecordType.Https);
+        AddRecordTypeIfMissing(DnsRecordType.LOC);
+        AddRecordTypeIfMissing(DnsRecordType.SVCB);
+        AddRecordTypeIfMissing(DnsRecordType.HTTPS);
         AddRecordTypeIfMissing(DnsRecordType.TLSA);
         AddRecordTypeIfMissing(DnsRecordType.Csync);
-        AddRecordTypeIfMissing(DnsRecordType.Dnskey);
+        AddRecordTypeIfMissing(DnsRecordType.DNSKEY);
         AddRecordTypeIfMissing(DnsRecordType.DS);
         AddRecordTypeIfMissing(DnsRecordType.CloudflareSpf);
         AddRecordTypeIfMissing(DnsRecordType.SSHFP);
         AddRecordTypeIfMissing(DnsRecordType.Sspfp);
-        AddRecordTypeIfMissing(DnsRecordType.Naptr);
+        AddRecordTypeIfMissing(DnsRecordType.NAPTR);
         AddRecordTypeIfMissing(DnsRecordType.URI);
     }
 
@@ -701,7 +701,7 @@ public class AddMultipleRecordsDialog : ComponentBase
                     return new ValidationErrorInfo { ColumnIndex = 2, Error = ValidationError.InvalidIp };
                 }
                 break;
-            case DnsRecordType.Cname:
+            case DnsRecordType.CNAME:
                 if (string.IsNullOrWhiteSpace(record.RecordName))
                 {
                     return new ValidationErrorInfo { ColumnIndex = 1, Error = ValidationError.BlankCnameName };

@@ -48,4 +48,47 @@ public enum TableActionType
     CustomNewFolder,
     [LocalizationRequired(false)]
     ExportFromPfx,
+    // The documents page's and the asset manager's own actions.
+    [LocalizationRequired(false)]
+    Rename,
+    [LocalizationRequired(false)]
+    Move,
+    [LocalizationRequired(false)]
+    Copy,
+    [LocalizationRequired(false)]
+    NewFolder,
+    [LocalizationRequired(false)]
+    Tag,
+    [LocalizationRequired(false)]
+    Assets,
+    [LocalizationRequired(false)]
+    AssignClients,
+    [LocalizationRequired(false)]
+    AssignClientGroups,
+    [LocalizationRequired(false)]
+    AssignClientUsers,
+    [LocalizationRequired(false)]
+    AssignClientUserGroups,
+    [LocalizationRequired(false)]
+    AssignLocations,
+    [LocalizationRequired(false)]
+    AssignLocationGroups,
+    [LocalizationRequired(false)]
+    SelectAll,
+    [LocalizationRequired(false)]
+    AddStatus,
+    [LocalizationRequired(false)]
+    RemoveStatus,
+    [LocalizationRequired(false)]
+    AddAssetVisibilityGroup,
+    [LocalizationRequired(false)]
+    EditAssetVisibilityGroup,
+    [LocalizationRequired(false)]
+    RemoveAssetVisibilityGroup,
+    [LocalizationRequired(false)]
+    AddAssetVisibilityUser,
+    [LocalizationRequired(false)]
+    EditAssetVisibilityUser,
+    [LocalizationRequired(false)]
+    RemoveAssetVisibilityUser,
 }

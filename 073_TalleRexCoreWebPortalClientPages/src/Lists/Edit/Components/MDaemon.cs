@@ -45,7 +45,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
             // Sequence numbers stay fixed and unique per position across renders so Blazor's diff
             // can match each editor to its previous frame; keep them constant when editing and
             // give inserted fields new ones.
-            builder.OpenComponent<CreateEditorWithLabelFor<ReplyToUi?>>(2);
+            builder.OpenComponent<EditorWithLabelFor<ReplyToUi?>>(2);
             builder.AddComponentParameter(3, "For", (Expression<Func<ReplyToUi?>>)(() => _mailList.ReplyToMode));
             builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(content =>
             {
@@ -63,7 +63,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
             }));
             builder.CloseComponent();
 
-            builder.OpenComponent<CreateEditorWithLabelFor<PostingModeUi?>>(10);
+            builder.OpenComponent<EditorWithLabelFor<PostingModeUi?>>(10);
             builder.AddComponentParameter(11, "For", (Expression<Func<PostingModeUi?>>)(() => _mailList.PostingMode));
             builder.AddComponentParameter(12, "ChildContent", (RenderFragment)(content =>
             {
@@ -78,11 +78,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
             }));
             builder.CloseComponent();
 
-            builder.OpenComponent<CreateEditorWithLabelFor<string>>(18);
+            builder.OpenComponent<EditorWithLabelFor<string>>(18);
             builder.AddComponentParameter(19, "For", (Expression<Func<string>>)(() => _mailList.ModeratorAddress));
             builder.AddComponentParameter(20, "ChildContent", (RenderFragment)(content =>
             {
-                content.OpenComponent<CreateTextInput<string>>(21);
+                content.OpenComponent<TextInput<string>>(21);
                 content.AddComponentParameter(22, "Value", _mailList.ModeratorAddress);
                 content.AddComponentParameter(23, "ValueChanged",
                     EventCallback.Factory.Create<string>(this, (string __value) => _mailList.ModeratorAddress = __value));
@@ -90,7 +90,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
             }));
             builder.CloseComponent();
 
-            builder.OpenComponent<CreateCheckBoxFor<bool>>(24);
+            builder.OpenComponent<CheckBoxFor<bool>>(24);
             builder.AddComponentParameter(25, "Class", "mail-form-check-aside");
             builder.AddComponentParameter(26, "For", (Expression<Func<bool>>)(() => _mailList.Moderated));
             builder.AddComponentParameter(27, "Checked", _mailList.Moderated);

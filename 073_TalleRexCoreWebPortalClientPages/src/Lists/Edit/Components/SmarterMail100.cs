@@ -100,7 +100,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
         {
             if (_mailList != null)
             {
-                _mailList.ReplyToMode = replyToList ? ReplyToUi.LIST : ReplyToUi.CUSTOM;
+                _mailList.ReplyToMode = replyToList ? ReplyToUi.RepliesToList : ReplyToUi.CUSTOM;
             }
         }
 
@@ -164,7 +164,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
                 childBuilder.OpenComponent<EnumDropdownSelector<PostingModeUi>>(23);
                 childBuilder.AddComponentParameter(24, "Class", "styled-as-input");
                 // MODERATOR_CAN_POST is hidden from the posting mode choices on this form.
-                childBuilder.AddComponentParameter(25, "ExcludeArray", new[] { PostingModeUi.MODERATOR_CAN_POST });
+                childBuilder.AddComponentParameter(25, "ExcludeArray", new[] { PostingModeUi.ModeratorCanPost });
                 childBuilder.AddComponentParameter(26, "Value", _mailList.PostingMode);
                 childBuilder.AddComponentParameter(27, "ValueChanged",
                     EventCallback.Factory.Create<PostingModeUi?>(this, value => _mailList.PostingMode = value));
@@ -256,7 +256,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Lists.Edit.Components
             builder.AddComponentParameter(75, "Label", this.Localize("ReplyToList"));
             // This checkbox has no bool field of its own. Its state is derived from ReplyToMode on
             // each render, and its changes go through ReplyToModeChanged.
-            builder.AddComponentParameter(76, "Checked", _mailList.ReplyToMode == ReplyToUi.LIST);
+            builder.AddComponentParameter(76, "Checked", _mailList.ReplyToMode == ReplyToUi.RepliesToList);
             builder.AddComponentParameter(77, "CheckedChanged",
                 EventCallback.Factory.Create<bool>(this, ReplyToModeChanged));
             builder.CloseComponent();

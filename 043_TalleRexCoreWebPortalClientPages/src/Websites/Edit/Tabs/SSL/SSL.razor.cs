@@ -72,7 +72,7 @@ public partial class SSL : ComponentBase
                 {
                     _isCertificateInstalled = true;
                     _installedSSLCertificate = certificate;
-                    _selectedTab = SslTabsUi.CertificateInfo;
+                    _selectedTab = SslTabsUi.InstalledCertificate;
                 }
                 else
                 {

@@ -68,11 +68,11 @@ public class SSLTabs : ComponentBase
     {
         switch (tab)
         {
-            case SslTabsUi.AddSSLCertificates:
+            case SslTabsUi.NewCertificate:
             {
                 // Adding is hidden while a certificate is being created or a request is pending,
                 // so the user cannot start a second one.
-                if (SelectedTab == SslTabsUi.CreateSSLCertificate ||
+                if (SelectedTab == SslTabsUi.GenerateRequest ||
                      IsCertificatePending)
                 {
                     return false;
@@ -80,7 +80,7 @@ public class SSLTabs : ComponentBase
 
                 return true;
             }
-            case SslTabsUi.ViewSSLCertificates:
+            case SslTabsUi.InstalledCertificate:
             {
                 if (!IsCertificateInstalled)
                     return false;
@@ -89,14 +89,14 @@ public class SSLTabs : ComponentBase
             }
             // Create, Import and Install appear only while selected, so they act as transient
             // steps that vanish once the parent picks another tab.
-            case SslTabsUi.CreateSSLCertificate:
+            case SslTabsUi.GenerateRequest:
             {
-                if (SelectedTab != SslTabsUi.CreateSSLCertificate)
+                if (SelectedTab != SslTabsUi.GenerateRequest)
                     return false;
                 
                 return true;
             }
-            case SslTabsUi.PendingCertificateRequests:
+            case SslTabsUi.PendingRequest:
             {
                 if (!IsCertificatePending)
                 {
@@ -105,7 +105,7 @@ public class SSLTabs : ComponentBase
                 
                 // Pending requests are hidden during creation even when one exists, so only the
                 // Create tab shows beside the other visible tabs.
-                if (SelectedTab == SslTabsUi.CreateSSLCertificate)
+                if (SelectedTab == SslTabsUi.GenerateRequest)
                 {
                     return false;
                 }    
@@ -119,9 +119,9 @@ public class SSLTabs : ComponentBase
                 
                 return true;
             }
-            case SslTabsUi.InstallCertificates:
+            case SslTabsUi.InstallLetsEncryptCertificate:
             {
-                if (SelectedTab != SslTabsUi.InstallCertificates)
+                if (SelectedTab != SslTabsUi.InstallLetsEncryptCertificate)
                     return false;
                 
                 return true;

@@ -1,0 +1,12 @@
+using Microsoft.Extensions.Localization;
+
+namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets;
+
+/// <summary>
+/// The localizer that the page's markup reads its texts from (_L).
+/// </summary>
+public partial class Collect
+{
+    [Inject]
+    private IStringLocalizer<Collect> _L { get; set; } = null!;
+}
