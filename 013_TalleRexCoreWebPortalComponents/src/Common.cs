@@ -83,6 +83,8 @@ public enum AuthAccessType
     AccessForRead = Read,
     AccessForWrite = Write,
     AccessForUpdate = Update,
+    // The file manager's write actions (editing a file, recalculating the disk space).
+    ActionWrite = Write,
 }
 
 /// <summary>

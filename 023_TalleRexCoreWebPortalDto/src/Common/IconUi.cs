@@ -615,4 +615,20 @@ public enum IconUi
     // The scheduled task page's month-day field and its notification groups' remove action.
     Table,
     Trash3 = Trash,
+    // The file manager's 15px action icons, the Brilalin set's glyphs.
+    IconCopy15 = BrilalinCopy,
+    IconDelete15 = BrilalinTrash,
+    IconDownload15 = BrilalinDownload,
+    IconEdit15 = BrilalinEdit,
+    IconFile15 = File,
+    IconFolderPlus15 = BrilalinFolder,
+    IconKey15 = Key,
+    IconMove15 = BrilalinMove,
+    IconRename15 = BrilalinPencil,
+    IconSync15 = BrilalinRefresh,
+    IconUnzip01 = BrilalinUnzip,
+    IconUpload15 = BrilalinUpload,
+    IconZip01 = BrilalinZip,
+    // The mail accounts list's e-mail security actions.
+    ShieldLock = ShieldAlt,
 }

@@ -67,4 +67,6 @@ public enum ResourceGroupsUi
 	ManagementSuite,
 	// No group: what a service's group name that matches no member reads as (ServiceController.GetServiceInfo).
 	Unknown,
+	// The mail anti-spam group, whose presence in a SmarterMail package shows the accounts list's e-mail security actions.
+	AntiSpam,
 }

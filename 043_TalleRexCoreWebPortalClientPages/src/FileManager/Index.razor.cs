@@ -569,12 +569,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
             // "\" becomes "%5C".
             string encodedPath = Uri.EscapeDataString(path);
 
-            return $"api/Web/FileManager/{nameof(IFileManagerController.DownloadFile)}/{PackageId}/{encodedPath}";
+            return $"api/Web/FileManager/DownloadFile/{PackageId}/{encodedPath}";
         }
 
         private string GenerateDownloadLinkForMultipleFiles(string[] paths)
         {
-            StringBuilder result = new ($"api/Web/FileManager/{nameof(IFileManagerController.DownloadFiles)}/{PackageId}?");
+            StringBuilder result = new ($"api/Web/FileManager/DownloadFiles/{PackageId}?");
 
             foreach (string path in paths)
             {
@@ -893,7 +893,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
 
         private async Task CalculateDiskSpace()
         {
-            if (!await JsHelper.ConfirmYesNo(Js, LocalizationHelper.Localize<Index>(this, "CalculateDiskSpaceConfirmText"), null, defaultResult: false))
+            if (!await JsHelper.ConfirmYesNo(Js, LocalizationHelper.Localize<Index>(this, "CalculateDiskSpaceConfirmText"), null))
             {
                 return;
             }

@@ -109,7 +109,7 @@ public class Index : ComponentBase
             // actions are hidden only when a context was loaded and it lacks the AntiSpam group.
             if (context is not null && !context.Groups.Contains(ResourceGroupsUi.AntiSpam))
             {
-                _excludedActions = [MailAccountAction.DisableEmailAddressSecurity, MailAccountAction.EnableEmailAddressSecurity];
+                _excludedActions = [MailAccountAction.DisableEmailSecurity, MailAccountAction.EnableEmailSecurity];
             }
         }
         catch (Exception ex)
@@ -211,8 +211,8 @@ public class Index : ComponentBase
         {
             MailAccountAction.Disable => (nameof(LocalizationKey.ConfirmDisable), nameof(LocalizationKey.MailAccountsDisabled), IconUi.Pause),
             MailAccountAction.Enable => (nameof(LocalizationKey.ConfirmEnable), nameof(LocalizationKey.MailAccountsEnabled), IconUi.Check),
-            MailAccountAction.EnableEmailAddressSecurity => (nameof(LocalizationKey.ConfirmEnableEmailSecurity), nameof(LocalizationKey.MailAccountsSecurityEnabled), IconUi.ShieldLock),
-            MailAccountAction.DisableEmailAddressSecurity => (nameof(LocalizationKey.ConfirmDisableEmailSecurity), nameof(LocalizationKey.MailAccountsSecurityDisabled), IconUi.ShieldLock),
+            MailAccountAction.EnableEmailSecurity => (nameof(LocalizationKey.ConfirmEnableEmailSecurity), nameof(LocalizationKey.MailAccountsSecurityEnabled), IconUi.ShieldLock),
+            MailAccountAction.DisableEmailSecurity => (nameof(LocalizationKey.ConfirmDisableEmailSecurity), nameof(LocalizationKey.MailAccountsSecurityDisabled), IconUi.ShieldLock),
             _ => throw new ArgumentOutOfRangeException(nameof(action), action, null)
         };
 
@@ -230,10 +230,10 @@ public class Index : ComponentBase
             case MailAccountAction.Enable:
                 mailAccount.Enabled = true;
                 break;
-            case MailAccountAction.EnableEmailAddressSecurity:
+            case MailAccountAction.EnableEmailSecurity:
                 mailAccount.Security = true;
                 break;
-            case MailAccountAction.DisableEmailAddressSecurity:
+            case MailAccountAction.DisableEmailSecurity:
                 mailAccount.Security = false;
                 break;
         }
