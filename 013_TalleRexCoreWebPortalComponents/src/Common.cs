@@ -85,6 +85,9 @@ public enum AuthAccessType
     AccessForUpdate = Update,
     // The file manager's write actions (editing a file, recalculating the disk space).
     ActionWrite = Write,
+    // The signature group editor: editing a group (SelfOwner) and adding one (SelfStaff).
+    SelfOwner = Edit,
+    SelfStaff = Add,
 }
 
 /// <summary>

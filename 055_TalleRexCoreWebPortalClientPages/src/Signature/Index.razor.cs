@@ -38,10 +38,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Sign
         /// </summary>
         private ListTabs GetSelectedTab()
         {
-            if (string.IsNullOrEmpty(SelectedTab)) return ListTabs.emailSignatures;
-            if (SelectedTab == ListTabs.emailSignatures.ToString())
-                return ListTabs.emailSignatures;
-            return ListTabs.emailSignatureGroups;
+            if (string.IsNullOrEmpty(SelectedTab)) return ListTabs.Signatures;
+            if (SelectedTab == ListTabs.Signatures.ToString())
+                return ListTabs.Signatures;
+            return ListTabs.Groups;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

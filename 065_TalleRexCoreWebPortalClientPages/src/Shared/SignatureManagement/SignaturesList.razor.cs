@@ -67,7 +67,7 @@ public class SignaturesList : ComponentBase
         {
             // Only signatures visible to the current user are requested, with no type filter, so
             // both personal and organization signatures arrive in one page.
-            var result = await SignatureController.GetSignaturesPaged(orgItemId: OrgItemId, signatureType: null, forCurrentUser: true, dtoFilter: filter.ToDto());
+            var result = await SignatureController.GetSignaturesPaged(orgItemId: OrgItemId, accountId: null, includeOrganization: true, filter: filter.ToDto());
 
             // The loading callback fires only after a successful fetch; on an exception the parent
             // is never told loading finished.
@@ -119,7 +119,7 @@ public class SignaturesList : ComponentBase
         await BackgroundActions.RunActionAsync(async () =>
         {
             await SignatureController.RemoveEmailSignatureById(signatureId: signatureId, orgItemId: OrgItemId);
-        }, initMsg: string.Format(LocalizationHelper.Localize<SignaturesList>(this, "Init.DeleteSignature"), signatureName), successMsg: string.Format(LocalizationHelper.Localize<SignaturesList>(this, "Success.DeleteSignature"), signatureName));
+        }, initMessage: string.Format(LocalizationHelper.Localize<SignaturesList>(this, "Init.DeleteSignature"), signatureName), successMessage: string.Format(LocalizationHelper.Localize<SignaturesList>(this, "Success.DeleteSignature"), signatureName));
 
         // Reload runs after the background action whether or not the removal succeeded, so the
         // table is refetched from the server either way.
