@@ -42,7 +42,7 @@ public class Comments : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        AuthenticationStateUi? state = await AuthStateProvider.GetCurrentUser();
+        AuthUser? state = await AuthStateProvider.GetCurrentUser();
         // Permission is read again on every reload, so a role change shows up after the next add
         // or delete.
         _permission = AuthHelper.GetPermission(state, PeerPerm.Comments);
