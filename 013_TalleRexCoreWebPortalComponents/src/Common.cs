@@ -87,6 +87,11 @@ public enum AuthAccessType
     AccessForUpdate = Update,
     // The mailbox mobile device details page (055): writing the device's state (wipe, cancel a wipe).
     BaseWrite = Write,
+    // The file manager's write actions (editing a file, recalculating the disk space).
+    ActionWrite = Write,
+    // The signature group editor: editing a group (SelfOwner) and adding one (SelfStaff).
+    SelfOwner = Edit,
+    SelfStaff = Add,
 }
 
 /// <summary>

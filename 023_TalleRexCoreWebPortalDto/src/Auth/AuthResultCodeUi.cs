@@ -141,10 +141,14 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         UserElevated = Edit,
         Self = View,
         /// <summary>
-        /// The user roles page's letters: R (read) is View, X (execute, as ExecuteAllowed) is Add.
+        /// The user roles page's letters: R (read) is View, X (execute, as ExecuteAllowed) is Add; the documents page's CRUD letters add U (Edit), C (Add) and D (Delete).
         /// </summary>
         R = View,
         X = Add,
+        U = Edit,
+        C = Add,
+        D = Delete,
+        /// <summary>
         /// Names the users' peer panels and the device settings use: Denied is no access (None); SeeOnly and Select
         /// are the view grant (View).
         /// </summary>

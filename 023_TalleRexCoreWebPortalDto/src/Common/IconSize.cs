@@ -44,6 +44,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // 150% (the mailbox addresses tab's icons), Font Awesome's xl (1.5em).
         P150 = Xl,
         // The integration edit page's error, refresh and delete icons, at the default size.
-        M3 = Default
+        M3 = Default,
+        // 15px (the file manager's action icons), the icon's own size.
+        Every_15 = Default
     }
 }

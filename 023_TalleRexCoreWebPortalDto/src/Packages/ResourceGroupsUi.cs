@@ -69,4 +69,6 @@ public enum ResourceGroupsUi
 	Unknown,
 	// A licence's shared mailbox resource group (the edit-user page's external e-mail check).
 	SharedMailbox,
+	// The mail anti-spam group, whose presence in a SmarterMail package shows the accounts list's e-mail security actions.
+	AntiSpam,
 }
