@@ -40,6 +40,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // Font Awesome's 5x (the organization password-policy page's load-error icons), larger than 3x.
         x5 = _3x + 1,
         // 12px (the scheduled task page's field icons), Font Awesome's sm.
-        Em12 = Sm
+        Em12 = Sm,
+        // The RDS client settings' input icons: the icon's own size.
+        Size4 = Default
     }
 }

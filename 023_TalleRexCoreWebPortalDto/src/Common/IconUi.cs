@@ -615,4 +615,8 @@ public enum IconUi
     // The scheduled task page's month-day field and its notification groups' remove action.
     Table,
     Trash3 = Trash,
+    // The RDS client settings' number inputs.
+    HashTag,
+    // The RDS client settings' bitmap cache path input: the light folder.
+    Folder4 = FolderAlt,
 }
