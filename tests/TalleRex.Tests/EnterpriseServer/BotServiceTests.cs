@@ -13,6 +13,8 @@ using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Bot.Policy;
+using TalleRex.EnterpriseServer.Base.SchedulingGroups;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Bot;
@@ -66,20 +68,11 @@ public class BotServiceTests
         return new Org(alpha.UserID, bravo.UserID, itemA.ItemID, ann.AccountID, itemB.ItemID);
     }
 
-    /// <summary>
-    /// The portal's es clients of the scope. esBotService also takes services of other jobs that have no class yet (ticket
-    /// vectorizing, SOC intake, device diagnostics, DNS record sets); until they land its client is built here around the
-    /// scope's bot service, and every other client is the scope's own.
-    /// </summary>
+    /// <summary>The portal's es clients of the scope, as the portal server's pages get them (esBotService among them).</summary>
     private static (IProxyProvider Proxies, AuthorizedUserProvider User) Portal(IServiceScope scope, int userId, string name, UserRole role)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = name, Role = role }, PeerPermContext.Customer)) };
-        var real = new ProxyProvider(accessor, scope.ServiceProvider);
-        var sp = scope.ServiceProvider;
-        var bot = new esBotService(sp.GetRequiredService<IBotController>(), null!, null!, null!, null!, null!, null!, null!, null!, null!,
-            null!, null!, null!, null!, null!, null!, sp.GetRequiredService<ITaskManager>());
-        var proxies = Make<IProxyProvider>((member, args) => member == "get_Bot" ? bot
-            : typeof(IProxyProvider).GetMethod(member)!.Invoke(real, args));
+        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
         return (proxies, new AuthorizedUserProvider(accessor, proxies));
     }
 
@@ -294,5 +287,48 @@ public class BotServiceTests
             Assert.Equal(3, token.AccessToken!.Split('.').Length);
             Assert.False(string.IsNullOrEmpty(token.RefreshToken));
         }
+    }
+
+    [Fact]
+    public async Task The_bot_s_es_client_resolves_from_the_scope_and_asks_the_devices_of_a_ticket_s_contact_for_diagnostics_once()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var cw = new Host((_, path) => path.StartsWith("/apis/service/tickets/5")
+            ? "{\"id\":5,\"summary\":\"Outlook keeps crashing\",\"contactEmailAddress\":\"Ann@Acme.test\"}" : "null");
+        SetSetting(db, 1, UserSettings.CONNECT_WISE_POLICY, UserSettings.CONNECT_WISE_POLICY_INTEGRATION_ENABLED, "True");
+        SetSetting(db, 1, UserSettings.CONNECT_WISE_POLICY, UserSettings.CONNECT_WISE_POLICY_API_URL, cw.Url + "/apis/");
+        int annPc, bobPc;
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            DeviceEntity Device(string name, int itemId) => new()
+            {
+                Guid = Guid.NewGuid(), Name = name, ItemID = itemId, FriendlyName = "", ApiKey = "", Settings = "", IoTName = "",
+                ExclusionReason = "", AzureAdMigrationStatusDescription = "", PrimaryUserPrincipalName = "", LastHeartbeat = DateTime.UtcNow,
+            };
+            var ann = Device("ANN-PC", org.ItemId);
+            // Another customer's device that names the same address: out of alpha's reach.
+            var other = Device("BOB-PC", org.BravoItemId);
+            other.PrimaryUserPrincipalName = "ann@acme.test";
+            context.Device.AddRange(ann, other);
+            context.SaveChanges();
+            context.DeviceUsers.Add(new DeviceUsersEntity { Guid = Guid.NewGuid(), Name = "ann", AccountID = org.Ann, DeviceId = ann.ID, AntivirusStatus = "", LastHeartbeat = DateTime.UtcNow });
+            context.SaveChanges();
+            (annPc, bobPc) = (ann.ID, other.ID);
+        }
+
+        using var scope = db.Scope(org.Alpha, UserRole.User);
+        var bot = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider).Bot;
+        Assert.NotNull(bot);
+        await bot.RequestTicketDeviceDiagnosticsAsync(5, (TicketDiagnosticsLevel)1, "tech@msp.test");
+        await bot.RequestTicketDeviceDiagnosticsAsync(5, (TicketDiagnosticsLevel)1, "tech@msp.test");
+
+        var store = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var bundle = Assert.Single(store.DeviceDiagnosticBundles.ToList());
+        Assert.Equal((annPc, 5, (byte)DiagnosticCollectionProfile.Triage, "Outlook keeps crashing", "tech@msp.test"),
+            (bundle.DeviceId, bundle.TicketId!.Value, bundle.Profile, bundle.Complaint, bundle.RequestedByEmail));
+        Assert.NotEqual(0, store.Device.Single(d => d.ID == annPc).HeartbeatCommandFlag);
+        Assert.Equal(0, store.Device.Single(d => d.ID == bobPc).HeartbeatCommandFlag);
     }
 }
