@@ -210,7 +210,7 @@ public partial class SharePointOnlineController
         {
             _db.SharepointOnlineOneDriveShortcuts.Add(new SharepointOnlineOneDriveShortcutsEntity
             {
-                OrgItemId = orgItemId, SiteUrl = Key(siteUrl), ListId = listId, ListName = listName, Name = name.Trim(),
+                OrgItemId = orgItemId, SiteUrl = Key(siteUrl), ListId = listId, ListName = listName ?? "", Name = name.Trim(),
             });
             _db.SaveChanges();
             return;
@@ -247,12 +247,12 @@ public partial class SharePointOnlineController
         {
             var state = _db.SharepointOnlineOneDriveShortcutSyncStatus.FirstOrDefault(s => s.ShortcutId == shortcut.Id && s.UserPrincipalName == user.UserPrincipalName);
             if (state == null)
-                _db.SharepointOnlineOneDriveShortcutSyncStatus.Add(state = new SharepointOnlineOneDriveShortcutSyncStatusEntity { ShortcutId = shortcut.Id, UserPrincipalName = user.UserPrincipalName });
+                _db.SharepointOnlineOneDriveShortcutSyncStatus.Add(state = new SharepointOnlineOneDriveShortcutSyncStatusEntity { ShortcutId = shortcut.Id, UserPrincipalName = user.UserPrincipalName, Message = "" });
             try
             {
                 work(proxy, tenant, user);
                 state.Status = (byte)OneDriveShortcutSyncStatus.Ok;
-                state.Message = null!;
+                state.Message = "";
                 if (dropUsers)
                     _db.SharepointOnlineOneDriveShortcutUsers.Remove(user);
             }
@@ -311,7 +311,7 @@ public partial class SharePointOnlineController
                 throw new InvalidOperationException("The library has no shortcut to override.");
             shortcut = new SharepointOnlineOneDriveShortcutsEntity
             {
-                OrgItemId = orgItemId, SiteUrl = Key(siteUrl), ListId = listId, ListName = listName, Name = parentShourtcutName.Trim(),
+                OrgItemId = orgItemId, SiteUrl = Key(siteUrl), ListId = listId, ListName = listName ?? "", Name = parentShourtcutName.Trim(),
             };
             _db.SharepointOnlineOneDriveShortcuts.Add(shortcut);
             _db.SaveChanges();

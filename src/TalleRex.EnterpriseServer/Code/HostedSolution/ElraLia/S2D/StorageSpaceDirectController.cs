@@ -331,7 +331,8 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController
                     ServiceId = serviceId,
                     FileSystem = live.FileSystemType.ToString(),
                     Path = VolumePath(proxy, name, live.FileSystemType, live.DriveLetter),
-                    DriveLetter = live.DriveLetter,
+                    DriveLetter = live.DriveLetter ?? "",
+                    FileServer = "",
                     SizeBytesPerformance = performance,
                     SizeBytesCapacity = capacity,
                 });
@@ -368,7 +369,7 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController
 
     /// <summary>A cluster shared volume lives under the cluster's storage path; another one at its drive's root.</summary>
     private static string VolumePath(ElraLiaProxy proxy, string name, VolumeFileSystem fs, string? driveLetter) =>
-        IsCsv(fs) ? global::System.IO.Path.Combine(proxy.GetClusterStoragePath(), name)
+        IsCsv(fs) ? proxy.GetClusterStoragePath().TrimEnd('\\') + "\\" + name
             : string.IsNullOrEmpty(driveLetter) ? "" : driveLetter.TrimEnd(':', '\\') + ":\\";
 
     /// <summary>
@@ -405,9 +406,9 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController
                 Name = name,
                 ServiceId = volume.ServiceId,
                 FileSystem = volume.FileSystem.ToString(),
-                DriveLetter = live?.DriveLetter!,
+                DriveLetter = live?.DriveLetter ?? "",
                 Path = VolumePath(proxy, name, volume.FileSystem, live?.DriveLetter),
-                FileServer = IsCsv(volume.FileSystem) ? null! : fileServer!,
+                FileServer = IsCsv(volume.FileSystem) ? "" : fileServer ?? "",
                 SizeBytesPerformance = tiered ? volume.SizeBytesPerformance : 0,
                 SizeBytesCapacity = volume.SizeBytesCapacity,
             };
