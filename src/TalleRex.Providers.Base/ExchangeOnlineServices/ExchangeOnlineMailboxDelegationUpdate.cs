@@ -13,4 +13,5 @@ public class ExchangeOnlineMailboxDelegationUpdate
     public List<ExchangeOnlineMailboxSendAsItem> NewSendAsUsers { get; set; }
     public List<ExchangeOnlineMailboxSendOnBehalfItem> NewSendOnBehalfUsers { get; set; }
     public List<ExchangeOnlineMailboxSendAsItem> SendAsUsers { get; set; }
+    public List<ExchangeOnlineMailboxSendOnBehalfItem> SendOnBehalfUsers { get; set; }
 }

@@ -13,5 +13,7 @@ public enum ExchangeOnlineAccountSelectorGroupTypeUi
     SecurityGroup = 5,
     Other = 6,
     // accounts passed in from outside the loaded lists (ExchangeOnlineAccountSelector's ExtraAccounts)
-    Unknown = 7
+    Unknown = 7,
+    // guest users of the tenant (EOMailboxService.GetAccounts with ExchangeOnlineAccountOptions.GuestUsers)
+    Guest = 8
 }

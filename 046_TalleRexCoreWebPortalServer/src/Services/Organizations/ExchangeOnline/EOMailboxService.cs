@@ -339,10 +339,7 @@ public class EOMailboxService : IScopedService
     {
         List<EOMailboxActionTypes> actionList =
         [
-            EOMailboxActionTypes.ManagePermissions,
-            EOMailboxActionTypes.Conversion,
-            EOMailboxActionTypes.EmailAddresses,
-            EOMailboxActionTypes.EditLimits,
+            EOMailboxActionTypes.ConvertMailbox,
         ];
 
         var package = await _packageContextService.GetCachedPackageContext(packageId);
@@ -352,21 +349,23 @@ public class EOMailboxService : IScopedService
         bool isDailyJournalEmailEnabled = await _proxyProvider.Servers.IsDailyJournalEmailsSettingsEnabledAsync(packageId); 
         if (isEmailSecurityEnabled)
         {
-            actionList.Add(EOMailboxActionTypes.SPAMEmails);
-            actionList.Add(EOMailboxActionTypes.QuarantinedMessages);
+            actionList.Add(EOMailboxActionTypes.SetEmailSecurity);
+            actionList.Add(EOMailboxActionTypes.UnsetEmailSecurity);
         }
 
         // Daily reports need both email security and the daily journal setting. Spam and
         // quarantine actions need only email security.
         if (isEmailSecurityEnabled && isDailyJournalEmailEnabled)
         {
-            actionList.Add(EOMailboxActionTypes.DailyReports);
-            actionList.Add(EOMailboxActionTypes.HistoricalDailyReports);
+            actionList.Add(EOMailboxActionTypes.EnableDailyJournalEmail);
+            actionList.Add(EOMailboxActionTypes.DisableDailyJournalEmail);
         }
 
-        // These two are appended last so that they follow any optional actions in the list order.
-        actionList.Add(EOMailboxActionTypes.OutOfOfficeMessage);
-        actionList.Add(EOMailboxActionTypes.ManageMailboxFeatures);
+        // These are appended last so that they follow any optional actions in the list order.
+        actionList.Add(EOMailboxActionTypes.SetSignature);
+        actionList.Add(EOMailboxActionTypes.SetServiceLevel);
+        actionList.Add(EOMailboxActionTypes.SetLocation);
+        actionList.Add(EOMailboxActionTypes.EnableArchiving);
 
         return actionList.ToArray();
     }
@@ -374,7 +373,7 @@ public class EOMailboxService : IScopedService
     public async Task<EOMailboxRow[]> GetExchangeOnlineMailboxesPaged(EOMailboxTablePagedFilter filter, int packageId)
     {
         var tableItems = await _proxyProvider.ExchangeOnline.GetExchangeOnlineMailboxesAsync(
-            orgItemId: filter.OrgItemId,
+            itemId: filter.OrgItemId,
             // get specific account types to speed up just a bit 
             accountTypes: GetAccountTypes(filter),
             filterColumn: filter.FilterColumn,
@@ -382,9 +381,9 @@ public class EOMailboxService : IScopedService
             sortColumn: filter.OrderBy?.ToUpperInvariant(), // upper case needed to sort correctly on sproc side
             startRow: filter.PageIndex * filter.PageSize,
             maximumRows: filter.PageSize,
-            archiveMailboxes: true,
-            archiveSizes: true,
-            lastLogons: true);
+            writeErrorToLog: true,
+            populateEmailSecurity: false,
+            simpleVariant: false); // the full variant: archive sizes and limits from the mailbox statistics
 
         // Location and archive filters run after paging on the server, so a page can hold fewer
         // rows than PageSize.
@@ -499,9 +498,9 @@ public class EOMailboxService : IScopedService
         // restarts the watch after writing.
         AddStopwatchLog(sw, nameof(_packageContextService.GetCachedPackageContext), result);
         result.IsDailyJournalEmailEnabled = await _proxyProvider.Servers.IsDailyJournalEmailsSettingsEnabledAsync(packageId);
-        AddStopwatchLog(sw, nameof(_proxyProvider.Servers.IsDailyJournalEmailsSettingsEnabled), result);
+        AddStopwatchLog(sw, nameof(_proxyProvider.Servers.IsDailyJournalEmailsSettingsEnabledAsync), result);
         var settings = await _proxyProvider.ExchangeServer.GetExchangeAccountEmailSignatureSettingsAsync(accountId, orgItemId);
-        AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeServer.GetExchangeAccountEmailSignatureSettings), result);
+        AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeServer.GetExchangeAccountEmailSignatureSettingsAsync), result);
         if(settings != null)
         {
             result.BlockLocalSignatures = settings.BlockLocalSignatures;
@@ -511,7 +510,7 @@ public class EOMailboxService : IScopedService
         // Null settings leave both signature ids null, which the save path reads as no signature.
         result.EmailSignatureId = EmailSignatures?.SignatureId;
         result.EmailReplySignatureId = EmailSignatures?.ReplySignatureId;
-        AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeServer.GetExchangeAccountSignatureIds), result);
+        AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeServer.GetExchangeAccountSignatureIdsAsync), result);
 
         result.DisclaimerId = await _proxyProvider.ExchangeServer.GetExchangeAccountDisclaimerIdAsync(orgItemId, accountId);
         // Licence lookup failures come back as Unknown instead of throwing, so the features still
@@ -526,7 +525,7 @@ public class EOMailboxService : IScopedService
         if (result.IsEmailSecurityGroupExist)
         {
             result.EmailSecurity = await _proxyProvider.ExchangeOnline.IsEmailSecurityEnabledAsync(orgItemId, mailboxName);
-            AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeOnline.IsEmailSecurityEnabled), result);
+            AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeOnline.IsEmailSecurityEnabledAsync), result);
         }
 
         if (result.IsDailyJournalEmailEnabled)
@@ -537,18 +536,18 @@ public class EOMailboxService : IScopedService
             AddStopwatchLog(sw, "GetDefaultEmailSecurityRecipientProtectionReportFrequency", result);
 
             EmailSecurityRecipientProtectionReport report = await _proxyProvider.ExchangeOnline.GetRecipientProtectionReportAsync(orgItemId, mailboxName);
-            AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeOnline.GetRecipientProtectionReport), result);
+            AddStopwatchLog(sw, nameof(_proxyProvider.ExchangeOnline.GetRecipientProtectionReportAsync), result);
             if (report != null)
             {
                 result.DailyJournalEmail = report.IsEnabled;
                 // When reports are off, or no report exists, the default frequency is shown so
                 // that enabling starts from it.
-                result.EmailProtectionReportFrequency = !report.IsEnabled ? defaultProtectionReportFrequency : report.Frequency;
+                result.EmailProtectionReportFrequency = (!report.IsEnabled ? defaultProtectionReportFrequency : report.Frequency).ToEmailSecurityRecipientProtectionReportFrequencyEnumUi();
             }
             else
             {
                 result.DailyJournalEmail = false;
-                result.EmailProtectionReportFrequency = defaultProtectionReportFrequency;
+                result.EmailProtectionReportFrequency = defaultProtectionReportFrequency.ToEmailSecurityRecipientProtectionReportFrequencyEnumUi();
             }
         }
 
@@ -582,7 +581,7 @@ public class EOMailboxService : IScopedService
         // No signature id clears the default signature by passing null.
         if (model.EmailSignatureId.HasValue)
         {
-            await _proxyProvider.ExchangeOnline.SetMailboxSignatureAsync(_accountId: accountId, _signatureId: model.EmailSignatureId.Value, itemId: orgItemId);
+            await _proxyProvider.ExchangeOnline.SetMailboxSignatureAsync(accountId: accountId, emailSignatureId: model.EmailSignatureId.Value, itemId: orgItemId);
         }
         else
         {
@@ -613,7 +612,7 @@ public class EOMailboxService : IScopedService
             {
                 bool dailyJournalEmailEnabled = await _proxyProvider.ExchangeServer.IsDailyJournalEmailEnabledAsync(orgItemId, accountId, true);
                 // A missing frequency falls back to the enum's default value.
-                EmailSecurityRecipientProtectionReportFrequencyEnum frequency = model.EmailProtectionReportFrequency.GetValueOrDefault();
+                EmailSecurityRecipientProtectionReportFrequencyEnum frequency = WebMapper.ToEmailSecurityRecipientProtectionReportFrequencyEnum(model.EmailProtectionReportFrequency.GetValueOrDefault());
 
                 int dailyJournalEmailResult = 0;
                 // Disable is called only when journal mail is currently on, so turning off an
@@ -701,7 +700,7 @@ public class EOMailboxService : IScopedService
     public async Task<ExchangeOnlineAccountUi[]> GetAccounts(int orgItemId, ExchangeOnlineAccountOptions options)
     {
         var resultItems = new List<ExchangeOnlineAccountUi>();
-        if (options.HasFlag(ExchangeOnlineAccountOptions.Mailbox))
+        if (options.HasFlag(ExchangeOnlineAccountOptions.Mailboxes))
         {
             var accounts = await _proxyProvider.ExchangeOnline.GetExchangeOnlineAccountsAsync(orgItemId, string.Empty);
             resultItems.AddRange(accounts.Select(x => new ExchangeOnlineAccountUi
@@ -714,22 +713,22 @@ public class EOMailboxService : IScopedService
             }));
         }
 
-        if (options.HasFlag(ExchangeOnlineAccountOptions.Permissions) ||
-            options.HasFlag(ExchangeOnlineAccountOptions.Users))
+        if (options.HasFlag(ExchangeOnlineAccountOptions.SecurityGroups) ||
+            options.HasFlag(ExchangeOnlineAccountOptions.DefaultSecurityGroups))
         {
             var dlGroups = (await _proxyProvider.Organizations.GetOrganizationSecurityGroupsPagedAsync(
                 orgItemId, string.Empty, string.Empty, string.Empty, 0, int.MaxValue, 0)).PageItems;
 
             // Regular security groups need the Permissions flag and default groups need the Users
             // flag, so with both flags set everything is kept.
-            if (!options.HasFlag(ExchangeOnlineAccountOptions.Permissions))
+            if (!options.HasFlag(ExchangeOnlineAccountOptions.SecurityGroups))
             {
-                dlGroups = dlGroups.Where(x => x.AccountType != HostedExchangeAccountType.Group).ToArray();
+                dlGroups = dlGroups.Where(x => x.AccountType != HostedExchangeAccountType.SecurityGroup).ToArray();
             }
 
-            if (!options.HasFlag(ExchangeOnlineAccountOptions.Users))
+            if (!options.HasFlag(ExchangeOnlineAccountOptions.DefaultSecurityGroups))
             {
-                dlGroups = dlGroups.Where(x => x.AccountType != HostedExchangeAccountType.DefaultGroup).ToArray();
+                dlGroups = dlGroups.Where(x => x.AccountType != HostedExchangeAccountType.DefaultSecurityGroup).ToArray();
             }
 
             resultItems.AddRange(dlGroups.Select(x => new ExchangeOnlineAccountUi
@@ -737,11 +736,11 @@ public class EOMailboxService : IScopedService
                 Id = x.AccountName,
                 PrimaryEmailAddress = x.PrimaryEmailAddress,
                 DisplayName = x.DisplayName,
-                SelectorGroupType = ExchangeOnlineAccountSelectorGroupTypeUi.None
+                SelectorGroupType = ExchangeOnlineAccountSelectorGroupTypeUi.SecurityGroup
             }));
         }
 
-        if (options.HasFlag(ExchangeOnlineAccountOptions.PublicFolder))
+        if (options.HasFlag(ExchangeOnlineAccountOptions.PublicFolders))
         {
             var publicFolders = await _proxyProvider.ExchangeOnline.GetExchangeOnlinePublicFoldersAsync(
                 orgItemId, string.Empty, string.Empty, string.Empty, 0, int.MaxValue);
@@ -757,7 +756,7 @@ public class EOMailboxService : IScopedService
             }));
         }
 
-        if (options.HasFlag(ExchangeOnlineAccountOptions.DistributionsGroup))
+        if (options.HasFlag(ExchangeOnlineAccountOptions.DistributionLists))
         {
             var dlGroups = await _proxyProvider.ExchangeOnline.GetExchangeOnlineDistributionGroupsAsync(
                 orgItemId, string.Empty, string.Empty, string.Empty, 0,
@@ -770,11 +769,11 @@ public class EOMailboxService : IScopedService
                 Id = x.Name,
                 PrimaryEmailAddress = x.EmailAddress,
                 DisplayName = x.DisplayName,
-                SelectorGroupType = ExchangeOnlineAccountSelectorGroupTypeUi.DistributionsGroup
+                SelectorGroupType = ExchangeOnlineAccountSelectorGroupTypeUi.DistributionList
             }));
         }
 
-        if (options.HasFlag(ExchangeOnlineAccountOptions.MailContact))
+        if (options.HasFlag(ExchangeOnlineAccountOptions.Contacts))
         {
             var mailContacts = await _proxyProvider.ExchangeOnline.GetMailContactsPagedAsync(
                 orgItemId, string.Empty, string.Empty, string.Empty, 0, int.MaxValue);
@@ -788,11 +787,11 @@ public class EOMailboxService : IScopedService
                 Id = x.Id,
                 PrimaryEmailAddress = x.PrimaryEmailAddress,
                 DisplayName = x.DisplayName,
-                SelectorGroupType = ExchangeOnlineAccountSelectorGroupTypeUi.MailContact
+                SelectorGroupType = ExchangeOnlineAccountSelectorGroupTypeUi.Contact
             }));
         }
 
-        if (options.HasFlag(ExchangeOnlineAccountOptions.Guest))
+        if (options.HasFlag(ExchangeOnlineAccountOptions.GuestUsers))
         {
             var guestUsers = (await _proxyProvider.MicrosoftOnline.GetGuestUsersPagedAsync(
                     orgItemId, NoLoginFilter.Any, string.Empty, string.Empty, string.Empty, 0,

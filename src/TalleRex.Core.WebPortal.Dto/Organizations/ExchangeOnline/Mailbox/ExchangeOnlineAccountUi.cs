@@ -18,4 +18,5 @@ public class ExchangeOnlineAccountUi
     public bool SelectedByDefault { get; set; }
     public string PermissionItems { get; set; }
     public string UserPrincipalName { get; set; }
+    public string Identity { get; set; }
 }
