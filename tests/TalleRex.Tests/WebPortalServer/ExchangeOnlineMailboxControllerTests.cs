@@ -172,7 +172,7 @@ public class ExchangeOnlineMailboxControllerTests
 				],
 			});
 
-		// The mail flow tab's forwarding picker: mailboxes, distribution lists and contacts.
+		// The mail flow tab's forwarding picker: mailboxes (by account name when they have no Azure object id), distribution lists and contacts.
 		var accounts = await controller.GetAccounts(7, ExchangeOnlineAccountOptions.Contacts | ExchangeOnlineAccountOptions.DistributionLists | ExchangeOnlineAccountOptions.Mailboxes);
 		Assert.Equal([("ann", ExchangeOnlineAccountSelectorGroupTypeUi.Mailbox), ("sales", ExchangeOnlineAccountSelectorGroupTypeUi.DistributionList),
 			("c1", ExchangeOnlineAccountSelectorGroupTypeUi.Contact)], accounts.Select(a => (a.Id, a.SelectorGroupType)));
