@@ -53,9 +53,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSUsers
                 var orgs = await Controller.GetExchangeOrganizationsWithRdsCollection();
 
                 this._orgs = orgs
-                    .Select(x => new DropdownSelectorItem<int?>(key: (int?)x.ItemId,
+                    .Select(x => new DropdownSelectorItem<int?>(value: (int?)x.ItemId,
                                                                 label: x.OrganizationName,
-                                                                disabled: false))
+                                                                isDisabled: false,
+                                                                helpText: null))
                     .ToArray();
 
                 // With no organizations this stays null, and GetCurrentSessions passes null
@@ -158,7 +159,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSUsers
 
             try
             {
-                await _table.Reload();
+                await _table.Reload(force: true);
             }
             finally
             {

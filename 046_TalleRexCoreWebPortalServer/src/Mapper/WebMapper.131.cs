@@ -205,13 +205,13 @@ public static partial class WebMapper
 	/// The value is a comma-separated list of flag names, as written by ToUserSettings, and the
 	/// flags are OR-ed. For example, "A,B" gives A | B.
 	/// </summary>
-	private static ClientDeviceRedirectionOptionValuesUi? GetRedirectionOptions(string? value)
+	private static ClientDeviceRedirectionOptions? GetRedirectionOptions(string? value)
 	{
 		return string.IsNullOrEmpty(value)
 			? null
 			: value
 				.Split(',')
-				.Select(x => ParseEnum<ClientDeviceRedirectionOptionValuesUi>(x))
+				.Select(x => ParseEnum<ClientDeviceRedirectionOptions>(x))
 				.Aggregate((x, y) => x | y);
 	}
 

@@ -39,11 +39,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSUsers.Components
         /// Does nothing if called before the first render, because there is no modal to open yet.
         /// Clears any leftover text so each opening starts empty.
         /// </summary>
-        public async Task OpenDialog(string recipientInfo)
+        public async Task OpenDialog(string recipient)
         {
             if (_modal is not null)
             {
-                _recipient = recipientInfo;
+                _recipient = recipient;
                 _message = string.Empty;
                 await _modal.OpenDialog();
             }
