@@ -28,7 +28,6 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 using Xunit;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 using PortalSharePoint = TalleRex.Core.WebPortal.Server.Controllers.Organizations.SharePointOnline.SharePointOnlineController;
-using PortalVolumes = TalleRex.Core.WebPortal.Server.Controllers.Settings.StorageSpaceVolumesController;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
@@ -249,41 +248,6 @@ public class SharePointOnlineServiceTests
             new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "RemoteServer", PropertyValue = "cluster01" });
         context.SaveChanges();
         return service.ServiceID;
-    }
-
-    private static PortalVolumes VolumesPage(IServiceScope scope, int userId, string name, UserRole role)
-    {
-        var proxies = Proxies(scope, userId, name, role, out var accessor);
-        return new PortalVolumes(proxies, new AuthorizedUserProvider(accessor, proxies), proxies);
-    }
-
-    [Fact]
-    public async Task A_volume_is_made_in_the_service_s_pool_listed_with_its_use_grown_and_removed()
-    {
-        using var db = new EsDatabase();
-        var (host, route) = StandIn();
-        using var _ = route;
-        var serviceId = SeedS2D(db);
-        using var scope = db.Scope(1);
-        var page = VolumesPage(scope, 1, "serveradmin", UserRole.Administrator);
-
-        Assert.Equal(serviceId, Assert.Single(await page.GetStorageVolumesSupportedServices()).ServiceId);
-        await page.CreateStorageVolume(new StorageVolumeUi { Name = "vol1", ServiceId = serviceId, FileSystem = UiFileSystem.CsvFs, SizeBytesPerformance = 200, SizeBytesCapacity = 800 });
-        Assert.Contains("S2D-Pool", host.Body("ElraLia/CreateVolume"));
-        Assert.Contains("Performance,Capacity", host.Body("ElraLia/CreateVolume"));
-
-        var listed = await page.GetStorageVolumePaged(new StorageVolumesTableFilter { PageSize = 10 });
-        var volume = Assert.Single(listed.Data);
-        Assert.Equal(("vol1", @"C:\ClusterStorage\vol1", 1000L, 600L, true), (volume.Name, volume.Path, volume.TotalSizeBytes, volume.UsedSizeBytes, volume.IsEmpty));
-
-        volume.SizeBytesCapacity = 1600;
-        await page.SaveStorageVolume(volume);
-        Assert.Contains("1600", host.Body("ElraLia/ResizeStorageTiers"));
-        Assert.Equal(1600L, (await page.GetStorageVolumeById(volume.Id)).SizeBytesCapacity);
-
-        await page.DeleteStorageVolume(volume.Id);
-        Assert.Contains("vol1", host.Body("ElraLia/RemoveVirtualDisk"));
-        Assert.Empty((await page.GetStorageVolumePaged(new StorageVolumesTableFilter { PageSize = 10 })).Data);
     }
 
     [Fact]

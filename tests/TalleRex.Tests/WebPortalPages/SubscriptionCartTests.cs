@@ -47,6 +47,7 @@ public class SubscriptionCartTests
 			nameof(IEcommerceController.GetProductPrice) => Task.FromResult(monthly),
 			nameof(IEcommerceController.GetHostingPlanIdsWithEnabledBooleanQuota) => Task.FromResult(Array.Empty<int>()),
 			nameof(IEcommerceController.IsEcommerceCustomer) => Task.FromResult(false),
+			nameof(IEcommerceController.GetPackageAddonsWithoutSubscriptions) => Task.FromResult(Array.Empty<TalleRex.Core.WebPortal.Dto.Packages.PackageAddonInfoUi>()),
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(ecommerce);
