@@ -101,10 +101,13 @@ public class OrganizationUserPagesTests
 		await using var context = NewContext();
 		var license = new O365UserLicenseUi { Id = 5, Name = "Microsoft 365 Business Basic", OfferId = "BB", OfferUrl = "https://offers.test/bb" };
 		var (o365, _) = ControllerFake.Create<IUserOffice365Controller>((_, _) => Task.FromResult(new OrgUserOffice365Model()));
+		// The server answers the licences left: the editor loads them again once the page took the model a removal answered.
+		var deleted = false;
+		Task<OrgUserOffice365Model> Delete() { deleted = true; return Task.FromResult(new OrgUserOffice365Model { LicensesPanelVisible = true }); }
 		var (licenses, fake) = ControllerFake.Create<IUserOffice365LicensesController>((name, args) => name switch
 		{
-			nameof(IUserOffice365LicensesController.SetUserOffice365ModelLicenses) => Task.FromResult(new OrgUserOffice365Model { LicensesPanelVisible = true, LicensesDataSource = [license] }),
-			nameof(IUserOffice365LicensesController.DeleteUserLicense) => Task.FromResult(new OrgUserOffice365Model { LicensesPanelVisible = true }),
+			nameof(IUserOffice365LicensesController.SetUserOffice365ModelLicenses) => Task.FromResult(new OrgUserOffice365Model { LicensesPanelVisible = true, LicensesDataSource = deleted ? [] : [license] }),
+			nameof(IUserOffice365LicensesController.DeleteUserLicense) => Delete(),
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(o365);

@@ -46,9 +46,13 @@ public partial class Office365Licenses : ComponentBase
         .Select(i => new DropdownSelectorItem<string>(i.Value, i.Text, Model.ChosenLicensesDisabledItems.Contains(i.Value)))
         .ToArray();
 
+    /// <summary>
+    /// The licences are loaded for this editor alone: a model answered to the page gives the page's form a new
+    /// model, and the form then builds this editor anew, which would load them again without end.
+    /// </summary>
     protected override async Task OnInitializedAsync()
     {
-        await RunAsync(() => Controller.SetUserOffice365ModelLicenses(OrgItemId, AccountId, Model, PackageId));
+        await RunAsync(() => Controller.SetUserOffice365ModelLicenses(OrgItemId, AccountId, Model, PackageId), answerPage: false);
     }
 
     private Task SetO365User(bool isO365User)
@@ -109,15 +113,17 @@ public partial class Office365Licenses : ComponentBase
     }
 
     /// <summary>
-    /// Runs one action on the server and takes the model it answers; an error is shown as a toast.
+    /// Runs one action on the server and takes the model it answers (and hands it to the page unless told not to);
+    /// an error is shown as a toast.
     /// </summary>
-    private async Task RunAsync(Func<Task<OrgUserOffice365Model>> action)
+    private async Task RunAsync(Func<Task<OrgUserOffice365Model>> action, bool answerPage = true)
     {
         _isBusy = true;
         try
         {
             Model = await action();
-            await ModelChanged.InvokeAsync(Model);
+            if (answerPage)
+                await ModelChanged.InvokeAsync(Model);
         }
         catch (Exception ex)
         {
