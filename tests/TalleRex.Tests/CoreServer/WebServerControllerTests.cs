@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Web.Administration;
 using TalleRex.Base.BaseProxy.Base;

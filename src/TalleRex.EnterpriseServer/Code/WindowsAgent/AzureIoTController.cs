@@ -22,7 +22,7 @@ public class AzureIoTController(EnterpriseServerContext db, IWindowsAgentControl
 
     public DeviceTwin GetIoTTwin(int deviceId)
     {
-        var device = HubDevice(deviceId);
+        var device = HubDevice(agents, deviceId);
         return new DeviceTwin
         {
             IsOnline = device.IsConnected,
@@ -33,10 +33,10 @@ public class AzureIoTController(EnterpriseServerContext db, IWindowsAgentControl
 
     public void UpdateIoTDesiredProperies(int deviceId, List<TwinProperty> desiredProperties)
     {
-        var device = HubDevice(deviceId);
+        var device = HubDevice(agents, deviceId);
         foreach (var property in desiredProperties)
             device.Desired[property.Key] = property.Value;
     }
 
-    private IoTDevice HubDevice(int deviceId) => IoTHub.Instance.GetDevice(agents.GetDeviceById(deviceId, false).IoTName ?? "");
+    internal static IoTDevice HubDevice(IWindowsAgentController agents, int deviceId) => IoTHub.Instance.GetDevice(agents.GetDeviceById(deviceId, false).IoTName ?? "");
 }

@@ -12,7 +12,7 @@ public class TelemetryRelay(IWindowsAgentController agents, IHttpContextAccessor
 {
     public async Task StreamDevice(int deviceId)
     {
-        var device = IoTHub.Instance.GetDevice(agents.GetDeviceById(deviceId, false).IoTName ?? "");
+        var device = AzureIoTController.HubDevice(agents, deviceId);
         var context = http.HttpContext ?? throw new InvalidOperationException("The telemetry of a device is streamed to an HTTP request.");
         context.Response.ContentType = "application/x-ndjson";
         await foreach (var message in device.ReadTelemetry(context.RequestAborted))

@@ -15,9 +15,11 @@ namespace TalleRex.EnterpriseServer.Code.ExchangeOnline.EmailTriage;
 /// </summary>
 public class SocIncidentInvestigationController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs) : ISocIncidentInvestigationController
 {
+    private readonly EmailTriageService _triage = new(db, security, orgs);
+
     public void SaveSocIncidentInvestigation(int itemId, int ticketId, string investigation)
     {
-        DemandOrg(itemId);
+        _triage.DemandOrg(itemId);
         var now = DateTime.UtcNow;
         var row = db.SocIncidentInvestigation.FirstOrDefault(i => i.ItemId == itemId && i.CwTicketId == ticketId);
         if (row == null)
@@ -30,7 +32,7 @@ public class SocIncidentInvestigationController(EnterpriseServerContext db, Secu
 
     public SocIncidentActionRequests ListSocIncidentActionRequests(int itemId, int ticketId)
     {
-        DemandOrg(itemId);
+        _triage.DemandOrg(itemId);
         var row = db.SocIncidentInvestigation.FirstOrDefault(i => i.ItemId == itemId && i.CwTicketId == ticketId);
         var policy = UserSettingsStore.Load(db, MigrationManager.AdministratorUserId, UserSettings.CONNECT_WISE_POLICY);
         var apiUrl = policy[UserSettings.CONNECT_WISE_POLICY_API_URL];
@@ -40,11 +42,5 @@ public class SocIncidentInvestigationController(EnterpriseServerContext db, Secu
                 + $"/services/system_io/Service/fv_sr100_request.rails?service_recid={ticketId}&companyName={policy[UserSettings.CONNECT_WISE_POLICY_COMPANY_ID]}",
             Investigation = row == null ? null : new SocIncidentInvestigation { Investigation = row.Investigation, UpdatedDateUtc = row.UpdatedDateUtc }
         };
-    }
-
-    private void DemandOrg(int itemId)
-    {
-        if (orgs.GetOrganization(itemId) == null)
-            throw new InvalidOperationException($"Organization {itemId} is not found.");
     }
 }
