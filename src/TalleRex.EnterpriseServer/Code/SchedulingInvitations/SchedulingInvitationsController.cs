@@ -124,7 +124,7 @@ public partial class SchedulingInvitationsController : ISchedulingInvitationsCon
             ? "Please choose a time for your appointment with {0}:" : groupEntity.ReschedulingMessage.Trim();
         await Cw.Post<CwNote>($"service/tickets/{ticketId}/notes", new
         {
-            text = $"{string.Format(message.Contains("{0}") ? message : message + " ({0})", member)} {InvitationUrl(entity.Token)}",
+            text = $"{(message.Contains("{0}") ? message.Replace("{0}", member) : message)} {InvitationUrl(entity.Token)}",
             detailDescriptionFlag = true,
         });
         _taskManager.WriteInfo(TaskSource, "TRIGGER_AUTO_SCHEDULING", ticketId.ToString(),
