@@ -192,6 +192,7 @@ public partial class Control
             ["usercustomers/index"] = "account/customers/index",
             ["userdetailshome/changepassword"] = "account/change-password",
             ["userdetailshome/delete"] = "account/delete",
+            ["userdetailshome/editdetails"] = "account/edit-details",
             ["userdetailshome/summaryletter"] = "account/summary-letter",
             ["userpeers/create"] = "account/peers/create",
             ["userpeers/edit"] = "account/peers/edit",

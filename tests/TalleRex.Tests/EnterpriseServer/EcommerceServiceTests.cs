@@ -124,6 +124,16 @@ public class EcommerceServiceTests
         Assert.Empty(own.GetTaxJarCategories(1));
     }
 
+    /// <summary>A user with no customer profile gets none from the portal (the edit-details page asks for it).</summary>
+    [Fact]
+    public async Task A_user_without_a_customer_profile_gets_none()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var portal = new PortalEcommerce.EcommerceController(new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider), null!, null!);
+        Assert.Null(await portal.GetCustomerProfile(1));
+    }
+
     /// <summary>A plan selling top-level domains is a domain product; its addon's private domains are the privacy ones it sells.</summary>
     [Fact]
     public void Private_domains_of_a_domain_addon_are_the_privacy_protected_ones_of_its_top_level_domains()

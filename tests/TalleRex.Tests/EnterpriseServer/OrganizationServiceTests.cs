@@ -25,6 +25,15 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class OrganizationServiceTests
 {
+    /// <summary>A customer with no space has none of its own (default space 0): the delete page's summary lists no organizations.</summary>
+    [Fact]
+    public void A_user_without_a_space_has_no_organizations()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        Assert.Empty(scope.ServiceProvider.GetRequiredService<IOrganizationController>().GetOrganizations(0, true));
+    }
+
     /// <summary>Answers Core.Server's "Organizations/*" routes as a provider would; records the routes called.</summary>
     private sealed class OrgHost : HttpMessageHandler
     {

@@ -206,7 +206,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Ecommerce
         {
             var customerProfile = await Proxies.Ecommerce.GetCustomerProfileAsync(userId);
 
-            return customerProfile.ToCustomerProfileUi();
+            // A user with no profile gets none (the edit-details page then hides its e-commerce panel).
+            return customerProfile?.ToCustomerProfileUi()!;
         }
 
         [HttpPost]

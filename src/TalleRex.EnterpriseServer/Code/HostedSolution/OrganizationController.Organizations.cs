@@ -166,6 +166,9 @@ public partial class OrganizationController
 
     public List<Organization> GetOrganizations(int packageId, bool recursive)
     {
+        // A user with no space (its default space is 0) has no organizations.
+        if (!_db.Packages.Any(p => p.PackageID == packageId))
+            return [];
         var ids = OrganizationRows(packageId, recursive).Select(r => r.ItemID).ToList();
         return ToOrganizations(OrgItems().Where(i => ids.Contains(i.ItemID)).OrderBy(i => i.ItemName));
     }
