@@ -28,11 +28,14 @@ export function importCss(path) {
     document.head.appendChild(link);
 }
 
-// importJs(path): loads the classic script once.
+// importJs(path): loads the classic script once; a caller that asks while it loads (several select2 boxes on a page)
+// waits for the same load.
+var loadingScripts = {};
 export function importJs(path) {
     var src = new URL(path, document.baseURI).href;
+    if (loadingScripts[src]) return loadingScripts[src];
     if ([...document.scripts].some(s => s.src === src)) return Promise.resolve();
-    return new Promise((resolve, reject) => {
+    return loadingScripts[src] = new Promise((resolve, reject) => {
         var script = document.createElement("script");
         script.src = src;
         script.onload = () => resolve();
