@@ -21,6 +21,17 @@ public class StorageSpacesEntity
     [StringLength(1000)]
     public string? Path { get; set; }
 
+    /// <summary>The storage space level that offers the space to its resource groups; none for a cloud folders root.</summary>
+    public int? LevelId { get; set; }
+
+    /// <summary>A disabled space keeps its folders but is offered for no new ones.</summary>
+    public bool IsDisabled { get; set; }
+
+    /// <summary>The FSRM quota on the space's folder (a QuotaType value) and its size; 0 bytes puts none.</summary>
+    public int FsrmQuotaType { get; set; }
+
+    public long FsrmQuotaSizeBytes { get; set; }
+
     [InverseProperty("StorageSpace")]
     public virtual ICollection<StorageMigrationFoldersEntity> StorageMigrationFolders { get; set; } = new List<StorageMigrationFoldersEntity>();
 
