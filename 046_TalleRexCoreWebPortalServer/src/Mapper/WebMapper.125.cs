@@ -60,9 +60,14 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 		[return: NotNullIfNotNull(nameof(source))]
 		public static partial StorageSpaceLevelUi? ToStorageSpaceLevelUi(StorageSpaceLevel? source);
 
+		// The names differ (GroupId/GroupName against Id/Name): unmapped, the level's groups came through empty.
+		[MapProperty(nameof(ResourceGroupInfo.GroupId), nameof(ResourceGroup.Id))]
+		[MapProperty(nameof(ResourceGroupInfo.GroupName), nameof(ResourceGroup.Name))]
 		[return: NotNullIfNotNull(nameof(source))]
 		public static partial ResourceGroup? ToResourceGroup(ResourceGroupInfo? source);
 
+		[MapProperty(nameof(ResourceGroup.Id), nameof(ResourceGroupInfo.GroupId))]
+		[MapProperty(nameof(ResourceGroup.Name), nameof(ResourceGroupInfo.GroupName))]
 		[return: NotNullIfNotNull(nameof(source))]
 		public static partial ResourceGroupInfo? ToResourceGroupInfo(ResourceGroup? source);
 
