@@ -251,6 +251,11 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 			// member.
 			return Enum.TryParse(value, true, out typedValue) ? typedValue : defaultValue;
 		}
+
+		/// <summary>
+		/// Converts string value to enum type; an empty or unparsable value gives the enum's default (its first member).
+		/// </summary>
+		public static T ParseToEnum<T>(this string value) where T : struct => ParseToEnum(value, default(T));
 	}
 }
 

@@ -53,10 +53,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSUsers
                 var orgs = await Controller.GetExchangeOrganizationsWithRdsCollection();
 
                 this._orgs = orgs
-                    .Select(x => new DropdownSelectorItem<int?>(value: (int?)x.ItemId,
+                    .Select(x => new DropdownSelectorItem<int?>(key: (int?)x.ItemId,
                                                                 label: x.OrganizationName,
-                                                                isDisabled: false,
-                                                                helpText: null))
+                                                                disabled: false))
                     .ToArray();
 
                 // With no organizations this stays null, and GetCurrentSessions passes null
@@ -159,7 +158,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSUsers
 
             try
             {
-                await _table.Reload(force: true);
+                await _table.Reload();
             }
             finally
             {

@@ -628,6 +628,8 @@ public enum IconUi
     Icontshirt,
     // The check-in tab's export to Excel.
     Excel,
+    // The RDS client settings' number inputs.
+    HashTag,
     IconBan = BanSolid,
     IconSync = Sync,
     // The check-in tab's mark of a day on PTO (the check-in edit page marks it with Vacation).
@@ -652,4 +654,6 @@ public enum IconUi
     IconZip01 = BrilalinZip,
     // The mail accounts list's e-mail security actions.
     ShieldLock = ShieldAlt,
+    // The RDS client settings' bitmap cache path input: the light folder.
+    Folder4 = FolderAlt,
 }

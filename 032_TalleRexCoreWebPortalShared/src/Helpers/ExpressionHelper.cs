@@ -10,7 +10,7 @@ public static class ExpressionHelper
     /// throws InvalidCastException.
     /// </summary>
     public static T GetExpressionPropertyValue<T>(
-        Expression<Func<T>> forExpr)
+        this Expression<Func<T>> forExpr)
     {
         var expressionMeta = GetExpressionTargetProperty(forExpr);
         var targetContainer = GetExpressionTargetObject(forExpr);
@@ -25,7 +25,7 @@ public static class ExpressionHelper
     }
 
     public static object GetExpressionTargetObject<T>(
-        Expression<Func<T>> forExpr)
+        this Expression<Func<T>> forExpr)
     {
         // Compiles and runs the part before the member access to get the object that holds the
         // property. This happens on every call.
@@ -34,7 +34,7 @@ public static class ExpressionHelper
     }
 
     public static PropertyInfo GetExpressionTargetProperty<T>(
-        Expression<Func<T>> forExpr)
+        this Expression<Func<T>> forExpr)
     {
         return (PropertyInfo)((MemberExpression)forExpr.Body).Member;
     }

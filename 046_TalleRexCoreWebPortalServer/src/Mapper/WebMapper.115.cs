@@ -122,7 +122,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper {
         [MapProperty(nameof(RdsCollectionCustomSetting.RdpSetting) + "." + nameof(RdpCollectionSetting.Type), nameof(RdsCollectionCustomSettingUi.Type))]
         [MapProperty(nameof(RdsCollectionCustomSetting.RdpSetting) + "." + nameof(RdpCollectionSetting.Name), nameof(RdsCollectionCustomSettingUi.Name))]
         private static partial RdsCollectionCustomSettingUi ToRdsCollectionCustomSettingUiCore(RdsCollectionCustomSetting source);
-        public static RdsCollectionCustomSettingUi? ToRdsCollectionCustomSettingUi(RdsCollectionCustomSetting? source) {
+        public static RdsCollectionCustomSettingUi? ToRdsCollectionCustomSettingUi(this RdsCollectionCustomSetting? source) {
             if (source is null) return null;
             var ret = ToRdsCollectionCustomSettingUiCore(source);
             ret.Code = Safe(() => ToRdpSettingCodeUiString(source));
@@ -138,7 +138,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper {
             Enum.Parse<RdpSettingCodeUi>(source.RdpSetting.Code.ToString(CultureInfo.InvariantCulture));
 
         private static partial RdsCollectionCustomSetting ToRdsCollectionCustomSettingCore(RdsCollectionCustomSettingUi source);
-        public static RdsCollectionCustomSetting? ToRdsCollectionCustomSetting(RdsCollectionCustomSettingUi? source) {
+        public static RdsCollectionCustomSetting? ToRdsCollectionCustomSetting(this RdsCollectionCustomSettingUi? source) {
             if (source is null) return null;
             var ret = ToRdsCollectionCustomSettingCore(source);
             // The flat UI fields are written into RdpSetting below, so it must exist before they

@@ -205,13 +205,13 @@ public static partial class WebMapper
 	/// The value is a comma-separated list of flag names, as written by ToUserSettings, and the
 	/// flags are OR-ed. For example, "A,B" gives A | B.
 	/// </summary>
-	private static ClientDeviceRedirectionOptions? GetRedirectionOptions(string? value)
+	private static ClientDeviceRedirectionOptionValuesUi? GetRedirectionOptions(string? value)
 	{
 		return string.IsNullOrEmpty(value)
 			? null
 			: value
 				.Split(',')
-				.Select(x => ParseEnum<ClientDeviceRedirectionOptions>(x))
+				.Select(x => ParseEnum<ClientDeviceRedirectionOptionValuesUi>(x))
 				.Aggregate((x, y) => x | y);
 	}
 

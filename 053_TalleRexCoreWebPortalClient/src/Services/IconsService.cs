@@ -280,6 +280,7 @@ public class IconsService
         { IconUi.Required, "fas fa-asterisk" },
         { IconUi.Table, "far fa-table" },
         { IconUi.Excel, "far fa-file-excel" },
+        { IconUi.HashTag, "fal fa-hashtag" },
         // The enum's own names for icons that the entries above list under their other names (Trash is TrashAlt,
         // PlusSolid is Add): pages name both.
         { IconUi.Trash, "far fa-trash-alt" },

@@ -13,5 +13,6 @@ public class RdsUserSession
     public string SessionId { get; set; }
     public string UnifiedSessionId { get; set; }
     public int ItemId { get; set; }
+    public string CollectionName { get; set; }
     public string SessionState { get; set; }
 }

@@ -39,11 +39,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSUsers.Components
         /// Does nothing if called before the first render, because there is no modal to open yet.
         /// Clears any leftover text so each opening starts empty.
         /// </summary>
-        public async Task OpenDialog(string recipient)
+        public async Task OpenDialog(string recipientInfo)
         {
             if (_modal is not null)
             {
-                _recipient = recipient;
+                _recipient = recipientInfo;
                 _message = string.Empty;
                 await _modal.OpenDialog();
             }

@@ -89,6 +89,6 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Rds
 
         Task<RdsUserSessionUi[]> GetRdsUserSessions(int? orgItemId);
 
-        Task LogOffRdsUser(int itemId, string sessionId, string hostServer, int? serverId, int? azureServiceId);
+        Task LogOffRdsUser(int itemId, string sessionId, string hostServer, int? serverId = null, int? azureServiceId = null);
     }
 }

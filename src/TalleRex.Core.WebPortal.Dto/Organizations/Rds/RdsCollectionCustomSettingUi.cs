@@ -8,6 +8,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 public class RdsCollectionCustomSettingUi
 {
     public int Id { get; set; }
+    public int RdsCollectionId { get; set; }
     public RdpSettingCodeUi Code { get; set; }
     public string Type { get; set; }
     public string Name { get; set; }

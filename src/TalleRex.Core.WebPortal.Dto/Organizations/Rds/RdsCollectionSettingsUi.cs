@@ -8,6 +8,7 @@ public class RdsCollectionSettingsUi
 {
     public int Id { get; set; }
     public int RdsCollectionId { get; set; }
+    public int OrgItemId { get; set; }
     public int DisconnectedSessionLimitMin { get; set; }
     public int ActiveSessionLimitMin { get; set; }
     public int IdleSessionLimitMin { get; set; }

@@ -15,4 +15,5 @@ public class RdsUserSessionUi
     public string UnifiedSessionId { get; set; }
     public string SessionState { get; set; }
     public int ItemId { get; set; }
+    public string CollectionName { get; set; }
 }

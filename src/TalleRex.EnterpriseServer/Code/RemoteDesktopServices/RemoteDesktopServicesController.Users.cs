@@ -457,7 +457,7 @@ public partial class RemoteDesktopServicesController
 
     #region Sessions and messages
 
-    /// <summary>The sessions on the collection's hosts (or on all the organization's collections'), each with its organization.</summary>
+    /// <summary>The sessions on the collection's hosts (or on all the organization's collections'), each with its organization and collection.</summary>
     public List<RdsUserSession> GetRdsUserSessions(int? collectionId, int? itemId)
     {
         var collections = collectionId is int c
@@ -471,6 +471,7 @@ public partial class RemoteDesktopServicesController
             foreach (var s in OrgProxy(row.ItemID).GetRdsUserSessions(row.Name) ?? [])
             {
                 s.ItemId = row.ItemID;
+                s.CollectionName = row.Name;
                 result.Add(s);
             }
         }

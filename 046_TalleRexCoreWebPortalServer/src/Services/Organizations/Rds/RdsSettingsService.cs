@@ -14,6 +14,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Rds;
 public class RdsSettingsService : IScopedService
 {
     private readonly IProxyProvider _proxies;
+    private readonly PackageContextService _packageContextService;
 
     private IRdsPoliciesController _rdsPoliciesController { get; set; }
 
@@ -23,6 +24,7 @@ public class RdsSettingsService : IScopedService
         IRdsPoliciesController rdsPoliciesController)
     {
         _proxies = proxies;
+        _packageContextService = packageContextService;
         _rdsPoliciesController = rdsPoliciesController;
     }
 
@@ -31,8 +33,8 @@ public class RdsSettingsService : IScopedService
         var result = new EditCollectionUserExperienceUi { CollectionId = collectionId };
 
         var serverSettings = await _proxies.RDS.GetRdsServerSettingsAsync(
-            orgItemId: collectionId,
-            scopeToken: $"Collection-{collectionId}-Settings");
+            serverId: collectionId,
+            settingsName: $"Collection-{collectionId}-Settings");
 
         // A null or empty response returns a model with only CollectionId set, so all role flags
         // stay at their defaults.
@@ -73,8 +75,8 @@ public class RdsSettingsService : IScopedService
         // Audio settings are machine-wide: "0" allows and "1" disables, and the per-role Apply
         // flags are always false. Both audio entries must use the same encoding that
         // SetRdsDeviceRoleFlags reads.
-        newSetting.Settings.Add(new RdsServerSetting { PropertyName = "fDisableAudioCapture", PropertyValue = model.AllowAudioRecordingFor.HasFlag(RdsDeviceRoleUi.Machine) ? "0" : "1", ApplyAdministrators = false, ApplyUsers = false });
-        newSetting.Settings.Add(new RdsServerSetting { PropertyName = "fDisableCAM", PropertyValue = model.AllowAudioVideoPlaybackFor.HasFlag(RdsDeviceRoleUi.Machine) ? "0" : "1", ApplyAdministrators = false, ApplyUsers = false });
+        newSetting.Settings.Add(new RdsServerSetting { PropertyName = "fDisableAudioCapture", PropertyValue = model.AllowAudioRecordingFor.HasFlag(RdsDeviceRoleUi.Computer) ? "0" : "1", ApplyAdministrators = false, ApplyUsers = false });
+        newSetting.Settings.Add(new RdsServerSetting { PropertyName = "fDisableCAM", PropertyValue = model.AllowAudioVideoPlaybackFor.HasFlag(RdsDeviceRoleUi.Computer) ? "0" : "1", ApplyAdministrators = false, ApplyUsers = false });
         newSetting.Settings.Add(new RdsServerSetting { PropertyName = "RemoveRunCommand", PropertyValue = string.Empty, ApplyAdministrators = model.RemoveRunCommandFor.HasFlag(RdsUserRoleUi.Administrators), ApplyUsers = model.RemoveRunCommandFor.HasFlag(RdsUserRoleUi.Users) });
         newSetting.Settings.Add(new RdsServerSetting { PropertyName = "RemovePowershellCommand", PropertyValue = string.Empty, ApplyAdministrators = model.RemovePowershellCommandFor.HasFlag(RdsUserRoleUi.Administrators), ApplyUsers = model.RemovePowershellCommandFor.HasFlag(RdsUserRoleUi.Users) });
         newSetting.Settings.Add(new RdsServerSetting { PropertyName = "HideCDrive", PropertyValue = model.RestrictDrivesMyComputer, ApplyAdministrators = model.RestrictDrivesMyComputerFor.HasFlag(RdsUserRoleUi.Administrators), ApplyUsers = model.RestrictDrivesMyComputerFor.HasFlag(RdsUserRoleUi.Users) });
@@ -92,9 +94,9 @@ public class RdsSettingsService : IScopedService
         // The scope token must have the same format as the one used in GetUserExperienceSettings
         // and ResetGPOSettings, or reads and writes would address different setting sets.
         var result = await _proxies.RDS.UpdateRdsServerSettingsAsync(
-            orgItemId: model.CollectionId,
-            scopeToken: $"Collection-{model.CollectionId}-Settings",
-            newSettings: newSetting);
+            serverId: model.CollectionId,
+            settingsName: $"Collection-{model.CollectionId}-Settings",
+            rdsServerSettings: newSetting);
 
         if (ApiExceptionHelper.IsError(result))
         {
@@ -113,7 +115,9 @@ public class RdsSettingsService : IScopedService
         // Stored settings are never mixed with defaults.
         if (result is null)
         {
-            var defaults = await _rdsPoliciesController.GetRdsDefaultsSettings(PackageContext.Package.ActorId);
+            // The defaults are the policy of the user whose space holds the organization.
+            var packageContext = await _packageContextService.GetCachedPackageContext((await _proxies.Organizations.GetOrganizationAsync(orgItemId)).PackageId);
+            var defaults = await _rdsPoliciesController.GetRdsDefaultsSettings(packageContext.Package.UserId);
             if (defaults is not null)
             {
                 settings.DisconnectedSessionLimitMin = (int)defaults.DisconnectedSessionLimit.Value;
@@ -180,7 +184,7 @@ public class RdsSettingsService : IScopedService
 
     public async Task<EditCollectionClientSettingsUi> GetCollectionClientSettings(int orgItemId, int collectionId)
     {
-        var data = await _proxies.RDS.GetRdsCollectionCustomSettingsAsync(rdsCollectionId: collectionId);
+        var data = await _proxies.RDS.GetRdsCollectionCustomSettingsAsync(collectionId: collectionId);
         // A null response yields an empty dictionary. Two custom settings with the same Code would
         // make ToDictionary throw.
         var customSettings = (data != null
@@ -224,8 +228,8 @@ public class RdsSettingsService : IScopedService
     private async Task ResetGPOSettings(int collectionId)
     {
         var setting = await _proxies.RDS.GetRdsServerSettingsAsync(
-            orgItemId: collectionId,
-            scopeToken: $"Collection-{collectionId}-Settings");
+            serverId: collectionId,
+            settingsName: $"Collection-{collectionId}-Settings");
 
         // Only entries that already exist are overwritten with the disabled value "1"; missing
         // entries are not added. The rest of the settings list is sent back unchanged.
@@ -245,9 +249,9 @@ public class RdsSettingsService : IScopedService
         try
         {
             await _proxies.RDS.UpdateRdsServerSettingsAsync(
-                orgItemId: collectionId,
-                scopeToken: $"Collection-{collectionId}-Settings",
-                newSettings: setting);
+                serverId: collectionId,
+                settingsName: $"Collection-{collectionId}-Settings",
+                rdsServerSettings: setting);
         }
         catch (Exception ex)
         {
@@ -318,7 +322,7 @@ public class RdsSettingsService : IScopedService
         // The server keys are "disable" switches, so "0" means allowed and maps to Machine. Any
         // other value, including empty, leaves Machine unset. This is the inverse of the "0"/"1"
         // written in UpdateUserExperienceSettings.
-        TryAddEnumFlag(forExpr, RdsDeviceRoleUi.Machine, setting.PropertyValue == "0");
+        TryAddEnumFlag(forExpr, RdsDeviceRoleUi.Computer, setting.PropertyValue == "0");
     }
 
     private static RdsServerSetting? GetServerSetting(RdsServerSettings settings, string propertyName)

@@ -163,14 +163,14 @@ public class RdsDefaults : ControlBase<SettingsRdsDefaults>
             header.AddContent(82, LocalizationHelper.Localize(this, "EnableRedirection", null))));
         builder.AddComponentParameter(83, "Body", (RenderFragment)(body =>
         {
-            body.OpenComponent<CheckBoxEnum<ClientDeviceRedirectionOptions>>(84);
+            body.OpenComponent<CheckBoxEnum<ClientDeviceRedirectionOptionValuesUi>>(84);
             body.AddComponentParameter(85, "ItemClass", "d-block");
             // Each flag of the enum is labelled with its own localized text. The single Value
             // holds the combined selection.
-            body.AddComponentParameter(86, "LocalizedString", new Func<ClientDeviceRedirectionOptions, string>(x => LocalizationHelper.Localize(x, null)));
+            body.AddComponentParameter(86, "LocalizedString", new Func<ClientDeviceRedirectionOptionValuesUi, string>(x => LocalizationHelper.Localize(x, null)));
             body.AddComponentParameter(87, "Value", Model.RedirectionOptions);
             body.AddComponentParameter(88, "ValueChanged",
-                EventCallback.Factory.Create<ClientDeviceRedirectionOptions>(this, value => Model.RedirectionOptions = value));
+                EventCallback.Factory.Create<ClientDeviceRedirectionOptionValuesUi>(this, value => Model.RedirectionOptions = value));
             body.CloseComponent();
         }));
         builder.CloseComponent();

@@ -41,5 +41,5 @@ public class SettingsRdsDefaults : PolicyUiBase
 
 	public EncryptionLevelUi? EncryptionLevel { get; set; }
 
-	public ClientDeviceRedirectionOptions RedirectionOptions { get; set; }
+	public ClientDeviceRedirectionOptionValuesUi RedirectionOptions { get; set; }
 }

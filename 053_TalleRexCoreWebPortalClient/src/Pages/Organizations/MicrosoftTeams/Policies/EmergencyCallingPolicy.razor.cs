@@ -53,7 +53,7 @@ public class EmergencyCallingPolicy : ComponentBase
         {
             // The placeholder goes in first, so index 0 is always the "select" entry with a null
             // key. Cached or fetched users are appended after it.
-            _notificationGroupItems.Add(new Components.FormControls.Dropdown.DropdownItem<string>
+            _notificationGroupItems.Add(new DropdownItem<string>
             {
                 Key = null,
                 Label = LocalizationHelper.Localize<EmergencyCallingPolicy>(this, "SelectUserOrGroup")
@@ -80,7 +80,7 @@ public class EmergencyCallingPolicy : ComponentBase
                     // Users without a principal name are dropped. The name is used as both key and
                     // label, and an empty key could not be told apart from the placeholder.
                     var users = teamsUsers.Data.Where(x => !string.IsNullOrEmpty(x.UserPrincipalName))
-                        .Select(x => new Components.FormControls.Dropdown.DropdownItem<string>
+                        .Select(x => new DropdownItem<string>
                         {
                             Key = x.UserPrincipalName, Label = x.UserPrincipalName
                         }).ToList();

@@ -1,0 +1,10 @@
+namespace TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies.Enums;
+
+/// <summary>
+/// The values that the provider passes as the policy cmdlet's -IPVideoMode (Set-CsTeamsMeetingPolicy).
+/// </summary>
+public enum IPVideoModes
+{
+    EnabledOutgoingIncoming,
+    Disabled,
+}

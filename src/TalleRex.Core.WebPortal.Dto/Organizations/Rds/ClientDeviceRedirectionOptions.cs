@@ -1,8 +1,0 @@
-namespace TalleRex.Core.WebPortal.Dto.Organizations.Rds;
-
-/// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
-/// </summary>
-public enum ClientDeviceRedirectionOptions
-{
-}
