@@ -48,4 +48,14 @@ public partial class CheckBoxFor<T>
 
     [Parameter]
     public EventCallback<bool> SelectedValueChanged { get => CheckedChanged; set => CheckedChanged = value; }
+
+    /// <summary>
+    /// The Teams policy editors name OnChanged OnChange (live event, meeting and emergency calling) or
+    /// OnValueChanged (calling): the same event.
+    /// </summary>
+    [Parameter]
+    public EventCallback<bool> OnChange { get => OnChanged; set => OnChanged = value; }
+
+    [Parameter]
+    public EventCallback<bool> OnValueChanged { get => OnChanged; set => OnChanged = value; }
 }

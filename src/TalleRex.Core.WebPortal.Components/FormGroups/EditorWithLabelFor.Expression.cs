@@ -24,4 +24,8 @@ public partial class EditorWithLabelFor<T>
     /// <summary>The Exchange Online retention tag editor names the editor's content FormEditorContent: it is ChildContent.</summary>
     [Parameter]
     public RenderFragment FormEditorContent { get => ChildContent; set => ChildContent = value; }
+
+    /// <summary>The Teams messaging policy editor names the label's field ValueExpression (as a binding passes it): it is For.</summary>
+    [Parameter]
+    public Expression<Func<T>> ValueExpression { get => For; set => For = value; }
 }
