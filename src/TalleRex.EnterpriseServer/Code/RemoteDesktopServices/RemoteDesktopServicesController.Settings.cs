@@ -71,14 +71,23 @@ public partial class RemoteDesktopServicesController
             .ToList();
     }
 
-    /// <summary>Sends the collection's custom settings to its hosts.</summary>
+    /// <summary>Sends the collection's custom settings to its hosts and keeps them, so the page reads them back.</summary>
     public ResultObject UpdateRdsCollectionCustomSettings(int itemId, RdsCollection collection)
     {
         var denied = CheckCollectionWrite(collection?.Id ?? 0, out var row, out _);
         if (denied != null || row.ItemID != itemId)
             return Fail<ResultObject>(denied ?? ErrorCollectionNotFound);
         collection!.Name = row.Name;
-        return Try(() => OrgProxy(itemId).UpdateRdsCollectionCustomSettings(collection));
+        var result = Try(() => OrgProxy(itemId).UpdateRdsCollectionCustomSettings(collection));
+        if (result.IsSuccess)
+        {
+            var settings = _db.RDPSettings.ToDictionary(s => s.Code, s => s.ID);
+            _db.RDSCollectionCustomSettings.RemoveRange(_db.RDSCollectionCustomSettings.Where(s => s.RdsCollectionID == row.ID));
+            foreach (var setting in collection.CustomSettings.Where(s => s.RdpSetting != null && settings.ContainsKey(s.RdpSetting.Code)))
+                _db.RDSCollectionCustomSettings.Add(new RDSCollectionCustomSettingsEntity { RdsCollectionID = row.ID, RDPSettingId = settings[setting.RdpSetting.Code], Value = setting.Value ?? "" });
+            _db.SaveChanges();
+        }
+        return result;
     }
 
     /// <summary>
