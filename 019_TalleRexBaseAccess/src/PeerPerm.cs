@@ -1055,5 +1055,18 @@ namespace TalleRex.Base.Access
         /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
         [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
         WEB_EnableAutoApplyEditWebsiteChanges = 422,
+        /// <summary>Named by the RDS collection editor's access (RdsCollectionEditAccess): sessions and the organization's users and groups offered, messages and shadowing, server power and the user experience tab, custom applications, setup instructions.</summary>
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_session_list", PeerPermType.RoleAccessType)]
+        SESSION_LIST = 440,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_message_send", PeerPermType.RoleAccessType)]
+        MESSAGE_SEND = 441,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_machine_restart", PeerPermType.RoleAccessType)]
+        MACHINE_RESTART = 442,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_machine_list", PeerPermType.RoleAccessType)]
+        MACHINE_LIST = 443,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_usergroup_user_show", PeerPermType.RoleAccessType)]
+        USERGROUP_USER_SHOW = 444,
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_user_profile_sharefolder_user_close", PeerPermType.RoleAccessType)]
+        USER_PROFILE_SHAREFOLDER_USER_CLOSE = 445,
     }
 }
