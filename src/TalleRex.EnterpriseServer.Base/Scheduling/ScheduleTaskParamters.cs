@@ -59,6 +59,14 @@ public static class ScheduleTaskParamters
         public const string OrganizationID = OrganizationIdParameterId;
     }
 
+    /// <summary>The daily sync of an organization's Entra devices groups (device profiles).</summary>
+    public static class AzureDevicesGroupSyncTask
+    {
+        public const string ScheduleTaskId = "SCHEDULE_TASK_AZURE_DEVICES_GROUP_SYNC";
+        public const string OrganizationId = OrganizationIdParameterId;
+        public const string DeviceTemplateId = "DEVICE_TEMPLATE_ID";
+    }
+
     public static class ReapplyGlobalSpamFilteringTask
     {
         public const string ScheduleTaskId = "SCHEDULE_TASK_REAPPLY_GLOBAL_SPAM_FILTERING_POLICY";

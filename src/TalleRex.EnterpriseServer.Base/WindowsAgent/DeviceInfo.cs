@@ -67,4 +67,12 @@ public class DeviceInfo
     public bool DeviceUserIsAzureAd { get; set; }
     public string OrganizationLocationName { get; set; }
     public string CloudUpdateTransitionError { get; set; }
+    public DeviceLoadedUserInfo[] LoadedUsers { get; set; }
+    public AzureAdMigrationStatus AzureAdMigrationStatus { get; set; }
+    public ApplicationInfo[] Applications { get; set; }
+    /// <summary>The agent reports an update install running (the portal trusts it for 6 hours after the last heartbeat).</summary>
+    public bool UpdateInProcess { get; set; }
+    public CloudUpdateReadiness CloudUpdateReadiness { get; set; }
+    /// <summary>The device's OS version is within its servicing SLA (as last evaluated).</summary>
+    public bool IsOperationSystemMeetSla { get; set; }
 }

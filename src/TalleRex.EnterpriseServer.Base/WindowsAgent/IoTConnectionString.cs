@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
@@ -13,4 +15,11 @@ public class IoTConnectionString
     public bool UseExistingIotHub { get; set; }
     public bool UseExistingStorage { get; set; }
     public int? TelemetryBatchSize { get; set; }
+    public int? PartitionCount { get; set; }
+
+    /// <summary>
+    /// Reads the value that <see cref="WinAgentSettingsKey.AzureIoTHub"/> holds (this object as JSON); null when empty.
+    /// </summary>
+    public static IoTConnectionString Parse(string value) =>
+        string.IsNullOrEmpty(value) ? null : JsonConvert.DeserializeObject<IoTConnectionString>(value);
 }

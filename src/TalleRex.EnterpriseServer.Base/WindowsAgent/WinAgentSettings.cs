@@ -40,7 +40,6 @@ public class WinAgentSettings
     public int? ParentId { get; set; }
     public bool ParentIsNotNull { get; set; }
     public int? ItemId { get; set; }
-    public IntuneAutoEnrollDeviceLocations IntuneAutoEnrollDeviceLocationsSelected { get; set; }
     public bool UseExistingScreenConnectPassword { get; set; }
     public bool UseExistingWarrantyInfoHpApiKey { get; set; }
     public bool UseExistingWarrantyInfoHpApiSecret { get; set; }
@@ -48,4 +47,32 @@ public class WinAgentSettings
     public bool UseExistingMicrosoftDefenderDeployKey { get; set; }
     public bool UseExistingPhishAlertOutlookPluginLicenseKey { get; set; }
     public string AutopatchDevicesGroupName { get; set; }
+
+    /// <summary>The profile this one was copied from (0 or null: not a copy).</summary>
+    public int? CopyFromId { get; set; }
+
+    /// <summary>Takes every value of <paramref name="defaults"/> that this profile does not hold yet.</summary>
+    public void ApplyDefault(WinAgentSettings defaults)
+    {
+        if (defaults is null)
+            return;
+
+        foreach (var value in defaults.Settings.Where(d => Settings.All(o => o.Key != d.Key)))
+        {
+            Settings.Add(new WinAgentSettingsValue { Key = value.Key, Value = value.Value, AllowUserControl = value.AllowUserControl });
+        }
+    }
+
+    /// <summary>
+    /// The name of the Entra group of the profile's Autopatch devices, as the Enterprise Server makes it
+    /// ("&lt;organization id&gt; &lt;profile name&gt; Autopatch").
+    /// </summary>
+    public static string GetAutopatchDevicesGroupName(string organizationId, WinAgentSettings settings) =>
+        $"{organizationId} {settings?.Name} Autopatch";
+
+    /// <summary>Whether the profile manages an Entra devices group: its own value, else its parent's.</summary>
+    public static bool GetDevicesGroupEnabled(WinAgentSettings current, WinAgentSettings parent) =>
+        current?[WinAgentSettingsKey.AzureDevicesGroupEnabled].BoolValue
+        ?? parent?[WinAgentSettingsKey.AzureDevicesGroupEnabled].BoolValue
+        ?? false;
 }

@@ -18,6 +18,15 @@ public class DeviceInfo_SystemInfo
     /// The remote-support (ScreenConnect) session id of the device.
     /// </summary>
     public string? ScreenConnectID { get; set; }
+    public string? AgentVersion { get; set; }
+    public DeviceInfo_System? System { get; set; }
+    public DeviceInfo_Drivers? Drivers { get; set; }
+    public DeviceInfo_Antivirus? Antivirus { get; set; }
+    public DeviceInfo_Firewall? Firewall { get; set; }
+    public DeviceInfo_DisksLogical? DisksLogical { get; set; }
+    public DeviceInfo_WsusServer? WsusServer { get; set; }
+    public DeviceInfo_WindowsUpdateHealth? WindowsUpdateHealth { get; set; }
+    public DeviceInfo_Updates? Updates { get; set; }
 
     [JsonExtensionData]
     public IDictionary<string, JToken>? AdditionalData { get; set; }

@@ -31,4 +31,10 @@ public class OrganizationDeviceSettingsUi
 	public bool QualityUpdatesPaused { get; set; }
 	public bool CloudUpdatesEnabled { get; set; }
 	public string DisableCloudUpdatesPause { get; set; }
+
+	/// <summary>The profile's drive-space alert defaults (percent free) for system and other drives, and whether each is watched.</summary>
+	public int? DefaultSystemDriveSpaceThreshold { get; set; }
+	public bool? DisableSystemDriveSpaceMonitoring { get; set; }
+	public int? DefaultNonSystemDriveSpaceThreshold { get; set; }
+	public bool? DisableNonSystemDriveSpaceMonitoring { get; set; }
 }

@@ -33,6 +33,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
+using ExchangeAccountType = TalleRex.Core.WebPortal.Dto.Organizations.Organization.ExchangeAccountType;
 
 namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization;
 

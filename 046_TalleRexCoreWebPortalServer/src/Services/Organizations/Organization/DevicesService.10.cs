@@ -18,7 +18,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
         /// marks an organization-level save, which also gets the cloud group, Intune and audit
         /// steps below; with itemId null only the profile itself is stored.
         /// </summary>
-        public async Task<int> SaveSingleDevice(int id, DeviceSettingsModel model, int? itemId, int? packageId,
+        public async Task<int> SaveSingleDevice(int id, WinAgentSettingsUi model, int? itemId, int? packageId,
             int? copyFromId = null)
         {
             var winAgentSettings = await LoadCurrentSettings(id, itemId, copyFromId);

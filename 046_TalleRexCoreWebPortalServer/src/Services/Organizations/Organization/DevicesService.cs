@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.AzureIoT;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.ScreenConnect;
 using Newtonsoft.Json;
 

@@ -1,11 +1,12 @@
-namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 /// <summary>
 /// Windows agent: windows update settings.
 /// </summary>
 public class WindowsUpdateSettings
 {
-    public NoAutoUpdate? NoAutoUpdate { get; set; }
+    /// <summary>The agent turns Windows' automatic updates off (NoAutoUpdate policy value 1).</summary>
+    public bool NoAutoUpdate { get; set; }
     public WindowsUpdateOptions? AuOptions { get; set; }
     public WindowsUpdateDayOfWeen? ScheduledInstallDay { get; set; }
     public int? ScheduledInstallTime { get; set; }
@@ -20,9 +21,6 @@ public class WindowsUpdateSettings
     public bool SetAutoRestartRequiredNotificationDismissal { get; set; }
     public AutoRestartRequiredNotificationDismissalEnum? AutoRestartRequiredNotificationDismissal { get; set; }
     public bool CheckOSVersion { get; set; }
-    public bool UseUpdateClassPolicySource { get; set; }
-    public bool SetPolicyDrivenUpdateSourceForFeatureUpdates { get; set; }
-    public bool SetPolicyDrivenUpdateSourceForQualityUpdates { get; set; }
-    public bool SetPolicyDrivenUpdateSourceForDriverUpdates { get; set; }
-    public bool SetPolicyDrivenUpdateSourceForOtherUpdates { get; set; }
+    /// <summary>Whether the update classes take their source from the policy, and which classes do.</summary>
+    public WindowsUpdateClassPolicySource? ClassPolicySource { get; set; }
 }

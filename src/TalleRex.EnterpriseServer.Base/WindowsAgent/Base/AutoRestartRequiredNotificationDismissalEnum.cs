@@ -1,4 +1,4 @@
-namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 
 /// <summary>
 /// Windows agent: auto restart required notification dismissal enum.
