@@ -1055,5 +1055,8 @@ namespace TalleRex.Base.Access
         /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
         [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
         WEB_EnableAutoApplyEditWebsiteChanges = 422,
+        /// <summary>Named by the device applications' actions: Update on the device app groups adds applications to a group.</summary>
+        [PeerPermAttribute(PeerPermGroup.Configuration, "DeviceAppGroups", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        DeviceAppGroups = 423,
     }
 }

@@ -164,7 +164,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         /// <param name="source">The source object.</param>
         /// <returns>The mapped object.</returns>
-        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilterPaged? ToDevicesFilterPaged(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceTablePagedFilter? source);
+        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilterPaged? ToDevicesFilterPaged(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceTablePagedFilter? source);
 
         /// <summary>
         /// Maps the non-paged parent filter base of a paged Windows Agent device query.
@@ -178,7 +178,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         /// <param name="source">The source object.</param>
         /// <returns>The mapped object.</returns>
-        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilter? ToDevicesFilter(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceTablePagedFilter? source);
+        public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.DevicesFilter? ToDevicesFilter(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceTablePagedFilter? source);
 
         /// <summary>
         /// Maps WindowsAgent settings profile summary to the portal row DTO.

@@ -16,7 +16,7 @@ public static partial class WebMapper
     /// </summary>
     private static partial DeviceRow ToDeviceRowCore(DeviceInfo source);
 
-    public static DeviceRow ToDeviceRow(DeviceInfo source)
+    public static DeviceRow ToDeviceRow(this DeviceInfo source)
     {
         // Null input gives null even though the return type is non-nullable. Callers must check.
         if (source == null) return null!;

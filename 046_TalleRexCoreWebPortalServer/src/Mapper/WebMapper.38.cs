@@ -354,7 +354,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(FirewallStatusUi.CreatedOnUtc))]
     [MapperIgnoreTarget(nameof(FirewallStatusUi.Flow))]
     [MapperIgnoreTarget(nameof(FirewallStatusUi.FlowId))]
-    public static partial FirewallStatusUi ToFirewallStatusUi(DeviceInfo_Firewall source);
+    public static partial FirewallStatusUi ToFirewallStatusUi(this DeviceInfo_Firewall source);
 
     /// <summary>
     /// All six firewall flags are ignored so that the generated part copies none of them.
@@ -375,7 +375,7 @@ public static partial class WebMapper
     [MapperIgnoreTarget(nameof(FirewallStatusUi.FlowId))]
     private static partial FirewallStatusUi ToFirewallStatusUiCore(DeviceTwin source);
 
-    public static FirewallStatusUi ToFirewallStatusUi(DeviceTwin source)
+    public static FirewallStatusUi ToFirewallStatusUi(this DeviceTwin source)
     {
         // Null in gives null out, before the generated mapping or any twin lookup runs.
         if (source is null)

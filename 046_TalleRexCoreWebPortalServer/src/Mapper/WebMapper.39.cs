@@ -27,7 +27,7 @@ public static partial class WebMapper
     /// This wraps the generated mapping so that missing cloud update settings turn into zeros and
     /// false rather than a null member on the screen object.
     /// </summary>
-    public static OrganizationDeviceSettingsUi? ToOrganizationDeviceSettingsUi(EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings? source)
+    public static OrganizationDeviceSettingsUi? ToOrganizationDeviceSettingsUi(this EnterpriseServer.Base.WindowsAgent.Base.OrganizationDeviceSettings? source)
     {
         // The early return is needed because the core mapping yields null for null input, and the
         // assignments below would then fail on a null target.

@@ -339,7 +339,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// This reads agent settings rows straight from the reader into WinAgentSettingsModel
         /// objects through ReadRows.
         /// </summary>
-        public static List<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.WinAgentSettingsModel> ToWinAgentSettingsModelList(global::System.Data.IDataReader reader)
+        public static List<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.WinAgentSettingsModel> ToWinAgentSettingsModelList(this global::System.Data.IDataReader reader)
         {
             // Array.Empty returns a shared instance, so no new array is allocated on each call.
             return ReadRows<global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.WinAgentSettingsModel>(reader, null, global::System.Array.Empty<string>());
@@ -374,7 +374,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AzureLogAnalyticsWorkspaceUi? ToAzureLogAnalyticsWorkspaceUi(global::TalleRex.EnterpriseServer.Base.WindowsAgent.AzureLogAnalyticsWorkspace? source)
+        public static global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AzureLogAnalyticsWorkspaceUi? ToAzureLogAnalyticsWorkspaceUi(this global::TalleRex.EnterpriseServer.Base.WindowsAgent.AzureLogAnalyticsWorkspace? source)
         {
             if (source == null)
             {
@@ -396,7 +396,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static global::TalleRex.EnterpriseServer.Base.WindowsAgent.AzureLogAnalyticsWorkspace? ToAzureLogAnalyticsWorkspace(global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AzureLogAnalyticsWorkspaceUi? source)
+        public static global::TalleRex.EnterpriseServer.Base.WindowsAgent.AzureLogAnalyticsWorkspace? ToAzureLogAnalyticsWorkspace(this global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AzureLogAnalyticsWorkspaceUi? source)
         {
             if (source == null)
             {
@@ -541,7 +541,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         [global::System.CodeDom.Compiler.GeneratedCode("Riok.Mapperly", "4.3.1.0")]
         [return: global::System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static global::TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules.DataCollectionRuleModel? ToDataCollectionRuleModel(global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DataCollectionRuleUi? source)
+        public static global::TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules.DataCollectionRuleModel? ToDataCollectionRuleModel(this global::TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DataCollectionRuleUi? source)
         {
             if (source == null)
             {

@@ -87,7 +87,7 @@ public static partial class WebMapper
     [MapProperty(nameof(CoreDevices.UnmanagedDeviceTablePagedFilterUi.FilterStatus),
         nameof(UnmanagedDevicesFilterPaged.FilterStatus), Use = nameof(ToDeviceFilterStatus))]
     public static partial UnmanagedDevicesFilterPaged ToUnmanagedDevicesFilterPaged(
-        CoreDevices.UnmanagedDeviceTablePagedFilterUi source);
+        this CoreDevices.UnmanagedDeviceTablePagedFilterUi source);
 
     public static partial TaskSchedule ToTaskSchedule(
         CoreDevices.TaskScheduleUi source);

@@ -62,7 +62,7 @@ public static partial class WebMapper
                 TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneSettingsPlatformType source);
 
     public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneSettingsPlatformType ToIntuneSettingsPlatformType(
-        TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneSettingsPlatformTypeUi source);
+        this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneSettingsPlatformTypeUi source);
 
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneDeviceOwnershipTypeUi ToIntuneDeviceOwnershipTypeUi(
         TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneDeviceOwnershipType source);
@@ -77,10 +77,10 @@ public static partial class WebMapper
         TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneDeviceTemplateSettingUi? source);
 
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneDeviceTemplateUi? ToIntuneDeviceTemplateUi(
-        TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneDeviceTemplate? source);
+        this TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneDeviceTemplate? source);
 
     public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneDeviceTemplate? ToIntuneDeviceTemplate(
-        TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneDeviceTemplateUi? source);
+        this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneDeviceTemplateUi? source);
 
     /// <summary>
     /// These value types come from the provider layer, not the windows-agent layer. They still
@@ -117,10 +117,10 @@ public static partial class WebMapper
         TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneDevicesProfileUi? source);
 
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneAgentlessDeviceProfileUi? ToIntuneAgentlessDeviceProfileUi(
-        TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneAgentlessDeviceProfile? source);
+        this TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneAgentlessDeviceProfile? source);
 
     public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.IntuneAgentlessDeviceProfile? ToIntuneAgentlessDeviceProfile(
-        TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneAgentlessDeviceProfileUi? source);
+        this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneAgentlessDeviceProfileUi? source);
 
     /// <summary>
     /// OdataType and IsAssigned are left off the screen object on purpose. Without these two

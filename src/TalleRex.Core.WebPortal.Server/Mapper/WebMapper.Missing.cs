@@ -199,7 +199,20 @@ public static partial class WebMapper
     [MapEnumValue(WinAgentSettingsType.WinAgentSettingsDefault, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Default)]
     [MapEnumValue(WinAgentSettingsType.SingleDeviceSetting, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Device)]
     [MapEnumValue(WinAgentSettingsType.WinAgentSettingsDevice, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Organization)]
-    private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi ToWinAgentSettingsTypeUi(WinAgentSettingsType source);
+    internal static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi ToWinAgentSettingsTypeUi(WinAgentSettingsType source);
+
+    // A settings key's kind as the profile editor's tabs read it (DevicesService.5): yes/no keys are the security
+    // hardening tab's check boxes, software keys the managed applications; the others are plain settings
+    public static TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsKeyTypeUi ToWinAgentSettingsKeyTypeUi(this WinAgentSettingsKeyType source) => source switch
+    {
+        WinAgentSettingsKeyType.Bool => TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsKeyTypeUi.Bool,
+        WinAgentSettingsKeyType.Software => TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsKeyTypeUi.Application,
+        _ => TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsKeyTypeUi.Other,
+    };
+
+    // A devices profile's experience-event rules (DevicesService.3), both ways by name
+    public static partial DeviceDexEventRule ToDto(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceDexEventRuleUi source);
+    public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceDexEventRuleUi ToUi(this DeviceDexEventRule source);
 
     // ExchangeOnlineTransportRule(Ui) ADComparisonAttribute (WebMapper.66 and the template mappings): the provider
     // spells the cmdlet's POBox, the portal's enum PoBox; every other member has the same name (and number)

@@ -11,4 +11,6 @@ public class AzureLogAnalyticsWorkspace
     public bool SyncSentinelWatchlists { get; set; }
     public string PrimaryKey { get; set; }
     public bool UseExistingPrimaryKey { get; set; }
+    /// <summary>The organization (service item) the workspace belongs to; the portal checks it before showing or changing one.</summary>
+    public int ItemId { get; set; }
 }

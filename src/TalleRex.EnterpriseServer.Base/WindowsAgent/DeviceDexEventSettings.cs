@@ -5,5 +5,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 /// </summary>
 public class DeviceDexEventSettings
 {
-    public List<DeviceDexEventRule> Rules { get; set; }
+    public DeviceDexEventRule[] Rules { get; set; }
+
+    /// <summary>
+    /// The rules a profile starts from: none, as the devices service shows a profile that holds no DEX event settings.
+    /// </summary>
+    public static DeviceDexEventSettings Default => new() { Rules = [] };
 }

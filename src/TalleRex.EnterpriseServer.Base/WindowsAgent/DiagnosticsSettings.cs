@@ -18,4 +18,10 @@ public class DiagnosticsSettings
     public ProcessRingMode? ProcessRing { get; set; }
     public DexBand ProcessRingHealthBandThreshold { get; set; }
     public bool AutoEscalateFull { get; set; }
+
+    /// <summary>
+    /// A profile's diagnostics when it sets none: nothing set, so the agent keeps its own limits and the process ring
+    /// is off (as the Enterprise Server reads a profile without diagnostics).
+    /// </summary>
+    public static DiagnosticsSettings Default => new();
 }

@@ -23,4 +23,12 @@ public class WindowsPatchManagement
     public bool SendNotificationWhenUpdatesMissSla { get; set; }
     public int SlaNotificationIntervalHours { get; set; }
     public bool AutoHideNotApplicableUpdates { get; set; }
+
+    /// <summary>The default hours between SLA-miss notifications, and the range the profile page offers (1 to 720).</summary>
+    public const int DefaultSlaNotificationIntervalHours = 48;
+    public const int MaxSlaNotificationIntervalHours = 720;
+
+    /// <summary>The interval kept in range: unset (0 or less) is the default, more than a month is a month.</summary>
+    public static int NormalizeSlaNotificationIntervalHours(int hours) =>
+        hours < 1 ? DefaultSlaNotificationIntervalHours : Math.Min(hours, MaxSlaNotificationIntervalHours);
 }

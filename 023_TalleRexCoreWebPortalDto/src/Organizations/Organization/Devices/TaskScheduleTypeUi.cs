@@ -10,4 +10,6 @@ public enum TaskScheduleTypeUi
     Daily = 0,
     Weekly,
     Monthly,
+    /// <summary>The devices service's default Winget schedule: on the given day of the week, as Weekly.</summary>
+    Custom = Weekly,
 }

@@ -8,5 +8,7 @@ public enum WindowsUpdateOptionsUi
     NotifyBeforeDownload = 2,
     AutomaticallyDownloadAndNotify = 3,
     AutomaticallyDownloadAndInstall = 4,
-    RequiredAndUserControlled = 5
+    RequiredAndUserControlled = 5,
+    /// <summary>The devices service's name of the scheduled install (Windows' AUOptions 4: download, then install and restart at the scheduled time).</summary>
+    AutoInstallAndRebootAtScheduledTime = AutomaticallyDownloadAndInstall
 }

@@ -216,7 +216,7 @@ public class DevicesController(
 	[HttpPost]
 	public async Task SendLogs(string email, int deviceId, DiagnosticCollectionProfileUi profile, bool generateDiagnosis, string complaint, int? ticketId)
 	{
-		await Proxies.WindowsAgent.SendLogsAsync(email, deviceId, profile, generateDiagnosis, complaint, ticketId);
+		await Proxies.WindowsAgent.SendLogsAsync(email, deviceId, (DiagnosticCollectionProfile)profile, generateDiagnosis, complaint, ticketId);
 	}
 
 	[HttpPost]
@@ -597,7 +597,7 @@ public class DevicesController(
 	[HttpPost]
 	public async Task<int> SaveWinAgentSettings(int id, int? itemId, int copyFromId, WinAgentSettingsUi model, int packageId)
 	{
-		var result = await _devicesService.SaveSettingsModel(id, itemId, copyFromId, model, packageId);
+		var result = await _devicesService.SaveSingleDevice(id, model, itemId, packageId, copyFromId);
 		return result;
 	}
 
@@ -1174,7 +1174,7 @@ public class DevicesController(
 	[HttpPost]
 	public Task<DeviceDexEventSettingsUi> GetDexEventSettingsDefaults()
 	{
-		var defaults = TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceDexEventSettings.Default;
+		var defaults = TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceDexEventSettings.Default;
 		return Task.FromResult(new DeviceDexEventSettingsUi
 		{
 			Rules = [.. defaults.Rules.Select(r => new DeviceDexEventRuleUi
@@ -1283,7 +1283,7 @@ public class DevicesController(
 	[HttpPost]
 	public async Task<DiagnosisFeedbackUi> SubmitDiagnosisFeedback(int analysisId, DiagnosisFeedbackVerdictUi verdict, string actualCause)
 	{
-		var feedback = await Proxies.WindowsAgent.SubmitDiagnosisFeedbackAsync(analysisId, verdict, actualCause);
+		var feedback = await Proxies.WindowsAgent.SubmitDiagnosisFeedbackAsync(analysisId, (DiagnosisFeedbackVerdict)verdict, actualCause);
 		return feedback is null ? null : WebMapper.ToDiagnosisFeedbackUi(feedback);
 	}
 

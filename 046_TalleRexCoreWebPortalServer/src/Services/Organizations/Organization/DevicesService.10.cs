@@ -21,7 +21,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
         public async Task<int> SaveSingleDevice(int id, WinAgentSettingsUi model, int? itemId, int? packageId,
             int? copyFromId = null)
         {
-            var winAgentSettings = await LoadCurrentSettings(id, itemId, copyFromId);
+            var winAgentSettings = await LoadCurrentSettings(id, itemId, copyFromId ?? 0);
             
             if(!winAgentSettings.ItemId.HasValue && itemId.HasValue)
             {
@@ -214,7 +214,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
                 // choice as an empty string.
                 winAgentSettings[WinAgentSettingsKey.IntuneAutoEnrollDeviceLocations].Value = model.IntuneAutoEnrollDeviceLocationsSelected switch
                 {
-                    IntuneAutoEnrollDeviceLocations.SelectedLocations => string.Join(",", (model.IntuneAutoEnrollDeviceLocations.Value ?? Array.Empty<int>())),
+                    IntuneAutoEnrollDeviceLocations.Selected => string.Join(",", (model.IntuneAutoEnrollDeviceLocations.Value ?? Array.Empty<int>())),
                     IntuneAutoEnrollDeviceLocations.All => "-1",
                     _ => string.Empty
                 };
@@ -243,7 +243,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
                 {
                     // The sync task is set with the enabled flag, so a change that turns sync off
                     // still reaches the task.
-                    await SetDevicesGroupSyncTask(packageId, organization.OrganizationId, cloudUpdateModeEnabledInUi);
+                    await SetDevicesGroupSyncTask(packageId.GetValueOrDefault(), organization.OrganizationId, cloudUpdateModeEnabledInUi);
                     
                     if (cloudUpdateModeEnabledInUi)
                     {

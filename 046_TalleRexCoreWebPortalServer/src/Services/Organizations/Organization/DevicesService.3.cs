@@ -117,25 +117,25 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             {
                 Intranet =
                 {
-                    Logon = model?.Intranet.Logon is not null and not InternetZoneSettingsLogonUi.DoNotConfigure
+                    Logon = model?.Intranet.Logon is not null and not InternetZoneSettingsLogonUi.Default
                         ? (InternetZoneSettingsLogon?)model.Intranet.Logon!.Value
                         : null
                 },
                 Trusted =
                 {
-                    Logon = model?.Trusted.Logon is not null and not InternetZoneSettingsLogonUi.DoNotConfigure
+                    Logon = model?.Trusted.Logon is not null and not InternetZoneSettingsLogonUi.Default
                         ? (InternetZoneSettingsLogon?)model.Trusted.Logon!.Value
                         : null
                 },
                 Internet =
                 {
-                    Logon = model?.Internet.Logon is not null and not InternetZoneSettingsLogonUi.DoNotConfigure
+                    Logon = model?.Internet.Logon is not null and not InternetZoneSettingsLogonUi.Default
                         ? (InternetZoneSettingsLogon?)model.Internet.Logon!.Value
                         : null
                 },
                 Restricted =
                 {
-                    Logon = model?.Restricted.Logon is not null and not InternetZoneSettingsLogonUi.DoNotConfigure
+                    Logon = model?.Restricted.Logon is not null and not InternetZoneSettingsLogonUi.Default
                         ? (InternetZoneSettingsLogon?)model.Restricted.Logon!.Value
                         : null
                 }
@@ -290,25 +290,25 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
                 {
                     Logon = model?.Intranet.Logon is not null
                         ? (InternetZoneSettingsLogonUi?)model.Intranet.Logon!.Value
-                        : InternetZoneSettingsLogonUi.DoNotConfigure
+                        : InternetZoneSettingsLogonUi.Default
                 },
                 Trusted =
                 {
                     Logon = model?.Trusted.Logon is not null
                         ? (InternetZoneSettingsLogonUi?)model.Trusted.Logon!.Value
-                        : InternetZoneSettingsLogonUi.DoNotConfigure
+                        : InternetZoneSettingsLogonUi.Default
                 },
                 Internet =
                 {
                     Logon = model?.Internet.Logon is not null
                         ? (InternetZoneSettingsLogonUi?)model.Internet.Logon!.Value
-                        : InternetZoneSettingsLogonUi.DoNotConfigure
+                        : InternetZoneSettingsLogonUi.Default
                 },
                 Restricted =
                 {
                     Logon = model?.Restricted.Logon is not null
                         ? (InternetZoneSettingsLogonUi?)model.Restricted.Logon!.Value
-                        : InternetZoneSettingsLogonUi.DoNotConfigure
+                        : InternetZoneSettingsLogonUi.Default
                 }
             };
             return settings;
@@ -355,7 +355,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             return new IntuneComplianceDeviceTemplate()
             {
                 Settings = Array.Empty<IntuneComplianceProfileSettingItem>(),
-                Platform = IntuneComplianceProfilePlatform.Windows10AndLater
+                Platform = IntuneComplianceProfilePlatform.Windows
             };
         }
 

@@ -11,13 +11,13 @@ public partial class DevicesService : IScopedService
     {
         // A null input and an explicit None selection are treated the same way: no Windows Update
         // settings are produced.
-        if (windowsUpdateSettingsUi == null || windowsUpdateSettingsUi.NoAutoUpdate.GetValueOrDefault() == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.NoAutoUpdate.None)
+        if (windowsUpdateSettingsUi == null || windowsUpdateSettingsUi.NoAutoUpdate.GetValueOrDefault() == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.NoAutoUpdate.Default)
         {
             return null;
         }
 
         // The agent's NoAutoUpdate flag is set to the negation of this value.
-        var isNoAutoUpdate = windowsUpdateSettingsUi.NoAutoUpdate.GetValueOrDefault() == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.NoAutoUpdate.NoAutoUpdate;
+        var isNoAutoUpdate = windowsUpdateSettingsUi.NoAutoUpdate.GetValueOrDefault() == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.NoAutoUpdate.Enabled;
 
         // The reboot defaults, off and 15 minutes, hold unless the scheduled-install option
         // replaces them below.

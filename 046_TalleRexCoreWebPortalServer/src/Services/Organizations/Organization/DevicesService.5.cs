@@ -32,7 +32,7 @@ public partial class DevicesService : IScopedService
         var ui = new WinAgentSettingsUi
         {
             Name = current.Name,
-            Type = current.Type,
+            Type = current.Type is { } type ? Mapper.WebMapper.ToWinAgentSettingsTypeUi(type) : null,
             ItemId = current.ItemId,
             ParentId = current.ParentId,
             ParentIsNotNull = parent is not null
@@ -71,7 +71,7 @@ public partial class DevicesService : IScopedService
             // inheritance, user-control flags) is set through this interface, so it works for
             // every T.
             var setting = (ISetting)instance;
-            setting.Type = settingKey.Type;
+            setting.Type = Mapper.WebMapper.ToWinAgentSettingsKeyTypeUi(settingKey.Type);
             setting.Key = current[settingKey].Key;
             setting.IsInheritable = settingKey.IsInheritable;
             setting.AllowUserControl = current[settingKey].AllowUserControl ?? false;
@@ -183,7 +183,7 @@ public partial class DevicesService : IScopedService
                             CheckOSVersion = oldValue.CheckOSVersion,
                             IncludeRecommendedUpdates = oldValue.IncludeRecommendedUpdates,
                             NoAutoRebootWithLoggedOnUsers = oldValue.NoAutoRebootWithLoggedOnUsers,
-                            NoAutoUpdate = oldValue.NoAutoUpdate ? NoAutoUpdate.True : NoAutoUpdate.False,
+                            NoAutoUpdate = oldValue.NoAutoUpdate ? NoAutoUpdate.Disabled : NoAutoUpdate.Enabled,
                             ScheduledInstallDay = oldValue.ScheduledInstallDay is not null
                                 ? (WindowsUpdateDayOfWeenUi)oldValue.ScheduledInstallDay
                                 : null,
@@ -229,7 +229,7 @@ public partial class DevicesService : IScopedService
                         propertyInfo.SetValue(instance, new WindowsUpdateSettingsUi
                         {
                             AuOptions = WindowsUpdateOptionsUi.AutoInstallAndRebootAtScheduledTime,
-                            ScheduledInstallDay = WindowsUpdateDayOfWeenUi.Everyday,
+                            ScheduledInstallDay = WindowsUpdateDayOfWeenUi.EveryDay,
                             NoAutoRebootWithLoggedOnUsers = true,
                             AutoRestartRequiredNotificationDismissal = AutoRestartRequiredNotificationDismissalEnumUi
                                 .CloseTheNotification,
@@ -592,7 +592,7 @@ public partial class DevicesService : IScopedService
             ui.IntuneAutoEnrollDeviceLocations.Value?.FirstOrDefault() == -1
                 ? IntuneAutoEnrollDeviceLocations.All
                 : ui.IntuneAutoEnrollDeviceLocations.Value?.Any() == true
-                    ? IntuneAutoEnrollDeviceLocations.Locations
+                    ? IntuneAutoEnrollDeviceLocations.Selected
                     : IntuneAutoEnrollDeviceLocations.None;
 
         // Whether a secret is already stored has to be recorded before BlankSecret clears the

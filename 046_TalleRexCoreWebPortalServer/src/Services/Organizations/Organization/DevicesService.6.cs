@@ -415,8 +415,8 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
                 return null;
             }
 
-            var locationLatitude = (decimal)(geolocationData.LocationLatitude ?? 0);
-            var locationLongitude = (decimal)(geolocationData.LocationLongitude ?? 0);
+            var locationLatitude = (decimal)geolocationData.LocationLatitude;
+            var locationLongitude = (decimal)geolocationData.LocationLongitude;
             // A stored 0,0 position, or missing coordinates that become 0,0, is treated as having
             // no location, so no marker lands at 0,0.
             var value = (locationLatitude == default && locationLongitude == default) ? null : new decimal[] { locationLatitude, locationLongitude };

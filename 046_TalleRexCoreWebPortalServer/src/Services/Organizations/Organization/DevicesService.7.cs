@@ -29,7 +29,7 @@ public partial class DevicesService : IScopedService
 		if (apiGeolocationEnabled == true)
 		{
 			var deivicesWithLatitudeLongitude = devices.Where(d => d.Longitude != null && d.Latitude != null);
-			return deivicesWithLatitudeLongitude.Select(d => GetLocationPoint(showOrgName, d, BuildLocationLatLon(d.Latitude, d.Longitude))).ToArray();
+			return deivicesWithLatitudeLongitude.Select(d => GetLocationPoint(showOrgName, d, BuildLocationLatLon((double?)d.Latitude, (double?)d.Longitude))).ToArray();
 		}
 
 		var locationsDictionary = new Dictionary<int, decimal[]>();
@@ -173,7 +173,7 @@ public partial class DevicesService : IScopedService
 			PackageId = packageId,
 			TaskId = ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId,
 			ScheduleName = $"Azure unmanaged devices sync ({organization.Name}, OrgItemId: {orgItemId})",
-			ScheduleType = ScheduleType.Recurring,
+			ScheduleType = ScheduleType.Interval,
 			FromTime = new DateTime(2000, 1, 1, 0, 0, 0),
 			ToTime = new DateTime(2000, 1, 1, 23, 59, 59),
 			Interval = 30 * 24 * 60 * 60,
@@ -267,7 +267,7 @@ public partial class DevicesService : IScopedService
 			PackageId = packageId,
 			TaskId = "SCHEDULE_TASK_WINDOWS_AGENT_POLICY_REPORT",
 			ScheduleName = "Windows Agent Policy Report",
-			ScheduleTypeId = model.ScheduleType.HasValue ? model.ScheduleType.Value.ToString() : ScheduleType.Recurring.ToString(),
+			ScheduleTypeId = model.ScheduleType.HasValue ? model.ScheduleType.Value.ToString() : ScheduleType.Interval.ToString(),
 			FromTime = new DateTime(2000, 1, 1, 0, 0, 0),
 			ToTime = new DateTime(2000, 1, 1, 23, 59, 59),
 			Interval = 60 * 60,

@@ -6,4 +6,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 public enum AutoRestartRequiredNotificationDismissalEnumUi
 {
     NoPersist,
+    /// <summary>The restart notification stays until the user closes it (the Enterprise Server's DisableAutoRequest, the same number).</summary>
+    CloseTheNotification,
 }

@@ -1,0 +1,54 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Caching.Memory;
+using NodaTime;
+using TalleRex.Base.Common;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization;
+using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+
+namespace TalleRex.Tests.WebPortalServer;
+
+/// <summary>
+/// The organization's device list: the page's filter reaches the Enterprise Server's device query, and each device
+/// shows as online, offline or orphaned by its last heartbeat against its profile's settings; a device's details
+/// come only under its own guid.
+/// </summary>
+public class DevicesControllerTests
+{
+	[Fact]
+	public async Task The_device_list_shows_each_device_with_its_connect_status_and_details_need_the_devices_guid()
+	{
+		var guid = Guid.NewGuid();
+		var now = DateTime.Now;
+		var fakes = new OrganizationServiceFakes()
+			.On("GetDevicesPagedByFilter", new DevicesPaged
+			{
+				Count = 12,
+				Items =
+				[
+					new DeviceInfo { ID = 1, Guid = guid, Name = "PC-01", ItemID = 7, SettingId = 3, LastHeartbeat = now.AddMinutes(-1) },
+					new DeviceInfo { ID = 2, Guid = Guid.NewGuid(), Name = "PC-02", ItemID = 7, SettingId = 3, LastHeartbeat = now.AddDays(-5) },
+					new DeviceInfo { ID = 3, Guid = Guid.NewGuid(), Name = "PC-03", ItemID = 7, SettingId = 3, LastHeartbeat = now.AddDays(-40) },
+				],
+			})
+			.On("GetOrganizationDeviceSettingsBySettingId", new OrganizationDeviceSettings { NumberOfDaysBeforeOrphaned = 30 })
+			.On("GetDeviceById", new DeviceInfo { ID = 1, Guid = guid, Name = "PC-01", ItemID = 7, SettingId = 3, LastHeartbeat = now });
+		var packages = new PackageContextService(fakes.Provider, new HttpContextAccessor { HttpContext = new DefaultHttpContext() });
+		var service = new DevicesService(fakes.Provider, null!, packages, new CacheService(new MemoryCache(new MemoryCacheOptions())), SystemClock.Instance);
+		var controller = new DevicesController(fakes.Provider, null!, service, packages, null!, null!, null!, null!);
+
+		var page = await controller.GetDevicesPaged(new DeviceTablePagedFilter { OrgItemId = 7 });
+
+		Assert.Equal(12, page.Total);
+		Assert.Equal([("PC-01", DeviceConnectStatusUi.Online), ("PC-02", DeviceConnectStatusUi.Offline), ("PC-03", DeviceConnectStatusUi.Orphaned)],
+			page.Data.Select(r => (r.Name, r.ConnectStatus)));
+		var query = (DevicesFilterPaged)fakes.ArgsOf("GetDevicesPagedByFilter")[0];
+		Assert.Equal(7, query.OrgItemId);
+
+		Assert.Equal("PC-01", (await controller.GetDevice(guid, 1, 5, true)).Name);
+		Assert.Null(await controller.GetDevice(Guid.NewGuid(), 1, 5, true));
+	}
+}
