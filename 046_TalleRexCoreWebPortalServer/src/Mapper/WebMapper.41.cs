@@ -126,7 +126,7 @@ public static partial class WebMapper
     [MapProperty(nameof(DiagnosticsSettings.ProcessRingHealthBandThreshold),
         nameof(CoreDevices.DiagnosticsSettingsUi.ProcessRingHealthBandThreshold), Use = nameof(ToDexBandUi))]
     public static partial CoreDevices.DiagnosticsSettingsUi ToDiagnosticsSettingsUi(
-        DiagnosticsSettings source);
+        this DiagnosticsSettings source);
 
     public static partial CoreDevices.DiagnosticProfileRecommendationUi ToDiagnosticProfileRecommendationUi(
         TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticProfileRecommendation source);

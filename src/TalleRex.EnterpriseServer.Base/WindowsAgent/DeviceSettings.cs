@@ -11,6 +11,8 @@ public class DeviceSettings
     public bool AdEnabled { get; set; }
     public bool AdLdapsEnabled { get; set; }
     public string AdLogin { get; set; }
+    /// <summary>The password of <see cref="AdLogin"/> that the device settings page sends (null keeps the one stored).</summary>
+    public string AdPass { get; set; }
     public bool UseExistingAdPass { get; set; }
     public bool AdSyncPass { get; set; }
     public bool? AdLastLoginResult { get; set; }

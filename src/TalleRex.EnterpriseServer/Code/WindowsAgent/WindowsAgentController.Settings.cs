@@ -453,6 +453,8 @@ public partial class WindowsAgentController
             settings.VeeamPass = old.VeeamPass;
         if (settings.UseExistingVeeamO365ApiPass && string.IsNullOrEmpty(settings.VeeamO365ApiPass))
             settings.VeeamO365ApiPass = old.VeeamO365ApiPass;
+        if (settings.UseExistingAdPass && string.IsNullOrEmpty(settings.AdPass))
+            settings.AdPass = old.AdPass;
         settings.UseExistingVeeamPass = settings.UseExistingVeeamO365ApiPass = settings.UseExistingAdPass = false;
         settings.AdLastLoginResult = old.AdLastLoginResult;
         settings.AdLastLoginMessage = old.AdLastLoginMessage;

@@ -167,3 +167,23 @@ public partial class DevicesService : IScopedService
         };
     }
 }
+
+/// <summary>The agent report's reading that DevicesService.2 asks of it.</summary>
+internal static class AgentInfoChecks
+{
+    /// <summary>
+    /// Whether the device's antivirus is as it should be: null without the report's antivirus section; false when the
+    /// status it reports is empty or says the antivirus is off, disabled or out of date.
+    /// </summary>
+    public static bool? GetIsAntivirusOptimal(this TalleRex.EnterpriseServer.Base.WindowsAgent.Base.AgentInfo info)
+    {
+        if (info?.SystemInfo?.Antivirus is not { } antivirus)
+            return null;
+
+        var status = antivirus.Status ?? string.Empty;
+        return status.Length > 0
+               && !status.Contains("off", StringComparison.OrdinalIgnoreCase)
+               && !status.Contains("disabled", StringComparison.OrdinalIgnoreCase)
+               && !status.Contains("out of date", StringComparison.OrdinalIgnoreCase);
+    }
+}

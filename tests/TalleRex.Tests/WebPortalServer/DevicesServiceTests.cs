@@ -3,7 +3,6 @@ using Microsoft.Extensions.Caching.Memory;
 using NodaTime;
 using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
-using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
@@ -12,11 +11,11 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// The organization's device list: the page's filter reaches the Enterprise Server's device query, and each device
+/// The organization's device list (the devices service behind DevicesController): the page's filter reaches the Enterprise Server's device query, and each device
 /// shows as online, offline or orphaned by its last heartbeat against its profile's settings; a device's details
 /// come only under its own guid.
 /// </summary>
-public class DevicesControllerTests
+public class DevicesServiceTests
 {
 	[Fact]
 	public async Task The_device_list_shows_each_device_with_its_connect_status_and_details_need_the_devices_guid()
@@ -38,9 +37,8 @@ public class DevicesControllerTests
 			.On("GetDeviceById", new DeviceInfo { ID = 1, Guid = guid, Name = "PC-01", ItemID = 7, SettingId = 3, LastHeartbeat = now });
 		var packages = new PackageContextService(fakes.Provider, new HttpContextAccessor { HttpContext = new DefaultHttpContext() });
 		var service = new DevicesService(fakes.Provider, null!, packages, new CacheService(new MemoryCache(new MemoryCacheOptions())), SystemClock.Instance);
-		var controller = new DevicesController(fakes.Provider, null!, service, packages, null!, null!, null!, null!);
 
-		var page = await controller.GetDevicesPaged(new DeviceTablePagedFilter { OrgItemId = 7 });
+		var page = await service.GetDeviseRows(new DeviceTablePagedFilter { OrgItemId = 7 });
 
 		Assert.Equal(12, page.Total);
 		Assert.Equal([("PC-01", DeviceConnectStatusUi.Online), ("PC-02", DeviceConnectStatusUi.Offline), ("PC-03", DeviceConnectStatusUi.Orphaned)],
@@ -48,7 +46,7 @@ public class DevicesControllerTests
 		var query = (DevicesFilterPaged)fakes.ArgsOf("GetDevicesPagedByFilter")[0];
 		Assert.Equal(7, query.OrgItemId);
 
-		Assert.Equal("PC-01", (await controller.GetDevice(guid, 1, 5, true)).Name);
-		Assert.Null(await controller.GetDevice(Guid.NewGuid(), 1, 5, true));
+		Assert.Equal("PC-01", (await service.GetDevice(guid, 1, 5, true)).Name);
+		Assert.Null(await service.GetDevice(Guid.NewGuid(), 1, 5, true));
 	}
 }
