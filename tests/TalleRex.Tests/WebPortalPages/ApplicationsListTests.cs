@@ -27,6 +27,7 @@ public class ApplicationsListTests
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		context.JSInterop.Setup<bool>("swalFire", _ => true).SetResult(true);
 		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<ApplicationActions>();
 		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.Delete));
 		var (apps, fake) = ControllerFake.Create<IApplicationsController>((name, _) => name switch
 		{

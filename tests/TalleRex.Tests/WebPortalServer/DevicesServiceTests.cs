@@ -38,7 +38,7 @@ public class DevicesServiceTests
 		var packages = new PackageContextService(fakes.Provider, new HttpContextAccessor { HttpContext = new DefaultHttpContext() });
 		var service = new DevicesService(fakes.Provider, null!, packages, new CacheService(new MemoryCache(new MemoryCacheOptions())), SystemClock.Instance);
 
-		var page = await service.GetDeviseRows(new DeviceTablePagedFilter { OrgItemId = 7 });
+		var page = await service.GetDeviseRows(new DeviceTablePagedFilter { OrgItemId = 7, FilterBands = [] });
 
 		Assert.Equal(12, page.Total);
 		Assert.Equal([("PC-01", DeviceConnectStatusUi.Online), ("PC-02", DeviceConnectStatusUi.Offline), ("PC-03", DeviceConnectStatusUi.Orphaned)],
