@@ -92,6 +92,15 @@ public enum AuthAccessType
     // The signature group editor: editing a group (SelfOwner) and adding one (SelfStaff).
     SelfOwner = Edit,
     SelfStaff = Add,
+    // The create-peer-role page's form and its Add button.
+    Editing = Edit,
+    // The notes list: viewing (ReadOnly), editing a note (PartialWrite) and deleting one (FullWrite).
+    ReadOnly = View,
+    PartialWrite = Edit,
+    FullWrite = Delete,
+    // The organization's domain names page: the page asks for no permission (NotSet), its add button for Add.
+    NotSet = None,
+    CardLinkAllow = Add,
 }
 
 /// <summary>

@@ -1055,5 +1055,13 @@ namespace TalleRex.Base.Access
         /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
         [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
         WEB_EnableAutoApplyEditWebsiteChanges = 422,
+        /// <summary>
+        /// Named by the comments panel (the space statistics page's notes tab): reading, adding and deleting the
+        /// item's comments; and by the organization's domain names page: the Entra domain services domain it marks.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "Note", "comments", PeerPermType.RoleAccessType)]
+        Comments = 440,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "manage", PeerPermType.RoleAccessType)]
+        AzureAdDomainServices_Manage = 441,
     }
 }

@@ -194,7 +194,7 @@ public partial class AuthorizerSettings : ControlBase<DocAuthorizerSettingsUi>
     /// </summary>
     private async Task<bool> HasAccessToAuthorizerSettingsByRoleAsync(UserUi selectedUser)
     {
-        if (selectedUser.Role is null)
+        if (selectedUser?.Role is null)
         {
             return false;
         }

@@ -154,7 +154,9 @@ namespace TalleRex.Core.WebPortal.Dto.Auth
         /// </summary>
         Denied = None,
         SeeOnly = View,
-        Select = View
+        Select = View,
+        /// <summary>The organization's domain names page: managing (deleting) a domain is Delete.</summary>
+        Manage = Delete
     }
 
     /// <summary>

@@ -46,6 +46,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // The integration edit page's error, refresh and delete icons, at the default size.
         M3 = Default,
         // 15px (the file manager's action icons), the icon's own size.
-        Every_15 = Default
+        Every_15 = Default,
+        // Font Awesome's 3x (the PAM authorizer settings' notices).
+        x3 = _3x
     }
 }

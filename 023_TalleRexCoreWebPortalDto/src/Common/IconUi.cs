@@ -652,4 +652,19 @@ public enum IconUi
     IconZip01 = BrilalinZip,
     // The mail accounts list's e-mail security actions.
     ShieldLock = ShieldAlt,
+    // The PAM authorizer settings' access-denied and read-only marks, and the notes list's request-access and edit buttons.
+    Ban = BanSolid,
+    LockAlt = LockAltSolid,
+    LockOpenVariantOutline = LockOpen,
+    PencilOutline = Pencil,
+    // The domain edit page's warning icon.
+    exclamation_triangle = TriangleExclamation,
+    // The organization's domain names page: add a domain, the Entra domain services button, a domain's
+    // success mark and the mark of a feature the domain lacks.
+    AddListItem = Add,
+    DnsRecord = Globe,
+    Success = CheckCircle,
+    FeatureUnavailable = BanSolid,
+    // The PAM page's authorizer settings button.
+    Settings = CogSolid,
 }

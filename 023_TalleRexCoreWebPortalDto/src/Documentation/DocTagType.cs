@@ -52,4 +52,6 @@ public enum DocTagType
     Login,
     SpaceFileStorageItem,
     AccountUser,
+    /// <summary>The notes list's peer filter: the peers it tags notes with (a peer tag).</summary>
+    Entity = Peer,
 }

@@ -49,4 +49,11 @@ public enum UserRoleUi
     SubAdmin = 21,
     BrilalinAdmin = 22,
     BrilalinSuperAdmin = 23,
+    /// <summary>
+    /// Roles that the create-peer-role page (Operator may set inheritance), the PAM page (Freelance) and the asset
+    /// manager (Client) check; not held by UserRole either. 24-29 are left to roles appended beside these.
+    /// </summary>
+    Operator = 30,
+    Freelance = 31,
+    Client = 32,
 }

@@ -23,12 +23,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PamAccessHistory
                 __Blazor.TalleRex.Core.WebPortal.Client.Pages.Documentation.PamAccessHistory.Index.TypeInference.CreateTab_0(__builder2, 4, 5, PamViewTab.RequestsHistory, 6, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     // Tab titles come from Localize on the enum value, so each PamViewTab member
                     // needs a matching localized string.
-                    __builder3.AddContent(7, Localize(PamViewTab.RequestsHistory));
+                    __builder3.AddContent(7, PamViewTab.RequestsHistory.Localize());
                 }
                 ));
                 __builder2.AddMarkupContent(8, "\r\n        ");
                 __Blazor.TalleRex.Core.WebPortal.Client.Pages.Documentation.PamAccessHistory.Index.TypeInference.CreateTab_1(__builder2, 9, 10, PamViewTab.UsersActionsHistory, 11, (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.AddContent(12, Localize(PamViewTab.UsersActionsHistory));
+                    __builder3.AddContent(12, PamViewTab.UsersActionsHistory.Localize());
                 }
                 ));
             }

@@ -75,9 +75,9 @@ public partial class GraphRestApiClientRiskyUsers
         if (userIds == null || userIds.Length == 0)
             return [];
 
-        var url = $"{GraphUrl}/users?$filter=id in ({string.Join(",", userIds.Select(id => $"'{id?.Replace("'", "''")}'"))})&$select=id,accountEnabled&$top={userIds.Length}";
+        var url = $"{GraphUrl}/users?$filter=id in ({string.Join(",", userIds.Select(id => $"'{id?.Replace("'", "''")}'"))})&$select=id,accountEnabled,displayName,userPrincipalName&$top={userIds.Length}";
         var response = RestApiClient.GetAsync<Entities.GraphRestApi.UsersResponse>(url).Result;
-        return response?.Users?.Select(u => new UserAccountEnabled { Id = u.Id, AccountEnabled = u.AccountEnabled }).ToArray() ?? [];
+        return response?.Users?.Select(u => new UserAccountEnabled { Id = u.Id, AccountEnabled = u.AccountEnabled, DisplayName = u.DisplayName, UserPrincipalName = u.UserPrincipalName }).ToArray() ?? [];
     }
 
     /// <summary>

@@ -48,4 +48,8 @@ public partial class CheckBoxFor<T>
 
     [Parameter]
     public EventCallback<bool> SelectedValueChanged { get => CheckedChanged; set => CheckedChanged = value; }
+
+    /// <summary>The domain edit page's reseller panel gives the label's text as Text: the same as Label.</summary>
+    [Parameter]
+    public string Text { get => Label; set => Label = value; }
 }

@@ -10,5 +10,7 @@ public enum SimpleTablePageSize
     Size50 = 50,
     Size100 = 100,
     // The user roles page's name for 25 rows.
-    _25 = Size25
+    _25 = Size25,
+    // The organization's domain names page's name for 10 rows.
+    Parse10 = Size10
 }

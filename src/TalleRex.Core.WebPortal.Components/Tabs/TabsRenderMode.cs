@@ -10,5 +10,7 @@ public enum TabsRenderMode
     LazyReload,
     Lazy = LazyLoad,
     // Other names callers give: Lazy loads once shown; ActiveOnly renders only the active panel.
-    ActiveOnly = LazyReload
+    ActiveOnly = LazyReload,
+    // KeepAlive (the space statistics page) keeps a panel once it was shown, as LazyLoad does.
+    KeepAlive = LazyLoad
 }

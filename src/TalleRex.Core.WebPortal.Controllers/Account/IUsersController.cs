@@ -82,6 +82,8 @@ namespace TalleRex.Core.WebPortal.Controllers.Account
 
         Task<bool> HasPeerEditAccessToAuthorizerSettings();
 
+        Task<bool> HasUserAccessToPAMHistory(int userId);
+
         Task<string> GetUserRateType(int peerId);
 
         Task<bool> IsUserStatusChangeTaskScheduled(int userId);

@@ -12,7 +12,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Documentation
     {
         Task<DocTag[]> GetTags(DocItemType type, int id);
 
-        Task<KeyValueGroup[]> GetGroupedAncestorsPeersTags(int userId, bool addGlobalAdminIfAllowed);
+        Task<KeyValueGroup[]> GetGroupedAncestorsPeersTags(int userId, bool addGlobalAdminIfAllowed = false);
 
         Task AddTags(int userId, DocItemType type, int[] ids, DocTag[] tags);
 

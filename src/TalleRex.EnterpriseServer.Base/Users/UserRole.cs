@@ -12,5 +12,8 @@ public enum UserRole
     Admin = 15,
     Consultative = 16,
     FinanceAdmin = 17,
-    AdminTechnical = 18
+    AdminTechnical = 18,
+    /// <summary>Roles that the risky users controller names (they read their own service-desk settings); no user is given them either.</summary>
+    SpaceAdmin = 30,
+    BrandAdmin = 31
 }

@@ -7,6 +7,9 @@ public enum AdUserStateUi
 {
     Enabled,
     Disabled,
-    NotInAd
-    
+    NotInAd,
+    // The names the risky users controller gives the states: an unknown account, a disabled (blocked) and an enabled one.
+    AdNotFound = NotInAd,
+    AdBlocked = Disabled,
+    AdUnblocked = Enabled,
 }

@@ -9,5 +9,10 @@ public enum EntraUserStateUi
     Disabled,
     NotSynced,
     /// <summary>A risky user with no Entra object id: the risky users dashboard shows it as deleted.</summary>
-    Deleted
+    Deleted,
+    // The names the risky users controller gives the states: a user without an object id or not returned by Entra
+    // (the dashboard's Deleted), a blocked (disabled) and an unblocked (enabled) one.
+    EntraNotFound = Deleted,
+    EntraBlocked = Disabled,
+    EntraUnblocked = Enabled,
 }

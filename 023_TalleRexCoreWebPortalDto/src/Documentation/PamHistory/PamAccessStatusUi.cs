@@ -8,5 +8,9 @@ public enum PamAccessStatusUi
 	Request = 1,
 	Active = 2,
 	Revoked = 3,
-	Expired = 4
+	Expired = 4,
+	// The PAM pages' names: access granted (accepted) is Active; Denied, access refused, is a state of its own.
+	AccessGranted = Active,
+	Accepted = Active,
+	Denied = 5
 }

@@ -9,5 +9,7 @@ public enum PamRequestStatus
 	Approved = 2,
 	Declined = 3,
 	Expired = 4,
-	Withdrawn = 5
+	Withdrawn = 5,
+	// The PAM access history's name for a request its user withdrew.
+	Canceled = Withdrawn
 }

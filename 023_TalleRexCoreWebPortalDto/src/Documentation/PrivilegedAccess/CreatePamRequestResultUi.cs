@@ -6,5 +6,8 @@ namespace TalleRex.Core.WebPortal.Dto.Documentation.PrivilegedAccess;
 public enum CreatePamRequestResultUi
 {
     RequestCreated = 0,
-    RequestCreatedAndApproved = 1
+    RequestCreatedAndApproved = 1,
+    // The PAM page's names: a request approved at once needed no approval; a created one waits for it.
+    RequestedApprovalNotRequired = RequestCreatedAndApproved,
+    RequestedApprovalRequired = RequestCreated
 }

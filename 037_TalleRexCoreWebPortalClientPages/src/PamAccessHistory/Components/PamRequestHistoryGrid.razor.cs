@@ -66,7 +66,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PamAccessHistory.Co
         {
             // Combines the table's paging, sorting and search with this component's own filter
             // fields into one paged request.
-            return (await PrivilegedAccessHistoryController.FilterPagedPamRequestsAsync(filter.ToPagedRequest<PamRequestsHistoryPagedFilter>(Filter), cancellableTonken)).ToSimpleTablePagedData();
+            return await TableDataHelper.ForSimpleTable(PrivilegedAccessHistoryController.GetPamRequestsHistory(TableDataHelper.ToDto<PamRequestsHistoryPagedFilter>(filter, Filter)));
         }
 
         private string BuildReviewUrl(Guid accessToken, int customerId)

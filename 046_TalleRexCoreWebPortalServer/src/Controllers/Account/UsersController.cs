@@ -397,6 +397,16 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
             return result;
         }
 
+        /// <summary>
+        /// Whether the signed-in user may open the PAM access history (the PAM page's history button): the
+        /// permission that the history's requests list demands.
+        /// </summary>
+        [HttpPost]
+        public async Task<bool> HasUserAccessToPAMHistory(int userId)
+        {
+            return await _peerRoleService.HasPerm(PeerRole.ViewAuditLogsUserRequests);
+        }
+
         [HttpPost]
         public async Task<string> GetUserRateType(int peerId)
         {

@@ -275,7 +275,7 @@ public class Index : ComponentBase
     private async Task FetchCurrentUserAsync()
     {
         _currentUser = await AuthStateProvider.GetCurrentUser();
-        _currentUserAccessType = AuthHelper.GetPermission(_currentUser, PeerPerm.Domains);
+        _currentUserAccessType = AuthHelper.GetPermission(_currentUser, PeerPerm.SpaceDomains);
     }
 
     private async Task CheckSoaRecordsPanelVisibilityAsync()
@@ -293,7 +293,7 @@ public class Index : ComponentBase
         }
 
         var packageContext = await PackageController.GetPackageContext(PackageId.Value);
-        var hasDnsFeature = packageContext.Groups.Contains(ResourceGroupsUi.DomainEditing);
+        var hasDnsFeature = packageContext.Groups.Contains(ResourceGroupsUi.DNS);
         // A zone item id that is null or zero counts as having no DNS records feature, even when
         // the package has the domain editing group.
         var hasDnsRecordsFeature = hasDnsFeature && _domain.ZoneItemId is > 0;

@@ -69,4 +69,11 @@ public enum ButtonStyle
     [Text("btn-outline-secondary")] NeutralOutlined = OutlineSecondary,
     // The main (primary) action of a split button: the user's licence buttons on a phone.
     [Text("btn-primary")] Main = Primary,
+    // The PAM authorizer settings' cancel and save buttons, and the notes list's plain row actions.
+    [Text("btn-cancel")] CancelAndExit = Cancel,
+    [Text("btn-primary")] Save = Primary,
+    [Text("btn-default")] Neutral = Default,
+    // The peer role editor's light buttons with an icon (cancel, stop sharing) and its delete button.
+    [Text("btn-light")] LightIcon = Light,
+    [Text("btn-danger")] DangerIcon = Danger,
 }

@@ -8,5 +8,7 @@ public enum MessageBoxType
     Info,
     Success,
     Warning,
-    Error
+    Error,
+    // The DNS records page's not-found message.
+    Danger = Error
 }

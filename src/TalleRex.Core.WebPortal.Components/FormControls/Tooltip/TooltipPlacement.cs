@@ -9,5 +9,7 @@ public enum TooltipPlacement
     Bottom,
     Left,
     Right,
-    Auto
+    Auto,
+    // The organization's domain names page's tooltip above its item.
+    TopEnd = Top
 }

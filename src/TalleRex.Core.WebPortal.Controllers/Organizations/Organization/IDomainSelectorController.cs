@@ -8,6 +8,6 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization
     /// </summary>
     public interface IDomainSelectorController
     {
-        Task<OrganizationDomainNameUi[]> GetOrganizationDomains(int orgItemId, bool showOnlyMosDomains);
+        Task<OrganizationDomainNameUi[]> GetOrganizationDomains(int orgItemId, bool showOnlyMosDomains = false);
     }
 }

@@ -7,4 +7,7 @@ public class UserAccountEnabled
 {
     public string Id { get; set; }
     public bool AccountEnabled { get; set; }
+    /// <summary>The user's name and sign-in name, which the risky users dashboard shows beside the state.</summary>
+    public string DisplayName { get; set; }
+    public string UserPrincipalName { get; set; }
 }

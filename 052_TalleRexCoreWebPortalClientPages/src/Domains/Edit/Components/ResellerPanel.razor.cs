@@ -76,7 +76,7 @@ public class ResellerPanel : ComponentBase
     /// </summary>
     private static void CreateCheckBox(RenderTreeBuilder builder, int sequence, int forSequence, Expression<Func<bool>> forExpression, int textSequence, string text, int valueSequence, bool value, int valueChangedSequence, EventCallback<bool> valueChanged)
     {
-        builder.OpenComponent<CheckBox<bool>>(sequence);
+        builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxFor<bool>>(sequence);
         builder.AddComponentParameter(forSequence, "For", forExpression);
         builder.AddComponentParameter(textSequence, "Text", text);
         builder.AddComponentParameter(valueSequence, "Value", value);
