@@ -1071,5 +1071,13 @@ namespace TalleRex.Base.Access
         USERGROUP_USER_SHOW = 444,
         [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_user_profile_sharefolder_user_close", PeerPermType.RoleAccessType)]
         USER_PROFILE_SHAREFOLDER_USER_CLOSE = 445,
+        /// <summary>
+        /// Named by the comments panel (the space statistics page's notes tab): reading, adding and deleting the
+        /// item's comments; and by the organization's domain names page: the Entra domain services domain it marks.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Account, "Note", "comments", PeerPermType.RoleAccessType)]
+        Comments = 446,
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "manage", PeerPermType.RoleAccessType)]
+        AzureAdDomainServices_Manage = 447,
     }
 }

@@ -48,6 +48,8 @@ namespace TalleRex.Core.WebPortal.Dto.Common
         // 15px (the file manager's action icons), the icon's own size.
         Every_15 = Default,
         // The RDS client settings' input icons: the icon's own size.
-        Size4 = Default
+        Size4 = Default,
+        // Font Awesome's 3x (the PAM authorizer settings' notices).
+        x3 = _3x
     }
 }
