@@ -1055,5 +1055,14 @@ namespace TalleRex.Base.Access
         /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
         [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
         WEB_EnableAutoApplyEditWebsiteChanges = 422,
+        /// <summary>
+        /// Named by the user's general settings form, which shows a user's migration options (the destination account
+        /// in the organization's migration) only with the grant four places after the bulk Exchange settings
+        /// (SpaceExchange_BulkExchangeSettings + 4); 431 to 433 are left free for that block.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "bulk_exchange_settings", PeerPermType.RoleAccessType)]
+        SpaceExchange_BulkExchangeSettings = 430,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "user_migration", PeerPermType.RoleAccessType)]
+        SpaceExchange_UserMigration = 434,
     }
 }

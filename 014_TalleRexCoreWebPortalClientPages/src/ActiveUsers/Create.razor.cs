@@ -161,7 +161,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             AuthUser? authUser = await this.Auth.GetCurrentUser();
             // This only controls whether the User Roles section is shown. Roles are still loaded,
             // matched and applied when it is hidden.
-            _canViewUserRoles = AuthHelper.HasPermission(authUser, PeerPerm.ViewUserRoles, RoleAccessTypeUi.Read);
+            _canViewUserRoles = AuthHelper.HasPermission(authUser, PeerPerm.UserRolesView, RoleAccessTypeUi.Read);
 
             // The User Roles the organization has defined. Failing to load them stops nothing: the form goes on
             // without User Roles and the error is shown.
@@ -1109,7 +1109,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                 .Where(c => keys.Contains(c.Key ?? String.Empty))
                 .Select(c =>
                 {
-                    if (c.Kind == UserRoleSettingKindUi.SiteListPermission)
+                    if (c.Kind == UserRoleSettingKindUi.SharePointPermission)
                     {
                         return this.LocalizeFormat("Conflict_SharePoint", c.DisplayName ?? String.Empty);
                     }

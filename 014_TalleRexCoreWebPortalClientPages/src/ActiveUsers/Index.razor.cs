@@ -1,7 +1,6 @@
 #region Usings
 
 using TalleRex.Base.Access;
-using TalleRex.Base.Core;
 using TalleRex.Core.WebPortal.Client.ApiProxies;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls;
@@ -30,7 +29,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
 using static TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUsers.SharedControls.LicenseOperationIndicator;
-using static TalleRex.Core.WebPortal.Client.Pages.User.Schedule;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 #endregion

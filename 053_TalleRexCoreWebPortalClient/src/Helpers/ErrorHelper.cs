@@ -199,7 +199,7 @@ public static class ErrorHelper
                e.InnerException?.InnerException?.Message +
                e.InnerException?.InnerException?.StackTrace;
 
-    public static async Task WriteErrorToAuditLog(Exception ex, string refId)
+    public static async Task WriteErrorToAuditLog(Exception ex, string? refId = null)
     {
         // A reference id that is not numeric is stored as null.
         await AuthController.WriteAuditLog(AuditLogSeverityUi.Critical,

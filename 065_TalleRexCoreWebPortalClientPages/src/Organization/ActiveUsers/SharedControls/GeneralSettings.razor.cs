@@ -129,12 +129,12 @@ public partial class GeneralSettings : IDisposable
         {
             CurrentUser = await AuthStateProvider.GetCurrentUser();
             _hasActiveUserPasswordPeer = PermissionHelper.HasConfiguredPermission(CurrentUser,
-                PeerPerm.SpaceExchange_ActiveUserPassword,
-                RoleAccessTypeUi.Modifier);
+                PeerPerm.SpaceExchangeServerActiveUserPassword,
+                RoleAccessTypeUi.Modify);
         
             _hasActiveUsersEditAccess = PermissionHelper.HasConfiguredPermission(CurrentUser,
-                PeerPerm.SpaceExchange_ActiveUserEdit,
-                RoleAccessTypeUi.Modifier);
+                PeerPerm.UsersEditUser,
+                RoleAccessTypeUi.Modify);
             
             Model = await ActiveUserEditController.GetActiveUser(OrgItemId, AccountId, PackageId);
 

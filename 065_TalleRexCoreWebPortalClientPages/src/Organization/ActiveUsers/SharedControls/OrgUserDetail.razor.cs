@@ -127,7 +127,7 @@ public partial class OrgUserDetail
     /// OnInitializedAsync. Both must stay in step, or the dropdown shows with an empty list.
     /// </summary>
     private bool ServiceLevelsVisible => _packageContext is not null
-                                         && _packageContext.Groups.Contains(ResourceGroupsUi.SupportService);
+                                         && _packageContext.Groups.Contains(ResourceGroupsUi.ServiceLevels);
 
     /// <summary>
     /// Displays ad section for user peers
@@ -158,7 +158,7 @@ public partial class OrgUserDetail
                     key: p.Id,
                     label: p.Name,
                     disabled: false,
-                    avatarUrl: null
+                    iconClass: null
                 )
             )
             .ToList();
@@ -175,7 +175,7 @@ public partial class OrgUserDetail
             RemoteAdSectionVisible = peerInitOptions.RemoteAdSectionVisible
         };
 
-        if (_packageContext is not null && _packageContext.Groups.Contains(ResourceGroupsUi.SupportService))
+        if (_packageContext is not null && _packageContext.Groups.Contains(ResourceGroupsUi.ServiceLevels))
         {
             var serviceLevels =
                 await OrganizationSharedController.GetOrganizationServiceLevels(OrgItemId);

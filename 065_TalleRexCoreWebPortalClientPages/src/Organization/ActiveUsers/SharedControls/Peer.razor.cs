@@ -156,7 +156,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
         {
             if (_isDisabledByAccess)
                 return;
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.UserPeers_Edit, id: _selectedPeer, queryParams: new QueryParams
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.UserPeers_Edit, userId: _selectedPeer, queryParams: new QueryParams
             {
                 {
                     QueryParam.PeerId, _selectedPeer.ToString(CultureInfo.InvariantCulture)
@@ -167,7 +167,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
         {
             if (_isDisabledByAccess)
                 return;
-            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.UserDetailsHome_EditDetails, id: _selectedPeer,
+            NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.UserDetailsHome_EditDetails, userId: _selectedPeer,
                 queryParams: new QueryParams { { QueryParam.UserId, _selectedPeer.ToString(CultureInfo.InvariantCulture) } }));
         }
         /// <summary>
@@ -192,7 +192,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                     // EntraMT external login is removed so it is not kept across the rebinding.
                     // Throws if _activeUser failed to load, and the outer catch reports it.
                     if (_activeUser!.PrimaryEmailAddress != peer.Email)
-                        await UsersController.DissociateExternalLoginForced(ExternalLoginTypeUi.EntraMT, _selectedPeer);
+                        await UsersController.DissociateExternalLoginForced(ExternalLoginTypeUi.Microsoft, _selectedPeer);
                 }
                 await UsersController.BindPeerToOrgUser(AccountId, _selectedPeer);
                 await Bus.Publish(new BindPeerOrgUserEvent { PeerId = _selectedPeer });
@@ -555,13 +555,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                     break;
                 case "VPR":
                     _creationPeer.PeerRole = int.Parse(roleIdStr, CultureInfo.InvariantCulture);
-                    if (_selectedUser.Role.HasValue)
-                        _creationPeer.RoleId = _selectedUser.Role.Value;
+                    if (_selectedUser.Role != default)
+                        _creationPeer.RoleId = _selectedUser.Role;
                     break;
                 case "CPR":
                     _creationPeer.PeerRole = int.Parse(roleIdStr, CultureInfo.InvariantCulture);
-                    if (_selectedUser.Role.HasValue)
-                        _creationPeer.RoleId = _selectedUser.Role.Value;
+                    if (_selectedUser.Role != default)
+                        _creationPeer.RoleId = _selectedUser.Role;
                     break;
             }
         }
@@ -604,9 +604,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                 EnsureNames();
                 _creationPeer.Email = GetPreferredEmail();
                 _creationPeer.OwnerId = isServeradminSelection ? 1 : UserId;
-                _creationPeer.StatusId = UserStatusUi.Enabled;
-                _creationPeer.LoginStatus = UserLoginStatusUi.NotSet;
-                _creationPeer.TwoFactorProvider = TwoFactorProviderUi.NotSet;
+                _creationPeer.StatusId = UserStatusUi.Active;
+                _creationPeer.LoginStatus = UserLoginStatusUi.Enabled;
+                _creationPeer.TwoFactorProvider = TwoFactorProviderUi.None;
                 SyncMobilePhoneFromOrgUser();
                 await FillPassword();
                 // Only a positive id is taken as success; otherwise nothing is bound and the form

@@ -13,7 +13,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveU
     {
         Task<string[]> Create(OrgUserCreationModel model);
 
-        Task<OrgUserCreationOptions> GetOptions(int orgItemId, int packageId, int accountId);
+        Task<OrgUserCreationOptions> GetOptions(int orgItemId, int packageId, int accountId = 0);
 
         Task<OrgUserDates> GetOrganizationUserDates(int accountId);
 

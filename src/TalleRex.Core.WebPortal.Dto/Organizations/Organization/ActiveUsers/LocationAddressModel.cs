@@ -10,6 +10,8 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 public class LocationAddressModel
 {
     public string? Address1 { get; set; }
+    /// <summary>The second address line (the address form shows it where asked to).</summary>
+    public string? Address2 { get; set; }
     public string? City { get; set; }
     public string? State { get; set; }
     public string? PostalCode { get; set; }
