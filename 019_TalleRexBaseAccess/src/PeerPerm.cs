@@ -1079,5 +1079,14 @@ namespace TalleRex.Base.Access
         Comments = 446,
         [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "manage", PeerPermType.RoleAccessType)]
         AzureAdDomainServices_Manage = 447,
+        /// <summary>
+        /// Named by the user's general settings form, which shows a user's migration options (the destination account
+        /// in the organization's migration) only with the grant four places after the bulk Exchange settings
+        /// (SpaceExchange_BulkExchangeSettings + 4); 431 to 433 are left free for that block.
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "bulk_exchange_settings", PeerPermType.RoleAccessType)]
+        SpaceExchange_BulkExchangeSettings = 430,
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "user_migration", PeerPermType.RoleAccessType)]
+        SpaceExchange_UserMigration = 434,
     }
 }
