@@ -1055,5 +1055,27 @@ namespace TalleRex.Base.Access
         /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
         [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
         WEB_EnableAutoApplyEditWebsiteChanges = 422,
+        /// <summary>Named by the web site edit page: a peer edits a site with Read and Write on it, and deletes it with Delete and Execute too.</summary>
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "stop_start_restart_edit_delete", PeerPermType.RoleAccessType)]
+        Websites_StopStartRestart_EditDelete = 423,
+        /// <summary>
+        /// Named by the subscription details tab, which offers each action with Read on it: the same switches of the
+        /// "Ecommerce" page as the EcommerceSubscriptions* entries above (undoing a pending cancellation goes with the
+        /// cancel switch).
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_change_term", PeerPermType.Bool)]
+        EcommerceSubscriptionPriceChange = 424,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_adjust", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceSubscriptionAdjust = 425,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        EcommerceSubscriptionCancellation = 426,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        EcommerceSubscriptionCancellationDiscard = 427,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_refund", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceSubscriptionBalanceProcess = 428,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool)]
+        EcommerceOfflinePayment = 429,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_reactivate", PeerPermType.Bool)]
+        EcommerceSubscriptionReactivation = 430,
     }
 }

@@ -652,4 +652,9 @@ public enum IconUi
     IconZip01 = BrilalinZip,
     // The mail accounts list's e-mail security actions.
     ShieldLock = ShieldAlt,
+    // The web sites list's restart, started, stopped and unknown status marks.
+    RefreshSmall = Refresh,
+    Start = PlayCircle,
+    StopCircle = Errorcircle,
+    Question = CircleQuestion,
 }

@@ -777,7 +777,7 @@ public class Index : ComponentBase, IDisposable
 
         // The nested-space toggle is hidden until the customer has loaded, and hidden for plain
         // users.
-        if (_customer != null && _customer.Role.GetValueOrDefault() != UserRoleUi.Customer)
+        if (_customer != null && _customer.Role != UserRoleUi.Customer)
         {
             builder.OpenElement(22, "div");
             builder.AddAttribute(23, "class", "action-bar-right");

@@ -122,7 +122,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Rete
                     {
                         await Controller.DeleteRetentionPolicyTag(OrgItemId, tagId.Value);
                         // The reload is forced so the deleted row disappears.
-                        await _table.Reload(forced: true);
+                        await _table.Reload(true);
                     }
                 }
             }
@@ -137,7 +137,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Rete
         /// </summary>
         private async Task ChangesSaved()
         {
-            await _table.Reload(forced: true);
+            await _table.Reload(true);
         }
     }
 }

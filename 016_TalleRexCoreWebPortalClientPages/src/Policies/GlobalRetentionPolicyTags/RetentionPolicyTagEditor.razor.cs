@@ -90,7 +90,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
                         // The spinner is disposed when this block ends, including when the
                         // controller call fails.
                         await using var spinner = await JsHelper.ShowSpinner(JS);
-                        await RetentionPolicyController.AddRetentionPolicyTag(Model: Model);
+                        await RetentionPolicyController.AddRetentionPolicyTag(null, Model);
                         // Invoked with no argument, so the parent's int? parameter always receives
                         // null here.
                         await OnSave.InvokeAsync();
@@ -140,12 +140,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
                         // negative falls through to an add, so Save works on a new tag too.
                         if (Model.TagId > 0)
                         {
-                            await RetentionPolicyController.UpdateRetentionPolicyTag(Model: Model);
+                            await RetentionPolicyController.UpdateRetentionPolicyTag(null, Model);
                             await OnSave.InvokeAsync();
                         }
                         else
                         {
-                            await RetentionPolicyController.AddRetentionPolicyTag(Model: Model);
+                            await RetentionPolicyController.AddRetentionPolicyTag(null, Model);
                             await OnSave.InvokeAsync();
                             // Only the add path clears the form. After an update the edited tag
                             // stays on screen.

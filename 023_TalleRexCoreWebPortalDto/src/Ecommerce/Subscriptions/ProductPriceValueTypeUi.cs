@@ -6,5 +6,7 @@ namespace TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
 public enum ProductPriceValueTypeUi
 {
     Price = 0,
-    SetupFee = 1
+    SetupFee = 1,
+    // The subscription details tab's price entered over the plan's: the price's override.
+    EnterPrice = Price
 }

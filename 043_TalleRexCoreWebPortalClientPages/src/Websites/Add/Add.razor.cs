@@ -8,8 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
-using TalleRex.Core.WebPortal.Components.FormControls.Inputs;
-using TalleRex.Core.WebPortal.Components.FormControls.Validators;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.Database;
@@ -266,10 +264,10 @@ public class Add : ComponentBase
 
         builder.OpenComponent<Radio<IPAddressType>>(2);
         builder.AddComponentParameter(3, "Items", IpAddressTypesRadio);
-        builder.AddComponentParameter(4, "IsVertical", false);
+        builder.AddComponentParameter(4, "Inline", true);
         builder.AddComponentParameter(5, "Class", "website-add-ip-radio");
-        builder.AddComponentParameter(6, "Value", _selectedIPAddressType);
-        builder.AddComponentParameter(7, "ValueChanged",
+        builder.AddComponentParameter(6, "SelectedItem", _selectedIPAddressType);
+        builder.AddComponentParameter(7, "SelectedItemChanged",
             EventCallback.Factory.Create<IPAddressType>(this, value => _selectedIPAddressType = value));
         builder.CloseComponent();
 

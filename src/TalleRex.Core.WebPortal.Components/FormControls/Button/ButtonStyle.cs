@@ -69,4 +69,6 @@ public enum ButtonStyle
     [Text("btn-outline-secondary")] NeutralOutlined = OutlineSecondary,
     // The main (primary) action of a split button: the user's licence buttons on a phone.
     [Text("btn-primary")] Main = Primary,
+    // The subscription details tab's cancel action: the danger button (without its animation).
+    [Text("btn-danger")] DangerNoani = Danger,
 }
