@@ -1000,7 +1000,7 @@ public class Index : ComponentBase, IDisposable
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<SimpleAsyncArea<T>>(0);
-        builder.AddComponentParameter(1, "Load", load);
+        builder.AddComponentParameter(1, "Data", load);
         builder.AddAttribute(2, "ChildContent", content);
         builder.CloseComponent();
         builder.CloseRegion();

@@ -49,7 +49,7 @@ public class Index : ComponentBase
         {
             columns.OpenComponent<SimpleColumn<RetentionPolicyTagUi>>(6);
             columns.AddAttribute(7, "Title", LocalizationHelper.Localize(this, "TagColumnTitle"));
-            columns.AddAttribute(8, "DefaultOrderBy", (Expression<Func<RetentionPolicyTagUi, object>>)(x => x.TagName));
+            columns.AddAttribute(8, "For", (Expression<Func<RetentionPolicyTagUi, object>>)(x => x.TagName));
             columns.AddAttribute(9, "Sortable", true);
             columns.AddAttribute(10, "ChildContent", (RenderFragment<RetentionPolicyTagUi>)(context => cell =>
             {

@@ -182,8 +182,8 @@ public class Add : ComponentBase
         // The validator is bound to IgnoreGlobalDnsZone, but the value shown and edited is
         // _globalDNSZoneChecked; the two are reconciled only at creation time.
         builder.AddComponentParameter(16, "For", (Expression<Func<bool>>)(() => _website.IgnoreGlobalDnsZone));
-        builder.AddComponentParameter(17, "Value", _globalDNSZoneChecked);
-        builder.AddComponentParameter(18, "ValueChanged",
+        builder.AddComponentParameter(17, "Checked", _globalDNSZoneChecked);
+        builder.AddComponentParameter(18, "CheckedChanged",
             EventCallback.Factory.Create<bool>(this, value => _globalDNSZoneChecked = value));
         builder.CloseComponent();
         builder.OpenComponent<Note>(19);
@@ -323,8 +323,8 @@ public class Add : ComponentBase
 
         builder.OpenComponent<CheckBoxWithValidatorFor<bool>>(13);
         builder.AddComponentParameter(14, "For", (Expression<Func<bool>>)(() => _website.LetsEncryptTermsAgreed));
-        builder.AddComponentParameter(15, "Value", _website.LetsEncryptTermsAgreed);
-        builder.AddComponentParameter(16, "ValueChanged",
+        builder.AddComponentParameter(15, "Checked", _website.LetsEncryptTermsAgreed);
+        builder.AddComponentParameter(16, "CheckedChanged",
             EventCallback.Factory.Create<bool>(this, value => _website.LetsEncryptTermsAgreed = value));
         builder.CloseComponent();
 
