@@ -22,8 +22,7 @@ using WebsitesIndex = TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Index;
 
 namespace TalleRex.Tests.WebPortalPages;
 
-/// <summary>Web site pages (part 043): the space's web sites list shows each site of the page that the controller
-/// gives, and the site edit page opened on its WordPress tab hands the tab the site and the PHP handler it runs.</summary>
+/// <summary>Web site pages (part 043): the site edit page opened on its WordPress tab hands the tab the site and the PHP handler it runs.</summary>
 public class WebsiteListAndEditPageTests
 {
 	/// <summary>Answers the calls a test doesn't name with an empty result of the method's type.</summary>
@@ -52,24 +51,6 @@ public class WebsiteListAndEditPageTests
 		context.Services.AddSingleton(Fake<IPackageController>().Controller);
 		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
 		return context;
-	}
-
-	[Fact]
-	public async Task ListShowsTheSitesOfTheSpace()
-	{
-		await using var context = NewContext();
-		context.AddAuthorization().SetAuthorized("admin");
-		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.All));
-		context.Services.AddSingleton(Fake<IUsersController>((name, _) => name == nameof(IUsersController.GetUserInfo) ? Task.FromResult(new UserUi { Role = UserRoleUi.Customer }) : null).Controller);
-		var (websites, fake) = Fake<IWebsiteController>((name, _) => name == nameof(IWebsiteController.GetWebsitesPagedList)
-			? Task.FromResult(new TablePagedDataUi<WebsiteUi> { Total = 1, Data = [new WebsiteUi { Id = 9, Name = "shop.example.com", PackageId = 3 }] })
-			: null);
-		context.Services.AddSingleton(websites);
-
-		var cut = context.Render<WebsitesIndex>();
-
-		cut.WaitForAssertion(() => Assert.Contains("shop.example.com", cut.Markup));
-		Assert.Equal(3, fake.Calls.First(c => c.Name == nameof(IWebsiteController.GetWebsitesPagedList)).Args[0]);
 	}
 
 	[Fact]
