@@ -1088,5 +1088,27 @@ namespace TalleRex.Base.Access
         SpaceExchange_BulkExchangeSettings = 430,
         [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "user_migration", PeerPermType.RoleAccessType)]
         SpaceExchange_UserMigration = 434,
+        /// <summary>Named by the web site edit page: a peer edits a site with Read and Write on it, and deletes it with Delete and Execute too.</summary>
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "stop_start_restart_edit_delete", PeerPermType.RoleAccessType)]
+        Websites_StopStartRestart_EditDelete = 448,
+        /// <summary>
+        /// Named by the subscription details tab, which offers each action with Read on it: the same switches of the
+        /// "Ecommerce" page as the EcommerceSubscriptions* entries above (undoing a pending cancellation goes with the
+        /// cancel switch).
+        /// </summary>
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_change_term", PeerPermType.Bool)]
+        EcommerceSubscriptionPriceChange = 449,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_adjust", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceSubscriptionAdjust = 450,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        EcommerceSubscriptionCancellation = 451,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        EcommerceSubscriptionCancellationDiscard = 452,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_refund", PeerPermType.Bool, PeerPermContext.Admin)]
+        EcommerceSubscriptionBalanceProcess = 453,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool)]
+        EcommerceOfflinePayment = 454,
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_reactivate", PeerPermType.Bool)]
+        EcommerceSubscriptionReactivation = 455,
     }
 }

@@ -671,4 +671,9 @@ public enum IconUi
     FeatureUnavailable = BanSolid,
     // The PAM page's authorizer settings button.
     Settings = CogSolid,
+    // The web sites list's restart, started, stopped and unknown status marks.
+    RefreshSmall = Refresh,
+    Start = PlayCircle,
+    StopCircle = Errorcircle,
+    Question = CircleQuestion,
 }

@@ -777,7 +777,7 @@ public class Index : ComponentBase, IDisposable
 
         // The nested-space toggle is hidden until the customer has loaded, and hidden for plain
         // users.
-        if (_customer != null && _customer.Role.GetValueOrDefault() != UserRoleUi.Customer)
+        if (_customer != null && _customer.Role != UserRoleUi.Customer)
         {
             builder.OpenElement(22, "div");
             builder.AddAttribute(23, "class", "action-bar-right");
@@ -1000,7 +1000,7 @@ public class Index : ComponentBase, IDisposable
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<SimpleAsyncArea<T>>(0);
-        builder.AddComponentParameter(1, "Load", load);
+        builder.AddComponentParameter(1, "Data", load);
         builder.AddAttribute(2, "ChildContent", content);
         builder.CloseComponent();
         builder.CloseRegion();

@@ -8,8 +8,6 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
-using TalleRex.Core.WebPortal.Components.FormControls.Inputs;
-using TalleRex.Core.WebPortal.Components.FormControls.Validators;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.Database;
@@ -184,8 +182,8 @@ public class Add : ComponentBase
         // The validator is bound to IgnoreGlobalDnsZone, but the value shown and edited is
         // _globalDNSZoneChecked; the two are reconciled only at creation time.
         builder.AddComponentParameter(16, "For", (Expression<Func<bool>>)(() => _website.IgnoreGlobalDnsZone));
-        builder.AddComponentParameter(17, "Value", _globalDNSZoneChecked);
-        builder.AddComponentParameter(18, "ValueChanged",
+        builder.AddComponentParameter(17, "Checked", _globalDNSZoneChecked);
+        builder.AddComponentParameter(18, "CheckedChanged",
             EventCallback.Factory.Create<bool>(this, value => _globalDNSZoneChecked = value));
         builder.CloseComponent();
         builder.OpenComponent<Note>(19);
@@ -266,10 +264,10 @@ public class Add : ComponentBase
 
         builder.OpenComponent<Radio<IPAddressType>>(2);
         builder.AddComponentParameter(3, "Items", IpAddressTypesRadio);
-        builder.AddComponentParameter(4, "IsVertical", false);
+        builder.AddComponentParameter(4, "Inline", true);
         builder.AddComponentParameter(5, "Class", "website-add-ip-radio");
-        builder.AddComponentParameter(6, "Value", _selectedIPAddressType);
-        builder.AddComponentParameter(7, "ValueChanged",
+        builder.AddComponentParameter(6, "SelectedItem", _selectedIPAddressType);
+        builder.AddComponentParameter(7, "SelectedItemChanged",
             EventCallback.Factory.Create<IPAddressType>(this, value => _selectedIPAddressType = value));
         builder.CloseComponent();
 
@@ -325,8 +323,8 @@ public class Add : ComponentBase
 
         builder.OpenComponent<CheckBoxWithValidatorFor<bool>>(13);
         builder.AddComponentParameter(14, "For", (Expression<Func<bool>>)(() => _website.LetsEncryptTermsAgreed));
-        builder.AddComponentParameter(15, "Value", _website.LetsEncryptTermsAgreed);
-        builder.AddComponentParameter(16, "ValueChanged",
+        builder.AddComponentParameter(15, "Checked", _website.LetsEncryptTermsAgreed);
+        builder.AddComponentParameter(16, "CheckedChanged",
             EventCallback.Factory.Create<bool>(this, value => _website.LetsEncryptTermsAgreed = value));
         builder.CloseComponent();
 

@@ -76,4 +76,6 @@ public enum ButtonStyle
     // The peer role editor's light buttons with an icon (cancel, stop sharing) and its delete button.
     [Text("btn-light")] LightIcon = Light,
     [Text("btn-danger")] DangerIcon = Danger,
+    // The subscription details tab's cancel action: the danger button (without its animation).
+    [Text("btn-danger")] DangerNoani = Danger,
 }
