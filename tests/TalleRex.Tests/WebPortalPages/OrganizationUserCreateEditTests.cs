@@ -18,6 +18,7 @@ using TalleRex.Core.WebPortal.Dto.Menu;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser;
+using TalleRex.Core.WebPortal.Dto.Shared.Address;
 using TalleRex.Core.WebPortal.Dto.Users;
 
 namespace TalleRex.Tests.WebPortalPages;
@@ -80,7 +81,7 @@ public class OrganizationUserCreateEditTests
 			switch (name)
 			{
 				case nameof(IActiveUsersCreateController.GetOptions):
-					return Task.FromResult(new OrgUserCreationOptions { CompanyName = "Contoso" });
+					return Task.FromResult(new OrgUserCreationOptions { CompanyName = "Contoso", SubscruberNumberVisible = false });
 				case nameof(IActiveUsersCreateController.Create):
 					sent = (OrgUserCreationModel)args[0]!;
 					return Task.FromResult(Array.Empty<string>());
@@ -120,7 +121,7 @@ public class OrganizationUserCreateEditTests
 		OrgUserEditModel Load() => new()
 		{
 			AccountId = 31, OrgItemId = 4, DisplayName = "Ann Lee", UserPrincipalName = "ann.lee@contoso.test",
-			OrgUserDetail = new OrgUserDetailModel { FirstName = "Ann", LastName = "Lee", LocationAddressModel = new LocationAddressModel() }
+			OrgUserDetail = new OrgUserDetailModel { FirstName = "Ann", LastName = "Lee", LocationAddressModel = new LocationAddressModel { Country = new CountryUi { Name = "Norway" } } }
 		};
 		OrgUserEditModel? saved = null;
 		var (edit, _) = ControllerFake.Create<IActiveUserEditController>((name, args) =>
@@ -137,6 +138,9 @@ public class OrganizationUserCreateEditTests
 			}
 		});
 		context.Services.AddSingleton(edit);
+		context.Services.AddSingleton(ControllerFake.Create<IActiveUsersCreateController>((name, _) => name == nameof(IActiveUsersCreateController.GetOptions)
+			? Task.FromResult(new OrgUserCreationOptions())
+			: Empty(typeof(IActiveUsersCreateController), name)).Controller);
 		var actions = context.Render<BackgroundActions>().Instance;
 
 		Open(context, "/organizations/organization/active-users/edit?orgItemId=4&packageId=2&accountId=31&userId=1");

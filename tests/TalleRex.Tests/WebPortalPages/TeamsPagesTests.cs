@@ -6,6 +6,7 @@ using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Organizations.MicrosoftTeams;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams;
+using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies;
 using PlanEdit = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Plans.Edit;
 using UsersIndex = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Users.Index;
 
@@ -24,7 +25,12 @@ public class TeamsPagesTests
 		Program.AddServices(context.Services, "http://portal.test/");
 		var (teams, fake) = ControllerFake.Create<IMicrosoftTeamUsersController>((name, _) => name switch
 		{
-			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlan) => Task.FromResult(new TeamsUserPlanUi { Id = 5, PlanName = "Standard", IsReadOnly = true }),
+			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlan) => Task.FromResult(new TeamsUserPlanUi
+			{
+				Id = 5, PlanName = "Standard", IsReadOnly = true,
+				// A plan's emergency calls notify a group (the policy editor's default mode asks for one before a save).
+				EmergencyCallingPolicy = new EmergencyCallingPolicyUi { NotificationGroup = "alerts@contoso.test" }
+			}),
 			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlans) => Task.FromResult(new[] { new TeamsUserPlanUi { Id = 5, IsReadOnly = true } }),
 			nameof(IMicrosoftTeamUsersController.AddOrUpdateTeamsUserPlan) => Task.CompletedTask,
 			_ => throw new InvalidOperationException(name)
