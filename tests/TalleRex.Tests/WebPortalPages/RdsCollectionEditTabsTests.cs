@@ -1,0 +1,80 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.EditTabs;
+using TalleRex.Core.WebPortal.Client.Shared;
+using TalleRex.Core.WebPortal.Controllers;
+using TalleRex.Core.WebPortal.Controllers.Organizations.Rds;
+using TalleRex.Core.WebPortal.Dto.Auth;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
+using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
+using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
+using TalleRex.Core.WebPortal.Dto.Packages.Quotas;
+using TalleRex.Core.WebPortal.Dto.Users;
+
+namespace TalleRex.Tests.WebPortalPages;
+
+/// <summary>The RDS collection editor (063) with its client settings and users tabs: the editor titles the tab with the
+/// collection's name, the client settings tab saves the collection's settings, the users tab lists the collection's users.</summary>
+public class RdsCollectionEditTabsTests
+{
+	private static BunitContext NewContext(out ControllerFake collections)
+	{
+		var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.All));
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((name, _) => name switch
+		{
+			nameof(IAuthController.CurrentUserInfo) => Task.FromResult(new AuthUser { IsAuthenticated = true, UserName = "admin", Role = UserRoleUi.Administrator }),
+			_ => throw new InvalidOperationException(name)
+		}).Controller);
+		(var controller, collections) = ControllerFake.Create<IRdsCollectionController>((name, _) => name switch
+		{
+			nameof(IRdsCollectionController.GetRdsCollection) => Task.FromResult(new RdsCollectionUi { Id = 4, DisplayName = "Office apps" }),
+			nameof(IRdsCollectionController.GetRdsCollectionUsers) => Task.FromResult(new[] { new OrganizationUserUi { AccountId = 11, DisplayName = "Ann Smith" } }),
+			nameof(IRdsCollectionController.GetOrganizationUsersSimple) => Task.FromResult(Array.Empty<OrganizationUserUi>()),
+			nameof(IRdsCollectionController.GetQuotaInformation) => Task.FromResult(new QuotaStatsUi()),
+			nameof(IRdsCollectionController.GetAllRdsAccountIds) => Task.FromResult(new[] { 11 }),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?orgItemId=3&packageId=2&collectionId=4&accountId=7");
+		return context;
+	}
+
+	[Fact]
+	public async Task TheClientSettingsTab_SavesTheCollectionsSettings()
+	{
+		await using var context = NewContext(out _);
+		var settings = new EditCollectionClientSettingsUi { CollectionId = 4, OrgItemId = 3 };
+		settings.CustomSettings[RdpSettingCodeUi.EnableMouseJiggle] = new RdsCollectionCustomSettingUi { Code = RdpSettingCodeUi.EnableMouseJiggle, Value = "1" };
+		var (controller, fake) = ControllerFake.Create<IRdsSettingsController>((name, _) => name switch
+		{
+			nameof(IRdsSettingsController.GetCollectionClientSettings) => Task.FromResult(settings),
+			nameof(IRdsSettingsController.UpdateCollectionClientSettings) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+
+		var cut = context.Render<ClientSettingsTab>();
+
+		cut.WaitForAssertion(() => Assert.Contains("Office apps", cut.Markup));
+		cut.WaitForAssertion(() => Assert.Single(cut.FindAll("form input[type=checkbox]")));
+		cut.Find("form").Submit();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IRdsSettingsController.UpdateCollectionClientSettings)));
+		Assert.Same(settings, fake.Calls.First(c => c.Name == nameof(IRdsSettingsController.UpdateCollectionClientSettings)).Args[0]);
+	}
+
+	[Fact]
+	public async Task TheUsersTab_ListsTheCollectionsUsers()
+	{
+		await using var context = NewContext(out var collections);
+
+		var cut = context.Render<UsersTab>();
+
+		cut.WaitForAssertion(() => Assert.Contains("Ann Smith", cut.Markup));
+		Assert.Equal(4, collections.Calls.First(c => c.Name == nameof(IRdsCollectionController.GetRdsCollectionUsers)).Args[0]);
+	}
+}
