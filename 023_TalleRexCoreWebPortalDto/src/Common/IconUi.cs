@@ -676,4 +676,7 @@ public enum IconUi
     Start = PlayCircle,
     StopCircle = Errorcircle,
     Question = CircleQuestion,
+    // The RDS collection editor's recent messages button and its users tab's administrator badge.
+    History = Clock,
+    Shield = ShieldAlt,
 }

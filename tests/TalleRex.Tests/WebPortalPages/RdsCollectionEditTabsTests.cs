@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.EditTabs;
@@ -39,9 +40,13 @@ public class RdsCollectionEditTabsTests
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(controller);
-		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?orgItemId=3&packageId=2&collectionId=4&accountId=7");
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
 		return context;
 	}
+
+	// Goes to the tab's address once the test's services are in (they can't change after the first one is read).
+	private static void Open(BunitContext context) =>
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?orgItemId=3&packageId=2&collectionId=4&accountId=7");
 
 	[Fact]
 	public async Task TheClientSettingsTab_SavesTheCollectionsSettings()
@@ -56,6 +61,7 @@ public class RdsCollectionEditTabsTests
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(controller);
+		Open(context);
 
 		var cut = context.Render<ClientSettingsTab>();
 
@@ -71,6 +77,7 @@ public class RdsCollectionEditTabsTests
 	public async Task TheUsersTab_ListsTheCollectionsUsers()
 	{
 		await using var context = NewContext(out var collections);
+		Open(context);
 
 		var cut = context.Render<UsersTab>();
 
