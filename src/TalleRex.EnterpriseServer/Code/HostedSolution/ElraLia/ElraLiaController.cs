@@ -6,7 +6,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.EnterpriseServer.Code.HostedSolution.ElraLia.S2D;
 using TalleRex.Providers.Base.HostedSolution.ElraLia;
 using TalleRex.Providers.Base.OS;
 using TalleRex.Providers.Base.ResultObjects;
@@ -57,12 +57,7 @@ public class ElraLiaController : IElraLiaController
          where s.ServiceID == serviceId && g.GroupName == ResourceGroups.ElraLia
          select s.ServiceID).Any();
 
-    private ElraLiaProxy Proxy(int serviceId)
-    {
-        if (!_db.Services.Any(s => s.ServiceID == serviceId))
-            throw new InvalidOperationException($"Service {serviceId} is not found.");
-        return ServiceProxyFactory.GetServiceProxy<ElraLiaProxy>(_db, serviceId);
-    }
+    private ElraLiaProxy Proxy(int serviceId) => StorageSpaceDirectController.ServiceProxy(_db, serviceId);
 
     private static string Normalize(string? path) => (path ?? "").Trim().Replace('/', '\\').TrimEnd('\\');
 
@@ -100,12 +95,7 @@ public class ElraLiaController : IElraLiaController
          where s.ServerID == serverId && sp.ServiceId != exceptServiceId && sp.Id != exceptSpaceId
          select sp.Path).AsEnumerable().Any(p => Overlaps(p, path));
 
-    private static IntResult Fail(string error)
-    {
-        var result = new IntResult { IsSuccess = false };
-        result.ErrorCodes.Add(error);
-        return result;
-    }
+    private static IntResult Fail(string error) => StorageSpaceDirectController.Fail(error);
 
     private static ResultObject Error(string error)
     {

@@ -62,11 +62,13 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController
 
     private string Setting(int serviceId, string name) => Settings(serviceId).GetValueOrDefault(name) ?? "";
 
-    private ElraLiaProxy Proxy(int serviceId)
+    private ElraLiaProxy Proxy(int serviceId) => ServiceProxy(_db, serviceId);
+
+    internal static ElraLiaProxy ServiceProxy(EnterpriseServerContext db, int serviceId)
     {
-        if (!_db.Services.Any(s => s.ServiceID == serviceId))
+        if (!db.Services.Any(s => s.ServiceID == serviceId))
             throw new InvalidOperationException($"Service {serviceId} is not found.");
-        return ServiceProxyFactory.GetServiceProxy<ElraLiaProxy>(_db, serviceId);
+        return ServiceProxyFactory.GetServiceProxy<ElraLiaProxy>(db, serviceId);
     }
 
     private static string FileSystemName(VolumeFileSystem fs) => fs switch
@@ -82,7 +84,7 @@ public class StorageSpaceDirectController : IStorageSpaceDirectController
     private static VolumeFileSystem ParseFileSystem(string? text) =>
         Enum.TryParse<VolumeFileSystem>(text, true, out var fs) ? fs : VolumeFileSystem.CsvFs;
 
-    private static IntResult Fail(string error)
+    internal static IntResult Fail(string error)
     {
         var result = new IntResult { IsSuccess = false };
         result.ErrorCodes.Add(error);
