@@ -76,6 +76,9 @@ public class SystemServiceTests
             Assert.Equal("app-1", shown[SystemSettings.SmtpAppClientId]);
             Assert.Equal("client-secret", scope.ServiceProvider.GetRequiredService<ISystemController>()
                 .GetSystemSettingsActive(SystemSettings.SmtpSettings, true)[SystemSettings.SmtpAppClientSecret]);
+            // The audit log page lists each save.
+            Assert.Equal(2, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AuditLog
+                .Count(a => a.SourceName == "System" && a.TaskName == "SET_SETTINGS" && a.ItemName == SystemSettings.SmtpSettings));
         }
 
         using (var scope = db.Scope(2, TalleRex.EnterpriseServer.Base.Users.UserRole.Reseller))

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Security.Cryptography;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Tasks;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -89,6 +90,8 @@ public partial class SystemController : ISystemController
             return -1;
 
         WriteGroup(settingsName, settings);
+        _services.GetRequiredService<Tasks.ITaskManager>().WriteInfo(nameof(AuditLogSource.System), "SET_SETTINGS", settingsName,
+            "Keys: " + string.Join(" ", (settings.SettingsArray ?? []).Where(p => p?.Length > 0).Select(p => p[0])));
         return 0;
     }
 
