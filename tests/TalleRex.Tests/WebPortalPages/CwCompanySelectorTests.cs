@@ -27,6 +27,8 @@ public class CwCompanySelectorTests
 		var cut = context.Render<CwCompanySelector>(p => p.Add(x => x.Value, "AB1").Add(x => x.ValueChanged, v => chosen.Add(v)));
 		var select = cut.FindComponent<Select2<Select2Item, string>>();
 		cut.WaitForAssertion(() => Assert.Equal([("", ""), ("AB1", "A & B (AB1)")], select.Instance.Items!.Select(i => (i.Value, i.Text))));
+		// The box renders the select that the script turns into a select2 box.
+		Assert.Single(select.FindAll("select"));
 
 		await cut.InvokeAsync(() => select.Instance.OnItemSelected.InvokeAsync(select.Instance.Items!.Last()));
 		await cut.InvokeAsync(() => select.Instance.OnItemsCleared.InvokeAsync());
