@@ -101,6 +101,8 @@ public enum AuthAccessType
     // The organization's domain names page: the page asks for no permission (NotSet), its add button for Add.
     NotSet = None,
     CardLinkAllow = Add,
+    // The Exchange Server transport rule page: saving a rule that exists (Use), beside Create for a new one.
+    Use = Edit,
 }
 
 /// <summary>
