@@ -6,6 +6,11 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Auth;
 using TalleRex.EnterpriseServer.Code.Documentation.TaggedItems;
 using TalleRex.Providers.Base.Common;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebDavPortal.Dto.Auth;
+using TalleRex.Core.WebDavPortal.Server.Mapper;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
@@ -47,6 +52,28 @@ public class Es5WebDavAuthTests
         await new esTaggedItems(service).AddTaggedItemIfNotExistsAsync(3, TagType.Device, 9, LinkedItemType.Note, 11, when, "pc-9");
 
         Assert.Equal((3, TagType.Device, 9, LinkedItemType.Note, 11, when, "pc-9"), service.Added);
+    }
+
+    [Fact]
+    public async Task An_organization_user_signs_in_with_its_peer_password_and_the_portal_maps_the_result()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope();
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        scope.ServiceProvider.GetRequiredService<IAuthController>().ChangeUserFirstUsernameAndPassword(1, "admin", "Secret#123", "client");
+        var org = new ServiceItemsEntity { ItemName = "Acme", CreatedDate = DateTime.UtcNow };
+        context.ServiceItems.Add(org);
+        context.SaveChanges();
+        context.ExchangeAccounts.Add(new ExchangeAccountsEntity { ItemID = org.ItemID, AccountName = "ann", UserPrincipalName = "ann@acme.test", CreatedDate = DateTime.UtcNow, PeerId = 1 });
+        context.SaveChanges();
+
+        var result = await new esWebDavAuth(scope.ServiceProvider.GetRequiredService<IWebDavAuthController>())
+            .LoginAsync(new WebDavAuthLogin { Login = "ann@acme.test", Password = "Secret#123", Ip = "client" });
+
+        Assert.Equal(WebDavAuthResultCode.Ok, result.Result);
+        Assert.Equal(org.ItemID, result.OrgItemId);
+        // As the WebDAV portal's sign-in answers its page: no second factor is in use.
+        Assert.Equal(TwoFactorProviderUi.None, result.ToAuthResultUi().CurrentTwoFactorProvider);
     }
 
     private class FakeWebDavAuth : IWebDavAuthController

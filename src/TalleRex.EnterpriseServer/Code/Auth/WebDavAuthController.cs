@@ -66,7 +66,7 @@ public class WebDavAuthController : IWebDavAuthController
             UserName = data.Login,
             AuthToken = code == WebDavAuthResultCode.Ok ? result.AuthToken : null,
             TwoFactorProviders = result.TwoFactorProviders?.ToArray(),
-            CurrentTwoFactorProvider = current == TwoFactorProvider.None ? "" : current.ToString(),
+            CurrentTwoFactorProvider = current.ToString(),
             IsRecaptchaRequired = result.IsRecaptchaRequired,
             AccountId = code == WebDavAuthResultCode.Ok ? account.AccountID : 0,
             OrgItemId = code == WebDavAuthResultCode.Ok ? account.ItemID : 0,
