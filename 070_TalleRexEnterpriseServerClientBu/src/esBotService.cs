@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.ClientBuiltin
     /// it. Members whose controller call already returns a task are awaited directly. Exceptions
     /// from either kind surface at the caller's await as the original exception type.
     /// </summary>
-    public class esBotService
+    public partial class esBotService
     {
         private readonly Controllers.esBotServiceController _base;
 

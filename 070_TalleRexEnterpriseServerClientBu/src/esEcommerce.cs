@@ -249,7 +249,7 @@ public class esEcommerce
         return await Task.Run(() => _base.GetEcProductWitArchivedPrices(planId));
     }
 
-    public async Task<Product[]> GetCustomerProductsAsync(int userId, bool isAddon, bool? visibleInMarketPlace)
+    public async Task<Product[]> GetCustomerProductsAsync(int userId, bool isAddon, bool? visibleInMarketPlace = null)
     {
         return await Task.Run(() => _base.GetCustomerProducts(userId, isAddon, visibleInMarketPlace));
     }

@@ -12,13 +12,13 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
   public static partial class WebMapper
   {
     // Bot options
-    public static partial McpServerPolicyUi? ToMcpServerPolicyUi(McpServerPolicyOptions? source);
+    public static partial McpServerPolicyUi? ToMcpServerPolicyUi(this McpServerPolicyOptions? source);
 
     /// <summary>
     /// This is the reverse direction, from the portal policy model back to the service options
     /// type. Mapperly generates the body from matching property names.
     /// </summary>
-    public static partial McpServerPolicyOptions? ToMcpServerPolicyOptions(McpServerPolicyUi? source);
+    public static partial McpServerPolicyOptions? ToMcpServerPolicyOptions(this McpServerPolicyUi? source);
 
     public static partial McpServerItemUi? ToMcpServerItemUi(McpServerPolicyItem? source);
 

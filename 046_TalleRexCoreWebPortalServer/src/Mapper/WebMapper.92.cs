@@ -177,7 +177,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
 
         [UserMapping(Default = false)]
-        public static MsAccountLoginSettingsUi ToMsAccountLoginSettingsUi(UserSettings source)
+        public static MsAccountLoginSettingsUi ToMsAccountLoginSettingsUi(this UserSettings source)
         {
             if (source is null)
             {

@@ -158,7 +158,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         private static partial void FillUserSettingsTypeCore(SubscriptionsPolicyUi source, UserSettings target);
 
         [UserMapping(Default =true)]
-        public static UserSettings ToUserSettings(SubscriptionsPolicyUi? source)
+        public static UserSettings ToUserSettings(this SubscriptionsPolicyUi? source)
         {
             if (source is null) { return null; }
             UserSettings target = ToUserSettingsCore(source);

@@ -161,7 +161,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         #endregion ChatBeaconWebDavPortalPolicyUi
 
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarEnvUi ToDomainRegistrarEnvUi(TalleRex.Providers.Base.DomainRegistrar.DomainRegistrarEnv source);
-        public static partial TalleRex.Providers.Base.DomainRegistrar.DomainRegistrarEnv ToDomainRegistrarEnv(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarEnvUi source);
+        public static partial TalleRex.Providers.Base.DomainRegistrar.DomainRegistrarEnv ToDomainRegistrarEnv(this TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarEnvUi? source);
 
         /// <summary>
         /// The source member named Environment is not copied, so the resulting UI object keeps its
@@ -172,7 +172,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.GoDaddySettingsUi ToGoDaddySettingsUi(TalleRex.Providers.Base.DomainRegistrar.Godaddy.GodaddySettings source);
 
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
-        public static partial TalleRex.Providers.Base.DomainRegistrar.Godaddy.GodaddySettings ToGodaddySettings(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.GoDaddySettingsUi source);
+        public static partial TalleRex.Providers.Base.DomainRegistrar.Godaddy.GodaddySettings ToGodaddySettings(this TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.GoDaddySettingsUi source);
 
         [return: System.Diagnostics.CodeAnalysis.NotNullIfNotNull(nameof(source))]
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.PolicyTopLevelDomainUi ToPolicyTopLevelDomainUi(TalleRex.EnterpriseServer.Base.DomainRegistrar.PolicyTopLevelDoman source);
@@ -230,7 +230,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         private static partial void FillDomainRegistrarPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source, TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarPolicyUi target);
 
         private static partial void FillUserSettingsTypeCore(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarPolicyUi source, TalleRex.EnterpriseServer.Base.Users.UserSettings target);
-        public static TalleRex.EnterpriseServer.Base.Users.UserSettings ToUserSettings(TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarPolicyUi source)
+        public static TalleRex.EnterpriseServer.Base.Users.UserSettings ToUserSettings(this TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.DomainRegistrarPolicyUi source)
         {
             // Null input returns null; otherwise Construct dereferences both GoDaddy settings
             // objects without a check.

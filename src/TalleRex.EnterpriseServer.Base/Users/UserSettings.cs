@@ -714,6 +714,7 @@ public class UserSettings
     public const string EXTERNAL_LOGIN_MS_TENANT_ID = "ExternalLoginMsTenantId";
     public const string EXTERNAL_LOGIN_MS_USE_SSO_LOGIN = "ExternalLoginMsUseSsoLogin";
     public const string EXTERNAL_LOGIN_PORTAL = "ExternalLoginPortal";
+    public const string EXTERNAL_LOGIN_WEBDAV_PORTAL = "ExternalLoginWebDavPortal";
     public const string FTP_POLICY = "FtpPolicy";
     public const string FTP_POLICY_ACCOUNT_NAME_POLICY = "FtpPolicyAccountNamePolicy";
     public const string FTP_POLICY_ACCOUNT_PASSWORD_POLICY = "FtpPolicyAccountPasswordPolicy";

@@ -6,4 +6,6 @@ namespace TalleRex.Providers.Base.ResultObjects;
 public class LetsEncryptResult : ResultObject
 {
     public byte[] Certificate { get; set; }
+    /// <summary>A description of the failure beside its error codes, as the portal's install status shows it.</summary>
+    public string ErrorDescription { get; set; }
 }

@@ -1,12 +1,10 @@
 using TalleRex.Base;
-using TalleRex.Base.BaseProxy.Base.ApiClient;
 using TalleRex.Base.Extensions;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex.ScheduledTasks;
 using TalleRex.Core.WebPortal.Server.Common;
-using TalleRex.Core.WebPortal.Server.Controllers.Logging;
 using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
@@ -26,8 +24,6 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using TalleRex.Core.WebPortal.Server.Services.BrilalinCustomUsers;
-using TalleRex.Core.WebPortal.Dto.Common.Policy;
 using TalleRex.Core.WebPortal.Dto.Ecommerce;
 using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Shared.Consts;
@@ -39,7 +35,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 	[ApiController]
 	[Authorize]
 	[Route("api/Settings/Policies/[controller]/[action]")]
-	public class TalleRexPoliciesController : ControllerBaseExt, TalleRex.Core.WebPortal.Controllers.Settings.Policies.ITalleRexPoliciesController
+	public partial class TalleRexPoliciesController : ControllerBaseExt, TalleRex.Core.WebPortal.Controllers.Settings.Policies.ITalleRexPoliciesController
 	{
 		/// <summary>
 		/// Every update in this controller is checked against this one control.

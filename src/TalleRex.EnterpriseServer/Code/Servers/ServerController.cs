@@ -484,12 +484,20 @@ public partial class ServerController : IServerController
         return ToDataSet(ReadServices(_db.Services.Where(s => providerIds.Contains(s.ProviderID))).Select(ServiceRow));
     }
 
-    public DataSet GetRawServicesByGroupName(string groupName) =>
-        ToDataSet(GetServicesByGroupName(groupName).Select(ServiceRow));
-
-    public List<ServiceInfo> GetServicesByGroupName(string groupName)
+    public DataSet GetRawServicesByGroupName(string groupName)
     {
         DemandAdmin();
+        return ToDataSet(GetServicesByGroupName(groupName).Select(ServiceRow));
+    }
+
+    /// <summary>
+    /// Any signed-in user: a customer's own details page names the provider of the DNS service
+    /// (the portal's TalleRexPoliciesController.GetDnsCredentialsInfo).
+    /// </summary>
+    public List<ServiceInfo> GetServicesByGroupName(string groupName)
+    {
+        if (!_security.IsAuthenticated)
+            throw new UnauthorizedAccessException("Sign in to read the services of a resource group.");
         var providerIds = from p in _db.Providers
                           join g in _db.ResourceGroups on p.GroupID equals g.GroupID
                           where g.GroupName == groupName

@@ -9,4 +9,6 @@ public enum PortalLetsEncryptInstallStateUi
     Failed,
     Started,
     InProgress,
+    /// <summary>No install known for the site (never started, or the server restarted): the page lists no result for it.</summary>
+    Unknown,
 }

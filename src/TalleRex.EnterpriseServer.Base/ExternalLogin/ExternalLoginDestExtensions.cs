@@ -1,0 +1,17 @@
+using TalleRex.EnterpriseServer.Base.Users;
+
+namespace TalleRex.EnterpriseServer.Base.ExternalLogin;
+
+public static class ExternalLoginDestExtensions
+{
+    /// <summary>
+    /// The user settings group that holds a destination's Microsoft sign-in settings (the portal's is the one whose
+    /// single sign-on flag the Azure settings read).
+    /// </summary>
+    public static string GetUserSettingsName(this ExternalLoginDest dest) => dest switch
+    {
+        ExternalLoginDest.WebPortal => UserSettings.EXTERNAL_LOGIN_CORE_PORTAL,
+        ExternalLoginDest.WebDAV => UserSettings.EXTERNAL_LOGIN_WEBDAV_PORTAL,
+        _ => throw new ArgumentOutOfRangeException(nameof(dest), dest, "No sign-in settings group for this destination."),
+    };
+}
