@@ -107,7 +107,7 @@ public static partial class WebMapper
 
     #region UserSettings
 
-    public static KeyValueUi[] ToKeyValueUiArray(UserSettings? source)
+    public static KeyValueUi[] ToKeyValueUiArray(this UserSettings? source)
     {
         KeyValueUi[] Construct(UserSettings src)
         {
@@ -145,7 +145,7 @@ public static partial class WebMapper
     [UserMapping(Default = true)]
     private static partial void FillUserSettingsTypeCore(KeyValueUi[] source, UserSettings target);
 
-    public static UserSettings? ToUserSettings(KeyValueUi[]? source)
+    public static UserSettings? ToUserSettings(this KeyValueUi[]? source)
     {
         UserSettings Construct(KeyValueUi[] src)
         {

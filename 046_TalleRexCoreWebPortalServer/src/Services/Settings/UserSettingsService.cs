@@ -128,7 +128,7 @@ public class UserSettingsService : IScopedService
     }
 
 
-    public async Task UpdateUserSettings(UserSettings userSettings, Control? currentControl, SettingsSource settingsSource)
+    public async Task UpdateUserSettings(UserSettings userSettings, Control? currentControl = null, SettingsSource settingsSource = SettingsSource.None)
     {
         ValidateUserSettings(userSettings, currentControl, settingsSource);
 
