@@ -29,8 +29,8 @@ public class Program
 
 		// The controllers reach the Enterprise Server layer through IProxyProvider, over the built-in es* client and the
 		// Enterprise Server's services and database (AddEsClient). The validators (AddCynedexValidation) come first: they take
-		// the controller interfaces, which the controllers registered below serve; IntuneDeviceTemplateUiValidator's
-		// IDevicesController is not built yet (DevicesService), so that one validator resolves only once it is.
+		// the controller interfaces, which the controllers registered below serve (IntuneDeviceTemplateUiValidator's
+		// IDevicesController among them).
 		builder.Services.AddCynedexValidation();
 		builder.Services.AddHttpContextAccessor();
 		builder.Services.AddEsClient();

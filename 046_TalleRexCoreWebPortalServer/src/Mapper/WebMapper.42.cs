@@ -47,7 +47,7 @@ public static partial class WebMapper
         TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.ImportedItemUi? source);
 
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.ImportedIntuneSettingsUi? ToImportedIntuneSettingsUi(
-        TalleRex.EnterpriseServer.Base.WindowsAgent.ImportedIntuneSettings? source);
+        this TalleRex.EnterpriseServer.Base.WindowsAgent.ImportedIntuneSettings? source);
 
     public static partial TalleRex.EnterpriseServer.Base.WindowsAgent.ImportedIntuneSettings? ToImportedIntuneSettings(
         TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.ImportedIntuneSettingsUi? source);

@@ -43,7 +43,7 @@ public class DeviceInfo
     public string PendingReboot { get; set; }
     public string WindowsAutopilotState { get; set; }
     public int[] NotificationGroupIds { get; set; }
-    public int AssetId { get; set; }
+    public int? AssetId { get; set; }
     public string AssetName { get; set; }
     public string AzureAdMigrationStatusDescription { get; set; }
     public int DexScoreOverall { get; set; }

@@ -6,4 +6,5 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 public class UnmanagedDevicesPaged
 {
     public int Count { get; set; }
+    public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.ManagedDeviceInfo[] Items { get; set; }
 }

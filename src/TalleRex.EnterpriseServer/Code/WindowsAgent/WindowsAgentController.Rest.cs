@@ -536,7 +536,7 @@ public partial class WindowsAgentController
     {
         ArgumentNullException.ThrowIfNull(filter);
         CheckOrgItemAccess(filter.OrgItemId);
-        return Task.FromResult(new UnmanagedDevicesPaged { Count = 0 });
+        return Task.FromResult(new UnmanagedDevicesPaged { Count = 0, Items = [] });
     }
 
     /// <summary>Only the access is checked: no table holds unmanaged devices, so there is nothing to remove.</summary>

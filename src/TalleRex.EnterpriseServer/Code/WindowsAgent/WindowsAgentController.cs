@@ -120,7 +120,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             DisableIpBasedLocation = d.DisableIpBasedLocation,
             IsRemoteAd = d.IsRemoteAd == true,
             Deleted = d.Deleted,
-            AssetId = d.AssetId ?? 0,
+            AssetId = d.AssetId,
             AzureAdMigrationStatusDescription = d.AzureAdMigrationStatusDescription,
             PrimaryUserPrincipalName = d.PrimaryUserPrincipalName,
             Info = withInfo ? d.DeviceInfo.Info : null,

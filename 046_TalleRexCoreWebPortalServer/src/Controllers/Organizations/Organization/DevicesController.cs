@@ -94,7 +94,7 @@ public class DevicesController(
 
 		foreach (var row in rows)
 		{
-			row.ConnectStatus = await _devicesService.GetDeviceConnectStatus(row.ItemId, row.SettingId, row.DeviceType, row.LastHeartbeat);
+			row.ConnectStatus = await _devicesService.GetDeviceConnectStatus(row.ItemId, row.SettingId, row.DeviceType.MapEnum<DeviceType>(), row.LastHeartbeat);
 		}
 
 		return new TablePagedDataUi<SettingsPageDeviceRow> { Data = rows, Total = paged.Count };
@@ -977,7 +977,7 @@ public class DevicesController(
 			(filter.Platforms ?? []).ToArray(WebMapper.ToIntuneSettingsPlatformType));
 
 		if (filter.TemplateId != null)
-			result.Data = result.Data.Where(t => t.Id != filter.TemplateId.Value).ToArray();
+			result.Data = result.Data.Where(t => t.Id != filter.TemplateId.Value).ToList();
 
 		return new TablePagedDataUi<IntuneDeviceTemplateUi>
 		{
@@ -998,7 +998,7 @@ public class DevicesController(
 			orgItemId);
 
 		if (filter.TemplateId != null)
-			result.Data = result.Data.Where(t => t.Id != filter.TemplateId.Value).ToArray();
+			result.Data = result.Data.Where(t => t.Id != filter.TemplateId.Value).ToList();
 
 		return new TablePagedDataUi<IntuneAgentlessDeviceProfileUi>
 		{
@@ -1183,7 +1183,7 @@ public class DevicesController(
 				Channel = r.Channel,
 				EventIds = r.EventIds?.ToList() ?? [],
 				ProviderNames = r.ProviderNames?.ToList() ?? [],
-				Severity = r.Severity,
+				Severity = (DeviceDexEventSeverityUi)r.Severity,
 				MinLevel = r.MinLevel.HasValue ? (DeviceDexEventLevelUi?)r.MinLevel.Value : null
 			})]
 		});
@@ -1469,7 +1469,7 @@ public class DevicesController(
 		var mapping = await Proxies.AssetManager.GetAssetManagerDeviceMappingAsync(device.DeviceType);
 		return mapping.AssetManagerDeviceMappingProperty.Select(p => new AssetManagerAssetPropertyUi()
 		{
-			PropertyId = p.AssetTypePropertyId!.Value,
+			PropertyId = p.AssetTypePropertyId,
 			Value = GetAssetPropertyValue(di, p.DeviceInfoProperty)
 		}).ToArray();
 	}
@@ -1499,7 +1499,7 @@ public class DevicesController(
 		{
 			asset.Properties.Add(new AssetManagerAssetPropertyUi
 			{
-				PropertyId = mappingProperty.AssetTypePropertyId!.Value,
+				PropertyId = mappingProperty.AssetTypePropertyId,
 				Value = GetAssetPropertyValue(di, mappingProperty.DeviceInfoProperty)
 			});
 		}
