@@ -679,4 +679,20 @@ public enum IconUi
     // The RDS collection editor's recent messages button and its users tab's administrator badge.
     History = Clock,
     Shield = ShieldAlt,
+    // The RDS collection editor's other tabs: the sessions tab's VIP and user marks, message and log-off actions; the
+    // administrators tab's add and delete; the servers tab's add, delete, refresh, info, restart and shut-down; the
+    // custom applications tab's upgrade.
+    CrownFront = UserCrown,
+    UserFront = User,
+    CommentsFront = Comment,
+    UserSlash = UserRemove,
+    PlusLg = Plus,
+    TrashFill = TrashFilled,
+    AddFill = Add,
+    DeleteFill = TrashFilled,
+    RefreshLine = Refresh,
+    InformationFill = InformationCircleFilled,
+    ShareBoxFill = Reset,
+    ShutDownFill = PowerOff,
+    Upgrade = ArrowUp,
 }

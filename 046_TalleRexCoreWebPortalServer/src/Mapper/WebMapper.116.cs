@@ -319,6 +319,9 @@ public static partial class WebMapper
         ["pictures"] = PredefinedProfileDiskItemUi.Pictures,
         ["roaming user profile data"] = PredefinedProfileDiskItemUi.RoamingUserProfileData,
         ["user registry data"] = PredefinedProfileDiskItemUi.UserRegistryData,
+        ["videos"] = PredefinedProfileDiskItemUi.Videos,
+        ["favorites"] = PredefinedProfileDiskItemUi.Favorites,
+        ["saved games"] = PredefinedProfileDiskItemUi.SavedGames,
     };
 
     /// <summary>

@@ -23,6 +23,10 @@ public partial class CheckBoxFor<T>
     [Parameter]
     public System.Linq.Expressions.Expression<Func<T>> Expression { get => For; set => For = value; }
 
+    /// <summary>The RDS collection's profile disks tab names it Field (as SimpleColumn's callers do).</summary>
+    [Parameter]
+    public System.Linq.Expressions.Expression<Func<T>> Field { get => For; set => For = value; }
+
     /// <summary>
     /// What <c>@bind-Value</c> passes along with Value: the bound field, which is also the label's
     /// field when the caller names no For (and lets the compiler infer T from the binding alone).

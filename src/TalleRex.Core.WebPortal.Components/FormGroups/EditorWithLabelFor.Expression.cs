@@ -14,6 +14,13 @@ public partial class EditorWithLabelFor<T>
     [Parameter]
     public Expression<Func<T>> Expr { get => For; set => For = value; }
 
+    /// <summary>The RDS collection's profile disks tab names the field Field and the editor's content LabelContent.</summary>
+    [Parameter]
+    public Expression<Func<T>> Field { get => For; set => For = value; }
+
+    [Parameter]
+    public RenderFragment LabelContent { get => ChildContent; set => ChildContent = value; }
+
     /// <summary>
     /// The label text that a caller gives in place of For's display name (the domain edit page's
     /// panels); unset, the label is For's display name.

@@ -15,8 +15,9 @@ using TalleRex.Core.WebPortal.Dto.Users;
 
 namespace TalleRex.Tests.WebPortalPages;
 
-/// <summary>The RDS collection editor (063) with its client settings and users tabs: the editor titles the tab with the
-/// collection's name, the client settings tab saves the collection's settings, the users tab lists the collection's users.</summary>
+/// <summary>The RDS collection editor (063) with its client settings, users and sessions tabs: the editor titles the tab with
+/// the collection's name, the client settings tab saves the collection's settings, the users tab lists the collection's
+/// users, the sessions tab its users' sessions.</summary>
 public class RdsCollectionEditTabsTests
 {
 	private static BunitContext NewContext(out ControllerFake collections)
@@ -37,6 +38,7 @@ public class RdsCollectionEditTabsTests
 			nameof(IRdsCollectionController.GetOrganizationUsersSimple) => Task.FromResult(Array.Empty<OrganizationUserUi>()),
 			nameof(IRdsCollectionController.GetQuotaInformation) => Task.FromResult(new QuotaStatsUi()),
 			nameof(IRdsCollectionController.GetAllRdsAccountIds) => Task.FromResult(new[] { 11 }),
+			nameof(IRdsCollectionController.GetRdsCollectionUserSessions) => Task.FromResult(new[] { new RdsUserSessionUi { UserName = "ann", HostServer = "rdsh01.corp.test", SessionState = "Active", UnifiedSessionId = "3" } }),
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(controller);
@@ -83,5 +85,18 @@ public class RdsCollectionEditTabsTests
 
 		cut.WaitForAssertion(() => Assert.Contains("Ann Smith", cut.Markup));
 		Assert.Equal(4, collections.Calls.First(c => c.Name == nameof(IRdsCollectionController.GetRdsCollectionUsers)).Args[0]);
+	}
+
+	[Fact]
+	public async Task TheSessionsTab_ListsTheCollectionsSessions()
+	{
+		await using var context = NewContext(out var collections);
+		Open(context);
+
+		var cut = context.Render<SessionsTab>();
+
+		cut.WaitForAssertion(() => Assert.Contains("rdsh01.corp.test", cut.Markup));
+		Assert.Contains("rss-status--success", cut.Markup);
+		Assert.Equal(4, collections.Calls.First(c => c.Name == nameof(IRdsCollectionController.GetRdsCollectionUserSessions)).Args[0]);
 	}
 }

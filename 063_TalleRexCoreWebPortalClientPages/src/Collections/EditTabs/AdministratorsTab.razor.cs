@@ -120,7 +120,7 @@ public partial class AdministratorsTab : ComponentBase
                 // made since loading are both sent in one call.
                 Model.CollectionAccountIds = _collectionUsers.Select(x => x.AccountId).ToList();
                 await Controller.UpdateRdsCollectionAdministrators(Model);
-                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize(this, "Message_SaveCollectionUsersSuccess"), durationMilliseconds: 5000);
+                await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize(this, "Message_SaveCollectionUsersSuccess"), timeout: 5000);
                 // Reloads from the server after saving so the grid shows the stored state instead
                 // of the local edits.
                 await LoadData();

@@ -131,7 +131,7 @@ public class CustomApplicationsTab : ComponentBase
 
             await JsHelper.ToastSuccess(JS,
                 LocalizationHelper.Localize<CustomApplicationsTab>(this, "Message_UninstallCollectionCustomApplicationsSuccess"),
-                delayInMs: 5000);
+                timeout: 5000);
 
             // The table reloads only after success. On failure the rows keep showing the last
             // loaded versions.
@@ -141,7 +141,7 @@ public class CustomApplicationsTab : ComponentBase
         {
             await ErrorHelper.ToastError(JS, ex,
                 LocalizationHelper.Localize<CustomApplicationsTab>(this, "Message_UninstallCollectionCustomApplicationsFailed"),
-                delayInMs: 5000);
+                timeoutMs: 5000);
         }
         finally
         {
@@ -171,9 +171,9 @@ public class CustomApplicationsTab : ComponentBase
 
             await JsHelper.ToastSuccess(JS,
                 LocalizationHelper.Localize<CustomApplicationsTab>(this, "Message_UpgradeCollectionCustomApplicationsSuccess"),
-                delayInMs: 5000);
+                timeout: 5000);
 
-            // forceReload makes the table fetch the data again, so the new installed versions show
+            // The reload makes the table fetch the data again, so the new installed versions show
             // up even if the table would otherwise reuse its data.
             await RefreshTable();
         }
@@ -181,7 +181,7 @@ public class CustomApplicationsTab : ComponentBase
         {
             await ErrorHelper.ToastError(JS, ex,
                 LocalizationHelper.Localize<CustomApplicationsTab>(this, "Message_UpgradeCollectionCustomApplicationsFailed"),
-                delayInMs: 5000);
+                timeoutMs: 5000);
         }
         finally
         {
@@ -193,7 +193,7 @@ public class CustomApplicationsTab : ComponentBase
     private async Task RefreshTable()
     {
         if (_table is not null)
-            await _table.Reload(forceReload: true);
+            await _table.Reload();
     }
 
     // ── Rendering ─────────────────────────────────────────────────────────────
@@ -206,14 +206,12 @@ public class CustomApplicationsTab : ComponentBase
         builder.AddComponentParameter(3, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(4, "PackageId", PackageId);
         builder.AddComponentParameter(5, "Tab", EditTab.CustomApplications);
-        builder.AddComponentParameter(6, "HideButtons", true);
+        builder.AddComponentParameter(6, "ShowSaveAndExitButton", false);
         builder.AddComponentParameter(7, "Model", Model);
         builder.AddComponentParameter(8, "ShowSaveButton", false);
-        builder.AddComponentParameter(9, "ShowCancelButton", false);
-        builder.AddComponentParameter(10, "IsLoaded", true);
+        builder.AddComponentParameter(9, "ShowExitButton", false);
         // Everything in the tab is passed as the wrapper's child content. Its own save and cancel
-        // buttons are turned off, and IsLoaded is fixed to true, because each action here saves on
-        // its own.
+        // buttons are turned off, because each action here saves on its own.
         builder.AddComponentParameter(11, "ChildContent", (RenderFragment)BuildTabContent);
         builder.CloseComponent();
 
@@ -338,7 +336,7 @@ public class CustomApplicationsTab : ComponentBase
         {
             builder.OpenComponent<SimpleColumn<ChocoApplicationUi>>(81);
             builder.AddComponentParameter(82, "Align", (ColumnAlign?)ColumnAlign.Center);
-            builder.AddComponentParameter(83, "HeaderTemplate", (RenderFragment<ISimpleColumn>)(context => BuildActionsHeader));
+            builder.AddComponentParameter(83, "TitleContent", (RenderFragment<ISimpleColumn>)(context => BuildActionsHeader));
             // The lambda captures each row's item, so a click acts on that row alone and not on
             // the checkbox selection.
             builder.AddComponentParameter(88, "Template", (RenderFragment<ChocoApplicationUi>)(item => b => BuildActionsCell(b, item)));

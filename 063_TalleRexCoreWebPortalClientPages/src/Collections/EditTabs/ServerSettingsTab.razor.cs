@@ -13,6 +13,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Components.Helpers;
+using ExpressionHelper = TalleRex.Core.WebPortal.Shared.Helpers.ExpressionHelper;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 
@@ -136,7 +137,7 @@ public class ServerSettingsTab : ComponentBase
         builder.AddComponentParameter(3, "OrgItemId", OrgItemId);
         builder.AddComponentParameter(4, "PackageId", PackageId);
         builder.AddComponentParameter(5, "ActiveTab", EditTab.ServerSettings);
-        builder.AddComponentParameter(6, "ShowSubmitButton", true);
+        builder.AddComponentParameter(6, "ShowSaveButton", true);
         builder.AddComponentParameter(7, "Model", Model);
         builder.AddComponentParameter(8, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, DoSubmit));
         builder.AddComponentParameter(9, "ChildContent", (RenderFragment)RenderTabContent);

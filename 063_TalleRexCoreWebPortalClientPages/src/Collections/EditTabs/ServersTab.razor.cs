@@ -125,7 +125,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
             builder.AddComponentParameter(3, "OrgItemId", OrgItemId);
             builder.AddComponentParameter(4, "PackageId", PackageId);
             builder.AddComponentParameter(5, "ActiveTab", EditTab.Servers);
-            builder.AddComponentParameter(6, "ShowSubmitButton", true);
+            builder.AddComponentParameter(6, "ShowSaveButton", true);
             builder.AddComponentParameter(7, "Model", Model);
             builder.AddComponentParameter(8, "OnValidSubmit",
                 EventCallback.Factory.Create<EditContext>(this, DoSubmit));
@@ -273,7 +273,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
 
             builder.OpenComponent<SimpleColumn<RdsServerUi>>(10);
             builder.AddComponentParameter(11, "Align", (ColumnAlign?)ColumnAlign.Center);
-            builder.AddComponentParameter(12, "HeaderTemplate",
+            builder.AddComponentParameter(12, "TitleContent",
                 (RenderFragment<ISimpleColumn>)(context => b =>
                 {
                     b.OpenElement(0, "span");

@@ -9,6 +9,7 @@ using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
+using ExpressionHelper = TalleRex.Core.WebPortal.Shared.Helpers.ExpressionHelper;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds.EditCollection;
 using TalleRex.Core.WebPortal.Shared.Helpers;
@@ -29,9 +30,9 @@ public partial class UserExperienceTab : ComponentBase
 
     /// <summary>
     /// None is excluded because HasFlag of zero is always true, so its box would always show as
-    /// checked. AllUsers is also kept out of the per-role user checkboxes.
+    /// checked. All is also kept out of the per-role user checkboxes.
     /// </summary>
-    private static readonly RdsUserRoleUi[] UserRoleExcept = [RdsUserRoleUi.None, RdsUserRoleUi.AllUsers];
+    private static readonly RdsUserRoleUi[] UserRoleExcept = [RdsUserRoleUi.None, RdsUserRoleUi.All];
     /// <summary>
     /// Device roles only drop None, for the same HasFlag reason.
     /// </summary>

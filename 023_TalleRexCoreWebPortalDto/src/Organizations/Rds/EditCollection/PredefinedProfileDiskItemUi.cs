@@ -15,8 +15,12 @@ public enum PredefinedProfileDiskItemUi
     Pictures = 1 << 6,
     RoamingUserProfileData = 1 << 7,
     UserRegistryData = 1 << 8,
+    // The RDS collection's profile disks tab also offers these profile folders.
+    Videos = 1 << 9,
+    Favorites = 1 << 10,
+    SavedGames = 1 << 11,
     /// <summary>
-    /// All combines the nine bits into 511; a new folder bit must be added here too.
+    /// All combines the twelve bits into 4095; a new folder bit must be added here too.
     /// </summary>
-    All = Contacts | Desktop | Documents | Downloads | Links | Music | Pictures | RoamingUserProfileData | UserRegistryData,
+    All = Contacts | Desktop | Documents | Downloads | Links | Music | Pictures | RoamingUserProfileData | UserRegistryData | Videos | Favorites | SavedGames,
 }
