@@ -98,5 +98,13 @@ public class RdsCollectionEditTabsTests
 		cut.WaitForAssertion(() => Assert.Contains("rdsh01.corp.test", cut.Markup));
 		Assert.Contains("rss-status--success", cut.Markup);
 		Assert.Equal(4, collections.Calls.First(c => c.Name == nameof(IRdsCollectionController.GetRdsCollectionUserSessions)).Args[0]);
+
+		// The editor's other nine tabs link to the pages that answer at those addresses.
+		var routes = typeof(SessionsTab).Assembly.GetTypes()
+			.SelectMany(t => t.GetCustomAttributes(typeof(Microsoft.AspNetCore.Components.RouteAttribute), false))
+			.Select(r => ((Microsoft.AspNetCore.Components.RouteAttribute)r).Template.TrimStart('/'));
+		var links = cut.FindAll(".rds-coll-tabs-desktop a[href]").Select(a => a.GetAttribute("href")!.Split('?')[0]).ToList();
+		Assert.Equal(9, links.Count);
+		Assert.All(links, link => Assert.Contains(link, routes));
 	}
 }
