@@ -12,35 +12,10 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Securit
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Microsoft365.Microsoft365Security;
 
-[Authorize]
-[Layout(typeof(MainLayout))]
-[Route("/organizations/microsoft-365/security-settings")]
+// The page's attributes and injected services, its OrgItemId and its loading and standard protection
+// flags are declared once, in Microsoft365SecuritySettings.razor.cs.
 public partial class Microsoft365SecuritySettings : ComponentBase
 {
-    /// <summary>
-    /// Each enum has its own localizer, so its labels live in that enum's resource file, not in the
-    /// page's.
-    /// </summary>
-    [Inject] private IStringLocalizer<Microsoft365SecuritySettings> Loc { get; set; } = null!;
-    [Inject] private IStringLocalizer<Microsoft365SecurityAntiSpamBulkSpamActionUi> LocAntiSpamBulkSpamAction { get; set; } = null!;
-    [Inject] private IStringLocalizer<Microsoft365SecurityAntiSpamHighConfidencePhishActionUi> LocAntiSpamHighConfidencePhishAction { get; set; } = null!;
-    [Inject] private IStringLocalizer<Microsoft365SecurityAntiSpamTestModeActionUi> LocAntiSpamTestModeAction { get; set; } = null!;
-    [Inject] private IStringLocalizer<Microsoft365SecurityAntiSpamFilteringOptionUi> LocAntiSpamFilteringOption { get; set; } = null!;
-    [Inject] private IJSRuntime JS { get; set; } = null!;
-// ReSharper disable once InconsistentNaming
-[Inject] private IMicrosoft365SecuritySettingsController Microsoft365SecuritySettingsController { get; set; } = null!;
-
-    /// <summary>
-    /// Nothing here checks this value. If it is not supplied, it stays 0 and is sent to the
-    /// controller as is.
-    /// </summary>
-    [Parameter] public int OrgItemId { get; set; }
-
-    private bool _standardProtectionSettingsIsConfigured { get; set; }
-    private bool _standardProtectionSettingsShowDetails { get; set; }
-
-    private bool _isLoading;
-
     /// <summary>
     /// A new array is built on every read, so the labels always come from the localizer's current
     /// culture. Each lookup key equals the enum member's name, so a renamed member needs its
