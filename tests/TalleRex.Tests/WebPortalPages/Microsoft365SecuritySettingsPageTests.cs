@@ -19,7 +19,7 @@ namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The Microsoft 365 security settings page (part 044): it shows the organization's saved settings and, with
 /// Exchange Online and the licences, the state that the tenant reports for Safe Links and the standard preset policy,
-/// with the portal link while that policy is not initialized; a repair rewrites the Safe Links configuration.</summary>
+/// with the portal link while that policy is not initialized, and the organization's own spam filtering policies; a repair rewrites the Safe Links configuration.</summary>
 public class Microsoft365SecuritySettingsPageTests
 {
 	[Fact]
@@ -44,6 +44,12 @@ public class Microsoft365SecuritySettingsPageTests
 			SafeLinksEnabled = true,
 			SafeLinksDomains = ["contoso.test"],
 			StandardProtectionEnabled = false,
+			// The organization's own spam filtering policies, drawn in full.
+			SpamFilteringEnabled = true,
+			SpamFilteringOverrideGlobalPolicy = true,
+			SpamFilteringAntiMalwarePolicy = new() { EnableFileFilter = true, FileTypes = ["exe"], CustomNotifications = true, CustomFromName = "Acme security" },
+			SpamFilteringAntiPhishPolicy = new() { EnableTargetedUserProtection = true, TargetedUserProtectionAction = Microsoft365SecurityAntiPhishTargetedUserProtectionActionUi.Quarantine },
+			SpamFilteringAntiSpamPolicy = new() { SpamAction = Microsoft365SecurityAntiSpamSpamActionUi.ModifySubject, ModifySubjectValue = "[SPAM]" },
 		};
 		var (security, fake) = ControllerFake.Create<IMicrosoft365SecuritySettingsController>((name, args) => name switch
 		{
@@ -52,6 +58,7 @@ public class Microsoft365SecuritySettingsPageTests
 			nameof(IMicrosoft365SecuritySettingsController.StandardProtectionPolicyLicenseExists) => Task.FromResult(true),
 			nameof(IMicrosoft365SecuritySettingsController.StandardProtectionPolicyInitialized) => Task.FromResult(false),
 			nameof(IMicrosoft365SecuritySettingsController.SafeLinksSettingsIsConfigured) => Task.FromResult(false),
+			nameof(IMicrosoft365SecuritySettingsController.SpamFilteringSettingsIsConfigured) => Task.FromResult(true),
 			nameof(IMicrosoft365SecuritySettingsController.SafeLinksSettingsConfigure) => Task.CompletedTask,
 			_ => throw new InvalidOperationException(name)
 		});
@@ -75,6 +82,10 @@ public class Microsoft365SecuritySettingsPageTests
 		cut.WaitForAssertion(() => Assert.Contains($"presetSecurityPolicies?tid={tenant}", cut.Markup));
 		Assert.Contains("audit@contoso.test", cut.Markup);
 		Assert.Contains("State.NotConfigured", cut.Markup);
+		Assert.Contains("State.Configured", cut.Markup);
+		Assert.Contains("Acme security", cut.Markup);
+		Assert.Contains("[SPAM]", cut.Markup);
+		Assert.Contains("\"exe\"", cut.Markup);
 		Assert.Equal(5, fake.Calls.Single(c => c.Name == nameof(IMicrosoft365SecuritySettingsController.SafeLinksSettingsIsConfigured)).Args[0]);
 		Assert.Equal(2, fake.Calls.Single(c => c.Name == nameof(IMicrosoft365SecuritySettingsController.SafeLinksLicenseExists)).Args[0]);
 		// Standard protection is off, so the tenant is not asked about it.
