@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -30,6 +31,9 @@ public class TalleRexPoliciesControllerTests
 		var info = await Controller(scope, alpha).GetDnsCredentialsInfo(alpha);
 
 		Assert.Equal((true, "Cloudflare DNS", "acct-42"), (info.IsEnabled, info.ProviderDisplayName, info.AccountId));
+		// The page saves a new account id as the customer's own, keeping the stored token.
+		var saved = await Controller(scope, alpha).SaveDnsCredentialsInfo(alpha, new DnsCredentialsInfoUi { AccountId = "acct-43", UseExistingApiToken = true });
+		Assert.Equal("acct-43", saved.AccountId);
 	}
 
 	[Fact]

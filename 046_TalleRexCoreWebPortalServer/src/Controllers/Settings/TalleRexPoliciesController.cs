@@ -723,10 +723,11 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 		[HttpPost]
 		public async Task<DnsCredentialsInfoUi> SaveDnsCredentialsInfo(int userId, DnsCredentialsInfoUi model)
 		{
-			// Only these three fields reach the policy, so any other field of the stored DNS
-			// policy is written from defaults.
+			// Only these three fields reach the policy (as the account's own), so any other field of
+			// the stored DNS policy is written from defaults.
 			var policyModel = new DnsProviderPolicyUi
 			{
+				Source = SettingsSource.Own,
 				ApiToken = model.ApiToken,
 				UseExistingApiToken = model.UseExistingApiToken,
 				AccountId = model.AccountId
