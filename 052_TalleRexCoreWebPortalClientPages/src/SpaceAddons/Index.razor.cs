@@ -1,3 +1,23 @@
+using TalleRex.Core.WebPortal.Client.Helpers;
+using TalleRex.Core.WebPortal.Client.Pages.Ecommerce;
+using TalleRex.Core.WebPortal.Client.Shared;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Client.Shared.Quotas;
+using TalleRex.Core.WebPortal.Components;
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+using TalleRex.Core.WebPortal.Components.Helpers;
+using TalleRex.Core.WebPortal.Components.SimpleTable;
+using TalleRex.Core.WebPortal.Controllers.Account;
+using TalleRex.Core.WebPortal.Controllers.Ecommerce;
+using TalleRex.Core.WebPortal.Controllers.Packages;
+using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+using TalleRex.Core.WebPortal.Dto.Auth;
+using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Users;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Url;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
+
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.SpaceAddons;
 
 [Route("/account/space-addons/index")]
@@ -195,9 +215,9 @@ public partial class Index
         else if (LoggedUser.EffectiveUserId != UserId && LoggedUser.IsPeer == true)
         {
             // Peers get each right only when the matching flag bit is set in their permission.
-            var siteAdditionalInPermissions = AuthHelper.GetPermission(LoggedUser, Base.Access.PeerPerm.WebSiteAdditional);
-            var dataBaseAdditionalInPermissions = AuthHelper.GetPermission(LoggedUser, Base.Access.PeerPerm.DBAdditionalInterface);
-            var ecommerceRolesInPermissions = AuthHelper.GetPermission(LoggedUser, Base.Access.PeerPerm.EcommerceRoles);
+            var siteAdditionalInPermissions = AuthHelper.GetPermission(LoggedUser, Base.Access.PeerPerm.SpaceHome);
+            var dataBaseAdditionalInPermissions = AuthHelper.GetPermission(LoggedUser, Base.Access.PeerPerm.SpaceAddons);
+            var ecommerceRolesInPermissions = AuthHelper.GetPermission(LoggedUser, Base.Access.PeerPerm.Ecommerce);
 
             EditPackageAllowed =
                 (siteAdditionalInPermissions & RoleAccessTypeUi.Edit) == RoleAccessTypeUi.Edit;
@@ -256,7 +276,7 @@ public partial class Index
         {
             // Navigate back to the ecommerce subscriptions list when launched
             // from there. Otherwise reload the space add-ons page.
-            if (Context.EqualsIgnoreCase(EcommerceContexts.EcSubscriptions.ToString()))
+            if (Context.EqualsIgnoreCase(EcommerceContexts.Subscriptions.ToString()))
             {
                 Nav.NavigateTo(UrlInfo.BuildUrl(Consts.Control.Ecommerce_Subscriptions, UserId));
             }
@@ -280,10 +300,10 @@ public partial class Index
         // groups.
         await OnInitializedAsync();
 
-        (Context.EqualsIgnoreCase(EcommerceContexts.EcSubscriptions.ToString()) ?
+        ((Action)(Context.EqualsIgnoreCase(EcommerceContexts.Subscriptions.ToString()) ?
                 () => Nav.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceHome_EditDetails, UserId, PackageId,
-                    queryParams: new QueryParams { { QueryParam.Context, EcommerceContexts.EcSubscriptions.ToString() } }))
-                : () => Nav.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceAddons_Index, UserId, PackageId)))();
+                    queryParams: new QueryParams { { QueryParam.Context, EcommerceContexts.Subscriptions.ToString() } }))
+                : () => Nav.NavigateTo(UrlInfo.BuildUrl(Consts.Control.SpaceAddons_Index, UserId, PackageId))))();
     }
 
     private async Task OverrideQuotas()
