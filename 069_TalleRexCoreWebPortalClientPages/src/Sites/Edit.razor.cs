@@ -6,17 +6,15 @@ using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.SharePointOnline.Sites.Components;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
-using TalleRex.Core.WebPortal.Client.Shared.FormGroups.ListControlHeader.Search;
 using TalleRex.Core.WebPortal.Client.Shared.Quotas;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
 using TalleRex.Core.WebPortal.Components.FormControls.MessageBox;
 using TalleRex.Core.WebPortal.Components.FormGroups;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Components.ListControls.VirtualList.Search;
-using TalleRex.Core.WebPortal.Components.Models.ListControls;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Organizations.SharePointOnline;
 using TalleRex.Core.WebPortal.Dto.Common;
@@ -148,11 +146,11 @@ public class Edit : ComponentBase
         builder.AddAttribute(23, "ChildContent", (RenderFragment)(field =>
         {
             field.OpenComponent<DropdownKeyList<DropDownItem, string>>(24);
-            field.AddComponentParameter(25, "Items", _owners);
+            field.AddComponentParameter(25, "DataSource", _owners);
             field.AddComponentParameter(26, "TextField", (Func<DropDownItem, string>)(x => x.Text));
-            field.AddComponentParameter(27, "ValueField", (Func<DropDownItem, string>)(x => x.Value));
-            field.AddComponentParameter(28, "Value", _model!.OwnerLogin);
-            field.AddComponentParameter(29, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _model!.OwnerLogin = value));
+            field.AddComponentParameter(27, "KeyField", (Func<DropDownItem, string>)(x => x.Value));
+            field.AddComponentParameter(28, "SelectedKey", _model!.OwnerLogin);
+            field.AddComponentParameter(29, "SelectedKeyChanged", EventCallback.Factory.Create<string>(this, value => _model!.OwnerLogin = value));
             field.CloseComponent();
         }));
         builder.CloseComponent();
@@ -162,11 +160,11 @@ public class Edit : ComponentBase
         builder.AddAttribute(33, "ChildContent", (RenderFragment)(field =>
         {
             field.OpenComponent<DropdownKeyList<IntKeyValueUi, int?>>(34);
-            field.AddComponentParameter(35, "Items", _langs);
+            field.AddComponentParameter(35, "DataSource", _langs);
             field.AddComponentParameter(36, "TextField", (Func<IntKeyValueUi, string>)(x => x.Value));
-            field.AddComponentParameter(37, "ValueField", (Func<IntKeyValueUi, int?>)(x => x.Key));
-            field.AddComponentParameter(38, "Value", _model!.LocaleId);
-            field.AddComponentParameter(39, "ValueChanged", EventCallback.Factory.Create<int?>(this, value => _model!.LocaleId = value));
+            field.AddComponentParameter(37, "KeyField", (Func<IntKeyValueUi, int?>)(x => x.Key));
+            field.AddComponentParameter(38, "SelectedKey", _model!.LocaleId);
+            field.AddComponentParameter(39, "SelectedKeyChanged", EventCallback.Factory.Create<int?>(this, value => _model!.LocaleId = value));
             field.CloseComponent();
         }));
         builder.CloseComponent();
