@@ -142,6 +142,7 @@ public partial class Control
             ["spaceexchangeserver/rdscollectioneditusers"] = "organizations/organization/rds/collections/edit/users",
             ["spaceexchangeserver/rdscollectionlocaladmins"] = "organizations/organization/rds/collections/edit/administrators",
             ["spaceexchangeserver/rdscollectionprofiledisks"] = "organizations/organization/rds/collections/edit/profile-disks",
+            ["spaceexchangeserver/rdscollections"] = "organizations/organization/rds/collections",
             ["spaceexchangeserver/rdscollectionuserexperience"] = "organizations/organization/rds/collections/edit/user-experience",
             ["spaceexchangeserver/rdscollectionusersessions"] = "organizations/organization/rds/collections/edit/sessions",
             ["spaceexchangeserver/rdseditcollection"] = "organizations/organization/rds/collections/edit/servers",

@@ -106,5 +106,8 @@ public class RdsCollectionEditTabsTests
 		var links = cut.FindAll(".rds-coll-tabs-desktop a[href]").Select(a => a.GetAttribute("href")!.Split('?')[0]).ToList();
 		Assert.Equal(9, links.Count);
 		Assert.All(links, link => Assert.Contains(link, routes));
+		// Its exit (and the organization menu's item) goes back to the collections list.
+		Assert.Contains(TalleRex.Core.WebPortal.Shared.Url.UrlInfo.BuildUrl(TalleRex.Core.WebPortal.Shared.Consts.Control.SpaceExchangeServer_RdsCollections,
+			packageId: 2, orgItemId: 4).Split('?')[0].TrimStart('/'), routes);
 	}
 }
