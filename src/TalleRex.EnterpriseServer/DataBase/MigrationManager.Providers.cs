@@ -38,7 +38,8 @@ namespace TalleRex.EnterpriseServer.DataBase
             {
                 if (groups.ContainsKey(name))
                     continue;
-                var group = new ResourceGroupsEntity { GroupName = name, GroupOrder = ++order, ShowGroup = true };
+                // The storage spaces page asks for the ElraLia services by the group's id, 49.
+                var group = new ResourceGroupsEntity { GroupID = name == ResourceGroups.ElraLia ? 49 : 0, GroupName = name, GroupOrder = ++order, ShowGroup = true };
                 _db.ResourceGroups.Add(group);
                 groups[name] = group;
             }

@@ -121,6 +121,8 @@ public class ElraLiaServiceTests
         var proxies = Proxies(scope);
         var levels = LevelsPage(proxies);
         var spaces = SpacesPage(proxies);
+        // The space form offers the services of the storage spaces' group, which the page asks for by its id.
+        Assert.Equal(serviceId, Assert.Single(await spaces.GetStorageSpaceServicesByGroupId()).ServiceId);
 
         var levelId = await levels.SaveStorageSpaceLevel(new StorageSpaceLevelUi { Name = "Gold", Description = "Fast disks" }, [Group(scope, ResourceGroups.CynedexCloudFolders)]);
         Assert.Equal(ResourceGroups.CynedexCloudFolders, Assert.Single(await levels.GetStorageSpaceLevelResourceGroupsById(levelId)).Name);
