@@ -21,8 +21,9 @@ public class Program
 		// The session store that ConfigureServices puts on SQL Server (the Enterprise Server's connection string) is held
 		// in memory here, where the Enterprise Server's database is a SQLite file and no SQL Server runs.
 		builder.Services.Replace(ServiceDescriptor.Singleton<IDistributedCache, MemoryDistributedCache>());
-		// The built-in Enterprise Server client (AddEsClient) registers every es* class, whose Code.* controllers are
-		// not all in this process yet: they are resolved when a request needs them, not checked when the app is built.
+		// The built-in Enterprise Server client (AddEsClient) registers every es* class; one, esTicketEmail, takes a service
+		// that nothing registers (the ticket e-mail headers, which no caller reads): it is resolved when a request needs
+		// it, not checked when the app is built.
 		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
 		WebApplication app = builder.Build();
 		// A new database gets its schema and the administrator that the WebPortal's first-install wizard sets up.

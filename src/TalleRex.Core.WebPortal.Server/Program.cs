@@ -106,8 +106,8 @@ public class Program
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();
 
-		// The es* facades of the services not written yet take services that nothing registers: they are resolved
-		// when a request needs them, not checked when the app is built.
+		// One es* facade, esTicketEmail, takes a service that nothing registers (the ticket e-mail headers, which no caller
+		// reads): it is resolved when a request needs it, not checked when the app is built.
 		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
 
 		WebApplication app = builder.Build();
