@@ -1,7 +1,9 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
+using TalleRex.EnterpriseServer.Base.ExternalLogin;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -48,10 +50,27 @@ public class TalleRexPoliciesControllerTests
 		Assert.Equal((false, "", ""), (info.IsEnabled, info.ProviderDisplayName, info.AccountId));
 	}
 
-	private static TalleRexPoliciesController Controller(IServiceScope scope, int customer)
+	[Fact]
+	public async Task The_microsoft_sign_in_saved_for_the_portal_turns_it_on_there_and_not_in_the_webdav_portal()
 	{
-		var user = new UserInfo { UserId = customer, Username = "alpha", Role = UserRole.User };
-		var accessor = new HttpContextAccessor { HttpContext = Request(Claims(user, PeerPermContext.Customer)) };
+		using var db = new EsDatabase();
+		using var scope = db.Scope(1);
+
+		await Controller(scope, 1, UserRole.Administrator, PeerPermContext.Admin).SaveExternalLoginSettings(1, new ExternalLoginSettingsUi
+		{
+			Source = SettingsSource.Own,
+			CorePortal = new MsAccountLoginSettingsUi { Enabled = true, TenantId = "contoso", ClientId = "app-1", ClientSecret = "s3cret", RedirectUri = "https://portal.test/signin" },
+		});
+
+		var auth = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Auth.IAuthController>();
+		Assert.True(auth.IsExternalLoginEnabled(ExternalLoginDest.WebPortal, ExternalLoginType.AzureADOAuth));
+		Assert.False(auth.IsExternalLoginEnabled(ExternalLoginDest.WebDAV, ExternalLoginType.AzureADOAuth));
+	}
+
+	private static TalleRexPoliciesController Controller(IServiceScope scope, int customer, UserRole role = UserRole.User, PeerPermContext context = PeerPermContext.Customer)
+	{
+		var user = new UserInfo { UserId = customer, Username = "alpha", Role = role };
+		var accessor = new HttpContextAccessor { HttpContext = Request(Claims(user, context)) };
 		var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
 		var authorized = new AuthorizedUserProvider(accessor, proxies);
 		return new TalleRexPoliciesController(proxies, authorized, new UserSettingsService(proxies, authorized, scope.ServiceProvider));

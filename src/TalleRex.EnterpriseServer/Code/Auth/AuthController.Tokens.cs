@@ -251,15 +251,15 @@ public partial class AuthController
 
     #region External login (Microsoft Entra ID)
 
-    /// <summary>The Microsoft sign-in settings: the administrator's ExternalLoginPortal group.</summary>
-    private UserSettings ExternalLoginSettings() =>
-        UserSettingsStore.Load(_db, MigrationManager.AdministratorUserId, UserSettings.EXTERNAL_LOGIN_PORTAL) ?? new UserSettings();
+    /// <summary>The Microsoft sign-in settings of a destination: the administrator's group that the external login policy page saves for it.</summary>
+    private UserSettings ExternalLoginSettings(ExternalLoginDest destination) =>
+        UserSettingsStore.Load(_db, MigrationManager.AdministratorUserId, destination.GetUserSettingsName()) ?? new UserSettings();
 
     public bool IsExternalLoginEnabled(ExternalLoginDest destination, ExternalLoginType externalLoginType)
     {
         if (externalLoginType != ExternalLoginType.AzureADOAuth)
             return false;
-        var s = ExternalLoginSettings();
+        var s = ExternalLoginSettings(destination);
         return s.GetBool(UserSettings.EXTERNAL_LOGIN_MS_ENABLED) && !string.IsNullOrEmpty(s[UserSettings.EXTERNAL_LOGIN_MS_CLIENT_ID]);
     }
 
@@ -267,7 +267,7 @@ public partial class AuthController
     {
         if (!IsExternalLoginEnabled(destination, externalLoginType))
             throw new InvalidOperationException("The Microsoft sign-in is not enabled.");
-        var s = ExternalLoginSettings();
+        var s = ExternalLoginSettings(destination);
         return $"{Authority(s)}/oauth2/v2.0/authorize?client_id={Uri.EscapeDataString(s[UserSettings.EXTERNAL_LOGIN_MS_CLIENT_ID])}"
             + $"&response_type=code&response_mode=query&scope={Uri.EscapeDataString("openid profile email")}"
             + $"&redirect_uri={Uri.EscapeDataString(s[UserSettings.EXTERNAL_LOGIN_MS_REDIRECT_URL] ?? "")}&state={destination}";
@@ -275,7 +275,7 @@ public partial class AuthController
 
     public string? GetExternalLoginLogoutUrl(ExternalLoginType externalLoginType) =>
         externalLoginType == ExternalLoginType.AzureADOAuth && IsExternalLoginEnabled(ExternalLoginDest.WebPortal, externalLoginType)
-            ? $"{Authority(ExternalLoginSettings())}/oauth2/v2.0/logout"
+            ? $"{Authority(ExternalLoginSettings(ExternalLoginDest.WebPortal))}/oauth2/v2.0/logout"
             : null;
 
     /// <summary>Signs in the panel user (or offers the users) that the Microsoft identity of the callback is tied to.</summary>
@@ -334,7 +334,7 @@ public partial class AuthController
         if (string.IsNullOrEmpty(code) || !IsExternalLoginEnabled(dest, type))
             return null;
 
-        var s = ExternalLoginSettings();
+        var s = ExternalLoginSettings(dest);
         using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         var form = new FormUrlEncodedContent(new Dictionary<string, string>
         {
