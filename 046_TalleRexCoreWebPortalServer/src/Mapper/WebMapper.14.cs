@@ -275,7 +275,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             return default(DexBand);
         }
 
-        private static DexBand[] AsAutoMapper65(DexBandUi[]? source)
+        private static DexBand[] AsAutoMapper65(DexBandUi[] source)
         {
             if (source != null)
             {

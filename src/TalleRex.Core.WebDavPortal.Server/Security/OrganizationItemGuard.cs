@@ -20,8 +20,7 @@ public static class OrganizationItemGuard
 			return false;
 		}
 
-		var organization = await proxies.Organizations.GetOrganizationAsync(orgItemId);
-		if (organization == null)
+		if (!await proxies.WindowsAgent.IsOrganizationItemAsync(orgItemId, caller, deviceGuid))
 		{
 			Log.WriteWarning($"{caller}: item {orgItemId} is not an organization");
 			return false;

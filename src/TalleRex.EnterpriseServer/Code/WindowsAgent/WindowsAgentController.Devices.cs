@@ -425,9 +425,9 @@ public partial class WindowsAgentController
             query = query.Where(d => d.LastHeartbeat >= since);
         }
 
-        if (!string.IsNullOrWhiteSpace(filter.FilterValue))
+        var v = (filter.FilterValue ?? "").Replace("%", "").Replace("*", "").Trim().ToLower();
+        if (v.Length > 0)
         {
-            var v = filter.FilterValue.Trim().ToLower();
             query = (filter.FilterColumn ?? "").ToLowerInvariant() switch
             {
                 "name" => query.Where(d => d.Name.ToLower().Contains(v) || (d.FriendlyName != null && d.FriendlyName.ToLower().Contains(v))),

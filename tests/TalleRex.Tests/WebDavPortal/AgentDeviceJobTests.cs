@@ -1,0 +1,115 @@
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using NodaTime;
+using TalleRex.Base.Common;
+using TalleRex.Core.WebDavPortal.Server.Common;
+using TalleRex.Core.WebDavPortal.Server.Services;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
+using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.WindowsAgent;
+using TalleRex.Tests.EnterpriseServer;
+using AuthenticationController = TalleRex.WebDavPortal.Controllers.Api.v2.AuthenticationController;
+using DeviceController = TalleRex.WebDavPortal.Controllers.Api.v2.DeviceController;
+using HeartbeatsController = TalleRex.WebDavPortal.Controllers.Api.v2.HeartbeatsController;
+using WebDavProxies = TalleRex.Core.WebDavPortal.Server.Common.ProxyProvider;
+
+namespace TalleRex.Tests.WebDavPortal;
+
+/// <summary>
+/// A device joins its organization as the agent does it: the organization's user-less key (issued by the portal) gets
+/// it a token, the token its API key, the API key's token posts a heartbeat with its report; the organization's
+/// device list then shows it.
+/// </summary>
+public class AgentDeviceJobTests
+{
+	[Fact]
+	public async Task A_device_registered_with_the_userless_key_reports_its_applications_and_shows_in_the_device_list()
+	{
+		using var db = new EsDatabase();
+		int org;
+		string key;
+		using (var admin = db.Scope(1))
+		{
+			org = SeedOrganization(admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), "contoso.test");
+			var agent = admin.ServiceProvider.GetRequiredService<IWindowsAgentController>();
+			agent.RenewUserlessKey(org, UserlessKeyLifetime.Week);
+			key = agent.GetUserlessKey(org).Key;
+		}
+
+		var device = Guid.NewGuid();
+		using (var anonymous = db.Scope())
+		{
+			var http = new DefaultHttpContext();
+			var manager = new DeviceManager(new WebDavProxies(anonymous.ServiceProvider), new HttpContextAccessor { HttpContext = http }, new PasswordCheckThrottle());
+			var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["JWT:Secret"] = new string('s', 48) }).Build();
+			var auth = new AuthenticationController(config, manager, new WebDavProxies(anonymous.ServiceProvider), null!, null!, null!)
+				{ ControllerContext = new ControllerContext { HttpContext = http } };
+
+			var token = await auth.RequestUserToken(new AgentAccount { Login = "contoso.test", Password = key, DeviceGuid = device });
+			Assert.NotNull(token.Value?.Token);
+
+			var apiKey = (await new DeviceController(null!, manager, new WebDavProxies(anonymous.ServiceProvider), null!, null!, null!, null!)
+				{ ControllerContext = Agent(device, "contoso.test", org, AgentRolesConsts.AgentUser) }.GetApiKey()).Value;
+			Assert.False(string.IsNullOrEmpty(apiKey));
+
+			var report = JsonConvert.DeserializeObject<AgentInfo>("""{"SystemInfo":{"OS":{"Caption":"Windows 11 Pro"},"Antivirus":{"Status":"On"},"Software":{"Apps":[{"Name":"7-Zip","Version":"23.01"},{"Name":"Mozilla Firefox","Version":"121.0"}]}}}""");
+			var result = await new HeartbeatsController(manager, new WebDavProxies(anonymous.ServiceProvider))
+				{ ControllerContext = Agent(device, "", org, AgentRolesConsts.AgentService) }
+				.Heartbeat(new HeartbeatModel { DeviceName = "PC-W47", Info = report, FirstHeartbeat = true });
+			Assert.Null(result.Error);
+		}
+
+		using (var admin = db.Scope(1))
+		{
+			var proxies = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, admin.ServiceProvider);
+			var packages = new PackageContextService(proxies, new HttpContextAccessor { HttpContext = new DefaultHttpContext() });
+			var service = new DevicesService(proxies, null!, packages, new CacheService(new MemoryCache(new MemoryCacheOptions())), SystemClock.Instance);
+
+			// As the devices page asks: every device ("%%"), no DEX bands chosen.
+			var page = await service.GetDeviseRows(new DeviceTablePagedFilter { OrgItemId = org, FilterValue = "%%", WithInfo = true, PageSize = 10 });
+
+			Assert.Equal("PC-W47", Assert.Single(page.Data).Name);
+			Assert.Equal(2, admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Device.Where(d => d.Guid == device).SelectMany(d => d.Application).Count());
+		}
+	}
+
+	private static ControllerContext Agent(Guid device, string name, int org, string role) => new()
+	{
+		HttpContext = new DefaultHttpContext
+		{
+			User = new ClaimsPrincipal(new ClaimsIdentity(
+			[
+				new(ClaimTypes.Name, name), new("DeviceGuid", device.ToString()), new("DeviceType", nameof(DeviceType.Windows)),
+				new("OrgItemId", org.ToString()), new(ClaimTypes.Role, role),
+			], "Bearer")),
+		},
+	};
+
+	/// <summary>An organization in serveradmin's space with its domain (made through Core.Server's AD provider in a real install).</summary>
+	private static int SeedOrganization(EnterpriseServerContext context, string domain)
+	{
+		var package = new PackagesEntity { PackageName = "space", UserID = 1, StatusID = 1 };
+		context.Packages.Add(package);
+		context.SaveChanges();
+		var item = new ServiceItemsEntity { PackageID = package.PackageID, ItemName = "Contoso", CreatedDate = DateTime.UtcNow };
+		context.ServiceItems.Add(item);
+		context.SaveChanges();
+		var domainRow = new DomainsEntity { PackageID = package.PackageID, DomainName = domain };
+		context.Domains.Add(domainRow);
+		context.ExchangeOrganizations.Add(new ExchangeOrganizationsEntity { ItemID = item.ItemID, OrganizationID = "contoso" });
+		context.SaveChanges();
+		context.ExchangeOrganizationDomains.Add(new ExchangeOrganizationDomainsEntity { ItemID = item.ItemID, DomainID = domainRow.DomainID, IsHost = true });
+		context.SaveChanges();
+		return item.ItemID;
+	}
+}
