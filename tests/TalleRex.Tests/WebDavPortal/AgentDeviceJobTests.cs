@@ -83,6 +83,35 @@ public class AgentDeviceJobTests
 		}
 	}
 
+	/// <summary>An organization's user-less key gets no token for a device that another organization holds.</summary>
+	[Fact]
+	public async Task The_userless_key_of_one_organization_gets_no_token_for_a_device_of_another()
+	{
+		using var db = new EsDatabase();
+		var device = Guid.NewGuid();
+		string key;
+		using (var admin = db.Scope(1))
+		{
+			var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+			var contoso = SeedOrganization(context, "contoso.test");
+			var fabrikam = SeedOrganization(context, "fabrikam.test");
+			var agent = admin.ServiceProvider.GetRequiredService<IWindowsAgentController>();
+			agent.EnsureDeviceForOrg(device, contoso);
+			agent.RenewUserlessKey(fabrikam, UserlessKeyLifetime.Week);
+			key = agent.GetUserlessKey(fabrikam).Key;
+		}
+
+		using var anonymous = db.Scope();
+		var http = new DefaultHttpContext();
+		var manager = new DeviceManager(new WebDavProxies(anonymous.ServiceProvider), new HttpContextAccessor { HttpContext = http }, new PasswordCheckThrottle());
+		var auth = new AuthenticationController(new ConfigurationBuilder().Build(), manager, new WebDavProxies(anonymous.ServiceProvider), null!, null!, null!)
+			{ ControllerContext = new ControllerContext { HttpContext = http } };
+
+		var token = await auth.RequestUserToken(new AgentAccount { Login = "fabrikam.test", Password = key, DeviceGuid = device });
+
+		Assert.IsType<UnauthorizedObjectResult>(token.Result);
+	}
+
 	private static ControllerContext Agent(Guid device, string name, int org, string role) => new()
 	{
 		HttpContext = new DefaultHttpContext
@@ -106,7 +135,7 @@ public class AgentDeviceJobTests
 		context.SaveChanges();
 		var domainRow = new DomainsEntity { PackageID = package.PackageID, DomainName = domain };
 		context.Domains.Add(domainRow);
-		context.ExchangeOrganizations.Add(new ExchangeOrganizationsEntity { ItemID = item.ItemID, OrganizationID = "contoso" });
+		context.ExchangeOrganizations.Add(new ExchangeOrganizationsEntity { ItemID = item.ItemID, OrganizationID = domain });
 		context.SaveChanges();
 		context.ExchangeOrganizationDomains.Add(new ExchangeOrganizationDomainsEntity { ItemID = item.ItemID, DomainID = domainRow.DomainID, IsHost = true });
 		context.SaveChanges();
