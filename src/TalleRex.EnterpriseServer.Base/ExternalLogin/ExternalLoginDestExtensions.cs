@@ -11,7 +11,8 @@ public static class ExternalLoginDestExtensions
     public static string GetUserSettingsName(this ExternalLoginDest dest) => dest switch
     {
         ExternalLoginDest.WebPortal => UserSettings.EXTERNAL_LOGIN_CORE_PORTAL,
-        ExternalLoginDest.WebDAV => UserSettings.EXTERNAL_LOGIN_WEBDAV_PORTAL,
+        // The WebDAV portal's sign-in page, its web sign-in and a user's own link of a Microsoft account.
+        ExternalLoginDest.WebDAV or ExternalLoginDest.WebDAVWeb or ExternalLoginDest.Self => UserSettings.EXTERNAL_LOGIN_WEBDAV_PORTAL,
         _ => throw new ArgumentOutOfRangeException(nameof(dest), dest, "No sign-in settings group for this destination."),
     };
 }

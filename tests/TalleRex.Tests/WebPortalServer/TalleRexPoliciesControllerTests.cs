@@ -64,7 +64,7 @@ public class TalleRexPoliciesControllerTests
 
 		var auth = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Auth.IAuthController>();
 		Assert.True(auth.IsExternalLoginEnabled(ExternalLoginDest.WebPortal, ExternalLoginType.AzureADOAuth));
-		Assert.False(auth.IsExternalLoginEnabled(ExternalLoginDest.WebDAV, ExternalLoginType.AzureADOAuth));
+		Assert.False(auth.IsExternalLoginEnabled(ExternalLoginDest.WebDAVWeb, ExternalLoginType.AzureADOAuth));
 	}
 
 	private static TalleRexPoliciesController Controller(IServiceScope scope, int customer, UserRole role = UserRole.User, PeerPermContext context = PeerPermContext.Customer)
