@@ -6,10 +6,14 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.ActiveUsers;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -58,7 +62,11 @@ public class ExchangeServerServiceTests
     private static Space Seed(EsDatabase db, int diskSpaceMB)
     {
         using var scope = db.Scope(1);
-        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        return Seed(scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), diskSpaceMB);
+    }
+
+    private static Space Seed(EnterpriseServerContext context, int diskSpaceMB)
+    {
         var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
         var bravo = new UsersEntity { OwnerID = 1, Username = "bravo", RoleID = (int)UserRole.User, StatusID = 1 };
         var orgGroup = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations");
@@ -194,5 +202,32 @@ public class ExchangeServerServiceTests
         Assert.Equal(ExchangeServerController.ErrorAccessDenied, exchange.DeleteMailbox(itemId, ann));
         Assert.Equal(ExchangeServerController.ErrorAccessDenied, exchange.SetExchangeMailboxPlan(itemId, ann, 1, 0, false));
         Assert.DoesNotContain(host.Calls, c => c.Route == "DeleteMailbox");
+    }
+
+    [Fact]
+    public async Task The_create_mailbox_page_gets_its_options_from_one_request()
+    {
+        var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"tallerex-test-{Guid.NewGuid():N}.db");
+        using var portal = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>()
+            .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:EnterpriseServer", $"Data Source={path}"));
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        Space space;
+        using (var admin = portal.Services.CreateScope())
+        {
+            admin.ServiceProvider.GetRequiredService<SecurityContext>().SetUser(1, 0, UserRole.Administrator, false, null);
+            space = Seed(admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), diskSpaceMB: -1);
+        }
+        using var scope = portal.Services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<SecurityContext>().SetUser(space.CustomerId, 0, UserRole.User, false, null);
+        var (itemId, _, _) = Organization(scope, space);
+        var request = Request(Claims(new UserInfo { UserId = space.CustomerId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer));
+        request.RequestServices = scope.ServiceProvider;
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = request;
+
+        var options = await ActivatorUtilities.CreateInstance<ActiveUsersCreateController>(scope.ServiceProvider).GetOptions(itemId, space.PackageId, 0);
+
+        Assert.True(options.ExchangeSectionVisible);
     }
 }
