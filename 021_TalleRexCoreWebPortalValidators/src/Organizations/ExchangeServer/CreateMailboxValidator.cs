@@ -13,7 +13,7 @@ namespace TalleRex.Core.WebPortal.Validators.Organizations.ExchangeServer
         {
             // The user model is validated only when a new user is being created. For other
             // options, UserModel goes unchecked.
-            When(c => c.MailboxCreateUserOption == MailboxCreateUserOption.Create, () =>
+            When(c => c.MailboxCreateUserOption == MailboxCreateUserOption.CreateNew, () =>
             {
                 RuleFor(d => d.UserModel).SetValidator(userCreationModelValidator);
             });

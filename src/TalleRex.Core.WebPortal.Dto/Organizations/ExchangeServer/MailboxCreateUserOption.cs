@@ -5,7 +5,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
 /// </summary>
 public enum MailboxCreateUserOption
 {
-    Create,
     CreateNew,
     ExistingUser,
 }
