@@ -230,4 +230,20 @@ public class ExchangeServerServiceTests
 
         Assert.True(options.ExchangeSectionVisible);
     }
+
+    [Fact]
+    public async Task The_create_mailbox_page_s_user_picker_lists_the_organization_s_users()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, diskSpaceMB: -1);
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(space.CustomerId, UserRole.User);
+        var (itemId, _, _) = Organization(scope, space);
+        var folders = Portal(scope, space.CustomerId, "alpha").CynedexCloudFolders;
+
+        Assert.Equal(new[] { "Ann Lee", "Ben Ray" }, (await folders.SearchESAccountsAsync(itemId, "", "%", "")).Select(a => a.DisplayName));
+        Assert.Equal(new[] { "Ben Ray" }, (await folders.SearchESAccountsAsync(itemId, "", "%ben%", "")).Select(a => a.DisplayName));
+    }
 }

@@ -669,15 +669,14 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         DemandOrg(itemId);
         var types = UserTypes.Concat(GroupTypes).ToArray();
         var q = _db.ExchangeAccounts.Where(a => a.ItemID == itemId && types.Contains(a.AccountType));
-        if (!string.IsNullOrWhiteSpace(filterValue))
-            q = (filterColumn ?? "") switch
-            {
-                "PrimaryEmailAddress" => q.Where(a => a.PrimaryEmailAddress!.Contains(filterValue)),
-                "AccountName" => q.Where(a => a.AccountName!.Contains(filterValue)),
-                _ => q.Where(a => a.DisplayName!.Contains(filterValue) || a.PrimaryEmailAddress!.Contains(filterValue)),
-            };
         q = sortColumn == "PrimaryEmailAddress" ? q.OrderBy(a => a.PrimaryEmailAddress) : q.OrderBy(a => a.DisplayName);
-        return q.AsEnumerable().Select(a => new ExchangeAccount
+        // The filter value is a LIKE pattern: the pickers ask for all with "%".
+        return q.AsEnumerable().Where(a => (filterColumn ?? "") switch
+        {
+            "PrimaryEmailAddress" => Rows.Like(a.PrimaryEmailAddress, filterValue),
+            "AccountName" => Rows.Like(a.AccountName, filterValue),
+            _ => Rows.Like(a.DisplayName, filterValue) || Rows.Like(a.PrimaryEmailAddress, filterValue),
+        }).Select(a => new ExchangeAccount
         {
             AccountId = a.AccountID, ItemId = a.ItemID, AccountType = (ExchangeAccountType)a.AccountType, AccountName = a.AccountName,
             DisplayName = a.DisplayName, PrimaryEmailAddress = a.PrimaryEmailAddress, UserPrincipalName = a.UserPrincipalName,
