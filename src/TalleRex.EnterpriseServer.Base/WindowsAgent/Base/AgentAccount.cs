@@ -27,7 +27,7 @@ public class AgentAccount
     public DeviceType DeviceTypeOrDefault => DeviceType ?? global::TalleRex.EnterpriseServer.Base.WindowsAgent.Base.DeviceType.Windows;
 
     /// <summary>A userless registration logs in with a domain name instead of a user principal name.</summary>
-    public bool IsUserlessRegistration => !string.IsNullOrEmpty(Login) && !Login.Contains("@");
+    public bool IsUserlessRegistration => !IsServiceLevel && !Login.Contains("@");
 
     /// <summary>A service-level agent sends no login: it is checked by its device guid and API key alone.</summary>
     public bool IsServiceLevel => string.IsNullOrEmpty(Login);
