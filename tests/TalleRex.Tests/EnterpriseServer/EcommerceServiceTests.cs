@@ -78,7 +78,7 @@ public class EcommerceServiceTests
     {
         using var db = new EsDatabase();
         using var scope = db.Scope(1);
-        var store = Assert.IsType<EcommerceController>(scope.ServiceProvider.GetRequiredService<IEcommerceController>());
+        var store = scope.ServiceProvider.GetRequiredService<EcommerceController>();
         var (customer, _, invoice) = Sale(scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), store);
         var portal = new PortalEcommerce.EcommerceApiController(new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider), null!);
 

@@ -212,8 +212,8 @@ public class VirtualizationServiceTests : IAsyncLifetime
         }
         Template(db, serviceId);
         using var scope = db.Scope(alpha, UserRole.User);
-        var vps = scope.ServiceProvider.GetRequiredService<IVirtualizationServerController>();
-        var service = (VirtualizationServerController)vps;
+        var service = scope.ServiceProvider.GetRequiredService<VirtualizationServerController>();
+        IVirtualizationServerController vps = service;
         var template = vps.GetVmTemplatesByPackageId(space)[0];
         var web = Create(service, space, "web01", template);
         Assert.True(Create(service, space, "db01", template).Ok);

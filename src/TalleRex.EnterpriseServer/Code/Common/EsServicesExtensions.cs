@@ -29,7 +29,8 @@ namespace TalleRex.EnterpriseServer.Code.Common
             services.AddScoped<IDataProvider>(provider => provider.GetRequiredService<EnterpriseServerContext>());
 
             // Each service class of TalleRex.EnterpriseServer.Code.* is scoped under the interface named like it with
-            // an I in front (UserController : IUserController).
+            // an I in front (UserController : IUserController), behind the scope's gate (EsCallGate).
+            services.AddScoped<EsCallGate.Turn>();
             var types = typeof(EsServicesExtensions).Assembly.GetTypes();
             foreach (var type in types.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition
                 && t.Namespace?.StartsWith("TalleRex.EnterpriseServer.Code") == true))
@@ -37,7 +38,8 @@ namespace TalleRex.EnterpriseServer.Code.Common
                 foreach (var contract in type.GetInterfaces().Where(i => i.Name == "I" + type.Name
                     && i.Namespace?.StartsWith("TalleRex.EnterpriseServer.Code") == true))
                 {
-                    services.AddScoped(contract, type);
+                    services.AddScoped(type);
+                    services.AddScoped(contract, provider => EsCallGate.For(contract, provider.GetRequiredService(type), provider.GetRequiredService<EsCallGate.Turn>()));
                 }
             }
 

@@ -96,7 +96,7 @@ namespace TalleRex.EnterpriseServer.Code.Provisioning
                 return RunBackup(userId, packageId, serviceId, serverId, fileName, storePackageId, storePackageFolder, storeServerFolder, deleteTempBackup);
 
             BackgroundController.Start(_scopes, _security, Source, "BACKUP", fileName, services =>
-                ((FullBackupController)services.GetRequiredService<IFullBackupController>())
+                services.GetRequiredService<FullBackupController>()
                     .RunBackup(userId, packageId, serviceId, serverId, fileName, storePackageId, storePackageFolder, storeServerFolder, deleteTempBackup));
             return 0;
         }
@@ -119,7 +119,7 @@ namespace TalleRex.EnterpriseServer.Code.Provisioning
                 return RunRestore(userId, packageId, serviceId, serverId, fromPackage ? storePackageId : 0, storePackageBackupPath, storeServerBackupPath);
 
             BackgroundController.Start(_scopes, _security, Source, "RESTORE", itemName, services =>
-                ((FullBackupController)services.GetRequiredService<IFullBackupController>())
+                services.GetRequiredService<FullBackupController>()
                     .RunRestore(userId, packageId, serviceId, serverId, fromPackage ? storePackageId : 0, storePackageBackupPath, storeServerBackupPath));
             return 0;
         }

@@ -105,7 +105,7 @@ public class FullImportController : IFullImportController
             return 0;
         }
         BackgroundController.Start(_scopes, _security, "IMPORT", "IMPORT", packageId.ToString(CultureInfo.InvariantCulture), services =>
-            ((FullImportController)services.GetRequiredService<IFullImportController>()).Import(packageId, wanted));
+            services.GetRequiredService<FullImportController>().Import(packageId, wanted));
         return 0;
     }
 

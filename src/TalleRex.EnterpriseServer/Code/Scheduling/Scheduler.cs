@@ -49,10 +49,10 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
 
         private readonly EnterpriseServerContext _db;
         private readonly SecurityContext _security;
-        private readonly ITaskManager _tasks;
+        private readonly TaskManager _tasks;
         private readonly IServiceProvider _services;
 
-        public Scheduler(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, IServiceProvider services)
+        public Scheduler(EnterpriseServerContext db, SecurityContext security, TaskManager tasks, IServiceProvider services)
         {
             _db = db;
             _security = security;
@@ -169,9 +169,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
 
             var started = DateTimeOffset.Now;
             string? taskId = null;
-            using (_tasks is TaskManager manager
-                ? manager.StartScheduledTask(Source, schedule.TaskId, schedule.ScheduleName, scheduleId, schedule.PackageId, out taskId)
-                : _tasks.StartTask(Source, schedule.TaskId, schedule.ScheduleName))
+            using (_tasks.StartScheduledTask(Source, schedule.TaskId, schedule.ScheduleName, scheduleId, schedule.PackageId, out taskId))
             {
                 if (Running.TryGetValue(Key(_db, scheduleId), out var entry))
                     entry.TaskId = taskId;

@@ -152,7 +152,7 @@ public class DocumentsController : IDocumentsController
         if (PartnerItemId() == null)
             return ErrorNoPartnerOrganization;
         BackgroundController.Start(_scopes, _security, TaskSource, CreateTeamTask, userId.ToString(),
-            services => ((DocumentsController)services.GetRequiredService<IDocumentsController>()).CreateTeamAndChannel(userId).GetAwaiter().GetResult());
+            services => services.GetRequiredService<DocumentsController>().CreateTeamAndChannel(userId).GetAwaiter().GetResult());
         return 0;
     }
 

@@ -395,36 +395,43 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.Act
         /// <returns>Create User options</returns>
         public async Task<OrgUserCreationOptions> GetOrgUserCreationOptions(int orgItemId, int packageId, int accountId)
         {
-            // The four lookups run in turn: the es* services of one request share its database context.
-            var cntx = await _packageContext.GetCachedPackageContext(packageId);
-            var orgStats = await _packageContext.GetCachedOrgStatistics(orgItemId);
-            var orgSettings = await _proxyProvider.Organizations.GetOrganizationGeneralSettingsAsync(orgItemId);
-            var package = await _proxyProvider.Packages.GetPackageAsync(packageId);
+            // The four lookups are started together and awaited as a group. Reading .Result after
+            // WhenAll does not block.
+            var cntxTask = _packageContext.GetCachedPackageContext(packageId);
+            var orgStatsTask = _packageContext.GetCachedOrgStatistics(orgItemId);
+            var orgSettingsTask = Task.Run(async () => await _proxyProvider.Organizations.GetOrganizationGeneralSettingsAsync(orgItemId));
+            var packageTask = _proxyProvider.Packages.GetPackageAsync(packageId);
+            await Task.WhenAll(cntxTask, orgStatsTask, orgSettingsTask, packageTask);
+
+            var cntx = cntxTask.Result;
+            var orgStats = orgStatsTask.Result;
+            var orgSettings = orgSettingsTask.Result;
+            var package = packageTask.Result;
 
             var result = new OrgUserCreationOptions();
-            // The section populators run in turn (one request's context again) and all write to the same
-            // result object. Each one sets its own properties, so a new populator should not write fields
-            // owned by another.
-            var tasks = new List<Func<Task>>
+            // The section populators run concurrently and all write to the same result object.
+            // Each one sets its own properties, so a new populator should not write fields owned
+            // by another.
+            var tasks = new List<Task>
             {
-                () => PopulateSectionGeneral(result, orgSettings, orgStats, orgItemId,cntx),
-                () => PopulateSectionSetupInstructions(result, package, orgItemId , accountId, cntx),
-                () => PopulateSectionExchange(result, cntx, orgItemId, packageId),
-                () => PopulateSectionRemoteAd(result, cntx, orgItemId),
-                () => PopulateSectionServiceLevel(result, cntx, orgItemId),
-                () => PopulateSectionCompany(result, orgItemId, package.UserId),
-                () => PopulateExcludeFromMailchimpSyncVisible(result),
-                () => PopulateSectionIntuneApps(result, orgItemId),
-                () => PopulateSectionThirdPartyLicenses(result, orgItemId),
+                PopulateSectionGeneral(result, orgSettings, orgStats, orgItemId,cntx),
+                PopulateSectionSetupInstructions(result, package, orgItemId , accountId, cntx),
+                PopulateSectionExchange(result, cntx, orgItemId, packageId),
+                PopulateSectionRemoteAd(result, cntx, orgItemId),
+                PopulateSectionServiceLevel(result, cntx, orgItemId),
+                PopulateSectionCompany(result, orgItemId, package.UserId),
+                PopulateExcludeFromMailchimpSyncVisible(result),
+                PopulateSectionIntuneApps(result, orgItemId),
+                PopulateSectionThirdPartyLicenses(result, orgItemId),
             };
 
-            // These synchronous sections use only data already loaded.
+            // These synchronous sections use only data already loaded, so they run while the async
+            // ones are still pending.
             PopulateSectionCloudFolders(result, orgStats, cntx);
             PopulateSectionRds(result, orgStats, cntx);
             PopulateSectionLocation(result, cntx);
 
-            foreach (var populate in tasks)
-                await populate();
+            await Task.WhenAll(tasks);
 
             return result;
         }
