@@ -21,10 +21,6 @@ public class Program
 		// The session store that ConfigureServices puts on SQL Server (the Enterprise Server's connection string) is held
 		// in memory here, where the Enterprise Server's database is a SQLite file and no SQL Server runs.
 		builder.Services.Replace(ServiceDescriptor.Singleton<IDistributedCache, MemoryDistributedCache>());
-		// The built-in Enterprise Server client (AddEsClient) registers every es* class; one, esTicketEmail, takes a service
-		// that nothing registers (the ticket e-mail headers, which no caller reads): it is resolved when a request needs
-		// it, not checked when the app is built.
-		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
 		WebApplication app = builder.Build();
 		// A new database gets its schema and the administrator that the WebPortal's first-install wizard sets up.
 		using (var scope = app.Services.CreateScope())
@@ -37,6 +33,23 @@ public class Program
 		app.UseCors();
 		app.UseSession();
 		app.UseAuthentication();
+		// The Enterprise Server's services see the signed-in organization user as the peer account that it is linked to
+		// (ExchangeAccounts.PeerId), whose password it signed in with.
+		app.Use(async (context, next) =>
+		{
+			if (context.User.Identity?.IsAuthenticated == true && int.TryParse(context.User.FindFirst("AccountId")?.Value, out var accountId))
+			{
+				var db = context.RequestServices.GetRequiredService<TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext>();
+				var peer = (from account in db.ExchangeAccounts
+							join user in db.Users on account.PeerId equals user.UserID
+							where account.AccountID == accountId
+							select new { user.UserID, user.OwnerID, user.RoleID, user.IsPeer, user.Username }).FirstOrDefault();
+				if (peer != null)
+					context.RequestServices.GetRequiredService<TalleRex.EnterpriseServer.Code.Common.SecurityContext>()
+						.SetUser(peer.UserID, peer.OwnerID ?? 0, (TalleRex.EnterpriseServer.Base.Users.UserRole)peer.RoleID, peer.IsPeer, peer.Username);
+			}
+			await next();
+		});
 		app.UseAuthorization();
 		app.MapControllers();
 		app.MapRazorPages();

@@ -106,10 +106,6 @@ public class Program
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();
 
-		// One es* facade, esTicketEmail, takes a service that nothing registers (the ticket e-mail headers, which no caller
-		// reads): it is resolved when a request needs it, not checked when the app is built.
-		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
-
 		WebApplication app = builder.Build();
 		// A new database gets its schema and the administrator that the first-install wizard sets up.
 		using (var scope = app.Services.CreateScope())
