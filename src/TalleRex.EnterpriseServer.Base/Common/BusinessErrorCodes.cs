@@ -37,6 +37,7 @@ public static class BusinessErrorCodes
         [-708] = "The provider is not found.",
         [-709] = "The cluster still has services.",
         [-710] = "A server with this name exists.",
+        [-2707] = "A required value is missing or not valid.",
         [-5319] = "The role name is required.",
         [-5321] = "Every role condition needs a value.",
         [-5327] = "Only administrators and resellers can manage user role templates.",

@@ -13,6 +13,9 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.ActiveUsers;
+using TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeServer;
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
+using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -204,31 +207,60 @@ public class ExchangeServerServiceTests
         Assert.DoesNotContain(host.Calls, c => c.Route == "DeleteMailbox");
     }
 
-    [Fact]
-    public async Task The_create_mailbox_page_gets_its_options_from_one_request()
+    /// <summary>The portal server on a database of its own, the space seeded and its organization made; a request of the space's owner in scope.</summary>
+    private static (WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program> Portal, IServiceScope Scope, Space Space, int ItemId, int Ann) PortalRequest()
     {
         var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"tallerex-test-{Guid.NewGuid():N}.db");
-        using var portal = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>()
+        var portal = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>()
             .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:EnterpriseServer", $"Data Source={path}"));
-        var host = new ExchangeHost();
-        using var client = new HttpClient(host);
-        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
         Space space;
         using (var admin = portal.Services.CreateScope())
         {
             admin.ServiceProvider.GetRequiredService<SecurityContext>().SetUser(1, 0, UserRole.Administrator, false, null);
             space = Seed(admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), diskSpaceMB: -1);
         }
-        using var scope = portal.Services.CreateScope();
+        var scope = portal.Services.CreateScope();
         scope.ServiceProvider.GetRequiredService<SecurityContext>().SetUser(space.CustomerId, 0, UserRole.User, false, null);
-        var (itemId, _, _) = Organization(scope, space);
+        var (itemId, ann, _) = Organization(scope, space);
         var request = Request(Claims(new UserInfo { UserId = space.CustomerId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer));
         request.RequestServices = scope.ServiceProvider;
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = request;
+        return (portal, scope, space, itemId, ann);
+    }
+
+    [Fact]
+    public async Task The_create_mailbox_page_gets_its_options_from_one_request()
+    {
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        var (portal, scope, space, itemId, _) = PortalRequest();
+        using var _portal = portal;
+        using var _scope = scope;
 
         var options = await ActivatorUtilities.CreateInstance<ActiveUsersCreateController>(scope.ServiceProvider).GetOptions(itemId, space.PackageId, 0);
 
         Assert.True(options.ExchangeSectionVisible);
+    }
+
+    [Fact]
+    public async Task The_delete_page_opens_for_a_mailbox_with_no_plan_and_an_unnamed_plan_is_refused_with_its_message()
+    {
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        var (portal, scope, space, itemId, ann) = PortalRequest();
+        using var _portal = portal;
+        using var _scope = scope;
+        Assert.Equal(ann, ActivatorUtilities.CreateInstance<ExchangeServerController>(scope.ServiceProvider).CreateMailbox(itemId, ann,
+            ExchangeAccountType.Mailbox, null!, null!, "ann", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+
+        var model = await ActivatorUtilities.CreateInstance<MailboxDeleteService>(scope.ServiceProvider).GetMailboxDeleteModel(itemId, space.PackageId, ann);
+        Assert.Equal((ann, false), (model.Account.AccountId, model.Disabled));
+
+        var plans = ActivatorUtilities.CreateInstance<TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.MailboxPlansController>(scope.ServiceProvider);
+        var refused = await Assert.ThrowsAsync<ApiException>(() => plans.AddExchangeMailboxPlan(itemId, new ExchangeMailboxPlanUi { MailboxPlan = "" }));
+        Assert.Equal("A required value is missing or not valid.", refused.Errors.Single().Message);
     }
 
     [Fact]

@@ -44,6 +44,20 @@ public class ControlUrlTests
     }
 
     [Fact]
+    public void The_exchange_server_mailbox_plan_list_and_mailbox_links_lead_to_their_pages()
+    {
+        var routes = typeof(TalleRex.Core.WebPortal.Client.Pages.Index).Assembly.GetTypes()
+            .SelectMany(t => t.GetCustomAttributes(typeof(Microsoft.AspNetCore.Components.RouteAttribute), false))
+            .Select(r => ((Microsoft.AspNetCore.Components.RouteAttribute)r).Template.TrimStart('/'))
+            .ToHashSet(StringComparer.OrdinalIgnoreCase);
+
+        // A saved plan returns to the plans list; the lists' buttons open the create, edit and delete pages.
+        Assert.All(new[] { Control.SpaceExchangeServer_Mailboxplans, Control.SpaceExchangeServer_EditMailboxPlan, Control.SpaceExchangeServer_Mailboxes,
+                Control.SpaceExchangeServer_CreateMailbox, Control.SpaceExchangeServer_MailboxDelete, Control.SpaceExchangeServer_Dlists, Control.SpaceExchangeServer_CreateDlist },
+            c => Assert.Contains(UrlInfo.BuildUrl(c), routes));
+    }
+
+    [Fact]
     public void Parse_UnregisteredView_GetsANewControl_AndGetDefaultPrefersIndex()
     {
         var unknown = Control.Parse("account/notification-groups", "nosuchview");

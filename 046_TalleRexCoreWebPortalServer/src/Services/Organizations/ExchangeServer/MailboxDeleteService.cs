@@ -46,7 +46,7 @@ public class MailboxDeleteService : IScopedService
 
         // A plan that allows litigation hold blocks deletion outright. Setting Disabled is lost
         // once the throw happens, so the caller never receives this model.
-        if (exchangeMailboxPlan.AllowLitigationHold)
+        if (exchangeMailboxPlan?.AllowLitigationHold == true)
         {
             result.Disabled = true;
             throw new ApiException(LocalizationHelper.Localize<MailboxDeleteService>(this, "Error.LigitationHold"));
