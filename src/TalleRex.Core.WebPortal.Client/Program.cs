@@ -97,6 +97,8 @@ internal class Program
 		options.AddPolicy(RoleAccessTypeUi.Edit.ToString(), p => p.AddRequirements(new EditRequirement()));
 		options.AddPolicy(RoleAccessTypeUi.Add.ToString(), p => p.AddRequirements(new AddRequirement()));
 		options.AddPolicy(RoleAccessTypeUi.Delete.ToString(), p => p.AddRequirements(new DeleteRequirement()));
+		// A page of access None (the hosted organizations list, ...) asks for no right on its control.
+		options.AddPolicy(RoleAccessTypeUi.None.ToString(), p => p.RequireAssertion(_ => true));
 		options.AddPolicy(AuthHelper.AccessToPolicies, p => p.AddRequirements(new AccessToPoliciesRequirement()));
 		options.AddPolicy(AuthHelper.AccessToHostingPlans, p => p.AddRequirements(new AccessToHostingPlansRequirement()));
 		options.AddPolicy(AuthHelper.AccessToPeerRoles, p => p.AddRequirements(new AccessToPeerRolesRequirement()));

@@ -14,4 +14,5 @@ public static class Quotas
     public const string WEB_SITES = "Web.Sites";
     public const string OS_DISKSPACE = "OS.Diskspace";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
+    public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
 }

@@ -41,5 +41,9 @@ public class AuthorizationPoliciesTests
 		Assert.True(write.Succeeded);
 		Assert.False(execute.Succeeded);
 		Assert.True(read.Succeeded);
+
+		// A page of access None (the hosted organizations list) names the policy "None"; it asks for no right.
+		var none = await authorization.AuthorizeAsync(new ClaimsPrincipal(), PeerPerm.SpaceExchangeServerMailboxes, RoleAccessTypeUi.None.ToString());
+		Assert.True(none.Succeeded);
 	}
 }

@@ -44,6 +44,19 @@ public class ControlUrlTests
     }
 
     [Fact]
+    public void The_organization_service_levels_views_lead_to_their_pages()
+    {
+        // The service level page's save and exit went to "useraccountpolicysettings/...", where no page answers.
+        var routes = typeof(TalleRex.Core.WebPortal.Client.Pages.Index).Assembly.GetTypes()
+            .SelectMany(t => t.GetCustomAttributes(typeof(Microsoft.AspNetCore.Components.RouteAttribute), false))
+            .Select(r => ((Microsoft.AspNetCore.Components.RouteAttribute)r).Template.TrimStart('/'))
+            .ToHashSet(StringComparer.OrdinalIgnoreCase);
+        Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicy), routes);
+        Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyAdd), routes);
+        Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit).Split('?')[0], routes);
+    }
+
+    [Fact]
     public void Parse_UnregisteredView_GetsANewControl_AndGetDefaultPrefersIndex()
     {
         var unknown = Control.Parse("account/notification-groups", "nosuchview");

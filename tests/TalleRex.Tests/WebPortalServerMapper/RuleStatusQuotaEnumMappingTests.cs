@@ -70,4 +70,11 @@ public class RuleStatusQuotaEnumMappingTests
 		// A portal quota that has no key goes back as None.
 		Assert.Equal(Quota.None, WebMapper.ToDataSetQuotaValue(new DataSetQuotaValueUi { QuotaName = "Web.Sites", Quota = QuotaUi.Web_Sites })!.Quota);
 	}
+
+	[Fact]
+	public void Hosted_organizations_quota_is_asked_by_its_database_name()
+	{
+		// The hosted organizations list asks GetQuota for Org_HostedOrganizations; with no Quotas constant it answered 500.
+		Assert.Equal("HostedSolution.Organizations", QuotaUi.Org_HostedOrganizations.ToStringValue());
+	}
 }
