@@ -136,6 +136,7 @@ public partial class Control
             ["spaceexchangeserver/deletedusers"] = "organizations/organization/deleted-users",
             ["spaceexchangeserver/dexDashboard"] = "organizations/devices/dex-dashboard",
             ["spaceexchangeserver/domains"] = "organizations/organization/domains",
+            ["spaceexchangeserver/enterprisestoragefolders"] = "organizations/cloud-folders/shared-folders/index",
             ["spaceexchangeserver/locations"] = "organizations/organization/locations",
             ["spaceexchangeserver/o365domainsettings"] = "organizations/organization/domains/o365-domain-settings",
             ["spaceexchangeserver/rdscollectioneditapps"] = "organizations/organization/rds/collections/edit/applications",

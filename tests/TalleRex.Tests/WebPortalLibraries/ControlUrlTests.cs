@@ -54,6 +54,8 @@ public class ControlUrlTests
         Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicy), routes);
         Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyAdd), routes);
         Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit).Split('?')[0], routes);
+        // A user's cloud folders tab sends a space with no users domain to the shared folders list.
+        Assert.Contains(UrlInfo.BuildUrl(Control.SpaceExchangeServer_EnterpriseStorageFolders), routes);
     }
 
     [Fact]

@@ -14,6 +14,8 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.UserRoles;
 using TalleRex.Core.WebPortal.Controllers.Packages;
 using TalleRex.Core.WebPortal.Controllers.Settings.Servers;
 using TalleRex.Core.WebPortal.Dto.Common;
+using TalleRex.Core.WebPortal.Dto.Shared;
+using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Dto.Connectors;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
@@ -154,5 +156,26 @@ public class OrganizationUserPagesTests
 		var fix = fake.Calls.Single(c => c.Name == nameof(IUserRolesController.FixIssuesBulk));
 		Assert.Equal(new[] { 7, 8 }, (int[])fix.Args[1]!);
 		Assert.Empty((string[])fix.Args[2]!);
+	}
+
+	[Fact]
+	public async Task UserActions_OfferingALicence_RendersItsLicencePicker()
+	{
+		// The users list's actions bar: its licence pickers bound SelectedValue, which the Dropdown lacks (the list failed to render).
+		await using var context = NewContext();
+		var (actions, _) = ControllerFake.Create<IUserActionsController>((name, _) => name switch
+		{
+			nameof(IUserActionsController.GetActionsList) => Task.FromResult(new ActionsListResult
+			{
+				ActionsList = [new ListItemExt<UserActionTypes>(UserActionTypes.AssignO365License, "Assign")],
+			}),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(actions);
+		Open(context, "/organizations/organization/active-users/index?userId=2&packageId=1&orgItemId=1");
+
+		var cut = context.Render<UserActions>(p => p.Add(x => x.OrgItemId, 1).Add(x => x.PackageId, 1));
+
+		cut.WaitForAssertion(() => Assert.Contains("SelectLicense", cut.Markup));
 	}
 }
