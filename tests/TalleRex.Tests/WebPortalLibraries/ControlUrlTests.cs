@@ -44,17 +44,22 @@ public class ControlUrlTests
     }
 
     [Fact]
-    public void The_exchange_server_mailbox_plan_list_and_mailbox_links_lead_to_their_pages()
+    public void Mended_control_links_lead_to_their_pages()
     {
         var routes = typeof(TalleRex.Core.WebPortal.Client.Pages.Index).Assembly.GetTypes()
             .SelectMany(t => t.GetCustomAttributes(typeof(Microsoft.AspNetCore.Components.RouteAttribute), false))
             .Select(r => ((Microsoft.AspNetCore.Components.RouteAttribute)r).Template.TrimStart('/'))
             .ToHashSet(StringComparer.OrdinalIgnoreCase);
 
-        // A saved plan returns to the plans list; the lists' buttons open the create, edit and delete pages.
+        // Each went to an older address ("spaceexchangeserver/mailboxplans", "useraccountpolicysettings/...") that no
+        // page answers: a saved mailbox plan returns to the plans list, the lists' buttons open their create, edit and
+        // delete pages, the service level page's save and exit return to its list, a user's cloud folders tab sends a
+        // space with no users domain to the shared folders list.
         Assert.All(new[] { Control.SpaceExchangeServer_Mailboxplans, Control.SpaceExchangeServer_EditMailboxPlan, Control.SpaceExchangeServer_Mailboxes,
-                Control.SpaceExchangeServer_CreateMailbox, Control.SpaceExchangeServer_MailboxDelete, Control.SpaceExchangeServer_Dlists, Control.SpaceExchangeServer_CreateDlist },
-            c => Assert.Contains(UrlInfo.BuildUrl(c), routes));
+                Control.SpaceExchangeServer_CreateMailbox, Control.SpaceExchangeServer_MailboxDelete, Control.SpaceExchangeServer_Dlists, Control.SpaceExchangeServer_CreateDlist,
+                Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicy, Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyAdd,
+                Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit, Control.SpaceExchangeServer_EnterpriseStorageFolders },
+            c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
     }
 
     [Fact]
