@@ -5,6 +5,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.Virtualization;
 using TalleRex.Providers.Base.Web;
 
 namespace TalleRex.EnterpriseServer.DataBase
@@ -86,6 +87,16 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Exchange, "Exchange2013.SendMailboxSetupLetter", OnOff),
                 (ResourceGroups.SharePoint, "HostedSharePoint.Sites", Count),
                 (ResourceGroups.SharepointEnterpriseServer, "HostedSharePointEnterprise.Sites", Count),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.ServersNumber", Count),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.ManagingAllowed", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.CpuNumber", Count),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.Ram", SizeMb),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.Hdd", Count),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.SnapshotsNumber", Count),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.StartShutdownAllowed", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.PauseResumeAllowed", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.RebootAllowed", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.ResetAlowed", OnOff),
                 (ResourceGroups.VirtualPrivateServers, "VPS2016.NumberOfVirtualNetworks", Count),
                 (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.Folders", Count),
                 (ResourceGroups.CynedexCloudFolders, "EnterpriseStorage.DiskStorageSpace", SizeMb),
@@ -121,6 +132,7 @@ namespace TalleRex.EnterpriseServer.DataBase
             {
                 ["Web.Sites"] = SpaceItems.TypeId(_db, typeof(WebSite), ResourceGroups.Web),
                 ["FTP.Accounts"] = SpaceItems.TypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
+                ["VPS2016.ServersNumber"] = SpaceItems.TypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers),
             };
             var orderInGroup = 0;
             foreach (var q in quotas)

@@ -41,7 +41,7 @@ public class VirtualizationServiceTests : IAsyncLifetime
 
     public async Task DisposeAsync() => await _core.DisposeAsync();
 
-    /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas given.</summary>
+    /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas (the catalogue's, unlimited unless given).</summary>
     private (int Alpha, int Space, int Service) Seed(EsDatabase db, params (string Name, int Value)[] quotas)
     {
         using var scope = db.Scope(1);
@@ -58,14 +58,12 @@ public class VirtualizationServiceTests : IAsyncLifetime
         context.SaveChanges();
         context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
         context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = groupId });
+        // The plan gives the VPS quotas of the catalogue, unlimited unless a test names them.
+        var plan = new[] { "ServersNumber", "ManagingAllowed", "CpuNumber", "Ram", "Hdd", "SnapshotsNumber", "StartShutdownAllowed" }.ToDictionary(q => "VPS2016." + q, _ => -1);
         foreach (var (name, value) in quotas)
-        {
-            // The seeded catalogue has no VPS machine quotas yet; the plan's are added as a plan would carry them.
-            var quota = new QuotasEntity { GroupID = groupId, QuotaName = name, QuotaTypeID = name.EndsWith("Allowed") ? 1 : 2, QuotaOrder = 100 };
-            context.Quotas.Add(quota);
-            context.SaveChanges();
-            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = value });
-        }
+            plan[name] = value;
+        foreach (var (name, value) in plan)
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == name).QuotaID, QuotaValue = value });
         context.SaveChanges();
         return (alpha.UserID, space.PackageID, service.ServiceID);
     }
