@@ -230,6 +230,18 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(2900, vps.GetVirtualMachineItem(web.Id).RamSize);
     }
 
+    [Fact]
+    public async Task The_VM_templates_page_offers_the_Hyper_V_service_that_it_asks_for_as_VPS()
+    {
+        using var db = new EsDatabase();
+        var (_, _, serviceId) = Seed(db);
+        using var scope = db.Scope(1);
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, _) = SignedIn(proxies, Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin));
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Settings.VirtualMachinesController(proxies, authorized, null!, null!, null!);
+        Assert.Equal(serviceId, Assert.Single(await page.GetVirtualPrivateServers()).ServiceId);
+    }
+
     private sealed class NameLocalizer : Microsoft.Extensions.Localization.IStringLocalizer<TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator>
     {
         public Microsoft.Extensions.Localization.LocalizedString this[string name] => new(name, name, true);

@@ -498,9 +498,11 @@ public partial class ServerController : IServerController
     {
         if (!_security.IsAuthenticated)
             throw new UnauthorizedAccessException("Sign in to read the services of a resource group.");
+        // The portal asks for the Hyper-V services as "VPS", filed under the seeded group's name.
+        var names = Virtualization.VirtualizationServerController.VpsGroups.Contains(groupName) ? Virtualization.VirtualizationServerController.VpsGroups : [groupName];
         var providerIds = from p in _db.Providers
                           join g in _db.ResourceGroups on p.GroupID equals g.GroupID
-                          where g.GroupName == groupName
+                          where names.Contains(g.GroupName)
                           select (int?)p.ProviderID;
         return ReadServices(_db.Services.Where(s => providerIds.Contains(s.ProviderID)));
     }
