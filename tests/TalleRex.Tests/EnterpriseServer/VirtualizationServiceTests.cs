@@ -240,6 +240,14 @@ public class VirtualizationServiceTests : IAsyncLifetime
         var (authorized, _) = SignedIn(proxies, Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin));
         var page = new TalleRex.Core.WebPortal.Server.Controllers.Settings.VirtualMachinesController(proxies, authorized, null!, null!, null!);
         Assert.Equal(serviceId, Assert.Single(await page.GetVirtualPrivateServers()).ServiceId);
+
+        // The OS templates that the page offers for a new VM template are those of the administrator's VPS policy.
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.VPS_POLICY, PropertyName = UserSettings.VPS_POLICY_OS_TEMPLATES,
+            PropertyValue = new TalleRex.Providers.Base.Virtualization.Config.ConfigFile([new TalleRex.Providers.Base.Virtualization.Config.LibraryItem { Name = "Windows 2022", Path = "win2022.vhdx" }]).Xml });
+        context.SaveChanges();
+        var os = Assert.Single(await page.GetOperatingSystemTemplatesByServiceId(serviceId));
+        Assert.Equal(("win2022.vhdx", "Windows 2022"), (os.Key, os.Value));
     }
 
     private sealed class NameLocalizer : Microsoft.Extensions.Localization.IStringLocalizer<TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator>

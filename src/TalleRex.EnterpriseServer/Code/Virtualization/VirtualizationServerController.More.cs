@@ -406,18 +406,21 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
     {
         Os.DemandPackage(_db, _security, packageId);
         var serviceId = VpsServiceId(_db, packageId);
-        return serviceId == 0 ? [] : OsTemplatesOf(serviceId);
+        return serviceId == 0 ? [] : OsTemplatesOf(serviceId, _db.Packages.Where(p => p.PackageID == packageId).Select(p => p.UserID).First());
     }
 
     public LibraryItem[] GetOperatingSystemTemplatesByServiceId(int serviceId)
     {
         DemandAdmin();
-        return OsTemplatesOf(serviceId);
+        return OsTemplatesOf(serviceId, _security.UserId);
     }
 
-    private LibraryItem[] OsTemplatesOf(int serviceId) =>
-        _db.VmTemplates.Where(t => t.ServiceId == serviceId && t.FileTemplateName != null && t.FileTemplateName != "")
-            .OrderBy(t => t.Name).AsEnumerable().GroupBy(t => t.FileTemplateName).Select(g => ToLibraryItem(g.First())).ToArray();
+    /// <summary>The OS templates of the user's VPS policy (the administrator's, inherited), then the file templates the service's VM templates name.</summary>
+    private LibraryItem[] OsTemplatesOf(int serviceId, int userId) =>
+        new ConfigFile(_users?.GetUserSettings(userId, UserSettings.VPS_POLICY)[UserSettings.VPS_POLICY_OS_TEMPLATES]).LibraryItems
+            .Concat(_db.VmTemplates.Where(t => t.ServiceId == serviceId && t.FileTemplateName != null && t.FileTemplateName != "")
+                .OrderBy(t => t.Name).AsEnumerable().Select(ToLibraryItem))
+            .GroupBy(t => t.Path).Select(g => g.First()).ToArray();
 
     /// <summary>The disk size (GB) that the service's VM templates of that OS file give.</summary>
     public IntResult GetOperatingSystemTemplateDiskSize(int packageId, string server, string osTemplateFile)
