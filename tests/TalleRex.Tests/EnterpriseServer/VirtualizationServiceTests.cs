@@ -41,7 +41,7 @@ public class VirtualizationServiceTests : IAsyncLifetime
 
     public async Task DisposeAsync() => await _core.DisposeAsync();
 
-    /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas given.</summary>
+    /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas (the catalogue's, unlimited unless given).</summary>
     private (int Alpha, int Space, int Service) Seed(EsDatabase db, params (string Name, int Value)[] quotas)
     {
         using var scope = db.Scope(1);
@@ -58,14 +58,12 @@ public class VirtualizationServiceTests : IAsyncLifetime
         context.SaveChanges();
         context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
         context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = groupId });
+        // The plan gives the VPS quotas of the catalogue, unlimited unless a test names them.
+        var plan = new[] { "ServersNumber", "ManagingAllowed", "CpuNumber", "Ram", "Hdd", "SnapshotsNumber", "StartShutdownAllowed" }.ToDictionary(q => "VPS2016." + q, _ => -1);
         foreach (var (name, value) in quotas)
-        {
-            // The seeded catalogue has no VPS machine quotas yet; the plan's are added as a plan would carry them.
-            var quota = new QuotasEntity { GroupID = groupId, QuotaName = name, QuotaTypeID = name.EndsWith("Allowed") ? 1 : 2, QuotaOrder = 100 };
-            context.Quotas.Add(quota);
-            context.SaveChanges();
-            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = value });
-        }
+            plan[name] = value;
+        foreach (var (name, value) in plan)
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == name).QuotaID, QuotaValue = value });
         context.SaveChanges();
         return (alpha.UserID, space.PackageID, service.ServiceID);
     }
@@ -230,6 +228,26 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(VirtualizationServerController.ErrorRamQuota,
             Assert.Single(vps.UpdateVirtualMachineConfiguration(web.Id, 2, 3000, 40, 0, 0, 1, false, false, true, new VirtualMachine()).ErrorCodes));
         Assert.Equal(2900, vps.GetVirtualMachineItem(web.Id).RamSize);
+    }
+
+    [Fact]
+    public async Task The_VM_templates_page_offers_the_Hyper_V_service_that_it_asks_for_as_VPS()
+    {
+        using var db = new EsDatabase();
+        var (_, _, serviceId) = Seed(db);
+        using var scope = db.Scope(1);
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, _) = SignedIn(proxies, Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin));
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Settings.VirtualMachinesController(proxies, authorized, null!, null!, null!);
+        Assert.Equal(serviceId, Assert.Single(await page.GetVirtualPrivateServers()).ServiceId);
+
+        // The OS templates that the page offers for a new VM template are those of the administrator's VPS policy.
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.VPS_POLICY, PropertyName = UserSettings.VPS_POLICY_OS_TEMPLATES,
+            PropertyValue = new TalleRex.Providers.Base.Virtualization.Config.ConfigFile([new TalleRex.Providers.Base.Virtualization.Config.LibraryItem { Name = "Windows 2022", Path = "win2022.vhdx" }]).Xml });
+        context.SaveChanges();
+        var os = Assert.Single(await page.GetOperatingSystemTemplatesByServiceId(serviceId));
+        Assert.Equal(("win2022.vhdx", "Windows 2022"), (os.Key, os.Value));
     }
 
     private sealed class NameLocalizer : Microsoft.Extensions.Localization.IStringLocalizer<TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator>
