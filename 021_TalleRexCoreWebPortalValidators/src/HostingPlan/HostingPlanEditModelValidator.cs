@@ -17,9 +17,9 @@ namespace TalleRex.Core.WebPortal.Validators.HostingPlan
                     .SetValidator(new ProductEditModelValidator());
             });
 
-            // The user's role is fetched on every validation. Resellers must pick a server and
-            // every other role a package; zero means none selected.
-            WhenAsync(async (x, ct) => (await usersController.GetUserInfo(x.UserId)).Role == Dto.Users.UserRoleUi.Reseller,()=>
+            // The user's role is fetched on every validation. Administrators must pick a server and
+            // every other role a package (as the edit page offers them); zero means none selected.
+            WhenAsync(async (x, ct) => (await usersController.GetUserInfo(x.UserId)).Role == Dto.Users.UserRoleUi.Administrator,()=>
             {
                 RuleFor(x => x.ServerId)
                     .NotEqual(0);

@@ -44,6 +44,23 @@ public class ControlUrlTests
     }
 
     [Fact]
+    public void The_server_edit_and_the_plan_and_add_on_create_links_lead_to_their_pages()
+    {
+        var client = typeof(TalleRex.Core.WebPortal.Client.Pages.Index).Assembly;
+        var routes = client.GetTypes()
+            .SelectMany(t => t.GetCustomAttributes(typeof(Microsoft.AspNetCore.Components.RouteAttribute), false))
+            .Select(r => ((Microsoft.AspNetCore.Components.RouteAttribute)r).Template.TrimStart('/'))
+            .ToHashSet(StringComparer.OrdinalIgnoreCase);
+        Control[] controls = [Control.Servers_EditServer, Control.HostingPlans_Add, Control.HostingPlans_InheritedPlans,
+            Control.HostingAddons_Add, Control.HostingAddons_InheritedPlans];
+        Assert.All(controls, c => Assert.Contains(UrlInfo.BuildUrl(c), routes));
+
+        // The server edit page's texts are read from its own (empty) resource set: the page renders.
+        var editServer = client.GetType("TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.EditServer")!;
+        Assert.Equal("ServerName", TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize(editServer, "ServerName"));
+    }
+
+    [Fact]
     public void Parse_UnregisteredView_GetsANewControl_AndGetDefaultPrefersIndex()
     {
         var unknown = Control.Parse("account/notification-groups", "nosuchview");

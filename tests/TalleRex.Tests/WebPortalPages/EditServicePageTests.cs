@@ -45,7 +45,7 @@ public class EditServicePageTests
 		cut.Find("input").Change("FTP main");
 		await cut.FindAll("button").First(b => b.TextContent.Trim() == "SaveAndExit").ClickAsync(new());
 
-		cut.WaitForAssertion(() => Assert.Contains("servers/editserver?id=3", navigation.Uri));
+		cut.WaitForAssertion(() => Assert.Contains("settings/servers/edit-server?id=3", navigation.Uri));
 		Assert.Equal("FTP main", ((ServiceInfoEntryUi)Assert.Single(fake.Calls, c => c.Name == nameof(IServiceController.UpdateService)).Args[0]!).ServiceName);
 	}
 }
