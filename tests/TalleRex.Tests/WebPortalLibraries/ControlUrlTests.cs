@@ -54,12 +54,18 @@ public class ControlUrlTests
         // Each went to an older address ("spaceexchangeserver/mailboxplans", "useraccountpolicysettings/...") that no
         // page answers: a saved mailbox plan returns to the plans list, the lists' buttons open their create, edit and
         // delete pages, the service level page's save and exit return to its list, a user's cloud folders tab sends a
-        // space with no users domain to the shared folders list.
+        // space with no users domain to the shared folders list, the server list opens the server edit page, the plan and
+        // add-on lists their create and inherited pages.
         Assert.All(new[] { Control.SpaceExchangeServer_Mailboxplans, Control.SpaceExchangeServer_EditMailboxPlan, Control.SpaceExchangeServer_Mailboxes,
                 Control.SpaceExchangeServer_CreateMailbox, Control.SpaceExchangeServer_MailboxDelete, Control.SpaceExchangeServer_Dlists, Control.SpaceExchangeServer_CreateDlist,
                 Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicy, Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyAdd,
-                Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit, Control.SpaceExchangeServer_EnterpriseStorageFolders },
+                Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit, Control.SpaceExchangeServer_EnterpriseStorageFolders,
+                Control.Servers_EditServer, Control.HostingPlans_Add, Control.HostingPlans_InheritedPlans, Control.HostingAddons_Add, Control.HostingAddons_InheritedPlans },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
+
+        // The server edit page's texts are read from its own (empty) resource set: the page renders.
+        var editServer = typeof(TalleRex.Core.WebPortal.Client.Pages.Index).Assembly.GetType("TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.EditServer")!;
+        Assert.Equal("ServerName", TalleRex.Core.WebPortal.Shared.Helpers.LocalizationHelper.Localize(editServer, "ServerName"));
     }
 
     [Fact]
