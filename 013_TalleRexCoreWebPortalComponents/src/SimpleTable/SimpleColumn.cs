@@ -55,6 +55,19 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         [Parameter] public RenderFragment<TItem>? Template { get => ChildContent; set => ChildContent = value; }
         [Parameter] public bool Filterable { get => Searchable; set => Searchable = value; }
         [Parameter] public RenderFragment? HeaderTemplate { get; set; }
+        /// <summary>
+        /// OrderBy, Header, HeaderAlign, CssClass and WidthSize: the names the documentation notes list gives For,
+        /// Title, Align, Class and WidthUnit; it also sets OrderByAsDefault, Grow and SortIndex, which the table's
+        /// DefaultOrderByAsc and layout already cover.
+        /// </summary>
+        [Parameter] public Expression<Func<TItem, object>>? OrderBy { get => For; set => For = value; }
+        [Parameter] public string? Header { get => Title; set => Title = value; }
+        [Parameter] public ColumnAlign? HeaderAlign { get => Align; set => Align = value; }
+        [Parameter] public string? CssClass { get => Class; set => Class = value; }
+        [Parameter] public SizeUnit WidthSize { get => WidthUnit; set => WidthUnit = value; }
+        [Parameter] public bool OrderByAsDefault { get; set; }
+        [Parameter] public bool Grow { get; set; }
+        [Parameter] public int SortIndex { get; set; }
         internal Func<TItem, object>? CompiledFor
         {
             get

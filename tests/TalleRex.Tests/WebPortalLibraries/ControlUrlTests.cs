@@ -33,6 +33,9 @@ public class ControlUrlTests
         Assert.Contains(UrlInfo.BuildUrl(Control.SpaceDomains_Index), routes);
         // Signing out leads to the sign-in page.
         Assert.Contains(UrlInfo.BuildUrl(Control.Login), routes);
+        // The asset types list's create button and edit links lead to the asset type pages.
+        Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_AssetManagerAssetTypesAdd), routes);
+        Assert.Contains(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_AssetManagerAssetTypesEdit), routes);
 
         // The home page's domains widget looks for the menu link whose page is the domains page.
         Assert.Equal(Page.SpaceDomains, UrlInfo.Parse("/" + UrlInfo.BuildUrl(Control.SpaceDomains_Index, packageId: 3)).Control.Page);
