@@ -30,6 +30,11 @@ namespace TalleRex.Core.WebPortal.Server.Helpers
 		/// </summary>
 		private static TagType MapTagType(DocTagType type) => type switch
 		{
+			DocTagType.OrgUser => TagType.OrgUser,
+			DocTagType.Device => TagType.Device,
+			DocTagType.Peer => TagType.Peer,
+			DocTagType.Assets => TagType.Assets,
+			DocTagType.Documents => TagType.Documents,
 			DocTagType.Operation => TagType.Operation,
 			DocTagType.Application => TagType.Application,
 			DocTagType.HardwareType => TagType.HardwareType,

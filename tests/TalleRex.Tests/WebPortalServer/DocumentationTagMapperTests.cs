@@ -27,4 +27,18 @@ public class DocumentationTagMapperTests
 		Assert.Equal((TagType.Location, (int)TagType.Location, ""), (items[1].TagType, items[1].TagTypeInt, items[1].Text));
 		Assert.Empty(DocumentationTagMapper.ToTagItemModels(null));
 	}
+
+	[Fact]
+	public void A_password_tagged_with_an_organization_user_keeps_the_user_tag()
+	{
+		// The tags input of the password and note pages sends the organization's users, devices, peers, assets and documents.
+		var items = DocumentationTagMapper.ToTagItemModels(
+		[
+			new DocTag { Id = 7, Name = "Ann Lee", Type = DocTagType.OrgUser },
+			new DocTag { Id = 8, Name = "pc-01", Type = DocTagType.Device },
+			new DocTag { Id = 9, Name = "Router", Type = DocTagType.Assets },
+		]);
+
+		Assert.Equal(new[] { TagType.OrgUser, TagType.Device, TagType.Assets }, items.Select(i => i.TagType));
+	}
 }
