@@ -15,7 +15,10 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
     [ApiController]
     [Route("api/[controller]/[action]")]
     [Authorize]
-    public class ViewTabsController : ControllerBaseExt, IViewTabsController
+    public class ViewTabsController : ControllerBaseExt
+#if VIEW_TABS_OTHER_VERSION // the asset, password, location and note tab lists of another version (see the project file)
+        , IViewTabsController
+#endif
     {
         private readonly PackageContextService _packageContextService;
 
@@ -25,6 +28,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
             _packageContextService = packageContextService;
         }
 
+#if VIEW_TABS_OTHER_VERSION
         [HttpPost]
         public async Task<List<AssetViewTab>> GetAssetViewTabs(int packageId)
         {
@@ -87,6 +91,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
             return viewTabs;
         }
 
+#endif
+
         [HttpPost]
         public async Task<List<DeviceViewTabs>> GetDeviceViewTabs(int packageId)
         {
@@ -105,6 +111,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
             return viewTabs;
         }
 
+#if VIEW_TABS_OTHER_VERSION
         [HttpPost]
         public async Task<List<NoteViewTab>> GetNoteViewTabs(int packageId)
         {
@@ -118,6 +125,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
             var viewTabs = await GetViewTabs(packageId, tabsKeyMap);
             return viewTabs;
         }
+
+#endif
 
         private async Task<List<T>> GetViewTabs<T>(int packageId, Dictionary<T, string> tabsDictionary) where T : Enum
         {
