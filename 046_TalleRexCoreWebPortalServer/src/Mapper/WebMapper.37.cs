@@ -14,6 +14,8 @@ public static partial class WebMapper
     /// Generated name-matched copy. Callers use ToDeviceRow, which fills CurrentUser afterwards.
     /// Enums map by member name, so renaming a member on either side breaks the match.
     /// </summary>
+    [MapProperty(nameof(DeviceInfo.ID), nameof(DeviceRow.Id))]
+    [MapProperty(nameof(DeviceInfo.ItemID), nameof(DeviceRow.ItemId))]
     private static partial DeviceRow ToDeviceRowCore(DeviceInfo source);
 
     public static DeviceRow ToDeviceRow(this DeviceInfo source)

@@ -78,8 +78,12 @@ public class AgentDeviceJobTests
 			// As the devices page asks: every device ("%%"), no DEX bands chosen.
 			var page = await service.GetDeviseRows(new DeviceTablePagedFilter { OrgItemId = org, FilterValue = "%%", WithInfo = true, PageSize = 10 });
 
-			Assert.Equal("PC-W47", Assert.Single(page.Data).Name);
+			var row = Assert.Single(page.Data);
+			Assert.Equal("PC-W47", row.Name);
+			var stored = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Device.Single(d => d.Guid == device);
 			Assert.Equal(2, admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Device.Where(d => d.Guid == device).SelectMany(d => d.Application).Count());
+			// The row's link to the details page names the device and its organization.
+			Assert.Equal((stored.ID, org), (row.Id, row.ItemId));
 		}
 	}
 

@@ -29,11 +29,11 @@ public class DeviceNotePagesTests
 		var edit = context.Render<EditNote>().FindComponent<Stub<NoteEdit>>().Instance.Parameters;
 
 		var editLink = string.Format(view.Get(x => x.EditPage)!, 14);
-		Assert.StartsWith("spaceexchangeserver/deviceeditnote?", editLink.ToLowerInvariant());
+		Assert.StartsWith("organizations/devices/details/edit-note?", editLink.ToLowerInvariant());
 		Assert.Equal("userId=3,packageId=2,orgItemId=4,accountId=" + device + ",noteId=14", Query(editLink));
 		foreach (var back in new[] { view.Get(x => x.RedirectPage), edit.Get(x => x.RedirectPage) })
 		{
-			Assert.StartsWith("spaceexchangeserver/devicedetails?", back!.ToLowerInvariant());
+			Assert.StartsWith("organizations/devices/details?", back!.ToLowerInvariant());
 			Assert.Equal("userId=3,packageId=2,orgItemId=4,accountId=" + device, Query(back));
 		}
 		Assert.Equal(14, view.Get(x => x.NoteId));
