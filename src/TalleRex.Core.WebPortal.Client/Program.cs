@@ -72,6 +72,8 @@ internal class Program
 		// GeoLocationViewer inject: one per session, as their comments ask.
 		services.AddScoped<NoteViewTabsState>();
 		services.AddScoped<TalleRex.Core.WebPortal.Components.LocationViewer.IMapTokenProvider, MapTokenProvider>();
+		// The device telemetry hub connection that the device details' General tab injects, one for all devices.
+		services.AddScoped<TelemetrySignalRService>();
 		services.AddBlazoredLocalStorage(config => { config.JsonSerializerOptions.WriteIndented = true; });
 		services.AddGenericLocalization(options =>
 		{
