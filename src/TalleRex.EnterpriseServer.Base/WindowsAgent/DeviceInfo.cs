@@ -21,7 +21,7 @@ public class DeviceInfo
     public bool IsJoinedToIntune { get; set; }
     public bool ExcludeFromIntuneCompliance { get; set; }
     public string ExclusionReason { get; set; }
-    public int OrganizationLocationId { get; set; }
+    public int? OrganizationLocationId { get; set; }
     public bool DisableIpBasedLocation { get; set; }
     public bool IsRemoteAd { get; set; }
     public string SettingName { get; set; }

@@ -84,6 +84,8 @@ public class AgentDeviceJobTests
 			Assert.Equal(2, admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Device.Where(d => d.Guid == device).SelectMany(d => d.Application).Count());
 			// The row's link to the details page names the device and its organization.
 			Assert.Equal((stored.ID, org), (row.Id, row.ItemId));
+			// A device in no location has none on its details page, which asks for a location's name only when one is set.
+			Assert.Null((await service.GetDevice(device, stored.ID, 0, true)).OrganizationLocationId);
 		}
 	}
 

@@ -116,7 +116,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             IoTEnabled = d.IoTName != null && d.IoTName != "",
             ExcludeFromIntuneCompliance = d.ExcludeFromIntuneCompliance,
             ExclusionReason = d.ExclusionReason,
-            OrganizationLocationId = d.OrganizationLocationId ?? 0,
+            OrganizationLocationId = d.OrganizationLocationId,
             DisableIpBasedLocation = d.DisableIpBasedLocation,
             IsRemoteAd = d.IsRemoteAd == true,
             Deleted = d.Deleted,
