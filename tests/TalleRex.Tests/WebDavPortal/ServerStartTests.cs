@@ -3,6 +3,7 @@ using System.Net;
 using System.Security.Claims;
 using System.Text;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
 
 namespace TalleRex.Tests.WebDavPortal;
@@ -71,5 +72,30 @@ public class ServerStartTests : IAsyncLifetime
 
 		Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
 		Assert.Matches("\"refId\":\"\\d+\"", body);
+	}
+
+	[Fact]
+	public async Task An_organization_user_signed_in_reads_its_profile_as_its_linked_peer()
+	{
+		using (var scope = _app.Services.CreateScope())
+		{
+			scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Auth.IAuthController>().ChangeUserFirstUsernameAndPassword(1, "admin", "Secret#123", "client");
+			var db = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext>();
+			var org = new TalleRex.EnterpriseServer.Code.Data.Entity.Entities.ServiceItemsEntity { ItemName = "Acme", CreatedDate = DateTime.UtcNow };
+			db.ServiceItems.Add(org);
+			db.SaveChanges();
+			db.ExchangeOrganizations.Add(new TalleRex.EnterpriseServer.Code.Data.Entity.Entities.ExchangeOrganizationsEntity { ItemID = org.ItemID, OrganizationID = "acme" });
+			db.ExchangeAccounts.Add(new TalleRex.EnterpriseServer.Code.Data.Entity.Entities.ExchangeAccountsEntity
+				{ ItemID = org.ItemID, AccountName = "ann", DisplayName = "Ann Lee", UserPrincipalName = "ann@acme.test", CreatedDate = DateTime.UtcNow, PeerId = 1 });
+			db.SaveChanges();
+		}
+		var login = await _http.PostAsync("api/Auth/Login", new StringContent("{\"login\":\"ann@acme.test\",\"password\":\"Secret#123\"}", Encoding.UTF8, "application/json"));
+		Assert.Equal(HttpStatusCode.OK, login.StatusCode);
+
+		// The organization's services see the user as the peer account that it signed in with (here the administrator).
+		var profile = await _http.PostAsync("api/Users/GetProfile", new StringContent("{}", Encoding.UTF8, "application/json"));
+
+		Assert.Equal(HttpStatusCode.OK, profile.StatusCode);
+		Assert.Contains("Ann Lee", await profile.Content.ReadAsStringAsync());
 	}
 }
