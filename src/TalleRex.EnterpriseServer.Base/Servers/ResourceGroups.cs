@@ -44,4 +44,7 @@ public static class ResourceGroups
     public const string ManagementSuite = "ManagementSuite";
     // A licence's shared mailbox resource group, compared with the O365 resource groups' names.
     public const string SharedMailbox = "SharedMailbox";
+
+    /// <summary>The DNS group under the name that the DNS records page asks for its provider by (Dns stays first for the reverse lookup).</summary>
+    public const string DnsServers = "DNS";
 }
