@@ -14,4 +14,10 @@ public static class Quotas
     public const string WEB_SITES = "Web.Sites";
     public const string OS_DISKSPACE = "OS.Diskspace";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
+    // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host
+    // names under WebAliases: both are the space's host name support.
+    public const string WEB_SITES_WEBSITE_HOST_NAME = "Web.EnableHostNameSupport";
+    public const string WEB_ALIASES = "Web.EnableHostNameSupport";
+    // Asked by the add-web-site validator (the Let's Encrypt terms); the catalogue has no such quota yet, so it reads as off.
+    public const string WEB_SECURED_APPLICATION = "Web.SecuredApplication";
 }
