@@ -12,6 +12,8 @@ public static class Quotas
     public const string MAIL_GROUPS = "Mail.Groups";
     public const string MAIL_LISTS = "Mail.Lists";
     public const string WEB_SITES = "Web.Sites";
+    // The web sites list's quota footer asks for it under WebWebsites.
+    public const string WEB_WEBSITES = "Web.Sites";
     public const string OS_DISKSPACE = "OS.Diskspace";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host

@@ -49,5 +49,7 @@ public class AddWebSiteQuotaTests
         Assert.True(await page.PackageHasQuota(space, QuotaUi.WebAliases));
         Assert.True(await page.PackageHasQuota(space, QuotaUi.WebSites_WebsiteHostName));
         Assert.False(await page.PackageHasQuota(space, QuotaUi.WebSecuredApplication));
+        // The web sites list's footer: the space's Web.Sites quota (none allocated here).
+        Assert.Equal("Web.Sites", (await page.GetQuota(space, QuotaUi.WebWebsites)).QuotaName);
     }
 }
