@@ -1,0 +1,86 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using SimpleDns.HttpApi;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Domain;
+using TalleRex.Core.WebPortal.Server.Controllers.Account;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.Core.WebPortal.Server.Common;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// A domain's DNS zone through the portal's domain pages, the Enterprise Server and Core.Server on loopback, to the
+/// SimpleDNS provider and the Simple DNS Plus stand-in (stubs/SimpleDns.HttpApi) at the service's SimpleDnsUrl.
+/// </summary>
+public class DnsServerServiceTests : IAsyncLifetime
+{
+    private const string Password = "dns-s3cret";
+    private WebApplication _core = null!;
+    private WebApplication _simpleDns = null!;
+
+    public async Task InitializeAsync()
+    {
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
+        _simpleDns = SimpleDns.HttpApi.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
+        await _core.StartAsync();
+        await _simpleDns.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _core.DisposeAsync();
+        await _simpleDns.DisposeAsync();
+    }
+
+    [Fact]
+    public async Task A_domain_gets_its_zone_on_the_dns_host_with_two_records_added_and_one_deleted()
+    {
+        using var db = new EsDatabase();
+        int alpha, space;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var user = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            var server = new ServersEntity { ServerName = "dns01", ServerUrl = _core.Urls.First() + "/", Password = Password };
+            context.AddRange(user, server);
+            context.SaveChanges();
+            var provider = context.Providers.Single(p => p.ProviderName == "SimpleDNS");
+            var domains = context.Quotas.Single(q => q.QuotaName == "OS.Domains");
+            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "DNS" };
+            var package = new PackagesEntity { UserID = user.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+            context.AddRange(service, package);
+            context.SaveChanges();
+            context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "SimpleDnsUrl", PropertyValue = _simpleDns.Urls.First() });
+            context.PackageServices.Add(new PackageServicesEntity { PackageID = package.PackageID, ServiceID = service.ServiceID });
+            context.PackageResources.AddRange(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = provider.GroupID },
+                new PackageResourcesEntity { PackageID = package.PackageID, GroupID = domains.GroupID });
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = package.PackageID, QuotaID = domains.QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+            (alpha, space) = (user.UserID, package.PackageID);
+        }
+        using var scope = db.Scope(alpha, UserRole.User);
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, roles) = SignedIn(proxies, Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer));
+        var domainsPage = new DomainController(proxies, authorized, roles);
+        var dnsPage = new DomainDnsController(proxies, authorized);
+        string[] HostRecords() => _simpleDns.Services.GetRequiredService<DnsZones>().Find("alpha.test")!.Records
+            .Where(r => r.Type == "CNAME").Select(r => $"{r.Name} {r.Data}").Order().ToArray();
+
+        var domainId = await domainsPage.AddDomain(space, new AddDomainUi { DomainName = "alpha.test", CreateDnsZone = true });
+        await dnsPage.AddDnsZoneRecord(domainId, new DnsRecordUi { RecordName = "www", RecordType = DnsRecordType.CNAME, RecordData = "web.example.net" });
+        await dnsPage.AddDnsZoneRecord(domainId, new DnsRecordUi { RecordName = "shop", RecordType = DnsRecordType.CNAME, RecordData = "shop.example.net" });
+
+        Assert.Equal(new[] { "shop.alpha.test. shop.example.net.", "www.alpha.test. web.example.net." }, HostRecords());
+        Assert.Equal(new[] { "shop", "www" }, (await dnsPage.GetDnsZoneRecords(domainId)).Where(r => r.RecordType == DnsRecordType.CNAME).Select(r => r.RecordName).Order());
+
+        await dnsPage.DeleteDnsZoneRecord(domainId, "shop", DnsRecordType.CNAME, "shop.example.net");
+
+        Assert.Equal(new[] { "www.alpha.test. web.example.net." }, HostRecords());
+        Assert.Equal("www", Assert.Single((await dnsPage.GetDnsZoneRecords(domainId)).Where(r => r.RecordType == DnsRecordType.CNAME)).RecordName);
+    }
+}
