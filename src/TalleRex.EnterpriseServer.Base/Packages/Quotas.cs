@@ -12,7 +12,15 @@ public static class Quotas
     public const string MAIL_GROUPS = "Mail.Groups";
     public const string MAIL_LISTS = "Mail.Lists";
     public const string WEB_SITES = "Web.Sites";
+    // The web sites list's quota footer asks for it under WebWebsites.
+    public const string WEB_WEBSITES = "Web.Sites";
     public const string OS_DISKSPACE = "OS.Diskspace";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
     public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
+    // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host
+    // names under WebAliases: both are the space's host name support.
+    public const string WEB_SITES_WEBSITE_HOST_NAME = "Web.EnableHostNameSupport";
+    public const string WEB_ALIASES = "Web.EnableHostNameSupport";
+    // Asked by the add-web-site validator (the Let's Encrypt terms); the catalogue has no such quota yet, so it reads as off.
+    public const string WEB_SECURED_APPLICATION = "Web.SecuredApplication";
 }
