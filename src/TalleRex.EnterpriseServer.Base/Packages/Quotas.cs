@@ -15,6 +15,9 @@ public static class Quotas
     // The web sites list's quota footer asks for it under WebWebsites.
     public const string WEB_WEBSITES = "Web.Sites";
     public const string OS_DISKSPACE = "OS.Diskspace";
+    // Asked by the scheduled task page (whether a schedule may repeat at an interval); the catalogue has no such quota
+    // yet, so it reads as off.
+    public const string ALLOW_SCHEDULE_TASK_WITH_INTERVAL = "OS.ScheduledIntervalTasks";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
     public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host

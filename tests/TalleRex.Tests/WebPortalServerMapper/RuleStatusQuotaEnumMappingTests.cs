@@ -72,9 +72,11 @@ public class RuleStatusQuotaEnumMappingTests
 	}
 
 	[Fact]
-	public void Hosted_organizations_quota_is_asked_by_its_database_name()
+	public void Quotas_that_pages_ask_for_are_asked_by_their_database_names()
 	{
-		// The hosted organizations list asks GetQuota for Org_HostedOrganizations; with no Quotas constant it answered 500.
+		// The hosted organizations list asks GetQuota for Org_HostedOrganizations, the scheduled task page
+		// PackageHasQuota for AllowScheduleTaskWithInterval; with no Quotas constant each answered 500.
 		Assert.Equal("HostedSolution.Organizations", QuotaUi.Org_HostedOrganizations.ToStringValue());
+		Assert.Equal("OS.ScheduledIntervalTasks", QuotaUi.AllowScheduleTaskWithInterval.ToStringValue());
 	}
 }
