@@ -21,10 +21,6 @@ public class Program
 		// The session store that ConfigureServices puts on SQL Server (the Enterprise Server's connection string) is held
 		// in memory here, where the Enterprise Server's database is a SQLite file and no SQL Server runs.
 		builder.Services.Replace(ServiceDescriptor.Singleton<IDistributedCache, MemoryDistributedCache>());
-		// Startup registers each WebDavPortal controller interface to the first type that implements it; two of them,
-		// IAccountController and IUserVerificationController, have no controller here, only the client's proxies, which
-		// take the client's HTTP factory: they are resolved when a request needs them, not checked when the app is built.
-		builder.Host.UseDefaultServiceProvider(options => options.ValidateOnBuild = false);
 		WebApplication app = builder.Build();
 		// A new database gets its schema and the administrator that the WebPortal's first-install wizard sets up.
 		using (var scope = app.Services.CreateScope())

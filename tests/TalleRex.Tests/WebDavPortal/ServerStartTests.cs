@@ -18,7 +18,7 @@ public class ServerStartTests : IAsyncLifetime
 
 	public async Task InitializeAsync()
 	{
-		_app = TalleRex.Core.WebDavPortal.Server.Program.CreateApp(["--applicationName=TalleRex.Core.WebDavPortal.Server", "--urls", "http://127.0.0.1:0",
+		_app = TalleRex.Core.WebDavPortal.Server.Program.CreateApp(["--applicationName=TalleRex.Core.WebDavPortal.Server", "--environment=Development", "--urls", "http://127.0.0.1:0",
 			"--JWT:Secret=" + Secret, "--JWT:ValidIssuer=portal", "--JWT:ValidAudience=agents",
 			"--ConnectionStrings:EnterpriseServer=Data Source=" + _database, "--WebDavExplorerConfigurationSettings:OfficeOnline:CobaltFileTtl=0"]);
 		await _app.StartAsync();

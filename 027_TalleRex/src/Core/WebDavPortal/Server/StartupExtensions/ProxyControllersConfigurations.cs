@@ -19,11 +19,12 @@ public static class ProxyControllersConfigurations
 		
 		foreach (var @interface in allAssemblyInterfaces)
 		{
-			// Takes the first assignable type found; the order depends on assembly load order, and
-			// the interface itself may match.
+			// Takes the first class that implements it, this server's own controllers before the
+			// other loaded assemblies' (the client's proxies implement the same interfaces).
 			var implementation = AppDomain.CurrentDomain.GetAssemblies()
+				.OrderByDescending(a => a == typeof(ProxyControllersConfigurations).Assembly)
 				.SelectMany(s => s.GetTypes())
-				.FirstOrDefault(p => @interface.IsAssignableFrom(p));
+				.FirstOrDefault(p => p.IsClass && @interface.IsAssignableFrom(p));
 			services.AddTransient(
 				@interface, implementation ?? throw new Exception(
 					$"Can't find {@interface.Name} implementation."));
