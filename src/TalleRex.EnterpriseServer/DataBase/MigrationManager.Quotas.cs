@@ -64,6 +64,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.HostedOrganizations, "HostedSolution.SendNewUserWelcomeLetter", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.DeviceBackupReportEnabled", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.DeviceBackupSettingsOverride", OnOff),
+                // The bot's switch: a user's tabs read it by indexer, so it stands with the organizations' quotas.
+                (ResourceGroups.HostedOrganizations, "Bot.*", OnOff),
                 (ResourceGroups.Exchange, "Exchange2007.Mailboxes", Count),
                 (ResourceGroups.Exchange, "Exchange2007.Contacts", Count),
                 (ResourceGroups.Exchange, "Exchange2007.DistributionLists", Count),
