@@ -118,6 +118,7 @@ public partial class Control
             ["rdsservers/installedapplication"] = "settings/rds-servers/installed-application",
             ["rdsusers/index"] = "settings/rds-users/index",
             ["riskyusersreport/index"] = "dashboards/risky-users-dashboard/index",
+            ["scheduledtasks/edit"] = "account/scheduled-tasks/add-edit",
             ["scheduledtasks/index"] = "account/scheduled-tasks/index",
             ["schedulinggroupssettings/add"] = "settings/scheduling-groups/add",
             ["schedulinggroupssettings/edit"] = "settings/scheduling-groups/edit",

@@ -14,7 +14,7 @@ public class ControlUrlTests
 
         var info = UrlInfo.Parse(url);
 
-        Assert.StartsWith("scheduledtasks/edit?", url);
+        Assert.StartsWith("account/scheduled-tasks/add-edit?", url);
         Assert.Same(Control.ScheduledTasks_Edit, info.Control);
         Assert.Equal(5, info.PackageId);
         Assert.Null(info.OrgId);
