@@ -30,4 +30,27 @@ public sealed class ApplicationPool : ConfigurationElement
     public ObjectState State => Enum.TryParse<ObjectState>((string?)Element.Attribute("state"), true, out var state) ? state : ObjectState.Started;
 
     public ApplicationPoolProcessModel ProcessModel => new(Path(Element, "processModel"));
+
+    /// <summary>True when the "enable32BitAppOnWin64" attribute says so.</summary>
+    public bool Enable32BitAppOnWin64
+    {
+        get => bool.TryParse((string?)Element.Attribute("enable32BitAppOnWin64"), out var on) && on;
+        set => SetAttributeValue("enable32BitAppOnWin64", value);
+    }
+
+    // No worker processes to drive: Start, Stop and Recycle record the state in the "state" attribute.
+    public ObjectState Start()
+    {
+        Element.SetAttributeValue("state", nameof(ObjectState.Started));
+        return ObjectState.Started;
+    }
+
+    public ObjectState Stop()
+    {
+        Element.SetAttributeValue("state", nameof(ObjectState.Stopped));
+        return ObjectState.Stopped;
+    }
+
+    /// <summary>A recycle leaves the pool started.</summary>
+    public ObjectState Recycle() => Start();
 }

@@ -29,6 +29,17 @@ public sealed class Configuration
         return new ConfigurationSection(ConfigurationElement.Path(parent, sectionPath));
     }
 
+    /// <summary>The paths of the file's &lt;location&gt; elements.</summary>
+    public string[] GetLocationPaths() =>
+        _root.Elements("location").Select(l => (string?)l.Attribute("path") ?? string.Empty).ToArray();
+
+    /// <summary>Removes the &lt;location&gt; element of that path (ignoring case) with its sections.</summary>
+    public void RemoveLocationPath(string locationPath)
+    {
+        var path = (locationPath ?? string.Empty).Trim('/');
+        _root.Elements("location").Where(l => string.Equals((string?)l.Attribute("path"), path, StringComparison.OrdinalIgnoreCase)).Remove();
+    }
+
     private static XElement Add(XElement parent, XElement child)
     {
         parent.Add(child);
