@@ -114,4 +114,22 @@ public class IIs10SiteTests : IDisposable
         Assert.Throws<ArgumentException>(() => _iis.UpdateUser("a.example", new WebUser { Name = "cy" }));
         Assert.Throws<ArgumentException>(() => _iis.GetFolder("a.example", "../other"));
     }
+
+    [Fact]
+    public async Task A_folder_let_in_to_listed_addresses_opens_again_when_the_last_goes()
+    {
+        Create("a.example");
+
+        await _iis.AddIpSecurityRangeToLocation("a.example", "wp-admin", [new WebIpSecurityAddress { IpAddress = "127.0.0.2" }, new WebIpSecurityAddress { IpAddress = "127.0.0.2" }]);
+
+        Assert.Equal(["127.0.0.2"], (await _iis.GetIpSecurityFromLocation("a.example", "wp-admin")).Select(a => a.IpAddress));
+        Assert.Equal(["wp-admin"], (await _iis.GetIpSecureFolders("a.example")).Select(f => f.Name));
+        Assert.Contains("allowUnlisted=\"false\"", File.ReadAllText(Path.Combine(_dir, "applicationHost.config")));
+        await Assert.ThrowsAsync<ArgumentException>(() => _iis.AddIpSecurityToLocation("a.example", "wp-admin", new WebIpSecurityAddress { IpAddress = "not-an-ip" }));
+
+        await _iis.RemoveIpSecurityFromLocation("a.example", "wp-admin", new WebIpSecurityAddress { IpAddress = "127.0.0.2" });
+
+        Assert.Empty(await _iis.GetIpSecureFolders("a.example"));
+        Assert.Contains("allowUnlisted=\"true\"", File.ReadAllText(Path.Combine(_dir, "applicationHost.config")));
+    }
 }
