@@ -12,9 +12,6 @@ namespace TalleRex.Core.Providers.Web.IIs
     [SupportedOSPlatform("windows")]
     public partial class IIs10
     {
-        // Per-portal Let's Encrypt install status.
-        private static readonly ConcurrentDictionary<string, PortalLetsEncryptInstallStatus> _namedSiteInstallStatus = new();
-
         /// <summary>
         /// Issues a certificate for an IIS site looked up by name and binds it on the given HTTPS
         /// port. Errors come back in the result and the exception path also logs them.
@@ -37,7 +34,7 @@ namespace TalleRex.Core.Providers.Web.IIs
                 // Step 1: stop blocking sites and add a port-80 binding so the portal's
                 // HTTP binding owns the ACME challenge path.
                 if (!portalSite.Bindings.Any(b =>
-                        b.Protocol.Equals("http", System.StringComparison.OrdinalIgnoreCase) &&
+                        b.Protocol.Equals("http", global::System.StringComparison.OrdinalIgnoreCase) &&
                         b.EndPoint?.Port == 80))
                 {
                     // Every other site on the server is stopped, not only those bound to port 80,
@@ -71,8 +68,8 @@ namespace TalleRex.Core.Providers.Web.IIs
                         MatchThePatternType = UrlRewritePatternTypes.Pattern,
                         ActionType     = UrlRewriteActionTypes.None,
                         StopProcessing = true,
-                        Conditions     = System.Array.Empty<UrlRewriteCondition>(),
-                        ServerVariables= System.Array.Empty<UrlRewriteServerVariable>(),
+                        Conditions     = global::System.Array.Empty<UrlRewriteCondition>(),
+                        ServerVariables= global::System.Array.Empty<UrlRewriteServerVariable>(),
                     },
                     new UrlRewriteRule
                     {
@@ -91,7 +88,7 @@ namespace TalleRex.Core.Providers.Web.IIs
                             new UrlRewriteCondition { Input = "{SERVER_PORT}", MatchType = UrlRewriteConditionMatchTypes.Pattern, Pattern = "^80$",  IgnoreCase = false },
                         },
                         ConditionGroupingType = UrlRewriteConditionGroupingTypes.And,
-                        ServerVariables       = System.Array.Empty<UrlRewriteServerVariable>(),
+                        ServerVariables       = global::System.Array.Empty<UrlRewriteServerVariable>(),
                     },
                 };
                 _urlRewriteSvc.SetCommonUrlRewriteRulesForSite(iisSiteName, urlRules);
@@ -100,7 +97,8 @@ namespace TalleRex.Core.Providers.Web.IIs
                 using var leCert = LetsEncryptFactory.Create(
                     iisSiteName,
                     ProviderSettings["ACMESharpVaultProfilesRootPath"],
-                    System.Convert.ToBoolean(ProviderSettings["BypassEFS"]));
+                    global::System.Convert.ToBoolean(ProviderSettings["BypassEFS"]),
+                    ProviderSettings["LetsEncryptDirectoryUrl"]);
 
                 // The site name is passed where the older overload passes a site id, so vault and
                 // challenge data are keyed by name.
@@ -110,11 +108,11 @@ namespace TalleRex.Core.Providers.Web.IIs
                     return result;
 
                 // Step 4: install cert and bind HTTPS (portal-specific port).
-                var cert = System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12(
+                var cert = global::System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12(
                     result.Certificate, string.Empty,
-                    System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.MachineKeySet |
-                    System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.Exportable |
-                    System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.PersistKeySet);
+                    global::System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.MachineKeySet |
+                    global::System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.Exportable |
+                    global::System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.PersistKeySet);
                 // The hash is taken before the certificate is disposed, since the binding only
                 // needs the thumbprint bytes.
                 var hash = cert.GetCertHash();
@@ -137,7 +135,7 @@ namespace TalleRex.Core.Providers.Web.IIs
                 // ToList copies the matches first because removing from the bindings collection
                 // while enumerating it would fail.
                 foreach (Microsoft.Web.Administration.Binding existingBinding in site.Bindings.Where(b =>
-                             b.Protocol.Equals("https", System.StringComparison.OrdinalIgnoreCase)).ToList())
+                             b.Protocol.Equals("https", global::System.StringComparison.OrdinalIgnoreCase)).ToList())
                     site.Bindings.Remove(existingBinding);
 
                 string bindingInfo = string.IsNullOrEmpty(primaryHost)
@@ -151,14 +149,14 @@ namespace TalleRex.Core.Providers.Web.IIs
 
                 // Each SAN other than the primary host (case-insensitive) gets its own SNI binding
                 // on the same port and certificate; null or empty entries are skipped.
-                foreach (string san in (sans ?? System.Array.Empty<string>()).Where(x =>
-                             !string.IsNullOrEmpty(x) && !x.Equals(primaryHost, System.StringComparison.OrdinalIgnoreCase)))
+                foreach (string san in (sans ?? global::System.Array.Empty<string>()).Where(x =>
+                             !string.IsNullOrEmpty(x) && !x.Equals(primaryHost, global::System.StringComparison.OrdinalIgnoreCase)))
                     site.Bindings.Add($"*:{httpsPort}:{san}", hash, "WebHosting").SslFlags = Microsoft.Web.Administration.SslFlags.Sni;
 
                 httpsMgr.CommitChanges();
                 Log.WriteInfo($"InstallLetsEncryptCertificateForNamedSite: cert bound to '{iisSiteName}' on port {httpsPort}");
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 // The result is replaced, so errors gathered before the exception are dropped in
                 // favour of this one.
@@ -191,7 +189,7 @@ namespace TalleRex.Core.Providers.Web.IIs
             var captured_email        = email;
             var captured_httpsPort    = httpsPort;
 
-            var thread = new System.Threading.Thread(() =>
+            var thread = new global::System.Threading.Thread(() =>
             {
                 _namedSiteInstallStatus[captured_iisSiteName] = new PortalLetsEncryptInstallStatus
                 {
@@ -206,10 +204,10 @@ namespace TalleRex.Core.Providers.Web.IIs
                     {
                         State            = r.IsSuccess ? PortalLetsEncryptInstallState.Success : PortalLetsEncryptInstallState.Failed,
                         ErrorDescription = r.ErrorDescription,
-                        ErrorCodes       = r.ErrorCodes ?? new System.Collections.Generic.List<string>()
+                        ErrorCodes       = r.ErrorCodes ?? new global::System.Collections.Generic.List<string>()
                     };
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     Log.WriteError(nameof(StartInstallLetsEncryptForNamedSite), ex);
                     _namedSiteInstallStatus[captured_iisSiteName] = new PortalLetsEncryptInstallStatus
@@ -261,10 +259,10 @@ namespace TalleRex.Core.Providers.Web.IIs
                 var collection = srvman.GetApplicationHostConfiguration().GetSection("system.applicationHost/sites").GetCollection();
                 // The site is matched on its name attribute, so siteId must hold the IIS site
                 // name.
-                var els = FindElement(collection, "site", new[] { "name", siteId }) ?? throw new System.InvalidOperationException("Element not found!");
+                var els = FindElement(collection, "site", new[] { "name", siteId }) ?? throw new global::System.InvalidOperationException("Element not found!");
                 var el = els.GetChildElement("hsts");
                 settings.Enabled = (bool)el["enabled"];
-                settings.MaxAge = System.Convert.ToInt32(el["max-age"]);
+                settings.MaxAge = global::System.Convert.ToInt32(el["max-age"]);
                 settings.IncludeSubDomains = (bool)el["includeSubDomains"];
                 settings.RedirectHttpToHttps = (bool)el["redirectHttpToHttps"];
                 settings.Preload = (bool)el["preload"];
@@ -277,7 +275,7 @@ namespace TalleRex.Core.Providers.Web.IIs
             using (var srvman = webObjectsSvc.GetServerManager())
             {
                 var collection = srvman.GetApplicationHostConfiguration().GetSection("system.applicationHost/sites").GetCollection();
-                var els = FindElement(collection, "site", new[] { "name", siteId }) ?? throw new System.InvalidOperationException("Element not found!");
+                var els = FindElement(collection, "site", new[] { "name", siteId }) ?? throw new global::System.InvalidOperationException("Element not found!");
                 var el = els.GetChildElement("hsts");
                 el["enabled"] = settings.Enabled;
                 // max-age is capped at 31536000 seconds (365 days); larger values are written as

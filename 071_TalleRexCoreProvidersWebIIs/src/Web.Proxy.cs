@@ -17,7 +17,7 @@ namespace TalleRex.Core.Providers.Web.IIs
             {
                 // The vault bucket is keyed by the user name; the factory result is disposed once
                 // the certificate call returns.
-                using (var le = SSL.LetsEncrypt.LetsEncryptFactory.Create(userName, ProviderSettings["ACMESharpVaultProfilesRootPath"], Convert.ToBoolean(ProviderSettings["BypassEFS"])))
+                using (var le = SSL.LetsEncrypt.LetsEncryptFactory.Create(userName, ProviderSettings["ACMESharpVaultProfilesRootPath"], Convert.ToBoolean(ProviderSettings["BypassEFS"]), ProviderSettings["LetsEncryptDirectoryUrl"]))
                 {
                     return le.CreateCertificate(email, hostName, SANs, website.SiteId, website.IisId);
                 }

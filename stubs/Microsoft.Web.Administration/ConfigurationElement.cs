@@ -16,6 +16,8 @@ public class ConfigurationElement
 
     internal XElement Element { get; }
 
+    public string ElementTagName => Element.Name.LocalName;
+
     private static readonly Dictionary<string, object> Defaults = new()
     {
         ["patternSyntax"] = 0,
@@ -61,6 +63,9 @@ public class ConfigurationElement
     public ConfigurationElement GetChildElement(string elementName) => new(Path(Element, elementName));
 
     public ConfigurationElementCollection GetCollection(string collectionName) => new(Path(Element, collectionName));
+
+    /// <summary>The element's own items (a section's, or a scope's add elements).</summary>
+    public ConfigurationElementCollection GetCollection() => new(Element);
 
     /// <summary>Finds or creates the element at a '/'-separated path below parent.</summary>
     internal static XElement Path(XElement parent, string path)

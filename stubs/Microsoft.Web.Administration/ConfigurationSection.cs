@@ -6,6 +6,4 @@ namespace Microsoft.Web.Administration;
 public sealed class ConfigurationSection : ConfigurationElement
 {
     internal ConfigurationSection(XElement element) : base(element) { }
-
-    public ConfigurationElementCollection GetCollection() => new(Element);
 }

@@ -9,6 +9,8 @@ public class WebSite : WebVirtualDirectory
 {
     /// <summary>The IIS site name.</summary>
     public string SiteId { get; set; }
+    /// <summary>The IIS site's numeric id.</summary>
+    public long IisId { get; set; }
     public string SiteIPAddress { get; set; }
     public bool IsDedicatedIP { get; set; }
     public ServerState SiteState { get; set; }

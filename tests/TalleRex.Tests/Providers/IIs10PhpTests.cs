@@ -89,4 +89,36 @@ public class IIs10PhpTests : IDisposable
             (pools[0].Name, pools[0].IdentityType, pools[0].UserName, pools[0].ManagedRuntimeVersion, pools[0].ManagedPipelineMode, pools[0].AutoStart, pools[0].State));
         Assert.Equal(("ApplicationPoolIdentity", "Integrated", true, "Started"), (pools[1].IdentityType, pools[1].ManagedPipelineMode, pools[1].AutoStart, pools[1].State));
     }
+
+    [Fact]
+    public void The_chosen_server_php_handler_becomes_the_sites_active_one()
+    {
+        string php2 = Path.Combine(_dir, "php2", "php-cgi.exe");
+        Directory.CreateDirectory(Path.GetDirectoryName(php2)!);
+        File.WriteAllText(php2, "");
+        WriteConfig(Handler("PHP-site"), Handler("PHP-site") + Handler("PHP-82", exe: php2));
+        var provider = new Provider();
+        var site = new WebSite { Name = "site1", SiteId = "site1" };
+
+        Assert.Equal(["PHP-site", "PHP-82"], provider.GetAllPhpVersionsOnServer().Select(v => v.HandlerName));
+        provider.SetActivePhpHandler(site, php2);
+
+        Assert.Equal(["PHP-82", "PHP-site"], provider.GetPhpExe(site).Select(v => v.HandlerName));
+        Assert.Throws<ArgumentException>(() => provider.SetActivePhpHandler(site, Path.Combine(_dir, "none.exe")));
+    }
+
+    [Fact]
+    public void Wordpress_folders_are_found_and_an_install_without_php_fails_in_its_result()
+    {
+        string root = Path.Combine(_dir, "site1");
+        Directory.CreateDirectory(Path.Combine(root, "blog.old"));
+        File.WriteAllText(Path.Combine(root, "wp-config.php"), "");
+        File.WriteAllText(Path.Combine(root, "blog.old", "wp-config.php"), "");
+        File.WriteAllText(Config, "<configuration><system.applicationHost><sites><site name=\"site1\" id=\"1\"><application path=\"/\">" +
+            $"<virtualDirectory path=\"/\" physicalPath=\"{root}\" /></application></site></sites></system.applicationHost></configuration>");
+        var site = new WebSite { Name = "site1", SiteId = "site1" };
+
+        Assert.Equal(["/", "/blog.old"], new Provider().GetWordpressInstallFolders(site));
+        Assert.False(new Provider().InstallWordpress(site, new WordpressInstallSettings { PhpExePath = Path.Combine(_dir, "none", "php.exe") }).IsSuccess);
+    }
 }
