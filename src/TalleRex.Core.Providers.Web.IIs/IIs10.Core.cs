@@ -11,7 +11,7 @@ namespace TalleRex.Core.Providers.Web.IIs
     /// The IIS 10 web server provider: the members its part files share.
     /// </summary>
     [SupportedOSPlatform("windows")]
-    public partial class IIs10 : HostingServiceProviderBase
+    public partial class IIs10 : HostingServiceProviderBase, IGenericWebServer
     {
         protected readonly ConfigurationModuleService webObjectsSvc = new ConfigurationModuleService();
 

@@ -156,6 +156,7 @@ namespace TalleRex.Core.Providers.Web.IIs
                 {
                     Name = site.Name,
                     SiteId = site.Name,
+                    IisId = site.Id,
                     SiteState = ToServerState(site.State),
                     ContentPath = root?.VirtualDirectories["/"]?.PhysicalPath,
                     ApplicationPool = root?.ApplicationPoolName,
