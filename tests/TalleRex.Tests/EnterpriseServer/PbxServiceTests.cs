@@ -1,9 +1,9 @@
-using System.Net;
-using System.Net.Sockets;
+using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Renvedor.PbxApi;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Voice;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -19,91 +19,52 @@ namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// The voice PBX pages of a customer's space, through Core.Server on loopback and its Renvedor provider, to a stand-in
-/// of the Renvedor proxyapi.php that keeps tenants in memory and gives each tenant extension 101 and DID 3902100.
+/// of the Renvedor proxyapi.php (stubs/Renvedor.PbxApi) at the service's ServerUrl, on which the test makes extension 101 and DID 3902100.
 /// </summary>
 public class PbxServiceTests : IAsyncLifetime
 {
     private const string Password = "pbx-s3cret";
     private WebApplication _core = null!;
-    private HttpListener _pbx = null!;
+    private WebApplication _pbx = null!;
     private string _coreUrl = null!, _pbxUrl = null!;
-    private readonly Dictionary<int, Dictionary<string, string>> _tenants = new();
-
-    private static string FreeUrl()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
-        return url;
-    }
 
     public async Task InitializeAsync()
     {
-        _coreUrl = FreeUrl();
-        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _coreUrl, "--Security:Password=" + Password]);
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
+        _pbx = Renvedor.PbxApi.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
         await _core.StartAsync();
-        _pbxUrl = FreeUrl();
-        _pbx = new HttpListener();
-        _pbx.Prefixes.Add(_pbxUrl);
-        _pbx.Start();
-        _ = Task.Run(ServePbx);
+        await _pbx.StartAsync();
+        (_coreUrl, _pbxUrl) = (_core.Urls.First() + "/", _pbx.Urls.First());
     }
 
     public async Task DisposeAsync()
     {
-        _pbx.Close();
         await _core.DisposeAsync();
+        await _pbx.DisposeAsync();
     }
 
-    private async Task ServePbx()
+    private PbxRows Pbx => _pbx.Services.GetRequiredService<PbxRows>();
+
+    /// <summary>Makes a row of the tenant on the PBX through its own API, as its administrator does; gives its id.</summary>
+    private async Task<int> AddOnPbx(string kind, string tenant, object columns)
     {
-        while (_pbx.IsListening)
-        {
-            HttpListenerContext ctx;
-            try { ctx = await _pbx.GetContextAsync(); } catch { return; }
-            var q = ctx.Request.QueryString;
-            string body;
-            using (var reader = new StreamReader(ctx.Request.InputStream)) body = await reader.ReadToEndAsync();
-            var form = body.StartsWith("jsondata=")
-                ? JsonSerializer.Deserialize<Dictionary<string, string>>(WebUtility.UrlDecode(body["jsondata=".Length..]))! : new();
-            object answer;
-            lock (_tenants)
-                answer = (q["reqtype"], q["object"]?.ToUpperInvariant(), q["action"]?.ToLowerInvariant()) switch
-                {
-                    ("MANAGEDB", "TENANT", "add") => Add(form),
-                    ("MANAGEDB", "TENANT", "update") => Update(int.Parse(q["objectid"]!), form),
-                    ("MANAGEDB", "TENANT", "get") => _tenants[int.Parse(q["objectid"]!)],
-                    ("MANAGEDB", "TENANT", "list") => _tenants.Values.ToArray(),
-                    ("MANAGEDB", "TENANT", "delete") => _tenants.Remove(int.Parse(q["objectid"]!)),
-                    ("MANAGEDB", "EXTENSION", "list") => new[] { new { ex_id = "7", ex_number = "101", ex_name = "Reception", ex_tech = "SIP", ex_cidnum = "3902100" } },
-                    ("MANAGEDB", "DID", "list") => new[] { new { di_id = "5", di_country = "39", di_area = "02", di_number = "100", di_comment = "" } },
-                    ("MANAGEDB", "DESTINATION", _) => Array.Empty<object>(),
-                    _ => new { error = 1 },
-                };
-            var bytes = JsonSerializer.SerializeToUtf8Bytes(answer);
-            ctx.Response.ContentType = "application/json";
-            await ctx.Response.OutputStream.WriteAsync(bytes);
-            ctx.Response.Close();
-        }
+        using var http = new HttpClient();
+        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["jsondata"] = JsonSerializer.Serialize(columns) });
+        var answer = await http.PostAsync($"{_pbxUrl}/proxyapi.php?key=admin&reqtype=MANAGEDB&object={kind}&action=add&tenant={tenant}", form);
+        return int.Parse((await answer.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("newid").GetString()!);
     }
 
-    private object Add(Dictionary<string, string> form)
+    /// <summary>The tenant ACME made through the page, with extension 101 and DID 3902100 made on the PBX.</summary>
+    private async Task<(PbxTenantUi Tenant, int Extension)> Acme(VoicePbxController page, int space, int org)
     {
-        var id = _tenants.Count + 11;
-        _tenants[id] = new Dictionary<string, string>(form) { ["te_id"] = id.ToString() };
-        return new { newid = id };
-    }
-
-    private object Update(int id, Dictionary<string, string> form)
-    {
-        foreach (var (k, v) in form)
-            _tenants[id][k] = v;
-        return new { error = 0 };
+        var tenant = await page.AddPbxTenant(space, new PbxTenantEditUi { TenantCode = "ACME", TenantName = "Acme", ExtensionStart = 100, ExtensionEnd = 199, OrgItemId = org });
+        var extension = await AddOnPbx("extension", "ACME", new { ex_number = "101", ex_name = "Reception", ex_tech = "SIP", ex_cidnum = "3902100" });
+        await AddOnPbx("DID", "ACME", new { di_country = "39", di_area = "02", di_number = "100", di_comment = "" });
+        return (tenant, extension);
     }
 
     /// <summary>Customers alpha (whose space has the PBX service and organization "Contoso" with user Ann) and bravo.</summary>
-    private (int Alpha, int Bravo, int Space, int Org, int Ann) Seed(EsDatabase db)
+    private (int Alpha, int Bravo, int Space, int Org, int Ann) Seed(EsDatabase db, string apiKey = "key")
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
@@ -119,7 +80,7 @@ public class PbxServiceTests : IAsyncLifetime
         context.SaveChanges();
         context.ServiceProperties.AddRange(
             new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "ServerUrl", PropertyValue = _pbxUrl },
-            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "ApiKey", PropertyValue = "key" });
+            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "ApiKey", PropertyValue = apiKey });
         context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
         var org = new ServiceItemsEntity { PackageID = space.PackageID, ServiceID = service.ServiceID, ItemName = "Contoso", CreatedDate = DateTime.UtcNow };
         context.ServiceItems.Add(org);
@@ -146,13 +107,13 @@ public class PbxServiceTests : IAsyncLifetime
         using var scope = db.Scope(alpha, UserRole.User);
         var page = Page(scope, alpha, "alpha");
 
-        var tenant = await page.AddPbxTenant(space, new PbxTenantEditUi { TenantCode = "ACME", TenantName = "Acme", ExtensionStart = 100, ExtensionEnd = 199, OrgItemId = org });
+        var (tenant, extension) = await Acme(page, space, org);
 
-        Assert.Equal("ACME", Assert.Single(_tenants.Values)["te_code"]);
+        Assert.Equal("ACME", Assert.Single(Pbx.Tenants.Values)["te_code"]);
         Assert.Equal(("ACME", "Contoso"), (Assert.Single(await page.GetPbxTenants(space)).TenantCode, (await page.GetPbxTenants(space))[0].OrgName));
         Assert.Equal("101", Assert.Single(await page.GetAvailableExtensionsForUser(space, org)).ExtensionNumber);
 
-        await page.LinkUserExtension(space, ann, org, 7);
+        await page.LinkUserExtension(space, ann, org, extension);
 
         Assert.Equal(("101", "Ann"), (Assert.Single(await page.GetLinkedExtensions(space, tenant.Id)).ExtensionNumber, (await page.GetLinkedExtensions(space, tenant.Id))[0].LinkedDisplayName));
         Assert.Equal("Reception", Assert.Single(await page.GetUserExtensions(space, ann)).ExtensionName);
@@ -170,16 +131,31 @@ public class PbxServiceTests : IAsyncLifetime
         using (var scope = db.Scope(alpha, UserRole.User))
         {
             var page = Page(scope, alpha, "alpha");
-            var tenant = await page.AddPbxTenant(space, new PbxTenantEditUi { TenantCode = "ACME", TenantName = "Acme", ExtensionStart = 100, ExtensionEnd = 199, OrgItemId = org });
+            var (tenant, extension) = await Acme(page, space, org);
             await Assert.ThrowsAnyAsync<Exception>(() => page.AddPbxTenant(space, new PbxTenantEditUi { TenantCode = "ACME", TenantName = "Again", ExtensionStart = 200, ExtensionEnd = 299 }));
 
-            var linked = await page.BulkLinkExtensions(space, tenant.Id, [new PbxExtensionLinkRequestUi { RenvedorExtensionId = 7, AccountId = ann }, new PbxExtensionLinkRequestUi { RenvedorExtensionId = 7, AccountId = ann }]);
+            var linked = await page.BulkLinkExtensions(space, tenant.Id, [new PbxExtensionLinkRequestUi { RenvedorExtensionId = extension, AccountId = ann }, new PbxExtensionLinkRequestUi { RenvedorExtensionId = extension, AccountId = ann }]);
             Assert.Equal(1, linked.SuccessCount);
-            Assert.Equal(7, Assert.Single(linked.Failures).RenvedorExtensionId);
+            Assert.Equal(extension, Assert.Single(linked.Failures).RenvedorExtensionId);
 
             // The outbound number is the tenant's DID, but the DID routes nowhere.
             var wrong = Assert.Single(await page.GetMisconfiguredExtensions(space, tenant.Id));
             Assert.Equal(PbxMisconfigurationIssueType.DidNotRoutedHere, (PbxMisconfigurationIssueType)(int)Assert.Single(wrong.Issues).IssueType);
         }
+    }
+
+    [Fact]
+    public async Task A_service_without_its_api_key_is_refused_by_the_pbx_and_keeps_no_tenant()
+    {
+        using var db = new EsDatabase();
+        var (alpha, _, space, org, _) = Seed(db, apiKey: "");
+        using var scope = db.Scope(alpha, UserRole.User);
+        var page = Page(scope, alpha, "alpha");
+
+        var ex = await Assert.ThrowsAnyAsync<Exception>(() => page.AddPbxTenant(space, new PbxTenantEditUi { TenantCode = "ACME", TenantName = "Acme", ExtensionStart = 100, ExtensionEnd = 199, OrgItemId = org }));
+
+        Assert.Contains("returned false", ex.Message);
+        Assert.Empty(Pbx.Tenants);
+        Assert.Empty(await page.GetPbxTenants(space));
     }
 }
