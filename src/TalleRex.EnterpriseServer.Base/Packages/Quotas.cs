@@ -19,6 +19,8 @@ public static class Quotas
     // yet, so it reads as off.
     public const string ALLOW_SCHEDULE_TASK_WITH_INTERVAL = "OS.ScheduledIntervalTasks";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
+    // The statistics sites list's quota footer asks for it under StatsSites.
+    public const string STATS_SITES = "Stats.Sites";
     public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host
     // names under WebAliases: both are the space's host name support.

@@ -5,6 +5,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.Statistics;
 using TalleRex.Providers.Base.Virtualization;
 using TalleRex.Providers.Base.Web;
 
@@ -41,6 +42,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Web, "Web.SharedSSL", Count),
                 (ResourceGroups.Web, "Web.EnableHostNameSupport", OnOff),
                 (ResourceGroups.Ftp, "FTP.Accounts", Count),
+                (ResourceGroups.Statistics, "Stats.Sites", Count),
                 (ResourceGroups.Mail, "Mail.Accounts", Count),
                 (ResourceGroups.Mail, "Mail.Forwardings", Count),
                 (ResourceGroups.Mail, "Mail.Groups", Count),
@@ -133,11 +135,12 @@ namespace TalleRex.EnterpriseServer.DataBase
             }
             _db.SaveChanges();
 
-            // The packages service counts a quota's use by its item type: the sites and FTP accounts that their services check.
+            // The packages service counts a quota's use by its item type: the sites, FTP accounts and statistics sites that their services check.
             var itemTypes = new Dictionary<string, int>
             {
                 ["Web.Sites"] = SpaceItems.TypeId(_db, typeof(WebSite), ResourceGroups.Web),
                 ["FTP.Accounts"] = SpaceItems.TypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
+                ["Stats.Sites"] = SpaceItems.TypeId(_db, typeof(StatsSite), ResourceGroups.Statistics),
                 ["VPS2016.ServersNumber"] = SpaceItems.TypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers),
             };
             var orderInGroup = 0;

@@ -75,8 +75,9 @@ public class RuleStatusQuotaEnumMappingTests
 	public void Quotas_that_pages_ask_for_are_asked_by_their_database_names()
 	{
 		// The hosted organizations list asks GetQuota for Org_HostedOrganizations, the scheduled task page
-		// PackageHasQuota for AllowScheduleTaskWithInterval; with no Quotas constant each answered 500.
+		// PackageHasQuota for AllowScheduleTaskWithInterval, the statistics sites list GetQuota for StatsSites; with no Quotas constant each answered 500.
 		Assert.Equal("HostedSolution.Organizations", QuotaUi.Org_HostedOrganizations.ToStringValue());
 		Assert.Equal("OS.ScheduledIntervalTasks", QuotaUi.AllowScheduleTaskWithInterval.ToStringValue());
+		Assert.Equal("Stats.Sites", QuotaUi.StatsSites.ToStringValue());
 	}
 }
