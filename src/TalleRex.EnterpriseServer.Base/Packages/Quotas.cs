@@ -18,6 +18,9 @@ public static class Quotas
     // Asked by the scheduled task page (whether a schedule may repeat at an interval); the catalogue has no such quota
     // yet, so it reads as off.
     public const string ALLOW_SCHEDULE_TASK_WITH_INTERVAL = "OS.ScheduledIntervalTasks";
+    // The MySQL databases page's lists of databases and logins.
+    public const string MY_SQL_DATABASES = "MySQL.Databases";
+    public const string MY_SQL_USERS = "MySQL.Users";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
     public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host

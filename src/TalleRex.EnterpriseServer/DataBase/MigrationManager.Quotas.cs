@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.Providers.Base.Database;
 using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.Virtualization;
 using TalleRex.Providers.Base.Web;
@@ -48,6 +49,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.MsSqlServer, "MsSqlServer.Databases", Count),
                 (ResourceGroups.MsSqlServerLinux, "MsSqlServerLinux.Databases", Count),
                 (ResourceGroups.MySQL, "MySQL.Databases", Count),
+                (ResourceGroups.MySQL, "MySQL.Users", Count),
                 (ResourceGroups.MySQL, "MySQL.ShowServiceName", OnOff),
                 (ResourceGroups.Dns, "DNS.CustomCredentials", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.Organizations", Count),
@@ -139,6 +141,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 ["Web.Sites"] = SpaceItems.TypeId(_db, typeof(WebSite), ResourceGroups.Web),
                 ["FTP.Accounts"] = SpaceItems.TypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
                 ["VPS2016.ServersNumber"] = SpaceItems.TypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers),
+                ["MySQL.Databases"] = SpaceItems.TypeId(_db, typeof(SqlDatabase), ResourceGroups.MySQL),
+                ["MySQL.Users"] = SpaceItems.TypeId(_db, typeof(SqlUser), ResourceGroups.MySQL),
             };
             var orderInGroup = 0;
             foreach (var q in quotas)

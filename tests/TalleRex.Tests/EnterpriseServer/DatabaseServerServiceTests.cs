@@ -61,7 +61,8 @@ public class DatabaseServerServiceTests : IAsyncLifetime
             new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "AllowedHosts", PropertyValue = "10.0.0.5,web01" },
             new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID },
             new PackageResourcesEntity { PackageID = space.PackageID, GroupID = mysql.GroupID },
-            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 1 });
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 1 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Users").QuotaID, QuotaValue = 5 });
         context.SaveChanges();
         return (alpha.UserID, bravo.UserID, space.PackageID);
     }

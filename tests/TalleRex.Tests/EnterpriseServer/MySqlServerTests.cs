@@ -5,9 +5,13 @@ using MySqlConnector;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Database;
 using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Database;
+using TalleRex.Core.WebPortal.Server.Controllers.Packages;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Package;
+using TalleRex.Tests.WebPortalServer;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -71,16 +75,19 @@ public class MySqlServerTests : IAsyncLifetime
         context.AddRange(
             new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID },
             new PackageResourcesEntity { PackageID = space.PackageID, GroupID = provider.GroupID },
-            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Databases").QuotaID, QuotaValue = 5 });
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Databases").QuotaID, QuotaValue = 5 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Users").QuotaID, QuotaValue = 5 });
         context.SaveChanges();
         return (alpha.UserID, space.PackageID);
     }
 
-    private static (ProxyProvider Proxies, DatabaseController Page) Portal(IServiceScope scope, int userId)
+    private static (ProxyProvider Proxies, DatabaseController Page, PackageQuotasController Quotas) Portal(IServiceScope scope, int userId)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
         var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
-        return (proxies, new DatabaseController(proxies, new AuthorizedUserProvider(accessor, proxies), null!));
+        var quotas = new PackageQuotasService(new PackageContextService(proxies, accessor), proxies, new Keys<PackageQuotasService>());
+        return (proxies, new DatabaseController(proxies, new AuthorizedUserProvider(accessor, proxies), null!),
+            new PackageQuotasController(quotas, proxies, new AuthorizedUserProvider(accessor, proxies)));
     }
 
     [Fact]
@@ -89,7 +96,7 @@ public class MySqlServerTests : IAsyncLifetime
         using var db = new EsDatabase();
         var (alpha, space) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var (proxies, page) = Portal(scope, alpha);
+        var (proxies, page, quotas) = Portal(scope, alpha);
         string database = "shop_" + _suffix, login = "shopuser_" + _suffix;
 
         await page.AddSqlDatabase(new SqlDatabaseUi { PackageId = space, Name = database }, ResourceGroupsUi.MySQL);
@@ -99,6 +106,10 @@ public class MySqlServerTests : IAsyncLifetime
         Assert.Equal([database], Query("SELECT Db FROM mysql.db WHERE User = ?", login));
         var item = Assert.Single(await proxies.DatabaseServers.GetSqlDatabasesAsync(space, "MySQL", false));
         Assert.Equal([login], (await proxies.DatabaseServers.GetSqlDatabaseAsync(item.Id)).Users);
+        // The MySQL index page's footers: the space's databases and logins in use.
+        var databases = await quotas.GetQuota(space, QuotaUi.MySqlDatabases);
+        Assert.Equal((5, 1), (databases.QuotaAllocatedValue, databases.QuotaUsedValue));
+        Assert.Equal(1, (await quotas.GetQuota(space, QuotaUi.MySqlUsers)).QuotaUsedValue);
 
         var user = Assert.Single(await proxies.DatabaseServers.GetSqlUsersAsync(space, "MySQL", false));
         Assert.Equal(0, await proxies.DatabaseServers.DeleteSqlUserAsync(user.Id));
@@ -113,7 +124,7 @@ public class MySqlServerTests : IAsyncLifetime
         using var db = new EsDatabase();
         var (alpha, space) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var (proxies, _) = Portal(scope, alpha);
+        var (proxies, _, _) = Portal(scope, alpha);
         var taken = "taken_" + _suffix;
         Query("CREATE DATABASE " + taken);
         try
