@@ -9,6 +9,7 @@ using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Database;
 using TalleRex.Core.WebPortal.Server.Controllers.Packages;
+using PackagePage = TalleRex.Core.WebPortal.Server.Controllers.Packages.PackageController;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Package;
 using TalleRex.Tests.WebPortalServer;
@@ -81,13 +82,14 @@ public class MySqlServerTests : IAsyncLifetime
         return (alpha.UserID, space.PackageID);
     }
 
-    private static (ProxyProvider Proxies, DatabaseController Page, PackageQuotasController Quotas) Portal(IServiceScope scope, int userId)
+    private static (ProxyProvider Proxies, DatabaseController Page, PackageQuotasController Quotas, PackagePage Lists) Portal(IServiceScope scope, int userId)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
         var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
         var quotas = new PackageQuotasService(new PackageContextService(proxies, accessor), proxies, new Keys<PackageQuotasService>());
         return (proxies, new DatabaseController(proxies, new AuthorizedUserProvider(accessor, proxies), null!),
-            new PackageQuotasController(quotas, proxies, new AuthorizedUserProvider(accessor, proxies)));
+            new PackageQuotasController(quotas, proxies, new AuthorizedUserProvider(accessor, proxies)),
+            new PackagePage(proxies, new AuthorizedUserProvider(accessor, proxies), null!, null!, null!));
     }
 
     [Fact]
@@ -96,7 +98,7 @@ public class MySqlServerTests : IAsyncLifetime
         using var db = new EsDatabase();
         var (alpha, space) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var (proxies, page, quotas) = Portal(scope, alpha);
+        var (proxies, page, quotas, lists) = Portal(scope, alpha);
         string database = "shop_" + _suffix, login = "shopuser_" + _suffix;
 
         await page.AddSqlDatabase(new SqlDatabaseUi { PackageId = space, Name = database }, ResourceGroupsUi.MySQL);
@@ -106,7 +108,9 @@ public class MySqlServerTests : IAsyncLifetime
         Assert.Equal([database], Query("SELECT Db FROM mysql.db WHERE User = ?", login));
         var item = Assert.Single(await proxies.DatabaseServers.GetSqlDatabasesAsync(space, "MySQL", false));
         Assert.Equal([login], (await proxies.DatabaseServers.GetSqlDatabaseAsync(item.Id)).Users);
-        // The MySQL index page's footers: the space's databases and logins in use.
+        // The MySQL index page's lists and their footers: the space's databases and logins in use.
+        var rows = await lists.GetPackageServiceItemsPaged(new ServiceItemsTablePagedFilter { PackageId = space, GroupName = ResourceGroupsUi.MySQL, IsDatabase = true, PageSize = 10 });
+        Assert.Equal(database, Assert.Single(rows.Data).ItemName);
         var databases = await quotas.GetQuota(space, QuotaUi.MySqlDatabases);
         Assert.Equal((5, 1), (databases.QuotaAllocatedValue, databases.QuotaUsedValue));
         Assert.Equal(1, (await quotas.GetQuota(space, QuotaUi.MySqlUsers)).QuotaUsedValue);
@@ -124,7 +128,7 @@ public class MySqlServerTests : IAsyncLifetime
         using var db = new EsDatabase();
         var (alpha, space) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var (proxies, _, _) = Portal(scope, alpha);
+        var (proxies, _, _, _) = Portal(scope, alpha);
         var taken = "taken_" + _suffix;
         Query("CREATE DATABASE " + taken);
         try

@@ -207,6 +207,7 @@ public class PackageController : ControllerBaseExt, IPackageController
                 case ResourceGroupsUi.MsSqlServer:
                 case ResourceGroupsUi.MsSql2016:
                 case ResourceGroupsUi.MsSql2022:
+                case ResourceGroupsUi.MySQL:
                     // For these groups the filter's IsDatabase flag picks between database and
                     // database-user items.
                     type = filter.IsDatabase ? typeof(SqlDatabase) : typeof(SqlUser);
