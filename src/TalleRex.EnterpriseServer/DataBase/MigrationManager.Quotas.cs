@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.Providers.Base.Database;
 using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.Statistics;
 using TalleRex.Providers.Base.Virtualization;
@@ -50,6 +51,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.MsSqlServer, "MsSqlServer.Databases", Count),
                 (ResourceGroups.MsSqlServerLinux, "MsSqlServerLinux.Databases", Count),
                 (ResourceGroups.MySQL, "MySQL.Databases", Count),
+                (ResourceGroups.MySQL, "MySQL.Users", Count),
                 (ResourceGroups.MySQL, "MySQL.ShowServiceName", OnOff),
                 (ResourceGroups.Dns, "DNS.CustomCredentials", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.Organizations", Count),
@@ -144,6 +146,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 ["FTP.Accounts"] = SpaceItems.TypeId(_db, typeof(FtpAccount), ResourceGroups.Ftp),
                 ["Stats.Sites"] = SpaceItems.TypeId(_db, typeof(StatsSite), ResourceGroups.Statistics),
                 ["VPS2016.ServersNumber"] = SpaceItems.TypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers),
+                ["MySQL.Databases"] = SpaceItems.TypeId(_db, typeof(SqlDatabase), ResourceGroups.MySQL),
+                ["MySQL.Users"] = SpaceItems.TypeId(_db, typeof(SqlUser), ResourceGroups.MySQL),
             };
             var orderInGroup = 0;
             foreach (var q in quotas)
