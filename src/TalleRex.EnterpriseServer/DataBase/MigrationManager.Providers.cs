@@ -18,6 +18,7 @@ namespace TalleRex.EnterpriseServer.DataBase
 
             (string Group, string Name, string Display, string Type)[] providers =
             [
+                (ResourceGroups.Os, "Unix", "Unix", "TalleRex.Core.Providers.OS.Unix, TalleRex.Core.Providers.OS"),
                 (ResourceGroups.Web, "IIS10", "Internet Information Services 10", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
                 (ResourceGroups.Dns, "AzureDNS", "Azure DNS", "TalleRex.Core.Providers.DNS.Azure.AzureDns, TalleRex.Core.Providers.DNS.Azure"),
                 (ResourceGroups.Dns, "CloudflareDNS", "Cloudflare DNS", "TalleRex.Core.Providers.DNS.Cloudflare.CloudflareDns, TalleRex.Core.Providers.DNS.Cloudflare"),
