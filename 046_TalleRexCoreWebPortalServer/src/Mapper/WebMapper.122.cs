@@ -71,6 +71,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         [MapperIgnoreSource(nameof(TalleRex.Core.WebPortal.Dto.Settings.VirtualServers.GroupedVirtualServicesEntryUi.Items))]
         public static partial TalleRex.EnterpriseServer.Base.Servers.VirtualGroupInfo? ToVirtualGroupInfo(this TalleRex.Core.WebPortal.Dto.Settings.VirtualServers.GroupedVirtualServicesEntryUi? source);
 
+        [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.Servers.ServiceInfo.ResourceGroup))]
         public static partial TalleRex.Core.WebPortal.Dto.Settings.Servers.ServiceInfoEntryUi? ToServiceInfoEntryUi(this TalleRex.EnterpriseServer.Base.Servers.ServiceInfo? source);
         public static partial TalleRex.EnterpriseServer.Base.Servers.ServiceInfo? ToServiceInfo(this TalleRex.Core.WebPortal.Dto.Settings.Servers.ServiceInfoEntryUi? source);
 

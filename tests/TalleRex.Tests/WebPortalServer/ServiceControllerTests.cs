@@ -55,4 +55,20 @@ public class ServiceControllerTests
 		Assert.Equal(3, entry.ScheduleId);
 		Assert.Equal(3, schedulerAnswers.Calls.Single(c => c.Name == "GetSchedule").Args[0]);
 	}
+
+	/// <summary>The OS group's name ("OS") is not the page's member name (Os): it is matched without case, not parsed as it is.</summary>
+	[Fact]
+	public async Task An_os_service_opens_its_settings_page_as_the_Os_group()
+	{
+		var (servers, serverAnswers) = Answering<IServerController>();
+		serverAnswers.Values["GetServiceInfo"] = new ServiceInfo { ServerName = "this", GroupName = "OS", ResourceGroup = "OS" };
+		serverAnswers.Values["GetProvider"] = new ProviderInfo { DisplayName = "Unix", EditorControl = "Unix" };
+		serverAnswers.Values["GetResourceGroup"] = new ResourceGroupInfo { GroupName = "OS" };
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
+		proxyAnswers.Values["get_Servers"] = new esServers(servers, null!, new SecurityContext());
+
+		var info = await new ServiceController(proxies, new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request() }, null)).GetServiceInfo(1);
+
+		Assert.Equal((TalleRex.Core.WebPortal.Dto.Packages.ResourceGroupsUi.Os, "Unix"), (info.ResourceGroup, info.ProviderEditorControl));
+	}
 }
