@@ -22,6 +22,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Dns, "AzureDNS", "Azure DNS", "TalleRex.Core.Providers.DNS.Azure.AzureDns, TalleRex.Core.Providers.DNS.Azure"),
                 (ResourceGroups.Dns, "CloudflareDNS", "Cloudflare DNS", "TalleRex.Core.Providers.DNS.Cloudflare.CloudflareDns, TalleRex.Core.Providers.DNS.Cloudflare"),
                 (ResourceGroups.Dns, "SimpleDNS", "SimpleDNS Plus", "TalleRex.Core.Providers.DNS.SimpleDNS.SimpleDnsPlus, TalleRex.Core.Providers.DNS.SimpleDNS"),
+                (ResourceGroups.Mail, "SmarterMail100", "SmarterMail 100.x", "TalleRex.Core.Providers.Mail.SmarterMail.SmarterMail100, TalleRex.Core.Providers.Mail.SmarterMail"),
                 (ResourceGroups.Statistics, "MatomoStatistics", "Matomo", "TalleRex.Core.Providers.Statistics.Matomo.MatomoProvider, TalleRex.Core.Providers.Statistics.Matomo"),
                 (ResourceGroups.VirtualPrivateServers, "HyperV2012R2", "Microsoft Hyper-V 2012 R2", "TalleRex.Core.Providers.Virtualization.HyperV.HyperV2012R2, TalleRex.Core.Providers.Virtualization.HyperV"),
                 (ResourceGroups.Wsus, "Wsus", "Windows Server Update Services", "TalleRex.Core.Providers.Wsus.WsusServer, TalleRex.Core.Providers.Wsus"),
