@@ -237,6 +237,7 @@ public partial class Control
             ["userpeersadmin/edit"] = "account/peers-admin/edit",
             ["userpeersadmin/index"] = "account/peers-admin/index",
             ["userpeersadmin/locations"] = "account/peers-admin/locations",
+            ["userspaces/createspace"] = "account/user-spaces/create",
             ["userspaces/index"] = "account/user-spaces/index",
             ["veeambackupreport/event"] = "dashboards/veeam-backup-dashboard/event",
             ["veeambackupreport/index"] = "dashboards/veeam-backup-dashboard/index",
