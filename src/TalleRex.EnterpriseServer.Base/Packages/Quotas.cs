@@ -11,6 +11,8 @@ public static class Quotas
     public const string MAIL_FORWARDINGS = "Mail.Forwardings";
     public const string MAIL_GROUPS = "Mail.Groups";
     public const string MAIL_LISTS = "Mail.Lists";
+    // Asked by the mail account page (whether the mailbox size may be changed).
+    public const string MAIL_DISABLE_SIZE_EDITING = "Mail.DisableSizeEditing";
     public const string WEB_SITES = "Web.Sites";
     // The web sites list's quota footer asks for it under WebWebsites.
     public const string WEB_WEBSITES = "Web.Sites";

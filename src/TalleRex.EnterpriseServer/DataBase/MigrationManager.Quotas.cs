@@ -119,6 +119,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.EmailSecurity, "EmailSecurity.OutboundCustomerRoutesAllowed", OnOff),
                 (ResourceGroups.EmailSecurity, "EmailSecurity.ForceEnableEmailSecurityOnCreation", OnOff),
                 (ResourceGroups.EmailSecurity, "EmailSecurity.ForceEnableDailyEmailJournalOnCreation", OnOff),
+                (ResourceGroups.Mail, "Mail.DisableSizeEditing", OnOff),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
