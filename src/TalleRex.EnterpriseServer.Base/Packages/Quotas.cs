@@ -13,6 +13,8 @@ public static class Quotas
     public const string MAIL_LISTS = "Mail.Lists";
     // Asked by the mail account page (whether the mailbox size may be changed).
     public const string MAIL_DISABLE_SIZE_EDITING = "Mail.DisableSizeEditing";
+    // The mail account page's largest mailbox size (MB) where size editing is disabled.
+    public const string MAIL_MAX_MAILBOX_SIZE_MB = "Mail.MaxBoxSize";
     public const string WEB_SITES = "Web.Sites";
     // The web sites list's quota footer asks for it under WebWebsites.
     public const string WEB_WEBSITES = "Web.Sites";
@@ -33,4 +35,9 @@ public static class Quotas
     public const string WEB_ALIASES = "Web.EnableHostNameSupport";
     // Asked by the add-web-site validator (the Let's Encrypt terms); the catalogue has no such quota yet, so it reads as off.
     public const string WEB_SECURED_APPLICATION = "Web.SecuredApplication";
+    // Switches of the web sites pages: the list's start/stop and pool restart actions, the add page's SSL and WordPress sections.
+    public const string WEB_START_STOP = "Web.StartStop";
+    public const string WEB_RESTART_APP_POOL = "Web.AppPoolsRestart";
+    public const string WEB_SITES_SSL_HOST_ON_CREATION = "Web.SslOnCreation";
+    public const string WEB_SITES_WORD_PRESS = "Web.WordPress";
 }

@@ -126,6 +126,11 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.EmailSecurity, "EmailSecurity.ForceEnableEmailSecurityOnCreation", OnOff),
                 (ResourceGroups.EmailSecurity, "EmailSecurity.ForceEnableDailyEmailJournalOnCreation", OnOff),
                 (ResourceGroups.Mail, "Mail.DisableSizeEditing", OnOff),
+                (ResourceGroups.Mail, "Mail.MaxBoxSize", SizeMb),
+                (ResourceGroups.Web, "Web.StartStop", OnOff),
+                (ResourceGroups.Web, "Web.AppPoolsRestart", OnOff),
+                (ResourceGroups.Web, "Web.SslOnCreation", OnOff),
+                (ResourceGroups.Web, "Web.WordPress", OnOff),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
