@@ -196,6 +196,8 @@ public class MicrosoftOnlineSatellitesServiceTests
         Assert.Empty(host.Calls);
 
         Assert.All(licences.AddO365LicenseToUsers(new O365UserLicense { ItemId = t.ItemId, OfferId = Offer }, [t.Ann, t.Ben]), i => Assert.Null(i.StatusCode));
+        // Account 0 stands for the whole organization (the users list's licence filter).
+        Assert.Equal(2, licences.GetUserO365Licenses(t.ItemId, 0, false, false).Count);
         var third = licences.AddO365LicenseToUser(new O365UserLicense { ItemId = t.ItemId, AccountId = t.Cy, OfferId = Offer }, false);
         Assert.Equal((false, Office365LicensesController.QuotaExceeded), (third.IsSuccess, third.ErrorCodes.Single()));
         var quota = Assert.Single(licences.GetPackageSoftwareQuotas(t.PackageId));

@@ -63,7 +63,14 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_CreateMailbox, Control.SpaceExchangeServer_MailboxDelete, Control.SpaceExchangeServer_Dlists, Control.SpaceExchangeServer_CreateDlist,
                 Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicy, Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyAdd,
                 Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit, Control.SpaceExchangeServer_EnterpriseStorageFolders,
-                Control.Servers_EditServer, Control.HostingPlans_Add, Control.HostingPlans_InheritedPlans, Control.HostingAddons_Add, Control.HostingAddons_InheritedPlans },
+                Control.Servers_EditServer, Control.HostingPlans_Add, Control.HostingPlans_InheritedPlans, Control.HostingAddons_Add, Control.HostingAddons_InheritedPlans,
+                // The organization's users list and a user's edit page and tabs (the tabs' links come from the portal server).
+                Control.SpaceExchangeServer_Users, Control.SpaceExchangeServer_EditUser, Control.SpaceExchangeServer_OrganizationUserSetup, Control.SpaceExchangeServer_UserMemberof,
+                Control.SpaceExchangeServer_ActiveUserAuditLog, Control.SpaceExchangeServer_UserViewNotes, Control.SpaceExchangeServer_UserViewPhotos, Control.SpaceExchangeServer_UserViewPasswords,
+                Control.SpaceExchangeServer_UserViewDocuments, Control.SpaceExchangeServer_UserRoles, Control.SpaceExchangeServer_UserRdsCollections, Control.SpaceExchangeServer_BotSettings,
+                Control.SpaceExchangeServer_UserArchives, Control.SpaceExchangeServer_UserOneDrive, Control.SpaceExchangeServer_UserVoice, Control.SpaceExchangeServer_UserPersonalFolder,
+                Control.SpaceExchangeServer_ActiveUserEntraAuth, Control.SpaceExchangeServer_ActiveUserRiskHistory, Control.SpaceExchangeServer_EntraRoles,
+                Control.SpaceExchangeServer_EntraRolesPim, Control.SpaceExchangeServer_UserO365 },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.

@@ -55,11 +55,12 @@ public partial class Office365LicensesController
 
     public List<O365UserLicense> GetUserO365Licenses(int itemId, int accountId, bool useExtraData, bool withFullOfferPath)
     {
-        var account = Account(itemId, accountId);
+        // Account 0: the licences of all the organization's users (the users list's licence filter asks so).
+        var account = accountId == 0 ? null : Account(itemId, accountId);
         OrgItem(itemId);
-        var licenses = Db.O365UserLicenses.AsNoTracking().Where(l => l.ItemID == itemId && l.AccountID == accountId).OrderBy(l => l.ID).ToList()
+        var licenses = Db.O365UserLicenses.AsNoTracking().Where(l => l.ItemID == itemId && (accountId == 0 || l.AccountID == accountId)).OrderBy(l => l.ID).ToList()
             .Select(l => ToLicense(l, withFullOfferPath)).ToList();
-        if (useExtraData && licenses.Count > 0 && account.IsO365Account)
+        if (useExtraData && licenses.Count > 0 && account is { IsO365Account: true })
         {
             var settings = O365Settings(itemId);
             var proxy = Proxy(itemId);
