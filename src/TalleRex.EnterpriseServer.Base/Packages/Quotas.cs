@@ -15,6 +15,10 @@ public static class Quotas
     public const string MAIL_DISABLE_SIZE_EDITING = "Mail.DisableSizeEditing";
     // The mail account page's largest mailbox size (MB) where size editing is disabled.
     public const string MAIL_MAX_MAILBOX_SIZE_MB = "Mail.MaxBoxSize";
+    // The mail domains list's quota footer.
+    public const string MAIL_DOMAINS = "Mail.Domains";
+    // Asked by the SmarterMail account panel (whether the domain administrator flag shows).
+    public const string MAIL_IS_DOMAIN_ADMIN = "Mail.IsDomainAdmin";
     public const string WEB_SITES = "Web.Sites";
     // The web sites list's quota footer asks for it under WebWebsites.
     public const string WEB_WEBSITES = "Web.Sites";

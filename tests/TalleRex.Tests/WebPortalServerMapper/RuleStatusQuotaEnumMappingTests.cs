@@ -79,6 +79,8 @@ public class RuleStatusQuotaEnumMappingTests
 		Assert.Equal("HostedSolution.Organizations", QuotaUi.Org_HostedOrganizations.ToStringValue());
 		Assert.Equal("OS.ScheduledIntervalTasks", QuotaUi.AllowScheduleTaskWithInterval.ToStringValue());
 		Assert.Equal("Web.StartStop", QuotaUi.WebStartStop.ToStringValue());
+		Assert.Equal("Mail.Domains", QuotaUi.MailDomains.ToStringValue());
+		Assert.Equal("Mail.IsDomainAdmin", QuotaUi.MailIsDomainAdmin.ToStringValue());
 		Assert.Equal("Stats.Sites", QuotaUi.StatsSites.ToStringValue());
 	}
 }
