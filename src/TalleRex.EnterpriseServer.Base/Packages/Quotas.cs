@@ -19,6 +19,11 @@ public static class Quotas
     public const string MAIL_DOMAINS = "Mail.Domains";
     // Asked by the SmarterMail account panel (whether the domain administrator flag shows).
     public const string MAIL_IS_DOMAIN_ADMIN = "Mail.IsDomainAdmin";
+    // The mail account validator: whether the size is checked (size editing not disabled), the largest size, and the
+    // most forwarding addresses an account may have.
+    public const string MAIL_MAX_MAILBOX_SIZE_0 = "Mail.DisableSizeEditing";
+    public const string MAIL_MAX_MAILBOX_SIZE_1 = "Mail.MaxBoxSize";
+    public const string MAIL_FORWARDING_0 = "Mail.ForwardingAddresses";
     public const string WEB_SITES = "Web.Sites";
     // The web sites list's quota footer asks for it under WebWebsites.
     public const string WEB_WEBSITES = "Web.Sites";

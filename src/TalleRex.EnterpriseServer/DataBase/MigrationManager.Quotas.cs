@@ -133,6 +133,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Web, "Web.WordPress", OnOff),
                 (ResourceGroups.Mail, "Mail.Domains", Count),
                 (ResourceGroups.Mail, "Mail.IsDomainAdmin", OnOff),
+                (ResourceGroups.Mail, "Mail.ForwardingAddresses", Count),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);

@@ -81,6 +81,8 @@ public class RuleStatusQuotaEnumMappingTests
 		Assert.Equal("Web.StartStop", QuotaUi.WebStartStop.ToStringValue());
 		Assert.Equal("Mail.Domains", QuotaUi.MailDomains.ToStringValue());
 		Assert.Equal("Mail.IsDomainAdmin", QuotaUi.MailIsDomainAdmin.ToStringValue());
+		Assert.Equal("Mail.MaxBoxSize", QuotaUi.Mail_MaxMailboxSize_1.ToStringValue());
+		Assert.Equal("Mail.ForwardingAddresses", QuotaUi.Mail_Forwarding_0.ToStringValue());
 		Assert.Equal("Stats.Sites", QuotaUi.StatsSites.ToStringValue());
 	}
 }
