@@ -24,7 +24,7 @@ public class DeviceUsersInfoTests
 		var items = cut.FindAll(".users-list__item");
 		Assert.Equal(["ann@contoso.test", "bob"], items.Select(i => i.TextContent.Trim()));
 		var ann = items[0].QuerySelector("a")!.GetAttribute("href")!;
-		Assert.Contains("spaceexchangeserver/edituser", ann, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("organizations/organization/active-users/edit?", ann, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("=11", ann);
 		Assert.Null(items[1].QuerySelector("a"));
 

@@ -26,7 +26,7 @@ public class DeviceUsersListTests
 		var links = cut.FindAll(".user-item a").ToDictionary(a => a.TextContent.Trim(), a => a.GetAttribute("href")!);
 		Assert.Contains("spaceexchangeserver/viewdeleteduser", links["Gone"]);
 		Assert.Contains("41", links["Gone"]);
-		Assert.Contains("spaceexchangeserver/edituser", links["Here"]);
+		Assert.Contains("organizations/organization/active-users/edit?", links["Here"]);
 		Assert.Contains("42", links["Here"]);
 		Assert.All(links.Values, href => Assert.Contains("packageId=3&orgItemId=8", href));
 	}

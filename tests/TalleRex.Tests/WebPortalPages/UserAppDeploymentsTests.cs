@@ -62,6 +62,6 @@ public class UserAppDeploymentsTests
 		var save = fake.Calls.Single(c => c.Name == nameof(IApplicationsController.SaveIntuneAppsForAccount));
 		Assert.Equal((4, 31), ((int?)save.Args[0], (int)save.Args[1]!));
 		Assert.Equal([3, 8], (List<int>)save.Args[2]!);
-		cut.WaitForAssertion(() => Assert.EndsWith("spaceexchangeserver/users?packageId=2&orgItemId=4", navigation.Uri));
+		cut.WaitForAssertion(() => Assert.EndsWith("organizations/organization/active-users/index?packageId=2&orgItemId=4", navigation.Uri));
 	}
 }

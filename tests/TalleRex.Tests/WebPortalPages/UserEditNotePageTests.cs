@@ -30,7 +30,7 @@ public class UserEditNotePageTests
 		var editor = cut.FindComponent<Stub<NoteEdit>>().Instance.Parameters;
 		Assert.Equal((5, 9), (editor.Get(x => x.UserId), editor.Get(x => x.NoteId)));
 		var redirect = editor.Get(x => x.RedirectPage);
-		Assert.StartsWith("spaceexchangeserver/userviewnotes?", redirect);
+		Assert.StartsWith("organizations/organization/active-users/edit-tabs/notes?", redirect);
 		Assert.Contains("userId=5", redirect);
 		Assert.Contains("packageId=2", redirect);
 		Assert.Contains("orgItemId=4", redirect);
