@@ -68,6 +68,8 @@ public class SchedulerServiceTests
         Assert.Equal((1, "Nightly backup", "alpha", true), (listed.Total, row.ScheduleName, row.Username, row.Enabled));
         Assert.Equal(3, row.NextRun!.Value.ToOffset(TimeSpan.Zero).Hour);
         Assert.Equal("nightly.zip", (await page.GetScheduleParameters("SCHEDULE_TASK_BACKUP", row.ScheduleId)).Single(p => p.ParameterId == "BACKUP_FILE_NAME").ParameterValue);
+        // A new schedule's parameters have no defaults: the Backup editor read an empty one as a value (Convert.ToBoolean threw).
+        Assert.All(await page.GetScheduleParameters("SCHEDULE_TASK_BACKUP", 0), p => Assert.Null(p.DefaultValue));
 
         Assert.Equal(ScheduleActionResultUi.Success, await page.StartSchedule(row.ScheduleId));
         // The run goes on in a scope of its own: its result reaches the list once it has finished.

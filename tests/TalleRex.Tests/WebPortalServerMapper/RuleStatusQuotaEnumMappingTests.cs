@@ -78,6 +78,7 @@ public class RuleStatusQuotaEnumMappingTests
 		// PackageHasQuota for AllowScheduleTaskWithInterval, the statistics sites list GetQuota for StatsSites; with no Quotas constant each answered 500.
 		Assert.Equal("HostedSolution.Organizations", QuotaUi.Org_HostedOrganizations.ToStringValue());
 		Assert.Equal("OS.ScheduledIntervalTasks", QuotaUi.AllowScheduleTaskWithInterval.ToStringValue());
+		Assert.Equal("OS.MinimumTaskInterval", QuotaUi.ScheduleTaskMinInterval.ToStringValue());
 		Assert.Equal("Web.StartStop", QuotaUi.WebStartStop.ToStringValue());
 		Assert.Equal("Stats.Sites", QuotaUi.StatsSites.ToStringValue());
 	}

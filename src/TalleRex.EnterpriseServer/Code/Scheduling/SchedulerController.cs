@@ -359,7 +359,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         private static void AddKindParameter(ScheduleTasksEntity kind, string parameterId, string? defaultValue, int order, string dataType = nameof(ScheduleTaskParameterType.String)) =>
             kind.ScheduleTaskParameters.Add(new ScheduleTaskParametersEntity
             {
-                TaskID = kind.TaskID, ParameterID = parameterId, DataTypeID = dataType, DefaultValue = defaultValue ?? string.Empty, ParameterOrder = order, Task = kind
+                TaskID = kind.TaskID, ParameterID = parameterId, DataTypeID = dataType, DefaultValue = defaultValue, ParameterOrder = order, Task = kind
             });
 
         /// <summary>The task kinds that the Base models name, added once to a database that lacks them.</summary>
