@@ -489,7 +489,9 @@ public static partial class WebMapper
     /// <summary>
     /// Combined week-day values map only if each day has the same number in both enums.
     /// </summary>
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial ScheduleWeekDaysUi ToScheduleWeekDaysUi(ScheduleWeekDays source);
+    [MapEnum(EnumMappingStrategy.ByValue)]
     public static partial ScheduleWeekDays ToScheduleWeekDays(ScheduleWeekDaysUi source);
 
     #endregion

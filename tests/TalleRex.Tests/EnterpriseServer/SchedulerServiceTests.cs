@@ -57,7 +57,7 @@ public class SchedulerServiceTests
         await page.AddSchedule(new ScheduleInfoUi
         {
             TaskId = "SCHEDULE_TASK_BACKUP", PackageId = space, ScheduleName = "Nightly backup", ScheduleType = ScheduleTypeUi.Daily,
-            StartTime = new DateTimeOffset(2000, 1, 1, 3, 0, 0, TimeSpan.Zero),
+            StartTime = new DateTimeOffset(2000, 1, 1, 3, 0, 0, TimeSpan.Zero), WeekDays = ScheduleWeekDaysUi.All, // the page's default, mapped by value
             Parameters = [new ScheduleTaskParameterInfoUi { ParameterId = "BACKUP_FILE_NAME", ParameterValue = "nightly.zip" },
                 new ScheduleTaskParameterInfoUi { ParameterId = "DELETE_TEMP_BACKUP", ParameterValue = "true" }]
         });
