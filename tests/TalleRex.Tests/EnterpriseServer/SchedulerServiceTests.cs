@@ -101,7 +101,8 @@ public class SchedulerServiceTests
         Assert.Equal(new DateTime(2026, 3, 10, 12, 30, 0), Scheduler.GetNextRun(interval, new DateTimeOffset(2026, 3, 10, 12, 0, 0, TimeSpan.FromHours(2)))!.Value.DateTime);
         Assert.Equal(new DateTime(2026, 3, 11, 8, 0, 0), Scheduler.GetNextRun(interval, new DateTimeOffset(2026, 3, 10, 17, 50, 0, TimeSpan.FromHours(2)))!.Value.DateTime);
 
-        var once = new ScheduleInfo { ScheduleTypeId = "OneTime", StartTime = new DateTimeOffset(2026, 5, 1, 8, 0, 0, TimeSpan.Zero) };
+        // The add page saves a one-time run under the name RunOnce.
+        var once = new ScheduleInfo { ScheduleTypeId = "RunOnce", StartTime = new DateTimeOffset(2026, 5, 1, 8, 0, 0, TimeSpan.Zero) };
         Assert.Equal(once.StartTime, Scheduler.GetNextRun(once, DateTimeOffset.Now));
         once.LastRun = DateTimeOffset.Now;
         Assert.Null(Scheduler.GetNextRun(once, DateTimeOffset.Now));

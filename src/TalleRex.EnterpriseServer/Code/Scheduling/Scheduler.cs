@@ -99,6 +99,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             {
                 case "onetime":
                 case "once":
+                case "runonce":
                     return schedule.LastRun == null ? schedule.StartTime : null;
                 case "interval":
                 case "intervalfromto":
@@ -115,9 +116,11 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
                 case "everyworkday":
                     return NextDay(d => d.DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday));
                 case "weekly":
+                case "specificdays":
                     var days = schedule.WeekDays == ScheduleWeekDays.None ? DayFlag(schedule.StartTime.DayOfWeek) : schedule.WeekDays;
                     return NextDay(d => (days & DayFlag(d.DayOfWeek)) != 0);
                 case "monthly":
+                case "everymonth":
                     return NextMonthDay(1);
                 case "month3":
                     return NextMonthDay(3);
