@@ -57,7 +57,7 @@ public class SchedulerServiceTests
         await page.AddSchedule(new ScheduleInfoUi
         {
             TaskId = "SCHEDULE_TASK_BACKUP", PackageId = space, ScheduleName = "Nightly backup", ScheduleType = ScheduleTypeUi.Daily,
-            StartTime = new DateTimeOffset(2000, 1, 1, 3, 0, 0, TimeSpan.Zero),
+            StartTime = new DateTimeOffset(2000, 1, 1, 3, 0, 0, TimeSpan.Zero), WeekDays = ScheduleWeekDaysUi.All, // the page's default, mapped by value
             Parameters = [new ScheduleTaskParameterInfoUi { ParameterId = "BACKUP_FILE_NAME", ParameterValue = "nightly.zip" },
                 new ScheduleTaskParameterInfoUi { ParameterId = "DELETE_TEMP_BACKUP", ParameterValue = "true" }]
         });
@@ -68,6 +68,8 @@ public class SchedulerServiceTests
         Assert.Equal((1, "Nightly backup", "alpha", true), (listed.Total, row.ScheduleName, row.Username, row.Enabled));
         Assert.Equal(3, row.NextRun!.Value.ToOffset(TimeSpan.Zero).Hour);
         Assert.Equal("nightly.zip", (await page.GetScheduleParameters("SCHEDULE_TASK_BACKUP", row.ScheduleId)).Single(p => p.ParameterId == "BACKUP_FILE_NAME").ParameterValue);
+        // A new schedule's parameters have no defaults: the Backup editor read an empty one as a value (Convert.ToBoolean threw).
+        Assert.All(await page.GetScheduleParameters("SCHEDULE_TASK_BACKUP", 0), p => Assert.Null(p.DefaultValue));
 
         Assert.Equal(ScheduleActionResultUi.Success, await page.StartSchedule(row.ScheduleId));
         // The run goes on in a scope of its own: its result reaches the list once it has finished.
@@ -99,7 +101,8 @@ public class SchedulerServiceTests
         Assert.Equal(new DateTime(2026, 3, 10, 12, 30, 0), Scheduler.GetNextRun(interval, new DateTimeOffset(2026, 3, 10, 12, 0, 0, TimeSpan.FromHours(2)))!.Value.DateTime);
         Assert.Equal(new DateTime(2026, 3, 11, 8, 0, 0), Scheduler.GetNextRun(interval, new DateTimeOffset(2026, 3, 10, 17, 50, 0, TimeSpan.FromHours(2)))!.Value.DateTime);
 
-        var once = new ScheduleInfo { ScheduleTypeId = "OneTime", StartTime = new DateTimeOffset(2026, 5, 1, 8, 0, 0, TimeSpan.Zero) };
+        // The add page saves a one-time run under the name RunOnce.
+        var once = new ScheduleInfo { ScheduleTypeId = "RunOnce", StartTime = new DateTimeOffset(2026, 5, 1, 8, 0, 0, TimeSpan.Zero) };
         Assert.Equal(once.StartTime, Scheduler.GetNextRun(once, DateTimeOffset.Now));
         once.LastRun = DateTimeOffset.Now;
         Assert.Null(Scheduler.GetNextRun(once, DateTimeOffset.Now));
