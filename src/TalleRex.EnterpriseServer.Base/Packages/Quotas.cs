@@ -31,7 +31,7 @@ public static class Quotas
     // Asked by the scheduled task page (whether a schedule may repeat at an interval); the catalogue has no such quota
     // yet, so it reads as off.
     public const string ALLOW_SCHEDULE_TASK_WITH_INTERVAL = "OS.ScheduledIntervalTasks";
-    // Asked by the scheduled task page on save (the shortest interval, in minutes); not in the catalogue yet, so it reads as off.
+    // Asked by the scheduled task page on save (the shortest interval, in minutes).
     public const string SCHEDULE_TASK_MIN_INTERVAL = "OS.MinimumTaskInterval";
     // The MySQL databases page's lists of databases and logins.
     public const string MY_SQL_DATABASES = "MySQL.Databases";
