@@ -28,8 +28,7 @@ public static class Quotas
     // The web sites list's quota footer asks for it under WebWebsites.
     public const string WEB_WEBSITES = "Web.Sites";
     public const string OS_DISKSPACE = "OS.Diskspace";
-    // Asked by the scheduled task page (whether a schedule may repeat at an interval); the catalogue has no such quota
-    // yet, so it reads as off.
+    // Asked by the scheduled task page (whether a schedule may repeat at an interval).
     public const string ALLOW_SCHEDULE_TASK_WITH_INTERVAL = "OS.ScheduledIntervalTasks";
     // Asked by the scheduled task page on save (the shortest interval, in minutes).
     public const string SCHEDULE_TASK_MIN_INTERVAL = "OS.MinimumTaskInterval";
@@ -44,7 +43,7 @@ public static class Quotas
     // names under WebAliases: both are the space's host name support.
     public const string WEB_SITES_WEBSITE_HOST_NAME = "Web.EnableHostNameSupport";
     public const string WEB_ALIASES = "Web.EnableHostNameSupport";
-    // Asked by the add-web-site validator (the Let's Encrypt terms); the catalogue has no such quota yet, so it reads as off.
+    // Asked by the add-web-site validator (the Let's Encrypt terms).
     public const string WEB_SECURED_APPLICATION = "Web.SecuredApplication";
     // Switches of the web sites pages: the list's start/stop and pool restart actions, the add page's SSL and WordPress sections.
     public const string WEB_START_STOP = "Web.StartStop";

@@ -131,6 +131,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Web, "Web.AppPoolsRestart", OnOff),
                 (ResourceGroups.Web, "Web.SslOnCreation", OnOff),
                 (ResourceGroups.Web, "Web.WordPress", OnOff),
+                (ResourceGroups.Os, "OS.ScheduledIntervalTasks", OnOff),
+                (ResourceGroups.Web, "Web.SecuredApplication", OnOff),
                 (ResourceGroups.Mail, "Mail.Domains", Count),
                 (ResourceGroups.Mail, "Mail.IsDomainAdmin", OnOff),
                 (ResourceGroups.Mail, "Mail.ForwardingAddresses", Count),
