@@ -161,11 +161,7 @@ namespace TalleRex.Core.Providers.Web.IIs
                 X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet | (OperatingSystem.IsWindows() ? X509KeyStorageFlags.MachineKeySet : 0)), website);
         }
 
-        private bool SiteExists(WebSite website)
-        {
-            using var srvman = webObjectsSvc.GetServerManager();
-            return srvman.Sites[SiteName(website)] != null;
-        }
+        private bool SiteExists(WebSite website) => SiteExists(SiteName(website));
 
         /// <summary>
         /// Stores the certificate and binds it on port 443 (the site's own address where it has one) for each host name
