@@ -79,6 +79,32 @@ public class ServerServiceTests
     }
 
     [Fact]
+    public async Task Saving_a_web_services_settings_on_its_page_runs_the_providers_install_check_on_core_server()
+    {
+        using var core = CoreServer();
+        var client = core.CreateClient();
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var servers = Controller(scope);
+        var serverId = servers.AddServer(new ServerInfo { ServerName = "Core", ServerUrl = client.BaseAddress!.ToString(), Password = Password }, false);
+        var iis = servers.GetProviders().Single(p => p.ProviderName == "IIS10");
+        var serviceId = servers.AddService(new ServiceInfo { ServerId = serverId, ProviderId = iis.ProviderId });
+        var accessor = new Microsoft.AspNetCore.Http.HttpContextAccessor
+        {
+            HttpContext = TalleRex.Tests.WebPortalServer.ServerFakes.Request(TalleRex.Tests.WebPortalServer.ServerFakes.Claims(
+                new TalleRex.EnterpriseServer.Base.Users.UserInfo { UserId = 1, Username = "serveradmin", Role = TalleRex.EnterpriseServer.Base.Users.UserRole.Administrator },
+                TalleRex.Base.Access.PeerPermContext.Admin)),
+        };
+        var proxies = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(accessor, scope.ServiceProvider);
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers.ServiceController(proxies,
+            new TalleRex.Core.WebPortal.Server.Services.AuthorizedUserProvider(accessor, proxies));
+
+        // The page saves the settings, then asks Core.Server's ServiceProvider controller to install (it answered 404).
+        Assert.Empty(await page.InstallService(serviceId));
+    }
+
+    [Fact]
     public void Only_an_administrator_changes_servers_and_a_server_with_services_is_kept()
     {
         using var db = new EsDatabase();
