@@ -362,6 +362,7 @@ public static partial class WebMapper
                Username =     src.Field<string>("Username"),
                LastResult =   (ScheduleResultUi)src.Field<int>("LastResult"),
                Status =       (ScheduleStatusUi)src.Field<int>("StatusID"),
+               ScheduleTypeId = Enum.TryParse(src.Field<string>("ScheduleTypeID"), true, out ScheduleTypeUi type) ? type : ScheduleTypeUi.Unkown,
                LastResultId = src.Field<long>("LastResultID"),
                
                EmailForSend = src.Field<string>("EmailForSend"),

@@ -264,6 +264,8 @@ public partial class Control
             ["userpeersadmin/locations"] = "account/peers-admin/locations",
             ["userspaces/createspace"] = "account/user-spaces/create",
             ["userspaces/index"] = "account/user-spaces/index",
+            ["usertasks/details"] = "account/running-tasks/details",
+            ["usertasks/index"] = "account/running-tasks/index",
             ["veeambackupreport/event"] = "dashboards/veeam-backup-dashboard/event",
             ["veeambackupreport/index"] = "dashboards/veeam-backup-dashboard/index",
             ["virtualmachinesgrid/index"] = "settings/virtual-machines/index",

@@ -89,6 +89,24 @@ public class SchedulerServiceTests
     }
 
     [Fact]
+    public async Task The_list_shows_a_one_time_and_an_interval_schedules_type()
+    {
+        using var db = new EsDatabase();
+        var (_, space) = CustomerWithSpace(db, "beta");
+        using var scope = db.Scope(1);
+        var (_, page) = Portal(scope, Admin, PeerPermContext.Admin);
+        var start = DateTimeOffset.Now.AddDays(1);
+        await page.AddSchedule(new ScheduleInfoUi { TaskId = "SCHEDULE_TASK_BACKUP", PackageId = space, ScheduleName = "Once", ScheduleType = ScheduleTypeUi.RunOnce, StartTime = start, Parameters = [] });
+        await page.AddSchedule(new ScheduleInfoUi { TaskId = "SCHEDULE_TASK_BACKUP", PackageId = space, ScheduleName = "Often", ScheduleType = ScheduleTypeUi.Interval, Interval = 3600, StartTime = start, Parameters = [] });
+
+        var listed = await page.GetScheduledTasks(new ScheduledTaskTablePagedFilter { PackageId = space, PageSize = 10 },
+            ScheduledTaskEnabledState.All, ScheduledTaskResultState.All);
+
+        // The list read no type (Unkown) for any schedule.
+        Assert.Equal([ScheduleTypeUi.Once, ScheduleTypeUi.Interval], listed.Data.OrderBy(r => r.ScheduleId).Select(r => r.ScheduleTypeId));
+    }
+
+    [Fact]
     public void The_next_run_of_a_daily_an_interval_and_a_one_time_schedule()
     {
         var noon = new DateTimeOffset(2000, 1, 1, 12, 0, 0, TimeSpan.FromHours(2));
