@@ -20,6 +20,7 @@ namespace TalleRex.EnterpriseServer.DataBase
             [
                 (ResourceGroups.Os, "Unix", "Unix", "TalleRex.Core.Providers.OS.Unix, TalleRex.Core.Providers.OS"),
                 (ResourceGroups.Web, "IIS10", "Internet Information Services 10", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
+                (ResourceGroups.Ftp, "MSFTP10", "Microsoft FTP Server 10", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
                 (ResourceGroups.MySQL, "MySQL", "MySQL Server", "TalleRex.Core.Providers.Database.MySQL.MySqlServer, TalleRex.Core.Providers.Database.MySQL"),
                 (ResourceGroups.Dns, "AzureDNS", "Azure DNS", "TalleRex.Core.Providers.DNS.Azure.AzureDns, TalleRex.Core.Providers.DNS.Azure"),
                 (ResourceGroups.Dns, "CloudflareDNS", "Cloudflare DNS", "TalleRex.Core.Providers.DNS.Cloudflare.CloudflareDns, TalleRex.Core.Providers.DNS.Cloudflare"),
