@@ -26,6 +26,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Dns, "SimpleDNS", "SimpleDNS Plus", "TalleRex.Core.Providers.DNS.SimpleDNS.SimpleDnsPlus, TalleRex.Core.Providers.DNS.SimpleDNS"),
                 (ResourceGroups.Mail, "SmarterMail100", "SmarterMail 100.x", "TalleRex.Core.Providers.Mail.SmarterMail.SmarterMail100, TalleRex.Core.Providers.Mail.SmarterMail"),
                 (ResourceGroups.Statistics, "MatomoStatistics", "Matomo", "TalleRex.Core.Providers.Statistics.Matomo.MatomoProvider, TalleRex.Core.Providers.Statistics.Matomo"),
+                (ResourceGroups.Statistics, "SmarterStats", "SmarterStats", "TalleRex.Core.Providers.Statistics.SmarterStats.SmarterStatsProvider, TalleRex.Core.Providers.Statistics.SmarterStats"),
                 (ResourceGroups.VirtualPrivateServers, "HyperV2012R2", "Microsoft Hyper-V 2012 R2", "TalleRex.Core.Providers.Virtualization.HyperV.HyperV2012R2, TalleRex.Core.Providers.Virtualization.HyperV"),
                 (ResourceGroups.Wsus, "Wsus", "Windows Server Update Services", "TalleRex.Core.Providers.Wsus.WsusServer, TalleRex.Core.Providers.Wsus"),
                 (ResourceGroups.Pbx, "RenvedorPBX", "Renvedor PBX", "TalleRex.Core.Providers.PBX.Renvedor.RenvedorPbxProvider, TalleRex.Core.Providers.PBX.Renvedor"),

@@ -64,10 +64,12 @@ internal class CloudflareApiClient
 
     private const string BaseUrl = "https://api.cloudflare.com/client/v4/";
     private readonly string _apiToken;
+    private readonly string _baseUrl;
 
-    public CloudflareApiClient(string apiToken)
+    public CloudflareApiClient(string apiToken, string? baseUrl = null)
     {
         _apiToken = apiToken;
+        _baseUrl = string.IsNullOrWhiteSpace(baseUrl) ? BaseUrl : baseUrl.TrimEnd('/') + "/";
     }
 
     private static string BuildFriendlyErrorMessage(string path, HttpStatusCode statusCode, IReadOnlyList<CloudflareApiError>? errors)
@@ -105,7 +107,7 @@ internal class CloudflareApiClient
 
     private T Send<T>(HttpMethod method, string path, string? jsonBody = null)
     {
-        var request = new HttpRequestMessage(method, BaseUrl + path);
+        var request = new HttpRequestMessage(method, _baseUrl + path);
         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", _apiToken);
         if (jsonBody != null)
         {

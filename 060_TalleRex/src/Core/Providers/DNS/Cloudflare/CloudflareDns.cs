@@ -56,11 +56,13 @@ namespace TalleRex.Core.Providers.DNS.Cloudflare
         /// </summary>
         protected string ApiToken { get => ProviderSettings["ApiToken"]; }
         protected string AccountId { get => ProviderSettings["AccountId"]; }
+        /// <summary>The API's address; empty means Cloudflare's own.</summary>
+        protected string ApiUrl { get => ProviderSettings["ApiUrl"]; }
 
         private CloudflareApiClient CreateClient()
         {
             // A new client is built per operation, so no connection state is kept between calls.
-            return new CloudflareApiClient(ApiToken);
+            return new CloudflareApiClient(ApiToken, ApiUrl);
         }
 
         /// <summary>
