@@ -35,6 +35,9 @@ public static class Quotas
     // The MySQL databases page's lists of databases and logins.
     public const string MY_SQL_DATABASES = "MySQL.Databases";
     public const string MY_SQL_USERS = "MySQL.Users";
+    // The MySQL Linux databases page's lists.
+    public const string MY_SQL_LINUX_DATABASES = "MySQLLinux.Databases";
+    public const string MY_SQL_LINUX_USERS = "MySQLLinux.Users";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
     // The statistics sites list's quota footer asks for it under StatsSites.
     public const string STATS_SITES = "Stats.Sites";

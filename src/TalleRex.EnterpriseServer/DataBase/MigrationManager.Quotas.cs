@@ -53,6 +53,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.MySQL, "MySQL.Databases", Count),
                 (ResourceGroups.MySQL, "MySQL.Users", Count),
                 (ResourceGroups.MySQL, "MySQL.ShowServiceName", OnOff),
+                (ResourceGroups.MySQLLinux, "MySQLLinux.Databases", Count),
+                (ResourceGroups.MySQLLinux, "MySQLLinux.Users", Count),
                 (ResourceGroups.Dns, "DNS.CustomCredentials", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.Organizations", Count),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.Users", Count),
@@ -159,6 +161,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 ["VPS2016.ServersNumber"] = SpaceItems.TypeId(_db, typeof(VirtualMachine), ResourceGroups.VirtualPrivateServers),
                 ["MySQL.Databases"] = SpaceItems.TypeId(_db, typeof(SqlDatabase), ResourceGroups.MySQL),
                 ["MySQL.Users"] = SpaceItems.TypeId(_db, typeof(SqlUser), ResourceGroups.MySQL),
+                ["MySQLLinux.Databases"] = SpaceItems.TypeId(_db, typeof(SqlDatabase), ResourceGroups.MySQL),
+                ["MySQLLinux.Users"] = SpaceItems.TypeId(_db, typeof(SqlUser), ResourceGroups.MySQL),
             };
             var orderInGroup = 0;
             foreach (var q in quotas)

@@ -12,6 +12,8 @@ using TalleRex.Core.WebPortal.Server.Controllers.Packages;
 using PackagePage = TalleRex.Core.WebPortal.Server.Controllers.Packages.PackageController;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Package;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.Tests.WebPortalServer;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -57,8 +59,9 @@ public class MySqlServerTests : IAsyncLifetime
         return result;
     }
 
-    /// <summary>Customer alpha with a space on a MySQL service of the seeded MySQL provider, at this machine's MariaDB.</summary>
-    private (int Alpha, int Space) Seed(EsDatabase db)
+    /// <summary>Customer alpha with a space on a MySQL service of the seeded MySQL provider, at this machine's MariaDB
+    /// (for another group, a provider of that group on the same class, which the catalogue does not seed).</summary>
+    private (int Alpha, int Space) Seed(EsDatabase db, string group = "MySQL")
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
@@ -67,6 +70,12 @@ public class MySqlServerTests : IAsyncLifetime
         context.AddRange(alpha, server);
         context.SaveChanges();
         var provider = context.Providers.Single(p => p.ProviderName == "MySQL");
+        if (group != "MySQL")
+        {
+            provider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == group).GroupID, ProviderName = group, DisplayName = group, ProviderType = provider.ProviderType, EditorControl = "MySQL" };
+            context.Add(provider);
+            context.SaveChanges();
+        }
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "MySQL" };
         var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
         context.AddRange(service, space);
@@ -76,8 +85,8 @@ public class MySqlServerTests : IAsyncLifetime
         context.AddRange(
             new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID },
             new PackageResourcesEntity { PackageID = space.PackageID, GroupID = provider.GroupID },
-            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Databases").QuotaID, QuotaValue = 5 },
-            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Users").QuotaID, QuotaValue = 5 });
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == group + ".Databases").QuotaID, QuotaValue = 5 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == group + ".Users").QuotaID, QuotaValue = 5 });
         context.SaveChanges();
         return (alpha.UserID, space.PackageID);
     }
@@ -120,6 +129,33 @@ public class MySqlServerTests : IAsyncLifetime
         Assert.Equal(0, await proxies.DatabaseServers.DeleteSqlDatabaseAsync(item.Id));
         Assert.Empty(Query("SELECT User FROM mysql.user WHERE User = ?", login));
         Assert.Empty(Query("SELECT SCHEMA_NAME FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = ?", database));
+    }
+
+    [Fact]
+    public async Task The_MySQL_Linux_page_lists_the_database_made_on_MariaDB_with_its_quota_and_its_add_buttons_lead_to_the_add_pages()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space) = Seed(db, "MySQLLinux");
+        using var scope = db.Scope(alpha, UserRole.User);
+        var (proxies, page, quotas, lists) = Portal(scope, alpha);
+        var database = "linuxshop_" + _suffix;
+
+        await page.AddSqlDatabase(new SqlDatabaseUi { PackageId = space, Name = database }, ResourceGroupsUi.MySQLLinux);
+        try
+        {
+            Assert.Equal([database], Query("SELECT SCHEMA_NAME FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = ?", database));
+            var rows = await lists.GetPackageServiceItemsPaged(new ServiceItemsTablePagedFilter { PackageId = space, GroupName = ResourceGroupsUi.MySQLLinux, IsDatabase = true, PageSize = 10 });
+            Assert.Equal(database, Assert.Single(rows.Data).ItemName);
+            var databases = await quotas.GetQuota(space, QuotaUi.MySqlLinuxDatabases);
+            Assert.Equal((5, 1), (databases.QuotaAllocatedValue, databases.QuotaUsedValue));
+            Assert.Equal(0, (await quotas.GetQuota(space, QuotaUi.MySqlLinuxUsers)).QuotaUsedValue);
+            Assert.Equal(["databases/my-sql-linux/add-edit", "databases/my-sql-linux/add-edit-user"],
+                new[] { Control.SpaceMySQLLinux_AddEdit, Control.SpaceMySQLLinuxUsers_AddEdit }.Select(c => UrlInfo.BuildUrl(c)));
+        }
+        finally
+        {
+            Assert.Equal(0, await proxies.DatabaseServers.DeleteSqlDatabaseAsync(Assert.Single(await proxies.DatabaseServers.GetSqlDatabasesAsync(space, "MySQLLinux", false)).Id));
+        }
     }
 
     [Fact]

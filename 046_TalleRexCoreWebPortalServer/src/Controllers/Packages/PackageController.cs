@@ -208,6 +208,7 @@ public class PackageController : ControllerBaseExt, IPackageController
                 case ResourceGroupsUi.MsSql2016:
                 case ResourceGroupsUi.MsSql2022:
                 case ResourceGroupsUi.MySQL:
+                case ResourceGroupsUi.MySQLLinux:
                     // For these groups the filter's IsDatabase flag picks between database and
                     // database-user items.
                     type = filter.IsDatabase ? typeof(SqlDatabase) : typeof(SqlUser);

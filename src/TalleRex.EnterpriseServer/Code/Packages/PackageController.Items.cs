@@ -283,8 +283,12 @@ public partial class PackageController
     /// <summary>Table 0 the number of matching items, table 1 the page.</summary>
     public DataSet GetRawPackageItemsPagedFiltered(int packageId, string groupName, string typeName, int serverId, int serviceId, bool recursive, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
     {
+        // An item type stands for every group that keeps it (one SqlDatabase type for MySQL, MySQL Linux...), so an
+        // item is also of the group of its service's provider.
+        var groupServices = (from s in _db.Services join p in _db.Providers on s.ProviderID equals p.ProviderID
+            join g in _db.ResourceGroups on p.GroupID equals g.GroupID where g.GroupName == groupName select s.ServiceID).ToList();
         var rows = ItemRows(ItemPackages(packageId, recursive))
-            .Where(r => string.IsNullOrEmpty(groupName) || string.Equals(r.GroupName, groupName, StringComparison.OrdinalIgnoreCase))
+            .Where(r => string.IsNullOrEmpty(groupName) || string.Equals(r.GroupName, groupName, StringComparison.OrdinalIgnoreCase) || groupServices.Contains(r.ServiceID))
             .Where(r => TypeMatches(r, typeName) && (serverId <= 0 || r.ServerID == serverId) && (serviceId <= 0 || r.ServiceID == serviceId));
         var filtered = FilterLike(rows, string.IsNullOrEmpty(filterColumn) ? nameof(ItemRow.ItemName) : filterColumn, filterValue).ToList();
         return ToDataSet(CountTable(filtered.Count), ToTable("Items", Page(SortBy(filtered, sortColumn), startRow, maximumRows)));
