@@ -1,3 +1,4 @@
+using Bunit;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -6,6 +7,10 @@ using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Mail.Accounts;
 using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Client.Pages.Mail.Components;
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
+using TalleRex.Core.WebPortal.Controllers.Account;
+using TalleRex.Core.WebPortal.Server.Controllers.Account;
 using TalleRex.Core.WebPortal.Server.Controllers.Mail;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -97,6 +102,33 @@ public class SmarterMailServiceTests : IAsyncLifetime
         Assert.Equal(["info", "sales"], accounts.Select(a => a.PrincipalName.Name).ToArray());
         var read = await proxies.MailServers.GetMailAccountAsync(accounts[1].Id);
         Assert.Equal(("sales@example.com", true), (read.Name, read.Enabled));
+    }
+
+    [Fact]
+    public async Task The_account_forms_address_offers_the_spaces_domain_before_it_has_mail_and_the_first_account_makes_its_mail_domain()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var (proxies, page) = Portal(scope, alpha);
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        await using var form = new BunitContext();
+        form.JSInterop.Mode = JSRuntimeMode.Loose;
+        TalleRex.Core.WebPortal.Client.Program.AddServices(form.Services, "http://portal.test/");
+        form.Services.AddSingleton<IDomainController>(new DomainController(proxies, new AuthorizedUserProvider(accessor, proxies), null!));
+
+        // The account page's address (as Mail/Accounts/Edit renders it): the space's domain, which has no mail domain yet.
+        var address = form.Render<EmailAddress>(p => p.Add(x => x.ServiceProviderItem, new MailAccountUi { PackageId = space, PrincipalName = new PrincipalName() })
+            .Add(x => x.HideInstantAlias, true).Add(x => x.HideDomainPointers, true).Add(x => x.HideMailDomainPointers, true).Add(x => x.HideIdnDomains, true));
+        address.WaitForAssertion(() => Assert.Equal(["example.com"], address.FindComponent<DropdownSelector<string>>().Instance.Items.Select(i => i.Key)));
+        Assert.Empty(await page.GetMailDomains(space, false));
+
+        await page.AddMailAccount(Account(space, "info"));
+        await page.AddMailAccount(Account(space, "sales"));
+
+        Assert.Equal("example.com", Assert.Single(await page.GetMailDomains(space, false)).Name);
+        Assert.Equal(["info", "sales"], (await page.GetMailAccounts(space, false)).Select(a => a.PrincipalName.Name).ToArray());
+        Assert.True(Host.Domains["example.com"].Users.ContainsKey("sales"));
     }
 
     [Fact]

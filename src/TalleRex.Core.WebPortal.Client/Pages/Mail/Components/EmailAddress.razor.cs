@@ -31,15 +31,16 @@ public partial class EmailAddress : ComponentBase
     [Parameter] public bool HideIdnDomains { get; set; }
 
     /// <summary>
-    /// The package's domains that have mail (MailDomainId set), less the kinds the Hide flags name.
+    /// The package's domains, less the kinds the Hide flags name: a domain gets its mail domain with its first
+    /// address (no page makes one on its own; the mail domains page has no create button).
     /// </summary>
     private async Task<string[]> GetDomainsAsync()
     {
         var domains = await DomainController.GetMyDomains(ServiceProviderItem.PackageId);
         return domains
-            .Where(d => d.MailDomainId is > 0 && !string.IsNullOrEmpty(d.Name))
+            .Where(d => !string.IsNullOrEmpty(d.Name))
             .Where(d => !(HideInstantAlias && d.IsInstantAlias))
-            .Where(d => !(d.IsDomainPointer && (HideDomainPointers || HideMailDomainPointers)))
+            .Where(d => !(d.IsDomainPointer && (HideDomainPointers || HideMailDomainPointers && d.MailDomainId > 0)))
             .Where(d => !(HideIdnDomains && MailHelper.IsIdnDomain(d.Name!)))
             .Select(d => d.Name!)
             .OrderBy(name => name)
