@@ -77,13 +77,14 @@ public static partial class WebMapper
         target.EnableOWA = source.EnableOWA;
         target.EnableMAPI = source.EnableMAPI;
         target.EnableActiveSync = source.EnableActiveSync;
-        target.IssueWarningPct = source.IssueWarningPct;
-        target.ProhibitSendPct = source.ProhibitSendPct;
-        target.ProhibitSendReceivePct = source.ProhibitSendReceivePct;
+        // A percentage saved empty is kept as 0 (IntOrDefault on the way in); it is empty again here, as the editor (1 to 100) takes it.
+        target.IssueWarningPct = source.IssueWarningPct == 0 ? null : source.IssueWarningPct;
+        target.ProhibitSendPct = source.ProhibitSendPct == 0 ? null : source.ProhibitSendPct;
+        target.ProhibitSendReceivePct = source.ProhibitSendReceivePct == 0 ? null : source.ProhibitSendReceivePct;
         target.KeepDeletedItemsDays = source.KeepDeletedItemsDays;
         target.HideFromAddressBook = source.HideFromAddressBook;
         target.AllowLitigationHold = source.AllowLitigationHold;
-        target.RecoverableItemsWarningPct = source.RecoverableItemsWarningPct;
+        target.RecoverableItemsWarningPct = source.RecoverableItemsWarningPct == 0 ? null : source.RecoverableItemsWarningPct;
         target.RecoverableItemsSpace = source.RecoverableItemsSpace;
         target.LitigationHoldUrl = source.LitigationHoldUrl;
         target.LitigationHoldMsg = source.LitigationHoldMsg;

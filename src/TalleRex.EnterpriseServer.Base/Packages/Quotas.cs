@@ -39,6 +39,8 @@ public static class Quotas
     // The statistics sites list's quota footer asks for it under StatsSites.
     public const string STATS_SITES = "Stats.Sites";
     public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
+    // The organization's mailbox plans page: a reseller may change the plans where the space allows it.
+    public const string ORGANIZATION_MANAGE_EXCHANGE_MAILBOXPLANS = "HostedSolution.ManageExchangeMailboxPlans";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host
     // names under WebAliases: both are the space's host name support.
     public const string WEB_SITES_WEBSITE_HOST_NAME = "Web.EnableHostNameSupport";

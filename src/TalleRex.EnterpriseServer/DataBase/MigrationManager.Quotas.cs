@@ -64,6 +64,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.HostedOrganizations, "HostedSolution.DeletedUsersBackupStorageSpace", SizeMb),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.AdSyncUsers", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.AllowChangeUPN", OnOff),
+                (ResourceGroups.HostedOrganizations, "HostedSolution.ManageExchangeMailboxPlans", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.ForceUserArchivingOnDeletion", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.SendNewUserWelcomeLetter", OnOff),
                 (ResourceGroups.HostedOrganizations, "HostedSolution.DeviceBackupReportEnabled", OnOff),

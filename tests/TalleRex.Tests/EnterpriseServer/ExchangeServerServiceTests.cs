@@ -12,7 +12,11 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.ActiveUsers;
+using TalleRex.Core.WebPortal.Server.Controllers.Packages;
+using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer;
+using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
@@ -277,5 +281,73 @@ public class ExchangeServerServiceTests
 
         Assert.Equal(new[] { "Ann Lee", "Ben Ray" }, (await folders.SearchESAccountsAsync(itemId, "", "%", "")).Select(a => a.DisplayName));
         Assert.Equal(new[] { "Ben Ray" }, (await folders.SearchESAccountsAsync(itemId, "", "%ben%", "")).Select(a => a.DisplayName));
+    }
+
+    [Fact]
+    public void The_space_s_mailbox_quota_refuses_a_mailbox_over_it()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, diskSpaceMB: -1);
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.PackageQuotas.Single(q => q.PackageID == space.PackageId && q.QuotaID == context.Quotas.Single(c => c.QuotaName == "Exchange2007.Mailboxes").QuotaID).QuotaValue = 1;
+            context.SaveChanges();
+        }
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(space.CustomerId, UserRole.User);
+        var (itemId, ann, ben) = Organization(scope, space);
+        var exchange = ActivatorUtilities.CreateInstance<ExchangeServerController>(scope.ServiceProvider);
+
+        Assert.Equal(ann, exchange.CreateMailbox(itemId, ann, ExchangeAccountType.Mailbox, null!, null!, "ann", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+        Assert.Equal(ExchangeServerController.ErrorQuotaExceeded, exchange.CreateMailbox(itemId, ben, ExchangeAccountType.Mailbox, null!, null!, "ben", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+        Assert.Single(host.Calls, c => c.Route == "CreateMailEnableUser");
+    }
+
+    [Fact]
+    public async Task A_plan_saved_with_empty_percentages_opens_with_them_empty_and_leaves_its_mailboxes_unlimited()
+    {
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        var (portal, scope, space, itemId, ann) = PortalRequest();
+        using var _portal = portal;
+        using var _scope = scope;
+        var plans = ActivatorUtilities.CreateInstance<TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.MailboxPlansController>(scope.ServiceProvider);
+
+        var planId = await plans.AddExchangeMailboxPlan(itemId, new ExchangeMailboxPlanUi { MailboxPlan = "Basic", MailboxSizeMB = 1024 });
+        var plan = await plans.GetExchangeMailboxPlan(itemId, planId);
+        Assert.Equal(new int?[] { null, null, null, null }, new[] { plan.IssueWarningPct, plan.ProhibitSendPct, plan.ProhibitSendReceivePct, plan.RecoverableItemsWarningPct });
+        // The plans page asks the space whether its plans may be changed.
+        Assert.Equal("HostedSolution.ManageExchangeMailboxPlans",
+            (await ActivatorUtilities.CreateInstance<PackageQuotasController>(scope.ServiceProvider).GetQuota(space.PackageId, QuotaUi.OrganizationManageExchangeMailboxplans)).QuotaName);
+
+        // The plan is the organization's default: the mailbox gets no limit from its empty percentages.
+        Assert.Equal(ann, ActivatorUtilities.CreateInstance<ExchangeServerController>(scope.ServiceProvider).CreateMailbox(itemId, ann,
+            ExchangeAccountType.Mailbox, null!, null!, "ann", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+        Assert.Matches("\"issueWarningKB\":\\s*-1", host.Body("CreateMailEnableUser"));
+        Assert.Matches("\"prohibitSendKB\":\\s*-1", host.Body("CreateMailEnableUser"));
+        Assert.Matches("\"prohibitSendReceiveKB\":\\s*-1", host.Body("CreateMailEnableUser"));
+    }
+
+    [Fact]
+    public async Task The_mailbox_list_shows_a_new_mailbox_s_forwarding_off_without_asking_the_provider()
+    {
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        var (portal, scope, _, itemId, ann) = PortalRequest();
+        using var _portal = portal;
+        using var _scope = scope;
+        Assert.Equal(ann, ActivatorUtilities.CreateInstance<ExchangeServerController>(scope.ServiceProvider).CreateMailbox(itemId, ann,
+            ExchangeAccountType.Mailbox, null!, null!, "ann", "acme.test", null!, null!, false, null!, 0, 0, null!, false, false, false, null!, null!, null));
+
+        var rows = await ActivatorUtilities.CreateInstance<MailboxesController>(scope.ServiceProvider)
+            .GetExchangeServerMailboxesPaged(new MailboxTablePagedFilter { OrgItemId = itemId, DisplayUserMailboxes = true, PageSize = 10 });
+
+        // The page asks the provider (GetForwardingEnabled) only for a row whose forwarding is not known.
+        Assert.False(Assert.Single(rows).ForwardingEnabled);
     }
 }

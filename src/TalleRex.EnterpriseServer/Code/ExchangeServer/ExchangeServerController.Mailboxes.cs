@@ -17,8 +17,8 @@ public partial class ExchangeServerController
 
     #region Mailbox plan values
 
-    /// <summary>A quota in KB: the percentage of the plan's size; -1 (unlimited) stays -1.</summary>
-    private static long QuotaKB(int sizeMB, int pct) => sizeMB < 0 ? -1 : (long)sizeMB * 1024 * pct / 100;
+    /// <summary>A quota in KB: the percentage of the plan's size; -1 (unlimited) stays -1, as does a percentage left empty (0).</summary>
+    private static long QuotaKB(int sizeMB, int pct) => sizeMB < 0 || pct <= 0 ? -1 : (long)sizeMB * 1024 * pct / 100;
 
     /// <summary>The plan of the organization by ID, or its default plan when none (0) is asked.</summary>
     private ExchangeMailboxPlansEntity? PlanOrDefault(int itemId, int mailboxPlanId)
@@ -131,6 +131,7 @@ public partial class ExchangeServerController
             account.ArchivingMailboxPlanID = archivePlan?.MailboxPlanId;
             account.EnableArchiving = EnableArchiving;
             account.MailboxDeleted = false;
+            account.ForwardingEnabled = false;
             account.AccountStatus = (int)ExchangeAccountStatus.Active;
             if (!string.IsNullOrEmpty(subscriberNumber))
                 account.SubscriberNumber = subscriberNumber;
