@@ -50,4 +50,9 @@ public static class Quotas
     public const string WEB_RESTART_APP_POOL = "Web.AppPoolsRestart";
     public const string WEB_SITES_SSL_HOST_ON_CREATION = "Web.SslOnCreation";
     public const string WEB_SITES_WORD_PRESS = "Web.WordPress";
+    // A user's notes, photos, passwords and documents tabs (and the documentation menu) show where these are on.
+    public const string DOCUMENTATION_NOTES = "Documentation.Notes";
+    public const string DOCUMENTATION_PHOTOS = "Documentation.Photos";
+    public const string DOCUMENTATION_PASSWORDS = "Documentation.Passwords";
+    public const string DOCUMENTATION_DOCUMENTS = "Documentation.Documents";
 }

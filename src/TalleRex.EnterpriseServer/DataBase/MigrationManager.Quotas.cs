@@ -136,6 +136,11 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Mail, "Mail.Domains", Count),
                 (ResourceGroups.Mail, "Mail.IsDomainAdmin", OnOff),
                 (ResourceGroups.Mail, "Mail.ForwardingAddresses", Count),
+                // A user's documentation tabs read these from the organization's space, so they stand with its quotas.
+                (ResourceGroups.HostedOrganizations, "Documentation.Notes", OnOff),
+                (ResourceGroups.HostedOrganizations, "Documentation.Photos", OnOff),
+                (ResourceGroups.HostedOrganizations, "Documentation.Passwords", OnOff),
+                (ResourceGroups.HostedOrganizations, "Documentation.Documents", OnOff),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
