@@ -72,7 +72,9 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_ActiveUserEntraAuth, Control.SpaceExchangeServer_ActiveUserRiskHistory, Control.SpaceExchangeServer_EntraRoles,
                 Control.SpaceExchangeServer_EntraRolesPim, Control.SpaceExchangeServer_UserO365,
                 // The running tasks list (menu, home widgets) and a task's details page.
-                Control.UserTasks_Index, Control.UserTask_Details },
+                Control.UserTasks_Index, Control.UserTask_Details,
+                // The users list's delete link opens the delete-user page.
+                Control.SpaceExchangeServer_OrganizationUserDelete },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
