@@ -77,19 +77,12 @@ public class OrganizationUserPagesTests
     }
 
     [Fact]
-    public async Task AD_property_choices_are_none_where_no_directory_answers_and_refused_for_another_customers_organization()
+    public async Task AD_property_choices_are_refused_for_another_customers_organization()
     {
         using var db = new EsDatabase();
         var seeded = Seed(db);
-        using (var scope = db.Scope(seeded.Customer, UserRole.User))
-        {
-            var (page, _) = Pages(scope, seeded.Customer, "alpha");
-            Assert.Empty(await page.GetUserADPropertyValues(seeded.OrgItem, "title"));
-        }
-        using (var scope = db.Scope(seeded.Other, UserRole.User))
-        {
-            var (page, _) = Pages(scope, seeded.Other, "bravo");
-            await Assert.ThrowsAnyAsync<Exception>(() => page.GetUserADPropertyValues(seeded.OrgItem, "title"));
-        }
+        using var scope = db.Scope(seeded.Other, UserRole.User);
+        var (page, _) = Pages(scope, seeded.Other, "bravo");
+        await Assert.ThrowsAnyAsync<Exception>(() => page.GetUserADPropertyValues(seeded.OrgItem, "title"));
     }
 }

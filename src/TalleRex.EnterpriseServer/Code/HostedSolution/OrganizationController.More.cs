@@ -962,26 +962,14 @@ public partial class OrganizationController
         }
     }
 
-    /// <summary>
-    /// The values of a directory property over all the organization's users, as the provider reads them; none where
-    /// the provider can't be reached (the pages offer these as choices beside the user roles' values, and the create
-    /// page's inputs don't catch a failure).
-    /// </summary>
+    /// <summary>The values of a directory property over all the organization's users, as the provider reads them.</summary>
     public string[] GetPropertyValuesForAllUsersInOrganization(int orgItemId, string propertyName)
     {
         var item = DemandOrgItem(orgItemId);
         if (string.IsNullOrWhiteSpace(propertyName))
             return [];
-        string[] values;
-        try
-        {
-            values = OrgProxy(item).GetPropertyValuesForAllUsersInOrganization(OrgId(orgItemId), propertyName) ?? [];
-        }
-        catch (Exception ex) when (ex is not UnauthorizedAccessException)
-        {
-            return [];
-        }
-        return values.Where(v => !string.IsNullOrWhiteSpace(v)).Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(v => v).ToArray();
+        return (OrgProxy(item).GetPropertyValuesForAllUsersInOrganization(OrgId(orgItemId), propertyName) ?? [])
+            .Where(v => !string.IsNullOrWhiteSpace(v)).Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(v => v).ToArray();
     }
 
     #endregion
