@@ -226,6 +226,7 @@ public partial class Control
             ["spacetools/backup"] = "account/space-statistics/backup",
             ["spacetools/restore"] = "account/space-statistics/restore",
             ["spacevoicepbxtenants/edit"] = "voice/pbx-tenants/edit",
+            ["spacevoicepbxtenants/index"] = "voice/pbx-tenants/index",
             ["spacewebsites/add"] = "web/websites/add",
             ["spacewebsites/addpointer"] = "web/websites/add-pointer",
             ["spacewebsites/index"] = "web/websites/index",

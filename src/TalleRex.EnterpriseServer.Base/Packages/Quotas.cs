@@ -38,6 +38,8 @@ public static class Quotas
     // The MySQL Linux databases page's lists.
     public const string MY_SQL_LINUX_DATABASES = "MySQLLinux.Databases";
     public const string MY_SQL_LINUX_USERS = "MySQLLinux.Users";
+    // The voice PBX page's tenants (its add and import buttons).
+    public const string SPACE_VOICE_PBX_TENANTS = "PBX.Tenants";
     public const string WEB_IP_ADDRESSES = "Web.IPAddresses";
     // The statistics sites list's quota footer asks for it under StatsSites.
     public const string STATS_SITES = "Stats.Sites";

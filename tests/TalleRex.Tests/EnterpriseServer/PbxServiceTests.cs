@@ -9,6 +9,11 @@ using TalleRex.Core.WebPortal.Dto.Voice;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Voice;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Package;
+using TalleRex.Core.WebPortal.Server.Controllers.Packages;
+using TalleRex.Core.WebPortal.Dto.Shared.Quota;
+using TalleRex.Core.WebPortal.Shared.Consts;
+using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.EnterpriseServer.Base.PBX;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -119,6 +124,36 @@ public class PbxServiceTests : IAsyncLifetime
         Assert.Equal("Reception", Assert.Single(await page.GetUserExtensions(space, ann)).ExtensionName);
         Assert.Empty(await page.GetAvailableExtensionsForUser(space, org));
         Assert.True(await page.IsOrgLinkedToPbxTenant(space, org));
+    }
+
+    [Fact]
+    public async Task The_tenants_page_reads_its_tenants_quota_and_a_saved_tenant_returns_to_it()
+    {
+        using var db = new EsDatabase();
+        var (alpha, _, space, org, _) = Seed(db);
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var tenants = context.Quotas.Single(q => q.QuotaName == "PBX.Tenants");
+            context.Packages.Single(p => p.PackageID == space).OverrideQuotas = true;
+            context.AddRange(new PackageResourcesEntity { PackageID = space, GroupID = tenants.GroupID },
+                new PackageQuotasEntity { PackageID = space, QuotaID = tenants.QuotaID, QuotaValue = 5 });
+            context.SaveChanges();
+        }
+        using var scope = db.Scope(alpha, UserRole.User);
+        var page = Page(scope, alpha, "alpha");
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
+        var quotas = new PackageQuotasController(new PackageQuotasService(new PackageContextService(proxies, accessor), proxies, new Keys<PackageQuotasService>()), proxies, new AuthorizedUserProvider(accessor, proxies));
+
+        await Acme(page, space, org);
+
+        // The index page's add and import buttons go by PBX.Tenants (the page asked under a name with no database quota: 500).
+        var quota = await quotas.GetQuota(space, QuotaUi.SpaceVoicePbxTenants);
+        Assert.Equal((5, false), (quota.QuotaAllocatedValue, quota.QuotaExhausted));
+        // The edit page's save returns to the tenants list, which answers at the index page's route.
+        Assert.Equal("voice/pbx-tenants/index?packageId=" + space, UrlInfo.BuildUrl(Control.SpaceVoicePbxTenants_Index, packageId: space));
+        Assert.Equal("Acme", Assert.Single(await page.GetPbxTenants(space)).TenantName);
     }
 
     [Fact]
