@@ -32,7 +32,7 @@ public class PbxTenantEditTests
 
 		var cut = context.Render<PbxTenantEditPage>();
 
-		cut.WaitForAssertion(() => Assert.EndsWith("spacevoicepbxtenants/index?packageId=2", navigation.Uri, StringComparison.OrdinalIgnoreCase));
+		cut.WaitForAssertion(() => Assert.EndsWith("voice/pbx-tenants/index?packageId=2", navigation.Uri, StringComparison.OrdinalIgnoreCase));
 		Assert.Equal([2, 5], fake.Calls.Single(c => c.Name == nameof(IVoicePbxController.GetPbxTenant)).Args);
 		Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "showToast" && Equals(i.Arguments[0], "error"));
 		Assert.Empty(cut.FindAll("form"));
