@@ -22,6 +22,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Web, "IIS10", "Internet Information Services 10", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
                 (ResourceGroups.Ftp, "MSFTP10", "Microsoft FTP Server 10", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
                 (ResourceGroups.MySQL, "MySQL", "MySQL Server", "TalleRex.Core.Providers.Database.MySQL.MySqlServer, TalleRex.Core.Providers.Database.MySQL"),
+                (ResourceGroups.MySQLLinux, "MySQL", "MySQL Server (Linux)", "TalleRex.Core.Providers.Database.MySQL.MySqlServer, TalleRex.Core.Providers.Database.MySQL"),
                 (ResourceGroups.Dns, "AzureDNS", "Azure DNS", "TalleRex.Core.Providers.DNS.Azure.AzureDns, TalleRex.Core.Providers.DNS.Azure"),
                 (ResourceGroups.Dns, "CloudflareDNS", "Cloudflare DNS", "TalleRex.Core.Providers.DNS.Cloudflare.CloudflareDns, TalleRex.Core.Providers.DNS.Cloudflare"),
                 (ResourceGroups.Dns, "SimpleDNS", "SimpleDNS Plus", "TalleRex.Core.Providers.DNS.SimpleDNS.SimpleDnsPlus, TalleRex.Core.Providers.DNS.SimpleDNS"),

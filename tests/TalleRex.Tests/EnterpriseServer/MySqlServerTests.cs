@@ -59,8 +59,8 @@ public class MySqlServerTests : IAsyncLifetime
         return result;
     }
 
-    /// <summary>Customer alpha with a space on a MySQL service of the seeded MySQL provider, at this machine's MariaDB
-    /// (for another group, a provider of that group on the same class, which the catalogue does not seed).</summary>
+    /// <summary>Customer alpha with a space on a MySQL service of the group's seeded MySQL provider, at this machine's
+    /// MariaDB.</summary>
     private (int Alpha, int Space) Seed(EsDatabase db, string group = "MySQL")
     {
         using var scope = db.Scope(1);
@@ -69,13 +69,8 @@ public class MySqlServerTests : IAsyncLifetime
         var server = new ServersEntity { ServerName = "sql01", ServerUrl = _url, Password = Password };
         context.AddRange(alpha, server);
         context.SaveChanges();
-        var provider = context.Providers.Single(p => p.ProviderName == "MySQL");
-        if (group != "MySQL")
-        {
-            provider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == group).GroupID, ProviderName = group, DisplayName = group, ProviderType = provider.ProviderType, EditorControl = "MySQL" };
-            context.Add(provider);
-            context.SaveChanges();
-        }
+        var groupId = context.ResourceGroups.Single(g => g.GroupName == group).GroupID;
+        var provider = context.Providers.Single(p => p.ProviderName == "MySQL" && p.GroupID == groupId);
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "MySQL" };
         var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
         context.AddRange(service, space);
