@@ -171,6 +171,8 @@ public partial class Control
             ["spaceexchangeserver/mailboxdelete"] = "organizations/exchange-server/mailboxes/delete",
             ["spaceexchangeserver/mailboxplans"] = "organizations/exchange-server/mailbox-plans/index",
             ["spaceexchangeserver/o365domainsettings"] = "organizations/organization/domains/o365-domain-settings",
+            ["spaceexchangeserver/organizationintegrationedit"] = "organizations/organization/integrations/edit",
+            ["spaceexchangeserver/organizationintegrations"] = "organizations/organization/integrations",
             ["spaceexchangeserver/organizationusersetup"] = "organizations/organization/active-users/edit-tabs/setup-instructions",
             ["spaceexchangeserver/rdscollectioneditapps"] = "organizations/organization/rds/collections/edit/applications",
             ["spaceexchangeserver/rdscollectioneditusers"] = "organizations/organization/rds/collections/edit/users",

@@ -72,7 +72,9 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_ActiveUserEntraAuth, Control.SpaceExchangeServer_ActiveUserRiskHistory, Control.SpaceExchangeServer_EntraRoles,
                 Control.SpaceExchangeServer_EntraRolesPim, Control.SpaceExchangeServer_UserO365,
                 // A saved asset returns to the assets list, whose Add button and rows open the asset's create and edit pages.
-                Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral },
+                Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral,
+                // The integrations list's add button and edit links open the connection's page, which returns to the list.
+                Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
