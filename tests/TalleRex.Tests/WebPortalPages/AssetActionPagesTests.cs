@@ -37,7 +37,7 @@ public class AssetActionPagesTests : BunitContext
 
 		var call = Assert.Single(Calls);
 		Assert.Equal(new object?[] { 7, AssetDispositionStatusUi.Decommissioned }, call);
-		Assert.EndsWith("documentationassetmanager/assetindex?userId=42", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("documentation/assets/index?userId=42", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 	}
 
 	/// <summary>Records SetInactiveAsset, the only call the action pages make.</summary>

@@ -50,7 +50,7 @@ public class AssetPredecessorsPageTests
 		cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".asset-predecessors-action").Count));
 		cut.FindAll("tr").First(r => r.TextContent.Contains("Laptop 2024")).QuerySelector(".asset-predecessors-action")!.Click();
 
-		cut.WaitForAssertion(() => Assert.EndsWith("documentationassetmanager/asseteditgeneral?userId=5&id=9", navigation.Uri, StringComparison.OrdinalIgnoreCase));
+		cut.WaitForAssertion(() => Assert.EndsWith("documentation/assets/edit/general?userId=5&id=9", navigation.Uri, StringComparison.OrdinalIgnoreCase));
 		Assert.Equal([41], fake.Calls.Single(c => c.Name == nameof(IAssetManagerAssetsController.ReplaceCurrentAssetWithPredecessor)).Args);
 	}
 }

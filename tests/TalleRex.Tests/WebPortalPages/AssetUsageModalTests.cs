@@ -45,6 +45,6 @@ public class AssetUsageModalTests
 
 		Assert.Null(cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Laptop-2")).QuerySelector("a"));
 		await cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Laptop-1")).QuerySelector("a")!.ClickAsync(new());
-		Assert.EndsWith("documentationassetmanager/asseteditgeneral?userId=8&id=31", context.Services.GetRequiredService<NavigationManager>().Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("documentation/assets/edit/general?userId=8&id=31", context.Services.GetRequiredService<NavigationManager>().Uri, StringComparison.OrdinalIgnoreCase);
 	}
 }
