@@ -74,7 +74,11 @@ public class ControlUrlTests
                 // The running tasks list (menu, home widgets) and a task's details page.
                 Control.UserTasks_Index, Control.UserTask_Details,
                 // The users list's delete link opens the delete-user page.
-                Control.SpaceExchangeServer_OrganizationUserDelete },
+                Control.SpaceExchangeServer_OrganizationUserDelete,
+                // A saved asset returns to the assets list, whose Add button and rows open the asset's create and edit pages.
+                Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral,
+                // The integrations list's add button and edit links open the connection's page, which returns to the list.
+                Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
