@@ -52,6 +52,26 @@ public class EcommerceServiceTests
         Assert.Equal(0m, store.GetSubscriptionBalance(customer.UserID, subscriptionId));
     }
 
+    /// <summary>An account with plans sells once its e-commerce policy is on, before any plan is a product (the plan
+    /// page makes products for sellers only); its customer, with no plans, does not.</summary>
+    [Fact]
+    public void An_account_with_plans_sells_once_its_ecommerce_policy_is_on()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var customer = new UsersEntity { OwnerID = 1, Username = "buyer", RoleID = (int)UserRole.User, StatusID = 1 };
+        context.AddRange(customer, new HostingPlansEntity { UserID = 1, PlanName = "Basic", Available = true });
+        context.SaveChanges();
+        var store = new EcommerceController(context, scope.ServiceProvider.GetRequiredService<SecurityContext>());
+        Assert.False(store.IsEcommerceOwner(1));
+
+        context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.ECOMMERCE_POLICY, PropertyName = UserSettings.ECOMMERCE_POLICY_Ecommerce_Enabled, PropertyValue = "True" });
+        context.SaveChanges();
+        Assert.True(store.IsEcommerceOwner(1));
+        Assert.False(store.IsEcommerceOwner(customer.UserID));
+    }
+
     /// <summary>A seller with a product and a customer that bought it (an unpaid invoice), as the administrator sees them.</summary>
     private static (int Customer, int Plan, int Invoice) Sale(EnterpriseServerContext context, EcommerceController store)
     {

@@ -1,17 +1,21 @@
 using System;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
+using TalleRex.EnterpriseServer.Base.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
 /// <summary>Who takes part in the store: sellers (accounts whose plans are sold) and their customers, and the addons a plan offers.</summary>
 public partial class EcommerceController
 {
-    /// <summary>An account sells when one of its own plans is a product.</summary>
+    /// <summary>
+    /// An account sells when it has plans of its own and its e-commerce policy is on (the plan page then makes its plans
+    /// products).
+    /// </summary>
     public bool IsEcommerceOwner(int userId)
     {
         _security.CheckUserAccess(_db, userId);
-        return _db.HostingPlans.Any(h => h.UserID == userId && _db.EcProducts.Any(p => p.PlanId == h.PlanID));
+        return _db.HostingPlans.Any(h => h.UserID == userId) && Policy(userId).GetBool(UserSettings.ECOMMERCE_POLICY_Ecommerce_Enabled);
     }
 
     /// <summary>A customer has a subscription or a customer profile.</summary>
