@@ -191,6 +191,8 @@ public partial class Control
             ["spaceexchangeserver/uservoice"] = "organizations/organization/active-users/edit-tabs/user-voice",
             ["spaceexchangeserver/windowsupdateDashboard"] = "organizations/devices/windows-update-dashboard",
             ["spacefilemanager/index"] = "web/file-manager/index",
+            ["spaceftpaccounts/add"] = "web/ftp-accounts/edit",
+            ["spaceftpaccounts/edititem"] = "web/ftp-accounts/edit",
             ["spaceftpaccounts/index"] = "web/ftp-accounts/index",
             ["spacehome/delete"] = "account/space-statistics/delete",
             ["spacehome/editdetails"] = "account/space-statistics/edit-details",

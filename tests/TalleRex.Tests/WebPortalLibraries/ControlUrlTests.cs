@@ -70,7 +70,9 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_UserViewDocuments, Control.SpaceExchangeServer_UserRoles, Control.SpaceExchangeServer_UserRdsCollections, Control.SpaceExchangeServer_BotSettings,
                 Control.SpaceExchangeServer_UserArchives, Control.SpaceExchangeServer_UserOneDrive, Control.SpaceExchangeServer_UserVoice, Control.SpaceExchangeServer_UserPersonalFolder,
                 Control.SpaceExchangeServer_ActiveUserEntraAuth, Control.SpaceExchangeServer_ActiveUserRiskHistory, Control.SpaceExchangeServer_EntraRoles,
-                Control.SpaceExchangeServer_EntraRolesPim, Control.SpaceExchangeServer_UserO365 },
+                Control.SpaceExchangeServer_EntraRolesPim, Control.SpaceExchangeServer_UserO365,
+                // The FTP accounts list's add button and edit links.
+                Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
