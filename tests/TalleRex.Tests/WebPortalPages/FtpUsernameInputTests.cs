@@ -42,4 +42,21 @@ public class FtpUsernameInputTests
 		// 20 less "42_" and "_bob"
 		Assert.Equal("13", cut.Find("input").GetAttribute("maxlength"));
 	}
+
+	[Fact]
+	public async Task WithoutANamePolicy_TheInputHasNoLengthLimit()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IPackageController>((_, _) => Task.FromResult(42)).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IUsersController>((_, _) => Task.FromResult(new UserUi { UserId = 42, UserName = "bob" })).Controller);
+		// The policy that a customer without FTP naming rules gets: off, with no lengths.
+		context.Services.AddSingleton(ControllerFake.Create<IWebPoliciesController>((_, _) => Task.FromResult(new FtpPolicyUi { AccountNamePolicy = new UsernamePolicyUi { Enabled = false, MinLength = 0, MaxLength = 0 } })).Controller);
+
+		var cut = context.Render<UsernameInput>(p => p.Add(x => x.PackageId, 7));
+
+		// maxlength="0" would let no character be typed.
+		cut.WaitForAssertion(() => Assert.False(cut.Find("input").HasAttribute("maxlength")));
+	}
 }
