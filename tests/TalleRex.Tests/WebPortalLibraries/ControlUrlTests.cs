@@ -78,7 +78,9 @@ public class ControlUrlTests
                 // A saved asset returns to the assets list, whose Add button and rows open the asset's create and edit pages.
                 Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral,
                 // The integrations list's add button and edit links open the connection's page, which returns to the list.
-                Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit },
+                Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit,
+                // The FTP accounts list's add button and edit links.
+                Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
