@@ -20,5 +20,7 @@ public class LogRecord
     public string? FormattedStartDate { get; set; }
     public string? FormattedFinishDate { get; set; }
     public string? FormattedExecutionLog { get; set; }
+    /// <summary>The parameters and records of the task's run, which the log views show; empty when not asked for.</summary>
+    public ExecutionLog ExecutionLog { get; set; } = new();
     public bool SearchRequested { get; set; }
 }

@@ -86,6 +86,10 @@ public class SchedulerServiceTests
         Assert.Equal(("Nightly backup", row.ScheduleId), (task.ItemName, task.ScheduleId));
         // The backup's work ran, and failed: the space has no files service to store the archive in.
         Assert.Contains((await proxies.Tasks.GetTaskWithLogRecordsAsync(task.TaskId, DateTime.MinValue)).Log, r => r.Text.Contains("The backup of space"));
+        // The list's result opens the run's audit record with its log (the record's log read as empty).
+        var audit = await new TalleRex.Core.WebPortal.Server.Controllers.AuditLogController(proxies, new AuthorizedUserProvider(new HttpContextAccessor(), proxies))
+            .GetAuditLogRecord(after!.LastResultId!.Value);
+        Assert.Contains(audit.ExecutionLog.ExecutionLogRecords, r => r.Information.Contains("The backup of space") && r.Severity == TalleRex.Core.WebPortal.Dto.AuditLog.AuditLogSeverityUi.Error);
     }
 
     [Fact]

@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Log;
 using TalleRex.EnterpriseServer.Base.Tasks;
@@ -110,6 +111,7 @@ namespace TalleRex.EnterpriseServer.Code.Log
                 return null;
             var record = ToRecords([Row.From(entity)], false).Single();
             record.FormattedExecutionLog = entity.ExecutionLog == null ? string.Empty : Encoding.UTF8.GetString(entity.ExecutionLog);
+            record.ExecutionLog = ExecutionLogOf(entity.ExecutionLog);
             return record;
         }
 
@@ -314,8 +316,32 @@ namespace TalleRex.EnterpriseServer.Code.Log
                 UsernameCustomerOrganization = r.Username ?? string.Empty,
                 FormattedStartDate = r.StartDate.ToString("G", CultureInfo.InvariantCulture),
                 FormattedFinishDate = r.FinishDate.ToString("G", CultureInfo.InvariantCulture),
-                FormattedExecutionLog = logs.TryGetValue(r.Id, out var log) && log != null ? Encoding.UTF8.GetString(log) : null
+                FormattedExecutionLog = logs.TryGetValue(r.Id, out var log) && log != null ? Encoding.UTF8.GetString(log) : null,
+                ExecutionLog = ExecutionLogOf(logs.GetValueOrDefault(r.Id))
             }).ToArray();
+        }
+
+        /// <summary>The execution log as TaskManager writes it (&lt;log&gt;&lt;parameters/&gt;&lt;records/&gt;&lt;/log&gt;).</summary>
+        private static ExecutionLog ExecutionLogOf(byte[]? xml)
+        {
+            if (xml == null || xml.Length == 0)
+                return new ExecutionLog();
+            var log = XElement.Parse(Encoding.UTF8.GetString(xml));
+            return new ExecutionLog
+            {
+                ExecutionLogParameters = log.Elements("parameters").Elements("parameter")
+                    .Select(p => new ExecutionLogParameter { Name = (string?)p.Attribute("name") ?? string.Empty, Value = p.Value }).ToList(),
+                ExecutionLogRecords = log.Elements("records").Elements("record").Select(r =>
+                {
+                    var date = DateTime.Parse((string?)r.Attribute("date") ?? string.Empty, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+                    return new ExecutionLogRecord
+                    {
+                        Date = date, StartedAtUtc = date, Severity = (AuditLogSeverity)((int?)r.Attribute("severity") ?? 0), Ident = (int?)r.Attribute("ident") ?? 0,
+                        Information = (string?)r.Element("text") ?? string.Empty, StackTrace = (string?)r.Element("stackTrace") ?? string.Empty,
+                        TextParameters = r.Elements("textParameters").Elements("value").Select(v => v.Value).ToArray()
+                    };
+                }).ToList()
+            };
         }
 
         private int Delete(List<Row> rows)
