@@ -14,7 +14,7 @@ public class RunningTaskDetailsTests
 {
 	[Theory]
 	[InlineData("/account/space-statistics?userId=2", "http://localhost/account/space-statistics?userId=2")]
-	[InlineData("https://elsewhere.test/phish", "http://localhost/usertasks/index?userId=2")]
+	[InlineData("https://elsewhere.test/phish", "http://localhost/account/running-tasks/index?userId=2")]
 	public async Task ACompletedTask_LeavesForALocalReturnAddressOnly(string returnUrl, string expected)
 	{
 		await using var context = new BunitContext();
