@@ -47,6 +47,7 @@ public class AgentDeviceJobTests
 		}
 
 		var device = Guid.NewGuid();
+		var report = JsonConvert.DeserializeObject<AgentInfo>("""{"SystemInfo":{"OS":{"Caption":"Windows 11 Pro"},"Antivirus":{"Status":"On"},"Software":{"Apps":[{"Name":"7-Zip","Version":"23.01"},{"Name":"Mozilla Firefox","Version":"121.0"}]}}}""");
 		using (var anonymous = db.Scope())
 		{
 			var http = new DefaultHttpContext();
@@ -62,11 +63,19 @@ public class AgentDeviceJobTests
 				{ ControllerContext = Agent(device, "contoso.test", org, AgentRolesConsts.AgentUser) }.GetApiKey()).Value;
 			Assert.False(string.IsNullOrEmpty(apiKey));
 
-			var report = JsonConvert.DeserializeObject<AgentInfo>("""{"SystemInfo":{"OS":{"Caption":"Windows 11 Pro"},"Antivirus":{"Status":"On"},"Software":{"Apps":[{"Name":"7-Zip","Version":"23.01"},{"Name":"Mozilla Firefox","Version":"121.0"}]}}}""");
 			var result = await new HeartbeatsController(manager, new WebDavProxies(anonymous.ServiceProvider))
 				{ ControllerContext = Agent(device, "", org, AgentRolesConsts.AgentService) }
 				.Heartbeat(new HeartbeatModel { DeviceName = "PC-W47", Info = report, FirstHeartbeat = true });
 			Assert.Null(result.Error);
+		}
+
+		// The agent's next report, a request of its own, lists the same applications.
+		using (var anonymous = db.Scope())
+		{
+			var manager = new DeviceManager(new WebDavProxies(anonymous.ServiceProvider), new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, new PasswordCheckThrottle());
+			Assert.Null((await new HeartbeatsController(manager, new WebDavProxies(anonymous.ServiceProvider))
+				{ ControllerContext = Agent(device, "", org, AgentRolesConsts.AgentService) }
+				.Heartbeat(new HeartbeatModel { DeviceName = "PC-W47", Info = report })).Error);
 		}
 
 		using (var admin = db.Scope(1))
@@ -85,7 +94,10 @@ public class AgentDeviceJobTests
 			// The row's link to the details page names the device and its organization.
 			Assert.Equal((stored.ID, org), (row.Id, row.ItemId));
 			// A device in no location has none on its details page, which asks for a location's name only when one is set.
-			Assert.Null((await service.GetDevice(device, stored.ID, 0, true)).OrganizationLocationId);
+			var details = await service.GetDevice(device, stored.ID, 0, true);
+			Assert.Null(details.OrganizationLocationId);
+			// Its details' software tab lists the two applications of its report.
+			Assert.Equal(["7-Zip", "Mozilla Firefox"], details.Applications.Select(a => a.Name).Order());
 		}
 	}
 

@@ -135,14 +135,19 @@ public partial class WindowsAgentController
             .Distinct()
             .ToList();
 
-        device.Application.Clear();
+        var rows = new List<ApplicationsEntity>();
         foreach (var app in reported)
         {
             var row = _db.Applications.Local.FirstOrDefault(x => x.Name == app.Name && x.Version == app.Version && x.Vendor == app.Vendor)
                 ?? await _db.Applications.FirstOrDefaultAsync(x => x.Name == app.Name && x.Version == app.Version && x.Vendor == app.Vendor)
                 ?? Blank(new ApplicationsEntity { Name = app.Name!, Version = app.Version ?? "", Vendor = app.Vendor ?? "" });
-            device.Application.Add(row);
+            rows.Add(row);
         }
+        // Only the changes: EF deletes the links of a list cleared and filled again with the same rows.
+        foreach (var gone in device.Application.Except(rows).ToList())
+            device.Application.Remove(gone);
+        foreach (var row in rows.Except(device.Application).ToList())
+            device.Application.Add(row);
         await _db.SaveChangesAsync();
     }
 
@@ -329,7 +334,9 @@ public partial class WindowsAgentController
     public DeviceInfo GetDeviceById(int id, bool withInfo)
     {
         var device = AccessibleDevice(id);
-        return DeviceRows(_db.Device.Where(d => d.ID == device.ID), withInfo).First();
+        var info = DeviceRows(_db.Device.Where(d => d.ID == device.ID), withInfo).First();
+        info.Applications = AppInfos(_db.Applications.Where(a => a.Device.Any(d => d.ID == device.ID)), device.ItemID).GetAwaiter().GetResult().ToArray();
+        return info;
     }
 
     public DeviceInfo[] GetDevicesByAccountId(int accountId) =>
