@@ -80,7 +80,14 @@ public class ControlUrlTests
                 // The integrations list's add button and edit links open the connection's page, which returns to the list.
                 Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit,
                 // The FTP accounts list's add button and edit links.
-                Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem },
+                Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem,
+                // The policies list's links.
+                Control.PolicySettings_CustomFields, Control.UserAccountPolicySettings_AgentModelsPolicy, Control.UserAccountPolicySettings_BoardRoutingPolicy,
+                Control.UserAccountPolicySettings_EditSettings, Control.UserAccountPolicySettings_EditSettingsAzureAlerts, Control.UserAccountPolicySettings_EditSettingsProducts,
+                Control.UserAccountPolicySettings_ExchangePolicy, Control.UserAccountPolicySettings_GlobalExchangeMailboxPlans, Control.UserAccountPolicySettings_GlobalExchangeMailboxRules,
+                Control.UserAccountPolicySettings_GlobalExchangeOnlineTransportRules, Control.UserAccountPolicySettings_GlobalRetentionPolicy, Control.UserAccountPolicySettings_GlobalRetentionPolicyTags,
+                Control.UserAccountPolicySettings_InvoiceTerms, Control.UserAccountPolicySettings_MicrosoftTeamsUserplanPolicy, Control.UserAccountPolicySettings_ProductCategories,
+                Control.UserAccountPolicySettings_SchedulingInvitationsPolicy, Control.UserAccountPolicySettings_ServiceLevels, Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
