@@ -52,10 +52,10 @@ public class EcommerceServiceTests
         Assert.Equal(0m, store.GetSubscriptionBalance(customer.UserID, subscriptionId));
     }
 
-    /// <summary>An account with plans sells once its e-commerce policy is on, before any plan is a product (the plan
-    /// page makes products for sellers only); its customer, with no plans, does not.</summary>
+    /// <summary>An account sells once its own e-commerce policy is on, before any plan is a product (the plan page makes
+    /// products for sellers only); its customer, who inherits that policy, does not.</summary>
     [Fact]
-    public void An_account_with_plans_sells_once_its_ecommerce_policy_is_on()
+    public void An_account_sells_once_its_own_ecommerce_policy_is_on()
     {
         using var db = new EsDatabase();
         using var scope = db.Scope(1);

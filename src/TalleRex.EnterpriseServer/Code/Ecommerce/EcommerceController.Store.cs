@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
@@ -9,13 +10,13 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 public partial class EcommerceController
 {
     /// <summary>
-    /// An account sells when it has plans of its own and its e-commerce policy is on (the plan page then makes its plans
-    /// products).
+    /// An account sells when its own e-commerce policy is on (the plan page then makes its plans products); one that
+    /// inherits its owner's policy buys from that owner.
     /// </summary>
     public bool IsEcommerceOwner(int userId)
     {
         _security.CheckUserAccess(_db, userId);
-        return _db.HostingPlans.Any(h => h.UserID == userId) && Policy(userId).GetBool(UserSettings.ECOMMERCE_POLICY_Ecommerce_Enabled);
+        return UserSettingsStore.ReadOwn(_db, userId, UserSettings.ECOMMERCE_POLICY)?.GetBool(UserSettings.ECOMMERCE_POLICY_Ecommerce_Enabled) == true;
     }
 
     /// <summary>A customer has a subscription or a customer profile.</summary>
