@@ -144,6 +144,9 @@ public class MicrosoftOnlineSatellitesServiceTests
         using var scope = db.Scope(t.CustomerId, UserRole.User);
         var (proxies, user) = Portal(scope, t.CustomerId, "alpha");
         var page = new ChangeO365LicensesController(proxies, user, NullLogger<ChangeO365LicensesController>.Instance);
+        // The page offers the space's offer (a licence, not a software offer) with the plan's count.
+        var offered = Assert.Single(await page.GetOffersQuotas(t.ItemId));
+        Assert.Equal(("Mos.O." + Offer, 5, 0), (offered.QuotaName, offered.QuotaAllocatedValue, offered.QuotaUsedValue));
 
         Assert.Equal(0, await page.ApplyChanges(t.ItemId, [Action(t, t.Ann, "", Offer, false), Action(t, t.Ben, "", Offer, false)]));
         Assert.Equal(0, await page.ApplyChanges(t.ItemId, [Action(t, t.Ben, Offer, "", true)]));
@@ -152,7 +155,7 @@ public class MicrosoftOnlineSatellitesServiceTests
         var licences = await proxies.MicrosoftOnline.GetUsersO365LicensesAsync(t.ItemId, [t.Ann, t.Ben, t.Cy], false);
         Assert.Equal((1, 0, 0), (licences[t.Ann].Length, licences[t.Ben].Length, licences[t.Cy].Length));
         Assert.Equal(Sku, licences[t.Ann][0].SkuId);
-        Assert.Equal(["AssignLicenseToUser", "AssignLicenseToUser", "RemoveLicenseFromUserBySkuId"], host.Calls.Select(c => c.Route));
+        Assert.Equal(["GetMosSubscriptionsSimplify", "AssignLicenseToUser", "AssignLicenseToUser", "RemoveLicenseFromUserBySkuId"], host.Calls.Select(c => c.Route));
     }
 
     [Fact]
@@ -200,8 +203,10 @@ public class MicrosoftOnlineSatellitesServiceTests
         Assert.Equal(2, licences.GetUserO365Licenses(t.ItemId, 0, false, false).Count);
         var third = licences.AddO365LicenseToUser(new O365UserLicense { ItemId = t.ItemId, AccountId = t.Cy, OfferId = Offer }, false);
         Assert.Equal((false, Office365LicensesController.QuotaExceeded), (third.IsSuccess, third.ErrorCodes.Single()));
-        var quota = Assert.Single(licences.GetPackageSoftwareQuotas(t.PackageId));
+        // The organization's statistics count the offer's licences against the plan; it is no software offer.
+        var quota = Assert.Single(scope.ServiceProvider.GetRequiredService<IOrganizationController>().GetOrganizationStatisticsByOrganization(t.ItemId).O365Offers);
         Assert.Equal((2, 2, true), (quota.QuotaAllocatedValue, quota.QuotaUsedValue, quota.QuotaExhausted));
+        Assert.Empty(licences.GetPackageSoftwareQuotas(t.PackageId));
         Assert.Equal(["AssignLicenseToUsers"], host.Calls.Select(c => c.Route));
     }
 

@@ -371,6 +371,7 @@ public partial class OrganizationController
             AllocatedRdsUsers = Allocated(packageId, RemoteDesktopServices.RemoteDesktopServicesController.QuotaUsers),
             CreatedRdsUsers = RdsUsers(orgIds),
             CreatedRdsUsersCurrentOrganization = RdsUsers([itemId]),
+            O365Offers = MicrosoftOnlineServices.Office365LicensesController.OfferQuotas(_db, _packages, packageId),
         };
     }
 

@@ -427,11 +427,13 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
     #region Quotas
 
     /// <summary>Licences of the offer held in the organizations of the space and the spaces below it.</summary>
-    private int UsedInPackage(int packageId, string offerId)
+    private int UsedInPackage(int packageId, string offerId) => UsedInPackage(Db, packageId, offerId);
+
+    private static int UsedInPackage(EnterpriseServerContext db, int packageId, string offerId)
     {
-        var packageIds = Packages.PackageController.NestedPackageIds(Db, packageId);
-        return (from l in Db.O365UserLicenses
-                join i in Db.ServiceItems on l.ItemID equals i.ItemID
+        var packageIds = Packages.PackageController.NestedPackageIds(db, packageId);
+        return (from l in db.O365UserLicenses
+                join i in db.ServiceItems on l.ItemID equals i.ItemID
                 where l.OfferId == offerId && i.PackageID != null && packageIds.Contains(i.PackageID.Value) && l.IsExternal != true
                 select l.ID).Count();
     }
@@ -456,11 +458,19 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
         return quota == null || quota.QuotaAllocatedValue == -1 || quota.QuotaUsedValue + more <= quota.QuotaAllocatedValue;
     }
 
-    private QuotaValueInfo[] WithUsage(int packageId, IEnumerable<QuotaValueInfo> quotas) =>
+    /// <summary>The space's Microsoft 365 offer quotas (those allotted) with their use, as the organization's statistics list them.</summary>
+    internal static List<QuotaValueInfo> OfferQuotas(EnterpriseServerContext db, Packages.IPackageController packages, int packageId) =>
+        (packages.GetPackageContext(packageId, false)?.QuotasArray ?? []).Where(q => q.QuotaName.StartsWith(QuotaValueInfo.MosQuotaNamePrefix, StringComparison.Ordinal)
+            && q.QuotaAllocatedValue != 0).Select(q =>
+        {
+            q.QuotaUsedValue = packageId > 0 ? UsedInPackage(db, packageId, q.QuotaName[QuotaValueInfo.MosQuotaNamePrefix.Length..]) : 0;
+            q.QuotaExhausted = q.QuotaAllocatedValue != -1 && q.QuotaUsedValue >= q.QuotaAllocatedValue;
+            return q;
+        }).ToList();
+
+    private QuotaValueInfo[] WithUsage(IEnumerable<QuotaValueInfo> quotas) =>
         quotas.Select(q =>
         {
-            q.QuotaUsedValue = packageId > 0 ? UsedInPackage(packageId, q.QuotaName[QuotaValueInfo.MosQuotaNamePrefix.Length..]) : 0;
-            q.QuotaExhausted = q.QuotaAllocatedValue != -1 && q.QuotaUsedValue >= q.QuotaAllocatedValue;
             var offer = FindOffer(q.QuotaName[QuotaValueInfo.MosQuotaNamePrefix.Length..]);
             if (offer != null)
             {
@@ -472,11 +482,9 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
 
     public QuotaValueInfo[] GetPackageSoftwareQuotas(int packageId)
     {
-        var context = _packages.GetPackageContext(packageId, false);
-        if (context == null)
-            return [];
-        return WithUsage(packageId, context.QuotasArray.Where(q => q.QuotaName.StartsWith(QuotaValueInfo.MosQuotaNamePrefix, StringComparison.Ordinal)
-            && q.QuotaAllocatedValue != 0));
+        // Software offers (unit type "Software", not licences given to users) that the space is allotted.
+        var software = Db.O365Offers.Where(o => o.UnitType == "Software").Select(o => QuotaValueInfo.MosQuotaNamePrefix + o.OfferId).ToList();
+        return WithUsage(OfferQuotas(Db, _packages, packageId).Where(q => software.Contains(q.QuotaName)));
     }
 
     public QuotaValueInfo[] GetPackageAddonSoftwareQuotas(int packageAddonId)
@@ -487,7 +495,8 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
         var context = _packages.GetHostingPlanContext(addon.PlanID);
         if (context == null || _packages.GetPackageContext(addon.PackageID, true) == null)
             return [];
-        return context.QuotasArray.Where(q => q.QuotaName.StartsWith(QuotaValueInfo.MosQuotaNamePrefix, StringComparison.Ordinal) && q.QuotaAllocatedValue != 0)
+        var software = Db.O365Offers.Where(o => o.UnitType == "Software").Select(o => QuotaValueInfo.MosQuotaNamePrefix + o.OfferId).ToList();
+        return context.QuotasArray.Where(q => software.Contains(q.QuotaName) && q.QuotaAllocatedValue != 0)
             .Select(q =>
             {
                 if (q.QuotaAllocatedValue > 0)
