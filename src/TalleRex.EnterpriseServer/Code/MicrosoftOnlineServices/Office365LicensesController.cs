@@ -480,10 +480,13 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
             return q;
         }).ToArray();
 
+    /// <summary>The quota names of the software offers (unit type "Software", not licences given to users).</summary>
+    private List<string> SoftwareQuotaNames() =>
+        Db.O365Offers.Where(o => o.UnitType == "Software").Select(o => QuotaValueInfo.MosQuotaNamePrefix + o.OfferId).ToList();
+
     public QuotaValueInfo[] GetPackageSoftwareQuotas(int packageId)
     {
-        // Software offers (unit type "Software", not licences given to users) that the space is allotted.
-        var software = Db.O365Offers.Where(o => o.UnitType == "Software").Select(o => QuotaValueInfo.MosQuotaNamePrefix + o.OfferId).ToList();
+        var software = SoftwareQuotaNames();
         return WithUsage(OfferQuotas(Db, _packages, packageId).Where(q => software.Contains(q.QuotaName)));
     }
 
@@ -495,7 +498,7 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
         var context = _packages.GetHostingPlanContext(addon.PlanID);
         if (context == null || _packages.GetPackageContext(addon.PackageID, true) == null)
             return [];
-        var software = Db.O365Offers.Where(o => o.UnitType == "Software").Select(o => QuotaValueInfo.MosQuotaNamePrefix + o.OfferId).ToList();
+        var software = SoftwareQuotaNames();
         return context.QuotasArray.Where(q => software.Contains(q.QuotaName) && q.QuotaAllocatedValue != 0)
             .Select(q =>
             {
