@@ -60,4 +60,22 @@ public static class Quotas
     public const string DOCUMENTATION_PHOTOS = "Documentation.Photos";
     public const string DOCUMENTATION_PASSWORDS = "Documentation.Passwords";
     public const string DOCUMENTATION_DOCUMENTS = "Documentation.Documents";
+    // The virtual machine pages: the list's and home widget's footers, a machine's snapshots, DVD and replication
+    // tabs, and the create page's DVD, boot-from-CD and secure boot options (the last three named here).
+    public const string VPS_SERVERS_NUMBER = "VPS2016.ServersNumber";
+    public const string VPS = "VPS2016.ServersNumber";
+    public const string VPS_CPU_NUMBER = "VPS2016.CpuNumber";
+    public const string VPSCPU = "VPS2016.CpuNumber";
+    public const string VPS_RAM = "VPS2016.Ram";
+    public const string VPS_MEMORY = "VPS2016.Ram";
+    public const string VPS_HDD = "VPS2016.Hdd";
+    public const string VPS_TOTAL_SIZE = "VPS2016.Hdd";
+    public const string HYPER_V_VPC_SNAPSHOTS = "VPS2016.SnapshotsNumber";
+    public const string HYPER_V_SNAPSHOTS_COUNT = "VPS2016.SnapshotsNumber";
+    public const string REPLICATION = "VPS2016.ReplicationEnabled";
+    public const string SERVER_VIRTUAL_NETWORKS = "VPS2016.NumberOfVirtualNetworks";
+    public const string HYPER_V_DVD_IMAGES_COUNT = "VPS2016.DvdEnabled";
+    public const string VIRTUALIZATION_DVD = "VPS2016.DvdEnabled";
+    public const string VIRTUALIZATION_CD = "VPS2016.BootFromCdEnabled";
+    public const string VIRTUALIZATION_SECURE_BOOT = "VPS2016.SecureBootEnabled";
 }

@@ -144,6 +144,9 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.HostedOrganizations, "Documentation.Photos", OnOff),
                 (ResourceGroups.HostedOrganizations, "Documentation.Passwords", OnOff),
                 (ResourceGroups.HostedOrganizations, "Documentation.Documents", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.DvdEnabled", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.BootFromCdEnabled", OnOff),
+                (ResourceGroups.VirtualPrivateServers, "VPS2016.SecureBootEnabled", OnOff),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
