@@ -7,7 +7,10 @@ using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components;
 using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.CreateByTemplate;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Components.Steps;
+using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Controllers.Settings;
+using TalleRex.Core.WebPortal.Controllers.Settings.Servers;
+using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
 
 namespace TalleRex.Tests.WebPortalPages;
@@ -37,11 +40,17 @@ public class CreateVmWizardTests
 				IsManagementNetworkQuotaEnabled = true,
 			}),
 			nameof(IVirtualMachinesController.CreateVirtualMachine) => Task.FromResult(new VirtualMachineUi { Id = 55, CurrentTaskId = "task-7" }),
+			nameof(IVirtualMachinesController.GetVmTemplatesDataSource) => Task.FromResult(new[] { new IntKeyValueUi { Key = 3, Value = "Windows 2022 small" } }),
+			nameof(IVirtualMachinesController.GetVmTemplateById) => Task.FromResult(new VirtualMachineTemplateUi { FileTemplateName = "win2022.vhdx" }),
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(machines);
+		context.Services.AddSingleton(ControllerFake.Create<IServerController>((_, _) => Task.FromResult(new[] { "cust01.test" })).Controller);
 
 		var cut = context.Render<CreateVm>(p => p.Add(x => x.PackageId, 2));
+		// The first step (NameAndOs) offers the space's VM templates; the one chosen gives the machine its OS file.
+		var templates = cut.FindComponent<NameAndOs>().FindComponent<Dropdown<int>>();
+		await cut.InvokeAsync(() => templates.Instance.SelectedKeyChanged.InvokeAsync(3));
 
 		cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".done-button")));
 		var offered = cut.FindAll("li").Where(li => li.GetAttribute("style") != "display: none").Select(li => li.TextContent.Trim());
@@ -53,6 +62,7 @@ public class CreateVmWizardTests
 
 		var sent = (CreateVirtualMachineModel)fake.Calls.Single(c => c.Name == nameof(IVirtualMachinesController.CreateVirtualMachine)).Args[0]!;
 		Assert.Equal((2, false, true, false), (sent.PackageId, sent.ExternalNetwork.Skip, sent.PrivateNetwork.Skip, sent.SkipAddManagementNetwork));
+		Assert.Equal((3, "win2022.vhdx"), (sent.TemplateId, sent.Template.FileTemplateName));
 		var task = new Uri(context.Services.GetRequiredService<NavigationManager>().Uri);
 		var query = HttpUtility.ParseQueryString(task.Query);
 		Assert.Equal(("task-7", "2"), (query["id"], query["packageId"]));
