@@ -27,7 +27,7 @@ public class MicrosoftOnlineServicesSettingsTests
 		cut.WaitForElement("button").Click();
 
 		var uri = new Uri(navigation.Uri);
-		Assert.Equal("/useraccountpolicysettings/editsettings", uri.AbsolutePath, ignoreCase: true);
+		Assert.Equal("/settings/policies/edit", uri.AbsolutePath, ignoreCase: true);
 		Assert.Contains("userId=4", uri.Query);
 		Assert.Contains("=SettingsAzurePolicy", uri.Query);
 		Assert.Contains("=AzurePolicy", uri.Query);

@@ -45,7 +45,7 @@ public class ScvmmDvdLibraryPolicyTests
 
 		cut.WaitForAssertion(() => Assert.Equal("Datacenter image", sentDescription));
 		var back = Uri.UnescapeDataString(navigation.Uri);
-		Assert.Contains("useraccountpolicysettings/editsettings", back, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("settings/policies/edit", back, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("=VpsPolicy", back);
 		Assert.Contains("=SettingsVpsPolicy", back);
 	}

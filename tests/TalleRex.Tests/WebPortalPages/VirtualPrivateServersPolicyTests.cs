@@ -50,7 +50,7 @@ public class VirtualPrivateServersPolicyTests
 		cut.WaitForAssertion(() => Assert.Equal(["Ubuntu 24", null], sentNames));
 		cut.FindAll("button").First(b => b.TextContent.Trim() == "SCVMMDVDLibrary").Click();
 		var target = Uri.UnescapeDataString(navigation.Uri);
-		Assert.Contains("useraccountpolicysettings/editsettings", target, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("settings/policies/edit", target, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("userId=3", target);
 		Assert.Contains("=" + UserSettingsControl.VIRT_SCVMM_DVD_LIBRARY_POLICY, target);
 	}

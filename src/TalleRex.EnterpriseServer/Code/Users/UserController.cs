@@ -683,14 +683,15 @@ public partial class UserController : IUserController
 
     /// <summary>
     /// Replaces the user's rows of the group with the pairs given; no pairs clears the user's own copy so that the
-    /// inherited one applies again. A key listed in UseExistingKeys and sent empty keeps its stored value.
+    /// inherited one applies again. A key listed in UseExistingKeys and sent empty keeps its stored value. A policy
+    /// group is saved by an administrator or a reseller, or by the account for itself (a customer's DNS credentials).
     /// </summary>
     private int SaveSettings(int userId, UserSettings settings, bool policyOnly)
     {
         if (settings == null || string.IsNullOrWhiteSpace(settings.SettingsName))
             return ErrorUserNotFound;
         _security.CheckUserAccess(_db, userId);
-        if (policyOnly && !_security.IsAdministrator && _security.Role != UserRole.Reseller)
+        if (policyOnly && !_security.IsAdministrator && _security.Role != UserRole.Reseller && userId != _security.EffectiveUserId)
             return ErrorAccessDenied;
         if (!_db.Users.Any(u => u.UserID == userId))
             return ErrorUserNotFound;
