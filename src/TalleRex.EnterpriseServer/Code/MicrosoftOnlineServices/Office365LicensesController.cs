@@ -468,7 +468,8 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
             return q;
         }).ToList();
 
-    private QuotaValueInfo[] WithUsage(IEnumerable<QuotaValueInfo> quotas) =>
+    /// <summary>The offer quotas with their offers' display names (their use is counted by OfferQuotas).</summary>
+    private QuotaValueInfo[] WithOfferTitles(IEnumerable<QuotaValueInfo> quotas) =>
         quotas.Select(q =>
         {
             var offer = FindOffer(q.QuotaName[QuotaValueInfo.MosQuotaNamePrefix.Length..]);
@@ -487,7 +488,7 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
     public QuotaValueInfo[] GetPackageSoftwareQuotas(int packageId)
     {
         var software = SoftwareQuotaNames();
-        return WithUsage(OfferQuotas(Db, _packages, packageId).Where(q => software.Contains(q.QuotaName)));
+        return WithOfferTitles(OfferQuotas(Db, _packages, packageId).Where(q => software.Contains(q.QuotaName)));
     }
 
     public QuotaValueInfo[] GetPackageAddonSoftwareQuotas(int packageAddonId)
