@@ -130,6 +130,84 @@ public class AgentDeviceJobTests
 		Assert.IsType<UnauthorizedObjectResult>(token.Result);
 	}
 
+	/// <summary>
+	/// Logs asked for on the device page (the device actions' "send logs", a diagnostic collection; no part has scripts)
+	/// reach the agent as a command with its next heartbeat; its upload ends the command and shows on the details'
+	/// Diagnostics tab. The dialog's recommended profile is one that it offers (it answered 500 with Triage).
+	/// </summary>
+	[Fact]
+	public async Task Logs_asked_for_on_the_device_page_are_fetched_by_the_agent_and_its_upload_shows_on_the_diagnostics_tab()
+	{
+		using var db = new EsDatabase();
+		var device = Guid.NewGuid();
+		int org, id;
+		using (var admin = db.Scope(1))
+		{
+			var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+			org = SeedOrganization(context, "contoso.test");
+			admin.ServiceProvider.GetRequiredService<IWindowsAgentController>().EnsureDeviceForOrg(device, org);
+			id = context.Device.Single(d => d.Guid == device).ID;
+			// The send-logs dialog opens with no complaint and asks which of its profiles suits it.
+			Assert.Equal(DiagnosticCollectionProfileUi.Standard, (await Page(admin.ServiceProvider).GetRecommendedDiagnosticProfile(id, "")).Profile);
+			await Page(admin.ServiceProvider).SendLogs("it@contoso.test", id, DiagnosticCollectionProfileUi.Standard, false, null!, null);
+		}
+
+		using (var anonymous = db.Scope())
+		{
+			var proxies = new WebDavProxies(anonymous.ServiceProvider);
+			var manager = new DeviceManager(proxies, new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, new PasswordCheckThrottle());
+			var heartbeats = new HeartbeatsController(manager, proxies) { ControllerContext = Agent(device, "", org, AgentRolesConsts.AgentService) };
+			var command = Assert.Single((await heartbeats.Heartbeat(new HeartbeatModel { DeviceName = "PC-W47" })).CommandsToExecute);
+			Assert.StartsWith("TalleRex.EnterpriseServer.Base.WindowsAgent.Commands.SendLogsCommand,", command.CommandType);
+
+			var agent = new DeviceController(null!, manager, proxies, null!, null!, null!, null!) { ControllerContext = Agent(device, "", org, AgentRolesConsts.AgentService) };
+			await agent.BeginDiagnosticBundleUpload(new());
+			Assert.True(await agent.CompleteDiagnosticBundleUpload(new()));
+			await heartbeats.CommandExecuted(command.Id);
+			Assert.Empty((await heartbeats.Heartbeat(new HeartbeatModel { DeviceName = "PC-W47" })).CommandsToExecute);
+		}
+
+		using (var admin = db.Scope(1))
+		{
+			var bundle = Assert.Single(await Page(admin.ServiceProvider).GetDeviceDiagnosticBundles(id));
+			Assert.Equal((DiagnosticBundleStatusUi.Available, DiagnosticCollectionProfileUi.Standard), (bundle.Status, bundle.Profile));
+		}
+	}
+
+	/// <summary>A report that names no device is refused (the agent is told the error), and a key that the portal did not issue gets no token.</summary>
+	[Fact]
+	public async Task A_report_with_no_device_id_is_refused_and_a_key_not_issued_gets_no_token()
+	{
+		using var db = new EsDatabase();
+		int org;
+		using (var admin = db.Scope(1))
+		{
+			org = SeedOrganization(admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), "contoso.test");
+			admin.ServiceProvider.GetRequiredService<IWindowsAgentController>().RenewUserlessKey(org, UserlessKeyLifetime.Week);
+		}
+
+		using var anonymous = db.Scope();
+		var http = new DefaultHttpContext();
+		var proxies = new WebDavProxies(anonymous.ServiceProvider);
+		var manager = new DeviceManager(proxies, new HttpContextAccessor { HttpContext = http }, new PasswordCheckThrottle());
+		var report = JsonConvert.DeserializeObject<AgentInfo>("""{"SystemInfo":{"Software":{"Apps":[{"Name":"7-Zip","Version":"23.01"}]}}}""");
+
+		var result = await new HeartbeatsController(manager, proxies) { ControllerContext = Agent(Guid.Empty, "", org, AgentRolesConsts.AgentService) }
+			.Heartbeat(new HeartbeatModel { DeviceName = "PC-X", Info = report, FirstHeartbeat = true });
+
+		Assert.Equal("Error code: -3702.", result.Error);
+		Assert.Empty(anonymous.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Device);
+
+		var auth = new AuthenticationController(new ConfigurationBuilder().Build(), manager, proxies, null!, null!, null!)
+			{ ControllerContext = new ControllerContext { HttpContext = http } };
+		var token = await auth.RequestUserToken(new AgentAccount { Login = "contoso.test", Password = "not-the-key", DeviceGuid = Guid.NewGuid() });
+		Assert.IsType<UnauthorizedObjectResult>(token.Result);
+	}
+
+	/// <summary>The portal server's devices controller, as the device pages reach it.</summary>
+	private static TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.DevicesController Page(IServiceProvider services) =>
+		new(new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, services), null!, null!, null!, null!, null!, null!, null!);
+
 	private static ControllerContext Agent(Guid device, string name, int org, string role) => new()
 	{
 		HttpContext = new DefaultHttpContext

@@ -174,7 +174,8 @@ public partial class WindowsAgentController
 
     /// <summary>
     /// The profile that the complaint calls for: Full where it speaks of crashes or freezes (withheld while a Full
-    /// bundle of the device is pending), Triage where there is no complaint, Standard otherwise.
+    /// bundle of the device is pending), Standard otherwise (Triage, which the es client's diagnostics request takes
+    /// by default, is none of the page's profiles).
     /// </summary>
     public async Task<DiagnosticProfileRecommendation> GetRecommendedDiagnosticProfile(int deviceId, string complaint)
     {
@@ -188,7 +189,7 @@ public partial class WindowsAgentController
                 ? new DiagnosticProfileRecommendation { Profile = DiagnosticCollectionProfile.Standard, FullWithheld = true, Reason = "A full collection of this device is already pending." }
                 : new DiagnosticProfileRecommendation { Profile = DiagnosticCollectionProfile.Full, Reason = "The complaint speaks of crashes or freezes, which need the full dumps and event logs." };
         return string.IsNullOrWhiteSpace(text)
-            ? new DiagnosticProfileRecommendation { Profile = DiagnosticCollectionProfile.Triage, Reason = "No complaint given: a quick triage collection." }
+            ? new DiagnosticProfileRecommendation { Profile = DiagnosticCollectionProfile.Standard, Reason = "No complaint given: the standard collection." }
             : new DiagnosticProfileRecommendation { Profile = DiagnosticCollectionProfile.Standard, Reason = "The standard collection covers the complaint." };
     }
 
