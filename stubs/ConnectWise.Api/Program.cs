@@ -1,0 +1,84 @@
+// Plain stand-in of ConnectWise Manage's REST API (see ConnectWise.Api.csproj): the boards and companies lists that the
+// ticket board routing page reads through the Enterprise Server (GET service/boards, company/companies with page,
+// pageSize, orderBy and simple `field=value` conditions joined by "and"), over records that POSTs to the same paths
+// store (the host gives each its id). Kept in memory for the life of the process; a request without Basic credentials is
+// refused (401), their value is not checked.
+// Start: dotnet run --project stubs/ConnectWise.Api --urls http://127.0.0.1:8159 (then the ConnectWise policy's API url,
+// http://127.0.0.1:8159/v4_6_release/apis/3.0/).
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace ConnectWise.Api;
+
+public static class Program
+{
+    private static readonly string[] Paths = ["service/boards", "company/companies"];
+
+    public static void Main(string[] args) => CreateApp(args).Run();
+
+    public static WebApplication CreateApp(string[] args)
+    {
+        var builder = WebApplication.CreateBuilder(args);
+        var store = Paths.ToDictionary(p => p, _ => new List<JsonObject>());
+        var app = builder.Build();
+        app.Use(async (context, next) =>
+        {
+            if (!context.Request.Headers.Authorization.ToString().StartsWith("Basic ", StringComparison.Ordinal))
+                await Results.Json(new { code = "Unauthorized", message = "Basic credentials are required." }, statusCode: 401).ExecuteAsync(context);
+            else
+                await next();
+        });
+
+        var api = app.MapGroup("/v4_6_release/apis/3.0");
+        foreach (var path in Paths)
+        {
+            var rows = store[path];
+            api.MapGet(path, (string? conditions, string? orderBy, int? page, int? pageSize) =>
+            {
+                lock (rows)
+                {
+                    var list = rows.Where(r => Matches(r, conditions)).ToList();
+                    if (!string.IsNullOrWhiteSpace(orderBy))
+                    {
+                        var field = orderBy.Split(' ')[0];
+                        list = orderBy.EndsWith(" desc", StringComparison.OrdinalIgnoreCase)
+                            ? list.OrderByDescending(r => r[field]?.ToString()).ToList()
+                            : list.OrderBy(r => r[field]?.ToString()).ToList();
+                    }
+                    var size = Math.Clamp(pageSize ?? 25, 1, 1000);
+                    return Results.Json(list.Skip((Math.Max(1, page ?? 1) - 1) * size).Take(size).Select(r => r.DeepClone()).ToArray());
+                }
+            });
+            api.MapPost(path, (JsonObject record) =>
+            {
+                lock (rows)
+                {
+                    record["id"] = rows.Count + 1;
+                    rows.Add(record);
+                    return Results.Json(record.DeepClone(), statusCode: 201);
+                }
+            });
+        }
+        return app;
+    }
+
+    /// <summary>Conditions of the form <c>field=value</c> (a number, true/false or a quoted string) joined by "and"; a
+    /// flag the record does not hold reads as false.</summary>
+    private static bool Matches(JsonObject row, string? conditions)
+    {
+        if (string.IsNullOrWhiteSpace(conditions))
+            return true;
+        foreach (var part in Regex.Split(conditions, @"\s+and\s+", RegexOptions.IgnoreCase))
+        {
+            var pair = part.Trim().Trim('(', ')').Split('=', 2);
+            if (pair.Length != 2)
+                continue;
+            var field = row.FirstOrDefault(p => p.Key.Equals(pair[0].Trim(), StringComparison.OrdinalIgnoreCase)).Value;
+            var want = pair[1].Trim().Trim('"');
+            var have = field?.ToString() ?? (want is "true" or "false" ? "false" : null);
+            if (!string.Equals(have, want, StringComparison.OrdinalIgnoreCase))
+                return false;
+        }
+        return true;
+    }
+}
