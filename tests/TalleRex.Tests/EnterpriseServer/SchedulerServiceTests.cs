@@ -111,6 +111,22 @@ public class SchedulerServiceTests
     }
 
     [Fact]
+    public async Task The_list_shows_a_manual_schedules_type_and_no_next_run()
+    {
+        using var db = new EsDatabase();
+        var (_, space) = CustomerWithSpace(db, "gamma");
+        using var scope = db.Scope(1);
+        var (_, page) = Portal(scope, Admin, PeerPermContext.Admin);
+        await page.AddSchedule(new ScheduleInfoUi { TaskId = "SCHEDULE_TASK_BACKUP", PackageId = space, ScheduleName = "By hand", ScheduleType = ScheduleTypeUi.ManualExecution, StartTime = DateTimeOffset.Now, Parameters = [] });
+
+        var row = Assert.Single((await page.GetScheduledTasks(new ScheduledTaskTablePagedFilter { PackageId = space, PageSize = 10 },
+            ScheduledTaskEnabledState.All, ScheduledTaskResultState.All)).Data);
+
+        // The server names the type Manual, which the list read as no type (Unkown).
+        Assert.Equal((ScheduleTypeUi.Manual, null), (row.ScheduleTypeId, row.NextRun));
+    }
+
+    [Fact]
     public void The_next_run_of_a_daily_an_interval_and_a_one_time_schedule()
     {
         var noon = new DateTimeOffset(2000, 1, 1, 12, 0, 0, TimeSpan.FromHours(2));

@@ -30,6 +30,9 @@ namespace TalleRex.Core.WebPortal.Controllers.Settings.Servers
 
         Task<PhpVersionUi[]> GetPhpExecutablesRegisteredInIis(int serviceId);
 
+        /// <summary>The application pools that the IIS service's server holds: each pool's name and its settings.</summary>
+        Task<Dictionary<string, string>> GetAppPoolSettings(int serviceId);
+
         Task<bool> CheckFileServicesInstallation(int serviceId);
 
         Task<Dictionary<string, string>> GetFtpSitesForDropdown(int serviceId);

@@ -184,6 +184,10 @@ public class ServiceController(IProxyProvider proxies, AuthorizedUserProvider au
     }
 
     [HttpPost]
+    public async Task<Dictionary<string, string>> GetAppPoolSettings(int serviceId)
+        => (await Proxies.Servers.GetAppPoolSettingsAsync(serviceId)).ToDictionary(pool => pool.Key, pool => pool.Value);
+
+    [HttpPost]
     public async Task<bool> CheckFileServicesInstallation(int serviceId)
     {
         var result = await Proxies.OperatingSystems.CheckFileServicesInstallationAsync(serviceId);

@@ -76,6 +76,9 @@ public class ServiceProxy(IHttpClientFactory httpClientFactory, NavigationManage
     public async Task<PhpVersionUi[]> GetPhpExecutablesRegisteredInIis(int serviceId, CancellationToken? cancellationToken, TimeSpan? timeout)
         => await Post<PhpVersionUi[]>("Settings/Servers/Service/" + nameof(IServiceController.GetPhpExecutablesRegisteredInIis), serviceId, cancellationToken, timeout);
 
+    public async Task<Dictionary<string, string>> GetAppPoolSettings(int serviceId)
+        => await Post<Dictionary<string, string>>("Settings/Servers/Service/" + nameof(IServiceController.GetAppPoolSettings), serviceId);
+
     public async Task<bool> CheckFileServicesInstallation(int serviceId)
         => await Post<bool>("Settings/Servers/Service/" + nameof(IServiceController.CheckFileServicesInstallation), serviceId);
 
