@@ -25,9 +25,7 @@ public enum ScheduleTypeUi
     RunOnce = 64,
     Once = 64,
     Hourly = 128,
-    // Manual is the server's name of a schedule run only by hand (its ScheduleType), which the task list reads.
     ManualExecution = 256,
-    Manual = 256,
     Weekdays = 512,
     // Schedules of their own that the organization pages (014) name, as the next bits.
     EveryWorkday = 1024,

@@ -122,8 +122,8 @@ public class SchedulerServiceTests
         var row = Assert.Single((await page.GetScheduledTasks(new ScheduledTaskTablePagedFilter { PackageId = space, PageSize = 10 },
             ScheduledTaskEnabledState.All, ScheduledTaskResultState.All)).Data);
 
-        // The server names the type Manual, which the list read as no type (Unkown).
-        Assert.Equal((ScheduleTypeUi.Manual, null), (row.ScheduleTypeId, row.NextRun));
+        // The server named the type Manual, which the list read as no type (Unkown).
+        Assert.Equal((ScheduleTypeUi.ManualExecution, null), (row.ScheduleTypeId, row.NextRun));
     }
 
     [Fact]

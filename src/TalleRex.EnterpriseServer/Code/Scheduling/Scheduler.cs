@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         private static readonly Dictionary<int, string> TypeNames = new()
         {
             [1] = "OneTime", [2] = "Interval", [4] = "Daily", [8] = "Weekly", [16] = "Monthly", [32] = "NotDefined",
-            [64] = "Once", [128] = "Hourly", [256] = "Manual", [512] = "Weekdays", [1024] = "EveryWorkday",
+            [64] = "Once", [128] = "Hourly", [256] = "ManualExecution", [512] = "Weekdays", [1024] = "EveryWorkday",
             [2048] = "Minute30", [4096] = "Month3", [8192] = "Month6", [16384] = "Year1"
         };
 
