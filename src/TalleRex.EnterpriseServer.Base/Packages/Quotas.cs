@@ -57,6 +57,10 @@ public static class Quotas
     public const string WEB_RESTART_APP_POOL = "Web.AppPoolsRestart";
     public const string WEB_SITES_SSL_HOST_ON_CREATION = "Web.SslOnCreation";
     public const string WEB_SITES_WORD_PRESS = "Web.WordPress";
+    // The domain add and edit pages show the automatic renewal box where this is on (named here); the add-domain page
+    // asks the web sites' SSL on creation as SslOnSiteCreation.
+    public const string DOMAIN_AUTOMATIC_DOMAIN_RENEWAL = "OS.DomainAutomaticRenewal";
+    public const string SSL_ON_SITE_CREATION = "Web.SslOnCreation";
     // A user's notes, photos, passwords and documents tabs (and the documentation menu) show where these are on.
     public const string DOCUMENTATION_NOTES = "Documentation.Notes";
     public const string DOCUMENTATION_PHOTOS = "Documentation.Photos";

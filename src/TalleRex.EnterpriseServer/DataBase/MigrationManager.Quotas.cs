@@ -135,6 +135,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Web, "Web.SslOnCreation", OnOff),
                 (ResourceGroups.Web, "Web.WordPress", OnOff),
                 (ResourceGroups.Os, "OS.ScheduledIntervalTasks", OnOff),
+                (ResourceGroups.Os, "OS.DomainAutomaticRenewal", OnOff),
                 (ResourceGroups.Web, "Web.SecuredApplication", OnOff),
                 (ResourceGroups.Mail, "Mail.Domains", Count),
                 (ResourceGroups.Mail, "Mail.IsDomainAdmin", OnOff),

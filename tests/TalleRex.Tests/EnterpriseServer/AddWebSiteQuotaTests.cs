@@ -52,4 +52,35 @@ public class AddWebSiteQuotaTests
         // The web sites list's footer: the space's Web.Sites quota (none allocated here).
         Assert.Equal("Web.Sites", (await page.GetQuota(space, QuotaUi.WebWebsites)).QuotaName);
     }
+
+    [Fact]
+    public async Task The_domain_pages_read_the_automatic_renewal_quota_from_the_space()
+    {
+        // The domain edit page asked it on load and broke on the missing quota name.
+        using var db = new EsDatabase();
+        int customer, space;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var user = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            context.Add(user);
+            context.SaveChanges();
+            var package = new PackagesEntity { UserID = user.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+            context.Add(package);
+            context.SaveChanges();
+            var quota = context.Quotas.Single(q => q.QuotaName == "OS.DomainAutomaticRenewal");
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = quota.GroupID });
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = package.PackageID, QuotaID = quota.QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+            (customer, space) = (user.UserID, package.PackageID);
+        }
+        using var scope = db.Scope(customer, UserRole.User);
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = customer, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
+        var quotas = new PackageQuotasService(new PackageContextService(proxies, accessor), proxies, new Keys<PackageQuotasService>());
+        var page = new PackageQuotasController(quotas, proxies, new AuthorizedUserProvider(accessor, proxies));
+
+        Assert.True(await page.PackageHasQuota(space, QuotaUi.Domain_AutomaticDomainRenewal));
+        Assert.False(await page.PackageHasQuota(space, QuotaUi.SslOnSiteCreation));
+    }
 }

@@ -81,6 +81,8 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit,
                 // The FTP accounts list's add button and edit links.
                 Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem,
+                // The domains list's and web sites list's edit links, the site's virtual directory add and edit links.
+                Control.SpaceDomains_EditItem, Control.SpaceWebSites_EditItem, Control.SpaceWebSites_AddVirDir, Control.SpaceWebSites_EditVirDir,
                 // The policies list's links.
                 Control.PolicySettings_CustomFields, Control.UserAccountPolicySettings_AgentModelsPolicy, Control.UserAccountPolicySettings_BoardRoutingPolicy,
                 Control.UserAccountPolicySettings_EditSettings, Control.UserAccountPolicySettings_EditSettingsAzureAlerts, Control.UserAccountPolicySettings_EditSettingsProducts,
