@@ -38,6 +38,7 @@ public static class BusinessErrorCodes
         [-709] = "The cluster still has services.",
         [-710] = "A server with this name exists.",
         [-2707] = "A required value is missing or not valid.",
+        [-2734] = "A licence change failed in the tenant; the task log names it.",
         [-5319] = "The role name is required.",
         [-5321] = "Every role condition needs a value.",
         [-5327] = "Only administrators and resellers can manage user role templates.",

@@ -159,6 +159,29 @@ public class MicrosoftOnlineSatellitesServiceTests
     }
 
     [Fact]
+    public async Task A_licence_change_that_the_tenant_fails_is_reported_as_failed_on_the_change_page()
+    {
+        using var db = new EsDatabase();
+        var t = Seed(db, licences: 5);
+        // Core.Server's Microsoft Online routes answer 500, as when the provider's call to the tenant fails.
+        using var client = new HttpClient(new FailingHost());
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(t.CustomerId, UserRole.User);
+        var (proxies, user) = Portal(scope, t.CustomerId, "alpha");
+        var page = new ChangeO365LicensesController(proxies, user, NullLogger<ChangeO365LicensesController>.Instance);
+
+        var refused = await Assert.ThrowsAnyAsync<ApiException>(() => page.ApplyChanges(t.ItemId, [Action(t, t.Ann, "", Offer, false)]));
+        Assert.Equal(Office365LicensesController.ErrorLicenseChangeFailed, refused.Errors.Single().Code);
+        Assert.Empty((await proxies.MicrosoftOnline.GetUsersO365LicensesAsync(t.ItemId, [t.Ann], false))[t.Ann]);
+    }
+
+    private sealed class FailingHost : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("tenant unreachable") });
+    }
+
+    [Fact]
     public async Task A_teams_plan_is_added_listed_given_to_a_user_and_kept_while_a_user_holds_it()
     {
         using var db = new EsDatabase();

@@ -407,12 +407,16 @@ public partial class Office365LicensesController
         foreach (var group in actions.Where(a => !a!.Remove && a.CurrentOfferId != a.NewOfferId).GroupBy(a => a!.NewOfferId))
             if (!QuotaAllows(itemId, group.Key, group.Count()))
                 return ErrorLicenseQuotaExceeded;
+        var failed = 0;
         using (_taskManager.StartTask(AuditSource, ChangeTaskName, itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
         {
             foreach (var r in ChangeO365UsersLicenses(actionsData!, selectedUser).Where(r => !r.IsSuccess))
+            {
                 _taskManager.WriteWarning(AuditSource, ChangeTaskName, r.AdditionalInfo ?? "", string.Join(", ", r.ErrorCodes), $"By: {selectedUser?.Username}");
+                failed++;
+            }
         }
-        return 0;
+        return failed == 0 ? 0 : ErrorLicenseChangeFailed;
     }
 
     /// <summary>A service-plan action: "itemId|accountId|offerId|servicePlanId|enabled".</summary>

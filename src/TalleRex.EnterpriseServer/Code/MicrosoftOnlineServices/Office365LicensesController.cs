@@ -33,6 +33,7 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
     public const int ErrorOfferNotFound = -2731;
     public const int ErrorLicenseQuotaExceeded = -2732;
     public const int ErrorNoAccounts = -2733;
+    public const int ErrorLicenseChangeFailed = -2734;
     public const int ErrorInvalidData = -2707;
 
     /// <summary>The codes that a failed licence result carries first: the page shows them.</summary>
