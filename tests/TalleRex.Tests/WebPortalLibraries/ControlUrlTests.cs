@@ -79,6 +79,9 @@ public class ControlUrlTests
                 Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral,
                 // The integrations list's add button and edit links open the connection's page, which returns to the list.
                 Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit,
+                // The distribution lists' edit links and the list's tabs (its members on the general tab).
+                Control.SpaceExchangeServer_DlistSettings, Control.SpaceExchangeServer_DlistAddresses, Control.SpaceExchangeServer_DlistMailflow,
+                Control.SpaceExchangeServer_DlistMemberof, Control.SpaceExchangeServer_DlistPermissions,
                 // The FTP accounts list's add button and edit links.
                 Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem,
                 // The policies list's links.
