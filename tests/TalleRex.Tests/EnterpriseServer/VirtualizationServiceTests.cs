@@ -42,14 +42,16 @@ public class VirtualizationServiceTests : IAsyncLifetime
     public async Task DisposeAsync() => await _core.DisposeAsync();
 
     /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas (the catalogue's, unlimited unless given).</summary>
-    private (int Alpha, int Space, int Service) Seed(EsDatabase db, params (string Name, int Value)[] quotas)
+    private (int Alpha, int Space, int Service) Seed(EsDatabase db, params (string Name, int Value)[] quotas) => Seed(db, typeof(RecordingVirtualization), quotas);
+
+    private (int Alpha, int Space, int Service) Seed(EsDatabase db, Type providerType, params (string Name, int Value)[] quotas)
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         var groupId = context.Quotas.Single(q => q.QuotaName == "VPS2016.NumberOfVirtualNetworks").GroupID;
         var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
         var server = new ServersEntity { ServerName = "hv01", ServerUrl = _url, Password = Password };
-        var provider = new ProvidersEntity { GroupID = groupId, ProviderName = "HyperV2012R2", DisplayName = "Hyper-V", ProviderType = typeof(RecordingVirtualization).AssemblyQualifiedName };
+        var provider = new ProvidersEntity { GroupID = groupId, ProviderName = "HyperV2012R2", DisplayName = "Hyper-V", ProviderType = providerType.AssemblyQualifiedName };
         context.AddRange(alpha, server, provider);
         context.SaveChanges();
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "Hyper-V" };
@@ -122,6 +124,40 @@ public class VirtualizationServiceTests : IAsyncLifetime
         RecordingProvider.SetAnswer<RecordingVirtualization>(nameof(RecordingVirtualization.GetVirtualMachineSnapshots), Array.Empty<VirtualMachineSnapshot>());
         Assert.True(vps.CreateSnapshot(web.Id).IsSuccess);
         Assert.Equal("vm-web01", RecordingProvider.CallOf<RecordingVirtualization>(nameof(RecordingVirtualization.CreateSnapshot))![0]);
+    }
+
+    [Fact]
+    public void On_the_Hyper_V_provider_and_the_stand_in_module_two_machines_are_made_and_one_is_started_stopped_snapshotted_and_deleted()
+    {
+        // Core.Server's runspaces find the stand-in Hyper-V module (stubs/HyperV.PowerShell) by PSModulePath, as README starts it.
+        var root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "stubs", "HyperV.PowerShell")))
+            root = Path.GetDirectoryName(root)!;
+        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "HyperV.PowerShell"));
+        Environment.SetEnvironmentVariable("HYPERV_STUB_DATA", Path.Combine(Path.GetTempPath(), "hyperv-" + Guid.NewGuid() + ".json"));
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db, typeof(TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016));
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var template = vps.GetVmTemplatesByPackageId(space)[0];
+
+        var web = Create(vps, space, "web01", template);
+        Assert.True(web.Ok, web.Errors);
+        Assert.True(Create(vps, space, "db01", template).Ok);
+        Assert.Equal(new[] { "db01", "web01" }, vps.GetVirtualMachines(space, "", "", "", 0, 10, false).Items.Select(i => i.ItemName));
+        Assert.Equal((2, 2048L), (vps.GetVirtualMachineGeneralDetails(web.Id).CpuCores, vps.GetVirtualMachineGeneralDetails(web.Id).RamSize));
+
+        Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.Start).IsSuccess);
+        Assert.Equal(VirtualMachineState.Running, vps.GetVirtualMachineGeneralDetails(web.Id).State);
+        Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
+        Assert.Equal(VirtualMachineState.Off, vps.GetVirtualMachineGeneralDetails(web.Id).State);
+        Assert.True(vps.CreateSnapshot(web.Id).IsSuccess);
+        Assert.StartsWith("web01 - (", Assert.Single(vps.GetVirtualMachineSnapshots(web.Id)).Name);
+        // The template gives one snapshot: a second is refused.
+        Assert.Equal(VirtualizationServerController.ErrorSnapshotsQuota, Assert.Single(vps.CreateSnapshot(web.Id).ErrorCodes));
+        Assert.True(vps.DeleteVirtualMachine(web.Id, false, false, null!).IsSuccess);
+        Assert.Equal("db01", Assert.Single(vps.GetVirtualMachines(space, "", "", "", 0, 10, false).Items).ItemName);
     }
 
     [Fact]
