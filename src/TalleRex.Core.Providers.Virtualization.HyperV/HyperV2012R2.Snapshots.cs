@@ -37,7 +37,8 @@ public partial class HyperV2012R2
         {
             Id = id,
             Name = snapshot.GetString("Name"),
-            ParentId = snapshot.GetString("ParentSnapshotId"),
+            // A first snapshot has no parent: null, which the snapshot tree takes for a root.
+            ParentId = snapshot.GetProperty("ParentSnapshotId")?.ToString(),
             Created = snapshot.GetProperty<DateTime>("CreationTime"),
             IsCurrent = !string.IsNullOrEmpty(id) && string.Equals(id, currentSnapshotId, StringComparison.OrdinalIgnoreCase)
         };

@@ -30,6 +30,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Statistics, "MatomoStatistics", "Matomo", "TalleRex.Core.Providers.Statistics.Matomo.MatomoProvider, TalleRex.Core.Providers.Statistics.Matomo"),
                 (ResourceGroups.Statistics, "SmarterStats", "SmarterStats", "TalleRex.Core.Providers.Statistics.SmarterStats.SmarterStatsProvider, TalleRex.Core.Providers.Statistics.SmarterStats"),
                 (ResourceGroups.VirtualPrivateServers, "HyperV2012R2", "Microsoft Hyper-V 2012 R2", "TalleRex.Core.Providers.Virtualization.HyperV.HyperV2012R2, TalleRex.Core.Providers.Virtualization.HyperV"),
+                (ResourceGroups.VirtualPrivateServers, "HyperV2016", "Microsoft Hyper-V 2016", "TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016, TalleRex.Core.Providers.Virtualization.HyperV"),
                 (ResourceGroups.Wsus, "Wsus", "Windows Server Update Services", "TalleRex.Core.Providers.Wsus.WsusServer, TalleRex.Core.Providers.Wsus"),
                 (ResourceGroups.Pbx, "RenvedorPBX", "Renvedor PBX", "TalleRex.Core.Providers.PBX.Renvedor.RenvedorPbxProvider, TalleRex.Core.Providers.PBX.Renvedor"),
                 (ResourceGroups.ElraLia, "ElraLia2016", "ElraLia", "TalleRex.Core.Providers.HostedSolution.ElraLia.Windows2012, TalleRex.Core.Providers.HostedSolution.ElraLia"),

@@ -153,7 +153,8 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
         Assert.Equal(VirtualMachineState.Off, vps.GetVirtualMachineGeneralDetails(web.Id).State);
         Assert.True(vps.CreateSnapshot(web.Id).IsSuccess);
-        Assert.StartsWith("web01 - (", Assert.Single(vps.GetVirtualMachineSnapshots(web.Id)).Name);
+        var snapshot = Assert.Single(vps.GetVirtualMachineSnapshots(web.Id));
+        Assert.Equal(("web01 - (", null), (snapshot.Name[..9], snapshot.ParentId));
         // The template gives one snapshot: a second is refused.
         Assert.Equal(VirtualizationServerController.ErrorSnapshotsQuota, Assert.Single(vps.CreateSnapshot(web.Id).ErrorCodes));
         Assert.True(vps.DeleteVirtualMachine(web.Id, false, false, null!).IsSuccess);
