@@ -86,6 +86,9 @@ public class ControlUrlTests
                 Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem,
                 // The domains list's and web sites list's edit links, the site's virtual directory add and edit links.
                 Control.SpaceDomains_EditItem, Control.SpaceWebSites_EditItem, Control.SpaceWebSites_AddVirDir, Control.SpaceWebSites_EditVirDir,
+                // A virtual machine's tabs (the machines list's links, the create wizard's return address).
+                Control.SpaceVPS2016_VpcGeneral, Control.SpaceVPS2016_VpcDvd, Control.SpaceVPS2016_VpcEditConfig, Control.SpaceVPS2016_VpcSnapshots,
+                Control.SpaceVPS2016_VpcNetwork, Control.SpaceVPS2016_VpcReplication, Control.SpaceVPS2016_VpcAuditLog,
                 // The policies list's links.
                 Control.PolicySettings_CustomFields, Control.UserAccountPolicySettings_AgentModelsPolicy, Control.UserAccountPolicySettings_BoardRoutingPolicy,
                 Control.UserAccountPolicySettings_EditSettings, Control.UserAccountPolicySettings_EditSettingsAzureAlerts, Control.UserAccountPolicySettings_EditSettingsProducts,
