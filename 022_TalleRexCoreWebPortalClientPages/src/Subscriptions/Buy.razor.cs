@@ -325,7 +325,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
         async Task InitializeHostingPlans()
         {
             List<HostingPlanGroupUi> hostingPlanGroups = [];
-            ProductEditModel[] products = await EcommerceController.GetCustomerProducts(UserId, includeForAll: false, forceHidden: true);
+            ProductEditModel[] products = await EcommerceController.GetCustomerProducts(UserId, isAddon: false, visibleInMarketPlace: true);
             foreach (IGrouping<int?, ProductEditModel> group in products.GroupBy(o => o.CategoryId))
             {
                 hostingPlanGroups.Add(new HostingPlanGroupUi
@@ -478,8 +478,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
                 packageId != null
                 && await PackageQuotasController.PackageHasQuota(packageId.Value, QuotaUi.QuotasLimits__N07_SubscriptionAddons);
             ProductEditModel[] products = _parentHostingPlan != null
-                ? await EcommerceController.GetAddonProducts(_parentHostingPlan.PlanId, packageSupportsBrilalinAddons, forceHidden: true)
-                : await EcommerceController.GetCustomerProducts(UserId, includeForAll: true, forceHidden: true);
+                ? await EcommerceController.GetAddonProducts(_parentHostingPlan.PlanId, packageSupportsBrilalinAddons, visibleInMarketPlace: true)
+                : await EcommerceController.GetCustomerProducts(UserId, isAddon: true, visibleInMarketPlace: true);
 
             return products;
         }
@@ -588,7 +588,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
             {
                 // Only enabled prices tied to the parent plan are offered. One price request is
                 // made per card on the page.
-                ProductPriceEditModel[] productPrices = (await EcommerceController.GetProductPrices(product.PlanId, includeHidden: false))
+                ProductPriceEditModel[] productPrices = (await EcommerceController.GetProductPrices(product.PlanId, includeArchivedPrices: false))
                     .Where(o1 => (_parentHostingPlan == null || o1.ParentPlanId == _parentHostingPlan.PlanId) && !o1.Disabled).ToArray();
                 addons.Add(new AddonInfoUi
                 {
@@ -1197,11 +1197,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
             builder.AddAttribute(63, CssScope);
             builder.OpenComponent<Tabs<AddonTabs>>(64);
             builder.AddComponentParameter(65, "RenderMode", TabsRenderMode.Lazy);
-            builder.AddComponentParameter(66, "ActiveTab", AddonTabs.Features);
+            builder.AddComponentParameter(66, "SelectedTabId", AddonTabs.Features);
             builder.AddComponentParameter(67, "ContentClass", "m-3 flex-1 overflow-auto");
-            builder.AddComponentParameter(68, "NavClass", "nav-tabs nav-tabs-clean");
-            builder.AddAttribute(69, "TabHeaders", (RenderFragment)RenderAddonTabHeaders);
-            builder.AddAttribute(70, "TabPanels", (RenderFragment)(panelsBuilder => RenderAddonTabPanels(panelsBuilder, item)));
+            builder.AddComponentParameter(68, "Class", "nav-tabs nav-tabs-clean");
+            builder.AddAttribute(69, "Items", (RenderFragment)RenderAddonTabHeaders);
+            builder.AddAttribute(70, "Content", (RenderFragment)(panelsBuilder => RenderAddonTabPanels(panelsBuilder, item)));
             builder.CloseComponent();
             builder.CloseElement();
             builder.CloseElement();
@@ -1210,12 +1210,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
         void RenderAddonTabHeaders(RenderTreeBuilder builder)
         {
             builder.OpenComponent<Tab<AddonTabs>>(0);
-            builder.AddComponentParameter(1, "Key", AddonTabs.Features);
+            builder.AddComponentParameter(1, "Id", AddonTabs.Features);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(tabBuilder => tabBuilder.AddContent(3, LocalizationHelper.Localize<AddonTabs>(AddonTabs.Features))));
             builder.CloseComponent();
             builder.AddMarkupContent(4, "\r\n                                        ");
             builder.OpenComponent<Tab<AddonTabs>>(5);
-            builder.AddComponentParameter(6, "Key", AddonTabs.Details);
+            builder.AddComponentParameter(6, "Id", AddonTabs.Details);
             builder.AddAttribute(7, "ChildContent", (RenderFragment)(tabBuilder => tabBuilder.AddContent(8, LocalizationHelper.Localize<AddonTabs>(AddonTabs.Details))));
             builder.CloseComponent();
         }
@@ -1223,7 +1223,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
         void RenderAddonTabPanels(RenderTreeBuilder builder, AddonInfoUi item)
         {
             builder.OpenComponent<TabPanel<AddonTabs>>(0);
-            builder.AddComponentParameter(1, "Key", AddonTabs.Features);
+            builder.AddComponentParameter(1, "Id", AddonTabs.Features);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(panelBuilder =>
             {
                 if (!string.IsNullOrEmpty(item.ProductInfo))
@@ -1240,7 +1240,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
             builder.CloseComponent();
             builder.AddMarkupContent(7, "\r\n                                        ");
             builder.OpenComponent<TabPanel<AddonTabs>>(8);
-            builder.AddComponentParameter(9, "Key", AddonTabs.Details);
+            builder.AddComponentParameter(9, "Id", AddonTabs.Details);
             builder.AddAttribute(10, "ChildContent", (RenderFragment)(panelBuilder =>
             {
                 if (!string.IsNullOrEmpty(item.Description))
