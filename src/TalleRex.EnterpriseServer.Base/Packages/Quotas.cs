@@ -17,6 +17,10 @@ public static class Quotas
     public const string MAIL_MAX_MAILBOX_SIZE_MB = "Mail.MaxBoxSize";
     // The mail domains list's quota footer.
     public const string MAIL_DOMAINS = "Mail.Domains";
+    // Asked by the cart (whether domains may be bought into the space); no resource group holds it yet, so no space has it.
+    public const string PURCHASE_DOMAINS = "DomainRegistrar.PurchaseDomains";
+    // Asked by the cart (the plans whose prices bill Azure usage); no resource group holds it yet, so no plan has it.
+    public const string AZURE_BILLING = "Azure.Billing";
     // Asked by the SmarterMail account panel (whether the domain administrator flag shows).
     public const string MAIL_IS_DOMAIN_ADMIN = "Mail.IsDomainAdmin";
     // The mail account validator: whether the size is checked (size editing not disabled), the largest size, and the

@@ -68,7 +68,7 @@ public class SubscriptionCartTests
 		Assert.Contains(storageFake.Calls, c => c.Name == nameof(ILocalStorageService.SetItemAsync) && (string)c.Args[0]! == EcommerceHelper.CartDataKey(7, true));
 
 		await cut.FindAll("button").First(b => b.TextContent.Contains("Checkout")).ClickAsync(new());
-		cut.WaitForAssertion(() => Assert.Contains("ecommerce/paymentprofilesedit", navigation.Uri));
+		cut.WaitForAssertion(() => Assert.Contains("account/ecommerce/payment-profiles/edit", navigation.Uri));
 		Assert.Contains("checkout=True", navigation.Uri);
 	}
 }
