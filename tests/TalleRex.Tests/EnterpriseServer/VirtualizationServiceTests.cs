@@ -21,9 +21,8 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// <summary>
 /// A customer's virtual machines through the Enterprise Server's virtualization service and Core.Server on loopback,
 /// to a recording Hyper-V provider: two machines made from a template and listed, one started, stopped and
-/// snapshotted; a machine with no name refused; the plan's VPS quotas. The service class is not yet registered under
-/// its interface (not all members are written), so the tests make it in the request scope instead of going
-/// through the portal's VirtualMachinesController.
+/// snapshotted; a machine with no name refused; the plan's VPS quotas. The tests make the service in the request
+/// scope instead of going through the portal's VirtualMachinesController.
 /// </summary>
 public class VirtualizationServiceTests : IAsyncLifetime
 {
