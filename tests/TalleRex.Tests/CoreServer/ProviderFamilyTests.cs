@@ -26,6 +26,7 @@ namespace TalleRex.Tests.CoreServer;
 /// loopback: each call goes through its 068 controller to a recording provider named in the Settings
 /// header, so a test sees the arguments as they reached the provider and the answer as it came back.
 /// </summary>
+[Collection("PowerShell module path")]
 public class ProviderFamilyTests : IAsyncLifetime
 {
 	private const string Password = "s3cret";

@@ -24,6 +24,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// snapshotted; a machine with no name refused; the plan's VPS quotas. The tests make the service in the request
 /// scope instead of going through the portal's VirtualMachinesController.
 /// </summary>
+[Collection("PowerShell module path")]
 public class VirtualizationServiceTests : IAsyncLifetime
 {
     private const string Password = "vps-s3cret";
@@ -132,8 +133,22 @@ public class VirtualizationServiceTests : IAsyncLifetime
         var root = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(root, "stubs", "HyperV.PowerShell")))
             root = Path.GetDirectoryName(root)!;
+        // The process's module path is put back after, so ProviderFamilyTests (same collection) meet no Hyper-V module.
+        var modulePath = Environment.GetEnvironmentVariable("PSModulePath");
         Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "HyperV.PowerShell"));
         Environment.SetEnvironmentVariable("HYPERV_STUB_DATA", Path.Combine(Path.GetTempPath(), "hyperv-" + Guid.NewGuid() + ".json"));
+        try
+        {
+            MachinesOnTheStandInModule();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
+        }
+    }
+
+    private void MachinesOnTheStandInModule()
+    {
         using var db = new EsDatabase();
         var (alpha, space, serviceId) = Seed(db, typeof(TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016));
         Template(db, serviceId);
