@@ -29,7 +29,14 @@ public static partial class WebMapper
     /// </summary>
     [MapProperty(nameof(AddressUi.ZipCode), nameof(CustomerPaymentProfile.Zip))]
     [MapProperty(nameof(AddressWithPhonesUi.PhoneNumber), nameof(CustomerPaymentProfile.Phone))]
+    [MapPropertyFromSource(nameof(EsCustomerPaymentProfile.PaymentProfileType), Use = nameof(MapEsPaymentProfileType))]
     public static partial EsCustomerPaymentProfile? ToEsCustomerPaymentProfile(this PaymentProfileModel? source);
+
+    /// <summary>The form says the kind of a new profile by the one payment part it fills (as MapPaymentProfileType reads it back).</summary>
+    private static PaymentProfileType MapEsPaymentProfileType(PaymentProfileModel source) =>
+        source.CreditAccount is not null ? PaymentProfileType.CreditAccount
+        : source.CreditCard is not null ? PaymentProfileType.CreditCard
+        : source.ACHBankAccount is not null ? PaymentProfileType.AchBankAccount : PaymentProfileType.BankAccount;
 
     public static partial PaymentProfileTypeUi ToPaymentProfileTypeUi(this PaymentProfileType source);
     public static partial PaymentProfileType ToPaymentProfileType(PaymentProfileTypeUi source);

@@ -13,7 +13,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         /// </summary>
         public static partial CustomerPaymentProfileBankAccountUi? ToCustomerPaymentProfileBankAccountUi(CustomerPaymentProfileBankAccount? source);
 
-        public static partial CustomerPaymentProfileBankAccount ToCustomerPaymentProfileBankAccount(CustomerPaymentProfileBankAccountUi source);
+        public static partial CustomerPaymentProfileBankAccount? ToCustomerPaymentProfileBankAccount(CustomerPaymentProfileBankAccountUi? source);
 
         public static partial MonthCodeUi ToMonthCodeUi(MonthCode source);
 
@@ -21,7 +21,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         public static partial CustomerPaymentProfileCreditCardUi? ToCustomerPaymentProfileCreditCardUi(CustomerPaymentProfileCreditCard? source);
 
-        public static partial CustomerPaymentProfileCreditCard ToCustomerPaymentProfileCreditCard(CustomerPaymentProfileCreditCardUi source);
+        public static partial CustomerPaymentProfileCreditCard? ToCustomerPaymentProfileCreditCard(CustomerPaymentProfileCreditCardUi? source);
 
         public static partial CustomerPaymentProfileTypeUi ToCustomerPaymentProfileTypeUi(CustomerPaymentProfileType source);
 

@@ -21,7 +21,7 @@ using TalleRex.Core.WebPortal.Dto.Users;
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The subscription cart (part 022) in quantity-change mode: the addon's stored quantity is what the customer
-/// already owns, so only the added units are priced; the changed cart is kept under the quantity-change key, and a
+/// already owns, so only the added units are priced (at the unit price that the plan page's price editor stores); the changed cart is kept under the quantity-change key, and a
 /// user who is not yet an ecommerce customer checks out through the payment profile first.</summary>
 public class SubscriptionCartTests
 {
@@ -40,7 +40,7 @@ public class SubscriptionCartTests
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(storage);
-		var monthly = new ProductPriceEditModel { PriceId = 50, PlanId = 5, Name = "Monthly", PricingScheme = PricingSchemeUi.Tiered, Price = 10 };
+		var monthly = new ProductPriceEditModel { PriceId = 50, PlanId = 5, Name = "Monthly", PricingScheme = PricingSchemeUi.UnitPricing, Price = 10 };
 		var (ecommerce, fake) = ControllerFake.Create<IEcommerceController>((name, _) => name switch
 		{
 			nameof(IEcommerceController.GetEcProductWitArchivedPrices) => Task.FromResult(new ProductEditModel { PlanId = 5, Name = "Mailbox", Prices = [monthly] }),

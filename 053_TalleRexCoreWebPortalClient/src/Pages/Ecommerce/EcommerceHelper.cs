@@ -24,7 +24,7 @@ public static class EcommerceHelper
         // matching band.
         var intervals = price.QuantityIntervals?.OrderBy(o => o.StartingQuantity).ThenBy(o => o.EndingQuantity)
             .ThenBy(o => o.IntervalId).ToList();
-        if (price.PricingScheme == PricingSchemeUi.Tiered)
+        if (price.PricingScheme == PricingSchemeUi.UnitPricing)
         {
             var commonPrice = overridenPrice?.Price ?? price.Price ?? 0;
             // Private domains are priced separately; with quantity 10, 3 private, price 5 and

@@ -1,0 +1,54 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.ApiClients;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.PaymentProfiles;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
+using TalleRex.Core.WebPortal.Server.Common;
+using PortalEcommerce = TalleRex.Core.WebPortal.Server.Controllers.Ecommerce;
+using TalleRex.EnterpriseServer.Base.Ecommerce;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Ecommerce;
+using Xunit;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// The checkout as the pages send it, through the portal: the payment profile form saves a card profile (the form
+/// fills the card part only), the summary's purchase makes the subscription, and its invoice lists as unpaid.
+/// </summary>
+public class EcommerceCheckoutTests
+{
+    [Fact]
+    public async Task A_card_profile_from_the_checkout_form_buys_the_plan_and_the_invoice_is_unpaid()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var customer = new UsersEntity { OwnerID = 1, Username = "buyer", FirstName = "Ann", LastName = "Buyer", RoleID = (int)UserRole.User, StatusID = 1 };
+        var plan = new HostingPlansEntity { UserID = 1, PlanName = "Basic", Available = true };
+        context.AddRange(customer, plan);
+        context.SaveChanges();
+        var store = scope.ServiceProvider.GetRequiredService<EcommerceController>();
+        store.CreateEcProduct(new Product { PlanId = plan.PlanID, Name = "Basic", Prices = new() { new ProductPrice { Name = "Monthly", Price = 10, Interval = 1, IntervalUnit = PriceIntervalUnit.Month } } });
+        var portal = new PortalEcommerce.EcommerceController(new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider), null!, null!);
+
+        var profile = await portal.GetUserPaymentProfile(customer.UserID, PaymentProfileTypeUi.CreditCard);
+        (profile.Address, profile.City, profile.Country, profile.ZipCode) = ("1 Main Street", "Springfield", "US", "62701");
+        profile.CreditCard = new CustomerPaymentProfileCreditCardUi { CardNumber = "4111111111111111", CardCode = "123", ExpirationDateMonth = MonthCodeUi.January, ExpirationDateYear = DateTime.UtcNow.Year + 3 };
+        profile.ProfileType = ProfileTypeUi.Echeck;
+        await portal.CreateCustomerPaymentProfile(customer.UserID, profile, null!);
+        var card = (await portal.GetCustomerPaymentProfiles(customer.UserID)).Single();
+        Assert.Equal(PaymentProfileTypeUi.CreditCard, card.PaymentProfileType);
+
+        await portal.NewSubscription(new NewSubscriptionUi
+        {
+            UserId = customer.UserID, PlanId = plan.PlanID, PriceId = store.GetProductPrices(plan.PlanID, false).Single().PriceId,
+            PaymentProfileId = card.Id, NextBillingDateAt = DateTime.Today, Addons = [],
+        });
+        var subscription = store.GetEcSubscriptionsByUserId(customer.UserID).Single();
+        var invoice = (await portal.GetSubscriptionNotPaidInvoices(customer.UserID, subscription.Id)).Single();
+        Assert.Equal((10m, 10m, 0m), (invoice.Amount, invoice.UnpaidAmount, invoice.Payment));
+    }
+}
