@@ -104,7 +104,7 @@ public class AddSummary : ComponentBase
 
     // An empty cart sends the user back to the buy page. Initialization still runs to the end, so
     // the fields below are set before the navigation takes effect.
-    if (!_cartData.Addons.Any())
+    if (!_cartData.Addons.Any() && !_cartData.HostingPlans.Any())
     {
       NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.Ecommerce_SubscriptionsBuy, UserId));
     }

@@ -21,6 +21,8 @@ public static class Quotas
     public const string PURCHASE_DOMAINS = "DomainRegistrar.PurchaseDomains";
     // Asked by the cart (the plans whose prices bill Azure usage); no resource group holds it yet, so no plan has it.
     public const string AZURE_BILLING = "Azure.Billing";
+    // Asked by the store (whether a space may take the partner's subscription add-ons); no resource group holds it yet, so no space has it.
+    public const string QUOTAS_LIMITS_N07_SUBSCRIPTION_ADDONS = "Ecommerce.SubscriptionAddons";
     // Asked by the SmarterMail account panel (whether the domain administrator flag shows).
     public const string MAIL_IS_DOMAIN_ADMIN = "Mail.IsDomainAdmin";
     // The mail account validator: whether the size is checked (size editing not disabled), the largest size, and the

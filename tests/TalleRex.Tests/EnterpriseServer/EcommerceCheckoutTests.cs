@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.ApiClients;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.PaymentProfiles;
 using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
+using TalleRex.Core.WebPortal.Client.Pages.Ecommerce;
 using TalleRex.Core.WebPortal.Server.Common;
 using PortalEcommerce = TalleRex.Core.WebPortal.Server.Controllers.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
@@ -16,7 +17,8 @@ namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// The checkout as the pages send it, through the portal: the payment profile form saves a card profile (the form
-/// fills the card part only), the summary's purchase makes the subscription, and its invoice lists as unpaid.
+/// fills the card part only) that lists by its masked number, the summary's purchase makes the subscription, which
+/// lists with its product and term, and its invoice lists as unpaid.
 /// </summary>
 public class EcommerceCheckoutTests
 {
@@ -40,15 +42,21 @@ public class EcommerceCheckoutTests
         profile.ProfileType = ProfileTypeUi.Echeck;
         await portal.CreateCustomerPaymentProfile(customer.UserID, profile, null!);
         var card = (await portal.GetCustomerPaymentProfiles(customer.UserID)).Single();
-        Assert.Equal(PaymentProfileTypeUi.CreditCard, card.PaymentProfileType);
+        Assert.Equal((PaymentProfileTypeUi.CreditCard, "CreditCard XXXX1111"), (card.PaymentProfileType, card.Name));
+        // With a payment profile the cart's checkout goes on to the summary, not to another profile.
+        Assert.True(await portal.IsEcommerceCustomer(customer.UserID));
 
-        await portal.NewSubscription(new NewSubscriptionUi
+        var order = new NewSubscriptionUi
         {
             UserId = customer.UserID, PlanId = plan.PlanID, PriceId = store.GetProductPrices(plan.PlanID, false).Single().PriceId,
             PaymentProfileId = card.Id, NextBillingDateAt = DateTime.Today, Addons = [],
-        });
-        var subscription = store.GetEcSubscriptionsByUserId(customer.UserID).Single();
-        var invoice = (await portal.GetSubscriptionNotPaidInvoices(customer.UserID, subscription.Id)).Single();
+        };
+        // The summary finds today's charge of the plan under the plan's id.
+        Assert.Equal(plan.PlanID.ToString(), (await portal.GetNewSubscriptionSurcharge(order.ToPriceRequest())).OrderItems.Single().Id);
+        await portal.NewSubscription(order);
+        var row = (await portal.GetSubscriptionsDataSource(customer.UserID, null, false)).Single();
+        Assert.Equal(("Basic", "Monthly", 10m), (row.Product, row.Term, row.Balance));
+        var invoice = (await portal.GetSubscriptionNotPaidInvoices(customer.UserID, row.Id)).Single();
         Assert.Equal((10m, 10m, 0m), (invoice.Amount, invoice.UnpaidAmount, invoice.Payment));
     }
 }

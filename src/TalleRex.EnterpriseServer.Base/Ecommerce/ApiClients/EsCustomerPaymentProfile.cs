@@ -13,4 +13,8 @@ public class EsCustomerPaymentProfile : CustomerPaymentProfile
     public string PhoneNumber2 { get; set; }
     public string SecondaryPhone { get; set; }
     public CustomerPaymentProfileCreditAccount CreditAccount { get; set; }
+
+    /// <summary>The name the profile lists under (the portal's payment profile rows show it): its kind and masked number or name.</summary>
+    public override string ToString() =>
+        $"{PaymentProfileType} {CreditCard?.CardNumber ?? BankAccount?.AccountNumber ?? CreditAccount?.CreditAccountName}".Trim();
 }

@@ -49,7 +49,7 @@ public partial class EcommerceController
             var full = (decimal)(Period(price, now) - now).TotalDays;
             unit = Math.Round(unit * (decimal)(end - now).TotalDays / full, 2);
         }
-        items.Add(new TaxJarLineItem { Id = $"{planId}-{priceId}", Quantity = quantity, UnitPrice = unit, ProductTaxCode = product.TaxCategory ?? "", Description = product.Name ?? "" });
+        items.Add(new TaxJarLineItem { Id = planId.ToString(), Quantity = quantity, UnitPrice = unit, ProductTaxCode = product.TaxCategory ?? "", Description = product.Name ?? "" });
         var setup = overridden?.SetupFee ?? product.SetupFee ?? 0m;
         if (setup > 0)
             items.Add(new TaxJarLineItem { Id = $"{planId}-setup", Quantity = 1, UnitPrice = setup, ProductTaxCode = product.TaxCategorySetup ?? "", Description = $"{product.Name} setup fee" });

@@ -19,11 +19,12 @@ public partial class EcommerceController
         return UserSettingsStore.ReadOwn(_db, userId, UserSettings.ECOMMERCE_POLICY)?.GetBool(UserSettings.ECOMMERCE_POLICY_Ecommerce_Enabled) == true;
     }
 
-    /// <summary>A customer has a subscription or a customer profile.</summary>
+    /// <summary>A customer has a subscription, a customer profile or a payment profile (the cart sends a user with none to make one).</summary>
     public bool IsEcommerceCustomer(int userId)
     {
         _security.CheckUserAccess(_db, userId);
-        return _db.EcSubscriptions.Any(s => s.UserId == userId) || _db.EcCustomers.Any(c => c.MerchantCustomerId == userId);
+        return _db.EcSubscriptions.Any(s => s.UserId == userId) || _db.EcCustomers.Any(c => c.MerchantCustomerId == userId)
+            || _db.EcPaymentProfiles.Any(p => p.UserId == userId && p.ArchivedAt == null);
     }
 
     /// <summary>The store shows for a seller, and for a customer whose account above it sells.</summary>

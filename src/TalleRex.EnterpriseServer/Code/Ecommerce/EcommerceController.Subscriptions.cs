@@ -38,9 +38,9 @@ public partial class EcommerceController
             && (canceled ? s.CanceledAt != null : s.CanceledAt == null)).OrderBy(s => s.Id).ToList();
         var table = new DataTable("Subscriptions");
         foreach (var (name, type) in new[] { ("Id", typeof(int)), ("UserId", typeof(int)), ("ParentId", typeof(int)), ("PackageId", typeof(int)),
-            ("PackageAddonId", typeof(int)), ("PlanId", typeof(int)), ("PriceId", typeof(int)), ("ProductName", typeof(string)),
-            ("PriceName", typeof(string)), ("Price", typeof(decimal)), ("Quantity", typeof(int)), ("PaymentProfileId", typeof(int)),
-            ("CreatedAt", typeof(DateTime)), ("NextBillingAt", typeof(DateTime)), ("CanceledAt", typeof(DateTime)),
+            ("PackageAddonId", typeof(int)), ("PlanId", typeof(int)), ("PriceId", typeof(int)), ("Product", typeof(string)),
+            ("Term", typeof(string)), ("Price", typeof(decimal)), ("Quantity", typeof(int)), ("PaymentProfileId", typeof(int)),
+            ("CreatedAt", typeof(DateTime)), ("NextBillingAt", typeof(DateTime)), ("CancelledAt", typeof(DateTime)),
             ("CancelAtEndOfPeriod", typeof(bool)), ("Balance", typeof(decimal)), ("CustomerPo", typeof(string)) })
             table.Columns.Add(name, type);
         foreach (var s in rows)
