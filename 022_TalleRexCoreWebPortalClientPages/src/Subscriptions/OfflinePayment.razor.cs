@@ -383,10 +383,10 @@ public class OfflinePayment : ComponentBase
         builder.OpenComponent<CheckBoxFor<bool>>(15);
         // Offline mode can be turned on only for a real profile, meaning a positive key, and only
         // with the offline-mode permission.
-        builder.AddComponentParameter(16, "Enabled", _model.PaymentProfileId > 0 && _isOfflineModeAllowed);
+        builder.AddComponentParameter(16, "Disabled", !(_model.PaymentProfileId > 0 && _isOfflineModeAllowed));
         builder.AddComponentParameter(17, "For", (Expression<Func<bool>>)(() => _model.OfflineMode));
-        builder.AddComponentParameter(18, "Value", _model.OfflineMode);
-        builder.AddComponentParameter(19, "ValueChanged",
+        builder.AddComponentParameter(18, "Checked", _model.OfflineMode);
+        builder.AddComponentParameter(19, "CheckedChanged",
             EventCallback.Factory.Create<bool>(this, new Action<bool>(value => _model.OfflineMode = value)));
         builder.CloseComponent();
 

@@ -18,7 +18,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// <summary>
 /// The checkout as the pages send it, through the portal: the payment profile form saves a card profile (the form
 /// fills the card part only) that lists by its masked number, the summary's purchase makes the subscription, which
-/// lists with its product and term, and its invoice lists as unpaid.
+/// lists with its product and term, and its invoice lists as unpaid (and on the administrator's receivables dashboard).
 /// </summary>
 public class EcommerceCheckoutTests
 {
@@ -58,5 +58,10 @@ public class EcommerceCheckoutTests
         Assert.Equal(("Basic", "Monthly", 10m), (row.Product, row.Term, row.Balance));
         var invoice = (await portal.GetSubscriptionNotPaidInvoices(customer.UserID, row.Id)).Single();
         Assert.Equal((10m, 10m, 0m), (invoice.Amount, invoice.UnpaidAmount, invoice.Payment));
+        // The administrator's receivables dashboard lists the customer with what it owes.
+        var owed = (await portal.GetBalanceReport()).Single();
+        Assert.Equal((customer.UserID, "buyer", "Ann Buyer", 10m), (owed.UserId, owed.UserName, owed.Name, owed.CurrentBalance));
+        // The summary asks again with the cart emptied by the purchase: nothing to quote.
+        Assert.Equal(0m, (await portal.GetNewSubscriptionPrice(new NewSubscriptionPriceUi { UserId = customer.UserID, Addons = [] })).Amount);
     }
 }

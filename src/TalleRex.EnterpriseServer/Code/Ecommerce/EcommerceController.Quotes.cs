@@ -30,7 +30,9 @@ public partial class EcommerceController
         if (overridden != null && !_security.IsAdministrator)
             throw new UnauthorizedAccessException("Only an administrator sells at an overridden price.");
         var items = new List<TaxJarLineItem>();
-        QuoteLine(planId, priceId, overridden, 1, until, items);
+        // A cart of addons alone (or the summary's emptied cart after a purchase) has no plan line.
+        if (planId > 0)
+            QuoteLine(planId, priceId, overridden, 1, until, items);
         foreach (var addon in addons ?? Array.Empty<EcAddonInfo>())
             QuoteLine(addon.PlanId, addon.PriceId, addon.OverridenPrice, Math.Max(1, addon.Qty), addon.MinBillingAt ?? until, items);
         var amount = items.Sum(i => i.UnitPrice * i.Quantity);

@@ -154,11 +154,25 @@ public partial class EcommerceController
         }
     }
 
-    /// <summary>One item per customer that owes something (the item model carries no fields of its own).</summary>
+    /// <summary>One item per customer that owes something; an invoice is past due as GetPastDueInvoices counts it (from the end of the default term).</summary>
     public IEnumerable<BalanceReportItem> GetBalanceReport()
     {
         DemandAdministrator();
-        return _db.EcInvoices.Where(i => i.UnpaidAmount > 0).Select(i => i.UserId).Distinct().ToList().Select(_ => new BalanceReportItem()).ToList();
+        var termDays = _db.EcInvoiceTerms.Where(t => t.IsDefault).Select(t => (int?)t.TermDays).FirstOrDefault() ?? 0;
+        var now = DateTime.UtcNow;
+        return _db.EcInvoices.Where(i => i.UnpaidAmount > 0).ToList().GroupBy(i => i.UserId).Select(g =>
+        {
+            var user = _db.Users.FirstOrDefault(u => u.UserID == g.Key);
+            decimal PastDue(int days) => g.Where(i => i.CreatedAt < now.AddDays(-(termDays + days))).Sum(i => i.UnpaidAmount ?? 0);
+            var credits = _db.EcSubscriptions.Where(s => s.UserId == g.Key).Select(s => s.Id).ToList().Sum(id => Math.Max(0, -Balance(g.Key, id)));
+            return new BalanceReportItem
+            {
+                UserId = g.Key, UserName = user?.Username ?? "", Name = $"{user?.FirstName} {user?.LastName}".Trim(), Phone = user?.PrimaryPhone ?? "",
+                Company = user?.CompanyName ?? "", CurrentBalance = g.Sum(i => i.UnpaidAmount ?? 0), NotAppliedPayments = credits,
+                InvoicesAmount30DayPastDue = PastDue(30), InvoicesAmount60DayPastDue = PastDue(60), InvoicesAmount90DayPastDue = PastDue(90),
+                InvoicesAmount120DayPastDue = PastDue(120),
+            };
+        }).ToList();
     }
 
     private IQueryable<EcTransactionsEntity> Transactions(int userId, int? subscriptionId, bool openInvoices)
