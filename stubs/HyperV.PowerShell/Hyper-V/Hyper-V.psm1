@@ -1,6 +1,6 @@
 # Stand-in for the Hyper-V PowerShell module (Windows Hyper-V hosts only), for running the Hyper-V provider
 # (HyperV2012R2/HyperV2016) off Windows. It answers only the cmdlets and parameters that the provider's create, read,
-# list, start/stop, checkpoint and delete paths call. Machines and snapshots are kept in a JSON file: HYPERV_STUB_DATA,
+# list, start/stop, checkpoint, delete and thumbnail paths call. Machines and snapshots are kept in a JSON file: HYPERV_STUB_DATA,
 # else hyperv.json beside this module. No machine runs: a state is what the last cmdlet set. -ComputerName is taken and
 # ignored (one host).
 
@@ -152,4 +152,33 @@ function Checkpoint-VM {
     $store.Snapshots = @($store.Snapshots) + $snapshot
     $vm.ParentSnapshotId = $snapshot.Id
     Save-Store $store
+}
+
+# The CIM calls of the provider's thumbnail path (Windows's CimCmdlets, which PowerShell has not off Windows): a
+# machine's or snapshot's Msvm_VirtualSystemSettingData by InstanceID, the management service, and its
+# GetVirtualSystemThumbnailImage. Instances are hashtables (the provider hands back only their base object).
+function Get-CimInstance {
+    param([string]$Namespace, [Parameter(Mandatory)][string]$ClassName, [string]$Filter, [string[]]$ComputerName)
+    $store = Read-Store
+    switch ($ClassName) {
+        'Msvm_VirtualSystemManagementService' { @{ Name = 'vmms' } }
+        'Msvm_VirtualSystemSettingData' {
+            if ($Filter -notmatch "^InstanceID='Microsoft:(.+)'$") { throw "The stand-in answers $ClassName by InstanceID only." }
+            $id = $Matches[1]
+            if ($store.Vms | Where-Object { $_.Id -eq $id }) { @{ InstanceID = "Microsoft:$id"; VMId = $id } }
+            elseif ($s = $store.Snapshots | Where-Object { $_.Id -eq $id }) { @{ InstanceID = "Microsoft:$id"; VMId = $s.VMId; Snapshot = $true } }
+        }
+        default { throw "The stand-in does not answer $ClassName." }
+    }
+}
+
+# A running machine shows a black screen (RGB 5-6-5, two bytes a pixel); one that is off, or a snapshot, shows none.
+function Invoke-CimMethod {
+    param([Parameter(Mandatory)]$InputObject, [Parameter(Mandatory)][string]$MethodName, [hashtable]$Arguments)
+    if ($MethodName -ne 'GetVirtualSystemThumbnailImage') { throw "The stand-in does not answer $MethodName." }
+    $target = $Arguments.TargetSystem
+    $vm = (Read-Store).Vms | Where-Object { $_.Id -eq $target.VMId }
+    $image = $null
+    if ($vm.State -eq 'Running' -and -not $target.Snapshot) { $image = [byte[]]::new([int]$Arguments.WidthPixels * [int]$Arguments.HeightPixels * 2) }
+    [pscustomobject]@{ ReturnValue = 0; ImageData = $image }
 }

@@ -164,8 +164,11 @@ public class VirtualizationServiceTests : IAsyncLifetime
 
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.Start).IsSuccess);
         Assert.Equal(VirtualMachineState.Running, vps.GetVirtualMachineGeneralDetails(web.Id).State);
+        // The General tab's thumbnail (WMI through Get-CimInstance and Invoke-CimMethod): a running machine's screen as PNG.
+        Assert.Equal(0x89, vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large)[0]);
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
         Assert.Equal(VirtualMachineState.Off, vps.GetVirtualMachineGeneralDetails(web.Id).State);
+        Assert.Null(vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large));
         Assert.True(vps.CreateSnapshot(web.Id).IsSuccess);
         var snapshot = Assert.Single(vps.GetVirtualMachineSnapshots(web.Id));
         Assert.Equal(("web01 - (", null), (snapshot.Name[..9], snapshot.ParentId));

@@ -336,12 +336,12 @@ public class VirtualMachinesProxy : ProxyBase<IVirtualMachinesController>, IVirt
     /// </summary>
     public async Task<byte[]> GetVirtualMachineThumbnail(int id)
     {
-        return await Post<byte[]>($"Settings/VirtualMachines/{nameof(IVirtualMachinesController.GetVirtualMachineThumbnail)}", id);
+        return await PostNullable<byte[]>($"Settings/VirtualMachines/{nameof(IVirtualMachinesController.GetVirtualMachineThumbnail)}", id);
     }
 
     public async Task<byte[]> GetVirtualMachineThumbnail(int id, CancellationToken? cancellationToken = null, TimeSpan? timeout = null)
     {
-        return await Post<byte[]>($"Settings/VirtualMachines/{nameof(IVirtualMachinesController.GetVirtualMachineThumbnail)}", id, cancellationToken, timeout);
+        return await PostNullable<byte[]>($"Settings/VirtualMachines/{nameof(IVirtualMachinesController.GetVirtualMachineThumbnail)}", id, cancellationToken, timeout);
     }
 
     public async Task<VirtualMachinePoliciesModel> GetVirtualMachinePolicies(int packageId)
