@@ -6,7 +6,8 @@
     Description       = 'Plain stand-in for the Hyper-V cmdlets that the Hyper-V provider calls; machines and snapshots kept in a JSON file.'
     FunctionsToExport = @('Get-VM', 'New-VM', 'Set-VMProcessor', 'Set-VMMemory', 'Set-VMFirmware', 'Set-VMBios',
         'Get-VMIntegrationService', 'Get-VMHost', 'Get-VMHardDiskDrive', 'Start-VM', 'Stop-VM', 'Remove-VM',
-        'Get-VMSnapshot', 'Checkpoint-VM', 'Get-CimInstance', 'Invoke-CimMethod')
+        'Get-VMSnapshot', 'Checkpoint-VM', 'Get-CimInstance', 'Invoke-CimMethod',
+        'Enable-VMResourceMetering', 'Measure-VM')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

@@ -1,6 +1,6 @@
 # Stand-in for the Hyper-V PowerShell module (Windows Hyper-V hosts only), for running the Hyper-V provider
 # (HyperV2012R2/HyperV2016) off Windows. It answers only the cmdlets and parameters that the provider's create, read,
-# list, start/stop, checkpoint, delete and thumbnail paths call. Machines and snapshots are kept in a JSON file: HYPERV_STUB_DATA,
+# list, start/stop, checkpoint, delete, thumbnail and metering paths call. Machines and snapshots are kept in a JSON file: HYPERV_STUB_DATA,
 # else hyperv.json beside this module. No machine runs: a state is what the last cmdlet set. -ComputerName is taken and
 # ignored (one host).
 
@@ -10,9 +10,13 @@ function Read-Store {
     [pscustomobject]@{ Vms = @($data.Vms | Where-Object { $_ }); Snapshots = @($data.Snapshots | Where-Object { $_ }) }
 }
 
+# Written beside and renamed over, so that a runspace reading meanwhile (the General tab's charts ask together) never
+# meets a half-written file.
 function Save-Store($store) {
-    ConvertTo-Json -Depth 5 -InputObject @{ Vms = @($store.Vms); Snapshots = @($store.Snapshots) } |
-        Set-Content -Path (Get-StorePath)
+    $path = Get-StorePath
+    $temp = "$path.$([guid]::NewGuid()).tmp"
+    ConvertTo-Json -Depth 5 -InputObject @{ Vms = @($store.Vms); Snapshots = @($store.Snapshots) } | Set-Content -Path $temp
+    Move-Item -Path $temp -Destination $path -Force
 }
 
 function Get-StorePath {
@@ -34,7 +38,7 @@ function Out-Vm($vm) {
         Generation = [int]$vm.Generation; ProcessorCount = [int]$vm.ProcessorCount; ParentSnapshotId = $vm.ParentSnapshotId
         CreationTime = [datetime]$vm.CreationTime; ComputerName = [Environment]::MachineName
         Uptime = $(if ($started) { [datetime]::UtcNow - $started } else { [timespan]::Zero })
-        ReplicationState = 'Disabled'; ResourceMeteringEnabled = $false
+        ReplicationState = 'Disabled'; ResourceMeteringEnabled = [bool]$vm.ResourceMeteringEnabled
     }
 }
 
@@ -181,4 +185,17 @@ function Invoke-CimMethod {
     $image = $null
     if ($vm.State -eq 'Running' -and -not $target.Snapshot) { $image = [byte[]]::new([int]$Arguments.WidthPixels * [int]$Arguments.HeightPixels * 2) }
     [pscustomobject]@{ ReturnValue = 0; ImageData = $image }
+}
+
+# Resource metering of the General tab's charts: a running machine reports its startup memory, nothing else is used.
+function Enable-VMResourceMetering {
+    param([Parameter(Mandatory)][string]$VMName, [string[]]$ComputerName)
+    Set-VmFields $VMName @{ ResourceMeteringEnabled = $true }
+}
+
+function Measure-VM {
+    param([Parameter(Mandatory)][string]$VMName, [string[]]$ComputerName)
+    $vm = Find-Vm (Read-Store) $VMName
+    [pscustomobject]@{ VMName = $vm.Name; AvgCPU = 0; AvgRAM = $(if ($vm.State -eq 'Running') { [long]$vm.MemoryStartup / 1MB } else { 0 })
+        AggregatedDiskDataRead = 0; AggregatedDiskDataWritten = 0; TotalDisk = 0; NetworkMeteredTrafficReport = @() }
 }

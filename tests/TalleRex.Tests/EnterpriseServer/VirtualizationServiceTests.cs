@@ -166,6 +166,8 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(VirtualMachineState.Running, vps.GetVirtualMachineGeneralDetails(web.Id).State);
         // The General tab's thumbnail (WMI through Get-CimInstance and Invoke-CimMethod): a running machine's screen as PNG.
         Assert.Equal(0x89, vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large)[0]);
+        // Its charts (resource metering through Measure-VM): the memory in MB.
+        Assert.Equal(2048m, Assert.Single(vps.GetPerformanceMetrics(web.Id, "", PerformanceMetricCounter.MemoryUsage)).Value);
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
         Assert.Equal(VirtualMachineState.Off, vps.GetVirtualMachineGeneralDetails(web.Id).State);
         Assert.Null(vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large));
