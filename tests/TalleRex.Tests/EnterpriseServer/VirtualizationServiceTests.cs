@@ -181,6 +181,23 @@ public class VirtualizationServiceTests : IAsyncLifetime
     }
 
     [Fact]
+    public void The_spaces_quotas_count_the_cores_RAM_and_disk_of_its_machines()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db);
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var template = vps.GetVmTemplatesByPackageId(space)[0];
+        Assert.True(Create(vps, space, "web01", template).Ok);
+        Assert.True(Create(vps, space, "db01", template).Ok);
+
+        var packages = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Packages.IPackageController>();
+        Assert.Equal((4, 4096, 80), (packages.GetPackageQuota(space, "VPS2016.CpuNumber").QuotaUsedValue,
+            packages.GetPackageQuota(space, "VPS2016.Ram").QuotaUsedValue, packages.GetPackageQuota(space, "VPS2016.Hdd").QuotaUsedValue));
+    }
+
+    [Fact]
     public void A_machine_with_no_name_is_refused_by_the_page_and_by_the_service()
     {
         var page = new TalleRex.Core.WebPortal.Validators.Shared.PrincipalNameValidator(new NameLocalizer(), 15)

@@ -21,6 +21,8 @@ public partial class PackageController
     private const string CustomersQuota = "AccountManagement.Customers";
     private const string DiskspaceQuota = "OS.Diskspace";
     private const string BandwidthQuota = "OS.Bandwidth";
+    private static readonly Dictionary<string, string> VpsSizeProperties = new()
+        { [Quotas.VPS_CPU_NUMBER] = "CpuCores", [Quotas.VPS_RAM] = "RamSize", [Quotas.VPS_HDD] = "HddSize" };
 
     /// <summary>The space that holds the licence's quotas (the administrator's own space).</summary>
     private const int LicensePackageId = 1;
@@ -93,6 +95,11 @@ public partial class PackageController
             return (int)(_db.PackagesBandwidth.Where(b => packageIds.Contains(b.PackageID) && b.LogDate >= monthStart)
                 .Select(b => b.BytesSent + b.BytesReceived).ToList().Sum() / (1024 * 1024));
         }
+        // A virtual machine's cores, RAM (MB) and disk (GB), as its item keeps them.
+        if (VpsSizeProperties.TryGetValue(quota.QuotaName, out var property))
+            return _db.ServiceItemProperties.Where(p => p.PropertyName == property && _db.ServiceItems.Any(i => i.ItemID == p.ItemID
+                    && i.PackageID != null && packageIds.Contains(i.PackageID.Value) && _db.ServiceItemTypes.Any(t => t.ItemTypeID == i.ItemTypeID && t.GroupID == quota.GroupID)))
+                .Select(p => p.PropertyValue).ToList().Sum(v => int.TryParse(v, out var n) ? n : 0);
         if (quota.ItemTypeID is int itemTypeId)
             return _db.ServiceItems.Count(i => i.PackageID != null && packageIds.Contains(i.PackageID.Value) && i.ItemTypeID == itemTypeId);
         return 0;
