@@ -164,8 +164,13 @@ public class VirtualizationServiceTests : IAsyncLifetime
 
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.Start).IsSuccess);
         Assert.Equal(VirtualMachineState.Running, vps.GetVirtualMachineGeneralDetails(web.Id).State);
+        // The General tab's thumbnail (WMI through Get-CimInstance and Invoke-CimMethod): a running machine's screen as PNG.
+        Assert.Equal(0x89, vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large)[0]);
+        // Its charts (resource metering through Measure-VM): the memory in MB.
+        Assert.Equal(2048m, Assert.Single(vps.GetPerformanceMetrics(web.Id, "", PerformanceMetricCounter.MemoryUsage)).Value);
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
         Assert.Equal(VirtualMachineState.Off, vps.GetVirtualMachineGeneralDetails(web.Id).State);
+        Assert.Null(vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large));
         Assert.True(vps.CreateSnapshot(web.Id).IsSuccess);
         var snapshot = Assert.Single(vps.GetVirtualMachineSnapshots(web.Id));
         Assert.Equal(("web01 - (", null), (snapshot.Name[..9], snapshot.ParentId));
@@ -173,6 +178,23 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(VirtualizationServerController.ErrorSnapshotsQuota, Assert.Single(vps.CreateSnapshot(web.Id).ErrorCodes));
         Assert.True(vps.DeleteVirtualMachine(web.Id, false, false, null!).IsSuccess);
         Assert.Equal("db01", Assert.Single(vps.GetVirtualMachines(space, "", "", "", 0, 10, false).Items).ItemName);
+    }
+
+    [Fact]
+    public void The_spaces_quotas_count_the_cores_RAM_and_disk_of_its_machines()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db);
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var template = vps.GetVmTemplatesByPackageId(space)[0];
+        Assert.True(Create(vps, space, "web01", template).Ok);
+        Assert.True(Create(vps, space, "db01", template).Ok);
+
+        var packages = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Packages.IPackageController>();
+        Assert.Equal((4, 4096, 80), (packages.GetPackageQuota(space, "VPS2016.CpuNumber").QuotaUsedValue,
+            packages.GetPackageQuota(space, "VPS2016.Ram").QuotaUsedValue, packages.GetPackageQuota(space, "VPS2016.Hdd").QuotaUsedValue));
     }
 
     [Fact]
