@@ -37,6 +37,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.ExchangeOnline, "ExchangeOnline", "Exchange Online", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.MicrosoftOnlineServices, "MicrosoftOnlineServices", "Microsoft 365", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.Exchange, "Exchange", "Microsoft Exchange Server SE", "TalleRex.Providers.HostedSolution.ExchangeSE, TalleRex.Providers.HostedSolution"),
+                (ResourceGroups.RDS, "RDS", "Remote Desktop Services", "TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider, TalleRex.Core.Providers.RemoteDesktopServices.Windows"),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);

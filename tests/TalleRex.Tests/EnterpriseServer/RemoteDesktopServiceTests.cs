@@ -26,6 +26,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// and Core.Server on loopback with a recording RDS provider: a session host, a collection, an application and a
 /// user; then the plan's RDS quotas, the host's place between organization and collection, and access refusal.
 /// </summary>
+[Collection("PowerShell module path")]
 public class RemoteDesktopServiceTests : IAsyncLifetime
 {
     private const string Password = "rds-s3cret";
@@ -43,15 +44,20 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
     public async Task DisposeAsync() => await _core.DisposeAsync();
 
     /// <summary>The organization "acme" of alpha's space, which gets an RDS service on this Core.Server and its RDS quotas (5 each unless given).</summary>
-    private UserRolesServiceTests.Org Seed(EsDatabase db, params (string Name, int Value)[] quotas) => UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+    private UserRolesServiceTests.Org Seed(EsDatabase db, params (string Name, int Value)[] quotas) => Seed(db, typeof(RecordingRemoteDesktopServices), quotas);
+
+    private UserRolesServiceTests.Org Seed(EsDatabase db, Type providerType, params (string Name, int Value)[] quotas) => UserRolesServiceTests.SeedOrganization(db, (context, space) =>
     {
         var group = context.ResourceGroups.Single(g => g.GroupName == "RDS");
         var server = new ServersEntity { ServerName = "rdcb01", ServerUrl = _url, Password = Password };
-        var provider = new ProvidersEntity { GroupID = group.GroupID, ProviderName = "RemoteDesktopServices2019", DisplayName = "RDS", ProviderType = typeof(RecordingRemoteDesktopServices).AssemblyQualifiedName };
+        var provider = new ProvidersEntity { GroupID = group.GroupID, ProviderName = "RemoteDesktopServices2019", DisplayName = "RDS", ProviderType = providerType.AssemblyQualifiedName };
         context.AddRange(server, provider);
         context.SaveChanges();
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "RDS" };
         context.Services.Add(service);
+        context.SaveChanges();
+        context.ServiceProperties.AddRange(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "RootOu", PropertyValue = "OU=Hosting,DC=acme,DC=test" },
+            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "ComputersRootOu", PropertyValue = "OU=RDS,DC=acme,DC=test" });
         space.OverrideQuotas = true;
         context.SaveChanges();
         context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
@@ -116,6 +122,51 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
         Assert.Equal(new object?[] { "acme", "Desk" }, RecordingProvider.CallOf<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.SetUsersInCollection))![..2]);
         Assert.Equal("ANN", Assert.Single(await page.GetRdsCollectionUsers(collectionId)).DisplayName);
         Assert.Equal("Desk", Assert.Single(await rds.GetAccountRdsCollections(org.Ann)).Name);
+    }
+
+    [Fact]
+    public async Task On_the_RDS_provider_and_the_stand_in_module_a_collection_gets_hosts_an_application_and_a_user()
+    {
+        // Core.Server's runspaces find the stand-in RemoteDesktop module (stubs/RemoteDesktop.PowerShell) by PSModulePath, as README starts it.
+        var root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "stubs", "RemoteDesktop.PowerShell")))
+            root = Path.GetDirectoryName(root)!;
+        var (modulePath, data) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "rds-" + Guid.NewGuid() + ".json"));
+        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "RemoteDesktop.PowerShell"));
+        Environment.SetEnvironmentVariable("RDS_STUB_DATA", data);
+        try
+        {
+            using var db = new EsDatabase();
+            var org = Seed(db, typeof(TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider));
+            var (first, second) = (Host(db, org.ItemId, "rdsh01.acme.test"), Host(db, org.ItemId, "rdsh02.acme.test"));
+            using var scope = db.Scope(org.CustomerId, UserRole.User);
+            var (proxies, rds, page) = Pages(scope, org.CustomerId);
+
+            var collectionId = await proxies.RDS.SetCreateRdsCollectionTaskAsync(org.ItemId, new RdsCollection { Name = "Front Desk", Servers = [new RdsServer { Id = first }] });
+            Assert.True(collectionId > 0, collectionId.ToString());
+            Assert.True(Rds(scope).EditRdsCollection(org.ItemId, new RdsCollection { Id = collectionId, Servers = [new RdsServer { Id = first }, new RdsServer { Id = second }] }).IsSuccess);
+            await page.UpdateRdsCollectionRemoteApplications(new EditCollectionAppsUi
+            {
+                OrgItemId = org.ItemId, CollectionId = collectionId,
+                CollectionApps = [new RemoteApplicationUi { DisplayName = "Calculator", FilePath = @"C:\Windows\System32\calc.exe" }, new RemoteApplicationUi { IsFullDesktop = true }],
+            });
+            await page.UpdateRdsCollectionUsers(new EditCollectionUsersUi { OrgItemId = org.ItemId, PackageId = org.PackageId, CollectionId = collectionId, CollectionAccountIds = [org.Ann] });
+
+            // Read back from the stand-in through the provider.
+            var rdsService = Rds(scope);
+            Assert.Equal(["rdsh01.acme.test", "rdsh02.acme.test"], rdsService.GetRdsCollectionSessionHosts(collectionId));
+            Assert.Equal(("calc", "Calculator"), rdsService.GetCollectionRemoteApplications(org.ItemId, "Front Desk").Select(a => (a.Alias, a.DisplayName)).Single());
+            Assert.True(rdsService.GetFullDesktopSettings(org.ItemId, collectionId).Enabled);
+            Assert.Equal("ANN", Assert.Single(await page.GetRdsCollectionUsers(collectionId)).DisplayName);
+            var deployment = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(data))!;
+            Assert.Equal("ann@acme.test", deployment["Collections"]!["Front Desk"]!["UserGroups"]![0]!.GetValue<string>());
+            Assert.Equal("OU=Front Desk,OU=acme,OU=Hosting,DC=acme,DC=test", deployment["Computers"]!["RDSH02"]!.GetValue<string>());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
+            File.Delete(data);
+        }
     }
 
     [Fact]

@@ -1,0 +1,13 @@
+# Stand-in for the RemoteDesktop PowerShell module (see RemoteDesktop.psm1).
+@{
+    RootModule        = 'RemoteDesktop.psm1'
+    ModuleVersion     = '2.0.0'
+    GUID              = '3f1c7a52-48a0-4d6e-b1a9-7e2d5c0f4848'
+    Description       = 'Plain stand-in for the RemoteDesktop cmdlets (and the few Windows-only ones beside them) that the RDS provider calls; the deployment kept in a JSON file.'
+    FunctionsToExport = @('New-RDSessionCollection', 'Get-RDSessionCollection', 'Add-RDSessionHost', 'Get-RDSessionHost',
+        'Set-RDSessionCollectionConfiguration', 'Get-RDSessionCollectionConfiguration', 'New-RDRemoteApp', 'Get-RDRemoteApp',
+        'Remove-RDRemoteApp', 'Get-RDAvailableApp', 'Get-RDRemoteDesktop', 'Set-RDRemoteDesktop', 'Get-RDUserSession',
+        'Test-WSMan', 'Get-WindowsFeature', 'Get-ADComputer', 'Get-ADOrganizationalUnit', 'New-ADOrganizationalUnit', 'Move-ADObject')
+    CmdletsToExport   = @()
+    AliasesToExport   = @()
+}
