@@ -14,6 +14,7 @@ public class RdsCollection
     public string SessionMessageBody { get; set; }
     public string SessionMessageTitle { get; set; }
     public string Status { get; set; }
+    public RdsCollectionStatus CollectionStatus { get; set; }
     public RdsCollectionSettings Settings { get; set; }
     public List<RdsCollectionCustomSetting> CustomSettings { get; set; } = new List<RdsCollectionCustomSetting>();
 }

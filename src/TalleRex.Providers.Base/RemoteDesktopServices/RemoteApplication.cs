@@ -9,7 +9,7 @@ public class RemoteApplication
     public string DisplayName { get; set; }
     public string FilePath { get; set; }
     public string FileVirtualPath { get; set; }
-    public string[] UserGroups { get; set; }
+    public string[] UserGroups { get; set; } = [];
     public bool ShowInWebAccess { get; set; }
     public string RequiredCommandLine { get; set; }
     public CommandLineSettings CommandLineSettings { get; set; }

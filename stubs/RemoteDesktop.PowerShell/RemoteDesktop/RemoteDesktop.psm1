@@ -107,7 +107,7 @@ function New-RDRemoteApp {
     if (-not $Alias) { $Alias = [IO.Path]::GetFileNameWithoutExtension(($FilePath -replace '\\', '/')) }
     if ($c.Apps[$Alias]) { throw "The RemoteApp program $Alias already exists in $CollectionName." }
     $a = @{ Alias = $Alias; DisplayName = $DisplayName; FilePath = $FilePath; ShowInWebAccess = $ShowInWebAccess
-        CommandLineSetting = $CommandLineSetting; RequiredCommandLine = $RequiredCommandLine; UserGroups = @($UserGroups) }
+        CommandLineSetting = $CommandLineSetting; RequiredCommandLine = $RequiredCommandLine; UserGroups = @($UserGroups | Where-Object { $_ }) }
     $c.Apps[$Alias] = $a
     Save-Store $store
     Out-App $c $a

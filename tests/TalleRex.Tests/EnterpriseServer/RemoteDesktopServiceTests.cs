@@ -106,6 +106,9 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
         var created = (RdsCollection)RecordingProvider.CallOf<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.CreateCollection))![1]!;
         Assert.Equal(("Desk", "rdsh01.acme.test"), (created.Name, Assert.Single(created.Servers).FqdName));
         Assert.Equal("rdsh01.acme.test", Assert.Single((await page.GetRdsCollection(collectionId)).Servers).FqdName);
+        // The collections list links a collection once it is active.
+        var listed = Assert.Single((await rds.GetOrganizationRdsCollectionsPaged(new RdsCollectionsTablePagedFilter { OrgItemId = org.ItemId, PageSize = 10 })).Data);
+        Assert.Equal(RdsCollectionStatusUi.Active, listed.CollectionStatus);
 
         RecordingProvider.SetAnswer<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.GetCollectionRemoteApplications), new List<RemoteApplication>());
         RecordingProvider.SetAnswer<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.AddRemoteApplication), new TalleRex.Providers.Base.ResultObjects.ResultObject { IsSuccess = true });
@@ -157,6 +160,9 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
             Assert.Equal(["rdsh01.acme.test", "rdsh02.acme.test"], rdsService.GetRdsCollectionSessionHosts(collectionId));
             Assert.Equal(("calc", "Calculator"), rdsService.GetCollectionRemoteApplications(org.ItemId, "Front Desk").Select(a => (a.Alias, a.DisplayName)).Single());
             Assert.True(rdsService.GetFullDesktopSettings(org.ItemId, collectionId).Enabled);
+            // The applications page offers the hosts' programs; each carries a (empty) user group list, which the page reads.
+            var offered = (await page.GetCollectionRemoteApplications(org.ItemId, collectionId)).All;
+            Assert.Contains(offered, a => a.DisplayName == "Notepad" && a.UserGroups.Length == 0);
             Assert.Equal("ANN", Assert.Single(await page.GetRdsCollectionUsers(collectionId)).DisplayName);
             var deployment = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(data))!;
             Assert.Equal("ann@acme.test", deployment["Collections"]!["Front Desk"]!["UserGroups"]![0]!.GetValue<string>());
@@ -167,6 +173,23 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
             Environment.SetEnvironmentVariable("PSModulePath", modulePath);
             File.Delete(data);
         }
+    }
+
+    [Fact]
+    public async Task A_session_host_added_for_an_organization_chosen_by_name_on_the_add_page_is_the_organizations()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        RecordingProvider.SetAnswer<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.CheckServerAvailability), true);
+        RecordingProvider.SetAnswer<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.CheckSessionHostFeatureInstallation), true);
+        using var scope = db.Scope(1);
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, _) = SignedIn(proxies, Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin));
+
+        // The page sends the organization's name (ItemName), no item id.
+        await new RdsController(proxies, authorized, null!, null!).AddRdsServer(new RdsServerUi { FqdName = "rdsh05.acme.test", ServerId = 1, ItemName = "Acme" }, null);
+        Assert.Equal(org.ItemId, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().RDSServers.Single().ItemID);
+        Assert.Equal("acme", RecordingProvider.CallOf<RecordingRemoteDesktopServices>(nameof(RecordingRemoteDesktopServices.MoveRdsServerToTenantOu))![1]);
     }
 
     [Fact]

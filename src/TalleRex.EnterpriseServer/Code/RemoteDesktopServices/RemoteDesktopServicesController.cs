@@ -194,6 +194,7 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
         DisplayName = string.IsNullOrEmpty(c.DisplayName) ? c.Name : c.DisplayName,
         Description = c.Description,
         Status = ((RdsCollectionStatus)c.CollectionStatus).ToString(),
+        CollectionStatus = (RdsCollectionStatus)c.CollectionStatus,
         Servers = _db.RDSServers.Where(s => s.RdsCollectionID == c.ID).OrderBy(s => s.FqdName).ToList().Select(s => ToServer(s)).ToList(),
     };
 
@@ -594,6 +595,10 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
             return Fail<ResultObject>(ErrorServerNotFound);
         if (_db.RDSServers.Any(s => s.FqdName == fqdn))
             return Fail<ResultObject>(ErrorServerExists);
+        // The add page names the organization (its item name) instead of giving its id.
+        if (itemId == null && !string.IsNullOrEmpty(rdsServer!.ItemName))
+            itemId = _db.ServiceItems.Where(i => i.ItemName == rdsServer.ItemName && _db.ExchangeOrganizations.Any(o => o.ItemID == i.ItemID))
+                .Select(i => (int?)i.ItemID).FirstOrDefault();
         string orgId = "";
         if (itemId is int org)
             (_, orgId) = Org(org);
