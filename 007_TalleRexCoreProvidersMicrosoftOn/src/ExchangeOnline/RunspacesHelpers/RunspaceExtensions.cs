@@ -26,9 +26,12 @@ public static class RunspaceExtensions
         var state = InitialSessionState.CreateDefault();
         // The policy is relaxed only while the module import is declared and set to RemoteSigned
         // afterwards; reordering these lines changes which policy the import runs under.
-        state.ExecutionPolicy = ExecutionPolicy.Unrestricted;
+        // PowerShell off Windows has no execution policies: a session given one throws PlatformNotSupportedException on Open.
+        if (OperatingSystem.IsWindows())
+            state.ExecutionPolicy = ExecutionPolicy.Unrestricted;
         state.ImportPSModule(new[] { "ExchangeOnlineManagement" });
-        state.ExecutionPolicy = ExecutionPolicy.RemoteSigned;
+        if (OperatingSystem.IsWindows())
+            state.ExecutionPolicy = ExecutionPolicy.RemoteSigned;
         // Makes Open throw if the module import fails, instead of returning a runspace without the
         // Exchange cmdlets.
         state.ThrowOnRunspaceOpenError = true;

@@ -96,6 +96,9 @@ public partial class ExchangeOnlineController
                                                || Same(r.AzureObjectId, item.ExternalDirectoryObjectId));
             item.PrimaryEmailAddress ??= item.PrimarySmtpAddress;
             item.Identity ??= item.UserPrincipalName ?? item.PrimarySmtpAddress;
+            // The tenant names the kind in RecipientTypeDetails ("SharedMailbox", ...).
+            if (Enum.TryParse<ExchangeOnlineRecipientTypeDetails>(item.RecipientTypeDetails, out var kind))
+                item.TypeDetails = kind;
             item.AccountType = AccountTypeOf(item.TypeDetails);
             if (row == null)
                 continue;

@@ -1,0 +1,13 @@
+# Stand-in for the ExchangeOnlineManagement PowerShell module (see ExchangeOnlineManagement.psm1).
+@{
+    RootModule        = 'ExchangeOnlineManagement.psm1'
+    ModuleVersion     = '3.0.0'
+    GUID              = '0d3c6a51-7e2b-4f9a-b8c4-5e1a9d27f063'
+    Description       = 'Plain stand-in for the Exchange Online cmdlets that the Microsoft Online provider calls; mailboxes and groups kept in a JSON file.'
+    FunctionsToExport = @('Connect-ExchangeOnline', 'Disconnect-ExchangeOnline', 'Get-ConnectionInformation',
+        'Get-Mailbox', 'Set-Mailbox', 'Get-User', 'Set-User',
+        'Get-DistributionGroup', 'New-DistributionGroup', 'Get-DistributionGroupMember', 'Add-DistributionGroupMember',
+        'Remove-DistributionGroupMember')
+    CmdletsToExport   = @()
+    AliasesToExport   = @()
+}

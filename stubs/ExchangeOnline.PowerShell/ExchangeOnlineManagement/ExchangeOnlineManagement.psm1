@@ -1,0 +1,200 @@
+# Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
+# Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
+# the cmdlets and parameters that the provider's mailbox list, mailbox general settings and kind, and distribution group
+# list, create and member paths call, with the properties that the provider reads. Connect-ExchangeOnline takes the
+# certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
+# EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
+# "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [] }).
+
+function Get-StorePath {
+    if ($env:EXO_STUB_DATA) { $env:EXO_STUB_DATA } else { Join-Path $PSScriptRoot 'exchangeonline.json' }
+}
+
+function Read-Store {
+    $path = Get-StorePath
+    if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
+    [pscustomobject]@{ TenantId = $data.TenantId; Mailboxes = @($data.Mailboxes | Where-Object { $_ })
+        Groups = @($data.Groups | Where-Object { $_ }) }
+}
+
+function Save-Store($store) {
+    ConvertTo-Json -Depth 5 -InputObject @{ TenantId = $store.TenantId; Mailboxes = @($store.Mailboxes); Groups = @($store.Groups) } |
+        Set-Content -Path (Get-StorePath)
+}
+
+# Whether the recipient is the one named: by name, alias, principal name, address or id.
+function Test-Named($item, [string]$Identity) {
+    $Identity -and @($item.Name, $item.Alias, $item.UserPrincipalName, $item.PrimarySmtpAddress, $item.Guid,
+        $item.ExternalDirectoryObjectId) -contains $Identity
+}
+
+function Find-One($items, [string]$Identity) {
+    $found = $items | Where-Object { Test-Named $_ $Identity } | Select-Object -First 1
+    if (-not $found) { throw "The operation couldn't be performed because object '$Identity' couldn't be found." }
+    $found
+}
+
+# The one-term filters the provider sends: {Property -eq 'value'} (an address list matches any of its entries).
+function Test-Filter($item, [string]$Filter) {
+    if (-not $Filter) { return $true }
+    if ($Filter -notmatch "(\w+)\s+-eq\s+'([^']*)'") { throw "Filter '$Filter' is not understood by the stand-in." }
+    @($item.($Matches[1])) -contains $Matches[2]
+}
+
+# Values of 'Set-Mailbox -CustomAttribute1 x ...', which the provider appends to a piped Set-Mailbox.
+function Get-NamedRest($rest) {
+    $values = @{}
+    if ($null -eq $rest) { return $values }
+    for ($i = 0; $i -lt $rest.Count; $i++) {
+        if ("$($rest[$i])" -match '^-(\w+):?$') { $values[$Matches[1]] = $rest[$i + 1]; $i++ }
+    }
+    $values
+}
+
+function Connect-ExchangeOnline {
+    param($Certificate, [string]$AppId, [string]$Organization, [string[]]$CommandName, [switch]$SkipLoadingCmdletHelp,
+        [switch]$ShowBanner)
+    $script:Connection = [pscustomobject]@{ ConnectionId = [guid]::NewGuid(); TenantID = (Read-Store).TenantId
+        Organization = $Organization; AppId = $AppId; CertificateAuthentication = $true; TokenStatus = 'Active'
+        TokenExpiryTimeUTC = [datetime]::UtcNow.AddHours(1).ToString('o') }
+}
+
+function Disconnect-ExchangeOnline {
+    param([string]$ConnectionId, [bool]$Confirm)
+    $script:Connection = $null
+}
+
+function Get-ConnectionInformation {
+    if ($script:Connection) { $script:Connection }
+}
+
+# A mailbox as Get-Mailbox shows it (the 15 custom attributes always present).
+function Out-Mailbox($m) {
+    $out = [ordered]@{ Identity = $m.Name; Name = $m.Name; Alias = $m.Alias; DisplayName = $m.DisplayName
+        UserPrincipalName = $m.UserPrincipalName; PrimarySmtpAddress = $m.PrimarySmtpAddress
+        WindowsEmailAddress = $m.PrimarySmtpAddress; EmailAddresses = @($m.EmailAddresses)
+        RecipientTypeDetails = $m.RecipientTypeDetails; Guid = $m.Guid; ExchangeObjectId = $m.Guid
+        ExternalDirectoryObjectId = $m.ExternalDirectoryObjectId; WhenCreated = $(if ($m.WhenCreated) { [datetime]$m.WhenCreated } else { $null })
+        HiddenFromAddressListsEnabled = [bool]$m.HiddenFromAddressListsEnabled; LitigationHoldEnabled = $false
+        MaxSendSize = '35 MB (36,700,160 bytes)'; MaxReceiveSize = '36 MB (37,748,736 bytes)'
+        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null; RetentionPolicy = 'Default MRM Policy' }
+    for ($i = 1; $i -le 15; $i++) { $out["CustomAttribute$i"] = "$($m."CustomAttribute$i")" }
+    [pscustomobject]$out
+}
+
+function Get-Mailbox {
+    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, $ResultSize, [string]$Filter)
+    process {
+        $store = Read-Store
+        $mailboxes = if ($Identity) { @(Find-One $store.Mailboxes $Identity) } else { $store.Mailboxes }
+        foreach ($m in $mailboxes | Where-Object { Test-Filter $_ $Filter }) { Out-Mailbox $m }
+    }
+}
+
+# Mailbox kinds of Set-Mailbox -Type as Get-Mailbox's RecipientTypeDetails shows them.
+$script:MailboxKinds = @{ Regular = 'UserMailbox'; Shared = 'SharedMailbox'; Room = 'RoomMailbox'; Equipment = 'EquipmentMailbox' }
+
+function Set-Mailbox {
+    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [string]$Alias, [string]$DisplayName,
+        [bool]$HiddenFromAddressListsEnabled, [string]$Type, [Parameter(ValueFromRemainingArguments)]$Rest)
+    process {
+        $store = Read-Store
+        $m = Find-One $store.Mailboxes $Identity
+        $fields = Get-NamedRest $Rest
+        foreach ($key in 'Alias', 'DisplayName', 'HiddenFromAddressListsEnabled') {
+            if ($PSBoundParameters.ContainsKey($key)) { $fields[$key] = $PSBoundParameters[$key] }
+        }
+        if ($Type) {
+            if (-not $script:MailboxKinds.ContainsKey($Type)) { throw "Cannot convert value '$Type' to a mailbox type." }
+            $fields['RecipientTypeDetails'] = $script:MailboxKinds[$Type]
+        }
+        foreach ($key in $fields.Keys) { $m | Add-Member -NotePropertyName $key -NotePropertyValue $fields[$key] -Force }
+        Save-Store $store
+    }
+}
+
+function Get-User {
+    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity)
+    process {
+        $m = Find-One (Read-Store).Mailboxes $Identity
+        [pscustomobject]@{ Identity = $m.Name; Name = $m.Name; DisplayName = $m.DisplayName; UserPrincipalName = $m.UserPrincipalName
+            FirstName = "$($m.FirstName)"; LastName = "$($m.LastName)"; Initials = "$($m.Initials)" }
+    }
+}
+
+function Set-User {
+    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [string]$FirstName, [string]$LastName,
+        [string]$Initials)
+    process {
+        $store = Read-Store
+        $m = Find-One $store.Mailboxes $Identity
+        foreach ($key in 'FirstName', 'LastName', 'Initials') {
+            if ($PSBoundParameters.ContainsKey($key)) { $m | Add-Member -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key] -Force }
+        }
+        Save-Store $store
+    }
+}
+
+function Out-Group($g) {
+    [pscustomobject]@{ Identity = $g.Name; Name = $g.Name; DisplayName = $g.DisplayName; Alias = $g.Alias
+        PrimarySmtpAddress = $g.PrimarySmtpAddress; WindowsEmailAddress = $g.PrimarySmtpAddress; EmailAddresses = @($g.EmailAddresses)
+        RecipientTypeDetails = $g.RecipientTypeDetails; Guid = $g.Guid; ExchangeObjectId = $g.Guid
+        DistinguishedName = "CN=$($g.Name),OU=Groups"; ManagedBy = @($g.ManagedBy) }
+}
+
+function Get-DistributionGroup {
+    param([Parameter(Position = 0)][string]$Identity, $ResultSize, [string]$RecipientTypeDetails, [string]$Filter, [string]$Anr)
+    $store = Read-Store
+    $groups = if ($Identity) { @(Find-One $store.Groups $Identity) } else { $store.Groups }
+    # The provider names the kinds as its DistributionGroupType does (Distribution, Mail_Enabled_Security_Group).
+    $kind = if (-not $RecipientTypeDetails) { $null } elseif ($RecipientTypeDetails -like '*Distribution*') { 'MailUniversalDistributionGroup' } else { 'MailUniversalSecurityGroup' }
+    $groups = $groups | Where-Object { (-not $kind -or $_.RecipientTypeDetails -eq $kind) -and (Test-Filter $_ $Filter) -and
+        (-not $Anr -or $_.Name -like "$Anr*" -or $_.DisplayName -like "$Anr*" -or $_.PrimarySmtpAddress -like "$Anr*") }
+    $size = if ($ResultSize -as [int]) { [int]$ResultSize } else { [int]::MaxValue }
+    foreach ($g in @($groups) | Select-Object -First $size) { Out-Group $g }
+}
+
+function New-DistributionGroup {
+    param([Parameter(Mandatory)][string]$Name, [string]$DisplayName, [string]$PrimarySmtpAddress, [string[]]$ManagedBy,
+        [string]$Type = 'Distribution')
+    $store = Read-Store
+    if ($PrimarySmtpAddress -and ($store.Groups + $store.Mailboxes | Where-Object { Test-Named $_ $PrimarySmtpAddress })) {
+        throw "The proxy address ""SMTP:$PrimarySmtpAddress"" is already being used."
+    }
+    $group = [pscustomobject]@{ Name = $Name; DisplayName = $(if ($DisplayName) { $DisplayName } else { $Name })
+        Alias = ($PrimarySmtpAddress -split '@')[0]; PrimarySmtpAddress = $PrimarySmtpAddress; EmailAddresses = @("SMTP:$PrimarySmtpAddress")
+        RecipientTypeDetails = $(if ($Type -eq 'Security') { 'MailUniversalSecurityGroup' } else { 'MailUniversalDistributionGroup' })
+        Guid = [guid]::NewGuid().ToString(); ManagedBy = @($ManagedBy | Where-Object { $_ }); Members = @() }
+    $store.Groups = @($store.Groups) + $group
+    Save-Store $store
+    Out-Group $group
+}
+
+function Get-DistributionGroupMember {
+    param([Parameter(Position = 0, Mandatory)][string]$Identity, $ResultSize)
+    $store = Read-Store
+    foreach ($member in @((Find-One $store.Groups $Identity).Members)) {
+        $m = $store.Mailboxes | Where-Object { Test-Named $_ $member } | Select-Object -First 1
+        if ($m) { Out-Mailbox $m } else { [pscustomobject]@{ Identity = $member; Name = $member; PrimarySmtpAddress = $member } }
+    }
+}
+
+function Set-GroupMembers([string]$Identity, [string]$Member, [scriptblock]$Change) {
+    $store = Read-Store
+    $group = Find-One $store.Groups $Identity
+    $address = (Find-One $store.Mailboxes $Member).PrimarySmtpAddress
+    $group | Add-Member -NotePropertyName Members -NotePropertyValue @(& $Change @($group.Members) $address) -Force
+    Save-Store $store
+}
+
+function Add-DistributionGroupMember {
+    param([Parameter(Mandatory)][string]$Identity, [Parameter(Mandatory)][string]$Member, [switch]$BypassSecurityGroupManagerCheck,
+        [switch]$Confirm)
+    Set-GroupMembers $Identity $Member { param($members, $address) @($members | Where-Object { $_ -ne $address }) + $address }
+}
+
+function Remove-DistributionGroupMember {
+    param([Parameter(Mandatory)][string]$Identity, [Parameter(Mandatory)][string]$Member, [switch]$BypassSecurityGroupManagerCheck,
+        [switch]$Confirm)
+    Set-GroupMembers $Identity $Member { param($members, $address) @($members | Where-Object { $_ -ne $address }) }
+}

@@ -1,0 +1,179 @@
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.DistributionGroups;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Tests.CoreServer;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// Exchange Online jobs from the portal's es* client through the Enterprise Server and Core.Server on loopback to the
+/// Microsoft Online provider's runspace, which loads the stand-in ExchangeOnlineManagement module
+/// (stubs/ExchangeOnline.PowerShell, by PSModulePath as README starts it) and signs in with the service's certificate.
+/// </summary>
+[Collection("PowerShell module path")]
+public class ExchangeOnlineStandInTests : IAsyncLifetime
+{
+    private const string Password = "eo-s3cret";
+    private const string Tenant = """
+        { "Mailboxes": [
+          { "Name": "ann", "Alias": "ann", "DisplayName": "Ann Lee", "FirstName": "Ann", "LastName": "Lee", "UserPrincipalName": "ann@acme.test",
+            "PrimarySmtpAddress": "ann@acme.test", "EmailAddresses": [ "SMTP:ann@acme.test" ], "RecipientTypeDetails": "UserMailbox" },
+          { "Name": "ben", "Alias": "ben", "DisplayName": "Ben Ray", "UserPrincipalName": "ben@acme.test",
+            "PrimarySmtpAddress": "ben@acme.test", "EmailAddresses": [ "SMTP:ben@acme.test" ], "RecipientTypeDetails": "UserMailbox" },
+          { "Name": "room1", "Alias": "room1", "DisplayName": "Room 1", "UserPrincipalName": "room1@acme.test",
+            "PrimarySmtpAddress": "room1@acme.test", "EmailAddresses": [ "SMTP:room1@acme.test" ], "RecipientTypeDetails": "RoomMailbox" } ],
+          "Groups": [] }
+        """;
+    private WebApplication _core = null!;
+    private string? _modulePath;
+
+    public async Task InitializeAsync()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "stubs", "ExchangeOnline.PowerShell")))
+            root = Path.GetDirectoryName(root)!;
+        _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
+        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ExchangeOnline.PowerShell"));
+        var data = Path.Combine(Path.GetTempPath(), "exo-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(data, Tenant);
+        Environment.SetEnvironmentVariable("EXO_STUB_DATA", data);
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
+        await _core.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _core.DisposeAsync();
+        Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
+    }
+
+    /// <summary>Customer alpha's organization "acme" (acme.test, tenant acme.onmicrosoft.com) with its users ann and ben, on this Core.Server's Exchange Online service.</summary>
+    private (int Alpha, int ItemId) Seed(EsDatabase db)
+    {
+        int alphaId, packageId;
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            var server = new ServersEntity { ServerName = "cs01", ServerUrl = _core.Urls.First() + "/", Password = Password };
+            context.AddRange(alpha, server);
+            context.SaveChanges();
+            // Organizations are made in Active Directory, which stands here as a recording provider.
+            var orgProvider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations").GroupID,
+                ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = typeof(RecordingOrganization).AssemblyQualifiedName };
+            context.Add(orgProvider);
+            context.SaveChanges();
+            var eoProvider = context.Providers.Single(p => p.ProviderName == "ExchangeOnline");
+            var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
+            var eoService = new ServicesEntity { ServerID = server.ServerID, ProviderID = eoProvider.ProviderID, ServiceName = "Exchange Online" };
+            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+            context.AddRange(orgService, eoService, space);
+            context.SaveChanges();
+            using var key = RSA.Create(2048);
+            var certificate = new CertificateRequest("CN=TalleRex tenant app", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddYears(1));
+            context.AddRange(
+                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = Guid.NewGuid().ToString() },
+                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "MsolTenantApplicationClientCertificate", PropertyValue = Convert.ToBase64String(certificate.Export(X509ContentType.Pfx)) },
+                new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
+                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
+                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = eoService.ServiceID },
+                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgProvider.GroupID },
+                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = eoProvider.GroupID },
+                new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+            (alphaId, packageId) = (alpha.UserID, space.PackageID);
+        }
+        RecordingProvider.SetAnswer<RecordingOrganization>(nameof(RecordingOrganization.CreateOrganization), new Organization { DistinguishedName = "OU=acme", OrganizationId = "acme" });
+        using var owner = db.Scope(alphaId, UserRole.User);
+        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(owner.ServiceProvider);
+        var itemId = orgs.CreateOrganization(packageId, "acme", "Acme", "acme.test", null);
+        Assert.True(itemId > 0, $"CreateOrganization answered {itemId}");
+        orgs.UpdateOrganizationO365Settings(itemId, new OrganizationO365Settings { TenantId = Guid.NewGuid(), TenantDefaultDomain = "acme.onmicrosoft.com" });
+        var context2 = owner.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        foreach (var name in new[] { "ann", "ben" })
+            context2.ExchangeAccounts.Add(new ExchangeAccountsEntity
+            {
+                ItemID = itemId, AccountType = (int)ExchangeAccountType.User, AccountName = name, DisplayName = name,
+                PrimaryEmailAddress = $"{name}@acme.test", UserPrincipalName = $"{name}@acme.test", IsO365Account = true, CreatedDate = DateTime.Now,
+            });
+        context2.SaveChanges();
+        return (alphaId, itemId);
+    }
+
+    private static TalleRex.EnterpriseServer.ClientBuiltin.esExchangeOnline Online(IServiceScope scope, int userId)
+    {
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        return new ProxyProvider(accessor, scope.ServiceProvider).ExchangeOnline;
+    }
+
+    private static async Task<string[]> Listed(TalleRex.EnterpriseServer.ClientBuiltin.esExchangeOnline online, int itemId, string kinds) =>
+        (await online.GetExchangeOnlineMailboxesAsync(itemId, kinds, null!, null!, "DisplayName", 0, 10)).Items.Select(m => m.UserPrincipalName).ToArray();
+
+    [Fact]
+    public async Task The_tenant_s_user_and_resource_mailboxes_are_listed_by_kind()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+
+        var users = await online.GetExchangeOnlineMailboxesAsync(itemId, "0", null!, null!, "DisplayName", 0, 10);
+        Assert.Equal(new[] { "ann@acme.test", "ben@acme.test" }, users.Items.Select(m => m.UserPrincipalName));
+        Assert.All(users.Items, m => Assert.True(m.AccountId > 0));
+        Assert.Equal(new[] { "room1@acme.test" }, await Listed(online, itemId, "2,3"));
+    }
+
+    [Fact]
+    public async Task A_mailbox_s_general_settings_come_back_changed_and_a_mailbox_becomes_shared()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+
+        var general = await online.GetExchangeOnlineMaiboxGeneralDataAsync(itemId, "ann@acme.test");
+        Assert.Equal(("Ann Lee", "Lee", false), (general.DisplayName, general.LastName, general.HideFromAdressBook));
+        general.DisplayName = "Ann Lee-Smith";
+        general.LastName = "Lee-Smith";
+        general.HideFromAdressBook = true;
+        await online.SaveExchangeOnlineMailboxGeneralDataAsync(itemId, "ann@acme.test", general);
+        general = await online.GetExchangeOnlineMaiboxGeneralDataAsync(itemId, "ann@acme.test");
+        Assert.Equal(("Ann Lee-Smith", "Lee-Smith", true), (general.DisplayName, general.LastName, general.HideFromAdressBook));
+
+        Assert.Equal(0, await online.SetMailboxTypeAsync(itemId, "ben@acme.test", (int)ExchangeAccountType.SharedMailbox));
+        Assert.Equal(new[] { "ben@acme.test" }, await Listed(online, itemId, "1"));
+        Assert.Equal(new[] { "ann@acme.test" }, await Listed(online, itemId, "0"));
+    }
+
+    [Fact]
+    public async Task A_distribution_group_is_made_listed_and_holds_both_mailboxes()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+
+        await online.CreateDistributionGroupAsync(itemId, new ExchangeOnlineCreateDistributionGroup { Name = "Team", Email = "team@acme.test", ManagedBy = new() { "ann@acme.test" } });
+        await online.AddDistributionGroupMemberAsync(itemId, "team@acme.test", "ann@acme.test");
+        await online.AddDistributionGroupMemberAsync(itemId, "team@acme.test", "ben@acme.test");
+
+        var group = Assert.Single((await online.GetExchangeOnlineDistributionGroupsAsync(itemId, null!, null!, null!, 0, 10)).Items);
+        Assert.Equal(("Team", "team@acme.test"), (group.DisplayName, group.EmailAddress));
+        // The address is taken now: a second group on it is refused before the tenant is asked to make it.
+        await Assert.ThrowsAnyAsync<InvalidOperationException>(() => online.CreateDistributionGroupAsync(itemId,
+            new ExchangeOnlineCreateDistributionGroup { Name = "Team 2", Email = "team@acme.test", ManagedBy = new() }));
+    }
+}
