@@ -1,6 +1,6 @@
 # Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
 # Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
-# the cmdlets and parameters that the provider's mailbox list, mailbox general settings and kind, and distribution group
+# the cmdlets and parameters that the provider's mailbox list, mail tip, address book flag and kind, and distribution group
 # list, create and member paths call, with the properties that the provider reads. Connect-ExchangeOnline takes the
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
@@ -41,16 +41,6 @@ function Test-Filter($item, [string]$Filter) {
     @($item.($Matches[1])) -contains $Matches[2]
 }
 
-# Values of 'Set-Mailbox -CustomAttribute1 x ...', which the provider appends to a piped Set-Mailbox.
-function Get-NamedRest($rest) {
-    $values = @{}
-    if ($null -eq $rest) { return $values }
-    for ($i = 0; $i -lt $rest.Count; $i++) {
-        if ("$($rest[$i])" -match '^-(\w+):?$') { $values[$Matches[1]] = $rest[$i + 1]; $i++ }
-    }
-    $values
-}
-
 function Connect-ExchangeOnline {
     param($Certificate, [string]$AppId, [string]$Organization, [string[]]$CommandName, [switch]$SkipLoadingCmdletHelp,
         [switch]$ShowBanner)
@@ -68,7 +58,7 @@ function Get-ConnectionInformation {
     if ($script:Connection) { $script:Connection }
 }
 
-# A mailbox as Get-Mailbox shows it (the 15 custom attributes always present).
+# A mailbox as Get-Mailbox shows it.
 function Out-Mailbox($m) {
     $out = [ordered]@{ Identity = $m.Name; Name = $m.Name; Alias = $m.Alias; DisplayName = $m.DisplayName
         UserPrincipalName = $m.UserPrincipalName; PrimarySmtpAddress = $m.PrimarySmtpAddress
@@ -77,8 +67,8 @@ function Out-Mailbox($m) {
         ExternalDirectoryObjectId = $m.ExternalDirectoryObjectId; WhenCreated = $(if ($m.WhenCreated) { [datetime]$m.WhenCreated } else { $null })
         HiddenFromAddressListsEnabled = [bool]$m.HiddenFromAddressListsEnabled; LitigationHoldEnabled = $false
         MaxSendSize = '35 MB (36,700,160 bytes)'; MaxReceiveSize = '36 MB (37,748,736 bytes)'
-        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null; RetentionPolicy = 'Default MRM Policy' }
-    for ($i = 1; $i -le 15; $i++) { $out["CustomAttribute$i"] = "$($m."CustomAttribute$i")" }
+        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null; RetentionPolicy = 'Default MRM Policy'
+        MailTip = "$($m.MailTip)" }
     [pscustomobject]$out
 }
 
@@ -95,13 +85,13 @@ function Get-Mailbox {
 $script:MailboxKinds = @{ Regular = 'UserMailbox'; Shared = 'SharedMailbox'; Room = 'RoomMailbox'; Equipment = 'EquipmentMailbox' }
 
 function Set-Mailbox {
-    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [string]$Alias, [string]$DisplayName,
-        [bool]$HiddenFromAddressListsEnabled, [string]$Type, [Parameter(ValueFromRemainingArguments)]$Rest)
+    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [bool]$HiddenFromAddressListsEnabled,
+        [string]$MailTip, [string]$Type)
     process {
         $store = Read-Store
         $m = Find-One $store.Mailboxes $Identity
-        $fields = Get-NamedRest $Rest
-        foreach ($key in 'Alias', 'DisplayName', 'HiddenFromAddressListsEnabled') {
+        $fields = @{}
+        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip') {
             if ($PSBoundParameters.ContainsKey($key)) { $fields[$key] = $PSBoundParameters[$key] }
         }
         if ($Type) {
@@ -119,19 +109,6 @@ function Get-User {
         $m = Find-One (Read-Store).Mailboxes $Identity
         [pscustomobject]@{ Identity = $m.Name; Name = $m.Name; DisplayName = $m.DisplayName; UserPrincipalName = $m.UserPrincipalName
             FirstName = "$($m.FirstName)"; LastName = "$($m.LastName)"; Initials = "$($m.Initials)" }
-    }
-}
-
-function Set-User {
-    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [string]$FirstName, [string]$LastName,
-        [string]$Initials)
-    process {
-        $store = Read-Store
-        $m = Find-One $store.Mailboxes $Identity
-        foreach ($key in 'FirstName', 'LastName', 'Initials') {
-            if ($PSBoundParameters.ContainsKey($key)) { $m | Add-Member -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key] -Force }
-        }
-        Save-Store $store
     }
 }
 

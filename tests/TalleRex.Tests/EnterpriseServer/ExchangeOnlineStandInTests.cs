@@ -137,21 +137,16 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_mailbox_s_general_settings_come_back_changed_and_a_mailbox_becomes_shared()
+    public async Task A_mailbox_s_mail_tip_comes_back_changed_and_a_mailbox_becomes_shared()
     {
         using var db = new EsDatabase();
         var (alpha, itemId) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
 
-        var general = await online.GetExchangeOnlineMaiboxGeneralDataAsync(itemId, "ann@acme.test");
-        Assert.Equal(("Ann Lee", "Lee", false), (general.DisplayName, general.LastName, general.HideFromAdressBook));
-        general.DisplayName = "Ann Lee-Smith";
-        general.LastName = "Lee-Smith";
-        general.HideFromAdressBook = true;
-        await online.SaveExchangeOnlineMailboxGeneralDataAsync(itemId, "ann@acme.test", general);
-        general = await online.GetExchangeOnlineMaiboxGeneralDataAsync(itemId, "ann@acme.test");
-        Assert.Equal(("Ann Lee-Smith", "Lee-Smith", true), (general.DisplayName, general.LastName, general.HideFromAdressBook));
+        Assert.Equal("", (await online.GetExchangeOnlineMaiboxMailTipAsync(itemId, "ann@acme.test")).MailTips);
+        await online.SaveExchangeOnlineMailboxTipAsync(itemId, "ann@acme.test", new ExchangeOnlineMailboxMailTips { MailTips = "Out until Monday" });
+        Assert.Equal("Out until Monday", (await online.GetExchangeOnlineMaiboxMailTipAsync(itemId, "ann@acme.test")).MailTips);
 
         Assert.Equal(0, await online.SetMailboxTypeAsync(itemId, "ben@acme.test", (int)ExchangeAccountType.SharedMailbox));
         Assert.Equal(new[] { "ben@acme.test" }, await Listed(online, itemId, "1"));
