@@ -82,6 +82,12 @@ public class ControlUrlTests
                 // The distribution lists' edit links and the list's tabs (its members on the general tab).
                 Control.SpaceExchangeServer_DlistSettings, Control.SpaceExchangeServer_DlistAddresses, Control.SpaceExchangeServer_DlistMailflow,
                 Control.SpaceExchangeServer_DlistMemberof, Control.SpaceExchangeServer_DlistPermissions,
+                // The Exchange Online mailboxes list's links and a mailbox's tabs, the distribution lists' create button.
+                Control.SpaceExchangeServer_EoMailboxes, Control.SpaceExchangeServer_EoMailboxEditFeatures, Control.SpaceExchangeServer_EoMailboxEditGeneral,
+                Control.SpaceExchangeServer_EoMailboxEditMailtip, Control.SpaceExchangeServer_EoMailboxEditMemberof, Control.SpaceExchangeServer_EoMailboxEditEmailaddresses,
+                Control.SpaceExchangeServer_EoMailboxEditOrganization, Control.SpaceExchangeServer_EoMailboxEditDelegation, Control.SpaceExchangeServer_EoMailboxEditUsage,
+                Control.SpaceExchangeServer_EoMailboxMailflow, Control.SpaceExchangeServer_EoMailboxMobile, Control.SpaceExchangeServer_EoMailboxOutofoffice,
+                Control.SpaceExchangeServer_EoMailboxRules, Control.SpaceExchangeServer_EoMailboxSignatures, Control.SpaceExchangeServer_EoDlists, Control.SpaceExchangeServer_EoDlistsCreate,
                 // The FTP accounts list's add button and edit links.
                 Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem,
                 // The domains list's and web sites list's edit links, the site's virtual directory add and edit links.
