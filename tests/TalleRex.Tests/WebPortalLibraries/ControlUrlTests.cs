@@ -77,6 +77,9 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_OrganizationUserDelete,
                 // A saved asset returns to the assets list, whose Add button and rows open the asset's create and edit pages.
                 Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral,
+                // The asset manager's settings: its tabs, the sections list's create button and edit links.
+                Control.UserAccountPolicySettings_AssetManager, Control.UserAccountPolicySettings_AssetManagerCategoriesIndex, Control.UserAccountPolicySettings_AssetManagerSectionsIndex,
+                Control.UserAccountPolicySettings_AssetManagerSectionsAdd, Control.UserAccountPolicySettings_AssetManagerSectionsEdit,
                 // The integrations list's add button and edit links open the connection's page, which returns to the list.
                 Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit,
                 // The distribution lists' edit links and the list's tabs (its members on the general tab).

@@ -13,7 +13,7 @@ public class AssetCategoryEditorTests
 {
 	[Theory]
 	[InlineData("SaveChanges", "documentation/assetmanager/categories/edit?id=12")]
-	[InlineData("SaveAndExit", "useraccountpolicysettings/assetmanagersectionsedit?id=5")]
+	[InlineData("SaveAndExit", "settings/documentation/asset-manager/sections/edit?id=5")]
 	public async Task SavingGoesToTheSavedAddress_SaveAndExitToTheSection(string button, string target)
 	{
 		await using var context = new BunitContext();
