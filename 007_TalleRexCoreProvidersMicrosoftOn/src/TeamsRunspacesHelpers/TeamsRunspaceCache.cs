@@ -131,8 +131,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.TeamsRunspacesHelpers
         {
             InitialSessionState initialSessionState = InitialSessionState.CreateDefault();
             // Unrestricted is needed so module scripts are not blocked by the host's execution
-            // policy.
-            initialSessionState.ExecutionPolicy = ExecutionPolicy.Unrestricted;
+            // policy (Windows only: PowerShell elsewhere has none and refuses to set one).
+            if (OperatingSystem.IsWindows())
+                initialSessionState.ExecutionPolicy = ExecutionPolicy.Unrestricted;
 
             initialSessionState.ImportPSModule(importModules);
 

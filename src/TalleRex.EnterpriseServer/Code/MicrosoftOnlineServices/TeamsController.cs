@@ -537,11 +537,12 @@ public class TeamsController : MicrosoftOnlineSatelliteBase, ITeamsController
     {
         result = null;
         var inner = Nullable.GetUnderlyingType(type) ?? type;
+        // Only simple values: a null must not reach a navigation (the policy row's plan), which would cut the row off its plan.
+        if (!(inner.IsPrimitive || inner.IsEnum || inner == typeof(string) || inner == typeof(decimal) || inner == typeof(DateTime) || inner == typeof(Guid)))
+            return false;
         if (value == null)
             return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
         var vt = value.GetType();
-        if (!(inner.IsPrimitive || inner.IsEnum || inner == typeof(string) || inner == typeof(decimal) || inner == typeof(DateTime) || inner == typeof(Guid)))
-            return false;
         try
         {
             if (inner.IsAssignableFrom(vt))

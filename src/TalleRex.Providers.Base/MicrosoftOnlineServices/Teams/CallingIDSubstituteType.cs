@@ -7,4 +7,7 @@ public enum CallingIDSubstituteType
 {
     Service,
     PublicAnonymous,
+    // Teams' own values, which the provider sets (New-/Set-CsCallingLineIdentity) and reads back.
+    Anonymous,
+    Resource,
 }
