@@ -120,7 +120,9 @@ public class TeamsStandInModuleTests : IAsyncLifetime
             var plan = new TeamsUserPlanUi { ItemId = itemId, CustomerId = alpha, PlanName = "Sales" };
             plan.EmergencyCallingPolicy.NotificationGroup = "alerts@acme.test";
             await page.AddOrUpdateTeamsUserPlan(plan);
+            // The list gives whole plans (the user page previews and checks the chosen one from it).
             var sales = Assert.Single(await page.GetTeamsUserPlans(itemId, alpha));
+            Assert.Equal("alerts@acme.test", sales.EmergencyCallingPolicy.NotificationGroup);
             Assert.True(await page.SetTeamsUserPlan(itemId, ann, sales.Id));
 
             // The tenant now gives ann the plan's policies; the list shows her plan.

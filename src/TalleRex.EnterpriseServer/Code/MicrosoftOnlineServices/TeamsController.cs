@@ -293,6 +293,8 @@ public class TeamsController : MicrosoftOnlineSatelliteBase, ITeamsController
         return rows.Select(r =>
         {
             var plan = ToPlan(r);
+            // Whole plans: the user page previews and checks the chosen one from this list.
+            LoadPolicies(plan);
             if (itemId != 0)
                 plan.IsDefault = r.Id == defaultId;
             return plan;
