@@ -74,6 +74,8 @@ public class TeamsPagesTests
 		Assert.Equal(3, ((TeamsUserTableFilter)fake.Calls.First(c => c.Name == nameof(IMicrosoftTeamUsersController.GetTeamsUsersPaged)).Args[0]!).OrgItemId);
 		var nameLink = cut.FindAll("a").Single(a => a.TextContent.Trim() == "Ann").GetAttribute("href")!;
 		var principalLink = cut.FindAll("a").Single(a => a.TextContent.Trim() == "ann@contoso.test").GetAttribute("href")!;
+		// The name leads to the Teams user page's own route.
+		Assert.StartsWith("organizations/teams/users/edit?", nameLink.TrimStart('/'));
 		Assert.Contains("id=11", nameLink, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("accountId=11", principalLink, StringComparison.OrdinalIgnoreCase);
 		Assert.NotEqual(nameLink.Split('?')[0], principalLink.Split('?')[0]);
