@@ -9,6 +9,7 @@ public class ExchangeOnlineAccount
 {
     public string Id { get; set; }
     public string DisplayName { get; set; }
+    [PsObjectProperty("PrimarySmtpAddress")]
     public string PrimaryEmailAddress { get; set; }
     public string WindowsEmailAddress { get; set; }
     public string Alias { get; set; }

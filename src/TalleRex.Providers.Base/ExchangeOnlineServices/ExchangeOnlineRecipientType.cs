@@ -20,7 +20,7 @@ public enum ExchangeOnlineRecipientType
     Undefined = 10,
     GuestUser = 11,
     Mailbox = 12,
-    SharedMailbox = 13,
+    SharedMailbox = User, // a shared mailbox is changed with Set-Mailbox, as a user's is
     DistributionGroup = 14,
     UniversalDistributionGroup = 15,
     SecurityGroup = 16,

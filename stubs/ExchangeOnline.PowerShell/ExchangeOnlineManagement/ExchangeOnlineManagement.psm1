@@ -1,7 +1,8 @@
 # Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
 # Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
-# the cmdlets and parameters that the provider's mailbox list, mail tip, address book flag and kind, and distribution group
-# list, create and member paths call, with the properties that the provider reads. Connect-ExchangeOnline takes the
+# the cmdlets and parameters that the provider's mailbox list, mail tip, address book flag and kind, mailbox features
+# (policies, protocols), and distribution group list, create, member and general settings paths call, with the
+# properties that the provider reads. Connect-ExchangeOnline takes the
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
 # "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [] }).
@@ -67,7 +68,11 @@ function Out-Mailbox($m) {
         ExternalDirectoryObjectId = $m.ExternalDirectoryObjectId; WhenCreated = $(if ($m.WhenCreated) { [datetime]$m.WhenCreated } else { $null })
         HiddenFromAddressListsEnabled = [bool]$m.HiddenFromAddressListsEnabled; LitigationHoldEnabled = $false
         MaxSendSize = '35 MB (36,700,160 bytes)'; MaxReceiveSize = '36 MB (37,748,736 bytes)'
-        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null; RetentionPolicy = 'Default MRM Policy'
+        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null
+        RetentionPolicy = $(if ($m.PSObject.Properties['RetentionPolicy']) { $m.RetentionPolicy } else { 'Default MRM Policy' })
+        RoleAssignmentPolicy = 'Default Role Assignment Policy'; AddressBookPolicy = $m.AddressBookPolicy
+        AutoExpandingArchiveEnabled = $false; ExchangeGuid = $m.Guid; ForwardingAddress = $null; DeliverToMailboxAndForward = $false
+        MessageCopyForSentAsEnabled = $false; MessageCopyForSendOnBehalfEnabled = $false
         MailTip = "$($m.MailTip)" }
     [pscustomobject]$out
 }
@@ -86,12 +91,18 @@ $script:MailboxKinds = @{ Regular = 'UserMailbox'; Shared = 'SharedMailbox'; Roo
 
 function Set-Mailbox {
     param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [bool]$HiddenFromAddressListsEnabled,
-        [string]$MailTip, [string]$Type)
+        [string]$MailTip, [string]$Type, [string]$RetentionPolicy, [string]$AddressBookPolicy, [bool]$LitigationHoldEnabled,
+        [switch]$WhatIf)
     process {
         $store = Read-Store
         $m = Find-One $store.Mailboxes $Identity
+        if ($WhatIf) { return }
         $fields = @{}
-        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip') {
+        foreach ($key in 'RetentionPolicy', 'AddressBookPolicy') {
+            $name = $PSBoundParameters[$key]
+            if ($name -and $script:Policies[$key] -notcontains $name) { throw "The operation couldn't be performed because object '$name' couldn't be found." }
+        }
+        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip', 'RetentionPolicy', 'AddressBookPolicy') {
             if ($PSBoundParameters.ContainsKey($key)) { $fields[$key] = $PSBoundParameters[$key] }
         }
         if ($Type) {
@@ -101,6 +112,38 @@ function Set-Mailbox {
         foreach ($key in $fields.Keys) { $m | Add-Member -NotePropertyName $key -NotePropertyValue $fields[$key] -Force }
         Save-Store $store
     }
+}
+
+# The tenant's policies (a new tenant has one role assignment and one retention policy, and no address book policy).
+$script:Policies = @{ RoleAssignmentPolicy = @('Default Role Assignment Policy'); RetentionPolicy = @('Default MRM Policy')
+    AddressBookPolicy = @() }
+
+function Get-RoleAssignmentPolicy { foreach ($name in $script:Policies.RoleAssignmentPolicy) { [pscustomobject]@{ Id = $name; Name = $name } } }
+
+function Get-RetentionPolicy { foreach ($name in $script:Policies.RetentionPolicy) { [pscustomobject]@{ Id = $name; Name = $name } } }
+
+function Get-AddressBookPolicy { foreach ($name in $script:Policies.AddressBookPolicy) { [pscustomobject]@{ Id = $name; Name = $name } } }
+
+# The mail protocols of a mailbox, all on until Set-CASMailbox turns one off.
+$script:Protocols = 'OWAEnabled', 'ImapEnabled', 'PopEnabled', 'MapiEnabled', 'OWAforDevicesEnabled', 'ActiveSyncEnabled'
+
+function Get-CASMailbox {
+    param([Parameter(Position = 0)][string]$Identity)
+    $m = Find-One (Read-Store).Mailboxes $Identity
+    $out = [ordered]@{ Identity = $m.Name; Name = $m.Name; PrimarySmtpAddress = $m.PrimarySmtpAddress }
+    foreach ($key in $script:Protocols) { $out[$key] = $null -eq $m.$key -or [bool]$m.$key }
+    [pscustomobject]$out
+}
+
+function Set-CASMailbox {
+    param([Parameter(Position = 0)][string]$Identity, [bool]$OWAEnabled, [bool]$ImapEnabled, [bool]$PopEnabled, [bool]$MapiEnabled,
+        [bool]$OWAforDevicesEnabled, [bool]$ActiveSyncEnabled)
+    $store = Read-Store
+    $m = Find-One $store.Mailboxes $Identity
+    foreach ($key in $script:Protocols | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
+        $m | Add-Member -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key] -Force
+    }
+    Save-Store $store
 }
 
 function Get-User {
@@ -116,7 +159,8 @@ function Out-Group($g) {
     [pscustomobject]@{ Identity = $g.Name; Name = $g.Name; DisplayName = $g.DisplayName; Alias = $g.Alias
         PrimarySmtpAddress = $g.PrimarySmtpAddress; WindowsEmailAddress = $g.PrimarySmtpAddress; EmailAddresses = @($g.EmailAddresses)
         RecipientTypeDetails = $g.RecipientTypeDetails; Guid = $g.Guid; ExchangeObjectId = $g.Guid
-        DistinguishedName = "CN=$($g.Name),OU=Groups"; ManagedBy = @($g.ManagedBy) }
+        DistinguishedName = "CN=$($g.Name),OU=Groups"; ManagedBy = @($g.ManagedBy)
+        HiddenFromAddressListsEnabled = [bool]$g.HiddenFromAddressListsEnabled }
 }
 
 function Get-DistributionGroup {
@@ -145,6 +189,33 @@ function New-DistributionGroup {
     $store.Groups = @($store.Groups) + $group
     Save-Store $store
     Out-Group $group
+}
+
+function Set-DistributionGroup {
+    param([Parameter(Position = 0, Mandatory)][string]$Identity, [string]$DisplayName, [bool]$HiddenFromAddressListsEnabled,
+        [string[]]$ManagedBy, [switch]$BypassSecurityGroupManagerCheck)
+    $store = Read-Store
+    $group = Find-One $store.Groups $Identity
+    foreach ($key in 'DisplayName', 'HiddenFromAddressListsEnabled', 'ManagedBy' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
+        $group | Add-Member -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key] -Force
+    }
+    Save-Store $store
+}
+
+# A group as Get-Group shows it (the directory side of a distribution group, holding its notes).
+function Get-Group {
+    param([Parameter(Position = 0, Mandatory)][string]$Identity)
+    $g = Find-One (Read-Store).Groups $Identity
+    [pscustomobject]@{ Identity = $g.Name; Name = $g.Name; DisplayName = $g.DisplayName; WindowsEmailAddress = $g.PrimarySmtpAddress
+        ManagedBy = @($g.ManagedBy); Notes = "$($g.Notes)"; RecipientTypeDetails = $g.RecipientTypeDetails }
+}
+
+function Set-Group {
+    param([Parameter(Position = 0, Mandatory)][string]$Identity, [string]$Notes)
+    $store = Read-Store
+    $group = Find-One $store.Groups $Identity
+    if ($PSBoundParameters.ContainsKey('Notes')) { $group | Add-Member -NotePropertyName Notes -NotePropertyValue $Notes -Force }
+    Save-Store $store
 }
 
 function Get-DistributionGroupMember {

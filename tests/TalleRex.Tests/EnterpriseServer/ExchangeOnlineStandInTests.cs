@@ -171,4 +171,48 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
         await Assert.ThrowsAnyAsync<InvalidOperationException>(() => online.CreateDistributionGroupAsync(itemId,
             new ExchangeOnlineCreateDistributionGroup { Name = "Team 2", Email = "team@acme.test", ManagedBy = new() }));
     }
+
+    [Fact]
+    public async Task A_distribution_group_s_general_settings_name_its_owner_and_come_back_changed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+        await online.CreateDistributionGroupAsync(itemId, new ExchangeOnlineCreateDistributionGroup { Name = "Team", Email = "team@acme.test", ManagedBy = new() { "ann@acme.test" } });
+        await online.AddDistributionGroupMemberAsync(itemId, "team@acme.test", "ben@acme.test");
+
+        var settings = await online.GetDistributionGroupGeneralSettingsAsync(itemId, "team@acme.test");
+        Assert.Equal("team@acme.test", settings.EmailAddress);
+        Assert.Equal(new[] { "ann@acme.test" }, settings.ManagedByIdentity);
+        Assert.Equal("Ann Lee", Assert.Single(settings.ManagedBy).DisplayName);
+        Assert.Equal("Ben Ray", Assert.Single(settings.Members).DisplayName);
+
+        settings.DisplayName = "Team A";
+        settings.Notes = "Ann's and Ben's";
+        settings.HiddenFromAddressBook = true;
+        await online.SetDistributionGroupGeneralSettingsAsync(itemId, settings);
+        var changed = await online.GetDistributionGroupGeneralSettingsAsync(itemId, "team@acme.test");
+        Assert.Equal(("Team A", "Ann's and Ben's", true), (changed.DisplayName, changed.Notes, changed.HiddenFromAddressBook));
+    }
+
+    [Fact]
+    public async Task A_mailbox_s_features_list_the_tenant_s_policies_and_come_back_changed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+
+        var features = await online.GetMailboxFeaturesAsync(itemId, "ann@acme.test");
+        Assert.Equal(new[] { "Default Role Assignment Policy" }, features.RoleAssignmentPolicies);
+        Assert.Equal(("Default MRM Policy", true, false), (features.CurrentRetentionPolicy, features.ImapEnabled, features.HideFromAdressBook));
+
+        features.ImapEnabled = false;
+        features.HideFromAdressBook = true;
+        await online.SaveMailboxFeaturesAsync(itemId, "ann@acme.test", features, 0);
+        var changed = await online.GetMailboxFeaturesAsync(itemId, "ann@acme.test");
+        Assert.Equal((false, true, true), (changed.ImapEnabled, changed.PopEnabled, changed.HideFromAdressBook));
+        Assert.Equal("Default MRM Policy", changed.CurrentRetentionPolicy);
+    }
 }

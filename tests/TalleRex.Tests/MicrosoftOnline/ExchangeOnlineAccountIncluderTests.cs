@@ -21,7 +21,7 @@ public class ExchangeOnlineAccountIncluderTests
                 return [];
             var recipient = new PSObject();
             recipient.Properties.Add(new PSNoteProperty("Id", "known"));
-            recipient.Properties.Add(new PSNoteProperty("PrimaryEmailAddress", "known@example.org"));
+            recipient.Properties.Add(new PSNoteProperty("PrimarySmtpAddress", "known@example.org"));
             recipient.Properties.Add(new PSNoteProperty("RecipientType", "MailUniversalSecurityGroup"));
             recipient.Properties.Add(new PSNoteProperty("RecipientTypeDetails", "SharedMailbox"));
             return [recipient];

@@ -8,7 +8,8 @@ namespace TalleRex.Providers.Base.Common.Runspace;
 
 /// <summary>
 /// Turns PowerShell output objects into typed models: each writable property is filled from the
-/// PSObject property of the same name (or the one its PsObjectProperty attribute names).
+/// PSObject property of the same name (or the one its PsObjectProperty attribute names) when its
+/// value converts to the property's type.
 /// </summary>
 public static class RunspaceExtensions
 {
@@ -43,7 +44,10 @@ public static class RunspaceExtensions
             if (includers != null && includers.TryGetValue(property.Name, out var includer))
                 value = includer.Include(value);
 
-            property.SetValue(result, ConvertValue(value, property.PropertyType));
+            // A value of another shape than the property (ManagedBy names for accounts, "SMTP:" strings for
+            // address objects) is left for the caller to fill.
+            try { property.SetValue(result, ConvertValue(value, property.PropertyType)); }
+            catch (PSInvalidCastException) { }
         }
 
         return result;
