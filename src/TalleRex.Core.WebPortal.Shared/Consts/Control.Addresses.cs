@@ -296,6 +296,8 @@ public partial class Control
             ["useraccountpolicysettings/agentmodelspolicy"] = "settings/policies/agent-models-policy/index",
             ["useraccountpolicysettings/assetmanager"] = "settings/documentation/asset-manager/index",
             ["useraccountpolicysettings/assetmanagercategories"] = "settings/documentation/asset-manager/categories/index",
+            ["useraccountpolicysettings/assetmanagercategoriesadd"] = "settings/documentation/asset-manager/categories/create",
+            ["useraccountpolicysettings/assetmanagercategoriesedit"] = "settings/documentation/asset-manager/categories/edit",
             ["useraccountpolicysettings/assetmanagersections"] = "settings/documentation/asset-manager/sections/index",
             ["useraccountpolicysettings/assetmanagersectionsadd"] = "settings/documentation/asset-manager/sections/create",
             ["useraccountpolicysettings/assetmanagersectionsedit"] = "settings/documentation/asset-manager/sections/edit",

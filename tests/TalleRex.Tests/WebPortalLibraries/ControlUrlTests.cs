@@ -77,9 +77,10 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_OrganizationUserDelete,
                 // A saved asset returns to the assets list, whose Add button and rows open the asset's create and edit pages.
                 Control.DocumentationAssetManager_AssetIndex, Control.DocumentationAssetManager_AssetAdd, Control.DocumentationAssetManager_AssetEditGeneral,
-                // The asset manager's settings: its tabs, the sections list's create button and edit links.
+                // The asset manager's settings: its tabs, the sections and categories lists' create buttons and edit links.
                 Control.UserAccountPolicySettings_AssetManager, Control.UserAccountPolicySettings_AssetManagerCategoriesIndex, Control.UserAccountPolicySettings_AssetManagerSectionsIndex,
                 Control.UserAccountPolicySettings_AssetManagerSectionsAdd, Control.UserAccountPolicySettings_AssetManagerSectionsEdit,
+                Control.UserAccountPolicySettings_AssetManagerCategoriesAdd, Control.UserAccountPolicySettings_AssetManagerCategoriesEdit,
                 // The integrations list's add button and edit links open the connection's page, which returns to the list.
                 Control.SpaceExchangeServer_OrganizationIntegrations, Control.SpaceExchangeServer_OrganizationIntegrationEdit,
                 // The distribution lists' edit links and the list's tabs (its members on the general tab).

@@ -49,6 +49,6 @@ public class AssetCategoriesTests
 		Assert.Single(fake.Calls, c => c.Name == nameof(IAssetManagerCategoriesController.GetCategoriesForTable));
 
 		await cut.FindAll("a").First(a => a.TextContent.Trim() == "Laptops").ClickAsync(new());
-		Assert.Equal("http://localhost/useraccountpolicysettings/assetmanagercategoriesedit?id=1", navigation.Uri);
+		Assert.Equal("http://localhost/settings/documentation/asset-manager/categories/edit?id=1", navigation.Uri);
 	}
 }

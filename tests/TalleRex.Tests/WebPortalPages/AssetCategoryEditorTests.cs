@@ -2,7 +2,10 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Categories;
 using TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Categories.Components;
+using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Controllers.AssetManager;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
 
 namespace TalleRex.Tests.WebPortalPages;
@@ -30,5 +33,35 @@ public class AssetCategoryEditorTests
 
 		cut.WaitForAssertion(() => Assert.EndsWith(target, navigation.Uri, StringComparison.OrdinalIgnoreCase));
 		Assert.Equal(1, saves);
+	}
+
+	/// <summary>The categories list's create button (in a section's page) opens the create page with the section; its
+	/// save adds the category there and goes on to the new category's edit page.</summary>
+	[Fact]
+	public async Task TheCreatePageAddsTheCategoryToItsSectionAndOpensItsEditPage()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		(string?, int?) added = default;
+		var (categories, fake) = ControllerFake.Create<IAssetManagerCategoriesController>((name, args) =>
+		{
+			// Read at the call: the page's model takes the next address's (empty) section once the save navigates on.
+			var category = (AssetManagerCategoryUi)args[0]!;
+			added = (category.Name, category.SectionId);
+			return name == nameof(IAssetManagerCategoriesController.AddCategory) ? Task.FromResult(7) : throw new InvalidOperationException(name);
+		});
+		context.Services.AddSingleton(categories);
+		var navigation = context.Services.GetRequiredService<NavigationManager>();
+		navigation.NavigateTo("settings/documentation/asset-manager/categories/create?sectionId=5");
+
+		var cut = context.Render<Create>();
+		cut.Find("input[type=text]").Change("Laptops");
+		cut.FindAll("button").First(b => b.QuerySelector(".submit-button-label-default")?.TextContent.Trim() == "SaveChanges").Click();
+
+		cut.WaitForAssertion(() => Assert.Equal("http://localhost/settings/documentation/asset-manager/categories/edit?id=7", navigation.Uri));
+		Assert.Single(fake.Calls);
+		Assert.Equal(("Laptops", (int?)5), added);
 	}
 }
