@@ -214,6 +214,7 @@ public partial class Control
             ["spaceexchangeserver/rdseditcollectioncustomsettings"] = "organizations/organization/rds/collections/edit/client-settings",
             ["spaceexchangeserver/rdseditcollectionsettings"] = "organizations/organization/rds/collections/edit/server-settings",
             ["spaceexchangeserver/storageusage"] = "organizations/exchange-server/mailboxes/storage-usage",
+            ["spaceexchangeserver/teamsuserplans"] = "organizations/teams/plans/index",
             ["spaceexchangeserver/userarchives"] = "organizations/organization/active-users/edit-tabs/archives",
             ["spaceexchangeserver/usermemberof"] = "organizations/organization/active-users/edit-tabs/user-member-of",
             ["spaceexchangeserver/userO365"] = "organizations/organization/active-users/edit-tabs/office365",

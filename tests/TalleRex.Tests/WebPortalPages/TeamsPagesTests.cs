@@ -8,13 +8,15 @@ using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies;
 using PlanEdit = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Plans.Edit;
+using PlansIndex = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Plans.Index;
 using UsersIndex = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Users.Index;
 
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>Microsoft Teams pages (part 048): saving a read-only plan sends it as a new plan (id 0) of the page's
 /// organization and customer, leaving the original as it was; the users list asks only for the users of its
-/// organization, and links a user's name to the Teams user page and the principal name to the user page.</summary>
+/// organization, and links a user's name to the Teams user page and the principal name to the user page; the plans list
+/// shows the plans of its organization and customer, each name opening the plan edit page.</summary>
 public class TeamsPagesTests
 {
 	[Fact]
@@ -79,5 +81,30 @@ public class TeamsPagesTests
 		Assert.Contains("id=11", nameLink, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("accountId=11", principalLink, StringComparison.OrdinalIgnoreCase);
 		Assert.NotEqual(nameLink.Split('?')[0], principalLink.Split('?')[0]);
+	}
+
+	[Fact]
+	public async Task ThePlansList_ShowsItsOrganizationsPlans_AndLinksEachToItsEditPage()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (teams, fake) = ControllerFake.Create<IMicrosoftTeamUsersController>((name, _) => name switch
+		{
+			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlans) => Task.FromResult(new[] { new TeamsUserPlanUi { Id = 5, PlanName = "Calling" } }),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(teams);
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/organizations/teams/plans/index?userId=7&packageId=2&orgItemId=3");
+
+		var cut = context.Render<PlansIndex>();
+
+		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("a"), a => a.TextContent.Trim() == "Calling"));
+		Assert.Equal([3, 7], fake.Calls.Single(c => c.Name == nameof(IMicrosoftTeamUsersController.GetTeamsUserPlans)).Args);
+		var link = cut.FindAll("a").Single(a => a.TextContent.Trim() == "Calling").GetAttribute("href")!;
+		Assert.StartsWith("organizations/teams/plans/edit?", link.TrimStart('/'));
+		Assert.Contains("id=5", link, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("orgItemId=3", link, StringComparison.OrdinalIgnoreCase);
 	}
 }
