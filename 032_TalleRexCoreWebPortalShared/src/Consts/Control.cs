@@ -512,10 +512,10 @@ public partial class Control : NamedConstBase
     public static readonly Control SpaceExchangeServer_FederationDomains = new Control("SpaceExchangeServer", "FederationDomains", "spaceexchangeserver/federationdomains");
     public static readonly Control SpaceExchangeServer_EnterprisestorageDriveMaps = new Control("SpaceExchangeServer", "EnterprisestorageDriveMaps", "spaceexchangeserver/enterprisestoragedrivemaps");
     public static readonly Control SpaceExchangeServer_CreateEnterpriseStorageDriveMap = new Control("SpaceExchangeServer", "CreateEnterpriseStorageDriveMap", "spaceexchangeserver/createenterprisestoragedrivemap");
-    public static readonly Control SpaceExchangeServer_TeamsUsers = new Control("SpaceExchangeServer", "TeamsUsers", "organizations/teams/users/index");
-    public static readonly Control SpaceExchangeServer_EditTeamsUser = new Control("SpaceExchangeServer", "EditTeamsUser", "organizations/teams/users/edit");
+    public static readonly Control SpaceExchangeServer_TeamsUsers = new Control("SpaceExchangeServer", "TeamsUsers", "spaceexchangeserver/teamsusers");
+    public static readonly Control SpaceExchangeServer_EditTeamsUser = new Control("SpaceExchangeServer", "EditTeamsUser", "spaceexchangeserver/editteamsuser");
     public static readonly Control SpaceExchangeServer_TeamsUserPlans = new Control("SpaceExchangeServer", "TeamsUserPlans", "spaceexchangeserver/teamsuserplans");
-    public static readonly Control SpaceExchangeServer_AddTeamsUserPlan = new Control("SpaceExchangeServer", "AddTeamsUserPlan", "organizations/teams/plans/edit");
+    public static readonly Control SpaceExchangeServer_AddTeamsUserPlan = new Control("SpaceExchangeServer", "AddTeamsUserPlan", "spaceexchangeserver/addteamsuserplan");
     public static readonly Control SpaceExchangeServer_SharepointOnlineSitecollections = new Control("SpaceExchangeServer", "SharepointOnlineSitecollections", "spaceexchangeserver/sharepointonlinesitecollections");
     public static readonly Control SpaceExchangeServer_SharepointOnlineEditSitecollection = new Control("SpaceExchangeServer", "SharepointOnlineEditSitecollection", "spaceexchangeserver/sharepointonlineeditsitecollection");
     public static readonly Control SpaceExchangeServer_SharepointOnlinePermissionsReport = new Control("SpaceExchangeServer", "SharepointOnlinePermissionsReport", "spaceexchangeserver/sharepointonlinepermissionsreport");

@@ -93,7 +93,7 @@ public class ControlUrlTests
                 Control.SpaceExchangeServer_EoMailboxMailflow, Control.SpaceExchangeServer_EoMailboxMobile, Control.SpaceExchangeServer_EoMailboxOutofoffice,
                 Control.SpaceExchangeServer_EoMailboxRules, Control.SpaceExchangeServer_EoMailboxSignatures, Control.SpaceExchangeServer_EoDlists, Control.SpaceExchangeServer_EoDlistsCreate,
                 // The menu's Teams plans list, where a saved Teams plan returns.
-                Control.SpaceExchangeServer_TeamsUserPlans,
+                Control.SpaceExchangeServer_TeamsUserPlans, Control.SpaceExchangeServer_TeamsUsers, Control.SpaceExchangeServer_EditTeamsUser, Control.SpaceExchangeServer_AddTeamsUserPlan,
                 // The FTP accounts list's add button and edit links.
                 Control.SpaceFtpAccounts_Add, Control.SpaceFtpAccounts_EditItem,
                 // The domains list's and web sites list's edit links, the site's virtual directory add and edit links.
