@@ -56,12 +56,14 @@ public partial class EcommerceController
             }).ToArray();
     }
 
+    /// <summary>The default invoice term's days (0 without one): an invoice is past due from the end of it.</summary>
+    private int DefaultTermDays() => _db.EcInvoiceTerms.Where(t => t.IsDefault).Select(t => (int?)t.TermDays).FirstOrDefault() ?? 0;
+
     /// <summary>Unpaid invoices whose term ran out more than the given days ago (the default term where none is set).</summary>
     public IEnumerable<EcInvoice> GetPastDueInvoices(int daysPastDue)
     {
         DemandAdministrator();
-        var termDays = _db.EcInvoiceTerms.Where(t => t.IsDefault).Select(t => (int?)t.TermDays).FirstOrDefault() ?? 0;
-        var before = DateTime.UtcNow.AddDays(-(termDays + Math.Max(0, daysPastDue)));
+        var before = DateTime.UtcNow.AddDays(-(DefaultTermDays() + Math.Max(0, daysPastDue)));
         return _db.EcInvoices.Where(i => i.UnpaidAmount > 0 && i.CreatedAt < before).OrderBy(i => i.CreatedAt).ToList()
             .Select(i => new EcInvoice
             {

@@ -158,7 +158,7 @@ public partial class EcommerceController
     public IEnumerable<BalanceReportItem> GetBalanceReport()
     {
         DemandAdministrator();
-        var termDays = _db.EcInvoiceTerms.Where(t => t.IsDefault).Select(t => (int?)t.TermDays).FirstOrDefault() ?? 0;
+        var termDays = DefaultTermDays();
         var now = DateTime.UtcNow;
         return _db.EcInvoices.Where(i => i.UnpaidAmount > 0).ToList().GroupBy(i => i.UserId).Select(g =>
         {
