@@ -301,8 +301,8 @@ public abstract partial class CreateBase
         // them.
         builder.OpenComponent<TCheckBox>(0);
         builder.AddComponentParameter(1, "For", field);
-        builder.AddComponentParameter(2, "Value", value);
-        builder.AddComponentParameter(3, "ValueChanged", EventCallback.Factory.Create<bool>(this, setValue));
+        builder.AddComponentParameter(2, "Checked", value);
+        builder.AddComponentParameter(3, "CheckedChanged", EventCallback.Factory.Create<bool>(this, setValue));
         builder.CloseComponent();
         builder.CloseRegion();
     }

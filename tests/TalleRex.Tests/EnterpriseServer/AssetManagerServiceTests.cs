@@ -142,4 +142,24 @@ public class AssetManagerServiceTests
         await Assert.ThrowsAsync<UnauthorizedAccessException>(() => service.AddSection(new AssetManagerSection { Name = "Mine" }));
         Assert.Equal(0, (await service.GetAssetTypesForTable(null)).Single().AssetsCount);
     }
+
+    [Fact]
+    public async Task A_picture_of_a_qr_code_is_read_to_its_serial_number_and_one_without_a_code_answers_empty()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var (proxies, authorized) = Admin(scope);
+        var assets = new AssetManagerAssetsController(proxies, authorized);
+
+        var pixels = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = { Width = 200, Height = 200 } }.Write("SN-4711");
+        using var bitmap = new SkiaSharp.SKBitmap(new SkiaSharp.SKImageInfo(pixels.Width, pixels.Height, SkiaSharp.SKColorType.Bgra8888));
+        System.Runtime.InteropServices.Marshal.Copy(pixels.Pixels, 0, bitmap.GetPixels(), pixels.Pixels.Length);
+        string Jpeg(SkiaSharp.SKBitmap picture) => "data:image/jpeg;base64," + Convert.ToBase64String(picture.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 90).ToArray());
+        Assert.Equal("SN-4711", await assets.DecodeAssetQrCode(Jpeg(bitmap)));
+
+        bitmap.Erase(SkiaSharp.SKColors.White);
+        Assert.Equal("", await assets.DecodeAssetQrCode(Jpeg(bitmap)));
+        // A scanner's text still comes back as it was sent.
+        Assert.Equal("SN-1", await assets.DecodeAssetQrCode("data:text/plain;base64," + Convert.ToBase64String("SN-1"u8.ToArray())));
+    }
 }

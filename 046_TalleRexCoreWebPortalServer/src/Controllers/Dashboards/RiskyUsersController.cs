@@ -152,7 +152,7 @@ public class RiskyUsersController : ControllerBaseExt, IRiskyUsersController
         // WebApiBaseUrl = https://mycwserver/v4_6_release/apis/3.0/..
         // https://mycwserver/services/system_io/Service/fv_sr100_request.rails?service_recid=38217&companyName=mytestserver
         string ticketApiUrlTemplate = string.Join('/',
-               cwApiUrl.Split('/').Take(4)
+               (cwApiUrl ?? "").Split('/').Take(4)
             )
             + "/services/system_io/Service/fv_sr100_request.rails?service_recid={0}&companyName=" + cwCompanyId;
 

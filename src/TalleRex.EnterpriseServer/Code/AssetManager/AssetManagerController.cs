@@ -519,27 +519,38 @@ public class AssetManagerController : IAssetManagerController
             (assets ?? []).Where(a => a != null).Select(a => new object[] { a.CustomerName ?? "", a.AssetName ?? "" }));
 
     /// <summary>
-    /// The page sends the scanned code as a data URL or Base64 of its text; a picture of a code is not read here (no
-    /// image decoder ships with the server), it is refused with that said.
+    /// The page sends the scanned code as a data URL or Base64 of its text, or a picture of the code, which ZXing reads
+    /// (decoded to pixels by SkiaSharp); a picture with no code answers empty, which the page reports as unreadable.
     /// </summary>
     public string DecodeAssetQrCode(string image64)
     {
         var text = (image64 ?? "").Trim();
         var comma = text.IndexOf(',');
+        var picture = false;
         if (text.StartsWith("data:", StringComparison.OrdinalIgnoreCase) && comma > 0)
         {
             var header = text[..comma];
             text = text[(comma + 1)..];
             if (!header.Contains(";base64", StringComparison.OrdinalIgnoreCase))
                 return Uri.UnescapeDataString(text);
-            if (!header.StartsWith("data:text/", StringComparison.OrdinalIgnoreCase))
-                throw new NotSupportedException("Reading a QR code from a picture is not supported by this server; enter the serial number.");
+            picture = !header.StartsWith("data:text/", StringComparison.OrdinalIgnoreCase);
         }
         var bytes = Convert.FromBase64String(text);
         var decoded = global::System.Text.Encoding.UTF8.GetString(bytes);
-        if (decoded.Any(c => char.IsControl(c) && c != '\r' && c != '\n' && c != '\t'))
-            throw new NotSupportedException("Reading a QR code from a picture is not supported by this server; enter the serial number.");
+        if (picture || decoded.Any(c => char.IsControl(c) && c != '\r' && c != '\n' && c != '\t'))
+            return ReadQrCode(bytes);
         return decoded.Trim();
+    }
+
+    private static string ReadQrCode(byte[] picture)
+    {
+        using var bitmap = SkiaSharp.SKBitmap.Decode(picture);
+        if (bitmap == null)
+            return "";
+        using var rgba = bitmap.Copy(SkiaSharp.SKColorType.Rgba8888);
+        var source = new ZXing.RGBLuminanceSource(rgba.Bytes, rgba.Width, rgba.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
+        var reader = new ZXing.BarcodeReaderGeneric { Options = { PossibleFormats = [ZXing.BarcodeFormat.QR_CODE], TryHarder = true } };
+        return reader.Decode(source)?.Text ?? "";
     }
 
     // ---- device mapping ----

@@ -114,12 +114,12 @@ public partial class OrganizationController
         return ToLocation(row, item.ItemName);
     }
 
-    /// <summary>The first location of the peer's locations, by ID.</summary>
+    /// <summary>The first location of the peer's locations, by ID; with none, an empty location (the create-peer page fills its address from it).</summary>
     public OrganizationLocation GetDefaultLocationByUserId(int userId)
     {
         _security.CheckUserAccess(_db, userId);
         var row = _db.Users.Where(u => u.UserID == userId).SelectMany(u => u.Location).OrderBy(l => l.ID).FirstOrDefault();
-        return row == null ? null! : ToLocation(row, ItemName(row.ItemID));
+        return row == null ? new OrganizationLocation() : ToLocation(row, ItemName(row.ItemID));
     }
 
     public List<OrganizationLocation> GetOrganizationLocations(int itemId) => GetOrganizationLocationsFromDb(itemId, false);

@@ -27,6 +27,12 @@ public partial class UserController
     public UserInfo GetUserPeerById(int userId)
     {
         _security.CheckUserAccess(_db, userId);
+        return GetUserPeerByIdCore(userId);
+    }
+
+    /// <summary>The account with its PAM shadow groups (the account's edit page maps them).</summary>
+    private UserInfo GetUserPeerByIdCore(int userId)
+    {
         var row = _db.Users.AsNoTracking().FirstOrDefault(u => u.UserID == userId);
         var info = row.ToUserInfo();
         if (info != null)
@@ -38,7 +44,7 @@ public partial class UserController
     {
         if (!_security.IsAuthenticated)
             return null;
-        var info = _db.Users.AsNoTracking().FirstOrDefault(u => u.UserID == _security.UserId).ToUserInfo();
+        var info = GetUserPeerByIdCore(_security.UserId);
         if (info != null)
             info.EffectiveUserId = _security.EffectiveUserId;
         return info;

@@ -273,12 +273,13 @@ public partial class WindowsAgentController
 
     public DataTable GetDeviceBackupMetrics(int? userId)
     {
+        // One row, a column a metric under the names the dashboard reads; the not-seen hours are today's checks' threshold.
         var table = new DataTable("Metrics");
-        table.Columns.Add("Metric", typeof(int));
-        table.Columns.Add("Name", typeof(string));
-        table.Columns.Add("Count", typeof(int));
-        foreach (var metric in Metrics)
-            table.Rows.Add((int)metric, metric.ToString(), MetricDevices(userId, metric).Count());
+        foreach (var name in new[] { "OfflineCount", "DbConnectionErrorCount", "LicenseErrorCount", "LowSpaceCount", "NotSeenVmCount", "NotSeenHours" })
+            table.Columns.Add(name, typeof(int));
+        var policy = GetBackupReportPolicyByDate(userId, DateTime.UtcNow);
+        table.Rows.Add([.. Metrics.Select(metric => (object)MetricDevices(userId, metric).Count()),
+            policy?.MaxLastSeenDaysCount is int days ? days * 24 : DBNull.Value]);
         return table;
     }
 

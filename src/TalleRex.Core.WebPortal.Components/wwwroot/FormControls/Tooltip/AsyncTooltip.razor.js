@@ -1,0 +1,24 @@
+// Module of the AsyncTooltip component (IRazorInnerJS<AsyncTooltip<T>> imports it from this path): the bubble shows
+// as the Tooltip component's does, and the first time the pointer enters, the component fetches its data.
+import * as tooltip from "../../js/_compiled/FormControls/Tooltip/Tooltip.js";
+
+var fetchers = new Map();
+
+// addEventListeners(objRef, id): the Tooltip's listeners, and one that asks the component for its data.
+export function addEventListeners(objRef, id) {
+    var container = document.getElementById(id);
+    if (!container || fetchers.has(id)) return;
+    tooltip.addEventListeners(id, false);
+    var fetch = () => objRef.invokeMethodAsync("TryFetchDataAsync");
+    container.addEventListener("mouseenter", fetch);
+    fetchers.set(id, { container, fetch });
+}
+
+// removeEventListeners(id): removes what addEventListeners added.
+export function removeEventListeners(id) {
+    var f = fetchers.get(id);
+    if (!f) return;
+    f.container.removeEventListener("mouseenter", f.fetch);
+    fetchers.delete(id);
+    tooltip.removeEventListeners(id);
+}
