@@ -38,6 +38,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.MicrosoftOnlineServices, "MicrosoftOnlineServices", "Microsoft 365", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.Exchange, "Exchange", "Microsoft Exchange Server SE", "TalleRex.Providers.HostedSolution.ExchangeSE, TalleRex.Providers.HostedSolution"),
                 (ResourceGroups.RDS, "RDS", "Remote Desktop Services", "TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider, TalleRex.Core.Providers.RemoteDesktopServices.Windows"),
+                (ResourceGroups.DomainRegistrar, "GoDaddy", "GoDaddy", "TalleRex.Core.Providers.DomainRegistrar.GoDaddy.GoDaddyRegistrar, TalleRex.Core.Providers.DomainRegistrar.GoDaddy"),
+                (ResourceGroups.EmailSecurity, "SpamExperts", "SpamExperts", "TalleRex.Core.Providers.EmailSecurity.SpamExperts.SpamExpertsFilter, TalleRex.Core.Providers.EmailSecurity.SpamExperts"),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
