@@ -83,7 +83,8 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
 
         registrar.RegisterDomain(shopper, "lane-shop.com", Registrant(), true, 1, false);
         var bought = Assert.Single(registrar.GetRegistredDomains(shopper));
-        Assert.Equal(("lane-shop.com", new[] { "ns1.panel.test", "ns2.panel.test" }), (bought.Domain, bought.NameServers));
+        Assert.Equal("lane-shop.com", bought.Domain);
+        Assert.Equal(new[] { "ns1.panel.test", "ns2.panel.test" }, bought.NameServers);
         Assert.False(registrar.CheckDomain("lane-shop.com", false).Available);
 
         registrar.UpdateDomain(shopper, "lane-shop.com", null, ["ns1.elsewhere.test", "ns2.elsewhere.test"], null, null!);
