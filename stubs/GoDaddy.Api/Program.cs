@@ -65,7 +65,7 @@ public static class Program
                 return refused;
             var name = body["domain"]!.GetValue<string>().Trim().ToLowerInvariant();
             var period = body["period"]?.GetValue<int>() ?? 1;
-            var domain = new Domain(name, r.Shopper(request)!, ++r.LastId, DateTime.UtcNow, DateTime.UtcNow.AddYears(period))
+            var domain = new Domain(name, r.Shopper(request)!, ++r.LastId, r.Now, r.Now.AddYears(period))
             {
                 RenewAuto = body["renewAuto"]?.GetValue<bool>() ?? true,
                 Privacy = body["privacy"]?.GetValue<bool>() ?? false,
@@ -135,7 +135,7 @@ public static class Program
                 return consent;
             r.Taken.Remove(name);
             var period = body["period"]?.GetValue<int>() ?? 1;
-            r.Domains[name] = new Domain(name, r.Shopper(request)!, ++r.LastId, DateTime.UtcNow, DateTime.UtcNow.AddYears(period))
+            r.Domains[name] = new Domain(name, r.Shopper(request)!, ++r.LastId, r.Now, r.Now.AddYears(period))
             {
                 Status = "PENDING_TRANSFER",
                 RenewAuto = body["renewAuto"]?.GetValue<bool>() ?? true,
@@ -233,10 +233,10 @@ public static class Program
         }, statusCode: 422);
 }
 
-internal record Field(string Path, string Code, string Message);
+public record Field(string Path, string Code, string Message);
 
 /// <summary>A registered domain: its shopper, dates, switches, name servers, contacts by role and DNS records.</summary>
-internal class Domain(string name, string shopper, long id, DateTime createdAt, DateTime expires)
+public class Domain(string name, string shopper, long id, DateTime createdAt, DateTime expires)
 {
     public string Name { get; } = name;
     public string Shopper { get; } = shopper;
@@ -268,7 +268,7 @@ internal class Domain(string name, string shopper, long id, DateTime createdAt, 
 }
 
 /// <summary>The registrar's data: top-level domains and prices, shoppers, domains and the names held elsewhere.</summary>
-internal class Registry(IEnumerable<string> taken)
+public class Registry(IEnumerable<string> taken)
 {
     public static readonly Dictionary<string, decimal> Tlds = new() { ["com"] = 11.99m, ["net"] = 13.99m, ["org"] = 12.99m, ["io"] = 39.99m, ["test"] = 1.00m };
     public static readonly string[] ContactRoles = ["contactRegistrant", "contactAdmin", "contactTech", "contactBilling"];
@@ -281,10 +281,16 @@ internal class Registry(IEnumerable<string> taken)
     public Dictionary<string, JsonObject> Shoppers { get; } = new();
     public long LastId { get; set; } = 1000;
 
+    /// <summary>The time of the request being answered, read once so that a registration's dates agree.</summary>
+    public DateTime Now { get; private set; }
+
     public IResult Locked(Func<IResult> work)
     {
         lock (_gate)
+        {
+            Now = DateTime.UtcNow;
             return work();
+        }
     }
 
     public static string Tld(string name) => name[(name.IndexOf('.') + 1)..];

@@ -1,10 +1,15 @@
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Configuration;
 using TalleRex.Core.Providers.DomainRegistrar.GoDaddy;
 using TalleRex.Core.Providers.EmailSecurity.SpamExperts;
 using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.Tests.EnterpriseServer;
 using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.DomainRegistrar;
@@ -155,5 +160,46 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
 
         var report = await filter.GetRecipientProtectionReportAsync("rep.test", "bo@rep.test");
         Assert.Equal((EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly, "de"), (report.Frequency, report.LanguageCode));
+    }
+
+    [Fact]
+    public void A_space_buys_and_renews_a_domain_through_the_enterprise_servers_registrar_with_the_policys_account()
+    {
+        using var db = new EsDatabase();
+        int space;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var user = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1, FirstName = "Ada", LastName = "Lane", Email = "ada@lane.test" };
+            var server = new ServersEntity { ServerName = "core", ServerUrl = _core.Urls.First() + "/", Password = Password };
+            context.AddRange(user, server);
+            context.SaveChanges();
+            var provider = context.Providers.Single(p => p.ProviderName == "GoDaddy");
+            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "DomainRegistrar" };
+            var package = new PackagesEntity { UserID = user.UserID, PackageName = "Alpha", StatusID = 1 };
+            context.AddRange(service, package);
+            context.SaveChanges();
+            context.PackageServices.Add(new PackageServicesEntity { PackageID = package.PackageID, ServiceID = service.ServiceID });
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = provider.GroupID });
+            foreach (var (name, value) in new[] { (UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY_API_URL_PROD, _registrar.Urls.First()),
+                         (UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY_API_KEY_PROD, "key"), (UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY_API_SECRET_PROD, "secret"),
+                         (UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY_NAMESERVERS_PROD, "ns1.panel.test;ns2.panel.test") })
+                context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.DEVICE_DOMAIN_REGISTRAR_POLICY, PropertyName = name, PropertyValue = value });
+            context.SaveChanges();
+            space = package.PackageID;
+        }
+        using var scope = db.Scope(1);
+        var registrar = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.DomainRegistrar.IDomainRegistrarController>();
+
+        registrar.CreateOrUpdateShopper(space, "Sh0pper!");
+        Assert.False(registrar.CheckDomain(space, "taken-name.com", false).Available);
+        registrar.RegisterDomain(space, "alpha-shop.com", true, 1, false, Registrant(), false, 0);
+        var row = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().DomainRegistrarDomains.Single();
+        registrar.OrderRenewal(space, row.Id, 1);
+
+        var held = _registrar.Services.GetRequiredService<GoDaddy.Api.Registry>().Domains["alpha-shop.com"];
+        Assert.Equal("Ada", held.Contacts["contactRegistrant"]["nameFirst"]!.ToString());
+        Assert.Equal(new[] { "ns1.panel.test", "ns2.panel.test" }, held.NameServers);
+        Assert.Equal(held.CreatedAt.AddYears(2), held.Expires);
     }
 }
