@@ -47,7 +47,7 @@ public class EmailSecurityController : IEmailSecurityController
         if (!_security.IsAdministrator)
             throw new UnauthorizedAccessException("Only an administrator tests a service.");
         if (useExistingPassword)
-            password = _db.ServiceProperties.Where(p => p.ServiceID == serviceId && p.PropertyName == "Password")
+            password = _db.ServiceProperties.Where(p => p.ServiceID == serviceId && p.PropertyName.ToLower() == "password")
                 .Select(p => p.PropertyValue).FirstOrDefault() ?? "";
         var proxy = ServiceProxyFactory.GetServiceProxy<EmailSecurityProxy>(_db, serviceId);
         return proxy.TestConnection(schema, url, user, password);
