@@ -67,6 +67,11 @@ public static class Quotas
     // asks the web sites' SSL on creation as SslOnSiteCreation.
     public const string DOMAIN_AUTOMATIC_DOMAIN_RENEWAL = "OS.DomainAutomaticRenewal";
     public const string SSL_ON_SITE_CREATION = "Web.SslOnCreation";
+    // The domains list hides its DNS lookup column and its registrar details where these are on (named here); the
+    // add-domain page starts with the DNS zone ticked where the space allows zone transfers (named here).
+    public const string DOMAIN_DNS_SERVICES_DISABLED = "OS.DomainDnsServicesDisabled";
+    public const string DOMAIN_REGISTRAR_INFO_SERVICES_DISABLED = "OS.DomainRegistrarInfoServicesDisabled";
+    public const string DOMAIN_ZONE_TRANSFER_ALLOWED = "DNS.ZoneTransferAllowed";
     // A user's notes, photos, passwords and documents tabs (and the documentation menu) show where these are on.
     public const string DOCUMENTATION_NOTES = "Documentation.Notes";
     public const string DOCUMENTATION_PHOTOS = "Documentation.Photos";

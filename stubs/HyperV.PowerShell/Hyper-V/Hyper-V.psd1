@@ -5,7 +5,7 @@
     GUID              = '6a9b1d2e-48f0-4c3a-9e57-2b1f0c7d4a48'
     Description       = 'Plain stand-in for the Hyper-V cmdlets that the Hyper-V provider calls; machines and snapshots kept in a JSON file.'
     FunctionsToExport = @('Get-VM', 'New-VM', 'Set-VMProcessor', 'Set-VMMemory', 'Set-VMFirmware', 'Set-VMBios',
-        'Get-VMIntegrationService', 'Get-VMHost', 'Get-VMHardDiskDrive', 'Start-VM', 'Stop-VM', 'Remove-VM',
+        'Get-VMIntegrationService', 'Get-VMHost', 'Get-VMHardDiskDrive', 'Start-VM', 'Stop-VM', 'Restart-VM', 'Suspend-VM', 'Resume-VM', 'Remove-VM',
         'Get-VMSnapshot', 'Checkpoint-VM', 'Get-CimInstance', 'Invoke-CimMethod',
         'Enable-VMResourceMetering', 'Measure-VM')
     CmdletsToExport   = @()

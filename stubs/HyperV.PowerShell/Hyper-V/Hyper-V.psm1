@@ -1,6 +1,6 @@
 # Stand-in for the Hyper-V PowerShell module (Windows Hyper-V hosts only), for running the Hyper-V provider
 # (HyperV2012R2/HyperV2016) off Windows. It answers only the cmdlets and parameters that the provider's create, read,
-# list, start/stop, checkpoint, delete, thumbnail and metering paths call. Machines and snapshots are kept in a JSON file: HYPERV_STUB_DATA,
+# list, start/stop, reboot, pause/resume, reset, checkpoint, delete, thumbnail and metering paths call. Machines and snapshots are kept in a JSON file: HYPERV_STUB_DATA,
 # else hyperv.json beside this module. No machine runs: a state is what the last cmdlet set. -ComputerName is taken and
 # ignored (one host).
 
@@ -125,6 +125,29 @@ function Stop-VM {
     Set-VmFields $Name @{ State = 'Off'; StartTime = $null }
 }
 
+# A hard restart: the machine runs again from now. As on a host, only a running machine is restarted.
+function Restart-VM {
+    param([Parameter(Mandatory)][string]$Name, [switch]$Force, [string[]]$ComputerName)
+    $vm = Find-Vm (Read-Store) $Name
+    if ($vm.State -ne 'Running') { throw "The virtual machine '$Name' is not running (state $($vm.State)): it can't be restarted." }
+    Set-VmFields $Name @{ State = 'Running'; StartTime = [datetime]::UtcNow.ToString('o') }
+}
+
+# Pausing keeps the machine's memory and its start time; only a running machine pauses, only a paused one resumes.
+function Suspend-VM {
+    param([Parameter(Mandatory)][string]$Name, [string[]]$ComputerName)
+    $vm = Find-Vm (Read-Store) $Name
+    if ($vm.State -ne 'Running') { throw "The virtual machine '$Name' is not running (state $($vm.State)): it can't be paused." }
+    Set-VmFields $Name @{ State = 'Paused' }
+}
+
+function Resume-VM {
+    param([Parameter(Mandatory)][string]$Name, [string[]]$ComputerName)
+    $vm = Find-Vm (Read-Store) $Name
+    if ($vm.State -ne 'Paused') { throw "The virtual machine '$Name' is not paused (state $($vm.State)): it can't be resumed." }
+    Set-VmFields $Name @{ State = 'Running' }
+}
+
 function Remove-VM {
     param([Parameter(Mandatory)][string]$Name, [switch]$Force, [string[]]$ComputerName)
     $store = Read-Store
@@ -172,7 +195,13 @@ function Get-CimInstance {
             if ($store.Vms | Where-Object { $_.Id -eq $id }) { @{ InstanceID = "Microsoft:$id"; VMId = $id } }
             elseif ($s = $store.Snapshots | Where-Object { $_.Id -eq $id }) { @{ InstanceID = "Microsoft:$id"; VMId = $s.VMId; Snapshot = $true } }
         }
-        default { throw "The stand-in does not answer $ClassName." }
+        default {
+            # Another stand-in's classes (the RemoteDesktop one's Win32_ classes) go to the other module on PSModulePath
+            # that exports Get-CimInstance, whichever of the two was loaded for the call.
+            $other = Get-Module -ListAvailable | Where-Object { $_.Name -ne 'Hyper-V' -and $_.ExportedFunctions.ContainsKey('Get-CimInstance') } | Select-Object -First 1
+            if (-not $other -or @(Get-PSCallStack | Where-Object { $_.Command -eq 'Get-CimInstance' }).Count -gt 1) { throw "The stand-in does not answer $ClassName." }
+            & "$($other.Name)\Get-CimInstance" @PSBoundParameters
+        }
     }
 }
 

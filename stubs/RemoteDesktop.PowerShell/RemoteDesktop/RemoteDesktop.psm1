@@ -4,7 +4,7 @@
 # users, and is read back; with them the few Windows-only cmdlets those paths call from other modules (Test-WSMan,
 # ServerManager's Get-WindowsFeature, ActiveDirectory's computer and OU cmdlets). The deployment (collections, their
 # hosts, user groups, custom RDP properties and applications; computers' OUs) is kept in a JSON file: RDS_STUB_DATA,
-# else rds.json beside this module. Every host answers and has the session host role; no session runs.
+# else rds.json beside this module, with the users' sessions recorded in it. Every host answers and has the session host role.
 # -ConnectionBroker is taken and ignored (one deployment).
 
 function Get-StorePath {
@@ -157,10 +157,76 @@ function Set-RDRemoteDesktop {
     Save-Store $store
 }
 
-# No session runs on the stand-in's hosts.
+# The users' sessions on the hosts: those recorded in the deployment file's Sessions (UserName, DomainName, HostServer,
+# CollectionName, SessionId, UnifiedSessionId, SessionState), as a test or the file's editor records them.
 function Get-RDUserSession {
     [CmdletBinding()]
     param([string[]]$CollectionName, [string]$ConnectionBroker)
+    foreach ($s in @((Read-Store).Sessions | Where-Object { $_ -and (-not $CollectionName -or $_.CollectionName -in $CollectionName) })) {
+        [pscustomobject]@{ UserName = $s.UserName; DomainName = $s.DomainName; HostServer = $s.HostServer; CollectionName = $s.CollectionName
+            SessionId = [int]$s.SessionId; UnifiedSessionId = [int]$s.UnifiedSessionId; SessionState = $(if ($s.SessionState) { $s.SessionState } else { 'STATE_ACTIVE' }) }
+    }
+}
+
+# Ends the session: it is no longer listed. A session that the host doesn't have is refused.
+function Invoke-RDUserLogoff {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$HostServer, [Parameter(Mandatory)][int]$UnifiedSessionID, [switch]$Force, [string]$ConnectionBroker)
+    $store = Read-Store
+    $sessions = @($store.Sessions | Where-Object { $_ })
+    $left = @($sessions | Where-Object { -not ($_.HostServer -eq $HostServer -and [int]$_.UnifiedSessionId -eq $UnifiedSessionID) })
+    if ($left.Count -eq $sessions.Count) { throw "The session $UnifiedSessionID is not found on $HostServer." }
+    $store.Sessions = $left
+    Save-Store $store
+}
+
+# The CIM classes of the provider's server info (Windows's CimCmdlets, which PowerShell has not off Windows), read from
+# this machine, which stands for every host: its processors, memory, fixed drives and IP-enabled adapters. Other
+# classes (the Hyper-V stand-in's Msvm_ ones) go to the other module on PSModulePath that exports Get-CimInstance,
+# whichever of the two was loaded for the call; a class that neither answers is refused.
+function Get-CimInstance {
+    [CmdletBinding()]
+    param([string]$Namespace, [Parameter(Mandatory)][string]$ClassName, [string]$Filter, [string[]]$ComputerName)
+    switch ($ClassName) {
+        'Win32_Processor' {
+            $mhz = @(Get-Content /proc/cpuinfo -ErrorAction SilentlyContinue | ForEach-Object { if ($_ -match '^cpu MHz\s*:\s*([\d.]+)') { [double]$Matches[1] } })
+            [pscustomobject]@{ DeviceID = 'CPU0'; NumberOfCores = [Environment]::ProcessorCount; MaxClockSpeed = [int]($mhz | Measure-Object -Maximum).Maximum
+                LoadPercentage = [int][Math]::Min(100, 100 * (Get-LoadAverage) / [Environment]::ProcessorCount) }
+        }
+        'Win32_OperatingSystem' {
+            $kb = @{}
+            foreach ($line in Get-Content /proc/meminfo) { if ($line -match '^(\w+):\s+(\d+)') { $kb[$Matches[1]] = [long]$Matches[2] } }
+            [pscustomobject]@{ Caption = [Environment]::OSVersion.VersionString; TotalVisibleMemorySize = $kb['MemTotal']; FreePhysicalMemory = $kb['MemAvailable'] }
+        }
+        'Win32_LogicalDisk' {
+            if ($Filter -and $Filter -ne 'DriveType=3') { throw "The stand-in answers $ClassName for fixed drives (DriveType=3) only." }
+            foreach ($d in [IO.DriveInfo]::GetDrives() | Where-Object { $_.DriveType -eq 'Fixed' -and $_.IsReady -and $_.TotalSize -gt 0 }) {
+                [pscustomobject]@{ DeviceID = $d.Name; VolumeName = $d.VolumeLabel; DriveType = 3; Size = $d.TotalSize; FreeSpace = $d.AvailableFreeSpace }
+            }
+        }
+        'Win32_NetworkAdapterConfiguration' {
+            if ($Filter -and $Filter -ne 'IPEnabled=True') { throw "The stand-in answers $ClassName for IP-enabled adapters (IPEnabled=True) only." }
+            foreach ($n in [Net.NetworkInformation.NetworkInterface]::GetAllNetworkInterfaces() | Where-Object { $_.OperationalStatus -eq 'Up' }) {
+                $ip = $n.GetIPProperties()
+                $v4 = @($ip.UnicastAddresses | Where-Object { $_.Address.AddressFamily -eq 'InterNetwork' })
+                if (-not $v4) { continue }
+                [pscustomobject]@{ Description = $n.Description; IPEnabled = $true; IPAddress = @($v4 | ForEach-Object { "$($_.Address)" })
+                    IPSubnet = @($v4 | ForEach-Object { "$($_.IPv4Mask)" }); DefaultIPGateway = @($ip.GatewayAddresses | ForEach-Object { "$($_.Address)" })
+                    DNSServerSearchOrder = @($ip.DnsAddresses | ForEach-Object { "$_" }); MACAddress = ($n.GetPhysicalAddress().GetAddressBytes() | ForEach-Object { $_.ToString('X2') }) -join ':' }
+            }
+        }
+        default {
+            $other = Get-Module -ListAvailable | Where-Object { $_.Name -ne 'RemoteDesktop' -and $_.ExportedFunctions.ContainsKey('Get-CimInstance') } | Select-Object -First 1
+            if (-not $other -or @(Get-PSCallStack | Where-Object { $_.Command -eq 'Get-CimInstance' }).Count -gt 1) { throw "The stand-in does not answer $ClassName." }
+            & "$($other.Name)\Get-CimInstance" @PSBoundParameters
+        }
+    }
+}
+
+# The one-minute load average of this machine (Win32_Processor's load is a percentage of all its cores).
+function Get-LoadAverage {
+    $text = Get-Content /proc/loadavg -ErrorAction SilentlyContinue
+    if ($text) { [double]($text -split ' ')[0] } else { 0 }
 }
 
 function Test-WSMan {

@@ -83,4 +83,36 @@ public class AddWebSiteQuotaTests
         Assert.True(await page.PackageHasQuota(space, QuotaUi.Domain_AutomaticDomainRenewal));
         Assert.False(await page.PackageHasQuota(space, QuotaUi.SslOnSiteCreation));
     }
+
+    [Fact]
+    public async Task The_domains_list_and_add_page_read_their_dns_quotas_from_the_space()
+    {
+        // Each check answered 500: no quota of the catalogue had their names. Only the registrar one is on here.
+        using var db = new EsDatabase();
+        int customer, space;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var user = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            context.Add(user);
+            context.SaveChanges();
+            var package = new PackagesEntity { UserID = user.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+            context.Add(package);
+            context.SaveChanges();
+            var quota = context.Quotas.Single(q => q.QuotaName == "OS.DomainRegistrarInfoServicesDisabled");
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = quota.GroupID });
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = package.PackageID, QuotaID = quota.QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+            (customer, space) = (user.UserID, package.PackageID);
+        }
+        using var scope = db.Scope(customer, UserRole.User);
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = customer, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
+        var quotas = new PackageQuotasService(new PackageContextService(proxies, accessor), proxies, new Keys<PackageQuotasService>());
+        var page = new PackageQuotasController(quotas, proxies, new AuthorizedUserProvider(accessor, proxies));
+
+        Assert.True(await page.PackageHasQuota(space, QuotaUi.DomainRegistrarInfoServicesDisabled));
+        Assert.False(await page.PackageHasQuota(space, QuotaUi.DomainDnsServicesDisabled));
+        Assert.False(await page.PackageHasQuota(space, QuotaUi.DomainZoneTransferAllowed));
+    }
 }

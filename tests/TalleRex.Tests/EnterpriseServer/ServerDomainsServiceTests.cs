@@ -97,6 +97,20 @@ public class ServerDomainsServiceTests
     }
 
     [Fact]
+    public async Task The_space_quota_counts_its_domains()
+    {
+        // OS.Domains read 0 with domains in the space: domains are no service items, which the quotas counted.
+        using var db = new EsDatabase();
+        var (alpha, _, space, _) = await Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        await Page(scope, alpha, "alpha").AddDomain(space, new AddDomainUi { DomainName = "alpha.org" });
+
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var quota = await proxies.Packages.GetPackageQuotaAsync(space, "OS.Domains");
+        Assert.Equal((1, 1, true), (quota.QuotaUsedValue, quota.QuotaAllocatedValue, quota.QuotaExhausted));
+    }
+
+    [Fact]
     public async Task The_global_dns_records_of_a_space_are_added_and_listed()
     {
         using var db = new EsDatabase();

@@ -100,7 +100,7 @@ public class WebServerServiceTests : IAsyncLifetime
         await page.AddWebsite(new WebsiteAddSettingsUi { PackageId = space, DomainId = domain, HostName = "www" });
 
         Assert.Equal(new[] { "alpha.test", "www.alpha.test" }, _iis.GetSites().Order());
-        Assert.Equal(_dir + @"\alpha\www.alpha.test\wwwroot", _iis.GetSite("www.alpha.test").ContentPath);
+        Assert.Equal(Path.Combine(_dir, "alpha", "www.alpha.test", "wwwroot"), _iis.GetSite("www.alpha.test").ContentPath);
         Assert.Equal(new[] { "alpha.test", "www.alpha.test" }, (await page.GetWebsites(space, false)).Select(s => s.Name));
         Assert.Equal(2, (await proxies.Packages.GetPackageQuotaAsync(space, "Web.Sites")).QuotaUsedValue);
         var refused = await Assert.ThrowsAnyAsync<Exception>(() => page.AddWebsite(new WebsiteAddSettingsUi { PackageId = space, DomainId = domain, HostName = "shop" }));
@@ -122,7 +122,7 @@ public class WebServerServiceTests : IAsyncLifetime
         await page.AddWebsitePointer(new WebsitePointerAddSettingsUi { WebsiteId = site.Id, DomainId = domain, HostName = "shop" });
 
         var vdir = Assert.Single(await page.GetVirtualDirectories(site.Id));
-        Assert.Equal(("blog", _dir + @"\alpha\blog"), (vdir.Name, _iis.GetVirtualDirectories("alpha.test").Single().ContentPath));
+        Assert.Equal(("blog", Path.Combine(_dir, "alpha", "blog")), (vdir.Name, _iis.GetVirtualDirectories("alpha.test").Single().ContentPath));
         Assert.Equal(new[] { "alpha.test", "shop.alpha.test" }, _iis.GetSiteBindings("alpha.test").Select(b => b.Host).Order());
         Assert.Equal(new[] { "alpha.test", "shop.alpha.test" }, (await proxies.WebServers.GetWebSitePointersAsync(site.Id)).Select(d => d.DomainName));
         // A folder out of the space is refused.

@@ -69,6 +69,8 @@ public class Quota : ComponentBase
                 // The allocated amount goes to QuotaViewer under the parameter name QuotaValue.
                 body.AddComponentParameter(6, "QuotaValue", quota.QuotaAllocatedValue);
                 body.AddComponentParameter(7, "PackageId", PackageId);
+                // What is left of a limited quota; -1 (unlimited) drops the "available" text.
+                body.AddComponentParameter(8, "QuotaAvailable", quota.QuotaAllocatedValue != -1 ? quota.QuotaAllocatedValue - quota.QuotaUsedValue : -1);
                 body.CloseComponent();
             }));
             builder.CloseComponent();

@@ -21,6 +21,7 @@ public partial class PackageController
     private const string CustomersQuota = "AccountManagement.Customers";
     private const string DiskspaceQuota = "OS.Diskspace";
     private const string BandwidthQuota = "OS.Bandwidth";
+    private const string DomainsQuota = "OS.Domains", SubDomainsQuota = "OS.SubDomains", DomainPointersQuota = "OS.DomainPointers";
     private static readonly Dictionary<string, string> VpsSizeProperties = new()
         { [Quotas.VPS_CPU_NUMBER] = "CpuCores", [Quotas.VPS_RAM] = "RamSize", [Quotas.VPS_HDD] = "HddSize" };
 
@@ -100,6 +101,10 @@ public partial class PackageController
             return _db.ServiceItemProperties.Where(p => p.PropertyName == property && _db.ServiceItems.Any(i => i.ItemID == p.ItemID
                     && i.PackageID != null && packageIds.Contains(i.PackageID.Value) && _db.ServiceItemTypes.Any(t => t.ItemTypeID == i.ItemTypeID && t.GroupID == quota.GroupID)))
                 .Select(p => p.PropertyValue).ToList().Sum(v => int.TryParse(v, out var n) ? n : 0);
+        // Domains, subdomains and domain pointers are the spaces' domain rows, not service items.
+        if (quota.QuotaName is DomainsQuota or SubDomainsQuota or DomainPointersQuota)
+            return _db.Domains.Count(d => packageIds.Contains(d.PackageID) && !d.IsInstantAlias
+                && (quota.QuotaName == DomainPointersQuota ? d.IsDomainPointer : !d.IsDomainPointer && d.IsSubDomain == (quota.QuotaName == SubDomainsQuota)));
         if (quota.ItemTypeID is int itemTypeId)
             return _db.ServiceItems.Count(i => i.PackageID != null && packageIds.Contains(i.PackageID.Value) && i.ItemTypeID == itemTypeId);
         return 0;

@@ -612,12 +612,7 @@ public partial class ServerController
         var quota = _packages.GetPackageQuota(packageId, quotaName);
         if (quota == null || quota.QuotaAllocatedValue == -1)
             return 0;
-        var packages = DomainPackageTree(packageId);
-        var used = _db.Domains.Count(d => packages.Contains(d.PackageID) && !d.IsInstantAlias
-            && (type == DomainType.DomainPointer ? d.IsDomainPointer
-                : type == DomainType.Domain ? !d.IsSubDomain && !d.IsDomainPointer
-                : d.IsSubDomain && !d.IsDomainPointer));
-        return used >= quota.QuotaAllocatedValue ? error : 0;
+        return quota.QuotaUsedValue >= quota.QuotaAllocatedValue ? error : 0;
     }
 
     /// <summary>The domain of the space or of a space above (allowing subdomains) that the subdomain's name ends with.</summary>

@@ -120,8 +120,11 @@ public partial class WebServerController : IWebServerController
             usersHome = @"C:\HostingSpaces";
         var owner = (from p in db.Packages join u in db.Users on p.UserID equals u.UserID where p.PackageID == packageId select u.Username)
             .FirstOrDefault() ?? packageId.ToString(CultureInfo.InvariantCulture);
-        return usersHome.TrimEnd('\\', '/') + "\\" + owner;
+        return usersHome.TrimEnd('\\', '/') + Sep(usersHome) + owner;
     }
+
+    /// <summary>The host's separator in the folder: a Unix folder has no backslash.</summary>
+    internal static char Sep(string folder) => folder.Contains('\\') || !folder.Contains('/') ? '\\' : '/';
 
     /// <summary>A path of the space: rooted paths stay, relative ones are taken below the space's folder; ".." is refused.</summary>
     internal static string? SpacePath(string spaceFolder, string? path)
@@ -131,7 +134,7 @@ public partial class WebServerController : IWebServerController
             return null;
         if (path.Length > 1 && (path[1] == ':' || path.StartsWith(@"\\", StringComparison.Ordinal)))
             return path.StartsWith(spaceFolder, StringComparison.OrdinalIgnoreCase) ? path : null;
-        return path.Trim('\\').Length == 0 ? spaceFolder : spaceFolder + "\\" + path.Trim('\\');
+        return path.Trim('\\').Length == 0 ? spaceFolder : spaceFolder + Sep(spaceFolder) + path.Trim('\\').Replace('\\', Sep(spaceFolder));
     }
 
     private int SiteTypeId => SpaceItems.TypeId(_db, typeof(WebSite), WebGroup);
@@ -334,7 +337,8 @@ public partial class WebServerController : IWebServerController
                 return ErrorIpAddressNotFound;
             (addressId, ip) = (address.Value.AddressId, address.Value.Ip);
         }
-        var folder = SpaceFolder(_db, settings.PackageId, serviceId) + "\\" + name;
+        var spaceFolder = SpaceFolder(_db, settings.PackageId, serviceId);
+        var folder = spaceFolder + Sep(spaceFolder) + name;
         var policy = GetWebPolicy(_db.Packages.Where(p => p.PackageID == settings.PackageId).Select(p => p.UserID).First());
         var site = new WebSite
         {
@@ -342,7 +346,7 @@ public partial class WebServerController : IWebServerController
             PackageId = settings.PackageId,
             ServiceId = serviceId,
             GroupName = WebGroup,
-            ContentPath = folder + "\\wwwroot",
+            ContentPath = folder + Sep(spaceFolder) + "wwwroot",
             ApplicationPool = name,
             SiteIPAddress = ip!,
             IsDedicatedIP = ip != null,
@@ -708,7 +712,7 @@ public partial class WebServerController : IWebServerController
             return ErrorVirtualDirectoryExists;
         var spaceFolder = SpaceFolder(_db, item.PackageID!.Value, item.ServiceID ?? 0);
         var path = string.IsNullOrWhiteSpace(vdirPath)
-            ? (SiteFromRecord(item).ContentPath ?? spaceFolder + "\\" + item.ItemName) + "\\" + name.Replace('/', '\\')
+            ? (SiteFromRecord(item).ContentPath ?? spaceFolder + Sep(spaceFolder) + item.ItemName) + Sep(spaceFolder) + name.Replace('/', Sep(spaceFolder))
             : SpacePath(spaceFolder, vdirPath);
         if (path == null)
             return ErrorNameInvalid;
