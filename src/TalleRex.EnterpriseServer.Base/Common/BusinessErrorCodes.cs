@@ -26,6 +26,7 @@ public static class BusinessErrorCodes
         [AccountNotActiveCode] = "The user account is not active.",
         [-57] = "The channel does not accept requests.",
         [-119] = "The peer invitation code has expired.",
+        [-302] = "The space's quota for this item is used up.",
         [-700] = "The server is not found.",
         [-701] = "The server does not answer at its address.",
         [-702] = "The server refused the password.",

@@ -72,6 +72,8 @@ public static class Quotas
     public const string DOMAIN_DNS_SERVICES_DISABLED = "OS.DomainDnsServicesDisabled";
     public const string DOMAIN_REGISTRAR_INFO_SERVICES_DISABLED = "OS.DomainRegistrarInfoServicesDisabled";
     public const string DOMAIN_ZONE_TRANSFER_ALLOWED = "DNS.ZoneTransferAllowed";
+    // The add-domain page shows the new site's host name box under HostNameLength: the space's host name support.
+    public const string HOST_NAME_LENGTH = "Web.EnableHostNameSupport";
     // A user's notes, photos, passwords and documents tabs (and the documentation menu) show where these are on.
     public const string DOCUMENTATION_NOTES = "Documentation.Notes";
     public const string DOCUMENTATION_PHOTOS = "Documentation.Photos";

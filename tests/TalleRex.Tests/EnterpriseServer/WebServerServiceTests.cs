@@ -104,7 +104,7 @@ public class WebServerServiceTests : IAsyncLifetime
         Assert.Equal(new[] { "alpha.test", "www.alpha.test" }, (await page.GetWebsites(space, false)).Select(s => s.Name));
         Assert.Equal(2, (await proxies.Packages.GetPackageQuotaAsync(space, "Web.Sites")).QuotaUsedValue);
         var refused = await Assert.ThrowsAnyAsync<Exception>(() => page.AddWebsite(new WebsiteAddSettingsUi { PackageId = space, DomainId = domain, HostName = "shop" }));
-        Assert.Contains("-302", refused.ToString());
+        Assert.Contains("quota for this item is used up", refused.ToString());
         Assert.Equal(2, _iis.GetSites().Length);
     }
 

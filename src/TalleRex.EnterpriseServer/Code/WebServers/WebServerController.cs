@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -276,7 +277,8 @@ public partial class WebServerController : IWebServerController
         var code = AddSite(settings, out var itemId);
         if (code < 0)
         {
-            result.AddError(code.ToString(CultureInfo.InvariantCulture));
+            // The portal shows a result's errors as they are: the code's message, not its number.
+            result.AddError(BusinessErrorCodes.Localize(code));
             return result;
         }
         result.AdditionalInfo = itemId.ToString(CultureInfo.InvariantCulture);
