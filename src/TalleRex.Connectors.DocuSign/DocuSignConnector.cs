@@ -34,6 +34,20 @@ public sealed class DocuSignConnector(
 
     public IReadOnlyList<ConnectorSettingDescriptor> SettingDescriptors => DocuSignSettingKeys.Descriptors;
 
+    /// <summary>The JWT grant's three secrets, under the keys that DocuSignApiClient reads them by.</summary>
+    public IReadOnlyList<ConnectorCredentialDescriptor> CredentialDescriptors { get; } =
+    [
+        new() { Key = "integrationKey", Label = "Integration key", Kind = ConnectorCredentialKind.Text, Required = true,
+            HelpText = "The integration key (client id) of the app in DocuSign's Apps and Keys page." },
+        new() { Key = "userId", Label = "Impersonated user ID", Kind = ConnectorCredentialKind.Text, Required = true,
+            HelpText = "The User ID (a GUID) of the administrator the app acts as." },
+        new() { Key = "privateKey", Label = "RSA private key (PEM)", Kind = ConnectorCredentialKind.MultiLineSecret, Required = true,
+            HelpText = "The private half of the app's RSA keypair, from -----BEGIN RSA PRIVATE KEY----- on." },
+    ];
+
+    /// <summary>The API account id; empty takes the administrator's default account.</summary>
+    public ConnectorExternalOrgIdField? ExternalOrgIdField { get; } = new() { Label = "API account ID", Required = false };
+
     /// <summary>An externally provisioned connection keeps reporting only.</summary>
     public ConnectorCapabilities GetEffectiveCapabilities(ConnectorConnection connection) =>
         DocuSignSettingKeys.IsReadOnly(connection) ? ConnectorCapabilities.Inventory : Capabilities;

@@ -9,6 +9,8 @@ using TalleRex.Connectors.Adobe.Configuration;
 using TalleRex.Connectors.Adobe.Extensions;
 using TalleRex.Connectors.Base;
 using TalleRex.Connectors.Base.Models;
+using TalleRex.Connectors.Claude.Configuration;
+using TalleRex.Connectors.Claude.Extensions;
 using TalleRex.Connectors.DocuSign.Configuration;
 using TalleRex.Connectors.DocuSign.Extensions;
 using TalleRex.Connectors.Google.Configuration;
@@ -43,7 +45,7 @@ internal static class ConnectorStore
 
     /// <summary>
     /// The host's <see cref="ConnectorRegistry"/>, or one over the host's <see cref="ISaaSConnector"/>s; where it has
-    /// neither, one over the connectors of parts 006, 010, 024, 039, 051 and 067, kept for the host's life.
+    /// neither, one over the connectors of parts 006, 010, 024, 039, 051, 057 and 067, kept for the host's life.
     /// </summary>
     public static ConnectorRegistry Registry(IServiceProvider services)
     {
@@ -71,7 +73,7 @@ internal static class ConnectorStore
         var collection = new ServiceCollection();
         collection.AddLogging();
         collection.AddKeeperConnector().AddGoogleConnector().AddZoomConnector().AddAdobeConnector().AddDocuSignConnector()
-            .AddSlackConnector();
+            .AddSlackConnector().AddClaudeConnector();
         if (configuration != null)
         {
             var section = configuration.GetSection("Connectors");
@@ -80,6 +82,7 @@ internal static class ConnectorStore
             collection.Configure<AdobeOptions>(section.GetSection("Adobe"));
             collection.Configure<DocuSignOptions>(section.GetSection("DocuSign"));
             collection.Configure<SlackOptions>(section.GetSection("Slack"));
+            collection.Configure<ClaudeOptions>(section.GetSection("Claude"));
         }
         var provider = collection.BuildServiceProvider();
         // Each connector is made on its own, so one that can't start (options it refuses) leaves the others listed.
