@@ -123,7 +123,7 @@ public static class Program
             return Results.Json(new JsonObject { ["newUsers"] = results }, statusCode: 201);
         }));
         // Closing a user gives its seat back; the record stays, as Closed.
-        api.MapDelete("/users", (DocuSignAccount a, JsonObject body) => a.Locked(() => Results.Json(new JsonObject
+        api.MapDelete("/users", (DocuSignAccount a, [Microsoft.AspNetCore.Mvc.FromBody] JsonObject body) => a.Locked(() => Results.Json(new JsonObject
         {
             ["users"] = Each(a, body, u =>
             {
