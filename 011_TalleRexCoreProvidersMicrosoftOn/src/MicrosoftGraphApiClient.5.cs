@@ -189,6 +189,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             var app = ConfidentialClientApplicationBuilder.Create(clientId)
                 .WithTenantId(tenantId)
                 .WithClientSecret(clientSecret)
+                .WithHttpClientFactory(MicrosoftCloudAddresses.Msal)
                 .Build();
 
             var authProvider = new BaseBearerTokenAuthenticationProvider(new ApplicationClientTokenProvider(app, _scopes));
@@ -196,7 +197,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             // configured handlers apply. Otherwise the SDK builds its own client.
             return _httpClientFactory != null
                 ? new GraphServiceClient(_httpClientFactory.CreateClient("GraphSdkClient"), authProvider)
-                : new GraphServiceClient(authProvider);
+                : new GraphServiceClient(MicrosoftCloudAddresses.GraphSdkClient(), authProvider);
         }
 
         private GraphServiceClient InitializeDelegatedClient(
@@ -210,7 +211,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
             return _httpClientFactory != null
                 ? new GraphServiceClient(_httpClientFactory.CreateClient("GraphSdkClient"), authProvider)
-                : new GraphServiceClient(authProvider);
+                : new GraphServiceClient(MicrosoftCloudAddresses.GraphSdkClient(), authProvider);
         }
 
         protected static O365User Convert(User user) {

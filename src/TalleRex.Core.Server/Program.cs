@@ -45,6 +45,8 @@ public class Program
 		// clients take HttpClients from the factory, the threat-intelligence one at ThreatIntelligence:Url when set.
 		builder.Services.AddMemoryCache();
 		builder.Services.AddHttpClient();
+		TalleRex.Core.Providers.MicrosoftOnline.MicrosoftCloudAddresses.Configure(builder.Configuration.GetSection("MicrosoftCloud"));
+		builder.Services.ConfigureHttpClientDefaults(b => b.AddHttpMessageHandler(TalleRex.Core.Providers.MicrosoftOnline.MicrosoftCloudAddresses.FactoryHandler));
 		string threatIntelligenceUrl = builder.Configuration["ThreatIntelligence:Url"];
 		if (!string.IsNullOrWhiteSpace(threatIntelligenceUrl))
 		{

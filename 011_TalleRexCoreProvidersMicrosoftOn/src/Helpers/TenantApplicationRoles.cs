@@ -27,6 +27,7 @@ public static class TenantApplicationRoles
             .Create(clientId)
             .WithTenantId(tenantId)
             .WithClientSecret(clientSecret)
+            .WithHttpClientFactory(MicrosoftCloudAddresses.Msal)
             .Build();
 
         // The .default scope yields only the application permissions already granted to the app.

@@ -19,7 +19,7 @@ public abstract class RestRequestManager
 
     protected RestRequestManager(Uri baseUrl)
     {
-        _baseUrl = baseUrl;
+        _baseUrl = MicrosoftCloudAddresses.Map(baseUrl);
     }
 
     /// <summary>
