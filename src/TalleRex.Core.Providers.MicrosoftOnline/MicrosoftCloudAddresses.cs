@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Graph;
 using Microsoft.Identity.Client;
@@ -25,13 +26,13 @@ public static class MicrosoftCloudAddresses
 		["AdExt"] = "https://main.iam.ad.ext.azure.com",
 	};
 
-	private static Dictionary<string, string> _addresses = new(StringComparer.OrdinalIgnoreCase);
+	private static readonly ConcurrentDictionary<string, string> _addresses = new(StringComparer.OrdinalIgnoreCase);
 
-	/// <summary>Takes the addresses of the configuration section (names as in <see cref="Defaults"/>).</summary>
+	/// <summary>Takes the addresses that the configuration section gives (names as in <see cref="Defaults"/>).</summary>
 	public static void Configure(IConfiguration section)
 	{
-		_addresses = Defaults.Keys.Where(k => !string.IsNullOrWhiteSpace(section[k]))
-			.ToDictionary(k => Defaults[k], k => section[k].TrimEnd('/'), StringComparer.OrdinalIgnoreCase);
+		foreach (var name in Defaults.Keys.Where(k => !string.IsNullOrWhiteSpace(section[k])))
+			_addresses[Defaults[name]] = section[name].TrimEnd('/');
 	}
 
 	/// <summary>The address that a request to <paramref name="uri"/> goes to.</summary>

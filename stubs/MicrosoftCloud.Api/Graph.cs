@@ -67,6 +67,9 @@ public static class Graph
                     return List(null, body?["ids"]?.AsArray().Select(i => tenant.FindObject((string)i!)).OfType<JsonObject>() ?? []);
             }
             var collection = s[0];
+            if (collection == "users")
+                foreach (var user in tenant.Users.OfType<JsonObject>())
+                    user["assignedPlans"] = new JsonArray(AssignedPlans(user).ToArray());
             if (s.Length == 1)
                 return Method switch { "GET" => List(collection, tenant.Collection(collection).OfType<JsonObject>()), "POST" => Create(collection), _ => NotAllowed() };
             var item = tenant.Find(collection, s[1]);
@@ -416,6 +419,18 @@ public static class Graph
                         ["provisioningStatus"] = disabled.Contains((string?)p["servicePlanId"]) ? "Disabled" : "Success",
                     }).ToArray()),
                 };
+            });
+
+        /// <summary>The service plans of a user's licences, but those disabled, under the service that each belongs to.</summary>
+        private IEnumerable<JsonNode> AssignedPlans(JsonObject user) => LicenseDetails(user).SelectMany(l => l["servicePlans"]!.AsArray().OfType<JsonObject>())
+            .Where(p => (string?)p["provisioningStatus"] != "Disabled").Select(p => (JsonNode)new JsonObject
+            {
+                ["servicePlanId"] = (string?)p["servicePlanId"], ["capabilityStatus"] = "Enabled", ["assignedDateTime"] = (string?)user["createdDateTime"],
+                ["service"] = ((string?)p["servicePlanName"] ?? "").Split('_')[0] switch
+                {
+                    "EXCHANGE" => "exchange", "SHAREPOINTENTERPRISE" or "SHAREPOINTSTANDARD" => "SharePoint", "TEAMS1" => "TeamspaceAPI",
+                    "MCOSTANDARD" => "MicrosoftCommunicationsOnline", var other => other,
+                },
             });
 
         private IResult Verify(JsonObject domain)
