@@ -76,17 +76,22 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
             var msol = context.Providers.Single(p => p.ProviderName == "MicrosoftOnlineServices");
             var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
             var msolService = new ServicesEntity { ServerID = server.ServerID, ProviderID = msol.ProviderID, ServiceName = "Microsoft 365" };
+            var eo = context.Providers.Single(p => p.ProviderName == "ExchangeOnline");
+            var eoService = new ServicesEntity { ServerID = server.ServerID, ProviderID = eo.ProviderID, ServiceName = "Exchange Online" };
             var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
-            context.AddRange(orgService, msolService, space);
+            context.AddRange(orgService, msolService, eoService, space);
             context.SaveChanges();
+            foreach (var service in new[] { msolService, eoService })
+                context.AddRange(
+                    new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = _appId },
+                    new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "TalleRexTenantApplicationClientSecret", PropertyValue = "app-secret" },
+                    new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
             context.AddRange(
-                new ServicePropertiesEntity { ServiceID = msolService.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = _appId },
-                new ServicePropertiesEntity { ServiceID = msolService.ServiceID, PropertyName = "TalleRexTenantApplicationClientSecret", PropertyValue = "app-secret" },
                 new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
                 new DomainsEntity { PackageID = space.PackageID, DomainName = "fabrikam.test", RegistrarName = "" },
                 new O365OffersEntity { OfferId = "E3", DisplayName = "Office 365 E3", OfferUrl = "https://offers.test/E3/" + E3, UnitType = "Licenses" },
                 new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = msolService.ServiceID },
+                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = eo.GroupID },
                 new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgProvider.GroupID },
                 new PackageResourcesEntity { PackageID = space.PackageID, GroupID = msol.GroupID },
                 new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
@@ -181,5 +186,62 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         var refused = await Assert.ThrowsAnyAsync<Exception>(() => online.AddO365LicenseToUserAsync(new O365UserLicense { ItemId = itemId, AccountId = accounts["ben"], OfferId = "E3" }, false));
         Assert.Contains($"Subscription with SKU {E3} does not have any available licenses", refused.ToString());
         Assert.Empty(Tenant()["users"]!.AsArray().Single(u => (string?)u!["id"] == _ben)!["assignedLicenses"]!.AsArray());
+    }
+
+    [Fact]
+    public async Task A_panel_user_is_made_in_the_tenant_listed_read_and_deleted()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var cy = new ExchangeAccountsEntity { ItemID = itemId, AccountType = (int)ExchangeAccountType.User, AccountName = "cy", DisplayName = "Cy Doe",
+            PrimaryEmailAddress = "cy@acme.onmicrosoft.com", UserPrincipalName = "cy@acme.onmicrosoft.com", CreatedDate = DateTime.Now };
+        context.ExchangeAccounts.Add(cy);
+        context.SaveChanges();
+        Assert.Equal(new[] { "ann@acme.onmicrosoft.com", "ben@acme.onmicrosoft.com" }, (await online.GetO365UsersAsync(itemId, _tenantId)).Order());
+
+        var made = await online.SetUserSynchronizationWithO365Async(itemId, cy.AccountID, true);
+        Assert.True(made.IsSuccess, string.Join(", ", made.ErrorCodes));
+        Assert.Contains("cy@acme.onmicrosoft.com", await online.GetO365UsersAsync(itemId, _tenantId));
+        var id = (string?)Tenant()["users"]!.AsArray().Single(u => (string?)u!["userPrincipalName"] == "cy@acme.onmicrosoft.com")!["id"];
+        Assert.Equal(id, await online.GetO365UserAzureObjectIdAsync(itemId, "cy@acme.onmicrosoft.com"));
+
+        Assert.True((await online.SetUserSynchronizationWithO365Async(itemId, cy.AccountID, false)).IsSuccess);
+        Assert.DoesNotContain("cy@acme.onmicrosoft.com", await online.GetO365UsersAsync(itemId, _tenantId));
+    }
+
+    [Fact]
+    public async Task Two_Microsoft_365_groups_are_made_with_their_owners_and_one_is_deleted()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+
+        var sales = await online.CreateMicrosoft365GroupAsync(itemId, "Sales", "sales", "Sales team", ["ann@acme.onmicrosoft.com"]);
+        await online.CreateMicrosoft365GroupAsync(itemId, "Support", "support", "Support team", ["ben@acme.onmicrosoft.com"]);
+        var groups = await online.GetAllMicrosoft365GroupsFromAzureAsync(itemId);
+        Assert.Equal(new[] { "Sales", "Support" }, groups.Select(g => g.DisplayName).Order());
+        Assert.Equal(new[] { _ann }, Tenant()["groups"]!.AsArray().Single(g => (string?)g!["displayName"] == "Sales")!["_owners"]!.AsArray().Select(o => (string?)o));
+
+        await online.DeleteMicrosoft365GroupAsync(itemId, sales);
+        Assert.Equal(new[] { "Support" }, (await online.GetAllMicrosoft365GroupsFromAzureAsync(itemId)).Select(g => g.DisplayName));
+    }
+
+    [Fact]
+    public async Task The_distribution_list_page_s_manager_picker_lists_the_tenant_s_users_with_an_Exchange_plan()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+        var ann = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ExchangeAccounts.Single(a => a.ItemID == itemId && a.AccountName == "ann").AccountID;
+        Assert.True((await online.AddO365LicenseToUserAsync(new O365UserLicense { ItemId = itemId, AccountId = ann, OfferId = "E3" }, false)).IsSuccess);
+
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        var picker = await new ProxyProvider(accessor, scope.ServiceProvider).ExchangeOnline.GetExchangeOnlineMailboxesFromGraphAsync(itemId);
+        Assert.Equal(new[] { "ann@acme.onmicrosoft.com" }, picker.Select(m => m.UserPrincipalName));
     }
 }
