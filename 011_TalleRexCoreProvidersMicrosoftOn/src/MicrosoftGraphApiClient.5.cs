@@ -283,20 +283,20 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             if (!id.IsNullOrEmpty()) {
                 try {
                     // The Graph call is run to completion synchronously. Failures come out of
-                    // .Result wrapped in an AggregateException, so the checks below look at
-                    // InnerException.
+                    // the two .Result calls wrapped twice in an AggregateException, so the checks
+                    // below look at the base exception.
                     res = Task.Run<User>(async () => {
                         return await Task.FromResult(Client.Users[id].GetAsync(q => {
                             q.QueryParameters.Select = GetUserProperties();
                         }).Result);
                     }).Result;
                 } catch (Exception e) {
-                    if (e.InnerException is ServiceException) {
+                    if (e.GetBaseException() is ServiceException) {
                         //Noop - no info in documentation
-                    } else if (e.InnerException is Microsoft.Graph.Models.ODataErrors.ODataError) {
+                    } else if (e.GetBaseException() is Microsoft.Graph.Models.ODataErrors.ODataError) {
                         // A 404 means the user does not exist. It leaves res null, so the
                         // immutable-id fallback can run. Other OData errors propagate.
-                        if ((e.InnerException as Microsoft.Graph.Models.ODataErrors.ODataError).ResponseStatusCode != 404) {
+                        if ((e.GetBaseException() as Microsoft.Graph.Models.ODataErrors.ODataError).ResponseStatusCode != 404) {
                             throw;
                         }
                     } else {
