@@ -189,6 +189,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             var app = ConfidentialClientApplicationBuilder.Create(clientId)
                 .WithTenantId(tenantId)
                 .WithClientSecret(clientSecret)
+                .WithHttpClientFactory(MicrosoftCloudAddresses.Msal)
                 .Build();
 
             var authProvider = new BaseBearerTokenAuthenticationProvider(new ApplicationClientTokenProvider(app, _scopes));
@@ -196,7 +197,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             // configured handlers apply. Otherwise the SDK builds its own client.
             return _httpClientFactory != null
                 ? new GraphServiceClient(_httpClientFactory.CreateClient("GraphSdkClient"), authProvider)
-                : new GraphServiceClient(authProvider);
+                : new GraphServiceClient(MicrosoftCloudAddresses.GraphSdkClient(), authProvider);
         }
 
         private GraphServiceClient InitializeDelegatedClient(
@@ -210,7 +211,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
             return _httpClientFactory != null
                 ? new GraphServiceClient(_httpClientFactory.CreateClient("GraphSdkClient"), authProvider)
-                : new GraphServiceClient(authProvider);
+                : new GraphServiceClient(MicrosoftCloudAddresses.GraphSdkClient(), authProvider);
         }
 
         protected static O365User Convert(User user) {
@@ -282,20 +283,20 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             if (!id.IsNullOrEmpty()) {
                 try {
                     // The Graph call is run to completion synchronously. Failures come out of
-                    // .Result wrapped in an AggregateException, so the checks below look at
-                    // InnerException.
+                    // the two .Result calls wrapped twice in an AggregateException, so the checks
+                    // below look at the base exception.
                     res = Task.Run<User>(async () => {
                         return await Task.FromResult(Client.Users[id].GetAsync(q => {
                             q.QueryParameters.Select = GetUserProperties();
                         }).Result);
                     }).Result;
                 } catch (Exception e) {
-                    if (e.InnerException is ServiceException) {
+                    if (e.GetBaseException() is ServiceException) {
                         //Noop - no info in documentation
-                    } else if (e.InnerException is Microsoft.Graph.Models.ODataErrors.ODataError) {
+                    } else if (e.GetBaseException() is Microsoft.Graph.Models.ODataErrors.ODataError) {
                         // A 404 means the user does not exist. It leaves res null, so the
                         // immutable-id fallback can run. Other OData errors propagate.
-                        if ((e.InnerException as Microsoft.Graph.Models.ODataErrors.ODataError).ResponseStatusCode != 404) {
+                        if ((e.GetBaseException() as Microsoft.Graph.Models.ODataErrors.ODataError).ResponseStatusCode != 404) {
                             throw;
                         }
                     } else {
