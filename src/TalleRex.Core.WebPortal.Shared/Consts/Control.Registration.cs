@@ -9,7 +9,8 @@ namespace TalleRex.Core.WebPortal.Shared.Consts;
 /// before the last slash and the view name after it, of the route that its page answers at (BlazorAddresses) or
 /// else of the address itself, so BlazorUrl gives that back; and once every static
 /// field is built (static field initializers of all halves run before the static constructor), each declared
-/// view is registered in Controls, ByUrl and ByPageName.
+/// view is registered in Controls, ByUrl and ByPageName, and takes as Title the text of its field's name, which
+/// the menus, breadcrumbs and pages show (the name itself where no resource gives one).
 /// </summary>
 public partial class Control
 {
@@ -17,7 +18,12 @@ public partial class Control
     {
         Controls = typeof(Control).GetFields(BindingFlags.Public | BindingFlags.Static)
             .Where(o => o.FieldType == typeof(Control))
-            .Select(o => (Control)o.GetValue(null))
+            .Select(o =>
+            {
+                var control = (Control)o.GetValue(null);
+                control.Title = typeof(Control).Localize(o.Name);
+                return control;
+            })
             .ToArray();
 
         foreach (var control in Controls)
