@@ -38,6 +38,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.MicrosoftOnlineServices, "MicrosoftOnlineServices", "Microsoft 365", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.Exchange, "Exchange", "Microsoft Exchange Server SE", "TalleRex.Providers.HostedSolution.ExchangeSE, TalleRex.Providers.HostedSolution"),
                 (ResourceGroups.RDS, "RDS", "Remote Desktop Services", "TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider, TalleRex.Core.Providers.RemoteDesktopServices.Windows"),
+                (ResourceGroups.HostedOrganizations, "Organizations", "Hosted Organizations (Active Directory)", "TalleRex.Providers.HostedSolution.OrganizationProvider, TalleRex.Providers.HostedSolution"),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);

@@ -7,7 +7,7 @@
     FunctionsToExport = @('New-RDSessionCollection', 'Get-RDSessionCollection', 'Add-RDSessionHost', 'Get-RDSessionHost',
         'Set-RDSessionCollectionConfiguration', 'Get-RDSessionCollectionConfiguration', 'New-RDRemoteApp', 'Get-RDRemoteApp',
         'Remove-RDRemoteApp', 'Get-RDAvailableApp', 'Get-RDRemoteDesktop', 'Set-RDRemoteDesktop', 'Get-RDUserSession',
-        'Test-WSMan', 'Get-WindowsFeature', 'Get-ADComputer', 'Get-ADOrganizationalUnit', 'New-ADOrganizationalUnit', 'Move-ADObject')
+        'Test-WSMan', 'Get-WindowsFeature')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

@@ -2,9 +2,9 @@
 # provider (RemoteDesktopServicesProvider) off Windows. It answers only the cmdlets and parameters of the provider's
 # paths where a session host is recorded, a collection is created with it, gets a further host, an application and
 # users, and is read back; with them the few Windows-only cmdlets those paths call from other modules (Test-WSMan,
-# ServerManager's Get-WindowsFeature, ActiveDirectory's computer and OU cmdlets). The deployment (collections, their
-# hosts, user groups, custom RDP properties and applications; computers' OUs) is kept in a JSON file: RDS_STUB_DATA,
-# else rds.json beside this module. Every host answers and has the session host role; no session runs.
+# ServerManager's Get-WindowsFeature); the ActiveDirectory cmdlets (computers, OUs) are the ActiveDirectory stand-in's
+# (stubs/ActiveDirectory.PowerShell). The deployment (collections, their hosts, user groups, custom RDP properties and
+# applications) is kept in a JSON file: RDS_STUB_DATA, else rds.json beside this module. Every host answers and has the session host role; no session runs.
 # -ConnectionBroker is taken and ignored (one deployment).
 
 function Get-StorePath {
@@ -15,8 +15,7 @@ function Read-Store {
     $path = Get-StorePath
     $data = if (Test-Path $path) { Get-Content $path -Raw | ConvertFrom-Json -AsHashtable } else { $null }
     if (-not $data) { $data = @{} }
-    foreach ($key in 'Collections', 'Computers') { if (-not $data[$key]) { $data[$key] = @{} } }
-    if (-not $data['OUs']) { $data['OUs'] = @() }
+    if (-not $data['Collections']) { $data['Collections'] = @{} }
     $data
 }
 
@@ -174,41 +173,4 @@ function Get-WindowsFeature {
     [CmdletBinding()]
     param([Parameter(Mandatory)][string[]]$Name, [string]$ComputerName)
     foreach ($n in $Name) { [pscustomobject]@{ Name = $n; DisplayName = $n; Installed = $true; InstallState = 'Installed' } }
-}
-
-# A computer's account: NAME (the host name's first label), in CN=Computers until moved.
-function Get-ADComputer {
-    [CmdletBinding()]
-    param([string]$Identity, [string]$Filter)
-    $name = if ($Filter -match "'([^']*)'") { ($Matches[1] -split '\.')[0] } else { $Identity -replace '\$$', '' }
-    $ou = (Read-Store).Computers[$name.ToUpperInvariant()]
-    if (-not $ou) { $ou = 'CN=Computers' }
-    [pscustomobject]@{ Name = $name.ToUpperInvariant(); SamAccountName = $name.ToUpperInvariant() + '$'; DNSHostName = $(if ($Filter) { $Matches[1] })
-        DistinguishedName = "CN=$($name.ToUpperInvariant()),$ou" }
-}
-
-function Get-ADOrganizationalUnit {
-    [CmdletBinding()]
-    param([Parameter(Mandatory)][string]$Filter)
-    $dn = if ($Filter -match "'([^']*)'") { $Matches[1] }
-    (Read-Store).OUs | Where-Object { $_ -eq $dn } | ForEach-Object { [pscustomobject]@{ DistinguishedName = $_; Name = (($_ -split ',')[0] -replace '^OU=') } }
-}
-
-function New-ADOrganizationalUnit {
-    [CmdletBinding()]
-    param([Parameter(Mandatory)][string]$Name, [Parameter(Mandatory)][string]$Path)
-    $store = Read-Store
-    $store.OUs = @(@($store.OUs) + "OU=$Name,$Path" | Select-Object -Unique)
-    Save-Store $store
-}
-
-function Move-ADObject {
-    [CmdletBinding()]
-    param([Parameter(Mandatory, ValueFromPipeline)]$Identity, [Parameter(Mandatory)][string]$TargetPath)
-    process {
-        $store = Read-Store
-        $name = if ($Identity.Name) { $Identity.Name } else { (($Identity -split ',')[0] -replace '^CN=') }
-        $store.Computers[$name.ToUpperInvariant()] = $TargetPath
-        Save-Store $store
-    }
 }

@@ -130,13 +130,14 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
     [Fact]
     public async Task On_the_RDS_provider_and_the_stand_in_module_a_collection_gets_hosts_an_application_and_a_user()
     {
-        // Core.Server's runspaces find the stand-in RemoteDesktop module (stubs/RemoteDesktop.PowerShell) by PSModulePath, as README starts it.
+        // Core.Server's runspaces find the stand-in RemoteDesktop and ActiveDirectory modules (stubs/*.PowerShell) by PSModulePath, as README starts it.
         var root = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(root, "stubs", "RemoteDesktop.PowerShell")))
             root = Path.GetDirectoryName(root)!;
-        var (modulePath, data) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "rds-" + Guid.NewGuid() + ".json"));
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "RemoteDesktop.PowerShell"));
+        var (modulePath, data, directory) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "rds-" + Guid.NewGuid() + ".json"), Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid() + ".json"));
+        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "RemoteDesktop.PowerShell") + Path.PathSeparator + Path.Combine(root, "stubs", "ActiveDirectory.PowerShell"));
         Environment.SetEnvironmentVariable("RDS_STUB_DATA", data);
+        Environment.SetEnvironmentVariable("AD_STUB_DATA", directory);
         try
         {
             using var db = new EsDatabase();
@@ -166,12 +167,14 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
             Assert.Equal("ANN", Assert.Single(await page.GetRdsCollectionUsers(collectionId)).DisplayName);
             var deployment = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(data))!;
             Assert.Equal("ann@acme.test", deployment["Collections"]!["Front Desk"]!["UserGroups"]![0]!.GetValue<string>());
-            Assert.Equal("OU=Front Desk,OU=acme,OU=Hosting,DC=acme,DC=test", deployment["Computers"]!["RDSH02"]!.GetValue<string>());
+            Assert.NotNull(System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(directory))!["Objects"]!["cn=rdsh02,ou=front desk,ou=acme,ou=hosting,dc=acme,dc=test"]);
         }
         finally
         {
             Environment.SetEnvironmentVariable("PSModulePath", modulePath);
+            Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
             File.Delete(data);
+            File.Delete(directory);
         }
     }
 
