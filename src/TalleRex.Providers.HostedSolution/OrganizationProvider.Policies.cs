@@ -158,7 +158,7 @@ public partial class OrganizationProvider
             if (LanguagePrimitives.ConvertTo<int>(RunScript(AclScript, ("Ou", ou), ("Group", group), ("Fix", false)).Last().BaseObject) > 0)
                 result.Issues.Add(AclTestIssues.InternalError);
         }
-        catch (InvalidOperationException)
+        catch (Exception ex) when (ex is InvalidOperationException or RuntimeException)
         {
             result.Issues.Add(AclTestIssues.InternalError);
         }
@@ -448,7 +448,7 @@ public partial class OrganizationProvider
                 Run("Invoke-GPUpdate", ("Computer", server), ("Force", true), ("RandomDelayInMinutes", 0));
                 log.Info($"Group policies refreshed on {server}.");
             }
-            catch (InvalidOperationException ex)
+            catch (Exception ex) when (ex is InvalidOperationException or RuntimeException)
             {
                 log.Error($"Group policies not refreshed on {server}: {ex.Message}");
             }

@@ -350,7 +350,7 @@ public partial class OrganizationProvider : HostingServiceProviderBase, IOrganiz
             var filter = login.Contains('@') ? $"UserPrincipalName -eq {Q(login)}" : $"SamAccountName -eq {Q(login)}";
             return Run("Get-ADUser", ("Filter", filter), ("SearchBase", orgDistinguishedName), ("Credential", new PSCredential(login, Secure(password)))).Count > 0;
         }
-        catch (InvalidOperationException)
+        catch (Exception ex) when (ex is InvalidOperationException or RuntimeException)
         {
             return false;
         }

@@ -116,9 +116,9 @@ function New-Object-In($store, [string]$Class, [string]$Name, [string]$Path, [ha
 
 # Writes -Replace/-Add/-Remove/-Clear attribute changes on the object.
 function Update-Attributes($o, $Replace, $Add, $Remove, $Clear) {
-    foreach ($k in @($Replace.Keys)) { Set-Attr $o $k $Replace[$k] }
-    foreach ($k in @($Add.Keys)) { Set-Attr $o $k @(@(Get-Attr $o $k) + @($Add[$k]) | Where-Object { $null -ne $_ } | Select-Object -Unique) }
-    foreach ($k in @($Remove.Keys)) { Set-Attr $o $k @(@(Get-Attr $o $k) | Where-Object { $_ -notin @($Remove[$k]) }) }
+    if ($Replace) { foreach ($k in @($Replace.Keys)) { Set-Attr $o $k $Replace[$k] } }
+    if ($Add) { foreach ($k in @($Add.Keys)) { Set-Attr $o $k @(@(Get-Attr $o $k) + @($Add[$k]) | Where-Object { $null -ne $_ } | Select-Object -Unique) } }
+    if ($Remove) { foreach ($k in @($Remove.Keys)) { Set-Attr $o $k @(@(Get-Attr $o $k) | Where-Object { $_ -notin @($Remove[$k]) }) } }
     foreach ($k in @($Clear)) { if ($k) { Set-Attr $o $k $null } }
     $o.whenChanged = [DateTime]::UtcNow.ToString('o')
 }

@@ -3,6 +3,7 @@ using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
 using TalleRex.Base.BaseProxy.Configuration;
 using TalleRex.Core.Server.Client;
+using TalleRex.Providers.Base;
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.HostedSolution;
 
