@@ -40,6 +40,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.RDS, "RDS", "Remote Desktop Services", "TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider, TalleRex.Core.Providers.RemoteDesktopServices.Windows"),
                 (ResourceGroups.DomainRegistrar, "GoDaddy", "GoDaddy", "TalleRex.Core.Providers.DomainRegistrar.GoDaddy.GoDaddyRegistrar, TalleRex.Core.Providers.DomainRegistrar.GoDaddy"),
                 (ResourceGroups.EmailSecurity, "SpamExperts", "SpamExperts", "TalleRex.Core.Providers.EmailSecurity.SpamExperts.SpamExpertsFilter, TalleRex.Core.Providers.EmailSecurity.SpamExperts"),
+                (ResourceGroups.HostedOrganizations, "Organizations", "Hosted Organizations (Active Directory)", "TalleRex.Providers.HostedSolution.OrganizationProvider, TalleRex.Providers.HostedSolution"),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
