@@ -37,6 +37,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.ExchangeOnline, "ExchangeOnline", "Exchange Online", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.MicrosoftOnlineServices, "MicrosoftOnlineServices", "Microsoft 365", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.Exchange, "Exchange", "Microsoft Exchange Server SE", "TalleRex.Providers.HostedSolution.ExchangeSE, TalleRex.Providers.HostedSolution"),
+                (ResourceGroups.CynedexCloudFolders, "CynedexCloudFolders", "Cloud Folders (IIS WebDAV)", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
                 (ResourceGroups.RDS, "RDS", "Remote Desktop Services", "TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider, TalleRex.Core.Providers.RemoteDesktopServices.Windows"),
             ];
 

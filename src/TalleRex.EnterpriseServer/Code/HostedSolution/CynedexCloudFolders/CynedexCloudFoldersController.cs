@@ -27,7 +27,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 /// Cloud folders of organizations: a StorageSpaceFolders row for each folder (shared, or personal with its
 /// AccountId), kept under a root (a StorageSpaces row) of the space's cloud folders service, its files on that
 /// service's server through Core.Server's OS provider. Folder permissions are recorded on the organization's item
-/// (ServiceItemProperties) and written to the folder's ACL at the host; drive maps and share settings are recorded
+/// (ServiceItemProperties) and written as the folder's WebDAV rules through the cloud folders provider (on the WebDAV
+/// site that the service's UsersDomain names), which also moves a renamed folder; drive maps and share settings are recorded
 /// the same way (their group-policy side is at the directory, which is not reached from here). The WebDavPortal's
 /// calls name the organization user by its login; they are taken without a panel user only in a WebDavPortal
 /// process (<see cref="SecurityContext.IsWebDav"/>).
@@ -263,26 +264,38 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             string.Join(";", perms.OrderBy(p => p.Account, StringComparer.OrdinalIgnoreCase).Select(p => $"{p.Account}|{p.Access}")))));
 
     /// <summary>Records the folder's permissions and writes them to its ACL at the host.</summary>
-    private void WritePerms(Org org, StorageSpaceFoldersEntity folder, IEnumerable<(string Account, string Access)> perms, OperatingSystemProxy? os = null)
+    private void WritePerms(Org org, StorageSpaceFoldersEntity folder, IEnumerable<(string Account, string Access)> perms)
     {
         var list = perms.Where(p => !string.IsNullOrWhiteSpace(p.Account))
             .GroupBy(p => p.Account, StringComparer.OrdinalIgnoreCase).Select(g => (g.Key, g.Any(x => CanWrite(x.Access)) ? WriteAccess : ReadAccess)).ToList();
         SetProp(org.ItemId, PermProp + folder.ID, string.Join(";", list.Select(p => $"{p.Item1}|{p.Item2}")));
         folder.UpdatedAt = DateTime.UtcNow;
         _db.SaveChanges();
-        PushAcl(org, folder, list, os);
+        PushAcl(org, folder, list);
     }
 
-    private void PushAcl(Org org, StorageSpaceFoldersEntity folder, List<(string Account, string Access)> list, OperatingSystemProxy? os = null)
+    /// <summary>The cloud folders provider of the service (the space's when none is named) and its WebDAV site.</summary>
+    private (CynedexCloudFoldersProxy Proxy, string Domain) Cloud(int serviceId) =>
+        (ServiceProxyFactory.GetServiceProxy<CynedexCloudFoldersProxy>(_db, serviceId), Os.ServiceSettings(_db, serviceId).GetValueOrDefault(UsersDomainSetting) ?? "");
+
+    /// <summary>Writes the folder's permissions (its owner's too) as its WebDAV rules: accounts as users, groups as roles.</summary>
+    private void PushAcl(Org org, StorageSpaceFoldersEntity folder, List<(string Account, string Access)> list, int? cloudServiceId = null)
     {
-        var users = list.Select(p => new UserPermission { AccountName = p.Account, Read = true, Write = CanWrite(p.Access) });
         if (folder.AccountId is int owner)
         {
             var name = _db.ExchangeAccounts.Where(a => a.AccountID == owner).Select(a => a.AccountName).FirstOrDefault();
             if (name != null)
-                users = users.Append(new UserPermission { AccountName = name, Read = true, Write = true });
+                list = list.Append((name, WriteAccess)).ToList();
         }
-        (os ?? OsProxy(org.PackageId)).GrantGroupPermissions(folder.Path, users.ToArray(), org.OrganizationId, true);
+        var names = list.Select(p => p.Account).ToList();
+        var groups = _db.ExchangeAccounts.Where(a => a.ItemID == org.ItemId && names.Contains(a.AccountName!) && GroupTypes.Contains(a.AccountType))
+            .Select(a => a.AccountName!).ToList();
+        var rules = list.Select(p => groups.Contains(p.Account, StringComparer.OrdinalIgnoreCase)
+            ? new WebDavFolderRule { Roles = [p.Account], Write = CanWrite(p.Access) }
+            : new WebDavFolderRule { Users = [p.Account], Write = CanWrite(p.Access) }).ToArray();
+        var (cloud, domain) = Cloud(cloudServiceId ?? CloudServiceId(org.PackageId));
+        if (!cloud.SetFolderWebDavRules(org.OrganizationId, folder.Name, domain, rules))
+            throw new InvalidOperationException($"The WebDAV site '{domain}' of the cloud folders is not found.");
     }
 
     private EsPermissionsWithHash PermissionsOf(int itemId, string folderName, bool withMembers)
@@ -478,7 +491,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
                 if (!string.IsNullOrWhiteSpace(group))
                     perms.Add((group!, WriteAccess));
             }
-            WritePerms(org, folder, perms, os);
+            WritePerms(org, folder, perms);
             return Ok();
         }
         catch (Exception ex) when (ex is not UnauthorizedAccessException)
@@ -498,6 +511,8 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             var os = OsProxy(org.PackageId);
             if (os.DirectoryExists(folder.Path))
                 os.DeleteDirectoryRecursive(folder.Path);
+            var (cloud, domain) = Cloud(CloudServiceId(org.PackageId));
+            cloud.DeleteAllWebDavRules(org.OrganizationId, folder.Name, domain);
             Forget(org, folder);
             return Ok();
         }
@@ -526,12 +541,15 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             throw new InvalidOperationException($"Organization {itemId} has a cloud folder {newName} already.");
         var parent = folder.Path[..Math.Max(folder.Path.LastIndexOfAny(['\\', '/']), 0)];
         var path = Combine(parent, newName);
-        OsProxy(org.PackageId).MoveFile(folder.Path, path);
+        var (cloud, domain) = Cloud(CloudServiceId(org.PackageId));
+        cloud.MoveFolder(folder.Path, path);
+        cloud.DeleteAllWebDavRules(org.OrganizationId, oldName, domain);
         folder.Name = newName;
         folder.Path = path;
         folder.UncPath = path;
         folder.UpdatedAt = DateTime.UtcNow;
         _db.SaveChanges();
+        PushAcl(org, folder, Perms(itemId, folder.ID));
         return ToFile(folder, org);
     }
 
@@ -604,9 +622,8 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     public void FixFoldersPermissions(int itemId)
     {
         var org = DemandOrg(itemId);
-        var os = OsProxy(org.PackageId);
         foreach (var folder in Folders(itemId).ToList())
-            PushAcl(org, folder, Perms(itemId, folder.ID), os);
+            PushAcl(org, folder, Perms(itemId, folder.ID));
     }
 
     public void SetEsFolderShareSettings(int itemId, string folderName, bool abeIsEnabled, bool edaIsEnabled)
@@ -647,11 +664,12 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             var os = OsProxy(org.PackageId);
             foreach (var f in files) LoadUsage(f, os);
         }
+        var cloud = getWebDavRules && files.Length > 0 ? Cloud(CloudServiceId(org.PackageId)) : default;
         foreach (var f in files)
         {
             if (!loadMappedDrives) f.DriveLetter = null!;
             if (getWebDavRules)
-                f.Rules = Perms(itemId, f.Id).Select(p => new WebDavFolderRule { Users = [p.Account], Write = CanWrite(p.Access) }).ToArray();
+                f.Rules = cloud.Proxy.GetFolderWebDavRules(org.OrganizationId, f.Name, cloud.Domain);
         }
         return new SystemFilesPaged { RecordsCount = count, PageItems = files };
     }
@@ -1327,8 +1345,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             folder.UpdatedAt = DateTime.UtcNow;
             _db.StorageMigrationFolders.RemoveRange(_db.StorageMigrationFolders.Where(m => m.FolderId == id));
             _db.SaveChanges();
-            PushAcl(org, folder, Perms(org.ItemId, folder.ID),
-                ServiceProxyFactory.GetServiceProxy<OperatingSystemProxy>(_db, OsServiceOnServerOf(root.ServiceId ?? destinationCloudServiceId)));
+            PushAcl(org, folder, Perms(org.ItemId, folder.ID), root.ServiceId ?? destinationCloudServiceId);
         }
     }
 
