@@ -38,6 +38,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.MicrosoftOnlineServices, "MicrosoftOnlineServices", "Microsoft 365", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.Exchange, "Exchange", "Microsoft Exchange Server SE", "TalleRex.Providers.HostedSolution.ExchangeSE, TalleRex.Providers.HostedSolution"),
                 (ResourceGroups.CynedexCloudFolders, "CynedexCloudFolders", "Cloud Folders (IIS WebDAV)", "TalleRex.Core.Providers.Web.IIs.IIs10, TalleRex.Core.Providers.Web.IIs"),
+                (ResourceGroups.SharepointEnterpriseServer, "HostedSharePoint30", "SharePoint Server", "TalleRex.Core.Providers.SharePoint.HostedSharePointServer, TalleRex.Core.Providers.SharePoint"),
                 (ResourceGroups.RDS, "RDS", "Remote Desktop Services", "TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider, TalleRex.Core.Providers.RemoteDesktopServices.Windows"),
             ];
 

@@ -27,7 +27,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class CloudFoldersServiceTests
 {
-    /// <summary>Answers "OperatingSystem/*" as a file server would (no folder exists yet); records route and body.</summary>
+    /// <summary>Answers "OperatingSystem/*" and "CynedexCloudFolders/*" as a file server would (no folder exists yet, rules are set); records route and body.</summary>
     private sealed class FileServer : HttpMessageHandler
     {
         public List<(string Route, string Body)> Calls { get; } = new();
@@ -39,6 +39,7 @@ public class CloudFoldersServiceTests
             var body = route switch
             {
                 "DirectoryExists" or "FileExists" => "false",
+                "SetFolderWebDavRules" => "true",
                 "GetQuotaOnFolder" => "{\"Size\":100,\"Usage\":3,\"UsageInBytes\":3145728}",
                 _ => "null",
             };
@@ -112,7 +113,7 @@ public class CloudFoldersServiceTests
             Assert.Equal((1, "Projects"), (listed.Total, listed.Data.Single().Name));
         }
         Assert.Contains("CreateDirectory", host.Calls.Select(c => c.Route));
-        Assert.Contains(host.Calls, c => c.Route == "GrantGroupPermissions" && c.Body.Contains("ann"));
+        Assert.Contains(host.Calls, c => c.Route == "SetFolderWebDavRules" && c.Body.Contains("ann") && c.Body.Contains("files.acme.test"));
 
         var annFolders = await AsWebDavPortal(db, p => p.CynedexCloudFolders.GetUserFoldersAsync("ann@acme.test", false));
         var folder = Assert.Single(annFolders);
