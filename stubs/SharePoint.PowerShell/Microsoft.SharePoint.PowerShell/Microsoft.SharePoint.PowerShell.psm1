@@ -3,7 +3,8 @@
 # for running the SharePoint provider (HostedSharePointServer) off a farm. It answers only the cmdlets and parameters
 # that the provider calls. The farm (site collections, web applications, solutions, the server's users and groups)
 # is kept in a JSON file: SHAREPOINT_STUB_DATA, else sharepoint.json beside this module. A site collection's content
-# is its record: its storage is the size of that record, its backup file that record.
+# is its record: its storage is the size of that record, its backup file that record. A Get- cmdlet that finds
+# nothing writes a (non-terminating) error, as SharePoint's do; the other cmdlets throw.
 
 function Get-StorePath {
     if ($env:SHAREPOINT_STUB_DATA) { $env:SHAREPOINT_STUB_DATA } else { Join-Path $PSScriptRoot 'sharepoint.json' }
@@ -55,7 +56,11 @@ function Get-SPWebTemplate {
 function Get-SPSite {
     [CmdletBinding()] param([string]$Identity, [string]$Limit)
     $store = Read-Store
-    if ($Identity) { return Out-Site (Find-Site $store $Identity) }
+    if ($Identity) {
+        $s = $store.Sites[(Get-Key $Identity)]
+        if (-not $s) { Write-Error "Cannot find an SPSite object with Id or Url: $Identity."; return }
+        return Out-Site $s
+    }
     $store.Sites.Values | Sort-Object { $_.Url } | ForEach-Object { Out-Site $_ }
 }
 
@@ -145,7 +150,7 @@ function Get-SPSolution {
     $store = Read-Store
     if ($Identity) {
         $sol = $store.Solutions[$Identity.ToLowerInvariant()]
-        if (-not $sol) { throw "Cannot find an SPSolution object with Id or Name: $Identity." }
+        if (-not $sol) { Write-Error "Cannot find an SPSolution object with Id or Name: $Identity."; return }
         return Out-Solution $sol
     }
     $store.Solutions.Values | ForEach-Object { Out-Solution $_ }
@@ -205,7 +210,8 @@ function Find-Account($table, [string]$Name, [string]$Kind) {
 function Get-LocalUser {
     [CmdletBinding()] param([string]$Name)
     $store = Read-Store
-    $users = if ($Name) { @(Find-Account $store.Users $Name 'User') } else { $store.Users.Values }
+    $users = @(if ($Name) { $store.Users[$Name.ToLowerInvariant()] } else { $store.Users.Values })
+    if ($Name -and -not $users[0]) { Write-Error "User $Name was not found."; return }
     $users | ForEach-Object { [pscustomobject]@{ Name = $_.Name; FullName = $_.FullName; Description = $_.Description } }
 }
 
@@ -240,7 +246,8 @@ function Remove-LocalUser {
 function Get-LocalGroup {
     [CmdletBinding()] param([string]$Name)
     $store = Read-Store
-    $groups = if ($Name) { @(Find-Account $store.Groups $Name 'Group') } else { $store.Groups.Values }
+    $groups = @(if ($Name) { $store.Groups[$Name.ToLowerInvariant()] } else { $store.Groups.Values })
+    if ($Name -and -not $groups[0]) { Write-Error "Group $Name was not found."; return }
     $groups | ForEach-Object { [pscustomobject]@{ Name = $_.Name; Description = $_.Description } }
 }
 
