@@ -216,4 +216,29 @@ public class CloudFoldersServiceTests
         Assert.Contains(host.Calls, c => c.Route == "CreateDirectory" && c.Body.Contains("acme.test") && c.Body.Contains("wwwroot"));
         Assert.Equal(2, host.Calls.Count(c => c.Route == "AddZoneRecord" && c.Body.Contains("192.0.2.10")));
     }
+    [Fact]
+    public void A_renamed_folder_is_moved_by_the_cloud_folders_provider_with_its_rules_and_a_deleted_folders_rules_go_with_it()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var folders = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
+        Assert.True(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 100, QuotaType.Hard, false, "").IsSuccess);
+        // The create page checks the folder's size against what the organization's statistics leave free.
+        var stats = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>().GetOrganizationStatisticsByOrganization(org.ItemId);
+        Assert.Equal((-1, 100), (stats.AllocatedEnterpriseStorageSpace, stats.UsedEnterpriseStorageSpace));
+
+        Assert.Equal("Papers", folders.RenameEnterpriseFolder(org.ItemId, "Docs", "Papers").Name);
+        Assert.True(folders.DeleteEnterpriseFolder(org.ItemId, "Papers").IsSuccess);
+
+        var calls = host.Calls.Where(c => c.Route is "MoveFolder" or "DeleteAllWebDavRules" or "SetFolderWebDavRules").ToList();
+        Assert.Equal(["SetFolderWebDavRules", "MoveFolder", "DeleteAllWebDavRules", "SetFolderWebDavRules", "DeleteAllWebDavRules"], calls.Select(c => c.Route));
+        Assert.True(calls[1].Body.Contains("Docs") && calls[1].Body.Contains("Papers"));
+        Assert.Contains("Docs", calls[2].Body);
+        Assert.Contains("Papers", calls[4].Body);
+        Assert.Empty(folders.GetEnterpriseFoldersPaged(org.ItemId, false, false, 0, "", "", 0, 10, false).PageItems);
+    }
 }

@@ -372,6 +372,10 @@ public partial class OrganizationController
             CreatedRdsUsers = RdsUsers(orgIds),
             CreatedRdsUsersCurrentOrganization = RdsUsers([itemId]),
             O365Offers = MicrosoftOnlineServices.Office365LicensesController.OfferQuotas(_db, _packages, packageId),
+            // The cloud folders' space (MB): the shared folders' quotas against the space's allotment.
+            AllocatedEnterpriseStorageSpace = Allocated(packageId, "EnterpriseStorage.DiskStorageSpace"),
+            UsedEnterpriseStorageSpace = (int)(_db.StorageSpaceFolders.Where(f => f.ItemId != null && orgIds.Contains(f.ItemId.Value) && (f.FolderType ?? 0) == 0)
+                .Select(f => f.FsrmQuotaSizeBytes).AsEnumerable().Sum() / (1024 * 1024)),
         };
     }
 
