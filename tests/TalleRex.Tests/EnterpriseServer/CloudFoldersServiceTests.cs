@@ -227,9 +227,9 @@ public class CloudFoldersServiceTests
         using var scope = db.Scope(org.CustomerId, UserRole.User);
         var folders = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
         Assert.True(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 100, QuotaType.Hard, false, "").IsSuccess);
-        // The create page checks the folder's size against what the organization's statistics leave free.
+        // The create page checks the folder's size against what the organization's statistics leave free (this space has none allotted).
         var stats = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>().GetOrganizationStatisticsByOrganization(org.ItemId);
-        Assert.Equal((-1, 100), (stats.AllocatedEnterpriseStorageSpace, stats.UsedEnterpriseStorageSpace));
+        Assert.Equal((0, 100), (stats.AllocatedEnterpriseStorageSpace, stats.UsedEnterpriseStorageSpace));
 
         Assert.Equal("Papers", folders.RenameEnterpriseFolder(org.ItemId, "Docs", "Papers").Name);
         Assert.True(folders.DeleteEnterpriseFolder(org.ItemId, "Papers").IsSuccess);

@@ -652,6 +652,8 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     {
         var org = DemandOrg(itemId);
         var q = Folders(itemId).Where(f => (f.FolderType ?? SharedFolder) == SharedFolder || (personalFolderAccountId > 0 && f.AccountId == personalFolderAccountId));
+        // The pages send the filter as a LIKE pattern ("%%" for none, "%text%").
+        filterValue = filterValue?.Trim('%');
         if (!string.IsNullOrWhiteSpace(filterValue))
             q = q.Where(f => f.Name.Contains(filterValue));
         q = (sortColumn ?? "").Contains("DESC", StringComparison.OrdinalIgnoreCase) ? q.OrderByDescending(f => f.Name) : q.OrderBy(f => f.Name);
@@ -993,6 +995,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     {
         var org = DemandOrg(itemId);
         var q = Folders(itemId).Where(f => f.FolderType == PersonalFolder);
+        filterValue = filterValue?.Trim('%');
         if (!string.IsNullOrWhiteSpace(filterValue))
             q = q.Where(f => f.Name.Contains(filterValue) || f.Account.DisplayName!.Contains(filterValue));
         q = (sortColumn ?? "").Contains("DESC", StringComparison.OrdinalIgnoreCase) ? q.OrderByDescending(f => f.Name) : q.OrderBy(f => f.Name);
