@@ -27,7 +27,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class CloudFoldersServiceTests
 {
-    /// <summary>Answers "OperatingSystem/*" as a file server would (no folder exists yet); records route and body.</summary>
+    /// <summary>Answers "OperatingSystem/*" and "CynedexCloudFolders/*" as a file server would (no folder exists yet, rules are set); records route and body.</summary>
     private sealed class FileServer : HttpMessageHandler
     {
         public List<(string Route, string Body)> Calls { get; } = new();
@@ -39,6 +39,7 @@ public class CloudFoldersServiceTests
             var body = route switch
             {
                 "DirectoryExists" or "FileExists" => "false",
+                "SetFolderWebDavRules" => "true",
                 "GetQuotaOnFolder" => "{\"Size\":100,\"Usage\":3,\"UsageInBytes\":3145728}",
                 _ => "null",
             };
@@ -112,7 +113,7 @@ public class CloudFoldersServiceTests
             Assert.Equal((1, "Projects"), (listed.Total, listed.Data.Single().Name));
         }
         Assert.Contains("CreateDirectory", host.Calls.Select(c => c.Route));
-        Assert.Contains(host.Calls, c => c.Route == "GrantGroupPermissions" && c.Body.Contains("ann"));
+        Assert.Contains(host.Calls, c => c.Route == "SetFolderWebDavRules" && c.Body.Contains("ann") && c.Body.Contains("files.acme.test"));
 
         var annFolders = await AsWebDavPortal(db, p => p.CynedexCloudFolders.GetUserFoldersAsync("ann@acme.test", false));
         var folder = Assert.Single(annFolders);
@@ -214,5 +215,30 @@ public class CloudFoldersServiceTests
         }
         Assert.Contains(host.Calls, c => c.Route == "CreateDirectory" && c.Body.Contains("acme.test") && c.Body.Contains("wwwroot"));
         Assert.Equal(2, host.Calls.Count(c => c.Route == "AddZoneRecord" && c.Body.Contains("192.0.2.10")));
+    }
+    [Fact]
+    public void A_renamed_folder_is_moved_by_the_cloud_folders_provider_with_its_rules_and_a_deleted_folders_rules_go_with_it()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var folders = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
+        Assert.True(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 100, QuotaType.Hard, false, "").IsSuccess);
+        // The create page checks the folder's size against what the organization's statistics leave free (this space has none allotted).
+        var stats = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>().GetOrganizationStatisticsByOrganization(org.ItemId);
+        Assert.Equal((0, 100), (stats.AllocatedEnterpriseStorageSpace, stats.UsedEnterpriseStorageSpace));
+
+        Assert.Equal("Papers", folders.RenameEnterpriseFolder(org.ItemId, "Docs", "Papers").Name);
+        Assert.True(folders.DeleteEnterpriseFolder(org.ItemId, "Papers").IsSuccess);
+
+        var calls = host.Calls.Where(c => c.Route is "MoveFolder" or "DeleteAllWebDavRules" or "SetFolderWebDavRules").ToList();
+        Assert.Equal(["SetFolderWebDavRules", "MoveFolder", "DeleteAllWebDavRules", "SetFolderWebDavRules", "DeleteAllWebDavRules"], calls.Select(c => c.Route));
+        Assert.True(calls[1].Body.Contains("Docs") && calls[1].Body.Contains("Papers"));
+        Assert.Contains("Docs", calls[2].Body);
+        Assert.Contains("Papers", calls[4].Body);
+        Assert.Empty(folders.GetEnterpriseFoldersPaged(org.ItemId, false, false, 0, "", "", 0, 10, false).PageItems);
     }
 }
