@@ -8,7 +8,7 @@ using TalleRex.Core.WebPortal.Shared.Models.Services.ServiceSettings.SpamExperts
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using TalleRex.Core.WebPortal.Components.Helpers;
-using TalleRex.Core.WebPortal.Client.Components;
+using static TalleRex.Core.WebPortal.Shared.Consts.ProvidersNames;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents;
 
@@ -35,8 +35,8 @@ public partial class SpamExpertsSettings : BaseServiceSettingsComponent<SpamExpe
             // A stored frequency of 0 means unset and falls back to Weekly; any other number is
             // cast without a range check.
             _emailProtectionReportFrequency = Model.Frequency == 0 ? EmailProtectionReportFrequency.Weekly : (EmailProtectionReportFrequency)Model.Frequency;
-            _dailyJournalLanguage = Enum.TryParse(Model.Language, out DailyJournalLanguage dll) ? dll : DailyJournalLanguage.English;
-            _dailyJournalReportFormat = Enum.TryParse(Model.Format, out DailyJournalReportFormat djrf) ? djrf : DailyJournalReportFormat.PDF;
+            _dailyJournalLanguage = Enum.TryParse(Model.Language, out DailyJournalLanguage dll) ? dll : DailyJournalLanguage.En;
+            _dailyJournalReportFormat = Enum.TryParse(Model.Format, out DailyJournalReportFormat djrf) ? djrf : DailyJournalReportFormat.Pdf;
             // Only a new or empty password gets the placeholder; a stored secret is left for the
             // use-existing toggle.
             if (!IsSecretStored(nameof(Model.Password)) && string.IsNullOrEmpty(Model.Password))
