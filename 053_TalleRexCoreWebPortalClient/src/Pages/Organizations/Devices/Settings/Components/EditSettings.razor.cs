@@ -11,6 +11,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSetti
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 using TalleRex.Core.WebPortal.Shared.Url;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using TalleRex.Base.Access;
@@ -43,7 +44,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Co
 
         private Tabs _selectedTab = Tabs.DeviceProfile;
         private bool _intuneTabsVisible = true;
-        private IntuneCompliance? _intuneCompliance;
+        private SettingsTabs.IntuneCompliance? _intuneCompliance;
         private DeviceSettingIntuneApps? _intuneApps;
 
         protected override async Task OnInitializedAsync()
@@ -116,7 +117,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Co
                         if (isNew)
                         {
                             NavigationManagerHelper.RedirectTo(NavigationManager,
-                                SettingList.BuildEditUrl(id, OrgItemId, PackageId));
+                                SettingList.BuildEditUrl(id, OrgItemId, PackageId, null));
                         }
                     }
 

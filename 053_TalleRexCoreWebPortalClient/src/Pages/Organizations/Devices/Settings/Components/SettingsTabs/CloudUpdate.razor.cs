@@ -71,7 +71,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Settings.Co
             Settings.CloudUpdateMode.Value ??= CloudUpdateModeEnumUi.SystemDefault;
             Settings.WindowsUpdateSettings.Value ??= new();
             Settings.CloudUpdateSettings.Value ??= new();
-            Settings.CloudUpdateSettings.Value.AutomaticUpdateMode ??= WindowsUpdateRingAutomaticUpdateModeEnumUi.AutoInstallAndReboot;
+            Settings.CloudUpdateSettings.Value.AutomaticUpdateMode ??= WindowsUpdateRingAutomaticUpdateModeEnumUi.AutoInstallAndRebootAtScheduledTime;
             Settings.CloudUpdateSettings.Value.FallbackMode ??= CloudUpdateFallbackModeEnumUi.InheritDefaultUpdateType;
         }
 
