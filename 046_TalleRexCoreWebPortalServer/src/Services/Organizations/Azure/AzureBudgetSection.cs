@@ -20,14 +20,14 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure
                 && azureSettings.MosSubscriptionState == Providers.Base.MicrosoftOnlineServices.MosSubscriptionState.Active;
 
 		/// <summary>
-		/// Any alert value other than Customer or SupportIncidents, including values added later,
-		/// is shown as Both.
+		/// Any alert value other than Yes or No, including values added later,
+		/// is shown as SystemPolicy.
 		/// </summary>
 		public static AlertSettingUi AlertToUi(AlertSetting alert) => alert switch
 		{
-			AlertSetting.Customer => AlertSettingUi.Customer,
-			AlertSetting.SupportIncidents => AlertSettingUi.SupportIncidents,
-			_ => AlertSettingUi.Both,
+			AlertSetting.Yes => AlertSettingUi.Yes,
+			AlertSetting.No => AlertSettingUi.No,
+			_ => AlertSettingUi.SystemPolicy,
 		};
 		public static void FillModel(AzureSettingsModel model, OrganizationAzureSettings azureSettings)
 		{
@@ -49,8 +49,8 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure
 			}
 
 			azureSettings.Budget = model.AzureBudget;
-			azureSettings.SendBudgetWarningAlert = model.AzureBudgetWarningAlert;
-			azureSettings.SendBudgetExceedAlert = model.AzureBudgetExceedAlert;
+			azureSettings.SendBudgetWarningAlert = (AlertSetting)model.AzureBudgetWarningAlert;
+			azureSettings.SendBudgetExceedAlert = (AlertSetting)model.AzureBudgetExceedAlert;
 			azureSettings.IsSendAzureAdvisorReportToCustomer = model.IsAzureAdvisorReportEnabled;
 			azureSettings.AdvisorReportEmail = model.AzureAdvisorReportEmail;
 		}
