@@ -141,7 +141,7 @@ public class UpdateDashboardController(IProxyProvider proxies, AuthorizedUserPro
     {
         // The local portal machine, with its version as a component, is sent along so the returned
         // list can include it next to the remote servers.
-        var serverMachineLocal = new ServerMachine() { SID = MachineSID.GetMachineSid(), Guid = ((ILocalWindowsOperatingSystem)Runtime.OS).GetMachineGuid(), IsAzure = AzureDeploy.Instance.IsAzure() };
+        var serverMachineLocal = new ServerMachine() { SID = MachineSID.GetMachineSid(), Guid = Runtime.OS.GetMachineGuid(), IsAzure = AzureDeploy.Instance.IsAzure() };
         serverMachineLocal.Components.Add(new ServerComponent() { Name = "Portal", Description = TalleRex.Base.OS.Server.ToShortVersion(Runtime.AppVersion.ToString()), IsAzure = serverMachineLocal.IsAzure });
         var serverMachines = await Proxies.System.GetServerMachinesAsync(serverMachineLocal);
         return WebMapper.ToArray(serverMachines, WebMapper.ToServerMachineUi);
