@@ -100,8 +100,8 @@ public class FtpServerServiceTests : IAsyncLifetime
         var listed = (await page.GetFtpAccountsPagedList(space, new TableSearchPagedFilter(), false)).Data.Single();
         Assert.Equal("alpha_ftp", listed.Name);
         var account = await page.GetFtpAccount(listed.Id);
-        Assert.Equal((_dir + @"\alpha", true, true, true), (account.Folder, account.CanRead, account.CanWrite, account.Enabled));
-        Assert.Contains($"<virtualDirectory path=\"/alpha_ftp\" physicalPath=\"{_dir}\\alpha\" />", File.ReadAllText(Config));
+        Assert.Equal((_dir + "/alpha", true, true, true), (account.Folder, account.CanRead, account.CanWrite, account.Enabled));
+        Assert.Contains($"<virtualDirectory path=\"/alpha_ftp\" physicalPath=\"{_dir}/alpha\" />", File.ReadAllText(Config));
         var users = File.ReadAllText(Path.Combine(_dir, "administration.config"));
         Assert.Contains("name=\"alpha_ftp\"", users);
         Assert.DoesNotContain("Pa55-word", users);
