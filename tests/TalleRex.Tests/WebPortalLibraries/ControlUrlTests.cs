@@ -107,7 +107,12 @@ public class ControlUrlTests
                 Control.UserAccountPolicySettings_ExchangePolicy, Control.UserAccountPolicySettings_GlobalExchangeMailboxPlans, Control.UserAccountPolicySettings_GlobalExchangeMailboxRules,
                 Control.UserAccountPolicySettings_GlobalExchangeOnlineTransportRules, Control.UserAccountPolicySettings_GlobalRetentionPolicy, Control.UserAccountPolicySettings_GlobalRetentionPolicyTags,
                 Control.UserAccountPolicySettings_InvoiceTerms, Control.UserAccountPolicySettings_MicrosoftTeamsUserplanPolicy, Control.UserAccountPolicySettings_ProductCategories,
-                Control.UserAccountPolicySettings_SchedulingInvitationsPolicy, Control.UserAccountPolicySettings_ServiceLevels, Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy },
+                Control.UserAccountPolicySettings_SchedulingInvitationsPolicy, Control.UserAccountPolicySettings_ServiceLevels, Control.UserAccountPolicySettings_SkillsetDefinitionsPolicy,
+                // Menu entries of the Account and Settings menus, and the device policies' list, add and edit links.
+                Control.PeersInvitations_Admin_Index, Control.VirtualServers_Index, Control.Settings_DevicesSettings, Control.Settings_DevicesSettings_Add,
+                Control.Settings_DevicesSettings_Edit, Control.PolicySettings_IntuneDeviceTemplates, Control.PolicySettings_IntuneDeviceTemplateEdit,
+                Control.IntuneComplianceTemplates, Control.IntuneEspTemplates, Control.AzureGdap_DelegatedAdminRelationships, Control.SystemSettings_Security,
+                Control.UserAccountMailTemplateSettings_Index },
             c => Assert.Contains(UrlInfo.BuildUrl(c).Split('?')[0], routes));
 
         // The server edit page's texts are read from its own (empty) resource set: the page renders.
