@@ -9,7 +9,14 @@ export function addEventListeners(objRef, id) {
     var container = document.getElementById(id);
     if (!container || fetchers.has(id)) return;
     tooltip.addEventListeners(id, false);
-    var fetch = () => objRef.invokeMethodAsync("TryFetchDataAsync");
+    var fetched = false;
+    // The bubble is empty when the pointer first enters: once the data is drawn, it shows while the pointer stays.
+    var fetch = async () => {
+        if (fetched) return;
+        fetched = true;
+        await objRef.invokeMethodAsync("TryFetchDataAsync");
+        if (container.matches(":hover")) container.dispatchEvent(new MouseEvent("mouseenter"));
+    };
     container.addEventListener("mouseenter", fetch);
     fetchers.set(id, { container, fetch });
 }
