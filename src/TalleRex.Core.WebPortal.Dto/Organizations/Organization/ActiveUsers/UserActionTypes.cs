@@ -50,7 +50,6 @@ public enum UserActionTypes
     FixUserRolesIssues,
     UpdateLocation,
     ManageServiceLevels,
-    SetAccountEnabled,
     ResendUsersVerificationRequest,
     IntegrationAssignLicense,
     IntegrationRevokeLicense,
@@ -84,4 +83,6 @@ public enum UserActionTypes
     ExportMailbox,
     Delete,
     SetAsRiskUser,
+    // The user edit page's enable toggle: the action that enables the account.
+    SetAccountEnabled = Enable,
 }
