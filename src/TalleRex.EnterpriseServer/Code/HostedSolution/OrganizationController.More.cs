@@ -900,6 +900,8 @@ public partial class OrganizationController
                 var proxy = OrgProxy(item);
                 if (options.DisableUser)
                     await proxy.DisableUserAsync(account.AccountName, OrgId(orgItemId));
+                else
+                    await proxy.EnableUserAsync(account.AccountName, OrgId(orgItemId));
                 if (options.DisableUser && Step(DisableUserOption.ResetPassword, options.ResetPassword) && !string.IsNullOrEmpty(options.Password))
                 {
                     if (!Users.PasswordPolicyValidator.IsValid(PasswordPolicyOf(orgItemId), options.Password, account.AccountName))
