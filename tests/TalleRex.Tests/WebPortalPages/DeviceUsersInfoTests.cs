@@ -31,6 +31,6 @@ public class DeviceUsersInfoTests
 		cut.FindAll("button.info-card__tab")[1].Click();
 		var cid = cut.Find(".users-list__item a");
 		Assert.Equal("cid", cid.TextContent.Trim());
-		Assert.Contains("spaceexchangeserver/viewdeleteduser", cid.GetAttribute("href")!, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("organizations/organization/deleted-user", cid.GetAttribute("href")!, StringComparison.OrdinalIgnoreCase);
 	}
 }

@@ -24,7 +24,7 @@ public class DeviceUsersListTests
 		]));
 
 		var links = cut.FindAll(".user-item a").ToDictionary(a => a.TextContent.Trim(), a => a.GetAttribute("href")!);
-		Assert.Contains("spaceexchangeserver/viewdeleteduser", links["Gone"]);
+		Assert.Contains("organizations/organization/deleted-user", links["Gone"]);
 		Assert.Contains("41", links["Gone"]);
 		Assert.Contains("organizations/organization/active-users/edit?", links["Here"]);
 		Assert.Contains("42", links["Here"]);
