@@ -17,14 +17,15 @@ public static class Graph
         ["devices"] = "device", ["domains"] = "domain", ["subscribedSkus"] = "subscribedSku", ["organization"] = "organization",
     };
 
+    private static readonly HashSet<string> Namespaces = ["deviceManagement", "identity", "identityGovernance", "security", "policies",
+        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection"];
+
     public static void Map(WebApplication app, Tenant tenant)
     {
         app.Map("/{version:regex(^(v1\\.0|beta)$)}/{**path}", async (HttpContext context, string version, string path) =>
         {
-            var auth = context.Request.Headers.Authorization.ToString();
-            var token = auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? auth[7..].Trim() : "";
-            if (!tenant.Locked(() => tenant.Tokens.TryGetValue(token, out var until) && until > DateTime.UtcNow))
-                return Error(401, "InvalidAuthenticationToken", token.Length == 0 ? "Access token is empty." : "Access token validation failure. Invalid audience.");
+            if (Refused(tenant, context.Request) is { } refused)
+                return refused;
             JsonObject? body = null;
             if (context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0)
                 body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject;
@@ -34,6 +35,15 @@ public static class Graph
                 (result as IStatusCodeHttpResult)?.StatusCode);
             return result;
         });
+    }
+
+    /// <summary>A request without a live token that the stand-in's sign-in issued is refused, as each of Microsoft's APIs refuses it.</summary>
+    public static IResult? Refused(Tenant tenant, HttpRequest request)
+    {
+        var auth = request.Headers.Authorization.ToString();
+        var token = auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? auth[7..].Trim() : "";
+        return tenant.Locked(() => tenant.Tokens.TryGetValue(token, out var until) && until > DateTime.UtcNow) ? null
+            : Error(401, "InvalidAuthenticationToken", token.Length == 0 ? "Access token is empty." : "Access token validation failure. Invalid audience.");
     }
 
     public static IResult Error(int status, string code, string message) => Results.Json(new
@@ -51,6 +61,9 @@ public static class Graph
         {
             if (s.Length == 0)
                 return NotFound("");
+            // Graph's namespaces hold collections (deviceManagement/managedDevices, identity/conditionalAccess, …): both name one.
+            if (s.Length >= 2 && Namespaces.Contains(s[0]))
+                s = [s[0] + "/" + s[1], .. s[2..]];
             switch (s[0])
             {
                 case "organization":
