@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 	[Index("DomainName", Name = "IX_Domains_DomainName")]
 	[Index("PackageID", Name = "IX_Domains_PackageID")]
 	[Table("Domains")]
-	public class DomainsEntity
+	public partial class DomainsEntity
 	{
 		[Key]
 		public int DomainID { get; set; }

@@ -202,4 +202,52 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
         Assert.Equal(new[] { "ns1.panel.test", "ns2.panel.test" }, held.NameServers);
         Assert.Equal(held.CreatedAt.AddYears(2), held.Expires);
     }
+
+    [Fact]
+    public async Task A_domains_filtering_switched_on_its_page_reaches_the_service_with_its_routes_host_and_off_removes_it()
+    {
+        using var db = new EsDatabase();
+        int domainId;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var user = new UsersEntity { OwnerID = 1, Username = "beta", RoleID = (int)UserRole.User, StatusID = 1 };
+            var server = new ServersEntity { ServerName = "core", ServerUrl = _core.Urls.First() + "/", Password = Password };
+            context.AddRange(user, server);
+            context.SaveChanges();
+            var provider = context.Providers.Single(p => p.ProviderName == "SpamExperts");
+            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "EmailSecurity" };
+            var package = new PackagesEntity { UserID = user.UserID, PackageName = "Beta", StatusID = 1 };
+            context.AddRange(service, package);
+            context.SaveChanges();
+            foreach (var (name, value) in new[] { ("url", _filter.Urls.First()), ("user", "admin"), ("password", "filter-pass") })
+                context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = name, PropertyValue = value });
+            context.PackageServices.Add(new PackageServicesEntity { PackageID = package.PackageID, ServiceID = service.ServiceID });
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = provider.GroupID });
+            var route = new EmailSecurityRouteEntity { Name = "Office", Route = "mx.beta.test", Port = 25, UserID = user.UserID, MxHosts = "" };
+            var domain = new DomainsEntity { PackageID = package.PackageID, DomainName = "beta.test", RegistrarName = "" };
+            context.AddRange(route, domain);
+            context.SaveChanges();
+            domainId = domain.DomainID;
+        }
+        using var scope = db.Scope(1);
+        var servers = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Servers.IServerController>();
+        var filter = Filter();
+
+        var info = servers.GetDomain(domainId);
+        (info.EmailSecurity, info.EmailSecurityRouteId, info.EmailSecurityEmail, info.EmailSecurityPassword) =
+            (true, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().EmailSecurityRoute.Single().ID, "admin@beta.test", "D0main!");
+        Assert.Equal(0, servers.UpdateDomain(info));
+
+        Assert.Equal(new[] { "mx.beta.test::25" }, await filter.GetDomainDestinationsAsync("beta.test"));
+        Assert.Equal("admin@beta.test", (await filter.GetUserAsync(null, "beta.test")).Email);
+        Assert.True(servers.GetDomain(domainId).EmailSecurity);
+
+        info = servers.GetDomain(domainId);
+        info.EmailSecurity = false;
+        Assert.Equal(0, servers.UpdateDomain(info));
+
+        Assert.Empty(await filter.GetUsersAsync(EmailSecurityUserRole.Domain, null!, null!));
+        Assert.Equal(("admin@beta.test", "D0main!"), (servers.GetDomain(domainId).EmailSecurityEmail, servers.GetDomain(domainId).EmailSecurityPassword));
+    }
 }

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.EntityFrameworkCore;
+using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.DNS;
@@ -391,6 +392,11 @@ public partial class ServerController
                 CwDisableTicketCreationDmarcDnsMissing = d.CwDisableTicketCreationDmarcDnsMissing,
                 CwDisableTicketCreationDkimSignatureNotConfigured = d.CwDisableTicketCreationDkimSignatureNotConfigured,
                 CwDisableTicketCreationDmarcRecordIsNonCompliant = d.CwDisableTicketCreationDmarcRecordIsNonCompliant,
+                EmailSecurity = d.EmailSecurity,
+                EmailSecurityRouteId = d.EmailSecurityRouteId ?? 0,
+                EmailSecurityEmail = d.EmailSecurityEmail,
+                EmailSecurityAdminContact = d.EmailSecurityAdminContact,
+                EmailSecurityPassword = d.EmailSecurityPassword,
             };
         }).OrderBy(d => d.DomainName).ToList();
     }
@@ -784,6 +790,13 @@ public partial class ServerController
             if (alias < 0)
                 _taskManager.WriteWarning("DOMAIN", "ADD", addDomain.DomainName, $"The instant alias was not made ({alias}).", "");
         }
+        if (result > 0 && addDomain.EnableEmailSecurity)
+        {
+            var domain = _db.Domains.First(d => d.DomainID == result);
+            SetDomainEmailSecurity(domain, true, addDomain.EmailSecurityRouteId, addDomain.EmailSecurityEmail,
+                addDomain.EmailSecurityAdminContact, addDomain.EmailSecurityPassword);
+            _db.SaveChanges();
+        }
         return result;
     }
 
@@ -802,8 +815,51 @@ public partial class ServerController
         if (domain.Status != DomainStatus.None)
             entity.Status = (int)domain.Status;
         CopyDomainSwitches(entity, domain);
+        SetDomainEmailSecurity(entity, domain.EmailSecurity, domain.EmailSecurityRouteId, domain.EmailSecurityEmail,
+            domain.EmailSecurityAdminContact, domain.EmailSecurityPassword);
         _db.SaveChanges();
         return 0;
+    }
+
+    /// <summary>
+    /// Switches the domain's filtering on the space's email security service: switched on, the domain is added with its
+    /// route's host as the destination and its user (e-mail and password); while on, a changed route, contact or password
+    /// is passed on; switched off, the domain is removed there and its settings stay kept here.
+    /// </summary>
+    private void SetDomainEmailSecurity(DomainsEntity entity, bool enabled, int routeId, string? email, string? adminContact, string? password)
+    {
+        var wasEnabled = entity.EmailSecurity;
+        var routeChanged = routeId > 0 && routeId != entity.EmailSecurityRouteId;
+        var passwordChanged = !string.IsNullOrEmpty(password) && password != entity.EmailSecurityPassword;
+        var contactChanged = !string.IsNullOrEmpty(adminContact) && adminContact != entity.EmailSecurityAdminContact;
+        if (routeId > 0)
+            entity.EmailSecurityRouteId = routeId;
+        entity.EmailSecurityEmail = email ?? entity.EmailSecurityEmail;
+        entity.EmailSecurityAdminContact = adminContact ?? entity.EmailSecurityAdminContact;
+        entity.EmailSecurityPassword = string.IsNullOrEmpty(password) ? entity.EmailSecurityPassword : password;
+        entity.EmailSecurity = enabled;
+        if (!enabled && !wasEnabled || enabled && wasEnabled && !routeChanged && !passwordChanged && !contactChanged)
+            return;
+
+        var proxy = ServiceProxyFactory.GetPackageServiceProxy<EmailSecurityProxy>(_db, entity.PackageID, ResourceGroups.EmailSecurity);
+        var route = _db.EmailSecurityRoute.FirstOrDefault(r => r.ID == entity.EmailSecurityRouteId);
+        var destinations = route == null ? [] : new[] { route.Port is int port ? $"{route.Route}::{port}" : route.Route! };
+        var results = new List<EmailSecurityResult>();
+        if (!enabled)
+            results.Add(proxy.DeleteDomain(entity.DomainName));
+        else if (!wasEnabled)
+            results.Add(proxy.AddDomain(entity.DomainName, entity.EmailSecurityPassword!, entity.EmailSecurityEmail!, destinations));
+        else
+        {
+            if (routeChanged)
+                results.Add(proxy.SetDomainDestinations(entity.DomainName, destinations));
+            if (passwordChanged)
+                results.Add(proxy.SetDomainUser(entity.DomainName, entity.EmailSecurityPassword!, entity.EmailSecurityEmail!));
+        }
+        if (enabled && contactChanged)
+            results.Add(proxy.SetDomainAdminContact(entity.DomainName, entity.EmailSecurityAdminContact!));
+        if (results.FirstOrDefault(r => r.Status != EmailSecurityStatus.Success) is { } failed)
+            throw new InvalidOperationException($"The email security service refused the domain {entity.DomainName}: {failed.Result}");
     }
 
     /// <summary>
