@@ -221,7 +221,7 @@ public class SpamExpertsFilter : HostingServiceProviderBase, IEmailSecurity
     }
 
     public EmailSecurityResult SetDomainUser(string domain, string password, string email) =>
-        Change("domainuser/set", ("domain", domain), ("password", password), ("email", email));
+        Change("domainuser/set", ("domain", domain), ("password", password), ("email", NullIfEmpty(email)));
 
     public EmailSecurityResult SetDomainAdminContact(string domain, string email) =>
         Change("domainadmincontact/set", ("domain", domain), ("email", email ?? ""));

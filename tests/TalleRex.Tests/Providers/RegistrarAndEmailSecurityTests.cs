@@ -204,7 +204,7 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_domains_filtering_switched_on_its_page_reaches_the_service_with_its_routes_host_and_off_removes_it()
+    public async Task A_domains_filtering_switched_on_its_page_reaches_the_service_with_its_routes_destinations_and_off_removes_it()
     {
         using var db = new EsDatabase();
         int domainId;
@@ -224,7 +224,7 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
                 context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = name, PropertyValue = value });
             context.PackageServices.Add(new PackageServicesEntity { PackageID = package.PackageID, ServiceID = service.ServiceID });
             context.PackageResources.Add(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = provider.GroupID });
-            var route = new EmailSecurityRouteEntity { Name = "Office", Route = "mx.beta.test", Port = 25, UserID = user.UserID, MxHosts = "" };
+            var route = new EmailSecurityRouteEntity { Name = "Office", Route = "mx.beta.test:25,mx2.beta.test:2525", UserID = user.UserID, MxHosts = "" };
             var domain = new DomainsEntity { PackageID = package.PackageID, DomainName = "beta.test", RegistrarName = "" };
             context.AddRange(route, domain);
             context.SaveChanges();
@@ -239,7 +239,7 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
             (true, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().EmailSecurityRoute.Single().ID, "admin@beta.test", "D0main!");
         Assert.Equal(0, servers.UpdateDomain(info));
 
-        Assert.Equal(new[] { "mx.beta.test::25" }, await filter.GetDomainDestinationsAsync("beta.test"));
+        Assert.Equal(new[] { "mx.beta.test:25", "mx2.beta.test:2525" }, await filter.GetDomainDestinationsAsync("beta.test"));
         Assert.Equal("admin@beta.test", (await filter.GetUserAsync(null, "beta.test")).Email);
         Assert.True(servers.GetDomain(domainId).EmailSecurity);
 

@@ -792,10 +792,16 @@ public partial class ServerController
         }
         if (result > 0 && addDomain.EnableEmailSecurity)
         {
-            var domain = _db.Domains.First(d => d.DomainID == result);
-            SetDomainEmailSecurity(domain, true, addDomain.EmailSecurityRouteId, addDomain.EmailSecurityEmail,
-                addDomain.EmailSecurityAdminContact, addDomain.EmailSecurityPassword);
-            _db.SaveChanges();
+            try
+            {
+                SetDomainEmailSecurity(_db.Domains.First(d => d.DomainID == result), true, addDomain.EmailSecurityRouteId,
+                    addDomain.EmailSecurityEmail, addDomain.EmailSecurityAdminContact, addDomain.EmailSecurityPassword);
+                _db.SaveChanges();
+            }
+            catch (InvalidOperationException e)
+            {
+                _taskManager.WriteWarning("DOMAIN", "ADD", addDomain.DomainName, e.Message, "");
+            }
         }
         return result;
     }
@@ -823,43 +829,44 @@ public partial class ServerController
 
     /// <summary>
     /// Switches the domain's filtering on the space's email security service: switched on, the domain is added with its
-    /// route's host as the destination and its user (e-mail and password); while on, a changed route, contact or password
+    /// route's destinations and its user (e-mail and password); while on, a changed route, contact or password
     /// is passed on; switched off, the domain is removed there and its settings stay kept here.
     /// </summary>
     private void SetDomainEmailSecurity(DomainsEntity entity, bool enabled, int routeId, string? email, string? adminContact, string? password)
     {
         var wasEnabled = entity.EmailSecurity;
-        var routeChanged = routeId > 0 && routeId != entity.EmailSecurityRouteId;
-        var passwordChanged = !string.IsNullOrEmpty(password) && password != entity.EmailSecurityPassword;
+        routeId = routeId > 0 ? routeId : entity.EmailSecurityRouteId ?? 0;
+        email ??= entity.EmailSecurityEmail;
+        adminContact ??= entity.EmailSecurityAdminContact;
+        password = string.IsNullOrEmpty(password) ? entity.EmailSecurityPassword : password;
+        var routeChanged = routeId != (entity.EmailSecurityRouteId ?? 0);
+        var passwordChanged = password != entity.EmailSecurityPassword;
         var contactChanged = !string.IsNullOrEmpty(adminContact) && adminContact != entity.EmailSecurityAdminContact;
-        if (routeId > 0)
-            entity.EmailSecurityRouteId = routeId;
-        entity.EmailSecurityEmail = email ?? entity.EmailSecurityEmail;
-        entity.EmailSecurityAdminContact = adminContact ?? entity.EmailSecurityAdminContact;
-        entity.EmailSecurityPassword = string.IsNullOrEmpty(password) ? entity.EmailSecurityPassword : password;
-        entity.EmailSecurity = enabled;
-        if (!enabled && !wasEnabled || enabled && wasEnabled && !routeChanged && !passwordChanged && !contactChanged)
-            return;
-
-        var proxy = ServiceProxyFactory.GetPackageServiceProxy<EmailSecurityProxy>(_db, entity.PackageID, ResourceGroups.EmailSecurity);
-        var route = _db.EmailSecurityRoute.FirstOrDefault(r => r.ID == entity.EmailSecurityRouteId);
-        var destinations = route == null ? [] : new[] { route.Port is int port ? $"{route.Route}::{port}" : route.Route! };
-        var results = new List<EmailSecurityResult>();
-        if (!enabled)
-            results.Add(proxy.DeleteDomain(entity.DomainName));
-        else if (!wasEnabled)
-            results.Add(proxy.AddDomain(entity.DomainName, entity.EmailSecurityPassword!, entity.EmailSecurityEmail!, destinations));
-        else
+        if (enabled && (!wasEnabled || routeChanged || passwordChanged || contactChanged) || !enabled && wasEnabled)
         {
-            if (routeChanged)
-                results.Add(proxy.SetDomainDestinations(entity.DomainName, destinations));
-            if (passwordChanged)
-                results.Add(proxy.SetDomainUser(entity.DomainName, entity.EmailSecurityPassword!, entity.EmailSecurityEmail!));
+            var proxy = ServiceProxyFactory.GetPackageServiceProxy<EmailSecurityProxy>(_db, entity.PackageID, ResourceGroups.EmailSecurity);
+            var route = _db.EmailSecurityRoute.FirstOrDefault(r => r.ID == routeId);
+            var destinations = route?.Route?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) ?? [];
+            var results = new List<EmailSecurityResult>();
+            if (!enabled)
+                results.Add(proxy.DeleteDomain(entity.DomainName));
+            else if (!wasEnabled)
+                results.Add(proxy.AddDomain(entity.DomainName, password!, email!, destinations));
+            else
+            {
+                if (routeChanged)
+                    results.Add(proxy.SetDomainDestinations(entity.DomainName, destinations));
+                if (passwordChanged)
+                    results.Add(proxy.SetDomainUser(entity.DomainName, password!, email!));
+            }
+            if (enabled && contactChanged)
+                results.Add(proxy.SetDomainAdminContact(entity.DomainName, adminContact!));
+            if (results.FirstOrDefault(r => r.Status != EmailSecurityStatus.Success) is { } failed)
+                throw new InvalidOperationException($"The email security service refused the domain {entity.DomainName}: {failed.Result}");
         }
-        if (enabled && contactChanged)
-            results.Add(proxy.SetDomainAdminContact(entity.DomainName, entity.EmailSecurityAdminContact!));
-        if (results.FirstOrDefault(r => r.Status != EmailSecurityStatus.Success) is { } failed)
-            throw new InvalidOperationException($"The email security service refused the domain {entity.DomainName}: {failed.Result}");
+        entity.EmailSecurity = enabled;
+        entity.EmailSecurityRouteId = routeId > 0 ? routeId : null;
+        (entity.EmailSecurityEmail, entity.EmailSecurityAdminContact, entity.EmailSecurityPassword) = (email, adminContact, password);
     }
 
     /// <summary>
