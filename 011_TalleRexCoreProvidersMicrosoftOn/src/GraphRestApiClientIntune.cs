@@ -142,7 +142,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         public async Task SetAppAssignments(Guid id, AppAssignmentApi[] assignments)
         {
             string path = $"{GraphBetaUrl}/deviceAppManagement/mobileApps/{id}/assign";
-            await RestApiClient.PostAsync<JToken>(path, new { value = assignments });
+            await RestApiClient.PostAsync<JToken>(path, new { mobileAppAssignments = assignments });
         }
 
         public async Task<string> GetGroupIdByName(string name)

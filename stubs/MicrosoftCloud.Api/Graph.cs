@@ -18,7 +18,7 @@ public static class Graph
     };
 
     private static readonly HashSet<string> Namespaces = ["deviceManagement", "identity", "identityGovernance", "security", "policies",
-        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection"];
+        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection", "deviceAppManagement"];
 
     public static void Map(WebApplication app, Tenant tenant)
     {
@@ -62,7 +62,9 @@ public static class Graph
             if (s.Length == 0)
                 return NotFound("");
             // Graph's namespaces hold collections (deviceManagement/managedDevices, identity/conditionalAccess, …): both name one.
-            if (s.Length >= 2 && Namespaces.Contains(s[0]))
+            if (s.Length >= 3 && s[1] == "conditionalAccess")
+                s = [s[0] + "/" + s[1] + "/" + s[2], .. s[3..]];
+            else if (s.Length >= 2 && Namespaces.Contains(s[0]))
                 s = [s[0] + "/" + s[1], .. s[2..]];
             switch (s[0])
             {

@@ -2,6 +2,7 @@
 // (client credentials of the tenant's application, by secret or by a certificate's signed assertion, as MSAL and the
 // provider's OAuth2Utils send them; the authority's discovery documents) and the Graph calls of the provider's user,
 // licence, domain, guest and group paths (Graph.cs), over one tenant kept in a JSON file (Tenant.cs).
+// Intune.cs answers the Intune, Windows Autopilot and conditional access calls that do more than a collection's.
 // Start: dotnet run --project stubs/MicrosoftCloud.Api --urls http://127.0.0.1:5670 --Tenant <file>.json; Core.Server
 // then reaches it with MicrosoftCloud__Login and MicrosoftCloud__Graph set to http://127.0.0.1:5670.
 using System.Security.Cryptography;
@@ -45,6 +46,7 @@ public static class Program
         app.MapPost("/{name}/oauth2/v2.0/token", (HttpRequest r, string name) => Token(tenant, r, name));
         app.MapPost("/{name}/oauth2/token", (HttpRequest r, string name) => Token(tenant, r, name));
 
+        Intune.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }
