@@ -28,7 +28,8 @@ public partial class IntuneAppEdit : ComponentBase
     private byte[]? _pendingLogoBytes;
     private bool _logoChanged;
     private IntuneAppTypeUi? _initializedConfigType;
-    private readonly DropdownItem<IntuneAppTypeUi>[] _appTypes;
+    private readonly DropdownItem<IntuneAppTypeUi>[] _appTypes = [.. new[] { IntuneAppTypeUi.WinApp, IntuneAppTypeUi.Win365, IntuneAppTypeUi.WinAppAutopilot,
+        IntuneAppTypeUi.WinAppAutopilotBeta, IntuneAppTypeUi.PureviewInfoProtection, IntuneAppTypeUi.WinAppHuntress }.Select(t => new DropdownItem<IntuneAppTypeUi>(t, t.ToString()))];
     private TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm? _form;
 
     [Parameter]
