@@ -97,8 +97,8 @@ public static class Filter
             Expect(t, ref p, "(");
             var lambda = Next(t, ref p).Split(':', 2);
             var variable = lambda[0];
-            t[p - 1] = lambda[1];
-            p--;
+            if (lambda[1].Length > 0) // any(t:t eq …); with a space (any(t: t eq …)) the next token starts the clause
+                (t[p - 1], p) = (lambda[1], p - 1);
             var inner = Or(t, ref p);
             Expect(t, ref p, ")");
             var all = first.EndsWith("/all", StringComparison.OrdinalIgnoreCase);

@@ -47,7 +47,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         await _cloud.StartAsync();
         var cloud = _cloud.Urls.First();
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password,
-            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud]);
+            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud, "--MicrosoftCloud:Security=" + cloud]);
         await _core.StartAsync();
     }
 
@@ -58,8 +58,10 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         File.Delete(_file);
     }
 
+    internal WebApplication Cloud => _cloud;
+
     /// <summary>Customer alpha's organization "acme" joined to the stand-in's tenant, on this Core.Server's Microsoft 365 service.</summary>
-    private (int Alpha, int ItemId) Seed(EsDatabase db)
+    internal (int Alpha, int ItemId) Seed(EsDatabase db)
     {
         int alphaId, packageId;
         using (var admin = db.Scope(1))
@@ -116,7 +118,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         return (alphaId, itemId);
     }
 
-    private static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Online(IServiceScope scope, int userId)
+    internal static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Online(IServiceScope scope, int userId)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
         return new ProxyProvider(accessor, scope.ServiceProvider).MicrosoftOnline;

@@ -1,0 +1,267 @@
+// Stand-in of Microsoft's security APIs (see MicrosoftCloud.Api.csproj) over the tenant's Graph data:
+// - Microsoft 365 Defender's incidents (api.security.microsoft.com /api/incidents): each incident is the group of the
+//   tenant's alerts (Graph's security/alerts_v2) that name its incidentId; its severity is its highest alert's, it is
+//   Active while an alert is new, InProgress while one is in progress, else Resolved; a status set on an incident is set
+//   on its alerts, its comments, assignee and classification are kept in Graph's security/incidents;
+// - the sign-in logs (auditLogs/signIns): interactive sign-ins only unless the filter names signInEventTypes, as Graph;
+// - Purview's audit log queries (beta security/auditLog/queries): a query is made notStarted, has run (succeeded) when it
+//   is read again, and its records are the tenant's directory audits (auditLogs/directoryAudits) and sign-ins of its period.
+using System.Text.Json.Nodes;
+
+namespace MicrosoftCloud.Api;
+
+public static class Security
+{
+    private const string Alerts = "security/alerts_v2", Incidents = "security/incidents", SignIns = "auditLogs/signIns",
+        Queries = "security/auditLog/queries", Audits = "auditLogs/directoryAudits";
+
+    /// <summary>Next links name Graph's own address, as Graph's do (Core.Server's address map sends them here).</summary>
+    private const string GraphBase = "https://graph.microsoft.com";
+
+    private static readonly string[] Severities = ["informational", "low", "medium", "high"];
+
+    public static void Map(WebApplication app, Tenant tenant)
+    {
+        app.MapGet("/api/incidents", (HttpRequest r) => Checked(tenant, r, () => IncidentList(tenant, r)));
+        app.MapGet("/api/incidents/{id}", (HttpRequest r, string id) => Checked(tenant, r, () =>
+            Incident(tenant, id) is { } i ? Results.Json(i) : IncidentMissing(id)));
+        app.MapMethods("/api/incidents/{id}", ["PATCH"], async (HttpRequest r, string id) =>
+        {
+            var body = await JsonNode.ParseAsync(r.Body) as JsonObject ?? new JsonObject();
+            return Checked(tenant, r, () => ChangeIncident(tenant, id, body));
+        });
+        app.MapGet("/{version:regex(^(v1\\.0|beta)$)}/auditLogs/signIns", (HttpRequest r, string version) => Checked(tenant, r, () => SignInList(tenant, r, version)));
+        app.MapPost("/beta/security/auditLog/queries", async (HttpRequest r) =>
+        {
+            var body = await JsonNode.ParseAsync(r.Body) as JsonObject;
+            return Checked(tenant, r, () => MakeQuery(tenant, body));
+        });
+        app.MapGet("/beta/security/auditLog/queries/{id}", (HttpRequest r, string id) => Checked(tenant, r, () => ReadQuery(tenant, id)));
+        app.MapGet("/beta/security/auditLog/queries/{id}/records", (HttpRequest r, string id) => Checked(tenant, r, () => Records(tenant, r, id)));
+    }
+
+    private static IResult Checked(Tenant tenant, HttpRequest r, Func<IResult> work) =>
+        Graph.Refused(tenant, r) ?? tenant.Locked(work);
+
+    private static string? Text(JsonNode? o, string path) => Filter.Value(o, path)?.ToString();
+
+    private static IResult IncidentMissing(string id) => Graph.Error(404, "ResourceNotFound", $"Incident {id} was not found");
+
+    // ---- incidents from the alerts ----
+
+    private static IEnumerable<IGrouping<string, JsonObject>> AlertGroups(Tenant tenant) => tenant.Collection(Alerts).OfType<JsonObject>()
+        .Where(a => !string.IsNullOrEmpty(Text(a, "incidentId"))).GroupBy(a => Text(a, "incidentId")!);
+
+    private static string Capital(string? s) => string.IsNullOrEmpty(s) ? "" : char.ToUpperInvariant(s[0]) + s[1..];
+
+    private static JsonObject? Incident(Tenant tenant, string id) =>
+        AlertGroups(tenant).FirstOrDefault(g => g.Key == id) is { } group ? IncidentOf(tenant, group) : null;
+
+    private static JsonObject IncidentOf(Tenant tenant, IGrouping<string, JsonObject> alerts)
+    {
+        var own = tenant.Find(Incidents, alerts.Key);
+        var statuses = alerts.Select(a => Text(a, "status") ?? "new").ToList();
+        var status = statuses.Contains("new") ? "Active" : statuses.Contains("inProgress") ? "InProgress" : "Resolved";
+        var severity = alerts.Select(a => Array.IndexOf(Severities, (Text(a, "severity") ?? "").ToLowerInvariant())).Max();
+        var created = alerts.Select(a => Text(a, "createdDateTime") ?? "").Min();
+        return new JsonObject
+        {
+            ["incidentId"] = long.TryParse(alerts.Key, out var n) ? JsonValue.Create(n) : JsonValue.Create(alerts.Key),
+            ["incidentUri"] = $"https://security.microsoft.com/incidents/{alerts.Key}",
+            ["incidentName"] = Text(own, "displayName") ?? Text(alerts.OrderBy(a => Text(a, "createdDateTime")).First(), "title"),
+            ["createdTime"] = created,
+            ["lastUpdateTime"] = alerts.Select(a => Text(a, "lastUpdateDateTime") ?? Text(a, "createdDateTime") ?? "").Max(),
+            ["assignedTo"] = Text(own, "assignedTo"),
+            ["classification"] = Text(own, "classification") ?? "Unknown",
+            ["determination"] = Text(own, "determination") ?? "NotAvailable",
+            ["status"] = status,
+            ["severity"] = severity < 0 ? "UnSpecified" : Capital(Severities[severity]),
+            ["tags"] = new JsonArray(),
+            ["comments"] = own?["comments"]?.DeepClone() ?? new JsonArray(),
+            ["alerts"] = new JsonArray(alerts.Select(a => (JsonNode)AlertOf(a)).ToArray()),
+        };
+    }
+
+    /// <summary>An alert as the incidents API gives it (Defender's names for Graph's alert fields).</summary>
+    private static JsonObject AlertOf(JsonObject a) => new()
+    {
+        ["alertId"] = Text(a, "id"),
+        ["providerAlertId"] = Text(a, "providerAlertId") ?? Text(a, "id"),
+        ["incidentId"] = long.TryParse(Text(a, "incidentId"), out var n) ? n : (long?)null,
+        ["serviceSource"] = Capital(Text(a, "serviceSource")),
+        ["creationTime"] = Text(a, "createdDateTime"),
+        ["lastUpdatedTime"] = Text(a, "lastUpdateDateTime") ?? Text(a, "createdDateTime"),
+        ["resolvedTime"] = Text(a, "resolvedDateTime"),
+        ["title"] = Text(a, "title"),
+        ["description"] = Text(a, "description"),
+        ["category"] = Text(a, "category"),
+        ["status"] = Text(a, "status") switch { "inProgress" => "InProgress", "resolved" => "Resolved", _ => "New" },
+        ["severity"] = Capital(Text(a, "severity")),
+        ["detectionSource"] = Text(a, "detectionSource"),
+        ["assignedTo"] = Text(a, "assignedTo"),
+        ["devices"] = new JsonArray((a["evidence"] as JsonArray ?? []).OfType<JsonObject>()
+            .Where(e => Text(e, "@odata.type")?.EndsWith("deviceEvidence") == true)
+            .Select(e => (JsonNode)new JsonObject
+            {
+                ["mdatpDeviceId"] = Text(e, "mdeDeviceId"), ["aadDeviceId"] = Text(e, "azureAdDeviceId"),
+                ["deviceDnsName"] = Text(e, "deviceDnsName"), ["osPlatform"] = Text(e, "osPlatform"),
+            }).ToArray()),
+        ["entities"] = new JsonArray((a["evidence"] as JsonArray ?? []).OfType<JsonObject>()
+            .Where(e => Text(e, "@odata.type")?.EndsWith("userEvidence") == true)
+            .Select(e => (JsonNode)new JsonObject
+            {
+                ["entityType"] = "User", ["userPrincipalName"] = Text(e, "userAccount/userPrincipalName"),
+                ["accountName"] = Text(e, "userAccount/accountName"), ["aadUserId"] = Text(e, "userAccount/azureAdUserId"),
+            }).ToArray()),
+    };
+
+    private static IResult IncidentList(Tenant tenant, HttpRequest r)
+    {
+        var list = AlertGroups(tenant).Select(g => IncidentOf(tenant, g)).OrderByDescending(i => (string?)i["createdTime"]).ToList();
+        if (r.Query["$filter"].ToString() is { Length: > 0 } filter)
+        {
+            try { list = list.Where(Filter.Parse(filter)).ToList(); }
+            catch (FormatException e) { return Graph.Error(400, "BadRequest", $"Invalid filter clause: {e.Message}"); }
+        }
+        var top = int.TryParse(r.Query["$top"], out var t) ? t : 100;
+        var answer = new JsonObject
+        {
+            ["@odata.context"] = "https://api.security.microsoft.com/api/$metadata#Incidents",
+            ["value"] = new JsonArray(list.Take(top).Select(i => (JsonNode)i).ToArray()),
+        };
+        if (r.Query["$count"] == "true")
+            answer["@odata.count"] = list.Count;
+        return Results.Json(answer);
+    }
+
+    /// <summary>PATCH: status (set on the incident's alerts), assignee, classification, determination, a comment.</summary>
+    private static IResult ChangeIncident(Tenant tenant, string id, JsonObject body)
+    {
+        var alerts = tenant.Collection(Alerts).OfType<JsonObject>().Where(a => Text(a, "incidentId") == id).ToList();
+        if (alerts.Count == 0)
+            return IncidentMissing(id);
+        if (Text(body, "status") is { } status)
+        {
+            var v2 = status.ToLowerInvariant() switch { "active" => "new", "inprogress" => "inProgress", "resolved" => "resolved", _ => null };
+            if (v2 == null)
+                return Graph.Error(400, "InvalidRequestBody", $"Status '{status}' is not valid");
+            foreach (var a in alerts)
+            {
+                a["status"] = v2;
+                a["lastUpdateDateTime"] = DateTime.UtcNow.ToString("o");
+                a["resolvedDateTime"] = v2 == "resolved" ? DateTime.UtcNow.ToString("o") : null;
+            }
+        }
+        var own = tenant.Find(Incidents, id);
+        if (own == null)
+            tenant.Collection(Incidents).Add(own = new JsonObject { ["id"] = id });
+        foreach (var name in new[] { "assignedTo", "classification", "determination" })
+            if (Text(body, name) is { } value)
+                own[name] = value;
+        if (Text(body, "comment") is { Length: > 0 } comment)
+            ((own["comments"] ??= new JsonArray()).AsArray()).Add(new JsonObject
+                { ["comment"] = comment, ["createdBy"] = "API-App", ["createdTime"] = DateTime.UtcNow.ToString("o") });
+        tenant.Save();
+        return Results.Json(Incident(tenant, id));
+    }
+
+    // ---- sign-in logs ----
+
+    private static IResult SignInList(Tenant tenant, HttpRequest r, string version)
+    {
+        var filter = r.Query["$filter"].ToString();
+        IEnumerable<JsonObject> list = tenant.Collection(SignIns).OfType<JsonObject>();
+        // Without a signInEventTypes clause Graph answers the interactive sign-ins only.
+        if (!filter.Contains("signInEventTypes", StringComparison.OrdinalIgnoreCase))
+            list = list.Where(s => s["signInEventTypes"] is not JsonArray types || types.Any(t => (string?)t == "interactiveUser"));
+        if (filter.Length > 0)
+        {
+            try { list = list.Where(Filter.Parse(filter)); }
+            catch (FormatException e) { return Graph.Error(400, "BadRequest", $"Invalid filter clause: {e.Message}"); }
+        }
+        return Page(r, list.OrderByDescending(s => Text(s, "createdDateTime")).ToList(), $"{GraphBase}/{version}/auditLogs/signIns", 1000);
+    }
+
+    /// <summary>One page ($top, at most <paramref name="most"/>) with Graph's next link (its $skiptoken) when more follow.</summary>
+    private static IResult Page(HttpRequest r, List<JsonObject> list, string url, int most)
+    {
+        var skip = int.TryParse(r.Query["$skiptoken"], out var k) ? k : 0;
+        var top = Math.Min(int.TryParse(r.Query["$top"], out var t) ? t : 100, most);
+        var answer = new JsonObject { ["value"] = new JsonArray(list.Skip(skip).Take(top).Select(o => (JsonNode)o.DeepClone()).ToArray()) };
+        if (skip + top < list.Count)
+        {
+            var query = string.Join('&', r.Query.Where(p => p.Key != "$skiptoken").Select(p => $"{p.Key}={Uri.EscapeDataString(p.Value!)}"));
+            answer["@odata.nextLink"] = $"{url}?{query}&$skiptoken={skip + top}";
+        }
+        return Results.Json(answer);
+    }
+
+    // ---- audit log queries ----
+
+    private static IResult MakeQuery(Tenant tenant, JsonObject? body)
+    {
+        if (!DateTimeOffset.TryParse(Text(body, "filterStartDateTime"), out var from) || !DateTimeOffset.TryParse(Text(body, "filterEndDateTime"), out var to))
+            return Graph.Error(400, "BadRequest", "filterStartDateTime and filterEndDateTime are required.");
+        if (to <= from)
+            return Graph.Error(400, "BadRequest", "filterEndDateTime must be later than filterStartDateTime.");
+        var query = new JsonObject
+        {
+            ["id"] = Guid.NewGuid().ToString(),
+            ["displayName"] = Text(body, "displayName"),
+            ["filterStartDateTime"] = from.UtcDateTime.ToString("o"),
+            ["filterEndDateTime"] = to.UtcDateTime.ToString("o"),
+            ["status"] = "notStarted",
+        };
+        foreach (var list in new[] { "operationFilters", "userPrincipalNameFilters", "recordTypeFilters", "objectIdFilters" })
+            query[list] = Filter.Value(body, list)?.DeepClone() ?? new JsonArray();
+        tenant.Collection(Queries).Add(query);
+        tenant.Save();
+        return Results.Json(query, statusCode: 201);
+    }
+
+    /// <summary>A query runs once it was made: the next read finds it succeeded.</summary>
+    private static IResult ReadQuery(Tenant tenant, string id)
+    {
+        if (tenant.Find(Queries, id) is not { } query)
+            return Graph.Error(404, "NotFound", $"Audit log query '{id}' was not found.");
+        if ((string?)query["status"] == "notStarted")
+        {
+            query["status"] = "succeeded";
+            tenant.Save();
+        }
+        return Results.Json(query.DeepClone());
+    }
+
+    private static IResult Records(Tenant tenant, HttpRequest r, string id)
+    {
+        if (tenant.Find(Queries, id) is not { } query)
+            return Graph.Error(404, "NotFound", $"Audit log query '{id}' was not found.");
+        if ((string?)query["status"] != "succeeded")
+            return Graph.Error(400, "BadRequest", "The query has not completed yet.");
+        var from = DateTimeOffset.Parse((string)query["filterStartDateTime"]!);
+        var to = DateTimeOffset.Parse((string)query["filterEndDateTime"]!);
+        var audits = tenant.Collection(Audits).OfType<JsonObject>().Select(a => new JsonObject
+        {
+            ["id"] = Text(a, "id"), ["createdDateTime"] = Text(a, "activityDateTime"), ["auditLogRecordType"] = "azureActiveDirectory",
+            ["operation"] = Text(a, "activityDisplayName"), ["organizationId"] = tenant.Id, ["service"] = "AzureActiveDirectory",
+            ["userId"] = Text(a, "initiatedBy/user/id"), ["userPrincipalName"] = Text(a, "initiatedBy/user/userPrincipalName"),
+            ["clientIp"] = Text(a, "initiatedBy/user/ipAddress"), ["objectId"] = (a["targetResources"] as JsonArray)?.FirstOrDefault()?["id"]?.ToString(),
+            ["auditData"] = a.DeepClone(),
+        });
+        var signIns = tenant.Collection(SignIns).OfType<JsonObject>().Select(s => new JsonObject
+        {
+            ["id"] = Text(s, "id"), ["createdDateTime"] = Text(s, "createdDateTime"), ["auditLogRecordType"] = "azureActiveDirectoryStsLogon",
+            ["operation"] = Text(s, "status/errorCode") is null or "0" ? "UserLoggedIn" : "UserLoginFailed", ["organizationId"] = tenant.Id,
+            ["service"] = "AzureActiveDirectory", ["userId"] = Text(s, "userId"), ["userPrincipalName"] = Text(s, "userPrincipalName"),
+            ["clientIp"] = Text(s, "ipAddress"), ["objectId"] = Text(s, "appId"), ["auditData"] = s.DeepClone(),
+        });
+        bool In(JsonObject o, string list, string field) => query[list] is not JsonArray { Count: > 0 } values
+            || values.Any(v => string.Equals((string?)v, Text(o, field), StringComparison.OrdinalIgnoreCase));
+        var records = audits.Concat(signIns)
+            .Where(o => DateTimeOffset.TryParse(Text(o, "createdDateTime"), out var at) && at >= from && at <= to)
+            .Where(o => In(o, "operationFilters", "operation") && In(o, "userPrincipalNameFilters", "userPrincipalName")
+                && In(o, "recordTypeFilters", "auditLogRecordType") && In(o, "objectIdFilters", "objectId"))
+            .OrderBy(o => Text(o, "createdDateTime")).ToList();
+        return Page(r, records, $"{GraphBase}/beta/security/auditLog/queries/{id}/records", 999);
+    }
+}

@@ -1,0 +1,142 @@
+using System.Text.Json.Nodes;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// The security and report jobs of Microsoft 365 from the es* client through the Enterprise Server and Core.Server's
+/// Microsoft Online provider to the stand-in of Microsoft's cloud (MicrosoftCloudStandInTests' set-up), over data that
+/// the tests put in the stand-in's tenant: Defender's incidents of the tenant's alerts, Secure Score from its control
+/// profiles, audit log queries, sign-in logs and the usage report.
+/// </summary>
+public class MicrosoftCloudSecurityTests : IAsyncLifetime
+{
+    private readonly MicrosoftCloudStandInTests _stand = new();
+    private static readonly string Today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+
+    public Task InitializeAsync() => _stand.InitializeAsync();
+    public Task DisposeAsync() => _stand.DisposeAsync();
+
+    /// <summary>Adds Graph objects to a collection of the stand-in's tenant.</summary>
+    private void Hold(string collection, params string[] objects)
+    {
+        var tenant = _stand.Cloud.Services.GetRequiredService<MicrosoftCloud.Api.Tenant>();
+        tenant.Locked(() => { foreach (var o in objects) tenant.Collection(collection).Add(JsonNode.Parse(o)); return 0; });
+    }
+
+    private static string Ago(int hours) => DateTime.UtcNow.AddHours(-hours).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+
+    [Fact]
+    public async Task Two_open_alerts_are_counted_by_severity_as_unresolved_incidents_on_the_security_widget()
+    {
+        Hold("security/alerts_v2",
+            $$"""{ "id": "da1", "incidentId": "101", "title": "Suspicious sign-in", "severity": "high", "status": "new", "serviceSource": "microsoftDefenderForIdentity", "createdDateTime": "{{Ago(5)}}" }""",
+            $$"""{ "id": "da2", "incidentId": "102", "title": "Malware found", "severity": "medium", "status": "inProgress", "serviceSource": "microsoftDefenderForEndpoint", "createdDateTime": "{{Ago(3)}}" }""",
+            $$"""{ "id": "da3", "incidentId": "103", "title": "Old phish", "severity": "high", "status": "resolved", "serviceSource": "microsoftDefenderForOffice365", "createdDateTime": "{{Ago(30)}}" }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var packageId = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ServiceItems.Single(i => i.ItemID == itemId).PackageID!.Value;
+
+        var counts = await MicrosoftCloudStandInTests.Online(scope, alpha).GetMicrosoftDefenderIncidentsCountAsync(packageId, itemId);
+
+        Assert.NotNull(counts);
+        Assert.Equal((2, 1, 1, 0), (counts!.UnresolvedCount, counts.HighSeverityCount, counts.MediumSeverityCount, counts.LowSeverityCount));
+    }
+
+    [Fact]
+    public async Task The_secure_score_widget_shows_last_month_s_end_from_the_controls_that_the_tenant_had_resolved_by_then()
+    {
+        Hold("security/secureScoreControlProfiles",
+            $$"""{ "id": "AdminMFAV2", "title": "Require MFA for administrative roles", "controlCategory": "Identity", "maxScore": 10, "controlStateUpdates": [ { "state": "ThirdParty", "updatedDateTime": "{{Ago(24 * 60)}}" } ] }""",
+            """{ "id": "BlockLegacyAuthentication", "title": "Enable policy to block legacy authentication", "controlCategory": "Identity", "maxScore": 8, "controlStateUpdates": [] }""",
+            $$"""{ "id": "DLPEnabled", "title": "Turn on data loss prevention", "controlCategory": "Data", "maxScore": 5, "controlStateUpdates": [ { "state": "Reviewed", "updatedDateTime": "{{Ago(1)}}" } ] }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        // The snapshot signs in with the panel's own application: here the tenant's (no partner refresh token).
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        foreach (var property in context.ServiceProperties.Where(p => p.PropertyName!.StartsWith("TalleRexTenantApplication")).ToList())
+            context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = property.ServiceID, PropertyName = property.PropertyName!.Replace("TenantApplication", "Application"), PropertyValue = property.PropertyValue });
+        context.SaveChanges();
+
+        var scores = await MicrosoftCloudStandInTests.Online(scope, alpha).GetSecurityScoresForWidgetAsync(itemId);
+
+        // The data loss control was resolved an hour ago: it counts on today's score only, not on the month's end.
+        var monthEnd = DateTime.UtcNow.Date.AddDays(-DateTime.UtcNow.Day);
+        Assert.Equal((monthEnd, 10d, 23d), (scores.SecureScore.DateCreated.Date, scores.SecureScore.Score, scores.SecureScore.MaxScore));
+        Assert.Equal((10d, 18d), (scores.IdentityScore.Score, scores.IdentityScore.MaxScore));
+        Assert.Equal(Math.Round(10 * 100 / 23d, 2), scores.ComparisonScore);
+    }
+
+    [Fact]
+    public async Task An_audit_log_query_runs_over_the_tenant_s_directory_audits_and_sign_ins_of_its_period()
+    {
+        Hold("auditLogs/directoryAudits",
+            $$"""{ "id": "a1", "activityDateTime": "{{Ago(2)}}", "activityDisplayName": "Add user", "category": "UserManagement", "initiatedBy": { "user": { "userPrincipalName": "ann@acme.onmicrosoft.com" } }, "targetResources": [ { "id": "u-new" } ] }""",
+            $$"""{ "id": "a2", "activityDateTime": "{{Ago(1)}}", "activityDisplayName": "Update user", "category": "UserManagement", "initiatedBy": { "user": { "userPrincipalName": "ben@acme.onmicrosoft.com" } }, "targetResources": [ { "id": "u-new" } ] }""",
+            $$"""{ "id": "a0", "activityDateTime": "{{Ago(24 * 40)}}", "activityDisplayName": "Delete user", "category": "UserManagement" }""");
+        Hold("auditLogs/signIns",
+            $$"""{ "id": "s1", "createdDateTime": "{{Ago(3)}}", "userPrincipalName": "ann@acme.onmicrosoft.com", "appDisplayName": "Microsoft Teams", "status": { "errorCode": 50126 } }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+
+        var query = await online.StartTenantAuditLogQueryAsync(itemId, DateTime.UtcNow.AddDays(-7), null, [], [], [], [], "");
+        Assert.Equal("notStarted", query.Status);
+        Assert.Equal("succeeded", (await online.GetTenantAuditLogQueryStatusAsync(itemId, query.Id)).Status);
+        var first = await online.GetTenantAuditLogQueryRecordsPageAsync(itemId, query.Id, 2, null);
+        var rest = await online.GetTenantAuditLogQueryRecordsPageAsync(itemId, query.Id, 2, first.NextPageToken);
+
+        Assert.Equal(new[] { "UserLoginFailed", "Add user", "Update user" }, first.Records.Concat(rest.Records).Select(r => r.Operation));
+        Assert.Null(rest.NextPageToken);
+    }
+
+    [Fact]
+    public async Task A_user_s_sign_in_logs_hold_their_interactive_sign_ins_of_the_days_asked_and_the_tenant_s_search_the_kind_asked()
+    {
+        Hold("auditLogs/signIns",
+            $$"""{ "id": "s1", "createdDateTime": "{{Ago(2)}}", "userPrincipalName": "ann@acme.onmicrosoft.com", "appDisplayName": "Microsoft Teams", "signInEventTypes": [ "interactiveUser" ], "status": { "errorCode": 0 } }""",
+            $$"""{ "id": "s2", "createdDateTime": "{{Ago(1)}}", "userPrincipalName": "ann@acme.onmicrosoft.com", "appDisplayName": "Outlook", "signInEventTypes": [ "nonInteractiveUser" ], "status": { "errorCode": 0 } }""",
+            $$"""{ "id": "s3", "createdDateTime": "{{Ago(24 * 10)}}", "userPrincipalName": "ann@acme.onmicrosoft.com", "appDisplayName": "Outlook", "signInEventTypes": [ "interactiveUser" ], "status": { "errorCode": 0 } }""",
+            $$"""{ "id": "s4", "createdDateTime": "{{Ago(1)}}", "userPrincipalName": "ben@acme.onmicrosoft.com", "appDisplayName": "Outlook", "signInEventTypes": [ "interactiveUser" ], "status": { "errorCode": 0 } }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+
+        // A user's log: the interactive sign-ins of the days asked (Graph lists the non-interactive ones only when asked).
+        Assert.Equal(new[] { "s1" }, (await online.GetUserSignInLogsAsync(itemId, "ann@acme.onmicrosoft.com", 7)).Select(l => l.Id));
+        var nonInteractive = await online.GetTenantSignInLogsPageAsync(itemId, DateTime.UtcNow.AddDays(-7), null, null, null, null, "success", ["nonInteractiveUser"], 50, null);
+        Assert.Equal(new[] { "s2" }, nonInteractive.Items.Select(l => l.Id));
+    }
+
+    [Fact]
+    public async Task The_active_user_report_gives_each_user_s_licences_and_last_activity_and_refuses_an_unknown_period()
+    {
+        Hold("auditLogs/signIns",
+            $$"""{ "id": "s1", "createdDateTime": "{{Ago(30)}}", "userPrincipalName": "ann@acme.onmicrosoft.com", "appDisplayName": "Office 365 Exchange Online", "status": { "errorCode": 0 } }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+        var tenant = _stand.Cloud.Services.GetRequiredService<MicrosoftCloud.Api.Tenant>();
+        tenant.Locked(() => tenant.Users[0]!["assignedLicenses"] = JsonNode.Parse("""[ { "skuId": "6fd2c87f-b296-42f0-b197-1e91e994b900", "disabledPlans": [] } ]"""));
+
+        var csv = (await online.GetTenantOffice365ActiveUserDetailAsync(itemId, "D7")).Split('\n').Select(l => l.Trim().Split(',')).ToList();
+
+        var header = csv[0].ToList();
+        var ann = csv.Single(l => l.Length > 1 && l[1] == "ann@acme.onmicrosoft.com");
+        var ben = csv.Single(l => l.Length > 1 && l[1] == "ben@acme.onmicrosoft.com");
+        Assert.Equal(("True", DateTime.UtcNow.AddHours(-30).ToString("yyyy-MM-dd"), "ENTERPRISEPACK"),
+            (ann[header.IndexOf("Has Exchange License")], ann[header.IndexOf("Exchange Last Activity Date")], ann[header.IndexOf("Assigned Products")]));
+        Assert.Equal(("False", ""), (ben[header.IndexOf("Has Exchange License")], ben[header.IndexOf("Exchange Last Activity Date")]));
+        var refused = await Assert.ThrowsAnyAsync<Exception>(() => online.GetTenantOffice365ActiveUserDetailAsync(itemId, "D5"));
+        Assert.Contains("Invalid period", refused.ToString());
+    }
+}
