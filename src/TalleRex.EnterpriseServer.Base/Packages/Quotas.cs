@@ -7,6 +7,9 @@ namespace TalleRex.EnterpriseServer.Base.Packages;
 public static class Quotas
 {
     public const string FTP_ACCOUNTS = "FTP.Accounts";
+    // The home page's organization widget shows its Microsoft 365 security tab to a space that has both (names chosen here).
+    public const string O365_ALLOCATED_USERS = "O365.AllocatedUsers";
+    public const string O365_PROJECTED_USERS = "O365.ProjectedUsers";
     public const string MAIL_ACCOUNTS = "Mail.Accounts";
     public const string MAIL_FORWARDINGS = "Mail.Forwardings";
     public const string MAIL_GROUPS = "Mail.Groups";

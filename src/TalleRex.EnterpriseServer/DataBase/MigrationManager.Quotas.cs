@@ -151,6 +151,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.VirtualPrivateServers, "VPS2016.DvdEnabled", OnOff),
                 (ResourceGroups.VirtualPrivateServers, "VPS2016.BootFromCdEnabled", OnOff),
                 (ResourceGroups.VirtualPrivateServers, "VPS2016.SecureBootEnabled", OnOff),
+                (ResourceGroups.MicrosoftOnlineServices, "O365.AllocatedUsers", Count),
+                (ResourceGroups.MicrosoftOnlineServices, "O365.ProjectedUsers", Count),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);

@@ -155,7 +155,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
                             _widgetList.Add("HyperV");
                         }
 
-                        if (_packageContext.Groups.Contains(ResourceGroupsUi.HostedSolution) &&
+                        if (_packageContext.Groups.Contains(ResourceGroupsUi.HostedOrganizations) &&
                             _organizationsMenuItem is not null)
                         {
                             if (OrgItemId.HasValue)
