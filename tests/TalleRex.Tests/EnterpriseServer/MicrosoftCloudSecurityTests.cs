@@ -12,6 +12,8 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// the tests put in the stand-in's tenant: Defender's incidents of the tenant's alerts, Secure Score from its control
 /// profiles, audit log queries, sign-in logs and the usage report.
 /// </summary>
+// Core.Server's address map (MicrosoftCloudAddresses) is one for the process: the classes that start a stand-in take turns.
+[Collection("Microsoft cloud stand-in")]
 public class MicrosoftCloudSecurityTests : IAsyncLifetime
 {
     private readonly MicrosoftCloudStandInTests _stand = new();
