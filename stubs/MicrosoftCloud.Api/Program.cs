@@ -5,6 +5,7 @@
 // Intune.cs answers the Intune, Windows Autopilot and conditional access calls that do more than a collection's.
 // Start: dotnet run --project stubs/MicrosoftCloud.Api --urls http://127.0.0.1:5670 --Tenant <file>.json; Core.Server
 // then reaches it with MicrosoftCloud__Login and MicrosoftCloud__Graph set to http://127.0.0.1:5670.
+// Defender's incidents, sign-in logs and audit log queries (Security.cs; MicrosoftCloud__Security too), Secure Score and usage reports (Reports.cs).
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -47,6 +48,8 @@ public static class Program
         app.MapPost("/{name}/oauth2/token", (HttpRequest r, string name) => Token(tenant, r, name));
 
         Intune.Map(app, tenant);
+        Security.Map(app, tenant);
+        Reports.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }

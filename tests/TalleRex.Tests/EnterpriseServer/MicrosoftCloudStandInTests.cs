@@ -49,7 +49,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         await _cloud.StartAsync();
         var cloud = _cloud.Urls.First();
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password,
-            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud]);
+            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud, "--MicrosoftCloud:Security=" + cloud]);
         await _core.StartAsync();
     }
 
@@ -59,6 +59,8 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         await _cloud.DisposeAsync();
         File.Delete(_file);
     }
+
+    internal WebApplication Cloud => _cloud;
 
     /// <summary>Customer alpha's organization "acme" joined to the stand-in's tenant, on this Core.Server's Microsoft 365 service.</summary>
     internal (int Alpha, int ItemId) Seed(EsDatabase db)
