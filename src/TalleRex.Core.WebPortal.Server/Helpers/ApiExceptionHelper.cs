@@ -47,6 +47,10 @@ public static class ApiExceptionHelper
             .ToArray());
     }
 
+    /// <summary>A failed sensitivity label deployment: its error codes and messages, each as an error's message.</summary>
+    public static ApiException CreateApiException(this TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels.SensitivityLabelDeploymentResult result) =>
+        new(result.ErrorCodes.Concat(result.ErrorMessages).Select(x => new ApiError { Message = x }).ToArray());
+
     /// <remarks>
     /// Keeps the original business error code and message, with the code also used as the caption.
     /// </remarks>

@@ -80,6 +80,7 @@ public class OrganizationAzureSecuritySettings
     public bool? BaselineUnifiedAuditLogEnabled { get; set; }
     public int? BaselineUnifiedAuditLogMinimumDays { get; set; }
     public bool? BaselineStandardProtectionEnabled { get; set; }
+    public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.AuthorizationPolicyUserConsent? BaselineUserConsentSettings { get; set; }
     public string ConsentApproverContactEmail { get; set; }
     public int[] ConsentApproverPeerIds { get; set; }
     public bool IdentityProtectionLowRiskySignInRequireMfaEnabled { get; set; }

@@ -107,12 +107,11 @@ public class DeviceManagementEnumMappingTests
 		var ui = WebMapper.ToDexScoreResultUi(new DexScoreResult
 		{
 			Reasons = DexReason.Cpu | DexReason.Memory,
-			NoDataReasons = DexReason.Ping,
+			NoDataReasons = DexReason.Gpu,
 			IssueDetails = [],
 		})!;
 
 		Assert.Equal(DexReasonUi.Cpu | DexReasonUi.Memory, ui.Reasons);
-		// Ping has no factor on the page: its bit comes along and names none of the page's factors.
-		Assert.Equal((DexReasonUi)(int)DexReason.Ping, ui.NoDataReasons);
+		Assert.Equal(DexReasonUi.Gpu, ui.NoDataReasons);
 	}
 }

@@ -144,8 +144,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Dashboards
 		private static NetworkAdapterConnectionTypeEnum? MapConnectionTypeToEs(NetworkAdapterConnectionTypeEnumUi? type) => type switch
 		{
 			NetworkAdapterConnectionTypeEnumUi.Wired => NetworkAdapterConnectionTypeEnum.Wired,
-			NetworkAdapterConnectionTypeEnumUi.Wireless => NetworkAdapterConnectionTypeEnum.Wireless,
-			NetworkAdapterConnectionTypeEnumUi.CellularCandidate => NetworkAdapterConnectionTypeEnum.CellularCandidate,
+			NetworkAdapterConnectionTypeEnumUi.Wifi => NetworkAdapterConnectionTypeEnum.Wifi,
+			NetworkAdapterConnectionTypeEnumUi.Virtual => NetworkAdapterConnectionTypeEnum.Virtual,
 			_ => null
 		};
 
@@ -165,32 +165,32 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Dashboards
 			}
 
 			var esMask = DeviceHealthDexReason.None;
-			if (mask.HasFlag(WebPortalFilterReasonUi.Ping)) esMask |= DeviceHealthDexReason.Ping;
+			if (mask.HasFlag(WebPortalFilterReasonUi.Cpu)) esMask |= DeviceHealthDexReason.Cpu;
+			if (mask.HasFlag(WebPortalFilterReasonUi.Memory)) esMask |= DeviceHealthDexReason.Memory;
+			if (mask.HasFlag(WebPortalFilterReasonUi.DiskCapacity)) esMask |= DeviceHealthDexReason.DiskCapacity;
+			if (mask.HasFlag(WebPortalFilterReasonUi.DiskPerformance)) esMask |= DeviceHealthDexReason.DiskPerformance;
+			if (mask.HasFlag(WebPortalFilterReasonUi.DexEvents)) esMask |= DeviceHealthDexReason.DexEvents;
+			if (mask.HasFlag(WebPortalFilterReasonUi.Connectivity)) esMask |= DeviceHealthDexReason.Connectivity;
+			if (mask.HasFlag(WebPortalFilterReasonUi.Gpu)) esMask |= DeviceHealthDexReason.Gpu;
+			if (mask.HasFlag(WebPortalFilterReasonUi.Hardware)) esMask |= DeviceHealthDexReason.Hardware;
 			if (mask.HasFlag(WebPortalFilterReasonUi.Wifi)) esMask |= DeviceHealthDexReason.Wifi;
-			if (mask.HasFlag(WebPortalFilterReasonUi.Storage)) esMask |= DeviceHealthDexReason.Storage;
-			if (mask.HasFlag(WebPortalFilterReasonUi.BootTime)) esMask |= DeviceHealthDexReason.BootTime;
-			if (mask.HasFlag(WebPortalFilterReasonUi.Version)) esMask |= DeviceHealthDexReason.Version;
-			if (mask.HasFlag(WebPortalFilterReasonUi.Crash)) esMask |= DeviceHealthDexReason.Crash;
-			if (mask.HasFlag(WebPortalFilterReasonUi.UpdateState)) esMask |= DeviceHealthDexReason.UpdateState;
-			if (mask.HasFlag(WebPortalFilterReasonUi.Audit)) esMask |= DeviceHealthDexReason.Audit;
-			if (mask.HasFlag(WebPortalFilterReasonUi.LatestPatch)) esMask |= DeviceHealthDexReason.LatestPatch;
-			if (mask.HasFlag(WebPortalFilterReasonUi.LogicalDisk)) esMask |= DeviceHealthDexReason.LogicalDisk;
+			if (mask.HasFlag(WebPortalFilterReasonUi.UpdateHealth)) esMask |= DeviceHealthDexReason.UpdateHealth;
 			return (int)esMask;
 		}
 
 		private static WebPortalFilterReasonUi MapReasonToUi(DeviceHealthDexReason reason)
 		{
 			var ui = WebPortalFilterReasonUi.None;
-			if (reason.HasFlag(DeviceHealthDexReason.Ping)) ui |= WebPortalFilterReasonUi.Ping;
+			if (reason.HasFlag(DeviceHealthDexReason.Cpu)) ui |= WebPortalFilterReasonUi.Cpu;
+			if (reason.HasFlag(DeviceHealthDexReason.Memory)) ui |= WebPortalFilterReasonUi.Memory;
+			if (reason.HasFlag(DeviceHealthDexReason.DiskCapacity)) ui |= WebPortalFilterReasonUi.DiskCapacity;
+			if (reason.HasFlag(DeviceHealthDexReason.DiskPerformance)) ui |= WebPortalFilterReasonUi.DiskPerformance;
+			if (reason.HasFlag(DeviceHealthDexReason.DexEvents)) ui |= WebPortalFilterReasonUi.DexEvents;
+			if (reason.HasFlag(DeviceHealthDexReason.Connectivity)) ui |= WebPortalFilterReasonUi.Connectivity;
+			if (reason.HasFlag(DeviceHealthDexReason.Gpu)) ui |= WebPortalFilterReasonUi.Gpu;
+			if (reason.HasFlag(DeviceHealthDexReason.Hardware)) ui |= WebPortalFilterReasonUi.Hardware;
 			if (reason.HasFlag(DeviceHealthDexReason.Wifi)) ui |= WebPortalFilterReasonUi.Wifi;
-			if (reason.HasFlag(DeviceHealthDexReason.Storage)) ui |= WebPortalFilterReasonUi.Storage;
-			if (reason.HasFlag(DeviceHealthDexReason.BootTime)) ui |= WebPortalFilterReasonUi.BootTime;
-			if (reason.HasFlag(DeviceHealthDexReason.Version)) ui |= WebPortalFilterReasonUi.Version;
-			if (reason.HasFlag(DeviceHealthDexReason.Crash)) ui |= WebPortalFilterReasonUi.Crash;
-			if (reason.HasFlag(DeviceHealthDexReason.UpdateState)) ui |= WebPortalFilterReasonUi.UpdateState;
-			if (reason.HasFlag(DeviceHealthDexReason.Audit)) ui |= WebPortalFilterReasonUi.Audit;
-			if (reason.HasFlag(DeviceHealthDexReason.LatestPatch)) ui |= WebPortalFilterReasonUi.LatestPatch;
-			if (reason.HasFlag(DeviceHealthDexReason.LogicalDisk)) ui |= WebPortalFilterReasonUi.LogicalDisk;
+			if (reason.HasFlag(DeviceHealthDexReason.UpdateHealth)) ui |= WebPortalFilterReasonUi.UpdateHealth;
 			return ui;
 		}
 

@@ -18,13 +18,4 @@ public enum DexReason
     Hardware = 1 << 7,
     Wifi = 1 << 8,
     UpdateHealth = 1 << 9,
-    Ping = 1 << 10,
-    Audit = 1 << 11,
-    BootTime = 1 << 12,
-    Crash = 1 << 13,
-    LatestPatch = 1 << 14,
-    LogicalDisk = 1 << 15,
-    Storage = 1 << 16,
-    UpdateState = 1 << 17,
-    Version = 1 << 18,
 }

@@ -6,4 +6,10 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 public enum DexRollupIssue
 {
     None,
+    Ping,
+    Wifi,
+    Storage,
+    LogonTime,
+    Audit,
+    LatestPatch,
 }

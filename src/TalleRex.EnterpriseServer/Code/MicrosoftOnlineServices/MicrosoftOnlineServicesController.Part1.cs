@@ -293,7 +293,7 @@ public partial class MicrosoftOnlineServicesController
         {
             Name = data.DiagnosticSettingName,
             WorkspaceId = data.WorkspaceId,
-            Logs = same?.Logs ?? new[] { "AuditLogs", "SignInLogs", "NonInteractiveUserSignInLogs", "ServicePrincipalSignInLogs" }
+            Logs = same?.Logs ?? DiagnosticSettingsHelper.RequiredLogCategories
                 .Select(c => new DiagnosticSettingsModelLog { Category = c, Enabled = true }).ToArray(),
             Metrics = same?.Metrics ?? [],
         };

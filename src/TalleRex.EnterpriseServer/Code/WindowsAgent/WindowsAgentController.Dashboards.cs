@@ -152,13 +152,37 @@ public partial class WindowsAgentController
 
     #region DEX dashboard
 
+    private sealed record DexRow(int Id, Guid Guid, string Name, DateTime LastHeartbeat, int ItemId, string Org, string? Location, string? User, string? Os,
+        int? Score, byte? Band, int? Reasons, short? TopFactor, string? TopText, byte? Rollup, byte? Connection, string? ScreenConnectId);
+
+    /// <summary>The devices that the DEX filter takes (all but the band and factor, which the counts are made of).</summary>
+    private List<DexRow> DexRows(DexDashboardFilter filter)
+    {
+        ArgumentNullException.ThrowIfNull(filter);
+        var query = FilteredDevices(new DevicesFilter { OrgItemId = filter.OrgItemId ?? 0 });
+        if (filter.UserId > 0 && (filter.OrgItemId ?? 0) == 0)
+        {
+            _security.CheckUserAccess(_db, filter.UserId);
+            var users = Log.AuditLogController.UserTree(_db, filter.UserId).ToList();
+            query = query.Where(d => users.Contains(_db.Packages.Where(p => p.PackageID == d.ServiceItem.PackageID).Select(p => p.UserID).FirstOrDefault()));
+        }
+        var rows = query.Select(d => new DexRow(d.ID, d.Guid, d.Name, d.LastHeartbeat, d.ItemID ?? 0, d.ServiceItem.ItemName,
+            _db.OrganizationLocations.Where(l => l.ID == d.OrganizationLocationId).Select(l => l.LocationName).FirstOrDefault(),
+            d.DeviceUsers.OrderByDescending(u => u.LastHeartbeat).Select(u => u.Name).FirstOrDefault(),
+            d.DeviceInfo != null ? d.DeviceInfo.OsCaption : null, d.DeviceInfo != null ? d.DeviceInfo.DexScoreOverall : null, d.DeviceInfo != null ? d.DeviceInfo.DexBand : null,
+            d.DeviceInfo != null ? d.DeviceInfo.DexReasons : null, d.DeviceInfo != null ? d.DeviceInfo.TopIssueFactor : null, d.DeviceInfo != null ? d.DeviceInfo.TopIssueText : null,
+            d.DeviceInfo != null ? d.DeviceInfo.DexRollupIssue : null, d.DeviceInfo != null ? d.DeviceInfo.ConnectionType : null,
+            d.DeviceInfo != null ? d.DeviceInfo.ScreenConnectId : null)).ToList();
+        return rows
+            .Where(r => filter.OsCaptionContainsAny is not { Length: > 0 } || filter.OsCaptionContainsAny.Any(o => (r.Os ?? "").Contains(o, StringComparison.OrdinalIgnoreCase)))
+            .Where(r => filter.ConnectionType is not { } c || r.Connection == (byte)c)
+            .Where(r => filter.LocationNamesIn is not { Length: > 0 } || filter.LocationNamesIn.Contains(r.Location ?? "", StringComparer.OrdinalIgnoreCase))
+            .ToList();
+    }
+
     public DexDashboardAggregates GetDexDashboardAggregates(DexDashboardFilter filter)
     {
-        var rows = FilteredDevices(new DevicesFilter()).Select(d => new
-        {
-            ItemId = d.ItemID ?? 0, Org = d.ServiceItem.ItemName, Band = d.DeviceInfo != null ? d.DeviceInfo.DexBand : null, Score = d.DeviceInfo != null ? d.DeviceInfo.DexScoreOverall : null,
-            Reasons = d.DeviceInfo != null ? d.DeviceInfo.DexReasons : null, Location = _db.OrganizationLocations.Where(l => l.ID == d.OrganizationLocationId).Select(l => l.LocationName).FirstOrDefault(),
-        }).ToList();
+        var rows = DexRows(filter);
         var factors = Enum.GetValues<DexReason>().Where(r => r != DexReason.None)
             .ToDictionary(r => r, r => rows.Count(x => x.Reasons is int m && (m & (int)r) != 0));
         var locations = rows.Select(r => r.Location).Where(l => !string.IsNullOrEmpty(l)).Distinct().OrderBy(l => l).ToArray();
@@ -176,8 +200,40 @@ public partial class WindowsAgentController
         };
     }
 
-    public DeviceDexDiagnosticsResult GetDexDashboardDevicesPaged(DexDashboardFilter filter) =>
-        new() { Count = FilteredDevices(new DevicesFilter()).Count(d => d.DeviceInfo != null && d.DeviceInfo.DexBand != null) };
+    /// <summary>The dashboard's devices, narrowed to a band (or no score) and to the factors of the mask where asked, sorted and paged.</summary>
+    public DeviceDexDiagnosticsResult GetDexDashboardDevicesPaged(DexDashboardFilter filter)
+    {
+        var online = DateTime.UtcNow - OnlineWindow;
+        var screenConnect = Effective(null, false).GetValue(nameof(WinAgentSettingsKey.ScreenConnectIntegration)).BoolValue == true;
+        var rows = DexRows(filter).AsEnumerable();
+        if (filter.FilterNoScore)
+            rows = rows.Where(r => r.Band == null);
+        else if (filter.FilterBand is DexBand band)
+            rows = rows.Where(r => r.Band == (byte)band);
+        if (filter.DexReasonsMask is int mask && mask != 0)
+            rows = rows.Where(r => r.Reasons is int m && (m & mask) != 0);
+        var (column, desc) = SortOf(filter.OrderBy);
+        rows = column switch
+        {
+            "dexscoreoverall" => desc ? rows.OrderByDescending(r => r.Score) : rows.OrderBy(r => r.Score),
+            "organizationname" => desc ? rows.OrderByDescending(r => r.Org) : rows.OrderBy(r => r.Org),
+            "oscaption" => desc ? rows.OrderByDescending(r => r.Os) : rows.OrderBy(r => r.Os),
+            _ => desc ? rows.OrderByDescending(r => r.Name) : rows.OrderBy(r => r.Name),
+        };
+        var list = rows.ToList();
+        var page = filter.PageSize > 0 ? list.Skip(Math.Max(0, filter.PageIndex) * filter.PageSize).Take(filter.PageSize) : list;
+        return new DeviceDexDiagnosticsResult
+        {
+            Count = list.Count,
+            Items = page.Select(r => new DeviceDexDiagnostic
+            {
+                DeviceId = r.Id, Guid = r.Guid, Name = r.Name, Online = r.LastHeartbeat >= online, OrganizationName = r.Org, OrgItemId = r.ItemId,
+                LocationName = r.Location!, CurrentUser = r.User!, OsCaption = r.Os!, DexScoreOverall = r.Score, DexBand = (DexBand?)r.Band,
+                TopIssueFactor = r.TopFactor, TopIssueText = r.TopText!, RollupIssue = (DexRollupIssue?)r.Rollup, ScreenConnectId = r.ScreenConnectId!,
+                ScreenConnectIntegration = screenConnect,
+            }).ToList(),
+        };
+    }
 
     #endregion
 }

@@ -633,11 +633,11 @@ public class ServiceController(IProxyProvider proxies, AuthorizedUserProvider au
             if (currentServiceInfo != null && currentServiceInfo.ProviderId == serviceInfo.ProviderId)
             {
                 // GetServiceSettings blanks secret values, but ReplicaMode is still read as plain
-                // text. The mode is compared by its enum name, e.g. "Replica".
+                // text. The mode is compared by its enum name, as the Hyper-V settings editor stores it ("ReplicaServer").
                 var serviceReplicaSettings = await GetServiceSettings(currentServiceId);
                 if (serviceReplicaSettings.TryGetValue("ReplicaMode", out var replicaMode))
                 {
-                    if (replicaMode == ReplicaMode.Replica.ToString())
+                    if (replicaMode == ReplicaMode.ReplicaServer.ToString())
                     {
                         var name = dr["FullServiceName"].ToString();
                         if (!string.IsNullOrEmpty(name))

@@ -6,4 +6,10 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 public enum DexRollupIssueUi
 {
     None,
+    Ping,
+    Wifi,
+    Storage,
+    LogonTime,
+    Audit,
+    LatestPatch,
 }

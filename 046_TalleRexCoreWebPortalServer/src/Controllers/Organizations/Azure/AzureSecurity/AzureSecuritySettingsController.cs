@@ -72,7 +72,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Azure.AzureSe
                 azureSecuritySettings = new OrganizationAzureSecuritySettings
                 {
                     EmsSettingsAllLocations = true,
-                    EmsSettingsSendReportToCustomerAtDayOfWeek = await GetSecurityCompliancePolicySendReportToCustomerAtDayOfWeek(),
+                    EmsSettingsSendReportToCustomerAtDayOfWeek = (DayOfWeek)await GetSecurityCompliancePolicySendReportToCustomerAtDayOfWeek(),
                     EmsSettingsDoNotSendMfaComplianceEmailToUsers = true,
                     EmsSettingsEnforceMfaWithConditionalAccessRuleAllLocations = true,
                     EmsSettingsBlockLegacyAuthenticationAllLocations = true,
@@ -225,7 +225,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Azure.AzureSe
         [HttpPost]
         public async Task<int> GetSecurityCompliancePolicySendReportToCustomerAtDayOfWeek()
         {
-            SettingsDictionary settingsDictionary = await Proxies.Users.GetAdminSecurityCompliancePolicyAsync();
+            UserSettings settingsDictionary = await Proxies.Users.GetAdminSecurityCompliancePolicyAsync();
             string settingKeyPrefix = UserSettings.SECURITY_COMPLIANCE_POLICY_SEND_REPORT_TO_CUSTOMER_AT_DAY_OF_WEEK_KEY;
             string settingsValue = settingsDictionary[settingKeyPrefix];
 
