@@ -6,7 +6,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Dashboards;
 using TalleRex.EnterpriseServer.Base.Users;
-using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;

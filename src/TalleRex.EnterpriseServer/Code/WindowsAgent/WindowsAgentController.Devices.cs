@@ -108,7 +108,7 @@ public partial class WindowsAgentController
         if (json != null)
         {
             row.AgentVersion = Text(json, "AgentVersion", "SystemInfo.AgentVersion") ?? row.AgentVersion;
-            row.OsCaption = Text(json, "SystemInfo.Os.Caption", "SystemInfo.OperatingSystem.Caption", "SystemInfo.OsCaption") ?? row.OsCaption;
+            row.OsCaption = Text(json, "SystemInfo.OS.Caption", "SystemInfo.Os.Caption", "SystemInfo.OperatingSystem.Caption", "SystemInfo.OsCaption") ?? row.OsCaption;
             row.ExternalIp = Text(json, "SystemInfo.Ip.ExternalIp") ?? row.ExternalIp;
             row.ExternalIpV6 = Text(json, "SystemInfo.Ip.ExternalIpV6") ?? row.ExternalIpV6;
             row.SerialNumber = Text(json, "SystemInfo.Bios.SerialNumber", "SystemInfo.SerialNumber") ?? row.SerialNumber;
