@@ -24,6 +24,7 @@ public static class MicrosoftCloudAddresses
 		["SecurityCenter"] = "https://api.securitycenter.microsoft.com",
 		["Security"] = "https://api.security.microsoft.com",
 		["AdExt"] = "https://main.iam.ad.ext.azure.com",
+		["VerifiedId"] = "https://verifiedid.did.msidentity.com",
 	};
 
 	private static readonly ConcurrentDictionary<string, string> _addresses = new(StringComparer.OrdinalIgnoreCase);

@@ -4,6 +4,7 @@
 // licence, domain, guest and group paths (Graph.cs), over one tenant kept in a JSON file (Tenant.cs).
 // Start: dotnet run --project stubs/MicrosoftCloud.Api --urls http://127.0.0.1:5670 --Tenant <file>.json; Core.Server
 // then reaches it with MicrosoftCloud__Login and MicrosoftCloud__Graph set to http://127.0.0.1:5670.
+// Service principals, consents and users' Teams apps (Applications.cs); authentication methods and Verified ID (Identity.cs).
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -45,6 +46,8 @@ public static class Program
         app.MapPost("/{name}/oauth2/v2.0/token", (HttpRequest r, string name) => Token(tenant, r, name));
         app.MapPost("/{name}/oauth2/token", (HttpRequest r, string name) => Token(tenant, r, name));
 
+        Applications.Map(app, tenant);
+        Identity.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }

@@ -230,7 +230,10 @@ public partial class BotController
     {
         var (tenantId, manifestId, users) = TeamsAppTarget(itemId);
         var proxy = Proxy(itemId);
-        var failed = users.Count(user => proxy.AddTeamsAppForUser(tenantId, user, manifestId) is { IsSuccess: false });
+        // A user's app is installed by its id in the tenant's catalogue, not by the manifest's (external) id.
+        var appId = proxy.GetTeamsAppInstallationStatus(tenantId, manifestId) is { IsInstalled: true } app ? app.InternalAppId
+            : throw new InvalidOperationException("The bot's Teams app is not in the tenant's app catalogue.");
+        var failed = users.Count(user => proxy.AddTeamsAppForUser(tenantId, user, appId) is { IsSuccess: false });
         _taskManager.WriteInfo(TaskSource, "ADD_TEAMS_APP", itemId.ToString(), $"Users={users.Count}; Failed={failed}");
         if (failed > 0)
             throw new InvalidOperationException($"The Teams app could not be added for {failed} of {users.Count} users.");

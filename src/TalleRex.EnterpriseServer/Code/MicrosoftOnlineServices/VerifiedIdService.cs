@@ -54,8 +54,8 @@ public class VerifiedIdService : MicrosoftOnlineSatelliteBase, IVerifiedIdServic
             DisableFaceCheck = s.GetBool(UserSettings.VERIFIED_ID_DISABLE_FACE_CHECK),
         };
         var callbackBase = (s[UserSettings.VERIFIED_ID_CALLBACK_BASE_URL] ?? "").TrimEnd('/');
-        config.CallbackUrl = callbackBase + "/api/verifiedid/callback";
-        config.PresentationCallbackUrl = callbackBase + "/api/verifiedid/presentation-callback";
+        config.CallbackUrl = callbackBase + "/api/Shared/VerifiedIdCallback/Callback";
+        config.PresentationCallbackUrl = callbackBase + "/api/Shared/VerifiedIdCallback/PresentationCallback";
         var required = new[] { config.TenantId, config.ClientId, config.ClientSecret, config.IssuerDid, config.ManifestUrl, callbackBase };
         return required.Any(string.IsNullOrWhiteSpace) ? null : config;
     }
