@@ -21,9 +21,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// </summary>
 public class AzureAppConsentApprovalController : MicrosoftOnlineSatelliteBase, IAzureAppConsentApprovalController
 {
-    public const byte StatusPending = 0;
-    public const byte StatusApproved = 1;
-    public const byte StatusDenied = 2;
+    // The pages' codes: 1 pending, 2 approved, 3 declined, 4 expired.
+    public const byte StatusPending = 1;
+    public const byte StatusApproved = 2;
+    public const byte StatusDenied = 3;
 
     private readonly Tasks.ITaskManager _taskManager;
 
