@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -126,5 +127,28 @@ public class MicrosoftCloudIdentityTests : IAsyncLifetime
         var request = _m.Tenant()["_issuanceRequests"]!.AsArray().Single()!["request"]!;
         Assert.Equal((issued.PinCode, "ann", "https://panel.acme.test/api/Shared/VerifiedIdCallback/Callback"),
             ((string?)request["pin"]!["value"], (string?)request["claims"]!["display_name"], (string?)request["callback"]!["url"]));
+    }
+
+    [Fact]
+    public async Task A_consent_request_is_decided_once_and_its_decision_is_kept_on_the_organization_s_application()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _m.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var app = new AzureApplicationCatalogEntity { AppId = Guid.NewGuid().ToString(), DisplayName = "Contoso CRM", CreatedDateUtc = DateTime.UtcNow, UpdatedDateUtc = DateTime.UtcNow };
+        context.Add(app);
+        context.SaveChanges();
+        var link = new AzureApplicationTenantLinkEntity { ApplicationId = app.Id, ItemId = itemId, FirstSeenUtc = DateTime.UtcNow, LastSeenUtc = DateTime.UtcNow };
+        var request = new AzureAppConsentApprovalRequestEntity { ItemId = itemId, AppId = app.AppId, ApplicationId = app.Id, Status = 1, CreatedDateUtc = DateTime.UtcNow, UpdatedDateUtc = DateTime.UtcNow };
+        context.AddRange(link, request);
+        context.SaveChanges();
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+
+        await online.ApproveConsentAsync(request.Id, alpha, "Needed by sales");
+        Assert.Equal(2, (await online.GetConsentApprovalAsync(request.Id)).Status);
+        Assert.Equal((byte?)2, context.AzureApplicationTenantLink.AsNoTracking().Single(l => l.Id == link.Id).LastConsentDecision);
+        var again = await Assert.ThrowsAnyAsync<Exception>(() => online.DenyConsentAsync(request.Id, alpha, "too late"));
+        Assert.Contains("decided already", again.ToString());
     }
 }
