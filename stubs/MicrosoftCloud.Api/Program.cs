@@ -6,6 +6,7 @@
 // Start: dotnet run --project stubs/MicrosoftCloud.Api --urls http://127.0.0.1:5670 --Tenant <file>.json; Core.Server
 // then reaches it with MicrosoftCloud__Login and MicrosoftCloud__Graph set to http://127.0.0.1:5670.
 // Defender's incidents, sign-in logs and audit log queries (Security.cs; MicrosoftCloud__Security too), Secure Score and usage reports (Reports.cs).
+// Service principals, consents and users' Teams apps (Applications.cs); authentication methods and Verified ID (Identity.cs).
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -50,6 +51,8 @@ public static class Program
         Intune.Map(app, tenant);
         Security.Map(app, tenant);
         Reports.Map(app, tenant);
+        Applications.Map(app, tenant);
+        Identity.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }
