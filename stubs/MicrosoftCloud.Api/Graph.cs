@@ -18,7 +18,7 @@ public static class Graph
     };
 
     private static readonly HashSet<string> Namespaces = ["deviceManagement", "identity", "identityGovernance", "security", "policies",
-        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection"];
+        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection", "tenantRelationships"];
 
     public static void Map(WebApplication app, Tenant tenant)
     {

@@ -4,6 +4,7 @@
 // licence, domain, guest and group paths (Graph.cs), over one tenant kept in a JSON file (Tenant.cs).
 // Start: dotnet run --project stubs/MicrosoftCloud.Api --urls http://127.0.0.1:5670 --Tenant <file>.json; Core.Server
 // then reaches it with MicrosoftCloud__Login and MicrosoftCloud__Graph set to http://127.0.0.1:5670.
+// Azure.cs answers Resource Manager's subscriptions, PartnerCenter.cs the partner's refresh-token sign-in and Partner Center's /v1.
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -45,6 +46,8 @@ public static class Program
         app.MapPost("/{name}/oauth2/v2.0/token", (HttpRequest r, string name) => Token(tenant, r, name));
         app.MapPost("/{name}/oauth2/token", (HttpRequest r, string name) => Token(tenant, r, name));
 
+        Azure.Map(app, tenant);
+        PartnerCenter.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }

@@ -24,10 +24,10 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
 {
     private const string Password = "m365-s3cret";
     private const string E3 = "6fd2c87f-b296-42f0-b197-1e91e994b900", Exo = "efb87545-963c-4e0d-99df-69c6916d9eb0";
-    private readonly string _tenantId = Guid.NewGuid().ToString(), _appId = Guid.NewGuid().ToString();
+    internal readonly string _tenantId = Guid.NewGuid().ToString(), _appId = Guid.NewGuid().ToString();
     private readonly string _ann = Guid.NewGuid().ToString(), _ben = Guid.NewGuid().ToString();
-    private string _file = null!;
-    private WebApplication _cloud = null!, _core = null!;
+    internal string _file = null!;
+    internal WebApplication _cloud = null!, _core = null!;
 
     public async Task InitializeAsync()
     {
@@ -47,7 +47,8 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         await _cloud.StartAsync();
         var cloud = _cloud.Urls.First();
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password,
-            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud]);
+            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud,
+            "--MicrosoftCloud:ResourceManager=" + cloud, "--MicrosoftCloud:PartnerCenter=" + cloud]);
         await _core.StartAsync();
     }
 
@@ -59,7 +60,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
     }
 
     /// <summary>Customer alpha's organization "acme" joined to the stand-in's tenant, on this Core.Server's Microsoft 365 service.</summary>
-    private (int Alpha, int ItemId) Seed(EsDatabase db)
+    internal (int Alpha, int ItemId) Seed(EsDatabase db)
     {
         int alphaId, packageId;
         using (var admin = db.Scope(1))
@@ -116,7 +117,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         return (alphaId, itemId);
     }
 
-    private static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Online(IServiceScope scope, int userId)
+    internal static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Online(IServiceScope scope, int userId)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
         return new ProxyProvider(accessor, scope.ServiceProvider).MicrosoftOnline;

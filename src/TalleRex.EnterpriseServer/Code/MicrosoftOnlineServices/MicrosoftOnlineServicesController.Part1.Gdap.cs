@@ -53,7 +53,7 @@ public partial class MicrosoftOnlineServicesController
         var request = new DelegatedAdminRelationship
         {
             DisplayName = GdapDisplayName(policy, tenant),
-            Duration = "P" + (policy.Duration > 0 ? policy.Duration : 730) + "D",
+            Duration = (policy.Duration > 0 ? policy.Duration : 730).ToString(global::System.Globalization.CultureInfo.InvariantCulture),
             Customer = new GdapCustomer { TenantId = tenant.TenantId, DisplayName = tenant.Org.Name },
             AccessDetails = new AccessDetails
             {

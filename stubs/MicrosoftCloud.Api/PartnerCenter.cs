@@ -1,0 +1,262 @@
+// Stand-in of Partner Center's REST API (see MicrosoftCloud.Api.csproj) for the partner whose tenant the stand-in
+// serves: the partner's sign-in by refresh token (the token endpoint's refresh_token grant for the tenant application
+// and a refresh token that the tenant's application holds in "refreshTokens"), and /v1 over the tenant file's
+// "partnerCenter/<name>" lists: customers (seek paging), a customer and its nested lists (subscriptions, agreements,
+// orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item), offers, products with their skus and availabilities, agreement templates,
+// the partner's billing profile ("profiles" with the id "billing"). A customer's agreement is accepted only on a
+// template that Partner Center holds; an order is kept pending: the charge answers unpaid, so no subscription comes of it.
+// Enhanced attestations are kept pending (signed on Microsoft's page). GDAP relationships (Graph's tenantRelationships) are made "created" and locked for approval or terminated by request.
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace MicrosoftCloud.Api;
+
+public static class PartnerCenter
+{
+    private const string Prefix = "partnerCenter/";
+
+    public static void Map(WebApplication app, Tenant tenant)
+    {
+        // The refresh_token grant goes to the same token endpoints as the client credentials (Program.cs), so it is
+        // answered before them.
+        app.Use(async (context, next) =>
+        {
+            var r = context.Request;
+            if (HttpMethods.IsPost(r.Method) && r.HasFormContentType && Regex.IsMatch(r.Path.Value ?? "", "^/[^/]+/oauth2/(v2\\.0/)?token$")
+                && (string?)(await r.ReadFormAsync())["grant_type"] == "refresh_token")
+            {
+                await RefreshToken(tenant, r.Path.Value!.Split('/')[1], await r.ReadFormAsync()).ExecuteAsync(context);
+                return;
+            }
+            await next();
+        });
+
+        // GDAP (Graph's tenantRelationships, otherwise Graph's generic lists): a relationship is made in the state
+        // "created"; its requests lock it for the customer's approval or terminate it.
+        const string Gdap = "/{version:regex(^(v1\\.0|beta)$)}/tenantRelationships/delegatedAdminRelationships";
+        app.MapPost(Gdap, async (HttpRequest r) => Graph.Refused(tenant, r) ?? (await JsonNode.ParseAsync(r.Body) as JsonObject is { } body
+            ? tenant.Locked(() => Relationship(tenant, body)) : Graph.Error(400, "BadRequest", "Empty Payload. JSON content expected.")));
+        app.MapPost(Gdap + "/{id}/requests", async (HttpRequest r, string id) =>
+        {
+            if (Graph.Refused(tenant, r) is { } refused)
+                return refused;
+            var action = (string?)(await JsonNode.ParseAsync(r.Body))?["action"];
+            return tenant.Locked(() => Request(tenant, id, action));
+        });
+
+        app.Map("/v1/{**path}", async (HttpContext context, string path) =>
+        {
+            if (Graph.Refused(tenant, context.Request) is { } refused)
+                return refused;
+            JsonObject? body = null;
+            if (context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0)
+                body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject;
+            var segments = path.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
+            var result = tenant.Locked(() => Answer(tenant, context.Request, segments, body));
+            app.Logger.LogInformation("{Method} /v1/{Path}{Query} -> {Status}", context.Request.Method, path, context.Request.QueryString,
+                (result as IStatusCodeHttpResult)?.StatusCode);
+            return result;
+        });
+    }
+
+    private static IResult Relationship(Tenant tenant, JsonObject body)
+    {
+        if (string.IsNullOrWhiteSpace((string?)body["displayName"]) || body["customer"]?["tenantId"] == null)
+            return Graph.Error(400, "BadRequest", "The relationship needs a display name and a customer.");
+        var list = tenant.Collection("tenantRelationships/delegatedAdminRelationships");
+        if (list.OfType<JsonObject>().Any(o => (string?)o["displayName"] == (string?)body["displayName"]))
+            return Graph.Error(409, "Conflict", $"A relationship named '{body["displayName"]}' already exists.");
+        var o = body.DeepClone().AsObject();
+        o["id"] = Guid.NewGuid() + "-" + Guid.NewGuid();
+        o["status"] = "created";
+        o["createdDateTime"] = DateTime.UtcNow.ToString("o");
+        o["lastModifiedDateTime"] = (string?)o["createdDateTime"];
+        list.Add(o);
+        tenant.Save();
+        return Results.Json(o, statusCode: 201);
+    }
+
+    private static IResult Request(Tenant tenant, string id, string? action)
+    {
+        var o = tenant.Find("tenantRelationships/delegatedAdminRelationships", id);
+        if (o == null)
+            return Graph.Error(404, "NotFound", $"The relationship '{id}' was not found.");
+        var (from, to) = action switch { "lockForApproval" => ("created", "approvalPending"), "terminate" => ("active", "terminationRequested"), _ => ("", "") };
+        if (to == "" || (string?)o["status"] != from)
+            return Graph.Error(400, "BadRequest", $"The action '{action}' is not allowed on a relationship in the state '{o["status"]}'.");
+        o["status"] = to;
+        o["lastModifiedDateTime"] = DateTime.UtcNow.ToString("o");
+        tenant.Save();
+        return Results.Json(new { id = Guid.NewGuid().ToString(), action, status = "succeeded", createdDateTime = DateTime.UtcNow.ToString("o") }, statusCode: 201);
+    }
+
+    private static IResult TokenError(string error, string description) =>
+        Results.Json(new { error, error_description = description, error_codes = new[] { 0 } }, statusCode: 400);
+
+    private static IResult RefreshToken(Tenant tenant, string name, IFormCollection form)
+    {
+        var app = tenant.Application;
+        if (!tenant.IsNamed(name) && name is not ("common" or "organizations"))
+            return TokenError("invalid_request", $"AADSTS90002: Tenant '{name}' not found.");
+        if (!string.Equals((string?)form["client_id"], (string?)app["appId"], StringComparison.OrdinalIgnoreCase))
+            return TokenError("unauthorized_client", $"AADSTS700016: Application with identifier '{form["client_id"]}' was not found in the directory.");
+        if ((string?)form["client_secret"] is not { Length: > 0 } secret || secret != (string?)app["secret"])
+            return TokenError("invalid_client", "AADSTS7000215: Invalid client secret provided.");
+        var refresh = (string?)form["refresh_token"];
+        if (string.IsNullOrEmpty(refresh) || !tenant.Locked(() => (app["refreshTokens"] as JsonArray ?? []).Any(t => (string?)t == refresh)))
+            return TokenError("invalid_grant", "AADSTS70000: Provided grant is invalid or malformed.");
+        var token = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
+        var until = DateTime.UtcNow.AddHours(1);
+        tenant.Locked(() => tenant.Tokens[token] = until);
+        return Results.Json(new
+        {
+            token_type = "Bearer", expires_in = 3599, ext_expires_in = 3599, expires_on = new DateTimeOffset(until).ToUnixTimeSeconds().ToString(),
+            access_token = token, refresh_token = refresh, resource = (string?)form["resource"], scope = (string?)form["scope"],
+        });
+    }
+
+    /// <summary>Partner Center's error body.</summary>
+    private static IResult Error(int status, int code, string description) =>
+        Results.Json(new { code, description, errorName = status == 404 ? "NotFound" : "BadRequest", data = Array.Empty<string>(), source = "PartnerFD" }, statusCode: status);
+
+    /// <summary>The answer's copy: without the stand-in's own "_" fields.</summary>
+    private static JsonObject Out(JsonObject o)
+    {
+        var copy = new JsonObject();
+        foreach (var (k, v) in o)
+            if (!k.StartsWith('_'))
+                copy[k] = v?.DeepClone();
+        return copy;
+    }
+
+    private static IResult Collection(IEnumerable<JsonObject> items, string? continuation = null)
+    {
+        var list = items.Select(Out).ToArray();
+        var answer = new JsonObject { ["totalCount"] = list.Length, ["items"] = new JsonArray(list), ["attributes"] = new JsonObject { ["objectType"] = "Collection" } };
+        if (continuation != null)
+            answer["continuationToken"] = continuation;
+        return Results.Json(answer);
+    }
+
+    private static bool Same(JsonNode? a, string b) => string.Equals((string?)a, b, StringComparison.OrdinalIgnoreCase);
+
+    /// <summary>The path walked from its list ("partnerCenter/customers") through items and their nested lists.</summary>
+    private static IResult Answer(Tenant tenant, HttpRequest request, string[] s, JsonObject? body)
+    {
+        if (s.Length == 0)
+            return Error(404, 404, "The requested resource was not found.");
+        if (s is ["attestations", "enhanced", ..])
+            return Attestation(tenant, request.Method, s.Length > 2 ? s[2] : null, body);
+        var list = tenant.Collection(Prefix + s[0]);
+        JsonObject? item = null, parent = null;
+        for (var i = 1; i < s.Length; i++)
+        {
+            if (i % 2 == 1)
+            {
+                parent = item;
+                item = list.OfType<JsonObject>().FirstOrDefault(o => Same(o["id"], s[i]));
+                if (item == null)
+                    return Error(404, s[i - 1] == "customers" ? 600002 : 800002, $"The {s[i - 1].TrimEnd('s')} '{s[i]}' was not found.");
+            }
+            else
+                list = (item!["_" + s[i].Trim().ToLowerInvariant()] ??= new JsonArray()).AsArray();
+        }
+        var atItem = s.Length % 2 == 0;
+        var name = atItem ? s[^2] : s[^1];
+        switch (request.Method)
+        {
+            case "GET" when atItem:
+                return Results.Json(Out(item!));
+            case "GET" when name == "customers" && s.Length == 1:
+                return Customers(list, request);
+            case "GET":
+                return Collection(Filtered(list.OfType<JsonObject>(), request.Query));
+            case "POST" when !atItem && body != null && name == "agreements" && s.Length == 3:
+                return Agree(tenant, list, body);
+            case "POST" when !atItem && body != null && name == "orders" && s.Length == 3:
+                return Order(tenant, list, body, s[1]);
+            case "PATCH" when atItem && body != null:
+                foreach (var (k, v) in body)
+                    if (k != "id")
+                        item![k] = v?.DeepClone();
+                tenant.Save();
+                return Results.Json(Out(item!));
+        }
+        return Error(405, 405, $"The method {request.Method} is not allowed here.");
+    }
+
+    /// <summary>
+    /// An enhanced attestation asked for a signatory: kept "Pending" until the signatory signs on Microsoft's page
+    /// (cdn.partner.microsoft.com/mca), which the stand-in doesn't serve.
+    /// </summary>
+    private static IResult Attestation(Tenant tenant, string method, string? id, JsonObject? body)
+    {
+        var list = tenant.Collection(Prefix + "attestations");
+        if (method == "GET" && id != null)
+            return list.OfType<JsonObject>().FirstOrDefault(a => Same(a["attestationId"], id)) is { } found
+                ? Results.Json(new { attestationId = id, status = (string?)found["status"] }) : Error(404, 800002, $"The attestation '{id}' was not found.");
+        if (method != "POST" || id != null || body == null)
+            return Error(405, 405, $"The method {method} is not allowed here.");
+        if (new[] { "signatoryFirstName", "signatoryLastName", "emailAddress", "companyName" }.Any(k => string.IsNullOrWhiteSpace((string?)body.FirstOrDefault(p => Same(p.Key, k)).Value)))
+            return Error(400, 600060, "The signatory's first name, last name and email and the company's name are required.");
+        var attestation = body.DeepClone().AsObject();
+        attestation["attestationId"] = Guid.NewGuid().ToString();
+        attestation["status"] = "Pending";
+        list.Add(attestation);
+        tenant.Save();
+        return Results.Json(new { attestationId = (string?)attestation["attestationId"] }, statusCode: 201);
+    }
+
+    /// <summary>A query's values that name an item's field keep the items that have it (agreementType names "type").</summary>
+    private static IEnumerable<JsonObject> Filtered(IEnumerable<JsonObject> items, IQueryCollection query)
+    {
+        foreach (var (key, value) in query)
+        {
+            var field = key == "agreementType" ? "type" : key;
+            items = items.Where(o => !o.ContainsKey(field) || Same(o[field], value.ToString()));
+        }
+        return items;
+    }
+
+    /// <summary>Customers in pages of "size", the next page named by the MS-ContinuationToken header.</summary>
+    private static IResult Customers(JsonArray list, HttpRequest request)
+    {
+        var size = int.TryParse(request.Query["size"], out var n) && n > 0 ? n : 200;
+        var from = int.TryParse(request.Headers["MS-ContinuationToken"], out var f) ? f : 0;
+        var all = list.OfType<JsonObject>().ToList();
+        return Collection(all.Skip(from).Take(size), from + size < all.Count ? (from + size).ToString() : null);
+    }
+
+    /// <summary>A customer's acceptance of a template that Partner Center holds, with a contact unless attested.</summary>
+    private static IResult Agree(Tenant tenant, JsonArray agreements, JsonObject body)
+    {
+        var templateId = (string?)body["templateId"];
+        if (string.IsNullOrEmpty(templateId) || !tenant.Collection(Prefix + "agreements").OfType<JsonObject>().Any(t => Same(t["templateId"], templateId)))
+            return Error(400, 600059, $"The agreement template '{templateId}' is not valid.");
+        var contact = body["primaryContact"] as JsonObject;
+        if (body["attestationId"] == null && (contact == null || new[] { "firstName", "lastName", "email" }.Any(k => string.IsNullOrWhiteSpace((string?)contact[k]))))
+            return Error(400, 600060, "The primary contact's first name, last name and email are required.");
+        var agreement = body.DeepClone().AsObject();
+        agreement["dateAgreed"] ??= DateTime.UtcNow.ToString("o");
+        agreements.Add(agreement);
+        tenant.Save();
+        return Results.Json(Out(agreement), statusCode: 201);
+    }
+
+    /// <summary>An order is kept pending (its charge unpaid), so no subscription is made of it.</summary>
+    private static IResult Order(Tenant tenant, JsonArray orders, JsonObject body, string customerId)
+    {
+        var items = body["lineItems"] as JsonArray ?? [];
+        if (items.Count == 0 || items.OfType<JsonObject>().Any(l => string.IsNullOrEmpty((string?)l["offerId"]) || (int?)l["quantity"] is null or < 1))
+            return Error(400, 800001, "An order needs line items, each with an offer and a quantity of at least one.");
+        var order = body.DeepClone().AsObject();
+        order["id"] = Guid.NewGuid().ToString();
+        order["referenceCustomerId"] = customerId;
+        order["status"] = "pending";
+        order["creationDate"] = DateTime.UtcNow.ToString("o");
+        orders.Add(order);
+        tenant.Save();
+        return Results.Json(Out(order), statusCode: 201);
+    }
+}
