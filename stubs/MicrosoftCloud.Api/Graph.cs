@@ -124,7 +124,8 @@ public static class Graph
             return copy;
         }
 
-        private static string? TypeOf(JsonObject o, Tenant t) => Types.Keys.FirstOrDefault(c => t.Collection(c).Contains(o));
+        // The organization is kept as one object, not a collection.
+        private static string? TypeOf(JsonObject o, Tenant t) => Types.Keys.FirstOrDefault(c => c != "organization" && t.Collection(c).Contains(o));
 
         private IResult One(JsonObject? o, string? collection) => o == null
             ? Error(404, "Request_ResourceNotFound", $"Resource '{s.Last()}' does not exist or one of its queried reference-property objects are not present.")

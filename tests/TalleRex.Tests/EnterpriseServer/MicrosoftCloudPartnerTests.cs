@@ -121,20 +121,16 @@ public class MicrosoftCloudPartnerTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task The_customer_accepts_the_cloud_agreement_once()
+    public async Task The_customer_accepts_the_cloud_agreement_sent_to_it_once()
     {
         using var db = new EsDatabase();
         var (alpha, itemId) = Seed(db);
-        using (var admin = db.Scope(1))
-        {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            context.CloudAgreementAcceptances.Add(new CloudAgreementAcceptancesEntity { Id = "link-1", OrganizationId = itemId, AntiForgeryKey = "k", AgreementUrl = "https://agreement.test/mca",
-                LastDispayTime = DateTime.UtcNow, PeriodOfDisplayingInSec = 3600 });
-            context.SaveChanges();
-        }
         using var scope = db.Scope(alpha, UserRole.User);
         var online = MicrosoftCloudStandInTests.Online(scope, alpha);
-        var acceptance = new CloudAgreementAcceptance { Id = "link-1", FirstName = "Ann", LastName = "Lee", Email = "ann@acme.test", Ip = "127.0.0.1" };
+        await online.SendMSCloudAgreementMessagesAsync(itemId, "https://portal.test", "ann@acme.test");
+        var link = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().PublicLinks.Single().Link;
+        Assert.StartsWith("https://portal.test/x/", link);
+        var acceptance = new CloudAgreementAcceptance { Id = link.Split('/').Last(), FirstName = "Ann", LastName = "Lee", Email = "ann@acme.test", Ip = "127.0.0.1" };
 
         var open = new ProxyProvider(new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) },
             scope.ServiceProvider).MicrosoftOnlineOpen;

@@ -210,8 +210,12 @@ public class MicrosoftCloudAgreementController : MicrosoftOnlineSatelliteBase, I
             FirstName = "", LastName = "", Phone = "", Ip = "",
         };
         Db.CloudAgreementAcceptances.Add(row);
+        // The portal's public link page (/x/{code}) opens the agreement by its public link row.
+        var link = webPortalUrl.TrimEnd('/') + "/x/" + row.Id;
+        Db.PublicLinks.Add(new PublicLinksEntity { UserId = Db.Packages.Where(p => p.PackageID == Db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).First()).Select(p => p.UserID).First(),
+            Link = link, LinkHash = PublicLinks.PublicLinksController.HashLink(row.Id), LinkType = (int)Base.PublicLinks.PublicLinkType.CloudAgreement,
+            CreatedDate = DateTimeOffset.UtcNow, ExpirationDate = DateTimeOffset.UtcNow.Add(LinkLifetime) });
         Db.SaveChanges();
-        var link = webPortalUrl.TrimEnd('/') + "/customer-agreement/" + row.Id;
         var sent = _system.SendMail(null!, row.Email, "Microsoft Customer Agreement",
             $"<p>{OrganizationName(itemId)} is asked to accept the Microsoft Customer Agreement.</p><p><a href=\"{link}\">{link}</a></p>", true, null!);
         _taskManager.WriteInfo(AuditSource, "SEND_CLOUD_AGREEMENT", row.Email, $"ItemId: {itemId}, Sent: {sent}");
