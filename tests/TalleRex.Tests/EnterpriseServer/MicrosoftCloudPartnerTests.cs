@@ -17,6 +17,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// Microsoft Online provider on the stand-in of Microsoft's cloud (set up by <see cref="MicrosoftCloudStandInTests"/>),
 /// the partner signed in by its refresh token.
 /// </summary>
+[Collection("MicrosoftCloudStandIn")]
 public class MicrosoftCloudPartnerTests : IAsyncLifetime
 {
     private const string AzureOffer = "MS-AZR-0145P";

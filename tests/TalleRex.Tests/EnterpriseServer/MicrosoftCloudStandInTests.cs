@@ -20,6 +20,8 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// Microsoft Online provider, which signs in and calls Graph at the addresses of Core.Server's MicrosoftCloud settings:
 /// here the stand-in of Microsoft's cloud (stubs/MicrosoftCloud.Api) over a tenant in a JSON file.
 /// </summary>
+// Core.Server's MicrosoftCloud addresses are one per process: the classes that start a stand-in take turns.
+[Collection("MicrosoftCloudStandIn")]
 public class MicrosoftCloudStandInTests : IAsyncLifetime
 {
     private const string Password = "m365-s3cret";
