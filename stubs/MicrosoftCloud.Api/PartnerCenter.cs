@@ -2,10 +2,12 @@
 // serves: the partner's sign-in by refresh token (the token endpoint's refresh_token grant for the tenant application
 // and a refresh token that the tenant's application holds in "refreshTokens"), and /v1 over the tenant file's
 // "partnerCenter/<name>" lists: customers (seek paging), a customer and its nested lists (subscriptions, agreements,
-// orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item), offers, products with their skus and availabilities, agreement templates,
-// the partner's billing profile ("profiles" with the id "billing"). A customer's agreement is accepted only on a
-// template that Partner Center holds; an order is kept pending: the charge answers unpaid, so no subscription comes of it.
-// Enhanced attestations are kept pending (signed on Microsoft's page). GDAP relationships (Graph's tenantRelationships) are made "created" and locked for approval or terminated by request.
+// orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item), offers, products with
+// their skus and availabilities, agreement templates, the partner's billing profile ("profiles" with the id
+// "billing"). A customer's agreement is accepted only on a template that Partner Center holds; an order is kept
+// pending: the charge answers unpaid, so no subscription comes of it. Enhanced attestations are kept pending (the
+// signatory signs on Microsoft's page). GDAP relationships (Graph's tenantRelationships) are made "created", with a
+// display name of their own, and locked for approval or terminated by request.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
