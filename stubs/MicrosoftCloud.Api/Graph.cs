@@ -18,7 +18,8 @@ public static class Graph
     };
 
     private static readonly HashSet<string> Namespaces = ["deviceManagement", "identity", "identityGovernance", "security", "policies",
-        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection", "deviceAppManagement"];
+        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection", "deviceAppManagement",
+        "tenantRelationships"];
 
     public static void Map(WebApplication app, Tenant tenant)
     {
@@ -126,7 +127,8 @@ public static class Graph
             return copy;
         }
 
-        private static string? TypeOf(JsonObject o, Tenant t) => Types.Keys.FirstOrDefault(c => t.Collection(c).Contains(o));
+        // The organization is kept as one object, not a collection.
+        private static string? TypeOf(JsonObject o, Tenant t) => Types.Keys.FirstOrDefault(c => c != "organization" && t.Collection(c).Contains(o));
 
         private IResult One(JsonObject? o, string? collection) => o == null
             ? Error(404, "Request_ResourceNotFound", $"Resource '{s.Last()}' does not exist or one of its queried reference-property objects are not present.")

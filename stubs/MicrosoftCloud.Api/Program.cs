@@ -7,6 +7,7 @@
 // then reaches it with MicrosoftCloud__Login and MicrosoftCloud__Graph set to http://127.0.0.1:5670.
 // Defender's incidents, sign-in logs and audit log queries (Security.cs; MicrosoftCloud__Security too), Secure Score and usage reports (Reports.cs).
 // Service principals, consents and users' Teams apps (Applications.cs); authentication methods and Verified ID (Identity.cs).
+// Azure.cs answers Resource Manager's subscriptions, PartnerCenter.cs the partner's refresh-token sign-in and Partner Center's /v1.
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -53,6 +54,8 @@ public static class Program
         Reports.Map(app, tenant);
         Applications.Map(app, tenant);
         Identity.Map(app, tenant);
+        Azure.Map(app, tenant);
+        PartnerCenter.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }

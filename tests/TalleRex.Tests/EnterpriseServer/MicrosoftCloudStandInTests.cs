@@ -28,7 +28,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
     private const string E3 = "6fd2c87f-b296-42f0-b197-1e91e994b900", Exo = "efb87545-963c-4e0d-99df-69c6916d9eb0";
     internal readonly string _tenantId = Guid.NewGuid().ToString(), _appId = Guid.NewGuid().ToString();
     internal readonly string _ann = Guid.NewGuid().ToString(), _ben = Guid.NewGuid().ToString();
-    private string _file = null!;
+    internal string _file = null!;
     internal WebApplication _cloud = null!, _core = null!;
 
     public async Task InitializeAsync()
@@ -49,7 +49,8 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         await _cloud.StartAsync();
         var cloud = _cloud.Urls.First();
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password,
-            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud, "--MicrosoftCloud:Security=" + cloud, "--MicrosoftCloud:VerifiedId=" + cloud]);
+            "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud, "--MicrosoftCloud:Security=" + cloud, "--MicrosoftCloud:VerifiedId=" + cloud,
+            "--MicrosoftCloud:ResourceManager=" + cloud, "--MicrosoftCloud:PartnerCenter=" + cloud]);
         await _core.StartAsync();
     }
 
