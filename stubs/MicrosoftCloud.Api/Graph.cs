@@ -27,10 +27,17 @@ public static class Graph
             if (Refused(tenant, context.Request) is { } refused)
                 return refused;
             JsonObject? body = null;
-            if (context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0)
+            byte[]? raw = null;
+            if ((context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0) && context.Request.HasJsonContentType())
                 body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject;
+            else if (context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0)
+            {
+                using var bytes = new MemoryStream();
+                await context.Request.Body.CopyToAsync(bytes);
+                raw = bytes.ToArray();
+            }
             var segments = Regex.Replace(path, @"\('([^']*)'\)", "/$1").Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
-            var result = tenant.Locked(() => new Call(tenant, context.Request, version, segments, body).Answer());
+            var result = tenant.Locked(() => new Call(tenant, context.Request, version, segments, body, raw).Answer());
             app.Logger.LogInformation("{Method} {Path}{Query} -> {Status}", context.Request.Method, context.Request.Path, context.Request.QueryString,
                 (result as IStatusCodeHttpResult)?.StatusCode);
             return result;
@@ -52,7 +59,7 @@ public static class Graph
     }, statusCode: status);
 
     /// <summary>One request: its segments read from the front.</summary>
-    private sealed class Call(Tenant tenant, HttpRequest request, string version, string[] s, JsonObject? body)
+    private sealed class Call(Tenant tenant, HttpRequest request, string version, string[] s, JsonObject? body, byte[]? raw)
     {
         private string Method => request.Method;
         private string Base => $"{request.Scheme}://{request.Host}/{version}";
@@ -97,6 +104,7 @@ public static class Graph
                 ("users", "memberOf" or "transitiveMemberOf", "GET") => List(null, Groups().Where(g => Ids(g, "_members").Contains((string)item["id"]!))),
                 ("users", "ownedObjects", "GET") => List(null, Groups().Where(g => Ids(g, "_owners").Contains((string)item["id"]!))),
                 ("users", "manager", _) => Manager(item),
+                ("users", "photo", _) => Photo(item),
                 ("domains", "verify", "POST") => Verify(item),
                 ("domains", "verificationDnsRecords", "GET") => List(null, VerificationRecords(item)),
                 ("domains", "serviceConfigurationRecords", "GET") => List(null, ServiceRecords(item)),
@@ -332,6 +340,31 @@ public static class Graph
                 return Results.NoContent();
             }
             return NotFound(s.Last());
+        }
+
+        /// <summary>A user's photo: its bytes kept in "_photo", read (none: Graph's ImageNotFound), put and deleted.</summary>
+        private IResult Photo(JsonObject user)
+        {
+            var photo = (string?)user["_photo"];
+            switch (Method)
+            {
+                case "GET" when photo == null:
+                    return Error(404, "ImageNotFound", "Exception of type 'Microsoft.Fast.Profile.Core.Exception.ImageNotFoundException' was thrown.");
+                case "GET" when s.Length == 4 && s[3] == "$value":
+                    return Results.Bytes(Convert.FromBase64String(photo), "image/jpeg");
+                case "GET":
+                    return Results.Json(new JsonObject { ["id"] = "default", ["height"] = 0, ["width"] = 0 });
+                case "PUT" or "PATCH" when s.Length == 4 && s[3] == "$value" && raw is { Length: > 0 }:
+                    user["_photo"] = Convert.ToBase64String(raw);
+                    break;
+                case "DELETE":
+                    user.Remove("_photo");
+                    break;
+                default:
+                    return Bad("The photo's content is missing.");
+            }
+            tenant.Save();
+            return Results.NoContent();
         }
 
         private IResult Manager(JsonObject user)

@@ -50,6 +50,10 @@ public static class Quotas
     // The statistics sites list's quota footer asks for it under StatsSites.
     public const string STATS_SITES = "Stats.Sites";
     public const string ORG_HOSTED_ORGANIZATIONS = "HostedSolution.Organizations";
+    // Asked by the organization's domains page (its mailbox and sender-based routing columns); no resource group holds
+    // the routing domains yet, so no space has them.
+    public const string MAILBOXES = "Exchange2007.Mailboxes";
+    public const string SBR_DOMAINS = "Exchange2007.SbrDomains";
     // The organization's mailbox plans page: a reseller may change the plans where the space allows it.
     public const string ORGANIZATION_MANAGE_EXCHANGE_MAILBOXPLANS = "HostedSolution.ManageExchangeMailboxPlans";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host

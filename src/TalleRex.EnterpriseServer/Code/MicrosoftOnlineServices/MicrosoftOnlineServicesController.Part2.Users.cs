@@ -122,14 +122,16 @@ public partial class MicrosoftOnlineServicesController
 
     /// <summary>
     /// The external address of a cloud user lives in the tenant only; the Microsoft Online provider has no call that
-    /// writes it, so the request is refused after its checks.
+    /// writes it, so after its checks the request is recorded as a warning in the task log (the user page asks it on
+    /// each opening, so it is not refused).
     /// </summary>
     public void SetExternalEmail(int itemId, int accountId, string userPrincipalName, string primaryEmailAddress)
     {
         var account = MsolAccount2(itemId, accountId);
         if (!string.Equals(account.UserPrincipalName, userPrincipalName, StringComparison.OrdinalIgnoreCase))
             throw new InvalidOperationException($"{userPrincipalName} is not the user name of account {accountId}.");
-        throw new NotSupportedException("The Microsoft Online provider has no call that sets a cloud user's external e-mail address.");
+        _taskManager.WriteWarning("MICROSOFT_ONLINE", "SET_EXTERNAL_EMAIL", userPrincipalName,
+            $"The Microsoft Online provider has no call that sets a cloud user's external e-mail address ({primaryEmailAddress}).", "");
     }
 
     public bool O365UserHasMailbox(int itemId, string userPrincipalName)
