@@ -1,7 +1,7 @@
 // Stand-in of Microsoft Graph (see MicrosoftCloud.Api.csproj), v1.0 and beta alike, for a bearer token that the
 // stand-in's sign-in issued: a collection's objects listed ($filter, $search, $orderby, $top with next links, $count),
 // read, made, changed and deleted, and the calls that do more than that: the organization and its verified domains,
-// users (checked as Graph checks them; deleted ones kept in deletedItems and restorable), licences (assignLicense
+// users (checked as Graph checks them; deleted ones kept in deletedItems and restorable; their photo), licences (assignLicense
 // counted against the SKU's prepaid units, licenseDetails, subscribedSkus with the units used), domains (added,
 // their DNS records, verified, their references), groups' members and owners, a user's groups, guest invitations.
 using System.Text.Json.Nodes;
@@ -132,7 +132,8 @@ public static class Graph
             return copy;
         }
 
-        private static string? TypeOf(JsonObject o, Tenant t) => Types.Keys.FirstOrDefault(c => t.Collection(c).Contains(o));
+        // The organization is kept as one object, not a collection.
+        private static string? TypeOf(JsonObject o, Tenant t) => Types.Keys.FirstOrDefault(c => t.Data[c] is JsonArray list && list.Contains(o));
 
         private IResult One(JsonObject? o, string? collection) => o == null
             ? Error(404, "Request_ResourceNotFound", $"Resource '{s.Last()}' does not exist or one of its queried reference-property objects are not present.")

@@ -54,6 +54,8 @@ public static class Quotas
     // the routing domains yet, so no space has them.
     public const string MAILBOXES = "Exchange2007.Mailboxes";
     public const string SBR_DOMAINS = "Exchange2007.SbrDomains";
+    // The Microsoft 365 domain page asks the same mailbox quota under this name.
+    public const string QUOTA_EXCHANGE2007_ENABLED = "Exchange2007.Mailboxes";
     // The organization's mailbox plans page: a reseller may change the plans where the space allows it.
     public const string ORGANIZATION_MANAGE_EXCHANGE_MAILBOXPLANS = "HostedSolution.ManageExchangeMailboxPlans";
     // The add-web-site page shows the host name box under WebSites_WebsiteHostName, and its validator checks host

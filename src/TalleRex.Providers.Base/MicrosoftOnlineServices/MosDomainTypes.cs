@@ -12,6 +12,7 @@ public enum MosDomainTypes
     Managed,
     Federated,
     AzureDs,
-    Authenticating,
-    Unknown
+    // The type that the portal gives a domain added to the tenant: the domain pages then verify it as Authoritative.
+    Authenticating = Authoritative,
+    Unknown = 8
 }

@@ -20,6 +20,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// Microsoft Online provider, which signs in and calls Graph at the addresses of Core.Server's MicrosoftCloud settings:
 /// here the stand-in of Microsoft's cloud (stubs/MicrosoftCloud.Api) over a tenant in a JSON file.
 /// </summary>
+[Collection("Microsoft cloud stand-in")]
 public class MicrosoftCloudStandInTests : IAsyncLifetime
 {
     private const string Password = "m365-s3cret";
@@ -59,7 +60,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
     }
 
     /// <summary>Customer alpha's organization "acme" joined to the stand-in's tenant, on this Core.Server's Microsoft 365 service.</summary>
-    private (int Alpha, int ItemId) Seed(EsDatabase db)
+    internal (int Alpha, int ItemId) Seed(EsDatabase db)
     {
         int alphaId, packageId;
         using (var admin = db.Scope(1))
@@ -116,13 +117,13 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         return (alphaId, itemId);
     }
 
-    private static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Online(IServiceScope scope, int userId)
+    internal static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Online(IServiceScope scope, int userId)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
         return new ProxyProvider(accessor, scope.ServiceProvider).MicrosoftOnline;
     }
 
-    private JsonObject Tenant() => JsonNode.Parse(File.ReadAllText(_file))!.AsObject();
+    internal JsonObject Tenant() => JsonNode.Parse(File.ReadAllText(_file))!.AsObject();
 
     [Fact]
     public async Task Guests_are_invited_listed_renamed_and_removed()

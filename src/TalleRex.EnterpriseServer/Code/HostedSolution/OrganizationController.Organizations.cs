@@ -372,6 +372,11 @@ public partial class OrganizationController
             CreatedRdsUsers = RdsUsers(orgIds),
             CreatedRdsUsersCurrentOrganization = RdsUsers([itemId]),
             O365Offers = MicrosoftOnlineServices.Office365LicensesController.OfferQuotas(_db, _packages, packageId),
+            // The quota catalogue names no Microsoft 365 user, domain or group quota, so none limits them (as Allocated answers
+            // for a quota that the space lacks).
+            AllocatedO365Users = -1,
+            AllocatedO365Domains = -1,
+            AllocatedO365Groups = -1,
             // The cloud folders' space (MB): the shared folders' quotas against the space's allotment.
             AllocatedEnterpriseStorageSpace = Allocated(packageId, "EnterpriseStorage.DiskStorageSpace"),
             UsedEnterpriseStorageSpace = (int)(_db.StorageSpaceFolders.Where(f => f.ItemId != null && orgIds.Contains(f.ItemId.Value) && (f.FolderType ?? 0) == 0)
