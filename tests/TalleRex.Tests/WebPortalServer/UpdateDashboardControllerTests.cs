@@ -1,9 +1,12 @@
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Dto.ScheduledTasks;
 using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Tests.EnterpriseServer;
 
 namespace TalleRex.Tests.WebPortalServer;
@@ -18,6 +21,13 @@ public class UpdateDashboardControllerTests
 	public async Task A_saved_schedule_and_maintenance_mode_read_back()
 	{
 		using var db = new EsDatabase();
+		// The administrator's own space, which the dashboard's schedule belongs to (space 1).
+		using (var seed = db.Scope())
+		{
+			var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+			context.Packages.Add(new PackagesEntity { UserID = 1, PackageName = "System", StatusID = 1 });
+			context.SaveChanges();
+		}
 		int id;
 		using (var scope = db.Scope(1, UserRole.Administrator))
 		{
