@@ -24,8 +24,8 @@ namespace TalleRex.EnterpriseServer.DataBase
         }
 
         /// <summary>
-        /// A new database holds the administrator alone, with no password (the state that makes the sign-in
-        /// page lead to the first-install wizard), and the administrator's space.
+        /// A new database holds the administrator alone, with no password: the state that makes the sign-in
+        /// page lead to the first-install wizard.
         /// </summary>
         public bool EnsureDatabase()
         {
@@ -51,13 +51,6 @@ namespace TalleRex.EnterpriseServer.DataBase
                 Email = "",
                 Created = DateTime.UtcNow,
                 Changed = DateTime.UtcNow,
-            });
-            // The administrator's own space, 1: the first commit's system jobs (the update dashboard's schedule, the
-            // security compliance report) keep their schedules in it.
-            _db.Packages.Add(new PackagesEntity
-            {
-                PackageID = 1, UserID = AdministratorUserId, PackageName = "System", StatusID = (int)Base.Packages.PackageStatus.Active,
-                PurchaseDate = DateTime.UtcNow, StatusIDchangeDate = DateTime.UtcNow, DefaultTopPackage = true,
             });
             SeedRegionalData();
             SeedProviders();

@@ -17,6 +17,7 @@ public class AzureDashboardControllerTests
 		var fakes = new OrganizationServiceFakes()
 			.On("GetAzureConsumedReport", new ConsumedReport { ReportItems = [new ConsumedReportItem { BillableItem = new BillableItem { Price = 10, PriceWithMargin = 12 } }] })
 			.On("GetAzureBurnRateData", new BurnRateData())
+			.On("GetAzureCostByResourcesData", new TalleRex.EnterpriseServer.Base.ResourcesChart.AzureResourcesDataChart { Subscriptions = [], Items = [], ResourceTreeBase = [], ResourceTreeDetailsBase = [] })
 			.On("GetOrganizations", new List<Organization> { new() { Id = 1, Name = "Zeta" }, new() { Id = 2, Name = "Alpha" }, new() { Id = 3, Name = "Mid" } });
 		// Only Zeta has both a tenant and a plan; Mid has a tenant only.
 		fakes.Table["GetOrganizationO365Settings"] = args => (int)args[0] switch
@@ -36,6 +37,10 @@ public class AzureDashboardControllerTests
 		var burnRate = await controller.GetAzureBurnRateData(5, 2024, 3, 15, false, [], "s1;;s2;");
 		Assert.Equal((new DateTime(2024, 3, 1), "USD"), (burnRate.BillingPeriodStartDate, burnRate.Currency));
 		Assert.Equal(["s1", "s2"], (string[])fakes.ArgsOf("GetAzureBurnRateData")[6]);
+
+		// The dashboard's first load sends no subscriptions (its empty text arrives as null): none are asked for.
+		await controller.GetAzureCostByResourcesData(0, 2024, 3, 15, "", "", true, [], null!);
+		Assert.Empty((string[])fakes.ArgsOf("GetAzureCostByResourcesData")[8]);
 
 		// Sorted by name; without the flag only the organization with a tenant and a plan.
 		Assert.Equal(["Zeta"], (await controller.GetAllHostedOrganizations(7, false)).Select(o => o.Name));

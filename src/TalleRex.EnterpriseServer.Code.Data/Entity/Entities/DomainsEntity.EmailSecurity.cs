@@ -1,3 +1,4 @@
+#nullable disable
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 /// <summary>
@@ -9,7 +10,7 @@ public partial class DomainsEntity
 {
     public bool EmailSecurity { get; set; }
     public int? EmailSecurityRouteId { get; set; }
-    public string? EmailSecurityEmail { get; set; }
-    public string? EmailSecurityAdminContact { get; set; }
-    public string? EmailSecurityPassword { get; set; }
+    public string EmailSecurityEmail { get; set; }
+    public string EmailSecurityAdminContact { get; set; }
+    public string EmailSecurityPassword { get; set; }
 }

@@ -121,6 +121,7 @@ public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsC
         return new AzureResourcesDataChart
         {
             Subscriptions = [],
+            Items = records.Select(r => new ResourcesItemChart { ResourceCategory = r.Category, ResourceGroup = r.Group, Resource = r.Resource, Value = (decimal)r.Cost }).ToList(),
             SelectedResourceCategory = resourceCategory,
             ItemQuery = resourceGroup,
             ResourceTreeBase = Tree(records),
@@ -248,7 +249,6 @@ public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsC
     /// <summary>The last consumption record's time; null while none is kept.</summary>
     public DateTime? GetAzureUtilizationRecordsLastTime(int itemId)
     {
-        OrgItem(itemId);
         var records = Records(itemId, DateTime.UtcNow.Year, DateTime.UtcNow.Month, null, null);
         return records.Count == 0 ? null : records.Max(r => r.Day);
     }

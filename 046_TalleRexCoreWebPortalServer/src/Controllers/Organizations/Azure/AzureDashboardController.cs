@@ -36,9 +36,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Azure
         [HttpPost]
         public async Task<AzureResourcesDataChartUi> GetAzureCostByResourcesData(int orgItemId, int billingYear, int billingMonth, int currentDay, string resourceCategory, string resourceGroup, bool isSystemLevelMode, string[] resourceGroups, string subscriptions)
         {
-            // Empty segments are dropped, so "a;;b;" yields ["a","b"] and "" yields an empty
-            // array. A null subscriptions value throws here.
-            var result = await Proxies.MicrosoftOnline.GetAzureCostByResourcesDataAsync(orgItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, subscriptions.Split(';', StringSplitOptions.RemoveEmptyEntries));
+            // Empty segments are dropped, so "a;;b;" yields ["a","b"] and "" (which arrives as null) yields an empty
+            // array.
+            var result = await Proxies.MicrosoftOnline.GetAzureCostByResourcesDataAsync(orgItemId, billingYear, billingMonth, currentDay, resourceCategory, resourceGroup, isSystemLevelMode, resourceGroups, (subscriptions ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries));
             return WebMapper.ToAzureResourcesDataChartUi(result);
         }
 
