@@ -15,18 +15,10 @@ public static class Applications
 
     public static void Map(WebApplication app, Tenant tenant)
     {
-        app.MapPost(Version + "/servicePrincipals", Task<IResult> (HttpContext c) => Run(tenant, c, body => NewServicePrincipal(tenant, body)));
-        app.MapPost(Version + "/oauth2PermissionGrants", Task<IResult> (HttpContext c) => Run(tenant, c, body => NewGrant(tenant, body)));
+        app.MapPost(Version + "/servicePrincipals", Task<IResult> (HttpContext c) => Graph.Answer(tenant, c, body => NewServicePrincipal(tenant, body)));
+        app.MapPost(Version + "/oauth2PermissionGrants", Task<IResult> (HttpContext c) => Graph.Answer(tenant, c, body => NewGrant(tenant, body)));
         app.Map(Version + "/users/{user}/teamwork/installedApps/{**rest}", (HttpContext c, string user, string? rest) =>
-            Run(tenant, c, body => InstalledApps(tenant, c.Request, user, rest, body)));
-    }
-
-    private static async Task<IResult> Run(Tenant tenant, HttpContext context, Func<JsonObject?, IResult> work)
-    {
-        if (Graph.Refused(tenant, context.Request) is { } refused)
-            return refused;
-        var body = context.Request.ContentLength > 0 ? await JsonNode.ParseAsync(context.Request.Body) as JsonObject : null;
-        return tenant.Locked(() => work(body));
+            Graph.Answer(tenant, c, body => InstalledApps(tenant, c.Request, user, rest, body)));
     }
 
     private static IResult Bad(string message) => Graph.Error(400, "Request_BadRequest", message);

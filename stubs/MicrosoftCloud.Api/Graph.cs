@@ -45,6 +45,17 @@ public static class Graph
         });
     }
 
+    /// <summary>The token checked, the JSON body read, the work done under the tenant's lock.</summary>
+    public static async Task<IResult> Answer(Tenant tenant, HttpContext context, Func<JsonObject?, IResult> work)
+    {
+        if (Refused(tenant, context.Request) is { } refused)
+            return refused;
+        JsonObject? body = null;
+        if (context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0)
+            body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject;
+        return tenant.Locked(() => work(body));
+    }
+
     /// <summary>A request without a live token that the stand-in's sign-in issued is refused, as each of Microsoft's APIs refuses it.</summary>
     public static IResult? Refused(Tenant tenant, HttpRequest request)
     {

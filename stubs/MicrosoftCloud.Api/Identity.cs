@@ -33,20 +33,10 @@ public static class Identity
 
     public static void Map(WebApplication app, Tenant tenant)
     {
-        app.Map("/{version:regex(^(v1\\.0|beta)$)}/users/{user}/authentication/{**rest}", async (HttpContext context, string user, string rest) =>
-        {
-            if (Graph.Refused(tenant, context.Request) is { } refused)
-                return refused;
-            var body = context.Request.ContentLength > 0 ? await JsonNode.ParseAsync(context.Request.Body) as JsonObject : null;
-            return tenant.Locked(() => Methods(tenant, context.Request.Method, user, rest.Split('/', StringSplitOptions.RemoveEmptyEntries), body));
-        });
-        app.MapPost("/v1.0/verifiableCredentials/createIssuanceRequest", async Task<IResult> (HttpContext context) =>
-        {
-            if (Graph.Refused(tenant, context.Request) is { } refused)
-                return refused;
-            var body = context.Request.ContentLength > 0 ? await JsonNode.ParseAsync(context.Request.Body) as JsonObject : null;
-            return tenant.Locked(() => Issue(tenant, context.Request, body));
-        });
+        app.Map("/{version:regex(^(v1\\.0|beta)$)}/users/{user}/authentication/{**rest}", (HttpContext context, string user, string rest) =>
+            Graph.Answer(tenant, context, body => Methods(tenant, context.Request.Method, user, rest.Split('/', StringSplitOptions.RemoveEmptyEntries), body)));
+        app.MapPost("/v1.0/verifiableCredentials/createIssuanceRequest", Task<IResult> (HttpContext context) =>
+            Graph.Answer(tenant, context, body => Issue(tenant, context.Request, body)));
         // The wallet's side: it reads the request (reported as request_retrieved), then answers with the PIN.
         app.MapGet("/v1.0/verifiableCredentials/request/{id}", (string id) => Wallet(tenant, id, null));
         app.MapPost("/v1.0/verifiableCredentials/request/{id}/issue", async (string id, HttpRequest r) =>

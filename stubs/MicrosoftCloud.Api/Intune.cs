@@ -35,32 +35,21 @@ public static class Intune
         });
 
         app.MapPost(V + "/" + Ns + "/{collection}", async (HttpContext context, string ns, string collection) =>
-            await Answer(tenant, context, body => Make(tenant, ns + "/" + collection, body)));
+            await Graph.Answer(tenant, context, body => Make(tenant, ns + "/" + collection, body)));
         app.MapPost(V + "/identity/conditionalAccess/policies", async (HttpContext context, string version) =>
-            await Answer(tenant, context, body => Make(tenant, "identity/conditionalAccess/policies", body)));
+            await Graph.Answer(tenant, context, body => Make(tenant, "identity/conditionalAccess/policies", body)));
         app.MapPut(V + "/deviceManagement/configurationPolicies/{id}", async (HttpContext context, string id) =>
-            await Answer(tenant, context, body => Replace(tenant, "deviceManagement/configurationPolicies", id, body)));
+            await Graph.Answer(tenant, context, body => Replace(tenant, "deviceManagement/configurationPolicies", id, body)));
         app.MapGet(V + "/deviceManagement/configurationPolicies/{id}/settings", async (HttpContext context, string id) =>
-            await Answer(tenant, context, _ => Find(tenant, "deviceManagement/configurationPolicies", id) is { } policy
+            await Graph.Answer(tenant, context, _ => Find(tenant, "deviceManagement/configurationPolicies", id) is { } policy
                 ? Results.Json(new JsonObject { ["value"] = policy["settings"]?.DeepClone() ?? new JsonArray() }) : Missing(id)));
         app.MapPost(V + "/" + Ns + "/{collection}/{id}/assign", async (HttpContext context, string ns, string collection, string id) =>
-            await Answer(tenant, context, body => Assign(tenant, ns + "/" + collection, id, body)));
+            await Graph.Answer(tenant, context, body => Assign(tenant, ns + "/" + collection, id, body)));
         app.MapMethods(V + "/" + Ns + "/{collection}/{id}/assignments/{assignment?}", ["GET", "POST", "DELETE"],
             async (HttpContext context, string ns, string collection, string id, string? assignment) =>
-                await Answer(tenant, context, body => Assignments(tenant, context.Request.Method, ns + "/" + collection, id, assignment, body)));
+                await Graph.Answer(tenant, context, body => Assignments(tenant, context.Request.Method, ns + "/" + collection, id, assignment, body)));
         app.MapPost(V + "/deviceManagement/managedDevices/{id}/{action:regex(^(syncDevice|retire)$)}", async (HttpContext context, string id, string action) =>
-            await Answer(tenant, context, _ => DeviceAction(tenant, id, action)));
-    }
-
-    /// <summary>The token checked, the body read, the work done under the tenant's lock.</summary>
-    private static async Task<IResult> Answer(Tenant tenant, HttpContext context, Func<JsonObject?, IResult> work)
-    {
-        if (Graph.Refused(tenant, context.Request) is { } refused)
-            return refused;
-        JsonObject? body = null;
-        if (context.Request.ContentLength > 0 || context.Request.Headers.TransferEncoding.Count > 0)
-            body = await JsonNode.ParseAsync(context.Request.Body) as JsonObject;
-        return tenant.Locked(() => work(body));
+            await Graph.Answer(tenant, context, _ => DeviceAction(tenant, id, action)));
     }
 
     private static IResult Bad(string message) => Graph.Error(400, "BadRequest", message);

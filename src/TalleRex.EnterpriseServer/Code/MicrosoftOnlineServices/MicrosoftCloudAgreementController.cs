@@ -193,7 +193,7 @@ public class MicrosoftCloudAgreementController : MicrosoftOnlineSatelliteBase, I
     /// <summary>A new link (an acceptance to fill) mailed to the contact.</summary>
     public void SendMSCloudAgreementMessages(int itemId, string webPortalUrl, string email)
     {
-        OrgItem(itemId);
+        var item = OrgItem(itemId);
         if (string.IsNullOrWhiteSpace(email) || !email.Contains('@'))
             throw new ArgumentException("The contact's email address is required.", nameof(email));
         if (string.IsNullOrWhiteSpace(webPortalUrl))
@@ -212,7 +212,7 @@ public class MicrosoftCloudAgreementController : MicrosoftOnlineSatelliteBase, I
         Db.CloudAgreementAcceptances.Add(row);
         // The portal's public link page (/x/{code}) opens the agreement by its public link row.
         var link = webPortalUrl.TrimEnd('/') + "/x/" + row.Id;
-        Db.PublicLinks.Add(new PublicLinksEntity { UserId = Db.Packages.Where(p => p.PackageID == Db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).First()).Select(p => p.UserID).First(),
+        Db.PublicLinks.Add(new PublicLinksEntity { UserId = Db.Packages.Where(p => p.PackageID == item.PackageID).Select(p => p.UserID).First(),
             Link = link, LinkHash = PublicLinks.PublicLinksController.HashLink(row.Id), LinkType = (int)Base.PublicLinks.PublicLinkType.CloudAgreement,
             CreatedDate = DateTimeOffset.UtcNow, ExpirationDate = DateTimeOffset.UtcNow.Add(LinkLifetime) });
         Db.SaveChanges();
