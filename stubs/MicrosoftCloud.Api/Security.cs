@@ -5,7 +5,12 @@
 //   on its alerts, its comments, assignee and classification are kept in Graph's security/incidents;
 // - the sign-in logs (auditLogs/signIns): interactive sign-ins only unless the filter names signInEventTypes, as Graph;
 // - Purview's audit log queries (beta security/auditLog/queries): a query is made notStarted, has run (succeeded) when it
-//   is read again, and its records are the tenant's directory audits (auditLogs/directoryAudits) and sign-ins of its period.
+//   is read again, and its records are the tenant's directory audits (auditLogs/directoryAudits) and sign-ins of its period;
+// - Defender for Endpoint's machines (api.securitycenter.microsoft.com /api/machines, $filter as OData's), each with its
+//   vulnerabilities and security recommendations: the tenant's "securityCenter/machines" hold the devices with the software
+//   installed on each ("_software": vendor, name, version), "securityCenter/vulnerabilities" the CVEs with the products they
+//   touch ("_products": vendor, name, fixedVersion); a machine is exposed to a CVE when it runs a touched product below its
+//   fixed version, its exposure level is its worst CVE's severity, and each product it is exposed on is one "Update" recommendation.
 using System.Text.Json.Nodes;
 
 namespace MicrosoftCloud.Api;
@@ -38,6 +43,13 @@ public static class Security
         });
         app.MapGet("/beta/security/auditLog/queries/{id}", (HttpRequest r, string id) => Checked(tenant, r, () => ReadQuery(tenant, id)));
         app.MapGet("/beta/security/auditLog/queries/{id}/records", (HttpRequest r, string id) => Checked(tenant, r, () => Records(tenant, r, id)));
+        app.MapGet("/api/machines", (HttpRequest r) => Checked(tenant, r, () => MachineList(tenant, r)));
+        app.MapGet("/api/machines/{id}", (HttpRequest r, string id) => Checked(tenant, r, () =>
+            tenant.Find(Machines, id) is { } m ? Results.Json(MachineOf(tenant, m)) : MachineMissing(id)));
+        app.MapGet("/api/machines/{id}/vulnerabilities", (HttpRequest r, string id) => Checked(tenant, r, () =>
+            tenant.Find(Machines, id) is { } m ? Values("Vulnerabilities", Exposures(tenant, m).Select(e => e.Cve).Distinct().Select(c => VulnerabilityOf(tenant, c))) : MachineMissing(id)));
+        app.MapGet("/api/machines/{id}/recommendations", (HttpRequest r, string id) => Checked(tenant, r, () =>
+            tenant.Find(Machines, id) is { } m ? Values("Recommendations", RecommendationsOf(tenant, m)) : MachineMissing(id)));
     }
 
     private static IResult Checked(Tenant tenant, HttpRequest r, Func<IResult> work) =>
@@ -264,4 +276,98 @@ public static class Security
             .OrderBy(o => Text(o, "createdDateTime")).ToList();
         return Page(r, records, $"{GraphBase}/beta/security/auditLog/queries/{id}/records", 999);
     }
+
+    // ---- Defender for Endpoint's machines ----
+
+    private const string Machines = "securityCenter/machines", Cves = "securityCenter/vulnerabilities";
+    private static readonly string[] CveSeverities = ["Low", "Medium", "High", "Critical"];
+
+    private static IResult MachineMissing(string id) => Results.Json(new { error = new { code = "ResourceNotFound", message = $"Machine {id} was not found", target = Guid.NewGuid() } }, statusCode: 404);
+
+    private static IResult Values(string set, IEnumerable<JsonObject> values) => Results.Json(new JsonObject
+    {
+        ["@odata.context"] = $"https://api.securitycenter.microsoft.com/api/$metadata#{set}",
+        ["value"] = new JsonArray(values.Select(v => (JsonNode)v).ToArray()),
+    });
+
+    private static Version? VersionOf(string? v) => Version.TryParse(v, out var version) ? version : null;
+
+    /// <summary>The CVEs that a machine is exposed to, each with the installed product that exposes it.</summary>
+    private static List<(JsonObject Cve, JsonObject Software)> Exposures(Tenant tenant, JsonObject machine) =>
+        (from software in (machine["_software"] as JsonArray ?? []).OfType<JsonObject>()
+         from cve in tenant.Collection(Cves).OfType<JsonObject>()
+         where (cve["_products"] as JsonArray ?? []).OfType<JsonObject>().Any(p =>
+             string.Equals(Text(p, "vendor"), Text(software, "vendor"), StringComparison.OrdinalIgnoreCase)
+             && string.Equals(Text(p, "name"), Text(software, "name"), StringComparison.OrdinalIgnoreCase)
+             && VersionOf(Text(software, "version")) is { } installed && VersionOf(Text(p, "fixedVersion")) is { } fixedIn && installed < fixedIn)
+         select (cve, software)).ToList();
+
+    private static JsonObject MachineOf(Tenant tenant, JsonObject machine)
+    {
+        var worst = Exposures(tenant, machine).Select(e => Array.IndexOf(CveSeverities, Capital(Text(e.Cve, "severity")))).DefaultIfEmpty(-1).Max();
+        var copy = new JsonObject();
+        foreach (var (k, v) in machine)
+            if (!k.StartsWith('_'))
+                copy[k] = v?.DeepClone();
+        copy["exposureLevel"] = worst < 0 ? "None" : worst >= 2 ? "High" : CveSeverities[worst];
+        return copy;
+    }
+
+    private static IResult MachineList(Tenant tenant, HttpRequest r)
+    {
+        var list = tenant.Collection(Machines).OfType<JsonObject>().Select(m => MachineOf(tenant, m)).ToList();
+        if (r.Query["$filter"].ToString() is { Length: > 0 } filter)
+        {
+            try { list = list.Where(Filter.Parse(filter)).ToList(); }
+            catch (FormatException e) { return Results.Json(new { error = new { code = "InvalidRequestBody", message = $"Invalid filter: {e.Message}" } }, statusCode: 400); }
+        }
+        var skip = int.TryParse(r.Query["$skip"], out var k) ? k : 0;
+        var top = int.TryParse(r.Query["$top"], out var t) ? t : 10000;
+        return Values("Machines", list.Skip(skip).Take(top));
+    }
+
+    /// <summary>A CVE as the API gives it, with the number of the tenant's machines exposed to it.</summary>
+    private static JsonObject VulnerabilityOf(Tenant tenant, JsonObject cve)
+    {
+        var copy = new JsonObject();
+        foreach (var (k, v) in cve)
+            if (!k.StartsWith('_'))
+                copy[k] = v?.DeepClone();
+        copy["name"] ??= Text(cve, "id");
+        copy["exposedMachines"] = tenant.Collection(Machines).OfType<JsonObject>().Count(m => Exposures(tenant, m).Any(e => e.Cve == cve));
+        return copy;
+    }
+
+    /// <summary>One "Update" recommendation for each product that exposes the machine, its weaknesses the product's CVEs there.</summary>
+    private static IEnumerable<JsonObject> RecommendationsOf(Tenant tenant, JsonObject machine) =>
+        Exposures(tenant, machine).GroupBy(e => (Vendor: Text(e.Software, "vendor")!.ToLowerInvariant(), Name: Text(e.Software, "name")!.ToLowerInvariant()))
+            .Select(g =>
+            {
+                string Title(string s) => string.Join(' ', s.Split('_', ' ').Select(Capital));
+                var fixedIn = g.SelectMany(e => (e.Cve["_products"] as JsonArray ?? []).OfType<JsonObject>()
+                        .Where(p => string.Equals(Text(p, "name"), g.Key.Name, StringComparison.OrdinalIgnoreCase)).Select(p => VersionOf(Text(p, "fixedVersion"))))
+                    .OfType<Version>().Max();
+                var exposed = tenant.Collection(Machines).OfType<JsonObject>().Count(m => Exposures(tenant, m).Any(e =>
+                    string.Equals(Text(e.Software, "name"), g.Key.Name, StringComparison.OrdinalIgnoreCase)));
+                return new JsonObject
+                {
+                    ["id"] = $"va-_-{g.Key.Vendor}-_-{g.Key.Name}",
+                    ["productName"] = g.Key.Name,
+                    ["recommendationName"] = $"Update {Title(g.Key.Vendor)} {Title(g.Key.Name)}",
+                    ["weaknesses"] = g.Select(e => Text(e.Cve, "id")).Distinct().Count(),
+                    ["vendor"] = g.Key.Vendor,
+                    ["recommendedVersion"] = fixedIn?.ToString(),
+                    ["recommendationCategory"] = "Application",
+                    ["subCategory"] = "",
+                    ["severityScore"] = g.Max(e => (double?)e.Cve["cvssV3"] ?? 0),
+                    ["publicExploit"] = g.Any(e => (bool?)e.Cve["publicExploit"] == true),
+                    ["activeAlert"] = false,
+                    ["associatedThreats"] = new JsonArray(),
+                    ["remediationType"] = "Update",
+                    ["status"] = "Active",
+                    ["totalMachineCount"] = tenant.Collection(Machines).Count,
+                    ["exposedMachinesCount"] = exposed,
+                    ["relatedComponent"] = Title(g.Key.Name),
+                };
+            }).OrderByDescending(o => (double?)o["severityScore"]);
 }

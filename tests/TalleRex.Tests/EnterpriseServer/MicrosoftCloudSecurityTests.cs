@@ -1,8 +1,12 @@
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
@@ -10,7 +14,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// The security and report jobs of Microsoft 365 from the es* client through the Enterprise Server and Core.Server's
 /// Microsoft Online provider to the stand-in of Microsoft's cloud (MicrosoftCloudStandInTests' set-up), over data that
 /// the tests put in the stand-in's tenant: Defender's incidents of the tenant's alerts, Secure Score from its control
-/// profiles, audit log queries, sign-in logs and the usage report.
+/// profiles, audit log queries, sign-in logs, the usage report and a device's Defender for Endpoint findings.
 /// </summary>
 // Core.Server's address map (MicrosoftCloudAddresses) is one for the process: the classes that start a stand-in take turns.
 [Collection(nameof(MicrosoftCloudStandInTests))]
@@ -140,5 +144,42 @@ public class MicrosoftCloudSecurityTests : IAsyncLifetime
         Assert.Equal(("False", ""), (ben[header.IndexOf("Has Exchange License")], ben[header.IndexOf("Exchange Last Activity Date")]));
         var refused = await Assert.ThrowsAnyAsync<Exception>(() => online.GetTenantOffice365ActiveUserDetailAsync(itemId, "D5"));
         Assert.Contains("Invalid period", refused.ToString());
+    }
+
+    [Fact]
+    public async Task A_device_s_defender_tabs_list_the_cves_of_its_outdated_software_and_one_update_per_product()
+    {
+        Guid pc1 = Guid.NewGuid(), pc2 = Guid.NewGuid();
+        Hold("securityCenter/machines",
+            $$"""{ "id": "m1", "computerDnsName": "pc-1", "aadDeviceId": "{{pc1}}", "onboardingStatus": "Onboarded", "_software": [ { "vendor": "google", "name": "chrome", "version": "119.0.6045.105" }, { "vendor": "igor_pavlov", "name": "7-zip", "version": "24.8" } ] }""",
+            $$"""{ "id": "m2", "computerDnsName": "pc-2", "aadDeviceId": "{{pc2}}", "onboardingStatus": "Onboarded", "_software": [ { "vendor": "google", "name": "chrome", "version": "120.0.6099.71" } ] }""");
+        Hold("securityCenter/vulnerabilities",
+            """{ "id": "CVE-2023-6345", "description": "Integer overflow in Skia", "severity": "High", "cvssV3": 9.6, "publishedOn": "2023-11-29T00:00:00Z", "_products": [ { "vendor": "google", "name": "chrome", "fixedVersion": "119.0.6045.199" } ] }""",
+            """{ "id": "CVE-2023-7024", "description": "Heap overflow in WebRTC", "severity": "High", "cvssV3": 8.8, "publishedOn": "2023-12-20T00:00:00Z", "_products": [ { "vendor": "google", "name": "chrome", "fixedVersion": "120.0.6099.129" } ] }""",
+            """{ "id": "CVE-2024-11477", "description": "Zstandard decompression flaw", "severity": "High", "cvssV3": 7.8, "publishedOn": "2024-11-22T00:00:00Z", "_products": [ { "vendor": "igor_pavlov", "name": "7-zip", "fixedVersion": "24.7" } ] }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        int Device(string name, Guid? aadDeviceId)
+        {
+            var device = new DeviceEntity { Guid = Guid.NewGuid(), Name = name, FriendlyName = "", ApiKey = "", Settings = "", IoTName = "", ExclusionReason = "",
+                AzureAdMigrationStatusDescription = "", PrimaryUserPrincipalName = "", ItemID = itemId, LastHeartbeat = DateTime.UtcNow };
+            context.Add(device);
+            context.SaveChanges();
+            context.Add(new DeviceInfoEntity { Id = device.ID, Guid = device.Guid, Info = "{}", AgentVersion = "", AzureAdId = aadDeviceId });
+            context.SaveChanges();
+            return device.ID;
+        }
+        var (first, second, unjoined) = (Device("PC-1", pc1), Device("PC-2", pc2), Device("PC-3", null));
+        var agent = new ProxyProvider(new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) },
+            scope.ServiceProvider).WindowsAgent;
+
+        // PC-1's Chrome is below both fixes, PC-2's only below the later one; 7-Zip 24.8 is past its fix.
+        Assert.Equal(new[] { "CVE-2023-6345", "CVE-2023-7024" }, (await agent.GetDeviceDefenderVulnerabilitiesAsync(first)).Select(v => v.Name).Order());
+        Assert.Equal(new[] { "CVE-2023-7024" }, (await agent.GetDeviceDefenderVulnerabilitiesAsync(second)).Select(v => v.Name));
+        var update = Assert.Single(await agent.GetDeviceDefenderRecommendationsAsync(first));
+        Assert.Equal(("Update Google Chrome", 2L, "Chrome", "google", "Update"), (update.RecommendationName, update.Weaknesses, update.RelatedComponent, update.Vendor, update.RemediationType));
+        Assert.Empty(await agent.GetDeviceDefenderRecommendationsAsync(unjoined));
     }
 }

@@ -574,16 +574,46 @@ public partial class WindowsAgentController
         return new DeviceDefenderStats { RecommendationsCount = 0, WeaknessesCount = 0, ExposureLevel = "" };
     }
 
-    public DeviceDefenderRecommendation[] GetDeviceDefenderRecommendations(int deviceId)
-    {
-        AccessibleDevice(deviceId);
-        return [];
-    }
+    /// <summary>The device's security recommendations in Defender for Endpoint (none for a device that Defender doesn't know).</summary>
+    public DeviceDefenderRecommendation[] GetDeviceDefenderRecommendations(int deviceId) =>
+        DefenderMachineRead(deviceId, "recommendations").Select(r => new DeviceDefenderRecommendation
+        {
+            RecommendationName = (string?)r["recommendationName"], Weaknesses = (long?)r["weaknesses"] ?? 0, RelatedComponent = (string?)r["relatedComponent"],
+            Vendor = (string?)r["vendor"], RemediationType = (string?)r["remediationType"],
+        }).ToArray();
 
-    public DeviceDefenderVulnerability[] GetDeviceDefenderVulnerabilities(int deviceId)
+    /// <summary>The vulnerabilities (CVEs) that Defender for Endpoint finds the device exposed to.</summary>
+    public DeviceDefenderVulnerability[] GetDeviceDefenderVulnerabilities(int deviceId) =>
+        DefenderMachineRead(deviceId, "vulnerabilities").Select(v => new DeviceDefenderVulnerability
+        {
+            Name = (string?)v["name"] ?? (string?)v["id"], Severity = (string?)v["severity"], PublishedOn = (DateTime?)v["publishedOn"], Description = (string?)v["description"],
+        }).ToArray();
+
+    /// <summary>
+    /// A list of the device's machine in Defender for Endpoint (machines/{id}/<paramref name="list"/>), read through the
+    /// Microsoft Online provider of its organization's space: the machine is the one of the device's Entra device id.
+    /// Empty for a device that is not joined to Entra ID, of an organization with no tenant, or that Defender doesn't know.
+    /// </summary>
+    private List<Newtonsoft.Json.Linq.JObject> DefenderMachineRead(int deviceId, string list)
     {
-        AccessibleDevice(deviceId);
-        return [];
+        var device = AccessibleDevice(deviceId);
+        var aadDeviceId = _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.AzureAdId).FirstOrDefault();
+        if (device.ItemID is not int itemId || aadDeviceId == null)
+            return [];
+        var settings = Service<HostedSolution.IOrganizationController>().GetOrganizationO365Settings(itemId);
+        if (settings?.TenantId == null)
+            return [];
+        var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
+        var proxy = Servers.ServiceProxyFactory.GetPackageServiceProxy<TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy>(_db, packageId, Base.Servers.ResourceGroups.MicrosoftOnlineServices);
+        List<Newtonsoft.Json.Linq.JObject> Read(string path)
+        {
+            var answer = proxy.GetDefenderEndpointResource(settings, path);
+            if (answer.StatusCode is < 200 or > 299)
+                throw new InvalidOperationException($"Defender for Endpoint answered {answer.StatusCode} to {path}: {answer.Content}");
+            return (Newtonsoft.Json.Linq.JObject.Parse(answer.Content ?? "{}")["value"] as Newtonsoft.Json.Linq.JArray ?? []).OfType<Newtonsoft.Json.Linq.JObject>().ToList();
+        }
+        var machine = Read($"machines?$filter=aadDeviceId eq '{aadDeviceId:D}'").Select(m => (string?)m["id"]).FirstOrDefault(id => !string.IsNullOrEmpty(id));
+        return machine == null ? [] : Read($"machines/{Uri.EscapeDataString(machine)}/{list}");
     }
 
     /// <summary>DEX events are not stored row by row (only the device's DEX score in its report): none is listed.</summary>
