@@ -10,7 +10,9 @@
 //   vulnerabilities and security recommendations: the tenant's "securityCenter/machines" hold the devices with the software
 //   installed on each ("_software": vendor, name, version), "securityCenter/vulnerabilities" the CVEs with the products they
 //   touch ("_products": vendor, name, fixedVersion); a machine is exposed to a CVE when it runs a touched product below its
-//   fixed version, its exposure level is its worst CVE's severity, and each product it is exposed on is one "Update" recommendation.
+//   fixed version, its exposure level is its worst CVE's severity, and each product it is exposed on is one "Update" recommendation;
+//   a machine offboarded (POST machines/{id}/offboard) keeps the action in "securityCenter/machineActions" and turns Inactive; a
+//   second offboarding is refused.
 using System.Text.Json.Nodes;
 
 namespace MicrosoftCloud.Api;
@@ -48,6 +50,7 @@ public static class Security
             tenant.Find(Machines, id) is { } m ? Results.Json(MachineOf(tenant, m)) : MachineMissing(id)));
         app.MapGet("/api/machines/{id}/vulnerabilities", (HttpRequest r, string id) => Checked(tenant, r, () =>
             tenant.Find(Machines, id) is { } m ? Values("Vulnerabilities", Exposures(tenant, m).Select(e => e.Cve).Distinct().Select(c => VulnerabilityOf(tenant, c))) : MachineMissing(id)));
+        app.MapPost("/api/machines/{id}/offboard", (HttpContext c, string id) => Graph.Answer(tenant, c, body => Offboard(tenant, id, body)));
         app.MapGet("/api/machines/{id}/recommendations", (HttpRequest r, string id) => Checked(tenant, r, () =>
             tenant.Find(Machines, id) is { } m ? Values("Recommendations", RecommendationsOf(tenant, m)) : MachineMissing(id)));
     }
@@ -324,6 +327,26 @@ public static class Security
         var skip = int.TryParse(r.Query["$skip"], out var k) ? k : 0;
         var top = int.TryParse(r.Query["$top"], out var t) ? t : 10000;
         return Values("Machines", list.Skip(skip).Take(top));
+    }
+
+    /// <summary>The offboard machine action, done at once: the machine stops reporting (Inactive).</summary>
+    private static IResult Offboard(Tenant tenant, string id, JsonObject? body)
+    {
+        if (tenant.Find(Machines, id) is not { } machine)
+            return MachineMissing(id);
+        if (tenant.Collection("securityCenter/machineActions").OfType<JsonObject>().Any(a => Text(a, "machineId") == id && Text(a, "type") == "Offboard"))
+            return Results.Json(new { error = new { code = "ActiveRequestAlreadyExists", message = $"Machine {id} is already offboarded", target = Guid.NewGuid() } }, statusCode: 400);
+        var now = DateTime.UtcNow.ToString("o");
+        var action = new JsonObject
+        {
+            ["id"] = Guid.NewGuid().ToString(), ["type"] = "Offboard", ["requestor"] = (string?)tenant.Application["appId"],
+            ["requestorComment"] = Text(body, "Comment"), ["status"] = "Succeeded", ["machineId"] = id, ["computerDnsName"] = Text(machine, "computerDnsName"),
+            ["creationDateTimeUtc"] = now, ["lastUpdateDateTimeUtc"] = now,
+        };
+        tenant.Collection("securityCenter/machineActions").Add(action);
+        machine["healthStatus"] = "Inactive";
+        tenant.Save();
+        return Results.Json(action.DeepClone(), statusCode: 201);
     }
 
     /// <summary>A CVE as the API gives it, with the number of the tenant's machines exposed to it.</summary>

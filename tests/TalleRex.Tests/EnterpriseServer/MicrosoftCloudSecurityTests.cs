@@ -182,4 +182,36 @@ public class MicrosoftCloudSecurityTests : IAsyncLifetime
         Assert.Equal(("Update Google Chrome", 2L, "Chrome", "google", "Update"), (update.RecommendationName, update.Weaknesses, update.RelatedComponent, update.Vendor, update.RemediationType));
         Assert.Empty(await agent.GetDeviceDefenderRecommendationsAsync(unjoined));
     }
+
+    [Fact]
+    public async Task A_migrating_device_is_offboarded_from_defender_and_its_migration_log_tells_so()
+    {
+        var aadDeviceId = Guid.NewGuid();
+        Hold("securityCenter/machines", $$"""{ "id": "m1", "computerDnsName": "pc-1", "aadDeviceId": "{{aadDeviceId}}", "healthStatus": "Active", "onboardingStatus": "Onboarded" }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var device = new DeviceEntity { Guid = Guid.NewGuid(), Name = "PC-1", FriendlyName = "", ApiKey = "", Settings = "", IoTName = "", ExclusionReason = "",
+            AzureAdMigrationStatusDescription = "", PrimaryUserPrincipalName = "", ItemID = itemId, LastHeartbeat = DateTime.UtcNow };
+        context.Add(device);
+        context.SaveChanges();
+        context.Add(new DeviceInfoEntity { Id = device.ID, Guid = device.Guid, Info = "{}", AgentVersion = "", AzureAdId = aadDeviceId });
+        context.SaveChanges();
+        var agent = new ProxyProvider(new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) },
+            scope.ServiceProvider).WindowsAgent;
+        Assert.True(await agent.EnableAzureAdMigrationAsync(device.ID));
+        var tenant = _stand.Cloud.Services.GetRequiredService<MicrosoftCloud.Api.Tenant>();
+        string? Health() => tenant.Locked(() => (string?)tenant.Find("securityCenter/machines", "m1")!["healthStatus"]);
+
+        await agent.OffboardMdeDeviceAsync(device.Guid, itemId);
+        // The provider sends the offboarding without waiting for it.
+        for (var i = 0; i < 50 && Health() != "Inactive"; i++)
+            await Task.Delay(100);
+
+        Assert.Equal("Inactive", Health());
+        context.ChangeTracker.Clear();
+        Assert.Equal("Device offboarded from Defender for Endpoint.", context.DeviceAzureAdMigrationLog.Where(l => l.DeviceId == device.ID).OrderBy(l => l.Id).ToList()
+            .Select(l => l.Description).Single(d => d.Contains("Defender")));
+    }
 }

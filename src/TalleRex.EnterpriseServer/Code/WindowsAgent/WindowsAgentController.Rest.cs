@@ -590,6 +590,26 @@ public partial class WindowsAgentController
         }).ToArray();
 
     /// <summary>
+    /// The Microsoft Online provider of the device's organization's space, the organization's tenant settings and the
+    /// device's Entra device id; null for a device that is not joined to Entra ID or of an organization with no tenant.
+    /// The device was checked by its caller (the signed-in user's or the agent's own), so the settings are read as kept.
+    /// </summary>
+    private (TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy Proxy, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings Settings, Guid AadDeviceId)? DefenderTenant(DeviceEntity device)
+    {
+        var aadDeviceId = _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.AzureAdId).FirstOrDefault();
+        if (device.ItemID is not int itemId || aadDeviceId == null)
+            return null;
+        var text = _db.ExchangeOrganizationSettings.Where(s => s.ItemID == itemId && s.SettingsName == HostedSolution.OrganizationController.O365SettingsName)
+            .Select(s => s.Xml).FirstOrDefault();
+        var settings = string.IsNullOrEmpty(text) ? null : global::System.Text.Json.JsonSerializer.Deserialize<TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings>(text);
+        if (settings?.TenantId == null)
+            return null;
+        var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
+        return (Servers.ServiceProxyFactory.GetPackageServiceProxy<TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy>(_db, packageId, Base.Servers.ResourceGroups.MicrosoftOnlineServices),
+            settings, aadDeviceId.Value);
+    }
+
+    /// <summary>
     /// A list of the device's machine in Defender for Endpoint (machines/{id}/<paramref name="list"/>), read through the
     /// Microsoft Online provider of its organization's space: the machine is the one of the device's Entra device id.
     /// Empty for a device that is not joined to Entra ID, of an organization with no tenant, or that Defender doesn't know.
@@ -597,14 +617,8 @@ public partial class WindowsAgentController
     private List<Newtonsoft.Json.Linq.JObject> DefenderMachineRead(int deviceId, string list)
     {
         var device = AccessibleDevice(deviceId);
-        var aadDeviceId = _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.AzureAdId).FirstOrDefault();
-        if (device.ItemID is not int itemId || aadDeviceId == null)
+        if (DefenderTenant(device) is not (var proxy, var settings, var aadDeviceId))
             return [];
-        var settings = Service<HostedSolution.IOrganizationController>().GetOrganizationO365Settings(itemId);
-        if (settings?.TenantId == null)
-            return [];
-        var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
-        var proxy = Servers.ServiceProxyFactory.GetPackageServiceProxy<TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy>(_db, packageId, Base.Servers.ResourceGroups.MicrosoftOnlineServices);
         List<Newtonsoft.Json.Linq.JObject> Read(string path)
         {
             var answer = proxy.GetDefenderEndpointResource(settings, path);
@@ -722,7 +736,7 @@ public partial class WindowsAgentController
         return Task.FromResult(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(package, Formatting.Indented)));
     }
 
-    /// <summary>The steps done on the tenants are the agent's: each is logged on the device's migration log.</summary>
+    /// <summary>The steps that the agent does on the tenants are logged on the device's migration log.</summary>
     private Task LogMigrationStep(Guid deviceGuid, int? orgItemId, string step)
     {
         var device = MigratingDevice(deviceGuid, orgItemId);
@@ -731,7 +745,17 @@ public partial class WindowsAgentController
 
     public Task CleanupSourceTenantDevice(Guid deviceGuid, int? orgItemId) => LogMigrationStep(deviceGuid, orgItemId, "Source tenant device cleaned up.");
 
-    public Task OffboardMdeDevice(Guid deviceGuid, int? orgItemId) => LogMigrationStep(deviceGuid, orgItemId, "Device offboarded from Defender for Endpoint.");
+    /// <summary>
+    /// The migrating device offboarded from Defender for Endpoint of its organization's tenant (the migration's source) by
+    /// its Entra device id, through the provider; the outcome is logged on its migration log.
+    /// </summary>
+    public Task OffboardMdeDevice(Guid deviceGuid, int? orgItemId)
+    {
+        var device = MigratingDevice(deviceGuid, orgItemId);
+        var offboarded = DefenderTenant(device) is (var proxy, var settings, var aadDeviceId) && proxy.OffboardMdeDevice(settings, aadDeviceId.ToString("D"));
+        return LogMigrationStep(deviceGuid, orgItemId, offboarded ? "Device offboarded from Defender for Endpoint."
+            : "Device not offboarded from Defender for Endpoint: not found there or refused.");
+    }
 
     public Task SetupTargetTenantDevice(Guid deviceGuid, int? orgItemId) => LogMigrationStep(deviceGuid, orgItemId, "Target tenant device set up.");
 
