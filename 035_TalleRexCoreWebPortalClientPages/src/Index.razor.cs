@@ -61,7 +61,7 @@ public class Index : ComponentBase
             // case here shows a fixed unlocalized message.
             switch (publicLink.PublicLinkType)
             {
-                case PublicLinkType.Passwords:
+                case PublicLinkType.PasswordView:
                     builder.OpenComponent<PasswordsListView>(13);
                     builder.AddComponentParameter(14, "Link", LinkCode);
                     builder.CloseComponent();
@@ -76,7 +76,7 @@ public class Index : ComponentBase
                     builder.AddComponentParameter(18, "Link", LinkCode);
                     builder.CloseComponent();
                     break;
-                case PublicLinkType.UserPeerPasswordChange:
+                case PublicLinkType.PeerPasswordChange:
                     builder.OpenComponent<UserPeerPasswordChange>(19);
                     builder.AddComponentParameter(20, "Link", LinkCode);
                     builder.CloseComponent();

@@ -26,6 +26,10 @@ public class Program
 		WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 		// The client's files are served from the build output's static web assets in every environment.
 		builder.WebHost.UseStaticWebAssets();
+		// Microsoft's sign-in address (the partner sign-in's authorize page, its id token's metadata, the code's redemption) is
+		// read as Core.Server reads it, from MicrosoftCloud:Login; Microsoft's own where it is absent.
+		if (builder.Configuration["MicrosoftCloud:Login"] is { Length: > 0 } login)
+			OAuth2Utils.AuthBaseUrl = TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MicrosoftOnlineServicesController.LoginAddress = login.TrimEnd('/');
 
 		// The controllers reach the Enterprise Server layer through IProxyProvider, over the built-in es* client and the
 		// Enterprise Server's services and database (AddEsClient). The validators (AddCynedexValidation) come first: they take

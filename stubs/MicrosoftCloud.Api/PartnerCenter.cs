@@ -5,8 +5,8 @@
 // orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item), offers, products with
 // their skus and availabilities, agreement templates, the partner's billing profile ("profiles" with the id
 // "billing"). A customer's agreement is accepted only on a template that Partner Center holds; an order is kept
-// pending: the charge answers unpaid, so no subscription comes of it. Enhanced attestations are kept pending (the
-// signatory signs on Microsoft's page). GDAP relationships (Graph's tenantRelationships) are made "created", with a
+// pending: the charge answers unpaid, so no subscription comes of it. Enhanced attestations are kept pending until the
+// signatory signs on the signing page (Microsoft's cdn.partner.microsoft.com/mca/, here /mca/?attestationid=<id>). GDAP relationships (Graph's tenantRelationships) are made "created", with a
 // display name of their own, and locked for approval or terminated by request.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
@@ -45,6 +45,30 @@ public static class PartnerCenter
                 return refused;
             var action = (string?)(await JsonNode.ParseAsync(r.Body))?["action"];
             return tenant.Locked(() => Request(tenant, id, action));
+        });
+
+        // The signing page of an enhanced attestation: the signatory's details shown, then signed ("Completed").
+        app.MapGet("/mca/", (string? attestationid) => tenant.Locked(() => Signatory(tenant, attestationid) is { } a
+            ? Results.Content($"""
+                <!DOCTYPE html><html><head><title>Microsoft Customer Agreement</title></head><body><h1>Microsoft Customer Agreement</h1>
+                <p>{System.Net.WebUtility.HtmlEncode($"{a["companyName"]}: {a["signatoryFirstName"]} {a["signatoryLastName"]} <{a["emailAddress"]}>")}</p>
+                <p id="status">{System.Net.WebUtility.HtmlEncode((string?)a["status"])}</p>
+                <form method="post"><input type="hidden" name="attestationid" value="{System.Net.WebUtility.HtmlEncode(attestationid)}">
+                <button id="sign" type="submit">Accept and sign</button></form></body></html>
+                """, "text/html")
+            : Results.Content("<p>The attestation was not found.</p>", "text/html", statusCode: 404)));
+        app.MapPost("/mca/", async (HttpRequest r) =>
+        {
+            var id = (string?)(await r.ReadFormAsync())["attestationid"];
+            return tenant.Locked(() =>
+            {
+                if (Signatory(tenant, id) is not { } a)
+                    return Results.Content("<p>The attestation was not found.</p>", "text/html", statusCode: 404);
+                a["status"] = "Completed";
+                a["signedDateTime"] ??= DateTime.UtcNow.ToString("o");
+                tenant.Save();
+                return Results.Redirect("/mca/?attestationid=" + Uri.EscapeDataString(id!));
+            });
         });
 
         app.Map("/v1/{**path}", async (HttpContext context, string path) =>
@@ -188,9 +212,11 @@ public static class PartnerCenter
         return Error(405, 405, $"The method {request.Method} is not allowed here.");
     }
 
+    private static JsonObject? Signatory(Tenant tenant, string? id) =>
+        tenant.Collection(Prefix + "attestations").OfType<JsonObject>().FirstOrDefault(a => id != null && Same(a["attestationId"], id));
+
     /// <summary>
-    /// An enhanced attestation asked for a signatory: kept "Pending" until the signatory signs on Microsoft's page
-    /// (cdn.partner.microsoft.com/mca), which the stand-in doesn't serve.
+    /// An enhanced attestation asked for a signatory: kept "Pending" until the signatory signs on the signing page (/mca/).
     /// </summary>
     private static IResult Attestation(Tenant tenant, string method, string? id, JsonObject? body)
     {

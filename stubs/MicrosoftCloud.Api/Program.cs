@@ -8,6 +8,7 @@
 // Defender's incidents, sign-in logs and audit log queries (Security.cs; MicrosoftCloud__Security too), Secure Score and usage reports (Reports.cs).
 // Service principals, consents and users' Teams apps (Applications.cs); authentication methods and Verified ID (Identity.cs).
 // Azure.cs answers Resource Manager's subscriptions, PartnerCenter.cs the partner's refresh-token sign-in and Partner Center's /v1.
+// PartnerSignIn.cs: the interactive sign-in (authorize page, the code redeemed, the id token's metadata and keys).
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -55,6 +56,7 @@ public static class Program
         Applications.Map(app, tenant);
         Identity.Map(app, tenant);
         Azure.Map(app, tenant);
+        PartnerSignIn.Map(app, tenant);
         PartnerCenter.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;

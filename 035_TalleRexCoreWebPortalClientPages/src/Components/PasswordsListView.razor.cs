@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Components.SimpleTable;
+using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Public.PublicLinks.Components;
@@ -13,7 +14,7 @@ public partial class PasswordsListView
     private string _password = string.Empty;
     private PasswordsViewResponseUi _passwords = null!;
     private string _searchText = String.Empty;
-    private SimpleTable.SimpleTable<PublicPasswordGetResponseUi> _table = null!;
+    private SimpleTable<PublicPasswordGetResponseUi> _table = null!;
 
     [Parameter]
     public string Link { get; set; } = null!;
@@ -45,6 +46,6 @@ public partial class PasswordsListView
 
     private async Task PublicPasswordsPasswordCopied()
     {
-        await JsHelper.CopyToClipboard();
+        await JsHelper.CopyToClipboard(Js, _password);
     }
 }

@@ -29,7 +29,9 @@ public partial class MicrosoftOnlineServicesController
     private const string AppClientIdSetting = "TalleRexApplicationClientId";
     private const string AppClientSecretSetting = "TalleRexApplicationClientSecret";
     private const string PartnerCenterResource = "https://api.partnercenter.microsoft.com";
-    private const string MicrosoftTokenEndpoint = "https://login.microsoftonline.com/common/oauth2/token";
+    /// <summary>Microsoft's sign-in address; the portal server sets it from its configuration's MicrosoftCloud:Login.</summary>
+    public static string LoginAddress { get; set; } = "https://login.microsoftonline.com";
+    private static string MicrosoftTokenEndpoint => LoginAddress + "/common/oauth2/token";
     private const string ResellerInvitationFormat =
         "https://admin.microsoft.com/Adminportal/Home?invType=ResellerRelationship&partnerId={0}#/BillingAccounts/partner-invitation";
 
