@@ -101,6 +101,10 @@ public partial class MicrosoftOnlineServicesController
             _db.ServiceProperties.RemoveRange(_db.ServiceProperties.Where(p => p.ServiceID == serviceId && p.PropertyName == RefreshTokenSetting));
             _db.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = RefreshTokenSetting, PropertyValue = refreshToken });
         }
+        // The user's Azure policy keeps it too: its page reads the token's state there (AzurePolicy.ApiAuthRefreshToken).
+        const string policy = Base.Users.UserSettings.AZURE_POLICY, tokenName = Base.Users.UserSettings.AZURE_AUTHORIZE_POLICY_PARTNER_CENTER_REFRESH_TOKEN;
+        _db.UserSettings.RemoveRange(_db.UserSettings.Where(s => s.UserID == userId && s.SettingsName == policy && s.PropertyName == tokenName));
+        _db.UserSettings.Add(new UserSettingsEntity { UserID = userId, SettingsName = policy, PropertyName = tokenName, PropertyValue = refreshToken });
         _db.SaveChanges();
         _taskManager.WriteInfo(MsoTaskSource, "PARTNER_CENTER_AUTHORIZATION", "Partner Center", $"Services={string.Join(",", serviceIds)}");
         return true;
