@@ -6,7 +6,8 @@
 // secret and the same redirect address, with a new refresh token that the tenant's application keeps in
 // "refreshTokens" (the refresh_token grant of PartnerCenter.cs takes it from there). The id token is signed with a
 // key made at start, which the tenant's metadata (…/.well-known/openid-configuration, v1) and keys document name; the
-// password sign-in stands for the user's multi-factor sign-in too (its "amr" holds "pwd" and "mfa").
+// password sign-in stands for the user's multi-factor sign-in too (its "amr" holds "pwd" and "mfa"). Graph's users delta
+// query answers the provider's check of the partner's token.
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -55,6 +56,27 @@ public static class PartnerSignIn
                 var p = Key.ExportParameters(false);
                 return Results.Json(new { keys = new[] { new { kty = "RSA", use = "sig", kid = KeyId, alg = "RS256", n = B64(p.Modulus!), e = B64(p.Exponent!) } } });
             });
+
+        // The partner's token checked by the provider (VerifyRefreshToken): Graph's users delta query, the tenant's users
+        // (with $select) in one page that ends with its delta link.
+        app.MapGet("/{version:regex(^(v1\\.0|beta)$)}/users/delta", (HttpRequest r, string version) => Graph.Refused(tenant, r) ?? tenant.Locked(() =>
+        {
+            var select = r.Query["$select"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries);
+            var users = tenant.Users.OfType<JsonObject>().Select(u =>
+            {
+                var copy = new JsonObject();
+                foreach (var (k, v) in u)
+                    if (!k.StartsWith('_') && k != "passwordProfile" && (select.Length == 0 || k == "id" || select.Contains(k, StringComparer.OrdinalIgnoreCase)))
+                        copy[k] = v?.DeepClone();
+                return (JsonNode)copy;
+            }).ToArray();
+            return Results.Json(new JsonObject
+            {
+                ["@odata.context"] = $"{Base(r)}/{version}/$metadata#users(id)",
+                ["value"] = new JsonArray(users),
+                ["@odata.deltaLink"] = $"{Base(r)}/{version}/users/delta?$deltatoken={B64(RandomNumberGenerator.GetBytes(16))}",
+            });
+        }));
 
         foreach (var path in new[] { "/{name}/oauth2/authorize", "/{name}/oauth2/v2.0/authorize" })
         {
