@@ -51,7 +51,7 @@ public static class PartnerCenter
         app.MapGet("/mca/", (string? attestationid) => tenant.Locked(() => Signatory(tenant, attestationid) is { } a
             ? Results.Content($"""
                 <!DOCTYPE html><html><head><title>Microsoft Customer Agreement</title></head><body><h1>Microsoft Customer Agreement</h1>
-                <p>{System.Net.WebUtility.HtmlEncode($"{a["companyName"]}: {a["signatoryFirstName"]} {a["signatoryLastName"]} <{a["emailAddress"]}>")}</p>
+                <p>{System.Net.WebUtility.HtmlEncode(string.Join(" ", new[] { "companyName", "signatoryFirstName", "signatoryLastName", "emailAddress" }.Select(k => (string?)a.FirstOrDefault(p => Same(p.Key, k)).Value)))}</p>
                 <p id="status">{System.Net.WebUtility.HtmlEncode((string?)a["status"])}</p>
                 <form method="post"><input type="hidden" name="attestationid" value="{System.Net.WebUtility.HtmlEncode(attestationid)}">
                 <button id="sign" type="submit">Accept and sign</button></form></body></html>

@@ -117,7 +117,9 @@ public class MicrosoftCloudAgreementController : MicrosoftOnlineSatelliteBase, I
         if (string.IsNullOrWhiteSpace(acceptance.FirstName) || string.IsNullOrWhiteSpace(acceptance.LastName) || string.IsNullOrWhiteSpace(acceptance.Email))
             throw new ArgumentException("The contact's first and last name and email address are required.", nameof(acceptance));
         var item = Db.ServiceItems.AsNoTracking().First(i => i.ItemID == row.OrganizationId);
-        var settings = Orgs.GetOrganizationO365SettingsWithoutCache(row.OrganizationId);
+        // The link's contact is not signed in (the code is the secret): the tenant is read without the caller's access check.
+        var settings = global::System.Text.Json.JsonSerializer.Deserialize<global::TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings>(Db.ExchangeOrganizationSettings.AsNoTracking()
+            .Where(s => s.ItemID == row.OrganizationId && s.SettingsName == OrganizationController.O365SettingsName).Select(s => s.Xml).FirstOrDefault() ?? "{}")!;
         var now = DateTime.UtcNow;
         PackageProxy(item.PackageID ?? 0).CreateCustomerAgreement(settings.TenantId?.ToString() ?? throw new InvalidOperationException("The organization has no tenant."),
             acceptance.FirstName.Trim(), acceptance.LastName.Trim(), acceptance.Email.Trim(), acceptance.Phone, now, attestationId ?? row.AttestationId);
