@@ -9,7 +9,8 @@ namespace TalleRex.Core.WebPortal.Server.Services;
 
 public class OAuth2Utils
 {
-    public const string AuthBaseUrl = "https://login.microsoftonline.com";
+    // Microsoft's sign-in address: the portal server's Program sets it from its configuration's MicrosoftCloud:Login.
+    public static string AuthBaseUrl { get; set; } = "https://login.microsoftonline.com";
     public const string Oauth20Authorize = "oauth2/v2.0/authorize";
     public const string Oauth2Authorize = "oauth2/authorize";
     public const string Oauth20TokenApiVersion = "oauth2/v2.0/token";
@@ -24,9 +25,9 @@ public class OAuth2Utils
     {
         // Blocks on the metadata fetch; each call builds a new configuration manager, so nothing
         // is reused between calls.
-        var openIdConfigurationUrl = $"https://login.microsoftonline.com/{tenantId}/.well-known/openid-configuration";
+        var openIdConfigurationUrl = $"{AuthBaseUrl}/{tenantId}/.well-known/openid-configuration";
         var configurationManager = new ConfigurationManager<OpenIdConnectConfiguration>(
-            openIdConfigurationUrl, new OpenIdConnectConfigurationRetriever());
+            openIdConfigurationUrl, new OpenIdConnectConfigurationRetriever(), new HttpDocumentRetriever { RequireHttps = AuthBaseUrl.StartsWith("https:") });
         var openIdConfig = configurationManager.GetConfigurationAsync().Result;
         var issuer = openIdConfig.Issuer;
         var signingKeys = openIdConfig.SigningKeys;
