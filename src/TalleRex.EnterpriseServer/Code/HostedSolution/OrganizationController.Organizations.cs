@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.EmailTriage;
 using TalleRex.EnterpriseServer.Base.o365;
@@ -866,6 +867,13 @@ public partial class OrganizationController
         _db.SaveChanges();
         _taskManager.WriteInfo("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? account.AccountName ?? "",
             $"ItemId={data.ItemId};AccountId={data.AccountId};IsO365User={data.IsO365User};Mailbox={data.IsMailboxUser}");
+        // A Microsoft 365 user (CreateUser made no directory object for it) is made in the tenant here.
+        if (data.IsO365User && account.IsO365Account && string.IsNullOrEmpty(account.AzureObjectId))
+        {
+            var made = _services.GetRequiredService<MicrosoftOnlineServices.IOffice365SyncController>().SetUserSynchronizationWithO365(data.ItemId, data.AccountId, true);
+            if (!made.IsSuccess)
+                return made.Value < 0 ? made.Value : ErrorProvider;
+        }
         if ((!string.IsNullOrEmpty(data.FirstName) || !string.IsNullOrEmpty(data.LastName)) && !account.IsO365Account
             && FindOrgItem(data.ItemId) is { } item)
         {
@@ -1146,7 +1154,9 @@ public partial class OrganizationController
     {
         if (AccountForChange(itemId, accountId, out var account) < 0)
             throw new UnauthorizedAccessException($"The signed-in user may not change account {accountId}.");
-        OrgProxy(FindOrgItem(itemId)!).UpdateUserCustomData(OrgId(itemId), account.AccountName, custom1, custom2, custom3, custom4, custom5, custom6, custom7, custom8, custom9, custom10);
+        // The custom fields are the directory's; a Microsoft 365 account has no directory object (as in SetUserGeneralSettings).
+        if (!account.IsO365Account)
+            OrgProxy(FindOrgItem(itemId)!).UpdateUserCustomData(OrgId(itemId), account.AccountName, custom1, custom2, custom3, custom4, custom5, custom6, custom7, custom8, custom9, custom10);
     }
 
     /// <summary>A dated property of the user (birth, hire), kept as invariant text in OrganizationUserProperties.</summary>
@@ -1327,6 +1337,13 @@ public partial class OrganizationController
             }
             if (!account.IsO365Account && !string.IsNullOrEmpty(account.AccountName))
                 OrgProxy(item).DeleteUser(account.AccountName, OrgId(data.ItemId));
+            var inTenant = account.IsO365Account;
+            if (inTenant && !data.LeaveO365User)
+            {
+                var removed = _services.GetRequiredService<MicrosoftOnlineServices.IOffice365SyncController>().SetUserSynchronizationWithO365(data.ItemId, account.AccountID, false);
+                if (!removed.IsSuccess)
+                    return removed.Value < 0 ? removed.Value : ErrorProvider;
+            }
             var aliases = _db.ExchangeAccountEmailAddresses.Where(e => e.AccountID == account.AccountID).Select(e => e.EmailAddress).ToList();
             _db.ExchangeDeletedAccounts.Add(new ExchangeDeletedAccountsEntity
             {
@@ -1334,7 +1351,7 @@ public partial class OrganizationController
                 OriginAT = account.AccountType,
                 DeletedOn = DateTime.UtcNow,
                 DeletedBy = data.DeletedBy > 0 ? data.DeletedBy : _security.UserId > 0 ? _security.UserId : null,
-                IsAzureADUser = account.IsO365Account,
+                IsAzureADUser = inTenant,
                 ServiceLevelId = account.LevelID,
                 EmailAliases = aliases.Count > 0 ? string.Join(";", aliases) : null,
                 EmailSignatureId = account.EmailSignatureId,

@@ -29,6 +29,7 @@ public partial class OrganizationController : IOrganizationController
     private readonly Packages.IPackageController _packages;
     private readonly Servers.IServerController _servers;
     private readonly System.ISystemController _system;
+    private readonly IServiceProvider _services;
 
     public const int ErrorAccessDenied = -55;
     public const int ErrorUserNotFound = -101;
@@ -56,9 +57,10 @@ public partial class OrganizationController : IOrganizationController
     internal const string SecurityGroupsQuota = "HostedSolution.SecurityGroups";
 
     public OrganizationController(EnterpriseServerContext db, SecurityContext security, Tasks.ITaskManager taskManager,
-        Packages.IPackageController packages, Servers.IServerController servers, System.ISystemController system)
+        Packages.IPackageController packages, Servers.IServerController servers, System.ISystemController system, IServiceProvider services)
     {
         _db = db;
+        _services = services;
         _system = system;
         _security = security;
         _taskManager = taskManager;
