@@ -95,6 +95,10 @@ public class Program
 			// The actions' string parameters may come empty (the sign-in page asks IsCaptchaRequired before a name is
 			// typed): the build's nullable annotations don't make them required.
 			options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
+			// The Azure settings page posts its whole model on every step; its new tenant form (a service level that only
+			// that form names) is checked by the page's own validator, not walked by MVC's.
+			options.ModelMetadataDetailsProviders.Add(new Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(
+				typeof(TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSettings.NewTenantModel)));
 		})
 		// The client's proxies read the answers with Newtonsoft (data tables, cultures by name): the server writes them
 		// so, as the WebDAV server does, skipping reference cycles.

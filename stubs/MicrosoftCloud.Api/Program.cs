@@ -8,6 +8,7 @@
 // Defender's incidents, sign-in logs and audit log queries (Security.cs; MicrosoftCloud__Security too), Secure Score and usage reports (Reports.cs).
 // Service principals, consents and users' Teams apps (Applications.cs); authentication methods and Verified ID (Identity.cs).
 // Azure.cs answers Resource Manager's subscriptions, PartnerCenter.cs the partner's refresh-token sign-in and Partner Center's /v1.
+// AzureSettings.cs answers the Azure settings page's device registration policy.
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -56,6 +57,7 @@ public static class Program
         Identity.Map(app, tenant);
         Azure.Map(app, tenant);
         PartnerCenter.Map(app, tenant);
+        AzureSettings.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }
