@@ -436,6 +436,14 @@ public partial class OrganizationController
     {
         if (OrgForChange(itemId, out _) < 0)
             throw new UnauthorizedAccessException($"The signed-in user may not change organization {itemId}.");
+        // The Azure settings page sends a bulk token only when a new one is given: one kept ("use existing") stays as stored.
+        if (settings?.AzureBulkToken is { } token)
+        {
+            var stored = GetOrgSettings<OrganizationO365Settings>(itemId, O365SettingsName)?.AzureBulkToken;
+            if (string.IsNullOrEmpty(token.Token) && token.UseExistingToken && stored != null)
+                token.Token = stored.Token;
+            token.TokenHasVersionPrefix = OrganizationO365SettingsAzureBulkToken.HasVersionPrefix(token.Token);
+        }
         SetOrgSettings(itemId, O365SettingsName, settings ?? new OrganizationO365Settings());
     }
 
