@@ -37,6 +37,9 @@ public partial class MicrosoftOnlineServicesController
 
     public DelegatedAdminRelationship[] GetDelegatedAdminRelationshipsForOrg(int itemId)
     {
+        // An organization not joined to a tenant yet (the Azure settings page's new tenant form) has no relationship.
+        if (_orgs.GetOrganizationO365TenantId(itemId) == null)
+            return [];
         var tenant = MsoTenantOf(itemId);
         return tenant.Proxy.GetDelegatedAdminRelationshipsForOrg(tenant.TenantId) ?? [];
     }
@@ -151,6 +154,8 @@ public partial class MicrosoftOnlineServicesController
 
     public bool PolicyMatchRelationshipExists(int itemId)
     {
+        if (_orgs.GetOrganizationO365TenantId(itemId) == null)
+            return false;
         var tenant = MsoTenantOf(itemId);
         var policy = GdapPolicyFor(tenant, null);
         if (policy == null)

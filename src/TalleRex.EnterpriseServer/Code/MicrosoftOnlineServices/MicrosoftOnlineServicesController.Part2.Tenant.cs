@@ -188,6 +188,9 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Whether the tenant has the Entra ID P2 plan enabled.</summary>
     public bool CheckAzurePremiumP2License(int itemId)
     {
+        // An organization not joined to a tenant yet (the Azure settings page's new tenant form) has none of the tenant's.
+        if (_orgs.GetOrganizationO365TenantId(itemId) == null)
+            return false;
         var info = MsolTenantCall2(itemId, (p, s) => p.GetTenantSkuInfo(s));
         return info?.AssignedPlans?.Any(plan => string.Equals(plan.ServicePlanId, AadPremiumP2ServicePlanId, StringComparison.OrdinalIgnoreCase)
             && string.Equals(plan.CapabilityStatus, "Enabled", StringComparison.OrdinalIgnoreCase)) == true;
@@ -296,6 +299,8 @@ public partial class MicrosoftOnlineServicesController
 
     public bool CheckApplicationExistence(int itemId)
     {
+        if (_orgs.GetOrganizationO365TenantId(itemId) == null)
+            return false;
         var settings = MsolTenantSettings2(itemId);
         if (string.IsNullOrEmpty(settings.TenantApplicationClientId))
             return false;
