@@ -9,6 +9,7 @@
 // Service principals, consents and users' Teams apps (Applications.cs); authentication methods and Verified ID (Identity.cs).
 // Azure.cs answers Resource Manager's subscriptions, PartnerCenter.cs the partner's refresh-token sign-in and Partner Center's /v1.
 // PartnerSignIn.cs: the interactive sign-in (authorize page, the code redeemed, the id token's metadata and keys).
+// AzureSettings.cs answers the Azure settings page's device registration policy.
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -58,6 +59,7 @@ public static class Program
         Azure.Map(app, tenant);
         PartnerSignIn.Map(app, tenant);
         PartnerCenter.Map(app, tenant);
+        AzureSettings.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }
