@@ -54,12 +54,12 @@ namespace TalleRex.Core.Server.Client
         /// allDevices and allUsers flags default to false, so leaving them out sends false, never
         /// "unchanged".
         /// </summary>
-        public void SetAppAssignments(OrganizationO365Settings settings, Guid appId, Guid[] requiredGroups, Guid[] availableGroups, bool allDevices = false, bool allUsers = false)
+        public void SetAppAssignments(OrganizationO365Settings settings, Guid appId, List<Guid> requiredGroups, List<Guid> availableGroups, bool allDevices = false, bool allUsers = false)
         {
             ApiResponse response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/SetAppAssignments"), new { settings, appId, requiredGroups, availableGroups, allDevices, allUsers }, true));
             if (!response.IsSuccess) throw response.GetException();
         }
-        public async Task SetAppAssignmentsAsync(OrganizationO365Settings settings, Guid appId, Guid[] requiredGroups, Guid[] availableGroups, bool allDevices = false, bool allUsers = false)
+        public async Task SetAppAssignmentsAsync(OrganizationO365Settings settings, Guid appId, List<Guid> requiredGroups, List<Guid> availableGroups, bool allDevices = false, bool allUsers = false)
         {
             ApiResponse response = await SendPostRequestAsync(EnviromentHelper.GetUri("MicrosoftOnlineServices/SetAppAssignments"), new { settings, appId, requiredGroups, availableGroups, allDevices, allUsers }, true);
             if (!response.IsSuccess) throw response.GetException();

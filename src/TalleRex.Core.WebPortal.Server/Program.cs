@@ -96,12 +96,14 @@ public class Program
 			// typed): the build's nullable annotations don't make them required.
 			options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
 		})
-		// The client's proxies read the answers with Newtonsoft (data tables, cultures by name): the server writes them
-		// so, as the WebDAV server does, skipping reference cycles.
+		// The client's proxies read the answers with Newtonsoft (data tables, cultures by name, type names): the server writes them
+		// so, as the WebDAV server does, skipping reference cycles, and names the type of a value held where its declared
+		// type differs (an Intune app's Config), as PostJsonModelBinder reads the client's.
 		.AddNewtonsoftJson(options =>
 		{
 			options.SerializerSettings.Converters.Insert(0, new TalleRex.Base.BaseProxy.Base.DataTableJsonConverter());
 			options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore;
+			options.SerializerSettings.TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto;
 		});
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();

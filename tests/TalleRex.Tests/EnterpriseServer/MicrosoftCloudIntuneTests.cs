@@ -3,6 +3,8 @@ using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Intune;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Servers;
@@ -182,6 +184,11 @@ public class MicrosoftCloudIntuneTests : IAsyncLifetime
         await _online.SyncIntuneAppsAsync(_itemId, false);
         Assert.Equal(new[] { "Office", "Office (shared)" }, Collection("deviceAppManagement/mobileApps").Select(a => (string?)a["displayName"]).Order());
 
+        var groups = Collection("groups").ToDictionary(g => (string)g["id"]!, g => (string?)g["displayName"]);
+        Assert.Equal(new[] { "available: Intune App - Office - Company Portal", "required: Intune App - Office - Required" },
+            Collection("deviceAppManagement/mobileApps").Single(a => (string?)a["displayName"] == "Office")["assignments"]!.AsArray()
+                .Select(a => $"{a!["intent"]}: {groups[(string)a["target"]!["groupId"]!]}").Order());
+
         var shared = (await _online.GetIntuneAppsAsync(_itemId)).Single(a => a.Name == "Office (shared)");
         shared.Description = "For the front desk";
         await _online.UpdateIntuneAppAsync(shared);
@@ -190,6 +197,34 @@ public class MicrosoftCloudIntuneTests : IAsyncLifetime
 
         await _online.DeleteIntuneAppAsync(_itemId, shared.Id);
         Assert.Equal(new[] { "Office" }, Collection("deviceAppManagement/mobileApps").Select(a => (string?)a["displayName"]));
+    }
+
+    [Fact]
+    public async Task A_device_template_s_Intune_settings_and_compliance_become_its_policies_and_leave_the_tenant_when_turned_off()
+    {
+        var length = new IntuneComplianceSettingEntity { Name = "passwordMinimumLength", DisplayName = "Minimum password length", ControlType = "textbox",
+            Category = "Password", AvailableValues = "", DependsOnSetting = "", DependsOnValue = "" };
+        Context.Add(length);
+        Context.SaveChanges();
+        var template = new WinAgentSettings { Type = WinAgentSettingsType.Workstation, ItemId = _itemId, Name = "Laptops" };
+        template[WinAgentSettingsKey.IntuneSettings].Set(new DeviceIntuneSettings { IntuneProfileEnabled = true,
+            ToggleSettings = new() { ["device_vendor_msft_policy_config_camera_allowcamera"] = false } });
+        template[WinAgentSettingsKey.IntuneCompliance].Set(new IntuneComplianceDeviceTemplate { IntuneComplianceProfileEnabled = true,
+            Platform = IntuneComplianceProfilePlatform.Windows, Settings = [new IntuneComplianceProfileSettingItem { SettingId = length.Id, SettingValue = "10" }] });
+        var agent = _scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.WindowsAgent.IWindowsAgentController>();
+        template.Id = agent.CreateOrUpdateWinAgentSettings(template);
+
+        await _online.SyncIntuneDevicesTemplateSettingsAsync(_itemId, template.Id);
+        await _online.SyncIntuneComplianceTemplateSettingsAsync(_itemId, template.Id);
+        var policy = Collection("deviceManagement/configurationPolicies").Single();
+        Assert.Equal("Laptops", (string?)policy["name"]);
+        Assert.Equal("device_vendor_msft_policy_config_camera_allowcamera_0", (string?)policy["settings"]![0]!["settingInstance"]!["choiceSettingValue"]!["value"]);
+        Assert.Equal("10", Collection("deviceManagement/deviceCompliancePolicies").Single(p => (string?)p["displayName"] == "Laptops")["passwordMinimumLength"]!.ToString());
+
+        template[WinAgentSettingsKey.IntuneSettings].Set(new DeviceIntuneSettings { IntuneProfileEnabled = false });
+        agent.CreateOrUpdateWinAgentSettings(template);
+        await _online.SyncIntuneDevicesTemplateSettingsAsync(_itemId, template.Id);
+        await Eventually(() => Collection("deviceManagement/configurationPolicies").Count == 0);
     }
 
     private static AadConditionalAccessPolicy Mfa(string name) => new()

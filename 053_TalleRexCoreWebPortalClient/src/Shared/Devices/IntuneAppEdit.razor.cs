@@ -65,6 +65,8 @@ public partial class IntuneAppEdit : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
+        // The form waits for the app: before it is read, an existing app's type (WinApp by default) names no config.
+        _isLoading = true;
         _isLogoEnabled = await ApplicationsController.IsIntuneAppLogoEnabled();
         
         // Check if app permissions are readonly
@@ -93,8 +95,6 @@ public partial class IntuneAppEdit : ComponentBase
             _isReadOnly = true;
         }
 
-        // Nothing here ever sets _isLoading to true, so the spinner branch in the markup never
-        // shows.
         _isLoading = false;
     }
     

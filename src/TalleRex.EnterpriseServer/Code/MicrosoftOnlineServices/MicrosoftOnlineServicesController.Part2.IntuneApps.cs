@@ -216,6 +216,7 @@ public partial class MicrosoftOnlineServicesController
                     default:
                         throw new InvalidOperationException($"Intune app {deployment.IntuneApp.Name} has no configuration that the tenant takes.");
                 }
+                IntuneAssign(proxy, settings, deployment);
                 deployment.LastUpdated = DateTimeOffset.UtcNow;
                 _db.SaveChanges();
             }
@@ -247,11 +248,17 @@ public partial class MicrosoftOnlineServicesController
             CompanyPortalGroupId = Guid.TryParse(portal, out var c) ? c : Guid.Empty,
             LastUpdated = DateTimeOffset.UtcNow,
         };
+        IntuneAssign(proxy, settings, row);
         _db.IntuneAppsOrgs.Add(row);
         _db.SaveChanges();
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "DEPLOY_INTUNE_APP", app.Name, $"ItemID={orgItemId};AppId={appId}");
         return row;
     }
+
+    /// <summary>The app in the tenant assigned to its deployment's groups: installed for the install group, offered in the Company Portal to the other.</summary>
+    private static void IntuneAssign(MicrosoftOnlineServicesProxy proxy, OrganizationO365Settings settings, IntuneAppsOrgsEntity deployment) =>
+        proxy.SetAppAssignments(settings, deployment.AppId, [.. new[] { deployment.AssignedGroupId }.Where(g => g != Guid.Empty)],
+            [.. new[] { deployment.CompanyPortalGroupId }.Where(g => g != Guid.Empty)]);
 
     /// <summary>The deployment of a catalog app to an organization, deployed first when it is not there yet.</summary>
     private IntuneAppsOrgsEntity IntuneDeployment(int orgItemId, int intuneAppId)

@@ -63,6 +63,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.EntraRolesPim;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -74,55 +75,88 @@ public partial class MicrosoftOnlineServicesController
 {
     private const string SettingsCatalogSetting = "#microsoft.graph.deviceManagementConfigurationSetting";
 
-    /// <summary>Writes the device template into the tenant as a Settings Catalog policy of the same name.</summary>
+    /// <summary>
+    /// Writes the device template's Intune settings (the organization's device settings profile that the devices page saves,
+    /// whose id the portal sends) into the tenant as a Settings Catalog policy named after it, assigned to the template's
+    /// devices group when its assignment is on; with its profile off, the policy leaves the tenant.
+    /// </summary>
     public Task SyncIntuneDevicesTemplateSettings(int orgItemId, int templateId)
     {
-        MsoOrganization(orgItemId);
-        var template = _db.IntuneDeviceTemplate.AsNoTracking().Include(t => t.IntuneDeviceTemplateSetting).ThenInclude(s => s.SettingsCatalog)
-            .FirstOrDefault(t => t.Id == templateId) ?? throw new InvalidOperationException($"Device template {templateId} is not found.");
-        var platform = (IntuneSettingsPlatformType)template.PlatformType;
+        var (t, template) = MsoTemplateOf(orgItemId, templateId);
+        var intune = MsoTemplateValue<DeviceIntuneSettings>(templateId, nameof(WinAgentSettingsKey.IntuneSettings)) ?? new DeviceIntuneSettings();
+        var instances = IntuneInstancesOf(intune);
+        var ids = instances.Select(i => i.SettingDefinitionId).ToList();
+        var catalog = _db.IntuneSettingsCatalog.AsNoTracking().Where(c => ids.Contains(c.SettingId) && !c.Deleted).ToList()
+            .GroupBy(c => c.SettingId).ToDictionary(g => g.Key, g => g.First());
         var profile = new IntuneDevicesProfile
         {
-            Name = template.Name,
-            Platforms = IntunePlatformName(platform),
-            Technologies = "mdm",
-            Settings = template.IntuneDeviceTemplateSetting.Where(s => s.SettingsCatalog != null && !s.SettingsCatalog.Deleted)
-                .Select(s => new IntuneDeviceProfileSetting
-                {
-                    Id = s.SettingsCatalog.SettingId,
-                    SettingInstance = IntuneSettingInstanceOf(s.SettingsCatalog.SettingId, s.SettingsCatalog.RootDefinitionId, s.SettingsCatalog.Options,
-                        s.SettingsCatalog.SettingType, s.SettingValue),
-                }).ToList(),
+            Name = template.Name, Platforms = IntunePlatformName(IntuneSettingsPlatformType.Windows), Technologies = "mdm",
+            Settings = instances.Select(i => new IntuneDeviceProfileSetting { Id = i.SettingDefinitionId, SettingInstance = IntuneProviderForm(i, catalog.GetValueOrDefault(i.SettingDefinitionId)) }).ToList(),
         };
-        MsolTenantDo2(orgItemId, (p, s) => p.SetIntuneDevicesProfile(s, profile));
-        _taskManager.WriteInfo("MICROSOFT_ONLINE", "SYNC_DEVICE_TEMPLATE", template.Name, $"ItemID={orgItemId};Settings={profile.Settings.Count}");
+        MsoInTask("SYNC_DEVICE_TEMPLATE", template.Name, () =>
+        {
+            if (!intune.IntuneProfileEnabled)
+            {
+                t.Proxy.DeleteIntuneDevicesProfile(t.Settings, template.Name);
+                return;
+            }
+            t.Proxy.SetIntuneDevicesProfile(t.Settings, profile);
+            if (intune.IntuneAssignmentEnabled)
+                t.Proxy.AssignIntuneDevicesProfile(t.Settings, template.Name, MsoDevicesGroupName(t, template));
+        });
         return Task.CompletedTask;
     }
 
-    /// <summary>Writes the compliance template into the tenant as a compliance policy of the same name.</summary>
+    /// <summary>
+    /// Writes the device template's compliance settings into the tenant as a compliance policy named after it, assigned to
+    /// the template's devices group when its assignment is on; with its compliance profile off, the policy leaves the tenant.
+    /// </summary>
     public Task SyncIntuneComplianceTemplateSettings(int orgItemId, int templateId)
     {
-        MsoOrganization(orgItemId);
-        var template = _db.IntuneComplianceProfile.AsNoTracking().Include(t => t.IntuneComplianceProfileSettings).ThenInclude(s => s.Setting)
-            .FirstOrDefault(t => t.Id == templateId) ?? throw new InvalidOperationException($"Compliance template {templateId} is not found.");
-        var platform = (IntuneComplianceProfilePlatform)template.Platform;
+        var (t, template) = MsoTemplateOf(orgItemId, templateId);
+        var compliance = MsoTemplateValue<IntuneComplianceDeviceTemplate>(templateId, nameof(WinAgentSettingsKey.IntuneCompliance)) ?? new IntuneComplianceDeviceTemplate();
+        var platform = compliance.Platform ?? IntuneComplianceProfilePlatform.Windows;
+        var ids = (compliance.Settings ?? []).Select(s => s.SettingId).ToList();
+        var known = _db.IntuneComplianceSetting.AsNoTracking().Where(s => ids.Contains(s.Id)).ToDictionary(s => s.Id);
         var profile = new IntuneComplianceProfile
         {
-            Name = template.Name,
-            Platform = platform,
-            Settings = template.IntuneComplianceProfileSettings.Where(s => s.Setting != null)
-                .Select(s => new IntuneComplianceProfileSetting { Id = s.Setting.Name, Platform = platform, ControlType = s.Setting.ControlType, Value = s.SettingValue })
-                .ToArray(),
+            Name = template.Name, Platform = platform,
+            Settings = (compliance.Settings ?? []).Where(s => known.ContainsKey(s.SettingId)).Select(s => new IntuneComplianceProfileSetting
+                { Id = known[s.SettingId].Name, Platform = platform, ControlType = known[s.SettingId].ControlType, Value = s.SettingValue }).ToArray(),
         };
-        MsolTenantDo2(orgItemId, (p, s) => p.SetIntuneComplianceProfile(s, profile));
-        _taskManager.WriteInfo("MICROSOFT_ONLINE", "SYNC_COMPLIANCE_TEMPLATE", template.Name, $"ItemID={orgItemId};Settings={profile.Settings.Length}");
+        MsoInTask("SYNC_COMPLIANCE_TEMPLATE", template.Name, () =>
+        {
+            if (!compliance.IntuneComplianceProfileEnabled)
+            {
+                t.Proxy.DeleteIntuneComplianceProfile(t.Settings, template.Name);
+                return;
+            }
+            t.Proxy.SetIntuneComplianceProfile(t.Settings, profile);
+            if (compliance.IntuneComplianceAssignmentEnabled)
+                t.Proxy.AssignIntuneComplianceProfile(t.Settings, template.Name, MsoDevicesGroupName(t, template));
+        });
         return Task.CompletedTask;
     }
 
-    /// <summary>The device's Intune settings (by setting ID: switches, choices and texts) as a Windows policy file.</summary>
-    public Task<byte[]> ExportIntuneDevicesPolicyFromDeviceSettings(DeviceIntuneSettings settings)
+    /// <summary>
+    /// A setting in the form that the provider's policy write takes: its kind is the catalog definition's type (a choice's
+    /// when the catalog doesn't hold it) and every value, a choice's option too, is in SimpleSettingValue.
+    /// </summary>
+    private static IntuneSettingInstance IntuneProviderForm(IntuneSettingInstance i, IntuneSettingsCatalogEntity? definition) => new()
     {
-        ArgumentNullException.ThrowIfNull(settings);
+        SettingDefinitionId = i.SettingDefinitionId, RootDefinitionId = definition?.RootDefinitionId!,
+        SettingType = definition?.SettingType ?? (i.ChoiceSettingValue != null ? "#microsoft.graph.deviceManagementConfigurationChoiceSettingDefinition" : null!),
+        SimpleSettingValue = new IntuneSimpleSettingValue { Value = i.ChoiceSettingValue?.Value ?? i.SimpleSettingValue?.Value! },
+    };
+
+    /// <summary>A device template's own value of a setting (JSON, as the devices page saves it).</summary>
+    private T? MsoTemplateValue<T>(int templateId, string key) where T : class =>
+        _db.WinAgentSettingsValues.AsNoTracking().Where(v => v.SettingId == templateId && v.Key.Name == key).Select(v => v.Value).FirstOrDefault() is { Length: > 0 } json
+            ? Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json) : null;
+
+    /// <summary>Device Intune settings by setting ID as Settings Catalog instances: switches and choices pick an option, texts are plain values.</summary>
+    private static List<IntuneSettingInstance> IntuneInstancesOf(DeviceIntuneSettings settings)
+    {
         var instances = new List<IntuneSettingInstance>();
         foreach (var (id, on) in settings.ToggleSettings ?? new Dictionary<string, bool>())
             instances.Add(IntuneChoice(id, null, $"{id}_{(on ? 1 : 0)}"));
@@ -130,7 +164,14 @@ public partial class MicrosoftOnlineServicesController
             instances.Add(IntuneChoice(id, null, $"{id}_{choice}"));
         foreach (var (id, text) in settings.TextSettings ?? new Dictionary<string, string>())
             instances.Add(new IntuneSettingInstance { SettingDefinitionId = id, SettingType = "simple", SimpleSettingValue = new IntuneSimpleSettingValue { Value = text } });
-        return Task.FromResult(IntunePolicyFile("Device settings", IntuneSettingsPlatformType.Windows, instances));
+        return instances;
+    }
+
+    /// <summary>The device's Intune settings (by setting ID: switches, choices and texts) as a Windows policy file.</summary>
+    public Task<byte[]> ExportIntuneDevicesPolicyFromDeviceSettings(DeviceIntuneSettings settings)
+    {
+        ArgumentNullException.ThrowIfNull(settings);
+        return Task.FromResult(IntunePolicyFile("Device settings", IntuneSettingsPlatformType.Windows, IntuneInstancesOf(settings)));
     }
 
     /// <summary>Template settings as a policy file; a setting with options is a choice (its value an option's ID), else a plain value.</summary>

@@ -64,7 +64,7 @@ public partial class WindowsAgentController
     private async Task<PagedData<IntuneSetting>> CatalogPage(IQueryable<IntuneSettingsCatalogEntity> query, string filterColumn, string filterValue, string orderBy,
         int pageSize, int pageIndex, string category)
     {
-        if (!string.IsNullOrEmpty(category))
+        if (!string.IsNullOrEmpty(category) && category != "All") // the selector's "All" asks for every category
             query = query.Where(c => c.Category == category);
         var v = (filterValue ?? "").Trim().ToLower();
         if (v != "")
