@@ -398,7 +398,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             if (existing != null && updated != null)
             {
                 if (existing.IntuneComplianceAssignmentEnabled != updated.IntuneComplianceAssignmentEnabled ||
-                    existing.IntuneComplianceAssignmentEnabled != updated.IntuneComplianceAssignmentEnabled)
+                    existing.IntuneComplianceProfileEnabled != updated.IntuneComplianceProfileEnabled)
                     return true;
 
                 foreach (var existingSetting in existing.Settings)
