@@ -84,20 +84,26 @@ public partial class WindowsAgentController
         return new PagedData<IntuneSetting> { Data = ToSettings(await query.ToListAsync()).ToList(), Total = total };
     }
 
-    /// <summary>The catalog's settings of the platform that the template does not hold yet.</summary>
+    /// <summary>
+    /// The catalog's settings of the platform that the devices settings profile does not hold yet (its id, as the devices
+    /// page's Intune tab sends it; its Intune settings keep them by setting ID).
+    /// </summary>
     public Task<PagedData<IntuneSetting>> GetIntuneSettings(int templateId, string filterColumn, string filterValue, string orderBy, int pageSize, int pageIndex,
         IntuneSettingsPlatformType platform, string category)
     {
-        var taken = _db.IntuneDeviceTemplateSetting.Where(s => s.DeviceTemplateId == templateId).Select(s => s.SettingsCatalogId);
-        return CatalogPage(Catalog(platform).Where(c => !taken.Contains(c.Id)), filterColumn, filterValue, orderBy, pageSize, pageIndex, category);
+        var json = _db.WinAgentSettingsValues.Where(v => v.SettingId == templateId && v.Key.Name == nameof(WinAgentSettingsKey.IntuneSettings)).Select(v => v.Value).FirstOrDefault();
+        var own = string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<DeviceIntuneSettings>(json);
+        var held = (own?.TextSettings?.Keys ?? Enumerable.Empty<string>()).Concat(own?.ToggleSettings?.Keys ?? Enumerable.Empty<string>())
+            .Concat(own?.SelectSettings?.Keys ?? Enumerable.Empty<string>()).ToList();
+        return CatalogPage(Catalog(platform).Where(c => !held.Contains(c.SettingId)), filterColumn, filterValue, orderBy, pageSize, pageIndex, category);
     }
 
-    /// <summary>The settings that the template holds.</summary>
+    /// <summary>The catalog's settings of the platform that the device template does not hold yet (a new one, id 0, holds none).</summary>
     public Task<PagedData<IntuneSetting>> GetIntuneSettingsForTemplate(int templateId, string filterColumn, string filterValue, string orderBy, int pageSize, int pageIndex,
         IntuneSettingsPlatformType platform, string category)
     {
         var taken = _db.IntuneDeviceTemplateSetting.Where(s => s.DeviceTemplateId == templateId).Select(s => s.SettingsCatalogId);
-        return CatalogPage(_db.IntuneSettingsCatalog.Where(c => taken.Contains(c.Id)), filterColumn, filterValue, orderBy, pageSize, pageIndex, category);
+        return CatalogPage(Catalog(platform).Where(c => !taken.Contains(c.Id)), filterColumn, filterValue, orderBy, pageSize, pageIndex, category);
     }
 
     public async Task<string[]> GetIntuneSettingsCategories() =>
