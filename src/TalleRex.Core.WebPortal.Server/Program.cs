@@ -104,12 +104,14 @@ public class Program
 			options.ModelMetadataDetailsProviders.Add(new Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(
 				typeof(TalleRex.Core.WebPortal.Dto.Organizations.Azure.AzureSettings.NewTenantModel)));
 		})
-		// The client's proxies read the answers with Newtonsoft (data tables, cultures by name): the server writes them
-		// so, as the WebDAV server does, skipping reference cycles.
+		// The client's proxies read the answers with Newtonsoft (data tables, cultures by name, type names): the server writes them
+		// so, as the WebDAV server does, skipping reference cycles, and names the type of a value held where its declared
+		// type differs (an Intune app's Config), as PostJsonModelBinder reads the client's.
 		.AddNewtonsoftJson(options =>
 		{
 			options.SerializerSettings.Converters.Insert(0, new TalleRex.Base.BaseProxy.Base.DataTableJsonConverter());
 			options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore;
+			options.SerializerSettings.TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto;
 		});
 		// The automation connectors read the API's "automation" OpenAPI document.
 		builder.Services.AddSwagger();
