@@ -45,5 +45,9 @@ public enum ExchangeAccountType
     OnlineMailbox = 42,
     OnlineSharedMailbox = 49,
     OnlineRoomMailbox = 50,
-    OnlineEquipmentMailbox = 51
+    OnlineEquipmentMailbox = 51,
+    // The portal twin's names of an organization's cloud (Entra) users and guests, which its Microsoft 365 group
+    // owner and member pickers list (GetAllOrganizationAccounts); the twin's numbers, as above.
+    AadUser = 52,
+    AadGuest = 53
 }

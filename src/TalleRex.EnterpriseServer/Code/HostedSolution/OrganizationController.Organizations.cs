@@ -939,7 +939,9 @@ public partial class OrganizationController
         {
             AccountId = a.AccountID,
             ItemId = a.ItemID,
-            AccountType = (ExchangeAccountType)a.AccountType,
+            AccountType = !a.IsO365Account ? (ExchangeAccountType)a.AccountType
+                : a.AccountType == (int)ExchangeAccountType.User ? ExchangeAccountType.AadUser
+                : a.AccountType == (int)ExchangeAccountType.Guest ? ExchangeAccountType.AadGuest : (ExchangeAccountType)a.AccountType,
             AccountName = a.AccountName,
             DisplayName = a.DisplayName,
             PrimaryEmailAddress = a.PrimaryEmailAddress,
@@ -947,6 +949,7 @@ public partial class OrganizationController
             SubscriberNumber = a.SubscriberNumber,
             MailboxPlanId = a.MailboxPlanId ?? 0,
             IsVIP = a.IsVIP,
+            IsO365Account = a.IsO365Account,
         }).ToArray();
     }
 
@@ -1043,11 +1046,15 @@ public partial class OrganizationController
         if (account == null)
             return null!;
         var user = ToOrganizationUser(account, LocationNames(itemId));
-        if (account.IsO365Account || string.IsNullOrEmpty(account.AccountName))
+        if (!account.IsO365Account && string.IsNullOrEmpty(account.AccountName))
             return user;
         try
         {
-            var remote = OrgProxy(item).GetUserGeneralSettings(account.AccountName, OrgId(itemId));
+            // A Microsoft 365 account has no directory object: its directory values (country...) are its tenant's, read through Graph.
+            var remote = account.IsO365Account
+                ? Servers.ServiceProxyFactory.GetPackageServiceProxy<Core.Server.Client.MicrosoftOnlineServicesProxy>(_db, item.PackageID ?? 0, ResourceGroups.MicrosoftOnlineServices)
+                    .GetADUsersFromAADUsers(GetOrganizationO365Settings(itemId), [user]).FirstOrDefault()
+                : OrgProxy(item).GetUserGeneralSettings(account.AccountName, OrgId(itemId));
             if (remote != null)
                 MergeDirectoryValues(user, remote);
         }
