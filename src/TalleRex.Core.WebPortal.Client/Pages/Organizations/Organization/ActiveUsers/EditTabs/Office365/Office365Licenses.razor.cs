@@ -57,7 +57,8 @@ public partial class Office365Licenses : ComponentBase
 
     private Task SetO365User(bool isO365User)
     {
-        Model.ChkO365UserChecked = isO365User;
+        // The service compares the state asked for (IsO365Account) with the user's own.
+        Model.ChkO365UserChecked = Model.IsO365Account = isO365User;
         return RunAsync(() => Controller.SetUserSynchronizationWithAad(Model, PackageId));
     }
 
