@@ -334,9 +334,12 @@ public partial class OrganizationController : IOrganizationController
     /// A settings object of the organization (general, Microsoft 365, password...), kept as JSON in the
     /// ExchangeOrganizationSettings row of its name; null when none is kept.
     /// </summary>
-    private T? GetOrgSettings<T>(int itemId, string settingsName) where T : class
+    private T? GetOrgSettings<T>(int itemId, string settingsName) where T : class => GetOrgSettings<T>(_db, itemId, settingsName);
+
+    /// <summary>The same, read as kept with no access check (for callers that checked the item themselves, as the agent).</summary>
+    internal static T? GetOrgSettings<T>(EnterpriseServerContext db, int itemId, string settingsName) where T : class
     {
-        var text = _db.ExchangeOrganizationSettings.AsNoTracking()
+        var text = db.ExchangeOrganizationSettings.AsNoTracking()
             .Where(s => s.ItemID == itemId && s.SettingsName == settingsName).Select(s => s.Xml).FirstOrDefault();
         if (string.IsNullOrEmpty(text))
             return null;

@@ -599,9 +599,8 @@ public partial class WindowsAgentController
         var aadDeviceId = _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.AzureAdId).FirstOrDefault();
         if (device.ItemID is not int itemId || aadDeviceId == null)
             return null;
-        var text = _db.ExchangeOrganizationSettings.Where(s => s.ItemID == itemId && s.SettingsName == HostedSolution.OrganizationController.O365SettingsName)
-            .Select(s => s.Xml).FirstOrDefault();
-        var settings = string.IsNullOrEmpty(text) ? null : global::System.Text.Json.JsonSerializer.Deserialize<TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings>(text);
+        var settings = HostedSolution.OrganizationController.GetOrgSettings<TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings>(
+            _db, itemId, HostedSolution.OrganizationController.O365SettingsName);
         if (settings?.TenantId == null)
             return null;
         var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
