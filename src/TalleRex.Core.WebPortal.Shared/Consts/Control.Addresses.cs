@@ -170,6 +170,7 @@ public partial class Control
             ["spaceexchangeserver/azuredomainservice"] = "organizations/azure/azure-domain-service",
             ["spaceexchangeserver/botsettings"] = "organizations/organization/active-users/edit-tabs/bot-settings",
             ["spaceexchangeserver/changeuserslicenses"] = "organizations/organization/active-users/change-users-licenses",
+            ["spaceexchangeserver/changeusersserviceplans"] = "organizations/organization/active-users/change-users-service-plans",
             ["spaceexchangeserver/checkdomain"] = "organizations/organization/domains/check-domain",
             ["spaceexchangeserver/createdlist"] = "organizations/exchange-server/distribution-lists/create",
             ["spaceexchangeserver/createmailbox"] = "organizations/exchange-server/mailboxes/create",

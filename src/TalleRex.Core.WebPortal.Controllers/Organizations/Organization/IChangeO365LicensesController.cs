@@ -26,5 +26,8 @@ namespace TalleRex.Core.WebPortal.Controllers.Organizations.Organization
         Task<List<O365OfferUi>> GetOffersForChange(string offerId);
 
         Task<int> ApplyChanges(int itemId, string[] actions);
+
+        /// <summary>The change-service-plans page's switches, one "itemId|accountId|offerId|servicePlanId|enabled" per plan changed.</summary>
+        Task<int> ApplyServicePlansChanges(int itemId, string[] actions);
     }
 }

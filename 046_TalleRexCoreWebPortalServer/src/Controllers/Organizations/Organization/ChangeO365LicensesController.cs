@@ -167,4 +167,16 @@ public class ChangeO365LicensesController : ControllerBase, IChangeO365LicensesC
 
 		return result;
 	}
+
+	[HttpPost]
+	public async Task<int> ApplyServicePlansChanges(int itemId, string[] actions)
+	{
+		var result = await Proxies.MicrosoftOnline.RunChangeO365ServicePlansTaskAsync(itemId, actions);
+		if (result.IsError())
+		{
+			throw result.CreateApiException();
+		}
+
+		return result;
+	}
 }

@@ -111,5 +111,11 @@ namespace TalleRex.Core.WebPortal.Client.ApiProxies.Organizations.Organization
 				}
 
 
+		public async Task<int> ApplyServicePlansChanges(int itemId, string[] actions)
+		{
+							return await Post<int>("Organizations/Organization/ChangeO365Licenses/ApplyServicePlansChanges", new {itemId, actions});
+				}
+
+
     }
 }
