@@ -2,7 +2,8 @@
 // serves: the partner's sign-in by refresh token (the token endpoint's refresh_token grant for the tenant application
 // and a refresh token that the tenant's application holds in "refreshTokens"), and /v1 over the tenant file's
 // "partnerCenter/<name>" lists: customers (seek paging), a customer and its nested lists (subscriptions, agreements,
-// orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item), offers, products with
+// orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item; a user's licence updates go to
+// the tenant's user as Graph's assignLicense), offers, products with
 // their skus and availabilities, agreement templates, the partner's billing profile ("profiles" with the id
 // "billing"). A customer's agreement is accepted only on a template that Partner Center holds; an order is kept
 // pending: the charge answers unpaid, so no subscription comes of it. Enhanced attestations are kept pending until the
@@ -174,6 +175,15 @@ public static class PartnerCenter
             return Error(404, 404, "The requested resource was not found.");
         if (s is ["attestations", "enhanced", ..])
             return Attestation(tenant, request.Method, s.Length > 2 ? s[2] : null, body);
+        // A customer's user is its tenant's own (Graph's): a licence update is Graph's assignLicense on it, each SKU's
+        // excluded plans its disabled plans.
+        if (s is ["customers", var customer, "users", var userId, "licenseUpdates"] && request.Method == "POST" && tenant.IsNamed(customer))
+            return Graph.AssignLicense(tenant, request, userId, new JsonObject
+            {
+                ["addLicenses"] = new JsonArray((body?["licensesToAssign"] as JsonArray ?? []).OfType<JsonObject>()
+                    .Select(l => (JsonNode)new JsonObject { ["skuId"] = (string?)l["skuId"], ["disabledPlans"] = l["excludedPlans"]?.DeepClone() }).ToArray()),
+                ["removeLicenses"] = body?["licensesToRemove"]?.DeepClone() ?? new JsonArray(),
+            });
         var list = tenant.Collection(Prefix + s[0]);
         JsonObject? item = null, parent = null;
         for (var i = 1; i < s.Length; i++)
