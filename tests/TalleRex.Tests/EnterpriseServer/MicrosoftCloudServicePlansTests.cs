@@ -30,7 +30,7 @@ public class MicrosoftCloudServicePlansTests : IAsyncLifetime
 	public Task DisposeAsync() => _m.DisposeAsync();
 
 	[Fact]
-	public async Task A_plan_switched_off_is_among_the_tenant_user_s_disabled_plans()
+	public async Task A_plan_switched_off_is_among_the_tenant_user_s_disabled_plans_and_a_change_that_fails_is_reported()
 	{
 		using var db = new EsDatabase();
 		var (alpha, itemId) = _m.Seed(db);
@@ -49,6 +49,8 @@ public class MicrosoftCloudServicePlansTests : IAsyncLifetime
 		using var scope = db.Scope(alpha, UserRole.User);
 		var online = MicrosoftCloudStandInTests.Online(scope, alpha);
 
+		Assert.Equal(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Office365LicensesController.ErrorLicenseChangeFailed,
+			await online.RunChangeO365ServicePlansTaskAsync(itemId, [$"{itemId}|no-account|E3|{Exo}|False"]));
 		Assert.Equal(0, await online.RunChangeO365ServicePlansTaskAsync(itemId, [$"{itemId}|{ann}|E3|{Exo}|False"]));
 
 		var licence = _m.Tenant()["users"]!.AsArray().Single(u => (string?)u!["id"] == _m._ann)!["assignedLicenses"]![0]!;

@@ -462,12 +462,16 @@ public partial class Office365LicensesController
         OrgItem(itemId);
         if (actionsData == null || actionsData.Length == 0)
             return ErrorInvalidData;
+        var failed = 0;
         using (_taskManager.StartTask(AuditSource, "CHANGE_O365_SERVICE_PLANS", itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
         {
             foreach (var r in ChangeO365UsersServicePlans(actionsData).Where(r => !r.IsSuccess))
+            {
                 _taskManager.WriteWarning(AuditSource, "CHANGE_O365_SERVICE_PLANS", r.AdditionalInfo ?? "", string.Join(", ", r.ErrorCodes), "");
+                failed++;
+            }
         }
-        return 0;
+        return failed == 0 ? 0 : ErrorLicenseChangeFailed;
     }
 
     /// <summary>Access to the organization and well-formed actions of it; the model carries no more.</summary>
