@@ -54,7 +54,7 @@ public class WindowsAgentServiceTests
         new() { AdditionalData = new Dictionary<string, JToken> { ["Name"] = name, ["Version"] = version, ["Publisher"] = "Contoso" } };
 
     [Fact]
-    public async Task Device_registers_with_the_org_key_reports_and_shows_in_the_list()
+    public async Task Device_registers_with_the_org_key_reports_and_shows_in_the_list_with_its_reported_domain_and_windows_version()
     {
         using var db = new EsDatabase();
         var orgs = Seed(db);
@@ -73,7 +73,7 @@ public class WindowsAgentServiceTests
             Assert.False(service.CheckUserlessCredentials("acme.test", "wrong", null));
             var id = service.RegisterDevice(Guid.Empty, guid, DeviceType.Windows, "", "PC-01", orgs.OrgItemId, 0, false, true, null);
             Assert.True(id > 0);
-            Assert.Equal(0, service.SetInfo(id, "{\"SystemInfo\":{\"Ip\":{\"ExternalIp\":\"203.0.113.9\"},\"Os\":{\"Caption\":\"Windows 11 Pro\"}}}"));
+            Assert.Equal(0, service.SetInfo(id, "{\"SystemInfo\":{\"Ip\":{\"ExternalIp\":\"203.0.113.9\"},\"OS\":{\"Caption\":\"Windows 11 Pro\",\"DisplayVersion\":\"23H2\"},\"System\":{\"Domain\":\"acme.local\"}}}"));
             await service.SetDeviceApplications(id, new List<DeviceInfo_App> { App("7-Zip", "23.01"), App("Firefox", "126.0") });
             Assert.Throws<ArgumentException>(() => service.SetInfo(0, "{}"));
         }
@@ -84,6 +84,8 @@ public class WindowsAgentServiceTests
             var row = Assert.Single(list.Items);
             Assert.Equal("PC-01", row.Name);
             Assert.Equal("Windows 11 Pro", Service(page).GetDeviceById(row.ID, true).OperatingSystem);
+            Assert.Equal(1, Service(page).GetDeviceGridPropertyFilters(new DevicesFilter { OrgItemId = orgs.OrgItemId })[DevicePropertyFilter.Domain]["acme.local"]);
+            Assert.Equal("23H2", Assert.Single(Service(page).GetDashboardDevicesPaged(new UpdateDashboardFilter { OrgItemId = orgs.OrgItemId }).Items).OsDisplayVersion);
             var context = page.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
             Assert.Equal(2, context.Device.Where(d => d.ID == row.ID).SelectMany(d => d.Application).Count());
         }

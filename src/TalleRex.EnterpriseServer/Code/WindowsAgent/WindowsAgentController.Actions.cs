@@ -92,10 +92,10 @@ public partial class WindowsAgentController
             return null;
         JObject json;
         try { json = JObject.Parse(info); } catch (JsonException) { return null; }
-        var boot = json.SelectToken("SystemInfo.Os.LastBootUpTime") ?? json.SelectToken("SystemInfo.LastBootUpTime");
+        var boot = json.SelectToken("SystemInfo.OS.LastBootUpTime") ?? json.SelectToken("SystemInfo.LastBootUpTime");
         if (boot != null && DateTime.TryParse(boot.ToString(), null, global::System.Globalization.DateTimeStyles.AdjustToUniversal, out var started))
             return DateTime.UtcNow - started;
-        var up = json.SelectToken("SystemInfo.Os.UpTime") ?? json.SelectToken("SystemInfo.UpTime");
+        var up = json.SelectToken("SystemInfo.OS.UpTime") ?? json.SelectToken("SystemInfo.UpTime");
         return up != null && TimeSpan.TryParse(up.ToString(), out var span) ? span : null;
     }
 

@@ -54,7 +54,7 @@ public partial class WindowsAgentController
         try
         {
             var json = Newtonsoft.Json.Linq.JObject.Parse(info);
-            return (json.SelectToken("SystemInfo.Os.DisplayVersion") ?? json.SelectToken("SystemInfo.DisplayVersion"))?.ToString();
+            return (json.SelectToken("SystemInfo.OS.DisplayVersion") ?? json.SelectToken("SystemInfo.DisplayVersion"))?.ToString();
         }
         catch (Newtonsoft.Json.JsonException) { return null; }
     }

@@ -253,7 +253,7 @@ public partial class WindowsAgentController
             var hash = (json?.SelectToken("SystemInfo.HardwareHash") ?? json?.SelectToken("HardwareHash"))?.ToString();
             if (string.IsNullOrEmpty(hash))
                 continue;
-            var productId = (json?.SelectToken("SystemInfo.Os.ProductId") ?? json?.SelectToken("SystemInfo.ProductId"))?.ToString() ?? "";
+            var productId = (json?.SelectToken("SystemInfo.OS.ProductId") ?? json?.SelectToken("SystemInfo.ProductId"))?.ToString() ?? "";
             csv.Append(r.SerialNumber ?? "").Append(',').Append(productId).Append(',').Append(hash).Append("\r\n");
         }
         return csv.ToString();

@@ -90,7 +90,7 @@ public partial class WindowsAgentController
     {
         if (string.IsNullOrEmpty(info))
             return null;
-        try { return (Newtonsoft.Json.Linq.JObject.Parse(info).SelectToken("SystemInfo.Domain") ?? Newtonsoft.Json.Linq.JObject.Parse(info).SelectToken("SystemInfo.Os.Domain"))?.ToString(); }
+        try { return (Newtonsoft.Json.Linq.JObject.Parse(info).SelectToken("SystemInfo.Domain") ?? Newtonsoft.Json.Linq.JObject.Parse(info).SelectToken("SystemInfo.System.Domain"))?.ToString(); }
         catch (Newtonsoft.Json.JsonException) { return null; }
     }
 
