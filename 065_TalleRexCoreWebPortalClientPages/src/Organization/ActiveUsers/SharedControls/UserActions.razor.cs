@@ -264,6 +264,25 @@ public partial class UserActions : ComponentBase, IAsyncDisposable
                 case UserActionTypes.EnableLitigationHold:
                 case UserActionTypes.DisableLitigationHold:
                 case UserActionTypes.ExportMailbox:
+                // The server's actions that take no input; the second half of each pair whose first opens a dialog.
+                case UserActionTypes.SetVIP:
+                case UserActionTypes.UnsetVIP:
+                case UserActionTypes.SendBySMS:
+                case UserActionTypes.SendByEmail:
+                case UserActionTypes.SyncO365:
+                case UserActionTypes.DeSyncO365:
+                case UserActionTypes.RevokeAllSessions:
+                case UserActionTypes.RemoveAllMobileDevices:
+                case UserActionTypes.RemoveFromAllGroups:
+                case UserActionTypes.EnableEmailSecurity:
+                case UserActionTypes.DisableEmailSecurity:
+                case UserActionTypes.CancelPendingPasswordResetRequest:
+                case UserActionTypes.SendSetupInstructions:
+                case UserActionTypes.SetUpnAsDefaultDomain:
+                case UserActionTypes.DisablePersonalFolder:
+                case UserActionTypes.UnsetDisclaimers:
+                case UserActionTypes.DisableEmailProtectionReport:
+                case UserActionTypes.UnsetRiskyUsers:
                     await DoAction();
                     break;
                 case UserActionTypes.Enable:

@@ -52,10 +52,6 @@ public enum UserActionTypes
     ManageServiceLevels,
     ResendUsersVerificationRequest,
     DisableSignIn,
-    SetRiskyUser,
-    SetDisclaimer,
-    SetProtectionReport,
-    Folder,
     GeneratePassword,
     UnlockAccount,
     ResetMfa,
@@ -86,4 +82,9 @@ public enum UserActionTypes
     IntegrationRevokeLicense = RevokeIntegrationLicense,
     CheckUserRoles = CheckUserRolesCompliance,
     FixUserRoles = FixUserRolesIssues,
+    // The pairs that the client's one dialog serves: the dialog opens for the server's setting half; the other half goes straight.
+    Folder = EnablePersonalFolder,
+    SetDisclaimer = SetDisclaimers,
+    SetProtectionReport = EnableEmailProtectionReport,
+    SetRiskyUser = SetRiskyUsers,
 }
