@@ -373,6 +373,13 @@ public partial class OrganizationController
             CreatedRdsUsers = RdsUsers(orgIds),
             CreatedRdsUsersCurrentOrganization = RdsUsers([itemId]),
             O365Offers = MicrosoftOnlineServices.Office365LicensesController.OfferQuotas(_db, _packages, packageId),
+            // The space's service level quotas ("ServiceLevel.<level name>"), each used by the accounts given that level.
+            ServiceLevels = (_packages.GetPackageContext(packageId, false)?.QuotasArray ?? []).Where(q => q.QuotaName.StartsWith("ServiceLevel.", StringComparison.Ordinal)).Select(q =>
+            {
+                var level = q.QuotaName["ServiceLevel.".Length..];
+                q.QuotaUsedValue = _db.ExchangeAccounts.Count(a => orgIds.Contains(a.ItemID) && _db.SupportServiceLevels.Any(l => l.LevelID == a.LevelID && l.LevelName == level));
+                return q;
+            }).ToList(),
             // The quota catalogue names no Microsoft 365 user, domain or group quota, so none limits them (as Allocated answers
             // for a quota that the space lacks).
             AllocatedO365Users = -1,

@@ -89,9 +89,10 @@ public class SetManagerDialog : ComponentBase
         if (_setManagerModalDialog == null)
             return;
         await _setManagerModalDialog.OpenDialog();
-        // Users stay from any earlier open until this load finishes, and no StateHasChanged
-        // follows here; a failed load leaves the exception to the caller.
+        // Users stay from any earlier open until this load finishes; a failed load leaves the
+        // exception to the caller.
         Users = await GetUserGroups([OrgItemId]);
+        StateHasChanged();
     }
 
     public void SetInProcess(bool inProcess)

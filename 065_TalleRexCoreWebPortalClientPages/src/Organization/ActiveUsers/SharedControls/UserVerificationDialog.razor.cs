@@ -122,6 +122,7 @@ public class UserVerificationDialog : ComponentBase
         RequestTypes[UserRequestType.Email] = L["Email"];
         if (await SystemController.IsTwilioEnabled())
             RequestTypes[UserRequestType.Mobile] = L["Mobile"];
+        StateHasChanged();
 
         // Needs the reference captured during render, so this must not be called before the first
         // render.
