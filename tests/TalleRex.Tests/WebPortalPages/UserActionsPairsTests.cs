@@ -7,6 +7,10 @@ using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Shared;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Tests.EnterpriseServer;
 
 namespace TalleRex.Tests.WebPortalPages;
 
@@ -78,5 +82,36 @@ public class UserActionsPairsTests
 
 		cut.WaitForAssertion(() => Assert.Equal(UserActionTypes.SetVIP, Sent(fake).SelectedAction));
 		Assert.DoesNotContain(messages, m => m.Type == MessageType.Error);
+	}
+
+	[Fact]
+	public void OrganizationStatistics_GiveTheSpacesServiceLevels_UsedByTheAccountsOfEachLevel()
+	{
+		// The set-service-level dialog lists the levels that the organization's statistics give.
+		using var db = new EsDatabase();
+		int itemId;
+		using (var scope = db.Scope(1))
+		{
+			var c = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+			var group = new ResourceGroupsEntity { GroupName = "Service Levels", GroupOrder = 99, ShowGroup = true };
+			var level = new SupportServiceLevelsEntity { LevelName = "Gold" };
+			var space = new PackagesEntity { UserID = 1, PackageName = "S", StatusID = 1, OverrideQuotas = true };
+			c.AddRange(group, level, space);
+			c.SaveChanges();
+			var quota = new QuotasEntity { QuotaID = (c.Quotas.Max(q => (int?)q.QuotaID) ?? 0) + 1, GroupID = group.GroupID, QuotaName = "ServiceLevel.Gold", QuotaDescription = "Gold", QuotaTypeID = 2, QuotaOrder = 1 };
+			var item = new ServiceItemsEntity { PackageID = space.PackageID, ItemName = "Acme", CreatedDate = DateTime.UtcNow };
+			c.AddRange(quota, item, new PackageResourcesEntity { PackageID = space.PackageID, GroupID = group.GroupID });
+			c.SaveChanges();
+			c.AddRange(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 5 },
+				new ExchangeOrganizationsEntity { ItemID = item.ItemID, OrganizationID = "acme" });
+			foreach (var (name, levelId) in new[] { ("ann", (int?)level.LevelID), ("ben", level.LevelID), ("cy", null) })
+				c.Add(new ExchangeAccountsEntity { ItemID = item.ItemID, AccountType = 7, AccountName = name, LevelID = levelId });
+			c.SaveChanges();
+			itemId = item.ItemID;
+		}
+
+		using var admin = db.Scope(1);
+		var gold = Assert.Single(admin.ServiceProvider.GetRequiredService<IOrganizationController>().GetOrganizationStatisticsByOrganization(itemId).ServiceLevels);
+		Assert.Equal(("ServiceLevel.Gold", 5, 2), (gold.QuotaName, gold.QuotaAllocatedValue, gold.QuotaUsedValue));
 	}
 }
