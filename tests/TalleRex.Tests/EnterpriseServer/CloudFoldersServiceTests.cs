@@ -28,7 +28,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 public class CloudFoldersServiceTests
 {
     /// <summary>Answers "OperatingSystem/*" and "CynedexCloudFolders/*" as a file server would (no folder exists yet, rules are set); records route and body.</summary>
-    private sealed class FileServer : HttpMessageHandler
+    internal sealed class FileServer : HttpMessageHandler
     {
         public List<(string Route, string Body)> Calls { get; } = new();
 
@@ -48,7 +48,7 @@ public class CloudFoldersServiceTests
     }
 
     /// <summary>The organization of <see cref="UserRolesServiceTests.SeedOrganization"/>, its space with a cloud folders service and an OS service on fs01.</summary>
-    private static UserRolesServiceTests.Org Seed(EsDatabase db) => UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+    internal static UserRolesServiceTests.Org Seed(EsDatabase db) => UserRolesServiceTests.SeedOrganization(db, (context, space) =>
     {
         var server = new ServersEntity { ServerName = "fs01", ServerUrl = "http://fs01.test", Password = "s3cret" };
         context.Servers.Add(server);

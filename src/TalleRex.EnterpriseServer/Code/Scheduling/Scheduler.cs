@@ -187,7 +187,8 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
                 else
                 {
                     using var timeout = CancellationTokenSource.CreateLinkedTokenSource(cancellation);
-                    if (schedule.MaxExecutionTime > 0)
+                    // A limit beyond what a timer holds (the portal's one-time schedules give int.MaxValue seconds) is none.
+                    if (schedule.MaxExecutionTime is > 0 and <= 4_294_967)
                         timeout.CancelAfter(TimeSpan.FromSeconds(schedule.MaxExecutionTime));
                     try
                     {

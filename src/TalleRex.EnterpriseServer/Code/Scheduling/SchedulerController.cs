@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
@@ -43,6 +44,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, [], null),
             (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], null),
             (BackupTask.TaskId, UserRole.User, [BackupTask.BackupFileName, BackupTask.StorePackageId, BackupTask.StorePackageFolder, BackupTask.StoreServerFolder, BackupTask.DeleteTempBackup], typeof(BackupTask).FullName),
+            (CreatePersonalFolderTask.TaskId, UserRole.User, CreatePersonalFolderTask.Parameters, typeof(CreatePersonalFolderTask).FullName),
         ];
 
         /// <summary>The list columns, as the portal's ScheduledTaskRow reads them.</summary>
