@@ -132,7 +132,9 @@ public class CloudFoldersServiceTests
         using (var scope = db.Scope(org.CustomerId, UserRole.User))
         {
             var folders = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
-            Assert.True(folders.CreatePersonalFolder(org.ItemId, org.Ben, "ben", 100, QuotaType.Hard).IsSuccess);
+            var made = folders.CreatePersonalFolder(org.ItemId, org.Ben, "ben", 100, QuotaType.Hard);
+            // The personal folder page maps its drive by the path that the creation answers.
+            Assert.True(folders.CreateMappedDrive(org.ItemId, "H", "ben", made.AdditionalInfo).IsSuccess);
             Assert.False(folders.CreatePersonalFolder(org.ItemId, org.Ben, "ben2", 100, QuotaType.Hard).IsSuccess);
             Assert.True(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 0, QuotaType.NoQuota, false, "").IsSuccess);
             Assert.False(folders.CreateEnterpriseFolder(org.ItemId, "Docs", 0, QuotaType.NoQuota, false, "").IsSuccess);

@@ -492,7 +492,8 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
                     perms.Add((group!, WriteAccess));
             }
             WritePerms(org, folder, perms);
-            return Ok();
+            // The personal folder page maps its drive to the path that this answers.
+            return new ResultObject { IsSuccess = true, AdditionalInfo = folder.UncPath };
         }
         catch (Exception ex) when (ex is not UnauthorizedAccessException)
         {
@@ -1135,7 +1136,8 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     public ResultObject CreateMappedDrive(int itemId, string driveLetter, string labelAs, string folderName)
     {
         var org = DemandOrg(itemId);
-        var folder = FindFolder(itemId, folderName);
+        // The personal folder page names its new folder by the path that the creation answered.
+        var folder = FindFolder(itemId, folderName) ?? Folders(itemId).FirstOrDefault(f => f.UncPath == folderName);
         if (folder == null)
             return Fail("ENTERPRISE_STORAGE_FOLDER_NOT_FOUND");
         var letter = (driveLetter ?? "").TrimEnd(':').ToUpperInvariant();
