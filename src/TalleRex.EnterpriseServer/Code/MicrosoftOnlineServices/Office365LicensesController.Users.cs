@@ -407,12 +407,18 @@ public partial class Office365LicensesController
         foreach (var group in actions.Where(a => !a!.Remove && a.CurrentOfferId != a.NewOfferId).GroupBy(a => a!.NewOfferId))
             if (!QuotaAllows(itemId, group.Key, group.Count()))
                 return ErrorLicenseQuotaExceeded;
+        return RunChangeTask(itemId, ChangeTaskName, () => ChangeO365UsersLicenses(actionsData!, selectedUser), $"By: {selectedUser?.Username}");
+    }
+
+    /// <summary>Runs the changes inside the organization's task of the name, each failed one a warning of it; any failure answers ErrorLicenseChangeFailed.</summary>
+    private int RunChangeTask(int itemId, string taskName, Func<ChangeO365LicenseResultObject[]> changes, string description)
+    {
         var failed = 0;
-        using (_taskManager.StartTask(AuditSource, ChangeTaskName, itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
+        using (_taskManager.StartTask(AuditSource, taskName, itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
         {
-            foreach (var r in ChangeO365UsersLicenses(actionsData!, selectedUser).Where(r => !r.IsSuccess))
+            foreach (var r in changes().Where(r => !r.IsSuccess))
             {
-                _taskManager.WriteWarning(AuditSource, ChangeTaskName, r.AdditionalInfo ?? "", string.Join(", ", r.ErrorCodes), $"By: {selectedUser?.Username}");
+                _taskManager.WriteWarning(AuditSource, taskName, r.AdditionalInfo ?? "", string.Join(", ", r.ErrorCodes), description);
                 failed++;
             }
         }
@@ -462,16 +468,7 @@ public partial class Office365LicensesController
         OrgItem(itemId);
         if (actionsData == null || actionsData.Length == 0)
             return ErrorInvalidData;
-        var failed = 0;
-        using (_taskManager.StartTask(AuditSource, "CHANGE_O365_SERVICE_PLANS", itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
-        {
-            foreach (var r in ChangeO365UsersServicePlans(actionsData).Where(r => !r.IsSuccess))
-            {
-                _taskManager.WriteWarning(AuditSource, "CHANGE_O365_SERVICE_PLANS", r.AdditionalInfo ?? "", string.Join(", ", r.ErrorCodes), "");
-                failed++;
-            }
-        }
-        return failed == 0 ? 0 : ErrorLicenseChangeFailed;
+        return RunChangeTask(itemId, "CHANGE_O365_SERVICE_PLANS", () => ChangeO365UsersServicePlans(actionsData), "");
     }
 
     /// <summary>Access to the organization and well-formed actions of it; the model carries no more.</summary>
