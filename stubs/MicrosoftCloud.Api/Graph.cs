@@ -56,11 +56,11 @@ public static class Graph
         return tenant.Locked(() => work(body));
     }
 
-    /// <summary>A request without a live token that the stand-in's sign-in issued is refused, as each of Microsoft's APIs refuses it.</summary>
     /// <summary>assignLicense on a user of the tenant (Partner Center's licence updates of a customer's user come here).</summary>
     public static IResult AssignLicense(Tenant tenant, HttpRequest request, string userId, JsonObject body) =>
         new Call(tenant, request, "v1.0", ["users", userId, "assignLicense"], body, null).Answer();
 
+    /// <summary>A request without a live token that the stand-in's sign-in issued is refused, as each of Microsoft's APIs refuses it.</summary>
     public static IResult? Refused(Tenant tenant, HttpRequest request)
     {
         var auth = request.Headers.Authorization.ToString();
