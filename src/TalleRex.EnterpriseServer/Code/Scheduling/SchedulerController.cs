@@ -31,7 +31,8 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
 
         /// <summary>
         /// The task kinds that the Base models name (the portal server schedules them itself) and those that this server
-        /// runs, with their parameters, minimum role and the work that runs them (TaskType).
+        /// runs, with their parameters, minimum role and the work that runs them (TaskType). A parameter is written as
+        /// its id, or "ID:Type=default" with the type (<see cref="ScheduleTaskParameterType"/>) and default that its panel reads.
         /// </summary>
         private static readonly (string TaskId, UserRole Role, string[] Parameters, string? TaskType)[] KnownTasks =
         [
@@ -45,6 +46,28 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], null),
             (BackupTask.TaskId, UserRole.User, [BackupTask.BackupFileName, BackupTask.StorePackageId, BackupTask.StorePackageFolder, BackupTask.StoreServerFolder, BackupTask.DeleteTempBackup], typeof(BackupTask).FullName),
             (CreatePersonalFolderTask.TaskId, UserRole.User, CreatePersonalFolderTask.Parameters, typeof(CreatePersonalFolderTask).FullName),
+
+            // Hosting and servers.
+
+            // The panel itself: audit log, reports on spaces and schedules, retention, copies.
+
+            // Domains, mail filtering and addresses.
+
+            // Organizations: directory users, groups, passwords, RDS.
+
+            // Cloud folders, Exchange and Exchange Online.
+
+            // Microsoft 365: users, guests, MFA, audit log, SharePoint Online, applications.
+
+            // Microsoft 365: devices, Intune, Autopilot, partner relationships, subscriptions, agreements.
+
+            // Azure: costs, budgets, plan utilization, backups, alerts, advisor, invoices, IoT.
+
+            // Devices and their agent, assets.
+
+            // E-commerce, service desk and connectors, outside lists.
+
+            // Check-in, timesheets and skillsets.
         ];
 
         /// <summary>The list columns, as the portal's ScheduledTaskRow reads them.</summary>
@@ -376,7 +399,11 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             {
                 var kind = new ScheduleTasksEntity { TaskID = known.TaskId, RoleID = (int)known.Role, TaskType = known.TaskType };
                 for (var i = 0; i < known.Parameters.Length; i++)
-                    AddKindParameter(kind, known.Parameters[i], null, i + 1);
+                {
+                    var (head, defaultValue) = known.Parameters[i].Split('=', 2) is [var h, var d] ? (h, d) : (known.Parameters[i], null);
+                    var (id, type) = head.Split(':', 2) is [var n, var t] ? (n, t) : (head, nameof(ScheduleTaskParameterType.String));
+                    AddKindParameter(kind, id, defaultValue, i + 1, type);
+                }
                 _db.ScheduleTasks.Add(kind);
             }
             try
