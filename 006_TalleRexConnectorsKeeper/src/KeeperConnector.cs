@@ -1,5 +1,6 @@
 using TalleRex.Connectors.Base;
 using TalleRex.Connectors.Base.Models;
+using Microsoft.Extensions.Options;
 using TalleRex.Connectors.Keeper.Api;
 
 namespace TalleRex.Connectors.Keeper;
@@ -8,7 +9,7 @@ namespace TalleRex.Connectors.Keeper;
 /// Reports and manages people's vaults in a Keeper organization's node through Keeper's SCIM provisioning
 /// interface.
 /// </summary>
-public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaaSConnector
+public sealed class KeeperConnector(IHttpClientFactory httpClientFactory, IOptions<KeeperOptions> options) : ISaaSConnector
 {
     /// <summary>
     /// Key is the display name, the connector key and the name of the HttpClient registered in
@@ -184,7 +185,7 @@ public sealed class KeeperConnector(IHttpClientFactory httpClientFactory) : ISaa
     /// <summary>
     /// Builds a fresh client per call; the connector keeps nothing but the factory between calls.
     /// </summary>
-    private KeeperScimClient Client() => new(httpClientFactory.CreateClient(Key));
+    private KeeperScimClient Client() => new(httpClientFactory.CreateClient(Key), options.Value.BaseUrl);
 
     /// <summary>
     /// Matching ignores case, so "keeper_user" is accepted as SkuUser.

@@ -46,14 +46,23 @@ public sealed class KeeperScimClient
     // they connected to the right node, not a dump of the company in somebody's logs.
     private const int SampleSize = 3;
 
-    public KeeperScimClient(HttpClient httpClient) => _http = httpClient;
+    // Keeper's address where a setting gives one (Connectors:Keeper:BaseUrl); else the region's own host.
+    private readonly string? _baseUrl;
+
+    public KeeperScimClient(HttpClient httpClient, string? baseUrl = null) => (_http, _baseUrl) = (httpClient, baseUrl);
 
     /// <summary>
     /// The SCIM base for the connection's host and node.
     /// </summary>
-    private static string BaseUrl(ConnectorConnection connection) =>
-        "https://" + KeeperSecretKeys.Host(connection) +
-        "/api/rest/scim/v2/" + Uri.EscapeDataString(NodeId(connection));
+    private string BaseUrl(ConnectorConnection connection) =>
+        Host(connection) + "/api/rest/scim/v2/" + Uri.EscapeDataString(NodeId(connection));
+
+    /// <summary>The connection's region is checked whichever address is used.</summary>
+    private string Host(ConnectorConnection connection)
+    {
+        var host = "https://" + KeeperSecretKeys.Host(connection);
+        return string.IsNullOrWhiteSpace(_baseUrl) ? host : _baseUrl.TrimEnd('/');
+    }
 
     /// <summary>
     /// The node id to scope to. When the whole SCIM endpoint URL was pasted, the id is the segment
@@ -613,9 +622,9 @@ public sealed class KeeperScimClient
             // This call is made for its diagnostics and its empty-token check. The token itself is
             // fetched again inside each request.
             Token(connection, diag);
-            var host = KeeperSecretKeys.Host(connection);
+            var host = Host(connection);
             var node = NodeId(connection);
-            diag.Add($"Endpoint: https://{host}/api/rest/scim/v2/{node}.");
+            diag.Add($"Endpoint: {host}/api/rest/scim/v2/{node}.");
 
             // startIndex is 1-based, and count=1 so the probe is cheap on big nodes.
             var probe = await ScimAsync(connection, HttpMethod.Get, "Users?startIndex=1&count=1", null, ct);

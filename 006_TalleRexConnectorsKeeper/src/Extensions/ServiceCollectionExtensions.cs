@@ -10,6 +10,7 @@ public static class ServiceCollectionExtensions
     {
         // Registered under KeeperConnector.Key, the name Client() asks the factory for.
         services.AddHttpClient(KeeperConnector.Key);
+        services.AddOptions<KeeperOptions>();
         // One instance serves every connection; it holds only the factory.
         services.AddSingleton<ISaaSConnector, KeeperConnector>();
         return services;

@@ -15,6 +15,7 @@ using TalleRex.Connectors.DocuSign.Configuration;
 using TalleRex.Connectors.DocuSign.Extensions;
 using TalleRex.Connectors.Google.Configuration;
 using TalleRex.Connectors.Google.Extensions;
+using TalleRex.Connectors.Keeper;
 using TalleRex.Connectors.Keeper.Extensions;
 using TalleRex.Connectors.Slack.Configuration;
 using TalleRex.Connectors.Slack.Extensions;
@@ -77,6 +78,7 @@ internal static class ConnectorStore
         if (configuration != null)
         {
             var section = configuration.GetSection("Connectors");
+            collection.Configure<KeeperOptions>(section.GetSection("Keeper"));
             collection.Configure<GoogleOptions>(section.GetSection("Google"));
             collection.Configure<ZoomOptions>(section.GetSection("Zoom"));
             collection.Configure<AdobeOptions>(section.GetSection("Adobe"));
