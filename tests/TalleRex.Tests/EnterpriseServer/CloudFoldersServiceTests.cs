@@ -47,6 +47,27 @@ public class CloudFoldersServiceTests
         }
     }
 
+    [Fact]
+    public void The_statistics_allot_what_the_space_plan_gives_the_cloud_folders_quotas()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var plan = new HostingPlansEntity { UserID = 1, PlanName = "Folders", Available = true };
+            context.Add(plan);
+            context.SaveChanges();
+            foreach (var (name, value) in new[] { ("EnterpriseStorage.Folders", 2), ("EnterpriseStorage.DiskStorageSpace", 500), ("EnterpriseStorage.PersonalFoldersDiskStorageSpace", 50) })
+                context.Add(new HostingPlanQuotasEntity { PlanID = plan.PlanID, QuotaID = context.Quotas.Single(q => q.QuotaName == name).QuotaID, QuotaValue = value });
+            context.Packages.Single(p => p.PackageID == org.PackageId).PlanID = plan.PlanID;
+            context.SaveChanges();
+        }
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var stats = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>().GetStatisticsByOrganization(org.ItemId);
+        Assert.Equal((2, 500, 50), (stats.AllocatedEnterpriseStorageFolders, stats.AllocatedEnterpriseStorageSpace, stats.AllocatedEnterpriseStoragePersonalFoldersSpaces));
+    }
+
     /// <summary>The organization of <see cref="UserRolesServiceTests.SeedOrganization"/>, its space with a cloud folders service and an OS service on fs01.</summary>
     internal static UserRolesServiceTests.Org Seed(EsDatabase db) => UserRolesServiceTests.SeedOrganization(db, (context, space) =>
     {

@@ -15,10 +15,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
     [ApiController]
     [Route("api/[controller]/[action]")]
     [Authorize]
-    public class ViewTabsController : ControllerBaseExt
-#if VIEW_TABS_OTHER_VERSION // the asset, password, location and note tab lists of another version (see the project file)
-        , IViewTabsController
-#endif
+    public class ViewTabsController : ControllerBaseExt, IViewTabsController
     {
         private readonly PackageContextService _packageContextService;
 
@@ -28,20 +25,19 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
             _packageContextService = packageContextService;
         }
 
-#if VIEW_TABS_OTHER_VERSION
         [HttpPost]
         public async Task<List<AssetViewTab>> GetAssetViewTabs(int packageId)
         {
             var tabsKeyMap = new Dictionary<AssetViewTab, string>
             {
-                { AssetViewTab.Assets, "Documentation.Assets" },
+                { AssetViewTab.General, string.Empty },
                 { AssetViewTab.Passwords, "Documentation.Passwords" },
                 { AssetViewTab.Certificates, "Documentation.Certificates" },
                 { AssetViewTab.Notes, "Documentation.Notes" },
                 { AssetViewTab.Photos, "Documentation.Photos" },
                 { AssetViewTab.Documents, "Documentation.Documents" },
-                { AssetViewTab.FileSharing, string.Empty },
-                { AssetViewTab.Monitoring, string.Empty },
+                { AssetViewTab.Predecessors, string.Empty },
+                { AssetViewTab.Logs, string.Empty },
             };
 
             var viewTabs = await GetViewTabs(packageId, tabsKeyMap);
@@ -53,10 +49,10 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
         {
             var tabsKeyMap = new Dictionary<PasswordViewTab, string>
             {
-                { PasswordViewTab.Passwords, "Documentation.Passwords" },
-                { PasswordViewTab.Certificates, string.Empty },
-                { PasswordViewTab.Photos, string.Empty },
-                { PasswordViewTab.Documents, string.Empty },
+                { PasswordViewTab.General, string.Empty },
+                { PasswordViewTab.History, string.Empty },
+                { PasswordViewTab.ShareHistory, string.Empty },
+                { PasswordViewTab.Logs, string.Empty },
                 { PasswordViewTab.Notes, "Documentation.Notes" },
             };
 
@@ -72,26 +68,24 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
                 return new List<LocationViewTabs>
                 {
                     // always show overview for new item
-                    LocationViewTabs.Overview,
+                    LocationViewTabs.General,
                 };
             }
 
             var tabsKeyMap = new Dictionary<LocationViewTabs, string>
             {
-                { LocationViewTabs.Overview, string.Empty },
+                { LocationViewTabs.General, string.Empty },
                 { LocationViewTabs.Notes, "Documentation.Notes" },
                 { LocationViewTabs.Photos, "Documentation.Photos" },
                 { LocationViewTabs.Passwords, "Documentation.Passwords" },
                 { LocationViewTabs.Certificates, "Documentation.Certificates" },
                 { LocationViewTabs.Documents, "Documentation.Documents" },
-                { LocationViewTabs.FileSharing, string.Empty },
+                { LocationViewTabs.IpAddresses, string.Empty },
             };
 
             var viewTabs = await GetViewTabs(packageId, tabsKeyMap);
             return viewTabs;
         }
-
-#endif
 
         [HttpPost]
         public async Task<List<DeviceViewTabs>> GetDeviceViewTabs(int packageId)
@@ -111,22 +105,19 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.ViewTabs
             return viewTabs;
         }
 
-#if VIEW_TABS_OTHER_VERSION
         [HttpPost]
         public async Task<List<NoteViewTab>> GetNoteViewTabs(int packageId)
         {
             var tabsKeyMap = new Dictionary<NoteViewTab, string>
             {
-                { NoteViewTab.Overview, string.Empty },
-                { NoteViewTab.ReferenceUsage, string.Empty },
-                { NoteViewTab.History, "Documentation.Passwords" },
+                { NoteViewTab.General, string.Empty },
+                { NoteViewTab.Logs, string.Empty },
+                { NoteViewTab.Passwords, string.Empty },
             };
 
             var viewTabs = await GetViewTabs(packageId, tabsKeyMap);
             return viewTabs;
         }
-
-#endif
 
         private async Task<List<T>> GetViewTabs<T>(int packageId, Dictionary<T, string> tabsDictionary) where T : Enum
         {

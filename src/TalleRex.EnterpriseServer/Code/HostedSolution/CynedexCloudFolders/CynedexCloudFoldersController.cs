@@ -1245,13 +1245,13 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         var quotas = (from q in _db.Quotas
                       join r in _db.HostingPlanQuotas on q.QuotaID equals r.QuotaID
                       join p in _db.Packages on (int?)r.PlanID equals p.PlanID
-                      where p.PackageID == packageId && q.QuotaName.StartsWith(Base.Servers.ResourceGroups.CynedexCloudFolders + ".")
+                      where p.PackageID == packageId && q.QuotaName.StartsWith("EnterpriseStorage.")
                       select new { q.QuotaName, r.QuotaValue }).ToList();
         int Q(string suffix, int current) => quotas.FirstOrDefault(q => q.QuotaName.EndsWith("." + suffix))?.QuotaValue ?? current;
         stats.AllocatedEnterpriseStorageFolders = Q("Folders", stats.AllocatedEnterpriseStorageFolders);
         stats.AllocatedEnterpriseStorageSpace = Q("DiskStorageSpace", stats.AllocatedEnterpriseStorageSpace);
         stats.AllocatedEnterpriseStoragePersonalFolders = Q("PersonalFolders", stats.AllocatedEnterpriseStoragePersonalFolders);
-        stats.AllocatedEnterpriseStoragePersonalFoldersSpaces = Q("PersonalFoldersSpace", stats.AllocatedEnterpriseStoragePersonalFoldersSpaces);
+        stats.AllocatedEnterpriseStoragePersonalFoldersSpaces = Q("PersonalFoldersDiskStorageSpace", stats.AllocatedEnterpriseStoragePersonalFoldersSpaces);
     }
 
     /// <summary>The used space of the organization's folders by kind (shared/personal) and by folder, in GB.</summary>
