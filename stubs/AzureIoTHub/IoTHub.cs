@@ -27,6 +27,7 @@ public sealed class IoTHub
 public sealed class IoTDevice(string id)
 {
     private readonly Channel<string> _telemetry = Channel.CreateUnbounded<string>();
+    private readonly ConcurrentQueue<(DateTime Received, string Message)> _stored = new();
     private int _readers;
 
     public string Id { get; } = id;
@@ -41,6 +42,9 @@ public sealed class IoTDevice(string id)
 
     public int Readers => _readers;
 
+    /// <summary>The telemetry messages the device sent, with their time of receipt (the hub's route to storage).</summary>
+    public IReadOnlyCollection<(DateTime Received, string Message)> Stored => _stored.ToArray();
+
     public void Report(IDictionary<string, string> properties)
     {
         foreach (var p in properties)
@@ -52,6 +56,7 @@ public sealed class IoTDevice(string id)
     {
         _telemetry.Writer.TryWrite(json);
         LastActivity = DateTime.UtcNow;
+        _stored.Enqueue((LastActivity.Value, json));
     }
 
     /// <summary>The device's telemetry messages as they arrive, until cancelled.</summary>

@@ -184,6 +184,31 @@ public class MicrosoftCloudSecurityTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task A_device_s_general_tab_counts_the_findings_on_its_defender_machine()
+    {
+        var pc = Guid.NewGuid();
+        Hold("securityCenter/machines", $$"""{ "id": "m1", "computerDnsName": "pc-1", "aadDeviceId": "{{pc}}", "criticalityLevel": 1, "_software": [ { "vendor": "google", "name": "chrome", "version": "119.0.6045.105" } ] }""");
+        Hold("securityCenter/vulnerabilities",
+            """{ "id": "CVE-2023-6345", "severity": "High", "_products": [ { "vendor": "google", "name": "chrome", "fixedVersion": "119.0.6045.199" } ] }""",
+            """{ "id": "CVE-2023-7024", "severity": "Medium", "_products": [ { "vendor": "google", "name": "chrome", "fixedVersion": "120.0.6099.129" } ] }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var device = new DeviceEntity { Guid = Guid.NewGuid(), Name = "PC-1", FriendlyName = "", ApiKey = "", Settings = "", IoTName = "", ExclusionReason = "",
+            AzureAdMigrationStatusDescription = "", PrimaryUserPrincipalName = "", ItemID = itemId, LastHeartbeat = DateTime.UtcNow };
+        context.Add(device);
+        context.SaveChanges();
+        context.Add(new DeviceInfoEntity { Id = device.ID, Guid = device.Guid, Info = "{}", AgentVersion = "", AzureAdId = pc });
+        context.SaveChanges();
+        var agent = new ProxyProvider(new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) },
+            scope.ServiceProvider).WindowsAgent;
+
+        var stats = await agent.GetDeviceDefenderStatsAsync(device.ID);
+        Assert.Equal((1, 2, "High", (TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceDefenderCriticalityLevel?)TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceDefenderCriticalityLevel.High), (stats.RecommendationsCount, stats.WeaknessesCount, stats.ExposureLevel, stats.CriticalityLevel));
+    }
+
+    [Fact]
     public async Task A_migrating_device_is_offboarded_from_defender_and_its_migration_log_tells_so()
     {
         var aadDeviceId = Guid.NewGuid();

@@ -23,9 +23,9 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class WindowsAgentServiceTests
 {
-    private sealed record Orgs(int CustomerId, int OtherCustomerId, int OrgItemId, int OtherOrgItemId);
+    internal sealed record Orgs(int CustomerId, int OtherCustomerId, int OrgItemId, int OtherOrgItemId);
 
-    private static Orgs Seed(EsDatabase db)
+    internal static Orgs Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();

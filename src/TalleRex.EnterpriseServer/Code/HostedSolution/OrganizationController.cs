@@ -336,6 +336,19 @@ public partial class OrganizationController : IOrganizationController
     /// </summary>
     private T? GetOrgSettings<T>(int itemId, string settingsName) where T : class => GetOrgSettings<T>(_db, itemId, settingsName);
 
+    /// <summary>
+    /// The Microsoft Online provider of the organization's space and the organization's tenant settings, read as kept with
+    /// no access check; null for an organization with no tenant.
+    /// </summary>
+    internal static (MicrosoftOnlineServicesProxy Proxy, OrganizationO365Settings Settings)? O365Tenant(EnterpriseServerContext db, int itemId)
+    {
+        var settings = GetOrgSettings<OrganizationO365Settings>(db, itemId, O365SettingsName);
+        if (settings?.TenantId == null)
+            return null;
+        var packageId = db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
+        return (ServiceProxyFactory.GetPackageServiceProxy<MicrosoftOnlineServicesProxy>(db, packageId, ResourceGroups.MicrosoftOnlineServices), settings);
+    }
+
     /// <summary>The same, read as kept with no access check (for callers that checked the item themselves, as the agent).</summary>
     internal static T? GetOrgSettings<T>(EnterpriseServerContext db, int itemId, string settingsName) where T : class
     {

@@ -187,11 +187,40 @@ public partial class WindowsAgentController
 
     #region Telemetry, location, remote access
 
-    /// <summary>No table keeps telemetry samples (the relay streams them live): the device is checked and none is answered.</summary>
-    public TelemetryInfo[] GetTelemetry(int deviceId, DateTime dateStart, DateTime dateEnd)
+    /// <summary>The device's telemetry samples of the period, as its agent sent them to the IoT hub.</summary>
+    public TelemetryInfo[] GetTelemetry(int deviceId, DateTime dateStart, DateTime dateEnd) =>
+        HubMessages(AccessibleDevice(deviceId), "telemetry", dateStart, dateEnd).Select(m =>
+        {
+            var info = m.Data.ToObject<TelemetryInfo>()!;
+            info.DeviceId = deviceId;
+            info.Date = m.Date;
+            return info;
+        }).ToArray();
+
+    /// <summary>
+    /// The messages of a type ("telemetry", "dex") that the device's agent sent to the IoT hub in the period, oldest first:
+    /// a line of JSON each, its "data" and its "date" (else the time the hub received it). None for a device not on the hub.
+    /// </summary>
+    private static List<(DateTime Date, Newtonsoft.Json.Linq.JObject Data)> HubMessages(DeviceEntity device, string type, DateTime dateStart, DateTime dateEnd)
     {
-        AccessibleDevice(deviceId);
-        return [];
+        if (string.IsNullOrEmpty(device.IoTName))
+            return [];
+        IReadOnlyCollection<(DateTime Received, string Message)> stored;
+        try { stored = AzureIoTHub.IoTHub.Instance.GetDevice(device.IoTName).Stored; }
+        catch (KeyNotFoundException) { return []; }
+        var messages = new List<(DateTime, Newtonsoft.Json.Linq.JObject)>();
+        foreach (var (received, message) in stored)
+        {
+            Newtonsoft.Json.Linq.JObject doc;
+            try { doc = Newtonsoft.Json.Linq.JObject.Parse(message); }
+            catch (JsonReaderException) { continue; }
+            if ((string?)doc["type"] != type || doc["data"] is not Newtonsoft.Json.Linq.JObject data)
+                continue;
+            var date = doc["date"]?.Type == Newtonsoft.Json.Linq.JTokenType.Date ? doc["date"]!.ToObject<DateTime>().ToUniversalTime() : received;
+            if (date >= dateStart.ToUniversalTime() && date <= dateEnd.ToUniversalTime())
+                messages.Add((date, data));
+        }
+        return messages.OrderBy(m => m.Item1).ToList();
     }
 
     /// <summary>
@@ -231,11 +260,26 @@ public partial class WindowsAgentController
         return $"{url.TrimEnd('/')}/Host#Access///{Uri.EscapeDataString(sessionId)}/Join";
     }
 
-    /// <summary>Session events are kept by the ScreenConnect host, not here: the device is checked and none is answered.</summary>
+    /// <summary>
+    /// The events of the device's session in the period (hosts and guests connecting, ...), as the ScreenConnect host of
+    /// the device's profile keeps them; none where the profile has no ScreenConnect integration or the host no such session.
+    /// </summary>
     public ScreenConnectTelemetry[] GetScreenConnectTimeLineTelemetry(Guid deviceGuid, string sessionId, DateTime startDate, DateTime endDate)
     {
-        CheckOrgItemAccess(DeviceByGuid(deviceGuid).ItemID);
-        return [];
+        var device = DeviceByGuid(deviceGuid);
+        CheckOrgItemAccess(device.ItemID);
+        var settings = Effective(DeviceProfileId(device), true);
+        string? Value(WinAgentSettingsKey key) => settings.GetValue(key.ToString()).Value;
+        if (settings.GetValue(nameof(WinAgentSettingsKey.ScreenConnectIntegration)).BoolValue != true
+            || new[] { Value(WinAgentSettingsKey.ScreenConnectUrl), Value(WinAgentSettingsKey.ScreenConnectUserName), Value(WinAgentSettingsKey.ScreenConnectPassword) }.Any(string.IsNullOrEmpty))
+            return [];
+        var id = !string.IsNullOrEmpty(sessionId) ? sessionId : _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.ScreenConnectId).FirstOrDefault();
+        var session = new SCHostInterface(Value(WinAgentSettingsKey.ScreenConnectUrl)!, Value(WinAgentSettingsKey.ScreenConnectUserName)!, Value(WinAgentSettingsKey.ScreenConnectPassword)!)
+            .GetHostSessionInfo(id ?? "");
+        if (!session.Exists())
+            return [];
+        return session.Details.Events.Where(e => e.Time >= startDate && e.Time <= endDate).OrderBy(e => e.Time)
+            .Select(e => new ScreenConnectTelemetry { Name = e.Host, Time = e.Time, Type = e.EventType }).ToArray();
     }
 
     #endregion
@@ -532,28 +576,73 @@ public partial class WindowsAgentController
         return new DeviceProjectionsPaged();
     }
 
-    /// <summary>Devices seen by Intune or the network without the agent are held by no table: none is counted.</summary>
+    /// <summary>
+    /// The organization's Entra devices that its unmanaged devices sync keeps (ManagedDevice) and that no device of the
+    /// panel is (by its Entra device id): by last contact, MDM-managed and mobile ones only when asked, searched on a
+    /// column, sorted and paged.
+    /// </summary>
     public Task<UnmanagedDevicesPaged> GetUnmanagedDevices(UnmanagedDevicesFilterPaged filter)
     {
         ArgumentNullException.ThrowIfNull(filter);
         CheckOrgItemAccess(filter.OrgItemId);
-        return Task.FromResult(new UnmanagedDevicesPaged { Count = 0, Items = [] });
+        var rows = UnmanagedRows(filter);
+        var page = filter.PageSize > 0 ? Page(rows, filter.PageIndex * filter.PageSize, filter.PageSize) : rows;
+        return Task.FromResult(new UnmanagedDevicesPaged { Count = rows.Count, Items = page.ToArray() });
     }
 
-    /// <summary>Only the access is checked: no table holds unmanaged devices, so there is nothing to remove.</summary>
-    public Task DeleteUnmanagedDevices(int orgItemId, string[] devicesIds)
+    private static readonly string[] MobileSystems = ["iOS", "iPadOS", "Android"];
+
+    private List<ManagedDeviceInfo> UnmanagedRows(UnmanagedDevicesFilterPaged filter)
+    {
+        var managed = _db.Device.Where(d => !d.Deleted && d.ItemID == filter.OrgItemId && d.DeviceInfo.AzureAdId != null).Select(d => d.DeviceInfo.AzureAdId!.Value);
+        var since = filter.Status == UnmanagedDevicesFilter.All ? DateTimeOffset.MaxValue
+            : DateTimeOffset.UtcNow.AddDays(-int.Parse(filter.Status.ToString()["NoContact".Length..]));
+        var rows = _db.ManagedDevice.Where(m => m.OrgItemId == filter.OrgItemId && !managed.Contains(m.DeviceId)).AsEnumerable()
+            .Where(m => m.Activity == null || m.Activity < since)
+            .Where(m => filter.ShowMdm || !(m.ManagementAgent ?? "").Contains("mdm", StringComparison.OrdinalIgnoreCase))
+            .Where(m => filter.ShowMobile || !MobileSystems.Contains(m.OperatingSystem ?? "", StringComparer.OrdinalIgnoreCase))
+            .Select(m => new ManagedDeviceInfo
+            {
+                DeviceId = m.DeviceId.ToString(), ObjectId = m.ObjectId.ToString(), DisplayName = m.DisplayName, Enabled = m.Enabled, IsCompliant = m.IsCompliant,
+                OperatingSystem = m.OperatingSystem, Version = m.Version, JoinType = m.JoinType, Owner = m.Owner, UserPrincipalName = m.UserPrincipalName,
+                ManagementAgent = m.ManagementAgent, Registered = m.Registered, Activity = m.Activity, Groups = m.Groups, Ownership = m.Ownership, SerialNumber = m.SerialNumber,
+            });
+        rows = FilterLike(rows.OrderBy(m => m.DisplayName), filter.FilterColumn, filter.FilterValue);
+        return SortBy(rows, string.IsNullOrEmpty(filter.OrderBy) ? null : filter.OrderBy + (filter.OrderByAscDirection ? "" : " DESC")).ToList();
+    }
+
+    /// <summary>
+    /// Deletes the organization's unmanaged devices (by their Entra object ids) from its tenant, through the Microsoft
+    /// Online provider, and from the devices that the sync keeps; an id that isn't one of them is refused.
+    /// </summary>
+    public async Task DeleteUnmanagedDevices(int orgItemId, string[] devicesIds)
     {
         CheckOrgItemAccess(orgItemId);
-        return Task.CompletedTask;
+        var ids = (devicesIds ?? []).Select(id => Guid.TryParse(id, out var g) ? g : throw new ArgumentException($"'{id}' is not a device's object id.", nameof(devicesIds))).ToList();
+        var rows = await _db.ManagedDevice.Where(m => m.OrgItemId == orgItemId && ids.Contains(m.ObjectId)).ToListAsync();
+        if (rows.Count != ids.Distinct().Count())
+            throw new ArgumentException($"Not every device is an unmanaged device of organization {orgItemId}.", nameof(devicesIds));
+        var tenant = HostedSolution.OrganizationController.O365Tenant(_db, orgItemId);
+        foreach (var row in rows)
+        {
+            if (tenant is (var proxy, var settings))
+                await proxy.DeleteManagedDeviceAsync(settings, row.DeviceId.ToString(), row.ObjectId.ToString());
+            _db.ManagedDevice.Remove(row);
+        }
+        await _db.SaveChangesAsync();
     }
 
-    /// <summary>A CSV of the unmanaged devices (its header only, as none is held).</summary>
-    public async Task<byte[]> ExportUnmanagedDevices(int orgItemId, UnmanagedDevicesFilterPaged filter)
+    /// <summary>A CSV of the unmanaged devices that the filter shows (all its pages).</summary>
+    public Task<byte[]> ExportUnmanagedDevices(int orgItemId, UnmanagedDevicesFilterPaged filter)
     {
         filter ??= new UnmanagedDevicesFilterPaged();
         filter.OrgItemId = orgItemId;
-        await GetUnmanagedDevices(filter);
-        return Encoding.UTF8.GetBytes("Name,Type,Ownership,LastSeen\r\n");
+        CheckOrgItemAccess(orgItemId);
+        var csv = new StringBuilder("Name,DeviceId,ObjectId,Enabled,OperatingSystem,Ownership,Version,JoinType,Owner,UserPrincipalName,ManagementAgent,IsCompliant,Registered,LastSeen\r\n");
+        foreach (var m in UnmanagedRows(filter))
+            csv.Append(string.Join(",", new[] { m.DisplayName, m.DeviceId, m.ObjectId, m.Enabled.ToString(), m.OperatingSystem, m.Ownership, m.Version, m.JoinType, m.Owner,
+                m.UserPrincipalName, m.ManagementAgent, m.IsCompliant?.ToString(), m.Registered?.ToString("u"), m.Activity?.ToString("u") }.Select(Csv))).Append("\r\n");
+        return Task.FromResult(Encoding.UTF8.GetBytes(csv.ToString()));
     }
 
     /// <summary>The WSUS signing certificate that the agent trusts: the agent system settings' "WsusCertificate".</summary>
@@ -567,11 +656,21 @@ public partial class WindowsAgentController
 
     #region Device health: Defender, DEX, stats
 
-    /// <summary>No Defender data is kept for devices: the device is checked and empty findings are answered.</summary>
+    /// <summary>
+    /// The findings on the device's machine in Defender for Endpoint: its security recommendations, the vulnerabilities
+    /// it is exposed to, its exposure and criticality levels; none for a device that Defender doesn't know.
+    /// </summary>
     public DeviceDefenderStats GetDeviceDefenderStats(int deviceId)
     {
-        AccessibleDevice(deviceId);
-        return new DeviceDefenderStats { RecommendationsCount = 0, WeaknessesCount = 0, ExposureLevel = "" };
+        if (DefenderMachine(deviceId) is not (var read, var machine))
+            return new DeviceDefenderStats { RecommendationsCount = 0, WeaknessesCount = 0, ExposureLevel = "" };
+        var path = $"machines/{Uri.EscapeDataString((string)machine["id"]!)}";
+        return new DeviceDefenderStats
+        {
+            RecommendationsCount = read($"{path}/recommendations").Count, WeaknessesCount = read($"{path}/vulnerabilities").Count,
+            ExposureLevel = (string?)machine["exposureLevel"] ?? "",
+            CriticalityLevel = machine["criticalityLevel"]?.ToString() is { } level && Enum.TryParse<DeviceDefenderCriticalityLevel>(level, true, out var c) ? c : null,
+        };
     }
 
     /// <summary>The device's security recommendations in Defender for Endpoint (none for a device that Defender doesn't know).</summary>
@@ -597,15 +696,9 @@ public partial class WindowsAgentController
     private (TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy Proxy, TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings Settings, Guid AadDeviceId)? DefenderTenant(DeviceEntity device)
     {
         var aadDeviceId = _db.DeviceInfo.Where(i => i.Id == device.ID).Select(i => i.AzureAdId).FirstOrDefault();
-        if (device.ItemID is not int itemId || aadDeviceId == null)
+        if (device.ItemID is not int itemId || aadDeviceId == null || HostedSolution.OrganizationController.O365Tenant(_db, itemId) is not (var proxy, var settings))
             return null;
-        var settings = HostedSolution.OrganizationController.GetOrgSettings<TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings>(
-            _db, itemId, HostedSolution.OrganizationController.O365SettingsName);
-        if (settings?.TenantId == null)
-            return null;
-        var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
-        return (Servers.ServiceProxyFactory.GetPackageServiceProxy<TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy>(_db, packageId, Base.Servers.ResourceGroups.MicrosoftOnlineServices),
-            settings, aadDeviceId.Value);
+        return (proxy, settings, aadDeviceId.Value);
     }
 
     /// <summary>
@@ -613,11 +706,15 @@ public partial class WindowsAgentController
     /// Microsoft Online provider of its organization's space: the machine is the one of the device's Entra device id.
     /// Empty for a device that is not joined to Entra ID, of an organization with no tenant, or that Defender doesn't know.
     /// </summary>
-    private List<Newtonsoft.Json.Linq.JObject> DefenderMachineRead(int deviceId, string list)
+    private List<Newtonsoft.Json.Linq.JObject> DefenderMachineRead(int deviceId, string list) =>
+        DefenderMachine(deviceId) is (var read, var machine) ? read($"machines/{Uri.EscapeDataString((string)machine["id"]!)}/{list}") : [];
+
+    /// <summary>The device's machine in Defender for Endpoint and a reader of Defender's lists; null as for <see cref="DefenderMachineRead"/>.</summary>
+    private (Func<string, List<Newtonsoft.Json.Linq.JObject>> Read, Newtonsoft.Json.Linq.JObject Machine)? DefenderMachine(int deviceId)
     {
         var device = AccessibleDevice(deviceId);
         if (DefenderTenant(device) is not (var proxy, var settings, var aadDeviceId))
-            return [];
+            return null;
         List<Newtonsoft.Json.Linq.JObject> Read(string path)
         {
             var answer = proxy.GetDefenderEndpointResource(settings, path);
@@ -625,15 +722,25 @@ public partial class WindowsAgentController
                 throw new InvalidOperationException($"Defender for Endpoint answered {answer.StatusCode} to {path}: {answer.Content}");
             return (Newtonsoft.Json.Linq.JObject.Parse(answer.Content ?? "{}")["value"] as Newtonsoft.Json.Linq.JArray ?? []).OfType<Newtonsoft.Json.Linq.JObject>().ToList();
         }
-        var machine = Read($"machines?$filter=aadDeviceId eq '{aadDeviceId:D}'").Select(m => (string?)m["id"]).FirstOrDefault(id => !string.IsNullOrEmpty(id));
-        return machine == null ? [] : Read($"machines/{Uri.EscapeDataString(machine)}/{list}");
+        var machine = Read($"machines?$filter=aadDeviceId eq '{aadDeviceId:D}'").FirstOrDefault(m => !string.IsNullOrEmpty((string?)m["id"]));
+        return machine == null ? null : (Read, machine);
     }
 
-    /// <summary>DEX events are not stored row by row (only the device's DEX score in its report): none is listed.</summary>
+    /// <summary>The DEX events of the period that the device's agent sent through the IoT hub ("dex" messages).</summary>
+    private static List<DeviceDexEvent> DexEvents(DeviceEntity device, DateTime dateStart, DateTime dateEnd) =>
+        HubMessages(device, "dex", dateStart, dateEnd).Select(m =>
+        {
+            var e = m.Data.ToObject<DeviceDexEvent>()!;
+            if (e.OccurredAt == default)
+                e.OccurredAt = m.Date;
+            return e;
+        }).ToList();
+
+    /// <summary>The device's DEX events of the period, filtered on a column (LIKE), sorted ("Column [DESC]", newest first by default) and paged.</summary>
     public PagedData<DeviceDexEvent> GetDeviceDexEvents(int deviceId, DateTime dateStart, DateTime dateEnd, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows)
     {
-        AccessibleDevice(deviceId);
-        return new PagedData<DeviceDexEvent> { Data = [], Total = 0 };
+        var events = FilterLike(DexEvents(AccessibleDevice(deviceId), dateStart, dateEnd).OrderByDescending(e => e.OccurredAt), filterColumn, filterValue).ToList();
+        return new PagedData<DeviceDexEvent> { Data = Page(SortBy(events, sortColumn), startRow, maximumRows).ToList(), Total = events.Count };
     }
 
     public DeviceDexSummary GetDeviceDexSummary(int deviceId, DateTime dateStart, DateTime dateEnd)
@@ -642,14 +749,99 @@ public partial class WindowsAgentController
         return new DeviceDexSummary();
     }
 
-    /// <summary>The rollup from the device's last report: its DEX rollup issue; no samples are kept for the rest.</summary>
-    public Task<DeviceStatsRollup> GetDeviceStats(int deviceId) =>
-        Task.FromResult(new DeviceStatsRollup { RollupIssue = GetDeviceRollupIssue(deviceId), Drives = [], Network = [] });
+    /// <summary>How far back the stats' drives and network look into the device's telemetry.</summary>
+    private static readonly TimeSpan StatsWindow = TimeSpan.FromDays(7);
 
+    /// <summary>
+    /// The rollup from the device's last report (its DEX rollup issue), with its drives and network adapters over the
+    /// telemetry of the last week: a drive's last size and free space and how fast it fills, an adapter's average and 95th
+    /// percentile use and the bytes it moved between samples.
+    /// </summary>
+    public Task<DeviceStatsRollup> GetDeviceStats(int deviceId)
+    {
+        var now = DateTime.UtcNow;
+        var samples = GetTelemetry(deviceId, now - StatsWindow, now);
+        var drives = samples.SelectMany(t => (t.Drive ?? []).Select(d => (t.Date, d))).GroupBy(x => x.d.Name).Select(g =>
+        {
+            var (firstDate, first) = g.First();
+            var (lastDate, last) = g.Last();
+            var days = (lastDate - firstDate).TotalDays;
+            var fill = days > 0 ? (double)(last.InUseMb - first.InUseMb) / days : 0;
+            var free = (double)(last.TotalMb - last.InUseMb);
+            return new DriveStats
+            {
+                Name = g.Key, TotalMb = (double)last.TotalMb, FreeMb = free, FreePercent = last.TotalMb > 0 ? free * 100 / (double)last.TotalMb : 0,
+                FillRateMbPerDay = fill, DaysUntilFull = fill > 0 ? free / fill : null,
+            };
+        }).ToArray();
+        var network = samples.SelectMany(t => (t.Network ?? []).Select(n => (t.Date, n))).GroupBy(x => x.n.Name).Select(g =>
+        {
+            var use = g.Select(x => (double)x.n.PercentUssage).Order().ToList();
+            var rows = g.ToList();
+            var seconds = rows.Zip(rows.Skip(1), (a, b) => (b.Date - a.Date).TotalSeconds).ToList();
+            return new NetworkStats
+            {
+                Name = g.Key, AvgPercentUsage = use.Average(), P95PercentUsage = Percentile(use, 0.95),
+                TotalSentBytes = rows.Skip(1).Select((x, i) => (double)x.n.SentBytesPerSec * seconds[i]).Sum(),
+                TotalReceivedBytes = rows.Skip(1).Select((x, i) => (double)x.n.ReceivedBytesPerSec * seconds[i]).Sum(),
+            };
+        }).ToArray();
+        return Task.FromResult(new DeviceStatsRollup { RollupIssue = GetDeviceRollupIssue(deviceId), Drives = drives, Network = network });
+    }
+
+    /// <summary>The value below which the share <paramref name="p"/> of the sorted values lies (nearest rank).</summary>
+    private static double Percentile(IReadOnlyList<double> sorted, double p) =>
+        sorted.Count == 0 ? 0 : sorted[Math.Clamp((int)Math.Ceiling(p * sorted.Count) - 1, 0, sorted.Count - 1)];
+
+    /// <summary>
+    /// The device's last year by day and by month, from its agent's telemetry and DEX events on the IoT hub: CPU, memory,
+    /// drives, disk queue and GPU per day, the day's DEX events, and its critical ones. The DEX score is kept for the
+    /// agent's last report only, so it stands on that report's day.
+    /// </summary>
     public Task<DeviceStatsYearlySummary> GetDeviceStatsYearly(int deviceId)
     {
-        AccessibleDevice(deviceId);
-        return Task.FromResult(new DeviceStatsYearlySummary { Daily = [], ByMonth = [], CriticalIncidents365d = [] });
+        var device = AccessibleDevice(deviceId);
+        var end = DateTime.UtcNow;
+        var start = end.Date.AddDays(-364);
+        var samples = GetTelemetry(deviceId, start, end).GroupBy(t => t.Date.Date).ToDictionary(g => g.Key, g => g.ToList());
+        var events = DexEvents(device, start, end);
+        var byDay = events.GroupBy(e => e.OccurredAt.ToUniversalTime().Date).ToDictionary(g => g.Key, g => g.ToList());
+        var score = _db.DeviceInfo.Where(i => i.Id == deviceId).Select(i => new { i.DexScoreOverall, i.DexBand, i.DexGeneratedUtc }).FirstOrDefault();
+        static double P95(IEnumerable<double> values) => Percentile(values.Order().ToList(), 0.95);
+        var daily = samples.Keys.Union(byDay.Keys).Order().Select(day =>
+        {
+            var t = samples.GetValueOrDefault(day) ?? [];
+            var cpu = t.Select(x => (x.Cpu ?? []).Select(c => (double)c.PercentUssage).DefaultIfEmpty(0).Average()).ToList();
+            var drives = t.SelectMany(x => x.Drive ?? []).Where(d => d.TotalMb > 0).Select(d => (double)((d.TotalMb - d.InUseMb) * 100 / d.TotalMb)).ToList();
+            var dex = byDay.GetValueOrDefault(day) ?? [];
+            var scored = score?.DexGeneratedUtc?.Date == day && score.DexScoreOverall != null;
+            return new DeviceStatsDailyPoint
+            {
+                DateUtc = day, ScoreOverall = scored ? score!.DexScoreOverall!.Value : 0, Band = scored ? (DexBand)(score!.DexBand ?? 0) : DexBand.Healthy,
+                CpuAvgPercent = cpu.DefaultIfEmpty(0).Average(), CpuP95Percent = P95(cpu),
+                MemoryP95UsedPercent = P95(t.Where(x => x.Memory?.TotalMb > 0).Select(x => (double)(x.Memory.InUseMb * 100 / x.Memory.TotalMb))),
+                WorstDriveFreePercent = drives.Count > 0 ? drives.Min() : null,
+                DiskQueueP95Length = P95(t.SelectMany(x => x.DiskQueue ?? []).Select(q => (double)q.AvgQueueLength)),
+                GpuP95Percent = P95(t.SelectMany(x => x.Gpu ?? []).Select(g => (double)g.UsagePercent)),
+                DexTotalEvents = dex.Count, DexCriticalEvents = dex.Count(e => e.Level == DeviceDexEventLevel.Critical),
+            };
+        }).ToArray();
+        var byMonth = daily.GroupBy(d => (d.DateUtc.Year, d.DateUtc.Month)).Select(g => new DeviceStatsMonthlyPoint
+        {
+            Year = g.Key.Year, Month = g.Key.Month, DaysCovered = g.Count(), DaysSuppressed = g.Count(d => d.Suppressed),
+            DaysMissing = DateTime.DaysInMonth(g.Key.Year, g.Key.Month) - g.Count(), AvgScore = g.Average(d => d.ScoreOverall), WorstBand = g.Max(d => d.Band),
+            AvgCpuP95Percent = g.Average(d => d.CpuP95Percent), AvgMemoryP95UsedPercent = g.Average(d => d.MemoryP95UsedPercent),
+            MinDriveFreePercent = g.Min(d => d.WorstDriveFreePercent), DexTotalEvents = g.Sum(d => d.DexTotalEvents), DexCriticalEvents = g.Sum(d => d.DexCriticalEvents),
+        }).ToArray();
+        var critical = events.Where(e => e.Level == DeviceDexEventLevel.Critical).OrderByDescending(e => e.OccurredAt).Select(e => new DexCriticalEvent
+        {
+            OccurredAt = e.OccurredAt, Category = e.Category, Channel = e.Source, ApplicationName = e.ApplicationName, Summary = e.Summary,
+        }).ToArray();
+        return Task.FromResult(new DeviceStatsYearlySummary
+        {
+            Meta = new DeviceStatsMeta { DeviceGuid = device.Guid, IoTDeviceId = device.IoTName, DeviceName = device.Name, WindowStartUtc = start, WindowEndUtc = end, GeneratedAtUtc = end },
+            Daily = daily, ByMonth = byMonth, CriticalIncidents365d = critical,
+        });
     }
 
     public TelemetryAggregation[] GetTelemetryAggregated(int deviceId, DateTime dateStart, DateTime dateEnd, string[] metrics, string bucket, string stat) =>
