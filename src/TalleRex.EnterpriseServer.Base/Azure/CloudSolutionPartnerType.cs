@@ -6,4 +6,5 @@ namespace TalleRex.EnterpriseServer.Base.Azure;
 public enum CloudSolutionPartnerType
 {
     Direct,
+    InDirect,
 }

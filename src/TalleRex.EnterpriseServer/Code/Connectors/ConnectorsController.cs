@@ -117,17 +117,28 @@ public class ConnectorsController : IConnectorsController
     }
 
     /// <summary>
-    /// The organization's Entra groups are read from its Microsoft 365 tenant, which this panel reaches through no
-    /// connection of its own; the answer says so rather than listing nothing as if there were no groups.
+    /// The organization's Entra security groups, read from its Microsoft 365 tenant through the Microsoft Online provider
+    /// of its space; a mail-enabled security group is listed as unusable. An organization with no tenant is told so.
     /// </summary>
     public EntraAccessGroupCandidatesInfo GetEntraAccessGroupCandidates(int orgItemId)
     {
         ConnectorStore.CheckOrganization(_db, _security, orgItemId);
+        if (HostedSolution.OrganizationController.O365Tenant(_db, orgItemId) is not (var proxy, var settings))
+            return new EntraAccessGroupCandidatesInfo
+            {
+                Availability = EntraAccessGroupAvailability.TenantNotConnected,
+                Message = "The organization has no Microsoft 365 tenant connected, so its Entra groups cannot be listed.",
+                Groups = new List<EntraAccessGroupCandidateInfo>(),
+            };
+        var mailEnabled = proxy.GetO365DistributionListGroups(settings).Select(g => g.AzureObjectId).ToHashSet(StringComparer.OrdinalIgnoreCase);
         return new EntraAccessGroupCandidatesInfo
         {
-            Availability = EntraAccessGroupAvailability.TenantNotConnected,
-            Message = "The organization has no Microsoft 365 tenant connected, so its Entra groups cannot be listed.",
-            Groups = new List<EntraAccessGroupCandidateInfo>(),
+            Availability = EntraAccessGroupAvailability.Available,
+            Groups = proxy.GetO365SecurityGroups(settings).OrderBy(g => g.DisplayName, StringComparer.OrdinalIgnoreCase).Select(g => new EntraAccessGroupCandidateInfo
+            {
+                GroupId = g.AzureObjectId, DisplayName = g.DisplayName,
+                UnusableReason = mailEnabled.Contains(g.AzureObjectId ?? "") ? EntraAccessGroupUnusableReason.MailEnabledSecurity : EntraAccessGroupUnusableReason.None,
+            }).ToList(),
         };
     }
 

@@ -594,8 +594,8 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Records the opening of one password of the list; the password's value is not kept in these tables (the
-    /// documentation vault holds it), so null is answered.
+    /// The value of one password of the list, read from the documentation's vault; the opening is recorded on the
+    /// password's log. Null for a password that isn't on the link, or without the sign-in that the link needs.
     /// </summary>
     public Task<string> PressShowPasswordButtonAccessTokenLink(string publicLink, int passwordAccessTokenId, string ipAddress, string microsoftAuthSessionId = null!)
     {
@@ -605,8 +605,13 @@ public partial class OrganizationController
         var data = ReadLinkData(link);
         if (!data.PasswordIds.Contains(passwordAccessTokenId) || (data.RequiresAuthorization && string.IsNullOrEmpty(microsoftAuthSessionId)))
             return Task.FromResult<string>(null!);
+        var password = LinkedPasswords(data).FirstOrDefault(p => p.ID == passwordAccessTokenId);
+        if (password == null)
+            return Task.FromResult<string>(null!);
         _taskManager.WriteInfo("ORGANIZATION", "PASSWORD_VIEW", passwordAccessTokenId.ToString(global::System.Globalization.CultureInfo.InvariantCulture), $"Ip={ipAddress}");
-        return Task.FromResult<string>(null!);
+        _db.PasswordsLog.Add(new PasswordsLogEntity { PasswordId = password.ID, UserId = _security.UserId, CreatedDate = DateTime.UtcNow, Comment = $"Password value read through its public link (Ip={ipAddress})" });
+        _db.SaveChanges();
+        return Task.FromResult(Documentation.Passwords.PasswordsController.GetSecret(_db, password.ObjectName, password.Version));
     }
 
     #endregion
@@ -955,11 +960,25 @@ public partial class OrganizationController
         return list;
     }
 
-    /// <summary>Service levels keep no licence lists in the panel's tables: nothing is known to be missing.</summary>
+    /// <summary>
+    /// The licences of the service level that the user holds neither as such nor as one of their service level upgrades,
+    /// each with the names of those upgrades.
+    /// </summary>
     public ServiceLevelMissingLicense[] GetUserServiceLevelMissingLicenses(int itemId, int accountId, int levelId)
     {
         DemandOrgItem(itemId);
-        return Array.Empty<ServiceLevelMissingLicense>();
+        var held = _db.O365UserLicenses.Where(l => l.ItemID == itemId && l.AccountID == accountId).Select(l => l.OfferId).ToHashSet();
+        var required = _db.SupportServiceLevelsLicenses.Where(l => l.LevelId == levelId).Select(l => new { l.OfferId, l.Offer.DisplayName }).ToList();
+        var offers = required.Select(r => r.OfferId).ToList();
+        var upgrades = _db.Office365ServiceLevelOfferUpgrades.Where(u => offers.Contains(u.ParentOfferId)).Select(u => new { u.ParentOfferId, u.OfferId }).ToList();
+        var upgradeIds = upgrades.Select(u => u.OfferId).ToList();
+        var names = _db.O365Offers.Where(o => upgradeIds.Contains(o.OfferId)).ToDictionary(o => o.OfferId, o => o.DisplayName);
+        return required.Where(r => !held.Contains(r.OfferId) && !upgrades.Any(u => u.ParentOfferId == r.OfferId && held.Contains(u.OfferId)))
+            .OrderBy(r => r.DisplayName).Select(r => new ServiceLevelMissingLicense
+            {
+                DisplayName = r.DisplayName ?? r.OfferId,
+                UpgradeDisplayNames = upgrades.Where(u => u.ParentOfferId == r.OfferId).Select(u => names.GetValueOrDefault(u.OfferId) ?? u.OfferId).Order().ToArray(),
+            }).ToArray();
     }
 
     /// <summary>Creates the user in the destination organization, then deletes it in the old one; answers the new account.</summary>

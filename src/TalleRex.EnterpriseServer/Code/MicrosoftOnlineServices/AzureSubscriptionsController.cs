@@ -65,8 +65,10 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
         };
     }
 
+    /// <summary>The meter's rates, by the quantity from which each applies.</summary>
     public Rate[] GetAzureRateCardMeteRates(long meterId) =>
-        Db.AzureRateCardMeterRates.AsNoTracking().Where(r => r.Id == meterId).Select(r => new Rate()).ToArray();
+        Db.AzureRateCardMeterRates.AsNoTracking().Where(r => r.MeterId == meterId).Select(r => new Rate { Quantity = r.Quantity, Price = r.Rate }).ToList()
+            .OrderBy(r => r.Quantity).ToArray();
 
     public RateCard[] GetAzureRateCards() =>
         Db.AzureRateCards.AsNoTracking().OrderBy(r => r.Id).Select(r => new RateCard { Id = r.Id }).ToArray();
@@ -123,11 +125,11 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
         return new ResultObject { IsSuccess = true, AdditionalInfo = record.SubscriptionId };
     }
 
-    /// <summary>Every partner is a direct one here: the type has no other value.</summary>
+    /// <summary>The partner type that the user's Azure policy (its own or inherited) sets in its billing policy.</summary>
     public CloudSolutionPartnerType GetCloudSolutionPartnerType(int userId)
     {
         Security.CheckUserAccess(Db, userId);
-        return CloudSolutionPartnerType.Direct;
+        return (CloudSolutionPartnerType)new AzurePolicy(Users.UserSettingsStore.Load(Db, userId, Base.Users.UserSettings.AZURE_POLICY)).PartnerType;
     }
 
     public MosSubscription[] GetExistingAzureSubscriptions(int itemId) =>

@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Upgrade;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.Core;
 
 namespace TalleRex.EnterpriseServer.Code.System;
@@ -81,8 +82,38 @@ public partial class SystemController
         }
     }
 
-    public int SendPasswordsListViewEmail(int userId, List<int> passwordsIds, string sentToEmail, int senderUserId, string pageUrl, bool requiresAuthorization, int? expirationHours = null) =>
-        throw new InvalidOperationException("Sending a password list needs the documentation passwords' access tokens, which this service does not keep.");
+    /// <summary>How long a mailed password list lives when no period is given (the documentation table's first choice).</summary>
+    private const int PasswordsListDefaultHours = 8;
+
+    /// <summary>
+    /// Mails a public link (the portal's public link page, <paramref name="pageUrl"/>/{code}) to the user's passwords of
+    /// the list: the link keeps the passwords and whether opening it needs a Microsoft sign-in, for the hours given.
+    /// Answers the mail's result; a password that isn't the user's, or no address, is refused.
+    /// </summary>
+    public int SendPasswordsListViewEmail(int userId, List<int> passwordsIds, string sentToEmail, int senderUserId, string pageUrl, bool requiresAuthorization, int? expirationHours = null)
+    {
+        _security.CheckUserAccess(_db, userId);
+        var ids = (passwordsIds ?? []).Distinct().ToList();
+        if (ids.Count == 0 || _db.Passwords.Count(p => ids.Contains(p.ID) && p.UserId == userId && p.DeletedAt == null) != ids.Count)
+            throw new ArgumentException($"Not every password is one of user {userId}'s.", nameof(passwordsIds));
+        if (string.IsNullOrWhiteSpace(sentToEmail) || !sentToEmail.Contains('@'))
+            throw new ArgumentException("An e-mail address is required.", nameof(sentToEmail));
+        var code = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
+        var link = (pageUrl ?? "").TrimEnd('/') + "/" + code;
+        var now = DateTimeOffset.UtcNow;
+        var expires = now.AddHours(expirationHours is > 0 ? expirationHours.Value : PasswordsListDefaultHours);
+        _db.PublicLinks.Add(new PublicLinksEntity
+        {
+            UserId = userId, Link = link, LinkHash = PublicLinks.PublicLinksController.HashLink(code), LinkType = (int)Base.PublicLinks.PublicLinkType.PasswordView,
+            CreatedDate = now, ExpirationDate = expires,
+            DataJson = global::System.Text.Json.JsonSerializer.Serialize(new { AccessTokenGuid = Guid.NewGuid(), PasswordIds = ids, RequiresAuthorization = requiresAuthorization }),
+        });
+        _db.SaveChanges();
+        var sender = _db.Users.Where(u => u.UserID == senderUserId).Select(u => u.Username).FirstOrDefault() ?? "";
+        return SendMail(null!, sentToEmail.Trim(), "Passwords shared with you",
+            $"<p>{WebUtility.HtmlEncode(sender)} shares {ids.Count} password(s) with you.</p><p><a href=\"{link}\">{link}</a></p>" +
+            $"<p>The link works until {expires:yyyy-MM-dd HH:mm} UTC.</p>", true, null!);
+    }
 
     /// <summary>The quotas of the server administrator's package (the licence's quotas).</summary>
     public List<QuotaInfo> GetQuotas() => PackageQuotas(ServerAdminPackageId);

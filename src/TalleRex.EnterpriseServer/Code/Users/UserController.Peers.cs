@@ -477,8 +477,8 @@ public partial class UserController
     }
 
     /// <summary>
-    /// Null when the password was never set; <see cref="DateTime.MaxValue"/> when it doesn't expire, which it doesn't
-    /// unless a maximum age is set (no policy of this database holds one).
+    /// Null when the password was never set; when it was changed plus the maximum age of the password policy that binds
+    /// the peer (as sign-in expires it); <see cref="DateTime.MaxValue"/> when it doesn't expire.
     /// </summary>
     public DateTime? GetPeerExpirationPasswordDate(int peerId)
     {
@@ -486,7 +486,8 @@ public partial class UserController
         var changed = _db.Users.Where(u => u.UserID == peerId).Select(u => new { u.PasswordChanged, u.Password }).FirstOrDefault();
         if (changed == null || string.IsNullOrEmpty(changed.Password))
             return null;
-        return DateTime.MaxValue;
+        return UserSettingsStore.PasswordPolicyExtended(_db, peerId) is { PolicyEnabled: true, PasswodMaxAge: > 0 } policy && changed.PasswordChanged is DateTime at
+            ? at.AddDays(policy.PasswodMaxAge.Value) : DateTime.MaxValue;
     }
 
     public ResultObject SendPeerResetNotification(int peerId, string reason, string contactTo, bool sendAsEmail, string baseUrl)

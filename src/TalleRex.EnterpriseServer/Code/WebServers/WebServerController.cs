@@ -595,13 +595,14 @@ public partial class WebServerController : IWebServerController
             .Select(s => new KeyValue { Key = s.Key, Value = s.Value }).ToArray();
 
     /// <summary>
-    /// No scanner writes infection records for sites into this database (WebrootSites are endpoint sites, not web
-    /// sites), so a readable site answers false.
+    /// Whether the antivirus scan found infected files on the site: the infected-file records of its last scan (of any
+    /// scan where none is recorded).
     /// </summary>
     public bool IsSiteInfected(int siteId)
     {
         DemandSite(siteId);
-        return false;
+        var lastScan = _db.AntivirusScanHistory.Where(s => s.SiteID == siteId).OrderByDescending(s => s.StartTime).ThenByDescending(s => s.ID).Select(s => (int?)s.ID).FirstOrDefault();
+        return _db.AntivirusInfectedHistory.Any(h => h.SiteID == siteId && (lastScan == null || h.ScanID == lastScan));
     }
 
     #endregion

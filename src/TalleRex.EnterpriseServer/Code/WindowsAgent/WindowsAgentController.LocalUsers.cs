@@ -255,8 +255,7 @@ public partial class WindowsAgentController
     {
         var user = LocalUserRow(localUserId);
         return _db.DeviceActiveUsersHistory.Where(h => h.DeviceId == user.DeviceId && h.UserGuid == localUserId)
-            .OrderByDescending(h => h.LoginDate).Select(h => h.LoginDate).ToList()
-            .Select(_ => new DeviceActiveUsersHistoryItem()).ToArray();
+            .OrderByDescending(h => h.LoginDate).Select(h => new DeviceActiveUsersHistoryItem { LoginDate = h.LoginDate }).ToArray();
     }
 
     #endregion

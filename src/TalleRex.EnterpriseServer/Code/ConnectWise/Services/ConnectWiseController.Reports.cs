@@ -165,9 +165,37 @@ public partial class ConnectWiseController
         }).ToList();
     }
 
-    /// <summary>The check-in details model holds no members yet: one entry per member that the employee report lists.</summary>
+    /// <summary>
+    /// The members that the employee report lists, each with the check-in of their organization account (by e-mail) in
+    /// the span (today when none is given): the last work entry's state, its lunch and the tickets of its last check-in.
+    /// </summary>
     public async Task<IEnumerable<ConnectWiseSystemMemberWithCheckInDetails>> GetSystemMembersWithCheckInDetails(DateTime? dateFrom, DateTime? dateTo)
-        => (await GetSystemMembersIncludedInEmployeeReport()).Select(_ => new ConnectWiseSystemMemberWithCheckInDetails()).ToList();
+    {
+        var from = dateFrom ?? DateTime.Today;
+        var to = dateTo ?? from.AddDays(1);
+        var members = (await GetSystemMembersIncludedInEmployeeReport()).ToList();
+        var emails = members.Select(m => m.Email).Where(e => !string.IsNullOrEmpty(e)).ToList();
+        var accounts = await _db.ExchangeAccounts.AsNoTracking().Where(a => emails.Contains(a.PrimaryEmailAddress)).Select(a => new { a.AccountID, a.PrimaryEmailAddress }).ToListAsync();
+        var entries = CheckIn.CheckInData.Entries(_db, accounts.Select(a => a.AccountID), from, to);
+        return members.Select(m =>
+        {
+            var account = accounts.FirstOrDefault(a => string.Equals(a.PrimaryEmailAddress, m.Email, StringComparison.OrdinalIgnoreCase));
+            var entry = account == null ? null : entries.LastOrDefault(e => e.AccountId == account.AccountID);
+            var points = entry?.TimeEntryPoints.OrderBy(p => p.Date).ToList() ?? [];
+            var lastIn = points.LastOrDefault(p => p.Type == (int)Base.CheckIn.TimeEntryPointType.CheckIn);
+            var lunch = points.FirstOrDefault(p => p.Type == (int)Base.CheckIn.TimeEntryPointType.Lunch);
+            return new ConnectWiseSystemMemberWithCheckInDetails
+            {
+                Id = m.Id, Identifier = m.Identifier, Email = m.Email, FirstName = m.FirstName, LastName = m.LastName, UserId = m.UserId,
+                OpenedTicketsIds = m.OpenedTicketsIds, Scheduled48hTicketsIds = m.Scheduled48hTicketsIds, ScheduledOver48hTicketsIds = m.ScheduledOver48hTicketsIds,
+                ResolvedTicketsIds = m.ResolvedTicketsIds, SlaScore = m.SlaScore, UtilizationRate = m.UtilizationRate,
+                CheckInStatus = entry == null ? "No Check-in Today"
+                    : entry.EndDate is { } end ? $"Checked Out at {end.LocalDateTime:HH:mm}" : $"Checked In at {(lastIn?.Date ?? entry.StartDate).LocalDateTime:HH:mm}",
+                LunchTime = lunch == null ? "" : lunch.Date.LocalDateTime.ToString("HH:mm", CultureInfo.InvariantCulture),
+                Tickets = (lastIn?.TimeEntryLinks ?? []).Where(l => l.Type == CheckIn.CheckInData.TicketLink && l.Value != null).Select(l => l.Value!.Value).ToList(),
+            };
+        }).ToList();
+    }
 
     public async Task<IEnumerable<ConnectWiseSystemMember>> GetAllSystemMembersLight()
     {
