@@ -82,7 +82,7 @@ public partial class SystemController
         }
     }
 
-    /// <summary>How long a mailed password list lives when no period is given (the documentation table's first choice).</summary>
+    /// <summary>How long a mailed password list lives when neither the sender nor the password manager policy gives a period (the documentation table's first choice).</summary>
     private const int PasswordsListDefaultHours = 8;
 
     /// <summary>
@@ -101,7 +101,9 @@ public partial class SystemController
         var code = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
         var link = (pageUrl ?? "").TrimEnd('/') + "/" + code;
         var now = DateTimeOffset.UtcNow;
-        var expires = now.AddHours(expirationHours is > 0 ? expirationHours.Value : PasswordsListDefaultHours);
+        var policyHours = int.TryParse(Users.UserSettingsStore.Load(_db, userId, Base.Users.UserSettings.AZURE_KEY_VAULT_POLICY)[Base.Users.UserSettings.AZURE_KEY_VAULT_EXPIRATION_OF_PASSWORDS_LIST_VIEW_LINK_IN_HOURS],
+            NumberStyles.Integer, CultureInfo.InvariantCulture, out var h) ? h : 0;
+        var expires = now.AddHours(expirationHours is > 0 ? expirationHours.Value : policyHours > 0 ? policyHours : PasswordsListDefaultHours);
         _db.PublicLinks.Add(new PublicLinksEntity
         {
             UserId = userId, Link = link, LinkHash = PublicLinks.PublicLinksController.HashLink(code), LinkType = (int)Base.PublicLinks.PublicLinkType.PasswordView,
