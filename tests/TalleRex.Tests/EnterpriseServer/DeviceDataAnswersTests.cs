@@ -147,8 +147,12 @@ public class DeviceDataAnswersTests
         Assert.Equal(new[] { "LAPTOP-7" }, listed.Items.Select(d => d.DisplayName));
         Assert.Equal(2, (await service.GetUnmanagedDevices(new UnmanagedDevicesFilterPaged { OrgItemId = orgs.OrgItemId, ShowMobile = true })).Count);
         Assert.Empty((await service.GetUnmanagedDevices(new UnmanagedDevicesFilterPaged { OrgItemId = orgs.OrgItemId, Status = UnmanagedDevicesFilter.NoContact180 })).Items);
-        var csv = Encoding.UTF8.GetString(await service.ExportUnmanagedDevices(orgs.OrgItemId, new UnmanagedDevicesFilterPaged()));
-        Assert.Contains($"LAPTOP-7,{laptop}", csv);
+        using (var book = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(await service.ExportUnmanagedDevices(orgs.OrgItemId, new UnmanagedDevicesFilterPaged()))))
+        {
+            var sheet = new System.IO.StreamReader(book.GetEntry("xl/worksheets/sheet1.xml")!.Open()).ReadToEnd();
+            Assert.Contains(laptop.ToString(), sheet);
+            Assert.DoesNotContain(agentAad.ToString(), sheet);
+        }
 
         await Assert.ThrowsAsync<ArgumentException>(() => service.DeleteUnmanagedDevices(orgs.OrgItemId, [Guid.NewGuid().ToString()]));
         await service.DeleteUnmanagedDevices(orgs.OrgItemId, [listed.Items[0].ObjectId]);

@@ -632,17 +632,18 @@ public partial class WindowsAgentController
         await _db.SaveChangesAsync();
     }
 
-    /// <summary>A CSV of the unmanaged devices that the filter shows (all its pages).</summary>
+    /// <summary>A workbook of the unmanaged devices that the filter shows (all its pages), as the page saves it (.xlsx).</summary>
     public Task<byte[]> ExportUnmanagedDevices(int orgItemId, UnmanagedDevicesFilterPaged filter)
     {
         filter ??= new UnmanagedDevicesFilterPaged();
         filter.OrgItemId = orgItemId;
         CheckOrgItemAccess(orgItemId);
-        var csv = new StringBuilder("Name,DeviceId,ObjectId,Enabled,OperatingSystem,Ownership,Version,JoinType,Owner,UserPrincipalName,ManagementAgent,IsCompliant,Registered,LastSeen\r\n");
-        foreach (var m in UnmanagedRows(filter))
-            csv.Append(string.Join(",", new[] { m.DisplayName, m.DeviceId, m.ObjectId, m.Enabled.ToString(), m.OperatingSystem, m.Ownership, m.Version, m.JoinType, m.Owner,
-                m.UserPrincipalName, m.ManagementAgent, m.IsCompliant?.ToString(), m.Registered?.ToString("u"), m.Activity?.ToString("u") }.Select(Csv))).Append("\r\n");
-        return Task.FromResult(Encoding.UTF8.GetBytes(csv.ToString()));
+        string[] header = ["Name", "DeviceId", "ObjectId", "Enabled", "OperatingSystem", "Ownership", "Version", "JoinType", "Owner", "UserPrincipalName", "ManagementAgent", "IsCompliant", "Registered", "LastSeen"];
+        return Task.FromResult(Log.AuditLogController.Xlsx("Unmanaged devices", header, UnmanagedRows(filter).Select(m => new object[]
+        {
+            m.DisplayName, m.DeviceId, m.ObjectId, m.Enabled, m.OperatingSystem, m.Ownership, m.Version, m.JoinType, m.Owner, m.UserPrincipalName,
+            m.ManagementAgent, m.IsCompliant, m.Registered, m.Activity,
+        })));
     }
 
     /// <summary>The WSUS signing certificate that the agent trusts: the agent system settings' "WsusCertificate".</summary>
