@@ -25,6 +25,9 @@ internal sealed class TxtResolver(string name, string text) : IExternalDnsResolv
 		});
 
 	public Task<DnssecStatusResult> GetDnssecStatus(int itemId, string domain) => Task.FromResult(new DnssecStatusResult());
+
+	/// <summary>No registry knows the domain.</summary>
+	public Task<DomainWhoisInfo> LookupWhois(int itemId, string domain) => Task.FromResult(new DomainWhoisInfo());
 }
 
 /// <summary>The WebDAV portal's remote app list: feed found by the login's _msradc TXT record, read, cached.</summary>

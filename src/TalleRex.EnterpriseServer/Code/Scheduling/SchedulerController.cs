@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
+using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.Scheduling
@@ -52,6 +53,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // The panel itself: audit log, reports on spaces and schedules, retention, copies.
 
             // Domains, mail filtering and addresses.
+            (DomainExpirationTask.TaskId, UserRole.Administrator, DomainExpirationTask.Parameters, typeof(DomainExpirationTask).FullName),
 
             // Organizations: directory users, groups, passwords, RDS.
 

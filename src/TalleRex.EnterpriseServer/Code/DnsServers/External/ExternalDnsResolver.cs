@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using DnsClient;
 using DnsClient.Protocol;
@@ -167,5 +169,67 @@ public class ExternalDnsResolver : IExternalDnsResolver
             throw new ArgumentException("A domain is needed.", nameof(domain));
         Policy(itemId);
         return Task.FromResult(new DnssecStatusResult());
+    }
+
+    /// <summary>The WHOIS keys that name each part of a registration, as the registries write them.</summary>
+    private static readonly string[] ExpiryKeys = ["Registry Expiry Date", "Registrar Registration Expiration Date", "Expiration Date", "Expiry Date", "paid-till", "expires"];
+    private static readonly string[] CreationKeys = ["Creation Date", "created", "Registered on"];
+    private static readonly string[] UpdatedKeys = ["Updated Date", "last-modified", "changed"];
+    private static readonly string[] NotFound = ["No match", "NOT FOUND", "No Data Found", "No entries found", "Status: free", "is available"];
+
+    public async Task<DomainWhoisInfo> LookupWhois(int itemId, string domain)
+    {
+        var name = domain?.Trim().TrimEnd('.').ToLowerInvariant() ?? "";
+        if (!DomainMailAuthService.IsDomainName(name))
+            throw new ArgumentException($"'{domain}' is not a domain name.", nameof(domain));
+        var policy = Policy(itemId);
+        int Setting(string key, int fallback) =>
+            int.TryParse(policy.GetValueOrDefault(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) && v >= 0 ? v : fallback;
+        var port = Setting(UserSettings.DOMAIN_POLICY_WHOIS_QUERY_PORT, 43);
+        var timeout = Setting(UserSettings.DOMAIN_POLICY_WHOIS_DIRECT_TCP_TIMEOUT_MS, 10_000);
+        var pause = Setting(UserSettings.DOMAIN_POLICY_WHOIS_QUERY_TIMEOUT_MS, 600);
+        var retries = Setting(UserSettings.DOMAIN_POLICY_WHOIS_QUERY_RETRIES, 0);
+
+        var host = name[(name.LastIndexOf('.') + 1)..] + ".whois-servers.net";
+        var address = (await Client(itemId).GetHostEntryAsync(host))?.AddressList.FirstOrDefault()
+            ?? throw new InvalidOperationException($"The WHOIS server {host} is not found through the domain policy's resolvers.");
+        for (var attempt = 0; ; attempt++)
+        {
+            try
+            {
+                using var cancel = new global::System.Threading.CancellationTokenSource(timeout > 0 ? timeout : 10_000);
+                using var tcp = new TcpClient(address.AddressFamily);
+                await tcp.ConnectAsync(address, port, cancel.Token);
+                await using var stream = tcp.GetStream();
+                await stream.WriteAsync(Encoding.ASCII.GetBytes(name + "\r\n"), cancel.Token);
+                using var reader = new global::System.IO.StreamReader(stream, Encoding.UTF8);
+                return ParseWhois(await reader.ReadToEndAsync(cancel.Token));
+            }
+            catch (Exception ex) when (attempt < retries && ex is SocketException or OperationCanceledException or global::System.IO.IOException)
+            {
+                await Task.Delay(pause);
+            }
+        }
+    }
+
+    /// <summary>The registration's dates, registrar and name servers from the "key: value" lines of a WHOIS answer.</summary>
+    private static DomainWhoisInfo ParseWhois(string text)
+    {
+        var lines = text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && l[0] is not ('%' or '#' or '>')).Select(l => l.Split(':', 2))
+            .Where(p => p.Length == 2).Select(p => (Key: p[0].Trim(), Value: p[1].Trim())).ToList();
+        string? Value(string[] keys) => lines.FirstOrDefault(l => keys.Contains(l.Key, StringComparer.OrdinalIgnoreCase) && l.Value.Length > 0).Value;
+        DateTime? Date(string[] keys) => DateTime.TryParse(Value(keys), CultureInfo.InvariantCulture,
+            DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var d) ? d : null;
+        var found = lines.Count > 0 && !NotFound.Any(n => text.Contains(n, StringComparison.OrdinalIgnoreCase));
+        return new DomainWhoisInfo
+        {
+            Found = found,
+            ExpirationDate = Date(ExpiryKeys),
+            CreationDate = Date(CreationKeys),
+            UpdatedDate = Date(UpdatedKeys),
+            Registrar = Value(["Registrar", "registrar"]),
+            NameServers = lines.Where(l => l.Key.Equals("Name Server", StringComparison.OrdinalIgnoreCase) || l.Key.Equals("nserver", StringComparison.OrdinalIgnoreCase))
+                .Select(l => l.Value.Split(' ')[0].TrimEnd('.').ToLowerInvariant()).Where(v => v.Length > 0).Distinct().ToArray(),
+        };
     }
 }

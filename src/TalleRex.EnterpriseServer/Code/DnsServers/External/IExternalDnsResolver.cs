@@ -15,4 +15,10 @@ public interface IExternalDnsResolver
     /// </summary>
     Task<ExternalDnsLookupResult> LookupDnsRecords(int itemId, string name, DnsRecordType recordType);
     Task<DnssecStatusResult> GetDnssecStatus(int itemId, string domain);
+
+    /// <summary>
+    /// The domain's registration, asked of its top-level domain's WHOIS server (the host "&lt;tld&gt;.whois-servers.net",
+    /// found through the policy's resolvers) on the policy's WHOIS port, timeout and retries.
+    /// </summary>
+    Task<DomainWhoisInfo> LookupWhois(int itemId, string domain);
 }

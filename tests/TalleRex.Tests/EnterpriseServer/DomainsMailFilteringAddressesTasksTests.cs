@@ -1,0 +1,62 @@
+using ARSoft.Tools.Net.Dns;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.DnsServers.External;
+using TalleRex.EnterpriseServer.Code.Servers;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// The scheduled task kinds of "Domains, mail filtering and addresses", each saved as its add-schedule panel saves it
+/// and run as "run now" runs it (<see cref="ScheduledTaskRun"/>), its lookups answered by <see cref="TestNameServer"/>.
+/// </summary>
+public class DomainsMailFilteringAddressesTasksTests
+{
+    /// <summary>The administrator's space with the domains named, and the domain policy pointed at the test's name and WHOIS servers.</summary>
+    private static int SeedDomains(EsDatabase db, TestNameServer ns, params string[] domains)
+    {
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var package = new PackagesEntity { UserID = 1, PackageName = "Domains", StatusID = 1 };
+        context.Packages.Add(package);
+        context.SaveChanges();
+        context.Domains.AddRange(domains.Select(d => new DomainsEntity { PackageID = package.PackageID, DomainName = d, RegistrarName = "" }));
+        foreach (var (name, value) in new[] { (UserSettings.DOMAIN_POLICY_EXTERNAL_DNS_RESOLVERS, TestNameServer.Address), (UserSettings.DOMAIN_POLICY_WHOIS_QUERY_PORT, $"{ns.WhoisPort}") })
+            context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.DOMAIN_POLICY, PropertyName = name, PropertyValue = value });
+        context.SaveChanges();
+        return package.PackageID;
+    }
+
+    [Fact]
+    public async Task Domain_expiration_looks_the_domains_up_and_mails_the_expiring_missing_and_external_ones()
+    {
+        using var db = new EsDatabase();
+        using var ns = new TestNameServer();
+        using var run = new ScheduledTaskRun(db);
+        var expires = DateTime.UtcNow.AddDays(10).Date;
+        ns.Registrations["expiring.test"] = $"Registrar: Stand-in Registrar\r\nRegistry Expiry Date: {expires:yyyy-MM-ddTHH:mm:ssZ}\r\n";
+        ns.Registrations["later.test"] = "Registrar: Stand-in Registrar\r\nRegistry Expiry Date: 2040-01-01T00:00:00Z\r\n";
+        ns.Add("later.test", RecordType.Ns, "ns1.elsewhere.test");
+        var package = SeedDomains(db, ns, "expiring.test", "later.test", "gone.test");
+
+        await run.Run(package, DomainExpirationTask.TaskId, new Dictionary<string, string>
+        {
+            ["ENABLE_NOTIFICATION"] = "True", ["INCLUDE_NONEXISTEN_DOMAINS"] = "True", ["INCLUDE_EXTERNAL_NS_DOMAINS"] = "True",
+            ["MAIL_TO"] = "ops@tallerex.test", ["DAYS_BEFORE"] = "30", ["WEB_PORTAL_URL"] = "http://portal.test/",
+        });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("ops@tallerex.test", letter.To);
+        Assert.Contains($"expiring.test: expires {expires:yyyy-MM-dd}", letter.Body);
+        Assert.Contains("gone.test: not found at its registry", letter.Body);
+        Assert.Contains("later.test: ns1.elsewhere.test", letter.Body);
+        Assert.DoesNotContain("later.test: expires", letter.Body);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        Assert.Equal(new DateTime(2040, 1, 1), context.Domains.Single(d => d.DomainName == "later.test").ExpirationDate);
+        Assert.Equal("ns1.elsewhere.test", context.DomainDnsRecords.Single(r => r.Domain.DomainName == "later.test").Value);
+    }
+
+}
