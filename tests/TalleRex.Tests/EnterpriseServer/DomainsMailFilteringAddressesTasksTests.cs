@@ -59,4 +59,30 @@ public class DomainsMailFilteringAddressesTasksTests
         Assert.Equal("ns1.elsewhere.test", context.DomainDnsRecords.Single(r => r.Domain.DomainName == "later.test").Value);
     }
 
+    [Fact]
+    public async Task Domain_lookup_mails_the_changed_name_servers_and_mx_records_and_keeps_them_unless_testing()
+    {
+        using var db = new EsDatabase();
+        using var ns = new TestNameServer();
+        using var run = new ScheduledTaskRun(db);
+        ns.Add("alpha.test", RecordType.Ns, "ns1.panel.test");
+        ns.Add("alpha.test", RecordType.Mx, "mx.alpha.test");
+        ns.Add("beta.test", RecordType.Ns, "ns1.elsewhere.test");
+        var package = SeedDomains(db, ns, "alpha.test", "beta.test");
+        int Kept()
+        {
+            using var scope = db.Scope(1);
+            return scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().DomainDnsRecords.Count();
+        }
+
+        await run.Run(package, DomainLookupTask.TaskId, new Dictionary<string, string> { ["MAIL_TO"] = "ops@tallerex.test", ["PAUSE_BETWEEN_QUERIES"] = "10", ["TEST_MODE"] = "True" });
+        Assert.Equal(0, Kept());
+        await run.Run(package, DomainLookupTask.TaskId, new Dictionary<string, string> { ["MAIL_TO"] = "ops@tallerex.test", ["PAUSE_BETWEEN_QUERIES"] = "0", ["TEST_MODE"] = "False" });
+
+        Assert.Equal(3, Kept());
+        Assert.Equal(2, run.Letters.Length);
+        Assert.Single(run.Letters, l => l.Subject.Contains("(test mode)"));
+        Assert.All(run.Letters, l => Assert.Contains("alpha.test MX was none, now mx.alpha.test", l.Body));
+        Assert.All(run.Letters, l => Assert.Contains("beta.test NS was none, now ns1.elsewhere.test", l.Body));
+    }
 }

@@ -54,6 +54,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
 
             // Domains, mail filtering and addresses.
             (DomainExpirationTask.TaskId, UserRole.Administrator, DomainExpirationTask.Parameters, typeof(DomainExpirationTask).FullName),
+            (DomainLookupTask.TaskId, UserRole.Administrator, DomainLookupTask.Parameters, typeof(DomainLookupTask).FullName),
 
             // Organizations: directory users, groups, passwords, RDS.
 
