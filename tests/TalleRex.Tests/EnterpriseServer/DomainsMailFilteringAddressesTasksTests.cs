@@ -85,4 +85,38 @@ public class DomainsMailFilteringAddressesTasksTests
         Assert.All(run.Letters, l => Assert.Contains("alpha.test MX was none, now mx.alpha.test", l.Body));
         Assert.All(run.Letters, l => Assert.Contains("beta.test NS was none, now ns1.elsewhere.test", l.Body));
     }
+
+    [Fact]
+    public async Task Unprotected_domains_report_mails_the_organization_domains_that_lack_spf_dmarc_or_mx()
+    {
+        using var db = new EsDatabase();
+        using var ns = new TestNameServer();
+        using var run = new ScheduledTaskRun(db);
+        SeedDomains(db, ns);
+        var org = UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+        {
+            var domains = new[] { "safe.test", "nodmarc.test", "open.test" }.Select(d => new DomainsEntity { PackageID = space.PackageID, DomainName = d, RegistrarName = "" }).ToList();
+            context.Domains.AddRange(domains);
+            context.SaveChanges();
+            context.ExchangeOrganizationDomains.AddRange(domains.Select(d => new ExchangeOrganizationDomainsEntity { ItemID = context.ExchangeOrganizations.Single().ItemID, DomainID = d.DomainID }));
+            context.SaveChanges();
+        });
+        foreach (var d in new[] { "safe.test", "nodmarc.test", "open.test" })
+            ns.Add(d, RecordType.Mx, "mx." + d);
+        ns.Add("safe.test", RecordType.Txt, "v=spf1 mx -all");
+        ns.Add("_dmarc.safe.test", RecordType.Txt, "v=DMARC1; p=reject");
+        ns.Add("nodmarc.test", RecordType.Txt, "v=spf1 mx -all");
+        ns.Add("_dmarc.open.test", RecordType.Txt, "v=DMARC1; p=none");
+
+        await run.Run(org.PackageId, UnprotectedDomainsReportTask.TaskId, new Dictionary<string, string>
+        {
+            ["EMAIL_ADDRESS_TO_NOTIFY"] = "sec@tallerex.test", ["ORGANIZATION_ID"] = $"{org.ItemId}", ["ENABLE_DMARC_RECORD_AUTO_CORRECTION"] = "True", ["TEST_MODE"] = "False",
+        });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("sec@tallerex.test", letter.To);
+        Assert.DoesNotContain("safe.test", letter.Body);
+        Assert.Contains("<td>nodmarc.test</td><td>ok</td><td>missing</td><td>ok</td><td>DMARC not corrected: the domain is not on the panel&#39;s DNS</td>", letter.Body);
+        Assert.Contains("<td>open.test</td><td>missing</td><td>p=none (not enforced)</td>", letter.Body);
+    }
 }

@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Servers;
@@ -55,6 +56,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Domains, mail filtering and addresses.
             (DomainExpirationTask.TaskId, UserRole.Administrator, DomainExpirationTask.Parameters, typeof(DomainExpirationTask).FullName),
             (DomainLookupTask.TaskId, UserRole.Administrator, DomainLookupTask.Parameters, typeof(DomainLookupTask).FullName),
+            (UnprotectedDomainsReportTask.TaskId, UserRole.Administrator, UnprotectedDomainsReportTask.Parameters, typeof(UnprotectedDomainsReportTask).FullName),
 
             // Organizations: directory users, groups, passwords, RDS.
 
