@@ -3,7 +3,8 @@
 // {"messages": {"success": [..], "error": [..]}, "result": ..} over domains and users kept in memory. A request
 // without Basic credentials (a user and a password, not checked further) is refused with 401; a name already taken
 // answers 409, one that is missing 404.
-// Start: dotnet run --project stubs/SpamExperts.Api --urls http://127.0.0.1:8061
+// Start: dotnet run --project stubs/SpamExperts.Api --urls http://127.0.0.1:8061 [--MailLog <file.json>] (the domains' filtered
+// mail that the mail log search answers besides what the process keeps: an array of {domain, date, sender, recipient, subject, status}).
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -86,9 +87,19 @@ internal class FilteredDomain(string name, string[] destinations)
 }
 
 /// <summary>The service's data and its calls.</summary>
-internal class Filter
+internal class Filter(IConfiguration configuration)
 {
     private readonly Dictionary<string, FilteredDomain> _domains = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>
+    /// The mail that the service has filtered for the domain, as the JSON file that the MailLog setting names holds it
+    /// (an array of records with domain, date, sender, recipient, subject and status; read again on each search).
+    /// </summary>
+    private IEnumerable<JsonObject> FiledLog(string domain) =>
+        configuration["MailLog"] is { Length: > 0 } file && File.Exists(file)
+            ? (JsonNode.Parse(File.ReadAllText(file)) as JsonArray ?? []).OfType<JsonObject>()
+                .Where(r => string.Equals(r["domain"]?.ToString(), domain, StringComparison.OrdinalIgnoreCase))
+            : [];
     private readonly List<User> _users = new();
     private int _lastId;
 
@@ -233,7 +244,7 @@ internal class Filter
             {
                 if (domain == null)
                     return NoDomain();
-                var found = domain.Log.Where(r => (Arg("sender").Length == 0 || r["sender"]?.ToString() == Arg("sender"))
+                var found = domain.Log.Concat(FiledLog(domain.Name)).Where(r => (Arg("sender").Length == 0 || r["sender"]?.ToString() == Arg("sender"))
                                                   && (Arg("recipient").Length == 0 || r["recipient"]?.ToString() == Arg("recipient"))).ToList();
                 var offset = int.TryParse(Arg("offset"), out var o) ? o : 0;
                 var limit = int.TryParse(Arg("limit"), out var l) ? l : 100;

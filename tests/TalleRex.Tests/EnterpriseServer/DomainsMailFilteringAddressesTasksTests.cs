@@ -4,6 +4,8 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
+using TalleRex.EnterpriseServer.Code.EmailSecurity;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
 
 namespace TalleRex.Tests.EnterpriseServer;
@@ -118,5 +120,53 @@ public class DomainsMailFilteringAddressesTasksTests
         Assert.DoesNotContain("safe.test", letter.Body);
         Assert.Contains("<td>nodmarc.test</td><td>ok</td><td>missing</td><td>ok</td><td>DMARC not corrected: the domain is not on the panel&#39;s DNS</td>", letter.Body);
         Assert.Contains("<td>open.test</td><td>missing</td><td>p=none (not enforced)</td>", letter.Body);
+    }
+
+    [Fact]
+    public async Task Global_quarantine_report_mails_the_mail_held_for_the_filtered_domains_to_the_panel_and_the_organization()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var log = Path.GetTempFileName();
+        File.WriteAllText(log, """
+            [{"domain": "acme.test", "date": "2026-01-02T08:00:00Z", "sender": "x@spam.test", "recipient": "ann@acme.test", "subject": "Invoice overdue", "status": "quarantined"},
+             {"domain": "acme.test", "date": "2026-01-02T09:00:00Z", "sender": "bob@friend.test", "recipient": "ben@acme.test", "subject": "Lunch", "status": "delivered"}]
+            """);
+        await using var core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=core-s3cret"]);
+        await using var filter = SpamExperts.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0", "--MailLog", log]);
+        await Task.WhenAll(core.StartAsync(), filter.StartAsync());
+        using (var http = new HttpClient())
+        {
+            http.DefaultRequestHeaders.Authorization = new("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("admin:filter-pass")));
+            (await http.GetAsync($"{filter.Urls.First()}/api/domain/add/domain/acme.test/destinations/{Uri.EscapeDataString("[\"mx.acme.test\"]")}/")).EnsureSuccessStatusCode();
+        }
+        var org = UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+        {
+            var server = new ServersEntity { ServerName = "core", ServerUrl = core.Urls.First() + "/", Password = "core-s3cret" };
+            context.Servers.Add(server);
+            context.SaveChanges();
+            var provider = context.Providers.Single(p => p.ProviderName == "SpamExperts");
+            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "EmailSecurity" };
+            context.Services.Add(service);
+            context.SaveChanges();
+            foreach (var (name, value) in new[] { ("url", filter.Urls.First()), ("user", "admin"), ("password", "filter-pass") })
+                context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = name, PropertyValue = value });
+            context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = provider.GroupID });
+            var domain = new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "", EmailSecurity = true };
+            context.Domains.Add(domain);
+            context.SaveChanges();
+            context.ExchangeOrganizationDomains.Add(new ExchangeOrganizationDomainsEntity { ItemID = context.ExchangeOrganizations.Single().ItemID, DomainID = domain.DomainID });
+            context.SaveChanges();
+        });
+        using (var scope = db.Scope(1))
+            Assert.Equal(0, scope.ServiceProvider.GetRequiredService<IOrganizationController>().UpdateOrganizationMicrosoft365SecuritySettings(org.ItemId,
+                new() { SendGlobalQuarantineReportEnabled = true, SendGlobalQuarantineReportEmailAddressToNotify = "it@acme.test" }));
+
+        await run.Run(org.PackageId, GlobalQuarantineReportTask.TaskId, new Dictionary<string, string> { ["EMAIL_ADDRESS_TO_NOTIFY"] = "noc@tallerex.test" });
+
+        Assert.Equal(["it@acme.test", "noc@tallerex.test"], run.Letters.Select(l => l.To).Order());
+        Assert.All(run.Letters, l => Assert.Contains("<td>x@spam.test</td><td>ann@acme.test</td><td>Invoice overdue</td>", l.Body));
+        Assert.All(run.Letters, l => Assert.DoesNotContain("Lunch", l.Body));
     }
 }

@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
+using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Servers;
@@ -57,6 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (DomainExpirationTask.TaskId, UserRole.Administrator, DomainExpirationTask.Parameters, typeof(DomainExpirationTask).FullName),
             (DomainLookupTask.TaskId, UserRole.Administrator, DomainLookupTask.Parameters, typeof(DomainLookupTask).FullName),
             (UnprotectedDomainsReportTask.TaskId, UserRole.Administrator, UnprotectedDomainsReportTask.Parameters, typeof(UnprotectedDomainsReportTask).FullName),
+            (GlobalQuarantineReportTask.TaskId, UserRole.Administrator, GlobalQuarantineReportTask.Parameters, typeof(GlobalQuarantineReportTask).FullName),
 
             // Organizations: directory users, groups, passwords, RDS.
 
