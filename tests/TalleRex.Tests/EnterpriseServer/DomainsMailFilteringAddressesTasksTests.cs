@@ -169,4 +169,33 @@ public class DomainsMailFilteringAddressesTasksTests
         Assert.All(run.Letters, l => Assert.Contains("<td>x@spam.test</td><td>ann@acme.test</td><td>Invoice overdue</td>", l.Body));
         Assert.All(run.Letters, l => Assert.DoesNotContain("Lunch", l.Body));
     }
+
+    [Fact]
+    public async Task Locations_ip_addresses_report_mails_the_locations_addresses_with_their_kept_geolocation()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var org = UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+        {
+            var item = context.ExchangeOrganizations.Single().ItemID;
+            var (hq, branch) = (new OrganizationLocationsEntity { ItemID = item, LocationName = "HQ", LocationId = "hq" }, new OrganizationLocationsEntity { ItemID = item, LocationName = "Branch", LocationId = "br" });
+            var (a, b) = (new IPAddressesEntity { ExternalIP = "203.0.113.10", InternalIP = "10.0.0.1" }, new IPAddressesEntity { ExternalIP = "198.51.100.7" });
+            context.AddRange(hq, branch, a, b);
+            context.SaveChanges();
+            context.PackageIPAddresses.AddRange(new PackageIPAddressesEntity { PackageID = space.PackageID, AddressID = a.AddressID, OrgID = item, LocationId = hq.ID },
+                new PackageIPAddressesEntity { PackageID = space.PackageID, AddressID = b.AddressID, OrgID = item, LocationId = branch.ID });
+            context.IpGeolocationData.Add(new IpGeolocationDataEntity { ItemId = item, ExternalIp = "203.0.113.10", LocationCountry = "Netherlands", LocationCity = "Amsterdam", WhoisLastRefreshedDate = DateTime.UtcNow });
+            context.SaveChanges();
+        });
+
+        await run.Run(org.PackageId, LocationsIpAddressesReportTask.TaskId, new Dictionary<string, string>
+        {
+            ["EMAIL_ADDRESS_TO_NOTIFY"] = "net@tallerex.test", ["INCLUDE_ALL_IP_ADDRESSES"] = "False", ["ORGANIZATION_ITEM_ID"] = $"{org.ItemId}", ["IP_BAN_SYNC"] = "False", ["SEND_LOCATION_REPORT"] = "True",
+        });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("net@tallerex.test", letter.To);
+        Assert.Contains("<td>HQ</td><td>203.0.113.10</td><td>10.0.0.1</td><td>Netherlands</td><td>Amsterdam</td>", letter.Body);
+        Assert.Contains("<td>Branch</td><td>198.51.100.7</td><td></td><td></td>", letter.Body);
+    }
 }

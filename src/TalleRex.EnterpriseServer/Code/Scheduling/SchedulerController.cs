@@ -59,6 +59,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (DomainLookupTask.TaskId, UserRole.Administrator, DomainLookupTask.Parameters, typeof(DomainLookupTask).FullName),
             (UnprotectedDomainsReportTask.TaskId, UserRole.Administrator, UnprotectedDomainsReportTask.Parameters, typeof(UnprotectedDomainsReportTask).FullName),
             (GlobalQuarantineReportTask.TaskId, UserRole.Administrator, GlobalQuarantineReportTask.Parameters, typeof(GlobalQuarantineReportTask).FullName),
+            (LocationsIpAddressesReportTask.TaskId, UserRole.Administrator, LocationsIpAddressesReportTask.Parameters, typeof(LocationsIpAddressesReportTask).FullName),
 
             // Organizations: directory users, groups, passwords, RDS.
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.System;
@@ -17,7 +18,7 @@ public static class TaskLetter
 {
     /// <summary>Sends the letter; gives whom it went to, or why it did not go (no recipient, the SMTP server's error code).</summary>
     public static (bool Sent, string Note) Send(EnterpriseServerContext db, IUserController users, ISystemController system, ScheduleInfo schedule,
-        string? addresses, string template, string subject, string body, IDictionary<string, string> variables)
+        string? addresses, string template, string subject, string body, IDictionary<string, string> variables, EmailAttachment[]? attachments = null)
     {
         var to = addresses?.Trim();
         if (string.IsNullOrEmpty(to))
@@ -34,7 +35,7 @@ public static class TaskLetter
         string Fill(string text) => variables.Aggregate(text, (t, v) => t.Replace($"[{v.Key}]", v.Value, StringComparison.OrdinalIgnoreCase));
         var (letterSubject, letterBody, html) = !string.IsNullOrWhiteSpace(item?.HtmlBody) ? (item.Subject, item.HtmlBody, true)
             : !string.IsNullOrWhiteSpace(item?.TextBody) ? (item.Subject, item.TextBody, false) : (item?.Subject, body, true);
-        var result = system.SendMail(null!, to, Fill(string.IsNullOrWhiteSpace(letterSubject) ? subject : letterSubject), Fill(letterBody), html, []);
+        var result = system.SendMail(null!, to, Fill(string.IsNullOrWhiteSpace(letterSubject) ? subject : letterSubject), Fill(letterBody), html, attachments ?? []);
         return result == 0 ? (true, $"letter sent to {to}") : (false, $"the letter to {to} was not sent (error {result})");
     }
 }
