@@ -5,6 +5,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
 
@@ -197,5 +198,30 @@ public class DomainsMailFilteringAddressesTasksTests
         Assert.Equal("net@tallerex.test", letter.To);
         Assert.Contains("<td>HQ</td><td>203.0.113.10</td><td>10.0.0.1</td><td>Netherlands</td><td>Amsterdam</td>", letter.Body);
         Assert.Contains("<td>Branch</td><td>198.51.100.7</td><td></td><td></td>", letter.Body);
+    }
+
+    [Fact]
+    public async Task Reapplying_the_global_spam_filtering_policy_sets_it_on_the_tenants_that_take_it()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var tenant = new ExchangeOnlineServiceTests.TenantHost();
+        using var client = new HttpClient(tenant);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        var org = ExchangeOnlineServiceTests.Seed(db);
+        int packageId;
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            packageId = context.ServiceItems.Single(i => i.ItemID == org.ItemId).PackageID!.Value;
+            context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.GLOBAL_EXCHANGE_ONLINE_SECURITY_POLICY, PropertyName = UserSettings.GLOBAL_EXCHANGE_ONLINE_SECURITY_POLICY_ANTI_SPAM_BULK_THRESHOLD, PropertyValue = "6" });
+            context.SaveChanges();
+            Assert.Equal(0, scope.ServiceProvider.GetRequiredService<IOrganizationController>().UpdateOrganizationMicrosoft365SecuritySettings(org.ItemId, new() { SpamFilteringEnabled = true }));
+        }
+
+        await run.Run(packageId, ReapplyGlobalSpamFilteringPolicyTask.TaskId, new Dictionary<string, string> { ["REMOVE_SCHEDULE_AFTER_EXECUTION"] = "False" });
+
+        Assert.Matches("\"BulkThreshold\":\\s*6\\b", tenant.Body("CreateHostedContentFilterPolicy"));
+        Assert.Contains("applied to 1 organizations", run.Log(ReapplyGlobalSpamFilteringPolicyTask.TaskId));
     }
 }

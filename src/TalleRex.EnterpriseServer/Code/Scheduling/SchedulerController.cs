@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Servers;
@@ -45,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], null),
             (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], null),
             (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], null),
-            (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, [], null),
+            (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, ReapplyGlobalSpamFilteringPolicyTask.Parameters, typeof(ReapplyGlobalSpamFilteringPolicyTask).FullName),
             (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], null),
             (BackupTask.TaskId, UserRole.User, [BackupTask.BackupFileName, BackupTask.StorePackageId, BackupTask.StorePackageFolder, BackupTask.StoreServerFolder, BackupTask.DeleteTempBackup], typeof(BackupTask).FullName),
             (CreatePersonalFolderTask.TaskId, UserRole.User, CreatePersonalFolderTask.Parameters, typeof(CreatePersonalFolderTask).FullName),
