@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         [
             (ScheduleTaskParamters.CloudReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CloudReportTask.EmailParameter, ScheduleTaskParamters.CloudReportTask.OrganizationIdParameter, ScheduleTaskParamters.CloudReportTask.IncludeSharedFolders, ScheduleTaskParamters.CloudReportTask.IncludePersonalFolders], null),
             (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter], null),
-            (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SecurityGroupsReportTask.EmailParameter, ScheduleTaskParamters.SecurityGroupsReportTask.OrganizationIdParameter], null),
+            (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, HostedSolution.SecurityGroupsReportTask.Parameters, typeof(HostedSolution.SecurityGroupsReportTask).FullName),
             (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], null),
             (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], null),
             (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], null),
@@ -54,6 +54,16 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Domains, mail filtering and addresses.
 
             // Organizations: directory users, groups, passwords, RDS.
+            (HostedSolution.ImportFromAdTask.TaskId, UserRole.User, HostedSolution.ImportFromAdTask.Parameters, typeof(HostedSolution.ImportFromAdTask).FullName),
+            (HostedSolution.OrganizationUsersReportTask.TaskId, UserRole.User, HostedSolution.OrganizationUsersReportTask.Parameters, typeof(HostedSolution.OrganizationUsersReportTask).FullName),
+            (HostedSolution.OrphanedAdUsersReportTask.TaskId, UserRole.Administrator, HostedSolution.OrphanedAdUsersReportTask.Parameters, typeof(HostedSolution.OrphanedAdUsersReportTask).FullName),
+            (HostedSolution.MaxPasswordAgeReportTask.TaskId, UserRole.User, HostedSolution.MaxPasswordAgeReportTask.Parameters, typeof(HostedSolution.MaxPasswordAgeReportTask).FullName),
+            (HostedSolution.PasswordChangesPendingReportTask.TaskId, UserRole.User, HostedSolution.PasswordChangesPendingReportTask.Parameters, typeof(HostedSolution.PasswordChangesPendingReportTask).FullName),
+            (HostedSolution.PasswordNeverExpiresUsersReportTask.TaskId, UserRole.User, HostedSolution.PasswordNeverExpiresUsersReportTask.Parameters, typeof(HostedSolution.PasswordNeverExpiresUsersReportTask).FullName),
+            (HostedSolution.InactiveUserNotificationTask.TaskId, UserRole.User, HostedSolution.InactiveUserNotificationTask.Parameters, typeof(HostedSolution.InactiveUserNotificationTask).FullName),
+            (HostedSolution.GenerateMissingManagersTask.TaskId, UserRole.User, HostedSolution.GenerateMissingManagersTask.Parameters, typeof(HostedSolution.GenerateMissingManagersTask).FullName),
+            (HostedSolution.ActiveUserRolesComplianceCheckTask.TaskId, UserRole.Administrator, HostedSolution.ActiveUserRolesComplianceCheckTask.Parameters, typeof(HostedSolution.ActiveUserRolesComplianceCheckTask).FullName),
+            (RemoteDesktopServices.RdsLocalAdminsReportTask.TaskId, UserRole.User, RemoteDesktopServices.RdsLocalAdminsReportTask.Parameters, typeof(RemoteDesktopServices.RdsLocalAdminsReportTask).FullName),
 
             // Cloud folders, Exchange and Exchange Online.
 
