@@ -27,7 +27,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class CloudFoldersServiceTests
 {
-    /// <summary>Answers "OperatingSystem/*" and "CynedexCloudFolders/*" as a file server would (no folder exists yet, rules are set); records route and body.</summary>
+    /// <summary>Answers "OperatingSystem/*" and "CynedexCloudFolders/*" as a file server would (no folder exists yet, rules are set, each folder holds one path too long); records route and body.</summary>
     internal sealed class FileServer : HttpMessageHandler
     {
         public List<(string Route, string Body)> Calls { get; } = new();
@@ -41,6 +41,7 @@ public class CloudFoldersServiceTests
                 "DirectoryExists" or "FileExists" => "false",
                 "SetFolderWebDavRules" => "true",
                 "GetQuotaOnFolder" => "{\"Size\":100,\"Usage\":3,\"UsageInBytes\":3145728}",
+                "FindErrorsInFolder" => "[{\"Name\":\"plan.txt\",\"FullPath\":\"C:\\\\CloudFolders\\\\acme\\\\Projects\\\\plan.txt\",\"Error\":\"The path is 300 characters long\"}]",
                 _ => "null",
             };
             return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body, Encoding.UTF8, "application/json") };

@@ -58,13 +58,13 @@ public class ExchangeOnlineServiceTests
         }
     }
 
-    private sealed record Org(int CustomerId, int OtherCustomerId, int ItemId, int Ann, int Ben);
+    internal sealed record Org(int CustomerId, int OtherCustomerId, int ItemId, int Ann, int Ben);
 
     /// <summary>
     /// Customers alpha (a space with organizations and Exchange Online, organization "acme" on acme.test in a tenant, its
     /// Microsoft 365 users ann and ben) and bravo.
     /// </summary>
-    private static Org Seed(EsDatabase db, bool exchangeOnline = true)
+    internal static Org Seed(EsDatabase db, bool exchangeOnline = true)
     {
         int alphaId, bravoId, packageId;
         using (var admin = db.Scope(1))

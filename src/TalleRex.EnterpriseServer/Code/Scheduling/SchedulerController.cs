@@ -12,6 +12,8 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -36,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         /// </summary>
         private static readonly (string TaskId, UserRole Role, string[] Parameters, string? TaskType)[] KnownTasks =
         [
-            (ScheduleTaskParamters.CloudReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CloudReportTask.EmailParameter, ScheduleTaskParamters.CloudReportTask.OrganizationIdParameter, ScheduleTaskParamters.CloudReportTask.IncludeSharedFolders, ScheduleTaskParamters.CloudReportTask.IncludePersonalFolders], null),
+            (ScheduleTaskParamters.CloudReportTask.ScheduleTaskId, UserRole.User, CloudFoldersOverageReportTask.Parameters, typeof(CloudFoldersOverageReportTask).FullName),
             (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter], null),
             (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SecurityGroupsReportTask.EmailParameter, ScheduleTaskParamters.SecurityGroupsReportTask.OrganizationIdParameter], null),
             (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], null),
@@ -56,6 +58,15 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Organizations: directory users, groups, passwords, RDS.
 
             // Cloud folders, Exchange and Exchange Online.
+            (CloudFilesCheckupReportTask.TaskId, UserRole.User, CloudFilesCheckupReportTask.Parameters, typeof(CloudFilesCheckupReportTask).FullName),
+            (RepairCloudFoldersTask.TaskId, UserRole.User, RepairCloudFoldersTask.Parameters, typeof(RepairCloudFoldersTask).FullName),
+            (DistributionListsReportTask.ExchangeTaskId, UserRole.User, DistributionListsReportTask.Parameters, typeof(DistributionListsReportTask).FullName),
+            (DistributionListsReportTask.OnlineTaskId, UserRole.User, DistributionListsReportTask.Parameters, typeof(DistributionListsReportTask).FullName),
+            (DistributionListsReportTask.SecurityGroupsTaskId, UserRole.User, DistributionListsReportTask.Parameters, typeof(DistributionListsReportTask).FullName),
+            (MailboxesSpaceReportTask.TaskId, UserRole.User, MailboxesSpaceReportTask.Parameters, typeof(MailboxesSpaceReportTask).FullName),
+            (EmptyDistributionListsReportTask.TaskId, UserRole.User, EmptyDistributionListsReportTask.Parameters, typeof(EmptyDistributionListsReportTask).FullName),
+            (MailboxAccountsMaintenanceTask.TaskId, UserRole.User, MailboxAccountsMaintenanceTask.Parameters, typeof(MailboxAccountsMaintenanceTask).FullName),
+            (RemoveArchivesTask.TaskId, UserRole.User, RemoveArchivesTask.Parameters, typeof(RemoveArchivesTask).FullName),
 
             // Microsoft 365: users, guests, MFA, audit log, SharePoint Online, applications.
 
