@@ -96,7 +96,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             "WhenCreated",
             "LitigationHoldEnabled",
             "MaxSendSize",
-            "MaxReceiveSize");
+            "MaxReceiveSize",
+            "ProhibitSendReceiveQuota");
         protected abstract string PartnerUserName { get; }
 
         // Msol tenant admin account

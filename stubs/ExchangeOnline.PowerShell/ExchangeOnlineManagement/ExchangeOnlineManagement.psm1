@@ -1,7 +1,7 @@
 # Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
 # Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
 # the cmdlets and parameters that the provider's mailbox list, mail tip, address book flag and kind, mailbox features
-# (policies, protocols), and distribution group list, create, member and general settings paths call, with the
+# (policies, protocols), mailbox statistics, and distribution group list, create, member and general settings paths call, with the
 # properties that the provider reads. Connect-ExchangeOnline takes the
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
@@ -84,6 +84,16 @@ function Get-Mailbox {
         $mailboxes = if ($Identity) { @(Find-One $store.Mailboxes $Identity) } else { $store.Mailboxes }
         foreach ($m in $mailboxes | Where-Object { Test-Filter $_ $Filter }) { Out-Mailbox $m }
     }
+}
+
+# A mailbox's used size as Get-MailboxStatistics shows it: the store's TotalItemSize (ArchiveItemSize for -Archive) in bytes, 0 when unset.
+function Get-MailboxStatistics {
+    param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [switch]$Archive)
+    $m = Find-One (Read-Store).Mailboxes $Identity
+    $bytes = [long]$(if ($Archive) { $m.ArchiveItemSize } else { $m.TotalItemSize })
+    [pscustomobject]@{ Identity = $m.Name; DisplayName = $m.DisplayName
+        TotalItemSize = [string]::Format([cultureinfo]::InvariantCulture, '{0:0.##} MB ({1:N0} bytes)', $bytes / 1MB, $bytes)
+        LastLogonTime = $(if ($m.LastLogonTime) { [datetime]$m.LastLogonTime } else { $null }); LastLogoffTime = $null }
 }
 
 # Mailbox kinds of Set-Mailbox -Type as Get-Mailbox's RecipientTypeDetails shows them.
