@@ -3,7 +3,8 @@
 // multi-tenant apps it may consent to), once; an OAuth2 permission grant (a consent) links two of the tenant's service
 // principals, for all users or one, once; a user's Teams apps (users/{id}/teamwork/installedApps) are apps of the
 // tenant's catalogue ("appCatalogs/teamsApps", each with its "appDefinitions"), installed once. Listing, reading and
-// changing these stay Graph.cs's generic collection work.
+// changing these stay Graph.cs's generic collection work. Client secrets are added to and removed from applications and
+// service principals (addPassword, removePassword).
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
@@ -17,6 +18,8 @@ public static class Applications
     {
         app.MapPost(Version + "/servicePrincipals", Task<IResult> (HttpContext c) => Graph.Answer(tenant, c, body => NewServicePrincipal(tenant, body)));
         app.MapPost(Version + "/oauth2PermissionGrants", Task<IResult> (HttpContext c) => Graph.Answer(tenant, c, body => NewGrant(tenant, body)));
+        app.MapPost(Version + "/{kind:regex(^(applications|servicePrincipals)$)}/{id}/{action:regex(^(addPassword|removePassword)$)}", Task<IResult> (HttpContext c, string kind, string id, string action) =>
+            Graph.Answer(tenant, c, body => Password(tenant, kind, id, action, body)));
         app.Map(Version + "/users/{user}/teamwork/installedApps/{**rest}", (HttpContext c, string user, string? rest) =>
             Graph.Answer(tenant, c, body => InstalledApps(tenant, c.Request, user, rest, body)));
     }
@@ -82,6 +85,40 @@ public static class Applications
         tenant.Collection("oauth2PermissionGrants").Add(grant);
         tenant.Save();
         return Created(grant, "oAuth2PermissionGrant");
+    }
+
+    /// <summary>
+    /// A client secret added to an application or service principal (its text answered this once, its hint the text's
+    /// first three characters, two years unless the body's passwordCredential names its end), or one removed by keyId.
+    /// </summary>
+    private static IResult Password(Tenant tenant, string kind, string id, string action, JsonObject? body)
+    {
+        var owner = tenant.Find(kind, id);
+        if (owner == null)
+            return Graph.Error(404, "Request_ResourceNotFound", $"Resource '{id}' does not exist or one of its queried reference-property objects are not present.");
+        var credentials = (owner["passwordCredentials"] ??= new JsonArray()).AsArray();
+        if (action == "removePassword")
+        {
+            var found = credentials.OfType<JsonObject>().FirstOrDefault(p => string.Equals((string?)p["keyId"], (string?)body?["keyId"], StringComparison.OrdinalIgnoreCase));
+            if (found == null)
+                return Bad("No password credential found with the keyId.");
+            credentials.Remove(found);
+            tenant.Save();
+            return Results.NoContent();
+        }
+        var asked = body?["passwordCredential"] as JsonObject;
+        var secret = Convert.ToBase64String(Guid.NewGuid().ToByteArray()).TrimEnd('=').Replace('+', '-').Replace('/', '_') + "~" + Guid.NewGuid().ToString("N")[..8];
+        var credential = new JsonObject
+        {
+            ["keyId"] = Guid.NewGuid().ToString(), ["displayName"] = (string?)asked?["displayName"], ["hint"] = secret[..3],
+            ["startDateTime"] = DateTime.UtcNow.ToString("o"), ["endDateTime"] = (string?)asked?["endDateTime"] ?? DateTime.UtcNow.AddYears(2).ToString("o"),
+        };
+        credentials.Add(credential);
+        tenant.Save();
+        var answer = credential.DeepClone().AsObject();
+        answer["secretText"] = secret;
+        answer["@odata.type"] = "#microsoft.graph.passwordCredential";
+        return Results.Json(answer);
     }
 
     /// <summary>A user's installed Teams apps: listed (with $filter), one installed from the catalogue, one removed.</summary>

@@ -4,6 +4,8 @@
 // request service (verifiableCredentials/createIssuanceRequest; the wallet's side: the request fetched, then the PIN
 // given back, each reported to the request's callback with its state and api-key header, as Verified ID reports them).
 // Methods are kept on the user as "_authentication/<kind>" lists, issuance requests in the tenant's "_issuanceRequests".
+// Also the user's per-user MFA state (authentication/requirements) and the users' registration details report
+// (reports/authenticationMethods/userRegistrationDetails), computed from the methods.
 using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
@@ -35,6 +37,8 @@ public static class Identity
     {
         app.Map("/{version:regex(^(v1\\.0|beta)$)}/users/{user}/authentication/{**rest}", (HttpContext context, string user, string rest) =>
             Graph.Answer(tenant, context, body => Methods(tenant, context.Request.Method, user, rest.Split('/', StringSplitOptions.RemoveEmptyEntries), body)));
+        app.MapGet("/{version:regex(^(v1\\.0|beta)$)}/reports/authenticationMethods/userRegistrationDetails", Task<IResult> (HttpContext context) =>
+            Graph.Answer(tenant, context, _ => Registrations(tenant)));
         app.MapPost("/v1.0/verifiableCredentials/createIssuanceRequest", Task<IResult> (HttpContext context) =>
             Graph.Answer(tenant, context, body => Issue(tenant, context.Request, body)));
         // The wallet's side: it reads the request (reported as request_retrieved), then answers with the PIN.
@@ -62,6 +66,20 @@ public static class Identity
         // Every user signs in with a password: that method is always there and can't be removed.
         if (List(user, "passwordMethods").Count == 0)
             List(user, "passwordMethods").Add(new JsonObject { ["id"] = PasswordId, ["createdDateTime"] = (string?)user["createdDateTime"] });
+        // Per-user MFA (beta authentication/requirements): kept on the user as "_perUserMfaState", disabled until set.
+        if (s is ["requirements"])
+        {
+            if (method == "PATCH" && (string?)body?["perUserMfaState"] is { } state)
+            {
+                if (state is not ("disabled" or "enabled" or "enforced"))
+                    return Graph.Error(400, "badRequest", $"Invalid value '{state}' for perUserMfaState.");
+                user["_perUserMfaState"] = state;
+                tenant.Save();
+                return Results.NoContent();
+            }
+            return method == "GET" ? Results.Json(new JsonObject { ["perUserMfaState"] = (string?)user["_perUserMfaState"] ?? "disabled" })
+                : Graph.Error(405, "Request_BadRequest", "Specified HTTP method is not allowed for the request target.");
+        }
         if (s is ["methods"] && method == "GET")
             return Results.Json(new JsonObject
             {
@@ -99,6 +117,30 @@ public static class Identity
                 return Results.NoContent();
         }
         return Graph.Error(400, "BadRequest", $"Resource not found for the segment '{s.Last()}'.");
+    }
+
+    /// <summary>
+    /// The users' registration details report: a user is MFA registered (and capable) with any method but the password,
+    /// its methods named as the report names them, the first its default.
+    /// </summary>
+    private static IResult Registrations(Tenant tenant)
+    {
+        var names = new Dictionary<string, string>
+        {
+            ["emailMethods"] = "email", ["phoneMethods"] = "mobilePhone", ["temporaryAccessPassMethods"] = "temporaryAccessPass", ["fido2Methods"] = "passKeyDeviceBound",
+            ["microsoftAuthenticatorMethods"] = "microsoftAuthenticatorPush", ["softwareOathMethods"] = "softwareOneTimePasscode", ["windowsHelloForBusinessMethods"] = "windowsHelloForBusiness",
+        };
+        var rows = tenant.Users.OfType<JsonObject>().Select(u =>
+        {
+            var methods = names.Where(n => (u["_authentication/" + n.Key] as JsonArray)?.Count > 0).Select(n => n.Value).ToArray();
+            return (JsonNode)new JsonObject
+            {
+                ["id"] = (string?)u["id"], ["userPrincipalName"] = (string?)u["userPrincipalName"], ["userDisplayName"] = (string?)u["displayName"],
+                ["isMfaRegistered"] = methods.Length > 0, ["isMfaCapable"] = methods.Length > 0,
+                ["methodsRegistered"] = new JsonArray(methods.Select(m => (JsonNode)m).ToArray()), ["defaultMfaMethod"] = methods.FirstOrDefault() ?? "none",
+            };
+        }).ToArray();
+        return Results.Json(new JsonObject { ["value"] = new JsonArray(rows) });
     }
 
     private static IResult Add(Tenant tenant, JsonObject user, string kind, JsonArray list, JsonObject body)

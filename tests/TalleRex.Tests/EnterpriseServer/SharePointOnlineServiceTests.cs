@@ -94,10 +94,10 @@ public class SharePointOnlineServiceTests
         return group;
     }
 
-    private sealed record Org(int CustomerId, int OtherCustomerId, int PackageId, int ItemId);
+    internal sealed record Org(int CustomerId, int OtherCustomerId, int PackageId, int ItemId);
 
     /// <summary>Customers alpha (a space with organizations and SharePoint Online, organization "acme" in a tenant, its user ann) and bravo.</summary>
-    private static Org Seed(EsDatabase db)
+    internal static Org Seed(EsDatabase db)
     {
         int alphaId, bravoId, packageId;
         using (var admin = db.Scope(1))

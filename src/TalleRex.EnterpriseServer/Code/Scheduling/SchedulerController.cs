@@ -13,7 +13,9 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Provisioning;
+using TalleRex.EnterpriseServer.Code.SharePointOnline;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
 namespace TalleRex.EnterpriseServer.Code.Scheduling
@@ -37,9 +39,9 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
         private static readonly (string TaskId, UserRole Role, string[] Parameters, string? TaskType)[] KnownTasks =
         [
             (ScheduleTaskParamters.CloudReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CloudReportTask.EmailParameter, ScheduleTaskParamters.CloudReportTask.OrganizationIdParameter, ScheduleTaskParamters.CloudReportTask.IncludeSharedFolders, ScheduleTaskParamters.CloudReportTask.IncludePersonalFolders], null),
-            (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter], null),
+            (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter], typeof(GuestUsersReportTask).FullName),
             (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SecurityGroupsReportTask.EmailParameter, ScheduleTaskParamters.SecurityGroupsReportTask.OrganizationIdParameter], null),
-            (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], null),
+            (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], typeof(SharePointOnlinePermReportTask).FullName),
             (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], null),
             (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], null),
             (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, [], null),
@@ -58,6 +60,17 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Cloud folders, Exchange and Exchange Online.
 
             // Microsoft 365: users, guests, MFA, audit log, SharePoint Online, applications.
+            (MosO365UserSyncTask.TaskId, UserRole.User, MosO365UserSyncTask.Parameters, typeof(MosO365UserSyncTask).FullName),
+            (MissingO365UserNotificationTask.TaskId, UserRole.User, MissingO365UserNotificationTask.Parameters, typeof(MissingO365UserNotificationTask).FullName),
+            (MosO365CredentialRegenerateTask.TaskId, UserRole.Administrator, MosO365CredentialRegenerateTask.Parameters, typeof(MosO365CredentialRegenerateTask).FullName),
+            (RemoveExpiredGuestUsersTask.TaskId, UserRole.User, RemoveExpiredGuestUsersTask.Parameters, typeof(RemoveExpiredGuestUsersTask).FullName),
+            (AutoEnforceMfaTask.TaskId, UserRole.User, AutoEnforceMfaTask.Parameters, typeof(AutoEnforceMfaTask).FullName),
+            (UsersMfaReportTask.TaskId, UserRole.User, UsersMfaReportTask.Parameters, typeof(UsersMfaReportTask).FullName),
+            (UnifiedAuditLogReportTask.TaskId, UserRole.User, UnifiedAuditLogReportTask.Parameters, typeof(UnifiedAuditLogReportTask).FullName),
+            (SharePointOnlineStorageMonitorTask.TaskId, UserRole.User, SharePointOnlineStorageMonitorTask.Parameters, typeof(SharePointOnlineStorageMonitorTask).FullName),
+            (RepairOneDriveShortcutsTask.TaskId, UserRole.User, RepairOneDriveShortcutsTask.Parameters, typeof(RepairOneDriveShortcutsTask).FullName),
+            (AzureAppsExpirationMaintenanceTask.TaskId, UserRole.User, AzureAppsExpirationMaintenanceTask.Parameters, typeof(AzureAppsExpirationMaintenanceTask).FullName),
+            (AzurePendingConsentCheckTask.TaskId, UserRole.User, AzurePendingConsentCheckTask.Parameters, typeof(AzurePendingConsentCheckTask).FullName),
 
             // Microsoft 365: devices, Intune, Autopilot, partner relationships, subscriptions, agreements.
 

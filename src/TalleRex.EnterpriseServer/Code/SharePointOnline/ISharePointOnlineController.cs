@@ -43,6 +43,7 @@ public interface ISharePointOnlineController
     string GetOneDriveShortcutName(int orgItemId, string siteUrl, Guid listId);
     void SetOneDriveShortcut(int orgItemId, string siteUrl, Guid listId, string listName, string name);
     ICollection<SharepointOnlineOneDriveShortcut> GetOneDriveShoutcuts(int orgItemId);
+    List<(string Shortcut, string UserPrincipalName, string Outcome)> RepairOneDriveShortcuts(int orgItemId, bool findErrorsOnly);
     void SetOneDriveShoutcutsOverride(int orgItemId, string siteUrl, Guid listId, string listName, string parentShourtcutName, string[] userPrincipalNames, bool overriden, string shourtcutName);
     int GetSharePointOneDriveRetentionDays(int itemId);
     void SetSharePointOneDriveRetentionDays(int itemId, int retentionDays);

@@ -270,6 +270,57 @@ public partial class SharePointOnlineController
         Action<MicrosoftOnlineServicesProxy, OrganizationO365Settings, SharepointOnlineOneDriveShortcutUsersEntity> work, bool dropUsers) =>
         SyncUsers(null, org, shortcut, work, dropUsers);
 
+    /// <summary>
+    /// The library shortcuts checked against who may read each library (its permissions, group members included): a user
+    /// whose drive lacks the shortcut, or whose last sync of it failed, is an error. Unless only finding them, the shortcut
+    /// is made in that user's drive under its name (the user's own where overridden) and the outcome kept as the user's
+    /// sync state. Answers each error found with what became of it.
+    /// </summary>
+    public List<(string Shortcut, string UserPrincipalName, string Outcome)> RepairOneDriveShortcuts(int orgItemId, bool findErrorsOnly)
+    {
+        var org = findErrorsOnly ? DemandOrg(orgItemId) : DemandOrgForChange(orgItemId);
+        var result = new List<(string, string, string)>();
+        foreach (var shortcut in LiveShortcuts(orgItemId).Where(s => s.ListId != null).ToList())
+        {
+            var upns = GetListUserPermissionsRecursive(orgItemId, shortcut.SiteUrl, shortcut.ListId!.Value)
+                .SelectMany(p => new[] { p }.Concat(p.Members ?? [])).Where(p => p.MemberType == MemberType.User)
+                .Select(p => p.UserPrincipalName ?? p.User?.UserPrincipalName).Where(u => !string.IsNullOrEmpty(u)).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+            foreach (var upn in upns)
+            {
+                var user = _db.SharepointOnlineOneDriveShortcutUsers.FirstOrDefault(u => u.ShortcutId == shortcut.Id && u.UserPrincipalName == upn);
+                var state = _db.SharepointOnlineOneDriveShortcutSyncStatus.FirstOrDefault(s => s.ShortcutId == shortcut.Id && s.UserPrincipalName == upn);
+                var error = user?.DriveItemId == null ? "no shortcut in the user's OneDrive"
+                    : state?.Status == (byte)OneDriveShortcutSyncStatus.Error ? state.Message : null;
+                if (error == null)
+                    continue;
+                if (findErrorsOnly)
+                {
+                    result.Add((shortcut.Name, upn!, error));
+                    continue;
+                }
+                var name = _db.SharepointOnlineOneDriveShortcutOverride.Where(o => o.ShortcutId == shortcut.Id && o.UserPrincipalName == upn).Select(o => o.Name).FirstOrDefault() ?? shortcut.Name;
+                if (state == null)
+                    _db.SharepointOnlineOneDriveShortcutSyncStatus.Add(state = new SharepointOnlineOneDriveShortcutSyncStatusEntity { ShortcutId = shortcut.Id, UserPrincipalName = upn!, Message = "" });
+                try
+                {
+                    var driveItemId = Proxy(org).AddOneDriveSharepointShortcut(Tenant(org), upn, name, shortcut.SiteUrl, shortcut.ListId.Value);
+                    if (user == null)
+                        _db.SharepointOnlineOneDriveShortcutUsers.Add(user = new SharepointOnlineOneDriveShortcutUsersEntity { ShortcutId = shortcut.Id, UserPrincipalName = upn! });
+                    (user.DriveItemId, user.ShortcutName, state.Status, state.Message) = (driveItemId, name, (byte)OneDriveShortcutSyncStatus.Ok, "");
+                    result.Add((shortcut.Name, upn!, $"{error}: repaired"));
+                }
+                catch (Exception ex)
+                {
+                    (state.Status, state.Message) = ((byte)OneDriveShortcutSyncStatus.Error, ex.Message);
+                    result.Add((shortcut.Name, upn!, $"{error}: not repaired ({ex.Message})"));
+                }
+                state.LastSyncDate = DateTime.UtcNow;
+                _db.SaveChanges();
+            }
+        }
+        return result;
+    }
+
     /// <summary>The organization's library shortcuts with how their users' syncs went.</summary>
     public ICollection<SharepointOnlineOneDriveShortcut> GetOneDriveShoutcuts(int orgItemId)
     {

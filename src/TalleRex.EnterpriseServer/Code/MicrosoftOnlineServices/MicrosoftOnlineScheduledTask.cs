@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.Providers.Base.HostedSolution;
+
+namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
+
+/// <summary>
+/// What the Microsoft 365 scheduled task kinds share: the schedule's parameters as their panels store them, the
+/// organizations that a run covers (the one chosen, else those of the schedule's space and the spaces below it that are
+/// joined to a tenant), each organization's work done apart (a failed one is a warning of the task log and the run goes
+/// on), and the letter to the panel's addresses, else to the schedule's notification groups. Abstract, so the
+/// registration skips it; each kind's class is the TaskType of its kind.
+/// </summary>
+public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBase, Scheduler.IScheduleTaskWork
+{
+    protected readonly ITaskManager Tasks;
+    private readonly ISystemController _system;
+
+    protected ScheduleInfo Schedule { get; private set; } = null!;
+
+    /// <summary>How many organizations of the run failed.</summary>
+    protected int Failed { get; private set; }
+
+    protected MicrosoftOnlineScheduledTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system)
+        : base(db, security, orgs)
+    {
+        Tasks = tasks;
+        _system = system;
+    }
+
+    public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    {
+        Schedule = schedule;
+        return Run(cancellation);
+    }
+
+    protected abstract Task Run(CancellationToken cancellation);
+
+    protected string Value(string id) => Schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue?.Trim() ?? string.Empty;
+
+    protected bool Flag(string id) => bool.TryParse(Value(id), out var on) && on;
+
+    protected int Number(string id) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+
+    /// <summary>The organization of the id, or with 0 those of the schedule's space (and below it) joined to a tenant.</summary>
+    protected List<Organization> Organizations(int itemId)
+    {
+        if (itemId > 0)
+            return Orgs.GetOrganization(itemId) is { } one ? [one] : throw new InvalidOperationException($"Organization {itemId} is not found.");
+        return Orgs.GetOrganizations(Schedule.PackageId, true).Where(o => O365Settings(o.Id)?.TenantId != null).ToList();
+    }
+
+    /// <summary>Runs the work on each organization; one that fails is a warning and the others still run.</summary>
+    protected async Task ForEachOrganization(int itemId, CancellationToken cancellation, Func<Organization, Task> work)
+    {
+        foreach (var org in Organizations(itemId))
+        {
+            cancellation.ThrowIfCancellationRequested();
+            try
+            {
+                await work(org);
+            }
+            catch (Exception ex) when (ex is not OperationCanceledException)
+            {
+                Failed++;
+                Warn(org.Name, $"Organization {org.Name}: {ex.Message}");
+            }
+        }
+    }
+
+    protected void Warn(string item, string text) =>
+        Tasks.WriteWarning(Scheduler.Source, Schedule.TaskId, item, text, $"SCHEDULE_ID={Schedule.ScheduleId}");
+
+    /// <summary>
+    /// Sends the letter to the addresses (separated by ; or ,), else to the recipients of the schedule's notification
+    /// groups; a run with neither, or a letter that the SMTP server refuses, is a warning.
+    /// </summary>
+    protected void Send(string addresses, string subject, string html)
+    {
+        var to = string.IsNullOrWhiteSpace(addresses)
+            ? string.Join(";", Db.NotificationGroups.Where(g => (Schedule.NotificationGroupIds ?? Array.Empty<int>()).Contains(g.Id))
+                .SelectMany(g => g.User).Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList())
+            : addresses;
+        if (string.IsNullOrWhiteSpace(to))
+        {
+            Warn(Schedule.ScheduleName, "No address to send the report to: the schedule names none and has no notification group with recipients.");
+            return;
+        }
+        var result = _system.SendMail(null!, to, subject, html, true, []);
+        if (result < 0)
+            Warn(to, $"The letter to {to} was not sent (SMTP result {result}).");
+        else
+            Tasks.Write($"Letter \"{subject}\" sent to {to}.");
+    }
+
+    /// <summary>An HTML table of the rows under a heading, or the heading and "none" when there are none.</summary>
+    protected static string Table(string heading, string[] columns, IEnumerable<string?[]> rows)
+    {
+        var html = new StringBuilder($"<h3>{WebUtility.HtmlEncode(heading)}</h3>");
+        var list = rows.ToList();
+        if (list.Count == 0)
+            return html.Append("<p>None.</p>").ToString();
+        html.Append("<table border=\"1\" cellpadding=\"4\" cellspacing=\"0\"><tr>");
+        foreach (var column in columns)
+            html.Append("<th>").Append(WebUtility.HtmlEncode(column)).Append("</th>");
+        html.Append("</tr>");
+        foreach (var row in list)
+        {
+            html.Append("<tr>");
+            foreach (var cell in row)
+                html.Append("<td>").Append(WebUtility.HtmlEncode(cell ?? "")).Append("</td>");
+            html.Append("</tr>");
+        }
+        return html.Append("</table>").ToString();
+    }
+}
