@@ -13,8 +13,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 /// <summary>
 /// SCHEDULE_TASK_AUTO_ENFORCE_MFA_ON_USERS: each Microsoft 365 user account of the organization (ORGANIZATION_ID, 0 for
-/// every organization of the space joined to a tenant) whose per-user MFA in the tenant is not enforced gets it
-/// enforced; the task log names each account changed.
+/// every organization of the space joined to a tenant), but those excluded from MFA enforcement, whose per-user MFA in
+/// the tenant is not enforced gets it enforced; the task log names each account changed.
 /// </summary>
 public class AutoEnforceMfaTask : MicrosoftOnlineScheduledTask
 {
@@ -29,7 +29,7 @@ public class AutoEnforceMfaTask : MicrosoftOnlineScheduledTask
     protected override Task Run(CancellationToken cancellation) => ForEachOrganization(Number("ORGANIZATION_ID"), cancellation, async org =>
     {
         var (proxy, settings) = (Proxy(org.Id), O365Settings(org.Id));
-        var accounts = Db.ExchangeAccounts.Where(a => a.ItemID == org.Id && a.IsO365Account && a.AzureObjectId != null
+        var accounts = Db.ExchangeAccounts.Where(a => a.ItemID == org.Id && a.IsO365Account && a.AzureObjectId != null && !a.ExcludeFromMFAEnforcement
             && (a.AccountType == (int)ExchangeAccountType.User || a.AccountType == (int)ExchangeAccountType.Mailbox)).Select(a => new { a.UserPrincipalName, a.AzureObjectId }).ToList();
         var enforced = 0;
         foreach (var account in accounts)

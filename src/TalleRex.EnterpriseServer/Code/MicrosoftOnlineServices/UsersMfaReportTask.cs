@@ -17,7 +17,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// <summary>
 /// SCHEDULE_TASK_USERS_MFA_REPORT, the security compliance report (also sent once from an organization's security
 /// settings page with its ORGANIZATION_ID): per organization, the tenant's MFA registration of its users (those without
-/// MFA, or all with INCLUDE_MFA_REPORT_ALL_USERS), which the panel keeps as each account's MfaPassed; its risky users
+/// MFA, or all with INCLUDE_MFA_REPORT_ALL_USERS; accounts excluded from MFA compliance left out), which the panel keeps
+/// as each account's MfaPassed; its risky users
 /// (INCLUDE_RISKY_USERS_REPORT) and its Defender incidents (INCLUDE_INCIDENTS_REPORT); by letter to
 /// EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups.
 /// </summary>
@@ -58,7 +59,8 @@ public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
                 var data = Proxy(org.Id).GetAADUsersStrongAuthenticationData(O365Settings(org.Id));
                 if (data.HasErrors)
                     throw new InvalidOperationException($"the tenant's MFA registrations were not read: {data.ErrorStatusCode} {data.ErrorResponseContent}");
-                var registrations = (data.UsersStrongAuthentication ?? []).ToDictionary(u => u.UserPrincipalName ?? "", StringComparer.OrdinalIgnoreCase);
+                var excluded = Db.ExchangeAccounts.Where(a => a.ItemID == org.Id && a.ExcludeFromMFACompliance && a.UserPrincipalName != null).Select(a => a.UserPrincipalName!).ToHashSet(StringComparer.OrdinalIgnoreCase);
+                var registrations = (data.UsersStrongAuthentication ?? []).Where(u => !excluded.Contains(u.UserPrincipalName ?? "")).ToDictionary(u => u.UserPrincipalName ?? "", StringComparer.OrdinalIgnoreCase);
                 foreach (var account in Db.ExchangeAccounts.Where(a => a.ItemID == org.Id && a.UserPrincipalName != null).ToList())
                     if (registrations.TryGetValue(account.UserPrincipalName!, out var registration))
                         account.MfaPassed = registration.IsMfaRegistered;
