@@ -72,6 +72,25 @@ public static class Quotas
     public const string WEB_RESTART_APP_POOL = "Web.AppPoolsRestart";
     public const string WEB_SITES_SSL_HOST_ON_CREATION = "Web.SslOnCreation";
     public const string WEB_SITES_WORD_PRESS = "Web.WordPress";
+    // The web site's and virtual directory's edit pages show redirection, file lookup, authentication, a dedicated pool,
+    // default documents, the script extensions, custom errors, HTTP headers and MIME types where these are on (each
+    // page names some under its own name).
+    public const string WEB_REDIRECTION = "Web.Redirections";
+    public const string WEB_ALLOW_FILE_LOOKUP = "Web.AllowFileLookup";
+    public const string FILE_LOOKUP = "Web.AllowFileLookup";
+    public const string WEB_HIDE_AUTHENTICATION = "Web.HideAuthentication";
+    public const string VIRTUAL_DIRECTORY_AUTHENTICATION_DISABLED = "Web.HideAuthentication";
+    public const string WEB_DEDICATED_POOL = "Web.DedicatedApplicationPool";
+    public const string DEDICATED_APPLICATION_POOL = "Web.DedicatedApplicationPool";
+    public const string WEB_DEFAULT_DOCUMENTS = "Web.DefaultDocuments";
+    public const string DEFAULT_DOCUMENTS_DISABLED = "Web.DefaultDocuments";
+    public const string WEB_ASP = "Web.Asp";
+    public const string WEB_PERL = "Web.Perl";
+    public const string WEB_CGI_BIN = "Web.CgiBin";
+    public const string WEB_PYTHON = "Web.Python";
+    public const string CUSTOM_ERRORS = "Web.CustomErrors";
+    public const string CUSTOM_HEADERS = "Web.HttpHeaders";
+    public const string MIME_TYPES = "Web.MimeTypes";
     // The domain add and edit pages show the automatic renewal box where this is on (named here); the add-domain page
     // asks the web sites' SSL on creation as SslOnSiteCreation.
     public const string DOMAIN_AUTOMATIC_DOMAIN_RENEWAL = "OS.DomainAutomaticRenewal";

@@ -56,6 +56,33 @@ public class PackageServiceTests
         scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Quotas.Single(q => q.QuotaName == "AccountManagement.Customers").GroupID;
 
     [Fact]
+    public async Task The_overusage_report_lists_the_space_over_its_disk_space_quota_with_its_plan_and_owner()
+    {
+        using var db = new EsDatabase();
+        var (reseller, _, _, _) = Seed(db);
+        using var scope = db.Scope(1);
+        var (proxies, _) = Portal(scope, new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var disk = context.Quotas.Single(q => q.QuotaName == "OS.Diskspace");
+        var plan = Plan("Small", 1, 0, disk.QuotaID, 10);
+        plan.Groups[0].GroupId = disk.GroupID;
+        var planId = await proxies.Packages.AddHostingPlanAsync(plan);
+        var over = (await proxies.Packages.AddPackageWithResourcesAsync(reseller, planId, "Over", 1, false, false, "", false, false, null, false, "")).Result;
+        var within = (await proxies.Packages.AddPackageWithResourcesAsync(reseller, planId, "Within", 1, false, false, "", false, false, null, false, "")).Result;
+        context.PackagesDiskspace.AddRange(new PackagesDiskspaceEntity { PackageID = over, GroupID = disk.GroupID, DiskSpace = 15L << 20 },
+            new PackagesDiskspaceEntity { PackageID = within, GroupID = disk.GroupID, DiskSpace = 5L << 20 });
+        context.SaveChanges();
+
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Reports.ReportsController(proxies, null!, new Keys<TalleRex.Core.WebPortal.Dto.Reports.OverusageDetailsReportUi>(),
+            new Keys<TalleRex.Core.WebPortal.Dto.Reports.OverusageDetailsReportUi>(), new Keys<TalleRex.Core.WebPortal.Dto.Reports.OverusageRowUi>());
+        var report = await page.GetOverusageSummaryReport(1, 0, DateTime.Today.AddMonths(-1), DateTime.Today);
+
+        var row = Assert.Single(report.DiskspaceOverusageRows);
+        Assert.Equal(("Over", "Small", "north", 15L, 10L, "5 (50%)"), (row.HostingSpaceName, row.HostingPlanName, row.UserName, row.Used, row.Allocated, row.Overusage));
+        Assert.Empty(report.BandwidthOverusageRows);
+    }
+
+    [Fact]
     public async Task A_customer_gets_a_space_on_a_plan_from_the_hosting_space_page_and_its_quotas_show()
     {
         using var db = new EsDatabase();

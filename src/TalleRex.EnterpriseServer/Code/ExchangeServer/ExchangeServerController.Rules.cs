@@ -667,13 +667,15 @@ public partial class ExchangeServerController
     public BytesResult GetPicture(int itemId, int accountId)
     {
         var account = ReadAccount(itemId, accountId);
-        if (account == null)
+        var org = account == null ? null : DemandOrg(itemId);
+        // No account, or no Exchange service in its space to ask: no picture.
+        if (account == null || ExchangeServiceId(org!) == 0)
         {
             var missing = new BytesResult { IsSuccess = false };
             missing.ErrorCodes.Add(ErrorAccountNotFound.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             return missing;
         }
-        return Proxy(DemandOrg(itemId)).GetPicture(account.AccountName!);
+        return Proxy(org!).GetPicture(account.AccountName!);
     }
 
     #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -474,9 +475,31 @@ public partial class PackageController
         return ToDataSet(ToTable("Bandwidth", rows));
     }
 
-    /// <summary>Table 0 the spaces over their disk space quota, table 1 those over their bandwidth quota in the period.</summary>
-    public DataSet GetOverusageSummaryReport(int userId, int packageId, DateTime startDate, DateTime endDate) =>
-        ToDataSet(GetDiskspaceOverusageDetailsReport(userId, packageId).Tables[0].Copy(), GetBandwidthOverusageDetailsReport(userId, packageId, startDate, endDate).Tables[0].Copy());
+    /// <summary>
+    /// The overusage report as the reports page reads it: the spaces (HostingSpace: each one's id, name, number of child
+    /// spaces, plan, names from the top space down, status and owner), then those over their disk space quota and over
+    /// their bandwidth quota in the period (DiskspaceOverusage, BandwidthOverusage: the space's id, MB used and allocated).
+    /// </summary>
+    public DataSet GetOverusageSummaryReport(int userId, int packageId, DateTime startDate, DateTime endDate)
+    {
+        var ids = ReportPackages(userId, packageId);
+        var all = _db.Packages.ToDictionary(p => p.PackageID);
+        var plans = _db.HostingPlans.ToDictionary(p => p.PlanID, p => p.PlanName);
+        var users = _db.Users.ToDictionary(u => u.UserID, u => u.Username);
+        string TreeName(PackagesEntity p) =>
+            p.ParentPackageID is int parent && all.TryGetValue(parent, out var up) ? TreeName(up) + "/" + p.PackageName : p.PackageName ?? "";
+        var spaces = ids.Where(all.ContainsKey).Select(id => all[id]).Select(p => new
+        {
+            HostingSpaceId = p.PackageID, HostingSpaceName = p.PackageName ?? "",
+            ChildSpaceQuantity = all.Values.Count(c => c.ParentPackageID == p.PackageID),
+            HostingPlanId = p.PlanID, HostingPlanName = p.PlanID is int plan ? plans.GetValueOrDefault(plan) : null,
+            HostingSpaceFullTreeName = TreeName(p), Status = p.StatusID.ToString(CultureInfo.InvariantCulture),
+            UserId = p.UserID, UserName = users.GetValueOrDefault(p.UserID) ?? "",
+        });
+        return ToDataSet(ToTable("HostingSpace", spaces),
+            ToTable("DiskspaceOverusage", UsageRows(ids, DiskspaceQuota, DiskspaceUsed).Where(r => r.Allocated >= 0 && r.Used > r.Allocated).Select(r => new { HostingSpaceId = r.PackageID, r.Used, r.Allocated })),
+            ToTable("BandwidthOverusage", UsageRows(ids, BandwidthQuota, BandwidthUsed(startDate, endDate)).Where(r => r.Allocated >= 0 && r.Used > r.Allocated).Select(r => new { HostingSpaceId = r.PackageID, r.Used, r.Allocated })));
+    }
 
     public DataSet GetDiskspaceOverusageDetailsReport(int userId, int packageId) =>
         ToDataSet(ToTable("DiskspaceOverusage", UsageRows(ReportPackages(userId, packageId), DiskspaceQuota, DiskspaceUsed).Where(r => r.Allocated >= 0 && r.Used > r.Allocated)));

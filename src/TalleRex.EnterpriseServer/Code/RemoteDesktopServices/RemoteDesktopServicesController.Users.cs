@@ -513,9 +513,11 @@ public partial class RemoteDesktopServicesController
         return result;
     }
 
+    /// <summary>The collection's messages, newest first; none for a collection that doesn't exist (the users page asks before one is chosen).</summary>
     public List<RdsMessage> GetRdsMessagesByCollectionId(int rdsCollectionId)
     {
-        var row = DemandCollection(rdsCollectionId);
+        if (FindCollection(rdsCollectionId) is not { } row)
+            return [];
         return _db.RDSMessages.Where(m => m.RdsCollectionID == row.ID).OrderByDescending(m => m.Date).AsEnumerable()
             .Select(m => new RdsMessage { Id = m.ID, RdsCollectionId = m.RdsCollectionID, MessageText = m.MessageText, UserName = m.Username, Date = m.Date })
             .ToList();
