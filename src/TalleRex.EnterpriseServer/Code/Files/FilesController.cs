@@ -367,7 +367,7 @@ public class FilesController : IFilesController
     public void ZipFilesTask(int packageId, string[] files, string archivePath) =>
         StartJob(packageId, "ZIP_FILES", archivePath ?? "", job => job.Zip(packageId, files, archivePath));
 
-    private void Zip(int packageId, string[] files, string archivePath)
+    internal void Zip(int packageId, string[] files, string archivePath)
     {
         var space = Read(packageId, true);
         var archive = NormalizeOrThrow(archivePath);
@@ -383,13 +383,15 @@ public class FilesController : IFilesController
     public void UnzipFilesTask(int packageId, string[] files) =>
         StartJob(packageId, "UNZIP_FILES", string.Join(", ", files ?? []), job => job.Unzip(packageId, files));
 
-    private void Unzip(int packageId, string[] files)
+    /// <summary>Unzips each archive into the folder given, else into its own folder.</summary>
+    internal void Unzip(int packageId, string[] files, string? folder = null)
     {
         var space = Read(packageId, true);
         var relative = NormalizeAll(files) ?? throw new ArgumentException("The archives are missing or leave the space's home folder.", nameof(files));
+        var destination = folder == null ? null : NormalizeOrThrow(folder);
         foreach (var archive in relative)
         {
-            var written = space.Os.UnzipFiles(space.Full(archive), space.Full(Parent(archive))) ?? [];
+            var written = space.Os.UnzipFiles(space.Full(archive), space.Full(destination ?? Parent(archive))) ?? [];
             _tasks.Write($"\\{archive}: {written.Length} file(s) unzipped.");
         }
     }

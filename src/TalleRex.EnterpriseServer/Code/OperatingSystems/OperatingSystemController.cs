@@ -316,7 +316,7 @@ namespace TalleRex.EnterpriseServer.Code.OperatingSystems
         /// The server's OS: through its OS service's provider where it has one, else the server with no provider
         /// named (Core.Server then answers that none is configured).
         /// </summary>
-        private OperatingSystemProxy ServerOs(int serverId)
+        internal OperatingSystemProxy ServerOs(int serverId)
         {
             DemandAdministrator();
             var serviceId = (from s in _db.Services

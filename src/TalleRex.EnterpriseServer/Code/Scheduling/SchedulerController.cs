@@ -43,11 +43,26 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], null),
             (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], null),
             (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, [], null),
-            (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], null),
+            (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], typeof(WebServers.UrlRewriteForAllWebsitesTask).FullName),
             (BackupTask.TaskId, UserRole.User, [BackupTask.BackupFileName, BackupTask.StorePackageId, BackupTask.StorePackageFolder, BackupTask.StoreServerFolder, BackupTask.DeleteTempBackup], typeof(BackupTask).FullName),
             (CreatePersonalFolderTask.TaskId, UserRole.User, CreatePersonalFolderTask.Parameters, typeof(CreatePersonalFolderTask).FullName),
 
             // Hosting and servers.
+            (Code.System.SendMailTask.TaskId, UserRole.User, Code.System.SendMailTask.Parameters, typeof(Code.System.SendMailTask).FullName),
+            (WebServers.CheckWebsiteTask.TaskId, UserRole.User, WebServers.CheckWebsiteTask.Parameters, typeof(WebServers.CheckWebsiteTask).FullName),
+            (WebServers.CheckWebSitePointersTask.TaskId, UserRole.User, WebServers.CheckWebSitePointersTask.Parameters, typeof(WebServers.CheckWebSitePointersTask).FullName),
+            (DatabaseServers.BackupDatabaseTask.TaskId, UserRole.User, DatabaseServers.BackupDatabaseTask.Parameters, typeof(DatabaseServers.BackupDatabaseTask).FullName),
+            (Files.SendFilesViaFtpTask.TaskId, UserRole.User, Files.SendFilesViaFtpTask.Parameters, typeof(Files.SendFilesViaFtpTask).FullName),
+            (Files.ZipFilesTask.TaskId, UserRole.User, Files.ZipFilesTask.Parameters, typeof(Files.ZipFilesTask).FullName),
+            (OperatingSystems.ExecuteSystemCommandTask.TaskId, UserRole.Administrator, OperatingSystems.ExecuteSystemCommandTask.Parameters, typeof(OperatingSystems.ExecuteSystemCommandTask).FullName),
+            (Packages.SuspendOverusedSpacesTask.TaskId, UserRole.Administrator, Packages.SuspendOverusedSpacesTask.Parameters, typeof(Packages.SuspendOverusedSpacesTask).FullName),
+            (WebServers.WordpressReportTask.TaskId, UserRole.User, WebServers.WordpressReportTask.Parameters, typeof(WebServers.WordpressReportTask).FullName),
+            (Code.System.UpdateServersTask.TaskId, UserRole.Administrator, Code.System.UpdateServersTask.Parameters, typeof(Code.System.UpdateServersTask).FullName),
+            (Code.System.UpdateServersTask.ByScheduledTimeTaskId, UserRole.Administrator, Code.System.UpdateServersTask.Parameters, typeof(Code.System.UpdateServersTask).FullName),
+            // No part holds a database size quota or a virus scanner: these two are listed, and run to "no runner" (README).
+            ("SCHEDULE_TASK_NOTIFY_OVERUSED_DATABASES", UserRole.Administrator, ["MSSQL_OVERUSED:Boolean", "MYSQL_OVERUSED:Boolean", "SEND_WARNING_EMAIL:Boolean", "WARNING_USAGE_THRESHOLD:Integer", "WARNING_MAIL_FROM", "WARNING_MAIL_BCC", "WARNING_MAIL_SUBJECT", "WARNING_MAIL_BODY", "SEND_WARNING_DBSERVER:Boolean", "WARNING_DBSERVER_USAGE_THRESHOLD:Integer", "WARNING_DBSERVER_MAIL_BODY", "SEND_OVERUSED_EMAIL:Boolean", "OVERUSED_USAGE_THRESHOLD:Integer", "OVERUSED_MAIL_FROM", "OVERUSED_MAIL_BCC", "OVERUSED_MAIL_SUBJECT", "OVERUSED_MAIL_BODY", "SEND_OVERUSED_DBSERVER:Boolean", "OVERUSED_DBSERVER_USAGE_THRESHOLD:Integer", "OVERUSED_DBSERVER_MAIL_BODY"], null),
+            ("SCHEDULE_TASK_ANTIVIRUS_SCAN", UserRole.Administrator, ["SERVICE_ID:Integer=0"], null),
+            (Servers.MaintenanceIpAddressesTask.TaskId, UserRole.Administrator, Servers.MaintenanceIpAddressesTask.Parameters, typeof(Servers.MaintenanceIpAddressesTask).FullName),
 
             // The panel itself: audit log, reports on spaces and schedules, retention, copies.
 

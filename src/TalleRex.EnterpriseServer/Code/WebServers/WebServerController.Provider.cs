@@ -35,6 +35,10 @@ public partial class WebServerController
         });
     }
 
+    /// <summary>Writes the rules into the site's URL rewrite rules on its web service, each replacing a rule of its name.</summary>
+    internal int SetCommonUrlRewriteRules(int siteItemId, UrlRewriteRule[] rules) =>
+        Pass(siteItemId, "SET_URL_REWRITE_RULES", (_, proxy, siteId) => proxy.SetCommonUrlRewriteRules(new WebVirtualDirectory { Name = siteId, UrlRewriteRules = rules }));
+
     private T Read<T>(int siteItemId, Func<WebServerProxy, string, T> read)
     {
         var item = DemandSite(siteItemId);
