@@ -88,15 +88,8 @@ public class HostingAndServersScheduledTasksTests
             // The lookups go to a resolver that answers nothing, at once.
             foreach (var (name, value) in new[] { (UserSettings.DOMAIN_POLICY_EXTERNAL_DNS_RESOLVERS, "127.0.0.1"), (UserSettings.DOMAIN_POLICY_EXTERNAL_DNS_TIMEOUT_MS, "300"), (UserSettings.DOMAIN_POLICY_EXTERNAL_DNS_RETRIES, "0") })
                 context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.DOMAIN_POLICY, PropertyName = name, PropertyValue = value });
-            var type = context.ServiceItemTypes.FirstOrDefault(t => t.TypeName!.StartsWith(typeof(WebSite).FullName + ","));
-            if (type == null)
-                context.ServiceItemTypes.Add(type = new ServiceItemTypesEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Web").GroupID, DisplayName = "WebSite", TypeName = $"{typeof(WebSite).FullName}, {typeof(WebSite).Assembly.GetName().Name}" });
-            context.SaveChanges();
-            var item = new ServiceItemsEntity { PackageID = space, ItemTypeID = type.ItemTypeID, ItemName = "alpha.test", CreatedDate = DateTime.UtcNow };
-            context.ServiceItems.Add(item);
-            context.SaveChanges();
-            context.ServiceItemProperties.Add(new ServiceItemPropertiesEntity { ItemID = item.ItemID, PropertyName = nameof(WebSite.SiteIPAddress), PropertyValue = "192.0.2.10" });
-            var site = item.ItemID;
+            var site = Site(context, space, "alpha.test");
+            context.ServiceItemProperties.Add(new ServiceItemPropertiesEntity { ItemID = site, PropertyName = nameof(WebSite.SiteIPAddress), PropertyValue = "192.0.2.10" });
             context.Domains.AddRange(
                 new DomainsEntity { PackageID = space, DomainName = "alpha.test", WebSiteID = site, RegistrarName = "" },
                 new DomainsEntity { PackageID = space, DomainName = "www.alpha.test", WebSiteID = site, IsDomainPointer = true, RegistrarName = "" },
@@ -113,6 +106,46 @@ public class HostingAndServersScheduledTasksTests
         Assert.Contains("www.alpha.test (pointer of alpha.test) doesn't resolve", log);
         Assert.Contains("shop.alpha.test (pointer of alpha.test) doesn't resolve", log);
         Assert.Contains("2 web site pointer(s) of user", log);
+    }
+
+    /// <summary>A web site record of the space, of no web service (its provider answers nothing).</summary>
+    private static int Site(EnterpriseServerContext context, int space, string name)
+    {
+        var type = context.ServiceItemTypes.FirstOrDefault(t => t.TypeName!.StartsWith(typeof(WebSite).FullName + ","));
+        if (type == null)
+            context.ServiceItemTypes.Add(type = new ServiceItemTypesEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Web").GroupID, DisplayName = "WebSite", TypeName = $"{typeof(WebSite).FullName}, {typeof(WebSite).Assembly.GetName().Name}" });
+        context.SaveChanges();
+        var item = new ServiceItemsEntity { PackageID = space, ItemTypeID = type.ItemTypeID, ItemName = name, CreatedDate = DateTime.UtcNow };
+        context.ServiceItems.Add(item);
+        context.SaveChanges();
+        return item.ItemID;
+    }
+
+    [Fact]
+    public async Task Wordpress_report_and_url_rewrite_warn_of_each_site_whose_web_service_cant_be_asked()
+    {
+        using var db = new EsDatabase();
+        var (admin, alpha, space) = Seed(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            Site(context, space, "alpha.test");
+            Site(context, space, "shop.alpha.test");
+        }
+        using var run = new ScheduledTaskRun(db);
+
+        await run.Run(space, "SCHEDULE_TASK_WORDPRESS_REPORT", new Dictionary<string, string> { ["USER_ID"] = $"{alpha}", ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@alpha.test" }, alpha, UserRole.User);
+        await run.Run(space, "SCHEDULE_TASK_URL_REWRITE_FOR_ALL_WEBSITES", new Dictionary<string, string> { ["RULES_JSON"] = "[{\"Name\":\"https\",\"Pattern\":\"(.*)\"}]" });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal(("ops@alpha.test", "WordPress report"), (letter.To, letter.Subject));
+        Assert.Contains("None of the 2 web site(s) runs WordPress", letter.Body);
+        var wordpress = run.Log("SCHEDULE_TASK_WORDPRESS_REPORT");
+        Assert.Contains("The WordPress of alpha.test could not be read", wordpress);
+        Assert.Contains("The WordPress of shop.alpha.test could not be read", wordpress);
+        var rewrite = run.Log("SCHEDULE_TASK_URL_REWRITE_FOR_ALL_WEBSITES");
+        Assert.Contains("The URL rewrite rules were not set on shop.alpha.test", rewrite);
+        Assert.Contains("1 URL rewrite rule(s) set on 0 of 2 web site(s)", rewrite);
     }
 
     [Fact]
