@@ -12,6 +12,9 @@ namespace TalleRex.EnterpriseServer.Code.Common
 {
     public static class EsServicesExtensions
     {
+        /// <summary>Attaches the audit log's own database, once the log has moved there, to each connection.</summary>
+        private static readonly Log.AuditLogDatabase AuditLog = new();
+
         /// <summary>
         /// Registers the Enterprise Server database and the implementations of the Enterprise Server services (the
         /// I*Controller interfaces of TalleRex.EnterpriseServer.Code.*) that the es* facades take.
@@ -23,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Code.Common
             services.AddDbContext<EnterpriseServerContext>((provider, options) =>
                 options.UseSqlite(ResolveConnectionString(
                     provider.GetRequiredService<IConfiguration>().GetConnectionString("EnterpriseServer"),
-                    provider.GetService<IHostEnvironment>()?.ContentRootPath)));
+                    provider.GetService<IHostEnvironment>()?.ContentRootPath)).AddInterceptors(AuditLog));
             services.AddScoped<IDbContextFactory, DbContextFactory>();
             services.AddScoped<TalleRex.EnterpriseServer.Code.Data.DomainRegistrarDataProvider>();
             services.AddScoped<IDataProvider>(provider => provider.GetRequiredService<EnterpriseServerContext>());

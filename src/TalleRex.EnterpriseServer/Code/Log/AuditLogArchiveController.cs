@@ -181,7 +181,9 @@ namespace TalleRex.EnterpriseServer.Code.Log
 
         private static IQueryable<AuditLogArchiveEntity> Common(IQueryable<AuditLogArchiveEntity> query, string itemName, DateTime startDate, DateTime endDate, string sourceName, string taskName)
         {
-            if (!string.IsNullOrEmpty(itemName) && itemName.Trim('%').Length > 0)
+            if (itemName == AuditLogController.BlankItemName)
+                query = query.Where(a => a.ItemName == null || a.ItemName == "");
+            else if (!string.IsNullOrEmpty(itemName) && itemName.Trim('%').Length > 0)
             {
                 var pattern = itemName.Contains('%') ? itemName : $"%{itemName}%";
                 query = query.Where(a => a.ItemName != null && EF.Functions.Like(a.ItemName, pattern));

@@ -25,6 +25,9 @@ namespace TalleRex.EnterpriseServer.Code.Log
     /// </summary>
     public class AuditLogController : IAuditLogController
     {
+        /// <summary>The item name that the cleaning filters give for "no item name" (the item list's &lt;No Value Set&gt;).</summary>
+        internal const string BlankItemName = "__BLANK";
+
         private readonly EnterpriseServerContext _db;
         private readonly SecurityContext _security;
 
@@ -254,7 +257,9 @@ namespace TalleRex.EnterpriseServer.Code.Log
                 query = query.Where(a => a.SourceName == c.SourceName);
             if (!string.IsNullOrWhiteSpace(c.TaskName))
                 query = query.Where(a => a.TaskName == c.TaskName);
-            if (!string.IsNullOrWhiteSpace(c.ItemName))
+            if (c.ItemName == BlankItemName)
+                query = query.Where(a => a.ItemName == null || a.ItemName == "");
+            else if (!string.IsNullOrWhiteSpace(c.ItemName))
             {
                 var pattern = c.ItemName.Contains('%') ? c.ItemName : $"%{c.ItemName.Trim()}%";
                 query = query.Where(a => a.ItemName != null && EF.Functions.Like(a.ItemName, pattern));

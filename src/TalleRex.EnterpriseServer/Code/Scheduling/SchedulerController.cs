@@ -50,6 +50,19 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Hosting and servers.
 
             // The panel itself: audit log, reports on spaces and schedules, retention, copies.
+            (Log.CleanAuditLogTask.LogTaskId, UserRole.Administrator, Log.CleanAuditLogTask.Parameters, typeof(Log.CleanAuditLogTask).FullName),
+            (Log.CleanAuditLogTask.LogAdvancedTaskId, UserRole.Administrator, Log.CleanAuditLogTask.AdvancedParameters, typeof(Log.CleanAuditLogTask).FullName),
+            (Log.CleanAuditLogTask.ArchiveTaskId, UserRole.Administrator, Log.CleanAuditLogTask.Parameters, typeof(Log.CleanAuditLogTask).FullName),
+            (Log.CleanAuditLogTask.ArchiveAdvancedTaskId, UserRole.Administrator, Log.CleanAuditLogTask.AdvancedParameters, typeof(Log.CleanAuditLogTask).FullName),
+            (System.MigrateAuditLogTask.TaskId, UserRole.Administrator, System.MigrateAuditLogTask.Parameters, typeof(System.MigrateAuditLogTask).FullName),
+            (ScheduledTasksReportTask.TaskId, UserRole.User, ScheduledTasksReportTask.Parameters, typeof(ScheduledTasksReportTask).FullName),
+            (Packages.CustomersQuotasReportTask.TaskId, UserRole.User, Packages.CustomersQuotasReportTask.Parameters, typeof(Packages.CustomersQuotasReportTask).FullName),
+            (HostedSolution.HostedSolutionReportTask.TaskId, UserRole.User, HostedSolution.HostedSolutionReportTask.Parameters, typeof(HostedSolution.HostedSolutionReportTask).FullName),
+            (Packages.CheckSpaceAddonsChangesTask.TaskId, UserRole.Administrator, Packages.CheckSpaceAddonsChangesTask.Parameters, typeof(Packages.CheckSpaceAddonsChangesTask).FullName),
+            (GuardedActions.GuardedActionRetentionTask.TaskId, UserRole.Administrator, GuardedActions.GuardedActionRetentionTask.Parameters, typeof(GuardedActions.GuardedActionRetentionTask).FullName),
+            (Documentation.Access.RemoveExpiredAccessTask.TaskId, UserRole.Administrator, Documentation.Access.RemoveExpiredAccessTask.Parameters, typeof(Documentation.Access.RemoveExpiredAccessTask).FullName),
+            (Documentation.CopyDataBetweenCustomersTask.TaskId, UserRole.Administrator, Documentation.CopyDataBetweenCustomersTask.Parameters, typeof(Documentation.CopyDataBetweenCustomersTask).FullName),
+            (Documentation.Certificate.ExpiringCertificatesNotificationTask.TaskId, UserRole.Administrator, Documentation.Certificate.ExpiringCertificatesNotificationTask.Parameters, typeof(Documentation.Certificate.ExpiringCertificatesNotificationTask).FullName),
 
             // Domains, mail filtering and addresses.
 
