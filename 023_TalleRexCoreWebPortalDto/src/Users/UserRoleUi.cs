@@ -12,6 +12,8 @@ public enum UserRoleUi
     /// own name, which the sign-in claim and HasRole compare.
     /// </summary>
     SuperUser = Administrator,
+    /// <summary>The administrator as the copy-data-between-customers panel names it (it lists every customer to it).</summary>
+    BrilalinSuperAdmin = Administrator,
     Reseller = 2,
     ResellerAdministrator = Reseller,
     RegularReseller = Reseller,
@@ -48,7 +50,6 @@ public enum UserRoleUi
     NonResellers = 20,
     SubAdmin = 21,
     BrilalinAdmin = 22,
-    BrilalinSuperAdmin = 23,
     /// <summary>
     /// Roles that the create-peer-role page (Operator may set inheritance), the PAM page (Freelance) and the asset
     /// manager (Client) check; not held by UserRole either. 24-29 are left to roles appended beside these.
