@@ -21,6 +21,7 @@ public static class MicrosoftCloudAddresses
 		["Graph"] = "https://graph.microsoft.com",
 		["ResourceManager"] = "https://management.azure.com",
 		["PartnerCenter"] = "https://api.partnercenter.microsoft.com",
+		["PartnerCommerce"] = "https://api.partner.microsoft.com",
 		["SecurityCenter"] = "https://api.securitycenter.microsoft.com",
 		["Security"] = "https://api.security.microsoft.com",
 		["AdExt"] = "https://main.iam.ad.ext.azure.com",

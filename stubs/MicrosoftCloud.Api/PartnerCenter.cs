@@ -8,7 +8,9 @@
 // "billing"). A customer's agreement is accepted only on a template that Partner Center holds; an order is kept
 // pending: the charge answers unpaid, so no subscription comes of it. Enhanced attestations are kept pending until the
 // signatory signs on the signing page (Microsoft's cdn.partner.microsoft.com/mca/, here /mca/?attestationid=<id>). GDAP relationships (Graph's tenantRelationships) are made "created", with a
-// display name of their own, and locked for approval or terminated by request.
+// display name of their own, and locked for approval or terminated by request. The New Commerce offer matrix (on
+// api.partner.microsoft.com) is answered as its CSV from the tenant file's "partnerCenter/offerMatrix"; an invoice's
+// billed reconciliation export (Graph's reports/partners/billing) as a blob of its "_lineitems".
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -70,6 +72,50 @@ public static class PartnerCenter
                 tenant.Save();
                 return Results.Redirect("/mca/?attestationid=" + Uri.EscapeDataString(id!));
             });
+        });
+
+        // The New Commerce offer matrix (Partner Center's api.partner.microsoft.com, sales/offermatrix(Month='yyyyMM')/$value)
+        // as its CSV: a row per offer of the tenant file's "partnerCenter/offerMatrix", whatever the month.
+        app.MapGet("/v1.0/sales/{view}/{value}", (HttpRequest r, string view, string value) =>
+        {
+            if (Graph.Refused(tenant, r) is { } refused)
+                return refused;
+            if (!view.StartsWith("offermatrix(", StringComparison.OrdinalIgnoreCase) || value != "$value")
+                return Error(404, 404, "The requested resource was not found.");
+            string[] columns = ["ProductTitle", "ProductId", "SkuId", "SkuTitle", "TermDuration", "BillingPlan"];
+            static string Cell(string? v) => "\"" + (v ?? "").Replace("\"", "\"\"") + "\"";
+            var rows = tenant.Locked(() => tenant.Collection(Prefix + "offerMatrix").OfType<JsonObject>()
+                .Select(o => string.Join(",", columns.Select(c => Cell((string?)o.FirstOrDefault(p => Same(p.Key, c)).Value)))).ToList());
+            return Results.Text(string.Join("\r\n", rows.Prepend(string.Join(",", columns))) + "\r\n", "text/csv");
+        });
+
+        // A billed reconciliation export of an invoice (Graph's reports/partners/billing) is done at once: its operation
+        // names a Data Lake directory of the stand-in holding one gzipped JSON-lines blob of the invoice's "_lineitems".
+        const string Billing = "/{version:regex(^(v1\\.0|beta)$)}/reports/partners/billing";
+        app.MapPost(Billing + "/reconciliation/billed/export", async (HttpRequest r) =>
+        {
+            if (Graph.Refused(tenant, r) is { } refused)
+                return refused;
+            var id = (string?)(await JsonNode.ParseAsync(r.Body))?["invoiceId"];
+            return tenant.Locked(() => tenant.Find(Prefix + "invoices", id ?? "")) == null
+                ? Error(404, 404, $"The invoice '{id}' was not found.")
+                : Results.Accepted($"{r.Scheme}://{r.Host}/v1.0/reports/partners/billing/operations/{Uri.EscapeDataString(id!)}");
+        });
+        app.MapGet(Billing + "/operations/{id}", (HttpRequest r, string id) => Graph.Refused(tenant, r) ?? Results.Json(new
+        {
+            id, status = "succeeded", createdDateTime = DateTime.UtcNow, lastActionDateTime = DateTime.UtcNow,
+            resourceLocation = new { id, schemaVersion = "2", dataFormat = "compressedJSON", rootDirectory = $"{r.Scheme}://{r.Host}/billing/{Uri.EscapeDataString(id)}",
+                sasToken = "sv=stand-in", blobCount = 1, blobs = new[] { new { name = "part1.json.gz", partitionValue = "1" } } },
+        }));
+        app.MapGet("/billing/{id}/{blob}", (string id, string blob) =>
+        {
+            var lines = tenant.Locked(() => (tenant.Find(Prefix + "invoices", id)?["_lineitems"] as JsonArray ?? []).Select(i => i?.ToJsonString()).ToList());
+            using var zipped = new MemoryStream();
+            using (var gzip = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionLevel.Fastest, true))
+                gzip.Write(System.Text.Encoding.UTF8.GetBytes(string.Join("\n", lines)));
+            var bytes = zipped.ToArray();
+            return Results.Stream(new MemoryStream(bytes), "application/octet-stream", lastModified: DateTimeOffset.UtcNow,
+                entityTag: new Microsoft.Net.Http.Headers.EntityTagHeaderValue("\"0x1\""));
         });
 
         app.Map("/v1/{**path}", async (HttpContext context, string path) =>

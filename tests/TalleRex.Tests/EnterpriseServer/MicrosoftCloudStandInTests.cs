@@ -50,7 +50,7 @@ public class MicrosoftCloudStandInTests : IAsyncLifetime
         var cloud = _cloud.Urls.First();
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password,
             "--MicrosoftCloud:Login=" + cloud, "--MicrosoftCloud:Graph=" + cloud, "--MicrosoftCloud:Security=" + cloud, "--MicrosoftCloud:SecurityCenter=" + cloud, "--MicrosoftCloud:VerifiedId=" + cloud,
-            "--MicrosoftCloud:ResourceManager=" + cloud, "--MicrosoftCloud:PartnerCenter=" + cloud]);
+            "--MicrosoftCloud:ResourceManager=" + cloud, "--MicrosoftCloud:PartnerCenter=" + cloud, "--MicrosoftCloud:PartnerCommerce=" + cloud]);
         await _core.StartAsync();
     }
 

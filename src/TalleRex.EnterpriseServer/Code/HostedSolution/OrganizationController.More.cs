@@ -1036,6 +1036,7 @@ public partial class OrganizationController
     /// <summary>The ScheduleTasks row a schedule points to, added where a new database has none.</summary>
     private void EnsureScheduleTask(string taskId)
     {
+        Scheduling.SchedulerController.EnsureKnownTasks(_db);
         if (_db.ScheduleTasks.Any(t => t.TaskID == taskId))
             return;
         _db.ScheduleTasks.Add(new ScheduleTasksEntity { TaskID = taskId, RoleID = (int)TalleRex.EnterpriseServer.Base.Users.UserRole.User });

@@ -44,7 +44,7 @@ public partial class MicrosoftOnlineServicesController
         ServiceProxyFactory.GetPackageServiceId(_db, packageId, ResourceGroups.MicrosoftOnlineServices);
 
     /// <summary>The organization's tenant for provider work: access checked, settings read, proxy aimed.</summary>
-    private MsoTenant MsoTenantOf(int itemId)
+    internal MsoTenant MsoTenantOf(int itemId)
     {
         var org = MsoOrganization(itemId);
         return new MsoTenant(org, MsoSettingsForOrg(org), MsoProxyForPackage(org.PackageId));
@@ -54,7 +54,7 @@ public partial class MicrosoftOnlineServicesController
     /// The proxy of a Microsoft Online service for partner-wide work (Partner Center, GDAP): the first service of the
     /// group that the caller may use; only administrators reach the partner's own account.
     /// </summary>
-    private MicrosoftOnlineServicesProxy MsoPartnerProxy()
+    internal MicrosoftOnlineServicesProxy MsoPartnerProxy()
     {
         if (!_security.IsAdministrator)
             throw new UnauthorizedAccessException("Only an administrator works on the partner's account.");

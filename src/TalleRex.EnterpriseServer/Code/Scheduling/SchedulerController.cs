@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
+using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
@@ -40,8 +41,8 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (ScheduleTaskParamters.GuestUsersReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.GuestUsersReportTask.EmailParameter, ScheduleTaskParamters.GuestUsersReportTask.OrganizationIdParameter], null),
             (ScheduleTaskParamters.SecurityGroupsReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SecurityGroupsReportTask.EmailParameter, ScheduleTaskParamters.SecurityGroupsReportTask.OrganizationIdParameter], null),
             (ScheduleTaskParamters.SharePointOnlinePermReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter, ScheduleTaskParamters.SharePointOnlinePermReportTask.OrganizationIdParameter], null),
-            (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], null),
-            (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], null),
+            (ScheduleTaskParamters.CustomerSnapshotReportTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients, ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID, ScheduleTaskParamters.CustomerSnapshotReportTask.DayOfMonthParameter], typeof(CustomerSnapshotReportTask).FullName),
+            (ScheduleTaskParamters.AzureManagedDevicesSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureManagedDevicesSyncTask.OrganizationID], typeof(AzureManagedDevicesSyncTask).FullName),
             (ScheduleTaskParamters.ReapplyGlobalSpamFilteringTask.ScheduleTaskId, UserRole.Administrator, [], null),
             (ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.TaskId, UserRole.Administrator, [ScheduleTaskParamters.CommonUrlRewriteForAllWebsitesTask.RulesJson], null),
             (BackupTask.TaskId, UserRole.User, [BackupTask.BackupFileName, BackupTask.StorePackageId, BackupTask.StorePackageFolder, BackupTask.StoreServerFolder, BackupTask.DeleteTempBackup], typeof(BackupTask).FullName),
@@ -60,6 +61,17 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Microsoft 365: users, guests, MFA, audit log, SharePoint Online, applications.
 
             // Microsoft 365: devices, Intune, Autopilot, partner relationships, subscriptions, agreements.
+            (ScheduleTaskParamters.AzureDevicesGroupSyncTask.ScheduleTaskId, UserRole.User, [ScheduleTaskParamters.AzureDevicesGroupSyncTask.OrganizationId, ScheduleTaskParamters.AzureDevicesGroupSyncTask.DeviceTemplateId], typeof(AzureDevicesGroupSyncTask).FullName),
+            (IntuneSyncTask.TaskId, UserRole.User, [], typeof(IntuneSyncTask).FullName),
+            (IntuneAppsSyncTask.TaskId, UserRole.Administrator, [IntuneAppsSyncTask.OrgItemId + ":Integer=0"], typeof(IntuneAppsSyncTask).FullName),
+            (WindowsAutopilotSyncTask.TaskId, UserRole.User, [WindowsAutopilotSyncTask.OrganizationId], typeof(WindowsAutopilotSyncTask).FullName),
+            (GdapAdminRelationshipsCheckingTask.TaskId, UserRole.Administrator, GdapAdminRelationshipsCheckingTask.Parameters, typeof(GdapAdminRelationshipsCheckingTask).FullName),
+            (RemoveCustomersPartnerRelationshipTask.TaskId, UserRole.Administrator, RemoveCustomersPartnerRelationshipTask.Parameters, typeof(RemoveCustomersPartnerRelationshipTask).FullName),
+            (ImportNewCommerceOffersTask.TaskId, UserRole.Administrator, RemoveCustomersPartnerRelationshipTask.Parameters, typeof(ImportNewCommerceOffersTask).FullName),
+            (O365SubscriptionsExpirationReportTask.TaskId, UserRole.User, O365SubscriptionsExpirationReportTask.Parameters, typeof(O365SubscriptionsExpirationReportTask).FullName),
+            (PartnerInvoicesReconciliationSyncTask.TaskId, UserRole.Administrator, ["DAYS_BEFORE:Integer=0"], typeof(PartnerInvoicesReconciliationSyncTask).FullName),
+            (MsCloudAgreementTask.TaskId, UserRole.Administrator, ["WEB_PORTAL_URL"], typeof(MsCloudAgreementTask).FullName),
+            (MsCloudAgreementReportTask.TaskId, UserRole.Administrator, ["EMAIL_ADDRESS_TO_NOTIFY"], typeof(MsCloudAgreementReportTask).FullName),
 
             // Azure: costs, budgets, plan utilization, backups, alerts, advisor, invoices, IoT.
 
@@ -93,7 +105,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             var user = userId > 0 ? userId : _security.EffectiveUserId;
             _security.CheckUserAccess(_db, user);
             var role = _db.Users.AsNoTracking().Where(u => u.UserID == user).Select(u => u.RoleID).FirstOrDefault();
-            EnsureKnownTasks();
+            EnsureKnownTasks(_db);
             return TaskKinds().Where(t => t.RoleId >= role).OrderBy(t => t.TaskId, StringComparer.Ordinal).ToList();
         }
 
@@ -363,7 +375,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             var taskId = schedule.TaskId.Trim();
             // A known kind is recorded as known (its role, parameters and work), not as the schedule brings it.
             if (KnownTasks.Any(t => t.TaskId == taskId))
-                EnsureKnownTasks();
+                EnsureKnownTasks(_db);
             var role = _db.ScheduleTasks.AsNoTracking().Where(t => t.TaskID == taskId).Select(t => (int?)t.RoleID).FirstOrDefault();
             if (role != null)
             {
@@ -388,10 +400,10 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             });
 
         /// <summary>The task kinds that the Base models name, added once to a database that lacks them.</summary>
-        private void EnsureKnownTasks()
+        internal static void EnsureKnownTasks(EnterpriseServerContext db)
         {
             var ids = KnownTasks.Select(t => t.TaskId).ToList();
-            var present = _db.ScheduleTasks.AsNoTracking().Where(t => ids.Contains(t.TaskID)).Select(t => t.TaskID).ToHashSet();
+            var present = db.ScheduleTasks.AsNoTracking().Where(t => ids.Contains(t.TaskID)).Select(t => t.TaskID).ToHashSet();
             var missing = KnownTasks.Where(t => !present.Contains(t.TaskId)).ToList();
             if (missing.Count == 0)
                 return;
@@ -404,16 +416,16 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
                     var (id, type) = head.Split(':', 2) is [var n, var t] ? (n, t) : (head, nameof(ScheduleTaskParameterType.String));
                     AddKindParameter(kind, id, defaultValue, i + 1, type);
                 }
-                _db.ScheduleTasks.Add(kind);
+                db.ScheduleTasks.Add(kind);
             }
             try
             {
-                _db.SaveChanges();
+                db.SaveChanges();
             }
             catch (DbUpdateException)
             {
                 // Another request added them meanwhile.
-                _db.ChangeTracker.Clear();
+                db.ChangeTracker.Clear();
             }
         }
 

@@ -532,12 +532,37 @@ public partial class WindowsAgentController
         return new DeviceProjectionsPaged();
     }
 
-    /// <summary>Devices seen by Intune or the network without the agent are held by no table: none is counted.</summary>
+    /// <summary>
+    /// The organization's Entra devices (ManagedDevice, which the managed devices sync task fills) that no agent device of
+    /// the organization is: by name, by days without contact, MDM-managed and mobile ones only when asked.
+    /// </summary>
     public Task<UnmanagedDevicesPaged> GetUnmanagedDevices(UnmanagedDevicesFilterPaged filter)
     {
         ArgumentNullException.ThrowIfNull(filter);
         CheckOrgItemAccess(filter.OrgItemId);
-        return Task.FromResult(new UnmanagedDevicesPaged { Count = 0, Items = [] });
+        var agents = (from d in _db.Device join i in _db.DeviceInfo on d.Guid equals i.Guid
+                      where d.ItemID == filter.OrgItemId && !d.Deleted && i.AzureAdId != null select i.AzureAdId!.Value).ToList();
+        var days = filter.Status switch { UnmanagedDevicesFilter.NoContact45 => 45, UnmanagedDevicesFilter.NoContact90 => 90, UnmanagedDevicesFilter.NoContact180 => 180, UnmanagedDevicesFilter.NoContact365 => 365, _ => 0 };
+        var rows = _db.ManagedDevice.AsNoTracking().Where(m => m.OrgItemId == filter.OrgItemId && !agents.Contains(m.DeviceId)).ToList()
+            .Where(m => string.IsNullOrEmpty(filter.FilterValue) || (m.DisplayName ?? "").Contains(filter.FilterValue, StringComparison.OrdinalIgnoreCase))
+            .Where(m => days == 0 || (m.Activity ?? m.Registered) < DateTimeOffset.UtcNow.AddDays(-days))
+            .Where(m => filter.ShowMdm || !string.Equals(m.ManagementAgent, "MDM", StringComparison.OrdinalIgnoreCase))
+            .Where(m => filter.ShowMobile || !(m.OperatingSystem ?? "").StartsWith("i", StringComparison.OrdinalIgnoreCase) && !(m.OperatingSystem ?? "").StartsWith("Android", StringComparison.OrdinalIgnoreCase))
+            .ToList();
+        var property = typeof(ManagedDeviceEntity).GetProperty(filter.OrderBy ?? "", global::System.Reflection.BindingFlags.IgnoreCase | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance)
+            ?? typeof(ManagedDeviceEntity).GetProperty(nameof(ManagedDeviceEntity.DisplayName))!;
+        var ordered = filter.OrderByAscDirection || string.IsNullOrEmpty(filter.OrderBy) ? rows.OrderBy(property.GetValue) : rows.OrderByDescending(property.GetValue);
+        var page = filter.PageSize > 0 ? ordered.Skip(Math.Max(0, filter.PageIndex) * filter.PageSize).Take(filter.PageSize) : ordered;
+        return Task.FromResult(new UnmanagedDevicesPaged
+        {
+            Count = rows.Count,
+            Items = page.Select(m => new ManagedDeviceInfo
+            {
+                Activity = m.Activity, DeviceId = m.DeviceId.ToString(), ObjectId = m.ObjectId.ToString(), ManagementAgent = m.ManagementAgent, Enabled = m.Enabled,
+                JoinType = m.JoinType, OperatingSystem = m.OperatingSystem, Registered = m.Registered, Version = m.Version, DisplayName = m.DisplayName,
+                Ownership = m.Ownership, IsCompliant = m.IsCompliant, SerialNumber = m.SerialNumber, Owner = m.Owner, UserPrincipalName = m.UserPrincipalName, Groups = m.Groups,
+            }).ToArray(),
+        });
     }
 
     /// <summary>Only the access is checked: no table holds unmanaged devices, so there is nothing to remove.</summary>
