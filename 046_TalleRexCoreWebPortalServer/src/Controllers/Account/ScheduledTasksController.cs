@@ -193,6 +193,8 @@ public class ScheduledTasksController(IProxyProvider proxies,
 	[HttpPost]
 	public async Task AddSchedule(ScheduleInfoUi scheduleUi)
 	{
+		// A task kind without a panel sends no parameters, which the mapper can't take.
+		scheduleUi.Parameters ??= [];
 		var schedule = WebMapper.ToScheduleInfo(scheduleUi);
 		var res = await Proxies.Scheduler.AddScheduleAsync(schedule);
 		if (ApiExceptionHelper.IsError(res))
@@ -204,6 +206,7 @@ public class ScheduledTasksController(IProxyProvider proxies,
 	[HttpPost]
 	public async Task UpdateSchedule(ScheduleInfoUi scheduleUi)
 	{
+		scheduleUi.Parameters ??= [];
 		var schedule = WebMapper.ToScheduleInfo(scheduleUi);
 		var res = await Proxies.Scheduler.UpdateScheduleAsync(schedule);
 		if (ApiExceptionHelper.IsError(res))
