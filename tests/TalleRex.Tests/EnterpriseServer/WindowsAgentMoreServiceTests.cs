@@ -25,9 +25,9 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class WindowsAgentMoreServiceTests
 {
-    private sealed record Seeded(int CustomerId, int OtherCustomerId, int OrgItemId, int OtherOrgItemId, Guid DeviceGuid, int DeviceId);
+    internal sealed record Seeded(int CustomerId, int OtherCustomerId, int OrgItemId, int OtherOrgItemId, Guid DeviceGuid, int DeviceId);
 
-    private static Seeded Seed(EsDatabase db)
+    internal static Seeded Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
@@ -48,7 +48,7 @@ public class WindowsAgentMoreServiceTests
         return new Seeded(alpha.UserID, bravo.UserID, orgA.ItemID, orgB.ItemID, guid, id);
     }
 
-    private static WindowsAgentController Service(IServiceScope scope) =>
+    internal static WindowsAgentController Service(IServiceScope scope) =>
         ActivatorUtilities.CreateInstance<WindowsAgentController>(scope.ServiceProvider);
 
     private static WinAgentSettingsValue Value(string key, string value) => new() { Key = key, Value = value };

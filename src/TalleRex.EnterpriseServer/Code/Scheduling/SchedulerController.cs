@@ -64,6 +64,12 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Azure: costs, budgets, plan utilization, backups, alerts, advisor, invoices, IoT.
 
             // Devices and their agent, assets.
+            (WindowsAgent.DiagnosticBundlePurgeTask.TaskId, UserRole.Administrator, ["NUMBER_OF_DAYS:Integer", "ABANDONED_UPLOAD_HOURS:Integer"], typeof(WindowsAgent.DiagnosticBundlePurgeTask).FullName),
+            (WindowsAgent.DevicesLocalUsersReportTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY"], typeof(WindowsAgent.DevicesLocalUsersReportTask).FullName),
+            (WindowsAgent.DexScoreReportTask.TaskId, UserRole.User, ["RECIPIENTS"], typeof(WindowsAgent.DexScoreReportTask).FullName),
+            (WindowsAgent.DevicesReportTask.TaskId, UserRole.User, ["EMAIL", "SUBJECT", "ADDITIONAL_TEXT", "SHOW_DRIVE_INFO:Boolean", "DEVICE_UNKNOWN_LOCATIONS:Boolean", "ALL:Boolean", "ONLINE_DEVICES:Boolean", "OFFLINE_DEVICES:Boolean", "ORPHANED_DEVICES:Boolean", "AGENTS_NOT_UPTODATE:Boolean", "LOW_DRIVE_SPACE:Boolean", "FIREWALL_NOT_OPTIMAL:Boolean", "ANTIVIRUS_NOT_OPTIMAL:Boolean", "MISSING_UPDATES:Boolean", "NOT_MEETING_SLA:Boolean", "OS_END_OF_SERVICING:Boolean", "WINDOWS11_COMPATIBLE:Boolean", "CREATE_PM_TICKET_SLA_NOT_MET:Boolean", "CREATE_PM_TICKET_END_OF_SERVICING:Boolean", "CREATE_PM_TICKET_WINDOWS_IS_NOT_ACTIVATED:Boolean", "UNSIGNED_DRIVERS:Boolean", "NOT_JOINED_TO_AAD:Boolean", "JOINED_TO_AAD_BUT_USER_NOT_SIGNED_TO_AAD:Boolean", "NOT_JOINED_TO_INTUNE:Boolean", "NOT_COMPLIANT_IN_INTUNE:Boolean", "OS_VERSION_LESS_THAN", "WINDOWS_IS_NOT_ACTIVATED:Boolean", "HIDE_TPM:Boolean", "ORGANIZATION_ID", "GROUP_BY_LOCATION:Boolean", "UNMANAGED_DEVICES:Boolean", "ALL_DEVICES:Boolean", "NOT_ESCALATE_AFTER_HOURS:Boolean"], typeof(WindowsAgent.DevicesReportTask).FullName),
+            (WindowsAgent.WindowsAgentPolicyReportTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY", "ORGANIZATION_ID", "SCHEDULED:Boolean"], typeof(WindowsAgent.WindowsAgentPolicyReportTask).FullName),
+            (WindowsAgent.SolvitiaProgramReportTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY", "OFFICE_APP_REGEX", "PROJECT_APP_REGEX", "VISIO_APP_REGEX"], typeof(WindowsAgent.SolvitiaProgramReportTask).FullName),
 
             // E-commerce, service desk and connectors, outside lists.
 

@@ -432,6 +432,8 @@ public partial class WindowsAgentController
             query = query.Where(d => d.LastHeartbeat >= since);
         }
 
+        query = WithStatus(query, filter.FilterStatus);
+
         var v = (filter.FilterValue ?? "").Replace("%", "").Replace("*", "").Trim().ToLower();
         if (v.Length > 0)
         {

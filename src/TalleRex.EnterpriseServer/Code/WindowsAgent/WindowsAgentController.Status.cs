@@ -34,33 +34,43 @@ public partial class WindowsAgentController
             OrgItemId = filter.OrgItemId, Deleted = filter.Deleted, OrganizationLocationId = filter.OrganizationLocationId, SettingId = filter.SettingId,
             FilterColumn = filter.FilterColumn, FilterValue = filter.FilterValue,
         });
+        return StatusFilters.ToDictionary(status => status, status => WithStatus(query, status).Count());
+    }
+
+    /// <summary>The statuses that the device list counts and filters by.</summary>
+    private static readonly DeviceFilterStatus[] StatusFilters =
+    [
+        DeviceFilterStatus.All, DeviceFilterStatus.AgentOnline, DeviceFilterStatus.AgentOffline, DeviceFilterStatus.Orphaned, DeviceFilterStatus.AntiVirusNotCompliant,
+        DeviceFilterStatus.FirewallNotCompliant, DeviceFilterStatus.NotAzureAdJoined, DeviceFilterStatus.AgentNotUpToDate, DeviceFilterStatus.MissingUpdates,
+        DeviceFilterStatus.LowDriveSpace, DeviceFilterStatus.NotMeetSizeSla, DeviceFilterStatus.Server, DeviceFilterStatus.Workstation,
+    ];
+
+    /// <summary>The devices of the list's status filter (all of them for a status that it doesn't count).</summary>
+    private IQueryable<DeviceEntity> WithStatus(IQueryable<DeviceEntity> query, DeviceFilterStatus status)
+    {
         var online = DateTime.UtcNow - OnlineWindow;
-        var orphaned = DateTime.UtcNow.AddDays(-(Effective(null, false).GetValue(nameof(WinAgentSettingsKey.NumberOfDaysBeforeOrphaned)).IntValue is int d && d > 0 ? d : DefaultOrphanedDays));
-        var latest = GetLatestAgentVersionNumber();
-        var lowSpace = Effective(null, false).GetValue(nameof(WinAgentSettingsKey.LowSpaceAlert)).IntValue ?? 0;
-        var rows = query.Select(x => new
+        switch (status)
         {
-            x.LastHeartbeat, x.DeviceType, x.IntuneCompliantStatus, Av = x.DeviceInfo != null && x.DeviceInfo.IsAntivirusOptimal, Fw = x.DeviceInfo != null && x.DeviceInfo.IsFirewallOptimal,
-            Aad = x.DeviceInfo != null && x.DeviceInfo.AzureAdJoined, Sla = x.DeviceInfo != null && x.DeviceInfo.IsOperationSystemMeetSla,
-            Updates = x.DeviceInfo != null && x.DeviceInfo.CriticalUpdatesEarliestDate != null, Version = x.DeviceInfo.AgentVersion,
-            LowSpace = x.DeviceInfo != null && x.DeviceInfo.LowestDiskFreeSpace != null && x.DeviceInfo.LowestDiskFreeSpace < lowSpace,
-        }).ToList();
-        return new Dictionary<DeviceFilterStatus, int>
-        {
-            [DeviceFilterStatus.All] = rows.Count,
-            [DeviceFilterStatus.AgentOnline] = rows.Count(r => r.LastHeartbeat >= online),
-            [DeviceFilterStatus.AgentOffline] = rows.Count(r => r.LastHeartbeat < online),
-            [DeviceFilterStatus.Orphaned] = rows.Count(r => r.LastHeartbeat < orphaned),
-            [DeviceFilterStatus.AntiVirusNotCompliant] = rows.Count(r => !r.Av),
-            [DeviceFilterStatus.FirewallNotCompliant] = rows.Count(r => !r.Fw),
-            [DeviceFilterStatus.NotAzureAdJoined] = rows.Count(r => !r.Aad),
-            [DeviceFilterStatus.AgentNotUpToDate] = latest == "" ? 0 : rows.Count(r => r.Version != latest),
-            [DeviceFilterStatus.MissingUpdates] = rows.Count(r => r.Updates),
-            [DeviceFilterStatus.LowDriveSpace] = rows.Count(r => r.LowSpace),
-            [DeviceFilterStatus.NotMeetSizeSla] = rows.Count(r => !r.Sla),
-            [DeviceFilterStatus.Server] = rows.Count(r => r.DeviceType == (int)DeviceType.AzureVM),
-            [DeviceFilterStatus.Workstation] = rows.Count(r => r.DeviceType != (int)DeviceType.AzureVM),
-        };
+            case DeviceFilterStatus.AgentOnline: return query.Where(x => x.LastHeartbeat >= online);
+            case DeviceFilterStatus.AgentOffline: return query.Where(x => x.LastHeartbeat < online);
+            case DeviceFilterStatus.Orphaned:
+                var orphaned = DateTime.UtcNow.AddDays(-(Effective(null, false).GetValue(nameof(WinAgentSettingsKey.NumberOfDaysBeforeOrphaned)).IntValue is int d && d > 0 ? d : DefaultOrphanedDays));
+                return query.Where(x => x.LastHeartbeat < orphaned);
+            case DeviceFilterStatus.AntiVirusNotCompliant: return query.Where(x => !(x.DeviceInfo != null && x.DeviceInfo.IsAntivirusOptimal));
+            case DeviceFilterStatus.FirewallNotCompliant: return query.Where(x => !(x.DeviceInfo != null && x.DeviceInfo.IsFirewallOptimal));
+            case DeviceFilterStatus.NotAzureAdJoined: return query.Where(x => !(x.DeviceInfo != null && x.DeviceInfo.AzureAdJoined));
+            case DeviceFilterStatus.AgentNotUpToDate:
+                var latest = GetLatestAgentVersionNumber();
+                return latest == "" ? query.Where(x => false) : query.Where(x => x.DeviceInfo.AgentVersion != latest);
+            case DeviceFilterStatus.MissingUpdates: return query.Where(x => x.DeviceInfo != null && x.DeviceInfo.CriticalUpdatesEarliestDate != null);
+            case DeviceFilterStatus.LowDriveSpace:
+                var lowSpace = Effective(null, false).GetValue(nameof(WinAgentSettingsKey.LowSpaceAlert)).IntValue ?? 0;
+                return query.Where(x => x.DeviceInfo != null && x.DeviceInfo.LowestDiskFreeSpace != null && x.DeviceInfo.LowestDiskFreeSpace < lowSpace);
+            case DeviceFilterStatus.NotMeetSizeSla: return query.Where(x => !(x.DeviceInfo != null && x.DeviceInfo.IsOperationSystemMeetSla));
+            case DeviceFilterStatus.Server: return query.Where(x => x.DeviceType == (int)DeviceType.AzureVM);
+            case DeviceFilterStatus.Workstation: return query.Where(x => x.DeviceType != (int)DeviceType.AzureVM);
+            default: return query;
+        }
     }
 
     /// <summary>
