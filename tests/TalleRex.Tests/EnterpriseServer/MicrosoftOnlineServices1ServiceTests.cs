@@ -48,10 +48,10 @@ public class MicrosoftOnlineServices1ServiceTests
         }
     }
 
-    private sealed record Tenant(int CustomerId, int OtherCustomerId, int ItemId, int Ann, int AnnArchive);
+    internal sealed record Tenant(int CustomerId, int OtherCustomerId, int ItemId, int Ann, int AnnArchive);
 
     /// <summary>Customer alpha (a space with a Microsoft Online service and organization "acme" with ann and her archive) and bravo.</summary>
-    private static Tenant Seed(EsDatabase db)
+    internal static Tenant Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();

@@ -137,4 +137,45 @@ public partial class EcommerceController
         return _db.EcInvoices.Where(i => i.UserId == userId && i.IsAzure && i.SubscriptionId != null && subscriptions.Contains(i.SubscriptionId.Value))
             .Max(i => (DateTime?)i.CreatedAt);
     }
+
+    /// <summary>
+    /// The Azure invoices of the month: each organization with an Azure plan (the one given, else all) whose space a
+    /// subscription bills gets a line of its Azure use of the month (the plan utilization records kept) on an Azure
+    /// invoice of that subscription, one invoice a subscription; a subscription already invoiced for the month, or with
+    /// no use, is left. Gives the invoices made: the customer, the invoice, the organizations and the amount.
+    /// </summary>
+    public List<(int UserId, int InvoiceId, string Organizations, decimal Amount)> CreateAzureInvoices(int itemId, DateTime month)
+    {
+        if (!_security.IsAdministrator)
+            throw new UnauthorizedAccessException("Only an administrator raises the Azure invoices.");
+        var (from, to) = (new DateTime(month.Year, month.Month, 1, 0, 0, 0, DateTimeKind.Utc), new DateTime(month.Year, month.Month, 1, 0, 0, 0, DateTimeKind.Utc).AddMonths(1));
+        var comment = $"Azure {from:yyyy-MM}";
+        var made = new List<(int, int, string, decimal)>();
+        var spaces = _db.ServiceItems.Where(i => (itemId == 0 || i.ItemID == itemId) && _db.ExchangeOrganizations.Any(o => o.ItemID == i.ItemID))
+            .Select(i => i.PackageID ?? 0).Distinct().ToList();
+        foreach (var packageId in spaces)
+        {
+            var subscription = _db.EcSubscriptions.Where(s => s.PackageId == packageId && s.ParentId == null && s.CanceledAt == null && s.ArchivedAt == null)
+                .OrderBy(s => s.Id).FirstOrDefault();
+            if (subscription == null || _db.EcInvoices.Any(i => i.UserId == subscription.UserId && i.SubscriptionId == subscription.Id && i.IsAzure && i.Comment == comment))
+                continue;
+            var lines = new List<(EcSubscriptionsEntity Subscription, string Name, decimal Amount, DateTime End)>();
+            foreach (var (item, _) in AzurePlans(packageId).Where(p => itemId == 0 || p.Item.ItemID == itemId))
+            {
+                var cost = (decimal)_db.AzurePlanUtilizationRecords.Where(r => r.ItemId == item.ItemID && r.UsageDate >= from && r.UsageDate < to).Select(r => r.Cost).AsEnumerable().Sum();
+                if (cost > 0)
+                    lines.Add((subscription, $"Azure usage of {item.ItemName} {from:yyyy-MM}", Math.Round(cost, 2), to));
+            }
+            if (lines.Count == 0)
+                continue;
+            var invoice = RaiseInvoice(subscription.UserId, subscription.Id, lines, DateTime.UtcNow);
+            invoice.IsAzure = true;
+            invoice.Comment = comment;
+            _db.AzureEcInvoices.Add(new AzureEcInvoicesEntity { UserId = subscription.UserId, InvoiceId = invoice.Id });
+            _db.SaveChanges();
+            _tasks?.WriteInfo(AuditSource, "CREATE_AZURE_INVOICE", string.Join(", ", lines.Select(l => l.Name)), $"Invoice: {invoice.Id}, Amount: {invoice.Amount}");
+            made.Add((subscription.UserId, invoice.Id, string.Join(", ", lines.Select(l => l.Name)), invoice.Amount ?? 0));
+        }
+        return made;
+    }
 }

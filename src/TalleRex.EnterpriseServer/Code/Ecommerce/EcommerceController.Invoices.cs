@@ -137,7 +137,7 @@ public partial class EcommerceController
     }
 
     /// <summary>One invoice for the lines, with a charge transaction per subscription that moves its balance by what it owes.</summary>
-    private void RaiseInvoice(int userId, int subscriptionId, List<(EcSubscriptionsEntity Subscription, string Name, decimal Amount, DateTime End)> lines, DateTime now)
+    private EcInvoicesEntity RaiseInvoice(int userId, int subscriptionId, List<(EcSubscriptionsEntity Subscription, string Name, decimal Amount, DateTime End)> lines, DateTime now)
     {
         var total = lines.Sum(l => l.Amount);
         var invoice = new EcInvoicesEntity
@@ -182,6 +182,7 @@ public partial class EcommerceController
                 });
         }
         _db.SaveChanges();
+        return invoice;
     }
 
     /// <summary>What a subscription owes after its last transaction (charges raise it, payments and credits lower it).</summary>

@@ -88,6 +88,8 @@ public interface IEcommerceController
     decimal GetSubscriptionSurcharge(Subscription subscription, int? quantity);
     void CancelEcSubscription(int userId, int id, bool atEndOfPeriod, bool immediatly);
     bool HasActiveAzureForSubscription(int userId, int id);
+    /// <summary>Raises the Azure invoices of the month's Azure use of the organization (0: all); gives the invoices made.</summary>
+    global::System.Collections.Generic.List<(int UserId, int InvoiceId, string Organizations, decimal Amount)> CreateAzureInvoices(int itemId, global::System.DateTime month);
     LiveAzureEntitlement[] GetLiveAzureForSubscription(int userId, int id);
     void CancelEcSubscriptionWithAzureRemoval(int userId, int id, bool atEndOfPeriod, bool immediatly);
     void ReactivateEcSubscription(int userId, int id, int priceId, int paymentProfileId, int? quantity, DateTime nextBillingAt);

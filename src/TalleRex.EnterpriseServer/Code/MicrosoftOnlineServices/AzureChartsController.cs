@@ -12,14 +12,15 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 /// <summary>
 /// Azure consumption figures of organizations: burn rate against the budget, per-day and per-resource charts and
-/// consumption reports. They are built from the consumption records kept per organization; the first commit's
-/// utilization tables (AzureUtilizationRecords, AzurePlanUtilizationRecords, the report caches) keep no columns beyond
-/// their key, so no record is there to add up and every figure is built over none.
+/// consumption reports. They are built from the consumption records kept per organization in AzurePlanUtilizationRecords,
+/// which the plan utilization records update fills from Partner Center (the other utilization tables and the report
+/// caches keep no columns beyond their key).
 /// </summary>
 public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsController
 {
@@ -40,7 +41,7 @@ public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsC
     /// <summary>A consumption record: one resource's use over a period.</summary>
     private sealed record Usage(DateTime Day, string Category, string Group, string Resource, string Subscription, double Cost);
 
-    /// <summary>The organization's consumption records of the month (none are kept: see the class comment).</summary>
+    /// <summary>The organization's consumption records of the month (all organizations' for 0), as the plan utilization records update keeps them.</summary>
     private List<Usage> Records(int itemId, int year, int month, string[]? resourceGroups, string[]? subscriptions)
     {
         if (itemId > 0)
@@ -49,7 +50,10 @@ public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsC
             throw new UnauthorizedAccessException("Only an administrator sees all organizations' consumption.");
         var from = new DateTime(year, month, 1, 0, 0, 0, DateTimeKind.Utc);
         var min = MinBillingDate(itemId);
-        IEnumerable<Usage> rows = new List<Usage>().Where(u => u.Day >= from && u.Day < from.AddMonths(1) && (min == null || u.Day >= min));
+        var to = from.AddMonths(1);
+        IEnumerable<Usage> rows = Db.AzurePlanUtilizationRecords.AsNoTracking().Where(r => (itemId == 0 || r.ItemId == itemId) && r.UsageDate >= from && r.UsageDate < to).AsEnumerable()
+            .Select(r => new Usage(r.UsageDate, r.ResourceCategory ?? "", r.ResourceGroup ?? "", r.ResourceName ?? "", r.SubscriptionId ?? "", r.Cost))
+            .Where(u => min == null || u.Day >= min);
         if (resourceGroups is { Length: > 0 })
             rows = rows.Where(u => resourceGroups.Contains(u.Group, StringComparer.OrdinalIgnoreCase));
         if (subscriptions is { Length: > 0 })
@@ -251,5 +255,45 @@ public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsC
     {
         var records = Records(itemId, DateTime.UtcNow.Year, DateTime.UtcNow.Month, null, null);
         return records.Count == 0 ? null : records.Max(r => r.Day);
+    }
+
+    /// <summary>
+    /// The Azure plans' utilization records of the billing period from Partner Center (through the Microsoft Online
+    /// service of the first organization with Microsoft 365 settings) replace the days they cover of each organization
+    /// whose tenant they name; gives how many were kept. Records of a tenant that no organization has are left out.
+    /// </summary>
+    public int UpdateAzurePlanUtilizationRecords(AzurePlanInvoicePeriod period, string currency)
+    {
+        if (!Security.IsAdministrator)
+            throw new UnauthorizedAccessException("Only an administrator updates the Azure plan utilization records.");
+        var tenants = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        foreach (var org in Orgs.GetOrganizationsWithO365Settings(Security.EffectiveUserId))
+            if (O365Settings(org.Id)?.TenantId is { } tenant)
+                tenants.TryAdd(tenant.ToString(), org.Id);
+        if (tenants.Count == 0)
+            return 0;
+        var records = (Proxy(tenants.Values.First()).GetAzurePlanUtilizationRecordsV2(currency, period) ?? [])
+            .Where(r => r.CustomerId != null && tenants.ContainsKey(r.CustomerId)).ToList();
+        foreach (var customer in records.GroupBy(r => tenants[r.CustomerId]))
+        {
+            var (first, last) = (customer.Min(r => r.UsageStartTimeUtc.Date), customer.Max(r => r.UsageStartTimeUtc.Date).AddDays(1));
+            Db.AzurePlanUtilizationRecords.RemoveRange(Db.AzurePlanUtilizationRecords.Where(r => r.ItemId == customer.Key && r.UsageDate >= first && r.UsageDate < last));
+            Db.AzurePlanUtilizationRecords.AddRange(customer.Select(r => new AzurePlanUtilizationRecordsEntity
+            {
+                ItemId = customer.Key, UsageDate = DateTime.SpecifyKind(r.UsageStartTimeUtc.Date, DateTimeKind.Utc), SubscriptionId = r.SubscriptionId,
+                ResourceGroup = ResourceGroupOf(r.ResourceUri), ResourceName = r.ResourceName, ResourceCategory = r.ResourceCategory,
+                Quantity = r.Quantity, Cost = r.BillingTotal, Currency = r.Currency,
+            }));
+        }
+        Db.SaveChanges();
+        return records.Count;
+    }
+
+    /// <summary>The resource group that a resource's URI names (…/resourceGroups/NAME/…), else empty.</summary>
+    private static string ResourceGroupOf(string? uri)
+    {
+        var parts = (uri ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
+        var at = Array.FindIndex(parts, p => p.Equals("resourceGroups", StringComparison.OrdinalIgnoreCase));
+        return at >= 0 && at + 1 < parts.Length ? parts[at + 1] : "";
     }
 }

@@ -77,4 +77,7 @@ public interface IAzureChartsController
     TalleRex.EnterpriseServer.Base.Azure.PerDayStackData GetAzurePerDayPerResourceData(int organizationItemId, int billingYear, int billingMonth, int currentDay, bool isAdminReport, string[] resourceGroups, string[] subscriptions);
     TalleRex.EnterpriseServer.Base.Azure.ConsumedReport GetAzureConsumedReport(int billingYear, int billingMonth, int organizationItemId);
     global::System.DateTime? GetAzureUtilizationRecordsLastTime(int itemId);
+
+    /// <summary>Keeps the Azure plans' utilization records of the billing period from Partner Center under their organizations; gives how many.</summary>
+    int UpdateAzurePlanUtilizationRecords(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBilling.AzurePlanInvoicePeriod period, string currency);
 }

@@ -170,6 +170,8 @@ public interface IMicrosoftOnlineServicesController
     AzureRecoveryServicesVaultItem[] GetTenantRecoveryServicesVaults(int itemId);
     AzureRecoveryServicesVaultConfig GetTenantRecoveryServicesVaultBackupConfig(int itemId, string resourceGroupName, string vaultName);
     AzureBackupJobItem[] GetTenantRecoveryServicesBackupJobs(int itemId, string resourceGroupName, string vaultName);
+    /// <summary>Keeps the tenant's Microsoft 365 Backup units as protected items of the backup report; gives how many were read.</summary>
+    int ImportTenantMicrosoft365Backups(int itemId);
     AzureBackupVaultItem[] GetTenantBackupVaults(int itemId);
     AzureBackupVaultConfig GetTenantBackupVaultConfig(int itemId, string resourceGroupName, string vaultName);
     AzureResourceLockItem[] GetTenantResourceLocks(int itemId);

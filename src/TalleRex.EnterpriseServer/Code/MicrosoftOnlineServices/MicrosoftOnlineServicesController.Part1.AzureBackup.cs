@@ -226,4 +226,42 @@ public partial class MicrosoftOnlineServicesController
         return int.TryParse(policy[UserSettings.AZURE_BACKUP_REPORT_POLICY_MAX_LAST_SEEN_DAYS_COUNT], NumberStyles.Integer,
             CultureInfo.InvariantCulture, out var days) && days > 0 ? days : DefaultAzureMaxLastSeenDays;
     }
+
+    /// <summary>
+    /// The Microsoft 365 Backup units of the organization's tenant (its protection units, through the space's Microsoft
+    /// Online provider) are kept as protected items for the backup report: a unit already kept (the same directory
+    /// object or address and unit type) takes the tenant's state, another is added. Gives how many units were read.
+    /// </summary>
+    public int ImportTenantMicrosoft365Backups(int itemId)
+    {
+        var t = MsoTenantOf(itemId);
+        var package = t.Proxy.GetMicrosoft365BackupPackage(t.Settings);
+        var units = (package?.ProtectedItems ?? []).Where(i => i.Microsoft365Backup != null).Select(i => i.Microsoft365Backup).ToList();
+        var kept = _db.AzureBackupsProtectedItemMicrosoft365Backups.ToList();
+        foreach (var unit in units)
+        {
+            var row = kept.FirstOrDefault(r => r.UnitType == (int)unit.UnitType && (!string.IsNullOrEmpty(unit.DirectoryObjectId)
+                ? string.Equals(r.DirectoryObjectId, unit.DirectoryObjectId, StringComparison.OrdinalIgnoreCase)
+                : string.Equals(r.Email, unit.Email, StringComparison.OrdinalIgnoreCase)));
+            if (row == null)
+            {
+                var item = new Data.Entity.Entities.AzureBackupsProtectedItemsEntity();
+                row = new Data.Entity.Entities.AzureBackupsProtectedItemMicrosoft365BackupsEntity { ProtectedItem = item };
+                _db.AzureBackupsProtectedItems.Add(item);
+                _db.AzureBackupsProtectedItemMicrosoft365Backups.Add(row);
+                kept.Add(row);
+            }
+            row.UnitType = (int)unit.UnitType;
+            row.ProtectionStatus = unit.ProtectionStatus;
+            row.CreatedDateTime = unit.CreatedDateTime;
+            row.LastModifiedDateTime = unit.LastModifiedDateTime;
+            row.DirectoryObjectId = unit.DirectoryObjectId;
+            row.Email = unit.Email;
+            row.Error = unit.Error;
+            row.LastRestorePointDateTime = unit.LastRestorePointDateTime;
+            row.RestorePointCount = unit.RestorePointCount;
+        }
+        _db.SaveChanges();
+        return units.Count;
+    }
 }

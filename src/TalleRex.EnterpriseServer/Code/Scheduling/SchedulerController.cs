@@ -62,6 +62,15 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Microsoft 365: devices, Intune, Autopilot, partner relationships, subscriptions, agreements.
 
             // Azure: costs, budgets, plan utilization, backups, alerts, advisor, invoices, IoT.
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureAdvisorRecommendationsTask.TaskId, UserRole.Administrator, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureAdvisorRecommendationsTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureAdvisorRecommendationsTask).FullName),
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureAlertRulesSyncTask.TaskId, UserRole.User, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureAlertRulesSyncTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureAlertRulesSyncTask).FullName),
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBudgetTask.ExceedTaskId, UserRole.User, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBudgetTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBudgetTask).FullName),
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBudgetTask.WarningTaskId, UserRole.User, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBudgetTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBudgetTask).FullName),
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureSystemwideLimitWarningTask.TaskId, UserRole.Administrator, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureSystemwideLimitWarningTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureSystemwideLimitWarningTask).FullName),
+            (TalleRex.EnterpriseServer.Code.WindowsAgent.AzureIoTMessagesTask.TaskId, UserRole.Administrator, TalleRex.EnterpriseServer.Code.WindowsAgent.AzureIoTMessagesTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.WindowsAgent.AzureIoTMessagesTask).FullName),
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzurePlanUtilizationRecordsUpdateTask.TaskId, UserRole.Administrator, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzurePlanUtilizationRecordsUpdateTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzurePlanUtilizationRecordsUpdateTask).FullName),
+            (TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBackupsImportTask.TaskId, UserRole.User, TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBackupsImportTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.AzureBackupsImportTask).FullName),
+            (TalleRex.EnterpriseServer.Code.Ecommerce.AzureInvoiceCreateTask.TaskId, UserRole.Administrator, TalleRex.EnterpriseServer.Code.Ecommerce.AzureInvoiceCreateTask.Parameters, typeof(TalleRex.EnterpriseServer.Code.Ecommerce.AzureInvoiceCreateTask).FullName),
 
             // Devices and their agent, assets.
 
