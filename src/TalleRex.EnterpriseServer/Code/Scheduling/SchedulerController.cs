@@ -10,8 +10,11 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Connectors;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Services;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Ecommerce;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Provisioning;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -66,6 +69,11 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // Devices and their agent, assets.
 
             // E-commerce, service desk and connectors, outside lists.
+            (AccountStatementTask.TaskId, UserRole.Administrator, ["NOTIFY_ON_ADMIN:Boolean=false", "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"], typeof(AccountStatementTask).FullName),
+            (EcommerceChargeTask.TaskId, UserRole.Administrator, ["BILL_THRU_DAYS:Integer=0"], typeof(EcommerceChargeTask).FullName),
+            (EcommerceCreditLimitTask.TaskId, UserRole.Administrator, ["NOTIFY_ON_ADMIN:Boolean=false", "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"], typeof(EcommerceCreditLimitTask).FullName),
+            (ConnectorAuthHealthMonitorTask.TaskId, UserRole.Administrator, ["NOTIFY_EMAIL", "CREATE_CW_TICKET:Boolean=false"], typeof(ConnectorAuthHealthMonitorTask).FullName),
+            (TicketDashboardTask.TaskId, UserRole.Administrator, ["RECIPIENTS"], typeof(TicketDashboardTask).FullName),
 
             // Check-in, timesheets and skillsets.
         ];

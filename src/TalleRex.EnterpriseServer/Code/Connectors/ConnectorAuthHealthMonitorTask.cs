@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Tasks;
+
+namespace TalleRex.EnterpriseServer.Code.Connectors;
+
+/// <summary>
+/// The work of SCHEDULE_TASK_CONNECTOR_AUTH_HEALTH_MONITOR: each enabled connector connection of every organization is
+/// tested as its page's "Test" does; a connection whose sign-in fails is a warning of the task log, and the failures
+/// are e-mailed to NOTIFY_EMAIL (else the schedule's notification groups).
+/// </summary>
+public class ConnectorAuthHealthMonitorTask : Scheduler.IScheduleTaskWork
+{
+    public const string TaskId = "SCHEDULE_TASK_CONNECTOR_AUTH_HEALTH_MONITOR";
+
+    private readonly IConnectorsController _connectors;
+    private readonly ISystemController _system;
+    private readonly EnterpriseServerContext _db;
+    private readonly ITaskManager _tasks;
+
+    public ConnectorAuthHealthMonitorTask(IConnectorsController connectors, ISystemController system, EnterpriseServerContext db, ITaskManager tasks)
+    {
+        _connectors = connectors;
+        _system = system;
+        _db = db;
+        _tasks = tasks;
+    }
+
+    public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    {
+        var failed = new List<string>();
+        var connections = _db.ConnectorConnections.Where(c => c.IsEnabled).OrderBy(c => c.OrgItemId).ThenBy(c => c.Id)
+            .Select(c => new { c.Id, c.OrgItemId, c.DisplayName, c.ConnectorKey, Organization = _db.ServiceItems.Where(i => i.ItemID == c.OrgItemId).Select(i => i.ItemName).FirstOrDefault() }).ToList();
+        foreach (var c in connections)
+        {
+            cancellation.ThrowIfCancellationRequested();
+            var result = await _connectors.TestConnection(c.OrgItemId, c.Id);
+            var line = $"{c.Organization}: {c.DisplayName} ({c.ConnectorKey}): {(result.Success ? "signed in" : result.Message)}";
+            if (result.Success)
+                _tasks.Write(line);
+            else
+            {
+                failed.Add(line);
+                _tasks.WriteWarning(Scheduler.Source, TaskId, c.DisplayName, line, $"ORG_ITEM_ID={c.OrgItemId}");
+            }
+        }
+        _tasks.Write($"{connections.Count} connections tested, {failed.Count} failed.");
+        if (failed.Count > 0)
+            ScheduleLetters.Send(_system, _tasks, TaskId, ScheduleLetters.Recipients(_db, schedule, ScheduleLetters.Parameter(schedule, "NOTIFY_EMAIL")),
+                "Connector sign-in failures", $"{failed.Count} of {connections.Count} connector connections failed their sign-in test:\r\n" + string.Join("\r\n", failed));
+    }
+}

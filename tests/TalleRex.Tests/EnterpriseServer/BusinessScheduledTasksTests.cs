@@ -1,0 +1,145 @@
+using System.Net.Http.Json;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Ecommerce;
+using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Connectors;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Services;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Ecommerce;
+using Xunit;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>The task kinds of e-commerce, the service desk, connectors and outside lists, run as the schedules list runs them.</summary>
+public class BusinessScheduledTasksTests
+{
+    /// <summary>The administrator's space (where its schedules live) and two customers, each with an unpaid subscription of 10 (the first paid by card).</summary>
+    private static (int Space, int[] Customers) SeedStore(EsDatabase db)
+    {
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var space = new PackagesEntity { UserID = 1, PackageName = "Admin", StatusID = 1 };
+        var ann = new UsersEntity { OwnerID = 1, Username = "ann", Email = "ann@customer.test", RoleID = (int)UserRole.User, StatusID = 1 };
+        var bob = new UsersEntity { OwnerID = 1, Username = "bob", Email = "", RoleID = (int)UserRole.User, StatusID = 1 };
+        var plan = new HostingPlansEntity { UserID = 1, PlanName = "Basic", Available = true };
+        context.AddRange(space, ann, bob, plan);
+        context.SaveChanges();
+        var store = new EcommerceController(context, scope.ServiceProvider.GetRequiredService<SecurityContext>());
+        store.CreateEcProduct(new Product { PlanId = plan.PlanID, Name = "Basic", Prices = new() { new ProductPrice { Name = "Monthly", Price = 10, Interval = 1, IntervalUnit = PriceIntervalUnit.Month } } });
+        var price = store.GetProductPrices(plan.PlanID, false).Single().PriceId;
+        var card = store.CreateCustomerPaymentProfile(ann.UserID, new EsCustomerPaymentProfile
+        {
+            PaymentProfileType = PaymentProfileType.CreditCard, FirstName = "Ann", LastName = "C",
+            CreditCard = new CustomerPaymentProfileCreditCard { CardNumber = "4111111111111111", ExpirationDateYear = DateTime.UtcNow.Year + 2, ExpirationDateMonth = MonthCode.January },
+        }, "");
+        store.NewSubscription(ann.UserID, plan.PlanID, price, null, card, default, 0, [], null, null!);
+        store.NewSubscription(bob.UserID, plan.PlanID, price, null, null, default, 0, [], null, null!);
+        return (space.PackageID, [ann.UserID, bob.UserID]);
+    }
+
+    [Fact]
+    public async Task Ecommerce_charge_is_declined_by_the_gateway_and_the_invoices_stay_unpaid()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (space, customers) = SeedStore(db);
+        await run.Run(space, EcommerceChargeTask.TaskId, new Dictionary<string, string> { ["BILL_THRU_DAYS"] = "3" });
+
+        var log = run.Log(EcommerceChargeTask.TaskId);
+        Assert.Contains("declined", log);
+        Assert.Contains("no payment profile", log);
+        using var scope = db.Scope(1);
+        Assert.Equal(2, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().EcInvoices.Count(i => i.UnpaidAmount == 10 && customers.Contains(i.UserId)));
+    }
+
+    [Fact]
+    public async Task Account_statements_go_to_the_customers_and_the_administrator()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (space, _) = SeedStore(db);
+        await run.Run(space, AccountStatementTask.TaskId, new Dictionary<string, string> { ["NOTIFY_ON_ADMIN"] = "true", ["ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"] = "billing@panel.test" });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("ann@customer.test;billing@panel.test", letter.To);
+        Assert.StartsWith("Account statement #", letter.Subject);
+        Assert.Contains("has no e-mail address", run.Log(AccountStatementTask.TaskId));
+    }
+
+    [Fact]
+    public async Task Customers_over_their_credit_limit_are_told_and_listed_to_the_administrator()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (space, customers) = SeedStore(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            foreach (var (name, value) in new[] { (UserSettings.EC_CREDIT_LIMIT_POLICY_Enabled, "True"), (UserSettings.EC_CREDIT_LIMIT_POLICY_SubscriptionsCreditLimit, "5") })
+                context.UserSettings.Add(new UserSettingsEntity { UserID = customers[0], SettingsName = UserSettings.EC_CREDIT_LIMIT_POLICY, PropertyName = name, PropertyValue = value });
+            context.SaveChanges();
+        }
+        await run.Run(space, EcommerceCreditLimitTask.TaskId, new Dictionary<string, string> { ["NOTIFY_ON_ADMIN"] = "true", ["ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"] = "billing@panel.test" });
+
+        Assert.Equal(["ann@customer.test", "billing@panel.test"], run.Letters.Select(l => l.To).Order().ToArray());
+        var list = run.Letters.Single(l => l.To == "billing@panel.test").Body;
+        Assert.Contains("ann: balance 10.00 over the credit limit 5.00", list);
+        Assert.DoesNotContain("bob", list);
+    }
+
+    [Fact]
+    public async Task Connector_health_monitor_tests_each_enabled_connection_and_mails_the_failures()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (space, _) = SeedStore(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var org = new ServiceItemsEntity { PackageID = space, ItemName = "Contoso", CreatedDate = DateTime.UtcNow };
+            context.ServiceItems.Add(org);
+            context.SaveChanges();
+            foreach (var (name, enabled) in new[] { ("Sales", true), ("Old", false) })
+                context.ConnectorConnections.Add(new ConnectorConnectionEntity { OrgItemId = org.ItemID, ConnectorKey = "nosuch", DisplayName = name, IsEnabled = enabled, CreatedAt = DateTimeOffset.UtcNow, UpdatedAt = DateTimeOffset.UtcNow });
+            context.SaveChanges();
+        }
+        await run.Run(space, ConnectorAuthHealthMonitorTask.TaskId, new Dictionary<string, string> { ["NOTIFY_EMAIL"] = "ops@panel.test", ["CREATE_CW_TICKET"] = "false" });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("ops@panel.test", letter.To);
+        Assert.Contains("Contoso: Sales (nosuch): The connector 'nosuch' is not installed.", letter.Body);
+        Assert.DoesNotContain("Old", letter.Body);
+    }
+
+    [Fact]
+    public async Task Ticket_dashboard_mails_the_open_tickets_of_each_client_to_the_chosen_users()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (space, _) = SeedStore(db);
+        await using var connectWise = global::ConnectWise.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
+        await connectWise.StartAsync();
+        var url = connectWise.Urls.First() + "/v4_6_release/apis/3.0/";
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.Authorization = new("Basic", Convert.ToBase64String("c+p:k"u8.ToArray()));
+        foreach (var (company, closed) in new[] { ("Contoso", false), ("Fabrikam", false), ("Contoso", true) })
+            (await http.PostAsync(url + "service/tickets", JsonContent.Create(new { summary = "Printer", company = new { name = company }, closedFlag = closed }))).EnsureSuccessStatusCode();
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            foreach (var (name, value) in new[] { (UserSettings.CONNECT_WISE_POLICY_INTEGRATION_ENABLED, "True"), (UserSettings.CONNECT_WISE_POLICY_API_URL, url) })
+                context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.CONNECT_WISE_POLICY, PropertyName = name, PropertyValue = value });
+            context.Users.Single(u => u.UserID == 1).Email = "lead@panel.test";
+            context.SaveChanges();
+        }
+        await run.Run(space, TicketDashboardTask.TaskId, new Dictionary<string, string> { ["RECIPIENTS"] = "1" });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("lead@panel.test", letter.To);
+        Assert.Contains("Contoso: 1", letter.Body);
+        Assert.Contains("Fabrikam: 1", letter.Body);
+    }
+}
