@@ -74,6 +74,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (EcommerceCreditLimitTask.TaskId, UserRole.Administrator, ["NOTIFY_ON_ADMIN:Boolean=false", "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"], typeof(EcommerceCreditLimitTask).FullName),
             (ConnectorAuthHealthMonitorTask.TaskId, UserRole.Administrator, ["NOTIFY_EMAIL", "CREATE_CW_TICKET:Boolean=false"], typeof(ConnectorAuthHealthMonitorTask).FullName),
             (TicketDashboardTask.TaskId, UserRole.Administrator, ["RECIPIENTS"], typeof(TicketDashboardTask).FullName),
+            ("SCHEDULE_TASK_ULTIPRO_SYNC", UserRole.Administrator, ["EMAIL_ADDRESS_TO_NOTIFY", "TEST_MODE:Boolean=false", "NOT_ESCALATE_AFTER_HOURS:Boolean=false"], null),
 
             // Check-in, timesheets and skillsets.
         ];
