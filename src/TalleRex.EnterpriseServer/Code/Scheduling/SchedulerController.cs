@@ -10,12 +10,15 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Connectors;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Services;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Ecommerce;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Provisioning;
@@ -162,6 +165,12 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (WindowsAgent.SolvitiaProgramReportTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY", "OFFICE_APP_REGEX", "PROJECT_APP_REGEX", "VISIO_APP_REGEX"], typeof(WindowsAgent.SolvitiaProgramReportTask).FullName),
 
             // E-commerce, service desk and connectors, outside lists.
+            (AccountStatementTask.TaskId, UserRole.Administrator, ["NOTIFY_ON_ADMIN:Boolean=false", "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"], typeof(AccountStatementTask).FullName),
+            (EcommerceChargeTask.TaskId, UserRole.Administrator, ["BILL_THRU_DAYS:Integer=0"], typeof(EcommerceChargeTask).FullName),
+            (EcommerceCreditLimitTask.TaskId, UserRole.Administrator, ["NOTIFY_ON_ADMIN:Boolean=false", "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"], typeof(EcommerceCreditLimitTask).FullName),
+            (ConnectorAuthHealthMonitorTask.TaskId, UserRole.Administrator, ["NOTIFY_EMAIL", "CREATE_CW_TICKET:Boolean=false"], typeof(ConnectorAuthHealthMonitorTask).FullName),
+            (TicketDashboardTask.TaskId, UserRole.Administrator, ["RECIPIENTS"], typeof(TicketDashboardTask).FullName),
+            ("SCHEDULE_TASK_ULTIPRO_SYNC", UserRole.Administrator, ["EMAIL_ADDRESS_TO_NOTIFY", "TEST_MODE:Boolean=false", "NOT_ESCALATE_AFTER_HOURS:Boolean=false"], null),
 
             // Check-in, timesheets and skillsets.
         ];
