@@ -16,11 +16,11 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// </summary>
 public class CheckInServiceTests
 {
-    private static esCheckIn CheckIn(IServiceScope scope)
+    internal static esCheckIn CheckIn(IServiceScope scope)
         => new ProxyProvider(new HttpContextAccessor { HttpContext = Request() }, scope.ServiceProvider).CheckIn;
 
     /// <summary>Customer alpha with organization Contoso, its peer ann linked to org users Ann and, for bob, Bob.</summary>
-    private static (int Ann, int AnnAccount, int Bob, int BobAccount, int Alpha) Seed(EsDatabase db)
+    internal static (int Ann, int AnnAccount, int Bob, int BobAccount, int Alpha) Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();

@@ -25,7 +25,7 @@ public class SkillsetDefinitionsServiceTests
     }
 
     /// <summary>The administrator's peer ann, and customer bravo.</summary>
-    private static (int Ann, int Bravo) Seed(EsDatabase db)
+    internal static (int Ann, int Bravo) Seed(EsDatabase db)
     {
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();

@@ -588,16 +588,17 @@ public class CheckInService : ICheckInService
 
     public Task<IEnumerable<UsersNotCheckedInReportLetter>> GetUsersNotCheckedIn(DateTimeOffset checkDateTime)
     {
-        // The employees of the check-in report who have no entry on the day by the given time; the letter carries no
-        // member yet, so one is returned per such employee.
+        // The employees of the check-in report who have no entry on the day by the given time, by name and address.
         var flagged = _db.UserSettings
             .Where(s => s.SettingsName == UserSettings.SHOW_ON_EMPLOYEE_CHECK_IN_REPORT && s.PropertyName == UserSettings.SHOW_ON_EMPLOYEE_CHECK_IN_REPORT)
             .Select(s => new { s.UserID, s.PropertyValue }).ToList()
             .Where(s => bool.TryParse(s.PropertyValue, out var on) && on).Select(s => s.UserID).ToList();
-        var accounts = _db.ExchangeAccounts.Where(a => a.PeerId != null && flagged.Contains(a.PeerId.Value)).Select(a => a.AccountID).ToList();
+        var rows = _db.ExchangeAccounts.Where(a => a.PeerId != null && flagged.Contains(a.PeerId.Value)).ToList();
+        var accounts = rows.Select(a => a.AccountID).ToList();
         var dayStart = new DateTimeOffset(checkDateTime.LocalDateTime.Date, checkDateTime.Offset);
         var checkedIn = CheckInData.Entries(_db, accounts, dayStart, checkDateTime).Where(e => e.StartDate <= checkDateTime).Select(e => e.AccountId).ToHashSet();
-        return Task.FromResult<IEnumerable<UsersNotCheckedInReportLetter>>(accounts.Where(a => !checkedIn.Contains(a)).Select(_ => new UsersNotCheckedInReportLetter()).ToList());
+        return Task.FromResult<IEnumerable<UsersNotCheckedInReportLetter>>(rows.Where(a => !checkedIn.Contains(a.AccountID))
+            .Select(a => new UsersNotCheckedInReportLetter { DisplayName = a.DisplayName, Email = a.PrimaryEmailAddress }).ToList());
     }
 
     private List<CheckInTrackingHistory> TrackingHistory()

@@ -68,6 +68,12 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             // E-commerce, service desk and connectors, outside lists.
 
             // Check-in, timesheets and skillsets.
+            (CheckIn.CheckInApprovalRequestsTask.DailyTaskId, UserRole.Administrator, [], typeof(CheckIn.CheckInApprovalRequestsTask).FullName),
+            (CheckIn.CheckInApprovalRequestsTask.WeeklyTaskId, UserRole.Administrator, [], typeof(CheckIn.CheckInApprovalRequestsTask).FullName),
+            (CheckIn.UsersCheckedInOverHoursTask.TaskId, UserRole.Administrator, ["SUMMARY_EMAIL_LIST", "HOURS_THRESHOLD:Integer=8", "WORK_MODE=All"], typeof(CheckIn.UsersCheckedInOverHoursTask).FullName),
+            (CheckIn.UsersNotCheckedInTask.TaskId, UserRole.Administrator, ["EMAIL_FOR_SEND", "CHECK_TIME:DateTime"], typeof(CheckIn.UsersNotCheckedInTask).FullName),
+            (CheckIn.WeeklyTimesheetLockReminderTask.TaskId, UserRole.Administrator, ["EMAIL_ADDRESSES"], typeof(CheckIn.WeeklyTimesheetLockReminderTask).FullName),
+            (SkillsetDefinitions.SkillsetSelfAssessmentReminderTask.TaskId, UserRole.User, ["EMAIL_FOR_SEND"], typeof(SkillsetDefinitions.SkillsetSelfAssessmentReminderTask).FullName),
         ];
 
         /// <summary>The list columns, as the portal's ScheduledTaskRow reads them.</summary>
