@@ -19,51 +19,61 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
 /// <summary>
-/// What the check-in kinds share: a parameter's value, the addresses a letter goes to (those given, else the members
-/// of the schedule's notification groups) and the letter itself, in the schedule owner's mail template of that name
-/// ([Items] takes the list) or, where the template is unset, the given subject and a plain list.
+/// What the check-in and skillset kinds share: a parameter's value, the addresses a letter goes to (those given, else the
+/// members of the schedule's notification groups) and the letter itself, in the schedule owner's mail template of that
+/// name ([Items] takes the list) or, where the template is unset, the given subject and a plain list.
 /// </summary>
-internal static class CheckInLetters
+public abstract class CheckInLetterTask : Scheduler.IScheduleTaskWork
 {
-    public static string Value(ScheduleInfo schedule, string id)
+    protected readonly EnterpriseServerContext Db;
+    protected readonly SecurityContext Security;
+    protected readonly ITaskManager Tasks;
+    private readonly ISystemController _system;
+    private readonly IUserController _users;
+
+    protected CheckInLetterTask(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, ISystemController system, IUserController users)
+        => (Db, Security, Tasks, _system, _users) = (db, security, tasks, system, users);
+
+    public abstract Task DoWork(ScheduleInfo schedule, CancellationToken cancellation);
+
+    protected static string Value(ScheduleInfo schedule, string id)
         => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
 
-    public static string Recipients(EnterpriseServerContext db, ScheduleInfo schedule, string given)
+    protected string Recipients(ScheduleInfo schedule, string given)
     {
         if (!string.IsNullOrWhiteSpace(given))
             return given;
         var groups = schedule.NotificationGroupIds ?? [];
-        return string.Join(";", db.Set<NotificationGroupsEntity>().Where(g => groups.Contains(g.Id)).SelectMany(g => g.User)
+        return string.Join(";", Db.Set<NotificationGroupsEntity>().Where(g => groups.Contains(g.Id)).SelectMany(g => g.User)
             .Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList());
     }
 
-    public static void Send(ITaskManager tasks, ISystemController system, IUserController users, SecurityContext security, string taskId,
-        string to, string template, string subject, IEnumerable<string> items)
+    protected void Send(string taskId, string to, string template, string subject, IReadOnlyCollection<string> items)
     {
         if (string.IsNullOrWhiteSpace(to))
         {
-            tasks.WriteWarning(Scheduler.Source, taskId, template, "No address to send the letter to: neither the schedule's addresses nor its notification groups give one.", null);
+            Tasks.WriteWarning(Scheduler.Source, taskId, template, "No address to send the letter to: neither the schedule's addresses nor its notification groups give one.", null);
             return;
         }
         var list = "<ul>" + string.Concat(items.Select(i => $"<li>{WebUtility.HtmlEncode(i)}</li>")) + "</ul>";
-        var letter = users.GetMailTemplate(security.UserId, template);
+        var letter = _users.GetMailTemplate(Security.UserId, template);
         var body = string.IsNullOrWhiteSpace(letter?.HtmlBody) ? $"<p>{WebUtility.HtmlEncode(subject)}</p>{list}" : letter.HtmlBody.Replace("[Items]", list);
-        var result = system.SendMail(null!, to, string.IsNullOrWhiteSpace(letter?.Subject) ? subject : letter.Subject, body, true, null!);
+        var result = _system.SendMail(null!, to, string.IsNullOrWhiteSpace(letter?.Subject) ? subject : letter.Subject, body, true, null!);
         if (result < 0)
-            tasks.WriteWarning(Scheduler.Source, taskId, to, $"The letter to {to} was not sent: error {result}.", null);
+            Tasks.WriteWarning(Scheduler.Source, taskId, to, $"The letter to {to} was not sent: error {result}.", null);
         else
-            tasks.Write($"Sent \"{subject}\" to {to}: {string.Join("; ", items)}");
+            Tasks.Write($"Sent \"{subject}\" to {to}: {string.Join("; ", items)}");
     }
 
     /// <summary>The e-mail addresses of the users that a check-in policy list names.</summary>
-    public static string PolicyUsers(EnterpriseServerContext db, SecurityContext security, string listName)
+    protected string PolicyUsers(string listName)
     {
-        var ids = CheckInData.Ids(CheckInData.Policy(db, security)[listName]);
-        return string.Join(";", db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
+        var ids = CheckInData.Ids(CheckInData.Policy(Db, Security)[listName]);
+        return string.Join(";", Db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
     }
 
-    public static string Name(EnterpriseServerContext db, int? accountId)
-        => db.ExchangeAccounts.Where(a => a.AccountID == accountId).Select(a => a.DisplayName ?? a.UserPrincipalName).FirstOrDefault() ?? $"account {accountId}";
+    protected string Name(int? accountId)
+        => Db.ExchangeAccounts.Where(a => a.AccountID == accountId).Select(a => a.DisplayName ?? a.UserPrincipalName).FirstOrDefault() ?? $"account {accountId}";
 }
 
 /// <summary>
@@ -71,35 +81,29 @@ internal static class CheckInLetters
 /// change requests of check-ins (or the pending overtime weeks), one line each, in one letter to the check-in policy's
 /// authorizers (else the schedule's notification groups), who decide them on the check-in approvals page.
 /// </summary>
-public class CheckInApprovalRequestsTask : Scheduler.IScheduleTaskWork
+public class CheckInApprovalRequestsTask : CheckInLetterTask
 {
     public const string DailyTaskId = "SCHEDULE_TASK_SEND_DAILY_CHECK_IN_APPROVAL_REQUESTS";
     public const string WeeklyTaskId = "SCHEDULE_TASK_SEND_WEEKLY_OVERTIME_APPROVAL_REQUESTS";
 
-    private readonly EnterpriseServerContext _db;
-    private readonly SecurityContext _security;
-    private readonly ITaskManager _tasks;
-    private readonly ISystemController _system;
-    private readonly IUserController _users;
-
     public CheckInApprovalRequestsTask(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, ISystemController system, IUserController users)
-        => (_db, _security, _tasks, _system, _users) = (db, security, tasks, system, users);
+        : base(db, security, tasks, system, users) { }
 
-    public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    public override Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
         var weekly = schedule.TaskId == WeeklyTaskId;
         var type = (int)(weekly ? CheckInApprovalRequestType.Overtime : CheckInApprovalRequestType.ChangeRequest);
-        var pending = _db.CheckInApprovalRequests.AsNoTracking().Include(r => r.TimeEntryPoint)
+        var pending = Db.CheckInApprovalRequests.AsNoTracking().Include(r => r.TimeEntryPoint)
             .Where(r => r.Status == CheckInData.Pending && r.RequestType == type && (weekly ? r.TimeEntryPointId == null : r.TimeEntryPointId != null))
             .OrderBy(r => r.CreatedAt).ToList();
         var items = pending.Select(r => weekly
-            ? $"{CheckInLetters.Name(_db, r.AccountId)}: overtime of the week of {r.WeekRangeStart:d} ({_db.CheckInApprovalRequests.Count(c => c.WeeklyGroupId == r.Id)} entries)"
-            : $"{CheckInLetters.Name(_db, r.AccountId)}: {r.TimeEntryPoint?.Date:g} {r.TimeEntryPoint?.Comment}").ToList();
-        _tasks.Write($"{items.Count} pending {(weekly ? "overtime" : "check-in change")} requests.");
+            ? $"{Name(r.AccountId)}: overtime of the week of {r.WeekRangeStart:d} ({Db.CheckInApprovalRequests.Count(c => c.WeeklyGroupId == r.Id)} entries)"
+            : $"{Name(r.AccountId)}: {r.TimeEntryPoint?.Date:g} {r.TimeEntryPoint?.Comment}").ToList();
+        Tasks.Write($"{items.Count} pending {(weekly ? "overtime" : "check-in change")} requests.");
         if (items.Count == 0)
             return Task.CompletedTask;
-        var to = CheckInLetters.Recipients(_db, schedule, CheckInLetters.PolicyUsers(_db, _security, UserSettings.CHECK_IN_POLICY_AUTHORIZERS));
-        CheckInLetters.Send(_tasks, _system, _users, _security, schedule.TaskId, to,
+        var to = Recipients(schedule, PolicyUsers(UserSettings.CHECK_IN_POLICY_AUTHORIZERS));
+        Send(schedule.TaskId, to,
             weekly ? "BulkWeeklyOvertimeApprovalEmailForAuthorizer" : "BulkChangeRequestApprovalEmailForAuthorizer",
             weekly ? "Weekly overtime waiting for approval" : "Check-in changes waiting for approval", items);
         return Task.CompletedTask;
@@ -110,39 +114,33 @@ public class CheckInApprovalRequestsTask : Scheduler.IScheduleTaskWork
 /// SCHEDULE_TASK_USERS_CHECKED_IN_OVER_8_HOURS: each employee still checked in HOURS_THRESHOLD hours (default 8) after
 /// checking in gets a check-out reminder, and SUMMARY_EMAIL_LIST (else the notification groups) the list of them.
 /// </summary>
-public class UsersCheckedInOverHoursTask : Scheduler.IScheduleTaskWork
+public class UsersCheckedInOverHoursTask : CheckInLetterTask
 {
     public const string TaskId = "SCHEDULE_TASK_USERS_CHECKED_IN_OVER_8_HOURS";
 
-    private readonly EnterpriseServerContext _db;
-    private readonly SecurityContext _security;
-    private readonly ITaskManager _tasks;
-    private readonly ISystemController _system;
-    private readonly IUserController _users;
-
     public UsersCheckedInOverHoursTask(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, ISystemController system, IUserController users)
-        => (_db, _security, _tasks, _system, _users) = (db, security, tasks, system, users);
+        : base(db, security, tasks, system, users) { }
 
-    public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    public override Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var hours = int.TryParse(CheckInLetters.Value(schedule, "HOURS_THRESHOLD"), out var h) && h > 0 ? h : 8;
+        var hours = int.TryParse(Value(schedule, "HOURS_THRESHOLD"), out var h) && h > 0 ? h : 8;
         var since = DateTimeOffset.Now.AddHours(-hours);
-        var open = _db.TimeEntries.AsNoTracking().Where(e => e.Type == CheckInData.WorkEntry && e.EndDate == null).ToList()
+        var open = Db.TimeEntries.AsNoTracking().Where(e => e.Type == CheckInData.WorkEntry && e.EndDate == null).ToList()
             .Where(e => e.StartDate <= since).OrderBy(e => e.StartDate).ToList();
         var items = new List<string>();
         foreach (var entry in open)
         {
             cancellation.ThrowIfCancellationRequested();
-            var account = _db.ExchangeAccounts.AsNoTracking().FirstOrDefault(a => a.AccountID == entry.AccountId);
+            var account = Db.ExchangeAccounts.AsNoTracking().FirstOrDefault(a => a.AccountID == entry.AccountId);
             var name = account?.DisplayName ?? $"account {entry.AccountId}";
             var line = $"{name}: checked in {entry.StartDate:g}, {(DateTimeOffset.Now - entry.StartDate).TotalHours:0.#} hours ago";
             items.Add(line);
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, account?.PrimaryEmailAddress ?? string.Empty,
+            Send(TaskId, account?.PrimaryEmailAddress ?? string.Empty,
                 "CheckOutReminderOver8Hours", $"You are still checked in after {hours} hours", [line]);
         }
-        _tasks.Write($"{items.Count} employees checked in over {hours} hours.");
+        Tasks.Write($"{items.Count} employees checked in over {hours} hours.");
         if (items.Count > 0)
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, CheckInLetters.Recipients(_db, schedule, CheckInLetters.Value(schedule, "SUMMARY_EMAIL_LIST")),
+            Send(TaskId, Recipients(schedule, Value(schedule, "SUMMARY_EMAIL_LIST")),
                 "NoCheckoutSummaryOverNHours", $"Employees checked in over {hours} hours", items);
         return Task.CompletedTask;
     }
@@ -152,28 +150,23 @@ public class UsersCheckedInOverHoursTask : Scheduler.IScheduleTaskWork
 /// SCHEDULE_TASK_USERS_NOT_CHECKED_IN: the employees of the check-in report who have not checked in today by CHECK_TIME
 /// (default 8:45), in one letter to EMAIL_FOR_SEND (else the notification groups).
 /// </summary>
-public class UsersNotCheckedInTask : Scheduler.IScheduleTaskWork
+public class UsersNotCheckedInTask : CheckInLetterTask
 {
     public const string TaskId = "SCHEDULE_TASK_USERS_NOT_CHECKED_IN";
 
-    private readonly EnterpriseServerContext _db;
-    private readonly SecurityContext _security;
-    private readonly ITaskManager _tasks;
-    private readonly ISystemController _system;
-    private readonly IUserController _users;
     private readonly ICheckInService _checkIn;
 
     public UsersNotCheckedInTask(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, ISystemController system, IUserController users, ICheckInService checkIn)
-        => (_db, _security, _tasks, _system, _users, _checkIn) = (db, security, tasks, system, users, checkIn);
+        : base(db, security, tasks, system, users) => _checkIn = checkIn;
 
-    public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    public override async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var time = DateTime.TryParse(CheckInLetters.Value(schedule, "CHECK_TIME"), out var t) ? t.TimeOfDay : new TimeSpan(8, 45, 0);
+        var time = DateTime.TryParse(Value(schedule, "CHECK_TIME"), out var t) ? t.TimeOfDay : new TimeSpan(8, 45, 0);
         var users = (await _checkIn.GetUsersNotCheckedIn(new DateTimeOffset(DateTime.Today + time))).ToList();
         var items = users.Select(u => $"{u.DisplayName} ({u.Email})").ToList();
-        _tasks.Write($"{items.Count} employees not checked in by {time:hh\\:mm}.");
+        Tasks.Write($"{items.Count} employees not checked in by {time:hh\\:mm}.");
         if (items.Count > 0)
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, CheckInLetters.Recipients(_db, schedule, CheckInLetters.Value(schedule, "EMAIL_FOR_SEND")),
+            Send(TaskId, Recipients(schedule, Value(schedule, "EMAIL_FOR_SEND")),
                 "UsersNotCheckedInReport", $"Employees not checked in by {time:hh\\:mm}", items);
     }
 }
@@ -182,23 +175,18 @@ public class UsersNotCheckedInTask : Scheduler.IScheduleTaskWork
 /// SCHEDULE_TASK_WEEKLY_TIMESHEET_LOCK_REMINDER: each employee whose last week is not locked gets a reminder to lock it,
 /// and EMAIL_ADDRESSES (else the notification groups) the list of them.
 /// </summary>
-public class WeeklyTimesheetLockReminderTask : Scheduler.IScheduleTaskWork
+public class WeeklyTimesheetLockReminderTask : CheckInLetterTask
 {
     public const string TaskId = "SCHEDULE_TASK_WEEKLY_TIMESHEET_LOCK_REMINDER";
 
-    private readonly EnterpriseServerContext _db;
-    private readonly SecurityContext _security;
-    private readonly ITaskManager _tasks;
-    private readonly ISystemController _system;
-    private readonly IUserController _users;
     private readonly ICheckInService _checkIn;
 
     public WeeklyTimesheetLockReminderTask(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, ISystemController system, IUserController users, ICheckInService checkIn)
-        => (_db, _security, _tasks, _system, _users, _checkIn) = (db, security, tasks, system, users, checkIn);
+        : base(db, security, tasks, system, users) => _checkIn = checkIn;
 
-    public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    public override async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var day = CheckInData.WeekStartDay(_db, _security);
+        var day = CheckInData.WeekStartDay(Db, Security);
         var week = CheckInData.WeekStart(DateTime.Today, day).AddDays(-7);
         var employees = (await _checkIn.GetEmployees()).Where(e => !e.IsDeleted).ToList();
         var unlocked = await _checkIn.GetLockedWeekStatusForEmployees(employees.Select(e => e.AccountId ?? 0).ToArray(), week, day);
@@ -209,12 +197,12 @@ public class WeeklyTimesheetLockReminderTask : Scheduler.IScheduleTaskWork
                 continue;
             var line = $"{employees[i].DisplayName}: the week of {week:d} is not locked";
             items.Add(line);
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, employees[i].Email ?? string.Empty,
+            Send(TaskId, employees[i].Email ?? string.Empty,
                 "TimesheetLockReminderEmployee", $"Lock your timesheet of the week of {week:d}", [line]);
         }
-        _tasks.Write($"{items.Count} employees have not locked the week of {week:d}.");
+        Tasks.Write($"{items.Count} employees have not locked the week of {week:d}.");
         if (items.Count > 0)
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, CheckInLetters.Recipients(_db, schedule, CheckInLetters.Value(schedule, "EMAIL_ADDRESSES")),
+            Send(TaskId, Recipients(schedule, Value(schedule, "EMAIL_ADDRESSES")),
                 "TimesheetLockSummaryWeekly", $"Timesheets not locked for the week of {week:d}", items);
     }
 }

@@ -19,37 +19,32 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions;
 /// whose assessment is overdue (past the skillset policy's reassessment window, or never made) is reminded to assess
 /// itself, and EMAIL_FOR_SEND (else the notification groups) gets the list of them.
 /// </summary>
-public class SkillsetSelfAssessmentReminderTask : Scheduler.IScheduleTaskWork
+public class SkillsetSelfAssessmentReminderTask : CheckInLetterTask
 {
     public const string TaskId = "SCHEDULE_TASK_SKILLSET_SELF_ASSESSMENT_REMINDER";
 
-    private readonly EnterpriseServerContext _db;
-    private readonly SecurityContext _security;
-    private readonly ITaskManager _tasks;
-    private readonly ISystemController _system;
-    private readonly IUserController _users;
     private readonly ISkillsetDefinitionsController _skillsets;
 
     public SkillsetSelfAssessmentReminderTask(EnterpriseServerContext db, SecurityContext security, ITaskManager tasks, ISystemController system, IUserController users, ISkillsetDefinitionsController skillsets)
-        => (_db, _security, _tasks, _system, _users, _skillsets) = (db, security, tasks, system, users, skillsets);
+        : base(db, security, tasks, system, users) => _skillsets = skillsets;
 
-    public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
+    public override async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var overdue = (await _skillsets.GetPeerSelfAssessmentStatuses(_security.UserId)).Where(s => s.IsOverdue).ToList();
+        var overdue = (await _skillsets.GetPeerSelfAssessmentStatuses(Security.UserId)).Where(s => s.IsOverdue).ToList();
         var items = new List<string>();
         foreach (var status in overdue)
         {
             cancellation.ThrowIfCancellationRequested();
-            var peer = _db.Users.FirstOrDefault(u => u.UserID == status.PeerId);
+            var peer = Db.Users.FirstOrDefault(u => u.UserID == status.PeerId);
             var line = $"{CheckInData.FullName(peer)} ({peer.Email}): " + (status.LastSelfAssessmentDateUtc is DateTime last
                 ? $"last assessed {last:d}, {status.DaysOverdue} days overdue" : "never assessed");
             items.Add(line);
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, peer.Email ?? string.Empty,
+            Send(TaskId, peer.Email ?? string.Empty,
                 "SkillsetUpdateRequestInvitationLetter", "Your skillset self-assessment is due", [line]);
         }
-        _tasks.Write($"{items.Count} peers are overdue with their skillset self-assessment.");
+        Tasks.Write($"{items.Count} peers are overdue with their skillset self-assessment.");
         if (items.Count > 0)
-            CheckInLetters.Send(_tasks, _system, _users, _security, TaskId, CheckInLetters.Recipients(_db, schedule, CheckInLetters.Value(schedule, "EMAIL_FOR_SEND")),
+            Send(TaskId, Recipients(schedule, Value(schedule, "EMAIL_FOR_SEND")),
                 "SkillsetSelfAssessmentOverdueReportLetter", "Skillset self-assessments overdue", items);
     }
 }
