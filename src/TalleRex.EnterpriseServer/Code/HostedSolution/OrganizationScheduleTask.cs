@@ -59,11 +59,11 @@ public abstract class OrganizationScheduleTask : Scheduler.IScheduleTaskWork
 
     protected abstract Task Run(CancellationToken cancellation);
 
-    protected string Value(string id) => Schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue?.Trim() ?? string.Empty;
+    protected string Value(string id) => ScheduleTaskLetters.Value(Schedule, id);
 
-    protected int Number(string id) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+    protected int Number(string id) => ScheduleTaskLetters.Number(Schedule, id);
 
-    protected bool Flag(string id) => bool.TryParse(Value(id), out var b) && b;
+    protected bool Flag(string id) => ScheduleTaskLetters.Flag(Schedule, id);
 
     /// <summary>The organizations of the schedule's space and the spaces below it; with an item id, that one only (none when it is not among them).</summary>
     protected List<Organization> OrganizationsOf(int itemId = 0)
@@ -151,15 +151,8 @@ public abstract class OrganizationScheduleTask : Scheduler.IScheduleTaskWork
     }
 
     /// <summary>The panel's addresses (separated by ; , or spaces); without any, the e-mail addresses of the schedule's notification groups.</summary>
-    private string[] Recipients(string addresses)
-    {
-        var given = (addresses ?? string.Empty).Split([';', ',', ' ', '\r', '\n'], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-        if (given.Length > 0)
-            return given;
-        var groups = Schedule.NotificationGroupIds ?? [];
-        return Db.NotificationGroups.Where(g => groups.Contains(g.Id)).SelectMany(g => g.User).Select(u => u.Email)
-            .Where(e => e != null && e != "").Distinct().ToArray()!;
-    }
+    private string[] Recipients(string addresses) =>
+        ScheduleTaskLetters.Recipients(Db, Schedule, addresses, ';', ',', ' ', '\r', '\n').Split(';', StringSplitOptions.RemoveEmptyEntries);
 
     private static string Csv(string? value) => "\"" + (value ?? string.Empty).Replace("\"", "\"\"") + "\"";
 }

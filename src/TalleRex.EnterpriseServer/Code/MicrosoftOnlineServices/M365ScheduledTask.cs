@@ -8,6 +8,7 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
@@ -52,11 +53,8 @@ internal static class M365ScheduledTask
     public static bool Mail(ISystemController system, IUserController users, EnterpriseServerContext db, SecurityContext security, ScheduleInfo schedule,
         string addresses, string template, string subject, string intro, IEnumerable<string> items)
     {
-        var to = addresses.Split([';', ','], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
-        if (to.Count == 0 && schedule.NotificationGroupIds is { Length: > 0 } groups)
-            to = db.NotificationGroups.AsNoTracking().Where(g => groups.Contains(g.Id)).SelectMany(g => g.User).Select(u => u.Email)
-                .Where(e => e != null && e != "").Distinct().ToList();
-        if (to.Count == 0)
+        var to = ScheduleTaskLetters.Recipients(db, schedule, addresses, ';', ',').Split(';', StringSplitOptions.RemoveEmptyEntries);
+        if (to.Length == 0)
             return false;
         var list = "<ul>" + string.Concat(items.Select(i => "<li>" + WebUtility.HtmlEncode(i) + "</li>")) + "</ul>";
         var mail = users.GetMailTemplate(security.EffectiveUserId, template);

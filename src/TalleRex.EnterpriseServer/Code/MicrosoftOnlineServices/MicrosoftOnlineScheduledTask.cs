@@ -49,11 +49,11 @@ public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBas
 
     protected abstract Task Run(CancellationToken cancellation);
 
-    protected string Value(string id) => Schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue?.Trim() ?? string.Empty;
+    protected string Value(string id) => ScheduleTaskLetters.Value(Schedule, id);
 
-    protected bool Flag(string id) => bool.TryParse(Value(id), out var on) && on;
+    protected bool Flag(string id) => ScheduleTaskLetters.Flag(Schedule, id);
 
-    protected int Number(string id) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+    protected int Number(string id) => ScheduleTaskLetters.Number(Schedule, id);
 
     /// <summary>The organization of the id, or with 0 those of the schedule's space (and below it) joined to a tenant.</summary>
     protected List<Organization> Organizations(int itemId)
@@ -90,10 +90,7 @@ public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBas
     /// </summary>
     protected void Send(string addresses, string subject, string html)
     {
-        var to = string.IsNullOrWhiteSpace(addresses)
-            ? string.Join(";", Db.NotificationGroups.Where(g => (Schedule.NotificationGroupIds ?? Array.Empty<int>()).Contains(g.Id))
-                .SelectMany(g => g.User).Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList())
-            : addresses;
+        var to = ScheduleTaskLetters.Recipients(Db, Schedule, addresses);
         if (string.IsNullOrWhiteSpace(to))
         {
             Warn(Schedule.ScheduleName, "No address to send the report to: the schedule names none and has no notification group with recipients.");

@@ -22,33 +22,13 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 internal static class ReportLetter
 {
     /// <summary>An HTML table of the rows under the headers.</summary>
-    public static string Table(string[] headers, IEnumerable<string?[]> rows)
-    {
-        var html = new StringBuilder("<table border=\"1\" cellpadding=\"4\" cellspacing=\"0\"><tr>");
-        foreach (var header in headers)
-            html.Append("<th>").Append(WebUtility.HtmlEncode(header)).Append("</th>");
-        html.Append("</tr>");
-        foreach (var row in rows)
-        {
-            html.Append("<tr>");
-            foreach (var cell in row)
-                html.Append("<td>").Append(WebUtility.HtmlEncode(cell ?? string.Empty)).Append("</td>");
-            html.Append("</tr>");
-        }
-        return html.Append("</table>").ToString();
-    }
+    public static string Table(string[] headers, IEnumerable<string?[]> rows) => ScheduleLetter.Table(headers, rows);
 
     /// <summary>Sends the letter and logs where it went; false (a warning of the run) when it has no recipient or the SMTP server refuses it.</summary>
     public static bool Send(EnterpriseServerContext db, ISystemController system, IUserController users, SecurityContext security, ITaskManager tasks,
         ScheduleInfo schedule, string? addresses, string template, string subject, string report, IDictionary<string, string>? values = null, EmailAttachment[]? attachments = null)
     {
-        var to = string.Join(";", (addresses ?? string.Empty).Split([';', ','], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
-        if (to.Length == 0)
-        {
-            var groups = schedule.NotificationGroupIds ?? [];
-            to = string.Join(";", db.NotificationGroups.AsNoTracking().Where(g => groups.Contains(g.Id)).SelectMany(g => g.User)
-                .Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList());
-        }
+        var to = ScheduleTaskLetters.Recipients(db, schedule, addresses, ';', ',');
         if (to.Length == 0)
         {
             tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, "The report was not sent: no e-mail address and no notification group with recipients.", "");

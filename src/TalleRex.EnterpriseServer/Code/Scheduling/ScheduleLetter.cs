@@ -24,21 +24,14 @@ public sealed class ScheduleLetter(ISystemController system, IUserController use
 {
     private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
 
-    public async Task<bool> Send(ScheduleInfo schedule, string? addresses, string templateName, string subject, string report,
+    public Task<bool> Send(ScheduleInfo schedule, string? addresses, string templateName, string subject, string report,
         IDictionary<string, string>? values = null, EmailAttachment[]? attachments = null)
     {
-        var to = addresses ?? string.Empty;
-        if (string.IsNullOrWhiteSpace(to))
-        {
-            var groups = new List<string>();
-            foreach (var id in schedule.NotificationGroupIds ?? [])
-                groups.AddRange(((await users.GetNotificationGroup(id))?.Recipients ?? []).Select(r => r.Email).Where(e => !string.IsNullOrWhiteSpace(e)));
-            to = string.Join(";", groups.Distinct(StringComparer.OrdinalIgnoreCase));
-        }
+        var to = ScheduleTaskLetters.Recipients(users, schedule, addresses);
         if (string.IsNullOrWhiteSpace(to))
         {
             tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, "No address to send the report to: the schedule gives none and has no notification group with members.", null);
-            return false;
+            return Task.FromResult(false);
         }
 
         var all = new Dictionary<string, string>(values ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase) { ["Report"] = report };
@@ -50,10 +43,10 @@ public sealed class ScheduleLetter(ISystemController system, IUserController use
         if (result < 0)
         {
             tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, $"The report to {to} was not sent ({result}).", null);
-            return false;
+            return Task.FromResult(false);
         }
         tasks.Write($"The report was sent to {to}.");
-        return true;
+        return Task.FromResult(true);
     }
 
     /// <summary>An HTML table of the rows under the headers, its cells encoded.</summary>

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
@@ -10,9 +13,10 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.EnterpriseServer.Code.Scheduling;
 
 /// <summary>
-/// What the task kinds' work classes share: a schedule's parameter values as its panel stored them, and a letter sent
-/// through <see cref="ISystemController.SendMail"/> to the addresses that the panel gives, else to the recipients of
-/// the schedule's notification groups, with what became of it in the run's log.
+/// What the task kinds' work classes share: a schedule's parameter values as its panel stored them, the recipients of
+/// its letter (the addresses that the panel gives, else those of the schedule's notification groups; the one place for
+/// them, which <see cref="TaskLetter"/>, <see cref="ReportLetter"/>, <see cref="ScheduleLetter"/> and the sections'
+/// letters use), and a letter sent through <see cref="ISystemController.SendMail"/> with what became of it in the run's log.
 /// </summary>
 public static class ScheduleTaskLetters
 {
@@ -24,15 +28,24 @@ public static class ScheduleTaskLetters
     public static int Number(this ScheduleInfo schedule, string id, int otherwise = 0) =>
         int.TryParse(schedule.Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : otherwise;
 
-    /// <summary>The addresses given, else those of the schedule's notification groups; empty when neither has one.</summary>
-    public static string Recipients(IUserController users, ScheduleInfo schedule, string? addresses)
+    /// <summary>The addresses given, else those of the schedule's notification groups (as the run's user may read them); empty when neither has one.</summary>
+    public static string Recipients(IUserController users, ScheduleInfo schedule, string? addresses) =>
+        Recipients(schedule, addresses, [], ids => ids.SelectMany(id => users.GetNotificationGroup(id).GetAwaiter().GetResult()?.Recipients ?? []).Select(r => r.Email));
+
+    /// <summary>
+    /// The addresses given (split at the separators and joined by ';', with none just trimmed), else the e-mail addresses of
+    /// the users of the schedule's notification groups; empty when neither has one.
+    /// </summary>
+    public static string Recipients(EnterpriseServerContext db, ScheduleInfo schedule, string? addresses, params char[] separators) =>
+        Recipients(schedule, addresses, separators, ids => db.NotificationGroups.AsNoTracking().Where(g => ids.Contains(g.Id)).SelectMany(g => g.User)
+            .Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList());
+
+    private static string Recipients(ScheduleInfo schedule, string? addresses, char[] separators, Func<int[], IEnumerable<string?>> groupEmails)
     {
-        if (!string.IsNullOrWhiteSpace(addresses))
-            return addresses.Trim();
-        var emails = (schedule.NotificationGroupIds ?? [])
-            .SelectMany(id => users.GetNotificationGroup(id).GetAwaiter().GetResult()?.Recipients ?? [])
-            .Select(r => r.Email).Where(e => !string.IsNullOrWhiteSpace(e)).Distinct(StringComparer.OrdinalIgnoreCase);
-        return string.Join(";", emails);
+        var given = separators.Length == 0 ? addresses?.Trim() ?? string.Empty
+            : string.Join(";", (addresses ?? string.Empty).Split(separators, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+        return given.Length > 0 ? given
+            : string.Join(";", groupEmails(schedule.NotificationGroupIds ?? []).Where(e => !string.IsNullOrWhiteSpace(e)).Distinct(StringComparer.OrdinalIgnoreCase));
     }
 
     /// <summary>Sends the letter and logs its outcome: a letter with no recipient or that the SMTP server refused is a warning.</summary>

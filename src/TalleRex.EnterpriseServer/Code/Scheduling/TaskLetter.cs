@@ -20,13 +20,7 @@ public static class TaskLetter
     public static (bool Sent, string Note) Send(EnterpriseServerContext db, IUserController users, ISystemController system, ScheduleInfo schedule,
         string? addresses, string template, string subject, string body, IDictionary<string, string> variables, EmailAttachment[]? attachments = null)
     {
-        var to = addresses?.Trim();
-        if (string.IsNullOrEmpty(to))
-        {
-            var groups = schedule.NotificationGroupIds ?? [];
-            to = string.Join(";", db.NotificationGroups.Where(g => groups.Contains(g.Id)).SelectMany(g => g.User)
-                .Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList());
-        }
+        var to = ScheduleTaskLetters.Recipients(db, schedule, addresses);
         if (string.IsNullOrEmpty(to))
             return (false, "no address to send the letter to (the schedule names none and its notification groups hold none)");
 

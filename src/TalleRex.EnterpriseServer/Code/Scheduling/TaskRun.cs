@@ -12,13 +12,8 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 /// <summary>A schedule's parameters as its panel stores them, and the organizations that a run covers.</summary>
 internal static class TaskRun
 {
-    public static string Text(this ScheduleInfo schedule, string id) =>
-        schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue?.Trim() ?? string.Empty;
-
-    public static bool Flag(this ScheduleInfo schedule, string id) => bool.TryParse(schedule.Text(id), out var value) && value;
-
-    public static int Number(this ScheduleInfo schedule, string id, int fallback = 0) =>
-        int.TryParse(schedule.Text(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : fallback;
+    /// <summary>The parameter's value (<see cref="ScheduleTaskLetters.Value"/>; its Flag and Number read it too).</summary>
+    public static string Text(this ScheduleInfo schedule, string id) => schedule.Value(id);
 
     /// <summary>
     /// The organization that the parameter names (by item id or organization id) among those of the schedule's space and

@@ -18,14 +18,8 @@ internal static class DeviceTaskLetters
     public static string Value(ScheduleInfo schedule, string parameterId) =>
         schedule.Parameters?.FirstOrDefault(p => p.ParameterId == parameterId)?.ParameterValue ?? string.Empty;
 
-    public static string Recipients(ScheduleInfo schedule, string parameterId, IUserController users)
-    {
-        var given = Value(schedule, parameterId);
-        if (!string.IsNullOrWhiteSpace(given))
-            return given;
-        return string.Join(";", (schedule.NotificationGroupIds ?? []).SelectMany(id => users.GetNotificationGroup(id).GetAwaiter().GetResult()?.Recipients ?? [])
-            .Select(r => r.Email).Where(e => !string.IsNullOrWhiteSpace(e)).Distinct(StringComparer.OrdinalIgnoreCase));
-    }
+    public static string Recipients(ScheduleInfo schedule, string parameterId, IUserController users) =>
+        ScheduleTaskLetters.Recipients(users, schedule, Value(schedule, parameterId));
 
     /// <summary>Sends the report (its subject the panel's, else the template's, else the fallback); a letter that can't go (no address, no SMTP server) is a warning of the run.</summary>
     public static void Send(ISystemController system, IUserController users, ITaskManager tasks, int ownerId, ScheduleInfo schedule, string to, string template, string? subject, string fallbackSubject, string table)
