@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 /// <summary>A schedule's parameters as its panel stores them, and the organizations that a run covers.</summary>
 internal static class TaskRun
 {
-    /// <summary>The parameter's value as <see cref="ScheduleTaskLetters"/> reads it (its Flag and Number read it the same way).</summary>
+    /// <summary>The parameter's value (<see cref="ScheduleTaskLetters.Value"/>; its Flag and Number read it too).</summary>
     public static string Text(this ScheduleInfo schedule, string id) => schedule.Value(id);
 
     /// <summary>
