@@ -39,14 +39,7 @@ public abstract class CheckInLetterTask : Scheduler.IScheduleTaskWork
     protected static string Value(ScheduleInfo schedule, string id)
         => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
 
-    protected string Recipients(ScheduleInfo schedule, string given)
-    {
-        if (!string.IsNullOrWhiteSpace(given))
-            return given;
-        var groups = schedule.NotificationGroupIds ?? [];
-        return string.Join(";", Db.Set<NotificationGroupsEntity>().Where(g => groups.Contains(g.Id)).SelectMany(g => g.User)
-            .Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList());
-    }
+    protected string Recipients(ScheduleInfo schedule, string given) => ScheduleTaskLetters.Recipients(Db, schedule, given);
 
     protected void Send(string taskId, string to, string template, string subject, IReadOnlyCollection<string> items)
     {

@@ -21,15 +21,8 @@ public static class ScheduleLetters
     public static bool Flag(ScheduleInfo schedule, string id) => bool.TryParse(Parameter(schedule, id), out var on) && on;
 
     /// <summary>The given addresses (separated by ',' or ';'), else the recipients of the schedule's notification groups.</summary>
-    public static string Recipients(EnterpriseServerContext db, ScheduleInfo schedule, string addresses)
-    {
-        var given = (addresses ?? string.Empty).Split([',', ';'], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-        if (given.Length > 0)
-            return string.Join(";", given);
-        var groups = schedule.NotificationGroupIds ?? [];
-        return string.Join(";", db.NotificationGroups.AsNoTracking().Where(g => groups.Contains(g.Id)).SelectMany(g => g.User)
-            .Select(u => u.Email).Where(e => e != null && e != "").Distinct().ToList());
-    }
+    public static string Recipients(EnterpriseServerContext db, ScheduleInfo schedule, string addresses) =>
+        ScheduleTaskLetters.Recipients(db, schedule, addresses, ',', ';');
 
     public static void Send(ISystemController system, ITaskManager tasks, string taskId, string to, string subject, string body, params EmailAttachment[] attachments)
     {
