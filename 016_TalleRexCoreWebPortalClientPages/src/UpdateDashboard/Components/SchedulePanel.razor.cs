@@ -73,6 +73,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.UpdateDashboard.Componen
                 // finishes last sets them.
                 UpdateModelDefaults();
             }
+            // The parent's addresses change after the model is loaded (they load later, and the page edits them).
+            if (Model != null)
+                Model.Emails = Emails;
             base.OnParametersSet();
         }
 
