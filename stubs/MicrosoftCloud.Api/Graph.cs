@@ -3,7 +3,9 @@
 // read, made, changed and deleted, and the calls that do more than that: the organization and its verified domains,
 // users (checked as Graph checks them; deleted ones kept in deletedItems and restorable; their photo), licences (assignLicense
 // counted against the SKU's prepaid units, licenseDetails, subscribedSkus with the units used), domains (added,
-// their DNS records, verified, their references), groups' members and owners, a user's groups, guest invitations.
+// their DNS records, verified, their references), groups' members and owners, a user's groups, guest invitations;
+// Microsoft 365 Backup's lists (solutions/backupRestore/<name>, a type cast keeping the objects of its "@odata.type")
+// and its restore point search.
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
@@ -85,7 +87,7 @@ public static class Graph
             if (s.Length == 0)
                 return NotFound("");
             // Graph's namespaces hold collections (deviceManagement/managedDevices, identity/conditionalAccess, …): both name one.
-            if (s.Length >= 3 && s[1] == "conditionalAccess")
+            if (s.Length >= 3 && s[1] is "conditionalAccess" or "backupRestore")
                 s = [s[0] + "/" + s[1] + "/" + s[2], .. s[3..]];
             else if (s.Length >= 2 && Namespaces.Contains(s[0]))
                 s = [s[0] + "/" + s[1], .. s[2..]];
@@ -101,6 +103,10 @@ public static class Graph
                     return s.Length == 1 ? List("subscribedSkus", Skus()) : One(Skus().FirstOrDefault(k => (string?)k["id"] == s[1]), "subscribedSkus");
                 case "directoryObjects" when s.Length == 2 && Method == "GET":
                     return One(tenant.FindObject(s[1]), null);
+                case "solutions/backupRestore/restorePoints" when s.Length == 2 && s[1] == "search" && Method == "POST":
+                    return SearchRestorePoints();
+                case var c when s.Length == 2 && s[1].StartsWith("microsoft.graph.", StringComparison.Ordinal) && Method == "GET":
+                    return List(c, tenant.Collection(c).OfType<JsonObject>());
                 case "directoryObjects" when s.Length == 2 && s[1] == "getByIds" && Method == "POST":
                     return List(null, body?["ids"]?.AsArray().Select(i => tenant.FindObject((string)i!)).OfType<JsonObject>() ?? []);
             }
@@ -163,7 +169,8 @@ public static class Graph
             var list = items.ToList();
             // A type cast segment (…/members/microsoft.graph.user) keeps objects of that type.
             if (s.Last().StartsWith("microsoft.graph.", StringComparison.Ordinal))
-                list = list.Where(o => (collection ?? TypeOf(o, tenant)) is { } c && Types.GetValueOrDefault(c) == s.Last()[16..]).ToList();
+                list = list.Where(o => (string?)o["@odata.type"] == "#" + s.Last()
+                    || (collection ?? TypeOf(o, tenant)) is { } c && Types.GetValueOrDefault(c) == s.Last()[16..]).ToList();
             if (q["$filter"].ToString() is { Length: > 0 } filter)
             {
                 Func<JsonObject, bool> test;
@@ -401,6 +408,32 @@ public static class Graph
         }
 
         /// <summary>A nested list kept on the object (e.g. authentication/methods): listed, added to, one removed.</summary>
+        /// <summary>
+        /// Backup's restore point search: for each protection unit asked, its latest (or oldest) restore point of the
+        /// tenant's "solutions/backupRestore/restorePoints" ({"id", "protectionDateTime", "expirationDateTime",
+        /// "protectionUnit": {"id"}}) within the protection time period.
+        /// </summary>
+        private IResult SearchRestorePoints()
+        {
+            var period = body?["protectionTimePeriod"];
+            DateTime When(JsonNode? n) => n == null ? DateTime.MinValue : DateTime.Parse((string)n!, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
+            var (from, to) = (When(period?["startDateTime"]), period?["endDateTime"] == null ? DateTime.MaxValue : When(period["endDateTime"]));
+            var oldest = (string?)body?["restorePointPreference"] == "oldest";
+            var results = new JsonArray();
+            var none = new JsonArray();
+            foreach (var unit in (body?["protectionUnitIds"] as JsonArray ?? []).Select(i => (string)i!))
+            {
+                var points = tenant.Collection("solutions/backupRestore/restorePoints").OfType<JsonObject>()
+                    .Where(p => (string?)p["protectionUnit"]?["id"] == unit && When(p["protectionDateTime"]) is var t && t >= from && t <= to)
+                    .OrderBy(p => When(p["protectionDateTime"])).ToList();
+                if (points.Count == 0)
+                    none.Add(unit);
+                else
+                    results.Add(new JsonObject { ["protectionUnitId"] = unit, ["restorePoint"] = Out(oldest ? points[0] : points[^1], null) });
+            }
+            return Results.Json(new JsonObject { ["searchResponseId"] = Guid.NewGuid().ToString(), ["searchResults"] = results, ["noResultProtectionUnitIds"] = none });
+        }
+
         private IResult Nested(string collection, JsonObject item)
         {
             var rest = s[2..];

@@ -10,7 +10,9 @@
 // signatory signs on the signing page (Microsoft's cdn.partner.microsoft.com/mca/, here /mca/?attestationid=<id>). GDAP relationships (Graph's tenantRelationships) are made "created", with a
 // display name of their own, and locked for approval or terminated by request. The New Commerce offer matrix (on
 // api.partner.microsoft.com) is answered as its CSV from the tenant file's "partnerCenter/offerMatrix"; an invoice's
-// billed reconciliation export (Graph's reports/partners/billing) as a blob of its "_lineitems".
+// billed reconciliation export (Graph's reports/partners/billing) as a blob of its "_lineitems"; the unbilled usage
+// export of the current or last month as a blob of the daily usage ("_usage", Azure.cs) of the resources of each
+// customer's Azure plan entitlements (the subscriptions named by its subscriptions' "_azureentitlements").
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -101,6 +103,16 @@ public static class PartnerCenter
                 ? Error(404, 404, $"The invoice '{id}' was not found.")
                 : Results.Accepted($"{r.Scheme}://{r.Host}/v1.0/reports/partners/billing/operations/{Uri.EscapeDataString(id!)}");
         });
+        app.MapPost(Billing + "/usage/unbilled/export", async (HttpRequest r) =>
+        {
+            if (Graph.Refused(tenant, r) is { } refused)
+                return refused;
+            var body = await JsonNode.ParseAsync(r.Body);
+            var (currency, period) = ((string?)body?["currency"], (string?)body?["invoiceType"]);
+            return string.IsNullOrEmpty(currency) || period is not ("current" or "last")
+                ? Error(400, 400, "The export needs a currency and an invoice type (current or last).")
+                : Results.Accepted($"{r.Scheme}://{r.Host}/v1.0/reports/partners/billing/operations/{Uri.EscapeDataString($"unbilled-{period}-{currency}")}");
+        });
         app.MapGet(Billing + "/operations/{id}", (HttpRequest r, string id) => Graph.Refused(tenant, r) ?? Results.Json(new
         {
             id, status = "succeeded", createdDateTime = DateTime.UtcNow, lastActionDateTime = DateTime.UtcNow,
@@ -109,7 +121,8 @@ public static class PartnerCenter
         }));
         app.MapGet("/billing/{id}/{blob}", (string id, string blob) =>
         {
-            var lines = tenant.Locked(() => (tenant.Find(Prefix + "invoices", id)?["_lineitems"] as JsonArray ?? []).Select(i => i?.ToJsonString()).ToList());
+            var lines = tenant.Locked(() => id.StartsWith("unbilled-") ? Usage(tenant, id.Split('-')[1], id.Split('-')[2]).Select(i => i.ToJsonString()).ToList()
+                : (tenant.Find(Prefix + "invoices", id)?["_lineitems"] as JsonArray ?? []).Select(i => i?.ToJsonString()).ToList());
             using var zipped = new MemoryStream();
             using (var gzip = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionLevel.Fastest, true))
                 gzip.Write(System.Text.Encoding.UTF8.GetBytes(string.Join("\n", lines)));
@@ -131,6 +144,37 @@ public static class PartnerCenter
                 (result as IStatusCodeHttpResult)?.StatusCode);
             return result;
         });
+    }
+
+    /// <summary>
+    /// The unbilled daily usage lines of the month (this month's for "current", the last one's for "last"), one per
+    /// resource and day, of the resources of each customer's Azure plan entitlements, in the export's currency.
+    /// </summary>
+    private static IEnumerable<JsonObject> Usage(Tenant tenant, string period, string currency)
+    {
+        var month = new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, 1).AddMonths(period == "last" ? -1 : 0);
+        foreach (var customer in tenant.Collection(Prefix + "customers").OfType<JsonObject>())
+            foreach (var entitlement in (customer["_subscriptions"] as JsonArray ?? []).OfType<JsonObject>()
+                .SelectMany(s => (s["_azureentitlements"] as JsonArray ?? []).OfType<JsonObject>()))
+                foreach (var resource in tenant.Collection("azure/resources").OfType<JsonObject>()
+                    .Where(o => ((string?)o["id"] ?? "").StartsWith($"/subscriptions/{entitlement["id"]}/", StringComparison.OrdinalIgnoreCase)))
+                    foreach (var use in (resource["_usage"] as JsonArray ?? []).OfType<JsonObject>())
+                    {
+                        var day = DateTime.Parse((string)use["date"]!, System.Globalization.CultureInfo.InvariantCulture).Date;
+                        if (day < month || day >= month.AddMonths(1))
+                            continue;
+                        var (quantity, cost) = ((decimal?)use["quantity"] ?? 1, (decimal)use["cost"]!);
+                        yield return new JsonObject
+                        {
+                            ["PartnerId"] = tenant.Id, ["CustomerId"] = (string?)customer["id"],
+                            ["CustomerName"] = (string?)customer["companyProfile"]?["companyName"] ?? (string?)customer["companyName"],
+                            ["UsageDate"] = day.ToString("yyyy-MM-dd'T'00:00:00'Z'"), ["MeterId"] = (string?)use["meter"], ["MeterName"] = (string?)use["meter"],
+                            ["MeterCategory"] = (string?)use["meterCategory"], ["MeterSubCategory"] = (string?)use["meterCategory"], ["Quantity"] = quantity,
+                            ["Unit"] = (string?)use["unit"], ["ResourceUri"] = (string?)resource["id"], ["ResourceLocation"] = (string?)resource["location"],
+                            ["BillingPreTaxTotal"] = cost, ["EntitlementId"] = (string?)entitlement["id"],
+                            ["EffectiveUnitPrice"] = quantity == 0 ? 0 : Math.Round(cost / quantity, 6), ["BillingCurrency"] = currency,
+                        };
+                    }
     }
 
     private static IResult Relationship(Tenant tenant, JsonObject body)
