@@ -151,7 +151,7 @@ public abstract class RestRequestManager
 
         // Only this POST overload retries, and only on 429, because it is marked non-idempotent.
         var response = await SendWithThrottleRetry(
-            () => client.PostAsJsonAsync(uriRequest, bodyObject), isIdempotent: false);
+            () => PostJson(client, uriRequest, bodyObject), isIdempotent: false);
 
         if (!response.IsSuccessStatusCode)
         {
@@ -184,10 +184,15 @@ public abstract class RestRequestManager
         using var client = new HttpClient();
         InitRestClient(contentType, headerParameters, client);
 
-        var response = await client.PostAsJsonAsync(uriRequest, bodyObject);
+        var response = await PostJson(client, uriRequest, bodyObject);
 
         return response;
     }
+
+    /// <summary>A Newtonsoft body (JObject, as the Azure clients build theirs) is written by Newtonsoft; System.Text.Json would write its tokens as arrays.</summary>
+    private static Task<HttpResponseMessage> PostJson(HttpClient client, string uriRequest, object bodyObject) => bodyObject is Newtonsoft.Json.Linq.JToken token
+        ? client.PostAsync(uriRequest, new StringContent(token.ToString(Formatting.None), System.Text.Encoding.UTF8, "application/json"))
+        : client.PostAsJsonAsync(uriRequest, bodyObject);
 
     public async Task<HttpResponseMessage> Post(string uriRequest, HeaderParameters? headerParameters)
     {
