@@ -67,7 +67,7 @@ public class AzureScheduledTasksTests
         using var db = new EsDatabase();
         var (tenant, package) = Seed(db);
         var host = new MsolHost();
-        host.Answers["GetAzureAlertRules"] = """[{"Name":"CPU high","ResourceType":"Microsoft.Compute/virtualMachines","Enabled":true,"AzureRuleId":"r1"},{"Name":"Disk full","ResourceType":"Microsoft.Compute/virtualMachines","Enabled":true,"AzureRuleId":"r2"}]""";
+        host.Answers["GetAzureAlertRules"] = """[{"Name":"CPU high","ResourceType":"Microsoft.Compute/virtualMachines","Enabled":true,"ResourceId":"/subscriptions/s1/resourceGroups/rg/providers/Microsoft.Insights/metricAlerts/CPU high"},{"Name":"Disk full","ResourceType":"Microsoft.Compute/virtualMachines","Enabled":true,"ResourceId":"/subscriptions/s1/resourceGroups/rg/providers/Microsoft.Insights/metricAlerts/Disk full"}]""";
         using var client = new HttpClient(host);
         using var route = ServiceProxyFactory.UseHttpClient(_ => client);
         using var run = new ScheduledTaskRun(db);
@@ -75,8 +75,10 @@ public class AzureScheduledTasksTests
         await run.Run(package, AzureAlertRulesSyncTask.TaskId, Values(("ORGANIZATION_ITEM_ID", 0), ("EMAIL_ADDRESS_TO_NOTIFY", "ops@acme.test")), tenant.CustomerId, UserRole.User);
 
         using var scope = db.Scope(1);
-        var templates = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AlertsTemplates.AsNoTracking().Where(t => t.UserId == tenant.CustomerId).Select(t => t.Name).ToList();
-        Assert.Equal(["CPU high", "Disk full"], templates.OrderBy(n => n));
+        var templates = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AlertsTemplates.AsNoTracking().Where(t => t.UserId == tenant.CustomerId).ToList();
+        Assert.Equal(["CPU high", "Disk full"], templates.Select(t => t.Name).OrderBy(n => n));
+        // The provider names a rule by its Resource Manager id, which the alert templates page takes for an imported rule.
+        Assert.All(templates, t => Assert.EndsWith("/metricAlerts/" + t.Name, t.AzureRuleId));
         var letter = Assert.Single(run.Letters);
         Assert.Equal("ops@acme.test", letter.To);
         Assert.Contains("Imported: 2", letter.Body);

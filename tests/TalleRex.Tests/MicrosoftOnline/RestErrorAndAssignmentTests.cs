@@ -21,6 +21,33 @@ public class RestErrorAndAssignmentTests
         public void Fail(HttpResponseMessage response) => HandleErrorResponse(response);
     }
 
+    [Fact]
+    public async Task A_JObject_body_is_posted_as_its_json()
+    {
+        var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        var port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        var received = Task.Run(async () =>
+        {
+            var context = await listener.GetContextAsync();
+            var body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
+            context.Response.ContentType = "application/json";
+            await context.Response.OutputStream.WriteAsync("{}"u8.ToArray());
+            context.Response.Close();
+            return body;
+        });
+
+        // The Cost Management query's body, as AzureRestApiClientCostManagement builds it.
+        await new AzureManager().Post<Newtonsoft.Json.Linq.JObject>($"http://127.0.0.1:{port}/query", null, "application/json",
+            (object)new Newtonsoft.Json.Linq.JObject { ["timePeriod"] = new Newtonsoft.Json.Linq.JObject { ["from"] = "2026-12-01T00:00:00Z" } });
+
+        Assert.Equal("2026-12-01T00:00:00Z", (string?)Newtonsoft.Json.Linq.JObject.Parse(await received)["timePeriod"]?["from"]);
+    }
+
     private static HttpResponseMessage Response(HttpStatusCode status, string body) =>
         new(status) { Content = new StringContent(body) };
 

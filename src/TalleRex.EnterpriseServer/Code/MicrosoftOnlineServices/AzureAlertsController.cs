@@ -411,7 +411,7 @@ public class AzureAlertsController : MicrosoftOnlineSatelliteBase, IAzureAlertsC
             Db.AlertsTemplates.Add(new AlertsTemplatesEntity
             {
                 UserId = owner, Name = rule.Name, Description = rule.Description ?? "", ResourceType = rule.ResourceType ?? "", Enabled = rule.Enabled,
-                AlertType = (int)rule.AlertType, ResourceGroup = rule.ResourceGroup ?? "", AzureRuleId = rule.AzureRuleId ?? "",
+                AlertType = (int)rule.AlertType, ResourceGroup = rule.ResourceGroup ?? "", AzureRuleId = rule.ResourceId ?? "",
                 AzureTargetResourceId = rule.AzureTargetResourceId ?? "", ImportedFromItemId = itemId,
             });
             known.Add(rule.Name);
