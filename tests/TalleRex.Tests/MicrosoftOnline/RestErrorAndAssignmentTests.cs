@@ -45,7 +45,7 @@ public class RestErrorAndAssignmentTests
         await new AzureManager().Post<Newtonsoft.Json.Linq.JObject>($"http://127.0.0.1:{port}/query", null, "application/json",
             (object)new Newtonsoft.Json.Linq.JObject { ["timePeriod"] = new Newtonsoft.Json.Linq.JObject { ["from"] = "2026-12-01T00:00:00Z" } });
 
-        Assert.Equal("2026-12-01T00:00:00Z", (string?)Newtonsoft.Json.Linq.JObject.Parse(await received)["timePeriod"]?["from"]);
+        Assert.Equal("""{"timePeriod":{"from":"2026-12-01T00:00:00Z"}}""", await received);
     }
 
     private static HttpResponseMessage Response(HttpStatusCode status, string body) =>
