@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceHealth;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.WindowsAgent;
@@ -395,5 +396,37 @@ public class DevicesScheduledTasksTests
         using var page = db.Scope(s.CustomerId, UserRole.User);
         Assert.False(Service(page).IsDeviceOperationSystemMeetSla(s.DeviceId));
         Assert.True(Service(page).IsDeviceOperationSystemMeetSla(second));
+    }
+
+    [Fact]
+    public async Task Telemetry_rollup_keeps_each_devices_dex_score_and_its_top_issue()
+    {
+        using var db = new EsDatabase();
+        var (s, packageId, _) = Devices(db);
+        var (full, fine) = (Guid.NewGuid(), Guid.NewGuid());
+        int fullId, fineId;
+        using (var agent = db.Scope())
+        {
+            fullId = Service(agent).RegisterDevice(Guid.Empty, full, DeviceType.Windows, "", "PC-FULL", s.OrgItemId, 0, true, true, null);
+            fineId = Service(agent).RegisterDevice(Guid.Empty, fine, DeviceType.Windows, "", "PC-FINE", s.OrgItemId, 0, true, true, null);
+            Service(agent).SetInfo(fullId, "{}");
+            Service(agent).SetInfo(fineId, "{}");
+        }
+        foreach (var (guid, inUse) in new[] { (full, 980), (fine, 300) })
+            AzureIoTHub.IoTHub.Instance.GetDevice(guid.ToString()).SendTelemetry(Newtonsoft.Json.JsonConvert.SerializeObject(new
+            {
+                type = "telemetry", date = DateTime.UtcNow.AddHours(-1),
+                data = new { Cpu = new[] { new { Name = "_Total", PercentUssage = 50 } }, Memory = new { TotalMb = 100, InUseMb = 50 }, Drive = new[] { new { Name = "C:", TotalMb = 1000, InUseMb = inUse } } },
+            }));
+        using var run = new ScheduledTaskRun(db);
+
+        await run.Run(packageId, DeviceTelemetryRollupTask.TaskId, new Dictionary<string, string> { ["ORGANIZATION_ID"] = $"{s.OrgItemId}" }, s.CustomerId, UserRole.User);
+
+        using var page = db.Scope(s.CustomerId, UserRole.User);
+        var info = page.ServiceProvider.GetRequiredService<EnterpriseServerContext>().DeviceInfo.ToDictionary(i => i.Id);
+        Assert.Equal((77, (byte)DexBand.Caution), (info[fullId].DexScoreOverall, info[fullId].DexBand));
+        Assert.Equal(DexRollupIssue.Storage, Service(page).GetDeviceRollupIssue(fullId));
+        Assert.Equal(100, info[fineId].DexScoreOverall);
+        Assert.Contains("PC-01: no telemetry", run.Log(DeviceTelemetryRollupTask.TaskId));
     }
 }

@@ -169,6 +169,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (WindowsAgent.DeviceDiagnosisTicketStatusTask.TaskId, UserRole.Administrator, ["MAX_TICKETS:Integer"], typeof(WindowsAgent.DeviceDiagnosisTicketStatusTask).FullName),
             (AssetManager.AssetDispositionUpdateReportTask.TaskId, UserRole.User, ["ORGANIZATION_ID:Integer", "EMAIL_ADDRESS_TO_NOTIFY"], typeof(AssetManager.AssetDispositionUpdateReportTask).FullName),
             (WindowsAgent.SolvitiaReportNotCompliantAccountsTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY", "OFFICE_APP_REGEX"], typeof(WindowsAgent.SolvitiaReportNotCompliantAccountsTask).FullName),
+            (WindowsAgent.DeviceTelemetryRollupTask.TaskId, UserRole.User, ["ORGANIZATION_ID"], typeof(WindowsAgent.DeviceTelemetryRollupTask).FullName),
             (WindowsAgent.OsServicingStatusRefreshTask.TaskId, UserRole.Administrator, [], typeof(WindowsAgent.OsServicingStatusRefreshTask).FullName),
 
             // E-commerce, service desk and connectors, outside lists.
