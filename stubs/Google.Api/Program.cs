@@ -1,5 +1,6 @@
 // Plain stand-in of Google's OAuth token endpoint (token), the Admin SDK Directory API (admin/directory/v1/users), the
-// Enterprise License Manager API (apps/licensing/v1) and the Reseller API's subscriptions (apps/reseller/v1), see
+// Enterprise License Manager API (apps/licensing/v1), the Reseller API's subscriptions (apps/reseller/v1) and the Domain
+// Shared Contacts API (m8/feeds, SharedContacts.cs), see
 // Google.Api.csproj: the calls that the Google connector's GoogleTokenService and GoogleApiClient make with Drive and SSO
 // off. A token is issued for a service account's signed assertion (JWT bearer grant) whose issuer is the seed's service
 // account and whose subject is the seed's administrator (the RS256 signature is checked when the seed holds the account's
@@ -37,6 +38,9 @@ public static class Program
         app.MapPost("/token", async (HttpRequest request, GoogleTenant t) =>
         {
             var form = await request.ReadFormAsync();
+            if (form["grant_type"] == "refresh_token")
+                return SharedContacts.Refresh(t, form) is { } refreshed ? Results.Json(new { access_token = refreshed, token_type = "Bearer", expires_in = 3599 })
+                    : TokenError("invalid_grant", "Bad Request");
             if (form["grant_type"] != "urn:ietf:params:oauth:grant-type:jwt-bearer")
                 return TokenError("unsupported_grant_type", "Invalid grant_type");
             var claims = t.Verify(form["assertion"].ToString());
@@ -131,6 +135,8 @@ public static class Program
             return removed > 0 ? Results.NoContent() : Error(404, "User does not have a license for specified sku and product");
         }));
 
+        api.MapSharedContacts();
+
         api.MapGet("/apps/reseller/v1/customers/{customer}/subscriptions", (GoogleTenant t, string customer) => t.Locked(() =>
             !t.IsCustomer(customer) ? Error(404, "Customer does not exist.") : Results.Json(new
             {
@@ -171,6 +177,8 @@ public sealed class GoogleTenant
     public Dictionary<string, int> Subscriptions { get; } = [];
     public List<GoogleUser> Users { get; } = [];
     public List<GoogleLicence> Licences { get; } = [];
+    public List<GoogleContact> Contacts { get; } = [];
+    public JsonObject? ContactsClient { get; private set; }
 
     public void Load(string json)
     {
@@ -181,6 +189,9 @@ public sealed class GoogleTenant
         PublicKey = seed["publicKey"]?.GetValue<string>();
         foreach (var s in seed["subscriptions"]?.AsArray() ?? [])
             Subscriptions[s!["skuId"]!.GetValue<string>()] = s["seats"]?.GetValue<int>() ?? 0;
+        ContactsClient = seed["contactsClient"]?.AsObject();
+        foreach (var c in seed["sharedContacts"]?.AsArray() ?? [])
+            AddContact(c!["email"]!.GetValue<string>(), c["givenName"]?.GetValue<string>() ?? "", c["familyName"]?.GetValue<string>() ?? "");
         foreach (var u in seed["users"]?.AsArray() ?? [])
         {
             var user = Add(u!["email"]!.GetValue<string>(), u["givenName"]?.GetValue<string>() ?? "", u["familyName"]?.GetValue<string>() ?? "",
@@ -195,6 +206,13 @@ public sealed class GoogleTenant
         var user = new GoogleUser { Id = (100000000000000000000m + ++_next).ToString(), Email = email, GivenName = givenName, FamilyName = familyName, Suspended = suspended, OrgUnitPath = orgUnitPath, Created = DateTime.UtcNow };
         Users.Add(user);
         return user;
+    }
+
+    public GoogleContact AddContact(string email, string givenName, string familyName)
+    {
+        var contact = new GoogleContact((++_next).ToString("x12"), email, givenName, familyName);
+        Contacts.Add(contact);
+        return contact;
     }
 
     /// <summary>A user by its id or its primary e-mail, as the userKey of the Directory API takes either.</summary>

@@ -142,4 +142,68 @@ public class BusinessScheduledTasksTests
         Assert.Contains("Contoso: 1", letter.Body);
         Assert.Contains("Fabrikam: 1", letter.Body);
     }
+
+    [Fact]
+    public async Task Mailchimp_sync_puts_the_organizations_users_into_the_ticked_lists()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (space, _) = SeedStore(db);
+        var seed = Path.GetTempFileName();
+        File.WriteAllText(seed, """{"apiKey":"k-us1","lists":[{"id":"L1","name":"Customers","members":[{"email":"ann@contoso.test"}]}]}""");
+        await using var mailchimp = global::Mailchimp.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0", "--Seed", seed]);
+        await mailchimp.StartAsync();
+        db.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>()["Connectors:Mailchimp:ApiBaseUrl"] = mailchimp.Urls.First() + "/3.0";
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.MAILCHIMP_POLICY, PropertyName = UserSettings.MAILCHIMP_POLICY_API_KEY, PropertyValue = "k-us1" });
+            var org = new ServiceItemsEntity { PackageID = space, ItemName = "Contoso", CreatedDate = DateTime.UtcNow };
+            context.ServiceItems.Add(org);
+            context.SaveChanges();
+            foreach (var (mail, excluded) in new[] { ("ann@contoso.test", false), ("bob@contoso.test", false), ("cy@contoso.test", true) })
+                context.ExchangeAccounts.Add(new ExchangeAccountsEntity { ItemID = org.ItemID, AccountType = 7, AccountName = mail, DisplayName = mail, PrimaryEmailAddress = mail, ExcludeFromMailchimpSync = excluded, CreatedDate = DateTime.UtcNow });
+            context.SaveChanges();
+        }
+        await run.Run(space, global::TalleRex.EnterpriseServer.Code.Mailchimp.MailchimpSyncTask.TaskId, new Dictionary<string, string>
+        {
+            ["LIST1_USE"] = "true", ["LIST1_ID"] = "L1", ["LIST1_NAME"] = "Customers", ["LIST2_USE"] = "true", ["LIST2_ID"] = "gone", ["LIST2_NAME"] = "Old",
+            ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test",
+        });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("ops@panel.test", letter.To);
+        Assert.Contains("Customers (L1): 1 added, 1 updated.", letter.Body);
+        Assert.Contains("Old (gone): not synced: Mailchimp answered 404", letter.Body);
+    }
+
+    [Fact]
+    public async Task Google_shared_contacts_sync_makes_the_domains_contacts_the_organizations_users()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var org = UserRolesServiceTests.SeedOrganization(db);
+        var seed = Path.GetTempFileName();
+        File.WriteAllText(seed, """{"domain":"acme.test","contactsClient":{"clientId":"c","clientSecret":"s","refreshToken":"r"},"sharedContacts":[{"email":"ann@acme.test"},{"email":"old@acme.test"}]}""");
+        await using var google = global::Google.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0", "--Seed", seed]);
+        await google.StartAsync();
+        var configuration = db.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>();
+        configuration["Connectors:Google:TokenEndpoint"] = google.Urls.First() + "/token";
+        configuration["Connectors:Google:ContactsBaseUrl"] = google.Urls.First();
+        using (var scope = db.Scope(1))
+        {
+            var orgs = scope.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>();
+            var settings = orgs.GetOrganizationGeneralSettings(org.ItemId);
+            (settings.GoogleDomainSharedContactsSyncEnabled, settings.GoogleDomainSharedContactsSyncAllLocations) = (true, true);
+            (settings.GoogleDomainSharedContactsSyncClientId, settings.GoogleDomainSharedContactsSyncClientSecret, settings.GoogleDomainSharedContactsSyncClientRefreshToken) = ("c", "s", "r");
+            settings.GoogleDomainSharedContactsSyncDomains = ["acme.test", "other.test"];
+            orgs.UpdateOrganizationGeneralSettings(org.ItemId, settings);
+        }
+        await run.Run(org.PackageId, global::TalleRex.EnterpriseServer.Code.Google.GoogleDomainSharedContactsSyncTask.TaskId, new Dictionary<string, string> { ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test" });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Contains("Acme: acme.test: 1 added (ben@acme.test), 1 deleted (old@acme.test), 2 users.", letter.Body);
+        Assert.Contains("Acme: other.test: not synced: Google answered 403", letter.Body);
+        Assert.Equal(["ann@acme.test", "ben@acme.test"], google.Services.GetRequiredService<global::Google.Api.GoogleTenant>().Contacts.Select(c => c.Email).Order().ToArray());
+    }
 }

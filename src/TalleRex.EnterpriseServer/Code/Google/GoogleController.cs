@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Microsoft.Extensions.Configuration;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.Google;
 
@@ -14,23 +16,27 @@ namespace TalleRex.EnterpriseServer.Code.Google;
 /// </summary>
 public class GoogleController : IGoogleController
 {
-    /// <summary>Google's OAuth 2.0 token endpoint, for both the code exchange and the refresh.</summary>
-    private const string TokenEndpoint = "https://oauth2.googleapis.com/token";
-
     private readonly IOrganizationController _organizations;
 
-    public GoogleController(IOrganizationController organizations)
+    /// <summary>Google's OAuth 2.0 token endpoint, for both the code exchange and the refresh (`Connectors:Google:TokenEndpoint`, else Google's).</summary>
+    private readonly string _tokenEndpoint;
+
+    public GoogleController(IOrganizationController organizations, IConfiguration? configuration = null)
     {
         _organizations = organizations;
+        _tokenEndpoint = configuration?["Connectors:Google:TokenEndpoint"] is { Length: > 0 } url ? url : "https://oauth2.googleapis.com/token";
     }
 
     /// <summary>Whether the stored refresh token still gets an access token; false while no client or token is set.</summary>
-    public bool VerifyOrgGoogleDomainSharedContactsSyncClientRefreshToken(int itemId)
+    public bool VerifyOrgGoogleDomainSharedContactsSyncClientRefreshToken(int itemId) =>
+        AccessToken(_organizations.GetOrganizationGeneralSettings(itemId)) != null;
+
+    /// <summary>An access token for the organization's shared contacts client, from its refresh token; null while no client or token is set or Google refuses.</summary>
+    public string? AccessToken(OrganizationGeneralSettings settings)
     {
-        var settings = _organizations.GetOrganizationGeneralSettings(itemId);
         if (string.IsNullOrWhiteSpace(settings.GoogleDomainSharedContactsSyncClientId)
             || string.IsNullOrWhiteSpace(settings.GoogleDomainSharedContactsSyncClientRefreshToken))
-            return false;
+            return null;
         var token = RequestToken(new Dictionary<string, string>
         {
             ["grant_type"] = "refresh_token",
@@ -38,7 +44,7 @@ public class GoogleController : IGoogleController
             ["client_id"] = settings.GoogleDomainSharedContactsSyncClientId,
             ["client_secret"] = settings.GoogleDomainSharedContactsSyncClientSecret ?? string.Empty
         });
-        return token != null && token.Value.TryGetProperty("access_token", out var access) && !string.IsNullOrEmpty(access.GetString());
+        return token != null && token.Value.TryGetProperty("access_token", out var access) && !string.IsNullOrEmpty(access.GetString()) ? access.GetString() : null;
     }
 
     /// <summary>
@@ -70,12 +76,12 @@ public class GoogleController : IGoogleController
     }
 
     /// <summary>A call of the token endpoint; null when Google refuses or cannot be reached.</summary>
-    private static JsonElement? RequestToken(Dictionary<string, string> form)
+    private JsonElement? RequestToken(Dictionary<string, string> form)
     {
         try
         {
             using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-            using var response = http.PostAsync(TokenEndpoint, new FormUrlEncodedContent(form)).GetAwaiter().GetResult();
+            using var response = http.PostAsync(_tokenEndpoint, new FormUrlEncodedContent(form)).GetAwaiter().GetResult();
             var text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             if (!response.IsSuccessStatusCode || string.IsNullOrWhiteSpace(text))
                 return null;

@@ -36,4 +36,5 @@ public interface IGoogleController
 {
     bool VerifyOrgGoogleDomainSharedContactsSyncClientRefreshToken(int itemId);
     bool CompleteGoogleApiAuthorization(int itemId, string[] scopes, string authCode, string redirectUri);
+    string? AccessToken(OrganizationGeneralSettings settings);
 }
