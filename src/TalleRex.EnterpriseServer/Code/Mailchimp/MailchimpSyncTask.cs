@@ -94,7 +94,7 @@ public class MailchimpSyncTask : Scheduler.IScheduleTaskWork
                     await Answer(await http.PutAsJsonAsync($"{baseUrl}/lists/{Uri.EscapeDataString(list.Id)}/members/{hash}", new
                     {
                         email_address = person.PrimaryEmailAddress, status_if_new = "subscribed",
-                        merge_fields = new { FNAME = names.ElementAtOrDefault(0) ?? "", LNAME = names.ElementAtOrDefault(1) ?? "" },
+                        merge_fields = new Dictionary<string, string> { ["FNAME"] = names.ElementAtOrDefault(0) ?? "", ["LNAME"] = names.ElementAtOrDefault(1) ?? "" },
                     }, cancellation));
                     if (known.Contains(hash)) updated++; else added++;
                 }
