@@ -82,7 +82,13 @@ public class DeviceConnectionAlertsTask : Scheduler.IScheduleTaskWork
             var groups = await _agent.GetDeviceNotificationGroups(device.ID);
             var to = string.Join(";", groups.SelectMany(g => _users.GetNotificationGroup(g).GetAwaiter().GetResult()?.Recipients ?? []).Select(r => r.Email)
                 .Where(e => !string.IsNullOrWhiteSpace(e)).Distinct(StringComparer.OrdinalIgnoreCase));
-            rows.Add((to.Length > 0 ? to : ScheduleTaskLetters.Recipients(_users, schedule, ""), line));
+            var recipients = to.Length > 0 ? to : ScheduleTaskLetters.Recipients(_users, schedule, "");
+            if (recipients.Length == 0 && state.ConnectedAt == null)
+            {
+                state.AlertSentAt = null; // no one to tell: the next run alerts again
+                _db.SaveChanges();
+            }
+            rows.Add((recipients, line));
         }
         foreach (var letter in rows.GroupBy(r => r.To))
             DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, letter.Key, "DeviceConnectionAlertsDefaultTemplate", null, "Device connection alerts",
