@@ -397,8 +397,8 @@ public partial class Index : ComponentBase, IDisposable
         bool preview)
     {
         var status = preview
-            ? await TemplatesController.StartPushPreview(_userId, templateId, args.ServiceLevelIds, args.OrgItemIds, args.AllOrganizations)
-            : await TemplatesController.StartPushApply(_userId, templateId, args.ServiceLevelIds, args.OrgItemIds, args.AllOrganizations, overwriteLocalChanges);
+            ? await TemplatesController.StartTemplatePush(_userId, templateId, args.ServiceLevelIds, args.OrgItemIds, args.AllOrganizations, preview: true)
+            : await TemplatesController.StartTemplatePush(_userId, templateId, args.ServiceLevelIds, args.OrgItemIds, args.AllOrganizations, overwriteLocalChanges);
 
         using var cancellation = new CancellationTokenSource();
         // Stored so OnPushDialogClosed and Dispose can stop the wait. The using disposes it when
@@ -412,9 +412,9 @@ public partial class Index : ComponentBase, IDisposable
 
         try
         {
-            // Polls until the operation leaves Queued/Running. Each pass waits PushPollInterval
+            // Polls until the operation leaves Running. Each pass waits PushPollInterval
             // before asking again, so the first status request comes 1.5 s after the start call.
-            while (status is { State: UserRoleTemplatePushStateUi.Queued or UserRoleTemplatePushStateUi.Running })
+            while (status is { State: UserRoleTemplatePushStateUi.Running })
             {
                 try
                 {
@@ -430,7 +430,7 @@ public partial class Index : ComponentBase, IDisposable
 
                 try
                 {
-                    status = await TemplatesController.GetPushStatus(_userId, status.OperationId);
+                    status = await TemplatesController.GetTemplatePushStatus(_userId, status.PushId);
                     _pushProgress = status;
                     consecutiveFailures = 0;
                     StateHasChanged();
@@ -525,7 +525,7 @@ public partial class Index : ComponentBase, IDisposable
         }
 
         var summary = GetPushSummary(result);
-        // Uses raw outcomes, not effective ones. Preserved does not count as a problem here.
+        // Uses raw outcomes, not effective ones. SkippedLocalChanges does not count as a problem here.
         var hasProblems = result.Organizations.Any(o => o.Outcome is
             UserRoleTemplateApplyOutcomeUi.Skipped or
             UserRoleTemplateApplyOutcomeUi.Failed or
@@ -538,15 +538,15 @@ public partial class Index : ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// The outcome as the dialog should display it: <see cref="UserRoleTemplateApplyOutcomeUi.WillUpdate"/>
+    /// The outcome as the dialog should display it: <see cref="UserRoleTemplateApplyOutcomeUi.WouldUpdate"/>
     /// with local changes is shown as <see cref="UserRoleTemplateApplyOutcomeUi.Conflicted"/> unless overwrite is on.
     /// </summary>
     private UserRoleTemplateApplyOutcomeUi EffectiveOutcome(UserRoleTemplateOrgResultUi row)
     {
-        // Example: a row with WillUpdate and HasLocalChanges, with overwrite off, shows as
-        // Conflicted. Ticking overwrite shows it as WillUpdate again, which also changes
+        // Example: a row with WouldUpdate and HasLocalChanges, with overwrite off, shows as
+        // Conflicted. Ticking overwrite shows it as WouldUpdate again, which also changes
         // PushableCount.
-        return row.Outcome == UserRoleTemplateApplyOutcomeUi.WillUpdate && row.HasLocalChanges && !_pushOverwrite
+        return row.Outcome == UserRoleTemplateApplyOutcomeUi.WouldUpdate && row.HasLocalChanges && !_pushOverwrite
             ? UserRoleTemplateApplyOutcomeUi.Conflicted
             : row.Outcome;
     }
@@ -560,16 +560,25 @@ public partial class Index : ComponentBase, IDisposable
     {
         // Counts effective outcomes, so conflicted rows do not count. With no pushable rows the
         // Push button is disabled.
-        return CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.WillApply, UserRoleTemplateApplyOutcomeUi.WillUpdate);
+        return CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.WouldCreate, UserRoleTemplateApplyOutcomeUi.WouldUpdate);
     }
 
     private string GetPushSummary(UserRoleTemplateApplyResultUi result)
     {
         return LocalizationHelper.LocalizeFormat<Index>(this, "PushSummary",
-            CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Applied),
+            CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Created),
             CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Updated),
             CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Unchanged),
             CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Skipped, UserRoleTemplateApplyOutcomeUi.Conflicted),
+            CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Failed));
+    }
+
+    private string GetPreviewSummary(UserRoleTemplateApplyResultUi result)
+    {
+        return LocalizationHelper.LocalizeFormat<Index>(this, "PreviewSummary",
+            CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.WouldCreate),
+            CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.WouldUpdate),
+            CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.WouldSkip, UserRoleTemplateApplyOutcomeUi.Conflicted),
             CountOutcomes(result, UserRoleTemplateApplyOutcomeUi.Failed));
     }
 
@@ -577,10 +586,10 @@ public partial class Index : ComponentBase, IDisposable
     {
         return outcome switch
         {
-            UserRoleTemplateApplyOutcomeUi.Applied or UserRoleTemplateApplyOutcomeUi.WillApply => "badge-success",
-            UserRoleTemplateApplyOutcomeUi.Updated or UserRoleTemplateApplyOutcomeUi.WillUpdate => "badge-info",
-            UserRoleTemplateApplyOutcomeUi.Unchanged => "badge-secondary",
-            UserRoleTemplateApplyOutcomeUi.Skipped or UserRoleTemplateApplyOutcomeUi.Conflicted or UserRoleTemplateApplyOutcomeUi.Preserved => "badge-warning",
+            UserRoleTemplateApplyOutcomeUi.Created or UserRoleTemplateApplyOutcomeUi.WouldCreate => "badge-success",
+            UserRoleTemplateApplyOutcomeUi.Updated or UserRoleTemplateApplyOutcomeUi.WouldUpdate => "badge-info",
+            UserRoleTemplateApplyOutcomeUi.Unchanged or UserRoleTemplateApplyOutcomeUi.WouldSkip => "badge-secondary",
+            UserRoleTemplateApplyOutcomeUi.Skipped or UserRoleTemplateApplyOutcomeUi.Conflicted or UserRoleTemplateApplyOutcomeUi.SkippedLocalChanges => "badge-warning",
             _ => "badge-danger"
         };
     }

@@ -292,6 +292,7 @@ public partial class Control
             ["spacesharedssl/index"] = "web/shared-ssl-folders/index",
             ["spacetools/backup"] = "account/space-statistics/backup",
             ["spacetools/restore"] = "account/space-statistics/restore",
+            ["spacetools/sendcustomersquotasreport"] = "reports/send-customers-quotas-report",
             ["spacevoicepbxtenants/edit"] = "voice/pbx-tenants/edit",
             ["spacevoicepbxtenants/index"] = "voice/pbx-tenants/index",
             ["spacevps2016/vpcauditlog"] = "hyper-v/virtual-machines/audit-log",

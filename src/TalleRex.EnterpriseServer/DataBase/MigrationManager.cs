@@ -1,4 +1,5 @@
 using System;
+using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -16,6 +17,12 @@ namespace TalleRex.EnterpriseServer.DataBase
         /// </summary>
         public const int AdministratorUserId = 1;
 
+        /// <summary>
+        /// The administrator's own space, the root of the spaces: the licence's quotas (PackageController's
+        /// LicensePackageId), the global Exchange policies' organization (GetExchangeOrganizations(1, false)).
+        /// </summary>
+        public const int AdministratorPackageId = 1;
+
         private readonly EnterpriseServerContext _db;
 
         public MigrationManager(EnterpriseServerContext db)
@@ -24,8 +31,8 @@ namespace TalleRex.EnterpriseServer.DataBase
         }
 
         /// <summary>
-        /// A new database holds the administrator alone, with no password: the state that makes the sign-in
-        /// page lead to the first-install wizard.
+        /// A new database holds the administrator alone, with no password (the state that makes the sign-in
+        /// page lead to the first-install wizard), and its space.
         /// </summary>
         public bool EnsureDatabase()
         {
@@ -51,6 +58,16 @@ namespace TalleRex.EnterpriseServer.DataBase
                 Email = "",
                 Created = DateTime.UtcNow,
                 Changed = DateTime.UtcNow,
+            });
+            _db.Packages.Add(new PackagesEntity
+            {
+                PackageID = AdministratorPackageId,
+                UserID = AdministratorUserId,
+                PackageName = "System",
+                StatusID = (int)PackageStatus.Active,
+                PurchaseDate = DateTime.UtcNow,
+                StatusIDchangeDate = DateTime.UtcNow,
+                DefaultTopPackage = true,
             });
             SeedRegionalData();
             SeedProviders();

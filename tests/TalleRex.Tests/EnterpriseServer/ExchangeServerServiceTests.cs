@@ -350,4 +350,37 @@ public class ExchangeServerServiceTests
         // The page asks the provider (GetForwardingEnabled) only for a row whose forwarding is not known.
         Assert.False(Assert.Single(rows).ForwardingEnabled);
     }
+
+    [Fact]
+    public async Task A_new_install_s_administrator_space_on_a_plan_holds_the_organization_of_the_global_mailbox_plans()
+    {
+        using var db = new EsDatabase();
+        Seed(db, diskSpaceMB: -1);
+        var host = new ExchangeHost();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var plan = new HostingPlansEntity { UserID = 1, PlanName = "Admin", ServerID = context.Servers.Single().ServerID, Available = true };
+        context.Add(plan);
+        context.SaveChanges();
+        foreach (var group in new[] { "Hosted Organizations", "Exchange" })
+            context.Add(new HostingPlanResourcesEntity { PlanID = plan.PlanID, GroupID = context.ResourceGroups.Single(g => g.GroupName == group).GroupID });
+        context.Add(new HostingPlanQuotasEntity { PlanID = plan.PlanID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
+        context.SaveChanges();
+        var packages = ActivatorUtilities.CreateInstance<TalleRex.EnterpriseServer.Code.Packages.PackageController>(scope.ServiceProvider);
+
+        // Space 1 is the administrator's; given a plan, it takes the plan's server and its services.
+        var space = packages.GetPackage(1);
+        Assert.Equal(1, space.UserId);
+        space.PlanId = plan.PlanID;
+        Assert.Equal(0, packages.UpdatePackage(space).Result);
+        var itemId = ActivatorUtilities.CreateInstance<OrganizationController>(scope.ServiceProvider).CreateOrganization(1, "acme", "Acme", null!, null);
+
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Customer)) };
+        var plans = new TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.MailboxPlansController(new ProxyProvider(accessor, scope.ServiceProvider), null!, null!);
+        var planId = await plans.AddExchangeMailboxPlan(null, new ExchangeMailboxPlanUi { MailboxPlan = "Global", MailboxSizeMB = 1024 });
+        Assert.Equal(itemId, (await plans.GetExchangeMailboxPlan(itemId, planId)).ItemId);
+        Assert.Equal("Global", Assert.Single(await plans.GetExchangeMailboxPlans(null)).MailboxPlan);
+    }
 }

@@ -83,6 +83,20 @@ public class PackageServiceTests
     }
 
     [Fact]
+    public async Task A_new_install_s_administrator_opens_the_customers_quotas_report_of_its_own_space()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Users.Single(u => u.UserID == 1).Email = "admin@panel.test";
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().SaveChanges();
+        var (proxies, _) = Portal(scope, new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin);
+
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Reports.ReportsController(proxies, null!, new Keys<TalleRex.Core.WebPortal.Dto.Reports.OverusageDetailsReportUi>(),
+            new Keys<TalleRex.Core.WebPortal.Dto.Reports.OverusageDetailsReportUi>(), new Keys<TalleRex.Core.WebPortal.Dto.Reports.OverusageRowUi>());
+        Assert.Equal("admin@panel.test", (await page.GetSendCustomersQuotasReportModel(1)).Email);
+    }
+
+    [Fact]
     public async Task A_customer_gets_a_space_on_a_plan_from_the_hosting_space_page_and_its_quotas_show()
     {
         using var db = new EsDatabase();

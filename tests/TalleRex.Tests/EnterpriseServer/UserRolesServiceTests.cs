@@ -115,6 +115,31 @@ public class UserRolesServiceTests
     }
 
     [Fact]
+    public async Task The_templates_page_previews_a_push_then_pushes_and_a_locally_changed_copy_is_previewed_as_an_update()
+    {
+        using var db = new EsDatabase();
+        var org = SeedOrganization(db);
+        using var scope = db.Scope(1);
+        var (proxies, _, templates) = Pages(scope, 1, "serveradmin", admin: true);
+        var templateId = await templates.AddOrUpdateTemplate(1, new UserRoleDefinitionUi { Name = "Sales", SecurityGroups = ["sales"] });
+
+        var preview = await templates.StartTemplatePush(1, templateId, [], [org.ItemId], preview: true);
+        Assert.Equal(UserRoleTemplateApplyOutcomeUi.WouldCreate, Assert.Single(preview.Result.Organizations).Outcome);
+        var push = await templates.StartTemplatePush(1, templateId, [], [org.ItemId]);
+        var status = await templates.GetTemplatePushStatus(1, push.PushId) ?? push;
+        Assert.Equal((UserRoleTemplatePushStateUi.Completed, UserRoleTemplateApplyOutcomeUi.Created), (status.State, status.Result.Organizations.Single().Outcome));
+
+        // The page shows a locally changed copy's update as a conflict unless the push overwrites it.
+        var copy = await proxies.Organizations.GetUserRoleAsync(org.ItemId, status.Result.Organizations.Single().UserRoleId!.Value);
+        copy.SecurityGroups = ["sales", "crm"];
+        await proxies.Organizations.AddOrUpdateUserRoleAsync(org.ItemId, copy, null);
+        var row = Assert.Single((await templates.StartTemplatePush(1, templateId, [], [org.ItemId], preview: true)).Result.Organizations);
+        Assert.Equal((UserRoleTemplateApplyOutcomeUi.WouldUpdate, true), (row.Outcome, row.HasLocalChanges));
+        Assert.Equal(UserRoleTemplateApplyOutcomeUi.Updated,
+            Assert.Single((await templates.StartTemplatePush(1, templateId, [], [org.ItemId], overwriteLocalChanges: true)).Result.Organizations).Outcome);
+    }
+
+    [Fact]
     public void Roles_match_on_every_condition_they_set_merge_with_conflicts_and_refuse_duplicates_and_strangers()
     {
         using var db = new EsDatabase();

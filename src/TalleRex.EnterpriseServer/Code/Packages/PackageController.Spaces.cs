@@ -223,6 +223,8 @@ public partial class PackageController
             if (plan == null)
                 return Fail(result, ErrorPlanNotFound);
             entity.PlanID = plan.PlanID;
+            // A space on no server yet (the administrator's, made with the database) is put on its plan's.
+            entity.ServerID ??= plan.ServerID;
         }
         entity.PackageName = string.IsNullOrWhiteSpace(package.PackageName) ? entity.PackageName : package.PackageName.Trim();
         entity.PackageComments = package.PackageComments;

@@ -2,7 +2,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.UserRoles;
 public enum UserRoleTemplateApplyOutcomeUi
 {
 	/// <summary>
-	/// Numbered 0 to 8 by position; the three Would members take 6 to 8.
+	/// Numbered 0 to 9 by position; the three Would members take 6 to 8.
 	/// </summary>
 	Created,
 	Updated,
@@ -13,4 +13,6 @@ public enum UserRoleTemplateApplyOutcomeUi
 	WouldCreate,
 	WouldUpdate,
 	WouldSkip,
+	/// <summary>The push page's own: a WouldUpdate over local changes that the push would keep (not sent).</summary>
+	Conflicted,
 }

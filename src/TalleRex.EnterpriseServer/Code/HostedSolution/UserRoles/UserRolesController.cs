@@ -915,7 +915,8 @@ public class UserRolesController : IUserRolesController
                 r.HasLocalChanges = copy != null && !string.IsNullOrEmpty(copy.TemplateAppliedHash) && copyHash != copy.TemplateAppliedHash;
                 if (copy != null && copyHash == hash)
                     r.Outcome = preview ? UserRoleTemplateApplyOutcome.WouldSkip : UserRoleTemplateApplyOutcome.Unchanged;
-                else if (copy != null && r.HasLocalChanges && !overwrite)
+                // A preview shows a locally changed copy as an update with its local changes: the page keeps or overwrites them.
+                else if (copy != null && r.HasLocalChanges && !overwrite && !preview)
                 {
                     r.Outcome = preview ? UserRoleTemplateApplyOutcome.WouldSkip : UserRoleTemplateApplyOutcome.SkippedLocalChanges;
                     r.Messages.Add("The organization's copy was changed locally.");
