@@ -105,16 +105,8 @@ public class SystemScheduledTasksTests
         File.Delete(moved);
     }
 
-    /// <summary>A new database with the administrator's space, where the kinds that act on the whole panel are scheduled.</summary>
-    private static EsDatabase Database()
-    {
-        var db = new EsDatabase();
-        using var scope = db.Scope(1);
-        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-        context.Packages.Add(new PackagesEntity { PackageID = AdminSpace, UserID = 1, PackageName = "System", StatusID = 1 });
-        context.SaveChanges();
-        return db;
-    }
+    /// <summary>A new database, which holds the administrator's space, where the kinds that act on the whole panel are scheduled.</summary>
+    private static EsDatabase Database() => new();
 
     /// <summary>Customers alpha and bravo of the administrator, with their e-mail addresses.</summary>
     private static (int Alpha, int Bravo) SeedCustomers(EsDatabase db)

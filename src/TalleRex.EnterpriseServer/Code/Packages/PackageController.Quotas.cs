@@ -45,10 +45,15 @@ public partial class PackageController
     private List<PackageAddonsEntity> ActiveAddons(int packageId) =>
         _db.PackageAddons.Where(a => a.PackageID == packageId && a.StatusID == (int)PackageStatus.Active).ToList();
 
+    /// <summary>The administrator's own space on no plan and no quotas of its own (a new install's): every group, no limit.</summary>
+    private static bool IsRootSpace(PackagesEntity package) =>
+        package.PackageID == LicensePackageId && package.PlanID == null && !package.OverrideQuotas;
+
     /// <summary>The space's enabled resource groups with their disk space and bandwidth flags.</summary>
     private Dictionary<int, (bool DiskSpace, bool Bandwidth)> PackageGroups(PackagesEntity package, bool ignoreOverride = false)
     {
-        var groups = package.OverrideQuotas && !ignoreOverride
+        var groups = IsRootSpace(package) ? _db.ResourceGroups.ToList().ToDictionary(g => g.GroupID, _ => (false, false))
+            : package.OverrideQuotas && !ignoreOverride
             ? _db.PackageResources.Where(r => r.PackageID == package.PackageID).ToList().ToDictionary(r => r.GroupID, r => (r.CalculateDiskSpace, r.CalculateBandwidth))
             : _db.HostingPlanResources.Where(r => r.PlanID == package.PlanID).ToList().ToDictionary(r => r.GroupID, r => (r.CalculateDiskSpace, r.CalculateBandwidth));
         var addonPlans = ActiveAddons(package.PackageID).Select(a => a.PlanID).ToList();
@@ -60,7 +65,8 @@ public partial class PackageController
     /// <summary>The allocated value of each quota of the space, by quota id.</summary>
     private Dictionary<int, int> PackageQuotaValues(PackagesEntity package, bool ignoreOverride = false, int depth = 0)
     {
-        var values = package.OverrideQuotas && !ignoreOverride
+        var values = IsRootSpace(package) ? _db.Quotas.ToDictionary(q => q.QuotaID, q => q.QuotaTypeID == QuotaTypeBoolean ? 1 : -1)
+            : package.OverrideQuotas && !ignoreOverride
             ? _db.PackageQuotas.Where(q => q.PackageID == package.PackageID).ToDictionary(q => q.QuotaID, q => q.QuotaValue)
             : PlanQuotaValues(package.PlanID);
         var types = _db.Quotas.ToDictionary(q => q.QuotaID, q => q.QuotaTypeID);
