@@ -32,7 +32,7 @@ public class UserServiceTests
         var authorized = new AuthorizedUserProvider(accessor, proxies);
         var settings = new UserSettingsService(proxies, authorized, scope.ServiceProvider);
         var quotas = new TalleRex.Core.WebPortal.Server.Services.Package.PackageQuotasService(
-            new TalleRex.Core.WebPortal.Server.Services.Package.PackageContextService(proxies, accessor), proxies, new Keys<TalleRex.Core.WebPortal.Server.Services.Package.PackageQuotasService>());
+            new TalleRex.Core.WebPortal.Server.Services.PackageContextService(proxies, accessor), proxies, new Keys<TalleRex.Core.WebPortal.Server.Services.Package.PackageQuotasService>());
         var users = new UsersService(proxies, settings, quotas, authorized, NullLogger<UsersService>.Instance);
         return (proxies, new UsersController(proxies, authorized, users, null!, null!, accessor, null!));
     }
