@@ -5,8 +5,8 @@
 // "nodes":{"1001":[{"email":"ann@contoso.test","givenName":"Ann","active":true}]}}): a request must carry its token
 // (401 otherwise), a node it doesn't name is unknown (404), a person is made only on its reserved domains (412), while
 // licences are left (428) and where the address isn't in use yet (409). Kept in memory for the life of the process.
-// Start: dotnet run --project stubs/Keeper.Scim --urls http://127.0.0.1:8159 --Seed <file> (then Connectors:Keeper:BaseUrl
-// http://127.0.0.1:8159).
+// Start: dotnet run --project stubs/Keeper.Scim --urls http://127.0.0.1:8166 --Seed <file> (then Connectors:Keeper:BaseUrl
+// http://127.0.0.1:8166).
 using System.Text.Json.Nodes;
 
 namespace Keeper.Scim;
