@@ -79,7 +79,7 @@ public class UserServiceTests
             context.SaveChanges();
             (a, b) = (alpha.UserID, bravo.UserID);
 
-            var policy = new UserPasswordPolicyExtended { PolicyEnabled = true, MinLength = 12, MinNumbers = 1 };
+            var policy = new UserPasswordPolicyExtended { MinLength = 12, MinNumbers = 1 }; // as its page saves it: no switch, in force
             var users = Portal(scope, Admin, PeerPermContext.Admin).Proxies.Users;
             Assert.Equal(0, await users.UpdateUserSettingsAsync(1, new UserSettings
             {

@@ -42,13 +42,20 @@ internal static class UserSettingsStore
         return found ?? new UserSettings { UserId = userId, SettingsName = settingsName, SettingsArray = [] };
     }
 
-    /// <summary>The stored TalleRex password policy of a settings group; an empty one when none or a damaged one is stored.</summary>
+    /// <summary>
+    /// The stored TalleRex password policy of a settings group, in force (its policy page edits it with no switch,
+    /// `AlwaysEnabled`); an empty one, not in force, when none or a damaged one is stored.
+    /// </summary>
     public static UserPasswordPolicyExtended ParsePasswordPolicy(UserSettings policySettings)
     {
         var value = policySettings?[UserSettings.TALLEREX_POLICY_PASSWORD_POLICY];
         try
         {
-            return UserPasswordPolicyHelper.ParseUserPasswordPolicy(value, true, true, true) ?? new UserPasswordPolicyExtended();
+            var policy = UserPasswordPolicyHelper.ParseUserPasswordPolicy(value, true, true, true);
+            if (policy == null)
+                return new UserPasswordPolicyExtended();
+            policy.PolicyEnabled = true;
+            return policy;
         }
         catch (global::System.Text.Json.JsonException)
         {
