@@ -94,6 +94,7 @@ public partial class Control
             ["ecommerce/subscriptionsaddsummary"] = "account/ecommerce/subscriptions/add-summary",
             ["ecommerce/subscriptionsbuy"] = "account/ecommerce/subscriptions/buy",
             ["ecommerce/subscriptionscart"] = "account/ecommerce/subscriptions/cart",
+            ["ecommerce/subscriptionsedit"] = "account/ecommerce/subscriptions/edit",
             ["emailactionapprovals/index"] = "settings/soc-action-approvals/index",
             ["emailsecurityroutes/create"] = "settings/email-routes/create",
             ["emailsecurityroutes/edit"] = "settings/email-routes/edit",

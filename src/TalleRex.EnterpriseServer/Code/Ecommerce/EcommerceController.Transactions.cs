@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
@@ -244,7 +245,7 @@ public partial class EcommerceController
         foreach (var (name, type) in new[] { ("Id", typeof(int)), ("UserId", typeof(int)), ("SubscriptionId", typeof(int)), ("TransactionId", typeof(string)),
             ("Amount", typeof(decimal)), ("TransactionType", typeof(int)), ("PaymentProfileId", typeof(int)), ("CreatedAt", typeof(DateTime)),
             ("StartBalance", typeof(decimal)), ("EndBalance", typeof(decimal)), ("Comment", typeof(string)), ("CheckNumber", typeof(string)),
-            ("TransactionState", typeof(int)), ("InvoiceId", typeof(int)), ("Attachments", typeof(string)) })
+            ("TransactionState", typeof(int)), ("TransactionStateName", typeof(string)), ("InvoiceId", typeof(int)), ("Attachments", typeof(string)) })
             table.Columns.Add(name, type);
         var ids = rows.Select(r => r.Id).ToList();
         var userIds = rows.Select(r => r.UserId).Distinct().ToList();
@@ -253,7 +254,7 @@ public partial class EcommerceController
         var files = _db.EcTransactionAttachments.Where(a => userIds.Contains(a.UserId) && ids.Contains(a.TransactionId)).ToList().ToLookup(a => (a.UserId, a.TransactionId), a => a.FileId);
         foreach (var t in rows)
             table.Rows.Add(t.Id, t.UserId, t.SubscriptionId, t.TransactionId ?? "", t.Amount, t.TransactionType, (object?)t.PaymentProfileId ?? DBNull.Value,
-                t.CreatedAt, t.StartBalance, t.EndBalance, t.Comment ?? "", t.CheckNumber ?? "", t.TransactionState,
+                t.CreatedAt, t.StartBalance, t.EndBalance, t.Comment ?? "", t.CheckNumber ?? "", t.TransactionState, t.TransactionState.ToString(CultureInfo.InvariantCulture),
                 invoices.TryGetValue((t.UserId, t.Id), out var inv) ? inv : DBNull.Value, string.Join(",", files[(t.UserId, t.Id)]));
         return table;
     }
