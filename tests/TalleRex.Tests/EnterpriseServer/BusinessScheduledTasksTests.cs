@@ -1,5 +1,7 @@
 using System.Net.Http.Json;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Dto.Ecommerce.Subscriptions;
+using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Ecommerce.ApiClients;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -53,6 +55,19 @@ public class BusinessScheduledTasksTests
         Assert.Contains("no payment profile", log);
         using var scope = db.Scope(1);
         Assert.Equal(2, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().EcInvoices.Count(i => i.UnpaidAmount == 10 && customers.Contains(i.UserId)));
+    }
+
+    [Fact]
+    public void A_subscriptions_transactions_read_as_the_portals_transactions_page_reads_them()
+    {
+        using var db = new EsDatabase();
+        var (_, customers) = SeedStore(db);
+        using var scope = db.Scope(1);
+        var store = new EcommerceController(scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), scope.ServiceProvider.GetRequiredService<SecurityContext>());
+
+        var row = Assert.Single(store.GetTransactionsDataSource(customers[0], null, "", 0, 10, false).CreateDataReader().ToTransactionRowList());
+        Assert.Equal(TransactionStateUi.Success, row.TransactionState);
+        Assert.Equal(10, row.Amount);
     }
 
     [Fact]
