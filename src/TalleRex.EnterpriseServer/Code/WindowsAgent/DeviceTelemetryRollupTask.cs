@@ -101,6 +101,6 @@ public class DeviceTelemetryRollupTask : Scheduler.IScheduleTaskWork
     private static double? P95(IEnumerable<double> values)
     {
         var sorted = values.Order().ToList();
-        return sorted.Count == 0 ? null : sorted[Math.Clamp((int)Math.Ceiling(0.95 * sorted.Count) - 1, 0, sorted.Count - 1)];
+        return sorted.Count == 0 ? null : WindowsAgentController.Percentile(sorted, 0.95);
     }
 }

@@ -791,7 +791,7 @@ public partial class WindowsAgentController
     }
 
     /// <summary>The value below which the share <paramref name="p"/> of the sorted values lies (nearest rank).</summary>
-    private static double Percentile(IReadOnlyList<double> sorted, double p) =>
+    internal static double Percentile(IReadOnlyList<double> sorted, double p) =>
         sorted.Count == 0 ? 0 : sorted[Math.Clamp((int)Math.Ceiling(p * sorted.Count) - 1, 0, sorted.Count - 1)];
 
     /// <summary>
