@@ -57,7 +57,7 @@ public class AssetDispositionUpdateReportTask : Scheduler.IScheduleTaskWork
             $"<tr><td>{E(a.Name)}</td><td>{E(a.DispositionStatus)}</td><td>{E(a.DispositionSubStatus)}</td><td>{E(a.DispositionNotes)}</td><td>"
             + string.Join("<br/>", logs.Where(l => l.AssetId == a.Id).Select(l => $"{l.ModifiedDate:u} {E(l.Comment)}")) + "</td></tr>")) + "</table>";
         _tasks.Write($"{org!.ItemName}: {changed.Count} of {assets.Length} assets changed since {(since == DateTime.MinValue ? "ever" : since.ToString("u"))}.");
-        DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, DeviceTaskLetters.Recipients(schedule, "EMAIL_ADDRESS_TO_NOTIFY", _users),
-            "AssetDispositionUpdateReport", null, $"Asset disposition update report: {org.ItemName}", table);
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"),
+            "AssetDispositionUpdateReport", $"Asset disposition update report: {org.ItemName}", table);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
@@ -19,9 +18,9 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
 /// <summary>
-/// What the check-in and skillset kinds share: a parameter's value, the addresses a letter goes to (those given, else the
-/// members of the schedule's notification groups) and the letter itself, in the schedule owner's mail template of that
-/// name ([Items] takes the list) or, where the template is unset, the given subject and a plain list.
+/// What the check-in and skillset kinds share: the addresses a letter goes to (those given, else the members of the
+/// schedule's notification groups) and the letter itself (<see cref="ReportLetter"/>: the space owner's mail template of
+/// that name, [Items] taking the list, or where the template is unset, the given subject and a plain list).
 /// </summary>
 public abstract class CheckInLetterTask : Scheduler.IScheduleTaskWork
 {
@@ -36,26 +35,16 @@ public abstract class CheckInLetterTask : Scheduler.IScheduleTaskWork
 
     public abstract Task DoWork(ScheduleInfo schedule, CancellationToken cancellation);
 
-    protected static string Value(ScheduleInfo schedule, string id)
-        => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-
     protected string Recipients(ScheduleInfo schedule, string given) => ScheduleTaskLetters.Recipients(Db, schedule, given);
 
-    protected void Send(string taskId, string to, string template, string subject, IReadOnlyCollection<string> items)
+    /// <summary>The letter of the items (<see cref="ReportLetter"/>) to these addresses; none (an employee without one) is a warning.</summary>
+    protected void Send(ScheduleInfo schedule, string to, string template, string subject, IReadOnlyCollection<string> items)
     {
+        Tasks.Write($"{subject}: {string.Join("; ", items)}");
         if (string.IsNullOrWhiteSpace(to))
-        {
-            Tasks.WriteWarning(Scheduler.Source, taskId, template, "No address to send the letter to: neither the schedule's addresses nor its notification groups give one.", null);
-            return;
-        }
-        var list = "<ul>" + string.Concat(items.Select(i => $"<li>{WebUtility.HtmlEncode(i)}</li>")) + "</ul>";
-        var letter = _users.GetMailTemplate(Security.UserId, template);
-        var body = string.IsNullOrWhiteSpace(letter?.HtmlBody) ? $"<p>{WebUtility.HtmlEncode(subject)}</p>{list}" : letter.HtmlBody.Replace("[Items]", list);
-        var result = _system.SendMail(null!, to, string.IsNullOrWhiteSpace(letter?.Subject) ? subject : letter.Subject, body, true, null!);
-        if (result < 0)
-            Tasks.WriteWarning(Scheduler.Source, taskId, to, $"The letter to {to} was not sent: error {result}.", null);
+            ScheduleTaskLetters.Deliver(_system, Tasks, schedule, to, subject, "");
         else
-            Tasks.Write($"Sent \"{subject}\" to {to}: {string.Join("; ", items)}");
+            ReportLetter.Send(Db, _system, _users, Security, Tasks, schedule, to, template, subject, ReportLetter.List(items));
     }
 
     /// <summary>The e-mail addresses of the users that a check-in policy list names.</summary>
@@ -96,7 +85,7 @@ public class CheckInApprovalRequestsTask : CheckInLetterTask
         if (items.Count == 0)
             return Task.CompletedTask;
         var to = Recipients(schedule, PolicyUsers(UserSettings.CHECK_IN_POLICY_AUTHORIZERS));
-        Send(schedule.TaskId, to,
+        Send(schedule, to,
             weekly ? "BulkWeeklyOvertimeApprovalEmailForAuthorizer" : "BulkChangeRequestApprovalEmailForAuthorizer",
             weekly ? "Weekly overtime waiting for approval" : "Check-in changes waiting for approval", items);
         return Task.CompletedTask;
@@ -116,7 +105,7 @@ public class UsersCheckedInOverHoursTask : CheckInLetterTask
 
     public override Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var hours = int.TryParse(Value(schedule, "HOURS_THRESHOLD"), out var h) && h > 0 ? h : 8;
+        var hours = int.TryParse(schedule.Value("HOURS_THRESHOLD"), out var h) && h > 0 ? h : 8;
         var since = DateTimeOffset.Now.AddHours(-hours);
         var open = Db.TimeEntries.AsNoTracking().Where(e => e.Type == CheckInData.WorkEntry && e.EndDate == null).ToList()
             .Where(e => e.StartDate <= since).OrderBy(e => e.StartDate).ToList();
@@ -128,12 +117,12 @@ public class UsersCheckedInOverHoursTask : CheckInLetterTask
             var name = account?.DisplayName ?? $"account {entry.AccountId}";
             var line = $"{name}: checked in {entry.StartDate:g}, {(DateTimeOffset.Now - entry.StartDate).TotalHours:0.#} hours ago";
             items.Add(line);
-            Send(TaskId, account?.PrimaryEmailAddress ?? string.Empty,
+            Send(schedule, account?.PrimaryEmailAddress ?? string.Empty,
                 "CheckOutReminderOver8Hours", $"You are still checked in after {hours} hours", [line]);
         }
         Tasks.Write($"{items.Count} employees checked in over {hours} hours.");
         if (items.Count > 0)
-            Send(TaskId, Recipients(schedule, Value(schedule, "SUMMARY_EMAIL_LIST")),
+            Send(schedule, Recipients(schedule, schedule.Value("SUMMARY_EMAIL_LIST")),
                 "NoCheckoutSummaryOverNHours", $"Employees checked in over {hours} hours", items);
         return Task.CompletedTask;
     }
@@ -154,12 +143,12 @@ public class UsersNotCheckedInTask : CheckInLetterTask
 
     public override async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var time = DateTime.TryParse(Value(schedule, "CHECK_TIME"), out var t) ? t.TimeOfDay : new TimeSpan(8, 45, 0);
+        var time = DateTime.TryParse(schedule.Value("CHECK_TIME"), out var t) ? t.TimeOfDay : new TimeSpan(8, 45, 0);
         var users = (await _checkIn.GetUsersNotCheckedIn(new DateTimeOffset(DateTime.Today + time))).ToList();
         var items = users.Select(u => $"{u.DisplayName} ({u.Email})").ToList();
         Tasks.Write($"{items.Count} employees not checked in by {time:hh\\:mm}.");
         if (items.Count > 0)
-            Send(TaskId, Recipients(schedule, Value(schedule, "EMAIL_FOR_SEND")),
+            Send(schedule, Recipients(schedule, schedule.Value("EMAIL_FOR_SEND")),
                 "UsersNotCheckedInReport", $"Employees not checked in by {time:hh\\:mm}", items);
     }
 }
@@ -190,12 +179,12 @@ public class WeeklyTimesheetLockReminderTask : CheckInLetterTask
                 continue;
             var line = $"{employees[i].DisplayName}: the week of {week:d} is not locked";
             items.Add(line);
-            Send(TaskId, employees[i].Email ?? string.Empty,
+            Send(schedule, employees[i].Email ?? string.Empty,
                 "TimesheetLockReminderEmployee", $"Lock your timesheet of the week of {week:d}", [line]);
         }
         Tasks.Write($"{items.Count} employees have not locked the week of {week:d}.");
         if (items.Count > 0)
-            Send(TaskId, Recipients(schedule, Value(schedule, "EMAIL_ADDRESSES")),
+            Send(schedule, Recipients(schedule, schedule.Value("EMAIL_ADDRESSES")),
                 "TimesheetLockSummaryWeekly", $"Timesheets not locked for the week of {week:d}", items);
     }
 }

@@ -53,7 +53,7 @@ public class ConnectorAuthHealthMonitorTask : Scheduler.IScheduleTaskWork
         }
         _tasks.Write($"{connections.Count} connections tested, {failed.Count} failed.");
         if (failed.Count > 0)
-            ScheduleLetters.Send(_system, _tasks, TaskId, ScheduleLetters.Recipients(_db, schedule, ScheduleLetters.Parameter(schedule, "NOTIFY_EMAIL")),
+            ScheduleTaskLetters.Deliver(_system, _tasks, schedule, ScheduleTaskLetters.Recipients(_db, schedule, schedule.Value("NOTIFY_EMAIL"), ';', ','),
                 "Connector sign-in failures", $"{failed.Count} of {connections.Count} connector connections failed their sign-in test:\r\n" + string.Join("\r\n", failed));
     }
 }

@@ -28,10 +28,7 @@ public class CopyDataBetweenCustomersTask(IPasswordsController passwords, INotes
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var on) && on;
-        int Number(string id) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
-        var (source, destination, remove) = (Number("SOURCE_CUSTOMER_ID"), Number("DESTINATION_CUSTOMER_ID"), Flag("REMOVE_FROM_SOURCE"));
+        var (source, destination, remove) = (schedule.Number("SOURCE_CUSTOMER_ID"), schedule.Number("DESTINATION_CUSTOMER_ID"), schedule.Flag("REMOVE_FROM_SOURCE"));
         if (source <= 0 || destination <= 0 || source == destination)
         {
             tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "Two different customers are needed: nothing was copied.", null);
@@ -59,7 +56,7 @@ public class CopyDataBetweenCustomersTask(IPasswordsController passwords, INotes
             tasks.Write($"{done} of {items.Length} {kind}(s) {(remove ? "moved" : "copied")} from customer {source} to customer {destination}.");
         }
 
-        if (Flag("COPY_PASSWORDS"))
+        if (schedule.Flag("COPY_PASSWORDS"))
         {
             Each("password", passwords.GetPasswordsPaged(source, "", "", "", 0, 0, null!, false, false).Items, p => p.Id, p =>
             {
@@ -69,7 +66,7 @@ public class CopyDataBetweenCustomersTask(IPasswordsController passwords, INotes
                     passwords.UpdateMfaSecretKey(copy, passwords.GetMfaSecretKeyByPasswordId(p.Id, PasswordRequestType.Copy));
             }, passwords.DeletePassword);
         }
-        if (Flag("COPY_NOTES"))
+        if (schedule.Flag("COPY_NOTES"))
         {
             var list = notes.GetNotesPaged(source, "", "", "", 0, 0, null!, false).Items;
             Each("note", list, n => n.Id, n => notes.AddNote(new AddNoteRequest

@@ -35,8 +35,8 @@ public class AccountStatementTask : Scheduler.IScheduleTaskWork
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var admins = ScheduleLetters.Flag(schedule, "NOTIFY_ON_ADMIN")
-            ? ScheduleLetters.Recipients(_db, schedule, ScheduleLetters.Parameter(schedule, "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY")) : "";
+        var admins = schedule.Flag("NOTIFY_ON_ADMIN")
+            ? ScheduleTaskLetters.Recipients(_db, schedule, schedule.Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), ';', ',') : "";
         var subscriptions = _db.EcSubscriptions.Where(s => s.ParentId == null && s.CanceledAt == null && s.ArchivedAt == null)
             .OrderBy(s => s.UserId).ThenBy(s => s.Id).Select(s => new { s.Id, s.UserId, s.User.Email }).ToList();
         foreach (var s in subscriptions)
@@ -49,9 +49,9 @@ public class AccountStatementTask : Scheduler.IScheduleTaskWork
                     throw new InvalidOperationException($"user {s.UserId} has no e-mail address");
                 var caption = _store.GetEcSubscriptionCaption(s.UserId, s.Id);
                 var pdf = _store.GetAccountStatementPdf(s.UserId, s.Id);
-                ScheduleLetters.Send(_system, _tasks, TaskId, to, $"Account statement {caption}",
+                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, to, $"Account statement {caption}",
                     $"The account statement of subscription {caption} is attached.\r\nBalance: {_store.GetSubscriptionBalance(s.UserId, s.Id):0.00}",
-                    new EmailAttachment { FileName = $"statement-{s.Id}.pdf", ContentType = "application/pdf", Content = pdf });
+                    false, [new EmailAttachment { FileName = $"statement-{s.Id}.pdf", ContentType = "application/pdf", Content = pdf }]);
             }
             catch (Exception ex) when (ex is InvalidOperationException or ArgumentException or UnauthorizedAccessException)
             {

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -18,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 /// each of the organizations' Azure use that the plan utilization records update kept; with NOTIFY_ON_ADMIN a letter of
 /// the invoices made goes to ADMIN_EMAIL_ADDRESSES_TO_NOTIFY (no mail template names this kind: the task's own text).
 /// </summary>
-public class AzureInvoiceCreateTask(IEcommerceController ecommerce, IUserController users, ISystemController system, SecurityContext security, ITaskManager tasks)
+public class AzureInvoiceCreateTask(IEcommerceController ecommerce, IUserController users, ISystemController system, EnterpriseServerContext db, SecurityContext security, ITaskManager tasks)
     : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_CREATE_AZURE_INVOICES";
@@ -26,15 +27,14 @@ public class AzureInvoiceCreateTask(IEcommerceController ecommerce, IUserControl
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        var itemId = int.TryParse(Value("ORGANIZATION_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+        var itemId = int.TryParse(schedule.Value("ORGANIZATION_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
         var month = DateTime.UtcNow.AddMonths(-1);
         var made = ecommerce.CreateAzureInvoices(itemId, month);
         foreach (var invoice in made)
             tasks.Write($"Invoice {invoice.InvoiceId} of {invoice.Amount:0.00}: {invoice.Organizations}.");
         tasks.Write($"{made.Count} Azure invoice(s) of {month:yyyy-MM} raised.");
-        if (bool.TryParse(Value("NOTIFY_ON_ADMIN"), out var admin) && admin)
-            await new ScheduleLetter(system, users, security, tasks).Send(schedule, Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), TaskId, $"Azure invoices of {month:yyyy-MM}: {made.Count}",
-                ScheduleLetter.Table(["Customer", "Invoice", "Lines", "Amount"], made.Select(i => new object[] { users.GetUserById(i.UserId)?.Username ?? "", i.InvoiceId, i.Organizations, i.Amount.ToString("0.00", CultureInfo.InvariantCulture) })));
+        if (bool.TryParse(schedule.Value("NOTIFY_ON_ADMIN"), out var admin) && admin)
+            ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), TaskId, $"Azure invoices of {month:yyyy-MM}: {made.Count}",
+                ReportLetter.Table(["Customer", "Invoice", "Lines", "Amount"], made.Select(i => new object[] { users.GetUserById(i.UserId)?.Username ?? "", i.InvoiceId, i.Organizations, i.Amount.ToString("0.00", CultureInfo.InvariantCulture) })));
     }
 }

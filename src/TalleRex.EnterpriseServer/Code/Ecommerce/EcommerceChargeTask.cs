@@ -32,7 +32,7 @@ public class EcommerceChargeTask : Scheduler.IScheduleTaskWork
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var thru = DateTime.UtcNow.AddDays(int.TryParse(ScheduleLetters.Parameter(schedule, "BILL_THRU_DAYS"), out var days) ? days : 0);
+        var thru = DateTime.UtcNow.AddDays(int.TryParse(schedule.Value("BILL_THRU_DAYS"), out var days) ? days : 0);
         var due = _db.EcInvoices.Where(i => i.UnpaidAmount > 0 && i.CreatedAt <= thru && i.SubscriptionId != null)
             .Select(i => new { i.UserId, SubscriptionId = i.SubscriptionId!.Value, i.Id, Unpaid = i.UnpaidAmount!.Value }).ToList();
         foreach (var subscription in due.GroupBy(i => (i.UserId, i.SubscriptionId)))

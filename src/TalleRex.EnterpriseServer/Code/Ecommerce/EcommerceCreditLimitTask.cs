@@ -59,11 +59,11 @@ public class EcommerceCreditLimitTask : Scheduler.IScheduleTaskWork
             if (string.IsNullOrWhiteSpace(user.Email))
                 _tasks.WriteWarning(Scheduler.Source, TaskId, user.Username, $"User {user.Username} has no e-mail address to be told of the credit limit.", "");
             else
-                ScheduleLetters.Send(_system, _tasks, TaskId, user.Email, "Credit limit exceeded",
+                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, user.Email, "Credit limit exceeded",
                     $"Your balance of {balance:0.00} is over your credit limit of {limit:0.00}. Please pay your open invoices.");
         }
-        if (ScheduleLetters.Flag(schedule, "NOTIFY_ON_ADMIN") && over.Count > 0)
-            ScheduleLetters.Send(_system, _tasks, TaskId, ScheduleLetters.Recipients(_db, schedule, ScheduleLetters.Parameter(schedule, "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY")),
+        if (schedule.Flag("NOTIFY_ON_ADMIN") && over.Count > 0)
+            ScheduleTaskLetters.Deliver(_system, _tasks, schedule, ScheduleTaskLetters.Recipients(_db, schedule, schedule.Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), ';', ','),
                 "Customers over their credit limit", string.Join("\r\n", over));
         return Task.CompletedTask;
     }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
@@ -35,14 +36,16 @@ public class GlobalQuarantineReportTask : Scheduler.IScheduleTaskWork
     private readonly IOrganizationController _orgs;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
 
-    public GlobalQuarantineReportTask(EnterpriseServerContext db, ITaskManager tasks, IOrganizationController orgs, IUserController users, ISystemController system)
+    public GlobalQuarantineReportTask(EnterpriseServerContext db, ITaskManager tasks, IOrganizationController orgs, IUserController users, ISystemController system, SecurityContext security)
     {
         _db = db;
         _tasks = tasks;
         _orgs = orgs;
         _users = users;
         _system = system;
+        _security = security;
     }
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
@@ -87,11 +90,7 @@ public class GlobalQuarantineReportTask : Scheduler.IScheduleTaskWork
     {
         var table = rows.Count == 0 ? "<p>No mail is held in quarantine.</p>"
             : "<table border=\"1\" cellpadding=\"4\"><tr><th>Organization</th><th>Domain</th><th>Received (UTC)</th><th>Sender</th><th>Recipient</th><th>Subject</th></tr>" + string.Concat(rows) + "</table>";
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, to, template, subject, table,
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, to, template, subject, table,
             new Dictionary<string, string> { ["Messages"] = table, ["Count"] = rows.Count.ToString() });
-        if (letter.Sent)
-            _tasks.WriteInfo(Scheduler.Source, TaskId, template, letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, template, letter.Note, "EMAIL_ADDRESS_TO_NOTIFY");
     }
 }

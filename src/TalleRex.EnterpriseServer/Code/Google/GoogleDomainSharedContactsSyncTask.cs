@@ -11,6 +11,7 @@ using System.Xml.Linq;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
@@ -42,10 +43,11 @@ public class GoogleDomainSharedContactsSyncTask : Scheduler.IScheduleTaskWork
     private readonly IGoogleController _google;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
     private readonly string _contactsBaseUrl;
 
     public GoogleDomainSharedContactsSyncTask(EnterpriseServerContext db, ITaskManager tasks, IOrganizationController orgs, IGoogleController google,
-        IUserController users, ISystemController system, IConfiguration? configuration = null)
+        IUserController users, ISystemController system, SecurityContext security, IConfiguration? configuration = null)
     {
         _db = db;
         _tasks = tasks;
@@ -53,6 +55,7 @@ public class GoogleDomainSharedContactsSyncTask : Scheduler.IScheduleTaskWork
         _google = google;
         _users = users;
         _system = system;
+        _security = security;
         _contactsBaseUrl = (configuration?["Connectors:Google:ContactsBaseUrl"] is { Length: > 0 } url ? url : "https://www.google.com").TrimEnd('/');
     }
 
@@ -171,11 +174,7 @@ public class GoogleDomainSharedContactsSyncTask : Scheduler.IScheduleTaskWork
     private void Letter(ScheduleInfo schedule, string addresses, string template, List<string> lines)
     {
         var items = string.Join("<br/>", lines.Select(global::System.Net.WebUtility.HtmlEncode));
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, addresses, template, "Google domain shared contacts sync", items,
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, addresses, template, "Google domain shared contacts sync", items,
             new Dictionary<string, string> { ["Items"] = items });
-        if (letter.Sent)
-            _tasks.Write(letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note, template);
     }
 }

@@ -26,8 +26,7 @@ public class GuardedActionRetentionTask(EnterpriseServerContext db, ITaskManager
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        int Number(string id) => int.TryParse(schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
-        var (failedDays, succeededDays, batch) = (Number("FAILED_RETENTION_DAYS"), Number("SUCCEEDED_RETENTION_DAYS"), Number("BATCH_SIZE"));
+        var (failedDays, succeededDays, batch) = (schedule.Number("FAILED_RETENTION_DAYS"), schedule.Number("SUCCEEDED_RETENTION_DAYS"), schedule.Number("BATCH_SIZE"));
         if (failedDays < 1 || succeededDays < 1 || batch < 1)
         {
             tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "The retention days and the batch size are 1 or more: nothing was deleted.", null);

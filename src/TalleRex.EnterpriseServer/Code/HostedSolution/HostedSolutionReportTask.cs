@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ExchangeServer;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.SharePoint;
 using TalleRex.EnterpriseServer.Code.System;
@@ -24,27 +25,25 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 /// HostedSoluitonReportSummaryLetter). An organization whose Exchange server doesn't answer is a warning.
 /// </summary>
 public class HostedSolutionReportTask(IOrganizationController organizations, IExchangeServerController exchange, ISharePointServerController sharePoint,
-    ISystemController system, IUserController users, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+    ISystemController system, IUserController users, EnterpriseServerContext db, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_HOSTED_SOLUTION_REPORT";
     public static readonly string[] Parameters = ["EMAIL", "EXCHANGE_REPORT:Boolean", "SHAREPOINT_REPORT:Boolean", "ORGANIZATION_REPORT:Boolean"];
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var on) && on;
         var orgs = organizations.GetOrganizations(schedule.PackageId, true);
         var report = new StringBuilder();
-        if (Flag("ORGANIZATION_REPORT"))
+        if (schedule.Flag("ORGANIZATION_REPORT"))
         {
             var rows = orgs.Select(o => (o, s: organizations.GetOrganizationStatistics(o.Id))).Select(x => new object?[]
             {
                 x.o.OrganizationId, x.o.Name, $"{x.s.CreatedUsersCurrentOrganization} / {Limit(x.s.AllocatedUsers)}", $"{x.s.CreatedMailboxesCurrentOrganization} / {Limit(x.s.AllocatedMailboxes)}",
                 $"{x.s.CreatedDomainsCurrentOrganization} / {Limit(x.s.AllocatedDomains)}", $"{x.s.UsedDiskSpaceCurrentOrganization} / {Limit(x.s.AllocatedDiskSpace)}",
             });
-            report.Append("<h3>Organizations</h3>").Append(ScheduleLetter.Table(["Organization", "Name", "Users", "Mailboxes", "Domains", "Disk space (MB)"], rows));
+            report.Append("<h3>Organizations</h3>").Append(ReportLetter.Table(["Organization", "Name", "Users", "Mailboxes", "Domains", "Disk space (MB)"], rows));
         }
-        if (Flag("EXCHANGE_REPORT"))
+        if (schedule.Flag("EXCHANGE_REPORT"))
         {
             var rows = new List<object?[]>();
             foreach (var org in orgs)
@@ -59,15 +58,15 @@ public class HostedSolutionReportTask(IOrganizationController organizations, IEx
                     tasks.WriteWarning(Scheduler.Source, TaskId, org.OrganizationId, $"The mailboxes of {org.OrganizationId} were not read: {ex.Message}", null);
                 }
             }
-            report.Append("<h3>Exchange mailboxes</h3>").Append(ScheduleLetter.Table(["Organization", "Mailbox", "Items", "Size (MB)", "Last logon"], rows));
+            report.Append("<h3>Exchange mailboxes</h3>").Append(ReportLetter.Table(["Organization", "Mailbox", "Items", "Size (MB)", "Last logon"], rows));
         }
-        if (Flag("SHAREPOINT_REPORT"))
+        if (schedule.Flag("SHAREPOINT_REPORT"))
         {
             var sites = sharePoint.GetSharePointSites(schedule.PackageId, true);
-            report.Append("<h3>SharePoint sites</h3>").Append(ScheduleLetter.Table(["Site", "Space"], sites.Select(s => new object?[] { s.Name, s.PackageId })));
+            report.Append("<h3>SharePoint sites</h3>").Append(ReportLetter.Table(["Site", "Space"], sites.Select(s => new object?[] { s.Name, s.PackageId })));
         }
         tasks.Write($"{orgs.Count} organization(s) reported.");
-        await new ScheduleLetter(system, users, security, tasks).Send(schedule, Value("EMAIL"), "HostedSoluitonReportSummaryLetter",
+        ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("EMAIL"), "HostedSoluitonReportSummaryLetter",
             $"Hosted solution report: {orgs.Count} organization(s)", report.ToString());
     }
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
@@ -23,10 +23,9 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
 /// What the organizations' scheduled tasks share: the schedule's parameters, the organizations that it covers (those
-/// of its space and the spaces below it, or the one it names), the task log, and its letter: the mail template named
-/// for the kind as the space's owner sees it, its [Variables] filled in (a template with no body gives the report's
-/// lines), with the report as a CSV file, to the addresses that the panel gives, else to the recipients of the
-/// schedule's notification groups.
+/// of its space and the spaces below it, or the one it names), the task log, and its letter (<see cref="ReportLetter"/>:
+/// the space owner's mail template named for the kind, its [Variables] filled in; a template with no body gives the
+/// report's lines) with the report as a CSV file.
 /// </summary>
 public abstract class OrganizationScheduleTask : Scheduler.IScheduleTaskWork
 {
@@ -36,7 +35,6 @@ public abstract class OrganizationScheduleTask : Scheduler.IScheduleTaskWork
     private readonly IUserController _users;
     private readonly ISystemController _system;
     private readonly SecurityContext _security;
-    private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
 
     /// <summary>The services of the run's scope (signed in as the space's owner).</summary>
     protected OrganizationScheduleTask(IServiceProvider services)
@@ -114,45 +112,19 @@ public abstract class OrganizationScheduleTask : Scheduler.IScheduleTaskWork
     }
 
     /// <summary>
-    /// Sends the letter from the template with the file attached; answers whether it went. The values fill the
-    /// template's [Variables] ([Report] being the lines, [Count] their number).
+    /// Sends the report's letter (<see cref="ReportLetter.Send"/>) with the file attached; answers whether it went. The values
+    /// fill the template's [Variables] ([Report] being the lines, [Count] their number).
     /// </summary>
     protected bool SendLetter(string addresses, string template, string title, IDictionary<string, string> values, IReadOnlyCollection<string> lines, byte[] file)
     {
-        var to = Recipients(addresses);
-        if (to.Length == 0)
-        {
-            Warn(Schedule.ScheduleName, "The report was not sent: the schedule gives no address and its notification groups no recipient.");
-            return false;
-        }
-        var report = lines.Count == 0 ? "None." : string.Join(Environment.NewLine, lines);
+        var report = lines.Count == 0 ? "None." : string.Join("<br/>" + Environment.NewLine, lines.Select(WebUtility.HtmlEncode));
         var filled = new Dictionary<string, string>(values, StringComparer.OrdinalIgnoreCase)
         {
-            ["Report"] = report, ["Count"] = lines.Count.ToString(CultureInfo.InvariantCulture), ["Date"] = DateTime.Now.ToString("g", CultureInfo.InvariantCulture),
+            ["Count"] = lines.Count.ToString(CultureInfo.InvariantCulture), ["Date"] = DateTime.Now.ToString("g", CultureInfo.InvariantCulture),
         };
-        string Fill(string? text) => string.IsNullOrEmpty(text) ? string.Empty : Variable.Replace(text, m => filled.TryGetValue(m.Groups[1].Value, out var v) ? v : m.Value);
-
-        var letter = _users.GetMailTemplate(_security.EffectiveUserId, template);
-        var subject = Fill(letter?.Subject);
-        var isHtml = !string.IsNullOrEmpty(letter?.HtmlBody);
-        var body = isHtml ? Fill(letter!.HtmlBody) : Fill(letter?.TextBody);
-        if (string.IsNullOrEmpty(body))
-            body = title + Environment.NewLine + Environment.NewLine + report;
         var attachment = new EmailAttachment { FileName = template + ".csv", ContentType = "text/csv", Content = file };
-
-        var result = _system.SendMail(null!, string.Join(";", to), string.IsNullOrEmpty(subject) ? title : subject, body, isHtml, [attachment]);
-        if (result < 0)
-        {
-            Warn(Schedule.ScheduleName, $"The report to {string.Join(", ", to)} was not sent ({result}).");
-            return false;
-        }
-        Write($"The report ({lines.Count} lines) went to {string.Join(", ", to)}.");
-        return true;
+        return ReportLetter.Send(Db, _system, _users, _security, _tasks, Schedule, addresses, template, title, report, filled, [attachment]);
     }
-
-    /// <summary>The panel's addresses (separated by ; , or spaces); without any, the e-mail addresses of the schedule's notification groups.</summary>
-    private string[] Recipients(string addresses) =>
-        ScheduleTaskLetters.Recipients(Db, Schedule, addresses, ';', ',', ' ', '\r', '\n').Split(';', StringSplitOptions.RemoveEmptyEntries);
 
     private static string Csv(string? value) => "\"" + (value ?? string.Empty).Replace("\"", "\"\"") + "\"";
 }

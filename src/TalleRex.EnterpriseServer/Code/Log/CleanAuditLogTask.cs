@@ -41,12 +41,10 @@ public class CleanAuditLogTask : Scheduler.IScheduleTaskWork
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var on) && on;
         var advanced = schedule.TaskId is LogAdvancedTaskId or ArchiveAdvancedTaskId;
-        var days = int.TryParse(Value("NUMBER_OF_DAYS"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
-        var (information, warning, error) = advanced ? (Flag("INCLUDE_INFORMATION"), Flag("INCLUDE_WARNING"), Flag("INCLUDE_ERROR")) : (true, true, true);
-        var (source, task, item) = advanced ? (Value("SOURCE_NAME"), Value("TASK_NAME"), Value("ITEM_NAME")) : ("", "", "");
+        var days = int.TryParse(schedule.Value("NUMBER_OF_DAYS"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+        var (information, warning, error) = advanced ? (schedule.Flag("INCLUDE_INFORMATION"), schedule.Flag("INCLUDE_WARNING"), schedule.Flag("INCLUDE_ERROR")) : (true, true, true);
+        var (source, task, item) = advanced ? (schedule.Value("SOURCE_NAME"), schedule.Value("TASK_NAME"), schedule.Value("ITEM_NAME")) : ("", "", "");
         if (!information && !warning && !error)
         {
             _tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, "No severity is included: nothing was deleted.", null);

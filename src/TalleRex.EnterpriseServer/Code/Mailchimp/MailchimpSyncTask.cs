@@ -13,6 +13,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
@@ -38,14 +39,16 @@ public class MailchimpSyncTask : Scheduler.IScheduleTaskWork
     private readonly ITaskManager _tasks;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
     private readonly IConfiguration? _configuration;
 
-    public MailchimpSyncTask(EnterpriseServerContext db, ITaskManager tasks, IUserController users, ISystemController system, IConfiguration? configuration = null)
+    public MailchimpSyncTask(EnterpriseServerContext db, ITaskManager tasks, IUserController users, ISystemController system, SecurityContext security, IConfiguration? configuration = null)
     {
         _db = db;
         _tasks = tasks;
         _users = users;
         _system = system;
+        _security = security;
         _configuration = configuration;
     }
 
@@ -112,12 +115,8 @@ public class MailchimpSyncTask : Scheduler.IScheduleTaskWork
             report.Add("No list is ticked: nothing was synced.");
 
         var body = $"{people.Count} users of the organizations, {lists.Count} lists:\r\n" + string.Join("\r\n", report);
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "MailChimpSyncReportLetter", "Mailchimp sync report",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "MailChimpSyncReportLetter", "Mailchimp sync report",
             body.Replace("\r\n", "<br/>"), new Dictionary<string, string> { ["Items"] = body.Replace("\r\n", "<br/>") });
-        if (letter.Sent)
-            _tasks.Write(letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note, "EMAIL_ADDRESS_TO_NOTIFY");
     }
 
     /// <summary>Mailchimp's answer; a refusal (its problem detail's title and detail) throws.</summary>

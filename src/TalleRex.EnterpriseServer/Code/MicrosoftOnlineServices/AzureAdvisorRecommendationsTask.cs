@@ -29,10 +29,7 @@ public class AzureAdvisorRecommendationsTask(IMicrosoftOnlineServicesController 
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var b) && b;
-        var letter = new ScheduleLetter(system, users, security, tasks);
-        var all = new List<object?[]>();
+                var all = new List<object?[]>();
         foreach (var org in orgs.GetOrganizationsWithO365Settings(security.EffectiveUserId))
         {
             cancellation.ThrowIfCancellationRequested();
@@ -53,11 +50,11 @@ public class AzureAdvisorRecommendationsTask(IMicrosoftOnlineServicesController 
             var azure = orgs.GetOrganizationO365Settings(org.Id)?.OrganizationAzureSettings;
             var customer = string.IsNullOrWhiteSpace(azure?.AdvisorReportEmail)
                 ? users.GetUserById(db.Packages.Where(p => p.PackageID == org.PackageId).Select(p => p.UserID).FirstOrDefault())?.Email : azure.AdvisorReportEmail;
-            if (Flag("CUSTOMER_MODE") && azure?.IsSendAzureAdvisorReportToCustomer == true && rows.Count > 0 && !string.IsNullOrWhiteSpace(customer))
-                await letter.Send(schedule, customer, "AzureAdvisorRecommendationsLetter", $"Azure Advisor recommendations of {org.Name}: {rows.Count}", ScheduleLetter.Table(Header, rows));
+            if (schedule.Flag("CUSTOMER_MODE") && azure?.IsSendAzureAdvisorReportToCustomer == true && rows.Count > 0 && !string.IsNullOrWhiteSpace(customer))
+                ReportLetter.Send(db, system, users, security, tasks, schedule, customer, "AzureAdvisorRecommendationsLetter", $"Azure Advisor recommendations of {org.Name}: {rows.Count}", ReportLetter.Table(Header, rows));
         }
-        if (Flag("ADMIN_MODE"))
-            await letter.Send(schedule, Value("EMAIL_ADDRESS_TO_NOTIFY"), "AzureAdvisorRecommendationsLetter",
-                $"Azure Advisor recommendations: {all.Count}", ScheduleLetter.Table(Header, all));
+        if (schedule.Flag("ADMIN_MODE"))
+            ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "AzureAdvisorRecommendationsLetter",
+                $"Azure Advisor recommendations: {all.Count}", ReportLetter.Table(Header, all));
     }
 }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -21,15 +22,14 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// (template AzureAlertRulesSyncTaskLetter) lists each organization with what was imported or why it failed.
 /// </summary>
 public class AzureAlertRulesSyncTask(IAzureAlertsController alerts, IOrganizationController orgs, IUserController users, ISystemController system,
-    SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+    EnterpriseServerContext db, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_AZURE_ALERT_RULES_SYNC";
     public static readonly string[] Parameters = ["ORGANIZATION_ITEM_ID:Integer=0", "EMAIL_ADDRESS_TO_NOTIFY"];
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        var itemId = int.TryParse(Value("ORGANIZATION_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+        var itemId = int.TryParse(schedule.Value("ORGANIZATION_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
         var organizations = itemId > 0
             ? [(itemId, orgs.GetOrganization(itemId)?.Name ?? itemId.ToString(CultureInfo.InvariantCulture))]
             : orgs.GetOrganizationsWithO365Settings(security.EffectiveUserId).Select(o => (o.Id, o.Name)).ToList();
@@ -53,7 +53,7 @@ public class AzureAlertRulesSyncTask(IAzureAlertsController alerts, IOrganizatio
             tasks.Write($"{name}: {outcome}");
             rows.Add([name, outcome]);
         }
-        await new ScheduleLetter(system, users, security, tasks).Send(schedule, Value("EMAIL_ADDRESS_TO_NOTIFY"), "AzureAlertRulesSyncTaskLetter",
-            $"Azure alert rules synchronized: {rows.Count} organization(s)", ScheduleLetter.Table(["Organization", "Result"], rows));
+        ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "AzureAlertRulesSyncTaskLetter",
+            $"Azure alert rules synchronized: {rows.Count} organization(s)", ReportLetter.Table(["Organization", "Result"], rows));
     }
 }

@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -27,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// these alerts off, and with NOTIFY_ON_ADMIN so do ADMIN_EMAIL_ADDRESSES_TO_NOTIFY.
 /// </summary>
 public class AzureBudgetTask(IMicrosoftOnlineServicesController msol, IOrganizationController orgs, IUserController users, ISystemController system,
-    SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+    EnterpriseServerContext db, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
 {
     public const string ExceedTaskId = "SCHEDULE_TASK_AZURE_CHECK_BUDGET_EXCEED";
     public const string WarningTaskId = "SCHEDULE_TASK_AZURE_CHECK_REACHED_WARNING_PERCENTAGE";
@@ -35,14 +36,12 @@ public class AzureBudgetTask(IMicrosoftOnlineServicesController msol, IOrganizat
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
         var exceed = schedule.TaskId == ExceedTaskId;
-        var itemId = int.TryParse(Value("CUSTOMER_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+        var itemId = int.TryParse(schedule.Value("CUSTOMER_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
         var policy = new AzurePolicy(users.GetUserSettings(security.EffectiveUserId, UserSettings.AZURE_POLICY));
         var percentage = exceed ? 100 : policy.WarningPercentage;
         var (template, word) = exceed ? ("AzureBudgetExceedLetter", "exceeds") : ("AzureBudgetWarningLetter", $"reached {percentage}% of");
-        var letter = new ScheduleLetter(system, users, security, tasks);
-        var organizations = itemId > 0 ? [orgs.GetOrganization(itemId)] : orgs.GetOrganizationsWithO365Settings(security.EffectiveUserId);
+                var organizations = itemId > 0 ? [orgs.GetOrganization(itemId)] : orgs.GetOrganizationsWithO365Settings(security.EffectiveUserId);
         var (from, to) = AzureSystemwideLimitWarningTask.BillingPeriod(policy);
         var rows = new List<object[]>();
         foreach (var org in organizations)
@@ -66,7 +65,7 @@ public class AzureBudgetTask(IMicrosoftOnlineServicesController msol, IOrganizat
                 rows.Add(row);
                 var alert = exceed ? azure?.SendBudgetExceedAlert : azure?.SendBudgetWarningAlert;
                 if (azure != null && !azure.DisableBudgetNotifications && alert != AlertSetting.No && !string.IsNullOrWhiteSpace(azure.BudgetAlertEmail))
-                    await letter.Send(schedule, azure.BudgetAlertEmail, template, $"The Azure cost of {org.Name} {word} its budget", ScheduleLetter.Table(["Organization", "Budget", "Cost", "Currency"], [row]),
+                    ReportLetter.Send(db, system, users, security, tasks, schedule, azure.BudgetAlertEmail, template, $"The Azure cost of {org.Name} {word} its budget", ReportLetter.Table(["Organization", "Budget", "Cost", "Currency"], [row]),
                         new Dictionary<string, string> { ["Organization"] = org.Name, ["Budget"] = (string)row[1], ["Cost"] = (string)row[2] });
             }
             catch (Exception e)
@@ -74,8 +73,8 @@ public class AzureBudgetTask(IMicrosoftOnlineServicesController msol, IOrganizat
                 tasks.WriteWarning(Scheduler.Source, schedule.TaskId, org.Name, $"The Azure budget of {org.Name} was not checked: {e.Message}", null);
             }
         }
-        if (bool.TryParse(Value("NOTIFY_ON_ADMIN"), out var admin) && admin && rows.Count > 0)
-            await letter.Send(schedule, Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), template, $"Azure budgets: {rows.Count} organization(s) {word} the budget",
-                ScheduleLetter.Table(["Organization", "Budget", "Cost", "Currency"], rows));
+        if (bool.TryParse(schedule.Value("NOTIFY_ON_ADMIN"), out var admin) && admin && rows.Count > 0)
+            ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), template, $"Azure budgets: {rows.Count} organization(s) {word} the budget",
+                ReportLetter.Table(["Organization", "Budget", "Cost", "Currency"], rows));
     }
 }

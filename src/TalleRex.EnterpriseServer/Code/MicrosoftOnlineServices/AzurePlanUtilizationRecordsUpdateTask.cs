@@ -6,6 +6,7 @@ using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -23,15 +24,13 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// the provider offers its V2 reading only, which both use.
 /// </summary>
 public class AzurePlanUtilizationRecordsUpdateTask(IAzureChartsController charts, IUserController users, ISystemController system,
-    SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+    EnterpriseServerContext db, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_AZURE_PLAN_UTILIZATION_RECORDS_UPDATE";
     public static readonly string[] Parameters = ["EMAIL_ADDRESSES_TO_NOTIFY", "NOTIFY_ON_FAIL:Boolean=true", "NOTIFY_ON_SUCCESS:Boolean=true", "ALGO_VERSION:Integer=1"];
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var b) && b;
         var currency = new AzurePolicy(users.GetUserSettings(security.EffectiveUserId, UserSettings.AZURE_POLICY)).AzureCurrency;
         currency = string.IsNullOrWhiteSpace(currency) ? "USD" : currency;
         string subject, report;
@@ -40,15 +39,15 @@ public class AzurePlanUtilizationRecordsUpdateTask(IAzureChartsController charts
         {
             var count = charts.UpdateAzurePlanUtilizationRecords(AzurePlanInvoicePeriod.Current, currency);
             tasks.Write($"{count} Azure plan utilization record(s) of the current period kept ({currency}).");
-            (subject, report, notify) = ("Azure plan utilization records updated", $"{count} utilization record(s) of the current billing period were kept ({currency}).", Flag("NOTIFY_ON_SUCCESS"));
+            (subject, report, notify) = ("Azure plan utilization records updated", $"{count} utilization record(s) of the current billing period were kept ({currency}).", schedule.Flag("NOTIFY_ON_SUCCESS"));
         }
         catch (Exception e)
         {
             tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, $"The Azure plan utilization records were not updated: {e.Message}", null);
-            (subject, report, notify) = ("Azure plan utilization records update failed", $"The Azure plan utilization records were not updated: {e.Message}", Flag("NOTIFY_ON_FAIL"));
+            (subject, report, notify) = ("Azure plan utilization records update failed", $"The Azure plan utilization records were not updated: {e.Message}", schedule.Flag("NOTIFY_ON_FAIL"));
         }
         if (notify)
-            await new ScheduleLetter(system, users, security, tasks).Send(schedule, Value("EMAIL_ADDRESSES_TO_NOTIFY"), "AzurePlanUtilizationRecordsUpdateLetter", subject,
+            ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("EMAIL_ADDRESSES_TO_NOTIFY"), "AzurePlanUtilizationRecordsUpdateLetter", subject,
                 global::System.Net.WebUtility.HtmlEncode(report));
     }
 }

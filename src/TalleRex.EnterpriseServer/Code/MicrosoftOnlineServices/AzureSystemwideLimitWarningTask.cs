@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -23,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// it, ADMIN_EMAIL_ADDRESSES_TO_NOTIFY get a letter (AzureSystemwideLimitWarningLetter) of each organization's cost.
 /// </summary>
 public class AzureSystemwideLimitWarningTask(IMicrosoftOnlineServicesController msol, IOrganizationController orgs, IUserController users, ISystemController system,
-    SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+    EnterpriseServerContext db, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_AZURE_CHECK_SYSTEMWIDE_LIMIT_WARNING_PERCENTAGE";
     public static readonly string[] Parameters = ["ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"];
@@ -66,8 +67,8 @@ public class AzureSystemwideLimitWarningTask(IMicrosoftOnlineServicesController 
         if (total * 100 < (decimal)policy.SystemwideLimitPolicy * policy.WarningPercentage)
             return;
         rows.Add(["Total", total.ToString("0.00", CultureInfo.InvariantCulture)]);
-        await new ScheduleLetter(system, users, security, tasks).Send(schedule, schedule.Parameters?.FirstOrDefault(p => p.ParameterId == "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY")?.ParameterValue,
+        ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Parameters?.FirstOrDefault(p => p.ParameterId == "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY")?.ParameterValue,
             "AzureSystemwideLimitWarningLetter", $"Azure cost {total:0.00} reached {policy.WarningPercentage}% of the system-wide limit {policy.SystemwideLimitPolicy}",
-            ScheduleLetter.Table(["Organization", "Cost"], rows));
+            ReportLetter.Table(["Organization", "Cost"], rows));
     }
 }

@@ -67,9 +67,9 @@ public class CustomerSnapshotReportTask : Scheduler.IScheduleTaskWork
         }
         foreach (var item in items)
             _tasks.Write(item);
-        if (items.Count > 0 && !M365ScheduledTask.Mail(_system, _users, _db, _security, schedule, schedule.Text(ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients),
-                "CustomerSnapshotDefaultTemplate", "Customer snapshot report", "The security snapshot of your Microsoft 365 tenant:", items))
-            _tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, "No letter was sent: the schedule names no recipient and no notification group.", "");
+        if (items.Count > 0)
+            ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text(ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients),
+                "CustomerSnapshotDefaultTemplate", "Customer snapshot report", ReportLetter.List(items, "The security snapshot of your Microsoft 365 tenant:"));
         return Task.CompletedTask;
     }
 }

@@ -56,9 +56,8 @@ public class GdapAdminRelationshipsCheckingTask : Scheduler.IScheduleTaskWork
         if (items.Count == 0)
             return Task.CompletedTask;
         var test = schedule.Flag("TEST_MODE") ? " (test mode)" : "";
-        if (!M365ScheduledTask.Mail(_system, _users, _db, _security, schedule, schedule.Text("NOTIFY_EMAIL"), "AzureGdapAdminRelationshipsChecking",
-                $"GDAP relationships ending within {days} days{test}", $"These GDAP relationships end within {days} days{test}:", items))
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "No letter was sent: the schedule names no address and no notification group.", "");
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("NOTIFY_EMAIL"), "AzureGdapAdminRelationshipsChecking",
+                $"GDAP relationships ending within {days} days{test}", ReportLetter.List(items, $"These GDAP relationships end within {days} days{test}:"));
         return Task.CompletedTask;
     }
 }

@@ -76,9 +76,9 @@ public class ImportNewCommerceOffersTask : Scheduler.IScheduleTaskWork
         }
         var items = (schedule.Flag("NOTIFY_ON_SUCCESS") ? added.Select(a => "Added: " + a) : [])
             .Concat(schedule.Flag("NOTIFY_ON_FAIL") ? failed.Select(f => "Failed: " + f) : []).ToList();
-        if (items.Count > 0 && !M365ScheduledTask.Mail(_system, _users, _db, _security, schedule, schedule.Text("NOTIFY_EMAIL"), "ImportNewCommerceOffersLetter",
-                "New Commerce offers imported", "The import of New Commerce offers:", items))
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "No letter was sent: the schedule names no address and no notification group.", "");
+        if (items.Count > 0)
+            ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("NOTIFY_EMAIL"), "ImportNewCommerceOffersLetter",
+                "New Commerce offers imported", ReportLetter.List(items, "The import of New Commerce offers:"));
         return Task.CompletedTask;
     }
 }

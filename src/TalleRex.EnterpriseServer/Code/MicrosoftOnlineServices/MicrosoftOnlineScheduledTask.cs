@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
@@ -88,39 +87,13 @@ public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBas
     /// Sends the letter to the addresses (separated by ; or ,), else to the recipients of the schedule's notification
     /// groups; a run with neither, or a letter that the SMTP server refuses, is a warning.
     /// </summary>
-    protected void Send(string addresses, string subject, string html)
-    {
-        var to = ScheduleTaskLetters.Recipients(Db, Schedule, addresses);
-        if (string.IsNullOrWhiteSpace(to))
-        {
-            Warn(Schedule.ScheduleName, "No address to send the report to: the schedule names none and has no notification group with recipients.");
-            return;
-        }
-        var result = _system.SendMail(null!, to, subject, html, true, []);
-        if (result < 0)
-            Warn(to, $"The letter to {to} was not sent (SMTP result {result}).");
-        else
-            Tasks.Write($"Letter \"{subject}\" sent to {to}.");
-    }
+    protected void Send(string addresses, string subject, string html) =>
+        ScheduleTaskLetters.Deliver(_system, Tasks, Schedule, ScheduleTaskLetters.Recipients(Db, Schedule, addresses, ';', ','), subject, html, true);
 
     /// <summary>An HTML table of the rows under a heading, or the heading and "none" when there are none.</summary>
     protected static string Table(string heading, string[] columns, IEnumerable<string?[]> rows)
     {
-        var html = new StringBuilder($"<h3>{WebUtility.HtmlEncode(heading)}</h3>");
         var list = rows.ToList();
-        if (list.Count == 0)
-            return html.Append("<p>None.</p>").ToString();
-        html.Append("<table border=\"1\" cellpadding=\"4\" cellspacing=\"0\"><tr>");
-        foreach (var column in columns)
-            html.Append("<th>").Append(WebUtility.HtmlEncode(column)).Append("</th>");
-        html.Append("</tr>");
-        foreach (var row in list)
-        {
-            html.Append("<tr>");
-            foreach (var cell in row)
-                html.Append("<td>").Append(WebUtility.HtmlEncode(cell ?? "")).Append("</td>");
-            html.Append("</tr>");
-        }
-        return html.Append("</table>").ToString();
+        return $"<h3>{WebUtility.HtmlEncode(heading)}</h3>" + (list.Count == 0 ? "<p>None.</p>" : ReportLetter.Table(columns, list));
     }
 }

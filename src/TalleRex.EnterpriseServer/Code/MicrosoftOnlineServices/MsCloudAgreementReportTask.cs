@@ -64,9 +64,8 @@ public class MsCloudAgreementReportTask : Scheduler.IScheduleTaskWork
         }
         foreach (var item in items)
             _tasks.Write(item);
-        if (!M365ScheduledTask.Mail(_system, _users, _db, _security, schedule, schedule.Text("EMAIL_ADDRESS_TO_NOTIFY"), "MSCloudAgreementReportLetter",
-                "Microsoft Customer Agreements", "Where the customers stand with the Microsoft Customer Agreement:", items))
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "No letter was sent: the schedule names no address and no notification group.", "");
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("EMAIL_ADDRESS_TO_NOTIFY"), "MSCloudAgreementReportLetter",
+                "Microsoft Customer Agreements", ReportLetter.List(items, "Where the customers stand with the Microsoft Customer Agreement:"));
         return Task.CompletedTask;
     }
 }

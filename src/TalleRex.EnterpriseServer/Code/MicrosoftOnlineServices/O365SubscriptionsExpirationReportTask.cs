@@ -72,9 +72,8 @@ public class O365SubscriptionsExpirationReportTask : Scheduler.IScheduleTaskWork
         if (items.Count == 0)
             return Task.CompletedTask;
         var test = schedule.Flag("TEST_MODE") ? " (test mode)" : "";
-        if (!M365ScheduledTask.Mail(_system, _users, _db, _security, schedule, schedule.Text("EMAIL_ADDRESS_TO_NOTIFY"), TaskId,
-                $"Microsoft 365 subscriptions ending within {days} days{test}", $"These Microsoft 365 subscriptions end within {days} days{test}:", items))
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "No letter was sent: the schedule names no address and no notification group.", "");
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("EMAIL_ADDRESS_TO_NOTIFY"), TaskId,
+                $"Microsoft 365 subscriptions ending within {days} days{test}", ReportLetter.List(items, $"These Microsoft 365 subscriptions end within {days} days{test}:"));
         return Task.CompletedTask;
     }
 }

@@ -67,8 +67,8 @@ public class RemoveCustomersPartnerRelationshipTask : Scheduler.IScheduleTaskWor
         }
         var items = (schedule.Flag("NOTIFY_ON_SUCCESS") ? removed.Select(r => "Removed: " + r) : [])
             .Concat(schedule.Flag("NOTIFY_ON_FAIL") ? failed.Select(f => "Not removed: " + f) : []).ToList();
-        if (items.Count > 0 && !M365ScheduledTask.Mail(_system, _users, _db, _security, schedule, schedule.Text("NOTIFY_EMAIL"), "RemoveCustomersPartnerRelationshipLetter",
-                "Customers' partner relationships removed", "The partner relationships of these customers were handled:", items))
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, "No letter was sent: the schedule names no address and no notification group.", "");
+        if (items.Count > 0)
+            ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("NOTIFY_EMAIL"), "RemoveCustomersPartnerRelationshipLetter",
+                "Customers' partner relationships removed", ReportLetter.List(items, "The partner relationships of these customers were handled:"));
     }
 }

@@ -35,13 +35,13 @@ public class CheckSpaceAddonsChangesTask(EnterpriseServerContext db, ISystemCont
             return;
         var ids = changes.Select(c => c.PackageID).Distinct().ToList();
         var names = db.Packages.Where(p => ids.Contains(p.PackageID)).ToDictionary(p => p.PackageID, p => p.PackageName);
-        var report = ScheduleLetter.Table(["Space", "Add-on", "Quantity", "Change", "By", "Date (UTC)"], changes.Select(c => new object?[]
+        var report = ReportLetter.Table(["Space", "Add-on", "Quantity", "Change", "By", "Date (UTC)"], changes.Select(c => new object?[]
         {
             names.GetValueOrDefault(c.PackageID), c.AddonName, c.Quantity, c.ActionId is > 0 and < 4 ? Actions[c.ActionId] : c.ActionId.ToString(global::System.Globalization.CultureInfo.InvariantCulture),
             c.ModifiedByFullName, c.ModifiedDate.ToString("g", global::System.Globalization.CultureInfo.InvariantCulture),
         }));
         var to = schedule.Parameters?.FirstOrDefault(p => p.ParameterId == "EMAIL_ADDRESS_TO_NOTIFY")?.ParameterValue;
-        if (!await new ScheduleLetter(system, users, security, tasks).Send(schedule, to, "SpaceAddonsHistoryNotificationLetter", $"Space add-ons changed: {changes.Count} change(s)", report))
+        if (!ReportLetter.Send(db, system, users, security, tasks, schedule, to, "SpaceAddonsHistoryNotificationLetter", $"Space add-ons changed: {changes.Count} change(s)", report))
             return;
         foreach (var change in changes)
             change.IsNotificationProcessed = true;

@@ -50,7 +50,7 @@ public class CustomersQuotasReportTask(IPackageController packages, IUserControl
             Content = AuditLogController.Xlsx("CustomersQuotas", header, rows),
         };
         var to = schedule.Parameters?.FirstOrDefault(p => p.ParameterId == "EMAIL_ADDRESSES_TO_NOTIFY")?.ParameterValue;
-        await new ScheduleLetter(system, users, security, tasks).Send(schedule, to, "CustomersQuotasReportLetter",
-            $"Customers' quotas report: {nested.Length} space(s)", ScheduleLetter.Table(header, rows), null, [workbook]);
+        ReportLetter.Send(db, system, users, security, tasks, schedule, to, "CustomersQuotasReportLetter",
+            $"Customers' quotas report: {nested.Length} space(s)", ReportLetter.Table(header, rows), null, [workbook]);
     }
 }

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
-using Microsoft.EntityFrameworkCore;
+using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -15,14 +16,30 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.EnterpriseServer.Code.Scheduling;
 
 /// <summary>
-/// The letter of a scheduled task's run: to the addresses that its panel gives, else to the users of the schedule's
-/// notification groups; the space owner's mail template of the kind (its subject and HTML body, where [Report] stands
-/// for the report's table and [Name] for each value given) when one is set, else the task's own subject and body.
+/// The letter of a scheduled task's run: to the addresses that its panel gives (';' or ',' apart), else to the users of
+/// the schedule's notification groups; the space owner's mail template of the kind when one is set: its subject and its
+/// HTML body (else its text body), where [Report] (and [Items]) stand for the report and [Name] for each value given, as
+/// given (the caller encodes them); else the task's own subject, and its subject and report as the body.
 /// </summary>
 internal static class ReportLetter
 {
-    /// <summary>An HTML table of the rows under the headers.</summary>
-    public static string Table(string[] headers, IEnumerable<string?[]> rows) => ScheduleLetter.Table(headers, rows);
+    private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
+
+    /// <summary>An HTML table of the rows under the headers, its cells encoded.</summary>
+    public static string Table(IEnumerable<string> headers, IEnumerable<IEnumerable<object?>> rows)
+    {
+        var html = new StringBuilder("<table border=\"1\" cellpadding=\"4\" cellspacing=\"0\"><tr>");
+        foreach (var header in headers)
+            html.Append("<th>").Append(WebUtility.HtmlEncode(header)).Append("</th>");
+        html.Append("</tr>");
+        foreach (var row in rows)
+            html.Append("<tr>").Append(string.Concat(row.Select(c => $"<td>{WebUtility.HtmlEncode(Convert.ToString(c, CultureInfo.InvariantCulture) ?? "")}</td>"))).Append("</tr>");
+        return html.Append("</table>").ToString();
+    }
+
+    /// <summary>The lines as an HTML list (under the intro, when one is given), each encoded.</summary>
+    public static string List(IEnumerable<string> items, string? intro = null) =>
+        (string.IsNullOrEmpty(intro) ? "" : $"<p>{WebUtility.HtmlEncode(intro)}</p>") + $"<ul>{string.Concat(items.Select(i => $"<li>{WebUtility.HtmlEncode(i)}</li>"))}</ul>";
 
     /// <summary>Sends the letter and logs where it went; false (a warning of the run) when it has no recipient or the SMTP server refuses it.</summary>
     public static bool Send(EnterpriseServerContext db, ISystemController system, IUserController users, SecurityContext security, ITaskManager tasks,
@@ -30,29 +47,14 @@ internal static class ReportLetter
     {
         var to = ScheduleTaskLetters.Recipients(db, schedule, addresses, ';', ',');
         if (to.Length == 0)
-        {
-            tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, "The report was not sent: no e-mail address and no notification group with recipients.", "");
-            return false;
-        }
+            return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, subject, report, true, attachments);
 
-        var owner = Scheduler.OwnerOf(db, schedule.PackageId) ?? security.EffectiveUserId;
-        var letter = users.GetMailTemplate(owner, template);
-        string Fill(string text)
-        {
-            text = text.Replace("[Report]", report, StringComparison.OrdinalIgnoreCase);
-            foreach (var (name, value) in values ?? new Dictionary<string, string>())
-                text = text.Replace($"[{name}]", WebUtility.HtmlEncode(value), StringComparison.OrdinalIgnoreCase);
-            return text;
-        }
-        var body = string.IsNullOrWhiteSpace(letter?.HtmlBody) ? $"<p>{WebUtility.HtmlEncode(subject)}</p>{report}" : Fill(letter.HtmlBody);
-        var title = string.IsNullOrWhiteSpace(letter?.Subject) ? subject : Fill(letter.Subject);
-        var result = system.SendMail(null!, to, title, body, true, attachments ?? []);
-        if (result != 0)
-        {
-            tasks.WriteWarning(Scheduler.Source, schedule.TaskId, schedule.ScheduleName, $"The report to {to} was not sent (SMTP answered {result}).", "");
-            return false;
-        }
-        tasks.Write($"The report was sent to {to}.");
-        return true;
+        var all = new Dictionary<string, string>(values ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase) { ["Report"] = report };
+        all.TryAdd("Items", report);
+        string Fill(string text) => Variable.Replace(text, m => all.TryGetValue(m.Groups[1].Value, out var v) ? v ?? "" : m.Value);
+        var letter = string.IsNullOrWhiteSpace(template) ? null : users.GetMailTemplate(Scheduler.OwnerOf(db, schedule.PackageId) ?? security.EffectiveUserId, template);
+        var (body, isHtml) = !string.IsNullOrWhiteSpace(letter?.HtmlBody) ? (Fill(letter.HtmlBody), true)
+            : !string.IsNullOrWhiteSpace(letter?.TextBody) ? (Fill(letter.TextBody), false) : ($"<p>{WebUtility.HtmlEncode(subject)}</p>{report}", true);
+        return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, string.IsNullOrWhiteSpace(letter?.Subject) ? subject : Fill(letter.Subject), body, isHtml, attachments);
     }
 }

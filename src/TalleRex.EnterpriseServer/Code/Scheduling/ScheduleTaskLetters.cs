@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -15,8 +16,8 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 /// <summary>
 /// What the task kinds' work classes share: a schedule's parameter values as its panel stored them, the recipients of
 /// its letter (the addresses that the panel gives, else those of the schedule's notification groups; the one place for
-/// them, which <see cref="TaskLetter"/>, <see cref="ReportLetter"/>, <see cref="ScheduleLetter"/> and the sections'
-/// letters use), and a letter sent through <see cref="ISystemController.SendMail"/> with what became of it in the run's log.
+/// them, which <see cref="ReportLetter"/> and the sections' letters use), and a letter sent through
+/// <see cref="ISystemController.SendMail"/> with what became of it in the run's log.
 /// </summary>
 public static class ScheduleTaskLetters
 {
@@ -50,16 +51,20 @@ public static class ScheduleTaskLetters
 
     /// <summary>Sends the letter and logs its outcome: a letter with no recipient or that the SMTP server refused is a warning.</summary>
     public static bool Send(ISystemController system, IUserController users, ITaskManager tasks, ScheduleInfo schedule,
-        string? to, string subject, string body, bool isHtml = false, string? from = null)
+        string? to, string subject, string body, bool isHtml = false, string? from = null) =>
+        Deliver(system, tasks, schedule, Recipients(users, schedule, to), subject, body, isHtml, null, from);
+
+    /// <summary>Sends the letter to these addresses as they are (none: a warning) and logs its outcome, as <see cref="Send"/> does.</summary>
+    internal static bool Deliver(ISystemController system, ITaskManager tasks, ScheduleInfo schedule,
+        string? to, string subject, string body, bool isHtml = false, EmailAttachment[]? attachments = null, string? from = null)
     {
-        to = Recipients(users, schedule, to);
-        var result = string.IsNullOrEmpty(to) ? -1 : system.SendMail(from ?? string.Empty, to, subject, body, isHtml, []);
+        var result = string.IsNullOrWhiteSpace(to) ? -1 : system.SendMail(from ?? string.Empty, to, subject, body, isHtml, attachments ?? []);
         if (result == 0)
         {
             tasks.Write($"Letter \"{subject}\" sent to {to}.");
             return true;
         }
-        var reason = string.IsNullOrEmpty(to) ? "no address given and no notification group recipient" : BusinessErrorCodes.Localize(result);
+        var reason = string.IsNullOrWhiteSpace(to) ? "no recipient (no address given, none in the schedule's notification groups)" : BusinessErrorCodes.Localize(result);
         tasks.WriteWarning(Scheduler.Source, schedule.TaskId, to, $"The letter \"{subject}\" was not sent: {reason}", $"SCHEDULE_ID={schedule.ScheduleId}");
         return false;
     }

@@ -14,6 +14,8 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+
 namespace TalleRex.EnterpriseServer.Code.Scheduling;
 
 /// <summary>
@@ -23,7 +25,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 /// EMAIL_ADDRESS_TO_NOTIFY (template ScheduledTasksReportDefaultTemplate).
 /// </summary>
 public class ScheduledTasksReportTask(IAuditLogController log, IOrganizationController organizations, ISystemController system, IUserController users,
-    SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+    EnterpriseServerContext db, SecurityContext security, ITaskManager tasks) : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_SCHEDULED_TASKS_REPORT";
     public static readonly string[] Parameters =
@@ -31,11 +33,9 @@ public class ScheduledTasksReportTask(IAuditLogController log, IOrganizationCont
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var on) && on;
-        var days = int.TryParse(Value("DAYS_BEFORE"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
+        var days = int.TryParse(schedule.Value("DAYS_BEFORE"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
         var packageId = 0;
-        var organizationId = Value("ORGANIZATION_ID");
+        var organizationId = schedule.Value("ORGANIZATION_ID");
         if (!string.IsNullOrEmpty(organizationId))
         {
             var organization = organizations.GetOrganizationById(organizationId);
@@ -50,13 +50,13 @@ public class ScheduledTasksReportTask(IAuditLogController log, IOrganizationCont
         var since = DateTimeOffset.Now.Date.AddDays(-days);
         var runs = log.GetAuditLogRecordsPaged(new AuditLogTablePagedFilter
         {
-            SourceName = Scheduler.Source, PackageId = packageId, StartDate = since, IsError = Flag("INCLUDE_ERRORS"),
-            IsWarning = Flag("INCLUDE_WARNINGS"), IsInformation = Flag("INCLUDE_INFOS"),
+            SourceName = Scheduler.Source, PackageId = packageId, StartDate = since, IsError = schedule.Flag("INCLUDE_ERRORS"),
+            IsWarning = schedule.Flag("INCLUDE_WARNINGS"), IsInformation = schedule.Flag("INCLUDE_INFOS"),
         }).Records;
         tasks.Write($"{runs.Length} run(s) since {since:yyyy-MM-dd}.");
-        var report = ScheduleLetter.Table(["Started", "Finished", "Result", "Schedule", "Task", "User"],
+        var report = ReportLetter.Table(["Started", "Finished", "Result", "Schedule", "Task", "User"],
             runs.Select(r => new object?[] { r.StartDate.ToLocalTime().ToString("g", CultureInfo.InvariantCulture), r.FinishDate.ToLocalTime().ToString("g", CultureInfo.InvariantCulture), (AuditLogSeverity)r.SeverityId, r.ItemName, r.TaskName, r.Username }));
-        await new ScheduleLetter(system, users, security, tasks).Send(schedule, Value("EMAIL_ADDRESS_TO_NOTIFY"), "ScheduledTasksReportDefaultTemplate",
+        ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "ScheduledTasksReportDefaultTemplate",
             $"Scheduled tasks report: {runs.Length} run(s) since {since:yyyy-MM-dd}", report,
             new Dictionary<string, string> { ["Days"] = days.ToString(CultureInfo.InvariantCulture), ["OrganizationId"] = organizationId });
     }

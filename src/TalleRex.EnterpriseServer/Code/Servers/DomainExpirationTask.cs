@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
@@ -49,10 +50,11 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
     private readonly IServerController _servers;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
     private readonly IConnectWiseController _connectWise;
 
     public DomainExpirationTask(EnterpriseServerContext db, ITaskManager tasks, IExternalDnsResolver dns, IServerController servers,
-        IUserController users, ISystemController system, IConnectWiseController connectWise)
+        IUserController users, ISystemController system, SecurityContext security, IConnectWiseController connectWise)
     {
         _db = db;
         _tasks = tasks;
@@ -60,6 +62,7 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
         _servers = servers;
         _users = users;
         _system = system;
+        _security = security;
         _connectWise = connectWise;
     }
 
@@ -67,9 +70,6 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var b) && b;
-        int Number(string id) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
 
         var ownerId = _db.Packages.Where(p => p.PackageID == schedule.PackageId).Select(p => p.UserID).FirstOrDefault();
         var policy = _users.GetUserSettings(ownerId, UserSettings.DOMAIN_POLICY);
@@ -84,8 +84,8 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
             cancellation.ThrowIfCancellationRequested();
             try
             {
-                var expiredRecently = Flag("ENABLE_FORCED_LOOKUP_EXPIRED_DOMAINS") && domain.ExpirationDate < now
-                    && domain.ExpirationDate >= now.AddDays(-Number("POST_EXPIRY_FORCED_LOOKUP_PERIOD_DAYS"));
+                var expiredRecently = schedule.Flag("ENABLE_FORCED_LOOKUP_EXPIRED_DOMAINS") && domain.ExpirationDate < now
+                    && domain.ExpirationDate >= now.AddDays(-schedule.Number("POST_EXPIRY_FORCED_LOOKUP_PERIOD_DAYS"));
                 if (!domain.IsSubDomain && (domain.WhoisLastRefreshedDate == null || domain.WhoisLastRefreshedDate <= now.AddDays(-refreshDays) || expiredRecently))
                 {
                     var whois = await _dns.LookupWhois(0, domain.DomainName);
@@ -104,14 +104,14 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
                     continue;
 
                 var nameServers = await Lookup(domain, DnsRecordType.NS);
-                if (!Flag("LOG_NS_LOOKUP_DISABLED"))
+                if (!schedule.Flag("LOG_NS_LOOKUP_DISABLED"))
                     _tasks.WriteInfo(Scheduler.Source, TaskId, domain.DomainName, $"name servers: {Join(nameServers)}");
                 var zone = domain.ZoneItemID != null ? _servers.GetDnsZoneRecords(domain.DomainID) ?? [] : null;
                 if (zone == null)
                     external.Add(new(domain, Join(nameServers)));
                 else if (!SameSet(nameServers, Root(zone, DnsRecordType.NS)))
                     wrongNs.Add(new(domain, $"{Join(nameServers)} (the panel's zone names {Join(Root(zone, DnsRecordType.NS))})"));
-                if (Flag("INCLUDE_DOMAINS_WITH_INCORRECT_MX_RECORDS") && zone != null)
+                if (schedule.Flag("INCLUDE_DOMAINS_WITH_INCORRECT_MX_RECORDS") && zone != null)
                 {
                     var mx = await Lookup(domain, DnsRecordType.MX);
                     if (!SameSet(mx, Root(zone, DnsRecordType.MX)))
@@ -125,34 +125,30 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
             _db.SaveChanges();
         }
 
-        if (Flag("ENABLE_CW_TICKETS_FOR_DOMAINS_WITH_WRONG_NAMESRVRS"))
-            await CreateTickets(wrongNs.Where(f => !(f.Domain.IsSubDomain && Flag("EXCLUDE_SUBDOMAINS_FROM_CW_TICKET_CREATION"))), schedule);
+        if (schedule.Flag("ENABLE_CW_TICKETS_FOR_DOMAINS_WITH_WRONG_NAMESRVRS"))
+            await CreateTickets(wrongNs.Where(f => !(f.Domain.IsSubDomain && schedule.Flag("EXCLUDE_SUBDOMAINS_FROM_CW_TICKET_CREATION"))), schedule);
 
-        var expiring = domains.Where(d => d.ExpirationDate != null && d.ExpirationDate <= now.AddDays(Number("DAYS_BEFORE")) && !d.IsDisableExpirationNotifications)
+        var expiring = domains.Where(d => d.ExpirationDate != null && d.ExpirationDate <= now.AddDays(schedule.Number("DAYS_BEFORE")) && !d.IsDisableExpirationNotifications)
             .Select(d => new Finding(d, d.ExpirationDate < now ? $"expired {d.ExpirationDate:yyyy-MM-dd}" : $"expires {d.ExpirationDate:yyyy-MM-dd}")).ToList();
-        var sections = new List<(string Title, List<Finding> Items)> { ($"Domains expiring within {Number("DAYS_BEFORE")} days", expiring) };
-        if (Flag("INCLUDE_NONEXISTEN_DOMAINS"))
+        var sections = new List<(string Title, List<Finding> Items)> { ($"Domains expiring within {schedule.Number("DAYS_BEFORE")} days", expiring) };
+        if (schedule.Flag("INCLUDE_NONEXISTEN_DOMAINS"))
             sections.Add(("Domains that do not exist", missing));
-        if (Flag("INCLUDE_EXTERNAL_NS_DOMAINS"))
+        if (schedule.Flag("INCLUDE_EXTERNAL_NS_DOMAINS"))
             sections.Add(("Domains on external name servers", external));
-        if (Flag("INCLUDE_ENABLED_DOMAINS_WITH_INCORRECT_NAMESERVERS"))
+        if (schedule.Flag("INCLUDE_ENABLED_DOMAINS_WITH_INCORRECT_NAMESERVERS"))
             sections.Add(("Domains with incorrect name servers", wrongNs));
-        if (Flag("INCLUDE_DOMAINS_WITH_INCORRECT_MX_RECORDS"))
+        if (schedule.Flag("INCLUDE_DOMAINS_WITH_INCORRECT_MX_RECORDS"))
             sections.Add(("Domains with incorrect MX records", wrongMx));
         _tasks.WriteInfo(Scheduler.Source, TaskId, schedule.ScheduleName, string.Join("; ", sections.Select(s => $"{s.Title}: {s.Items.Count}")));
-        if (!Flag("ENABLE_NOTIFICATION") || sections.All(s => s.Items.Count == 0))
+        if (!schedule.Flag("ENABLE_NOTIFICATION") || sections.All(s => s.Items.Count == 0))
             return;
 
-        var portal = Value("WEB_PORTAL_URL");
+        var portal = schedule.Value("WEB_PORTAL_URL");
         var list = string.Concat(sections.Where(s => s.Items.Count > 0).Select(s =>
             $"<h3>{WebUtility.HtmlEncode(s.Title)}</h3><ul>{string.Concat(s.Items.Select(f => $"<li>{WebUtility.HtmlEncode(f.Domain.DomainName)}: {WebUtility.HtmlEncode(f.Note)}</li>"))}</ul>"));
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, Value("MAIL_TO"), "DomainExpirationLetter", "Domain expiration report",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("MAIL_TO"), "DomainExpirationLetter", "Domain expiration report",
             $"<p>Domains to look at:</p>{list}" + (string.IsNullOrEmpty(portal) ? "" : $"<p><a href=\"{WebUtility.HtmlEncode(portal)}\">{WebUtility.HtmlEncode(portal)}</a></p>"),
-            new Dictionary<string, string> { ["Domains"] = list, ["WebPortalUrl"] = portal, ["DaysBefore"] = Number("DAYS_BEFORE").ToString(CultureInfo.InvariantCulture) });
-        if (letter.Sent)
-            _tasks.WriteInfo(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note, "MAIL_TO");
+            new Dictionary<string, string> { ["Domains"] = list, ["WebPortalUrl"] = portal, ["DaysBefore"] = schedule.Number("DAYS_BEFORE").ToString(CultureInfo.InvariantCulture) });
     }
 
     private async Task<string[]> Lookup(DomainsEntity domain, DnsRecordType type) =>

@@ -6,6 +6,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -33,21 +34,22 @@ public class DomainLookupTask : Scheduler.IScheduleTaskWork
     private readonly IExternalDnsResolver _dns;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
 
-    public DomainLookupTask(EnterpriseServerContext db, ITaskManager tasks, IExternalDnsResolver dns, IUserController users, ISystemController system)
+    public DomainLookupTask(EnterpriseServerContext db, ITaskManager tasks, IExternalDnsResolver dns, IUserController users, ISystemController system, SecurityContext security)
     {
         _db = db;
         _tasks = tasks;
         _dns = dns;
         _users = users;
         _system = system;
+        _security = security;
     }
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        var testMode = bool.TryParse(Value("TEST_MODE"), out var t) && t;
-        var pause = int.TryParse(Value("PAUSE_BETWEEN_QUERIES"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var p) ? Math.Max(0, p) : 0;
+        var testMode = bool.TryParse(schedule.Value("TEST_MODE"), out var t) && t;
+        var pause = int.TryParse(schedule.Value("PAUSE_BETWEEN_QUERIES"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var p) ? Math.Max(0, p) : 0;
         var packages = PackageController.NestedPackageIds(_db, schedule.PackageId);
         var domains = _db.Domains.Where(d => packages.Contains(d.PackageID) && !d.IsDomainPointer && !d.IsInstantAlias && (!d.IsSubDomain || d.ZoneItemID != null))
             .OrderBy(d => d.DomainName).ToList();
@@ -81,13 +83,9 @@ public class DomainLookupTask : Scheduler.IScheduleTaskWork
         if (changes.Count == 0)
             return;
         var list = "<ul>" + string.Concat(changes.Select(c => $"<li>{WebUtility.HtmlEncode(c)}</li>")) + "</ul>";
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, Value("MAIL_TO"), "DomainLookupLetter",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("MAIL_TO"), "DomainLookupLetter",
             testMode ? "Domain lookup: DNS changes found (test mode)" : "Domain lookup: DNS changes found",
             $"<p>The name servers and MX records that changed:</p>{list}", new Dictionary<string, string> { ["Changes"] = list });
-        if (letter.Sent)
-            _tasks.WriteInfo(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note, "MAIL_TO");
     }
 
     private static string Join(string[] values) => values.Length == 0 ? "none" : string.Join(", ", values);

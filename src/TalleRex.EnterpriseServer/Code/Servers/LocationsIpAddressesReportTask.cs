@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
@@ -40,9 +41,10 @@ public class LocationsIpAddressesReportTask : Scheduler.IScheduleTaskWork
     private readonly IOrganizationController _orgs;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
 
     public LocationsIpAddressesReportTask(EnterpriseServerContext db, ITaskManager tasks, IServerController servers, IOrganizationController orgs,
-        IUserController users, ISystemController system)
+        IUserController users, ISystemController system, SecurityContext security)
     {
         _db = db;
         _tasks = tasks;
@@ -50,16 +52,15 @@ public class LocationsIpAddressesReportTask : Scheduler.IScheduleTaskWork
         _orgs = orgs;
         _users = users;
         _system = system;
+        _security = security;
     }
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var b) && b;
-        var orgId = int.TryParse(Value("ORGANIZATION_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var o) ? o : 0;
-        if (Flag("IP_BAN_SYNC"))
+        var orgId = int.TryParse(schedule.Value("ORGANIZATION_ITEM_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var o) ? o : 0;
+        if (schedule.Flag("IP_BAN_SYNC"))
             _tasks.WriteWarning(Scheduler.Source, TaskId, "IP_BAN_SYNC", "The IP ban sync was not made: no IPBan server API is known to this Enterprise Server.", "IP_BAN_SYNC");
-        if (!Flag("SEND_LOCATION_REPORT"))
+        if (!schedule.Flag("SEND_LOCATION_REPORT"))
             return Task.CompletedTask;
 
         var orgs = _orgs.GetOrganizations(schedule.PackageId, true).Where(x => orgId <= 0 || x.Id == orgId).OrderBy(x => x.Name).ToList();
@@ -79,7 +80,7 @@ public class LocationsIpAddressesReportTask : Scheduler.IScheduleTaskWork
                 var located = _servers.GetAllLocationsIPAddresses(org.PackageId, org.Id, IPAddressPool.EnterpriseServer, "", "", "", 0, int.MaxValue, false, 0, true).Items ?? [];
                 rows.AddRange(located.OrderBy(a => a.LocationName).Select(a => Row(org.Name, a.LocationName, a.ExternalIP, a.InternalIP,
                     a.GeolocationData?.LocationCountry, a.GeolocationData?.LocationCity, a.GeolocationData?.Isp)));
-                var unallocated = Flag("INCLUDE_ALL_IP_ADDRESSES") ? _servers.GetUnallocatedIPAddressesCommentsWithDevicesInfo(org.Id, true) : [];
+                var unallocated = schedule.Flag("INCLUDE_ALL_IP_ADDRESSES") ? _servers.GetUnallocatedIPAddressesCommentsWithDevicesInfo(org.Id, true) : [];
                 rows.AddRange(unallocated.Where(u => !u.IsDeleted).Select(u =>
                 {
                     var geo = _servers.GetIpGeolocationDataFromDb(u.ExternalIP);
@@ -100,12 +101,8 @@ public class LocationsIpAddressesReportTask : Scheduler.IScheduleTaskWork
 
         var table = rows.Count == 0 ? "<p>No addresses.</p>"
             : "<table border=\"1\" cellpadding=\"4\"><tr><th>Organization</th><th>Location</th><th>External IP</th><th>NAT IP</th><th>Country</th><th>City</th><th>ISP</th></tr>" + string.Concat(rows) + "</table>";
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, Value("EMAIL_ADDRESS_TO_NOTIFY"), "LocationsIPAddressesReportLetter", "Locations IP addresses report",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "LocationsIPAddressesReportLetter", "Locations IP addresses report",
             table, new Dictionary<string, string> { ["Addresses"] = table }, attachments.ToArray());
-        if (letter.Sent)
-            _tasks.WriteInfo(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note, "EMAIL_ADDRESS_TO_NOTIFY");
         return Task.CompletedTask;
     }
 }

@@ -39,12 +39,12 @@ public class SkillsetSelfAssessmentReminderTask : CheckInLetterTask
             var line = $"{CheckInData.FullName(peer)} ({peer.Email}): " + (status.LastSelfAssessmentDateUtc is DateTime last
                 ? $"last assessed {last:d}, {status.DaysOverdue} days overdue" : "never assessed");
             items.Add(line);
-            Send(TaskId, peer.Email ?? string.Empty,
+            Send(schedule, peer.Email ?? string.Empty,
                 "SkillsetUpdateRequestInvitationLetter", "Your skillset self-assessment is due", [line]);
         }
         Tasks.Write($"{items.Count} peers are overdue with their skillset self-assessment.");
         if (items.Count > 0)
-            Send(TaskId, Recipients(schedule, Value(schedule, "EMAIL_FOR_SEND")),
+            Send(schedule, Recipients(schedule, schedule.Value("EMAIL_FOR_SEND")),
                 "SkillsetSelfAssessmentOverdueReportLetter", "Skillset self-assessments overdue", items);
     }
 }

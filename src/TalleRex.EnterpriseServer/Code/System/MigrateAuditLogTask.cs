@@ -31,9 +31,8 @@ public class MigrateAuditLogTask(EnterpriseServerContext db, SystemController sy
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        int Number(string id, int fallback) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : fallback;
-        var (suffix, batch, pause) = (string.IsNullOrWhiteSpace(Value("DB_SUFFIX")) ? "_AuditLog" : Value("DB_SUFFIX").Trim(), Number("BATCH_SIZE", 5000), Number("BATCH_PAUSE_MS", 2000));
+        int Number(string id, int fallback) => int.TryParse(schedule.Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : fallback;
+        var (suffix, batch, pause) = (string.IsNullOrWhiteSpace(schedule.Value("DB_SUFFIX")) ? "_AuditLog" : schedule.Value("DB_SUFFIX").Trim(), Number("BATCH_SIZE", 5000), Number("BATCH_PAUSE_MS", 2000));
         if (system.GetAuditLogMigrationState().State == "Completed")
         {
             tasks.Write($"The audit log is in its own database already ({system.Value(Settings, AuditLogDatabase.PathProperty)}).");

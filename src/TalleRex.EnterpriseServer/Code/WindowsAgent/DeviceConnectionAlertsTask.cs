@@ -91,7 +91,7 @@ public class DeviceConnectionAlertsTask : Scheduler.IScheduleTaskWork
             rows.Add((recipients, line));
         }
         foreach (var letter in rows.GroupBy(r => r.To))
-            DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, letter.Key, "DeviceConnectionAlertsDefaultTemplate", null, "Device connection alerts",
+            ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, letter.Key, "DeviceConnectionAlertsDefaultTemplate", "Device connection alerts",
                 "<table><tr><th>Device</th><th>Connection</th><th>Last heard from</th></tr>" + string.Concat(letter.Select(r => r.Row)) + "</table>");
         if (rows.Count == 0)
             _tasks.Write("No device was disconnected or connected again.");

@@ -28,7 +28,7 @@ public class DevicesLocalUsersReportTask : Scheduler.IScheduleTaskWork
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var to = DeviceTaskLetters.Recipients(schedule, "EMAIL_ADDRESS_TO_NOTIFY", _users);
+        var to = ScheduleTaskLetters.Recipients(_users, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"));
         try
         {
             _agent.GenerateAllDevicesLocalUsersReportAndSendEmail(to);

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -7,6 +6,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -40,24 +40,25 @@ public class DevicesReportTask : Scheduler.IScheduleTaskWork
     ];
 
     private readonly IWindowsAgentController _agent;
+    private readonly EnterpriseServerContext _db;
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
     private readonly SecurityContext _security;
 
-    public DevicesReportTask(IWindowsAgentController agent, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
+    public DevicesReportTask(IWindowsAgentController agent, EnterpriseServerContext db, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
     {
-        (_agent, _system, _users, _tasks, _security) = (agent, system, users, tasks, security);
+        (_agent, _db, _system, _users, _tasks, _security) = (agent, db, system, users, tasks, security);
     }
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var orgItemId = int.TryParse(DeviceTaskLetters.Value(schedule, "ORGANIZATION_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var id) ? id : 0;
+        var orgItemId = schedule.Number("ORGANIZATION_ID");
         static string E(object? v) => WebUtility.HtmlEncode(v?.ToString() ?? "");
         var body = new StringBuilder();
-        if (DeviceTaskLetters.Value(schedule, "ADDITIONAL_TEXT") is { Length: > 0 } text)
+        if (schedule.Value("ADDITIONAL_TEXT") is { Length: > 0 } text)
             body.Append("<p>").Append(E(text)).Append("</p>");
-        foreach (var list in Lists.Where(l => bool.TryParse(DeviceTaskLetters.Value(schedule, l.Parameter), out var on) && on))
+        foreach (var list in Lists.Where(l => schedule.Flag(l.Parameter)))
         {
             cancellation.ThrowIfCancellationRequested();
             var devices = _agent.GetDevicesPagedByFilter(new DevicesFilterPaged { OrgItemId = orgItemId, FilterStatus = list.Status, OrderBy = "Name", OrderByAscDirection = true }).Items ?? [];
@@ -66,8 +67,8 @@ public class DevicesReportTask : Scheduler.IScheduleTaskWork
                 .Append(string.Concat(devices.Select(d => $"<tr><td>{E(d.FriendlyName is { Length: > 0 } f ? f : d.Name)}</td><td>{E(d.OperatingSystem)}</td><td>{E(d.AgentVersion)}</td><td>{E(d.LastHeartbeat)}</td></tr>")))
                 .Append("</table>");
         }
-        DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, DeviceTaskLetters.Recipients(schedule, "EMAIL", _users), "DevicesReportLetter",
-            DeviceTaskLetters.Value(schedule, "SUBJECT"), "Devices report", body.ToString());
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL"), "DevicesReportLetter",
+            schedule.Value("SUBJECT") is { Length: > 0 } subject ? subject : "Devices report", body.ToString());
         return Task.CompletedTask;
     }
 }

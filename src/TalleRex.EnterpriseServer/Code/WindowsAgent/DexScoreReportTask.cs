@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -22,14 +23,15 @@ public class DexScoreReportTask : Scheduler.IScheduleTaskWork
     public const string TaskId = "SCHEDULE_TASK_DEX_SCORE_REPORT";
 
     private readonly IWindowsAgentController _agent;
+    private readonly EnterpriseServerContext _db;
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
     private readonly SecurityContext _security;
 
-    public DexScoreReportTask(IWindowsAgentController agent, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
+    public DexScoreReportTask(IWindowsAgentController agent, EnterpriseServerContext db, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
     {
-        (_agent, _system, _users, _tasks, _security) = (agent, system, users, tasks, security);
+        (_agent, _db, _system, _users, _tasks, _security) = (agent, db, system, users, tasks, security);
     }
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
@@ -44,7 +46,7 @@ public class DexScoreReportTask : Scheduler.IScheduleTaskWork
             + "<table><tr><th>Device</th><th>Organization</th><th>Online</th><th>DEX score</th><th>Band</th><th>Top issue</th></tr>"
             + string.Concat(devices.Select(d => $"<tr><td>{E(d.Name)}</td><td>{E(d.OrganizationName)}</td><td>{(d.Online ? "yes" : "no")}</td><td>{E(d.DexScoreOverall)}</td><td>{E(d.DexBand)}</td><td>{E(d.TopIssueText)}</td></tr>")) + "</table>";
         _tasks.Write($"{devices.Count} devices in the DEX score report.");
-        DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, DeviceTaskLetters.Recipients(schedule, "RECIPIENTS", _users), "DexScoreReport", null, "DEX score report", table);
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("RECIPIENTS"), "DexScoreReport", "DEX score report", table);
         return Task.CompletedTask;
     }
 }

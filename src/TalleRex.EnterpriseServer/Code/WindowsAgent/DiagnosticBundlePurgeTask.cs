@@ -34,8 +34,7 @@ public class DiagnosticBundlePurgeTask : Scheduler.IScheduleTaskWork
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        int Number(string id) => int.TryParse(schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
-        var (days, hours, now) = (Number("NUMBER_OF_DAYS"), Number("ABANDONED_UPLOAD_HOURS"), DateTime.UtcNow);
+        var (days, hours, now) = (schedule.Number("NUMBER_OF_DAYS"), schedule.Number("ABANDONED_UPLOAD_HOURS"), DateTime.UtcNow);
 
         if (hours > 0)
         {

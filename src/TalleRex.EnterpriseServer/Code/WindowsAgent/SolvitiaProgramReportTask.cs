@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -25,14 +26,15 @@ public class SolvitiaProgramReportTask : Scheduler.IScheduleTaskWork
     public const string TaskId = "SCHEDULE_TASK_SOLVITIA_PROGRAM_REPORT";
 
     private readonly IWindowsAgentController _agent;
+    private readonly EnterpriseServerContext _db;
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
     private readonly SecurityContext _security;
 
-    public SolvitiaProgramReportTask(IWindowsAgentController agent, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
+    public SolvitiaProgramReportTask(IWindowsAgentController agent, EnterpriseServerContext db, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
     {
-        (_agent, _system, _users, _tasks, _security) = (agent, system, users, tasks, security);
+        (_agent, _db, _system, _users, _tasks, _security) = (agent, db, system, users, tasks, security);
     }
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
@@ -42,7 +44,7 @@ public class SolvitiaProgramReportTask : Scheduler.IScheduleTaskWork
         var body = new StringBuilder();
         foreach (var (parameter, title) in new[] { ("OFFICE_APP_REGEX", "Office"), ("PROJECT_APP_REGEX", "Project"), ("VISIO_APP_REGEX", "Visio") })
         {
-            var pattern = DeviceTaskLetters.Value(schedule, parameter);
+            var pattern = schedule.Value(parameter);
             if (string.IsNullOrWhiteSpace(pattern))
                 continue;
             Regex regex;
@@ -66,7 +68,7 @@ public class SolvitiaProgramReportTask : Scheduler.IScheduleTaskWork
             body.Append("</table>");
             _tasks.Write($"{title}: {count} installations.");
         }
-        DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, DeviceTaskLetters.Recipients(schedule, "EMAIL_ADDRESS_TO_NOTIFY", _users),
-            "SolvitiaProgramReportLetter", null, "Solvitia program report", body.ToString());
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"),
+            "SolvitiaProgramReportLetter", "Solvitia program report", body.ToString());
     }
 }

@@ -70,8 +70,8 @@ public class SolvitiaReportNotCompliantAccountsTask : Scheduler.IScheduleTaskWor
             }
         }
         _tasks.Write($"{rows.Count} accounts use a program matching \"{pattern}\" without a licence.");
-        DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, DeviceTaskLetters.Recipients(schedule, "EMAIL_ADDRESS_TO_NOTIFY", _users),
-            "SolvitiaReportNotCompliantAccountsLetter", null, "Solvitia report: not compliant accounts",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"),
+            "SolvitiaReportNotCompliantAccountsLetter", "Solvitia report: not compliant accounts",
             "<table><tr><th>Account</th><th>User principal name</th><th>Device</th><th>Program</th><th>Why</th></tr>" + string.Concat(rows) + "</table>");
     }
 }

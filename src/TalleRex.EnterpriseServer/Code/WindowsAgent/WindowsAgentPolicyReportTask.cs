@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -6,6 +5,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -25,27 +25,28 @@ public class WindowsAgentPolicyReportTask : Scheduler.IScheduleTaskWork
     public const string TaskId = "SCHEDULE_TASK_WINDOWS_AGENT_POLICY_REPORT";
 
     private readonly IWindowsAgentController _agent;
+    private readonly EnterpriseServerContext _db;
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
     private readonly SecurityContext _security;
 
-    public WindowsAgentPolicyReportTask(IWindowsAgentController agent, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
+    public WindowsAgentPolicyReportTask(IWindowsAgentController agent, EnterpriseServerContext db, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
     {
-        (_agent, _system, _users, _tasks, _security) = (agent, system, users, tasks, security);
+        (_agent, _db, _system, _users, _tasks, _security) = (agent, db, system, users, tasks, security);
     }
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var orgItemId = int.TryParse(DeviceTaskLetters.Value(schedule, "ORGANIZATION_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var id) ? id : 0;
+        var orgItemId = schedule.Number("ORGANIZATION_ID");
         var devices = _agent.GetDevicesPagedByFilter(new DevicesFilterPaged { OrgItemId = orgItemId, OrderBy = "Name", OrderByAscDirection = true }).Items ?? [];
         static string E(object? v) => WebUtility.HtmlEncode(v?.ToString() ?? "");
         var table = "<table><tr><th>Device</th><th>Windows agent policy</th><th>Agent</th><th>Last seen</th></tr>"
             + string.Concat(devices.Select(d => $"<tr><td>{E(d.Name)}</td><td>{E(string.IsNullOrEmpty(d.SettingName) ? "(default)" : d.SettingName)}</td><td>{E(d.AgentVersion)}</td><td>{E(d.LastHeartbeat)}</td></tr>"))
             + "</table>";
         _tasks.Write($"{devices.Length} devices in the Windows agent policy report.");
-        DeviceTaskLetters.Send(_system, _users, _tasks, _security.UserId, schedule, DeviceTaskLetters.Recipients(schedule, "EMAIL_ADDRESS_TO_NOTIFY", _users),
-            "WindowsAgentReportDefaultTemplate", null, "Windows agent policy report", table);
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"),
+            "WindowsAgentReportDefaultTemplate", "Windows agent policy report", table);
         return Task.CompletedTask;
     }
 }

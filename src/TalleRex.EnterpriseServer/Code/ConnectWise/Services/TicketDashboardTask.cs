@@ -35,10 +35,10 @@ public class TicketDashboardTask : Scheduler.IScheduleTaskWork
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        var ids = ScheduleLetters.Parameter(schedule, "RECIPIENTS").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+        var ids = schedule.Value("RECIPIENTS").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
             .Select(id => int.TryParse(id, out var n) ? n : 0).Where(n => n > 0).ToList();
         var users = _db.Users.Where(u => ids.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).ToList();
-        var to = string.Join(";", users.Concat(ScheduleLetters.Recipients(_db, schedule, "").Split(';', StringSplitOptions.RemoveEmptyEntries)).Distinct());
+        var to = string.Join(";", users.Concat(ScheduleTaskLetters.Recipients(_db, schedule, "", ';', ',').Split(';', StringSplitOptions.RemoveEmptyEntries)).Distinct());
         string body;
         try
         {
@@ -53,6 +53,6 @@ public class TicketDashboardTask : Scheduler.IScheduleTaskWork
             return;
         }
         _tasks.Write(body);
-        ScheduleLetters.Send(_system, _tasks, TaskId, to, "Ticket dashboard", body);
+        ScheduleTaskLetters.Deliver(_system, _tasks, schedule, to, "Ticket dashboard", body);
     }
 }

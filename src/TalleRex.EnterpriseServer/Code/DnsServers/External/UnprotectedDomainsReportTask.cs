@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.EmailSecurity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -49,10 +50,11 @@ public class UnprotectedDomainsReportTask : Scheduler.IScheduleTaskWork
     private readonly IEmailSecurityController _emailSecurity;
     private readonly IUserController _users;
     private readonly ISystemController _system;
+    private readonly SecurityContext _security;
     private readonly IConnectWiseController _connectWise;
 
     public UnprotectedDomainsReportTask(EnterpriseServerContext db, ITaskManager tasks, IExternalDnsResolver dns, IOrganizationController orgs,
-        IServerController servers, IEmailSecurityController emailSecurity, IUserController users, ISystemController system, IConnectWiseController connectWise)
+        IServerController servers, IEmailSecurityController emailSecurity, IUserController users, ISystemController system, SecurityContext security, IConnectWiseController connectWise)
     {
         _db = db;
         _tasks = tasks;
@@ -62,15 +64,14 @@ public class UnprotectedDomainsReportTask : Scheduler.IScheduleTaskWork
         _emailSecurity = emailSecurity;
         _users = users;
         _system = system;
+        _security = security;
         _connectWise = connectWise;
     }
 
     public async Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        bool Flag(string id) => bool.TryParse(Value(id), out var b) && b;
-        var testMode = Flag("TEST_MODE");
-        var orgId = int.TryParse(Value("ORGANIZATION_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var o) ? o : 0;
+        var testMode = schedule.Flag("TEST_MODE");
+        var orgId = int.TryParse(schedule.Value("ORGANIZATION_ID"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var o) ? o : 0;
         var orgs = _orgs.GetOrganizations(schedule.PackageId, true).Where(x => orgId <= 0 || x.Id == orgId).OrderBy(x => x.Name).ToList();
         if (orgId > 0 && orgs.Count == 0)
         {
@@ -86,8 +87,8 @@ public class UnprotectedDomainsReportTask : Scheduler.IScheduleTaskWork
                 cancellation.ThrowIfCancellationRequested();
                 try
                 {
-                    var row = await Check(org.Name, org.PackageId, domain.DomainId, domain.DomainName, Flag("ENABLE_DMARC_RECORD_AUTO_CORRECTION"),
-                        Flag("ENABLE_MX_RECORDS_MISMATCH_TICKET_CREATION"), testMode);
+                    var row = await Check(org.Name, org.PackageId, domain.DomainId, domain.DomainName, schedule.Flag("ENABLE_DMARC_RECORD_AUTO_CORRECTION"),
+                        schedule.Flag("ENABLE_MX_RECORDS_MISMATCH_TICKET_CREATION"), testMode);
                     if (row != null)
                         rows.Add(row);
                 }
@@ -102,13 +103,9 @@ public class UnprotectedDomainsReportTask : Scheduler.IScheduleTaskWork
         if (rows.Count == 0)
             return;
         var table = "<table border=\"1\" cellpadding=\"4\"><tr><th>Organization</th><th>Domain</th><th>SPF</th><th>DMARC</th><th>MX</th><th>Done</th></tr>" + string.Concat(rows) + "</table>";
-        var letter = TaskLetter.Send(_db, _users, _system, schedule, Value("EMAIL_ADDRESS_TO_NOTIFY"), "UnprotectedDomainsReportLetter",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "UnprotectedDomainsReportLetter",
             testMode ? "Unprotected domains report (test mode)" : "Unprotected domains report", $"<p>Domains without full mail protection:</p>{table}",
             new Dictionary<string, string> { ["Domains"] = table, ["Count"] = rows.Count.ToString(CultureInfo.InvariantCulture) });
-        if (letter.Sent)
-            _tasks.WriteInfo(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note);
-        else
-            _tasks.WriteWarning(Scheduler.Source, TaskId, schedule.ScheduleName, letter.Note, "EMAIL_ADDRESS_TO_NOTIFY");
     }
 
     private async Task<string[]> Txt(string name, string prefix) =>

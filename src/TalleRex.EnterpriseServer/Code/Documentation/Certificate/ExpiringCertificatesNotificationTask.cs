@@ -41,10 +41,10 @@ public class ExpiringCertificatesNotificationTask(EnterpriseServerContext db, IC
             if (expiring.Count == 0)
                 continue;
             var customer = users.GetUserById(userId);
-            var report = ScheduleLetter.Table(["Certificate", "Subject", "Expires (UTC)"],
+            var report = ReportLetter.Table(["Certificate", "Subject", "Expires (UTC)"],
                 expiring.Select(c => new object?[] { c.Description, c.Subject, c.Expires?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) }));
             tasks.Write($"{customer?.Username}: {expiring.Count} certificate(s) expire by {until:yyyy-MM-dd}.");
-            if (await new ScheduleLetter(system, users, security, tasks).Send(schedule, schedule.NotificationGroupIds?.Length > 0 ? null : customer?.Email,
+            if (ReportLetter.Send(db, system, users, security, tasks, schedule, schedule.NotificationGroupIds?.Length > 0 ? null : customer?.Email,
                     "ExpiringCertificatesNotificationLetter", $"{expiring.Count} certificate(s) of {customer?.Username} expire by {until:yyyy-MM-dd}", report,
                     new Dictionary<string, string> { ["Username"] = customer?.Username ?? "", ["Days"] = days.ToString(CultureInfo.InvariantCulture) }))
                 letters++;

@@ -67,7 +67,7 @@ public class CloudFilesCheckupReportTask(ICynedexCloudFoldersController folders,
             all.AddRange(rows);
             if (!global && (rows.Count > 0 || force))
                 ReportLetter.Send(db, system, users, security, tasks, schedule, email, "OrganizationCloudFilesCheckupReportLetter",
-                    $"Cloud files checkup of {org.Name}: {rows.Count} problem(s)", ReportLetter.Table(Headers, rows), new Dictionary<string, string> { ["OrganizationName"] = org.Name });
+                    $"Cloud files checkup of {org.Name}: {rows.Count} problem(s)", ReportLetter.Table(Headers, rows), new Dictionary<string, string> { ["OrganizationName"] = global::System.Net.WebUtility.HtmlEncode(org.Name) });
         }
         if (global && (all.Count > 0 || force))
             ReportLetter.Send(db, system, users, security, tasks, schedule, email, "CloudFilesCheckupReportLetter",

@@ -35,11 +35,9 @@ public class CreatePersonalFolderTask : Scheduler.IScheduleTaskWork
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
     {
-        string Value(string id) => schedule.Parameters?.FirstOrDefault(p => p.ParameterId == id)?.ParameterValue ?? string.Empty;
-        int Number(string id) => int.TryParse(Value(id), NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
-        var (itemId, size, letter, folders, space) = (Number("ITEM_ID"), Number("FOLDER_SIZE"), Value("DRIVE_LETTER"), Number("AVAILABLE_NUMBER_FOLDERS"), Number("AVAILABLE_SPACE"));
-        var quotaType = bool.TryParse(Value("FOLDER_QUOTA_TYPE"), out var hard) && hard ? QuotaType.Hard : QuotaType.Soft;
-        foreach (var id in Value("USER_IDS").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+        var (itemId, size, letter, folders, space) = (schedule.Number("ITEM_ID"), schedule.Number("FOLDER_SIZE"), schedule.Value("DRIVE_LETTER"), schedule.Number("AVAILABLE_NUMBER_FOLDERS"), schedule.Number("AVAILABLE_SPACE"));
+        var quotaType = bool.TryParse(schedule.Value("FOLDER_QUOTA_TYPE"), out var hard) && hard ? QuotaType.Hard : QuotaType.Soft;
+        foreach (var id in schedule.Value("USER_IDS").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
         {
             cancellation.ThrowIfCancellationRequested();
             string error;
