@@ -64,6 +64,7 @@ public static class Program
                 }
             });
         }
+        api.MapTicketDetails(store["service/tickets"]);
         return app;
     }
 

@@ -221,4 +221,42 @@ public class BusinessScheduledTasksTests
         Assert.Contains("Acme: other.test: not synced: Google answered 403", letter.Body);
         Assert.Equal(["ann@acme.test", "ben@acme.test"], google.Services.GetRequiredService<global::Google.Api.GoogleTenant>().Contacts.Select(c => c.Email).Order().ToArray());
     }
+
+    [Fact]
+    public async Task Service_desk_sync_makes_the_technicians_requests_connectwise_tickets_with_their_notes()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var org = UserRolesServiceTests.SeedOrganization(db);
+        var seed = Path.GetTempFileName();
+        File.WriteAllText(seed, """{"clients":[{"clientId":"c","clientSecret":"s","refreshToken":"r"}],"portals":{"acme":[{"subject":"Printer jams","status":"Open","priority":"High","technician":"tech@msp.test","notes":["Tray checked"]},{"subject":"New laptop","technician":"other@acme.test"}]}}""");
+        await using var sdp = global::ManageEngine.ServiceDeskPlus.Program.CreateApp(["--urls", "http://127.0.0.1:0", "--Seed", seed]);
+        await using var connectWise = global::ConnectWise.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
+        await Task.WhenAll(sdp.StartAsync(), connectWise.StartAsync());
+        var cw = connectWise.Urls.First() + "/v4_6_release/apis/3.0/";
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            foreach (var (set, name, value) in new[] { (UserSettings.CONNECT_WISE_POLICY, UserSettings.CONNECT_WISE_POLICY_INTEGRATION_ENABLED, "True"), (UserSettings.CONNECT_WISE_POLICY, UserSettings.CONNECT_WISE_POLICY_API_URL, cw),
+                (UserSettings.MANAGE_ENGINE_SDP_POLICY, UserSettings.MANAGE_ENGINE_SDP_POLICY_INTEGRATION_ENABLED, "True"), (UserSettings.MANAGE_ENGINE_SDP_POLICY, UserSettings.MANAGE_ENGINE_SDP_POLICY_API_DOMAIN_URL, sdp.Urls.First()),
+                (UserSettings.MANAGE_ENGINE_SDP_POLICY, UserSettings.MANAGE_ENGINE_SDP_POLICY_ACCCOUNTS_SERVER_URL, sdp.Urls.First()) })
+                context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = set, PropertyName = name, PropertyValue = value });
+            context.ManageEngineSdpConnectWiseMapping.Add(new ManageEngineSdpConnectWiseMappingEntity { ItemId = org.ItemId, MappingType = 1, FieldType = 2, FromValue = "High", ToValue = "Priority 1" });
+            context.SaveChanges();
+            var orgs = scope.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>();
+            var settings = orgs.GetOrganizationGeneralSettings(org.ItemId);
+            (settings.ManageEngineSdpSyncEnabled, settings.ManageEngineSdpPortalUrlName, settings.ManageEngineSdpSyncTechnicianEmailId) = (true, "acme", "tech@msp.test");
+            (settings.ManageEngineSdpClientId, settings.ManageEngineSdpClientSecret, settings.ManageEngineSdpClientRefreshToken) = ("c", "s", "r");
+            (settings.ManageEngineSdpSyncConnectWiseCompanyId, settings.ManageEngineSdpSyncConnectWiseBoardName) = (7, "Help Desk");
+            orgs.UpdateOrganizationGeneralSettings(org.ItemId, settings);
+        }
+        await run.Run(org.PackageId, global::TalleRex.EnterpriseServer.Code.ManageEngine.ServiceDeskConnectWiseSyncTask.TaskId, new Dictionary<string, string> { ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test" });
+
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.Authorization = new("Basic", Convert.ToBase64String("c+p:k"u8.ToArray()));
+        var ticket = Assert.Single(await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(cw + "service/tickets") ?? [])!;
+        Assert.Equal(("SDP #1001: Printer jams", "Help Desk", "Priority 1"), (ticket["summary"]!.ToString(), ticket["board"]!["name"]!.ToString(), ticket["priority"]!["name"]!.ToString()));
+        Assert.Equal("Tray checked", Assert.Single(await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(cw + "service/tickets/1/notes") ?? [])!["text"]!.ToString());
+        Assert.Contains("Acme: request 1001 (Printer jams) became ticket 1.", Assert.Single(run.Letters).Body);
+    }
 }

@@ -13,6 +13,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.DataBase;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.ManageEngine;
 
@@ -57,17 +58,31 @@ public class ManageEngineSdpController : IManageEngineSdpController
     public bool VerifyManageEngineSdpClientRefreshToken(int itemId)
     {
         var settings = _organizations.GetOrganizationGeneralSettings(itemId);
-        if (string.IsNullOrEmpty(settings.ManageEngineSdpClientRefreshToken))
-            return false;
+        return !string.IsNullOrEmpty(settings.ManageEngineSdpClientRefreshToken) && AccessToken(settings) != null;
+    }
+
+    public string AccessToken(OrganizationGeneralSettings settings)
+    {
         var token = RequestToken(new Dictionary<string, string>
         {
             ["grant_type"] = "refresh_token",
-            ["refresh_token"] = settings.ManageEngineSdpClientRefreshToken,
+            ["refresh_token"] = settings.ManageEngineSdpClientRefreshToken ?? string.Empty,
             ["client_id"] = settings.ManageEngineSdpClientId ?? string.Empty,
             ["client_secret"] = settings.ManageEngineSdpClientSecret ?? string.Empty
         });
-        return token != null && token.Value.TryGetProperty("access_token", out var access) && !string.IsNullOrEmpty(access.GetString());
+        return token != null && token.Value.TryGetProperty("access_token", out var access) && !string.IsNullOrEmpty(access.GetString()) ? access.GetString() : null;
     }
+
+    public string ApiAddress(OrganizationGeneralSettings settings)
+    {
+        var domain = Policy()[UserSettings.MANAGE_ENGINE_SDP_POLICY_API_DOMAIN_URL];
+        if (string.IsNullOrWhiteSpace(domain))
+            throw new InvalidOperationException("The ManageEngine policy names no API domain.");
+        var portal = settings.ManageEngineSdpPortalUrlName?.Trim();
+        return domain.TrimEnd('/') + (string.IsNullOrEmpty(portal) ? "" : "/app/" + Uri.EscapeDataString(portal)) + "/api/v3/";
+    }
+
+    private UserSettings Policy() => UserSettingsStore.Load(_db, MigrationManager.AdministratorUserId, UserSettings.MANAGE_ENGINE_SDP_POLICY);
 
     public Task<IEnumerable<ManageEngineSdpConnectWiseMapping>> GetManageEngineSdpConnectWiseMapping(int itemId)
     {
@@ -168,7 +183,7 @@ public class ManageEngineSdpController : IManageEngineSdpController
     /// <summary>A call of the accounts server's token endpoint (Zoho OAuth); null when the integration is off or it refuses.</summary>
     private JsonElement? RequestToken(Dictionary<string, string> form)
     {
-        var policy = UserSettingsStore.Load(_db, MigrationManager.AdministratorUserId, UserSettings.MANAGE_ENGINE_SDP_POLICY);
+        var policy = Policy();
         var accounts = policy[UserSettings.MANAGE_ENGINE_SDP_POLICY_ACCCOUNTS_SERVER_URL];
         if (!policy.GetBool(UserSettings.MANAGE_ENGINE_SDP_POLICY_INTEGRATION_ENABLED) || string.IsNullOrWhiteSpace(accounts))
             throw new InvalidOperationException("The ManageEngine ServiceDesk Plus integration is not enabled.");
