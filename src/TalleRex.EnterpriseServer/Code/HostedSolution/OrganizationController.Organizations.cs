@@ -427,6 +427,18 @@ public partial class OrganizationController
                 settings.UltimateApiKey = old.UltimateApiKey;
             if (settings.UseExistingUltimateApiPassword)
                 settings.UltimateApiPassword = old.UltimateApiPassword;
+            if (settings.UseExistingGoogleDomainSharedContactsSyncClientSecret)
+                settings.GoogleDomainSharedContactsSyncClientSecret = old.GoogleDomainSharedContactsSyncClientSecret;
+            if (settings.UseExistingGoogleDomainSharedContactsSyncClientRefreshToken)
+                settings.GoogleDomainSharedContactsSyncClientRefreshToken = old.GoogleDomainSharedContactsSyncClientRefreshToken;
+            if (settings.UseExistingManageEngineSdpClientSecret)
+                settings.ManageEngineSdpClientSecret = old.ManageEngineSdpClientSecret;
+            if (settings.UseExistingManageEngineSdpClientRefreshToken)
+                settings.ManageEngineSdpClientRefreshToken = old.ManageEngineSdpClientRefreshToken;
+            if (settings.UseExistingAzureStorageAccountKey)
+                settings.AzureStorageAccountKey = old.AzureStorageAccountKey;
+            if (settings.UseExistingHuntressAccountKey)
+                settings.HuntressAccountKey = old.HuntressAccountKey;
         }
         SetOrgSettings(itemId, GeneralSettingsName, settings);
         return 0;

@@ -56,10 +56,10 @@ namespace TalleRex.Core.WebPortal.Client.ApiProxies.Organizations.Organization
             => await Post<DestinationOrgDropdownItem[]>("Organizations/Organization/OrganizationGeneralSettings/GetMigrationOrganizations", new { packageId, currentOrgItemId }, cancellationToken, timeout);
 
         public async Task<string?> GetMigrationSourceOrganizationName(int currentOrgItemId)
-            => await Post<string?>("Organizations/Organization/OrganizationGeneralSettings/GetMigrationSourceOrganizationName", currentOrgItemId);
+            => await PostNullable<string?>("Organizations/Organization/OrganizationGeneralSettings/GetMigrationSourceOrganizationName", currentOrgItemId);
 
         public async Task<string?> GetMigrationSourceOrganizationName(int currentOrgItemId, CancellationToken? cancellationToken, TimeSpan? timeout)
-            => await Post<string?>("Organizations/Organization/OrganizationGeneralSettings/GetMigrationSourceOrganizationName", currentOrgItemId, cancellationToken, timeout);
+            => await PostNullable<string?>("Organizations/Organization/OrganizationGeneralSettings/GetMigrationSourceOrganizationName", currentOrgItemId, cancellationToken, timeout);
 
         public async Task<ScheduleInfoUi[]> GetSchedulesByTaskId(string taskId, int packageId)
             => await Post<ScheduleInfoUi[]>("Organizations/Organization/OrganizationGeneralSettings/GetSchedulesByTaskId", new { taskId, packageId });
