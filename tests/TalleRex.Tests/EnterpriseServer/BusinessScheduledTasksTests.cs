@@ -249,6 +249,9 @@ public class BusinessScheduledTasksTests
             (settings.ManageEngineSdpClientId, settings.ManageEngineSdpClientSecret, settings.ManageEngineSdpClientRefreshToken) = ("c", "s", "r");
             (settings.ManageEngineSdpSyncConnectWiseCompanyId, settings.ManageEngineSdpSyncConnectWiseBoardName) = (7, "Help Desk");
             orgs.UpdateOrganizationGeneralSettings(org.ItemId, settings);
+            // Saved again as the page saves it: the stored secret and refresh token kept ("use existing").
+            (settings.ManageEngineSdpClientSecret, settings.UseExistingManageEngineSdpClientSecret, settings.ManageEngineSdpClientRefreshToken, settings.UseExistingManageEngineSdpClientRefreshToken) = (null, true, null, true);
+            orgs.UpdateOrganizationGeneralSettings(org.ItemId, settings);
         }
         await run.Run(org.PackageId, global::TalleRex.EnterpriseServer.Code.ManageEngine.ServiceDeskConnectWiseSyncTask.TaskId, new Dictionary<string, string> { ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test" });
 
