@@ -9,6 +9,8 @@ public class Program
 	public static void Main(string[] args)
 	{
 		WebApplication app = CreateApp(args);
+		// The Enterprise Server's services in this process serve the portal, which signs its users in itself.
+		TalleRex.EnterpriseServer.Code.Common.SecurityContext.IsWebDav = true;
 		app.Run();
 	}
 

@@ -1,24 +1,27 @@
-// Module of the Drawer component (IRazorInnerJS<Drawer> imports it from this path).
+// Module of the Drawer component (IRazorInnerJS<Drawer> imports it from this path). One module serves every open
+// drawer: a modal opened over a drawer attaches after it and detaches before it.
 
-var escHandler = null;
+var open = [];
+var openCount = 0;
 
-// attachEsc(drawerRef): Escape closes the open drawer (its OnEscape).
-export function attachEsc(drawerRef) {
-    detachEsc();
-    escHandler = e => {
-        if (e.key === "Escape") drawerRef.invokeMethodAsync("OnEscape");
-    };
-    document.addEventListener("keydown", escHandler);
+function onKeyDown(e) {
+    if (e.key === "Escape" && open.length) open[open.length - 1].invokeMethodAsync("OnEscape");
 }
 
-// detachEsc(): removes what attachEsc added.
+// attachEsc(drawerRef): Escape closes the drawer opened last (its OnEscape).
+export function attachEsc(drawerRef) {
+    if (!open.length) document.addEventListener("keydown", onKeyDown);
+    open.push(drawerRef);
+}
+
+// detachEsc(): the drawer opened last no longer takes Escape.
 export function detachEsc() {
-    if (!escHandler) return;
-    document.removeEventListener("keydown", escHandler);
-    escHandler = null;
+    open.pop();
+    if (!open.length) document.removeEventListener("keydown", onKeyDown);
 }
 
 // setDrawerOpen(open): the page behind an open drawer doesn't scroll.
-export function setDrawerOpen(open) {
-    document.body.style.overflow = open ? "hidden" : "";
+export function setDrawerOpen(isOpen) {
+    openCount = Math.max(0, openCount + (isOpen ? 1 : -1));
+    document.body.style.overflow = openCount ? "hidden" : "";
 }

@@ -55,12 +55,14 @@ public partial class ConnectWiseController
         return new MemberAvailabilityResult();
     }
 
-    /// <summary>The organization's owner's ConnectWise company (UsersEntity.ConnectWiseCompanyId), resolved to its id.</summary>
+    /// <summary>The organization's owner's ConnectWise company (UsersEntity.ConnectWiseCompanyId), resolved to its id; asked
+    /// also by the WebDavPortal while it signs its user in, before that user is the signed-in one.</summary>
     public async Task<CustomerCwCompanyRef> GetCustomerCompanyForOrg(int orgItemId)
     {
         var owner = await _db.ServiceItems.Where(i => i.ItemID == orgItemId)
             .Join(_db.Packages, i => i.PackageID, p => p.PackageID, (i, p) => p.UserID).FirstOrDefaultAsync();
-        _security.CheckUserAccess(_db, owner);
+        if (_security.IsAuthenticated || !Common.SecurityContext.IsWebDav)
+            _security.CheckUserAccess(_db, owner);
         var identifier = await _db.Users.Where(u => u.UserID == owner).Select(u => u.ConnectWiseCompanyId).FirstOrDefaultAsync();
         if (string.IsNullOrWhiteSpace(identifier))
             return null;
@@ -126,7 +128,7 @@ public partial class ConnectWiseController
     {
         var rows = _db.SystemSettings.AsNoTracking().Where(s => s.PropertyName.StartsWith("WebdavCwBucket")).ToList();
         string[] List(string name) => (rows.FirstOrDefault(r => r.PropertyName == name)?.PropertyValue ?? string.Empty)
-            .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            .Split('|', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         return new ConnectWiseApiCustomerTicketTaxonomy
         {
             ClosedStatuses = List(Base.System.SystemSettings.WebdavCwBucketClosed), ScheduledStatuses = List(Base.System.SystemSettings.WebdavCwBucketScheduled),
@@ -197,7 +199,7 @@ public partial class ConnectWiseController
     {
         if (string.IsNullOrWhiteSpace(summary))
             throw new ArgumentException("A ticket needs a summary.");
-        var critical = (await Setting(Base.System.SystemSettings.WebdavCwCriticalPriorities) ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        var critical = (await Setting(Base.System.SystemSettings.WebdavCwCriticalPriorities) ?? string.Empty).Split('|', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         var priorities = (await GetServicePriorities()).OrderBy(p => p.SortOrder).ToList();
         var index = CustomerTicketPriority.Urgent - priority;
         var priorityName = priority == CustomerTicketPriority.Urgent && critical.Length > 0 ? critical[0] : priorities.ElementAtOrDefault(Math.Min((int)index, Math.Max(priorities.Count - 1, 0)))?.Name;
