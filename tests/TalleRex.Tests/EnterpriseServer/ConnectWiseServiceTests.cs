@@ -85,4 +85,17 @@ public class ConnectWiseServiceTests
         context.SaveChanges();
         Assert.True(policy.IsConnectWiseIntegrationEnabled());
     }
+
+    [Fact]
+    public void The_WebDAV_ticket_buckets_are_read_as_the_system_settings_page_stores_them()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope();
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        context.SystemSettings.Add(new SystemSettingsEntity { SettingsName = "WebdavPortalSettings", PropertyName = "WebdavCwBucketOpen", PropertyValue = "In Progress|Escalated" });
+        context.SaveChanges();
+
+        var taxonomy = scope.ServiceProvider.GetRequiredService<IConnectWiseController>().GetCustomerTicketTaxonomy();
+        Assert.Equal(["In Progress", "Escalated"], taxonomy.InProgressStatuses);
+    }
 }
