@@ -12,7 +12,8 @@ namespace ConnectWise.Api;
 
 public static class Program
 {
-    private static readonly string[] Paths = ["service/boards", "company/companies", "service/tickets"];
+    // system/members: the members that the employee report and the timecard widget read (inactiveFlag, officeEmail).
+    private static readonly string[] Paths = ["service/boards", "company/companies", "service/tickets", "system/members"];
 
     public static void Main(string[] args) => CreateApp(args).Run();
 
