@@ -70,6 +70,9 @@ public static class Quotas
     // Switches of the web sites pages: the list's start/stop and pool restart actions, the add page's SSL and WordPress sections.
     public const string WEB_START_STOP = "Web.StartStop";
     public const string WEB_RESTART_APP_POOL = "Web.AppPoolsRestart";
+    // The web site's home tab asks the same two switches under these names.
+    public const string WEBSITE_RESTART_ENABLED = "Web.StartStop";
+    public const string APP_POOLS_RESTART_ENABLED = "Web.AppPoolsRestart";
     public const string WEB_SITES_SSL_HOST_ON_CREATION = "Web.SslOnCreation";
     public const string WEB_SITES_WORD_PRESS = "Web.WordPress";
     // The web site's and virtual directory's edit pages show redirection, file lookup, authentication, a dedicated pool,

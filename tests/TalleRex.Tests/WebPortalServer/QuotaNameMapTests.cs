@@ -16,6 +16,9 @@ public class QuotaNameMapTests
 		Assert.Equal("FTP.Accounts", QuotaUi.FtpAccounts.ToDbName());
 		Assert.Equal("OS.Diskspace", QuotaUi.OSDiskSpace.ToDbName());
 		Assert.Equal(QuotaUi.Web_IPAddresses, QuotaNameMap.ToQuotaUi("Web.IPAddresses"));
+		// The web site's home tab asks its start/stop and pool restart switches under other names.
+		Assert.Equal("Web.StartStop", QuotaUi.WebsiteRestartEnabled.ToDbName());
+		Assert.Equal("Web.AppPoolsRestart", QuotaUi.AppPoolsRestartEnabled.ToDbName());
 
 		// A database name with no portal quota, or none at all, gives none.
 		Assert.Null(QuotaNameMap.ToQuotaUi("Web.Unknown"));
