@@ -3,6 +3,7 @@
 // (GET service/boards, company/companies, service/tickets with page, pageSize, orderBy and simple conditions joined by
 // "and"), over records that POSTs to the same paths store (the host gives each its id). Kept in memory for the life of
 // the process; a request without Basic credentials is refused (401), their value is not checked.
+// Sync.cs: the contacts, sites and priorities of the ConnectWise sync task.
 // Start: dotnet run --project stubs/ConnectWise.Api --urls http://127.0.0.1:8159 (then the ConnectWise policy's API url,
 // http://127.0.0.1:8159/v4_6_release/apis/3.0/).
 using System.Text.Json.Nodes;
@@ -10,7 +11,7 @@ using System.Text.RegularExpressions;
 
 namespace ConnectWise.Api;
 
-public static class Program
+public static partial class Program
 {
     private static readonly string[] Paths = ["service/boards", "company/companies", "service/tickets"];
 
@@ -64,6 +65,7 @@ public static class Program
                 }
             });
         }
+        MapSync(api);
         return app;
     }
 

@@ -221,4 +221,42 @@ public class BusinessScheduledTasksTests
         Assert.Contains("Acme: other.test: not synced: Google answered 403", letter.Body);
         Assert.Equal(["ann@acme.test", "ben@acme.test"], google.Services.GetRequiredService<global::Google.Api.GoogleTenant>().Contacts.Select(c => c.Email).Order().ToArray());
     }
+
+    [Fact]
+    public async Task ConnectWise_sync_makes_the_organizations_users_contacts_its_sites_locations_and_tickets_of_its_admins_without_mfa()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        await using var connectWise = global::ConnectWise.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
+        await connectWise.StartAsync();
+        var url = connectWise.Urls.First() + "/v4_6_release/apis/3.0/";
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.Authorization = new("Basic", Convert.ToBase64String("c+p:k"u8.ToArray()));
+        async Task Post(string path, object body) => (await http.PostAsync(url + path, JsonContent.Create(body))).EnsureSuccessStatusCode();
+        await Post("company/companies", new { identifier = "ACME", name = "Acme" });
+        await Post("company/contacts", new { firstName = "Old", company = new { id = 1 }, communicationItems = new[] { new { communicationType = "Email", value = "old@acme.test" } } });
+        await Post("company/companies/1/sites", new { name = "Main office" });
+        var org = UserRolesServiceTests.SeedOrganization(db, (context, space) =>
+        {
+            context.Users.Single(u => u.UserID == space.UserID).ConnectWiseCompanyId = "ACME";
+            context.ExchangeAccounts.Single(a => a.AccountName == "ben").IsBotAdmin = true;
+            foreach (var (name, value) in new[] { (UserSettings.CONNECT_WISE_POLICY_INTEGRATION_ENABLED, "True"), (UserSettings.CONNECT_WISE_POLICY_API_URL, url) })
+                context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.CONNECT_WISE_POLICY, PropertyName = name, PropertyValue = value });
+            context.SaveChanges();
+        });
+        await run.Run(org.PackageId, ConnectWiseSyncTask.TaskId, new Dictionary<string, string>
+        {
+            ["SYNC_CONTACTS_MARK_NOT_MATCHED_AS_INACTIVE"] = "true", ["ADD_NEW_SITES_FROM_CW"] = "true", ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test",
+        });
+
+        var letter = Assert.Single(run.Letters);
+        Assert.Contains("contact ann@acme.test added", letter.Body);
+        Assert.Contains("made inactive", letter.Body);
+        var ticket = Assert.Single((await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(url + "service/tickets"))!);
+        Assert.Equal(("Global administrator without MFA: ben@acme.test", 1), (ticket!["summary"]!.ToString(), (int)ticket["company"]!["id"]!));
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var location = context.ConnectWiseOrganizationLocation.Single();
+        Assert.Equal("Main office", context.OrganizationLocations.Single(l => l.ID == location.OrganizationLocationId).LocationName);
+    }
 }

@@ -178,6 +178,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (EcommerceCreditLimitTask.TaskId, UserRole.Administrator, ["NOTIFY_ON_ADMIN:Boolean=false", "ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"], typeof(EcommerceCreditLimitTask).FullName),
             (ConnectorAuthHealthMonitorTask.TaskId, UserRole.Administrator, ["NOTIFY_EMAIL", "CREATE_CW_TICKET:Boolean=false"], typeof(ConnectorAuthHealthMonitorTask).FullName),
             (TicketDashboardTask.TaskId, UserRole.Administrator, ["RECIPIENTS"], typeof(TicketDashboardTask).FullName),
+            (ConnectWiseSyncTask.TaskId, UserRole.Administrator, ConnectWiseSyncTask.Parameters, typeof(ConnectWiseSyncTask).FullName),
             (Mailchimp.MailchimpSyncTask.TaskId, UserRole.Administrator, ["LIST1_USE:Boolean=false", "LIST1_ID", "LIST1_NAME", "LIST2_USE:Boolean=false", "LIST2_ID", "LIST2_NAME", "LIST3_USE:Boolean=false", "LIST3_ID", "LIST3_NAME", "EMAIL_ADDRESS_TO_NOTIFY"], typeof(Mailchimp.MailchimpSyncTask).FullName),
             (Google.GoogleDomainSharedContactsSyncTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY"], typeof(Google.GoogleDomainSharedContactsSyncTask).FullName),
             ("SCHEDULE_TASK_ULTIPRO_SYNC", UserRole.Administrator, ["EMAIL_ADDRESS_TO_NOTIFY", "TEST_MODE:Boolean=false", "NOT_ESCALATE_AFTER_HOURS:Boolean=false"], null),

@@ -59,4 +59,6 @@ public interface IConnectWiseController
     Task<IEnumerable<ConnectWiseApiDocumentInfo>> GetCustomerTicketDocuments(int ticketId, int companyId, int contactId, string companyIdentifier, string contactEmail);
     Task<int> UploadCustomerTicketAttachment(int ticketId, int companyId, int contactId, string companyIdentifier, string contactEmail, byte[] data, string fileName, string contentType);
     Task<ConnectWiseApiDocumentDownload> DownloadCustomerTicketAttachment(int ticketId, int companyId, int contactId, string companyIdentifier, string contactEmail, int docId);
+    Task<IList<string>> SyncCompanyContacts(int companyId, IList<(string Email, string FirstName, string LastName)> users, bool markNotMatchedInactive, bool testMode);
+    Task<IList<ConnectWiseApiReference>> GetCompanySites(int companyId, bool withActiveContactOnly);
 }
