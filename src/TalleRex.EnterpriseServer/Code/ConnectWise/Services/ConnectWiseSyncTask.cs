@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.ConnectWise;
 using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -17,6 +18,7 @@ using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.EnterpriseServer.DataBase;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
@@ -113,16 +115,35 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
         var test = Flag("TEST_MODE");
         var days = Number("GET_INCIDENTS_WITHIN_LAST_X_DAYS") is > 0 and var n ? n : 30;
 
-        // One ticket an item: null in test mode, else its id (recorded by the caller).
-        async Task<int?> Ticket(string source, string item, string summary, string description, CustomerTicketPriority priority)
+        // One source: off, or its failure a warning while the others go on.
+        async Task Source(string id, bool on, Func<Task> work)
         {
-            var id = test ? (int?)null : await _connectWise.CreateCustomerTicket(company.CompanyId, contactId, company.Identifier, email, summary, description, null!, priority);
+            if (!on)
+                return;
+            try
+            {
+                await work();
+                Db.SaveChanges();
+            }
+            catch (Exception ex) when (ex is not OperationCanceledException)
+            {
+                Warn(org.Name, $"Organization {org.Name}, {id.Replace("DISABLE_", "")}: {ex.Message}");
+            }
+        }
+
+        // One ticket an item: null in test mode, else its id (recorded by the caller).
+        // The board is the ConnectWise policy's board of the source's tickets, where it names one.
+        var policy = UserSettingsStore.Load(Db, MigrationManager.AdministratorUserId, UserSettings.CONNECT_WISE_POLICY);
+        async Task<int?> Ticket(string source, string item, string summary, string description, CustomerTicketPriority priority, string? board = null)
+        {
+            var id = test ? (int?)null : await _connectWise.CreateCustomerTicket(company.CompanyId, contactId, company.Identifier, email, summary, description,
+                board == null ? null! : policy[board], priority);
             _rows.Add([org.Name, source, item, id == null ? "a ticket would be created" : $"ticket {id}"]);
             Tasks.Write($"{org.Name}: {source} {item}: {(id == null ? "a ticket would be created" : $"ConnectWise ticket {id}")}.");
             return id;
         }
 
-        if (On("DISABLE_SYNC_CONTACTS", s.ConnectWiseSyncContactsDisabled))
+        await Source("DISABLE_SYNC_CONTACTS", On("DISABLE_SYNC_CONTACTS", s.ConnectWiseSyncContactsDisabled), async () =>
         {
             var users = Db.ExchangeAccounts.Where(a => a.ItemID == org.Id && (a.AccountType == (int)ExchangeAccountType.User || a.AccountType == (int)ExchangeAccountType.Mailbox)
                     && a.PrimaryEmailAddress != null && a.PrimaryEmailAddress != "")
@@ -133,8 +154,9 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                 _rows.Add([org.Name, "Contacts", line, test ? "test mode" : "done"]);
                 Tasks.Write($"{org.Name}: {line}.");
             }
-        }
-        if (Flag("ADD_NEW_SITES_FROM_CW"))
+        });
+        await Source("ADD_NEW_SITES_FROM_CW", Flag("ADD_NEW_SITES_FROM_CW"), async () =>
+        {
             foreach (var site in await _connectWise.GetCompanySites(company.CompanyId, Flag("ADD_NEW_SITES_FROM_CW_WITH_ACTIVE_CONTACT_ONLY")))
             {
                 if (Db.ConnectWiseOrganizationLocation.Any(l => l.ItemId == org.Id && l.CompanySiteId == site.Id))
@@ -147,8 +169,10 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                 else if (!test)
                     Warn(org.Name, $"Organization {org.Name}: the ConnectWise site {site.Name} was not added as a location (error {location}).");
                 _rows.Add([org.Name, "Sites", site.Name ?? "", test ? "would be added as a location" : location > 0 ? $"location {location}" : $"error {location}"]);
+                Tasks.Write($"{org.Name}: ConnectWise site {site.Name}: {_rows[^1][3]}.");
             }
-        if (On("DISABLE_SYNC_GLOBAL_ADMINS_WITHOUT_MFA", s.ConnectWiseAutoTicketCreationForGlobalAdminsWithoutMfaDisabled))
+        });
+        await Source("DISABLE_SYNC_GLOBAL_ADMINS_WITHOUT_MFA", On("DISABLE_SYNC_GLOBAL_ADMINS_WITHOUT_MFA", s.ConnectWiseAutoTicketCreationForGlobalAdminsWithoutMfaDisabled), async () =>
         {
             var known = Db.ConnectWiseGlobalAdminWithoutMfa.Where(r => r.ItemId == org.Id && !r.IsTicketClosed).Select(r => r.UserId).ToHashSet();
             var mfa = Db.ExchangeAccounts.Where(a => a.ItemID == org.Id && a.MfaPassed == true).Select(a => a.AccountID).ToHashSet();
@@ -158,10 +182,10 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                 if (known.Contains(key))
                     continue;
                 if (await Ticket("Global admin without MFA", admin.UserPrincipalName, $"Global administrator without MFA: {admin.UserPrincipalName}",
-                        $"The global administrator {admin.DisplayName} ({admin.UserPrincipalName}) of {org.Name} has no MFA registered.", CustomerTicketPriority.High) is { } id)
+                        $"The global administrator {admin.DisplayName} ({admin.UserPrincipalName}) of {org.Name} has no MFA registered.", CustomerTicketPriority.High, UserSettings.CONNECT_WISE_POLICY_TICKET_GLOBAL_ADMIN_WITHOUT_MFA_BOARD_NAME) is { } id)
                     Db.ConnectWiseGlobalAdminWithoutMfa.Add(new ConnectWiseGlobalAdminWithoutMfaEntity { ItemId = org.Id, TicketId = id, UserId = key, CreatedDate = DateTime.UtcNow });
             }
-        }
+        });
         Db.SaveChanges();
 
         if (O365Settings(org.Id)?.TenantId == null)
@@ -170,7 +194,7 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
             return;
         }
         var tenant = O365Settings(org.Id);
-        if (On("DISABLE_SYNC_INCIDENTS", s.ConnectWiseAutoTicketCreationForIncidentsDisabled))
+        await Source("DISABLE_SYNC_INCIDENTS", On("DISABLE_SYNC_INCIDENTS", s.ConnectWiseAutoTicketCreationForIncidentsDisabled), async () =>
         {
             var incidents = Proxy(org.Id).GetMicrosoftDefenderIncidents(tenant, days);
             if (incidents.HasErrors)
@@ -181,8 +205,8 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                         $"Incident: {i.IncidentName}\nSeverity: {i.Severity?.Value}\nStatus: {i.Status?.Value}\nCreated: {i.CreatedTime:u}\nAlerts: {i.Alerts?.Count ?? 0}\n{i.IncidentUri}",
                         i.Severity?.EnumValue == MicrosoftDefenderIncidentSeverityEnum.High ? CustomerTicketPriority.High : CustomerTicketPriority.Normal) is { } id)
                     Db.ConnectWiseIncident.Add(new ConnectWiseIncidentEntity { ItemId = org.Id, TicketId = id, MicrosoftDefenderIncidentId = i.IncidentId, CreatedDate = DateTime.UtcNow });
-        }
-        if (!Flag("DISABLE_SYNC_SECURITY_RECOMMENDATIONS"))
+        });
+        await Source("DISABLE_SYNC_SECURITY_RECOMMENDATIONS", !Flag("DISABLE_SYNC_SECURITY_RECOMMENDATIONS"), async () =>
         {
             var recommendations = Proxy(org.Id).GetWindowsDefenderRecommendations(tenant, WindowsDefenderRecommendationStatusEnum.Active);
             if (recommendations.HasErrors)
@@ -195,11 +219,11 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                     : ("Low", s.ConnectWiseAutoTicketCreationForSecurityRecommendationsLowDisabled);
                 if (off != true && await Ticket($"Security recommendation ({level})", r.RecommendationName, $"Security recommendation: {r.RecommendationName}",
                         $"{r.RecommendationName}\nProduct: {r.ProductName} ({r.Vendor})\nSeverity score: {r.SeverityScore}\nExposed devices: {r.ExposedMachinesCount} of {r.TotalMachineCount}\nRemediation: {r.RemediationType}",
-                        level == "High" ? CustomerTicketPriority.High : CustomerTicketPriority.Normal) is { } id)
+                        level == "High" ? CustomerTicketPriority.High : CustomerTicketPriority.Normal, UserSettings.CONNECT_WISE_POLICY_TICKET_RECOMMENDATION_BOARD_NAME) is { } id)
                     Db.ConnectWiseSecurityRecommendation.Add(new ConnectWiseSecurityRecommendationEntity { ItemId = org.Id, TicketId = id, WindowsDefenderRecommendationId = r.Id, CreatedDate = DateTime.UtcNow });
             }
-        }
-        if (On("DISABLE_SYNC_RISKY_USERS", s.ConnectWiseAutoTicketCreationForRiskyUsersDisabled))
+        });
+        await Source("DISABLE_SYNC_RISKY_USERS", On("DISABLE_SYNC_RISKY_USERS", s.ConnectWiseAutoTicketCreationForRiskyUsersDisabled), async () =>
         {
             var known = Db.ConnectWiseRiskyUser.Where(r => r.ItemId == org.Id).ToList();
             foreach (var u in _online.GetRiskyUsers(org.Id).Where(u => u.RiskState?.EnumValue is RiskyUserRiskStateEnum.atRisk or RiskyUserRiskStateEnum.confirmedCompromised))
@@ -217,8 +241,8 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                         row.TicketId = id;
                 }
             }
-        }
-        if (On("DISABLE_SYNC_RISKY_SIGNINS", s.ConnectWiseAutoTicketCreationForRiskySignInsDisabled))
+        });
+        await Source("DISABLE_SYNC_RISKY_SIGNINS", On("DISABLE_SYNC_RISKY_SIGNINS", s.ConnectWiseAutoTicketCreationForRiskySignInsDisabled), async () =>
         {
             var known = Db.ConnectWiseRiskySignIn.Where(r => r.ItemId == org.Id).Select(r => r.RiskySignInId).ToHashSet();
             foreach (var r in _online.GetRiskySignIns(org.Id, days, [RiskySignInRiskState.atRisk, RiskySignInRiskState.confirmedCompromised]).Where(r => !known.Contains(r.RequestId)))
@@ -226,8 +250,8 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                         $"{r.UserDisplayName} ({r.UserPrincipalName}) signed in to {r.AppDisplayName} from {r.IpAddress} at {r.CreatedDateTime:u}\nRisk detail: {r.RiskDetail?.Value}",
                         CustomerTicketPriority.Normal) is { } id)
                     Db.ConnectWiseRiskySignIn.Add(new ConnectWiseRiskySignInEntity { ItemId = org.Id, TicketId = id, RiskySignInId = r.RequestId, CreatedDate = DateTime.UtcNow });
-        }
-        if (On("DISABLE_SYNC_RISK_DETECTIONS", s.ConnectWiseAutoTicketCreationForRiskDetectionsDisabled))
+        });
+        await Source("DISABLE_SYNC_RISK_DETECTIONS", On("DISABLE_SYNC_RISK_DETECTIONS", s.ConnectWiseAutoTicketCreationForRiskDetectionsDisabled), async () =>
         {
             var known = Db.ConnectWiseRiskDetectionTickets.Where(r => r.ItemId == org.Id && !r.Closed).Select(r => r.AzureObjectId).ToHashSet();
             foreach (var user in _online.GetRiskDetections(org.Id, days).Where(d => d.RiskState?.EnumValue == RiskyUserRiskStateEnum.atRisk && d.UserId != null).GroupBy(d => d.UserId))
@@ -236,20 +260,20 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                     continue;
                 var first = user.First();
                 if (await Ticket("Risk detections", first.UserPrincipalName, $"Risk detections: {first.UserPrincipalName}",
-                        string.Join("\n", user.Select(d => $"{d.ActivityDateTime:u} {d.RiskEventType?.Value} ({d.RiskLevel?.Value}) from {d.IpAddress}")), CustomerTicketPriority.Normal) is { } id)
+                        string.Join("\n", user.Select(d => $"{d.ActivityDateTime:u} {d.RiskEventType?.Value} ({d.RiskLevel?.Value}) from {d.IpAddress}")), CustomerTicketPriority.Normal, UserSettings.CONNECT_WISE_POLICY_TICKET_RISK_DETECTION_BOARD_NAME) is { } id)
                     Db.ConnectWiseRiskDetectionTickets.Add(new ConnectWiseRiskDetectionTicketsEntity { ItemId = org.Id, TicketId = id, AzureObjectId = user.Key, CreatedDate = DateTimeOffset.UtcNow, TicketPriority = nameof(CustomerTicketPriority.Normal) });
             }
-        }
-        if (On("DISABLE_SYNC_EXPIRING_APPLE_CERTIFICATES", s.ConnectWiseAutoTicketCreationForExpiringAppleCertificatesDisabled))
+        });
+        await Source("DISABLE_SYNC_EXPIRING_APPLE_CERTIFICATES", On("DISABLE_SYNC_EXPIRING_APPLE_CERTIFICATES", s.ConnectWiseAutoTicketCreationForExpiringAppleCertificatesDisabled), async () =>
         {
             var cert = Proxy(org.Id).GetIntuneApplePushNotificationCertificate(tenant);
             if (cert != null && cert.Status != IntuneApplePushNotificationCertificateStatusEnum.NotExist && cert.DaysUntilExpiration <= ExpiryDays
                 && !Db.ConnectWiseExpiringAppleCertificate.Any(r => r.ItemId == org.Id && r.ExpiringAppleCertificateId == cert.Id && !r.IsTicketClosed)
                 && await Ticket("Expiring Apple certificate", cert.AppleId, $"Apple push certificate expires: {cert.AppleId}",
-                    $"The Intune Apple MDM push certificate of {cert.AppleId} ({cert.Status}) expires on {cert.ExpirationDate:d} ({cert.DaysUntilExpiration} days).", CustomerTicketPriority.High) is { } id)
+                    $"The Intune Apple MDM push certificate of {cert.AppleId} ({cert.Status}) expires on {cert.ExpirationDate:d} ({cert.DaysUntilExpiration} days).", CustomerTicketPriority.High, UserSettings.CONNECT_WISE_POLICY_TICKET_EXPIRING_APPLE_CERTIFICATE_BOARD_NAME) is { } id)
                 Db.ConnectWiseExpiringAppleCertificate.Add(new ConnectWiseExpiringAppleCertificateEntity { ItemId = org.Id, TicketId = id, ExpiringAppleCertificateId = cert.Id, CreatedDate = DateTime.UtcNow });
-        }
-        if (On("DISABLE_SYNC_EXPIRING_APPLE_VPP_TOKENS", s.ConnectWiseAutoTicketCreationForExpiringAppleVppTokensDisabled))
+        });
+        await Source("DISABLE_SYNC_EXPIRING_APPLE_VPP_TOKENS", On("DISABLE_SYNC_EXPIRING_APPLE_VPP_TOKENS", s.ConnectWiseAutoTicketCreationForExpiringAppleVppTokensDisabled), async () =>
         {
             var tokens = Proxy(org.Id).GetIntuneAppleVppTokens(tenant);
             if (tokens.HasErrors)
@@ -257,9 +281,9 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
             var known = Db.ConnectWiseExpiringAppleVppToken.Where(r => r.ItemId == org.Id && !r.IsTicketClosed).Select(r => r.AppleVppTokenId).ToHashSet();
             foreach (var t in (tokens.Tokens ?? []).Where(t => t.ExpirationDateTime <= DateTime.UtcNow.AddDays(ExpiryDays) && !known.Contains(t.Id)))
                 if (await Ticket("Expiring Apple VPP token", t.AppleId, $"Apple VPP token expires: {t.OrganizationName}",
-                        $"The Apple VPP token of {t.OrganizationName} ({t.AppleId}, {t.State?.Value}) expires on {t.ExpirationDateTime:d}.", CustomerTicketPriority.High) is { } id)
+                        $"The Apple VPP token of {t.OrganizationName} ({t.AppleId}, {t.State?.Value}) expires on {t.ExpirationDateTime:d}.", CustomerTicketPriority.High, UserSettings.CONNECT_WISE_POLICY_TICKET_EXPIRING_APPLE_VPP_TOKEN_BOARD_NAME) is { } id)
                     Db.ConnectWiseExpiringAppleVppToken.Add(new ConnectWiseExpiringAppleVppTokenEntity { ItemId = org.Id, TicketId = id, AppleVppTokenId = t.Id, CreatedDate = DateTime.UtcNow });
-        }
+        });
         Db.SaveChanges();
     }
 
