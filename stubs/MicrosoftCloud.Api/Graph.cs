@@ -20,7 +20,7 @@ public static class Graph
     };
 
     private static readonly HashSet<string> Namespaces = ["deviceManagement", "identity", "identityGovernance", "security", "policies",
-        "reports", "admin", "auditLogs", "appCatalogs", "teamwork", "solutions", "informationProtection", "deviceAppManagement",
+        "reports", "admin", "auditLogs", "identityProtection", "appCatalogs", "teamwork", "solutions", "informationProtection", "deviceAppManagement",
         "tenantRelationships"];
 
     public static void Map(WebApplication app, Tenant tenant)

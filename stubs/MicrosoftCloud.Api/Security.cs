@@ -10,7 +10,8 @@
 //   vulnerabilities and security recommendations: the tenant's "securityCenter/machines" hold the devices with the software
 //   installed on each ("_software": vendor, name, version), "securityCenter/vulnerabilities" the CVEs with the products they
 //   touch ("_products": vendor, name, fixedVersion); a machine is exposed to a CVE when it runs a touched product below its
-//   fixed version, its exposure level is its worst CVE's severity, and each product it is exposed on is one "Update" recommendation;
+//   fixed version, its exposure level is its worst CVE's severity, and each product it is exposed on is one "Update" recommendation
+//   (api/recommendations: the tenant's, each once);
 //   a machine offboarded (POST machines/{id}/offboard) keeps the action in "securityCenter/machineActions" and turns Inactive; a
 //   second offboarding is refused.
 using System.Text.Json.Nodes;
@@ -51,6 +52,7 @@ public static class Security
         app.MapGet("/api/machines/{id}/vulnerabilities", (HttpRequest r, string id) => Checked(tenant, r, () =>
             tenant.Find(Machines, id) is { } m ? Values("Vulnerabilities", Exposures(tenant, m).Select(e => e.Cve).Distinct().Select(c => VulnerabilityOf(tenant, c))) : MachineMissing(id)));
         app.MapPost("/api/machines/{id}/offboard", (HttpContext c, string id) => Graph.Answer(tenant, c, body => Offboard(tenant, id, body)));
+        app.MapGet("/api/recommendations", (HttpRequest r) => Checked(tenant, r, () => TenantRecommendations(tenant, r)));
         app.MapGet("/api/machines/{id}/recommendations", (HttpRequest r, string id) => Checked(tenant, r, () =>
             tenant.Find(Machines, id) is { } m ? Values("Recommendations", RecommendationsOf(tenant, m)) : MachineMissing(id)));
     }
@@ -359,6 +361,19 @@ public static class Security
         copy["name"] ??= Text(cve, "id");
         copy["exposedMachines"] = tenant.Collection(Machines).OfType<JsonObject>().Count(m => Exposures(tenant, m).Any(e => e.Cve == cve));
         return copy;
+    }
+
+    /// <summary>The tenant's recommendations: each machine's, once ($filter as OData's).</summary>
+    private static IResult TenantRecommendations(Tenant tenant, HttpRequest r)
+    {
+        var list = tenant.Collection(Machines).OfType<JsonObject>().SelectMany(m => RecommendationsOf(tenant, m))
+            .GroupBy(o => Text(o, "id")).Select(g => g.First()).OrderByDescending(o => (double?)o["severityScore"]).ToList();
+        if (r.Query["$filter"].ToString() is { Length: > 0 } filter)
+        {
+            try { list = list.Where(Filter.Parse(filter)).ToList(); }
+            catch (FormatException e) { return Results.Json(new { error = new { code = "InvalidRequestBody", message = $"Invalid filter: {e.Message}" } }, statusCode: 400); }
+        }
+        return Values("Recommendations", list);
     }
 
     /// <summary>One "Update" recommendation for each product that exposes the machine, its weaknesses the product's CVEs there.</summary>

@@ -227,6 +227,8 @@ public class BusinessScheduledTasksTests
     {
         using var db = new EsDatabase();
         using var run = new ScheduledTaskRun(db);
+        using var ns = new TestNameServer();
+        ns.Add("acme.test", ARSoft.Tools.Net.Dns.RecordType.Txt, "v=spf1 mx -all");
         await using var connectWise = global::ConnectWise.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
         await connectWise.StartAsync();
         var url = connectWise.Urls.First() + "/v4_6_release/apis/3.0/";
@@ -242,18 +244,25 @@ public class BusinessScheduledTasksTests
             context.ExchangeAccounts.Single(a => a.AccountName == "ben").IsBotAdmin = true;
             foreach (var (name, value) in new[] { (UserSettings.CONNECT_WISE_POLICY_INTEGRATION_ENABLED, "True"), (UserSettings.CONNECT_WISE_POLICY_API_URL, url) })
                 context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.CONNECT_WISE_POLICY, PropertyName = name, PropertyValue = value });
+            context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.DOMAIN_POLICY, PropertyName = UserSettings.DOMAIN_POLICY_EXTERNAL_DNS_RESOLVERS, PropertyValue = TestNameServer.Address });
+            var domains = new[] { "acme.test", "beta.test" }.Select(d => new DomainsEntity { PackageID = space.PackageID, DomainName = d, RegistrarName = "" }).ToList();
+            context.Domains.AddRange(domains);
+            context.SaveChanges();
+            context.ExchangeOrganizationDomains.AddRange(domains.Select(d => new ExchangeOrganizationDomainsEntity { ItemID = context.ServiceItems.Single(i => i.PackageID == space.PackageID).ItemID, DomainID = d.DomainID }));
             context.SaveChanges();
         });
         await run.Run(org.PackageId, ConnectWiseSyncTask.TaskId, new Dictionary<string, string>
         {
             ["SYNC_CONTACTS_MARK_NOT_MATCHED_AS_INACTIVE"] = "true", ["ADD_NEW_SITES_FROM_CW"] = "true", ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test",
+            ["DISABLE_SYNC_DOMAINS_DKIM_RECORDS_DOES_NOT_EXIST"] = "true", ["DISABLE_SYNC_DOMAINS_DMARC_RECORDS_DOES_NOT_EXIST"] = "true",
         });
 
         var letter = Assert.Single(run.Letters);
         Assert.Contains("contact ann@acme.test added", letter.Body);
         Assert.Contains("made inactive", letter.Body);
-        var ticket = Assert.Single((await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(url + "service/tickets"))!);
-        Assert.Equal(("Global administrator without MFA: ben@acme.test", 1), (ticket!["summary"]!.ToString(), (int)ticket["company"]!["id"]!));
+        // A ticket for the admin without MFA, and one for the domain without an SPF record (acme.test has one).
+        var tickets = (await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(url + "service/tickets"))!.Select(t => (t!["summary"]!.ToString(), (int)t["company"]!["id"]!));
+        Assert.Equal(new[] { ("Global administrator without MFA: ben@acme.test", 1), ("SPF record does not exist: beta.test", 1) }, tickets.Order());
         using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         var location = context.ConnectWiseOrganizationLocation.Single();

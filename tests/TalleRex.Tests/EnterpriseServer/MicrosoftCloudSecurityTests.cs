@@ -239,4 +239,25 @@ public class MicrosoftCloudSecurityTests : IAsyncLifetime
         Assert.Equal("Device offboarded from Defender for Endpoint.", context.DeviceAzureAdMigrationLog.Where(l => l.DeviceId == device.ID).OrderBy(l => l.Id).ToList()
             .Select(l => l.Description).Single(d => d.Contains("Defender")));
     }
+
+    [Fact]
+    public async Task Risky_sign_ins_and_risk_detections_are_those_of_the_organization_s_users()
+    {
+        var stranger = Guid.NewGuid().ToString();
+        Hold("auditLogs/signIns",
+            $$"""{ "id": "r1", "createdDateTime": "{{Ago(2)}}", "userId": "{{_stand._ann}}", "userPrincipalName": "ann@acme.onmicrosoft.com", "riskState": "atRisk", "signInEventTypes": [ "interactiveUser" ] }""",
+            $$"""{ "id": "r2", "createdDateTime": "{{Ago(2)}}", "userId": "{{stranger}}", "userPrincipalName": "eve@other.test", "riskState": "atRisk", "signInEventTypes": [ "interactiveUser" ] }""");
+        Hold("identityProtection/riskDetections",
+            $$"""{ "id": "d1", "detectedDateTime": "{{Ago(3)}}", "activityDateTime": "{{Ago(3)}}", "userId": "{{_stand._ben}}", "userPrincipalName": "ben@acme.onmicrosoft.com", "riskState": "atRisk", "riskLevel": "high" }""",
+            $$"""{ "id": "d2", "detectedDateTime": "{{Ago(3)}}", "activityDateTime": "{{Ago(3)}}", "userId": "{{stranger}}", "userPrincipalName": "eve@other.test", "riskState": "atRisk", "riskLevel": "high" }""");
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _stand.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+
+        // The provider reads the risks of the users it is given: the organization's accounts in the tenant.
+        var signIns = await online.GetRiskySignInsAsync(itemId, 7, [TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.RiskySignInRiskState.atRisk]);
+        Assert.Equal(new[] { "ann@acme.onmicrosoft.com" }, signIns.Select(s => s.UserPrincipalName));
+        Assert.Equal(new[] { "ben@acme.onmicrosoft.com" }, (await online.GetRiskDetectionsAsync(itemId, 7)).Select(d => d.UserPrincipalName));
+    }
 }

@@ -185,11 +185,11 @@ public partial class MicrosoftOnlineServicesController
     #region Risk and sign-ins
 
     public List<RiskDetection> GetRiskDetections(int itemId, int? startWithinLastXDays) =>
-        MsolRiskDetections2(itemId, startWithinLastXDays, null);
+        MsolRiskDetections2(itemId, startWithinLastXDays, MsolObjectIds2(itemId));
 
     public List<RiskySignIn> GetRiskySignIns(int itemId, int? startWithinLastXDays, RiskySignInRiskState[] riskStates)
     {
-        var model = MsolTenantCall2(itemId, (p, s) => p.GetRiskySignIns(s, startWithinLastXDays, riskStates, null!));
+        var model = MsolTenantCall2(itemId, (p, s) => p.GetRiskySignIns(s, startWithinLastXDays, riskStates, MsolObjectIds2(itemId)));
         if (model.HasErrors)
             throw new InvalidOperationException($"Risky sign-ins were not read ({model.ErrorStatusCode}): {model.ErrorResponseContent}");
         return model.RiskySignIns;
@@ -203,9 +203,13 @@ public partial class MicrosoftOnlineServicesController
         return MsolRiskDetections2(itemId, null, new[] { account.AzureObjectId });
     }
 
+    /// <summary>The object ids of the organization's accounts in its tenant: the users whose risks the provider reads.</summary>
+    private string[] MsolObjectIds2(int itemId) => _db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.AzureObjectId != null && a.AzureObjectId != "")
+        .Select(a => a.AzureObjectId!).Distinct().ToArray();
+
     private List<RiskDetection> MsolRiskDetections2(int itemId, int? days, string[]? userIds)
     {
-        var model = MsolTenantCall2(itemId, (p, s) => p.GetRiskDetections(s, days, userIds!, null!, null!, null!, null!));
+        var model = MsolTenantCall2(itemId, (p, s) => p.GetRiskDetections(s, days, userIds!, [], [], [], []));
         if (model.HasErrors)
             throw new InvalidOperationException($"Risk detections were not read ({model.ErrorStatusCode}): {model.ErrorResponseContent}");
         return model.RiskDetections;

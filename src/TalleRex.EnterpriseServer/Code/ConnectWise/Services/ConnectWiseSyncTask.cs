@@ -12,6 +12,8 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.DnsServers.External;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.Scheduling;
@@ -19,6 +21,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.EnterpriseServer.DataBase;
+using TalleRex.Providers.Base.DNS;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi;
@@ -51,25 +54,25 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
     ];
 
     /// <summary>The sources that this Enterprise Server doesn't sync yet (README says why); a run that leaves them on logs so.</summary>
-    private static readonly string[] NotJoined =
-    [
-        "DISABLE_SYNC_SECURITY_COMPLIANCE_BASELINE_POLICY", "DISABLE_SYNC_EMAIL_SECURITY_ALERTS", "DISABLE_SYNC_DOMAINS_DKIM_SIGNATURE",
-        "DISABLE_SYNC_DOMAINS_DKIM_RECORDS_DOES_NOT_EXIST", "DISABLE_SYNC_DOMAINS_SPF_RECORDS_DOES_NOT_EXIST", "DISABLE_SYNC_DOMAINS_DMARC_RECORDS_DOES_NOT_EXIST",
-        "DISABLE_SYNC_DOMAINS_WITH_NON_COMPLIANT_DMARC",
-    ];
+    private static readonly string[] NotJoined = ["DISABLE_SYNC_SECURITY_COMPLIANCE_BASELINE_POLICY"];
+
+    /// <summary>The TypeId of a ConnectWiseDomainRecordsDoesNotExist row: the record missing.</summary>
+    private static readonly (byte TypeId, string Kind)[] DomainRecords = [(1, "DKIM"), (2, "SPF"), (3, "DMARC")];
 
     private const int ExpiryDays = 30;
     private readonly IConnectWiseController _connectWise;
+    private readonly IExternalDnsResolver _dns;
     private readonly IMicrosoftOnlineServicesController _online;
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly List<string[]> _rows = [];
 
     public ConnectWiseSyncTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
-        IUserController users, IConnectWiseController connectWise, IMicrosoftOnlineServicesController online)
+        IUserController users, IConnectWiseController connectWise, IMicrosoftOnlineServicesController online, IExternalDnsResolver dns)
         : base(db, security, orgs, tasks, system)
     {
         _connectWise = connectWise;
+        _dns = dns;
         _online = online;
         _system = system;
         _users = users;
@@ -186,6 +189,36 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                     Db.ConnectWiseGlobalAdminWithoutMfa.Add(new ConnectWiseGlobalAdminWithoutMfaEntity { ItemId = org.Id, TicketId = id, UserId = key, CreatedDate = DateTime.UtcNow });
             }
         });
+
+        // The organization's domains as the world sees them (its domain policy's resolvers): a DKIM (Microsoft 365's selector1),
+        // SPF or DMARC record missing, or a DMARC record that enforces nothing (p=none, or more than one), is a ticket of the domain
+        // unless the domain's own switch turns it off.
+        var domains = Orgs.GetOrganizationDomains(org.Id).Where(d => !d.DomainName.EndsWith(".onmicrosoft.com", StringComparison.OrdinalIgnoreCase))
+            .Select(d => Db.Domains.FirstOrDefault(x => x.DomainID == d.DomainId)).OfType<DomainsEntity>().ToList();
+        async Task<string[]> Records(string name, DnsRecordType type, string prefix) => ((await _dns.LookupDnsRecords(org.Id, name, type)).Records ?? [])
+            .Select(r => r.RecordData).Where(t => t != null && t.TrimStart().StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToArray();
+        foreach (var (typeId, kind) in DomainRecords)
+            await Source($"DISABLE_SYNC_DOMAINS_{kind}_RECORDS_DOES_NOT_EXIST", !Flag($"DISABLE_SYNC_DOMAINS_{kind}_RECORDS_DOES_NOT_EXIST"), async () =>
+            {
+                foreach (var d in domains.Where(d => !(typeId == 1 ? d.CwDisableTicketCreationDkimDnsMissing : typeId == 2 ? d.CwDisableTicketCreationSpfDnsMissing : d.CwDisableTicketCreationDmarcDnsMissing)))
+                {
+                    if (Db.ConnectWiseDomainRecordsDoesNotExist.Any(r => r.DomainId == d.DomainID && r.TypeId == typeId && !r.IsTicketClosed))
+                        continue;
+                    var found = typeId == 1 ? (await Records($"selector1._domainkey.{d.DomainName}", DnsRecordType.CNAME, "")).Length + (await Records($"selector1._domainkey.{d.DomainName}", DnsRecordType.TXT, "v=DKIM1")).Length
+                        : typeId == 2 ? (await Records(d.DomainName, DnsRecordType.TXT, "v=spf1")).Length : (await Records("_dmarc." + d.DomainName, DnsRecordType.TXT, "v=DMARC1")).Length;
+                    if (found == 0 && await Ticket($"{kind} record missing", d.DomainName, $"{kind} record does not exist: {d.DomainName}", $"The domain {d.DomainName} of {org.Name} has no {kind} record in its public DNS.",
+                            CustomerTicketPriority.Normal, UserSettings.CONNECT_WISE_POLICY_TICKET_DOMAIN_RECORDS_DOES_NOT_EXIST_BOARD_NAME) is { } id)
+                        Db.ConnectWiseDomainRecordsDoesNotExist.Add(new ConnectWiseDomainRecordsDoesNotExistEntity { PackageId = d.PackageID, TypeId = typeId, TicketId = id, DomainId = d.DomainID, CreatedDate = DateTime.UtcNow });
+                }
+            });
+        await Source("DISABLE_SYNC_DOMAINS_WITH_NON_COMPLIANT_DMARC", !Flag("DISABLE_SYNC_DOMAINS_WITH_NON_COMPLIANT_DMARC"), async () =>
+        {
+            foreach (var d in domains.Where(d => !d.CwDisableTicketCreationDmarcRecordIsNonCompliant && !Db.ConnectWiseDomainNonCompliantDmarcRecords.Any(r => r.DomainId == d.DomainID && !r.IsTicketClosed)))
+                if (await Records("_dmarc." + d.DomainName, DnsRecordType.TXT, "v=DMARC1") is { Length: > 0 } dmarc && (dmarc.Length > 1 || dmarc[0].Replace(" ", "").Contains("p=none", StringComparison.OrdinalIgnoreCase))
+                    && await Ticket("Non-compliant DMARC", d.DomainName, $"DMARC record is not compliant: {d.DomainName}", $"The DMARC record of {d.DomainName} ({string.Join(" | ", dmarc)}) enforces no policy.",
+                        CustomerTicketPriority.Normal, UserSettings.CONNECT_WISE_POLICY_TICKET_DOMAIN_RECORDS_DOES_NOT_EXIST_BOARD_NAME) is { } id)
+                    Db.ConnectWiseDomainNonCompliantDmarcRecords.Add(new ConnectWiseDomainNonCompliantDmarcRecordsEntity { PackageId = d.PackageID, TicketId = id, DomainId = d.DomainID, CreatedDate = DateTime.UtcNow });
+        });
         Db.SaveChanges();
 
         if (O365Settings(org.Id)?.TenantId == null)
@@ -283,6 +316,26 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                 if (await Ticket("Expiring Apple VPP token", t.AppleId, $"Apple VPP token expires: {t.OrganizationName}",
                         $"The Apple VPP token of {t.OrganizationName} ({t.AppleId}, {t.State?.Value}) expires on {t.ExpirationDateTime:d}.", CustomerTicketPriority.High, UserSettings.CONNECT_WISE_POLICY_TICKET_EXPIRING_APPLE_VPP_TOKEN_BOARD_NAME) is { } id)
                     Db.ConnectWiseExpiringAppleVppToken.Add(new ConnectWiseExpiringAppleVppTokenEntity { ItemId = org.Id, TicketId = id, AppleVppTokenId = t.Id, CreatedDate = DateTime.UtcNow });
+        });
+        await Source("DISABLE_SYNC_EMAIL_SECURITY_ALERTS", On("DISABLE_SYNC_EMAIL_SECURITY_ALERTS", s.ConnectWiseAutoTicketCreationForEmailSecurityAlertsDisabled), async () =>
+        {
+            var within = int.TryParse(policy[UserSettings.CONNECT_WISE_POLICY_TICKET_EMAIL_SECURITY_ALERT_GET_DATA_WITHIN_X_DAYS], out var x) && x > 0 ? x : days;
+            var alerts = Proxy(org.Id).GetSecurityAlerts(tenant, within, "Microsoft Defender for Office 365", SecurityAlertStatus.newAlert);
+            if (alerts.HasErrors)
+                throw new InvalidOperationException($"the e-mail security alerts were not read: {alerts.ErrorStatusCode} {alerts.ErrorResponseContent}");
+            var known = Db.ConnectWiseEmailSecurityAlert.Where(r => r.ItemId == org.Id).Select(r => r.EmailSecurityAlertId).ToHashSet();
+            foreach (var a in (alerts.SecurityAlerts ?? []).Where(a => !known.Contains(a.Id)))
+                if (await Ticket("E-mail security alert", a.Title, $"E-mail security alert: {a.Title}", $"{a.Title}\nSeverity: {a.Severity?.Value}\nCategory: {a.Category}\nCreated: {a.CreatedDateTime:u}\n{a.Description}\n{a.AlertWebUrl}",
+                        a.Severity?.EnumValue == SecurityAlertSeverity.high ? CustomerTicketPriority.High : CustomerTicketPriority.Normal, UserSettings.CONNECT_WISE_POLICY_TICKET_EMAIL_SECURITY_ALERT_BOARD_NAME) is { } id)
+                    Db.ConnectWiseEmailSecurityAlert.Add(new ConnectWiseEmailSecurityAlertEntity { ItemId = org.Id, TicketId = id, EmailSecurityAlertId = a.Id, CreatedDate = DateTime.UtcNow });
+        });
+        await Source("DISABLE_SYNC_DOMAINS_DKIM_SIGNATURE", On("DISABLE_SYNC_DOMAINS_DKIM_SIGNATURE", s.ConnectWiseAutoTicketCreationForDomainsDkimSignatureDisabled), async () =>
+        {
+            var credentials = ExchangeOnlineController.TenantCredentials(tenant, org, Security.UserId);
+            foreach (var d in domains.Where(d => !d.CwDisableTicketCreationDkimSignatureNotConfigured && !Db.ConnectWiseDomainDkimSignature.Any(r => r.ItemId == org.Id && r.DomainId == d.DomainID && !r.IsTicketClosed)))
+                if (!Proxy(org.Id).GetDkimSigningConfigEnabled(credentials, d.DomainName) && await Ticket("DKIM signing off", d.DomainName, $"DKIM signing is not enabled: {d.DomainName}",
+                        $"Exchange Online does not sign the mail of {d.DomainName} ({org.Name}) with DKIM.", CustomerTicketPriority.Normal) is { } id)
+                    Db.ConnectWiseDomainDkimSignature.Add(new ConnectWiseDomainDkimSignatureEntity { ItemId = org.Id, TicketId = id, DomainId = d.DomainID, CreatedDate = DateTime.UtcNow });
         });
         Db.SaveChanges();
     }
