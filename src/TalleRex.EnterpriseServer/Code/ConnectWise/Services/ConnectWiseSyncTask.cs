@@ -294,7 +294,7 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
                 var first = user.First();
                 if (await Ticket("Risk detections", first.UserPrincipalName, $"Risk detections: {first.UserPrincipalName}",
                         string.Join("\n", user.Select(d => $"{d.ActivityDateTime:u} {d.RiskEventType?.Value} ({d.RiskLevel?.Value}) from {d.IpAddress}")), CustomerTicketPriority.Normal, UserSettings.CONNECT_WISE_POLICY_TICKET_RISK_DETECTION_BOARD_NAME) is { } id)
-                    Db.ConnectWiseRiskDetectionTickets.Add(new ConnectWiseRiskDetectionTicketsEntity { ItemId = org.Id, TicketId = id, AzureObjectId = user.Key, CreatedDate = DateTimeOffset.UtcNow, TicketPriority = nameof(CustomerTicketPriority.Normal) });
+                    Db.ConnectWiseRiskDetectionTickets.Add(new ConnectWiseRiskDetectionTicketsEntity { ItemId = org.Id, TicketId = id, AzureObjectId = user.Key, CreatedDate = DateTimeOffset.UtcNow, UserIsRisky = true, TicketPriority = nameof(CustomerTicketPriority.Normal) });
             }
         });
         await Source("DISABLE_SYNC_EXPIRING_APPLE_CERTIFICATES", On("DISABLE_SYNC_EXPIRING_APPLE_CERTIFICATES", s.ConnectWiseAutoTicketCreationForExpiringAppleCertificatesDisabled), async () =>
