@@ -261,6 +261,9 @@ public class BusinessScheduledTasksTests
         Assert.Equal(("SDP #1001: Printer jams", "Help Desk", "Priority 1"), (ticket["summary"]!.ToString(), ticket["board"]!["name"]!.ToString(), ticket["priority"]!["name"]!.ToString()));
         Assert.Equal("Tray checked", Assert.Single(await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(cw + "service/tickets/1/notes") ?? [])!["text"]!.ToString());
         Assert.Contains("Acme: request 1001 (Printer jams) became ticket 1.", Assert.Single(run.Letters).Body);
+    }
+
+    [Fact]
     public async Task ConnectWise_sync_makes_the_organizations_users_contacts_its_sites_locations_and_tickets_of_its_admins_without_mfa()
     {
         using var db = new EsDatabase();
