@@ -4,6 +4,7 @@ using TalleRex.EnterpriseServer.Base.Connectors;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Connectors;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -99,6 +100,29 @@ public class ServiceDataAnswersTests
         Assert.Equal("Defender for Office 365", missing.DisplayName);
         Assert.Equal(new[] { "Office 365 E5" }, missing.UpgradeDisplayNames);
         Assert.Equal(2, Service<OrganizationController>(page).GetUserServiceLevelMissingLicenses(org.ItemId, org.Ben, levelId).Length);
+    }
+
+    [Fact]
+    public void A_new_service_level_is_a_quota_that_a_space_gives_and_the_organization_counts_renamed_with_it()
+    {
+        using var db = new EsDatabase();
+        var org = UserRolesServiceTests.SeedOrganization(db);
+        using var admin = db.Scope(1);
+        var orgs = Service<OrganizationController>(admin);
+        var levelId = orgs.AddSupportServiceLevel(new ServiceLevel { LevelName = "Gold", LicenseOffers = [] });
+        var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var quota = context.Quotas.Single(q => q.QuotaName == "ServiceLevel.Gold");
+        var package = context.Packages.Single(p => p.PackageID == org.PackageId);
+        package.OverrideQuotas = true;
+        context.PackageResources.Add(new PackageResourcesEntity { PackageID = package.PackageID, GroupID = quota.GroupID });
+        context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = package.PackageID, QuotaID = quota.QuotaID, QuotaValue = 3 });
+        context.ExchangeAccounts.Single(a => a.AccountID == org.Ann).LevelID = levelId;
+        context.SaveChanges();
+
+        var level = Assert.Single(orgs.GetOrganizationStatistics(org.ItemId).ServiceLevels);
+        Assert.Equal(("ServiceLevel.Gold", 3, 1), (level.QuotaName, level.QuotaAllocatedValue, level.QuotaUsedValue));
+        orgs.UpdateSupportServiceLevel(new ServiceLevel { LevelId = levelId, LevelName = "Platinum", LicenseOffers = [] });
+        Assert.Equal("ServiceLevel.Platinum", Assert.Single(orgs.GetOrganizationStatistics(org.ItemId).ServiceLevels).QuotaName);
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.HostedSolution;
 using CustomField = TalleRex.EnterpriseServer.Base.CustomFields.CustomField;
@@ -238,6 +239,7 @@ public partial class OrganizationController
             return ErrorInvalidData;
         var row = new SupportServiceLevelsEntity();
         CopyServiceLevel(serviceLevel, row);
+        EnsureServiceLevelQuota(null, row.LevelName);
         _db.SupportServiceLevels.Add(row);
         _db.SaveChanges();
         return row.LevelID;
@@ -248,7 +250,9 @@ public partial class OrganizationController
         DemandAdministrator();
         var row = _db.SupportServiceLevels.Include(l => l.SupportServiceLevelsLicenses).FirstOrDefault(l => l.LevelID == serviceLevel.LevelId)
             ?? throw new InvalidOperationException($"Service level {serviceLevel.LevelId} is not found.");
+        var oldName = row.LevelName;
         CopyServiceLevel(serviceLevel, row);
+        EnsureServiceLevelQuota(oldName, row.LevelName);
         _db.SaveChanges();
     }
 
@@ -287,6 +291,31 @@ public partial class OrganizationController
             return false;
         return _db.HostingPlanQuotas.Any(q => q.Quota.QuotaName.StartsWith("ServiceLevel.")
             && _db.Packages.Any(p => p.PackageID == item.PackageID && p.PlanID == q.PlanID) && q.QuotaValue != 0);
+    }
+
+    /// <summary>
+    /// A level is given to a space by its quota "ServiceLevel.&lt;level name&gt;" (group Service Levels), which plans
+    /// set and the organization's statistics count: made with the level, renamed with it.
+    /// </summary>
+    private void EnsureServiceLevelQuota(string? oldName, string name)
+    {
+        var quota = oldName == null ? null : _db.Quotas.FirstOrDefault(q => q.QuotaName == "ServiceLevel." + oldName);
+        if (quota == null && _db.Quotas.Any(q => q.QuotaName == "ServiceLevel." + name))
+            return;
+        if (quota == null)
+        {
+            var group = _db.ResourceGroups.FirstOrDefault(g => g.GroupName == ResourceGroups.ServiceLevels);
+            if (group == null)
+            {
+                group = new ResourceGroupsEntity { GroupName = ResourceGroups.ServiceLevels, GroupOrder = (_db.ResourceGroups.Max(g => (int?)g.GroupOrder) ?? 0) + 1, ShowGroup = true };
+                _db.ResourceGroups.Add(group);
+                _db.SaveChanges();
+            }
+            quota = new QuotasEntity { GroupID = group.GroupID, QuotaTypeID = 2, QuotaOrder = _db.Quotas.Count(q => q.GroupID == group.GroupID) + 1 };
+            _db.Quotas.Add(quota);
+        }
+        quota.QuotaName = "ServiceLevel." + name;
+        quota.QuotaDescription = name;
     }
 
     private void CopyServiceLevel(ServiceLevel from, SupportServiceLevelsEntity to)
