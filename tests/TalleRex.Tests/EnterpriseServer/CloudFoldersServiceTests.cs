@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.Providers.Base.OS;
@@ -53,20 +54,41 @@ public class CloudFoldersServiceTests
     {
         using var db = new EsDatabase();
         var org = Seed(db);
-        using (var seed = db.Scope(1))
-        {
-            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var plan = new HostingPlansEntity { UserID = 1, PlanName = "Folders", Available = true };
-            context.Add(plan);
-            context.SaveChanges();
-            foreach (var (name, value) in new[] { ("EnterpriseStorage.Folders", 2), ("EnterpriseStorage.DiskStorageSpace", 500), ("EnterpriseStorage.PersonalFoldersDiskStorageSpace", 50) })
-                context.Add(new HostingPlanQuotasEntity { PlanID = plan.PlanID, QuotaID = context.Quotas.Single(q => q.QuotaName == name).QuotaID, QuotaValue = value });
-            context.Packages.Single(p => p.PackageID == org.PackageId).PlanID = plan.PlanID;
-            context.SaveChanges();
-        }
+        Plan(db, org, ("EnterpriseStorage.Folders", 2), ("EnterpriseStorage.DiskStorageSpace", 500), ("EnterpriseStorage.PersonalFoldersDiskStorageSpace", 50));
         using var scope = db.Scope(org.CustomerId, UserRole.User);
         var stats = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>().GetStatisticsByOrganization(org.ItemId);
         Assert.Equal((2, 500, 50), (stats.AllocatedEnterpriseStorageFolders, stats.AllocatedEnterpriseStorageSpace, stats.AllocatedEnterpriseStoragePersonalFoldersSpaces));
+    }
+
+    [Fact]
+    public async Task The_organization_statistics_that_the_folders_pages_read_count_the_folders_made_against_the_quotas()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        Plan(db, org, ("EnterpriseStorage.Folders", 2), ("EnterpriseStorage.DiskStorageSpace", 3072));
+        using var client = new HttpClient(new FileServer());
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        foreach (var name in new[] { "Projects", "Archive" })
+            await Page(scope, org.CustomerId).CreateEnterpriseFolder(new SharedFolderAdd { OrgItemId = org.ItemId, Name = name, FolderSize = 1, FsrmQuotaType = FolderQuotaType.Hard });
+        var stats = scope.ServiceProvider.GetRequiredService<IOrganizationController>().GetOrganizationStatisticsByOrganization(org.ItemId);
+        Assert.Equal((2, 2, 3072, 2048), (stats.AllocatedEnterpriseStorageFolders, stats.CreatedEnterpriseStorageFoldersCurrentOrganization,
+            stats.AllocatedEnterpriseStorageSpace, stats.UsedEnterpriseStorageSpaceCurrentOrganization));
+    }
+
+    /// <summary>Puts the organization's space on a plan of the cloud folders group with these quotas.</summary>
+    private static void Plan(EsDatabase db, UserRolesServiceTests.Org org, params (string Name, int Value)[] quotas)
+    {
+        using var seed = db.Scope(1);
+        var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var plan = new HostingPlansEntity { UserID = 1, PlanName = "Folders", Available = true };
+        context.Add(plan);
+        context.SaveChanges();
+        foreach (var (name, value) in quotas)
+            context.Add(new HostingPlanQuotasEntity { PlanID = plan.PlanID, QuotaID = context.Quotas.Single(q => q.QuotaName == name).QuotaID, QuotaValue = value });
+        context.Add(new HostingPlanResourcesEntity { PlanID = plan.PlanID, GroupID = context.ResourceGroups.Single(g => g.GroupName == "CynedexCloudFolders").GroupID });
+        context.Packages.Single(p => p.PackageID == org.PackageId).PlanID = plan.PlanID;
+        context.SaveChanges();
     }
 
     /// <summary>The organization of <see cref="UserRolesServiceTests.SeedOrganization"/>, its space with a cloud folders service and an OS service on fs01.</summary>

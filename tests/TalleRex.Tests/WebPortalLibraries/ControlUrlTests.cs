@@ -57,12 +57,14 @@ public class ControlUrlTests
         // Each went to an older address ("spaceexchangeserver/mailboxplans", "useraccountpolicysettings/...") that no
         // page answers: a saved mailbox plan returns to the plans list, the lists' buttons open their create, edit and
         // delete pages, the service level page's save and exit return to its list, a user's cloud folders tab sends a
-        // space with no users domain to the shared folders list, the server list opens the server edit page, the plan and
+        // space with no users domain to the shared folders list, whose Add folder button and rows open the folder's create
+        // and details pages, the server list opens the server edit page, the plan and
         // add-on lists their create and inherited pages.
         Assert.All(new[] { Control.SpaceExchangeServer_Mailboxplans, Control.SpaceExchangeServer_EditMailboxPlan, Control.SpaceExchangeServer_Mailboxes,
                 Control.SpaceExchangeServer_CreateMailbox, Control.SpaceExchangeServer_MailboxDelete, Control.SpaceExchangeServer_Dlists, Control.SpaceExchangeServer_CreateDlist,
                 Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicy, Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyAdd,
                 Control.UserAccountPolicySettings_HostedOrganizationServiceLevelsPolicyEdit, Control.SpaceExchangeServer_EnterpriseStorageFolders,
+                Control.SpaceExchangeServer_CreateEnterpriseStorageFolder, Control.SpaceExchangeServer_EnterpriseStorageFolderSettings,
                 Control.Servers_EditServer, Control.HostingPlans_Add, Control.HostingPlans_InheritedPlans, Control.HostingAddons_Add, Control.HostingAddons_InheritedPlans,
                 // The organization's users list and a user's edit page and tabs (the tabs' links come from the portal server).
                 Control.SpaceExchangeServer_Users, Control.SpaceExchangeServer_EditUser, Control.SpaceExchangeServer_OrganizationUserSetup, Control.SpaceExchangeServer_UserMemberof,

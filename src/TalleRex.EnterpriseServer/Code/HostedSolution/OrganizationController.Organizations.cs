@@ -340,6 +340,12 @@ public partial class OrganizationController
         }
         var mailboxTypes = new[] { ExchangeAccountType.Mailbox, ExchangeAccountType.Room, ExchangeAccountType.Equipment, ExchangeAccountType.SharedMailbox };
         var groupTypes = new[] { ExchangeAccountType.SecurityGroup, ExchangeAccountType.DefaultSecurityGroup };
+        // The organizations' cloud folders (type 1 personal, else shared), each with its quota's size.
+        var folders = _db.StorageSpaceFolders.Where(f => f.ItemId != null && orgIds.Contains(f.ItemId.Value))
+            .Select(f => new { f.ItemId, Personal = f.FolderType == 1, f.FsrmQuotaSizeBytes }).ToList();
+        int Folders(bool personal, bool current) => folders.Count(f => f.Personal == personal && (!current || f.ItemId == itemId));
+        int FoldersMb(bool personal, bool current) =>
+            (int)(folders.Where(f => f.Personal == personal && (!current || f.ItemId == itemId)).Sum(f => f.FsrmQuotaSizeBytes) / (1024 * 1024));
         return new OrganizationStatistics
         {
             AllocatedUsers = Allocated(packageId, UsersQuota),
@@ -385,10 +391,18 @@ public partial class OrganizationController
             AllocatedO365Users = -1,
             AllocatedO365Domains = -1,
             AllocatedO365Groups = -1,
-            // The cloud folders' space (MB): the shared folders' quotas against the space's allotment.
+            // The cloud folders and their space (MB, the folders' quotas) against the space's allotment.
+            AllocatedEnterpriseStorageFolders = Allocated(packageId, "EnterpriseStorage.Folders"),
+            CreatedEnterpriseStorageFolders = Folders(false, false),
+            CreatedEnterpriseStorageFoldersCurrentOrganization = Folders(false, true),
             AllocatedEnterpriseStorageSpace = Allocated(packageId, "EnterpriseStorage.DiskStorageSpace"),
-            UsedEnterpriseStorageSpace = (int)(_db.StorageSpaceFolders.Where(f => f.ItemId != null && orgIds.Contains(f.ItemId.Value) && (f.FolderType ?? 0) == 0)
-                .Select(f => f.FsrmQuotaSizeBytes).AsEnumerable().Sum() / (1024 * 1024)),
+            UsedEnterpriseStorageSpace = FoldersMb(false, false),
+            UsedEnterpriseStorageSpaceCurrentOrganization = FoldersMb(false, true),
+            AllocatedEnterpriseStoragePersonalFolders = Allocated(packageId, "EnterpriseStorage.PersonalFolders"),
+            CreatedEnterpriseStoragePersonalFolders = Folders(true, false),
+            CreatedEnterpriseStoragePersonalFoldersCurrentOrganization = Folders(true, true),
+            AllocatedEnterpriseStoragePersonalFoldersSpaces = Allocated(packageId, "EnterpriseStorage.PersonalFoldersDiskStorageSpace"),
+            UsedEnterpriseStoragePersonalFoldersSpaces = FoldersMb(true, false),
         };
     }
 
