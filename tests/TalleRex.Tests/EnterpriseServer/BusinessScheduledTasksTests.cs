@@ -223,6 +223,45 @@ public class BusinessScheduledTasksTests
     }
 
     [Fact]
+    public async Task UltiPro_sync_writes_the_switched_on_fields_of_the_matching_users()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        // ann is a Microsoft 365 account: no directory is reached, so the panel's own fields are read back here.
+        var org = UserRolesServiceTests.SeedOrganization(db, (context, _) =>
+        {
+            context.ExchangeAccounts.Single(a => a.AccountName == "ann").IsO365Account = true;
+            context.SaveChanges();
+        });
+        var seed = Path.GetTempFileName();
+        File.WriteAllText(seed, """{"userName":"api","password":"p","apiKey":"K1","employees":[{"employeeId":"E1","emailAddress":"ANN@acme.test","emailAddressAlternate":"ann@home.test","dateOfBirth":"1990-04-01","jobDescription":"Engineer","originalHireDate":"2019-03-01"},{"employeeId":"E2","emailAddress":"zed@acme.test","originalHireDate":"2020-01-01"}]}""");
+        await using var ultiPro = global::UltiPro.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0", "--Seed", seed]);
+        await ultiPro.StartAsync();
+        db.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>()["Connectors:UltiPro:ApiBaseUrl"] = ultiPro.Urls.First();
+        using (var scope = db.Scope(1))
+        {
+            var orgs = scope.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>();
+            var settings = orgs.GetOrganizationGeneralSettings(org.ItemId);
+            (settings.UltimateSyncEnabled, settings.UltimateApiUserName, settings.UltimateApiPassword, settings.UltimateApiKey) = (true, "api", "p", "K1");
+            (settings.SyncAlternateEmailWithUltimate, settings.SyncHireDateWithUltimate) = (true, true);
+            orgs.UpdateOrganizationGeneralSettings(org.ItemId, settings);
+        }
+        var taskId = global::TalleRex.EnterpriseServer.Code.HostedSolution.UltiProSyncTask.TaskId;
+        await run.Run(org.PackageId, taskId, new Dictionary<string, string> { ["EMAIL_ADDRESS_TO_NOTIFY"] = "hr@panel.test", ["TEST_MODE"] = "true" });
+        await run.Run(org.PackageId, taskId, new Dictionary<string, string> { ["EMAIL_ADDRESS_TO_NOTIFY"] = "hr@panel.test" });
+
+        // Test mode wrote nothing: the real run still finds both changes.
+        Assert.All(run.Letters, l => Assert.Contains("Acme: ann@acme.test: alternate e-mail &#39;&#39; -&gt; &#39;ann@home.test&#39;, hire date &#39;&#39; -&gt; &#39;2019-03-01&#39;", l.Body));
+        Assert.Contains("1 of 2 employees matched users, 1 would be changed (test mode).", run.Letters.Single(l => l.Subject == "UltiPro sync (test mode)").Body);
+        using var check = db.Scope(1);
+        var orgs2 = check.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.HostedSolution.IOrganizationController>();
+        var ann = orgs2.GetUserGeneralSettings(org.ItemId, org.Ann);
+        Assert.Equal(("ann@home.test", null), (ann.AlternateEmailAddress, ann.JobTitle));
+        Assert.Equal(new DateTime(2019, 3, 1), orgs2.GetOrganizationUserDateProperty(org.Ann, global::TalleRex.EnterpriseServer.Base.HostedSolution.UserProperty.DateOfHire));
+        Assert.Null(orgs2.GetOrganizationUserDateProperty(org.Ann, global::TalleRex.EnterpriseServer.Base.HostedSolution.UserProperty.DateOfBirth));
+    }
+
+    [Fact]
     public async Task Service_desk_sync_makes_the_technicians_requests_connectwise_tickets_with_their_notes()
     {
         using var db = new EsDatabase();

@@ -1103,6 +1103,9 @@ public partial class OrganizationController
         user.Fax = remote.Fax;
         user.HomePhone = remote.HomePhone;
         user.MobilePhone = remote.MobilePhone;
+        user.Extension1 = remote.Extension1;
+        user.DirectPhone = remote.DirectPhone;
+        user.Extension2 = remote.Extension2;
         user.Pager = remote.Pager;
         user.WebPage = remote.WebPage;
         user.Notes = remote.Notes;

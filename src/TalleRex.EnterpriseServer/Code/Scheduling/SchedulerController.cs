@@ -182,7 +182,7 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling
             (Mailchimp.MailchimpSyncTask.TaskId, UserRole.Administrator, ["LIST1_USE:Boolean=false", "LIST1_ID", "LIST1_NAME", "LIST2_USE:Boolean=false", "LIST2_ID", "LIST2_NAME", "LIST3_USE:Boolean=false", "LIST3_ID", "LIST3_NAME", "EMAIL_ADDRESS_TO_NOTIFY"], typeof(Mailchimp.MailchimpSyncTask).FullName),
             (Google.GoogleDomainSharedContactsSyncTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY"], typeof(Google.GoogleDomainSharedContactsSyncTask).FullName),
             (ManageEngine.ServiceDeskConnectWiseSyncTask.TaskId, UserRole.User, ["EMAIL_ADDRESS_TO_NOTIFY", "NOT_ESCALATE_AFTER_HOURS:Boolean=false"], typeof(ManageEngine.ServiceDeskConnectWiseSyncTask).FullName),
-            ("SCHEDULE_TASK_ULTIPRO_SYNC", UserRole.Administrator, ["EMAIL_ADDRESS_TO_NOTIFY", "TEST_MODE:Boolean=false", "NOT_ESCALATE_AFTER_HOURS:Boolean=false"], null),
+            (UltiProSyncTask.TaskId, UserRole.Administrator, ["EMAIL_ADDRESS_TO_NOTIFY", "TEST_MODE:Boolean=false", "NOT_ESCALATE_AFTER_HOURS:Boolean=false"], typeof(UltiProSyncTask).FullName),
 
             // Check-in, timesheets and skillsets.
             (CheckIn.CheckInApprovalRequestsTask.DailyTaskId, UserRole.Administrator, [], typeof(CheckIn.CheckInApprovalRequestsTask).FullName),
