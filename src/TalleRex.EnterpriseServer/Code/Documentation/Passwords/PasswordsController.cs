@@ -387,9 +387,12 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
         }
 
         /// <summary>
-        /// The button opens the password manager for whoever may store passwords: a signed-in user.
+        /// The button opens the password manager for a signed-in user whose password manager policy turns it on.
         /// </summary>
-        public PasswordManagerButton GetPasswordManagementButton() => new() { Enabled = _security.IsAuthenticated };
+        public PasswordManagerButton GetPasswordManagementButton() => new()
+        {
+            Enabled = _security.IsAuthenticated && bool.TryParse(Users.UserSettingsStore.Load(_db, _security.UserId, UserSettings.AZURE_KEY_VAULT_POLICY)[UserSettings.AZURE_KEY_VAULT_ENABLED], out var on) && on,
+        };
 
         // ---- shared with the notes, the certificates and the log ----
 
