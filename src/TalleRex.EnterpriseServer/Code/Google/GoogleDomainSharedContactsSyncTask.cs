@@ -174,7 +174,6 @@ public class GoogleDomainSharedContactsSyncTask : Scheduler.IScheduleTaskWork
     private void Letter(ScheduleInfo schedule, string addresses, string template, List<string> lines)
     {
         var items = string.Join("<br/>", lines.Select(global::System.Net.WebUtility.HtmlEncode));
-        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, addresses, template, "Google domain shared contacts sync", items,
-            new Dictionary<string, string> { ["Items"] = items });
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, addresses, template, "Google domain shared contacts sync", items);
     }
 }

@@ -24,6 +24,9 @@ public partial class OrganizationController
     /// <summary>The organization's property (ServiceItemProperties) that names its organization service level.</summary>
     internal const string OrgServiceLevelProperty = "OrganizationServiceLevelId";
 
+    /// <summary>A space gives the level of this name and the accounts it counts by the quota "ServiceLevel.&lt;level name&gt;".</summary>
+    private const string ServiceLevelQuotaPrefix = "ServiceLevel.";
+
     /// <summary>The address of a location has no column: it is kept on the organization, one property per location.</summary>
     private static string LocationAddressProperty(int locationId) => "LocationAddress." + locationId;
 
@@ -289,7 +292,7 @@ public partial class OrganizationController
         var item = DemandOrgItem(itemId);
         if (!_db.SupportServiceLevels.Any())
             return false;
-        return _db.HostingPlanQuotas.Any(q => q.Quota.QuotaName.StartsWith("ServiceLevel.")
+        return _db.HostingPlanQuotas.Any(q => q.Quota.QuotaName.StartsWith(ServiceLevelQuotaPrefix)
             && _db.Packages.Any(p => p.PackageID == item.PackageID && p.PlanID == q.PlanID) && q.QuotaValue != 0);
     }
 
@@ -299,9 +302,8 @@ public partial class OrganizationController
     /// </summary>
     private void EnsureServiceLevelQuota(string? oldName, string name)
     {
-        var quota = oldName == null ? null : _db.Quotas.FirstOrDefault(q => q.QuotaName == "ServiceLevel." + oldName);
-        if (quota == null && _db.Quotas.Any(q => q.QuotaName == "ServiceLevel." + name))
-            return;
+        QuotasEntity? Find(string level) => _db.Quotas.FirstOrDefault(q => q.QuotaName == ServiceLevelQuotaPrefix + level);
+        var quota = (oldName == null ? null : Find(oldName)) ?? Find(name);
         if (quota == null)
         {
             var group = _db.ResourceGroups.FirstOrDefault(g => g.GroupName == ResourceGroups.ServiceLevels);
@@ -314,7 +316,7 @@ public partial class OrganizationController
             quota = new QuotasEntity { GroupID = group.GroupID, QuotaTypeID = 2, QuotaOrder = _db.Quotas.Count(q => q.GroupID == group.GroupID) + 1 };
             _db.Quotas.Add(quota);
         }
-        quota.QuotaName = "ServiceLevel." + name;
+        quota.QuotaName = ServiceLevelQuotaPrefix + name;
         quota.QuotaDescription = name;
     }
 

@@ -380,9 +380,9 @@ public partial class OrganizationController
             CreatedRdsUsersCurrentOrganization = RdsUsers([itemId]),
             O365Offers = MicrosoftOnlineServices.Office365LicensesController.OfferQuotas(_db, _packages, packageId),
             // The space's service level quotas ("ServiceLevel.<level name>"), each used by the accounts given that level.
-            ServiceLevels = (_packages.GetPackageContext(packageId, false)?.QuotasArray ?? []).Where(q => q.QuotaName.StartsWith("ServiceLevel.", StringComparison.Ordinal)).Select(q =>
+            ServiceLevels = (_packages.GetPackageContext(packageId, false)?.QuotasArray ?? []).Where(q => q.QuotaName.StartsWith(ServiceLevelQuotaPrefix, StringComparison.Ordinal)).Select(q =>
             {
-                var level = q.QuotaName["ServiceLevel.".Length..];
+                var level = q.QuotaName[ServiceLevelQuotaPrefix.Length..];
                 q.QuotaUsedValue = _db.ExchangeAccounts.Count(a => orgIds.Contains(a.ItemID) && _db.SupportServiceLevels.Any(l => l.LevelID == a.LevelID && l.LevelName == level));
                 return q;
             }).ToList(),

@@ -227,7 +227,6 @@ public class UltiProSyncTask : Scheduler.IScheduleTaskWork
     private void Letter(ScheduleInfo schedule, string addresses, List<string> lines, bool testMode)
     {
         var items = string.Join("<br/>", lines.Select(global::System.Net.WebUtility.HtmlEncode));
-        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, addresses, "UltiProSyncTaskLetter", testMode ? "UltiPro sync (test mode)" : "UltiPro sync", items,
-            new Dictionary<string, string> { ["Items"] = items });
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, addresses, "UltiProSyncTaskLetter", testMode ? "UltiPro sync (test mode)" : "UltiPro sync", items);
     }
 }

@@ -116,7 +116,7 @@ public class MailchimpSyncTask : Scheduler.IScheduleTaskWork
 
         var body = $"{people.Count} users of the organizations, {lists.Count} lists:\r\n" + string.Join("\r\n", report);
         ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "MailChimpSyncReportLetter", "Mailchimp sync report",
-            body.Replace("\r\n", "<br/>"), new Dictionary<string, string> { ["Items"] = body.Replace("\r\n", "<br/>") });
+            body.Replace("\r\n", "<br/>"));
     }
 
     /// <summary>Mailchimp's answer; a refusal (its problem detail's title and detail) throws.</summary>
