@@ -789,8 +789,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Tran
                 childBuilder => {
                     childBuilder.OpenComponent<Dropdown<string>>(0);
                     childBuilder.AddComponentParameter(1, "Items", MessageClassifications);
-                    childBuilder.AddComponentParameter(2, "Value", Rule.ApplyIfHasClassification);
-                    childBuilder.AddComponentParameter(3, "ValueChanged", EventCallback.Factory.Create<string>(this, value => Rule.ApplyIfHasClassification = value));
+                    childBuilder.AddComponentParameter(2, "SelectedKey", Rule.ApplyIfHasClassification);
+                    childBuilder.AddComponentParameter(3, "SelectedKeyChanged", EventCallback.Factory.Create<string>(this, value => Rule.ApplyIfHasClassification = value));
                     childBuilder.CloseComponent();
                 });
 

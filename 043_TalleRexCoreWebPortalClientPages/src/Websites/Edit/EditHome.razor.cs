@@ -313,8 +313,8 @@ public class EditHome : ComponentBase, IDisposable
                 content.OpenComponent<Dropdown<int>>(115);
                 content.AddComponentParameter(116, "Style", ButtonStyle.Primary);
                 content.AddComponentParameter(117, "Items", _unassignedIPAddresses?.ToArray());
-                content.AddComponentParameter(118, "Value", _selectedDedicatedIPAddress);
-                content.AddComponentParameter(119, "ValueChanged", EventCallback.Factory.Create<int>(this, value => { _selectedDedicatedIPAddress = value; }));
+                content.AddComponentParameter(118, "SelectedKey", _selectedDedicatedIPAddress);
+                content.AddComponentParameter(119, "SelectedKeyChanged", EventCallback.Factory.Create<int>(this, value => { _selectedDedicatedIPAddress = value; }));
                 content.CloseComponent();
                 content.OpenElement(120, "div");
                 content.AddAttribute(121, "class", "website-edit-ip-switcher-actions");

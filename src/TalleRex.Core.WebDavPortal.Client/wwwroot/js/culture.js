@@ -8,3 +8,9 @@ window.culture = {
         return name;
     }
 };
+
+// scrollToSection(id) (the start page, opened at /#apps): scrolls the page to the section of that id, if it is there.
+window.scrollToSection = function (id) {
+    var section = document.getElementById(id);
+    if (section) section.scrollIntoView({ behavior: "smooth", block: "start" });
+};

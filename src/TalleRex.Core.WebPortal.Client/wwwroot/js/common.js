@@ -68,3 +68,40 @@ window.selectNavMenuItem = function (id) {
         if (p.tagName === "LI") p.classList.add("open");
     }
 };
+
+// The home page's sentiment widget draws its trend tabs with Chart.js (js/chartjs): each tab gives its canvas's id,
+// the chart's data and its options, and draws again into the same canvas on a new list or skin, so a chart already
+// there is replaced. sentimentCharts keeps them by id until destroySentimentChart(id) frees one (an unknown id too).
+window.sentimentCharts = {};
+
+function drawSentimentChart(id, config) {
+    window.destroySentimentChart(id);
+    var canvas = document.getElementById(id);
+    if (!canvas || !window.Chart) return;
+    window.sentimentCharts[id] = new Chart(canvas, config);
+}
+
+// initSentimentTrendChart(id, data, options) (SentimentTrendTab): the daily positive, neutral and negative counts as
+// stacked bars.
+window.initSentimentTrendChart = function (id, data, options) {
+    drawSentimentChart(id, { type: "bar", data: data, options: options });
+};
+
+// initNegativeTrendChart(id, data, options) (NegativeTrendTab): the daily negative counts as a line, each point
+// labelled with its value (the datalabels plugin; formatter "value"), the labels by turns above and below the points
+// (align "alternating") in the colour of the theme's axis that the data gives as jsColor.
+window.initNegativeTrendChart = function (id, data, options) {
+    var labels = options.plugins && options.plugins.datalabels;
+    if (labels) {
+        if (labels.formatter === "value") labels.formatter = value => value;
+        if (labels.align === "alternating") labels.align = context => context.dataIndex % 2 ? "bottom" : "top";
+        if (data.jsColor) labels.color = data.jsColor;
+    }
+    drawSentimentChart(id, { type: "line", data: data, options: options, plugins: window.ChartDataLabels ? [ChartDataLabels] : [] });
+};
+
+window.destroySentimentChart = function (id) {
+    var chart = window.sentimentCharts[id];
+    if (chart) chart.destroy();
+    delete window.sentimentCharts[id];
+};

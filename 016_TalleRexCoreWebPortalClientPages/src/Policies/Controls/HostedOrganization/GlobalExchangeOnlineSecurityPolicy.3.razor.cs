@@ -147,9 +147,9 @@ public partial class GlobalExchangeOnlineSecurityPolicy : ControlBase<GlobalExch
 				editor.OpenComponent<Radio<Microsoft365SecurityAntiMalwarePolicyFileTypeActionUi>>(0);
 				editor.AddComponentParameter(1, "Items", FileTypeActionDictionary);
 				editor.AddAttribute(2, "class", "mb-0");
-				editor.AddComponentParameter(3, "divClass", "my-2");
-				editor.AddComponentParameter(4, "Value", Model.AntiMalwarePolicy.FileTypeAction);
-				editor.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<Microsoft365SecurityAntiMalwarePolicyFileTypeActionUi>(this,
+				editor.AddComponentParameter(3, "ItemClass", "my-2");
+				editor.AddComponentParameter(4, "SelectedItem", Model.AntiMalwarePolicy.FileTypeAction);
+				editor.AddComponentParameter(5, "SelectedItemChanged", EventCallback.Factory.Create<Microsoft365SecurityAntiMalwarePolicyFileTypeActionUi>(this,
 					value => Model.AntiMalwarePolicy.FileTypeAction = value));
 				editor.CloseComponent();
 			}, "mb-0");
