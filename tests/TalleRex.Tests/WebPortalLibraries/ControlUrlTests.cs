@@ -40,9 +40,9 @@ public class ControlUrlTests
         // The home page's domains widget looks for the menu link whose page is the domains page.
         Assert.Equal(Page.SpaceDomains, UrlInfo.Parse("/" + UrlInfo.BuildUrl(Control.SpaceDomains_Index, packageId: 3)).Control.Page);
 
-        // Two groups' views under one route: the one that the page renders takes it, the other keeps its own address.
+        // Two groups' views under one page group: each takes the route of its own page.
         Assert.Equal("web/websites/index", UrlInfo.BuildUrl(Control.SpaceWebSites_Index));
-        Assert.Equal("spacewebipaddresses/index", UrlInfo.BuildUrl(Control.SpaceWebIPAddresses_Index));
+        Assert.Equal("web/websites/ip-addresses", UrlInfo.BuildUrl(Control.SpaceWebIPAddresses_Index));
         Assert.Contains(Control.SpaceWebIPAddresses_Index, Control.Controls);
     }
 

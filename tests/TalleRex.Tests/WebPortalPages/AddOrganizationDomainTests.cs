@@ -46,6 +46,6 @@ public class AddOrganizationDomainTests
 		await cut.InvokeAsync(() => save.Instance.OnSaveClick.InvokeAsync());
 		Assert.All(fake.Calls, c => Assert.Equal(new object?[] { 4, "first.com" }, c.Args));
 		Assert.Equal(QuotaUi.SE_HostedDomains, quotaFake.Calls.Single().Args[1]);
-		Assert.Contains("spaceexchangeserver/orgdomains", navigation.Uri);
+		Assert.Contains("organizations/organization/org-domains", navigation.Uri);
 	}
 }

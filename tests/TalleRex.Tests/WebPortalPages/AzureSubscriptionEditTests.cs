@@ -45,7 +45,7 @@ public class AzureSubscriptionEditTests
 		Assert.Equal((4, "sub-1"), ((int)update.Args[0]!, (string)update.Args[1]!));
 		Assert.Equal("new@example.com", ((AzureSubscriptionModel)update.Args[2]!).SecurityContactEmails);
 		if (updateSucceeds)
-			Assert.EndsWith("azuresubscriptions?packageId=2&orgItemId=4", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+			Assert.EndsWith("organizations/azure/azure-subscriptions/index?packageId=2&orgItemId=4", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 		else
 			Assert.EndsWith("edit?orgItemId=4&packageId=2&id=sub-1", navigation.Uri);
 	}

@@ -37,7 +37,7 @@ public class DiskSpaceDashboardPanelTests
 		cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("leaf-space")).QuerySelector("i.fa-eye")!.ParentElement!.Click();
 		Assert.EndsWith("diskspacereport/customeredit?packageId=4", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 		cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("parent-space")).QuerySelector("i.fa-eye")!.ParentElement!.Click();
-		Assert.EndsWith("diskspacereport/edit?packageId=5", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("dashboards/diskspace-dashboard/details?packageId=5", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 		Assert.Equal(7, (int)fake.Calls.Single().Args[0]!);
 	}
 }

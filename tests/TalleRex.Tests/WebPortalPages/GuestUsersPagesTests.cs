@@ -88,6 +88,6 @@ public class GuestUsersPagesTests
 		var sent = (ReportScheduleModel)save.Args[2]!;
 		Assert.Equal("owner@space.test", sent.Email);
 		Assert.Empty(sent.NotificationGroupIds);
-		Assert.Contains("organizationazureguestusers?packageId=2&orgItemId=9", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.Contains("organizations/azure/guest-users?packageId=2&orgItemId=9", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 	}
 }

@@ -60,6 +60,6 @@ public class HostedOrganizationDeleteTests
 		await cut.InvokeAsync(() => buttons.Instance.OnSaveClick.InvokeAsync());
 
 		Assert.Equal([9, true], Assert.Single(fake.Calls).Args);
-		Assert.EndsWith("spaceexchangeserver/organizations?userId=3&packageId=2", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("organizations/organization/hosted-organizations?userId=3&packageId=2", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 	}
 }

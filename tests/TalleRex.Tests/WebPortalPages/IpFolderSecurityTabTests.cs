@@ -33,11 +33,11 @@ public class IpFolderSecurityTabTests
 		await cut.Find(".website-tab-add-button").ClickAsync(new());
 
 		Assert.Equal(2, requested.Count);
-		Assert.Contains("spacewebsites/editipsecurefolder", requested[0]);
+		Assert.Contains("web/websites/edit-secure-folder", requested[0]);
 		Assert.Contains("id=9", requested[0]);
 		Assert.Contains("path=docs/private", requested[0]);
 		Assert.Equal(cut.FindAll(".website-ip-access-folder")[0].GetAttribute("href"), requested[0]);
-		Assert.Contains("spacewebsites/addipsecurefolder", requested[1]);
+		Assert.Contains("web/websites/add-secure-folder", requested[1]);
 		Assert.Contains("id=9", requested[1]);
 		Assert.DoesNotContain("path=", requested[1]);
 	}

@@ -46,6 +46,6 @@ public class SkillsetUpdateRequestReviewTests
 
 		var approve = Assert.Single(fake.Calls, c => c.Name == nameof(ISkillsetDefinitionsController.ApproveSkillsetUpdateRequest));
 		Assert.Equal([4, 21, "Certificates checked"], approve.Args);
-		Assert.Contains("skillsetupdaterequests", navigation.Uri);
+		Assert.Contains("skillset-definition-policy/update-requests", navigation.Uri);
 	}
 }

@@ -46,16 +46,12 @@ public partial class Index
     }
 
     /// <summary>
-    /// Builds the Edit page link for the Name column, passing the template id as the Id query
-    /// parameter.
+    /// Builds the Edit page link for the Name column, passing the template id in the path, where the
+    /// Edit page's route takes it.
     /// </summary>
     static string BuildEditTemplateUrl(int id)
     {
-        var qparam = new QueryParams
-        {
-            { QueryParam.Id, id.ToString() }
-        };
-        return UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Edit, queryParams: qparam);
+        return UrlInfo.BuildUrl(Control.WindowsAutopilotTemplates_Edit) + "/" + id.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
