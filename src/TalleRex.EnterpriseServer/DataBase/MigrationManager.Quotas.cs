@@ -37,7 +37,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Os, "OS.FileManager", OnOff),
                 (ResourceGroups.Os, "OS.MinimumTaskInterval", Count),
                 (ResourceGroups.Os, "OS.BrandingPolicyImagesAllow", OnOff),
-                (ResourceGroups.System, "AccountManagement.Customers", Count),
+                // A reseller's customers are given per space on the plan, add-on and space editors, which leave out the System group.
+                (ResourceGroups.Os, "AccountManagement.Customers", Count),
                 (ResourceGroups.Web, "Web.Sites", Count),
                 (ResourceGroups.Web, "Web.IPAddresses", Count),
                 (ResourceGroups.Web, "Web.SharedSSL", Count),

@@ -8,6 +8,7 @@ using TalleRex.Core.WebPortal.Server.Controllers.Account;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Account;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
+using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.Helpers;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -101,5 +102,53 @@ public class UserServiceTests
             await Assert.ThrowsAnyAsync<Exception>(() => users.GetUserByIdAsync(b));
             await Assert.ThrowsAnyAsync<Exception>(() => users.ChangeUserPasswordAsync(b, "long enough 1"));
         }
+    }
+
+    [Fact]
+    public async Task A_resellers_space_given_two_customers_on_the_plan_editor_lets_it_create_two_from_the_customers_page()
+    {
+        using var db = new EsDatabase();
+        int reseller;
+        using (var scope = db.Scope(1))
+        {
+            var (proxies, page) = Portal(scope, Admin, PeerPermContext.Admin);
+            reseller = await page.AddCustomer(new UserCreationModel { Username = "north", Role = UserRoleUi.Reseller, OwnerId = 1, Password = "Str0ng!Pass", Email = "north@example.test" });
+
+            // The customers quota as the plan editor offers it: in a group that the editor shows (it leaves out System).
+            var editor = await proxies.Packages.GetHostingPlanQuotasAsync(-1, 0, 0);
+            var quota = editor.Tables[1].Rows.Cast<System.Data.DataRow>().Single(q => (string)q["QuotaName"] == "AccountManagement.Customers");
+            var group = editor.Tables[0].Rows.Cast<System.Data.DataRow>().Single(g => (int)g["GroupID"] == (int)quota["GroupID"]);
+            Assert.NotEqual("System", (string)group["GroupName"]);
+            var planId = await proxies.Packages.AddHostingPlanAsync(new HostingPlanInfo
+            {
+                PlanName = "Resellers", UserId = 1, Available = true,
+                Groups = [new HostingPlanGroupInfo { GroupId = (int)group["GroupID"], Enabled = true }],
+                Quotas = [new HostingPlanQuotaInfo { QuotaId = (int)quota["QuotaID"], QuotaValue = 2 }],
+            });
+            Assert.True((await proxies.Packages.AddPackageWithResourcesAsync(reseller, planId, "North", 1, false, false, "", false, false, null, false, "")).Result > 0);
+        }
+
+        // Each page call is a request of its own, as from the create-customer page.
+        async Task<T> AsReseller<T>(Func<UsersController, Task<T>> call)
+        {
+            using var scope = db.Scope(reseller, UserRole.Reseller);
+            return await call(Portal(scope, new UserInfo { UserId = reseller, Username = "north", Role = UserRole.Reseller }, PeerPermContext.Reseller).Page);
+        }
+        UserCreationModel Customer(string name) => new() { Username = name, OwnerId = reseller, Password = "Str0ng!Pass", Email = name + "@example.test" };
+        await AsReseller(page => page.AddCustomer(Customer("alpha")));
+        await AsReseller(page => page.AddCustomer(Customer("bravo")));
+        Assert.Equal(["alpha", "bravo"], (await AsReseller(page => page.GetCustomersAll(reseller))).Select(c => c.UserName).Order());
+        var full = await Assert.ThrowsAsync<InvalidOperationException>(() => AsReseller(page => page.AddCustomer(Customer("charlie"))));
+        Assert.StartsWith("Customer creation limit reached", full.Message);
+
+        // The reseller policy switched off (the administrator's, which the reseller inherits) refuses before the quota.
+        using (var scope = db.Scope(1))
+            Assert.Equal(0, await Portal(scope, Admin, PeerPermContext.Admin).Proxies.Users.UpdateUserSettingsAsync(1, new UserSettings
+            {
+                UserId = 1, SettingsName = UserSettings.TALLEREX_RESELLER_ACCOUNT_PROFILE_POLICY,
+                SettingsArray = [[UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_CUSTOMER_CREATION, "false"]],
+            }));
+        var refused = await Assert.ThrowsAsync<InvalidOperationException>(() => AsReseller(page => page.AddCustomer(Customer("delta"))));
+        Assert.Equal("Customer creation is not allowed for resellers.", refused.Message);
     }
 }
