@@ -410,7 +410,13 @@ public partial class PackageController
         return SearchPackages(userId);
     }
 
-    private sealed record UsageRow(int PackageID, string? PackageName, int UserID, string? Username, long Allocated, long Used, long Usage, string? GroupName);
+    /// <summary>
+    /// A space's row of the disk space and bandwidth dashboards: its nested spaces, status, owner (with e-mail and
+    /// comments), the quota's allocation (MB, -1 unlimited) and what the space and its nested spaces use of it (MB, and
+    /// as a percentage of a limited allocation).
+    /// </summary>
+    private sealed record UsageRow(int PackageID, string? PackageName, int PackagesNumber, int StatusID, int UserID, string? Username,
+        string? Email, string? UserComments, int QuotaValue, int Used, int UsagePercentage);
 
     /// <summary>Per space: the MB used of the quota (disk space or bandwidth) against its allocation.</summary>
     private List<UsageRow> UsageRows(IEnumerable<int> packageIds, string quotaName, Func<List<int>, Dictionary<int, long>> used)
@@ -418,15 +424,25 @@ public partial class PackageController
         var packages = _db.Packages.Where(p => packageIds.Contains(p.PackageID)).ToList();
         var quota = _db.Quotas.FirstOrDefault(q => q.QuotaName == quotaName);
         var userIds = packages.Select(p => p.UserID).Distinct().ToList();
-        var users = _db.Users.Where(u => userIds.Contains(u.UserID)).ToDictionary(u => u.UserID, u => u.Username);
-        var usage = used(packages.Select(p => p.PackageID).ToList());
+        var users = _db.Users.Where(u => userIds.Contains(u.UserID)).ToDictionary(u => u.UserID);
+        var nested = packages.ToDictionary(p => p.PackageID, p => NestedPackageIds(p.PackageID));
+        var usage = used(nested.Values.SelectMany(ids => ids).Distinct().ToList());
         return packages.Select(p =>
         {
             var allocated = quota == null ? -1 : PackageQuotaValues(p).GetValueOrDefault(quota.QuotaID, 0);
-            var mb = usage.GetValueOrDefault(p.PackageID) / (1024 * 1024);
-            return new UsageRow(p.PackageID, p.PackageName, p.UserID, users.GetValueOrDefault(p.UserID), allocated, mb,
-                allocated > 0 ? mb * 100 / allocated : 0, null);
+            var mb = (int)(nested[p.PackageID].Sum(id => usage.GetValueOrDefault(id)) / (1024 * 1024));
+            var user = users.GetValueOrDefault(p.UserID);
+            return new UsageRow(p.PackageID, p.PackageName, nested[p.PackageID].Count - 1, p.StatusID, p.UserID, user?.Username,
+                user?.Email, user?.Comments, allocated, mb, allocated > 0 ? (int)(mb * 100L / allocated) : 0);
         }).ToList();
+    }
+
+    /// <summary>The rows as a table named as the use they give (Diskspace, Bandwidth), whose used MB column takes that name too.</summary>
+    private static DataTable UsageTable(string name, IEnumerable<UsageRow> rows)
+    {
+        var table = ToTable(name, rows);
+        table.Columns[nameof(UsageRow.Used)]!.ColumnName = name;
+        return table;
     }
 
     private Dictionary<int, long> DiskspaceUsed(List<int> ids) =>
@@ -439,13 +455,13 @@ public partial class PackageController
     public DataSet GetPackagesDiskspacePaged(int userId, int packageId, string sortColumn, int startRow, int maximumRows)
     {
         var rows = UsageRows(ReportPackages(userId, packageId), DiskspaceQuota, DiskspaceUsed);
-        return ToDataSet(CountTable(rows.Count), ToTable("Diskspace", Page(SortBy(rows, sortColumn), startRow, maximumRows)));
+        return ToDataSet(CountTable(rows.Count), UsageTable("Diskspace", Page(SortBy(rows, sortColumn), startRow, maximumRows)));
     }
 
     public DataSet GetPackagesBandwidthPaged(int userId, int packageId, DateTime startDate, DateTime endDate, string sortColumn, int startRow, int maximumRows)
     {
         var rows = UsageRows(ReportPackages(userId, packageId), BandwidthQuota, BandwidthUsed(startDate, endDate));
-        return ToDataSet(CountTable(rows.Count), ToTable("Bandwidth", Page(SortBy(rows, sortColumn), startRow, maximumRows)));
+        return ToDataSet(CountTable(rows.Count), UsageTable("Bandwidth", Page(SortBy(rows, sortColumn), startRow, maximumRows)));
     }
 
     /// <summary>The space's disk space by resource group, in MB.</summary>
@@ -468,44 +484,81 @@ public partial class PackageController
             {
                 GroupID = g.Key,
                 GroupName = groups.GetValueOrDefault(g.Key),
+                BytesSent = g.Sum(b => b.BytesSent),
                 MegaBytesSent = g.Sum(b => b.BytesSent) / (1024 * 1024),
+                BytesReceived = g.Sum(b => b.BytesReceived),
                 MegaBytesReceived = g.Sum(b => b.BytesReceived) / (1024 * 1024),
+                BytesTotal = g.Sum(b => b.BytesSent + b.BytesReceived),
                 MegaBytesTotal = g.Sum(b => b.BytesSent + b.BytesReceived) / (1024 * 1024),
             });
         return ToDataSet(ToTable("Bandwidth", rows));
     }
 
     /// <summary>
-    /// The overusage report as the reports page reads it: the spaces (HostingSpace: each one's id, name, number of child
-    /// spaces, plan, names from the top space down, status and owner), then those over their disk space quota and over
-    /// their bandwidth quota in the period (DiskspaceOverusage, BandwidthOverusage: the space's id, MB used and allocated).
+    /// The spaces as the overusage reports read them (HostingSpace: each one's id, name, number of child spaces, plan,
+    /// names from the top space down, creation date, server, status and owner).
     /// </summary>
-    public DataSet GetOverusageSummaryReport(int userId, int packageId, DateTime startDate, DateTime endDate)
+    private DataTable HostingSpaceTable(List<int> ids)
     {
-        var ids = ReportPackages(userId, packageId);
         var all = _db.Packages.ToDictionary(p => p.PackageID);
         var plans = _db.HostingPlans.ToDictionary(p => p.PlanID, p => p.PlanName);
         var users = _db.Users.ToDictionary(u => u.UserID, u => u.Username);
+        var servers = ServerNames(ids.Where(all.ContainsKey).Select(id => all[id].ServerID));
         string TreeName(PackagesEntity p) =>
             p.ParentPackageID is int parent && all.TryGetValue(parent, out var up) ? TreeName(up) + "/" + p.PackageName : p.PackageName ?? "";
-        var spaces = ids.Where(all.ContainsKey).Select(id => all[id]).Select(p => new
+        return ToTable("HostingSpace", ids.Where(all.ContainsKey).Select(id => all[id]).Select(p => new
         {
             HostingSpaceId = p.PackageID, HostingSpaceName = p.PackageName ?? "",
             ChildSpaceQuantity = all.Values.Count(c => c.ParentPackageID == p.PackageID),
             HostingPlanId = p.PlanID, HostingPlanName = p.PlanID is int plan ? plans.GetValueOrDefault(plan) : null,
-            HostingSpaceFullTreeName = TreeName(p), Status = p.StatusID.ToString(CultureInfo.InvariantCulture),
+            HostingSpaceFullTreeName = TreeName(p), HostingSpaceCreationDate = p.PurchaseDate,
+            Location = p.ServerID is int server ? servers.GetValueOrDefault(server) : null,
+            Status = p.StatusID.ToString(CultureInfo.InvariantCulture),
             UserId = p.UserID, UserName = users.GetValueOrDefault(p.UserID) ?? "",
-        });
-        return ToDataSet(ToTable("HostingSpace", spaces),
-            ToTable("DiskspaceOverusage", UsageRows(ids, DiskspaceQuota, DiskspaceUsed).Where(r => r.Allocated >= 0 && r.Used > r.Allocated).Select(r => new { HostingSpaceId = r.PackageID, r.Used, r.Allocated })),
-            ToTable("BandwidthOverusage", UsageRows(ids, BandwidthQuota, BandwidthUsed(startDate, endDate)).Where(r => r.Allocated >= 0 && r.Used > r.Allocated).Select(r => new { HostingSpaceId = r.PackageID, r.Used, r.Allocated })));
+        }));
     }
 
-    public DataSet GetDiskspaceOverusageDetailsReport(int userId, int packageId) =>
-        ToDataSet(ToTable("DiskspaceOverusage", UsageRows(ReportPackages(userId, packageId), DiskspaceQuota, DiskspaceUsed).Where(r => r.Allocated >= 0 && r.Used > r.Allocated)));
+    /// <summary>A space's MB used and allocated, named as the overusage reports read them.</summary>
+    private static DataTable OverusageTable(string name, IEnumerable<UsageRow> rows) =>
+        ToTable(name, rows.Select(r => new { HostingSpaceId = r.PackageID, Used = (long)r.Used, Allocated = (long)r.QuotaValue }));
 
-    public DataSet GetBandwidthOverusageDetailsReport(int userId, int packageId, DateTime startDate, DateTime endDate) =>
-        ToDataSet(ToTable("BandwidthOverusage", UsageRows(ReportPackages(userId, packageId), BandwidthQuota, BandwidthUsed(startDate, endDate)).Where(r => r.Allocated >= 0 && r.Used > r.Allocated)));
+    private static bool Overused(UsageRow r) => r.QuotaValue >= 0 && r.Used > r.QuotaValue;
+
+    /// <summary>
+    /// The overusage report as the reports page reads it: the spaces (HostingSpace), then those over their disk space
+    /// quota and over their bandwidth quota in the period (DiskspaceOverusage, BandwidthOverusage: the space's id, MB used
+    /// and allocated).
+    /// </summary>
+    public DataSet GetOverusageSummaryReport(int userId, int packageId, DateTime startDate, DateTime endDate)
+    {
+        var ids = ReportPackages(userId, packageId);
+        return ToDataSet(HostingSpaceTable(ids),
+            OverusageTable("DiskspaceOverusage", UsageRows(ids, DiskspaceQuota, DiskspaceUsed).Where(Overused)),
+            OverusageTable("BandwidthOverusage", UsageRows(ids, BandwidthQuota, BandwidthUsed(startDate, endDate)).Where(Overused)));
+    }
+
+    /// <summary>
+    /// One space's disk space overusage: the space (HostingSpace), its MB used and allocated (DiskspaceOverusage) and its
+    /// use by resource group against the allocation (OverusageDetails).
+    /// </summary>
+    public DataSet GetDiskspaceOverusageDetailsReport(int userId, int packageId)
+    {
+        var ids = ItemPackages(packageId, false);
+        var usage = UsageRows(ids, DiskspaceQuota, DiskspaceUsed);
+        var allowed = usage.Select(r => (long)r.QuotaValue).FirstOrDefault();
+        return ToDataSet(HostingSpaceTable(ids), OverusageTable("DiskspaceOverusage", usage),
+            ToTable("OverusageDetails", GetPackageDiskspace(packageId).Tables[0].Rows.Cast<DataRow>().Select(g => new
+            {
+                OverusageType = "Diskspace", ResourceGroupName = g["GroupName"] as string ?? "", Used = (long)g["Diskspace"], Allowed = allowed,
+            })));
+    }
+
+    /// <summary>One space's bandwidth overusage in the period: the space (HostingSpace) and its MB used and allocated (BandwidthOverusage).</summary>
+    public DataSet GetBandwidthOverusageDetailsReport(int userId, int packageId, DateTime startDate, DateTime endDate)
+    {
+        var ids = ItemPackages(packageId, false);
+        return ToDataSet(HostingSpaceTable(ids), OverusageTable("BandwidthOverusage", UsageRows(ids, BandwidthQuota, BandwidthUsed(startDate, endDate))));
+    }
 
     #endregion
 }

@@ -61,7 +61,7 @@ public class SuspendOverusedSpacesTask : Scheduler.IScheduleTaskWork
         {
             foreach (DataRow row in set.Tables[1].Rows)
             {
-                var (id, allocated, used, percent) = ((int)row["PackageID"], Convert.ToInt64(row["Allocated"]), Convert.ToInt64(row["Used"]), Convert.ToInt64(row["Usage"]));
+                var (id, allocated, used, percent) = ((int)row["PackageID"], Convert.ToInt64(row["QuotaValue"]), Convert.ToInt64(row[set.Tables[1].TableName]), Convert.ToInt64(row["UsagePercentage"]));
                 if (allocated <= 0 || id == schedule.PackageId)
                     continue;
                 usage[id] = Math.Max(usage.GetValueOrDefault(id), percent);
