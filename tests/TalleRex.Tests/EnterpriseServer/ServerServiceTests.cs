@@ -1,8 +1,10 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -152,5 +154,29 @@ public class ServerServiceTests
         var web = (await page.GetVirtualServers()).Single().GroupedServices.Single(g => g.Services.Count > 0);
         Assert.Equal((ResourceGroups.Web, "web1"), (web.GroupName, web.Services.Single().ServerName));
         Assert.Empty((await page.GetAvailableVirtualServices(virtualId)).Servers);
+    }
+
+    [Fact]
+    public async Task The_server_page_lists_the_resource_groups_with_the_server_s_services_in_theirs()
+    {
+        using var db = new EsDatabase();
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var server = new ServersEntity { ServerName = "web1", ServerUrl = "http://127.0.0.1:1/" };
+        context.Servers.Add(server);
+        context.SaveChanges();
+        var unix = context.Providers.First(p => p.ProviderName == "Unix");
+        context.Services.Add(new ServicesEntity { ServerID = server.ServerID, ProviderID = unix.ProviderID, ServiceName = "Files" });
+        context.SaveChanges();
+        var accessor = new HttpContextAccessor { HttpContext = TalleRex.Tests.WebPortalServer.ServerFakes.Request(TalleRex.Tests.WebPortalServer.ServerFakes.Claims(
+            new TalleRex.EnterpriseServer.Base.Users.UserInfo { UserId = 1, Username = "serveradmin", Role = TalleRex.EnterpriseServer.Base.Users.UserRole.Administrator }, TalleRex.Base.Access.PeerPermContext.Admin)) };
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers.ServiceController(
+            new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(accessor, scope.ServiceProvider), new TalleRex.Core.WebPortal.Server.Services.AuthorizedUserProvider(accessor, null));
+
+        var groups = await page.GetServerGroupServices(server.ServerID);
+
+        Assert.Equal(context.ResourceGroups.Count(g => g.ShowGroup), groups.Count);
+        Assert.Equal("Files", Assert.Single(Assert.Single(groups, g => g.GroupId == unix.GroupID).Services).Value);
+        Assert.All(groups.Where(g => g.GroupId != unix.GroupID), g => Assert.Empty(g.Services));
     }
 }

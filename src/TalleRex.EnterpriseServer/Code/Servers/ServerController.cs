@@ -466,7 +466,17 @@ public partial class ServerController : IServerController
 
     // ---------------------------------------------------------------- services
 
-    public DataSet GetRawServicesByServerId(int serverId) => ToDataSet(GetServicesByServerId(serverId).Select(ServiceRow));
+    /// <summary>
+    /// The server's page: the resource groups shown (GroupID, GroupName), each with its add-service action, then the
+    /// server's services with their group (Services: GroupID, ServiceID, ServiceName).
+    /// </summary>
+    public DataSet GetRawServicesByServerId(int serverId)
+    {
+        var providerGroups = _db.Providers.ToDictionary(p => p.ProviderID, p => p.GroupID);
+        var groups = _db.ResourceGroups.Where(g => g.ShowGroup).OrderBy(g => g.GroupOrder).Select(g => new { g.GroupID, g.GroupName }).ToList();
+        return WithTable(ToDataSet(groups), "Services", GetServicesByServerId(serverId)
+            .Select(s => new { GroupID = providerGroups.GetValueOrDefault(s.ProviderId), ServiceID = s.ServiceId, s.ServiceName }));
+    }
 
     public List<ServiceInfo> GetServicesByServerId(int serverId)
     {
