@@ -8,6 +8,7 @@ using TalleRex.Core.WebPortal.Server.Controllers.Dashboards;
 using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Account;
+using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -87,5 +88,30 @@ public class NewInstallPagesTests
         var metrics = await new VeeamBackupsDashboardController(proxies, authorized, null!).GetMetrics(null);
 
         Assert.Equal((1, 0, 0, 0, 0), (metrics.OfflineCount, metrics.DbConnectionErrorCount, metrics.LicenseErrorCount, metrics.LowSpaceCount, metrics.NotSeenVmCount));
+    }
+
+    [Fact]
+    public async Task Veeam_dashboard_details_list_the_offline_device_with_its_organization_and_last_connection_message()
+    {
+        using var db = new EsDatabase();
+        var org = UserRolesServiceTests.SeedOrganization(db);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var device = new DeviceEntity { Guid = Guid.NewGuid(), Name = "pc", FriendlyName = "", ApiKey = "", IoTName = "", ExclusionReason = "",
+            Settings = "{\"VeeamLastConnectResult\":false,\"VeeamLastConnectMessage\":\"login refused\"}",
+            AzureAdMigrationStatusDescription = "", PrimaryUserPrincipalName = "", ItemID = org.ItemId, LastHeartbeat = DateTime.UtcNow.AddHours(-2) };
+        context.Device.Add(device);
+        context.SaveChanges();
+        context.DeviceBackupJob.Add(new DeviceBackupJobEntity { DeviceId = device.ID, Id = Guid.NewGuid(), Name = "Daily", Description = "", Enabled = true, IsRunning = false });
+        context.SaveChanges();
+        var (proxies, accessor, authorized, _) = Admin(scope);
+        var devices = new DevicesService(proxies, authorized, new PackageContextService(proxies, accessor),
+            new TalleRex.Base.Common.CacheService(new Microsoft.Extensions.Caching.Memory.MemoryCache(new Microsoft.Extensions.Caching.Memory.MemoryCacheOptions())), NodaTime.SystemClock.Instance);
+
+        var details = await new VeeamBackupsDashboardController(proxies, authorized, devices).GetMetricDetails(null,
+            TalleRex.Core.WebPortal.Dto.Dashboards.Backups.Veeam.VeeamBackupMetricType.Offline);
+
+        var row = Assert.Single(details);
+        Assert.Equal(("pc", "Acme", org.ItemId, "login refused"), (row.DeviceName, row.CompanyName, row.OrgItemId, row.VeeamLastConnectMessage));
     }
 }

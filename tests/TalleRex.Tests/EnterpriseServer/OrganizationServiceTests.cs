@@ -158,4 +158,28 @@ public class OrganizationServiceTests
         Assert.Equal(OrganizationController.ErrorAccessDenied, orgs.CreateOrganization(space.PackageId, "evil", "Evil", "", null));
         Assert.Empty(orgs.GetAllOrganizationsByUserId(space.OtherCustomerId));
     }
+
+    [Fact]
+    public async Task The_space_s_organization_is_its_default_one_before_the_first_by_name()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, usersQuota: 5);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var first = new ServiceItemsEntity { PackageID = space.PackageId, ItemName = "Alpha one" };
+        var chosen = new ServiceItemsEntity { PackageID = space.PackageId, ItemName = "Beta two" };
+        context.AddRange(first, chosen);
+        context.SaveChanges();
+        context.AddRange(new ExchangeOrganizationsEntity { ItemID = first.ItemID, OrganizationID = "one" },
+            new ExchangeOrganizationsEntity { ItemID = chosen.ItemID, OrganizationID = "two" },
+            new ServiceItemPropertiesEntity { ItemID = first.ItemID, PropertyName = "IsDefault", PropertyValue = "False" },
+            new ServiceItemPropertiesEntity { ItemID = chosen.ItemID, PropertyName = "IsDefault", PropertyValue = "True" });
+        context.SaveChanges();
+        var proxies = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new Microsoft.AspNetCore.Http.HttpContextAccessor(), scope.ServiceProvider);
+
+        var page = new TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.OrganizationSharedController(proxies, null!,
+            new TalleRex.Tests.WebPortalServer.ServerFakes.Keys<TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.OrganizationSharedController>(), null!, null!, null!);
+
+        Assert.Equal(chosen.ItemID, await page.GetOrganizationIdByPackageId(space.PackageId));
+    }
 }

@@ -83,6 +83,28 @@ public class PackageServiceTests
     }
 
     [Fact]
+    public async Task The_header_search_finds_a_customer_and_its_space_under_its_full_name()
+    {
+        using var db = new EsDatabase();
+        var (_, alpha, _, _) = Seed(db);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var user = context.Users.Single(u => u.UserID == alpha);
+        (user.FirstName, user.LastName) = ("Ann", "Alpha");
+        context.Packages.Add(new PackagesEntity { PackageName = "alpha web", UserID = alpha, StatusID = 1 });
+        context.SaveChanges();
+        var admin = new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator };
+        var (proxies, _) = Portal(scope, admin, PeerPermContext.Admin);
+        var authorized = new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request(Claims(admin, PeerPermContext.Admin)) }, proxies);
+
+        var groups = await new TalleRex.Core.WebPortal.Server.Controllers.GlobalSearchController(new Keys<TalleRex.Core.WebPortal.Server.Controllers.GlobalSearchController>(), proxies, authorized).Search("alpha");
+
+        var group = Assert.Single(groups);
+        Assert.Equal("alpha - Ann Alpha", group.Title);
+        Assert.Contains(group.Items, i => i.Title.StartsWith("alpha web [", StringComparison.Ordinal));
+    }
+
+    [Fact]
     public async Task A_new_install_s_administrator_opens_the_customers_quotas_report_of_its_own_space()
     {
         using var db = new EsDatabase();

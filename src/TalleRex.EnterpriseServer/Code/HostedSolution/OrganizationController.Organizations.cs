@@ -134,7 +134,7 @@ public partial class OrganizationController
     }
 
     private sealed record OrgRow(int ItemID, string? ItemName, int PackageID, string? PackageName, int UserID, string? Username,
-        string? OrganizationID, string IsDefault, int ServiceID, DateTime? CreatedDate, int UsersCount, int DomainsCount);
+        string? OrganizationID, bool IsDefault, int ServiceID, DateTime? CreatedDate, int UsersCount, int DomainsCount);
 
     private List<OrgRow> OrganizationRows(int packageId, bool recursive)
     {
@@ -160,7 +160,7 @@ public partial class OrganizationController
         {
             var space = spaces.GetValueOrDefault(i.PackageID ?? 0);
             return new OrgRow(i.ItemID, i.ItemName, i.PackageID ?? 0, space?.PackageName, space?.UserID ?? 0, space?.Username,
-                orgIds.GetValueOrDefault(i.ItemID), string.Equals(defaults.GetValueOrDefault(i.ItemID), bool.TrueString, StringComparison.OrdinalIgnoreCase) ? bool.TrueString : bool.FalseString,
+                orgIds.GetValueOrDefault(i.ItemID), string.Equals(defaults.GetValueOrDefault(i.ItemID), bool.TrueString, StringComparison.OrdinalIgnoreCase),
                 i.ServiceID ?? 0, i.CreatedDate, users.GetValueOrDefault(i.ItemID), domains.GetValueOrDefault(i.ItemID));
         }).OrderBy(r => r.ItemName).ToList();
     }

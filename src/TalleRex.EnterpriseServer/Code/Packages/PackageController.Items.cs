@@ -354,8 +354,10 @@ public partial class PackageController
         return ToDataSet(CountTable(rows.Count), ToTable("Items", Page(SortBy(rows, sortColumn), startRow, maximumRows)));
     }
 
+    /// <summary>A search hit; the header search also reads the account's full name, and an account id, service level and
+    /// colour, which no hit of these kinds has.</summary>
     private sealed record SearchRow(int ItemID, string? TextSearch, string? ColumnType, string? FullType, int PackageID, string? PackageName,
-        int UserID, string? Username, int StatusID, int RoleID);
+        int UserID, string? Username, int StatusID, int RoleID, string? Fullname, int? AccountID = null, int? LevelID = null, string? Color = null);
 
     /// <summary>Accounts, spaces and items below the user whose names match, as one list.</summary>
     private List<SearchRow> SearchRows(int userId, string? filterValue, int statusId, int roleId, string? colType)
@@ -364,13 +366,13 @@ public partial class PackageController
         var userIds = UserTree(userId);
         var users = _db.Users.Where(u => userIds.Contains(u.UserID) && !u.IsPeer).ToList();
         var rows = users.Where(u => u.UserID != userId)
-            .Select(u => new SearchRow(u.UserID, u.Username, "Users", "Users", 0, null, u.UserID, u.Username, u.StatusID, u.RoleID)).ToList();
+            .Select(u => new SearchRow(u.UserID, u.Username, "Users", "Users", 0, null, u.UserID, u.Username, u.StatusID, u.RoleID, FullName(u))).ToList();
         var names = users.ToDictionary(u => u.UserID);
         var packages = _db.Packages.Where(p => userIds.Contains(p.UserID)).ToList();
         rows.AddRange(packages.Select(p => new SearchRow(p.PackageID, p.PackageName, "Space", "Space", p.PackageID, p.PackageName, p.UserID,
-            names.GetValueOrDefault(p.UserID)?.Username, p.StatusID, names.GetValueOrDefault(p.UserID)?.RoleID ?? 0)));
+            names.GetValueOrDefault(p.UserID)?.Username, p.StatusID, names.GetValueOrDefault(p.UserID)?.RoleID ?? 0, FullName(names.GetValueOrDefault(p.UserID)))));
         rows.AddRange(ItemRows(packages.Select(p => p.PackageID).ToList()).Select(i => new SearchRow(i.ItemID, i.ItemName, i.DisplayName ?? i.TypeName,
-            i.TypeName, i.PackageID, i.PackageName, i.UserID, i.Username, 0, names.GetValueOrDefault(i.UserID)?.RoleID ?? 0)));
+            i.TypeName, i.PackageID, i.PackageName, i.UserID, i.Username, 0, names.GetValueOrDefault(i.UserID)?.RoleID ?? 0, FullName(names.GetValueOrDefault(i.UserID)))));
         return FilterLike(rows, nameof(SearchRow.TextSearch), filterValue)
             .Where(r => (statusId <= 0 || r.StatusID == statusId) && (roleId <= 0 || r.RoleID == roleId))
             .Where(r => string.IsNullOrEmpty(colType) || colType.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)

@@ -327,19 +327,27 @@ public partial class WindowsAgentController
         return table;
     }
 
+    /// <summary>
+    /// The devices of a metric as the Veeam dashboard's details read them: the device, its organization (ItemId, its name as
+    /// CompanyName) and space, its profile, kind, last heartbeat and agent info, the low space reasons (of that metric) and the
+    /// last Veeam connection's message.
+    /// </summary>
     public DataTable GetDeviceBackupMetricDetails(int? userId, BackupReportMetric metric)
     {
         var table = new DataTable("MetricDetails");
-        foreach (var (name, type) in new[] { ("DeviceId", typeof(int)), ("DeviceGuid", typeof(Guid)), ("DeviceName", typeof(string)), ("OrgItemId", typeof(int)),
-                     ("PackageId", typeof(int)), ("LastHeartbeat", typeof(DateTime)), ("VeeamLicenseExpirationDate", typeof(DateTime)), ("Reasons", typeof(string)) })
+        foreach (var (name, type) in new[] { ("DeviceId", typeof(int)), ("DeviceGuid", typeof(Guid)), ("DeviceName", typeof(string)), ("ItemId", typeof(int)),
+                     ("CompanyName", typeof(string)), ("PackageId", typeof(int)), ("DeviceSettingId", typeof(int)), ("DeviceType", typeof(int)),
+                     ("LastHeartbeat", typeof(DateTime)), ("DeviceInfo", typeof(string)), ("VeeamLicenseExpirationDate", typeof(DateTime)),
+                     ("LowSpaceReasons", typeof(string)), ("VeeamLastConnectMessage", typeof(string)) })
             table.Columns.Add(name, type);
-        var rows = MetricDevices(userId, metric).OrderBy(d => d.Name)
-            .Select(d => new { d.ID, d.Guid, d.Name, d.FriendlyName, d.ItemID, d.ServiceItem.PackageID, d.LastHeartbeat, d.VeeamLicenseExpirationDate }).ToList();
-        var ids = rows.Select(r => r.ID).ToList();
+        var devices = MetricDevices(userId, metric).Include(d => d.ServiceItem).Include(d => d.DeviceInfo).OrderBy(d => d.Name).ToList();
+        var ids = devices.Select(d => d.ID).ToList();
         var reasons = _db.DeviceLowVeeamDiskSpace.Where(l => ids.Contains(l.DeviceId)).ToList().GroupBy(l => l.DeviceId).ToDictionary(g => g.Key, g => g.First().Reasons);
-        foreach (var r in rows)
-            table.Rows.Add(r.ID, r.Guid, string.IsNullOrEmpty(r.FriendlyName) ? r.Name : r.FriendlyName, r.ItemID ?? 0, r.PackageID ?? 0, r.LastHeartbeat,
-                (object?)r.VeeamLicenseExpirationDate ?? DBNull.Value, metric == BackupReportMetric.LowSpace && reasons.TryGetValue(r.ID, out var why) ? why : "");
+        foreach (var d in devices)
+            table.Rows.Add(d.ID, d.Guid, string.IsNullOrEmpty(d.FriendlyName) ? d.Name : d.FriendlyName, d.ItemID ?? 0, d.ServiceItem?.ItemName ?? "",
+                d.ServiceItem?.PackageID ?? 0, (object?)d.SettingId ?? DBNull.Value, d.DeviceType, d.LastHeartbeat, d.DeviceInfo?.Info ?? "{}",
+                (object?)d.VeeamLicenseExpirationDate ?? DBNull.Value, metric == BackupReportMetric.LowSpace && reasons.TryGetValue(d.ID, out var why) ? why : "",
+                ReadDeviceSettings(d).VeeamLastConnectMessage ?? "");
         return table;
     }
 
