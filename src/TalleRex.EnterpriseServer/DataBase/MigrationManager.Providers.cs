@@ -33,7 +33,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.VirtualPrivateServers, "HyperV2016", "Microsoft Hyper-V 2016", "TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016, TalleRex.Core.Providers.Virtualization.HyperV"),
                 (ResourceGroups.Wsus, "Wsus", "Windows Server Update Services", "TalleRex.Core.Providers.Wsus.WsusServer, TalleRex.Core.Providers.Wsus"),
                 (ResourceGroups.Pbx, "RenvedorPBX", "Renvedor PBX", "TalleRex.Core.Providers.PBX.Renvedor.RenvedorPbxProvider, TalleRex.Core.Providers.PBX.Renvedor"),
-                (ResourceGroups.ElraLia, "ElraLia2016", "ElraLia", "TalleRex.Core.Providers.HostedSolution.ElraLia.Windows2012, TalleRex.Core.Providers.HostedSolution.ElraLia"),
+                (ResourceGroups.ElraLia, "ElraLia2016", "ElraLia", "TalleRex.Core.Providers.HostedSolution.ElraLia.ElraLia2016, TalleRex.Core.Providers.HostedSolution.ElraLia"),
                 (ResourceGroups.ExchangeOnline, "ExchangeOnline", "Exchange Online", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.MicrosoftOnlineServices, "MicrosoftOnlineServices", "Microsoft 365", "TalleRex.Core.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Core.Providers.MicrosoftOnline"),
                 (ResourceGroups.Exchange, "Exchange", "Microsoft Exchange Server SE", "TalleRex.Providers.HostedSolution.ExchangeSE, TalleRex.Providers.HostedSolution"),
