@@ -166,6 +166,38 @@ public class CloudFoldersServiceTests
     }
 
     [Fact]
+    public async Task A_shared_folder_is_made_on_the_ElraLia_space_that_a_level_offers_to_cloud_folders_with_its_FSRM_quota()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        int spaceId;
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var service = new ServicesEntity { ServerID = context.Servers.Single(s => s.ServerName == "fs01").ServerID, ProviderID = context.Providers.Single(p => p.ProviderName == "ElraLia2016").ProviderID, ServiceName = "ElraLia" };
+            var level = new StorageSpaceLevelsEntity { Name = "Gold" };
+            context.AddRange(service, level);
+            context.SaveChanges();
+            context.Add(new StorageSpaceLevelResourceGroupsEntity { LevelId = level.ID, GroupID = context.ResourceGroups.Single(g => g.GroupName == "CynedexCloudFolders").GroupID });
+            var space = new StorageSpacesEntity { Name = "Gold 1", ServiceId = service.ServiceID, LevelId = level.ID, Path = @"D:\Spaces\Gold" };
+            context.Add(space);
+            context.SaveChanges();
+            spaceId = space.Id;
+        }
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        await Page(scope, org.CustomerId).CreateEnterpriseFolder(new SharedFolderAdd { OrgItemId = org.ItemId, Name = "Projects", FolderSize = 2, FsrmQuotaType = FolderQuotaType.Hard });
+
+        var row = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().StorageSpaceFolders.Single();
+        Assert.Equal((spaceId, @"D:\Spaces\Gold\acme\Projects"), (row.StorageSpaceId, row.Path));
+        Assert.Contains(host.Calls, c => c.Route == "CreateFolder" && c.Body.Contains(@"Gold\\acme\\Projects"));
+        Assert.Contains(host.Calls, c => c.Route == "UpdateStorageSettings" && c.Body.Contains("2147483648"));
+        Assert.DoesNotContain(host.Calls, c => c.Route is "CreateDirectory" or "SetQuotaLimitOnFolder");
+    }
+
+    [Fact]
     public void A_personal_folder_is_its_owners_alone_and_a_read_only_user_can_not_write_into_a_shared_one()
     {
         using var db = new EsDatabase();

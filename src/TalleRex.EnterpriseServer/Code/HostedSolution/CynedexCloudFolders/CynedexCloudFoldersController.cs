@@ -10,6 +10,8 @@ using TalleRex.EnterpriseServer.Base.StorageSpaces;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution.ElraLia;
+using TalleRex.EnterpriseServer.Code.HostedSolution.ElraLia.S2D;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.ElraLia;
@@ -25,7 +27,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 
 /// <summary>
 /// Cloud folders of organizations: a StorageSpaceFolders row for each folder (shared, or personal with its
-/// AccountId), kept under a root (a StorageSpaces row) of the space's cloud folders service, its files on that
+/// AccountId), kept on the organization's storage space: an ElraLia space, where the folder is made and given its
+/// quota through the ElraLia provider, else a root of the space's cloud folders service; its files on that
 /// service's server through Core.Server's OS provider. Folder permissions are recorded on the organization's item
 /// (ServiceItemProperties) and written as the folder's WebDAV rules through the cloud folders provider (on the WebDAV
 /// site that the service's UsersDomain names), which also moves a renamed folder; drive maps and share settings are recorded
@@ -108,12 +111,21 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     }
 
     /// <summary>
-    /// The root of the service's folders, made on first use from the service's UsersHome (else the OS service's).
+    /// The organization's storage space: the one that its folders are on, else the first enabled space (by name) that a
+    /// level offers to the cloud folders group; with none, the root of the service's folders, made on first use from
+    /// the service's UsersHome (else the OS service's).
     /// </summary>
-    private StorageSpacesEntity Root(int packageId)
+    private StorageSpacesEntity Root(int itemId, int packageId)
     {
+        var spaceId = Folders(itemId).Select(f => (int?)f.StorageSpaceId).FirstOrDefault()
+            ?? (from sp in _db.StorageSpaces
+                join lg in _db.StorageSpaceLevelResourceGroups on sp.LevelId equals lg.LevelId
+                join g in _db.ResourceGroups on lg.GroupID equals g.GroupID
+                where !sp.IsDisabled && g.GroupName == Base.Servers.ResourceGroups.CynedexCloudFolders
+                orderby sp.Name
+                select (int?)sp.Id).FirstOrDefault();
         var serviceId = CloudServiceId(packageId);
-        var root = _db.StorageSpaces.FirstOrDefault(s => s.ServiceId == serviceId);
+        var root = _db.StorageSpaces.FirstOrDefault(s => spaceId == null ? s.ServiceId == serviceId : s.Id == spaceId);
         if (root != null)
             return root;
         var path = Os.ServiceSettings(_db, serviceId).GetValueOrDefault(UsersHomeSetting);
@@ -213,10 +225,27 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         }
     }
 
-    private static void ApplyQuota(OperatingSystemProxy os, string path, int quotaMb, QuotaType type)
+    /// <summary>The ElraLia provider of a space on an ElraLia service and the file server of the path; none for a root of the cloud folders service.</summary>
+    private (ElraLiaProxy Proxy, string FileServer)? ElraLiaOf(int storageSpaceId, string path)
     {
-        if (quotaMb > 0 && type != QuotaType.NoQuota)
-            os.SetQuotaLimitOnFolder(path, type, $"{quotaMb}MB", 0, "", "");
+        var serviceId = (from sp in _db.StorageSpaces
+                         join s in _db.Services on sp.ServiceId equals s.ServiceID
+                         join p in _db.Providers on s.ProviderID equals p.ProviderID
+                         join g in _db.ResourceGroups on p.GroupID equals g.GroupID
+                         where sp.Id == storageSpaceId && g.GroupName == Base.Servers.ResourceGroups.ElraLia
+                         select (int?)s.ServiceID).FirstOrDefault();
+        return serviceId is int id ? (StorageSpaceDirectController.ServiceProxy(_db, id), ElraLiaController.FileServerOf(_db, id, path)) : null;
+    }
+
+    /// <summary>Sets the folder's quota: through the ElraLia provider (FSRM) on an ElraLia space, else the OS service.</summary>
+    private void ApplyQuota(int packageId, int storageSpaceId, string path, int quotaMb, QuotaType type)
+    {
+        if (quotaMb <= 0 || type == QuotaType.NoQuota)
+            return;
+        if (ElraLiaOf(storageSpaceId, path) is ({ } space, var fileServer))
+            space.UpdateStorageSettings(fileServer, path, quotaMb * 1024L * 1024L, type);
+        else
+            OsProxy(packageId).SetQuotaLimitOnFolder(path, type, $"{quotaMb}MB", 0, "", "");
     }
 
     private static ResultObject Ok() => new() { IsSuccess = true };
@@ -464,12 +493,17 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             return Fail("ENTERPRISE_STORAGE_FOLDER_EXISTS");
         try
         {
-            var root = Root(org.PackageId);
+            var root = Root(itemId, org.PackageId);
             var path = Combine(root.Path!, org.OrganizationId, folderName);
-            var os = OsProxy(org.PackageId);
-            if (!os.DirectoryExists(path))
-                os.CreateDirectory(path);
-            ApplyQuota(os, path, quota, quotaType);
+            if (ElraLiaOf(root.Id, path) is ({ } space, var fileServer))
+                space.CreateFolder(fileServer, path);
+            else
+            {
+                var os = OsProxy(org.PackageId);
+                if (!os.DirectoryExists(path))
+                    os.CreateDirectory(path);
+            }
+            ApplyQuota(org.PackageId, root.Id, path, quota, quotaType);
             var domain = UsersDomain(org.PackageId);
             var folder = new StorageSpaceFoldersEntity
             {
@@ -639,7 +673,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     {
         var org = DemandOrg(itemId);
         var row = (folder.Id > 0 ? Folders(itemId).FirstOrDefault(f => f.ID == folder.Id) : null) ?? DemandFolder(itemId, folder.Name);
-        ApplyQuota(OsProxy(org.PackageId), row.Path, quota, quotaType);
+        ApplyQuota(org.PackageId, row.StorageSpaceId, row.Path, quota, quotaType);
         row.FsrmQuotaType = (int)quotaType;
         row.FsrmQuotaSizeBytes = Math.Max(quota, 0) * 1024L * 1024L;
         row.UpdatedAt = DateTime.UtcNow;

@@ -74,12 +74,12 @@ public class ElraLiaController : IElraLiaController
     }
 
     /// <summary>The service's S2D volume whose path holds the folder (the deepest one), if any.</summary>
-    private StorageVolumesEntity? VolumeOf(int? serviceId, string? path)
+    private static StorageVolumesEntity? VolumeOf(EnterpriseServerContext db, int? serviceId, string? path)
     {
         if (serviceId == null || string.IsNullOrWhiteSpace(path))
             return null;
         var target = Normalize(path);
-        return _db.StorageVolumes.Where(v => v.ServiceId == serviceId).AsEnumerable()
+        return db.StorageVolumes.Where(v => v.ServiceId == serviceId).AsEnumerable()
             .Where(v => !string.IsNullOrWhiteSpace(v.Path))
             .Where(v => string.Equals(target, Normalize(v.Path), StringComparison.OrdinalIgnoreCase)
                         || target.StartsWith(Normalize(v.Path) + "\\", StringComparison.OrdinalIgnoreCase))
@@ -87,7 +87,9 @@ public class ElraLiaController : IElraLiaController
     }
 
     /// <summary>The file server that the provider works on for a path of the service ("" for the service's host).</summary>
-    private string FileServer(int? serviceId, string? path) => VolumeOf(serviceId, path)?.FileServer ?? "";
+    private string FileServer(int? serviceId, string? path) => FileServerOf(_db, serviceId, path);
+
+    internal static string FileServerOf(EnterpriseServerContext db, int? serviceId, string? path) => VolumeOf(db, serviceId, path)?.FileServer ?? "";
 
     private bool SpacePathInUse(int serverId, string path, int exceptServiceId, int exceptSpaceId) =>
         (from sp in _db.StorageSpaces
@@ -227,7 +229,7 @@ public class ElraLiaController : IElraLiaController
                     }).ToList();
         return rows.Select(r =>
         {
-            var volume = VolumeOf(r.Space.ServiceId, r.Space.Path);
+            var volume = VolumeOf(_db, r.Space.ServiceId, r.Space.Path);
             return new StorageSpace
             {
                 Id = r.Space.Id,
