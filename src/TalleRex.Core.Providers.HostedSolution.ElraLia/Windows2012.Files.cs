@@ -69,15 +69,15 @@ namespace TalleRex.Core.Providers.HostedSolution.ElraLia
             return Directory.EnumerateFiles(GetServerPath(path), "*", SearchOption.AllDirectories).Count();
         }
 
-        /// <summary>The free bytes of the server's drive ("D" or "D:").</summary>
+        /// <summary>
+        /// The free bytes of the server's drive ("D" or "D:"). Free is a script property of the drive, so it is read in
+        /// the runspace, which is closed when the command returns.
+        /// </summary>
         public long GetDriveFreeSize(string driveLetter)
         {
-            var cmd = new Command("Get-PSDrive");
-            cmd.Parameters.Add("Name", driveLetter.TrimEnd(':', '\\'));
+            var cmd = new Command($"(Get-PSDrive -Name '{TalleRex.Base.Shell.PowerShellQuote.InSingleQuotes(driveLetter.TrimEnd(':', '\\'))}').Free", true);
 
-            var drive = ExecuteCommand(cmd).FirstOrDefault();
-
-            return Convert.ToInt64(GetPSObjectProperty(drive, "Free") ?? 0L);
+            return Convert.ToInt64(ExecuteCommand(cmd).FirstOrDefault()?.BaseObject ?? 0L);
         }
 
         /// <summary>Every file and folder below the path, at any depth, with paths as given.</summary>
