@@ -71,7 +71,6 @@ public enum ResourceGroupsUi
 	SharedMailbox,
 	// The mail anti-spam group, whose presence in a SmarterMail package shows the accounts list's e-mail security actions.
 	AntiSpam,
-	// The e-mail security group whose presence shows the domain edit page's e-mail security panel; named by no
-	// Enterprise Server group, so no package context holds it.
+	// The e-mail security group whose presence shows the domain edit page's e-mail security panel (ResourceGroups.OASIS).
 	OASIS,
 }

@@ -50,17 +50,17 @@ public static partial class WebMapper
 
         {
             var src = source;
-            // Each group key is matched against the values of ResourceGroups fields, and that
-            // field's name is then parsed as ResourceGroupsUi. Keys that match no field are
+            // Each group key is matched against the values of ResourceGroups fields, and each
+            // matching field's name (a group the portal names several ways, such as DNS and Dns,
+            // under each) is then parsed as ResourceGroupsUi. Keys that match no field are
             // dropped. Every matching field name must also exist in ResourceGroupsUi for
             // Enum.Parse to succeed.
             tmp.Groups = Safe(() => ToList(src.Groups
-                    .Select(group =>
+                    .SelectMany(group =>
                         typeof(ResourceGroups)
                             .GetFields()
-                            .FirstOrDefault(@field => @field.GetValue(null)?.ToString() == group.Key)
+                            .Where(@field => @field.GetValue(null)?.ToString() == group.Key)
                     )
-                    .Where(fieldInfo => fieldInfo != null)
                     .Select(fieldInfo => (ResourceGroupsUi)Enum.Parse(typeof(ResourceGroupsUi), fieldInfo!.Name)),
                     x => x));
         }

@@ -1,10 +1,13 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Riok.Mapperly.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups;
 using TalleRex.Core.WebPortal.Dto.Dashboards.Backups.VeeamO365;
 using TalleRex.Core.WebPortal.Dto.Organizations.Rds;
 using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Shared.Quota;
+using TalleRex.Core.WebPortal.Server.Services.Package;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365;
@@ -20,8 +23,11 @@ public static partial class WebMapper
     // Format of the setting values that WebMapper.68, .69 and .73 read and write (culture); invariant, as .74 and .129 write theirs.
     private static readonly CultureInfo culture = CultureInfo.InvariantCulture;
 
-    // PackageContext.QuotasArray -> PackageContextUi.QuotasArray (WebMapper.116)
-    private static partial List<QuotaValueInfoUi> MapToListOfQuotaValueInfoUi(QuotaValueInfo[] source);
+    // PackageContext.QuotasArray -> PackageContextUi.QuotasArray (WebMapper.116): a quota once under each portal name of it,
+    // since the home page's widgets look a quota up by the name that they ask for (the databases widget's MySql is MySQL.Databases).
+    private static List<QuotaValueInfoUi> MapToListOfQuotaValueInfoUi(QuotaValueInfo[] source) =>
+        source.SelectMany(quota => QuotaNameMap.ToQuotaUis(quota.QuotaName).Select(name => (QuotaUi?)name).DefaultIfEmpty(null)
+            .Select(name => { var ui = quota.ToQuotaValueInfoUi()!; ui.Quota = name; return ui; })).ToList();
 
     // VeeamO365ReportObjectRow(Ui) Result/Category/ObjectType (WebMapper.136); by value, as ToBackupReportEventResultTypeUi in WebMapper.35
     [MapEnum(EnumMappingStrategy.ByValue)]

@@ -20,9 +20,10 @@ public static class Quotas
     public const string MAIL_MAX_MAILBOX_SIZE_MB = "Mail.MaxBoxSize";
     // The mail domains list's quota footer.
     public const string MAIL_DOMAINS = "Mail.Domains";
-    // Asked by the cart (whether domains may be bought into the space); no resource group holds it yet, so no space has it.
+    // Asked by the cart (whether domains may be bought into the space; its cart view asks it as DomainPurchase).
     public const string PURCHASE_DOMAINS = "DomainRegistrar.PurchaseDomains";
-    // Asked by the cart (the plans whose prices bill Azure usage); no resource group holds it yet, so no plan has it.
+    // Asked by the cart (the plans whose prices bill Azure usage; its cart view asks it as Azure, a subscription's details
+    // tab as HostingPerformCustomAzureBilling).
     public const string AZURE_BILLING = "Azure.Billing";
     // Asked by the store (whether a space may take the partner's subscription add-ons); no resource group holds it yet, so no space has it.
     public const string QUOTAS_LIMITS_N07_SUBSCRIPTION_ADDONS = "Ecommerce.SubscriptionAddons";
@@ -128,4 +129,89 @@ public static class Quotas
     public const string VIRTUALIZATION_DVD = "VPS2016.DvdEnabled";
     public const string VIRTUALIZATION_CD = "VPS2016.BootFromCdEnabled";
     public const string VIRTUALIZATION_SECURE_BOOT = "VPS2016.SecureBootEnabled";
+
+    // Names that pages ask for quotas above: the web site's and shared SSL folder's extensions, custom errors, headers and
+    // MIME types tabs, the virtual directory home tab's switches, the shared SSL folders list, the certificate tab's
+    // Let's Encrypt button, the site's dedicated IP, the databases widget and SQL Server pages, the mail widgets, the e-mail
+    // route editor, the organization pages' security groups and mailboxes, and the cart.
+    public const string ASP = "Web.Asp";
+    public const string PERL = "Web.Perl";
+    public const string CGI_BIN = "Web.CgiBin";
+    public const string PYTHON = "Web.Python";
+    public const string WEB_ASP_NET_INSTALLED = "Web.Asp";
+    public const string WEB_PERL_INSTALLED = "Web.Perl";
+    public const string WEB_CGI_BIN_INSTALLED = "Web.CgiBin";
+    public const string WEB_PYTHON_INSTALLED = "Web.Python";
+    public const string QUOTA_WEB_CUSTOM_ERRORS = "Web.CustomErrors";
+    public const string QUOTA_WEB_HTTP_HEADER = "Web.HttpHeaders";
+    public const string WEB_CUSTOM_HEADERS = "Web.HttpHeaders";
+    public const string QUOTA_WEB_MIME_TYPE = "Web.MimeTypes";
+    public const string MAX_MIME_TYPES = "Web.MimeTypes";
+    public const string MAX_REDIRECTS_HTTP = "Web.Redirections";
+    public const string WEB_V_DIR_HTTP_REDIRECT_SPECIAL_SETTINGS = "Web.Redirections";
+    public const string WEB_V_DIR_HOME_FOLDERS = "Web.AllowFileLookup";
+    public const string WEB_V_DIR_HIDE_AUTHENTICATION_SETTINGS = "Web.HideAuthentication";
+    public const string WEB_V_DIR_APPLICATION_POOLS = "Web.DedicatedApplicationPool";
+    public const string WEB_V_DIR_DEFAULT_DOCUMENTS = "Web.DefaultDocuments";
+    public const string WEB_SHARED_SSL_FOLDERS = "Web.SharedSSL";
+    public const string ALLOW_IIS7_CERTIFICATE_FROM_LETS_ENCRYPT = "Web.SecuredApplication";
+    public const string DEDICATED_IP_ACCOUNT_ALLOW_IN_SPACE = "Web.IPAddresses";
+    public const string MS_SQL_SERVER = "MsSqlServer.Databases";
+    public const string MS_SQL_SERVER_DB = "MsSqlServer.Databases";
+    public const string MS_SQL_SERVER_LINUX = "MsSqlServerLinux.Databases";
+    public const string MS_SQL_SERVER_LINUX_DB = "MsSqlServerLinux.Databases";
+    public const string MY_SQL = "MySQL.Databases";
+    public const string MY_SQL_LINUX = "MySQLLinux.Databases";
+    public const string ODBC = "OS.ODBC";
+    public const string MAIL_ADMIN_ENABLE = "Mail.IsDomainAdmin";
+    public const string EMAIL_SECURITY_INBOUND = "EmailSecurity.InboundCustomerRoutesAllowed";
+    public const string EMAIL_SECURITY_OUTBOUND = "EmailSecurity.OutboundCustomerRoutesAllowed";
+    public const string EXCHANGE2013_SECURITY_GROUPS = "HostedSolution.SecurityGroups";
+    public const string SPACE_EXCHANGE_SERVER_SECURITY_GROUPS = "HostedSolution.SecurityGroups";
+    public const string ORGANIZATIONS_EXCHANGE2007_MAILBOX_ENABLED = "Exchange2007.Mailboxes";
+    public const string DOMAIN_PURCHASE = "DomainRegistrar.PurchaseDomains";
+    public const string AZURE = "Azure.Billing";
+    public const string HOSTING_PERFORM_CUSTOM_AZURE_BILLING = "Azure.Billing";
+    // Quotas that pages check and the catalogue had under no name (named here, each in the group of its page): the web
+    // site edit page's quota tabs, PHP versions (its extensions tab warns of a version that the plan gives and the server
+    // lacks), ASP.NET pools and common headers; the SQL Server pages' logins; the mail widget's storage; the Exchange
+    // pages' litigation hold, recoverable items and hosted domains; a user's archive; the organization statistics'
+    // links; the Azure backup settings' override; the DNS records pages and domain DNS buttons.
+    public const string MAX_ALIASES = "Web.SiteAliases";
+    public const string MAX_WEBSITE_DIRECTORY_PROTECTIONS = "Web.DirectoryProtections";
+    public const string MAX_FILE_EXTENSIONS_HEADERS = "Web.FileExtensionsHeaders";
+    public const string MAX_EXPIRATION_HEADERS = "Web.ExpirationHeaders";
+    public const string MAX_IP_ADDRESSES_ACCESS_RESTRICTIONS = "Web.IpAddressesAccessRestrictions";
+    public const string MAX_FILE_EXTENSIONS_KEY_AND_CERTIFICATES = "Web.KeysAndCertificates";
+    public const string MAX_WEBMAIL = "Web.Webmail";
+    public const string MAX_WORDPRESS_PLUGINS = "Web.WordpressPlugins";
+    public const string MAX_WORDPRESS_THEMES = "Web.WordpressThemes";
+    public const string MAX_METRICS = "Web.Metrics";
+    public const string WEB_PHP4_VERSION = "Web.Php4";
+    public const string WEB_PHP5_VERSION = "Web.Php5";
+    public const string WEB_PHP7_VERSION = "Web.Php7";
+    public const string WEB_PHP8_VERSION = "Web.Php8";
+    public const string MUST_HAVE_VARIOUS_PHP4 = "Web.Php4";
+    public const string MUST_HAVE_VARIOUS_PHP5 = "Web.Php5";
+    public const string MUST_HAVE_VARIOUS_PHP7 = "Web.Php7";
+    public const string MUST_HAVE_VARIOUS_PHP8 = "Web.Php8";
+    public const string WEB_ASP_NET20 = "Web.AspNet20";
+    public const string WEB_ASP_NET40 = "Web.AspNet40";
+    public const string WEB_ASP_NO_MANAGED_CODE_ENABLED = "Web.AspNoManagedCode";
+    public const string WEB_COMMON_HEADERS = "Web.CommonHeaders";
+    public const string MS_SQL_SERVER_USERS = "MsSqlServer.Users";
+    public const string MS_SQL_SERVER_LINUX_USERS = "MsSqlServerLinux.Users";
+    public const string EMAIL_QUOTA_IN_MB = "Mail.DiskSpace";
+    public const string EXCHANGE2007_ALLOWLITIGATION_HOLD = "Exchange2013.AllowLitigationHold";
+    public const string EXCHANGE2013_ALLOW_LITIGATION_HOLD = "Exchange2013.AllowLitigationHold";
+    public const string EXCHANGE2013_RECOVERABLE_ITEMS_SPACE = "Exchange2013.RecoverableItemsSpace";
+    public const string SE_HOSTED_DOMAINS = "Exchange2007.HostedDomains";
+    public const string EXCHANGE_ONLINE_ARCHIVE_EXPORT_MAILBOX = "ExchangeOnline.ArchiveExportMailbox";
+    public const string EXCHANGE_ONLINE_ARCHIVE_ONLINE_MAILBOX = "ExchangeOnline.ArchiveOnlineMailbox";
+    public const string QUOTA_LINKS_ENABLED = "HostedSolution.LinksEnabled";
+    public const string AZURE_BACKUP_REPORT_POLICY_QUOTA = "HostedSolution.AzureBackupReportPolicy";
+    public const string ADD_EDIT_DNS_ACCESS = "DNS.AddEditRecords";
+    public const string CLOUD_FLARE_DNS = "DNS.CloudFlare";
+    public const string DNS_EDITOR = "DNS.Editor";
+    public const string DOMAIN_TRANSFER = "DomainRegistrar.DomainTransfer";
 }

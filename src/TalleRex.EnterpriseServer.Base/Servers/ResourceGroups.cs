@@ -47,4 +47,36 @@ public static class ResourceGroups
 
     /// <summary>The DNS group under the name that the DNS records page asks for its provider by (Dns stays first for the reverse lookup).</summary>
     public const string DnsServers = "DNS";
+
+    // The portal's other names of the groups above, which pages check a space's groups by (the package context lists a
+    // group under each of its names): the domain pages' and secondary DNS list's DNS, the customer home's Hyper-V,
+    // organizations, domains and Microsoft links widgets, the service level selector, the e-mail security panel of the
+    // domain edit page and the mail accounts list's anti-spam actions, the service items table's sites.
+    public const string DNS = "DNS";
+    public const string HyperV = "VirtualPrivateServers";
+    public const string HostedSolution = "Hosted Organizations";
+    public const string OrganizationsDomains = "Hosted Organizations";
+    public const string Domains = "OS";
+    public const string OrganizationServiceLevels = "Service Levels";
+    public const string OASIS = "EmailSecurity";
+    public const string AntiSpam = "EmailSecurity";
+    public const string Sites = "Web";
+    // Groups the portal names that no Enterprise Server service holds: each under its own name, so no space has them.
+    public const string MsSql2016 = "MsSql2016";
+    public const string MsSql2022 = "MsSql2022";
+    public const string BackupM365Copilot = "BackupM365Copilot";
+    public const string Cloud = "Cloud";
+    public const string Email = "Email";
+    public const string ExchangeArchiving = "ExchangeArchiving";
+    public const string ExchangeSecurity = "ExchangeSecurity";
+    public const string ExchangeStorage = "ExchangeStorage";
+    public const string FileShareAndProfiles = "FileShareAndProfiles";
+    public const string M365AdvLicenses = "M365AdvLicenses";
+    public const string M365AdvancedCloudMgmt = "M365AdvancedCloudMgmt";
+    public const string M365BasicCloudManagement = "M365BasicCloudManagement";
+    public const string M365BasicLicenses = "M365BasicLicenses";
+    public const string M365CloudBackup = "M365CloudBackup";
+    public const string Storage = "Storage";
+    public const string Vdi = "Vdi";
+    public const string WebHosting = "WebHosting";
 }

@@ -24,9 +24,8 @@ public class QuotaNameMapTests
 		Assert.Null(QuotaNameMap.ToQuotaUi("Web.Unknown"));
 		Assert.Null(QuotaNameMap.ToQuotaUi(""));
 
-		// A portal quota with no database name is listed as unmapped and can't be sent.
-		Assert.Contains(QuotaUi.Azure, QuotaNameMap.UnmappedQuotas);
-		Assert.DoesNotContain(QuotaUi.MailAccounts, QuotaNameMap.UnmappedQuotas);
-		Assert.Throws<InvalidOperationException>(() => QuotaUi.Azure.ToDbName());
+		// Every quota that the pages name has a database name; a value that names none can't be sent.
+		Assert.Empty(QuotaNameMap.UnmappedQuotas);
+		Assert.Throws<InvalidOperationException>(() => ((QuotaUi)(-1)).ToDbName());
 	}
 }

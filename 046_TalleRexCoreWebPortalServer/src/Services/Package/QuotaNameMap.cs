@@ -52,5 +52,8 @@ public static class QuotaNameMap
         return string.IsNullOrEmpty(dbQuotaName) || !ToQuotaUiMap.TryGetValue(dbQuotaName, out QuotaUi quota) ? null : quota;
     }
 
+    /// <summary>Every portal name of a database quota (one thing that pages ask for under several names).</summary>
+    public static IEnumerable<QuotaUi> ToQuotaUis(string dbQuotaName) => ToDbNameMap.Where(p => p.Value == dbQuotaName).Select(p => p.Key);
+
     private static string Normalize(string name) => name.Replace("_", string.Empty).ToUpperInvariant();
 }
