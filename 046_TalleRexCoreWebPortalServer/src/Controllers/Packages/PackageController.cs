@@ -201,6 +201,7 @@ public class PackageController : ControllerBaseExt, IPackageController
             switch (filter.GroupName)
             {
                 case ResourceGroupsUi.SharePoint:
+                case ResourceGroupsUi.Web:
                     type = typeof(SharedSSLFolder);
                     break;
                 case ResourceGroupsUi.Dns:
