@@ -255,7 +255,7 @@ public class ServiceController(IProxyProvider proxies, AuthorizedUserProvider au
     [HttpPost]
     public async Task<Dictionary<int, string>> GetServicesByGroupNameForDropdown(ResourceGroupsUi resourceGroups)
     {
-        var servicesByGroup = await Proxies.Servers.GetServicesByGroupNameAsync(resourceGroups.ToString());
+        var servicesByGroup = await Proxies.Servers.GetServicesByGroupNameAsync(resourceGroups.ToStringValue());
         var dropdownListByGroup = new Dictionary<int, string>();
 
         if (servicesByGroup != null && servicesByGroup.Any())
