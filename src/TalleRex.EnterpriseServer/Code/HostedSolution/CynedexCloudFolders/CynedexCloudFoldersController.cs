@@ -237,12 +237,12 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         return serviceId is int id ? (StorageSpaceDirectController.ServiceProxy(_db, id), ElraLiaController.FileServerOf(_db, id, path)) : null;
     }
 
-    /// <summary>Sets the folder's quota: through the ElraLia provider (FSRM) on an ElraLia space, else the OS service.</summary>
-    private void ApplyQuota(int packageId, int storageSpaceId, string path, int quotaMb, QuotaType type)
+    /// <summary>Sets the folder's quota: through the ElraLia provider (FSRM) of its space (ElraLiaOf), else the OS service.</summary>
+    private void ApplyQuota(int packageId, (ElraLiaProxy Proxy, string FileServer)? elraLia, string path, int quotaMb, QuotaType type)
     {
         if (quotaMb <= 0 || type == QuotaType.NoQuota)
             return;
-        if (ElraLiaOf(storageSpaceId, path) is ({ } space, var fileServer))
+        if (elraLia is ({ } space, var fileServer))
             space.UpdateStorageSettings(fileServer, path, quotaMb * 1024L * 1024L, type);
         else
             OsProxy(packageId).SetQuotaLimitOnFolder(path, type, $"{quotaMb}MB", 0, "", "");
@@ -495,7 +495,8 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         {
             var root = Root(itemId, org.PackageId);
             var path = Combine(root.Path!, org.OrganizationId, folderName);
-            if (ElraLiaOf(root.Id, path) is ({ } space, var fileServer))
+            var elraLia = ElraLiaOf(root.Id, path);
+            if (elraLia is ({ } space, var fileServer))
                 space.CreateFolder(fileServer, path);
             else
             {
@@ -503,7 +504,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
                 if (!os.DirectoryExists(path))
                     os.CreateDirectory(path);
             }
-            ApplyQuota(org.PackageId, root.Id, path, quota, quotaType);
+            ApplyQuota(org.PackageId, elraLia, path, quota, quotaType);
             var domain = UsersDomain(org.PackageId);
             var folder = new StorageSpaceFoldersEntity
             {
@@ -673,7 +674,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     {
         var org = DemandOrg(itemId);
         var row = (folder.Id > 0 ? Folders(itemId).FirstOrDefault(f => f.ID == folder.Id) : null) ?? DemandFolder(itemId, folder.Name);
-        ApplyQuota(org.PackageId, row.StorageSpaceId, row.Path, quota, quotaType);
+        ApplyQuota(org.PackageId, ElraLiaOf(row.StorageSpaceId, row.Path), row.Path, quota, quotaType);
         row.FsrmQuotaType = (int)quotaType;
         row.FsrmQuotaSizeBytes = Math.Max(quota, 0) * 1024L * 1024L;
         row.UpdatedAt = DateTime.UtcNow;
