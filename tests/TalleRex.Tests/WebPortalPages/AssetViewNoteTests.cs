@@ -28,7 +28,7 @@ public class AssetViewNoteTests
 
 		Assert.Equal(14, view.Get(x => x.NoteId));
 		Assert.Equal(("documentationassetmanager/asseteditnotes", "userId=3,id=7"), Link(view.Get(x => x.RedirectPage)!));
-		Assert.Equal(("documentationassetmanager/editnote", "userId=3,id=7,noteId=14"), Link(string.Format(view.Get(x => x.EditPage)!, 14)));
+		Assert.Equal(("documentation/assets/edit/note", "userId=3,id=7,noteId=14"), Link(string.Format(view.Get(x => x.EditPage)!, 14)));
 		Assert.Equal(("documentation/notes/view", "userId=3,noteId=14"), Link(details));
 	}
 

@@ -35,7 +35,7 @@ public class DiskSpaceDashboardPanelTests
 		cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count));
 
 		cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("leaf-space")).QuerySelector("i.fa-eye")!.ParentElement!.Click();
-		Assert.EndsWith("diskspacereport/customeredit?packageId=4", navigation.Uri, StringComparison.OrdinalIgnoreCase);
+		Assert.EndsWith("dashboards/diskspace-dashboard/details?packageId=4", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 		cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("parent-space")).QuerySelector("i.fa-eye")!.ParentElement!.Click();
 		Assert.EndsWith("dashboards/diskspace-dashboard/details?packageId=5", navigation.Uri, StringComparison.OrdinalIgnoreCase);
 		Assert.Equal(7, (int)fake.Calls.Single().Args[0]!);

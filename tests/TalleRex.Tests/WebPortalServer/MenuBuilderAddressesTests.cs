@@ -28,7 +28,7 @@ public class MenuBuilderAddressesTests
 	private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
 		.Select(f => (OpCode)f.GetValue(null)!).ToDictionary(o => o.Value);
 
-	private static IEnumerable<FieldInfo> FieldsRead(MethodBase method)
+	internal static IEnumerable<FieldInfo> FieldsRead(MethodBase method)
 	{
 		var il = method.GetMethodBody()?.GetILAsByteArray() ?? [];
 		for (var i = 0; i < il.Length;)
@@ -54,7 +54,7 @@ public class MenuBuilderAddressesTests
 		}
 	}
 
-	private static bool Answers(string template, string url)
+	internal static bool Answers(string template, string url)
 	{
 		var route = template.Trim('/').Split('/');
 		var path = url.Split('?')[0].Split('/');
