@@ -2,6 +2,7 @@ using System;
 using TalleRex.Core.WebPortal.Dto.AssetManager;
 using TalleRex.Core.WebPortal.Dto.Documentation;
 using TalleRex.EnterpriseServer.Base.AssetManager;
+using TalleRex.EnterpriseServer.Base.Documentation.Confirmation;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
 using Riok.Mapperly.Abstractions;
 
@@ -17,6 +18,12 @@ public static partial class WebMapper
         Use = nameof(IntOrDefault))]
     [MapProperty(nameof(AssetManagerAssetUi.IsAuthorizationRequired), nameof(AssetManagerAsset.IsPrivate))]
     private static partial AssetManagerAsset? ToAssetManagerAssetCore(AssetManagerAssetUi? source);
+
+    // An asset's tags as the tags input sends them: the tagged item's id, its kind and its name
+    [MapProperty(nameof(DocTag.Id), nameof(ConfirmModelTag.Key))]
+    [MapProperty(nameof(DocTag.Type), nameof(ConfirmModelTag.Label))]
+    [MapProperty(nameof(DocTag.Name), nameof(ConfirmModelTag.Value))]
+    private static partial ConfirmModelTag ToConfirmModelTag(DocTag source);
 
     /// <summary>
     /// Converts a screen asset back to the service model. AssetTypeId goes through IntOrDefault and
