@@ -61,9 +61,12 @@ public class DocAssetScheduleEnumMappingTests
 		// Setting an asset inactive as discarded threw before the call.
 		Assert.Equal(AssetDispositionStatus.Discarded, WebMapper.ToAssetDispositionStatus(AssetDispositionStatusUi.Discarded));
 
-		// A saved asset keeps its disposition and the reason picked for it.
-		var asset = WebMapper.ToAssetManagerAsset(new AssetManagerAssetUi { Name = "Printer", DispositionStatus = AssetDispositionStatusUi.Disposed, DispositionSubStatus = AssetDispositionSubStatusUi.Recycled })!;
+		// A saved asset keeps its disposition, the reason picked for it and the peer it is tagged with.
+		var asset = WebMapper.ToAssetManagerAsset(new AssetManagerAssetUi { Name = "Printer", DispositionStatus = AssetDispositionStatusUi.Disposed, DispositionSubStatus = AssetDispositionSubStatusUi.Recycled,
+			Tags = [new DocTag { Id = 3, Name = "Hal Desk", Type = DocTagType.Peer }] })!;
 		Assert.Equal((AssetDispositionStatus.Disposed, AssetDispositionSubStatus.Recycled), (asset.DispositionStatus, asset.DispositionSubStatus));
+		var tag = Assert.Single(asset.Tags);
+		Assert.Equal((3, TagType.Peer, "Hal Desk"), (tag.Key, tag.Label, tag.Value));
 	}
 
 	[Fact]
