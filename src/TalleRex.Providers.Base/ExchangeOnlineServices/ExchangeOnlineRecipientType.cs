@@ -19,7 +19,7 @@ public enum ExchangeOnlineRecipientType
     SchedulingMailbox = 9,
     Undefined = 10,
     GuestUser = 11,
-    Mailbox = 12,
+    Mailbox = UserMailbox, // the provider's switches name a user's mailbox Mailbox, its callers UserMailbox
     SharedMailbox = User, // a shared mailbox is changed with Set-Mailbox, as a user's is
     DistributionGroup = 14,
     UniversalDistributionGroup = 15,

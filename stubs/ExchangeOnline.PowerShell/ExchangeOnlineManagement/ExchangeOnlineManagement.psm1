@@ -1,6 +1,6 @@
 # Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
 # Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
-# the cmdlets and parameters that the provider's mailbox list, mail tip, address book flag and kind, mailbox features
+# the cmdlets and parameters that the provider's mailbox list, mail tip, addresses, address book flag and kind, mailbox features
 # (policies, protocols), mailbox statistics, and distribution group list, create, member and general settings paths call, with the
 # properties that the provider reads. Connect-ExchangeOnline takes the
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
@@ -102,7 +102,7 @@ $script:MailboxKinds = @{ Regular = 'UserMailbox'; Shared = 'SharedMailbox'; Roo
 function Set-Mailbox {
     param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [bool]$HiddenFromAddressListsEnabled,
         [string]$MailTip, [string]$Type, [string]$RetentionPolicy, [string]$AddressBookPolicy, [bool]$LitigationHoldEnabled,
-        [switch]$WhatIf)
+        [hashtable]$EmailAddresses, [string]$WindowsEmailAddress, [switch]$WhatIf)
     process {
         $store = Read-Store
         $m = Find-One $store.Mailboxes $Identity
@@ -119,6 +119,18 @@ function Set-Mailbox {
             if (-not $script:MailboxKinds.ContainsKey($Type)) { throw "Cannot convert value '$Type' to a mailbox type." }
             $fields['RecipientTypeDetails'] = $script:MailboxKinds[$Type]
         }
+        # Proxy addresses: @{Add=..} as secondary smtp: addresses, @{Remove=..} by address (with or without the prefix);
+        # WindowsEmailAddress makes the address the primary SMTP: one, the former primary staying as a secondary.
+        $addresses = [System.Collections.Generic.List[string]]@($m.EmailAddresses | Where-Object { $_ })
+        $bare = { param($a) ([string]$a) -replace '^smtp:', '' }
+        if (-not $EmailAddresses) { $EmailAddresses = @{} }
+        foreach ($a in @($EmailAddresses['Add'])) { if ($a -and -not ($addresses | Where-Object { (& $bare $_) -eq (& $bare $a) })) { $addresses.Add("smtp:$(& $bare $a)") } }
+        foreach ($a in @($EmailAddresses['Remove'])) { if ($a) { $addresses.RemoveAll([Predicate[string]] { param($x) (& $bare $x) -eq (& $bare $a) }) | Out-Null } }
+        if ($WindowsEmailAddress) {
+            $addresses = [System.Collections.Generic.List[string]]@(@("SMTP:$WindowsEmailAddress") + @($addresses | Where-Object { (& $bare $_) -ne $WindowsEmailAddress } | ForEach-Object { $_ -creplace '^SMTP:', 'smtp:' }))
+            $fields['PrimarySmtpAddress'] = $WindowsEmailAddress
+        }
+        if ($PSBoundParameters.ContainsKey('EmailAddresses') -or $WindowsEmailAddress) { $fields['EmailAddresses'] = @($addresses) }
         foreach ($key in $fields.Keys) { $m | Add-Member -NotePropertyName $key -NotePropertyValue $fields[$key] -Force }
         Save-Store $store
     }
