@@ -137,13 +137,11 @@ public static partial class WebMapper
     public static partial DocLog? ToDocLog(NotesLog? source);
 
     /// <summary>
-    /// Label selects the tag type and Value becomes the name. Key is not carried, so Id keeps its
-    /// default.
+    /// Label selects the tag type, Value becomes the name and Key, the tagged item's id, the Id.
     /// </summary>
     [Riok.Mapperly.Abstractions.MapProperty(nameof(ConfirmModelTag.Label), nameof(DocTag.Type), Use = nameof(ToDocTagType))]
     [Riok.Mapperly.Abstractions.MapProperty(nameof(ConfirmModelTag.Value), nameof(DocTag.Name))]
-    [Riok.Mapperly.Abstractions.MapperIgnoreSource(nameof(ConfirmModelTag.Key))]
-    [Riok.Mapperly.Abstractions.MapperIgnoreTarget(nameof(DocTag.Id))]
+    [Riok.Mapperly.Abstractions.MapProperty(nameof(ConfirmModelTag.Key), nameof(DocTag.Id))]
     public static partial DocTag? ToDocTag(ConfirmModelTag? source);
 
     /// <summary>

@@ -67,6 +67,8 @@ public class DocAssetScheduleEnumMappingTests
 		Assert.Equal((AssetDispositionStatus.Disposed, AssetDispositionSubStatus.Recycled), (asset.DispositionStatus, asset.DispositionSubStatus));
 		var tag = Assert.Single(asset.Tags);
 		Assert.Equal((3, TagType.Peer, "Hal Desk"), (tag.Key, tag.Label, tag.Value));
+		// Read back, the tag keeps its id, which the collect page shows again.
+		Assert.Equal(3, WebMapper.ToAssetManagerAssetUi(asset)!.Tags.Single().Id);
 	}
 
 	[Fact]
