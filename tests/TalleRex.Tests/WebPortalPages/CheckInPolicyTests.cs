@@ -1,8 +1,13 @@
 using Bunit;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleRex;
+using TalleRex.Core.WebPortal.Controllers;
+using TalleRex.Core.WebPortal.Controllers.Account;
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies;
+using TalleRex.Core.WebPortal.Dto.Users;
+using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.TalleRex;
 
@@ -25,6 +30,9 @@ public class CheckInPolicyTests
 			_ => throw new InvalidOperationException(name)
 		});
 		context.Services.AddSingleton(policies);
+		context.Services.AddSingleton(ControllerFake.Create<IPeersController>((_, _) => Task.FromResult(Array.Empty<PeerRow>())).Controller);
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);
 
 		var cut = context.Render<CheckInPolicy>(p => p.Add(x => x.UserId, 1));
 		cut.WaitForAssertion(() => cut.Find("input[type=number]"));
