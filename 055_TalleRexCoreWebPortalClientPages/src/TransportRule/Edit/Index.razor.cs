@@ -19,6 +19,7 @@ using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
+using Consts = TalleRex.Core.WebPortal.Shared.Consts;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.TransportRule.Edit;
 
@@ -171,8 +172,10 @@ public class Index:ComponentBase
     {
         // The rule name goes back into the query so the reloaded page opens the same rule. A null
         // name is sent as an empty value.
-        var queryParams = new QueryParams()
-            .Add(QueryParam.SpaceExchangeServer_Name, Name ?? "");
+        var queryParams = new QueryParams
+        {
+            { QueryParam.SpaceExchangeServer_Name, Name ?? "" }
+        };
 
         var url = UrlInfo.BuildUrl(
             Consts.Control.SpaceExchangeServer_EoTransportRulesEdit,

@@ -189,7 +189,7 @@ public class TransportRuleEditor : ComponentBase
     /// ModelChanged replaces the reference held here, and the other sections pick it up on the next
     /// render.
     /// </summary>
-    private void RenderSection<TSection>(RenderTreeBuilder builder) where TSection : IComponent
+    private void RenderSection<TSection>(RenderTreeBuilder builder) where TSection : Microsoft.AspNetCore.Components.IComponent
     {
         builder.OpenComponent<TSection>(0);
         builder.AddComponentParameter(1, "OrgItemId", OrgItemId);

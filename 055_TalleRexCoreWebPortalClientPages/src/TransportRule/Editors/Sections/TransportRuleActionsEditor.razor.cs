@@ -84,7 +84,7 @@ public partial class TransportRuleActionsEditor
         // For global rules only actions in GlobalTransportRuleAllowedOptions.Actions are offered.
         // Labels come from ConditionLoc keyed by the enum member name.
         AllConditions = Enum.GetValues(typeof(ExchangeOnlineTransportRuleAction)).Cast<ExchangeOnlineTransportRuleAction>()
-            .Where(item => !IsGlobal || TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule.Enums.Conditions.GlobalTransportRuleAllowedOptions.Actions.Contains(item))
+            .Where(item => item != ExchangeOnlineTransportRuleAction.None && (!IsGlobal || TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule.Enums.Conditions.GlobalTransportRuleAllowedOptions.Actions.Contains(item)))
             .Select(item => new DropdownItem<ExchangeOnlineTransportRuleAction>(item, ConditionLoc[item.ToString()]))
             .ToArray();
         ConditionList = AllConditions;
@@ -96,32 +96,32 @@ public partial class TransportRuleActionsEditor
         // non-null or its bool is true. Actions stored in several fields (SetHeader,
         // HtmlDisclaimer, GenerateIncidentReport) need every part present, or the editor stays
         // hidden on load.
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ModerateMessageByUser, Model.ActionModerateMessageByUser.Length != 0);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ModerateMessageByManager, Model.ActionModerateMessageByManager);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RedirectMessageTo, Model.ActionRedirectMessageTo.Length != 0);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.Quarantine, Model.ActionQuarantine);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RouteMessageOutboundConnector, Model.ActionRouteMessageOutboundConnector != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RejectMessageReasonText, Model.ActionRejectMessageReasonText != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RejectMessageEnhancedStatusCode, Model.ActionRejectMessageEnhancedStatusCode != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.DeleteMessage, Model.ActionDeleteMessage);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.BlindCopyTo, Model.ActionBlindCopyTo.Length != 0);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.AddToRecipients, Model.ActionAddToRecipients.Length != 0);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.CopyTo, Model.ActionCopyTo.Length != 0);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.AddManagerAsRecipientType, Model.ActionAddManagerAsRecipientType != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RemoveHeader, Model.ActionRemoveHeader != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.SetHeader, Model.ActionSetHeaderName != null && Model.ActionSetHeaderValue != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ApplyClassification, Model.ActionApplyClassification != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.SetSCL, Model.ActionSetSCL != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ApplyRightsProtectionTemplate, Model.ActionApplyRightsProtectionTemplate != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ApplyRightsProtectionCustomizationTemplate, Model.ActionApplyRightsProtectionCustomizationTemplate != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RouteMessageOutboundRequireTls, Model.ActionRouteMessageOutboundRequireTls);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ApplyOME, Model.ActionApplyOME);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RemoveOME, Model.ActionRemoveOME);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.RemoveOMEv2, Model.ActionRemoveOMEv2);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.PrependSubjectPrefix, Model.ActionPrependSubjectPrefix != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.HtmlDisclaimer, Model.ActionHtmlDisclaimerLocation != null && Model.ActionHtmlDisclaimerFallbackAction != null && Model.ActionHtmlDisclaimerText != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.GenerateIncidentReport, Model.ActionGenerateIncidentReport != null && Model.ActionIncidentReportContent != null);
-        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.GenerateNotification, Model.ActionGenerateNotification != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionModerateMessageByUser, Model.ActionModerateMessageByUser.Length != 0);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionModerateMessageByManager, Model.ActionModerateMessageByManager);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRedirectMessageTo, Model.ActionRedirectMessageTo.Length != 0);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionQuarantine, Model.ActionQuarantine);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRouteMessageOutboundConnector, Model.ActionRouteMessageOutboundConnector != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRejectMessageReasonText, Model.ActionRejectMessageReasonText != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRejectMessageEnhancedStatusCode, Model.ActionRejectMessageEnhancedStatusCode != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionDeleteMessage, Model.ActionDeleteMessage);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionBlindCopyTo, Model.ActionBlindCopyTo.Length != 0);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionAddToRecipients, Model.ActionAddToRecipients.Length != 0);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionCopyTo, Model.ActionCopyTo.Length != 0);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionAddManagerAsRecipientType, Model.ActionAddManagerAsRecipientType != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRemoveHeader, Model.ActionRemoveHeader != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionSetHeader, Model.ActionSetHeaderName != null && Model.ActionSetHeaderValue != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionApplyClassification, Model.ActionApplyClassification != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionSetSCL, Model.ActionSetSCL != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionApplyRightsProtectionTemplate, Model.ActionApplyRightsProtectionTemplate != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionApplyRightsProtectionCustomizationTemplate, Model.ActionApplyRightsProtectionCustomizationTemplate != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRouteMessageOutboundRequireTls, Model.ActionRouteMessageOutboundRequireTls);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionApplyOME, Model.ActionApplyOME);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRemoveOME, Model.ActionRemoveOME);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionRemoveOMEv2, Model.ActionRemoveOMEv2);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionPrependSubjectPrefix, Model.ActionPrependSubjectPrefix != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionHtmlDisclaimer, Model.ActionHtmlDisclaimerLocation != null && Model.ActionHtmlDisclaimerFallbackAction != null && Model.ActionHtmlDisclaimerText != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionGenerateIncidentReport, Model.ActionGenerateIncidentReport != null && Model.ActionIncidentReportContent != null);
+        SelectConditionIfNotNull(ExchangeOnlineTransportRuleAction.ActionGenerateNotification, Model.ActionGenerateNotification != null);
         // Rebuilt once after all checks so that actions already on the rule are left out of the
         // dropdown.
         ConditionList = AllConditions.Where(x => !_selectedConditions.Contains(x.Key)).ToArray();

@@ -213,7 +213,7 @@ public partial class TransportRuleConditionsEditor
         // kept. Labels come from ConditionLoc keyed by the member name.
         AllConditions = Enum.GetValues(typeof(ExchangeOnlineTransportRuleCondition))
             .Cast<ExchangeOnlineTransportRuleCondition>()
-            .Where(item => !IsGlobal || GlobalTransportRuleAllowedOptions.Conditions.Contains(item))
+            .Where(item => item != ExchangeOnlineTransportRuleCondition.Unset && (!IsGlobal || GlobalTransportRuleAllowedOptions.Conditions.Contains(item)))
             .Select(item => new DropdownItem<ExchangeOnlineTransportRuleCondition>(item, ConditionLoc[item.ToString()]!))
             .ToArray();
 

@@ -117,68 +117,68 @@ public partial class TransportRuleExceptConditionsEditor : ComponentBase {
     /// </summary>
     private void InitConditions()
     {
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.Member, Model.ExceptIfFrom.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.From,Model.ExceptIfFromScope != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.MemberOf,Model.ExceptIfFromMemberOf.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.Matches,!string.IsNullOrEmpty(Model.ExceptIfFromAddressContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.Pattern,!string.IsNullOrEmpty(Model.ExceptIfFromAddressMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SenderInfoSender,Model.ExceptIfSenderInRecipientList != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SenderAttributes,Model.ExceptIfSenderADAttributeContainsWords.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SenderAttributesPatterns,Model.ExceptIfSenderADAttributeMatchesPatterns.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SenderIpRange,!string.IsNullOrEmpty(Model.ExceptIfSenderIpRanges));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SenderDomain,!string.IsNullOrEmpty(Model.ExceptIfSenderDomainIs));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.Sent,Model.ExceptIfSentTo.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SentToScope,Model.ExceptIfSentToScope != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SentToMemberOf,Model.ExceptIfSentToMemberOf.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.RecipientAddresses,!string.IsNullOrEmpty(Model.ExceptIfRecipientAddressContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.RecipientAddressesPatterns,!string.IsNullOrEmpty(Model.ExceptIfRecipientAddressMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.RecipientInfo,Model.ExceptIfRecipientInSenderList != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.RecipientAttributes,Model.ExceptIfRecipientADAttributeContainsWords.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.RecipientAttributesPatterns,Model.ExceptIfRecipientADAttributeMatchesPatterns.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.RecipientDomain,!string.IsNullOrEmpty(Model.ExceptIfRecipientDomainIs));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SubjectWords,!string.IsNullOrEmpty(Model.ExceptIfSubjectContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SubjectMatches,!string.IsNullOrEmpty(Model.ExceptIfSubjectMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SubjectOrBodyWords,!string.IsNullOrEmpty(Model.ExceptIfSubjectOrBodyContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SubjectOrBodyPatterns,!string.IsNullOrEmpty(Model.ExceptIfSubjectOrBodyMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentWords,!string.IsNullOrEmpty(Model.ExceptIfAttachmentContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentPatterns,!string.IsNullOrEmpty(Model.ExceptIfAttachmentMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentNamePatterns,!string.IsNullOrEmpty(Model.ExceptIfAttachmentNameMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentIsNotSupported,Model.ExceptIfAttachmentIsUnsupported);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentsFileType,!string.IsNullOrEmpty(Model.ExceptIfAttachmentExtensionMatchesWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SizeOverMb,Model.ExceptIfAttachmentSizeOver != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentsProcessingLimitExceeds,Model.ExceptIfAttachmentProcessingLimitExceeded);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentsHasExecutable,Model.ExceptIfAttachmentHasExecutableContent);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentIsPasswordProtected,Model.ExceptIfAttachmentIsPasswordProtected);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AttachmentProperty,Model.ExceptIfAttachmentPropertyContainsWords.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfRecipientAddressContains,!string.IsNullOrEmpty(Model.ExceptIfAnyOfRecipientAddressContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfRecipientAddressMatches,!string.IsNullOrEmpty(Model.ExceptIfAnyOfRecipientAddressMatchesPatterns));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.MessageContainsDataClassification,Model.ExceptIfMessageContainsDataClassifications.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfToHeader,Model.ExceptIfAnyOfToHeader.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfToHeaderMemberOf,Model.ExceptIfAnyOfToHeaderMemberOf.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfCcHeader,Model.ExceptIfAnyOfCcHeader.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfCcHeaderMemberOf,Model.ExceptIfAnyOfCcHeaderMemberOf.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfToCcHeader,Model.ExceptIfAnyOfToCcHeader.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AnyOfToCcHeaderMemberOf,Model.ExceptIfAnyOfToCcHeaderMemberOf.Length > 0);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.MessageSizeOverMb,Model.ExceptIfMessageSizeOver != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ContentCharacterSetContains,!string.IsNullOrEmpty(Model.ExceptIfContentCharacterSetContainsWords));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SenderManagementRelationship,Model.ExceptIfSenderManagementRelationship != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfFrom, Model.ExceptIfFrom.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfFromScope,Model.ExceptIfFromScope != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfFromMemberOf,Model.ExceptIfFromMemberOf.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfFromAddressContainsWords,!string.IsNullOrEmpty(Model.ExceptIfFromAddressContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfFromAddressMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfFromAddressMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSenderInRecipientList,Model.ExceptIfSenderInRecipientList != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSenderADAttributeContainsWords,Model.ExceptIfSenderADAttributeContainsWords.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSenderADAttributeMatchesPatterns,Model.ExceptIfSenderADAttributeMatchesPatterns.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSenderIpRanges,!string.IsNullOrEmpty(Model.ExceptIfSenderIpRanges));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSenderDomainIs,!string.IsNullOrEmpty(Model.ExceptIfSenderDomainIs));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSentTo,Model.ExceptIfSentTo.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSentToScope,Model.ExceptIfSentToScope != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSentToMemberOf,Model.ExceptIfSentToMemberOf.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfRecipientAddressContainsWords,!string.IsNullOrEmpty(Model.ExceptIfRecipientAddressContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfRecipientAddressMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfRecipientAddressMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfRecipientInSenderList,Model.ExceptIfRecipientInSenderList != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfRecipientADAttributeContainsWords,Model.ExceptIfRecipientADAttributeContainsWords.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfRecipientADAttributeMatchesPatterns,Model.ExceptIfRecipientADAttributeMatchesPatterns.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfRecipientDomainIs,!string.IsNullOrEmpty(Model.ExceptIfRecipientDomainIs));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSubjectContainsWords,!string.IsNullOrEmpty(Model.ExceptIfSubjectContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSubjectMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfSubjectMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSubjectOrBodyContainsWords,!string.IsNullOrEmpty(Model.ExceptIfSubjectOrBodyContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSubjectOrBodyMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfSubjectOrBodyMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentContainsWords,!string.IsNullOrEmpty(Model.ExceptIfAttachmentContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfAttachmentMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentNameMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfAttachmentNameMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentIsUnsupported,Model.ExceptIfAttachmentIsUnsupported);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentExtensionMatchesWords,!string.IsNullOrEmpty(Model.ExceptIfAttachmentExtensionMatchesWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentSizeOver,Model.ExceptIfAttachmentSizeOver != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentProcessingLimitExceeded,Model.ExceptIfAttachmentProcessingLimitExceeded);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentHasExecutableContent,Model.ExceptIfAttachmentHasExecutableContent);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentIsPasswordProtected,Model.ExceptIfAttachmentIsPasswordProtected);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAttachmentPropertyContainsWords,Model.ExceptIfAttachmentPropertyContainsWords.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfRecipientAddressContainsWords,!string.IsNullOrEmpty(Model.ExceptIfAnyOfRecipientAddressContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfRecipientAddressMatchesPatterns,!string.IsNullOrEmpty(Model.ExceptIfAnyOfRecipientAddressMatchesPatterns));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfMessageContainsDataClassifications,Model.ExceptIfMessageContainsDataClassifications.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfToHeader,Model.ExceptIfAnyOfToHeader.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfToHeaderMemberOf,Model.ExceptIfAnyOfToHeaderMemberOf.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfCcHeader,Model.ExceptIfAnyOfCcHeader.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfCcHeaderMemberOf,Model.ExceptIfAnyOfCcHeaderMemberOf.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfToCcHeader,Model.ExceptIfAnyOfToCcHeader.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfAnyOfToCcHeaderMemberOf,Model.ExceptIfAnyOfToCcHeaderMemberOf.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfMessageSizeOver,Model.ExceptIfMessageSizeOver != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfContentCharacterSetContainsWords,!string.IsNullOrEmpty(Model.ExceptIfContentCharacterSetContainsWords));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSenderManagementRelationship,Model.ExceptIfSenderManagementRelationship != null);
         // Both member lists must be non-empty; with only one side filled, the condition is not
         // shown as set.
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.BetweenMembers,Model.ExceptIfBetweenMemberOf1.Length > 0 && Model.ExceptIfBetweenMemberOf2.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfBetweenMember,Model.ExceptIfBetweenMemberOf1.Length > 0 && Model.ExceptIfBetweenMemberOf2.Length > 0);
         // Requires both the evaluated-user setting and at least one manager address.
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.UsersEvaluateManager,Model.ExceptIfManagerForEvaluatedUser != null && Model.ExceptIfManagerAddresses.Length > 0);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfManagerForEvaluatedUser,Model.ExceptIfManagerForEvaluatedUser != null && Model.ExceptIfManagerAddresses.Length > 0);
         // Needs both the attribute and the operator; with only one set, the condition stays
         // unselected.
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.AdComparasion,Model is { ExceptIfADComparisonAttribute: not null, ExceptIfADComparisonOperator: not null });
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.MessageType,Model.ExceptIfMessageTypeMatches != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.HasClassification, !string.IsNullOrEmpty(Model.ExceptIfHasClassification));
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.HasNoClassification,Model.ExceptIfHasNoClassification);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.SclOver,Model.ExceptIfSCLOver != null);
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.WithImportance,Model.ExceptIfWithImportance != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfADComparison,Model is { ExceptIfADComparisonAttribute: not null, ExceptIfADComparisonOperator: not null });
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfMessageTypeMatches,Model.ExceptIfMessageTypeMatches != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfHasClassification, !string.IsNullOrEmpty(Model.ExceptIfHasClassification));
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfHasNoClassification,Model.ExceptIfHasNoClassification);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfSCLOver,Model.ExceptIfSCLOver != null);
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfWithImportance,Model.ExceptIfWithImportance != null);
         // Shown only when both the header name and the words are present; the same applies to the
         // pattern variant below.
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.HeaderContainsMessageHeader,Model is { ExceptIfHeaderContainsMessageHeader: not null, ExceptIfHeaderContainsWords: not null });
-        SelectConditionIfNotNull(EOTransportRuleExceptCondition.HeaderMatchesPatternsMessageHeader,Model is { ExceptIfHeaderMatchesMessageHeader: not null, ExceptIfHeaderMatchesPatterns: not null });
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfHeaderContainsMessageHeader,Model is { ExceptIfHeaderContainsMessageHeader: not null, ExceptIfHeaderContainsWords: not null });
+        SelectConditionIfNotNull(EOTransportRuleExceptCondition.ExceptIfHeaderMatchesMessageHeader,Model is { ExceptIfHeaderMatchesMessageHeader: not null, ExceptIfHeaderMatchesPatterns: not null });
         // The HashSet means a condition matched more than once is stored once. A preselected
         // condition that is not allowed for a global rule is still visible, but it is not in the
         // dropdown because AllConditions already excludes it.
@@ -204,7 +204,7 @@ public partial class TransportRuleExceptConditionsEditor : ComponentBase {
     private void InitDropDownEnum() {
         AllConditions = Enum.GetValues(typeof(EOTransportRuleExceptCondition))
             .Cast<EOTransportRuleExceptCondition>()
-            .Where(item => !IsGlobal || GlobalTransportRuleAllowedOptions.ExceptConditions.Contains(item))
+            .Where(item => item != EOTransportRuleExceptCondition.None && (!IsGlobal || GlobalTransportRuleAllowedOptions.ExceptConditions.Contains(item)))
             .Select(item => new DropdownItem<EOTransportRuleExceptCondition>(item, (ConditionLoc[item.ToString("G")]))) 
             .ToArray();
         // Until InitConditions runs, nothing is selected, so the dropdown starts with every
