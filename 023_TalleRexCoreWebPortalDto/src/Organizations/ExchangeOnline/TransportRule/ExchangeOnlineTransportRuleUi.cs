@@ -22,7 +22,6 @@ public class ExchangeOnlineTransportRuleUi
     /// added in front of a GUID.
     /// </summary>
     [MaxLength(510)]
-    [NotEmpty]
     // CS: Identity = CustomerId_<GUID:N> — empty for new rules, set by BE on save
     public string Identity { get; set; }
 
