@@ -25,5 +25,5 @@ public enum ExchangeOnlineRecipientType
     UniversalDistributionGroup = 15,
     SecurityGroup = 16,
     UnifiedGroup = 17,
-    Contact = 18
+    Contact = MailContact // the provider's mail flow and Set-/Remove- switches name a contact Contact, its Get- switch MailContact
 }

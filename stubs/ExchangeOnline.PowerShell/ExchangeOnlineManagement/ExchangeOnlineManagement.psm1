@@ -1,11 +1,11 @@
 # Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
 # Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
 # the cmdlets and parameters that the provider's mailbox list, mail tip, addresses, address book flag and kind, mailbox features
-# (policies, protocols), mailbox statistics, and distribution group list, create, member and general settings paths call, with the
+# (policies, protocols), mailbox statistics, distribution group list, create, member and general settings, and contact mail flow paths call, with the
 # properties that the provider reads. Connect-ExchangeOnline takes the
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
-# "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [] }).
+# "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [], "Contacts": [ { "Name", "DisplayName", "PrimarySmtpAddress" } ] }).
 
 function Get-StorePath {
     if ($env:EXO_STUB_DATA) { $env:EXO_STUB_DATA } else { Join-Path $PSScriptRoot 'exchangeonline.json' }
@@ -15,11 +15,12 @@ function Read-Store {
     $path = Get-StorePath
     if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
     [pscustomobject]@{ TenantId = $data.TenantId; Mailboxes = @($data.Mailboxes | Where-Object { $_ })
-        Groups = @($data.Groups | Where-Object { $_ }) }
+        Groups = @($data.Groups | Where-Object { $_ }); Contacts = @($data.Contacts | Where-Object { $_ }) }
 }
 
 function Save-Store($store) {
-    ConvertTo-Json -Depth 5 -InputObject @{ TenantId = $store.TenantId; Mailboxes = @($store.Mailboxes); Groups = @($store.Groups) } |
+    ConvertTo-Json -Depth 5 -InputObject @{ TenantId = $store.TenantId; Mailboxes = @($store.Mailboxes); Groups = @($store.Groups)
+        Contacts = @($store.Contacts) } |
         Set-Content -Path (Get-StorePath)
 }
 
@@ -35,11 +36,13 @@ function Find-One($items, [string]$Identity) {
     $found
 }
 
-# The one-term filters the provider sends: {Property -eq 'value'} (an address list matches any of its entries).
+# The one-term filters the provider sends: {Property -eq 'value'}, {Property -like 'pattern'}, either under -not(...)
+# (an address list matches any of its entries).
 function Test-Filter($item, [string]$Filter) {
     if (-not $Filter) { return $true }
-    if ($Filter -notmatch "(\w+)\s+-eq\s+'([^']*)'") { throw "Filter '$Filter' is not understood by the stand-in." }
-    @($item.($Matches[1])) -contains $Matches[2]
+    if ($Filter -match "^\s*-not\s*\((.*)\)\s*$") { return -not (Test-Filter $item $Matches[1]) }
+    if ($Filter -notmatch "(\w+)\s+-(eq|like)\s+'([^']*)'") { throw "Filter '$Filter' is not understood by the stand-in." }
+    if ($Matches[2] -eq 'eq') { @($item.($Matches[1])) -contains $Matches[3] } else { [bool](@($item.($Matches[1])) -like $Matches[3]) }
 }
 
 function Connect-ExchangeOnline {
@@ -267,4 +270,44 @@ function Remove-DistributionGroupMember {
     param([Parameter(Mandatory)][string]$Identity, [Parameter(Mandatory)][string]$Member, [switch]$BypassSecurityGroupManagerCheck,
         [switch]$Confirm)
     Set-GroupMembers $Identity $Member { param($members, $address) @($members | Where-Object { $_ -ne $address }) }
+}
+
+# Recipients as Get-Recipient shows them: the store's mailboxes, groups and contacts, one by its identity or those of the
+# kinds asked for that pass the filter.
+function Get-Recipient {
+    param([Parameter(Position = 0)][string]$Identity, [string[]]$RecipientTypeDetails, [string]$Filter)
+    $store = Read-Store
+    $all = @($store.Mailboxes) + @($store.Groups) + @($store.Contacts | ForEach-Object { $_ | Add-Member RecipientTypeDetails MailContact -PassThru -Force })
+    $found = if ($Identity) { @(Find-One $all $Identity) } else { $all }
+    foreach ($r in $found | Where-Object { (-not $RecipientTypeDetails -or $RecipientTypeDetails -contains $_.RecipientTypeDetails) -and (Test-Filter $_ $Filter) }) {
+        [pscustomobject]@{ Identity = $r.Name; Id = $r.Name; Name = $r.Name; DisplayName = $r.DisplayName; Alias = $r.Alias
+            PrimarySmtpAddress = $r.PrimarySmtpAddress; WindowsEmailAddress = $r.PrimarySmtpAddress
+            RecipientType = $(if ($r.RecipientTypeDetails -like '*Mailbox') { 'UserMailbox' } else { $r.RecipientTypeDetails })
+            RecipientTypeDetails = $r.RecipientTypeDetails }
+    }
+}
+
+# A mail contact with its mail flow as the provider reads it (accepted and rejected senders by address).
+function Get-MailContact {
+    param([Parameter(Position = 0, Mandatory)][string]$Identity)
+    $c = Find-One (Read-Store).Contacts $Identity
+    [pscustomobject]@{ Identity = $c.Name; Name = $c.Name; DisplayName = $c.DisplayName; PrimarySmtpAddress = $c.PrimarySmtpAddress
+        ExternalEmailAddress = "SMTP:$($c.PrimarySmtpAddress)"; AcceptAccounts = @($c.AcceptAccounts | Where-Object { $_ })
+        RejectAccounts = @($c.RejectAccounts | Where-Object { $_ }); RequireSenderAuthenticationEnabled = [bool]$c.RequireSenderAuthenticationEnabled }
+}
+
+# The contact's mail flow under the names that the provider sends; each sender must be a recipient of the tenant.
+function Set-MailContact {
+    param([Parameter(Position = 0, Mandatory)][string]$Identity, [string[]]$AcceptAccounts, [string[]]$RejectAccounts,
+        [bool]$RequireSenderAuthenticationEnabled)
+    $store = Read-Store
+    $contact = Find-One $store.Contacts $Identity
+    foreach ($key in 'AcceptAccounts', 'RejectAccounts', 'RequireSenderAuthenticationEnabled' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
+        $value = $PSBoundParameters[$key]
+        if ($key -ne 'RequireSenderAuthenticationEnabled') {
+            $value = @($value | Where-Object { $_ } | ForEach-Object { (Get-Recipient $_).PrimarySmtpAddress })
+        }
+        $contact | Add-Member -NotePropertyName $key -NotePropertyValue $value -Force
+    }
+    Save-Store $store
 }
