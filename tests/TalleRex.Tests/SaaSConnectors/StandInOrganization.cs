@@ -28,6 +28,7 @@ public sealed class StandInOrganization : IAsyncDisposable
     public int Ann { get; }
     public int Bob { get; }
     public PortalConnectors Page { get; }
+    public ProxyProvider Proxies { get; }
     public string Url => app!.Urls.First();
 
     private StandInOrganization()
@@ -47,12 +48,13 @@ public sealed class StandInOrganization : IAsyncDisposable
             var ann = new ExchangeAccountsEntity { ItemID = org.ItemID, AccountName = "ann", DisplayName = "Ann", PrimaryEmailAddress = "ann@contoso.test", CreatedDate = DateTime.UtcNow };
             var bob = new ExchangeAccountsEntity { ItemID = org.ItemID, AccountName = "bob", DisplayName = "Bob", PrimaryEmailAddress = "bob@contoso.test", CreatedDate = DateTime.UtcNow };
             context.ExchangeAccounts.AddRange(ann, bob);
+            context.ExchangeOrganizations.Add(new ExchangeOrganizationsEntity { ItemID = org.ItemID, OrganizationID = "contoso" });
             context.SaveChanges();
             (Org, Ann, Bob) = (org.ItemID, ann.AccountID, bob.AccountID);
         }
         scope = db.Scope(1);
         var accessor = new HttpContextAccessor { HttpContext = Request() };
-        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
+        var proxies = Proxies = new ProxyProvider(accessor, scope.ServiceProvider);
         Page = new PortalConnectors(proxies, new AuthorizedUserProvider(accessor, proxies));
     }
 

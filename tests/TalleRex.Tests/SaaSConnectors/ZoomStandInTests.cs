@@ -3,6 +3,8 @@ using TalleRex.Connectors.Base.Models;
 using TalleRex.Connectors.Zoom.Configuration;
 using TalleRex.Connectors.Zoom.Extensions;
 using TalleRex.Core.WebPortal.Dto.Connectors;
+using TalleRex.EnterpriseServer.Base.Connectors;
+using TalleRex.EnterpriseServer.Base.Scheduling.Models;
 
 namespace TalleRex.Tests.SaaSConnectors;
 
@@ -41,6 +43,23 @@ public class ZoomStandInTests
         await o.Page.SyncOrganization(o.Org);
         Assert.Equal("LICENSED", Assert.Single(await o.Page.GetUserLicenses(o.Org, o.Bob)).Sku);
         Assert.Equal("BASIC", Assert.Single(await o.Page.GetUserLicenses(o.Org, o.Ann)).Sku);
+    }
+
+    [Fact]
+    public async Task A_licence_ticked_on_the_create_user_page_is_taken_when_the_users_creation_task_runs()
+    {
+        await using var o = await Start();
+        var id = await o.Page.SaveConnection(Connection(o.Org));
+        Assert.True((await o.Page.RevokeUserLicense(o.Org, o.Ann, id, "LICENSED")).Success);
+
+        Assert.Equal(0, await o.Proxies.Organizations.SetCreateNewUserTaskAsync(new CreateUserTaskExecuteDataModel
+        {
+            ItemId = o.Org, AccountId = o.Bob,
+            ThirdPartyLicenses = [new ConnectorProvisionSelection { ConnectionId = id, Skus = ["LICENSED"] }],
+        }));
+
+        await o.Page.SyncOrganization(o.Org);
+        Assert.Equal("LICENSED", Assert.Single(await o.Page.GetUserLicenses(o.Org, o.Bob)).Sku);
     }
 
     [Fact]

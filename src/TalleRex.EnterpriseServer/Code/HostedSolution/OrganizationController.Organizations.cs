@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Base.Connectors;
 using TalleRex.EnterpriseServer.Base.EmailTriage;
 using TalleRex.EnterpriseServer.Base.o365;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -14,6 +15,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Connectors;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
@@ -927,6 +929,15 @@ public partial class OrganizationController
                 _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.AccountName ?? "", ex.Message, "");
             }
         }
+        // The third-party licences ticked on the page are taken on their connector connections; a refusal is logged.
+        foreach (var selection in data.ThirdPartyLicenses ?? new List<ConnectorProvisionSelection>())
+            foreach (var sku in selection.Skus)
+            {
+                var taken = _services.GetRequiredService<IConnectorLifecycleService>()
+                    .AssignUserLicense(data.ItemId, data.AccountId, selection.ConnectionId, sku).GetAwaiter().GetResult();
+                if (!taken.Success)
+                    _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.AccountName ?? "", taken.Message ?? sku, "");
+            }
         return 0;
     }
 
