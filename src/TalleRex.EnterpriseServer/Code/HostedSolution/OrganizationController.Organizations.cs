@@ -936,7 +936,7 @@ public partial class OrganizationController
                 var taken = _services.GetRequiredService<IConnectorLifecycleService>()
                     .AssignUserLicense(data.ItemId, data.AccountId, selection.ConnectionId, sku).GetAwaiter().GetResult();
                 if (!taken.Success)
-                    _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.AccountName ?? "", taken.Message ?? sku, "");
+                    _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? account.AccountName ?? "", taken.Message ?? sku, "");
             }
         return 0;
     }
