@@ -560,7 +560,7 @@ public partial class CheckIn : ComponentBase, IDisposable
     /// </summary>
     /// <param name="utilizationRate">Utilization rate string (e.g., "75.50%" or "75.50").</param>
     /// <returns>Decimal value of utilization rate, or 0 if parsing fails.</returns>
-    private decimal ParseUtilizationRate(string utilizationRate)
+    internal static decimal ParseUtilizationRate(string utilizationRate)
     {
         if (string.IsNullOrEmpty(utilizationRate))
         {
