@@ -20,9 +20,12 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.SecurityCompliance
             InitialSessionState sessionState = InitialSessionState.CreateDefault();
             // Execution policy is relaxed only while the module import is queued. It is then set
             // to RemoteSigned for whatever runs later in the session.
-            sessionState.ExecutionPolicy = ExecutionPolicy.Unrestricted;
+            // PowerShell off Windows has no execution policies: a session given one throws PlatformNotSupportedException on Open.
+            if (OperatingSystem.IsWindows())
+                sessionState.ExecutionPolicy = ExecutionPolicy.Unrestricted;
             sessionState.ImportPSModule(new[] { "ExchangeOnlineManagement" });
-            sessionState.ExecutionPolicy = ExecutionPolicy.RemoteSigned;
+            if (OperatingSystem.IsWindows())
+                sessionState.ExecutionPolicy = ExecutionPolicy.RemoteSigned;
             sessionState.ThrowOnRunspaceOpenError = true;
             Runspace runSpace = RunspaceFactory.CreateRunspace(sessionState);
             runSpace.Open();

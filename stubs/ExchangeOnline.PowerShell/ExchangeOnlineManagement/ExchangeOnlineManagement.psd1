@@ -5,6 +5,7 @@
     GUID              = '0d3c6a51-7e2b-4f9a-b8c4-5e1a9d27f063'
     Description       = 'Plain stand-in for the Exchange Online cmdlets that the Microsoft Online provider calls; mailboxes, groups and contacts kept in a JSON file.'
     FunctionsToExport = @('Connect-ExchangeOnline', 'Disconnect-ExchangeOnline', 'Get-ConnectionInformation',
+        'Connect-IPPSSession', 'Get-Label', 'New-Label', 'Set-Label', 'Remove-Label', 'Get-LabelPolicy', 'New-LabelPolicy', 'Set-LabelPolicy',
         'Get-Mailbox', 'Set-Mailbox', 'Get-MailboxStatistics', 'Get-User', 'Get-CASMailbox', 'Set-CASMailbox',
         'Get-RoleAssignmentPolicy', 'Get-RetentionPolicy', 'Get-AddressBookPolicy',
         'Get-DistributionGroup', 'New-DistributionGroup', 'Set-DistributionGroup', 'Get-Group', 'Set-Group',

@@ -311,3 +311,152 @@ function Set-MailContact {
     }
     Save-Store $store
 }
+
+# ---- Group C: Security & Compliance labels and label policies ----
+# Connect-IPPSSession opens the Security & Compliance session (the certificate, app id and organization taken, nothing
+# checked) in which the provider's sensitivity label paths run Get-/New-/Set-/Remove-Label and Get-/New-/Set-LabelPolicy.
+# That session is a store of its own: IPPS_STUB_DATA, else ippssession.json beside this module ({ "Labels": [ { "Name",
+# "DisplayName", "Tooltip", "ImmutableId", "ParentId", "Priority", "PendingDeletion", ... } ], "LabelPolicies": [ { "Name",
+# "Labels", "Comment", "ExchangeLocation" } ] }). A label with "PendingDeletion" is one removed in the compliance portal
+# that the service has not yet taken away (written there by whoever plays the tenant): it is listed and can be removed,
+# but it can't be a parent nor be published.
+
+function Get-IppsStorePath {
+    if ($env:IPPS_STUB_DATA) { $env:IPPS_STUB_DATA } else { Join-Path $PSScriptRoot 'ippssession.json' }
+}
+
+function Read-IppsStore {
+    $path = Get-IppsStorePath
+    if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
+    [pscustomobject]@{ Labels = @($data.Labels | Where-Object { $_ }); LabelPolicies = @($data.LabelPolicies | Where-Object { $_ }) }
+}
+
+function Save-IppsStore($store) {
+    ConvertTo-Json -Depth 5 -InputObject @{ Labels = @($store.Labels); LabelPolicies = @($store.LabelPolicies) } |
+        Set-Content -Path (Get-IppsStorePath)
+}
+
+function Connect-IPPSSession {
+    param($Certificate, [string]$AppId, [string]$Organization, [string[]]$CommandName)
+    if (-not $Certificate -or -not $AppId -or -not $Organization) { throw 'Connect-IPPSSession: Certificate, AppId and Organization are required.' }
+    $script:IppsOrganization = $Organization
+}
+
+function Assert-IppsSession {
+    if (-not $script:IppsOrganization) { throw 'You must call Connect-IPPSSession before calling any other cmdlet.' }
+}
+
+# A label by its name or its id (with or without dashes).
+function Find-Label($store, [string]$Identity) {
+    $store.Labels | Where-Object { $_.Name -eq $Identity -or $_.ImmutableId -eq $Identity -or ($_.ImmutableId -replace '-') -eq ($Identity -replace '-') } |
+        Select-Object -First 1
+}
+
+function Get-Label {
+    param([string]$Identity)
+    Assert-IppsSession
+    $store = Read-IppsStore
+    if ($Identity) {
+        $label = Find-Label $store $Identity
+        if (-not $label) { Write-Error "The label '$Identity' couldn't be found."; return }
+        return $label
+    }
+    $store.Labels | Sort-Object { [int]$_.Priority }
+}
+
+function New-Label {
+    param([Parameter(Mandatory)][string]$Name, [Parameter(Mandatory)][string]$DisplayName, [Parameter(Mandatory)][string]$Tooltip,
+        [string]$ParentId, [string]$Comment)
+    Assert-IppsSession
+    $store = Read-IppsStore
+    if (Find-Label $store $Name) { Write-Error "A label named '$Name' already exists."; return }
+    if ($ParentId) {
+        $parent = Find-Label $store $ParentId
+        if (-not $parent) { Write-Error "The parent label '$ParentId' couldn't be found."; return }
+        if ($parent.PendingDeletion) { Write-Error "InvalidParentLabelInModernLabelSchemeException: the parent label '$($parent.Name)' is pending deletion."; return }
+        if ($parent.ParentId) { Write-Error "The label '$($parent.Name)' is a sublabel and can't have sublabels."; return }
+        $ParentId = $parent.ImmutableId
+    }
+    $priority = ($store.Labels | ForEach-Object { [int]$_.Priority } | Measure-Object -Maximum).Maximum
+    $id = [guid]::NewGuid().ToString()
+    $label = [pscustomobject]@{ Name = $Name; DisplayName = $DisplayName; Tooltip = $Tooltip; Comment = $Comment; ImmutableId = $id
+        Guid = $id; ParentId = $(if ($ParentId) { $ParentId } else { $null }); Priority = $(if ($null -eq $priority) { 0 } else { $priority + 1 }) }
+    $store.Labels = @($store.Labels) + $label
+    Save-IppsStore $store
+    $label
+}
+
+# The label's content marking (footer) and encryption settings, as given.
+function Set-Label {
+    param([Parameter(Mandatory)][string]$Identity, [string]$DisplayName, [string]$Tooltip,
+        [bool]$ApplyContentMarkingFooterEnabled, [string]$ApplyContentMarkingFooterText, [int]$ApplyContentMarkingFooterFontSize,
+        [string]$ApplyContentMarkingFooterFontColor, [string]$ApplyContentMarkingFooterAlignment, [int]$ApplyContentMarkingFooterMargin,
+        [bool]$EncryptionEnabled, [string]$EncryptionProtectionType, [bool]$EncryptionDoNotForward, [bool]$EncryptionPromptUser,
+        [string]$EncryptionRightsDefinitions, [string]$EncryptionContentExpiredOnDateInDaysOrNever, [int]$EncryptionOfflineAccessDays)
+    Assert-IppsSession
+    $store = Read-IppsStore
+    $label = Find-Label $store $Identity
+    if (-not $label) { Write-Error "The label '$Identity' couldn't be found."; return }
+    foreach ($key in $PSBoundParameters.Keys | Where-Object { $_ -ne 'Identity' }) {
+        $label | Add-Member -Force -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key]
+    }
+    Save-IppsStore $store
+}
+
+function Remove-Label {
+    param([Parameter(Mandatory)][string]$Identity, [bool]$Confirm)
+    Assert-IppsSession
+    $store = Read-IppsStore
+    $label = Find-Label $store $Identity
+    if (-not $label) { Write-Error "The label '$Identity' couldn't be found."; return }
+    if ($store.Labels | Where-Object { $_.ParentId -eq $label.ImmutableId }) { Write-Error "The label '$($label.Name)' has sublabels; remove them first."; return }
+    $store.Labels = @($store.Labels | Where-Object { $_ -ne $label })
+    foreach ($policy in $store.LabelPolicies) { $policy.Labels = @($policy.Labels | Where-Object { $_ -ne $label.Name }) }
+    Save-IppsStore $store
+}
+
+# The labels named that can't be published (not in the tenant, or pending deletion), as one LabelNotExistsException.
+function Assert-Publishable($store, [string[]]$Labels) {
+    $missing = @($Labels | Where-Object { $l = Find-Label $store $_; -not $l -or $l.PendingDeletion })
+    if ($missing) { throw "LabelNotExistsException: these labels don't exist or are pending deletion: '$($missing -join ' ')'" }
+}
+
+function Get-LabelPolicy {
+    param([string]$Identity)
+    Assert-IppsSession
+    $policies = (Read-IppsStore).LabelPolicies
+    if ($Identity) {
+        $policies = @($policies | Where-Object { $_.Name -eq $Identity })
+        if (-not $policies) { Write-Error "The label policy '$Identity' couldn't be found."; return }
+    }
+    $policies
+}
+
+function New-LabelPolicy {
+    param([Parameter(Mandatory)][string]$Name, [string[]]$Labels, [string]$Comment, [string[]]$ExchangeLocation)
+    Assert-IppsSession
+    $store = Read-IppsStore
+    if ($store.LabelPolicies | Where-Object { $_.Name -eq $Name }) { Write-Error "A label policy named '$Name' already exists."; return }
+    try { Assert-Publishable $store $Labels } catch { Write-Error $_.Exception.Message; return }
+    $policy = [pscustomobject]@{ Name = $Name; Guid = [guid]::NewGuid().ToString(); Labels = @($Labels | ForEach-Object { (Find-Label $store $_).Name })
+        Comment = $Comment; ExchangeLocation = @($ExchangeLocation) }
+    $store.LabelPolicies = @($store.LabelPolicies) + $policy
+    Save-IppsStore $store
+    $policy
+}
+
+# Labels added to the policy; one that it publishes already is refused.
+function Set-LabelPolicy {
+    param([Parameter(Mandatory)][string]$Identity, [string[]]$AddLabels, [string]$Comment)
+    Assert-IppsSession
+    $store = Read-IppsStore
+    $policy = $store.LabelPolicies | Where-Object { $_.Name -eq $Identity } | Select-Object -First 1
+    if (-not $policy) { Write-Error "The label policy '$Identity' couldn't be found."; return }
+    try { Assert-Publishable $store $AddLabels } catch { Write-Error $_.Exception.Message; return }
+    $names = @($AddLabels | ForEach-Object { (Find-Label $store $_).Name })
+    $published = @($names | Where-Object { @($policy.Labels) -contains $_ })
+    if ($published) { Write-Error "The labels '$($published -join ' ')' are already published in the policy '$($policy.Name)'."; return }
+    $policy.Labels = @($policy.Labels) + $names
+    if ($PSBoundParameters.ContainsKey('Comment')) { $policy.Comment = $Comment }
+    Save-IppsStore $store
+}

@@ -3,9 +3,11 @@
 # application's certificate) off the cloud. It answers only the cmdlets that the provider's Teams user and user plan
 # paths call: Connect-/Disconnect-MicrosoftTeams, Get-CsOnlineUser, and for each policy kind Get-, New-, Set- and
 # Grant-<kind> (a list setting given as @{add=..}/@{remove=..} is added to or taken from), Set-CsOnlinePstnUsage,
-# New-CsVoiceNormalizationRule and New-CsTeamsEmergencyNumber. One tenant: TenantId is taken and ignored. Users and
-# policies are kept in a JSON file: TEAMS_STUB_DATA, else teams.json beside this module; its Users (UserPrincipalName,
-# DisplayName, ObjectId, SipAddress, LineUri) are the tenant's Teams users, written there by whoever plays the tenant.
+# New-CsVoiceNormalizationRule and New-CsTeamsEmergencyNumber; and the direct routing that the voice PBX's tenant page
+# makes and reads back: New-/Get-CsOnlinePSTNGateway, New-/Get-CsOnlineVoiceRoute and Get-CsOnlinePstnUsage.
+# One tenant: TenantId is taken and ignored. Users, policies, gateways and routes are kept in a JSON file:
+# TEAMS_STUB_DATA, else teams.json beside this module; its Users (UserPrincipalName, DisplayName, ObjectId,
+# SipAddress, LineUri) are the tenant's Teams users, written there by whoever plays the tenant.
 
 # Policy kinds; a user's property of a kind is its name without 'Cs'. Those of $ObjectKinds show on a user as
 # an object with Name and Authority, the others as the policy's name.
@@ -27,11 +29,13 @@ function Read-Store {
     $path = Get-StorePath
     if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
     [pscustomobject]@{ Users = @($data.Users | Where-Object { $_ }); Policies = @($data.Policies | Where-Object { $_ })
-        PstnUsages = @($data.PstnUsages | Where-Object { $_ }) }
+        PstnUsages = @($data.PstnUsages | Where-Object { $_ }); Gateways = @($data.Gateways | Where-Object { $_ })
+        VoiceRoutes = @($data.VoiceRoutes | Where-Object { $_ }) }
 }
 
 function Save-Store($store) {
-    ConvertTo-Json -Depth 6 -InputObject @{ Users = @($store.Users); Policies = @($store.Policies); PstnUsages = @($store.PstnUsages) } |
+    ConvertTo-Json -Depth 6 -InputObject @{ Users = @($store.Users); Policies = @($store.Policies); PstnUsages = @($store.PstnUsages)
+        Gateways = @($store.Gateways); VoiceRoutes = @($store.VoiceRoutes) } |
         Set-Content -Path (Get-StorePath)
 }
 
@@ -86,9 +90,14 @@ function Get-CsOnlineUser {
     foreach ($user in $users) { Out-User $user }
 }
 
-# Get-<kind> -Identity: Global always is; another name only once it is made.
+# Get-<kind> -Identity: Global always is; another name only once it is made. Without -Identity: Global and those made.
 function Get-TeamsPolicy([string]$Kind, [string]$Identity) {
     Assert-Connected
+    if (-not $Identity) {
+        [pscustomobject]@{ Identity = 'Global' }
+        foreach ($policy in (Read-Store).Policies | Where-Object { $_.Kind -eq $Kind }) { $policy.Settings | Add-Member -PassThru -Force Identity "Tag:$($policy.Name)" }
+        return
+    }
     $name = $Identity -replace '^Tag:', ''
     $policy = (Read-Store).Policies | Where-Object { $_.Kind -eq $Kind -and $_.Name -eq $name } | Select-Object -First 1
     if ($policy) { $policy.Settings | Add-Member -PassThru -Force Identity "Tag:$name" }
@@ -165,6 +174,74 @@ function New-CsVoiceNormalizationRule {
 function New-CsTeamsEmergencyNumber {
     param([string]$EmergencyDialString, [string]$EmergencyDialMask, [string]$OnlinePSTNUsage)
     [pscustomobject]@{ EmergencyDialString = $EmergencyDialString; EmergencyDialMask = $EmergencyDialMask; OnlinePstnUsage = $OnlinePSTNUsage }
+}
+
+# The tenant-wide (Global) list of PSTN usages that Set-CsOnlinePstnUsage keeps.
+function Get-CsOnlinePstnUsage {
+    param([string]$Identity = 'Global')
+    Assert-Connected
+    if ($Identity -ne 'Global') { Write-Error "Cannot find PSTN usage '$Identity'."; return }
+    [pscustomobject]@{ Identity = 'Global'; Usage = @((Read-Store).PstnUsages) }
+}
+
+# A gateway is known by its FQDN (its Identity); the settings not given take the service's defaults.
+function New-CsOnlinePSTNGateway {
+    param([Parameter(Mandatory)][string]$Identity, [int]$SipSignalingPort, [bool]$ForwardPai = $false,
+        [bool]$ForwardCallHistory = $false, [bool]$Enabled = $false, [int]$MaxConcurrentSessions, [bool]$SendSipOptions = $true,
+        [bool]$MediaBypass = $false, [int]$FailoverTimeSeconds = 10, [string]$FailoverResponseCodes = '408,503,504',
+        [string]$GatewaySiteId, [bool]$PidfLoSupported = $false, [bool]$GenerateRingingWhileLocatingUser = $true)
+    Assert-Connected
+    $store = Read-Store
+    if ($store.Gateways | Where-Object { $_.Identity -eq $Identity }) { Write-Error "Gateway '$Identity' already exists."; return }
+    if (-not $SipSignalingPort) { Write-Error 'SipSignalingPort is required.'; return }
+    $gateway = [pscustomobject]@{ Identity = $Identity; Fqdn = $Identity; SipSignalingPort = $SipSignalingPort; Enabled = $Enabled
+        ForwardPai = $ForwardPai; ForwardCallHistory = $ForwardCallHistory; MaxConcurrentSessions = $MaxConcurrentSessions
+        SendSipOptions = $SendSipOptions; MediaBypass = $MediaBypass; BypassMode = 'None'; FailoverTimeSeconds = $FailoverTimeSeconds
+        FailoverResponseCodes = $FailoverResponseCodes; GatewaySiteId = $GatewaySiteId; PidfLoSupported = $PidfLoSupported
+        GenerateRingingWhileLocatingUser = $GenerateRingingWhileLocatingUser }
+    $store.Gateways = @($store.Gateways) + $gateway
+    Save-Store $store
+    $gateway
+}
+
+function Get-CsOnlinePSTNGateway {
+    param([string]$Identity)
+    Assert-Connected
+    $gateways = (Read-Store).Gateways
+    if ($Identity) {
+        $gateways = @($gateways | Where-Object { $_.Identity -eq $Identity })
+        if (-not $gateways) { Write-Error "Gateway '$Identity' is not found."; return }
+    }
+    $gateways
+}
+
+# A route sends the numbers that match its pattern to its gateways (each one of the tenant's) for its usages.
+function New-CsOnlineVoiceRoute {
+    param([Parameter(Mandatory)][string]$Identity, [string]$NumberPattern = '.*', [string[]]$OnlinePstnGatewayList,
+        [int]$Priority, [string[]]$OnlinePstnUsages, [string]$Description)
+    Assert-Connected
+    $store = Read-Store
+    if ($store.VoiceRoutes | Where-Object { $_.Identity -eq $Identity }) { Write-Error "Voice route '$Identity' already exists."; return }
+    foreach ($gateway in @($OnlinePstnGatewayList)) {
+        if (-not ($store.Gateways | Where-Object { $_.Identity -eq $gateway })) { Write-Error "Gateway '$gateway' is not found."; return }
+    }
+    try { [void][regex]::new($NumberPattern) } catch { Write-Error "NumberPattern '$NumberPattern' is not a valid regular expression."; return }
+    $route = [pscustomobject]@{ Identity = $Identity; Name = $Identity; NumberPattern = $NumberPattern; Priority = $Priority
+        Description = $Description; OnlinePstnUsages = @($OnlinePstnUsages); OnlinePstnGatewayList = @($OnlinePstnGatewayList) }
+    $store.VoiceRoutes = @($store.VoiceRoutes) + $route
+    Save-Store $store
+    $route
+}
+
+function Get-CsOnlineVoiceRoute {
+    param([string]$Identity)
+    Assert-Connected
+    $routes = (Read-Store).VoiceRoutes
+    if ($Identity) {
+        $routes = @($routes | Where-Object { $_.Identity -eq $Identity })
+        if (-not $routes) { Write-Error "Voice route '$Identity' is not found."; return }
+    }
+    $routes
 }
 
 Export-ModuleMember -Function *-*
