@@ -159,7 +159,8 @@ public partial class HyperV2012R2
     public virtual VmReplication? GetReplication(string virtualMachineId)
     {
         var vm = GetVirtualMachine(virtualMachineId);
-        if (vm.ReplicationState == ReplicationState.NotReplicated)
+        // Hyper-V reports a VM that isn't replicated as Disabled (its Get-VMReplication then fails): not replicated either.
+        if (vm.ReplicationState is ReplicationState.NotReplicated or ReplicationState.Disabled)
             return null;
 
         using var powerShellManager = GetPsManager(virtualMachineId);
@@ -181,7 +182,8 @@ public partial class HyperV2012R2
     public virtual ReplicationDetailInfo? GetReplicationInfo(string virtualMachineId)
     {
         var vm = GetVirtualMachine(virtualMachineId);
-        if (vm.ReplicationState == ReplicationState.NotReplicated)
+        // Hyper-V reports a VM that isn't replicated as Disabled (its Get-VMReplication then fails): not replicated either.
+        if (vm.ReplicationState is ReplicationState.NotReplicated or ReplicationState.Disabled)
             return null;
 
         using var powerShellManager = GetPsManager(virtualMachineId);

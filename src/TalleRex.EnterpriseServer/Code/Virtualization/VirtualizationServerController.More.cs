@@ -448,10 +448,18 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         return Proxy(serviceId).GetScvmmTemplates() ?? [];
     }
 
+    /// <summary>
+    /// The host's ISO library; a Hyper-V host has none, and its images are then the DVD library of the space owner's VPS
+    /// policy (the administrator's, inherited), inserted by their paths.
+    /// </summary>
     public LibraryItem[] GetLibraryDisks(int itemId)
     {
         var (item, _) = DemandMachine(itemId);
-        return Proxy(item.ServiceID ?? 0).GetLibraryIsoImages() ?? [];
+        var images = Proxy(item.ServiceID ?? 0).GetLibraryIsoImages() ?? [];
+        if (images.Length > 0 || _users == null)
+            return images;
+        var owner = _db.Packages.Where(p => p.PackageID == item.PackageID).Select(p => p.UserID).First();
+        return new ConfigFile(_users.GetUserSettings(owner, UserSettings.VPS_POLICY)[UserSettings.VPS_POLICY_DVD_LIBRARY]).LibraryItems;
     }
 
     public LibraryItem[] GetLibraryDisksForPolicyEditor(int serviceId)
