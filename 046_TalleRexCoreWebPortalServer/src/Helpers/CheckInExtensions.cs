@@ -209,8 +209,13 @@ public static class CheckInExtensions
 
     private static TimeEntryPointTypeUi GetType(TimeEntryPointType type)
     {
+        // CheckIn, CheckOut, Break and StopWork mapped too: the check-in stores CheckIn and CheckOut points, which threw here.
         return type switch
         {
+            TimeEntryPointType.CheckIn => TimeEntryPointTypeUi.CheckIn,
+            TimeEntryPointType.CheckOut => TimeEntryPointTypeUi.CheckOut,
+            TimeEntryPointType.Break => TimeEntryPointTypeUi.Break,
+            TimeEntryPointType.StopWork => TimeEntryPointTypeUi.StopWork,
             TimeEntryPointType.Regular => TimeEntryPointTypeUi.Regular,
             TimeEntryPointType.Training => TimeEntryPointTypeUi.Training,
             TimeEntryPointType.Lunch => TimeEntryPointTypeUi.Lunch,

@@ -1,6 +1,9 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.WebPortal.Controllers.CheckIn;
+using TalleRex.Core.WebPortal.Dto.CheckIn;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.CheckIn;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.ClientBuiltin;
@@ -69,6 +72,39 @@ public class CheckInServiceTests
         var hours = TalleRex.EnterpriseServer.Base.Common.Extensions.TimeEntryExtensions.GetHoursWithoutLunch(day.TimeEntries.Single());
         Assert.InRange(hours.TotalHours, 2.4, 2.6);
         Assert.Empty(await client.GetMissedCheckoutDatesAsync());
+    }
+
+    /// <summary>The portal server's check-in controller on the es* client of the scope (no lunch reserve or day lunch).</summary>
+    private static CheckInController Page(IServiceScope scope)
+        => new(new ProxyProvider(new HttpContextAccessor { HttpContext = Request() }, scope.ServiceProvider), null!, null!, null!,
+            Make<ILunchController>((name, _) => name == nameof(ILunchController.GetLunchByDate) ? Task.FromResult<TimeEntryPointUi?>(null) : Task.FromResult<LunchReserveUi?>(null)), null!);
+
+    [Fact]
+    public async Task After_a_check_in_and_out_the_week_shows_the_day_s_hours_by_its_points()
+    {
+        using var db = new EsDatabase();
+        var s = Seed(db);
+        using var scope = db.Scope(s.Ann, UserRole.User, s.Alpha, isPeer: true);
+        var wednesday = DateTime.Today.AddDays(-7 - ((int)DateTime.Today.DayOfWeek + 6) % 7 + 2);
+        await CheckIn(scope).CheckInAsync(null, new AddCheckIn { Customers = [s.Alpha], Site = (int)Site.Remote, StartDate = wednesday.AddHours(9) });
+        await CheckIn(scope).CheckOutAsync(null, wednesday.AddHours(13));
+
+        var week = await Page(scope).GetWeekModel(wednesday);
+        Assert.Equal(TimeSpan.FromHours(4), week.Wednesday.Total);
+        Assert.Equal([TimeEntryPointTypeUi.CheckIn, TimeEntryPointTypeUi.CheckOut], week.Wednesday.Items.Select(i => i.Type));
+    }
+
+    [Fact]
+    public async Task After_the_check_out_no_check_in_is_current()
+    {
+        using var db = new EsDatabase();
+        var s = Seed(db);
+        using var scope = db.Scope(s.Ann, UserRole.User, s.Alpha, isPeer: true);
+        await CheckIn(scope).CheckInAsync(null, new AddCheckIn { Customers = [s.Alpha], Site = (int)Site.Remote, StartDate = DateTimeOffset.Now.AddMinutes(-1) });
+        Assert.NotNull(await Page(scope).GetTimeEntryHoursModel(null, null));
+
+        await CheckIn(scope).CheckOutAsync(null);
+        Assert.Null(await Page(scope).GetTimeEntryHoursModel(null, null));
     }
 
     [Fact]

@@ -724,14 +724,13 @@ public class CheckInService : ICheckInService
             throw new UnauthorizedAccessException("Only a check-in administrator or authorizer locks employees' weeks.");
     }
 
-    /// <summary>The open entry of the account or, after the check-out, today's last one.</summary>
+    /// <summary>The open entry of the account; none after the check-out.</summary>
     private TimeEntriesEntity CurrentEntry(int accountId, bool tracked)
     {
         var ids = _db.TimeEntries.Where(e => e.AccountId == accountId && e.Type == CheckInData.WorkEntry)
             .Select(e => new { e.Id, e.StartDate, e.EndDate }).ToList();
-        var today = new DateTimeOffset(DateTime.Today);
-        var current = ids.Where(e => e.EndDate == null).OrderByDescending(e => e.StartDate).FirstOrDefault()
-            ?? ids.Where(e => e.StartDate >= today).OrderByDescending(e => e.StartDate).FirstOrDefault();
+        // Today's closed entry is no longer taken: with it the check-in page still showed "You checked in" after the check-out.
+        var current = ids.Where(e => e.EndDate == null).OrderByDescending(e => e.StartDate).FirstOrDefault();
         return current == null ? null : LoadEntry(current.Id, tracked);
     }
 
