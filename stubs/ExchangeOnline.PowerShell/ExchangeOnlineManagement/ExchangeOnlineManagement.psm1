@@ -1,7 +1,8 @@
 # Stand-in for the ExchangeOnlineManagement PowerShell module (Microsoft's Exchange Online cmdlets, which sign in to
 # Microsoft's own address), for running the Microsoft Online provider's Exchange Online jobs off-line. It answers only
 # the cmdlets and parameters that the provider's mailbox list, mail tip, addresses, address book flag and kind, mailbox features
-# (policies, protocols), mailbox statistics, distribution group list, create, member and general settings, and contact mail flow paths call, with the
+# (policies, protocols), mailbox statistics, distribution group list, create, member and general settings, and contact, mailbox and
+# distribution group mail flow paths call, with the
 # properties that the provider reads. Connect-ExchangeOnline takes the
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
@@ -77,7 +78,7 @@ function Out-Mailbox($m) {
         AutoExpandingArchiveEnabled = $false; ExchangeGuid = $m.Guid; ForwardingAddress = $null; DeliverToMailboxAndForward = $false
         MessageCopyForSentAsEnabled = $false; MessageCopyForSendOnBehalfEnabled = $false
         MailTip = "$($m.MailTip)" }
-    [pscustomobject]$out
+    [pscustomobject]$out | Add-MailFlow $m
 }
 
 function Get-Mailbox {
@@ -105,11 +106,13 @@ $script:MailboxKinds = @{ Regular = 'UserMailbox'; Shared = 'SharedMailbox'; Roo
 function Set-Mailbox {
     param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [bool]$HiddenFromAddressListsEnabled,
         [string]$MailTip, [string]$Type, [string]$RetentionPolicy, [string]$AddressBookPolicy, [bool]$LitigationHoldEnabled,
-        [hashtable]$EmailAddresses, [string]$WindowsEmailAddress, [switch]$WhatIf)
+        [hashtable]$EmailAddresses, [string]$WindowsEmailAddress, [string[]]$AcceptAccounts, [string[]]$RejectAccounts,
+        [bool]$RequireSenderAuthenticationEnabled, [switch]$WhatIf)
     process {
         $store = Read-Store
         $m = Find-One $store.Mailboxes $Identity
         if ($WhatIf) { return }
+        Set-MailFlow $m $PSBoundParameters
         $fields = @{}
         foreach ($key in 'RetentionPolicy', 'AddressBookPolicy') {
             $name = $PSBoundParameters[$key]
@@ -185,7 +188,7 @@ function Out-Group($g) {
         PrimarySmtpAddress = $g.PrimarySmtpAddress; WindowsEmailAddress = $g.PrimarySmtpAddress; EmailAddresses = @($g.EmailAddresses)
         RecipientTypeDetails = $g.RecipientTypeDetails; Guid = $g.Guid; ExchangeObjectId = $g.Guid
         DistinguishedName = "CN=$($g.Name),OU=Groups"; ManagedBy = @($g.ManagedBy)
-        HiddenFromAddressListsEnabled = [bool]$g.HiddenFromAddressListsEnabled }
+        HiddenFromAddressListsEnabled = [bool]$g.HiddenFromAddressListsEnabled } | Add-MailFlow $g
 }
 
 function Get-DistributionGroup {
@@ -218,9 +221,11 @@ function New-DistributionGroup {
 
 function Set-DistributionGroup {
     param([Parameter(Position = 0, Mandatory)][string]$Identity, [string]$DisplayName, [bool]$HiddenFromAddressListsEnabled,
-        [string[]]$ManagedBy, [switch]$BypassSecurityGroupManagerCheck)
+        [string[]]$ManagedBy, [switch]$BypassSecurityGroupManagerCheck, [string[]]$AcceptAccounts, [string[]]$RejectAccounts,
+        [bool]$RequireSenderAuthenticationEnabled)
     $store = Read-Store
     $group = Find-One $store.Groups $Identity
+    Set-MailFlow $group $PSBoundParameters
     foreach ($key in 'DisplayName', 'HiddenFromAddressListsEnabled', 'ManagedBy' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
         $group | Add-Member -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key] -Force
     }
@@ -292,8 +297,7 @@ function Get-MailContact {
     param([Parameter(Position = 0, Mandatory)][string]$Identity)
     $c = Find-One (Read-Store).Contacts $Identity
     [pscustomobject]@{ Identity = $c.Name; Name = $c.Name; DisplayName = $c.DisplayName; PrimarySmtpAddress = $c.PrimarySmtpAddress
-        ExternalEmailAddress = "SMTP:$($c.PrimarySmtpAddress)"; AcceptAccounts = @($c.AcceptAccounts | Where-Object { $_ })
-        RejectAccounts = @($c.RejectAccounts | Where-Object { $_ }); RequireSenderAuthenticationEnabled = [bool]$c.RequireSenderAuthenticationEnabled }
+        ExternalEmailAddress = "SMTP:$($c.PrimarySmtpAddress)" } | Add-MailFlow $c
 }
 
 # The contact's mail flow under the names that the provider sends; each sender must be a recipient of the tenant.
@@ -301,13 +305,27 @@ function Set-MailContact {
     param([Parameter(Position = 0, Mandatory)][string]$Identity, [string[]]$AcceptAccounts, [string[]]$RejectAccounts,
         [bool]$RequireSenderAuthenticationEnabled)
     $store = Read-Store
-    $contact = Find-One $store.Contacts $Identity
-    foreach ($key in 'AcceptAccounts', 'RejectAccounts', 'RequireSenderAuthenticationEnabled' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
-        $value = $PSBoundParameters[$key]
+    Set-MailFlow (Find-One $store.Contacts $Identity) $PSBoundParameters
+    Save-Store $store
+}
+
+# A recipient's mail flow as the provider reads it (accepted and rejected senders by address), on its output object.
+function Add-MailFlow {
+    param([Parameter(Position = 0)]$r, [Parameter(ValueFromPipeline)]$out)
+    process {
+        $out | Add-Member -NotePropertyMembers ([ordered]@{ AcceptAccounts = @($r.AcceptAccounts | Where-Object { $_ })
+            RejectAccounts = @($r.RejectAccounts | Where-Object { $_ }); RequireSenderAuthenticationEnabled = [bool]$r.RequireSenderAuthenticationEnabled }) -PassThru
+    }
+}
+
+# A recipient's mail flow under the names that the provider sends (Set-Mailbox, Set-DistributionGroup, Set-MailContact);
+# each sender must be a recipient of the tenant and is kept by its address.
+function Set-MailFlow($r, $bound) {
+    foreach ($key in 'AcceptAccounts', 'RejectAccounts', 'RequireSenderAuthenticationEnabled' | Where-Object { $bound.ContainsKey($_) }) {
+        $value = $bound[$key]
         if ($key -ne 'RequireSenderAuthenticationEnabled') {
             $value = @($value | Where-Object { $_ } | ForEach-Object { (Get-Recipient $_).PrimarySmtpAddress })
         }
-        $contact | Add-Member -NotePropertyName $key -NotePropertyValue $value -Force
+        $r | Add-Member -NotePropertyName $key -NotePropertyValue $value -Force
     }
-    Save-Store $store
 }

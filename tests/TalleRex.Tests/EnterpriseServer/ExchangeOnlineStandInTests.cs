@@ -197,6 +197,28 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task A_mailbox_s_and_a_distribution_group_s_mail_flow_come_back_changed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+        await online.CreateDistributionGroupAsync(itemId, new ExchangeOnlineCreateDistributionGroup { Name = "Team", Email = "team@acme.test", ManagedBy = new() { "ann@acme.test" } });
+        ExchangeOnlineAccount Sender(string address) => new() { PrimaryEmailAddress = address };
+
+        await online.SetMailboxMailFlowAsync(itemId, "ann@acme.test", new ExchangeOnlineMailboxMailFlow
+            { AcceptAccounts = [Sender("ben@acme.test")], RejectAccounts = [Sender("team@acme.test")], RequireSenderAuthenticationEnabled = true });
+        var mailbox = await online.GetMailboxMailFlowAsync(itemId, "ann@acme.test");
+        Assert.Equal(("Ben Ray", "Team", true), (Assert.Single(mailbox.AcceptAccounts).DisplayName, Assert.Single(mailbox.RejectAccounts).DisplayName, mailbox.RequireSenderAuthenticationEnabled));
+
+        await online.SetDistributionGroupMailFlowAsync(itemId, "team@acme.test", new ExchangeOnlineDistributionGroupMailFlow
+            { AcceptAccounts = [Sender("ann@acme.test")], RejectAccounts = [] });
+        var group = await online.GetDistributionGroupMailFlowAsync(itemId, "team@acme.test");
+        Assert.Equal(("Ann Lee", false), (Assert.Single(group.AcceptAccounts).DisplayName, group.RequireSenderAuthenticationEnabled));
+        Assert.Empty(group.RejectAccounts);
+    }
+
+    [Fact]
     public async Task A_mailbox_s_features_list_the_tenant_s_policies_and_come_back_changed()
     {
         using var db = new EsDatabase();

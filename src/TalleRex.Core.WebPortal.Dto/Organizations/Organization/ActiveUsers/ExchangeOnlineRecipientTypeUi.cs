@@ -8,6 +8,6 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 public enum ExchangeOnlineRecipientTypeUi
 {
     UserMailbox = 1,
+    DistributionList = 5,
     Undefined = 10,
-    DistributionList = 14,
 }
