@@ -462,6 +462,7 @@ public partial class Control
             ["spaceexchangeserver/userpersonalfolder"] = "organizations/organization/active-users/edit-tabs/cloud-folders",
             ["spaceexchangeserver/userroledefinitions"] = "organizations/organization/user-roles/index",
             ["spaceexchangeserver/userrdscollections"] = "organizations/organization/active-users/edit-tabs/user-rds-collections",
+            ["spaceexchangeserver/userresetpassword"] = "organizations/organization/active-users/user_reset_password",
             ["spaceexchangeserver/userroles"] = "organizations/organization/active-users/edit-tabs/user-roles",
             ["spaceexchangeserver/users"] = "organizations/organization/active-users/index",
             ["spaceexchangeserver/usersreport"] = "organizations/organization/active-users/send-users-report",

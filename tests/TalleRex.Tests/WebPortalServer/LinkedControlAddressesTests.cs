@@ -39,7 +39,8 @@ public class LinkedControlAddressesTests
 		"Pages.Organizations.ExchangeServer.MailboxRules.Index", "Pages.Organizations.ExchangeOnline.MailboxRules.Index",
 		"Pages.Databases.MySql.AddEdit", "Pages.Databases.SqlServer.AddEdit", "Pages.Databases.SqlServerLinux.AddEdit",
 		"Pages.Dashboards.DiskSpaceDashboard.DiskSpaceDashboardPanel", "Pages.Dashboards.BandwidthDashboard.BandwidthDashboardPanel",
-		"Pages.Ecommerce.TransactionsTab", "Pages.Ecommerce.Subscriptions.SubscriptionDetailsTab"
+		"Pages.Ecommerce.TransactionsTab", "Pages.Ecommerce.Subscriptions.SubscriptionDetailsTab",
+		"Pages.Organizations.Organization.ActiveUsers.SharedControls.GeneralSettings"
 	];
 
 	[Fact]
@@ -70,6 +71,8 @@ public class LinkedControlAddressesTests
 		Assert.Contains(controls, c => c.Name == nameof(Control.SpaceExchangeServer_DisclaimerAdd));
 		Assert.Contains(controls, c => c.Name == nameof(Control.SpaceExchangeServer_MailboxMailflow));
 		Assert.Contains(controls, c => c.Name == nameof(Control.DiskspaceReport_CustomerEdit));
+		// An organization user's General tab's "Reset password".
+		Assert.Contains(controls, c => c.Name == nameof(Control.SpaceExchangeServer_UserResetPassword));
 		Assert.All(controls, c => Assert.True(routes.Any(r => MenuBuilderAddressesTests.Answers(r, UrlInfo.BuildUrl(c.Control))), $"{c.Name}: {UrlInfo.BuildUrl(c.Control)}"));
 	}
 }
