@@ -21,6 +21,13 @@ public class UserRequestValidatorTests
     }
 
     [Fact]
+    public async Task TheFormsEmailRequest_NeedsTheEmail_NotMobile()
+    {
+        Assert.Empty(await Failed(new UserRequestModel { RequestType = UserRequestType.Email, Reason = "forgot", Email = "ann.lee@example.com" }));
+        Assert.Equal(new HashSet<string> { "Email" }, await Failed(new UserRequestModel { RequestType = UserRequestType.Email, Reason = "forgot" }));
+    }
+
+    [Fact]
     public async Task PhoneRequest_NeedsMobile_NotEmail()
     {
         Assert.Empty(await Failed(new UserRequestModel { RequestType = UserRequestType.Sms, Reason = "reset", Mobile = "5550100" }));
