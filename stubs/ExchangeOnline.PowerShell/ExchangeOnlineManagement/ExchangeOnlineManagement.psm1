@@ -75,7 +75,8 @@ function Out-Mailbox($m) {
         ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null
         RetentionPolicy = $(if ($m.PSObject.Properties['RetentionPolicy']) { $m.RetentionPolicy } else { 'Default MRM Policy' })
         RoleAssignmentPolicy = 'Default Role Assignment Policy'; AddressBookPolicy = $m.AddressBookPolicy
-        AutoExpandingArchiveEnabled = $false; ExchangeGuid = $m.Guid; ForwardingAddress = $null; DeliverToMailboxAndForward = $false
+        AutoExpandingArchiveEnabled = $false; ExchangeGuid = $m.Guid; ForwardingAddress = $m.ForwardingAddress
+        ForwardingSmtpAddress = $m.ForwardingSmtpAddress; DeliverToMailboxAndForward = [bool]$m.DeliverToMailboxAndForward
         MessageCopyForSentAsEnabled = $false; MessageCopyForSendOnBehalfEnabled = $false
         MailTip = "$($m.MailTip)" }
     [pscustomobject]$out | Add-MailFlow $m
@@ -107,7 +108,8 @@ function Set-Mailbox {
     param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [bool]$HiddenFromAddressListsEnabled,
         [string]$MailTip, [string]$Type, [string]$RetentionPolicy, [string]$AddressBookPolicy, [bool]$LitigationHoldEnabled,
         [hashtable]$EmailAddresses, [string]$WindowsEmailAddress, [string[]]$AcceptAccounts, [string[]]$RejectAccounts,
-        [bool]$RequireSenderAuthenticationEnabled, [switch]$WhatIf)
+        [bool]$RequireSenderAuthenticationEnabled, [string]$ForwardingAddress, [string]$ForwardingSmtpAddress,
+        [bool]$DeliverToMailboxAndForward, [switch]$WhatIf)
     process {
         $store = Read-Store
         $m = Find-One $store.Mailboxes $Identity
@@ -118,7 +120,11 @@ function Set-Mailbox {
             $name = $PSBoundParameters[$key]
             if ($name -and $script:Policies[$key] -notcontains $name) { throw "The operation couldn't be performed because object '$name' couldn't be found." }
         }
-        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip', 'RetentionPolicy', 'AddressBookPolicy') {
+        # Forwarding: to a recipient of the tenant (kept by its address) or an outside SMTP address; null clears it.
+        if ($ForwardingAddress) { $PSBoundParameters['ForwardingAddress'] = (Get-Recipient $ForwardingAddress).PrimarySmtpAddress }
+        foreach ($key in 'ForwardingAddress', 'ForwardingSmtpAddress') { if ($PSBoundParameters.ContainsKey($key) -and -not $PSBoundParameters[$key]) { $PSBoundParameters[$key] = $null } }
+        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip', 'RetentionPolicy', 'AddressBookPolicy', 'ForwardingAddress',
+            'ForwardingSmtpAddress', 'DeliverToMailboxAndForward') {
             if ($PSBoundParameters.ContainsKey($key)) { $fields[$key] = $PSBoundParameters[$key] }
         }
         if ($Type) {
