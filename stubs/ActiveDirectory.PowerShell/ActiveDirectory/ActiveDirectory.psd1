@@ -7,7 +7,9 @@
     FunctionsToExport = @('Get-ADOrganizationalUnit', 'New-ADOrganizationalUnit', 'Set-ADOrganizationalUnit', 'Remove-ADOrganizationalUnit',
         'New-ADUser', 'Get-ADUser', 'Set-ADUser', 'Remove-ADUser', 'Set-ADAccountPassword', 'Enable-ADAccount', 'Disable-ADAccount', 'Unlock-ADAccount',
         'New-ADGroup', 'Get-ADGroup', 'Set-ADGroup', 'Remove-ADGroup', 'Add-ADGroupMember', 'Remove-ADGroupMember', 'Get-ADGroupMember',
-        'Get-ADPrincipalGroupMembership', 'Get-ADObject', 'Get-ADDefaultDomainPasswordPolicy', 'Get-ADComputer', 'Move-ADObject')
+        'Get-ADPrincipalGroupMembership', 'Get-ADObject', 'Get-ADDefaultDomainPasswordPolicy', 'Get-ADComputer', 'Move-ADObject',
+        'Get-ADFineGrainedPasswordPolicy', 'New-ADFineGrainedPasswordPolicy', 'Set-ADFineGrainedPasswordPolicy', 'Remove-ADFineGrainedPasswordPolicy',
+        'Add-ADFineGrainedPasswordPolicySubject', 'Get-GPO', 'New-GPO', 'New-GPLink', 'Set-GPRegistryValue')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

@@ -3,8 +3,9 @@
 # answers only the cmdlets and parameters that those providers' paths call: organizational units (made, found, their
 # UPN suffixes, removed with what they hold), users (made, found by identity or filter, attributes replaced and
 # cleared, password reset, enabled, disabled, removed; a logon checked through -Credential), groups and their members,
-# the objects by logon name, the domain's password policy, and the computer accounts that the RDS provider moves
-# between OUs. The directory is kept in a JSON file: AD_STUB_DATA, else ad.json beside this module; its objects are
+# the objects by logon name, the domain's password policy, an organization's fine-grained password policy applied to
+# its group, the computer accounts that the RDS provider moves between OUs, and the group policy objects (GroupPolicy
+# module) that the RDS provider makes, links to a collection's OU and gives registry values. The directory is kept in a JSON file: AD_STUB_DATA, else ad.json beside this module; its objects are
 # keyed by distinguished name. A taken logon name, principal name or distinguished name is refused; an identity
 # that is not there is an error. A filter takes '*' or clauses "Attribute -eq|-ne|-like 'value'" joined by -and.
 
@@ -422,5 +423,158 @@ function Move-ADObject {
                 if ($o.manager -ieq $dn) { $o.manager = $new }
             }
         }
+    }
+}
+
+# ---------------------------------------------------------------- fine-grained password policies
+
+# A password settings object, by its name, in the domain's Password Settings Container.
+function Find-PasswordPolicy($store, [string]$Identity) {
+    $pso = $store.Objects.Values | Where-Object { $_.ObjectClass -eq 'msDS-PasswordSettings' -and ($_.Name -ieq $Identity -or $_.DistinguishedName -ieq $Identity) } | Select-Object -First 1
+    if (-not $pso) { throw "Cannot find an object with identity: '$Identity' under: '$((Get-Domain $store))'." }
+    $pso
+}
+
+function Get-Span($value) { if ($value) { [TimeSpan]"$value" } else { [TimeSpan]::Zero } }
+
+function Out-PasswordPolicy($pso) {
+    [pscustomobject]@{ Name = $pso.Name; DistinguishedName = $pso.DistinguishedName; ObjectClass = $pso.ObjectClass; Precedence = $pso.Precedence
+        MinPasswordLength = $pso.MinPasswordLength; ComplexityEnabled = $pso.ComplexityEnabled; PasswordHistoryCount = $pso.PasswordHistoryCount
+        MaxPasswordAge = (Get-Span $pso.MaxPasswordAge); MinPasswordAge = (Get-Span $pso.MinPasswordAge); LockoutThreshold = [int]$pso.LockoutThreshold
+        LockoutDuration = (Get-Span $pso.LockoutDuration); LockoutObservationWindow = (Get-Span $pso.LockoutObservationWindow); AppliesTo = @($pso.AppliesTo) }
+}
+
+$PasswordPolicyValues = 'MinPasswordLength', 'ComplexityEnabled', 'PasswordHistoryCount', 'MaxPasswordAge', 'MinPasswordAge', 'LockoutThreshold', 'LockoutDuration', 'LockoutObservationWindow'
+
+function Set-PasswordPolicyValues($pso, [hashtable]$Bound) {
+    foreach ($k in $PasswordPolicyValues) {
+        if ($Bound.ContainsKey($k)) { $pso[$k] = if ($Bound[$k] -is [TimeSpan]) { $Bound[$k].ToString() } else { $Bound[$k] } }
+    }
+    # As the directory checks it: a password can't be kept longer than it may live (a maximum of 0 is no maximum).
+    $min, $max = (Get-Span $pso.MinPasswordAge), (Get-Span $pso.MaxPasswordAge)
+    if ($max -ne [TimeSpan]::Zero -and $min -ge $max) { throw "The minimum password age ($min) must be less than the maximum password age ($max)." }
+    $pso.whenChanged = [DateTime]::UtcNow.ToString('o')
+}
+
+function Get-ADFineGrainedPasswordPolicy {
+    [CmdletBinding()]
+    param([string]$Identity, [string]$Filter)
+    Use-Store {
+        param($store)
+        if ($Identity) { Out-PasswordPolicy (Find-PasswordPolicy $store $Identity) }
+        else { Select-Objects $store 'msDS-PasswordSettings' $Filter | ForEach-Object { Out-PasswordPolicy $_ } }
+    }
+}
+
+function New-ADFineGrainedPasswordPolicy {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Name, [Parameter(Mandatory)][int]$Precedence, [int]$MinPasswordLength, [bool]$ComplexityEnabled, [int]$PasswordHistoryCount,
+        [TimeSpan]$MaxPasswordAge, [TimeSpan]$MinPasswordAge, [int]$LockoutThreshold, [TimeSpan]$LockoutDuration, [TimeSpan]$LockoutObservationWindow)
+    $bound = $PSBoundParameters
+    Use-Store -Save {
+        param($store)
+        $pso = New-Object-In $store 'msDS-PasswordSettings' $Name "CN=Password Settings Container,CN=System,$(Get-Domain $store)" @{ Precedence = $Precedence; AppliesTo = @() }
+        Set-PasswordPolicyValues $pso $bound
+    }
+}
+
+function Set-ADFineGrainedPasswordPolicy {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Identity, [int]$MinPasswordLength, [bool]$ComplexityEnabled, [int]$PasswordHistoryCount,
+        [TimeSpan]$MaxPasswordAge, [TimeSpan]$MinPasswordAge, [int]$LockoutThreshold, [TimeSpan]$LockoutDuration, [TimeSpan]$LockoutObservationWindow)
+    $bound = $PSBoundParameters
+    Use-Store -Save { param($store) Set-PasswordPolicyValues (Find-PasswordPolicy $store $Identity) $bound }
+}
+
+function Remove-ADFineGrainedPasswordPolicy {
+    [CmdletBinding(SupportsShouldProcess)]
+    param([Parameter(Mandatory)][string]$Identity)
+    Use-Store -Save { param($store) Remove-Objects $store (Find-PasswordPolicy $store $Identity).DistinguishedName }
+}
+
+# Applies the policy to users or groups (by distinguished name or logon name); each must be in the directory.
+function Add-ADFineGrainedPasswordPolicySubject {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Identity, [Parameter(Mandatory)][object[]]$Subjects)
+    Use-Store -Save {
+        param($store)
+        $pso = Find-PasswordPolicy $store $Identity
+        foreach ($s in $Subjects) {
+            $o = Find-Object $store $s
+            if ($o.ObjectClass -notin 'user', 'group') { throw "A password policy applies to users and groups only: $($o.DistinguishedName)" }
+            if (@($pso.AppliesTo) -notcontains $o.DistinguishedName) { $pso.AppliesTo = @(@($pso.AppliesTo) + $o.DistinguishedName) }
+        }
+    }
+}
+
+# ---------------------------------------------------------------- group policy objects (the GroupPolicy module)
+
+# The domain's GPOs, kept beside its objects (Gpos, by lower-case name): each with its links (OU names) and registry values.
+function Find-Gpo($store, [string]$Name) {
+    if ($store.Gpos) { $store.Gpos[$Name.ToLowerInvariant()] }
+}
+
+function Out-Gpo($store, $g) {
+    [pscustomobject]@{ DisplayName = $g.DisplayName; Id = [guid]$g.Id; DomainName = $g.DomainName; Owner = 'Domain Admins'; GpoStatus = 'AllSettingsEnabled'
+        CreationTime = [DateTime]$g.CreationTime; ModificationTime = [DateTime]$g.ModificationTime; Description = $null }
+}
+
+function Get-GPO {
+    [CmdletBinding()]
+    param([string]$Name, [switch]$All, [string]$Domain)
+    $found = Use-Store {
+        param($store)
+        if ($All) { @($store.Gpos.Values | Where-Object { $_ } | Sort-Object { $_.DisplayName } | ForEach-Object { Out-Gpo $store $_ }) }
+        elseif (Find-Gpo $store $Name) { Out-Gpo $store (Find-Gpo $store $Name) }
+    }
+    if (-not $All -and -not $found) { Write-Error "A GPO with the name $Name was not found in the domain." -Category ObjectNotFound; return }
+    $found
+}
+
+function New-GPO {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Name, [string]$Domain, [string]$Comment)
+    Use-Store -Save {
+        param($store)
+        if (-not $store.Gpos) { $store.Gpos = @{} }
+        if (Find-Gpo $store $Name) { throw "A GPO with the name $Name already exists in the domain." }
+        $now = [DateTime]::Now.ToString('o')
+        $domainName = if ($Domain) { $Domain } else { ((Get-Domain $store) -replace 'DC=', '' -replace ',', '.') }
+        $g = @{ DisplayName = $Name; Id = [guid]::NewGuid().ToString(); DomainName = $domainName; CreationTime = $now; ModificationTime = $now; Links = @(); Registry = @{} }
+        $store.Gpos[$Name.ToLowerInvariant()] = $g
+        Out-Gpo $store $g
+    }
+}
+
+# Links the GPO (by name, or piped from New-GPO/Get-GPO) to an OU of the directory; a second link to the same OU is refused.
+function New-GPLink {
+    [CmdletBinding()]
+    param([Parameter(ValueFromPipelineByPropertyName)][Alias('DisplayName')][string]$Name, [Parameter(Mandatory)][string]$Target, [string]$LinkEnabled = 'Yes', [string]$Domain)
+    process {
+        $gpoName = $Name
+        Use-Store -Save {
+            param($store)
+            $g = Find-Gpo $store $gpoName
+            if (-not $g) { throw "A GPO with the name $gpoName was not found in the domain." }
+            $ou = Find-Object $store $Target 'organizationalUnit'
+            if (@($g.Links) -contains $ou.DistinguishedName) { throw "The GPO named '$gpoName' is already linked to a Scope of Management with Path '$($ou.DistinguishedName)'." }
+            $g.Links = @(@($g.Links) + $ou.DistinguishedName)
+            $g.ModificationTime = [DateTime]::Now.ToString('o')
+            [pscustomobject]@{ GpoId = [guid]$g.Id; DisplayName = $g.DisplayName; Enabled = ($LinkEnabled -eq 'Yes'); Enforced = $false; Target = $ou.DistinguishedName; Order = @($g.Links).Count }
+        }
+    }
+}
+
+function Set-GPRegistryValue {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Name, [Parameter(Mandatory)][string]$Key, [string]$ValueName, [Parameter(Mandatory)][string]$Type, [Parameter(Mandatory)]$Value)
+    Use-Store -Save {
+        param($store)
+        $g = Find-Gpo $store $Name
+        if (-not $g) { throw "A GPO with the name $Name was not found in the domain." }
+        if ($Key -notmatch '^(HKLM|HKCU|HKEY_LOCAL_MACHINE|HKEY_CURRENT_USER)\\') { throw "The registry key $Key is not in HKLM or HKCU." }
+        $g.Registry["$Key\$ValueName"] = @{ Type = $Type; Value = $Value }
+        $g.ModificationTime = [DateTime]::Now.ToString('o')
+        Out-Gpo $store $g
     }
 }

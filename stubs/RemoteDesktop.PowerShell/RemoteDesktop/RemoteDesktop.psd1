@@ -6,8 +6,9 @@
     Description       = 'Plain stand-in for the RemoteDesktop cmdlets (and the few Windows-only ones beside them) that the RDS provider calls; the deployment kept in a JSON file.'
     FunctionsToExport = @('New-RDSessionCollection', 'Get-RDSessionCollection', 'Add-RDSessionHost', 'Get-RDSessionHost',
         'Set-RDSessionCollectionConfiguration', 'Get-RDSessionCollectionConfiguration', 'New-RDRemoteApp', 'Get-RDRemoteApp',
-        'Remove-RDRemoteApp', 'Get-RDAvailableApp', 'Get-RDRemoteDesktop', 'Set-RDRemoteDesktop', 'Get-RDUserSession', 'Invoke-RDUserLogoff', 'Get-CimInstance',
-        'Test-WSMan', 'Get-WindowsFeature')
+        'Remove-RDRemoteApp', 'Set-RDRemoteApp', 'Remove-RDSessionHost', 'Set-RDSessionHost', 'Add-RDServer', 'Remove-RDServer', 'Remove-RDSessionCollection',
+        'Get-RDDeploymentGatewayConfiguration', 'Get-RDAvailableApp', 'Get-RDRemoteDesktop', 'Set-RDRemoteDesktop', 'Get-RDUserSession', 'Invoke-RDUserLogoff', 'Get-CimInstance',
+        'Test-WSMan')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

@@ -1,11 +1,14 @@
 # Stand-in for the RemoteDesktop PowerShell module (Windows Server Remote Desktop Services), for running the RDS
 # provider (RemoteDesktopServicesProvider) off Windows. It answers only the cmdlets and parameters of the provider's
-# paths where a session host is recorded, a collection is created with it, gets a further host, an application and
-# users, and is read back; with them the few Windows-only cmdlets those paths call from other modules (Test-WSMan,
-# ServerManager's Get-WindowsFeature); the ActiveDirectory cmdlets (computers, OUs) are the ActiveDirectory stand-in's
-# (stubs/ActiveDirectory.PowerShell). The deployment (collections, their hosts, user groups, custom RDP properties and
-# applications) is kept in a JSON file: RDS_STUB_DATA, else rds.json beside this module, with the users' sessions recorded
-# in it. Every host answers and has the session host role.
+# paths where a session host joins the deployment (and leaves it), a collection is created with it, gets and loses
+# hosts, applications (their user groups) and users, its hosts take or refuse new connections, it is read back and
+# removed, and the deployment's gateway is read; with them the few Windows-only cmdlets those paths call from other
+# modules (Test-WSMan); ServerManager's feature cmdlets are the ServerManager stand-in's (stubs/ServerManager.PowerShell),
+# the ActiveDirectory and GroupPolicy cmdlets (computers, OUs, GPOs) the ActiveDirectory stand-in's
+# (stubs/ActiveDirectory.PowerShell). The deployment (its servers and their roles, collections, their hosts, user
+# groups, custom RDP properties and applications, the gateway) is kept in a JSON file: RDS_STUB_DATA, else rds.json
+# beside this module, with the users' sessions recorded in it. Every host answers. A collection takes only hosts that
+# joined the deployment as session hosts (Add-RDServer) and are in no other collection.
 # -ConnectionBroker is taken and ignored (one deployment).
 
 function Get-StorePath {
@@ -17,6 +20,7 @@ function Read-Store {
     $data = if (Test-Path $path) { Get-Content $path -Raw | ConvertFrom-Json -AsHashtable } else { $null }
     if (-not $data) { $data = @{} }
     if (-not $data['Collections']) { $data['Collections'] = @{} }
+    if (-not $data['Servers']) { $data['Servers'] = @{} }
     $data
 }
 
@@ -28,6 +32,21 @@ function Find-Collection($store, [string]$Name) {
     $c = $store.Collections[$Name]
     if (-not $c) { throw "The collection $Name does not exist." }
     $c
+}
+
+# The deployment's server by its name, with the role asked (its record; null when it doesn't hold the role).
+function Find-Server($store, [string]$Server, [string]$Role = 'RDS-RD-SERVER') {
+    $s = $store.Servers[$Server.ToLowerInvariant()]
+    if ($s -and @($s.Roles) -contains $Role) { $s }
+}
+
+# A collection takes session hosts of the deployment that are in no other collection.
+function Assert-SessionHosts($store, [string[]]$SessionHost, [string]$CollectionName) {
+    foreach ($h in $SessionHost) {
+        if (-not (Find-Server $store $h)) { throw "The server $h is not an RD Session Host server in the deployment." }
+        $other = $store.Collections.Values | Where-Object { $_.CollectionName -ne $CollectionName -and @($_.SessionHosts) -contains $h } | Select-Object -First 1
+        if ($other) { throw "The server $h is already a session host of the collection $($other.CollectionName)." }
+    }
 }
 
 function Out-Collection($c) {
@@ -47,6 +66,7 @@ function New-RDSessionCollection {
         [string]$CollectionDescription, [string]$ConnectionBroker)
     $store = Read-Store
     if ($store.Collections[$CollectionName]) { throw "The collection $CollectionName already exists." }
+    Assert-SessionHosts $store $SessionHost $CollectionName
     $alias = ($CollectionName -replace '[^A-Za-z0-9]', '')
     $c = @{ CollectionName = $CollectionName; CollectionAlias = $alias.Substring(0, [Math]::Min(15, $alias.Length)); CollectionDescription = $CollectionDescription
         SessionHosts = @($SessionHost); UserGroups = @(); CustomRdpProperty = ''; ShowInWebAccess = $true; Apps = @{} }
@@ -68,6 +88,7 @@ function Add-RDSessionHost {
     param([Parameter(Mandatory)][string]$CollectionName, [Parameter(Mandatory)][string[]]$SessionHost, [string]$ConnectionBroker)
     $store = Read-Store
     $c = Find-Collection $store $CollectionName
+    Assert-SessionHosts $store $SessionHost $CollectionName
     $c.SessionHosts = @(@($c.SessionHosts) + $SessionHost | Select-Object -Unique)
     Save-Store $store
 }
@@ -75,8 +96,85 @@ function Add-RDSessionHost {
 function Get-RDSessionHost {
     [CmdletBinding()]
     param([Parameter(Mandatory)][string]$CollectionName, [string]$ConnectionBroker)
-    $c = Find-Collection (Read-Store) $CollectionName
-    foreach ($h in @($c.SessionHosts)) { [pscustomobject]@{ CollectionName = $CollectionName; SessionHost = $h; NewConnectionAllowed = 'Yes' } }
+    $store = Read-Store
+    $c = Find-Collection $store $CollectionName
+    foreach ($h in @($c.SessionHosts)) {
+        $s = Find-Server $store $h
+        [pscustomobject]@{ CollectionName = $CollectionName; SessionHost = $h; NewConnectionAllowed = $(if ($s -and $s.NewConnectionAllowed) { $s.NewConnectionAllowed } else { 'Yes' }) }
+    }
+}
+
+# A session host leaves its collection (it stays in the deployment).
+function Remove-RDSessionHost {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string[]]$SessionHost, [switch]$Force, [string]$ConnectionBroker)
+    $store = Read-Store
+    foreach ($h in $SessionHost) {
+        $c = $store.Collections.Values | Where-Object { @($_.SessionHosts) -contains $h } | Select-Object -First 1
+        if (-not $c) { throw "The server $h is not a session host of any collection." }
+        $c.SessionHosts = @(@($c.SessionHosts) | Where-Object { $_ -ne $h })
+    }
+    Save-Store $store
+}
+
+# Whether the session host takes new connections: Yes, No or NotUntilReboot.
+function Set-RDSessionHost {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string[]]$SessionHost, [Parameter(Mandatory)][ValidateSet('Yes', 'No', 'NotUntilReboot')][string]$NewConnectionAllowed, [string]$ConnectionBroker)
+    $store = Read-Store
+    foreach ($h in $SessionHost) {
+        $s = Find-Server $store $h
+        if (-not $s) { throw "The server $h is not an RD Session Host server in the deployment." }
+        $s.NewConnectionAllowed = $NewConnectionAllowed
+    }
+    Save-Store $store
+}
+
+# The server joins the deployment in the role (the session host role, RDS-RD-SERVER, for the provider); a role it holds is refused.
+function Add-RDServer {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Server, [Parameter(Mandatory)][string]$Role, [string]$GatewayExternalFqdn, [string]$ConnectionBroker)
+    $store = Read-Store
+    if (Find-Server $store $Server $Role) { throw "The server $Server already has the role $Role in the deployment." }
+    $key = $Server.ToLowerInvariant()
+    if (-not $store.Servers[$key]) { $store.Servers[$key] = @{ Server = $Server; Roles = @(); NewConnectionAllowed = 'Yes' } }
+    $store.Servers[$key].Roles = @(@($store.Servers[$key].Roles) + $Role.ToUpperInvariant())
+    Save-Store $store
+    [pscustomobject]@{ Server = $Server; Roles = @($store.Servers[$key].Roles) }
+}
+
+# The server leaves the role in the deployment: one it doesn't hold, or a session host still in a collection, is refused.
+function Remove-RDServer {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Server, [Parameter(Mandatory)][string]$Role, [switch]$Force, [string]$ConnectionBroker)
+    $store = Read-Store
+    $s = Find-Server $store $Server $Role
+    if (-not $s) { throw "The server $Server does not have the role $Role in the deployment." }
+    $c = $store.Collections.Values | Where-Object { @($_.SessionHosts) -contains $Server } | Select-Object -First 1
+    if ($c) { throw "The server $Server is a session host of the collection $($c.CollectionName); remove it from the collection first." }
+    $s.Roles = @(@($s.Roles) | Where-Object { $_ -ne $Role })
+    if (@($s.Roles).Count -eq 0) { $store.Servers.Remove($Server.ToLowerInvariant()) }
+    Save-Store $store
+}
+
+# The collection goes with its applications and settings; its hosts stay in the deployment.
+function Remove-RDSessionCollection {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$CollectionName, [switch]$Force, [string]$ConnectionBroker)
+    $store = Read-Store
+    $null = Find-Collection $store $CollectionName
+    $store.Collections.Remove($CollectionName)
+    Save-Store $store
+}
+
+# The deployment's RD Gateway, as the file's Gateway records it (GatewayMode, GatewayExternalFqdn, LogonMethod, ...); none: DoNotUse.
+function Get-RDDeploymentGatewayConfiguration {
+    [CmdletBinding()]
+    param([string]$ConnectionBroker)
+    $g = (Read-Store).Gateway
+    if (-not $g -or -not $g.GatewayExternalFqdn) { return [pscustomobject]@{ GatewayMode = 'DoNotUse' } }
+    [pscustomobject]@{ GatewayMode = $(if ($g.GatewayMode) { $g.GatewayMode } else { 'Custom' }); GatewayExternalFqdn = $g.GatewayExternalFqdn
+        LogonMethod = $(if ($g.LogonMethod) { $g.LogonMethod } else { 'Password' }); UseCachedCredentials = [bool]$g.UseCachedCredentials; BypassLocal = [bool]$g.BypassLocal }
 }
 
 function Set-RDSessionCollectionConfiguration {
@@ -129,6 +227,20 @@ function Remove-RDRemoteApp {
     if (-not $c.Apps[$Alias]) { throw "The RemoteApp program $Alias does not exist in $CollectionName." }
     $c.Apps.Remove($Alias)
     Save-Store $store
+}
+
+# The accounts or groups that see the application (none: everyone of the collection).
+function Set-RDRemoteApp {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$CollectionName, [Parameter(Mandatory)][string]$Alias, [string[]]$UserGroups, [string]$DisplayName, [string]$ConnectionBroker)
+    $store = Read-Store
+    $c = Find-Collection $store $CollectionName
+    $a = $c.Apps[$Alias]
+    if (-not $a) { throw "The RemoteApp program $Alias does not exist in $CollectionName." }
+    if ($PSBoundParameters.ContainsKey('UserGroups')) { $a.UserGroups = @($UserGroups | Where-Object { $_ }) }
+    if ($DisplayName) { $a.DisplayName = $DisplayName }
+    Save-Store $store
+    Out-App $c $a
 }
 
 # The start menu programs of the session hosts: the same few on every host.
@@ -234,10 +346,4 @@ function Test-WSMan {
     param([Parameter(Mandatory)][string]$ComputerName)
     [pscustomobject]@{ wsmid = 'http://schemas.dmtf.org/wbem/wsman/identity/1/wsmanidentity.xsd'; ProtocolVersion = 'http://schemas.dmtf.org/wbem/wsman/1/wsman.xsd'
         ProductVendor = 'Microsoft Corporation'; ProductVersion = 'OS: 0.0.0 SP: 0.0 Stack: 3.0' }
-}
-
-function Get-WindowsFeature {
-    [CmdletBinding()]
-    param([Parameter(Mandatory)][string[]]$Name, [string]$ComputerName)
-    foreach ($n in $Name) { [pscustomobject]@{ Name = $n; DisplayName = $n; Installed = $true; InstallState = 'Installed' } }
 }

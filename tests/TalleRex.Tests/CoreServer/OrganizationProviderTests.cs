@@ -15,7 +15,7 @@ namespace TalleRex.Tests.CoreServer;
 /// PSModulePath) and a temporary directory file.
 /// </summary>
 [Collection("PowerShell module path")]
-public class OrganizationProviderTests : IAsyncLifetime
+public partial class OrganizationProviderTests : IAsyncLifetime
 {
     private const string Password = "org-s3cret";
     private const string RootOu = "OU=Hosting,DC=acme,DC=test";

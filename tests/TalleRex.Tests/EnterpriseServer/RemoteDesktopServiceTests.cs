@@ -27,7 +27,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// user; then the plan's RDS quotas, the host's place between organization and collection, and access refusal.
 /// </summary>
 [Collection("PowerShell module path")]
-public class RemoteDesktopServiceTests : IAsyncLifetime
+public partial class RemoteDesktopServiceTests : IAsyncLifetime
 {
     private const string Password = "rds-s3cret";
     private WebApplication _core = null!;
@@ -135,9 +135,10 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
         while (!Directory.Exists(Path.Combine(root, "stubs", "RemoteDesktop.PowerShell")))
             root = Path.GetDirectoryName(root)!;
         var (modulePath, data, directory) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "rds-" + Guid.NewGuid() + ".json"), Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid() + ".json"));
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "RemoteDesktop.PowerShell") + Path.PathSeparator + Path.Combine(root, "stubs", "ActiveDirectory.PowerShell"));
+        Environment.SetEnvironmentVariable("PSModulePath", string.Join(Path.PathSeparator, new[] { "RemoteDesktop", "ActiveDirectory", "ServerManager" }.Select(m => Path.Combine(root, "stubs", m + ".PowerShell"))));
         Environment.SetEnvironmentVariable("RDS_STUB_DATA", data);
         Environment.SetEnvironmentVariable("AD_STUB_DATA", directory);
+        Environment.SetEnvironmentVariable("SERVERMANAGER_STUB_DATA", directory + ".features");
         try
         {
             using var db = new EsDatabase();
@@ -173,8 +174,10 @@ public class RemoteDesktopServiceTests : IAsyncLifetime
         {
             Environment.SetEnvironmentVariable("PSModulePath", modulePath);
             Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
+            Environment.SetEnvironmentVariable("SERVERMANAGER_STUB_DATA", null);
             File.Delete(data);
             File.Delete(directory);
+            File.Delete(directory + ".features");
         }
     }
 

@@ -533,12 +533,14 @@ public partial class OrganizationController
 
     public void UpdateOrganizationPasswordSettings(int itemId, OrganizationPasswordSettings settings)
     {
-        if (OrgForChange(itemId, out _) < 0)
+        if (OrgForChange(itemId, out var item) < 0)
             throw new UnauthorizedAccessException($"The signed-in user may not change organization {itemId}.");
         if (settings == null)
             throw new ArgumentNullException(nameof(settings));
         if (settings.MinimumLength < 0 || (settings.MaximumLength > 0 && settings.MaximumLength < settings.MinimumLength))
             throw new ArgumentException("The minimum password length must not pass the maximum.", nameof(settings));
+        // The settings are the organization's password policy in its directory too (mended: they were only kept here).
+        OrgProxy(item).ApplyPasswordSettings(OrgId(itemId), settings);
         SetOrgSettings(itemId, PasswordSettingsName, settings);
     }
 

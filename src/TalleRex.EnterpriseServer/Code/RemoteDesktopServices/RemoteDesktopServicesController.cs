@@ -620,6 +620,9 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
                 return Fail<ResultObject>(ErrorServerUnavailable);
             if (!proxy.CheckSessionHostFeatureInstallation(fqdn))
                 proxy.AddSessionHostFeatureToServer(fqdn);
+            // The host joins the deployment as a session host, which a collection takes and RemoveRdsServer takes it out of
+            // (mended: it was recorded without joining, so a collection on the broker refused it).
+            proxy.AddRdsServersToDeployment([ToServer(row)]);
             var netBios = proxy.GetServerNetBiosName(fqdn);
             if (!string.IsNullOrEmpty(netBios))
                 row.NetBiosName = netBios;
