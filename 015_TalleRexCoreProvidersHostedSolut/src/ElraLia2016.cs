@@ -180,8 +180,10 @@ public class ElraLia2016 : ElraLia2012
         // tier names; otherwise it is a single size with a resiliency setting name.
         if (size.Contains(","))
         {
-            cmd.Parameters.Add("StorageTierSizes", size);
-            cmd.Parameters.Add("StorageTierFriendlyNames", resiliencyOrTiers);
+            // Mended: the lists went as one string each, which New-Volume took as one size (its commas read as digit
+            // grouping) and one tier named "Performance,Capacity"; each tier is an item now.
+            cmd.Parameters.Add("StorageTierSizes", size.Split(',').Select(s => ulong.Parse(s.Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+            cmd.Parameters.Add("StorageTierFriendlyNames", resiliencyOrTiers.Split(',', StringSplitOptions.TrimEntries));
         }
         else
         {
