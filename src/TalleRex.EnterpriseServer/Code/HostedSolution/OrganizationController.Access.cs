@@ -851,11 +851,13 @@ public partial class OrganizationController
             $"NoteId={noteId};Content={initialContent}");
     }
 
-    /// <summary>The user's "HostedOrganizationPolicy" settings, inherited from the nearest owner that has them.</summary>
+    /// <summary>The user's hosted organization policy ("ExchangePolicy" settings), inherited from the nearest owner that has them.</summary>
     public UserSettings GetHostedOrganizationPolicy(int userId)
     {
         _security.CheckUserAccess(_db, userId);
-        const string name = "HostedOrganizationPolicy";
+        // Mended: read under the name that the hosted organization policy page saves it (it read "HostedOrganizationPolicy",
+        // which nothing writes, so the organization password policy page checked against an empty policy and refused every save).
+        const string name = UserSettings.EXCHANGE_POLICY;
         for (int? id = userId, hops = 0; id != null && hops < 32; hops++)
         {
             var current = id.Value;
