@@ -336,6 +336,9 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
         }
         catch (Exception e)
         {
+            // A policy not found by its identity is none, as the other policy reads take it (it failed the managed Safe Links set-up).
+            if (IsManagementObjectNotFoundException(e, identity))
+                return list.ToArray();
             ExchangeOnlineLog.LogError($"Error on GetSafeLinksPolicies.", e);
             throw;
         }

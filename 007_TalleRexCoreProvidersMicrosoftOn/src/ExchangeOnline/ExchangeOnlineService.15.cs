@@ -182,6 +182,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             }
             catch (Exception exc)
             {
+                // A rule not found by its identity is none, as the other policy reads take it (it failed the managed Safe Links set-up).
+                if (IsManagementObjectNotFoundException(exc, identity))
+                    return safeLinksRules.ToArray();
                 ExchangeOnlineLog.LogError("Error on GetSafeLinksRules.", exc);
                 throw;
             }

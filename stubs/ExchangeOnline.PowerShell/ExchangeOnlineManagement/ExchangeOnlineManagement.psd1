@@ -9,7 +9,12 @@
         'Get-RoleAssignmentPolicy', 'Get-RetentionPolicy', 'Get-AddressBookPolicy',
         'Get-DistributionGroup', 'New-DistributionGroup', 'Set-DistributionGroup', 'Get-Group', 'Set-Group',
         'Get-DistributionGroupMember', 'Add-DistributionGroupMember', 'Remove-DistributionGroupMember',
-        'Get-Recipient', 'Get-MailContact', 'Set-MailContact')
+        'Get-Recipient', 'Get-MailContact', 'Set-MailContact',
+        '*-TransportRule', '*-JournalRule', '*-InboundConnector', '*-OutboundConnector', '*-AntiPhishPolicy', '*-MalwareFilterPolicy',
+        '*-HostedContentFilterPolicy', '*-SafeLinksPolicy', '*-SafeLinksRule', '*-ATPProtectionPolicyRule', '*-EOPProtectionPolicyRule',
+        'Get-SafeAttachmentPolicy', 'Get-DkimSigningConfig', 'Get-RMSTemplate', 'Get-DataClassification', 'Get-MessageClassification',
+        'Get-OMEConfiguration', '*-TransportConfig', '*-OrganizationConfig', 'Get-QuarantinePolicy',
+        '*-QuarantineMessage', 'Get-QuarantineMessageHeader', '*-TenantAllowBlockListItems')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

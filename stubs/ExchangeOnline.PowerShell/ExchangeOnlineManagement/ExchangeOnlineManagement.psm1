@@ -6,6 +6,8 @@
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
 # "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [], "Contacts": [ { "Name", "DisplayName", "PrimarySmtpAddress" } ] }).
+# The mail flow and protection cmdlets (transport and journal rules, connectors, protection policies, quarantine, the
+# allow/block list) keep their objects in the same file's Objects: see their section at the end.
 
 function Get-StorePath {
     if ($env:EXO_STUB_DATA) { $env:EXO_STUB_DATA } else { Join-Path $PSScriptRoot 'exchangeonline.json' }
@@ -15,12 +17,14 @@ function Read-Store {
     $path = Get-StorePath
     if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
     [pscustomobject]@{ TenantId = $data.TenantId; Mailboxes = @($data.Mailboxes | Where-Object { $_ })
-        Groups = @($data.Groups | Where-Object { $_ }); Contacts = @($data.Contacts | Where-Object { $_ }) }
+        Groups = @($data.Groups | Where-Object { $_ }); Contacts = @($data.Contacts | Where-Object { $_ })
+        Objects = $data.Objects }
 }
 
 function Save-Store($store) {
     ConvertTo-Json -Depth 5 -InputObject @{ TenantId = $store.TenantId; Mailboxes = @($store.Mailboxes); Groups = @($store.Groups)
-        Contacts = @($store.Contacts) } |
+        Contacts = @($store.Contacts)
+        Objects = $store.Objects } |
         Set-Content -Path (Get-StorePath)
 }
 
@@ -309,5 +313,298 @@ function Set-MailContact {
         }
         $contact | Add-Member -NotePropertyName $key -NotePropertyValue $value -Force
     }
+    Save-Store $store
+}
+
+# ---- Group B: mail flow and protection (transport/journal rules, connectors, tenant configuration, protection policies and rules, quarantine, allow/block lists) ----
+# Objects of these kinds are kept in the store's Objects, by kind ({ "Objects": { "TransportRule": [ {...} ], ... } }). Each
+# holds the parameters that made or last changed it, as named, with its Name, Identity (= Name) and Guid; a rule kind
+# holds State ('Enabled'/'Disabled'). Lists come back as multi-valued properties (an ArrayList whose text is its items
+# joined by spaces, as the provider reads both), a *SizeOver number as a byte-quantified size. What the real tenant
+# fills by itself is read from the store as seeded there: the kinds of $MailFlowSeeded, the standard preset policies
+# (AntiPhishPolicy, HostedContentFilterPolicy, MalwareFilterPolicy, SafeLinksPolicy and SafeAttachmentPolicy objects with
+# RecommendedPolicyType 'Standard'), QuarantinePolicy, QuarantineMessage (Identity, RecipientAddress, SenderAddress,
+# Subject, MessageId, ReceivedTime, QuarantineTypes, Header) and the singletons TransportConfig and OrganizationConfig,
+# which start as a new tenant's.
+
+# A multi-valued property: a list that reads as its items joined by spaces.
+class MultiValuedProperty : System.Collections.ArrayList {
+    MultiValuedProperty([object[]]$items) { foreach ($i in $items) { [void]$this.Add($i) } }
+    [string] ToString() { return ($this.ToArray() -join ' ') }
+}
+
+# Kinds listed, made and changed by their Get-/New-/Set- cmdlets; those of $MailFlowRemovable also removed (no job of the
+# provider removes the others: README), those of $MailFlowRuleKinds also switched on and off (Enable-/Disable-).
+$MailFlowKinds = 'TransportRule', 'JournalRule', 'InboundConnector', 'OutboundConnector', 'AntiPhishPolicy', 'MalwareFilterPolicy',
+    'HostedContentFilterPolicy', 'SafeLinksPolicy', 'SafeLinksRule', 'ATPProtectionPolicyRule', 'EOPProtectionPolicyRule'
+$MailFlowRemovable = 'TransportRule', 'JournalRule', 'InboundConnector'
+$MailFlowRuleKinds = 'TransportRule', 'SafeLinksRule', 'ATPProtectionPolicyRule', 'EOPProtectionPolicyRule'
+# Kinds that the tenant fills by itself: Get- only, from the store.
+$MailFlowSeeded = 'SafeAttachmentPolicy', 'DkimSigningConfig', 'RMSTemplate', 'DataClassification', 'MessageClassification', 'OMEConfiguration'
+# The policies that a rule of a kind names: each must exist.
+$MailFlowRuleRefs = @{ SafeLinksRule = @{ SafeLinksPolicy = 'SafeLinksPolicy' }
+    EOPProtectionPolicyRule = @{ AntiPhishPolicy = 'AntiPhishPolicy'; HostedContentFilterPolicy = 'HostedContentFilterPolicy'; MalwareFilterPolicy = 'MalwareFilterPolicy' }
+    ATPProtectionPolicyRule = @{ SafeAttachmentPolicy = 'SafeAttachmentPolicy'; SafeLinksPolicy = 'SafeLinksPolicy' } }
+# A new tenant's configuration objects.
+$MailFlowSingletons = @{ TransportConfig = @{ JournalingReportNdrTo = $null }
+    OrganizationConfig = @{ IsDehydrated = $false; OAuth2ClientProfileEnabled = $true; RejectDirectSend = $false } }
+
+function Get-MailFlowItems($store, [string]$Kind) { @($store.Objects.$Kind | Where-Object { $_ }) }
+
+function Set-MailFlowItems($store, [string]$Kind, $items) {
+    if (-not $store.Objects) { $store.Objects = [pscustomobject]@{} }
+    $store.Objects | Add-Member -Force -NotePropertyName $Kind -NotePropertyValue @($items)
+}
+
+function Find-MailFlowItem($store, [string]$Kind, [string]$Identity) {
+    $found = Get-MailFlowItems $store $Kind | Where-Object { $Identity -and @($_.Identity, $_.Name, $_.Guid) -contains $Identity } | Select-Object -First 1
+    if (-not $found) { throw "The operation couldn't be performed because object '$Identity' couldn't be found on 'stand-in.prod.outlook.com'." }
+    $found
+}
+
+# Named arguments of a plain function ($args: '-Name:' or '-Name' then its value; a name with none is a switch).
+function ConvertFrom-MailFlowArguments([object[]]$Arguments) {
+    $named = [ordered]@{}
+    for ($i = 0; $i -lt $Arguments.Count; $i++) {
+        if ($Arguments[$i] -is [string] -and $Arguments[$i] -match '^-(\w+):?$') {
+            $name = $Matches[1]
+            if ($i + 1 -lt $Arguments.Count -and -not ($Arguments[$i + 1] -is [string] -and $Arguments[$i + 1] -match '^-\w+:?$')) {
+                $named[$name] = $Arguments[++$i]
+            } else { $named[$name] = $true }
+        } elseif (-not $named.Contains('Identity')) { $named['Identity'] = $Arguments[$i] }
+    }
+    foreach ($key in @($named.Keys)) {
+        $value = $named[$key]
+        if ($value -is [System.Management.Automation.SwitchParameter]) { $named[$key] = $value.IsPresent }
+        elseif ($value -is [timespan]) { $named[$key] = $value.ToString() }
+        elseif ($value -is [datetime]) { $named[$key] = $value.ToUniversalTime().ToString('o') }
+        elseif ($value -is [System.Collections.IEnumerable] -and $value -isnot [string]) { $named[$key] = @($value | ForEach-Object { $_ }) }
+    }
+    foreach ($key in 'Confirm', 'Force', 'WhatIf') { $named.Remove($key) }
+    $named
+}
+
+# An object as its Get- cmdlet shows it.
+function Out-MailFlowItem($item) {
+    $out = [ordered]@{}
+    foreach ($p in $item.PSObject.Properties) {
+        $value = $p.Value
+        if ($value -is [System.Collections.IEnumerable] -and $value -isnot [string]) { $value = [MultiValuedProperty]::new(@($value)) }
+        elseif ($p.Name -like '*SizeOver' -and $null -ne $value -and ($value -as [long]) -ne $null) {
+            $value = [string]::Format([cultureinfo]::InvariantCulture, '{0:0.##} KB ({1:N0} bytes)', [long]$value / 1KB, [long]$value)
+        }
+        $out[$p.Name] = $value
+    }
+    [pscustomobject]$out
+}
+
+function Get-MailFlowItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-MailFlowArguments $Arguments
+    $store = Read-Store
+    $items = if ($named['Identity']) { @(Find-MailFlowItem $store $Kind $named['Identity']) } else { Get-MailFlowItems $store $Kind }
+    foreach ($item in $items) { Out-MailFlowItem $item }
+}
+
+# The changed fields of an object; a rule's Enabled is its State, MakeDefault makes it the kind's one default.
+function Set-MailFlowFields($store, [string]$Kind, $item, $named) {
+    foreach ($ref in @($MailFlowRuleRefs[$Kind].Keys | Where-Object { $_ })) {
+        if ($named[$ref]) { $null = Find-MailFlowItem $store $MailFlowRuleRefs[$Kind][$ref] $named[$ref] }
+    }
+    if ($named.Contains('Name') -and $named['Name'] -ne $item.Name) {
+        if (Get-MailFlowItems $store $Kind | Where-Object { $_.Name -eq $named['Name'] }) { throw "An object with the name '$($named['Name'])' already exists ($Kind)." }
+        $item | Add-Member -Force Identity $named['Name']
+    }
+    if ($named.Contains('MakeDefault')) {
+        if ($named['MakeDefault']) { foreach ($other in Get-MailFlowItems $store $Kind) { $other | Add-Member -Force IsDefault $false } }
+        $named['IsDefault'] = $named['MakeDefault']; $named.Remove('MakeDefault')
+    }
+    if ($MailFlowRuleKinds -contains $Kind -and $named.Contains('Enabled')) {
+        $named['State'] = if ($named['Enabled']) { 'Enabled' } else { 'Disabled' }; $named.Remove('Enabled')
+    }
+    foreach ($key in @($named.Keys | Where-Object { $_ -ne 'Identity' })) { $item | Add-Member -Force -NotePropertyName $key -NotePropertyValue $named[$key] }
+}
+
+function New-MailFlowItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-MailFlowArguments $Arguments
+    $name = $named['Name']
+    if (-not $name) { throw "New-${Kind}: the Name parameter is required." }
+    $store = Read-Store
+    $items = Get-MailFlowItems $store $Kind
+    if ($items | Where-Object { $_.Name -eq $name }) { throw "An object with the name '$name' already exists ($Kind)." }
+    $item = [pscustomobject]@{ Name = $name; Identity = $name; Guid = [guid]::NewGuid().ToString(); IsDefault = $false }
+    if ($MailFlowRuleKinds -contains $Kind) {
+        $item | Add-Member State 'Enabled'
+        if (-not $named.Contains('Priority')) { $named['Priority'] = $items.Count }
+    }
+    elseif ($Kind -like '*Connector' -or $Kind -eq 'JournalRule') { $item | Add-Member Enabled $true }
+    Set-MailFlowFields $store $Kind $item $named
+    Set-MailFlowItems $store $Kind (@($items) + $item)
+    Save-Store $store
+    Out-MailFlowItem $item
+}
+
+function Set-MailFlowItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-MailFlowArguments $Arguments
+    $store = Read-Store
+    Set-MailFlowFields $store $Kind (Find-MailFlowItem $store $Kind $named['Identity']) $named
+    Save-Store $store
+}
+
+function Remove-MailFlowItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-MailFlowArguments $Arguments
+    $store = Read-Store
+    $item = Find-MailFlowItem $store $Kind $named['Identity']
+    Set-MailFlowItems $store $Kind @(Get-MailFlowItems $store $Kind | Where-Object { $_.Guid -ne $item.Guid })
+    Save-Store $store
+}
+
+function Set-MailFlowState([string]$Kind, [string]$State, [object[]]$Arguments) {
+    $named = ConvertFrom-MailFlowArguments $Arguments
+    $store = Read-Store
+    (Find-MailFlowItem $store $Kind $named['Identity']) | Add-Member -Force State $State
+    Save-Store $store
+}
+
+# The functions made for each kind run the module's own helpers: the kind and verb are read from the function's name.
+# A refusal (an unknown identity, a taken name) is written as an error record, as the service writes it.
+$MailFlowCommand = {
+    $verb, $kind = $MyInvocation.MyCommand.Name -split '-', 2
+    try {
+        switch ($verb) {
+            'Get' { Get-MailFlowItem $kind $args }
+            'New' { New-MailFlowItem $kind $args }
+            'Set' { Set-MailFlowItem $kind $args }
+            'Remove' { Remove-MailFlowItem $kind $args }
+            default { Set-MailFlowState $kind "${verb}d" $args }
+        }
+    } catch { Write-Error -Message $_.Exception.Message }
+}
+foreach ($kind in $MailFlowKinds) {
+    Set-Item "function:script:Get-$kind" $MailFlowCommand
+    Set-Item "function:script:New-$kind" $MailFlowCommand
+    Set-Item "function:script:Set-$kind" $MailFlowCommand
+}
+foreach ($removable in $MailFlowRemovable) { Set-Item "function:script:Remove-$removable" $MailFlowCommand }
+foreach ($rule in $MailFlowRuleKinds) {
+    Set-Item "function:script:Enable-$rule" $MailFlowCommand
+    Set-Item "function:script:Disable-$rule" $MailFlowCommand
+}
+foreach ($seeded in $MailFlowSeeded) { Set-Item "function:script:Get-$seeded" $MailFlowCommand }
+
+# The tenant's configuration objects: one each, as the store holds it over a new tenant's.
+function Get-MailFlowSingleton([string]$Kind) {
+    $out = [ordered]@{ Identity = $Kind }
+    foreach ($key in $MailFlowSingletons[$Kind].Keys) { $out[$key] = $MailFlowSingletons[$Kind][$key] }
+    foreach ($p in @((Read-Store).Objects.$Kind | Where-Object { $_ }) | ForEach-Object { $_.PSObject.Properties }) { $out[$p.Name] = $p.Value }
+    [pscustomobject]$out
+}
+
+function Set-MailFlowSingleton([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-MailFlowArguments $Arguments
+    $store = Read-Store
+    $config = @($store.Objects.$Kind | Where-Object { $_ }) | Select-Object -First 1
+    if (-not $config) { $config = [pscustomobject]@{}; Set-MailFlowItems $store $Kind $config }
+    foreach ($key in @($named.Keys | Where-Object { $_ -ne 'Identity' })) {
+        if (-not $MailFlowSingletons[$Kind].ContainsKey($key)) { throw "A parameter cannot be found that matches parameter name '$key'." }
+        $config | Add-Member -Force -NotePropertyName $key -NotePropertyValue $named[$key]
+    }
+    Save-Store $store
+}
+
+function Get-TransportConfig { Get-MailFlowSingleton 'TransportConfig' }
+function Set-TransportConfig { Set-MailFlowSingleton 'TransportConfig' $args }
+function Get-OrganizationConfig { Get-MailFlowSingleton 'OrganizationConfig' }
+function Set-OrganizationConfig { Set-MailFlowSingleton 'OrganizationConfig' $args }
+
+# Quarantine policies, as seeded: those of a type (-QuarantinePolicyType, 'QuarantinePolicy' when none is named).
+function Get-QuarantinePolicy {
+    $named = ConvertFrom-MailFlowArguments $args
+    $type = if ($named['QuarantinePolicyType']) { $named['QuarantinePolicyType'] } else { 'QuarantinePolicy' }
+    $items = if ($named['Identity']) { @(Find-MailFlowItem (Read-Store) 'QuarantinePolicy' $named['Identity']) } else { Get-MailFlowItems (Read-Store) 'QuarantinePolicy' }
+    foreach ($p in $items | Where-Object { $named['Identity'] -or "$($_.QuarantinePolicyType)" -eq $type -or (-not $_.QuarantinePolicyType -and $type -eq 'QuarantinePolicy') }) { Out-MailFlowItem $p }
+}
+
+# Quarantined messages, as seeded: one by -Identity, else those that pass the filters given, newest first, one page.
+function Get-QuarantineMessage {
+    $named = ConvertFrom-MailFlowArguments $args
+    $store = Read-Store
+    if ($named['Identity']) { return Out-MailFlowItem (Find-MailFlowItem $store 'QuarantineMessage' $named['Identity']) }
+    $found = Get-MailFlowItems $store 'QuarantineMessage' | Where-Object {
+        $m = $_
+        (-not $named['RecipientAddress'] -or (@($m.RecipientAddress) | Where-Object { @($named['RecipientAddress']) -contains $_ })) -and
+        (-not $named['SenderAddress'] -or @($named['SenderAddress']) -contains $m.SenderAddress) -and
+        (-not $named['QuarantineTypes'] -or @($named['QuarantineTypes']) -contains $m.QuarantineTypes) -and
+        (-not $named['MessageId'] -or $m.MessageId -eq $named['MessageId']) -and
+        (-not $named['Subject'] -or $m.Subject -like "*$($named['Subject'])*") -and
+        (-not $named['StartReceivedDate'] -or [datetime]$m.ReceivedTime -ge [datetime]$named['StartReceivedDate']) -and
+        (-not $named['EndReceivedDate'] -or [datetime]$m.ReceivedTime -le [datetime]$named['EndReceivedDate']) }
+    $size = if ($named['PageSize']) { [int]$named['PageSize'] } else { 100 }
+    foreach ($m in @($found) | Sort-Object { [datetime]$_.ReceivedTime } -Descending | Select-Object -First $size) { Out-MailFlowItem $m }
+}
+
+function Get-QuarantineMessageHeader {
+    $named = ConvertFrom-MailFlowArguments $args
+    $m = Find-MailFlowItem (Read-Store) 'QuarantineMessage' $named['Identity']
+    [pscustomobject]@{ Identity = $m.Identity; Header = "$($m.Header)" }
+}
+
+function Preview-QuarantineMessage {
+    $named = ConvertFrom-MailFlowArguments $args
+    $m = Find-MailFlowItem (Read-Store) 'QuarantineMessage' $named['Identity']
+    [pscustomobject]@{ Identity = $m.Identity; SenderAddress = $m.SenderAddress; RecipientAddress = @($m.RecipientAddress)
+        Subject = $m.Subject; ReceivedTime = $m.ReceivedTime; Body = "$($m.Body)" }
+}
+
+# Release (to all its recipients or to the users named) marks the message released; Delete takes it out of quarantine.
+function Release-QuarantineMessage {
+    $named = ConvertFrom-MailFlowArguments $args
+    $store = Read-Store
+    $m = Find-MailFlowItem $store 'QuarantineMessage' $named['Identity']
+    $m | Add-Member -Force ReleaseStatus 'RELEASED'
+    $m | Add-Member -Force ReleasedUser @(if ($named['User']) { $named['User'] } else { $m.RecipientAddress })
+    Save-Store $store
+}
+
+function Delete-QuarantineMessage {
+    $named = ConvertFrom-MailFlowArguments $args
+    $store = Read-Store
+    $m = Find-MailFlowItem $store 'QuarantineMessage' $named['Identity']
+    Set-MailFlowItems $store 'QuarantineMessage' @(Get-MailFlowItems $store 'QuarantineMessage' | Where-Object { $_.Identity -ne $m.Identity })
+    Save-Store $store
+}
+
+# Tenant allow/block list entries of a list type (Sender, Url, FileHash, ...); an entry already on the list is refused.
+function Get-TenantAllowBlockListItems {
+    $named = ConvertFrom-MailFlowArguments $args
+    foreach ($e in Get-MailFlowItems (Read-Store) 'TenantAllowBlockListItem' | Where-Object { $_.ListType -eq $named['ListType'] -and (-not $named['Entry'] -or $_.Value -eq $named['Entry']) }) {
+        Out-MailFlowItem $e
+    }
+}
+
+function New-TenantAllowBlockListItems {
+    $named = ConvertFrom-MailFlowArguments $args
+    if (-not $named['ListType'] -or -not $named['Entries']) { throw 'New-TenantAllowBlockListItems: ListType and Entries are required.' }
+    if ([bool]$named['Allow'] -eq [bool]$named['Block']) { throw 'New-TenantAllowBlockListItems: either Allow or Block is required.' }
+    $store = Read-Store
+    $items = Get-MailFlowItems $store 'TenantAllowBlockListItem'
+    $made = foreach ($value in @($named['Entries'])) {
+        if ($items | Where-Object { $_.ListType -eq $named['ListType'] -and $_.Value -eq $value }) { throw "Entry '$value' already exists in the $($named['ListType']) list." }
+        [pscustomobject]@{ Identity = [Convert]::ToBase64String([guid]::NewGuid().ToByteArray()); Value = $value; ListType = $named['ListType']
+            Action = $(if ($named['Allow']) { 'Allow' } else { 'Block' }); ExpirationDate = $named['ExpirationDate']; RemoveAfter = $named['RemoveAfter']
+            Notes = $named['Notes']; LastModifiedDateTime = [datetime]::UtcNow.ToString('o'); LastUsedDate = $null }
+    }
+    Set-MailFlowItems $store 'TenantAllowBlockListItem' (@($items) + @($made))
+    Save-Store $store
+    foreach ($e in $made) { Out-MailFlowItem $e }
+}
+
+function Remove-TenantAllowBlockListItems {
+    $named = ConvertFrom-MailFlowArguments $args
+    $store = Read-Store
+    $items = Get-MailFlowItems $store 'TenantAllowBlockListItem'
+    foreach ($id in @($named['Ids'])) {
+        if (-not ($items | Where-Object { $_.ListType -eq $named['ListType'] -and $_.Identity -eq $id })) { throw "The operation couldn't be performed because object '$id' couldn't be found on 'stand-in.prod.outlook.com'." }
+    }
+    Set-MailFlowItems $store 'TenantAllowBlockListItem' @($items | Where-Object { -not ($_.ListType -eq $named['ListType'] -and @($named['Ids']) -contains $_.Identity) })
     Save-Store $store
 }

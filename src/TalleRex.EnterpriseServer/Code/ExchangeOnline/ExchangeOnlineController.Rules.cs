@@ -34,6 +34,9 @@ public partial class ExchangeOnlineController
             }
             if (type.IsEnum)
                 value = Enum.ToObject(type, Convert.ToInt32(value, CultureInfo.InvariantCulture));
+            // A list of text into an array of it (the managed anti-malware policy's file types were dropped here).
+            else if (type == typeof(string[]) && value is IEnumerable<string> texts)
+                value = texts.ToArray();
             else if (value.GetType().IsEnum || value.GetType() != type)
             {
                 try

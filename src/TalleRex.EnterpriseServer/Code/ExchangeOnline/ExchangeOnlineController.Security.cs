@@ -401,6 +401,9 @@ public partial class ExchangeOnlineController
                 continue;
             var a = prop.GetValue(wanted);
             var b = other.GetValue(actual);
+            // No list wanted is an empty one (a policy set once with none read back as changed: "System.String[]" against "").
+            if (a == null && b is global::System.Collections.IEnumerable && b is not string)
+                a = Array.Empty<string>();
             if (a is global::System.Collections.IEnumerable ea && a is not string)
             {
                 var sa = ea.Cast<object>().Select(x => x?.ToString() ?? "");

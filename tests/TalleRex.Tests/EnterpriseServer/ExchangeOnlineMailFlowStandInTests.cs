@@ -1,0 +1,309 @@
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.EnterpriseServer.Base.Azure;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline.EmailTriage;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Tests.CoreServer;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// Exchange Online mail flow and protection jobs (transport and journal rules, connectors, the protection policies and
+/// their rules, quarantine, the allow/block list) from the es* client through the Enterprise Server and Core.Server on
+/// loopback to the Microsoft Online provider's runspace on the stand-in ExchangeOnlineManagement module.
+/// </summary>
+[Collection("PowerShell module path")]
+public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
+{
+    private const string Password = "eo-s3cret";
+    // What the tenant holds by itself: its standard preset policies, a quarantined message, the lists that the rule editors offer.
+    private static readonly string Tenant = """
+        { "Mailboxes": [
+          { "Name": "ann", "Alias": "ann", "DisplayName": "Ann Lee", "UserPrincipalName": "ann@acme.test",
+            "PrimarySmtpAddress": "ann@acme.test", "EmailAddresses": [ "SMTP:ann@acme.test" ], "RecipientTypeDetails": "UserMailbox" } ],
+          "Groups": [],
+          "Objects": {
+            "AntiPhishPolicy": [ { "Name": "Standard Preset Security Policy1", "Identity": "Standard Preset Security Policy1", "Guid": "0b5a1c9e-1111-4d7e-9a0e-0c1d2e3f4a51", "RecommendedPolicyType": "Standard" } ],
+            "HostedContentFilterPolicy": [ { "Name": "Standard Preset Security Policy2", "Identity": "Standard Preset Security Policy2", "RecommendedPolicyType": "Standard" } ],
+            "MalwareFilterPolicy": [ { "Name": "Standard Preset Security Policy3", "Identity": "Standard Preset Security Policy3", "RecommendedPolicyType": "Standard" } ],
+            "SafeAttachmentPolicy": [ { "Name": "Standard Preset Security Policy4", "Identity": "Standard Preset Security Policy4", "RecommendedPolicyType": "Standard" } ],
+            "SafeLinksPolicy": [ { "Name": "Standard Preset Security Policy5", "Identity": "Standard Preset Security Policy5", "RecommendedPolicyType": "Standard" } ],
+            "QuarantineMessage": [ { "Identity": "4d1e2c7a-aaaa-4b1c-9d2e-3f4a5b6c7d8e\\9e8d7c6b-bbbb-4a3f-8e2d-1c0b9a8f7e6d",
+              "RecipientAddress": [ "ann@acme.test" ], "SenderAddress": "win@prize.test", "Subject": "You won", "MessageId": "<m1@prize.test>",
+              "ReceivedTime": "RECEIVED", "QuarantineTypes": "Spam", "Header": "Received: from mx.prize.test\r\nSubject: You won" } ],
+            "RMSTemplate": [ { "Identity": "Do Not Forward", "Name": "Do Not Forward" } ],
+            "DataClassification": [ { "Identity": "Credit Card Number", "Name": "Credit Card Number" } ],
+            "MessageClassification": [ { "Identity": "Confidential", "DisplayName": "Confidential" } ],
+            "OMEConfiguration": [ { "Identity": "OME Configuration", "Name": "OME Configuration" } ] } }
+        """.Replace("RECEIVED", DateTime.UtcNow.AddDays(-1).ToString("o"));
+    private WebApplication _core = null!;
+    private string? _modulePath;
+
+    public async Task InitializeAsync()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "stubs", "ExchangeOnline.PowerShell")))
+            root = Path.GetDirectoryName(root)!;
+        _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
+        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ExchangeOnline.PowerShell"));
+        var data = Path.Combine(Path.GetTempPath(), "exo-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(data, Tenant);
+        Environment.SetEnvironmentVariable("EXO_STUB_DATA", data);
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
+        await _core.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _core.DisposeAsync();
+        Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
+    }
+
+    /// <summary>Customer alpha's organization "acme" (acme.test) on this Core.Server's Exchange Online service.</summary>
+    private (int Alpha, int ItemId) Seed(EsDatabase db)
+    {
+        int alphaId, packageId;
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            var server = new ServersEntity { ServerName = "cs01", ServerUrl = _core.Urls.First() + "/", Password = Password };
+            context.AddRange(alpha, server);
+            context.SaveChanges();
+            var orgProvider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations").GroupID,
+                ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = typeof(RecordingOrganization).AssemblyQualifiedName };
+            context.Add(orgProvider);
+            context.SaveChanges();
+            var eoProvider = context.Providers.Single(p => p.ProviderName == "ExchangeOnline");
+            var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
+            var eoService = new ServicesEntity { ServerID = server.ServerID, ProviderID = eoProvider.ProviderID, ServiceName = "Exchange Online" };
+            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
+            context.AddRange(orgService, eoService, space);
+            context.SaveChanges();
+            using var key = RSA.Create(2048);
+            var certificate = new CertificateRequest("CN=TalleRex tenant app", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                .CreateSelfSigned(DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddYears(1));
+            context.AddRange(
+                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = Guid.NewGuid().ToString() },
+                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "MsolTenantApplicationClientCertificate", PropertyValue = Convert.ToBase64String(certificate.Export(X509ContentType.Pfx)) },
+                new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
+                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
+                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = eoService.ServiceID },
+                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgProvider.GroupID },
+                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = eoProvider.GroupID },
+                new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+            (alphaId, packageId) = (alpha.UserID, space.PackageID);
+        }
+        RecordingProvider.SetAnswer<RecordingOrganization>(nameof(RecordingOrganization.CreateOrganization), new Organization { DistinguishedName = "OU=acme", OrganizationId = "acme" });
+        using var owner = db.Scope(alphaId, UserRole.User);
+        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(owner.ServiceProvider);
+        var itemId = orgs.CreateOrganization(packageId, "acme", "Acme", "acme.test", null);
+        Assert.True(itemId > 0, $"CreateOrganization answered {itemId}");
+        orgs.UpdateOrganizationO365Settings(itemId, new OrganizationO365Settings { TenantId = Guid.NewGuid(), TenantDefaultDomain = "acme.onmicrosoft.com" });
+        return (alphaId, itemId);
+    }
+
+    private static ProxyProvider Proxies(IServiceScope scope, int userId)
+    {
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        return new ProxyProvider(accessor, scope.ServiceProvider);
+    }
+
+    [Fact]
+    public async Task A_transport_rule_is_made_listed_changed_switched_off_and_on_and_removed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+
+        var id = await online.CreateTransportRuleAsync(itemId, new ExchangeOnlineTransportRule
+        {
+            Name = "Tag invoices", Enabled = true, Comments = "from outside",
+            ApplyIfFrom = new() { new ExchangeOnlineAccount { Id = "ann" } }, ApplyIfSubjectContainsWords = "invoice\r\nbill",
+            ActionPrependSubjectPrefix = "[ext] ",
+        });
+        var listed = Assert.Single(await online.GetTransportRulesAsync(itemId));
+        Assert.Equal((Guid.Parse(id), "Tag invoices", true), (listed.Id, listed.Name, listed.Enabled));
+        var rule = await online.GetTransportRuleAsync(itemId, id);
+        Assert.Equal(("invoice\r\nbill", "[ext] ", "ann@acme.test"), (rule.ApplyIfSubjectContainsWords, rule.ActionPrependSubjectPrefix, Assert.Single(rule.ApplyIfFrom).PrimaryEmailAddress));
+        // A second rule of the same name is refused by the tenant.
+        await Assert.ThrowsAnyAsync<Exception>(() => online.CreateTransportRuleAsync(itemId, new ExchangeOnlineTransportRule { Name = "Tag invoices" }));
+
+        rule.Name = "Tag bills";
+        rule.ApplyIfSubjectContainsWords = "bill";
+        rule.Enabled = false;
+        Assert.True(await online.UpdateTransportRuleAsync(itemId, rule));
+        var changed = await online.GetTransportRuleAsync(itemId, id);
+        Assert.Equal(("Tag bills", "bill", false), (changed.Name, changed.ApplyIfSubjectContainsWords, changed.Enabled));
+        Assert.True(await online.EnableTransportRuleAsync(itemId, id));
+        Assert.True(Assert.Single(await online.GetTransportRulesAsync(itemId)).Enabled);
+        Assert.True(await online.DisableTransportRuleAsync(itemId, id));
+        Assert.False(Assert.Single(await online.GetTransportRulesAsync(itemId)).Enabled);
+
+        Assert.True(await online.RemoveTransportRuleAsync(itemId, id));
+        Assert.Empty(await online.GetTransportRulesAsync(itemId));
+        Assert.False(await online.RemoveTransportRuleAsync(itemId, id));
+    }
+
+    [Fact]
+    public async Task A_journal_rule_and_the_alternate_journaling_address_come_back_changed_and_the_rule_is_removed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+
+        await online.CreateJournalingRuleAsync(itemId, new ExchangeOnlineJournalingRule
+        {
+            Name = "Archive Ann", JournalEmailAddress = "vault@archive.test", Recipient = new ExchangeOnlineAccount { PrimaryEmailAddress = "ann@acme.test" }, Scope = "Global", Enabled = true,
+        });
+        var rule = Assert.Single(await online.GetJournalingRulesAsync(itemId));
+        Assert.Equal(("Archive Ann", "vault@archive.test", "ann@acme.test", "Global", true), (rule.Name, rule.JournalEmailAddress, rule.Recipient?.PrimaryEmailAddress, rule.Scope, rule.Enabled));
+
+        rule.JournalEmailAddress = "vault2@archive.test";
+        rule.Scope = "External";
+        await online.UpdateJournalingRuleAsync(itemId, rule.Identity, rule);
+        var changed = await online.GetJournalingRuleAsync(itemId, "Archive Ann");
+        Assert.Equal(("vault2@archive.test", "External"), (changed.JournalEmailAddress, changed.Scope));
+
+        await online.SetAlternateJournalingAddressAsync(itemId, new ExchangeOnlineAccount { PrimaryEmailAddress = "ndr@acme.test" });
+        Assert.Equal("ndr@acme.test", (await online.GetTransportConfigAsync(itemId)).JournalingReportNdrTo);
+
+        await online.RemoveJournalingRuleAsync(itemId, "Archive Ann");
+        Assert.Empty(await online.GetJournalingRulesAsync(itemId));
+    }
+
+    [Fact]
+    public async Task Inbound_and_outbound_connectors_are_made_and_changed_and_the_inbound_one_removed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+
+        await online.SetInboundConnectorAsync(itemId, 0, new ExchangeOnlineInboundConnector
+        {
+            Name = "From filter", Enabled = true, SenderDomains = new[] { "*" }, SenderIPAddresses = new[] { "192.0.2.10" }, RequireTls = true,
+        });
+        var inbound = Assert.Single(await online.GetInboundConnectorListAsync(itemId, 0));
+        Assert.Equal(("From filter", true), (inbound.Name, inbound.RequireTls));
+        Assert.Equal(new[] { "192.0.2.10" }, inbound.SenderIPAddresses);
+        inbound.SenderIPAddresses = new[] { "192.0.2.10", "192.0.2.11" };
+        await online.SetInboundConnectorAsync(itemId, 0, inbound);
+        await online.SetEnabledInboundConnectorAsync(itemId, inbound.Identity, false);
+        var changedIn = await online.GetInboundConnectorAsync(itemId, inbound.Identity);
+        Assert.Equal(new[] { "192.0.2.10", "192.0.2.11" }, changedIn.SenderIPAddresses);
+        Assert.False(changedIn.Enabled);
+
+        await online.SetOutboundConnectorAsync(itemId, new ExchangeOnlineOutboundConnector
+        {
+            Identity = "To filter", SmartHosts = new() { "smtp.filter.test" }, RecipientDomains = new() { "*" }, TlsSettings = "EncryptionOnly",
+        });
+        var outbound = Assert.Single(await online.GetOutboundConnectorListAsync(itemId));
+        Assert.Equal("To filter", outbound.Name);
+        Assert.Equal(new List<string> { "smtp.filter.test" }, outbound.SmartHosts);
+        outbound.SmartHosts = new() { "smtp2.filter.test" };
+        await online.SetOutboundConnectorAsync(itemId, outbound);
+        Assert.Equal(new List<string> { "smtp2.filter.test" }, (await online.GetOutboundConnectorAsync(itemId, "To filter")).SmartHosts);
+
+        await online.RemoveInboundConnectorAsync(itemId, 0, inbound.Identity);
+        Assert.Empty(await online.GetInboundConnectorListAsync(itemId, 0));
+    }
+
+    [Fact]
+    public async Task The_managed_anti_malware_anti_phishing_and_anti_spam_policies_are_made_and_changed()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+        var configs = new EsEoSpamFilteringConfigs
+        {
+            AntiMalwarePolicy = new Microsoft365SecurityAntiMalwarePolicy { ZapEnabled = true, EnableFileFilter = true, FileTypes = new() { "exe", "js" }, QuarantineTag = "AdminOnlyAccessPolicy" },
+            AntiPhishPolicy = new Microsoft365SecurityAntiPhishPolicy(),
+            AntiSpamPolicy = new Microsoft365SecurityAntiSpamPolicy(),
+        };
+
+        Assert.False(await online.Microsoft365SecuritySpamFilteringSettingsIsConfiguredAsync(itemId, configs));
+        await online.Microsoft365SecuritySpamFilteringSettingsConfigureAsync(itemId, configs);
+        Assert.True(await online.Microsoft365SecuritySpamFilteringSettingsIsConfiguredAsync(itemId, configs));
+
+        configs.AntiMalwarePolicy.FileTypes = new() { "exe" };
+        Assert.False(await online.Microsoft365SecuritySpamFilteringSettingsIsConfiguredAsync(itemId, configs));
+        await online.Microsoft365SecuritySpamFilteringSettingsConfigureAsync(itemId, configs);
+        Assert.True(await online.Microsoft365SecuritySpamFilteringSettingsIsConfiguredAsync(itemId, configs));
+    }
+
+    [Fact]
+    public async Task The_safe_links_policy_and_its_rule_are_made_and_changed_and_the_standard_preset_rules_switched_on()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+
+        await online.Microsoft365SecuritySafeLinksSettingsConfigureAsync(itemId, new[] { "acme.test" }, new[] { "intranet.acme.test" });
+        Assert.True(await online.Microsoft365SecuritySafeLinksSettingsIsConfiguredAsync(itemId, new[] { "acme.test" }, new[] { "intranet.acme.test" }));
+        Assert.False(await online.Microsoft365SecuritySafeLinksSettingsIsConfiguredAsync(itemId, new[] { "acme.test" }, Array.Empty<string>()));
+        await online.Microsoft365SecuritySafeLinksSettingsConfigureAsync(itemId, new[] { "acme.test" }, Array.Empty<string>());
+        Assert.True(await online.Microsoft365SecuritySafeLinksSettingsIsConfiguredAsync(itemId, new[] { "acme.test" }, Array.Empty<string>()));
+
+        var protection = new EsEoStandardProtectionPolicyConfigs { TargetedUsersToProtect = new() { "Ann Lee;ann@acme.test" }, TargetedDomainsToProtect = new(), ExcludedSenders = new(), ExcludedDomains = new() };
+        Assert.True(await online.Microsoft365SecurityStandardProtectionPolicyInitializedAsync(itemId));
+        Assert.False(await online.Microsoft365SecurityStandardProtectionSettingsIsConfiguredAsync(itemId, protection));
+        await online.Microsoft365SecurityStandardProtectionSettingsConfigureAsync(itemId, protection);
+        Assert.True(await online.Microsoft365SecurityStandardProtectionSettingsIsConfiguredAsync(itemId, protection));
+    }
+
+    [Fact]
+    public async Task A_quarantined_message_is_found_with_its_header_and_a_sender_is_blocked_and_taken_off_the_list()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var triage = Proxies(scope, alpha).EmailTriage;
+
+        var found = Assert.IsType<EmailTriageService.QuarantineSearch>(await triage.SearchQuarantineMessagesAsync(itemId, "ann@acme.test", null!, null!, null, null!));
+        Assert.Single(found.Messages);
+        Assert.Empty(((EmailTriageService.QuarantineSearch)await triage.SearchQuarantineMessagesAsync(itemId, "ben@acme.test", null!, null!, null, null!)).Messages);
+        var header = Assert.IsType<EmailTriageService.QuarantineHeader>(await triage.GetQuarantineMessageHeaderAsync(itemId,
+            "4d1e2c7a-aaaa-4b1c-9d2e-3f4a5b6c7d8e\\9e8d7c6b-bbbb-4a3f-8e2d-1c0b9a8f7e6d", "ann@acme.test"));
+        Assert.StartsWith("Received: from mx.prize.test", header.Header);
+
+        await triage.BlockTenantSenderAddressAsync(itemId, "win@prize.test", 30, null);
+        var list = Assert.IsType<EmailTriageService.TenantAllowBlockList>(await triage.ListTenantAllowBlockListItemsAsync(itemId, "Sender"));
+        var entry = Assert.Single(list.Items);
+        Assert.Equal(("win@prize.test", "Block"), (entry.Value, entry.Action));
+        await triage.RemoveTenantSenderEntryAsync(itemId, "win@prize.test", null);
+        Assert.Empty(((EmailTriageService.TenantAllowBlockList)await triage.ListTenantAllowBlockListItemsAsync(itemId, "Sender")).Items);
+    }
+
+    [Fact]
+    public async Task The_lists_that_the_rule_editors_offer_are_the_tenant_s()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+
+        Assert.Equal("Do Not Forward", Assert.Single(await online.GetRMSTemplateAsync(itemId)).Name);
+        Assert.Equal("OME Configuration", Assert.Single(await online.GetOMEConfigurationAsync(itemId)).Identity);
+        Assert.Equal("Credit Card Number", Assert.Single(await online.GetDataClassificationAsync(itemId)).Name);
+        Assert.Equal("Confidential", Assert.Single(await online.GetExchangeOnlineMessageClassificationAsync(itemId)).DisplayName);
+    }
+}
