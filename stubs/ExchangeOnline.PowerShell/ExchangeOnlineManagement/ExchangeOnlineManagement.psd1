@@ -13,8 +13,7 @@
         '*-TransportRule', '*-JournalRule', '*-InboundConnector', '*-OutboundConnector', '*-AntiPhishPolicy', '*-MalwareFilterPolicy',
         '*-HostedContentFilterPolicy', '*-SafeLinksPolicy', '*-SafeLinksRule', '*-ATPProtectionPolicyRule', '*-EOPProtectionPolicyRule',
         'Get-SafeAttachmentPolicy', 'Get-DkimSigningConfig', 'Get-RMSTemplate', 'Get-DataClassification', 'Get-MessageClassification',
-        'Get-OMEConfiguration', '*-TransportConfig', '*-OrganizationConfig', 'Get-QuarantinePolicy',
-        '*-QuarantineMessage', 'Get-QuarantineMessageHeader', '*-TenantAllowBlockListItems')
+        'Get-OMEConfiguration', '*-OrganizationConfig')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

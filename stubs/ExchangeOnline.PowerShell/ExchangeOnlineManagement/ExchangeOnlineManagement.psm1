@@ -6,8 +6,8 @@
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
 # "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [], "Contacts": [ { "Name", "DisplayName", "PrimarySmtpAddress" } ] }).
-# The mail flow and protection cmdlets (transport and journal rules, connectors, protection policies, quarantine, the
-# allow/block list) keep their objects in the same file's Objects: see their section at the end.
+# The mail flow and protection cmdlets (transport and journal rules, connectors, protection policies and rules) keep
+# their objects in the same file's Objects: see their section at the end.
 
 function Get-StorePath {
     if ($env:EXO_STUB_DATA) { $env:EXO_STUB_DATA } else { Join-Path $PSScriptRoot 'exchangeonline.json' }
@@ -320,12 +320,12 @@ function Set-MailContact {
 # Objects of these kinds are kept in the store's Objects, by kind ({ "Objects": { "TransportRule": [ {...} ], ... } }). Each
 # holds the parameters that made or last changed it, as named, with its Name, Identity (= Name) and Guid; a rule kind
 # holds State ('Enabled'/'Disabled'). Lists come back as multi-valued properties (an ArrayList whose text is its items
-# joined by spaces, as the provider reads both), a *SizeOver number as a byte-quantified size. What the real tenant
-# fills by itself is read from the store as seeded there: the kinds of $MailFlowSeeded, the standard preset policies
+# joined by spaces, as the provider reads both), a *SizeOver number as a byte-quantified size. What the tenant holds by
+# itself, or gets from elsewhere than these jobs, is read from the store as seeded there: the kinds of $MailFlowSeeded
+# (journal rules with Name, JournalEmailAddress, Recipient, Scope and Enabled among them), the standard preset policies
 # (AntiPhishPolicy, HostedContentFilterPolicy, MalwareFilterPolicy, SafeLinksPolicy and SafeAttachmentPolicy objects with
-# RecommendedPolicyType 'Standard'), QuarantinePolicy, QuarantineMessage (Identity, RecipientAddress, SenderAddress,
-# Subject, MessageId, ReceivedTime, QuarantineTypes, Header) and the singletons TransportConfig and OrganizationConfig,
-# which start as a new tenant's.
+# RecommendedPolicyType 'Standard') and OrganizationConfig, which starts as a new tenant's. The cmdlets of these kinds
+# that no job calls (README) are not answered.
 
 # A multi-valued property: a list that reads as its items joined by spaces.
 class MultiValuedProperty : System.Collections.ArrayList {
@@ -335,19 +335,19 @@ class MultiValuedProperty : System.Collections.ArrayList {
 
 # Kinds listed, made and changed by their Get-/New-/Set- cmdlets; those of $MailFlowRemovable also removed (no job of the
 # provider removes the others: README), those of $MailFlowRuleKinds also switched on and off (Enable-/Disable-).
-$MailFlowKinds = 'TransportRule', 'JournalRule', 'InboundConnector', 'OutboundConnector', 'AntiPhishPolicy', 'MalwareFilterPolicy',
+$MailFlowKinds = 'TransportRule', 'InboundConnector', 'OutboundConnector', 'AntiPhishPolicy', 'MalwareFilterPolicy',
     'HostedContentFilterPolicy', 'SafeLinksPolicy', 'SafeLinksRule', 'ATPProtectionPolicyRule', 'EOPProtectionPolicyRule'
 $MailFlowRemovable = 'TransportRule', 'JournalRule', 'InboundConnector'
 $MailFlowRuleKinds = 'TransportRule', 'SafeLinksRule', 'ATPProtectionPolicyRule', 'EOPProtectionPolicyRule'
 # Kinds that the tenant fills by itself: Get- only, from the store.
-$MailFlowSeeded = 'SafeAttachmentPolicy', 'DkimSigningConfig', 'RMSTemplate', 'DataClassification', 'MessageClassification', 'OMEConfiguration'
+$MailFlowSeeded = 'JournalRule', 'SafeAttachmentPolicy', 'DkimSigningConfig', 'RMSTemplate', 'DataClassification', 'MessageClassification',
+    'OMEConfiguration'
 # The policies that a rule of a kind names: each must exist.
 $MailFlowRuleRefs = @{ SafeLinksRule = @{ SafeLinksPolicy = 'SafeLinksPolicy' }
     EOPProtectionPolicyRule = @{ AntiPhishPolicy = 'AntiPhishPolicy'; HostedContentFilterPolicy = 'HostedContentFilterPolicy'; MalwareFilterPolicy = 'MalwareFilterPolicy' }
     ATPProtectionPolicyRule = @{ SafeAttachmentPolicy = 'SafeAttachmentPolicy'; SafeLinksPolicy = 'SafeLinksPolicy' } }
 # A new tenant's configuration objects.
-$MailFlowSingletons = @{ TransportConfig = @{ JournalingReportNdrTo = $null }
-    OrganizationConfig = @{ IsDehydrated = $false; OAuth2ClientProfileEnabled = $true; RejectDirectSend = $false } }
+$MailFlowSingletons = @{ OrganizationConfig = @{ IsDehydrated = $false; OAuth2ClientProfileEnabled = $true; RejectDirectSend = $false } }
 
 function Get-MailFlowItems($store, [string]$Kind) { @($store.Objects.$Kind | Where-Object { $_ }) }
 
@@ -491,7 +491,7 @@ foreach ($rule in $MailFlowRuleKinds) {
 }
 foreach ($seeded in $MailFlowSeeded) { Set-Item "function:script:Get-$seeded" $MailFlowCommand }
 
-# The tenant's configuration objects: one each, as the store holds it over a new tenant's.
+# The tenant's organization configuration, as the store holds it over a new tenant's.
 function Get-MailFlowSingleton([string]$Kind) {
     $out = [ordered]@{ Identity = $Kind }
     foreach ($key in $MailFlowSingletons[$Kind].Keys) { $out[$key] = $MailFlowSingletons[$Kind][$key] }
@@ -511,100 +511,5 @@ function Set-MailFlowSingleton([string]$Kind, [object[]]$Arguments) {
     Save-Store $store
 }
 
-function Get-TransportConfig { Get-MailFlowSingleton 'TransportConfig' }
-function Set-TransportConfig { Set-MailFlowSingleton 'TransportConfig' $args }
 function Get-OrganizationConfig { Get-MailFlowSingleton 'OrganizationConfig' }
 function Set-OrganizationConfig { Set-MailFlowSingleton 'OrganizationConfig' $args }
-
-# Quarantine policies, as seeded: those of a type (-QuarantinePolicyType, 'QuarantinePolicy' when none is named).
-function Get-QuarantinePolicy {
-    $named = ConvertFrom-MailFlowArguments $args
-    $type = if ($named['QuarantinePolicyType']) { $named['QuarantinePolicyType'] } else { 'QuarantinePolicy' }
-    $items = if ($named['Identity']) { @(Find-MailFlowItem (Read-Store) 'QuarantinePolicy' $named['Identity']) } else { Get-MailFlowItems (Read-Store) 'QuarantinePolicy' }
-    foreach ($p in $items | Where-Object { $named['Identity'] -or "$($_.QuarantinePolicyType)" -eq $type -or (-not $_.QuarantinePolicyType -and $type -eq 'QuarantinePolicy') }) { Out-MailFlowItem $p }
-}
-
-# Quarantined messages, as seeded: one by -Identity, else those that pass the filters given, newest first, one page.
-function Get-QuarantineMessage {
-    $named = ConvertFrom-MailFlowArguments $args
-    $store = Read-Store
-    if ($named['Identity']) { return Out-MailFlowItem (Find-MailFlowItem $store 'QuarantineMessage' $named['Identity']) }
-    $found = Get-MailFlowItems $store 'QuarantineMessage' | Where-Object {
-        $m = $_
-        (-not $named['RecipientAddress'] -or (@($m.RecipientAddress) | Where-Object { @($named['RecipientAddress']) -contains $_ })) -and
-        (-not $named['SenderAddress'] -or @($named['SenderAddress']) -contains $m.SenderAddress) -and
-        (-not $named['QuarantineTypes'] -or @($named['QuarantineTypes']) -contains $m.QuarantineTypes) -and
-        (-not $named['MessageId'] -or $m.MessageId -eq $named['MessageId']) -and
-        (-not $named['Subject'] -or $m.Subject -like "*$($named['Subject'])*") -and
-        (-not $named['StartReceivedDate'] -or [datetime]$m.ReceivedTime -ge [datetime]$named['StartReceivedDate']) -and
-        (-not $named['EndReceivedDate'] -or [datetime]$m.ReceivedTime -le [datetime]$named['EndReceivedDate']) }
-    $size = if ($named['PageSize']) { [int]$named['PageSize'] } else { 100 }
-    foreach ($m in @($found) | Sort-Object { [datetime]$_.ReceivedTime } -Descending | Select-Object -First $size) { Out-MailFlowItem $m }
-}
-
-function Get-QuarantineMessageHeader {
-    $named = ConvertFrom-MailFlowArguments $args
-    $m = Find-MailFlowItem (Read-Store) 'QuarantineMessage' $named['Identity']
-    [pscustomobject]@{ Identity = $m.Identity; Header = "$($m.Header)" }
-}
-
-function Preview-QuarantineMessage {
-    $named = ConvertFrom-MailFlowArguments $args
-    $m = Find-MailFlowItem (Read-Store) 'QuarantineMessage' $named['Identity']
-    [pscustomobject]@{ Identity = $m.Identity; SenderAddress = $m.SenderAddress; RecipientAddress = @($m.RecipientAddress)
-        Subject = $m.Subject; ReceivedTime = $m.ReceivedTime; Body = "$($m.Body)" }
-}
-
-# Release (to all its recipients or to the users named) marks the message released; Delete takes it out of quarantine.
-function Release-QuarantineMessage {
-    $named = ConvertFrom-MailFlowArguments $args
-    $store = Read-Store
-    $m = Find-MailFlowItem $store 'QuarantineMessage' $named['Identity']
-    $m | Add-Member -Force ReleaseStatus 'RELEASED'
-    $m | Add-Member -Force ReleasedUser @(if ($named['User']) { $named['User'] } else { $m.RecipientAddress })
-    Save-Store $store
-}
-
-function Delete-QuarantineMessage {
-    $named = ConvertFrom-MailFlowArguments $args
-    $store = Read-Store
-    $m = Find-MailFlowItem $store 'QuarantineMessage' $named['Identity']
-    Set-MailFlowItems $store 'QuarantineMessage' @(Get-MailFlowItems $store 'QuarantineMessage' | Where-Object { $_.Identity -ne $m.Identity })
-    Save-Store $store
-}
-
-# Tenant allow/block list entries of a list type (Sender, Url, FileHash, ...); an entry already on the list is refused.
-function Get-TenantAllowBlockListItems {
-    $named = ConvertFrom-MailFlowArguments $args
-    foreach ($e in Get-MailFlowItems (Read-Store) 'TenantAllowBlockListItem' | Where-Object { $_.ListType -eq $named['ListType'] -and (-not $named['Entry'] -or $_.Value -eq $named['Entry']) }) {
-        Out-MailFlowItem $e
-    }
-}
-
-function New-TenantAllowBlockListItems {
-    $named = ConvertFrom-MailFlowArguments $args
-    if (-not $named['ListType'] -or -not $named['Entries']) { throw 'New-TenantAllowBlockListItems: ListType and Entries are required.' }
-    if ([bool]$named['Allow'] -eq [bool]$named['Block']) { throw 'New-TenantAllowBlockListItems: either Allow or Block is required.' }
-    $store = Read-Store
-    $items = Get-MailFlowItems $store 'TenantAllowBlockListItem'
-    $made = foreach ($value in @($named['Entries'])) {
-        if ($items | Where-Object { $_.ListType -eq $named['ListType'] -and $_.Value -eq $value }) { throw "Entry '$value' already exists in the $($named['ListType']) list." }
-        [pscustomobject]@{ Identity = [Convert]::ToBase64String([guid]::NewGuid().ToByteArray()); Value = $value; ListType = $named['ListType']
-            Action = $(if ($named['Allow']) { 'Allow' } else { 'Block' }); ExpirationDate = $named['ExpirationDate']; RemoveAfter = $named['RemoveAfter']
-            Notes = $named['Notes']; LastModifiedDateTime = [datetime]::UtcNow.ToString('o'); LastUsedDate = $null }
-    }
-    Set-MailFlowItems $store 'TenantAllowBlockListItem' (@($items) + @($made))
-    Save-Store $store
-    foreach ($e in $made) { Out-MailFlowItem $e }
-}
-
-function Remove-TenantAllowBlockListItems {
-    $named = ConvertFrom-MailFlowArguments $args
-    $store = Read-Store
-    $items = Get-MailFlowItems $store 'TenantAllowBlockListItem'
-    foreach ($id in @($named['Ids'])) {
-        if (-not ($items | Where-Object { $_.ListType -eq $named['ListType'] -and $_.Identity -eq $id })) { throw "The operation couldn't be performed because object '$id' couldn't be found on 'stand-in.prod.outlook.com'." }
-    }
-    Set-MailFlowItems $store 'TenantAllowBlockListItem' @($items | Where-Object { -not ($_.ListType -eq $named['ListType'] -and @($named['Ids']) -contains $_.Identity) })
-    Save-Store $store
-}

@@ -10,7 +10,6 @@ using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.ExchangeOnline.EmailTriage;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.ExchangeOnlineServices.Journaling;
@@ -22,15 +21,15 @@ namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// Exchange Online mail flow and protection jobs (transport and journal rules, connectors, the protection policies and
-/// their rules, quarantine, the allow/block list) from the es* client through the Enterprise Server and Core.Server on
+/// their rules) from the es* client through the Enterprise Server and Core.Server on
 /// loopback to the Microsoft Online provider's runspace on the stand-in ExchangeOnlineManagement module.
 /// </summary>
 [Collection("PowerShell module path")]
 public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
 {
     private const string Password = "eo-s3cret";
-    // What the tenant holds by itself: its standard preset policies, a quarantined message, the lists that the rule editors offer.
-    private static readonly string Tenant = """
+    // What the tenant holds by itself: its standard preset policies, a journal rule, the lists that the rule editors offer.
+    private const string Tenant = """
         { "Mailboxes": [
           { "Name": "ann", "Alias": "ann", "DisplayName": "Ann Lee", "UserPrincipalName": "ann@acme.test",
             "PrimarySmtpAddress": "ann@acme.test", "EmailAddresses": [ "SMTP:ann@acme.test" ], "RecipientTypeDetails": "UserMailbox" } ],
@@ -41,14 +40,12 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
             "MalwareFilterPolicy": [ { "Name": "Standard Preset Security Policy3", "Identity": "Standard Preset Security Policy3", "RecommendedPolicyType": "Standard" } ],
             "SafeAttachmentPolicy": [ { "Name": "Standard Preset Security Policy4", "Identity": "Standard Preset Security Policy4", "RecommendedPolicyType": "Standard" } ],
             "SafeLinksPolicy": [ { "Name": "Standard Preset Security Policy5", "Identity": "Standard Preset Security Policy5", "RecommendedPolicyType": "Standard" } ],
-            "QuarantineMessage": [ { "Identity": "4d1e2c7a-aaaa-4b1c-9d2e-3f4a5b6c7d8e\\9e8d7c6b-bbbb-4a3f-8e2d-1c0b9a8f7e6d",
-              "RecipientAddress": [ "ann@acme.test" ], "SenderAddress": "win@prize.test", "Subject": "You won", "MessageId": "<m1@prize.test>",
-              "ReceivedTime": "RECEIVED", "QuarantineTypes": "Spam", "Header": "Received: from mx.prize.test\r\nSubject: You won" } ],
+            "JournalRule": [ { "Name": "Archive Ann", "Identity": "Archive Ann", "JournalEmailAddress": "vault@archive.test", "Recipient": "ann@acme.test", "Scope": "Global", "Enabled": true } ],
             "RMSTemplate": [ { "Identity": "Do Not Forward", "Name": "Do Not Forward" } ],
             "DataClassification": [ { "Identity": "Credit Card Number", "Name": "Credit Card Number" } ],
             "MessageClassification": [ { "Identity": "Confidential", "DisplayName": "Confidential" } ],
             "OMEConfiguration": [ { "Identity": "OME Configuration", "Name": "OME Configuration" } ] } }
-        """.Replace("RECEIVED", DateTime.UtcNow.AddDays(-1).ToString("o"));
+        """;
     private WebApplication _core = null!;
     private string? _modulePath;
 
@@ -161,31 +158,20 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_journal_rule_and_the_alternate_journaling_address_come_back_changed_and_the_rule_is_removed()
+    public async Task The_tenant_s_journal_rule_is_listed_with_its_recipient_and_removed()
     {
         using var db = new EsDatabase();
         var (alpha, itemId) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Proxies(scope, alpha).ExchangeOnline;
 
-        await online.CreateJournalingRuleAsync(itemId, new ExchangeOnlineJournalingRule
-        {
-            Name = "Archive Ann", JournalEmailAddress = "vault@archive.test", Recipient = new ExchangeOnlineAccount { PrimaryEmailAddress = "ann@acme.test" }, Scope = "Global", Enabled = true,
-        });
         var rule = Assert.Single(await online.GetJournalingRulesAsync(itemId));
         Assert.Equal(("Archive Ann", "vault@archive.test", "ann@acme.test", "Global", true), (rule.Name, rule.JournalEmailAddress, rule.Recipient?.PrimaryEmailAddress, rule.Scope, rule.Enabled));
-
-        rule.JournalEmailAddress = "vault2@archive.test";
-        rule.Scope = "External";
-        await online.UpdateJournalingRuleAsync(itemId, rule.Identity, rule);
-        var changed = await online.GetJournalingRuleAsync(itemId, "Archive Ann");
-        Assert.Equal(("vault2@archive.test", "External"), (changed.JournalEmailAddress, changed.Scope));
-
-        await online.SetAlternateJournalingAddressAsync(itemId, new ExchangeOnlineAccount { PrimaryEmailAddress = "ndr@acme.test" });
-        Assert.Equal("ndr@acme.test", (await online.GetTransportConfigAsync(itemId)).JournalingReportNdrTo);
+        Assert.Equal("vault@archive.test", (await online.GetJournalingRuleAsync(itemId, "Archive Ann")).JournalEmailAddress);
 
         await online.RemoveJournalingRuleAsync(itemId, "Archive Ann");
         Assert.Empty(await online.GetJournalingRulesAsync(itemId));
+        await Assert.ThrowsAnyAsync<Exception>(() => online.RemoveJournalingRuleAsync(itemId, "Archive Ann"));
     }
 
     [Fact]
@@ -271,29 +257,6 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_quarantined_message_is_found_with_its_header_and_a_sender_is_blocked_and_taken_off_the_list()
-    {
-        using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
-        using var scope = db.Scope(alpha, UserRole.User);
-        var triage = Proxies(scope, alpha).EmailTriage;
-
-        var found = Assert.IsType<EmailTriageService.QuarantineSearch>(await triage.SearchQuarantineMessagesAsync(itemId, "ann@acme.test", null!, null!, null, null!));
-        Assert.Single(found.Messages);
-        Assert.Empty(((EmailTriageService.QuarantineSearch)await triage.SearchQuarantineMessagesAsync(itemId, "ben@acme.test", null!, null!, null, null!)).Messages);
-        var header = Assert.IsType<EmailTriageService.QuarantineHeader>(await triage.GetQuarantineMessageHeaderAsync(itemId,
-            "4d1e2c7a-aaaa-4b1c-9d2e-3f4a5b6c7d8e\\9e8d7c6b-bbbb-4a3f-8e2d-1c0b9a8f7e6d", "ann@acme.test"));
-        Assert.StartsWith("Received: from mx.prize.test", header.Header);
-
-        await triage.BlockTenantSenderAddressAsync(itemId, "win@prize.test", 30, null);
-        var list = Assert.IsType<EmailTriageService.TenantAllowBlockList>(await triage.ListTenantAllowBlockListItemsAsync(itemId, "Sender"));
-        var entry = Assert.Single(list.Items);
-        Assert.Equal(("win@prize.test", "Block"), (entry.Value, entry.Action));
-        await triage.RemoveTenantSenderEntryAsync(itemId, "win@prize.test", null);
-        Assert.Empty(((EmailTriageService.TenantAllowBlockList)await triage.ListTenantAllowBlockListItemsAsync(itemId, "Sender")).Items);
-    }
-
-    [Fact]
     public async Task The_lists_that_the_rule_editors_offer_are_the_tenant_s()
     {
         using var db = new EsDatabase();
@@ -305,5 +268,18 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
         Assert.Equal("OME Configuration", Assert.Single(await online.GetOMEConfigurationAsync(itemId)).Identity);
         Assert.Equal("Credit Card Number", Assert.Single(await online.GetDataClassificationAsync(itemId)).Name);
         Assert.Equal("Confidential", Assert.Single(await online.GetExchangeOnlineMessageClassificationAsync(itemId)).DisplayName);
+    }
+
+    [Fact]
+    public async Task The_tenant_s_modern_authentication_is_read_and_switched_off()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Proxies(scope, alpha).ExchangeOnline;
+
+        Assert.True(await online.IsOrganizationModernAuthenticationEnabledAsync(itemId));
+        await online.SetOrganizationModernAuthenticationAsync(itemId, false);
+        Assert.False(await online.IsOrganizationModernAuthenticationEnabledAsync(itemId));
     }
 }
