@@ -346,6 +346,9 @@ $MailFlowSeeded = 'JournalRule', 'SafeAttachmentPolicy', 'DkimSigningConfig', 'R
 $MailFlowRuleRefs = @{ SafeLinksRule = @{ SafeLinksPolicy = 'SafeLinksPolicy' }
     EOPProtectionPolicyRule = @{ AntiPhishPolicy = 'AntiPhishPolicy'; HostedContentFilterPolicy = 'HostedContentFilterPolicy'; MalwareFilterPolicy = 'MalwareFilterPolicy' }
     ATPProtectionPolicyRule = @{ SafeAttachmentPolicy = 'SafeAttachmentPolicy'; SafeLinksPolicy = 'SafeLinksPolicy' } }
+# The lists that the service shows empty on an object of a kind that has none of them set.
+$MailFlowEmptyLists = @{ InboundConnector = 'SenderDomains', 'SenderIPAddresses', 'EFSkipIPs', 'EFUsers'
+    OutboundConnector = 'SmartHosts', 'RecipientDomains' }
 # A new tenant's configuration objects.
 $MailFlowSingletons = @{ OrganizationConfig = @{ IsDehydrated = $false; OAuth2ClientProfileEnabled = $true; RejectDirectSend = $false } }
 
@@ -402,7 +405,10 @@ function Get-MailFlowItem([string]$Kind, [object[]]$Arguments) {
     $named = ConvertFrom-MailFlowArguments $Arguments
     $store = Read-Store
     $items = if ($named['Identity']) { @(Find-MailFlowItem $store $Kind $named['Identity']) } else { Get-MailFlowItems $store $Kind }
-    foreach ($item in $items) { Out-MailFlowItem $item }
+    foreach ($item in $items) {
+        foreach ($list in @($MailFlowEmptyLists[$Kind] | Where-Object { $_ -and $null -eq $item.$_ })) { $item.PSObject.Properties.Remove($list); $item.PSObject.Properties.Add([psnoteproperty]::new($list, @())) }
+        Out-MailFlowItem $item
+    }
 }
 
 # The changed fields of an object; a rule's Enabled is its State, MakeDefault makes it the kind's one default.
