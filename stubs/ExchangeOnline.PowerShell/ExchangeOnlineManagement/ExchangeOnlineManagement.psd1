@@ -9,7 +9,15 @@
         'Get-RoleAssignmentPolicy', 'Get-RetentionPolicy', 'Get-AddressBookPolicy',
         'Get-DistributionGroup', 'New-DistributionGroup', 'Set-DistributionGroup', 'Get-Group', 'Set-Group',
         'Get-DistributionGroupMember', 'Add-DistributionGroupMember', 'Remove-DistributionGroupMember',
-        'Get-Recipient', 'Get-MailContact', 'Set-MailContact')
+        'Get-Recipient', 'Get-MailContact', 'Set-MailContact',
+        'Get-DynamicDistributionGroup', 'New-DynamicDistributionGroup', 'Set-DynamicDistributionGroup', 'Remove-DynamicDistributionGroup',
+        'Get-RetentionPolicyTag', 'New-RetentionPolicyTag', 'Set-RetentionPolicyTag', 'Remove-RetentionPolicyTag',
+        'New-RetentionPolicy', 'Set-RetentionPolicy', 'Remove-RetentionPolicy', 'Get-MailUser',
+        'Enable-Mailbox', 'Disable-Mailbox', 'Get-MailboxAutoReplyConfiguration', 'Set-MailboxAutoReplyConfiguration',
+        'Get-MailboxFolderStatistics', 'Set-MailboxMessageConfiguration', 'New-MailContact', 'Get-Contact', 'Set-Contact',
+        'Remove-MailContact', 'Remove-DistributionGroup', 'Get-RecipientPermission', 'Add-RecipientPermission', 'Remove-RecipientPermission',
+        'Get-InboxRule', 'New-InboxRule', 'Set-InboxRule', 'Enable-InboxRule', 'Disable-InboxRule', 'Remove-InboxRule',
+        'Get-ActiveSyncDeviceStatistics', 'Clear-ActiveSyncDevice', 'Remove-ActiveSyncDevice', 'Get-PublicFolder')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

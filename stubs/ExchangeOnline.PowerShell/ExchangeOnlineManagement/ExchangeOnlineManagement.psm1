@@ -6,6 +6,7 @@
 # certificate, app id and organization and checks nothing. Mailboxes and groups are kept in a JSON file:
 # EXO_STUB_DATA, else exchangeonline.json beside this module ({ "TenantId": "...", "Mailboxes": [ { "Name", "DisplayName",
 # "UserPrincipalName", "RecipientTypeDetails", ... } ], "Groups": [], "Contacts": [ { "Name", "DisplayName", "PrimarySmtpAddress" } ] }).
+# Group A's cmdlets (recipients: mailboxes, contacts, dynamic lists, send-as, inbox rules, mobile devices, retention) are at the end.
 
 function Get-StorePath {
     if ($env:EXO_STUB_DATA) { $env:EXO_STUB_DATA } else { Join-Path $PSScriptRoot 'exchangeonline.json' }
@@ -15,12 +16,14 @@ function Read-Store {
     $path = Get-StorePath
     if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
     [pscustomobject]@{ TenantId = $data.TenantId; Mailboxes = @($data.Mailboxes | Where-Object { $_ })
-        Groups = @($data.Groups | Where-Object { $_ }); Contacts = @($data.Contacts | Where-Object { $_ }) }
+        Groups = @($data.Groups | Where-Object { $_ }); Contacts = @($data.Contacts | Where-Object { $_ })
+        RecipientItems = @($data.RecipientItems | Where-Object { $_ }) }
 }
 
 function Save-Store($store) {
     ConvertTo-Json -Depth 5 -InputObject @{ TenantId = $store.TenantId; Mailboxes = @($store.Mailboxes); Groups = @($store.Groups)
-        Contacts = @($store.Contacts) } |
+        Contacts = @($store.Contacts)
+        RecipientItems = @($store.RecipientItems) } |
         Set-Content -Path (Get-StorePath)
 }
 
@@ -71,10 +74,10 @@ function Out-Mailbox($m) {
         ExternalDirectoryObjectId = $m.ExternalDirectoryObjectId; WhenCreated = $(if ($m.WhenCreated) { [datetime]$m.WhenCreated } else { $null })
         HiddenFromAddressListsEnabled = [bool]$m.HiddenFromAddressListsEnabled; LitigationHoldEnabled = $false
         MaxSendSize = '35 MB (36,700,160 bytes)'; MaxReceiveSize = '36 MB (37,748,736 bytes)'
-        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $null
+        ProhibitSendReceiveQuota = '50 GB (53,687,091,200 bytes)'; ArchiveDatabase = $m.ArchiveDatabase
         RetentionPolicy = $(if ($m.PSObject.Properties['RetentionPolicy']) { $m.RetentionPolicy } else { 'Default MRM Policy' })
         RoleAssignmentPolicy = 'Default Role Assignment Policy'; AddressBookPolicy = $m.AddressBookPolicy
-        AutoExpandingArchiveEnabled = $false; ExchangeGuid = $m.Guid; ForwardingAddress = $null; DeliverToMailboxAndForward = $false
+        AutoExpandingArchiveEnabled = [bool]$m.AutoExpandingArchiveEnabled; ExchangeGuid = $m.Guid; ForwardingAddress = $null; DeliverToMailboxAndForward = $false
         MessageCopyForSentAsEnabled = $false; MessageCopyForSendOnBehalfEnabled = $false
         MailTip = "$($m.MailTip)" }
     [pscustomobject]$out
@@ -105,7 +108,7 @@ $script:MailboxKinds = @{ Regular = 'UserMailbox'; Shared = 'SharedMailbox'; Roo
 function Set-Mailbox {
     param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity, [bool]$HiddenFromAddressListsEnabled,
         [string]$MailTip, [string]$Type, [string]$RetentionPolicy, [string]$AddressBookPolicy, [bool]$LitigationHoldEnabled,
-        [hashtable]$EmailAddresses, [string]$WindowsEmailAddress, [switch]$WhatIf)
+        [hashtable]$EmailAddresses, [string]$WindowsEmailAddress, [switch]$WhatIf, [string[]]$GrantSendOnBehalfTo, [switch]$Confirm)
     process {
         $store = Read-Store
         $m = Find-One $store.Mailboxes $Identity
@@ -113,9 +116,10 @@ function Set-Mailbox {
         $fields = @{}
         foreach ($key in 'RetentionPolicy', 'AddressBookPolicy') {
             $name = $PSBoundParameters[$key]
-            if ($name -and $script:Policies[$key] -notcontains $name) { throw "The operation couldn't be performed because object '$name' couldn't be found." }
+            $known = if ($key -eq 'RetentionPolicy') { @(Get-RetentionPolicy).Name } else { $script:Policies[$key] }
+            if ($name -and $known -notcontains $name) { throw "The operation couldn't be performed because object '$name' couldn't be found." }
         }
-        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip', 'RetentionPolicy', 'AddressBookPolicy') {
+        foreach ($key in 'HiddenFromAddressListsEnabled', 'MailTip', 'RetentionPolicy', 'AddressBookPolicy', 'GrantSendOnBehalfTo') {
             if ($PSBoundParameters.ContainsKey($key)) { $fields[$key] = $PSBoundParameters[$key] }
         }
         if ($Type) {
@@ -145,8 +149,6 @@ $script:Policies = @{ RoleAssignmentPolicy = @('Default Role Assignment Policy')
 
 function Get-RoleAssignmentPolicy { foreach ($name in $script:Policies.RoleAssignmentPolicy) { [pscustomobject]@{ Id = $name; Name = $name } } }
 
-function Get-RetentionPolicy { foreach ($name in $script:Policies.RetentionPolicy) { [pscustomobject]@{ Id = $name; Name = $name } } }
-
 function Get-AddressBookPolicy { foreach ($name in $script:Policies.AddressBookPolicy) { [pscustomobject]@{ Id = $name; Name = $name } } }
 
 # The mail protocols of a mailbox, all on until Set-CASMailbox turns one off.
@@ -174,7 +176,8 @@ function Set-CASMailbox {
 function Get-User {
     param([Parameter(Position = 0, ValueFromPipelineByPropertyName)][string]$Identity)
     process {
-        $m = Find-One (Read-Store).Mailboxes $Identity
+        $store = Read-Store
+        $m = Find-One (@($store.Mailboxes) + @($store.RecipientItems | Where-Object { $_.Kind -eq 'MailUser' })) $Identity
         [pscustomobject]@{ Identity = $m.Name; Name = $m.Name; DisplayName = $m.DisplayName; UserPrincipalName = $m.UserPrincipalName
             FirstName = "$($m.FirstName)"; LastName = "$($m.LastName)"; Initials = "$($m.Initials)" }
     }
@@ -185,7 +188,7 @@ function Out-Group($g) {
         PrimarySmtpAddress = $g.PrimarySmtpAddress; WindowsEmailAddress = $g.PrimarySmtpAddress; EmailAddresses = @($g.EmailAddresses)
         RecipientTypeDetails = $g.RecipientTypeDetails; Guid = $g.Guid; ExchangeObjectId = $g.Guid
         DistinguishedName = "CN=$($g.Name),OU=Groups"; ManagedBy = @($g.ManagedBy)
-        HiddenFromAddressListsEnabled = [bool]$g.HiddenFromAddressListsEnabled }
+        HiddenFromAddressListsEnabled = [bool]$g.HiddenFromAddressListsEnabled; GrantSendOnBehalfTo = @($g.GrantSendOnBehalfTo | Where-Object { $_ }) }
 }
 
 function Get-DistributionGroup {
@@ -218,10 +221,10 @@ function New-DistributionGroup {
 
 function Set-DistributionGroup {
     param([Parameter(Position = 0, Mandatory)][string]$Identity, [string]$DisplayName, [bool]$HiddenFromAddressListsEnabled,
-        [string[]]$ManagedBy, [switch]$BypassSecurityGroupManagerCheck)
+        [string[]]$ManagedBy, [switch]$BypassSecurityGroupManagerCheck, [string[]]$GrantSendOnBehalfTo)
     $store = Read-Store
     $group = Find-One $store.Groups $Identity
-    foreach ($key in 'DisplayName', 'HiddenFromAddressListsEnabled', 'ManagedBy' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
+    foreach ($key in 'DisplayName', 'HiddenFromAddressListsEnabled', 'ManagedBy', 'GrantSendOnBehalfTo' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
         $group | Add-Member -NotePropertyName $key -NotePropertyValue $PSBoundParameters[$key] -Force
     }
     Save-Store $store
@@ -275,9 +278,11 @@ function Remove-DistributionGroupMember {
 # Recipients as Get-Recipient shows them: the store's mailboxes, groups and contacts, one by its identity or those of the
 # kinds asked for that pass the filter.
 function Get-Recipient {
-    param([Parameter(Position = 0)][string]$Identity, [string[]]$RecipientTypeDetails, [string]$Filter)
+    param([Parameter(Position = 0, ValueFromPipeline)][string]$Identity, [string[]]$RecipientTypeDetails, [string]$Filter)
+    process {
     $store = Read-Store
     $all = @($store.Mailboxes) + @($store.Groups) + @($store.Contacts | ForEach-Object { $_ | Add-Member RecipientTypeDetails MailContact -PassThru -Force })
+    $all += @($store.RecipientItems | Where-Object { $_.Kind -in 'DynamicDistributionGroup', 'MailUser' })
     $found = if ($Identity) { @(Find-One $all $Identity) } else { $all }
     foreach ($r in $found | Where-Object { (-not $RecipientTypeDetails -or $RecipientTypeDetails -contains $_.RecipientTypeDetails) -and (Test-Filter $_ $Filter) }) {
         [pscustomobject]@{ Identity = $r.Name; Id = $r.Name; Name = $r.Name; DisplayName = $r.DisplayName; Alias = $r.Alias
@@ -285,29 +290,447 @@ function Get-Recipient {
             RecipientType = $(if ($r.RecipientTypeDetails -like '*Mailbox') { 'UserMailbox' } else { $r.RecipientTypeDetails })
             RecipientTypeDetails = $r.RecipientTypeDetails }
     }
+    }
 }
 
 # A mail contact with its mail flow as the provider reads it (accepted and rejected senders by address).
 function Get-MailContact {
-    param([Parameter(Position = 0, Mandatory)][string]$Identity)
-    $c = Find-One (Read-Store).Contacts $Identity
+    param([Parameter(Position = 0)][string]$Identity, [string]$Filter)
+    $contacts = (Read-Store).Contacts | Where-Object { Test-Filter ([pscustomobject]@{ ExternalEmailAddress = $_.PrimarySmtpAddress }) $Filter }
+    foreach ($c in $(if ($Identity) { @(Find-One $contacts $Identity) } else { $contacts })) {
     [pscustomobject]@{ Identity = $c.Name; Name = $c.Name; DisplayName = $c.DisplayName; PrimarySmtpAddress = $c.PrimarySmtpAddress
         ExternalEmailAddress = "SMTP:$($c.PrimarySmtpAddress)"; AcceptAccounts = @($c.AcceptAccounts | Where-Object { $_ })
         RejectAccounts = @($c.RejectAccounts | Where-Object { $_ }); RequireSenderAuthenticationEnabled = [bool]$c.RequireSenderAuthenticationEnabled }
+    }
 }
 
 # The contact's mail flow under the names that the provider sends; each sender must be a recipient of the tenant.
 function Set-MailContact {
     param([Parameter(Position = 0, Mandatory)][string]$Identity, [string[]]$AcceptAccounts, [string[]]$RejectAccounts,
-        [bool]$RequireSenderAuthenticationEnabled)
+        [bool]$RequireSenderAuthenticationEnabled, [bool]$HiddenFromAddressLists, [int]$UseMapiRichTextFormat)
     $store = Read-Store
     $contact = Find-One $store.Contacts $Identity
-    foreach ($key in 'AcceptAccounts', 'RejectAccounts', 'RequireSenderAuthenticationEnabled' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
+    foreach ($key in 'AcceptAccounts', 'RejectAccounts', 'RequireSenderAuthenticationEnabled', 'HiddenFromAddressLists', 'UseMapiRichTextFormat' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
         $value = $PSBoundParameters[$key]
-        if ($key -ne 'RequireSenderAuthenticationEnabled') {
+        if ($key -like '*Accounts') {
             $value = @($value | Where-Object { $_ } | ForEach-Object { (Get-Recipient $_).PrimarySmtpAddress })
         }
         $contact | Add-Member -NotePropertyName $key -NotePropertyValue $value -Force
     }
     Save-Store $store
+}
+
+# ---- Group A: recipients (mailboxes, contacts, mail users, dynamic lists, send-as, inbox rules, mobile devices, public folders, retention) ----
+# Kept in the store's RecipientItems, each with its Kind: DynamicDistributionGroup, RetentionPolicyTag, RetentionPolicy (the
+# tenant's 'Default MRM Policy' among them), InboxRule (with its Mailbox), RecipientPermission (send-as: Identity, Trustee),
+# and, put in the file by whoever plays the tenant, MailUser, PublicFolder and ActiveSyncDevice (a mobile device, e.g.
+# { "Kind": "ActiveSyncDevice", "Identity": "ann\\ExchangeActiveSyncDevices\\iPhone§A1", "Mailbox": "ann", "DeviceID": "A1",
+# "DeviceType": "iPhone", "DeviceModel": "iPhone 15", "FirstSyncTime": "2026-01-05T08:00:00Z", "LastSuccessSync": "..." }).
+# New contacts go to the store's Contacts.
+
+# Named arguments of a plain function ($args: '-Name:' or '-Name' then its value; a name with none is a switch); values as
+# plain data (a switch as a bool, a list as an array).
+function ConvertFrom-RecipientArguments([object[]]$Arguments) {
+    $named = [ordered]@{}
+    for ($i = 0; $i -lt $Arguments.Count; $i++) {
+        if ($Arguments[$i] -is [string] -and $Arguments[$i] -match '^-(\w+):?$') {
+            $name = $Matches[1]
+            $value = $true
+            if ($i + 1 -lt $Arguments.Count -and -not ($Arguments[$i + 1] -is [string] -and $Arguments[$i + 1] -match '^-\w+:?$')) { $value = $Arguments[++$i] }
+            if ($null -ne $value) { $value = $value.PSObject.BaseObject }
+            if ($value -is [System.Management.Automation.SwitchParameter]) { $value = $value.IsPresent }
+            elseif ($value -is [System.Collections.IEnumerable] -and $value -isnot [string] -and $value -isnot [hashtable]) { $value = @($value | ForEach-Object { "$_" }) }
+            $named[$name] = $value
+        } elseif (-not $named.Contains('Identity')) { $named['Identity'] = $Arguments[$i] }
+    }
+    $named
+}
+
+$script:NotFound = "The operation couldn't be performed because object '{0}' couldn't be found."
+
+# The items of a kind (a tenant's retention policies start with its default one).
+function Get-KindItems($store, [string]$Kind) {
+    if ($Kind -eq 'RetentionPolicy' -and -not ($store.RecipientItems | Where-Object { $_.Kind -eq $Kind -and $_.Name -eq 'Default MRM Policy' })) {
+        $store.RecipientItems = @($store.RecipientItems) + [pscustomobject]@{ Kind = $Kind; Guid = '6f1d2a3b-0c4e-4d5f-8a6b-7c8d9e0f1a2b'
+            Id = '6f1d2a3b-0c4e-4d5f-8a6b-7c8d9e0f1a2b'; Identity = 'Default MRM Policy'; Name = 'Default MRM Policy'; Tags = @() }
+    }
+    @($store.RecipientItems | Where-Object { $_.Kind -eq $Kind })
+}
+
+function Find-Item($items, [string]$Identity) {
+    $found = $items | Where-Object { $Identity -and @($_.Identity, $_.Id, $_.Guid, $_.Name, $_.Alias, $_.PrimarySmtpAddress) -contains $Identity } | Select-Object -First 1
+    if (-not $found) { throw ($script:NotFound -f $Identity) }
+    $found
+}
+
+# Any recipient of the tenant: mailbox, group, contact, dynamic distribution group or mail user.
+function Find-Recipient($store, [string]$Identity) {
+    Find-One (@($store.Mailboxes) + @($store.Groups) + @($store.Contacts) + @(Get-KindItems $store DynamicDistributionGroup) + @(Get-KindItems $store MailUser)) $Identity
+}
+
+function Test-NameTaken($store, [string]$Name, [string]$Address) {
+    $all = @($store.Mailboxes) + @($store.Groups) + @($store.Contacts) + @(Get-KindItems $store DynamicDistributionGroup) + @(Get-KindItems $store MailUser)
+    if ($Name -and ($all | Where-Object { $_.Name -eq $Name })) { throw "The name ""$Name"" is already being used. Please try another name." }
+    if ($Address -and ($all | Where-Object { $_.PrimarySmtpAddress -eq $Address -or @($_.EmailAddresses) -contains "smtp:$Address" })) {
+        throw "The proxy address ""SMTP:$Address"" is already being used."
+    }
+}
+
+# An item as its Get- cmdlet shows it: its fields, lists as the ArrayList that multi-valued properties come as.
+function Out-Item($item) {
+    $out = [ordered]@{}
+    foreach ($p in $item.PSObject.Properties | Where-Object { $_.Name -ne 'Kind' }) {
+        $out[$p.Name] = if ($p.Value -is [array]) { , [System.Collections.ArrayList]@($p.Value) } else { $p.Value }
+    }
+    [pscustomobject]$out
+}
+
+# The given fields set on an item (Name renames its Identity too); the call's own switches are not fields.
+function Set-ItemFields($item, $named) {
+    foreach ($key in @($named.Keys) | Where-Object { $_ -notin 'Identity', 'Confirm', 'Force', 'WhatIf', 'Mailbox' }) {
+        $item | Add-Member -NotePropertyName $key -NotePropertyValue $named[$key] -Force
+        if ($key -eq 'Name') { $item | Add-Member -NotePropertyName Identity -NotePropertyValue $named[$key] -Force }
+    }
+}
+
+# Kinds kept as plain objects: Get- (one by identity, or all) for those of $GetKinds; New- by name, Set- and Remove- by identity
+# for those of $ItemKinds.
+$GetKinds = 'DynamicDistributionGroup', 'RetentionPolicyTag', 'RetentionPolicy', 'MailUser'
+$ItemKinds = 'DynamicDistributionGroup', 'RetentionPolicyTag', 'RetentionPolicy'
+
+function Get-KindItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-RecipientArguments $Arguments
+    $items = Get-KindItems (Read-Store) $Kind
+    foreach ($item in $(if ($named.Identity) { @(Find-Item $items $named.Identity) } else { $items })) { Out-Item $item }
+}
+
+function New-KindItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-RecipientArguments $Arguments
+    $store = Read-Store
+    if (-not $named.Name) { throw "Cannot validate argument on parameter 'Name'. The argument is null or empty." }
+    if ((Get-KindItems $store $Kind) | Where-Object { $_.Name -eq $named.Name }) { throw "The object '$($named.Name)' already exists." }
+    $guid = [guid]::NewGuid().ToString()
+    $item = [pscustomobject]@{ Kind = $Kind; Guid = $guid; Id = $guid; Identity = $named.Name; Name = $named.Name }
+    if ($Kind -eq 'DynamicDistributionGroup') {
+        Test-NameTaken $store $named.Name $named.PrimarySmtpAddress
+        foreach ($key in 'RecipientType', 'RecipientTypeDetails') { $item | Add-Member $key 'DynamicDistributionGroup' }
+        $item | Add-Member EmailAddresses @(if ($named.PrimarySmtpAddress) { "SMTP:$($named.PrimarySmtpAddress)" })
+        $item | Add-Member GrantSendOnBehalfTo @()
+    }
+    if ($Kind -eq 'RetentionPolicy') { foreach ($tag in @($named.Tags | Where-Object { $_ })) { $null = Find-Item (Get-KindItems $store RetentionPolicyTag) $tag } }
+    Set-ItemFields $item $named
+    $store.RecipientItems = @($store.RecipientItems) + $item
+    Save-Store $store
+    Out-Item $item
+}
+
+function Set-KindItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-RecipientArguments $Arguments
+    $store = Read-Store
+    $item = Find-Item (Get-KindItems $store $Kind) $named.Identity
+    if ($named.Name -and $named.Name -ne $item.Name -and ((Get-KindItems $store $Kind) | Where-Object { $_.Name -eq $named.Name })) { throw "The object '$($named.Name)' already exists." }
+    if ($Kind -eq 'RetentionPolicy') { foreach ($tag in @($named.Tags | Where-Object { $_ })) { $null = Find-Item (Get-KindItems $store RetentionPolicyTag) $tag } }
+    # A group's addresses: @{Add=..}/@{Remove=..} as secondary ones; PrimaryEmailAddress makes one the primary.
+    $addresses = [System.Collections.Generic.List[string]]@($item.EmailAddresses | Where-Object { $_ })
+    if ($named.EmailAddresses -is [hashtable]) {
+        foreach ($a in @($named.EmailAddresses['Add'])) { if ($a) { Test-NameTaken $store $null $a; $addresses.Add("smtp:$a") } }
+        foreach ($a in @($named.EmailAddresses['Remove'])) { if ($a) { $addresses.RemoveAll([Predicate[string]] { param($x) ($x -replace '^smtp:', '') -eq $a }) | Out-Null } }
+        $named.Remove('EmailAddresses')
+        $item | Add-Member EmailAddresses @($addresses) -Force
+    }
+    if ($named.PrimaryEmailAddress) {
+        $primary = $named.PrimaryEmailAddress
+        $item | Add-Member EmailAddresses @(@("SMTP:$primary") + @($addresses | Where-Object { ($_ -replace '^smtp:', '') -ne $primary } | ForEach-Object { $_ -creplace '^SMTP:', 'smtp:' })) -Force
+        $item | Add-Member PrimarySmtpAddress $primary -Force
+        $named.Remove('PrimaryEmailAddress')
+    }
+    Set-ItemFields $item $named
+    Save-Store $store
+}
+
+function Remove-KindItem([string]$Kind, [object[]]$Arguments) {
+    $named = ConvertFrom-RecipientArguments $Arguments
+    $store = Read-Store
+    $item = Find-Item (Get-KindItems $store $Kind) $named.Identity
+    $store.RecipientItems = @($store.RecipientItems | Where-Object { $_ -ne $item })
+    Save-Store $store
+}
+
+# (bound to this module, so that they reach its private functions)
+$module = $ExecutionContext.SessionState.Module
+foreach ($readKind in $GetKinds) {
+    Set-Item "function:script:Get-$readKind" $module.NewBoundScriptBlock([scriptblock]::Create("Get-KindItem '$readKind' `$args"))
+}
+foreach ($kind in $ItemKinds) {
+    Set-Item "function:script:New-$kind" $module.NewBoundScriptBlock([scriptblock]::Create("New-KindItem '$kind' `$args"))
+    Set-Item "function:script:Set-$kind" $module.NewBoundScriptBlock([scriptblock]::Create("Set-KindItem '$kind' `$args"))
+    Set-Item "function:script:Remove-$kind" $module.NewBoundScriptBlock([scriptblock]::Create("Remove-KindItem '$kind' `$args"))
+}
+
+# Mailboxes: their archive, auto-reply, folders' sizes and signature.
+function Set-MailboxFields([string]$Identity, [hashtable]$Fields) {
+    $store = Read-Store
+    $m = Find-One $store.Mailboxes $Identity
+    foreach ($key in $Fields.Keys) { $m | Add-Member -NotePropertyName $key -NotePropertyValue $Fields[$key] -Force }
+    Save-Store $store
+}
+
+function Enable-Mailbox {
+    param([Parameter(Position = 0)][string]$Identity, [switch]$Archive, [switch]$AutoExpandingArchive)
+    $m = Find-One (Read-Store).Mailboxes $Identity
+    if ($AutoExpandingArchive) {
+        if (-not $m.ArchiveDatabase) { throw "The archive of mailbox '$Identity' isn't enabled." }
+        Set-MailboxFields $Identity @{ AutoExpandingArchiveEnabled = $true }
+    } elseif ($Archive) {
+        if ($m.ArchiveDatabase) { throw "The mailbox '$Identity' already has an archive." }
+        Set-MailboxFields $Identity @{ ArchiveDatabase = "$($m.Name)-archive"; ArchiveGuid = [guid]::NewGuid().ToString() }
+    }
+}
+
+function Disable-Mailbox {
+    param([Parameter(Position = 0)][string]$Identity, [switch]$Archive, [switch]$Confirm)
+    $m = Find-One (Read-Store).Mailboxes $Identity
+    if (-not $m.ArchiveDatabase) { throw "The mailbox '$Identity' has no archive." }
+    Set-MailboxFields $Identity @{ ArchiveDatabase = $null; ArchiveGuid = $null; AutoExpandingArchiveEnabled = $false }
+}
+
+function Get-MailboxAutoReplyConfiguration {
+    param([Parameter(Position = 0)][string]$Identity)
+    $m = Find-One (Read-Store).Mailboxes $Identity
+    [pscustomobject]@{ Identity = $m.Name; AutoReplyState = $(if ($m.AutoReplyState) { $m.AutoReplyState } else { 'Disabled' })
+        StartTime = $(if ($m.AutoReplyStartTime) { [datetime]$m.AutoReplyStartTime } else { $null })
+        EndTime = $(if ($m.AutoReplyEndTime) { [datetime]$m.AutoReplyEndTime } else { $null })
+        InternalMessage = "$($m.AutoReplyInternalMessage)"; ExternalMessage = "$($m.AutoReplyExternalMessage)" }
+}
+
+function Set-MailboxAutoReplyConfiguration {
+    param([Parameter(Position = 0)][string]$Identity, [ValidateSet('Disabled', 'Enabled', 'Scheduled')][string]$AutoReplyState,
+        [string]$InternalMessage, [string]$ExternalMessage, $StartTime, $EndTime)
+    $fields = @{}
+    foreach ($key in 'AutoReplyState', 'InternalMessage', 'ExternalMessage', 'StartTime', 'EndTime' | Where-Object { $PSBoundParameters.ContainsKey($_) }) {
+        $value = $PSBoundParameters[$key]
+        $fields[$(if ($key -eq 'AutoReplyState') { $key } else { "AutoReply$key" })] = if ($value -is [datetime]) { $value.ToString('o') } else { $value }
+    }
+    Set-MailboxFields $Identity $fields
+}
+
+# A mailbox's folder of a scope (Calendar, Contacts, ...); the recoverable items' size is the mailbox's RecoverableItemsSize
+# in bytes (0 when unset), the others' 0.
+function Get-MailboxFolderStatistics {
+    param([Parameter(Position = 0)][string]$Identity, [Parameter(Mandatory)][string]$FolderScope)
+    $m = Find-One (Read-Store).Mailboxes $Identity
+    $bytes = if ($FolderScope -eq 'RecoverableItems') { [long]$m.RecoverableItemsSize } else { 0 }
+    $name = if ($FolderScope -eq 'RecoverableItems') { 'Recoverable Items' } else { $FolderScope }
+    [pscustomobject]@{ Identity = "$($m.Name)\$name"; Name = $name; FolderPath = "/$name"
+        FolderAndSubfolderSize = [string]::Format([cultureinfo]::InvariantCulture, '{0:0.##} MB ({1:N0} bytes)', $bytes / 1MB, $bytes) }
+}
+
+function Set-MailboxMessageConfiguration {
+    param([Parameter(Position = 0)][string]$Identity, [bool]$AutoAddSignature, [bool]$AutoAddSignatureOnReply,
+        [bool]$AutoAddSignatureOnMobile, [string]$SignatureHtml, [string]$SignatureText)
+    $fields = @{}
+    foreach ($key in $PSBoundParameters.Keys | Where-Object { $_ -ne 'Identity' }) { $fields[$key] = $PSBoundParameters[$key] }
+    Set-MailboxFields $Identity $fields
+}
+
+# Contacts: made from a name and an external address, their address book fields read and changed, removed.
+function New-MailContact {
+    param([string]$Name, [string]$ExternalEmailAddress)
+    $store = Read-Store
+    $address = $ExternalEmailAddress -replace '^smtp:', ''
+    Test-NameTaken $store $Name $address
+    $contact = [pscustomobject]@{ Name = $Name; DisplayName = $Name; Alias = ($Name -replace '[^\w.-]', ''); PrimarySmtpAddress = $address
+        Guid = [guid]::NewGuid().ToString() }
+    $store.Contacts = @($store.Contacts) + $contact
+    Save-Store $store
+    Get-MailContact $Name
+}
+
+$script:ContactFields = 'DisplayName', 'FirstName', 'Initials', 'LastName', 'StreetAddress', 'City', 'StateOrProvince', 'PostalCode',
+    'CountryOrRegion', 'Title', 'Company', 'Department', 'Office', 'Phone', 'Fax', 'HomePhone', 'MobilePhone', 'Pager', 'WebPage', 'Notes', 'Manager'
+
+function Get-Contact {
+    param([Parameter(Position = 0)][string]$Identity)
+    $c = Find-One (Read-Store).Contacts $Identity
+    $out = [ordered]@{ Identity = $c.Name; Id = $c.Name; Name = $c.Name; Alias = $c.Alias; PrimarySmtpAddress = $c.PrimarySmtpAddress
+        WindowsEmailAddress = $c.PrimarySmtpAddress; RecipientType = 'MailContact'; RecipientTypeDetails = 'MailContact'
+        HiddenFromAddressLists = [bool]$c.HiddenFromAddressLists; UseMapiRichTextFormat = $(if ($null -ne $c.UseMapiRichTextFormat) { [int]$c.UseMapiRichTextFormat } else { 2 }) }
+    foreach ($key in $script:ContactFields) { $out[$key] = $c.$key }
+    [pscustomobject]$out
+}
+
+function Set-Contact {
+    $named = ConvertFrom-RecipientArguments $args
+    $store = Read-Store
+    $contact = Find-One $store.Contacts $named.Identity
+    if ($named.Manager) { $named.Manager = (Find-Recipient $store $named.Manager).Name }
+    foreach ($key in $script:ContactFields | Where-Object { $named.Contains($_) }) {
+        $contact | Add-Member -NotePropertyName $key -NotePropertyValue $named[$key] -Force
+    }
+    Save-Store $store
+}
+
+function Remove-MailContact {
+    param([Parameter(Position = 0)][string]$Identity, [switch]$Confirm)
+    $store = Read-Store
+    $contact = Find-One $store.Contacts $Identity
+    $store.Contacts = @($store.Contacts | Where-Object { $_ -ne $contact })
+    Save-Store $store
+}
+
+function Remove-DistributionGroup {
+    param([Parameter(Position = 0)][string]$Identity, [switch]$BypassSecurityGroupManagerCheck, [switch]$Confirm)
+    $store = Read-Store
+    $group = Find-One $store.Groups $Identity
+    $store.Groups = @($store.Groups | Where-Object { $_ -ne $group })
+    Save-Store $store
+}
+
+# Send-as: a trustee (kept by its principal name, else address) on a recipient (kept by its name).
+function Get-RecipientPermission {
+    param([Parameter(Position = 0)][string]$Identity, [string]$Trustee, [string[]]$AccessRights, $ResultSize)
+    $store = Read-Store
+    $perms = Get-KindItems $store RecipientPermission
+    if ($Identity) { $name = (Find-Recipient $store $Identity).Name; $perms = $perms | Where-Object { $_.Identity -eq $name } }
+    if ($Trustee) { $t = Find-Recipient $store $Trustee; $perms = $perms | Where-Object { @($t.UserPrincipalName, $t.PrimarySmtpAddress) -contains $_.Trustee } }
+    foreach ($p in $perms) {
+        $t = Find-Recipient $store $p.Trustee
+        [pscustomobject]@{ Identity = $p.Identity; Trustee = $p.Trustee; TrusteeSidString = $t.Guid; AccessRights = @('SendAs'); AccessControlType = 'Allow'; IsInherited = $false }
+    }
+}
+
+function Set-RecipientPermission([string]$Identity, [string]$Trustee, [string[]]$AccessRights, [bool]$Add) {
+    if (@($AccessRights) -ne 'SendAs') { throw "Cannot bind parameter 'AccessRights'. Only SendAs can be given." }
+    $store = Read-Store
+    $name = (Find-Recipient $store $Identity).Name
+    $t = Find-Recipient $store $Trustee
+    $key = if ($t.UserPrincipalName) { $t.UserPrincipalName } else { $t.PrimarySmtpAddress }
+    $rest = @($store.RecipientItems | Where-Object { -not ($_.Kind -eq 'RecipientPermission' -and $_.Identity -eq $name -and $_.Trustee -eq $key) })
+    if (-not $Add -and $rest.Count -eq @($store.RecipientItems).Count) { throw "The send-as permission of '$Trustee' on '$Identity' couldn't be found." }
+    $store.RecipientItems = $rest + @(if ($Add) { [pscustomobject]@{ Kind = 'RecipientPermission'; Identity = $name; Trustee = $key } })
+    Save-Store $store
+}
+
+function Add-RecipientPermission {
+    param([Parameter(Position = 0)][string]$Identity, [string]$Trustee, [string[]]$AccessRights, [switch]$Confirm)
+    Set-RecipientPermission $Identity $Trustee $AccessRights $true
+}
+
+function Remove-RecipientPermission {
+    param([Parameter(Position = 0)][string]$Identity, [string]$Trustee, [string[]]$AccessRights, [switch]$Confirm)
+    Set-RecipientPermission $Identity $Trustee $AccessRights $false
+}
+
+# Inbox rules of a mailbox: identity '<mailbox>\<number>', priority in the order made, on when made.
+$script:RuleSizes = 'WithinSizeRangeMaximum', 'WithinSizeRangeMinimum', 'ExceptIfWithinSizeRangeMaximum', 'ExceptIfWithinSizeRangeMinimum'
+
+function Get-MailboxRules($store, [string]$Mailbox) {
+    $name = (Find-One $store.Mailboxes $Mailbox).Name
+    @(Get-KindItems $store InboxRule | Where-Object { $_.Mailbox -eq $name } | Sort-Object { [int]$_.Priority })
+}
+
+function Find-InboxRule($store, $named) {
+    $rule = Get-MailboxRules $store $named.Mailbox | Where-Object { @($_.Identity, ($_.Identity -split '\\')[-1], $_.Name) -contains $named.Identity } | Select-Object -First 1
+    if (-not $rule) { throw ($script:NotFound -f $named.Identity) }
+    $rule
+}
+
+function Out-InboxRule($rule) {
+    $out = Out-Item $rule
+    foreach ($key in $script:RuleSizes | Where-Object { $rule.$_ }) {
+        $out.$key = [string]::Format([cultureinfo]::InvariantCulture, '{0:0.##} KB ({1:N0} bytes)', [long]$rule.$key / 1KB, [long]$rule.$key)
+    }
+    $out
+}
+
+function Get-InboxRule {
+    $named = ConvertFrom-RecipientArguments $args
+    $store = Read-Store
+    foreach ($rule in $(if ($named.Identity) { @(Find-InboxRule $store $named) } else { Get-MailboxRules $store $named.Mailbox })) { Out-InboxRule $rule }
+}
+
+function New-InboxRule {
+    $named = ConvertFrom-RecipientArguments $args
+    $store = Read-Store
+    $rules = Get-MailboxRules $store $named.Mailbox
+    if ($rules | Where-Object { $_.Name -eq $named.Name }) { throw "An inbox rule with the name '$($named.Name)' already exists." }
+    if ($named.WhatIf -eq $true) { return }
+    $number = 1 + (@($store.RecipientItems | Where-Object { $_.Kind -eq 'InboxRule' } | ForEach-Object { [long](($_.Identity -split '\\')[-1]) }) + 0 | Measure-Object -Maximum).Maximum
+    $rule = [pscustomobject]@{ Kind = 'InboxRule'; Mailbox = (Find-One $store.Mailboxes $named.Mailbox).Name; Priority = $rules.Count + 1; Enabled = $true }
+    Set-ItemFields $rule $named
+    $rule | Add-Member Identity "$($rule.Mailbox)\$number" -Force
+    $store.RecipientItems = @($store.RecipientItems) + $rule
+    Save-Store $store
+    Out-InboxRule $rule
+}
+
+function Set-InboxRuleFields($named, [hashtable]$Fields) {
+    $store = Read-Store
+    $rule = Find-InboxRule $store $named
+    if ($named.WhatIf -eq $true) { return }
+    if ($named.Name -and $named.Name -ne $rule.Name -and ((Get-MailboxRules $store $named.Mailbox) | Where-Object { $_.Name -eq $named.Name })) {
+        throw "An inbox rule with the name '$($named.Name)' already exists."
+    }
+    $identity = $rule.Identity
+    Set-ItemFields $rule $named
+    foreach ($key in $Fields.Keys) { $rule | Add-Member -NotePropertyName $key -NotePropertyValue $Fields[$key] -Force }
+    $rule | Add-Member Identity $identity -Force
+    Save-Store $store
+}
+
+function Set-InboxRule { Set-InboxRuleFields (ConvertFrom-RecipientArguments $args) @{} }
+
+function Enable-InboxRule { Set-InboxRuleFields (ConvertFrom-RecipientArguments $args) @{ Enabled = $true } }
+
+function Disable-InboxRule { Set-InboxRuleFields (ConvertFrom-RecipientArguments $args) @{ Enabled = $false } }
+
+function Remove-InboxRule {
+    $named = ConvertFrom-RecipientArguments $args
+    $store = Read-Store
+    $rule = Find-InboxRule $store $named
+    $store.RecipientItems = @($store.RecipientItems | Where-Object { $_ -ne $rule })
+    Save-Store $store
+}
+
+# Mobile devices: listed by mailbox or read by identity; a wipe asked (or its request cancelled) is recorded on the device.
+function Get-ActiveSyncDeviceStatistics {
+    param([Parameter(Position = 0)][string]$Identity, [string]$Mailbox, [switch]$ShowRecoveryPassword)
+    $store = Read-Store
+    $devices = Get-KindItems $store ActiveSyncDevice
+    $devices = if ($Identity) { @(Find-Item $devices $Identity) } else { $name = (Find-One $store.Mailboxes $Mailbox).Name; $devices | Where-Object { $_.Mailbox -eq $name } }
+    $date = { param($v) if ($v) { [datetime]$v } else { $null } }
+    foreach ($d in $devices) {
+        $out = [ordered]@{ Identity = $d.Identity; LastPingHeartbeat = $(if ($null -ne $d.LastPingHeartbeat) { [uint32]$d.LastPingHeartbeat } else { $null })
+            RecoveryPassword = $(if ($ShowRecoveryPassword) { $d.RecoveryPassword } else { $null }) }
+        foreach ($key in 'FirstSyncTime', 'LastPolicyUpdateTime', 'LastSyncAttemptTime', 'LastSuccessSync', 'DeviceWipeSentTime', 'DeviceWipeRequestTime', 'DeviceWipeAckTime') { $out[$key] = & $date $d.$key }
+        foreach ($key in 'DeviceType', 'DeviceID', 'DeviceUserAgent', 'DeviceModel', 'DeviceIMEI', 'DeviceFriendlyName', 'DeviceOS', 'DeviceOSLanguage', 'DevicePhoneNumber') { $out[$key] = $(if ($null -ne $d.$key) { [string]$d.$key } else { $null }) }
+        [pscustomobject]$out
+    }
+}
+
+function Clear-ActiveSyncDevice {
+    param([Parameter(Position = 0)][string]$Identity, [switch]$Cancel, [switch]$Confirm)
+    $store = Read-Store
+    $device = Find-Item (Get-KindItems $store ActiveSyncDevice) $Identity
+    $device | Add-Member DeviceWipeRequestTime $(if ($Cancel) { $null } else { [datetime]::UtcNow.ToString('o') }) -Force
+    if ($Cancel) { $device | Add-Member DeviceWipeSentTime $null -Force }
+    Save-Store $store
+}
+
+function Remove-ActiveSyncDevice {
+    param([Parameter(Position = 0)][string]$Identity, [switch]$Confirm)
+    $store = Read-Store
+    $device = Find-Item (Get-KindItems $store ActiveSyncDevice) $Identity
+    $store.RecipientItems = @($store.RecipientItems | Where-Object { $_ -ne $device })
+    Save-Store $store
+}
+
+# Public folders: those under the root, as put in the store.
+function Get-PublicFolder {
+    param([Parameter(Position = 0)][string]$Identity = '\', [switch]$GetChildren)
+    $folders = Get-KindItems (Read-Store) PublicFolder
+    $found = if ($GetChildren) { $folders | Where-Object { $_.ParentPath -eq $Identity } } else { @(Find-Item $folders $Identity) }
+    foreach ($f in $found) {
+        [pscustomobject]@{ Name = $f.Name; Identity = $f.Identity; ParentPath = $f.ParentPath; MailEnabled = [bool]$f.MailEnabled; MailRecipientGuid = $f.MailRecipientGuid }
+    }
 }
