@@ -10,5 +10,6 @@ public class ExchangeOnlineMailboxDelegation
     public List<ExchangeOnlineMailboxTableItem> Mailboxes { get; set; }
     public List<ExchangeOnlineMailboxSendAsItem> SendAsUsers { get; set; }
     public List<ExchangeOnlineMailboxSendOnBehalfItem> SendOnBehalfUsers { get; set; }
-    public List<string> Warnings { get; set; }
+    // Empty, not null: the provider adds a warning for each part it can't read (it stopped at a NullReferenceException).
+    public List<string> Warnings { get; set; } = new();
 }

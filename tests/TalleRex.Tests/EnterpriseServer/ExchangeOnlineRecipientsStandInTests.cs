@@ -218,6 +218,8 @@ public class ExchangeOnlineRecipientsStandInTests : IAsyncLifetime
             CalendarAccessUsers = [], NewCalendarAccessUsers = [], ContactsAccessUsers = [], NewContactsAccessUsers = [] };
         await online.SaveMailboxDelegationAsync(itemId, "ann@acme.test", delegation);
         Assert.Equal(new[] { "ben@acme.test" }, (await online.GetMailboxSendAsUsersAsync(itemId, "ann@acme.test")).Select(u => u.Trustee));
+        // The delegation tab reads send-as too, a part it can't read (the stand-in has no mailbox permission cmdlets) only a warning.
+        Assert.Equal("ben@acme.test", Assert.Single((await online.GetMailboxDelegationAsync(itemId, "ann@acme.test")).SendAsUsers).Trustee);
         (delegation.SendAsUsers, delegation.NewSendAsUsers) = (delegation.NewSendAsUsers, []);
         await online.SaveMailboxDelegationAsync(itemId, "ann@acme.test", delegation);
         Assert.Empty(await online.GetMailboxSendAsUsersAsync(itemId, "ann@acme.test"));
