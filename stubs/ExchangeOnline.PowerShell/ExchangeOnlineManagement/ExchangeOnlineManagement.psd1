@@ -17,7 +17,8 @@
         'Get-MailboxFolderStatistics', 'Set-MailboxMessageConfiguration', 'New-MailContact', 'Get-Contact', 'Set-Contact',
         'Remove-MailContact', 'Remove-DistributionGroup', 'Get-RecipientPermission', 'Add-RecipientPermission', 'Remove-RecipientPermission',
         'Get-InboxRule', 'New-InboxRule', 'Set-InboxRule', 'Enable-InboxRule', 'Disable-InboxRule', 'Remove-InboxRule',
-        'Get-ActiveSyncDeviceStatistics', 'Clear-ActiveSyncDevice', 'Remove-ActiveSyncDevice', 'Get-PublicFolder')
+        'Get-ActiveSyncDeviceStatistics', 'Clear-ActiveSyncDevice', 'Remove-ActiveSyncDevice', 'Get-PublicFolder',
+        'Get-MailboxPermission', 'Get-MailboxFolderPermission')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

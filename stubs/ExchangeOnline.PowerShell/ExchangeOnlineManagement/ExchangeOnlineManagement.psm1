@@ -79,7 +79,7 @@ function Out-Mailbox($m) {
         RoleAssignmentPolicy = 'Default Role Assignment Policy'; AddressBookPolicy = $m.AddressBookPolicy
         AutoExpandingArchiveEnabled = [bool]$m.AutoExpandingArchiveEnabled; ExchangeGuid = $m.Guid; ForwardingAddress = $null; DeliverToMailboxAndForward = $false
         MessageCopyForSentAsEnabled = $false; MessageCopyForSendOnBehalfEnabled = $false
-        MailTip = "$($m.MailTip)" }
+        MailTip = "$($m.MailTip)"; GrantSendOnBehalfTo = @($m.GrantSendOnBehalfTo | Where-Object { $_ }) }
     [pscustomobject]$out
 }
 
@@ -732,5 +732,26 @@ function Get-PublicFolder {
     $found = if ($GetChildren) { $folders | Where-Object { $_.ParentPath -eq $Identity } } else { @(Find-Item $folders $Identity) }
     foreach ($f in $found) {
         [pscustomobject]@{ Name = $f.Name; Identity = $f.Identity; ParentPath = $f.ParentPath; MailEnabled = [bool]$f.MailEnabled; MailRecipientGuid = $f.MailRecipientGuid }
+    }
+}
+
+# A mailbox's full access and folder permissions, as the store's RecipientItems hold them (Kind MailboxPermission: Identity
+# <mailbox name>, User, AccessRights; Kind MailboxFolderPermission: Identity '<mailbox name>:\<folder>', User, AccessRights).
+function Get-MailboxPermission {
+    param([Parameter(Position = 0)][string]$Identity)
+    $store = Read-Store
+    $name = (Find-One $store.Mailboxes $Identity).Name
+    foreach ($p in Get-KindItems $store MailboxPermission | Where-Object { $_.Identity -eq $name }) {
+        [pscustomobject]@{ Identity = $p.Identity; User = $p.User; AccessRights = @($p.AccessRights); IsInherited = $false; Deny = $false }
+    }
+}
+
+function Get-MailboxFolderPermission {
+    param([Parameter(Position = 0)][string]$Identity)
+    $store = Read-Store
+    $mailbox, $folder = $Identity -split ':\\', 2
+    $path = "$((Find-One $store.Mailboxes $mailbox).Name):\$folder"
+    foreach ($p in Get-KindItems $store MailboxFolderPermission | Where-Object { $_.Identity -eq $path }) {
+        [pscustomobject]@{ Identity = $p.Identity; FolderName = $folder; User = $p.User; AccessRights = @($p.AccessRights) }
     }
 }
