@@ -218,8 +218,10 @@ public class ExchangeOnlineRecipientsStandInTests : IAsyncLifetime
             CalendarAccessUsers = [], NewCalendarAccessUsers = [], ContactsAccessUsers = [], NewContactsAccessUsers = [] };
         await online.SaveMailboxDelegationAsync(itemId, "ann@acme.test", delegation);
         Assert.Equal(new[] { "ben@acme.test" }, (await online.GetMailboxSendAsUsersAsync(itemId, "ann@acme.test")).Select(u => u.Trustee));
-        // The delegation tab reads send-as too, a part it can't read (the stand-in has no mailbox permission cmdlets) only a warning.
-        Assert.Equal("ben@acme.test", Assert.Single((await online.GetMailboxDelegationAsync(itemId, "ann@acme.test")).SendAsUsers).Trustee);
+        // The delegation tab reads send-as too, with the mailboxes that its pickers offer, keyed by address.
+        var tab = await online.GetMailboxDelegationAsync(itemId, "ann@acme.test");
+        Assert.Equal("ben@acme.test", Assert.Single(tab.SendAsUsers).Trustee);
+        Assert.Equal(new[] { "ann@acme.test", "ben@acme.test" }, tab.Mailboxes.Select(m => m.PrimaryEmailAddress));
         (delegation.SendAsUsers, delegation.NewSendAsUsers) = (delegation.NewSendAsUsers, []);
         await online.SaveMailboxDelegationAsync(itemId, "ann@acme.test", delegation);
         Assert.Empty(await online.GetMailboxSendAsUsersAsync(itemId, "ann@acme.test"));

@@ -431,8 +431,15 @@ public partial class ExchangeOnlineController
 
     #region Delegation and permissions
 
-    public ExchangeOnlineMailboxDelegation GetMailboxDelegation(int itemId, string mailboxName) =>
-        Read(itemId, (p, c) => p.GetMailboxDelegation(c, mailboxName));
+    public ExchangeOnlineMailboxDelegation GetMailboxDelegation(int itemId, string mailboxName)
+    {
+        var delegation = Read(itemId, (p, c) => p.GetMailboxDelegation(c, mailboxName));
+        // Its mailboxes come as Get-Mailbox gives them (PrimarySmtpAddress); the tab's pickers key them by PrimaryEmailAddress,
+        // filled here as the mailbox lists' Enrich fills it (left empty, no mailbox could be added on the tab).
+        foreach (var mailbox in delegation?.Mailboxes ?? new List<ExchangeOnlineMailboxTableItem>())
+            mailbox.PrimaryEmailAddress ??= mailbox.PrimarySmtpAddress;
+        return delegation!;
+    }
 
     public void SaveMailboxDelegation(int itemId, string mailboxName, ExchangeOnlineMailboxDelegationUpdate delegation) =>
         Change(itemId, "UPDATE_MAILBOX_DELEGATION", mailboxName, (p, c) => p.SetMailboxDelegation(c, mailboxName, delegation));
