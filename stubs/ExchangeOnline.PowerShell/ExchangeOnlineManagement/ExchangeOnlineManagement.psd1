@@ -14,7 +14,16 @@
         '*-TransportRule', '*-JournalRule', '*-InboundConnector', '*-OutboundConnector', '*-AntiPhishPolicy', '*-MalwareFilterPolicy',
         '*-HostedContentFilterPolicy', '*-SafeLinksPolicy', '*-SafeLinksRule', '*-ATPProtectionPolicyRule', '*-EOPProtectionPolicyRule',
         'Get-SafeAttachmentPolicy', 'Get-DkimSigningConfig', 'Get-RMSTemplate', 'Get-DataClassification', 'Get-MessageClassification',
-        'Get-OMEConfiguration', '*-OrganizationConfig')
+        'Get-OMEConfiguration', '*-OrganizationConfig',
+        'Get-DynamicDistributionGroup', 'New-DynamicDistributionGroup', 'Set-DynamicDistributionGroup', 'Remove-DynamicDistributionGroup',
+        'Get-RetentionPolicyTag', 'New-RetentionPolicyTag', 'Set-RetentionPolicyTag', 'Remove-RetentionPolicyTag',
+        'New-RetentionPolicy', 'Set-RetentionPolicy', 'Remove-RetentionPolicy', 'Get-MailUser',
+        'Enable-Mailbox', 'Disable-Mailbox', 'Get-MailboxAutoReplyConfiguration', 'Set-MailboxAutoReplyConfiguration',
+        'Get-MailboxFolderStatistics', 'Set-MailboxMessageConfiguration', 'New-MailContact', 'Get-Contact', 'Set-Contact',
+        'Remove-MailContact', 'Remove-DistributionGroup', 'Get-RecipientPermission', 'Add-RecipientPermission', 'Remove-RecipientPermission',
+        'Get-InboxRule', 'New-InboxRule', 'Set-InboxRule', 'Enable-InboxRule', 'Disable-InboxRule', 'Remove-InboxRule',
+        'Get-ActiveSyncDeviceStatistics', 'Clear-ActiveSyncDevice', 'Remove-ActiveSyncDevice', 'Get-PublicFolder',
+        'Get-MailboxPermission', 'Get-MailboxFolderPermission')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }
