@@ -25,11 +25,10 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// loopback to the Microsoft Online provider's runspace on the stand-in ExchangeOnlineManagement module.
 /// </summary>
 [Collection("PowerShell module path")]
-public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
+public class ExchangeOnlineMailFlowStandInTests : ExchangeOnlineStandInBase
 {
-    private const string Password = "eo-s3cret";
     // What the tenant holds by itself: its standard preset policies, a journal rule, the lists that the rule editors offer.
-    private const string Tenant = """
+    protected override string Tenant => """
         { "Mailboxes": [
           { "Name": "ann", "Alias": "ann", "DisplayName": "Ann Lee", "UserPrincipalName": "ann@acme.test",
             "PrimarySmtpAddress": "ann@acme.test", "EmailAddresses": [ "SMTP:ann@acme.test" ], "RecipientTypeDetails": "UserMailbox" } ],
@@ -46,87 +45,14 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
             "MessageClassification": [ { "Identity": "Confidential", "DisplayName": "Confidential" } ],
             "OMEConfiguration": [ { "Identity": "OME Configuration", "Name": "OME Configuration" } ] } }
         """;
-    private WebApplication _core = null!;
-    private string? _modulePath;
-
-    public async Task InitializeAsync()
-    {
-        var root = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(root, "stubs", "ExchangeOnline.PowerShell")))
-            root = Path.GetDirectoryName(root)!;
-        _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ExchangeOnline.PowerShell"));
-        var data = Path.Combine(Path.GetTempPath(), "exo-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(data, Tenant);
-        Environment.SetEnvironmentVariable("EXO_STUB_DATA", data);
-        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
-        await _core.StartAsync();
-    }
-
-    public async Task DisposeAsync()
-    {
-        await _core.DisposeAsync();
-        Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
-    }
-
-    /// <summary>Customer alpha's organization "acme" (acme.test) on this Core.Server's Exchange Online service.</summary>
-    private (int Alpha, int ItemId) Seed(EsDatabase db)
-    {
-        int alphaId, packageId;
-        using (var admin = db.Scope(1))
-        {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
-            var server = new ServersEntity { ServerName = "cs01", ServerUrl = _core.Urls.First() + "/", Password = Password };
-            context.AddRange(alpha, server);
-            context.SaveChanges();
-            var orgProvider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations").GroupID,
-                ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = typeof(RecordingOrganization).AssemblyQualifiedName };
-            context.Add(orgProvider);
-            context.SaveChanges();
-            var eoProvider = context.Providers.Single(p => p.ProviderName == "ExchangeOnline");
-            var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
-            var eoService = new ServicesEntity { ServerID = server.ServerID, ProviderID = eoProvider.ProviderID, ServiceName = "Exchange Online" };
-            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
-            context.AddRange(orgService, eoService, space);
-            context.SaveChanges();
-            using var key = RSA.Create(2048);
-            var certificate = new CertificateRequest("CN=TalleRex tenant app", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-                .CreateSelfSigned(DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddYears(1));
-            context.AddRange(
-                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = Guid.NewGuid().ToString() },
-                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "MsolTenantApplicationClientCertificate", PropertyValue = Convert.ToBase64String(certificate.Export(X509ContentType.Pfx)) },
-                new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = eoService.ServiceID },
-                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgProvider.GroupID },
-                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = eoProvider.GroupID },
-                new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
-            context.SaveChanges();
-            (alphaId, packageId) = (alpha.UserID, space.PackageID);
-        }
-        RecordingProvider.SetAnswer<RecordingOrganization>(nameof(RecordingOrganization.CreateOrganization), new Organization { DistinguishedName = "OU=acme", OrganizationId = "acme" });
-        using var owner = db.Scope(alphaId, UserRole.User);
-        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(owner.ServiceProvider);
-        var itemId = orgs.CreateOrganization(packageId, "acme", "Acme", "acme.test", null);
-        Assert.True(itemId > 0, $"CreateOrganization answered {itemId}");
-        orgs.UpdateOrganizationO365Settings(itemId, new OrganizationO365Settings { TenantId = Guid.NewGuid(), TenantDefaultDomain = "acme.onmicrosoft.com" });
-        return (alphaId, itemId);
-    }
-
-    private static ProxyProvider Proxies(IServiceScope scope, int userId)
-    {
-        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
-        return new ProxyProvider(accessor, scope.ServiceProvider);
-    }
 
     [Fact]
     public async Task A_transport_rule_is_made_listed_changed_switched_off_and_on_and_removed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
 
         var id = await online.CreateTransportRuleAsync(itemId, new ExchangeOnlineTransportRule
         {
@@ -161,9 +87,9 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     public async Task The_tenant_s_journal_rule_is_listed_with_its_recipient_and_removed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
 
         var rule = Assert.Single(await online.GetJournalingRulesAsync(itemId));
         Assert.Equal(("Archive Ann", "vault@archive.test", "ann@acme.test", "Global", true), (rule.Name, rule.JournalEmailAddress, rule.Recipient?.PrimaryEmailAddress, rule.Scope, rule.Enabled));
@@ -178,9 +104,9 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     public async Task Inbound_and_outbound_connectors_are_made_and_changed_and_the_inbound_one_removed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
 
         await online.SetInboundConnectorAsync(itemId, 0, new ExchangeOnlineInboundConnector
         {
@@ -215,9 +141,9 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     public async Task The_managed_anti_malware_anti_phishing_and_anti_spam_policies_are_made_and_changed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
         var configs = new EsEoSpamFilteringConfigs
         {
             AntiMalwarePolicy = new Microsoft365SecurityAntiMalwarePolicy { ZapEnabled = true, EnableFileFilter = true, FileTypes = new() { "exe", "js" }, QuarantineTag = "AdminOnlyAccessPolicy" },
@@ -239,9 +165,9 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     public async Task The_safe_links_policy_and_its_rule_are_made_and_changed_and_the_standard_preset_rules_switched_on()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
 
         await online.Microsoft365SecuritySafeLinksSettingsConfigureAsync(itemId, new[] { "acme.test" }, new[] { "intranet.acme.test" });
         Assert.True(await online.Microsoft365SecuritySafeLinksSettingsIsConfiguredAsync(itemId, new[] { "acme.test" }, new[] { "intranet.acme.test" }));
@@ -260,9 +186,9 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     public async Task The_lists_that_the_rule_editors_offer_are_the_tenant_s()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
 
         Assert.Equal("Do Not Forward", Assert.Single(await online.GetRMSTemplateAsync(itemId)).Name);
         Assert.Equal("OME Configuration", Assert.Single(await online.GetOMEConfigurationAsync(itemId)).Identity);
@@ -274,9 +200,9 @@ public class ExchangeOnlineMailFlowStandInTests : IAsyncLifetime
     public async Task The_tenant_s_modern_authentication_is_read_and_switched_off()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
-        var online = Proxies(scope, alpha).ExchangeOnline;
+        var online = Online(scope, alpha);
 
         Assert.True(await online.IsOrganizationModernAuthenticationEnabledAsync(itemId));
         await online.SetOrganizationModernAuthenticationAsync(itemId, false);

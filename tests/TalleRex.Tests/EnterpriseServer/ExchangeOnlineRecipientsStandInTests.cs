@@ -25,10 +25,9 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// the stand-in ExchangeOnlineManagement module (stubs/ExchangeOnline.PowerShell), as README starts it.
 /// </summary>
 [Collection("PowerShell module path")]
-public class ExchangeOnlineRecipientsStandInTests : IAsyncLifetime
+public class ExchangeOnlineRecipientsStandInTests : ExchangeOnlineStandInBase
 {
-    private const string Password = "eo-s3cret";
-    private const string Tenant = """
+    protected override string Tenant => """
         { "Mailboxes": [
           { "Name": "ann", "Alias": "ann", "DisplayName": "Ann Lee", "UserPrincipalName": "ann@acme.test", "Guid": "0f6e3a8e-6c1b-4b7e-9d2a-1a2b3c4d5e6f",
             "PrimarySmtpAddress": "ann@acme.test", "EmailAddresses": [ "SMTP:ann@acme.test" ], "RecipientTypeDetails": "UserMailbox" },
@@ -41,89 +40,6 @@ public class ExchangeOnlineRecipientsStandInTests : IAsyncLifetime
             "LastPingHeartbeat": 540, "RecoveryPassword": "7734-2211" },
           { "Kind": "MailUser", "Name": "eve", "DisplayName": "Eve Ong", "PrimarySmtpAddress": "eve@guest.test", "RecipientTypeDetails": "MailUser", "City": "Oslo" } ] }
         """;
-    private WebApplication _core = null!;
-    private string? _modulePath;
-
-    public async Task InitializeAsync()
-    {
-        var root = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(root, "stubs", "ExchangeOnline.PowerShell")))
-            root = Path.GetDirectoryName(root)!;
-        _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ExchangeOnline.PowerShell"));
-        var data = Path.Combine(Path.GetTempPath(), "exo-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(data, Tenant);
-        Environment.SetEnvironmentVariable("EXO_STUB_DATA", data);
-        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
-        await _core.StartAsync();
-    }
-
-    public async Task DisposeAsync()
-    {
-        await _core.DisposeAsync();
-        Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
-    }
-
-    /// <summary>Customer alpha's organization "acme" (acme.test) with its mailbox accounts ann and ben, on this Core.Server's Exchange Online service.</summary>
-    private (int Alpha, int ItemId, int Ann) Seed(EsDatabase db)
-    {
-        int alphaId, packageId;
-        using (var admin = db.Scope(1))
-        {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
-            var server = new ServersEntity { ServerName = "cs01", ServerUrl = _core.Urls.First() + "/", Password = Password };
-            context.AddRange(alpha, server);
-            context.SaveChanges();
-            var orgProvider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations").GroupID,
-                ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = typeof(RecordingOrganization).AssemblyQualifiedName };
-            context.Add(orgProvider);
-            context.SaveChanges();
-            var eoProvider = context.Providers.Single(p => p.ProviderName == "ExchangeOnline");
-            var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
-            var eoService = new ServicesEntity { ServerID = server.ServerID, ProviderID = eoProvider.ProviderID, ServiceName = "Exchange Online" };
-            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
-            context.AddRange(orgService, eoService, space);
-            context.SaveChanges();
-            using var key = RSA.Create(2048);
-            var certificate = new CertificateRequest("CN=TalleRex tenant app", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-                .CreateSelfSigned(DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddYears(1));
-            context.AddRange(
-                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = Guid.NewGuid().ToString() },
-                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "MsolTenantApplicationClientCertificate", PropertyValue = Convert.ToBase64String(certificate.Export(X509ContentType.Pfx)) },
-                new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = eoService.ServiceID },
-                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgProvider.GroupID },
-                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = eoProvider.GroupID },
-                new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
-            foreach (var quota in context.Quotas.Where(q => q.QuotaName == "Exchange2007.DynamicDistributionLists").ToList())
-                context.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 5 });
-            context.SaveChanges();
-            (alphaId, packageId) = (alpha.UserID, space.PackageID);
-        }
-        RecordingProvider.SetAnswer<RecordingOrganization>(nameof(RecordingOrganization.CreateOrganization), new Organization { DistinguishedName = "OU=acme", OrganizationId = "acme" });
-        using var owner = db.Scope(alphaId, UserRole.User);
-        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(owner.ServiceProvider);
-        var itemId = orgs.CreateOrganization(packageId, "acme", "Acme", "acme.test", null);
-        Assert.True(itemId > 0, $"CreateOrganization answered {itemId}");
-        orgs.UpdateOrganizationO365Settings(itemId, new OrganizationO365Settings { TenantId = Guid.NewGuid(), TenantDefaultDomain = "acme.onmicrosoft.com" });
-        var context2 = owner.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-        var accounts = new[] { "ann", "ben" }.Select(name => new ExchangeAccountsEntity
-        {
-            ItemID = itemId, AccountType = (int)ExchangeAccountType.User, AccountName = name, DisplayName = name,
-            PrimaryEmailAddress = $"{name}@acme.test", UserPrincipalName = $"{name}@acme.test", IsO365Account = true, CreatedDate = DateTime.Now,
-        }).ToList();
-        context2.ExchangeAccounts.AddRange(accounts);
-        context2.SaveChanges();
-        return (alphaId, itemId, accounts[0].AccountID);
-    }
-
-    private static TalleRex.EnterpriseServer.ClientBuiltin.esExchangeOnline Online(IServiceScope scope, int userId)
-    {
-        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
-        return new ProxyProvider(accessor, scope.ServiceProvider).ExchangeOnline;
-    }
 
     [Fact]
     public async Task A_contact_is_made_its_general_fields_come_back_changed_and_it_is_removed()

@@ -23,10 +23,9 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// (stubs/ExchangeOnline.PowerShell, by PSModulePath as README starts it) and signs in with the service's certificate.
 /// </summary>
 [Collection("PowerShell module path")]
-public class ExchangeOnlineStandInTests : IAsyncLifetime
+public class ExchangeOnlineStandInTests : ExchangeOnlineStandInBase
 {
-    private const string Password = "eo-s3cret";
-    private const string Tenant = """
+    protected override string Tenant => """
         { "Mailboxes": [
           { "Name": "ann", "Alias": "ann", "DisplayName": "Ann Lee", "FirstName": "Ann", "LastName": "Lee", "UserPrincipalName": "ann@acme.test",
             "PrimarySmtpAddress": "ann@acme.test", "EmailAddresses": [ "SMTP:ann@acme.test" ], "RecipientTypeDetails": "UserMailbox" },
@@ -36,88 +35,6 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
             "PrimarySmtpAddress": "room1@acme.test", "EmailAddresses": [ "SMTP:room1@acme.test" ], "RecipientTypeDetails": "RoomMailbox" } ],
           "Groups": [] }
         """;
-    private WebApplication _core = null!;
-    private string? _modulePath;
-
-    public async Task InitializeAsync()
-    {
-        var root = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(root, "stubs", "ExchangeOnline.PowerShell")))
-            root = Path.GetDirectoryName(root)!;
-        _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ExchangeOnline.PowerShell"));
-        var data = Path.Combine(Path.GetTempPath(), "exo-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(data, Tenant);
-        Environment.SetEnvironmentVariable("EXO_STUB_DATA", data);
-        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
-        await _core.StartAsync();
-    }
-
-    public async Task DisposeAsync()
-    {
-        await _core.DisposeAsync();
-        Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
-    }
-
-    /// <summary>Customer alpha's organization "acme" (acme.test, tenant acme.onmicrosoft.com) with its users ann and ben, on this Core.Server's Exchange Online service.</summary>
-    private (int Alpha, int ItemId) Seed(EsDatabase db)
-    {
-        int alphaId, packageId;
-        using (var admin = db.Scope(1))
-        {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
-            var server = new ServersEntity { ServerName = "cs01", ServerUrl = _core.Urls.First() + "/", Password = Password };
-            context.AddRange(alpha, server);
-            context.SaveChanges();
-            // Organizations are made in Active Directory, which stands here as a recording provider.
-            var orgProvider = new ProvidersEntity { GroupID = context.ResourceGroups.Single(g => g.GroupName == "Hosted Organizations").GroupID,
-                ProviderName = "Organizations", DisplayName = "Organizations", ProviderType = typeof(RecordingOrganization).AssemblyQualifiedName };
-            context.Add(orgProvider);
-            context.SaveChanges();
-            var eoProvider = context.Providers.Single(p => p.ProviderName == "ExchangeOnline");
-            var orgService = new ServicesEntity { ServerID = server.ServerID, ProviderID = orgProvider.ProviderID, ServiceName = "Organizations" };
-            var eoService = new ServicesEntity { ServerID = server.ServerID, ProviderID = eoProvider.ProviderID, ServiceName = "Exchange Online" };
-            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
-            context.AddRange(orgService, eoService, space);
-            context.SaveChanges();
-            using var key = RSA.Create(2048);
-            var certificate = new CertificateRequest("CN=TalleRex tenant app", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-                .CreateSelfSigned(DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddYears(1));
-            context.AddRange(
-                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "TalleRexTenantApplicationClientId", PropertyValue = Guid.NewGuid().ToString() },
-                new ServicePropertiesEntity { ServiceID = eoService.ServiceID, PropertyName = "MsolTenantApplicationClientCertificate", PropertyValue = Convert.ToBase64String(certificate.Export(X509ContentType.Pfx)) },
-                new DomainsEntity { PackageID = space.PackageID, DomainName = "acme.test", RegistrarName = "" },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = orgService.ServiceID },
-                new PackageServicesEntity { PackageID = space.PackageID, ServiceID = eoService.ServiceID },
-                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = orgProvider.GroupID },
-                new PackageResourcesEntity { PackageID = space.PackageID, GroupID = eoProvider.GroupID },
-                new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Organizations").QuotaID, QuotaValue = 1 });
-            context.SaveChanges();
-            (alphaId, packageId) = (alpha.UserID, space.PackageID);
-        }
-        RecordingProvider.SetAnswer<RecordingOrganization>(nameof(RecordingOrganization.CreateOrganization), new Organization { DistinguishedName = "OU=acme", OrganizationId = "acme" });
-        using var owner = db.Scope(alphaId, UserRole.User);
-        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(owner.ServiceProvider);
-        var itemId = orgs.CreateOrganization(packageId, "acme", "Acme", "acme.test", null);
-        Assert.True(itemId > 0, $"CreateOrganization answered {itemId}");
-        orgs.UpdateOrganizationO365Settings(itemId, new OrganizationO365Settings { TenantId = Guid.NewGuid(), TenantDefaultDomain = "acme.onmicrosoft.com" });
-        var context2 = owner.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-        foreach (var name in new[] { "ann", "ben" })
-            context2.ExchangeAccounts.Add(new ExchangeAccountsEntity
-            {
-                ItemID = itemId, AccountType = (int)ExchangeAccountType.User, AccountName = name, DisplayName = name,
-                PrimaryEmailAddress = $"{name}@acme.test", UserPrincipalName = $"{name}@acme.test", IsO365Account = true, CreatedDate = DateTime.Now,
-            });
-        context2.SaveChanges();
-        return (alphaId, itemId);
-    }
-
-    private static TalleRex.EnterpriseServer.ClientBuiltin.esExchangeOnline Online(IServiceScope scope, int userId)
-    {
-        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
-        return new ProxyProvider(accessor, scope.ServiceProvider).ExchangeOnline;
-    }
 
     private static async Task<string[]> Listed(TalleRex.EnterpriseServer.ClientBuiltin.esExchangeOnline online, int itemId, string kinds) =>
         (await online.GetExchangeOnlineMailboxesAsync(itemId, kinds, null!, null!, "DisplayName", 0, 10)).Items.Select(m => m.UserPrincipalName).ToArray();
@@ -126,7 +43,7 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     public async Task The_tenant_s_user_and_resource_mailboxes_are_listed_by_kind()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
 
@@ -140,7 +57,7 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     public async Task A_mailbox_s_mail_tip_comes_back_changed_and_a_mailbox_becomes_shared()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
 
@@ -157,7 +74,7 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     public async Task A_distribution_group_is_made_listed_and_holds_both_mailboxes()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
 
@@ -176,7 +93,7 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     public async Task A_distribution_group_s_general_settings_name_its_owner_and_come_back_changed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
         await online.CreateDistributionGroupAsync(itemId, new ExchangeOnlineCreateDistributionGroup { Name = "Team", Email = "team@acme.test", ManagedBy = new() { "ann@acme.test" } });
@@ -200,7 +117,7 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     public async Task A_mailbox_s_and_a_distribution_group_s_mail_flow_come_back_changed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
         await online.CreateDistributionGroupAsync(itemId, new ExchangeOnlineCreateDistributionGroup { Name = "Team", Email = "team@acme.test", ManagedBy = new() { "ann@acme.test" } });
@@ -222,7 +139,7 @@ public class ExchangeOnlineStandInTests : IAsyncLifetime
     public async Task A_mailbox_s_features_list_the_tenant_s_policies_and_come_back_changed()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = Seed(db);
+        var (alpha, itemId, _) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var online = Online(scope, alpha);
 
