@@ -8,7 +8,8 @@
 # module, which the FailoverClusters and SmbShare stand-ins share (a volume's disk is a cluster resource; the cluster
 # storage path is its ClusterStorage$ share). A disk's footprint on its pool is its size times its resiliency's copies
 # (Mirror 2, Parity 1.5); what passes the pool's free space is refused, a taken name is refused, a name not there is an
-# error written (not thrown), as the Storage cmdlets do; nothing shrinks. A volume's size is its disk's size when made.
+# error written (not thrown), as the Storage cmdlets do; nothing shrinks. A volume's size is its disk's size when made,
+# then its data partition's (grown by Resize-Partition, next section).
 
 function Get-S2DStorePath {
     if ($env:S2D_STUB_DATA) { $env:S2D_STUB_DATA } else { Join-Path $PSScriptRoot 's2d.json' }
@@ -213,7 +214,8 @@ function Set-Volume {
 # Makes a virtual disk in the pool (of a size and resiliency, or of tiers from the pool's tier templates, named
 # "<volume>-<template>"), formats it and mounts it: a cluster shared volume (CSVFS_*) under the cluster storage path
 # (its folder made where that path is on this machine), another at the access path's drive letter (a letter taken:
-# error StorageWMI 42002). Its disk becomes the cluster resource "Cluster Virtual Disk (<name>)", in Available Storage.
+# error StorageWMI 42002); its disk gets a reserved partition 1 and the data partition 2, of the volume's size. Its
+# disk becomes the cluster resource "Cluster Virtual Disk (<name>)", in Available Storage.
 function New-Volume {
     [CmdletBinding()]
     param([Parameter(Mandatory)][string]$FriendlyName, [Parameter(Mandatory)][string]$FileSystem, [Parameter(Mandatory)][string]$StoragePoolFriendlyName,
@@ -225,7 +227,7 @@ function New-Volume {
     $letter = if ($AccessPath) { $AccessPath.TrimEnd(':', '\').ToUpperInvariant() }
     if ($letter -and ($store.Volumes.Values | Where-Object { $_.DriveLetter -eq $letter })) { Write-S2DError "The access path $AccessPath is already in use." 'StorageWMI 42002' 'ResourceExists'; return }
     $disk = @{ FriendlyName = $FriendlyName; UniqueId = [guid]::NewGuid().ToString('N').ToUpperInvariant(); Pool = $StoragePoolFriendlyName; Tiers = @()
-        ResiliencySettingName = $ResiliencySettingName; Size = [long]$Size }
+        ResiliencySettingName = $ResiliencySettingName; Size = [long]$Size; Partitions = @() }
     $tiers = @{}
     if ($StorageTierFriendlyNames) {
         if (@($StorageTierSizes).Count -ne @($StorageTierFriendlyNames).Count) { Write-S2DError 'StorageTierSizes and StorageTierFriendlyNames must name as many tiers.' 'StorageWMI 1' 'InvalidArgument'; return }
@@ -252,6 +254,7 @@ function New-Volume {
         if ([IO.Path]::IsPathRooted($root) -and (Test-Path $root)) { $null = New-Item -ItemType Directory -Force -Path (Join-Path $root $FriendlyName) }
         $root.TrimEnd('\') + '\' + $FriendlyName + '\'
     } elseif ($letter) { "$($letter):\" }
+    $disk.Partitions = @(@{ PartitionNumber = 1; Type = 'Reserved'; Size = [long]16MB }, @{ PartitionNumber = 2; Type = 'Basic'; Size = [long]$disk.Size })
     $store.VirtualDisks[$FriendlyName] = $disk
     $store.Volumes[$FriendlyName] = @{ FriendlyName = $FriendlyName; FileSystem = $FileSystem; Path = $path; DriveLetter = $(if ($csv) { $null } else { $letter })
         Size = [long]$disk.Size; SizeRemaining = [long]$disk.Size; VirtualDisk = $FriendlyName }
@@ -259,4 +262,66 @@ function New-Volume {
     $store.Resources[$resource] = @{ Name = $resource; OwnerGroup = $(if ($csv) { 'Cluster Shared Volume' } else { 'Available Storage' }); ResourceType = 'Physical Disk'; State = 'Online'; VirtualDisk = $FriendlyName }
     Save-S2DStore $store
     Out-S2DVolume $store.Volumes[$FriendlyName]
+}
+
+# ---- Disks and partitions of the virtual disks (ElraLia 2016 volume resize) ----
+# The provider's partition step after growing a volume's disk or tiers: the piped virtual disk's disk, its partitions
+# (kept on the virtual disk by New-Volume: reserved partition 1, data partition 2), a partition's supported sizes (from
+# its size to the disk's size less the partitions before it) and Resize-Partition within them, which gives the volume
+# on the disk that size.
+
+function Find-S2DDiskById($store, [string]$UniqueId) { $store.VirtualDisks.Values | Where-Object { $_.UniqueId -eq $UniqueId } | Select-Object -First 1 }
+
+function Get-Disk {
+    [CmdletBinding()]
+    param([Parameter(Mandatory, ValueFromPipeline)]$VirtualDisk)
+    process {
+        $d = Find-S2DDiskById (Read-S2DStore) $VirtualDisk.UniqueId
+        if (-not $d) { Write-S2DError "No MSFT_Disk objects found for the virtual disk '$($VirtualDisk.FriendlyName)'."; return }
+        [pscustomobject]@{ UniqueId = $d.UniqueId; FriendlyName = $d.FriendlyName; Size = [long]$d.Size; PartitionStyle = 'GPT'; OperationalStatus = 'Online' }
+    }
+}
+
+function Get-Partition {
+    [CmdletBinding()]
+    param([Parameter(Mandatory, ValueFromPipeline)]$Disk)
+    process {
+        $d = Find-S2DDiskById (Read-S2DStore) $Disk.UniqueId
+        if (-not $d) { Write-S2DError "No MSFT_Disk objects found with property 'UniqueId' equal to '$($Disk.UniqueId)'."; return }
+        foreach ($p in @($d.Partitions)) { [pscustomobject]@{ DiskId = $d.UniqueId; PartitionNumber = [int]$p.PartitionNumber; Type = $p.Type; Size = [long]$p.Size } }
+    }
+}
+
+# The disk record and the partition of a piped partition; the size the partitions before it take.
+function Find-S2DPartition($store, $InputObject) {
+    $d = Find-S2DDiskById $store $InputObject.DiskId
+    $p = @($d.Partitions) | Where-Object { $_.PartitionNumber -eq $InputObject.PartitionNumber } | Select-Object -First 1
+    $before = 0
+    foreach ($q in @($d.Partitions) | Where-Object { $_.PartitionNumber -lt $InputObject.PartitionNumber }) { $before += [long]$q.Size }
+    if ($p) { @{ Disk = $d; Partition = $p; SizeMax = [long]$d.Size - $before } }
+}
+
+function Get-PartitionSupportedSize {
+    [CmdletBinding()]
+    param([Parameter(Mandatory, ValueFromPipeline)]$InputObject)
+    process {
+        $found = Find-S2DPartition (Read-S2DStore) $InputObject
+        if (-not $found) { Write-S2DError "No MSFT_Partition objects found with property 'PartitionNumber' equal to '$($InputObject.PartitionNumber)'."; return }
+        [pscustomobject]@{ SizeMin = [long]$found.Partition.Size; SizeMax = [long]$found.SizeMax }
+    }
+}
+
+function Resize-Partition {
+    [CmdletBinding()]
+    param([Parameter(Mandatory, ValueFromPipeline)]$InputObject, [Parameter(Mandatory)][uint64]$Size)
+    process {
+        $store = Read-S2DStore
+        $found = Find-S2DPartition $store $InputObject
+        if (-not $found) { Write-S2DError "No MSFT_Partition objects found with property 'PartitionNumber' equal to '$($InputObject.PartitionNumber)'."; return }
+        if ($Size -gt $found.SizeMax -or $Size -lt [long]$found.Partition.Size) { Write-S2DError "The size $Size is not supported (from $($found.Partition.Size) to $($found.SizeMax))." 'StorageWMI 4097' 'InvalidArgument'; return }
+        $v = $store.Volumes.Values | Where-Object { $_.VirtualDisk -eq $found.Disk.FriendlyName } | Select-Object -First 1
+        if ($v -and $found.Partition.Type -eq 'Basic') { $v.SizeRemaining = [long]$v.SizeRemaining + $Size - [long]$found.Partition.Size; $v.Size = [long]$Size }
+        $found.Partition.Size = [long]$Size
+        Save-S2DStore $store
+    }
 }

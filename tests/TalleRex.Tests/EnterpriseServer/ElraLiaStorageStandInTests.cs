@@ -135,4 +135,20 @@ public class ElraLiaStorageStandInTests : IAsyncLifetime
         Assert.Equal("fs01", Cluster()["Resources"]!["Cluster Virtual Disk (data)"]!["OwnerGroup"]!.GetValue<string>());
         Assert.Equal("C", Cluster()["Volumes"]!["data"]!["DriveLetter"]!.GetValue<string>());
     }
+
+    [Fact]
+    public async Task A_grown_volume_gets_its_data_partition_grown_to_the_disk()
+    {
+        using var db = new EsDatabase();
+        var serviceId = Seed(db);
+        using var scope = db.Scope(1);
+        var page = Page(scope);
+        await page.CreateStorageVolume(new StorageVolumeUi { Name = "vol1", ServiceId = serviceId, FileSystem = UiFileSystem.CsvFs, SizeBytesPerformance = 1L << 30, SizeBytesCapacity = 2L << 30 });
+        var volume = (await page.GetStorageVolumePaged(new StorageVolumesTableFilter { PageSize = 10 })).Data.Single();
+
+        volume.SizeBytesCapacity = 4L << 30;
+        await page.SaveStorageVolume(volume);
+        // The volume listed at its disk's 5 GB less the reserved partition.
+        Assert.Equal((5L << 30) - (16L << 20), (await page.GetStorageVolumePaged(new StorageVolumesTableFilter { PageSize = 10 })).Data.Single().TotalSizeBytes);
+    }
 }
