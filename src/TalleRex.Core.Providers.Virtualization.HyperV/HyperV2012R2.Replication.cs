@@ -74,11 +74,10 @@ public partial class HyperV2012R2
     {
         using var powerShellManager = GetPsManagerByServer(remoteServer);
         var server = powerShellManager.Execute(new Command("Get-VMReplicationServer"), true).FirstOrDefault();
-        return new ReplicationServerInfo
-        {
-            Enabled = server?.GetBool("RepEnabled") == true,
-            ComputerName = server?.GetString("ComputerName") ?? remoteServer
-        };
+        // A host that takes no replicas is no replica server.
+        if (server?.GetBool("RepEnabled") != true)
+            return null;
+        return new ReplicationServerInfo { Enabled = true, ComputerName = server.GetString("ComputerName") ?? remoteServer };
     }
 
     public virtual void EnableVmReplication(string virtualMachineId, string replicaServer, VmReplication replication)

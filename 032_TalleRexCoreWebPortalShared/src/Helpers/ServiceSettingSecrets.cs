@@ -49,7 +49,7 @@ public static class ServiceSettingSecrets
 
     public static Dictionary<string, string> Blank(IReadOnlyDictionary<string, string> stored)
     {
-        var result = new Dictionary<string, string>(stored.Count);
+        var result = new Dictionary<string, string>(stored.Count, StringComparer.OrdinalIgnoreCase);
 
         foreach (var (name, storedValue) in stored)
         {

@@ -165,6 +165,7 @@ public static partial class WebMapper
 	/// </summary>
 	/// <param name="source">The source.</param>
 	[return: NotNullIfNotNull(nameof(source))]
+	[MapProperty(nameof(ProvidersBase.Virtualization.VirtualMachine.BootFromCD), nameof(Dto.Settings.VirtualMachines.VirtualMachineUi.BootFromCd))]
 	public static partial Dto.Settings.VirtualMachines.VirtualMachineUi? ToVirtualMachineUi(ProvidersBase.Virtualization.VirtualMachine? source);
 
 	/// <summary>

@@ -681,6 +681,8 @@ foreach ($rule in $MailFlowRuleKinds) {
     Set-Item "function:script:Disable-$rule" $MailFlowCommand
 }
 foreach ($seeded in $MailFlowSeeded) { Set-Item "function:script:Get-$seeded" $MailFlowCommand }
+# A journal rule is also made by the journaling add page.
+Set-Item "function:script:New-JournalRule" $MailFlowCommand
 
 # The tenant's organization configuration, as the store holds it over a new tenant's.
 function Get-MailFlowSingleton([string]$Kind) {
@@ -815,7 +817,7 @@ function Set-KindItem([string]$Kind, [object[]]$Arguments) {
     $item = Find-Item (Get-KindItems $store $Kind) $named.Identity
     if ($named.Name -and $named.Name -ne $item.Name -and ((Get-KindItems $store $Kind) | Where-Object { $_.Name -eq $named.Name })) { throw "The object '$($named.Name)' already exists." }
     if ($Kind -eq 'RetentionPolicy') { foreach ($tag in @($named.Tags | Where-Object { $_ })) { $null = Find-Item (Get-KindItems $store RetentionPolicyTag) $tag } }
-    # A group's addresses: @{Add=..}/@{Remove=..} as secondary ones; PrimaryEmailAddress makes one the primary.
+    # A group's addresses: @{Add=..}/@{Remove=..} as secondary ones; PrimarySmtpAddress makes one the primary.
     $addresses = [System.Collections.Generic.List[string]]@($item.EmailAddresses | Where-Object { $_ })
     if ($named.EmailAddresses -is [hashtable]) {
         foreach ($a in @($named.EmailAddresses['Add'])) { if ($a) { Test-NameTaken $store $null $a; $addresses.Add("smtp:$a") } }
@@ -823,11 +825,11 @@ function Set-KindItem([string]$Kind, [object[]]$Arguments) {
         $named.Remove('EmailAddresses')
         $item | Add-Member EmailAddresses @($addresses) -Force
     }
-    if ($named.PrimaryEmailAddress) {
-        $primary = $named.PrimaryEmailAddress
+    if ($named.PrimarySmtpAddress) {
+        $primary = $named.PrimarySmtpAddress
         $item | Add-Member EmailAddresses @(@("SMTP:$primary") + @($addresses | Where-Object { ($_ -replace '^smtp:', '') -ne $primary } | ForEach-Object { $_ -creplace '^SMTP:', 'smtp:' })) -Force
         $item | Add-Member PrimarySmtpAddress $primary -Force
-        $named.Remove('PrimaryEmailAddress')
+        $named.Remove('PrimarySmtpAddress')
     }
     Set-ItemFields $item $named
     Save-Store $store

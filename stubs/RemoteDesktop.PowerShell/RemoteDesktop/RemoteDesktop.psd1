@@ -7,7 +7,7 @@
     FunctionsToExport = @('New-RDSessionCollection', 'Get-RDSessionCollection', 'Add-RDSessionHost', 'Get-RDSessionHost',
         'Set-RDSessionCollectionConfiguration', 'Get-RDSessionCollectionConfiguration', 'New-RDRemoteApp', 'Get-RDRemoteApp',
         'Remove-RDRemoteApp', 'Set-RDRemoteApp', 'Remove-RDSessionHost', 'Set-RDSessionHost', 'Add-RDServer', 'Remove-RDServer', 'Remove-RDSessionCollection',
-        'Get-RDDeploymentGatewayConfiguration', 'Get-RDAvailableApp', 'Get-RDRemoteDesktop', 'Set-RDRemoteDesktop', 'Get-RDUserSession', 'Invoke-RDUserLogoff', 'Get-CimInstance',
+        'Get-RDDeploymentGatewayConfiguration', 'Get-RDAvailableApp', 'Get-RDRemoteDesktop', 'Set-RDRemoteDesktop', 'Get-RDUserSession', 'Invoke-RDUserLogoff', 'Send-RDUserMessage', 'Get-CimInstance',
         'Test-WSMan')
     CmdletsToExport   = @()
     AliasesToExport   = @()

@@ -1,8 +1,8 @@
 # Stand-in for the RemoteDesktop PowerShell module (Windows Server Remote Desktop Services), for running the RDS
 # provider (RemoteDesktopServicesProvider) off Windows. It answers only the cmdlets and parameters of the provider's
 # paths where a session host joins the deployment (and leaves it), a collection is created with it, gets and loses
-# hosts, applications (their user groups) and users, its hosts take or refuse new connections, it is read back and
-# removed, and the deployment's gateway is read; with them the few Windows-only cmdlets those paths call from other
+# hosts, applications (their user groups) and users, its hosts take or refuse new connections, its users' sessions are
+# sent a message or logged off, it is read back and removed, and the deployment's gateway is read; with them the few Windows-only cmdlets those paths call from other
 # modules (Test-WSMan); ServerManager's feature cmdlets are the ServerManager stand-in's (stubs/ServerManager.PowerShell),
 # the ActiveDirectory and GroupPolicy cmdlets (computers, OUs, GPOs) the ActiveDirectory stand-in's
 # (stubs/ActiveDirectory.PowerShell). The deployment (its servers and their roles, collections, their hosts, user
@@ -289,6 +289,19 @@ function Invoke-RDUserLogoff {
     $left = @($sessions | Where-Object { -not ($_.HostServer -eq $HostServer -and [int]$_.UnifiedSessionId -eq $UnifiedSessionID) })
     if ($left.Count -eq $sessions.Count) { throw "The session $UnifiedSessionID is not found on $HostServer." }
     $store.Sessions = $left
+    Save-Store $store
+}
+
+# A message to the session's user, kept with the session (its Messages: MessageTitle, MessageBody). A session that the
+# host doesn't have is refused.
+function Send-RDUserMessage {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$HostServer, [Parameter(Mandatory)][int]$UnifiedSessionID, [Parameter(Mandatory)][string]$MessageTitle,
+        [Parameter(Mandatory)][string]$MessageBody, [string]$ConnectionBroker)
+    $store = Read-Store
+    $session = @($store.Sessions | Where-Object { $_ -and $_.HostServer -eq $HostServer -and [int]$_.UnifiedSessionId -eq $UnifiedSessionID }) | Select-Object -First 1
+    if (-not $session) { throw "The session $UnifiedSessionID is not found on $HostServer." }
+    $session['Messages'] = @($session['Messages'] | Where-Object { $_ }) + @{ MessageTitle = $MessageTitle; MessageBody = $MessageBody }
     Save-Store $store
 }
 

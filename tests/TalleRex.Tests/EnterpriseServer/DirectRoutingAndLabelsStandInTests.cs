@@ -137,6 +137,22 @@ public class DirectRoutingAndLabelsStandInTests : IAsyncLifetime
         await Assert.ThrowsAnyAsync<Exception>(() => page.CreatePstnGateway(space, tenant));
     }
 
+    /// <summary>Teams names the policy "Tag:Renvedor-ACME"; the tenant keeps the plain name of the one it made.</summary>
+    [Fact]
+    public async Task A_voice_routing_policy_made_from_the_page_reads_present()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, _, tenant) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var proxies = Proxies(scope, alpha, out var accessor);
+        var page = new VoicePbxController(proxies, new AuthorizedUserProvider(accessor, proxies), null!);
+        await page.EnsurePstnUsage(space, tenant);
+
+        var status = await page.CreateVoiceRoutingPolicy(space, tenant);
+
+        Assert.Equal(PbxVoicePolicyStatusUi.Present, status.VoiceRoutingPolicy.Status);
+    }
+
     [Fact]
     public async Task Default_labels_are_made_under_their_parent_published_in_a_policy_and_a_later_label_joins_it()
     {

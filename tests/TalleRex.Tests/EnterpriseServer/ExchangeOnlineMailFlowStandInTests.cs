@@ -100,6 +100,21 @@ public class ExchangeOnlineMailFlowStandInTests : ExchangeOnlineStandInBase
         await Assert.ThrowsAnyAsync<Exception>(() => online.RemoveJournalingRuleAsync(itemId, "Archive Ann"));
     }
 
+    /// <summary>The journaling add page's step: the contact that reports go to, and the journal rule to it, listed beside the tenant's.</summary>
+    [Fact]
+    public async Task A_journal_contact_added_comes_with_its_journal_rule()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId, _) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = Online(scope, alpha);
+
+        await online.CreateJournalingRuleContactAsync(itemId, new ExchangeOnlineJournalingRuleContact { Name = "journal@vault.test" });
+
+        var rule = (await online.GetJournalingRulesAsync(itemId)).Single(r => r.Name == "journal@vault.test");
+        Assert.Equal(("journal@vault.test", "Global", true), (rule.JournalEmailAddress, rule.Scope, rule.Enabled));
+    }
+
     [Fact]
     public async Task Inbound_and_outbound_connectors_are_made_and_changed_and_the_inbound_one_removed()
     {

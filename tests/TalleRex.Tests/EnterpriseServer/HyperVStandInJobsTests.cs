@@ -248,10 +248,11 @@ public class HyperVStandInJobsTests : IAsyncLifetime
         var settings = new VmReplication { ReplicaFrequency = ReplicaFrequency.Minutes5, AdditionalRecoveryPoints = 2, VSSSnapshotFrequencyHour = 4, VhdToReplicate = [] };
         Assert.Null(vps.GetReplication(web));
 
-        // The replica host doesn't take replicas yet: refused.
+        // The replica host doesn't take replicas yet: refused, and it is no replica server.
         Assert.Contains("is not enabled as a Replica server", Assert.Single(vps.SetVmReplication(web, settings).ErrorCodes));
         using (var admin = db.Scope(1))
         {
+            Assert.Null(Service(admin).GetReplicaServer(serviceId, "hvreplica"));
             Assert.True(Service(admin).SetReplicaServer(serviceId, "hvreplica", "", @"D:\Replicas").IsSuccess);
             Assert.True(Service(admin).GetReplicaServer(serviceId, "hvreplica").Enabled);
         }

@@ -41,11 +41,14 @@ public class MicrosoftOnlineServices2ServiceTests
 
         public IEnumerable<string> Routes => Calls.Select(c => c.Route);
 
+        /// <summary>Bodies that a test gives a route in place of the ones below.</summary>
+        public Dictionary<string, string> Answers { get; } = new();
+
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var route = request.RequestUri!.AbsolutePath.Split('/')[^1];
             Calls.Add((route, request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)));
-            var body = route switch
+            var body = Answers.TryGetValue(route, out var answer) ? answer : route switch
             {
                 "CreateEnrollmentStatusPage" => "{\"Id\":\"esp-graph-1\"}",
                 "CreateEnrollmentStatusPageAssignment" => "{\"Id\":\"asg-1\"}",
@@ -242,5 +245,29 @@ public class MicrosoftOnlineServices2ServiceTests
         Assert.DoesNotContain("RegisterAndActivateM365BackupServiceApp", host.Routes);
         var progress = service.GetM365BackupTakeoverProgress(tenant.ItemId);
         Assert.Equal(("Preflight", 1, "sub-1", false), (progress.Stage, progress.RunCount, progress.SubscriptionId, progress.NeedsResume));
+    }
+
+    /// <summary>An activated billing policy of the panel's app, as Core.Server answers it, is usable: the takeover goes on to billing.</summary>
+    [Fact]
+    public void A_backup_takeover_goes_past_an_activated_billing_policy_of_the_panels_app()
+    {
+        using var db = new EsDatabase();
+        var tenant = Seed(db);
+        var ours = new TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.M365BackupBillingPolicy { IsOurApp = true, IsActivated = true, SubscriptionState = "Active" };
+        Assert.False(new TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.M365BackupBillingPolicy { IsOurApp = true, SubscriptionState = "Active" }.IsUsableForBackup);
+        var host = new MsolHost();
+        host.Answers["CheckM365BackupPreflight"] = "{\"CanProceed\":true}";
+        host.Answers["RegisterAndActivateM365BackupServiceApp"] = "{\"Status\":\"Active\"}";
+        host.Answers["EnsureM365BackupBillingPolicy"] = Newtonsoft.Json.JsonConvert.SerializeObject(
+            new TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.M365BackupBillingPolicyResult { Policies = [ours], OurPolicy = ours });
+        host.Answers["EnableM365BackupBilling"] = "{\"Succeeded\":false,\"ErrorMessage\":\"Billing refused\"}";
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(tenant.CustomerId, UserRole.User);
+
+        var result = Service(scope).RunM365BackupTakeover(tenant.ItemId, "code", "https://portal.test/cb", false, "sub-1", "rg-backup", "westeurope");
+
+        Assert.Equal((true, "Billing", "Billing refused"), (result.BillingPolicyUsable, result.Stage, result.ErrorMessage));
+        Assert.True(ours.IsUsableForBackup);
     }
 }

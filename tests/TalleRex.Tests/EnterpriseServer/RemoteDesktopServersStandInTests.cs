@@ -97,4 +97,22 @@ public partial class RemoteDesktopServiceTests
         Assert.Null(Json(deployment)["Collections"]!["Desk"]);
         Assert.Empty(rds.GetOrganizationRdsCollections(org.ItemId));
     });
+
+    [Fact]
+    public Task On_the_stand_ins_a_message_reaches_a_user_s_session_and_an_unknown_session_is_refused() => OnStandIns(async (deployment, _, _) =>
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db, typeof(TalleRex.Core.Providers.RemoteDesktopServices.Windows.RemoteDesktopServicesProvider));
+        var host = Host(db, org.ItemId, "rdsh01.acme.test");
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var rds = Rds(scope);
+        var collectionId = rds.AddRdsCollection(org.ItemId, new RdsCollection { Name = "Desk", Servers = [new RdsServer { Id = host }] });
+        var file = Json(deployment);
+        file["Sessions"] = JsonNode.Parse("""[ { "UserName": "ann", "DomainName": "ACME", "HostServer": "rdsh01.acme.test", "CollectionName": "Desk", "SessionId": 2, "UnifiedSessionId": 2 } ]""");
+        File.WriteAllText(deployment, file.ToJsonString());
+
+        Assert.True(rds.SendMessage([new RdsMessageRecipient { ComputerName = "rdsh01.acme.test", SessionId = "2" }], "Restart at six", org.ItemId, collectionId, "ann").IsSuccess);
+        Assert.Equal("Restart at six", Json(deployment)["Sessions"]![0]!["Messages"]![0]!["MessageBody"]!.GetValue<string>());
+        Assert.False(rds.SendMessage([new RdsMessageRecipient { ComputerName = "rdsh01.acme.test", SessionId = "9" }], "Restart at six", org.ItemId, collectionId, "ann").IsSuccess);
+    });
 }

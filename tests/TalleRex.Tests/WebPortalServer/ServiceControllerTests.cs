@@ -71,4 +71,28 @@ public class ServiceControllerTests
 
 		Assert.Equal((TalleRex.Core.WebPortal.Dto.Packages.ResourceGroupsUi.Os, "Unix"), (info.ResourceGroup, info.ProviderEditorControl));
 	}
+
+	/// <summary>The settings editor saves its keys lower-cased: a Hyper-V service saved in replica server mode is offered as one.</summary>
+	[Fact]
+	public async Task A_service_saved_as_a_replica_server_is_offered_in_the_replica_dropdown()
+	{
+		var (servers, serverAnswers) = Answering<IServerController>();
+		serverAnswers.Values["GetServiceInfo"] = new ServiceInfo { ServerName = "hv02", ProviderId = 7 };
+		serverAnswers.Values["GetProvider"] = new ProviderInfo();
+		serverAnswers.Values["GetResourceGroup"] = new ResourceGroupInfo { GroupName = "VPS2016" };
+		var services = new DataTable();
+		services.Columns.Add("ServiceID", typeof(int));
+		services.Columns.Add("FullServiceName", typeof(string));
+		services.Rows.Add(4, "hv02 - Hyper-V");
+		var dataSet = new DataSet();
+		dataSet.Tables.Add(services);
+		serverAnswers.Values["GetRawServicesByGroupName"] = dataSet;
+		serverAnswers.Values["GetServiceSettings"] = new[] { new TalleRex.Providers.Base.Common.KeyValue { Key = "replicamode", Value = "ReplicaServer" } };
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
+		proxyAnswers.Values["get_Servers"] = new esServers(servers, null!, new SecurityContext());
+
+		var offered = await new ServiceController(proxies, new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request() }, null)).GetReplicaServices(3);
+
+		Assert.Equal("hv02 - Hyper-V", Assert.Single(offered).Value);
+	}
 }

@@ -97,11 +97,13 @@ public class EmptyUiEnumMappingTests
 	[Fact]
 	public void Virtual_machine_states_map_by_name()
 	{
-		var vm = WebMapper.ToVirtualMachineUi(new VirtualMachine { Name = "vm1", State = VirtualMachineState.Starting, ReplicationState = ReplicationState.NotReplicated, Heartbeat = OperationalStatus.LostCommunication });
+		var vm = WebMapper.ToVirtualMachineUi(new VirtualMachine { Name = "vm1", State = VirtualMachineState.Starting, ReplicationState = ReplicationState.NotReplicated, Heartbeat = OperationalStatus.LostCommunication, BootFromCD = true });
 
 		Assert.Equal(OperationalStatusUi.LostCommunication, vm!.Heartbeat);
 		Assert.Equal(VirtualMachineStateUi.Starting, vm.State);
 		// a machine that isn't replicated is not shown as suspended (the replication tab offers Resume for that)
 		Assert.Equal(ReplicationStateUi.NotReplicated, vm.ReplicationState);
+		// the machine's page reads its boot order as BootFromCd
+		Assert.True(vm.BootFromCd);
 	}
 }

@@ -124,10 +124,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
         {
             if (IsReplicaServer)
             {
-                // In replica server mode the flag is set from whether a replica server already
-                // exists. That result then drives the "ReplicaError" message in the replication
-                // panel.
-                _showReplicaError = await ServiceController.IsReplicaServerExist(ServiceId, Model.ServerName);
+                // In replica server mode the "ReplicaError" message shows while the host is no
+                // replica server yet.
+                _showReplicaError = !await ServiceController.IsReplicaServerExist(ServiceId, Model.ServerName);
             }
 
             // Thumbprints are offered as a dropdown only for the 2012 provider in replica mode.

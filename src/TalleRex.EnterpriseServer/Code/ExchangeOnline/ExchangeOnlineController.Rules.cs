@@ -548,7 +548,8 @@ public partial class ExchangeOnlineController
         Change(itemId, "CREATE_JOURNALING_RULE", "", (p, c) => p.CreateJournalingRule(c, rule));
 
     /// <summary>
-    /// Makes the mail contact that journal reports go to (named by its address) unless the tenant has one with that address.
+    /// Makes the mail contact that journal reports go to (named by its address) unless the tenant has one with that address,
+    /// and the journal rule, of the same name, that sends the tenant's mail to it.
     /// </summary>
     public void CreateJournalingRuleContact(int itemId, ExchangeOnlineJournalingRuleContact contact)
     {
@@ -559,6 +560,7 @@ public partial class ExchangeOnlineController
         {
             if (!p.ContactExistWithEmail(c, email))
                 p.CreateContact(c, new global::TalleRex.Providers.Base.ExchangeOnlineServices.Contacts.ExchangeOnlineCreateContact { Name = email, Email = email });
+            p.CreateJournalingRule(c, new ExchangeOnlineJournalingRule { Name = email, JournalEmailAddress = email, Scope = "Global", Enabled = true });
         });
     }
 

@@ -13,5 +13,7 @@ public class M365BackupBillingPolicy
     public bool IsActivated { get; set; }
     public string SubscriptionState { get; set; }
     public bool IsOurApp { get; set; }
-    public bool IsUsableForBackup { get; set; }
+    /// <summary>Activated by SharePoint, its subscription active (or not reported).</summary>
+    public bool IsUsableForBackup => IsActivated && (string.IsNullOrEmpty(SubscriptionState)
+        || string.Equals(SubscriptionState, "Active", StringComparison.OrdinalIgnoreCase) || string.Equals(SubscriptionState, "Enabled", StringComparison.OrdinalIgnoreCase));
 }

@@ -16,5 +16,5 @@ public class M365BackupBillingPolicyResult
     public bool Created { get; set; }
     public string AdminUrl { get; set; }
     public string ErrorMessage { get; set; }
-    public bool Succeeded { get; set; }
+    public bool Succeeded => string.IsNullOrEmpty(ErrorMessage);
 }

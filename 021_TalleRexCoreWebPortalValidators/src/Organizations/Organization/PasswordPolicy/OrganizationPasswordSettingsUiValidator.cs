@@ -16,7 +16,8 @@ namespace TalleRex.Core.WebPortal.Validators.Organizations.Organization.Password
 			When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy != null, () =>
 			{
 				RuleFor(passwordSettingsUi => passwordSettingsUi.MinimumLength)
-					.GreaterThanOrEqualTo(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.MinLength);
+					.GreaterThanOrEqualTo(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.MinLength)
+					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.MinLength != null);
 
 				// When the global policy requires complexity the organisation cannot turn it off,
 				// and the translated message replaces the default one.
@@ -26,18 +27,19 @@ namespace TalleRex.Core.WebPortal.Validators.Organizations.Organization.Password
 					.WithMessage(loc["PasswordComplexityRequired"]);
 
 				// Symbol, uppercase and number minimums apply only while the global policy
-				// requires complexity, so they are ignored otherwise.
+				// requires complexity, so they are ignored otherwise; a minimum the global policy
+				// leaves empty is no rule.
 				RuleFor(passwordSettingsUi => passwordSettingsUi.SymbolsCount)
 					.GreaterThanOrEqualTo(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.MinSymbols)
-					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.PasswordComplexityEnabled);
+					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.PasswordComplexityEnabled && passwordSettingsUi.GlobalPolicy.MinSymbols != null);
 
 				RuleFor(passwordSettingsUi => passwordSettingsUi.UppercaseLettersCount)
 					.GreaterThanOrEqualTo(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.MinUpperCase)
-					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.PasswordComplexityEnabled);
+					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.PasswordComplexityEnabled && passwordSettingsUi.GlobalPolicy.MinUpperCase != null);
 
 				RuleFor(passwordSettingsUi => passwordSettingsUi.NumbersCount)
 					.GreaterThanOrEqualTo(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.MinNumbers)
-					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.PasswordComplexityEnabled);
+					.When(passwordSettingsUi => passwordSettingsUi.GlobalPolicy.PasswordComplexityEnabled && passwordSettingsUi.GlobalPolicy.MinNumbers != null);
 			});
 		}
 	}

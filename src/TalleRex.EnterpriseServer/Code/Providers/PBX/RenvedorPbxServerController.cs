@@ -611,7 +611,8 @@ public class RenvedorPbxServerController : IRenvedorPbxServerController
         }
         Judge(status.VoiceRoute, r != null);
 
-        var p = snapshot.VoiceRoutingPolicies?.FirstOrDefault(x => Same(x.Identity, policy));
+        // Teams names a policy that is not the global one "Tag:<name>"; one made here is kept by its plain name.
+        var p = snapshot.VoiceRoutingPolicies?.FirstOrDefault(x => Same(x.Identity, policy) || Same(x.Identity, "Tag:" + policy));
         if (p != null && p.OnlinePstnUsages?.Any(x => Same(x, PstnUsageName)) != true)
             status.VoiceRoutingPolicy.Issues.Add($"The policy lacks the PSTN usage {PstnUsageName}.");
         Judge(status.VoiceRoutingPolicy, p != null);
