@@ -53,6 +53,30 @@ public class SmarterMail100 : HostingServiceProviderBase, IMailServer
         return !string.IsNullOrEmpty(admin.Token);
     }
 
+    /// <summary>A space's mail accounts follow its status: enabled or disabled on the host.</summary>
+    public override void ChangeServiceItemsState(ServiceProviderItem[] items, bool enabled)
+    {
+        foreach (var item in (items ?? []).OfType<MailAccount>())
+        {
+            if (GetAccount(item.Name) is not { } account)
+                continue;
+            account.Enabled = enabled;
+            account.UseExistingPassword = true;
+            UpdateAccount(account);
+        }
+    }
+
+    /// <summary>A deleted space's mail domains go with their users; accounts in a domain that stays go one by one.</summary>
+    public override void DeleteServiceItems(ServiceProviderItem[] items)
+    {
+        var domains = (items ?? []).OfType<MailDomain>().Select(d => d.Name).Where(DomainExists).ToList();
+        foreach (var account in (items ?? []).OfType<MailAccount>())
+            if (!domains.Contains(DomainOf(account.Name), StringComparer.OrdinalIgnoreCase) && AccountExists(account.Name))
+                DeleteAccount(account.Name);
+        foreach (var domain in domains)
+            DeleteDomain(domain);
+    }
+
     #region Domains
 
     public bool DomainExists(string domainName) =>

@@ -3,6 +3,7 @@ using System.Runtime.Versioning;
 using Microsoft.Win32;
 using TalleRex.Core.Providers.Web.IIs.Common;
 using TalleRex.Providers.Base.Common;
+using TalleRex.Providers.Base.FTP;
 using TalleRex.Providers.Base.Web;
 
 namespace TalleRex.Core.Providers.Web.IIs
@@ -22,6 +23,32 @@ namespace TalleRex.Core.Providers.Web.IIs
         {
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\InetStp"))
                 return key?.GetValue("MajorVersion") is int major && major >= 10;
+        }
+
+        /// <summary>
+        /// A space's items follow its status: its sites are started or stopped, its FTP accounts' users may sign in or not.
+        /// </summary>
+        public override void ChangeServiceItemsState(ServiceProviderItem[] items, bool enabled)
+        {
+            foreach (var item in items ?? [])
+            {
+                if (item is WebSite site)
+                    ChangeSiteState(site.SiteId ?? site.Name, enabled ? ServerState.Started : ServerState.Stopped);
+                else if (item is FtpAccount account)
+                    SetAccountEnabled(account.Name, enabled);
+            }
+        }
+
+        /// <summary>A deleted space's sites and FTP accounts go; a site that is no longer here is passed over.</summary>
+        public override void DeleteServiceItems(ServiceProviderItem[] items)
+        {
+            foreach (var item in items ?? [])
+            {
+                if (item is WebSite site && SiteExists(site.SiteId ?? site.Name))
+                    DeleteSite(site.SiteId ?? site.Name, false);
+                else if (item is FtpAccount account)
+                    DeleteAccount(account.Name);
+            }
         }
 
         public ApplicationPoolInfo[] GetAllApplicationPools()

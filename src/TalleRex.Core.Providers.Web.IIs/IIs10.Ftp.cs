@@ -215,12 +215,14 @@ namespace TalleRex.Core.Providers.Web.IIs
         }
 
         /// <summary>The account's IIS Manager user may no longer sign in.</summary>
-        public void DisableAccount(FtpAccount account)
+        public void DisableAccount(FtpAccount account) => SetAccountEnabled(account.Name, false);
+
+        private void SetAccountEnabled(string accountName, bool enabled)
         {
             using (var srvman = webObjectsSvc.GetServerManager())
             {
-                var user = FindElement(Credentials(srvman), "add", "name", account.Name) ?? throw new InvalidOperationException($"FTP account '{account.Name}' is not found.");
-                user["enabled"] = false;
+                var user = FindElement(Credentials(srvman), "add", "name", accountName) ?? throw new InvalidOperationException($"FTP account '{accountName}' is not found.");
+                user["enabled"] = enabled;
                 srvman.CommitChanges();
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -101,6 +102,27 @@ internal static class SpaceItems
         db.ServiceItemProperties.RemoveRange(db.ServiceItemProperties.Where(p => p.ItemID == itemId));
         db.ServiceItems.RemoveRange(db.ServiceItems.Where(i => i.ItemID == itemId));
         db.SaveChanges();
+    }
+
+    /// <summary>
+    /// The item as Core.Server's ServiceProvider calls take it: its type's name, and its ids, name and stored properties
+    /// that its type can take, as "Name=Value"; null where the type is none of the providers' item classes.
+    /// </summary>
+    public static SoapServiceProviderItem? Wrap(EnterpriseServerContext db, ServiceItemsEntity item, string typeName)
+    {
+        var type = Type.GetType(typeName, false);
+        if (type == null || !typeof(ServiceProviderItem).IsAssignableFrom(type))
+            return null;
+        bool Takes(string name) => type.GetProperty(name) is { CanWrite: true } p
+            && (Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType) is var t && (t.IsPrimitive || t.IsEnum || t == typeof(string));
+        var values = new Dictionary<string, string>(Properties(db, item.ItemID), StringComparer.Ordinal)
+        {
+            [nameof(ServiceProviderItem.Id)] = item.ItemID.ToString(CultureInfo.InvariantCulture),
+            [nameof(ServiceProviderItem.Name)] = item.ItemName ?? "",
+            [nameof(ServiceProviderItem.PackageId)] = (item.PackageID ?? 0).ToString(CultureInfo.InvariantCulture),
+            [nameof(ServiceProviderItem.ServiceId)] = (item.ServiceID ?? 0).ToString(CultureInfo.InvariantCulture),
+        };
+        return new SoapServiceProviderItem { TypeName = typeName, Properties = values.Where(v => Takes(v.Key)).Select(v => $"{v.Key}={v.Value}").ToArray() };
     }
 
     /// <summary>The item's ids, name, group and date on the provider object.</summary>

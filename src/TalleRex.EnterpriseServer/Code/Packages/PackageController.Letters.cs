@@ -1,7 +1,17 @@
 using System;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Code.FtpServers;
+using TalleRex.EnterpriseServer.Code.MailServers;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.Providers.Base.FTP;
+using TalleRex.Providers.Base.Mail;
 
 namespace TalleRex.EnterpriseServer.Code.Packages;
 
@@ -12,12 +22,17 @@ namespace TalleRex.EnterpriseServer.Code.Packages;
 public partial class PackageController
 {
     /// <summary>
-    /// The space on the plan; its resources (domain, web site, FTP and mail accounts) are items on the providers'
-    /// hosts, which the servers and hosting services make, so only the space itself is made here.
+    /// The space on the plan and, with <paramref name="createResources"/>, its first resources, each made by the
+    /// service that makes it: the domain (with its web site where <paramref name="createWebSite"/>, for
+    /// <paramref name="hostName"/> where given), an FTP account (<paramref name="ftpAccountName"/>, else the owner's
+    /// name) and a mail account of the owner's name in the domain, both with a generated password. A resource that
+    /// its service refuses leaves the space, with the refusal in the task log.
     /// </summary>
     public PackageResult AddPackageWithResources(int userId, int planId, string spaceName, int statusId, bool sendLetter, bool createResources, string domainName, bool createWebSite, bool createFtpAccount, string ftpAccountName, bool createMailAccount, string hostName)
     {
         var result = AddPackage(userId, planId, spaceName, null!, statusId, DateTime.UtcNow);
+        if (result.Result > 0 && createResources && _services != null)
+            AddResources(result.Result, (domainName ?? "").Trim().ToLowerInvariant(), createWebSite, createFtpAccount, ftpAccountName, createMailAccount, hostName);
         if (result.Result > 0 && sendLetter)
         {
             var email = _db.Users.Where(u => u.UserID == userId).Select(u => u.Email).FirstOrDefault();
@@ -26,6 +41,44 @@ public partial class PackageController
         }
         return result;
     }
+
+    private void AddResources(int packageId, string domainName, bool createWebSite, bool createFtpAccount, string ftpAccountName, bool createMailAccount, string hostName)
+    {
+        var owner = _db.Packages.Where(p => p.PackageID == packageId).Join(_db.Users, p => p.UserID, u => u.UserID, (p, u) => u.Username).First();
+        var tasks = _services!.GetRequiredService<ITaskManager>();
+        void Refused(string resource, int code) =>
+            tasks.WriteWarning("HOSTING_SPACE", "ADD_RESOURCES", owner, $"The {resource} was not made: {BusinessErrorCodes.Localize(code)}", packageId.ToString());
+        if (domainName.Length > 0)
+        {
+            var domain = _services!.GetRequiredService<IServerController>().AddDomainWithProvisioning(packageId, domainName, DomainType.Domain,
+                createWebSite, false, 0, 0, true, false, hostName, false, false, false, false, false, false, false, false, false, false);
+            if (domain < 0)
+                Refused("domain " + domainName, domain);
+            else if (createMailAccount)
+            {
+                var mail = _services!.GetRequiredService<IMailServerController>().AddMailAccount(new MailAccount
+                {
+                    PackageId = packageId, Name = $"{owner}@{domainName}", Password = GeneratedPassword(), Enabled = true,
+                });
+                if (mail < 0)
+                    Refused("mail account", mail);
+            }
+        }
+        if (createFtpAccount)
+        {
+            var ftp = _services!.GetRequiredService<IFtpServerController>().AddFtpAccount(new FtpAccount
+            {
+                PackageId = packageId, Name = string.IsNullOrWhiteSpace(ftpAccountName) ? owner : ftpAccountName.Trim(),
+                Password = GeneratedPassword(), CanRead = true, CanWrite = true,
+            });
+            if (ftp < 0)
+                Refused("FTP account", ftp);
+        }
+    }
+
+    private static string GeneratedPassword() =>
+        RandomNumberGenerator.GetString("abcdefghijkmnpqrstuvwxyz", 6) + RandomNumberGenerator.GetString("ABCDEFGHJKLMNPQRSTUVWXYZ", 3)
+        + RandomNumberGenerator.GetString("23456789", 2) + RandomNumberGenerator.GetString("#$%&*+", 1);
 
     /// <summary>Replaces the [Name] fields of the template with the user's and the space's values.</summary>
     public string EvaluateUserPackageTempate(int userId, int packageId, string template)

@@ -6,7 +6,13 @@ using System.Text;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.Providers.Base.Common;
 
 namespace TalleRex.EnterpriseServer.Code.Packages;
 
@@ -325,8 +331,10 @@ public partial class PackageController
     }
 
     /// <summary>
-    /// Removes the space's records. A space that still holds service items, or spaces of its own, is refused: its items
-    /// live on the providers' hosts, which the servers service removes first.
+    /// Deletes the space with what it holds: its organizations (their Microsoft 365 users left in place for the
+    /// organizations of <paramref name="organizationIdsForLeaveO365Users"/>), its other items on their services' hosts,
+    /// its folder where <paramref name="deleteSpaceDirectory"/> asks, then its records. A space with spaces of its own
+    /// is refused.
     /// </summary>
     public int DeletePackage(int packageId, int[] organizationIdsForLeaveO365Users, bool deleteSpaceDirectory)
     {
@@ -337,8 +345,26 @@ public partial class PackageController
             return ErrorAccessDenied;
         if (_db.Packages.Any(p => p.ParentPackageID == packageId))
             return ErrorPackageHasNested;
-        if (_db.ServiceItems.Any(i => i.PackageID == packageId))
-            return ErrorPackageHasItems;
+        if (_services != null)
+        {
+            var organizations = _services.GetRequiredService<IOrganizationController>();
+            foreach (var orgItemId in _db.ServiceItems.Where(i => i.PackageID == packageId && _db.ExchangeOrganizations.Any(o => o.ItemID == i.ItemID)).Select(i => i.ItemID).ToList())
+            {
+                var result = organizations.DeleteOrganization(orgItemId, (organizationIdsForLeaveO365Users ?? []).Contains(orgItemId));
+                if (result < 0)
+                    return result;
+            }
+        }
+        var homeFolderType = typeof(Providers.Base.OS.HomeFolder).FullName!;
+        OnHosts([packageId], t => t.Disposable == true && !t.TypeName!.StartsWith(homeFolderType + ","), (proxy, items) => proxy.DeleteServiceItems(items));
+        if (deleteSpaceDirectory)
+            foreach (var folder in ItemsOf([packageId], t => t.TypeName!.StartsWith(homeFolderType + ",")))
+                ServiceProxyFactory.GetServiceProxy<OperatingSystemProxy>(_db, folder.Item.ServiceID!.Value).DeleteFile(folder.Item.ItemName);
+        var itemIds = _db.ServiceItems.Where(i => i.PackageID == packageId).Select(i => i.ItemID).ToList();
+        _db.ServiceItemProperties.RemoveRange(_db.ServiceItemProperties.Where(p => itemIds.Contains(p.ItemID)));
+        _db.ServiceItems.RemoveRange(_db.ServiceItems.Where(i => i.PackageID == packageId));
+        _db.Domains.RemoveRange(_db.Domains.Where(d => d.PackageID == packageId));
+        _db.PackageIPAddresses.RemoveRange(_db.PackageIPAddresses.Where(a => a.PackageID == packageId));
         _db.PackageQuotas.RemoveRange(_db.PackageQuotas.Where(q => q.PackageID == packageId));
         _db.PackageResources.RemoveRange(_db.PackageResources.Where(q => q.PackageID == packageId));
         _db.PackageServices.RemoveRange(_db.PackageServices.Where(q => q.PackageID == packageId));
@@ -351,7 +377,10 @@ public partial class PackageController
         return 0;
     }
 
-    /// <summary>Sets the status of the space and of the spaces nested in it.</summary>
+    /// <summary>
+    /// Sets the status of the space and of the spaces nested in it; their suspendable items follow on their hosts
+    /// (enabled when active, else disabled).
+    /// </summary>
     public int ChangePackageStatus(int packageId, PackageStatus status)
     {
         var entity = FindPackage(packageId);
@@ -360,6 +389,7 @@ public partial class PackageController
         if (!CanAccessPackage(entity))
             return ErrorAccessDenied;
         var ids = NestedPackageIds(packageId);
+        OnHosts(ids, t => t.Suspendable == true, (proxy, items) => proxy.ChangeServiceItemsState(items, status == PackageStatus.Active));
         foreach (var p in _db.Packages.Where(p => ids.Contains(p.PackageID)).ToList())
         {
             p.StatusID = (int)status;
@@ -367,6 +397,26 @@ public partial class PackageController
         }
         _db.SaveChanges();
         return 0;
+    }
+
+    /// <summary>The items of the spaces whose type the filter takes, with their types' names.</summary>
+    private List<(ServiceItemsEntity Item, string TypeName)> ItemsOf(List<int> packageIds, Func<ServiceItemTypesEntity, bool> types)
+    {
+        var typeNames = _db.ServiceItemTypes.Where(t => t.TypeName != null).ToList().Where(types).ToDictionary(t => t.ItemTypeID, t => t.TypeName!);
+        return _db.ServiceItems.Where(i => i.PackageID != null && packageIds.Contains(i.PackageID.Value) && i.ServiceID != null && i.ItemTypeID != null)
+            .OrderBy(i => i.ItemID).ToList()
+            .Where(i => typeNames.ContainsKey(i.ItemTypeID!.Value)).Select(i => (i, typeNames[i.ItemTypeID!.Value])).ToList();
+    }
+
+    /// <summary>Hands the spaces' items of the types that the filter takes to Core.Server, one call per item's service.</summary>
+    private void OnHosts(List<int> packageIds, Func<ServiceItemTypesEntity, bool> types, Action<ServiceProviderProxy, SoapServiceProviderItem[]> call)
+    {
+        foreach (var service in ItemsOf(packageIds, types).GroupBy(i => i.Item.ServiceID!.Value))
+        {
+            var items = service.Select(i => SpaceItems.Wrap(_db, i.Item, i.TypeName)).OfType<SoapServiceProviderItem>().ToArray();
+            if (items.Length > 0)
+                call(ServiceProxyFactory.GetServiceProxy<ServiceProviderProxy>(_db, service.Key), items);
+        }
     }
 
     #endregion

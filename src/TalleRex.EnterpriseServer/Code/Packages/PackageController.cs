@@ -16,14 +16,16 @@ namespace TalleRex.EnterpriseServer.Code.Packages;
 /// context. A space is reached through its owner (<see cref="SecurityContext.CanAccessUser"/>): a customer its own
 /// spaces, a reseller its customers', an administrator all. Reads of what the caller may not reach throw; changes
 /// answer <see cref="ErrorAccessDenied"/> and the other negative codes below, which the portal turns into API errors.
-/// Work on a provider's host (creating, moving or deleting the items on the server) belongs to the servers service;
-/// this class keeps the records.
+/// Work on a provider's host (creating or moving the items on the server) belongs to the servers service; a space's
+/// status and deletion reach its items through Core.Server's ServiceProvider calls of each item's service.
 /// </summary>
 public partial class PackageController : IPackageController
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
     private readonly System.ISystemController _systemController;
+    // The services that make a space's resources and its items on their hosts (they take this service in turn).
+    private readonly IServiceProvider? _services;
 
     public const int ErrorAccessDenied = -55;
     public const int ErrorPackageNotFound = -300;
@@ -38,8 +40,10 @@ public partial class PackageController : IPackageController
     public const int ErrorItemNotFound = -308;
     public const int ErrorServiceNotFound = -309;
 
-    public PackageController(EnterpriseServerContext db, SecurityContext security, System.ISystemController systemController)
+    public PackageController(EnterpriseServerContext db, SecurityContext security, System.ISystemController systemController,
+        IServiceProvider? services = null)
     {
+        _services = services;
         _db = db;
         _security = security;
         _systemController = systemController;

@@ -709,7 +709,9 @@ public partial class ServerController
 
     /// <summary>
     /// Adds the domain, points it at an existing site or mail domain of the space, and makes its DNS zone on the
-    /// space's DNS service when asked and the space has one. A new web site is the web service's work, not made here.
+    /// space's DNS service when asked and the space has one. With <paramref name="createWebSite"/> the web service
+    /// makes the domain's site (for <paramref name="hostName"/> where given, with SSL where asked); a site it refuses
+    /// leaves the domain, with the refusal in the task log.
     /// </summary>
     public int AddDomainWithProvisioning(int packageId, string domainName, DomainType domainType, bool createWebSite, bool enableSSLForWebSite, int pointWebSiteId, int pointMailDomainId, bool createDnsZone, bool allowSubDomains, string hostName, bool isAutoRenew, bool isUseForInstanceAliasHostnames, bool allowHypervHostnames, bool allowHypervForAllCustomers, bool excludeDomainFromDmarcAutoCorrection, bool cwDisableTicketCreationDkimDnsMissing, bool cwDisableTicketCreationSpfDnsMissing, bool cwDisableTicketCreationDmarcDnsMissing, bool cwDisableTicketCreationDkimSignatureNotConfigured, bool cwDisableTicketCreationDmarcRecordIsNonCompliant)
     {
@@ -726,7 +728,17 @@ public partial class ServerController
             CwDisableTicketCreationDkimSignatureNotConfigured = cwDisableTicketCreationDkimSignatureNotConfigured,
             CwDisableTicketCreationDmarcRecordIsNonCompliant = cwDisableTicketCreationDmarcRecordIsNonCompliant,
         };
-        return ProvisionDomain(packageId, domainName, domainType, pointWebSiteId, pointMailDomainId, createDnsZone, allowSubDomains, info);
+        var result = ProvisionDomain(packageId, domainName, domainType, pointWebSiteId, pointMailDomainId, createDnsZone, allowSubDomains, info);
+        if (result > 0 && createWebSite && domainType != DomainType.DomainPointer && _services?.GetService(typeof(WebServers.IWebServerController)) is WebServers.IWebServerController web)
+            web.AddWebSiteBackground(new Providers.Base.Web.WebSiteAddSettings
+            {
+                PackageId = packageId,
+                DomainId = result,
+                HostName = hostName,
+                EnableSslOnSiteCreation = enableSSLForWebSite,
+                LetsEncryptTermsAgreed = enableSSLForWebSite,
+            });
+        return result;
     }
 
     private int ProvisionDomain(int packageId, string domainName, DomainType domainType, int pointWebSiteId, int pointMailDomainId,

@@ -32,6 +32,8 @@ public partial class ServerController : IServerController
     private readonly SecurityContext _security;
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Packages.IPackageController _packages;
+    // The web service (which takes this service in turn), reached when a domain is added with its web site.
+    private readonly IServiceProvider? _services;
 
     public const int ErrorAccessDenied = -55;
     public const int ErrorServerNotFound = -700;
@@ -51,8 +53,9 @@ public partial class ServerController : IServerController
     private const string TaskSource = "SERVER";
 
     public ServerController(EnterpriseServerContext db, SecurityContext security, ITaskManager taskManager,
-        IPackageController packages)
+        IPackageController packages, IServiceProvider? services = null)
     {
+        _services = services;
         _db = db;
         _security = security;
         _taskManager = taskManager;
