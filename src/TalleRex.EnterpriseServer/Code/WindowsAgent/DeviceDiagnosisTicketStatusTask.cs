@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
@@ -38,10 +40,7 @@ public class DeviceDiagnosisTicketStatusTask : Scheduler.IScheduleTaskWork
             _tasks.Write("No open diagnosis ticket.");
             return;
         }
-        var api = ConnectWiseApi.Open(_db);
-        var found = (await api.List<CwTicket>("service/tickets", $"id in ({string.Join(",", tickets.Select(t => t.TicketId))})"))
-            .ToDictionary(t => t.Id);
-        var now = DateTime.UtcNow;
+        var found = await TakeStatus(_db, tickets);
         foreach (var ticket in tickets)
         {
             cancellation.ThrowIfCancellationRequested();
@@ -50,11 +49,30 @@ public class DeviceDiagnosisTicketStatusTask : Scheduler.IScheduleTaskWork
                 _tasks.WriteWarning(Scheduler.Source, TaskId, $"{ticket.TicketId}", $"Ticket #{ticket.TicketId} ({ticket.Summary}) is not in ConnectWise.", "");
                 continue;
             }
-            (ticket.LastStatusName, ticket.LastStatusCheckedUtc) = (cw.Status?.Name, now);
-            if (cw.ClosedFlag == true)
-                (ticket.IsTicketClosed, ticket.ClosedUtc) = (true, now);
             _tasks.Write($"Ticket #{ticket.TicketId} ({ticket.Summary}): {cw.Status?.Name}{(cw.ClosedFlag == true ? ", closed" : "")}");
         }
         _db.SaveChanges();
+    }
+
+    /// <summary>
+    /// The tickets take their status from ConnectWise (the administrator's policy), and those that ConnectWise closed
+    /// are closed; gives the ConnectWise tickets found. Not saved.
+    /// </summary>
+    internal static async Task<Dictionary<int, CwTicket>> TakeStatus(EnterpriseServerContext db, IReadOnlyCollection<DeviceDiagnosisTicketsEntity> tickets)
+    {
+        if (tickets.Count == 0)
+            return [];
+        var found = (await ConnectWiseApi.Open(db).List<CwTicket>("service/tickets", $"id in ({string.Join(",", tickets.Select(t => t.TicketId))})"))
+            .ToDictionary(t => t.Id);
+        var now = DateTime.UtcNow;
+        foreach (var ticket in tickets)
+        {
+            if (!found.TryGetValue(ticket.TicketId, out var cw))
+                continue;
+            (ticket.LastStatusName, ticket.LastStatusCheckedUtc) = (cw.Status?.Name, now);
+            if (cw.ClosedFlag == true)
+                (ticket.IsTicketClosed, ticket.ClosedUtc) = (true, now);
+        }
+        return found;
     }
 }

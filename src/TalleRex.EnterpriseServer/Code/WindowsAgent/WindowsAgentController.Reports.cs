@@ -122,10 +122,15 @@ public partial class WindowsAgentController
         };
     }
 
-    /// <summary>The tickets that the device's diagnoses were attached to.</summary>
+    /// <summary>The tickets that the device's diagnoses were attached to; on refresh the open ones first take their ConnectWise status.</summary>
     public async Task<List<DeviceTicketInfo>> GetDeviceTickets(int deviceId, bool refresh)
     {
         AccessibleDevice(deviceId);
+        if (refresh)
+        {
+            await DeviceDiagnosisTicketStatusTask.TakeStatus(_db, await _db.DeviceDiagnosisTickets.Where(t => t.DeviceId == deviceId && !t.IsTicketClosed).ToListAsync());
+            await _db.SaveChangesAsync();
+        }
         return (await _db.DeviceDiagnosisTickets.Where(t => t.DeviceId == deviceId).OrderByDescending(t => t.LastAppendedUtc ?? t.CreatedUtc).ToListAsync())
             .Select(t => new DeviceTicketInfo
             {

@@ -111,7 +111,16 @@ public partial class WindowsAgentController
         var query = AppDevicesOf(orgItemId, applicationId);
         var v = (searchInput ?? "").Trim().ToLower();
         if (v != "")
-            query = query.Where(d => d.Name.ToLower().Contains(v) || (d.FriendlyName != null && d.FriendlyName.ToLower().Contains(v)) || d.DeviceUsers.Any(u => u.Name.ToLower().Contains(v)));
+            query = (searchColumn ?? "").ToLowerInvariant() switch
+            {
+                "organizationid" => query.Where(d => d.ServiceItem.ItemName.ToLower().Contains(v)),
+                "devicename" => query.Where(d => d.Name.ToLower().Contains(v)),
+                "friendlyname" => query.Where(d => d.FriendlyName != null && d.FriendlyName.ToLower().Contains(v)),
+                "operatingsystem" => query.Where(d => d.DeviceInfo.OsCaption.ToLower().Contains(v)),
+                "appversion" => query.Where(d => d.Application.Any(a => a.Id == applicationId && a.Version.ToLower().Contains(v))),
+                "currentuser" => query.Where(d => d.DeviceUsers.Any(u => u.Name.ToLower().Contains(v))),
+                _ => query.Where(d => d.Name.ToLower().Contains(v) || (d.FriendlyName != null && d.FriendlyName.ToLower().Contains(v)) || d.DeviceUsers.Any(u => u.Name.ToLower().Contains(v))),
+            };
         var (column, desc) = SortOf(orderBy);
         query = column switch
         {

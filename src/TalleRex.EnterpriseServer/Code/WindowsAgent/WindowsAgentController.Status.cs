@@ -46,6 +46,10 @@ public partial class WindowsAgentController
     ];
 
     /// <summary>The devices of the list's status filter (all of them for a status that it doesn't count).</summary>
+    /// <summary>A device whose last heartbeat is older than this is orphaned.</summary>
+    private DateTime OrphanedSince() =>
+        DateTime.UtcNow.AddDays(-(Effective(null, false).GetValue(nameof(WinAgentSettingsKey.NumberOfDaysBeforeOrphaned)).IntValue is int d && d > 0 ? d : DefaultOrphanedDays));
+
     private IQueryable<DeviceEntity> WithStatus(IQueryable<DeviceEntity> query, DeviceFilterStatus status)
     {
         var online = DateTime.UtcNow - OnlineWindow;
@@ -54,7 +58,7 @@ public partial class WindowsAgentController
             case DeviceFilterStatus.AgentOnline: return query.Where(x => x.LastHeartbeat >= online);
             case DeviceFilterStatus.AgentOffline: return query.Where(x => x.LastHeartbeat < online);
             case DeviceFilterStatus.Orphaned:
-                var orphaned = DateTime.UtcNow.AddDays(-(Effective(null, false).GetValue(nameof(WinAgentSettingsKey.NumberOfDaysBeforeOrphaned)).IntValue is int d && d > 0 ? d : DefaultOrphanedDays));
+                var orphaned = OrphanedSince();
                 return query.Where(x => x.LastHeartbeat < orphaned);
             case DeviceFilterStatus.AntiVirusNotCompliant: return query.Where(x => !(x.DeviceInfo != null && x.DeviceInfo.IsAntivirusOptimal));
             case DeviceFilterStatus.FirewallNotCompliant: return query.Where(x => !(x.DeviceInfo != null && x.DeviceInfo.IsFirewallOptimal));

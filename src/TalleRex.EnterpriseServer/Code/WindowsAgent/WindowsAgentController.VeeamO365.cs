@@ -55,14 +55,35 @@ public partial class WindowsAgentController
 
     #region Map
 
-    /// <summary>The filtered devices placed by the geolocation of their external IP (those with none are left out).</summary>
+    /// <summary>
+    /// The filtered devices' markers: with the IP geolocation API on, those placed by the geolocation of their external
+    /// IP (those with none are left out); with it off, every one, which the portal places by its organization location.
+    /// </summary>
     public async Task<DeviceMapInfo[]> GetDevicesOnMapByFilter(DevicesFilterPaged filter, bool geoLocationApiEnabled)
     {
-        var located = FilteredDevices(filter).Where(d => d.IpGeolocationDataId != null).Select(d => d.IpGeolocationDataId);
-        return (await _db.IpGeolocationData.Where(g => located.Contains(g.Id) && g.LocationLatitude != null && g.LocationLongitude != null)
-                .Select(g => new { g.Id, g.LocationLatitude, g.LocationLongitude }).ToListAsync())
-            .Join(await located.ToListAsync(), g => (int?)g.Id, id => id, (g, _) => new DeviceMapInfo { Latitude = (decimal?)g.LocationLatitude, Longitude = (decimal?)g.LocationLongitude })
-            .ToArray();
+        var query = FilteredDevices(filter);
+        if (geoLocationApiEnabled)
+            query = query.Where(d => d.IpGeolocationDataId != null);
+        var rows = await query.Select(d => new
+        {
+            d.ID, d.Guid, d.Name, d.LastHeartbeat, ItemId = d.ItemID ?? 0, PackageId = d.ServiceItem.PackageID ?? 0, OrgName = d.ServiceItem.ItemName,
+            UserId = _db.Packages.Where(p => p.PackageID == d.ServiceItem.PackageID).Select(p => p.UserID).FirstOrDefault(), d.OrganizationLocationId, d.IpGeolocationDataId,
+            User = d.DeviceUsers.OrderByDescending(u => u.LastHeartbeat).Select(u => u.Name).FirstOrDefault(),
+        }).ToListAsync();
+        var geoIds = rows.Select(r => r.IpGeolocationDataId).ToList();
+        var points = geoLocationApiEnabled
+            ? await _db.IpGeolocationData.Where(g => geoIds.Contains(g.Id) && g.LocationLatitude != null && g.LocationLongitude != null)
+                .ToDictionaryAsync(g => g.Id, g => (Lat: (decimal?)g.LocationLatitude, Lon: (decimal?)g.LocationLongitude))
+            : [];
+        var (online, orphaned) = (DateTime.UtcNow - OnlineWindow, OrphanedSince());
+        return rows.Where(r => !geoLocationApiEnabled || points.ContainsKey(r.IpGeolocationDataId!.Value)).Select(r => new DeviceMapInfo
+        {
+            Id = r.ID, Guid = r.Guid, Name = r.Name, LastHeartbeat = r.LastHeartbeat, OrgItemId = r.ItemId, PackageId = r.PackageId, UserId = r.UserId,
+            OrganizationName = r.OrgName!, OrganizationLocationId = r.OrganizationLocationId, CurrentUser = r.User!,
+            Status = r.LastHeartbeat >= online ? "Online" : r.LastHeartbeat < orphaned ? "Orphaned" : "Offline",
+            Latitude = geoLocationApiEnabled ? points[r.IpGeolocationDataId!.Value].Lat : null,
+            Longitude = geoLocationApiEnabled ? points[r.IpGeolocationDataId!.Value].Lon : null,
+        }).ToArray();
     }
 
     #endregion
