@@ -27,7 +27,8 @@ public partial class HyperV2012R2
         return new VirtualHardDiskInfo
         {
             Name = System.IO.Path.GetFileName(path.Replace('\\', '/')),
-            Path = path
+            Path = path,
+            MaxInternalSize = vhd.GetInt("Size")
         };
     }
 

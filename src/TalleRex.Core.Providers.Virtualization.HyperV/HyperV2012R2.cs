@@ -203,7 +203,10 @@ public partial class HyperV2012R2 : HostingServiceProviderBase, IVirtualizationS
         return vm;
     }
 
-    /// <summary>New-VM with the name, generation, startup memory and system disk of vm.</summary>
+    /// <summary>
+    /// New-VM with the name, generation, startup memory and system disk of vm; its one adapter on the switch of vm's
+    /// first adapter, and Add-VMNetworkAdapter for the others.
+    /// </summary>
     protected virtual void NewVm(VirtualMachine virtualMachine, string server, PowerShellManager powerShellManager)
     {
         var command = new Command("New-VM");
@@ -212,9 +215,20 @@ public partial class HyperV2012R2 : HostingServiceProviderBase, IVirtualizationS
         command.Parameters.Add("MemoryStartupBytes", virtualMachine.RamSize * VirtualMachineHelper.Megabyte);
         if (!string.IsNullOrEmpty(virtualMachine.VirtualHardDrivePath))
             command.Parameters.Add("VHDPath", virtualMachine.VirtualHardDrivePath);
+        var adapters = virtualMachine.Adapters ?? Array.Empty<VirtualMachineNetworkAdapter>();
+        if (adapters.Length > 0)
+            command.Parameters.Add("SwitchName", adapters[0].SwitchName);
 
         var created = powerShellManager.Execute(command, true).FirstOrDefault();
         virtualMachine.VirtualMachineId = created?.GetString("Id");
+
+        foreach (var adapter in adapters.Skip(1))
+        {
+            var add = VmCommand("Add-VMNetworkAdapter", virtualMachine.Name);
+            add.Parameters.Add("Name", adapter.Name);
+            add.Parameters.Add("SwitchName", adapter.SwitchName);
+            powerShellManager.Execute(add, true);
+        }
     }
 
     /// <summary>Runs once a new VM has its settings; the Hyper-V host needs nothing more.</summary>

@@ -11,4 +11,6 @@ public class VirtualHardDiskInfo
     public string ControllerType { get; set; }
     public int ControllerNumber { get; set; }
     public int ControllerLocation { get; set; }
+    /// <summary>The size the disk offers its machine, in bytes.</summary>
+    public long MaxInternalSize { get; set; }
 }

@@ -2,8 +2,9 @@
 # (HyperV2012R2/HyperV2016) off Windows. It answers only the cmdlets and parameters that the provider's create, read,
 # list, start/stop, reboot, pause/resume, reset, checkpoint, delete, thumbnail and metering paths call, and those of a
 # machine's details (adapters, DVD drive, memory, firmware), rename, export, DVD insert/eject, snapshot
-# rename/restore/delete, the host's switches and replication. Machines, snapshots, switches and the replica servers'
-# settings are kept in a JSON file: HYPERV_STUB_DATA, else hyperv.json beside this module. No machine runs: a state is
+# rename/restore/delete, the host's switches and replication, a new machine's disk (made from a template's, grown) and
+# adapters, and the host's key-value pairs of a machine. Machines, snapshots, switches, the replica servers' settings and
+# the virtual hard disks are kept in a JSON file: HYPERV_STUB_DATA, else hyperv.json beside this module. No machine runs: a state is
 # what the last cmdlet set. -ComputerName is taken and ignored (one host), except by the replica server's settings,
 # which are kept by computer name (none: this one).
 
@@ -11,7 +12,8 @@ function Read-Store {
     $path = Get-StorePath
     if (Test-Path $path) { $data = Get-Content $path -Raw | ConvertFrom-Json } else { $data = $null }
     [pscustomobject]@{ Vms = @($data.Vms | Where-Object { $_ }); Snapshots = @($data.Snapshots | Where-Object { $_ })
-        Switches = @($data.Switches | Where-Object { $_ }); ReplicationServers = @($data.ReplicationServers | Where-Object { $_ }) }
+        Switches = @($data.Switches | Where-Object { $_ }); ReplicationServers = @($data.ReplicationServers | Where-Object { $_ })
+        Vhds = @($data.Vhds | Where-Object { $_ }) }
 }
 
 # Written beside and renamed over, so that a runspace reading meanwhile (the General tab's charts ask together) never
@@ -20,7 +22,7 @@ function Save-Store($store) {
     $path = Get-StorePath
     $temp = "$path.$([guid]::NewGuid()).tmp"
     ConvertTo-Json -Depth 6 -InputObject @{ Vms = @($store.Vms); Snapshots = @($store.Snapshots); Switches = @($store.Switches)
-        ReplicationServers = @($store.ReplicationServers) } | Set-Content -Path $temp
+        ReplicationServers = @($store.ReplicationServers); Vhds = @($store.Vhds) } | Set-Content -Path $temp
     Move-Item -Path $temp -Destination $path -Force
 }
 
@@ -54,18 +56,28 @@ function Get-VM {
     foreach ($vm in $vms) { if ($vm) { Out-Vm $vm } }
 }
 
+# A dynamic MAC address from Hyper-V's range.
+function New-MacAddress { '00155D' + (-join (1..6 | ForEach-Object { '{0:X}' -f (Get-Random -Maximum 16) })) }
+
+# The switch of that name, else refused.
+function Assert-Switch($store, [string]$SwitchName) {
+    if (-not ($store.Switches | Where-Object { $_.Name -eq $SwitchName })) { throw "Hyper-V was unable to find a virtual switch with name '$SwitchName'." }
+}
+
 function New-VM {
     param([Parameter(Mandatory)][string]$Name, [int]$Generation = 1, [long]$MemoryStartupBytes = 512MB, [string]$VHDPath,
-        [string[]]$ComputerName)
+        [string]$SwitchName, [string[]]$ComputerName)
     $store = Read-Store
-    # One network adapter, connected to no switch, with a dynamic address from Hyper-V's range; a first-generation
-    # machine has a DVD drive on its second IDE controller.
-    $mac = '00155D' + (-join (1..6 | ForEach-Object { '{0:X}' -f (Get-Random -Maximum 16) }))
+    if ($VHDPath -and -not (Test-Path -LiteralPath $VHDPath -PathType Leaf)) { throw "Failed to create the virtual machine '$Name': the file '$VHDPath' was not found." }
+    if ($SwitchName) { Assert-Switch $store $SwitchName }
+    # One network adapter, on the switch given (else none), with a dynamic address from Hyper-V's range; a
+    # first-generation machine has a DVD drive on its second IDE controller.
+    $mac = New-MacAddress
     $vm = [pscustomobject]@{
         Id = [guid]::NewGuid().ToString(); Name = $Name; State = 'Off'; Generation = $Generation; ProcessorCount = 1
         MemoryStartup = $MemoryStartupBytes; DynamicMemoryEnabled = $false; VHDPath = $VHDPath; ParentSnapshotId = $null
         CreationTime = [datetime]::UtcNow.ToString('o'); StartTime = $null; SecureBoot = 'On'; NumLockEnabled = $false
-        Adapters = @([pscustomobject]@{ Name = 'Network Adapter'; MacAddress = $mac; SwitchName = $null; DynamicMacAddressEnabled = $true })
+        Adapters = @([pscustomobject]@{ Name = 'Network Adapter'; MacAddress = $mac; SwitchName = $(if ($SwitchName) { $SwitchName } else { $null }); DynamicMacAddressEnabled = $true })
         DvdDrives = @(if ($Generation -eq 1) { [pscustomobject]@{ ControllerType = 'IDE'; ControllerNumber = 1; ControllerLocation = 0; Path = $null } })
         Replication = $null
     }
@@ -125,6 +137,82 @@ function Get-VMHardDiskDrive {
     if ($vm.VHDPath) {
         [pscustomobject]@{ Name = 'Hard Drive'; Path = $vm.VHDPath; ControllerType = 'IDE'; ControllerNumber = 0; ControllerLocation = 0 }
     }
+}
+
+# ---- Virtual hard disks: Get-, Convert-, Resize-, Mount-, Dismount-VHD ----
+# A disk is a file of the host; what the file holds is not read. The store's Vhds keep, by path, the size that the disk
+# offers (a file that none of them names, such as an OS template put in its folder, offers its own length, in one
+# partition), its type, its partitions and, while it is mounted, its disk number and the partitions' drive letters
+# (the Storage stand-in's Get-Disk, Get-Partition, Resize-Partition answer for a mounted disk from them).
+
+function Find-Vhd($store, [string]$Path) {
+    $vhd = $store.Vhds | Where-Object { $_.Path -eq $Path } | Select-Object -First 1
+    if ($vhd) { return $vhd }
+    if (-not (Test-Path -LiteralPath $Path -PathType Leaf)) { throw "The system cannot find the file '$Path'." }
+    $size = (Get-Item -LiteralPath $Path).Length
+    $vhd = [pscustomobject]@{ Path = $Path; Size = [long]$size; VhdType = 'Dynamic'; DiskNumber = $null; IsOffline = $false; IsReadOnly = $false
+        Partitions = @([pscustomobject]@{ PartitionNumber = 1; Size = [long]$size; DriveLetter = $null }) }
+    $store.Vhds = @($store.Vhds) + $vhd
+    $vhd
+}
+
+function Out-Vhd($vhd) {
+    [pscustomobject]@{ Path = $vhd.Path; Size = [long]$vhd.Size; FileSize = (Get-Item -LiteralPath $vhd.Path).Length; VhdType = $vhd.VhdType
+        VhdFormat = $(if ($vhd.Path -like '*.vhdx') { 'VHDX' } else { 'VHD' }); Attached = $null -ne $vhd.DiskNumber; DiskNumber = $vhd.DiskNumber }
+}
+
+function Get-VHD {
+    param([Parameter(Mandatory)][string]$Path, [string[]]$ComputerName)
+    Out-Vhd (Find-Vhd (Read-Store) $Path)
+}
+
+# A new disk file with the source's contents, size and partitions, of the type asked; its folder is made.
+function Convert-VHD {
+    param([Parameter(Mandatory)][string]$Path, [Parameter(Mandatory)][string]$DestinationPath, [string]$VHDType = 'Dynamic', [string[]]$ComputerName)
+    $store = Read-Store
+    $source = Find-Vhd $store $Path
+    if (Test-Path -LiteralPath $DestinationPath) { throw "The file '$DestinationPath' already exists." }
+    New-Item -ItemType Directory -Force -Path (Split-Path -Parent $DestinationPath) | Out-Null
+    Copy-Item -LiteralPath $Path -Destination $DestinationPath
+    $store.Vhds = @($store.Vhds) + [pscustomobject]@{ Path = $DestinationPath; Size = [long]$source.Size; VhdType = $VHDType; DiskNumber = $null
+        IsOffline = $false; IsReadOnly = $false; Partitions = @($source.Partitions | ForEach-Object { [pscustomobject]@{ PartitionNumber = $_.PartitionNumber; Size = [long]$_.Size; DriveLetter = $null } }) }
+    Save-Store $store
+}
+
+# The disk offers the new size; its partitions keep theirs, so it can't be made smaller than they take.
+function Resize-VHD {
+    param([Parameter(Mandatory)][string]$Path, [Parameter(Mandatory)][uint64]$SizeBytes, [string[]]$ComputerName)
+    $store = Read-Store
+    $vhd = Find-Vhd $store $Path
+    $used = 0; foreach ($p in @($vhd.Partitions)) { $used += [long]$p.Size }
+    if ($SizeBytes -lt $used) { throw "Failed to resize '$Path': the size $SizeBytes is less than the $used bytes that its partitions take." }
+    $vhd.Size = [long]$SizeBytes
+    Save-Store $store
+}
+
+# The disk gets the next disk number after the host's (0) and the mounted ones, its partitions the free drive letters from D.
+function Mount-VHD {
+    param([Parameter(Mandatory)][string]$Path, [switch]$Passthru, [string[]]$ComputerName)
+    $store = Read-Store
+    $vhd = Find-Vhd $store $Path
+    if ($null -ne $vhd.DiskNumber) { throw "The disk '$Path' is already mounted." }
+    $mounted = @($store.Vhds | Where-Object { $null -ne $_.DiskNumber })
+    $vhd.DiskNumber = 1 + (@($mounted | ForEach-Object { [int]$_.DiskNumber }) + 0 | Measure-Object -Maximum).Maximum
+    $taken = @($mounted | ForEach-Object { $_.Partitions } | ForEach-Object { $_.DriveLetter } | Where-Object { $_ })
+    $free = @([char[]](68..90) | ForEach-Object { [string]$_ } | Where-Object { $_ -notin $taken })
+    $i = 0; foreach ($p in @($vhd.Partitions)) { $p.DriveLetter = $free[$i++] }
+    Save-Store $store
+    if ($Passthru) { Out-Vhd $vhd }
+}
+
+function Dismount-VHD {
+    param([Parameter(Mandatory)][string]$Path, [string[]]$ComputerName)
+    $store = Read-Store
+    $vhd = Find-Vhd $store $Path
+    if ($null -eq $vhd.DiskNumber) { throw "The disk '$Path' is not mounted." }
+    $vhd.DiskNumber = $null
+    foreach ($p in @($vhd.Partitions)) { $p.DriveLetter = $null }
+    Save-Store $store
 }
 
 function Start-VM {
@@ -206,6 +294,11 @@ function Get-CimInstance {
     $store = Read-Store
     switch ($ClassName) {
         'Msvm_VirtualSystemManagementService' { @{ Name = 'vmms' } }
+        'Msvm_ComputerSystem' {
+            if ($Filter -notmatch "^Name='(.+)'$") { throw "The stand-in answers $ClassName by Name only." }
+            $id = $Matches[1]
+            if ($store.Vms | Where-Object { $_.Id -eq $id }) { @{ Name = $id } }
+        }
         'Msvm_VirtualSystemSettingData' {
             if ($Filter -notmatch "^InstanceID='Microsoft:(.+)'$") { throw "The stand-in answers $ClassName by InstanceID only." }
             $id = $Matches[1]
@@ -223,8 +316,28 @@ function Get-CimInstance {
 }
 
 # A running machine shows a black screen (RGB 5-6-5, two bytes a pixel); one that is off, or a snapshot, shows none.
+# The key-value pairs that the host gives a machine (Add-, Modify-, RemoveKvpItems, their DataItems embedded
+# Msvm_KvpExchangeDataItem instances) are kept with it, in its KvpItems: adding one of a name that is there fails
+# (return value 32773), changing one sets it.
 function Invoke-CimMethod {
     param([Parameter(Mandatory)]$InputObject, [Parameter(Mandatory)][string]$MethodName, [hashtable]$Arguments)
+    if ($MethodName -in 'AddKvpItems', 'ModifyKvpItems', 'RemoveKvpItems') {
+        $store = Read-Store
+        $vm = Find-Vm $store $null $Arguments.TargetSystem.Name
+        if (-not $vm) { return [pscustomobject]@{ ReturnValue = 32773 } }
+        $items = [Collections.Generic.List[object]]::new(); foreach ($i in @($vm.KvpItems | Where-Object { $_ })) { $items.Add($i) }
+        foreach ($text in $Arguments.DataItems) {
+            $x = ([xml]$text).INSTANCE
+            $name = ($x.PROPERTY | Where-Object { $_.NAME -eq 'Name' }).VALUE
+            $held = $items | Where-Object { $_.Name -eq $name } | Select-Object -First 1
+            if ($MethodName -eq 'AddKvpItems' -and $held) { return [pscustomobject]@{ ReturnValue = 32773 } }
+            if ($held) { [void]$items.Remove($held) }
+            if ($MethodName -ne 'RemoveKvpItems') { $items.Add([pscustomobject]@{ Name = $name; Data = [string]($x.PROPERTY | Where-Object { $_.NAME -eq 'Data' }).VALUE }) }
+        }
+        $vm | Add-Member -NotePropertyName KvpItems -NotePropertyValue @($items) -Force
+        Save-Store $store
+        return [pscustomobject]@{ ReturnValue = 0 }
+    }
     if ($MethodName -ne 'GetVirtualSystemThumbnailImage') { throw "The stand-in does not answer $MethodName." }
     $target = $Arguments.TargetSystem
     $vm = (Read-Store).Vms | Where-Object { $_.Id -eq $target.VMId }
@@ -256,6 +369,17 @@ function Get-VMNetworkAdapter {
             DynamicMacAddressEnabled = [bool]$a.DynamicMacAddressEnabled; IPAddresses = @()
             Status = $(if ($vm.State -eq 'Running' -and $a.SwitchName) { @('Ok') } else { @() }) }
     }
+}
+
+# Another adapter, on a switch of the host.
+function Add-VMNetworkAdapter {
+    param([Parameter(Mandatory)][string]$VMName, [string]$Name = 'Network Adapter', [string]$SwitchName, [string[]]$ComputerName)
+    $store = Read-Store
+    $vm = Find-Vm $store $VMName
+    if ($SwitchName) { Assert-Switch $store $SwitchName }
+    $vm.Adapters = @($vm.Adapters | Where-Object { $_ }) + [pscustomobject]@{ Name = $Name; MacAddress = (New-MacAddress)
+        SwitchName = $(if ($SwitchName) { $SwitchName } else { $null }); DynamicMacAddressEnabled = $true }
+    Save-Store $store
 }
 
 # A static address is twelve hexadecimal digits; -DynamicMacAddress gives the adapter back to the host's range.

@@ -6,7 +6,7 @@
     Description       = 'Plain stand-in for the Storage cmdlets that the storage providers call, each section on its own JSON store.'
     FunctionsToExport = @('Get-StoragePool', 'Get-StorageTier', 'Set-StorageTier', 'Resize-StorageTier', 'Get-StorageTierSupportedSize',
         'Get-VirtualDisk', 'Set-VirtualDisk', 'Resize-VirtualDisk', 'Remove-VirtualDisk', 'Get-Volume', 'Set-Volume', 'New-Volume',
-        'Get-Disk', 'Get-Partition', 'Get-PartitionSupportedSize', 'Resize-Partition')
+        'Get-Disk', 'Set-Disk', 'Get-Partition', 'Get-PartitionSupportedSize', 'Resize-Partition')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

@@ -273,9 +273,10 @@ function New-Volume {
 function Find-S2DDiskById($store, [string]$UniqueId) { $store.VirtualDisks.Values | Where-Object { $_.UniqueId -eq $UniqueId } | Select-Object -First 1 }
 
 function Get-Disk {
-    [CmdletBinding()]
-    param([Parameter(Mandatory, ValueFromPipeline)]$VirtualDisk)
+    [CmdletBinding(DefaultParameterSetName = 'Number')]
+    param([Parameter(Mandatory, ValueFromPipeline, ParameterSetName = 'VirtualDisk')]$VirtualDisk, [Parameter(ParameterSetName = 'Number')][Nullable[int]]$Number)
     process {
+        if ($PSCmdlet.ParameterSetName -eq 'Number') { Get-VhdDisk $Number; return }
         $d = Find-S2DDiskById (Read-S2DStore) $VirtualDisk.UniqueId
         if (-not $d) { Write-S2DError "No MSFT_Disk objects found for the virtual disk '$($VirtualDisk.FriendlyName)'."; return }
         [pscustomobject]@{ UniqueId = $d.UniqueId; FriendlyName = $d.FriendlyName; Size = [long]$d.Size; PartitionStyle = 'GPT'; OperationalStatus = 'Online' }
@@ -284,8 +285,9 @@ function Get-Disk {
 
 function Get-Partition {
     [CmdletBinding()]
-    param([Parameter(Mandatory, ValueFromPipeline)]$Disk)
+    param([Parameter(Mandatory, ValueFromPipeline, ParameterSetName = 'Disk')]$Disk, [Parameter(Mandatory, ParameterSetName = 'Number')][int]$DiskNumber)
     process {
+        if ($PSCmdlet.ParameterSetName -eq 'Number') { Get-VhdPartition $DiskNumber; return }
         $d = Find-S2DDiskById (Read-S2DStore) $Disk.UniqueId
         if (-not $d) { Write-S2DError "No MSFT_Disk objects found with property 'UniqueId' equal to '$($Disk.UniqueId)'."; return }
         foreach ($p in @($d.Partitions)) { [pscustomobject]@{ DiskId = $d.UniqueId; PartitionNumber = [int]$p.PartitionNumber; Type = $p.Type; Size = [long]$p.Size } }
@@ -303,8 +305,14 @@ function Find-S2DPartition($store, $InputObject) {
 
 function Get-PartitionSupportedSize {
     [CmdletBinding()]
-    param([Parameter(Mandatory, ValueFromPipeline)]$InputObject)
+    param([Parameter(Mandatory, ValueFromPipeline, ParameterSetName = 'InputObject')]$InputObject,
+        [Parameter(Mandatory, ParameterSetName = 'Number')][int]$DiskNumber, [Parameter(Mandatory, ParameterSetName = 'Number')][int]$PartitionNumber)
     process {
+        if ($PSCmdlet.ParameterSetName -eq 'Number') {
+            $found = Find-VhdPartition (Read-VhdStore) $DiskNumber $PartitionNumber
+            if ($found) { [pscustomobject]@{ SizeMin = [long]$found.Partition.Size; SizeMax = [long]$found.SizeMax } }
+            return
+        }
         $found = Find-S2DPartition (Read-S2DStore) $InputObject
         if (-not $found) { Write-S2DError "No MSFT_Partition objects found with property 'PartitionNumber' equal to '$($InputObject.PartitionNumber)'."; return }
         [pscustomobject]@{ SizeMin = [long]$found.Partition.Size; SizeMax = [long]$found.SizeMax }
@@ -313,8 +321,11 @@ function Get-PartitionSupportedSize {
 
 function Resize-Partition {
     [CmdletBinding()]
-    param([Parameter(Mandatory, ValueFromPipeline)]$InputObject, [Parameter(Mandatory)][uint64]$Size)
+    param([Parameter(Mandatory, ValueFromPipeline, ParameterSetName = 'InputObject')]$InputObject,
+        [Parameter(Mandatory, ParameterSetName = 'Number')][int]$DiskNumber, [Parameter(Mandatory, ParameterSetName = 'Number')][int]$PartitionNumber,
+        [Parameter(Mandatory)][uint64]$Size)
     process {
+        if ($PSCmdlet.ParameterSetName -eq 'Number') { Resize-VhdPartition $DiskNumber $PartitionNumber $Size; return }
         $store = Read-S2DStore
         $found = Find-S2DPartition $store $InputObject
         if (-not $found) { Write-S2DError "No MSFT_Partition objects found with property 'PartitionNumber' equal to '$($InputObject.PartitionNumber)'."; return }
@@ -324,4 +335,79 @@ function Resize-Partition {
         $found.Partition.Size = [long]$Size
         Save-S2DStore $store
     }
+}
+
+# ---- Disks and partitions of the mounted virtual hard disks (Hyper-V disk growth) ----
+# The Hyper-V provider's volume step after growing a machine's disk: a virtual hard disk mounted by the Hyper-V
+# stand-in's Mount-VHD is a disk of the host (its Location the file), kept in that stand-in's file (HYPERV_STUB_DATA,
+# else hyperv.json beside the Hyper-V module) with its partitions and their drive letters; Set-Disk brings it online
+# and writable, a partition grows up to the disk's size less its other partitions', never shrinks.
+
+function Get-VhdStorePath {
+    if ($env:HYPERV_STUB_DATA) { $env:HYPERV_STUB_DATA } else { Join-Path (Get-Module -ListAvailable Hyper-V | Select-Object -First 1).ModuleBase 'hyperv.json' }
+}
+
+function Read-VhdStore {
+    $path = Get-VhdStorePath
+    if ($path -and (Test-Path $path)) { Get-Content $path -Raw | ConvertFrom-Json } else { [pscustomobject]@{ Vhds = @() } }
+}
+
+function Save-VhdStore($store) {
+    $path = Get-VhdStorePath
+    $temp = "$path.$([guid]::NewGuid()).tmp"
+    ConvertTo-Json -Depth 6 -InputObject $store | Set-Content -Path $temp
+    Move-Item -Path $temp -Destination $path -Force
+}
+
+function Find-VhdDisk($store, [int]$Number) {
+    $d = @($store.Vhds) | Where-Object { $null -ne $_.DiskNumber -and [int]$_.DiskNumber -eq $Number } | Select-Object -First 1
+    if (-not $d) { Write-S2DError "No MSFT_Disk objects found with property 'Number' equal to '$Number'." }
+    $d
+}
+
+function Get-VhdDisk([Nullable[int]]$Number) {
+    $store = Read-VhdStore
+    $disks = if ($null -ne $Number) { @(Find-VhdDisk $store $Number) } else { @($store.Vhds) | Where-Object { $null -ne $_.DiskNumber } }
+    foreach ($d in $disks | Where-Object { $_ }) {
+        [pscustomobject]@{ Number = [int]$d.DiskNumber; Location = $d.Path; FriendlyName = 'Msft Virtual Disk'; Size = [long]$d.Size; PartitionStyle = 'GPT'
+            IsOffline = [bool]$d.IsOffline; IsReadOnly = [bool]$d.IsReadOnly; OperationalStatus = $(if ($d.IsOffline) { 'Offline' } else { 'Online' }) }
+    }
+}
+
+function Set-Disk {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][int]$Number, [Nullable[bool]]$IsOffline, [Nullable[bool]]$IsReadOnly)
+    $store = Read-VhdStore
+    $d = Find-VhdDisk $store $Number
+    if (-not $d) { return }
+    if ($null -ne $IsOffline) { $d.IsOffline = $IsOffline }
+    if ($null -ne $IsReadOnly) { $d.IsReadOnly = $IsReadOnly }
+    Save-VhdStore $store
+}
+
+# A partition without a drive letter shows the NUL character, as Get-Partition does.
+function Get-VhdPartition([int]$DiskNumber) {
+    $d = Find-VhdDisk (Read-VhdStore) $DiskNumber
+    foreach ($p in @($d.Partitions | Where-Object { $_ })) {
+        [pscustomobject]@{ DiskNumber = $DiskNumber; PartitionNumber = [int]$p.PartitionNumber; Size = [long]$p.Size; Type = 'Basic'
+            DriveLetter = $(if ($p.DriveLetter) { [char]$p.DriveLetter } else { [char]0 }) }
+    }
+}
+
+function Find-VhdPartition($store, [int]$DiskNumber, [int]$PartitionNumber) {
+    $d = Find-VhdDisk $store $DiskNumber
+    $p = @($d.Partitions) | Where-Object { $_ -and [int]$_.PartitionNumber -eq $PartitionNumber } | Select-Object -First 1
+    if (-not $p) { if ($d) { Write-S2DError "No MSFT_Partition objects found with property 'PartitionNumber' equal to '$PartitionNumber'." }; return }
+    $others = 0
+    foreach ($q in @($d.Partitions) | Where-Object { $_ -and [int]$_.PartitionNumber -ne $PartitionNumber }) { $others += [long]$q.Size }
+    @{ Disk = $d; Partition = $p; SizeMax = [long]$d.Size - $others }
+}
+
+function Resize-VhdPartition([int]$DiskNumber, [int]$PartitionNumber, [uint64]$Size) {
+    $store = Read-VhdStore
+    $found = Find-VhdPartition $store $DiskNumber $PartitionNumber
+    if (-not $found) { return }
+    if ($Size -gt $found.SizeMax -or $Size -lt [long]$found.Partition.Size) { Write-S2DError "The size $Size is not supported (from $($found.Partition.Size) to $($found.SizeMax))." 'StorageWMI 4097' 'InvalidArgument'; return }
+    $found.Partition.Size = [long]$Size
+    Save-VhdStore $store
 }

@@ -25,6 +25,7 @@ public class HyperVStandInJobsTests : IAsyncLifetime
     private string _url = null!;
     private string? _modulePath;
     private readonly string _store = Path.Combine(Path.GetTempPath(), "hyperv-jobs-" + Guid.NewGuid() + ".json");
+    private readonly string _host = Path.Combine(Path.GetTempPath(), "hyperv-jobs-host-" + Guid.NewGuid());
 
     public async Task InitializeAsync()
     {
@@ -45,6 +46,8 @@ public class HyperVStandInJobsTests : IAsyncLifetime
         await _core.DisposeAsync();
         Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
         File.Delete(_store);
+        if (Directory.Exists(_host))
+            Directory.Delete(_host, true);
     }
 
     /// <summary>Customer alpha's space on this Core.Server's Hyper-V service (and a second service, the replica host "hvreplica", that its ReplicaServerId names), its plan's VPS quotas unlimited.</summary>
@@ -63,7 +66,11 @@ public class HyperVStandInJobsTests : IAsyncLifetime
         var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
         context.AddRange(service, replica, space);
         context.SaveChanges();
+        // The host's folders: the OS templates (with the template's disk file) and the machines' root folder.
+        File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(_host).FullName, "win2022.vhdx"), new byte[4096]);
         context.ServiceProperties.AddRange(
+            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "OsTemplatesPath", PropertyValue = _host },
+            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "RootFolder", PropertyValue = Path.Combine(_host, "vms") },
             new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "ReplicaServerId", PropertyValue = replica.ServiceID.ToString() },
             new ServicePropertiesEntity { ServiceID = replica.ServiceID, PropertyName = "ServerName", PropertyValue = "hvreplica" });
         context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });

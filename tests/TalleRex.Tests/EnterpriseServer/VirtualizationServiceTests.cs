@@ -30,6 +30,7 @@ public class VirtualizationServiceTests : IAsyncLifetime
     private const string Password = "vps-s3cret";
     private WebApplication _core = null!;
     private string _url = null!;
+    private string _host = null!;
 
     public async Task InitializeAsync()
     {
@@ -39,7 +40,12 @@ public class VirtualizationServiceTests : IAsyncLifetime
         _url = _core.Urls.First() + "/";
     }
 
-    public async Task DisposeAsync() => await _core.DisposeAsync();
+    public async Task DisposeAsync()
+    {
+        await _core.DisposeAsync();
+        if (_host != null)
+            Directory.Delete(_host, true);
+    }
 
     /// <summary>Customer alpha's space on this Core.Server's Hyper-V service, with the plan's VPS quotas (the catalogue's, unlimited unless given).</summary>
     private (int Alpha, int Space, int Service) Seed(EsDatabase db, params (string Name, int Value)[] quotas) => Seed(db, typeof(RecordingVirtualization), quotas);
@@ -60,6 +66,11 @@ public class VirtualizationServiceTests : IAsyncLifetime
         context.SaveChanges();
         context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
         context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = groupId });
+        // The host's folders: the OS templates (with the template's disk file) and the machines' root folder.
+        _host = Directory.CreateTempSubdirectory("hyperv-host-").FullName;
+        File.WriteAllBytes(Path.Combine(_host, "win2022.vhdx"), new byte[4096]);
+        context.ServiceProperties.AddRange(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "OsTemplatesPath", PropertyValue = _host },
+            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "RootFolder", PropertyValue = Path.Combine(_host, "vms") });
         // The plan gives the VPS quotas of the catalogue, unlimited unless a test names them.
         var plan = new[] { "ServersNumber", "ManagingAllowed", "CpuNumber", "Ram", "Hdd", "SnapshotsNumber", "StartShutdownAllowed" }.ToDictionary(q => "VPS2016." + q, _ => -1);
         foreach (var (name, value) in quotas)
@@ -178,6 +189,88 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(VirtualizationServerController.ErrorSnapshotsQuota, Assert.Single(vps.CreateSnapshot(web.Id).ErrorCodes));
         Assert.True(vps.DeleteVirtualMachine(web.Id, false, false, null!).IsSuccess);
         Assert.Equal("db01", Assert.Single(vps.GetVirtualMachines(space, "", "", "", 0, 10, false).Items).ItemName);
+    }
+
+    /// <summary>
+    /// Machine web01 made on the stand-in modules (Hyper-V, and Storage for the mounted disk) from the OS template of the
+    /// administrator's VPS policy, with a 2 GB disk, the service's external switch and 2 of the space's addresses; the check
+    /// gets the service, the machine's item and the host's store.
+    /// </summary>
+    private void OnTheStandIn(Action<VirtualizationServerController, int, System.Text.Json.Nodes.JsonNode> check)
+    {
+        var root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "stubs", "HyperV.PowerShell")))
+            root = Path.GetDirectoryName(root)!;
+        var (modulePath, store) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "hyperv-" + Guid.NewGuid() + ".json"));
+        File.WriteAllText(store, """{ "Switches": [ { "Id": "sw-ext", "Name": "External", "SwitchType": "External" } ] }""");
+        Environment.SetEnvironmentVariable("PSModulePath", string.Join(Path.PathSeparator, new[] { "HyperV", "Storage" }.Select(m => Path.Combine(root, "stubs", m + ".PowerShell"))));
+        Environment.SetEnvironmentVariable("HYPERV_STUB_DATA", store);
+        try
+        {
+            using var db = new EsDatabase();
+            var (alpha, space, serviceId) = Seed(db, typeof(TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016));
+            using (var setup = db.Scope(1))
+            {
+                var context = setup.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+                context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = "ExternalNetworkId", PropertyValue = "sw-ext" });
+                context.UserSettings.Add(new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.VPS_POLICY, PropertyName = UserSettings.VPS_POLICY_OS_TEMPLATES,
+                    PropertyValue = new TalleRex.Providers.Base.Virtualization.Config.ConfigFile([new TalleRex.Providers.Base.Virtualization.Config.LibraryItem
+                        { Name = "Windows 2022", Path = "win2022.vhdx", ProcessVolume = 0, ProvisionAdministratorPassword = true }]).Xml });
+                var (a, b) = (new IPAddressesEntity { ExternalIP = "203.0.113.10" }, new IPAddressesEntity { ExternalIP = "203.0.113.11" });
+                context.IPAddresses.AddRange(a, b);
+                context.SaveChanges();
+                context.PackageIPAddresses.AddRange(new PackageIPAddressesEntity { PackageID = space, AddressID = a.AddressID }, new PackageIPAddressesEntity { PackageID = space, AddressID = b.AddressID });
+                context.SaveChanges();
+            }
+            using var scope = db.Scope(alpha, UserRole.User);
+            var vps = Service(scope);
+            var made = vps.CreateVirtualMachine(space, "", "web01", "win2022.vhdx", "P@ssw0rd!", null!, 2, 2048, 2, 0, 0, 1, false, false, true,
+                2, true, [], 0, false, [], true, new VirtualMachine(), [], null!);
+            Assert.True(made.IsSuccess, string.Join(";", made.ErrorCodes));
+            check(vps, made.Value, System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(store))!);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
+            File.Delete(store);
+        }
+    }
+
+    /// <summary>The host's record of the disk file: its size and its (one) partition's.</summary>
+    private static (long Size, long Partition) Disk(System.Text.Json.Nodes.JsonNode host, string path)
+    {
+        var vhd = host["Vhds"]!.AsArray().Single(v => (string?)v!["Path"] == path)!;
+        return ((long)vhd["Size"]!, (long)vhd["Partitions"]![0]!["Size"]!);
+    }
+
+    [Fact]
+    public void A_machine_from_the_wizard_gets_the_templates_disk_grown_an_adapter_on_the_external_switch_its_addresses_and_the_password()
+    {
+        OnTheStandIn((vps, web, host) =>
+        {
+            var disk = Path.Combine(_host, "vms", "web01", "web01.vhdx");
+            var vm = host["Vms"]![0]!;
+            Assert.Equal(disk, (string?)vm["VHDPath"]);
+            Assert.Equal((2L << 30, 2L << 30), Disk(host, disk));
+            var adapter = Assert.Single(vps.GetVirtualMachineNetworkingDetails(web));
+            Assert.Equal("External", adapter.SwitchName);
+            Assert.Equal(new[] { "203.0.113.10", "203.0.113.11" }, vps.GetExternalNetworkAdapterDetails(web).IPAddresses.Select(a => a.IPAddress));
+            Assert.Equal(("AdministratorPassword", "P@ssw0rd!"), ((string?)vm["KvpItems"]![0]!["Name"], (string?)vm["KvpItems"]![0]!["Data"]));
+        });
+    }
+
+    [Fact]
+    public void A_larger_disk_on_the_configuration_page_grows_the_machines_disk_and_volume_and_a_smaller_one_is_refused()
+    {
+        OnTheStandIn((vps, web, _) =>
+        {
+            Assert.True(vps.UpdateVirtualMachineConfiguration(web, 2, 2048, 3, 0, 0, 1, false, false, true, new VirtualMachine()).IsSuccess);
+            Assert.Equal(VirtualizationServerController.ErrorHddDecrease,
+                Assert.Single(vps.UpdateVirtualMachineConfiguration(web, 2, 2048, 1, 0, 0, 1, false, false, true, new VirtualMachine()).ErrorCodes));
+            var host = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("HYPERV_STUB_DATA")!))!;
+            Assert.Equal((3L << 30, 3L << 30), Disk(host, Path.Combine(_host, "vms", "web01", "web01.vhdx")));
+            Assert.Equal(3, vps.GetVirtualMachineItem(web).HddSize);
+        });
     }
 
     [Fact]

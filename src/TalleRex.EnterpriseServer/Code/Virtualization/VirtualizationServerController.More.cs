@@ -160,7 +160,10 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         return new IntResult { IsSuccess = true, Value = itemId };
     }
 
-    /// <summary>Changes the machine's hardware within the plan's quotas (the space's totals without this machine's own share).</summary>
+    /// <summary>
+    /// Changes the machine's hardware within the plan's quotas (the space's totals without this machine's own share); a
+    /// larger disk grows the machine's disk and its volume, a smaller one is refused.
+    /// </summary>
     public ResultObject UpdateVirtualMachineConfiguration(int itemId, int cpuCores, int ramMB, int hddGB, int hddIOPSmin, int hddIOPSmax,
         int snapshots, bool dvdInstalled, bool bootFromCD, bool numLock, VirtualMachine otherSettings)
     {
@@ -177,6 +180,9 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         var snapshotsQuota = _packages.GetPackageQuota(packageId, QuotaSnapshotsNumber);
         if (snapshotsQuota != null && snapshotsQuota.QuotaAllocatedValue != -1 && snapshots > snapshotsQuota.QuotaAllocatedValue)
             return Fail<ResultObject>(ErrorSnapshotsQuota);
+        var resized = ResizeMachineDisk(itemId, item.ServiceID ?? 0, packageId, hddGB);
+        if (!resized.IsSuccess)
+            return resized;
 
         var vm = otherSettings ?? new VirtualMachine();
         vm.VirtualMachineId = SpaceItems.Properties(_db, itemId).GetValueOrDefault(VmIdProperty) ?? "";

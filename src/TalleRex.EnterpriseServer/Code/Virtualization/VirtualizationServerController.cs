@@ -230,7 +230,9 @@ public partial class VirtualizationServerController
 
     /// <summary>
     /// Checks the name, the template and the plan's VPS quotas (machines, cores, RAM and disk of the space in total),
-    /// has the host make the machine and records it as the space's item. The password goes to the host only.
+    /// makes the machine's system disk from the OS template, has the host make the machine on it with its network
+    /// adapters and records it as the space's item; then gives it the wizard's addresses, the password (to the host only)
+    /// and sends the summary letter.
     /// </summary>
     public IntResult CreateVirtualMachine(int packageId, string server, string hostname, string osTemplateFile, string password,
         string summaryLetterEmail, int cpuCores, int ramMB, int hddGB, int hddIOPSmin, int hddIOPSmax, int snapshots,
@@ -262,6 +264,17 @@ public partial class VirtualizationServerController
         var snapshotsQuota = _packages.GetPackageQuota(packageId, QuotaSnapshotsNumber);
         if (snapshotsQuota != null && snapshotsQuota.QuotaAllocatedValue != -1 && snapshots > snapshotsQuota.QuotaAllocatedValue)
             return Fail<IntResult>(ErrorSnapshotsQuota);
+        var external = randomExternalAddresses ? externalAddressesNumber > 0 : (externalAddresses ?? []).Length > 0;
+        var @private = NetworkEnabled(packageId, "VPS2016.PrivateNetworkEnabled")
+            && (randomPrivateAddresses ? privateAddressesNumber > 0 : (privateAddresses ?? []).Length > 0);
+        if (@private && OverQuota(packageId, QuotaPrivateAddresses, 0,
+                randomPrivateAddresses ? privateAddressesNumber : privateAddresses.Length, ErrorAddressesMissing) is { } overPrivate)
+            return Fail<IntResult>(overPrivate);
+        var settings = Os.ServiceSettings(_db, serviceId);
+        var policy = VpsPolicy(packageId);
+        var template = OsTemplate(policy, osTemplateFile ?? "");
+        if (string.IsNullOrWhiteSpace(scvmmTemplateId) && string.IsNullOrEmpty(settings.GetValueOrDefault("RootFolder")))
+            return Fail<IntResult>(ErrorRootFolderMissing);
 
         var vm = otherSettings ?? new VirtualMachine();
         vm.Name = hostname;
@@ -283,7 +296,11 @@ public partial class VirtualizationServerController
         VirtualMachine created;
         try
         {
-            created = Proxy(serviceId).CreateVirtualMachine(server ?? "", vm) ?? vm;
+            var proxy = Proxy(serviceId);
+            if (string.IsNullOrWhiteSpace(scvmmTemplateId))
+                vm.VirtualHardDrivePath = MakeSystemDisk(proxy, server ?? "", packageId, settings, hostname, template, policy, hddGB);
+            vm.Adapters = NetworkAdapters(proxy, server ?? "", packageId, settings, external, skipAddManagementNetwork);
+            created = proxy.CreateVirtualMachine(server ?? "", vm) ?? vm;
         }
         catch (Exception ex)
         {
@@ -304,7 +321,11 @@ public partial class VirtualizationServerController
             [QuotaSnapshotsNumber] = Text(snapshots),
             ["Server"] = string.IsNullOrEmpty(server) ? null : server,
         });
-        return new IntResult { IsSuccess = true, Value = itemId };
+        var provisioned = ProvisionMachine(itemId, template, password, summaryLetterEmail, external, randomExternalAddresses,
+            externalAddressesNumber, externalAddresses!, @private, randomPrivateAddresses, privateAddressesNumber, privateAddresses!);
+        var result = new IntResult { IsSuccess = provisioned.IsSuccess, Value = itemId };
+        result.ErrorCodes.AddRange(provisioned.ErrorCodes);
+        return result;
     }
 
     /// <summary>The space's machines with its nested spaces', as the plan's quotas count them.</summary>
