@@ -314,10 +314,13 @@ public partial class OrganizationProvider
 
     private string DriveMapsGpoName(string organizationId) => organizationId + "-DriveMaps";
 
+    /// <summary>The domain's SYSVOL share: the SysvolPath setting, else \\&lt;RootDomain&gt;\SYSVOL.</summary>
+    private string Sysvol => !string.IsNullOrEmpty(ProviderSettings["SysvolPath"]) ? ProviderSettings["SysvolPath"] : $@"\\{RootDomain}\SYSVOL";
+
     /// <summary>The Drives.xml of the organization's drive-map GPO in SYSVOL (null when the GPO isn't there and isn't made).</summary>
     private string DrivesXmlPath(string organizationId, bool create)
         => Gpo(DriveMapsGpoName(organizationId), OrgOu(organizationId), create) is { } gpo
-            ? Path.Combine($@"\\{RootDomain}", "SYSVOL", RootDomain, "Policies", "{" + Str(gpo, "Id") + "}", "User", "Preferences", "Drives", "Drives.xml")
+            ? Path.Combine(Sysvol, RootDomain, "Policies", "{" + Str(gpo, "Id") + "}", "User", "Preferences", "Drives", "Drives.xml")
             : null;
 
     private XDocument LoadDrives(string path)
@@ -390,7 +393,7 @@ public partial class OrganizationProvider
         var netbios = RootDomain.Split('.')[0].ToUpperInvariant();
         var users = (accounts ?? []).Select(a => a.SamAccountName ?? a.AccountName).Select(n => new XElement("FilterUser", new XAttribute("bool", "OR"), new XAttribute("not", 0),
             new XAttribute("name", $"{netbios}\\{n}"), new XAttribute("sid", Str(Find("Get-ADObject", $"SamAccountName -eq {Q(n)}", OrgOu(organizationId), "objectSid").FirstOrDefault(), "objectSid") ?? ""))).ToList();
-        foreach (var drive in Drives(doc).Where(d => ((string)d.Element("Properties")!.Attribute("path") ?? "").TrimEnd('\\').EndsWith("\\" + folderName, StringComparison.OrdinalIgnoreCase)))
+        foreach (var drive in Drives(doc).Where(d => string.Equals(((string)d.Element("Properties")!.Attribute("path") ?? "").TrimEnd('\\', '/').Split('\\', '/').Last(), folderName, StringComparison.OrdinalIgnoreCase)))
         {
             drive.Element("Filters")?.Remove();
             drive.Add(new XElement("Filters", users));

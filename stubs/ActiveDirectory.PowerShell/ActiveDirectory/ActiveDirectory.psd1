@@ -9,7 +9,8 @@
         'New-ADGroup', 'Get-ADGroup', 'Set-ADGroup', 'Remove-ADGroup', 'Add-ADGroupMember', 'Remove-ADGroupMember', 'Get-ADGroupMember',
         'Get-ADPrincipalGroupMembership', 'Get-ADObject', 'Get-ADDefaultDomainPasswordPolicy', 'Get-ADComputer', 'Move-ADObject',
         'Get-ADFineGrainedPasswordPolicy', 'New-ADFineGrainedPasswordPolicy', 'Set-ADFineGrainedPasswordPolicy', 'Remove-ADFineGrainedPasswordPolicy',
-        'Add-ADFineGrainedPasswordPolicySubject', 'Get-GPO', 'New-GPO', 'New-GPLink', 'Set-GPRegistryValue')
+        'Add-ADFineGrainedPasswordPolicySubject', 'Get-GPO', 'New-GPO', 'New-GPLink', 'Set-GPRegistryValue', 'Remove-GPO', 'Set-GPPermission',
+        'Invoke-GPUpdate', 'Rename-ADObject')
     CmdletsToExport   = @()
     AliasesToExport   = @()
 }

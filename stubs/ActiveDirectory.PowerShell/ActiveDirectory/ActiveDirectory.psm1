@@ -5,7 +5,8 @@
 # cleared, password reset, enabled, disabled, removed; a logon checked through -Credential), groups and their members,
 # the objects by logon name, the domain's password policy, an organization's fine-grained password policy applied to
 # its group, the computer accounts that the RDS provider moves between OUs, and the group policy objects (GroupPolicy
-# module) that the RDS provider makes, links to a collection's OU and gives registry values. The directory is kept in a JSON file: AD_STUB_DATA, else ad.json beside this module; its objects are
+# module) that the RDS provider makes, links to a collection's OU and gives registry values and permissions, and the
+# organization's drive-map GPO (removed with the organization); objects renamed (Rename-ADObject) and policy refreshes recorded. The directory is kept in a JSON file: AD_STUB_DATA, else ad.json beside this module; its objects are
 # keyed by distinguished name. A taken logon name, principal name or distinguished name is refused; an identity
 # that is not there is an error. A filter takes '*' or clauses "Attribute -eq|-ne|-like 'value'" joined by -and.
 
@@ -576,5 +577,72 @@ function Set-GPRegistryValue {
         $g.Registry["$Key\$ValueName"] = @{ Type = $Type; Value = $Value }
         $g.ModificationTime = [DateTime]::Now.ToString('o')
         Out-Gpo $store $g
+    }
+}
+
+# Removes the GPO and its links (its SYSVOL folder is the caller's, not the directory's).
+function Remove-GPO {
+    [CmdletBinding(SupportsShouldProcess)]
+    param([Parameter(Mandatory)][string]$Name, [string]$Domain)
+    Use-Store -Save {
+        param($store)
+        if (-not (Find-Gpo $store $Name)) { throw "A GPO with the name $Name was not found in the domain." }
+        $store.Gpos.Remove($Name.ToLowerInvariant())
+    }
+}
+
+# Gives the target (a group, user or computer) a permission level on the GPO; -Replace takes the place of the level it held.
+function Set-GPPermission {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)][string]$Name, [Parameter(Mandatory)][string]$TargetName, [Parameter(Mandatory)][string]$TargetType,
+        [Parameter(Mandatory)][ValidateSet('GpoRead', 'GpoApply', 'GpoEdit', 'GpoEditDeleteModifySecurity', 'None')][string]$PermissionLevel, [switch]$Replace)
+    Use-Store -Save {
+        param($store)
+        $g = Find-Gpo $store $Name
+        if (-not $g) { throw "A GPO with the name $Name was not found in the domain." }
+        if ($TargetType -eq 'Computer') { $TargetName = $TargetName.ToUpperInvariant() }
+        elseif ($TargetName -ne 'Authenticated Users') { $null = Find-Object $store $TargetName }
+        if (-not $g.Permissions) { $g.Permissions = @{} }
+        $held = @($g.Permissions[$TargetName] | Where-Object { $_ })
+        $g.Permissions[$TargetName] = if ($PermissionLevel -eq 'None') { @() } elseif ($Replace) { @($PermissionLevel) } else { @($held + $PermissionLevel | Select-Object -Unique) }
+        $g.ModificationTime = [DateTime]::Now.ToString('o')
+        Out-Gpo $store $g
+    }
+}
+
+# A refresh of the computer's policies: recorded on the directory (GpUpdates, by computer name) with its time.
+function Invoke-GPUpdate {
+    [CmdletBinding()]
+    param([string]$Computer, [switch]$Force, [int]$RandomDelayInMinutes)
+    $name = (($Computer -split '\.')[0]).ToUpperInvariant()
+    Use-Store -Save {
+        param($store)
+        if (-not $store.GpUpdates) { $store.GpUpdates = @{} }
+        $store.GpUpdates[$name] = [DateTime]::UtcNow.ToString('o')
+    }
+}
+
+# Renames the object (its first name part), with what is below it and the references to it.
+function Rename-ADObject {
+    [CmdletBinding()]
+    param([Parameter(Mandatory)]$Identity, [Parameter(Mandatory)][string]$NewName)
+    Use-Store -Save {
+        param($store)
+        $o = Find-Object $store $Identity
+        $dn = $o.DistinguishedName
+        $rdn, $parent = $dn -split '(?<!\\),', 2
+        $new = "$($rdn.Substring(0, $rdn.IndexOf('=') + 1))$($NewName -replace '([,+=\\])', '\$1'),$parent"
+        if ($store.Objects[$new.ToLowerInvariant()]) { throw "An attempt was made to add an object to the directory with a name that is already in use: $new" }
+        foreach ($k in @($store.Objects.Keys | Where-Object { $_ -eq $dn.ToLowerInvariant() -or $_.EndsWith(",$($dn.ToLowerInvariant())") })) {
+            $x = $store.Objects[$k]
+            $store.Objects.Remove($k)
+            $x.DistinguishedName = $x.DistinguishedName.Substring(0, $x.DistinguishedName.Length - $dn.Length) + $new
+            $store.Objects[$x.DistinguishedName.ToLowerInvariant()] = $x
+        }
+        $o.Name = $NewName
+        foreach ($x in $store.Objects.Values) {
+            if ($x.member) { $x.member = @(@($x.member) | ForEach-Object { if ($_ -ieq $dn) { $new } else { $_ } }) }
+            if ($x.manager -ieq $dn) { $x.manager = $new }
+        }
     }
 }

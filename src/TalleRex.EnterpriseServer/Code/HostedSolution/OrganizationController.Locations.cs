@@ -13,7 +13,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
 /// An organization's locations, the support and organization service levels, custom fields and a user's additional
-/// groups: records the panel alone keeps.
+/// groups: records the panel keeps. A location is also an OU of its name below the organization's in the directory
+/// (as the import reads it), where its accounts are moved.
 /// </summary>
 public partial class OrganizationController
 {
@@ -48,7 +49,7 @@ public partial class OrganizationController
 
     public int AddOrganizationLocation(int itemId, OrganizationLocation location)
     {
-        var check = OrgForChange(itemId, out _);
+        var check = OrgForChange(itemId, out var item);
         if (check < 0)
             return check;
         var name = location?.LocationName?.Trim();
@@ -56,6 +57,7 @@ public partial class OrganizationController
             return ErrorInvalidData;
         if (_db.OrganizationLocations.Any(l => l.ItemID == itemId && l.LocationName.ToLower() == name.ToLower()))
             return ErrorLocationExists;
+        InTask("ADD_LOCATION", name, () => OrgProxy(item).CreateLocation(OrgId(itemId), name));
         var row = new OrganizationLocationsEntity { ItemID = itemId };
         CopyLocation(location!, row, name);
         _db.OrganizationLocations.Add(row);
@@ -87,12 +89,13 @@ public partial class OrganizationController
     /// <summary>The accounts and peers placed in the location lose it; they stay in the organization.</summary>
     public async Task<int> DeleteOrganizationLocation(int itemId, int id)
     {
-        var check = OrgForChange(itemId, out _);
+        var check = OrgForChange(itemId, out var item);
         if (check < 0)
             return check;
         var row = await _db.OrganizationLocations.Include(l => l.User).FirstOrDefaultAsync(l => l.ID == id && l.ItemID == itemId);
         if (row == null)
             return ErrorLocationNotFound;
+        InTask("DELETE_LOCATION", row.LocationName, () => { OrgProxy(item).DeleteLocation(OrgId(itemId), row.LocationName); return 0; });
         foreach (var account in _db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.OrganizationLocationId == id))
             account.OrganizationLocationId = null;
         row.User.Clear();
@@ -155,9 +158,18 @@ public partial class OrganizationController
             return check;
         if (id > 0 && !_db.OrganizationLocations.Any(l => l.ID == id && l.ItemID == itemId))
             return ErrorLocationNotFound;
+        MoveToLocation(DemandOrgItem(itemId), [account], id);
         account.OrganizationLocationId = id > 0 ? id : null;
         _db.SaveChanges();
         return 0;
+    }
+
+    /// <summary>Moves the accounts that the directory holds (not Microsoft 365 ones) into the location's OU, the organization's for none.</summary>
+    private void MoveToLocation(ServiceItemsEntity item, IEnumerable<ExchangeAccountsEntity> accounts, int locationId)
+    {
+        var ou = locationId > 0 ? _db.OrganizationLocations.Where(l => l.ID == locationId).Select(l => l.LocationName).First() : null;
+        foreach (var account in accounts.Where(a => !a.IsO365Account))
+            OrgProxy(item).MoveUserToLocation(account.AccountName, OrgId(item.ItemID), ou!, null!);
     }
 
     public int GetExchangeAccountLocationId(int itemId, int accountId)
@@ -166,7 +178,7 @@ public partial class OrganizationController
         return FindAccount(itemId, accountId)?.OrganizationLocationId ?? 0;
     }
 
-    /// <summary>Moves the accounts as a task of the audit log, on behalf of <paramref name="createdBy"/>.</summary>
+    /// <summary>Moves the accounts as a task of the audit log (the signed-in user's, who is <paramref name="createdBy"/>).</summary>
     public void SetLocationForMultipleAccountsBackground(int itemId, List<int> accountsIds, int locationId, int createdBy)
     {
         var item = DemandOrgItem(itemId);
@@ -177,7 +189,9 @@ public partial class OrganizationController
         InTask("SET_ACCOUNTS_LOCATION", item.ItemName ?? "", () =>
         {
             var ids = accountsIds ?? [];
-            foreach (var account in _db.ExchangeAccounts.Where(a => a.ItemID == itemId && ids.Contains(a.AccountID)))
+            var accounts = _db.ExchangeAccounts.Where(a => a.ItemID == itemId && ids.Contains(a.AccountID)).ToList();
+            MoveToLocation(item, accounts, locationId);
+            foreach (var account in accounts)
                 account.OrganizationLocationId = locationId > 0 ? locationId : null;
             return _db.SaveChanges();
         });

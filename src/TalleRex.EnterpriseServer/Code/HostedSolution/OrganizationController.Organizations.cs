@@ -268,6 +268,7 @@ public partial class OrganizationController
         {
             try
             {
+                OrgProxy(item).DeleteMappedDrivesGPO(orgId);
                 OrgProxy(item).DeleteOrganization(orgId);
             }
             catch (Exception ex)

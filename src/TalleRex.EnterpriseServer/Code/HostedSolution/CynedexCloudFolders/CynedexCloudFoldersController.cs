@@ -31,8 +31,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution.CynedexCloudFolders;
 /// quota through the ElraLia provider, else a root of the space's cloud folders service; its files on that
 /// service's server through Core.Server's OS provider. Folder permissions are recorded on the organization's item
 /// (ServiceItemProperties) and written as the folder's WebDAV rules through the cloud folders provider (on the WebDAV
-/// site that the service's UsersDomain names), which also moves a renamed folder; drive maps and share settings are recorded
-/// the same way (their group-policy side is at the directory, which is not reached from here). The WebDavPortal's
+/// site that the service's UsersDomain names), which also moves a renamed folder; share settings are recorded the same way. Drive maps are recorded too, and
+/// written as the organization's drive-map GPO through its organizations service (the directory), with the folder's path. The WebDavPortal's
 /// calls name the organization user by its login; they are taken without a panel user only in a WebDavPortal
 /// process (<see cref="SecurityContext.IsWebDav"/>).
 /// </summary>
@@ -307,6 +307,24 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     private (CynedexCloudFoldersProxy Proxy, string Domain) Cloud(int serviceId) =>
         (ServiceProxyFactory.GetServiceProxy<CynedexCloudFoldersProxy>(_db, serviceId), Os.ServiceSettings(_db, serviceId).GetValueOrDefault(UsersDomainSetting) ?? "");
 
+    /// <summary>The organization's directory: the provider of its organizations service (none for an organization without one).</summary>
+    private OrganizationsProxy? Directory(Org org) =>
+        _db.ServiceItems.Where(i => i.ItemID == org.ItemId).Select(i => i.ServiceID).FirstOrDefault() is int id and > 0
+            ? ServiceProxyFactory.GetServiceProxy<OrganizationsProxy>(_db, id) : null;
+
+    /// <summary>Records the folder's drive map and writes it to the drive-map GPO; an empty letter removes it (the letter it had from the GPO).</summary>
+    private void MapDrive(Org org, StorageSpaceFoldersEntity folder, string? letter, string? label)
+    {
+        letter = (letter ?? "").TrimEnd(':').ToUpperInvariant();
+        var old = Prop(org.ItemId, DriveProp + folder.ID)?.Split('|')[0];
+        SetProp(org.ItemId, DriveProp + folder.ID, letter.Length == 0 ? null : $"{letter}|{(string.IsNullOrWhiteSpace(label) ? folder.Name : label)}");
+        var directory = Directory(org);
+        if (!string.IsNullOrEmpty(old) && old != letter)
+            directory?.DeleteMappedDrive(org.OrganizationId, old);
+        if (letter.Length > 0)
+            directory?.CreateMappedDrive(org.OrganizationId, letter, string.IsNullOrWhiteSpace(label) ? folder.Name : label, folder.UncPath ?? folder.Path);
+    }
+
     /// <summary>Writes the folder's permissions (its owner's too) as its WebDAV rules: accounts as users, groups as roles.</summary>
     private void PushAcl(Org org, StorageSpaceFoldersEntity folder, List<(string Account, string Access)> list, int? cloudServiceId = null)
     {
@@ -515,7 +533,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             _db.StorageSpaceFolders.Add(folder);
             _db.SaveChanges();
             if (!string.IsNullOrWhiteSpace(driveLetter))
-                SetProp(itemId, DriveProp + folder.ID, $"{driveLetter.TrimEnd(':').ToUpperInvariant()}|{folderName}");
+                MapDrive(org, folder, driveLetter, folderName);
             var perms = new List<(string, string)>();
             if (addDefaultGroup)
             {
@@ -549,6 +567,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
                 os.DeleteDirectoryRecursive(folder.Path);
             var (cloud, domain) = Cloud(CloudServiceId(org.PackageId));
             cloud.DeleteAllWebDavRules(org.OrganizationId, folder.Name, domain);
+            MapDrive(org, folder, null, null);
             Forget(org, folder);
             return Ok();
         }
@@ -580,6 +599,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         var (cloud, domain) = Cloud(CloudServiceId(org.PackageId));
         cloud.MoveFolder(folder.Path, path);
         cloud.DeleteAllWebDavRules(org.OrganizationId, oldName, domain);
+        Directory(org)?.ChangeDriveMapFolderPath(org.OrganizationId, folder.UncPath ?? folder.Path, path);
         folder.Name = newName;
         folder.Path = path;
         folder.UncPath = path;
@@ -605,6 +625,10 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         try
         {
             WritePerms(org, folder, (folderPermissions?.Permissions ?? []).Select(p => (p.Account, p.Access ?? p.AccessRights ?? ReadAccess)));
+            // The folder's drive maps reach the accounts that get access.
+            var names = Perms(itemId, folder.ID).Select(p => p.Account).ToList();
+            Directory(org)?.SetDriveMapsTargetingFilter(org.OrganizationId, _db.ExchangeAccounts.Where(a => a.ItemID == itemId && names.Contains(a.AccountName!))
+                .Select(a => new ExchangeAccount { AccountName = a.AccountName, SamAccountName = a.SamAccountName }).ToArray(), folder.Name);
             return Ok();
         }
         catch (Exception ex) when (ex is not UnauthorizedAccessException)
@@ -680,7 +704,7 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         row.UpdatedAt = DateTime.UtcNow;
         SetProp(itemId, BrowseProp + row.ID, directoyBrowsingEnabled ? "1" : null);
         if (driveLetter != null)
-            SetProp(itemId, DriveProp + row.ID, driveLetter.Length == 0 ? null : $"{driveLetter.TrimEnd(':').ToUpperInvariant()}|{row.Name}");
+            MapDrive(org, row, driveLetter, row.Name);
         _db.SaveChanges();
     }
 
@@ -1180,20 +1204,34 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
             return Fail("ENTERPRISE_STORAGE_DRIVE_LETTER_INVALID");
         if (DriveMaps(org).Any(m => m.DriveLetter == letter && m.Folder.Id != folder.ID))
             return Fail("ENTERPRISE_STORAGE_DRIVE_LETTER_USED");
-        SetProp(itemId, DriveProp + folder.ID, $"{letter}|{(string.IsNullOrWhiteSpace(labelAs) ? folder.Name : labelAs)}");
-        _db.SaveChanges();
-        return Ok();
+        try
+        {
+            MapDrive(org, folder, letter, labelAs);
+            _db.SaveChanges();
+            return Ok();
+        }
+        catch (Exception ex) when (ex is not UnauthorizedAccessException)
+        {
+            return Fail("ENTERPRISE_STORAGE_CREATE_MAPPED_DRIVE", ex);
+        }
     }
 
     public ResultObject DeleteMappedDrive(int itemId, string folderName)
     {
-        DemandOrg(itemId);
+        var org = DemandOrg(itemId);
         var folder = FindFolder(itemId, folderName);
         if (folder == null)
             return Fail("ENTERPRISE_STORAGE_FOLDER_NOT_FOUND");
-        SetProp(itemId, DriveProp + folder.ID, null);
-        _db.SaveChanges();
-        return Ok();
+        try
+        {
+            MapDrive(org, folder, null, null);
+            _db.SaveChanges();
+            return Ok();
+        }
+        catch (Exception ex) when (ex is not UnauthorizedAccessException)
+        {
+            return Fail("ENTERPRISE_STORAGE_DELETE_MAPPED_DRIVE", ex);
+        }
     }
 
     public MappedDrivesPaged GetDriveMapsPaged(int itemId, string filterValue, string sortColumn, int startRow, int maximumRows)
@@ -1206,28 +1244,38 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         { RecordsCount = maps.Count, PageItems = maps.Skip(Math.Max(startRow, 0)).Take(maximumRows > 0 ? maximumRows : int.MaxValue).ToArray() };
     }
 
-    /// <summary>Drive-map records whose folder is gone (kept under a folder id that no longer exists).</summary>
+    /// <summary>The drive-map GPO's maps whose path no folder of the organization holds, sorted by the column named (its path by default).</summary>
     public MappedDrivesPaged GetEnterpriseAbandonedDriveMapsPaged(int itemId, string filterValue, string sortColumn, int startRow, int maximumRows)
     {
-        DemandOrg(itemId);
-        var ids = Folders(itemId).Select(f => f.ID).ToList().Select(i => DriveProp + i).ToHashSet();
-        var maps = _db.ServiceItemProperties.Where(p => p.ItemID == itemId && p.PropertyName.StartsWith(DriveProp)).ToList()
-            .Where(p => !ids.Contains(p.PropertyName)).Select(p => p.PropertyValue.Split('|'))
-            .Select(v => new MappedDrive { DriveLetter = v[0], LabelAs = v.ElementAtOrDefault(1), Path = v.ElementAtOrDefault(1) })
-            .Where(m => string.IsNullOrWhiteSpace(filterValue) || (m.LabelAs ?? "").Contains(filterValue, StringComparison.OrdinalIgnoreCase)).ToList();
+        var org = DemandOrg(itemId);
+        var held = Folders(itemId).Select(f => f.UncPath ?? f.Path).ToList().ToHashSet(StringComparer.OrdinalIgnoreCase);
+        var maps = (Directory(org)?.GetDriveMaps(org.OrganizationId) ?? []).Where(m => !held.Contains(m.Path ?? ""))
+            .Where(m => string.IsNullOrWhiteSpace(filterValue) || (m.LabelAs ?? "").Contains(filterValue, StringComparison.OrdinalIgnoreCase)
+                || (m.Path ?? "").Contains(filterValue, StringComparison.OrdinalIgnoreCase)).ToList();
+        Func<MappedDrive, string?> key = (sortColumn ?? "").Split(' ')[0] switch
+        {
+            var c when c.Equals("DriveLetter", StringComparison.OrdinalIgnoreCase) => m => m.DriveLetter,
+            var c when c.Equals("LabelAs", StringComparison.OrdinalIgnoreCase) => m => m.LabelAs,
+            _ => m => m.Path,
+        };
+        maps = (sortColumn ?? "").Contains("DESC", StringComparison.OrdinalIgnoreCase) ? maps.OrderByDescending(key).ToList() : maps.OrderBy(key).ToList();
         return new MappedDrivesPaged { RecordsCount = maps.Count, PageItems = maps.Skip(Math.Max(startRow, 0)).Take(maximumRows > 0 ? maximumRows : int.MaxValue).ToArray() };
     }
 
+    /// <summary>Removes the drive-map GPO's maps of these paths.</summary>
     public ResultObject DeleteEnterpriseAbandonedDriveMaps(int itemId, string[] foldersPath)
     {
-        DemandOrg(itemId);
-        var ids = Folders(itemId).Select(f => f.ID).ToList().Select(i => DriveProp + i).ToHashSet();
-        var paths = new HashSet<string>(foldersPath ?? [], StringComparer.OrdinalIgnoreCase);
-        var rows = _db.ServiceItemProperties.Where(p => p.ItemID == itemId && p.PropertyName.StartsWith(DriveProp)).ToList()
-            .Where(p => !ids.Contains(p.PropertyName) && paths.Contains(p.PropertyValue.Split('|').ElementAtOrDefault(1) ?? "")).ToList();
-        _db.ServiceItemProperties.RemoveRange(rows);
-        _db.SaveChanges();
-        return Ok();
+        var org = DemandOrg(itemId);
+        try
+        {
+            foreach (var path in (foldersPath ?? []).Where(p => !string.IsNullOrEmpty(p)))
+                Directory(org)?.DeleteMappedDriveByPath(org.OrganizationId, path);
+            return Ok();
+        }
+        catch (Exception ex) when (ex is not UnauthorizedAccessException)
+        {
+            return Fail("ENTERPRISE_STORAGE_DELETE_MAPPED_DRIVE", ex);
+        }
     }
 
     public string[] GetUsedDriveLetters(int itemId) => DriveMaps(DemandOrg(itemId)).Select(m => m.DriveLetter).Distinct().ToArray();
