@@ -206,6 +206,11 @@ function Get-CimInstance {
     $store = Read-Store
     switch ($ClassName) {
         'Msvm_VirtualSystemManagementService' { @{ Name = 'vmms' } }
+        'Msvm_ComputerSystem' {
+            if ($Filter -notmatch "^Name='(.+)'$") { throw "The stand-in answers $ClassName by Name only." }
+            $id = $Matches[1]
+            if ($store.Vms | Where-Object { $_.Id -eq $id }) { @{ Name = $id; VMId = $id } }
+        }
         'Msvm_VirtualSystemSettingData' {
             if ($Filter -notmatch "^InstanceID='Microsoft:(.+)'$") { throw "The stand-in answers $ClassName by InstanceID only." }
             $id = $Matches[1]
@@ -223,8 +228,25 @@ function Get-CimInstance {
 }
 
 # A running machine shows a black screen (RGB 5-6-5, two bytes a pixel); one that is off, or a snapshot, shows none.
+# The host's key-value items (Add-, Modify-, RemoveKvpItems of the management service, each item an embedded
+# Msvm_KvpExchangeDataItem) are kept with the machine as KvpItems, by name; no guest reads them.
 function Invoke-CimMethod {
     param([Parameter(Mandatory)]$InputObject, [Parameter(Mandatory)][string]$MethodName, [hashtable]$Arguments)
+    if ($MethodName -in 'AddKvpItems', 'ModifyKvpItems', 'RemoveKvpItems') {
+        $store = Read-Store
+        $vm = Find-Vm $store $null $Arguments.TargetSystem.VMId
+        if (-not $vm) { throw "Virtual machine '$($Arguments.TargetSystem.VMId)' not found." }
+        $items = @($vm.KvpItems | Where-Object { $_ })
+        foreach ($text in $Arguments.DataItems) {
+            $props = ([xml]$text).INSTANCE.PROPERTY
+            $name = ($props | Where-Object { $_.NAME -eq 'Name' }).VALUE
+            $items = @($items | Where-Object { $_.Name -ne $name })
+            if ($MethodName -ne 'RemoveKvpItems') { $items += [pscustomobject]@{ Name = $name; Data = ($props | Where-Object { $_.NAME -eq 'Data' }).VALUE } }
+        }
+        $vm | Add-Member -NotePropertyName KvpItems -NotePropertyValue $items -Force
+        Save-Store $store
+        return [pscustomobject]@{ ReturnValue = 0 }
+    }
     if ($MethodName -ne 'GetVirtualSystemThumbnailImage') { throw "The stand-in does not answer $MethodName." }
     $target = $Arguments.TargetSystem
     $vm = (Read-Store).Vms | Where-Object { $_.Id -eq $target.VMId }

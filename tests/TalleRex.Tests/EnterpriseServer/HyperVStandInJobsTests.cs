@@ -223,6 +223,22 @@ public class HyperVStandInJobsTests : IAsyncLifetime
     }
 
     [Fact]
+    public void A_machine_imported_with_an_administrator_password_hands_it_to_the_host_for_the_guest()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId, _) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vmId = VmId(scope, Create(Service(scope), space, "web01"));
+
+        using var admin = db.Scope(1);
+        var imported = Service(admin).ImportVirtualMachine(space, serviceId, vmId, "", "Imp0rted!pw", true, true, true, true, false, null!, [], null!, 0);
+        Assert.True(imported.IsSuccess, string.Join(";", imported.ErrorCodes));
+        var host = System.Text.Json.JsonDocument.Parse(File.ReadAllText(_store)).RootElement.GetProperty("Vms")[0];
+        Assert.Contains(host.GetProperty("KvpItems").EnumerateArray(),
+            i => i.GetProperty("Name").GetString() == "AdministratorPassword" && i.GetProperty("Data").GetString() == "Imp0rted!pw");
+    }
+
+    [Fact]
     public void The_service_page_lists_the_hosts_external_switches()
     {
         // The host's switches as its administrator made them (the file's Switches).

@@ -43,10 +43,12 @@ public class OrganizationServiceTests
         {
             var route = request.RequestUri!.AbsolutePath.Split('/').Last();
             Calls.Add(route);
+            var sent = request.Content?.ReadAsStringAsync(cancellationToken).Result ?? "";
             var body = route switch
             {
                 "CreateOrganization" => "{\"DistinguishedName\":\"OU=acme,DC=test\",\"OrganizationId\":\"acme\"}",
                 "CreateUser" => "0",
+                "GetUserGeneralSettings" => sent.Contains("ann") ? "{\"JobTitle\":\"Engineer\"}" : "{\"JobTitle\":\"Clerk\"}",
                 _ => "null",
             };
             return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body, Encoding.UTF8, "application/json") });
@@ -118,6 +120,30 @@ public class OrganizationServiceTests
         Assert.Equal(("Ben Ray", space.CustomerId), (deleted.PageDeletedUsers.Single().DisplayName, deleted.PageDeletedUsers.Single().DeletedBy));
         Assert.Equal(1, (await orgs.GetOrganizationUsersPaged(itemId, null, null, null, 0, 10, -1, 0, null, null)).RecordsCount);
         Assert.Equal(new[] { "CreateOrganization", "CreateOrganizationDomain", "CreateOrganizationDomain", "CreateUser", "CreateUser", "DeleteUser" }, host.Calls);
+    }
+
+    /// <summary>The users page's status and job title filters: a disabled user alone under "disabled", the directory's job title.</summary>
+    [Fact]
+    public async Task The_users_page_lists_by_status_and_by_job_title()
+    {
+        using var db = new EsDatabase();
+        var space = Seed(db, usersQuota: 5);
+        using var client = new HttpClient(new OrgHost());
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(space.CustomerId, UserRole.User);
+        var orgs = Service(scope);
+        var itemId = orgs.CreateOrganization(space.PackageId, "acme", "Acme", "acme.test", null);
+        var ann = orgs.CreateUser(itemId, "Ann Lee", "ann", "acme.test", "Passw0rd!x", null, null, true, false, null, false, null, null);
+        var ben = orgs.CreateUser(itemId, "Ben Ray", "ben", "acme.test", "Passw0rd!y", null, null, true, false, null, false, null, null);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        context.ExchangeAccounts.Single(a => a.AccountID == ben).DisabledByCustomer = true;
+        context.SaveChanges();
+
+        async Task<string[]> Listed(int status, string? jobTitle) =>
+            (await orgs.GetOrganizationUsersPagedSimple(itemId, null, null, null, 0, int.MaxValue, -1, status, null, "", jobTitle!, null!)).PageUsers.Select(u => u.DisplayName!).ToArray();
+        Assert.Equal(new[] { "Ann Lee", "Ben Ray" }, await Listed(0, null));
+        Assert.Equal(new[] { "Ben Ray" }, await Listed(1, null));
+        Assert.Equal(new[] { "Ann Lee" }, await Listed(0, "engineer"));
     }
 
     [Fact]

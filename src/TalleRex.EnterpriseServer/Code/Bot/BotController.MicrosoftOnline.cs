@@ -19,8 +19,8 @@ namespace TalleRex.EnterpriseServer.Code.Bot;
 /// <summary>
 /// The bot's reads of the organization's tenant through the Microsoft Online provider of its space: Defender incidents
 /// (their alerts, investigations and devices come with them), Entra risk, Intune devices and the bot's Teams app.
-/// The provider has no Defender for Endpoint calls (advanced hunting, indicators, files, IP statistics, remediation),
-/// so those are refused with the reason once the organization is checked.
+/// The provider has no Defender for Endpoint calls for the hunting schema, indicators, files, IP statistics and
+/// remediation, so those are refused with the reason once the organization is checked.
 /// </summary>
 public partial class BotController
 {
@@ -117,11 +117,9 @@ public partial class BotController
         return Incidents(itemId, null).Any(i => AlertIds(i).Contains(id, StringComparer.OrdinalIgnoreCase)) ? new DefenderAlert() : null;
     }
 
-    public string ExecuteDefenderHuntingQuery(int itemId, string query)
-    {
-        OrgItem(itemId);
-        throw NoDefenderCall("advanced hunting queries");
-    }
+    /// <summary>The query's answer as Defender's advanced hunting gives it (JSON).</summary>
+    public string ExecuteDefenderHuntingQuery(int itemId, string query) =>
+        Proxy(itemId).ExecuteDefenderHuntingQuery(TenantSettings(itemId), query);
 
     public DefenderHuntingSchema GetDefenderHuntingSchema(int itemId, string table)
     {

@@ -167,7 +167,7 @@ public partial class OrganizationController
         SmsRecorded(itemId, accountId, reason, phoneTo, true, null);
 
     public ResultObject SendUserVerificationSms(int itemId, int accountId, string reason, string phoneTo, bool enableSmsVerification, bool allowVerifiedId = false) =>
-        SmsRecorded(itemId, accountId, reason, phoneTo, false, AccessTokenTypes.PhoneValidation);
+        SmsRecorded(itemId, accountId, reason, phoneTo, false, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation);
 
     private ResultObject SmsRecorded(int itemId, int accountId, string reason, string? phoneTo, bool resetState, AccessTokenTypes? tokenType)
     {

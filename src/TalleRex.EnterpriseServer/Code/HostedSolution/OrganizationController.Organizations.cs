@@ -1041,13 +1041,14 @@ public partial class OrganizationController
 
     /// <summary>
     /// The organization's users, filtered (a column or the names and addresses, LIKE style), by location (-1 or 0 all),
-    /// by the chosen account IDs, sorted and paged.
+    /// by the chosen account IDs, by the users page's status (see ByStatus) and by the directory's job title and
+    /// department, sorted and paged.
     /// </summary>
     private OrganizationUsersPaged UsersPage(int itemId, string? filterColumn, string? filterValue, string? sortColumn, int startRow, int maximumRows,
-        int organizationLocationId, string[]? organizationUsers)
+        int organizationLocationId, string[]? organizationUsers, int userStatus = 0, string? userStatusParam = null, string? jobTitle = null, string? department = null)
     {
-        DemandOrgItem(itemId);
-        var query = OrgUsers(itemId);
+        var item = DemandOrgItem(itemId);
+        var query = ByStatus(OrgUsers(itemId), itemId, userStatus, userStatusParam);
         if (organizationLocationId > 0)
             query = query.Where(a => a.OrganizationLocationId == organizationLocationId);
         var chosen = (organizationUsers ?? Array.Empty<string>()).Select(s => int.TryParse(s, out var i) ? i : 0).Where(i => i > 0).ToList();
@@ -1059,15 +1060,89 @@ public partial class OrganizationController
                 ? Like(u.DisplayName, filterValue) || Like(u.UserPrincipalName, filterValue) || Like(u.PrimaryEmailAddress, filterValue) || Like(u.AccountName, filterValue)
                 : Like(ColumnText(u, filterColumn), filterValue))
             .ToList();
+        users = ByDirectory(item, users, userStatus, jobTitle, department);
         var sorted = SortBy(users.OrderBy(u => u.DisplayName), sortColumn);
         return new OrganizationUsersPaged { RecordsCount = users.Count, PageUsers = Page(sorted, startRow, maximumRows).ToArray() };
     }
 
+    /// <summary>
+    /// The accounts of the users page's status (UserStatuses: 0 all, 1 disabled, 2 password to reset, 3/4 with/without
+    /// Microsoft 365, 5/9/10 with RDS, with RDS and no Microsoft 365, without RDS, 6 without service level, 11 holding the
+    /// licence of the offer in the parameter, 13 of the service level in it, 20/21 with/without an EMS licence, 22 shared
+    /// and 23 room mailboxes, 25 risky users, 26 without licences, 27 with user role issues, 28 of the user role in the
+    /// parameter ("5" or "5:Issues"), 29 of the user role check status in it). 7, 8 and 12 are the directory's or the
+    /// chosen accounts; the others have no record here and list everyone.
+    /// </summary>
+    private IQueryable<ExchangeAccountsEntity> ByStatus(IQueryable<ExchangeAccountsEntity> query, int itemId, int userStatus, string? param)
+    {
+        var rds = _db.RDSCollectionUsers.Select(r => r.AccountID);
+        var licensed = _db.O365UserLicenses.Where(l => l.ItemID == itemId);
+        var ems = licensed.Where(l => l.Offer.O365OfferResourceGroups.Any(g => g.ResourceGroup.Name.Contains("EMS"))).Select(l => l.AccountID);
+        var parts = (param ?? "").Split(':');
+        var id = int.TryParse(parts[0], out var i) ? i : 0;
+        var roles = _db.UserRoleAssignments.Where(r => userStatus != 28 || r.UserRoleId == id).Select(r => r.AccountId);
+        var check = userStatus == 29 ? parts[0] : parts.Length > 1 ? parts[1] : null;
+        switch (userStatus)
+        {
+            case 1: return query.Where(a => a.DisabledByCustomer == true);
+            case 2: return query.Where(a => a.ExchangeAccountPasswordResetState != null);
+            case 3: return query.Where(a => a.IsO365Account);
+            case 4: return query.Where(a => !a.IsO365Account);
+            case 5: return query.Where(a => rds.Contains(a.AccountID));
+            case 6: return query.Where(a => a.LevelID == null);
+            case 9: return query.Where(a => rds.Contains(a.AccountID) && !a.IsO365Account);
+            case 10: return query.Where(a => !rds.Contains(a.AccountID));
+            case 11: return query.Where(a => licensed.Any(l => l.AccountID == a.AccountID && l.OfferId == param));
+            case 13: return query.Where(a => a.LevelID == id);
+            case 20: return query.Where(a => ems.Contains(a.AccountID));
+            case 21: return query.Where(a => !ems.Contains(a.AccountID));
+            case 22: return query.Where(a => a.AccountType == (int)ExchangeAccountType.SharedMailbox);
+            case 23: return query.Where(a => a.AccountType == (int)ExchangeAccountType.Room);
+            case 25:
+                var risky = _db.ConnectWiseRiskyUser.Where(r => r.ItemId == itemId).Select(r => r.RiskyUserId).ToList().Select(g => g.ToString()).ToList();
+                return query.Where(a => risky.Contains(a.AzureObjectId!));
+            case 26: return query.Where(a => !licensed.Any(l => l.AccountID == a.AccountID));
+            case 27: return query.Where(a => a.UserRoleComplianceStatus != null && a.UserRoleComplianceStatus.IssueCount > 0);
+            case 28 or 29:
+                query = query.Where(a => roles.Contains(a.AccountID));
+                return check switch
+                {
+                    "NotChecked" => query.Where(a => a.UserRoleComplianceStatus == null),
+                    "Issues" => query.Where(a => a.UserRoleComplianceStatus != null && a.UserRoleComplianceStatus.IssueCount > 0),
+                    "CouldNotVerify" => query.Where(a => a.UserRoleComplianceStatus != null && a.UserRoleComplianceStatus.IssueCount == 0 && a.UserRoleComplianceStatus.WarningCount > 0),
+                    "UpToDate" => query.Where(a => a.UserRoleComplianceStatus != null && a.UserRoleComplianceStatus.IssueCount == 0 && a.UserRoleComplianceStatus.WarningCount == 0),
+                    _ => query,
+                };
+            default: return query;
+        }
+    }
+
+    /// <summary>
+    /// The users of the directory's values that the page asks for: not signed in for 90 days (7), without a manager (12),
+    /// of the job title and of the department (the same text, case aside); each user's values read as its settings are.
+    /// </summary>
+    private List<OrganizationUser> ByDirectory(ServiceItemsEntity item, List<OrganizationUser> users, int userStatus, string? jobTitle, string? department)
+    {
+        if (userStatus == 7)
+        {
+            var since = DateTimeOffset.Now.AddDays(-90);
+            var inactive = OrgProxy(item).GetOrganizationUserLastLogons(OrgId(item.ItemID))
+                .Where(u => u.LastLogonDate == null || u.LastLogonDate < since).Select(u => u.SamAccountName).ToHashSet(StringComparer.OrdinalIgnoreCase);
+            users = users.Where(u => u.SamAccountName != null && inactive.Contains(u.SamAccountName)).ToList();
+        }
+        if (userStatus != 12 && string.IsNullOrWhiteSpace(jobTitle) && string.IsNullOrWhiteSpace(department))
+            return users;
+        static bool Same(string? wanted, string? value) =>
+            string.IsNullOrWhiteSpace(wanted) || string.Equals(wanted.Trim(), value?.Trim(), StringComparison.OrdinalIgnoreCase);
+        return users.Where(u => GetUserGeneralSettings(item.ItemID, u.AccountId) is { } s
+            && (userStatus != 12 || s.Manager == null) && Same(jobTitle, s.JobTitle) && Same(department, s.Department)).ToList();
+    }
+
     public Task<OrganizationUsersPaged> GetOrganizationUsersPaged(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, int userStatus, string[] organizationUsers, string userStatusParam) =>
-        Task.FromResult(UsersPage(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, organizationUsers));
+        Task.FromResult(UsersPage(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, organizationUsers, userStatus, userStatusParam));
 
     public Task<OrganizationUsersPaged> GetOrganizationUsersPagedSimple(int itemId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, int organizationLocationId, int userStatus, string[] organizationUserIds, string userStatusParam, string jobTitle, string department) =>
-        Task.FromResult(UsersPage(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, organizationUserIds));
+        Task.FromResult(UsersPage(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, organizationUserIds, userStatus, userStatusParam, jobTitle, department));
 
     public List<OrganizationUser> SearchAccounts(int itemId, string filterColumn, string filterValue, string sortColumn, bool includeMailboxes)
     {

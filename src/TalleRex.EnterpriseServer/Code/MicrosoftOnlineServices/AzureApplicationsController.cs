@@ -78,7 +78,12 @@ public class AzureApplicationsController : MicrosoftOnlineSatelliteBase, IAzureA
     public Task<PagedData<AzureApplicationGroupInfo>> GetApplicationGroupsPaged(int pageSize, int pageIndex, string searchColumn, string searchInput, string orderBy)
     {
         var rows = Db.AzureApplicationGroup.AsNoTracking().ToList().Select(g => ToGroup(g, false))
-            .Where(g => string.IsNullOrEmpty(searchInput) || Contains(g.Name, searchInput) || Contains(g.Description, searchInput));
+            .Where(g => string.IsNullOrEmpty(searchInput) || searchColumn switch
+            {
+                nameof(AzureApplicationGroupInfo.Name) => Contains(g.Name, searchInput),
+                nameof(AzureApplicationGroupInfo.Description) => Contains(g.Description, searchInput),
+                _ => Contains(g.Name, searchInput) || Contains(g.Description, searchInput),
+            });
         rows = Order(rows, orderBy, new() { ["AppCount"] = g => g.AppCount, ["UpdatedDateUtc"] = g => g.UpdatedDateUtc }, g => g.Name);
         return Task.FromResult(Paged(rows, pageSize, pageIndex));
     }
@@ -313,7 +318,13 @@ public class AzureApplicationsController : MicrosoftOnlineSatelliteBase, IAzureA
         IEnumerable<AzureApplicationTenantLinkInfo> rows = Db.AzureApplicationTenantLink.AsNoTracking().Where(l => l.ItemId == orgItemId).ToList()
             .Select(l => ToLinkInfo(l, apps.GetValueOrDefault(l.ApplicationId), groups));
         if (!string.IsNullOrEmpty(searchInput))
-            rows = rows.Where(l => Contains(l.DisplayName, searchInput) || Contains(l.AppId, searchInput) || Contains(l.GrantedPermissions, searchInput));
+            rows = rows.Where(l => searchColumn switch
+            {
+                nameof(AzureApplicationTenantLinkInfo.DisplayName) => Contains(l.DisplayName, searchInput),
+                nameof(AzureApplicationTenantLinkInfo.AppId) => Contains(l.AppId, searchInput),
+                nameof(AzureApplicationTenantLinkInfo.GrantedPermissions) => Contains(l.GrantedPermissions, searchInput),
+                _ => Contains(l.DisplayName, searchInput) || Contains(l.AppId, searchInput) || Contains(l.GrantedPermissions, searchInput),
+            });
         rows = Order(rows, orderBy, new() { ["Status"] = l => l.Status, ["RiskLevel"] = l => l.RiskLevel, ["AppId"] = l => l.AppId }, l => l.DisplayName);
         return Task.FromResult(Paged(rows, pageSize, pageIndex));
     }

@@ -227,7 +227,7 @@ public partial class RemoteDesktopServicesController
             Org(itemId.Value);
         else
             DemandAdmin();
-        var serviceId = ServiceFor(itemId, azureServiceId);
+        var serviceId = ServiceFor(itemId, azureServiceId, serverId);
         var row = _db.RDSCertificates.Where(c => c.ServiceId == serviceId).OrderByDescending(c => c.ID).FirstOrDefault();
         if (row == null)
             return null!;

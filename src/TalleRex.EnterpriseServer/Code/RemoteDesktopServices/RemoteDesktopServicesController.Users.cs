@@ -485,7 +485,7 @@ public partial class RemoteDesktopServicesController
             return Fail<ResultObject>(denied);
         if (!_db.RDSServers.Any(s => s.ItemID == itemId && (s.FqdName == hostServer || s.Name == hostServer || s.NetBiosName == hostServer)))
             return Fail<ResultObject>(ErrorServerNotFound);
-        return Try(() => Proxy(ServiceFor(itemId, azureServiceId)).LogOffRdsUser(unifiedSessionId, hostServer));
+        return Try(() => Proxy(ServiceFor(itemId, azureServiceId, serverId)).LogOffRdsUser(unifiedSessionId, hostServer));
     }
 
     public ResultObject RdsCollectionLogOffRdsUser(int itemId, string unifiedSessionId, string hostServer, int? serverId, int? azureServiceId) =>

@@ -150,14 +150,22 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
          select s.ServiceID).FirstOrDefault();
 
     /// <summary>
-    /// The RDS service that a call goes to: the Azure service named, else the organization's space's, else the
-    /// deployment's.
+    /// The RDS service that a call goes to: the Azure service named, else the organization's space's, else the RDS
+    /// service of the host's virtual server (its record's ServerId), else the deployment's.
     /// </summary>
-    private int ServiceFor(int? itemId, int? azureServiceId)
+    private int ServiceFor(int? itemId, int? azureServiceId, int? serverId = null)
     {
         if (azureServiceId is > 0)
             return azureServiceId.Value;
         var id = itemId is > 0 ? SpaceServiceId(_db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault()) : 0;
+        if (id == 0 && serverId is > 0)
+            id = (from v in _db.VirtualServices
+                  join s in _db.Services on v.ServiceID equals s.ServiceID
+                  join p in _db.Providers on s.ProviderID equals p.ProviderID
+                  join g in _db.ResourceGroups on p.GroupID equals g.GroupID
+                  where v.ServerID == serverId && g.GroupName == ResourceGroups.RDS
+                  orderby s.ServiceID
+                  select s.ServiceID).FirstOrDefault();
         return id != 0 ? id : DefaultServiceId();
     }
 
@@ -787,7 +795,7 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
     public RdsServerInfo GetRdsServerInfo(int? itemId, string fqdnName, int? serverId, int? azureServiceId)
     {
         DemandServerAccess(itemId, fqdnName);
-        return Proxy(ServiceFor(itemId, azureServiceId)).GetRdsServerInfo(fqdnName);
+        return Proxy(ServiceFor(itemId, azureServiceId, serverId)).GetRdsServerInfo(fqdnName);
     }
 
     /// <summary>The host's state; a host that cannot be asked reads as offline with the reason.</summary>
@@ -796,7 +804,7 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
         DemandServerAccess(itemId, fqdnName);
         try
         {
-            return Proxy(ServiceFor(itemId, azureServiceId)).GetRdsServerStatus(fqdnName)
+            return Proxy(ServiceFor(itemId, azureServiceId, serverId)).GetRdsServerStatus(fqdnName)
                 ?? new RdsServerStatusInfo { Status = "Unknown" };
         }
         catch (Exception ex)
@@ -808,13 +816,13 @@ public partial class RemoteDesktopServicesController : IRemoteDesktopServicesCon
     public ResultObject ShutDownRdsServer(int? itemId, string fqdnName, int? serverId, int? azureServiceId)
     {
         DemandServerAccess(itemId, fqdnName);
-        return Try(() => Proxy(ServiceFor(itemId, azureServiceId)).ShutDownRdsServer(fqdnName));
+        return Try(() => Proxy(ServiceFor(itemId, azureServiceId, serverId)).ShutDownRdsServer(fqdnName));
     }
 
     public ResultObject RestartRdsServer(int? itemId, string fqdnName, int? serverId, int? azureServiceId)
     {
         DemandServerAccess(itemId, fqdnName);
-        return Try(() => Proxy(ServiceFor(itemId, azureServiceId)).RestartRdsServer(fqdnName));
+        return Try(() => Proxy(ServiceFor(itemId, azureServiceId, serverId)).RestartRdsServer(fqdnName));
     }
 
     public List<string> GetRdsCollectionSessionHosts(int collectionId)

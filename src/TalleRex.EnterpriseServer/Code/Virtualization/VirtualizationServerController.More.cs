@@ -128,6 +128,16 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         }
         if (vm == null)
             return Fail<IntResult>("VPS_IMPORT_VM_NOT_FOUND");
+        // The guest takes the administrator password from the host's key-value exchange, as ChangeAdministratorPassword hands it.
+        try
+        {
+            if (!string.IsNullOrEmpty(adminPassword))
+                Proxy(serviceId).ModifyKVPItems(vmId, [new KvpExchangeDataItem { Name = "AdministratorPassword", Data = adminPassword }]);
+        }
+        catch (Exception ex)
+        {
+            return Fail<IntResult>(ErrorProvider, ex);
+        }
         var name = string.IsNullOrEmpty(vm.Name) ? vmId : vm.Name;
         var itemId = SpaceItems.Add(_db, packageId, serviceId, VmTypeId, name, new Dictionary<string, string?>
         {
