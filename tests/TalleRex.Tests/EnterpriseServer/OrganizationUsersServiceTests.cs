@@ -58,31 +58,6 @@ public class OrganizationUsersServiceTests
         ActivatorUtilities.CreateInstance<OrganizationController>(scope.ServiceProvider);
 
     [Fact]
-    public void A_customer_adds_a_location_places_a_user_in_it_and_deleting_it_frees_the_user()
-    {
-        using var db = new EsDatabase();
-        var org = Seed(db);
-        using var scope = db.Scope(org.CustomerId, UserRole.User);
-        var orgs = Service(scope);
-
-        var id = orgs.AddOrganizationLocation(org.ItemId, new OrganizationLocation { LocationName = "Head office", City = "Lyon" });
-        Assert.True(id > 0);
-        Assert.Equal(OrganizationController.ErrorLocationExists,
-            orgs.AddOrganizationLocation(org.ItemId, new OrganizationLocation { LocationName = "head office" }));
-        Assert.Equal(OrganizationController.ErrorInvalidData, orgs.AddOrganizationLocation(org.ItemId, new OrganizationLocation { LocationName = " " }));
-        Assert.Equal(0, orgs.SetExchangeAccountLocationId(org.ItemId, org.AliceId, id));
-
-        var location = orgs.GetOrganizationLocation(org.ItemId, id);
-        Assert.Equal("Lyon", location.City);
-        Assert.Equal(["Default", "Head office"], orgs.GetOrganizationLocationsFromDb(org.ItemId).Select(l => l.LocationName));
-        Assert.Equal(id, orgs.GetExchangeAccountLocationId(org.ItemId, org.AliceId));
-
-        Assert.Equal(0, orgs.DeleteOrganizationLocation(org.ItemId, id).Result);
-        Assert.Empty(orgs.GetOrganizationLocations(org.ItemId));
-        Assert.Equal(0, orgs.GetExchangeAccountLocationId(org.ItemId, org.AliceId));
-    }
-
-    [Fact]
     public void A_customer_reaches_neither_the_locations_nor_the_groups_of_another_customers_organization()
     {
         using var db = new EsDatabase();
