@@ -202,7 +202,8 @@ function Mount-VHD {
     $free = @([char[]](68..90) | ForEach-Object { [string]$_ } | Where-Object { $_ -notin $taken })
     $i = 0; foreach ($p in @($vhd.Partitions)) { $p.DriveLetter = $free[$i++] }
     Save-Store $store
-    if ($Passthru) { Out-Vhd $vhd }
+    # The provider passes the switch without a value: it is on when it was given.
+    if ($PSBoundParameters.ContainsKey('Passthru')) { Out-Vhd $vhd }
 }
 
 function Dismount-VHD {

@@ -34,7 +34,7 @@ public class HyperVStandInJobsTests : IAsyncLifetime
             root = Path.GetDirectoryName(root)!;
         // The process's module path is put back after, so the other tests of the collection meet no Hyper-V module.
         _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "HyperV.PowerShell"));
+        Environment.SetEnvironmentVariable("PSModulePath", string.Join(Path.PathSeparator, new[] { "HyperV", "Storage" }.Select(m => Path.Combine(root, "stubs", m + ".PowerShell"))));
         Environment.SetEnvironmentVariable("HYPERV_STUB_DATA", _store);
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
         await _core.StartAsync();

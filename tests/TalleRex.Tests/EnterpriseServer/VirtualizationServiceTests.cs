@@ -146,7 +146,7 @@ public class VirtualizationServiceTests : IAsyncLifetime
             root = Path.GetDirectoryName(root)!;
         // The process's module path is put back after, so ProviderFamilyTests (same collection) meet no Hyper-V module.
         var modulePath = Environment.GetEnvironmentVariable("PSModulePath");
-        Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "HyperV.PowerShell"));
+        Environment.SetEnvironmentVariable("PSModulePath", string.Join(Path.PathSeparator, new[] { "HyperV", "Storage" }.Select(m => Path.Combine(root, "stubs", m + ".PowerShell"))));
         Environment.SetEnvironmentVariable("HYPERV_STUB_DATA", Path.Combine(Path.GetTempPath(), "hyperv-" + Guid.NewGuid() + ".json"));
         try
         {
@@ -208,7 +208,7 @@ public class VirtualizationServiceTests : IAsyncLifetime
         try
         {
             using var db = new EsDatabase();
-            var (alpha, space, serviceId) = Seed(db, typeof(TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016));
+            var (alpha, space, serviceId) = Seed(db, typeof(TalleRex.Core.Providers.Virtualization.HyperV.HyperV2016), ("VPS2016.ExternalNetworkEnabled", 1));
             using (var setup = db.Scope(1))
             {
                 var context = setup.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
