@@ -49,7 +49,7 @@ public partial class VirtualizationServerController
     /// Copies the template's disk into <c>RootFolder\hostname\hostname.ext</c> (the policy's disk type) and grows it when
     /// the size asked is larger; gives the new disk's path.
     /// </summary>
-    private string MakeSystemDisk(VirtualizationServerProxy proxy, string server, int packageId, Dictionary<string, string> settings,
+    private static string MakeSystemDisk(VirtualizationServerProxy proxy, string server, Dictionary<string, string> settings,
         string hostname, LibraryItem template, UserSettings? policy, int hddGB)
     {
         var templatesPath = policy?[UserSettings.VPS_POLICY_OS_TEMPLATES_PATH];

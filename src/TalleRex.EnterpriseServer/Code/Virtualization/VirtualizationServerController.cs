@@ -298,7 +298,7 @@ public partial class VirtualizationServerController
         {
             var proxy = Proxy(serviceId);
             if (string.IsNullOrWhiteSpace(scvmmTemplateId))
-                vm.VirtualHardDrivePath = MakeSystemDisk(proxy, server ?? "", packageId, settings, hostname, template, policy, hddGB);
+                vm.VirtualHardDrivePath = MakeSystemDisk(proxy, server ?? "", settings, hostname, template, policy, hddGB);
             vm.Adapters = NetworkAdapters(proxy, server ?? "", packageId, settings, external, skipAddManagementNetwork);
             created = proxy.CreateVirtualMachine(server ?? "", vm) ?? vm;
         }
