@@ -1,0 +1,124 @@
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Web.Administration;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Web;
+using TalleRex.Core.WebPortal.Server.Controllers.Packages;
+using TalleRex.Core.WebPortal.Server.Controllers.Web;
+using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// A space's status and deletion reaching its items on their host: the portal's space pages through the Enterprise
+/// Server to Core.Server's ServiceProvider calls on loopback, to the IIS provider's FTP service over the stand-in's
+/// configuration files.
+/// </summary>
+[Collection("IIs applicationHost")]
+public class SpaceItemsOnHostsTests : IAsyncLifetime
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("space-items-").FullName;
+    private const string Password = "core-s3cret";
+    private WebApplication _core = null!;
+    private string _url = null!;
+
+    private string Users => File.ReadAllText(Path.Combine(_dir, "administration.config"));
+
+    public async Task InitializeAsync()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        _url = $"http://localhost:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        Environment.SetEnvironmentVariable(ServerManager.ConfigPathSetting, Path.Combine(_dir, "applicationHost.config"));
+        File.WriteAllText(Path.Combine(_dir, "applicationHost.config"), "<configuration><system.applicationHost><sites>" +
+            $"<site name=\"ftp\" id=\"2\"><bindings><binding protocol=\"ftp\" bindingInformation=\"*:21:\" /></bindings><application path=\"/\"><virtualDirectory path=\"/\" physicalPath=\"{_dir}\" /></application></site>" +
+            "</sites></system.applicationHost></configuration>");
+        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", _url, "--Security:Password=" + Password]);
+        await _core.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _core.DisposeAsync();
+        Environment.SetEnvironmentVariable(ServerManager.ConfigPathSetting, null);
+        Directory.Delete(_dir, true);
+    }
+
+    /// <summary>Customer alpha's space on this Core.Server's FTP service, with the account "alpha_ftp" made on its page.</summary>
+    private async Task<(int Alpha, int Space)> Seed(EsDatabase db)
+    {
+        int alphaId, spaceId;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var alpha = new UsersEntity { OwnerID = 1, Username = "alpha", RoleID = (int)UserRole.User, StatusID = 1 };
+            var server = new ServersEntity { ServerName = "ftp01", ServerUrl = _url, Password = Password };
+            context.AddRange(alpha, server);
+            context.SaveChanges();
+            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = context.Providers.Single(p => p.ProviderName == "MSFTP10").ProviderID, ServiceName = "FTP" };
+            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1 };
+            context.AddRange(service, space);
+            context.SaveChanges();
+            context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "UsersHome", PropertyValue = _dir });
+            context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "siteid", PropertyValue = "ftp" });
+            context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
+            context.SaveChanges();
+            (alphaId, spaceId) = (alpha.UserID, space.PackageID);
+        }
+        using var scope = db.Scope(alphaId, UserRole.User);
+        await new FtpController(Proxies(scope, alphaId), null!).AddFtpAccount(new FtpAccountUi { PackageId = spaceId, Name = "alpha_ftp", Password = "Pa55-word", Folder = @"\", CanRead = true });
+        Assert.True(Enabled("alpha_ftp"));
+        return (alphaId, spaceId);
+    }
+
+    private static ProxyProvider Proxies(IServiceScope scope, int userId) =>
+        new(new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) }, scope.ServiceProvider);
+
+    private static PackageController Page(IServiceScope scope, int userId)
+    {
+        var proxies = Proxies(scope, userId);
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        return new PackageController(proxies, new AuthorizedUserProvider(accessor, proxies), null!, null!, null!);
+    }
+
+    private static bool Enabled(string account) =>
+        new ServerManager().GetAdministrationConfiguration().GetSection("system.webServer/management/authentication/credentials")
+            .GetCollection().Single(u => (string)u["name"] == account)["enabled"] is true;
+
+    [Fact]
+    public async Task Suspending_the_space_disables_its_ftp_account_and_activating_it_enables_the_account_again()
+    {
+        using var db = new EsDatabase();
+        var (_, space) = await Seed(db);
+        using var scope = db.Scope(1);
+
+        await Page(scope, 1).ChangePackageStatus(space, PackageStatusUi.Suspended);
+        Assert.False(Enabled("alpha_ftp"));
+
+        await Page(scope, 1).ChangePackageStatus(space, PackageStatusUi.Active);
+        Assert.True(Enabled("alpha_ftp"));
+    }
+
+    [Fact]
+    public async Task Deleting_the_space_deletes_its_ftp_account_on_the_host_and_its_records()
+    {
+        using var db = new EsDatabase();
+        var (_, space) = await Seed(db);
+        using var scope = db.Scope(1);
+
+        await Page(scope, 1).DeletePackage(space, [], false);
+
+        Assert.DoesNotContain("alpha_ftp", Users);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        Assert.False(context.Packages.Any(p => p.PackageID == space) || context.ServiceItems.Any(i => i.PackageID == space));
+    }
+}
