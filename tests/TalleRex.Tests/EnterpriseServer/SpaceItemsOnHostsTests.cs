@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Web.Administration;
 using TalleRex.Base.Access;
-using TalleRex.Core.WebPortal.Dto.Packages;
+using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Dto.Web;
 using TalleRex.Core.WebPortal.Server.Controllers.Packages;
 using TalleRex.Core.WebPortal.Server.Controllers.Web;
@@ -75,19 +75,21 @@ public class SpaceItemsOnHostsTests : IAsyncLifetime
             (alphaId, spaceId) = (alpha.UserID, space.PackageID);
         }
         using var scope = db.Scope(alphaId, UserRole.User);
-        await new FtpController(Proxies(scope, alphaId), null!).AddFtpAccount(new FtpAccountUi { PackageId = spaceId, Name = "alpha_ftp", Password = "Pa55-word", Folder = @"\", CanRead = true });
+        var proxies = Proxies(scope, alphaId);
+        await new FtpController(proxies, new AuthorizedUserProvider(Accessor(alphaId), proxies)).AddFtpAccount(new FtpAccountUi { PackageId = spaceId, Name = "alpha_ftp", Password = "Pa55-word", Folder = @"\", CanRead = true });
         Assert.True(Enabled("alpha_ftp"));
         return (alphaId, spaceId);
     }
 
-    private static ProxyProvider Proxies(IServiceScope scope, int userId) =>
-        new(new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) }, scope.ServiceProvider);
+    private static HttpContextAccessor Accessor(int userId) =>
+        new() { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = userId == 1 ? "serveradmin" : "alpha", Role = userId == 1 ? UserRole.Administrator : UserRole.User }, userId == 1 ? PeerPermContext.Admin : PeerPermContext.Customer)) };
+
+    private static ProxyProvider Proxies(IServiceScope scope, int userId) => new(Accessor(userId), scope.ServiceProvider);
 
     private static PackageController Page(IServiceScope scope, int userId)
     {
         var proxies = Proxies(scope, userId);
-        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = userId, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
-        return new PackageController(proxies, new AuthorizedUserProvider(accessor, proxies), null!, null!, null!);
+        return new PackageController(proxies, new AuthorizedUserProvider(Accessor(userId), proxies), null!, null!, null!);
     }
 
     private static bool Enabled(string account) =>

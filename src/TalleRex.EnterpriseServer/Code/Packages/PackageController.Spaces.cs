@@ -8,9 +8,7 @@ using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Users;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.Server.Client;
-using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
-using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.Providers.Base.Common;
 
@@ -347,7 +345,7 @@ public partial class PackageController
             return ErrorPackageHasNested;
         if (_services != null)
         {
-            var organizations = _services.GetRequiredService<IOrganizationController>();
+            var organizations = _services.GetRequiredService<HostedSolution.IOrganizationController>();
             foreach (var orgItemId in _db.ServiceItems.Where(i => i.PackageID == packageId && _db.ExchangeOrganizations.Any(o => o.ItemID == i.ItemID)).Select(i => i.ItemID).ToList())
             {
                 var result = organizations.DeleteOrganization(orgItemId, (organizationIdsForLeaveO365Users ?? []).Contains(orgItemId));
@@ -355,7 +353,7 @@ public partial class PackageController
                     return result;
             }
         }
-        var homeFolderType = typeof(Providers.Base.OS.HomeFolder).FullName!;
+        var homeFolderType = typeof(TalleRex.Providers.Base.OS.HomeFolder).FullName!;
         OnHosts([packageId], t => t.Disposable == true && !t.TypeName!.StartsWith(homeFolderType + ","), (proxy, items) => proxy.DeleteServiceItems(items));
         if (deleteSpaceDirectory)
             foreach (var folder in ItemsOf([packageId], t => t.TypeName!.StartsWith(homeFolderType + ",")))
@@ -413,7 +411,7 @@ public partial class PackageController
     {
         foreach (var service in ItemsOf(packageIds, types).GroupBy(i => i.Item.ServiceID!.Value))
         {
-            var items = service.Select(i => SpaceItems.Wrap(_db, i.Item, i.TypeName)).OfType<SoapServiceProviderItem>().ToArray();
+            var items = service.Select(i => Common.SpaceItems.Wrap(_db, i.Item, i.TypeName)).OfType<SoapServiceProviderItem>().ToArray();
             if (items.Length > 0)
                 call(ServiceProxyFactory.GetServiceProxy<ServiceProviderProxy>(_db, service.Key), items);
         }

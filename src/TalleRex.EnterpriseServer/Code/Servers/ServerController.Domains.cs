@@ -730,7 +730,7 @@ public partial class ServerController
         };
         var result = ProvisionDomain(packageId, domainName, domainType, pointWebSiteId, pointMailDomainId, createDnsZone, allowSubDomains, info);
         if (result > 0 && createWebSite && domainType != DomainType.DomainPointer && _services?.GetService(typeof(WebServers.IWebServerController)) is WebServers.IWebServerController web)
-            web.AddWebSiteBackground(new Providers.Base.Web.WebSiteAddSettings
+            web.AddWebSiteBackground(new TalleRex.Providers.Base.Web.WebSiteAddSettings
             {
                 PackageId = packageId,
                 DomainId = result,
