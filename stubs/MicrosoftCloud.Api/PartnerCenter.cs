@@ -2,7 +2,7 @@
 // serves: the partner's sign-in by refresh token (the token endpoint's refresh_token grant for the tenant application
 // and a refresh token that the tenant's application holds in "refreshTokens"), and /v1 over the tenant file's
 // "partnerCenter/<name>" lists: customers (seek paging), a customer and its nested lists (subscriptions, agreements,
-// orders, users, a subscription's azureentitlements: "_<name>" in lower case on the item; a user's licence updates go to
+// orders, users, a subscription's azureentitlements, its usage budget: "_<name>" in lower case on the item; a user's licence updates go to
 // the tenant's user as Graph's assignLicense), offers, products with
 // their skus and availabilities, agreement templates, the partner's billing profile ("profiles" with the id
 // "billing"). A customer's agreement is accepted only on a template that Partner Center holds; an order is kept
@@ -274,6 +274,18 @@ public static class PartnerCenter
                     .Select(l => (JsonNode)new JsonObject { ["skuId"] = (string?)l["skuId"], ["disabledPlans"] = l["excludedPlans"]?.DeepClone() }).ToArray()),
                 ["removeLicenses"] = body?["licensesToRemove"]?.DeepClone() ?? new JsonArray(),
             });
+        // A customer's spending budget (one object, not a list): read, or changed by a PATCH of its amount.
+        if (s is ["customers", var budgetOf, "usagebudget"] && request.Method is "GET" or "PATCH")
+        {
+            if (tenant.Collection(Prefix + "customers").OfType<JsonObject>().FirstOrDefault(o => Same(o["id"], budgetOf)) is not { } owner)
+                return Error(404, 600002, $"The customer '{budgetOf}' was not found.");
+            if (request.Method == "PATCH")
+            {
+                owner["_usagebudget"] = new JsonObject { ["amount"] = body?.FirstOrDefault(p => Same(p.Key, "amount")).Value?.DeepClone() };
+                tenant.Save();
+            }
+            return Results.Json(owner["_usagebudget"]?.DeepClone() ?? new JsonObject { ["amount"] = null });
+        }
         var list = tenant.Collection(Prefix + s[0]);
         JsonObject? item = null, parent = null;
         for (var i = 1; i < s.Length; i++)

@@ -10,6 +10,7 @@
 // Azure.cs answers Resource Manager's subscriptions, PartnerCenter.cs the partner's refresh-token sign-in and Partner Center's /v1.
 // PartnerSignIn.cs: the interactive sign-in (authorize page, the code redeemed, the id token's metadata and keys).
 // AzureSettings.cs answers the Azure settings page's device registration policy.
+// Pim.cs answers Privileged Identity Management's assignment requests of groups and Entra roles.
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -60,6 +61,7 @@ public static class Program
         PartnerSignIn.Map(app, tenant);
         PartnerCenter.Map(app, tenant);
         AzureSettings.Map(app, tenant);
+        Pim.Map(app, tenant);
         Graph.Map(app, tenant);
         return app;
     }

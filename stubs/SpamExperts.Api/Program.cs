@@ -267,6 +267,8 @@ internal class Filter(IConfiguration configuration)
                     return NoDomain();
                 domain.Contact = Arg("email").Length == 0 ? null : Arg("email");
                 return Ok(message: "The contact has been saved.");
+            case "domaincontact/get":
+                return domain == null ? NoDomain() : Ok(domain.Contact ?? "");
 
             case "emailalias/list":
                 return domain == null ? NoDomain()

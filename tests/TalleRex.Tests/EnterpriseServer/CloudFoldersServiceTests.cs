@@ -115,6 +115,22 @@ public class CloudFoldersServiceTests
         }
     });
 
+    /// <summary>An ElraLia space of the level "Gold" that offers itself to cloud folders, on the file server fs01 (its id).</summary>
+    private static int ElraLiaSpace(EsDatabase db)
+    {
+        using var admin = db.Scope(1);
+        var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var service = new ServicesEntity { ServerID = context.Servers.Single(s => s.ServerName == "fs01").ServerID, ProviderID = context.Providers.Single(p => p.ProviderName == "ElraLia2016").ProviderID, ServiceName = "ElraLia" };
+        var level = new StorageSpaceLevelsEntity { Name = "Gold" };
+        context.AddRange(service, level);
+        context.SaveChanges();
+        context.Add(new StorageSpaceLevelResourceGroupsEntity { LevelId = level.ID, GroupID = context.ResourceGroups.Single(g => g.GroupName == "CynedexCloudFolders").GroupID });
+        var space = new StorageSpacesEntity { Name = "Gold 1", ServiceId = service.ServiceID, LevelId = level.ID, Path = @"D:\Spaces\Gold" };
+        context.Add(space);
+        context.SaveChanges();
+        return space.Id;
+    }
+
     private static EnterpriseStorageFoldersController Page(IServiceScope scope, int userId)
     {
         var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
@@ -170,20 +186,7 @@ public class CloudFoldersServiceTests
     {
         using var db = new EsDatabase();
         var org = Seed(db);
-        int spaceId;
-        using (var admin = db.Scope(1))
-        {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var service = new ServicesEntity { ServerID = context.Servers.Single(s => s.ServerName == "fs01").ServerID, ProviderID = context.Providers.Single(p => p.ProviderName == "ElraLia2016").ProviderID, ServiceName = "ElraLia" };
-            var level = new StorageSpaceLevelsEntity { Name = "Gold" };
-            context.AddRange(service, level);
-            context.SaveChanges();
-            context.Add(new StorageSpaceLevelResourceGroupsEntity { LevelId = level.ID, GroupID = context.ResourceGroups.Single(g => g.GroupName == "CynedexCloudFolders").GroupID });
-            var space = new StorageSpacesEntity { Name = "Gold 1", ServiceId = service.ServiceID, LevelId = level.ID, Path = @"D:\Spaces\Gold" };
-            context.Add(space);
-            context.SaveChanges();
-            spaceId = space.Id;
-        }
+        var spaceId = ElraLiaSpace(db);
         var host = new FileServer();
         using var client = new HttpClient(host);
         using var route = ServiceProxyFactory.UseHttpClient(_ => client);
@@ -195,6 +198,24 @@ public class CloudFoldersServiceTests
         Assert.Contains(host.Calls, c => c.Route == "CreateFolder" && c.Body.Contains(@"Gold\\acme\\Projects"));
         Assert.Contains(host.Calls, c => c.Route == "UpdateStorageSettings" && c.Body.Contains("2147483648"));
         Assert.DoesNotContain(host.Calls, c => c.Route is "CreateDirectory" or "SetQuotaLimitOnFolder");
+    }
+
+    [Fact]
+    public async Task Access_based_enumeration_switched_on_a_folders_general_tab_is_set_on_the_share_of_its_ElraLia_space()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        ElraLiaSpace(db);
+        var host = new FileServer();
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        await Page(scope, org.CustomerId).CreateEnterpriseFolder(new SharedFolderAdd { OrgItemId = org.ItemId, Name = "Projects", FolderSize = 2, FsrmQuotaType = FolderQuotaType.Hard });
+
+        await Page(scope, org.CustomerId).SetEsFolderShareSettings(org.ItemId, new SharedFolderEdit { Name = "Projects", FolderAbeStatus = true });
+
+        Assert.Contains(host.Calls, c => c.Route == "ShareSetAbeState" && c.Body.Contains(@"Gold\\acme\\Projects") && c.Body.Contains("true"));
+        Assert.Contains(host.Calls, c => c.Route == "ShareSetEncyptDataAccess" && c.Body.Contains("false"));
     }
 
     [Fact]

@@ -24,12 +24,15 @@ public class DnsServerServiceTests : IAsyncLifetime
     private const string Password = "dns-s3cret";
     private WebApplication _core = null!;
     private WebApplication _simpleDns = null!;
+    private WebApplication _secondaryDns = null!;
     private WebApplication _cloudflare = null!;
 
     public async Task InitializeAsync()
     {
         _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
         _simpleDns = SimpleDns.HttpApi.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
+        _secondaryDns = SimpleDns.HttpApi.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
+        await _secondaryDns.StartAsync();
         _cloudflare = Cloudflare.Api.Program.CreateApp(["--urls", "http://127.0.0.1:0"]);
         await _core.StartAsync();
         await _simpleDns.StartAsync();
@@ -40,6 +43,7 @@ public class DnsServerServiceTests : IAsyncLifetime
     {
         await _core.DisposeAsync();
         await _simpleDns.DisposeAsync();
+        await _secondaryDns.DisposeAsync();
         await _cloudflare.DisposeAsync();
     }
 
@@ -119,5 +123,46 @@ public class DnsServerServiceTests : IAsyncLifetime
         await dnsPage.DeleteDnsZoneRecord(domainId, "shop", DnsRecordType.CNAME, "shop.example.net");
 
         Assert.Equal(new[] { "A www.cf-alpha.test 192.0.2.10" }, HostRecords());
+    }
+
+    [Fact]
+    public async Task A_zone_is_made_secondary_on_the_services_secondary_with_transfers_allowed_to_it_and_removed_from_both()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space) = Seed(db, "SimpleDNS", ("SimpleDnsUrl", _simpleDns.Urls.First()));
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var primary = context.Services.Single();
+            var server = new ServersEntity { ServerName = "dns02", ServerUrl = _core.Urls.First() + "/", Password = Password };
+            context.Servers.Add(server);
+            context.SaveChanges();
+            var secondary = new ServicesEntity { ServerID = server.ServerID, ProviderID = primary.ProviderID, ServiceName = "DNS 2" };
+            context.Services.Add(secondary);
+            context.IPAddresses.AddRange(new IPAddressesEntity { ExternalIP = "192.0.2.1", ServerID = primary.ServerID },
+                new IPAddressesEntity { ExternalIP = "192.0.2.2", ServerID = server.ServerID });
+            context.SaveChanges();
+            context.ServiceProperties.AddRange(
+                new ServicePropertiesEntity { ServiceID = secondary.ServiceID, PropertyName = "SimpleDnsUrl", PropertyValue = _secondaryDns.Urls.First() },
+                new ServicePropertiesEntity { ServiceID = primary.ServiceID, PropertyName = "secondarydnsservices", PropertyValue = secondary.ServiceID.ToString() });
+            context.SaveChanges();
+        }
+        using var scope = db.Scope(alpha, UserRole.User);
+        var proxies = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider);
+        var (authorized, roles) = SignedIn(proxies, Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer));
+        var domainsPage = new DomainController(proxies, authorized, roles);
+        string? Config(WebApplication host, string key) =>
+            host.Services.GetRequiredService<DnsZones>().Find("beta.test")?.Config?.GetProperty(key).ToString();
+
+        var domainId = await domainsPage.AddDomain(space, new AddDomainUi { DomainName = "beta.test", CreateDnsZone = true });
+
+        Assert.Equal("[\"192.0.2.2\"]", Config(_simpleDns, "allowZoneTransfer"));
+        Assert.Equal("Secondary", Config(_secondaryDns, "type"));
+        Assert.Equal("192.0.2.1", Config(_secondaryDns, "primaryIp"));
+
+        await domainsPage.DeleteDomain(domainId);
+
+        Assert.Null(_simpleDns.Services.GetRequiredService<DnsZones>().Find("beta.test"));
+        Assert.Null(_secondaryDns.Services.GetRequiredService<DnsZones>().Find("beta.test"));
     }
 }

@@ -173,6 +173,32 @@ public class MicrosoftCloudPartnerTests : IAsyncLifetime
         Assert.Equal(new[] { "AZURE_SUBSCRIPTION_NOT_FOUND" }, refused.ErrorCodes);
     }
 
+    [Fact]
+    public async Task The_attached_azure_subscription_is_renamed_and_the_customer_gets_the_organizations_budget_on_the_tenant()
+    {
+        var tenant = _m._cloud.Services.GetRequiredService<MicrosoftCloud.Api.Tenant>();
+        tenant.Collection("partnerCenter/customers")[0]!["_subscriptions"]!.AsArray().Add(JsonNode.Parse($$"""
+            { "id": "{{_sub1}}", "offerId": "{{AzureOffer}}", "offerName": "Azure", "friendlyName": "Acme production", "quantity": 1, "status": "active" }
+            """));
+        tenant.Save();
+        using var db = new EsDatabase();
+        var (alpha, itemId) = Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+        Assert.True((await online.AddOrAttachAzureSubscriptionAsync(itemId, AzureOffer, alpha, _sub1)).IsSuccess);
+
+        await online.RunChangeAzureSubscriptionFriendlyNameTaskAsync(itemId, "Acme Microsoft Azure");
+        var organizations = new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider).Organizations;
+        var settings = await organizations.GetOrganizationO365SettingsAsync(itemId);
+        settings.OrganizationAzureSettings = new() { Budget = 250 };
+        await organizations.UpdateOrganizationO365SettingsAsync(itemId, settings);
+        Assert.True((await online.SyncAzureCustomerBudgetAsync(itemId)).IsSuccess);
+
+        var saved = JsonNode.Parse(File.ReadAllText(_m._file))!;
+        Assert.Equal("Acme Microsoft Azure", (string?)saved["azure/subscriptions"]!.AsArray().Single(s => (string?)s!["subscriptionId"] == _sub1)!["displayName"]);
+        Assert.Equal(250m, (decimal?)Customer(_m._tenantId)["_usagebudget"]!["amount"]);
+    }
+
     private static TalleRex.EnterpriseServer.ClientBuiltin.esMicrosoftOnlineServices Admin(IServiceScope scope)
     {
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin)) };

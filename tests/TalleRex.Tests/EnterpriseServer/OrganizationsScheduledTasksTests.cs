@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Servers;
+using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -226,5 +227,46 @@ public class OrganizationsScheduledTasksTests : IAsyncLifetime
         var letter = Letter();
         Assert.Equal("Who administers the desks", letter.Subject);
         Assert.Contains("Acme | Desk | ANN", letter.Body);
+    }
+
+    [Fact]
+    public async Task A_privileged_access_granted_makes_the_users_pam_identity_a_timed_member_of_its_shadow_group_and_removed_none()
+    {
+        const string shadowGroup = "CN=pam-admins,OU=acme,OU=Hosting,DC=acme,DC=test";
+        int groupId;
+        OrganizationsProxy directory;
+        using (var seed = _db.Scope())
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var service = context.Services.Single(s => s.ServiceName == "Organizations").ServiceID;
+            directory = ServiceProxyFactory.GetServiceProxy<OrganizationsProxy>(context, service);
+            Assert.Equal(0, directory.CreateSecurityGroup("acme", "pam-admins"));
+            var group = new ServicePAMShadowGroupEntity { ServiceId = service, DisplayName = "Admins", ShadowGroup = shadowGroup };
+            context.Add(group);
+            context.Users.Single(u => u.UserID == _org.CustomerId).PAMIdentity = "ann";
+            context.SaveChanges();
+            context.Add(new UsersPAMShadowGroupEntity { UserId = _org.CustomerId, ServicePAMShadowGroupId = group.Id });
+            context.SaveChanges();
+            groupId = group.Id;
+        }
+        using var scope = _db.Scope(_org.CustomerId, UserRole.User);
+        var organizations = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new Microsoft.AspNetCore.Http.HttpContextAccessor(), scope.ServiceProvider).Organizations;
+
+        Assert.Equal(CreatePamRequestResult.RequestCreatedAndApproved, await organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
+        {
+            CustomerId = _org.CustomerId, AccessUserId = _org.CustomerId, TimeToLeave = 2, ReasonForElevation = "patching",
+            PrivilegeIdentities = new PrivilegeIdentities { ShadowGroupsIds = [groupId] },
+        }));
+
+        var membership = directory.GetUserShadowGroupMembership("ann", shadowGroup);
+        Assert.True(membership.IsMember);
+        Assert.InRange(membership.TimeToLeave ?? 0, 110, 120);
+        var active = Assert.Single((await organizations.GetPrivilegedAccessManagementUserDataAsync(_org.CustomerId)).GroupsActiveAccess);
+        Assert.InRange(active.TimeToLeave, 6600, 7200);
+
+        Assert.Equal(0, await organizations.RemoveUserPermissionsToPAMAsync(_org.CustomerId, groupId, _org.CustomerId));
+
+        Assert.False(directory.GetUserShadowGroupMembership("ann", shadowGroup).IsMember);
+        Assert.Empty((await organizations.GetPrivilegedAccessManagementUserDataAsync(_org.CustomerId)).GroupsActiveAccess);
     }
 }

@@ -203,11 +203,9 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
         Assert.Equal(held.CreatedAt.AddYears(2), held.Expires);
     }
 
-    [Fact]
-    public async Task A_domains_filtering_switched_on_its_page_reaches_the_service_with_its_routes_destinations_and_off_removes_it()
+    /// <summary>The customer beta's space on the SpamExperts service, with a route and the domain beta.test (its id).</summary>
+    private int SeedFilteredDomain(EsDatabase db)
     {
-        using var db = new EsDatabase();
-        int domainId;
         using (var seed = db.Scope(1))
         {
             var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
@@ -228,8 +226,15 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
             var domain = new DomainsEntity { PackageID = package.PackageID, DomainName = "beta.test", RegistrarName = "" };
             context.AddRange(route, domain);
             context.SaveChanges();
-            domainId = domain.DomainID;
+            return domain.DomainID;
         }
+    }
+
+    [Fact]
+    public async Task A_domains_filtering_switched_on_its_page_reaches_the_service_with_its_routes_destinations_and_off_removes_it()
+    {
+        using var db = new EsDatabase();
+        var domainId = SeedFilteredDomain(db);
         using var scope = db.Scope(1);
         var servers = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Servers.IServerController>();
         var filter = Filter();
@@ -249,5 +254,28 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
 
         Assert.Empty(await filter.GetUsersAsync(EmailSecurityUserRole.Domain, null!, null!));
         Assert.Equal(("admin@beta.test", "D0main!"), (servers.GetDomain(domainId).EmailSecurityEmail, servers.GetDomain(domainId).EmailSecurityPassword));
+    }
+
+    [Fact]
+    public async Task A_domains_new_filtering_address_without_a_new_password_reaches_the_service_as_its_contact()
+    {
+        using var db = new EsDatabase();
+        var domainId = SeedFilteredDomain(db);
+        using var scope = db.Scope(1);
+        var servers = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Servers.IServerController>();
+        var info = servers.GetDomain(domainId);
+        (info.EmailSecurity, info.EmailSecurityRouteId, info.EmailSecurityEmail, info.EmailSecurityPassword) =
+            (true, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().EmailSecurityRoute.Single().ID, "admin@beta.test", "D0main!");
+        Assert.Equal(0, servers.UpdateDomain(info));
+
+        info = servers.GetDomain(domainId);
+        (info.EmailSecurityEmail, info.EmailSecurityPassword) = ("security@beta.test", null!);
+        Assert.Equal(0, servers.UpdateDomain(info));
+
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.Authorization = new("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("admin:filter-pass")));
+        var answer = System.Text.Json.Nodes.JsonNode.Parse(await http.GetStringAsync(_filter.Urls.First() + "/api/domaincontact/get/domain/beta.test"));
+        Assert.Equal("security@beta.test", answer!["result"]!.ToString());
+        Assert.Equal("security@beta.test", servers.GetDomain(domainId).EmailSecurityEmail);
     }
 }

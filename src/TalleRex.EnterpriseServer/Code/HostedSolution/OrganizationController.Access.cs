@@ -6,6 +6,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Authorization;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
@@ -20,6 +22,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.OS;
@@ -276,15 +279,22 @@ public partial class OrganizationController
                       join g in _db.ServicePAMShadowGroup on u.ServicePAMShadowGroupId equals g.Id
                       where u.UserId == requestData.AccessUserId && (requestData.ServiceId <= 0 || g.ServiceId == requestData.ServiceId)
                       select g).ToList();
+        if (requestData.PrivilegeIdentities?.ShadowGroupsIds is { } chosen)
+            groups = groups.Where(g => chosen.Contains(g.Id)).ToList();
         foreach (var g in groups)
             _db.PAMRequestShadowGroup.Add(new PAMRequestShadowGroupEntity
             {
                 PAMRequestId = request.Id, GroupId = g.Id, DisplayNameHistory = g.DisplayName, ShadowGroupHistory = g.ShadowGroup,
                 RequiredAuthenticationHistory = g.RequiredAuthentication,
             });
+        if (requestData.OrgItemIdForPim > 0 && requestData.PrivilegeIdentities is { } chosenEntra)
+            AddPamEntraItems(request, requestData.OrgItemIdForPim, chosenEntra);
         _db.SaveChanges();
         if (approved)
+        {
+            GrantPamAccess(request);
             AddPamHistory(request, 1, requestData.AccessUserId, "Approved on creation");
+        }
         return approved ? CreatePamRequestResult.RequestCreatedAndApproved : CreatePamRequestResult.RequestCreated;
     }
 
@@ -343,10 +353,12 @@ public partial class OrganizationController
                 }).ToList(),
             },
             Request = latest == null ? null! : ToPamRequest(latest),
-            GroupsActiveAccess = !active ? new() : _db.PAMRequestShadowGroup.Where(g => g.PAMRequestId == latest!.Id).ToList()
-                .Select(g => new PrivilegedAccessManagementUserDataGroup { GroupId = g.GroupId, DisplayName = g.DisplayNameHistory, TimeToLeave = latest!.TimeToLeave }).ToList(),
-            UserEligibleRoles = Array.Empty<UserPimEligibleRole>(),
-            UserEligibleGroups = Array.Empty<UserPimEligibleGroup>(),
+            GroupsActiveAccess = !active ? new() : PamShadowGroups(latest!.Id)
+                .Select(g => (g.Group, Membership: g.Proxy.GetUserShadowGroupMembership(PamIdentity(accessUserId), g.Group.ShadowGroupHistory)))
+                .Where(g => g.Membership?.IsMember == true)
+                .Select(g => new PrivilegedAccessManagementUserDataGroup { GroupId = g.Group.GroupId, DisplayName = g.Group.DisplayNameHistory, TimeToLeave = (g.Membership.TimeToLeave ?? 0) * 60 }).ToList(),
+            UserEligibleRoles = UserService().GetUserPimEligibleRoles(accessUserId),
+            UserEligibleGroups = UserService().GetUserPimEligibleGroups(accessUserId),
             RequestEntraRoles = latest == null ? Array.Empty<PamRequestEntraRole>() : _db.PamRequestEntraRoles.Where(x => x.PAMRequestId == latest.Id).ToList()
                 .Select(x => new PamRequestEntraRole { Id = x.Id, PamRequestId = x.PAMRequestId, RoleId = x.RoleId, DisplayNameHistory = x.DisplayNameHistory, RequiredAuthenticationHistory = x.RequiredAuthenticationHistory ?? false, EndDateTime = latest.ExpirationDate }).ToArray(),
             RequestEntraGroups = latest == null ? Array.Empty<PamRequestEntraGroup>() : _db.PamRequestEntraGroups.Where(x => x.PAMRequestId == latest.Id).ToList()
@@ -406,8 +418,74 @@ public partial class OrganizationController
             r.ExpirationDate = now.AddHours(Math.Max(1, r.TimeToLeave));
         }
         _db.SaveChanges();
+        if (isApproved)
+            GrantPamAccess(r);
         AddPamHistory(r, isApproved ? 1 : 2, updatedBy, $"{(isApproved ? "Approved" : "Declined")} from {ipAddress}: {comment}");
         return 0;
+    }
+
+    /// <summary>The user's PAM identity: its account in the directory of the shadow groups.</summary>
+    private string PamIdentity(int userId) => _db.Users.Where(u => u.UserID == userId).Select(u => u.PAMIdentity).FirstOrDefault() ?? "";
+
+    /// <summary>The request's shadow groups, each with the organizations service (its directory) that keeps it.</summary>
+    private List<(PAMRequestShadowGroupEntity Group, OrganizationsProxy Proxy)> PamShadowGroups(int requestId) =>
+        (from g in _db.PAMRequestShadowGroup
+         join s in _db.ServicePAMShadowGroup on g.GroupId equals s.Id
+         where g.PAMRequestId == requestId
+         select new { g, s.ServiceId }).ToList()
+        .Select(x => (x.g, ServiceProxyFactory.GetServiceProxy<OrganizationsProxy>(_db, x.ServiceId))).ToList();
+
+    /// <summary>An approved request makes its user a member of each of its shadow groups for the request's hours.</summary>
+    private void GrantPamAccess(PrivilegedAccessManagementRequestEntity r)
+    {
+        foreach (var (group, proxy) in PamShadowGroups(r.Id))
+            proxy.SetPrivilegedAccessManagement(PamIdentity(r.AccessUserId), group.ShadowGroupHistory, Math.Max(1, r.TimeToLeave) * 60);
+        var roles = _db.PamRequestEntraRoles.Where(x => x.PAMRequestId == r.Id).Select(x => x.RoleId).ToList();
+        var groups = _db.PamRequestEntraGroups.Where(x => x.PAMRequestId == r.Id).Select(x => x.GroupId).ToList();
+        if ((roles.Count > 0 || groups.Count > 0) && PimTenant(r.AccessUserId) is (var online, var settings, var objectId))
+        {
+            // An item that an earlier request of the user still holds active is given the new duration.
+            var held = _db.PrivilegedAccessManagementRequest.Where(x => x.AccessUserId == r.AccessUserId && x.Id != r.Id && x.CurrentAccessStatus == 1).Select(x => x.Id).ToList();
+            var minutes = (int)Math.Ceiling((r.ExpirationDate - DateTime.UtcNow).TotalMinutes);
+            foreach (var role in roles)
+                if (_db.PamRequestEntraRoles.Any(x => held.Contains(x.PAMRequestId) && x.RoleId == role))
+                    online.UpdateRoleAssignmentWithDuration(settings, objectId, role, r.ReasonForElevation, minutes);
+                else
+                    online.CreateRoleAssignment(settings, objectId, role, r.ReasonForElevation, DateTimeOffset.UtcNow, r.ExpirationDate);
+            foreach (var group in groups)
+                if (_db.PamRequestEntraGroups.Any(x => held.Contains(x.PAMRequestId) && x.GroupId == group))
+                    online.UpdateGroupAssignmentWithDuration(settings, objectId, group, r.ReasonForElevation, minutes);
+                else
+                    online.CreateGroupAssignment(settings, objectId, group, r.ReasonForElevation, DateTimeOffset.UtcNow, r.ExpirationDate);
+        }
+    }
+
+    private IUserController UserService() => _services.GetRequiredService<IUserController>();
+
+    /// <summary>The tenant of the user's linked organization account (its object id there); null without one.</summary>
+    private (MicrosoftOnlineServicesProxy Proxy, OrganizationO365Settings Settings, string ObjectId)? PimTenant(int accessUserId)
+    {
+        var account = _db.ExchangeAccounts.AsNoTracking().FirstOrDefault(a => a.PeerId == accessUserId && a.AzureObjectId != null);
+        return account != null && O365Tenant(_db, account.ItemID) is (var proxy, var settings) ? (proxy, settings, account.AzureObjectId!) : null;
+    }
+
+    /// <summary>
+    /// The Entra roles and groups that the request asks for, of those that the user is eligible for, kept with their
+    /// names (the roles' from the tenant of the user's organization).
+    /// </summary>
+    private void AddPamEntraItems(PrivilegedAccessManagementRequestEntity request, int orgItemId, PrivilegeIdentities chosen)
+    {
+        var roles = UserService().GetUserPimEligibleRoles(request.AccessUserId).Select(x => x.PimEntraRoleId)
+            .Where(id => (chosen.PimEntraRoleIds ?? []).Contains(id, StringComparer.OrdinalIgnoreCase)).ToList();
+        var names = roles.Count > 0 && O365Tenant(_db, orgItemId) is (var online, var settings)
+            ? (online.GetDirectoryRoleTemplates(settings) ?? []).Where(t => t.RoleTemplateId != null).GroupBy(t => t.RoleTemplateId, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First().DisplayName, StringComparer.OrdinalIgnoreCase)
+            : new Dictionary<string, string>();
+        foreach (var role in roles)
+            _db.PamRequestEntraRoles.Add(new PamRequestEntraRolesEntity { PAMRequestId = request.Id, RoleId = role, DisplayNameHistory = names.GetValueOrDefault(role) ?? role });
+        foreach (var group in UserService().GetUserPimEligibleGroups(request.AccessUserId)
+                     .Where(g => (chosen.PimEntraGroupIds ?? []).Contains(g.PimEntraGroupId, StringComparer.OrdinalIgnoreCase)))
+            _db.PamRequestEntraGroups.Add(new PamRequestEntraGroupsEntity { PAMRequestId = request.Id, GroupId = group.PimEntraGroupId, DisplayNameHistory = group.PimEntraGroupName ?? group.PimEntraGroupId });
     }
 
     private void AddPamHistory(PrivilegedAccessManagementRequestEntity r, int actionId, int by, string comments, int? onlyGroupId = null)
@@ -431,6 +509,8 @@ public partial class OrganizationController
         if (!CheckIfUserIsPAMAuthorizer(r.CustomerId, updatedBy) && updatedBy != accessUserId)
             return ErrorAccessDenied;
         AddPamHistory(r, 3, updatedBy, "Group access removed", groupId);
+        foreach (var (group, proxy) in PamShadowGroups(r.Id).Where(g => g.Group.GroupId == groupId))
+            proxy.RemovePrivilegedAccessManagement(PamIdentity(r.AccessUserId), group.ShadowGroupHistory);
         _db.PAMRequestShadowGroup.Where(g => g.PAMRequestId == r.Id && g.GroupId == groupId).ExecuteDelete();
         if (!_db.PAMRequestShadowGroup.Any(g => g.PAMRequestId == r.Id))
             SetPamCurrentAccessStatusRevoked(r.Id, updatedBy);
@@ -453,6 +533,15 @@ public partial class OrganizationController
     {
         var r = _db.PrivilegedAccessManagementRequest.FirstOrDefault(x => x.Id == requestId)
             ?? throw new InvalidOperationException($"PAM request {requestId} is not found.");
+        if (r.CurrentAccessStatus == 1)
+        {
+            foreach (var (group, proxy) in PamShadowGroups(r.Id))
+                proxy.RemovePrivilegedAccessManagement(PamIdentity(r.AccessUserId), group.ShadowGroupHistory);
+            foreach (var role in _db.PamRequestEntraRoles.Where(x => x.PAMRequestId == r.Id).Select(x => x.RoleId).ToList())
+                RemovePamEntraAssignment(r.AccessUserId, role, PimAccessItemType.DirectoryRole);
+            foreach (var group in _db.PamRequestEntraGroups.Where(x => x.PAMRequestId == r.Id).Select(x => x.GroupId).ToList())
+                RemovePamEntraAssignment(r.AccessUserId, group, PimAccessItemType.Group);
+        }
         r.CurrentAccessStatus = 0;
         r.ExpirationDate = DateTime.UtcNow;
         r.UpdatedBy = updatedBy;
@@ -460,16 +549,26 @@ public partial class OrganizationController
         _db.SaveChanges();
     }
 
-    /// <summary>
-    /// Drops the Entra role or group from the request; the assignment at the tenant (Graph) ends by its own end time,
-    /// so the removal there is reported as immediate only for the panel's record.
-    /// </summary>
+    /// <summary>The user's active assignment of the Entra role or group, removed at the tenant of its organization.</summary>
+    private void RemovePamEntraAssignment(int accessUserId, string accessItemId, PimAccessItemType accessItemType)
+    {
+        if (PimTenant(accessUserId) is not (var online, var settings, var objectId))
+            return;
+        if (accessItemType == PimAccessItemType.DirectoryRole)
+            online.RemoveRoleAssignment(settings, objectId, accessItemId);
+        else
+            online.RemoveGroupAssignment(settings, objectId, accessItemId);
+    }
+
+    /// <summary>Ends the user's assignment of the Entra role or group at the tenant and drops it from the request.</summary>
     public EntraAccessAssignmentRemovingType RemoveUserEntraAccessAssignment(int accessUserId, string accessItemId, int pamRequestId, int updatedBy, PimAccessItemType accessItemType)
     {
         var r = _db.PrivilegedAccessManagementRequest.FirstOrDefault(x => x.Id == pamRequestId && x.AccessUserId == accessUserId)
             ?? throw new InvalidOperationException($"PAM request {pamRequestId} is not found.");
         if (!CheckIfUserIsPAMAuthorizer(r.CustomerId, updatedBy) && updatedBy != accessUserId)
             throw new UnauthorizedAccessException("The user may not change this request.");
+        if (r.CurrentAccessStatus == 1)
+            RemovePamEntraAssignment(accessUserId, accessItemId, accessItemType);
         if (accessItemType == PimAccessItemType.DirectoryRole)
             _db.PamRequestEntraRoles.Where(x => x.PAMRequestId == pamRequestId && x.RoleId == accessItemId).ExecuteDelete();
         else

@@ -107,8 +107,8 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
         Proxy(itemId).GetAzureUserRoleAssignments(O365Settings(itemId), subscriptionId) ?? [];
 
     /// <summary>
-    /// The recorded subscription takes the offer and name that the tenant reports for it; a subscription the tenant no
-    /// longer has is reported as such (the budget figures are not modelled by the first commit).
+    /// The recorded subscription takes the offer and name that the tenant reports for it, and the customer the budget of
+    /// the organization's Azure settings; a subscription the tenant no longer has is reported as such.
     /// </summary>
     public ResultObject SyncAzureCustomerBudget(int itemId)
     {
@@ -122,6 +122,8 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
         record.OfferId = current.OfferId ?? record.OfferId;
         record.FriendlyName = string.IsNullOrEmpty(current.FriendlyName) ? record.FriendlyName : current.FriendlyName;
         SetOrgValue(itemId, SubscriptionSettingsName, record);
+        if (O365Settings(itemId).OrganizationAzureSettings?.Budget is int budget)
+            Proxy(itemId).SetCustomerBudget(Guid.Parse(TenantId(itemId)), budget);
         return new ResultObject { IsSuccess = true, AdditionalInfo = record.SubscriptionId };
     }
 
@@ -202,6 +204,7 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
         var record = GetOrgValue<CustomerSubscription>(itemId, SubscriptionSettingsName)
             ?? throw new InvalidOperationException($"Organization {itemId} has no Azure subscription.");
         record.FriendlyName = newFriendlyName.Trim();
+        Proxy(itemId).UpdateSubscriptionFriendlyName(TenantId(itemId), record.SubscriptionId, record.FriendlyName);
         SetOrgValue(itemId, SubscriptionSettingsName, record);
     }
 

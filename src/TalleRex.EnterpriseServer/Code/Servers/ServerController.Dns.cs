@@ -8,6 +8,7 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.DNS;
+using Os = TalleRex.EnterpriseServer.Code.OperatingSystems.OperatingSystemController;
 
 namespace TalleRex.EnterpriseServer.Code.Servers;
 
@@ -104,13 +105,48 @@ public partial class ServerController
             .ToList();
     }
 
+    /// <summary>The DNS services that the service's settings name as its secondaries ("secondarydnsservices").</summary>
+    private int[] SecondaryDnsServices(int serviceId) =>
+        (Os.ServiceSettings(_db, serviceId).GetValueOrDefault("secondarydnsservices") ?? "")
+            .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+            .Select(id => int.TryParse(id, out var sid) ? sid : 0)
+            .Where(sid => sid > 0 && sid != serviceId && _db.Services.Any(s => s.ServiceID == sid)).Distinct().ToArray();
+
+    /// <summary>The addresses of a DNS service: its listening addresses (ids of IP addresses), else its server's.</summary>
+    private string[] DnsServiceAddresses(int serviceId)
+    {
+        var ids = (Os.ServiceSettings(_db, serviceId).GetValueOrDefault("ListeningIpAddresses") ?? "")
+            .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+            .Select(id => int.TryParse(id, out var aid) ? aid : 0).Where(aid => aid > 0).ToList();
+        var serverId = _db.Services.Where(s => s.ServiceID == serviceId).Select(s => s.ServerID).FirstOrDefault();
+        var addresses = ids.Count > 0 ? _db.IPAddresses.Where(a => ids.Contains(a.AddressID)) : _db.IPAddresses.Where(a => a.ServerID == serverId);
+        return addresses.Select(a => a.ExternalIP).ToList().Where(a => !string.IsNullOrWhiteSpace(a)).Distinct().ToArray();
+    }
+
+    /// <summary>
+    /// Makes the zone primary on the service, its transfers allowed to the secondaries' addresses (and those of the
+    /// service's "AllowZoneTransfers") and notified to them, and secondary on each secondary service, from its addresses.
+    /// </summary>
+    private void AddPrimaryZoneWithSecondaries(int serviceId, string zoneName)
+    {
+        var secondaries = SecondaryDnsServices(serviceId);
+        var notify = secondaries.SelectMany(DnsServiceAddresses).Distinct().ToArray();
+        var allowed = (Os.ServiceSettings(_db, serviceId).GetValueOrDefault("AllowZoneTransfers") ?? "")
+            .Split([',', ';', ' ', '\n'], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        DnsProxy(serviceId).AddPrimaryZone(zoneName, notify.Concat(allowed).Distinct().ToArray(), notify);
+        var primary = DnsServiceAddresses(serviceId);
+        foreach (var secondary in secondaries.Select(DnsProxy))
+            if (!secondary.ZoneExists(zoneName))
+                secondary.AddSecondaryZone(zoneName, primary);
+    }
+
     /// <summary>Makes the domain's primary zone on the DNS service (with the global records) and keeps it as the space's item.</summary>
     private void CreateDomainZone(DomainsEntity domain, int serviceId, bool withGlobalRecords = true)
     {
         var dns = DnsProxy(serviceId);
         if (!dns.ZoneExists(domain.DomainName))
         {
-            dns.AddPrimaryZone(domain.DomainName, [], []);
+            AddPrimaryZoneWithSecondaries(serviceId, domain.DomainName);
             var records = withGlobalRecords ? ZoneGlobalRecords(domain.PackageID, domain.DomainName) : new();
             if (records.Count > 0)
                 dns.AddZoneRecords(domain.DomainName, records.ToArray());
@@ -139,6 +175,9 @@ public partial class ServerController
             var zoneName = item.ItemName ?? domain.DomainName;
             if (dns.ZoneExists(zoneName))
                 dns.DeleteZone(zoneName);
+            foreach (var secondary in SecondaryDnsServices(item.ServiceID!.Value).Select(DnsProxy))
+                if (secondary.ZoneExists(zoneName))
+                    secondary.DeleteZone(zoneName);
         }
         var itemId = domain.ZoneItemID;
         foreach (var d in _db.Domains.Where(d => d.ZoneItemID == itemId))
@@ -236,7 +275,7 @@ public partial class ServerController
         var dns = DnsProxy(serviceId);
         if (!await dns.ZoneExistsAsync(name))
         {
-            await dns.AddPrimaryZoneAsync(name, [], []);
+            AddPrimaryZoneWithSecondaries(serviceId, name);
             var records = ignoreGlobalDNSRecords ? new() : ZoneGlobalRecords(packageId, name);
             if (records.Count > 0)
                 await dns.AddZoneRecordsAsync(name, records.ToArray());

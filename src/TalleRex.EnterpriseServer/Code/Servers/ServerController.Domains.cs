@@ -829,8 +829,8 @@ public partial class ServerController
 
     /// <summary>
     /// Switches the domain's filtering on the space's email security service: switched on, the domain is added with its
-    /// route's destinations and its user (e-mail and password); while on, a changed route, contact or password
-    /// is passed on; switched off, the domain is removed there and its settings stay kept here.
+    /// route's destinations and its user (e-mail and password); while on, a changed route, contact, e-mail or password
+    /// is passed on (the e-mail with the password, else as the domain's contact); switched off, the domain is removed there and its settings stay kept here.
     /// </summary>
     private void SetDomainEmailSecurity(DomainsEntity entity, bool enabled, int routeId, string? email, string? adminContact, string? password)
     {
@@ -842,7 +842,8 @@ public partial class ServerController
         var routeChanged = routeId != (entity.EmailSecurityRouteId ?? 0);
         var passwordChanged = password != entity.EmailSecurityPassword;
         var contactChanged = !string.IsNullOrEmpty(adminContact) && adminContact != entity.EmailSecurityAdminContact;
-        if (enabled && (!wasEnabled || routeChanged || passwordChanged || contactChanged) || !enabled && wasEnabled)
+        var emailChanged = !string.IsNullOrEmpty(email) && email != entity.EmailSecurityEmail;
+        if (enabled && (!wasEnabled || routeChanged || passwordChanged || contactChanged || emailChanged) || !enabled && wasEnabled)
         {
             var proxy = ServiceProxyFactory.GetPackageServiceProxy<EmailSecurityProxy>(_db, entity.PackageID, ResourceGroups.EmailSecurity);
             var route = _db.EmailSecurityRoute.FirstOrDefault(r => r.ID == routeId);
@@ -858,6 +859,8 @@ public partial class ServerController
                     results.Add(proxy.SetDomainDestinations(entity.DomainName, destinations));
                 if (passwordChanged)
                     results.Add(proxy.SetDomainUser(entity.DomainName, password!, email!));
+                else if (emailChanged)
+                    results.Add(proxy.SetDomainContact(entity.DomainName, email!));
             }
             if (enabled && contactChanged)
                 results.Add(proxy.SetDomainAdminContact(entity.DomainName, adminContact!));

@@ -666,6 +666,11 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     {
         DemandOrg(itemId);
         var folder = DemandFolder(itemId, folderName);
+        if (ElraLiaOf(folder.StorageSpaceId, folder.Path) is ({ } elraLia, var fileServer))
+        {
+            elraLia.ShareSetAbeState(fileServer, folder.Path, abeIsEnabled);
+            elraLia.ShareSetEncyptDataAccess(fileServer, folder.Path, edaIsEnabled);
+        }
         SetProp(itemId, ShareProp + folder.ID, $"{(abeIsEnabled ? 1 : 0)}|{(edaIsEnabled ? 1 : 0)}");
         _db.SaveChanges();
     }
