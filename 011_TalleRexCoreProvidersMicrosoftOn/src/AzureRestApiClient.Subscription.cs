@@ -34,7 +34,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
 			Task.Run(async () =>
 			{
-				return await RequestManager.Post($"subscriptions/{this.SubscriptionId}//providers/Microsoft.Subscription/rename?api-version=2020-09-01", "application/json", headerParameters, requestObject);
+				return await RequestManager.Post($"subscriptions/{this.SubscriptionId}/providers/Microsoft.Subscription/rename?api-version=2020-09-01", "application/json", headerParameters, requestObject);
 			}).Wait();
 		}
 

@@ -482,10 +482,10 @@ public partial class OrganizationController
                 .ToDictionary(g => g.Key, g => g.First().DisplayName, StringComparer.OrdinalIgnoreCase)
             : new Dictionary<string, string>();
         foreach (var role in roles)
-            _db.PamRequestEntraRoles.Add(new PamRequestEntraRolesEntity { PAMRequestId = request.Id, RoleId = role, DisplayNameHistory = names.GetValueOrDefault(role) ?? role });
+            _db.PamRequestEntraRoles.Add(new PamRequestEntraRolesEntity { PAMRequestId = request.Id, RoleId = role, DisplayNameHistory = names.GetValueOrDefault(role) ?? role, RequiredAuthenticationHistory = false });
         foreach (var group in UserService().GetUserPimEligibleGroups(request.AccessUserId)
                      .Where(g => (chosen.PimEntraGroupIds ?? []).Contains(g.PimEntraGroupId, StringComparer.OrdinalIgnoreCase)))
-            _db.PamRequestEntraGroups.Add(new PamRequestEntraGroupsEntity { PAMRequestId = request.Id, GroupId = group.PimEntraGroupId, DisplayNameHistory = group.PimEntraGroupName ?? group.PimEntraGroupId });
+            _db.PamRequestEntraGroups.Add(new PamRequestEntraGroupsEntity { PAMRequestId = request.Id, GroupId = group.PimEntraGroupId, DisplayNameHistory = group.PimEntraGroupName ?? group.PimEntraGroupId, RequiredAuthenticationHistory = false });
     }
 
     private void AddPamHistory(PrivilegedAccessManagementRequestEntity r, int actionId, int by, string comments, int? onlyGroupId = null)
