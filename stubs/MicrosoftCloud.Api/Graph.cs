@@ -3,7 +3,9 @@
 // read, made, changed and deleted, and the calls that do more than that: the organization and its verified domains,
 // users (checked as Graph checks them; deleted ones kept in deletedItems and restorable; their photo), licences (assignLicense
 // counted against the SKU's prepaid units, licenseDetails, subscribedSkus with the units used), domains (added,
-// their DNS records, verified, their references), groups' members and owners, a user's groups, guest invitations;
+// their DNS records, verified, their references), groups' members and owners, a user's groups, guest invitations,
+// a user's registered devices (the devices whose "_registeredOwners" name it) and its sessions revoked; administrative
+// units and their members;
 // Microsoft 365 Backup's lists (solutions/backupRestore/<name>, a type cast keeping the objects of its "@odata.type")
 // and its restore point search.
 using System.Text.Json.Nodes;
@@ -87,6 +89,9 @@ public static class Graph
             if (s.Length == 0)
                 return NotFound("");
             // Graph's namespaces hold collections (deviceManagement/managedDevices, identity/conditionalAccess, …): both name one.
+            // directory/administrativeUnits is Graph's other name of administrativeUnits.
+            if (s.Length >= 2 && s[0] == "directory" && s[1] == "administrativeUnits")
+                s = s[1..];
             if (s.Length >= 3 && s[1] is "conditionalAccess" or "backupRestore")
                 s = [s[0] + "/" + s[1] + "/" + s[2], .. s[3..]];
             else if (s.Length >= 2 && Namespaces.Contains(s[0]))
@@ -128,12 +133,14 @@ public static class Graph
                 ("users", "memberOf" or "transitiveMemberOf", "GET") => List(null, Groups().Where(g => Ids(g, "_members").Contains((string)item["id"]!))),
                 ("users", "ownedObjects", "GET") => List(null, Groups().Where(g => Ids(g, "_owners").Contains((string)item["id"]!))),
                 ("users", "manager", _) => Manager(item),
+                ("users", "registeredDevices", "GET") => List("devices", tenant.Collection("devices").OfType<JsonObject>().Where(d => Ids(d, "_registeredOwners").Contains((string)item["id"]!))),
+                ("users", "revokeSignInSessions", "POST") => RevokeSessions(item),
                 ("users", "photo", _) => Photo(item),
                 ("domains", "verify", "POST") => Verify(item),
                 ("domains", "verificationDnsRecords", "GET") => List(null, VerificationRecords(item)),
                 ("domains", "serviceConfigurationRecords", "GET") => List(null, ServiceRecords(item)),
                 ("domains", "domainNameReferences", "GET") => List(null, References((string)item["id"]!)),
-                ("groups", "members" or "owners", _) => Links(item, "_" + s[2]),
+                ("groups", "members" or "owners", _) or ("administrativeUnits", "members", _) => Links(item, "_" + s[2]),
                 _ => Nested(collection, item),
             };
         }
@@ -407,7 +414,14 @@ public static class Graph
             return Results.NoContent();
         }
 
-        /// <summary>A nested list kept on the object (e.g. authentication/methods): listed, added to, one removed.</summary>
+        /// <summary>The user's refresh tokens and sessions end now: those issued before are no longer valid.</summary>
+        private IResult RevokeSessions(JsonObject user)
+        {
+            user["signInSessionsValidFromDateTime"] = DateTime.UtcNow.ToString("o");
+            tenant.Save();
+            return Results.Json(new JsonObject { ["value"] = true });
+        }
+
         /// <summary>
         /// Backup's restore point search: for each protection unit asked, its latest (or oldest) restore point of the
         /// tenant's "solutions/backupRestore/restorePoints" ({"id", "protectionDateTime", "expirationDateTime",
@@ -434,6 +448,7 @@ public static class Graph
             return Results.Json(new JsonObject { ["searchResponseId"] = Guid.NewGuid().ToString(), ["searchResults"] = results, ["noResultProtectionUnitIds"] = none });
         }
 
+        /// <summary>A nested list kept on the object (e.g. authentication/methods): listed, added to, one removed.</summary>
         private IResult Nested(string collection, JsonObject item)
         {
             var rest = s[2..];

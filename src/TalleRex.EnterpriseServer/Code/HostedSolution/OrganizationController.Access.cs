@@ -889,10 +889,15 @@ public partial class OrganizationController
 
     #region Restore, move, import, renew
 
-    /// <summary>An Azure AD user stays in the tenant's recycle bin for 30 days after deletion.</summary>
+    /// <summary>
+    /// A user removed from the tenant is restorable while it is in the tenant's recycle bin; one left in the tenant for
+    /// 30 days after deletion.
+    /// </summary>
     public bool IsUserRestorableFromAzureRecycleBin(int itemId, int accountId)
     {
         var user = GetOrganizationDeletedUser(itemId, accountId);
+        if (user != null && user.IsAzureADUser && !user.User.IsO365Account && O365Tenant(_db, itemId) is (var proxy, var settings))
+            return proxy.IsUserStillInRecycleBin(settings, user.UserPrincipalName, user.User.AzureObjectId);
         return user != null && user.IsAzureADUser && user.DeletedOn > DateTime.UtcNow.AddDays(-30);
     }
 
@@ -912,6 +917,12 @@ public partial class OrganizationController
             return ErrorQuotaExceeded;
         return InTask(RestoreUserTaskName, account.UserPrincipalName ?? account.AccountName ?? "", () =>
         {
+            // A user removed from the tenant comes back from its recycle bin.
+            if (deleted.IsAzureADUser == true && !account.IsO365Account && O365Tenant(_db, data.ItemId) is (var proxy, var settings))
+            {
+                account.AzureObjectId = proxy.RestoreO365UserFromRecycleBin(settings, account.UserPrincipalName!, account.AzureObjectId!).AzureObjectId;
+                account.IsO365Account = true;
+            }
             account.AccountType = deleted.OriginAT;
             account.LevelID = deleted.ServiceLevelId ?? account.LevelID;
             _db.ExchangeDeletedAccounts.Remove(deleted);

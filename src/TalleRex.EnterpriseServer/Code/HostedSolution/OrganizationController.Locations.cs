@@ -81,6 +81,14 @@ public partial class OrganizationController
         CopyLocation(location, row, name);
         SetItemJson(itemId, LocationAddressProperty(row.ID), ToAddress(location));
         _db.SaveChanges();
+        // The location's address goes to its Microsoft 365 users in the tenant.
+        if (row.UpdateAddressOfAllAssociatedLocationUsers && O365Tenant(_db, itemId) is (var proxy, var settings))
+            foreach (var account in OrgUsers(itemId).Where(a => a.OrganizationLocationId == row.ID && a.IsO365Account).ToList())
+                proxy.SetAadUserLocationAttributes(account.UserPrincipalName!, account.AzureObjectId!, settings, new OrganizationUser
+                {
+                    UserPrincipalName = account.UserPrincipalName, Address = location.Address, City = location.City, State = location.State,
+                    Zip = location.Zip, Country = location.Country,
+                });
         return 0;
     }
 

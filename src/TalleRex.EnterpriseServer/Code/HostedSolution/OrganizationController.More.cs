@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.AutomationIntegration;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -877,7 +878,8 @@ public partial class OrganizationController
     /// <summary>
     /// Disables (or enables again) the user with the steps asked for, a step left null taking the template's choice and a
     /// locked step always the template's. Steps done here: directory disable/enable and password, group removal, the
-    /// record of ticket and reason, sign-in tokens; tenant-side steps (rules, devices, licences, sharing) are audited.
+    /// record of ticket and reason, sign-in tokens; for a Microsoft 365 account its sign-in, sessions, mobile devices, OneDrive
+    /// sharing and licences in the tenant; the other steps (rules, address list, third-party licences) are audited.
     /// </summary>
     public async Task DisableOrganizationUserAccountExt(int orgItemId, int accountId, DisableUserOptions options)
     {
@@ -909,6 +911,10 @@ public partial class OrganizationController
                     proxy.SetUserPassword(OrgId(orgItemId), account.AccountName, options.Password);
                 }
             }
+            var tenant = account.IsO365Account ? O365Tenant(_db, orgItemId) : null;
+            if (tenant is (var mos, var settings)
+                && mos.SetO365UserEnabling(settings, account.UserPrincipalName!, account.AzureObjectId!, !options.DisableUser) is { IsSuccess: false } refused)
+                throw new InvalidOperationException(string.Join("; ", refused.ErrorCodes));
             account.DisabledByCustomer = options.DisableUser;
             account.DisabledTicketNumber = options.DisableUser ? options.DisabledTicketNumber : null;
             account.DisabledReason = options.DisableUser ? options.DisabledReason : null;
@@ -925,11 +931,23 @@ public partial class OrganizationController
                          (DisableUserOption.HideFromGlobalAddressList, options.HideFromGlobalAddressList), (DisableUserOption.DisableOneDriveSharing, options.DisableOneDriveSharing),
                          (DisableUserOption.RemoveLicenses, options.RemoveLicenses), (DisableUserOption.SuspendThirdPartyLicenses, options.SuspendThirdPartyLicenses) })
                 if (options.DisableUser && Step(option, asked))
-                    _taskManager.Write($"{option} is left to the Microsoft 365 tenant of the organization.");
+                {
+                    if (tenant is (var proxy, var o365) && option == DisableUserOption.RemoveAllMobileDevices)
+                        proxy.DisableUsersDevices(account.UserPrincipalName!, o365);
+                    else if (tenant is (var drives, var o365Drives) && option == DisableUserOption.DisableOneDriveSharing)
+                        drives.RemoveOneDriveSharedLinks(o365Drives, account.UserPrincipalName!);
+                    else if (tenant != null && option == DisableUserOption.RemoveLicenses)
+                        foreach (var license in _db.O365UserLicenses.Where(l => l.ItemID == orgItemId && l.AccountID == accountId && l.IsExternal != true).Select(l => l.ID).ToList())
+                            _services.GetRequiredService<MicrosoftOnlineServices.IOffice365LicensesController>().DeleteUserO365License(orgItemId, license);
+                    else
+                        _taskManager.Write($"{option} is left to the Microsoft 365 tenant of the organization.");
+                }
+            if (tenant is (var sessions, var o365Sessions) && options.DisableUser && Step(DisableUserOption.RevokeAllSessions, options.RevokeAllSessions))
+                sessions.RevokeSignInSessions(account.UserPrincipalName!, o365Sessions);
         }
     }
 
-    /// <summary>Ends the account's panel-issued sign-ins (feed tokens) and records the tenant-side revocation.</summary>
+    /// <summary>Ends the account's panel-issued sign-ins (feed tokens) and, for a Microsoft 365 account, its sessions in the tenant.</summary>
     public void RevokeSignInSessions(int orgItemId, int accountId) => TenantAccountStep(orgItemId, accountId, "REVOKE_SIGN_IN_SESSIONS", true);
 
     public void RevokeAllUserSessions(int orgItemId, int accountId) => TenantAccountStep(orgItemId, accountId, "REVOKE_ALL_USER_SESSIONS", true);
@@ -960,7 +978,13 @@ public partial class OrganizationController
                 account.RdsTokenExpirationDate = null;
                 _db.SaveChanges();
             }
-            _taskManager.Write("The tenant side of this step is done by the organization's Microsoft 365 tenant.");
+            if (account.IsO365Account && O365Tenant(_db, orgItemId) is (var proxy, var settings))
+            {
+                if (clearTokens)
+                    proxy.RevokeSignInSessions(account.UserPrincipalName!, settings);
+                else
+                    proxy.DisableUsersDevices(account.UserPrincipalName!, settings);
+            }
         }
     }
 

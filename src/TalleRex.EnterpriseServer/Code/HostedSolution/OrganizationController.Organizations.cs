@@ -255,8 +255,8 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Deletes the organization at the provider and its records: accounts, domains, settings and the item. With
-    /// leaveUsersInO365 the Microsoft 365 users are not touched (the panel forgets them only).
+    /// Deletes the organization at the provider and its records: accounts, domains, settings and the item. Its Microsoft 365
+    /// users are removed from the tenant, unless leaveUsersInO365 (the panel forgets them only).
     /// </summary>
     public int DeleteOrganization(int itemId, bool leaveUsersInO365)
     {
@@ -275,6 +275,9 @@ public partial class OrganizationController
                 _taskManager.WriteWarning("ORGANIZATION", "DELETE_ORGANIZATION", item.ItemName ?? orgId, ex.Message, orgId);
                 return ErrorProvider;
             }
+            if (!leaveUsersInO365 && O365Tenant(_db, itemId) is (var tenant, var settings))
+                foreach (var user in OrgUsers(itemId).Where(a => a.IsO365Account).ToList())
+                    tenant.RemoveO365User(settings, user.UserPrincipalName!, user.AzureObjectId!);
             var accountIds = OrgAccounts(itemId).Select(a => a.AccountID).ToList();
             _db.OrganizationUserProperties.Where(p => accountIds.Contains(p.AccountId)).ExecuteDelete();
             _db.ExchangeDeletedAccounts.Where(d => accountIds.Contains(d.AccountID)).ExecuteDelete();
@@ -1188,6 +1191,13 @@ public partial class OrganizationController
             if (result < 0)
                 return result;
         }
+        else if (account.IsO365Account && O365Tenant(_db, itemId) is (var proxy, var settings))
+        {
+            if (!string.IsNullOrEmpty(password) && proxy.SetO365UserPassword(settings, account.UserPrincipalName!, password, account.AzureObjectId!) is { IsSuccess: false })
+                return ErrorProvider;
+            if (proxy.SetO365UserPasswordNeverExpireUsingObjectId(account.UserPrincipalName!, account.AzureObjectId!, settings, passwordNeverExpires) is { IsSuccess: false })
+                return ErrorProvider;
+        }
         account.DisplayName = displayName.Trim();
         account.AlternateEmailAddress = string.IsNullOrWhiteSpace(alternateEmail) ? null : alternateEmail.Trim();
         account.ExcludedFromIUReport = excludeFromIUReport;
@@ -1224,8 +1234,14 @@ public partial class OrganizationController
     }
 
     /// <summary>A dated property of the user (birth, hire), kept as invariant text in OrganizationUserProperties.</summary>
-    public void AddOrUpdateOrganizationUserDateProperty(int accountId, UserProperty property, DateTime? value) =>
+    public void AddOrUpdateOrganizationUserDateProperty(int accountId, UserProperty property, DateTime? value)
+    {
         SetUserProperty(accountId, property, value?.ToString("o", global::System.Globalization.CultureInfo.InvariantCulture));
+        // A Microsoft 365 account's dates are its tenant user's birthday and employeeHireDate.
+        if (value != null && ReadAccount(accountId) is { IsO365Account: true } account && O365Tenant(_db, account.ItemID) is (var proxy, var settings))
+            proxy.SetAADUserDateProperty(settings, account.AzureObjectId ?? account.UserPrincipalName!,
+                property is UserProperty.BirthDate or UserProperty.DateOfBirth ? "birthday" : "employeeHireDate", value.Value);
+    }
 
     public DateTime? GetOrganizationUserDateProperty(int accountId, UserProperty property) =>
         GetOrganizationUserStringProperty(accountId, property) is { Length: > 0 } text
@@ -1296,8 +1312,13 @@ public partial class OrganizationController
             return ErrorAccountNameExists;
         if (!account.IsO365Account)
             OrgProxy(FindOrgItem(itemId)!).SetUserPrincipalName(OrgId(itemId), account.AccountName, upn);
+        else if (inherit.HasFlag(InheritUPN.O365) && O365Tenant(_db, itemId) is (var proxy, var settings)
+                 && proxy.SetO365UserPrincipalName(ToOrganizationUser(account), upn, settings) is { IsSuccess: false })
+            return ErrorProvider;
         account.UserPrincipalName = upn;
         _db.SaveChanges();
+        if (inherit.HasFlag(InheritUPN.PrimaryEmail) && account.AccountType == (int)ExchangeAccountType.Mailbox)
+            return SetMailboxPrimaryEmailAddress(itemId, accountId, upn);
         return 0;
     }
 
@@ -1313,6 +1334,9 @@ public partial class OrganizationController
         {
             if (!account.IsO365Account)
                 OrgProxy(FindOrgItem(itemId)!).SetUserPassword(OrgId(itemId), account.AccountName, password);
+            else if (O365Tenant(_db, itemId) is (var proxy, var settings)
+                     && proxy.SetO365UserPassword(settings, account.UserPrincipalName!, password, account.AzureObjectId!) is { IsSuccess: false } failed)
+                throw new InvalidOperationException(string.Join("; ", failed.ErrorCodes));
             _db.ExchangeAccountPasswordResetState.Where(s => s.AccountID == accountId).ExecuteDelete();
             return 0;
         });
@@ -1404,9 +1428,12 @@ public partial class OrganizationController
             var inTenant = account.IsO365Account;
             if (inTenant && !data.LeaveO365User)
             {
+                var objectId = account.AzureObjectId;
                 var removed = _services.GetRequiredService<MicrosoftOnlineServices.IOffice365SyncController>().SetUserSynchronizationWithO365(data.ItemId, account.AccountID, false);
                 if (!removed.IsSuccess)
                     return removed.Value < 0 ? removed.Value : ErrorProvider;
+                // Kept: the tenant's deleted user is restored by its object id.
+                account.AzureObjectId = objectId;
             }
             var aliases = _db.ExchangeAccountEmailAddresses.Where(e => e.AccountID == account.AccountID).Select(e => e.EmailAddress).ToList();
             _db.ExchangeDeletedAccounts.Add(new ExchangeDeletedAccountsEntity

@@ -78,7 +78,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>
     /// Writes the device template's Intune settings (the organization's device settings profile that the devices page saves,
     /// whose id the portal sends) into the tenant as a Settings Catalog policy named after it, assigned to the template's
-    /// devices group when its assignment is on; with its profile off, the policy leaves the tenant.
+    /// devices group when its assignment is on (off, the assignment is removed); with its profile off, the policy leaves the tenant.
     /// </summary>
     public Task SyncIntuneDevicesTemplateSettings(int orgItemId, int templateId)
     {
@@ -103,13 +103,15 @@ public partial class MicrosoftOnlineServicesController
             t.Proxy.SetIntuneDevicesProfile(t.Settings, profile);
             if (intune.IntuneAssignmentEnabled)
                 t.Proxy.AssignIntuneDevicesProfile(t.Settings, template.Name, MsoDevicesGroupName(t, template));
+            else
+                t.Proxy.RemoveIntuneDevicesProfileAssignment(t.Settings, template.Name, MsoDevicesGroupName(t, template));
         });
         return Task.CompletedTask;
     }
 
     /// <summary>
     /// Writes the device template's compliance settings into the tenant as a compliance policy named after it, assigned to
-    /// the template's devices group when its assignment is on; with its compliance profile off, the policy leaves the tenant.
+    /// the template's devices group when its assignment is on (off, removed); with its compliance profile off, the policy leaves the tenant.
     /// </summary>
     public Task SyncIntuneComplianceTemplateSettings(int orgItemId, int templateId)
     {
@@ -134,6 +136,8 @@ public partial class MicrosoftOnlineServicesController
             t.Proxy.SetIntuneComplianceProfile(t.Settings, profile);
             if (compliance.IntuneComplianceAssignmentEnabled)
                 t.Proxy.AssignIntuneComplianceProfile(t.Settings, template.Name, MsoDevicesGroupName(t, template));
+            else
+                t.Proxy.RemoveIntuneComplianceProfileAssignment(t.Settings, template.Name, MsoDevicesGroupName(t, template));
         });
         return Task.CompletedTask;
     }

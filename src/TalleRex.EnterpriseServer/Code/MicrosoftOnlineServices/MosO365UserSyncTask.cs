@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -16,7 +17,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// SCHEDULE_TASK_MOS_O365_USER_SYNC: the tenant of each organization (ORGANIZATION_ITEM_ID, 0 for all) into the panel, as
 /// its switches say: its users the organization lacks imported (SYNC_USERS), its groups (SYNC_GROUPS), each Microsoft 365
 /// account's licences (SYNC_LICENSES), display name, object id, alternate address and admin roles
-/// (SYNC_USERS_ATTRIBUTES_AND_ROLES, reported only in ATTRIBUTE_TEST_MODE), its domains (SYNC_DOMAINS), and the accounts
+/// (SYNC_USERS_ATTRIBUTES_AND_ROLES, reported only in ATTRIBUTE_TEST_MODE), its domains (SYNC_DOMAINS), its locations as
+/// administrative units (SYNC_ADMINISTRTIVE_UNITS, for an organization whose settings sync them), and the accounts
 /// that the tenant no longer has unmarked (DELETE_UNMATCHED_USERS); what was done goes to EMAIL_ADDRESS_TO_NOTIFY.
 /// </summary>
 public class MosO365UserSyncTask : MicrosoftOnlineScheduledTask
@@ -32,7 +34,7 @@ public class MosO365UserSyncTask : MicrosoftOnlineScheduledTask
     ];
 
     /// <summary>Switches that no Enterprise Server service carries out.</summary>
-    private static readonly string[] NoPath = ["FIX_SUBSCRIPTIONS_QUANTITY", "SYNC_AZURE_BUDGETS", "SYNC_ADMINISTRTIVE_UNITS", "REMOVE_ORPHANED_DLISTS", "DELETE_UNMATCHED_GROUPS"];
+    private static readonly string[] NoPath = ["FIX_SUBSCRIPTIONS_QUANTITY", "SYNC_AZURE_BUDGETS", "REMOVE_ORPHANED_DLISTS", "DELETE_UNMATCHED_GROUPS"];
 
     private readonly IOffice365SyncController _sync;
     private readonly IOffice365LicensesController _licenses;
@@ -98,6 +100,8 @@ public class MosO365UserSyncTask : MicrosoftOnlineScheduledTask
                 var domains = _domains.SyncOrgDomainsWithO365Domains(itemId);
                 Row("Domains synced", domains.IsSuccess ? "done" : string.Join(", ", domains.ErrorCodes));
             }
+            if (Flag("SYNC_ADMINISTRTIVE_UNITS") && O365Settings(itemId).SyncAdministrativeUnits)
+                Row("Administrative units synced", string.Join(", ", SyncAdministrativeUnits(itemId)));
             if (Flag("DELETE_UNMATCHED_USERS"))
                 Row("Accounts no longer in the tenant", string.Join(", ", _sync.CleanUpO365LocalOnly(itemId).InfoMessages));
             return Task.CompletedTask;
@@ -106,5 +110,25 @@ public class MosO365UserSyncTask : MicrosoftOnlineScheduledTask
             Tasks.Write(string.Join(": ", row));
         if (Value("EMAIL_ADDRESS_TO_NOTIFY").Length > 0)
             Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Microsoft 365 users sync", Table("Microsoft 365 users sync", ["Organization", "Step", "Result"], rows));
+    }
+
+    /// <summary>Each location of the organization is an administrative unit of the tenant (made where missing), its Microsoft 365 users members of it.</summary>
+    private List<string> SyncAdministrativeUnits(int itemId)
+    {
+        var proxy = Proxy(itemId);
+        var tenantId = TenantId(itemId);
+        var units = proxy.GetAllAdministrativeUnits(tenantId) ?? [];
+        var synced = new List<string>();
+        foreach (var location in Db.OrganizationLocations.Where(l => l.ItemID == itemId).ToList())
+        {
+            var unit = units.FirstOrDefault(u => string.Equals(u.DisplayName, location.LocationName, StringComparison.OrdinalIgnoreCase))
+                ?? proxy.CreateAdministrativeUnit(tenantId, new AadAdministrativeUnit { DisplayName = location.LocationName, Description = location.LocationId });
+            var members = proxy.GetAdministrativeUnitUsers(tenantId, unit.Id) ?? [];
+            foreach (var account in Db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.OrganizationLocationId == location.ID && a.IsO365Account && a.AzureObjectId != null).ToList())
+                if (!members.Contains(account.AzureObjectId, StringComparer.OrdinalIgnoreCase))
+                    proxy.AddAdministrativeUnitMember(tenantId, unit.Id, account.UserPrincipalName!, account.AzureObjectId!);
+            synced.Add(location.LocationName);
+        }
+        return synced;
     }
 }
