@@ -7,6 +7,7 @@ using Microsoft.Web.Administration;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Dto.Web;
+using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Packages;
 using TalleRex.Core.WebPortal.Server.Controllers.Web;
 using TalleRex.Core.WebPortal.Server.Services;
