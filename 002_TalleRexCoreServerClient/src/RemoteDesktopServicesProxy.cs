@@ -885,14 +885,14 @@ namespace TalleRex.Core.Server.Client
         /// </summary>
         public void SendMessage(RdsMessageRecipient[] recipients, string text)
         {
-            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("RemoteDesktopServices/SendMessage"), new { recipients, text }));
+            var result = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("RemoteDesktopServices/SendMessage"), new { recipients = recipients?.ToList(), text }));
             if (!result.IsSuccess)
                 throw result.GetException();
         }
 
         public async System.Threading.Tasks.Task SendMessageAsync(RdsMessageRecipient[] recipients, string text)
         {
-            var result = await SendPostRequestAsync(EnviromentHelper.GetUri("RemoteDesktopServices/SendMessage"), new { recipients, text });
+            var result = await SendPostRequestAsync(EnviromentHelper.GetUri("RemoteDesktopServices/SendMessage"), new { recipients = recipients?.ToList(), text });
             if (!result.IsSuccess)
                 throw result.GetException();
         }

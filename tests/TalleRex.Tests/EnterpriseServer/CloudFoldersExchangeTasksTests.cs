@@ -19,6 +19,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// (<see cref="ScheduledTaskRun"/>) as the space's owner, its letter read from the test's SMTP listener: cloud folders on the
 /// file server of <see cref="CloudFoldersServiceTests"/>, Exchange Online at Core.Server's routes of the tenant.
 /// </summary>
+[Collection("PowerShell module path")]
 public class CloudFoldersExchangeTasksTests
 {
     /// <summary>Organization acme with its cloud folders "Projects" (1 MB, over: the file server says 3 MB are used) and "Docs" (100 MB, shared with ann).</summary>
@@ -27,7 +28,7 @@ public class CloudFoldersExchangeTasksTests
         var org = CloudFoldersServiceTests.Seed(db);
         var host = new CloudFoldersServiceTests.FileServer();
         var client = new HttpClient(host);
-        var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        var route = ServiceProxyFactory.UseHttpClient(url => url.Contains("fs01") ? client : null);
         using var scope = db.Scope(org.CustomerId, UserRole.User);
         var folders = scope.ServiceProvider.GetRequiredService<ICynedexCloudFoldersController>();
         Assert.True(folders.CreateEnterpriseFolder(org.ItemId, "Projects", 1, QuotaType.Hard, false, "").IsSuccess);
@@ -86,25 +87,36 @@ public class CloudFoldersExchangeTasksTests
         using var db = new EsDatabase();
         var (org, host, route) = CloudFolders(db);
         using var _ = route;
-        using (var admin = db.Scope(1))
+        // The organization's directory, whose drive maps GPO holds a map of no folder.
+        var (modulePath, folder) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid()));
+        await using var core = await OrganizationDirectoryTests.StartDirectory(db, org, folder);
+        try
         {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            context.ServiceItemProperties.Add(new ServiceItemPropertiesEntity { ItemID = org.ItemId, PropertyName = "CF.Drive.999", PropertyValue = "Z|Old" });
-            context.SaveChanges();
+            using (var admin = db.Scope(1))
+            {
+                var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+                ServiceProxyFactory.GetServiceProxy<TalleRex.Core.Server.Client.OrganizationsProxy>(context, context.ServiceItems.Single(i => i.ItemID == org.ItemId).ServiceID!.Value)
+                    .CreateMappedDrive("acme", "Z", "Old", @"C:\CloudFolders\acme\Old");
+            }
+            using var run = new ScheduledTaskRun(db);
+            var rulesBefore = host.Calls.Count(c => c.Route == "SetFolderWebDavRules");
+
+            await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "true" }, org.CustomerId, UserRole.User);
+            Assert.Equal(rulesBefore, host.Calls.Count(c => c.Route == "SetFolderWebDavRules"));
+            Assert.Contains("Found", run.Letters.Single().Body);
+
+            await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "false" }, org.CustomerId, UserRole.User);
+            // Only Docs has permissions, so only its rules are missing; the map of no folder goes.
+            Assert.Contains(host.Calls.Skip(rulesBefore), c => c.Route == "SetFolderWebDavRules" && c.Body.Contains("Docs"));
+            Assert.Contains(run.Letters, l => l.Body.Contains("Repaired") && l.Body.Contains("Z:"));
+            Assert.DoesNotContain(@"CloudFolders\acme\Old", string.Concat(Directory.GetFiles(Path.Combine(folder, "SYSVOL"), "Drives.xml", SearchOption.AllDirectories).Select(File.ReadAllText)));
         }
-        using var run = new ScheduledTaskRun(db);
-        var rulesBefore = host.Calls.Count(c => c.Route == "SetFolderWebDavRules");
-
-        await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "true" }, org.CustomerId, UserRole.User);
-        Assert.Equal(rulesBefore, host.Calls.Count(c => c.Route == "SetFolderWebDavRules"));
-        Assert.Contains("Found", run.Letters.Single().Body);
-
-        await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "false" }, org.CustomerId, UserRole.User);
-        // Only Docs has permissions, so only its rules are missing; the map of no folder goes.
-        Assert.Contains(host.Calls.Skip(rulesBefore), c => c.Route == "SetFolderWebDavRules" && c.Body.Contains("Docs"));
-        Assert.Contains(run.Letters, l => l.Body.Contains("Repaired") && l.Body.Contains("Z:"));
-        using var check = db.Scope(1);
-        Assert.False(check.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ServiceItemProperties.Any(p => p.PropertyName == "CF.Drive.999"));
+        finally
+        {
+            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
+            Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
+            Directory.Delete(folder, true);
+        }
     }
 
     [Fact]

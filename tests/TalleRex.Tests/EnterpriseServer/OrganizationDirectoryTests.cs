@@ -36,18 +36,27 @@ public class OrganizationDirectoryTests : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
+        _org = CloudFoldersServiceTests.Seed(_db);
+        _core = await StartDirectory(_db, _org, _folder);
+    }
+
+    /// <summary>
+    /// Core.Server on loopback over the ActiveDirectory stand-in (its data and SYSVOL in the folder), as the
+    /// organization's "Hosted Organizations" service, with the organization and its users ann and ben made there.
+    /// </summary>
+    internal static async Task<WebApplication> StartDirectory(EsDatabase db, UserRolesServiceTests.Org org, string folder)
+    {
         var root = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(root, "stubs", "ActiveDirectory.PowerShell")))
             root = Path.GetDirectoryName(root)!;
-        Directory.CreateDirectory(_folder);
+        Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ActiveDirectory.PowerShell"));
-        Environment.SetEnvironmentVariable("AD_STUB_DATA", Path.Combine(_folder, "ad.json"));
-        _core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
-        await _core.StartAsync();
-        _org = CloudFoldersServiceTests.Seed(_db);
-        using var scope = _db.Scope(1);
+        Environment.SetEnvironmentVariable("AD_STUB_DATA", Path.Combine(folder, "ad.json"));
+        var core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
+        await core.StartAsync();
+        using var scope = db.Scope(1);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-        var server = new ServersEntity { ServerName = "dc01", ServerUrl = _core.Urls.First() + "/", Password = Password };
+        var server = new ServersEntity { ServerName = "dc01", ServerUrl = core.Urls.First() + "/", Password = Password };
         var provider = new ProvidersEntity
         {
             GroupID = context.ResourceGroups.Single(g => g.GroupName == ResourceGroups.HostedOrganizations).GroupID, ProviderName = "Organizations",
@@ -58,15 +67,16 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "Organizations" };
         context.Services.Add(service);
         context.SaveChanges();
-        context.PackageServices.Add(new PackageServicesEntity { PackageID = _org.PackageId, ServiceID = service.ServiceID });
+        context.PackageServices.Add(new PackageServicesEntity { PackageID = org.PackageId, ServiceID = service.ServiceID });
         context.ServiceProperties.AddRange(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "RootOu", PropertyValue = RootOu },
-            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "SysvolPath", PropertyValue = Path.Combine(_folder, "SYSVOL") });
-        context.ServiceItems.Single(i => i.ItemID == _org.ItemId).ServiceID = service.ServiceID;
+            new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "SysvolPath", PropertyValue = Path.Combine(folder, "SYSVOL") });
+        context.ServiceItems.Single(i => i.ItemID == org.ItemId).ServiceID = service.ServiceID;
         context.SaveChanges();
         var directory = ServiceProxyFactory.GetServiceProxy<OrganizationsProxy>(context, service.ServiceID);
         directory.CreateOrganization("acme");
         foreach (var name in new[] { "ann", "ben" })
             Assert.Equal(0, directory.CreateUser("acme", name, name.ToUpperInvariant(), $"{name}@acme.test", "Pa55word!", true));
+        return core;
     }
 
     public async Task DisposeAsync()

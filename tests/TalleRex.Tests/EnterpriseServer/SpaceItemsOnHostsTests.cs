@@ -65,13 +65,17 @@ public class SpaceItemsOnHostsTests : IAsyncLifetime
             var server = new ServersEntity { ServerName = "ftp01", ServerUrl = _url, Password = Password };
             context.AddRange(alpha, server);
             context.SaveChanges();
-            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = context.Providers.Single(p => p.ProviderName == "MSFTP10").ProviderID, ServiceName = "FTP" };
-            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1 };
+            var provider = context.Providers.Single(p => p.ProviderName == "MSFTP10");
+            var quota = context.Quotas.Single(q => q.QuotaName == "FTP.Accounts");
+            var service = new ServicesEntity { ServerID = server.ServerID, ProviderID = provider.ProviderID, ServiceName = "FTP" };
+            var space = new PackagesEntity { UserID = alpha.UserID, PackageName = "Alpha", StatusID = 1, OverrideQuotas = true };
             context.AddRange(service, space);
             context.SaveChanges();
             context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "UsersHome", PropertyValue = _dir });
             context.ServiceProperties.Add(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "siteid", PropertyValue = "ftp" });
             context.PackageServices.Add(new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID });
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = provider.GroupID });
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 1 });
             context.SaveChanges();
             (alphaId, spaceId) = (alpha.UserID, space.PackageID);
         }
