@@ -116,10 +116,10 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         Assert.True(folders.DeleteMappedDrive(_org.ItemId, "Data").IsSuccess);
         Assert.Equal([("P", @"C:\CloudFolders\acme\Papers", @"ACME\ann")], Maps());
 
-        // A map that no folder holds is listed as abandoned and removed by its path; the folder's deletion takes its own.
+        // A map that no folder holds is listed as abandoned (the dialog's filter is "%%") and removed by its path; the folder's deletion takes its own.
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         ServiceProxyFactory.GetServiceProxy<OrganizationsProxy>(context, context.ServiceItems.Single(i => i.ItemID == _org.ItemId).ServiceID!.Value).CreateMappedDrive("acme", "Z", "Old", @"C:\CloudFolders\acme\Old");
-        var abandoned = folders.GetEnterpriseAbandonedDriveMapsPaged(_org.ItemId, "", "", 0, 10).PageItems;
+        var abandoned = folders.GetEnterpriseAbandonedDriveMapsPaged(_org.ItemId, "%%", "", 0, 10).PageItems;
         Assert.Equal(("Z", @"C:\CloudFolders\acme\Old"), (Assert.Single(abandoned).DriveLetter, abandoned[0].Path));
         Assert.True(folders.DeleteEnterpriseAbandonedDriveMaps(_org.ItemId, [abandoned[0].Path]).IsSuccess);
         Assert.True(folders.DeleteEnterpriseFolder(_org.ItemId, "Papers").IsSuccess);

@@ -1249,10 +1249,11 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
         { RecordsCount = maps.Count, PageItems = maps.Skip(Math.Max(startRow, 0)).Take(maximumRows > 0 ? maximumRows : int.MaxValue).ToArray() };
     }
 
-    /// <summary>The drive-map GPO's maps whose path no folder of the organization holds, sorted by the column named (its path by default).</summary>
+    /// <summary>The drive-map GPO's maps whose path no folder of the organization holds (the filter as the page sends it, in %), sorted by the column named (its path by default).</summary>
     public MappedDrivesPaged GetEnterpriseAbandonedDriveMapsPaged(int itemId, string filterValue, string sortColumn, int startRow, int maximumRows)
     {
         var org = DemandOrg(itemId);
+        filterValue = filterValue?.Trim('%')!;
         var held = Folders(itemId).Select(f => f.UncPath ?? f.Path).ToList().ToHashSet(StringComparer.OrdinalIgnoreCase);
         var maps = (Directory(org)?.GetDriveMaps(org.OrganizationId) ?? []).Where(m => !held.Contains(m.Path ?? ""))
             .Where(m => string.IsNullOrWhiteSpace(filterValue) || (m.LabelAs ?? "").Contains(filterValue, StringComparison.OrdinalIgnoreCase)
