@@ -5,9 +5,11 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Web.Administration;
 using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Domain;
 using TalleRex.Core.WebPortal.Dto.Users;
 using TalleRex.Core.WebPortal.Dto.Web;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Account;
 using TalleRex.Core.WebPortal.Server.Controllers.Packages;
 using TalleRex.Core.WebPortal.Server.Controllers.Web;
 using TalleRex.Core.WebPortal.Server.Services;
@@ -127,5 +129,31 @@ public class SpaceItemsOnHostsTests : IAsyncLifetime
         Assert.DoesNotContain("alpha_ftp", Users);
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         Assert.False(context.Packages.Any(p => p.PackageID == space) || context.ServiceItems.Any(i => i.PackageID == space));
+    }
+
+    [Fact]
+    public async Task The_add_domain_page_makes_the_domains_web_site_where_it_is_ticked()
+    {
+        using var db = new EsDatabase();
+        var (_, space) = await Seed(db);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var iis = context.Providers.Single(p => p.ProviderName == "IIS10");
+        var web = new ServicesEntity { ServerID = context.Services.First().ServerID, ProviderID = iis.ProviderID, ServiceName = "Web" };
+        context.Services.Add(web);
+        context.SaveChanges();
+        context.PackageServices.Add(new PackageServicesEntity { PackageID = space, ServiceID = web.ServiceID });
+        foreach (var quota in context.Quotas.Where(q => q.QuotaName == "Web.Sites" || q.QuotaName == "OS.Domains").ToList())
+        {
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = space, GroupID = quota.GroupID });
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space, QuotaID = quota.QuotaID, QuotaValue = 1 });
+        }
+        context.SaveChanges();
+        var proxies = Proxies(scope, 1);
+
+        await new DomainController(proxies, new AuthorizedUserProvider(Accessor(1), proxies), null!).AddDomainWithBackgroundProvisioning(space,
+            new AddDomainWithProvisioningModelUi { DomainName = "beta.test", DomainType = DomainType.Domain, CreateWebSite = true, WebSiteHostName = "www" });
+
+        Assert.Contains("name=\"www.beta.test\"", File.ReadAllText(Path.Combine(_dir, "applicationHost.config")));
     }
 }

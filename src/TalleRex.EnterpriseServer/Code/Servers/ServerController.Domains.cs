@@ -729,16 +729,23 @@ public partial class ServerController
             CwDisableTicketCreationDmarcRecordIsNonCompliant = cwDisableTicketCreationDmarcRecordIsNonCompliant,
         };
         var result = ProvisionDomain(packageId, domainName, domainType, pointWebSiteId, pointMailDomainId, createDnsZone, allowSubDomains, info);
-        if (result > 0 && createWebSite && domainType != DomainType.DomainPointer && _services?.GetService(typeof(WebServers.IWebServerController)) is WebServers.IWebServerController web)
+        if (createWebSite)
+            AddDomainWebSite(packageId, result, domainType, hostName, enableSSLForWebSite);
+        return result;
+    }
+
+    /// <summary>The web service makes the new domain's site (for the host name where given, with SSL where asked).</summary>
+    private void AddDomainWebSite(int packageId, int domainId, DomainType domainType, string hostName, bool enableSsl)
+    {
+        if (domainId > 0 && domainType != DomainType.DomainPointer && _services?.GetService(typeof(WebServers.IWebServerController)) is WebServers.IWebServerController web)
             web.AddWebSiteBackground(new TalleRex.Providers.Base.Web.WebSiteAddSettings
             {
                 PackageId = packageId,
-                DomainId = result,
+                DomainId = domainId,
                 HostName = hostName,
-                EnableSslOnSiteCreation = enableSSLForWebSite,
-                LetsEncryptTermsAgreed = enableSSLForWebSite,
+                EnableSslOnSiteCreation = enableSsl,
+                LetsEncryptTermsAgreed = enableSsl,
             });
-        return result;
     }
 
     private int ProvisionDomain(int packageId, string domainName, DomainType domainType, int pointWebSiteId, int pointMailDomainId,
@@ -796,6 +803,8 @@ public partial class ServerController
         var result = ProvisionDomain(packageId, addDomain.DomainName, addDomain.DomainType,
             addDomain.AssignToWebSite ? addDomain.SelectedWebSiteId : 0, addDomain.SelectedMailDomainId, addDomain.EnableDns,
             addDomain.AllowSubDomains, switches);
+        if (addDomain.CreateWebSite)
+            AddDomainWebSite(packageId, result, addDomain.DomainType, addDomain.WebSiteHostName, addDomain.EnableSslForWebSite);
         if (result > 0 && addDomain.AssignInstantAlias && addDomain.SelectedInstantAliasId > 0)
         {
             var alias = CreateDomainInstantAlias(addDomain.SelectedInstantAliasId, result);
