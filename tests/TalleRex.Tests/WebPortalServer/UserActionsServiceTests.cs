@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging.Abstractions;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveUsers.SharedControls;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
@@ -59,5 +60,20 @@ public class UserActionsServiceTests
 		Assert.All(partial.Users.Skip(25), u => Assert.Equal((false, "Error.UserRolesNotProcessed"), (u.Success, u.Message)));
 		// The first chunk fails: nothing was changed and the failure goes to the caller.
 		await Assert.ThrowsAsync<InvalidOperationException>(() => Service(Provider(failingChunk: 0)).DoUserRoleBulkAction(Assign()));
+	}
+
+	[Fact]
+	public async Task Disable_sign_in_sends_the_dialog_s_clean_up_options_for_each_account()
+	{
+		var fakes = new OrganizationServiceFakes();
+		await Service(fakes).DoAction(new DoActionOptions
+		{
+			SelectedAction = UserActionTypes.DisableSignIn, OrgItemId = 3, AccountIds = [6, 7],
+			DisableUserOptionsUi = new DisableUserOptionsUi { RemoveAllMobileDevices = true, RevokeAllSessions = true },
+		});
+
+		var sent = fakes.Calls.Where(c => c.Name == "DisableOrganizationUserAccountExt").ToList();
+		Assert.Equal([6, 7], sent.Select(c => (int)c.Args[1]));
+		Assert.All(sent.Select(c => (DisableUserOptions)c.Args[2]), o => Assert.True(o.DisableUser == true && o.RemoveAllMobileDevices == true && o.RevokeAllSessions == true));
 	}
 }

@@ -457,11 +457,11 @@ public class MemberOf : ComponentBase
     private void BuildColumns(RenderTreeBuilder builder)
     {
         builder.OpenComponent<SimpleColumn<ExchangeAccountUi>>(60);
-        builder.AddComponentParameter(61, "Property", (Expression<Func<ExchangeAccountUi, object>>)(x => x.DisplayName));
+        builder.AddComponentParameter(61, "For", (Expression<Func<ExchangeAccountUi, object>>)(x => x.DisplayName));
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<ExchangeAccountUi>>(63);
-        builder.AddComponentParameter(64, "Property", (Expression<Func<ExchangeAccountUi, object>>)(x => x.PrimaryEmailAddress));
+        builder.AddComponentParameter(64, "For", (Expression<Func<ExchangeAccountUi, object>>)(x => x.PrimaryEmailAddress));
         builder.CloseComponent();
 
         builder.OpenComponent<SimpleColumn<ExchangeAccountUi>>(66);

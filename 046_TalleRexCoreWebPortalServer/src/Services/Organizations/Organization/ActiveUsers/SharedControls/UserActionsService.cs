@@ -98,6 +98,7 @@ public class UserActionsService : IScopedService
         {
             new(UserActionTypes.Actions, _localize["Actions"]),
             new(UserActionTypes.Disable, _localize["Disable"]),
+            new(UserActionTypes.DisableSignIn, _localize["DisableSignIn"]),
             new(UserActionTypes.Enable, _localize["Enable"]),
             new(UserActionTypes.SetServiceLevel, _localize["SetServiceLevel"]),
             new(UserActionTypes.SetVIP, _localize["SetVIP"]),
@@ -485,7 +486,8 @@ public class UserActionsService : IScopedService
         {
             switch (options.SelectedAction)
             {
-                case UserActionTypes.Disable: return await DisableOrganizationUserAsync(options, true);
+                case UserActionTypes.Disable:
+                case UserActionTypes.DisableSignIn: return await DisableOrganizationUserAsync(options, true);
                 case UserActionTypes.Enable: return await DisableOrganizationUserAsync(options, false);
                 case UserActionTypes.SetServiceLevel: return await ChangeUsersServiceLevelAsync(options);
                 case UserActionTypes.SetVIP: return await ChangeUsersSettingsAsync(options, null, null, true);
