@@ -19,13 +19,14 @@ public static class IpAddressPoolMapping
 {
     public static IPAddressPool ToPool(this IpAddressPoolFilter filter) => (IPAddressPool)(int)filter;
 
-    /// <summary>Server (a server's own list) is the pool-less 0; public and dedicated addresses are the general pool,
-    /// web-site and shared ones the web-sites pool, VPS the external network and management the management network.</summary>
+    /// <summary>Server (a server's own list) is the pool-less 0; dedicated addresses are the general pool, web-site and
+    /// shared ones the web-sites pool, VPS and public (the create-VM wizard's and the VM Network tab's external addresses)
+    /// the external network and management the management network.</summary>
     public static IPAddressPool ToPool(this IPAddressPoolUi pool) => pool switch
     {
         IPAddressPoolUi.Server => IPAddressPool.EnterpriseServer,
         IPAddressPoolUi.WebSites or IPAddressPoolUi.SharedAddressPool => IpAddressPoolFilter.WebSites.ToPool(),
-        IPAddressPoolUi.VPS or IPAddressPoolUi.VPSForPC or IPAddressPoolUi.External => IpAddressPoolFilter.VpsExternalNetwork.ToPool(),
+        IPAddressPoolUi.VPS or IPAddressPoolUi.VPSForPC or IPAddressPoolUi.External or IPAddressPoolUi.Public => IpAddressPoolFilter.VpsExternalNetwork.ToPool(),
         IPAddressPoolUi.Management => IpAddressPoolFilter.VpsManagementNetwork.ToPool(),
         _ => IpAddressPoolFilter.General.ToPool(),
     };

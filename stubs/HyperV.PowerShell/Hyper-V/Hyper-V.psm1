@@ -1,6 +1,6 @@
 # Stand-in for the Hyper-V PowerShell module (Windows Hyper-V hosts only), for running the Hyper-V provider
 # (HyperV2012R2/HyperV2016) off Windows. It answers only the cmdlets and parameters that the provider's create, read,
-# list, start/stop, reboot, pause/resume, reset, checkpoint, delete, thumbnail and metering paths call, and those of a
+# list, start/stop, reboot, pause/resume, save, reset, checkpoint, delete, thumbnail and metering paths call, and those of a
 # machine's details (adapters, DVD drive, memory, firmware), rename, export, DVD insert/eject, snapshot
 # rename/restore/delete, the host's switches and replication, a new machine's disk (made from a template's, grown) and
 # adapters, and the host's key-value pairs of a machine. Machines, snapshots, switches, the replica servers' settings and
@@ -247,6 +247,14 @@ function Resume-VM {
     $vm = Find-Vm (Read-Store) $Name
     if ($vm.State -ne 'Paused') { throw "The virtual machine '$Name' is not paused (state $($vm.State)): it can't be resumed." }
     Set-VmFields $Name @{ State = 'Running' }
+}
+
+# Saving keeps the machine's memory on disk and stops it; as on a host, only a running or paused machine is saved.
+function Save-VM {
+    param([Parameter(Mandatory)][string]$Name, [string[]]$ComputerName)
+    $vm = Find-Vm (Read-Store) $Name
+    if ($vm.State -notin 'Running', 'Paused') { throw "The virtual machine '$Name' is not running (state $($vm.State)): it can't be saved." }
+    Set-VmFields $Name @{ State = 'Saved'; StartTime = $null }
 }
 
 function Remove-VM {

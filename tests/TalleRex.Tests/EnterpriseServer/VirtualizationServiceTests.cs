@@ -72,7 +72,7 @@ public class VirtualizationServiceTests : IAsyncLifetime
         context.ServiceProperties.AddRange(new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "OsTemplatesPath", PropertyValue = _host },
             new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "RootFolder", PropertyValue = Path.Combine(_host, "vms") });
         // The plan gives the VPS quotas of the catalogue, unlimited unless a test names them.
-        var plan = new[] { "ServersNumber", "ManagingAllowed", "CpuNumber", "Ram", "Hdd", "SnapshotsNumber", "StartShutdownAllowed" }.ToDictionary(q => "VPS2016." + q, _ => -1);
+        var plan = new[] { "ServersNumber", "ManagingAllowed", "CpuNumber", "Ram", "Hdd", "SnapshotsNumber", "StartShutdownAllowed", "PauseResumeAllowed" }.ToDictionary(q => "VPS2016." + q, _ => -1);
         foreach (var (name, value) in quotas)
             plan[name] = value;
         foreach (var (name, value) in plan)
@@ -179,6 +179,9 @@ public class VirtualizationServiceTests : IAsyncLifetime
         Assert.Equal(0x89, vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large)[0]);
         // Its charts (resource metering through Measure-VM): the memory in MB.
         Assert.Equal(2048m, Assert.Single(vps.GetPerformanceMetrics(web.Id, "", PerformanceMetricCounter.MemoryUsage)).Value);
+        // The grid's "Shutdown save state" (Save-VM).
+        Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.Save).IsSuccess);
+        Assert.Equal(VirtualMachineState.Saved, vps.GetVirtualMachineGeneralDetails(web.Id).State);
         Assert.True(vps.ChangeVirtualMachineState(web.Id, VirtualMachineRequestedState.TurnOff).IsSuccess);
         Assert.Equal(VirtualMachineState.Off, vps.GetVirtualMachineGeneralDetails(web.Id).State);
         Assert.Null(vps.GetVirtualMachineThumbnail(web.Id, ThumbnailSize.Large));

@@ -62,6 +62,28 @@ public class VirtualMachineEditTabsTests
 	}
 
 	[Fact]
+	public async Task AMachineWhoseSetupDidNotFailGetsItsConfigurationTab()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IVirtualMachinesController>((name, _) => name switch
+		{
+			// No mapper sets the status: the machine's item comes with the default one.
+			nameof(IVirtualMachinesController.GetVirtualMachineItem) => Task.FromResult(new VirtualMachineUi { Id = 5 }),
+			nameof(IVirtualMachinesController.GetVirtualMachinesGridOptions) => Task.FromResult<VirtualMachinesGridOptions>(null!),
+			_ => throw new InvalidOperationException(name)
+		}).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<TalleRex.Core.WebPortal.Controllers.Packages.IPackageQuotasController>((_, _) =>
+			Task.FromResult(new TalleRex.Core.WebPortal.Dto.Packages.QuotaValueInfoUi { QuotaAllocatedValue = -1 })).Controller);
+
+		var cut = context.Render<EditTabs>(p => p.Add(x => x.Id, 5).Add(x => x.PackageId, 2));
+
+		cut.WaitForAssertion(() => Assert.Contains(Tabs.Configuration,
+			cut.FindComponents<TalleRex.Core.WebPortal.Components.Tabs.Tab<Tabs>>().Select(t => t.Instance.Id)));
+	}
+
+	[Fact]
 	public async Task TheExternalPanelSpinsWhileLoading_ThenShowsThePrimaryAddress()
 	{
 		await using var context = new BunitContext();

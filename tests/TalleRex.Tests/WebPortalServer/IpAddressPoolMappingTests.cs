@@ -41,5 +41,7 @@ public class IpAddressPoolMappingTests
 		Assert.Equal(IpAddressPoolFilter.WebSites.ToPool(), IPAddressPoolUi.SharedAddressPool.ToPool());
 		Assert.Equal(IpAddressPoolFilter.General.ToPool(), IPAddressPoolUi.Ip4AddressPool.ToPool());
 		Assert.Equal(IPAddressPool.VpsLin64, IPAddressPoolUi.Management.ToPool());
+		// The create-VM wizard's external step (and the VM Network tab's add) lists the space's "Public" addresses.
+		Assert.Equal(IPAddressPool.VPS2012, IPAddressPoolUi.Public.ToPool());
 	}
 }
