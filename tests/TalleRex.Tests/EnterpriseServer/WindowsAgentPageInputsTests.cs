@@ -43,6 +43,12 @@ public class WindowsAgentPageInputsTests
         Assert.Equal(("Closed", true), (await Service(page).GetDeviceTickets(s.DeviceId, true)).Select(t => (t.StatusName, t.IsClosed)).Single());
     }
 
+    /// <summary>The tickets tab's rows pass the portal's mapper: their source, which the Enterprise Server leaves at its default, is ConnectWise.</summary>
+    [Fact]
+    public void A_device_ticket_reaches_the_tickets_tab_as_a_ConnectWise_ticket() =>
+        Assert.Equal(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceTicketSourceUi.ConnectWise,
+            TalleRex.Core.WebPortal.Server.Mapper.WebMapper.ToDeviceTicketInfoUi(new DeviceTicketInfo { TicketId = 1 })!.Source);
+
     [Fact]
     public async Task Application_devices_are_searched_in_the_chosen_column()
     {

@@ -5,4 +5,5 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
 /// </summary>
 public enum DeviceTicketSourceUi
 {
+    ConnectWise,
 }
