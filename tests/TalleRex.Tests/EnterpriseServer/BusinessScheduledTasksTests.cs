@@ -333,33 +333,24 @@ public class BusinessScheduledTasksTests
             context.SaveChanges();
         });
         // A site becomes a location: an OU of the organization in its directory.
-        var (modulePath, folder) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid()));
+        var folder = Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid());
         await using var directory = await OrganizationDirectoryTests.StartDirectory(db, org, folder);
-        try
+        await run.Run(org.PackageId, ConnectWiseSyncTask.TaskId, new Dictionary<string, string>
         {
-            await run.Run(org.PackageId, ConnectWiseSyncTask.TaskId, new Dictionary<string, string>
-            {
-                ["SYNC_CONTACTS_MARK_NOT_MATCHED_AS_INACTIVE"] = "true", ["ADD_NEW_SITES_FROM_CW"] = "true", ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test",
-                ["DISABLE_SYNC_DOMAINS_DKIM_RECORDS_DOES_NOT_EXIST"] = "true", ["DISABLE_SYNC_DOMAINS_DMARC_RECORDS_DOES_NOT_EXIST"] = "true",
-            });
+            ["SYNC_CONTACTS_MARK_NOT_MATCHED_AS_INACTIVE"] = "true", ["ADD_NEW_SITES_FROM_CW"] = "true", ["EMAIL_ADDRESS_TO_NOTIFY"] = "ops@panel.test",
+            ["DISABLE_SYNC_DOMAINS_DKIM_RECORDS_DOES_NOT_EXIST"] = "true", ["DISABLE_SYNC_DOMAINS_DMARC_RECORDS_DOES_NOT_EXIST"] = "true",
+        });
 
-            var letter = Assert.Single(run.Letters);
-            Assert.Contains("contact ann@acme.test added", letter.Body);
-            Assert.Contains("made inactive", letter.Body);
-            // A ticket for the admin without MFA, and one for the domain without an SPF record (acme.test has one).
-            var tickets = (await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(url + "service/tickets"))!.Select(t => (t!["summary"]!.ToString(), (int)t["company"]!["id"]!));
-            Assert.Equal(new[] { ("Global administrator without MFA: ben@acme.test", 1), ("SPF record does not exist: beta.test", 1) }, tickets.Order());
-            using var scope = db.Scope(1);
-            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var location = context.ConnectWiseOrganizationLocation.Single();
-            Assert.Equal("Main office", context.OrganizationLocations.Single(l => l.ID == location.OrganizationLocationId).LocationName);
-            Assert.Contains("ou=main office,ou=acme,", File.ReadAllText(Path.Combine(folder, "ad.json")));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
-            Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
-            Directory.Delete(folder, true);
-        }
+        var letter = Assert.Single(run.Letters);
+        Assert.Contains("contact ann@acme.test added", letter.Body);
+        Assert.Contains("made inactive", letter.Body);
+        // A ticket for the admin without MFA, and one for the domain without an SPF record (acme.test has one).
+        var tickets = (await http.GetFromJsonAsync<System.Text.Json.Nodes.JsonArray>(url + "service/tickets"))!.Select(t => (t!["summary"]!.ToString(), (int)t["company"]!["id"]!));
+        Assert.Equal(new[] { ("Global administrator without MFA: ben@acme.test", 1), ("SPF record does not exist: beta.test", 1) }, tickets.Order());
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var location = context.ConnectWiseOrganizationLocation.Single();
+        Assert.Equal("Main office", context.OrganizationLocations.Single(l => l.ID == location.OrganizationLocationId).LocationName);
+        Assert.Contains("ou=main office,ou=acme,", File.ReadAllText(Path.Combine(folder, "ad.json")));
     }
 }

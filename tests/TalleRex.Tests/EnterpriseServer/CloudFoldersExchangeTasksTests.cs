@@ -88,35 +88,26 @@ public class CloudFoldersExchangeTasksTests
         var (org, host, route) = CloudFolders(db);
         using var _ = route;
         // The organization's directory, whose drive maps GPO holds a map of no folder.
-        var (modulePath, folder) = (Environment.GetEnvironmentVariable("PSModulePath"), Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid()));
+        var folder = Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid());
         await using var core = await OrganizationDirectoryTests.StartDirectory(db, org, folder);
-        try
+        using (var admin = db.Scope(1))
         {
-            using (var admin = db.Scope(1))
-            {
-                var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-                ServiceProxyFactory.GetServiceProxy<TalleRex.Core.Server.Client.OrganizationsProxy>(context, context.ServiceItems.Single(i => i.ItemID == org.ItemId).ServiceID!.Value)
-                    .CreateMappedDrive("acme", "Z", "Old", @"C:\CloudFolders\acme\Old");
-            }
-            using var run = new ScheduledTaskRun(db);
-            var rulesBefore = host.Calls.Count(c => c.Route == "SetFolderWebDavRules");
-
-            await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "true" }, org.CustomerId, UserRole.User);
-            Assert.Equal(rulesBefore, host.Calls.Count(c => c.Route == "SetFolderWebDavRules"));
-            Assert.Contains("Found", run.Letters.Single().Body);
-
-            await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "false" }, org.CustomerId, UserRole.User);
-            // Only Docs has permissions, so only its rules are missing; the map of no folder goes.
-            Assert.Contains(host.Calls.Skip(rulesBefore), c => c.Route == "SetFolderWebDavRules" && c.Body.Contains("Docs"));
-            Assert.Contains(run.Letters, l => l.Body.Contains("Repaired") && l.Body.Contains("Z:"));
-            Assert.DoesNotContain(@"CloudFolders\acme\Old", string.Concat(Directory.GetFiles(Path.Combine(folder, "SYSVOL"), "Drives.xml", SearchOption.AllDirectories).Select(File.ReadAllText)));
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            ServiceProxyFactory.GetServiceProxy<TalleRex.Core.Server.Client.OrganizationsProxy>(context, context.ServiceItems.Single(i => i.ItemID == org.ItemId).ServiceID!.Value)
+                .CreateMappedDrive("acme", "Z", "Old", @"C:\CloudFolders\acme\Old");
         }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
-            Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
-            Directory.Delete(folder, true);
-        }
+        using var run = new ScheduledTaskRun(db);
+        var rulesBefore = host.Calls.Count(c => c.Route == "SetFolderWebDavRules");
+
+        await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "true" }, org.CustomerId, UserRole.User);
+        Assert.Equal(rulesBefore, host.Calls.Count(c => c.Route == "SetFolderWebDavRules"));
+        Assert.Contains("Found", run.Letters.Single().Body);
+
+        await run.Run(org.PackageId, RepairCloudFoldersTask.TaskId, new Dictionary<string, string> { ["EMAIL"] = "boss@acme.test", ["FIND_ERRORS_ONLY"] = "false" }, org.CustomerId, UserRole.User);
+        // Only Docs has permissions, so only its rules are missing; the map of no folder goes.
+        Assert.Contains(host.Calls.Skip(rulesBefore), c => c.Route == "SetFolderWebDavRules" && c.Body.Contains("Docs"));
+        Assert.Contains(run.Letters, l => l.Body.Contains("Repaired") && l.Body.Contains("Z:"));
+        Assert.DoesNotContain(@"CloudFolders\acme\Old", string.Concat(Directory.GetFiles(Path.Combine(folder, "SYSVOL"), "Drives.xml", SearchOption.AllDirectories).Select(File.ReadAllText)));
     }
 
     [Fact]

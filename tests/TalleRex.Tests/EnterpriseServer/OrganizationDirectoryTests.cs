@@ -28,28 +28,40 @@ public class OrganizationDirectoryTests : IAsyncLifetime
     private const string Password = "org-directory-s3cret";
     private const string RootOu = "OU=Hosting,DC=acme,DC=test";
     private readonly string _folder = Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid());
-    private readonly string? _modulePath = Environment.GetEnvironmentVariable("PSModulePath");
     private readonly EsDatabase _db = new();
     private readonly HttpClient _files = new(new CloudFoldersServiceTests.FileServer());
-    private WebApplication _core = null!;
+    private DirectoryStandIn _directory = null!;
     private UserRolesServiceTests.Org _org = null!;
 
     public async Task InitializeAsync()
     {
         _org = CloudFoldersServiceTests.Seed(_db);
-        _core = await StartDirectory(_db, _org, _folder);
+        _directory = await StartDirectory(_db, _org, _folder);
+    }
+
+    /// <summary>Core.Server over the ActiveDirectory stand-in; its disposal stops it, restores the module path and removes its folder.</summary>
+    internal sealed class DirectoryStandIn(WebApplication core, string folder, string? modulePath) : IAsyncDisposable
+    {
+        public async ValueTask DisposeAsync()
+        {
+            await core.DisposeAsync();
+            Environment.SetEnvironmentVariable("PSModulePath", modulePath);
+            Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
+            Directory.Delete(folder, true);
+        }
     }
 
     /// <summary>
     /// Core.Server on loopback over the ActiveDirectory stand-in (its data and SYSVOL in the folder), as the
     /// organization's "Hosted Organizations" service, with the organization and its users ann and ben made there.
     /// </summary>
-    internal static async Task<WebApplication> StartDirectory(EsDatabase db, UserRolesServiceTests.Org org, string folder)
+    internal static async Task<DirectoryStandIn> StartDirectory(EsDatabase db, UserRolesServiceTests.Org org, string folder)
     {
         var root = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(root, "stubs", "ActiveDirectory.PowerShell")))
             root = Path.GetDirectoryName(root)!;
         Directory.CreateDirectory(folder);
+        var modulePath = Environment.GetEnvironmentVariable("PSModulePath");
         Environment.SetEnvironmentVariable("PSModulePath", Path.Combine(root, "stubs", "ActiveDirectory.PowerShell"));
         Environment.SetEnvironmentVariable("AD_STUB_DATA", Path.Combine(folder, "ad.json"));
         var core = TalleRex.Core.Server.Program.CreateApp(["--applicationName=TalleRex.Core.Server", "--urls", "http://127.0.0.1:0", "--Security:Password=" + Password]);
@@ -76,17 +88,14 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         directory.CreateOrganization("acme");
         foreach (var name in new[] { "ann", "ben" })
             Assert.Equal(0, directory.CreateUser("acme", name, name.ToUpperInvariant(), $"{name}@acme.test", "Pa55word!", true));
-        return core;
+        return new DirectoryStandIn(core, folder, modulePath);
     }
 
     public async Task DisposeAsync()
     {
         _files.Dispose();
         _db.Dispose();
-        await _core.DisposeAsync();
-        Environment.SetEnvironmentVariable("PSModulePath", _modulePath);
-        Environment.SetEnvironmentVariable("AD_STUB_DATA", null);
-        Directory.Delete(_folder, true);
+        await _directory.DisposeAsync();
     }
 
     /// <summary>The drive maps of the organization's GPO, read from its Drives.xml in SYSVOL: letter, path and the users it targets.</summary>
