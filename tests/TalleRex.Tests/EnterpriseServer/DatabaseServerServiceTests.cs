@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.Providers.Base.Database;
+using TalleRex.Providers.Base.OS;
 using TalleRex.Tests.CoreServer;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
@@ -96,6 +97,42 @@ public class DatabaseServerServiceTests : IAsyncLifetime
 
         await Assert.ThrowsAnyAsync<Exception>(() => page.AddSqlDatabase(new SqlDatabaseUi { PackageId = space, Name = "blog" }, ResourceGroupsUi.MySQL));
         Assert.Single(await page.GetSqlDatabases(space, ResourceGroupsUi.MySQL, false));
+    }
+
+    [Fact]
+    public async Task A_backup_saved_to_a_folder_of_the_space_is_copied_there_from_the_database_server()
+    {
+        using var db = new EsDatabase();
+        var (alpha, _, space) = Seed(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var os = context.ResourceGroups.Single(g => g.GroupName == "OS");
+            var provider = new ProvidersEntity { GroupID = os.GroupID, ProviderName = "Windows", DisplayName = "Windows", ProviderType = typeof(RecordingOperatingSystem).AssemblyQualifiedName };
+            context.Add(provider);
+            context.SaveChanges();
+            var service = new ServicesEntity { ServerID = context.Servers.Single().ServerID, ProviderID = provider.ProviderID, ServiceName = "OS" };
+            context.Add(service);
+            context.SaveChanges();
+            context.AddRange(
+                new ServicePropertiesEntity { ServiceID = service.ServiceID, PropertyName = "UsersHome", PropertyValue = @"C:\HostingSpaces" },
+                new PackageServicesEntity { PackageID = space, ServiceID = service.ServiceID },
+                new PackageResourcesEntity { PackageID = space, GroupID = os.GroupID });
+            context.SaveChanges();
+        }
+        RecordingProvider.SetAnswer<RecordingOperatingSystem>(nameof(IOperatingSystem.CreatePackageFolder), @"C:\HostingSpaces\alpha");
+        RecordingProvider.SetAnswer<RecordingSqlProvider>(nameof(IDatabaseServer.BackupDatabase), "/tmp/sql/shop.zip");
+        RecordingProvider.SetAnswer<RecordingSqlProvider>(nameof(IDatabaseServer.GetTempFileBinaryChunk), new byte[] { 1, 2, 3 });
+        using var user = db.Scope(alpha, UserRole.User);
+        var (proxies, page) = Portal(user, alpha, "alpha");
+        var itemId = await proxies.DatabaseServers.AddSqlDatabaseAsync(space, new SqlDatabase { Name = "shop" }, "MySQL");
+
+        Assert.Equal(@"\backups\shop.zip", await page.BackupSqlDatabase(itemId, "shop", true, false, @"\backups", false));
+
+        var append = RecordingProvider.CallOf<RecordingOperatingSystem>(nameof(IOperatingSystem.AppendFileBinaryContent))!;
+        Assert.Equal(@"C:\HostingSpaces\alpha\backups\shop.zip", append[0]);
+        Assert.Equal([1, 2, 3], (byte[])append[1]!);
+        Assert.Equal("/tmp/sql/shop.zip", await page.BackupSqlDatabase(itemId, "shop", true, true, @"\backups", false));
     }
 
     [Fact]

@@ -132,6 +132,22 @@ public class SpaceItemsOnHostsTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task Deleting_the_customer_from_its_page_deletes_its_space_with_the_ftp_account_on_the_host()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space) = await Seed(db);
+        using var scope = db.Scope(1);
+        var proxies = Proxies(scope, 1);
+
+        await new UsersController(proxies, new AuthorizedUserProvider(Accessor(1), proxies), null!, null!, null!, Accessor(1), null!)
+            .DeleteUser(new UserDeletionOptions { UserId = alpha, OrgIdsForLeaveO365Users = [], OrgIdsForRemovePartnerRelationship = [] });
+
+        Assert.DoesNotContain("alpha_ftp", Users);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        Assert.False(context.Users.Any(u => u.UserID == alpha) || context.Packages.Any(p => p.PackageID == space));
+    }
+
+    [Fact]
     public async Task The_add_domain_page_makes_the_domains_web_site_where_it_is_ticked()
     {
         using var db = new EsDatabase();

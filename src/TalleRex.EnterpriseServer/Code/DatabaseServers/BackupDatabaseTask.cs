@@ -1,11 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
-using TalleRex.EnterpriseServer.Code.Files;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
@@ -23,16 +20,12 @@ public class BackupDatabaseTask : Scheduler.IScheduleTaskWork
     public static readonly string[] Parameters =
         ["DATABASE_GROUP", "DATABASE_NAME", "BACKUP_FOLDER=\\backups", "BACKUP_NAME", "ZIP_BACKUP:Boolean=true", "PACKAGE_ID:Integer=0", "USER_ID:Integer=0"];
 
-    private const int ChunkSize = 1 << 20;
-
     private readonly IDatabaseServerController _databases;
-    private readonly IFilesController _files;
     private readonly ITaskManager _tasks;
 
-    public BackupDatabaseTask(IDatabaseServerController databases, IFilesController files, ITaskManager tasks)
+    public BackupDatabaseTask(IDatabaseServerController databases, ITaskManager tasks)
     {
         _databases = databases;
-        _files = files;
         _tasks = tasks;
     }
 
@@ -44,34 +37,10 @@ public class BackupDatabaseTask : Scheduler.IScheduleTaskWork
             .FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase))
             ?? throw new InvalidOperationException($"Space {packageId} has no {group} database named \"{name}\".");
 
-        var backupName = schedule.Value("BACKUP_NAME");
-        var source = _databases.BackupSqlDatabase(database.Id, backupName, schedule.Flag("ZIP_BACKUP"), false, schedule.Value("BACKUP_FOLDER"), false);
-        if (string.IsNullOrEmpty(source))
+        var target = _databases.BackupSqlDatabase(database.Id, schedule.Value("BACKUP_NAME"), schedule.Flag("ZIP_BACKUP"), false, schedule.Value("BACKUP_FOLDER"), false);
+        if (string.IsNullOrEmpty(target))
             throw new InvalidOperationException($"The database service made no backup of {name}.");
-
-        var folder = schedule.Value("BACKUP_FOLDER").TrimEnd('\\', '/');
-        var target = $"{folder}\\{Path.GetFileName(source.Replace('\\', '/'))}";
-        if (folder.Length > 0)
-            _files.CreateFolder(packageId, folder);
-        _files.DeleteFiles(packageId, [target]);
-        Check(_files.CreateFile(packageId, target), target);
-        for (var offset = 0; ; offset += ChunkSize)
-        {
-            cancellation.ThrowIfCancellationRequested();
-            var chunk = _databases.GetSqlBackupBinaryChunk(database.Id, source, offset, ChunkSize);
-            if (chunk == null || chunk.Length == 0)
-                break;
-            Check(_files.AppendFileBinaryChunk(packageId, target, chunk), target);
-            if (chunk.Length < ChunkSize)
-                break;
-        }
         _tasks.Write($"The {group} database {name} of space {packageId} is backed up to {target}.");
         return Task.CompletedTask;
-    }
-
-    private static void Check(int result, string path)
-    {
-        if (result < 0)
-            throw new InvalidOperationException($"{path} could not be written: {BusinessErrorCodes.Localize(result)}");
     }
 }

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TalleRex.Core.Server.Client;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.DatabaseServers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Files;
 using TalleRex.EnterpriseServer.Code.MailServers;
 using TalleRex.EnterpriseServer.Code.OperatingSystems;
 using TalleRex.EnterpriseServer.Code.Packages;
@@ -45,10 +47,12 @@ public class DatabaseServerController : IDatabaseServerController
     private readonly IPackageController _packages;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
+    private readonly IFilesController _files;
 
     public DatabaseServerController(EnterpriseServerContext db, SecurityContext security, IPackageController packages,
-        IUserController users, ITaskManager tasks)
+        IUserController users, ITaskManager tasks, IFilesController files)
     {
+        _files = files;
         _db = db;
         _security = security;
         _packages = packages;
@@ -338,15 +342,51 @@ public class DatabaseServerController : IDatabaseServerController
         });
     }
 
-    /// <summary>Backs the database up on its server; the path of the backup file there, which the page then downloads by chunks.</summary>
+    /// <summary>
+    /// Backs the database up on its server; to download, the path of the backup file there, which the page then
+    /// downloads by chunks; else the backup is copied into <paramref name="folderName"/> of the space's files and the
+    /// path of the copy is given.
+    /// </summary>
     public string BackupSqlDatabase(int itemId, string backupName, bool zipBackup, bool download, string folderName, bool isBacpac)
     {
         var check = ItemForChange(itemId, DatabaseTypeId, out var entity);
         if (check < 0)
             throw new UnauthorizedAccessException($"Database {itemId} may not be backed up ({check}).");
         var name = string.IsNullOrWhiteSpace(backupName) ? entity.ItemName + (isBacpac ? ".bacpac" : ".bak") : backupName.Trim();
-        return OperatingSystemController.InTask(_tasks, TaskSource, "BACKUP", entity.ItemName!,
-            () => Proxy(entity.ServiceID!.Value).BackupDatabase(entity.ItemName!, name, zipBackup, isBacpac));
+        return OperatingSystemController.InTask(_tasks, TaskSource, "BACKUP", entity.ItemName!, () =>
+        {
+            var source = Proxy(entity.ServiceID!.Value).BackupDatabase(entity.ItemName!, name, zipBackup, isBacpac);
+            return download || string.IsNullOrEmpty(source) ? source : CopyToSpaceFolder(entity, source, folderName ?? "");
+        });
+    }
+
+    private const int ChunkSize = 1 << 20;
+
+    private string CopyToSpaceFolder(ServiceItemsEntity item, string source, string folderName)
+    {
+        var packageId = item.PackageID ?? 0;
+        var folder = folderName.TrimEnd('\\', '/');
+        var target = folder + "\\" + global::System.IO.Path.GetFileName(source.Replace('\\', '/'));
+        if (folder.Length > 0)
+            _files.CreateFolder(packageId, folder);
+        _files.DeleteFiles(packageId, [target]);
+        CheckWritten(_files.CreateFile(packageId, target), target);
+        for (var offset = 0; ; offset += ChunkSize)
+        {
+            var chunk = GetSqlBackupBinaryChunk(item.ItemID, source, offset, ChunkSize);
+            if (chunk == null || chunk.Length == 0)
+                break;
+            CheckWritten(_files.AppendFileBinaryChunk(packageId, target, chunk), target);
+            if (chunk.Length < ChunkSize)
+                break;
+        }
+        return target;
+    }
+
+    private static void CheckWritten(int result, string path)
+    {
+        if (result < 0)
+            throw new InvalidOperationException($"{path} could not be written: {BusinessErrorCodes.Localize(result)}");
     }
 
     public byte[] GetSqlBackupBinaryChunk(int itemId, string path, int offset, int length)

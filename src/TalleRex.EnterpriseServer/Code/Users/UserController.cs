@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.Helpers;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -27,6 +28,8 @@ public partial class UserController : IUserController
     private readonly SecurityContext _security;
     private readonly Tasks.ITaskManager _taskManager;
     private readonly System.ISystemController _systemController;
+    // The spaces' controller, which deletes an account's spaces with it (it takes this service in turn).
+    private readonly IServiceProvider? _services;
 
     private const string AuditSource = "USER";
     private const string StatusTaskName = "CHANGE_STATUS";
@@ -43,8 +46,10 @@ public partial class UserController : IUserController
     /// <summary>Settings groups read in this request, by user and name; dropped on every write (and by ClearUserSettingsCache).</summary>
     private readonly Dictionary<(int, string), UserSettings> _settingsCache = new();
 
-    public UserController(EnterpriseServerContext db, SecurityContext security, ITaskManager taskManager, ISystemController systemController)
+    public UserController(EnterpriseServerContext db, SecurityContext security, ITaskManager taskManager, ISystemController systemController,
+        IServiceProvider? services = null)
     {
+        _services = services;
         _db = db;
         _security = security;
         _taskManager = taskManager;
@@ -471,8 +476,9 @@ public partial class UserController : IUserController
 
     /// <summary>
     /// Deletes the account with its peers and the accounts below it, deepest first, with their settings, invitations,
-    /// tokens and links. An account (or one below it) that still holds hosting spaces is refused: its spaces go first.
-    /// The organization lists concern Microsoft 365 tenants, which no provider here reaches.
+    /// tokens and links, after their hosting spaces, nested ones first, with their organizations (whose Microsoft 365
+    /// users stay for <paramref name="organizationIdsForLeaveO365Users"/>); the tenants of
+    /// <paramref name="organizationsIdsForRemovePartnerRelationship"/> are queued for the partner relationship's removal.
     /// </summary>
     public int DeleteUser(int userId, int[] organizationIdsForLeaveO365Users, int[] organizationsIdsForRemovePartnerRelationship)
     {
@@ -485,6 +491,28 @@ public partial class UserController : IUserController
 
         var ids = SubtreeIds(userId, includePeers: true);
         ids.Add(userId);
+        var spaces = _db.Packages.Where(p => ids.Contains(p.UserID)).Select(p => p.PackageID).ToList();
+        if (_services != null && spaces.Count > 0)
+        {
+            foreach (var orgId in organizationsIdsForRemovePartnerRelationship ?? [])
+                if (_db.ServiceItems.Any(i => i.ItemID == orgId && spaces.Contains(i.PackageID ?? 0))
+                    && HostedSolution.OrganizationController.GetOrgSettings<global::TalleRex.Providers.Base.HostedSolution.OrganizationO365Settings>(_db, orgId, HostedSolution.OrganizationController.O365SettingsName)?.TenantId is Guid tenant
+                    && !_db.CustomersPendingForDelete.Any(c => c.TenantId == tenant))
+                    _db.CustomersPendingForDelete.Add(new CustomersPendingForDeleteEntity
+                    {
+                        TenantId = tenant, StartDeleteTime = DateTime.UtcNow,
+                        Name = _db.ServiceItems.Where(i => i.ItemID == orgId).Select(i => i.ItemName).First()
+                    });
+            _db.SaveChanges();
+            var packages = _services.GetRequiredService<Packages.IPackageController>();
+            while (spaces.FirstOrDefault(id => !_db.Packages.Any(p => p.ParentPackageID == id)) is > 0 and var leaf)
+            {
+                var result = packages.DeletePackage(leaf, organizationIdsForLeaveO365Users ?? [], false);
+                if (result < 0)
+                    return result;
+                spaces.Remove(leaf);
+            }
+        }
         if (_db.Packages.Any(p => ids.Contains(p.UserID)))
             return ErrorUserOwnsPackages;
 
