@@ -186,6 +186,16 @@ public class MySqlServer : HostingServiceProviderBase, IDatabaseServer
             Grant(user, database.Name);
     }
 
+    /// <summary>The items of a deleted space: its databases are dropped and its logins removed.</summary>
+    public override void DeleteServiceItems(ServiceProviderItem[] items)
+    {
+        foreach (var item in items ?? [])
+            if (item is SqlDatabase database)
+                DeleteDatabase(database.Name);
+            else if (item is SqlUser user)
+                DeleteUser(user.Name, []);
+    }
+
     /// <summary>Drops the database; its users stay, without their grants on it.</summary>
     public void DeleteDatabase(string databaseName)
     {

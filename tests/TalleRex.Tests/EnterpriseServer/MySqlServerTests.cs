@@ -127,6 +127,23 @@ public class MySqlServerTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task Deleting_the_space_drops_its_database_and_its_login_on_MariaDB()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space) = Seed(db);
+        string database = "blog_" + _suffix, login = "bloguser_" + _suffix;
+        using var scope = db.Scope(alpha, UserRole.User);
+        var (_, page, _, lists) = Portal(scope, alpha);
+        await page.AddSqlDatabase(new SqlDatabaseUi { PackageId = space, Name = database }, ResourceGroupsUi.MySQL);
+        await page.AddSqlUser(new SqlUserUi { PackageId = space, Name = login, Password = "Pa$$w0rd!", ResourceGroup = ResourceGroupsUi.MySQL, Databases = [database] });
+
+        await lists.DeletePackage(space, [], false);
+
+        Assert.Empty(Query("SELECT SCHEMA_NAME FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = ?", database));
+        Assert.Empty(Query("SELECT User FROM mysql.user WHERE User = ?", login));
+    }
+
+    [Fact]
     public async Task The_MySQL_Linux_page_lists_the_database_made_on_MariaDB_with_its_quota_and_its_add_buttons_lead_to_the_add_pages()
     {
         using var db = new EsDatabase();
