@@ -204,6 +204,36 @@ public class AgentDeviceJobTests
 		Assert.IsType<UnauthorizedObjectResult>(token.Result);
 	}
 
+	/// <summary>
+	/// The recovery keys that the agent posts (its API key's token) are kept as the device's passwords, so the device
+	/// page's disk reads its drive's key as saved and another drive's as not.
+	/// </summary>
+	[Fact]
+	public async Task BitLocker_keys_posted_by_the_agent_are_saved_for_their_drive()
+	{
+		using var db = new EsDatabase();
+		var device = Guid.NewGuid();
+		int org;
+		using (var admin = db.Scope(1))
+		{
+			org = SeedOrganization(admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), "contoso.test");
+			admin.ServiceProvider.GetRequiredService<IWindowsAgentController>().EnsureDeviceForOrg(device, org);
+		}
+
+		using (var anonymous = db.Scope())
+			await new TalleRex.WebDavPortal.Controllers.Api.v2.PasswordManagerController(new WebDavProxies(anonymous.ServiceProvider))
+				{ ControllerContext = Agent(device, "", org, AgentRolesConsts.AgentService) }
+				.SaveBitLockerRecoveryKey([new BitLockerRecoveryKeyInfo { DriveLetter = "C:", KeyProtectorId = "{1A2B}", RecoveryPassword = "111111-222222-333333" }]);
+
+		using (var admin = db.Scope(1))
+		{
+			var page = new TalleRex.Core.WebPortal.Server.Controllers.Documentation.DocPasswordsController(
+				new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, admin.ServiceProvider), null!, null!);
+			Assert.True(await page.IsBitLockerKeySaved(device, "C:"));
+			Assert.False(await page.IsBitLockerKeySaved(device, "L:"));
+		}
+	}
+
 	/// <summary>The portal server's devices controller, as the device pages reach it.</summary>
 	private static TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.DevicesController Page(IServiceProvider services) =>
 		new(new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, services), null!, null!, null!, null!, null!, null!, null!);

@@ -351,38 +351,49 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
         public string GenerateDevicePassword(Guid deviceId, string description, bool isPrivate)
         {
             RequireName(description);
-            var (device, ownerId) = Device(deviceId);
             var value = RandomPassword(20);
-            var tags = new[] { new TagItemModel { Id = device.Id, Text = device.DisplayName, TagType = TagType.Device, TagTypeInt = (int)TagType.Device } };
-            var existing = DevicePasswordIds(device.Id, description).FirstOrDefault();
+            SaveDevicePassword(Device(deviceId), description, isPrivate, value);
+            return value;
+        }
+
+        /// <summary>The device's password of the description (tagged with the device), made or given the new value.</summary>
+        private void SaveDevicePassword((DeviceEntity Device, int OwnerId) found, string description, bool isPrivate, string value)
+        {
+            var (device, ownerId) = found;
+            var tags = new[] { new TagItemModel { Id = device.ID, Text = device.Name, TagType = TagType.Device, TagTypeInt = (int)TagType.Device } };
+            var existing = DevicePasswordIds(device.ID, description).FirstOrDefault();
             if (existing > 0)
                 UpdatePasswordWithTags(existing, description, isPrivate, tags, _security.UserId, value, Load(existing).NotifyOnAccess ?? false);
             else
                 AddPassword(description, isPrivate, ownerId, tags, LinkedItemType.Password, DateTime.UtcNow, DateTime.UtcNow, _security.UserId, _security.UserId, value, false);
-            return value;
         }
 
         public void RemoveDevicePassword(Guid deviceId, string description)
         {
             var (device, _) = Device(deviceId);
-            foreach (var id in DevicePasswordIds(device.Id, description))
+            foreach (var id in DevicePasswordIds(device.ID, description))
                 DeletePassword(id);
         }
 
         /// <summary>
-        /// The recovery key model carries no fields (drive, key id, key) in this build, so there is nothing to keep; the
-        /// device is still checked so an unknown device is refused.
+        /// Each recovery key that the device's agent reports is kept as the device's password "BitLocker &lt;drive&gt;: &lt;key
+        /// id&gt;", which IsBitLockerKeySaved looks for by drive.
         /// </summary>
-        public void SaveBitLockerRecoveryKeys(Guid deviceGuid, BitLockerRecoveryKeyInfo[] keys) => Device(deviceGuid);
+        public void SaveBitLockerRecoveryKeys(Guid deviceGuid, BitLockerRecoveryKeyInfo[] keys)
+        {
+            var device = Device(deviceGuid);
+            foreach (var key in (keys ?? []).Where(k => !string.IsNullOrEmpty(k?.RecoveryPassword)))
+                SaveDevicePassword(device, $"BitLocker {(key.DriveLetter ?? "").TrimEnd(':', '\\')}: {key.KeyProtectorId}".Trim(), false, key.RecoveryPassword);
+        }
 
         public bool IsBitLockerKeySaved(Guid deviceGuid, string driveLetter, bool checkVault)
         {
-            var device = _db.ManagedDevice.AsNoTracking().FirstOrDefault(d => d.DeviceId == deviceGuid);
+            var device = _db.Device.AsNoTracking().FirstOrDefault(d => d.Guid == deviceGuid);
             if (device == null)
                 return false;
             var drive = (driveLetter ?? "").TrimEnd(':', '\\');
-            var ids = DevicePasswordIds(device.Id, null).ToList();
-            var found = _db.Passwords.Where(p => ids.Contains(p.ID) && p.DeletedAt == null && p.Description.Contains("BitLocker") && p.Description.Contains(drive)).ToList();
+            var ids = DevicePasswordIds(device.ID, null).ToList();
+            var found = _db.Passwords.Where(p => ids.Contains(p.ID) && p.DeletedAt == null && p.Description.Contains("BitLocker") && p.Description.Contains(drive + ":")).ToList();
             return found.Any(p => !checkVault || CurrentSecret(_db, p.ObjectName) != null);
         }
 
@@ -563,15 +574,18 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
         private void Log(int passwordId, string comment) =>
             _db.PasswordsLog.Add(new PasswordsLogEntity { PasswordId = passwordId, UserId = _security.UserId, CreatedDate = DateTime.UtcNow, Comment = comment });
 
-        private (ManagedDeviceEntity Device, int OwnerId) Device(Guid deviceId)
+        private (DeviceEntity Device, int OwnerId) Device(Guid deviceId)
         {
-            var device = _db.ManagedDevice.AsNoTracking().FirstOrDefault(d => d.DeviceId == deviceId)
+            var device = _db.Device.AsNoTracking().FirstOrDefault(d => d.Guid == deviceId && !d.Deleted)
                          ?? throw new KeyNotFoundException($"Device {deviceId} is not known.");
             var ownerId = (from item in _db.ServiceItems
                            join package in _db.Packages on item.PackageID equals package.PackageID
-                           where item.ItemID == device.OrgItemId
+                           where item.ItemID == device.ItemID
                            select (int?)package.UserID).FirstOrDefault()
                           ?? throw new KeyNotFoundException($"The organization of device {deviceId} is not known.");
+            // The agent's own calls carry its device's token and no user: they act for the organization's owner.
+            if (!_security.IsAuthenticated && _db.Users.FirstOrDefault(u => u.UserID == ownerId) is { } owner)
+                _security.SetUser(ownerId, ownerId, (UserRole)owner.RoleID, false, owner.Username);
             _security.CheckUserAccess(_db, ownerId);
             return (device, ownerId);
         }
