@@ -8,7 +8,9 @@
 // recommendations are worked out from the resources: each resource's "_usage" ({"date", "quantity", "cost", "currency",
 // "meter", "meterCategory", "unit"} a day) summed over the query's period, grouped as asked; each resource's
 // "_recommendations" ({"category", "impact", "problem", "solution", "annualSavingsAmount", "savingsCurrency"}) given as
-// Advisor's recommendations on it.
+// Advisor's recommendations on it. Resource groups ("azure/resourceGroups") listed, checked (HEAD), made with their
+// location; a resource PUT into an existing group is made or replaced (its id, name and type from its path), an alert
+// rule only when every action group it names is a resource of the file.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -76,6 +78,57 @@ public static class Azure
                 .Select(o => (JsonNode)Public(o)).ToArray();
             return Results.Json(new JsonObject { ["value"] = new JsonArray(resources) });
         }));
+        app.MapGet("/subscriptions/{id}/resourcegroups", (HttpRequest r, string id) => Graph.Refused(tenant, r) ?? tenant.Locked(() => Find(tenant, id) == null ? NotFound(id)
+            : Results.Json(new JsonObject { ["value"] = new JsonArray(Groups(tenant, id).Select(g => (JsonNode)g.DeepClone()).ToArray()) })));
+        app.MapMethods("/subscriptions/{id}/resourcegroups/{group}", ["HEAD"], (HttpRequest r, string id, string group) => Graph.Refused(tenant, r)
+            ?? tenant.Locked(() => Results.StatusCode(Groups(tenant, id).Any(g => Same(g["name"], group)) ? 204 : 404)));
+        app.MapPut("/subscriptions/{id}/resourcegroups/{group}", async (HttpRequest r, string id, string group) =>
+        {
+            if (Graph.Refused(tenant, r) is { } refused)
+                return refused;
+            var location = (string?)(await JsonNode.ParseAsync(r.Body))?["location"];
+            return tenant.Locked(() =>
+            {
+                if (Find(tenant, id) == null)
+                    return NotFound(id);
+                if (string.IsNullOrWhiteSpace(location))
+                    return Error(400, "LocationRequired", "The location property is required for this definition.");
+                var made = Groups(tenant, id).FirstOrDefault(g => Same(g["name"], group));
+                if (made == null)
+                    tenant.Collection("azure/resourceGroups").Add(made = new JsonObject { ["id"] = $"/subscriptions/{id}/resourceGroups/{group}", ["name"] = group,
+                        ["type"] = "Microsoft.Resources/resourceGroups", ["location"] = location, ["properties"] = new JsonObject { ["provisioningState"] = "Succeeded" } });
+                tenant.Save();
+                return Results.Json(made.DeepClone(), statusCode: 201);
+            });
+        });
+        app.MapPut("/subscriptions/{id}/resourcegroups/{group}/providers/{ns}/{type}/{name}", async (HttpRequest r, string id, string group, string ns, string type, string name) =>
+        {
+            if (Graph.Refused(tenant, r) is { } refused)
+                return refused;
+            var body = await JsonNode.ParseAsync(r.Body) as JsonObject;
+            return tenant.Locked(() =>
+            {
+                if (Find(tenant, id) == null)
+                    return NotFound(id);
+                if (Groups(tenant, id).FirstOrDefault(g => Same(g["name"], group)) is not { } rg)
+                    return Error(404, "ResourceGroupNotFound", $"Resource group '{group}' could not be found.");
+                if (body == null)
+                    return Error(400, "InvalidRequestContent", "The request content was invalid and could not be deserialized.");
+                var resources = tenant.Collection("azure/resources");
+                if (ActionGroupIds(body).FirstOrDefault(a => !resources.OfType<JsonObject>().Any(o => Same(o["id"], a) && Same(o["type"], "Microsoft.Insights/actionGroups"))) is { } missing)
+                    return Error(400, "BadRequest", $"The action group '{missing}' is not a resource of the subscription.");
+                var resourceId = $"/subscriptions/{id}/resourceGroups/{rg["name"]}/providers/{ns}/{type}/{name}";
+                var o = body.DeepClone().AsObject();
+                o["id"] = resourceId;
+                o["name"] = name;
+                o["type"] = $"{ns}/{type}";
+                if (resources.OfType<JsonObject>().FirstOrDefault(x => Same(x["id"], resourceId)) is { } old)
+                    resources.Remove(old);
+                resources.Add(o);
+                tenant.Save();
+                return Results.Json(Public(o));
+            });
+        });
         app.MapPost("/subscriptions/{id}/providers/Microsoft.CostManagement/query", async (HttpRequest r, string id) =>
         {
             if (Graph.Refused(tenant, r) is { } refused)
@@ -87,6 +140,20 @@ public static class Azure
                     ["type"] = "Microsoft.CostManagement/query", ["properties"] = Costs(tenant, id, body, period) }));
         });
     }
+
+    private static IEnumerable<JsonObject> Groups(Tenant tenant, string subscriptionId) => tenant.Collection("azure/resourceGroups").OfType<JsonObject>()
+        .Where(g => ((string?)g["id"] ?? "").StartsWith($"/subscriptions/{subscriptionId}/", StringComparison.OrdinalIgnoreCase));
+
+    private static bool Same(JsonNode? a, string b) => string.Equals((string?)a, b, StringComparison.OrdinalIgnoreCase);
+
+    /// <summary>The action groups that an alert rule names: its "actionGroupId" values and the ids of its "actionGroups" lists.</summary>
+    private static IEnumerable<string> ActionGroupIds(JsonNode? node) => node switch
+    {
+        JsonObject o => o.SelectMany(p => p.Key == "actionGroupId" && p.Value is JsonValue v ? [(string)v!]
+            : p.Key == "actionGroups" && p.Value is JsonArray a && a.All(e => e is JsonValue) ? a.Select(e => (string)e!) : ActionGroupIds(p.Value)),
+        JsonArray a => a.SelectMany(ActionGroupIds),
+        _ => [],
+    };
 
     private static IEnumerable<JsonObject> Resources(Tenant tenant, string subscriptionId) => tenant.Collection("azure/resources").OfType<JsonObject>()
         .Where(o => ((string?)o["id"] ?? "").StartsWith($"/subscriptions/{subscriptionId}/", StringComparison.OrdinalIgnoreCase));

@@ -1,6 +1,6 @@
 // Stand-in of Microsoft Graph (see MicrosoftCloud.Api.csproj): the OData $filter clauses that Graph's callers send,
 // read into a test of an object: eq/ne/gt/ge/lt/le, in (…), startswith/endswith/contains, any(x:x… eq …) over a list,
-// not, and/or, parentheses; a property path may go into nested objects (a/b).
+// isof('type') (the object's @odata.type), not, and/or, parentheses; a property path may go into nested objects (a/b).
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -89,6 +89,13 @@ public static class Filter
             var function = first.ToLowerInvariant();
             return o => Value(o, path)?.ToString() is { } v && (function == "startswith" ? v.StartsWith(text, StringComparison.OrdinalIgnoreCase)
                 : function == "endswith" ? v.EndsWith(text, StringComparison.OrdinalIgnoreCase) : v.Contains(text, StringComparison.OrdinalIgnoreCase));
+        }
+        if (first.Equals("isof", StringComparison.OrdinalIgnoreCase))
+        {
+            Expect(t, ref p, "(");
+            var type = "#" + Literal(Next(t, ref p));
+            Expect(t, ref p, ")");
+            return o => string.Equals((string?)Value(o, "@odata.type"), type, StringComparison.OrdinalIgnoreCase);
         }
         if (first.EndsWith("/any", StringComparison.OrdinalIgnoreCase) || first.EndsWith("/all", StringComparison.OrdinalIgnoreCase))
         {

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Intune;
+using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
@@ -225,6 +226,27 @@ public class MicrosoftCloudIntuneTests : IAsyncLifetime
         agent.CreateOrUpdateWinAgentSettings(template);
         await _online.SyncIntuneDevicesTemplateSettingsAsync(_itemId, template.Id);
         await Eventually(() => Collection("deviceManagement/configurationPolicies").Count == 0);
+    }
+
+    [Fact]
+    public async Task The_devices_group_sync_of_a_Windows_Update_for_Business_template_sets_its_update_ring_keeps_its_id_and_assigns_it_to_the_group()
+    {
+        var template = new WinAgentSettings { Type = WinAgentSettingsType.Workstation, ItemId = _itemId, Name = "Laptops" };
+        template[WinAgentSettingsKey.CloudUpdateMode].IntValue = (int)CloudUpdateModeEnum.WindowsUpdateForBusiness;
+        template[WinAgentSettingsKey.CloudUpdateSettings].Set(new CloudUpdateSettings { QualityUpdatesDeferralPeriodInDays = 7, ActiveHoursStart = 8 });
+        template.Id = _scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.WindowsAgent.IWindowsAgentController>().CreateOrUpdateWinAgentSettings(template);
+        var packageId = Context.ServiceItems.Single(i => i.ItemID == _itemId).PackageID!.Value;
+        var alpha = Context.Packages.Single(p => p.PackageID == packageId).UserID;
+        using var run = new ScheduledTaskRun(_db);
+        var values = new Dictionary<string, string> { [ScheduleTaskParamters.AzureDevicesGroupSyncTask.OrganizationId] = "acme" };
+
+        await run.Run(packageId, ScheduleTaskParamters.AzureDevicesGroupSyncTask.ScheduleTaskId, values, alpha, UserRole.User);
+        await run.Run(packageId, ScheduleTaskParamters.AzureDevicesGroupSyncTask.ScheduleTaskId, values, alpha, UserRole.User);
+
+        var ring = Collection("deviceManagement/deviceConfigurations").Single();
+        Assert.Equal((7, "08:00:00"), ((int)ring["qualityUpdatesDeferralPeriodInDays"]!, (string?)ring["activeHoursStart"]));
+        Assert.Equal((string?)Collection("groups").Single(g => (string?)g["displayName"] == "acme Laptops Devices")["id"], (string?)ring["assignments"]![0]!["target"]!["groupId"]);
+        Assert.Equal((string?)ring["id"], Context.WinAgentSettingsValues.Single(v => v.SettingId == template.Id && v.Key.Name == nameof(WinAgentSettingsKey.AzureWindowsUpdateRingObjectId)).Value);
     }
 
     private static AadConditionalAccessPolicy Mfa(string name) => new()

@@ -170,4 +170,45 @@ public class MicrosoftCloudTenantStepsTests : IAsyncLifetime
         Assert.Empty(_cloud.Tenant()["users"]!.AsArray());
         Assert.Equal(2, _cloud.Tenant()["deletedItems"]!.AsArray().Count);
     }
+    [Fact]
+    public async Task Enforcing_MFA_with_conditional_access_makes_the_tenant_s_policy_and_turning_it_off_removes_it()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _cloud.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var orgs = Orgs(scope, alpha);
+        JsonObject[] Policies() => _cloud.Tenant()["identity/conditionalAccess/policies"]?.AsArray().OfType<JsonObject>().ToArray() ?? [];
+
+        Assert.Equal(0, await orgs.UpdateOrganizationAzureSecuritySettingsAsync(itemId, new OrganizationAzureSecuritySettings { EmsSettingsEnforceMfaWithConditionalAccessRule = true }));
+        var policy = Assert.Single(Policies());
+        Assert.Equal(("Enforce MFA", "mfa"), ((string?)policy["displayName"], (string?)policy["grantControls"]!["builtInControls"]![0]));
+
+        Assert.Equal(0, await orgs.UpdateOrganizationAzureSecuritySettingsAsync(itemId, new OrganizationAzureSecuritySettings()));
+        Assert.Empty(Policies());
+    }
+
+    [Fact]
+    public async Task An_alert_template_published_to_an_organization_makes_its_action_group_and_the_rule_names_the_group_s_resource_id()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _cloud.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var tenant = _cloud.Cloud.Services.GetRequiredService<MicrosoftCloud.Api.Tenant>();
+        tenant.Collection("azure/subscriptions").Add(new JsonObject { ["subscriptionId"] = "sub-1", ["displayName"] = "Acme Azure" });
+        var orgs = Orgs(scope, alpha);
+        var settings = await orgs.GetOrganizationO365SettingsAsync(itemId);
+        settings.OrganizationAzureSettings = new OrganizationAzureSettings { SubscriptionsIds = ["sub-1"] };
+        await orgs.UpdateOrganizationO365SettingsAsync(itemId, settings);
+        var online = MicrosoftCloudStandInTests.Online(scope, alpha);
+        var template = await online.AddOrUpdateAzureActivityLogAlertTemplateAsync(alpha, 0, true, false, "Microsoft.Compute/virtualMachines", "Deleted VMs", "A VM deleted",
+            "ops@acme.test", null, null, "Administrative", "Microsoft.Compute/virtualMachines/delete", "", "", "");
+
+        await online.CreateOrUpdateAzureAlertRulesAsync(itemId, "alerts", "westeurope", template.Id);
+
+        var resources = _cloud.Tenant()["azure/resources"]!.AsArray().OfType<JsonObject>().ToList();
+        var group = resources.Single(r => (string?)r["type"] == "Microsoft.Insights/actionGroups");
+        Assert.Equal("ops@acme.test", (string?)group["properties"]!["emailReceivers"]![0]!["emailAddress"]);
+        var rule = resources.Single(r => (string?)r["type"] == "microsoft.insights/activityLogAlerts");
+        Assert.Equal((string?)group["id"], (string?)rule["properties"]!["actions"]!["actionGroups"]![0]!["actionGroupId"]);
+    }
 }

@@ -1236,9 +1236,20 @@ public partial class OrganizationController
         return buffer;
     }
 
-    /// <summary>The archive's address: a file URI where it is kept on disk (the SAS of an Azure store is not made here).</summary>
-    public Uri GetArchiveFileSasUri(int itemId, int deleteAccountId, int archiveId) =>
-        new(Path.GetFullPath(ArchiveOf(itemId, deleteAccountId, archiveId).ArchivePath));
+    /// <summary>
+    /// The archive's address: for one kept in the organization's Azure blob store (the storage account's resource id and key in its general
+    /// settings), a SAS URI of its blob that Core.Server's Microsoft Online provider signs; else a file URI where it is kept on disk.
+    /// </summary>
+    public Uri GetArchiveFileSasUri(int itemId, int deleteAccountId, int archiveId)
+    {
+        var archive = ArchiveOf(itemId, deleteAccountId, archiveId);
+        var general = GetOrgSettings<OrganizationGeneralSettings>(itemId, GeneralSettingsName);
+        if (!archive.ArchivePath.StartsWith("https://", StringComparison.OrdinalIgnoreCase) || string.IsNullOrEmpty(general?.AzureStorageAccountKey))
+            return new(Path.GetFullPath(archive.ArchivePath));
+        var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
+        return ServiceProxyFactory.GetPackageServiceProxy<MicrosoftOnlineServicesProxy>(_db, packageId, TalleRex.EnterpriseServer.Base.Servers.ResourceGroups.MicrosoftOnlineServices)
+            .GetPstArchiveSasUri(Uri.UnescapeDataString(new Uri(archive.ArchivePath).AbsolutePath.Split('/', 3)[2]), general.AzureStorageAccountResourceId.Split('/')[^1], general.AzureStorageAccountKey);
+    }
 
     public void DeleteMailboxArchive(int packageId, int itemId, int deleteAccountId, int archiveId)
     {

@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.AutomationIntegration;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -16,6 +17,7 @@ using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.ACL;
 using TalleRex.Providers.Base.HostedSolution.AutomationIntegration;
 using TalleRex.Providers.Base.HostedSolution.Import;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
@@ -761,8 +763,27 @@ public partial class OrganizationController
             .Concat(settings.EmsSettingsBlockLegacyAuthenticationSelectedLocations ?? []);
         if (chosen.Any(l => !locations.Contains(l)))
             return ErrorLocationNotFound;
+        var enforced = GetOrgSettings<OrganizationAzureSecuritySettings>(itemId, AzureSecuritySettingsName)?.EmsSettingsEnforceMfaWithConditionalAccessRule == true;
         SetOrgSettings(itemId, AzureSecuritySettingsName, settings);
+        if (enforced != settings.EmsSettingsEnforceMfaWithConditionalAccessRule && O365Tenant(_db, itemId) is (var mos, var o365))
+            SetMfaConditionalAccessPolicy(mos, o365, settings.EmsSettingsEnforceMfaWithConditionalAccessRule);
         return 0;
+    }
+
+    private const string MfaConditionalAccessPolicyName = "Enforce MFA";
+
+    /// <summary>Makes the tenant's conditional access policy that asks every user for MFA in every application, or removes it.</summary>
+    private static void SetMfaConditionalAccessPolicy(MicrosoftOnlineServicesProxy mos, OrganizationO365Settings o365, bool enforce)
+    {
+        if (enforce)
+            mos.AddConditionalAccessPolicy(o365, new AadConditionalAccessPolicy
+            {
+                DisplayName = MfaConditionalAccessPolicyName, State = AadConditionalAccessPolicyState.enabled, GrantControlsOperator = "OR",
+                BuiltInControls = [AadConditionalAccessGrantControl.mfa], IncludeApplications = ["All"], IncludeUsers = ["All"], ClientAppTypes = ["all"],
+            });
+        else
+            foreach (var policy in mos.GetAllConditionalAccessPolicies(o365).Where(p => p.DisplayName == MfaConditionalAccessPolicyName))
+                mos.DeleteConditionalAccessPolicy(o365, policy.Id);
     }
 
     /// <summary>The ConnectWise ticket switches go back to what the organization's service level turns on.</summary>

@@ -344,18 +344,21 @@ public class AzureAlertsController : MicrosoftOnlineSatelliteBase, IAzureAlertsC
         var proxy = Proxy(itemId);
         using (_taskManager.StartTask(AuditSource, "CREATE_AZURE_ALERT_RULE", row.Name))
         {
+            // The rule names its action group by the group's Azure resource id, the group made (or updated) first.
+            var actionGroupId = ToTemplate(row).ActionGroupEntity is { } group
+                ? proxy.CreateOrUpdateAzureEmailActionGroup(settings, resourceGroup, locationForNewResourceGroup, group).ResourceId : null;
             switch ((AlertType)row.AlertType)
             {
                 case AlertType.ActivityLog:
                     var a = GetAzureActivityLogAlertTemplate(row.Id);
                     proxy.CreateOrUpdateAzureActivityLogAlert(settings, resourceGroup, locationForNewResourceGroup, row.Name, row.Description, row.AzureTargetResourceId,
                         Enum.TryParse<AlertCategory>(a?.Category, true, out var cat) ? cat : AlertCategory.Administrative, a?.OperationName!, a?.SavedSearchEntity?.Id!, a?.SavedSearchEntity?.Query!,
-                        Split<AlertEventLevel>(a?.Level), Split<AlertStatus>(a?.Status), a?.Caller!, row.ActionGroupEntityId?.ToString()!, row.Enabled);
+                        Split<AlertEventLevel>(a?.Level), Split<AlertStatus>(a?.Status), a?.Caller!, actionGroupId!, row.Enabled);
                     break;
                 case AlertType.Metric:
                     var m = GetAzureMetricAlertTemplate(row.Id);
                     proxy.CreateOrUpdateAzureMetricAlert(settings, resourceGroup, locationForNewResourceGroup, row.Name, row.Description, row.AzureTargetResourceId,
-                        row.ActionGroupEntityId?.ToString()!, row.Enabled, m?.Severity ?? 3, m?.SavedSearchEntity?.Id!, m?.SavedSearchEntity?.Query!, m?.EvaluationFrequency!, m?.WindowSize!,
+                        actionGroupId!, row.Enabled, m?.Severity ?? 3, m?.SavedSearchEntity?.Id!, m?.SavedSearchEntity?.Query!, m?.EvaluationFrequency!, m?.WindowSize!,
                         (m?.Criterias ?? new()).Select(c => new MetricCriteria
                         {
                             Name = c.MetricName, MetricName = c.MetricName, MetricNamespace = c.MetricNameSpace, Operator = c.Operator, Threshold = c.Threshold, TimeAggregation = c.Aggregation,
@@ -369,7 +372,7 @@ public class AzureAlertsController : MicrosoftOnlineSatelliteBase, IAzureAlertsC
                         SavedSearchQuery = l?.SavedSearchEntity?.Query!, TimeAggregation = l?.TimeAggregation!, MetricMeasureColumn = l?.MetricMeasureColumn!,
                         ThresholdOperator = l?.ThresholdOperator!, ThresholdValue = l?.ThresholdValue ?? 0, NumberOfEvaluationPeriods = l?.NumberOfEvaluationPeriods ?? 1,
                         MinFailingPeriodsToAlert = l?.MinFailingPeriodsToAlert ?? 1, Severity = l?.Severity!, ScheduleInterval = l?.Interval ?? 5,
-                        ScheduleQueryTimeSpan = l?.QueryTimeSpan ?? 5, ActionGroupId = row.ActionGroupEntityId?.ToString()!, CustomEmailSubject = l?.CustomEmailSubject!, Enabled = row.Enabled,
+                        ScheduleQueryTimeSpan = l?.QueryTimeSpan ?? 5, ActionGroupId = actionGroupId!, CustomEmailSubject = l?.CustomEmailSubject!, Enabled = row.Enabled,
                     });
                     break;
             }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -16,8 +17,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// <summary>
 /// The work of SCHEDULE_TASK_AZURE_DEVICES_GROUP_SYNC, which a device template's Entra devices group schedules (daily,
 /// one a organization): the Entra group of each of the organization's device templates (DEVICE_TEMPLATE_ID, empty for
-/// every template that the organization's devices use or that it holds) whose devices group is on, its own value or
-/// its parent's, is made when missing and given the template's devices (<see cref="IMicrosoftOnlineServicesController.CreateDevicesGroup"/>).
+/// every template that the organization's devices use or that it holds) whose devices group is on, or whose cloud update
+/// mode is Windows Update for Business or Autopatch (as the devices page's save takes it), its own value or its parent's, is made when missing and given the template's devices (<see cref="IMicrosoftOnlineServicesController.CreateDevicesGroup"/>).
 /// A template that fails is a warning and the others still run.
 /// </summary>
 public class AzureDevicesGroupSyncTask : Scheduler.IScheduleTaskWork
@@ -48,7 +49,8 @@ public class AzureDevicesGroupSyncTask : Scheduler.IScheduleTaskWork
             foreach (var template in _db.WinAgentSettings.AsNoTracking().Where(s => ids.Contains(s.Id)).Select(s => new { s.Id, s.Name, s.ParentId }).ToList())
             {
                 cancellation.ThrowIfCancellationRequested();
-                if ((GroupEnabled(template.Id) ?? GroupEnabled(template.ParentId)) != true)
+                if ((GroupEnabled(template.Id) ?? GroupEnabled(template.ParentId)) != true
+                    && (Mode(template.Id) ?? Mode(template.ParentId)) is not (CloudUpdateModeEnum.WindowsUpdateForBusiness or CloudUpdateModeEnum.Autopatch))
                     continue;
                 try
                 {
@@ -62,6 +64,12 @@ public class AzureDevicesGroupSyncTask : Scheduler.IScheduleTaskWork
             }
         }
     }
+
+    /// <summary>The template's own cloud update mode, null when it sets none (Windows Update for Business and Autopatch update through the group).</summary>
+    private CloudUpdateModeEnum? Mode(int? templateId) =>
+        templateId == null ? null
+            : Enum.TryParse<CloudUpdateModeEnum>(_db.WinAgentSettingsValues.AsNoTracking().Where(v => v.SettingId == templateId && v.Key.Name == nameof(WinAgentSettingsKey.CloudUpdateMode))
+                .Select(v => v.Value).FirstOrDefault(), out var mode) ? mode : null;
 
     /// <summary>The template's own devices group switch, null when it sets none.</summary>
     private bool? GroupEnabled(int? templateId) =>

@@ -5,6 +5,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.PublicLinks;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using Microsoft.EntityFrameworkCore;
+using TalleRex.EnterpriseServer.Base.WindowsAgent;
+using TalleRex.EnterpriseServer.Base.WindowsAgent.Base;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.DataCollectionRules;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EDiscovery;
@@ -84,13 +87,57 @@ public partial class MicrosoftOnlineServicesController
         var (t, template) = MsoTemplateOf(orgItemId, templateId);
         var name = MsoDevicesGroupName(t, template);
         var deviceIds = MsoTemplateDeviceIds(orgItemId, templateId);
+        var ring = MsoUpdateRingOf(t, template);
         MsoInTask("CREATE_DEVICES_GROUP", template.Name, () =>
         {
-            t.Proxy.CreateO365SecurityGroupIfNotExists(t.Settings, name, $"Devices of the template {template.Name}", MsoMailNickname(name));
+            var groupId = t.Proxy.CreateO365SecurityGroupIfNotExists(t.Settings, name, $"Devices of the template {template.Name}", MsoMailNickname(name));
             if (deviceIds.Length > 0)
                 t.Proxy.SetGroupDevices(t.Settings, name, deviceIds);
+            if (ring == null)
+                return;
+            ring.Id = t.Proxy.SetWindowsUpdateRing(t.Settings, ring);
+            MsoSetTemplateValue(template.Id, nameof(WinAgentSettingsKey.AzureWindowsUpdateRingObjectId), ring.Id);
+            t.Proxy.AssignWindowsUpdateRing(t.Settings, ring.Id, groupId);
         });
         return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The Windows Update for Business ring of a template whose cloud update mode (its own or its parent's) updates through
+    /// one, from its Cloud Update tab's values, with the ring's id kept from an earlier sync; null for other modes.
+    /// </summary>
+    private WindowsUpdateRing? MsoUpdateRingOf(MsoTenant t, WinAgentSettingsEntity template)
+    {
+        string? Own(int? id, string key) => id == null ? null : _db.WinAgentSettingsValues.AsNoTracking()
+            .Where(v => v.SettingId == id && v.Key.Name == key).Select(v => v.Value).FirstOrDefault() is { Length: > 0 } value ? value : null;
+        var mode = Own(template.Id, nameof(WinAgentSettingsKey.CloudUpdateMode)) ?? Own(template.ParentId, nameof(WinAgentSettingsKey.CloudUpdateMode));
+        if (!Enum.TryParse<CloudUpdateModeEnum>(mode, out var m) || m is not (CloudUpdateModeEnum.WindowsUpdateForBusiness or CloudUpdateModeEnum.MicrosoftToWufb
+            or CloudUpdateModeEnum.WufbDrivenWsus or CloudUpdateModeEnum.UpdateRing))
+            return null;
+        var s = (Own(template.Id, nameof(WinAgentSettingsKey.CloudUpdateSettings)) ?? Own(template.ParentId, nameof(WinAgentSettingsKey.CloudUpdateSettings))) is { } json
+            ? Newtonsoft.Json.JsonConvert.DeserializeObject<CloudUpdateSettings>(json)! : new CloudUpdateSettings();
+        return new WindowsUpdateRing
+        {
+            Id = Own(template.Id, nameof(WinAgentSettingsKey.AzureWindowsUpdateRingObjectId))!, Name = $"{t.Org.OrganizationId} {template.Name} Update Ring",
+            QualityUpdatesDeferralPeriodInDays = s.QualityUpdatesDeferralPeriodInDays, FeatureUpdatesDeferralPeriodInDays = s.FeatureUpdatesDeferralPeriodInDays,
+            QualityUpdatesPaused = s.QualityUpdatesPaused, FeatureUpdatesPaused = s.FeatureUpdatesPaused,
+            AutomaticUpdateMode = (WindowsUpdateRingAutomaticUpdateMode)(s.AutomaticUpdateMode ?? WindowsUpdateRingAutomaticUpdateModeEnum.AutoInstallAndRebootAtScheduledTime),
+            ActiveHoursStart = s.ActiveHoursStart is int start ? TimeSpan.FromHours(start) : null, ActiveHoursEnd = s.ActiveHoursEnd is int end ? TimeSpan.FromHours(end) : null,
+            DeadlineForFeatureUpdatesInDays = s.DeadlineForFeatureUpdatesInDays, DeadlineForQualityUpdatesInDays = s.DeadlineForQualityUpdatesInDays,
+            DeadlineGracePeriodInDays = s.DeadlineGracePeriodInDays,
+        };
+    }
+
+    /// <summary>Keeps one value of a device template (the id of what the tenant made for it).</summary>
+    private void MsoSetTemplateValue(int templateId, string keyName, string value)
+    {
+        var key = _db.WinAgentSettingsKeys.FirstOrDefault(k => k.Name == keyName) ?? _db.WinAgentSettingsKeys.Add(new WinAgentSettingsKeysEntity { Name = keyName }).Entity;
+        var row = _db.WinAgentSettingsValues.FirstOrDefault(v => v.SettingId == templateId && v.Key.Name == keyName);
+        if (row == null)
+            _db.WinAgentSettingsValues.Add(new WinAgentSettingsValuesEntity { SettingId = templateId, Key = key, Value = value });
+        else
+            row.Value = value;
+        _db.SaveChanges();
     }
 
     public Task EnableAutopatchDevicesGroup(int orgItemId, int templateId)
