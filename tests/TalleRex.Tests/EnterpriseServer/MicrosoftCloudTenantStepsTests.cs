@@ -211,4 +211,26 @@ public class MicrosoftCloudTenantStepsTests : IAsyncLifetime
         var rule = resources.Single(r => (string?)r["type"] == "microsoft.insights/activityLogAlerts");
         Assert.Equal((string?)group["id"], (string?)rule["properties"]!["actions"]!["actionGroups"]![0]!["actionGroupId"]);
     }
+    [Fact]
+    public async Task An_archive_kept_in_the_organization_s_Azure_blob_store_downloads_by_a_SAS_URI_signed_with_its_storage_key()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _cloud.Seed(db);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var orgs = Orgs(scope, alpha);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var archive = new ExchangeAccountsArchivesEntity { AccountID = AccountId(scope, itemId, "ann"), Name = "2024.pst", Date = DateTime.UtcNow,
+            ArchivePath = "https://acmearchives.blob.core.windows.net/pstarchives/ann/2024.pst" };
+        context.ExchangeAccountsArchives.Add(archive);
+        context.SaveChanges();
+        var general = await orgs.GetOrganizationGeneralSettingsAsync(itemId);
+        general.AzureStorageAccountResourceId = "/subscriptions/sub-1/resourceGroups/archives/providers/Microsoft.Storage/storageAccounts/acmearchives";
+        general.AzureStorageAccountKey = Convert.ToBase64String(new byte[64]);
+        await orgs.UpdateOrganizationGeneralSettingsAsync(itemId, general);
+
+        var uri = await orgs.GetArchiveFileSasUriAsync(itemId, archive.AccountID, archive.ID);
+
+        Assert.Equal("https://acmearchives.blob.core.windows.net/pstarchives/ann/2024.pst", uri.GetLeftPart(UriPartial.Path));
+        Assert.Contains("sig=", uri.Query);
+    }
 }
