@@ -198,6 +198,7 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.VirtualPrivateServers, "VPS2016.SecureBootEnabled", OnOff),
                 (ResourceGroups.MicrosoftOnlineServices, "O365.AllocatedUsers", Count),
                 (ResourceGroups.MicrosoftOnlineServices, "O365.ProjectedUsers", Count),
+                (ResourceGroups.MicrosoftOnlineServices, "Mos.EnableAzureSubscriptions", OnOff),
                 // The cart's and the domain DNS buttons' switches.
                 (ResourceGroups.DomainRegistrar, "DomainRegistrar.PurchaseDomains", OnOff),
                 (ResourceGroups.DomainRegistrar, "DomainRegistrar.DomainTransfer", OnOff),

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Mvc.Abstractions;
 using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Routing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -19,6 +20,8 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.EnterpriseServer;
@@ -62,22 +65,7 @@ public class MicrosoftCloudAzureSettingsTests : IAsyncLifetime
     public async Task The_page_opens_connected_keeps_its_bulk_token_and_fixes_the_WCD_consent()
     {
         using var db = new EsDatabase();
-        var (alpha, itemId) = _m.Seed(db);
-        int packageId;
-        using (var admin = db.Scope(1))
-        {
-            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
-            var service = context.Services.Single(s => s.ServiceName == "Microsoft 365").ServiceID;
-            foreach (var (name, value) in new[] { ("CSPartnerId", _m._tenantId), ("ApiAuthRefreshToken", "partner-refresh"),
-                         ("TalleRexApplicationClientId", _m._appId), ("TalleRexApplicationClientSecret", "app-secret") })
-                context.Add(new ServicePropertiesEntity { ServiceID = service, PropertyName = name, PropertyValue = value });
-            context.SaveChanges();
-            packageId = context.ServiceItems.Single(i => i.ItemID == itemId).PackageID!.Value;
-            var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(admin.ServiceProvider);
-            var settings = orgs.GetOrganizationO365Settings(itemId);
-            settings.TenantApplicationClientId = _m._appId;
-            orgs.UpdateOrganizationO365Settings(itemId, settings);
-        }
+        var (alpha, itemId, packageId) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var page = Page(scope, alpha);
 
@@ -101,6 +89,37 @@ public class MicrosoftCloudAzureSettingsTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task The_budget_saved_on_the_page_of_a_space_with_azure_subscriptions_reaches_the_customer_on_partner_center()
+    {
+        const string plan = "5b000000-0000-4000-8000-0000000000b2";
+        var tenant = _m._cloud.Services.GetRequiredService<MicrosoftCloud.Api.Tenant>();
+        tenant.Collection("partnerCenter/customers")[0]!["_subscriptions"] = JsonNode.Parse($$"""
+            [ { "id": "{{plan}}", "offerId": "DZH318Z0BPS6:0001", "offerName": "Azure plan", "friendlyName": "Azure plan", "quantity": 1, "status": "active" } ]
+            """);
+        tenant.Save();
+        using var db = new EsDatabase();
+        var (alpha, itemId, packageId) = Seed(db, settings => settings.OrganizationAzureSettings = new() { AzurePlanId = plan, SubscriptionsIds = [plan], MosSubscriptionState = MosSubscriptionState.Active, Budget = 100 });
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = packageId, QuotaID = context.Quotas.Single(q => q.QuotaName == "Mos.EnableAzureSubscriptions").QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
+            context.Database.ExecuteSql($"INSERT INTO ExchangeOrganizationSettings (ItemID, SettingsName, Xml) VALUES ({itemId}, 'AzureCustomerSubscription', {$$"""{ "SubscriptionId": "{{plan}}", "OfferId": "DZH318Z0BPS6:0001" }"""})");
+        }
+        using var scope = db.Scope(alpha, UserRole.User);
+        var page = Page(scope, alpha);
+
+        var model = await page.BindAzureSettingsStep1(itemId, packageId, null!, UserRoleUi.Customer, alpha);
+        model = await page.BindAzureSettingsStep2(itemId, packageId, model, UserRoleUi.Customer, alpha);
+        Assert.Equal(100, model.AzureBudget);
+        (model.IsOpening, model.AzureBudget) = (false, 250);
+        await page.SaveAzureSettings(model, itemId, alpha, packageId, alpha, UserRoleUi.Customer, new Uri("https://portal.test/PasswordsListView"));
+
+        var customer = JsonNode.Parse(File.ReadAllText(_m._file))!["partnerCenter/customers"]![0]!;
+        Assert.Equal(250m, (decimal?)customer["_usagebudget"]?["amount"]);
+    }
+
+    [Fact]
     public void The_page_s_model_is_not_refused_for_the_new_tenant_form_that_it_carries_unfilled()
     {
         using var factory = new WebApplicationFactory<TalleRex.Core.WebPortal.Server.Program>();
@@ -109,6 +128,25 @@ public class MicrosoftCloudAzureSettingsTests : IAsyncLifetime
         factory.Services.GetRequiredService<IObjectModelValidator>().Validate(context, null, "", new AzureSettingsModel());
 
         Assert.True(context.ModelState.IsValid, string.Join(", ", context.ModelState.Keys));
+    }
+
+    /// <summary>The organization of <see cref="MicrosoftCloudStandInTests"/>, its service signed in to Partner Center as the partner, its settings naming the tenant application.</summary>
+    private (int Alpha, int ItemId, int PackageId) Seed(EsDatabase db, Action<OrganizationO365Settings>? change = null)
+    {
+        var (alpha, itemId) = _m.Seed(db);
+        using var admin = db.Scope(1);
+        var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var service = context.Services.Single(s => s.ServiceName == "Microsoft 365").ServiceID;
+        foreach (var (name, value) in new[] { ("CSPartnerId", _m._tenantId), ("ApiAuthRefreshToken", "partner-refresh"),
+                     ("TalleRexApplicationClientId", _m._appId), ("TalleRexApplicationClientSecret", "app-secret") })
+            context.Add(new ServicePropertiesEntity { ServiceID = service, PropertyName = name, PropertyValue = value });
+        context.SaveChanges();
+        var orgs = ActivatorUtilities.CreateInstance<OrganizationController>(admin.ServiceProvider);
+        var settings = orgs.GetOrganizationO365Settings(itemId);
+        settings.TenantApplicationClientId = _m._appId;
+        change?.Invoke(settings);
+        orgs.UpdateOrganizationO365Settings(itemId, settings);
+        return (alpha, itemId, context.ServiceItems.Single(i => i.ItemID == itemId).PackageID!.Value);
     }
 
     private static AzureSettingsGeneralService Page(IServiceScope scope, int userId)
