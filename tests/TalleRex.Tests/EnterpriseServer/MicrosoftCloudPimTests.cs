@@ -53,7 +53,7 @@ public class MicrosoftCloudPimTests : IAsyncLifetime
 
         await organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
         {
-            CustomerId = alpha, AccessUserId = alpha, TimeToLeave = 1, ReasonForElevation = "tenant audit", OrgItemIdForPim = itemId,
+            CustomerId = alpha, AccessUserId = alpha, TimeToLeave = 60 * 60, ReasonForElevation = "tenant audit", OrgItemIdForPim = itemId,
             PrivilegeIdentities = new PrivilegeIdentities { ShadowGroupsIds = [], PimEntraGroupIds = [_group] },
         });
 

@@ -254,7 +254,7 @@ public class OrganizationsScheduledTasksTests : IAsyncLifetime
 
         Assert.Equal(CreatePamRequestResult.RequestCreatedAndApproved, await organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
         {
-            CustomerId = _org.CustomerId, AccessUserId = _org.CustomerId, TimeToLeave = 2, ReasonForElevation = "patching",
+            CustomerId = _org.CustomerId, AccessUserId = _org.CustomerId, TimeToLeave = 2 * 60 * 60, ReasonForElevation = "patching",
             PrivilegeIdentities = new PrivilegeIdentities { ShadowGroupsIds = [groupId] },
         }));
 
@@ -268,5 +268,24 @@ public class OrganizationsScheduledTasksTests : IAsyncLifetime
 
         Assert.False(directory.GetUserShadowGroupMembership("ann", shadowGroup).IsMember);
         Assert.Empty((await organizations.GetPrivilegedAccessManagementUserDataAsync(_org.CustomerId)).GroupsActiveAccess);
+    }
+
+    [Fact]
+    public async Task The_privileged_access_confirm_page_is_offered_the_e_mail_code_and_mails_it_for_the_request_not_yet_made()
+    {
+        using (var seed = _db.Scope())
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == _org.CustomerId).Email = "owner@acme.test";
+            context.SaveChanges();
+        }
+        using var scope = _db.Scope(_org.CustomerId, UserRole.User);
+        var proxies = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new Microsoft.AspNetCore.Http.HttpContextAccessor(), scope.ServiceProvider);
+
+        Assert.Equal(new[] { TwoFactorProvider.Email }, await proxies.Users.GetTwoFactorProvidersAsync());
+        Assert.Equal(0, await proxies.Organizations.SendPrivilegedAccessCreationConfirmEmailAsync(Guid.NewGuid(), _org.CustomerId));
+
+        var letter = Assert.Single(_run.Letters, l => l.To == "owner@acme.test");
+        Assert.Matches(@"code to confirm the access request is \d{6}", letter.Body);
     }
 }

@@ -249,7 +249,7 @@ public partial class OrganizationController
 
     /// <summary>
     /// Records the request with the access user's shadow groups of the service; a user that authorizes the customer
-    /// itself gets it approved at once. TimeToLeave is in hours.
+    /// itself gets it approved at once. TimeToLeave is in seconds, as the portal sends it.
     /// </summary>
     public CreatePamRequestResult CreatePrivilegedAccessManagementRequest(CreatePAMRequestData requestData)
     {
@@ -270,7 +270,7 @@ public partial class OrganizationController
             UpdatedBy = approved ? requestData.AccessUserId : null,
             ReasonForElevation = requestData.ReasonForElevation ?? "",
             IPAddress = requestData.UserIPAddress ?? "",
-            ExpirationDate = now.AddHours(Math.Max(1, requestData.TimeToLeave)),
+            ExpirationDate = now.AddSeconds(Math.Max(1, requestData.TimeToLeave)),
             Comment = "",
         };
         _db.PrivilegedAccessManagementRequest.Add(request);
@@ -415,7 +415,7 @@ public partial class OrganizationController
         {
             if (timeToLeave > 0)
                 r.TimeToLeave = timeToLeave;
-            r.ExpirationDate = now.AddHours(Math.Max(1, r.TimeToLeave));
+            r.ExpirationDate = now.AddSeconds(Math.Max(1, r.TimeToLeave));
         }
         _db.SaveChanges();
         if (isApproved)
@@ -435,11 +435,11 @@ public partial class OrganizationController
          select new { g, s.ServiceId }).ToList()
         .Select(x => (x.g, ServiceProxyFactory.GetServiceProxy<OrganizationsProxy>(_db, x.ServiceId))).ToList();
 
-    /// <summary>An approved request makes its user a member of each of its shadow groups for the request's hours.</summary>
+    /// <summary>An approved request makes its user a member of each of its shadow groups for the request's time (its seconds, in whole minutes).</summary>
     private void GrantPamAccess(PrivilegedAccessManagementRequestEntity r)
     {
         foreach (var (group, proxy) in PamShadowGroups(r.Id))
-            proxy.SetPrivilegedAccessManagement(PamIdentity(r.AccessUserId), group.ShadowGroupHistory, Math.Max(1, r.TimeToLeave) * 60);
+            proxy.SetPrivilegedAccessManagement(PamIdentity(r.AccessUserId), group.ShadowGroupHistory, Math.Max(1, r.TimeToLeave / 60));
         var roles = _db.PamRequestEntraRoles.Where(x => x.PAMRequestId == r.Id).Select(x => x.RoleId).ToList();
         var groups = _db.PamRequestEntraGroups.Where(x => x.PAMRequestId == r.Id).Select(x => x.GroupId).ToList();
         if ((roles.Count > 0 || groups.Count > 0) && PimTenant(r.AccessUserId) is (var online, var settings, var objectId))
@@ -578,18 +578,9 @@ public partial class OrganizationController
     }
 
     /// <summary>Mails the request's confirmation token to the user (an authorizer of its customer).</summary>
-    public int SendPrivilegedAccessCreationConfirmEmail(Guid accessTokenGuid, int userId)
-    {
-        var data = GetPrivilegedAccessManagementRequestData(accessTokenGuid);
-        if (data == null)
-            return ErrorTokenNotFound;
-        if (!CheckIfUserIsPAMAuthorizer(data.Request.CustomerId, userId))
-            return ErrorAccessDenied;
-        var email = _db.Users.Where(u => u.UserID == userId).Select(u => u.Email).FirstOrDefault();
-        return SendMail(email, "Privileged access request",
-            $"{data.AccessUserUsername} asks for privileged access to {data.CustomerUsername} for {data.Request.TimeToLeave} h.\r\n" +
-            $"Reason: {data.Request.ReasonForElevation}\r\nGroups: {string.Join(", ", data.Groups)}\r\nRequest token: {accessTokenGuid}");
-    }
+    /// <summary>The code that confirms the signed-in user's request before it is made, mailed to the user for its token.</summary>
+    public int SendPrivilegedAccessCreationConfirmEmail(Guid accessTokenGuid, int userId) =>
+        _services.GetRequiredService<Documentation.Access.IAccessItemsController>().SendRequestItemAccessCreationConfirmEmail(accessTokenGuid);
 
     public int SendPrivilegedAccessCreationConfirmSms(Guid accessTokenGuid, int userId)
     {

@@ -841,10 +841,15 @@ public partial class UserController : IUserController
         return policy.PolicyEnabled && policy.PasswordChangeNotificationEnabled ? policy.PasswordNotificationDays ?? 0 : 0;
     }
 
-    /// <summary>The second factors offered: SMS only when the system can send text messages.</summary>
+    /// <summary>
+    /// The second factors that confirm a request of the signed-in user: e-mail, its authenticator app where it has one,
+    /// SMS only when the system can send text messages.
+    /// </summary>
     public List<TwoFactorProvider> GetTwoFactorProviders()
     {
-        var providers = new List<TwoFactorProvider> { TwoFactorProvider.None, TwoFactorProvider.Email, TwoFactorProvider.OTP };
+        var providers = new List<TwoFactorProvider> { TwoFactorProvider.Email };
+        if (_db.Users.Any(u => u.UserID == _security.UserId && u.AuthenticatorOtpSecret != null && u.AuthenticatorOtpSecret != ""))
+            providers.Add(TwoFactorProvider.OTP);
         if (_systemController.CheckIsTwilioEnabled())
             providers.Add(TwoFactorProvider.SMS);
         return providers;
