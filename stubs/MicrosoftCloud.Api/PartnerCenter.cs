@@ -2,7 +2,7 @@
 // serves: the partner's sign-in by refresh token (the token endpoint's refresh_token grant for the tenant application
 // and a refresh token that the tenant's application holds in "refreshTokens"), and /v1 over the tenant file's
 // "partnerCenter/<name>" lists: customers (seek paging), a customer and its nested lists (subscriptions, agreements,
-// orders, users, a subscription's azureentitlements, its usage budget: "_<name>" in lower case on the item; a user's licence updates go to
+// orders, users, a subscription's azureentitlements (named as the Resource Manager subscription of their id), its usage budget: "_<name>" in lower case on the item; a user's licence updates go to
 // the tenant's user as Graph's assignLicense), offers, products with
 // their skus and availabilities, agreement templates, the partner's billing profile ("profiles" with the id
 // "billing"). A customer's agreement is accepted only on a template that Partner Center holds; an order is kept
@@ -237,6 +237,13 @@ public static class PartnerCenter
     private static IResult Error(int status, int code, string description) =>
         Results.Json(new { code, description, errorName = status == 404 ? "NotFound" : "BadRequest", data = Array.Empty<string>(), source = "PartnerFD" }, statusCode: status);
 
+    private static JsonObject Renamed(JsonObject entitlement, string? name)
+    {
+        var copy = entitlement.DeepClone().AsObject();
+        copy["friendlyName"] = name;
+        return copy;
+    }
+
     /// <summary>The answer's copy: without the stand-in's own "_" fields.</summary>
     private static JsonObject Out(JsonObject o)
     {
@@ -308,6 +315,10 @@ public static class PartnerCenter
                 return Results.Json(Out(item!));
             case "GET" when name == "customers" && s.Length == 1:
                 return Customers(list, request);
+            case "GET" when name == "azureentitlements":
+                // An entitlement is the Resource Manager subscription of its id: its name is that subscription's.
+                return Collection(list.OfType<JsonObject>().Select(e => tenant.Collection("azure/subscriptions").OfType<JsonObject>()
+                    .FirstOrDefault(a => Same(a["subscriptionId"], (string)e["id"]!))?["displayName"] is { } named ? Renamed(e, (string?)named) : e));
             case "GET":
                 return Collection(Filtered(list.OfType<JsonObject>(), request.Query));
             case "POST" when !atItem && body != null && name == "agreements" && s.Length == 3:
