@@ -160,4 +160,19 @@ public class OrganizationMoreServiceTests
         orgs.DeleteUserVerificationAccessToken(open);
         Assert.Null(orgs.GetUserVerificationAccessToken(open));
     }
+
+    [Fact]
+    public void Verified_ID_is_offered_on_a_verification_request_only_where_the_page_allowed_it()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var orgs = Service(scope);
+        orgs.UpdateOrganizationGeneralSettings(org.ItemId, new OrganizationGeneralSettings { EnableVerifiedId = true });
+        orgs.SendUserVerificationSms(org.ItemId, org.AliceId, "New phone", "+15550100", false, true);
+        orgs.SendUserVerificationSms(org.ItemId, org.BobId, "New phone", "+15550101", false, false);
+        var tokens = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AccessTokens.ToDictionary(t => t.AccountID, t => t.AccessTokenGuid);
+        Assert.True(orgs.IsVerifiedIdAllowedForToken(tokens[org.AliceId]));
+        Assert.False(orgs.IsVerifiedIdAllowedForToken(tokens[org.BobId]));
+    }
 }

@@ -28,6 +28,9 @@ public class AccessTokensEntity
     [StringLength(400)]
     public string? SmsResponse { get; set; }
 
+    /// <summary>The verification request offers Verified ID (where the organization turned it on).</summary>
+    public bool AllowVerifiedId { get; set; }
+
     [ForeignKey("AccountID")]
     [InverseProperty("AccessTokens")]
     public virtual ExchangeAccountsEntity Account { get; set; } = null!;

@@ -70,7 +70,7 @@ public partial class OrganizationController
 
     #region Access tokens and password reset
 
-    private AccessTokensEntity NewToken(int itemId, int accountId, AccessTokenTypes type)
+    private AccessTokensEntity NewToken(int itemId, int accountId, AccessTokenTypes type, bool allowVerifiedId = false)
     {
         var token = new AccessTokensEntity
         {
@@ -78,6 +78,7 @@ public partial class OrganizationController
             AccountID = accountId,
             ItemID = itemId,
             TokenType = (int)type,
+            AllowVerifiedId = allowVerifiedId,
             ExpirationDate = DateTime.UtcNow.Add(TokenLifetime),
         };
         _db.AccessTokens.Add(token);
@@ -143,7 +144,7 @@ public partial class OrganizationController
     public void SendUserVerificationEmail(int itemId, int accountId, string reason, string mailTo, bool enableSmsVerification, bool allowVerifiedId = false)
     {
         var account = AccountOrThrow(itemId, accountId);
-        var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation);
+        var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
         var sent = SendMail(MailTo(account, mailTo), "Verify your account",
             $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerification token: {token.AccessTokenGuid}");
         if (sent < 0)
@@ -170,9 +171,9 @@ public partial class OrganizationController
         SmsRecorded(itemId, accountId, reason, phoneTo, true, null);
 
     public ResultObject SendUserVerificationSms(int itemId, int accountId, string reason, string phoneTo, bool enableSmsVerification, bool allowVerifiedId = false) =>
-        SmsRecorded(itemId, accountId, reason, phoneTo, false, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation);
+        SmsRecorded(itemId, accountId, reason, phoneTo, false, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
 
-    private ResultObject SmsRecorded(int itemId, int accountId, string reason, string? phoneTo, bool resetState, AccessTokenTypes? tokenType)
+    private ResultObject SmsRecorded(int itemId, int accountId, string reason, string? phoneTo, bool resetState, AccessTokenTypes? tokenType, bool allowVerifiedId = false)
     {
         var check = AccountForChange(itemId, accountId, out var account);
         if (check < 0)
@@ -182,7 +183,7 @@ public partial class OrganizationController
         if (resetState)
             SetResetState(accountId, "Sms", phoneTo.Trim(), reason);
         if (tokenType is AccessTokenTypes type)
-            NewToken(itemId, accountId, type);
+            NewToken(itemId, accountId, type, allowVerifiedId);
         _taskManager.WriteWarning("ORGANIZATION", "SEND_SMS", account.UserPrincipalName ?? "", "No SMS sender is configured; the message was not sent.", $"Phone={phoneTo}");
         return Result(ErrorMailNotSent, "No SMS sender is configured.");
     }

@@ -1341,11 +1341,11 @@ public partial class OrganizationController
         _db.SaveChanges();
     }
 
-    /// <summary>Verified ID is offered where the token is open and its organization turned Verified ID on.</summary>
+    /// <summary>Verified ID is offered where the token is open, its request allowed it and its organization turned Verified ID on.</summary>
     public bool IsVerifiedIdAllowedForToken(Guid token)
     {
         var row = OpenToken(token);
-        return row != null && GetOrgSettings<OrganizationGeneralSettings>(row.ItemID, GeneralSettingsName)?.EnableVerifiedId == true;
+        return row != null && row.AllowVerifiedId && GetOrgSettings<OrganizationGeneralSettings>(row.ItemID, GeneralSettingsName)?.EnableVerifiedId == true;
     }
 
     /// <summary>
