@@ -50,9 +50,12 @@ public class MicrosoftCloudPimTests : IAsyncLifetime
         var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
         var organizations = new ProxyProvider(accessor, scope.ServiceProvider).Organizations;
         JsonObject[] Assigned() => _m.Tenant()[Instances]?.AsArray().OfType<JsonObject>().ToArray() ?? [];
+        using var run = new ScheduledTaskRun(db);
+        var token = Guid.NewGuid();
 
         await organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
         {
+            ConfirmationRequestToken = token, ConfirmationRequestPincode = run.MailedCode(alpha, token),
             CustomerId = alpha, AccessUserId = alpha, TimeToLeave = 60 * 60, ReasonForElevation = "tenant audit", OrgItemIdForPim = itemId,
             PrivilegeIdentities = new PrivilegeIdentities { ShadowGroupsIds = [], PimEntraGroupIds = [_group] },
         });

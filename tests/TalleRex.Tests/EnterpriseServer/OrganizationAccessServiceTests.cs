@@ -91,10 +91,11 @@ public class OrganizationAccessServiceTests
         using var db = new EsDatabase();
         var (alpha, bravo, _) = Seed(db);
         Guid token = Guid.NewGuid();
+        using var run = new ScheduledTaskRun(db);
         using (var scope = db.Scope(bravo, UserRole.User))
         {
             var result = Service(scope).CreatePrivilegedAccessManagementRequest(new CreatePAMRequestData
-            { CustomerId = alpha, AccessUserId = bravo, TimeToLeave = 2, ReasonForElevation = "fix", ConfirmationRequestToken = token });
+            { CustomerId = alpha, AccessUserId = bravo, TimeToLeave = 2, ReasonForElevation = "fix", ConfirmationRequestToken = token, ConfirmationRequestPincode = run.MailedCode(bravo, token) });
             Assert.Equal(CreatePamRequestResult.RequestCreated, result);
         }
         using (var admin = db.Scope(1))

@@ -252,10 +252,12 @@ public class OrganizationsScheduledTasksTests : IAsyncLifetime
         using var scope = _db.Scope(_org.CustomerId, UserRole.User);
         var organizations = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new Microsoft.AspNetCore.Http.HttpContextAccessor(), scope.ServiceProvider).Organizations;
 
+        var token = Guid.NewGuid();
         Assert.Equal(CreatePamRequestResult.RequestCreatedAndApproved, await organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
         {
             CustomerId = _org.CustomerId, AccessUserId = _org.CustomerId, TimeToLeave = 2 * 60 * 60, ReasonForElevation = "patching",
             PrivilegeIdentities = new PrivilegeIdentities { ShadowGroupsIds = [groupId] },
+            ConfirmationRequestToken = token, ConfirmationRequestPincode = _run.MailedCode(_org.CustomerId, token),
         }));
 
         var membership = directory.GetUserShadowGroupMembership("ann", shadowGroup);
@@ -268,6 +270,19 @@ public class OrganizationsScheduledTasksTests : IAsyncLifetime
 
         Assert.False(directory.GetUserShadowGroupMembership("ann", shadowGroup).IsMember);
         Assert.Empty((await organizations.GetPrivilegedAccessManagementUserDataAsync(_org.CustomerId)).GroupsActiveAccess);
+    }
+
+    [Fact]
+    public async Task A_privileged_access_request_with_a_wrong_code_is_refused_and_nothing_granted()
+    {
+        using var scope = _db.Scope(_org.CustomerId, UserRole.User);
+        var organizations = new TalleRex.Core.WebPortal.Server.Common.ProxyProvider(new Microsoft.AspNetCore.Http.HttpContextAccessor(), scope.ServiceProvider).Organizations;
+        var token = Guid.NewGuid();
+        var wrong = ((int.Parse(_run.MailedCode(_org.CustomerId, token)) + 1) % 1_000_000).ToString("D6");
+
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
+        { CustomerId = _org.CustomerId, AccessUserId = _org.CustomerId, TimeToLeave = 60 * 60, ConfirmationRequestToken = token, ConfirmationRequestPincode = wrong }));
+        Assert.Empty(scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().PrivilegedAccessManagementRequest);
     }
 
     [Fact]

@@ -62,5 +62,20 @@ public sealed class ScheduledTaskRun : IDisposable
     public (string To, string Subject, string Body)[] Letters =>
         Smtp.ReceivedEmail.Select(m => (string.Join(";", m.ToAddresses.Select(a => a.Address)), m.Subject, m.MessageParts.FirstOrDefault()?.BodyData ?? "")).ToArray();
 
+    /// <summary>
+    /// The code that the privileged access confirm page's "send code" mails the user for a request token, as a user with
+    /// an e-mail address.
+    /// </summary>
+    public string MailedCode(int userId, Guid token)
+    {
+        using var scope = _db.Scope(userId, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var user = context.Users.Single(u => u.UserID == userId);
+        user.Email = string.IsNullOrWhiteSpace(user.Email) ? $"user{userId}@tallerex.test" : user.Email;
+        context.SaveChanges();
+        Xunit.Assert.Equal(0, scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Documentation.Access.IAccessItemsController>().SendRequestItemAccessCreationConfirmEmail(token));
+        return System.Text.RegularExpressions.Regex.Match(Letters.Last(l => l.To == user.Email).Body, @"\d{6}").Value;
+    }
+
     public void Dispose() => Smtp.Stop();
 }

@@ -248,13 +248,16 @@ public partial class OrganizationController
         userId > 0 && customerId > 0 && Log.AuditLogController.UserTree(_db, userId).Contains(customerId);
 
     /// <summary>
-    /// Records the request with the access user's shadow groups of the service; a user that authorizes the customer
-    /// itself gets it approved at once. TimeToLeave is in seconds, as the portal sends it.
+    /// Records the request, once the code mailed for its token (or the authenticator app's) is checked, with the access
+    /// user's shadow groups of the service; a user that authorizes the customer itself gets it approved at once.
+    /// TimeToLeave is in seconds, as the portal sends it.
     /// </summary>
     public CreatePamRequestResult CreatePrivilegedAccessManagementRequest(CreatePAMRequestData requestData)
     {
         ArgumentNullException.ThrowIfNull(requestData);
         _security.CheckUserAccess(_db, requestData.AccessUserId);
+        if (!_services.GetRequiredService<Documentation.Access.IAccessItemsController>().VerifyRequestCode(requestData.ConfirmationRequestToken, requestData.ConfirmationRequestPincode))
+            throw new UnauthorizedAccessException("The confirmation code is wrong or expired.");
         var approved = CheckIfUserIsPAMAuthorizer(requestData.CustomerId, requestData.AccessUserId);
         var now = DateTime.UtcNow;
         var request = new PrivilegedAccessManagementRequestEntity

@@ -471,7 +471,7 @@ public class AccessItemsController : IAccessItemsController
     /// <summary>
     /// A code sent for the token to the signed-in user, in time; with no code sent, the user's authenticator app code.
     /// </summary>
-    private bool VerifyRequestCode(Guid token, string? code)
+    public bool VerifyRequestCode(Guid token, string? code)
     {
         if (string.IsNullOrWhiteSpace(code))
             return false;

@@ -47,4 +47,6 @@ public interface IAccessItemsController
     int SendRequestItemAccessCreationConfirmEmail(Guid accessTokenGuid);
 
     int SendRequestItemAccessCreationConfirmSms(Guid accessTokenGuid);
+
+    bool VerifyRequestCode(Guid token, string? code);
 }
