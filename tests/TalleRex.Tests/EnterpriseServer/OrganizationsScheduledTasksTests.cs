@@ -280,7 +280,7 @@ public class OrganizationsScheduledTasksTests : IAsyncLifetime
         var token = Guid.NewGuid();
         var wrong = ((int.Parse(_run.MailedCode(_org.CustomerId, token)) + 1) % 1_000_000).ToString("D6");
 
-        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
+        await Assert.ThrowsAsync<InvalidOperationException>(() => organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
         { CustomerId = _org.CustomerId, AccessUserId = _org.CustomerId, TimeToLeave = 60 * 60, ConfirmationRequestToken = token, ConfirmationRequestPincode = wrong }));
         Assert.Empty(scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().PrivilegedAccessManagementRequest);
     }

@@ -257,7 +257,7 @@ public partial class OrganizationController
         ArgumentNullException.ThrowIfNull(requestData);
         _security.CheckUserAccess(_db, requestData.AccessUserId);
         if (!_services.GetRequiredService<Documentation.Access.IAccessItemsController>().VerifyRequestCode(requestData.ConfirmationRequestToken, requestData.ConfirmationRequestPincode))
-            throw new UnauthorizedAccessException("The confirmation code is wrong or expired.");
+            throw new InvalidOperationException("The confirmation code is wrong or expired.");
         var approved = CheckIfUserIsPAMAuthorizer(requestData.CustomerId, requestData.AccessUserId);
         var now = DateTime.UtcNow;
         var request = new PrivilegedAccessManagementRequestEntity
