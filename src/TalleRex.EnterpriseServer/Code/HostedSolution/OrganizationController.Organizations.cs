@@ -289,6 +289,7 @@ public partial class OrganizationController
             _db.Database.ExecuteSql($"DELETE FROM ExchangeOrganizationSettings WHERE ItemID = {itemId}");
             _db.ExchangeOrganizations.Where(o => o.ItemID == itemId).ExecuteDelete();
             _db.ServiceItemProperties.Where(p => p.ItemID == itemId).ExecuteDelete();
+            _db.WinAgentSettings.Where(s => s.ItemId == itemId).ExecuteDelete();
             _db.ServiceItems.Where(i => i.ItemID == itemId).ExecuteDelete();
             _taskManager.Write($"Organization {orgId} deleted{(leaveUsersInO365 ? ", its Microsoft 365 users left" : "")}.");
             return 0;
