@@ -163,6 +163,13 @@ public class MicrosoftCloudTenantStepsTests : IAsyncLifetime
     {
         using var db = new EsDatabase();
         var (alpha, itemId) = _cloud.Seed(db);
+        using (var seed = db.Scope(1))
+        {
+            // A device settings profile of the organization, as its devices page saves one.
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.WinAgentSettings.Add(new WinAgentSettingsEntity { Name = "Acme devices", ItemId = itemId, UpdatedAt = DateTime.UtcNow });
+            context.SaveChanges();
+        }
         using var scope = db.Scope(alpha, UserRole.User);
 
         Assert.Equal(0, await Orgs(scope, alpha).DeleteOrganizationAsync(itemId, false));
