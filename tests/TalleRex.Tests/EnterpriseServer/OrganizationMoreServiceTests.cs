@@ -175,4 +175,30 @@ public class OrganizationMoreServiceTests
         Assert.True(orgs.IsVerifiedIdAllowedForToken(tokens[org.AliceId]));
         Assert.False(orgs.IsVerifiedIdAllowedForToken(tokens[org.BobId]));
     }
+
+    [Fact]
+    public void The_remote_users_chosen_on_the_users_page_are_mapped_to_the_account()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        int device, ann, ben;
+        using (var seed = db.Scope(1))
+        {
+            var context = seed.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var row = new DeviceEntity { Guid = Guid.NewGuid(), Name = "DC-1", FriendlyName = "", ApiKey = "", Settings = "", IoTName = "", ExclusionReason = "",
+                AzureAdMigrationStatusDescription = "", PrimaryUserPrincipalName = "", ItemID = org.ItemId, IsRemoteAd = true };
+            context.Device.Add(row);
+            context.SaveChanges();
+            var users = new[] { "ann", "ben" }.Select(n => new RemoteAdUsersEntity { DeviceId = row.ID, UserPrincipalName = n + "@corp.test", DisplayName = n, IsImported = true }).ToList();
+            context.RemoteAdUsers.AddRange(users);
+            context.SaveChanges();
+            (device, ann, ben) = (row.ID, users[0].ID, users[1].ID);
+        }
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        Service(scope).SetupRemoteAdMapping(null, org.ItemId, org.AliceId, "Pa55word!", [new TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteAd.RemoteAdUser { Id = ann, DeviceId = device }], true);
+
+        var mapped = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().RemoteAdUsers.ToDictionary(u => u.ID, u => u.MappedAccountId);
+        Assert.Equal(org.AliceId, mapped[ann]);
+        Assert.Null(mapped[ben]);
+    }
 }

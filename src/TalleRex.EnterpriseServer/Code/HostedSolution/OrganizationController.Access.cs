@@ -1194,14 +1194,17 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Maps the account to users of the customer's Remote AD device: the mapping is recorded in the task log; the
-    /// device's directory is reached by the Windows agent, not from here.
+    /// Maps the remote users chosen on the user's page (of the organization's Remote AD devices) to the account, and
+    /// records it in the task log. A user to be made in a device's directory is not: the agent's directory API only
+    /// reports the domain's users, and no command or call takes a user (or its password) to make there.
     /// </summary>
     public void SetupRemoteAdMapping(int? createInRemoteAdDeviceId, int itemId, int accountId, string passwordString, List<RemoteAdUser> newRemoteAdMappedUsers, bool isRemoteAdAllowed)
     {
         var account = AccountOrThrow(itemId, accountId);
         if (!isRemoteAdAllowed || (createInRemoteAdDeviceId == null && (newRemoteAdMappedUsers == null || newRemoteAdMappedUsers.Count == 0)))
             return;
+        foreach (var user in newRemoteAdMappedUsers ?? [])
+            _services.GetRequiredService<WindowsAgent.IRemoteAdController>().MapRemoteAdUsers(user.DeviceId, user.Id, accountId);
         _taskManager.WriteInfo("ORGANIZATION", "REMOTE_AD_MAPPING", account.UserPrincipalName ?? "",
             $"DeviceId={createInRemoteAdDeviceId};Mapped={newRemoteAdMappedUsers?.Count ?? 0}");
     }
