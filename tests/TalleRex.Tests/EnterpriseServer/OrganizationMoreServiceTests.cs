@@ -4,7 +4,9 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
@@ -14,8 +16,9 @@ using Xunit;
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
-/// The organization service's deferred on/off schedules, e-mail signatures, automation requests and verification
-/// tokens, on the service class with a customer's organization and another customer's.
+/// The organization service's deferred on/off schedules, e-mail signatures, automation requests, verification
+/// tokens and letters and the Remote AD mapping of a user, on the service class with a customer's organization and
+/// another customer's.
 /// </summary>
 public class OrganizationMoreServiceTests
 {
@@ -162,18 +165,52 @@ public class OrganizationMoreServiceTests
     }
 
     [Fact]
-    public void Verified_ID_is_offered_on_a_verification_request_only_where_the_page_allowed_it()
+    public async System.Threading.Tasks.Task Verified_ID_is_offered_on_the_WebDAV_verification_page_only_where_the_request_allowed_it()
     {
         using var db = new EsDatabase();
         var org = Seed(db);
+        System.Collections.Generic.Dictionary<int, Guid> tokens;
+        using (var scope = db.Scope(org.CustomerId, UserRole.User))
+        {
+            var orgs = Service(scope);
+            orgs.UpdateOrganizationGeneralSettings(org.ItemId, new OrganizationGeneralSettings { EnableVerifiedId = true });
+            orgs.SendUserVerificationSms(org.ItemId, org.AliceId, "New phone", "+15550100", false, true);
+            orgs.SendUserVerificationSms(org.ItemId, org.BobId, "New phone", "+15550101", false, false);
+            tokens = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AccessTokens.ToDictionary(t => t.AccountID, t => t.AccessTokenGuid);
+        }
+
+        // The page that the letter's link opens, with no one signed in, in the WebDavPortal's process.
+        SecurityContext.IsWebDav = true;
+        try
+        {
+            using var anonymous = db.Scope();
+            var page = new TalleRex.Core.WebDavPortal.Server.Controllers.UserVerificationController(new TalleRex.Core.WebDavPortal.Server.Common.ProxyProvider(anonymous.ServiceProvider),
+                new TalleRex.Core.WebDavPortal.Server.Services.DistributedMemoryCache(new Microsoft.Extensions.Caching.Distributed.MemoryDistributedCache(
+                    Microsoft.Extensions.Options.Options.Create(new Microsoft.Extensions.Caching.Memory.MemoryDistributedCacheOptions()))));
+            var alice = await page.GetVerificationMethods(tokens[org.AliceId]);
+            Assert.True(alice.IsTokenValid && alice.AllowVerifiedId);
+            Assert.False((await page.GetVerificationMethods(tokens[org.BobId])).AllowVerifiedId);
+        }
+        finally
+        {
+            SecurityContext.IsWebDav = false;
+        }
+    }
+
+    [Fact]
+    public void The_verification_letter_links_the_WebDAV_portals_verification_page_of_its_token()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var run = new ScheduledTaskRun(db);
+        using (var admin = db.Scope(1))
+            admin.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.System.ISystemController>().SetSystemSettings(SystemSettings.WebdavPortalSettings,
+                new SystemSettings { [SystemSettings.WebdavPortalUrl] = "https://files.acme.test/" });
         using var scope = db.Scope(org.CustomerId, UserRole.User);
-        var orgs = Service(scope);
-        orgs.UpdateOrganizationGeneralSettings(org.ItemId, new OrganizationGeneralSettings { EnableVerifiedId = true });
-        orgs.SendUserVerificationSms(org.ItemId, org.AliceId, "New phone", "+15550100", false, true);
-        orgs.SendUserVerificationSms(org.ItemId, org.BobId, "New phone", "+15550101", false, false);
-        var tokens = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AccessTokens.ToDictionary(t => t.AccountID, t => t.AccessTokenGuid);
-        Assert.True(orgs.IsVerifiedIdAllowedForToken(tokens[org.AliceId]));
-        Assert.False(orgs.IsVerifiedIdAllowedForToken(tokens[org.BobId]));
+        Service(scope).SendUserVerificationEmail(org.ItemId, org.AliceId, "New phone", "alice@home.test", false, true);
+
+        var token = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AccessTokens.Single().AccessTokenGuid;
+        Assert.Contains($"https://files.acme.test/account/user-verification/{token}", run.Letters.Single(l => l.To == "alice@home.test").Body);
     }
 
     [Fact]

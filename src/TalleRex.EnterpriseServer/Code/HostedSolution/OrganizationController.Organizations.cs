@@ -1163,11 +1163,15 @@ public partial class OrganizationController
 
     /// <summary>
     /// The user's settings: the account as the panel keeps it, with the directory's values (names, address, phones,
-    /// manager...) on top where the provider answers; a provider that can't be reached leaves the panel's values.
+    /// manager...) on top where the provider answers; a provider that can't be reached leaves the panel's values. The
+    /// WebDavPortal's verification page reads them with no one signed in, for the account of an open access token.
     /// </summary>
     public OrganizationUser GetUserGeneralSettings(int itemId, int accountId)
     {
-        var item = DemandOrgItem(itemId);
+        var item = !_security.IsAuthenticated && SecurityContext.IsWebDav
+            && _db.AccessTokens.Any(t => t.ItemID == itemId && t.AccountID == accountId && t.ExpirationDate > DateTime.UtcNow)
+            ? FindOrgItem(itemId) ?? throw new InvalidOperationException($"Organization {itemId} is not found.")
+            : DemandOrgItem(itemId);
         var account = FindAccount(itemId, accountId);
         if (account == null)
             return null!;
@@ -1179,7 +1183,7 @@ public partial class OrganizationController
             // A Microsoft 365 account has no directory object: its directory values (country...) are its tenant's, read through Graph.
             var remote = account.IsO365Account
                 ? Servers.ServiceProxyFactory.GetPackageServiceProxy<Core.Server.Client.MicrosoftOnlineServicesProxy>(_db, item.PackageID ?? 0, ResourceGroups.MicrosoftOnlineServices)
-                    .GetADUsersFromAADUsers(GetOrganizationO365Settings(itemId), [user]).FirstOrDefault()
+                    .GetADUsersFromAADUsers(GetOrgSettings<OrganizationO365Settings>(itemId, O365SettingsName) ?? new OrganizationO365Settings(), [user]).FirstOrDefault()
                 : OrgProxy(item).GetUserGeneralSettings(account.AccountName, OrgId(itemId));
             if (remote != null)
                 MergeDirectoryValues(user, remote);

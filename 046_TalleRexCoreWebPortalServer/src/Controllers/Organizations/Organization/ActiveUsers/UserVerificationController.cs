@@ -48,6 +48,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.
 			var userGeneralSettings = await Proxies.Organizations.GetUserGeneralSettingsAsync(orgItemId, accountId);
 
 			var model = userGeneralSettings.ToUserVerificationRequestModel();
+			// The request form trims the number; a user with none gets an empty one.
+			model.Mobile ??= string.Empty;
 			// The Verified ID option is computed on the server and overrides whatever the mapped
 			// settings held.
 			model.CanOfferVerifiedId = await CanOfferVerifiedIdAsync(orgItemId, accountId);
