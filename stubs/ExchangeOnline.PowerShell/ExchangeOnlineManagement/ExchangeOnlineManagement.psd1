@@ -14,7 +14,7 @@
         '*-TransportRule', '*-JournalRule', '*-InboundConnector', '*-OutboundConnector', '*-AntiPhishPolicy', '*-MalwareFilterPolicy',
         '*-HostedContentFilterPolicy', '*-SafeLinksPolicy', '*-SafeLinksRule', '*-ATPProtectionPolicyRule', '*-EOPProtectionPolicyRule',
         'Get-SafeAttachmentPolicy', 'Get-DkimSigningConfig', 'Get-RMSTemplate', 'Get-DataClassification', 'Get-MessageClassification',
-        'Get-OMEConfiguration', '*-OrganizationConfig',
+        'Get-OMEConfiguration', '*-OrganizationConfig', '*-AdminAuditLogConfig',
         'Get-DynamicDistributionGroup', 'New-DynamicDistributionGroup', 'Set-DynamicDistributionGroup', 'Remove-DynamicDistributionGroup',
         'Get-RetentionPolicyTag', 'New-RetentionPolicyTag', 'Set-RetentionPolicyTag', 'Remove-RetentionPolicyTag',
         'New-RetentionPolicy', 'Set-RetentionPolicy', 'Remove-RetentionPolicy', 'Get-MailUser',

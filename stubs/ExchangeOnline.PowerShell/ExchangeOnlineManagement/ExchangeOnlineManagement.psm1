@@ -509,7 +509,7 @@ function Set-LabelPolicy {
 # itself, or gets from elsewhere than these jobs, is read from the store as seeded there: the kinds of $MailFlowSeeded
 # (journal rules with Name, JournalEmailAddress, Recipient, Scope and Enabled among them), the standard preset policies
 # (AntiPhishPolicy, HostedContentFilterPolicy, MalwareFilterPolicy, SafeLinksPolicy and SafeAttachmentPolicy objects with
-# RecommendedPolicyType 'Standard') and OrganizationConfig, which starts as a new tenant's. The cmdlets of these kinds
+# RecommendedPolicyType 'Standard') and OrganizationConfig and AdminAuditLogConfig, which start as a new tenant's. The cmdlets of these kinds
 # that no job calls (README) are not answered.
 
 # A multi-valued property: a list that reads as its items joined by spaces.
@@ -535,7 +535,8 @@ $MailFlowRuleRefs = @{ SafeLinksRule = @{ SafeLinksPolicy = 'SafeLinksPolicy' }
 $MailFlowEmptyLists = @{ InboundConnector = 'SenderDomains', 'SenderIPAddresses', 'EFSkipIPs', 'EFUsers'
     OutboundConnector = 'SmartHosts', 'RecipientDomains' }
 # A new tenant's configuration objects.
-$MailFlowSingletons = @{ OrganizationConfig = @{ IsDehydrated = $false; OAuth2ClientProfileEnabled = $true; RejectDirectSend = $false } }
+$MailFlowSingletons = @{ OrganizationConfig = @{ IsDehydrated = $false; OAuth2ClientProfileEnabled = $true; RejectDirectSend = $false }
+    AdminAuditLogConfig = @{ UnifiedAuditLogIngestionEnabled = $false; AdminAuditLogAgeLimit = '90.00:00:00' } }
 
 function Get-MailFlowItems($store, [string]$Kind) { @($store.Objects.$Kind | Where-Object { $_ }) }
 
@@ -706,6 +707,8 @@ function Set-MailFlowSingleton([string]$Kind, [object[]]$Arguments) {
 
 function Get-OrganizationConfig { Get-MailFlowSingleton 'OrganizationConfig' }
 function Set-OrganizationConfig { Set-MailFlowSingleton 'OrganizationConfig' $args }
+function Get-AdminAuditLogConfig { Get-MailFlowSingleton 'AdminAuditLogConfig' }
+function Set-AdminAuditLogConfig { Set-MailFlowSingleton 'AdminAuditLogConfig' $args }
 
 # ---- Group A: recipients (mailboxes, contacts, mail users, dynamic lists, send-as, inbox rules, mobile devices, public folders, retention) ----
 # Kept in the store's RecipientItems, each with its Kind: DynamicDistributionGroup, RetentionPolicyTag, RetentionPolicy (the

@@ -3,12 +3,14 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
@@ -183,6 +185,29 @@ public class Microsoft365ScheduledTasksTests : IAsyncLifetime
         Assert.DoesNotContain("ann@acme.onmicrosoft.com", letter.Body);
         var accounts = Read(db, itemId).Accounts;
         Assert.Equal((true, false), (accounts.Single(a => a.AccountName == "ann").MfaPassed, accounts.Single(a => a.AccountName == "ben").MfaPassed));
+    }
+
+    [Fact]
+    public async Task The_baseline_sync_gives_the_tenant_the_organization_s_user_consent_and_keeps_its_other_grant_policies()
+    {
+        Tenant.Locked(() => Tenant.Data["policies/authorizationPolicy"] = JsonNode.Parse("""
+            { "id": "authorizationPolicy", "defaultUserRolePermissions": { "allowedToCreateApps": true,
+              "permissionGrantPoliciesAssigned": [ "ManagePermissionGrantsForSelf.microsoft-user-default-legacy", "ManagePermissionGrantsForOwnedResource.team" ] } }
+            """));
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _m.Seed(db);
+        using (var scope = db.Scope(alpha, UserRole.User))
+            Assert.Equal(0, ActivatorUtilities.CreateInstance<OrganizationController>(scope.ServiceProvider).UpdateOrganizationAzureSecuritySettings(itemId,
+                new OrganizationAzureSecuritySettings { BaselineAutoRemediateEnabled = true, BaselineUserConsentSettings = AuthorizationPolicyUserConsent.AllowUserConsentLowImpact }));
+        using var run = new ScheduledTaskRun(db);
+
+        await run.Run(Read(db, itemId).Package, UsersMfaReportTask.TaskId, Values(("EMAIL_ADDRESS_TO_NOTIFY", "sec@acme.test"), ("INCLUDE_MFA_REPORT", false),
+            ("BASELINE_POLICY_SYNC_ENABLED", true)), alpha, UserRole.User);
+
+        var permissions = _m.Tenant()["policies/authorizationPolicy"]!["defaultUserRolePermissions"]!;
+        Assert.Equal(["ManagePermissionGrantsForOwnedResource.team", "ManagePermissionGrantsForSelf.microsoft-user-default-low"],
+            permissions["permissionGrantPoliciesAssigned"]!.AsArray().Select(i => (string?)i));
+        Assert.True((bool)permissions["allowedToCreateApps"]!);
     }
 
     [Fact]

@@ -50,7 +50,7 @@ public class AzureDevicesGroupSyncTask : Scheduler.IScheduleTaskWork
             {
                 cancellation.ThrowIfCancellationRequested();
                 if ((GroupEnabled(template.Id) ?? GroupEnabled(template.ParentId)) != true
-                    && (Mode(template.Id) ?? Mode(template.ParentId)) is not (CloudUpdateModeEnum.WindowsUpdateForBusiness or CloudUpdateModeEnum.Autopatch))
+                    && MicrosoftOnlineServicesController.MsoCloudUpdateMode(_db, template.Id, template.ParentId) is not (CloudUpdateModeEnum.WindowsUpdateForBusiness or CloudUpdateModeEnum.Autopatch))
                     continue;
                 try
                 {
@@ -64,12 +64,6 @@ public class AzureDevicesGroupSyncTask : Scheduler.IScheduleTaskWork
             }
         }
     }
-
-    /// <summary>The template's own cloud update mode, null when it sets none (Windows Update for Business and Autopatch update through the group).</summary>
-    private CloudUpdateModeEnum? Mode(int? templateId) =>
-        templateId == null ? null
-            : Enum.TryParse<CloudUpdateModeEnum>(_db.WinAgentSettingsValues.AsNoTracking().Where(v => v.SettingId == templateId && v.Key.Name == nameof(WinAgentSettingsKey.CloudUpdateMode))
-                .Select(v => v.Value).FirstOrDefault(), out var mode) ? mode : null;
 
     /// <summary>The template's own devices group switch, null when it sets none.</summary>
     private bool? GroupEnabled(int? templateId) =>

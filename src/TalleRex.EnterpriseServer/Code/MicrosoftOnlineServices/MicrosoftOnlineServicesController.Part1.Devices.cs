@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.PublicLinks;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.WindowsAgent;
@@ -108,10 +109,8 @@ public partial class MicrosoftOnlineServicesController
     /// </summary>
     private WindowsUpdateRing? MsoUpdateRingOf(MsoTenant t, WinAgentSettingsEntity template)
     {
-        string? Own(int? id, string key) => id == null ? null : _db.WinAgentSettingsValues.AsNoTracking()
-            .Where(v => v.SettingId == id && v.Key.Name == key).Select(v => v.Value).FirstOrDefault() is { Length: > 0 } value ? value : null;
-        var mode = Own(template.Id, nameof(WinAgentSettingsKey.CloudUpdateMode)) ?? Own(template.ParentId, nameof(WinAgentSettingsKey.CloudUpdateMode));
-        if (!Enum.TryParse<CloudUpdateModeEnum>(mode, out var m) || m is not (CloudUpdateModeEnum.WindowsUpdateForBusiness or CloudUpdateModeEnum.MicrosoftToWufb
+        string? Own(int? id, string key) => MsoTemplateValue(_db, id, key);
+        if (MsoCloudUpdateMode(_db, template.Id, template.ParentId) is not (CloudUpdateModeEnum.WindowsUpdateForBusiness or CloudUpdateModeEnum.MicrosoftToWufb
             or CloudUpdateModeEnum.WufbDrivenWsus or CloudUpdateModeEnum.UpdateRing))
             return null;
         var s = (Own(template.Id, nameof(WinAgentSettingsKey.CloudUpdateSettings)) ?? Own(template.ParentId, nameof(WinAgentSettingsKey.CloudUpdateSettings))) is { } json
@@ -127,6 +126,15 @@ public partial class MicrosoftOnlineServicesController
             DeadlineGracePeriodInDays = s.DeadlineGracePeriodInDays,
         };
     }
+
+    /// <summary>A device template's own value of the key, null when it sets none.</summary>
+    private static string? MsoTemplateValue(EnterpriseServerContext db, int? id, string key) => id == null ? null : db.WinAgentSettingsValues.AsNoTracking()
+        .Where(v => v.SettingId == id && v.Key.Name == key).Select(v => v.Value).FirstOrDefault() is { Length: > 0 } value ? value : null;
+
+    /// <summary>A device template's cloud update mode, its own or else its parent's; null when neither sets one.</summary>
+    internal static CloudUpdateModeEnum? MsoCloudUpdateMode(EnterpriseServerContext db, int templateId, int? parentId) =>
+        Enum.TryParse<CloudUpdateModeEnum>(MsoTemplateValue(db, templateId, nameof(WinAgentSettingsKey.CloudUpdateMode))
+            ?? MsoTemplateValue(db, parentId, nameof(WinAgentSettingsKey.CloudUpdateMode)), out var mode) ? mode : null;
 
     /// <summary>Keeps one value of a device template (the id of what the tenant made for it).</summary>
     private void MsoSetTemplateValue(int templateId, string keyName, string value)

@@ -8,9 +8,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.Providers.Base.ExchangeOnlineServices;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -20,7 +23,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// MFA, or all with INCLUDE_MFA_REPORT_ALL_USERS; accounts excluded from MFA compliance left out), which the panel keeps
 /// as each account's MfaPassed; its risky users
 /// (INCLUDE_RISKY_USERS_REPORT) and its Defender incidents (INCLUDE_INCIDENTS_REPORT); by letter to
-/// EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups.
+/// EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups. With BASELINE_POLICY_SYNC_ENABLED, an organization whose
+/// security settings auto-remediate their baseline has its tenant's user consent and (where the baseline asks for it) its
+/// unified audit log, kept at least the baseline's days, set to the baseline.
 /// </summary>
 public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
 {
@@ -37,7 +42,7 @@ public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
     private static readonly string[] NoPath =
     [
         "INCLUDE_NOT_JOINED_OF_AZURE_AD_REPORT", "INCLUDE_INTUNE_NOT_JOINED_REPORT", "INCLUDE_INTUNE_NOT_COMPLAINT_REPORT", "INCLUDE_EMS_COMPLIANCE_REPORT",
-        "BASELINE_POLICY_SYNC_ENABLED", "INCLUDE_SECURITY_RECOMMENDATIONS_REPORT", "INCLUDE_AI_SECURITY_ANALYSIS",
+        "INCLUDE_SECURITY_RECOMMENDATIONS_REPORT", "INCLUDE_AI_SECURITY_ANALYSIS",
     ];
 
     private readonly IMicrosoftOnlineServicesController _online;
@@ -54,6 +59,8 @@ public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
         await ForEachOrganization(Number("ORGANIZATION_ID"), cancellation, org =>
         {
             html.Append($"<h2>{WebUtility.HtmlEncode(org.Name)}</h2>");
+            if (Flag("BASELINE_POLICY_SYNC_ENABLED"))
+                SyncBaseline(org);
             if (Flag("INCLUDE_MFA_REPORT") || Flag("INCLUDE_MFA_REPORT_ALL_USERS"))
             {
                 var data = Proxy(org.Id).GetAADUsersStrongAuthenticationData(O365Settings(org.Id));
@@ -85,5 +92,29 @@ public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Security compliance report", html.ToString());
+    }
+
+    private void SyncBaseline(Organization org)
+    {
+        var baseline = Orgs.GetOrganizationAzureSecuritySettings(org.Id);
+        if (baseline.BaselineAutoRemediateEnabled != true)
+        {
+            Tasks.Write($"{org.Name}: the baseline is not auto-remediated; the tenant is left as it is.");
+            return;
+        }
+        var o365 = O365Settings(org.Id);
+        if (baseline.BaselineUserConsentSettings is { } consent)
+            Proxy(org.Id).UpdateAuthorizationPolicyUserConsent(o365, consent);
+        if (baseline.BaselineUnifiedAuditLogEnabled != true)
+            return;
+        var exchange = ExchangeOnlineController.TenantProxy(Db, org);
+        var credentials = ExchangeOnlineController.TenantCredentials(o365, org, Security.UserId);
+        var audit = exchange.GetAdminAuditLogConfig(credentials);
+        var days = baseline.BaselineUnifiedAuditLogMinimumDays is { } d ? TimeSpan.FromDays(d) : (TimeSpan?)null;
+        if (audit?.UnifiedAuditLogIngestionEnabled != true || audit.AdminAuditLogAgeLimit < days)
+            exchange.UpdateAdminAuditLogConfig(credentials, new ExchangeOnlineAdminAuditLogConfig
+            {
+                UnifiedAuditLogIngestionEnabled = true, AdminAuditLogAgeLimit = audit?.AdminAuditLogAgeLimit > days ? audit.AdminAuditLogAgeLimit : days,
+            });
     }
 }
