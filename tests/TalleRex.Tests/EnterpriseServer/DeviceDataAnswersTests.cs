@@ -88,6 +88,23 @@ public class DeviceDataAnswersTests
     }
 
     [Fact]
+    public void The_device_page_shows_its_telemetry_tabs_where_the_device_s_profile_turns_telemetry_on()
+    {
+        using var db = new EsDatabase();
+        var (orgs, id, _) = Device(db);
+        using (var page = db.Scope(orgs.CustomerId, UserRole.User))
+            Assert.False(Service(page).GetDeviceById(id, false).TelemetryEnabled);
+        using (var admin = db.Scope(1))
+        {
+            var profile = Service(admin).GetWinAgentSettingsDefault();
+            profile[WinAgentSettingsKey.TelemetryEnabled].BoolValue = true;
+            Service(admin).CreateOrUpdateWinAgentSettings(profile);
+        }
+        using (var page = db.Scope(orgs.CustomerId, UserRole.User))
+            Assert.True(Service(page).GetDeviceById(id, false).TelemetryEnabled);
+    }
+
+    [Fact]
     public void Timeline_reads_the_session_events_of_the_profile_s_ScreenConnect_host()
     {
         using var db = new EsDatabase();

@@ -330,12 +330,13 @@ public partial class WindowsAgentController
 
     public bool IsDeviceDeletedInOrg(Guid guid, int orgItemId) => _db.Device.Any(d => d.Guid == guid && d.ItemID == orgItemId && d.Deleted);
 
-    /// <summary>The device's details for its page: the report and the applications that it listed.</summary>
+    /// <summary>The device's details for its page: the report, the applications that it listed and whether its profile turns telemetry on.</summary>
     public DeviceInfo GetDeviceById(int id, bool withInfo)
     {
         var device = AccessibleDevice(id);
         var info = DeviceRows(_db.Device.Where(d => d.ID == device.ID), withInfo).First();
         info.Applications = AppInfos(_db.Applications.Where(a => a.Device.Any(d => d.ID == device.ID)), device.ItemID).GetAwaiter().GetResult().ToArray();
+        info.TelemetryEnabled = Effective(DeviceProfileId(device), false).GetValue(nameof(WinAgentSettingsKey.TelemetryEnabled)).BoolValue == true;
         return info;
     }
 
