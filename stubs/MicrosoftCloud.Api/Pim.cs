@@ -17,10 +17,10 @@ public static class Pim
     {
         foreach (var (prefix, target) in new[] { (Groups, "groupId"), (Roles, "roleDefinitionId") })
         {
-            app.MapPost(V + "/" + prefix + "Requests", async (HttpContext context) =>
-                await Graph.Answer(tenant, context, body => Request(tenant, prefix + "Instances", target, body)));
-            app.MapGet(V + "/" + prefix + "Instances", async (HttpContext context) =>
-                await Graph.Answer(tenant, context, _ => Instances(tenant, prefix + "Instances", context.Request.Query["$filter"].ToString())));
+            app.MapPost(V + "/" + prefix + "Requests", Task<IResult> (HttpContext context) =>
+                Graph.Answer(tenant, context, body => Request(tenant, prefix + "Instances", target, body)));
+            app.MapGet(V + "/" + prefix + "Instances", Task<IResult> (HttpContext context) =>
+                Graph.Answer(tenant, context, _ => Instances(tenant, prefix + "Instances", context.Request.Query["$filter"].ToString())));
         }
     }
 

@@ -70,4 +70,42 @@ public class MicrosoftCloudPimTests : IAsyncLifetime
 
         Assert.Empty(Assigned());
     }
+
+    [Fact]
+    public async Task An_entra_group_renewed_then_removed_on_the_later_request_is_assigned_anew_by_the_next_request()
+    {
+        using var db = new EsDatabase();
+        var (alpha, itemId) = _m.Seed(db);
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.ExchangeAccounts.Single(a => a.AccountName == "ann").PeerId = alpha;
+            context.AddRange(new PimEligibleEntraGroupsEntity { OrgItemId = itemId, GroupId = _group, GroupDisplayName = "Tenant admins" },
+                new UsersPIMEligibleGroupsEntity { UserId = alpha, PimEntraGroupId = _group });
+            context.SaveChanges();
+        }
+        using var scope = db.Scope(alpha, UserRole.User);
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = alpha, Username = "alpha", Role = UserRole.User }, PeerPermContext.Customer)) };
+        var organizations = new ProxyProvider(accessor, scope.ServiceProvider).Organizations;
+        using var run = new ScheduledTaskRun(db);
+        async Task Ask(int seconds)
+        {
+            var token = Guid.NewGuid();
+            await organizations.CreatePrivilegedAccessManagementRequestAsync(new CreatePAMRequestData
+            {
+                ConfirmationRequestToken = token, ConfirmationRequestPincode = run.MailedCode(alpha, token), CustomerId = alpha, AccessUserId = alpha,
+                TimeToLeave = seconds, ReasonForElevation = "tenant audit", OrgItemIdForPim = itemId,
+                PrivilegeIdentities = new PrivilegeIdentities { ShadowGroupsIds = [], PimEntraGroupIds = [_group] },
+            });
+        }
+
+        await Ask(2 * 60 * 60);
+        await Ask(60 * 60);
+        var renewed = await organizations.GetPrivilegedAccessManagementUserDataAsync(alpha);
+        await organizations.RemoveUserEntraAccessAssignmentAsync(alpha, _group, renewed.Request.Id, alpha, PimAccessItemType.Group);
+        await Ask(60 * 60);
+
+        var assignment = Assert.Single(_m.Tenant()[Instances]!.AsArray().OfType<JsonObject>());
+        Assert.Equal((_m._ann, _group), ((string?)assignment["principalId"], (string?)assignment["groupId"]));
+    }
 }

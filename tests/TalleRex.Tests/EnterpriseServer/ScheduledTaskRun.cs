@@ -73,8 +73,10 @@ public sealed class ScheduledTaskRun : IDisposable
         var user = context.Users.Single(u => u.UserID == userId);
         user.Email = string.IsNullOrWhiteSpace(user.Email) ? $"user{userId}@tallerex.test" : user.Email;
         context.SaveChanges();
+        var before = Letters;
         Xunit.Assert.Equal(0, scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Documentation.Access.IAccessItemsController>().SendRequestItemAccessCreationConfirmEmail(token));
-        return System.Text.RegularExpressions.Regex.Match(Letters.Last(l => l.To == user.Email).Body, @"\d{6}").Value;
+        System.Threading.SpinWait.SpinUntil(() => Letters.Length > before.Length, 5000);
+        return System.Text.RegularExpressions.Regex.Match(Letters.Except(before).Last(l => l.To == user.Email).Body, @"\d{6}").Value;
     }
 
     public void Dispose() => Smtp.Stop();

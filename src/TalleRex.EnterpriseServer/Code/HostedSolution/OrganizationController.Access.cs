@@ -573,10 +573,12 @@ public partial class OrganizationController
             throw new UnauthorizedAccessException("The user may not change this request.");
         if (r.CurrentAccessStatus == 1)
             RemovePamEntraAssignment(accessUserId, accessItemId, accessItemType);
+        // The tenant keeps one assignment of the item for the user: the user's other active requests no longer hold it.
+        var holding = _db.PrivilegedAccessManagementRequest.Where(x => x.AccessUserId == accessUserId && (x.Id == pamRequestId || x.CurrentAccessStatus == 1)).Select(x => x.Id).ToList();
         if (accessItemType == PimAccessItemType.DirectoryRole)
-            _db.PamRequestEntraRoles.Where(x => x.PAMRequestId == pamRequestId && x.RoleId == accessItemId).ExecuteDelete();
+            _db.PamRequestEntraRoles.Where(x => holding.Contains(x.PAMRequestId) && x.RoleId == accessItemId).ExecuteDelete();
         else
-            _db.PamRequestEntraGroups.Where(x => x.PAMRequestId == pamRequestId && x.GroupId == accessItemId).ExecuteDelete();
+            _db.PamRequestEntraGroups.Where(x => holding.Contains(x.PAMRequestId) && x.GroupId == accessItemId).ExecuteDelete();
         _taskManager.WriteInfo("ORGANIZATION", "PAM_REMOVE_ENTRA_ASSIGNMENT", accessItemId ?? "", $"Request={pamRequestId};Type={accessItemType};By={updatedBy}");
         return EntraAccessAssignmentRemovingType.Immediately;
     }
