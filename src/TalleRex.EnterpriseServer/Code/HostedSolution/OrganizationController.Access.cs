@@ -146,10 +146,9 @@ public partial class OrganizationController
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
         // The link opens the WebDAV portal's verification page (its address in the system settings) for the token.
-        var portal = _db.SystemSettings.AsNoTracking().Where(s => s.SettingsName == SystemSettings.WebdavPortalSettings && s.PropertyName == SystemSettings.WebdavPortalUrl)
-            .Select(s => s.PropertyValue).FirstOrDefault();
+        var portal = GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty);
         var sent = SendMail(MailTo(account, mailTo), "Verify your account",
-            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {(portal ?? "").Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}");
+            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {portal.Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}");
         if (sent < 0)
             throw new InvalidOperationException($"The verification letter was not sent ({sent}).");
     }
