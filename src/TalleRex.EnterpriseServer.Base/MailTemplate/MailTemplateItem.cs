@@ -12,6 +12,8 @@ public class MailTemplateItem
     public string TextBody { get; set; }
     public string AipLabelId { get; set; }
     public bool IsDocumentProtected { get; set; }
+    /// <summary>The letter's sender; none: the SMTP settings' own.</summary>
+    public string From { get; set; }
     /// <summary>Addresses the letter is copied to, beside the recipient's own (comma-separated).</summary>
     public string CC { get; set; }
 }

@@ -128,5 +128,40 @@ public class UserPeersServiceTests
         }
     }
 
+    [Fact]
+    public async Task A_letter_reads_its_template_with_the_global_footer_and_css_and_goes_out_as_before_once_reset()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var (a, _) = Customers(db);
+        using (var scope = db.Scope(1))
+        {
+            var admin = new MailTemplatesEditorService(Portal(scope).Proxies);
+            await admin.SetMailTemplateFooterSettings(1, new SettingMailTemplateFooterEditUi { HtmlBody = "<p>Kind regards, [FirstName]'s host</p>" });
+            await admin.SetMailTemplateCssSettings(1, "GlobalMailTemplateCSS", new SettingMailTemplateCssEditUi { CSS = "p{color:navy}" });
+        }
+
+        using var customer = db.Scope(a, UserRole.User);
+        var (proxies, _) = Portal(customer);
+        var editor = new MailTemplatesEditorService(proxies);
+        await editor.SetMailTemplateSettings(a, new SettingMailTemplateItemEditUi
+        {
+            Name = "AccountSummaryLetter", From = "desk@alpha.test", Subject = "Welcome [FirstName]", HtmlBody = "<html><head></head><body><p>[Username]</p></body></html>"
+        });
+        Assert.True(await proxies.Users.AddPeerAsync(a, new UserInfo { Username = "alpha.one", FirstName = "Al", Email = "one@example.test" }, true, "Str0ng!Pass") > 0);
+        SpinWait.SpinUntil(() => run.Smtp.ReceivedEmailCount == 1, 5000);
+        var letter = Assert.Single(run.Smtp.ReceivedEmail);
+        Assert.Equal(("desk@alpha.test", "Welcome Al"), (letter.FromAddress.Address, letter.Subject));
+        Assert.Equal("<html><head><style type=\"text/css\">p{color:navy}</style></head><body><p>alpha.one</p><p>Kind regards, Al's host</p></body></html>",
+            letter.MessageParts[0].BodyData.Trim());
+
+        await editor.ResetMailTemplateSettings(a, "AccountSummaryLetter");
+        Assert.True(await proxies.Users.AddPeerAsync(a, new UserInfo { Username = "alpha.two", FirstName = "Bo", Email = "two@example.test" }, true, "Str0ng!Pass") > 0);
+        SpinWait.SpinUntil(() => run.Smtp.ReceivedEmailCount == 2, 5000);
+        var asBefore = run.Smtp.ReceivedEmail.Single(m => m.ToAddresses[0].Address == "two@example.test");
+        Assert.Equal(("panel@tallerex.test", "AccountSummaryLetter"), (asBefore.FromAddress.Address, asBefore.Subject));
+        Assert.DoesNotContain("Kind regards", asBefore.MessageParts[0].BodyData);
+    }
+
     private const int UserController_ErrorUserAlreadyExists = TalleRex.EnterpriseServer.Code.Users.UserController.ErrorUserAlreadyExists;
 }

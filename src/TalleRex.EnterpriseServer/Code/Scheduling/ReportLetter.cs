@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Code.Common;
@@ -17,14 +16,13 @@ namespace TalleRex.EnterpriseServer.Code.Scheduling;
 
 /// <summary>
 /// The letter of a scheduled task's run: to the addresses that its panel gives (';' or ',' apart), else to the users of
-/// the schedule's notification groups; the space owner's mail template of the kind when one is set: its subject and its
-/// HTML body (else its text body), where [Report] (and [Items]) stand for the report and [Name] for each value given, as
-/// given (the caller encodes them); else the task's own subject, and its subject and report as the body.
+/// the schedule's notification groups; the space owner's mail template of the kind when one is set
+/// (<see cref="MailTemplateLetters"/>): its subject, body and sender, where [Report] (and [Items]) stand for the report
+/// and [Name] for each value given, as given (the caller encodes them); else the task's own subject, and its subject and
+/// report as the body.
 /// </summary>
 internal static class ReportLetter
 {
-    private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
-
     /// <summary>An HTML table of the rows under the headers, its cells encoded.</summary>
     public static string Table(IEnumerable<string> headers, IEnumerable<IEnumerable<object?>> rows)
     {
@@ -49,12 +47,11 @@ internal static class ReportLetter
         if (to.Length == 0)
             return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, subject, report, true, attachments);
 
-        var all = new Dictionary<string, string>(values ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase) { ["Report"] = report };
+        var all = (values ?? new Dictionary<string, string>()).ToDictionary(v => v.Key, v => (string?)v.Value, StringComparer.OrdinalIgnoreCase);
+        all["Report"] = report;
         all.TryAdd("Items", report);
-        string Fill(string text) => Variable.Replace(text, m => all.TryGetValue(m.Groups[1].Value, out var v) ? v ?? "" : m.Value);
-        var letter = string.IsNullOrWhiteSpace(template) ? null : users.GetMailTemplate(Scheduler.OwnerOf(db, schedule.PackageId) ?? security.EffectiveUserId, template);
-        var (body, isHtml) = !string.IsNullOrWhiteSpace(letter?.HtmlBody) ? (Fill(letter.HtmlBody), true)
-            : !string.IsNullOrWhiteSpace(letter?.TextBody) ? (Fill(letter.TextBody), false) : ($"<p>{WebUtility.HtmlEncode(subject)}</p>{report}", true);
-        return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, string.IsNullOrWhiteSpace(letter?.Subject) ? subject : Fill(letter.Subject), body, isHtml, attachments);
+        var letter = MailTemplateLetters.Compose(db, Scheduler.OwnerOf(db, schedule.PackageId) ?? security.EffectiveUserId, template, all,
+            subject, $"<p>{WebUtility.HtmlEncode(subject)}</p>{report}", true);
+        return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, letter.Subject, letter.Body, letter.IsHtml, attachments, letter.From);
     }
 }

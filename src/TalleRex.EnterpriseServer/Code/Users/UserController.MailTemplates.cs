@@ -14,26 +14,16 @@ namespace TalleRex.EnterpriseServer.Code.Users;
 /// </summary>
 public partial class UserController
 {
-    private const string MtSubject = "Subject";
-    private const string MtHtmlBody = "HtmlBody";
-    private const string MtTextBody = "TextBody";
-    private const string MtSmsBody = "SmsBody";
-    private const string MtTemplate = "Template";
-    private const string MtAipLabelId = "AipLabelId";
-    private const string MtFrom = "From";
+    private const string MtSubject = MailTemplateLetters.Subject;
+    private const string MtHtmlBody = MailTemplateLetters.HtmlBody;
+    private const string MtTextBody = MailTemplateLetters.TextBody;
+    private const string MtSmsBody = MailTemplateLetters.SmsBody;
+    private const string MtTemplate = MailTemplateLetters.Template;
+    private const string MtAipLabelId = MailTemplateLetters.AipLabelId;
+    private const string MtFrom = MailTemplateLetters.From;
+    private const string MtCC = MailTemplateLetters.CC;
 
-    private static readonly string[] MtParts = { MtSubject, MtHtmlBody, MtTextBody, MtSmsBody, MtTemplate, MtAipLabelId };
-
-    /// <summary>The variables that the letters this service sends fill in.</summary>
-    private static readonly Dictionary<string, string[]> MtKnownVariables = new(StringComparer.OrdinalIgnoreCase)
-    {
-        ["AccountSummaryLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]" },
-        ["PeerInvitationLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
-        ["UserPeerPasswordResetLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]", "[Reason]" },
-        ["AccountSelfCreatedApproveLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
-        ["AccountSelfCreatedInviteLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
-        ["AccountSelfCreatedRejectionLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Reason]" },
-    };
+    private static readonly string[] MtParts = MailTemplateLetters.Parts;
 
     private static readonly Regex MtVariable = new(@"\[[A-Za-z][A-Za-z0-9_.]*\]", RegexOptions.Compiled);
 
@@ -52,7 +42,7 @@ public partial class UserController
     public List<string> GetMailTemplateVariables(int userId, string name)
     {
         var template = GetMailTemplate(userId, name);
-        var variables = new List<string>(MtKnownVariables.TryGetValue(name ?? "", out var known) ? known : Array.Empty<string>());
+        var variables = new List<string>(MailTemplateLetters.KnownVariables.TryGetValue(name ?? "", out var known) ? known : Array.Empty<string>());
         foreach (var text in new[] { template?.Subject, template?.HtmlBody, template?.TextBody })
         {
             if (string.IsNullOrEmpty(text))
@@ -82,7 +72,9 @@ public partial class UserController
             [MtSubject] = template.Subject,
             [MtHtmlBody] = template.HtmlBody,
             [MtTextBody] = template.TextBody,
-            [MtAipLabelId] = template.IsDocumentProtected && string.IsNullOrEmpty(template.AipLabelId) ? "Protect" : template.AipLabelId
+            [MtAipLabelId] = template.IsDocumentProtected && string.IsNullOrEmpty(template.AipLabelId) ? "Protect" : template.AipLabelId,
+            [MtFrom] = template.From,
+            [MtCC] = template.CC
         };
         // The editor never carries Template back, so it is only written when given.
         if (template.Template != null)
@@ -149,47 +141,21 @@ public partial class UserController
     }
 
     /// <summary>
-    /// Sends a letter from the template that the user sees (its own or inherited), its [Name] variables filled in.
-    /// A template nobody has written yet goes out as its variables, one per line, so the message still carries them.
+    /// Sends a letter from the template that the user sees (its own or inherited), its [Name] variables filled in
+    /// (<see cref="MailTemplateLetters"/>). A template nobody has written yet goes out as its variables, one per line, so
+    /// the message still carries them.
     /// </summary>
     private int SendPeerTemplateLetter(UsersEntity user, string templateName, string to, IDictionary<string, string> values)
     {
-        var chain = PeerOwnerChain(user.UserID);
-        var parts = MtEffectiveParts(chain, templateName);
-        string Fill(string text) => string.IsNullOrEmpty(text) ? text : MtVariable.Replace(text, m => values.TryGetValue(m.Value[1..^1], out var v) ? v ?? "" : m.Value);
-
-        var subject = Fill(parts.GetValueOrDefault(MtSubject));
-        var html = Fill(parts.GetValueOrDefault(MtHtmlBody));
-        var text = Fill(parts.GetValueOrDefault(MtTextBody));
-        if (string.IsNullOrEmpty(subject))
-            subject = templateName;
-        var isHtml = !string.IsNullOrEmpty(html) && (user.HtmlMail ?? true);
-        var body = isHtml ? html : text;
-        if (string.IsNullOrEmpty(body))
-            body = string.Join(Environment.NewLine, values.Where(v => !string.IsNullOrEmpty(v.Value)).Select(v => $"{v.Key}: {v.Value}"));
-
-        var senders = _db.UserSettings.Where(s => s.SettingsName == templateName && s.PropertyName == MtFrom && chain.Contains(s.UserID))
-            .Select(s => new { s.UserID, s.PropertyValue }).ToList();
-        var from = chain.Select(id => senders.FirstOrDefault(s => s.UserID == id)?.PropertyValue).FirstOrDefault(v => !string.IsNullOrEmpty(v));
-        var result = _systemController.SendMail(from, to, subject, body, isHtml, null);
+        var listing = string.Join(Environment.NewLine, values.Where(v => !string.IsNullOrEmpty(v.Value)).Select(v => $"{v.Key}: {v.Value}"));
+        var result = MailTemplateLetters.Send(_db, _systemController, user.UserID, templateName, to, values.ToDictionary(v => v.Key, v => (string?)v.Value),
+            templateName, listing, false, null, user.HtmlMail ?? true);
         if (result < 0)
             _taskManager.WriteWarning("USER", "SEND_LETTER", user.Username, $"{templateName} to {to} was not sent ({result}).", null);
         return result;
     }
 
-    /// <summary>Each part from the first account of the chain that sets it.</summary>
-    private Dictionary<string, string> MtEffectiveParts(List<int> chain, string name)
-    {
-        var rows = _db.UserSettings.Where(s => s.SettingsName == name && chain.Contains(s.UserID) && MtParts.Contains(s.PropertyName))
-            .Select(s => new { s.UserID, s.PropertyName, s.PropertyValue }).ToList();
-        var parts = new Dictionary<string, string>();
-        foreach (var userId in chain)
-        {
-            foreach (var row in rows.Where(r => r.UserID == userId))
-                parts.TryAdd(row.PropertyName, row.PropertyValue);
-        }
-        return parts;
-    }
+    private Dictionary<string, string> MtEffectiveParts(List<int> chain, string name) => MailTemplateLetters.EffectiveParts(_db, chain, name);
 
     private static MailTemplateItem MtBuild(string name, Dictionary<string, string> parts) => new()
     {
@@ -199,6 +165,8 @@ public partial class UserController
         TextBody = parts.GetValueOrDefault(MtTextBody),
         Template = parts.GetValueOrDefault(MtTemplate),
         AipLabelId = parts.GetValueOrDefault(MtAipLabelId),
+        From = parts.GetValueOrDefault(MtFrom),
+        CC = parts.GetValueOrDefault(MtCC),
         IsDocumentProtected = !string.IsNullOrEmpty(parts.GetValueOrDefault(MtAipLabelId))
     };
 

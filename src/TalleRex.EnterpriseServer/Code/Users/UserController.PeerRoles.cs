@@ -203,17 +203,7 @@ public partial class UserController
     }
 
     /// <summary>The account followed by its owners up to the top of the tree.</summary>
-    private List<int> PeerOwnerChain(int userId)
-    {
-        var chain = new List<int>();
-        int? current = userId;
-        while (current is int id && !chain.Contains(id) && chain.Count < 64)
-        {
-            chain.Add(id);
-            current = _db.Users.Where(u => u.UserID == id).Select(u => u.OwnerID).FirstOrDefault();
-        }
-        return chain;
-    }
+    private List<int> PeerOwnerChain(int userId) => UserSettingsStore.OwnerChain(_db, userId);
 
     private async Task<PeerRoleViewTiny> PeerRoleView(PeerRolesEntity role, int userId)
     {

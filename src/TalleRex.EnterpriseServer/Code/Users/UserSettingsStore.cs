@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -13,6 +14,19 @@ namespace TalleRex.EnterpriseServer.Code.Users;
 /// </summary>
 internal static class UserSettingsStore
 {
+    /// <summary>The account and its owners up to the top, nearest first.</summary>
+    public static List<int> OwnerChain(EnterpriseServerContext db, int userId)
+    {
+        var chain = new List<int>();
+        int? current = userId;
+        while (current is int id && !chain.Contains(id) && chain.Count < 64)
+        {
+            chain.Add(id);
+            current = db.Users.Where(u => u.UserID == id).Select(u => u.OwnerID).FirstOrDefault();
+        }
+        return chain;
+    }
+
     /// <summary>Only the user's own rows of the group; null when it has none.</summary>
     public static UserSettings ReadOwn(EnterpriseServerContext db, int userId, string settingsName)
     {

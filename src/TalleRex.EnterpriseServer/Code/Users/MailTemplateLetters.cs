@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TalleRex.EnterpriseServer.Base;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.System;
+
+namespace TalleRex.EnterpriseServer.Code.Users;
+
+/// <summary>
+/// The one way that a letter reads its mail template as the mail templates page names it. A template is a group of user
+/// settings of its name, a part (Subject, HtmlBody, TextBody, From, ...) per property, each part taken from the nearest
+/// account up the owner chain of the account the letter is sent for. The letter takes the template's subject and body
+/// (HTML, else text) with its [Name] variables filled and the template's sender; a part the template leaves unset is the
+/// letter's own, so with no template the letter goes out as its sender wrote it. An HTML letter read from a template
+/// carries the global CSS (<c>GlobalMailTemplateCSS</c>) and footer (<c>GlobalMailTemplateFooter</c>, whose #Name#
+/// fields are the branding policy's address), a text letter the footer's text.
+/// </summary>
+public static class MailTemplateLetters
+{
+    public const string Subject = "Subject";
+    public const string HtmlBody = "HtmlBody";
+    public const string TextBody = "TextBody";
+    public const string SmsBody = "SmsBody";
+    public const string Template = "Template";
+    public const string AipLabelId = "AipLabelId";
+    public const string From = "From";
+    public const string CC = "CC";
+
+    /// <summary>The properties of a template's settings group that are its parts.</summary>
+    public static readonly string[] Parts = { Subject, HtmlBody, TextBody, SmsBody, Template, AipLabelId, From, CC };
+
+    public const string GlobalCss = "GlobalMailTemplateCSS";
+    public const string GlobalFooter = "GlobalMailTemplateFooter";
+
+    /// <summary>
+    /// The variables that each letter fills in, by template name, which the template editor offers
+    /// (<see cref="UserController.GetMailTemplateVariables"/>). A letter that reads a template names its variables here.
+    /// </summary>
+    public static readonly Dictionary<string, string[]> KnownVariables = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["AccountSelfCreatedApproveLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
+        ["AccountSelfCreatedInviteLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
+        ["AccountSelfCreatedRejectionLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Reason]" },
+        ["AccountSummaryLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]" },
+        ["PeerInvitationLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
+        ["UserPeerPasswordResetLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]", "[Reason]" },
+    };
+
+    private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
+
+    /// <summary>A letter as it goes out: its subject, body and whether that is HTML, and its sender (null: the SMTP settings' own).</summary>
+    public sealed record Letter(string Subject, string Body, bool IsHtml, string? From);
+
+    /// <summary>Each part of the template from the first account of the chain that sets it.</summary>
+    public static Dictionary<string, string> EffectiveParts(EnterpriseServerContext db, IReadOnlyCollection<int> chain, string name)
+    {
+        var ids = chain.ToList();
+        var rows = db.UserSettings.Where(s => s.SettingsName == name && ids.Contains(s.UserID) && Parts.Contains(s.PropertyName))
+            .Select(s => new { s.UserID, s.PropertyName, s.PropertyValue }).ToList();
+        var parts = new Dictionary<string, string>();
+        foreach (var userId in ids)
+        {
+            foreach (var row in rows.Where(r => r.UserID == userId))
+                parts.TryAdd(row.PropertyName, row.PropertyValue);
+        }
+        return parts;
+    }
+
+    /// <summary>
+    /// The letter of the template <paramref name="templateName"/> as the owner chain of <paramref name="userId"/> sets it,
+    /// its [Name] variables filled from <paramref name="values"/> as given (an HTML body takes them as they are: the caller
+    /// encodes them); where the template sets no subject or no body, the letter's own (<paramref name="subject"/>,
+    /// <paramref name="body"/>, <paramref name="isHtml"/>). <paramref name="htmlMail"/> false takes the text body where
+    /// the template has one.
+    /// </summary>
+    public static Letter Compose(EnterpriseServerContext db, int userId, string templateName, IDictionary<string, string?>? values,
+        string subject, string body, bool isHtml, bool htmlMail = true)
+    {
+        var chain = UserSettingsStore.OwnerChain(db, userId);
+        var parts = string.IsNullOrWhiteSpace(templateName) ? new Dictionary<string, string>() : EffectiveParts(db, chain, templateName);
+        var all = new Dictionary<string, string?>(values ?? new Dictionary<string, string?>(), StringComparer.OrdinalIgnoreCase);
+        string Fill(string text) => Variable.Replace(text, m => all.TryGetValue(m.Groups[1].Value, out var v) ? v ?? "" : m.Value);
+
+        var html = parts.GetValueOrDefault(HtmlBody);
+        var text = parts.GetValueOrDefault(TextBody);
+        var from = parts.GetValueOrDefault(From);
+        var letterSubject = parts.TryGetValue(Subject, out var own) && !string.IsNullOrWhiteSpace(own) ? Fill(own) : subject;
+        if (!string.IsNullOrWhiteSpace(html) && (htmlMail || string.IsNullOrWhiteSpace(text)))
+            return new Letter(letterSubject, WithCssAndFooter(db, chain, Fill(html), all), true, from);
+        if (!string.IsNullOrWhiteSpace(text))
+            return new Letter(letterSubject, WithTextFooter(db, chain, Fill(text), all), false, from);
+        return new Letter(letterSubject, body, isHtml, from);
+    }
+
+    /// <summary>Sends the letter that <see cref="Compose"/> makes to <paramref name="to"/>; the SMTP result (0 sent, below 0 refused).</summary>
+    public static int Send(EnterpriseServerContext db, ISystemController systemController, int userId, string templateName, string to,
+        IDictionary<string, string?>? values, string subject, string body, bool isHtml, EmailAttachment[]? attachments = null, bool htmlMail = true)
+    {
+        var letter = Compose(db, userId, templateName, values, subject, body, isHtml, htmlMail);
+        return systemController.SendMail(letter.From!, to, letter.Subject, letter.Body, letter.IsHtml, attachments!);
+    }
+
+    /// <summary>The global CSS in the letter's head (else before it), the global footer before its body's end (else after it).</summary>
+    private static string WithCssAndFooter(EnterpriseServerContext db, List<int> chain, string html, IDictionary<string, string?> values)
+    {
+        var footer = FooterPart(db, chain, HtmlBody, values);
+        if (!string.IsNullOrWhiteSpace(footer))
+        {
+            var end = html.LastIndexOf("</body>", StringComparison.OrdinalIgnoreCase);
+            html = end < 0 ? html + footer : html.Insert(end, footer);
+        }
+        var css = chain.Select(id => UserSettingsStore.ReadOwn(db, id, GlobalCss)?["CSS"]).FirstOrDefault(c => !string.IsNullOrWhiteSpace(c));
+        if (!string.IsNullOrWhiteSpace(css))
+        {
+            var style = $"<style type=\"text/css\">{css}</style>";
+            var head = Regex.Match(html, @"<head[^>]*>", RegexOptions.IgnoreCase);
+            html = head.Success ? html.Insert(head.Index + head.Length, style) : style + html;
+        }
+        return html;
+    }
+
+    private static string WithTextFooter(EnterpriseServerContext db, List<int> chain, string text, IDictionary<string, string?> values)
+    {
+        var footer = FooterPart(db, chain, TextBody, values);
+        return string.IsNullOrWhiteSpace(footer) ? text : text + Environment.NewLine + Environment.NewLine + footer;
+    }
+
+    /// <summary>The footer's part, its [Name] variables and the #Name# fields of the branding policy's address filled.</summary>
+    private static string? FooterPart(EnterpriseServerContext db, List<int> chain, string part, IDictionary<string, string?> values)
+    {
+        var footer = EffectiveParts(db, chain, GlobalFooter).GetValueOrDefault(part);
+        if (string.IsNullOrWhiteSpace(footer))
+            return null;
+        footer = Variable.Replace(footer, m => values.TryGetValue(m.Groups[1].Value, out var v) ? v ?? "" : m.Value);
+        var branding = UserSettingsStore.Load(db, chain[0], UserSettings.BRANDING_POLICY);
+        var fields = new (string Field, string Setting)[]
+        {
+            ("CompanyName", UserSettings.BRANDING_POLICY_COMPANY_NAME), ("Address1", UserSettings.BRANDING_POLICY_ADDRESS_1),
+            ("Address2", UserSettings.BRANDING_POLICY_ADDRESS_2), ("City", UserSettings.BRANDING_POLICY_CITY),
+            ("State", UserSettings.BRANDING_POLICY_STATE), ("Zipcode", UserSettings.BRANDING_POLICY_ZIPCODE),
+            ("Country", UserSettings.BRANDING_POLICY_COUNTRY), ("Phone", UserSettings.BRANDING_POLICY_PHONE),
+            ("Fax", UserSettings.BRANDING_POLICY_FAX), ("LogoUrl", UserSettings.BRANDING_POLICY_LOGO_IMAGEDATA),
+        };
+        foreach (var (field, setting) in fields)
+            footer = footer.Replace($"#{field}#", branding[setting] ?? "", StringComparison.OrdinalIgnoreCase);
+        return footer;
+    }
+}
