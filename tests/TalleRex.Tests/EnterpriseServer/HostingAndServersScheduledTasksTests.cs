@@ -73,7 +73,7 @@ public class HostingAndServersScheduledTasksTests
         var letter = Assert.Single(run.Letters);
         Assert.Equal("ops@alpha.test", letter.To);
         Assert.Contains("the response status is 503, not 200", letter.Body);
-        Assert.Contains("the page contains \"Down\"", letter.Body);
+        Assert.Contains("the page contains &quot;Down&quot;", letter.Body);
         Assert.DoesNotContain("doesn't contain", letter.Body);
     }
 
@@ -100,8 +100,8 @@ public class HostingAndServersScheduledTasksTests
 
         await run.Run(space, "SCHEDULE_TASK_CHECK_WEBSITE_POINTERS", new Dictionary<string, string> { ["MAIL_TO"] = "ops@alpha.test", ["USER_ID"] = $"{alpha}" }, alpha, UserRole.User);
 
-        // Both in the letter (the test's SMTP listener keeps the transfer's dot-stuffing) and as warnings of the run.
-        Assert.Equal(2, Assert.Single(run.Letters).Body.Split("(pointer of alpha.test) doesn't resolve").Length - 1);
+        // Both in the letter (an HTML list; the test's SMTP listener keeps the transfer's dot-stuffing) and as warnings of the run.
+        Assert.Equal(2, Assert.Single(run.Letters).Body.Split("(pointer of alpha.test) doesn&#39;t resolve").Length - 1);
         var log = run.Log("SCHEDULE_TASK_CHECK_WEBSITE_POINTERS");
         Assert.Contains("www.alpha.test (pointer of alpha.test) doesn't resolve", log);
         Assert.Contains("shop.alpha.test (pointer of alpha.test) doesn't resolve", log);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Common;
@@ -9,23 +10,29 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
 /// <summary>
 /// The approval requests that the check-in service opens: a change request holds one time entry point; an overtime
 /// request is a head row spanning a week with a child row per overtime point (WeeklyGroupId = the head's id). Deciding a
-/// head decides its pending children; a declined point no longer counts in the check-in pages.
+/// head decides its pending children; a declined point no longer counts in the check-in pages. A decided change request
+/// is mailed to its employee (DailyChangeRequestApprovalEmailForUser) and the policy's authorizers
+/// (DailyChangeRequestApprovalEmailForAuthorizer), a decided overtime week to the authorizers (WeeklyOvertimeApprovalSummary).
 /// </summary>
 public class CheckInApprovalService : ICheckInApprovalService
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
+    private readonly ISystemController _system;
 
-    public CheckInApprovalService(EnterpriseServerContext db, SecurityContext security)
+    public CheckInApprovalService(EnterpriseServerContext db, SecurityContext security, ISystemController system)
     {
         _db = db;
         _security = security;
+        _system = system;
     }
 
     public Task<PagedData<CheckInApprovalHistoryItem>> GetApprovalHistoryItems(ApprovalRequestFilters filters)
@@ -125,6 +132,7 @@ public class CheckInApprovalService : ICheckInApprovalService
 
         // A week whose children are all decided is decided too: approved when any of its points was approved.
         var headIds = requests.Where(r => r.WeeklyGroupId != null).Select(r => r.WeeklyGroupId!.Value).Distinct().ToList();
+        var weeks = requests.Where(r => r.TimeEntryPointId == null).ToList();
         foreach (var head in _db.CheckInApprovalRequests.Where(r => headIds.Contains(r.Id) && r.Status == CheckInData.Pending).ToList())
         {
             var children = _db.CheckInApprovalRequests.Where(r => r.WeeklyGroupId == head.Id).Select(r => r.Status).ToList();
@@ -134,8 +142,43 @@ public class CheckInApprovalService : ICheckInApprovalService
             head.ApprovedById = _security.UserId;
             head.ApprovalDate = now;
             head.UpdatedAt = now;
+            weeks.Add(head);
         }
         await _db.SaveChangesAsync();
+
+        var authorizers = CheckInData.ListEmails(_db, _security, UserSettings.CHECK_IN_POLICY_AUTHORIZERS);
+        foreach (var request in requests.Distinct().Where(r => r.RequestType == (int)CheckInApprovalRequestType.ChangeRequest))
+        {
+            Notify(request, "DailyChangeRequestApprovalEmailForUser", _db.ExchangeAccounts.Where(a => a.AccountID == request.AccountId).Select(a => a.PrimaryEmailAddress).FirstOrDefault());
+            Notify(request, "DailyChangeRequestApprovalEmailForAuthorizer", authorizers);
+        }
+        foreach (var week in weeks.Distinct())
+            Notify(week, "WeeklyOvertimeApprovalSummary", authorizers);
+    }
+
+    /// <summary>
+    /// The decided request's letter from the mail template of the name that the owners of the employee's organization
+    /// set ([FullName], [Date], [Reason], [Status], [DecidedBy]), else a line that tells it; no address, no letter.
+    /// </summary>
+    private void Notify(CheckInApprovalRequestsEntity request, string template, string? to)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return;
+        var account = _db.ExchangeAccounts.AsNoTracking().FirstOrDefault(a => a.AccountID == request.AccountId);
+        var point = request.TimeEntryPointId == null ? null : _db.TimeEntryPoints.AsNoTracking().FirstOrDefault(p => p.Id == request.TimeEntryPointId);
+        var decidedBy = _db.Users.AsNoTracking().FirstOrDefault(u => u.UserID == request.ApprovedById) is { } by ? CheckInData.FullName(by) : "";
+        var name = account?.DisplayName ?? account?.UserPrincipalName ?? $"account {request.AccountId}";
+        var date = point != null ? point.Date.ToString("g") : $"{request.WeekRangeStart:d} - {request.WeekRangeEnd:d}";
+        var subject = request.TimeEntryPointId == null ? $"Overtime of {name} ({date}) {request.Status.ToLowerInvariant()}" : $"Check-in change of {name} ({date}) {request.Status.ToLowerInvariant()}";
+        var values = new Dictionary<string, string?>
+        {
+            ["FullName"] = WebUtility.HtmlEncode(name), ["Date"] = date, ["Reason"] = WebUtility.HtmlEncode(point?.Comment ?? ""),
+            ["Status"] = request.Status, ["DecidedBy"] = WebUtility.HtmlEncode(decidedBy),
+        };
+        var itemId = account?.ItemID ?? 0;
+        var packageId = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID).FirstOrDefault() ?? 0;
+        MailTemplateLetters.Send(_db, _system, Scheduling.Scheduler.OwnerOf(_db, packageId) ?? _security.UserId, template, to, values, subject,
+            $"{subject} by {decidedBy}." + (string.IsNullOrEmpty(point?.Comment) ? "" : $"\r\n{point.Comment}"), false);
     }
 
     private CheckInApprovalHistoryItem Describe(CheckInApprovalRequestsEntity head)

@@ -53,6 +53,13 @@ internal static class CheckInData
         return Ids(Policy(db, security)[UserSettings.CHECK_IN_POLICY_ADMINISTRATORS]).Contains(security.UserId);
     }
 
+    /// <summary>The e-mail addresses of the users that a policy list holds, ';' apart.</summary>
+    public static string ListEmails(EnterpriseServerContext db, SecurityContext security, string listName)
+    {
+        var ids = Ids(Policy(db, security)[listName]);
+        return string.Join(";", db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
+    }
+
     /// <summary>Administrators and the policy's authorizers decide approval and time-off requests.</summary>
     public static bool IsAuthorizer(EnterpriseServerContext db, SecurityContext security, string listName)
         => IsCheckInAdmin(db, security) || (security.IsAuthenticated && Ids(Policy(db, security)[listName]).Contains(security.UserId));

@@ -48,11 +48,7 @@ public abstract class CheckInLetterTask : Scheduler.IScheduleTaskWork
     }
 
     /// <summary>The e-mail addresses of the users that a check-in policy list names.</summary>
-    protected string PolicyUsers(string listName)
-    {
-        var ids = CheckInData.Ids(CheckInData.Policy(Db, Security)[listName]);
-        return string.Join(";", Db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
-    }
+    protected string PolicyUsers(string listName) => CheckInData.ListEmails(Db, Security, listName);
 
     protected string Name(int? accountId)
         => Db.ExchangeAccounts.Where(a => a.AccountID == accountId).Select(a => a.DisplayName ?? a.UserPrincipalName).FirstOrDefault() ?? $"account {accountId}";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.Common;
@@ -8,6 +9,8 @@ using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.ResultObjects;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
@@ -15,16 +18,21 @@ namespace TalleRex.EnterpriseServer.Code.CheckIn;
 /// <summary>
 /// Paid time off requests of the peers. A user sees and cancels its own; the policy's PTO authorizers (and the
 /// check-in administrators) see everyone's and decide them. A cancelled request is kept as rejected, its reason noted.
+/// A new request is mailed to the PTO authorizers (PtoRequestApprovalNotification), a decision to its user
+/// (PtoRequestApprovalNotificationForUser) and the authorizers (PtoRequestApprovalNotificationForAuthorizers), an approved
+/// request cancelled to its user (ApprovedPtoDeletedNotification): the mail templates of the request's user's owners.
 /// </summary>
 public class PtoService : IPtoService
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
+    private readonly ISystemController _system;
 
-    public PtoService(EnterpriseServerContext db, SecurityContext security)
+    public PtoService(EnterpriseServerContext db, SecurityContext security, ISystemController system)
     {
         _db = db;
         _security = security;
+        _system = system;
     }
 
     public async Task CreatePtoRequest(PtoRequest request)
@@ -40,7 +48,7 @@ public class PtoService : IPtoService
         if (await HasPtoDateConflict(userId, request.DateFrom, request.DateTo))
             throw new InvalidOperationException("There is already a time off request for this time period.");
         var now = DateTime.Now;
-        _db.PtoRequests.Add(new PtoRequestsEntity
+        var row = _db.PtoRequests.Add(new PtoRequestsEntity
         {
             UserId = userId,
             DateFrom = request.DateFrom,
@@ -50,8 +58,9 @@ public class PtoService : IPtoService
             Status = (int)PtoRequestStatus.Pending,
             CreatedDate = now,
             UpdatedDate = now
-        });
+        }).Entity;
         await _db.SaveChangesAsync();
+        Notify(row, "PtoRequestApprovalNotification", Authorizers(), "Time off request waiting for approval");
     }
 
     public async Task<PagedData<PtoRequest>> GetPtoRequests(DataQueryOptions queryOptions, int? userId = null)
@@ -112,6 +121,7 @@ public class PtoService : IPtoService
             request.UpdatedDate = now;
         }
         await _db.SaveChangesAsync();
+        NotifyDecided(requests.Where(r => r.Status == (int)PtoRequestStatus.Approved && r.ApprovedDate == now));
         result.IsSuccess = result.ErrorCodes.Count == 0;
         return result;
     }
@@ -121,7 +131,8 @@ public class PtoService : IPtoService
         CheckAuthorizer();
         var ids = (requestIds ?? []).ToList();
         var now = DateTime.Now;
-        foreach (var request in _db.PtoRequests.Where(r => ids.Contains(r.Id)).ToList())
+        var requests = _db.PtoRequests.Where(r => ids.Contains(r.Id)).ToList();
+        foreach (var request in requests)
         {
             request.Status = (int)PtoRequestStatus.Rejected;
             request.ApprovedBy = _security.UserId;
@@ -129,6 +140,7 @@ public class PtoService : IPtoService
             request.UpdatedDate = now;
         }
         await _db.SaveChangesAsync();
+        NotifyDecided(requests);
     }
 
     public async Task CancelPtoRequests(int[] requestIds, int? userId, string reason)
@@ -145,7 +157,9 @@ public class PtoService : IPtoService
         if (userId != null)
             query = query.Where(r => r.UserId == userId && r.Status == (int)PtoRequestStatus.Pending);
         var now = DateTime.Now;
-        foreach (var request in query.ToList())
+        var cancelled = query.ToList();
+        var approved = cancelled.Where(r => r.Status == (int)PtoRequestStatus.Approved).ToList();
+        foreach (var request in cancelled)
         {
             request.Status = (int)PtoRequestStatus.Rejected;
             request.UpdatedDate = now;
@@ -153,6 +167,8 @@ public class PtoService : IPtoService
             request.Reason = Truncate(string.IsNullOrWhiteSpace(request.Reason) ? note : request.Reason + " | " + note, 1000);
         }
         await _db.SaveChangesAsync();
+        foreach (var request in approved)
+            Notify(request, "ApprovedPtoDeletedNotification", UserEmail(request), "Your approved time off was cancelled");
     }
 
     public Task<bool> HasPtoDateConflict(int userId, DateTime dateFrom, DateTime dateTo, int? excludeRequestId = null)
@@ -163,6 +179,42 @@ public class PtoService : IPtoService
             && (excludeRequestId == null || r.Id != excludeRequestId.Value)
             && r.DateFrom <= dateTo && r.DateTo >= dateFrom);
         return Task.FromResult(conflict);
+    }
+
+    private string Authorizers() => CheckInData.ListEmails(_db, _security, UserSettings.CHECK_IN_POLICY_PTO_AUTHORIZERS);
+
+    private string? UserEmail(PtoRequestsEntity request) => _db.Users.Where(u => u.UserID == request.UserId).Select(u => u.Email).FirstOrDefault();
+
+    private void NotifyDecided(IEnumerable<PtoRequestsEntity> requests)
+    {
+        foreach (var request in requests)
+        {
+            var word = request.Status == (int)PtoRequestStatus.Approved ? "approved" : "declined";
+            Notify(request, "PtoRequestApprovalNotificationForUser", UserEmail(request), $"Your time off request was {word}");
+            Notify(request, "PtoRequestApprovalNotificationForAuthorizers", Authorizers(), $"A time off request was {word}");
+        }
+    }
+
+    /// <summary>
+    /// The letter of the request from the mail template of the name that its user's owners set ([FullName], [DateFrom],
+    /// [DateTo], [Reason], [OnCallSwapArrangement], [Status], [DecidedBy]), else the subject and the request as text;
+    /// no address, no letter.
+    /// </summary>
+    private void Notify(PtoRequestsEntity request, string template, string? to, string subject)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return;
+        var people = _db.Users.AsNoTracking().Where(u => u.UserID == request.UserId || u.UserID == request.ApprovedBy).ToList();
+        var name = people.FirstOrDefault(u => u.UserID == request.UserId) is { } user ? CheckInData.FullName(user) : $"user {request.UserId}";
+        var decidedBy = people.FirstOrDefault(u => u.UserID == request.ApprovedBy) is { } by ? CheckInData.FullName(by) : "";
+        var values = new Dictionary<string, string?>
+        {
+            ["FullName"] = WebUtility.HtmlEncode(name), ["DateFrom"] = request.DateFrom.ToString("d"), ["DateTo"] = request.DateTo.ToString("d"),
+            ["Reason"] = WebUtility.HtmlEncode(request.Reason ?? ""), ["OnCallSwapArrangement"] = WebUtility.HtmlEncode(request.OnCallSwapArrangement ?? ""),
+            ["Status"] = ((PtoRequestStatus)request.Status).ToString(), ["DecidedBy"] = WebUtility.HtmlEncode(decidedBy),
+        };
+        MailTemplateLetters.Send(_db, _system, request.UserId, template, to, values, subject,
+            $"{subject}: {name}, {request.DateFrom:d} - {request.DateTo:d} ({(PtoRequestStatus)request.Status}).\r\nReason: {request.Reason}", false);
     }
 
     private bool IsAuthorizer() => CheckInData.IsAuthorizer(_db, _security, UserSettings.CHECK_IN_POLICY_PTO_AUTHORIZERS);

@@ -41,6 +41,9 @@ public partial class EcommerceController
             });
         _db.SaveChanges();
         RaiseInvoice(userId, main.Id, lines, now);
+        foreach (var added in lines.Select(l => l.Subscription).Distinct())
+            SubscriptionLetter(userId, added.Id, added.ParentId == null ? "EcommerceSubscriptionAddedLetter" : "EcommerceAddonAddedLetter",
+                added.ParentId == null ? "New subscription" : "New addon");
     }
 
     public EcInvoiceExtended[] GetSubscriptionNotPaidInvoices(int userId, int subscriptionId)
@@ -182,6 +185,13 @@ public partial class EcommerceController
                 });
         }
         _db.SaveChanges();
+        var items = string.Join("\r\n", lines.Select(l => $"{l.Name}: {l.Amount:0.00}"));
+        CustomerLetter(_db, _system, userId, "SettingsEcommerceEmailTemplateInvoices", $"Invoice {invoice.Id}: {total:0.00}", $"Invoice {invoice.Id}: {total:0.00}\r\n{items}",
+            new Dictionary<string, string?>
+            {
+                ["InvoiceId"] = invoice.Id.ToString(global::System.Globalization.CultureInfo.InvariantCulture), ["Amount"] = total.ToString("0.00", global::System.Globalization.CultureInfo.InvariantCulture),
+                ["Items"] = global::System.Net.WebUtility.HtmlEncode(items).Replace("\r\n", "<br/>"),
+            });
         return invoice;
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Net;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
 using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -9,26 +10,54 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
 /// <summary>
 /// A customer's subscriptions: reading them, their billing address and overridden prices, changes of quantity and
 /// price, cancelling and reactivating. A change that costs more raises an invoice left unpaid, as a new one does.
+/// The customer is told of a new subscription or addon, a cancellation, a new price and each invoice (<see cref="CustomerLetter"/>).
 /// </summary>
 public partial class EcommerceController
 {
     private readonly IPackageController? _packages;
     private readonly IOrganizationController? _organizations;
     private readonly ITaskManager? _tasks;
+    private readonly ISystemController? _system;
 
     public EcommerceController(EnterpriseServerContext db, SecurityContext security, IPackageController packages, IOrganizationController organizations,
-        ITaskManager tasks, IBillingHosts billing) : this(db, security, billing)
+        ITaskManager tasks, IBillingHosts billing, ISystemController system) : this(db, security, billing)
     {
         _packages = packages;
         _organizations = organizations;
         _tasks = tasks;
+        _system = system;
+    }
+
+    /// <summary>
+    /// The store's letter to the customer from the mail template of the name that its owners set ([Username],
+    /// [FullName] and the values given, which the caller encodes), else the subject and text; a customer without an
+    /// address gets none.
+    /// </summary>
+    internal static void CustomerLetter(EnterpriseServerContext db, ISystemController? system, int userId, string template, string subject, string text,
+        Dictionary<string, string?> values)
+    {
+        var user = db.Users.Where(u => u.UserID == userId).Select(u => new { u.Username, u.Email, u.FirstName, u.LastName }).FirstOrDefault();
+        if (system == null || string.IsNullOrWhiteSpace(user?.Email))
+            return;
+        values["Username"] = WebUtility.HtmlEncode(user.Username);
+        values["FullName"] = WebUtility.HtmlEncode($"{user.FirstName} {user.LastName}".Trim());
+        MailTemplateLetters.Send(db, system, userId, template, user.Email, values, subject, text, false);
+    }
+
+    private void SubscriptionLetter(int userId, int id, string template, string subject)
+    {
+        var caption = GetEcSubscriptionCaption(userId, id);
+        CustomerLetter(_db, _system, userId, template, $"{subject}: {caption}", $"{subject}: {caption}.",
+            new Dictionary<string, string?> { ["SubscriptionId"] = id.ToString(global::System.Globalization.CultureInfo.InvariantCulture), ["Subscription"] = WebUtility.HtmlEncode(caption) });
     }
 
     public DataTable GetSubscriptionsDataSource(int userId, int? parentId, bool canceled)
@@ -146,13 +175,16 @@ public partial class EcommerceController
                 throw new InvalidOperationException("The quantity of this subscription can't be changed.");
             _db.PackageAddons.First(a => a.PackageAddonID == row.PackageAddonId).Quantity = quantity.Value;
         }
-        if (subscription.PriceId != row.PriceId)
+        var termChanged = subscription.PriceId != row.PriceId;
+        if (termChanged)
             row.PriceId = SamePlanPrice(row, subscription.PriceId).PriceId;
         row.PaymentProfileId = subscription.PaymentProfileId;
         row.CustomerPo = subscription.CustomerPo;
         if (subscription.NextBillingAt != default)
             row.NextBillingAt = subscription.NextBillingAt;
         _db.SaveChanges();
+        if (termChanged)
+            SubscriptionLetter(row.UserId, row.Id, "EcommerceTermChangedLetter", "Subscription term changed");
         if (surcharge > 0)
             RaiseInvoice(row.UserId, row.ParentId ?? row.Id, new() { (row, $"{GetEcSubscriptionCaption(row.UserId, row.Id)} change", surcharge, row.NextBillingAt) }, DateTime.UtcNow);
     }
@@ -207,6 +239,7 @@ public partial class EcommerceController
         {
             row.CancelAtEndOfPeriod = true;
             _db.SaveChanges();
+            SubscriptionLetter(userId, id, "EcommerceSubscriptionCancelledLetter", "Subscription cancelled at the end of its period");
             return;
         }
         foreach (var s in _db.EcSubscriptions.Where(s => s.UserId == userId && (s.Id == id || s.ParentId == id) && s.CanceledAt == null))
@@ -215,6 +248,7 @@ public partial class EcommerceController
             s.CancelAtEndOfPeriod = false;
         }
         _db.SaveChanges();
+        SubscriptionLetter(userId, id, "EcommerceSubscriptionCancelledLetter", "Subscription cancelled");
     }
 
     /// <summary>Back on a price of the same plan, billed from now to the chosen date: that part is invoiced, unpaid.</summary>

@@ -1329,10 +1329,25 @@ public partial class OrganizationController
         var account = _db.ExchangeAccounts.First(a => a.AccountID == row.AccountID);
         var settings = GetOrgSettings<OrganizationGeneralSettings>(row.ItemID, GeneralSettingsName);
         var to = !string.IsNullOrWhiteSpace(settings?.EmailAddressesToNotify) ? settings.EmailAddressesToNotify : account.AlternateEmailAddress;
-        var sent = SendMail(to, $"User verification {(isSuccess ? "succeeded" : "failed")}",
-            $"The verification of {account.DisplayName} ({account.UserPrincipalName}) {(isSuccess ? "succeeded" : "failed")} at {DateTime.UtcNow:u}.");
+        var outcome = isSuccess ? "succeeded" : "failed";
+        var sent = AccountLetter(row.ItemID, account, "UserVerificationNotificationLetter", to, $"User verification {outcome}",
+            $"The verification of {account.DisplayName} ({account.UserPrincipalName}) {outcome} at {DateTime.UtcNow:u}.", new() { ["Status"] = outcome });
         if (sent < 0)
             throw new InvalidOperationException($"The verification notice was not sent ({sent}).");
+    }
+
+    /// <summary>
+    /// A letter about the account from the mail template of the name that the owners of the organization's space set
+    /// ([DisplayName], [UserPrincipalName] and the values given), else the subject and text; its SMTP result.
+    /// </summary>
+    private int AccountLetter(int itemId, ExchangeAccountsEntity account, string template, string? to, string subject, string text, Dictionary<string, string?> values)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return ErrorInvalidData;
+        values["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? "");
+        values["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? "");
+        var owner = Scheduling.Scheduler.OwnerOf(_db, _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID ?? 0).FirstOrDefault()) ?? 0;
+        return Users.MailTemplateLetters.Send(_db, _system, owner, template, to, values, subject, text, false);
     }
 
     public void DeleteUserVerificationAccessToken(Guid accessToken)

@@ -1403,7 +1403,10 @@ public partial class OrganizationController
         return 0;
     }
 
-    /// <summary>Sets the user's password at the directory after the organization's policy check.</summary>
+    /// <summary>
+    /// Sets the user's password at the directory after the organization's policy check; where the organization's
+    /// password settings send a password change notification, the user is told (OrganizationUserPasswordChangeNotificationLetter).
+    /// </summary>
     public int SetUserPassword(int itemId, int accountId, string password)
     {
         var check = AccountForChange(itemId, accountId, out var account);
@@ -1411,7 +1414,7 @@ public partial class OrganizationController
             return check;
         if (!PasswordPolicyValidator.IsValid(PasswordPolicyOf(itemId), password, account.AccountName))
             return ErrorPasswordPolicy;
-        return InTask("SET_USER_PASSWORD", account.UserPrincipalName ?? "", () =>
+        var result = InTask("SET_USER_PASSWORD", account.UserPrincipalName ?? "", () =>
         {
             if (!account.IsO365Account)
                 OrgProxy(FindOrgItem(itemId)!).SetUserPassword(OrgId(itemId), account.AccountName, password);
@@ -1421,6 +1424,11 @@ public partial class OrganizationController
             _db.ExchangeAccountPasswordResetState.Where(s => s.AccountID == accountId).ExecuteDelete();
             return 0;
         });
+        if (result == 0 && GetOrganizationPasswordSettings(itemId).SendPasswordChangeNotification)
+            AccountLetter(itemId, account, "OrganizationUserPasswordChangeNotificationLetter",
+                string.IsNullOrWhiteSpace(account.PrimaryEmailAddress) ? account.AlternateEmailAddress : account.PrimaryEmailAddress,
+                "Your password was changed", $"The password of {account.UserPrincipalName} was changed at {DateTime.UtcNow:u}.", new());
+        return result;
     }
 
     public int SetUserCountry(int itemId, int accountId, string country)

@@ -1,19 +1,27 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Provisioning
 {
     /// <summary>
     /// The work of the SCHEDULE_TASK_BACKUP kind: a full backup of the schedule's space with the parameters that the
     /// portal's Backup task editor saves, run inside the schedule's task so that its log shows there. Its kind's
-    /// TaskType names this class.
+    /// TaskType names this class. Its outcome goes to the schedule's notification groups, where it has any, in the
+    /// space owner's SettingsBackupReportEmailTemplate mail template ([BackupName], [Result]).
     /// </summary>
     public class BackupTask : Scheduler.IScheduleTaskWork
     {
@@ -25,10 +33,15 @@ namespace TalleRex.EnterpriseServer.Code.Provisioning
         public const string DeleteTempBackup = "DELETE_TEMP_BACKUP";
 
         private readonly IFullBackupController _backup;
+        private readonly EnterpriseServerContext _db;
+        private readonly ISystemController _system;
+        private readonly IUserController _users;
+        private readonly SecurityContext _security;
+        private readonly ITaskManager _tasks;
 
-        public BackupTask(IFullBackupController backup)
+        public BackupTask(IFullBackupController backup, EnterpriseServerContext db, ISystemController system, IUserController users, SecurityContext security, ITaskManager tasks)
         {
-            _backup = backup;
+            (_backup, _db, _system, _users, _security, _tasks) = (backup, db, system, users, security, tasks);
         }
 
         public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
@@ -48,8 +61,13 @@ namespace TalleRex.EnterpriseServer.Code.Provisioning
 
             var result = _backup.Backup(false, string.Empty, 0, schedule.PackageId, 0, 0, name, storePackageId,
                 Value(StorePackageFolder) ?? string.Empty, storeServerFolder, deleteTemp);
+            var outcome = result < 0 ? $"The backup of space {schedule.PackageId} failed: {BusinessErrorCodes.Localize(result)}" : $"The backup {name} of space {schedule.PackageId} was made.";
+            if (schedule.NotificationGroupIds?.Length > 0)
+                ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, null, "SettingsBackupReportEmailTemplate", result < 0 ? "Backup failed" : "Backup made",
+                    $"<p>{WebUtility.HtmlEncode(outcome)}</p>",
+                    new Dictionary<string, string> { ["BackupName"] = WebUtility.HtmlEncode(name), ["Result"] = WebUtility.HtmlEncode(outcome) });
             if (result < 0)
-                throw new InvalidOperationException($"The backup of space {schedule.PackageId} failed: {BusinessErrorCodes.Localize(result)}");
+                throw new InvalidOperationException(outcome);
             return Task.CompletedTask;
         }
     }

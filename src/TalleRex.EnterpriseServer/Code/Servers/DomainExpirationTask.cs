@@ -13,12 +13,14 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.DNS;
+using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.Servers;
 
@@ -140,13 +142,32 @@ public class DomainExpirationTask : Scheduler.IScheduleTaskWork
         if (schedule.Flag("INCLUDE_DOMAINS_WITH_INCORRECT_MX_RECORDS"))
             sections.Add(("Domains with incorrect MX records", wrongMx));
         _tasks.WriteInfo(Scheduler.Source, TaskId, schedule.ScheduleName, string.Join("; ", sections.Select(s => $"{s.Title}: {s.Items.Count}")));
-        if (!schedule.Flag("ENABLE_NOTIFICATION") || sections.All(s => s.Items.Count == 0))
+        if (!schedule.Flag("ENABLE_NOTIFICATION"))
             return;
 
+        // An organization whose general settings override the domain expiration notification gets its space's expiring domains at that address.
+        var organizations = (from i in _db.ServiceItems join o in _db.ExchangeOrganizations on i.ItemID equals o.ItemID
+                             where packages.Contains(i.PackageID ?? 0) select new { i.ItemID, i.ItemName, i.PackageID }).ToList();
+        foreach (var org in organizations)
+        {
+            var settings = OrganizationController.GetOrgSettings<OrganizationGeneralSettings>(_db, org.ItemID, OrganizationController.GeneralSettingsName);
+            var own = expiring.Where(f => f.Domain.PackageID == org.PackageID).ToList();
+            if (settings is { OverrideNotifyDomainExpirationNotification: true, OverrideNotifyDomainExpirationNotificationEmail.Length: > 0 } && own.Count > 0)
+                Letter(schedule, settings.OverrideNotifyDomainExpirationNotificationEmail, "DomainExpirationLetterCustomerLevel", $"Domain expiration report of {org.ItemName}",
+                    [(sections[0].Title, own)]);
+        }
+        if (sections.All(s => s.Items.Count == 0))
+            return;
+        Letter(schedule, schedule.Value("MAIL_TO"), "DomainExpirationLetter", "Domain expiration report", sections);
+    }
+
+    /// <summary>The letter of the sections' domains to the addresses ([Domains], [WebPortalUrl], [DaysBefore]).</summary>
+    private void Letter(ScheduleInfo schedule, string addresses, string template, string subject, List<(string Title, List<Finding> Items)> sections)
+    {
         var portal = schedule.Value("WEB_PORTAL_URL");
         var list = string.Concat(sections.Where(s => s.Items.Count > 0).Select(s =>
             $"<h3>{WebUtility.HtmlEncode(s.Title)}</h3><ul>{string.Concat(s.Items.Select(f => $"<li>{WebUtility.HtmlEncode(f.Domain.DomainName)}: {WebUtility.HtmlEncode(f.Note)}</li>"))}</ul>"));
-        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("MAIL_TO"), "DomainExpirationLetter", "Domain expiration report",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, addresses, template, subject,
             $"<p>Domains to look at:</p>{list}" + (string.IsNullOrEmpty(portal) ? "" : $"<p><a href=\"{WebUtility.HtmlEncode(portal)}\">{WebUtility.HtmlEncode(portal)}</a></p>"),
             new Dictionary<string, string> { ["Domains"] = list, ["WebPortalUrl"] = portal, ["DaysBefore"] = schedule.Number("DAYS_BEFORE").ToString(CultureInfo.InvariantCulture) });
     }

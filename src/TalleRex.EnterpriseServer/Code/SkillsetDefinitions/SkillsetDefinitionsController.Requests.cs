@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text.Json;
 using System.Threading.Tasks;
 using DocumentFormat.OpenXml;
@@ -13,6 +14,8 @@ using TalleRex.EnterpriseServer.Base.SkillsetDefinitions;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Documentation.Documents;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.TeamsChannelsDocuments;
 
 namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions;
@@ -43,6 +46,7 @@ public partial class SkillsetDefinitionsController
     public Task ApproveSkillsetUpdateRequest(int userId, int requestId, string comment, int decidedByPeerId, string decidedByName)
     {
         var row = Decide(userId, requestId, StatusApproved, comment, decidedByPeerId);
+        NotifyDecided(row);
         var identifier = PeerIdentifier(userId, row.PeerId);
         var definitions = _db.SkillsetDefinitions.Where(d => d.UserID == userId).Select(d => d.SkillsetDefinitionId).ToHashSet();
         foreach (var skill in ReadSkills(row.SkillsJson).Where(s => definitions.Contains(s.SkillsetDefinitionId)))
@@ -57,8 +61,9 @@ public partial class SkillsetDefinitionsController
 
     public Task RejectSkillsetUpdateRequest(int userId, int requestId, string comment, int decidedByPeerId, string decidedByName)
     {
-        Decide(userId, requestId, StatusRejected, comment, decidedByPeerId);
+        var row = Decide(userId, requestId, StatusRejected, comment, decidedByPeerId);
         _db.SaveChanges();
+        NotifyDecided(row);
         return Task.CompletedTask;
     }
 
@@ -93,7 +98,42 @@ public partial class SkillsetDefinitionsController
         };
         _db.SkillsetUpdateRequests.Add(row);
         _db.SaveChanges();
+        Notify(row, "SkillsetUpdateRequestNotificationForAuthorizersLetter", Authorizers(userId), $"Skillset update request of {CheckIn.CheckInData.FullName(peer)}");
         return row.Id;
+    }
+
+    /// <summary>The policy's authorizer peers' addresses, ';' apart.</summary>
+    private string Authorizers(int userId)
+    {
+        var ids = CheckIn.CheckInData.Ids(_users.GetUserSettings(userId, UserSettings.SKILLSET_UPDATE_POLICY)?[UserSettings.SKILLSET_UPDATE_AUTHORIZER_PEER] ?? "");
+        return string.Join(";", _db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
+    }
+
+    private void NotifyDecided(SkillsetUpdateRequestEntity row)
+    {
+        var peer = _db.Users.Where(u => u.UserID == row.PeerId).Select(u => u.Email).FirstOrDefault();
+        var word = row.Status.ToLowerInvariant();
+        Notify(row, "SkillsetUpdateRequestDecisionForPeerLetter", peer, $"Your skillset update request was {word}");
+        Notify(row, "SkillsetUpdateRequestApprovalStatusForAuthorizersLetter", Authorizers(row.UserId), $"A skillset update request was {word}");
+    }
+
+    /// <summary>
+    /// The request's letter from the account's mail template of the name ([PeerName], [Status], [Comment], [DecidedBy],
+    /// [RequestId]), else the subject and the request as text; no address, no letter.
+    /// </summary>
+    private void Notify(SkillsetUpdateRequestEntity row, string template, string? to, string subject)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return;
+        var people = _db.Users.Where(u => u.UserID == row.PeerId || u.UserID == row.DecidedByPeerId).ToList();
+        string Name(int? id) => people.FirstOrDefault(u => u.UserID == id) is { } u ? CheckIn.CheckInData.FullName(u) : "";
+        var values = new Dictionary<string, string?>
+        {
+            ["PeerName"] = WebUtility.HtmlEncode(Name(row.PeerId)), ["Status"] = row.Status, ["Comment"] = WebUtility.HtmlEncode(row.DecisionComment ?? ""),
+            ["DecidedBy"] = WebUtility.HtmlEncode(Name(row.DecidedByPeerId)), ["RequestId"] = row.Id.ToString(global::System.Globalization.CultureInfo.InvariantCulture),
+        };
+        MailTemplateLetters.Send(_db, _services.GetRequiredService<ISystemController>(), row.UserId, template, to, values, subject,
+            $"{subject}: request {row.Id} of {Name(row.PeerId)} is {row.Status.ToLowerInvariant()}." + (string.IsNullOrEmpty(row.DecisionComment) ? "" : $"\r\nComment: {row.DecisionComment}"), false);
     }
 
     private SkillsetUpdateRequestEntity Decide(int userId, int requestId, string status, string? comment, int decidedByPeerId)

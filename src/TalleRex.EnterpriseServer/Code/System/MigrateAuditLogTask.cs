@@ -1,15 +1,18 @@
 using System.Globalization;
 using System.IO;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Log;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.System;
 
@@ -19,9 +22,11 @@ namespace TalleRex.EnterpriseServer.Code.System;
 /// the cutover copies what came meanwhile and drops the main table in one transaction, and from then on
 /// <see cref="AuditLogDatabase"/> attaches the new database to every connection. The progress is the audit log
 /// migration state that the system settings page shows; a run stopped midway goes on from the last record copied,
-/// and once the move is done the schedule's _COMPLETED flag shows its panel's done notice.
+/// and once the move is done the schedule's _COMPLETED flag shows its panel's done notice. A move that fails is mailed
+/// to the schedule's notification groups, where it has any (DbMigrationFailedNotificationLetter, [Error]).
 /// </summary>
-public class MigrateAuditLogTask(EnterpriseServerContext db, SystemController system, ITaskManager tasks) : Scheduler.IScheduleTaskWork
+public class MigrateAuditLogTask(EnterpriseServerContext db, SystemController system, ITaskManager tasks, IUserController users, SecurityContext security)
+    : Scheduler.IScheduleTaskWork
 {
     public const string TaskId = "SCHEDULE_TASK_MIGRATE_AUDIT_LOG_SEPARATE_DB";
     public static readonly string[] Parameters = ["DB_SUFFIX=_AuditLog", "BATCH_SIZE:Integer=5000", "BATCH_PAUSE_MS:Integer=2000"];
@@ -91,6 +96,9 @@ public class MigrateAuditLogTask(EnterpriseServerContext db, SystemController sy
         {
             system.WriteValue(Settings, "LastErrorUtc", DateTime.UtcNow.ToString("O", CultureInfo.InvariantCulture));
             system.WriteValue(Settings, "LastErrorMessage", ex.Message);
+            if (schedule.NotificationGroupIds?.Length > 0)
+                ReportLetter.Send(db, system, users, security, tasks, schedule, null, "DbMigrationFailedNotificationLetter", "The audit log's move to its own database failed",
+                    $"<p>{WebUtility.HtmlEncode(ex.Message)}</p>", new Dictionary<string, string> { ["Error"] = WebUtility.HtmlEncode(ex.Message) });
             throw;
         }
     }

@@ -112,9 +112,14 @@ public partial class SystemController
         });
         _db.SaveChanges();
         var sender = _db.Users.Where(u => u.UserID == senderUserId).Select(u => u.Username).FirstOrDefault() ?? "";
-        return SendMail(null!, sentToEmail.Trim(), "Passwords shared with you",
-            $"<p>{WebUtility.HtmlEncode(sender)} shares {ids.Count} password(s) with you.</p><p><a href=\"{link}\">{link}</a></p>" +
-            $"<p>The link works until {expires:yyyy-MM-dd HH:mm} UTC.</p>", true, null!);
+        return Users.MailTemplateLetters.Send(_db, this, userId, "DocumentationsPasswordsListViewLetter", sentToEmail.Trim(),
+            new Dictionary<string, string?>
+            {
+                ["Sender"] = WebUtility.HtmlEncode(sender), ["Link"] = link, ["Count"] = ids.Count.ToString(CultureInfo.InvariantCulture),
+                ["ExpirationDate"] = expires.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
+            },
+            "Passwords shared with you", $"<p>{WebUtility.HtmlEncode(sender)} shares {ids.Count} password(s) with you.</p><p><a href=\"{link}\">{link}</a></p>" +
+            $"<p>The link works until {expires:yyyy-MM-dd HH:mm} UTC.</p>", true);
     }
 
     /// <summary>The quotas of the server administrator's package (the licence's quotas).</summary>

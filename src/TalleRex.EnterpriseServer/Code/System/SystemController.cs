@@ -175,11 +175,26 @@ public partial class SystemController : ISystemController
     public MaintenanceMode GetMaintenanceMode() =>
         Enum.TryParse<MaintenanceMode>(Value(MaintenanceSettingsName, "MaintenanceMode"), out var mode) ? mode : MaintenanceMode.Disabled;
 
+    /// <summary>
+    /// A change of the mode is mailed to the update dashboard's notification addresses (SettingsSystemGoesIntoMaintenanceModeLetter,
+    /// SettingsSystemGoesOutMaintenanceModeLetter).
+    /// </summary>
     public int SetMaintenanceMode(MaintenanceMode mode)
     {
         if (!_security.IsAdministrator)
             return ErrorNotAdministrator;
+        var changed = GetMaintenanceMode() != mode;
         WriteValue(MaintenanceSettingsName, "MaintenanceMode", ((int)mode).ToString(CultureInfo.InvariantCulture));
+        var to = Users.UserSettingsStore.Load(_db, DataBase.MigrationManager.AdministratorUserId, Base.Users.UserSettings.UPDATE_DASHBOARD)["EmailsNotification"];
+        if (changed && !string.IsNullOrWhiteSpace(to))
+        {
+            var on = mode == MaintenanceMode.Enabled;
+            var subject = on ? "The panel goes into maintenance mode" : "The panel leaves maintenance mode";
+            Users.MailTemplateLetters.Send(_db, this, DataBase.MigrationManager.AdministratorUserId,
+                on ? "SettingsSystemGoesIntoMaintenanceModeLetter" : "SettingsSystemGoesOutMaintenanceModeLetter", to,
+                new Dictionary<string, string?> { ["Date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) },
+                subject, $"{subject} at {DateTime.Now:yyyy-MM-dd HH:mm}.", false);
+        }
         return 0;
     }
 

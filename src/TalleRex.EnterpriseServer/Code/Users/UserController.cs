@@ -567,7 +567,7 @@ public partial class UserController : IUserController
         return depth;
     }
 
-    /// <summary>Sets a new password, which must meet the password policy the user is under.</summary>
+    /// <summary>Sets a new password, which must meet the password policy the user is under; a peer is told (PeerPasswordChangedLetter).</summary>
     public int ChangeUserPassword(int userId, string password)
     {
         _security.CheckUserAccess(_db, userId);
@@ -585,6 +585,8 @@ public partial class UserController : IUserController
         user.LoginLockedUtc = null;
         _db.SaveChanges();
         _taskManager.WriteInfo(AuditSource, "CHANGE_PASSWORD", user.Username, $"UserId: {userId}");
+        if (user.IsPeer && !string.IsNullOrEmpty(user.Email))
+            SendPeerTemplateLetter(user, "PeerPasswordChangedLetter", user.Email, PeerLetterValues(user, null));
         return 0;
     }
 

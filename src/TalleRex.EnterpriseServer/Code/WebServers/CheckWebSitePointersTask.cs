@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Code.Scheduling;
@@ -18,7 +20,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers;
 /// The work of the SCHEDULE_TASK_CHECK_WEBSITE_POINTERS kind (the check web site pointers panel): for each web site of
 /// USER_ID's spaces (the schedule's space's owner for none), each pointer's name is looked up in DNS (the external
 /// resolvers of the domain policy) and must answer the site's address: its dedicated IP, else what the site's own name
-/// answers. A pointer that doesn't is a warning and a line of the letter to MAIL_TO (else the notification groups).
+/// answers. A pointer that doesn't is a warning and a line of the letter to MAIL_TO (else the notification groups), the
+/// CheckWebSitePointersLetter mail template where the space's owner has one ([Pointers], [Username]).
 /// </summary>
 public class CheckWebSitePointersTask : Scheduler.IScheduleTaskWork
 {
@@ -31,10 +34,13 @@ public class CheckWebSitePointersTask : Scheduler.IScheduleTaskWork
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
+    private readonly SecurityContext _security;
 
-    public CheckWebSitePointersTask(EnterpriseServerContext db, IWebServerController web, IExternalDnsResolver dns, ISystemController system, IUserController users, ITaskManager tasks)
+    public CheckWebSitePointersTask(EnterpriseServerContext db, IWebServerController web, IExternalDnsResolver dns, ISystemController system, IUserController users, ITaskManager tasks,
+        SecurityContext security)
     {
         _db = db;
+        _security = security;
         _web = web;
         _dns = dns;
         _system = system;
@@ -70,8 +76,15 @@ public class CheckWebSitePointersTask : Scheduler.IScheduleTaskWork
         }
         _tasks.Write($"{checkedCount} web site pointer(s) of user {userId} checked, {problems.Count} not resolving to their site.");
         if (problems.Count > 0)
-            ScheduleTaskLetters.Send(_system, _users, _tasks, schedule, schedule.Value("MAIL_TO"), "Web site pointers that don't resolve to their site",
-                "These web site pointers don't resolve to their web site:\r\n" + string.Join("\r\n", problems.Select(p => "- " + p)));
+        {
+            var list = ReportLetter.List(problems, "These web site pointers don't resolve to their web site:");
+            ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("MAIL_TO"), "CheckWebSitePointersLetter",
+                "Web site pointers that don't resolve to their site", list, new Dictionary<string, string>
+                {
+                    ["Pointers"] = list,
+                    ["Username"] = WebUtility.HtmlEncode(_db.Users.Where(u => u.UserID == userId).Select(u => u.Username).FirstOrDefault() ?? ""),
+                });
+        }
     }
 
     /// <summary>The name's A records; none where the lookup gets no answer.</summary>

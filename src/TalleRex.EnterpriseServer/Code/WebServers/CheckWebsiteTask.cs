@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
@@ -18,7 +21,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers;
 /// The work of the SCHEDULE_TASK_CHECK_WEBSITE kind (the check web site panel): asks URL (with USERNAME and PASSWORD as
 /// basic credentials when given) and checks what the panel ticks: the response status is RESPONSE_STATUS, the page
 /// contains RESPONSE_CONTAIN, the page doesn't contain RESPONSE_DOESNT_CONTAIN. A failed check is a warning of the
-/// run and a letter to MAIL_TO (else the schedule's notification groups) naming each failure.
+/// run and a letter to MAIL_TO (else the schedule's notification groups) naming each failure: the
+/// CheckWebSiteAvailabilityLetter mail template where the space's owner has one ([Url], [Failures]).
 /// </summary>
 public class CheckWebsiteTask : Scheduler.IScheduleTaskWork
 {
@@ -29,12 +33,16 @@ public class CheckWebsiteTask : Scheduler.IScheduleTaskWork
         "USE_RESPONSE_DOESNT_CONTAIN:Boolean=false", "RESPONSE_DOESNT_CONTAIN", "URL", "USERNAME", "PASSWORD", "MAIL_TO",
     ];
 
+    private readonly EnterpriseServerContext _db;
+    private readonly SecurityContext _security;
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
 
-    public CheckWebsiteTask(ISystemController system, IUserController users, ITaskManager tasks)
+    public CheckWebsiteTask(EnterpriseServerContext db, SecurityContext security, ISystemController system, IUserController users, ITaskManager tasks)
     {
+        _db = db;
+        _security = security;
         _system = system;
         _users = users;
         _tasks = tasks;
@@ -76,8 +84,8 @@ public class CheckWebsiteTask : Scheduler.IScheduleTaskWork
         }
         foreach (var failure in failures)
             _tasks.WriteWarning(Scheduler.Source, TaskId, url, $"{url}: {failure}", $"SCHEDULE_ID={schedule.ScheduleId}");
-        ScheduleTaskLetters.Send(_system, _users, _tasks, schedule, schedule.Value("MAIL_TO"), $"Web site check failed: {url}",
-            $"The check of {url} (schedule {schedule.ScheduleName}) failed at {DateTime.Now:yyyy-MM-dd HH:mm}:\r\n"
-            + string.Join("\r\n", failures.ConvertAll(f => "- " + f)));
+        var list = ReportLetter.List(failures, $"The check of {url} (schedule {schedule.ScheduleName}) failed at {DateTime.Now:yyyy-MM-dd HH:mm}:");
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("MAIL_TO"), "CheckWebSiteAvailabilityLetter",
+            $"Web site check failed: {url}", list, new Dictionary<string, string> { ["Url"] = WebUtility.HtmlEncode(url), ["Failures"] = list });
     }
 }

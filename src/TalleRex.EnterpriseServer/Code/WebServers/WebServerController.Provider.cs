@@ -256,9 +256,27 @@ public partial class WebServerController
     {
         var item = DemandSite(siteId, true);
         var proxy = Proxy(item);
-        var result = InTask("INSTALL_WORDPRESS", item.ItemName!, () => proxy.InstallWordpress(SiteWithProvider(item, proxy), settings));
-        if (result != null && !result.IsSuccess)
-            throw new InvalidOperationException(string.Join(", ", result.ErrorCodes));
+        string? failure = null;
+        try
+        {
+            var result = InTask("INSTALL_WORDPRESS", item.ItemName!, () => proxy.InstallWordpress(SiteWithProvider(item, proxy), settings));
+            if (result != null && !result.IsSuccess)
+                failure = string.Join(", ", result.ErrorCodes);
+        }
+        catch (Exception ex)
+        {
+            failure = ex.Message;
+            throw;
+        }
+        finally
+        {
+            // The outcome goes to the space's owner and the account that owns it, each from its mail template.
+            var word = failure == null ? "installed" : "was not installed";
+            SiteLetter(item.PackageID ?? 0, false, failure == null ? "InstallWordpressSuccessLetter" : "InstallWordpressFailLetter", $"WordPress {word} on {item.ItemName}", item.ItemName!, failure ?? "");
+            SiteLetter(item.PackageID ?? 0, true, failure == null ? "InstallWordpressSuccessAdminLetter" : "InstallWordpressFailAdminLetter", $"WordPress {word} on {item.ItemName}", item.ItemName!, failure ?? "");
+        }
+        if (failure != null)
+            throw new InvalidOperationException(failure);
     }
 
     private string? ActivePhp(WebServerProxy proxy, WebSite site) =>
@@ -613,6 +631,10 @@ public partial class WebServerController
             row.Installed = false;
             _db.SaveChanges();
         }
+        var packageId = _db.ServiceItems.Where(i => i.ItemID == row.SiteID).Select(i => i.PackageID).FirstOrDefault() ?? 0;
+        var subject = $"Let's Encrypt certificate of {row.Hostname} {(renewed.IsSuccess ? "renewed" : "was not renewed")}";
+        SiteLetter(packageId, false, "LetsEncryptRenewalNotificationLetter", subject, row.Hostname ?? "", string.Join(", ", renewed.ErrorCodes));
+        SiteLetter(packageId, true, "LetsEncryptRenewalAdminNotificationLetter", subject, row.Hostname ?? "", string.Join(", ", renewed.ErrorCodes));
         return renewed;
     }
 

@@ -56,11 +56,13 @@ public partial class WebServerController : IWebServerController
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
     private readonly IServerController _servers;
+    private readonly System.ISystemController _system;
 
     public WebServerController(EnterpriseServerContext db, SecurityContext security, IPackageController packages,
-        IUserController users, ITaskManager tasks, IServerController servers)
+        IUserController users, ITaskManager tasks, IServerController servers, System.ISystemController system)
     {
         _servers = servers;
+        _system = system;
         _db = db;
         _security = security;
         _packages = packages;
@@ -292,12 +294,40 @@ public partial class WebServerController : IWebServerController
         return result;
     }
 
-    /// <summary>The same job as <see cref="AddWebSite"/>, its failure written to the task rather than answered.</summary>
+    /// <summary>
+    /// The same job as <see cref="AddWebSite"/>, its failure written to the task rather than answered; its outcome is
+    /// mailed to the space owner's owner (AddSiteSuccessAdminLetter, AddSiteFailAdminLetter).
+    /// </summary>
     public void AddWebSiteBackground(WebSiteAddSettings settings)
     {
         var result = AddWebSite(settings);
         if (!result.IsSuccess)
             _tasks.WriteWarning(TaskSource, "ADD", settings?.HostName ?? "", string.Join(", ", result.ErrorCodes), "");
+        var site = int.TryParse(result.AdditionalInfo, out var itemId) ? _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.ItemName).FirstOrDefault() : null;
+        var name = site ?? (settings?.HostName ?? "") + "." + _db.Domains.Where(d => d.DomainID == (settings == null ? 0 : settings.DomainId)).Select(d => d.DomainName).FirstOrDefault();
+        SiteLetter(settings?.PackageId ?? 0, true, result.IsSuccess ? "AddSiteSuccessAdminLetter" : "AddSiteFailAdminLetter",
+            result.IsSuccess ? $"Web site {name} created" : $"Web site {name} was not created", name.Trim('.'), string.Join(", ", result.ErrorCodes));
+    }
+
+    /// <summary>
+    /// The letter of a web site's job from the mail template of the name that the space owner's owners set ([SiteName],
+    /// [Username], [Errors]), to the space's owner, or with <paramref name="toAdmin"/> to the account that owns it; no
+    /// address, no letter.
+    /// </summary>
+    private void SiteLetter(int packageId, bool toAdmin, string template, string subject, string siteName, string errors)
+    {
+        var ownerId = Scheduling.Scheduler.OwnerOf(_db, packageId) ?? 0;
+        var owner = _db.Users.Where(u => u.UserID == ownerId).Select(u => new { u.Username, u.Email, u.OwnerID }).FirstOrDefault();
+        var to = toAdmin ? _db.Users.Where(u => u.UserID == owner!.OwnerID).Select(u => u.Email).FirstOrDefault() : owner?.Email;
+        if (owner == null || string.IsNullOrWhiteSpace(to))
+            return;
+        var values = new Dictionary<string, string?>
+        {
+            ["SiteName"] = global::System.Net.WebUtility.HtmlEncode(siteName), ["Username"] = global::System.Net.WebUtility.HtmlEncode(owner.Username),
+            ["Errors"] = global::System.Net.WebUtility.HtmlEncode(errors),
+        };
+        MailTemplateLetters.Send(_db, _system, ownerId, template, to, values, subject,
+            $"{subject} (space of {owner.Username})." + (string.IsNullOrEmpty(errors) ? "" : $"\r\n{errors}"), false);
     }
 
     private int AddSite(WebSiteAddSettings settings, out int itemId)

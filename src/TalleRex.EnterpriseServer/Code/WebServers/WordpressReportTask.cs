@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
@@ -18,7 +20,8 @@ namespace TalleRex.EnterpriseServer.Code.WebServers;
 /// The work of the SCHEDULE_TASK_WORDPRESS_REPORT kind (the WordPress report panel): the web sites of USER_ID's spaces
 /// (0: every site below the schedule's space) asked by their web service for their WordPress (version, the latest,
 /// plugins with an update); the sites that have one are listed in a letter to EMAIL_ADDRESS_TO_NOTIFY (else the
-/// notification groups). A site that can't be asked is a warning.
+/// notification groups), the WordpressReportLetter mail template where the space's owner has one ([Report], [SitesCount],
+/// [WordpressCount]). A site that can't be asked is a warning.
 /// </summary>
 public class WordpressReportTask : Scheduler.IScheduleTaskWork
 {
@@ -30,10 +33,12 @@ public class WordpressReportTask : Scheduler.IScheduleTaskWork
     private readonly ISystemController _system;
     private readonly IUserController _users;
     private readonly ITaskManager _tasks;
+    private readonly SecurityContext _security;
 
-    public WordpressReportTask(EnterpriseServerContext db, IWebServerController web, ISystemController system, IUserController users, ITaskManager tasks)
+    public WordpressReportTask(EnterpriseServerContext db, IWebServerController web, ISystemController system, IUserController users, ITaskManager tasks, SecurityContext security)
     {
         _db = db;
+        _security = security;
         _web = web;
         _system = system;
         _users = users;
@@ -68,10 +73,11 @@ public class WordpressReportTask : Scheduler.IScheduleTaskWork
             }
         }
         _tasks.Write($"{sites.Count} web site(s) asked, {found} with WordPress.");
-        ScheduleTaskLetters.Send(_system, _users, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "WordPress report",
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL_ADDRESS_TO_NOTIFY"), "WordpressReportLetter", "WordPress report",
             found == 0 ? $"<p>None of the {sites.Count} web site(s) runs WordPress.</p>"
                 : "<table border=\"1\"><tr><th>Web site</th><th>Owner</th><th>WordPress</th><th>Latest</th><th>PHP</th><th>Plugins</th><th>Plugins to update</th></tr>"
-                  + rows + "</table>", true);
+                  + rows + "</table>",
+            new Dictionary<string, string> { ["SitesCount"] = sites.Count.ToString(CultureInfo.InvariantCulture), ["WordpressCount"] = found.ToString(CultureInfo.InvariantCulture) });
         return Task.CompletedTask;
     }
 

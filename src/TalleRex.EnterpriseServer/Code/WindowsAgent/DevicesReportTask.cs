@@ -67,7 +67,9 @@ public class DevicesReportTask : Scheduler.IScheduleTaskWork
                 .Append(string.Concat(devices.Select(d => $"<tr><td>{E(d.FriendlyName is { Length: > 0 } f ? f : d.Name)}</td><td>{E(d.OperatingSystem)}</td><td>{E(d.AgentVersion)}</td><td>{E(d.LastHeartbeat)}</td></tr>")))
                 .Append("</table>");
         }
-        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL"), "DevicesReportLetter",
+        // The devices page's missing updates report is a one-off schedule of this kind (REMOVE_SCHEDULE_AFTER_EXECUTION, which the panel never stores).
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Value("EMAIL"),
+            schedule.Flag("REMOVE_SCHEDULE_AFTER_EXECUTION") ? "DevicesMissingUpdatesLetter" : "DevicesReportLetter",
             schedule.Value("SUBJECT") is { Length: > 0 } subject ? subject : "Devices report", body.ToString());
         return Task.CompletedTask;
     }

@@ -136,7 +136,9 @@ public partial class WindowsAgentController
                       ?? throw new InvalidOperationException($"No one asked for the logs of device {device.Name}.");
         request.UsedAtUtc = now;
         _db.SaveChanges();
-        Service<System.ISystemController>().SendMail(null!, request.Email, $"Logs of {device.Name}", $"<p>The logs of device {WebUtility.HtmlEncode(device.Name)} are attached.</p>", true,
+        Users.MailTemplateLetters.Send(_db, Service<System.ISystemController>(), OrgItemOwner(device.ItemID) ?? 0, "WinAgentLogs", request.Email,
+            new Dictionary<string, string?> { ["DeviceName"] = WebUtility.HtmlEncode(device.Name) },
+            $"Logs of {device.Name}", $"<p>The logs of device {WebUtility.HtmlEncode(device.Name)} are attached.</p>", true,
             [new Base.EmailAttachment { FileName = $"{device.Name}-logs.zip", Content = file ?? [], ContentType = "application/zip" }]);
     }
 

@@ -329,9 +329,11 @@ public partial class WindowsAgentController
         if (to.Count == 0)
             return;
         var names = needing.Select(a => WebUtility.HtmlEncode(Field(a.AdditionalData!, "Name", "DisplayName", "Title")?.ToString() ?? "an application")).Distinct();
-        var body = $"<p>Updates were installed on {WebUtility.HtmlEncode(device.FriendlyName is { Length: > 0 } f ? f : device.Name)} that need a restart to complete:</p>"
-                   + "<ul>" + string.Concat(names.Select(n => $"<li>{n}</li>")) + "</ul><p>Please restart the device when you can.</p>";
-        Service<ISystemController>().SendMail(null!, string.Join(";", to), "Your device needs a restart", body, true, null!);
+        var deviceName = WebUtility.HtmlEncode(device.FriendlyName is { Length: > 0 } f ? f : device.Name);
+        var list = "<ul>" + string.Concat(names.Select(n => $"<li>{n}</li>")) + "</ul>";
+        var body = $"<p>Updates were installed on {deviceName} that need a restart to complete:</p>" + list + "<p>Please restart the device when you can.</p>";
+        Users.MailTemplateLetters.Send(_db, Service<ISystemController>(), OrgItemOwner(device.ItemID) ?? 0, "DeviceAppsRebootNotificationDefaultTemplate", string.Join(";", to),
+            new Dictionary<string, string?> { ["DeviceName"] = deviceName, ["Applications"] = list }, "Your device needs a restart", body, true);
     }
 
     private static JToken? Field(IDictionary<string, JToken> data, params string[] names) =>

@@ -347,13 +347,16 @@ public partial class WindowsAgentController
         return Log.AuditLogController.Xlsx("Local users", LocalUsersReportHeader, LocalUsersReportLines(Devices().Where(d => d.ItemID == itemId)));
     }
 
-    /// <summary>The local users of every device that the caller reaches, mailed as a workbook.</summary>
+    /// <summary>The local users of every device that the caller reaches, mailed as a workbook (the caller's DevicesLocalUsersLetter mail template, [Count] the users).</summary>
     public void GenerateAllDevicesLocalUsersReportAndSendEmail(string emailToNotify)
     {
         if (string.IsNullOrWhiteSpace(emailToNotify))
             throw new ArgumentException("An address to send the report to is needed.", nameof(emailToNotify));
-        var file = Log.AuditLogController.Xlsx("Local users", LocalUsersReportHeader, LocalUsersReportLines(FilteredDevices(new DevicesFilter())));
-        Service<System.ISystemController>().SendMail(null!, emailToNotify, "Devices local users report", "<p>The local users of your devices are attached.</p>", true,
+        var lines = LocalUsersReportLines(FilteredDevices(new DevicesFilter())).ToList();
+        var file = Log.AuditLogController.Xlsx("Local users", LocalUsersReportHeader, lines);
+        Users.MailTemplateLetters.Send(_db, Service<System.ISystemController>(), _security.EffectiveUserId, "DevicesLocalUsersLetter", emailToNotify,
+            new Dictionary<string, string?> { ["Count"] = lines.Count.ToString(global::System.Globalization.CultureInfo.InvariantCulture) },
+            "Devices local users report", "<p>The local users of your devices are attached.</p>", true,
             [new Base.EmailAttachment { FileName = "DevicesLocalUsers.xlsx", Content = file, ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" }]);
     }
 

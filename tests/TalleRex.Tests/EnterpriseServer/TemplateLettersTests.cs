@@ -1,0 +1,71 @@
+using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.CheckIn;
+using TalleRex.EnterpriseServer.Base.MailTemplate;
+using TalleRex.EnterpriseServer.Base.System;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Users;
+
+namespace TalleRex.Tests.EnterpriseServer;
+
+/// <summary>
+/// Letters that page actions now send from their mail templates (issue 134): a time off request and its decision, the
+/// update dashboard's maintenance mode; caught by the test's own SMTP listener.
+/// </summary>
+public class TemplateLettersTests
+{
+    [Fact]
+    public async Task A_time_off_request_goes_to_the_authorizers_in_the_customers_template_and_its_decline_to_the_employee()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var s = CheckInServiceTests.Seed(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == s.Ann).Email = "ann@alpha.test";
+            context.Users.Single(u => u.UserID == s.Bob).Email = "bob@alpha.test";
+            context.SaveChanges();
+            var users = scope.ServiceProvider.GetRequiredService<IUserController>();
+            users.UpdateUserSettings(s.Alpha, new UserSettings { UserId = s.Alpha, SettingsName = UserSettings.CHECK_IN_POLICY, SettingsArray = [[UserSettings.CHECK_IN_POLICY_PTO_AUTHORIZERS, s.Bob.ToString()]] });
+            users.SetMailTemplate(s.Alpha, new MailTemplateItem { Name = "PtoRequestApprovalNotification", Subject = "Time off of [FullName] from [DateFrom]", TextBody = "[Reason]" });
+        }
+
+        var from = DateTime.Today.AddDays(10);
+        using (var scope = db.Scope(s.Ann, UserRole.User, s.Alpha, isPeer: true))
+            await CheckInServiceTests.CheckIn(scope).CreatePtoRequestAsync(new PtoRequest { DateFrom = from, DateTo = from.AddDays(2), Reason = "Trip" });
+        SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
+        var request = Assert.Single(run.Letters);
+        Assert.Equal(("bob@alpha.test", $"Time off of ann from {from:d}"), (request.To, request.Subject));
+        Assert.Contains("Trip", request.Body);
+
+        using (var scope = db.Scope(s.Bob, UserRole.User, s.Alpha, isPeer: true))
+        {
+            var id = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().PtoRequests.Single().Id;
+            await CheckInServiceTests.CheckIn(scope).DeclinePtoRequestsAsync([id]);
+        }
+        SpinWait.SpinUntil(() => run.Letters.Length > 2, 5000);
+        // No template of its own: the employee's letter goes out as written.
+        Assert.Contains(run.Letters, l => l.To == "ann@alpha.test" && l.Subject == "Your time off request was declined");
+    }
+
+    [Fact]
+    public void Maintenance_mode_turned_on_is_mailed_to_the_update_dashboards_addresses_once()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        using var scope = db.Scope(1);
+        var users = scope.ServiceProvider.GetRequiredService<IUserController>();
+        users.UpdateUserSettings(1, new UserSettings { UserId = 1, SettingsName = UserSettings.UPDATE_DASHBOARD, SettingsArray = [["EmailsNotification", "ops@tallerex.test"]] });
+        users.SetMailTemplate(1, new MailTemplateItem { Name = "SettingsSystemGoesIntoMaintenanceModeLetter", Subject = "Down since [Date]", HtmlBody = "<p>Back soon</p>" });
+        var system = scope.ServiceProvider.GetRequiredService<ISystemController>();
+
+        Assert.Equal(0, system.SetMaintenanceMode(MaintenanceMode.Enabled));
+        Assert.Equal(0, system.SetMaintenanceMode(MaintenanceMode.Enabled));
+        SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal("ops@tallerex.test", letter.To);
+        Assert.StartsWith($"Down since {DateTime.Now:yyyy-MM-dd}", letter.Subject);
+    }
+}
