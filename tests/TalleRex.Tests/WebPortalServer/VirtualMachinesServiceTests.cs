@@ -1,5 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualMachines;
+using TalleRex.Core.WebPortal.Server.Mapper;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base.Packages;
@@ -58,5 +60,23 @@ public class VirtualMachinesServiceTests
 		Assert.Equal("b", b.Id);
 		Assert.Equal([("", "Now"), ("c", "C")], b.Children.Select(s => (s.Id, s.Name)));
 		Assert.Empty(roots[1].Children);
+	}
+
+	[Fact]
+	public async Task A_machine_takes_its_templates_generation_as_the_hosts_number_and_the_hosts_number_reads_back()
+	{
+		var fakes = new OrganizationServiceFakes();
+		fakes.Table["CreateVirtualMachine"] = _ => new TalleRex.Providers.Base.ResultObjects.IntResult { IsSuccess = true, Value = 7 };
+		var service = Service(new UserInfo { UserId = 1, Username = "admin", Role = UserRole.Administrator }, fakes);
+		foreach (var generation in new[] { GenerationType.Generation1, GenerationType.Generation2 })
+			await service.CreateVirtualMachine(new CreateVirtualMachineModel
+			{
+				PackageId = 12, HostName = new() { Name = "web01", Domain = "example.com" }, AdminPassword = "P@ssw0rd!",
+				Template = new VirtualMachineTemplateUi { Generation = generation, CpuCores = 1, RamSize = 1024, HddSize = 20 },
+			});
+
+		var sent = fakes.Calls.Where(c => c.Name == "CreateVirtualMachine").Select(c => (VirtualMachine)c.Args[22]).ToList();
+		Assert.Equal([(1, false), (2, true)], sent.Select(v => (v.Generation, v.SecureBootEnabled)));
+		Assert.Equal(GenerationType.Generation2, WebMapper.ToVirtualMachineTemplateUi(new VirtualMachine { Generation = 2 })!.Generation);
 	}
 }
