@@ -400,6 +400,32 @@ public class VirtualizationServiceTests : IAsyncLifetime
     }
 
     [Fact]
+    public void A_custom_private_network_with_an_empty_format_gives_the_machine_its_address_and_shows_in_its_details()
+    {
+        using var db = new EsDatabase();
+        var (alpha, space, serviceId) = Seed(db);
+        using (var setup = db.Scope(1))
+        {
+            // The settings page's "Custom" choice: an empty format, the address and the mask typed in.
+            var context = setup.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.ServiceProperties.AddRange(
+                new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = "PrivateNetworkFormat", PropertyValue = "" },
+                new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = "PrivateIPAddress", PropertyValue = "10.20.0.0" },
+                new ServicePropertiesEntity { ServiceID = serviceId, PropertyName = "PrivateSubnetMask", PropertyValue = "255.255.255.0" });
+            context.SaveChanges();
+        }
+        Template(db, serviceId);
+        using var scope = db.Scope(alpha, UserRole.User);
+        var vps = Service(scope);
+        var web = Create(vps, space, "web01", vps.GetVmTemplatesByPackageId(space)[0]);
+
+        Assert.True(vps.AddVirtualMachinePrivateIPAddresses(web.Id, false, 0, ["10.20.0.7"]).IsSuccess);
+        Assert.False(vps.AddVirtualMachinePrivateIPAddresses(web.Id, false, 0, ["10.20.1.7"]).IsSuccess);
+        var details = vps.GetPrivateNetworkAdapterDetails(web.Id);
+        Assert.Equal(("10.20.0.0/255.255.255.0", "10.20.0.7"), (details.NetworkFormat, Assert.Single(details.IPAddresses).IPAddress));
+    }
+
+    [Fact]
     public async Task The_VM_templates_page_offers_the_Hyper_V_service_that_it_asks_for_as_VPS()
     {
         using var db = new EsDatabase();

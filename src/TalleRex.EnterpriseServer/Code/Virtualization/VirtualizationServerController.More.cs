@@ -46,6 +46,7 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
 
     private const string SettingPrivateNetworkFormat = "PrivateNetworkFormat";
     private const string SettingPrivateSubnetMask = "PrivateSubnetMask";
+    private const string SettingPrivateIPAddress = "PrivateIPAddress";
     private const string SettingPrivateGateway = "PrivateDefaultGateway";
     private const string SettingExportPath = "ExportedVpsPath";
     private const string SettingReplicaServerId = "ReplicaServerId";
@@ -674,7 +675,7 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
 
     private static NetworkAdapterDetails PrivateNetwork(Dictionary<string, string> settings, NetworkAdapterIPAddress[] addresses) => new()
     {
-        NetworkFormat = settings.GetValueOrDefault(SettingPrivateNetworkFormat) ?? "",
+        NetworkFormat = PrivateNetworkFormat(settings),
         SubnetMask = settings.GetValueOrDefault(SettingPrivateSubnetMask) ?? "",
         IsDHCP = false,
         IPAddresses = addresses,
@@ -706,7 +707,7 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         if (check < 0)
             return Fail<ResultObject>(check.ToString(CultureInfo.InvariantCulture));
         var settings = Os.ServiceSettings(_db, item.ServiceID ?? 0);
-        if (!TryParseNetwork(settings.GetValueOrDefault(SettingPrivateNetworkFormat), out var first, out var last))
+        if (!TryParseNetwork(PrivateNetworkFormat(settings), out var first, out var last))
             return Fail<ResultObject>(ErrorPrivateNetworkMissing);
         var spaceItems = _db.ServiceItems.Where(i => i.PackageID == item.PackageID).Select(i => i.ItemID).ToList();
         var taken = _db.PrivateIPAddresses.Where(a => spaceItems.Contains(a.ItemID)).Select(a => a.IPAddress).ToHashSet();
@@ -740,12 +741,19 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         return Ok();
     }
 
+    /// <summary>The service's private network (address/prefix): its format, or where that is empty ("Custom" on the
+    /// settings page) its private address and subnet mask.</summary>
+    private static string PrivateNetworkFormat(Dictionary<string, string> settings) =>
+        settings.GetValueOrDefault(SettingPrivateNetworkFormat) is { Length: > 0 } format ? format
+            : $"{settings.GetValueOrDefault(SettingPrivateIPAddress)}/{settings.GetValueOrDefault(SettingPrivateSubnetMask)}".Trim('/');
+
     private static bool TryParseNetwork(string? format, out long first, out long last)
     {
         first = last = 0;
         var parts = (format ?? "").Split('/');
         if (parts.Length != 2 || !IPAddress.TryParse(parts[0], out var ip) || ip.AddressFamily != global::System.Net.Sockets.AddressFamily.InterNetwork
-            || !int.TryParse(parts[1], out var prefix) || prefix is < 8 or > 30)
+            || !(int.TryParse(parts[1], out var prefix) || IPAddress.TryParse(parts[1], out var mask)
+                && (prefix = global::System.Numerics.BitOperations.PopCount((uint)ToNumber(mask))) > 0) || prefix is < 8 or > 30)
             return false;
         var size = 1L << (32 - prefix);
         first = ToNumber(ip) & ~(size - 1);
