@@ -88,20 +88,32 @@ public class DeviceDataAnswersTests
     }
 
     [Fact]
-    public void The_device_page_shows_its_telemetry_tabs_where_the_device_s_profile_turns_telemetry_on()
+    public void The_device_page_shows_the_tabs_that_the_device_s_profile_the_IP_geolocation_policy_and_the_plan_turn_on()
     {
         using var db = new EsDatabase();
         var (orgs, id, _) = Device(db);
+        static bool[] Tabs(DeviceInfo d) => [d.TelemetryEnabled, d.GeolocationEnabled, d.WarrantyInfoEnabled, d.IntuneDeviceOwnershipEnabled, d.GeolocationApiEnabled, d.DeviceBackupReportEnabled];
         using (var page = db.Scope(orgs.CustomerId, UserRole.User))
-            Assert.False(Service(page).GetDeviceById(id, false).TelemetryEnabled);
+            Assert.All(Tabs(Service(page).GetDeviceById(id, false)), Assert.False);
         using (var admin = db.Scope(1))
         {
             var profile = Service(admin).GetWinAgentSettingsDefault();
-            profile[WinAgentSettingsKey.TelemetryEnabled].BoolValue = true;
+            foreach (var key in new[] { WinAgentSettingsKey.TelemetryEnabled, WinAgentSettingsKey.GeolocationEnabled, WinAgentSettingsKey.WarrantyInfoEnabled, WinAgentSettingsKey.IntuneDeviceOwnershipEnabled })
+                profile[key].BoolValue = true;
             Service(admin).CreateOrUpdateWinAgentSettings(profile);
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.UserSettings.AddRange(
+                new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.IP_GEOLOCATION_POLICY, PropertyName = UserSettings.IP_GEOLOCATION_POLICY_ENABLE_API, PropertyValue = "True" },
+                new UserSettingsEntity { UserID = 1, SettingsName = UserSettings.IP_GEOLOCATION_POLICY, PropertyName = UserSettings.IP_GEOLOCATION_POLICY_API_KEY, PropertyValue = "key" });
+            var quota = context.Quotas.Single(q => q.QuotaName == "HostedSolution.DeviceBackupReportEnabled");
+            var space = context.Packages.Single(p => p.UserID == orgs.CustomerId);
+            space.OverrideQuotas = true;
+            context.PackageResources.Add(new PackageResourcesEntity { PackageID = space.PackageID, GroupID = quota.GroupID });
+            context.PackageQuotas.Add(new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = quota.QuotaID, QuotaValue = 1 });
+            context.SaveChanges();
         }
         using (var page = db.Scope(orgs.CustomerId, UserRole.User))
-            Assert.True(Service(page).GetDeviceById(id, false).TelemetryEnabled);
+            Assert.All(Tabs(Service(page).GetDeviceById(id, false)), Assert.True);
     }
 
     [Fact]

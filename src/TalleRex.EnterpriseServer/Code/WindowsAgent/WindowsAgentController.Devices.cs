@@ -330,13 +330,25 @@ public partial class WindowsAgentController
 
     public bool IsDeviceDeletedInOrg(Guid guid, int orgItemId) => _db.Device.Any(d => d.Guid == guid && d.ItemID == orgItemId && d.Deleted);
 
-    /// <summary>The device's details for its page: the report, the applications that it listed and whether its profile turns telemetry on.</summary>
+    /// <summary>
+    /// The device's details for its page: the report, the applications that it listed, the tabs that its profile turns
+    /// on (telemetry, geolocation, warranty, Intune ownership), the IP geolocation policy and the plan's backup report quota.
+    /// </summary>
     public DeviceInfo GetDeviceById(int id, bool withInfo)
     {
         var device = AccessibleDevice(id);
         var info = DeviceRows(_db.Device.Where(d => d.ID == device.ID), withInfo).First();
         info.Applications = AppInfos(_db.Applications.Where(a => a.Device.Any(d => d.ID == device.ID)), device.ItemID).GetAwaiter().GetResult().ToArray();
-        info.TelemetryEnabled = Effective(DeviceProfileId(device), false).GetValue(nameof(WinAgentSettingsKey.TelemetryEnabled)).BoolValue == true;
+        var profile = Effective(DeviceProfileId(device), false);
+        bool On(string key) => profile.GetValue(key).BoolValue == true;
+        info.TelemetryEnabled = On(nameof(WinAgentSettingsKey.TelemetryEnabled));
+        info.GeolocationEnabled = On(nameof(WinAgentSettingsKey.GeolocationEnabled));
+        info.WarrantyInfoEnabled = On(nameof(WinAgentSettingsKey.WarrantyInfoEnabled));
+        info.IntuneDeviceOwnershipEnabled = On(nameof(WinAgentSettingsKey.IntuneDeviceOwnershipEnabled));
+        info.GeolocationApiEnabled = Service<Servers.IServerController>().CheckIfIpGeolocationAPIEnabled();
+        var packageId = _db.ServiceItems.Where(i => i.ItemID == device.ItemID).Select(i => i.PackageID).FirstOrDefault();
+        info.DeviceBackupReportEnabled = packageId != null
+            && Service<Packages.IPackageController>().GetPackageQuota(packageId.Value, "HostedSolution.DeviceBackupReportEnabled") is { QuotaAllocatedValue: not 0 };
         return info;
     }
 
