@@ -2,20 +2,20 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent;
 
 /// <summary>
 /// One telemetry sample that a device's agent reports: CPU, memory, paging file, drives, GPU, Wi-Fi, disk queues and
-/// network adapters. Sizes are in Mb.
+/// network adapters. Sizes are in Mb. The agent leaves out an array that it has nothing for (a sample without drives).
 /// </summary>
 public class TelemetryInfo
 {
 	public int DeviceId { get; set; }
 	public DateTime Date { get; set; }
-	public CpuInfo[] Cpu { get; set; }
+	public CpuInfo[]? Cpu { get; set; }
 	public MemoryInfo Memory { get; set; }
 	public PagingFileInfo PagingFile { get; set; }
-	public DriveInfo[] Drive { get; set; }
-	public GpuInfo[] Gpu { get; set; }
+	public DriveInfo[]? Drive { get; set; }
+	public GpuInfo[]? Gpu { get; set; }
 	public WifiSignalInfo WifiSignal { get; set; }
-	public DiskQueueInfo[] DiskQueue { get; set; }
-	public NetworkInfo[] Network { get; set; }
+	public DiskQueueInfo[]? DiskQueue { get; set; }
+	public NetworkInfo[]? Network { get; set; }
 	public string Location { get; set; }
 
 	/// <summary>Memory totals in Mb; the drive and paging file types reuse this shape.</summary>

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Caching.Memory;
+using Newtonsoft.Json;
 using NodaTime;
 using TalleRex.Base.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices;
@@ -48,5 +49,48 @@ public class DevicesServiceTests
 
 		Assert.Equal("PC-01", (await service.GetDevice(guid, 1, 5, true)).Name);
 		Assert.Null(await service.GetDevice(Guid.NewGuid(), 1, 5, true));
+	}
+
+	private static DevicesService Service(OrganizationServiceFakes fakes) => new(fakes.Provider, null!,
+		new PackageContextService(fakes.Provider, new HttpContextAccessor { HttpContext = new DefaultHttpContext() }),
+		new CacheService(new MemoryCache(new MemoryCacheOptions())), SystemClock.Instance);
+
+	[Fact]
+	public async Task A_telemetry_sample_without_drives_draws_its_cpu()
+	{
+		// As the Enterprise Server keeps the agent's sample: the arrays it had nothing for are left out.
+		var fakes = new OrganizationServiceFakes().On("GetTelemetry", new[]
+		{
+			new TelemetryInfo { DeviceId = 4, Cpu = [new TelemetryInfo.CpuInfo { Name = "_Total", PercentUssage = 40 }], Memory = new() { TotalMb = 16384, InUseMb = 8192 } },
+		});
+
+		var sample = Assert.Single(await Service(fakes).GetTelemetryInfo(4, TelemetryPeriod.Every24Hours));
+
+		Assert.Equal(40, Assert.Single(sample.Cpu).PercentUssage);
+		Assert.Null(sample.Drive);
+	}
+
+	[Fact]
+	public async Task A_profile_saved_to_download_and_install_on_a_day_and_time_hands_them_on_and_reads_them_back()
+	{
+		WinAgentSettings saved = null!;
+		var fakes = new OrganizationServiceFakes().On("GetWinAgentSettingsDefault", new WinAgentSettings());
+		fakes.Table["CreateOrUpdateWinAgentSettings"] = args => { saved = (WinAgentSettings)args[0]; return 5; };
+		var service = Service(fakes);
+		var model = await service.GetSettingsModel(0, 0, 0);
+		model.WindowsUpdateSettings.Value = new WindowsUpdateSettingsUi
+		{
+			NoAutoUpdate = NoAutoUpdate.Enabled, AuOptions = WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall,
+			ScheduledInstallDay = WindowsUpdateDayOfWeenUi.Wednesday, ScheduledInstallTime = 3,
+		};
+
+		await service.SaveSingleDevice(0, model, null, null);
+
+		// The agent takes the key's JSON as it is kept: Windows' AUOptions 4 with its day and hour.
+		var kept = JsonConvert.DeserializeObject<WindowsUpdateSettings>(saved[WinAgentSettingsKey.WindowsUpdateSettings].Value)!;
+		Assert.Equal((4, 4, 3), ((int)kept.AuOptions!, (int)kept.ScheduledInstallDay!, kept.ScheduledInstallTime));
+		fakes.On("GetWinAgentSettings", saved);
+		var back = (await service.GetSettingsModel(5, 0, 0)).WindowsUpdateSettings.Value;
+		Assert.Equal((WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall, WindowsUpdateDayOfWeenUi.Wednesday, 3), (back.AuOptions, back.ScheduledInstallDay, back.ScheduledInstallTime));
 	}
 }
