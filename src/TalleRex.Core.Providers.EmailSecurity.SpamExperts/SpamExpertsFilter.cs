@@ -250,7 +250,7 @@ public class SpamExpertsFilter : HostingServiceProviderBase, IEmailSecurity
         if (frequency is EmailSecurityRecipientProtectionReportFrequencyEnum.None or EmailSecurityRecipientProtectionReportFrequencyEnum.NotSet)
         {
             var setting = ProviderSettings.GetInt("frequency");
-            frequency = setting > (int)EmailSecurityRecipientProtectionReportFrequencyEnum.NotSet
+            frequency = setting > (int)EmailSecurityRecipientProtectionReportFrequencyEnum.Disabled
                         && Enum.IsDefined(typeof(EmailSecurityRecipientProtectionReportFrequencyEnum), setting)
                 ? (EmailSecurityRecipientProtectionReportFrequencyEnum)setting
                 : EmailSecurityRecipientProtectionReportFrequencyEnum.Report_Enabled;

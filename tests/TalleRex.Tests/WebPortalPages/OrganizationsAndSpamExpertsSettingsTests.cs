@@ -38,7 +38,7 @@ public class OrganizationsAndSpamExpertsSettingsTests
 		spamExperts.WaitForAssertion(() => Assert.Contains(spamExperts.FindAll("input"), i => i.GetAttribute("value") == "spam.example.test"));
 		Assert.True(await spamExperts.InvokeAsync(() => spamExperts.Instance.UpdateSettings()));
 		var saved = Saved(fake, 1);
-		Assert.Equal(("https", "1", "En", "Pdf", "admin"), (saved["schema"], saved["frequency"], saved["language"], saved["format"], saved["user"]));
+		Assert.Equal(("https", "7", "En", "Pdf", "admin"), (saved["schema"], saved["frequency"], saved["language"], saved["format"], saved["user"]));
 	}
 
 	private static Dictionary<string, string> Saved(ControllerFake fake, int index) =>

@@ -70,4 +70,18 @@ public class UiEnumOrderMappingTests
 		Assert.Equal(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineRecipientType.DistributionGroup,
 			WebMapper.ToExchangeOnlineRecipientType(TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ExchangeOnlineRecipientTypeUi.DistributionList));
 	}
+
+	[Fact]
+	public void Protection_report_frequency_is_the_day_count_of_the_create_user_page_and_the_organizations_settings()
+	{
+		// The create-user page offers "1" (daily) and "7" (weekly); the provider gets the member of that day count.
+		static TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum Created(string days) =>
+			WebMapper.ToCreateUserTaskExecuteDataModel(new TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.CreateUser.OrgUserCreationModel { EmailProtectionReportFrequency = days })!.EmailProtectionReportFrequency;
+		Assert.Equal(TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum.DailyProtectionSummaryOnly, Created("1"));
+		Assert.Equal(TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly, Created("7"));
+
+		// The organization's settings page (Disabled 0, Daily 1, Weekly 7) reads the stored frequency by number.
+		Assert.Equal(TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings.EmailSecurityRecipientProtectionReportFrequency.Weekly,
+			WebMapper.ToOrganizationGeneralSettingsUi(new OrganizationGeneralSettings { EmailProtectionReportFrequency = TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly })!.EmailProtectionReportFrequency);
+	}
 }

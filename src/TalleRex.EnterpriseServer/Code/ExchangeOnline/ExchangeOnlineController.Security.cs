@@ -139,7 +139,7 @@ public partial class ExchangeOnlineController
                 if (proxy.GetUser(null, email!) == null)
                     proxy.AddEmail(name, domain, null!);
                 if (restoreDailyJournalEmailState && hadReport)
-                    proxy.EnableDailyRecipientProtectionReportWithServiceSettings(domain, email!, email!, default);
+                    proxy.EnableDailyRecipientProtectionReportWithServiceSettings(domain, email!, email!, EmailSecurityRecipientProtectionReportFrequencyEnum.None);
             }
             else
             {

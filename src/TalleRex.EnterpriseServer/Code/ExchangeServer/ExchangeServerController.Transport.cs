@@ -513,7 +513,7 @@ public partial class ExchangeServerController
                 if (proxy.GetUser(null, account.PrimaryEmailAddress!) == null)
                     proxy.AddEmail(name, domain, null!);
                 if (restoreDailyJournalEmailState && hadReport)
-                    proxy.EnableDailyRecipientProtectionReportWithServiceSettings(domain, account.PrimaryEmailAddress!, account.PrimaryEmailAddress!, default);
+                    proxy.EnableDailyRecipientProtectionReportWithServiceSettings(domain, account.PrimaryEmailAddress!, account.PrimaryEmailAddress!, EmailSecurityRecipientProtectionReportFrequencyEnum.None);
             }
             else
             {

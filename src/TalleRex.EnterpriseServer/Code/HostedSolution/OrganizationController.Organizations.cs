@@ -936,6 +936,13 @@ public partial class OrganizationController
                 _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.AccountName ?? "", ex.Message, "");
             }
         }
+        // The Exchange section's email security and protection report (at its frequency) go to the space's email security
+        // service, as the users list's actions send them; a refusal is logged.
+        var exchange = _services.GetRequiredService<ExchangeServer.IExchangeServerController>();
+        if ((data.EnableEmailSecurity ? exchange.SetEmailSecurity(data.ItemId, data.AccountId, true) : 0) is < 0 and var security)
+            _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? "", $"Email security: {security}", "");
+        if ((data.EnableDailyJournalEmail ? exchange.EnableDailyJournalEmail(data.ItemId, data.AccountId, data.EmailProtectionReportFrequency) : 0) is < 0 and var report)
+            _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? "", $"Protection report: {report}", "");
         // The third-party licences ticked on the page are taken on their connector connections; a refusal is logged.
         foreach (var selection in data.ThirdPartyLicenses ?? new List<ConnectorProvisionSelection>())
             foreach (var sku in selection.Skus)
