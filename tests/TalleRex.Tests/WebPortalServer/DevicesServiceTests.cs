@@ -80,7 +80,7 @@ public class DevicesServiceTests
 		var model = await service.GetSettingsModel(0, 0, 0);
 		model.WindowsUpdateSettings.Value = new WindowsUpdateSettingsUi
 		{
-			NoAutoUpdate = NoAutoUpdate.Enabled, AuOptions = WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall,
+			NoAutoUpdate = NoAutoUpdate.Disabled, AuOptions = WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall,
 			ScheduledInstallDay = WindowsUpdateDayOfWeenUi.Wednesday, ScheduledInstallTime = 3,
 		};
 
@@ -91,6 +91,7 @@ public class DevicesServiceTests
 		Assert.Equal((4, 4, 3), ((int)kept.AuOptions!, (int)kept.ScheduledInstallDay!, kept.ScheduledInstallTime));
 		fakes.On("GetWinAgentSettings", saved);
 		var back = (await service.GetSettingsModel(5, 0, 0)).WindowsUpdateSettings.Value;
-		Assert.Equal((WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall, WindowsUpdateDayOfWeenUi.Wednesday, 3), (back.AuOptions, back.ScheduledInstallDay, back.ScheduledInstallTime));
+		// Loaded as Enabled, which the page shows as the Disabled it was saved with.
+		Assert.Equal((NoAutoUpdate.Enabled, WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall, WindowsUpdateDayOfWeenUi.Wednesday, 3), (back.NoAutoUpdate, back.AuOptions, back.ScheduledInstallDay, back.ScheduledInstallTime));
 	}
 }

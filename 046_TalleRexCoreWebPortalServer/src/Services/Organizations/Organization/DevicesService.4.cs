@@ -16,8 +16,9 @@ public partial class DevicesService : IScopedService
             return null;
         }
 
-        // The agent's NoAutoUpdate flag is set to the negation of this value.
-        var isNoAutoUpdate = windowsUpdateSettingsUi.NoAutoUpdate.GetValueOrDefault() == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.NoAutoUpdate.Enabled;
+        // The page shows the update options for Disabled (automatic updates not turned off); the
+        // agent's NoAutoUpdate flag is set to the negation of this value.
+        var isNoAutoUpdate = windowsUpdateSettingsUi.NoAutoUpdate.GetValueOrDefault() == TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.NoAutoUpdate.Disabled;
 
         // The reboot defaults, off and 15 minutes, hold unless the scheduled-install option
         // replaces them below.
