@@ -760,13 +760,13 @@ namespace TalleRex.Base.Access
         [PeerPermAttribute(PeerPermGroup.OrgDevicesFunc, "Devices", "RebuildWmiRepository", PeerPermType.Bool)]
         DevicesRebuildWmiRepository = 294,
         /// <summary>
-        /// Appended with the next free values for the notification group components: the messaging
-        /// and notifications settings page, the site's system message groups and a reseller's
-        /// notification groups.
+        /// Appended with the next free values for the notification group components: the groups picker
+        /// and its wrapper on the report and scheduled task pages, which every account's notification
+        /// groups serve, and a reseller's notification groups.
         /// </summary>
-        [PeerPermAttribute(PeerPermGroup.Configuration, "settings", "messaging-and-notifications", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
+        [PeerPermAttribute(PeerPermGroup.Account, "settings", "messaging-and-notifications", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Settings_MessagingAndNotifications = 295,
-        [PeerPermAttribute(PeerPermGroup.Configuration, "SiteSystemMessageGroups", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        [PeerPermAttribute(PeerPermGroup.Account, "SiteSystemMessageGroups", "", PeerPermType.RoleAccessType, PeerPermContext.All)]
         SiteSystemMessageGroups = 296,
         [PeerPermAttribute(PeerPermGroup.Account, "NotificationGroups", "reseller", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         NotificationGroupReseller = 297,
@@ -776,7 +776,7 @@ namespace TalleRex.Base.Access
         /// </summary>
         [PeerPermAttribute(PeerPermGroup.Configuration, "settings", "auth-security-access", PeerPermType.RoleAccessType)]
         SettingsAuthSecurityAccess = 298,
-        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "mailbox_plans", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "mailbox_plans", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PortalPermissions_Organizations_ExchangeOnline_ExchangeMailboxPlans = 299,
         /// <summary>
         /// Appended from 300 for the names the WebPortal server checks (menus, user tabs, dashboard
@@ -802,65 +802,65 @@ namespace TalleRex.Base.Access
         Documentation_Dashboard_Widgets_TopCustomersByTickets_View = 307,
         [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "top_tickets_by_type_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         Documentation_Dashboard_Widgets_TopTicketsByType_View = 308,
-        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "documentation_view", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "documentation_view", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Documentation_Dashboard_Widgets_Documentation_View = 309,
-        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "sentiment_grading_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
+        [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "sentiment_grading_view", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         Documentation_Dashboard_Widgets_SentimentGrading_View = 310,
         [PeerPermAttribute(PeerPermGroup.DashboardsWidgets, "Documentation_Dashboard_Widgets", "service_watch_view", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         Documentation_Dashboard_Widgets_ServiceWatch_View = 311,
-        [PeerPermAttribute(PeerPermGroup.Account, "EmailSecurity", "view", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Account, "EmailSecurity", "view", PeerPermType.Bool, PeerPermContext.All)]
         AT_View_email_security = 312,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "audit_log", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "audit_log", PeerPermType.RoleAccessType, PeerPermContext.All)]
         AuditLogAccess = 313,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "documents", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "documents", PeerPermType.RoleAccessType, PeerPermContext.All)]
         DocumentsAccess = 314,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "notes", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "notes", PeerPermType.RoleAccessType, PeerPermContext.All)]
         NotesAccess = 315,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "passwords", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "passwords", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PasswordsAccess = 316,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "photos", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "photos", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PhotosAccess = 317,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "personal_folder", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "personal_folder", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PersonalFolderAccess = 318,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "member_of", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "member_of", PeerPermType.RoleAccessType, PeerPermContext.All)]
         MemberOfAccess = 319,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "o365_licenses", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "o365_licenses", PeerPermType.RoleAccessType, PeerPermContext.All)]
         O365LicensesAccess = 320,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "entra_roles", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "entra_roles", PeerPermType.RoleAccessType, PeerPermContext.All)]
         EntraRolesAccess = 321,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "user_roles", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "user_roles", PeerPermType.RoleAccessType, PeerPermContext.All)]
         UserRolesAccess = 322,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "integrations", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "integrations", PeerPermType.RoleAccessType, PeerPermContext.All)]
         IntegrationsAccess = 323,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "app_deployment", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserTabs", "app_deployment", PeerPermType.RoleAccessType, PeerPermContext.All)]
         AppDeploymentAccess = 324,
         [PeerPermAttribute(PeerPermGroup.Configuration, "AzurePolicy", "general", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         AzurePolicy_General_Read = 325,
         [PeerPermAttribute(PeerPermGroup.Configuration, "Common", "global_full_access", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         Common_GlobalFullAccess = 326,
-        [PeerPermAttribute(PeerPermGroup.Org, "Connectors", "action_assign_license", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Connectors", "action_assign_license", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Connectors_ActionAssignLicense = 327,
-        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "system_get_registered_domain", PeerPermType.Bool, PeerPermContext.Admin)]
+        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "system_get_registered_domain", PeerPermType.Bool, PeerPermContext.All)]
         DomainRegistratorSystemGetRegisteredDomain = 328,
-        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "whois_own", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Web, "DomainRegistrar", "whois_own", PeerPermType.Bool, PeerPermContext.All)]
         DomainWhoisOwn = 329,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_view", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_view", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ECommerce_Subscriptions = 330,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Ecommerce = 331,
         [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "credit_management", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         Ecommerce_CreditManagement = 332,
-        [PeerPermAttribute(PeerPermGroup.Web, "SpaceDomains", "exchange_get_domain", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceDomains", "exchange_get_domain", PeerPermType.Bool, PeerPermContext.All)]
         ExchangeGetDomain = 333,
-        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "add_virtual_machine_networks", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "add_virtual_machine_networks", PeerPermType.RoleAccessType, PeerPermContext.All)]
         HostingSolution_AddVirtualMachineNetworks = 334,
-        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "assign_external_ip_address_to_virtual_machine", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "assign_external_ip_address_to_virtual_machine", PeerPermType.RoleAccessType, PeerPermContext.All)]
         HostingSolution_AssignExternalIPAddressToVirtualMachine = 335,
-        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "assign_private_ip_address_to_virtual_machine", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "assign_private_ip_address_to_virtual_machine", PeerPermType.RoleAccessType, PeerPermContext.All)]
         HostingSolution_AssignPrivateIPAddressToVirtualMachine = 336,
         [PeerPermAttribute(PeerPermGroup.HyperV, "HostingSolution", "detach_and_move_vm_to_another_area", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         HostingSolution_DetachAndMoveVmToAnotherArea = 337,
-        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationListView", "email_send", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationListView", "email_send", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ListViewEmailSend = 338,
         [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "lock", PeerPermType.Bool, PeerPermContext.Admin)]
         Lock = 339,
@@ -872,53 +872,53 @@ namespace TalleRex.Base.Access
         ManageTimeBackwards = 342,
         [PeerPermAttribute(PeerPermGroup.CheckIn, "CheckIn", "view_pto_request_list", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         PERM_VIEW_PTO_REQUEST_LIST = 343,
-        [PeerPermAttribute(PeerPermGroup.Account, "PeersLocations", "", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Account, "PeersLocations", "", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ManagePeerLocations = 344,
-        [PeerPermAttribute(PeerPermGroup.OrgDevices, "ManagedDevices", "azure_log_analytics", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "ManagedDevices", "azure_log_analytics", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         ManagedDevices_AzureLogAnalytics = 345,
-        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "active_users_read", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "active_users_read", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ORGANIZATION_ACTIVE_USERS_READ = 346,
-        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Organization", "application_access_read", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Organization", "application_access_read", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ORGANIZATION_APPLICATION_ACCESS_READ = 347,
-        [PeerPermAttribute(PeerPermGroup.OrgCloud, "Organization", "cloud_folders_read", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgCloud, "Organization", "cloud_folders_read", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ORGANIZATION_CLOUD_FOLDERS_READ = 348,
-        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "user_roles_manage", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "user_roles_manage", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ORGANIZATION_USER_ROLES_MANAGE = 349,
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "Organization", "use_rds_admin", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "Organization", "use_rds_admin", PeerPermType.Bool, PeerPermContext.All)]
         ORGANIZATION_USE_RDS_ADMIN = 350,
-        [PeerPermAttribute(PeerPermGroup.OrgAzure, "Organization", "azure_settings", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "Organization", "azure_settings", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ORG_AZURE_SETTINGS = 351,
-        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "view_connector_licenses", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "view_connector_licenses", PeerPermType.Bool, PeerPermContext.All)]
         Org_ViewConnectorLicensesInActiveUsers = 352,
-        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "view_user_roles", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "view_user_roles", PeerPermType.Bool, PeerPermContext.All)]
         Org_ViewUserRolesInActiveUsers = 353,
-        [PeerPermAttribute(PeerPermGroup.Org, "OrganizationADSync", "", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "OrganizationADSync", "", PeerPermType.RoleAccessType, PeerPermContext.All)]
         OrganizationADSyncView = 354,
         [PeerPermAttribute(PeerPermGroup.Org, "OrganizationUserRoleTemplate", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         OrganizationUserRoleTemplate = 355,
-        [PeerPermAttribute(PeerPermGroup.OrgDevices, "ActiveUsers", "device_app_management", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "ActiveUsers", "device_app_management", PeerPermType.Bool, PeerPermContext.All)]
         OrganizationUsersDeviceAppManagement = 356,
         [PeerPermAttribute(PeerPermGroup.Configuration, "StorageSpaceVolumes", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         PERM_STORAGE_SPACE_VOLUMES = 357,
-        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "pending", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "pending", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PamPending = 358,
-        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "result", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Documentation, "DocumentationPrivilegedAccessManagement", "result", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PamResult = 359,
-        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "user_requests_management", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "user_requests_management", PeerPermType.RoleAccessType, PeerPermContext.All)]
         UserPamRequestsManagement = 360,
-        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "view_audit_logs_user_requests", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Documentation, "PrivilegedAccessHistory", "view_audit_logs_user_requests", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ViewAuditLogsUserRequests = 361,
-        [PeerPermAttribute(PeerPermGroup.Account, "PeerPermissions", "", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Account, "PeerPermissions", "", PeerPermType.RoleAccessType, PeerPermContext.All)]
         PeerPermissions = 362,
-        [PeerPermAttribute(PeerPermGroup.Account, "PeerRoles", "assign_active_user_peers", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Account, "PeerRoles", "assign_active_user_peers", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Role_AssignActiveUserPeers = 363,
-        [PeerPermAttribute(PeerPermGroup.Account, "ScheduledTasks", "", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Account, "ScheduledTasks", "", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ScheduledTasks = 364,
-        [PeerPermAttribute(PeerPermGroup.Account, "RunningTasks", "view", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Account, "RunningTasks", "view", PeerPermType.RoleAccessType, PeerPermContext.All)]
         TasksRunningView = 365,
-        [PeerPermAttribute(PeerPermGroup.Org, "Security", "change_org_password", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Security", "change_org_password", PeerPermType.RoleAccessType, PeerPermContext.All)]
         SecuritySChangeOrgPassword = 366,
-        [PeerPermAttribute(PeerPermGroup.Org, "Security", "reset_org_password", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Security", "reset_org_password", PeerPermType.RoleAccessType, PeerPermContext.All)]
         SecuritySResetOrgPassword = 367,
         [PeerPermAttribute(PeerPermGroup.Configuration, "Server", "", PeerPermType.Bool, PeerPermContext.Admin)]
         Server = 368,
@@ -926,17 +926,17 @@ namespace TalleRex.Base.Access
         TenantAdminRelationships = 369,
         [PeerPermAttribute(PeerPermGroup.AdminAccount, "UserAccounts", "", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         UserAccounts = 370,
-        [PeerPermAttribute(PeerPermGroup.Org, "UserRoles", "view_action_users", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "UserRoles", "view_action_users", PeerPermType.RoleAccessType, PeerPermContext.All)]
         UserRoles_ViewActionUsers = 371,
         [PeerPermAttribute(PeerPermGroup.Account, "AutomationIntegration", "connector_management", PeerPermType.RoleAccessType)]
         User_AutomationConnectorManagement = 372,
         [PeerPermAttribute(PeerPermGroup.ConnectWise, "ConnectWise", "association_edition", PeerPermType.RoleAccessType)]
         User_ConnectWiseAssociationEdition = 373,
-        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_change_settings", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_change_settings", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Users_ActionChangeSettings = 374,
-        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_display_and_enable_organization_private_folders", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_display_and_enable_organization_private_folders", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Users_ActionDisplayAndEnableOrganizationPrivateFolders = 375,
-        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_set_signatures", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Users", "action_set_signatures", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Users_ActionSetSignatures = 376,
         [PeerPermAttribute(PeerPermGroup.OrgOffice, "MicrosoftOnline", "view", PeerPermType.RoleAccessType)]
         View = 377,
@@ -1014,15 +1014,15 @@ namespace TalleRex.Base.Access
         /// </summary>
         [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "edit_user", PeerPermType.RoleAccessType)]
         UsersEditUser = 406,
-        [PeerPermAttribute(PeerPermGroup.Org, "Reports", "send_organization_reports", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Reports", "send_organization_reports", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ReportsSendOrganizationReports = 407,
-        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_mailboxes", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgExchOnline, "SpaceExchangeServer", "eo_mailboxes", PeerPermType.RoleAccessType, PeerPermContext.All)]
         EoMailboxesView = 408,
-        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "organization_o365_licenses", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgOffice, "SpaceExchangeServer", "organization_o365_licenses", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Office365ServicesView = 409,
         [PeerPermAttribute(PeerPermGroup.Org, "ServiceLevels", "access", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ServiceLevelsView = 410,
-        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "user_roles_manage", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "Organization", "user_roles_manage", PeerPermType.RoleAccessType, PeerPermContext.All)]
         UserRolesView = 411,
         /// <summary>
         /// Named by the subscriptions pages: writing off a customer's balance (the billing admin menu, full access),
@@ -1036,40 +1036,40 @@ namespace TalleRex.Base.Access
         ViewAzureSubscriptions = 413,
         [PeerPermAttribute(PeerPermGroup.OrgAzure, "CloudAgreementEntitlements", "", PeerPermType.RoleAccessType)]
         ViewCloudAgreementEntitlements = 414,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool, PeerPermContext.AdminOrReseller)]
         OfflinePayment_Enable = 415,
         [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowOfflineMode", PeerPermType.Bool, PeerPermContext.Admin)]
         OfflinePayment_OfflineMode = 416,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowCommentPayment", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "rowCommentPayment", PeerPermType.Bool, PeerPermContext.All)]
         OfflinePayment_Comment = 417,
         /// <summary>Named by the device settings' cloud update summary: either grant lets it load the update figures.</summary>
-        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "update_general_settings", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "update_general_settings", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         OrganizationsUpdateOrganizationDeviceGeneralSettings = 418,
-        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "update_timezone_settings", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgDevices, "Devices", "update_timezone_settings", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         OrganizationsUpdateOrganizationDeviceTimezoneSettings = 419,
         /// <summary>Named by the user detail and peer panels of the organization's users: the peers shown beside a user.</summary>
-        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "integrate_phone_system", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "integrate_phone_system", PeerPermType.RoleAccessType, PeerPermContext.All)]
         IntegratePhoneSystem = 420,
-        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "o365_peer", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "o365_peer", PeerPermType.RoleAccessType, PeerPermContext.All)]
         o365Peer = 421,
         /// <summary>Named by the web sites list: a peer edits a site's settings only with Edit on it.</summary>
-        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "enable_auto_apply_edit_website_changes", PeerPermType.RoleAccessType, PeerPermContext.All)]
         WEB_EnableAutoApplyEditWebsiteChanges = 422,
         /// <summary>Named by the device applications' actions: Update on the device app groups adds applications to a group.</summary>
         [PeerPermAttribute(PeerPermGroup.Configuration, "DeviceAppGroups", "", PeerPermType.RoleAccessType, PeerPermContext.Admin)]
         DeviceAppGroups = 423,
         /// <summary>Named by the RDS collection editor's access (RdsCollectionEditAccess): sessions and the organization's users and groups offered, messages and shadowing, server power and the user experience tab, custom applications, setup instructions.</summary>
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_session_list", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_session_list", PeerPermType.RoleAccessType, PeerPermContext.All)]
         SESSION_LIST = 440,
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_message_send", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_message_send", PeerPermType.RoleAccessType, PeerPermContext.All)]
         MESSAGE_SEND = 441,
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_machine_restart", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_machine_restart", PeerPermType.RoleAccessType, PeerPermContext.AdminOrReseller)]
         MACHINE_RESTART = 442,
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_machine_list", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_machine_list", PeerPermType.RoleAccessType, PeerPermContext.All)]
         MACHINE_LIST = 443,
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_usergroup_user_show", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_usergroup_user_show", PeerPermType.RoleAccessType, PeerPermContext.All)]
         USERGROUP_USER_SHOW = 444,
-        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_user_profile_sharefolder_user_close", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgRDS, "SpaceExchangeServer", "rds_user_profile_sharefolder_user_close", PeerPermType.RoleAccessType, PeerPermContext.All)]
         USER_PROFILE_SHAREFOLDER_USER_CLOSE = 445,
         /// <summary>
         /// Named by the comments panel (the space statistics page's notes tab): reading, adding and deleting the
@@ -1077,7 +1077,7 @@ namespace TalleRex.Base.Access
         /// </summary>
         [PeerPermAttribute(PeerPermGroup.Account, "Note", "comments", PeerPermType.RoleAccessType)]
         Comments = 446,
-        [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "manage", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "manage", PeerPermType.RoleAccessType, PeerPermContext.All)]
         AzureAdDomainServices_Manage = 447,
         /// <summary>
         /// Named by the user's general settings form, which shows a user's migration options (the destination account
@@ -1086,29 +1086,29 @@ namespace TalleRex.Base.Access
         /// </summary>
         [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "bulk_exchange_settings", PeerPermType.RoleAccessType)]
         SpaceExchange_BulkExchangeSettings = 430,
-        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "user_migration", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "SpaceExchangeServer", "user_migration", PeerPermType.RoleAccessType, PeerPermContext.All)]
         SpaceExchange_UserMigration = 434,
         /// <summary>Named by the web site edit page: a peer edits a site with Read and Write on it, and deletes it with Delete and Execute too.</summary>
-        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "stop_start_restart_edit_delete", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Web, "SpaceWebSites", "stop_start_restart_edit_delete", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Websites_StopStartRestart_EditDelete = 448,
         /// <summary>
         /// Named by the subscription details tab, which offers each action with Read on it: the same switches of the
         /// "Ecommerce" page as the EcommerceSubscriptions* entries above (undoing a pending cancellation goes with the
         /// cancel switch).
         /// </summary>
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_change_term", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_change_term", PeerPermType.Bool, PeerPermContext.All)]
         EcommerceSubscriptionPriceChange = 449,
         [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_adjust", PeerPermType.Bool, PeerPermContext.Admin)]
         EcommerceSubscriptionAdjust = 450,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool, PeerPermContext.All)]
         EcommerceSubscriptionCancellation = 451,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_cancel", PeerPermType.Bool, PeerPermContext.All)]
         EcommerceSubscriptionCancellationDiscard = 452,
         [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_refund", PeerPermType.Bool, PeerPermContext.Admin)]
         EcommerceSubscriptionBalanceProcess = 453,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_offline_payment", PeerPermType.Bool, PeerPermContext.All)]
         EcommerceOfflinePayment = 454,
-        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_reactivate", PeerPermType.Bool)]
+        [PeerPermAttribute(PeerPermGroup.Subscriptions, "Ecommerce", "subscriptions_reactivate", PeerPermType.Bool, PeerPermContext.All)]
         EcommerceSubscriptionReactivation = 455,
     }
 }

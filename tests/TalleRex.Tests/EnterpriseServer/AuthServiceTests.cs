@@ -79,6 +79,7 @@ public class AuthServiceTests
         Assert.Equal("admin", signIns.Principal!.Identity!.Name);
         Assert.Equal("1", signIns.Principal.FindFirst("userid")!.Value);
         Assert.Equal(nameof(UserRoleUi.Administrator), signIns.Principal.FindFirst(ClaimTypes.Role)!.Value);
+        Assert.Equal("1", signIns.Principal.FindFirst("accounttype")!.Value);
     }
 
     [Fact]

@@ -128,5 +128,29 @@ public class UserPeersServiceTests
         }
     }
 
+    [Fact]
+    public async Task A_customers_notification_group_takes_the_global_administrator_that_its_picker_offers_and_nothing_more_of_it()
+    {
+        using var db = new EsDatabase();
+        var (a, b) = Customers(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            var admin = context.Users.Single(u => u.UserID == 1);
+            (admin.Email, admin.Address) = ("admin@example.test", "1 Main St");
+            context.SaveChanges();
+        }
+
+        using var customer = db.Scope(a, UserRole.User);
+        var (proxies, authorized) = Portal(customer);
+        var picker = await new PeersController(proxies, new Keys<PeersController>(), null!, authorized, null!).GetPeersAll(a, addServerAdmin: true);
+        Assert.Equal((1, "admin@example.test"), (picker[0].UserId, picker[0].Email));
+        Assert.Null((await proxies.Users.GetUserByIdAsync(1)).Address);
+        await Assert.ThrowsAnyAsync<Exception>(() => proxies.Users.GetUserByIdAsync(b));
+
+        var id = await proxies.Users.AddNotificationGroupAsync(new NotificationGroupInfo { UserId = a, Name = "Ops", Recipients = [new() { Id = 1 }, new() { Id = b }] });
+        Assert.Equal(1, Assert.Single((await proxies.Users.GetNotificationGroupAsync(id)).Recipients).Id);
+    }
+
     private const int UserController_ErrorUserAlreadyExists = TalleRex.EnterpriseServer.Code.Users.UserController.ErrorUserAlreadyExists;
 }

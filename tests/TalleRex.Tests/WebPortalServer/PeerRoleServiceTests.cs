@@ -70,6 +70,17 @@ public class PeerRoleServiceTests
 	}
 
 	[Fact]
+	public async Task The_pages_that_customers_are_offered_answer_them_and_the_administrators_and_resellers_pages_stay_shut()
+	{
+		// The customer's master account: full access within what its account type is offered.
+		var customer = new UserInfo { UserId = 31, Role = UserRole.User };
+		Assert.Equal(RoleAccessTypeUi.Full, await Service(customer).GetPermAccess(customer, PeerPerm.TasksRunningView));
+		Assert.Equal(RoleAccessTypeUi.Full, await Service(customer).GetPermAccess(customer, PeerPerm.PeerPermissions));
+		Assert.Equal(RoleAccessTypeUi.None, await Service(customer).GetPermAccess(customer, PeerPerm.ManagedDevices_AzureLogAnalytics));
+		Assert.Equal(RoleAccessTypeUi.None, await Service(customer).GetPermAccess(customer, PeerPerm.Server));
+	}
+
+	[Fact]
 	public async Task System_roles_are_held_by_non_peers_and_by_peers_with_a_system_role_and_admin_ones_only_by_administrators()
 	{
 		Assert.True(await Service().HasSystemRole(new UserInfo { UserId = 30, Role = UserRole.Reseller }));

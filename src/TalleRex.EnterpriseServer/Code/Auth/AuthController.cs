@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using TalleRex.Base.Access;
 using TalleRex.EnterpriseServer.Base.Auth;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Tasks;
@@ -326,8 +327,18 @@ public partial class AuthController : IAuthController
             IsPeer = user.IsPeer,
             PeerRoleId = peerRoleId,
             EffectivePeerRoleId = peerRoleId,
+            AccountType = (int)AccountTypeOf(user),
             Permissions = GetPermissions(peerRoleId)
         };
+    }
+
+    /// <summary>The account type that the portal reads from the sign-in: a peer's is its own role's or its owner's, the lesser (a customer's without an owner).</summary>
+    private PeerPermContext AccountTypeOf(UsersEntity user)
+    {
+        if (!user.IsPeer)
+            return AccountTypes.Of((UserRole)user.RoleID);
+        var ownerRole = _db.Users.Where(u => u.UserID == user.OwnerID).Select(u => (int?)u.RoleID).FirstOrDefault();
+        return ownerRole == null ? PeerPermContext.Customer : AccountTypes.OfPeer((UserRole)user.RoleID, (UserRole)ownerRole.Value);
     }
 
     /// <summary>The pages of the user's peer role with their access; a user without a role has no page limits.</summary>

@@ -237,7 +237,7 @@ public partial class UserController
         row.User.Clear();
         foreach (var user in await _db.Users.Where(u => ids.Contains(u.UserID)).ToListAsync())
         {
-            if (_security.CanAccessUser(_db, user.UserID))
+            if (_security.CanAccessUser(_db, user.UserID) || IsRecipientOnly(user.UserID))
                 row.User.Add(user);
         }
     }

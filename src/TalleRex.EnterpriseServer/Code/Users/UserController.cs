@@ -60,14 +60,26 @@ public partial class UserController : IUserController
 
     public bool HasAccessToUser(int userId) => _security.CanAccessUser(_db, userId);
 
+    /// <summary>
+    /// The user's record. The portal offers the global administrator to every account as a recipient (the peers
+    /// picker of the notification groups, which reads it here): a signed-in caller that may not reach it gets its
+    /// name and e-mail alone.
+    /// </summary>
     public UserInfo GetUserById(int userId)
     {
         var user = _db.Users.AsNoTracking().FirstOrDefault(u => u.UserID == userId);
         if (user == null)
             return null;
+        if (IsRecipientOnly(userId))
+            return new UserInfo { UserId = user.UserID, EffectiveUserId = user.UserID, RoleId = user.RoleID, StatusId = user.StatusID,
+                Username = user.Username, FirstName = user.FirstName, LastName = user.LastName, Email = user.Email };
         _security.CheckUserAccess(_db, userId);
         return user.ToUserInfo();
     }
+
+    /// <summary>The global administrator, for a signed-in caller that reaches it only as the recipient that every account may choose.</summary>
+    private bool IsRecipientOnly(int userId) =>
+        userId == DataBase.MigrationManager.AdministratorUserId && _security.IsAuthenticated && !_security.CanAccessUser(_db, userId);
 
     public TinyUser GetTinyUser(int userId)
     {

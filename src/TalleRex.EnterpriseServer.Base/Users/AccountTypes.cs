@@ -1,14 +1,14 @@
 using System.Globalization;
 using TalleRex.Base.Access;
-using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.PeerRoles;
 
-namespace TalleRex.Core.WebPortal.Server.Helpers;
+namespace TalleRex.EnterpriseServer.Base.Users;
 
 /// <summary>
-/// Conversions between the user role and the account-type system permission context.
+/// Conversions between the user role and the account-type system permission context (the sign-in's
+/// <c>AccountType</c> and the portal servers' checks).
 /// </summary>
-internal static class AccountTypes
+public static class AccountTypes
 {
     /// <summary>
     /// The account type a user's own role maps to. Roles other than the two admin roles
