@@ -1012,7 +1012,7 @@ namespace TalleRex.Base.Access
         /// it shows. EoMailboxesView, Office365ServicesView, ServiceLevelsView and UserRolesView are the grants of those
         /// pages (eo_mailboxes, organization_o365_licenses, ServiceLevels access, user_roles_manage) under the list's names.
         /// </summary>
-        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "edit_user", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Org, "ActiveUsers", "edit_user", PeerPermType.RoleAccessType, PeerPermContext.All)]
         UsersEditUser = 406,
         [PeerPermAttribute(PeerPermGroup.Org, "Reports", "send_organization_reports", PeerPermType.RoleAccessType, PeerPermContext.All)]
         ReportsSendOrganizationReports = 407,
@@ -1075,7 +1075,7 @@ namespace TalleRex.Base.Access
         /// Named by the comments panel (the space statistics page's notes tab): reading, adding and deleting the
         /// item's comments; and by the organization's domain names page: the Entra domain services domain it marks.
         /// </summary>
-        [PeerPermAttribute(PeerPermGroup.Account, "Note", "comments", PeerPermType.RoleAccessType)]
+        [PeerPermAttribute(PeerPermGroup.Account, "Note", "comments", PeerPermType.RoleAccessType, PeerPermContext.All)]
         Comments = 446,
         [PeerPermAttribute(PeerPermGroup.OrgAzure, "OrganizationsAzureDomainService", "manage", PeerPermType.RoleAccessType, PeerPermContext.All)]
         AzureAdDomainServices_Manage = 447,
