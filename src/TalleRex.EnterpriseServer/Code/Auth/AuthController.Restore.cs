@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
@@ -70,8 +71,10 @@ public partial class AuthController
         SaveRestoreState(user, new RestoreState { S = "c", H = Sha256(code), E = DateTime.UtcNow.AddMinutes(minutes).Ticks });
         _db.SaveChanges();
 
-        _system.SendMail(null!, user.Email, "Password restore code",
-            $"Your password restore code is {code}. It is valid for {minutes} minutes.", false, null!);
+        MailTemplateLetters.Send(_db, _system, user.UserID, "PasswordReminderLetter", user.Email, new Dictionary<string, string?>
+        {
+            ["Username"] = user.Username, ["FirstName"] = user.FirstName, ["LastName"] = user.LastName, ["Email"] = user.Email, ["Code"] = code, ["Minutes"] = minutes.ToString(),
+        }, "Password restore code", $"Your password restore code is {code}. It is valid for {minutes} minutes.", false, null, user.HtmlMail ?? true);
         _tasks.WriteInfo(AuditSource, "SendPasswordRestoreCode", user.Username, $"A restore code was sent by e-mail (request from {ip}).");
         return new AuthResultBase<bool> { Result = true };
     }

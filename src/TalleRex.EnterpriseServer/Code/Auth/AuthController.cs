@@ -251,7 +251,10 @@ public partial class AuthController : IAuthController
         {
             var code = NewNumericCode();
             user.TwoFactorToken = $"{DateTime.UtcNow.AddMinutes(10).Ticks}:{Sha256(code)}";
-            _system.SendMail(null!, user.Email, "Your sign-in code", $"Your sign-in code is {code}. It is valid for 10 minutes.", false, null!);
+            MailTemplateLetters.Send(_db, _system, user.UserID, "PeerTwoFactorCodeLetter", user.Email, new Dictionary<string, string?>
+            {
+                ["Username"] = user.Username, ["FirstName"] = user.FirstName, ["LastName"] = user.LastName, ["Email"] = user.Email, ["Code"] = code, ["Minutes"] = "10",
+            }, "Your sign-in code", $"Your sign-in code is {code}. It is valid for 10 minutes.", false, null, user.HtmlMail ?? true);
             return new AuthResult { Result = AuthResultCode.TwoFactorRequired, TwoFactorProviders = [TwoFactorProvider.Email] };
         }
 

@@ -12,6 +12,8 @@ using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.Log;
+using TalleRex.EnterpriseServer.Code.System;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.CheckIn;
 
@@ -24,11 +26,30 @@ public class CheckInService : ICheckInService
 {
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;
+    private readonly ISystemController _system;
 
-    public CheckInService(EnterpriseServerContext db, SecurityContext security)
+    public CheckInService(EnterpriseServerContext db, SecurityContext security, ISystemController system)
     {
         _db = db;
         _security = security;
+        _system = system;
+    }
+
+    /// <summary>
+    /// Tells the check-in policy's notification recipients (addresses, ';' or ',' apart) that the account checked in or
+    /// out, through the mail template of that name (the owner chain of the account's organization).
+    /// </summary>
+    private void Notify(ExchangeAccountsEntity account, string template, string what, DateTimeOffset time)
+    {
+        var to = string.Join(";", (CheckInData.Policy(_db, _security)[UserSettings.CHECK_IN_POLICY_NOTIFICATION_RECIPIENTS] ?? "")
+            .Split([';', ','], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+        if (to.Length == 0)
+            return;
+        var name = account.DisplayName ?? account.UserPrincipalName;
+        MailTemplateLetters.Send(_db, _system, MailTemplateLetters.ItemOwner(_db, account.ItemID), template, to, new Dictionary<string, string?>
+        {
+            ["DisplayName"] = name, ["UserPrincipalName"] = account.UserPrincipalName, ["Email"] = account.PrimaryEmailAddress, ["Time"] = $"{time:yyyy-MM-dd HH:mm zzz}",
+        }, $"{name} {what}", $"{name} {what} at {time:yyyy-MM-dd HH:mm zzz}.", false);
     }
 
     public async Task<CheckInPeriod> GetTimeEntries(int? accountId, DateTimeOffset startDate, DateTimeOffset endDate)
@@ -121,12 +142,14 @@ public class CheckInService : ICheckInService
         }
 
         var links = CheckInData.Links(checkIn.Customers, checkIn.Tickets?.Select(t => t.ToString())).ToList();
+        var checkedIn = false;
         if (entry == null)
         {
             entry = new TimeEntriesEntity { AccountId = account.AccountID, Type = CheckInData.WorkEntry, StartDate = start, EditorId = _security.UserId, LastUpdated = now };
             _db.TimeEntries.Add(entry);
             entry.TimeEntryPoints.Add(NewPoint(TimeEntryPointType.CheckIn, start, checkIn.Site, checkIn.Comment, checkIn.IpAddress, links));
             CheckInData.Track(_db, _security, account.AccountID, CheckInType.CheckInWasAdded, start, null, null, null, checkIn.Site, null, links);
+            checkedIn = true;
         }
         else if (checkIn.EditMode)
         {
@@ -169,6 +192,8 @@ public class CheckInService : ICheckInService
         entry.LastUpdated = now;
         entry.EditorId = _security.UserId;
         await _db.SaveChangesAsync();
+        if (checkedIn && !checkIn.EditMode)
+            Notify(account, "UserCheckedIn", "checked in", start);
         return CheckInData.ToModels(_db, [LoadEntry(entry.Id, tracked: false)]).Single();
     }
 
@@ -356,6 +381,7 @@ public class CheckInService : ICheckInService
         CheckInData.Track(_db, _security, account.AccountID, CheckInType.CheckOut, entry.StartDate, null,
             CheckInData.Worked(entry.TimeEntryPoints, time), last?.Site, last?.Site, null, null);
         await _db.SaveChangesAsync();
+        Notify(account, "UserCheckedOut", "checked out", time);
         return CheckInData.ToModels(_db, [LoadEntry(entry.Id, tracked: false)]).Single();
     }
 

@@ -9,6 +9,8 @@ using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 
+using TalleRex.EnterpriseServer.Code.Users;
+
 namespace TalleRex.EnterpriseServer.Code.Connectors;
 
 /// <summary>
@@ -53,7 +55,13 @@ public class ConnectorAuthHealthMonitorTask : Scheduler.IScheduleTaskWork
         }
         _tasks.Write($"{connections.Count} connections tested, {failed.Count} failed.");
         if (failed.Count > 0)
+        {
+            var letter = MailTemplateLetters.Compose(_db, Scheduler.OwnerOf(_db, schedule.PackageId) ?? 0, "ConnectorAuthHealthMonitorLetter", new Dictionary<string, string?>
+            {
+                ["Report"] = ReportLetter.List(failed), ["Count"] = failed.Count.ToString(), ["Total"] = connections.Count.ToString(),
+            }, "Connector sign-in failures", $"{failed.Count} of {connections.Count} connector connections failed their sign-in test:\r\n" + string.Join("\r\n", failed), false);
             ScheduleTaskLetters.Deliver(_system, _tasks, schedule, ScheduleTaskLetters.Recipients(_db, schedule, schedule.Value("NOTIFY_EMAIL"), ';', ','),
-                "Connector sign-in failures", $"{failed.Count} of {connections.Count} connector connections failed their sign-in test:\r\n" + string.Join("\r\n", failed));
+                letter.Subject, letter.Body, letter.IsHtml, null, letter.From);
+        }
     }
 }

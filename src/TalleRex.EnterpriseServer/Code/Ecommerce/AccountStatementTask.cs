@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Threading;
@@ -8,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.Ecommerce;
 
@@ -49,9 +51,12 @@ public class AccountStatementTask : Scheduler.IScheduleTaskWork
                     throw new InvalidOperationException($"user {s.UserId} has no e-mail address");
                 var caption = _store.GetEcSubscriptionCaption(s.UserId, s.Id);
                 var pdf = _store.GetAccountStatementPdf(s.UserId, s.Id);
-                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, to, $"Account statement {caption}",
-                    $"The account statement of subscription {caption} is attached.\r\nBalance: {_store.GetSubscriptionBalance(s.UserId, s.Id):0.00}",
-                    false, [new EmailAttachment { FileName = $"statement-{s.Id}.pdf", ContentType = "application/pdf", Content = pdf }]);
+                var balance = $"{_store.GetSubscriptionBalance(s.UserId, s.Id):0.00}";
+                var letter = MailTemplateLetters.Compose(_db, s.UserId, "AccountStatementLetter",
+                    new Dictionary<string, string?> { ["Subscription"] = caption, ["Balance"] = balance, ["Email"] = s.Email },
+                    $"Account statement {caption}", $"The account statement of subscription {caption} is attached.\r\nBalance: {balance}", false);
+                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, to, letter.Subject, letter.Body, letter.IsHtml,
+                    [new EmailAttachment { FileName = $"statement-{s.Id}.pdf", ContentType = "application/pdf", Content = pdf }], letter.From);
             }
             catch (Exception ex) when (ex is InvalidOperationException or ArgumentException or UnauthorizedAccessException)
             {

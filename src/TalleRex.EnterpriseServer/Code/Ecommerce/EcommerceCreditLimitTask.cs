@@ -52,15 +52,21 @@ public class EcommerceCreditLimitTask : Scheduler.IScheduleTaskWork
             var balance = _store.GetCurrentBalanceForUser(userId);
             if (balance <= limit)
                 continue;
-            var user = _db.Users.Where(u => u.UserID == userId).Select(u => new { u.Username, u.Email }).First();
+            var user = _db.Users.Where(u => u.UserID == userId).Select(u => new { u.Username, u.Email, u.FirstName, u.LastName }).First();
             var line = $"{user.Username}: balance {balance:0.00} over the credit limit {limit:0.00}";
             over.Add(line);
             _tasks.Write(line);
             if (string.IsNullOrWhiteSpace(user.Email))
                 _tasks.WriteWarning(Scheduler.Source, TaskId, user.Username, $"User {user.Username} has no e-mail address to be told of the credit limit.", "");
             else
-                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, user.Email, "Credit limit exceeded",
-                    $"Your balance of {balance:0.00} is over your credit limit of {limit:0.00}. Please pay your open invoices.");
+            {
+                var letter = MailTemplateLetters.Compose(_db, userId, "SettingsEcommerceEmailTemplateCreditLimitExceed", new Dictionary<string, string?>
+                {
+                    ["Username"] = user.Username, ["FirstName"] = user.FirstName, ["LastName"] = user.LastName, ["Email"] = user.Email,
+                    ["Balance"] = $"{balance:0.00}", ["CreditLimit"] = $"{limit:0.00}",
+                }, "Credit limit exceeded", $"Your balance of {balance:0.00} is over your credit limit of {limit:0.00}. Please pay your open invoices.", false);
+                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, user.Email, letter.Subject, letter.Body, letter.IsHtml, null, letter.From);
+            }
         }
         if (schedule.Flag("NOTIFY_ON_ADMIN") && over.Count > 0)
             ScheduleTaskLetters.Deliver(_system, _tasks, schedule, ScheduleTaskLetters.Recipients(_db, schedule, schedule.Value("ADMIN_EMAIL_ADDRESSES_TO_NOTIFY"), ';', ','),

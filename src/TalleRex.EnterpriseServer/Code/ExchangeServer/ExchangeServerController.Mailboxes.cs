@@ -399,7 +399,12 @@ public partial class ExchangeServerController
             return ErrorInvalidData;
         var body = GetMailboxSetupInstructions(itemId, accountId, false, true, signup, null!);
         var recipients = string.IsNullOrWhiteSpace(cc) ? to : $"{to};{cc}";
-        return _system.SendMail(null!, recipients, $"Mailbox setup: {account.PrimaryEmailAddress}", body, true, null!);
+        return Users.MailTemplateLetters.Send(_db, _system, Users.MailTemplateLetters.ItemOwner(_db, itemId), "ExchangeMailboxSetupLetter", recipients,
+            new Dictionary<string, string?>
+            {
+                ["DisplayName"] = account.DisplayName, ["UserPrincipalName"] = account.UserPrincipalName, ["Email"] = account.PrimaryEmailAddress,
+                ["AccountName"] = account.AccountName, ["SetupInstructions"] = body, ["Signup"] = signup ? "true" : "false",
+            }, $"Mailbox setup: {account.PrimaryEmailAddress}", body, true);
     }
 
     /// <summary>Keeps what the customer may do on the mailbox in the mailbox manager (MailboxManagerActions).</summary>

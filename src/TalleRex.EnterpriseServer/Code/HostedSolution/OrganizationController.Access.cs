@@ -9,6 +9,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Authorization;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -55,6 +56,26 @@ public partial class OrganizationController
             return ErrorInvalidData;
         var result = _system.SendMail(null!, to, subject, body, false, Array.Empty<TalleRex.EnterpriseServer.Base.EmailAttachment>());
         _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Subject={subject};Result={result}");
+        return result;
+    }
+
+    /// <summary>
+    /// The letter of the mail template (<see cref="MailTemplateLetters"/>, from the owner chain of the organization's
+    /// space) with the account's values and those given; where the template is unset, the subject and text given.
+    /// </summary>
+    private int SendLetter(int itemId, string template, ExchangeAccountsEntity account, string? to, string subject, string body, IDictionary<string, string?>? values = null)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return ErrorInvalidData;
+        var all = new Dictionary<string, string?>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["DisplayName"] = account.DisplayName, ["UserPrincipalName"] = account.UserPrincipalName, ["Email"] = account.PrimaryEmailAddress,
+            ["AccountName"] = account.AccountName, ["Organization"] = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.ItemName).FirstOrDefault(),
+        };
+        foreach (var (name, value) in values ?? new Dictionary<string, string?>())
+            all[name] = value;
+        var result = MailTemplateLetters.Send(_db, _system, MailTemplateLetters.ItemOwner(_db, itemId), template, to, all, subject, body, false);
+        _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
         return result;
     }
 
@@ -124,9 +145,10 @@ public partial class OrganizationController
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, AccessTokenTypes.PhoneValidation);
         SetResetState(account.AccountID, "Email", MailTo(account, mailTo), reason);
-        var sent = SendMail(MailTo(account, mailTo), "Password reset",
+        var sent = SendLetter(itemId, "UserPasswordResetLetter", account, MailTo(account, mailTo), "Password reset",
             $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset token: {token.AccessTokenGuid}\r\n" +
-            $"The token is valid until {token.ExpirationDate:u}.");
+            $"The token is valid until {token.ExpirationDate:u}.",
+            new Dictionary<string, string?> { ["Reason"] = reason, ["Token"] = token.AccessTokenGuid.ToString(), ["ExpirationDate"] = $"{token.ExpirationDate:u}" });
         if (sent < 0)
             throw new InvalidOperationException($"The password reset letter was not sent ({sent}).");
     }
@@ -135,8 +157,8 @@ public partial class OrganizationController
     {
         var account = AccountOrThrow(itemId, accountId);
         SetResetState(account.AccountID, "Email", MailTo(account, mailTo), reason);
-        var sent = SendMail(MailTo(account, mailTo), "Password change requested",
-            $"Please change the password of {account.UserPrincipalName}.\r\nReason: {reason}");
+        var sent = SendLetter(itemId, "OrganizationUserPasswordRequestLetter", account, MailTo(account, mailTo), "Password change requested",
+            $"Please change the password of {account.UserPrincipalName}.\r\nReason: {reason}", new Dictionary<string, string?> { ["Reason"] = reason });
         if (sent < 0)
             throw new InvalidOperationException($"The password request letter was not sent ({sent}).");
     }
@@ -147,8 +169,10 @@ public partial class OrganizationController
         var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
         // The link opens the WebDAV portal's verification page (its address in the system settings) for the token.
         var portal = GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty);
-        var sent = SendMail(MailTo(account, mailTo), "Verify your account",
-            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {portal.Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}");
+        var link = $"{portal.Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}";
+        var sent = SendLetter(itemId, "UserVerificationLetter", account, MailTo(account, mailTo), "Verify your account",
+            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {link}",
+            new Dictionary<string, string?> { ["Reason"] = reason, ["Link"] = link });
         if (sent < 0)
             throw new InvalidOperationException($"The verification letter was not sent ({sent}).");
     }
@@ -882,13 +906,18 @@ public partial class OrganizationController
 
     public int SendOrganizationUserSummuryLetter(int itemId, int accountId, bool signup, string to, string cc)
     {
-        var check = AccountForChange(itemId, accountId, out _);
+        var check = AccountForChange(itemId, accountId, out var account);
         if (check < 0)
             return check;
         var letter = GetOrganizationUserSummuryLetter(itemId, accountId, false, true, signup);
         var recipients = string.Join(";", new[] { to, cc }.Where(s => !string.IsNullOrWhiteSpace(s)));
-        return SendMail(recipients.Length > 0 ? recipients : letter.WelcomeUserEmail, signup ? "Welcome" : "Account summary",
-            letter.Letter + (letter.EmailSetupInstructions is { } i ? "\r\n" + i : ""));
+        var text = letter.Letter + (letter.EmailSetupInstructions is { } i ? "\r\n" + i : "");
+        return SendLetter(itemId, "OrganizationUserSummaryLetter", account, recipients.Length > 0 ? recipients : letter.WelcomeUserEmail,
+            signup ? "Welcome" : "Account summary", text, new Dictionary<string, string?>
+            {
+                ["Summary"] = text, ["SubscriberNumber"] = account.SubscriberNumber,
+                ["EmailSetupInstructions"] = letter.EmailSetupInstructions, ["Signup"] = signup ? "true" : "false",
+            });
     }
 
     #endregion
@@ -1013,7 +1042,7 @@ public partial class OrganizationController
         var item = FindOrgItem(data.ItemId)!;
         if (QuotaExceeded(item.PackageID ?? 0, UsersQuota, OrgUsers(data.ItemId).Count()))
             return ErrorQuotaExceeded;
-        return InTask(RestoreUserTaskName, account.UserPrincipalName ?? account.AccountName ?? "", () =>
+        var result = InTask(RestoreUserTaskName, account.UserPrincipalName ?? account.AccountName ?? "", () =>
         {
             // A user removed from the tenant comes back from its recycle bin.
             if (deleted.IsAzureADUser == true && !account.IsO365Account && O365Tenant(_db, data.ItemId) is (var proxy, var settings))
@@ -1028,6 +1057,16 @@ public partial class OrganizationController
             _taskManager.Write($"Restored as {(ExchangeAccountType)account.AccountType}; licences: {string.Join(", ", data.SelectedLicenseOfferIds ?? Array.Empty<string>())}.");
             return 0;
         });
+        // The result goes to the user that restored the account, with the restored account's link that the page gives.
+        var restoredBy = _db.Users.Where(u => u.UserID == _security.UserId).Select(u => u.Email).FirstOrDefault();
+        if (!string.IsNullOrWhiteSpace(restoredBy))
+        {
+            var outcome = result < 0 ? $"was not restored ({BusinessErrorCodes.Localize(result)})" : "was restored";
+            SendLetter(data.ItemId, "AccountRestoreResultMessage", account, restoredBy, $"Account {account.UserPrincipalName} {outcome}",
+                $"The account {account.UserPrincipalName} {outcome}.\r\n{data.RestoredAccountLink}",
+                new Dictionary<string, string?> { ["Result"] = outcome, ["Link"] = data.RestoredAccountLink });
+        }
+        return result;
     }
 
     public BackgroundTask GetRestoreUserTask(int accountId) => LatestAccountTask(accountId, RestoreUserTaskName);

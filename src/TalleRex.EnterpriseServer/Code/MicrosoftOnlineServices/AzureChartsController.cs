@@ -207,7 +207,12 @@ public class AzureChartsController : MicrosoftOnlineSatelliteBase, IAzureChartsC
         {
             var data = GenerateAggregatedConsumptionReportData(itemId, billingYearFrom, billingMonthFrom, billingYearTo, billingMonthTo);
             if (!string.IsNullOrEmpty(userForNotification?.Email))
-                _system.SendMail(null!, userForNotification.Email, "Azure consumption report", "The Azure consumption report is attached.", false,
+                Users.MailTemplateLetters.Send(Db, _system, userForNotification.UserId, "AzureAggregatedConsumptionReportLetter", userForNotification.Email,
+                    new Dictionary<string, string?>
+                    {
+                        ["Username"] = userForNotification.Username, ["FirstName"] = userForNotification.FirstName, ["LastName"] = userForNotification.LastName,
+                        ["Email"] = userForNotification.Email, ["PeriodFrom"] = $"{billingYearFrom}-{billingMonthFrom:00}", ["PeriodTo"] = $"{billingYearTo}-{billingMonthTo:00}",
+                    }, "Azure consumption report", "The Azure consumption report is attached.", false,
                     [new Base.EmailAttachment { FileName = "azure-consumption.csv", ContentType = "text/csv", Content = data }]);
         }
         return 0;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -133,7 +134,14 @@ public class MicrosoftCloudAgreementController : MicrosoftOnlineSatelliteBase, I
         row.AttestationId = attestationId ?? row.AttestationId;
         Db.SaveChanges();
         _taskManager.WriteInfo(AuditSource, "ACCEPT_CLOUD_AGREEMENT", row.Email, $"ItemId: {row.OrganizationId}, Ip: {row.Ip}");
-        return Document(row);
+        // The contact that accepted gets the agreement's record.
+        var document = Document(row);
+        var sent = Users.MailTemplateLetters.Send(Db, _system, Users.MailTemplateLetters.ItemOwner(Db, row.OrganizationId), "MSCloudAgreementAcceptedLetter", row.Email,
+            new Dictionary<string, string?> { ["OrganizationName"] = OrganizationName(row.OrganizationId), ["FirstName"] = row.FirstName, ["LastName"] = row.LastName, ["Email"] = row.Email },
+            "Microsoft Customer Agreement accepted", Encoding.UTF8.GetString(document), false,
+            new[] { new Base.EmailAttachment { FileName = "MicrosoftCustomerAgreement.txt", ContentType = "text/plain", Content = document } });
+        _taskManager.WriteInfo(AuditSource, "SEND_CLOUD_AGREEMENT_ACCEPTED", row.Email, $"ItemId: {row.OrganizationId}, Sent: {sent}");
+        return document;
     }
 
     public Guid CreateEnhancedAttestation(string acceptanceId, string firstName, string lastName, string email, string phoneNumber)
@@ -218,8 +226,9 @@ public class MicrosoftCloudAgreementController : MicrosoftOnlineSatelliteBase, I
             Link = link, LinkHash = PublicLinks.PublicLinksController.HashLink(row.Id), LinkType = (int)Base.PublicLinks.PublicLinkType.CloudAgreement,
             CreatedDate = DateTimeOffset.UtcNow, ExpirationDate = DateTimeOffset.UtcNow.Add(LinkLifetime) });
         Db.SaveChanges();
-        var sent = _system.SendMail(null!, row.Email, "Microsoft Customer Agreement",
-            $"<p>{OrganizationName(itemId)} is asked to accept the Microsoft Customer Agreement.</p><p><a href=\"{link}\">{link}</a></p>", true, null!);
+        var sent = Users.MailTemplateLetters.Send(Db, _system, Users.MailTemplateLetters.ItemOwner(Db, itemId), "MSCloudAgreementLetter", row.Email,
+            new Dictionary<string, string?> { ["OrganizationName"] = OrganizationName(itemId), ["Link"] = link, ["Email"] = row.Email },
+            "Microsoft Customer Agreement", $"<p>{OrganizationName(itemId)} is asked to accept the Microsoft Customer Agreement.</p><p><a href=\"{link}\">{link}</a></p>", true);
         _taskManager.WriteInfo(AuditSource, "SEND_CLOUD_AGREEMENT", row.Email, $"ItemId: {itemId}, Sent: {sent}");
     }
 }

@@ -87,8 +87,20 @@ public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBas
     /// Sends the letter to the addresses (separated by ; or ,), else to the recipients of the schedule's notification
     /// groups; a run with neither, or a letter that the SMTP server refuses, is a warning.
     /// </summary>
-    protected void Send(string addresses, string subject, string html) =>
-        ScheduleTaskLetters.Deliver(_system, Tasks, Schedule, ScheduleTaskLetters.Recipients(Db, Schedule, addresses, ';', ','), subject, html, true);
+    protected void Send(string addresses, string subject, string html) => Send(addresses, "", subject, html);
+
+    /// <summary>
+    /// The same letter through the space owner's mail template of that name (<see cref="Users.MailTemplateLetters"/>):
+    /// [Report] stands for the report's HTML, and [Name] for each value given; where the template is unset, the subject
+    /// and report given.
+    /// </summary>
+    protected void Send(string addresses, string template, string subject, string html, IDictionary<string, string?>? values = null)
+    {
+        var all = new Dictionary<string, string?>(values ?? new Dictionary<string, string?>(), StringComparer.OrdinalIgnoreCase) { ["Report"] = html };
+        var letter = Users.MailTemplateLetters.Compose(Db, Scheduler.OwnerOf(Db, Schedule.PackageId) ?? 0, template, all, subject, html, true);
+        ScheduleTaskLetters.Deliver(_system, Tasks, Schedule, ScheduleTaskLetters.Recipients(Db, Schedule, addresses, ';', ','), letter.Subject, letter.Body,
+            letter.IsHtml, null, letter.From);
+    }
 
     /// <summary>An HTML table of the rows under a heading, or the heading and "none" when there are none.</summary>
     protected static string Table(string heading, string[] columns, IEnumerable<string?[]> rows)

@@ -276,7 +276,9 @@ public partial class MicrosoftOnlineServicesController
         var body = $"<p>Your partner asks for delegated administration of the Microsoft 365 tenant of {(global::System.Net.WebUtility.HtmlEncode(org.Name))}.</p>"
             + $"<p>A global administrator of the tenant approves it here: <a href=\"{link}\">{link}</a></p>"
             + (passwordLink == null ? "" : $"<p>The tenant's administrator password: <a href=\"{passwordLink}\">{passwordLink}</a></p>");
-        var result = _system.SendMail(null!, to, "Approve the delegated admin relationship", body, true, null!);
+        var result = Users.MailTemplateLetters.Send(_db, _system, ownerId, "AdminRelationshipInvitationLetter", to,
+            new Dictionary<string, string?> { ["OrganizationName"] = org.Name, ["Link"] = link, ["PasswordLink"] = passwordLink ?? "" },
+            "Approve the delegated admin relationship", body, true);
         if (result < 0)
             throw new InvalidOperationException($"The invitation was not sent (error {result}).");
     }

@@ -244,7 +244,9 @@ public partial class MicrosoftOnlineServicesController
             var link = (portalAddress ?? "").TrimEnd('/') + "/organizations/" + orgItemId + "/azure/settings";
             var body = $"<p>The Microsoft 365 tenant of {(global::System.Net.WebUtility.HtmlEncode(org.Name))} is ready.</p>"
                 + $"<p>Accept the Microsoft Customer Agreement here: <a href=\"{link}\">{link}</a></p>";
-            var sent = _system.SendMail(null!, emailForSendCustomerAgreement, "Accept the Microsoft Customer Agreement", body, true, null!);
+            var sent = Users.MailTemplateLetters.Send(_db, _system, Users.MailTemplateLetters.ItemOwner(_db, orgItemId), "MSCloudAgreementLetter", emailForSendCustomerAgreement,
+                new Dictionary<string, string?> { ["OrganizationName"] = org.Name, ["Link"] = link, ["Email"] = emailForSendCustomerAgreement },
+                "Accept the Microsoft Customer Agreement", body, true);
             if (sent < 0)
                 _taskManager.WriteWarning(MsoTaskSource, "SEND_CUSTOMER_AGREEMENT", org.Name, $"The mail was not sent (error {sent}).",
                     $"Email={emailForSendCustomerAgreement}");
@@ -268,7 +270,9 @@ public partial class MicrosoftOnlineServicesController
         var link = string.Format(CultureInfo.InvariantCulture, ResellerInvitationFormat, Uri.EscapeDataString(partnerId));
         var body = $"<p>Your partner invites the Microsoft 365 tenant of {(global::System.Net.WebUtility.HtmlEncode(org.Name))} to a reseller relationship.</p>"
             + $"<p>A global administrator of the tenant accepts it here: <a href=\"{link}\">{link}</a></p>";
-        var result = _system.SendMail(null!, to, "Microsoft partner invitation", body, true, null!);
+        var result = Users.MailTemplateLetters.Send(_db, _system, ownerId, "PartnerInvitationLetter", to,
+            new Dictionary<string, string?> { ["OrganizationName"] = org.Name, ["Link"] = link, ["PartnerId"] = partnerId },
+            "Microsoft partner invitation", body, true);
         if (result < 0)
             throw new InvalidOperationException($"The invitation was not sent (error {result}).");
         _taskManager.WriteInfo(MsoTaskSource, "SEND_PARTNER_INVITATION", org.Name, $"ItemID={itemId};Email={to}");

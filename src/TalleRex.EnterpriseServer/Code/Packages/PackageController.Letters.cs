@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -86,19 +87,24 @@ public partial class PackageController
         if (string.IsNullOrEmpty(template))
             return template;
         _security.CheckUserAccess(_db, userId);
+        var text = new StringBuilder(template);
+        foreach (var (name, value) in LetterFields(userId, packageId))
+            text.Replace($"[{name}]", value ?? "");
+        return text.ToString();
+    }
+
+    /// <summary>The [Name] fields of the user's and the space's letters.</summary>
+    private Dictionary<string, string?> LetterFields(int userId, int packageId)
+    {
         var user = _db.Users.FirstOrDefault(u => u.UserID == userId);
         var package = packageId > 0 ? ReadPackage(packageId) : null;
         var planName = package == null ? null : _db.HostingPlans.Where(p => p.PlanID == package.PlanID).Select(p => p.PlanName).FirstOrDefault();
-        var fields = new (string Name, string? Value)[]
+        return new Dictionary<string, string?>(StringComparer.OrdinalIgnoreCase)
         {
-            ("Username", user?.Username), ("FirstName", user?.FirstName), ("LastName", user?.LastName), ("FullName", FullName(user)),
-            ("Email", user?.Email), ("CompanyName", user?.CompanyName), ("PackageId", package?.PackageID.ToString()),
-            ("PackageName", package?.PackageName), ("PlanName", planName), ("PurchaseDate", package?.PurchaseDate?.ToString("d")),
+            ["Username"] = user?.Username, ["FirstName"] = user?.FirstName, ["LastName"] = user?.LastName, ["FullName"] = FullName(user),
+            ["Email"] = user?.Email, ["CompanyName"] = user?.CompanyName, ["PackageId"] = package?.PackageID.ToString(),
+            ["PackageName"] = package?.PackageName, ["PlanName"] = planName, ["PurchaseDate"] = package?.PurchaseDate?.ToString("d"),
         };
-        var text = new StringBuilder(template);
-        foreach (var (name, value) in fields)
-            text.Replace($"[{name}]", value ?? "");
-        return text.ToString();
     }
 
     public string GetEvaluatedAccountTemplateBody(int userId)
@@ -132,18 +138,25 @@ public partial class PackageController
     }
 
     public int SendAccountSummaryLetter(int userId, string to, string cc) =>
-        SendLetter("Account summary", GetEvaluatedAccountTemplateBody(userId), to, cc);
+        SendLetter(userId, "AccountSummaryLetter", "Account summary", GetEvaluatedAccountTemplateBody(userId), to, cc, null);
 
     public int SendPackageSummaryLetter(int packageId, string to, string cc) =>
-        SendLetter("Hosting space summary", GetEvaluatedPackageTemplateBody(packageId), to, cc);
+        SendLetter(ReadPackage(packageId)?.UserID ?? 0, "PackageSummaryLetter", "Hosting space summary", GetEvaluatedPackageTemplateBody(packageId), to, cc, packageId);
 
-    private int SendLetter(string subject, string? body, string to, string cc)
+    /// <summary>
+    /// The letter of the mail template (<see cref="Users.MailTemplateLetters"/>, from the account's owner chain), its
+    /// [Name] fields the account's and the space's (<see cref="EvaluateUserPackageTempate"/>) and [Summary] the summary;
+    /// where the template is unset, the subject and summary given.
+    /// </summary>
+    private int SendLetter(int userId, string template, string subject, string? body, string to, string cc, int? packageId)
     {
         if (body == null)
             return ErrorPackageNotFound;
-        var result = _systemController.SendMail(null!, to, subject, body, false, null!);
+        var values = LetterFields(userId, packageId ?? 0);
+        values["Summary"] = body;
+        var result = Users.MailTemplateLetters.Send(_db, _systemController, userId, template, to, values, subject, body, false);
         if (result >= 0 && !string.IsNullOrWhiteSpace(cc))
-            result = _systemController.SendMail(null!, cc, subject, body, false, null!);
+            result = Users.MailTemplateLetters.Send(_db, _systemController, userId, template, cc, values, subject, body, false);
         return result;
     }
 }

@@ -330,7 +330,14 @@ public partial class RemoteDesktopServicesController
         if (string.IsNullOrWhiteSpace(to))
             return CodeInvalidData;
         var recipients = string.IsNullOrWhiteSpace(cc) ? to : $"{to};{cc}";
-        return _system.SendMail(null!, recipients, "Remote desktop setup", GetRdsSetupLetter(itemId, accountId), true, null!);
+        var body = GetRdsSetupLetter(itemId, accountId);
+        var account = accountId is int a ? _db.ExchangeAccounts.FirstOrDefault(x => x.AccountID == a && x.ItemID == itemId) : null;
+        return Users.MailTemplateLetters.Send(_db, _system, Users.MailTemplateLetters.ItemOwner(_db, itemId), "RDSSetupLetter", recipients,
+            new Dictionary<string, string?>
+            {
+                ["DisplayName"] = account?.DisplayName, ["UserPrincipalName"] = account?.UserPrincipalName, ["Email"] = account?.PrimaryEmailAddress,
+                ["SetupInstructions"] = body,
+            }, "Remote desktop setup", body, true);
     }
 
     #endregion

@@ -41,18 +41,46 @@ public static class MailTemplateLetters
     /// </summary>
     public static readonly Dictionary<string, string[]> KnownVariables = new(StringComparer.OrdinalIgnoreCase)
     {
+        ["AccountRestoreResultMessage"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Result]", "[Link]" },
         ["AccountSelfCreatedApproveLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
         ["AccountSelfCreatedInviteLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
         ["AccountSelfCreatedRejectionLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Reason]" },
-        ["AccountSummaryLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]" },
+        ["AccountStatementLetter"] = new[] { "[Subscription]", "[Balance]", "[Email]" },
+        ["AccountSummaryLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[CompanyName]", "[Summary]" },
+        ["AdminRelationshipInvitationLetter"] = new[] { "[OrganizationName]", "[Link]", "[PasswordLink]" },
+        ["ApprovedRequestForItemViewLetter"] = new[] { "[ItemType]", "[ItemName]", "[Result]", "[ReviewedBy]", "[Comment]", "[Link]" },
+        ["AzureAggregatedConsumptionReportLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[Email]", "[PeriodFrom]", "[PeriodTo]" },
+        ["ConnectorAuthHealthMonitorLetter"] = new[] { "[Report]", "[Count]", "[Total]" },
+        ["DocRequestItemAccessPinLetter"] = new[] { "[Code]", "[Minutes]", "[Email]" },
+        ["ExchangeMailboxSetupLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[SetupInstructions]", "[Signup]" },
+        ["MSCloudAgreementAcceptedLetter"] = new[] { "[OrganizationName]", "[FirstName]", "[LastName]", "[Email]" },
+        ["MSCloudAgreementLetter"] = new[] { "[OrganizationName]", "[Link]", "[Email]" },
+        ["OrganizationUserPasswordRequestLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Reason]" },
+        ["OrganizationUserSummaryLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Summary]", "[SubscriberNumber]", "[EmailSetupInstructions]", "[Signup]" },
+        ["PackageSummaryLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[CompanyName]", "[PackageId]", "[PackageName]", "[PlanName]", "[PurchaseDate]", "[Summary]" },
+        ["PartnerInvitationLetter"] = new[] { "[OrganizationName]", "[Link]", "[PartnerId]" },
+        ["PasswordReminderLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[Email]", "[Code]", "[Minutes]" },
         ["PeerInvitationLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]" },
+        ["PeerTwoFactorCodeLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[Email]", "[Code]", "[Minutes]" },
+        ["RDSSetupLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[SetupInstructions]" },
+        ["RequestForItemViewLetter"] = new[] { "[RequestedBy]", "[ItemType]", "[ItemName]", "[Reason]", "[Link]" },
+        ["SettingsEcommerceEmailTemplateCreditLimitExceed"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[Email]", "[Balance]", "[CreditLimit]" },
+        ["UserCheckedIn"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[Time]" },
+        ["UserCheckedOut"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[Time]" },
+        ["UserPasswordResetLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Reason]", "[Token]", "[ExpirationDate]" },
         ["UserPeerPasswordResetLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]", "[Reason]" },
+        ["UserVerificationLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Reason]", "[Link]" },
+        ["VpsSummaryLetter"] = new[] { "[Hostname]", "[Name]", "[OperatingSystemTemplate]", "[CpuCores]", "[RamSize]", "[HddSize]", "[ExternalIP]", "[PrivateIP]", "[PackageName]", "[Username]", "[FirstName]", "[LastName]", "[Email]" },
     };
 
     private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
 
     /// <summary>A letter as it goes out: its subject, body and whether that is HTML, and its sender (null: the SMTP settings' own).</summary>
     public sealed record Letter(string Subject, string Body, bool IsHtml, string? From);
+
+    /// <summary>The owner of the space that holds the item (an organization, a virtual machine, ...); 0 when there is none.</summary>
+    public static int ItemOwner(EnterpriseServerContext db, int itemId) =>
+        db.ServiceItems.Where(i => i.ItemID == itemId).Join(db.Packages, i => i.PackageID, p => (int?)p.PackageID, (i, p) => p.UserID).FirstOrDefault();
 
     /// <summary>Each part of the template from the first account of the chain that sets it.</summary>
     public static Dictionary<string, string> EffectiveParts(EnterpriseServerContext db, IReadOnlyCollection<int> chain, string name)

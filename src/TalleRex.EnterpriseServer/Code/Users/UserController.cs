@@ -376,7 +376,10 @@ public partial class UserController : IUserController
         return entity.UserID;
     }
 
-    /// <summary>The account summary letter, from the system's SMTP mailbox; nothing when none is configured or the user has no e-mail.</summary>
+    /// <summary>
+    /// The account summary letter (its mail template where one is set), from the system's SMTP mailbox or the template's
+    /// sender; nothing when no mailbox is configured or the user has no e-mail.
+    /// </summary>
     private void SendAccountLetter(UsersEntity user)
     {
         if (string.IsNullOrWhiteSpace(user.Email))
@@ -388,7 +391,8 @@ public partial class UserController : IUserController
                 return;
             var name = $"{user.FirstName} {user.LastName}".Trim();
             var body = $"Hello {(name.Length > 0 ? name : user.Username)},\r\n\r\nYour account \"{user.Username}\" has been created.\r\n";
-            _systemController.SendMail(from, user.Email, "Your account", body, false, null);
+            var values = PeerLetterValues(user, null).ToDictionary(v => v.Key, v => (string?)v.Value);
+            MailTemplateLetters.Send(_db, _systemController, user.UserID, "AccountSummaryLetter", user.Email, values, "Your account", body, false, null, user.HtmlMail ?? true);
         }
         catch (Exception ex)
         {

@@ -351,20 +351,18 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         return string.IsNullOrEmpty(path) ? "" : $"{path.TrimEnd('\\', '/')}\\{item.ItemName}";
     }
 
-    /// <summary>Fills a letter template's [Name] tokens with the machine's record: hostname, hardware, addresses, owner.</summary>
-    public string EvaluateVirtualMachineTemplate(int itemId, string template)
+    /// <summary>The machine's [Name] values that its letters fill: hostname, hardware, addresses, owner; null when there is no machine.</summary>
+    private Dictionary<string, string?>? VirtualMachineValues(int itemId)
     {
-        if (string.IsNullOrEmpty(template))
-            return template ?? "";
         var vm = GetVirtualMachineItem(itemId);
         if (vm == null)
-            return template;
+            return null;
         var owner = (from p in _db.Packages
                      join u in _db.Users on p.UserID equals u.UserID
                      where p.PackageID == vm.PackageId
                      select new { p.PackageName, u.Username, u.FirstName, u.LastName, u.Email }).FirstOrDefault();
         var external = ExternalAddresses(itemId);
-        var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        return new Dictionary<string, string?>(StringComparer.OrdinalIgnoreCase)
         {
             ["Hostname"] = vm.Hostname,
             ["Name"] = vm.Name,
@@ -380,6 +378,16 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
             ["LastName"] = owner?.LastName ?? "",
             ["Email"] = owner?.Email ?? "",
         };
+    }
+
+    /// <summary>Fills a letter template's [Name] tokens with the machine's record: hostname, hardware, addresses, owner.</summary>
+    public string EvaluateVirtualMachineTemplate(int itemId, string template)
+    {
+        if (string.IsNullOrEmpty(template))
+            return template ?? "";
+        var values = VirtualMachineValues(itemId);
+        if (values == null)
+            return template;
         var text = template;
         foreach (var (key, value) in values)
             text = text.Replace($"[{key}]", value ?? "", StringComparison.OrdinalIgnoreCase);
@@ -401,7 +409,8 @@ public partial class VirtualizationServerController : IVirtualizationServerContr
         var system = _system ?? throw new InvalidOperationException("The mail service is not available.");
         var recipients = string.IsNullOrWhiteSpace(bcc) ? to : $"{to};{bcc}";
         var body = GetVirtualMachineSummaryText(itemId);
-        var sent = system.SendMail(null!, recipients, $"Virtual machine {item.ItemName}", body, false, null!);
+        var sent = Users.MailTemplateLetters.Send(_db, system, Users.MailTemplateLetters.ItemOwner(_db, itemId), "VpsSummaryLetter", recipients,
+            VirtualMachineValues(itemId), $"Virtual machine {item.ItemName}", body, false);
         return sent < 0 ? Fail<ResultObject>(sent.ToString(CultureInfo.InvariantCulture)) : Ok();
     }
 

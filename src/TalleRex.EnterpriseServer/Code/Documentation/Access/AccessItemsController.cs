@@ -226,10 +226,14 @@ public class AccessItemsController : IAccessItemsController
 
         var email = _db.Users.AsNoTracking().Where(u => u.UserID == requestAccessUserId).Select(u => u.Email).FirstOrDefault();
         if (!string.IsNullOrWhiteSpace(email))
-            _system.SendMail(null!, email, $"Access request {(approved ? "approved" : "rejected")}",
+            MailTemplateLetters.Send(_db, _system, requestAccessUserId, "ApprovedRequestForItemViewLetter", email, new Dictionary<string, string?>
+            {
+                ["ItemType"] = linkedItemType.ToString(), ["ItemName"] = item.Name, ["Result"] = approved ? "approved" : "rejected", ["ReviewedBy"] = reviewer,
+                ["Comment"] = comment, ["Link"] = approved ? viewItemUrl : "",
+            }, $"Access request {(approved ? "approved" : "rejected")}",
                 $"Your request to view {linkedItemType} \"{item.Name}\" was {(approved ? "approved" : "rejected")} by {reviewer}."
                 + (string.IsNullOrWhiteSpace(comment) ? "" : $"\r\nComment: {comment}")
-                + (approved && !string.IsNullOrWhiteSpace(viewItemUrl) ? $"\r\n{viewItemUrl}" : ""), false, null!);
+                + (approved && !string.IsNullOrWhiteSpace(viewItemUrl) ? $"\r\n{viewItemUrl}" : ""), false);
     }
 
     /// <summary>
@@ -438,10 +442,14 @@ public class AccessItemsController : IAccessItemsController
         var authorizers = GetAuthorizers(item.OwnerId);
         var emails = _db.Users.AsNoTracking().Where(u => authorizers.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).ToList();
         if (emails.Count > 0)
-            _system.SendMail(null!, string.Join(";", emails), "Documentation access request",
+            MailTemplateLetters.Send(_db, _system, item.OwnerId, "RequestForItemViewLetter", string.Join(";", emails), new Dictionary<string, string?>
+            {
+                ["RequestedBy"] = names.GetValueOrDefault(_security.UserId), ["ItemType"] = kind.ToString(), ["ItemName"] = item.Name, ["Reason"] = reason,
+                ["Link"] = confirmPageUrl,
+            }, "Documentation access request",
                 $"{names.GetValueOrDefault(_security.UserId)} asks to view {kind} \"{item.Name}\"."
                 + (string.IsNullOrWhiteSpace(reason) ? "" : $"\r\nReason: {reason}")
-                + (string.IsNullOrWhiteSpace(confirmPageUrl) ? "" : $"\r\nAnswer the request: {confirmPageUrl}"), false, null!);
+                + (string.IsNullOrWhiteSpace(confirmPageUrl) ? "" : $"\r\nAnswer the request: {confirmPageUrl}"), false);
         return grant.ID;
     }
 
@@ -464,7 +472,9 @@ public class AccessItemsController : IAccessItemsController
             TokenData = $"{_security.UserId}:{Sha256(code)}",
         });
         _db.SaveChanges();
-        var sent = _system.SendMail(null!, email, "Your access request code", $"Your code to confirm the access request is {code}. It is valid for {RequestCodeMinutes} minutes.", false, null!);
+        var sent = MailTemplateLetters.Send(_db, _system, _security.UserId, "DocRequestItemAccessPinLetter", email,
+            new Dictionary<string, string?> { ["Code"] = code, ["Minutes"] = RequestCodeMinutes.ToString(), ["Email"] = email },
+            "Your access request code", $"Your code to confirm the access request is {code}. It is valid for {RequestCodeMinutes} minutes.", false);
         return sent < 0 ? sent : 0;
     }
 
