@@ -214,6 +214,23 @@ public class OrganizationMoreServiceTests
     }
 
     [Fact]
+    public void The_reset_letter_links_the_WebDAV_portals_reset_page_whose_token_names_the_user()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var run = new ScheduledTaskRun(db);
+        using (var admin = db.Scope(1))
+            admin.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.System.ISystemController>().SetSystemSettings(SystemSettings.WebdavPortalSettings,
+                new SystemSettings { [SystemSettings.WebdavPortalUrl] = "https://files.acme.test/" });
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        Service(scope).SendResetUserPasswordEmail(org.ItemId, org.AliceId, "Forgotten", "alice@home.test");
+
+        var link = System.Text.RegularExpressions.Regex.Match(run.Letters.Single(l => l.To == "alice@home.test").Body,
+            @"https://files\.acme\.test/account/password-reset/step-2/(\S+)");
+        Assert.Equal("alice@acme.test", Service(scope).GetPasswordResetTokenUserName(Guid.Parse(link.Groups[1].Value)));
+    }
+
+    [Fact]
     public void The_remote_users_chosen_on_the_users_page_are_mapped_to_the_account()
     {
         using var db = new EsDatabase();

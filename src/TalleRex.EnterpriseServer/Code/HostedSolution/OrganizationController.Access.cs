@@ -118,18 +118,25 @@ public partial class OrganizationController
         _db.SaveChanges();
     }
 
-    /// <summary>Records the pending reset (kept until the password is set) and mails the link's token.</summary>
+    /// <summary>Records the pending reset (kept until the password is set) and mails the link to the WebDAV portal's reset page of its token.</summary>
     public void SendResetUserPasswordEmail(int itemId, int accountId, string reason, string mailTo)
     {
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, AccessTokenTypes.PhoneValidation);
         SetResetState(account.AccountID, "Email", MailTo(account, mailTo), reason);
         var sent = SendMail(MailTo(account, mailTo), "Password reset",
-            $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset token: {token.AccessTokenGuid}\r\n" +
-            $"The token is valid until {token.ExpirationDate:u}.");
+            $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset it at {PasswordResetLink(token.AccessTokenGuid)}\r\n" +
+            $"The link is valid until {token.ExpirationDate:u}.");
         if (sent < 0)
             throw new InvalidOperationException($"The password reset letter was not sent ({sent}).");
     }
+
+    /// <summary>The WebDAV portal's page (the portal's address in the system settings) at the path.</summary>
+    private string WebDavPortalPage(string path) =>
+        $"{GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty).Trim().TrimEnd('/')}/{path}";
+
+    /// <summary>The WebDAV portal's password reset page for the token: it finds the token's user and leads on to the new password.</summary>
+    private string PasswordResetLink(Guid token) => WebDavPortalPage($"account/password-reset/step-2/{token}");
 
     public void SendUserPasswordRequestEmail(int itemId, int accountId, string reason, string mailTo)
     {
@@ -145,10 +152,8 @@ public partial class OrganizationController
     {
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
-        // The link opens the WebDAV portal's verification page (its address in the system settings) for the token.
-        var portal = GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty);
         var sent = SendMail(MailTo(account, mailTo), "Verify your account",
-            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {portal.Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}");
+            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {WebDavPortalPage($"account/user-verification/{token.AccessTokenGuid}")}");
         if (sent < 0)
             throw new InvalidOperationException($"The verification letter was not sent ({sent}).");
     }
