@@ -155,4 +155,21 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         Assert.NotNull(Objects()["cn=ann,ou=acme,ou=hosting,dc=acme,dc=test"]);
         Assert.Equal(0, orgs.GetExchangeAccountLocationId(_org.ItemId, _org.Ann));
     }
+
+    [Fact]
+    public async Task A_renamed_location_keeps_its_OU_which_takes_a_user_and_goes_with_it()
+    {
+        using var scope = _db.Scope(_org.CustomerId, UserRole.User);
+        var orgs = scope.ServiceProvider.GetRequiredService<IOrganizationController>();
+        var id = orgs.AddOrganizationLocation(_org.ItemId, new OrganizationLocation { LocationName = "Lyon" });
+        var location = orgs.GetOrganizationLocation(_org.ItemId, id);
+        location.LocationName = "Lyon Part-Dieu";
+        Assert.Equal(0, orgs.UpdateOrganizationLocation(_org.ItemId, location));
+
+        Assert.Equal(0, orgs.SetExchangeAccountLocationId(_org.ItemId, _org.Ann, id));
+        JsonNode Objects() => JsonNode.Parse(File.ReadAllText(Path.Combine(_folder, "ad.json")))!["Objects"]!;
+        Assert.NotNull(Objects()["cn=ann,ou=lyon,ou=acme,ou=hosting,dc=acme,dc=test"]);
+        Assert.Equal(0, await orgs.DeleteOrganizationLocation(_org.ItemId, id));
+        Assert.Null(Objects()["ou=lyon,ou=acme,ou=hosting,dc=acme,dc=test"]);
+    }
 }

@@ -13,8 +13,8 @@ namespace TalleRex.EnterpriseServer.Code.HostedSolution;
 
 /// <summary>
 /// An organization's locations, the support and organization service levels, custom fields and a user's additional
-/// groups: records the panel keeps. A location is also an OU of its name below the organization's in the directory
-/// (as the import reads it), where its accounts are moved.
+/// groups: records the panel keeps. A location is also an OU below the organization's in the directory, named by its
+/// LocationId (its name when made, kept by a rename; as the import reads it), where its accounts are moved.
 /// </summary>
 public partial class OrganizationController
 {
@@ -57,9 +57,9 @@ public partial class OrganizationController
             return ErrorInvalidData;
         if (_db.OrganizationLocations.Any(l => l.ItemID == itemId && l.LocationName.ToLower() == name.ToLower()))
             return ErrorLocationExists;
-        InTask("ADD_LOCATION", name, () => OrgProxy(item).CreateLocation(OrgId(itemId), name));
         var row = new OrganizationLocationsEntity { ItemID = itemId };
         CopyLocation(location!, row, name);
+        InTask("ADD_LOCATION", name, () => OrgProxy(item).CreateLocation(OrgId(itemId), row.LocationId));
         _db.OrganizationLocations.Add(row);
         _db.SaveChanges();
         SetItemJson(itemId, LocationAddressProperty(row.ID), ToAddress(location!));
@@ -103,7 +103,7 @@ public partial class OrganizationController
         var row = await _db.OrganizationLocations.Include(l => l.User).FirstOrDefaultAsync(l => l.ID == id && l.ItemID == itemId);
         if (row == null)
             return ErrorLocationNotFound;
-        InTask("DELETE_LOCATION", row.LocationName, () => { OrgProxy(item).DeleteLocation(OrgId(itemId), row.LocationName); return 0; });
+        InTask("DELETE_LOCATION", row.LocationName, () => { OrgProxy(item).DeleteLocation(OrgId(itemId), row.LocationId); return 0; });
         foreach (var account in _db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.OrganizationLocationId == id))
             account.OrganizationLocationId = null;
         row.User.Clear();
@@ -175,7 +175,7 @@ public partial class OrganizationController
     /// <summary>Moves the accounts that the directory holds (not Microsoft 365 ones) into the location's OU, the organization's for none.</summary>
     private void MoveToLocation(ServiceItemsEntity item, IEnumerable<ExchangeAccountsEntity> accounts, int locationId)
     {
-        var ou = locationId > 0 ? _db.OrganizationLocations.Where(l => l.ID == locationId).Select(l => l.LocationName).First() : null;
+        var ou = locationId > 0 ? _db.OrganizationLocations.Where(l => l.ID == locationId).Select(l => l.LocationId).First() : null;
         foreach (var account in accounts.Where(a => !a.IsO365Account))
             OrgProxy(item).MoveUserToLocation(account.AccountName, OrgId(item.ItemID), ou!, null!);
     }

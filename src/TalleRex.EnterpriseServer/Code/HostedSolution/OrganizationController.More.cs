@@ -478,7 +478,7 @@ public partial class OrganizationController
     {
         var item = DemandOrgItem(itemId);
         var location = locationId > 0
-            ? _db.OrganizationLocations.Where(l => l.ID == locationId && l.ItemID == itemId).Select(l => l.LocationName).FirstOrDefault()
+            ? _db.OrganizationLocations.Where(l => l.ID == locationId && l.ItemID == itemId).Select(l => l.LocationId).FirstOrDefault()
             : null;
         var entries = OrgProxy(item).FindOrgEntriesForImport(OrgId(itemId), location!, KnownAccountNames()) ?? [];
         return FilterImport(entries, filter);
