@@ -172,4 +172,24 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         Assert.Equal(0, await orgs.DeleteOrganizationLocation(_org.ItemId, id));
         Assert.Null(Objects()["ou=lyon,ou=acme,ou=hosting,dc=acme,dc=test"]);
     }
+
+    [Fact]
+    public void A_renewed_password_of_a_user_who_saves_it_to_the_vault_is_kept_where_the_users_page_finds_it()
+    {
+        using var scope = _db.Scope(_org.CustomerId, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        context.ExchangeAccounts.Single(a => a.AccountID == _org.Ann).SavePasswordToVault = true;
+        context.SaveChanges();
+        var orgs = scope.ServiceProvider.GetRequiredService<IOrganizationController>();
+        var passwords = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Documentation.Passwords.IPasswordsController>();
+        string Kept(int id) => passwords.GetPasswordValueById(id, TalleRex.EnterpriseServer.Base.Documentation.Passwords.PasswordRequestType.View);
+
+        orgs.RenewPasswordForUser(_org.Ann, _org.ItemId);
+        var id = passwords.GetPasswordId(_org.ItemId, _org.Ann, _org.CustomerId);
+        var first = Kept(id);
+        orgs.RenewPasswordForUser(_org.Ann, _org.ItemId);
+
+        Assert.Equal(id, passwords.GetPasswordId(_org.ItemId, _org.Ann, _org.CustomerId));
+        Assert.NotEqual(first, Kept(id));
+    }
 }

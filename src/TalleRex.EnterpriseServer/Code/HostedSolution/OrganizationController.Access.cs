@@ -1183,22 +1183,27 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Records that the password was renewed by the panel: the renewal date on the account, and, for an account that
-    /// saves its password to the vault, the password encrypted for the agent in its change request.
+    /// Records that the password was renewed by the panel, and, for an account that saves its password to the vault,
+    /// keeps it as the account's password under the space's owner (a new version of the one kept, else a new password
+    /// tagged with the account), where the user's page finds it.
     /// </summary>
     public void SetUserPasswordAutorenewed(int itemId, string upn, string password)
     {
         var account = OrgAccounts(itemId).FirstOrDefault(a => a.UserPrincipalName == upn)
             ?? throw new InvalidOperationException($"{upn} is not an account of organization {itemId}.");
-        if (OrgForChange(itemId, out _) < 0)
+        if (OrgForChange(itemId, out var item) < 0)
             throw new UnauthorizedAccessException($"The signed-in user may not change organization {itemId}.");
-        _db.ExchangeAccountsPasswordChangeRequests.Where(r => r.AccountID == account.AccountID).ExecuteDelete();
         if (account.SavePasswordToVault)
-            _db.ExchangeAccountsPasswordChangeRequests.Add(new ExchangeAccountsPasswordChangeRequestsEntity
-            {
-                ItemID = itemId, AccountID = account.AccountID, Password = CryptoUtils.EncryptForAgent(password),
-            });
-        _db.SaveChanges();
+        {
+            var passwords = _services.GetRequiredService<Documentation.Passwords.IPasswordsController>();
+            var owner = _db.Packages.Where(p => p.PackageID == item.PackageID).Select(p => p.UserID).First();
+            var id = passwords.GetPasswordId(itemId, account.AccountID, owner);
+            if (id == 0)
+                passwords.AddPassword(upn, false, owner, [new() { Id = account.AccountID, TagType = Base.Documentation.Tags.TagType.OrgUser, Text = upn }],
+                    Base.Documentation.TaggedItems.LinkedItemType.Password, DateTime.UtcNow, DateTime.UtcNow, 0, 0, password, false);
+            else if (passwords.GetPasswordById(id) is var kept)
+                passwords.UpdatePasswordWithTags(id, kept.Description, kept.IsPrivate, kept.TagItemModels, 0, password, kept.NotifyOnAccess);
+        }
         _taskManager.WriteInfo("ORGANIZATION", "PASSWORD_AUTORENEWED", upn, $"ItemId={itemId};Date={DateTime.UtcNow:u}");
     }
 
