@@ -5,7 +5,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 /// </summary>
 public enum FolderQuotaType
 {
-    Soft,
+    Soft = 1,
     QuotaPerFolder,
     Hard,
     RestrictFolderSize,
