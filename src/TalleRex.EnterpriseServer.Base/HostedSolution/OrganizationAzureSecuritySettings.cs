@@ -10,8 +10,8 @@ public class OrganizationAzureSecuritySettings
 {
     public bool? EmsSettingsAllLocations { get; set; }
     public bool EmsSettingsLocationsNone { get; set; }
-    public int[] EmsSettingsSelectedLocations { get; set; }
-    public int[] NotificationGroupIds { get; set; }
+    public int[] EmsSettingsSelectedLocations { get; set; } = [];
+    public int[] NotificationGroupIds { get; set; } = [];
     public bool EmsSettingsSendReportToOfficerEnabled { get; set; }
     public string EmsSettingsSendReportToOfficer { get; set; }
     public bool EmsSettingsSendReportToCustomerEnabled { get; set; }
@@ -27,11 +27,11 @@ public class OrganizationAzureSecuritySettings
     public bool EmsSettingsDoNotSendMfaComplianceEmailToUsers { get; set; }
     public bool EmsSettingsEnforceMfaWithConditionalAccessRule { get; set; }
     public bool? EmsSettingsEnforceMfaWithConditionalAccessRuleAllLocations { get; set; }
-    public int[] EmsSettingsEnforceMfaWithConditionalAccessRuleSelectedLocations { get; set; }
+    public int[] EmsSettingsEnforceMfaWithConditionalAccessRuleSelectedLocations { get; set; } = [];
     public bool EmsSettingsBlockLegacyAuthentication { get; set; }
     public bool? EmsSettingsBlockLegacyAuthenticationAllLocations { get; set; }
-    public int[] EmsSettingsBlockLegacyAuthenticationSelectedLocations { get; set; }
-    public string[] EmsSettingsBlockLegacyAuthenticationExcludeUsers { get; set; }
+    public int[] EmsSettingsBlockLegacyAuthenticationSelectedLocations { get; set; } = [];
+    public string[] EmsSettingsBlockLegacyAuthenticationExcludeUsers { get; set; } = [];
     public bool EmsSettingsEnableO365ModernAuthentication { get; set; }
     public bool EmsSettingsHideIncidentsFromAdminReportDisabled { get; set; }
     public bool EmsSettingsHideHighSecurityRecommendationsFromAdminReportDisabled { get; set; }
@@ -82,23 +82,23 @@ public class OrganizationAzureSecuritySettings
     public bool? BaselineStandardProtectionEnabled { get; set; }
     public TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.AuthorizationPolicyUserConsent? BaselineUserConsentSettings { get; set; }
     public string ConsentApproverContactEmail { get; set; }
-    public int[] ConsentApproverPeerIds { get; set; }
+    public int[] ConsentApproverPeerIds { get; set; } = [];
     public bool IdentityProtectionLowRiskySignInRequireMfaEnabled { get; set; }
     public bool? IdentityProtectionLowRiskySignInRequireMfaAllUsers { get; set; }
-    public int[] IdentityProtectionLowRiskySignInRequireMfaSelectedLocations { get; set; }
-    public string[] IdentityProtectionLowRiskySignInRequireMfaExcludeUsers { get; set; }
+    public int[] IdentityProtectionLowRiskySignInRequireMfaSelectedLocations { get; set; } = [];
+    public string[] IdentityProtectionLowRiskySignInRequireMfaExcludeUsers { get; set; } = [];
     public bool IdentityProtectionLowRiskyUserRequirePwChangeEnabled { get; set; }
     public bool? IdentityProtectionLowRiskyUserRequirePwChangeAllUsers { get; set; }
-    public int[] IdentityProtectionLowRiskyUserRequirePwChangeSelectedLocations { get; set; }
-    public string[] IdentityProtectionLowRiskyUserRequirePwChangeExcludeUsers { get; set; }
+    public int[] IdentityProtectionLowRiskyUserRequirePwChangeSelectedLocations { get; set; } = [];
+    public string[] IdentityProtectionLowRiskyUserRequirePwChangeExcludeUsers { get; set; } = [];
     public bool IdentityProtectionMedHighRiskySignInBlockEnabled { get; set; }
     public bool? IdentityProtectionMedHighRiskySignInBlockAllUsers { get; set; }
-    public int[] IdentityProtectionMedHighRiskySignInBlockSelectedLocations { get; set; }
-    public string[] IdentityProtectionMedHighRiskySignInBlockExcludeUsers { get; set; }
+    public int[] IdentityProtectionMedHighRiskySignInBlockSelectedLocations { get; set; } = [];
+    public string[] IdentityProtectionMedHighRiskySignInBlockExcludeUsers { get; set; } = [];
     public bool IdentityProtectionMedHighRiskyUserBlockEnabled { get; set; }
     public bool? IdentityProtectionMedHighRiskyUserBlockAllUsers { get; set; }
-    public int[] IdentityProtectionMedHighRiskyUserBlockSelectedLocations { get; set; }
-    public string[] IdentityProtectionMedHighRiskyUserBlockExcludeUsers { get; set; }
+    public int[] IdentityProtectionMedHighRiskyUserBlockSelectedLocations { get; set; } = [];
+    public string[] IdentityProtectionMedHighRiskyUserBlockExcludeUsers { get; set; } = [];
     public bool OverrideRiskDetectionPolicy { get; set; }
     public bool OverrideRiskSigninPolicy { get; set; }
 }

@@ -231,6 +231,21 @@ public class OrganizationMoreServiceTests
     }
 
     [Fact]
+    public void The_Azure_security_settings_of_an_organization_that_saved_none_give_the_pages_pickers_empty_choices()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+
+        var page = TalleRex.Core.WebPortal.Server.Mapper.WebMapper.ToAzureSecuritySettingsUi(Service(scope).GetOrganizationAzureSecuritySettings(org.ItemId))!;
+
+        Assert.Empty(page.EmsSettingsSelectedLocations);
+        Assert.Empty(page.ConsentApproverPeerIds);
+        Assert.Empty(page.EmsSettingsBlockLegacyAuthenticationExcludeUsers);
+        Assert.Empty(page.IdentityProtectionMedHighRiskyUserBlockSelectedLocations);
+    }
+
+    [Fact]
     public void The_remote_users_chosen_on_the_users_page_are_mapped_to_the_account()
     {
         using var db = new EsDatabase();
