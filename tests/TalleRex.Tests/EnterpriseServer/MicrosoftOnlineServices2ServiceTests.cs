@@ -229,6 +229,26 @@ public class MicrosoftOnlineServices2ServiceTests
     }
 
     [Fact]
+    public void PIM_groups_saved_by_their_ids_alone_keep_their_names_or_take_the_tenants()
+    {
+        using var db = new EsDatabase();
+        var tenant = Seed(db);
+        var host = new MsolHost();
+        host.Answers["GetO365SecurityGroups"] = "[{\"DisplayName\":\"Marketing\",\"AzureObjectId\":\"22222222-0000-4000-8000-000000000005\"}]";
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(tenant.CustomerId, UserRole.User);
+        var service = Service(scope);
+        service.UpdatePimEligibleGroupsForOrg(tenant.ItemId, [new PimEligibleEntraGroup { GroupId = "22222222-0000-4000-8000-000000000004", GroupDisplayName = "Admins" }]);
+
+        // The Azure settings page sends the groups' ids only.
+        service.UpdatePimEligibleGroupsForOrg(tenant.ItemId,
+            [new PimEligibleEntraGroup { GroupId = "22222222-0000-4000-8000-000000000004" }, new PimEligibleEntraGroup { GroupId = "22222222-0000-4000-8000-000000000005" }]);
+
+        Assert.Equal(["Admins", "Marketing"], service.GetPimEligibleGroupsForOrg(tenant.ItemId).Select(g => g.GroupDisplayName));
+    }
+
+    [Fact]
     public void A_backup_takeover_stops_at_a_failed_preflight_and_keeps_its_progress()
     {
         using var db = new EsDatabase();

@@ -237,7 +237,10 @@ public partial class MicrosoftOnlineServicesController
             .ToArray();
     }
 
-    /// <summary>The organization's PIM-eligible groups become the given ones (names cut to the column's 64 characters).</summary>
+    /// <summary>
+    /// The organization's PIM-eligible groups become the given ones (names cut to the column's 64 characters). The
+    /// settings page sends the groups' IDs only: a group given without a name keeps its own, else takes its tenant's.
+    /// </summary>
     public void UpdatePimEligibleGroupsForOrg(int itemId, PimEligibleEntraGroup[] groups)
     {
         MsoOrganization(itemId);
@@ -246,6 +249,7 @@ public partial class MicrosoftOnlineServicesController
         if (wanted.Any(g => !Guid.TryParse(g.GroupId, out _)))
             throw new ArgumentException("A group ID is a GUID.", nameof(groups));
         var rows = _db.PimEligibleEntraGroups.Where(g => g.OrgItemId == itemId).ToList();
+        OrganizationSecurityGroup[]? tenantGroups = null;
         _db.PimEligibleEntraGroups.RemoveRange(rows.Where(r => !wanted.Any(w => string.Equals(w.GroupId.Trim(), r.GroupId, StringComparison.OrdinalIgnoreCase))));
         foreach (var group in wanted)
         {
@@ -253,7 +257,9 @@ public partial class MicrosoftOnlineServicesController
             var row = rows.FirstOrDefault(r => string.Equals(r.GroupId, id, StringComparison.OrdinalIgnoreCase));
             if (row == null)
                 _db.PimEligibleEntraGroups.Add(row = new PimEligibleEntraGroupsEntity { OrgItemId = itemId, GroupId = id });
-            var name = group.GroupDisplayName ?? "";
+            var name = !string.IsNullOrWhiteSpace(group.GroupDisplayName) ? group.GroupDisplayName
+                : !string.IsNullOrEmpty(row.GroupDisplayName) ? row.GroupDisplayName
+                : (tenantGroups ??= GetAllO365SecurityGroups(itemId)).FirstOrDefault(g => string.Equals(g.AzureObjectId, id, StringComparison.OrdinalIgnoreCase))?.DisplayName ?? "";
             row.GroupDisplayName = name.Length > 64 ? name[..64] : name;
         }
         _db.SaveChanges();
