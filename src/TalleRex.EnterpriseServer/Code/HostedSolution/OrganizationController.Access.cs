@@ -139,19 +139,27 @@ public partial class OrganizationController
         _db.SaveChanges();
     }
 
-    /// <summary>Records the pending reset (kept until the password is set) and mails the link's token.</summary>
+    /// <summary>Records the pending reset (kept until the password is set) and mails the link to the WebDAV portal's reset page of its token.</summary>
     public void SendResetUserPasswordEmail(int itemId, int accountId, string reason, string mailTo)
     {
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, AccessTokenTypes.PhoneValidation);
         SetResetState(account.AccountID, "Email", MailTo(account, mailTo), reason);
+        var link = PasswordResetLink(token.AccessTokenGuid);
         var sent = SendLetter(itemId, "UserPasswordResetLetter", account, MailTo(account, mailTo), "Password reset",
-            $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset token: {token.AccessTokenGuid}\r\n" +
-            $"The token is valid until {token.ExpirationDate:u}.",
-            new Dictionary<string, string?> { ["Reason"] = reason, ["Token"] = token.AccessTokenGuid.ToString(), ["ExpirationDate"] = $"{token.ExpirationDate:u}" });
+            $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset it at {link}\r\n" +
+            $"The link is valid until {token.ExpirationDate:u}.",
+            new Dictionary<string, string?> { ["Reason"] = reason, ["Link"] = link, ["ExpirationDate"] = $"{token.ExpirationDate:u}" });
         if (sent < 0)
             throw new InvalidOperationException($"The password reset letter was not sent ({sent}).");
     }
+
+    /// <summary>The WebDAV portal's page (the portal's address in the system settings) at the path.</summary>
+    private string WebDavPortalPage(string path) =>
+        $"{GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty).Trim().TrimEnd('/')}/{path}";
+
+    /// <summary>The WebDAV portal's password reset page for the token: it finds the token's user and leads on to the new password.</summary>
+    private string PasswordResetLink(Guid token) => WebDavPortalPage($"account/password-reset/step-2/{token}");
 
     public void SendUserPasswordRequestEmail(int itemId, int accountId, string reason, string mailTo)
     {
@@ -167,9 +175,7 @@ public partial class OrganizationController
     {
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
-        // The link opens the WebDAV portal's verification page (its address in the system settings) for the token.
-        var portal = GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty);
-        var link = $"{portal.Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}";
+        var link = WebDavPortalPage($"account/user-verification/{token.AccessTokenGuid}");
         var sent = SendLetter(itemId, "UserVerificationLetter", account, MailTo(account, mailTo), "Verify your account",
             $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {link}",
             new Dictionary<string, string?> { ["Reason"] = reason, ["Link"] = link });
@@ -1217,22 +1223,27 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Records that the password was renewed by the panel: the renewal date on the account, and, for an account that
-    /// saves its password to the vault, the password encrypted for the agent in its change request.
+    /// Records that the password was renewed by the panel, and, for an account that saves its password to the vault,
+    /// keeps it as the account's password under the space's owner (a new version of the one kept, else a new password
+    /// tagged with the account), where the user's page finds it.
     /// </summary>
     public void SetUserPasswordAutorenewed(int itemId, string upn, string password)
     {
         var account = OrgAccounts(itemId).FirstOrDefault(a => a.UserPrincipalName == upn)
             ?? throw new InvalidOperationException($"{upn} is not an account of organization {itemId}.");
-        if (OrgForChange(itemId, out _) < 0)
+        if (OrgForChange(itemId, out var item) < 0)
             throw new UnauthorizedAccessException($"The signed-in user may not change organization {itemId}.");
-        _db.ExchangeAccountsPasswordChangeRequests.Where(r => r.AccountID == account.AccountID).ExecuteDelete();
         if (account.SavePasswordToVault)
-            _db.ExchangeAccountsPasswordChangeRequests.Add(new ExchangeAccountsPasswordChangeRequestsEntity
-            {
-                ItemID = itemId, AccountID = account.AccountID, Password = CryptoUtils.EncryptForAgent(password),
-            });
-        _db.SaveChanges();
+        {
+            var passwords = _services.GetRequiredService<Documentation.Passwords.IPasswordsController>();
+            var owner = _db.Packages.Where(p => p.PackageID == item.PackageID).Select(p => p.UserID).First();
+            var id = passwords.GetPasswordId(itemId, account.AccountID, owner);
+            if (id == 0)
+                passwords.AddPassword(upn, false, owner, [new() { Id = account.AccountID, TagType = Base.Documentation.Tags.TagType.OrgUser, Text = upn }],
+                    Base.Documentation.TaggedItems.LinkedItemType.Password, DateTime.UtcNow, DateTime.UtcNow, 0, 0, password, false);
+            else if (passwords.GetPasswordById(id) is var kept)
+                passwords.UpdatePasswordWithTags(id, kept.Description, kept.IsPrivate, kept.TagItemModels, 0, password, kept.NotifyOnAccess);
+        }
         _taskManager.WriteInfo("ORGANIZATION", "PASSWORD_AUTORENEWED", upn, $"ItemId={itemId};Date={DateTime.UtcNow:u}");
     }
 

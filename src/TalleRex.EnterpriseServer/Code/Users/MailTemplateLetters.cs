@@ -67,7 +67,7 @@ public static class MailTemplateLetters
         ["SettingsEcommerceEmailTemplateCreditLimitExceed"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[Email]", "[Balance]", "[CreditLimit]" },
         ["UserCheckedIn"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[Time]" },
         ["UserCheckedOut"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[Time]" },
-        ["UserPasswordResetLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Reason]", "[Token]", "[ExpirationDate]" },
+        ["UserPasswordResetLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Reason]", "[Link]", "[ExpirationDate]" },
         ["UserPeerPasswordResetLetter"] = new[] { "[Username]", "[FirstName]", "[LastName]", "[FullName]", "[Email]", "[Link]", "[Reason]" },
         ["UserVerificationLetter"] = new[] { "[DisplayName]", "[UserPrincipalName]", "[Email]", "[AccountName]", "[Organization]", "[Reason]", "[Link]" },
         ["VpsSummaryLetter"] = new[] { "[Hostname]", "[Name]", "[OperatingSystemTemplate]", "[CpuCores]", "[RamSize]", "[HddSize]", "[ExternalIP]", "[PrivateIP]", "[PackageName]", "[Username]", "[FirstName]", "[LastName]", "[Email]" },
