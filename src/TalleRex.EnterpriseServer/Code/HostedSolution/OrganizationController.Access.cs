@@ -9,6 +9,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.Authorization;
+using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.ExchangeServer;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -55,6 +56,26 @@ public partial class OrganizationController
             return ErrorInvalidData;
         var result = _system.SendMail(null!, to, subject, body, false, Array.Empty<TalleRex.EnterpriseServer.Base.EmailAttachment>());
         _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Subject={subject};Result={result}");
+        return result;
+    }
+
+    /// <summary>
+    /// The letter of the mail template (<see cref="MailTemplateLetters"/>, from the owner chain of the organization's
+    /// space) with the account's values and those given; where the template is unset, the subject and text given.
+    /// </summary>
+    private int SendLetter(int itemId, string template, ExchangeAccountsEntity account, string? to, string subject, string body, IDictionary<string, string?>? values = null)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return ErrorInvalidData;
+        var all = new Dictionary<string, string?>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["DisplayName"] = account.DisplayName, ["UserPrincipalName"] = account.UserPrincipalName, ["Email"] = account.PrimaryEmailAddress,
+            ["AccountName"] = account.AccountName, ["Organization"] = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.ItemName).FirstOrDefault(),
+        };
+        foreach (var (name, value) in values ?? new Dictionary<string, string?>())
+            all[name] = value;
+        var result = MailTemplateLetters.Send(_db, _system, MailTemplateLetters.ItemOwner(_db, itemId), template, to, all, subject, body, false);
+        _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
         return result;
     }
 
@@ -118,25 +139,34 @@ public partial class OrganizationController
         _db.SaveChanges();
     }
 
-    /// <summary>Records the pending reset (kept until the password is set) and mails the link's token.</summary>
+    /// <summary>Records the pending reset (kept until the password is set) and mails the link to the WebDAV portal's reset page of its token.</summary>
     public void SendResetUserPasswordEmail(int itemId, int accountId, string reason, string mailTo)
     {
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, AccessTokenTypes.PhoneValidation);
         SetResetState(account.AccountID, "Email", MailTo(account, mailTo), reason);
-        var sent = SendMail(MailTo(account, mailTo), "Password reset",
-            $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset token: {token.AccessTokenGuid}\r\n" +
-            $"The token is valid until {token.ExpirationDate:u}.");
+        var link = PasswordResetLink(token.AccessTokenGuid);
+        var sent = SendLetter(itemId, "UserPasswordResetLetter", account, MailTo(account, mailTo), "Password reset",
+            $"A password reset was requested for {account.UserPrincipalName}.\r\nReason: {reason}\r\nReset it at {link}\r\n" +
+            $"The link is valid until {token.ExpirationDate:u}.",
+            new Dictionary<string, string?> { ["Reason"] = reason, ["Link"] = link, ["ExpirationDate"] = $"{token.ExpirationDate:u}" });
         if (sent < 0)
             throw new InvalidOperationException($"The password reset letter was not sent ({sent}).");
     }
+
+    /// <summary>The WebDAV portal's page (the portal's address in the system settings) at the path.</summary>
+    private string WebDavPortalPage(string path) =>
+        $"{GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty).Trim().TrimEnd('/')}/{path}";
+
+    /// <summary>The WebDAV portal's password reset page for the token: it finds the token's user and leads on to the new password.</summary>
+    private string PasswordResetLink(Guid token) => WebDavPortalPage($"account/password-reset/step-2/{token}");
 
     public void SendUserPasswordRequestEmail(int itemId, int accountId, string reason, string mailTo)
     {
         var account = AccountOrThrow(itemId, accountId);
         SetResetState(account.AccountID, "Email", MailTo(account, mailTo), reason);
-        var sent = SendMail(MailTo(account, mailTo), "Password change requested",
-            $"Please change the password of {account.UserPrincipalName}.\r\nReason: {reason}");
+        var sent = SendLetter(itemId, "OrganizationUserPasswordRequestLetter", account, MailTo(account, mailTo), "Password change requested",
+            $"Please change the password of {account.UserPrincipalName}.\r\nReason: {reason}", new Dictionary<string, string?> { ["Reason"] = reason });
         if (sent < 0)
             throw new InvalidOperationException($"The password request letter was not sent ({sent}).");
     }
@@ -145,10 +175,10 @@ public partial class OrganizationController
     {
         var account = AccountOrThrow(itemId, accountId);
         var token = NewToken(itemId, accountId, enableSmsVerification ? AccessTokenTypes.PhoneValidation : AccessTokenTypes.AuthenticatorAppValidation, allowVerifiedId);
-        // The link opens the WebDAV portal's verification page (its address in the system settings) for the token.
-        var portal = GetWebDavSystemSettings().GetValueOrDefault(SystemSettings.WebdavPortalUrl, string.Empty);
-        var sent = SendMail(MailTo(account, mailTo), "Verify your account",
-            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {portal.Trim().TrimEnd('/')}/account/user-verification/{token.AccessTokenGuid}");
+        var link = WebDavPortalPage($"account/user-verification/{token.AccessTokenGuid}");
+        var sent = SendLetter(itemId, "UserVerificationLetter", account, MailTo(account, mailTo), "Verify your account",
+            $"Please verify the account {account.UserPrincipalName}.\r\nReason: {reason}\r\nVerify it at {link}",
+            new Dictionary<string, string?> { ["Reason"] = reason, ["Link"] = link });
         if (sent < 0)
             throw new InvalidOperationException($"The verification letter was not sent ({sent}).");
     }
@@ -882,13 +912,18 @@ public partial class OrganizationController
 
     public int SendOrganizationUserSummuryLetter(int itemId, int accountId, bool signup, string to, string cc)
     {
-        var check = AccountForChange(itemId, accountId, out _);
+        var check = AccountForChange(itemId, accountId, out var account);
         if (check < 0)
             return check;
         var letter = GetOrganizationUserSummuryLetter(itemId, accountId, false, true, signup);
         var recipients = string.Join(";", new[] { to, cc }.Where(s => !string.IsNullOrWhiteSpace(s)));
-        return SendMail(recipients.Length > 0 ? recipients : letter.WelcomeUserEmail, signup ? "Welcome" : "Account summary",
-            letter.Letter + (letter.EmailSetupInstructions is { } i ? "\r\n" + i : ""));
+        var text = letter.Letter + (letter.EmailSetupInstructions is { } i ? "\r\n" + i : "");
+        return SendLetter(itemId, "OrganizationUserSummaryLetter", account, recipients.Length > 0 ? recipients : letter.WelcomeUserEmail,
+            signup ? "Welcome" : "Account summary", text, new Dictionary<string, string?>
+            {
+                ["Summary"] = text, ["SubscriberNumber"] = account.SubscriberNumber,
+                ["EmailSetupInstructions"] = letter.EmailSetupInstructions, ["Signup"] = signup ? "true" : "false",
+            });
     }
 
     #endregion
@@ -1013,7 +1048,7 @@ public partial class OrganizationController
         var item = FindOrgItem(data.ItemId)!;
         if (QuotaExceeded(item.PackageID ?? 0, UsersQuota, OrgUsers(data.ItemId).Count()))
             return ErrorQuotaExceeded;
-        return InTask(RestoreUserTaskName, account.UserPrincipalName ?? account.AccountName ?? "", () =>
+        var result = InTask(RestoreUserTaskName, account.UserPrincipalName ?? account.AccountName ?? "", () =>
         {
             // A user removed from the tenant comes back from its recycle bin.
             if (deleted.IsAzureADUser == true && !account.IsO365Account && O365Tenant(_db, data.ItemId) is (var proxy, var settings))
@@ -1028,6 +1063,16 @@ public partial class OrganizationController
             _taskManager.Write($"Restored as {(ExchangeAccountType)account.AccountType}; licences: {string.Join(", ", data.SelectedLicenseOfferIds ?? Array.Empty<string>())}.");
             return 0;
         });
+        // The result goes to the user that restored the account, with the restored account's link that the page gives.
+        var restoredBy = _db.Users.Where(u => u.UserID == _security.UserId).Select(u => u.Email).FirstOrDefault();
+        if (!string.IsNullOrWhiteSpace(restoredBy))
+        {
+            var outcome = result < 0 ? $"was not restored ({BusinessErrorCodes.Localize(result)})" : "was restored";
+            SendLetter(data.ItemId, "AccountRestoreResultMessage", account, restoredBy, $"Account {account.UserPrincipalName} {outcome}",
+                $"The account {account.UserPrincipalName} {outcome}.\r\n{data.RestoredAccountLink}",
+                new Dictionary<string, string?> { ["Result"] = outcome, ["Link"] = data.RestoredAccountLink });
+        }
+        return result;
     }
 
     public BackgroundTask GetRestoreUserTask(int accountId) => LatestAccountTask(accountId, RestoreUserTaskName);
@@ -1178,22 +1223,27 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// Records that the password was renewed by the panel: the renewal date on the account, and, for an account that
-    /// saves its password to the vault, the password encrypted for the agent in its change request.
+    /// Records that the password was renewed by the panel, and, for an account that saves its password to the vault,
+    /// keeps it as the account's password under the space's owner (a new version of the one kept, else a new password
+    /// tagged with the account), where the user's page finds it.
     /// </summary>
     public void SetUserPasswordAutorenewed(int itemId, string upn, string password)
     {
         var account = OrgAccounts(itemId).FirstOrDefault(a => a.UserPrincipalName == upn)
             ?? throw new InvalidOperationException($"{upn} is not an account of organization {itemId}.");
-        if (OrgForChange(itemId, out _) < 0)
+        if (OrgForChange(itemId, out var item) < 0)
             throw new UnauthorizedAccessException($"The signed-in user may not change organization {itemId}.");
-        _db.ExchangeAccountsPasswordChangeRequests.Where(r => r.AccountID == account.AccountID).ExecuteDelete();
         if (account.SavePasswordToVault)
-            _db.ExchangeAccountsPasswordChangeRequests.Add(new ExchangeAccountsPasswordChangeRequestsEntity
-            {
-                ItemID = itemId, AccountID = account.AccountID, Password = CryptoUtils.EncryptForAgent(password),
-            });
-        _db.SaveChanges();
+        {
+            var passwords = _services.GetRequiredService<Documentation.Passwords.IPasswordsController>();
+            var owner = _db.Packages.Where(p => p.PackageID == item.PackageID).Select(p => p.UserID).First();
+            var id = passwords.GetPasswordId(itemId, account.AccountID, owner);
+            if (id == 0)
+                passwords.AddPassword(upn, false, owner, [new() { Id = account.AccountID, TagType = Base.Documentation.Tags.TagType.OrgUser, Text = upn }],
+                    Base.Documentation.TaggedItems.LinkedItemType.Password, DateTime.UtcNow, DateTime.UtcNow, 0, 0, password, false);
+            else if (passwords.GetPasswordById(id) is var kept)
+                passwords.UpdatePasswordWithTags(id, kept.Description, kept.IsPrivate, kept.TagItemModels, 0, password, kept.NotifyOnAccess);
+        }
         _taskManager.WriteInfo("ORGANIZATION", "PASSWORD_AUTORENEWED", upn, $"ItemId={itemId};Date={DateTime.UtcNow:u}");
     }
 
