@@ -169,7 +169,8 @@ public class CloudFoldersExchangeTasksTests
         }
     }
 
-    private static async Task<(ScheduledTaskRun Run, Tenant Tenant)> RunOnline(EsDatabase db, string taskId, Dictionary<string, string> parameters)
+    private static async Task<(ScheduledTaskRun Run, Tenant Tenant)> RunOnline(EsDatabase db, string taskId, Dictionary<string, string> parameters,
+        Action<OrganizationGeneralSettings>? settings = null)
     {
         var tenant = new Tenant();
         var client = new HttpClient(tenant);
@@ -178,6 +179,14 @@ public class CloudFoldersExchangeTasksTests
         int packageId;
         using (var scope = db.Scope(1))
             packageId = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().ServiceItems.Single(i => i.ItemID == org.ItemId).PackageID ?? 0;
+        if (settings != null)
+        {
+            using var scope = db.Scope(1);
+            var orgs = scope.ServiceProvider.GetRequiredService<IOrganizationController>();
+            var general = orgs.GetOrganizationGeneralSettings(org.ItemId);
+            settings(general);
+            orgs.UpdateOrganizationGeneralSettings(org.ItemId, general);
+        }
         var run = new ScheduledTaskRun(db);
         await run.Run(packageId, taskId, parameters.ToDictionary(p => p.Key, p => p.Value.Replace("{itemId}", $"{org.ItemId}")), org.CustomerId, UserRole.User);
         return (run, tenant);
@@ -207,13 +216,16 @@ public class CloudFoldersExchangeTasksTests
     }
 
     [Fact]
-    public async Task The_empty_distribution_lists_report_makes_an_empty_group_s_manager_its_member()
+    public async Task The_empty_distribution_lists_report_makes_an_empty_group_s_manager_its_member_and_tells_the_customer_and_the_manager()
     {
         using var db = new EsDatabase();
         var (run, tenant) = await RunOnline(db, EmptyDistributionListsReportTask.TaskId,
-            new() { ["ORGANIZATION_ITEM_ID"] = "{itemId}", ["EMAIL_ADDRESS_TO_NOTIFY"] = "boss@acme.test", ["ASSIGN_MANAGER_AS_MEMBER"] = "true" });
+            new() { ["ORGANIZATION_ITEM_ID"] = "{itemId}", ["EMAIL_ADDRESS_TO_NOTIFY"] = "boss@acme.test", ["ASSIGN_MANAGER_AS_MEMBER"] = "true" },
+            s => (s.NotifyAboutEmptyDistributionListsEnabled, s.NotifyAboutEmptyDistributionListsEmailAddressToNotify, s.SendEmptyDistributionListsNotificationToGroupManager) = (true, "it@acme.test", true));
         using var _ = run;
-        var body = Assert.Single(run.Letters).Body;
+        Assert.Equal(["ann@acme.test", "ann@acme.test", "boss@acme.test", "it@acme.test"], run.Letters.Select(l => l.To).Order().ToArray());
+        Assert.Contains("empty@acme.test", run.Letters.Single(l => l.To == "it@acme.test").Body);
+        var body = run.Letters.Single(l => l.To == "boss@acme.test").Body;
         Assert.Contains("empty@acme.test", body);
         Assert.DoesNotContain("team@acme.test", body);
         Assert.Contains(tenant.Calls, c => c.Route == "UpdateDistributionGroupMembers" && c.Body.Contains("empty@acme.test") && c.Body.Contains("ann@acme.test"));

@@ -18,6 +18,13 @@ public class PersonalFolderScheduleTests
     {
         using var db = new EsDatabase();
         var org = CloudFoldersServiceTests.Seed(db);
+        using var letters = new ScheduledTaskRun(db);
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == org.CustomerId).Email = "alpha@acme.test";
+            context.SaveChanges();
+        }
         using var client = new HttpClient(new CloudFoldersServiceTests.FileServer());
         using var route = ServiceProxyFactory.UseHttpClient(_ => client);
         using var scope = db.Scope(org.CustomerId, UserRole.User);
@@ -43,8 +50,11 @@ public class PersonalFolderScheduleTests
             return folders.GetPersonalFoldersPaged(org.ItemId, "", "", 0, 10, false).PageItems.Select(f => f.Name).Order().ToArray();
         }
 
-        // One folder left: only the first user's is made.
+        // One folder left: only the first user's is made; the user who ran the action is told which.
         Assert.Equal(["ANN"], await Run(1));
+        var letter = Assert.Single(letters.Letters);
+        Assert.Equal("alpha@acme.test", letter.To);
+        Assert.Contains("not made", letter.Body);
         // Then both: ann's exists (a warning of the run), ben's is made.
         Assert.Equal(["ANN", "BEN"], await Run(2));
     }

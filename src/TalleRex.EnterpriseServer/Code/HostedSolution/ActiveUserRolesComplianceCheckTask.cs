@@ -30,7 +30,7 @@ public class ActiveUserRolesComplianceCheckTask(IUserRolesController roles, ISer
                 .Select(u => new[] { org.Name, u.DisplayName ?? u.AccountId.ToString(), u.UserPrincipalName ?? "", u.IssueCount.ToString(), u.WarningCount.ToString(), u.Error ?? "" }));
         }
         Write($"{checkedUsers} users with roles were checked; {rows.Count} differ from their roles: {string.Join(", ", rows.Select(r => r[1]))}.");
-        SendReport(Value("EMAIL"), "ActiveUserRolesComplianceCheck", "Users that differ from their user roles",
+        SendReport(Value("EMAIL"), "ActiveUserRolesComplianceReportLetter", "Users that differ from their user roles",
             new Dictionary<string, string>(), ["Organization", "DisplayName", "UserPrincipalName", "Issues", "Warnings", "Error"], rows);
     }
 }

@@ -8,6 +8,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -21,8 +22,8 @@ public class AutoEnforceMfaTask : MicrosoftOnlineScheduledTask
     public const string TaskId = "SCHEDULE_TASK_AUTO_ENFORCE_MFA_ON_USERS";
     public static readonly string[] Parameters = ["ORGANIZATION_ID:Integer=0"];
 
-    public AutoEnforceMfaTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system)
-        : base(db, security, orgs, tasks, system)
+    public AutoEnforceMfaTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users)
+        : base(db, security, orgs, tasks, system, users)
     {
     }
 

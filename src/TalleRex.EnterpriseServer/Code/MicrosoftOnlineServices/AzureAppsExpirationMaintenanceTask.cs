@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -17,7 +18,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// organization's general settings): the secrets and certificates of the tenant's applications and enterprise
 /// applications (ORGANIZATION_ITEM_ID, 0 for every organization of the space joined to a tenant) that have expired or
 /// expire within DAYS_TO_EXPIRE days, but those of the apps that WHITE_LIST names (names or app ids, comma separated),
-/// by letter to EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups.
+/// by letter to EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups: the AzureAppsExpirationReportLetter, or
+/// the AzureAppsReportLetter for the general settings' report (whose schedule stores no DAYS_TO_EXPIRE).
 /// </summary>
 public class AzureAppsExpirationMaintenanceTask : MicrosoftOnlineScheduledTask
 {
@@ -27,9 +29,9 @@ public class AzureAppsExpirationMaintenanceTask : MicrosoftOnlineScheduledTask
 
     private readonly IMicrosoftOnlineServicesController _online;
 
-    public AzureAppsExpirationMaintenanceTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public AzureAppsExpirationMaintenanceTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IMicrosoftOnlineServicesController online)
-        : base(db, security, orgs, tasks, system) => _online = online;
+        : base(db, security, orgs, tasks, system, users) => _online = online;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -49,7 +51,9 @@ public class AzureAppsExpirationMaintenanceTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Tasks.Write($"Application credentials expired or expiring within {days} days: {rows.Count}.");
-        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Azure apps report: credentials expiring within " + days + " days",
-            Table("Application credentials expired or expiring", ["Organization", "Application", "Application id", "Kind", "Credential", "Credential name", "Expires", "State"], rows));
+        var template = Schedule.Parameters?.Any(p => p.ParameterId == "DAYS_TO_EXPIRE") == true ? "AzureAppsExpirationReportLetter" : "AzureAppsReportLetter";
+        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), template, "Azure apps report: credentials expiring within " + days + " days",
+            Table("Application credentials expired or expiring", ["Organization", "Application", "Application id", "Kind", "Credential", "Credential name", "Expires", "State"], rows),
+            new Dictionary<string, string> { ["Days"] = days.ToString(CultureInfo.InvariantCulture), ["Count"] = rows.Count.ToString(CultureInfo.InvariantCulture) });
     }
 }

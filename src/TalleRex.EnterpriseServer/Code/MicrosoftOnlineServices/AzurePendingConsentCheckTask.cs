@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -27,9 +28,9 @@ public class AzurePendingConsentCheckTask : MicrosoftOnlineScheduledTask
 
     private readonly IMicrosoftOnlineServicesController _online;
 
-    public AzurePendingConsentCheckTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public AzurePendingConsentCheckTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IMicrosoftOnlineServicesController online)
-        : base(db, security, orgs, tasks, system) => _online = online;
+        : base(db, security, orgs, tasks, system, users) => _online = online;
 
     protected override Task Run(CancellationToken cancellation) => ForEachOrganization(Number("ORGANIZATION_ITEM_ID"), cancellation, org =>
     {
@@ -57,8 +58,9 @@ public class AzurePendingConsentCheckTask : MicrosoftOnlineScheduledTask
         if (pending.Count == 0)
             return Task.CompletedTask;
         var customer = Db.Packages.Where(p => p.PackageID == org.PackageId).Select(p => p.User.Email).FirstOrDefault() ?? "";
-        Send(customer, $"{org.Name}: application consents waiting for approval", Table("Application consents waiting for approval", ["Application", "Application id", "Requested by", "Permissions", "Since"],
-            pending.Select(r => new[] { r.DisplayName, r.AppId, r.RequestingUser, r.RequestedPermissions, r.CreatedDateUtc.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) })));
+        Send(customer, "AzureAppConsentApprovalRequestLetter", $"{org.Name}: application consents waiting for approval", Table("Application consents waiting for approval", ["Application", "Application id", "Requested by", "Permissions", "Since"],
+            pending.Select(r => new[] { r.DisplayName, r.AppId, r.RequestingUser, r.RequestedPermissions, r.CreatedDateUtc.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) })),
+            new Dictionary<string, string> { ["Organization"] = org.Name, ["Count"] = pending.Count.ToString(CultureInfo.InvariantCulture) });
         foreach (var request in pending)
             (request.LastReminderSentUtc, request.ReminderCount) = (now, request.ReminderCount + 1);
         Db.SaveChanges();

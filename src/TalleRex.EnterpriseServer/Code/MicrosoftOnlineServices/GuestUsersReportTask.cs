@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -22,9 +23,9 @@ public class GuestUsersReportTask : MicrosoftOnlineScheduledTask
 {
     private readonly IGuestUsersController _guests;
 
-    public GuestUsersReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public GuestUsersReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IGuestUsersController guests)
-        : base(db, security, orgs, tasks, system) => _guests = guests;
+        : base(db, security, orgs, tasks, system, users) => _guests = guests;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -39,8 +40,9 @@ public class GuestUsersReportTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Tasks.Write($"Guest users: {rows.Count}.");
-        Send(Value(ScheduleTaskParamters.GuestUsersReportTask.EmailParameter), "Guest users report",
-            Table("Guest users", ["Organization", "Name", "E-mail", "Created", "Expires", "Last sign-in", "State"], rows));
+        Send(Value(ScheduleTaskParamters.GuestUsersReportTask.EmailParameter), "GuestUsersReportSuccessNotificationLetter", "Guest users report",
+            Table("Guest users", ["Organization", "Name", "E-mail", "Created", "Expires", "Last sign-in", "State"], rows),
+            new Dictionary<string, string> { ["Count"] = rows.Count.ToString(CultureInfo.InvariantCulture) });
     }
 
     private static string Date(DateTime? date) => date?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) ?? "";

@@ -12,6 +12,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -27,17 +28,19 @@ public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBas
 {
     protected readonly ITaskManager Tasks;
     private readonly ISystemController _system;
+    private readonly IUserController _users;
 
     protected ScheduleInfo Schedule { get; private set; } = null!;
 
     /// <summary>How many organizations of the run failed.</summary>
     protected int Failed { get; private set; }
 
-    protected MicrosoftOnlineScheduledTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system)
+    protected MicrosoftOnlineScheduledTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users)
         : base(db, security, orgs)
     {
         Tasks = tasks;
         _system = system;
+        _users = users;
     }
 
     public Task DoWork(ScheduleInfo schedule, CancellationToken cancellation)
@@ -85,10 +88,11 @@ public abstract class MicrosoftOnlineScheduledTask : MicrosoftOnlineSatelliteBas
 
     /// <summary>
     /// Sends the letter to the addresses (separated by ; or ,), else to the recipients of the schedule's notification
-    /// groups; a run with neither, or a letter that the SMTP server refuses, is a warning.
+    /// groups, in the mail template of the kind (<see cref="ReportLetter.Send"/>: [Report] is the html, the values fill
+    /// their [Name]); a run with neither, or a letter that the SMTP server refuses, is a warning.
     /// </summary>
-    protected void Send(string addresses, string subject, string html) =>
-        ScheduleTaskLetters.Deliver(_system, Tasks, Schedule, ScheduleTaskLetters.Recipients(Db, Schedule, addresses, ';', ','), subject, html, true);
+    protected bool Send(string addresses, string template, string subject, string html, IDictionary<string, string>? values = null) =>
+        ReportLetter.Send(Db, _system, _users, Security, Tasks, Schedule, addresses, template, subject, html, values);
 
     /// <summary>An HTML table of the rows under a heading, or the heading and "none" when there are none.</summary>
     protected static string Table(string heading, string[] columns, IEnumerable<string?[]> rows)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,6 +11,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -30,9 +32,9 @@ public class MissingO365UserNotificationTask : MicrosoftOnlineScheduledTask
 
     private readonly IOffice365SyncController _sync;
 
-    public MissingO365UserNotificationTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public MissingO365UserNotificationTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IOffice365SyncController sync)
-        : base(db, security, orgs, tasks, system) => _sync = sync;
+        : base(db, security, orgs, tasks, system, users) => _sync = sync;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -63,7 +65,8 @@ public class MissingO365UserNotificationTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Tasks.Write($"Tenant users missing from the panel: {rows.Count}.");
-        Send(Value("EMAIL_ADDRESSES_TO_NOTIFY"), "Microsoft 365 users missing from the panel" + (Flag("TEST_MODE") ? " (test mode)" : ""),
-            Table("Microsoft 365 users missing from the panel", ["Organization", "Name", "User principal name", "Status"], rows));
+        Send(Value("EMAIL_ADDRESSES_TO_NOTIFY"), "MissingO365UserAdminNotificationLetter", "Microsoft 365 users missing from the panel" + (Flag("TEST_MODE") ? " (test mode)" : ""),
+            Table("Microsoft 365 users missing from the panel", ["Organization", "Name", "User principal name", "Status"], rows),
+            new Dictionary<string, string> { ["Count"] = rows.Count.ToString(CultureInfo.InvariantCulture) });
     }
 }

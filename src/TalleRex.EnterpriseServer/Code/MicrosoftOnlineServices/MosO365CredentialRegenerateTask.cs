@@ -7,6 +7,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -22,9 +23,9 @@ public class MosO365CredentialRegenerateTask : MicrosoftOnlineScheduledTask
 
     private readonly IMicrosoftOnlineServicesController _online;
 
-    public MosO365CredentialRegenerateTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public MosO365CredentialRegenerateTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IMicrosoftOnlineServicesController online)
-        : base(db, security, orgs, tasks, system) => _online = online;
+        : base(db, security, orgs, tasks, system, users) => _online = online;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -39,7 +40,7 @@ public class MosO365CredentialRegenerateTask : MicrosoftOnlineScheduledTask
         });
         var failed = Failed > 0 || rows.Any(r => r[1] != "regenerated");
         if ((failed && Flag("NOTIFY_ON_FAIL")) || (!failed && Flag("NOTIFY_ON_SUCCESS")))
-            Send(Value("NOTIFY_EMAIL"), "Microsoft 365 tenant application credentials " + (failed ? "not all regenerated" : "regenerated"),
+            Send(Value("NOTIFY_EMAIL"), "MosO365CredentialsRegenerateLetter", "Microsoft 365 tenant application credentials " + (failed ? "not all regenerated" : "regenerated"),
                 Table("Tenant application credentials", ["Organization", "Result"], rows));
     }
 }

@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -41,9 +42,9 @@ public class MosO365UserSyncTask : MicrosoftOnlineScheduledTask
     private readonly IOffice365DomainsController _domains;
     private readonly IMicrosoftOnlineServicesController _online;
 
-    public MosO365UserSyncTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public MosO365UserSyncTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IOffice365SyncController sync, IOffice365LicensesController licenses, IOffice365DomainsController domains, IMicrosoftOnlineServicesController online)
-        : base(db, security, orgs, tasks, system)
+        : base(db, security, orgs, tasks, system, users)
     {
         _sync = sync;
         _licenses = licenses;
@@ -109,7 +110,7 @@ public class MosO365UserSyncTask : MicrosoftOnlineScheduledTask
         foreach (var row in rows)
             Tasks.Write(string.Join(": ", row));
         if (Value("EMAIL_ADDRESS_TO_NOTIFY").Length > 0)
-            Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Microsoft 365 users sync", Table("Microsoft 365 users sync", ["Organization", "Step", "Result"], rows));
+            Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "AADSyncTaskLetter", "Microsoft 365 users sync", Table("Microsoft 365 users sync", ["Organization", "Step", "Result"], rows));
     }
 
     /// <summary>Each location of the organization is an administrative unit of the tenant (made where missing), its Microsoft 365 users members of it.</summary>

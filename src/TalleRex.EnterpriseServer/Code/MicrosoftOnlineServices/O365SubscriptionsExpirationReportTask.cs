@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -72,8 +73,9 @@ public class O365SubscriptionsExpirationReportTask : Scheduler.IScheduleTaskWork
         if (items.Count == 0)
             return Task.CompletedTask;
         var test = schedule.Flag("TEST_MODE") ? " (test mode)" : "";
-        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("EMAIL_ADDRESS_TO_NOTIFY"), TaskId,
-                $"Microsoft 365 subscriptions ending within {days} days{test}", ReportLetter.List(items, $"These Microsoft 365 subscriptions end within {days} days{test}:"));
+        ReportLetter.Send(_db, _system, _users, _security, _tasks, schedule, schedule.Text("EMAIL_ADDRESS_TO_NOTIFY"), "O365SubscriptionsExpirationReportLetter",
+                $"Microsoft 365 subscriptions ending within {days} days{test}", ReportLetter.List(items, $"These Microsoft 365 subscriptions end within {days} days{test}:"),
+                new Dictionary<string, string> { ["Days"] = days.ToString(CultureInfo.InvariantCulture), ["Count"] = items.Count.ToString(CultureInfo.InvariantCulture) });
         return Task.CompletedTask;
     }
 }

@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -24,9 +25,9 @@ public class RemoveExpiredGuestUsersTask : MicrosoftOnlineScheduledTask
 
     private readonly IGuestUsersController _guests;
 
-    public RemoveExpiredGuestUsersTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public RemoveExpiredGuestUsersTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IGuestUsersController guests)
-        : base(db, security, orgs, tasks, system) => _guests = guests;
+        : base(db, security, orgs, tasks, system, users) => _guests = guests;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -48,6 +49,7 @@ public class RemoveExpiredGuestUsersTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Tasks.Write($"Expired guest users removed: {rows.Count}.");
-        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Expired guest users removed", Table("Expired guest users removed", ["Organization", "Name", "E-mail", "Expired"], rows));
+        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "AzureRemoveExpiredGuestUsersLetter", "Expired guest users removed", Table("Expired guest users removed", ["Organization", "Name", "E-mail", "Expired"], rows),
+            new Dictionary<string, string> { ["Count"] = rows.Count.ToString(CultureInfo.InvariantCulture) });
     }
 }

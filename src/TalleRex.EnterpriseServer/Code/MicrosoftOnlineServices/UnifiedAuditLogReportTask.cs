@@ -9,6 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -16,7 +17,8 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// SCHEDULE_TASK_UNIFIED_AUDIT_LOG_REPORT: an audit log query of the last GET_DATA_START_WITHIN_LAST_X_DAYS days in each
 /// tenant of the space's organizations, for the operations of FILTER_BY_OPERATIONS (comma separated) and FREE_TEXT; its
 /// records that name one of FILTER_BY_KEYWORDS in their operation or user (all records without keywords), once each
-/// operation of a user with REMOVE_DUPLICATES, by letter to EMAIL_ADDRESS_TO_NOTIFY.
+/// operation of a user with REMOVE_DUPLICATES, by letter to EMAIL_ADDRESS_TO_NOTIFY (UnifiedAuditLogReportLetter); an organization whose
+/// Microsoft 365 security settings send its audit log report gets its own records at their address (UnifiedAuditLogReportLetterCustomerLevel).
 /// </summary>
 public class UnifiedAuditLogReportTask : MicrosoftOnlineScheduledTask
 {
@@ -24,11 +26,13 @@ public class UnifiedAuditLogReportTask : MicrosoftOnlineScheduledTask
     public static readonly string[] Parameters =
         ["EMAIL_ADDRESS_TO_NOTIFY", "GET_DATA_START_WITHIN_LAST_X_DAYS:Integer=1", "FILTER_BY_OPERATIONS", "FILTER_BY_KEYWORDS", "REMOVE_DUPLICATES:Boolean=false", "FREE_TEXT"];
 
+    private static readonly string[] Columns = ["Organization", "Time (UTC)", "Operation", "User"];
+
     private readonly IMicrosoftOnlineServicesController _online;
 
-    public UnifiedAuditLogReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public UnifiedAuditLogReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IMicrosoftOnlineServicesController online)
-        : base(db, security, orgs, tasks, system) => _online = online;
+        : base(db, security, orgs, tasks, system, users) => _online = online;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -51,9 +55,13 @@ public class UnifiedAuditLogReportTask : MicrosoftOnlineScheduledTask
                 .OrderByDescending(r => r.CreatedDateTime).ToList();
             if (Flag("REMOVE_DUPLICATES"))
                 records = records.DistinctBy(r => (r.Operation?.ToLowerInvariant(), r.UserPrincipalName?.ToLowerInvariant())).ToList();
-            rows.AddRange(records.Select(r => new[] { org.Name, r.CreatedDateTime?.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture), r.Operation, r.UserPrincipalName }));
+            var own = records.Select(r => new[] { org.Name, r.CreatedDateTime?.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture), r.Operation, r.UserPrincipalName }).ToList();
+            rows.AddRange(own);
+            if (Orgs.GetOrganizationMicrosoft365SecuritySettings(org.Id) is { SendUnifiedAuditLogReportEnabled: true } settings && !string.IsNullOrWhiteSpace(settings.SendUnifiedAuditLogReportEmailAddressToNotify))
+                Send(settings.SendUnifiedAuditLogReportEmailAddressToNotify, "UnifiedAuditLogReportLetterCustomerLevel", $"Unified audit log report: {org.Name}",
+                    Table("Unified audit log", Columns, own), new Dictionary<string, string> { ["Organization"] = org.Name });
         });
         Tasks.Write($"Audit log records: {rows.Count}.");
-        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Unified audit log report", Table("Unified audit log", ["Organization", "Time (UTC)", "Operation", "User"], rows));
+        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "UnifiedAuditLogReportLetter", "Unified audit log report", Table("Unified audit log", Columns, rows));
     }
 }

@@ -14,6 +14,7 @@ using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
@@ -23,7 +24,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 /// MFA, or all with INCLUDE_MFA_REPORT_ALL_USERS; accounts excluded from MFA compliance left out), which the panel keeps
 /// as each account's MfaPassed; its risky users
 /// (INCLUDE_RISKY_USERS_REPORT) and its Defender incidents (INCLUDE_INCIDENTS_REPORT); by letter to
-/// EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups. With BASELINE_POLICY_SYNC_ENABLED, an organization whose
+/// EMAIL_ADDRESS_TO_NOTIFY, else the schedule's notification groups (EmsComplianceReportLetter; EmsComplianceReportLetterCustomerLevel for one organization). With BASELINE_POLICY_SYNC_ENABLED, an organization whose
 /// security settings auto-remediate their baseline has its tenant's user consent and (where the baseline asks for it) its
 /// unified audit log, kept at least the baseline's days, set to the baseline.
 /// </summary>
@@ -47,9 +48,9 @@ public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
 
     private readonly IMicrosoftOnlineServicesController _online;
 
-    public UsersMfaReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public UsersMfaReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         IMicrosoftOnlineServicesController online)
-        : base(db, security, orgs, tasks, system) => _online = online;
+        : base(db, security, orgs, tasks, system, users) => _online = online;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -91,7 +92,8 @@ public class UsersMfaReportTask : MicrosoftOnlineScheduledTask
                         incidents.MediumSeverityCount.ToString(CultureInfo.InvariantCulture), incidents.LowSeverityCount.ToString(CultureInfo.InvariantCulture)]]));
             return Task.CompletedTask;
         });
-        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), "Security compliance report", html.ToString());
+        // One organization's report (its security settings page sends it so) is the customer's letter.
+        Send(Value("EMAIL_ADDRESS_TO_NOTIFY"), Number("ORGANIZATION_ID") > 0 ? "EmsComplianceReportLetterCustomerLevel" : "EmsComplianceReportLetter", "Security compliance report", html.ToString());
     }
 
     private void SyncBaseline(Organization org)

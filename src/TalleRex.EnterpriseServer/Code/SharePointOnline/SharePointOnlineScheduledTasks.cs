@@ -11,6 +11,7 @@ using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.EnterpriseServer.Code.SharePointOnline;
 
@@ -24,9 +25,9 @@ public class SharePointOnlinePermReportTask : MicrosoftOnlineScheduledTask
 {
     private readonly ISharePointOnlineController _spo;
 
-    public SharePointOnlinePermReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public SharePointOnlinePermReportTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         ISharePointOnlineController spo)
-        : base(db, security, orgs, tasks, system) => _spo = spo;
+        : base(db, security, orgs, tasks, system, users) => _spo = spo;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -42,7 +43,7 @@ public class SharePointOnlinePermReportTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Tasks.Write($"Library permissions: {rows.Count}.");
-        Send(Value(ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter), "SharePoint Online permissions report",
+        Send(Value(ScheduleTaskParamters.SharePointOnlinePermReportTask.EmailParameter), "SharePointOnlinePermReportLetter", "SharePoint Online permissions report",
             Table("SharePoint Online document libraries' permissions", ["Organization", "Site", "Library", "Who", "As", "Permission levels"], rows));
     }
 }
@@ -63,9 +64,9 @@ public class SharePointOnlineStorageMonitorTask : MicrosoftOnlineScheduledTask
 
     private readonly ISharePointOnlineController _spo;
 
-    public SharePointOnlineStorageMonitorTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public SharePointOnlineStorageMonitorTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         ISharePointOnlineController spo)
-        : base(db, security, orgs, tasks, system) => _spo = spo;
+        : base(db, security, orgs, tasks, system, users) => _spo = spo;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -87,7 +88,7 @@ public class SharePointOnlineStorageMonitorTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         if (rows.Count > 0)
-            Send(Value("EMAIL"), $"SharePoint Online storage at or above {threshold}%", Table("SharePoint Online storage", ["Organization", "Used (GB)", "Tenant storage (GB)", "Used"], rows));
+            Send(Value("EMAIL"), "SharePointOnlineStorageReportLetter", $"SharePoint Online storage at or above {threshold}%", Table("SharePoint Online storage", ["Organization", "Used (GB)", "Tenant storage (GB)", "Used"], rows));
     }
 }
 
@@ -104,9 +105,9 @@ public class RepairOneDriveShortcutsTask : MicrosoftOnlineScheduledTask
 
     private readonly ISharePointOnlineController _spo;
 
-    public RepairOneDriveShortcutsTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
+    public RepairOneDriveShortcutsTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system, IUserController users,
         ISharePointOnlineController spo)
-        : base(db, security, orgs, tasks, system) => _spo = spo;
+        : base(db, security, orgs, tasks, system, users) => _spo = spo;
 
     protected override async Task Run(CancellationToken cancellation)
     {
@@ -117,7 +118,7 @@ public class RepairOneDriveShortcutsTask : MicrosoftOnlineScheduledTask
             return Task.CompletedTask;
         });
         Tasks.Write($"OneDrive shortcut errors: {rows.Count}.");
-        Send(Value("EMAIL"), "OneDrive shortcuts " + (Flag("FIND_ERRORS_ONLY") ? "errors found" : "repaired"),
+        Send(Value("EMAIL"), "RepairOneDriveShortcutsLetter", "OneDrive shortcuts " + (Flag("FIND_ERRORS_ONLY") ? "errors found" : "repaired"),
             Table("OneDrive shortcuts of the libraries", ["Organization", "Shortcut", "User", "Error"], rows));
     }
 }

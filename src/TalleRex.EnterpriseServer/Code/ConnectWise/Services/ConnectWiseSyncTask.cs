@@ -69,7 +69,7 @@ public class ConnectWiseSyncTask : MicrosoftOnlineScheduledTask
 
     public ConnectWiseSyncTask(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs, ITaskManager tasks, ISystemController system,
         IUserController users, IConnectWiseController connectWise, IMicrosoftOnlineServicesController online, IExternalDnsResolver dns)
-        : base(db, security, orgs, tasks, system)
+        : base(db, security, orgs, tasks, system, users)
     {
         _connectWise = connectWise;
         _dns = dns;
