@@ -144,7 +144,15 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         Assert.True(id > 0);
         Assert.Equal(OrganizationController.ErrorLocationExists, orgs.AddOrganizationLocation(_org.ItemId, new OrganizationLocation { LocationName = "lyon" }));
         Assert.Equal(0, orgs.SetExchangeAccountLocationId(_org.ItemId, _org.Ann, id));
+        // The user who moves them is told in the template that the mail templates page customised.
+        using var letters = new ScheduledTaskRun(_db);
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Users.Single(u => u.UserID == _org.CustomerId).Email = "alpha@acme.test";
+        scope.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.Users.IUserController>().SetMailTemplate(_org.CustomerId,
+            new global::TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplateItem { Name = "SetLocationForMultipleUsersCompleteLetter", Subject = "[Count] moved to [Location]", HtmlBody = "<p>[Report]</p>" });
         orgs.SetLocationForMultipleAccountsBackground(_org.ItemId, [_org.Ben], id, _org.CustomerId);
+        var letter = Assert.Single(letters.Letters);
+        Assert.Equal(("alpha@acme.test", "1 moved to Lyon"), (letter.To, letter.Subject));
+        Assert.Contains("ben@acme.test", letter.Body);
         JsonNode Objects() => JsonNode.Parse(File.ReadAllText(Path.Combine(_folder, "ad.json")))!["Objects"]!;
         Assert.NotNull(Objects()["cn=ann,ou=lyon,ou=acme,ou=hosting,dc=acme,dc=test"]);
         Assert.NotNull(Objects()["cn=ben,ou=lyon,ou=acme,ou=hosting,dc=acme,dc=test"]);

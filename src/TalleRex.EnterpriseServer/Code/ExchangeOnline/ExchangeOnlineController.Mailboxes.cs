@@ -526,6 +526,9 @@ public partial class ExchangeOnlineController
             row.EnableArchiving = true;
             _db.SaveChanges();
         }
+        Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, "EnableMailboxArchiveCompleteLetter", $"{org.Name}: archives enabled for {rows.Count} mailbox(es)",
+            ["Mailbox", "Archive"], rows.Select(r => new[] { r.PrimaryEmailAddress ?? r.AccountName, enableAutoExpandingArchive ? "enabled, auto-expanding" : "enabled" }),
+            new Dictionary<string, string?> { ["Organization"] = org.Name });
     }
 
     #endregion

@@ -29,6 +29,7 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Packages.IPackageController _packages;
     private readonly ExchangeServer.IExchangeServerController _exchangeServer;
+    private readonly System.ISystemController _system;
 
     public const int ErrorAccessDenied = -55;
     public const int ErrorAccountNotFound = -101;
@@ -49,8 +50,9 @@ public partial class ExchangeOnlineController : IExchangeOnlineController
     };
 
     public ExchangeOnlineController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager, Packages.IPackageController packages, ExchangeServer.IExchangeServerController exchangeServer)
+        Tasks.ITaskManager taskManager, Packages.IPackageController packages, ExchangeServer.IExchangeServerController exchangeServer, System.ISystemController system)
     {
+        _system = system;
         _db = db;
         _security = security;
         _orgs = orgs;

@@ -201,7 +201,14 @@ public partial class OrganizationController
             MoveToLocation(item, accounts, locationId);
             foreach (var account in accounts)
                 account.OrganizationLocationId = locationId > 0 ? locationId : null;
-            return _db.SaveChanges();
+            var saved = _db.SaveChanges();
+            // The user who set the location (createdBy) is told that it is done.
+            var location = _db.OrganizationLocations.Where(l => l.ID == locationId).Select(l => l.LocationName).FirstOrDefault() ?? "";
+            Users.UserTaskLetter.Send(_db, _system, _taskManager, createdBy > 0 ? createdBy : _security.UserId, "SetLocationForMultipleUsersCompleteLetter",
+                $"{item.ItemName}: {accounts.Count} user(s) moved to {(location.Length > 0 ? location : "no location")}", ["User", "Location"],
+                accounts.Select(a => new[] { a.UserPrincipalName ?? a.AccountName, location }),
+                new Dictionary<string, string?> { ["Organization"] = item.ItemName, ["Location"] = location });
+            return saved;
         });
     }
 

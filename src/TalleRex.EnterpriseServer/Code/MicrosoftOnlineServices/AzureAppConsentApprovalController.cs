@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
@@ -27,11 +28,13 @@ public class AzureAppConsentApprovalController : MicrosoftOnlineSatelliteBase, I
     public const byte StatusDenied = 3;
 
     private readonly Tasks.ITaskManager _taskManager;
+    private readonly System.ISystemController _system;
 
     public AzureAppConsentApprovalController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager) : base(db, security, orgs)
+        Tasks.ITaskManager taskManager, System.ISystemController system) : base(db, security, orgs)
     {
         _taskManager = taskManager;
+        _system = system;
     }
 
     /// <summary>What a consent link carries.</summary>
@@ -195,6 +198,17 @@ public class AzureAppConsentApprovalController : MicrosoftOnlineSatelliteBase, I
         Db.SaveChanges();
         _taskManager.WriteInfo(AuditSource, approve ? "APPROVE_APP_CONSENT" : "DENY_APP_CONSENT", row.DisplayName ?? row.AppId,
             $"RequestId: {requestId}, ItemId: {row.ItemId}, UserId: {userId}");
+        // The users who asked for the consent (their user principal names) hear that it is approved, in the customer's template.
+        var askers = (row.RequestingUser ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Where(u => u.Contains('@')).ToList();
+        if (approve && askers.Count > 0)
+        {
+            var packageId = Db.ServiceItems.Where(i => i.ItemID == row.ItemId).Select(i => i.PackageID).FirstOrDefault();
+            var customer = Db.Packages.Where(p => p.PackageID == packageId).Select(p => p.UserID).FirstOrDefault();
+            Users.MailTemplateLetters.Send(Db, _system, customer, "AzureAppConsentApprovedLetter", string.Join(";", askers),
+                new Dictionary<string, string?> { ["AppName"] = row.DisplayName, ["AppId"] = row.AppId, ["Comment"] = comment },
+                $"The consent to {row.DisplayName ?? row.AppId} is approved",
+                $"<p>The consent to {WebUtility.HtmlEncode(row.DisplayName ?? row.AppId)} that you asked for is approved.</p>", true);
+        }
         return null;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -23,11 +24,13 @@ public class AzurePlanSubscriptionsController : MicrosoftOnlineSatelliteBase, IA
     public const int ErrorPlanExists = -2736;
 
     private readonly Tasks.ITaskManager _taskManager;
+    private readonly System.ISystemController _system;
 
     public AzurePlanSubscriptionsController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager) : base(db, security, orgs)
+        Tasks.ITaskManager taskManager, System.ISystemController system) : base(db, security, orgs)
     {
         _taskManager = taskManager;
+        _system = system;
     }
 
     private static ResultObject Failed(string code)
@@ -46,7 +49,14 @@ public class AzurePlanSubscriptionsController : MicrosoftOnlineSatelliteBase, IA
         if (!string.IsNullOrEmpty(settings.OrganizationAzureSettings?.AzurePlanId))
             return ErrorPlanExists;
         using (_taskManager.StartTask(AuditSource, "TRANSITION_TO_AZURE_PLAN", itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
-            return OrderNewAzurePlan(itemId, Security.UserId).IsSuccess ? 0 : ErrorNoTenant;
+        {
+            var ordered = OrderNewAzurePlan(itemId, Security.UserId);
+            var organization = OrgItem(itemId).ItemName;
+            Users.UserTaskLetter.Send(Db, _system, _taskManager, Security.UserId, "AzureTransitionToAzurePlanLetter",
+                $"{organization}: {(ordered.IsSuccess ? "moved to an Azure plan" : "not moved to an Azure plan")}", ["Organization", "Result"],
+                [[organization, ordered.IsSuccess ? "done" : string.Join(", ", ordered.ErrorCodes)]], new Dictionary<string, string?> { ["Organization"] = organization });
+            return ordered.IsSuccess ? 0 : ErrorNoTenant;
+        }
     }
 
     /// <summary>One Azure plan a tenant: ordered, then the plan subscription that the tenant reports is kept as its id.</summary>

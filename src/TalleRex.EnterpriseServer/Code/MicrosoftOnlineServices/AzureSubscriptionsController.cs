@@ -26,11 +26,13 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
 {
     internal const string SubscriptionSettingsName = "AzureCustomerSubscription";
     private readonly Tasks.ITaskManager _taskManager;
+    private readonly System.ISystemController _system;
 
     public AzureSubscriptionsController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager) : base(db, security, orgs)
+        Tasks.ITaskManager taskManager, System.ISystemController system) : base(db, security, orgs)
     {
         _taskManager = taskManager;
+        _system = system;
     }
 
     /// <summary>The organization's Azure subscription as the panel records it.</summary>
@@ -217,7 +219,12 @@ public class AzureSubscriptionsController : MicrosoftOnlineSatelliteBase, IAzure
         try
         {
             using (_taskManager.StartTask(AuditSource, "CHANGE_AZURE_SUBSCRIPTION_NAME", friendlyName ?? ""))
+            {
                 UpdateAzureSubscriptionFriendlyName(itemId, friendlyName!);
+                Users.UserTaskLetter.Send(Db, _system, _taskManager, Security.UserId, "AzureChangeSubscriptionFriendlyNameLetter",
+                    $"{OrgItem(itemId).ItemName}: the Azure subscription is named {friendlyName}", ["Organization", "Friendly name"], [[OrgItem(itemId).ItemName, friendlyName]],
+                    new Dictionary<string, string?> { ["Organization"] = OrgItem(itemId).ItemName, ["FriendlyName"] = friendlyName });
+            }
             return 0;
         }
         finally

@@ -95,15 +95,27 @@ public partial class MicrosoftOnlineServicesController
     {
         if (string.IsNullOrWhiteSpace(azureLocation) || string.IsNullOrWhiteSpace(managedDomain) || string.IsNullOrWhiteSpace(resourceGroupName))
             return ExchangeServer.ExchangeServerController.ErrorInvalidData;
-        return MsoRunOnTenant(itemId, "CREATE_AZURE_AD_DOMAIN_SERVICE", t => t.Proxy.CreateAzureADDomainService(t.Settings,
+        return DomainServiceLetter(itemId, managedDomain, "AzureDomainServiceCreateNotificationLetter", "created",
+            MsoRunOnTenant(itemId, "CREATE_AZURE_AD_DOMAIN_SERVICE", t => t.Proxy.CreateAzureADDomainService(t.Settings,
             azureLocation, managedDomain, resourceGroupName, virtualNetworkName, virtualNetworkAddressSpace,
             domainServiceSubnetName, (domainServiceSubnetName ?? "aadds") + "-workload", domainServiceSubnetAddressRange,
-            workloadSubnetAddressRange));
+            workloadSubnetAddressRange)));
     }
 
     public int RunAzureADDomainServiceRemoveTask(int itemId, string managedDomain, bool removeVirtualNetwotkAndResourceGroup) =>
-        MsoRunOnTenant(itemId, "REMOVE_AZURE_AD_DOMAIN_SERVICE",
-            t => t.Proxy.RemoveAzureADDomainService(t.Settings, removeVirtualNetwotkAndResourceGroup));
+        DomainServiceLetter(itemId, managedDomain, "AzureDomainServiceRemoveNotificationLetter", "removed",
+            MsoRunOnTenant(itemId, "REMOVE_AZURE_AD_DOMAIN_SERVICE", t => t.Proxy.RemoveAzureADDomainService(t.Settings, removeVirtualNetwotkAndResourceGroup)));
+
+    /// <summary>Tells the user who ran the managed domain's task how it ended (its result, given back).</summary>
+    private int DomainServiceLetter(int itemId, string managedDomain, string template, string done, int result)
+    {
+        var organization = _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.ItemName).FirstOrDefault();
+        Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, template,
+            $"{organization}: the managed domain {managedDomain} {(result == 0 ? "is " + done : "was not " + done)}", ["Managed domain", "Result"],
+            [[managedDomain, result == 0 ? done : result.ToString(global::System.Globalization.CultureInfo.InvariantCulture)]],
+            new Dictionary<string, string?> { ["Organization"] = organization, ["ManagedDomain"] = managedDomain });
+        return result;
+    }
 
     /// <summary>Runs a change on the tenant as a task; the access and provider failures become error codes.</summary>
     private int MsoRunOnTenant(int itemId, string taskName, Action<MsoTenant> work)

@@ -248,9 +248,12 @@ public partial class Office365LicensesController
             return ErrorLicenseQuotaExceeded;
         using (_taskManager.StartTask(AuditSource, AssignTaskName, license.OfferId))
         {
-            foreach (var item in AddO365LicenseToUsers(license, accountIds).Where(i => !string.IsNullOrEmpty(i.StatusCode)))
+            var items = AddO365LicenseToUsers(license, accountIds);
+            foreach (var item in items.Where(i => !string.IsNullOrEmpty(i.StatusCode)))
                 _taskManager.WriteWarning(AuditSource, AssignTaskName, item.UserPrincipalName ?? "", item.StatusCode,
                     $"ItemId: {itemId}, By: {selectedUser?.Username}");
+            TaskLetter(itemId, selectedUser?.UserId, "AssignOffice365License", $"Licence {license.OfferId} assigned",
+                items.Select(i => new[] { i.UserPrincipalName, string.IsNullOrEmpty(i.StatusCode) ? "assigned" : i.StatusCode }), new() { ["License"] = license.OfferId });
         }
         return 0;
     }
@@ -407,22 +410,36 @@ public partial class Office365LicensesController
         foreach (var group in actions.Where(a => !a!.Remove && a.CurrentOfferId != a.NewOfferId).GroupBy(a => a!.NewOfferId))
             if (!QuotaAllows(itemId, group.Key, group.Count()))
                 return ErrorLicenseQuotaExceeded;
-        return RunChangeTask(itemId, ChangeTaskName, () => ChangeO365UsersLicenses(actionsData!, selectedUser), $"By: {selectedUser?.Username}");
+        return RunChangeTask(itemId, ChangeTaskName, () => ChangeO365UsersLicenses(actionsData!, selectedUser), $"By: {selectedUser?.Username}",
+            "ChangeOffice365Licenses", selectedUser?.UserId);
     }
 
-    /// <summary>Runs the changes inside the organization's task of the name, each failed one a warning of it; any failure answers ErrorLicenseChangeFailed.</summary>
-    private int RunChangeTask(int itemId, string taskName, Func<ChangeO365LicenseResultObject[]> changes, string description)
+    /// <summary>
+    /// Runs the changes inside the organization's task of the name, each failed one a warning of it, and tells the user
+    /// who ran them in the template's letter; any failure answers ErrorLicenseChangeFailed.
+    /// </summary>
+    private int RunChangeTask(int itemId, string taskName, Func<ChangeO365LicenseResultObject[]> changes, string description, string template, int? userId)
     {
         var failed = 0;
         using (_taskManager.StartTask(AuditSource, taskName, itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
         {
-            foreach (var r in changes().Where(r => !r.IsSuccess))
+            var results = changes();
+            foreach (var r in results.Where(r => !r.IsSuccess))
             {
                 _taskManager.WriteWarning(AuditSource, taskName, r.AdditionalInfo ?? "", string.Join(", ", r.ErrorCodes), description);
                 failed++;
             }
+            TaskLetter(itemId, userId, template, failed == 0 ? "Licence changes done" : $"Licence changes: {failed} failed",
+                results.Select(r => new[] { r.AdditionalInfo, r.IsSuccess ? "done" : string.Join(", ", r.ErrorCodes) }), []);
         }
         return failed == 0 ? 0 : ErrorLicenseChangeFailed;
+    }
+
+    /// <summary>The letter of a licence task to the user who ran it (the signed-in user where none is named): one row an item.</summary>
+    private void TaskLetter(int itemId, int? userId, string template, string subject, IEnumerable<string?[]> rows, Dictionary<string, string?> values)
+    {
+        values["Organization"] = OrgItem(itemId).ItemName;
+        Users.UserTaskLetter.Send(Db, _system, _taskManager, userId > 0 ? userId.Value : Security.UserId, template, $"{values["Organization"]}: {subject}", ["Item", "Result"], rows, values);
     }
 
     /// <summary>A service-plan action: "itemId|accountId|offerId|servicePlanId|enabled".</summary>
@@ -468,7 +485,7 @@ public partial class Office365LicensesController
         OrgItem(itemId);
         if (actionsData == null || actionsData.Length == 0)
             return ErrorInvalidData;
-        return RunChangeTask(itemId, "CHANGE_O365_SERVICE_PLANS", () => ChangeO365UsersServicePlans(actionsData), "");
+        return RunChangeTask(itemId, "CHANGE_O365_SERVICE_PLANS", () => ChangeO365UsersServicePlans(actionsData), "", "ChangeO365ServicePlansLetter", null);
     }
 
     /// <summary>Access to the organization and well-formed actions of it; the model carries no more.</summary>

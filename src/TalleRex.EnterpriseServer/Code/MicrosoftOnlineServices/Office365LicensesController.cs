@@ -47,12 +47,14 @@ public partial class Office365LicensesController : MicrosoftOnlineSatelliteBase,
 
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Packages.IPackageController _packages;
+    private readonly System.ISystemController _system;
 
     public Office365LicensesController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager, Packages.IPackageController packages) : base(db, security, orgs)
+        Tasks.ITaskManager taskManager, Packages.IPackageController packages, System.ISystemController system) : base(db, security, orgs)
     {
         _taskManager = taskManager;
         _packages = packages;
+        _system = system;
     }
 
     private MicrosoftOnlineLicenceProxy LicenceProxy(int itemId) =>

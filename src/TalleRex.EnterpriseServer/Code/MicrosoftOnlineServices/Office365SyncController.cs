@@ -29,12 +29,14 @@ public class Office365SyncController : MicrosoftOnlineSatelliteBase, IOffice365S
 
     private readonly Tasks.ITaskManager _taskManager;
     private readonly Packages.IPackageController _packages;
+    private readonly System.ISystemController _system;
 
     public Office365SyncController(EnterpriseServerContext db, SecurityContext security, IOrganizationController orgs,
-        Tasks.ITaskManager taskManager, Packages.IPackageController packages) : base(db, security, orgs)
+        Tasks.ITaskManager taskManager, Packages.IPackageController packages, System.ISystemController system) : base(db, security, orgs)
     {
         _taskManager = taskManager;
         _packages = packages;
+        _system = system;
     }
 
     /// <summary>The state of the tenant's incremental user query, which a failed run marks.</summary>
@@ -281,13 +283,16 @@ public class Office365SyncController : MicrosoftOnlineSatelliteBase, IOffice365S
         if (accountIds == null || accountIds.Length == 0)
             return ErrorInvalidData;
         var failed = 0;
+        var rows = new List<string?[]>();
         using (_taskManager.StartTask(AuditSource, syncStatus ? "SYNC_USERS_WITH_O365" : "UNSYNC_USERS_WITH_O365", itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
         {
             foreach (var accountId in accountIds.Distinct())
             {
+                var name = Db.ExchangeAccounts.Where(a => a.AccountID == accountId).Select(a => a.UserPrincipalName ?? a.AccountName).FirstOrDefault() ?? accountId.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
                 try
                 {
                     var result = SetUserSynchronizationWithO365(itemId, accountId, syncStatus);
+                    rows.Add([name, result.IsSuccess ? (syncStatus ? "synced" : "no longer synced") : string.Join(", ", result.ErrorCodes)]);
                     if (!result.IsSuccess)
                     {
                         failed++;
@@ -297,9 +302,13 @@ public class Office365SyncController : MicrosoftOnlineSatelliteBase, IOffice365S
                 catch (Exception ex) when (ex is not UnauthorizedAccessException)
                 {
                     failed++;
+                    rows.Add([name, ex.Message]);
                     _taskManager.WriteError(ex, $"Account {accountId}");
                 }
             }
+            Users.UserTaskLetter.Send(Db, _system, _taskManager, Security.UserId, "SyncUsersWithO365Letter",
+                $"{OrgItem(itemId).ItemName}: users {(syncStatus ? "synced" : "no longer synced")} with Microsoft 365", ["User", "Result"], rows,
+                new Dictionary<string, string?> { ["Organization"] = OrgItem(itemId).ItemName });
         }
         return failed == 0 ? 0 : ErrorProvider;
     }
@@ -374,6 +383,10 @@ public class Office365SyncController : MicrosoftOnlineSatelliteBase, IOffice365S
         using (_taskManager.StartTask(AuditSource, "IMPORT_O365_USERS", itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture)))
         {
             var result = ImportO365Users(itemId, accounts, locationId, serviceLevelId, selectedUser, forceResetPassword);
+            Users.UserTaskLetter.Send(Db, _system, _taskManager, selectedUser?.UserId > 0 ? selectedUser.UserId : Security.UserId, "AADUsersImportLetter",
+                $"{OrgItem(itemId).ItemName}: Microsoft 365 users {(result.IsSuccess ? "imported" : "not imported")}", ["User", "Result"],
+                (accounts ?? []).Select(a => new[] { a.UserPrincipalName ?? a.DisplayName, result.IsSuccess ? "imported" : string.Join(", ", result.ErrorCodes) }),
+                new Dictionary<string, string?> { ["Organization"] = OrgItem(itemId).ItemName });
             return result.IsSuccess ? 0 : result.Value;
         }
     }
