@@ -947,10 +947,11 @@ public partial class OrganizationController
             await _db.SaveChangesAsync();
             if (options.DisableUser && Step(DisableUserOption.RemoveFromAllGroups, options.RemoveFromAllGroups))
                 RemoveFromAllGroups(orgItemId, accountId);
-            foreach (var (option, asked) in new[] {
-                         (DisableUserOption.RemoveAllRules, options.RemoveAllRules), (DisableUserOption.RemoveAllMobileDevices, options.RemoveAllMobileDevices),
-                         (DisableUserOption.HideFromGlobalAddressList, options.HideFromGlobalAddressList), (DisableUserOption.DisableOneDriveSharing, options.DisableOneDriveSharing),
-                         (DisableUserOption.RemoveLicenses, options.RemoveLicenses), (DisableUserOption.SuspendThirdPartyLicenses, options.SuspendThirdPartyLicenses) })
+            var steps = new[] {
+                (DisableUserOption.RemoveAllRules, options.RemoveAllRules), (DisableUserOption.RemoveAllMobileDevices, options.RemoveAllMobileDevices),
+                (DisableUserOption.HideFromGlobalAddressList, options.HideFromGlobalAddressList), (DisableUserOption.DisableOneDriveSharing, options.DisableOneDriveSharing),
+                (DisableUserOption.RemoveLicenses, options.RemoveLicenses), (DisableUserOption.SuspendThirdPartyLicenses, options.SuspendThirdPartyLicenses) };
+            foreach (var (option, asked) in steps)
                 if (options.DisableUser && Step(option, asked))
                 {
                     if (tenant is (var proxy, var o365) && option == DisableUserOption.RemoveAllMobileDevices)
@@ -965,6 +966,15 @@ public partial class OrganizationController
                 }
             if (tenant is (var sessions, var o365Sessions) && options.DisableUser && Step(DisableUserOption.RevokeAllSessions, options.RevokeAllSessions))
                 sessions.RevokeSignInSessions(account.UserPrincipalName!, o365Sessions);
+            // The user who disabled the account is told which of the options were implemented.
+            if (options.DisableUser)
+                Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, "ImplementDisableUserOptionsLetter", $"{account.UserPrincipalName ?? account.AccountName} is disabled",
+                    ["Option", "Implemented"], steps.Concat([(DisableUserOption.ResetPassword, options.ResetPassword), (DisableUserOption.RevokeAllSessions, options.RevokeAllSessions),
+                        (DisableUserOption.RemoveFromAllGroups, options.RemoveFromAllGroups)]).Select(o => new[] { o.Item1.ToString(), Step(o.Item1, o.Item2) ? "yes" : "no" }),
+                    new Dictionary<string, string?>
+                    {
+                        ["Organization"] = item.ItemName, ["User"] = account.UserPrincipalName ?? account.AccountName, ["Ticket"] = options.DisabledTicketNumber, ["Reason"] = options.DisabledReason,
+                    });
         }
     }
 

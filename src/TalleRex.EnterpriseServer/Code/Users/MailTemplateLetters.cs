@@ -81,6 +81,8 @@ public static class MailTemplateLetters
         ["AzureTransitionToAzurePlanLetter"] = new[] { "[Report]", "[Count]", "[Organization]" },
         ["ChangeO365ServicePlansLetter"] = new[] { "[Report]", "[Count]", "[Organization]" },
         ["ChangeOffice365Licenses"] = new[] { "[Report]", "[Count]", "[Organization]" },
+        ["FaultSetFolderPermissionsLetter"] = new[] { "[Report]", "[Count]", "[Folder]" },
+        ["ImplementDisableUserOptionsLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[User]", "[Ticket]", "[Reason]" },
         ["EnableMailboxArchiveCompleteLetter"] = new[] { "[Report]", "[Count]", "[Organization]" },
         ["SetLocationForMultipleUsersCompleteLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[Location]" },
         ["SyncUsersWithO365Letter"] = new[] { "[Report]", "[Count]", "[Organization]" },

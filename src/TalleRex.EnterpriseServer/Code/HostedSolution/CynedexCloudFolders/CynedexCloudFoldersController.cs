@@ -640,8 +640,13 @@ public class CynedexCloudFoldersController : ICynedexCloudFoldersController
     public void SetEnterpriseFolderPermissionSettingsBackground(int itemId, string folderName, EsPermissionsWithHash folderPermissions)
     {
         var result = SetEnterpriseFolderPermissionSettings(itemId, folderName, folderPermissions);
-        if (!result.IsSuccess)
-            throw new InvalidOperationException(string.Join(", ", result.ErrorCodes));
+        if (result.IsSuccess)
+            return;
+        // The user who saved the permissions is told that they were not set.
+        Users.UserTaskLetter.Send(_db, _services.GetRequiredService<System.ISystemController>(), _services.GetRequiredService<Tasks.ITaskManager>(), _security.UserId,
+            "FaultSetFolderPermissionsLetter", $"The permissions of the folder {folderName} were not set", ["Folder", "Error"], [[folderName, string.Join(", ", result.ErrorCodes)]],
+            new Dictionary<string, string?> { ["Folder"] = folderName });
+        throw new InvalidOperationException(string.Join(", ", result.ErrorCodes));
     }
 
     public ResultObject RemoveSharedFoldersAccess(int itemId, string[] selectedFolders, string accountName)
