@@ -284,6 +284,7 @@ public class AzureScheduledTasksTests
             var invoice = Assert.Single(scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().EcInvoices.AsNoTracking().Where(i => i.UserId == tenant.CustomerId && i.IsAzure));
             Assert.Equal(42.5m, invoice.Amount);
         }
-        Assert.Single(run.Letters, l => l.Body.Contains("42.50"));
+        Assert.Single(run.Letters, l => l.To == "admin@panel.test" && l.Body.Contains("42.50"));
+        Assert.Single(run.Letters, l => l.To == "alpha@acme.test" && l.Subject == "Invoice 1: 42.50");
     }
 }
