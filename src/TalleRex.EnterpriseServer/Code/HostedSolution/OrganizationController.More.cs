@@ -1347,17 +1347,13 @@ public partial class OrganizationController
     }
 
     /// <summary>
-    /// A letter about the account from the mail template of the name that the owners of the organization's space set
-    /// ([DisplayName], [UserPrincipalName] and the values given), else the subject and text; its SMTP result.
+    /// A letter about the account through <see cref="SendLetter"/>, its [DisplayName] and [UserPrincipalName] HTML-encoded; its SMTP result.
     /// </summary>
     private int AccountLetter(int itemId, ExchangeAccountsEntity account, string template, string? to, string subject, string text, Dictionary<string, string?> values)
     {
-        if (string.IsNullOrWhiteSpace(to))
-            return ErrorInvalidData;
         values["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? "");
         values["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? "");
-        var owner = Scheduling.Scheduler.OwnerOf(_db, _db.ServiceItems.Where(i => i.ItemID == itemId).Select(i => i.PackageID ?? 0).FirstOrDefault()) ?? 0;
-        return Users.MailTemplateLetters.Send(_db, _system, owner, template, to, values, subject, text, false);
+        return SendLetter(itemId, template, account, to, subject, text, values);
     }
 
     public void DeleteUserVerificationAccessToken(Guid accessToken)

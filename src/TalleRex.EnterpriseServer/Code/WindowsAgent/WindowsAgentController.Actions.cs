@@ -136,7 +136,7 @@ public partial class WindowsAgentController
                       ?? throw new InvalidOperationException($"No one asked for the logs of device {device.Name}.");
         request.UsedAtUtc = now;
         _db.SaveChanges();
-        Users.MailTemplateLetters.Send(_db, Service<System.ISystemController>(), OrgItemOwner(device.ItemID) ?? 0, "WinAgentLogs", request.Email,
+        Users.MailTemplateLetters.Send(_db, Service<System.ISystemController>(), Users.MailTemplateLetters.ItemOwner(_db, device.ItemID ?? 0), "WinAgentLogs", request.Email,
             new Dictionary<string, string?> { ["DeviceName"] = WebUtility.HtmlEncode(device.Name) },
             $"Logs of {device.Name}", $"<p>The logs of device {WebUtility.HtmlEncode(device.Name)} are attached.</p>", true,
             [new Base.EmailAttachment { FileName = $"{device.Name}-logs.zip", Content = file ?? [], ContentType = "application/zip" }]);

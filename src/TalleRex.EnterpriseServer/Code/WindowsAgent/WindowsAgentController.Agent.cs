@@ -332,7 +332,7 @@ public partial class WindowsAgentController
         var deviceName = WebUtility.HtmlEncode(device.FriendlyName is { Length: > 0 } f ? f : device.Name);
         var list = "<ul>" + string.Concat(names.Select(n => $"<li>{n}</li>")) + "</ul>";
         var body = $"<p>Updates were installed on {deviceName} that need a restart to complete:</p>" + list + "<p>Please restart the device when you can.</p>";
-        Users.MailTemplateLetters.Send(_db, Service<ISystemController>(), OrgItemOwner(device.ItemID) ?? 0, "DeviceAppsRebootNotificationDefaultTemplate", string.Join(";", to),
+        Users.MailTemplateLetters.Send(_db, Service<ISystemController>(), Users.MailTemplateLetters.ItemOwner(_db, device.ItemID ?? 0), "DeviceAppsRebootNotificationDefaultTemplate", string.Join(";", to),
             new Dictionary<string, string?> { ["DeviceName"] = deviceName, ["Applications"] = list }, "Your device needs a restart", body, true);
     }
 

@@ -63,15 +63,12 @@ public partial class WindowsAgentController : IWindowsAgentController
     {
         if (itemId is not int id)
             return _security.IsAdministrator;
-        return OrgItemOwner(id) is int userId && _security.CanAccessUser(_db, userId);
+        var owner = (from i in _db.ServiceItems
+                     join p in _db.Packages on i.PackageID equals p.PackageID
+                     where i.ItemID == id
+                     select (int?)p.UserID).FirstOrDefault();
+        return owner is int userId && _security.CanAccessUser(_db, userId);
     }
-
-    /// <summary>The owner of the organization item's space, whose mail templates the device's letters read.</summary>
-    private int? OrgItemOwner(int? itemId) =>
-        (from i in _db.ServiceItems
-         join p in _db.Packages on i.PackageID equals p.PackageID
-         where i.ItemID == itemId
-         select (int?)p.UserID).FirstOrDefault();
 
     private void CheckOrgItemAccess(int? itemId)
     {
