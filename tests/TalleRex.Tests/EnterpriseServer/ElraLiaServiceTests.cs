@@ -144,6 +144,23 @@ public class ElraLiaServiceTests
     }
 
     [Fact]
+    public async Task A_space_on_a_folder_that_the_server_names_with_slashes_keeps_that_path()
+    {
+        using var db = new EsDatabase();
+        var (host, route) = StandIn();
+        using var _ = route;
+        var serviceId = SeedService(db);
+        using var scope = db.Scope(1);
+        var proxies = Proxies(scope);
+        var levelId = await LevelsPage(proxies).SaveStorageSpaceLevel(new StorageSpaceLevelUi { Name = "Gold" }, []);
+
+        var spaceId = await SpacesPage(proxies).SaveStorageSpace(Space(serviceId, levelId, "Gold 1", "/srv/spaces/gold/", 1 << 30));
+
+        Assert.Equal("/srv/spaces/gold", (await proxies.ElraLia.GetStorageSpaceByIdAsync(spaceId)).Path);
+        Assert.Contains("/srv/spaces/gold", host.Body("ElraLia/UpdateStorageSettings"));
+    }
+
+    [Fact]
     public async Task The_folder_picker_lists_the_drives_and_opens_the_folders_down_to_the_space_s_path()
     {
         using var db = new EsDatabase();

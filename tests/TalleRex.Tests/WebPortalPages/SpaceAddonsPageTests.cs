@@ -32,8 +32,8 @@ using SpaceAddonsPage = TalleRex.Core.WebPortal.Client.Pages.Account.SpaceAddons
 namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The space add-ons page (part 052) of a customer's space, opened by the administrator: the portal server's
-/// package controllers and the Enterprise Server's packages service on SQLite answer it with the space's plan and the
-/// add-on bought on it.</summary>
+/// package controllers and the Enterprise Server's packages service on SQLite answer it with the space's plan (the
+/// owner's plans offered) and the add-on bought on it.</summary>
 public class SpaceAddonsPageTests
 {
 	[Fact]
@@ -73,5 +73,8 @@ public class SpaceAddonsPageTests
 		Assert.Contains(cut.FindAll(".sao .panel-hdr h2"), h => h.TextContent.Contains("/ Gold"));
 		var row = cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Extra storage"));
 		Assert.Contains(row.QuerySelectorAll("td"), td => td.TextContent.Trim() == "3");
+		// The plan tab's picker offers the plans of the customer's owner.
+		cut.FindAll(".tab-item").Single(t => t.TextContent.Trim() == "HostingPlan").Click();
+		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("select option"), o => o.TextContent.Trim() == "Gold"));
 	}
 }

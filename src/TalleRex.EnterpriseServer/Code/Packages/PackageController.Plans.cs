@@ -84,19 +84,23 @@ public partial class PackageController
     public Task<bool> HasAvailableInheritableAddons(int userId) =>
         Task.FromResult(PlansOf(userId, true, true, false).Count > 0);
 
-    /// <summary>The plans that the owner offers the user: the owner's available plans (or add-ons).</summary>
+    /// <summary>The plans that the owner offers the user: the owner's available plans (or add-ons); owner 0 is the user's own owner (the space page).</summary>
     public List<HostingPlanInfo> GetUserAvailableHostingPlans(int userId, int ownerId)
     {
         _security.CheckUserAccess(_db, userId);
+        if (ownerId <= 0)
+            ownerId = OwnerOf(userId);
         return ToPlanInfos(_db.HostingPlans.Where(p => p.UserID == ownerId && !p.IsAddon && p.Available).OrderBy(p => p.PlanName).ToList());
     }
 
     public List<HostingPlanInfo> GetUserAvailableHostingAddons(int userId)
     {
         _security.CheckUserAccess(_db, userId);
-        var ownerId = _db.Users.Where(u => u.UserID == userId).Select(u => u.OwnerID).FirstOrDefault() ?? userId;
+        var ownerId = OwnerOf(userId);
         return ToPlanInfos(_db.HostingPlans.Where(p => p.UserID == ownerId && p.IsAddon && p.Available).OrderBy(p => p.PlanName).ToList());
     }
+
+    private int OwnerOf(int userId) => _db.Users.Where(u => u.UserID == userId).Select(u => u.OwnerID).FirstOrDefault() ?? userId;
 
     public bool CheckResourceGroupExistsInHostigPlans(string groupName)
     {

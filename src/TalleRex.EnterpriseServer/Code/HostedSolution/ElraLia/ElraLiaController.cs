@@ -340,7 +340,7 @@ public class ElraLiaController : IElraLiaController
             return Fail($"Service {space.ServiceId} is no ElraLia service.");
         if (!_db.StorageSpaceLevels.Any(l => l.ID == space.LevelId))
             return Fail($"Storage space level {space.LevelId} is not found.");
-        var path = Normalize(space.Path);
+        var path = space.Path.Trim().TrimEnd('\\', '/');
         if (path.EndsWith(':'))
             path += "\\";
         if (SpacePathInUse(service.ServerID, path, -1, space.Id))

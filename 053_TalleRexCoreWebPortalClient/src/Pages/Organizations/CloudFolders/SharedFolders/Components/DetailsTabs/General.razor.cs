@@ -67,11 +67,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
             _folderQuoteTypes = new SortedDictionary<FolderQuotaType, string>
             {
                 {
-                    FolderQuotaType.Total, LocalizationHelper.Localize(FolderQuotaType.Total)
+                    FolderQuotaType.Soft, LocalizationHelper.Localize(FolderQuotaType.Soft)
                 },
                 {
-                    FolderQuotaType.Directory,
-                    LocalizationHelper.Localize(FolderQuotaType.Directory)
+                    FolderQuotaType.Hard,
+                    LocalizationHelper.Localize(FolderQuotaType.Hard)
                 }
             };
 
