@@ -1,8 +1,10 @@
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.EnterpriseServer.Base.CheckIn;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.System;
 using TalleRex.EnterpriseServer.Code.Users;
@@ -11,7 +13,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// Letters that page actions now send from their mail templates (issue 134): a time off request and its decision, the
-/// update dashboard's maintenance mode; caught by the test's own SMTP listener.
+/// update dashboard's maintenance mode, an automation integration's user request; caught by the test's own SMTP listener.
 /// </summary>
 public class TemplateLettersTests
 {
@@ -67,5 +69,40 @@ public class TemplateLettersTests
         var letter = Assert.Single(run.Letters);
         Assert.Equal("ops@tallerex.test", letter.To);
         Assert.StartsWith($"Down since {DateTime.Now:yyyy-MM-dd}", letter.Subject);
+    }
+
+    [Fact]
+    public async Task A_queued_user_request_goes_to_the_policys_authorizers_in_the_customers_template_and_its_decline_to_the_submitter()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var org = UserRolesServiceTests.SeedOrganization(db);
+        using (var scope = db.Scope(1))
+        {
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == 1).Email = "admin@tallerex.test";
+            context.Users.Single(u => u.UserID == org.CustomerId).Email = "alpha@acme.test";
+            context.SaveChanges();
+            var users = scope.ServiceProvider.GetRequiredService<IUserController>();
+            users.UpdateUserSettings(1, new UserSettings { UserId = 1, SettingsName = UserSettings.USER_AUTOMATION_INTEGRATION_POLICY, SettingsArray = [[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTHORIZERS, "1"]] });
+            users.SetMailTemplate(org.CustomerId, new MailTemplateItem { Name = "AutomationActiveUserRequestNotificationLetter", Subject = "Request [RequestId] of [Organization]", HtmlBody = "<p>[Type] by [SubmittedBy]</p>" });
+        }
+
+        int id;
+        using (var scope = db.Scope(org.CustomerId, UserRole.User))
+            id = (await scope.ServiceProvider.GetRequiredService<esAutomationIntegrationActions>().AddCreateUserRequestAsync(new CreateActiveUserRequestData { OrganizationId = org.ItemId })).Value;
+        SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
+        var queued = Assert.Single(run.Letters);
+        Assert.Equal(("admin@tallerex.test", $"Request {id} of Acme"), (queued.To, queued.Subject));
+        Assert.Contains("ChangeSubscription by alpha", queued.Body);
+
+        using (var scope = db.Scope(1))
+            await scope.ServiceProvider.GetRequiredService<esOrganizations>().RejectActiveUserRequestAsync(id, "Not hired");
+        SpinWait.SpinUntil(() => run.Letters.Length > 2, 5000);
+        // No template of its own: the submitter's letter goes out as written, with the reason.
+        var outcome = Assert.Single(run.Letters, l => l.To == "alpha@acme.test");
+        Assert.Equal($"Your user request {id} was declined", outcome.Subject);
+        Assert.Contains("Not hired", outcome.Body);
+        Assert.Contains(run.Letters, l => l.To == "admin@tallerex.test" && l.Subject == $"User request {id} of Acme was declined");
     }
 }

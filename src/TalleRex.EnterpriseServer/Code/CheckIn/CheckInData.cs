@@ -55,8 +55,12 @@ internal static class CheckInData
 
     /// <summary>The e-mail addresses of the users that a policy list holds, ';' apart.</summary>
     public static string ListEmails(EnterpriseServerContext db, SecurityContext security, string listName)
+        => Emails(db, Policy(db, security)[listName]);
+
+    /// <summary>The e-mail addresses of the users of a stored id list (<see cref="Ids"/>), ';' apart.</summary>
+    public static string Emails(EnterpriseServerContext db, string? idList)
     {
-        var ids = Ids(Policy(db, security)[listName]);
+        var ids = Ids(idList ?? "");
         return string.Join(";", db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
     }
 

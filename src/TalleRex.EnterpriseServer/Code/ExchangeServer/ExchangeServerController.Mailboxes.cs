@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.Scheduling.Models;
@@ -181,7 +182,7 @@ public partial class ExchangeServerController
             return check;
         if (!MailboxTypes.Contains((ExchangeAccountType)account.AccountType))
             return ErrorInvalidData;
-        InTask("DELETE_MAILBOX", account.PrimaryEmailAddress ?? account.AccountName ?? "", () =>
+        MailboxDeletion("DELETE_MAILBOX", org, account, () =>
         {
             if (!account.IsO365Account)
                 Proxy(org).DeleteMailbox(account.AccountName!);
@@ -189,6 +190,32 @@ public partial class ExchangeServerController
             _db.SaveChanges();
         });
         return 0;
+    }
+
+    /// <summary>
+    /// The mailbox's removal as a task, told to the user who ran it (<see cref="Users.UserTaskLetter"/>) in
+    /// DeleteMailboxSuccessMessage, or in DeleteMailboxFailMessage with the error, which is thrown on.
+    /// </summary>
+    private void MailboxDeletion(string taskName, Organization org, ExchangeAccountsEntity account, Action work)
+    {
+        var name = account.PrimaryEmailAddress ?? account.AccountName ?? "";
+        var values = new Dictionary<string, string?>
+        {
+            ["Organization"] = WebUtility.HtmlEncode(org.Name ?? ""), ["DisplayName"] = WebUtility.HtmlEncode(account.DisplayName ?? ""), ["Email"] = WebUtility.HtmlEncode(name),
+        };
+        try
+        {
+            InTask(taskName, name, work);
+        }
+        catch (Exception ex)
+        {
+            values["Error"] = WebUtility.HtmlEncode(ex.Message);
+            Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, "DeleteMailboxFailMessage", $"The mailbox {name} was not deleted",
+                ["Mailbox", "Result"], [[name, ex.Message]], values);
+            throw;
+        }
+        Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, "DeleteMailboxSuccessMessage", $"The mailbox {name} is deleted",
+            ["Mailbox", "Result"], [[name, "Deleted"]], values);
     }
 
     /// <summary>
@@ -208,7 +235,8 @@ public partial class ExchangeServerController
             if (exported < 0)
                 return exported;
         }
-        InTask("DISABLE_MAILBOX", account.PrimaryEmailAddress ?? "", () =>
+        // The mailbox delete page's deletion that keeps the user.
+        MailboxDeletion("DISABLE_MAILBOX", org, account, () =>
         {
             if (!account.IsO365Account)
                 Proxy(org).DisableMailbox(account.AccountName!);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
@@ -11,7 +13,9 @@ using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
+using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.HostedSolution.ACL;
@@ -1172,6 +1176,7 @@ public partial class OrganizationController
         row.ProcessedDate = DateTimeOffset.UtcNow;
         row.ProcessedByUserId = _security.UserId;
         await _db.SaveChangesAsync();
+        RequestDecidedLetters(row);
     }
 
     public async Task RejectActiveUserRequest(int requestId, string rejectionReason)
@@ -1182,6 +1187,46 @@ public partial class OrganizationController
         row.ProcessedDate = DateTimeOffset.UtcNow;
         row.ProcessedByUserId = _security.UserId;
         await _db.SaveChangesAsync();
+        RequestDecidedLetters(row);
+    }
+
+    /// <summary>A decided request is told to the authorizers (its decision) and to the user who submitted it (its outcome).</summary>
+    private void RequestDecidedLetters(PendingActiveUserRequestsEntity row)
+    {
+        var word = ((ActiveUserRequestStatus)row.Status).ToString().ToLowerInvariant();
+        RequestLetter(row, "AutomationActiveUserRequestDecisionNotificationLetter", RequestAuthorizers(row.OrganizationId),
+            $"User request {row.Id} of {ItemName(row.OrganizationId)} was {word}");
+        RequestLetter(row, "AutomationActiveUserRequestOutcomeNotificationLetter",
+            _db.Users.Where(u => u.UserID == row.SubmittedByUserId).Select(u => u.Email).FirstOrDefault(), $"Your user request {row.Id} was {word}");
+    }
+
+    /// <summary>
+    /// The addresses (';' apart) of the authorizers that the user automation integration policy names, from the owner
+    /// chain of the organization's space owner.
+    /// </summary>
+    private string RequestAuthorizers(int orgId) => CheckIn.CheckInData.Emails(_db,
+        UserSettingsStore.Load(_db, MailTemplateLetters.ItemOwner(_db, orgId), UserSettings.USER_AUTOMATION_INTEGRATION_POLICY)[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTHORIZERS]);
+
+    /// <summary>
+    /// The request's letter in the mail template of its name from the owner chain of the organization's space
+    /// (<see cref="MailTemplateLetters"/>: [Organization], [RequestId], [Type], [Status], [SubmittedBy], [ProcessedBy],
+    /// [RejectionReason]), else the subject and the request as text; no address, no letter.
+    /// </summary>
+    private void RequestLetter(PendingActiveUserRequestsEntity row, string template, string? to, string subject)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return;
+        var request = FillRequest(row, new PendingActiveUserRequest());
+        var values = new Dictionary<string, string?>
+        {
+            ["Organization"] = WebUtility.HtmlEncode(request.Organization), ["RequestId"] = row.Id.ToString(CultureInfo.InvariantCulture),
+            ["Type"] = request.Type.ToString(), ["Status"] = request.Status.ToString(), ["SubmittedBy"] = WebUtility.HtmlEncode(request.SubmittedBy ?? ""),
+            ["ProcessedBy"] = WebUtility.HtmlEncode(request.ProcessedBy ?? ""), ["RejectionReason"] = WebUtility.HtmlEncode(row.RejectionReason ?? ""),
+        };
+        var body = $"{subject}.\r\nOrganization: {request.Organization}\r\nRequest: {row.Id} ({request.Type}), submitted by {request.SubmittedBy}"
+            + (string.IsNullOrEmpty(row.RejectionReason) ? "" : $"\r\nReason: {row.RejectionReason}");
+        var result = MailTemplateLetters.Send(_db, _system, MailTemplateLetters.ItemOwner(_db, row.OrganizationId), template, to, values, subject, body, false);
+        _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
     }
 
     public async Task<ActiveUserRequestDetails> GetActiveUserRequestById(int requestId)
@@ -1200,13 +1245,8 @@ public partial class OrganizationController
     /// Queues a create request (the request types have no create of their own: it is kept as a new subscription); it is
     /// approved at once where the organization auto-approves creates.
     /// </summary>
-    public async Task<Result<int>> AddCreateUserRequest(CreateActiveUserRequestData data)
-    {
-        var result = await QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data);
-        if (result.IsSuccess && GetCreateUserAutoApprove(data!.OrganizationId))
-            await ApproveActiveUserRequest(result.Value);
-        return result;
-    }
+    public Task<Result<int>> AddCreateUserRequest(CreateActiveUserRequestData data) =>
+        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data, GetCreateUserAutoApprove);
 
     /// <summary>The organization's own required fields where it overrides them, else none required.</summary>
     public CreateUserAutomationIntegrationRequiredFields GetCreateUserAutomationIntegrationRequiredFields(int orgId)

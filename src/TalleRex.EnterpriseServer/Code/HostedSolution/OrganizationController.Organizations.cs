@@ -892,7 +892,8 @@ public partial class OrganizationController
 
     /// <summary>
     /// The create-user page's second step: applies what the page chose to the new account (mailbox plan, archiving,
-    /// device profile, two-factor provider, names) and records the creation in the task log; answers 0.
+    /// device profile, two-factor provider, names), records the creation in the task log and tells the user who ran it
+    /// (<see cref="CreateUserLetter"/>); answers 0.
     /// </summary>
     public int SetCreateNewUserTask(CreateUserTaskExecuteDataModel data)
     {
@@ -915,14 +916,29 @@ public partial class OrganizationController
         if (data.IsMailboxUser && account.AccountType == (int)ExchangeAccountType.User)
             account.AccountType = (int)(data.AccountType == 0 ? ExchangeAccountType.Mailbox : data.AccountType);
         _db.SaveChanges();
-        _taskManager.WriteInfo("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? account.AccountName ?? "",
+        var upn = account.UserPrincipalName ?? account.AccountName ?? "";
+        _taskManager.WriteInfo("ORGANIZATION", "CREATE_USER_TASK", upn,
             $"ItemId={data.ItemId};AccountId={data.AccountId};IsO365User={data.IsO365User};Mailbox={data.IsMailboxUser}");
+        // Each step's result is a line of the letter that ends the task; a refused step is logged as a warning.
+        var steps = new List<string?[]> { new[] { upn, "Created" } };
+        var failed = false;
+        void Step(string step, string? error)
+        {
+            steps.Add(new[] { step, error ?? "Done" });
+            failed |= error != null;
+            if (error != null)
+                _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", upn, error, "");
+        }
         // A Microsoft 365 user (CreateUser made no directory object for it) is made in the tenant here.
         if (data.IsO365User && account.IsO365Account && string.IsNullOrEmpty(account.AzureObjectId))
         {
             var made = _services.GetRequiredService<MicrosoftOnlineServices.IOffice365SyncController>().SetUserSynchronizationWithO365(data.ItemId, data.AccountId, true);
+            Step("Microsoft 365 user", made.IsSuccess ? null : $"Refused ({made.Value})");
             if (!made.IsSuccess)
+            {
+                CreateUserLetter(data.ItemId, account, steps, false);
                 return made.Value < 0 ? made.Value : ErrorProvider;
+            }
         }
         if ((!string.IsNullOrEmpty(data.FirstName) || !string.IsNullOrEmpty(data.LastName)) && !account.IsO365Account
             && FindOrgItem(data.ItemId) is { } item)
@@ -930,29 +946,46 @@ public partial class OrganizationController
             try
             {
                 OrgProxy(item).SetUserGeneralSettingsNameOnly(OrgId(item.ItemID), account.AccountName, data.FirstName, data.LastName);
+                Step("Names", null);
             }
             catch (Exception ex)
             {
-                _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.AccountName ?? "", ex.Message, "");
+                Step("Names", ex.Message);
             }
         }
         // The Exchange section's email security and protection report (at its frequency) go to the space's email security
         // service, as the users list's actions send them; a refusal is logged.
         var exchange = _services.GetRequiredService<ExchangeServer.IExchangeServerController>();
-        if ((data.EnableEmailSecurity ? exchange.SetEmailSecurity(data.ItemId, data.AccountId, true) : 0) is < 0 and var security)
-            _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? "", $"Email security: {security}", "");
-        if ((data.EnableDailyJournalEmail ? exchange.EnableDailyJournalEmail(data.ItemId, data.AccountId, data.EmailProtectionReportFrequency) : 0) is < 0 and var report)
-            _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? "", $"Protection report: {report}", "");
+        if (data.EnableEmailSecurity)
+            Step("Email security", exchange.SetEmailSecurity(data.ItemId, data.AccountId, true) is < 0 and var security ? $"Email security: {security}" : null);
+        if (data.EnableDailyJournalEmail)
+            Step("Protection report", exchange.EnableDailyJournalEmail(data.ItemId, data.AccountId, data.EmailProtectionReportFrequency) is < 0 and var report ? $"Protection report: {report}" : null);
         // The third-party licences ticked on the page are taken on their connector connections; a refusal is logged.
         foreach (var selection in data.ThirdPartyLicenses ?? new List<ConnectorProvisionSelection>())
             foreach (var sku in selection.Skus)
             {
                 var taken = _services.GetRequiredService<IConnectorLifecycleService>()
                     .AssignUserLicense(data.ItemId, data.AccountId, selection.ConnectionId, sku).GetAwaiter().GetResult();
-                if (!taken.Success)
-                    _taskManager.WriteWarning("ORGANIZATION", "CREATE_USER_TASK", account.UserPrincipalName ?? account.AccountName ?? "", taken.Message ?? sku, "");
+                Step(sku, taken.Success ? null : taken.Message ?? sku);
             }
+        CreateUserLetter(data.ItemId, account, steps, !failed);
         return 0;
+    }
+
+    /// <summary>
+    /// The create-user task's letter to the user who ran it (<see cref="Users.UserTaskLetter"/>): CreateUserSuccessLetter,
+    /// or CreateUserFinishedWithErrorsLetter where a step was refused, its steps the [Report] table.
+    /// </summary>
+    private void CreateUserLetter(int itemId, ExchangeAccountsEntity account, List<string?[]> steps, bool succeeded)
+    {
+        var name = account.UserPrincipalName ?? account.AccountName ?? "";
+        var values = new Dictionary<string, string?>
+        {
+            ["Organization"] = global::System.Net.WebUtility.HtmlEncode(ItemName(itemId) ?? ""), ["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? ""),
+            ["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? ""), ["AccountName"] = global::System.Net.WebUtility.HtmlEncode(account.AccountName ?? ""),
+        };
+        Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, succeeded ? "CreateUserSuccessLetter" : "CreateUserFinishedWithErrorsLetter",
+            succeeded ? $"The user {name} is created" : $"The user {name} is created with errors", ["Step", "Result"], steps, values);
     }
 
     public OrganizationUser GetAccountById(int id) => ReadAccount(id) is { } a ? ToOrganizationUser(a, LocationNames(a.ItemID)) : null!;

@@ -53,8 +53,11 @@ public partial class OrganizationController
     public Task<Result<int>> AddDisableUserRequest(DisableActiveUserRequestData data) =>
         QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.DeleteUser, data);
 
-    /// <summary>The request waits (Pending) for an approver of the organization; the data is kept as its payload.</summary>
-    private async Task<Result<int>> QueueUserRequest<T>(int orgId, ActiveUserRequestType type, T? data) where T : class
+    /// <summary>
+    /// The request waits (Pending) for an approver of the organization, and the authorizers are told; the data is kept as
+    /// its payload. Where <paramref name="autoApprove"/> answers true for the organization, it is approved at once instead.
+    /// </summary>
+    private async Task<Result<int>> QueueUserRequest<T>(int orgId, ActiveUserRequestType type, T? data, Func<int, bool>? autoApprove = null) where T : class
     {
         var result = new Result<int>();
         if (data == null)
@@ -84,6 +87,10 @@ public partial class OrganizationController
         };
         _db.PendingActiveUserRequests.Add(row);
         await _db.SaveChangesAsync();
+        if (autoApprove?.Invoke(orgId) == true)
+            await ApproveActiveUserRequest(row.Id);
+        else
+            RequestLetter(row, "AutomationActiveUserRequestNotificationLetter", RequestAuthorizers(orgId), $"User request {row.Id} of {ItemName(orgId)} waits for approval");
         result.IsSuccess = true;
         result.Value = row.Id;
         return result;

@@ -103,11 +103,8 @@ public partial class SkillsetDefinitionsController
     }
 
     /// <summary>The policy's authorizer peers' addresses, ';' apart.</summary>
-    private string Authorizers(int userId)
-    {
-        var ids = CheckIn.CheckInData.Ids(_users.GetUserSettings(userId, UserSettings.SKILLSET_UPDATE_POLICY)?[UserSettings.SKILLSET_UPDATE_AUTHORIZER_PEER] ?? "");
-        return string.Join(";", _db.Users.Where(u => ids.Contains(u.UserID)).Select(u => u.Email).Where(e => e != null && e != "").ToList());
-    }
+    private string Authorizers(int userId) =>
+        CheckIn.CheckInData.Emails(_db, _users.GetUserSettings(userId, UserSettings.SKILLSET_UPDATE_POLICY)?[UserSettings.SKILLSET_UPDATE_AUTHORIZER_PEER]);
 
     private void NotifyDecided(SkillsetUpdateRequestEntity row)
     {

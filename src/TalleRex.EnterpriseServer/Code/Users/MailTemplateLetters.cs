@@ -154,6 +154,14 @@ public static class MailTemplateLetters
         ["EnableMailboxArchiveCompleteLetter"] = new[] { "[Report]", "[Count]", "[Organization]" },
         ["SetLocationForMultipleUsersCompleteLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[Location]" },
         ["SyncUsersWithO365Letter"] = new[] { "[Report]", "[Count]", "[Organization]" },
+        ["CreateUserSuccessLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[UserPrincipalName]", "[AccountName]" },
+        ["CreateUserFinishedWithErrorsLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[UserPrincipalName]", "[AccountName]" },
+        ["DeleteMailboxSuccessMessage"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[Email]" },
+        ["DeleteMailboxFailMessage"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[Email]", "[Error]" },
+        // The automation integration's user requests: queued (to the policy's authorizers), decided (to them) and the outcome (to the submitter).
+        ["AutomationActiveUserRequestNotificationLetter"] = new[] { "[Organization]", "[RequestId]", "[Type]", "[Status]", "[SubmittedBy]", "[ProcessedBy]", "[RejectionReason]" },
+        ["AutomationActiveUserRequestDecisionNotificationLetter"] = new[] { "[Organization]", "[RequestId]", "[Type]", "[Status]", "[SubmittedBy]", "[ProcessedBy]", "[RejectionReason]" },
+        ["AutomationActiveUserRequestOutcomeNotificationLetter"] = new[] { "[Organization]", "[RequestId]", "[Type]", "[Status]", "[SubmittedBy]", "[ProcessedBy]", "[RejectionReason]" },
     };
 
     private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
