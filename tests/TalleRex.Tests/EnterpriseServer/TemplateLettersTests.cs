@@ -90,7 +90,12 @@ public class TemplateLettersTests
 
         int id;
         using (var scope = db.Scope(org.CustomerId, UserRole.User))
+        {
             id = (await scope.ServiceProvider.GetRequiredService<esAutomationIntegrationActions>().AddCreateUserRequestAsync(new CreateActiveUserRequestData { OrganizationId = org.ItemId })).Value;
+            // The request's page reads it through the portal's mapper, which takes only a stored source of the enum's.
+            var details = TalleRex.Core.WebPortal.Server.Mapper.WebMapper.ToActiveUserRequestDetailsUi(await scope.ServiceProvider.GetRequiredService<esOrganizations>().GetActiveUserRequestByIdAsync(id));
+            Assert.Equal(TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ActiveUsersRequests.ActiveUserRequestSource.Automatically, details.Source);
+        }
         SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
         var queued = Assert.Single(run.Letters);
         Assert.Equal(("admin@tallerex.test", $"Request {id} of Acme"), (queued.To, queued.Subject));

@@ -76,6 +76,8 @@ public partial class OrganizationController
         var row = new PendingActiveUserRequestsEntity
         {
             Type = (int)type,
+            // Queued through the automation integration.
+            Source = (int)ActiveUserRequestSource.Automatically,
             OrganizationId = orgId,
             Username = "",
             Email = "",

@@ -1,8 +1,12 @@
 namespace TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ActiveUsersRequests;
 
 /// <summary>
-/// Written from its callers: the members that the portal pages, server mappers and DTOs name.
+/// Where a pending request about an organization user came from, as the data layer stores it
+/// (PendingActiveUserRequests.Source: 1 self-service, 2 automatically, 3 manually).
 /// </summary>
 public enum ActiveUserRequestSource
 {
+    Selfservice = 1,
+    Automatically = 2,
+    Manually = 3
 }
