@@ -45,6 +45,9 @@ public class ExchangeServerServiceTests
     {
         public List<(string Route, string Body)> Calls { get; } = new();
 
+        /// <summary>A route that the host answers with a server error.</summary>
+        public string? Refused { get; init; }
+
         public string Body(string route) => Calls.Last(c => c.Route == route).Body;
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
@@ -52,6 +55,8 @@ public class ExchangeServerServiceTests
             var parts = request.RequestUri!.AbsolutePath.Split('/');
             var route = parts[^2] == "ExchangeServer" ? parts[^1] : $"{parts[^2]}/{parts[^1]}";
             Calls.Add((route, request.Content == null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)));
+            if (route == Refused)
+                return new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("The mailbox is on hold.") };
             var body = route switch
             {
                 "Organizations/CreateOrganization" => "{\"DistinguishedName\":\"OU=acme,DC=test\",\"OrganizationId\":\"acme\"}",
@@ -162,6 +167,30 @@ public class ExchangeServerServiceTests
         Assert.Null(await exchange.GetAccountAsync(itemId, ben));
         Assert.Equal(new[] { "CreateMailEnableUser", "CreateMailEnableUser", "CreateDistributionList", "SetDistributionListGeneralSettings", "SetMailboxAdvancedSettings", "DeleteMailbox" },
             host.Calls.Select(c => c.Route).Where(r => !r.Contains('/')));
+    }
+
+    [Fact]
+    public async Task A_mailbox_that_the_host_refuses_to_delete_is_told_to_the_user_in_the_fail_template()
+    {
+        using var db = new EsDatabase();
+        using var letters = new ScheduledTaskRun(db);
+        var space = Seed(db, diskSpaceMB: -1);
+        var host = new ExchangeHost { Refused = "DisableMailbox" };
+        using var client = new HttpClient(host);
+        using var route = ServiceProxyFactory.UseHttpClient(_ => client);
+        using var scope = db.Scope(space.CustomerId, UserRole.User);
+        var (itemId, ann, _) = Organization(scope, space);
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Users.Single(u => u.UserID == space.CustomerId).Email = "alpha@acme.test";
+        scope.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.Users.IUserController>().SetMailTemplate(space.CustomerId,
+            new global::TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplateItem { Name = "DeleteMailboxFailMessage", Subject = "[Email] of [Organization] is kept", TextBody = "[Error]" });
+        var exchange = Portal(scope, space.CustomerId, "alpha").ExchangeServer;
+        Assert.Equal(ann, await CreateMailbox(exchange, itemId, ann, "ann"));
+
+        // The mailbox delete page's delete that keeps the user.
+        await Assert.ThrowsAnyAsync<Exception>(() => exchange.DisableMailboxAsync(itemId, ann, [], false));
+        var letter = Assert.Single(letters.Letters);
+        Assert.Equal(("alpha@acme.test", "ann@acme.test of Acme is kept"), (letter.To, letter.Subject));
+        Assert.Equal(ExchangeAccountType.Mailbox, (await exchange.GetAccountAsync(itemId, ann)).AccountType);
     }
 
     [Fact]
