@@ -110,4 +110,28 @@ public class TemplateLettersTests
         Assert.Contains("Not hired", outcome.Body);
         Assert.Contains(run.Letters, l => l.To == "admin@tallerex.test" && l.Subject == $"User request {id} of Acme was declined");
     }
+
+    [Fact]
+    public async Task A_disable_request_is_approved_as_it_comes_where_the_administrators_policy_says_so_and_the_submitter_is_told()
+    {
+        using var db = new EsDatabase();
+        using var run = new ScheduledTaskRun(db);
+        var org = UserRolesServiceTests.SeedOrganization(db);
+        using (var scope = db.Scope(1))
+        {
+            scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Users.Single(u => u.UserID == org.CustomerId).Email = "alpha@acme.test";
+            scope.ServiceProvider.GetRequiredService<IUserController>().UpdateUserSettings(1, new UserSettings { UserId = 1, SettingsName = UserSettings.USER_AUTOMATION_INTEGRATION_POLICY,
+                SettingsArray = [[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_DISABLE_USER, "True"]] });
+        }
+
+        using var customer = db.Scope(org.CustomerId, UserRole.User);
+        var actions = customer.ServiceProvider.GetRequiredService<esAutomationIntegrationActions>();
+        var disable = (await actions.AddDisableUserRequestAsync(new DisableActiveUserRequestData { OrganizationId = org.ItemId })).Value;
+        var update = (await actions.AddUpdateUserRequestAsync(new UpdateActiveUserRequestData { OrganizationId = org.ItemId })).Value;
+        var orgs = customer.ServiceProvider.GetRequiredService<esOrganizations>();
+        Assert.Equal(ActiveUserRequestStatus.Approved, (await orgs.GetActiveUserRequestByIdAsync(disable)).Status);
+        Assert.Equal(ActiveUserRequestStatus.Pending, (await orgs.GetActiveUserRequestByIdAsync(update)).Status);
+        SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
+        Assert.Equal(("alpha@acme.test", $"Your user request {disable} was approved"), (Assert.Single(run.Letters).To, run.Letters[0].Subject));
+    }
 }

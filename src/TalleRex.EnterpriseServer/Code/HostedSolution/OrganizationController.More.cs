@@ -1204,8 +1204,10 @@ public partial class OrganizationController
     /// The addresses (';' apart) of the authorizers that the user automation integration policy names, from the owner
     /// chain of the organization's space owner.
     /// </summary>
-    private string RequestAuthorizers(int orgId) => CheckIn.CheckInData.Emails(_db,
-        UserSettingsStore.Load(_db, MailTemplateLetters.ItemOwner(_db, orgId), UserSettings.USER_AUTOMATION_INTEGRATION_POLICY)[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTHORIZERS]);
+    private string RequestAuthorizers(int orgId) => CheckIn.CheckInData.Emails(_db, AutomationPolicy(orgId)[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTHORIZERS]);
+
+    private UserSettings AutomationPolicy(int orgId) =>
+        UserSettingsStore.Load(_db, MailTemplateLetters.ItemOwner(_db, orgId), UserSettings.USER_AUTOMATION_INTEGRATION_POLICY);
 
     /// <summary>
     /// The request's letter in the mail template of its name from the owner chain of the organization's space
@@ -1257,10 +1259,18 @@ public partial class OrganizationController
             : new CreateUserAutomationIntegrationRequiredFields();
     }
 
-    public bool GetCreateUserAutoApprove(int orgId)
+    public bool GetCreateUserAutoApprove(int orgId) =>
+        AutoApprove(orgId, s => s.AutoApproveCreateUser, UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_CREATE_USER);
+
+    /// <summary>
+    /// Whether the organization's requests of a kind are approved as they come: its own flag where it overrides them, else
+    /// the user automation integration policy's (from the owner chain of its space's owner), as its settings page shows.
+    /// </summary>
+    private bool AutoApprove(int orgId, Func<OrganizationGeneralSettings, bool> own, string policyFlag)
     {
         var settings = GetOrganizationGeneralSettings(orgId);
-        return settings.OverrideAutomationIntegrationAutoApproveSettings && settings.AutoApproveCreateUser;
+        return settings.OverrideAutomationIntegrationAutoApproveSettings ? own(settings)
+            : AutomationPolicy(orgId).GetBool(policyFlag);
     }
 
     private async Task<PendingActiveUserRequestsEntity> PendingRequestForChange(int requestId)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
@@ -48,10 +49,12 @@ public partial class OrganizationController
     #region Automation integration requests
 
     public Task<Result<int>> AddUpdateUserRequest(UpdateActiveUserRequestData data) =>
-        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data);
+        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data,
+            orgId => AutoApprove(orgId, s => s.AutoApproveUpdateUser, UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_UPDATE_USER));
 
     public Task<Result<int>> AddDisableUserRequest(DisableActiveUserRequestData data) =>
-        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.DeleteUser, data);
+        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.DeleteUser, data,
+            orgId => AutoApprove(orgId, s => s.AutoApproveDisableUser, UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_DISABLE_USER));
 
     /// <summary>
     /// The request waits (Pending) for an approver of the organization, and the authorizers are told; the data is kept as
