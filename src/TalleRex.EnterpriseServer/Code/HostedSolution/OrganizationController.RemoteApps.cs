@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Common;
 using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
+using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.WindowsAgent.RemoteApps;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
@@ -48,13 +49,18 @@ public partial class OrganizationController
     #region Automation integration requests
 
     public Task<Result<int>> AddUpdateUserRequest(UpdateActiveUserRequestData data) =>
-        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data);
+        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data,
+            orgId => AutoApprove(orgId, s => s.AutoApproveUpdateUser, UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_UPDATE_USER));
 
     public Task<Result<int>> AddDisableUserRequest(DisableActiveUserRequestData data) =>
-        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.DeleteUser, data);
+        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.DeleteUser, data,
+            orgId => AutoApprove(orgId, s => s.AutoApproveDisableUser, UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_DISABLE_USER));
 
-    /// <summary>The request waits (Pending) for an approver of the organization; the data is kept as its payload.</summary>
-    private async Task<Result<int>> QueueUserRequest<T>(int orgId, ActiveUserRequestType type, T? data) where T : class
+    /// <summary>
+    /// The request waits (Pending) for an approver of the organization, and the authorizers are told; the data is kept as
+    /// its payload. Where <paramref name="autoApprove"/> answers true for the organization, it is approved at once instead.
+    /// </summary>
+    private async Task<Result<int>> QueueUserRequest<T>(int orgId, ActiveUserRequestType type, T? data, Func<int, bool>? autoApprove = null) where T : class
     {
         var result = new Result<int>();
         if (data == null)
@@ -73,6 +79,8 @@ public partial class OrganizationController
         var row = new PendingActiveUserRequestsEntity
         {
             Type = (int)type,
+            // Queued through the automation integration.
+            Source = (int)ActiveUserRequestSource.Automatically,
             OrganizationId = orgId,
             Username = "",
             Email = "",
@@ -84,6 +92,10 @@ public partial class OrganizationController
         };
         _db.PendingActiveUserRequests.Add(row);
         await _db.SaveChangesAsync();
+        if (autoApprove?.Invoke(orgId) == true)
+            await ApproveActiveUserRequest(row.Id);
+        else
+            RequestLetter(row, "AutomationActiveUserRequestNotificationLetter", RequestAuthorizers(orgId), $"User request {row.Id} of {ItemName(orgId)} waits for approval");
         result.IsSuccess = true;
         result.Value = row.Id;
         return result;
