@@ -6,12 +6,14 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.EnterpriseServer.Code.Users;
 using Xunit;
 
 namespace TalleRex.Tests.EnterpriseServer;
@@ -109,5 +111,52 @@ public class OrganizationAccessServiceTests
             Assert.Equal(0, orgs.RevokePamAccess(token, 1));
             Assert.Equal(0, orgs.GetPrivilegedAccessManagementUserData(bravo).Request.CurrentAccessStatus);
         }
+    }
+
+    [Fact]
+    public void A_pam_request_its_code_and_its_decline_go_out_in_the_templates_customised_for_them()
+    {
+        using var db = new EsDatabase();
+        var (alpha, bravo, _) = Seed(db);
+        using var run = new ScheduledTaskRun(db);
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == 1).Email = "admin@tallerex.test";
+            context.Users.Single(u => u.UserID == bravo).Email = "bravo@tallerex.test";
+            context.SaveChanges();
+            var users = admin.ServiceProvider.GetRequiredService<IUserController>();
+            users.SetMailTemplate(1, new MailTemplateItem { Name = "PAMRequestCreationConfirmLetter", Subject = "PAM code", TextBody = "Code [Code] for [Email]" });
+            users.SetMailTemplate(1, new MailTemplateItem { Name = "PrivilegedAccessRequestLetter", Subject = "[RequestedBy] asks for [Customer]", TextBody = "[Reason] at [Link]" });
+            users.SetMailTemplate(1, new MailTemplateItem { Name = "PrivilegedAccessRequestReplyLetter", Subject = "Your request was [Result] by [ReviewedBy]", TextBody = "[Comment]" });
+        }
+
+        var token = Guid.NewGuid();
+        using (var scope = db.Scope(bravo, UserRole.User))
+        {
+            var orgs = Service(scope);
+            Assert.Equal(0, orgs.SendPrivilegedAccessCreationConfirmEmail(token, bravo));
+            SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
+            var code = Assert.Single(run.Letters);
+            Assert.Equal(("bravo@tallerex.test", "PAM code"), (code.To, code.Subject));
+            var pin = System.Text.RegularExpressions.Regex.Match(code.Body, @"Code (\d{6}) for bravo@tallerex.test").Groups[1].Value;
+            Assert.Equal(CreatePamRequestResult.RequestCreated, orgs.CreatePrivilegedAccessManagementRequest(new CreatePAMRequestData
+            {
+                CustomerId = alpha, AccessUserId = bravo, TimeToLeave = 3600, ReasonForElevation = "fix", ConfirmationRequestToken = token,
+                ConfirmationRequestPincode = pin, ConfirmationPageUrl = "http://portal.test/pam/{0}/{1}",
+            }));
+        }
+        SpinWait.SpinUntil(() => run.Letters.Length > 1, 5000);
+        // No PAM authorizers named: the customer's owner reviews it.
+        var request = Assert.Single(run.Letters, l => l.To == "admin@tallerex.test");
+        Assert.Equal("bravo asks for alpha", request.Subject);
+        Assert.Contains($"fix at http://portal.test/pam/{token}/{alpha}", request.Body);
+
+        using (var admin = db.Scope(1))
+            Assert.Equal(0, Service(admin).EvaluateUserPermissionsToPAM(token, false, "not now", 1, 0, "127.0.0.1"));
+        SpinWait.SpinUntil(() => run.Letters.Length > 2, 5000);
+        var reply = Assert.Single(run.Letters, l => l.Subject.StartsWith("Your request"));
+        Assert.Equal(("bravo@tallerex.test", "Your request was declined by serveradmin"), (reply.To, reply.Subject));
+        Assert.Contains("not now", reply.Body);
     }
 }

@@ -188,9 +188,11 @@ public partial class OrganizationController
     {
         var account = AccountOrThrow(itemId, accountId);
         var body = new StringBuilder($"Welcome, {account.DisplayName}.\r\nYour sign-in name: {account.UserPrincipalName}\r\n");
-        if (showPasswordResetLink)
-            body.Append($"Set your password with the token {NewToken(itemId, accountId, AccessTokenTypes.PhoneValidation).AccessTokenGuid}.\r\n");
-        var sent = SendMail(account.AlternateEmailAddress, "Your new account", body.ToString());
+        var token = showPasswordResetLink ? NewToken(itemId, accountId, AccessTokenTypes.PhoneValidation).AccessTokenGuid : (Guid?)null;
+        if (token != null)
+            body.Append($"Set your password with the token {token}.\r\n");
+        var sent = SendLetter(itemId, "O365UserNotificationLetter", account, account.AlternateEmailAddress, "Your new account", body.ToString(),
+            new Dictionary<string, string?> { ["Link"] = token == null ? "" : PasswordResetLink(token.Value) });
         if (sent < 0)
             throw new InvalidOperationException($"The welcome letter was not sent ({sent}).");
     }
@@ -260,16 +262,17 @@ public partial class OrganizationController
 
     /// <summary>Login notifications go to the account's alternate address.</summary>
     public void SendLoginFailEmailNotification(string login, string ip) =>
-        LoginNotification(login, $"A sign-in to {login} failed from {ip} at {DateTime.UtcNow:u}.");
+        LoginNotification(login, ip, "WebDevLoginFailMessage", $"A sign-in to {login} failed from {ip} at {DateTime.UtcNow:u}.");
 
     public void SendLoginSuccessEmailNotification(string login, string ip) =>
-        LoginNotification(login, $"{login} signed in from {ip} at {DateTime.UtcNow:u}.");
+        LoginNotification(login, ip, "WebDevLoginSuccessMessage", $"{login} signed in from {ip} at {DateTime.UtcNow:u}.");
 
-    private void LoginNotification(string login, string text)
+    private void LoginNotification(string login, string ip, string template, string text)
     {
         var account = _db.ExchangeAccounts.AsNoTracking().FirstOrDefault(a => a.UserPrincipalName == login || a.PrimaryEmailAddress == login);
         if (account != null && !string.IsNullOrWhiteSpace(account.AlternateEmailAddress))
-            SendMail(account.AlternateEmailAddress, "Sign-in notification", text);
+            SendLetter(account.ItemID, template, account, account.AlternateEmailAddress, "Sign-in notification", text,
+                new Dictionary<string, string?> { ["Login"] = login, ["IPAddress"] = ip, ["Date"] = $"{DateTime.UtcNow:u}" });
     }
 
     #endregion
@@ -331,6 +334,8 @@ public partial class OrganizationController
             GrantPamAccess(request);
             AddPamHistory(request, 1, requestData.AccessUserId, "Approved on creation");
         }
+        else
+            PamLetters(request, requestData.ConfirmationPageUrl);
         return approved ? CreatePamRequestResult.RequestCreatedAndApproved : CreatePamRequestResult.RequestCreated;
     }
 
@@ -457,7 +462,54 @@ public partial class OrganizationController
         if (isApproved)
             GrantPamAccess(r);
         AddPamHistory(r, isApproved ? 1 : 2, updatedBy, $"{(isApproved ? "Approved" : "Declined")} from {ipAddress}: {comment}");
+        PamLetters(r);
         return 0;
+    }
+
+    /// <summary>
+    /// The letters of a request, each from its template as the owner chain of its addressee's account sets it: a
+    /// pending request asks the customer's authorizers to review it at the confirmation page (the portal's address,
+    /// {0} the token and {1} the customer); a reviewed one tells the user that asked, and the other authorizers.
+    /// </summary>
+    private void PamLetters(PrivilegedAccessManagementRequestEntity r, string? confirmationPageUrl = null)
+    {
+        var users = _db.Users.AsNoTracking().Where(u => u.UserID == r.CustomerId || u.UserID == r.AccessUserId || u.UserID == r.UpdatedBy)
+            .Select(u => new { u.UserID, u.Username, u.Email }).ToList();
+        string? Name(int? id) => users.FirstOrDefault(u => u.UserID == id)?.Username;
+        var access = _db.PAMRequestShadowGroup.Where(g => g.PAMRequestId == r.Id).Select(g => g.DisplayNameHistory)
+            .Concat(_db.PamRequestEntraRoles.Where(x => x.PAMRequestId == r.Id).Select(x => x.DisplayNameHistory))
+            .Concat(_db.PamRequestEntraGroups.Where(x => x.PAMRequestId == r.Id).Select(x => x.DisplayNameHistory)).ToList();
+        var pending = r.AccessStatus == (int)PrivilegedAccessManagementRequestStatusEnum.Pending;
+        var result = r.AccessStatus == (int)PrivilegedAccessManagementRequestStatusEnum.Approved ? "approved" : "declined";
+        var link = (confirmationPageUrl ?? "").Replace("{0}", r.AccessTokenGuid.ToString()).Replace("{1}", r.CustomerId.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
+        var values = new Dictionary<string, string?>
+        {
+            ["RequestedBy"] = Name(r.AccessUserId), ["Customer"] = Name(r.CustomerId), ["Reason"] = r.ReasonForElevation, ["Access"] = string.Join(", ", access),
+            ["Hours"] = $"{r.TimeToLeave / 3600.0:0.##}", ["IPAddress"] = r.IPAddress, ["ExpirationDate"] = $"{r.ExpirationDate:u}", ["Link"] = link,
+            ["Result"] = pending ? "pending" : result, ["ReviewedBy"] = pending ? "" : Name(r.UpdatedBy), ["Comment"] = r.Comment,
+        };
+        var text = $"User: {values["RequestedBy"]}\r\nCustomer: {values["Customer"]}\r\nReason: {r.ReasonForElevation}\r\nAccess: {values["Access"]} for {values["Hours"]} hour(s)";
+        var review = $"The request was {result} by {values["ReviewedBy"]}." + (string.IsNullOrWhiteSpace(r.Comment) ? "" : $"\r\nComment: {r.Comment}");
+        var authorizers = Documentation.Access.AccessItemsController.Authorizers(_db, r.CustomerId, UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_AUTHORIZERS, UserSettings.DOCUMENTATION_AUTHORIZER_PEER)
+            .Where(id => id != r.AccessUserId && (pending || id != r.UpdatedBy)).ToList();
+        var authorizerMails = string.Join(";", _db.Users.AsNoTracking().Where(u => authorizers.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).Distinct().ToList());
+        if (pending)
+        {
+            PamLetter(r.CustomerId, "PrivilegedAccessRequestLetter", authorizerMails, "Privileged access request",
+                $"A privileged access request waits for your review.\r\n{text}" + (link.Length == 0 ? "" : $"\r\nReview it at {link}"), values);
+            return;
+        }
+        PamLetter(r.AccessUserId, "PrivilegedAccessRequestReplyLetter", users.FirstOrDefault(u => u.UserID == r.AccessUserId)?.Email, $"Privileged access request {result}",
+            $"{review}\r\n{text}" + (result == "approved" ? $"\r\nThe access lasts until {values["ExpirationDate"]}." : ""), values);
+        PamLetter(r.CustomerId, "PAMRequestReviewedAuthorizerLetter", authorizerMails, $"Privileged access request {result}", $"{review}\r\n{text}", values);
+    }
+
+    private void PamLetter(int userId, string template, string? to, string subject, string body, IDictionary<string, string?> values)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return;
+        var result = MailTemplateLetters.Send(_db, _system, userId, template, to, values, subject, body, false);
+        _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
     }
 
     /// <summary>The user's PAM identity: its account in the directory of the shadow groups.</summary>
@@ -615,10 +667,9 @@ public partial class OrganizationController
         return EntraAccessAssignmentRemovingType.Immediately;
     }
 
-    /// <summary>Mails the request's confirmation token to the user (an authorizer of its customer).</summary>
     /// <summary>The code that confirms the signed-in user's request before it is made, mailed to the user for its token.</summary>
     public int SendPrivilegedAccessCreationConfirmEmail(Guid accessTokenGuid, int userId) =>
-        _services.GetRequiredService<Documentation.Access.IAccessItemsController>().SendRequestItemAccessCreationConfirmEmail(accessTokenGuid);
+        Documentation.Access.AccessItemsController.SendRequestCode(_db, _security, _system, accessTokenGuid, "PAMRequestCreationConfirmLetter");
 
     public int SendPrivilegedAccessCreationConfirmSms(Guid accessTokenGuid, int userId)
     {

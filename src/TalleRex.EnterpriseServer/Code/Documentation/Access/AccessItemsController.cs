@@ -275,24 +275,30 @@ public class AccessItemsController : IAccessItemsController
     }
 
     /// <summary>
-    /// The peers that the customer's authorizer policy names (inherited from the accounts above it when it names
-    /// none); with no policy, the account that owns the customer.
+    /// The documentation authorizers: the peers that the customer's authorizer policy names (inherited from the accounts
+    /// above it when it names none); with no policy, the account that owns the customer.
     /// </summary>
-    public List<int> GetAuthorizers(int itemUserId)
+    public List<int> GetAuthorizers(int itemUserId) => Authorizers(_db, itemUserId, UserSettings.DOCUMENTATION_AUTHORIZER_PEER);
+
+    /// <summary>The peers of the first of the policy's <paramref name="peerSettings"/> that names any; else the owner.</summary>
+    internal static List<int> Authorizers(EnterpriseServerContext db, int itemUserId, params string[] peerSettings)
     {
-        var settings = UserSettingsStore.Load(_db, itemUserId, UserSettings.AUTHORIZER_POLICY);
-        var peers = (settings?[UserSettings.DOCUMENTATION_AUTHORIZER_PEER] ?? "")
-            .Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)
-            .Select(p => int.TryParse(p, out var id) ? id : 0).Where(id => id > 0).Distinct().ToList();
-        if (peers.Count > 0)
-            return peers;
-        var owner = _db.Users.Where(u => u.UserID == itemUserId).Select(u => u.OwnerID).FirstOrDefault();
+        var settings = UserSettingsStore.Load(db, itemUserId, UserSettings.AUTHORIZER_POLICY);
+        foreach (var setting in peerSettings)
+        {
+            var peers = (settings?[setting] ?? "")
+                .Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)
+                .Select(p => int.TryParse(p, out var id) ? id : 0).Where(id => id > 0).Distinct().ToList();
+            if (peers.Count > 0)
+                return peers;
+        }
+        var owner = db.Users.Where(u => u.UserID == itemUserId).Select(u => u.OwnerID).FirstOrDefault();
         return owner.HasValue ? [owner.Value] : [];
     }
 
-    public int SendRequestItemAccessCreationConfirmEmail(Guid accessTokenGuid) => SendRequestCode(accessTokenGuid);
+    public int SendRequestItemAccessCreationConfirmEmail(Guid accessTokenGuid) => SendRequestCode(_db, _security, _system, accessTokenGuid, "DocRequestItemAccessPinLetter");
 
-    public int SendRequestItemAccessCreationConfirmSms(Guid accessTokenGuid) => SendRequestCode(accessTokenGuid);
+    public int SendRequestItemAccessCreationConfirmSms(Guid accessTokenGuid) => SendRequestCode(_db, _security, _system, accessTokenGuid, "DocRequestItemAccessPinLetter");
 
     // ---- shared with the other documentation services ----
 
@@ -453,26 +459,30 @@ public class AccessItemsController : IAccessItemsController
         return grant.ID;
     }
 
-    private int SendRequestCode(Guid token)
+    /// <summary>
+    /// Mails the signed-in user a code for the token in the letter of <paramref name="template"/> (a documentation
+    /// item's or a privileged access request's), which <see cref="VerifyRequestCode"/> checks.
+    /// </summary>
+    internal static int SendRequestCode(EnterpriseServerContext db, SecurityContext security, System.ISystemController system, Guid token, string template)
     {
-        if (!_security.IsAuthenticated || token == Guid.Empty)
+        if (!security.IsAuthenticated || token == Guid.Empty)
             return ErrorAccessDenied;
-        var email = _db.Users.AsNoTracking().Where(u => u.UserID == _security.UserId).Select(u => u.Email).FirstOrDefault();
+        var email = db.Users.AsNoTracking().Where(u => u.UserID == security.UserId).Select(u => u.Email).FirstOrDefault();
         if (string.IsNullOrWhiteSpace(email))
             return ErrorAccessDenied;
         var code = RandomNumberGenerator.GetInt32(0, 1_000_000).ToString("D6");
         var now = DateTime.UtcNow;
-        _db.GeneralAccessTokens.Where(t => t.TokenType == RequestCodeTokenType && t.ExpirationDate < now).ExecuteDelete();
-        _db.GeneralAccessTokens.Add(new GeneralAccessTokensEntity
+        db.GeneralAccessTokens.Where(t => t.TokenType == RequestCodeTokenType && t.ExpirationDate < now).ExecuteDelete();
+        db.GeneralAccessTokens.Add(new GeneralAccessTokensEntity
         {
             AccessTokenGuid = token,
             TokenType = RequestCodeTokenType,
             CreatedDate = now,
             ExpirationDate = now.AddMinutes(RequestCodeMinutes),
-            TokenData = $"{_security.UserId}:{Sha256(code)}",
+            TokenData = $"{security.UserId}:{Sha256(code)}",
         });
-        _db.SaveChanges();
-        var sent = MailTemplateLetters.Send(_db, _system, _security.UserId, "DocRequestItemAccessPinLetter", email,
+        db.SaveChanges();
+        var sent = MailTemplateLetters.Send(db, system, security.UserId, template, email,
             new Dictionary<string, string?> { ["Code"] = code, ["Minutes"] = RequestCodeMinutes.ToString(), ["Email"] = email },
             "Your access request code", $"Your code to confirm the access request is {code}. It is valid for {RequestCodeMinutes} minutes.", false);
         return sent < 0 ? sent : 0;

@@ -28,11 +28,13 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
         private const string MfaSuffix = "-mfa";
         private readonly EnterpriseServerContext _db;
         private readonly SecurityContext _security;
+        private readonly System.ISystemController _system;
 
-        public PasswordsController(EnterpriseServerContext db, SecurityContext security)
+        public PasswordsController(EnterpriseServerContext db, SecurityContext security, System.ISystemController system)
         {
             _db = db;
             _security = security;
+            _system = system;
         }
 
         public PasswordsPaged GetPasswordsPaged(int userId, string filterColumn, string filterValue, string sortColumn, int startRow, int maximumRows, TaggedItem[] tags, bool showDeleted, bool fillUserAccess)
@@ -233,6 +235,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
             var entity = LoadReadable(id);
             Log(id, $"Password value read ({passwordRequestType})");
             _db.SaveChanges();
+            NotifyAccess(entity, $"the value ({passwordRequestType})");
             return GetSecret(_db, entity.ObjectName, entity.Version);
         }
 
@@ -246,6 +249,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
                          ?? throw new KeyNotFoundException($"SecretNotFound: password {id} has no MFA secret key.");
             Log(id, $"MFA secret key read ({passwordRequestType})");
             _db.SaveChanges();
+            NotifyAccess(entity, $"the MFA secret key ({passwordRequestType})");
             return secret;
         }
 
@@ -272,6 +276,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
             var binary = ((hash[offset] & 0x7F) << 24) | (hash[offset + 1] << 16) | (hash[offset + 2] << 8) | hash[offset + 3];
             Log(passwordId, $"One-time code read ({passwordRequestType})");
             _db.SaveChanges();
+            NotifyAccess(entity, $"the one-time code ({passwordRequestType})");
             return new AuthOtpCode { Code = (binary % 1_000_000).ToString("D6"), RemainingSeconds = (int)(30 - now % 30) };
         }
 
@@ -280,6 +285,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
             var entity = LoadReadable(id);
             Log(id, $"Password version {version} read");
             _db.SaveChanges();
+            NotifyAccess(entity, $"version {version}");
             return GetSecret(_db, entity.ObjectName, version);
         }
 
@@ -569,6 +575,26 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
             entity.UpdatedBy = _security.UserId;
             Log(id, comment);
             _db.SaveChanges();
+        }
+
+        /// <summary>
+        /// A password that notifies on access tells its creator and the authorizers of its customer, other than the
+        /// reader, what was read (DocumentationPasswordAccessNotificationLetter, from the customer's templates).
+        /// </summary>
+        private void NotifyAccess(PasswordsEntity entity, string what)
+        {
+            if (entity.NotifyOnAccess != true)
+                return;
+            var recipients = Access.AccessItemsController.Authorizers(_db, entity.UserId, UserSettings.DOCUMENTATION_AUTHORIZER_PEER).Append(entity.CreatedBy).Where(id => id != _security.UserId).ToList();
+            var emails = _db.Users.AsNoTracking().Where(u => recipients.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).Distinct().ToList();
+            if (emails.Count == 0)
+                return;
+            var reader = _db.Users.AsNoTracking().Where(u => u.UserID == _security.UserId).Select(u => u.Username).FirstOrDefault() ?? "";
+            var date = $"{DateTime.UtcNow:u}";
+            Users.MailTemplateLetters.Send(_db, _system, entity.UserId, "DocumentationPasswordAccessNotificationLetter", string.Join(";", emails), new Dictionary<string, string?>
+            {
+                ["ItemName"] = entity.Description, ["AccessedBy"] = reader, ["Accessed"] = what, ["Date"] = date,
+            }, "Password accessed", $"{reader} read {what} of the password \"{entity.Description}\" at {date}.", false);
         }
 
         private void Log(int passwordId, string comment) =>
