@@ -114,7 +114,7 @@ public class OrganizationAccessServiceTests
     }
 
     [Fact]
-    public void A_pam_request_its_code_and_its_decline_go_out_in_the_templates_customised_for_them()
+    public void A_pam_request_its_code_and_its_cancel_go_out_in_the_templates_customised_for_them()
     {
         using var db = new EsDatabase();
         var (alpha, bravo, _) = Seed(db);
@@ -152,11 +152,13 @@ public class OrganizationAccessServiceTests
         Assert.Equal("bravo asks for alpha", request.Subject);
         Assert.Contains($"fix at http://portal.test/pam/{token}/{alpha}", request.Body);
 
-        using (var admin = db.Scope(1))
-            Assert.Equal(0, Service(admin).EvaluateUserPermissionsToPAM(token, false, "not now", 1, 0, "127.0.0.1"));
-        SpinWait.SpinUntil(() => run.Letters.Length > 2, 5000);
+        // The request page's cancel: the user that asked declines its own request; the authorizer is told, in the fixed text.
+        using (var scope = db.Scope(bravo, UserRole.User))
+            Assert.Equal(0, Service(scope).EvaluateUserPermissionsToPAM(token, false, "not now", bravo, 0, "127.0.0.1"));
+        SpinWait.SpinUntil(() => run.Letters.Length > 3, 5000);
         var reply = Assert.Single(run.Letters, l => l.Subject.StartsWith("Your request"));
-        Assert.Equal(("bravo@tallerex.test", "Your request was declined by serveradmin"), (reply.To, reply.Subject));
+        Assert.Equal(("bravo@tallerex.test", "Your request was declined by bravo"), (reply.To, reply.Subject));
         Assert.Contains("not now", reply.Body);
+        Assert.Contains(run.Letters, l => l.To == "admin@tallerex.test" && l.Subject == "Privileged access request declined");
     }
 }

@@ -436,13 +436,13 @@ public partial class OrganizationController
         };
     }
 
-    /// <summary>The authorizer's decision on a pending request; an approval opens access for timeToLeave hours.</summary>
+    /// <summary>The authorizer's decision on a pending request (the user that asked may decline it: its page's cancel); an approval opens access for timeToLeave hours.</summary>
     public int EvaluateUserPermissionsToPAM(Guid accessToken, bool isApproved, string comment, int updatedBy, int timeToLeave, string ipAddress)
     {
         var r = _db.PrivilegedAccessManagementRequest.FirstOrDefault(x => x.AccessTokenGuid == accessToken);
         if (r == null)
             return ErrorTokenNotFound;
-        if (!CheckIfUserIsPAMAuthorizer(r.CustomerId, updatedBy))
+        if (!CheckIfUserIsPAMAuthorizer(r.CustomerId, updatedBy) && (isApproved || updatedBy != r.AccessUserId))
             return ErrorAccessDenied;
         if (r.AccessStatus != (int)PrivilegedAccessManagementRequestStatusEnum.Pending)
             return ErrorPamRequestNotPending;
