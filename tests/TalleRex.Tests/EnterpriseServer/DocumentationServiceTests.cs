@@ -104,4 +104,35 @@ public class DocumentationServiceTests
         Assert.Throws<UnauthorizedAccessException>(() => passwords.GetPasswordsPaged(alpha, null!, null!, null!, 0, 10, null!, false, false));
         Assert.Equal(0, passwords.GetPasswordsPaged(bravo, null!, null!, null!, 0, 10, null!, false, false).Count);
     }
+
+    [Fact]
+    public void A_notify_on_access_password_read_by_another_tells_its_creator_and_a_read_by_the_creator_tells_no_one()
+    {
+        using var db = new EsDatabase();
+        var (alpha, _) = Customers(db);
+        using var run = new ScheduledTaskRun(db);
+        int id;
+        using (var admin = db.Scope(1))
+        {
+            var context = admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == 1).Email = "admin@tallerex.test";
+            context.Users.Single(u => u.UserID == alpha).Email = "alpha@tallerex.test";
+            context.SaveChanges();
+        }
+        using (var scope = db.Scope(alpha, UserRole.User))
+        {
+            var passwords = scope.ServiceProvider.GetRequiredService<IPasswordsController>();
+            id = passwords.AddPassword("Bank", false, alpha, [], LinkedItemType.Password, DateTime.UtcNow, DateTime.UtcNow, alpha, alpha, "s3cret", true);
+            Assert.Equal("s3cret", passwords.GetPasswordValueById(id, PasswordRequestType.View));
+        }
+        using (var admin = db.Scope(1))
+            Assert.Equal("s3cret", admin.ServiceProvider.GetRequiredService<IPasswordsController>().GetPasswordValueById(id, PasswordRequestType.Copy));
+
+        SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
+        Thread.Sleep(500);
+        // The administrator, the customer's authorizer, read it: only the creator is told.
+        var letter = Assert.Single(run.Letters);
+        Assert.Equal(("alpha@tallerex.test", "Password accessed"), (letter.To, letter.Subject));
+        Assert.Contains("serveradmin read the value (Copy) of the password \"Bank\"", letter.Body);
+    }
 }

@@ -579,11 +579,11 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
 
         /// <summary>
         /// A password that notifies on access tells its creator and the authorizers of its customer, other than the
-        /// reader, what was read (DocumentationPasswordAccessNotificationLetter, from the customer's templates).
+        /// reader, what another user read (DocumentationPasswordAccessNotificationLetter, from the customer's templates).
         /// </summary>
         private void NotifyAccess(PasswordsEntity entity, string what)
         {
-            if (entity.NotifyOnAccess != true)
+            if (entity.NotifyOnAccess != true || entity.CreatedBy == _security.UserId)
                 return;
             var recipients = Access.AccessItemsController.Authorizers(_db, entity.UserId, UserSettings.DOCUMENTATION_AUTHORIZER_PEER).Append(entity.CreatedBy).Where(id => id != _security.UserId).ToList();
             var emails = _db.Users.AsNoTracking().Where(u => recipients.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).Distinct().ToList();
