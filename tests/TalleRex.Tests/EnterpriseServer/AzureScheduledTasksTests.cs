@@ -230,7 +230,7 @@ public class AzureScheduledTasksTests
     }
 
     [Fact]
-    public async Task Backups_import_keeps_the_tenant_s_backup_units_once_for_the_customer_s_backup_report()
+    public async Task Backups_import_keeps_the_tenant_s_backup_units_once_for_the_customer_s_backup_report_and_mails_its_alert()
     {
         using var db = new EsDatabase();
         var (tenant, package) = Seed(db);
@@ -240,6 +240,9 @@ public class AzureScheduledTasksTests
         using var client = new HttpClient(host);
         using var route = ServiceProxyFactory.UseHttpClient(_ => client);
         using var run = new ScheduledTaskRun(db);
+        using (var customer = db.Scope(tenant.CustomerId, UserRole.User))
+            customer.ServiceProvider.GetRequiredService<IMicrosoftOnlineServicesController>().SetBackupNotificationSettings(tenant.CustomerId,
+                new TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportNotificationSettings { Enabled = true, Email = "backup@acme.test", ResultFlag = TalleRex.EnterpriseServer.Base.WindowsAgent.BackupReportObjectResultFlag.Success });
 
         await run.Run(package, AzureBackupsImportTask.TaskId, Values(("ORG_ID", tenant.ItemId), ("APP_SECRET", "")), tenant.CustomerId, UserRole.User);
         await run.Run(package, AzureBackupsImportTask.TaskId, Values(("ORG_ID", ""), ("APP_SECRET", "")), tenant.CustomerId, UserRole.User);
@@ -247,6 +250,8 @@ public class AzureScheduledTasksTests
         using var scope = db.Scope(tenant.CustomerId, UserRole.User);
         Assert.Equal(2, scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().AzureBackupsProtectedItemMicrosoft365Backups.Count());
         Assert.NotNull(scope.ServiceProvider.GetRequiredService<IMicrosoftOnlineServicesController>().GetLatestAzureBackupReportDate(tenant.CustomerId));
+        // The customer's backup alert (successes ticked) goes out after each import with the report's successful units.
+        Assert.Equal(2, run.Letters.Count(l => l.To == "backup@acme.test" && l.Subject.EndsWith(": 2 item(s)") && l.Body.Contains("<td>Success</td>")));
     }
 
     [Fact]

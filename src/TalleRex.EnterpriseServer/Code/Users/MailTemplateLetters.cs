@@ -122,6 +122,7 @@ public static class MailTemplateLetters
         ["SettingsSystemGoesIntoMaintenanceModeLetter"] = new[] { "[Date]" },
         ["SettingsSystemGoesOutMaintenanceModeLetter"] = new[] { "[Date]" },
         ["SettingsBackupReportEmailTemplate"] = new[] { "[Report]", "[BackupName]", "[Result]" },
+        ["AzureBackupReportLetter"] = new[] { "[Report]", "[Date]", "[Count]" },
         ["DbMigrationFailedNotificationLetter"] = new[] { "[Report]", "[Error]" },
         // The Microsoft 365, Azure, Exchange Online and organization letters: scheduled tasks' (ReportLetter) and page tasks' (UserTaskLetter).
         ["AADSyncTaskLetter"] = new[] { "[Report]", "[Items]" },
