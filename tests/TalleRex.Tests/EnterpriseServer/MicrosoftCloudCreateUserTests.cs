@@ -51,9 +51,13 @@ public class MicrosoftCloudCreateUserTests : IAsyncLifetime
     public async Task A_Microsoft_365_user_made_on_the_create_page_is_made_in_the_tenant_and_deleting_it_removes_it_there()
     {
         using var db = new EsDatabase();
+        using var letters = new ScheduledTaskRun(db);
         var (alpha, itemId) = Seed(db);
         using var scope = db.Scope(alpha, UserRole.User);
         var orgs = Orgs(scope, alpha);
+        scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Users.Single(u => u.UserID == alpha).Email = "alpha@acme.test";
+        scope.ServiceProvider.GetRequiredService<global::TalleRex.EnterpriseServer.Code.Users.IUserController>().SetMailTemplate(alpha,
+            new global::TalleRex.EnterpriseServer.Base.MailTemplate.MailTemplateItem { Name = "DeleteAccountSuccessMessage", Subject = "[UserPrincipalName] is gone", TextBody = "[Report]" });
 
         var accountId = await orgs.CreateUserAsync(itemId, "Cy Doe", "cy", "acme.onmicrosoft.com", "Str0ng!Pass#67", "", "", true, false, "", true, null!, null);
         Assert.True(accountId > 0, $"CreateUser answered {accountId}");
@@ -65,6 +69,8 @@ public class MicrosoftCloudCreateUserTests : IAsyncLifetime
         Assert.Equal(0, await orgs.SetDeletedUserAsync(new DeleteUserTaskExecuteDataModel { ItemId = itemId, AccountId = accountId }));
         Assert.DoesNotContain("cy@acme.onmicrosoft.com", TenantUsers());
         Assert.Equal((int)ExchangeAccountType.DeletedUser, context.ExchangeAccounts.AsNoTracking().Single(a => a.AccountID == accountId).AccountType);
+        // Each task is told to the user who ran it: the create in its plain letter, the delete in the customised template.
+        Assert.Equal(["The user cy@acme.onmicrosoft.com is created", "cy@acme.onmicrosoft.com is gone"], letters.Letters.Where(l => l.To == "alpha@acme.test").Select(l => l.Subject).Order(StringComparer.Ordinal));
     }
 
     [Fact]

@@ -1541,7 +1541,8 @@ public partial class OrganizationController
         if (check < 0)
             return check;
         var item = FindOrgItem(data.ItemId)!;
-        return InTask("DELETE_USER", account.UserPrincipalName ?? account.AccountName ?? "", () =>
+        var name = account.UserPrincipalName ?? account.AccountName ?? "";
+        return UserDeletion(data.ItemId, account, name, () => InTask("DELETE_USER", name, () =>
         {
             if (account.AccountType == (int)ExchangeAccountType.DeletedUser)
             {
@@ -1585,7 +1586,38 @@ public partial class OrganizationController
             _db.ExchangeAccountPasswordResetState.Where(s => s.AccountID == account.AccountID).ExecuteDelete();
             _db.SaveChanges();
             return 0;
-        });
+        }));
+    }
+
+    /// <summary>
+    /// The user's deletion, told to the user who ran it (<see cref="Users.UserTaskLetter"/>) in DeleteAccountSuccessMessage,
+    /// or in DeleteAccountFailMessage with the error ([Error]), which is thrown on.
+    /// </summary>
+    private int UserDeletion(int itemId, ExchangeAccountsEntity account, string name, Func<int> work)
+    {
+        var values = new Dictionary<string, string?>
+        {
+            ["Organization"] = global::System.Net.WebUtility.HtmlEncode(ItemName(itemId) ?? ""), ["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? ""),
+            ["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? ""),
+        };
+        void Letter(string? error)
+        {
+            values["Error"] = global::System.Net.WebUtility.HtmlEncode(error ?? "");
+            Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, error == null ? "DeleteAccountSuccessMessage" : "DeleteAccountFailMessage",
+                error == null ? $"The user {name} is deleted" : $"The user {name} was not deleted", ["User", "Result"], [[name, error ?? "Deleted"]], values);
+        }
+        int result;
+        try
+        {
+            result = work();
+        }
+        catch (Exception ex)
+        {
+            Letter(ex.Message);
+            throw;
+        }
+        Letter(result < 0 ? $"Refused ({result})" : null);
+        return result;
     }
 
     private IQueryable<OrganizationDeletedUser> DeletedUsers(int itemId) =>

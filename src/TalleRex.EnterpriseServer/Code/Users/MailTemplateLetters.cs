@@ -163,6 +163,8 @@ public static class MailTemplateLetters
         ["EnableMailboxArchiveCompleteLetter"] = new[] { "[Report]", "[Count]", "[Organization]" },
         ["SetLocationForMultipleUsersCompleteLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[Location]" },
         ["SyncUsersWithO365Letter"] = new[] { "[Report]", "[Count]", "[Organization]" },
+        ["DeleteAccountSuccessMessage"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[UserPrincipalName]" },
+        ["DeleteAccountFailMessage"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[UserPrincipalName]", "[Error]" },
         ["CreateUserSuccessLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[UserPrincipalName]", "[AccountName]" },
         ["CreateUserFinishedWithErrorsLetter"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[UserPrincipalName]", "[AccountName]" },
         ["DeleteMailboxSuccessMessage"] = new[] { "[Report]", "[Count]", "[Organization]", "[DisplayName]", "[Email]" },
