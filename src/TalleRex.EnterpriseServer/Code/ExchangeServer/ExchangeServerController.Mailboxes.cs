@@ -193,29 +193,23 @@ public partial class ExchangeServerController
     }
 
     /// <summary>
-    /// The mailbox's removal as a task, told to the user who ran it (<see cref="Users.UserTaskLetter"/>) in
+    /// The mailbox's removal as a task, told to the user who ran it (<see cref="Users.UserTaskLetter.SendOutcome"/>) in
     /// DeleteMailboxSuccessMessage, or in DeleteMailboxFailMessage with the error, which is thrown on.
     /// </summary>
     private void MailboxDeletion(string taskName, Organization org, ExchangeAccountsEntity account, Action work)
     {
         var name = account.PrimaryEmailAddress ?? account.AccountName ?? "";
-        var values = new Dictionary<string, string?>
-        {
-            ["Organization"] = WebUtility.HtmlEncode(org.Name ?? ""), ["DisplayName"] = WebUtility.HtmlEncode(account.DisplayName ?? ""), ["Email"] = WebUtility.HtmlEncode(name),
-        };
-        try
-        {
-            InTask(taskName, name, work);
-        }
-        catch (Exception ex)
-        {
-            values["Error"] = WebUtility.HtmlEncode(ex.Message);
-            Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, "DeleteMailboxFailMessage", $"The mailbox {name} was not deleted",
-                ["Mailbox", "Result"], [[name, ex.Message]], values);
-            throw;
-        }
-        Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, "DeleteMailboxSuccessMessage", $"The mailbox {name} is deleted",
-            ["Mailbox", "Result"], [[name, "Deleted"]], values);
+        Users.UserTaskLetter.SendOutcome(_db, _system, _taskManager, _security.UserId, "Mailbox", name, "Deleted",
+            ("DeleteMailboxSuccessMessage", $"The mailbox {name} is deleted"), ("DeleteMailboxFailMessage", $"The mailbox {name} was not deleted"),
+            new Dictionary<string, string?>
+            {
+                ["Organization"] = WebUtility.HtmlEncode(org.Name ?? ""), ["DisplayName"] = WebUtility.HtmlEncode(account.DisplayName ?? ""), ["Email"] = WebUtility.HtmlEncode(name),
+            },
+            () =>
+            {
+                InTask(taskName, name, work);
+                return 0;
+            });
     }
 
     /// <summary>

@@ -979,14 +979,16 @@ public partial class OrganizationController
     private void CreateUserLetter(int itemId, ExchangeAccountsEntity account, List<string?[]> steps, bool succeeded)
     {
         var name = account.UserPrincipalName ?? account.AccountName ?? "";
-        var values = new Dictionary<string, string?>
-        {
-            ["Organization"] = global::System.Net.WebUtility.HtmlEncode(ItemName(itemId) ?? ""), ["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? ""),
-            ["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? ""), ["AccountName"] = global::System.Net.WebUtility.HtmlEncode(account.AccountName ?? ""),
-        };
         Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, succeeded ? "CreateUserSuccessLetter" : "CreateUserFinishedWithErrorsLetter",
-            succeeded ? $"The user {name} is created" : $"The user {name} is created with errors", ["Step", "Result"], steps, values);
+            succeeded ? $"The user {name} is created" : $"The user {name} is created with errors", ["Step", "Result"], steps, TaskLetterValues(itemId, account));
     }
+
+    /// <summary>The organization's and the account's names, encoded, for the letter of a task on the account.</summary>
+    private Dictionary<string, string?> TaskLetterValues(int itemId, ExchangeAccountsEntity account) => new()
+    {
+        ["Organization"] = global::System.Net.WebUtility.HtmlEncode(ItemName(itemId) ?? ""), ["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? ""),
+        ["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? ""), ["AccountName"] = global::System.Net.WebUtility.HtmlEncode(account.AccountName ?? ""),
+    };
 
     public OrganizationUser GetAccountById(int id) => ReadAccount(id) is { } a ? ToOrganizationUser(a, LocationNames(a.ItemID)) : null!;
 
@@ -1542,7 +1544,10 @@ public partial class OrganizationController
             return check;
         var item = FindOrgItem(data.ItemId)!;
         var name = account.UserPrincipalName ?? account.AccountName ?? "";
-        return UserDeletion(data.ItemId, account, name, () => InTask("DELETE_USER", name, () =>
+        // The deletion is told to the user who ran it in DeleteAccountSuccessMessage, or DeleteAccountFailMessage with the error.
+        return Users.UserTaskLetter.SendOutcome(_db, _system, _taskManager, _security.UserId, "User", name, "Deleted",
+            ("DeleteAccountSuccessMessage", $"The user {name} is deleted"), ("DeleteAccountFailMessage", $"The user {name} was not deleted"),
+            TaskLetterValues(data.ItemId, account), () => InTask("DELETE_USER", name, () =>
         {
             if (account.AccountType == (int)ExchangeAccountType.DeletedUser)
             {
@@ -1587,37 +1592,6 @@ public partial class OrganizationController
             _db.SaveChanges();
             return 0;
         }));
-    }
-
-    /// <summary>
-    /// The user's deletion, told to the user who ran it (<see cref="Users.UserTaskLetter"/>) in DeleteAccountSuccessMessage,
-    /// or in DeleteAccountFailMessage with the error ([Error]), which is thrown on.
-    /// </summary>
-    private int UserDeletion(int itemId, ExchangeAccountsEntity account, string name, Func<int> work)
-    {
-        var values = new Dictionary<string, string?>
-        {
-            ["Organization"] = global::System.Net.WebUtility.HtmlEncode(ItemName(itemId) ?? ""), ["DisplayName"] = global::System.Net.WebUtility.HtmlEncode(account.DisplayName ?? ""),
-            ["UserPrincipalName"] = global::System.Net.WebUtility.HtmlEncode(account.UserPrincipalName ?? ""),
-        };
-        void Letter(string? error)
-        {
-            values["Error"] = global::System.Net.WebUtility.HtmlEncode(error ?? "");
-            Users.UserTaskLetter.Send(_db, _system, _taskManager, _security.UserId, error == null ? "DeleteAccountSuccessMessage" : "DeleteAccountFailMessage",
-                error == null ? $"The user {name} is deleted" : $"The user {name} was not deleted", ["User", "Result"], [[name, error ?? "Deleted"]], values);
-        }
-        int result;
-        try
-        {
-            result = work();
-        }
-        catch (Exception ex)
-        {
-            Letter(ex.Message);
-            throw;
-        }
-        Letter(result < 0 ? $"Refused ({result})" : null);
-        return result;
     }
 
     private IQueryable<OrganizationDeletedUser> DeletedUsers(int itemId) =>

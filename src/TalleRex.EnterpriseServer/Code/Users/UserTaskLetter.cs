@@ -34,4 +34,33 @@ public static class UserTaskLetter
             tasks.Write($"The letter \"{subject}\" was not sent to user {userId} ({(string.IsNullOrWhiteSpace(email) ? "no e-mail address" : sent.ToString(CultureInfo.InvariantCulture))}).");
         return sent;
     }
+
+    /// <summary>
+    /// Runs a task's work on one item and tells the user how it ended (<see cref="Send"/>): in the success template, the
+    /// item's line <paramref name="done"/>, else in the fail template with the error ([Error]): a result below 0 (a
+    /// refusal) or an exception, which is thrown on.
+    /// </summary>
+    public static int SendOutcome(EnterpriseServerContext db, ISystemController system, ITaskManager tasks, int userId, string column, string item,
+        string done, (string Template, string Subject) success, (string Template, string Subject) failure, IDictionary<string, string?> values, Func<int> work)
+    {
+        void Letter(string? error)
+        {
+            if (error != null)
+                values["Error"] = WebUtility.HtmlEncode(error);
+            var (template, subject) = error == null ? success : failure;
+            Send(db, system, tasks, userId, template, subject, [column, "Result"], [[item, error ?? done]], values);
+        }
+        int result;
+        try
+        {
+            result = work();
+        }
+        catch (Exception ex)
+        {
+            Letter(ex.Message);
+            throw;
+        }
+        Letter(result < 0 ? $"Refused ({result})" : null);
+        return result;
+    }
 }
