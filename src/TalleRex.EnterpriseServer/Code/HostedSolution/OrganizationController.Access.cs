@@ -65,8 +65,6 @@ public partial class OrganizationController
     /// </summary>
     private int SendLetter(int itemId, string template, ExchangeAccountsEntity account, string? to, string subject, string body, IDictionary<string, string?>? values = null)
     {
-        if (string.IsNullOrWhiteSpace(to))
-            return ErrorInvalidData;
         var all = new Dictionary<string, string?>(StringComparer.OrdinalIgnoreCase)
         {
             ["DisplayName"] = account.DisplayName, ["UserPrincipalName"] = account.UserPrincipalName, ["Email"] = account.PrimaryEmailAddress,
@@ -74,7 +72,18 @@ public partial class OrganizationController
         };
         foreach (var (name, value) in values ?? new Dictionary<string, string?>())
             all[name] = value;
-        var result = MailTemplateLetters.Send(_db, _system, MailTemplateLetters.ItemOwner(_db, itemId), template, to, all, subject, body, false);
+        return TemplateLetter(MailTemplateLetters.ItemOwner(_db, itemId), template, to, subject, body, all);
+    }
+
+    /// <summary>
+    /// The letter of the mail template as the owner chain of the user sets it (<see cref="MailTemplateLetters"/>), else the
+    /// subject and text given, logged with its result; no address, no letter.
+    /// </summary>
+    private int TemplateLetter(int userId, string template, string? to, string subject, string body, IDictionary<string, string?> values)
+    {
+        if (string.IsNullOrWhiteSpace(to))
+            return ErrorInvalidData;
+        var result = MailTemplateLetters.Send(_db, _system, userId, template, to, values, subject, body, false);
         _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
         return result;
     }
@@ -495,21 +504,13 @@ public partial class OrganizationController
         var authorizerMails = string.Join(";", _db.Users.AsNoTracking().Where(u => authorizers.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).Distinct().ToList());
         if (pending)
         {
-            PamLetter(r.CustomerId, "PrivilegedAccessRequestLetter", authorizerMails, "Privileged access request",
+            TemplateLetter(r.CustomerId, "PrivilegedAccessRequestLetter", authorizerMails, "Privileged access request",
                 $"A privileged access request waits for your review.\r\n{text}" + (link.Length == 0 ? "" : $"\r\nReview it at {link}"), values);
             return;
         }
-        PamLetter(r.AccessUserId, "PrivilegedAccessRequestReplyLetter", users.FirstOrDefault(u => u.UserID == r.AccessUserId)?.Email, $"Privileged access request {result}",
+        TemplateLetter(r.AccessUserId, "PrivilegedAccessRequestReplyLetter", users.FirstOrDefault(u => u.UserID == r.AccessUserId)?.Email, $"Privileged access request {result}",
             $"{review}\r\n{text}" + (result == "approved" ? $"\r\nThe access lasts until {values["ExpirationDate"]}." : ""), values);
-        PamLetter(r.CustomerId, "PAMRequestReviewedAuthorizerLetter", authorizerMails, $"Privileged access request {result}", $"{review}\r\n{text}", values);
-    }
-
-    private void PamLetter(int userId, string template, string? to, string subject, string body, IDictionary<string, string?> values)
-    {
-        if (string.IsNullOrWhiteSpace(to))
-            return;
-        var result = MailTemplateLetters.Send(_db, _system, userId, template, to, values, subject, body, false);
-        _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
+        TemplateLetter(r.CustomerId, "PAMRequestReviewedAuthorizerLetter", authorizerMails, $"Privileged access request {result}", $"{review}\r\n{text}", values);
     }
 
     /// <summary>The user's PAM identity: its account in the directory of the shadow groups.</summary>

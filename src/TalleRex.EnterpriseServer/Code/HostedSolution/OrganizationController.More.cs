@@ -1227,8 +1227,7 @@ public partial class OrganizationController
         };
         var body = $"{subject}.\r\nOrganization: {request.Organization}\r\nRequest: {row.Id} ({request.Type}), submitted by {request.SubmittedBy}"
             + (string.IsNullOrEmpty(row.RejectionReason) ? "" : $"\r\nReason: {row.RejectionReason}");
-        var result = MailTemplateLetters.Send(_db, _system, MailTemplateLetters.ItemOwner(_db, row.OrganizationId), template, to, values, subject, body, false);
-        _taskManager.WriteInfo("ORGANIZATION", "SEND_MAIL", to, $"Template={template};Result={result}");
+        TemplateLetter(MailTemplateLetters.ItemOwner(_db, row.OrganizationId), template, to, subject, body, values);
     }
 
     public async Task<ActiveUserRequestDetails> GetActiveUserRequestById(int requestId)
