@@ -159,6 +159,7 @@ public partial class Control
             ["policysettings/customfields"] = "settings/policies/custom-fields",
             ["policysettings/intunedevicetemplateedit"] = "settings/intune-device-templates/edit",
             ["policysettings/intunedevicetemplates"] = "settings/intune-device-templates/index",
+            ["privilegedaccessrequestreview/index"] = "documentation/privileged-access-request-review/index",
             ["publiclinks/index"] = "x",
             ["rdsservers/add"] = "settings/rds-servers/add",
             ["rdsservers/applicationupdates"] = "settings/rds-servers/application-updates",

@@ -113,6 +113,52 @@ public class OrganizationAccessServiceTests
         }
     }
 
+    /// <summary>The seeded customer with two peers, the first named in the PAM setting of its authorizer policy.</summary>
+    private static (int Customer, int Named, int Other) CustomerWithPamPolicy(EsDatabase db, string setting)
+    {
+        var (customer, _, _) = Seed(db);
+        using var scope = db.Scope(1);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        UsersEntity Peer(string name) => new() { OwnerID = customer, Username = name, RoleID = (int)UserRole.User, StatusID = 1, IsPeer = true };
+        var (named, other) = (Peer("named"), Peer("other"));
+        context.AddRange(named, other);
+        context.SaveChanges();
+        context.UserSettings.Add(new UserSettingsEntity { UserID = customer, SettingsName = UserSettings.AUTHORIZER_POLICY, PropertyName = setting, PropertyValue = named.UserID.ToString() });
+        context.SaveChanges();
+        return (customer, named.UserID, other.UserID);
+    }
+
+    private static CreatePamRequestResult Ask(EsDatabase db, ScheduledTaskRun run, int customer, int peer, Guid token)
+    {
+        using var scope = db.Scope(peer, UserRole.User, isPeer: true);
+        return Service(scope).CreatePrivilegedAccessManagementRequest(new CreatePAMRequestData
+            { CustomerId = customer, AccessUserId = peer, TimeToLeave = 3600, ReasonForElevation = "fix", ConfirmationRequestToken = token, ConfirmationRequestPincode = run.MailedCode(peer, token) });
+    }
+
+    [Fact]
+    public void A_peer_that_the_policy_names_pam_authorizer_decides_the_customers_requests()
+    {
+        using var db = new EsDatabase();
+        var (customer, authorizer, asker) = CustomerWithPamPolicy(db, UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_AUTHORIZERS);
+        using var run = new ScheduledTaskRun(db);
+        var token = Guid.NewGuid();
+        Assert.Equal(CreatePamRequestResult.RequestCreated, Ask(db, run, customer, asker, token));
+        using var scope = db.Scope(authorizer, UserRole.User, isPeer: true);
+        Assert.Equal(0, Service(scope).EvaluateUserPermissionsToPAM(token, true, "go ahead", authorizer, 0, "127.0.0.1"));
+        var request = Service(scope).GetPrivilegedAccessManagementRequestData(token).Request;
+        Assert.Equal((PrivilegedAccessManagementRequestStatusEnum.Approved, "go ahead"), (request.AccessStatus, request.Comment));
+    }
+
+    [Fact]
+    public void A_request_of_a_peer_that_the_policy_auto_approves_is_approved_at_once()
+    {
+        using var db = new EsDatabase();
+        var (customer, autoApproved, other) = CustomerWithPamPolicy(db, UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_AUTO_APPROVED_USERS);
+        using var run = new ScheduledTaskRun(db);
+        Assert.Equal(CreatePamRequestResult.RequestCreatedAndApproved, Ask(db, run, customer, autoApproved, Guid.NewGuid()));
+        Assert.Equal(CreatePamRequestResult.RequestCreated, Ask(db, run, customer, other, Guid.NewGuid()));
+    }
+
     [Fact]
     public void A_pam_request_its_code_and_its_cancel_go_out_in_the_templates_customised_for_them()
     {

@@ -288,14 +288,21 @@ public partial class OrganizationController
 
     #region Privileged access (PAM)
 
-    /// <summary>A user authorizes the customer's requests when it is the customer or reaches it from above.</summary>
+    /// <summary>
+    /// A user authorizes the customer's requests when it is one of the customer's PAM authorizers (the peers that the
+    /// request letters go to), or the customer itself, or reaches it from above.
+    /// </summary>
     public bool CheckIfUserIsPAMAuthorizer(int customerId, int userId) =>
-        userId > 0 && customerId > 0 && Log.AuditLogController.UserTree(_db, userId).Contains(customerId);
+        userId > 0 && customerId > 0 && (PamAuthorizers(customerId).Contains(userId) || Log.AuditLogController.UserTree(_db, userId).Contains(customerId));
+
+    /// <summary>The peers that the customer's authorizer policy names as PAM authorizers, else its documentation authorizers, else its owner.</summary>
+    private List<int> PamAuthorizers(int customerId) =>
+        Documentation.Access.AccessItemsController.Authorizers(_db, customerId, UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_AUTHORIZERS, UserSettings.DOCUMENTATION_AUTHORIZER_PEER);
 
     /// <summary>
     /// Records the request, once the code mailed for its token (or the authenticator app's) is checked, with the access
-    /// user's shadow groups of the service; a user that authorizes the customer itself gets it approved at once.
-    /// TimeToLeave is in seconds, as the portal sends it.
+    /// user's shadow groups of the service; a user that authorizes the customer itself, or that the customer's policy names
+    /// among its PAM auto-approved users, gets it approved at once. TimeToLeave is in seconds, as the portal sends it.
     /// </summary>
     public CreatePamRequestResult CreatePrivilegedAccessManagementRequest(CreatePAMRequestData requestData)
     {
@@ -303,7 +310,9 @@ public partial class OrganizationController
         _security.CheckUserAccess(_db, requestData.AccessUserId);
         if (!_services.GetRequiredService<Documentation.Access.IAccessItemsController>().VerifyRequestCode(requestData.ConfirmationRequestToken, requestData.ConfirmationRequestPincode))
             throw new InvalidOperationException("The confirmation code is wrong or expired.");
-        var approved = CheckIfUserIsPAMAuthorizer(requestData.CustomerId, requestData.AccessUserId);
+        var approved = CheckIfUserIsPAMAuthorizer(requestData.CustomerId, requestData.AccessUserId)
+            || Documentation.Access.AccessItemsController.PolicyPeers(UserSettingsStore.Load(_db, requestData.CustomerId, UserSettings.AUTHORIZER_POLICY),
+                UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_AUTO_APPROVED_USERS).Contains(requestData.AccessUserId);
         var now = DateTime.UtcNow;
         var request = new PrivilegedAccessManagementRequestEntity
         {
@@ -499,7 +508,7 @@ public partial class OrganizationController
         };
         var text = $"User: {values["RequestedBy"]}\r\nCustomer: {values["Customer"]}\r\nReason: {r.ReasonForElevation}\r\nAccess: {values["Access"]} for {values["Hours"]} hour(s)";
         var review = $"The request was {result} by {values["ReviewedBy"]}." + (string.IsNullOrWhiteSpace(r.Comment) ? "" : $"\r\nComment: {r.Comment}");
-        var authorizers = Documentation.Access.AccessItemsController.Authorizers(_db, r.CustomerId, UserSettings.PRIVILEGED_ACCESS_MANAGEMENT_AUTHORIZERS, UserSettings.DOCUMENTATION_AUTHORIZER_PEER)
+        var authorizers = PamAuthorizers(r.CustomerId)
             .Where(id => id != r.AccessUserId && (pending || id != r.UpdatedBy)).ToList();
         var authorizerMails = string.Join(";", _db.Users.AsNoTracking().Where(u => authorizers.Contains(u.UserID) && u.Email != null && u.Email != "").Select(u => u.Email).Distinct().ToList());
         if (pending)

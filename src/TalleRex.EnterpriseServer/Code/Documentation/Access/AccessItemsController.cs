@@ -286,15 +286,19 @@ public class AccessItemsController : IAccessItemsController
         var settings = UserSettingsStore.Load(db, itemUserId, UserSettings.AUTHORIZER_POLICY);
         foreach (var setting in peerSettings)
         {
-            var peers = (settings?[setting] ?? "")
-                .Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)
-                .Select(p => int.TryParse(p, out var id) ? id : 0).Where(id => id > 0).Distinct().ToList();
+            var peers = PolicyPeers(settings, setting);
             if (peers.Count > 0)
                 return peers;
         }
         var owner = db.Users.Where(u => u.UserID == itemUserId).Select(u => u.OwnerID).FirstOrDefault();
         return owner.HasValue ? [owner.Value] : [];
     }
+
+    /// <summary>The peers that a setting of the authorizer policy names (their ids, comma-separated).</summary>
+    internal static List<int> PolicyPeers(UserSettings? settings, string setting) =>
+        (settings?[setting] ?? "")
+            .Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries)
+            .Select(p => int.TryParse(p, out var id) ? id : 0).Where(id => id > 0).Distinct().ToList();
 
     public int SendRequestItemAccessCreationConfirmEmail(Guid accessTokenGuid) => SendRequestCode(_db, _security, _system, accessTokenGuid, "DocRequestItemAccessPinLetter");
 
