@@ -1,3 +1,5 @@
+using System.Net.Mail;
+
 namespace TalleRex.EnterpriseServer.Base.MailTemplate;
 
 /// <summary>
@@ -16,4 +18,10 @@ public class MailTemplateItem
     public string From { get; set; }
     /// <summary>Addresses the letter is copied to, beside the recipient's own (comma-separated).</summary>
     public string CC { get; set; }
+    /// <summary>The template's switch (<c>UserSettings.MAIL_TEMPLATE_ENABLED</c> of its group), which the create-customer page reads.</summary>
+    public bool Enable { get; set; }
+    public MailPriority? Priority { get; set; }
+    public string SmsBody { get; set; }
+    /// <summary>The days before the event that the letter goes out (the editor's name).</summary>
+    public string NoitificationDays { get; set; }
 }

@@ -3,12 +3,17 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Users;
+using System.Net.Mail;
+using TalleRex.Core.WebPortal.Dto.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Server.Common;
+using TalleRex.Core.WebPortal.Server.Controllers.Settings.MailTemplates;
+using TalleRex.Core.WebPortal.Server.Services.Settings.MailTemplates;
 using TalleRex.Core.WebPortal.Server.Controllers.Account;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Account;
 using TalleRex.Core.WebPortal.Server.Services.Settings;
 using TalleRex.EnterpriseServer.Base.Packages;
+using TalleRex.EnterpriseServer.Base.System;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Base.Users.Helpers;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -64,6 +69,33 @@ public class UserServiceTests
         await page.DeleteUser(new UserDeletionOptions { UserId = reseller });
         var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
         Assert.False(context.Users.Any(u => u.UserID == reseller || u.UserID == customer));
+    }
+
+    [Fact]
+    public async Task The_summary_letter_template_saved_enabled_on_its_page_ticks_the_customers_letter_which_goes_from_its_sender_and_priority()
+    {
+        using var db = new EsDatabase();
+        using var smtp = netDumbster.smtp.SimpleSmtpServer.Start();
+        using var scope = db.Scope(1);
+        var (proxies, page) = Portal(scope, Admin, PeerPermContext.Admin);
+        // An SMTP server without a mailbox address: the template's sender sends.
+        await proxies.System.SetSystemSettingsAsync(SystemSettings.SmtpSettings, new SystemSettings { ["SmtpServer"] = "127.0.0.1", ["SmtpPort"] = smtp.Configuration.Port.ToString() });
+        var editor = new MailTemplatesEditorController(proxies, null!, new MailTemplatesEditorService(proxies));
+        await editor.SetMailTemplateSettings(1, new SettingMailTemplateItemEditUi
+        {
+            Name = "AccountSummaryLetter", Enable = true, Priority = MailPriority.High, From = "letters@tallerex.test",
+            Subject = "Welcome [Username]", TextBody = "Hello [FullName]", SmsBody = "Hi [Username]", NoitificationDays = "5",
+        });
+
+        var shown = await editor.GetMailTemplateSettings(1, "AccountSummaryLetter");
+        Assert.Equal((true, MailPriority.High, "Hi [Username]", "5"), (shown.Enable, shown.Priority, shown.SmsBody, shown.NoitificationDays));
+        Assert.True((await new TalleRex.Core.WebPortal.Server.Controllers.Settings.UserSettingsController(proxies, null!).GetAccountSummaryLetterSettings(1)).EnableLetter);
+
+        await page.AddCustomer(new UserCreationModel { Username = "acme", OwnerId = 1, FirstName = "Ann", LastName = "Lee", Email = "ann@acme.test", SendAccountSummaryLetter = true });
+        SpinWait.SpinUntil(() => smtp.ReceivedEmailCount > 0, 5000);
+        var letter = Assert.Single(smtp.ReceivedEmail);
+        Assert.Equal(("Welcome acme", "letters@tallerex.test", "1"), (letter.Subject, letter.FromAddress.Address, letter.Headers["X-Priority"]));
+        Assert.StartsWith("Hello Ann Lee", letter.MessageParts[0].BodyData);
     }
 
     [Fact]

@@ -61,7 +61,7 @@ public class ConnectorAuthHealthMonitorTask : Scheduler.IScheduleTaskWork
                 ["Report"] = ReportLetter.List(failed), ["Count"] = failed.Count.ToString(), ["Total"] = connections.Count.ToString(),
             }, "Connector sign-in failures", $"{failed.Count} of {connections.Count} connector connections failed their sign-in test:\r\n" + string.Join("\r\n", failed), false);
             ScheduleTaskLetters.Deliver(_system, _tasks, schedule, ScheduleTaskLetters.Recipients(_db, schedule, schedule.Value("NOTIFY_EMAIL"), ';', ','),
-                letter.Subject, letter.Body, letter.IsHtml, null, letter.From);
+                letter.Subject, letter.Body, letter.IsHtml, null, letter.From, letter.Priority);
         }
     }
 }

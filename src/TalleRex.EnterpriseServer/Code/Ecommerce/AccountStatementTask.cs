@@ -56,7 +56,7 @@ public class AccountStatementTask : Scheduler.IScheduleTaskWork
                     new Dictionary<string, string?> { ["Subscription"] = caption, ["Balance"] = balance, ["Email"] = s.Email },
                     $"Account statement {caption}", $"The account statement of subscription {caption} is attached.\r\nBalance: {balance}", false);
                 ScheduleTaskLetters.Deliver(_system, _tasks, schedule, to, letter.Subject, letter.Body, letter.IsHtml,
-                    [new EmailAttachment { FileName = $"statement-{s.Id}.pdf", ContentType = "application/pdf", Content = pdf }], letter.From);
+                    [new EmailAttachment { FileName = $"statement-{s.Id}.pdf", ContentType = "application/pdf", Content = pdf }], letter.From, letter.Priority);
             }
             catch (Exception ex) when (ex is InvalidOperationException or ArgumentException or UnauthorizedAccessException)
             {

@@ -65,7 +65,7 @@ public class EcommerceCreditLimitTask : Scheduler.IScheduleTaskWork
                     ["Username"] = user.Username, ["FirstName"] = user.FirstName, ["LastName"] = user.LastName, ["Email"] = user.Email,
                     ["Balance"] = $"{balance:0.00}", ["CreditLimit"] = $"{limit:0.00}",
                 }, "Credit limit exceeded", $"Your balance of {balance:0.00} is over your credit limit of {limit:0.00}. Please pay your open invoices.", false);
-                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, user.Email, letter.Subject, letter.Body, letter.IsHtml, null, letter.From);
+                ScheduleTaskLetters.Deliver(_system, _tasks, schedule, user.Email, letter.Subject, letter.Body, letter.IsHtml, null, letter.From, letter.Priority);
             }
         }
         if (schedule.Flag("NOTIFY_ON_ADMIN") && over.Count > 0)

@@ -72,7 +72,7 @@ public class AzureBackupsImportTask(IMicrosoftOnlineServicesController msol, IOr
             {
                 ["Report"] = report, ["Date"] = date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), ["Count"] = rows.Count.ToString(CultureInfo.InvariantCulture),
             }, subject, $"<p>{subject}</p>{report}", true);
-            ScheduleTaskLetters.Deliver(system, tasks, schedule, alerts.Email, letter.Subject, letter.Body, letter.IsHtml, null, letter.From);
+            ScheduleTaskLetters.Deliver(system, tasks, schedule, alerts.Email, letter.Subject, letter.Body, letter.IsHtml, null, letter.From, letter.Priority);
         }
         return Task.CompletedTask;
     }

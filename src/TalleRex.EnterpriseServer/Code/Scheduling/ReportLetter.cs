@@ -52,6 +52,6 @@ internal static class ReportLetter
         all.TryAdd("Items", report);
         var letter = MailTemplateLetters.Compose(db, Scheduler.OwnerOf(db, schedule.PackageId) ?? security.EffectiveUserId, template, all,
             subject, $"<p>{WebUtility.HtmlEncode(subject)}</p>{report}", true);
-        return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, letter.Subject, letter.Body, letter.IsHtml, attachments, letter.From);
+        return ScheduleTaskLetters.Deliver(system, tasks, schedule, to, letter.Subject, letter.Body, letter.IsHtml, attachments, letter.From, letter.Priority);
     }
 }

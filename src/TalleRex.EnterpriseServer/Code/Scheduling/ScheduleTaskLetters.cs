@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net.Mail;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Common;
@@ -56,9 +57,9 @@ public static class ScheduleTaskLetters
 
     /// <summary>Sends the letter to these addresses as they are (none: a warning) and logs its outcome, as <see cref="Send"/> does.</summary>
     internal static bool Deliver(ISystemController system, ITaskManager tasks, ScheduleInfo schedule,
-        string? to, string subject, string body, bool isHtml = false, EmailAttachment[]? attachments = null, string? from = null)
+        string? to, string subject, string body, bool isHtml = false, EmailAttachment[]? attachments = null, string? from = null, MailPriority priority = MailPriority.Normal)
     {
-        var result = string.IsNullOrWhiteSpace(to) ? -1 : system.SendMail(from ?? string.Empty, to, subject, body, isHtml, attachments ?? []);
+        var result = string.IsNullOrWhiteSpace(to) ? -1 : system.SendMail(from ?? string.Empty, to, subject, body, isHtml, attachments ?? [], priority);
         if (result == 0)
         {
             tasks.Write($"Letter \"{subject}\" sent to {to}.");

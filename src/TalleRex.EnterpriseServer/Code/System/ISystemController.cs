@@ -1,3 +1,4 @@
+using System.Net.Mail;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Licensing;
 using TalleRex.EnterpriseServer.Base.Log;
@@ -19,7 +20,7 @@ public interface ISystemController
     SystemSettings GetSystemSettingsActive(string settingsName, bool decrypt);
     bool CheckIsTwilioEnabled();
     int SetSystemSettings(string settingsName, SystemSettings settings);
-    int SendMail(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments);
+    int SendMail(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments, MailPriority priority = MailPriority.Normal);
     string GetDefaultCountry();
     string GetDefaultCulture();
     string GetDefaultLanguage();

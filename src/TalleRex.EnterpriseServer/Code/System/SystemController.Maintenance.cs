@@ -39,7 +39,7 @@ public partial class SystemController
     /// Sends through the SMTP server of the SMTP settings (plain SMTP type only: the OAuth, Graph and SendGrid types
     /// send through their providers' APIs).
     /// </summary>
-    public int SendMail(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments)
+    public int SendMail(string from, string to, string subject, string body, bool isHtml, EmailAttachment[] attachments, MailPriority priority = MailPriority.Normal)
     {
         var smtp = GetSystemSettingsActive(SystemSettings.SmtpSettings, true);
         var type = smtp.GetValueOrDefault(SystemSettings.SmtpEmailSettingsType, -1);
@@ -55,7 +55,7 @@ public partial class SystemController
 
         try
         {
-            using var message = new MailMessage { From = new MailAddress(from), Subject = subject ?? string.Empty, Body = body ?? string.Empty, IsBodyHtml = isHtml };
+            using var message = new MailMessage { From = new MailAddress(from), Subject = subject ?? string.Empty, Body = body ?? string.Empty, IsBodyHtml = isHtml, Priority = priority };
             foreach (var address in to.Split([';', ','], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                 message.To.Add(address);
             foreach (var attachment in attachments ?? [])

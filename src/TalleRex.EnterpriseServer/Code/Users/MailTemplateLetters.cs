@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Mail;
 using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -13,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Code.Users;
 /// The one way that a letter reads its mail template as the mail templates page names it. A template is a group of user
 /// settings of its name, a part (Subject, HtmlBody, TextBody, From, ...) per property, each part taken from the nearest
 /// account up the owner chain of the account the letter is sent for. The letter takes the template's subject and body
-/// (HTML, else text) with its [Name] variables filled and the template's sender; a part the template leaves unset is the
+/// (HTML, else text) with its [Name] variables filled and the template's sender and priority; a part the template leaves unset is the
 /// letter's own, so with no template the letter goes out as its sender wrote it. An HTML letter read from a template
 /// carries the global CSS (<c>GlobalMailTemplateCSS</c>) and footer (<c>GlobalMailTemplateFooter</c>, whose #Name#
 /// fields are the branding policy's address), a text letter the footer's text.
@@ -28,9 +29,12 @@ public static class MailTemplateLetters
     public const string AipLabelId = "AipLabelId";
     public const string From = "From";
     public const string CC = "CC";
+    public const string Enabled = UserSettings.MAIL_TEMPLATE_ENABLED;
+    public const string Priority = "Priority";
+    public const string NotificationDays = "NotificationDays";
 
     /// <summary>The properties of a template's settings group that are its parts.</summary>
-    public static readonly string[] Parts = { Subject, HtmlBody, TextBody, SmsBody, Template, AipLabelId, From, CC };
+    public static readonly string[] Parts = { Subject, HtmlBody, TextBody, SmsBody, Template, AipLabelId, From, CC, Enabled, Priority, NotificationDays };
 
     public const string GlobalCss = "GlobalMailTemplateCSS";
     public const string GlobalFooter = "GlobalMailTemplateFooter";
@@ -177,8 +181,8 @@ public static class MailTemplateLetters
 
     private static readonly Regex Variable = new(@"\[([A-Za-z][A-Za-z0-9_.]*)\]", RegexOptions.Compiled);
 
-    /// <summary>A letter as it goes out: its subject, body and whether that is HTML, and its sender (null: the SMTP settings' own).</summary>
-    public sealed record Letter(string Subject, string Body, bool IsHtml, string? From);
+    /// <summary>A letter as it goes out: its subject, body and whether that is HTML, its sender (null: the SMTP settings' own) and priority.</summary>
+    public sealed record Letter(string Subject, string Body, bool IsHtml, string? From, MailPriority Priority = MailPriority.Normal);
 
     /// <summary>The owner of the space that holds the item (an organization, a virtual machine, ...); 0 when there is none.</summary>
     public static int ItemOwner(EnterpriseServerContext db, int itemId) =>
@@ -217,12 +221,13 @@ public static class MailTemplateLetters
         var html = parts.GetValueOrDefault(HtmlBody);
         var text = parts.GetValueOrDefault(TextBody);
         var from = parts.GetValueOrDefault(From);
+        Enum.TryParse(parts.GetValueOrDefault(Priority), out MailPriority priority);
         var letterSubject = parts.TryGetValue(Subject, out var own) && !string.IsNullOrWhiteSpace(own) ? Fill(own) : subject;
         if (!string.IsNullOrWhiteSpace(html) && (htmlMail || string.IsNullOrWhiteSpace(text)))
-            return new Letter(letterSubject, WithCssAndFooter(db, chain, Fill(html), all), true, from);
+            return new Letter(letterSubject, WithCssAndFooter(db, chain, Fill(html), all), true, from, priority);
         if (!string.IsNullOrWhiteSpace(text))
-            return new Letter(letterSubject, WithTextFooter(db, chain, Fill(text), all), false, from);
-        return new Letter(letterSubject, body, isHtml, from);
+            return new Letter(letterSubject, WithTextFooter(db, chain, Fill(text), all), false, from, priority);
+        return new Letter(letterSubject, body, isHtml, from, priority);
     }
 
     /// <summary>Sends the letter that <see cref="Compose"/> makes to <paramref name="to"/>; the SMTP result (0 sent, below 0 refused).</summary>
@@ -230,7 +235,7 @@ public static class MailTemplateLetters
         IDictionary<string, string?>? values, string subject, string body, bool isHtml, EmailAttachment[]? attachments = null, bool htmlMail = true)
     {
         var letter = Compose(db, userId, templateName, values, subject, body, isHtml, htmlMail);
-        return systemController.SendMail(letter.From!, to, letter.Subject, letter.Body, letter.IsHtml, attachments!);
+        return systemController.SendMail(letter.From!, to, letter.Subject, letter.Body, letter.IsHtml, attachments!, letter.Priority);
     }
 
     /// <summary>The global CSS in the letter's head (else before it), the global footer before its body's end (else after it).</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Mail;
 using System.Text.RegularExpressions;
 using TalleRex.EnterpriseServer.Base.MailTemplate;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -9,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Code.Users;
 
 /// <summary>
 /// Mail templates are user settings named after the template: each part (Subject, HtmlBody, TextBody, SmsBody,
-/// Template, AipLabelId) is one property. A part the user leaves unset is inherited from the nearest owner that
+/// Template, AipLabelId, the Enable switch, Priority, NotificationDays, ...) is one property. A part the user leaves unset is inherited from the nearest owner that
 /// sets it; that inherited text is the template's default for the user.
 /// </summary>
 public partial class UserController
@@ -22,6 +23,9 @@ public partial class UserController
     private const string MtAipLabelId = MailTemplateLetters.AipLabelId;
     private const string MtFrom = MailTemplateLetters.From;
     private const string MtCC = MailTemplateLetters.CC;
+    private const string MtEnabled = MailTemplateLetters.Enabled;
+    private const string MtPriority = MailTemplateLetters.Priority;
+    private const string MtNotificationDays = MailTemplateLetters.NotificationDays;
 
     private static readonly string[] MtParts = MailTemplateLetters.Parts;
 
@@ -74,7 +78,11 @@ public partial class UserController
             [MtTextBody] = template.TextBody,
             [MtAipLabelId] = template.IsDocumentProtected && string.IsNullOrEmpty(template.AipLabelId) ? "Protect" : template.AipLabelId,
             [MtFrom] = template.From,
-            [MtCC] = template.CC
+            [MtCC] = template.CC,
+            [MtEnabled] = template.Enable.ToString(),
+            [MtPriority] = template.Priority?.ToString(),
+            [MtSmsBody] = template.SmsBody,
+            [MtNotificationDays] = template.NoitificationDays
         };
         // The editor never carries Template back, so it is only written when given.
         if (template.Template != null)
@@ -167,6 +175,10 @@ public partial class UserController
         AipLabelId = parts.GetValueOrDefault(MtAipLabelId),
         From = parts.GetValueOrDefault(MtFrom),
         CC = parts.GetValueOrDefault(MtCC),
+        Enable = bool.TryParse(parts.GetValueOrDefault(MtEnabled), out var enabled) && enabled,
+        Priority = Enum.TryParse(parts.GetValueOrDefault(MtPriority), out MailPriority priority) ? priority : null,
+        SmsBody = parts.GetValueOrDefault(MtSmsBody),
+        NoitificationDays = parts.GetValueOrDefault(MtNotificationDays),
         IsDocumentProtected = !string.IsNullOrEmpty(parts.GetValueOrDefault(MtAipLabelId))
     };
 

@@ -389,8 +389,8 @@ public partial class UserController : IUserController
     }
 
     /// <summary>
-    /// The account summary letter (its mail template where one is set), from the system's SMTP mailbox or the template's
-    /// sender; nothing when no mailbox is configured or the user has no e-mail.
+    /// The account summary letter (its mail template where one is set), from the template's sender or the system's SMTP
+    /// mailbox; nothing when the user has no e-mail.
     /// </summary>
     private void SendAccountLetter(UsersEntity user)
     {
@@ -398,9 +398,6 @@ public partial class UserController : IUserController
             return;
         try
         {
-            var from = _systemController.GetSystemSettings(SystemSettings.SmtpSettings)?[SystemSettings.SmtpMailboxEmailAddress];
-            if (string.IsNullOrWhiteSpace(from))
-                return;
             var name = $"{user.FirstName} {user.LastName}".Trim();
             var body = $"Hello {(name.Length > 0 ? name : user.Username)},\r\n\r\nYour account \"{user.Username}\" has been created.\r\n";
             var values = PeerLetterValues(user, null).ToDictionary(v => v.Key, v => (string?)v.Value);
