@@ -84,18 +84,18 @@ public class UserServiceTests
         await editor.SetMailTemplateSettings(1, new SettingMailTemplateItemEditUi
         {
             Name = "AccountSummaryLetter", Enable = true, Priority = MailPriority.High, From = "letters@tallerex.test",
-            Subject = "Welcome [Username]", TextBody = "Hello [FullName]", SmsBody = "Hi [Username]", NoitificationDays = "5",
+            Subject = "Welcome [Username]", TextBody = "Hello [FullName] of [CompanyName]", SmsBody = "Hi [Username]", NoitificationDays = "5",
         });
 
         var shown = await editor.GetMailTemplateSettings(1, "AccountSummaryLetter");
         Assert.Equal((true, MailPriority.High, "Hi [Username]", "5"), (shown.Enable, shown.Priority, shown.SmsBody, shown.NoitificationDays));
         Assert.True((await new TalleRex.Core.WebPortal.Server.Controllers.Settings.UserSettingsController(proxies, null!).GetAccountSummaryLetterSettings(1)).EnableLetter);
 
-        await page.AddCustomer(new UserCreationModel { Username = "acme", OwnerId = 1, FirstName = "Ann", LastName = "Lee", Email = "ann@acme.test", SendAccountSummaryLetter = true });
+        await page.AddCustomer(new UserCreationModel { Username = "acme", OwnerId = 1, FirstName = "Ann", LastName = "Lee", Email = "ann@acme.test", CompanyName = "Acme", SendAccountSummaryLetter = true });
         SpinWait.SpinUntil(() => smtp.ReceivedEmailCount > 0, 5000);
         var letter = Assert.Single(smtp.ReceivedEmail);
         Assert.Equal(("Welcome acme", "letters@tallerex.test", "1"), (letter.Subject, letter.FromAddress.Address, letter.Headers["X-Priority"]));
-        Assert.StartsWith("Hello Ann Lee", letter.MessageParts[0].BodyData);
+        Assert.StartsWith("Hello Ann Lee of Acme", letter.MessageParts[0].BodyData);
     }
 
     [Fact]

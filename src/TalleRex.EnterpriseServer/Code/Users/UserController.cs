@@ -401,6 +401,8 @@ public partial class UserController : IUserController
             var name = $"{user.FirstName} {user.LastName}".Trim();
             var body = $"Hello {(name.Length > 0 ? name : user.Username)},\r\n\r\nYour account \"{user.Username}\" has been created.\r\n";
             var values = PeerLetterValues(user, null).ToDictionary(v => v.Key, v => (string?)v.Value);
+            values["CompanyName"] = user.CompanyName;
+            values["Summary"] = _services.GetRequiredService<Packages.IPackageController>().GetEvaluatedAccountTemplateBody(user.UserID);
             MailTemplateLetters.Send(_db, _systemController, user.UserID, "AccountSummaryLetter", user.Email, values, "Your account", body, false, null, user.HtmlMail ?? true);
         }
         catch (Exception ex)
