@@ -52,7 +52,7 @@ public class SpamExpertsFilter : HostingServiceProviderBase, IEmailSecurity
             };
             path.Append(name).Append('/').Append(Uri.EscapeDataString(text)).Append('/');
         }
-        return path.Append("format/json/").ToString();
+        return args.Any(a => a.Name == "format" && a.Value != null) ? path.ToString() : path.Append("format/json/").ToString();
     }
 
     private (HttpStatusCode Status, JsonNode Answer) Send(string call, params (string Name, object Value)[] args) =>

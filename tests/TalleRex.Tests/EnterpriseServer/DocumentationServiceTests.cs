@@ -72,6 +72,23 @@ public class DocumentationServiceTests
     }
 
     [Fact]
+    public async Task A_passwords_edit_model_holds_the_mask_and_a_save_that_sends_it_back_keeps_the_value()
+    {
+        using var db = new EsDatabase();
+        var (alpha, _) = Customers(db);
+        using var scope = db.Scope(1);
+        var page = Page(scope, 1, "serveradmin", UserRole.Administrator, PeerPermContext.Admin);
+        await page.Create(new DocPasswordEditionModel { UserId = alpha, Description = "Router", Password = "r0uter!" }, null!);
+        var id = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Passwords.Single().ID;
+
+        var model = await page.Get(id);
+        Assert.Equal("********", model.Password);
+        model.Description = "Core router";
+        await page.Update(model);
+        Assert.Equal("r0uter!", await page.GetValue(id, PasswordRequestTypeUi.View));
+    }
+
+    [Fact]
     public async Task A_password_with_no_name_is_refused_with_the_pages_message()
     {
         using var db = new EsDatabase();

@@ -150,16 +150,16 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_report_without_a_frequency_takes_the_services_frequency_and_language()
+    public async Task A_report_without_a_frequency_takes_the_services_frequency_language_and_format()
     {
-        var filter = Filter("frequency=" + (int)EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly, "language=de");
+        var filter = Filter("frequency=" + (int)EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly, "language=de", "format=Pdf");
         await filter.AddDomainAsync("rep.test", null!, null!, ["mx.rep.test"]);
         await filter.AddEmailAsync("bo", "rep.test", null!);
 
         await filter.EnableDailyRecipientProtectionReportWithServiceSettingsAsync("rep.test", "bo@rep.test", "bo@rep.test", EmailSecurityRecipientProtectionReportFrequencyEnum.NotSet);
 
         var report = await filter.GetRecipientProtectionReportAsync("rep.test", "bo@rep.test");
-        Assert.Equal((EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly, "de"), (report.Frequency, report.LanguageCode));
+        Assert.Equal((EmailSecurityRecipientProtectionReportFrequencyEnum.MondayProtectionSummaryOnly, "de", "Pdf"), (report.Frequency, report.LanguageCode, report.ReportFormat));
     }
 
     [Fact]

@@ -61,5 +61,8 @@ public class LinkedCertificatesTests
 		Assert.Equal("ExpiringSoon", Warning("soon-cert"));
 		Assert.Null(Warning("fresh-cert"));
 		Assert.Equal((1, 7, DocTagType.Customer), ((int)fake.Calls[0].Args[0]!, (int)fake.Calls[0].Args[1]!, (DocTagType)fake.Calls[0].Args[2]!));
+		// A later render (as after the availability check or a create) diffs the table beside the creation modal.
+		cut.Render();
+		Assert.Equal(3, cut.FindAll("tbody tr").Count);
 	}
 }

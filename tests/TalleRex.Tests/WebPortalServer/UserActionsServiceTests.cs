@@ -1,9 +1,14 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging.Abstractions;
+using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
+using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
+using TalleRex.EnterpriseServer.Base.Scheduling;
+using TalleRex.EnterpriseServer.Base.Users;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
@@ -75,5 +80,21 @@ public class UserActionsServiceTests
 		var sent = fakes.Calls.Where(c => c.Name == "DisableOrganizationUserAccountExt").ToList();
 		Assert.Equal([6, 7], sent.Select(c => (int)c.Args[1]));
 		Assert.All(sent.Select(c => (DisableUserOptions)c.Args[2]), o => Assert.True(o.DisableUser == true && o.RemoveAllMobileDevices == true && o.RevokeAllSessions == true));
+	}
+
+	[Fact]
+	public async Task The_folder_dialog_s_two_quota_choices_schedule_a_soft_and_a_hard_personal_folder()
+	{
+		var user = new UserInfo { UserId = 7, Username = "alice" };
+		var fakes = new OrganizationServiceFakes().On("GetCurrentLoggedPeer", user)
+			.On("GetOrganizationStatisticsByOrganization", new OrganizationStatistics { AllocatedEnterpriseStoragePersonalFolders = -1, AllocatedEnterpriseStoragePersonalFoldersSpaces = -1 });
+		var authorized = new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request(Claims(user, PeerPermContext.Customer)) }, fakes.Provider);
+		var service = new UserActionsService(fakes.Provider, new Keys<UserActionsService>(), authorized, new HttpContextAccessor(), null!, null!, NullLogger<UserActionsService>.Instance);
+
+		foreach (var quota in new[] { FolderQuotaType.ActiveSync, FolderQuotaType.Office365 })
+			await service.DoAction(new DoActionOptions { SelectedAction = UserActionTypes.EnablePersonalFolder, OrgItemId = 3, PackageId = 2, AccountIds = [5], FolderLimitSize = 1, FolderQuotaType = quota });
+
+		Assert.Equal(["False", "True"], fakes.Calls.Where(c => c.Name == "AddScheduleWithNoRestrictions")
+			.Select(c => ((ScheduleInfo)c.Args[0]).Parameters.Single(p => p.ParameterId == "FOLDER_QUOTA_TYPE").ParameterValue));
 	}
 }

@@ -105,7 +105,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
                 // load.
                 _replicationMode = Enum.TryParse(Model.ReplicaMode, out vMode) ? vMode : ReplicationMode.None;
 
-                if (string.IsNullOrEmpty(Model.PrivateNetworkFormat))
+                if (Model.PrivateNetworkFormat == null)
                 {
                     Model.PrivateNetworkFormat = DefaultPrivateNetworkFormat;
                 }

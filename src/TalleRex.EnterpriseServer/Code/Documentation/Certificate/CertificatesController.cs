@@ -28,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Certificate;
 public class CertificatesController : ICertificatesController
 {
     /// <summary>What the edit page sends back for a password it did not change.</summary>
-    private const string PasswordMask = "********";
+    internal const string PasswordMask = "********";
 
     private readonly EnterpriseServerContext _db;
     private readonly SecurityContext _security;

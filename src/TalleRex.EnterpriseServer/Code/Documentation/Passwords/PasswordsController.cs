@@ -127,14 +127,15 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
         public void EnablePassword(int id) => SetDeleted(id, null, "Password enabled");
 
         /// <summary>
-        /// The password with its current value where the caller may read it (the edit page shows and saves it back).
+        /// The password with the mask for its value where the caller may read it: its page reads the value through
+        /// GetPasswordValueById (logged, its owner told), and a save that sends the mask back keeps the value.
         /// </summary>
         public Password GetPasswordById(int id)
         {
             var entity = Load(id);
             var password = ToModels(_db, [entity]).Single();
             if (CanRead(entity))
-                password.Value = GetSecret(_db, entity.ObjectName, entity.Version);
+                password.Value = Certificate.CertificatesController.PasswordMask;
             return password;
         }
 
@@ -216,7 +217,7 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Passwords
                 ContainsMfaSecretKey = entity.ContainsMfaSecretKey,
             });
 
-            var changed = value != GetSecret(_db, entity.ObjectName, entity.Version);
+            var changed = value != Certificate.CertificatesController.PasswordMask && value != GetSecret(_db, entity.ObjectName, entity.Version);
             if (changed)
                 entity.Version = PutSecret(_db, entity.ObjectName, value);
             entity.Description = description.Trim();

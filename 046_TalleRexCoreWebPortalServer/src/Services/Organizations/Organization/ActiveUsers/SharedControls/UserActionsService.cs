@@ -1042,7 +1042,7 @@ public class UserActionsService : IScopedService
     {
         // The casted value drops any fraction; 1.0005 GB gives 1024.512, which becomes 1024.
         var folderSize = (int)(options.FolderLimitSize * OneGb);
-        var folderQuotaType = options.FolderQuotaType == FolderQuotaType.RestrictFolderSize ? QuotaType.Hard : QuotaType.Soft;
+        var folderQuotaType = options.FolderQuotaType == FolderQuotaType.Office365 ? QuotaType.Hard : QuotaType.Soft;
 
         var organizationStatistics = await _proxies.Organizations.GetOrganizationStatisticsByOrganizationAsync(options.OrgItemId);
 
