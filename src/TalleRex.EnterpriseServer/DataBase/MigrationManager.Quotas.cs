@@ -203,6 +203,8 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.DomainRegistrar, "DomainRegistrar.PurchaseDomains", OnOff),
                 (ResourceGroups.DomainRegistrar, "DomainRegistrar.DomainTransfer", OnOff),
                 (ResourceGroups.Ecommerce, "Azure.Billing", OnOff),
+                // The documentation menu's and the asset, location and device pages' Certificates tab (after the rest, so the others keep their ids).
+                (ResourceGroups.HostedOrganizations, "Documentation.Certificates", OnOff),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);
