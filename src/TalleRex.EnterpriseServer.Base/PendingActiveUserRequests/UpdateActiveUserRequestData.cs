@@ -1,9 +1,10 @@
 namespace TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 
 /// <summary>
-/// A request, submitted through the automation integration, to update a user of an organization.
+/// A request, submitted through the automation integration, to update a user of an organization (its account id, as
+/// the users lookup keys it) with the settings it carries.
 /// </summary>
-public class UpdateActiveUserRequestData
+public class UpdateActiveUserRequestData : ActiveUserRequestFields
 {
-    public int OrganizationId { get; set; }
+    public int AccountId { get; set; }
 }

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.Server.Client;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
+using TalleRex.EnterpriseServer.Base.PendingActiveUserRequests;
 using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
@@ -162,6 +163,41 @@ public class OrganizationDirectoryTests : IAsyncLifetime
         Assert.Null(Objects()["ou=lyon,ou=acme,ou=hosting,dc=acme,dc=test"]);
         Assert.NotNull(Objects()["cn=ann,ou=acme,ou=hosting,dc=acme,dc=test"]);
         Assert.Equal(0, orgs.GetExchangeAccountLocationId(_org.ItemId, _org.Ann));
+    }
+
+    [Fact]
+    public async Task Approved_automation_requests_make_update_and_disable_the_user_that_they_name_in_the_directory()
+    {
+        using var scope = _db.Scope(_org.CustomerId, UserRole.User);
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        var domain = new DomainsEntity { PackageID = _org.PackageId, DomainName = "acme.test", RegistrarName = "" };
+        context.Add(domain);
+        context.SaveChanges();
+        context.Add(new ExchangeOrganizationDomainsEntity { ItemID = _org.ItemId, DomainID = domain.DomainID, IsHost = true });
+        context.Packages.Single(p => p.PackageID == _org.PackageId).OverrideQuotas = true;
+        var users = context.Quotas.Single(q => q.QuotaName == "HostedSolution.Users");
+        context.AddRange(new PackageQuotasEntity { PackageID = _org.PackageId, QuotaID = users.QuotaID, QuotaValue = -1 },
+            new PackageResourcesEntity { PackageID = _org.PackageId, GroupID = users.GroupID });
+        context.SaveChanges();
+        var orgs = scope.ServiceProvider.GetRequiredService<IOrganizationController>();
+        JsonNode Carl() => JsonNode.Parse(File.ReadAllText(Path.Combine(_folder, "ad.json")))!["Objects"]!.AsObject().Select(o => o.Value!)
+            .Single(o => (string?)o["SamAccountName"] == "carl");
+
+        var create = (await orgs.AddCreateUserRequest(new CreateActiveUserRequestData
+            { OrganizationId = _org.ItemId, AccountName = "Carl", DomainName = "acme.test", DisplayName = "Carl Finch", JobTitle = "Engineer" })).Value;
+        var request = await orgs.GetActiveUserRequestById(create);
+        Assert.Equal(("carl@acme.test", "carl@acme.test"), (request.Username, request.Email));
+        await orgs.ApproveActiveUserRequest(create);
+        Assert.Equal(("Carl Finch", "Engineer", true), ((string?)Carl()["displayName"], (string?)Carl()["title"], (bool?)Carl()["Enabled"]));
+
+        var carl = context.ExchangeAccounts.Single(a => a.UserPrincipalName == "carl@acme.test").AccountID;
+        var update = (await orgs.AddUpdateUserRequest(new UpdateActiveUserRequestData { OrganizationId = _org.ItemId, AccountId = carl, JobTitle = "Lead" })).Value;
+        await orgs.ApproveActiveUserRequest(update);
+        Assert.Equal(("Carl Finch", "Lead"), ((string?)Carl()["displayName"], (string?)Carl()["title"]));
+
+        var disable = (await orgs.AddDisableUserRequest(new DisableActiveUserRequestData { OrganizationId = _org.ItemId, AccountId = carl })).Value;
+        await orgs.ApproveActiveUserRequest(disable);
+        Assert.Equal(false, (bool?)Carl()["Enabled"]);
     }
 
     [Fact]

@@ -10,6 +10,7 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
 using Xunit;
 
@@ -117,7 +118,7 @@ public class OrganizationMoreServiceTests
         using (var scope = db.Scope(org.CustomerId, UserRole.User))
         {
             var orgs = Service(scope);
-            var queued = orgs.AddCreateUserRequest(new CreateActiveUserRequestData { OrganizationId = org.ItemId }).Result;
+            var queued = orgs.AddCreateUserRequest(new CreateActiveUserRequestData { OrganizationId = org.ItemId, AccountName = "carl", DomainName = "acme.test", DisplayName = "Carl" }).Result;
             Assert.True(queued.IsSuccess);
             id = queued.Value;
             Assert.True(orgs.IsPendingActiveUserRequestsEnabled());
@@ -133,6 +134,34 @@ public class OrganizationMoreServiceTests
             Assert.False(Service(other).IsPendingActiveUserRequestsEnabled());
             Assert.ThrowsAsync<UnauthorizedAccessException>(() => Service(other).GetActiveUserRequestById(id)).Wait();
         }
+    }
+
+    [Fact]
+    public void The_automation_lookups_answer_the_customers_organizations_and_their_users_by_id_and_name()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var orgs = Service(scope);
+        Assert.Equal([(org.ItemId, "Acme")], orgs.GetOrganizationsLookup().Select(i => (i.Id, i.Name)));
+        Assert.Equal([(org.AliceId, "alice"), (org.BobId, "bob")], orgs.GetOrgUsersLookup(org.ItemId).Select(i => (i.Id, i.Name)));
+    }
+
+    [Fact]
+    public void A_create_request_without_a_field_that_the_policy_requires_is_refused_where_the_organization_has_no_override()
+    {
+        using var db = new EsDatabase();
+        var org = Seed(db);
+        using (var admin = db.Scope(1))
+            admin.ServiceProvider.GetRequiredService<IUserController>().UpdateUserSettings(1, new UserSettings { UserId = 1, SettingsName = UserSettings.USER_AUTOMATION_INTEGRATION_POLICY,
+                SettingsArray = [[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_REQUIRED_FIELDS, "{\"JobTitle\":true,\"Department\":false}"]] });
+        using var scope = db.Scope(org.CustomerId, UserRole.User);
+        var orgs = Service(scope);
+        var carl = new CreateActiveUserRequestData { OrganizationId = org.ItemId, AccountName = "carl", DomainName = "acme.test", DisplayName = "Carl" };
+        var refused = orgs.AddCreateUserRequest(carl).Result;
+        Assert.Equal((ResultErrorType.Validation, "JobTitle"), (Assert.Single(refused.Errors).Type, refused.Errors[0].Name));
+        carl.JobTitle = "Engineer";
+        Assert.True(orgs.AddCreateUserRequest(carl).Result.IsSuccess);
     }
 
     [Fact]

@@ -91,7 +91,7 @@ public class TemplateLettersTests
         int id;
         using (var scope = db.Scope(org.CustomerId, UserRole.User))
         {
-            id = (await scope.ServiceProvider.GetRequiredService<esAutomationIntegrationActions>().AddCreateUserRequestAsync(new CreateActiveUserRequestData { OrganizationId = org.ItemId })).Value;
+            id = (await scope.ServiceProvider.GetRequiredService<esAutomationIntegrationActions>().AddCreateUserRequestAsync(new CreateActiveUserRequestData { OrganizationId = org.ItemId, AccountName = "carl", DomainName = "acme.test", DisplayName = "Carl" })).Value;
             // The request's page reads it through the portal's mapper, which takes only a stored source of the enum's.
             var details = TalleRex.Core.WebPortal.Server.Mapper.WebMapper.ToActiveUserRequestDetailsUi(await scope.ServiceProvider.GetRequiredService<esOrganizations>().GetActiveUserRequestByIdAsync(id));
             Assert.Equal(TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.ActiveUsersRequests.ActiveUserRequestSource.Automatically, details.Source);
@@ -99,7 +99,7 @@ public class TemplateLettersTests
         SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
         var queued = Assert.Single(run.Letters);
         Assert.Equal(("admin@tallerex.test", $"Request {id} of Acme"), (queued.To, queued.Subject));
-        Assert.Contains("ChangeSubscription by alpha", queued.Body);
+        Assert.Contains("NewUser by alpha", queued.Body);
 
         using (var scope = db.Scope(1))
             await scope.ServiceProvider.GetRequiredService<esOrganizations>().RejectActiveUserRequestAsync(id, "Not hired");
@@ -119,19 +119,23 @@ public class TemplateLettersTests
         var org = UserRolesServiceTests.SeedOrganization(db);
         using (var scope = db.Scope(1))
         {
-            scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Users.Single(u => u.UserID == org.CustomerId).Email = "alpha@acme.test";
+            var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+            context.Users.Single(u => u.UserID == org.CustomerId).Email = "alpha@acme.test";
+            // A Microsoft 365 account of an organization with no tenant: its disable stays in the panel.
+            context.ExchangeAccounts.Single(a => a.AccountID == org.Ann).IsO365Account = true;
+            context.SaveChanges();
             scope.ServiceProvider.GetRequiredService<IUserController>().UpdateUserSettings(1, new UserSettings { UserId = 1, SettingsName = UserSettings.USER_AUTOMATION_INTEGRATION_POLICY,
                 SettingsArray = [[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_AUTO_APPROVE_DISABLE_USER, "True"]] });
         }
 
         using var customer = db.Scope(org.CustomerId, UserRole.User);
         var actions = customer.ServiceProvider.GetRequiredService<esAutomationIntegrationActions>();
-        var disable = (await actions.AddDisableUserRequestAsync(new DisableActiveUserRequestData { OrganizationId = org.ItemId })).Value;
-        var update = (await actions.AddUpdateUserRequestAsync(new UpdateActiveUserRequestData { OrganizationId = org.ItemId })).Value;
+        var disable = (await actions.AddDisableUserRequestAsync(new DisableActiveUserRequestData { OrganizationId = org.ItemId, AccountId = org.Ann })).Value;
+        var update = (await actions.AddUpdateUserRequestAsync(new UpdateActiveUserRequestData { OrganizationId = org.ItemId, AccountId = org.Ben })).Value;
         var orgs = customer.ServiceProvider.GetRequiredService<esOrganizations>();
         Assert.Equal(ActiveUserRequestStatus.Approved, (await orgs.GetActiveUserRequestByIdAsync(disable)).Status);
         Assert.Equal(ActiveUserRequestStatus.Pending, (await orgs.GetActiveUserRequestByIdAsync(update)).Status);
-        SpinWait.SpinUntil(() => run.Letters.Length > 0, 5000);
-        Assert.Equal(("alpha@acme.test", $"Your user request {disable} was approved"), (Assert.Single(run.Letters).To, run.Letters[0].Subject));
+        SpinWait.SpinUntil(() => run.Letters.Any(l => l.Subject == $"Your user request {disable} was approved"), 5000);
+        Assert.Equal("alpha@acme.test", Assert.Single(run.Letters, l => l.Subject == $"Your user request {disable} was approved").To);
     }
 }

@@ -1162,16 +1162,11 @@ public partial class OrganizationController
         return orgs.Any(id => FindOrgItem(id) is { } item && CanAccessPackage(item.PackageID));
     }
 
-    /// <summary>A pending request is approved; a disable request disables the user it names.</summary>
+    /// <summary>A pending request is approved: the user it names is made, updated or disabled (<see cref="CarryOutUserRequest"/>).</summary>
     public async Task ApproveActiveUserRequest(int requestId)
     {
         var row = await PendingRequestForChange(requestId);
-        if (row.Type == (int)ActiveUserRequestType.DeleteUser)
-        {
-            var account = AccountByLogin(row.Username) ?? AccountByLogin(row.Email);
-            if (account != null && account.ItemID == row.OrganizationId)
-                account.DisabledByCustomer = true;
-        }
+        await CarryOutUserRequest(row);
         row.Status = (int)ActiveUserRequestStatus.Approved;
         row.ProcessedDate = DateTimeOffset.UtcNow;
         row.ProcessedByUserId = _security.UserId;
@@ -1242,20 +1237,22 @@ public partial class OrganizationController
         return details;
     }
 
-    /// <summary>
-    /// Queues a create request (the request types have no create of their own: it is kept as a new subscription); it is
-    /// approved at once where the organization auto-approves creates.
-    /// </summary>
+    /// <summary>Queues a create request; it is approved at once where the organization auto-approves creates.</summary>
     public Task<Result<int>> AddCreateUserRequest(CreateActiveUserRequestData data) =>
-        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.ChangeSubscription, data, GetCreateUserAutoApprove);
+        QueueUserRequest(data?.OrganizationId ?? 0, ActiveUserRequestType.NewUser, data, GetCreateUserAutoApprove);
 
-    /// <summary>The organization's own required fields where it overrides them, else none required.</summary>
+    /// <summary>
+    /// The organization's own required fields where it overrides them, else the user automation integration policy's
+    /// (from the owner chain of its space's owner), as its settings page shows.
+    /// </summary>
     public CreateUserAutomationIntegrationRequiredFields GetCreateUserAutomationIntegrationRequiredFields(int orgId)
     {
         var settings = GetOrganizationGeneralSettings(orgId);
-        return settings.OverrideCreateUserAutomationIntegrationRequiredFields && settings.RequiredFields != null
-            ? settings.RequiredFields
-            : new CreateUserAutomationIntegrationRequiredFields();
+        if (settings.OverrideCreateUserAutomationIntegrationRequiredFields && settings.RequiredFields != null)
+            return settings.RequiredFields;
+        var policy = AutomationPolicy(orgId)[UserSettings.USER_AUTOMATION_INTEGRATION_POLICY_REQUIRED_FIELDS];
+        return string.IsNullOrWhiteSpace(policy) ? new CreateUserAutomationIntegrationRequiredFields()
+            : global::System.Text.Json.JsonSerializer.Deserialize<CreateUserAutomationIntegrationRequiredFields>(policy) ?? new CreateUserAutomationIntegrationRequiredFields();
     }
 
     public bool GetCreateUserAutoApprove(int orgId) =>
@@ -1470,66 +1467,69 @@ public partial class OrganizationController
 
     #region Lookups
 
-    // LookupItem<T> has no members yet: each list gives one entry per real row, so its count and order are the data's.
+    // Each list is the rows' keys and names, as the automation swagger's dynamic lists read them.
 
     public IEnumerable<LookupItem<int>> GetOrganizationsLookup() =>
-        Lookup<int>(_security.IsAuthenticated ? OrgItemsOfUserTree(_security.EffectiveUserId).Count : 0);
+        (_security.IsAuthenticated ? OrgItemsOfUserTree(_security.EffectiveUserId) : []).Select(i => Lookup(i.ItemID, i.ItemName)).ToList();
 
     public IEnumerable<LookupItem<int>> GetLocationsLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<int>(_db.OrganizationLocations.Count(l => l.ItemID == orgId));
+        return _db.OrganizationLocations.Where(l => l.ItemID == orgId).OrderBy(l => l.LocationName).Select(l => Lookup(l.ID, l.LocationName)).ToList();
     }
 
     public IEnumerable<LookupItem<int>> GetServiceLevelsLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<int>(_db.SupportServiceLevels.Count());
+        return _db.SupportServiceLevels.OrderBy(l => l.LevelName).Select(l => Lookup(l.LevelID, l.LevelName)).ToList();
     }
 
     public IEnumerable<LookupItem<int>> GetDisclaimersLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<int>(_db.ExchangeDisclaimers.Count(d => d.ItemID == orgId));
+        return _db.ExchangeDisclaimers.Where(d => d.ItemID == orgId).OrderBy(d => d.DisclaimerName).Select(d => Lookup(d.ExchangeDisclaimerId, d.DisclaimerName!)).ToList();
     }
 
     public IEnumerable<LookupItem<int>> GetEmailSignaturesLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<int>(_db.EmailSignatures.Count(s => s.ItemID == orgId && s.AccountId == null));
+        return _db.EmailSignatures.Where(s => s.ItemID == orgId && s.AccountId == null).OrderBy(s => s.Name).Select(s => Lookup(s.ID, s.Name)).ToList();
     }
 
     public IEnumerable<LookupItem<int>> GetDeviceProfilesLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<int>(_db.IntuneDeviceTemplate.Count());
+        return _db.IntuneDeviceTemplate.OrderBy(t => t.Name).Select(t => Lookup(t.Id, t.Name)).ToList();
     }
 
+    /// <summary>The organization's users by account id, named by their display name.</summary>
     public IEnumerable<LookupItem<int>> GetOrgUsersLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<int>(OrgUsers(orgId).Count());
+        return OrgUsers(orgId).OrderBy(a => a.DisplayName).Select(a => Lookup(a.AccountID, a.DisplayName)).ToList();
     }
 
     public IEnumerable<LookupItem<string>> GetOrgDomainsLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<string>(_db.ExchangeOrganizationDomains.Count(d => d.ItemID == orgId));
+        return DomainNames(orgId).Select(d => Lookup(d.DomainName, d.DomainName)).ToList();
     }
 
     /// <summary>The offers the organization holds licences of.</summary>
     public IEnumerable<LookupItem<string>> GetQuotedOffersLookup(int orgId)
     {
         DemandOrgItem(orgId);
-        return Lookup<string>(_db.O365UserLicenses.Where(l => l.ItemID == orgId).Select(l => l.OfferId).Distinct().Count());
+        return _db.O365UserLicenses.Where(l => l.ItemID == orgId).Select(l => new { l.OfferId, l.Name }).Distinct().ToList()
+            .GroupBy(l => l.OfferId).Select(g => Lookup(g.Key, g.First().Name)).ToList();
     }
 
-    public async Task<IEnumerable<LookupItem<int>>> GetCountriesLookup() => Lookup<int>(await _db.Countries.CountAsync());
+    public async Task<IEnumerable<LookupItem<int>>> GetCountriesLookup() =>
+        await _db.Countries.OrderBy(c => c.Name).Select(c => Lookup(c.ID, c.Name)).ToListAsync();
 
     public async Task<IEnumerable<LookupItem<string>>> GetStatesLookup(int countryId) =>
-        Lookup<string>(await _db.States.CountAsync(s => s.CountryID == countryId));
+        await _db.States.Where(s => s.CountryID == countryId).OrderBy(s => s.Name).Select(s => Lookup(s.Code, s.Name)).ToListAsync();
 
-    private static List<LookupItem<T>> Lookup<T>(int count) => Enumerable.Range(0, count).Select(_ => new LookupItem<T>()).ToList();
+    private static LookupItem<T> Lookup<T>(T id, string name) => new() { Id = id, Name = name };
 
     #endregion
 }

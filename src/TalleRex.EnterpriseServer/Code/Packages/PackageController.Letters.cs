@@ -77,7 +77,7 @@ public partial class PackageController
         }
     }
 
-    private static string GeneratedPassword() =>
+    internal static string GeneratedPassword() =>
         RandomNumberGenerator.GetString("abcdefghijkmnpqrstuvwxyz", 6) + RandomNumberGenerator.GetString("ABCDEFGHJKLMNPQRSTUVWXYZ", 3)
         + RandomNumberGenerator.GetString("23456789", 2) + RandomNumberGenerator.GetString("#$%&*+", 1);
 

@@ -7,4 +7,5 @@ public enum ActiveUserRequestType
 {
     ChangeSubscription,
     DeleteUser,
+    NewUser,
 }
