@@ -77,6 +77,9 @@ public class Program
 		builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie(options =>
 		{
 			options.Cookie.HttpOnly = true;
+			// A request that carries a Bearer token (the automation connectors') is signed in by it instead.
+			options.ForwardDefaultSelector = context =>
+				context.Request.Headers.Authorization.ToString().StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? "Bearer" : null;
 			options.Events.OnRedirectToLogin = context =>
 			{
 				context.Response.StatusCode = StatusCodes.Status401Unauthorized;
@@ -85,7 +88,32 @@ public class Program
 		})
 		// The Microsoft sign-in keeps its short-lived external identity in a cookie scheme of its own
 		// (AuthController signs in to it, PasswordsListViewController reads it).
-		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme);
+		.AddCookie(TalleRex.Core.WebPortal.Shared.Auth.AuthConsts.MicrosoftExternalLoginCookieScheme)
+		// The automation API's "Bearer" scheme takes the access tokens that the automation token endpoint issues: signed
+		// with the key of the administrator's JWT policy (while it is enabled), read when a token comes.
+		.AddJwtBearer("Bearer", options =>
+		{
+			options.MapInboundClaims = false;
+			options.TokenValidationParameters = new Microsoft.IdentityModel.Tokens.TokenValidationParameters
+			{
+				ValidateIssuer = false,
+				ValidateAudience = false,
+				NameClaimType = "unique_name",
+				RoleClaimType = "role",
+			};
+		});
+		builder.Services.AddOptions<Microsoft.AspNetCore.Authentication.JwtBearer.JwtBearerOptions>("Bearer").Configure<IServiceScopeFactory>((options, scopes) =>
+			options.TokenValidationParameters.IssuerSigningKeyResolver = (_, _, _, _) =>
+			{
+				using var scope = scopes.CreateScope();
+				var policy = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext>().UserSettings
+					.Where(s => s.UserID == 1 && s.SettingsName == TalleRex.EnterpriseServer.Base.Users.UserSettings.JWT_AUTH_POLICY)
+					.ToDictionary(s => s.PropertyName, s => s.PropertyValue ?? "");
+				return bool.TryParse(policy.GetValueOrDefault(TalleRex.EnterpriseServer.Base.Users.UserSettings.JWT_AUTH_POLICY_ENABLED), out var enabled) && enabled
+					&& policy.GetValueOrDefault(TalleRex.EnterpriseServer.Base.Users.UserSettings.JWT_AUTH_POLICY_SECRET_KEY) is { Length: > 0 } secret
+					? [new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(System.Text.Encoding.UTF8.GetBytes(secret))]
+					: [];
+			});
 		builder.Services.AddAuthorization();
 		// Exceptions that an action throws reach the client as its ApiError list (ApiExceptionActionFilter), as the
 		// WebDAV server adds its own, and the actions' arguments are checked by their validators (ApiValidationFilter). The client's proxies post an
@@ -131,11 +159,14 @@ public class Program
 		app.Use(async (context, next) =>
 		{
 			var user = context.User;
-			if (user.Identity?.IsAuthenticated == true && int.TryParse(user.FindFirst("userid")?.Value, out var userId))
+			// A Bearer token names the user by "sub" and its role by UserRole's name.
+			if (user.Identity?.IsAuthenticated == true && int.TryParse((user.FindFirst("userid") ?? user.FindFirst("sub"))?.Value, out var userId))
 			{
 				int.TryParse(user.FindFirst("effectiveuserid")?.Value, out var effectiveUserId);
 				// UserRoleUi's Administrator, Reseller and Customer stand at UserRole's numbers.
 				Enum.TryParse<TalleRex.Core.WebPortal.Dto.Users.UserRoleUi>(user.FindFirst(System.Security.Claims.ClaimTypes.Role)?.Value, out var role);
+				if (Enum.TryParse<TalleRex.EnterpriseServer.Base.Users.UserRole>(user.FindFirst("role")?.Value, out var tokenRole))
+					role = (TalleRex.Core.WebPortal.Dto.Users.UserRoleUi)(int)tokenRole;
 				bool.TryParse(user.FindFirst("ispeer")?.Value, out var isPeer);
 				context.RequestServices.GetRequiredService<SecurityContext>()
 					.SetUser(userId, effectiveUserId, (TalleRex.EnterpriseServer.Base.Users.UserRole)(int)role, isPeer, user.Identity.Name);

@@ -112,20 +112,21 @@ public partial class AuthController
     /// <summary>
     /// OAuth token endpoint of the automation connectors: the client proves itself by its id and secret (the connector's
     /// ClientSecretHash, SHA-256 of the secret in hex or Base64), then a refresh token of the JWT store is redeemed for a
-    /// new pair. No part of the product issues authorization codes, so the authorization_code grant is refused.
+    /// new pair: the authorization code that the sign-in page's redirect carries (one of those tokens, made by
+    /// AutomationController.CreateRedirectUri) or a refresh token.
     /// </summary>
     public Task<Result<AuthTokenResponse>> Token(string grantType, string clientId, string clientSecret, string redirectUri, string code, string refreshToken)
     {
         var connector = _db.AutomationConnectors.FirstOrDefault(c => c.ClientId == clientId);
         if (connector == null || connector.IsActive != true || !SecretMatches(connector.ClientSecretHash, clientSecret))
             return Task.FromResult(Fail("invalid_client", "The client id or secret is wrong.", ResultErrorType.NotAuthorized));
-        if (grantType != "refresh_token")
+        if (grantType != "refresh_token" && grantType != "authorization_code")
             return Task.FromResult(Fail("unsupported_grant_type", $"The grant type '{grantType}' is not supported.", ResultErrorType.Validation));
 
         var policy = GetJwtPolicy();
         if (!policy.Enabled)
             return Task.FromResult(Fail("invalid_request", "JWT authentication is not enabled.", ResultErrorType.BusinessRule));
-        var row = RedeemRefreshToken(refreshToken, JwtClientDevice);
+        var row = RedeemRefreshToken(grantType == "authorization_code" ? code : refreshToken, JwtClientDevice);
         if (row == null || !IsUsable(row.User))
             return Task.FromResult(Fail("invalid_grant", "The refresh token is not valid.", ResultErrorType.NotAuthorized));
 
