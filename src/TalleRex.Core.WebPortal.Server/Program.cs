@@ -106,11 +106,7 @@ public class Program
 			options.TokenValidationParameters.IssuerSigningKeyResolver = (_, _, _, _) =>
 			{
 				using var scope = scopes.CreateScope();
-				var policy = scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext>().UserSettings
-					.Where(s => s.UserID == 1 && s.SettingsName == TalleRex.EnterpriseServer.Base.Users.UserSettings.JWT_AUTH_POLICY)
-					.ToDictionary(s => s.PropertyName, s => s.PropertyValue ?? "");
-				return bool.TryParse(policy.GetValueOrDefault(TalleRex.EnterpriseServer.Base.Users.UserSettings.JWT_AUTH_POLICY_ENABLED), out var enabled) && enabled
-					&& policy.GetValueOrDefault(TalleRex.EnterpriseServer.Base.Users.UserSettings.JWT_AUTH_POLICY_SECRET_KEY) is { Length: > 0 } secret
+				return TalleRex.EnterpriseServer.Code.Auth.AuthController.JwtSigningKey(scope.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext>()) is { } secret
 					? [new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(System.Text.Encoding.UTF8.GetBytes(secret))]
 					: [];
 			});

@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using TalleRex.EnterpriseServer.Base.Auth;
 using TalleRex.EnterpriseServer.Base.Common;
+using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Base.ExternalLogin;
 using TalleRex.EnterpriseServer.Base.OAuth;
 using TalleRex.EnterpriseServer.Base.Users;
@@ -37,7 +38,7 @@ public partial class AuthController
 
     public JwtTokenResponse IssueJwtToken(JwtTokenRequest request, string ip)
     {
-        var policy = GetJwtPolicy();
+        var policy = GetJwtPolicy(_db);
         if (!policy.Enabled)
             return new JwtTokenResponse { ErrorMessage = "JWT authentication is not enabled." };
 
@@ -67,7 +68,7 @@ public partial class AuthController
 
     public JwtTokenResponse RefreshJwtToken(string refreshToken, string ip)
     {
-        var policy = GetJwtPolicy();
+        var policy = GetJwtPolicy(_db);
         if (!policy.Enabled)
             return new JwtTokenResponse { ErrorMessage = "JWT authentication is not enabled." };
 
@@ -93,7 +94,7 @@ public partial class AuthController
         if (!IsUsable(user))
             return new JwtAuthResult { Result = JwtAuthResultCode.Failed, ErrorMessage = "The user does not exist or may not sign in." };
 
-        var (token, expires) = AddRefreshToken(user!, GetJwtPolicy().RefreshDays, DeviceAgentDevice, "");
+        var (token, expires) = AddRefreshToken(user!, GetJwtPolicy(_db).RefreshDays, DeviceAgentDevice, "");
         _db.SaveChanges();
         return new JwtAuthResult { Result = JwtAuthResultCode.Successful, Username = user!.Username, RefreshToken = token, RefreshTokenExpires = expires };
     }
@@ -104,7 +105,7 @@ public partial class AuthController
         if (row == null || !IsUsable(row.User))
             return new JwtAuthResult { Result = JwtAuthResultCode.Failed, ErrorMessage = "The refresh token is not valid." };
 
-        var (token, expires) = AddRefreshToken(row.User, GetJwtPolicy().RefreshDays, DeviceAgentDevice, ip);
+        var (token, expires) = AddRefreshToken(row.User, GetJwtPolicy(_db).RefreshDays, DeviceAgentDevice, ip);
         _db.SaveChanges();
         return new JwtAuthResult { Result = JwtAuthResultCode.Successful, Username = row.User.Username, RefreshToken = token, RefreshTokenExpires = expires };
     }
@@ -123,7 +124,7 @@ public partial class AuthController
         if (grantType != "refresh_token" && grantType != "authorization_code")
             return Task.FromResult(Fail("unsupported_grant_type", $"The grant type '{grantType}' is not supported.", ResultErrorType.Validation));
 
-        var policy = GetJwtPolicy();
+        var policy = GetJwtPolicy(_db);
         if (!policy.Enabled)
             return Task.FromResult(Fail("invalid_request", "JWT authentication is not enabled.", ResultErrorType.BusinessRule));
         var row = RedeemRefreshToken(grantType == "authorization_code" ? code : refreshToken, JwtClientDevice);
@@ -156,9 +157,12 @@ public partial class AuthController
             || storedHash == Convert.ToBase64String(hash);
     }
 
-    private JwtPolicy GetJwtPolicy()
+    /// <summary>The key that signs the access tokens while the JWT policy is enabled; null while it is not.</summary>
+    public static string? JwtSigningKey(EnterpriseServerContext db) => GetJwtPolicy(db) is { Enabled: true } policy ? policy.SecretKey : null;
+
+    private static JwtPolicy GetJwtPolicy(EnterpriseServerContext db)
     {
-        var s = UserSettingsStore.Load(_db, MigrationManager.AdministratorUserId, UserSettings.JWT_AUTH_POLICY);
+        var s = UserSettingsStore.Load(db, MigrationManager.AdministratorUserId, UserSettings.JWT_AUTH_POLICY);
         var secret = s?[UserSettings.JWT_AUTH_POLICY_SECRET_KEY] ?? "";
         return new JwtPolicy(
             s?.GetBool(UserSettings.JWT_AUTH_POLICY_ENABLED) == true && secret.Length > 0,
