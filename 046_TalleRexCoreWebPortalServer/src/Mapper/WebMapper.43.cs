@@ -97,13 +97,13 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             );
 
             target.ShowMicrosoftSoftwareLicenseTerms = Safe(() =>
-                source.EulaHidden == true ? WindowsAutopilotTemplateShowHideTypeUi.Show : WindowsAutopilotTemplateShowHideTypeUi.Hide
+                source.EulaHidden == true ? WindowsAutopilotTemplateShowHideTypeUi.Hide : WindowsAutopilotTemplateShowHideTypeUi.Show
             );
             target.ShowPrivacySettings = Safe(() =>
-                source.PrivacySettingsHidden == true ? WindowsAutopilotTemplateShowHideTypeUi.Show : WindowsAutopilotTemplateShowHideTypeUi.Hide
+                source.PrivacySettingsHidden == true ? WindowsAutopilotTemplateShowHideTypeUi.Hide : WindowsAutopilotTemplateShowHideTypeUi.Show
             );
             target.HideChangeAccountOptions = Safe(() =>
-                source.EscapeLinkHidden == true ? WindowsAutopilotTemplateShowHideTypeUi.Show : WindowsAutopilotTemplateShowHideTypeUi.Hide
+                source.EscapeLinkHidden == true ? WindowsAutopilotTemplateShowHideTypeUi.Hide : WindowsAutopilotTemplateShowHideTypeUi.Show
             );
             // A null flag is treated like false, so both give No. The same holds for the two flags
             // below.

@@ -150,7 +150,7 @@ public class Add : WindowsAutopilotTemplateBase
     {
         NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceExchangeServer_WindowsAutopilotProfiles, null,
             packageId: PackageId,
-            itemId: OrgItemId
+            orgItemId: OrgItemId
         ));
     }
 
@@ -358,8 +358,8 @@ public class Add : WindowsAutopilotTemplateBase
             {
                 radio.AddComponentParameter(3, "Disabled", isDisabled());
             }
-            radio.AddComponentParameter(4, "Value", getValue());
-            radio.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<TValue>(this, setValue));
+            radio.AddComponentParameter(4, "SelectedItem", getValue());
+            radio.AddComponentParameter(5, "SelectedItemChanged", EventCallback.Factory.Create<TValue>(this, setValue));
             radio.CloseComponent();
         });
     }

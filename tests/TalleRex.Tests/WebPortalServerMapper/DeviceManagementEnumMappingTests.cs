@@ -75,10 +75,13 @@ public class DeviceManagementEnumMappingTests
 			Name = "Default",
 			DeploymentMode = WindowsAutopilotTemplateDeploymentMode.UserDriven,
 			AzureAdJoinType = WindowsAutopilotTemplateAzureAdJoinType.AzureAdJoin,
+			EulaHidden = true,
 		})!;
 
 		Assert.Equal(WindowsAutopilotTemplateDeploymentModeUi.UserDriven, ui.DeploymentMode);
 		Assert.Equal(WindowsAutopilotTemplateAzureAdJoinTypeUi.MicrosoftEntraJoined, ui.AzureAdJoinType);
+		Assert.Equal(WindowsAutopilotTemplateShowHideTypeUi.Hide, ui.ShowMicrosoftSoftwareLicenseTerms);
+		Assert.Equal(WindowsAutopilotTemplateShowHideTypeUi.Show, ui.ShowPrivacySettings);
 
 		// The page's Entra join goes back as the join that WebMapper.43 tells from the hybrid one.
 		Assert.Equal(WindowsAutopilotTemplateAzureAdJoinType.AzureAdJoin, WebMapper.ToWindowsAutopilotTemplate(ui).AzureAdJoinType);

@@ -8,4 +8,5 @@ public enum WindowsAutopilotTemplateAzureAdJoinType
     MicrosoftEntraJoined,
     MicrosoftEntraHybridJoined,
     AzureAdJoin = MicrosoftEntraJoined,
+    Default = 2,
 }

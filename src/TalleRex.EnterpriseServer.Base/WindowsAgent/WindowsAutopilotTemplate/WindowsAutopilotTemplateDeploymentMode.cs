@@ -7,4 +7,5 @@ public enum WindowsAutopilotTemplateDeploymentMode
 {
     UserDriven,
     SelfDeploying,
+    AutopilotForExisiting,
 }

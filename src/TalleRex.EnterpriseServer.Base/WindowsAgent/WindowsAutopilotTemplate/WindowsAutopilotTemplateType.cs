@@ -7,4 +7,6 @@ public enum WindowsAutopilotTemplateType
 {
     Default,
     Custom,
+    // The type that the organization's profile add page gives a new profile (the mapper takes types by name); stored as Custom.
+    Jit,
 }

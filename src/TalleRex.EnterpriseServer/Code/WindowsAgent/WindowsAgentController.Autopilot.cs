@@ -130,17 +130,18 @@ public partial class WindowsAgentController
         return true;
     }
 
-    /// <summary>A custom copy for the organization (or beside a platform template) named "Copy of ...".</summary>
+    /// <summary>The values that an add page starts from, of a template that the caller reads, named "Copy of ..." (the
+    /// page adds it); null when there is no template of that id (an add page without one to copy asks with 0).</summary>
     public async Task<Template> CopyWindowsAutopilotTemplate(int? orgItemId, int id)
     {
-        var source = await VisibleTemplates(orgItemId).FirstOrDefaultAsync(t => t.Id == id) ?? throw new ArgumentException($"Autopilot template {id} doesn't exist.", nameof(id));
-        var itemId = orgItemId ?? source.ItemId;
-        CheckTemplateAccess(itemId, true);
+        var source = await _db.WindowsAutopilotTemplate.FirstOrDefaultAsync(t => t.Id == id);
+        if (source == null)
+            return null!;
+        CheckTemplateAccess(source.ItemId, false);
         var copy = ToTemplate(source);
         copy.Name = "Copy of " + source.Name;
-        copy.ItemId = itemId;
+        copy.ItemId = orgItemId ?? source.ItemId;
         copy.IsDefaultForNewDeviceSettings = false;
-        await AddWindowsAutopilotTemplate(copy);
         return copy;
     }
 

@@ -8,4 +8,7 @@ public enum WindowsAutopilotTemplateAzureAdJoinTypeUi
     MicrosoftEntraHybridJoined,
     AzureAD = MicrosoftEntraJoined,
     Domain = MicrosoftEntraHybridJoined,
+    HybridAzureAdJoined = MicrosoftEntraHybridJoined,
+    // The join type a new profile of the organization's profile add page (066) starts with.
+    Default = 3,
 }

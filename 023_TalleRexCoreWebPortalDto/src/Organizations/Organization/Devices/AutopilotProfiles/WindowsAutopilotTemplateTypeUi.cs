@@ -9,4 +9,6 @@ public enum WindowsAutopilotTemplateTypeUi
     // The type the settings page's add form (016) gives a new template; the Enterprise Server stores every added
     // template as Custom, so it is never read back.
     CloudAssigned,
+    // The type the organization's profile add page (066) gives a new profile; stored as Custom too.
+    Jit,
 }

@@ -7,4 +7,5 @@ public enum WindowsAutopilotTemplateUserAccountTypeUi
 {
     Administrator = 1,
     Standard,
+    StandardUser = Standard,
 }
