@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TalleRex.Core.WebPortal.Client.Helpers;
-using TalleRex.Core.WebPortal.Client.Models;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.BaseServiceSettingsComponent;
 using TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsComponents.Models;
-using TalleRex.Core.WebPortal.Client.Resources;
 using TalleRex.Core.WebPortal.Client.Shared;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.EditForm;
@@ -14,8 +12,6 @@ using TalleRex.Core.WebPortal.Components.FormControls.Tooltip;
 using TalleRex.Core.WebPortal.Components.FormControls.TagInput;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.FormGroups;
-using TalleRex.Core.WebPortal.Components.FormValidation;
-using TalleRex.Core.WebPortal.Client.Shared.Helpers;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Controllers.Database;
 
@@ -34,9 +30,9 @@ public partial class SqlSettings : BaseServiceSettingsComponent<MySqlSettingsUi>
         try
         {
             await base.OnInitializedAsync();
-            // An unknown or missing stored value falls back to SQL, so the dropdown always has a
-            // selection.
-            _databaseBrowserLogonMethod = Enum.TryParse(Model.BrowseMethod, out DatabaseBrowserLogonMethod method) ? method : DatabaseBrowserLogonMethod.SQL;
+            // An unknown or missing stored value falls back to POST (as the Enterprise Server reads a
+            // missing one), so the dropdown always has a selection.
+            _databaseBrowserLogonMethod = Enum.TryParse(Model.BrowseMethod, out DatabaseBrowserLogonMethod method) ? method : DatabaseBrowserLogonMethod.POST;
             _allowedHostsList = ParseAllowedHosts(Model.AllowedHosts);
         }
         catch (Exception ex)
