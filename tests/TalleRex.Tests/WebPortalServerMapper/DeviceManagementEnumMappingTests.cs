@@ -85,6 +85,9 @@ public class DeviceManagementEnumMappingTests
 
 		// The page's Entra join goes back as the join that WebMapper.43 tells from the hybrid one.
 		Assert.Equal(WindowsAutopilotTemplateAzureAdJoinType.AzureAdJoin, WebMapper.ToWindowsAutopilotTemplate(ui).AzureAdJoinType);
+		// The type the settings page's add page gives a new template reaches the Enterprise Server.
+		ui.Type = WindowsAutopilotTemplateTypeUi.CloudAssigned;
+		Assert.Equal(WindowsAutopilotTemplateType.CloudAssigned, WebMapper.ToWindowsAutopilotTemplate(ui).Type);
 	}
 
 	[Fact]
