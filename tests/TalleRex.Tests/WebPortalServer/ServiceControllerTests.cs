@@ -95,4 +95,20 @@ public class ServiceControllerTests
 
 		Assert.Equal("hv02 - Hyper-V", Assert.Single(offered).Value);
 	}
+
+	/// <summary>The editor sends a kept secret blank with its "useexisting" flag True: the stored value is saved, not the blank, and not the flag.</summary>
+	[Fact]
+	public async Task A_kept_password_is_saved_with_its_stored_value()
+	{
+		var (servers, serverAnswers) = Answering<IServerController>();
+		serverAnswers.Values["GetServiceSettings"] = new[] { new TalleRex.Providers.Base.Common.KeyValue { Key = "password", Value = "s3cret" } };
+		serverAnswers.Values["UpdateServiceSettings"] = 0;
+		var (proxies, proxyAnswers) = Answering<IProxyProvider>();
+		proxyAnswers.Values["get_Servers"] = new esServers(servers, null!, new SecurityContext());
+
+		await new ServiceController(proxies, new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request() }, null))
+			.UpdateServiceSettings(2, new() { ["user"] = "bob", ["password"] = "", ["password.useexisting"] = "True" });
+
+		Assert.Equal(["user=bob", "password=s3cret"], (string[])serverAnswers.Calls.Single(c => c.Name == "UpdateServiceSettings").Args[1]!);
+	}
 }

@@ -105,11 +105,13 @@ public class ServiceController(IProxyProvider proxies, AuthorizedUserProvider au
     {
         try
         {
-            // ServiceSettingSecrets.ForSave filters or adjusts the submitted settings before they
-            // are flattened. Each entry becomes "key=value", so {"Port":"21"} is sent as
-            // "Port=21".
+            // A secret flagged to be kept takes its stored value (the flags are not saved). Each entry
+            // becomes "key=value", so {"Port":"21"} is sent as "Port=21".
+            var stored = ServiceSettingSecrets.KeepsStoredSecret(settings)
+                ? (await Proxies.Servers.GetServiceSettingsAsync(serviceId)).ToDictionary(s => s.Key, s => s.Value, StringComparer.OrdinalIgnoreCase)
+                : [];
             var settingsArray =
-                ServiceSettingSecrets.ForSave(settings)
+                ServiceSettingSecrets.Restore(ServiceSettingSecrets.ForSave(settings), stored)
                     .Select(s => s.Key + "=" + s.Value)
                     .ToArray();
 
