@@ -45,6 +45,10 @@ public static class Quotas
     // The MySQL databases page's lists of databases and logins.
     public const string MY_SQL_DATABASES = "MySQL.Databases";
     public const string MY_SQL_USERS = "MySQL.Users";
+    // The MySQL database edit page's Backup, Restore and Truncate actions.
+    public const string MY_SQL_BACKUP = "MySQL.Backup";
+    public const string MY_SQL_RESTORE = "MySQL.Restore";
+    public const string MY_SQL_TRUNCATE = "MySQL.Truncate";
     // The MySQL Linux databases page's lists.
     public const string MY_SQL_LINUX_DATABASES = "MySQLLinux.Databases";
     public const string MY_SQL_LINUX_USERS = "MySQLLinux.Users";

@@ -205,6 +205,10 @@ namespace TalleRex.EnterpriseServer.DataBase
                 (ResourceGroups.Ecommerce, "Azure.Billing", OnOff),
                 // The documentation menu's and the asset, location and device pages' Certificates tab (after the rest, so the others keep their ids).
                 (ResourceGroups.HostedOrganizations, "Documentation.Certificates", OnOff),
+                // The MySQL database edit page's Backup, Restore and Truncate actions.
+                (ResourceGroups.MySQL, "MySQL.Backup", OnOff),
+                (ResourceGroups.MySQL, "MySQL.Restore", OnOff),
+                (ResourceGroups.MySQL, "MySQL.Truncate", OnOff),
             ];
 
             var groups = _db.ResourceGroups.ToDictionary(g => g.GroupName);

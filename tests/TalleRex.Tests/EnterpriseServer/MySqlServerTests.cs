@@ -81,7 +81,8 @@ public class MySqlServerTests : IAsyncLifetime
             new PackageServicesEntity { PackageID = space.PackageID, ServiceID = service.ServiceID },
             new PackageResourcesEntity { PackageID = space.PackageID, GroupID = provider.GroupID },
             new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == group + ".Databases").QuotaID, QuotaValue = 5 },
-            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == group + ".Users").QuotaID, QuotaValue = 5 });
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == group + ".Users").QuotaID, QuotaValue = 5 },
+            new PackageQuotasEntity { PackageID = space.PackageID, QuotaID = context.Quotas.Single(q => q.QuotaName == "MySQL.Backup").QuotaID, QuotaValue = 1 });
         context.SaveChanges();
         return (alpha.UserID, space.PackageID);
     }
@@ -118,6 +119,8 @@ public class MySqlServerTests : IAsyncLifetime
         var databases = await quotas.GetQuota(space, QuotaUi.MySqlDatabases);
         Assert.Equal((5, 1), (databases.QuotaAllocatedValue, databases.QuotaUsedValue));
         Assert.Equal(1, (await quotas.GetQuota(space, QuotaUi.MySqlUsers)).QuotaUsedValue);
+        // The edit page asks its Backup action's switch by the group's name plus "_Backup"; the space has it on.
+        Assert.True(await quotas.PackageHasQuota(space, Enum.Parse<QuotaUi>(ResourceGroupsUi.MySQL + "_Backup")));
 
         var user = Assert.Single(await proxies.DatabaseServers.GetSqlUsersAsync(space, "MySQL", false));
         Assert.Equal(0, await proxies.DatabaseServers.DeleteSqlUserAsync(user.Id));

@@ -87,6 +87,10 @@ public enum QuotaUi
     MySqlLinuxDatabases,
     MySqlLinuxUsers,
     MySqlUsers,
+    // The MySQL database edit page's Backup, Restore and Truncate actions (named there as the group plus _Backup etc.).
+    MySQL_Backup,
+    MySQL_Restore,
+    MySQL_Truncate,
     O365AllocatedUsers,
     O365ProjectedUsers,
     Odbc,
