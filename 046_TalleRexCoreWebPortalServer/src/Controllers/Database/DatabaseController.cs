@@ -330,6 +330,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Database
         [HttpGet("{databaseId}/{backupPath}")]
         public async Task<IActionResult> DownloadBackup(int databaseId, string backupPath)
         {
+            // The page escapes the path into one segment; routing leaves its escaped slashes (%2F) as they are.
+            backupPath = Uri.UnescapeDataString(backupPath);
             var offset = 0;
 
             var ms = new MemoryStream();
