@@ -513,6 +513,7 @@ public partial class Control
             ["spacemssqlserverusers/addedit"] = "databases/sql-server/add-edit-user",
             ["spacemysql/addedit"] = "databases/my-sql/add-edit",
             ["spacemysql/backup"] = "databases/my-sql/backup",
+            ["spacemysql/restore"] = "databases/my-sql/restore",
             ["spacemysql/index"] = "databases/my-sql/index",
             ["spacemysqlusers/addedit"] = "databases/my-sql/add-edit-user",
             ["spacemysqllinux/addedit"] = "databases/my-sql-linux/add-edit",

@@ -17,7 +17,7 @@ public class LinkedControlAddressesTests
 	// The README's list: no part holds their pages (or they are tabs chosen by a query, or dialog titles).
 	private static readonly Control[] NoPage =
 	[
-		Control.SpaceMySQL_Restore, Control.DocumentationAssetManager_AssetEditPasswords, Control.DocumentationAssetManager_AssetEditNotes,
+		Control.DocumentationAssetManager_AssetEditPasswords, Control.DocumentationAssetManager_AssetEditNotes,
 		Control.Ecommerce_Transactions, Control.Ecommerce_SubscriptionsTransactions, Control.Ecommerce_PaymentProfiles, Control.Ecommerce_SubscriptionsAddons,
 		Control.Ecommerce_TransactionsEdit, Control.Ecommerce_SubscriptionsTransactionsEdit, Control.SpaceExchangeServer_O365DomainVerification,
 		Control.UserAccountPolicySettings_AssetManagerDeviceMappingIndex
