@@ -7,10 +7,11 @@ using Microsoft.AspNetCore.Components.Rendering;
 namespace TalleRex.Core.WebPortal.Client.Pages.Databases.MySqlLinux;
 
 /// <summary>
-/// MySQL Linux restore page; RestoreDatabase does the restore from these ids.
+/// MySQL Linux restore page, and MySQL's (Control.SpaceMySQL_Restore); RestoreDatabase does the restore from these ids.
 /// </summary>
 [Authorize]
 [Route("/databases/my-sql-linux/restore")]
+[Route("/databases/my-sql/restore")]
 [Layout(typeof(MainLayout))]
 public class Restore : ComponentBase
 {
