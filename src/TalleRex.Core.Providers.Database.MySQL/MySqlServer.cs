@@ -91,9 +91,9 @@ public class MySqlServer : HostingServiceProviderBase, IDatabaseServer
             using var connection = Open();
             return true;
         }
-        catch (MySqlException)
+        catch (MySqlException ex)
         {
-            return false;
+            return ex.ErrorCode != MySqlErrorCode.UnableToConnectToHost;
         }
     }
 

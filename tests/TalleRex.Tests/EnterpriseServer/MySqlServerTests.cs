@@ -3,12 +3,14 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using MySqlConnector;
 using TalleRex.Base.Access;
+using MySqlServer = TalleRex.Core.Providers.Database.MySQL.MySqlServer;
 using TalleRex.Core.WebPortal.Dto.Database;
 using TalleRex.Core.WebPortal.Dto.Packages;
 using TalleRex.Core.WebPortal.Dto.Shared.Quota;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Controllers.Database;
 using TalleRex.Core.WebPortal.Server.Controllers.Packages;
+using TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers;
 using PackagePage = TalleRex.Core.WebPortal.Server.Controllers.Packages.PackageController;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Package;
@@ -95,6 +97,26 @@ public class MySqlServerTests : IAsyncLifetime
         return (proxies, new DatabaseController(proxies, new AuthorizedUserProvider(accessor, proxies), null!),
             new PackageQuotasController(quotas, proxies, new AuthorizedUserProvider(accessor, proxies)),
             new PackagePage(proxies, new AuthorizedUserProvider(accessor, proxies), null!, null!, null!));
+    }
+
+    /// <summary>The add-service page's check asks the provider with no settings: root with no password at localhost, which
+    /// MariaDB refuses (its root signs in through the socket); a server that answers is installed, nothing answering is not.</summary>
+    [Fact]
+    public async Task The_add_service_check_finds_MariaDB_installed_though_it_refuses_the_login_and_a_silent_port_not()
+    {
+        using var db = new EsDatabase();
+        Seed(db);
+        using var scope = db.Scope(1);
+        var service = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Services.Single(s => s.ServiceName == "MySQL");
+        var accessor = new HttpContextAccessor { HttpContext = Request(Claims(new UserInfo { UserId = 1, Username = "serveradmin", Role = UserRole.Administrator }, PeerPermContext.Admin)) };
+        var proxies = new ProxyProvider(accessor, scope.ServiceProvider);
+
+        var check = await new ServiceController(proxies, new AuthorizedUserProvider(accessor, proxies)).ServiceIsInstalled(service.ServerID, service.ProviderID!.Value);
+
+        Assert.True(check.IsSuccess && check.IsInstalled);
+        var silent = new MySqlServer();
+        silent.SetSettings(["InternalAddress=127.0.0.1:1"]);
+        Assert.False(silent.IsInstalled());
     }
 
     [Fact]

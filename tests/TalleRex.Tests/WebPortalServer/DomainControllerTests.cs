@@ -18,6 +18,14 @@ public class DomainControllerTests
 	};
 
 	[Fact]
+	public async Task The_stored_domain_reads_back_with_its_email_security_contact()
+	{
+		var domain = await new DomainController(new OrganizationServiceFakes().On("GetDomain", Stored()).Provider, null!, null!).GetDomain(4);
+
+		Assert.Equal(("old@contoso.com", "admin"), (domain.EmailSecurityEmail, domain.EmailSecurityAdminContact));
+	}
+
+	[Fact]
 	public async Task A_domain_saves_over_the_stored_one_keeping_email_security_values_not_sent()
 	{
 		var fakes = new OrganizationServiceFakes().On("GetDomain", Stored()).On("UpdateDomain", 0);

@@ -511,6 +511,7 @@ public class DomainController : ControllerBaseExt, IDomainController
             IsEnabledEmailSecurity = entity.EmailSecurity,
             EmailSecurityRouteId = entity.EmailSecurityRouteId,
             EmailSecurityEmail = entity.EmailSecurityEmail,
+            EmailSecurityAdminContact = entity.EmailSecurityAdminContact,
             InstantAliasId = entity.InstantAliasId,
             InstantAliasName = entity.InstantAliasName,
             MailDomainId = entity.MailDomainId,
