@@ -176,7 +176,14 @@ public class SpamExpertsFilter : HostingServiceProviderBase, IEmailSecurity
         return users.Where(u => wanted.Contains(u.Email ?? "") || wanted.Contains(u.Username ?? "")).ToArray();
     }
 
-    public EmailSecurityResult GetAuthticket(string name) => Change("authticket/create", ("username", name));
+    /// <summary>The panel's address that signs the user in with a new ticket.</summary>
+    public EmailSecurityResult GetAuthticket(string name)
+    {
+        var ticket = Change("authticket/create", ("username", name));
+        if (ticket.Status == EmailSecurityStatus.Success)
+            ticket.Result = new Uri(BaseUri(ProviderSettings["schema"], ProviderSettings["url"]), "../?authticket=" + Uri.EscapeDataString(ticket.Result)).ToString();
+        return ticket;
+    }
 
     public string[] GetDomainDestinations(string name) => Strings(Result("domain/getroute", ("domain", name)));
 

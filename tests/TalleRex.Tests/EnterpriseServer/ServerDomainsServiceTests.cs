@@ -61,9 +61,13 @@ public class ServerDomainsServiceTests
 
         var domainId = await page.AddDomain(space, new AddDomainUi { DomainName = "Example.COM", CreateDnsZone = true });
 
+        // The list's e-mail security column is the domain's EmailSecurity.
+        var context = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>();
+        context.Domains.Single(d => d.DomainID == domainId).EmailSecurity = true;
+        context.SaveChanges();
         var list = await page.GetDomainsPagedList(space, new TableSearchPagedFilter { FilterColumn = "DomainName", FilterValue = "exam", PageSize = 10 }, false);
         var row = Assert.Single(list.Data);
-        Assert.Equal((1, domainId, "example.com", "alpha", false), (list.Total, row.Id, row.Name, row.UserName, row.DnsEnabled));
+        Assert.Equal((1, domainId, "example.com", "alpha", false, true), (list.Total, row.Id, row.Name, row.UserName, row.DnsEnabled, row.Security));
         Assert.Empty((await page.GetDomainsPagedList(space, new TableSearchPagedFilter { FilterValue = "other", PageSize = 10 }, false)).Data);
 
         await page.DeleteDomain(domainId);

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Base.BaseProxy.Base;
 using TalleRex.Base.BaseProxy.Base.Models;
@@ -6,6 +7,7 @@ using TalleRex.Base.BaseProxy.Configuration;
 using TalleRex.Core.Providers.DomainRegistrar.GoDaddy;
 using TalleRex.Core.Providers.EmailSecurity.SpamExperts;
 using TalleRex.Core.Server.Client;
+using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -247,6 +249,11 @@ public class RegistrarAndEmailSecurityTests : IAsyncLifetime
         Assert.Equal(new[] { "mx.beta.test:25", "mx2.beta.test:2525" }, await filter.GetDomainDestinationsAsync("beta.test"));
         Assert.Equal("admin@beta.test", (await filter.GetUserAsync(null, "beta.test")).Email);
         Assert.True(servers.GetDomain(domainId).EmailSecurity);
+        // The domains list's shield signs in at the service's panel with a ticket that it asks by the domain's id.
+        var packageId = scope.ServiceProvider.GetRequiredService<EnterpriseServerContext>().Domains.Single().PackageID;
+        var ticket = await new TalleRex.Core.WebPortal.Server.Controllers.Shared.Mail.EmailSecurityController(new ProxyProvider(new HttpContextAccessor(), scope.ServiceProvider), null!, null!)
+            .GetAuthTicket(packageId, TalleRex.Core.WebPortal.Dto.Shared.Mail.EmailSecurityAuthType.SecurityReport, domainId.ToString());
+        Assert.StartsWith(_filter.Urls.First() + "/?authticket=", ticket.Result);
 
         info = servers.GetDomain(domainId);
         info.EmailSecurity = false;

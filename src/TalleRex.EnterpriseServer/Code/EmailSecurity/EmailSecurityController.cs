@@ -147,6 +147,9 @@ public class EmailSecurityController : IEmailSecurityController
         if (string.IsNullOrWhiteSpace(id))
             throw new ArgumentException("A domain or an address is required.", nameof(id));
         id = id.Trim();
+        // The domains page names the domain by its id.
+        if (role == EmailSecurityUserRole.Domain && int.TryParse(id, out var domainId))
+            id = _db.Domains.Where(d => d.DomainID == domainId).Select(d => d.DomainName).FirstOrDefault() ?? id;
         var ownDomain = role == EmailSecurityUserRole.Domain ? id : id[(id.IndexOf('@') + 1)..];
         var packageIds = PackageController.NestedPackageIds(_db, packageId);
         if (!_db.Domains.Any(d => packageIds.Contains(d.PackageID) && d.DomainName == ownDomain))

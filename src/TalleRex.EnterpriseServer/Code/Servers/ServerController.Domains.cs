@@ -552,7 +552,7 @@ public partial class ServerController
         foreach (var d in list.Skip(Math.Max(0, startRow)).Take(maximumRows > 0 ? maximumRows : int.MaxValue))
             table.Rows.Add(d.DomainId, d.DomainName, d.WebSiteId ?? 0, d.WebSiteName, d.MailDomainId, d.MailDomainName, d.DnsEnabled,
                 d.DnsValid, d.DnsToolTip, d.MxTooltip, d.MxValid, d.IsSubDomain, d.IsDomainPointer, d.IsLocalRegistration,
-                d.MosDomainType ?? 0, d.ServerId, d.ServerName, d.ItemTypeId ?? 0, d.ItemId ?? 0, d.Security, d.RegistrarName,
+                d.MosDomainType ?? 0, d.ServerId, d.ServerName, d.ItemTypeId ?? 0, d.ItemId ?? 0, d.EmailSecurity, d.RegistrarName,
                 (object?)d.ExpirationDate ?? DBNull.Value, (object?)d.LastUpdateDate ?? DBNull.Value, d.PackageId, d.PackageName,
                 d.UserId, d.UserName, (int)d.Status);
         var set = new DataSet();
