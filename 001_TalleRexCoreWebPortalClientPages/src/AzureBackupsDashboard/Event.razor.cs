@@ -123,7 +123,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.AzureBackupsDashboard
             // load.
             var result = (int)_result;
 
-            return $"{_date.ToString("yyyy-MM-dd")}|{result}";
+            return $"{_date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}|{result}";
         }
 
         private string GetUrl()

@@ -475,7 +475,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
                 // the date plus a trailing "|", for example "2024-03-05|", which matches the
                 // "date|..." form used by the event ids.
                 var latestDate = (await VeeamBackupsProxy.GetLatestBackupReportDate() ?? DateTime.Now).Date;
-                var id = latestDate.ToString("yyyy-MM-dd") + "|";
+                var id = latestDate.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "|";
                 var query = new QueryParams
                 {
                     { QueryParam.Id, id },

@@ -112,7 +112,7 @@ public static class DateTimeExtensions
     public static string ToInvariantDayString(this DateTime date)
     {
         // Fixed pattern for query strings; separators are literal regardless of culture.
-        return date.ToString("yyyy-MM-dd");
+        return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
     }
 
     /// <summary>
