@@ -458,10 +458,10 @@ public class ExtendedAzureBurnRateChart : ComponentBase
                             options = new
                             {
                                 data = data[0],
-                                xField  = "date",
+                                xField  = "type",
                                 yField  = "value",
                                 color = new [] {"#85D1EF", "#6F5EF9", "#5AD8A6" , "#FF9EC5", "#945FB9", "#FF9845" },
-                                colorField = "type",
+                                colorField = "name",
                                 label = false,
                                 line = true,
                                 yAxis = new
@@ -484,9 +484,9 @@ public class ExtendedAzureBurnRateChart : ComponentBase
                             options = new
                             {
                                 data = data[1],
-                                xField  = "date",
+                                xField  = "type",
                                 yField  = "value",
-                                colorField = "type",
+                                colorField = "name",
                                 color = "#F6C022",
                                 yAxis = new
                                 {
@@ -519,10 +519,10 @@ public class ExtendedAzureBurnRateChart : ComponentBase
                         options = new
                         {
                             data = data[0],
-                            xField  = "date",
+                            xField  = "type",
                             yField  = "value",
                             color = new [] {"#85D1EF", "#6F5EF9", "#5AD8A6" , "#FF9EC5", "#945FB9", "#FF9845" },
-                            colorField = "type",
+                            colorField = "name",
                             label = false,
                             line = true,
                             point = new
@@ -541,9 +541,9 @@ public class ExtendedAzureBurnRateChart : ComponentBase
                         options = new
                         {
                             data = data[1],
-                            xField  = "date",
+                            xField  = "type",
                             yField  = "value",
-                            colorField = "type",
+                            colorField = "name",
                             color = "#F6C022",
                             point = new
                             {
