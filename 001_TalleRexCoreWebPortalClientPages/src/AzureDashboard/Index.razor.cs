@@ -426,8 +426,8 @@ public class Index : ComponentBase
 	
 	/// <summary>
 	/// This loads the filter choices for the selected organization and work date. It also resets
-	/// the chosen resource groups, so old selections never carry over to a different organization
-	/// or month.
+	/// the chosen resource groups and subscriptions, so old selections never carry over to a
+	/// different organization or month.
 	/// </summary>
 	private async Task GetSelect2Items()
 	{
@@ -436,6 +436,7 @@ public class Index : ComponentBase
 			var date = GetWorkDate();
 			var response = await AzureDashboardController.GetAzureCostByResourcesData(_selectedOrganizationId, date.Year, date.Month, date.Day, string.Empty, string.Empty, true, Array.Empty<string>(), string.Empty);
 			_selectedResourceGroups = Array.Empty<string>();
+			_selectedSubscriptions = Array.Empty<string>();
 			// Resource groups are de-duplicated case-insensitively. Only the first spelling seen
 			// is kept.
 			_select2Items = response.Items?.Select(i => i.ResourceGroup).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
@@ -492,7 +493,7 @@ public class Index : ComponentBase
 		await using var spinner = await JsHelper.ShowSpinner(Js, Loc["Loading"], false);
 
 		// Only a real organization id loads filter choices. Choosing "all" hides the selectors and
-		// the report, but leaves the previous filter arrays unchanged.
+		// the report, and clears the previous filter arrays.
 		if (item.Key > 0)
 		{
 			await GetSelect2Items();
@@ -500,6 +501,8 @@ public class Index : ComponentBase
 		}
 		else
 		{
+			_selectedResourceGroups = Array.Empty<string>();
+			_selectedSubscriptions = Array.Empty<string>();
 			_displayResourceGroupsSelector = _displayConsumptionReport = false;
 		}
 
