@@ -46,9 +46,15 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.CloudFoldersDashboard
 
             // An ID of zero means no single organization, so statistics are taken for the whole
             // package.
-            _statistics = _orgItemId.Value == 0
+            var orgItemId = _orgItemId.Value;
+            var statistics = orgItemId == 0
                 ? await Controller.GetStatisticsByPackage(PackageId)
-                : await Controller.GetStatisticsByOrganization(_orgItemId.Value);
+                : await Controller.GetStatisticsByOrganization(orgItemId);
+
+            if (_orgItemId != orgItemId)
+                return;
+
+            _statistics = statistics;
 
             StateHasChanged();
         }
@@ -75,9 +81,15 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.CloudFoldersDashboard
             {
                 _orgItemId = _pendingOrgItemId;
                 _pendingOrgItemId = null;
-                // Not awaited, so rendering continues while statistics load; errors from this call
-                // are not observed here.
-                _ = UpdateStatistics();
+                // Awaited so a failed load is shown as an error toast instead of being lost.
+                try
+                {
+                    await UpdateStatistics();
+                }
+                catch (Exception e)
+                {
+                    await ErrorHelper.ToastError(Js, e);
+                }
             }
 
             await base.OnAfterRenderAsync(firstRender);
