@@ -119,12 +119,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.VeeamBackupsDashboard
         private string GetId()
         {
             // The result wins over the category; with neither set the type is 0, so
-            // "|2024-03-05|0" is written for a VM view with all results.
+            // "2024-03-05|0" is written for a VM view with all results.
             int type = (int?)_result ?? (int?)_category ?? 0;
 
             // Must match the layout parsed in OnInitializedAsync, including the "O365" prefix that
             // IsO365 checks, or reloading the address loses the filters.
-            return $"{(IsO365 ? "O365" : "")}|{_date.ToString("yyyy-MM-dd")}|{type}";
+            return $"{(IsO365 ? "O365|" : "")}{_date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}|{type}";
         }
 
         private string GetUrl()
