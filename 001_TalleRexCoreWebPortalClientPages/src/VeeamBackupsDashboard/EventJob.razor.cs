@@ -185,7 +185,7 @@ public class EventJob : ComponentBase
     private void RenderStorageBody(RenderTreeBuilder builder)
     {
         // Only the file name is shown, not the directory part of the stored path.
-        AddEditor(builder, 0, () => _backupStorage.FilePath, FormControlContent(string.IsNullOrEmpty(_backupStorage?.FilePath) ? null : Path.GetFileName(_backupStorage.FilePath)));
+        AddEditor(builder, 0, () => _backupStorage.FilePath, FormControlContent(string.IsNullOrEmpty(_backupStorage?.FilePath) ? null : Path.GetFileName(_backupStorage.FilePath.Replace('\\', '/'))));
         AddEditor(builder, 1, () => _backupStorage.DataSize, FormControlContent(FormatFileSize(_backupStorage?.DataSize)));
         AddEditor(builder, 2, () => _backupStorage.BackupSize, FormControlContent(FormatFileSize(_backupStorage?.BackupSize)));
         // The suffix is appended only after the value. For a null ratio the cell shows just " %".
