@@ -28,6 +28,8 @@ namespace TalleRex.Core.Providers.DNS.Azure
         #region IProvider
         public override bool IsInstalled()
         {
+            // Without settings the provider counts as installed: the add-service check runs on a
+            // provider with no settings, before they are entered.
             if (string.IsNullOrWhiteSpace(TenantId) ||
                 string.IsNullOrWhiteSpace(ClientId) ||
                 string.IsNullOrWhiteSpace(ClientSecret) ||
@@ -202,7 +204,7 @@ namespace TalleRex.Core.Providers.DNS.Azure
                 HostName = r.RecordName,
                 RecordType = r.RecordType,
                 RecordData = r.RecordData,
-                TimeToLive = 3600
+                TimeToLive = r.TimeToLive
             }).ToArray();
 
         /// <summary>
