@@ -19,6 +19,7 @@ using TalleRex.Core.WebPortal.Dto.Users;
 namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboard.ConsumptionReport;
 
 [Route("/reports/organization-azure-consumption-report")]
+[Authorize]
 [Layout(typeof(ReportsLayout))]
 public class ConsumptionReportData : ComponentBase
 {
