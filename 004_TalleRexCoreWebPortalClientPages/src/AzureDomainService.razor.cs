@@ -306,7 +306,8 @@ public partial class AzureDomainService : ComponentBase
 			Model.DomainServicesSubnetNameVisible = true;
 			Model.DomainServiceSubnetAddressRangeDisabled = false;
 			Model.SubnetNameNew = "DomainServices";
-			Model.WorkloadSubnetAddressRange = "10.0.0.0/24";
+			if (workloadSubnet == null)
+				Model.WorkloadSubnetAddressRange = "10.0.0.0/24";
 			Model.DomainServiceSubnetAddressRange = "10.0.0.0/24";
 		}
 		else
