@@ -36,27 +36,32 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
                 return;
             }
 
-            // The loading flag is cleared only on the normal path. If the fetch or the refresh
-            // throws, it stays true, since there is no finally here.
+            // The loading flag is cleared in the finally block, so it is reset even if the fetch
+            // or the refresh throws.
             IsLoadingDiagnosticSettings = true;
 
-            DiagnosticSettings = await AzureSecuritySettingsController.GetDiagnosticSettings(OrgItemId, GetWorkspaceResourceId());
-
-            // The "new" sentinel entry is always appended last, after the existing settings, so it
-            // appears even when the workspace has none.
-            DiagnosticSettingItems = DiagnosticSettings.Select(item =>
+            try
             {
-                return new DropdownSelectorItem<String>(item.Name, item.Name);
-            })
-            .Append(new DropdownSelectorItem<String>(NewDropdownItemValue, Loc["NewDiagnosticSettingDropdownItemText"]))
-            .ToArray();
+                DiagnosticSettings = await AzureSecuritySettingsController.GetDiagnosticSettings(OrgItemId, GetWorkspaceResourceId());
+
+                // The "new" sentinel entry is always appended last, after the existing settings, so it
+                // appears even when the workspace has none.
+                DiagnosticSettingItems = DiagnosticSettings.Select(item =>
+                {
+                    return new DropdownSelectorItem<String>(item.Name, item.Name);
+                })
+                .Append(new DropdownSelectorItem<String>(NewDropdownItemValue, Loc["NewDiagnosticSettingDropdownItemText"]))
+                .ToArray();
 
 
-            // Re-evaluates the current selection against the freshly loaded list, because its
-            // status may have changed or it may no longer exist.
-            await DiagnosticSettingsDetailsRefresh();
-
-            IsLoadingDiagnosticSettings = false;
+                // Re-evaluates the current selection against the freshly loaded list, because its
+                // status may have changed or it may no longer exist.
+                await DiagnosticSettingsDetailsRefresh();
+            }
+            finally
+            {
+                IsLoadingDiagnosticSettings = false;
+            }
         }
 
         private async Task DiagnosticSettingsDetailsRefresh()
