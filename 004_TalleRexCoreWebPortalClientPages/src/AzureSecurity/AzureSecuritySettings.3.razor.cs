@@ -68,7 +68,7 @@ public partial class AzureSecuritySettings : ComponentBase
         builder.AddAttribute(2, "class", "asec-content");
         // aria-busy tells assistive technology that the content is updating while a load or save
         // is running.
-        builder.AddAttribute(3, "aria-busy", _isLoading);
+        builder.AddAttribute(3, "aria-busy", _isLoading ? "true" : "false");
 
         builder.OpenElement(4, "div");
         builder.AddAttribute(5, "class", "asec-header");

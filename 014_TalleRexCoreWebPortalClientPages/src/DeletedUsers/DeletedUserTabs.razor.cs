@@ -149,7 +149,7 @@ public class DeletedUserTabs : ComponentBase
 		// While loading, the nav gets a loading class, aria-busy is true and the mobile selector
 		// is disabled.
 		builder.AddAttribute(45, "class", "deleted-user-tabs " + (_tabs is null ? "deleted-user-tabs--loading" : null));
-		builder.AddAttribute(46, "aria-busy", _tabs is null);
+		builder.AddAttribute(46, "aria-busy", _tabs is null ? "true" : "false");
 		builder.AddAttribute(47, "b-yy3emapuod");
 		builder.OpenElement(48, "div");
 		builder.AddAttribute(49, "class", "deleted-user-tabs-desktop");

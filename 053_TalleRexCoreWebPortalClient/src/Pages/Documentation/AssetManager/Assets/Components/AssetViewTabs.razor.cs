@@ -38,7 +38,7 @@ public class AssetViewTabs : ComponentBase
         builder.OpenElement(0, "nav");
         builder.AddAttribute(1, "aria-label", this.Localize("AssetTabs"));
         builder.AddAttribute(2, "class", "asset-view-tabs " + (_isLoadingTabs ? "asset-view-tabs--loading" : null));
-        builder.AddAttribute(3, "aria-busy", _isLoadingTabs);
+        builder.AddAttribute(3, "aria-busy", _isLoadingTabs ? "true" : "false");
 
         builder.OpenElement(4, "div");
         builder.AddAttribute(5, "class", "asset-view-tabs-desktop");
