@@ -494,15 +494,9 @@ public partial class AzureSecuritySettings
             return;
         }
 
-        // Errors from this call are swallowed so the remaining updates and the model save still go
-        // ahead.
-        try
-        {
-            await AzureSecuritySettingsController.SetOrganizationModernAuthentication(OrgItemId
-                , Model.EmsSettingsEnableO365ModernAuthentication);
-        }
-        catch
-        {
-        }
+        // Errors from this call are passed on to the caller, so the remaining updates and the model
+        // save do not go ahead.
+        await AzureSecuritySettingsController.SetOrganizationModernAuthentication(OrgItemId
+            , Model.EmsSettingsEnableO365ModernAuthentication);
     }
 }
