@@ -47,14 +47,25 @@ public class AzureSecurityTabs : ComponentBase
     {
         // The cache key includes both the organization and the package, so each pair gets its own
         // entry. The cached value is the task itself, so concurrent or later callers within five
-        // minutes share one controller call. A faulted task also stays cached until it expires.
-        var result = await MemoryCache.GetOrCreate($"AzureSecurityTabs_{OrgItemId}_{PackageId}", async entry =>
+        // minutes share one controller call. A faulted task is removed so the next load retries.
+        var cacheKey = $"AzureSecurityTabs_{OrgItemId}_{PackageId}";
+        var cachedTask = MemoryCache.GetOrCreate(cacheKey, async entry =>
         {
             // The expiration is sliding: every read within five minutes of the previous one
             // extends the entry's lifetime, so a page in steady use never refetches.
             entry.SlidingExpiration = TimeSpan.FromMinutes(5);
             return await TabsController.GetAzureSecurityTabs(OrgItemId, PackageId);
         });
+        try
+        {
+            await cachedTask;
+        }
+        catch
+        {
+            MemoryCache.Remove(cacheKey);
+            throw;
+        }
+        var result = await cachedTask;
 
         // Tabs are split by IsFloatRight into a left bar and a right bar. The active tab is
         // matched by comparing its Key string with the enum name of SelectedTabType.
