@@ -278,6 +278,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSecurity
             // cannot start another reset before this one ends. The finally block clears it on both
             // success and failure.
             _isResetting = true;
+            StateHasChanged();
             try
             {
                 var defaults = await AzureSecuritySettingsController.ResetConnectWiseSettingsToServiceLevel(OrgItemId);
