@@ -25,12 +25,14 @@ public partial class EnableSecurityDefaults
 
     private async Task BindSecurityDefaultsSettings()
     {
+        var loadSucceeded = false;
         try
         {
             // Writes straight into the parent's Model, so the parent sees the loaded value without
             // a callback.
             Model.EmsSettingsSecurityDefaultsEnabled =
                 await AzureSecuritySettingsController.IsSecurityDefaultsEnabled(OrgItemId);
+            loadSucceeded = true;
         }
         catch (Exception exception)
         {
@@ -44,9 +46,8 @@ public partial class EnableSecurityDefaults
             _isLoaded = true;
             if (OnLoaded.HasDelegate)
             {
-                // Called with no argument, so the parent always receives false, on success and on
-                // failure alike.
-                await OnLoaded.InvokeAsync();
+                // The parent receives true when the load succeeded and false when it failed.
+                await OnLoaded.InvokeAsync(loadSucceeded);
             }
         }
     }
