@@ -61,6 +61,10 @@ public class LocationsPicker : ComponentBase
     /// fetch.
     /// </summary>
     private string? _loadedFor;
+    /// <summary>
+    /// Incremented per load, so only the latest load updates the groups and loading state.
+    /// </summary>
+    private int _loadVersion;
     
     [Inject]
     private IStringLocalizer<LocationsPicker> L { get; set; } = null!;
@@ -111,6 +115,7 @@ public class LocationsPicker : ComponentBase
 
     private async Task LoadAsync()
     {
+        int version = ++_loadVersion;
         _isLoading = true;
         try
         {
@@ -166,13 +171,19 @@ public class LocationsPicker : ComponentBase
                 }
             }
 
-            _groups = groups.ToArray();
+            if (version == _loadVersion)
+            {
+                _groups = groups.ToArray();
+            }
         }
         finally
         {
             // Cleared even when a fetch throws, so the dropdown stops showing its loading state;
             // the exception still reaches the caller.
-            _isLoading = false;
+            if (version == _loadVersion)
+            {
+                _isLoading = false;
+            }
         }
     }
     
