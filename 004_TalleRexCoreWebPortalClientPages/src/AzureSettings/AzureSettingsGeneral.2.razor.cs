@@ -307,7 +307,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
         {
             "Valid" => "azs-status azs-status--active",
             "ExpiryMismatch" => "azs-status azs-status--warning",
-            "MissingVersionPrefix" => "azs-status azs-status--danger",
+            "MissingVersionPrefix" => "azs-status azs-status--warning",
             "Expired" => "azs-status azs-status--danger",
             "InvalidFormat" => "azs-status azs-status--danger",
             _ => "azs-status azs-status--inactive"
