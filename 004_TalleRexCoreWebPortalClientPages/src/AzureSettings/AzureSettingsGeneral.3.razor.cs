@@ -103,7 +103,7 @@ public partial class AzureSettingsGeneral : ComponentBase
         builder.AddAttribute(18, "class", "azs-content");
         // aria-busy follows _isLoading, so assistive tech knows the content is being refreshed
         // while it stays visible.
-        builder.AddAttribute(19, "aria-busy", _isLoading);
+        builder.AddAttribute(19, "aria-busy", _isLoading ? "true" : "false");
 
         builder.OpenElement(20, "div");
         builder.AddAttribute(21, "class", "azs-header");
