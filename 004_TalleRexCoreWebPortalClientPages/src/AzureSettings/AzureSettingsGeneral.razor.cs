@@ -121,7 +121,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
             get
             {
                 if (Model is null)
-                    return "brilalin-check";
+                    return string.Empty;
                 if (Model.IsNewTenantMode)
                     return "brilalin-cross";
                 if (!Model.TenantAppIdExists)
@@ -342,17 +342,25 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
             // A second click while a save is in flight is ignored.
             if (_isSaving)
                 return;
+            _isSaving = true;
 
             // The flag is stored in a field because HandleSubmit reads it after the save
             // completes.
             _saveAndExit = saveAndExit;
 
-            var isValid = await _editForm.Validate();
+            try
+            {
+                var isValid = await _editForm.Validate();
 
-            if (!isValid)
-                return;
+                if (!isValid)
+                    return;
 
-            await HandleSubmit();
+                await HandleSubmit();
+            }
+            finally
+            {
+                _isSaving = false;
+            }
         }
 
         private async Task HandleSubmit()
