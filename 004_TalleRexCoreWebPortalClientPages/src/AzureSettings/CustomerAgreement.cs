@@ -268,6 +268,7 @@ public class CustomerAgreement : ComponentBase
         if (confirmed)
         {
             _resetCustomerAgreement = true;
+            StateHasChanged();
             try
             {
                 // The reset sends the current Model and shows whatever comes back. When the
