@@ -330,7 +330,7 @@ public partial class Index : ComponentBase
 				OrganizationO365SettingsUi settings = await OrganizationSharedController.GetOrganizationO365SettingsWithoutCache(OrgItemId);
 				// The flag is re-read from the server rather than set directly, because the server
 				// decides whether the rename task is still running.
-				_subscriptionRenaming = settings.ChangingAzureSubscriptionFriendlyNameInProgress;
+				_subscriptionRenaming = settings?.ChangingAzureSubscriptionFriendlyNameInProgress ?? false;
 
 				await _azureSubscriptionsTable.Reload(true);
 
