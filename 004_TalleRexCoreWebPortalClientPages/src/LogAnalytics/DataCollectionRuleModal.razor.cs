@@ -185,11 +185,13 @@ public partial class DataCollectionRuleModal : ComponentBase
 
         var hasCustomValues = HasCustomValues(rule.PerformanceCounters.Custom);
 
-        // Only these four flags and non-blank custom entries count as a selection.
+        // Only these six flags and non-blank custom entries count as a selection.
         return !rule.PerformanceCounters.IncludeDiskData
                && !rule.PerformanceCounters.IncludeMemoryData
                && !rule.PerformanceCounters.IncludeNetworkData
                && !rule.PerformanceCounters.IncludeCpuData
+               && !rule.PerformanceCounters.IncludeSystemData
+               && !rule.PerformanceCounters.IncludeProcessData
                && !hasCustomValues;
     }
 
