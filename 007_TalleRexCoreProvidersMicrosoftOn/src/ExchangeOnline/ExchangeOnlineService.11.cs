@@ -184,7 +184,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
                     ? Enum.GetName(typeof(ExchangeOnlineMailboxRuleMessageType), rule.MessageTypeMatches.Value)
                     : null);
         }
-        if (!string.IsNullOrEmpty(rule.MoveToFolder))
+        if (addCmd || !string.IsNullOrEmpty(rule.MoveToFolder))
         {
             cmd.AddParameter("MoveToFolder",
                 string.IsNullOrEmpty(rule.MoveToFolder)
