@@ -257,14 +257,14 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
         string script =
             $"Get-Recipient -Identity '{PowerShellQuote.InSingleQuotes(address.EmailAddress)}'";
 
-        // Any exception from Get-Recipient counts as "available", not only a missing recipient. A
-        // call that succeeds means some recipient already resolves to the address.
+        // Only a missing recipient counts as "available"; other failures propagate. A call that
+        // succeeds means some recipient already resolves to the address.
         try
         {
             _eoRunspaceCache.ExecuteShellCommandsWithException(exchangeOnlineCredentialsCore, script);
             return false;
         }
-        catch
+        catch (BusinessErrorException ex) when (IsManagementObjectNotFoundException(ex, address.EmailAddress))
         {
             return true;
         }
