@@ -228,7 +228,7 @@ Get-DistributionGroup -ResultSize unlimited -Filter ""Members -eq '$memberDn'"" 
     /// </summary>
     static string GetDistributionGroupName(string name)
     {
-        name = $"{name}{DateTimeOffset.Now:yyyyMMddhhmmss}";
+        name = $"{name}{DateTimeOffset.Now:yyyyMMddHHmmss}";
         if (name.Length <= 64)
             return name;
         return name.Substring(0, 64);
