@@ -51,6 +51,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
         var commands = new List<string>
         {
             $"Get-MailboxPermission -Identity '{PowerShellQuote.InSingleQuotes(mailboxName)}' " +
+            "|where { $_.User -ne 'NT AUTHORITY\\SELF' } " +
             "|where { $_.IsInherited -Match 'False' } " +
             "|where { $_.AccessRights -Match 'FullAccess' } "
         };
