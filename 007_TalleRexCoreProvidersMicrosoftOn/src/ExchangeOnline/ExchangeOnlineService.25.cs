@@ -245,7 +245,7 @@ public abstract partial class ExchangeOnlineService : HostingServiceProviderBase
     {
         using var exchangeCredentials = GetExchangeOnlineCredentials(credentials);
         
-        var command = $"Get-Mailbox -Archive";
+        var command = $"Get-Mailbox -Archive -ResultSize Unlimited";
 
         // -Archive limits the result to mailboxes with an archive. One UPN is taken per returned
         // object.
