@@ -152,8 +152,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
         /// <param name="id">The id.</param>
         public void WipeDataFromDevice(ExchangeOnlineCredentials credentials, string id)
         {
-            // Every failure, including opening the session, is swallowed. The method returns
-            // normally whether or not the wipe was issued.
+            // Every failure, including opening the session, is passed on to the caller. The
+            // method returns normally only when the wipe was issued.
             try
             {
                 using (EoRunspaceExecutor executor = GetRunspaceExecutor(credentials))
@@ -168,6 +168,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             }
             catch
             {
+                throw;
             }
         }
 
@@ -178,7 +179,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
         /// <param name="id">The id.</param>
         public void CancelRemoteWipeRequest(ExchangeOnlineCredentials credentials, string id)
         {
-            // Failures are swallowed as in the wipe call. The caller cannot tell whether the
+            // Failures are swallowed, unlike in the wipe call. The caller cannot tell whether the
             // cancellation was sent.
             try
             {
