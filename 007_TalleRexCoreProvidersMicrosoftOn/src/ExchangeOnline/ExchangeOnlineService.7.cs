@@ -238,6 +238,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
                     .IncludeProperty(x => x.BypassModerationFromSendersOrMembers, accountIncluder);
 
                 var result = executor.Execute(action).FirstOrDefault();
+                if (result == null)
+                {
+                    return null;
+                }
                 // This second, untyped query reads SendModerationNotifications straight from the
                 // raw record, not through the typed mapping. Each call of this method therefore
                 // makes two Get-DynamicDistributionGroup requests.
