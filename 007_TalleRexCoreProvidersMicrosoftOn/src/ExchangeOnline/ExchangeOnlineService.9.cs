@@ -227,12 +227,11 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
         }
 
         /// <summary>
-        /// Appends the switch only if its name does not already appear anywhere in the command
-        /// text.
+        /// Appends the switch unless the command text already ends with that same switch.
         /// </summary>
         private void AddPositionParameter(ref string command, string parameter)
         {
-            if (!command.Contains(parameter))
+            if (!command.EndsWith($" -{parameter}"))
             {
                 command += $" -{parameter}";
             }
