@@ -284,8 +284,20 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             commands.Add("Get-Mailbox -Identity " + PowerShellQuote.Literal(mailboxName) + " | Get-User");
             var userResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
             var shellResults = new Dictionary<string, MailboxShellResult>();
-            mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name"), new MailboxShellResult { Mailbox = mailbox }));
-            userResult.ForEach(user => shellResults[GetFieldStringValue(user, "Name")].User = user);
+            mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MailboxShellResult { Mailbox = mailbox }));
+            userResult.ForEach(user =>
+            {
+                var userName = GetFieldStringValue(user, "Name")?.ToLower() ?? "";
+                if (shellResults.ContainsKey(userName))
+                {
+                    shellResults[userName].User = user;
+                    return;
+                }
+
+                userName = userName.Split('_').First();
+                if (shellResults.ContainsKey(userName))
+                    shellResults[userName].User = user;
+            });
             return shellResults.Values.Select(item => new ExchangeOnlineMailboxContactInformation
             {
                 City = GetFieldStringValue(item.User, "City"),
@@ -351,8 +363,20 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             commands.Add("Get-Mailbox -Identity '" + PowerShellQuote.InSingleQuotes(mailboxName) + "' | Get-User");
             var userResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
             var shellResults = new Dictionary<string, MailboxShellResult>();
-            mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name"), new MailboxShellResult { Mailbox = mailbox }));
-            userResult.ForEach(user => shellResults[GetFieldStringValue(user, "Name")].User = user);
+            mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MailboxShellResult { Mailbox = mailbox }));
+            userResult.ForEach(user =>
+            {
+                var userName = GetFieldStringValue(user, "Name")?.ToLower() ?? "";
+                if (shellResults.ContainsKey(userName))
+                {
+                    shellResults[userName].User = user;
+                    return;
+                }
+
+                userName = userName.Split('_').First();
+                if (shellResults.ContainsKey(userName))
+                    shellResults[userName].User = user;
+            });
             return shellResults.Values.Select(item => new ExchangeOnlineMailboxMailTips
             {
                 MailTips = GetFieldStringValue(item.Mailbox, "MailTip")
