@@ -127,9 +127,17 @@ public abstract partial class ExchangeOnlineService
             cmd.AddParameter("MailboxIntelligenceProtectionActionRecipients", Array.Empty<string>());
         }
 
-        cmd.AddParameter("MailboxIntelligenceQuarantineTag", policy.MailboxIntelligenceQuarantineTag);
+        if (policy.MailboxIntelligenceQuarantineTag is not null || isUpdate)
+        {
+            cmd.AddParameter("MailboxIntelligenceQuarantineTag", policy.MailboxIntelligenceQuarantineTag);
+        }
+
         cmd.AddParameter("PhishThresholdLevel", policy.PhishThresholdLevel);
-        cmd.AddParameter("SpoofQuarantineTag", policy.SpoofQuarantineTag);
+
+        if (policy.SpoofQuarantineTag is not null || isUpdate)
+        {
+            cmd.AddParameter("SpoofQuarantineTag", policy.SpoofQuarantineTag);
+        }
 
         if (policy.TargetedDomainActionRecipients is { Length: > 0 })
         {
@@ -149,7 +157,10 @@ public abstract partial class ExchangeOnlineService
             cmd.AddParameter("TargetedDomainProtectionAction", null);
         }
 
-        cmd.AddParameter("TargetedDomainQuarantineTag", policy.TargetedDomainQuarantineTag);
+        if (policy.TargetedDomainQuarantineTag is not null || isUpdate)
+        {
+            cmd.AddParameter("TargetedDomainQuarantineTag", policy.TargetedDomainQuarantineTag);
+        }
 
         if (policy.TargetedDomainsToProtect is { Length: > 0 })
         {
@@ -178,7 +189,10 @@ public abstract partial class ExchangeOnlineService
             cmd.AddParameter("TargetedUserProtectionAction", null);
         }
 
-        cmd.AddParameter("TargetedUserQuarantineTag", policy.TargetedUserQuarantineTag);
+        if (policy.TargetedUserQuarantineTag is not null || isUpdate)
+        {
+            cmd.AddParameter("TargetedUserQuarantineTag", policy.TargetedUserQuarantineTag);
+        }
 
         if (policy.TargetedUsersToProtect is { Length: > 0 })
         {
