@@ -361,7 +361,11 @@ public class EoRunspaceCache : RunspaceCacheTemplate
             ExecuteShellCommandsWithException(credentials, new List<string> { command });
             return true;
         }
-        catch
+        catch (BusinessErrorException)
+        {
+            return false;
+        }
+        catch (CommandNotFoundException)
         {
             return false;
         }
