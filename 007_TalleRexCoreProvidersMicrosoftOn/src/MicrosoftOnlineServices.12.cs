@@ -545,9 +545,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
             }
             finally
             {
-                // Logs the end under the public method's name, not under the name used in
-                // WriteStart.
-                Log.WriteEnd(nameof(AssignRolesForTenantApplication));
+                // Logs the end under the same name used in WriteStart.
+                Log.WriteEnd(nameof(AssignAadRolesForTenantApplication));
             }
         }
 
