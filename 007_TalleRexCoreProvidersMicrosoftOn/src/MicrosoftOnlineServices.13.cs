@@ -200,7 +200,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService,
 
 		// The returned value reports whether the cleared required access became visible within the
 		// same 10 attempts at 3 seconds; false means it was not yet seen as empty.
-		return Utils.RepeatingRunAttempts(10, 3000, () => client.GetApplication(appId).RequiredResourceAccess.Length == 0);
+		return Utils.RepeatingRunAttempts(10, 3000, () => client.GetApplication(application.ApplicationId).RequiredResourceAccess.Length == 0);
 	}
 
 	private void ApplicationApiPermissionsRevoke(GraphRestApiClientApplications client, Application application)
