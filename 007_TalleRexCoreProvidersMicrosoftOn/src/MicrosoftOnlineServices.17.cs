@@ -76,7 +76,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                 // Both '.' and ',' are swapped for the current culture's separator before parsing,
                 // so "1.5" and "1,5" both parse as one and a half under any culture; a value with
                 // a thousands separator gains a second decimal separator and does not parse.
-                case "real": val = val.Replace(".", CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator).Replace(",", CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator); return double.Parse(val);
+                case "real": val = val.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator); return double.Parse(val);
                 // DateTime.Parse uses the current culture, so the accepted date formats depend on
                 // the machine's culture settings.
                 case "datetime": return DateTime.Parse(val);
