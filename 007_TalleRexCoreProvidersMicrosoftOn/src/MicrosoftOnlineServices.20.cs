@@ -109,8 +109,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
 
                 // The lifecycle read has its own try block so that a failure there does not lose
                 // the blob service properties already read. Any exception from the management
-                // policy call is swallowed without logging and is reported as "no lifecycle
-                // policy".
+                // policy call is logged and reported as "no lifecycle policy".
                 try
                 {
                     var mgmtPolicy = client.GetManagementPolicy(resourceGroupName, accountName);
@@ -121,8 +120,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     result.LifecyclePolicyExists = rules != null && rules.Length > 0;
                     result.LifecycleRuleCount = rules?.Length ?? 0;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Log.WriteError($"GetStorageDataProtection management policy read failed for account {accountName}", ex);
                     // Both fields are set again here because the exception may come after one of
                     // them was already assigned. Resetting them keeps the two values consistent.
                     result.LifecyclePolicyExists = false;
