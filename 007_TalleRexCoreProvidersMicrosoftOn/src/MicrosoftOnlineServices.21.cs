@@ -587,7 +587,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                             .Where(id => !string.IsNullOrWhiteSpace(id)).ToArray() ?? [];
                         package.MachineDetails.ExposedCriticalSoftwareInfo = exids.ToArray();
 
-                        foreach (var exs in machineJson.ExposedSoftware)
+                        foreach (var exs in machineJson.ExposedSoftware ?? [])
                         {
                             // Blank ids and names are replaced on the API objects themselves, so
                             // the same instances added to the package carry the placeholders.
@@ -698,9 +698,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     return false;
                 }
 
-                // This call is not awaited. The success log and the true result do not depend on
-                // whether offboarding completed.
-                client.SetMachineOffBoard(machine.Id);
+                // This call is awaited, so a failure reaches the catch below before the success
+                // log and the true result.
+                await client.SetMachineOffBoard(machine.Id);
                 Log.WriteInfo($"OffboardMdeDevice: Successfully offboarded machine {machine.Id} (ComputerDnsName={machine.ComputerDnsName}, AadDeviceId={aadDeviceId})");
                 return true;
             }
