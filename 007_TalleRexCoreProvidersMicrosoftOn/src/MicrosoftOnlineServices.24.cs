@@ -241,13 +241,15 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
         _ = settings ?? throw new ArgumentNullException(nameof(settings));
         // The "D" format gives the 36-character hyphenated form, for example
         // 00000000-0000-0000-0000-000000000000 in shape.
-        string tenantId = (settings.TenantId ?? Guid.NewGuid()).ToString("D", CultureInfo.InvariantCulture);
+        string tenantId = (settings.TenantId ?? throw new ArgumentException("The organization settings have no tenant id.", nameof(settings))).ToString("D", CultureInfo.InvariantCulture);
         return CreateSubscriptionInAzurePlanAsync(subscriptionFriendlyName, aliasForNewSubscription, tenantId);
     }
 
     private async Task<NewCreatedSubscription> CreateSubscriptionInAzurePlanAsync(string subscriptionFriendlyName, string aliasForNewSubscription, string tenantId)
     {
-        return await AzurePlanSubscriptionsAction(azure => azure.CreateSubscriptionInAzurePlan(tenantId, subscriptionFriendlyName, aliasForNewSubscription));
+        NewCreatedSubscription result = await AzurePlanSubscriptionsAction(azure => azure.CreateSubscriptionInAzurePlan(tenantId, subscriptionFriendlyName, aliasForNewSubscription));
+        EnsureSubscriptionRequestAccepted(result, aliasForNewSubscription);
+        return result;
     }
 
     private static void EnsureSubscriptionRequestAccepted(NewCreatedSubscription result, string aliasName)
