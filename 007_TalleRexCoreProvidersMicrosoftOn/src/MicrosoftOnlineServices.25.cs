@@ -80,11 +80,11 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     continue;
 
                 subscriptionId = candidate;
-                // Only null values are taken from the existing resource. A resource group or
+                // Only null or empty values are taken from the existing resource. A resource group or
                 // region the caller passed in is kept, and the resource supplies only the missing
                 // one.
-                if (resourceGroup == null) resourceGroup = existing.GroupName;
-                if (region == null) region = existing.Location;
+                if (string.IsNullOrEmpty(resourceGroup)) resourceGroup = existing.GroupName;
+                if (string.IsNullOrEmpty(region)) region = existing.Location;
 
                 log.Info("Reusing the tenant's existing " + SyntexResourceType +
                          " target in subscription " + subscriptionId + ": " +
