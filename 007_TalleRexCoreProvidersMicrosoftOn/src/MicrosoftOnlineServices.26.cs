@@ -292,11 +292,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                         // every later one are left out of the result without an error.
                         if (operationStatus.RetryAfter == null) return results.ToArray();
                         TalleRex.Base.Log.Log.WriteInfo($"Operation status: {operationStatus.Status}. Delay on {operationStatus.RetryAfter.Value.Seconds}s");
-                        // RetryAfter is a count of seconds; multiplying by 1000 turns it into the
-                        // milliseconds Thread.Sleep expects, so a RetryAfter of 5 blocks this
-                        // thread for 5000 ms before polling again. The wait blocks the calling
-                        // thread rather than awaiting.
-                        Thread.Sleep(operationStatus.RetryAfter.Value * 1000);
+                        // RetryAfter is a time span and is passed to Thread.Sleep as it is, so a
+                        // RetryAfter of 5 seconds blocks this thread for 5 seconds before polling
+                        // again. The wait blocks the calling thread rather than awaiting.
+                        Thread.Sleep(operationStatus.RetryAfter.Value);
                         operationStatus = await apiv2.GetOperationStatus(operationLocation);
                     }
 
