@@ -310,9 +310,17 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
 
                 var comparativeScore = GetComparativeScore(secureScore);
 
-                result.ComparisonScore = comparativeScore.AverageScore;
+                if (comparativeScore != null)
+                {
+                    result.ComparisonScore = comparativeScore.AverageScore;
+                }
+
                 result.IdentityScore = await GetIdentityScore(secureScore, client);
-                result.IdentityComparisonScore = comparativeScore.IdentityScore;
+
+                if (comparativeScore != null)
+                {
+                    result.IdentityComparisonScore = comparativeScore.IdentityScore;
+                }
             }
 
             return result;
@@ -351,6 +359,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
             // real values and falls back to 0 when nothing matches.
             var controlScores = secureScore.ControlScores.Where(s => s.ControlCategory.Equals(IdentityControlCategory, StringComparison.InvariantCultureIgnoreCase) && s.Score.HasValue).ToArray();
             var profiles = Array.Empty<Api.Entities.CustomerSnapshotReport.CustomerSnapshotReportControlProfile>();
+            var profiledControlScores = new List<Api.Entities.CustomerSnapshotReport.ControlScore>();
 
             foreach (var controlScore in controlScores)
             {
@@ -358,17 +367,18 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                 // time taken grows with the number of controls.
                 var controlProfile = await client.GetControlProfile(controlScore.ControlName);
 
-                // A control whose profile is not found still adds to Score but adds nothing to
-                // MaxScore. The identity score can therefore come out higher than its maximum.
+                // A control whose profile is not found adds nothing to Score or MaxScore, so
+                // the identity score stays within its maximum.
                 if (controlProfile != null)
                 {
                     profiles = profiles.Append(controlProfile).ToArray();
+                    profiledControlScores.Add(controlScore);
                 }
             }
 
             var result = new SecureScoreInfo
             {
-                Score = controlScores.Sum(s => s.Score).GetValueOrDefault(),
+                Score = profiledControlScores.Sum(s => s.Score).GetValueOrDefault(),
                 MaxScore = profiles.Sum(s => s.MaxScore),
                 DateCreated = secureScore.CreatedDateTime,
             };
