@@ -206,9 +206,8 @@ public partial class MicrosoftOnlineServices :
     {
         InitialAsposeEmailLicense();
         using PersonalStorage pst = PersonalStorage.FromFile(pstFileName, true);
-        // The subfolder name is fixed, so the folderName argument has no effect on the folder that
-        // is created.
-        pst.RootFolder.AddSubFolder("Primary Mailbox");
+        // The subfolder is created with the name given in the folderName argument.
+        pst.RootFolder.AddSubFolder(folderName);
     }
 
     public void CreateFoldersInPst(string pstFileName, EwsFolder[] folders, EwsFolderChange[] foldersChanges, string primaryPstMailboxFolder)
