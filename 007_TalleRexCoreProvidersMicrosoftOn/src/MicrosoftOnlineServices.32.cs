@@ -476,7 +476,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
             // its current name.
             var o365Group = graphClient.GetGroupByObjectId(groupToSync.AzureObjectId!, groupToSync.DisplayName);
 
-            graphClient.DeleteGroup(o365Group.DisplayName);
+            if (o365Group != null)
+            {
+                graphClient.DeleteGroup(o365Group.DisplayName);
+            }
         }
 
         public List<OrganizationSecurityGroup> GetAllO365Groups(OrganizationO365Settings settings)
