@@ -185,7 +185,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                 graphClient = new Api.GraphRestApiClientM365AppUsage(tenantId, this.TalleRexTenantApplicationClientId, this.TalleRexTenantApplicationClientSecret, this.HttpClientFactory);
                 // The async Graph call is blocked on, because this method is synchronous.
                 var csv = Task.Run(async () => await graphClient.GetM365AppUseDetailCsv(period))
-                    .Result;
+                    .GetAwaiter().GetResult();
                 // An empty or whitespace-only body gives an empty array rather than a parse over
                 // no rows.
                 if (string.IsNullOrWhiteSpace(csv)) return Array.Empty<M365AppUserDetail>();
