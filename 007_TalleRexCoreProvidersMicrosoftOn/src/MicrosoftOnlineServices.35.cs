@@ -284,10 +284,14 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
                     }
                 }
 
-                // A ZombieParent status that was not repaired never adds the child itself to
-                // failedLabels, so that child appears in neither LabelsCreated nor FailedLabels.
+                // A ZombieParent status that was not repaired adds the child itself to
+                // failedLabels, so that child is listed in FailedLabels.
                 if (createStatus != MicrosoftOnlineServices.CreateLabelStatus.Success)
+                {
+                    if (createStatus == MicrosoftOnlineServices.CreateLabelStatus.ZombieParent)
+                        failedLabels.Add(def.Name);
                     continue;
+                }
 
                 result.LabelsCreated++;
                 ApplyLabelSettings(credentials, def, tenantDomain, result);
