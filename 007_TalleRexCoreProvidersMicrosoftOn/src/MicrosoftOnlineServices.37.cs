@@ -174,10 +174,11 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                 using var sharePointOnlineApiClient = new SharePointOnlineApiClient(o365Settings.Username, string.Empty, GetApplicationCredentials(o365Settings));
                 return sharePointOnlineApiClient.GetRetentionPeriod();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure returns 0, so callers cannot tell a failed read from a value of 0.
-                return 0;
+                // Any failure is logged and rethrown, so callers can tell a failed read from a value of 0.
+                Log.WriteError(nameof(GetSharePointOneDriveRetentionDays), ex);
+                throw;
             }
         }
 
