@@ -187,8 +187,8 @@ public partial class MicrosoftOnlineServices :
                     // The nested NormalizationRules collection is read with a separate script
                     // call. The name is quoted with PowerShellQuote.Literal because it is embedded
                     // in script text.
-                    var normRulQuotedName = PowerShellQuote.Literal(user.TenantDialPlan);
-                    // This uses the user's own property, not the resolved origin name.
+                    var normRulQuotedName = PowerShellQuote.Literal(originPolicyName!);
+                    // This uses the resolved origin name, not the user's own property.
                     string commandEmergencyNumbers = $"(Get-CsTenantDialPlan {normRulQuotedName}).NormalizationRules";
                     userPlan.DialPlan.NormalizationRules =
                         runspaceHelper.ExecuteScriptWithException(commandEmergencyNumbers).Select(o =>
@@ -211,7 +211,7 @@ public partial class MicrosoftOnlineServices :
                 {
                     // OnlinePstnUsages is read with its own script call, quoted as a literal. Each
                     // returned item's string form becomes one usage name.
-                    var normRulQuotedName = PowerShellQuote.Literal(user.OnlineVoiceRoutingPolicy);
+                    var normRulQuotedName = PowerShellQuote.Literal(originPolicyName!);
                     string commandPstnUsages =
                         $"(Get-CsOnlineVoiceRoutingPolicy {normRulQuotedName}).OnlinePstnUsages";
                     userPlan.OnlineVoiceRoutingPolicy.OnlinePstnUsages =
@@ -234,7 +234,7 @@ public partial class MicrosoftOnlineServices :
                 {
                     // EmergencyNumbers is read with its own script call, quoted as a literal. Each
                     // returned item is converted to an EmergencyNumber.
-                    var normRulQuotedName = PowerShellQuote.Literal(user.TeamsEmergencyCallRoutingPolicy);
+                    var normRulQuotedName = PowerShellQuote.Literal(originPolicyName!);
                     string commandEmergencyNumbers =
                         $"(Get-CsTeamsEmergencyCallRoutingPolicy {normRulQuotedName}).EmergencyNumbers";
                     userPlan.EmergencyCallRoutingPolicy.EmergencyNumbers =
