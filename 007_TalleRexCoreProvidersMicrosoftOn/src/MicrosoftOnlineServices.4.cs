@@ -590,8 +590,8 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
             {
                 Log.WriteError("GetEnterpriseStateRoamingModel. Get Users Emails.", ex);
                 // If any lookup fails, all selected users fall back to the names stored with the
-                // setting and an empty UPN; entries already added before the failure remain, so
-                // some users can appear twice.
+                // setting and an empty UPN; entries already added before the failure are replaced.
+                model.SyncSelectedUsers.Clear();
                 foreach (var selectedUser in roamingModel.SyncSelectedUsers)
                 {
                     model.SyncSelectedUsers.Add(new UserAdInfoModel
