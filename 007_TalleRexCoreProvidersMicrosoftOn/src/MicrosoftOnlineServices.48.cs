@@ -155,9 +155,8 @@ public class OrganizationUserEqualityComparer : IEqualityComparer<OrganizationUs
 
     public int GetHashCode(OrganizationUser obj)
     {
-        // The hash is case sensitive while Equals ignores case, so ids that differ only by case
-        // may land in different buckets and be missed.
-        return obj.AzureObjectId.GetHashCode();
+        // The hash ignores case like Equals, so ids that differ only by case share a bucket.
+        return StringComparer.OrdinalIgnoreCase.GetHashCode(obj.AzureObjectId);
     }
 }
 

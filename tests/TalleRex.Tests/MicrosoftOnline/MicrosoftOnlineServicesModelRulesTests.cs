@@ -1,3 +1,5 @@
+using TalleRex.Core.Providers.MicrosoftOnline;
+using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.SensitivityLabels;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Teams;
@@ -39,5 +41,14 @@ public class MicrosoftOnlineServicesModelRulesTests
         };
 
         Assert.Equal(["b"], session.FailedArtifactDetails.Select(a => a.Id));
+    }
+
+    [Fact]
+    public void OrganizationUserComparer_IdsThatDifferOnlyInCaseAreOneUser()
+    {
+        OrganizationUser[] users = [new() { AzureObjectId = "A1B2C3D4-0000-0000-0000-000000000001" },
+            new() { AzureObjectId = "a1b2c3d4-0000-0000-0000-000000000001" }];
+
+        Assert.Single(users.Distinct(new OrganizationUserEqualityComparer()));
     }
 }
