@@ -39,12 +39,22 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
 
             // Certificates are compared by thumbprint, case-insensitively, against the stored
             // custom key identifiers; one match is enough to skip the update.
-            bool isUpToDate =
-                applicationKeyCredentials.Any(k =>
-                    certificates.Any(c => c.Thumbprint.EqualsCI(k.CustomKeyIdentifier)));
-            if (isUpToDate) return;
+            try
+            {
+                bool isUpToDate =
+                    applicationKeyCredentials.Any(k =>
+                        certificates.Any(c => c.Thumbprint.EqualsCI(k.CustomKeyIdentifier)));
+                if (isUpToDate) return;
 
-            UpdateApplicationCertificate(id, client, certificates.ToArray());
+                UpdateApplicationCertificate(id, client, certificates.ToArray());
+            }
+            finally
+            {
+                foreach (X509Certificate2 certificate in certificates)
+                {
+                    certificate.Dispose();
+                }
+            }
         }
 
         private static void UpdateApplicationCertificate(string id, GraphRestApiClientApplications client,
