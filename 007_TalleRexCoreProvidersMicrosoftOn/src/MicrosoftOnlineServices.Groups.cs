@@ -122,10 +122,10 @@ public partial class MicrosoftOnlineServices
         if (group == null)
         {
             // Group does not exist, create it and pull it from O365.
-            client.CreateGroup(groupToSync.DisplayName, groupToSync.Notes, groupToSync.AccountName, false, true);
-            // The group is read back by display name after creation so that the later
+            var createdId = client.CreateGroup(groupToSync.DisplayName, groupToSync.Notes, groupToSync.AccountName, false, true);
+            // The group is read back by its new object id after creation so that the later
             // dynamic-membership check and the add both work on the service's own group object.
-            group = client.GetGroup(groupToSync.DisplayName);
+            group = client.GetGroupByObjectId(createdId, groupToSync.DisplayName);
         }
 
         // Checked after any creation, so a newly created group also goes through the
@@ -257,7 +257,7 @@ public partial class MicrosoftOnlineServices
         }
         catch (System.Exception ex)
         {
-            Log.WriteError(System.Reflection.MethodBase.GetCurrentMethod()?.Name, ex);
+            Log.WriteError(nameof(SetO365GroupUsersAsync), ex);
             switch (ex)
             {
                 case Microsoft.Graph.Models.ODataErrors.ODataError e:
