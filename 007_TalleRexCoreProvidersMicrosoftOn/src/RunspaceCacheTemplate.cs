@@ -22,12 +22,11 @@ public abstract class RunspaceCacheTemplate : IDisposable
     }
 
     /// <summary>
-    /// The per-key lock must exist before the lock statement indexes it, or the indexer throws for
-    /// a new key.
+    /// Returns the per-key lock, adding it for a new key.
     /// </summary>
-    private void GetOrAddLockObject(string key)
+    private object GetOrAddLockObject(string key)
     {
-        _lockObjects.GetOrAdd(key, new object());
+        return _lockObjects.GetOrAdd(key, _ => new object());
     }
 
     private void RemoveLockObject(string key)
@@ -38,10 +37,9 @@ public abstract class RunspaceCacheTemplate : IDisposable
     public CachedRunspace GetCachedRunspace(string key, bool forceCreate,
         Func<CachedRunspace, Runspace>? createRunspace)
     {
-        GetOrAddLockObject(key);
-        // Another thread can remove this entry between the add and the index, and the indexer then
-        // throws KeyNotFoundException.
-        lock (_lockObjects[key])
+        // Another thread can remove the lock entry at any time, so the lock object is fetched or
+        // added in one step rather than indexed.
+        lock (GetOrAddLockObject(key))
         {
             if (_cache.TryGetValue(key, out CachedRunspace? cachedRunspace) &&
                 cachedRunspace.Runspace != null &&
@@ -54,7 +52,8 @@ public abstract class RunspaceCacheTemplate : IDisposable
                 {
                     lock (cachedRunspace.LockObject)
                     {
-                        ClearItemFromCache(key);
+                        _cache.TryRemove(key, out _);
+                        DisconnectAndDispose(cachedRunspace);
                     }
                 }
                 else
@@ -70,6 +69,7 @@ public abstract class RunspaceCacheTemplate : IDisposable
             {
                 lock (uncompletedCachedRunspace.LockObject)
                 {
+                    _cache.TryRemove(key, out _);
                     DisconnectAndDispose(uncompletedCachedRunspace);
                 }
             }
@@ -84,8 +84,8 @@ public abstract class RunspaceCacheTemplate : IDisposable
             }
             catch (Exception)
             {
-                // If creation fails, the new wrapper is disposed and the previous cache entry is
-                // left in place.
+                // If creation fails, the new wrapper is disposed and the key is left without a
+                // cache entry.
                 cachedRunspace.Dispose();
                 throw;
             }
@@ -148,11 +148,14 @@ public abstract class RunspaceCacheTemplate : IDisposable
     public void ClearCache()
     {
         Log.WriteWarning($"Runspace Pool Cache will be cleaned. Cache Items number = {_lockObjects.Count}");
-        // Iterates the lock keys rather than the cache keys; ClearItemFromCache skips any key that
-        // has no cache entry.
-        foreach (var lockObject in _lockObjects)
+        // Iterates the cache entries and takes each entry's lock, so a running action finishes
+        // before its runspace is disconnected.
+        foreach (var cachedRunspacePair in _cache.ToArray())
         {
-            ClearItemFromCache(lockObject.Key);
+            lock (cachedRunspacePair.Value.LockObject)
+            {
+                ClearItemFromCache(cachedRunspacePair.Key);
+            }
         }
     }
 

@@ -1,5 +1,7 @@
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
+using NodaTime;
+using TalleRex.Core.Providers.MicrosoftOnline;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline;
 using TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline.RunspacesHelpers;
 using TalleRex.Providers.Base.Common.Runspace;
@@ -22,6 +24,11 @@ public class ExchangeOnlineServiceSupportTests
             Seen = result;
             return [new PSObject("done")];
         }
+    }
+
+    private sealed class PlainRunspaceCache() : RunspaceCacheTemplate(SystemClock.Instance)
+    {
+        protected override void DisconnectAction(CachedRunspace cachedRunspace) { }
     }
 
     [Fact]
@@ -70,5 +77,18 @@ public class ExchangeOnlineServiceSupportTests
             pso.GetEnum("UseMapiRichTextFormat", UseMapiRichTextFormats.UseDefaultSettings));
         Assert.Equal(UseMapiRichTextFormats.UseDefaultSettings,
             pso.GetEnum("Other", UseMapiRichTextFormats.UseDefaultSettings));
+    }
+
+    [Fact]
+    public void GetCachedRunspace_FailedReplacementLeavesNoDisposedEntryCached()
+    {
+        using var cache = new PlainRunspaceCache();
+        // An entry without a runspace is not reusable, so the next lookup replaces it.
+        cache.GetCachedRunspace("contoso", false, _ => null!);
+
+        Assert.Throws<InvalidOperationException>(() =>
+            cache.GetCachedRunspace("contoso", false, _ => throw new InvalidOperationException("sign-in failed")));
+
+        Assert.Equal(0, cache.CacheCount);
     }
 }
