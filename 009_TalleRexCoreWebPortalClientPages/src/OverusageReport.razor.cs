@@ -137,7 +137,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Reports
             {
                 editor.OpenComponent<DateInput>(10);
                 editor.AddComponentParameter(11, "Value", _startDate);
-                editor.AddComponentParameter(12, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _startDate = value));
+                editor.AddComponentParameter(12, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _startDate = value ?? _startDate));
                 editor.CloseComponent();
             }));
             builder.CloseComponent();
@@ -149,7 +149,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Reports
             {
                 editor.OpenComponent<DateInput>(17);
                 editor.AddComponentParameter(18, "Value", _endDate);
-                editor.AddComponentParameter(19, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _endDate = value));
+                editor.AddComponentParameter(19, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _endDate = value ?? _endDate));
                 editor.CloseComponent();
             }));
             builder.CloseComponent();
@@ -392,14 +392,21 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Reports
             // Both ends shift by one month independently. AddMonths clamps to the last valid day,
             // e.g. March 31 minus one month gives February 28 or 29.
             _startDate = _startDate.Value.AddMonths(-1);
-            _endDate = _endDate.Value.AddMonths(-1);
+            _endDate = ShiftEndDate(_endDate.Value, -1);
         }
 
         private void NextMonthClick()
         {
             _startDate = _startDate.Value.AddMonths(1);
-            _endDate = _endDate.Value.AddMonths(1);
+            _endDate = ShiftEndDate(_endDate.Value, 1);
         }
+
+        /// <summary>
+        /// A month's last day moves to the last day of the new month, e.g. February 28 plus one
+        /// month gives March 31; any other day moves as AddMonths does.
+        /// </summary>
+        private static DateTime ShiftEndDate(DateTime end, int months) =>
+            end.AddDays(1).Day == 1 ? end.AddDays(1).AddMonths(months).AddDays(-1) : end.AddMonths(months);
 
         /// <summary>
         /// Empty or blank status is treated as not active. Any other value must parse as a
