@@ -101,7 +101,8 @@ public class AzureRestApiAuthenticator
                     _token = new AuthorizationToken
                     {
                         Token = respToken["access_token"].ToString(),
-                        ExpiresIn = int.Parse(respToken["expires_on"].ToString())
+                        ExpiresIn = (int)(long.Parse(respToken["expires_on"].ToString()) -
+                                          DateTimeOffset.UtcNow.ToUnixTimeSeconds())
                     };
                 }
                 else
