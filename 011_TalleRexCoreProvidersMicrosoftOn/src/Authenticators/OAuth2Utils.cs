@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using System.Security.Cryptography;
+using System.Text;
 using System.Net.Http;
 using TalleRex.Core.Providers.MicrosoftOnline.Api.Http;
 using Newtonsoft.Json.Linq;
@@ -31,6 +33,16 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators
         {
             public JObject Token { get; set; }
             public DateTimeOffset ExpiresAt { get; set; }
+        }
+
+        /// <summary>
+        /// Digest of a refresh token, used so cache keys tell users apart.
+        /// </summary>
+        private static string HashRefreshToken(string refreshToken)
+        {
+            using var sha = SHA256.Create();
+            var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(refreshToken ?? string.Empty));
+            return Convert.ToBase64String(hash);
         }
 
         /// <summary>
@@ -153,9 +165,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators
         /// </summary>
         public static async Task<JObject> GetAADTokenFromRefreshToken(string tenantId, string resource, string clientId, string clientSecret, string refreshToken, IHttpClientFactory httpClientFactory)
         {
-            // The refresh token is not part of the key, so a different refresh token for the same
-            // tenant, client and resource gets the cached token.
-            var cacheKey = $"aad_refresh|{tenantId}|{clientId}|{resource}";
+            // A digest of the refresh token is part of the key, so a different refresh token for
+            // the same tenant, client and resource gets its own cached token.
+            var cacheKey = $"aad_refresh|{tenantId}|{clientId}|{resource}|{HashRefreshToken(refreshToken)}";
             
             return await GetCachedTokenAsync(cacheKey, async () =>
             {
@@ -241,7 +253,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators
         /// </summary>
         public static async Task<JObject> GetAccessTokenByRefreshToken(string tenantId, string scope, string clientId, string clientSecret, string refreshToken, IHttpClientFactory httpClientFactory)
         {
-            var cacheKey = $"refresh_v2|{tenantId}|{clientId}|{scope}";
+            var cacheKey = $"refresh_v2|{tenantId}|{clientId}|{scope}|{HashRefreshToken(refreshToken)}";
             
             return await GetCachedTokenAsync(cacheKey, async () =>
             {
@@ -266,7 +278,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators
         {
             // Scope and resource are both sent and both form the key, so the same resource under a
             // different scope is cached separately.
-            var cacheKey = $"refresh_v1|{tenantId}|{clientId}|{scope}|{resource}";
+            var cacheKey = $"refresh_v1|{tenantId}|{clientId}|{scope}|{resource}|{HashRefreshToken(refreshToken)}";
             
             return await GetCachedTokenAsync(cacheKey, async () =>
             {
