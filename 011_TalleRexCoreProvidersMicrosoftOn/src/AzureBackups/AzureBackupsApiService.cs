@@ -94,7 +94,7 @@ public class AzureBackupsApiService : AzureBackupsApiServiceBase
             new System.Collections.Specialized.NameValueCollection()
             {
                 { "Authorization", "Bearer " + token.Token },
-            }).Value.ToArray();
+            }).Value?.ToArray();
     }
 
 
