@@ -139,8 +139,8 @@ public class AzureBackupsApiServiceBase
         var sw = new System.IO.StringWriter();
         using (var writer = new JsonTextWriter(sw))
         {
-            // Property names are written unquoted, so the body is not strict JSON.
-            writer.QuoteName = false;
+            // Property names are written quoted, so the body is strict JSON.
+            writer.QuoteName = true;
             serializer.Serialize(writer, obj);
         }
 
@@ -154,7 +154,7 @@ public class AzureBackupsApiServiceBase
     }
 
     /// <summary>
-    /// Blocks on the async calls via Result; any HttpRequestException is logged and rewrapped as a
+    /// Blocks on the async calls; any HttpRequestException is logged and rewrapped as a
     /// plain Exception, so callers catching HttpRequestException never see it.
     /// </summary>
     protected TOutput Request<TOutput>(Method method, object obj, string path,
@@ -198,7 +198,7 @@ public class AzureBackupsApiServiceBase
 
         try
         {
-            var response = _httpClient.SendAsync(request).Result;
+            var response = _httpClient.SendAsync(request).GetAwaiter().GetResult();
             // A 404 on DELETE throws before the success check; other verbs reach the same failure
             // through EnsureSuccessStatusCode.
             if (method == Method.DELETE)
