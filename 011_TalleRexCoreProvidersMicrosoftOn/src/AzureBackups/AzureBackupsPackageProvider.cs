@@ -411,7 +411,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.AzureBackups
                 // Replication items are read once per vault, after all of that vault's backup
                 // items.
                 var replicationItems = service.GetReplicationProtectedItems();
-                foreach (var replicationItem in replicationItems)
+                foreach (var replicationItem in replicationItems ?? Array.Empty<ReplicationItem>())
                 {
                     var item = new AzureProtectedItem
                     {
@@ -427,7 +427,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.AzureBackups
                             RecommendedAction = string.Join(", ", replicationItem.Properties?.HealthErrors?.Where(o => !string.IsNullOrEmpty(o.RecommendedAction)).Select(o => o.RecommendedAction) ?? new string[0]),
                             RpoInSeconds = replicationItem.Properties.ProviderSpecificDetails?.RpoInSeconds,
                             LastRpoCalculatedTime = replicationItem.Properties.ProviderSpecificDetails?.LastRpoCalculatedTime,
-                            LastHeartbeat = replicationItem.Properties.ProviderSpecificDetails.LastHeartbeat
+                            LastHeartbeat = replicationItem.Properties.ProviderSpecificDetails?.LastHeartbeat
                         }
                     };
                     result.ProtectedItems.Add(item);
