@@ -83,9 +83,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         public async Task<byte[]> GetPstArchiveContent(string containerName,
                                                        string fileName)
         {
-            // The reader and the download stream are never disposed here, so the connection is
-            // released only when collected.
-            var inputFileStream = new BinaryReader((await _serviceClient.GetBlobContainerClient(containerName).GetBlobClient(fileName)
+            // The reader owns the download stream and disposes it, so the connection is
+            // released when the method ends.
+            using var inputFileStream = new BinaryReader((await _serviceClient.GetBlobContainerClient(containerName).GetBlobClient(fileName)
                                                                         .DownloadAsync()).Value.Content);
             using var outputFileStream = new MemoryStream();
             const int bufferSize = 4096;
