@@ -73,8 +73,11 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
 
     public RoleAssignment AssignRoleIfNotExists(string principalId, string roleName)
     {
-        // If the role name matches no definition, role is null and role.Id below throws.
         var role = GetRoleDefinition(roleName);
+        if (role == null)
+        {
+            throw new ArgumentException($"No role definition named '{roleName}' was found.", nameof(roleName));
+        }
 
         // Checks for an existing assignment by the full role definition id, ignoring case. This
         // avoids creating a second assignment of the same role.
@@ -168,8 +171,18 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
                                                                $"providers/{MicrosoftAuthorizationProviderNameSpace}/roleAssignments?" +
                                                                $"$filter=principalId eq '{EscapeODataLiteral(principalId)}'&api-version={ApiVersionAuthorization}", "application/json", headerParameters)).Result;
 
-        // Only the first page of assignments is read here, unlike GetRoleAsignments.
-        var toBeDeleted = SelectAssignmentsToDelete(roleAssignmentListResult.RoleAssignments, SubscriptionId, roleDefinition.Id, roleName);
+        var roleAssignments = roleAssignmentListResult.RoleAssignments.ToList();
+
+        // All pages of assignments are read here, as in GetRoleAsignments.
+        while (roleAssignmentListResult.NextLink != null)
+        {
+            roleAssignmentListResult = Task.Run(async () =>
+                await RequestManager.Get<RoleAssignmentListResult>(roleAssignmentListResult.NextLink.Replace("https://management.azure.com/", ""), "application/json", headerParameters)).Result;
+
+            roleAssignments.AddRange(roleAssignmentListResult.RoleAssignments);
+        }
+
+        var toBeDeleted = SelectAssignmentsToDelete(roleAssignments, SubscriptionId, roleDefinition.Id, roleName);
 
         // Deletes run one after another, each awaited before the next starts. An exception stops
         // the loop and leaves the remaining assignments in place.
