@@ -43,6 +43,7 @@ public class AzureRestApiClientCostManagement(
         // A tag key takes priority over a dimension when both are supplied, and the same
         // precedence is used for row parsing and the result's GroupDimension.
         var grouping = BuildGrouping(groupDimension, groupTagKey);
+        var groupName = !string.IsNullOrWhiteSpace(groupTagKey) ? groupTagKey : groupDimension;
 
         // The amortized query aggregates the CostUSD column while the actual-cost query aggregates
         // Cost; ParseRows accepts either name.
@@ -104,7 +105,7 @@ public class AzureRestApiClientCostManagement(
             var properties = response?["properties"];
             // Currency is passed by ref so the first non-null value seen on any page is kept for
             // the whole result.
-            rows.AddRange(ParseRows(properties, groupTagKey ?? groupDimension, ref currency));
+            rows.AddRange(ParseRows(properties, groupName, ref currency));
 
             uri = ToRelativeUri(properties?["nextLink"]?.ToString());
         }
@@ -118,7 +119,7 @@ public class AzureRestApiClientCostManagement(
             Currency = currency,
             PeriodFrom = from,
             PeriodTo = to,
-            GroupDimension = groupTagKey ?? groupDimension,
+            GroupDimension = groupName,
             Truncated = truncated,
             IsRetailRate = true
         };
@@ -159,10 +160,10 @@ public class AzureRestApiClientCostManagement(
             !string.IsNullOrEmpty(groupDimension) &&
             name.Equals(groupDimension, StringComparison.OrdinalIgnoreCase));
         // When the grouping name itself is not a column, as with tag grouping, the generic TagKey
-        // or Tag column is used instead.
+        // value column (TagValue or Tag) is used instead.
         if (groupIndex < 0 && !string.IsNullOrEmpty(groupDimension))
         {
-            groupIndex = IndexOfAny(columnNames, "TagKey", "Tag");
+            groupIndex = IndexOfAny(columnNames, "TagValue", "Tag");
         }
 
         foreach (var row in queryRows.OfType<JArray>())
