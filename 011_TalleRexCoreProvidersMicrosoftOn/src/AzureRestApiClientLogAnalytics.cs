@@ -284,7 +284,7 @@ public class AzureRestApiClientLogAnalytics(string tenantId, string subscription
                 $"subscriptions/{SubscriptionId}/" +
                 $"resourcegroups/{resourceGroupName}/" +
                 $"providers/{MicrosoftOperationalinsights}/workspaces/{workspaceName}/query?" +
-                "query=" + query + "&api-version=2017-10-01", "application/json", headerParameters)).Result;
+                "query=" + Uri.EscapeDataString(query) + "&api-version=2017-10-01", "application/json", headerParameters)).Result;
     }
 
     private static string EscapeKqlString(string value)
