@@ -302,7 +302,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             };
             // The resourceId condition is added only when the id is not used as the scope.
             // Otherwise the filter would duplicate the scope.
-            if (!resourceScoped)
+            if (!resourceScoped && !string.IsNullOrEmpty(resourceId))
             {
                 allOf.Add(new ActivityLogAlertLeafCondition { Field = "resourceId", EqualsTo = resourceId });
             }
