@@ -268,6 +268,18 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 return null;
             }
 
+            if (token.Type == JTokenType.Date)
+            {
+                object value = ((JValue)token).Value;
+                if (value is DateTimeOffset offset)
+                {
+                    return offset.UtcDateTime;
+                }
+
+                DateTime date = (DateTime)value;
+                return date.Kind == DateTimeKind.Local ? date.ToUniversalTime() : date;
+            }
+
             // Parsed with invariant culture and converted to UTC; text that does not parse becomes
             // null rather than throwing.
             return DateTime.TryParse(token.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out DateTime parsed)
