@@ -53,6 +53,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         {
             var headerParameters = GetRequiredHeaders();
             var role = GetInsightsRoleDefenition(roleName);
+            if (role == null) {
+                throw new ArgumentException($"No role definition named '{roleName}' was found.", nameof(roleName));
+            }
             // Role definition ids are compared ignoring case, since the same id can come back in
             // different casing.
             var existedAssignment = GetRoleAsignments(principalId).FirstOrDefault(assignment =>
