@@ -75,8 +75,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         {
             var filesystem = _serviceClient.GetFileSystemClient(containerName);
             var file = filesystem.GetFileClient(fileName);
-            var content = (await file.ReadAsync()).Value.Content;
-            var br = new BinaryReader(content);
+            using var content = (await file.ReadAsync()).Value.Content;
+            using var br = new BinaryReader(content);
             using var inputFileStream = new MemoryStream();
             {
                 var buffer = new byte[4096];
