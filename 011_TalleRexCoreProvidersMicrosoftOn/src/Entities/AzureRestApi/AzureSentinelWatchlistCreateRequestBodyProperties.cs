@@ -37,7 +37,7 @@ public class AzureSentinelWatchlistCreateRequestBodyProperties
     /// <summary>
     ///     Gets or sets a description of the watchlist.
     /// </summary>
-    [JsonProperty("Description")]
+    [JsonProperty("description")]
     public string? Description { get; set; }
 
     /// <summary>
