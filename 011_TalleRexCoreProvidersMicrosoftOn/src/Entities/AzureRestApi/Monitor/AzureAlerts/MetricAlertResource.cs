@@ -16,6 +16,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.AzureRestApi.Moni
     {
         public MetricAlertAction[] Actions { get; set; }
 
+        [JsonProperty("autoMitigate")]
         public bool AutoMigrate { get; set; }
 
         public MetricAlertSingleResourceMultipleMetricCriteria Criteria { get; set; }
