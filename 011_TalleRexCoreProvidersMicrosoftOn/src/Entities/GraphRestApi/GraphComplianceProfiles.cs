@@ -84,8 +84,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi
     }
 
     /// <summary>
-    /// Create shapes add Actions on top of the profile; Actions has no JsonProperty attribute, so
-    /// it is written under its C# name "Actions".
+    /// Create shapes add Actions on top of the profile; Actions is written under the name
+    /// "scheduledActionsForRule" that IGraphComplianceCreateBase gives it.
     /// </summary>
     public class GraphWindowsComplianceProfileCreate : GraphWindowsComplianceProfile, IGraphComplianceCreateBase
     {
