@@ -63,7 +63,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         /// </summary>
         public ServicePrincipal GetServicePrincipalByDisplayName(string displayName)
         {
-            var url = $"https://graph.microsoft.com/v1.0/servicePrincipals?$filter=displayName eq '{displayName}'&$select=id,displayName,appId,appRoles";
+            var url = $"https://graph.microsoft.com/v1.0/servicePrincipals?$filter=displayName eq '{ODataLiteral(displayName)}'&$select=id,displayName,appId,appRoles";
             var appServicePrincipal = Task.Run(async () => await this.RestApiClient.GetAsync<ServicePrincipals>(url)).Result.Value.FirstOrDefault();
             return appServicePrincipal;
         }
@@ -244,9 +244,14 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         public Application[] GetApplications(string displayName)
         {
             var url = $"{GraphUrl}/applications" +
-                $"?$filter=displayName eq '{displayName}'";
+                $"?$filter=displayName eq '{ODataLiteral(displayName)}'";
             var applications = Task.Run(async () => await this.RestApiClient.GetAsync<Applications>(url)).Result.Value;
             return applications;
+        }
+
+        private static string ODataLiteral(string? value)
+        {
+            return Uri.EscapeDataString((value ?? string.Empty).Replace("'", "''"));
         }
 
         public PasswordCredential AddApplicationPassword(string id)
