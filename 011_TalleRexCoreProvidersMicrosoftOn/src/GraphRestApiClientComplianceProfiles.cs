@@ -78,8 +78,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         }
         
         /// <summary>
-        /// The delete is started but not awaited, so the method returns before the request
-        /// completes and its failures are not seen by the caller.
+        /// The method blocks until the delete request completes; an exception from the request
+        /// surfaces wrapped in an AggregateException.
         /// </summary>
         public void DeleteIntuneComplianceProfile(string profileName)
         {
@@ -87,7 +87,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             if (data != null)
             {
                 var url = $"{GraphBetaUrl}/deviceManagement/deviceCompliancePolicies/{data.Id}";
-                Task.Run(async () => await RestApiClient.DeleteAsync(url));
+                Task.Run(async () => await RestApiClient.DeleteAsync(url)).Wait();
             }
         }
         
