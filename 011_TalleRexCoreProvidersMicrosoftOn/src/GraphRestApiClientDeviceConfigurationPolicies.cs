@@ -34,12 +34,13 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 // skips 2000 and returns up to 1000 items.
                 var definitionsUrl = $"{GraphBetaUrl}/deviceManagement/configurationSettings?$skip={take * 1000}&$top={1000}";
                 var definitionsResult = Task.Run(async () => await RestApiClient.GetAsyncWithErrorContent<Entities.GraphRestApi.GraphDeviceConfigurationSettingsDefinitions>(definitionsUrl)).Result;
-                // A failed or empty page is requested once more. The retry result is used whatever
-                // its outcome.
+                // A failed or empty page is requested once more. If the retry also has no value,
+                // paging stops with the definitions gathered so far.
                 if (definitionsResult.HasErrors || definitionsResult.Value == null || definitionsResult.ErrorStatusCode == HttpStatusCode.GatewayTimeout)
                 {
                     definitionsResult = Task.Run(async () => await RestApiClient.GetAsyncWithErrorContent<Entities.GraphRestApi.GraphDeviceConfigurationSettingsDefinitions>(definitionsUrl)).Result;
                 }
+                if (definitionsResult?.Value == null) break;
 
                 take += 1;
                 definitions.AddRange(definitionsResult.Value.Select(r =>
@@ -290,13 +291,13 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             var existing = GetIntuneDevicesProfile(profileName);
             if (existing != null)
             {
-                // The delete request is started and not awaited here, so the method returns before
-                // the deletion has finished.
+                // The delete request is waited on here, so the method returns after the deletion
+                // has finished.
                 var url = $"{GraphBetaUrl}/deviceManagement/configurationPolicies/{existing.Id}";
                 Task.Run(async () =>
                 {
                     await RestApiClient.DeleteAsync(url);
-                });
+                }).Wait();
             }
         }
 
@@ -366,7 +367,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             TalleRex.Base.Log.Log.WriteStart("GetIntuneDevicesProfiles: " + url);
             var profiles = Task.Run(async () => await RestApiClient.GetAsyncWithErrorContent<Entities.GraphRestApi.GraphIntuneDevicesSettingsProfiles>(url)).Result;
             // A null response yields an empty array, so callers treat it as "no profiles".
-            if (profiles == null)
+            if (profiles == null || profiles.Value == null)
             {
                 TalleRex.Base.Log.Log.WriteInfo("GetIntuneDevicesProfiles - NULL");
                 return Array.Empty<IntuneDevicesProfile>();
@@ -393,9 +394,9 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
         /// <summary>
         /// The name comes from the root category when the category has a root, otherwise from the
-        /// category itself. If neither is in the list, the category is fetched by id, the
-        /// definition is marked as missing from the list, and the fetched category is cached in the
-        /// shared list for later definitions.
+        /// category itself. If that one is not in the list, it is fetched by id, the definition is
+        /// marked as missing from the list when its own category is absent, and the fetched
+        /// category is cached in the shared list for later definitions.
         /// </summary>
         private void SetCategoryName(Entities.GraphRestApi.DeviceConfigurationCategories categories, string categoryId, IntuneConfigurationSettingDefinition settingDefinition)
         {
@@ -405,11 +406,12 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             if (string.IsNullOrEmpty(categoryId)) return;
 
             var rootCategoryId = categories.Value.FirstOrDefault(c => c.Id.Equals(categoryId))?.RootCategoryId ?? string.Empty;
-            var category = categories.Value.FirstOrDefault(c => c.Id.Equals(!string.IsNullOrEmpty(rootCategoryId) ? rootCategoryId : categoryId));
+            var lookupId = !string.IsNullOrEmpty(rootCategoryId) ? rootCategoryId : categoryId;
+            var category = categories.Value.FirstOrDefault(c => c.Id.Equals(lookupId));
             if (category == null)
             {
-                settingDefinition.CategoryMissingInList = true;
-                var url = "https://graph.microsoft.com/beta/deviceManagement/configurationCategories/" + categoryId;
+                settingDefinition.CategoryMissingInList = string.IsNullOrEmpty(rootCategoryId);
+                var url = "https://graph.microsoft.com/beta/deviceManagement/configurationCategories/" + lookupId;
                 category = Task.Run(async () => await RestApiClient.GetAsyncWithErrorContent<Entities.GraphRestApi.DeviceConfigurationCategory>(url)).Result;
                 if (category != null)
                 {
