@@ -344,7 +344,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             using (var stream = File.OpenRead(Path.Combine(info.Path, "IntuneWinPackage", "Contents", info.FileName)))
             {
                 long len = stream.Length;
-                int cur = 0;
+                long cur = 0;
 
                 var httpClient = _httClientFactory.CreateClient();
 
