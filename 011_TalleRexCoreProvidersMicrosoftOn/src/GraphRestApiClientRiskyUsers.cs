@@ -53,10 +53,10 @@ public partial class GraphRestApiClientRiskyUsers : GraphRestApiClientBase
     {
         var requestBaseUri = GetRequestBaseUri(startWithinLastXDays,riskDetails, riskEventTypes, riskLevels, riskStates);
 
-        // Appended with " and", so it assumes the base URI already holds a $filter clause.
+        // Appended with " and"; OpenFilter opens $filter with it when no date clause did.
         var userIdFilter = (userIds == null || userIds.Length == 0) ? string.Empty : $" and ({string.Join(" or ", userIds.Select(userId => $"userId eq '{userId}'"))})";
-        var baseUrl = requestBaseUri + userIdFilter;
-        // Without a date filter the base has no '?', so $top starts the query string.
+        var baseUrl = OpenFilter(requestBaseUri + userIdFilter);
+        // Without any filter the URL has no '?', so $top starts the query string.
         baseUrl += (baseUrl.Contains('?') ? "&" : "?") + $"$top={MaxGraphPageSize}";
         return RestApiClientLongTimeout.GetAsyncWithErrorContent<GraphRiskDetections>(baseUrl).Result;
     }
@@ -83,8 +83,17 @@ public partial class GraphRestApiClientRiskyUsers : GraphRestApiClientBase
     }
 
     /// <summary>
+    /// Without a date clause no $filter is open, so the first " and (" clause opens it instead.
+    /// </summary>
+    private static string OpenFilter(string url)
+    {
+        var firstClause = url.IndexOf(" and (", StringComparison.Ordinal);
+        return url.Contains('?') || firstClause < 0 ? url : url.Substring(0, firstClause) + "?$filter=" + url.Substring(firstClause + " and ".Length);
+    }
+
+    /// <summary>
     /// The risk filters start with " and" and rely on the date clause having opened $filter.
-    /// Without a start day, any of these filters yields a query with no '?'.
+    /// Without a start day, any of these filters yields a query with no '?', which OpenFilter mends.
     /// </summary>
     private string GetRequestBaseUri(int? startWithinLastXDays, string[] riskDetails, string[] riskEventTypes, string[] riskLevels, string[] riskStates)
     {

@@ -44,8 +44,8 @@ public partial class GraphRestApiClientRiskyUsers
     public RiskDetectionsGraphModel GetRiskyDetectionsForUsers(int? startWithinLastXDays, string[] riskDetails, string[] riskEventTypes, string[] riskLevels, string[] riskStates, IEnumerable<string> userIds)
     {
         var ids = userIds?.ToArray() ?? [];
-        var url = GetRequestBaseUri(startWithinLastXDays, riskDetails, riskEventTypes, riskLevels, riskStates)
-                  + (ids.Length == 0 ? string.Empty : $" and ({string.Join(" or ", ids.Select(userId => $"userId eq '{userId}'"))})");
+        var url = OpenFilter(GetRequestBaseUri(startWithinLastXDays, riskDetails, riskEventTypes, riskLevels, riskStates)
+                  + (ids.Length == 0 ? string.Empty : $" and ({string.Join(" or ", ids.Select(userId => $"userId eq '{userId}'"))})"));
         url += (url.Contains('?') ? "&" : "?") + $"$top={MaxGraphPageSize}";
         var result = new RiskDetectionsGraphModel();
         ReadPages<GraphRiskDetections, GraphRiskDetectionsItem>(url, true, result, result.Items, page => page.Items, page => page.NextLink);

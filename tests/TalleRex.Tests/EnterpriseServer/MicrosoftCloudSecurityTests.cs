@@ -259,5 +259,7 @@ public class MicrosoftCloudSecurityTests : IAsyncLifetime
         var signIns = await online.GetRiskySignInsAsync(itemId, 7, [TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.RiskySignInRiskState.atRisk]);
         Assert.Equal(new[] { "ann@acme.onmicrosoft.com" }, signIns.Select(s => s.UserPrincipalName));
         Assert.Equal(new[] { "ben@acme.onmicrosoft.com" }, (await online.GetRiskDetectionsAsync(itemId, 7)).Select(d => d.UserPrincipalName));
+        // No day count: the users' clause alone opens the filter.
+        Assert.Equal(new[] { "ben@acme.onmicrosoft.com" }, (await online.GetRiskDetectionsAsync(itemId, null)).Select(d => d.UserPrincipalName));
     }
 }
