@@ -73,7 +73,7 @@ public class GraphRestApiClientSecurity : GraphRestApiClientBase
             {
                 // Each cell is looked up by column name in the result row, so a field missing from
                 // a row is not filled from anywhere else.
-                dr[dc.ColumnName] = row[dc.ColumnName];
+                dr[dc.ColumnName] = (object)row[dc.ColumnName] ?? DBNull.Value;
 
             }
 
