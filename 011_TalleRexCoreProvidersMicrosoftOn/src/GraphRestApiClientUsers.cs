@@ -191,10 +191,16 @@ public partial class GraphRestApiClientUsers: GraphRestApiClientBase
     public User[] GetUsersFullData()
     {
 
-        var url = "https://graph.microsoft.com/v1.0/users?$select=id,userPrincipalName,displayName,givenName,surname,streetAddress,city,state,postalCode,country,jobTitle,department,officeLocation,businessPhones,faxNumber,mobilePhone&$expand=manager";
-        // Only the first page is read, so no next link is followed here.
+        var url = "https://graph.microsoft.com/v1.0/users?$select=id,userPrincipalName,displayName,givenName,surname,streetAddress,city,state,postalCode,country,jobTitle,department,officeLocation,businessPhones,faxNumber,mobilePhone,accountEnabled&$expand=manager";
+        // Every page is read, following the next links until none is left.
         var usersResponse = this.RestApiClient.GetAsync<TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi.UsersResponse>(url).Result;
-        return ConvertOrigin(usersResponse.Users).ToArray();
+        var users = usersResponse.Users;
+        while (usersResponse.NextLink != null)
+        {
+            usersResponse = this.RestApiClient.GetAsync<TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi.UsersResponse>(usersResponse.NextLink).Result;
+            users.AddRange(usersResponse.Users);
+        }
+        return ConvertOrigin(users).ToArray();
     }
 
     private static IEnumerable<User> ConvertOrigin(IEnumerable<GraphUser> users) => users.Select(ConvertOrigin);
