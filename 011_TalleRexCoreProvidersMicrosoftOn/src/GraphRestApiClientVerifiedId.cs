@@ -48,9 +48,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             _clientId = clientId;
             _clientSecret = clientSecret;
             _httpClientFactory = httpClientFactory;
-            // The token is fetched here, once, at construction, and handed to RestApiCalls; later
-            // refreshes of RestToken are not seen by RestApiClient unless it reads the property
-            // again.
+            // The token is fetched here at construction and handed to RestApiCalls; each request
+            // rebuilds RestApiClient from RestToken so a refreshed token is used.
             RestApiClient = new RestApiCalls(RestToken.Token, httpClientFactory, false);
         }
 
@@ -144,6 +143,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 };
             }
 
+            RestApiClient = new RestApiCalls(RestToken.Token, _httpClientFactory, false);
             JObject response = await RestApiClient.PostAsync<JObject>(CreateIssuanceRequestUrl, body);
 
             // A null response or missing fields give null strings and an expiry of 0 rather than
@@ -217,6 +217,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             }
 
             // As with issuance, a null response yields empty result fields and an expiry of 0.
+            RestApiClient = new RestApiCalls(RestToken.Token, _httpClientFactory, false);
             JObject response = await RestApiClient.PostAsync<JObject>(CreatePresentationRequestUrl, body);
 
             return new VerifiedIdPresentationResult
