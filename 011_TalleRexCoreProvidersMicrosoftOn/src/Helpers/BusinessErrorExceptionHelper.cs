@@ -24,18 +24,31 @@ public static class BusinessErrorExceptionHelper
             // carries a code, otherwise kept as key and raw text.
             businessErrors.AddRange(oDataError.Error.AdditionalData.Select(data =>
             {
-                var errorTarget = JsonConvert.DeserializeObject<BusinessError>(data.Value.ToString());
-                return !string.IsNullOrEmpty(errorTarget.Code)
+                var rawText = data.Value?.ToString();
+                var errorTarget = rawText == null ? null : TryDeserializeBusinessError(rawText);
+                return !string.IsNullOrEmpty(errorTarget?.Code)
                     ? errorTarget
                     : new BusinessError
                     {
                         Code = data.Key,
-                        Message = data.Value.ToString()
+                        Message = rawText
                     };
             }));
         }
 
         return new BusinessErrorException(businessErrors.ToArray());
+    }
+
+    private static BusinessError TryDeserializeBusinessError(string text)
+    {
+        try
+        {
+            return JsonConvert.DeserializeObject<BusinessError>(text);
+        }
+        catch (JsonException)
+        {
+            return null;
+        }
     }
 
     public static void ThrowBusinessErrorExceptionOrRethrow(this Exception ex)
