@@ -32,7 +32,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             var requiredHeaders = GetRequiredHeaders();
 
             // OData filter over eventTimestamp as required by the Azure Monitor REST API
-            var odataFilter = $"eventTimestamp ge '{fromUtc:yyyy-MM-ddTHH:mm:ssZ}' and eventTimestamp le '{toUtc:yyyy-MM-ddTHH:mm:ssZ}'";
+            var odataFilter = string.Create(System.Globalization.CultureInfo.InvariantCulture, $"eventTimestamp ge '{fromUtc:yyyy-MM-ddTHH:mm:ssZ}' and eventTimestamp le '{toUtc:yyyy-MM-ddTHH:mm:ssZ}'");
             // Limits the returned fields to those the event type reads, which keeps responses
             // small.
             var odataSelect = "eventTimestamp,caller,level,resourceGroupName,resourceId,correlationId,operationName,status,subStatus,resourceType,eventName,category";

@@ -83,9 +83,9 @@ public static class GraphRestApiParsingHelper
             startWithinLastXDaysFilter = startWithinLastXDaysFilter.AddDays(-1);
         }
 
-        // Uses the current culture, and the Z in the format is a literal, which is right only
+        // Uses the invariant culture, and the Z in the format is a literal, which is right only
         // because the time is UTC.
-        return startWithinLastXDaysFilter.ToString(dateFormat);
+        return startWithinLastXDaysFilter.ToString(dateFormat, CultureInfo.InvariantCulture);
     }
 
 

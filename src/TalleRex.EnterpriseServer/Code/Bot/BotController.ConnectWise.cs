@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -344,8 +345,8 @@ public partial class BotController
             chargeToType = "ServiceTicket",
             member = new { identifier = memberIdentifier },
             workType = string.IsNullOrWhiteSpace(workType) ? null : new { name = workType },
-            timeStart = timeStart.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ"),
-            timeEnd = timeEnd.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ"),
+            timeStart = timeStart.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture),
+            timeEnd = timeEnd.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture),
             notes,
         });
         return entry.Id;
@@ -548,8 +549,8 @@ public partial class BotController
             member = new { id = member.Id },
             type = new { identifier = "S" },
             name = resourceName,
-            dateStart = startDate.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ"),
-            dateEnd = endDate.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ"),
+            dateStart = startDate.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture),
+            dateEnd = endDate.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture),
         });
         _taskManager.WriteInfo(TaskSource, "ADD_TICKET_SCHEDULE", ticketId.ToString(), $"Member={memberIdentifier}");
     }

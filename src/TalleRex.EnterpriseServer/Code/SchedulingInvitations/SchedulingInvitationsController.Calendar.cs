@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -282,7 +283,7 @@ public partial class SchedulingInvitationsController
     /// <summary>The appointment as the ticket's ConnectWise schedule entry: a moved booking changes the entry it made.</summary>
     private async Task Book(SchedulingInvitationsEntity entity, string technician, string name, DateTime start, DateTime end)
     {
-        var (from, to) = (start.ToString("yyyy-MM-ddTHH:mm:ssZ"), end.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+        var (from, to) = (start.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture), end.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
         if (entity.ScheduleId is { } scheduleId)
             await Cw.Patch<CwSchedule>($"schedule/entries/{scheduleId}", ("member", new { identifier = technician }), ("dateStart", from), ("dateEnd", to));
         else

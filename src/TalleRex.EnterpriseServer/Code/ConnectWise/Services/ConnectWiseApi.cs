@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -54,7 +55,7 @@ internal sealed class ConnectWiseApi
     /// <summary>A value quoted for a ConnectWise conditions string.</summary>
     public static string Quote(string value) => "\"" + (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 
-    public static string Date(DateTimeOffset value) => "[" + value.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ") + "]";
+    public static string Date(DateTimeOffset value) => "[" + value.UtcDateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) + "]";
 
     public static string And(params string[] conditions) => string.Join(" and ", conditions.Where(c => !string.IsNullOrWhiteSpace(c)).Select(c => "(" + c + ")"));
 

@@ -40,7 +40,7 @@ public class SentimentReportService : ISentimentReportService
         var index = bot[UserSettings.BOT_POLICY_AZURE_SEARCH_TICKET_NAME];
         if (string.IsNullOrWhiteSpace(endpoint) || string.IsNullOrWhiteSpace(index))
             return [];
-        var filter = $"dateEntered ge {from.ToUniversalTime():yyyy-MM-ddTHH:mm:ssZ} and dateEntered le {to.ToUniversalTime():yyyy-MM-ddTHH:mm:ssZ}";
+        var filter = string.Create(CultureInfo.InvariantCulture, $"dateEntered ge {from.ToUniversalTime():yyyy-MM-ddTHH:mm:ssZ} and dateEntered le {to.ToUniversalTime():yyyy-MM-ddTHH:mm:ssZ}");
         if (!string.IsNullOrWhiteSpace(company))
             filter += $" and companyName eq '{company.Replace("'", "''")}'";
         using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
