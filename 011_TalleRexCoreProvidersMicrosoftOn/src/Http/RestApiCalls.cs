@@ -309,14 +309,14 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Http
         {
             string contentStr = GetContentStr(content);
 
-            StringContent httpContent = new StringContent(contentStr, Encoding.UTF8, "application/json");
+            using StringContent httpContent = new StringContent(contentStr, Encoding.UTF8, "application/json");
             foreach (KeyValuePair<string, string> header in headers)
             {
                 httpContent.Headers.Add(header.Key, header.Value);
             }
 
-            // Neither this response nor the content is disposed here, unlike the other verbs.
-            HttpResponseMessage response = await _httpClient.PutAsync(url, httpContent).ConfigureAwait(false);
+            // The response and the content are disposed when this method returns.
+            using HttpResponseMessage response = await _httpClient.PutAsync(url, httpContent).ConfigureAwait(false);
             T? result = await ProcessResultAsync<T>(url, response, Put).ConfigureAwait(false);
             return result;
         }
@@ -453,7 +453,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Http
                 if (jObject?["error_description"] != null)
                     return jObject["error_description"].Value<string>();
 
-                var errorNode = jObject?["error"]?.Value<JObject>();
+                var errorNode = jObject?["error"] as JObject;
                 if (errorNode?["message"] != null)
                 {
                     // https://docs.microsoft.com/en-us/graph/errors

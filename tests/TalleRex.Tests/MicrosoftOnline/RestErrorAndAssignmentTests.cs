@@ -158,4 +158,29 @@ public class RestErrorAndAssignmentTests
         var error = Assert.Single(ex.Errors!);
         Assert.Equal(("SetLicense", "boom"), (error.Code, error.Message));
     }
+
+    [Fact]
+    public void OAuthErrorWithoutDescription_IsReturnedWhole()
+    {
+        var body = """{"error":"invalid_grant"}""";
+
+        Assert.Equal(body, RestApiCalls.GetHttpShortErrorMessage(body));
+    }
+
+    [Fact]
+    public void GraphErrorDataInPlainText_KeepsKeyAndText()
+    {
+        var oDataError = new Microsoft.Graph.Models.ODataErrors.ODataError
+        {
+            Error = new Microsoft.Graph.Models.ODataErrors.MainError
+            {
+                Code = "Request_BadRequest", Message = "Invalid value",
+                AdditionalData = new Dictionary<string, object> { ["reason"] = "quota exceeded" }
+            }
+        };
+
+        var ex = oDataError.GetBusinessErrorException();
+
+        Assert.Equal(("reason", "quota exceeded"), (ex.Errors![1].Code, ex.Errors[1].Message));
+    }
 }
