@@ -436,7 +436,7 @@ public partial class MicrosoftGraphApiClient : IGraphApiClient
         }
         // Current members are read once, before any change. The add and remove checks both use
         // this snapshot, not the membership after earlier changes in this loop.
-        var groupMembers = GetGroupUsers(groupNameOrId).ToList();
+        var groupMembers = GetGroupUsers(group.Id).ToList();
 
         foreach (var member in newMembers)
         {
@@ -481,7 +481,7 @@ public partial class MicrosoftGraphApiClient : IGraphApiClient
         {
             throw new ItemNotFoundException("Group not found");
         }
-        var groupMembers = await GetGroupUsersAsync(groupNameOrId);
+        var groupMembers = await GetGroupUsersAsync(group.Id);
 
         foreach (var member in newMembers)
         {
