@@ -413,15 +413,15 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         }
 
         private Group GetGraphGroupByObjectId(string objectId, string groupName) {
-            var getOptions = new[] { "CreatedDateTime", "Description", "DisplayName", "Id", "IsAssignableToRole", "LastSyncDateTime", "ProxyAddresses", "MailNickname", "Visibility", "IsSecurityEnabled", "MailEnabled", "Owners", "Members" };
+            var getOptions = new[] { "CreatedDateTime", "Description", "DisplayName", "Id", "IsAssignableToRole", "OnPremisesLastSyncDateTime", "ProxyAddresses", "MailNickname", "Visibility", "SecurityEnabled", "MailEnabled", "Owners", "Members" };
 
             Group res = null;
             if (!objectId.IsNullOrEmpty()) {
                 try {
                     res = Task.Run(async () => {
-                        return await Task.FromResult(Client.Groups[objectId].GetAsync(q => {
+                        return await Client.Groups[objectId].GetAsync(q => {
                             q.QueryParameters.Select = getOptions;
-                        }).Result);
+                        });
                     }).Result;
                 } catch (Exception e) {
                     // 404 errors are absorbed here, so an unknown object id leads to the name
