@@ -149,16 +149,17 @@ public partial class MicrosoftGraphApiClient(ApiInfoGraph api) : IGraphApiClient
         var pageIterator = PageIterator<Application, ApplicationCollectionResponse>
             .CreatePageIterator(Client, await Client.Applications.GetAsync(), app =>
             {
-                var currentSpe = app.GetType()
-                    .GetProperty("TokenLifetimePolicies")?.GetValue(app, null);
+                var currentSpe = (app.GetType()
+                    .GetProperty("TokenLifetimePolicies")?.GetValue(app, null) as System.Collections.IEnumerable)?.Cast<object>().FirstOrDefault();
+                var additionalData = currentSpe?.GetType().GetProperty("AdditionalData")?.GetValue(currentSpe, null);
 
                 AppRegistration currentApp = new()
                 {
                     DisplayName = app.GetType().GetProperty("DisplayName")?.GetValue(app, null)?.ToString(),
-                    ExpiresOn = currentSpe?.GetType().GetProperty("AdditionalData")?.GetValue(currentSpe, null)
-                        ?.GetType().GetMethod("ContainsKey")?.Invoke(null, ["Key"]) is bool hasKey && hasKey ?
-                        (string?)currentSpe?.GetType().GetProperty("AdditionalData")?.GetValue(currentSpe, null)
-                        ?.GetType().GetProperty("Item")?.GetValue(null, ["Key"]) : null,
+                    ExpiresOn = additionalData
+                        ?.GetType().GetMethod("ContainsKey")?.Invoke(additionalData, ["Key"]) is bool hasKey && hasKey ?
+                        (string?)additionalData
+                        ?.GetType().GetProperty("Item")?.GetValue(additionalData, ["Key"]) : null,
                 };
                 result.Add(currentApp);
                 // Returning true keeps the iterator running through every page of applications.
@@ -224,7 +225,7 @@ public partial class MicrosoftGraphApiClient(ApiInfoGraph api) : IGraphApiClient
 
         var sp = await Client.ServicePrincipals.GetAsync(config => { config.QueryParameters.Filter = $"appId eq '{appId.Replace("'", "''")}'"; });
 
-        return !(bool)(sp?.Value?.Any(app => app.AppRoles?.Any(role => role.Value == "Directory.Read.All") == true) == true);
+        return (bool)(sp?.Value?.Any(app => app.AppRoles?.Any(role => role.Value == "Directory.Read.All") == true) == true);
     }
 
 }
