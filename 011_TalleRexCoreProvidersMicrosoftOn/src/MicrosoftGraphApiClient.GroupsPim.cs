@@ -222,12 +222,24 @@ public class MicrosoftGraphApiClientGroupsPim(
     {
         var assignmentsResult = Task.Run(async () =>
         {
-            return await Client.IdentityGovernance.PrivilegedAccess.Group.EligibilityScheduleInstances.GetAsync(
+            var result = await Client.IdentityGovernance.PrivilegedAccess.Group.EligibilityScheduleInstances.GetAsync(
                 requestConfiguration =>
                 {
                     requestConfiguration.QueryParameters.Filter = $"principalId  eq '{EscapeFilterValue(azureObjectId)}'";
                     requestConfiguration.QueryParameters.Expand = ["principal", "group"];
                 });
+
+            // Follow the next links so every page of results is collected.
+            var nextLink = result?.OdataNextLink;
+            while (result?.Value != null && !string.IsNullOrEmpty(nextLink))
+            {
+                var page = await Client.IdentityGovernance.PrivilegedAccess.Group.EligibilityScheduleInstances.WithUrl(nextLink).GetAsync();
+                if (page?.Value != null)
+                    result.Value.AddRange(page.Value);
+                nextLink = page?.OdataNextLink;
+            }
+
+            return result;
         }).Result;
 
         var assignments = assignmentsResult.Value;
