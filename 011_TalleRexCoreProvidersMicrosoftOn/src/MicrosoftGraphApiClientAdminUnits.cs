@@ -142,9 +142,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         public void RemoveMemberFromAdministrativeUnit(
             string administrativeUnitId, string userPrincipalName, string? azureObjectId = null)
         {
-            // Unlike the add path, a user that cannot be found is not checked here, so
-            // graphUser.Id throws a NullReferenceException.
+            // As in the add path, a user that cannot be found is reported with a clear error.
             var graphUser = GetGraphUserByObjectId(azureObjectId, userPrincipalName);
+            if (graphUser is null)
+                throw new Exception($"Attempt to remove non-o365 user from Administrative Unit. upn='{userPrincipalName}', objectId='{azureObjectId}'");
             Task.Run(async () =>
             {
                 await Client.Directory.AdministrativeUnits[administrativeUnitId].
