@@ -127,7 +127,7 @@ public class MicrosoftGraphApiClientApplications : MicrosoftGraphApiClient
                     ApplicationId = p.AppId,
                     ResourceType = ApplicationResourceType.Application,
                     ExpirationType = ApplicationExpirationType.Password,
-                    ExpirationDate = c.EndDateTime.Value.LocalDateTime,
+                    ExpirationDate = c.EndDateTime.Value.UtcDateTime,
                     DisplayName = c.DisplayName
                 })).SelectMany(e => e)).ToArray();
     }
@@ -980,7 +980,7 @@ public class MicrosoftGraphApiClientApplications : MicrosoftGraphApiClient
                 }
             }
         }
-        catch { /* silent skip */ }
+        catch { /* propagate to the caller */ throw; }
 
         // One role assigned through several assignments is listed once.
         return roles.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
