@@ -1,6 +1,7 @@
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using Microsoft.Graph.Models;
+using System.Diagnostics.CodeAnalysis;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 {
@@ -62,6 +63,17 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             }
             
             return result.ToArray()!;
+        }
+
+        private static void EnsureUserFound([NotNull] object? user, string userPrincipalName, string code)
+        {
+            if (user == null)
+            {
+                throw new BusinessErrorException(new[]
+                {
+                    new BusinessError { Code = code, Message = $"User '{userPrincipalName}' not found" }
+                });
+            }
         }
 
         private static void AddTemporaryAccessPassMethodIfMatch(AuthenticationMethod method, ICollection<AuthMethod> result)
@@ -247,6 +259,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task<EmailAuthMethod> CreateEmailAuthMethodAsync(string userPrincipalName, string emailAddress)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "CreateEmailAuthMethod");
             var requestBody = new EmailAuthenticationMethod
             {
                 EmailAddress = emailAddress
@@ -263,6 +276,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeleteEmailAuthMethodAsync(string userPrincipalName, string emailMethodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeleteEmailAuthMethod");
             await Client.Users[user.Id].Authentication.EmailMethods[emailMethodId].DeleteAsync();
         }
 
@@ -274,6 +288,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task<PhoneAuthMethod> CreatePhoneAuthMethodAsync(string userPrincipalName, string phoneNumber, AuthPhoneType phoneType)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "CreatePhoneAuthMethod");
             var requestBody = new PhoneAuthenticationMethod
             {
                 PhoneNumber = phoneNumber,
@@ -294,6 +309,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeletePhoneAuthMethodAsync(string userPrincipalName, string phoneMethodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeletePhoneAuthMethod");
             await Client.Users[user.Id].Authentication.PhoneMethods[phoneMethodId].DeleteAsync();
         }
 
@@ -304,6 +320,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task PhoneAuthMethodEnableSmsSignInAsync(string userPrincipalName, string phoneMethodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "PhoneAuthMethodEnableSmsSignIn");
             await Client.Users[user.Id].Authentication.PhoneMethods[phoneMethodId].EnableSmsSignIn.PostAsync();
         }
 
@@ -314,6 +331,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task PhoneAuthMethodDisableSmsSignInAsync(string userPrincipalName, string phoneMethodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "PhoneAuthMethodDisableSmsSignIn");
             await Client.Users[user.Id].Authentication.PhoneMethods[phoneMethodId].DisableSmsSignIn.PostAsync();
         }
 
@@ -325,6 +343,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
                                                                                                    int? lifeTimeMinutes, bool? isUsableOnce, DateTimeOffset? startDateTime)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "CreateTemporaryAccessPassAuthMethod");
             var requestBody = new TemporaryAccessPassAuthenticationMethod
             {
                 LifetimeInMinutes = lifeTimeMinutes,
@@ -343,6 +362,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeleteTemporaryAccessPassAuthMethodAsync(string userPrincipalName, string methodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeleteTemporaryAccessPassAuthMethod");
             await Client.Users[user.Id].Authentication.TemporaryAccessPassMethods[methodId].DeleteAsync();
         }
 
@@ -352,6 +372,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeleteFido2AuthMethodAsync(string userPrincipalName, string methodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeleteFido2AuthMethod");
             await Client.Users[user.Id].Authentication.Fido2Methods[methodId].DeleteAsync();
         }
 
@@ -361,6 +382,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeleteMicrosoftAuthenticatorMethodAsync(string userPrincipalName, string methodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeleteMicrosoftAuthenticatorMethod");
             await Client.Users[user.Id].Authentication.MicrosoftAuthenticatorMethods[methodId].DeleteAsync();
         }
 
@@ -370,6 +392,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeleteSoftwareOathMethodAsync(string userPrincipalName, string methodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeleteSoftwareOathMethod");
             await Client.Users[user.Id].Authentication.SoftwareOathMethods[methodId].DeleteAsync();
         }
 
@@ -379,6 +402,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task DeleteWindowsHelloForBusinessMethodAsync(string userPrincipalName, string methodId)
         {
             var user = GetGraphUserByObjectId(null, userPrincipalName);
+            EnsureUserFound(user, userPrincipalName, "DeleteWindowsHelloForBusinessMethod");
             await Client.Users[user.Id].Authentication.WindowsHelloForBusinessMethods[methodId].DeleteAsync();
         }
     }
