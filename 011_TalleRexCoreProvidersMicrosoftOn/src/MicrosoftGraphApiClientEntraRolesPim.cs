@@ -202,15 +202,15 @@ public class MicrosoftGraphApiClientEntraRolesPim : MicrosoftGraphApiClientUsers
     }
 
     /// <summary>
-    /// Activation is sent as an AdminUpdate on the assignment schedule with Status "Active", not as
-    /// a self-activation request.
+    /// Activation is sent as an AdminAssign on the assignment schedule, creating the active
+    /// assignment, not as a self-activation request.
     /// </summary>
     public void ActivateEligibleRoleAssignment(string userPrincipalId, string roleDefinitionId, string? justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime)
     {
         var requestBody = new UnifiedRoleAssignmentScheduleRequest
         {
-            Action = UnifiedRoleScheduleRequestActions.AdminUpdate,
-            Status = "Active",
+            Action = UnifiedRoleScheduleRequestActions.AdminAssign,
+
             Justification = justification,
             RoleDefinitionId = roleDefinitionId,
             DirectoryScopeId = "/",
