@@ -59,7 +59,7 @@ public class MicrosoftGraphApiClientOrganization(string clientId, string clientS
             IsOnPremiseSyncEnabled = organization.OnPremisesSyncEnabled ?? false,
             ServicePlans = organization.AssignedPlans?.Select(x => new OrganizationServicePlan
             {
-                ServicePlanId = x.ServicePlanId.Value.ToString()
+                ServicePlanId = x.ServicePlanId?.ToString()
             }).ToArray()
         };
     }
