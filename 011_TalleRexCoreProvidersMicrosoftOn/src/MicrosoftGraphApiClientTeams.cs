@@ -85,6 +85,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
             if (installedApps.Value.Any() == false)
             {
+                returnValue.InfoMessages.Clear();
 
                 try
                 {
@@ -160,11 +161,11 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                         // Update permission
                         var updatedPermission = new OAuth2PermissionGrant
                         {
-                            Scope = cleanedNeededScope
+                            Scope = string.Join(" ", currentPermissionValue.Union(requiredScopes))
                         };
 
-                        // The grant's Scope is replaced by the whole required list rather than
-                        // merged with the scopes already granted.
+                        // The grant's Scope becomes the scopes already granted merged with the
+                        // whole required list.
                         var result = Client.Oauth2PermissionGrants[permissionGrant.Id].PatchAsync(updatedPermission).Result;
 
                     }
@@ -238,7 +239,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                             AppRoleId = Guid.Parse(permission)
                         };
 
-                        var result = Client.ServicePrincipals[applicationServicePrincipalId].AppRoleAssignedTo.PostAsync(appPermission).GetAwaiter().GetResult();
+                        var result = Client.ServicePrincipals[microsoftGraphServicePrincipalId].AppRoleAssignedTo.PostAsync(appPermission).GetAwaiter().GetResult();
                     }
 
                 }
