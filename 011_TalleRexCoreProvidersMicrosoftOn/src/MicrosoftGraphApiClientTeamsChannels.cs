@@ -563,6 +563,18 @@ public class MicrosoftGraphApiClientTeamsChannels : MicrosoftGraphApiClient
             }]);
         }
 
+        var nextLink = teamsChannelFolder.OdataNextLink;
+        while (!string.IsNullOrEmpty(nextLink))
+        {
+            var nextPage = await Client.Drives[driveId].Items[folderId].Children.WithUrl(nextLink).GetAsync();
+            if (nextPage?.Value != null)
+            {
+                teamsChannelFolder.Value.AddRange(nextPage.Value);
+            }
+
+            nextLink = nextPage?.OdataNextLink;
+        }
+
         var result = new TeamChannelDocument[teamsChannelFolder.Value.Count];
 
         for (var i = 0; i < teamsChannelFolder.Value.Count; i++)
@@ -653,7 +665,7 @@ public class MicrosoftGraphApiClientTeamsChannels : MicrosoftGraphApiClient
         var teamsChannelFolder = await Client.Drives[driveId].Items[folderId].Children.GetAsync(config =>
         {
             config.QueryParameters.Top = filter.PageSize;
-            config.QueryParameters.Skip = filter.PageIndex;
+            config.QueryParameters.Skip = filter.PageIndex * filter.PageSize;
             config.QueryParameters.Count = true;
 
             if (!string.IsNullOrWhiteSpace(filter.OrderBy))
@@ -683,7 +695,7 @@ public class MicrosoftGraphApiClientTeamsChannels : MicrosoftGraphApiClient
 
             if (filter.ModifiedStartDate.HasValue)
             {
-                var modifiedStartDateFilter = $"modifiedStartDate ge {filter.ModifiedStartDate.Value.UtcDateTime:o}";
+                var modifiedStartDateFilter = $"lastModifiedDateTime ge {filter.ModifiedStartDate.Value.UtcDateTime:o}";
                 // Each date condition is joined to an existing filter with "and", so the
                 // conditions narrow each other.
                 config.QueryParameters.Filter = !string.IsNullOrWhiteSpace(config.QueryParameters.Filter)
@@ -693,7 +705,7 @@ public class MicrosoftGraphApiClientTeamsChannels : MicrosoftGraphApiClient
 
             if (filter.ModifiedEndDate.HasValue)
             {
-                var modifiedEndDateFilter = $"modifiedEndDate le {filter.ModifiedEndDate.Value.UtcDateTime:o}";
+                var modifiedEndDateFilter = $"lastModifiedDateTime le {filter.ModifiedEndDate.Value.UtcDateTime:o}";
                 config.QueryParameters.Filter = !string.IsNullOrWhiteSpace(config.QueryParameters.Filter)
                     ? $"{config.QueryParameters.Filter} and {modifiedEndDateFilter}"
                     : modifiedEndDateFilter;
@@ -723,7 +735,7 @@ public class MicrosoftGraphApiClientTeamsChannels : MicrosoftGraphApiClient
             Data = result,
             PageSize = filter.PageSize,
             PageIndex = filter.PageIndex,
-            Total = teamsChannelFolder.AdditionalData.Count
+            Total = (int)(teamsChannelFolder.OdataCount ?? teamsChannelFolder.Value.Count)
         };
     }
 
