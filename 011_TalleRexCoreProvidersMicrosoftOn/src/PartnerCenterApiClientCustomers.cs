@@ -312,17 +312,18 @@ public class PartnerCenterApiClientCustomers : PartnerCenterRestApiClientBase
     public async Task<MSCloudAgreement[]> GetCustomerAgreements(string customerId)
     {
         var resp = await GetObjectByUriAsync<ResourceCollection<Agreement>>("customers/" + customerId + "/agreements?agreementType=MicrosoftCustomerAgreement");
-        // Attestation ids are not carried back, and PrimaryContact is read on every item.
+        // Attestation ids are not carried back; an agreement made with one has no PrimaryContact,
+        // so its contact fields stay null.
         return resp.Items.Select(i => new MSCloudAgreement
         {
             DateAgreedUtc = i.DateAgreed,
             TemplateId = i.TemplateId,
             Contact = new AgreementContact
             {
-                FirstName = i.PrimaryContact.FirstName,
-                LastName = i.PrimaryContact.LastName,
-                Email = i.PrimaryContact.Email,
-                PhoneNumber = i.PrimaryContact.PhoneNumber,
+                FirstName = i.PrimaryContact?.FirstName,
+                LastName = i.PrimaryContact?.LastName,
+                Email = i.PrimaryContact?.Email,
+                PhoneNumber = i.PrimaryContact?.PhoneNumber,
             }
         }).ToArray();
     }
