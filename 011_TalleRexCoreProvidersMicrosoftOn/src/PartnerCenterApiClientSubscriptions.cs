@@ -243,12 +243,14 @@ public class PartnerCenterApiClientSubscriptions : PartnerCenterRestApiClientBas
 
     private async Task<string?> GetUserIdIfRequired(Guid tenantId, string userPrincipalName, string? userId)
     {
-        // A given user id skips the lookup. Otherwise an unknown user principal name gives null,
-        // and that null ends up in the request path.
+        // A given user id skips the lookup. Otherwise an unknown user principal name is reported
+        // as an error.
         if (!string.IsNullOrEmpty(userId)) return userId;
         var users = (await GetObjectByUriAsync<ResourceCollection<User>>("customers/" + tenantId + "/users")).Items;
         var user = users.FirstOrDefault(u => u.UserPrincipalName.Equals(userPrincipalName, StringComparison.InvariantCultureIgnoreCase));
         userId = user?.Id;
+        if (string.IsNullOrEmpty(userId))
+            throw new ArgumentException($"User '{userPrincipalName}' was not found in tenant '{tenantId}'.", nameof(userPrincipalName));
         return userId;
     }
 
