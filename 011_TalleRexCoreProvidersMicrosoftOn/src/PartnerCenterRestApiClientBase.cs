@@ -10,10 +10,11 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
     {
         protected const string ResourceUrl = "https://api.partnercenter.microsoft.com";
         /// <summary>
-        /// Both helpers are created lazily on first use and then reused for the life of the client.
+        /// Both helpers are created lazily on first use; the api calls helper is recreated when the token changes.
         /// </summary>
         private RestRequestManager? _requestManager;
         private RestApiCalls? _restApiCalls;
+        private string? _restApiCallsToken;
         protected virtual string ApiRootUrl { get; set; } = ResourceUrl;
         protected virtual string ApiVersion { get; set; } = "v1";
         protected string RootUrl => ApiRootUrl + "/" + ApiVersion;
@@ -35,9 +36,17 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 
         protected RestApiCalls RestApiCalls
         {
-            // Takes the token current at first access; later token changes are not seen by this
-            // cached instance.
-            get { return _restApiCalls ??= new RestApiCalls(RestToken.Token, HttpClientFactory, "PartnerCenterApiClient"); }
+            // Takes the current token; a new instance is created whenever the token changes.
+            get
+            {
+                var token = RestToken.Token;
+                if (_restApiCalls == null || _restApiCallsToken != token)
+                {
+                    _restApiCalls = new RestApiCalls(token, HttpClientFactory, "PartnerCenterApiClient");
+                    _restApiCallsToken = token;
+                }
+                return _restApiCalls;
+            }
         }
 
         /// <summary>
