@@ -129,7 +129,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 var fileClient = containerClient.GetFileClient(blob.Name);
                 // Blobs are downloaded one after another, and each one is held fully in memory.
                 var fileDownloadInfo = await fileClient.ReadAsync();
-                var reader = new BinaryReader(fileDownloadInfo.Value.Content);
+                using var reader = new BinaryReader(fileDownloadInfo.Value.Content);
                 using var inputFileStream = new MemoryStream();
 
                 var buffer = new byte[4096];
