@@ -742,7 +742,6 @@ public partial class SharePointOnlineApiClient : IDisposable
             Owner = siteProps.OwnerLogin,
             Template = "STS#0",
             StorageMaximumLevel = siteProps.MaxSiteStorage < 0 ? 0 : siteProps.MaxSiteStorage * 1024,
-            UserCodeMaximumLevel = siteProps.WarningStorage < 0 ? 0 : siteProps.WarningStorage * 1024,
             Lcid = siteProps.LocaleId
         };
 
@@ -757,6 +756,9 @@ public partial class SharePointOnlineApiClient : IDisposable
             spoOperation.RefreshLoad();
             _siteContext.ExecuteQuery();
         }
+
+        // A new site collection takes no warning level, so it is set once the site exists.
+        tenant.SetSiteProperties(siteProps.Url, null, null, null, null, siteProps.WarningStorage < 0 ? 0 : siteProps.WarningStorage * 1024);
 
         // Read-only users are assigned only after site creation has completed, because the site
         // must exist first.
@@ -819,14 +821,13 @@ public partial class SharePointOnlineApiClient : IDisposable
 
     public bool VerifySharePointOnlineSiteAvailability()
     {
-        var site = _siteContext.Site;
-        _siteContext.Load(site);
-        _siteContext.ExecuteQuery();
-
-        // The site Id was already loaded above, so a failure here is logged and reported as
+        // The site is loaded inside the try, so a failure here is logged and reported as
         // unavailable instead of thrown.
         try
         {
+            var site = _siteContext.Site;
+            _siteContext.Load(site);
+            _siteContext.ExecuteQuery();
             var siteId = _siteContext.Site.Id;
         }
         catch (Exception ex)

@@ -12,6 +12,5 @@ public class SiteCreationProperties
     public string Owner { get; set; }
     public string Template { get; set; }
     public long? StorageMaximumLevel { get; set; }
-    public long UserCodeMaximumLevel { get; set; }
     public int? Lcid { get; set; }
 }

@@ -59,8 +59,7 @@ public class Tenant : ClientObject
                 Owner = siteCreationProperties.Owner,
                 Template = siteCreationProperties.Template,
                 Lcid = siteCreationProperties.Lcid,
-                StorageMaximumLevel = siteCreationProperties.StorageMaximumLevel ?? 0,
-                StorageWarningLevel = siteCreationProperties.UserCodeMaximumLevel
+                StorageMaximumLevel = siteCreationProperties.StorageMaximumLevel ?? 0
             });
             operation.IsComplete = true;
         });
