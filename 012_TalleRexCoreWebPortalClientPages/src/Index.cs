@@ -72,7 +72,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
         private bool _showAiApiKey;
         private bool _showApproveSkillsetRequests;
         private bool _isLoading = true;
-        private string _ecommerceEmail = string.Empty;
+        private string EcommerceEmail { get; set; } = string.Empty;
+        private bool _hasCustomerProfile;
 
         [Inject]
         private IStringLocalizer<UserStatusUi> LocUserStatus { get; set; }
@@ -144,7 +145,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
                     {
                         // A profile without an email yields an empty string, so the bound field
                         // never holds null.
-                        _ecommerceEmail = customerProfile.Email ?? "";
+                        EcommerceEmail = customerProfile.Email ?? "";
+                        _hasCustomerProfile = true;
                     }
                 }
 
@@ -286,10 +288,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
                     && await EcommerceController.IsEcommerceSubscriptionsAvailable())
                 {
                     // The billing email is written only when a customer profile exists. With no
-                    // profile, _ecommerceEmail is ignored.
+                    // profile, EcommerceEmail is ignored.
                     if (await EcommerceController.GetCustomerProfile(_model.UserId) != null)
                     {
-                        await EcommerceController.UpdateEmailForCustomerProfile(_ecommerceEmail, _model.UserId);
+                        await EcommerceController.UpdateEmailForCustomerProfile(EcommerceEmail, _model.UserId);
                     }
                 }
 
@@ -315,12 +317,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
         }
 
         /// <summary>
-        /// Changes the password on its own, separate from the main form submit. It sends whatever
-        /// _model.Password holds, and the confirm field is not compared here.
+        /// Changes the password on its own, separate from the main form submit. It sends
+        /// _model.Password only when the confirm field matches.
         /// </summary>
         private async Task ChangePassword()
         {
             if (_model == null)
+            {
+                return;
+            }
+
+            if (_model.Password != _model.ConfirmPassword)
             {
                 return;
             }
@@ -700,6 +707,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.User
                 editor.AddComponentParameter(224, "Disabled", _isPeerOrgUser);
                 editor.CloseComponent();
             });
+            if (_hasCustomerProfile)
+            {
+                RenderField(builder, 215, "ma-field", () => EcommerceEmail, TextEditor(EcommerceEmail, value => EcommerceEmail = value));
+            }
             builder.CloseElement();
         }
 
