@@ -62,8 +62,8 @@ namespace TalleRex.Core.WebPortal.Components
 			_lastDataDelegate = Data;
 			_lastTrack = Track;
 
-			// Cancelling the previous load makes its awaits throw OperationCanceledException, so a
-			// stale result cannot overwrite newer data.
+			// Cancelling the previous load marks its token, and results are only stored while the
+			// token is not cancelled, so a stale result cannot overwrite newer data.
 			_cts?.Cancel();
 			_cts?.Dispose();
 			_cts = new CancellationTokenSource();
@@ -73,16 +73,19 @@ namespace TalleRex.Core.WebPortal.Components
 
 			var token = _cts.Token;
 			bool entered = false;
+			SemaphoreSlim sem = null;
 
 			try
 			{
 				// The semaphore is shared by every instance with the same limit, so MaxConcurrency
 				// caps loads across instances, not per instance.
-				var sem = GetSemaphore(MaxConcurrency);
+				sem = GetSemaphore(MaxConcurrency);
 				await sem.WaitAsync(token);
 				entered = true;
 
-				_data = await Data(token);
+				var result = await Data(token);
+				if (!token.IsCancellationRequested)
+					_data = result;
 			}
 			catch (OperationCanceledException)
 			{
@@ -92,7 +95,8 @@ namespace TalleRex.Core.WebPortal.Components
 			{
 				// A failing load leaves no data, so the markup renders nothing instead of stale
 				// content.
-				_data = default;
+				if (!token.IsCancellationRequested)
+					_data = default;
 			}
 			finally
 			{
@@ -100,9 +104,10 @@ namespace TalleRex.Core.WebPortal.Components
 				// not add a slot.
 				if (entered)
 				{
-					GetSemaphore(MaxConcurrency).Release();
+					sem.Release();
 				}
-				_isLoading = false;
+				if (!token.IsCancellationRequested)
+					_isLoading = false;
 				StateHasChanged();
 			}
 		}
