@@ -23,6 +23,7 @@ public class BaseChart<TChartConfig> : ChartComponentBase<TChartConfig> where TC
     /// reference only.
     /// </summary>
     private object _previousData;
+    private bool _isFirstRenderDone;
 
     // Common parameters used by all charts
 
@@ -75,6 +76,7 @@ public class BaseChart<TChartConfig> : ChartComponentBase<TChartConfig> where TC
             // Set only after the first render, so changes before then are not pushed through
             // ChangeData.
             _previousData = Data;
+            _isFirstRenderDone = true;
         }
     }
 
@@ -87,7 +89,7 @@ public class BaseChart<TChartConfig> : ChartComponentBase<TChartConfig> where TC
         await base.OnParametersSetAsync();
 
         // Check if data has changed and update if needed
-        if (_previousData != null && Data != null)
+        if (_isFirstRenderDone && Data != null)
         {
             // Mutating the same collection in place is not detected. A new instance must be
             // passed.
