@@ -9,7 +9,7 @@ namespace TalleRex.Core.WebPortal.Components.Common;
 /// <summary>
 /// Provides auto-disposable and initializable methods for javascript functions
 /// </summary>
-public class CryptoServiceWebWorker
+public class CryptoServiceWebWorker : IAsyncDisposable
 {
     /// <summary>
     /// The runtime is needed to import the crypto module on demand.
@@ -94,6 +94,15 @@ public class CryptoServiceWebWorker
         catch (JSException ex)
         {
             throw new Exception("Decryption error: " + ex.Message, ex);
+        }
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        if (_jsModule != null)
+        {
+            await _jsModule.DisposeAsync();
+            _jsModule = null;
         }
     }
 }
