@@ -59,6 +59,7 @@ public partial class CynedexAsyncContent<TInput, TContent> : CynedexAsyncContent
     async ValueTask IAsyncDisposable.DisposeAsync()
     {
         _isDisposed = true;
+        NetObjectReference?.Dispose();
         if (AsyncContentJsComponent != null)
         {
             await AsyncContentJsComponent.DisposeAsync();
