@@ -19,7 +19,7 @@ namespace TalleRex.Core.WebPortal.Components.DataTable
         private IJSObjectReference? _columnActionJsComponent;
 
         /// <summary>
-        /// Handle through which the script calls OnActionInvoke; released in Dispose, not in
+        /// Handle through which the script calls OnActionInvoke; released in Dispose and in
         /// DisposeAsync.
         /// </summary>
         private DotNetObjectReference<CynedexColumnAction<TInput>>? _netObjectReference;
@@ -102,8 +102,10 @@ namespace TalleRex.Core.WebPortal.Components.DataTable
         /// <inheritdoc />
         async ValueTask IAsyncDisposable.DisposeAsync()
         {
-            // Only the script-side component is disposed here; the .NET reference is released
-            // separately by Dispose.
+            // The .NET reference is released here as well, since Blazor calls only DisposeAsync
+            // when both interfaces are implemented.
+            _netObjectReference?.Dispose();
+
             if (_columnActionJsComponent is not null)
             {
                 await _columnActionJsComponent.DisposeAsync();
