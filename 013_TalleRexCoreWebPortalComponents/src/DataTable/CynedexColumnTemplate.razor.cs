@@ -150,6 +150,8 @@ namespace TalleRex.Core.WebPortal.Components.DataTable
             }
 
             await Js.DisposeAsync();
+
+            _netObjectReference?.Dispose();
         }
 
         /// <inheritdoc />
