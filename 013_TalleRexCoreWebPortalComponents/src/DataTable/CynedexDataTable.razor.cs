@@ -520,6 +520,8 @@ namespace TalleRex.Core.WebPortal.Components.DataTable
             }
 
             await Js.DisposeAsync();
+
+            _netObjectReference?.Dispose();
         }
 
         /// <summary>
