@@ -41,7 +41,7 @@ public partial class CynedexTableActionsPanel<TInput> : ComponentBase
     /// <summary>
     /// Add actions panel to data table.
     /// </summary>
-    private async void AddActionsPanel()
+    private async Task AddActionsPanel()
     {
         if (CynedexDataTable is not null)
             await CynedexDataTable!.AddActionElementAsync(_actionsPanel);
