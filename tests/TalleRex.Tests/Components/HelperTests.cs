@@ -1,4 +1,6 @@
 using System.Globalization;
+using Microsoft.AspNetCore.Components.Rendering;
+using TalleRex.Core.WebPortal.Components.DataTable.Models;
 using TalleRex.Core.WebPortal.Components.FilesUpload;
 using TalleRex.Core.WebPortal.Components.FormControls.Button;
 using TalleRex.Core.WebPortal.Components.Helpers;
@@ -40,6 +42,18 @@ public class HelperTests
 	}
 
 	[Fact]
+	public void ConvertToString_EncodesTextAndAttributeValues()
+	{
+		var builder = new RenderTreeBuilder();
+		builder.OpenElement(0, "span");
+		builder.AddAttribute(1, "title", "O'Brien");
+		builder.AddContent(2, "Fish & Chips");
+		builder.CloseElement();
+
+		Assert.Equal("<span title='O&#39;Brien'>Fish &amp; Chips</span>", builder.ConvertToString().Content);
+	}
+
+	[Fact]
 	public void FormatFileSize_UsesLargestUnitUpToGigabytes()
 	{
 		var culture = CultureInfo.CurrentCulture;
@@ -53,5 +67,16 @@ public class HelperTests
 		{
 			CultureInfo.CurrentCulture = culture;
 		}
+	}
+
+	private sealed class PlainModel { public string Name { get; set; } = ""; }
+
+	[Fact]
+	public void EditorDisplayName_OfAModelWithoutResources_IsThePropertyName()
+	{
+		var model = new PlainModel();
+		System.Linq.Expressions.Expression<Func<string>> @for = () => model.Name;
+
+		Assert.Equal("Name", TalleRex.Core.WebPortal.Components.FormGroups.EditorHelper.GetDisplayName(@for));
 	}
 }

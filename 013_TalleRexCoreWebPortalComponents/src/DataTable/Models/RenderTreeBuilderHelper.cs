@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components;
 using System;
 using System.Linq;
+using System.Net;
 using System.Text;
 
 namespace TalleRex.Core.WebPortal.Components.DataTable.Models;
@@ -76,9 +77,9 @@ public static class RenderTreeBuilderHelper
                             while (frame.FrameType == RenderTreeFrameType.Attribute)
                             {
                                 frameAttributesCount++;
-                                // Values are wrapped in single quotes without escaping, so a value
-                                // containing a quote ends the attribute early.
-                                result.Append($" {frame.AttributeName}='{frame.AttributeValue}'");
+                                // Values are wrapped in single quotes and HTML-encoded, so a value
+                                // containing a quote cannot end the attribute early.
+                                result.Append($" {frame.AttributeName}='{WebUtility.HtmlEncode(frame.AttributeValue?.ToString())}'");
                                 if (++nextPos > endPos)
                                 {
                                     break;
@@ -95,7 +96,7 @@ public static class RenderTreeBuilderHelper
                     }
                     break;
                 case RenderTreeFrameType.Text:
-                    result.Append(frame.TextContent);
+                    result.Append(WebUtility.HtmlEncode(frame.TextContent));
                     ++nextPos;
                     break;
                 case RenderTreeFrameType.Markup:
