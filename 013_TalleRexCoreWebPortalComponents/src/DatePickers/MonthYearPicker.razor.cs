@@ -42,7 +42,14 @@ public partial class MonthYearPicker : ComponentBase, IAsyncDisposable
             }
             if(firstRender)
             {
-                _menuClickOutside = await CommonJs.InitMenuClickOutside(_btn, true);
+                IJSObjectReference menuClickOutside = await CommonJs.InitMenuClickOutside(_btn, true);
+                if (_isDisposed && menuClickOutside != null)
+                {
+                    await menuClickOutside.InvokeVoidAsync("dispose");
+                    await menuClickOutside.DisposeAsync();
+                    return;
+                }
+                _menuClickOutside = menuClickOutside;
             }
         }
         catch(ObjectDisposedException)
