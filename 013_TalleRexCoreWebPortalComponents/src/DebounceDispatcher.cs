@@ -26,11 +26,12 @@ public class DebounceDispatcher
             // action remains scheduled.
             timer?.Dispose();
             timer = null;
-            timer = new Timer(_ =>
+            Timer self = null;
+            timer = self = new Timer(_ =>
             {
                 lock (_lock)
                 {
-                    if (timer == null) return;
+                    if (timer == null || timer != self) return;
                     timer?.Dispose();
                     timer = null;
                     // The action runs while the lock is held, so new calls wait until it returns.
