@@ -54,7 +54,7 @@ public class FilesUpload : ComponentBase
     [Parameter]
     public AuthAccessType? Access { get; set; }
 
-    private bool _isAuthorized = true;
+    private bool _isAuthorized;
 
     [CascadingParameter] public IAuthorizeControl? AuthorizeControl { get; set; }
 
@@ -224,7 +224,7 @@ public class FilesUpload : ComponentBase
     {
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", "panel " + GetLoadingClass());
-        builder.AddAttribute(2, "aria-busy", IsLoading);
+        builder.AddAttribute(2, "aria-busy", IsLoading ? "true" : "false");
         builder.AddAttribute(3, CssScope);
 
         builder.OpenElement(4, "div");
