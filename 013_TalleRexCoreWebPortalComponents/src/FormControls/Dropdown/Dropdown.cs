@@ -18,6 +18,7 @@ public class Dropdown<TKey> : ComponentBase, IAsyncDisposable
 {
     private ElementReference _dropdownMenuRef;
     private Microsoft.JSInterop.IJSObjectReference _autoFlipHandle;
+    private bool _autoFlipInstalled;
 
     /// <inheritdoc />
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
@@ -198,8 +199,9 @@ public class Dropdown<TKey> : ComponentBase, IAsyncDisposable
     {
         // The auto-flip handler is installed once, and only when the menu element was rendered,
         // since the reference is captured only while Visible.
-        if (firstRender && Visible && _autoFlipHandle == null)
+        if (Visible && !_autoFlipInstalled)
         {
+            _autoFlipInstalled = true;
             _autoFlipHandle = await CommonJs.InstallBootstrapDropdownAutoFlip(_dropdownMenuRef);
         }
 
@@ -218,6 +220,8 @@ public class Dropdown<TKey> : ComponentBase, IAsyncDisposable
                 await SelectedKeyChanged.InvokeAsync(firstItem.Key);
                 if (OnItemSelected.HasDelegate)
                     await OnItemSelected.InvokeAsync(firstItem);
+                if (!Equals(firstItem.Key, default(TKey)))
+                    StateHasChanged();
             }
         }
     }
