@@ -61,14 +61,15 @@ public partial class DropdownEnum<TEnum> where TEnum : struct, Enum
     private DropdownItem<TEnum?>[] GetItems()
     {
         // The optional default entry has a null key and comes first before sorting; an enum member
-        // is dropped when Exclude has its flag, so a zero-valued member is always excluded once
-        // Exclude is set, since HasFlag of zero is true.
+        // is dropped when Exclude has its flag (for a [Flags] enum) or equals it (otherwise), so for
+        // a flags enum a zero-valued member is always excluded once Exclude is set, since HasFlag of
+        // zero is true.
         var items = (string.IsNullOrEmpty(DefaultLabel) ? Array.Empty<DropdownItem<TEnum?>>() : new[]
             {
                 new DropdownItem<TEnum?>(null, DefaultLabel)
             })
             .Union(Enum.GetValues(typeof(TEnum)).Cast<TEnum>().Where(x => (
-                    (Exclude == null || !Exclude.Value.HasFlag(x))
+                    (Exclude == null || !(typeof(TEnum).IsDefined(typeof(FlagsAttribute), false) ? Exclude.Value.HasFlag(x) : Exclude.Value.Equals(x)))
                     &&
                     (ExcludeArray == null || !ExcludeArray.Contains(x))
                     )
