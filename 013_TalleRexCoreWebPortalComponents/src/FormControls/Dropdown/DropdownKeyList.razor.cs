@@ -35,6 +35,14 @@ public class DropdownKeyList<TItem, TValue> : DropdownList<TItem>
         base.OnInitialized();
     }
 
+    protected override void OnParametersSet()
+    {
+        // Re-match the selected item whenever the key or the data source arrives or changes.
+        if (this.KeyField != null && this.SelectedKey != null && DataSource != null)
+            this.SelectedItem = DataSource.FirstOrDefault(x => this.KeyField(x)!.Equals(this.SelectedKey));
+        base.OnParametersSet();
+    }
+
     protected override async Task OnItemSelected(TItem item)
     {
         // The base call sets SelectedItem and closes the menu before the key is raised, so
