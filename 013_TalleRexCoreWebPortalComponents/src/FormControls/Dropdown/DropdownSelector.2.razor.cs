@@ -438,7 +438,7 @@ public class DropdownSelector<TValue> : EditorComponentBase, IAsyncDisposable
         builder.AddAttribute(174, ScopeAttribute);
 
         // The custom option is offered only for a non-blank term that isn't already selected.
-        if (AllowCustomValues && !string.IsNullOrWhiteSpace(SearchTerm) && !IsSelected((TValue)(object)SearchTerm))
+        if (AllowCustomValues && typeof(TValue) == typeof(string) && !string.IsNullOrWhiteSpace(SearchTerm) && !IsSelected((TValue)(object)SearchTerm))
             RenderCustomValueOption(builder);
 
         if (AllItems.Count == 0)
@@ -798,7 +798,10 @@ public class DropdownSelector<TValue> : EditorComponentBase, IAsyncDisposable
         if (typeof(TValue) == typeof(string))
         {
             var value = (TValue)(object)customValue;
-            await ProcessSelection(value);
+            if (Multiple)
+                await ProcessMultiSelection(value);
+            else
+                await ProcessSelection(value);
             // The custom-value callback fires after the value has been selected or staged.
             await OnCustomValueAdded.InvokeAsync(value);
         }
