@@ -442,6 +442,18 @@ public partial class ImageUpload : ComponentBase, IAsyncDisposable
     /// <inheritdoc />
     public async ValueTask DisposeAsync()
     {
+        if (_showWebcamModal)
+        {
+            try
+            {
+                await Js.InnerInvokeVoidAsync("stopWebcam", _webcamVideoId);
+            }
+            catch
+            {
+                // Best-effort cleanup; the component is going away regardless.
+            }
+        }
+
         await Js.DisposeAsync();
     }
 
