@@ -61,12 +61,13 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.MaskedInput
         #region Disposal
 
         /// <summary>
-        /// JS module disposal and the .NET reference release are split across the two dispose
-        /// interfaces; both must run to release everything.
+        /// JS module disposal and the .NET reference release both happen in DisposeAsync, since
+        /// only the async dispose runs when both interfaces are implemented.
         /// </summary>
         public async ValueTask DisposeAsync()
         {
             await Js.DisposeAsync();
+            _dotNetObjectReference?.Dispose();
         }
         
         public void Dispose()
