@@ -273,9 +273,13 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
         }
 
         /// <summary>
-        /// Only releases the script module; the callback reference is released in Dispose.
+        /// Releases the callback reference as Dispose does, then the script module.
         /// </summary>
-        ValueTask IAsyncDisposable.DisposeAsync() => Js.DisposeAsync();
+        ValueTask IAsyncDisposable.DisposeAsync()
+        {
+            ((IDisposable)this).Dispose();
+            return Js.DisposeAsync();
+        }
 
         void IDisposable.Dispose()
         {
