@@ -233,19 +233,10 @@ public partial class NumberInput<T> : InputComponentBase<T>
         // If result not changed then old value was lost.
         // At the this reason set results as last Value.
         // https://github.com/dotnet/aspnetcore/blob/v8.0.3/src/Components/Components/src/BindConverter.cs#L655
-        if (!BindConverter.TryConvertTo(value, CultureInfo.InvariantCulture, out T? parsedValue))
-        {
-            // 1. => 1.0
-            // 1.  => 1.0
-            var formattedValue = value!.Replace(",", ".");
-            // Replacing the comma lets "1,5" parse as 1.5 under the invariant culture; if that
-            // also fails the old Value is kept.
-            result = BindConverter.TryConvertTo(formattedValue, CultureInfo.InvariantCulture, out T? formattedParsedValue) ? formattedParsedValue : Value;
-        }
-        else
-        {
-            result = parsedValue;
-        }
+        // 1. => 1.0
+        // Replacing the comma lets "1,5" parse as 1.5 under the invariant culture; if that
+        // fails the old Value is kept.
+        result = BindConverter.TryConvertTo(value!.Replace(",", "."), CultureInfo.InvariantCulture, out T? parsedValue) ? parsedValue : Value;
 
         return true;
     }

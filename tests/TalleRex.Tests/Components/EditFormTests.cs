@@ -34,4 +34,15 @@ public class EditFormTests : BunitContext
 		Assert.Equal(0, submitted);
 		Assert.Contains("Name", cut.Find(".validation-message").TextContent);
 	}
+
+	[Fact]
+	public void NumberInput_ReadsACommaAsTheDecimalPoint()
+	{
+		decimal value = 0;
+		var cut = Render<NumberInput<decimal>>(p => p.Add(x => x.ValueChanged, (decimal v) => value = v));
+
+		cut.Find("input").Change("1,5");
+
+		Assert.Equal(1.5m, value);
+	}
 }
