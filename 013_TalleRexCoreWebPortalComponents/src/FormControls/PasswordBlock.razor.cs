@@ -180,12 +180,39 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
             // it.
             _show1 = true;
             _show2 = true;
-            // Writes the backing fields directly, so no validation runs and the Value parameter is
-            // left as it was.
+            // Writes the backing fields directly, then validates and publishes like a typed entry.
+            var oldVal = Value;
             _value1 = password;
             _value2 = password;
-            
-            await ValueChanged.InvokeAsync(password);
+            var valid = await ValidatePair();
+
+            if (_value1 != password || _value2 != password)
+            {
+                return;
+            }
+
+            var val = valid ? password : string.Empty;
+            if (oldVal != val)
+            {
+                Value = val;
+                await ValueChanged.InvokeAsync(val);
+            }
+        }
+
+        /// <summary>
+        /// Validates the pair; a failing checker leaves it unconfirmed, as for a typed entry.
+        /// </summary>
+        private async Task<bool> ValidatePair()
+        {
+            try
+            {
+                await Validate();
+                return _validationResult.Result;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -213,14 +240,22 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
         /// <param name="oldVal"></param>
         private async void OnValueChangedInternal(string oldVal)
         {
-            // Async void: the setter that calls this does not wait, so a slow IsCompromised check
-            // can finish after a later keystroke's check and overwrite its result.
-            await Validate();
+            // Async void: the setter that calls this does not wait, so a check that finishes after
+            // the text has changed again is dropped in favour of the newer one.
+            var val1 = _value1;
+            var val2 = _value2;
+            var valid = await ValidatePair();
+
+            if (val1 != _value1 || val2 != _value2)
+            {
+                return;
+            }
+
             UpdateValidationMessages();
 
             // Only a fully valid pair is published; anything else publishes an empty string, so
             // the parent never sees a partial password.
-            var val = _validationResult.Result ? _value2 : string.Empty;
+            var val = valid ? _value2 : string.Empty;
 
             // Skips the callback while the published value stays the same, for example empty on
             // every keystroke until both fields are valid.
@@ -293,6 +328,12 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
             // Always added, so Result is false while the two entries differ, even when every other
             // rule passes.
             result.Items.Add(ValidationType.BothIdentical, val1 == val2);
+            // The entries changed while this check ran; the newer validation sets the result.
+            if (val1 != _value1 || val2 != _value2)
+            {
+                return;
+            }
+
             // Replaced as a whole, so rules whose parameter has since been cleared drop out of the
             // next result.
             _validationResult = result;
