@@ -1,6 +1,8 @@
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Components.FormControls;
+using TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxList;
+using ProgressBar = TalleRex.Core.WebPortal.Components.FormControls.ProgressBar.ProgressBar;
 
 namespace TalleRex.Tests.Components;
 
@@ -55,5 +57,34 @@ public class PagerTests : BunitContext
 			.Add(x => x.RecordsCount, 7));
 
 		Assert.Empty(cut.FindAll(".pager-navigation button"));
+	}
+
+	[Fact]
+	public void ProgressBar_WithEqualMinAndMax_RendersAnEmptyBar()
+	{
+		var cut = Render<ProgressBar>(p => p
+			.Add(x => x.ValueMin, 5L)
+			.Add(x => x.ValueMax, 5L)
+			.Add(x => x.ValueNow, 5L)
+			.Add(x => x.ProgressBarVisible, true));
+
+		Assert.Equal("width: 0%; overflow: initial;", cut.Find(".progress-bar").GetAttribute("style"));
+	}
+
+	public enum Shade { Light, Dark }
+
+	[Flags]
+	public enum Rights { None = 0, Read = 1, Write = 2 }
+
+	[Fact]
+	public void CheckBoxEnum_ListsZeroMemberOfPlainEnum_ButNotTheEmptyFlag()
+	{
+		var list = Render<CheckBoxEnum<Shade>>(p => p
+			.Add(x => x.IsFlags, false)
+			.Add(x => x.Values, Array.Empty<Shade>()));
+		Assert.Equal(2, list.FindAll("input[type=checkbox]").Count);
+
+		var flags = Render<CheckBoxEnum<Rights>>(p => p.Add(x => x.Value, Rights.Read));
+		Assert.Equal(2, flags.FindAll("input[type=checkbox]").Count);
 	}
 }

@@ -18,14 +18,13 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.ProgressBar
 
         /// <summary>
         /// Position of ValueNow between ValueMin and ValueMax as a whole percent. Example: min 0,
-        /// max 200, now 50 gives 25. Only ValueMax of zero is guarded; ValueMax equal to a nonzero
-        /// ValueMin divides by zero in float and yields infinity or NaN before conversion.
+        /// max 200, now 50 gives 25. ValueMax of zero, or ValueMax equal to ValueMin, gives 0.
         /// </summary>
         private int Percent
         {
             get
             {
-                if (ValueMax != 0)
+                if (ValueMax != 0 && ValueMax != ValueMin)
                     return Convert.ToInt32(((float)ValueNow - (float)ValueMin) / (ValueMax - ValueMin) * 100f);
                 else
                     return 0;
