@@ -35,7 +35,7 @@ public class ProgressBarCircle : ComponentBase
 	/// The hidden share of the ring: with radius 20 the circumference is about 125.66, so 25
 	/// percent used hides 75 percent, about 94.25px.
 	/// </summary>
-	private string StrokeDashOffset => $"{(100 - Progress) / 100 * Circumference}px";
+	private string StrokeDashOffset => $"{((100 - Progress) / 100 * Circumference).ToString(CultureInfo.InvariantCulture)}px";
 	#endregion
 	#region Mark-Up
 	protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -71,7 +71,7 @@ public class ProgressBarCircle : ComponentBase
 			builder.AddAttribute(18, "stroke-linecap", "round");
 			builder.AddAttribute(19, "stroke-dashoffset", isFull ? "0px" : StrokeDashOffset);
 			builder.AddAttribute(20, "fill", "transparent");
-			builder.AddAttribute(21, "stroke-dasharray", (object)Circumference);
+			builder.AddAttribute(21, "stroke-dasharray", Circumference.ToString(CultureInfo.InvariantCulture));
 			builder.AddAttribute(22, "b-3stcklcsr5");
 			builder.CloseElement();
 			builder.CloseElement();
