@@ -137,6 +137,7 @@ public class Select2Base<TItem, TValue> : EditorComponentBase, IAsyncDisposable,
 			// Assigning the same values in any order leaves the state alone; only a change in
 			// length or membership sets the re-init flag, so repeated parameter passes do not
 			// rebuild the options.
+			value ??= [];
 			if (_selectedValues.Length != value.Length || _selectedValues.Any(o => !value.Contains(o)))
 			{
 				_selectedValues = value;
@@ -582,8 +583,13 @@ public class Select2Base<TItem, TValue> : EditorComponentBase, IAsyncDisposable,
 		_jsComponent = null;
 		if (component != null)
 		{
-			await component.InvokeVoidAsync("destroy");
-			await component.DisposeAsync();
+			try
+			{
+				await component.InvokeVoidAsync("destroy");
+				await component.DisposeAsync();
+			}
+			catch (JSDisconnectedException) { }
+			catch (ObjectDisposedException) { }
 		}
 
 		var flipHandle = _autoFlipHandle;
