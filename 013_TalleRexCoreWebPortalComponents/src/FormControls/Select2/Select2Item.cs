@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 using System.Text.Encodings.Web;
 
 namespace TalleRex.Core.WebPortal.Components.FormControls.Select2;
@@ -53,7 +54,7 @@ public class Select2Item : Select2ItemBase
 
         // Everything else goes through IConvertible; a Value that does not parse as T throws
         // FormatException.
-        return (T)Convert.ChangeType(Value, typeof(T))!;
+        return (T)Convert.ChangeType(Value, typeof(T), CultureInfo.InvariantCulture)!;
     }
 
     /// <summary>
