@@ -37,7 +37,8 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
             {
                 builder.OpenComponent<Spinner>(0);
                 builder.AddComponentParameter(1, "Class", Class);
-                builder.AddComponentParameter(2, "IconClass", IconClass);
+                if (IconClass != null)
+                    builder.AddComponentParameter(2, "IconClass", IconClass);
                 builder.AddComponentParameter(3, "DisplayLabel", DisplayLabel);
                 builder.AddComponentParameter(4, "CustomLabel", CustomLabel);
                 builder.CloseComponent();
