@@ -72,9 +72,15 @@ public partial class AsyncTooltip<TData> : ComponentBase, IAsyncDisposable
             return;
 
         IsFetchingData = true;
-        // If FetchData throws, IsFetchingData stays true and later calls return early.
-        _data = await FetchData();
-        IsFetchingData = false;
+        // IsFetchingData is reset even if FetchData throws, so later calls can fetch again.
+        try
+        {
+            _data = await FetchData();
+        }
+        finally
+        {
+            IsFetchingData = false;
+        }
     }
 
     // --- Disposal ---
