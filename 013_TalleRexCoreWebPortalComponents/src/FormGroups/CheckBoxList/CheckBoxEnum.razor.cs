@@ -109,9 +109,9 @@ namespace TalleRex.Core.WebPortal.Components.FormGroups.CheckBoxList
         private CheckBoxListItem<T>[] GetItems() =>
             [.. Enum.GetValues(typeof(T)).Cast<T>()
                 .Where(x => {
-                    // Exclude drops every member whose bits it fully contains, and ExcludeArray
-                    // drops exact matches.
-                    return (Exclude == null || !Exclude.HasFlag(x)) &&
+                    // Exclude drops every member whose bits it fully contains (in flags mode always
+                    // the zero member, which is no flag), and ExcludeArray drops exact matches.
+                    return (Exclude == null || (!IsFlags && Exclude.Equals(default(T))) || !Exclude.HasFlag(x)) &&
                            (ExcludeArray == null || !ExcludeArray.Contains(x));
                 })
                 .Select(item => new CheckBoxListItem<T>
