@@ -32,7 +32,14 @@ namespace TalleRex.Core.WebPortal.Components.FormGroups
             // only properties declared on a resource-backed type get a translated label; otherwise
             // the property name is shown.
             var resourceManager = new ResourceManager(resourceType.FullName, resourceType.Assembly);
-            return resourceManager.GetString(propertyName) ?? propertyName; // return the resource or property name if null
+            try
+            {
+                return resourceManager.GetString(propertyName) ?? propertyName; // return the resource or property name if null
+            }
+            catch (MissingManifestResourceException)
+            {
+                return propertyName;
+            }
         }
     }
 }
