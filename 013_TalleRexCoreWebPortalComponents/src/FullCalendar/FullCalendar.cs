@@ -102,15 +102,27 @@ public partial class FullCalendar : IDisposable, IAsyncDisposable
     {
         _disposed = true;
 
-        if (_jsObject != null)
+        try
         {
-            await _jsObject.InvokeVoidAsync("destroy");
-            await _jsObject.DisposeAsync();
+            if (_jsObject != null)
+            {
+                await _jsObject.InvokeVoidAsync("destroy");
+                await _jsObject.DisposeAsync();
+            }
+        }
+        catch (JSDisconnectedException)
+        {
         }
 
         // The inner JS helper is disposed before the object reference, and Dispose then finishes
         // the synchronous part.
-        await JS.DisposeAsync();
+        try
+        {
+            await JS.DisposeAsync();
+        }
+        catch (JSDisconnectedException)
+        {
+        }
         Dispose();
     }
 }
