@@ -405,12 +405,12 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 
 			foreach (var member in _members)
 			{
-				if (member.Expression is not null)
+				if (member.Expression is not null && (!member.Expression.Type.IsValueType || Nullable.GetUnderlyingType(member.Expression.Type) is not null))
 				{
 					// Each member's target is tested against null, and the result nests around the
 					// previous expression. A null target therefore yields default(TResult) instead
 					// of throwing.
-					newExpression = Expression.Condition(Expression.Equal(member.Expression, Expression.Constant(null)),
+					newExpression = Expression.Condition(Expression.Equal(member.Expression, Expression.Constant(null, member.Expression.Type)),
 						Expression.Default(node.Body.Type),
 						newExpression ?? node.Body);
 				}
@@ -440,6 +440,7 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 		#region Private Fields
 		private readonly IJSRuntime _js;
 		private readonly string? text;
+		private readonly bool modal;
 		private bool _isDisposed;
 
 		#endregion
@@ -461,6 +462,7 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 		{
 			_js = js;
 			this.text = text;
+			this.modal = modal;
 
 			if (js is IDisposingEvent disposingEvent)
 			{
@@ -504,7 +506,7 @@ namespace TalleRex.Core.WebPortal.Components.Helpers
 			// Captured here and passed to the client, which auto-hides after three minutes (180000
 			// ms) in case DisposeAsync is never called.
 			var trace = Environment.StackTrace;
-			await _js.InvokeVoidAsync("showSpinner", Id, false,
+			await _js.InvokeVoidAsync("showSpinner", Id, modal,
 				text ?? new ResourceManager(baseName: typeof(GlobalSpinner).FullName!,
 						assembly: typeof(JsHelper).Assembly)
 					.GetString("Loading"));
