@@ -204,7 +204,7 @@ namespace TalleRex.Core.WebPortal.Components.HtmlSanitizers
         {
             // Comments are kept with their text passed through the inner sanitizer; this alone
             // does not set IsRemoved.
-            e.Comment.Data = _sanitizer.Sanitize(e.Comment.Data);
+            e.Comment.Data = _sanitizer.Sanitize(e.Comment.Data).Replace("--", "&#45;&#45;");
 
             // Cancelling keeps the comment node in the output.
             e.Cancel = true;
