@@ -129,15 +129,14 @@ namespace TalleRex.Core.WebPortal.Components.LocationViewer
             }
             catch (JSException ex)
             {
-                // Cleared before the retry path so the re-entrant InvokeInitAsync inside
-                // HandleInitError is not blocked; the finally below runs only after that whole
-                // retry chain returns.
-                _initInProgress = false;
+                // The guard stays set through the retry path, so renders during the backoff delay
+                // do not start a parallel init; it is cleared on success or on a final error.
                 await HandleInitError(ex.Message, isFatal: false).ConfigureAwait(true);
             }
-            finally
+            catch (Exception)
             {
                 _initInProgress = false;
+                throw;
             }
         }
 
@@ -206,6 +205,7 @@ namespace TalleRex.Core.WebPortal.Components.LocationViewer
             if (_isDisposed || _isReady) return Task.CompletedTask;
 
             _isReady = true;
+            _initInProgress = false;
             _attemptCount = 0;
             return InvokeAsync(StateHasChanged);
         }
@@ -232,6 +232,7 @@ namespace TalleRex.Core.WebPortal.Components.LocationViewer
             if (isFatal || _attemptCount >= MaxInitAttempts)
             {
                 _hasInitError = true;
+                _initInProgress = false;
                 // The broken map instance is torn down before the error view replaces the map
                 // element.
                 await SafeDisposeMapAsync().ConfigureAwait(true);
@@ -263,6 +264,7 @@ namespace TalleRex.Core.WebPortal.Components.LocationViewer
             _hasInitError = false;
             _initErrorMessage = null;
             _isReady = false;
+            _initInProgress = false;
             _attemptCount = 0;
             await InvokeAsync(StateHasChanged);
         }
@@ -295,6 +297,10 @@ namespace TalleRex.Core.WebPortal.Components.LocationViewer
             catch (ObjectDisposedException)
             {
                 // This can happen if multiple components are using the same JS object and one of them is disposed, causing the JS object to be disposed.
+            }
+            catch (JSException)
+            {
+                // JS-side dispose can throw on an uninitialized map.
             }
 
             // Runs even when disposeMap threw one of the caught exceptions, so the JS module and
