@@ -81,7 +81,26 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                     var task = Row.Parent.GetAsyncArea(index.Value)?.GetTask<TResult>();
                     if (task != null)
                     {
-                        _data = await task;
+                        var reuseToken = _cancellationTokenSource.Token;
+                        TResult result;
+                        try
+                        {
+                            result = await task;
+                        }
+                        catch (OperationCanceledException)
+                        {
+                            return;
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.Error.WriteLine(ex);
+                            return;
+                        }
+                        if (reuseToken.IsCancellationRequested)
+                        {
+                            return;
+                        }
+                        _data = result;
                         _initialized = true;
                         if (HideWhenAll != null)
                         {
@@ -140,7 +159,11 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                     // Stored before awaiting so areas reusing this index can await the same
                     // in-flight task.
                     _task = task;
-                    _data = await task;
+                    var result = await task;
+                    if (!cancellationToken.IsCancellationRequested)
+                    {
+                        _data = result;
+                    }
 #pragma warning restore S4462
                 }
                 // A Reset or Dispose during the load cancels this token; the stale result is then
