@@ -159,6 +159,11 @@ public partial class Tabs<T> : ComponentBase, IAsyncDisposable
                     // Passing false and the object reference lets JS call OnClickOutside; both
                     // references are released in DisposeAsync.
                     _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_mobileMenuRef, false, _dotNetRef);
+                    // Disposal may have run while the interop call was pending.
+                    if (_isDisposed)
+                    {
+                        await DisposeAsync();
+                    }
                 }
                 catch (ObjectDisposedException)
                 {
