@@ -94,6 +94,15 @@ public partial class CustomDateDropdown<T> : Microsoft.AspNetCore.Components.Com
             if (firstRender)
             {
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnMenu);
+
+                // DisposeAsync may have run while the setup call was pending, so the handler is
+                // released here.
+                if (_isDisposed && _menuClickOutside != null)
+                {
+                    await _menuClickOutside.InvokeVoidAsync("dispose");
+                    await _menuClickOutside.DisposeAsync();
+                    _menuClickOutside = null;
+                }
             }
         }
         catch (System.ObjectDisposedException)
