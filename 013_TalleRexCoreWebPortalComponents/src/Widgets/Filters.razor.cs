@@ -67,6 +67,12 @@ public partial class Filters : Microsoft.AspNetCore.Components.ComponentBase, IA
             if (firstRender)
             {
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnMenu);
+
+                // Disposal may have run while the setup call was pending; release the handler now.
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
         }
         catch (System.ObjectDisposedException)
