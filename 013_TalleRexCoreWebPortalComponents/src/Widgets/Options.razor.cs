@@ -72,6 +72,13 @@ public partial class Options : Microsoft.AspNetCore.Components.ComponentBase, IA
             if (firstRender)
             {
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnMenu);
+
+                if (_isDisposed && _menuClickOutside != null)
+                {
+                    await _menuClickOutside.InvokeVoidAsync("dispose");
+                    await _menuClickOutside.DisposeAsync();
+                    _menuClickOutside = null;
+                }
             }
         }
         catch (ObjectDisposedException)
