@@ -64,7 +64,7 @@ public class WeekDiagram : ComponentBase
 
                 dayBuilder.OpenElement(8, "div");
                 dayBuilder.AddAttribute(9, "class", "diagram-day__value");
-                dayBuilder.AddAttribute(10, "style", "height: " + $"{height}%");
+                dayBuilder.AddAttribute(10, "style", "height: " + $"{height.ToString(System.Globalization.CultureInfo.InvariantCulture)}%");
                 dayBuilder.CloseElement();
 
                 dayBuilder.OpenElement(11, "span");
