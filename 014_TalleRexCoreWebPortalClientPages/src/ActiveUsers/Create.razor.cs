@@ -239,7 +239,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                     await DoSubmit();
                 }
 
-                if (_editFormRef.OnInvalidSubmit.HasDelegate)
+                if (!validationSucceeded && _editFormRef.OnInvalidSubmit.HasDelegate)
                 {
                     await _editFormRef.OnInvalidSubmit.InvokeAsync(editContext);
                 }
