@@ -64,7 +64,7 @@ public partial class SectionMicrosoft365Groups : ComponentBase
         // Model is rebuilt from the loaded groups, so identities that match no loaded group are
         // dropped from Model but stay in the dropdown selection.
         if (_microsoft365Groups is not null)
-            Model = [.. _microsoft365Groups.Where(g => selectedIdentities.Contains(g.MailNickname))];
+            Model = [.. _microsoft365Groups.Where(g => selectedIdentities.Contains(g.MailNickname ?? string.Empty))];
 
         await ModelChanged.InvokeAsync(Model);
     }
