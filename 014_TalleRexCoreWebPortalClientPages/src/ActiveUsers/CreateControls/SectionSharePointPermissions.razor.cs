@@ -57,10 +57,7 @@ public class SectionSharePointPermissions : ComponentBase
     {
         _siteCollections = await SiteCollectionProxy.GetAllSiteCollections(OrgItemId);
         _siteCollectionsItems = _siteCollections.Select(x =>
-            new DropdownSelectorItem<string>(x.Url ?? "", x.Url ?? "")).Union([
-            new DropdownSelectorItem<string>("id",
-                "long/long/long/long/long/long/long/long/long/longsitecollectionurlexample")
-        ]).ToArray();
+            new DropdownSelectorItem<string>(x.Url ?? "", x.Url ?? "")).ToArray();
         
         await base.OnInitializedAsync();
     }
@@ -76,6 +73,7 @@ public class SectionSharePointPermissions : ComponentBase
         _documentLibraries = null;
         _documentLibrariesItems = null;
         _documentLibraryId = null;
+        _documentLibrariesLoading = false;
         _siteCollectionUrl = siteCollectionUrl;
         StateHasChanged();
         var selectedSite = _siteCollections.FirstOrDefault(i => i.Url == siteCollectionUrl);
@@ -88,13 +86,21 @@ public class SectionSharePointPermissions : ComponentBase
         _documentLibrariesLoading = true;
         try
         {
-            _documentLibraries = await SiteCollectionProxy.GetSiteDocumentsLibraries(OrgItemId, selectedSite.Url, selectedSite.Title);
+            var libraries = await SiteCollectionProxy.GetSiteDocumentsLibraries(OrgItemId, selectedSite.Url, selectedSite.Title);
+            if (_siteCollectionUrl != siteCollectionUrl)
+            {
+                return;
+            }
+            _documentLibraries = libraries;
             _documentLibrariesItems = _documentLibraries.Select(x =>
                 new DropdownSelectorItem<string>(x.Id.ToString("D"), x.Name ?? "")).ToArray();
         }
         finally
         {
-            _documentLibrariesLoading = false;
+            if (_siteCollectionUrl == siteCollectionUrl)
+            {
+                _documentLibrariesLoading = false;
+            }
         }
     }
 
@@ -227,9 +233,15 @@ public class SectionSharePointPermissions : ComponentBase
         builder.AddComponentParameter(33, "Class", "styled-as-input w-100 selector");
         builder.CloseComponent();
 
-        // The library dropdown appears once a collection URL is set. Its items are null while
-        // loading or when the URL matched no collection.
-        if (_siteCollectionUrl != null)
+        // A spinner shows while libraries load; otherwise the library dropdown appears once a
+        // collection URL is set. Its items are null when the URL matched no collection.
+        if (_documentLibrariesLoading)
+        {
+            builder.OpenComponent<Spinner>(41);
+            builder.AddComponentParameter(42, "Class", "mt-3");
+            builder.CloseComponent();
+        }
+        else if (_siteCollectionUrl != null)
         {
             builder.OpenComponent<DropdownSelector<string>>(34);
             builder.AddComponentParameter(35, "Class", "styled-as-input w-100 selector");
@@ -239,12 +251,6 @@ public class SectionSharePointPermissions : ComponentBase
             builder.AddComponentParameter(39, "SelectedValue", _documentLibraryId);
             builder.AddComponentParameter(40, "SelectedValueChanged",
                 EventCallback.Factory.Create<string>(this, value => { _documentLibraryId = value; }));
-            builder.CloseComponent();
-        }
-        else if (_documentLibrariesLoading)
-        {
-            builder.OpenComponent<Spinner>(41);
-            builder.AddComponentParameter(42, "Class", "mt-3");
             builder.CloseComponent();
         }
 
