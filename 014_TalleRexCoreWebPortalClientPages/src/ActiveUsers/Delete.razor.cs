@@ -426,6 +426,9 @@ public partial class Delete
 
     private void PopulateForwardingLists()
     {
+        Model.Forwards.Clear();
+        Model.ForwardsOnline.Clear();
+
         if (Model.EmailForwardingEnabled)
         {
             if (EmailAddresses != null)
