@@ -419,6 +419,7 @@ public class BotSettings : ComponentBase
                 OrgItemId = OrgItemId,
                 StartDate = StartDate,
                 EndDate = EndDate,
+                SearchQuery = SearchQuery
             });
             // MMMdd-yyyy gives the month abbreviation, a two-digit day and a four-digit year. The
             // month name follows the current culture, so the file name changes with the UI
@@ -440,9 +441,16 @@ public class BotSettings : ComponentBase
     /// </summary>
     private async void OnDetailsClick(int orgItemId, int id)
     {
-        _details = await BotProxy.GetBotHistoryDetails(orgItemId, id);
-        StateHasChanged();
-        await _modalDialog.OpenDialog();
+        try
+        {
+            _details = await BotProxy.GetBotHistoryDetails(orgItemId, id);
+            StateHasChanged();
+            await _modalDialog.OpenDialog();
+        }
+        catch (Exception ex)
+        {
+            await JsHelper.ToastError(JS, ex.Message);
+        }
     }
     /// <summary>
     /// The owner lookup runs first, then the settings, one after the other. Until _userId is
