@@ -203,12 +203,12 @@ public partial class Index
                 
                 // -1 means no allocation limit, so _maxSize keeps its default. Otherwise the free
                 // pool is divided by 1024, rounded to 2 places, and the folder's own current limit
-                // is subtracted. For example, allocated 20480 and used 10240 give 10.00, and with
-                // LimitSize 5 the result is 5.
+                // is added back. For example, allocated 20480 and used 10240 give 10.00, and with
+                // LimitSize 5 the result is 15.
                 if (organizationStatistics.AllocatedEnterpriseStoragePersonalFoldersSpaces != -1)
                     _maxSize = Math.Round(
                                ((decimal)organizationStatistics.AllocatedEnterpriseStoragePersonalFoldersSpaces -
-                               (decimal)organizationStatistics.UsedEnterpriseStoragePersonalFoldersSpaces) / 1024, 2) -
+                               (decimal)organizationStatistics.UsedEnterpriseStoragePersonalFoldersSpaces) / 1024, 2) +
                                (_personalFolder?.LimitSize ?? 0);
 
                 // Matches only when a folder was returned and its statistics error is neither null
@@ -241,19 +241,27 @@ public partial class Index
     {
         // The existing-folder list loads lazily, only after the user first picks UseExisting and
         // the form has rendered. The flag is set before the await so later renders never fetch it
-        // again. The bind model is reset each time the list loads.
+        // again unless the request fails. The bind model is reset each time the list loads.
         if (!_existingFoldersLoaded && _creationActionType == CreationActionType.UseExisting)
         {
             _existingFoldersLoaded = true;
             
             _existingModel = new PersonalFolderBindExistingModel();
-            var existingFolders = await PersonalFolderProxy.GetExistingFolders(OrgItemId);
-            _existingFoldersSelector = existingFolders.Select(item => new DropdownSelectorItem<string>()
+            try
             {
-                Label = item,
-                Key = item
-            }).ToArray();
-            StateHasChanged();
+                var existingFolders = await PersonalFolderProxy.GetExistingFolders(OrgItemId);
+                _existingFoldersSelector = existingFolders.Select(item => new DropdownSelectorItem<string>()
+                {
+                    Label = item,
+                    Key = item
+                }).ToArray();
+                StateHasChanged();
+            }
+            catch (Exception e)
+            {
+                _existingFoldersLoaded = false;
+                await ErrorHelper.ToastError(JS, e);
+            }
         }
         
         await base.OnAfterRenderAsync(firstRender);
