@@ -44,6 +44,7 @@ public class Gallery : ComponentBase
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
+        _userId = 0;
         _userId = await PackageProxy.GetPackageOwner(PackageId);
     }
 
@@ -57,7 +58,7 @@ public class Gallery : ComponentBase
             layout.AddComponentParameter(4, "Control", Control.SpaceExchangeServer_EditUser);
             // Keeps the container spinner in step with the gallery branch below: both test the
             // same _userId value.
-            layout.AddComponentParameter(5, "ShowSpinner", _userId == 0);
+            layout.AddComponentParameter(5, "ShowSpinner", _userId <= 0);
             layout.AddAttribute(6, "ChildContent", (RenderFragment)RenderContent);
             layout.CloseComponent();
         }));
