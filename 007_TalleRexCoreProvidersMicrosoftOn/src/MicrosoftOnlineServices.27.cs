@@ -310,15 +310,11 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
 
                 var comparativeScore = GetComparativeScore(secureScore);
 
-                if (comparativeScore != null)
-                {
-                    result.ComparisonScore = comparativeScore.AverageScore;
-                }
-
                 result.IdentityScore = await GetIdentityScore(secureScore, client);
 
                 if (comparativeScore != null)
                 {
+                    result.ComparisonScore = comparativeScore.AverageScore;
                     result.IdentityComparisonScore = comparativeScore.IdentityScore;
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -105,14 +106,17 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
                                                      $"roleAssignments/{Guid.NewGuid()}?api-version={ApiVersionAuthorization}", "application/json", headerParameters, roleAssignmentProperties)).Result;
     }
 
-    public RoleAssignment[] GetRoleAsignments(string principalId)
+    /// <summary>
+    /// Reads every page of the subscription's role assignments, those of one principal when it is
+    /// given.
+    /// </summary>
+    private List<RoleAssignment> GetRoleAssignmentPages(string principalId, HeaderParameters headerParameters)
     {
-        var headerParameters = GetRequiredHeaders();
-
+        var filter = principalId == null ? "" : $"$filter=principalId eq '{EscapeODataLiteral(principalId)}'&";
         var assignmentListResult = Task.Run(async () =>
             await RequestManager.Get<RoleAssignmentListResult>($"subscriptions/{SubscriptionId}/" +
                                                                $"providers/{MicrosoftAuthorizationProviderNameSpace}/roleAssignments?" +
-                                                               $"$filter=principalId eq '{EscapeODataLiteral(principalId)}'&api-version={ApiVersionAuthorization}", "application/json", headerParameters)).Result;
+                                                               $"{filter}api-version={ApiVersionAuthorization}", "application/json", headerParameters)).Result;
 
         var results = assignmentListResult.RoleAssignments.ToList();
 
@@ -123,6 +127,13 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
 
             results.AddRange(assignmentListResult.RoleAssignments);
         }
+
+        return results;
+    }
+
+    public RoleAssignment[] GetRoleAsignments(string principalId)
+    {
+        var results = GetRoleAssignmentPages(principalId, GetRequiredHeaders());
 
         foreach (var roleAssignment in results)
         {
@@ -136,22 +147,7 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
 
     public RoleAssignment[] GetRoleAsignmentsAll()
     {
-        var headerParameters = GetRequiredHeaders();
-
-        var assignmentListResult = Task.Run(async () =>
-            await RequestManager.Get<RoleAssignmentListResult>($"subscriptions/{SubscriptionId}/" +
-                                                               $"providers/{MicrosoftAuthorizationProviderNameSpace}/roleAssignments?" +
-                                                               $"api-version={ApiVersionAuthorization}", "application/json", headerParameters)).Result;
-
-        var results = assignmentListResult.RoleAssignments.ToList();
-
-        while (assignmentListResult.NextLink != null)
-        {
-            assignmentListResult = Task.Run(async () =>
-                await RequestManager.Get<RoleAssignmentListResult>(assignmentListResult.NextLink.Replace("https://management.azure.com/", ""), "application/json", headerParameters)).Result;
-
-            results.AddRange(assignmentListResult.RoleAssignments);
-        }
+        var results = GetRoleAssignmentPages(null, GetRequiredHeaders());
 
         foreach (var roleAssignment in results)
         {
@@ -166,21 +162,8 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
         var roleDefinition = GetRoleDefinition(roleName);
         var headerParameters = GetRequiredHeaders();
 
-        var roleAssignmentListResult = Task.Run(async () =>
-            await RequestManager.Get<RoleAssignmentListResult>($"subscriptions/{SubscriptionId}/" +
-                                                               $"providers/{MicrosoftAuthorizationProviderNameSpace}/roleAssignments?" +
-                                                               $"$filter=principalId eq '{EscapeODataLiteral(principalId)}'&api-version={ApiVersionAuthorization}", "application/json", headerParameters)).Result;
-
-        var roleAssignments = roleAssignmentListResult.RoleAssignments.ToList();
-
         // All pages of assignments are read here, as in GetRoleAsignments.
-        while (roleAssignmentListResult.NextLink != null)
-        {
-            roleAssignmentListResult = Task.Run(async () =>
-                await RequestManager.Get<RoleAssignmentListResult>(roleAssignmentListResult.NextLink.Replace("https://management.azure.com/", ""), "application/json", headerParameters)).Result;
-
-            roleAssignments.AddRange(roleAssignmentListResult.RoleAssignments);
-        }
+        var roleAssignments = GetRoleAssignmentPages(principalId, headerParameters);
 
         var toBeDeleted = SelectAssignmentsToDelete(roleAssignments, SubscriptionId, roleDefinition.Id, roleName);
 

@@ -959,28 +959,24 @@ public class MicrosoftGraphApiClientApplications : MicrosoftGraphApiClient
     {
         var roles = new List<string>();
 
-        try
+        var response = Task.Run(async () =>
+            await Client.ServicePrincipals[servicePrincipalId].AppRoleAssignments.GetAsync()).Result;
+
+        if (response?.Value == null)
+            return roles;
+
+        foreach (var assignment in response.Value)
         {
-            var response = Task.Run(async () =>
-                await Client.ServicePrincipals[servicePrincipalId].AppRoleAssignments.GetAsync()).Result;
-
-            if (response?.Value == null)
-                return roles;
-
-            foreach (var assignment in response.Value)
+            // Assignments missing either id cannot be named and are skipped.
+            if (assignment.AppRoleId.HasValue && assignment.ResourceId.HasValue)
             {
-                // Assignments missing either id cannot be named and are skipped.
-                if (assignment.AppRoleId.HasValue && assignment.ResourceId.HasValue)
-                {
-                    var resourceSp = GetServicePrincipalByObjectId(assignment.ResourceId.Value.ToString("D"), resourceSpByIdCache);
-                    var matchedRole = resourceSp?.AppRoles?.FirstOrDefault(r => r.Id == assignment.AppRoleId);
-                    // When the resource SP or the role is not found, the role id itself is
-                    // reported so the assignment is still visible.
-                    roles.Add(matchedRole?.Value ?? assignment.AppRoleId.Value.ToString("D"));
-                }
+                var resourceSp = GetServicePrincipalByObjectId(assignment.ResourceId.Value.ToString("D"), resourceSpByIdCache);
+                var matchedRole = resourceSp?.AppRoles?.FirstOrDefault(r => r.Id == assignment.AppRoleId);
+                // When the resource SP or the role is not found, the role id itself is
+                // reported so the assignment is still visible.
+                roles.Add(matchedRole?.Value ?? assignment.AppRoleId.Value.ToString("D"));
             }
         }
-        catch { /* propagate to the caller */ throw; }
 
         // One role assigned through several assignments is listed once.
         return roles.Distinct(StringComparer.OrdinalIgnoreCase).ToList();

@@ -56,16 +56,16 @@ public class AzureSecurityTabs : ComponentBase
             entry.SlidingExpiration = TimeSpan.FromMinutes(5);
             return await TabsController.GetAzureSecurityTabs(OrgItemId, PackageId);
         });
+        TalleRex.Core.WebPortal.Dto.Common.TabItemUi[]? result;
         try
         {
-            await cachedTask;
+            result = await cachedTask;
         }
         catch
         {
             MemoryCache.Remove(cacheKey);
             throw;
         }
-        var result = await cachedTask;
 
         // Tabs are split by IsFloatRight into a left bar and a right bar. The active tab is
         // matched by comparing its Key string with the enum name of SelectedTabType.

@@ -154,21 +154,14 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
         {
             // Every failure, including opening the session, is passed on to the caller. The
             // method returns normally only when the wipe was issued.
-            try
+            using (EoRunspaceExecutor executor = GetRunspaceExecutor(credentials))
             {
-                using (EoRunspaceExecutor executor = GetRunspaceExecutor(credentials))
-                {
-                    // Confirm is passed as a false switch so the cmdlet does not wait for an
-                    // interactive confirmation that a remote session cannot give.
-                    IRunspaceCommandBuilder<object> command = new EoRunspaceCommand("Clear-ActiveSyncDevice").AddIdentity(id)
-                                               .AddParameter("Confirm", new SwitchParameter(false));
+                // Confirm is passed as a false switch so the cmdlet does not wait for an
+                // interactive confirmation that a remote session cannot give.
+                IRunspaceCommandBuilder<object> command = new EoRunspaceCommand("Clear-ActiveSyncDevice").AddIdentity(id)
+                                           .AddParameter("Confirm", new SwitchParameter(false));
 
-                    executor.Execute(command);
-                }
-            }
-            catch
-            {
-                throw;
+                executor.Execute(command);
             }
         }
 

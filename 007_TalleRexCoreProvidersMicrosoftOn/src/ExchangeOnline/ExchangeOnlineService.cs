@@ -190,17 +190,12 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             runSpaceExecutor.Execute(enableMailboxCommand);
         }
 
-        public ExchangeOnlineMailboxGeneral GetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName)
+        /// <summary>
+        /// Pairs each mailbox with its user by name, ignoring case; a user whose name is a
+        /// mailbox's name followed by "_" and more is paired with that mailbox.
+        /// </summary>
+        private Dictionary<string, MailboxShellResult> PairMailboxesWithUsers(List<PSObject> mailboxResult, List<PSObject> userResult)
         {
-            using var eoCredentials = GetExchangeOnlineCredentials(credentials);
-            var commands = new List<string>
-            {
-                "Get-Mailbox -Identity '"+ PowerShellQuote.InSingleQuotes(mailboxName) +"'"
-            };
-            var mailboxResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
-            commands.Clear();
-            commands.Add("Get-Mailbox -Identity '" + PowerShellQuote.InSingleQuotes(mailboxName) + "' | Get-User");
-            var userResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
             var shellResults = new Dictionary<string, MailboxShellResult>();
             mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MailboxShellResult { Mailbox = mailbox }));
             userResult.ForEach(user =>
@@ -216,6 +211,21 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
                 if (shellResults.ContainsKey(userName))
                     shellResults[userName].User = user;
             });
+            return shellResults;
+        }
+
+        public ExchangeOnlineMailboxGeneral GetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName)
+        {
+            using var eoCredentials = GetExchangeOnlineCredentials(credentials);
+            var commands = new List<string>
+            {
+                "Get-Mailbox -Identity '"+ PowerShellQuote.InSingleQuotes(mailboxName) +"'"
+            };
+            var mailboxResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
+            commands.Clear();
+            commands.Add("Get-Mailbox -Identity '" + PowerShellQuote.InSingleQuotes(mailboxName) + "' | Get-User");
+            var userResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
+            var shellResults = PairMailboxesWithUsers(mailboxResult, userResult);
             return shellResults.Values.Select(item => new ExchangeOnlineMailboxGeneral
             {
                 Alias = GetFieldStringValue(item.Mailbox, "Alias"),
@@ -283,21 +293,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             commands.Clear();
             commands.Add("Get-Mailbox -Identity " + PowerShellQuote.Literal(mailboxName) + " | Get-User");
             var userResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
-            var shellResults = new Dictionary<string, MailboxShellResult>();
-            mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MailboxShellResult { Mailbox = mailbox }));
-            userResult.ForEach(user =>
-            {
-                var userName = GetFieldStringValue(user, "Name")?.ToLower() ?? "";
-                if (shellResults.ContainsKey(userName))
-                {
-                    shellResults[userName].User = user;
-                    return;
-                }
-
-                userName = userName.Split('_').First();
-                if (shellResults.ContainsKey(userName))
-                    shellResults[userName].User = user;
-            });
+            var shellResults = PairMailboxesWithUsers(mailboxResult, userResult);
             return shellResults.Values.Select(item => new ExchangeOnlineMailboxContactInformation
             {
                 City = GetFieldStringValue(item.User, "City"),
@@ -362,21 +358,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             commands.Clear();
             commands.Add("Get-Mailbox -Identity '" + PowerShellQuote.InSingleQuotes(mailboxName) + "' | Get-User");
             var userResult = _eoRunspaceCache.ExecuteShellCommandsWithException(eoCredentials, commands).ToList();
-            var shellResults = new Dictionary<string, MailboxShellResult>();
-            mailboxResult.ForEach(mailbox => shellResults.Add(GetFieldStringValue(mailbox, "Name").ToLower(), new MailboxShellResult { Mailbox = mailbox }));
-            userResult.ForEach(user =>
-            {
-                var userName = GetFieldStringValue(user, "Name")?.ToLower() ?? "";
-                if (shellResults.ContainsKey(userName))
-                {
-                    shellResults[userName].User = user;
-                    return;
-                }
-
-                userName = userName.Split('_').First();
-                if (shellResults.ContainsKey(userName))
-                    shellResults[userName].User = user;
-            });
+            var shellResults = PairMailboxesWithUsers(mailboxResult, userResult);
             return shellResults.Values.Select(item => new ExchangeOnlineMailboxMailTips
             {
                 MailTips = GetFieldStringValue(item.Mailbox, "MailTip")

@@ -40,9 +40,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Authenticators
         /// </summary>
         private static string HashRefreshToken(string refreshToken)
         {
-            using var sha = SHA256.Create();
-            var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(refreshToken ?? string.Empty));
-            return Convert.ToBase64String(hash);
+            return Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(refreshToken ?? string.Empty)));
         }
 
         /// <summary>

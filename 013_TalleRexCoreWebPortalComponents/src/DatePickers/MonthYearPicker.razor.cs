@@ -42,14 +42,13 @@ public partial class MonthYearPicker : ComponentBase, IAsyncDisposable
             }
             if(firstRender)
             {
-                IJSObjectReference menuClickOutside = await CommonJs.InitMenuClickOutside(_btn, true);
-                if (_isDisposed && menuClickOutside != null)
+                _menuClickOutside = await CommonJs.InitMenuClickOutside(_btn, true);
+                // Disposal may have run while the setup call was pending; release the handler now.
+                if (_isDisposed)
                 {
-                    await menuClickOutside.InvokeVoidAsync("dispose");
-                    await menuClickOutside.DisposeAsync();
+                    await DisposeAsync();
                     return;
                 }
-                _menuClickOutside = menuClickOutside;
             }
         }
         catch(ObjectDisposedException)

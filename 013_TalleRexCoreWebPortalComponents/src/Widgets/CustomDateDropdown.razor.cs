@@ -97,11 +97,9 @@ public partial class CustomDateDropdown<T> : Microsoft.AspNetCore.Components.Com
 
                 // DisposeAsync may have run while the setup call was pending, so the handler is
                 // released here.
-                if (_isDisposed && _menuClickOutside != null)
+                if (_isDisposed)
                 {
-                    await _menuClickOutside.InvokeVoidAsync("dispose");
-                    await _menuClickOutside.DisposeAsync();
-                    _menuClickOutside = null;
+                    await DisposeAsync();
                 }
             }
         }

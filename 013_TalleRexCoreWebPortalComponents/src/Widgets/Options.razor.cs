@@ -73,11 +73,10 @@ public partial class Options : Microsoft.AspNetCore.Components.ComponentBase, IA
             {
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnMenu);
 
-                if (_isDisposed && _menuClickOutside != null)
+                // Disposal may have run while the setup call was pending; release the handler now.
+                if (_isDisposed)
                 {
-                    await _menuClickOutside.InvokeVoidAsync("dispose");
-                    await _menuClickOutside.DisposeAsync();
-                    _menuClickOutside = null;
+                    await DisposeAsync();
                 }
             }
         }
