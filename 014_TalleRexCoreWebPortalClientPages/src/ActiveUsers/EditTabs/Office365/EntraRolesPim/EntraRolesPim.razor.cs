@@ -170,7 +170,7 @@ public class EntraRolesPim : ComponentBase
 
         // Rebuilt on every parameter set, even when the user was not reloaded, so the active flag
         // follows the current RoleAssignmentType value.
-        _navTabItems = new[]
+        _navTabItems = _user == null ? null : new[]
         {
             new NavTabItem
             {
