@@ -116,7 +116,9 @@ public partial class Office365Roles : ComponentBase
 
         try
         {
-            await Office365RolesController.SetUserAadRoles(OrgItemId, AccountId, GetUserRole());
+            O365UserRolesUi newRoles = GetUserRole();
+            await Office365RolesController.SetUserAadRoles(OrgItemId, AccountId, newRoles);
+            _userAadRoles = newRoles;
             StateHasChanged();
             await JsHelper.ToastSuccess(Js, L["RolesUpdatedSuccess"]);
         }
