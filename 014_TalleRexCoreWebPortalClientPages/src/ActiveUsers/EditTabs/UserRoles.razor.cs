@@ -277,7 +277,7 @@ public class UserRoles : ComponentBase
     {
         // The check is skipped while any preview, change or check is running, because all of them
         // replace the same state.
-        if (AnyBusy)
+        if (AnyBusy || !_canEdit)
         {
             return;
         }
@@ -1044,7 +1044,7 @@ public class UserRoles : ComponentBase
         builder.AddComponentParameter(64, "Size", ButtonSize.Small);
         builder.AddComponentParameter(65, "Class", "ml-3");
         builder.AddComponentParameter(66, "IsLoading", _isChecking);
-        builder.AddComponentParameter(67, "Disabled", AnyBusy);
+        builder.AddComponentParameter(67, "Disabled", AnyBusy || !_canEdit);
         builder.AddComponentParameter(68, "title", LocalizationHelper.Localize<UserRoles>(this, "Button_CheckNow_Tooltip"));
         builder.AddComponentParameter(69, "OnClick", EventCallback.Factory.Create(this, CheckNowAsync));
         builder.AddAttribute(70, "ChildContent", (RenderFragment)(button =>
