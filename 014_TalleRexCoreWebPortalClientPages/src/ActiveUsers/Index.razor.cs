@@ -878,6 +878,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
         /// </summary>
         public void Dispose()
         {
+            _cancellationTokenSource.Cancel();
+            _cancellationTokenSource.Dispose();
         }
 
         private async Task<ServiceLevelUi> GetServiceLevel(int levelId, CancellationToken token)
