@@ -98,8 +98,15 @@ public partial class CheckDomain
 
     private async Task CheckPermissions()
     {
-        // This call has no try/catch, so a failure here propagates out of OnInitializedAsync.
-        _isExchange2007MailboxesEnabled = await PackageQuotasController.PackageHasQuota(PackageId, QuotaUi.Organizations_Exchange2007MailboxEnabled);
+        // On failure the flag stays false and an error toast is shown.
+        try
+        {
+            _isExchange2007MailboxesEnabled = await PackageQuotasController.PackageHasQuota(PackageId, QuotaUi.Organizations_Exchange2007MailboxEnabled);
+        }
+        catch (Exception e)
+        {
+            await ErrorHelper.ToastError(JS, e);
+        }
     }
 
     private async Task DeleteObject(string displayName, int objectType, int ownerId)
