@@ -284,9 +284,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
                 _isExporting = true;
                 await BackgroundActions.RunActionAsync(ExportGroups, LocalizationHelper.Localize<Index>(this, "Init.Export"), LocalizationHelper.Localize<Index>(this, "Success.Export"), "");
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                await ErrorHelper.ToastError(Js, e);
+                // RunActionAsync has already shown the error.
             }
             finally
             {
@@ -296,21 +296,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
 
         private async Task ExportGroups()
         {
-            try
+            var report = await Controller.GetSecurityGroupsReport(OrgItemId);
+            // Nothing is cleaned or saved when the report has no file name or no content.
+            if (!string.IsNullOrEmpty(report.FileName) && report.Content != null)
             {
-                var report = await Controller.GetSecurityGroupsReport(OrgItemId);
-                // Nothing is cleaned or saved when the report has no file name or no content.
-                if (!string.IsNullOrEmpty(report.FileName) && report.Content != null)
-                {
-                    // The server-side reports directory is cleaned before the browser download
-                    // starts. The content is already held in memory at that point.
-                    await Controller.CleanReportsDirectory(PackageId, report.FileName);
-                    await Js.SaveAs(report.FileName, report.Content);
-                }
-            }
-            catch (Exception e)
-            {
-                await ErrorHelper.ToastError(Js, e);
+                // The server-side reports directory is cleaned before the browser download
+                // starts. The content is already held in memory at that point.
+                await Controller.CleanReportsDirectory(PackageId, report.FileName);
+                await Js.SaveAs(report.FileName, report.Content);
             }
         }
 
@@ -425,7 +418,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             builder.OpenComponent<Button>(11);
             builder.AddComponentParameter(12, "Style", ButtonStyle.Outline);
             builder.AddComponentParameter(13, "IconClass", "brilalin-download");
-            builder.AddComponentParameter(14, "OnClick", EventCallback.Factory.Create(this, SendSecurityGroupsReport));
+            builder.AddComponentParameter(14, "OnClick", EventCallback.Factory.Create(this, ExportToExcel));
             builder.AddComponentParameter(15, "IsLoading", _isExporting);
             builder.AddComponentParameter(16, "ChildContent", (RenderFragment)(content => content.AddContent(0, LocalizationHelper.Localize<Index>(this, "Button.Excel"))));
             builder.CloseComponent();
