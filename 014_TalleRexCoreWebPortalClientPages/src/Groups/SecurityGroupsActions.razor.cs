@@ -148,6 +148,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             {
                 _dotNetRef = DotNetObjectReference.Create(this);
                 _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_actionsDropdown, false, _dotNetRef);
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
 
             await base.OnAfterRenderAsync(firstRender);
@@ -271,8 +275,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
                 await JsHelper.ToastInfo(Js, LocalizationHelper.Localize<SecurityGroupsActions>(this, "ActionIsApplying"));
 
                 // Each group is handled on its own, so one failure shows an error toast and the
-                // loop continues; the success toast still appears afterwards even if every call
-                // failed.
+                // loop continues; the success toast appears afterwards only if every call
+                // succeeded.
+                var failed = false;
                 foreach (var item in SelectedItems)
                 {
                     try
@@ -281,6 +286,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
                     }
                     catch (Exception ex)
                     {
+                        failed = true;
                         await ErrorHelper.ToastError(Js, ex);
                     }
                 }
@@ -289,7 +295,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
                 // toast calls would leave the trigger disabled.
                 _isActionActive = false;
 
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<SecurityGroupsActions>(this, "Success.Action"));
+                if (!failed)
+                {
+                    await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<SecurityGroupsActions>(this, "Success.Action"));
+                }
             }
         }
 
@@ -301,6 +310,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
 
                 await JsHelper.ToastInfo(Js, LocalizationHelper.Localize<SecurityGroupsActions>(this, "ActionIsApplying"));
 
+                var failed = false;
                 foreach (var item in SelectedItems)
                 {
                     try
@@ -309,6 +319,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
                     }
                     catch (Exception ex)
                     {
+                        failed = true;
                         await ErrorHelper.ToastError(Js, ex);
                     }
                 }
@@ -317,7 +328,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
                 // remaining groups.
                 _isActionActive = false;
 
-                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<SecurityGroupsActions>(this, "Success.Action"));
+                if (!failed)
+                {
+                    await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<SecurityGroupsActions>(this, "Success.Action"));
+                }
             }
         }
 
