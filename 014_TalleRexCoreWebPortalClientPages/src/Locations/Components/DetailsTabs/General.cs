@@ -62,6 +62,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
         private bool _isSaving;
         private bool _loadFailed;
         private (int OrgItemId, int? Id)? _loadedFor;
+        private int _loadVersion;
         private SubmitButtonsPanel _buttonsPanel = null!;
 
         protected override async Task OnParametersSetAsync()
@@ -85,6 +86,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
         {
             // Also entered through the Retry button, so both flags are reset here. A previous
             // error or stale model must not show while the reload runs.
+            var version = ++_loadVersion;
             _isLoading = true;
             _loadFailed = false;
 
@@ -92,19 +94,28 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Locati
             {
                 // Settings must be set before the form renders, because RenderFormContent reads
                 // Settings.RequireManager and LocationOU reads Settings.OrganizationId.
-                Settings = await LoadSettings();
+                var settings = await LoadSettings();
 
-                Model = await LoadLocationDetails();
+                var model = await LoadLocationDetails();
+
+                // A newer load has started since this one began; its results take precedence.
+                if (version != _loadVersion)
+                    return;
+
+                Settings = settings;
+                Model = model;
             }
             catch (Exception)
             {
                 // Any failure, including a missing location or a cancelled settings task, produces
                 // the error panel with Retry rather than an exception from rendering.
-                _loadFailed = true;
+                if (version == _loadVersion)
+                    _loadFailed = true;
             }
             finally
             {
-                _isLoading = false;
+                if (version == _loadVersion)
+                    _isLoading = false;
             }
         }
 
