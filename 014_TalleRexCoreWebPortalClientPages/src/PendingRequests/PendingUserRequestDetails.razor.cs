@@ -542,6 +542,7 @@ public class PendingUserRequestDetails : ComponentBase
         // _isProcessing is set before the server call and cleared in finally. The buttons
         // re-enable even when approval or the follow-up reload throws.
         _isProcessing = true;
+        StateHasChanged();
 
         try
         {
