@@ -370,7 +370,7 @@ public partial class Index : ComponentBase, IDisposable
                     _pushError = status.Error ?? L["PushStatusLost"].Value;
                     await JsHelper.ToastWarning(
                         Js,
-                        LocalizationHelper.LocalizeFormat<Index>(this, "PushStopped", status.Result.Organizations.Count, _pushError));
+                        LocalizationHelper.LocalizeFormat<Index>(this, "PushStopped", status.Result?.Organizations.Count ?? 0, _pushError));
                 }
                 else
                 {
@@ -438,7 +438,7 @@ public partial class Index : ComponentBase, IDisposable
                 catch (Exception ex) when (ex is not OperationCanceledException)
                 {
                     if (cancellation.IsCancellationRequested)
-                        break;
+                        return null;
 
                     consecutiveFailures++;
 
