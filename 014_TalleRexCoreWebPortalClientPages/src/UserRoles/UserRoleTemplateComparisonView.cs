@@ -276,6 +276,12 @@ public class UserRoleTemplateComparisonView : ComponentBase
 			_isLoading = false;
 			StateHasChanged();
 		}
+
+		// A UserRoleId that changed while this load was running is loaded now.
+		if (UserRoleId != _loadedUserRoleId)
+		{
+			await LoadAsync();
+		}
 	}
 
 	private UserRoleComparisonRowUi[] GetVisibleRows()
