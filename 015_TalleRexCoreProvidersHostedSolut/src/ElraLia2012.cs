@@ -1607,7 +1607,7 @@ namespace TalleRex.Core.Providers.HostedSolution.ElraLia
         {
             SetRemoteServer(fileServer);
 
-            return Search(searchText, searchPaths, null, true);
+            return Search(searchText, searchPaths, null, recursive);
         }
 
         public void AddPathToSearchIndex(string fileServer, string fullPath)
