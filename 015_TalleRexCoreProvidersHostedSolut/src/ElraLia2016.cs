@@ -143,8 +143,8 @@ public class ElraLia2016 : ElraLia2012
                 return;
             }
 
-            // Each free letter is tried in turn; if every one returns false, the method returns
-            // without an exception and without a volume.
+            // Each free letter is tried in turn; if every one returns false, an exception is
+            // thrown and no volume is created.
             string[] driveLetters = GetFreeDriveLetters();
 
             if (!driveLetters.Any())
@@ -157,6 +157,8 @@ public class ElraLia2016 : ElraLia2012
                 if (CreateVolumeInternal(name, fileSystem, storagePool, size, resiliencyOrTiers, driveLetter, true, runSpace))
                     return;
             }
+
+            throw new Exception("Can't find a drive letter for Volume. Please remove unnecessary drives on server " + RemoteServer + ".");
         }
         finally
         {
