@@ -158,7 +158,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 			catch (Exception e2)
 			{
 				// On failure the row goes back to its previous level. The select's options are
-				// re-rendered with that level marked selected.
+				// rendered once with the chosen level and then re-rendered with the previous level
+				// marked selected, so the browser's select is reset.
+				row.RiskLevel = level;
+				StateHasChanged();
+				await Task.Yield();
 				row.RiskLevel = previous;
 				await ErrorHelper.ToastError(Js, e2, LocalizationHelper.Localize<Index>(this, "Message_UpdateFailed"), timeoutMs: 5000);
 			}
@@ -195,6 +199,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 			_groupsRow = row;
 			// A null list shows the spinner in the groups dialog while the full group list loads.
 			_allGroups = null;
+			_checkedGroupIds = new HashSet<int>();
 			try
 			{
 				_allGroups = await Controller.GetAllApplicationGroups();
@@ -208,8 +213,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 			catch (Exception e)
 			{
 				await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<Index>(this, "Message_LoadFailed"), timeoutMs: 5000);
-				// On load failure the dialog shows "no groups". Any ticks from an earlier row stay
-				// in the set but have no checkboxes.
+				// On load failure the dialog shows "no groups" and Save sends nothing.
 				_allGroups = new List<AzureApplicationGroupUi>();
 			}
 		}
@@ -224,9 +228,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.AzureAppRegistrations
 
 		private async Task SaveGroups()
 		{
-			// Saving needs the row the dialog was opened for. Without one there is nothing to
-			// send.
-			if (_groupsRow == null)
+			// Saving needs the row the dialog was opened for and a loaded group list. Without
+			// them there is nothing to send.
+			if (_groupsRow == null || _allGroups == null || _allGroups.Count == 0)
 				return;
 
 			try
