@@ -97,7 +97,8 @@ public partial class Edit
                 {
                     // The ids are read from the page's list, which replaces the saved membership.
                     List<int> appIds = _memberApps.Select(a => a.Id).ToList();
-                    if (IsEditMode)
+                    bool wasEditMode = IsEditMode;
+                    if (wasEditMode)
                     {
                         await Controller.UpdateApplicationGroup(_model, appIds);
                     }
@@ -119,7 +120,7 @@ public partial class Edit
                     {
                         NavigateToIndex();
                     }
-                    else if (IsEditMode)
+                    else if (wasEditMode)
                     {
                         // Reloads from the server so the page shows the saved state.
                         await LoadGroup();
