@@ -38,15 +38,15 @@ public class AllPackagesTab : ComponentBase
         __builder.OpenElement(0, "div");
         __builder.AddAttribute(1, "class", "mt-3");
 
-        // While a page load is in progress the table is swapped for a spinner, which also drops
-        // and later recaptures the table reference.
+        // While a page load is in progress a spinner is shown above the table, which stays
+        // rendered so its state and reference are kept.
         if (_isLoading)
         {
             // Spinner
             __builder.OpenComponent<Spinner>(2);
             __builder.CloseComponent();
         }
-        else
+
         {
             // SimpleTable
             __builder.OpenComponent<SimpleTable<ChocoPackageUi>>(3);
@@ -136,6 +136,7 @@ public class AllPackagesTab : ComponentBase
         finally
         {
             _isLoading = false;
+            StateHasChanged();
         }
     }
     

@@ -70,6 +70,7 @@ public partial class ExcludedPackagesTab : ComponentBase
         finally
         {
             _isLoading = false;
+            StateHasChanged();
         }
     }
 
