@@ -90,6 +90,8 @@ public partial class Edit : ComponentBase
 
             if (!await _form.Validate()) return;
 
+            var wasEditMode = IsEditMode;
+
             if (IsEditMode)
             {
                 await Controller.UpdateDeviceAppGroup(_model);
@@ -108,7 +110,7 @@ public partial class Edit : ComponentBase
                 NavigateToIndex();
             else
             {
-                if (IsEditMode)
+                if (wasEditMode)
                 {
                     // The group is reloaded after an edit save so the form and member list reflect
                     // what the server stored.
