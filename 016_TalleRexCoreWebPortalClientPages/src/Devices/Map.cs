@@ -273,6 +273,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Devices
         private async Task OnSelectedOrganizationChanged(int orgId)
         {
             _selectedOrganization = orgId;
+            _selectedLocation = default(int);
             await BindLocationsList();
         }
 
