@@ -68,7 +68,7 @@ public partial class Add : WindowsAutopilotTemplateBase
                 PreprovisioningAllowed = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes,
                 Locale = "os-default",
                 KeyboardSelectionPageSkipped = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.No,
-                ApplyDeviceNameTemplate = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes,
+                ApplyDeviceNameTemplate = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.No,
                 DeviceNameTemplate = string.Empty,
                 ConvertAllTargetedDevicesToAutopilot = TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.AutopilotProfiles.WindowsAutopilotTemplateYesNoTypeUi.Yes,
                 IsDefaultForNewDeviceSettings = false
