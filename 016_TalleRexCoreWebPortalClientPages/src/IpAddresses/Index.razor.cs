@@ -97,7 +97,8 @@ public partial class Index : ComponentBase
             _pool = pool.Value;
             // The reference is null until the table has rendered, so a change that arrives earlier
             // only stores the pool and the first load applies it.
-            await _table?.Reload();
+            if (_table != null)
+                await _table.Reload();
         }
     }
 
