@@ -54,6 +54,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.MailTemplates
 
         private SettingMailTemplateItemEditUi Model;
         private bool _isSaving = false;
+        private bool _saveSucceeded = false;
         [Inject] private IStringLocalizer<Edit> Loc { get; set; }
 
         [Inject] private IMailTemplatesEditorController MailTemplateEditorController { get; set; }
@@ -106,13 +107,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.MailTemplates
         private CustomizedHtmlEditor _customizedHtmlEditor;
 
         /// <summary>
-        /// SubmitAsync catches its own errors and only shows a toast, so this navigates away even
-        /// when the save failed.
+        /// SubmitAsync catches its own errors and only shows a toast, so this navigates away only
+        /// when the save succeeded.
         /// </summary>
         public async Task SubmitAndExitAsync()
         {
             await SubmitAsync();
-            GoToHomePage();
+            if (_saveSucceeded)
+                GoToHomePage();
         }
 
         private void GoToHomePage()
@@ -123,6 +125,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.MailTemplates
 
         private async Task SubmitAsync()
         {
+            _saveSucceeded = false;
             try
             {
                 if (Model == null)
@@ -151,6 +154,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.MailTemplates
                 await MailTemplateEditorController.SetMailTemplateSettings(SelectedUser.UserId, Model);
 
                 await JsHelper.ToastSuccess(Js, Loc["Message_SettingUpdateSuccess"]);
+                _saveSucceeded = true;
             }
             catch (Exception e)
             {
