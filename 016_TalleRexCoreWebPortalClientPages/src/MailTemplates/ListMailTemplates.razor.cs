@@ -305,6 +305,9 @@ public class Index : ComponentBase
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
+        await Init();
+        if (SelectedUser?.UserId != UserId) await GetUsersAsync();
+
         _mailTemplates = await MailTemplatesController.GetMailTemplatesAll(SelectedUser?.UserId);
         _mailTemplatesGlobalCssSettings = await MailTemplatesController.GetMailTemplatesGlobalCssSettings(SelectedUser?.UserId);
         _mailTemplatesGlobalFooterSettings = await MailTemplatesController.GetMailTemplatesGlobalFooterSettings(SelectedUser?.UserId);
