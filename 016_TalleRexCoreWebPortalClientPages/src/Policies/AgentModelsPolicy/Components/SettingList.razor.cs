@@ -115,7 +115,7 @@ public class SettingList : ComponentBase
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<SettingList>(this, "ErrorVpsSetPrimaryIPAddress"));
+            await ErrorHelper.ToastError(Js, e);
         }
     }
     
@@ -156,7 +156,7 @@ public class SettingList : ComponentBase
         }
         catch (Exception e)
         {
-            await ErrorHelper.ToastError(Js, e, LocalizationHelper.Localize<SettingList>(this, "ErrorVpsSetPrimaryIPAddress"));
+            await ErrorHelper.ToastError(Js, e);
         }
     }
 
