@@ -69,9 +69,9 @@ public partial class GdapPolicy : ControlBase<GdapPolicies>
                 .ToArray();
 
             Model = await PolicyController.GetAzureGdapPoliciesSettings(UserId);
-            // Prefers the default policy, otherwise the first one; with an empty policy list this
-            // yields null and the following line fails.
-            _model = Model.Policies.FirstOrDefault(p => p.IsDefault) ?? Model.Policies.FirstOrDefault()!;
+            // Prefers the default policy, otherwise the first one; with an empty policy list a blank
+            // policy, not in the list, is shown until one is added.
+            _model = Model.Policies.FirstOrDefault(p => p.IsDefault) ?? Model.Policies.FirstOrDefault() ?? new GdapPolicyUi { PolicyName = string.Empty };
             _policyNames = Model.Policies.Select(p => new Select2Item(p.PolicyName, p.PolicyName)).ToArray();
             _selectedPolicyName = _model.PolicyName;
 
@@ -79,8 +79,6 @@ public partial class GdapPolicy : ControlBase<GdapPolicies>
             _allSecurityGroups = securityGroups.OrderBy(r => r.DisplayName)
                 .Select(r => new Select2Item(r.AzureObjectId, r.DisplayName))
                 .ToArray();
-
-            await base.OnInitializedAsync();
         }
         finally
         {
@@ -208,8 +206,8 @@ public partial class GdapPolicy : ControlBase<GdapPolicies>
         // Every policy carrying the selected name is removed, not just the one being edited.
         Model.Policies = Model.Policies.Where(p => p.PolicyName != _selectedPolicyName).ToArray();
         // After deletion the selection falls back to the default policy, then to the first;
-        // deleting the last policy leaves nothing to select.
-        _model = Model.Policies.FirstOrDefault(p => p.IsDefault) ?? Model.Policies.FirstOrDefault()!;
+        // deleting the last policy leaves nothing to select and a blank policy is shown.
+        _model = Model.Policies.FirstOrDefault(p => p.IsDefault) ?? Model.Policies.FirstOrDefault() ?? new GdapPolicyUi { PolicyName = string.Empty };
         _policyNames = Model.Policies.Select(p => new Select2Item(p.PolicyName, p.PolicyName)).ToArray();
         _selectedPolicyName = _model.PolicyName;
     }
