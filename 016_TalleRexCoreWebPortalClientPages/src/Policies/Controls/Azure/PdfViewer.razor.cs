@@ -34,6 +34,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
 
             protected override void BuildRenderTree(RenderTreeBuilder builder)
             {
+                if (_url == null)
+                {
+                    return;
+                }
                 builder.OpenElement(0, "object");
                 builder.AddAttribute(1, "class", "mt-2 w-100");
                 builder.AddAttribute(2, "style", "height: 900px;");
