@@ -104,10 +104,6 @@ public class AzureCspPolicy : ControlBase<AzureCspPolicyUi>
             await RequestAipRefreshTokenUpdatingIfNeed(commonJs);
 
             Model = await AzureCspPolicyController.GetAzureCspPolicySettings(UserId);
-
-            // The base initialization also runs again after the finally block, so it executes
-            // twice whenever this path completes without throwing.
-            await base.OnInitializedAsync();
         }
         finally
         {

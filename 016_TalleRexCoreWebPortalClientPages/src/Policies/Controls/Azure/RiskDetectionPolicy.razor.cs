@@ -70,7 +70,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Azure
             try
             {
                 Model = await PolicyController.GetRiskDetectionPolicySettings(UserId);
-                await base.OnInitializedAsync();
             }
             finally
             {
