@@ -14,10 +14,16 @@ public partial class AiReportingPolicy : ControlBase<AiReportingPolicyUi>
     protected override async Task OnInitializedAsync()
     {
         IsLoading = true;
-        // There is no try/catch here: a failed fetch escapes the method and IsLoading stays true.
-        Model = await PoliciesController.GetAiReportingPolicySettings(UserId);
-        await base.OnInitializedAsync();
-        IsLoading = false;
+        // A failed fetch escapes the method; the finally block still clears IsLoading.
+        try
+        {
+            Model = await PoliciesController.GetAiReportingPolicySettings(UserId);
+            await base.OnInitializedAsync();
+        }
+        finally
+        {
+            IsLoading = false;
+        }
     }
 
     protected override async Task HandleSubmit()
