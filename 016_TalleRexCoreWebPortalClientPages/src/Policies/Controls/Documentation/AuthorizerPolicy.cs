@@ -125,12 +125,22 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Docume
             _timerObj?.Stop();
 
             IsLoading = true;
-            await using GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);
-            // Elapsed fires on a thread-pool thread, so re-rendering has to be marshalled through
-            // InvokeAsync.
-            await InvokeAsync(StateHasChanged);
-            _isSyncTeamsOwnersTaskScheduled = await Documents.IsSyncTeamsOwnersTaskScheduled(UserId);
-            IsLoading = false;
+            try
+            {
+                await using GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);
+                // Elapsed fires on a thread-pool thread, so re-rendering has to be marshalled through
+                // InvokeAsync.
+                await InvokeAsync(StateHasChanged);
+                _isSyncTeamsOwnersTaskScheduled = await Documents.IsSyncTeamsOwnersTaskScheduled(UserId);
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(Js, ex, Loc["Message_SettingsLoadingFailed"], 5000);
+            }
+            finally
+            {
+                IsLoading = false;
+            }
             await InvokeAsync(StateHasChanged);
 
             // Once the sync is no longer scheduled the timer stays stopped, and the approver
