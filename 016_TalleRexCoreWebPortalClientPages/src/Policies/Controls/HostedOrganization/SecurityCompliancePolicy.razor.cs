@@ -229,7 +229,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.Hosted
 
             // Fall back to PowerShell hashtable parsing
             ParsePowerShellDefinitions(_labelDefinitionsInput);
-            SaveParsedLabelsToModel();
+            // Text that gives no labels leaves the stored ones, unless it is the empty list "[]",
+            // which clears them.
+            if (_parsedLabels.Count > 0 || _labelDefinitionsInput.Trim() == "[]")
+            {
+                SaveParsedLabelsToModel();
+            }
         }
 
         /// <summary>
