@@ -60,15 +60,10 @@ public partial class ResellerPolicy : ControlBase<ResellerPolicyUi>
             // account profile policy form.
             IsAdministrator = authUser.Role == UserRoleUi.Administrator;
 
-            // The original values are captured here, once per page load; they are never refreshed
-            // after a save, so a second save compares against the load-time values.
+            // The original values are captured here on page load and refreshed after each save,
+            // so a later save compares against the last stored values.
             Model = await Controller.GetResellerAccountProfilePolicySettings(UserId);
-            _origValueHidePeerRoles = Model.HidePeerRolesForResellers;
-            _origValueHideHostingPlans = Model.HideHostingPlansForResellers;
-            _origValueHidePolicies = Model.HidePoliciesMenuForResellers;
-            _origValueHideAddOns = Model.HideHostingAddOnsForResellers;
-            _origValueAllowEditTemplate = Model.AllowResellerToEditTemplate;
-            _origValueAllowCreateCustomPlans = Model.AllowResellerToCreateCustomPlans;
+            RememberSavedValues();
             await base.OnInitializedAsync();
         }
         catch (Exception ex)
@@ -101,5 +96,17 @@ public partial class ResellerPolicy : ControlBase<ResellerPolicyUi>
         {
             Menu.UpdateMenuItems();
         }
+
+        RememberSavedValues();
+    }
+
+    private void RememberSavedValues()
+    {
+        _origValueHidePeerRoles = Model.HidePeerRolesForResellers;
+        _origValueHideHostingPlans = Model.HideHostingPlansForResellers;
+        _origValueHidePolicies = Model.HidePoliciesMenuForResellers;
+        _origValueHideAddOns = Model.HideHostingAddOnsForResellers;
+        _origValueAllowEditTemplate = Model.AllowResellerToEditTemplate;
+        _origValueAllowCreateCustomPlans = Model.AllowResellerToCreateCustomPlans;
     }
 }
