@@ -78,7 +78,10 @@ public class AddRedirectUriModal : ComponentBase
         // Guards against OK before OpenDialog has supplied a list.
         if (_redirectUriList == null) return;
 
-        // No check for empty or duplicate addresses happens here; the entry is added as entered.
+        // No form validator covers the entry, so an empty address is refused here and the dialog
+        // stays open. No check for duplicate addresses happens; the entry is added as entered.
+        if (string.IsNullOrWhiteSpace(_redirectUri.RedirectUri)) return;
+
         _redirectUriList.Add(_redirectUri);
         // The list is updated before the callback runs, so the parent already sees the new entry.
         await OnAdd.InvokeAsync();
