@@ -125,7 +125,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.TalleR
             }
             catch (Exception ex)
             {
-                await ErrorHelper.ToastError(JS, ex, Loc["Message_SettingsLoadingFailed"]);
+                await ErrorHelper.ToastError(JS, ex, Loc["Message_SettingUpdateFailed"]);
             }
             finally
             {
