@@ -102,7 +102,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Controls.WebPol
             builder.CloseComponent();
 
             builder.OpenComponent<Panel>(31);
-            builder.AddComponentParameter(32, "Title", LocalizationHelper.Localize(this, "Section.Additional", null));
+            builder.AddComponentParameter(32, "Title", LocalizationHelper.Localize(this, "Section_Additional", null));
             builder.AddComponentParameter(33, "ChildContent", (RenderFragment)RenderAdditional);
             builder.CloseComponent();
         }
