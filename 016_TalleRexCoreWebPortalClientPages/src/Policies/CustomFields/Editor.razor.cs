@@ -45,7 +45,7 @@ public class Editor : ComponentBase
         try
         {
             // This flag drives the spinner on whichever button was pressed. If the action throws,
-            // the reset below is skipped and the flag stays true.
+            // the catch below resets it.
             _isUpdating = true;
             await BackgroundActions.RunActionAsync(async () =>
             {
@@ -60,6 +60,7 @@ public class Editor : ComponentBase
         }
         catch (Exception ex)
         {
+            _isUpdating = false;
             await ErrorHelper.ToastError(Js, ex);
         }
     }
