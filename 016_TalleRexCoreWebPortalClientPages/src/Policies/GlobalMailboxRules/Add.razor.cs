@@ -34,14 +34,14 @@ public class Add : ComponentBase
     [Parameter]
     [SupplyParameterFromQuery(Name = "id")]
     public int Id { get; set; }
-    private bool _isLoading = true;
+    private bool _isLoading = false;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<PageContainerExt>(0);
         builder.AddComponentParameter(1, "Control", Control.UserAccountPolicySettings_GlobalExchangeMailboxRulesAdd);
-        // _isLoading starts true and is only cleared in OnSave's finally block, so the container
-        // shows its spinner until a save has been attempted.
+        // _isLoading starts false and is set only while OnSave runs, so the container
+        // shows its spinner during a save.
         builder.AddComponentParameter(2, "ShowSpinner", _isLoading);
         builder.AddAttribute(3, "ChildContent", (RenderFragment)(content =>
         {
