@@ -307,9 +307,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
         /// </summary>
         private async Task DeleteTag(int tagId)
         {
-            Model.SelectedTags = Model.SelectedTags.Where(x => x.TagId != tagId).ToList();
-            await FillTagsDropDown();
-            await _tagsTable.Reload(true);
+            try
+            {
+                Model.SelectedTags = Model.SelectedTags.Where(x => x.TagId != tagId).ToList();
+                await FillTagsDropDown();
+                await _tagsTable.Reload(true);
+            }
+            catch (Exception e)
+            {
+                await ErrorHelper.ToastError(JS, e);
+            }
         }
 
         /// <summary>
@@ -381,12 +388,20 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
         }
 
         /// <summary>
-        /// Swaps in a fresh, empty model. The table is reloaded before the dropdown is refilled;
-        /// the dropdown then lists every tag again, since the new model has none selected.
+        /// Clears the model in place, so a later parent render that passes the same object again
+        /// keeps it blank. The table is reloaded before the dropdown is refilled; the dropdown then
+        /// lists every tag again, since the cleared model has none selected.
         /// </summary>
         public async Task ResetAsync()
         {
-            Model = new RetentionPolicyUi();
+            var blank = new RetentionPolicyUi();
+            foreach (var property in typeof(RetentionPolicyUi).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(Model, property.GetValue(blank));
+                }
+            }
             await _tagsTable.Reload(true);
             await FillTagsDropDown();
         }
