@@ -113,9 +113,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
 
         private void Reset()
         {
-            // Replaces the parameter object so the form shows a blank tag after an add. The next
-            // parent render that passes Model again will overwrite this local value.
-            Model = new RetentionPolicyTagUi();
+            // Clears the parameter object in place so the form shows a blank tag after an add. A
+            // later parent render that passes the same object again keeps it blank.
+            var blank = new RetentionPolicyTagUi();
+            foreach (var property in typeof(RetentionPolicyTagUi).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(Model, property.GetValue(blank));
+                }
+            }
         }
 
         private string RedirectUrl()
