@@ -62,6 +62,16 @@ public class Index : ComponentBase
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
+        if (SelectedUser?.UserId != UserId || UserId is null or 0)
+        {
+            await Init();
+
+            if (SelectedUser?.UserId != UserId)
+            {
+                await GetUsersAsync();
+            }
+        }
+
         var policies = await PoliciesController.GetPoliciesAll(SelectedUser?.UserId);
         _policies = policies;
     }
