@@ -719,8 +719,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.IntuneDeviceTem
             {
                 _isExporting = true;
 
-                // The export uses the template's Settings as last prepared or loaded. Edits made
-                // since the last save are not reflected in it.
+                // The template's Settings are prepared from the current values before export.
+                PrepareTemplate();
+
                 var exportedObjectBytes = await Controller.ExportIntuneDevicesPolicy(_template?.Settings ?? [], _template?.Platform ?? default(IntuneSettingsPlatformTypeUi));
 
                 // Nothing is downloaded when the server returns no bytes.
@@ -786,9 +787,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.IntuneDeviceTem
                 _intuneCatalogSettings.Add(setting);
             }
 
-            // A setting with no UX behavior gets no value entry here. The text editor that renders
-            // it would then fail on the dictionary lookup.
-            if (string.IsNullOrEmpty(setting.UxBehavior)) return;
+            // A setting with no UX behavior gets an empty text value entry, which its text editor
+            // reads.
+            if (string.IsNullOrEmpty(setting.UxBehavior))
+            {
+                if (_deviceIntuneSettings.TextSettings is not null && !_deviceIntuneSettings.TextSettings.ContainsKey(setting.SettingId))
+                {
+                    _deviceIntuneSettings.TextSettings.Add(setting.SettingId, string.Empty);
+                }
+
+                return;
+            }
 
             // ux behavior
             if (setting.UxBehavior.Equals("toggle", StringComparison.InvariantCultureIgnoreCase))
