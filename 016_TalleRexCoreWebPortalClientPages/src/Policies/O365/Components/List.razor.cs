@@ -17,7 +17,7 @@ public class List : ComponentBase
     {
         var text = $" {offer.TermDuration}/{offer.BillingPlan}/{offer.LicenseAgreementType.ToString()}";
 
-        return offer.DisplayName + text + offer.NewCommerceHtmlLabel;
+        return offer.DisplayName + text;
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -33,6 +33,7 @@ public class List : ComponentBase
             builder.OpenElement(2, "span");
             builder.AddAttribute(3, "title", offer.OfferId);
             builder.AddContent(4, GetOfferText(offer));
+            builder.AddMarkupContent(5, offer.NewCommerceHtmlLabel);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -40,8 +41,8 @@ public class List : ComponentBase
             {
                 // Prerequisites are sorted by display name only here; the top-level Items keep the
                 // order the caller passed.
-                builder.OpenComponent<List>(5);
-                builder.AddComponentParameter(6, nameof(Items), offer.PrerequisiteOffers.OrderBy(x => x.DisplayName).ToArray());
+                builder.OpenComponent<List>(6);
+                builder.AddComponentParameter(7, nameof(Items), offer.PrerequisiteOffers.OrderBy(x => x.DisplayName).ToArray());
                 builder.CloseComponent();
             }
         }
