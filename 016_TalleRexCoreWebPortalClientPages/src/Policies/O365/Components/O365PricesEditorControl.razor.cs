@@ -45,9 +45,10 @@ public class O365PricesEditorControl : ComponentBase
         if (await JsHelper.Confirm(Js,
                 LocalizationHelper.Localize<O365PricesEditorControl>(this, "DeleteConfirmation")))
         {
-            // Deleting assigns Prices directly and does not raise PricesChanged, so the parent is
-            // not told about the removal by this method.
+            // Deleting assigns Prices directly and raises PricesChanged, so the parent is
+            // told about the removal by this method.
             Prices = Prices.Where(x => x.Id != id).ToArray();
+            await PricesChanged.InvokeAsync(Prices);
             await _table!.Reload(true);
         }
     }
