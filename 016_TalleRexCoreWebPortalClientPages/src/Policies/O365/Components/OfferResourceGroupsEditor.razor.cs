@@ -194,7 +194,7 @@ public class OfferResourceGroupsEditor : ComponentBase
         {
             if (group is not { Selected: true })
                 continue;
-            if (group.SelectedChildGroupId != null)
+            if (group.SelectedChildGroupId != null && grConsumed.All(c => c.Id != group.SelectedChildGroupId))
             {
                 // First throws if SelectedChildGroupId names no loaded group, so the id must come
                 // from ChildGroups.
