@@ -40,9 +40,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.O365.Components
                     // The two premium tiers share one slot. When the offer holds P2, the P1 pass
                     // is skipped, so only P2 is drawn there.
                     case O365ResourceGroupsUi.AzureADPremiumP1 when ResourceGroups.Contains($"{O365ResourceGroupsUi.AzureADPremiumP2}"):
-                    // Mirror case: when the offer holds P1, the P2 pass is skipped, so only P1 is
-                    // drawn.
-                    case O365ResourceGroupsUi.AzureADPremiumP2 when ResourceGroups.Contains($"{O365ResourceGroupsUi.AzureADPremiumP1}"):
+                    // When the offer lacks P2, the P2 pass is skipped, so the P1 pass alone fills
+                    // the slot.
+                    case O365ResourceGroupsUi.AzureADPremiumP2 when !ResourceGroups.Contains($"{O365ResourceGroupsUi.AzureADPremiumP2}"):
                         continue;
                 }
 
