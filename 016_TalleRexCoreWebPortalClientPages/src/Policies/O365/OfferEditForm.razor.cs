@@ -63,6 +63,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.O365
             try
             {
                 await BindForm(offerId);
+                if (_offerEdit == null) { return; }
                 await _modal.OpenDialog();
                 StateHasChanged();
             }
@@ -113,6 +114,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.O365
             }
             catch (Exception ex)
             {
+                _offerEdit = null;
                 await TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, ex);
             }
         }
