@@ -195,8 +195,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.SkillsetDefinit
             builder.CloseElement();
             builder.CloseElement();
 
-            // With no assignments a spinner is shown instead of the list, including when the list
-            // is simply empty.
+            // With no assignments nothing is listed, and a spinner is shown only while the
+            // skillset definitions are still loading.
             if (_selectedSkillsets != null && _selectedSkillsets.Any())
             {
                 builder.OpenElement(6, "div");
@@ -246,7 +246,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.SkillsetDefinit
 
                 builder.CloseElement();
             }
-            else
+            else if (_availableSkillsets == null)
             {
                 builder.OpenComponent<Spinner>(28);
                 builder.AddComponentParameter(29, "DisplayLabel", false);
