@@ -82,7 +82,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.SkillsetDefinit
                 await JsHelper.ToastError(Js, $"Failed to load skillset update policy: {ex.Message}");
                 // Falls back to an empty policy so the markup, which renders the policy panel only
                 // when _policy is not null, still shows an editable form after a load failure.
-                _policy = new SkillsetUpdatePolicyUi();
+                _policy ??= new SkillsetUpdatePolicyUi();
             }
         }
 
