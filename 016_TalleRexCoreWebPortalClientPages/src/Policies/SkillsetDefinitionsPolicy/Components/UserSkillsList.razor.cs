@@ -231,6 +231,10 @@ public class UserSkillsList : ComponentBase
         catch (Exception ex)
         {
             await JsHelper.ToastError(Js, "Failed to remove users: " + ex.Message);
+            await UserSkillsChanged.InvokeAsync(Users.ToArray());
+            _selector?.Reload();
+            if (_table != null) await _table.Reload(true);
+            StateHasChanged();
         }
     }
 
