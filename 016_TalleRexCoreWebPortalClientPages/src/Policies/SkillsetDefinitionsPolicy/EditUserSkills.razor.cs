@@ -190,8 +190,9 @@ public partial class EditUserSkills : ComponentBase
             }
             catch (Exception)
             {
-                // If loading fails, initialize with empty list
+                // If loading fails, initialize with empty list and let the caller report it
                 _assignedCertifications = [];
+                throw;
             }
         }
     }
