@@ -115,22 +115,29 @@ public class Index : ComponentBase
     }
 
     /// <summary>
-    /// Navigation happens right after RunActionAsync returns, and it happens even when Create
-    /// caught an error and only showed a toast.
+    /// Navigation happens right after RunActionAsync returns, and only when Create did not
+    /// throw, so the form keeps its input after a failure.
     /// </summary>
     private async Task CreateAsync()
     {
         var title = LocalizationHelper.Localize<Index>(this, "Message_Create");
         var message = LocalizationHelper.Localize<Index>(this, "Message_CreateSuccess");
 
-        await BackgroundActions.RunActionAsync(Create, title, message);
+        try
+        {
+            await BackgroundActions.RunActionAsync(Create, title, message);
+        }
+        catch (Exception)
+        {
+            return;
+        }
 
         NavigateToListPage();
     }
 
     /// <summary>
-    /// Failures are caught here and surfaced as a toast, so the background action never sees an
-    /// exception from AddRdsServer.
+    /// Failures are not caught here, so the background action sees an exception from
+    /// AddRdsServer and shows it as its error toast.
     /// </summary>
     private async Task Create()
     {
@@ -144,10 +151,6 @@ public class Index : ComponentBase
             // a submit can happen.
             _isLoading = _submitButtonsPanel.IsSaveAndExitSubmit;
             await RdsController.AddRdsServer(_model);
-        }
-        catch (Exception e)
-        {
-            await ErrorHelper.ToastError(JS, e);
         }
         finally
         {
