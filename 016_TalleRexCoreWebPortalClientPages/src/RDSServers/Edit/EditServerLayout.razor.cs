@@ -152,7 +152,19 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSServers.Edit
 
                 try
                 {
-                    _tabsClickOutsideHandler = await CommonJs.InitMenuClickOutside(_tabsDropdownRef, false, _tabsDotNetRef);
+                    var handler = await CommonJs.InitMenuClickOutside(_tabsDropdownRef, false, _tabsDotNetRef);
+                    if (_isDisposed)
+                    {
+                        if (handler != null)
+                        {
+                            await handler.InvokeVoidAsync("dispose");
+                            await handler.DisposeAsync();
+                        }
+                    }
+                    else
+                    {
+                        _tabsClickOutsideHandler = handler;
+                    }
                 }
                 catch (ObjectDisposedException)
                 {
@@ -295,10 +307,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.RDSServers.Edit
         public async ValueTask DisposeAsync()
         {
             // A layout already marked disposed, possibly by a failed handler setup, still
-            // unsubscribes from navigation events but skips the JavaScript cleanup.
+            // unsubscribes from navigation events and releases the .NET reference but skips the
+            // JavaScript cleanup.
             if (_isDisposed)
             {
                 NavigationManager.LocationChanged -= OnLocationChanged;
+                _tabsDotNetRef?.Dispose();
                 return;
             }
 
