@@ -68,11 +68,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SchedulingGroupsPolicy.C
 
         private async Task LoadFilteredMembers()
         {
-            // The system member list is fetched only once, because ??= skips the call once
-            // AllMembers is set. A later ReloadWithPeerFiltering re-filters the already filtered
-            // array, so a member dropped earlier never comes back until the component is
-            // recreated.
-            AllMembers ??= (await ConnectWiseController.GetAllSystemMembersLight(UserId)).ToArray();
+            // The system member list is fetched on every call, so a later ReloadWithPeerFiltering
+            // filters the full list again and a member dropped earlier comes back once its peer
+            // is active.
+            var systemMembers = (await ConnectWiseController.GetAllSystemMembersLight(UserId)).ToArray();
 
             var peers = await PeersController.GetPeersAll(UserId, false);
             var activePeers = peers.Where(p => p.StatusId == UserStatusUi.Active).ToList();
@@ -84,7 +83,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SchedulingGroupsPolicy.C
             // Keeps only members whose email matches an active peer, compared case-insensitively
             // through ToLowerInvariant on both sides. A member with a null or empty email is
             // always dropped, even when a peer exists for that person.
-            AllMembers = AllMembers.Where(m => !string.IsNullOrEmpty(m.Email) && activePeerEmails.Contains(m.Email.ToLowerInvariant())).ToArray();
+            AllMembers = systemMembers.Where(m => !string.IsNullOrEmpty(m.Email) && activePeerEmails.Contains(m.Email.ToLowerInvariant())).ToArray();
         }
 
         private async Task RemoveInactiveMembers()
