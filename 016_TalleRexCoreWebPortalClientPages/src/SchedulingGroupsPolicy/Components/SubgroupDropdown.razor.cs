@@ -41,8 +41,8 @@ public class SubgroupDropdown : ComponentBase
             }
         };
 
-        // Without a UserId no lookup is made, so _subgroups stays null and the component keeps
-        // showing the spinner.
+        // Without a UserId no lookup is made, so _subgroups is empty and only the "None" entry
+        // is offered.
         if (UserId != null)
         {
             _subgroups = await SchedulingGroupsController.GetSubgroups(UserId.Value);
@@ -51,6 +51,10 @@ public class SubgroupDropdown : ComponentBase
                 Key = s.Id,
                 Label = s.Name ?? string.Empty
             }));
+        }
+        else
+        {
+            _subgroups = [];
         }
 
         _dropdownItems = items.ToArray();
