@@ -100,6 +100,7 @@ public partial class CheckSecurity : ComponentBase
             {
                 IEnumerable<int> ids = GetIds(_adIssuesTable.Selected);
                 await FixAcl(ids);
+                await _adIssuesTable.Reload();
             }
             else
             {
