@@ -974,6 +974,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
     private bool _appPoolUserCredentials;
     private ServerInfoEntryUi _model;
     private bool _isLoading;
+    private bool _lastUpdateSucceeded;
 
     private string _serverPassword;
     private string _serverConfirmPassword;
@@ -1078,11 +1079,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
     private async Task UpdateServerAndExit()
     {
         await UpdateServer();
-        NavigateToServerIndex();
+        if(_lastUpdateSucceeded) { NavigateToServerIndex(); }
     }
 
     private async Task UpdateServer()
     {
+        _lastUpdateSucceeded = false;
         _model.AdEnabled = _activeDirectoryAccountMode == ActiveDirectoryAccountMode.On;
         _model.AdDomainControllers = string.Join(',', _domainControllers.Select(x => x.Label));
         _model.AdAuthenticationType = _activeDirectoryAuthType.ToString();
@@ -1105,6 +1107,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
             { await ServerController.UpdateServerAdPassword(ServerId, string.Empty); }
 
             await JsHelper.ToastSuccess(JsRuntime, LocalizationHelper.Localize(this, "UpdateSuccess"));
+            _lastUpdateSucceeded = true;
         }
         catch (Exception e)
         {
@@ -1116,7 +1119,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
     {
         try
         {
-            if(await JsHelper.Confirm(JsRuntime, LocalizationHelper.Localize(this, "ConfirmDelete"))) { await ServerController.DeleteServer(ServerId); }
+            if(!await JsHelper.Confirm(JsRuntime, LocalizationHelper.Localize(this, "ConfirmDelete"))) { return; }
+            await ServerController.DeleteServer(ServerId);
             await JsHelper.ToastSuccess(JsRuntime);
         }
         catch (Exception e)
