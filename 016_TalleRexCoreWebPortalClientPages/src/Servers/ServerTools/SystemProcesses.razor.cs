@@ -208,13 +208,20 @@ public class SystemProcesses : ComponentBase
         if (await JsHelper.Confirm(Js,
                 LocalizationHelper.Localize<SystemProcesses>(this, "ConfirmTerminate")))
         {
-            // Errors here are not caught, unlike the loading paths, so a failed termination leaves
-            // the table unreloaded.
-            await SystemProcessesController.TerminateSystemProcess(ServerId, pid);
-            // Reloads after termination so the ended process drops out of the list. The table
-            // reference is set by the reference capture during rendering, so this relies on the
-            // page having rendered once.
-            await _table!.Reload(true);
+            // Errors here are shown as a toast, like the loading paths, and a failed termination
+            // leaves the table unreloaded.
+            try
+            {
+                await SystemProcessesController.TerminateSystemProcess(ServerId, pid);
+                // Reloads after termination so the ended process drops out of the list. The table
+                // reference is set by the reference capture during rendering, so this relies on the
+                // page having rendered once.
+                await _table!.Reload(true);
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(Js, ex);
+            }
         }
     }
 }
