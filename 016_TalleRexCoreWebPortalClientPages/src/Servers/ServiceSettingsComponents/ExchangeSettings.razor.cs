@@ -201,14 +201,23 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
             // This rebuilds the single ";"-joined value from the main URL followed by the extra
             // rows, in display order. Empty rows are dropped, so a main URL "a" with rows "b" and
             // "" saves as "a;b".
+            var mainPowerShellUrl = Model.PowerShellUrl;
+            var powerShellUrls = _powerShellItems.Select(x => x.Value).ToList();
             if (!string.IsNullOrEmpty(Model.PowerShellUrl))
-	            _powerShellItems.Insert(0, new PowerShellUrl { Value = Model.PowerShellUrl });
+	            powerShellUrls.Insert(0, Model.PowerShellUrl);
 
             // When the main URL is empty and no rows exist, Model.PowerShellUrl is left as it is.
-            if (_powerShellItems.Any())
-	            Model.PowerShellUrl = string.Join(";", _powerShellItems.Where(x => !string.IsNullOrEmpty(x.Value)).Select(x => x.Value)) ?? "";
+            if (powerShellUrls.Any())
+	            Model.PowerShellUrl = string.Join(";", powerShellUrls.Where(x => !string.IsNullOrEmpty(x))) ?? "";
 
-            return await base.GetSettingsDictionary();
+            try
+            {
+	            return await base.GetSettingsDictionary();
+            }
+            finally
+            {
+	            Model.PowerShellUrl = mainPowerShellUrl;
+            }
 		}
 
 		private async Task<Select2Item[]> BindExchangeServices()
@@ -336,6 +345,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
 			// stored setting goes back unchanged.
 			var settings = await ServiceController.GetServiceSettings(ServiceId);
 
+			Model.SbrLogLevel = (int)(_logLevel ?? default);
 			// Invariant culture keeps the stored numbers free of locale-specific formatting.
 			settings[nameof(ExchangeSettingsUi.SbrLogLevel)] = Model.SbrLogLevel.HasValue
 				? Model.SbrLogLevel.Value.ToString(CultureInfo.InvariantCulture)
