@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Client.Helpers;
@@ -169,9 +170,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
 
         private async Task EditShadowGroupButtonHandler(ServicePamShadowGroupEntryUi model)
         {
-            // The table row itself is edited in place, so changes show in the list even if the
-            // dialog is closed without saving.
-            _shadowGroupModel = model;
+            // A copy of the table row is edited, so changes reach the list only when OK is
+            // confirmed.
+            _shadowGroupModel = JsonSerializer.Deserialize<ServicePamShadowGroupEntryUi>(JsonSerializer.Serialize(model));
             await OpenShadowGroupDialog(false);
         }
 
