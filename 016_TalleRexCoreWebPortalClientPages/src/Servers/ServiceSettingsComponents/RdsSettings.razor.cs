@@ -108,6 +108,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
                     // at save time, so a password entered after the file was picked is still used.
                     _newCertificate.Hash = _newCertificatePassword;
                     await ServiceController.AddRdsCertificate(_newCertificate);
+                    _newCertificate = null;
+                    _currentCertificate = await ServiceController.GetRdsCertificateByServiceId(ServiceId);
                 }
             }
             catch (Exception ex)
@@ -132,23 +134,31 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
 
         private async Task LoadFiles(InputFileChangeEventArgs e)
         {
-            using (var ms = new MemoryStream())
+            try
             {
-                // OpenReadStream throws for files larger than 512000 bytes (500 KiB), and that
-                // exception is not caught here. Picking a new file replaces any certificate chosen
-                // earlier.
-                await e.File.OpenReadStream(512000).CopyToAsync(ms);
-
-                var bytes = ms.ToArray();
-
-                // The file is held as Base64 text in memory and only uploaded when the settings
-                // are saved.
-                _newCertificate = new CertificateEntryUi
+                using (var ms = new MemoryStream())
                 {
-                    Content = Convert.ToBase64String(bytes),
-                    FileName = e.File.Name,
-                    ServiceId = ServiceId
-                };
+                    // OpenReadStream throws for files larger than 512000 bytes (500 KiB), and that
+                    // exception is shown as a toast. Picking a new file replaces any certificate chosen
+                    // earlier.
+                    await using var fileStream = e.File.OpenReadStream(512000);
+                    await fileStream.CopyToAsync(ms);
+
+                    var bytes = ms.ToArray();
+
+                    // The file is held as Base64 text in memory and only uploaded when the settings
+                    // are saved.
+                    _newCertificate = new CertificateEntryUi
+                    {
+                        Content = Convert.ToBase64String(bytes),
+                        FileName = e.File.Name,
+                        ServiceId = ServiceId
+                    };
+                }
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(JsRuntime, ex);
             }
         }
 
