@@ -97,10 +97,10 @@ public class BindSettings : BaseServiceSettingsComponent<BindSettingsUi>
         AddTextEditor(builder, 9, () => Model.ZoneFileNameTemplate, Model.ZoneFileNameTemplate, value => Model.ZoneFileNameTemplate = value);
         AddTextEditor(builder, 10, () => Model.BindReloadBatch, Model.BindReloadBatch, value => Model.BindReloadBatch = value);
 
-        AddIntervalEditor(builder, 11, () => Model.Refresh, Model.Refresh);
-        AddIntervalEditor(builder, 12, () => Model.Retry, Model.Retry);
-        AddIntervalEditor(builder, 13, () => Model.Expire, Model.Expire);
-        AddIntervalEditor(builder, 14, () => Model.Ttl, Model.Ttl);
+        AddIntervalEditor(builder, 11, () => Model.Refresh, Model.Refresh, value => Model.Refresh = value);
+        AddIntervalEditor(builder, 12, () => Model.Retry, Model.Retry, value => Model.Retry = value);
+        AddIntervalEditor(builder, 13, () => Model.Expire, Model.Expire, value => Model.Expire = value);
+        AddIntervalEditor(builder, 14, () => Model.Ttl, Model.Ttl, value => Model.Ttl = value);
 
         // ServiceId and the raw Settings let this child read its own stored values. Its output is
         // merged in GetSettingsDictionary.
@@ -140,9 +140,10 @@ public class BindSettings : BaseServiceSettingsComponent<BindSettingsUi>
     }
 
     /// <summary>
-    /// Only the Interval value is handed to ScheduleInterval. The expression supplies the label.
+    /// The Interval value is handed to ScheduleInterval, and setValue writes its changes back. The
+    /// expression supplies the label.
     /// </summary>
-    private static void AddIntervalEditor(RenderTreeBuilder builder, int sequence, Expression<Func<int>> field, int interval)
+    private void AddIntervalEditor(RenderTreeBuilder builder, int sequence, Expression<Func<int>> field, int interval, Action<int> setValue)
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<EditorWithLabelFor<int>>(0);
@@ -151,6 +152,7 @@ public class BindSettings : BaseServiceSettingsComponent<BindSettingsUi>
         {
             inner.OpenComponent<ScheduleInterval>(0);
             inner.AddComponentParameter(1, "Interval", interval);
+            inner.AddComponentParameter(2, "IntervalChanged", EventCallback.Factory.Create<int>(this, setValue));
             inner.CloseComponent();
         }));
         builder.CloseComponent();

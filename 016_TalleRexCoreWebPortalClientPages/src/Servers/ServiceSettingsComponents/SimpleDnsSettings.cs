@@ -169,14 +169,15 @@ public class SimpleDnsSettings : BaseServiceSettingsComponent<SimpleDnsSettingsU
 						panelBuilder.CloseComponent();
 						panelBuilder.AddMarkupContent(61, "\r\n                    ");
 
-						// The four timing fields below pass only Interval into ScheduleInterval,
-						// with no change callback attached here.
+						// The four timing fields below pass Interval into ScheduleInterval,
+						// with a change callback that writes the value back to Model.
 						panelBuilder.OpenComponent<EditorWithLabelFor<int>>(62);
 						panelBuilder.AddComponentParameter(63, "For", (Expression<Func<int>>)(() => Model.RefreshInterval));
 						panelBuilder.AddComponentParameter(64, "ChildContent", (RenderFragment)(inputBuilder =>
 						{
 							inputBuilder.OpenComponent<ScheduleInterval>(65);
 							inputBuilder.AddComponentParameter(66, "Interval", Model.RefreshInterval);
+							inputBuilder.AddComponentParameter(67, "IntervalChanged", EventCallback.Factory.Create<int>(this, value => Model.RefreshInterval = value));
 							inputBuilder.CloseComponent();
 						}));
 						panelBuilder.CloseComponent();
@@ -188,6 +189,7 @@ public class SimpleDnsSettings : BaseServiceSettingsComponent<SimpleDnsSettingsU
 						{
 							inputBuilder.OpenComponent<ScheduleInterval>(71);
 							inputBuilder.AddComponentParameter(72, "Interval", Model.RetryDelay);
+							inputBuilder.AddComponentParameter(73, "IntervalChanged", EventCallback.Factory.Create<int>(this, value => Model.RetryDelay = value));
 							inputBuilder.CloseComponent();
 						}));
 						panelBuilder.CloseComponent();
@@ -199,6 +201,7 @@ public class SimpleDnsSettings : BaseServiceSettingsComponent<SimpleDnsSettingsU
 						{
 							inputBuilder.OpenComponent<ScheduleInterval>(77);
 							inputBuilder.AddComponentParameter(78, "Interval", Model.ExpireLimit);
+							inputBuilder.AddComponentParameter(79, "IntervalChanged", EventCallback.Factory.Create<int>(this, value => Model.ExpireLimit = value));
 							inputBuilder.CloseComponent();
 						}));
 						panelBuilder.CloseComponent();
@@ -210,6 +213,7 @@ public class SimpleDnsSettings : BaseServiceSettingsComponent<SimpleDnsSettingsU
 						{
 							inputBuilder.OpenComponent<ScheduleInterval>(83);
 							inputBuilder.AddComponentParameter(84, "Interval", Model.MinimumTtl);
+							inputBuilder.AddComponentParameter(85, "IntervalChanged", EventCallback.Factory.Create<int>(this, value => Model.MinimumTtl = value));
 							inputBuilder.CloseComponent();
 						}));
 						panelBuilder.CloseComponent();
