@@ -167,7 +167,10 @@ Form = (global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditFor
         using var ms = new MemoryStream();
         // OpenReadStream applies its default size limit, so a larger file fails here before any
         // model change.
-        await e.File.OpenReadStream().CopyToAsync(ms);
+        await using (var stream = e.File.OpenReadStream())
+        {
+            await stream.CopyToAsync(ms);
+        }
         var data = ms.ToArray();
         // The serial is set before the data; if the lookup throws, neither field changes, and the
         // picker stays visible.
