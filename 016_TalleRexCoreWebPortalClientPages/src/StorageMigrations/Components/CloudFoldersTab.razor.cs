@@ -32,6 +32,7 @@ public class CloudFoldersTab : ComponentBase
     private bool _isFolderStructureCreateLoading;
     private bool _isNewSpaceSwitchLoading;
     private bool _isRootWebDavSwitchLoading;
+    private int _loadedSpacesServiceId;
 
     private DropdownItem<int>[] _organizations = null!;
     private DropdownItem<int>[] _cloudServices = null!;
@@ -84,9 +85,10 @@ public class CloudFoldersTab : ComponentBase
 
     private async Task LoadStorageSpaces()
     {
-        // Spaces are loaded only for the service selected during initialization. Picking another
-        // service later does not call this method again.
-        var storageSpaces = await StorageSpaceMigrationsController.GetStorageSpacesCloudFolders(_filter.DestinationServiceId);
+        // Spaces are loaded for the selected service. Picking another service later calls this
+        // method again from OnDropdownChanged.
+        _loadedSpacesServiceId = _filter.DestinationServiceId;
+        var storageSpaces = await StorageSpaceMigrationsController.GetStorageSpacesCloudFolders(_loadedSpacesServiceId);
 
         _destinationSpaces = storageSpaces
             .Select(x => new DropdownItem<int>(x.Id, x.Name ?? string.Empty))
@@ -103,6 +105,11 @@ public class CloudFoldersTab : ComponentBase
     /// </summary>
     private async Task OnDropdownChanged()
     {
+        if (_filter.DestinationServiceId != _loadedSpacesServiceId)
+        {
+            await LoadStorageSpaces();
+        }
+
         await _table.Reload(true);
     }
 
