@@ -275,6 +275,7 @@ public partial class StorageSpace
     {
         // A different service has different volumes, so the tree is rebuilt and any earlier
         // selection is discarded.
+        _storagePathSelection = null;
         await InitStoragePathFolders();
     }
 }
