@@ -328,8 +328,8 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
     }
 
     /// <summary>
-    /// Only the tiers of the chosen layout are written to the DTO. The other size field is not
-    /// touched here.
+    /// Only the tiers of the chosen layout are written to the DTO. The other size field is set
+    /// to 0.
     /// </summary>
     private void SetSizes()
     {
@@ -337,12 +337,14 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
         {
             case StorageType.CapacityOnly:
                 _storageVolume.SizeBytesCapacity = GetSizeGb(_capacityStorageSize.SizeBytes);
+                _storageVolume.SizeBytesPerformance = 0;
                 break;
             case StorageType.Combined:
                 _storageVolume.SizeBytesCapacity = GetSizeGb(_capacityStorageSize.SizeBytes);
                 _storageVolume.SizeBytesPerformance = GetSizeGb(_performanceStorageSize.SizeBytes);
                 break;
             case StorageType.PerformanceOnly:
+                _storageVolume.SizeBytesCapacity = 0;
                 _storageVolume.SizeBytesPerformance = GetSizeGb(_performanceStorageSize.SizeBytes);
                 break;
             default:
@@ -467,7 +469,11 @@ public class Add : Microsoft.AspNetCore.Components.ComponentBase
                     groupBuilder.AddComponentParameter(27, "Disabled", IsDisabled);
                     // Picking a service refreshes the allowed layouts and the size block for that
                     // service.
-                    groupBuilder.AddComponentParameter(28, "OnItemSelected", EventCallback.Factory.Create<DropdownItem<int>>(this, OnStorageSpaceServiceSelected));
+                    groupBuilder.AddComponentParameter(28, "OnItemSelected", EventCallback.Factory.Create<DropdownItem<int>>(this, async _ =>
+                    {
+                        await OnStorageSpaceServiceSelected();
+                        await RefreshGauges();
+                    }));
                     groupBuilder.AddComponentParameter(29, "SelectedKey", _selectedStorageSpaceService);
                     groupBuilder.AddComponentParameter(30, "SelectedKeyChanged", EventCallback.Factory.Create<int>(this, value => _selectedStorageSpaceService = value));
                     groupBuilder.CloseComponent();
