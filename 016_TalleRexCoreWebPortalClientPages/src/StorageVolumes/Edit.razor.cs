@@ -195,10 +195,6 @@ public class Edit : ComponentBase
 
             _isDeleteProcessing = true;
 
-            var isValid = await _form.Validate();
-            if (!isValid)
-                return;
-
             // Only the id is sent; edits made on the form but not saved are not applied before
             // deletion.
             await StorageSpaceVolumesController.DeleteStorageVolume(_storageVolume.Id);
