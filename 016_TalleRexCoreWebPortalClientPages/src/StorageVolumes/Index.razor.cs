@@ -110,7 +110,11 @@ public partial class Index
     {
         // Zero means no service is selected. It is also the value left when the service list came
         // back empty.
-        if (_selectedStorageSpaceService == 0) return;
+        if (_selectedStorageSpaceService == 0)
+        {
+            _isImportVolumesTableLoading = false;
+            return;
+        }
 
         try
         {
