@@ -46,6 +46,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.Component
         /// disposed with the component.
         /// </summary>
         private Timer? _pollTimer;
+        private volatile bool _disposed;
 
         // Fixed refresh interval while the panel is on screen.
         private const int PollIntervalMs = 5000;
@@ -286,6 +287,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.Component
         protected override async Task OnInitializedAsync()
         {
             await RefreshStatusAsync();
+            if (_disposed)
+            {
+                return;
+            }
 
             // Timer callbacks run off the render thread, so the re-render is marshalled through
             // InvokeAsync; async void lambdas like this one cannot report their exceptions, which
@@ -315,6 +320,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.SystemSettings.Component
 
         public void Dispose()
         {
+            _disposed = true;
             _pollTimer?.Dispose();
         }
     }
