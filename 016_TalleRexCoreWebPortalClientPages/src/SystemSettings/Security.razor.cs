@@ -55,6 +55,7 @@ public class Security : ComponentBase, IDisposable
     private bool _convertingEncryption;
     private bool _convertingMoreFields;
     private System.Threading.Timer _timer;
+    private bool _disposed;
 
     #endregion
 
@@ -419,6 +420,7 @@ public class Security : ComponentBase, IDisposable
     /// </summary>
     public void Dispose()
     {
+        _disposed = true;
         StopTimer();
     }
 
@@ -451,7 +453,7 @@ public class Security : ComponentBase, IDisposable
     private void StartTimer()
     {
         // Without this guard, each call would add another timer, and polls would multiply.
-        if (_timer == null)
+        if (_timer == null && !_disposed)
         {
             // The callback runs on a thread-pool thread. It first fires 30 seconds after creation
             // and then every 30 seconds until `StopTimer` disposes it.
