@@ -58,7 +58,7 @@ public partial class LongTimeTasks : IDisposable, IAsyncDisposable
     {
         // Stopping the timer while the refresh runs keeps a slow request from overlapping the next
         // tick; the finally restarts it even if the request throws.
-        if (_timerObj.Enabled)
+        if (_timerObj?.Enabled == true)
         {
             _timerObj?.Stop();
             try
