@@ -465,10 +465,18 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.UpdateDashboard
         /// </summary>
         private async Task UpgradeServer(int[] serverId)
         {
-            if (await UpdateDashboardProxy.IsScheduleUpdateExecuting() ||
-                await UpdateDashboardProxy.IsUpdateTaskCreated())
+            try
             {
-                await JsHelper.ToastWarning(JS, LocalizationHelper.Localize<Index>(this, "UpdateServerTaskExist"));
+                if (await UpdateDashboardProxy.IsScheduleUpdateExecuting() ||
+                    await UpdateDashboardProxy.IsUpdateTaskCreated())
+                {
+                    await JsHelper.ToastWarning(JS, LocalizationHelper.Localize<Index>(this, "UpdateServerTaskExist"));
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<Index>(this, "ServerUpdateError"));
                 return;
             }
 
