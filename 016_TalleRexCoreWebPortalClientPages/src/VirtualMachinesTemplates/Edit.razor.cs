@@ -137,7 +137,8 @@ public partial class Edit
 
                     // Only one template source is kept per template: choosing this list clears the
                     // file template name, and the other branch clears the other id.
-                    _template.FileTemplateName = null;
+                    if (_templates is not null)
+                        _template.FileTemplateName = null;
                     _isScvmmTemplates = true;
                 }
 
