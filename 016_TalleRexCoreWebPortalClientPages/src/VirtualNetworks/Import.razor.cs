@@ -128,15 +128,24 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.VirtualNetworks
         /// </summary>
         private async Task NetworkSelected()
         {
-            // The network dropdown may fire this before Subnets is set, so a null selection is
-            // skipped rather than querying with no service.
-            if (_model?.Subnets != null)
+            try
             {
-                var users = await VirtualNetworksController.GetUsersForImportNetwork(_model.Subnets.ServiceId);
-                _usersList = users.Select(x => new DropdownItem<int>(x.UserId, x.UserName ?? string.Empty)).ToArray();
-                // With IsFirstSelectedByDefault the dropdown may then select its first user again.
-                // The 0 only holds when the list is empty.
-                _model.UserId = 0;
+                // The network dropdown may fire this before Subnets is set, so a null selection is
+                // skipped rather than querying with no service.
+                if (_model?.Subnets != null)
+                {
+                    var users = await VirtualNetworksController.GetUsersForImportNetwork(_model.Subnets.ServiceId);
+                    _usersList = users.Select(x => new DropdownItem<int>(x.UserId, x.UserName ?? string.Empty)).ToArray();
+                    // With IsFirstSelectedByDefault the dropdown may then select its first user again.
+                    // The 0 only holds when the list is empty.
+                    _model.UserId = 0;
+                    _packagesList = null;
+                    _model.PackageId = 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(Js, ex);
             }
         }
         
@@ -146,11 +155,18 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.VirtualNetworks
         /// </summary>
         private async Task UserSelected()
         {
-            if (_model?.Subnets != null)
+            try
             {
-                var packages = await VirtualNetworksController.GetPackagesForImportNetwork(_model.Subnets.ServiceId, _model.UserId);
-                _packagesList = packages.Select(x => new DropdownItem<int>(x.PackageId, x.PackageName ?? string.Empty)).ToArray();
-                _model.PackageId = 0;
+                if (_model?.Subnets != null)
+                {
+                    var packages = await VirtualNetworksController.GetPackagesForImportNetwork(_model.Subnets.ServiceId, _model.UserId);
+                    _packagesList = packages.Select(x => new DropdownItem<int>(x.PackageId, x.PackageName ?? string.Empty)).ToArray();
+                    _model.PackageId = 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(Js, ex);
             }
         }
 
@@ -234,9 +250,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.VirtualNetworks
                 builder.CloseComponent();
             }
 
-            // Shown only after a user selection has loaded packages. It is never cleared when the
-            // network changes, so packages from the earlier user stay listed until a new user is
-            // picked.
+            // Shown only after a user selection has loaded packages. It is cleared when the
+            // network changes, so packages from the earlier user are not listed until a new user
+            // is picked.
             if (_packagesList != null)
             {
                 builder.OpenComponent<EditorWithLabelFor<int>>(31);
