@@ -104,6 +104,9 @@ public partial class Edit : ComponentBase
                 // services are not dropped from the local model.
                 _model = await VirtualServersController.GetVirtualServerInfo(ServerId);
 
+                UpdatePrimaryDistributionGroupDropDown();
+                ToggleGroupControls();
+
                 StateHasChanged();
 
                 await JsHelper.ToastSuccess(Js);
@@ -212,8 +215,7 @@ public partial class Edit : ComponentBase
 
     /// <summary>
     /// Builds the primary-group choices: the default group under key 0, then each group with two or
-    /// more services, in model order. Rebuilt only on load, so groups changed by a later reload
-    /// keep the old list.
+    /// more services, in model order. Rebuilt on load and after each reload of the model.
     /// </summary>
     private void UpdatePrimaryDistributionGroupDropDown()
     {
