@@ -74,7 +74,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Voice.PbxTenants.Edit.Components
             {
                 AddInfo(builder, 12, "Info_TeamsAppRequired");
             }
-            else if (_status == null)
+            else if (_status == null && _isBusy)
             {
                 builder.OpenElement(15, "div");
                 builder.AddAttribute(16, "class", "d-flex align-items-center gap-2 mb-3 text-muted");
@@ -86,14 +86,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Voice.PbxTenants.Edit.Components
                 builder.CloseElement();
                 builder.CloseElement();
             }
-            else if (!_status.Reachable)
+            else if (_status == null || !_status.Reachable)
             {
                 builder.OpenElement(22, "div");
                 builder.AddAttribute(23, "class", "alert alert-warning");
                 builder.AddContent(24, LocalizationHelper.Localize(this, "Error_Unreachable"));
                 builder.AddContent(25, " ");
                 builder.OpenElement(26, "code");
-                builder.AddContent(27, _status.ErrorMessage);
+                builder.AddContent(27, _status?.ErrorMessage);
                 builder.CloseElement();
                 builder.CloseElement();
                 AddButton(builder, 29, ButtonStyle.Secondary, "brilalin-refresh", RefreshAsync, "Button_Retry");
