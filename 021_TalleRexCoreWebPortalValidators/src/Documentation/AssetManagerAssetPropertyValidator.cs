@@ -41,7 +41,10 @@ public class AssetManagerAssetPropertyValidator : AbstractValidator<AssetManager
 
                 if (!RegexPatterns.EmailRegex().IsMatch(value))
                 {
-                    context.MessageFormatter.AppendPropertyName(property.Name);
+                    if (property != null)
+                    {
+                        context.MessageFormatter.AppendPropertyName(property.Name);
+                    }
                     context.AddFailure(loc["IsNotInTheCorrectFormat"]);
                 }
             })
