@@ -24,13 +24,12 @@ public class PaymentProfileModelValidator : AbstractValidator<PaymentProfileMode
         When( model => model.CreditCard != null, () =>
         {
             RuleFor( model => model.CreditCard.CardNumber ).NotEmpty();
-            // Matches is not anchored, so any run of 10 to 20 digits inside the value passes;
-            // "card 1234567890x" is accepted.
-            RuleFor( model => model.CreditCard.CardNumber ).Matches( "\\d{10,20}" );
+            // Matches is anchored, so the whole value must be 10 to 20 digits.
+            RuleFor( model => model.CreditCard.CardNumber ).Matches( "^\\d{10,20}\\z" );
 
             RuleFor( model => model.CreditCard.CardCode ).NotEmpty();
-            // Also unanchored: any three digits anywhere satisfy it, so "12345" passes.
-            RuleFor( model => model.CreditCard.CardCode ).Matches( "\\d{3,4}" );
+            // Also anchored: the whole value must be three or four digits.
+            RuleFor( model => model.CreditCard.CardCode ).Matches( "^\\d{3,4}\\z" );
 
             RuleFor( model => model.CreditCard.ExpirationDateMonth ).NotEmpty();
             // Bounds are read from the clock each time the rules are built; in 2030 the range is
