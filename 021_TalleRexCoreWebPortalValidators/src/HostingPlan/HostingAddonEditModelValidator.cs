@@ -33,7 +33,7 @@ namespace TalleRex.Core.WebPortal.Validators.HostingPlan
 
         private async Task<bool> IsDomain(List<DataSetQuotaGroupUi> quotas)
         {
-            var isAddon = false;
+            var isAddon = true;
             var topLevelQuotaId = await _domainDnsController.GetTopLevelDomainsQuotaId();
             // Null quota groups or null Quotas lists count as having no quotas. A quota matches
             // only if it has the top-level domains id and a nonzero allocation.
