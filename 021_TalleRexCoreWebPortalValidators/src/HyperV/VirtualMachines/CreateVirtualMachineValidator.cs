@@ -79,7 +79,7 @@ namespace TalleRex.Core.WebPortal.Validators.HyperV.VirtualMachines
                 WhenAsync(async (model, _) =>
                 {
                     var ips = await packageIpAddressesController.GetPackageUnallocatedIpAddresses(model.PackageId, 0, IPAddressPoolUi.Public);
-                    return ips.Length == 0 && !model.ExternalNetwork.Skip;
+                    return ips.Length == 0 && model.ExternalNetwork is not null && !model.ExternalNetwork.Skip;
                 }, () =>
                 {
                     RuleFor(x => x.ExternalNetwork.Skip).Equal(true);
