@@ -38,7 +38,7 @@ public class MailAccountUiValidator : AbstractValidator<MailAccountUi>
     {
         //NotEmpty rule not used as it interferes with calling model
         //validation via fluent validation from various controllers.
-        When(model => model.Password is null, () =>
+        When(model => !string.IsNullOrEmpty(model.Password), () =>
         {
             this.RuleFor(model => model.Password)
                 .CustomAsync(async (_, context, _) =>
