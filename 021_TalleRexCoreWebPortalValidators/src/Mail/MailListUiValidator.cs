@@ -96,7 +96,7 @@ public class MailListUiValidator : AbstractValidator<MailListUi>
                     RuleFor(model => model.ModeratorAddress)
                         .Custom((moderatorAddress, context) =>
                         {
-                            if (GetDomainName(moderatorAddress) != context.InstanceToValidate.PrincipalName.Domain)
+                            if (!string.Equals(GetDomainName(moderatorAddress), context.InstanceToValidate.PrincipalName.Domain, StringComparison.OrdinalIgnoreCase))
                             {
                                 context.AddFailure(loc["ModeratorDomainError"]);
                             }
