@@ -14,7 +14,7 @@ namespace TalleRex.Core.WebPortal.Validators.Organizations.Organization.GeneralS
             // name.
             When(x => x.RouteType == EmailSecurityType.Smtp, () =>
             {
-                When(x => x.IsSizeUnlimited, () =>
+                When(x => !x.IsSizeUnlimited, () =>
                 {
                     RuleFor(model => model.MaxMessageSize).GreaterThanOrEqualTo(0);
                 });
