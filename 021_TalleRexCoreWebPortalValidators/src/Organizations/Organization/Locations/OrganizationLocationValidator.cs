@@ -11,10 +11,10 @@ public class OrganizationLocationValidator : AbstractValidator<OrganizationLocat
         // An empty link is allowed; null or empty skips both length and pattern checks.
         When(model => !string.IsNullOrEmpty(model.WebsiteUrl), () =>
         {
-            // The scheme is optional, so a bare domain matches as well as an http or https link.
+            // The scheme and the port are optional, so a bare domain matches as well as an http or https link.
             RuleFor(model => model.WebsiteUrl)
                 .MaximumLength(256)
-                .Matches(@"^(?:https?:\/\/){0,1}([\w-]+.)+[\w-]+([\w- ./?%&=])*$");
+                .Matches(@"^(?:https?:\/\/){0,1}([\w-]+\.)+[\w-]+(?::\d+)?([\w- ./?%&=])*$");
         });
     }
 }
