@@ -43,9 +43,10 @@ namespace TalleRex.Core.WebPortal.Validators.Users
       {
         RuleFor(user => user.FirstName).NotEmpty();
         RuleFor(user => user.LastName).NotEmpty();
-        // Without a policy, an empty or null secondary e-mail passes, because the regex validator
-        // does not fail on null or empty values.
-        RuleFor(user => user.SecondaryEmail).Matches("^([0-9a-zA-Z]+[-._+])*[0-9a-zA-Z]+@([-0-9a-zA-Z]+[.])+[a-zA-Z]{2,15}$");
+        // Without a policy, an empty or null secondary e-mail passes, because the pattern
+        // runs only when a value is present.
+        RuleFor(user => user.SecondaryEmail).Matches("^([0-9a-zA-Z]+[-._+])*[0-9a-zA-Z]+@([-0-9a-zA-Z]+[.])+[a-zA-Z]{2,15}$")
+          .When(x => !string.IsNullOrEmpty(x.SecondaryEmail), ApplyConditionTo.CurrentValidator);
         // Without a policy, the whole address, including its phones, is checked by the shared
         // address validator.
         RuleFor(user => user.UserAddress).SetValidator(new AddressWithPhonesUiValidator(systemController));
