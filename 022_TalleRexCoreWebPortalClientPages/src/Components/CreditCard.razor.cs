@@ -35,9 +35,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Components
             if (Model == null)
                 return;
 
-            // The pattern is unanchored, so "12/2030x" also passes; both parts are then read by
+            // The pattern is anchored, so the whole text must match; both parts are then read by
             // splitting on '/'.
-            if (!string.IsNullOrEmpty(newVal) && Regex.IsMatch(newVal, "(0[1-9]|1[0-2])/([0-9]{4})"))
+            if (!string.IsNullOrEmpty(newVal) && Regex.IsMatch(newVal, "^(0[1-9]|1[0-2])/([0-9]{4})$"))
             {
                 Model.ExpirationDateMonth = Enum.TryParse<MonthCodeUi>(_expiration?.Split('/', StringSplitOptions.TrimEntries)[0], out var month) ? month : null;
                 Model.ExpirationDateYear = int.TryParse(_expiration?.Split('/', StringSplitOptions.TrimEntries)[1], CultureInfo.InvariantCulture, out var year) ? year : 0;
