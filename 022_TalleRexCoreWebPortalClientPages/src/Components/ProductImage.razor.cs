@@ -26,8 +26,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Components
         {
             _isLoading = true;
             await base.OnParametersSetAsync();
-            // When ImageId is zero or negative, _imageUrl keeps any earlier value, so a previously
+            // When ImageId is zero or negative, _imageUrl is cleared, so no previously
             // loaded picture stays shown.
+            _imageUrl = null;
             if (ImageId > 0)
             {
                 var image = await EcommerceController.GetFile(ImageId);
