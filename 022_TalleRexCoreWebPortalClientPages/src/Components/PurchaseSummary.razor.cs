@@ -227,8 +227,10 @@ public partial class PurchaseSummary
             return;
         }
 
-        // The plan price is fetched even when the cart holds no hosting plan price id.
-        var term = (await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId)).Name;
+        // The plan price name is fetched only when the cart holds a hosting plan price id.
+        var term = _cartData.HostingPlanPriceId > 0
+          ? (await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId))?.Name
+          : null;
         var planPrice = _cartData.HostingPlanPriceId > 0
           ? await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId)
           : null;
@@ -263,9 +265,9 @@ public partial class PurchaseSummary
 
             if (product is not null)
             {
-                // First throws if the product has no price with the cart's price id. A product
-                // with no prices at all gives a price of 0.
-                var productPrice = product.Prices?.First(o => o.PriceId == addon.Value.PriceId);
+                // A product with no price matching the cart's price id, or with no prices at all,
+                // gives a price of 0.
+                var productPrice = product.Prices?.FirstOrDefault(o => o.PriceId == addon.Value.PriceId);
                 var priceAmount = productPrice is not null
                   ? EcommerceHelper.GetPrice(productPrice, addon.Value.Qty, addon.Value.OverridenPrice, addon.Value.Domains?.Count(o2 => o2.IsPrivate) ?? 0)
                   : 0;
