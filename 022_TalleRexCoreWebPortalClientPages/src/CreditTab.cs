@@ -44,10 +44,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce
             _user = await AuthStateProvider.GetCurrentUser();
             
             var permission = AuthHelper.GetPermission(_user, PeerPerm.Ecommerce_CreditManagement);
-            // Editing needs both an Administrator or Support role and Read on the credit tab
+            // Editing needs both an Administrator or Support role and Write on the credit tab
             // permission; any other role gets a read-only form even with the permission.
             _isFormEditable = (_user.Role == UserRoleUi.Administrator || _user.Role == UserRoleUi.Support) && 
-                             permission.HasFlag(RoleAccessTypeUi.Read);
+                             permission.HasFlag(RoleAccessTypeUi.Write);
             
             // Get invoice terms for dropdown
             var terms = await EcommerceController.GetEcInvoiceTerms();
