@@ -169,10 +169,12 @@ public class AddSummary : ComponentBase
           var prevAddon = Array.Find(await EcommerceController.GetEcSubscriptionAddons(UserId, _cartData.ParentSubscriptionId),
             x => x.PriceId == addon.Value.PriceId);
 
-          if (prevAddon != null)
+          if (prevAddon == null)
           {
-            await EcommerceController.UpdateEcSubscription(prevAddon, addon.Value.Qty);
+            throw new InvalidOperationException("The add-on to update was not found.");
           }
+
+          await EcommerceController.UpdateEcSubscription(prevAddon, addon.Value.Qty);
         }
         else
         {
