@@ -157,13 +157,17 @@ public partial class ChangeTerm
         {
             await RefreshPrices();
         }
+        catch (Exception e)
+        {
+            await ErrorHelper.ToastError(Js, e);
+        }
         finally
         {
             if (spinner != null) await spinner.DisposeAsync();
         }
 
-        // The flag is cleared only after a successful refresh; if RefreshPrices throws, the form
-        // stays disabled.
+        // The flag is cleared after the refresh; if RefreshPrices throws, the error is shown as a
+        // toast and the form is enabled again.
         _isUpdating = false;
     }
 
