@@ -183,7 +183,7 @@ public partial class CartVw
                 OverridenSetupFee = planSetupFee,
                 Quantity = 1,
                 OldQuantity = 1,
-                Subtotal = planPricea + planSetupFee,
+                Subtotal = planPricea,
                 ReadOnly = true,
                 AllowDelete = false,
                 PackageId = GetPackageId(_parentHostingPlan.PlanId),
