@@ -33,6 +33,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions.Component
 
         private int _imageId;
 
+        private int _loadedRecordId;
+
         #region Lifecycle events
 
         /// <summary>
@@ -40,9 +42,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions.Component
         /// price gives the plan id used to fetch the product. The caption is fetched separately by
         /// user and record.
         /// </summary>
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
-            await base.OnInitializedAsync();
+            await base.OnParametersSetAsync();
+            if (RecordId <= 0 || RecordId == _loadedRecordId)
+                return;
+            _loadedRecordId = RecordId;
             var subscription = await EcommerceController.GetEcSubscription(UserId, RecordId);
             var price = await EcommerceController.GetProductPrice(subscription.PriceId);
             var product = await EcommerceController.GetEcProduct(price.PlanId);
