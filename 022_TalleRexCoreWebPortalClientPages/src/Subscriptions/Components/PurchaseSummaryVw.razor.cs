@@ -288,11 +288,10 @@ public class PurchaseSummaryVw : ComponentBase
             return;
         }
 
-        var hostingData = await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId);
-        var hostingPlanName = hostingData.Name;
         var hostingPlan = _cartData.HostingPlanPriceId > 0
             ? await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId)
             : null;
+        var hostingPlanName = hostingPlan?.Name;
 
         var cartItems = new List<PurchaseItemModel>();
 
@@ -329,7 +328,7 @@ public class PurchaseSummaryVw : ComponentBase
 
             if (product is not null)
             {
-                var productPrice = product.Prices?.First(o => o.PriceId == addon.Value.PriceId);
+                var productPrice = product.Prices?.FirstOrDefault(o => o.PriceId == addon.Value.PriceId);
                 var price = productPrice is not null
                     ? EcommerceHelper.GetPrice(
                         productPrice,
