@@ -273,24 +273,23 @@ public class OfflinePayment : ComponentBase
             return;
         }
         
-        // The due total is rebuilt from scratch on every selection change. _appliedPayment is left
-        // alone here because the loop below reads its previous value.
-        _paymentDue = default;
+        // The due and applied totals are rebuilt from scratch on every selection change. The loop
+        // below keeps _appliedPayment as the running total of this pass.
+        _paymentDue = _appliedPayment = default;
         foreach (var invoiceRow in _invoiceRows)
         {
             if (_table.Selected.Contains(invoiceRow))
             {
                 // Fills selected rows in CreatedAt order: each takes what is left of the amount
-                // after earlier rows, capped at its unpaid balance. _appliedPayment still holds
-                // the total from the previous selection pass until it is recomputed after this
-                // loop, so the remainder uses that old total when the amount exceeds it, and
-                // otherwise the due total of rows handled so far in this pass.
-                var payment = _model.Amount > _appliedPayment ? _model.Amount - _appliedPayment : _model.Amount - _paymentDue;
+                // after earlier rows, capped at its unpaid balance. _appliedPayment holds the
+                // payments given to rows handled so far in this pass.
+                var payment = _model.Amount - _appliedPayment;
                 // Caps the row at its unpaid balance and floors it at zero, so a row past the end
                 // of the amount shows 0.00 rather than a negative payment. Example: amount 150
                 // over unpaid rows 100 and 80 on a fresh pass gives 100 and then 50.
                 invoiceRow.Payment = payment > invoiceRow.UnpaidAmount ? invoiceRow.UnpaidAmount : Math.Max(payment, default);
                 _paymentDue += invoiceRow.UnpaidAmount ?? default;
+                _appliedPayment += invoiceRow.Payment ?? default;
             }
             else
             {
