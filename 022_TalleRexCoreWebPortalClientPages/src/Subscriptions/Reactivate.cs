@@ -209,9 +209,10 @@ public partial class Reactivate : ComponentBase
             return;
         }
 
-        // Changing the term recalculates only the price.
+        // Changing the term recalculates the surcharge and the price.
         _model.PriceId = newVal;
 
+        await RefreshSurcharge();
         await RefreshPrice();
     }
 
