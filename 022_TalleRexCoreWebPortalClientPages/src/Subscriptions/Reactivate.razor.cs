@@ -138,7 +138,11 @@ public partial class Reactivate
                 editorBuilder.OpenComponent<TextInput<int?>>(42);
                 editorBuilder.AddComponentParameter(43, "Value", _model!.Quantity);
                 editorBuilder.AddComponentParameter(44, "ValueChanged",
-                    EventCallback.Factory.Create<int?>(this, value => _model!.Quantity = value));
+                    EventCallback.Factory.Create<int?>(this, async value =>
+                    {
+                        _model!.Quantity = value;
+                        await RefreshPrice();
+                    }));
                 editorBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -170,8 +174,8 @@ public partial class Reactivate
         {
             editorBuilder.OpenComponent<TextInput<decimal>>(56);
             editorBuilder.AddComponentParameter(57, "Disabled", true);
-            // Shows the price for the selected term and quantity. It is recalculated only when the
-            // term changes.
+            // Shows the price for the selected term and quantity. It is recalculated when the term
+            // or quantity changes.
             editorBuilder.AddComponentParameter(58, "Value", _price);
             editorBuilder.AddComponentParameter(59, "ValueChanged",
                 EventCallback.Factory.Create<decimal>(this, value => _price = value));
