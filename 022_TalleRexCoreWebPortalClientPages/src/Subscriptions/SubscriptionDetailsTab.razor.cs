@@ -106,6 +106,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Ecommerce.Subscriptions
             if (RecordId == 0)
             {
                 RedirectToList();
+                return;
             }
 
             _doNotCancelLink = UrlInfo.BuildUrl(Control.Ecommerce_SubscriptionsCancelSummary, UserId, queryParams: new QueryParams()
