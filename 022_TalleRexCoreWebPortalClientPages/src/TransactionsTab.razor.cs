@@ -112,10 +112,9 @@ public class TransactionsTab : ComponentBase
     {
         // Clearing the dropdown (null) maps to the enum's default value, not to "no filter".
         _filter.InvoiceStatusFilter = statusFilter.GetValueOrDefault();
-        // The table is null until the reference capture in BuildRenderTree has run. The
-        // null-conditional skips the reload then, but awaiting the resulting null task would
-        // throw.
-        await _table?.Reload(true);
+        // The table is null until the reference capture in BuildRenderTree has run; the reload is
+        // skipped then.
+        if (_table != null) await _table.Reload(true);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -89,7 +89,7 @@ public partial class SubscriptionsTab
 
         // The table may not be rendered yet, in which case the new status is only applied on its
         // first load.
-        await _table?.Reload(true);
+        if (_table != null) await _table.Reload(true);
     }
 
     private string GetStatementUrl(int subscriptionId) =>
