@@ -307,7 +307,7 @@ public partial class AzureDomainService : ComponentBase
 			Model.DomainServiceSubnetAddressRangeDisabled = false;
 			Model.SubnetNameNew = "DomainServices";
 			if (workloadSubnet == null)
-				Model.WorkloadSubnetAddressRange = "10.0.0.0/24";
+				Model.WorkloadSubnetAddressRange = "10.0.1.0/24";
 			Model.DomainServiceSubnetAddressRange = "10.0.0.0/24";
 		}
 		else
@@ -333,8 +333,8 @@ public partial class AzureDomainService : ComponentBase
 		var subnetRange = "10.0.0.0/24";
 		Model.DomainServiceSubnetAddressRange = subnetRange;
 		Model.DomainServiceSubnetAddressRangePlaceholder = ExampleOf(subnetRange);
-		Model.WorkloadSubnetAddressRange = subnetRange;
-		Model.WorkloadSubnetAddressRangePlaceholder = ExampleOf(subnetRange);
+		Model.WorkloadSubnetAddressRange = "10.0.1.0/24";
+		Model.WorkloadSubnetAddressRangePlaceholder = ExampleOf("10.0.1.0/24");
 
 		Model.VirtualNetworkAddressSpaceDisabled = false;
 		Model.DomainServiceSubnetAddressRangeDisabled = false;

@@ -14,7 +14,7 @@ namespace TalleRex.Core.WebPortal.Dto.Organizations.Azure
         public const string NetDefaultAddressSpace = "10.0.0.0/16";
         public const string NetDefaultDomainServiceSubnetName = "DomainServices";
         public const string NetDefaultDomainServicesSubnetAddressRange = "10.0.0.0/24";
-        public const string NetDefaultWorkloadSubnetAddressRange = "10.0.0.0/24";
+        public const string NetDefaultWorkloadSubnetAddressRange = "10.0.1.0/24";
         public const string WorkloadSubnetName = "Workloads";
 
         /// <summary>
