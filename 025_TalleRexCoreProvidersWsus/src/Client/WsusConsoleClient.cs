@@ -91,11 +91,11 @@ public class WsusConsoleClient : IWsusClient
 
             // The helper receives the method name and the call Guid, not a path, so it must
             // rebuild the same folder under the temp path.
-            Process.Start(new ProcessStartInfo(Path.Combine(
+            using var process = Process.Start(new ProcessStartInfo(Path.Combine(
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)!,
                     "TalleRex.Core.Providers.Wsus.Console.exe"))
-                { Arguments = $"{method} {inputId}", CreateNoWindow = true })
-                !.WaitForExit();
+                { Arguments = $"{method} {inputId}", CreateNoWindow = true });
+            process!.WaitForExit();
 
             var output = JsonConvert.DeserializeObject<Output<TOutput>>(
                 File.ReadAllText(Path.Combine(workingDirectory, "output")));
