@@ -145,7 +145,7 @@ public class WsusServer : HostingServiceProviderBase, IWsusServer
                     log.Info($"ApproveUpdateForInstall('{TalleRexPackages.PurviewInfoProtection}', " +
                              $"{targetGroup.Id}, {toUpdate.InstallPurviewInfoProtection})");
                     _client.ApproveUpdateForInstall(TalleRexPackages.PurviewInfoProtection,
-                        targetGroup.Id, false);
+                        targetGroup.Id, toUpdate.InstallPurviewInfoProtection);
                 }
                 catch (WsusConsoleClientException e) when (e.SourceType?.EndsWith(
                     "WsusObjectNotFoundException", StringComparison.Ordinal) ?? false)
