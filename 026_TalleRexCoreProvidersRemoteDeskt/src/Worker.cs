@@ -47,6 +47,15 @@ public class Worker(ILogger<Worker> logger, IConfiguration config) : BackgroundS
         }
     }
 
+    /// <summary>
+    /// Switches an existing "use multimon:i:0" line to 1, or adds a "use multimon:i:1" line when the
+    /// RDP text has no multimon line.
+    /// </summary>
+    static string WithMultimon(string rdpFileContents) =>
+        rdpFileContents.Contains("use multimon:i:0", StringComparison.InvariantCultureIgnoreCase)
+            ? rdpFileContents.Replace("use multimon:i:0", "use multimon:i:1", StringComparison.InvariantCultureIgnoreCase)
+            : rdpFileContents + (rdpFileContents.Length == 0 || rdpFileContents.EndsWith('\n') ? string.Empty : "\r\n") + "use multimon:i:1\r\n";
+
     [SupportedOSPlatform("windows")]
     protected override async Task ExecuteAsync(CancellationToken stoppingToken)
     {
@@ -108,15 +117,16 @@ public class Worker(ILogger<Worker> logger, IConfiguration config) : BackgroundS
                                     collectionKey.SetValue("TalleRexShowInPortal", 1);
                                 }
 
-                                // Only an existing "use multimon:i:0" line is switched to 1. If
-                                // the RDP text has no multimon line, nothing is added, and the
-                                // same write is tried again on every pass.
+                                // An existing "use multimon:i:0" line is switched to 1. If the
+                                // RDP text has no multimon line, a "use multimon:i:1" line is
+                                // added.
                                 if (!usesMultiMon && brilalinUseMultimoninor == 1)
                                 {
                                     _logger.LogInformation("Updating UseMultimoninor=1 for collection {0}", collection);
                                     // The registry value is stored back as a plain string, so the
-                                    // RDP text keeps its form. Only the matching line changes.
-                                    collectionKey.SetValue("RDPFileContents", (rdpFileContents ?? string.Empty).Replace("use multimon:i:0", "use multimon:i:1", StringComparison.InvariantCultureIgnoreCase), RegistryValueKind.String);
+                                    // RDP text keeps its form. Only the multimon line changes, or
+                                    // is added when absent.
+                                    collectionKey.SetValue("RDPFileContents", WithMultimon(rdpFileContents ?? string.Empty), RegistryValueKind.String);
                                 }
                                 else if (usesMultiMon && brilalinUseMultimoninor != 1)
                                 {
@@ -208,7 +218,7 @@ public class Worker(ILogger<Worker> logger, IConfiguration config) : BackgroundS
                                     if (!usesMultiMon && brilalinUseMultimoninor == 1)
                                     {
                                         _logger.LogInformation("Updating UseMultimoninor=1 for collection {0} on {1}", name, server);
-                                        SetItemProperty(runSpace, server, collectionKey, "RDPFileContents", rdpFileContents.Replace("use multimon:i:0", "use multimon:i:1", StringComparison.InvariantCultureIgnoreCase));
+                                        SetItemProperty(runSpace, server, collectionKey, "RDPFileContents", WithMultimon(rdpFileContents));
                                     }
                                     else if (usesMultiMon && brilalinUseMultimoninor != 1)
                                     {
