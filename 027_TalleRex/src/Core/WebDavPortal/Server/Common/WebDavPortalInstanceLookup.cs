@@ -10,7 +10,7 @@ internal static class WebDavPortalInstanceLookup
 {
     /// <summary>
     /// If the GUID read throws, including on a failed cast, it becomes null. Matching then relies
-    /// on name and SID.
+    /// on name and SID, and the SID is null when the OS object is not the local Windows type.
     /// </summary>
     public static (string MachineName, Guid? MachineGuid, string MachineSid) GetMachineIdentity()
     {
@@ -28,7 +28,7 @@ internal static class WebDavPortalInstanceLookup
         return (
             Environment.MachineName,
             machineGuid,
-            ((ILocalWindowsOperatingSystem)Runtime.OS).GetMachineSid()
+            (Runtime.OS as ILocalWindowsOperatingSystem)?.GetMachineSid()
         );
     }
 
