@@ -35,6 +35,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
         internal const int MaxEscalationsPerLink = 3;
 
         private static readonly TimeSpan AttemptWindow = TimeSpan.FromHours(1);
+        private static readonly object AttemptLock = new object();
 
         // The Teams meeting status of a meeting that is still being created.
         public const string TeamsMeetingPendingStatus = "Pending";
@@ -127,25 +128,28 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
         private void CountAttempt(string action, string token, int limit)
         {
             var key = $"Appointments:{action}:{TokenKey(token)}";
-            // A missing or expired entry leaves attempts at 0, so the first use of a link starts a
-            // fresh count.
-            _cache.TryGetValue(key, out int attempts);
-
-            // With a limit of 10, attempts 0 through 9 are let through and stored as 1 through 10.
-            // The 11th call within the window throws.
-            if (attempts >= limit)
+            lock (AttemptLock)
             {
-                Log.WriteWarning($"Booking link {TokenKey(token)} exceeded its {action} limit ({limit} per hour) from {ClientIp()}.");
-                throw new InvalidOperationException("Too many requests for this appointment link. Please try again later, or contact us.");
+                // A missing or expired entry leaves attempts at 0, so the first use of a link starts a
+                // fresh count.
+                _cache.TryGetValue(key, out int attempts);
+
+                // With a limit of 10, attempts 0 through 9 are let through and stored as 1 through 10.
+                // The 11th call within the window throws.
+                if (attempts >= limit)
+                {
+                    Log.WriteWarning($"Booking link {TokenKey(token)} exceeded its {action} limit ({limit} per hour) from {ClientIp()}.");
+                    throw new InvalidOperationException("Too many requests for this appointment link. Please try again later, or contact us.");
+                }
+
+                // Each entry counts as one unit toward any size limit set on the cache. The expiry is
+                // measured from this write.
+                _cache.Set(key, attempts + 1, new MemoryCacheEntryOptions
+                {
+                    AbsoluteExpirationRelativeToNow = AttemptWindow,
+                    Size = 1
+                });
             }
-
-            // Each entry counts as one unit toward any size limit set on the cache. The expiry is
-            // measured from this write.
-            _cache.Set(key, attempts + 1, new MemoryCacheEntryOptions
-            {
-                AbsoluteExpirationRelativeToNow = AttemptWindow,
-                Size = 1
-            });
         }
 
         /// <summary>
