@@ -304,6 +304,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
             if (User.Identity?.IsAuthenticated == false)
             {
                 Response.Redirect("/");
+                return;
             }
 
             // The query string is dropped so the associated flag appended below is the only
@@ -683,7 +684,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
 
                     var feedUri = new Uri(connectionUrl);
                     var feedLoginUrl = new Uri(new Uri(feedUri.Scheme + "://" + feedUri.Authority),
-                        "RDWeb/TalleRexFeedLogin/WebDavWebFeedLogin.aspx?login=" + login + "&token=" + feedLoginToken).ToString();
+                        "RDWeb/TalleRexFeedLogin/WebDavWebFeedLogin.aspx?login=" + Uri.EscapeDataString(login) + "&token=" + feedLoginToken).ToString();
 
                     using var handler = HttpRequestHelper.DebugIgnoreCert(new HttpClientHandler());
                     using var httpClient = new HttpClient(handler);
