@@ -79,7 +79,8 @@ public class ConnectWiseTicketsController : ControllerBase, IConnectWiseTicketsC
 
         // Size = 1 on every entry lets a size-limited cache count entries. ListTtl covers changes
         // made outside this portal.
-        _cache.Set(key, tickets, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = ListTtl, Size = 1 });
+        if (buckets != TicketStatusBuckets.Empty)
+            _cache.Set(key, tickets, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = ListTtl, Size = 1 });
         return tickets;
     }
 
@@ -237,10 +238,11 @@ public class ConnectWiseTicketsController : ControllerBase, IConnectWiseTicketsC
         {
             fresh = await _proxies.ConnectWise.GetCustomerTicketTaxonomyAsync();
         }
-        catch
+        catch (Exception ex)
         {
-            // A failed taxonomy lookup is not cached, so the next request tries again. Tickets are
-            // still mapped, against empty buckets.
+            // A failed taxonomy lookup is logged and not cached, so the next request tries again.
+            // Tickets are still mapped, against empty buckets, and what is mapped so is not cached.
+            TalleRex.Base.Log.Log.WriteError("The ticket taxonomy lookup failed.", ex);
             return TicketStatusBuckets.Empty;
         }
 
@@ -286,7 +288,8 @@ public class ConnectWiseTicketsController : ControllerBase, IConnectWiseTicketsC
         // Cached for only 5 seconds, so changes made on the service desk side soon show up.
         TicketUi result = ConnectWiseTicketsHelper.MapDetail(raw, buckets);
 
-        _cache.Set(key, result, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = DetailTtl, Size = 1 });
+        if (buckets != TicketStatusBuckets.Empty)
+            _cache.Set(key, result, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = DetailTtl, Size = 1 });
         return result;
     }
 
@@ -536,8 +539,9 @@ public class ConnectWiseTicketsController : ControllerBase, IConnectWiseTicketsC
             id, companyId, contactId, companyIdentifier, email);
         TicketStatusBuckets buckets = await GetBucketsAsync();
         TicketUi result = ConnectWiseTicketsHelper.MapDetail(raw, buckets);
-        _cache.Set($"ConnectWiseTickets:Detail:{companyId}:{contactId}:{id}", result,
-            new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = DetailTtl, Size = 1 });
+        if (buckets != TicketStatusBuckets.Empty)
+            _cache.Set($"ConnectWiseTickets:Detail:{companyId}:{contactId}:{id}", result,
+                new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = DetailTtl, Size = 1 });
         return result;
     }
 
