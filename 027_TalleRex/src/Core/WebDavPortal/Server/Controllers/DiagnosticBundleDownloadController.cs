@@ -24,6 +24,7 @@ public class DiagnosticBundleDownloadController : ControllerBase, IDiagnosticBun
     /// </summary>
     private const int MaxPincodeAttempts = 5;
     private static readonly TimeSpan AttemptWindow = TimeSpan.FromHours(1);
+    private static readonly object AttemptsLock = new();
 
     private readonly IProxyProvider _proxyProvider;
     private readonly IDistributedMemoryCache _cache;
@@ -47,12 +48,26 @@ public class DiagnosticBundleDownloadController : ControllerBase, IDiagnosticBun
     {
         // The counter key is per token, so attempts on one link never lock another.
         var cacheKey = $"DiagnosticBundleDownloadAttempts_{token:N}";
-        // When there is no entry, attempts stays 0.
-        _cache.TryGetValue(cacheKey, out int attempts);
+        // When there is no entry, attempts stays 0. The read and the counting of this attempt happen
+        // under one lock, so concurrent requests each see the attempts of the others.
+        int attempts;
+        bool locked;
+        lock (AttemptsLock)
+        {
+            _cache.TryGetValue(cacheKey, out attempts);
+            locked = attempts >= MaxPincodeAttempts;
+            if (!locked)
+            {
+                attempts++;
+                // Each counted attempt resets the one-hour expiry. A link is therefore unlocked only
+                // an hour after its last failure.
+                _cache.Set(cacheKey, attempts, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = AttemptWindow });
+            }
+        }
 
         // Once locked, the backend is not called at all, so a locked link cannot even be checked
         // with the right PIN until the window ends.
-        if (attempts >= MaxPincodeAttempts)
+        if (locked)
         {
             Log.WriteWarning($"Diagnostic bundle download link {token:N} exceeded its pincode attempt limit.");
 
@@ -66,19 +81,22 @@ public class DiagnosticBundleDownloadController : ControllerBase, IDiagnosticBun
         var redemption = await _proxyProvider.WindowsAgent.RedeemDiagnosticBundleDownloadLinkAsync(token, pincode);
 
         // Every PIN-required reply counts as a failed attempt, including a call made with a null
-        // PIN.
-        if (redemption.Status == DiagnosticBundleRedemptionStatus.PincodeRequired)
-        {
-            attempts++;
-            // Each failure resets the one-hour expiry. A link is therefore unlocked only an hour
-            // after its last failure.
-            _cache.Set(cacheKey, attempts, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = AttemptWindow });
-        }
-        else if (redemption.Status == DiagnosticBundleRedemptionStatus.Success)
+        // PIN. That attempt was already counted above.
+        if (redemption.Status == DiagnosticBundleRedemptionStatus.Success)
         {
             // A successful redemption clears the counter. Expired, deleted and invalid results
             // leave it unchanged.
             _cache.Remove(cacheKey);
+        }
+        else if (redemption.Status != DiagnosticBundleRedemptionStatus.PincodeRequired)
+        {
+            lock (AttemptsLock)
+            {
+                if (_cache.TryGetValue(cacheKey, out int current) && current > 0)
+                {
+                    _cache.Set(cacheKey, current - 1, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = AttemptWindow });
+                }
+            }
         }
 
         // For example, after a second wrong PIN attempts is 2, so 3 remain. The floor keeps the
