@@ -47,13 +47,10 @@ public class RdsFeedServiceTests
 	{
 		var feedXml = "";
 		using var host = new LoopbackHost(request => Reply(request, feedXml));
-		// Resource paths are joined to the feed's scheme and host without its port, so the stand-in host's port
-		// is written into them.
-		var port = new Uri(host.Url).Port;
 		feedXml = $"""
 			<ResourceCollection xmlns="http://schemas.microsoft.com/ts/2007/05/tswf"><Publisher><Resources>
-			<Resource Title="Word"><Icons><Icon32 FileURL=":{port}/RDWeb/Pages/word32.png"/><Icon48 FileURL=":{port}/RDWeb/Pages/word48.png"/></Icons>
-			<HostingTerminalServers><HostingTerminalServer><ResourceFile URL=":{port}/RDWeb/Pages/word.rdp"/></HostingTerminalServer></HostingTerminalServers></Resource>
+			<Resource Title="Word"><Icons><Icon32 FileURL="/RDWeb/Pages/word32.png"/><Icon48 FileURL="/RDWeb/Pages/word48.png"/></Icons>
+			<HostingTerminalServers><HostingTerminalServer><ResourceFile URL="/RDWeb/Pages/word.rdp"/></HostingTerminalServer></HostingTerminalServers></Resource>
 			</Resources></Publisher></ResourceCollection>
 			""";
 		var service = new RdsFeedService(new TxtResolver("_msradc.example.com", host.Url + "RDWeb/Feed/"));

@@ -154,7 +154,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
 					try
 					{
 						// resourceInfo.AppUrl is relative to the feed host
-						app.RdpContents = await GetDataWithUrlAsync(feedUrl.Scheme + "://" + feedUrl.Host + resourceInfo.AppUrl, authCookie);
+						app.RdpContents = await GetDataWithUrlAsync(feedUrl.GetLeftPart(UriPartial.Authority) + resourceInfo.AppUrl, authCookie);
 					}
 					catch (Exception ex)
 					{
@@ -170,7 +170,9 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
 					// Fetch App Icons
 					try
 					{
-						var (data, contentType) = await GetRemoteFileAsync(feedUrl.Scheme + "://" + feedUrl.Host + resourceInfo.ImageFilePath, authCookie);
+						var (data, contentType) = string.IsNullOrEmpty(resourceInfo.ImageFilePath)
+							? (Array.Empty<byte>(), "")
+							: await GetRemoteFileAsync(feedUrl.GetLeftPart(UriPartial.Authority) + resourceInfo.ImageFilePath, authCookie);
 						// An empty response body leaves IconBase64 unset.
 						if (data.Length > 0)
 						{

@@ -124,9 +124,8 @@ public class RdsFeedService
 		{
 			try
 			{
-				// AppUrl and ImageFilePath are joined to scheme and host with no port, unlike the
-				// sign-in URL, which keeps feedUri.Authority.
-				string rdpUrl = feedUri.Scheme + "://" + feedUri.Host + resource.AppUrl;
+				// AppUrl and ImageFilePath are joined to the feed's scheme, host and port.
+				string rdpUrl = feedUri.GetLeftPart(UriPartial.Authority) + resource.AppUrl;
 				string? rdpContent = (await GetStringWithAuthCookieAsync(rdpUrl, authCookie, feedUri.Host))!;
 
 				// Apps without .rdp content are left out, so the returned list can be shorter than
@@ -142,7 +141,7 @@ public class RdsFeedService
 
 				if (!string.IsNullOrEmpty(resource.ImageFilePath))
 				{
-					string iconUrl = feedUri.Scheme + "://" + feedUri.Host + resource.ImageFilePath;
+					string iconUrl = feedUri.GetLeftPart(UriPartial.Authority) + resource.ImageFilePath;
 
 					// Icons are cached by URL and shared across users, with a longer TTL than the
 					// per-user result.
