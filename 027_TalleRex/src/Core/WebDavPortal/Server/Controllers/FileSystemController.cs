@@ -355,7 +355,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
             var mapped = resources.Select(r => new FileItemDto
             {
                 Name = r.DisplayName,
-                Href = !string.IsNullOrEmpty(pathPart) ? pathPart.TrimEnd('/') + "/" + r.DisplayName : r.DisplayName,
+                Href = !string.IsNullOrEmpty(request.Search) ? ToRelativePath(r.Href, user.OrganizationId) : !string.IsNullOrEmpty(pathPart) ? pathPart.TrimEnd('/') + "/" + r.DisplayName : r.DisplayName,
                 Size = r.ContentLength,
                 LastModified = r.LastModified,
                 IsFolder = r.IsDirectory
@@ -410,13 +410,20 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers
 			var hrefString = href.ToString();
 			
             // Find where the host ends, keep only path after host
-            var idxHostEnds = hrefString.IndexOf(href.Host, StringComparison.Ordinal) + href.Host.Length;
+            var idxHostEnds = hrefString.IndexOf(href.Authority, StringComparison.Ordinal) + href.Authority.Length;
             var path = hrefString.Substring(idxHostEnds);
 
-            // Every occurrence of "/" plus the organization id is removed, ignoring case, not only
-            // the leading one, so "/org1/a/b.txt" becomes "/a/b.txt" and then "a/b.txt".
+            // The first whole path segment equal to the organization id is removed, ignoring case,
+            // so "/org1/a/b.txt" becomes "/a/b.txt" and then "a/b.txt".
             if (!string.IsNullOrEmpty(organizationId))
-                path = path.Replace("/" + organizationId, "", StringComparison.OrdinalIgnoreCase);
+            {
+                var segment = "/" + organizationId;
+                var idx = path.IndexOf(segment, StringComparison.OrdinalIgnoreCase);
+                while (idx >= 0 && idx + segment.Length < path.Length && path[idx + segment.Length] != '/')
+                    idx = path.IndexOf(segment, idx + 1, StringComparison.OrdinalIgnoreCase);
+                if (idx >= 0)
+                    path = path.Remove(idx, segment.Length);
+            }
 
             return path.TrimStart('/');
         }
