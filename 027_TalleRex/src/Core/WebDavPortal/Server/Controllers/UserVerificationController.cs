@@ -21,6 +21,7 @@ public class UserVerificationController(IProxyProvider proxyProvider, IDistribut
     private readonly IProxyProvider _proxyProvider = proxyProvider;
     private readonly IDistributedMemoryCache _cache = cache;
     private const int MaxPinAttempts = 3;
+    private static readonly object AttemptsLock = new();
 
     /// <summary>
     /// Reports which ways of proving identity are offered for the token; an unknown or expired
@@ -138,10 +139,14 @@ public class UserVerificationController(IProxyProvider proxyProvider, IDistribut
             bool result = await _proxyProvider.MicrosoftOnline.BeginTwoWayAuthenticationAsync(accessToken.ItemId, accessToken.AccountId);
             if (result)
             {
-                // Success is recorded before the notice email is sent; if the email throws, the
-                // catch returns failure even though the success is already stored.
+                // Success is recorded before the notice email is sent; a failure to send the email
+                // does not change the reported result.
                 await _proxyProvider.Organizations.CreateUserVerificationAsync(token, UserVerificationMethod.AuthenticatorApp, UserVerificationStatus.Success);
-                await _proxyProvider.Organizations.SendUserVerificationNotificationEmailAsync(accessToken.AccessTokenGuid, true);
+                try
+                {
+                    await _proxyProvider.Organizations.SendUserVerificationNotificationEmailAsync(accessToken.AccessTokenGuid, true);
+                }
+                catch { }
                 return new UserVerificationResultDto { Success = true, IsComplete = true };
             }
 
@@ -161,11 +166,15 @@ public class UserVerificationController(IProxyProvider proxyProvider, IDistribut
         // only as long as the cache entry: one hour from the last attempt, since every call resets
         // the expiry.
         string cacheKey = $"UserVerificationAttempts_{token:N}";
-        _ = _cache.TryGetValue(cacheKey, out int attempts);
-        // The count is raised and stored before the token or PIN is checked, so a request with an
-        // unknown token or a wrong code still uses up one try.
-        attempts++;
-        _cache.Set(cacheKey, attempts, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = TimeSpan.FromHours(1) });
+        int attempts;
+        lock (AttemptsLock)
+        {
+            _ = _cache.TryGetValue(cacheKey, out attempts);
+            // The count is raised and stored before the token or PIN is checked, so a request with an
+            // unknown token or a wrong code still uses up one try.
+            attempts++;
+            _cache.Set(cacheKey, attempts, new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = TimeSpan.FromHours(1) });
+        }
 
         AccessToken accessToken = await _proxyProvider.Organizations.GetUserVerificationAccessTokenAsync(token);
         if (accessToken == null)
@@ -185,6 +194,19 @@ public class UserVerificationController(IProxyProvider proxyProvider, IDistribut
             };
         }
 
+        // A try past the limit, made alongside the one that reached it, is refused without its
+        // PIN being checked.
+        if (attempts > MaxPinAttempts)
+        {
+            return new UserVerificationResultDto
+            {
+                Success = false,
+                ErrorMessage = "Maximum verification attempts exceeded.",
+                RemainingAttempts = 0,
+                IsComplete = true
+            };
+        }
+
         bool isCorrect = await _proxyProvider.Organizations.CheckUserVerificationPinCodeAsync(token, code);
         if (isCorrect)
         {
@@ -192,7 +214,11 @@ public class UserVerificationController(IProxyProvider proxyProvider, IDistribut
             // tries are not carried over.
             _cache.Remove(cacheKey);
             await _proxyProvider.Organizations.CreateUserVerificationAsync(token, UserVerificationMethod.PhoneValidation, UserVerificationStatus.Success);
-            await _proxyProvider.Organizations.SendUserVerificationNotificationEmailAsync(accessToken.AccessTokenGuid, true);
+            try
+            {
+                await _proxyProvider.Organizations.SendUserVerificationNotificationEmailAsync(accessToken.AccessTokenGuid, true);
+            }
+            catch { }
             return new UserVerificationResultDto { Success = true, IsComplete = true, RemainingAttempts = 0 };
         }
 
