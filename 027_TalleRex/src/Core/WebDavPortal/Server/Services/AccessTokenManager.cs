@@ -18,7 +18,7 @@ public class AccessTokenManager : IScopedService
 	}
 
 	/// <summary>
-	/// Tokens get a random GUID and last 3 hours from local time; Id is set only after storage
+	/// Tokens get a random GUID and last 3 hours, in UTC; Id is set only after storage
 	/// returns it.
 	/// </summary>
 	public async Task<WebDavAccessToken> CreateToken(ApiAuthUser user, string filePath)
@@ -28,7 +28,7 @@ public class AccessTokenManager : IScopedService
 			AccessToken = _cryptography.CreateSecureGuid(),
 			AccountId = user.AccountId,
 			ItemId = user.OrgItemId,
-			ExpirationDate = DateTime.Now.AddHours(3),
+			ExpirationDate = DateTime.UtcNow.AddHours(3),
 			FilePath = filePath
 		};
 

@@ -31,7 +31,7 @@ public class WopiFilesController: ControllerBase
         var token = await _tokenManager.GetToken(id);
         if (token == null)
             return NotFound(new { details = "Access token not found" });
-        if (token.ExpirationDate < DateTime.Now)
+        if (token.ExpirationDate < DateTime.UtcNow)
             return Unauthorized(new { details = "Access token expired" });
         var fileName = token.FilePath?.Split('/').Last() ?? "unknown";
         var file = await _webDavManager.GetResource(token.FilePath);
@@ -56,7 +56,7 @@ public class WopiFilesController: ControllerBase
         var token = await _tokenManager.GetToken(id);
         if (token == null)
             return NotFound();
-        if (token.ExpirationDate < DateTime.Now)
+        if (token.ExpirationDate < DateTime.UtcNow)
             return Unauthorized();
         var file = await _webDavManager.GetFileBytes(token.FilePath);
         return File(file, "application/octet-stream");
@@ -68,7 +68,10 @@ public class WopiFilesController: ControllerBase
         var token = await _tokenManager.GetToken(id);
         if (token == null)
             return NotFound();
-        if (token.ExpirationDate < DateTime.Now)
+        if (token.ExpirationDate < DateTime.UtcNow)
+            return Unauthorized();
+        var permissions = await _authorizationService.GetPermissionsAsync(token.FilePath);
+        if (!(permissions.HasFlag(WebDavPermissions.Write) && permissions.HasFlag(WebDavPermissions.OwaEdit)))
             return Unauthorized();
         using var ms = new MemoryStream();
         await Request.Body.CopyToAsync(ms);
