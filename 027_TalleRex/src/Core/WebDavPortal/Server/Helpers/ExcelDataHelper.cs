@@ -18,7 +18,7 @@ public class ExcelDataHelper
 
         using (var stream = new MemoryStream(fileBytes))
         {
-            IExcelDataReader excelReader = ExcelReaderFactory.CreateReader(stream);
+            using IExcelDataReader excelReader = ExcelReaderFactory.CreateReader(stream);
 
             // The whole workbook is loaded into memory at once, so the stream can be disposed
             // after this call.
