@@ -38,6 +38,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Helpers
                     return output;
                 }
 
+                Process.Start(processInfo)?.Dispose();
                 return null;
             }
             catch (Exception ex)
