@@ -106,9 +106,17 @@ internal static class DevicesMapper
         if (string.IsNullOrEmpty(info))
             return ("", "", "", "", null);
 
-        // Invalid JSON makes DeserializeObject throw here. A JSON null, or a missing SystemInfo,
-        // yields the empty result.
-        var agentInfo = JsonConvert.DeserializeObject<AgentInfo>(info);
+        // Invalid JSON makes DeserializeObject throw, which is caught here. Invalid JSON, a JSON
+        // null, or a missing SystemInfo yields the empty result.
+        AgentInfo? agentInfo;
+        try
+        {
+            agentInfo = JsonConvert.DeserializeObject<AgentInfo>(info);
+        }
+        catch (JsonException)
+        {
+            return ("", "", "", "", null);
+        }
         var sysInfo   = agentInfo?.SystemInfo;
         if (sysInfo is null)
             return ("", "", "", "", null);
