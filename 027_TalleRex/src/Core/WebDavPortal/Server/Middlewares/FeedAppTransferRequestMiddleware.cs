@@ -44,7 +44,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Middlewares
 				if (!string.IsNullOrEmpty(cacheAppFeedUrl) && !string.IsNullOrEmpty(cacheAuthCookie))
 				{
 					var uri = new Uri(cacheAppFeedUrl);
-					var diUrl = uri.Scheme + "://" + uri.Host + context.Request.GetEncodedPathAndQuery();
+					var diUrl = uri.Scheme + "://" + uri.Authority + context.Request.GetEncodedPathAndQuery();
 
 					RemoteFileResult? remoteFile = await GetRemoteFileAsync(diUrl, cacheAuthCookie, httpClientFactory);
 					if (remoteFile != null)
