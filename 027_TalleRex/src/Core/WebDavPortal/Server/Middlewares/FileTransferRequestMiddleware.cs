@@ -70,8 +70,15 @@ namespace TalleRex.Core.WebDavPortal.Server.Middlewares
                             }
                             catch (Exception ex)
                             {
-                                // After logging, execution falls through to the next middleware.
+                                // After logging, the response is reset and execution falls through to the
+                                // next middleware; a response already started is aborted instead.
                                 _logger.LogError(ex, "Error serving file: {FilePath}", filePath);
+                                if (context.Response.HasStarted)
+                                {
+                                    context.Abort();
+                                    return;
+                                }
+                                context.Response.Clear();
                             }
                         }
                     }
