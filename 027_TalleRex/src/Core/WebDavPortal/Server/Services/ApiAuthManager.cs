@@ -52,13 +52,13 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
             _passwordCheckThrottle = passwordCheckThrottle;
         }
 
-        private void AddCachedAccess(string login, string password)
+        private void AddCachedAccess(string login, string password, string prefix = "CachedAccess")
         {
             try
             {
                 // The password is hashed into the key so the cache never holds it in plain text; a
                 // changed password gives a new key and misses the cache.
-                string key = $"CachedAccess_{login}_{_cryptography.SHA1(password)}";
+                string key = $"{prefix}_{login}_{_cryptography.SHA1(password)}";
                 _memoryCache.Set(key, "access", DateTime.Now.AddMinutes(ACCOUNT_CACHE_TIMEOUT));
             }
             catch (Exception ex)
@@ -67,7 +67,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
             }
         }
 
-        private bool IsCachedAccessValid(string login, string password)
+        private bool IsCachedAccessValid(string login, string password, string prefix = "CachedAccess")
         {
             if (string.IsNullOrEmpty(login) || string.IsNullOrEmpty(password))
             {
@@ -76,7 +76,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
 
             try
             {
-                string key = $"CachedAccess_{login}_{_cryptography.SHA1(password)}";
+                string key = $"{prefix}_{login}_{_cryptography.SHA1(password)}";
 
                 object? value;
                 _memoryCache.TryGetValue(key, out value);
@@ -159,6 +159,11 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         /// </summary>
         private async Task<bool> ValidateUncachedAuthenticationData(string login, string password)
         {
+            if (login == null)
+            {
+                return false;
+            }
+
             if (IsCachedDenialValid(login, password))
             {
                 return false;
@@ -223,7 +228,11 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
             
             var exchangeAccount = await GetCachedUser(login);
 
-            // exchangeAccount comes from GetCachedUser and is not null-checked here.
+            // exchangeAccount comes from GetCachedUser; a missing account fails the log in.
+            if (exchangeAccount == null)
+            {
+                throw new AuthenticationException($"Failed to log in {login}");
+            }
             var user = await _proxyProvider.Organizations.GetOrganizationAsync(exchangeAccount.ItemID);
 
             var principal = new ApiAuthUser(
@@ -245,7 +254,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         {
             string deviceGuid = agentAccount.DeviceGuid.ToString();
 
-            if (this.IsCachedAccessValid(deviceGuid, agentAccount.ApiKey))
+            if (this.IsCachedAccessValid(deviceGuid, agentAccount.ApiKey, "CachedDeviceAccess"))
             {
                 return;
             }
@@ -267,7 +276,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
                 throw new UnauthorizedAccessException($"Guid {deviceGuid?.AutoEllipses(5)} or ApiKey {agentAccount.ApiKey?.AutoEllipses(5)} is incorrect");
             }
 
-            this.AddCachedAccess(deviceGuid, agentAccount.ApiKey);
+            this.AddCachedAccess(deviceGuid, agentAccount.ApiKey, "CachedDeviceAccess");
         }
 
         public async Task CheckAccess(AgentAccount agentAccount)
