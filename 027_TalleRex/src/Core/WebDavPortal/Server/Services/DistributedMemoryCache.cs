@@ -100,7 +100,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
                     else
                     {
                         value = JsonConvert.DeserializeObject(
-                            jValue.ToString(),
+                            jValue.ToString(Formatting.None),
                             type,
                             new DataTableJsonConverter());
                     }
