@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
@@ -29,6 +30,9 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         // this an attacker holding a valid password could burn the per-login budget by pairing it
         // with an unbounded set of bogus MFA codes, locking the legitimate user out.
         private readonly IMemoryCache _cache = new MemoryCache(new MemoryCacheOptions { SizeLimit = null });
+
+        // Credential checks in progress per counter key; guarded by Lock.
+        private readonly Dictionary<string, int> _pending = new Dictionary<string, int>();
 
         /// <summary>
         /// Immutable: every increment replaces the cached Counter with a new one.
@@ -114,18 +118,48 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         {
             var address = AddressOf(http);
 
-            // When blocked, the credential check is never run.
-            if (IsBlocked(login, address))
-                throw new PasswordCheckThrottledException(Window);
+            // When blocked, the credential check is never run. A check still in progress counts
+            // against the limits until its outcome is recorded.
+            lock (Lock)
+            {
+                if (IsBlockedCountingPending(login, address))
+                    throw new PasswordCheckThrottledException(Window);
+                AdjustPending(login, address, 1);
+            }
 
-            var proceeded = await check();
+            bool proceeded;
+            try
+            {
+                proceeded = await check();
 
-            if (proceeded)
-                RecordSuccess(login, address);
-            else
-                RecordWrongPassword(login, password, address);
+                if (proceeded)
+                    RecordSuccess(login, address);
+                else
+                    RecordWrongPassword(login, password, address);
+            }
+            finally
+            {
+                lock (Lock) AdjustPending(login, address, -1);
+            }
 
             return proceeded;
+        }
+
+        private int Load(string key) => CountOf(key) + (_pending.TryGetValue(key, out var n) ? n : 0);
+
+        private bool IsBlockedCountingPending(string login, string address) =>
+            Load(LoginKey(login)) >= MaxFailuresPerLogin
+            || Load(PairKey(login, address)) >= MaxFailuresPerLoginAndAddress
+            || (!string.IsNullOrEmpty(address) && Load(AddressKey(address)) >= MaxFailuresPerAddress);
+
+        private void AdjustPending(string login, string address, int delta)
+        {
+            foreach (var key in new[] { LoginKey(login), PairKey(login, address), string.IsNullOrEmpty(address) ? null : AddressKey(address) })
+            {
+                if (key == null) continue;
+                var n = (_pending.TryGetValue(key, out var c) ? c : 0) + delta;
+                if (n > 0) _pending[key] = n; else _pending.Remove(key);
+            }
         }
 
         // A wrong password counts once per distinct password, whatever the MFA code of the attempt
