@@ -13,8 +13,8 @@ using Microsoft.Extensions.Caching.Distributed;
 namespace TalleRex.Core.WebDavPortal.Server.Services;
 
 /// <summary>
-/// Builds each user's app list from the remote desktop web feed and keeps it in the distributed
-/// cache, keyed by login, so repeated calls within the TTL make no feed requests.
+/// Builds each user's app list from the remote desktop web feed and keeps a non-empty list in the
+/// distributed cache, keyed by login, so repeated calls within the TTL make no feed requests.
 /// </summary>
 public class RdsFeedService
 {
@@ -50,7 +50,10 @@ public class RdsFeedService
 			// The full result is fetched and cached before trimming, so the cache never holds a
 			// reply trimmed for one client's hashes.
 			fullResult = await FetchFromRdsFeedAsync(accountId, login, setRdsTokenAction, cache);
-			CacheResult(cache, login, fullResult);
+			if (fullResult.Apps.Count > 0)
+			{
+				CacheResult(cache, login, fullResult);
+			}
 		}
 		else
 		{
