@@ -208,8 +208,8 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
 
         private static string GetRootFolder(string path)
         {
-            // Expects at least one non-empty segment; a path made only of slashes throws here.
-            return path.Split('/', StringSplitOptions.RemoveEmptyEntries)[0];
+            // A path made only of slashes has no segment and yields an empty folder name.
+            return path.Split('/', StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? string.Empty;
         }
     }
 }
