@@ -100,7 +100,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         {
             var resultItems = items.ToList();
 
-            foreach (var resource in items)
+            foreach (var resource in resultItems.ToList())
             {
                 foreach (var item in _config.FilesToIgnore)
                 {
@@ -241,7 +241,8 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
             public void SetHref(Uri href)
             {
                 Href = href;
-                var baseUrl = href.ToString().Remove(href.ToString().Length - href.ToString().Trim('/').Split('/').Last().Length);
+                var hrefString = href.ToString().TrimEnd('/');
+                var baseUrl = hrefString.Remove(hrefString.Length - hrefString.Split('/').Last().Length);
                 BaseUri = new Uri(baseUrl);
             }
         }
