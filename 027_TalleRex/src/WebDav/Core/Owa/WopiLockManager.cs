@@ -33,8 +33,9 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
         {
             if (existing.IsExpired)
             {
-                _locks[filePath] = entry;
-                return (true, null);
+                if (_locks.TryUpdate(filePath, entry, existing))
+                    return (true, null);
+                return TryLock(filePath, lockId, accessTokenId);
             }
 
             // The same lock id locks again and restarts the full 30 minutes.
@@ -55,8 +56,7 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
         if (_locks.TryGetValue(filePath, out var concurrent) && !concurrent.IsExpired)
             return (false, concurrent.LockId);
 
-        _locks[filePath] = entry;
-        return (true, null);
+        return TryLock(filePath, lockId, accessTokenId);
     }
 
     // Returns (success, conflictingLockId). conflictingLockId is null when success = true.
@@ -71,14 +71,15 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
 
         if (existing.IsExpired)
         {
-            _locks.TryRemove(filePath, out _);
+            _locks.TryRemove(KeyValuePair.Create(filePath, existing));
             return (false, string.Empty);
         }
 
         if (existing.LockId != lockId)
             return (false, existing.LockId);
 
-        _locks.TryRemove(filePath, out _);
+        if (!_locks.TryRemove(KeyValuePair.Create(filePath, existing)))
+            return TryUnlock(filePath, lockId);
         return (true, null);
     }
 
@@ -92,7 +93,7 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
 
         if (existing.IsExpired)
         {
-            _locks.TryRemove(filePath, out _);
+            _locks.TryRemove(KeyValuePair.Create(filePath, existing));
             return (false, string.Empty);
         }
 
@@ -114,7 +115,7 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
 
         if (existing.IsExpired)
         {
-            _locks.TryRemove(filePath, out _);
+            _locks.TryRemove(KeyValuePair.Create(filePath, existing));
             return (false, string.Empty);
         }
 
@@ -143,7 +144,7 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
         if (!_locks.TryGetValue(filePath, out var existing) || existing.IsExpired)
         {
             if (existing != null && existing.IsExpired)
-                _locks.TryRemove(filePath, out _);
+                _locks.TryRemove(KeyValuePair.Create(filePath, existing));
             return (true, null);
         }
 
@@ -157,6 +158,6 @@ public class WopiLockManager : TalleRex.Core.WebDavPortal.Server.Services.ISingl
     private void CleanExpired(string filePath)
     {
         if (_locks.TryGetValue(filePath, out var entry) && entry.IsExpired)
-            _locks.TryRemove(filePath, out _);
+            _locks.TryRemove(KeyValuePair.Create(filePath, entry));
     }
 }
