@@ -420,7 +420,7 @@ namespace TalleRex.WebDavPortal.Controllers.Api
                 // before being sent on.
                 var file = HttpContext.Request.Form.Files[0];
                 var file_byte = new Byte[file.Length];
-                file.OpenReadStream().ReadExactly(file_byte);
+                using (var stream = file.OpenReadStream()) stream.ReadExactly(file_byte);
                 await ProxyProvider.WindowsAgent.SendLogsEmailAsync(deviceGuid, file_byte, null);
             }
             catch (Exception ex)
@@ -448,9 +448,9 @@ namespace TalleRex.WebDavPortal.Controllers.Api
                 if (ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
                 {
                     // For an IPv6 caller, an IPv4 address is taken from a DNS lookup of that
-                    // address; First throws if the lookup returns no IPv4 entry.
+                    // address; it is left null if the lookup returns no IPv4 entry.
                     result.ExternalIp = System.Net.Dns.GetHostEntry(ip).AddressList
-                        .First(x => x.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork).ToString();
+                        .FirstOrDefault(x => x.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)?.ToString();
                     result.ExternalIpV6 = ipRemote;
                 }
                 else
