@@ -29,6 +29,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.CheckIn.Components
         private bool _loading;
         private TimeSpan? _baseCalculatedTime;
         private DateTimeOffset? _lastOpenCheckInTime;
+        private bool _counterStarted;
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
@@ -125,6 +126,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.CheckIn.Components
             // Reloads the entry on every parameter set, so each parent render costs a controller
             // call.
             await CalculateBaseTime();
+
+            if (!_counterStarted && !IsOnTheLunch)
+            {
+                CheckInCounter();
+            }
         }
 
         private async Task CalculateBaseTime()
@@ -251,6 +257,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.CheckIn.Components
                 HandleTick();
                 return;
             }
+
+            _counterStarted = true;
 
             try
             {
