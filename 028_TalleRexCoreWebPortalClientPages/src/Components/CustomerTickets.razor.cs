@@ -44,6 +44,8 @@ public class CustomerTickets : ComponentBase
 
     private bool _isTicketsLoading;
 
+    private int _ticketsLoadVersion;
+
     private List<CustomerUi> _allCustomers;
 
     /// <summary>
@@ -124,23 +126,28 @@ public class CustomerTickets : ComponentBase
     /// </summary>
     private async void LoadRelatedTickets(int customerId)
     {
+        var loadVersion = ++_ticketsLoadVersion;
         try
         {
             _isTicketsLoading = true;
             StateHasChanged();
 
-            _alltickets = await CheckInController.GetTickets(customerId);
+            var tickets = await CheckInController.GetTickets(customerId);
+            if (loadVersion == _ticketsLoadVersion)
+                _alltickets = tickets;
         }
         catch (Exception e)
         {
             await ErrorHelper.ToastError(Js, e);
             // A failed load leaves no tickets, so the ticket dropdown shows empty rather than a
             // stale list.
-            _alltickets = null;
+            if (loadVersion == _ticketsLoadVersion)
+                _alltickets = null;
         }
         finally
         {
-            _isTicketsLoading = false;
+            if (loadVersion == _ticketsLoadVersion)
+                _isTicketsLoading = false;
             StateHasChanged();
         }
     }
