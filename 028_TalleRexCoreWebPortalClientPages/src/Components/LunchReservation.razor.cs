@@ -139,8 +139,15 @@ public class LunchReservation : ComponentBase
 
                 if (confirm)
                 {
-                    await LunchController.AddLunchReserveForced(AccountId, SelectedReservation.StartDate, true);
-                    await HandleChangeReservationSuccessResult();
+                    try
+                    {
+                        await LunchController.AddLunchReserveForced(AccountId, SelectedReservation.StartDate, true);
+                        await HandleChangeReservationSuccessResult();
+                    }
+                    catch (Exception ex)
+                    {
+                        await JsHelper.ToastError(Js, ex.Message);
+                    }
                 }
             }
             else
