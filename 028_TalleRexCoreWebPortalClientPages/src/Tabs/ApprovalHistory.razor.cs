@@ -146,6 +146,9 @@ public partial class ApprovalHistory : ComponentBase
                 return;
             }
             
+            if (_selectedAction == null)
+                return;
+
             if (await JsHelper.Confirm(Js, LocalizationHelper.Localize<ApprovalHistory>(this, _selectedAction == ApprovalRequestAction.Approve ? "ApproveSelectedConfirmMessage" : "DeclineSelectedConfirmMessage")))
             {
                 switch (_selectedAction)
