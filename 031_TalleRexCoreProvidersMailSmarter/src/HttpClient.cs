@@ -21,6 +21,7 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
         private readonly Action<HttpClient> _onDispose;
         private String _token;
         private Boolean _tokenIsRefreshing;
+        private readonly Object _tokenLock = new Object();
         private Int32 _disposeState = 0; // 0 = active, 1 = disposing, 2 = disposed
 
         public HttpClient(String url,
@@ -58,18 +59,24 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
             {
                 if (_token == null)
                 {
-                    // The flag is set only while the getter runs and is cleared in finally, so a
-                    // throwing getter leaves no stuck state and the next read tries again.
-                    _tokenIsRefreshing = true;
-                    try
+                    lock (_tokenLock)
                     {
-                        // A null result is not cached, so the getter is called again on every read
-                        // until it returns a token.
-                        _token = _getAuthToken?.Invoke(this);
-                    }
-                    finally
-                    {
-                        _tokenIsRefreshing = false;
+                        if (_token == null)
+                        {
+                            // The flag is set only while the getter runs and is cleared in finally, so a
+                            // throwing getter leaves no stuck state and the next read tries again.
+                            _tokenIsRefreshing = true;
+                            try
+                            {
+                                // A null result is not cached, so the getter is called again on every read
+                                // until it returns a token.
+                                _token = _getAuthToken?.Invoke(this);
+                            }
+                            finally
+                            {
+                                _tokenIsRefreshing = false;
+                            }
+                        }
                     }
                 }
 
@@ -99,13 +106,14 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
             using (var reader = new StreamReader(stream))
             {
                 var builder = new StringBuilder();
+                var buffer = new char[4096];
 
                 while (true)
                 {
-                    var strLine = reader.ReadLine();
-                    if (strLine == null)
+                    var count = reader.Read(buffer, 0, buffer.Length);
+                    if (count == 0)
                         break;
-                    builder.AppendLine(strLine);
+                    builder.Append(buffer, 0, count);
                 }
 
                 return builder.ToString();
@@ -121,10 +129,11 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
 
             if (validateResponse && _responseValidator != null)
             {
-                // An empty body deserializes to null, so the validator and ToObject must cope with
+                // An empty body deserializes to null, so the validator must cope with
                 // a null token.
                 var token = Deserialize<JToken>(responseText);
                 _responseValidator(token);
+                if (token == null) return default(TOutput);
                 return typeof(TOutput) == typeof(JToken) ? (TOutput)(Object)token : token.ToObject<TOutput>();
             }
             else
@@ -169,7 +178,7 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
                 // The refresh flag stops recursion: while the token getter runs it may call back
                 // into Request (for example to log in), and reading Token there would call the
                 // getter again; those calls go out without an Authorization header.
-                if (!_tokenIsRefreshing && Token != null)
+                if (!(_tokenIsRefreshing && Monitor.IsEntered(_tokenLock)) && Token != null)
                 {
                     httpRequest.Headers.Add("Authorization", "Bearer " + Token);
                 }
@@ -185,7 +194,7 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
                 {
                     // Blocks on the async send; the request message must stay alive until the
                     // response has been fully read, which the enclosing using guarantees.
-                    response = _httpClient.SendAsync(httpRequest).Result;
+                    response = _httpClient.SendAsync(httpRequest).GetAwaiter().GetResult();
                     response.EnsureSuccessStatusCode();
 
                     var responseStream = response.Content.ReadAsStream();
