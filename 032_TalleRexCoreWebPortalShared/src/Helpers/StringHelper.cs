@@ -21,7 +21,7 @@ public static class StringHelper
 
     public static string TrimUrlStart(this string str)
     {
-        return str.Trim().TrimEnd('/', '\\');
+        return str.Trim().TrimStart('/', '\\');
     }
 
     public static string TrimUrl(this string str)
@@ -53,7 +53,7 @@ public static class StringHelper
 
         foreach (var part in parts)
             if (!string.IsNullOrEmpty(part))
-                url += (part.StartsWith("/") ? "" : "/") + part.TrimUrl();
+                url += (part.TrimUrl().Length == 0 ? "" : "/") + part.TrimUrl();
         return url.TrimStart('/');
     }
 
