@@ -296,10 +296,10 @@ namespace TalleRex.Providers.HostedSolution
 			}
 			catch (Exception ex)
             {
-                // A failure outside the per-rule loop is logged and not rethrown. The caller gets
-                // whatever rules were parsed before the failure, possibly none, just as if there
-                // were no rules.
+                // A failure outside the per-rule loop is logged and rethrown, so the caller can
+                // tell it apart from an organization that has no rules.
                 ExchangeLog.LogError($"GetTransportRules. OrgId:'{organizationId}'. {ex}", ex);
+                throw;
             }
             finally
             {
@@ -318,7 +318,7 @@ namespace TalleRex.Providers.HostedSolution
         #region Create methods
 
         /// <summary>
-        /// Unlike GetTransportRules, this rethrows every failure after logging it, so callers must
+        /// Like GetTransportRules, this rethrows every failure after logging it, so callers must
         /// handle the exceptions. The last argument false selects create rather than update when
         /// building the command.
         /// </summary>
