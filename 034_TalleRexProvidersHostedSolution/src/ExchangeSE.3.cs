@@ -152,10 +152,12 @@ public partial class ExchangeSE : HostingServiceProviderBase, IExchangeServer
     {
         try
         {
-            var searcher = new DirectorySearcher(AdController.Execute(adManager =>
+            var root = AdController.Execute(adManager =>
             {
                 return adManager.GetRootADObject();
-            }))
+            });
+            using var boundRoot = new DirectoryEntry(root.Path, username, password);
+            var searcher = new DirectorySearcher(boundRoot)
             {
                 Filter = "(userPrincipalName=" + EscapeLdapFilterValue(username) + ")",
                 PropertiesToLoad = { "cn" }
@@ -247,7 +249,15 @@ public partial class ExchangeSE : HostingServiceProviderBase, IExchangeServer
         ExchangeLog.LogEnd("OpenRunspace in {0:F1} s", watch.Elapsed.TotalSeconds);
         Command cmd = new Command("Set-ADServerSettings");
         cmd.Parameters.Add("PreferredServer", PrimaryDomainController);
-        ExecuteShellCommand(runSpace, cmd, useDomainController: false);
+        try
+        {
+            ExecuteShellCommand(runSpace, cmd, useDomainController: false);
+        }
+        catch
+        {
+            CloseRunspace(runSpace);
+            throw;
+        }
         return runSpace;
     }
 
