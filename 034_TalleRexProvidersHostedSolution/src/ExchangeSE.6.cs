@@ -161,6 +161,7 @@ public partial class ExchangeSE : HostingServiceProviderBase, IExchangeServer
       catch (Exception ex)
       {
         ExchangeLog.LogWarning(ex.ToString());
+        throw;
       }
       finally
       {
