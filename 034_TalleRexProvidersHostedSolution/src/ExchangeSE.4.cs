@@ -33,9 +33,9 @@ namespace TalleRex.Providers.HostedSolution
                 ExchangeLog.DebugInfo("  Updating Security");
                 var guid = new Guid("{bd919c7c-2d79-4950-bc9c-e16fd99285e8}"); // See MS-ADA3.pdf at 2.2.24 for GUID
                 // Set RAL
-                var SecurityGroupEntry = AdController.Execute(a => a.GetADObject(securityGroupPath));
+                using var SecurityGroupEntry = AdController.Execute(a => a.GetADObject(securityGroupPath));
                 var sid = (byte[])GetADObjectProperty(SecurityGroupEntry, "objectSid");
-                var entry = AdController.Execute(a => a.GetADObject(objPath));
+                using var entry = AdController.Execute(a => a.GetADObject(objPath));
                 var sec = entry.ObjectSecurity;
                 var adRuleSID = new System.Security.Principal.SecurityIdentifier(sid, 0);
                 var adRule = new ActiveDirectoryAccessRule(adRuleSID, ActiveDirectoryRights.ExtendedRight, AccessControlType.Allow, guid);
@@ -121,7 +121,7 @@ namespace TalleRex.Providers.HostedSolution
             // The path is prefixed before lookup. DeleteTree removes the object together with
             // everything beneath it.
             string buildPath = AddADPrefix(path);
-            var entry = AdController.Execute(a => a.GetADObject(buildPath));
+            using var entry = AdController.Execute(a => a.GetADObject(buildPath));
             entry.DeleteTree();
             entry.CommitChanges();
         }

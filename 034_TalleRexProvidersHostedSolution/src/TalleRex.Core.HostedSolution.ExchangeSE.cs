@@ -183,9 +183,6 @@ namespace TalleRex.Providers.HostedSolution
 
                 result.ExchangeGuid = ObjToString(GetPSObjectProperty(accountObj, "ExchangeGuid"));
 
-                // This directory entry is used only to resolve the manager below.
-                DirectoryEntry entry = AdController.Execute(adManager => adManager.GetADObject(AddADPrefix(accountDName)));
-
                 // getting User
                 Command cmd = new Command("Get-User");
                 cmd.Parameters.Add("Identity", accountName);
@@ -207,7 +204,11 @@ namespace TalleRex.Providers.HostedSolution
                 result.Company = (string)GetPSObjectProperty(userObj, "Company");
                 result.Department = (string)GetPSObjectProperty(userObj, "Department");
                 result.Office = (string)GetPSObjectProperty(userObj, "Office");
-                result.ManagerAccount = GetManager(entry);
+                // This directory entry is used only to resolve the manager.
+                using (DirectoryEntry entry = AdController.Execute(adManager => adManager.GetADObject(AddADPrefix(accountDName))))
+                {
+                    result.ManagerAccount = GetManager(entry);
+                }
 
                 result.BusinessPhone = (string)GetPSObjectProperty(userObj, "Phone");
                 result.Fax = (string)GetPSObjectProperty(userObj, "Fax");
@@ -337,11 +338,13 @@ namespace TalleRex.Providers.HostedSolution
                 Collection<PSObject> objMailbox = GetMailboxObject(runSpace, accountName);
                 string dn = GetPSObjectProperty(objMailbox[0], "DistinguishedName") as string;
                 string path = AddADPrefix(dn);
-                DirectoryEntry entry = AdController.Execute(adManager => adManager.GetADObject(path));
-                // The value is only held in the entry's property cache until CommitChanges writes
-                // it to the directory.
-                entry.InvokeSet("AccountDisabled", disabled);
-                entry.CommitChanges();
+                using (DirectoryEntry entry = AdController.Execute(adManager => adManager.GetADObject(path)))
+                {
+                    // The value is only held in the entry's property cache until CommitChanges writes
+                    // it to the directory.
+                    entry.InvokeSet("AccountDisabled", disabled);
+                    entry.CommitChanges();
+                }
             }
             finally
             {
