@@ -105,13 +105,14 @@ public partial class CloudAgreementView : ComponentBase, IAsyncDisposable
         // Created inside the poll so DisposeAsync cancels only an active loop; before any poll
         // starts, _pollCts is null and disposal does nothing.
         _pollCts = new CancellationTokenSource();
+        var token = _pollCts.Token;
         try
         {
-            while (!_pollCts.Token.IsCancellationRequested)
+            while (!token.IsCancellationRequested)
             {
                 // Waits before the first check, so the earliest status query is about 5 seconds
                 // after the iframe appears.
-                await Task.Delay(5000, _pollCts.Token);
+                await Task.Delay(5000, token);
 
                 var status = await CustomerAgreementProxy.GetEnhancedAttestationStatus(_acceptanceModel.Id);
                 // Any status other than Pending, compared case-insensitively, ends polling and
