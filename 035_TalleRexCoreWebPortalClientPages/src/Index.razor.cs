@@ -19,13 +19,34 @@ public class Index : ComponentBase
     public string LinkCode { get; set; } = string.Empty;
 
     private PublicLinkTypeResponseUi? publicLink;
+    private string? loadedLinkCode;
 
     /// <summary>
     /// Only runs once per component instance; a null reply keeps the spinner on screen.
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
+        loadedLinkCode = LinkCode;
         publicLink = await PublicLinksController.GetPublicLinkType(LinkCode);
+    }
+
+    /// <summary>
+    /// Repeats the lookup when the route parameter changes while the page stays mounted.
+    /// </summary>
+    protected override async Task OnParametersSetAsync()
+    {
+        if (loadedLinkCode == LinkCode)
+        {
+            return;
+        }
+        loadedLinkCode = LinkCode;
+        publicLink = null;
+        var code = LinkCode;
+        var result = await PublicLinksController.GetPublicLinkType(code);
+        if (code == LinkCode)
+        {
+            publicLink = result;
+        }
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
