@@ -43,9 +43,9 @@ public partial class EnterpriseServerContext: DbContext
 
             SqlParameter param1 = cmd.CreateParameter();
             param1.ParameterName = "@param";
-            param1.Value = param;
+            param1.Value = (object)param ?? DBNull.Value;
             cmd.Parameters.Add(param1);
-            return (byte[])cmd.ExecuteScalar();
+            return cmd.ExecuteScalar() as byte[];
         }
     }
 
