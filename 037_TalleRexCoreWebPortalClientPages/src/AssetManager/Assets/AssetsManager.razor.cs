@@ -73,7 +73,7 @@ public class AssetsManager : ComponentBase
         // uses its role.
         _user = await Users.GetUserInfo(UserId);
         var user = await Auth.GetCurrentUser();
-        var access = AuthHelper.GetPermission(user, Control.DocumentationDocuments_Index);
+        var access = AuthHelper.GetPermission(user, Control.DocumentationAssetManager_AssetIndex);
         var deleteAccess = AuthHelper.GetPermission(user, Control.DocumentationAssetManager_DeletedAssets);
 
         _hasDeleteAccess = access.HasFlag(RoleAccessTypeUi.Delete);
