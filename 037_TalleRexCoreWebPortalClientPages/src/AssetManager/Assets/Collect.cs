@@ -16,12 +16,19 @@ public partial class Collect : ComponentBase
     {
         // The current user is read before the model so the page can later navigate to that user's
         // index.
-        _currentUser = await Auth.GetCurrentUser();
-        _model = await AssetManagerAssetsController.GetAsset(Id);
+        try
+        {
+            _currentUser = await Auth.GetCurrentUser();
+            _model = await AssetManagerAssetsController.GetAsset(Id);
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex);
+        }
 
         await base.OnInitializedAsync();
-        // Cleared only after both loads finish; the markup shows the spinner until then or while
-        // the model is null.
+        // Cleared once both loads finish or one fails; the markup shows the spinner until then or
+        // while the model is null.
         _isLoading = false;
     }
 
