@@ -197,12 +197,10 @@ public class Create : ComponentBase
                 if (String.IsNullOrWhiteSpace(_teamChannelSettings.ChannelDisplayName) ||
                     String.IsNullOrWhiteSpace(_teamChannelSettings.FolderId))
                 {
-                    throw new ArgumentNullException(LocalizationHelper.Localize<Create>(this, "UserSettingsAreCorrupted"));
+                    throw new ArgumentNullException(null, LocalizationHelper.Localize<Create>(this, "UserSettingsAreCorrupted"));
                 }
             }
             
-            await InitializeCreationByQrCode();
-
             // Without CopyDataFromOrigin the replacement starts blank and only keeps the link to
             // the replaced asset.
             if (ReplaceId.HasValue && CopyDataFromOrigin)
@@ -211,6 +209,8 @@ public class Create : ComponentBase
             }
 
             _model.ReplaceId = ReplaceId;
+
+            await InitializeCreationByQrCode();
             
             await InitializeCreationByDevice();
         }
@@ -288,6 +288,8 @@ public class Create : ComponentBase
         {
             _isLoading = true;
             _model.UserId = UserId;
+            _teamChannelSettings = await Documents.GetDocumentsUserSettings(UserId);
+            _teamsChannelExists = !String.IsNullOrWhiteSpace(_teamChannelSettings.TeamId);
             // The asset is created before any upload, because its id names the folder and the tag.
             // A failed upload therefore still leaves the asset saved.
             int assetId = await DocAssets.AddAsset(_model);
