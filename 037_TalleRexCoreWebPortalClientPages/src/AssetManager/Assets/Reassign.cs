@@ -12,16 +12,23 @@ public partial class Reassign : ComponentBase
 {
     protected override async Task OnInitializedAsync()
     {
-        _model = await AssetManagerAssetsController.GetAsset(Id);
-        // Users for the organization from the orgItemId query parameter; the dropdown lists each
-        // one by name.
-        HostedOrgUi[] assets = await HostedOrganizations.GetHostedOrganizations(OrganizationId, true);
+        try
+        {
+            _model = await AssetManagerAssetsController.GetAsset(Id);
+            // Users for the organization from the orgItemId query parameter; the dropdown lists each
+            // one by name.
+            HostedOrgUi[] assets = await HostedOrganizations.GetHostedOrganizations(OrganizationId, true);
 
-        // Preselects the first listed user, so an empty list throws here and the page stays
-        // loading.
-        _model.UserId = assets.First().UserId;
+            // Preselects the first listed user, if there is one.
+            if (assets.Length > 0)
+                _model.UserId = assets[0].UserId;
 
-        _users.AddRange(assets.Select(x => new DropdownItem<int>(x.UserId, x.UserName!)));
+            _users.AddRange(assets.Select(x => new DropdownItem<int>(x.UserId, x.UserName!)));
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex);
+        }
 
         await base.OnInitializedAsync();
         _isLoading = false;
