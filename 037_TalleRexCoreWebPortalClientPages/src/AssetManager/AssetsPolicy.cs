@@ -72,6 +72,9 @@ public class AssetsPolicy : ComponentBase
                 // the spinner out of the loaded view.
                 if (!_isLoading)
                 {
+                    if (_model == null)
+                        return;
+
                     __builder3.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(8);
                     __builder3.AddComponentParameter(9, "Model", (object)_model);
                     __builder3.AddComponentParameter(10, "OnValidSubmit",
@@ -146,7 +149,7 @@ public class AssetsPolicy : ComponentBase
         catch (Exception ex)
         {
             // A load error only raises a toast. The finally block still clears the loading flag,
-            // so the render reaches the form with a null model.
+            // so the render finds a null model and skips the form.
             await ErrorHelper.ToastError(Js, ex);
         }
         finally
