@@ -96,14 +96,25 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Certificates
             }
 
             // Clearing the user first hides the role-dependent toolbar parts while the new user's
-            // info is awaited, so they never show with the previous user's role.
+            // info is awaited, so they never show with the previous user's role. The id is unmarked
+            // too, so switching back to the loaded id before this fetch ends loads it again.
             _user = null;
+            _loadedUserId = null;
             _showDisabled = false;
             FilterByTags = [];
-            _user = await Users.GetUserInfo(UserId);
+            var requestedUserId = UserId;
+            var user = await Users.GetUserInfo(requestedUserId);
+            // A newer user id may have arrived while this fetch was pending; its result is dropped
+            // so it cannot replace the newer user's info.
+            if (requestedUserId != UserId)
+            {
+                return;
+            }
+
+            _user = user;
             // Recorded only after the fetch succeeds, so a failed fetch leaves the id unmarked and
             // the next parameter set retries.
-            _loadedUserId = UserId;
+            _loadedUserId = requestedUserId;
         }
 
         private string BuildEditUrl(int id)
