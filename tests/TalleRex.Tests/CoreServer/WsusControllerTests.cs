@@ -50,7 +50,7 @@ public class WsusControllerTests : IAsyncLifetime
 		public ServiceProviderSettings ProviderSettings => new(settings);
 	}
 
-	private SyncAutopilotComputerGroupsResult Sync(string updates)
+	private SyncAutopilotComputerGroupsResult Sync(string updates, bool installPurview = false)
 	{
 		File.WriteAllText(_data, "{'Groups':[{'Id':'a0a08746-4dbe-4a37-9adf-9e7652c0b421','Name':'All Computers'}]," +
 			"'Computers':[{'Id':'pc1-id','FullDomainName':'pc1.contoso.local','OSDescription':'Windows 11 Pro'}],'Updates':" + updates + "}");
@@ -58,7 +58,7 @@ public class WsusControllerTests : IAsyncLifetime
 		proxy.Configure(new Config(_url, $"ProviderType={typeof(WsusServer).AssemblyQualifiedName}", "AutopilotRootComputerGroup=Autopilot"));
 		return proxy.SyncAutopilotComputerGroups(new WsusAutopilotComputerGroups
 		{
-			Orgs = [new WsusAutopilotOrg { Name = "Contoso", Settings = [new WsusAutopilotSetting { Name = "Ring1", Computers = ["pc1.contoso.local"] }] }]
+			Orgs = [new WsusAutopilotOrg { Name = "Contoso", Settings = [new WsusAutopilotSetting { Name = "Ring1", Computers = ["pc1.contoso.local"], InstallPurviewInfoProtection = installPurview }] }]
 		});
 	}
 
@@ -74,6 +74,15 @@ public class WsusControllerTests : IAsyncLifetime
 		var computerGroups = wsus["Computers"]![0]!["ComputerTargetGroupIds"]!.Select(x => (string)x!).ToArray();
 		Assert.Equal(new[] { Id("Ring1"), Id("Windows 11") }.Order(), computerGroups.Order());
 		Assert.Equal(Id("Ring1"), (string)wsus["Approvals"]!.Single()["TargetGroupId"]!);
+	}
+
+	[Fact]
+	public void A_setting_that_installs_Purview_approves_the_package_for_its_group()
+	{
+		Sync($"[{{'Id':'{TalleRexPackages.PurviewInfoProtection}','Title':'Purview'}}]", installPurview: true);
+
+		var approval = JObject.Parse(File.ReadAllText(_data))["Approvals"]!.Single();
+		Assert.True((bool)approval["IsApproved"]!);
 	}
 
 	[Fact]

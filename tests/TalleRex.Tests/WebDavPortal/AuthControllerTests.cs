@@ -64,6 +64,19 @@ public class AuthControllerTests
 	}
 
 	[Fact]
+	public async Task ExternalLogin_SendsTheLoginToTheFeedSignInEncoded()
+	{
+		using var host = new LoopbackHost(_ => (200, "feed-cookie", "text/plain"));
+		var (controller, _, _) = Controller(host.Url + "RDWeb/Feed",
+			new WebDavAuthResult { Result = WebDavAuthResultCode.Ok, UserName = "ann+rds@example.com", AccountId = 5, OrgItemId = 7 });
+
+		await controller.Login(new LoginModel { Login = "ann+rds@example.com", Password = "external-token", IsExternal = true });
+
+		var signIn = new Uri(new Uri(host.Url), Assert.Single(host.Requests).PathAndQuery);
+		Assert.Equal("ann+rds@example.com", HttpUtility.ParseQueryString(signIn.Query)["login"]);
+	}
+
+	[Fact]
 	public async Task Login_WithoutAPassword_IsAnInvalidModel()
 	{
 		var (controller, _, _) = Controller("https://rds.example.com/RDWeb/Feed", new WebDavAuthResult { Result = WebDavAuthResultCode.Ok });

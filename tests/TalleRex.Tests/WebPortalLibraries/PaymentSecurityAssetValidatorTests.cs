@@ -49,6 +49,24 @@ public class PaymentSecurityAssetValidatorTests
     }
 
     [Fact]
+    public void PaymentProfile_CardNumberAndCodeMustBeDigitsOnly()
+    {
+        var validator = new PaymentProfileModelValidator();
+        var profile = new PaymentProfileModel
+        {
+            CustomerType = CustomerPaymentProfileTypeUi.Business,
+            Address = "1 Main St", ZipCode = "10001", City = "Springfield", Country = "US",
+            CreditCard = new CustomerPaymentProfileCreditCardUi
+            {
+                CardNumber = "card 4111111111111111", CardCode = "12345", ExpirationDateMonth = MonthCodeUi.January,
+                ExpirationDateYear = DateTime.Now.Year + 1
+            }
+        };
+
+        Assert.Equal(["CreditCard.CardCode", "CreditCard.CardNumber"], Failed(validator.Validate(profile)));
+    }
+
+    [Fact]
     public void AzureSecuritySettings_CustomerAddressNeededOnlyWithoutNotificationGroups()
     {
         var validator = new AzureSecuritySettingsUiValidator();
@@ -85,12 +103,27 @@ public class PaymentSecurityAssetValidatorTests
         Assert.True(await NeedsDocument(new AssetManagerAssetUi { Id = 7, ReplaceId = 5, AssetTypeId = 1 }));
     }
 
-    // Asset types for the test: type 1 requires a documentation upload, type 2 does not.
+    [Fact]
+    public async Task AssetManagerAssetProperty_UnknownPropertyWithABadEmail_GetsAFormatError()
+    {
+        var validator = new AssetManagerAssetPropertyValidator(DispatchProxy.Create<IAssetManagerAssetTypesController, AssetTypes>(),
+            new MemoryCache(new MemoryCacheOptions()), Localizer<AssetManagerAssetPropertyValidator>());
+
+        var result = await validator.ValidateAsync(new AssetManagerAssetPropertyUi
+            { PropertyId = 9, ValueType = AssetManagerDataTypeUi.Email, Value = "not-an-email" });
+
+        Assert.Equal(["Value"], Failed(result));
+    }
+
+    // Asset types for the test: type 1 requires a documentation upload, type 2 does not; no property has a definition.
     public class AssetTypes : DispatchProxy
     {
-        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            method!.Name == nameof(IAssetManagerAssetTypesController.GetAssetType)
-                ? Task.FromResult<AssetManagerAssetTypeUi?>(new AssetManagerAssetTypeUi { Id = (int)args![0]!, RequireDocumentationUpload = (int)args[0]! == 1 })
-                : throw new NotSupportedException(method.Name);
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
+        {
+            nameof(IAssetManagerAssetTypesController.GetAssetType) =>
+                Task.FromResult<AssetManagerAssetTypeUi?>(new AssetManagerAssetTypeUi { Id = (int)args![0]!, RequireDocumentationUpload = (int)args[0]! == 1 }),
+            nameof(IAssetManagerAssetTypesController.GetAssetTypeProperty) => Task.FromResult<AssetManagerAssetTypePropertyUi?>(null),
+            _ => throw new NotSupportedException(method.Name)
+        };
     }
 }

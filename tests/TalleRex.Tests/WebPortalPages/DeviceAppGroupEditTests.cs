@@ -50,4 +50,33 @@ public class DeviceAppGroupEditTests
 		Assert.Equal(5, add.Args[0]);
 		Assert.Equal(["Zoom Workplace"], (List<string>)add.Args[1]!);
 	}
+
+	[Fact]
+	public async Task SavingANewGroup_MovesToItsEditAddress()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		var (groups, fake) = ControllerFake.Create<IDeviceAppGroupsController>((name, _) => name switch
+		{
+			nameof(IDeviceAppGroupsController.CreateDeviceAppGroup) => Task.FromResult(7),
+			nameof(IDeviceAppGroupsController.GetDeviceAppGroup) => Task.FromResult(new DeviceAppGroupUi { Id = 7, Name = "Collaboration", AppNames = [] }),
+			_ => throw new InvalidOperationException(name)
+		});
+		var (apps, _) = ControllerFake.Create<IApplicationsController>((name, _) => name == nameof(IApplicationsController.GetApplicationsPaged)
+			? Task.FromResult(new TablePagedDataUi<ApplicationUi> { Total = 0, Data = [] })
+			: throw new InvalidOperationException(name));
+		context.Services.AddSingleton(groups);
+		context.Services.AddSingleton(apps);
+		var navigation = context.Services.GetRequiredService<NavigationManager>();
+		navigation.NavigateTo("/settings/application-groups/add");
+
+		var cut = context.Render<Edit>();
+		cut.Find("input").Change("Collaboration");
+		cut.Find("form").Submit();
+
+		cut.WaitForAssertion(() => Assert.EndsWith(Uri.EscapeDataString("edit?id=7"), navigation.Uri));
+		Assert.Equal("Collaboration", ((DeviceAppGroupUi)fake.Calls.Single(c => c.Name == nameof(IDeviceAppGroupsController.CreateDeviceAppGroup)).Args[0]!).Name);
+	}
 }

@@ -51,4 +51,31 @@ public class GdapPolicyTests
 		var saved = (GdapPolicies)fake.Calls.Single(c => c.Name == nameof(IGdapPolicyController.SaveAzureGdapPoliciesSettings)).Args[1]!;
 		Assert.Equal([("Standard", false), ("Extended", true)], saved.Policies.Select(p => (p.PolicyName, p.IsDefault)));
 	}
+
+	[Fact]
+	public async Task AnEmptyPolicyListOpensTheForm_AndAnAddedPolicyIsSaved()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (controller, fake) = ControllerFake.Create<IGdapPolicyController>((name, _) => name switch
+		{
+			nameof(IGdapPolicyController.GetDirectoryRoles) => Task.FromResult(new[] { new DirectoryRoleUi { RoleTemplateId = "r-reader", DisplayName = "Reader" } }),
+			nameof(IGdapPolicyController.GetAzureGdapPoliciesSettings) => Task.FromResult(new GdapPolicies { Source = SettingsSource.OverrideHost, Policies = [] }),
+			nameof(IGdapPolicyController.GetPartnerSecurityGroups) => Task.FromResult(new[] { new SecurityGroupUi { AzureObjectId = "sg-ops", DisplayName = "Operations" } }),
+			nameof(IGdapPolicyController.SaveAzureGdapPoliciesSettings) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+
+		var cut = context.Render<GdapPolicy>(p => p.Add(x => x.UserId, 1));
+		cut.WaitForAssertion(() => cut.Find("form"));
+		cut.Find("input[placeholder='NewValue']").Change("Standard");
+		await cut.FindAll("button").First(b => b.TextContent.Trim() == "Add").ClickAsync(new());
+		cut.Find("form").Submit();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IGdapPolicyController.SaveAzureGdapPoliciesSettings)));
+		var saved = (GdapPolicies)fake.Calls.Single(c => c.Name == nameof(IGdapPolicyController.SaveAzureGdapPoliciesSettings)).Args[1]!;
+		Assert.Equal(["Standard"], saved.Policies.Select(p => p.PolicyName));
+	}
 }

@@ -60,4 +60,36 @@ public class O365OfferEditFormTests
 		Assert.Equal(["offer-1", new[] { "offer-2" }], writes[1].Args);
 		Assert.Equal(["offer-1", Array.Empty<string>()], writes[2].Args);
 	}
+
+	[Fact]
+	public async Task AnOfferThatFailsToLoadIsNotSavedOverTheOfferOpenedBefore()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (shared, fake) = ControllerFake.Create<IMicrosoftOnlineSharedController>((name, args) => name switch
+		{
+			nameof(IMicrosoftOnlineSharedController.GetO365Offers) => Task.FromResult(new TablePagedDataUi<O365OfferRow> { Data = [new O365OfferRow { OfferId = "offer-1", DisplayName = "Basic" }] }),
+			nameof(IMicrosoftOnlineSharedController.GetOfferReferences) or nameof(IMicrosoftOnlineSharedController.GetServiceLevelOfferUpgrades) => Task.FromResult(Array.Empty<O365OfferReferenceUi>()),
+			nameof(IMicrosoftOnlineSharedController.GetHostingPlansForO365Offer) => Task.FromResult(Array.Empty<HostingPlanInfoUi>()),
+			nameof(IMicrosoftOnlineSharedController.GetO365OfferByIdWithPrices) => (string)args[0]! == "offer-1"
+				? Task.FromResult(new O365OfferEditUi { OfferId = "offer-1", DisplayName = "Basic", OfferUrl = "https://offers.test/1", Prices = [] })
+				: Task.FromException<O365OfferEditUi>(new InvalidOperationException("offer-2 is gone")),
+			nameof(IMicrosoftOnlineSharedController.GetAllO365ResourceGroups) => Task.FromResult(Array.Empty<O365ResourceGroupUi>()),
+			nameof(IMicrosoftOnlineSharedController.UpdateO365Offer) or nameof(IMicrosoftOnlineSharedController.AddOfferReferences)
+				or nameof(IMicrosoftOnlineSharedController.AddServiceLevelOfferUpgrades) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(shared);
+		context.ComponentFactories.AddStub<O365PricesEditorControl>();
+		context.ComponentFactories.AddStub<OfferResourceGroupsEditor>();
+
+		var cut = context.Render<OfferEditForm>();
+		await cut.InvokeAsync(() => cut.Instance.Open("offer-1"));
+		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("input"), i => i.GetAttribute("value") == "Basic"));
+		await cut.InvokeAsync(() => cut.Instance.Open("offer-2"));
+		await cut.Find(".modal-footer button").ClickAsync(new());
+
+		Assert.DoesNotContain(fake.Calls, c => c.Name == nameof(IMicrosoftOnlineSharedController.UpdateO365Offer));
+	}
 }

@@ -41,6 +41,32 @@ public class OrganizationsAndSpamExpertsSettingsTests
 		Assert.Equal(("https", "7", "En", "Pdf", "admin"), (saved["schema"], saved["frequency"], saved["language"], saved["format"], saved["user"]));
 	}
 
+	[Fact]
+	public async Task A_shadow_group_edited_but_not_confirmed_is_saved_unchanged()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (services, fake) = ControllerFake.Create<IServiceController>((name, _) => name switch
+		{
+			nameof(IServiceController.GetServiceSettings) => Task.FromResult(new Dictionary<string, string> { ["rootou"] = "OU=Hosting", ["privilegedaccessmanagementenabled"] = "True" }),
+			nameof(IServiceController.GetServicePamShadowGroups) => Task.FromResult(new List<ServicePamShadowGroupEntryUi> { new() { Id = 1, ServiceId = 4, DisplayName = "Admins", ShadowGroup = "CN=Admins" } }),
+			nameof(IServiceController.UpdateServicePamShadowGroups) => Task.CompletedTask,
+			nameof(IServiceController.UpdateServiceSettings) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(services);
+
+		var cut = context.Render<OrganizationsSettings>(p => p.Add(x => x.ServiceId, 4));
+		cut.WaitForAssertion(() => Assert.Contains("CN=Admins", cut.Markup));
+		await cut.Find("a[title=Edit]").ClickAsync(new());
+		cut.WaitForElement(".modal input[value=Admins]").Change("Operators");
+
+		Assert.True(await cut.InvokeAsync(() => cut.Instance.UpdateSettings()));
+		var sent = (List<ServicePamShadowGroupEntryUi>)fake.Calls.Single(c => c.Name == nameof(IServiceController.UpdateServicePamShadowGroups)).Args[1]!;
+		Assert.Equal("Admins", Assert.Single(sent).DisplayName);
+	}
+
 	private static Dictionary<string, string> Saved(ControllerFake fake, int index) =>
 		(Dictionary<string, string>)fake.Calls.Where(c => c.Name == nameof(IServiceController.UpdateServiceSettings)).ElementAt(index).Args[1]!;
 }

@@ -41,6 +41,30 @@ public class RetentionPolicyTagPagesTests
 	}
 
 	[Fact]
+	public async Task AnAddedGlobalTagLeavesTheEditorBlank_EvenWhenTheListRendersAgain()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (controller, fake) = ControllerFake.Create<IRetentionPolicyController>((name, _) => name switch
+		{
+			nameof(IRetentionPolicyController.GetRetentionPolicyTags) => Task.FromResult(new[] { new RetentionPolicyTagUi { TagId = 6, TagName = "Keep 1 year" } }),
+			nameof(IRetentionPolicyController.AddRetentionPolicyTag) => Task.FromResult(11),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+
+		var cut = context.Render<GlobalTagsIndex>();
+		cut.WaitForAssertion(() => Assert.Contains("Keep 1 year", cut.Markup));
+		cut.Instance._model.TagName = "Keep 2 years";
+		await cut.FindAll("button").First(b => b.TextContent.Trim() == "AddNew").ClickAsync(new());
+		cut.WaitForAssertion(() => Assert.Single(fake.Calls, c => c.Name == nameof(IRetentionPolicyController.AddRetentionPolicyTag)));
+
+		cut.Render();
+		Assert.DoesNotContain(cut.FindAll("input"), i => i.GetAttribute("value") == "Keep 2 years");
+	}
+
+	[Fact]
 	public async Task ExchangeTagsAreListed_AndAConfirmedDeleteRemovesTheTagAndListsAgain()
 	{
 		await using var context = new BunitContext();

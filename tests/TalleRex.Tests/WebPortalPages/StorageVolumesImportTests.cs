@@ -2,6 +2,7 @@ using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Shared;
+using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Auth;
 using TalleRex.Core.WebPortal.Dto.Common;
@@ -51,5 +52,28 @@ public class StorageVolumesImportTests
 		var import = Assert.Single(fake.Calls, c => c.Name == nameof(IStorageSpaceVolumesController.ImportStorageVolumes));
 		Assert.Equal(3, import.Args[0]);
 		Assert.Equal(["Backup"], ((VolumeUi[])import.Args[1]!).Select(v => v.FileSystemLabel));
+	}
+
+	[Fact]
+	public async Task ImportWithNoSupportedService_ShowsTheTable_NotAnEndlessSpinner()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.All));
+		var (volumes, fake) = ControllerFake.Create<IStorageSpaceVolumesController>((name, _) => name switch
+		{
+			nameof(IStorageSpaceVolumesController.GetStorageVolumePaged) => Task.FromResult(new TablePagedDataUi<StorageVolumeUi> { Total = 1, Data = [new StorageVolumeUi { Id = 1, Name = "DATA" }] }),
+			nameof(IStorageSpaceVolumesController.GetStorageVolumesSupportedServices) => Task.FromResult(Array.Empty<ServiceInfoUi>()),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(volumes);
+
+		var cut = context.Render<VolumesIndex>();
+		cut.WaitForAssertion(() => Assert.Contains("DATA", cut.Markup));
+		await cut.FindAll("a, button").First(b => b.TextContent.Trim() == "ImportVolumeButton").ClickAsync(new());
+
+		cut.WaitForAssertion(() => Assert.Single(cut.FindComponents<SimpleTable<VolumeUi>>()));
+		Assert.DoesNotContain(fake.Calls, c => c.Name == nameof(IStorageSpaceVolumesController.GetStorageVolumeForImport));
 	}
 }

@@ -56,4 +56,41 @@ public class SubscriptionChangeTermPageTests
 		await cut.InvokeAsync(() => terms.Instance.ValueChanged.InvokeAsync(0));
 		cut.WaitForAssertion(() => Assert.Equal([3m.ToString("N2"), 25m.ToString("N2")], Charges()));
 	}
+
+	[Fact]
+	public async Task A_failed_charge_calculation_is_toasted_and_leaves_the_form_enabled()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var prices = new Dictionary<int, ProductPriceEditModel>
+		{
+			[10] = new() { PriceId = 10, PlanId = 3, Name = "Monthly", Price = 25m },
+			[11] = new() { PriceId = 11, PlanId = 3, Name = "Yearly", Price = 240m },
+		};
+		var (ecommerce, _) = ControllerFake.Create<IEcommerceController>((name, args) => name switch
+		{
+			nameof(IEcommerceController.GetEcSubscription) => Task.FromResult(new SubscriptionUi { PriceId = 10 }),
+			nameof(IEcommerceController.GetProductPrice) => Task.FromResult(prices[(int)args[0]!]),
+			nameof(IEcommerceController.GetProductPrices) => Task.FromResult(prices.Values.ToArray()),
+			nameof(IEcommerceController.GetSubscriptionSurcharge) => ((SubscriptionUi)args[0]!).PriceId == 10
+				? Task.FromResult(3m)
+				: Task.FromException<decimal>(new InvalidOperationException("tax service down")),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(ecommerce);
+		context.Services.AddSingleton(ControllerFake.Create<IEcommercePoliciesController>((name, _) => throw new InvalidOperationException(name)).Controller);
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<PaymentProfileEditor>();
+
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?userId=2&id=5");
+		var cut = context.Render<ChangeTerm>();
+		cut.WaitForAssertion(() => cut.FindComponent<SelectInput<int>>());
+
+		var terms = cut.FindComponent<SelectInput<int>>();
+		await cut.InvokeAsync(() => terms.Instance.ValueChanged.InvokeAsync(11));
+
+		cut.WaitForAssertion(() => Assert.False(cut.FindComponent<SubmitButtonsPanel>().Instance.IsSaveLoading));
+		Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "showToast" && Equals(i.Arguments[0], "error"));
+	}
 }
