@@ -107,12 +107,11 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
     }
 
     /// <summary>
-    /// Reads every page of the subscription's role assignments, those of one principal when it is
-    /// given.
+    /// Reads every page of the subscription's role assignments that the filter (empty, or
+    /// "$filter=...&amp;") selects.
     /// </summary>
-    private List<RoleAssignment> GetRoleAssignmentPages(string principalId, HeaderParameters headerParameters)
+    private List<RoleAssignment> GetRoleAssignmentPages(string filter, HeaderParameters headerParameters)
     {
-        var filter = principalId == null ? "" : $"$filter=principalId eq '{EscapeODataLiteral(principalId)}'&";
         var assignmentListResult = Task.Run(async () =>
             await RequestManager.Get<RoleAssignmentListResult>($"subscriptions/{SubscriptionId}/" +
                                                                $"providers/{MicrosoftAuthorizationProviderNameSpace}/roleAssignments?" +
@@ -131,9 +130,11 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
         return results;
     }
 
+    private static string PrincipalFilter(string principalId) => $"$filter=principalId eq '{EscapeODataLiteral(principalId)}'&";
+
     public RoleAssignment[] GetRoleAsignments(string principalId)
     {
-        var results = GetRoleAssignmentPages(principalId, GetRequiredHeaders());
+        var results = GetRoleAssignmentPages(PrincipalFilter(principalId), GetRequiredHeaders());
 
         foreach (var roleAssignment in results)
         {
@@ -147,7 +148,7 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
 
     public RoleAssignment[] GetRoleAsignmentsAll()
     {
-        var results = GetRoleAssignmentPages(null, GetRequiredHeaders());
+        var results = GetRoleAssignmentPages("", GetRequiredHeaders());
 
         foreach (var roleAssignment in results)
         {
@@ -163,7 +164,7 @@ public class AzureRestApiClientAuthorization : AzureRestApiClientBase
         var headerParameters = GetRequiredHeaders();
 
         // All pages of assignments are read here, as in GetRoleAsignments.
-        var roleAssignments = GetRoleAssignmentPages(principalId, headerParameters);
+        var roleAssignments = GetRoleAssignmentPages(PrincipalFilter(principalId), headerParameters);
 
         var toBeDeleted = SelectAssignmentsToDelete(roleAssignments, SubscriptionId, roleDefinition.Id, roleName);
 
