@@ -41,30 +41,19 @@ public abstract class RunspaceCacheTemplate : IDisposable
         // added in one step rather than indexed.
         lock (GetOrAddLockObject(key))
         {
-            if (_cache.TryGetValue(key, out CachedRunspace? cachedRunspace) &&
+            // forceCreate throws away a live, valid runspace and builds a new one in its place.
+            if (!forceCreate &&
+                _cache.TryGetValue(key, out CachedRunspace? cachedRunspace) &&
                 cachedRunspace.Runspace != null &&
                 cachedRunspace.Runspace.RunspaceStateInfo.State == RunspaceState.Opened &&
                 cachedRunspace.IsTooOld == false)
             {
-                // forceCreate throws away a live, valid runspace and builds a new one in its
-                // place.
-                if (forceCreate)
-                {
-                    lock (cachedRunspace.LockObject)
-                    {
-                        _cache.TryRemove(key, out _);
-                        DisconnectAndDispose(cachedRunspace);
-                    }
-                }
-                else
-                {
-                    cachedRunspace.TimeOfExpiration = _clock.GetCurrentInstant().ToDateTimeOffset().AddSeconds(CACHE_ITEM_LIVE_TIME);
-                    return cachedRunspace;
-                }
+                cachedRunspace.TimeOfExpiration = _clock.GetCurrentInstant().ToDateTimeOffset().AddSeconds(CACHE_ITEM_LIVE_TIME);
+                return cachedRunspace;
             }
             
-            // An entry that is not reusable, because it is closed, expired or missing its
-            // runspace, is disposed before replacement.
+            // An entry that is not reused, because it is closed, expired, missing its runspace or
+            // forceCreate is set, is disposed before replacement.
             if (_cache.TryGetValue(key, out CachedRunspace? uncompletedCachedRunspace))
             {
                 lock (uncompletedCachedRunspace.LockObject)

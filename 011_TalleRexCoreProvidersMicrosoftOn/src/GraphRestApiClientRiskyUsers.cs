@@ -51,14 +51,18 @@ public partial class GraphRestApiClientRiskyUsers : GraphRestApiClientBase
 
     public GraphRiskDetections GetRiskDetections(int? startWithinLastXDays,string[] userIds, string[] riskDetails, string[] riskEventTypes, string[] riskLevels, string[] riskStates)
     {
+        return RestApiClientLongTimeout.GetAsyncWithErrorContent<GraphRiskDetections>(GetRiskDetectionsUrl(startWithinLastXDays, userIds, riskDetails, riskEventTypes, riskLevels, riskStates)).Result;
+    }
+
+    private string GetRiskDetectionsUrl(int? startWithinLastXDays, string[] userIds, string[] riskDetails, string[] riskEventTypes, string[] riskLevels, string[] riskStates)
+    {
         var requestBaseUri = GetRequestBaseUri(startWithinLastXDays,riskDetails, riskEventTypes, riskLevels, riskStates);
 
         // Appended with " and"; OpenFilter opens $filter with it when no date clause did.
         var userIdFilter = (userIds == null || userIds.Length == 0) ? string.Empty : $" and ({string.Join(" or ", userIds.Select(userId => $"userId eq '{userId}'"))})";
         var baseUrl = OpenFilter(requestBaseUri + userIdFilter);
         // Without any filter the URL has no '?', so $top starts the query string.
-        baseUrl += (baseUrl.Contains('?') ? "&" : "?") + $"$top={MaxGraphPageSize}";
-        return RestApiClientLongTimeout.GetAsyncWithErrorContent<GraphRiskDetections>(baseUrl).Result;
+        return baseUrl + (baseUrl.Contains('?') ? "&" : "?") + $"$top={MaxGraphPageSize}";
     }
     /// <summary>
     /// Returns how many user ids fit in one detection request, so callers can split the id list

@@ -1,7 +1,6 @@
 using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.EntraAuthMethods;
 using Microsoft.Graph.Models;
-using System.Diagnostics.CodeAnalysis;
 
 namespace TalleRex.Core.Providers.MicrosoftOnline.Api
 {
@@ -27,18 +26,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             // The first argument is passed as null, so the lookup goes by the user principal name.
             // A missing user is reported as a BusinessErrorException with code
             // "GetUserAuthMethods", not as an empty list.
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            if (user == null)
-            {
-                throw new BusinessErrorException(new[]
-                {
-                    new BusinessError
-                    {
-                        Code = "GetUserAuthMethods",
-                        Message = $"User '{userPrincipalName}' not found"
-                    }
-                });
-            }
+            var user = GetUserOrThrow(userPrincipalName, "GetUserAuthMethods");
 
             var methods = await Client.Users[user.Id].Authentication.Methods.GetAsync();
 
@@ -65,16 +53,15 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             return result.ToArray()!;
         }
 
-        private static void EnsureUserFound([NotNull] object? user, string userPrincipalName, string code)
-        {
-            if (user == null)
+        /// <summary>
+        /// Looks the user up by principal name; a missing user is a BusinessErrorException with
+        /// the given code.
+        /// </summary>
+        private User GetUserOrThrow(string userPrincipalName, string code) =>
+            GetGraphUserByObjectId(null, userPrincipalName) ?? throw new BusinessErrorException(new[]
             {
-                throw new BusinessErrorException(new[]
-                {
-                    new BusinessError { Code = code, Message = $"User '{userPrincipalName}' not found" }
-                });
-            }
-        }
+                new BusinessError { Code = code, Message = $"User '{userPrincipalName}' not found" }
+            });
 
         private static void AddTemporaryAccessPassMethodIfMatch(AuthenticationMethod method, ICollection<AuthMethod> result)
 {
@@ -258,8 +245,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task<EmailAuthMethod> CreateEmailAuthMethodAsync(string userPrincipalName, string emailAddress)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "CreateEmailAuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "CreateEmailAuthMethod");
             var requestBody = new EmailAuthenticationMethod
             {
                 EmailAddress = emailAddress
@@ -275,8 +261,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task DeleteEmailAuthMethodAsync(string userPrincipalName, string emailMethodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeleteEmailAuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeleteEmailAuthMethod");
             await Client.Users[user.Id].Authentication.EmailMethods[emailMethodId].DeleteAsync();
         }
 
@@ -287,8 +272,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task<PhoneAuthMethod> CreatePhoneAuthMethodAsync(string userPrincipalName, string phoneNumber, AuthPhoneType phoneType)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "CreatePhoneAuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "CreatePhoneAuthMethod");
             var requestBody = new PhoneAuthenticationMethod
             {
                 PhoneNumber = phoneNumber,
@@ -308,8 +292,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
 
         public async Task DeletePhoneAuthMethodAsync(string userPrincipalName, string phoneMethodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeletePhoneAuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeletePhoneAuthMethod");
             await Client.Users[user.Id].Authentication.PhoneMethods[phoneMethodId].DeleteAsync();
         }
 
@@ -319,8 +302,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task PhoneAuthMethodEnableSmsSignInAsync(string userPrincipalName, string phoneMethodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "PhoneAuthMethodEnableSmsSignIn");
+            var user = GetUserOrThrow(userPrincipalName, "PhoneAuthMethodEnableSmsSignIn");
             await Client.Users[user.Id].Authentication.PhoneMethods[phoneMethodId].EnableSmsSignIn.PostAsync();
         }
 
@@ -330,8 +312,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task PhoneAuthMethodDisableSmsSignInAsync(string userPrincipalName, string phoneMethodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "PhoneAuthMethodDisableSmsSignIn");
+            var user = GetUserOrThrow(userPrincipalName, "PhoneAuthMethodDisableSmsSignIn");
             await Client.Users[user.Id].Authentication.PhoneMethods[phoneMethodId].DisableSmsSignIn.PostAsync();
         }
 
@@ -342,8 +323,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         public async Task<TemporaryAccessPassAuthMethod> CreateTemporaryAccessPassAuthMethodAsync(string userPrincipalName,  
                                                                                                    int? lifeTimeMinutes, bool? isUsableOnce, DateTimeOffset? startDateTime)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "CreateTemporaryAccessPassAuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "CreateTemporaryAccessPassAuthMethod");
             var requestBody = new TemporaryAccessPassAuthenticationMethod
             {
                 LifetimeInMinutes = lifeTimeMinutes,
@@ -361,8 +341,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task DeleteTemporaryAccessPassAuthMethodAsync(string userPrincipalName, string methodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeleteTemporaryAccessPassAuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeleteTemporaryAccessPassAuthMethod");
             await Client.Users[user.Id].Authentication.TemporaryAccessPassMethods[methodId].DeleteAsync();
         }
 
@@ -371,8 +350,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task DeleteFido2AuthMethodAsync(string userPrincipalName, string methodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeleteFido2AuthMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeleteFido2AuthMethod");
             await Client.Users[user.Id].Authentication.Fido2Methods[methodId].DeleteAsync();
         }
 
@@ -381,8 +359,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task DeleteMicrosoftAuthenticatorMethodAsync(string userPrincipalName, string methodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeleteMicrosoftAuthenticatorMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeleteMicrosoftAuthenticatorMethod");
             await Client.Users[user.Id].Authentication.MicrosoftAuthenticatorMethods[methodId].DeleteAsync();
         }
 
@@ -391,8 +368,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task DeleteSoftwareOathMethodAsync(string userPrincipalName, string methodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeleteSoftwareOathMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeleteSoftwareOathMethod");
             await Client.Users[user.Id].Authentication.SoftwareOathMethods[methodId].DeleteAsync();
         }
 
@@ -401,8 +377,7 @@ private static void AddPhoneMethodIfMatch(AuthenticationMethod method, ICollecti
         /// </summary>
         public async Task DeleteWindowsHelloForBusinessMethodAsync(string userPrincipalName, string methodId)
         {
-            var user = GetGraphUserByObjectId(null, userPrincipalName);
-            EnsureUserFound(user, userPrincipalName, "DeleteWindowsHelloForBusinessMethod");
+            var user = GetUserOrThrow(userPrincipalName, "DeleteWindowsHelloForBusinessMethod");
             await Client.Users[user.Id].Authentication.WindowsHelloForBusinessMethods[methodId].DeleteAsync();
         }
     }

@@ -147,11 +147,6 @@ public class ElraLia2016 : ElraLia2012
             // thrown and no volume is created.
             string[] driveLetters = GetFreeDriveLetters();
 
-            if (!driveLetters.Any())
-            {
-                throw new Exception("Can't find a drive letter for Volume. Please remove unnecessary drives on server " + RemoteServer + ".");
-            }
-
             foreach (string driveLetter in driveLetters)
             {
                 if (CreateVolumeInternal(name, fileSystem, storagePool, size, resiliencyOrTiers, driveLetter, true, runSpace))

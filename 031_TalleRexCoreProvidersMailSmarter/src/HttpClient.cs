@@ -20,7 +20,6 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
         private readonly System.Net.Http.HttpClient _httpClient;
         private readonly Action<HttpClient> _onDispose;
         private String _token;
-        private Boolean _tokenIsRefreshing;
         private readonly Object _tokenLock = new Object();
         private Int32 _disposeState = 0; // 0 = active, 1 = disposing, 2 = disposed
 
@@ -63,19 +62,9 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
                     {
                         if (_token == null)
                         {
-                            // The flag is set only while the getter runs and is cleared in finally, so a
-                            // throwing getter leaves no stuck state and the next read tries again.
-                            _tokenIsRefreshing = true;
-                            try
-                            {
-                                // A null result is not cached, so the getter is called again on every read
-                                // until it returns a token.
-                                _token = _getAuthToken?.Invoke(this);
-                            }
-                            finally
-                            {
-                                _tokenIsRefreshing = false;
-                            }
+                            // A null result is not cached, so the getter is called again on every read
+                            // until it returns a token.
+                            _token = _getAuthToken?.Invoke(this);
                         }
                     }
                 }
@@ -105,18 +94,7 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
             using (var stream = streamFunc())
             using (var reader = new StreamReader(stream))
             {
-                var builder = new StringBuilder();
-                var buffer = new char[4096];
-
-                while (true)
-                {
-                    var count = reader.Read(buffer, 0, buffer.Length);
-                    if (count == 0)
-                        break;
-                    builder.Append(buffer, 0, count);
-                }
-
-                return builder.ToString();
+                return reader.ReadToEnd();
             }
         }
 
@@ -175,10 +153,10 @@ namespace TalleRex.Core.Providers.Mail.SmarterMail
                     }
                 }
 
-                // The refresh flag stops recursion: while the token getter runs it may call back
-                // into Request (for example to log in), and reading Token there would call the
-                // getter again; those calls go out without an Authorization header.
-                if (!(_tokenIsRefreshing && Monitor.IsEntered(_tokenLock)) && Token != null)
+                // The token lock stops recursion: while this thread holds it, the token getter is
+                // running and may call back into Request (for example to log in), and reading Token
+                // there would call the getter again; those calls go out without an Authorization header.
+                if (!Monitor.IsEntered(_tokenLock) && Token != null)
                 {
                     httpRequest.Headers.Add("Authorization", "Bearer " + Token);
                 }

@@ -22,16 +22,8 @@ public class Index : ComponentBase
     private string? loadedLinkCode;
 
     /// <summary>
-    /// Only runs once per component instance; a null reply keeps the spinner on screen.
-    /// </summary>
-    protected override async Task OnInitializedAsync()
-    {
-        loadedLinkCode = LinkCode;
-        publicLink = await PublicLinksController.GetPublicLinkType(LinkCode);
-    }
-
-    /// <summary>
-    /// Repeats the lookup when the route parameter changes while the page stays mounted.
+    /// Looks the link up on the first render and again when the route parameter changes while the
+    /// page stays mounted; a null reply keeps the spinner on screen.
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {

@@ -369,7 +369,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureSettings
             try
             {
                 _isLoading = true;
-                _isSaving = true;
                 StateHasChanged();
 
                 try

@@ -183,7 +183,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.ExchangeOnline
             // A null result counts as an empty group. The set ignores case so lookups match
             // addresses regardless of case.
             return new HashSet<string>((executor.Execute(command) ?? Enumerable.Empty<PSObject>())
-                .Select(a => a.Properties["PrimarySmtpAddress"]?.Value?.ToString())
+                .Select(a => a.GetString("PrimarySmtpAddress"))
                 .Where(a => !string.IsNullOrEmpty(a)),
                 StringComparer.OrdinalIgnoreCase
             );

@@ -184,35 +184,7 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
             var oldVal = Value;
             _value1 = password;
             _value2 = password;
-            var valid = await ValidatePair();
-
-            if (_value1 != password || _value2 != password)
-            {
-                return;
-            }
-
-            var val = valid ? password : string.Empty;
-            if (oldVal != val)
-            {
-                Value = val;
-                await ValueChanged.InvokeAsync(val);
-            }
-        }
-
-        /// <summary>
-        /// Validates the pair; a failing checker leaves it unconfirmed, as for a typed entry.
-        /// </summary>
-        private async Task<bool> ValidatePair()
-        {
-            try
-            {
-                await Validate();
-                return _validationResult.Result;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
+            await ValidateAndPublish(oldVal);
         }
 
         /// <summary>
@@ -240,11 +212,28 @@ namespace TalleRex.Core.WebPortal.Components.FormControls
         /// <param name="oldVal"></param>
         private async void OnValueChangedInternal(string oldVal)
         {
-            // Async void: the setter that calls this does not wait, so a check that finishes after
-            // the text has changed again is dropped in favour of the newer one.
+            // Async void: the setter that calls this does not wait.
+            await ValidateAndPublish(oldVal);
+        }
+
+        /// <summary>
+        /// Validates the pair and publishes it; a failing checker leaves it unconfirmed. A check
+        /// that finishes after the text has changed again is dropped in favour of the newer one.
+        /// </summary>
+        private async Task ValidateAndPublish(string oldVal)
+        {
             var val1 = _value1;
             var val2 = _value2;
-            var valid = await ValidatePair();
+            bool valid;
+            try
+            {
+                await Validate();
+                valid = _validationResult.Result;
+            }
+            catch (Exception)
+            {
+                valid = false;
+            }
 
             if (val1 != _value1 || val2 != _value2)
             {

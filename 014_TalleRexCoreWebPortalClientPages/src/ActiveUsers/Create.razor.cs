@@ -238,8 +238,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
 
                     await DoSubmit();
                 }
-
-                if (!validationSucceeded && _editFormRef.OnInvalidSubmit.HasDelegate)
+                else if (_editFormRef.OnInvalidSubmit.HasDelegate)
                 {
                     await _editFormRef.OnInvalidSubmit.InvokeAsync(editContext);
                 }

@@ -269,12 +269,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Groups
             await _table.Reload(true);
         }
 
-        private void SendSecurityGroupsReport()
-        {
-            var url = UrlInfo.BuildUrl(Control.SpaceExchangeServer_SecurGroupsReport, packageId: PackageId, orgItemId: OrgItemId);
-            NavigationManager.NavigateTo(url);
-        }
-
         private async Task ExportToExcel()
         {
             try

@@ -45,20 +45,9 @@ public class Index : ComponentBase
     protected UserUi SelectedUser { get; set; }
 
     /// <summary>
-    /// The order matters: Init fills in UserId before the user lookup runs.
-    /// </summary>
-    protected override async Task OnInitializedAsync()
-    {
-        await Init();
-
-        await GetUsersAsync();
-
-        await base.OnInitializedAsync();
-    }
-
-    /// <summary>
-    /// Blazor calls OnInitializedAsync before this method, so SelectedUser is already loaded here
-    /// on first display. A null SelectedUser asks for policies with a null id.
+    /// The user is looked up on first display and whenever the userId query names another user;
+    /// the order matters: Init fills in UserId before the user lookup runs. A null SelectedUser
+    /// asks for policies with a null id.
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {

@@ -974,7 +974,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
     private bool _appPoolUserCredentials;
     private ServerInfoEntryUi _model;
     private bool _isLoading;
-    private bool _lastUpdateSucceeded;
 
     private string _serverPassword;
     private string _serverConfirmPassword;
@@ -1078,13 +1077,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
 
     private async Task UpdateServerAndExit()
     {
-        await UpdateServer();
-        if(_lastUpdateSucceeded) { NavigateToServerIndex(); }
+        if(await UpdateServer()) { NavigateToServerIndex(); }
     }
 
-    private async Task UpdateServer()
+    private async Task<bool> UpdateServer()
     {
-        _lastUpdateSucceeded = false;
         _model.AdEnabled = _activeDirectoryAccountMode == ActiveDirectoryAccountMode.On;
         _model.AdDomainControllers = string.Join(',', _domainControllers.Select(x => x.Label));
         _model.AdAuthenticationType = _activeDirectoryAuthType.ToString();
@@ -1107,11 +1104,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers
             { await ServerController.UpdateServerAdPassword(ServerId, string.Empty); }
 
             await JsHelper.ToastSuccess(JsRuntime, LocalizationHelper.Localize(this, "UpdateSuccess"));
-            _lastUpdateSucceeded = true;
+            return true;
         }
         catch (Exception e)
         {
             await ErrorHelper.ToastError(JsRuntime, e, LocalizationHelper.Localize(this, "UpdateError"));
+            return false;
         }
     }
 

@@ -33,11 +33,10 @@ namespace TalleRex.Core.WebPortal.Validators.HostingPlan
 
         private async Task<bool> IsDomain(List<DataSetQuotaGroupUi> quotas)
         {
-            var isAddon = true;
             var topLevelQuotaId = await _domainDnsController.GetTopLevelDomainsQuotaId();
             // Null quota groups or null Quotas lists count as having no quotas. A quota matches
             // only if it has the top-level domains id and a nonzero allocation.
-            return isAddon && quotas?.SelectMany(x => x.Quotas ?? new())
+            return quotas?.SelectMany(x => x.Quotas ?? new())
                     .Any(o => o.QuotaId == topLevelQuotaId && o.QuotaAllocatedValue != 0) == true;
         }
     }

@@ -227,13 +227,11 @@ public partial class PurchaseSummary
             return;
         }
 
-        // The plan price name is fetched only when the cart holds a hosting plan price id.
-        var term = _cartData.HostingPlanPriceId > 0
-          ? (await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId))?.Name
-          : null;
+        // The plan price and its name are fetched only when the cart holds a hosting plan price id.
         var planPrice = _cartData.HostingPlanPriceId > 0
           ? await EcommerceController.GetProductPrice(_cartData.HostingPlanPriceId)
           : null;
+        var term = planPrice?.Name;
 
         var purchaseItems = new List<PurchaseItemModel>();
         // The plan row is listed only for a new subscription. An existing parent's plan is already

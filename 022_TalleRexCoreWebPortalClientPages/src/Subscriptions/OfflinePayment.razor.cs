@@ -296,9 +296,6 @@ public class OfflinePayment : ComponentBase
                 invoiceRow.Payment = null;
             }
         }
-        // Sums across all rows, not only the selected ones. Unselected rows were set to null
-        // above, so they add nothing.
-        _appliedPayment = _invoiceRows.Sum(x => x.Payment ?? default);
         var unpaidSum = _table.Selected.Sum(x => x.UnpaidAmount) ?? default;
         // One figure serves both footer labels. If less was applied than the selected rows owe, it
         // is the shortfall (applied 150 against 180 unpaid gives 30); otherwise it is the amount

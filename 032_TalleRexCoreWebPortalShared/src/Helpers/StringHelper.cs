@@ -52,8 +52,8 @@ public static class StringHelper
         var url = string.Empty;
 
         foreach (var part in parts)
-            if (!string.IsNullOrEmpty(part))
-                url += (part.TrimUrl().Length == 0 ? "" : "/") + part.TrimUrl();
+            if (!string.IsNullOrEmpty(part) && part.TrimUrl() is { Length: > 0 } trimmed)
+                url += "/" + trimmed;
         return url.TrimStart('/');
     }
 

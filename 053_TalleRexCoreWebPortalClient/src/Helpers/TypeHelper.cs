@@ -21,4 +21,20 @@ public static class TypeHelper
 
         return null;
     }
+
+    /// <summary>
+    /// Sets every public read-write property of target to its value on a new T, so holders of
+    /// the same object see it blank.
+    /// </summary>
+    public static void ResetToDefaults<T>(T target) where T : new()
+    {
+        var blank = new T();
+        foreach (var property in typeof(T).GetProperties())
+        {
+            if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+            {
+                property.SetValue(target, property.GetValue(blank));
+            }
+        }
+    }
 }

@@ -43,10 +43,7 @@ public partial class GraphRestApiClientRiskyUsers
     /// </summary>
     public RiskDetectionsGraphModel GetRiskyDetectionsForUsers(int? startWithinLastXDays, string[] riskDetails, string[] riskEventTypes, string[] riskLevels, string[] riskStates, IEnumerable<string> userIds)
     {
-        var ids = userIds?.ToArray() ?? [];
-        var url = OpenFilter(GetRequestBaseUri(startWithinLastXDays, riskDetails, riskEventTypes, riskLevels, riskStates)
-                  + (ids.Length == 0 ? string.Empty : $" and ({string.Join(" or ", ids.Select(userId => $"userId eq '{userId}'"))})"));
-        url += (url.Contains('?') ? "&" : "?") + $"$top={MaxGraphPageSize}";
+        var url = GetRiskDetectionsUrl(startWithinLastXDays, userIds?.ToArray(), riskDetails, riskEventTypes, riskLevels, riskStates);
         var result = new RiskDetectionsGraphModel();
         ReadPages<GraphRiskDetections, GraphRiskDetectionsItem>(url, true, result, result.Items, page => page.Items, page => page.NextLink);
         return result;

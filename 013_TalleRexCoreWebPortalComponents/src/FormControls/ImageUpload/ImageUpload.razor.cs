@@ -444,14 +444,7 @@ public partial class ImageUpload : ComponentBase, IAsyncDisposable
     {
         if (_showWebcamModal)
         {
-            try
-            {
-                await Js.InnerInvokeVoidAsync("stopWebcam", _webcamVideoId);
-            }
-            catch
-            {
-                // Best-effort cleanup; the component is going away regardless.
-            }
+            await CloseWebcam();
         }
 
         await Js.DisposeAsync();

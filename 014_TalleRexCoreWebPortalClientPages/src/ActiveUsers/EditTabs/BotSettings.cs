@@ -413,14 +413,7 @@ public class BotSettings : ComponentBase
             _isLogExporting = true;
             StateHasChanged();
             await InvokeAsync(StateHasChanged);
-            var file = await BotProxy.GetBotHistoryExcelData(new BotHistoryTablePagedFilter
-            {
-                AccountId = AccountId,
-                OrgItemId = OrgItemId,
-                StartDate = StartDate,
-                EndDate = EndDate,
-                SearchQuery = SearchQuery
-            });
+            var file = await BotProxy.GetBotHistoryExcelData(Filter);
             // MMMdd-yyyy gives the month abbreviation, a two-digit day and a four-digit year. The
             // month name follows the current culture, so the file name changes with the UI
             // language.

@@ -394,14 +394,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
         /// </summary>
         public async Task ResetAsync()
         {
-            var blank = new RetentionPolicyUi();
-            foreach (var property in typeof(RetentionPolicyUi).GetProperties())
-            {
-                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
-                {
-                    property.SetValue(Model, property.GetValue(blank));
-                }
-            }
+            TypeHelper.ResetToDefaults(Model);
             await _tagsTable.Reload(true);
             await FillTagsDropDown();
         }

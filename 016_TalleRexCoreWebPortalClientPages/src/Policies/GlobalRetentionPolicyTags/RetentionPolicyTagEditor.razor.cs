@@ -115,14 +115,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.GlobalRetention
         {
             // Clears the parameter object in place so the form shows a blank tag after an add. A
             // later parent render that passes the same object again keeps it blank.
-            var blank = new RetentionPolicyTagUi();
-            foreach (var property in typeof(RetentionPolicyTagUi).GetProperties())
-            {
-                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
-                {
-                    property.SetValue(Model, property.GetValue(blank));
-                }
-            }
+            TypeHelper.ResetToDefaults(Model);
         }
 
         private string RedirectUrl()

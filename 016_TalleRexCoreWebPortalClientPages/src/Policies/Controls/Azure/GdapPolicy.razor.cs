@@ -69,11 +69,7 @@ public partial class GdapPolicy : ControlBase<GdapPolicies>
                 .ToArray();
 
             Model = await PolicyController.GetAzureGdapPoliciesSettings(UserId);
-            // Prefers the default policy, otherwise the first one; with an empty policy list a blank
-            // policy, not in the list, is shown until one is added.
-            _model = Model.Policies.FirstOrDefault(p => p.IsDefault) ?? Model.Policies.FirstOrDefault() ?? new GdapPolicyUi { PolicyName = string.Empty };
-            _policyNames = Model.Policies.Select(p => new Select2Item(p.PolicyName, p.PolicyName)).ToArray();
-            _selectedPolicyName = _model.PolicyName;
+            SelectDefaultPolicy();
 
             var securityGroups = await PolicyController.GetPartnerSecurityGroups();
             _allSecurityGroups = securityGroups.OrderBy(r => r.DisplayName)
@@ -205,8 +201,15 @@ public partial class GdapPolicy : ControlBase<GdapPolicies>
 
         // Every policy carrying the selected name is removed, not just the one being edited.
         Model.Policies = Model.Policies.Where(p => p.PolicyName != _selectedPolicyName).ToArray();
-        // After deletion the selection falls back to the default policy, then to the first;
-        // deleting the last policy leaves nothing to select and a blank policy is shown.
+        SelectDefaultPolicy();
+    }
+
+    /// <summary>
+    /// Selects the default policy, otherwise the first one; with no policies (none loaded, or the
+    /// last one deleted) a blank policy, not in the list, is shown until one is added.
+    /// </summary>
+    private void SelectDefaultPolicy()
+    {
         _model = Model.Policies.FirstOrDefault(p => p.IsDefault) ?? Model.Policies.FirstOrDefault() ?? new GdapPolicyUi { PolicyName = string.Empty };
         _policyNames = Model.Policies.Select(p => new Select2Item(p.PolicyName, p.PolicyName)).ToArray();
         _selectedPolicyName = _model.PolicyName;

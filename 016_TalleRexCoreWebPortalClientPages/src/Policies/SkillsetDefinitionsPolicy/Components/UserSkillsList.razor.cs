@@ -186,11 +186,7 @@ public class UserSkillsList : ComponentBase
             }
             _toBeAdded = [];
             
-            // The parent is notified before the child components reload, so it holds the same list
-            // that the selector and the table are about to show.
-            await UserSkillsChanged.InvokeAsync(Users.ToArray());
-            _selector?.Reload();
-            if (_table != null) await _table.Reload(true);
+            await PublishUsersAsync();
             
             StateHasChanged();
         }
@@ -221,9 +217,7 @@ public class UserSkillsList : ComponentBase
             
             _toBeRemoved.Clear();
 
-            await UserSkillsChanged.InvokeAsync(Users.ToArray());
-            _selector?.Reload();
-            if (_table != null) await _table.Reload(true);
+            await PublishUsersAsync();
             
             await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "UsersDeletedSuccessfully"));
             StateHasChanged();
@@ -231,11 +225,20 @@ public class UserSkillsList : ComponentBase
         catch (Exception ex)
         {
             await JsHelper.ToastError(Js, "Failed to remove users: " + ex.Message);
-            await UserSkillsChanged.InvokeAsync(Users.ToArray());
-            _selector?.Reload();
-            if (_table != null) await _table.Reload(true);
+            await PublishUsersAsync();
             StateHasChanged();
         }
+    }
+
+    /// <summary>
+    /// The parent is notified before the child components reload, so it holds the same list that
+    /// the selector and the table are about to show.
+    /// </summary>
+    private async Task PublishUsersAsync()
+    {
+        await UserSkillsChanged.InvokeAsync(Users.ToArray());
+        _selector?.Reload();
+        if (_table != null) await _table.Reload(true);
     }
 
     private void EditUserSkills(UserSkillsModel user)

@@ -88,15 +88,16 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         }
 
         /// <summary>
-        /// With no address, only the login and pair counters are checked.
+        /// With no address, only the login and pair counters are checked. Checks still in progress
+        /// count as failures.
         /// </summary>
         public bool IsBlocked(string login, string address)
         {
             lock (Lock)
             {
-                return CountOf(LoginKey(login)) >= MaxFailuresPerLogin
-                    || CountOf(PairKey(login, address)) >= MaxFailuresPerLoginAndAddress
-                    || (!string.IsNullOrEmpty(address) && CountOf(AddressKey(address)) >= MaxFailuresPerAddress);
+                return Load(LoginKey(login)) >= MaxFailuresPerLogin
+                    || Load(PairKey(login, address)) >= MaxFailuresPerLoginAndAddress
+                    || (!string.IsNullOrEmpty(address) && Load(AddressKey(address)) >= MaxFailuresPerAddress);
             }
         }
 
@@ -122,7 +123,7 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
             // against the limits until its outcome is recorded.
             lock (Lock)
             {
-                if (IsBlockedCountingPending(login, address))
+                if (IsBlocked(login, address))
                     throw new PasswordCheckThrottledException(Window);
                 AdjustPending(login, address, 1);
             }
@@ -146,11 +147,6 @@ namespace TalleRex.Core.WebDavPortal.Server.Services
         }
 
         private int Load(string key) => CountOf(key) + (_pending.TryGetValue(key, out var n) ? n : 0);
-
-        private bool IsBlockedCountingPending(string login, string address) =>
-            Load(LoginKey(login)) >= MaxFailuresPerLogin
-            || Load(PairKey(login, address)) >= MaxFailuresPerLoginAndAddress
-            || (!string.IsNullOrEmpty(address) && Load(AddressKey(address)) >= MaxFailuresPerAddress);
 
         private void AdjustPending(string login, string address, int delta)
         {
