@@ -732,7 +732,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents
 
         private void OnFilterModifiedStartDateChanged(DateTime? obj)
         {
-            if (FilterModifiedStartDate == obj.Value)
+            if (obj == null || FilterModifiedStartDate == obj.Value)
                 return;
 
             FilterModifiedStartDate = obj.Value;
@@ -745,7 +745,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents
 
         private void OnFilterModifiedEndDateChanged(DateTime? obj)
         {
-            if (FilterModifiedEndDate == obj.Value)
+            if (obj == null || FilterModifiedEndDate == obj.Value)
                 return;
 
             FilterModifiedEndDate = obj.Value;

@@ -373,6 +373,7 @@ public class BotSettings : ComponentBase
     /// </summary>
     private void OnStartDateChanged(DateTime? obj)
     {
+        if (obj == null) return;
         StartDate = obj.Value;
         if (StartDate > EndDate)
         {
@@ -385,6 +386,7 @@ public class BotSettings : ComponentBase
     /// </summary>
     private void OnEndDateChanged(DateTime? obj)
     {
+        if (obj == null) return;
         EndDate = obj.Value;
         if (EndDate < StartDate)
         {

@@ -337,6 +337,7 @@ public partial class AuditLogArchive
     /// </summary>
     private void OnStartDateChanged(DateTime? obj)
     {
+        if (obj == null) return;
         StartDate = obj!.Value;
 
         if (StartDate > EndDate)
@@ -348,6 +349,7 @@ public partial class AuditLogArchive
     /// </summary>
     private void OnEndDateChanged(DateTime? obj)
     {
+        if (obj == null) return;
         EndDate = obj!.Value;
 
         if (EndDate < StartDate)

@@ -342,6 +342,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog
 
         private void OnStartDateChanged(DateTime? obj)
         {
+            if (obj == null) return;
             // The offset is taken for the chosen date itself, not for today. If the start moves
             // past the end, the end follows so the range stays non-empty.
             StartDate = new DateTimeOffset(obj!.Value, TimeZoneInfo.Local.GetUtcOffset(obj.Value));
@@ -354,6 +355,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog
 
         private void OnEndDateChanged(DateTime? obj)
         {
+            if (obj == null) return;
             EndDate = new DateTimeOffset(obj!.Value, TimeZoneInfo.Local.GetUtcOffset(obj.Value));
 
             // Mirrors OnStartDateChanged: moving the end before the start drags the start along.

@@ -33,6 +33,7 @@ public partial class NegativeExperiences: ComponentBase
 
     private void OnStartDateChanged(DateTime? obj)
     {
+        if (obj == null) return;
         // The offset is taken for the chosen date itself, so a range crossing a daylight-saving
         // change keeps each end's own offset.
         StartDate = new DateTimeOffset(obj!.Value, TimeZoneInfo.Local.GetUtcOffset(obj.Value));
