@@ -215,9 +215,14 @@ public partial class View : IDisposable
 
             return model.Code ?? "";
         }
-        catch
+        catch (Exception ex)
         {
-            // Any failure yields an empty code with no toast, unlike the description copy.
+            // Any failure yields an empty code and, while the page is current, an error toast.
+            if (IsCurrentContext(contextVersion))
+            {
+                await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
+            }
+
             return "";
         }
     }
