@@ -22,7 +22,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PrivilegedAccess.Co
 /// Card for one active privileged-access assignment, fed by whichever of the three assignment
 /// parameters is set; it counts down the remaining seconds and offers early cancellation.
 /// </summary>
-public class ActiveAccess : ComponentBase
+public class ActiveAccess : ComponentBase, IDisposable
 {
     #region Private members
 
@@ -117,6 +117,7 @@ public class ActiveAccess : ComponentBase
             }
             else if(_countSec == 0)
             {
+                _timer?.Stop();
                 _timeModify = "N/A";
                 _visibleButton = true;
             }
@@ -181,6 +182,12 @@ public class ActiveAccess : ComponentBase
         // timer was already running.
         _timer?.Stop();
         _timer?.Start();
+    }
+
+    public void Dispose()
+    {
+        _timer?.Stop();
+        _timer?.Dispose();
     }
 
     #endregion
