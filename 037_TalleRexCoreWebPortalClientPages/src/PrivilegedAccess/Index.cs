@@ -242,6 +242,8 @@ public partial class Index
 
             await BindData();
 
+            if (UserData is null) return;
+
             var hasActivePermissions = UserData?.GroupsActiveAccess?.Count > 0
                                        || UserData?.RequestEntraGroups?.Length > 0
                                        || UserData?.RequestEntraRoles?.Length > 0;
