@@ -110,6 +110,7 @@ public partial class RequestConfirm
         }
         catch (Exception ex)
         {
+            _checkType = true;
             await ErrorHelper.ToastError(JS, ex);
         }
     }
