@@ -1,5 +1,8 @@
+using System;
+using System.Globalization;
 using System.Net.Http;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using ConnectWiseProxy.GeneratedProxy;
 using ConnectWiseProxy.Infrastructure;
 using ConnectWiseProxy.Model;
@@ -21,6 +24,22 @@ namespace ConnectWiseProxy
             // Written dates carry whole seconds and a literal Z, so fractional seconds are
             // dropped.
             this.JsonSerializerSettings.DateFormatString = "yyyy-MM-ddTHH:mm:ssZ";
+            this.JsonSerializerSettings.Converters.Add(new UtcDateTimeOffsetConverter());
+        }
+
+        private class UtcDateTimeOffsetConverter : IsoDateTimeConverter
+        {
+            public UtcDateTimeOffsetConverter()
+            {
+                DateTimeFormat = "yyyy-MM-ddTHH:mm:ssZ";
+                DateTimeStyles = DateTimeStyles.AdjustToUniversal;
+                Culture = CultureInfo.InvariantCulture;
+            }
+
+            public override bool CanRead => false;
+
+            public override bool CanConvert(System.Type objectType) =>
+                objectType == typeof(DateTimeOffset) || objectType == typeof(DateTimeOffset?);
         }
     }
 }
