@@ -421,9 +421,11 @@ namespace ConnectWiseProxy.GeneratedProxy {
                     if (pageId != null) {
                         urlBuilder_.Append(global::System.Uri.EscapeDataString("pageId")).Append("=").Append(global::System.Uri.EscapeDataString(ConvertToString(pageId, global::System.Globalization.CultureInfo.InvariantCulture))).Append("&");
                     }
-                    // Removes the trailing "&", or the "?" when every optional parameter is null.
-                    // For id 7 with pageSize 25, "system/menuentries/7/image?pageSize=25&" becomes
-                    // "system/menuentries/7/image?pageSize=25".
+                    urlBuilder_.Append(global::System.Uri.EscapeDataString("lastmodified")).Append("=").Append(global::System.Uri.EscapeDataString(ConvertToString(lastmodified, global::System.Globalization.CultureInfo.InvariantCulture))).Append("&");
+                    urlBuilder_.Append(global::System.Uri.EscapeDataString("largeFlag")).Append("=").Append(global::System.Uri.EscapeDataString(ConvertToString(largeFlag, global::System.Globalization.CultureInfo.InvariantCulture))).Append("&");
+                    // Removes the trailing "&" after the last parameter.
+                    // For example, "system/menuentries/7/image?pageSize=25&largeFlag=true&" becomes
+                    // "system/menuentries/7/image?pageSize=25&largeFlag=true".
                     urlBuilder_.Length--;
 
                     PrepareRequest(client_, request_, urlBuilder_);
