@@ -586,7 +586,7 @@ namespace ConnectWiseProxy.GeneratedProxy
         /// <summary>
         /// notes
         /// </summary>
-        [Newtonsoft.Json.JsonProperty("notes", Required = global::Newtonsoft.Json.Required.AllowNull, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
+        [Newtonsoft.Json.JsonProperty("notes", Required = global::Newtonsoft.Json.Required.Default, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
         [global::System.ComponentModel.DataAnnotations.Required(AllowEmptyStrings = true)]
         public string Notes { get; set; }
 
