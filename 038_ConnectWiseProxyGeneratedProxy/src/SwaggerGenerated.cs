@@ -312,6 +312,7 @@ namespace ConnectWiseProxy.GeneratedProxy
         [Newtonsoft.Json.JsonProperty("purchaseOrderNumber", Required = Newtonsoft.Json.Required.DisallowNull, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string? PurchaseOrderNumber { get; set; }
 
+        [Newtonsoft.Json.JsonProperty("salesOrder", Required = Newtonsoft.Json.Required.Always)]
         [System.ComponentModel.DataAnnotations.Required]
         public SalesOrderReference SalesOrder { get; set; } = new SalesOrderReference();
 
