@@ -38,9 +38,9 @@ namespace TalleRex.Base.BaseProxy.Base
         private static Type ResolveColumnType(string typeName)
         {
             var type = Type.GetType(typeName);
-            // An unresolved name comes back as null. A resolved type outside the allowed set is
+            // An unresolved name, or a resolved type outside the allowed set, is
             // refused before any column is built.
-            if (type == null || IsColumnTypeAllowed(type))
+            if (type != null && IsColumnTypeAllowed(type))
                 return type;
 
             throw new JsonSerializationException($"Column type '{typeName}' is not supported.");
