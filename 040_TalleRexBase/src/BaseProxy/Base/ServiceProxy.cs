@@ -31,6 +31,13 @@ namespace TalleRex.Base.BaseProxy.Base
             Converters = new List<JsonConverter> { new DataTableJsonConverter() }
         };
 
+        private static readonly JsonSerializerSettings JsonReadSettings = new JsonSerializerSettings
+        {
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            TypeNameHandling = TypeNameHandling.None,
+            Converters = new List<JsonConverter> { new DataTableJsonConverter() }
+        };
+
         public ServerProxyConfigurator Config { get; private set; }
         public string[] Settings { get; set; }
 
@@ -231,7 +238,7 @@ namespace TalleRex.Base.BaseProxy.Base
                     string responseContent = await message.Content.ReadAsStringAsync();
                     // Offload JSON deserialization to thread pool to avoid blocking caller's thread
                     // DataTables can be large - don't block UI/PowerShell thread
-                    return await Task.Run(() => JsonConvert.DeserializeObject<TOut>(responseContent, JsonSettings));
+                    return await Task.Run(() => JsonConvert.DeserializeObject<TOut>(responseContent, JsonReadSettings));
                 },
                 cancellationToken
             );
@@ -337,7 +344,7 @@ namespace TalleRex.Base.BaseProxy.Base
                     string responseContent = await message.Content.ReadAsStringAsync();
                     // Offload JSON deserialization to thread pool to avoid blocking caller's thread
                     // DataTables can be large - don't block UI/PowerShell thread
-                    return await Task.Run(() => JsonConvert.DeserializeObject<TOut>(responseContent, JsonSettings));
+                    return await Task.Run(() => JsonConvert.DeserializeObject<TOut>(responseContent, JsonReadSettings));
                 },
                 useAuthorization,
                 cancellationToken);
