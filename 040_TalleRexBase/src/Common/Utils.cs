@@ -291,6 +291,9 @@ namespace TalleRex.Base.Common
                 }
                 catch (Exception exception)
                 {
+                    if (exceptionForRepeat != null && !exceptionForRepeat.IsInstanceOfType(exception))
+                        throw;
+
                     // Matching here is case-sensitive, unlike the ContainsCI overloads.
                     if (!exceptionMessagesForRepeat.Any(m => exception.Message.Contains(m)))
                     {
