@@ -232,13 +232,13 @@ namespace TalleRex.Base.Core.Web
         /// </summary>
         public static bool IsSSL => RequestUri?.Scheme == "https" || (RequestUri?.AbsolutePath.Contains("/ssl/") ?? false);
 
-        public static bool IsSecure => IsSSL || (RequestUri?.AbsolutePath.Contains("/aes/") ?? false) || (RequestUri?.Query.StartsWith("aes") ?? false);
+        public static bool IsSecure => IsSSL || (RequestUri?.AbsolutePath.Contains("/aes/") ?? false) || (RequestUri?.Query.TrimStart('?').StartsWith("aes") ?? false);
 
         public static bool IsHttp => RequestUri?.Scheme == "http";
 
-        public static bool IsNetTcp => RequestUri?.Scheme == "tcp.net";
+        public static bool IsNetTcp => RequestUri?.Scheme == "net.tcp";
 
-        public static bool IsNetPipe => RequestUri?.Scheme == "tcp.pipe";
+        public static bool IsNetPipe => RequestUri?.Scheme == "net.pipe";
             
         public static Uri RequestUri { get {
             try {
@@ -287,6 +287,6 @@ namespace TalleRex.Base.Core.Web
         /// A prefix test on the host text; nothing is parsed. Each call overwrites isOnLAN, so the
         /// latest call decides what IsOnLAN returns from then on, whatever host was passed.
         /// </summary>
-        public static bool IsHostOnLAN(string host) => (isOnLAN = IsHostOnMachine(host) || host.StartsWith("192.168.") || host.StartsWith("172.16.") || host.StartsWith("10.")).Value;
+        public static bool IsHostOnLAN(string host) => (isOnLAN = IsHostOnMachine(host) || host.StartsWith("192.168.") || Enumerable.Range(16, 16).Any(i => host.StartsWith("172." + i + ".")) || host.StartsWith("10.")).Value;
     }
 }
