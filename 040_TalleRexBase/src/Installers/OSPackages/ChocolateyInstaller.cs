@@ -284,7 +284,7 @@ namespace TalleRex.Base.Installers.OSPackages
                 // true, log_file = "out.txt" } gives "y /log-file out.txt", because the parts are
                 // joined with no separator.
                 return string.Join("",
-                    Settings.Select(
+                    (Settings ?? new Dictionary<string, object>()).Select(
                         s =>
                             (s.Value as bool?) != null
                                 ? (bool) s.Value ? s.Key : ""
@@ -339,6 +339,7 @@ namespace TalleRex.Base.Installers.OSPackages
 
         public InstallerPackage(WPIProduct p)
         {
+            ProductId = p.ProductId;
             Author = p.Author;
             AuthorUri = p.AuthorUri;
             DownloadedLocation = p.DownloadedLocation;
