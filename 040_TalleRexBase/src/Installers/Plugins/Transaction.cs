@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using TalleRex.Base.Extensions;
 
 namespace TalleRex.Base.Installers.Plugins
@@ -74,9 +75,19 @@ namespace TalleRex.Base.Installers.Plugins
             {
                 var actions = rollbackStack.Pop();
                 // Rollbacks run newest first, undoing steps in reverse order. If one rollback
-                // throws, the rest are skipped without being reported.
+                // throws, it is traced and the rest still run.
                 actions.Reverse();
-                actions.Each(t => t());
+                actions.Each(t =>
+                {
+                    try
+                    {
+                        t();
+                    }
+                    catch (Exception ex)
+                    {
+                        Trace.TraceError("Rollback action failed: {0}", ex);
+                    }
+                });
             }
             catch (Exception)
             {
