@@ -68,7 +68,7 @@ namespace TalleRex.Base.Log
         public void Save()
         {
             var path = Path.GetDirectoryName(_siteFileName);
-            if (path != null && !Directory.Exists(path))
+            if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
             }
