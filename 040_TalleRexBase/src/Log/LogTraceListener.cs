@@ -132,7 +132,7 @@ namespace TalleRex.Base.Log
         public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType severity, int id,
             string format, params object[] args)
         {
-            Listener?.TraceData(eventCache, source, severity, id, new object[] {format, args});
+            Listener?.TraceData(eventCache, source, severity, id, args != null ? string.Format(format, args) : format);
         }
 
         /// <summary>
