@@ -63,7 +63,8 @@ namespace TalleRex.Base.Log
         /// </summary>
         private void Load()
         {
-            var strReader = new StreamReader(_statsFile);
+            using (var strReader = new StreamReader(_statsFile))
+            {
             string s;
             while ((s = strReader.ReadLine()) != null)
             {
@@ -81,6 +82,7 @@ namespace TalleRex.Base.Log
                 Days.Add(day, statsLine);
             }
             strReader.Close();
+            }
         }
 
         /// <summary>
@@ -98,14 +100,14 @@ namespace TalleRex.Base.Log
         /// <exception cref="Exception"></exception>
         public void Save(string dir)
         {
-            if (!Directory.Exists(dir))
+            if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
             }
             StreamWriter strWriter = null;
             try
             {
-                strWriter = new StreamWriter(Path.Combine(dir, _statsFile));
+                strWriter = new StreamWriter(Path.Combine(dir, Path.GetFileName(_statsFile)));
                 // Days are written in Hashtable order, which is not sorted by day. Load does not
                 // depend on line order.
                 foreach (int day in Days.Keys)
