@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 
 using TalleRex.Base.Extensions;
@@ -34,6 +35,7 @@ namespace TalleRex.Base.OS
         /// </summary>
         public static ServerTypes Type
         {
+            [MethodImpl(MethodImplOptions.Synchronized)]
             get
             {
                 // After the first read this is never Unknown again, because an unrecognised scan
