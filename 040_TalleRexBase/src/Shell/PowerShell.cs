@@ -65,10 +65,13 @@ namespace TalleRex.Base.Shell
         public PowerShell(Runspace rs, params string[] modules)
         {
             RunSpace = rs;
-            // Execution policy and modules are set on the initial session state before Open, since
-            // changes made to it after the runspace is opened do not reach that session.
-            Session.ExecutionPolicy = ExecutionPolicy.Unrestricted;
-            Session.ImportPSModule(modules);
+            // For a local runspace, execution policy and modules are set on the initial session state
+            // before Open, since changes made to it after the runspace is opened do not reach that session.
+            if (rs.ConnectionInfo == null)
+            {
+                Session.ExecutionPolicy = ExecutionPolicy.Unrestricted;
+                Session.ImportPSModule(modules);
+            }
             // Opening can throw; in that case no variables are set and the caller gets the
             // exception.
             rs.Open();
@@ -106,17 +109,17 @@ namespace TalleRex.Base.Shell
             {
                 return base.Execute(filePath, args, outputFile, append);
             }
-            // A remote Command made from a string is a single command name, so the arguments are
-            // joined to the name with one space.
+            // A remote Command made from a string is a single command name, so with arguments the
+            // quoted path and the arguments are sent together as a script.
             if (!string.IsNullOrEmpty(args))
             {
-                filePath = filePath + " " + args;
+                filePath = "& " + PowerShellQuote.Literal(filePath) + " " + args;
             }
-            Command cmd = new Command(filePath);
+            Command cmd = new Command(filePath, !string.IsNullOrEmpty(args));
             // Errors in the pipeline are logged as warnings, not thrown, because this overload
             // runs with throwOnErr false.
             Collection<PSObject> output = Run(cmd);
-            return output.ToString();
+            return string.Join(Environment.NewLine, output.Select(o => o?.ToString()));
         }
 
         public override string Run(string scriptcontent, string outputFile = null, bool append = false)
@@ -129,7 +132,7 @@ namespace TalleRex.Base.Shell
             // whole multi-line script can be sent.
             Command cmd = new Command(scriptcontent, true);
             Collection<PSObject> output = Run(cmd);
-            return output.ToString();
+            return string.Join(Environment.NewLine, output.Select(o => o?.ToString()));
         }
 
         /// <summary>
@@ -150,33 +153,43 @@ namespace TalleRex.Base.Shell
             // password is ignored.
             if (certificateFile != null)
             {
-                winRMConnection = new WSManConnectionInfo(uri, url, certificateFile);
+                winRMConnection = new WSManConnectionInfo(uri);
+                winRMConnection.CertificateThumbprint = certificateFile;
             }
             else
             {
                 PSCredential pssc = new PSCredential(user, sec);
-                winRMConnection = new WSManConnectionInfo(uri, url, pssc);
+                winRMConnection = new WSManConnectionInfo(uri);
+                winRMConnection.Credential = pssc;
             }
 
             winRMConnection.AuthenticationMechanism = AuthenticationMechanism.Default;
-            // These timeouts are the Milliseconds part of each TimeSpan returned by the extension
+            // These timeouts are the total milliseconds of each TimeSpan returned by the extension
             // method.
-            winRMConnection.CancelTimeout = 4.Minutes().Milliseconds;
-            winRMConnection.IdleTimeout = 20.Minutes().Milliseconds;
+            winRMConnection.CancelTimeout = (int)4.Minutes().TotalMilliseconds;
+            winRMConnection.IdleTimeout = (int)20.Minutes().TotalMilliseconds;
             winRMConnection.MaximumConnectionRedirectionCount = 10;
             // Caps each command's received data and each received object at 32 MB; bigger results
             // fail on the remote call.
             winRMConnection.MaximumReceivedDataSizePerCommand = 32 * MB;
             winRMConnection.MaximumReceivedObjectSize = 32 * MB;
-            winRMConnection.OpenTimeout = 1.Minutes().Milliseconds;
-            winRMConnection.OperationTimeout = 20.Minutes().Milliseconds;
+            winRMConnection.OpenTimeout = (int)1.Minutes().TotalMilliseconds;
+            winRMConnection.OperationTimeout = (int)20.Minutes().TotalMilliseconds;
 
             PowerShell rs = new PowerShell(winRMConnection);
-            // Only the first output object is compared to "test", so any extra output is ignored.
-            string suc = rs.Run(new Command("Write-Verbose test")).FirstOrDefault()?.ToString();
-            if (suc != "test")
+            try
             {
-                throw new IOException("Cannot connet to remote Computer.");
+                // Only the first output object is compared to "test", so any extra output is ignored.
+                string suc = rs.Run(new Command("Write-Output test", true)).FirstOrDefault()?.ToString();
+                if (suc != "test")
+                {
+                    throw new IOException("Cannot connet to remote Computer.");
+                }
+            }
+            catch
+            {
+                rs.Dispose();
+                throw;
             }
             return rs;
         }
@@ -342,9 +355,9 @@ namespace TalleRex.Base.Shell
         /// </summary>
         public static string InSingleQuotesInDoubleQuotes(object value)
         {
-            // Only straight quotes are doubled here; InDoubleQuotes then escapes the result, e.g.
+            // Straight and typographic quotes are doubled here; InDoubleQuotes then escapes the result, e.g.
             // a'b becomes a''b.
-            return InDoubleQuotes(DoubleSingleQuotes(AsText(value), false));
+            return InDoubleQuotes(DoubleSingleQuotes(AsText(value), true));
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ public class PowerShellQuoteTests
 	public void DoubleQuoted_EscapesQuotesBackticksAndDollars()
 	{
 		Assert.Equal("`\"a`$b``c`\u201C`\u201D", PowerShellQuote.InDoubleQuotes("\"a$b`c\u201C\u201D"));
-		// Inside single quotes inside double quotes only the straight quote is doubled.
+		// Inside single quotes inside double quotes the quote is doubled, then the result is escaped.
 		Assert.Equal("a''b`$", PowerShellQuote.InSingleQuotesInDoubleQuotes("a'b$"));
 	}
 
