@@ -192,7 +192,13 @@ public class AddEditDatabase : ComponentBase
         builder.AddComponentParameter(66, "Style", ButtonStyle.Secondary);
         builder.AddComponentParameter(67, "IconClass", "brilalin-trash");
         builder.AddComponentParameter(68, "PopupClass", "db-actions-popup");
-        builder.AddComponentParameter(69, "OnMainClick", EventCallback.Factory.Create(this, DeleteDatabase));
+        builder.AddComponentParameter(69, "OnMainClick", EventCallback.Factory.Create(this, async () =>
+        {
+            if (!IsButtonsDisabled())
+            {
+                await DeleteDatabase();
+            }
+        }));
         builder.AddAttribute(70, "ChildContent", (RenderFragment)(content => content.AddContent(71, Loc["Delete"].Value)));
         builder.AddAttribute(72, "MenuContent", (RenderFragment)RenderCompactActions);
         builder.CloseComponent();
