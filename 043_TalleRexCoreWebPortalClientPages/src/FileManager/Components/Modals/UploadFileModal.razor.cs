@@ -117,7 +117,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager.Components.Modals
                 byte[] buffer = new byte[buffLength];
                 do
                 {
-                    int readLength = await fileStream.ReadAsync(buffer, 0, buffLength);
+                    int readLength = 0;
+                    int read;
+                    while (readLength < buffLength
+                        && (read = await fileStream.ReadAsync(buffer, readLength, buffLength - readLength)) > 0)
+                    {
+                        readLength += read;
+                    }
                     // A short read marks the last chunk. Shrinking the buffer ends the loop; a
                     // file of exactly 4 MB ends with a final empty chunk.
                     if (readLength < buffLength)
@@ -134,7 +140,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager.Components.Modals
             {
                 await Helpers.ErrorHelper.ToastError(Js, ex);
                 // Removes the partly written file so a failed upload leaves nothing behind.
-                await FileManagerController.Delete(PackageId, [path]);
+                try
+                {
+                    await FileManagerController.Delete(PackageId, [path]);
+                }
+                catch (Exception)
+                {
+                    // The upload error has already been shown; the remaining files still go up.
+                }
             }
         }
 
