@@ -69,7 +69,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager.Components.Modals
 
         private async Task Zip()
         {
-            if (string.IsNullOrEmpty(_name) || _nodes?.Any() == false)
+            if (string.IsNullOrEmpty(_name) || _nodes?.Any() != true)
             {
                 return;
             }            
