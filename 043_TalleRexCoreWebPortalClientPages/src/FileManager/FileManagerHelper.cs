@@ -18,7 +18,7 @@ public static class FileManagerHelper
         {
             Name = file.Name,
             Path = file.UncPath,
-            IsEditable = !file.IsDirectory && !string.IsNullOrEmpty(file.UncPath) && ALLOWED_EDIT_EXTENSIONS.Split(',').Contains(Path.GetExtension(file.UncPath)),
+            IsEditable = !file.IsDirectory && !string.IsNullOrEmpty(file.UncPath) && ALLOWED_EDIT_EXTENSIONS.Split(',').Contains(Path.GetExtension(file.UncPath), StringComparer.OrdinalIgnoreCase),
 
             IsDirectory = file.IsDirectory,
             HasChildren = file != null && !file.IsEmpty && file.IsDirectory,

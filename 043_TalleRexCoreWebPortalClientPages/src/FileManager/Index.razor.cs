@@ -1056,7 +1056,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
 
             // Without a loaded policy nothing counts as editable, so Download and Edit content are
             // hidden until the policy arrives.
-            return _webPolicy?.FileManagerSettings.EditableExtensions?.Contains(Path.GetExtension(nodeName)) ?? false;
+            return _webPolicy?.FileManagerSettings.EditableExtensions?.Contains(Path.GetExtension(nodeName), StringComparison.OrdinalIgnoreCase) ?? false;
         }
 
         #endregion Methods
