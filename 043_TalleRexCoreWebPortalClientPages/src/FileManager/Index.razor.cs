@@ -503,6 +503,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
                 node.HasChildren = node.Children.Any();
             });
 
+            node.IsLoadingChildren = false;
+
             SetSelectedNodes();
         }
 
