@@ -48,9 +48,9 @@ public partial class CustomErrorsTab
 
     public HttpErrorUi[] GetNonEmptyHttpErrorCodes()
     {
-        // Only entries whose code is null or empty are dropped; a code of spaces passes this
-        // filter and is trimmed below to an empty string, so it is kept.
-        var result = _httpErrorsList.Where(i => !string.IsNullOrEmpty(i.ErrorCode)).ToArray();
+        // Entries whose code is null, empty or only white space are dropped; the rest are
+        // trimmed below.
+        var result = _httpErrorsList.Where(i => !string.IsNullOrWhiteSpace(i.ErrorCode)).ToArray();
         foreach (var item in result)
         {
             // Trims the shared row objects in place, so the table's rows and Model.HttpErrors hold
