@@ -268,10 +268,17 @@ public class Add : ComponentBase
         builder.AddComponentParameter(5, "Class", "website-add-ip-radio");
         builder.AddComponentParameter(6, "SelectedItem", _selectedIPAddressType);
         builder.AddComponentParameter(7, "SelectedItemChanged",
-            EventCallback.Factory.Create<IPAddressType>(this, value => _selectedIPAddressType = value));
+            EventCallback.Factory.Create<IPAddressType>(this, value =>
+            {
+                _selectedIPAddressType = value;
+                if (value == IPAddressType.Shared)
+                {
+                    _website.PackageAddressId = default(int);
+                }
+            }));
         builder.CloseComponent();
 
-        // The address dropdown appears only for the dedicated option; choosing shared keeps any
+        // The address dropdown appears only for the dedicated option; choosing shared clears any
         // PackageAddressId already chosen in the model.
         if (_selectedIPAddressType == IPAddressType.Dedicated)
         {
@@ -568,9 +575,13 @@ public class Add : ComponentBase
         }
         else
         {
-            // Navigation happens before the work below, so the user lands on the websites list
-            // while creation continues inside the background action.
-            NavigateToWebSitesPage();
+            // Navigation happens before the work below (after the WordPress settings are read when
+            // installing WordPress), so the user lands on the websites list while creation
+            // continues inside the background action.
+            if (!_website.InstallWordpress)
+            {
+                NavigateToWebSitesPage();
+            }
 
             // Host names are lower-cased here, matching the lower-cased comparison used when
             // hiding domains that already have sites.
@@ -588,12 +599,14 @@ public class Add : ComponentBase
                 // WordPress section is rendered, so this relies on that component being present.
                 _website.WordpressSettings = await _wordPress.GetWordPressSettings();
 
-                // A null settings result ends creation here, after navigation has already
-                // happened; no database, user or website is added.
+                // A null settings result ends creation here, before navigation, so the user stays
+                // on the form; no database, user or website is added.
                 if (_website.WordpressSettings == null)
                 {
                     return;
                 }
+
+                NavigateToWebSitesPage();
 
                 WordpressInstallSettingsUi wpSettings = _website.WordpressSettings;
 
@@ -623,7 +636,7 @@ public class Add : ComponentBase
                         PackageId = PackageId,
                         UserId = _menuDefaults?.UserId ?? default(int),
                         Databases = new[] { wpSettings.MySqlDatabase ?? string.Empty },
-                        ResourceGroup = wpSettings.MySqlResourceGroup
+                        ResourceGroup = wpSettings.MySqlResourceGroup ?? ResourceGroupsUi.MySQL
                     };
 
                     await DatabaseController.AddSqlUser(mysqlUser);
