@@ -716,12 +716,14 @@ public class EditHome : ComponentBase, IDisposable
     /// </summary>
     private async void AppPoolStatusTimerElapsed(object? sender, ElapsedEventArgs e)
     {
+        var polling = false;
         try
         {
             // The busy flag skips a tick while an earlier poll or a user-started pool change is
             // still running, so two status requests never overlap from this path.
             if (!_isAppPoolStatusButtonsLoading)
             {
+                polling = true;
                 _isAppPoolStatusButtonsLoading = true;
                 await InvokeAsync(StateHasChanged);
                 // GetAppPoolStatus calls UpdateAppPoolStatusTimer, so polling stops by itself once
@@ -735,7 +737,10 @@ public class EditHome : ComponentBase, IDisposable
         }
         finally
         {
-            _isAppPoolStatusButtonsLoading = false;
+            if (polling)
+            {
+                _isAppPoolStatusButtonsLoading = false;
+            }
             await InvokeAsync(StateHasChanged);
         }
     }
@@ -933,6 +938,11 @@ public class EditHome : ComponentBase, IDisposable
             _unassignedIPAddresses.Add(new DropdownItem<int>(item.PackageAddressID, label ?? string.Empty));
         }
 
+        if (!ipAddressItems.Any(address => address.PackageAddressID == _selectedDedicatedIPAddress))
+        {
+            _selectedDedicatedIPAddress = ipAddressItems.Select(address => address.PackageAddressID).FirstOrDefault();
+        }
+
         // Without this quota both switch actions are hidden. With it, switching to shared is
         // always offered, and switching to dedicated needs at least one unassigned address.
         if (await PackageQuotasController.PackageHasQuota(PackageId, QuotaUi.DedicatedIpAccountAllowInSpace))
@@ -951,8 +961,8 @@ public class EditHome : ComponentBase, IDisposable
         try
         {
             _isSwitchIPButtonLoading = true;
-            // _selectedDedicatedIPAddress is the PackageAddressID picked in the dropdown. It stays
-            // 0 until the user changes the selection.
+            // _selectedDedicatedIPAddress is the PackageAddressID picked in the dropdown. It
+            // defaults to the first offered address until the user changes the selection.
             await WebsiteController.SwitchWebsiteToDedicatedIp(WebsiteId, _selectedDedicatedIPAddress);
             await ReloadPage();
             await JsHelper.ToastSuccess(Js, Loc["SwitchToDedicatedIPSuccess"]);
