@@ -86,9 +86,9 @@ public partial class CustomErrors : ComponentBase
     {
         if (this._httpErrors is not null && this.WebVirtualDirectory is not null)
         {
-            // Rows with an empty error code are dropped, including rows added but never filled in.
+            // Rows with an empty or blank error code are dropped, including rows added but never filled in.
             this.WebVirtualDirectory.HttpErrors = this._httpErrors
-                .Where(error => !string.IsNullOrEmpty(error.ErrorCode)).ToArray();
+                .Where(error => !string.IsNullOrWhiteSpace(error.ErrorCode)).ToArray();
 
             foreach (HttpErrorUi error in this.WebVirtualDirectory.HttpErrors)
             {
