@@ -208,10 +208,10 @@ public class CustomHeaders : ComponentBase
     {
         if (_httpHeaders != null && WebVirtualDirectory != null)
         {
-            // The filter runs before trimming, so a key made only of spaces passes it and is saved
-            // as an empty name after the trim below; only null or empty keys are dropped here.
+            // The filter runs before trimming, so it drops keys that are null, empty or made only
+            // of spaces, which would otherwise be saved as an empty name after the trim below.
             WebVirtualDirectory.HttpHeaders = _httpHeaders
-                .Where(header => !string.IsNullOrEmpty(header.Key))
+                .Where(header => !string.IsNullOrWhiteSpace(header.Key))
                 .ToArray();
 
             // Trimming changes the same row objects the table holds, so the on-screen rows see the
