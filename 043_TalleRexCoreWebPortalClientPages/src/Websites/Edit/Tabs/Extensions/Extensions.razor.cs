@@ -222,10 +222,10 @@ public partial class Extensions
         {
             var phpInstalled = WebVirtualDirectory.PhpInstalled;
             const string prefix = "php-";
-            // IndexOf returns -1 when "php-" is absent, so the slice then starts at index 3 and
-            // drops the first three characters. For "php-8.2" the slice starts at 4, leaving
-            // "8.2".
-            var version = phpInstalled[(phpInstalled.IndexOf(prefix, StringComparison.Ordinal) + prefix.Length)..];
+            // IndexOf returns -1 when "php-" is absent, and the whole value is then shown. For
+            // "php-8.2" the slice starts at 4, leaving "8.2".
+            var prefixIndex = phpInstalled.IndexOf(prefix, StringComparison.Ordinal);
+            var version = prefixIndex < 0 ? phpInstalled : phpInstalled[(prefixIndex + prefix.Length)..];
             await JsHelper.ToastWarning(Js, string.Format(Loc["MissedAssignedPHPWarning"], version), null);
         }
 
