@@ -348,10 +348,12 @@ public class HomeFolder : ComponentBase
     private void SetRedirectUrlSettings()
     {
         // Without the redirection quota, the selection is never read from HttpRedirectEnabled and
-        // keeps its initial value. _iisSuffix also stays null, and concatenating null leaves the
+        // is reset to Folder. _iisSuffix is also reset to null, and concatenating null leaves the
         // label keys unchanged.
         if (!_isWebRedirectionEnabled)
         {
+            _selectedSettings = HomeFolderSettings.Folder;
+            _iisSuffix = null;
             return;
         }
 
