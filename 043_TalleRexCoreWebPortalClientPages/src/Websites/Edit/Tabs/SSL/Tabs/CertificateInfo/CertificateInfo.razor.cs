@@ -209,13 +209,13 @@ public class CertificateInfo : ComponentBase
 
         if (SSLCertificate is null) return;
 
-        // SingleOrDefault gives null when the field is absent, and throws if the name holds the
-        // same key twice, such as two OU entries.
-        SSLCertificate.Organization = dictionary["O"].SingleOrDefault();
-        SSLCertificate.OrganizationUnit = dictionary["OU"].SingleOrDefault();
-        SSLCertificate.Country = dictionary["C"].SingleOrDefault();
-        SSLCertificate.State = dictionary["S"].SingleOrDefault();
-        SSLCertificate.City = dictionary["L"].SingleOrDefault();
+        // FirstOrDefault gives null when the field is absent, and takes the first entry if the name
+        // holds the same key twice, such as two OU entries.
+        SSLCertificate.Organization = dictionary["O"].FirstOrDefault();
+        SSLCertificate.OrganizationUnit = dictionary["OU"].FirstOrDefault();
+        SSLCertificate.Country = dictionary["C"].FirstOrDefault();
+        SSLCertificate.State = dictionary["S"].FirstOrDefault();
+        SSLCertificate.City = dictionary["L"].FirstOrDefault();
     }
 
     private async Task RenewCertificate()
@@ -231,6 +231,7 @@ public class CertificateInfo : ComponentBase
                 if (!await JsHelper.ConfirmYesNo(Js, Loc["RenewCertificateConfirm"]!)) return;
 
                 _isRenewButtonLoading = true;
+                StateHasChanged();
                 await WebsiteController.RenewLetsEncryptCertificate(SSLCertificate);
                 // The parent is told of the change before the success toast, so it can reload the
                 // certificate.
@@ -298,6 +299,7 @@ public class CertificateInfo : ComponentBase
             if (!await JsHelper.ConfirmYesNo(Js, Loc["DeleteCertificateConfirm"]!)) return;
 
             _isDeleteButtonLoading = true;
+            StateHasChanged();
             // When the certificate has no hostname, the website name is written onto the
             // certificate object before the delete request.
             if (string.IsNullOrEmpty(SSLCertificate.Hostname))
@@ -323,11 +325,11 @@ public class CertificateInfo : ComponentBase
 
     private static ILookup<string, string> DecodeDn(string distinguishedName)
     {
-        // Keys are one or two word characters. Values stop at the first character outside letters,
-        // digits, dot, hyphen, whitespace and parentheses. Example: "CN=example.com, O=Acme Inc,
+        // Keys are one or two word characters. Values run up to the next comma. Example:
+        // "CN=example.com, O=Acme Inc,
         // C=US" yields CN "example.com", O "Acme Inc" and C "US", because the comma ends each
         // value.
-        var rx = new Regex(@"(\w{1,2})=([a-zA-Z0-9\.\-\s\(\)]+),*");
+        var rx = new Regex(@"(\w{1,2})=([^,]+),*");
 
         return rx
             .Matches(distinguishedName)
