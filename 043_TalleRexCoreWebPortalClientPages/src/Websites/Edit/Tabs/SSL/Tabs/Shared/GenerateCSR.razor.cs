@@ -182,6 +182,8 @@ public partial class GenerateCSR
                     return;
 
                 await WebsiteController.DeleteCertificateRequest(Website?.Id ?? 0, _newCertId);
+                _newCertId = 0;
+                _csr = string.Empty;
             }
 
             _newSSLCertificate.DistinguishedName = $"CN={_newSSLCertificate.Hostname},\r\n                    " +
@@ -195,7 +197,7 @@ public partial class GenerateCSR
             _newSSLCertificate.San = string.Join(',', _selectedSans ?? Array.Empty<string>());
 
             var csrResponse = await WebsiteController.CertificateRequest(_newSSLCertificate, _newSSLCertificate.SiteId);
-            // An empty CSR counts as a failure, and the previous id and CSR stay as they were.
+            // An empty CSR counts as a failure, and no new id or CSR is stored.
             if (string.IsNullOrEmpty(csrResponse.Csr))
             {
                 await JsHelper.ToastError(Js, Loc["GenerateCSRError"]);
