@@ -81,6 +81,7 @@ public partial class AddEditFolder : ComponentBase
         // re-applies the selection against the loaded folder. It is skipped when the table has not
         // rendered yet.
         _userTable?.Refresh(false);
+        _groupTable?.Refresh(false);
     }
 
     private async Task OnUsersRefreshed()
