@@ -31,7 +31,7 @@ public partial class CustomErrorsTab : ComponentBase
     /// </summary>
     public HttpErrorUi[] GetNonEmptyHttpErrorCodes()
     {
-        var items = _httpErrorsList.Where(i => !string.IsNullOrEmpty(i.ErrorCode)).ToArray();
+        var items = _httpErrorsList.Where(i => !string.IsNullOrWhiteSpace(i.ErrorCode)).ToArray();
         foreach (var item in items) //Remove unnecessary whitespaces
             item.ErrorCode = item.ErrorCode?.Trim();
         return items;
