@@ -42,7 +42,7 @@ public partial class MimeTypesTab : ComponentBase
     public MimeMapUi[] GetNonEmptyMimeMaps()
     {
         // Fetch mime maps with both fields are non-empty strings
-        var mimeMaps = _mimeMapsList.Where(i => !string.IsNullOrEmpty(i.Extension) && !string.IsNullOrEmpty(i.MimeType)).ToArray();
+        var mimeMaps = _mimeMapsList.Where(i => !string.IsNullOrWhiteSpace(i.Extension) && !string.IsNullOrWhiteSpace(i.MimeType)).ToArray();
 
         // Trim
         foreach (var mimeMap in mimeMaps)
@@ -53,8 +53,8 @@ public partial class MimeTypesTab : ComponentBase
             mimeMap.MimeType = mimeMap.MimeType?.Trim();
         }
 
-        // Rows holding only whitespace pass the filter and come back trimmed to empty strings,
-        // e.g. "  " in both fields yields "" and "".
+        // Rows holding only whitespace are excluded by the filter, so no returned field is an
+        // empty string after trimming.
         return mimeMaps;
     }
 
