@@ -160,7 +160,7 @@ public partial class HistoryDay
     {
         return UrlInfo.BuildUrl(Consts.Control.SpaceExchangeServer_M365BackupHistoryDay,
             _menu?.UserId, _menu?.PackageId, _orgItemId,
-            new QueryParams { { QueryParam.Id, $"{date:yyyy-MM-dd}|{(int)result}" } });
+            new QueryParams { { QueryParam.Id, string.Create(CultureInfo.InvariantCulture, $"{date:yyyy-MM-dd}|{(int)result}") } });
     }
     /// <summary>
     /// Only the date is passed back, so the calendar opens on the month of the day being shown.
