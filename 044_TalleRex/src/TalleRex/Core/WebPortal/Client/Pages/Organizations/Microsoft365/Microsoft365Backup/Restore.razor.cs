@@ -309,12 +309,14 @@ public partial class Restore : ComponentBase, IDisposable
     {
         if (value.HasValue) _windowStart = value.Value;
         _search = null;
+        _browse = null;
     }
 
     private void OnEndChanged(DateTime? value)
     {
         if (value.HasValue) _windowEnd = value.Value;
         _search = null;
+        _browse = null;
     }
 
     /// <summary>Step 1: ask the vault for the restore points of the chosen units in the date window, with the requested preference.</summary>
