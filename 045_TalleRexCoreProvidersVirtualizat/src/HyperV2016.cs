@@ -9,7 +9,7 @@ public class HyperV2016 : HyperV2012R2
     public override bool IsInstalled()
     {
         var version = Runtime.OS.WindowsVersion;
-        // Matches only the Windows8 and Windows10 versions reported by the runtime.
-        return version is WindowsVersions.Windows8 or WindowsVersions.Windows10;
+        // Matches only the Windows2016 and Windows10 versions reported by the runtime.
+        return version is WindowsVersions.Windows2016 or WindowsVersions.Windows10;
     }
 }
