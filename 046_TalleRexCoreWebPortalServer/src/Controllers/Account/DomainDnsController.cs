@@ -73,9 +73,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 		{
 			var currentUser = await AuthorizedUser.GetUser();
 			var customCredentialsQuota = await Proxies.Packages.GetPackageQuotaAsync(packageId, "DNS.CustomCredentials");
-			// A missing quota (null) compares as not equal to zero, so a package without the
-			// "DNS.CustomCredentials" quota counts as using custom credentials.
-			var usesCustomCredentials = customCredentialsQuota?.QuotaAllocatedValue != 0;
+			// A missing quota (null) counts as not using custom credentials, so a package without
+			// the "DNS.CustomCredentials" quota does not grant that right.
+			var usesCustomCredentials = customCredentialsQuota != null && customCredentialsQuota.QuotaAllocatedValue != 0;
 			// Administrators may import whatever the quota says; everyone else needs custom
 			// credentials on the package.
 			var canImport = currentUser.Role == UserRole.Administrator || usesCustomCredentials;
