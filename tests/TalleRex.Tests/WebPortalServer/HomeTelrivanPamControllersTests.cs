@@ -35,7 +35,7 @@ public class HomeTelrivanPamControllersTests
 
 		Assert.NotNull(await controller.GetUserWidgetSettings(1));
 		Assert.Equal([1, UserSettings.WIDGET_SETTINGS], fakes.ArgsOf("GetUserSettings"));
-		await Assert.ThrowsAsync<InvalidOperationException>(() => controller.GetUserWidgetSettings(7));
+		await Assert.ThrowsAsync<ForbiddenAccessException>(() => controller.GetUserWidgetSettings(7));
 	}
 
 	[Fact]

@@ -176,7 +176,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 
                 return await _userSettingsService.GetUserSettings<WidgetSettingsUi>(userId,UserSettings.WIDGET_SETTINGS);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (ex is not UnauthorizedAccessException && ex is not ForbiddenAccessException)
             {
                 throw new InvalidOperationException("Failed to get widget settings", ex);
             }
