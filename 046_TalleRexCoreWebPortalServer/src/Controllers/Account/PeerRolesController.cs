@@ -166,6 +166,10 @@ public class PeerRolesController : ControllerBaseExt, IPeerRolesController
 	private async Task AddPeerRoleAsync(PeerRole role)
 	{
 		int peerRoleId = await Proxies.Users.AddPeerRoleAsync(role);
+		if (ApiExceptionHelper.IsError(peerRoleId))
+		{
+			throw ApiExceptionHelper.CreateApiException(peerRoleId);
+		}
 	}
 
 	private async Task UpdatePeerRoleAsync(PeerRole role)
