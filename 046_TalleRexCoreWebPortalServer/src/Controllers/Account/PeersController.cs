@@ -112,7 +112,8 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 		[HttpPost]
 		public async Task<UserPeerEditModel> GetPeerById(int peerId)
 		{
-			var peer = await Proxies.Users.GetUserPeerByIdAsync(peerId);
+			var peer = await Proxies.Users.GetUserPeerByIdAsync(peerId)
+				?? throw new ApiException(_loc["PeerNotFound"]);
 			var model = WebMapper.ToUserPeerEditModel(peer);
 
 			var showOnEmployeeSLAReport = await Proxies.Users.GetUserSettingsAsync(peer.UserId, UserSettings.PASSWORD_NEVER_EXPIRES);
