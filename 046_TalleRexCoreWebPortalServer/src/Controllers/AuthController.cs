@@ -72,7 +72,8 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpGet]
     public async Task<FileResult> Favicon()
     {
-        return await _cacheService.GetOrCreateAbsolute(nameof(Favicon), TimeSpan.FromHours(1), async () =>
+        var cacheKey = (User.Identity?.IsAuthenticated ?? false) ? $"{nameof(Favicon)}:{User.Identity.Name}" : nameof(Favicon);
+        return await _cacheService.GetOrCreateAbsolute(cacheKey, TimeSpan.FromHours(1), async () =>
         {
             var trandingPolicy = await GetBrandingPolicy();
             string[] parts = trandingPolicy?.FaviconUrl?.Split(",");
@@ -97,7 +98,8 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpGet]
     public async Task<FileResult> AppleTouchIcon()
     {
-        return await _cacheService.GetOrCreateAbsolute(nameof(AppleTouchIcon), TimeSpan.FromHours(1), async () =>
+        var cacheKey = (User.Identity?.IsAuthenticated ?? false) ? $"{nameof(AppleTouchIcon)}:{User.Identity.Name}" : nameof(AppleTouchIcon);
+        return await _cacheService.GetOrCreateAbsolute(cacheKey, TimeSpan.FromHours(1), async () =>
         {
             var brandingPolicy = await GetBrandingPolicy();
             return BuildImageFileResult(brandingPolicy?.AppleTouchIcon);
@@ -107,7 +109,8 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpGet]
     public async Task<FileResult> FocusImage(FocusImageType type = FocusImageType.Default)
     {
-        return await _cacheService.GetOrCreateAbsolute($"FocusImage:{type}", TimeSpan.FromHours(1), async () =>
+        var cacheKey = (User.Identity?.IsAuthenticated ?? false) ? $"FocusImage:{type}:{User.Identity.Name}" : $"FocusImage:{type}";
+        return await _cacheService.GetOrCreateAbsolute(cacheKey, TimeSpan.FromHours(1), async () =>
         {
             var brandingPolicy = await GetBrandingPolicy();
             var dataUrl = brandingPolicy == null ? null : type switch
