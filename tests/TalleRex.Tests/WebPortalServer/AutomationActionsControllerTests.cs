@@ -46,7 +46,7 @@ public class AutomationActionsControllerTests
 		Assert.IsType<BadRequestObjectResult>(await Disable(Failed(ResultErrorType.BusinessRule)));
 		Assert.IsType<NotFoundObjectResult>(await Disable(Failed(ResultErrorType.NotFound)));
 		Assert.IsType<UnauthorizedObjectResult>(await Disable(Failed(ResultErrorType.NotAuthorized)));
-		Assert.IsType<ForbidResult>(await Disable(Failed(ResultErrorType.Forbidden)));
+		Assert.Equal(StatusCodes.Status403Forbidden, Assert.IsType<ObjectResult>(await Disable(Failed(ResultErrorType.Forbidden))).StatusCode);
 		// A failure that names no error is a server error.
 		Assert.Equal(StatusCodes.Status500InternalServerError, Assert.IsType<ObjectResult>(await Disable(Failed())).StatusCode);
 	}

@@ -223,7 +223,7 @@ public class AutomationActionsController : ControllerBase
             ResultErrorType.NotFound => NotFound(resp),
             ResultErrorType.Conflict => Conflict(resp),
             ResultErrorType.NotAuthorized => Unauthorized(resp),
-            ResultErrorType.Forbidden => Forbid(),
+            ResultErrorType.Forbidden => StatusCode(StatusCodes.Status403Forbidden, resp),
             _ => StatusCode(StatusCodes.Status500InternalServerError, resp)
         };
     }
