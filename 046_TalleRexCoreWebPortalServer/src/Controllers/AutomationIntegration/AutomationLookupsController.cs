@@ -122,12 +122,12 @@ public class AutomationLookupsController : ControllerBase
     }
 
     /// <summary>
-    /// This lookup takes no parameters and returns string-keyed items.
+    /// This lookup takes no parameters and returns int-keyed items.
     /// </summary>
     [PowerAutomateActionsVisibility(PowerAutomateVisibility.Standard)]
     [HttpGet("lookup/countries", Name = "GetCountriesLookup")]
-    [ProducesResponseType(typeof(IEnumerable<LookupItem<string>>), 200)]
-    public async Task<ActionResult<IEnumerable<LookupItem<string>>>> GetCountriesLookup()
+    [ProducesResponseType(typeof(IEnumerable<LookupItem<int>>), 200)]
+    public async Task<ActionResult<IEnumerable<LookupItem<int>>>> GetCountriesLookup()
     {
         var list = await _proxies.AutomationIntegrationActions.GetCountriesLookupAsync();
         return Ok(list);
@@ -136,7 +136,7 @@ public class AutomationLookupsController : ControllerBase
     [PowerAutomateActionsVisibility(PowerAutomateVisibility.Standard)]
     [HttpGet("lookup/states", Name = "GetStatesLookup")]
     [ProducesResponseType(typeof(IEnumerable<LookupItem<string>>), 200)]
-    public async Task<ActionResult<IEnumerable<LookupItem<int>>>> GetStatesLookup(int countryId)
+    public async Task<ActionResult<IEnumerable<LookupItem<string>>>> GetStatesLookup(int countryId)
     {
         var list = await _proxies.AutomationIntegrationActions.GetStatesLookupAsync(countryId);
         return Ok(list);
