@@ -494,6 +494,11 @@ public class CheckInController : ControllerBaseExt, ICheckInController
     public async Task<TimeEntryUi?> GetTimeEntry(int timeEntryId)
     {
         var timeEntry = await this.Proxies.CheckIn.GetTimeEntryByIdAsync(timeEntryId);
+        if (timeEntry == null)
+        {
+            return null;
+        }
+
         timeEntry.TimeEntryPoints = timeEntry.TimeEntryPoints.Where(x => !x.HasDeclinedApprovalRequest).ToList();
         return timeEntry.ToTimeEntryUi();
     }
