@@ -383,24 +383,17 @@ public class ConnectWiseController : ControllerBaseExt, IConnectWiseController
 
         return await _cacheService.GetOrCreateSlidingAsync(cacheKey, TimeSpan.FromMinutes(5), async () =>
         {
-            try
+            SentimentWidgetData? rawData;
+            if (isAdmin)
             {
-                SentimentWidgetData? rawData;
-                if (isAdmin)
-                {
-                    rawData = await Proxies.ConnectWise.GetSentimentWidgetDataAsync(dateFrom, dateTo, company);
-                }
-                else
-                {
-                    rawData = await Proxies.ConnectWise.GetSentimentWidgetDataByUserIdAsync(userId, dateFrom, dateTo);
-                }
+                rawData = await Proxies.ConnectWise.GetSentimentWidgetDataAsync(dateFrom, dateTo, company);
+            }
+            else
+            {
+                rawData = await Proxies.ConnectWise.GetSentimentWidgetDataByUserIdAsync(userId, dateFrom, dateTo);
+            }
 
-                return rawData.ToSentimentWidgetDataUi() ?? new SentimentWidgetDataUi();
-            }
-            catch (Exception)
-            {
-                return new SentimentWidgetDataUi();
-            }
+            return rawData.ToSentimentWidgetDataUi() ?? new SentimentWidgetDataUi();
         });
     }
 
