@@ -402,9 +402,9 @@ public class MailController : ControllerBaseExt, IMailController
     {
         var mailAccount = await Proxies.MailServers.GetMailAccountAsync(itemId);
         var ui = WebMapper.ToMailAccountUi(mailAccount);
-        // A fetched account is always shown as having a stored password, so an update with an
-        // empty field keeps it.
-        if (ui is not null) ui.UseExistingPassword = true;
+        // A fetched account is shown as having a stored password only when one is stored, the
+        // same as on the list path.
+        if (ui is not null && mailAccount is not null) ui.UseExistingPassword = StoredSecret.IsStored(mailAccount.Password, mailAccount.UseExistingPassword);
         return ui;
     }
 
