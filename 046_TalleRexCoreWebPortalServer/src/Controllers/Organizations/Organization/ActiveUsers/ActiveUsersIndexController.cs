@@ -166,7 +166,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.
             // A non-empty global search wins over per-column searches, and an empty filter column
             // then means "search every column". Without a global search, the first searchable
             // column with a value supplies both the column and the value.
-            var filterColumn = !string.IsNullOrEmpty(requestData.Search.Value) ? string.Empty : requestData.Columns.FirstOrDefault(c => c.Searchable && c.Search.Value != null)?.Data;
+            var filterColumn = !string.IsNullOrEmpty(requestData.Search.Value) ? string.Empty : requestData.Columns.FirstOrDefault(c => c.Searchable && !string.IsNullOrEmpty(c.Search.Value))?.Data;
             var filterValue = string.IsNullOrEmpty(requestData.Search.Value) ? requestData.Columns.FirstOrDefault(c => c.Searchable && !string.IsNullOrEmpty(c.Search.Value))?.Search.Value : requestData.Search.Value;
             // Only the first sort entry is used, and its column index points into
             // requestData.Columns. For example, index 2 with dir "asc" gives "<Columns[2].Data>
@@ -560,10 +560,10 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization.
                     var title = $"OneDrive (used {onedrive.StorageUsageCurrentMB:0}MB of {onedrive.StorageQuotaMB / 1024:0}GB, {procUsage:0}%)";
 
                     return procUsage > 90
-                        ? $"<span class='small-image has-tooltip color-danger-500' title='{title}'><i class='brilalin-cloud'></i><span>"
+                        ? $"<span class='small-image has-tooltip color-danger-500' title='{title}'><i class='brilalin-cloud'></i></span>"
                         : procUsage > 50
-                            ? $"<span class='small-image has-tooltip color-warning-500' title='{title}'><i class='brilalin-cloud'></i><span>"
-                            : $"<span class='small-image has-tooltip' title='{title}'><i class='brilalin-cloud'></i><span>";
+                            ? $"<span class='small-image has-tooltip color-warning-500' title='{title}'><i class='brilalin-cloud'></i></span>"
+                            : $"<span class='small-image has-tooltip' title='{title}'><i class='brilalin-cloud'></i></span>";
                 }
             }
 
