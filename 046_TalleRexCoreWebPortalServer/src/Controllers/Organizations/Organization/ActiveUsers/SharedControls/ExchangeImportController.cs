@@ -87,14 +87,24 @@ public class ExchangeImportController(IProxyProvider proxies, AuthorizedUserProv
 
         // No eviction here, so this returns the list cached by GetADUsersForImport for up to 300 s
         // of inactivity, or loads and caches it if absent.
-        var directoryEntries = await memoryCache.GetOrCreate(cacheKey, async entry =>
+        var directoryEntriesTask = memoryCache.GetOrCreate(cacheKey, async entry =>
         {
             entry.SlidingExpiration = TimeSpan.FromSeconds(UsersCacheLifeTimeSec);
             var dbAccounts = await Proxies.Organizations.GetAllDirectoryEntriesForImportAsync(orgItemId, type);
             return dbAccounts;
         });
         
-        return directoryEntries.ToArray(WebMapper.ToDirectoryEntryForImportUi);
+        try
+        {
+            var directoryEntries = await directoryEntriesTask;
+            return directoryEntries.ToArray(WebMapper.ToDirectoryEntryForImportUi);
+        }
+        catch
+        {
+            // A failed load is not kept, so the next call queries the directory again.
+            memoryCache.Remove(cacheKey);
+            throw;
+        }
     }
 
     [HttpPost]
