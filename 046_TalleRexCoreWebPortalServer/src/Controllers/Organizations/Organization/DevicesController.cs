@@ -630,7 +630,11 @@ public class DevicesController(
 				}
 			]
 		};
-		await Proxies.Scheduler.AddScheduleWithNoRestrictionsAsync(schedule);
+		var result = await Proxies.Scheduler.AddScheduleWithNoRestrictionsAsync(schedule);
+		if (ApiExceptionHelper.IsError(result))
+		{
+			throw ApiExceptionHelper.CreateApiException(result);
+		}
 	}
 
 	[HttpPost]
