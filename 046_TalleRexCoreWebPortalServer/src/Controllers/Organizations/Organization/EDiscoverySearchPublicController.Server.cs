@@ -63,7 +63,7 @@ public class EDiscoverySearchPublicController : ControllerBaseExt, IEDiscoverySe
         // Headers and content type must be set before the first chunk is written, since writing to
         // the body sends the headers.
         HttpContext.Response.Clear();
-        HttpContext.Response.Headers.Append("Content-Disposition", "attachment; filename=" + fileName);
+        HttpContext.Response.Headers.Append("Content-Disposition", new Microsoft.Net.Http.Headers.ContentDispositionHeaderValue("attachment") { FileName = fileName }.ToString());
         HttpContext.Response.ContentType = "application/octet-stream";
 
         long offset = 0;

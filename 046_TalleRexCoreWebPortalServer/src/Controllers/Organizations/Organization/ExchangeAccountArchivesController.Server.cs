@@ -108,7 +108,7 @@ public class ExchangeAccountArchivesController : ControllerBaseExt, IExchangeAcc
     public async Task GetArchiveFile(int packageId, int orgItemId, int accountId, int id, string fileName)
     {
         HttpContext.Response.Clear();
-        HttpContext.Response.Headers.Append("Content-Disposition", $"attachment; filename={fileName}");
+        HttpContext.Response.Headers.Append("Content-Disposition", new Microsoft.Net.Http.Headers.ContentDispositionHeaderValue("attachment") { FileName = fileName }.ToString());
         HttpContext.Response.ContentType = "application/octet-stream";
       
         long offset = 0;
