@@ -113,9 +113,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         [HttpPost]
         public async Task<FileInfoForDownload> GetLocationsReportForDownload(int orgItemId)
         {
-            // org is used without a null check, so an unknown orgItemId fails when the file name
-            // is built.
-            var org = await Proxies.Organizations.GetOrganizationAsync(orgItemId);
+            // An unknown orgItemId fails here, before the file name is built.
+            var org = await Proxies.Organizations.GetOrganizationAsync(orgItemId)
+                ?? throw new Exception("Organization not found");
             var data = await Proxies.Organizations.GetLocationsReportExcelDataAsync(orgItemId);
             var filename = $"LocationsReport_{org.OrganizationId}.xlsx";
             return new FileInfoForDownload()
