@@ -182,10 +182,10 @@ public class OrganizationDomainController(IProxyProvider proxies, AuthorizedUser
         var users = (await Proxies.Organizations.GetOrganizationUsersPagedAsync(orgItemId, null, null, null, 0, int.MaxValue,
             -1, 0, null, "")).PageUsers;
 
-        // The match is a plain suffix test, so a user at "sub.example.com" also counts as using
-        // "example.com" and blocks its removal.
+        // The match is a suffix test that includes the "@", so only a user signing in with exactly
+        // this domain blocks its removal.
         var o365Users = users.Where(o => o.IsO365Account &&
-                                               o.UserPrincipalName.EndsWith(domain.DomainName,
+                                               o.UserPrincipalName.EndsWith("@" + domain.DomainName,
                                                    StringComparison.CurrentCultureIgnoreCase));
         // Removal is refused while any Office 365 account still signs in with this domain, before
         // the tenant is asked to drop it.
