@@ -495,7 +495,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
             try
             {
                 var oauthJson = HttpContext.Session.GetString(authSessionKey);
-                var oauthData = JsonSerializer.Deserialize<GoogleApiOAuthData>(oauthJson ?? string.Empty)
+                var oauthData = (string.IsNullOrWhiteSpace(oauthJson) ? null : JsonSerializer.Deserialize<GoogleApiOAuthData>(oauthJson))
                     ?? throw new ApiException("Google Api OAuthData doesn't exist");
                 if (!string.IsNullOrWhiteSpace(oauthData.Error))
                     throw new ApiException("Google Api returned an error: " + oauthData.Error);
