@@ -63,15 +63,15 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         {
             try
             {
-                // The sliding expiration keeps an entry alive while it is read at least once every
-                // 30 seconds. Updates made through UpdateOrganizationO365Settings do not remove
+                // The entry expires 30 seconds after it is created, however often it is read.
+                // Updates made through UpdateOrganizationO365Settings do not remove
                 // this entry.
                 var settings = await _cacheService.GetOrCreateAsync(
                     $"OrganizationO365Settings_{orgItemId}",
                     async () => await Proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId),
                     new Microsoft.Extensions.Caching.Memory.MemoryCacheEntryOptions
                     {
-                        SlidingExpiration = TimeSpan.FromSeconds(30)
+                        AbsoluteExpirationRelativeToNow = TimeSpan.FromSeconds(30)
                     });
 
                 return OrgMapper.ToOrganizationO365SettingsUi(settings);
@@ -83,8 +83,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         }
 
         /// <summary>
-        /// Tenant ID cached under its own key, with the same 30-second sliding expiration as the
-        /// settings.
+        /// Tenant ID cached under its own key, with a 30-second sliding expiration.
         /// </summary>
         [HttpPost]
         public async Task<Guid?> GetOrganizationO365TenantIdCashed(int orgItemId)
