@@ -491,10 +491,15 @@ public class RdsController : ControllerBaseExt, IRdsController
     }
 
     [HttpPost]
-    public Task UpgradeChocoPackageOnRdsServer(int serverId, int appId)
+    public async Task UpgradeChocoPackageOnRdsServer(int serverId, int appId)
     {
-        // The result of the upgrade is not checked here, unlike install and uninstall.
-        return Proxies.RDS.UpgradeChocoPackageOnRdsServerAsync(serverId, appId);
+        // The result of the upgrade is checked here, like install and uninstall.
+        var result = await Proxies.RDS.UpgradeChocoPackageOnRdsServerAsync(serverId, appId);
+
+        if (!result.IsSuccess)
+        {
+            throw ApiExceptionHelper.CreateApiException(result);
+        }
     }
 
     [HttpPost]
