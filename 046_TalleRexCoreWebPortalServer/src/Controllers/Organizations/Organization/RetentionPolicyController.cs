@@ -160,12 +160,15 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 			throw ApiExceptionHelper.CreateApiException(planId);
 		}
 
-		// Tag saving is skipped for a null plan; its result is ignored, so a failed tag save still
-		// returns the new plan id.
+		// Tag saving is skipped for a null plan; a failed tag save raises an error instead of
+		// returning the new plan id.
 		if (plan != null)
 		{
 			// save tags
-			await SaveTagsAsync(orgId, planId, plan.SelectedTags).ConfigureAwait(false);
+			if (!await SaveTagsAsync(orgId, planId, plan.SelectedTags).ConfigureAwait(false))
+			{
+				throw new InvalidOperationException("Retention policy tags could not be saved.");
+			}
 		}
 
 		return planId;
@@ -190,7 +193,10 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 		}
 
 		// save tags
-		await SaveTagsAsync(orgId, plan.MailboxPlanId, plan.SelectedTags).ConfigureAwait(false);
+		if (!await SaveTagsAsync(orgId, plan.MailboxPlanId, plan.SelectedTags).ConfigureAwait(false))
+		{
+			throw new InvalidOperationException("Retention policy tags could not be saved.");
+		}
 	}
 
 	/// <summary>
@@ -267,13 +273,18 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 	[HttpPost]
 	public async Task DeleteRetentionPolicyTag(int? itemId, int tagId)
 	{
-		// The delete result is not inspected, so a failed delete does not raise an error.
+		// The delete result is inspected, so a failed delete raises an error.
 		var orgId = await GetOrgId(itemId).ConfigureAwait(false);
 
 		// delete tag
-		await Proxies.ExchangeServer
+		ResultObject result = await Proxies.ExchangeServer
 			.DeleteExchangeRetentionPolicyTagAsync(orgId, tagId)
 			.ConfigureAwait(false);
+
+		if (!result.IsSuccess)
+		{
+			throw ApiExceptionHelper.CreateApiException(result);
+		}
 	}
 
 	#endregion
