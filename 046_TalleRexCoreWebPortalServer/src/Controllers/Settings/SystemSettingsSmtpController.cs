@@ -63,7 +63,7 @@ public class SystemSettingsSmtpController : ControllerBaseExt, ISystemSettingsSm
             var sessionData = HttpContext.Session.GetString(authSessionKey);
             var responseFromAuthServer = sessionData.Split('&').ToList();
             var authCode = responseFromAuthServer.Find(o => o.StartsWith("code=", StringComparison.InvariantCultureIgnoreCase))
-                ?.Split('=').Last();
+                ?.Substring("code=".Length);
 
             OAuth2Utils.CheckErrorsInAuthResponse([..responseFromAuthServer]);
             if (string.IsNullOrWhiteSpace(authCode))

@@ -135,7 +135,7 @@ public class AzureSettingsGeneralController : ControllerBaseExt, IAzureSettingsG
         {
             var query = HttpContext.Session.GetString(AzureSettingsModel.TenantAdminOAuthKey) ?? string.Empty;
             var queryParts = query.Split('&').ToArray();
-            var code = queryParts.FirstOrDefault(o => o.StartsWith("code="))?.Split('=').Last();
+            var code = queryParts.FirstOrDefault(o => o.StartsWith("code="))?.Substring("code=".Length);
             var state = queryParts.FirstOrDefault(o => o.StartsWith("state="))
                 ?.Split('=').Last() ?? string.Empty;
             var ioss = state.Split('|').ToArray();

@@ -85,13 +85,15 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
             try
             {
                 var session = HttpContext.Session.GetString(authSessionKey);
+                if (session == null)
+                    throw new ApiException("The Microsoft login response was not found in the session.");
                 // The stored response is a query string such as "code=abc&state=xyz", split into
                 // "key=value" pairs.
                 var sessionData = session.Split('&').ToArray();
-                // Last() keeps only the text after the final '=', so a value that itself contains
-                // '=' loses its leading part.
+                // The value is everything after the "code=" prefix, so a value that itself contains
+                // '=' is kept whole.
                 var authCode = sessionData.FirstOrDefault(o => o.StartsWith("code="))
-                    ?.Split('=').Last();
+                    ?.Substring("code=".Length);
 
                 // Error parameters are checked before the missing-code test, so a provider error
                 // is reported instead of the generic message.

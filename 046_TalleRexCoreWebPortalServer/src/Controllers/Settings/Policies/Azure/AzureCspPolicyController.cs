@@ -121,12 +121,14 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
         {
             try
             {
-                // Response pairs are parsed as in the other sign-in flow; a value containing '='
-                // keeps only its last segment.
+                // Response pairs are parsed as in the other sign-in flow; the code is everything
+                // after its "code=" prefix.
                 var session = HttpContext.Session.GetString(authSessionKey);
+                if (session == null)
+                    throw new ApiException("The Microsoft login response was not found in the session.");
                 var sessionData = session.Split('&').ToArray();
                 var authCode = sessionData.FirstOrDefault(o => o.StartsWith("code="))
-                    ?.Split('=').Last();
+                    ?.Substring("code=".Length);
                 var idToken = sessionData.FirstOrDefault(o => o.StartsWith("id_token="))
                     ?.Split('=').Last();
                 // A missing id token is passed on as an empty string rather than null.
