@@ -27,10 +27,12 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Servers
 			// No filtering is applied here: every service the server returns is passed on.
 			var filteredSystemServices = sysServices;
 
-			// Total is never set here, so it keeps its default rather than the number of services.
+			// Total is set to the number of services returned.
+			var data = filteredSystemServices.ToArray(WebMapper.ToSystemServicesEntryUi);
 			return new TablePagedDataUi<SystemServicesEntryUi>
 			{
-				Data = filteredSystemServices.ToArray(WebMapper.ToSystemServicesEntryUi)
+				Data = data,
+				Total = data.Length
 			};
 		}
 
