@@ -239,10 +239,10 @@ public sealed class StorageSpacesController(IProxyProvider proxies, AuthorizedUs
         {
             foreach (var item in node.Children)
             {
-                // Contains, not StartsWith, picks the child; the first match is followed and the
-                // rest skipped. "D:\Web" also matches "D:\Web2\x", so order decides which branch
-                // opens.
-                if (!string.IsNullOrEmpty(item.Path) && fullPath.Contains(item.Path))
+                // The child whose path equals fullPath or is a whole-folder prefix of it is
+                // followed and the rest skipped. "D:\Web" does not match "D:\Web2\x".
+                if (!string.IsNullOrEmpty(item.Path) && (fullPath == item.Path
+                    || fullPath.StartsWith(item.Path.TrimEnd('\\') + "\\", StringComparison.Ordinal)))
                 {
                     await FillStorageFolderNodes(item, serviceId, fullPath);
                     break;
