@@ -61,6 +61,8 @@ public class SystemSettingsSmtpController : ControllerBaseExt, ISystemSettingsSm
         try
         {
             var sessionData = HttpContext.Session.GetString(authSessionKey);
+            if (sessionData == null)
+                throw new ApiException("The authorization session has expired or was not found.");
             var responseFromAuthServer = sessionData.Split('&').ToList();
             var authCode = responseFromAuthServer.Find(o => o.StartsWith("code=", StringComparison.InvariantCultureIgnoreCase))
                 ?.Substring("code=".Length);
