@@ -823,7 +823,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
 			if (!Uri.TryCreate(settings["WebdavPortalUrl"].IsNullOrEmptyThen("https://localhost"), UriKind.Absolute, out var baseUri))
 				baseUri = new Uri("https://localhost");
 
-			return new Uri(baseUri, "Account/ExternalLogin").ToString();
+			return new Uri(new Uri(baseUri.GetLeftPart(UriPartial.Path).TrimEnd('/') + "/"), "Account/ExternalLogin").ToString();
 		}
 
 		private static void SetUserSettings(UserSettings target, int userId, string settingName)
