@@ -39,7 +39,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
                 var ipRestrictUi = settings.ToIpRestrictUi();
                 if (string.IsNullOrEmpty(ipRestrictUi.PortalIPAddressRestrictions))
                 {
-                    ipRestrictUi.PortalIPAddressRestrictions = HttpRequestHelper.GetClientIP(Request) + "/32\r\n";
+                    string clientIp = $"{HttpRequestHelper.GetClientIP(Request)}";
+                    string prefix = !clientIp.Contains(".") && clientIp.Contains(":") ? "/128" : "/32";
+                    ipRestrictUi.PortalIPAddressRestrictions = clientIp + prefix + "\r\n";
                 }
 
                 return ipRestrictUi;
