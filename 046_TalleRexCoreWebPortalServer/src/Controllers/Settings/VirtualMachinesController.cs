@@ -115,7 +115,9 @@ public class VirtualMachinesController : ControllerBaseExt, IVirtualMachinesCont
     [HttpPost]
     public async Task CreateSnapshot(int itemId)
     {
-        await Proxies.VirtualizationServer.CreateSnapshotAsync(itemId);
+        var result = await Proxies.VirtualizationServer.CreateSnapshotAsync(itemId);
+        if (!result.IsSuccess)
+            throw ApiExceptionHelper.CreateApiException(result);
     }
 
     [HttpPost]
