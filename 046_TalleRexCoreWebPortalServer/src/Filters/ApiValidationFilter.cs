@@ -72,7 +72,7 @@ public class ApiValidationFilter : IAsyncActionFilter
 	{
 		ValidationContext context = new ValidationContext(value);
 		List<System.ComponentModel.DataAnnotations.ValidationResult> validationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
-		Validator.TryValidateObject(value, context, validationResults);
+		Validator.TryValidateObject(value, context, validationResults, true);
 		return from o in validationResults
 			from member in o.MemberNames
 			select new ValidationFailure(member, o.ErrorMessage);

@@ -64,7 +64,7 @@ public class ApiValidationFilter : IAsyncActionFilter
 	private static IEnumerable<ValidationFailure> ValidateDataAnnotations(object value)
 	{
 		var results = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
-		Validator.TryValidateObject(value, new ValidationContext(value), results);
+		Validator.TryValidateObject(value, new ValidationContext(value), results, true);
 		return from result in results
 			from member in result.MemberNames
 			select new ValidationFailure(member, result.ErrorMessage);
