@@ -175,7 +175,7 @@ public static class CheckInExtensions
             Day = dayStart,
             Items = dayTimeEntries.SelectMany(t =>
                 !t.TimeEntryPoints.Any()
-                    ? [new TimeEntryPoint { TimeEntryId = t.Id }]
+                    ? [new TimeEntryPoint { TimeEntryId = t.Id, Date = t.StartDate }]
                     : t.TimeEntryPoints
                         .Where(x => !x.HasDeclinedApprovalRequest && x.Date.ToLocalTime().Date == targetDate)
                 )
@@ -190,9 +190,8 @@ public static class CheckInExtensions
                         PointId = p.Id,
                         IsLunch = p.Type == TimeEntryPointType.Lunch,
                         Hours = timeEntry.GetHoursForDate(p.Date, targetDate),
-                        For = string.Join(", ", p.Customers?.Select(c => c.GetName())
-                                  .Union(p.Tickets?.Select(ti => $"#{ti.Id}") ?? [])
-                              ?? []),
+                        For = string.Join(", ", (p.Customers?.Select(c => c.GetName()) ?? [])
+                                  .Union(p.Tickets?.Select(ti => $"#{ti.Id}") ?? [])),
 
                         HasPendingApprovalRequest = p.HasPendingApprovalRequest,
                         Type = GetType(p.Type),
