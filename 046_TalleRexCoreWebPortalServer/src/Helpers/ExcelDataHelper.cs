@@ -22,7 +22,7 @@ public class ExcelDataHelper
 		Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
 		using var stream = new MemoryStream(fileBytes);
-		var reader = ExcelReaderFactory.CreateReader(stream);
+		using var reader = ExcelReaderFactory.CreateReader(stream);
 		// The whole workbook is loaded into the DataSet here, so nothing reads from the stream
 		// after it is disposed.
 		_dataSet = reader.AsDataSet(new ExcelDataSetConfiguration
