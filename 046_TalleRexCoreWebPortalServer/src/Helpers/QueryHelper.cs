@@ -16,7 +16,7 @@ public static class QueryHelper
 				&& !string.IsNullOrEmpty(c.Search?.Value)
 				&& !string.IsNullOrEmpty(c.Data)))
 		{
-			return action(column.Data!.ToLower(), column.Search!.Value, sourceItems);
+			sourceItems = action(column.Data!.ToLower(), column.Search!.Value, sourceItems);
 		}
 
 		return sourceItems;
