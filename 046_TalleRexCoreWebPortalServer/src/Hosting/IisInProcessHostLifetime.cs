@@ -23,6 +23,7 @@ public sealed class IisInProcessHostLifetime : IHostLifetime, IDisposable
     /// Null until WaitForStartAsync runs, so Dispose before start does nothing.
     /// </summary>
     PosixSignalRegistration? _sigTermRegistration;
+    PosixSignalRegistration? _sigIntRegistration;
 
     public IisInProcessHostLifetime(IHostApplicationLifetime applicationLifetime)
     {
@@ -30,7 +31,7 @@ public sealed class IisInProcessHostLifetime : IHostLifetime, IDisposable
     }
 
     /// <summary>
-    /// Nothing to undo on stop. The signal hook is released in Dispose.
+    /// Nothing to undo on stop. The signal hooks are released in Dispose.
     /// </summary>
     public Task StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
 
@@ -38,9 +39,18 @@ public sealed class IisInProcessHostLifetime : IHostLifetime, IDisposable
     {
         // Hooked at start rather than in the constructor. A repeated SIGTERM calls StopApplication
         // again.
-        _sigTermRegistration = PosixSignalRegistration.Create(PosixSignal.SIGTERM, _ => _applicationLifetime.StopApplication());
+        _sigTermRegistration = PosixSignalRegistration.Create(PosixSignal.SIGTERM, ctx =>
+        {
+            ctx.Cancel = true;
+            _applicationLifetime.StopApplication();
+        });
+        _sigIntRegistration = PosixSignalRegistration.Create(PosixSignal.SIGINT, ctx => ctx.Cancel = true);
         return Task.CompletedTask;
     }
 
-    public void Dispose() => _sigTermRegistration?.Dispose();
+    public void Dispose()
+    {
+        _sigTermRegistration?.Dispose();
+        _sigIntRegistration?.Dispose();
+    }
 }

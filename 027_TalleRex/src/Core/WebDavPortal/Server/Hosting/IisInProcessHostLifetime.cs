@@ -22,8 +22,9 @@ public sealed class IisInProcessHostLifetime(IHostApplicationLifetime applicatio
     public Task WaitForStartAsync(CancellationToken cancellationToken)
     {
         // this fakes app host to accept IIS recycling through 'SIGTERM'
-        _sigTermRegistration = PosixSignalRegistration.Create(PosixSignal.SIGTERM, _ =>
+        _sigTermRegistration = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context =>
         {
+            context.Cancel = true;
             applicationLifetime.StopApplication();
         });
 
