@@ -86,8 +86,8 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
         {
             return ReadRows<OrganizationObjectUi>(reader, (src, row) =>
                 {
-                    row.ObjectId = int.Parse(src["ObjectID"].ToString() ?? "0", CultureInfo.InvariantCulture);
-                    row.OwnerId = int.Parse(src["OwnerID"].ToString() ?? "0", CultureInfo.InvariantCulture);
+                    row.ObjectId = src["ObjectID"] is DBNull ? 0 : int.Parse(src["ObjectID"].ToString() ?? "0", CultureInfo.InvariantCulture);
+                    row.OwnerId = src["OwnerID"] is DBNull ? 0 : int.Parse(src["OwnerID"].ToString() ?? "0", CultureInfo.InvariantCulture);
                     row.ObjectName = ParseNullableEnum<OrganizationObjectNamesUi>(src["ObjectName"].ToString());
                 },
                 _propNames_0);
