@@ -416,10 +416,10 @@ public static partial class WebMapper
             return null;
 
         var ui = ToScheduleInfoUiCore(source);
-        // Only Manual schedules keep their stored StartTime. Every other schedule type gets the
+        // Every schedule type except Manual keeps its stored StartTime. Manual schedules get the
         // current local time. DateTimeOffset.DateTime keeps the clock time in its stored offset
         // and does not convert it to local time.
-        ui.StartDate = Safe(() => source.ScheduleType != ScheduleType.Manual ? DateTime.Now : source.StartTime.DateTime);
+        ui.StartDate = Safe(() => source.ScheduleType == ScheduleType.Manual ? DateTime.Now : source.StartTime.DateTime);
         
         return ui;
     }
