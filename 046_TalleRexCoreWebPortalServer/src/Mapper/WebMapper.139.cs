@@ -30,7 +30,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
                   ImmediateCancelAllowed = Convert.ToBoolean(src[UserSettings.ECOMMERCE_POLICY_ALLOW_CANCEL_IMMEDIATELY]),
                   CancellationNote = src[UserSettings.ECOMMERCE_POLICY_CancellationNote],
                   InvoiceMessage = src[UserSettings.ECOMMERCE_POLICY_InvoiceMessage],
-                  PreBillDays = Convert.ToInt32(src[UserSettings.ECOMMERCE_POLICY_PRE_BILL_DAYS] ?? "0")
+                  PreBillDays = int.TryParse(src[UserSettings.ECOMMERCE_POLICY_PRE_BILL_DAYS], out int preBillDays) ? preBillDays : 0
               },
               AuthorizeSettings = new SubscriptionAuthorizeSettingsUi
               {
