@@ -105,15 +105,16 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // The core mapper copies AppName, GroupId and GroupName. Both risk-level members are
             // left out of it.
             var destination = ToDeviceAppGroupMembershipUiCore(source);
-            // Only the entry's own RiskLevel is set here, using the same unchecked numeric cast as
-            // the app group mapping.
+            // The entry's own RiskLevel is set here, using the same unchecked numeric cast as the
+            // app group mapping; GroupRiskLevel is a number on both sides.
             destination.RiskLevel = Safe(() => (TalleRex.Core.WebPortal.Dto.Settings.RiskLevelUi)source.RiskLevel);
+            destination.GroupRiskLevel = Safe(() => source.GroupRiskLevel);
             return destination;
         }
 
         /// <summary>
         /// GroupRiskLevel is excluded from generation on both sides, as RiskLevel is, so Mapperly
-        /// neither maps it nor reports it. It is not set in ToDeviceAppGroupMembershipUi either.
+        /// neither maps it nor reports it. It is set in ToDeviceAppGroupMembershipUi instead.
         /// </summary>
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceAppGroupAppInfo.RiskLevel))]
         [MapperIgnoreSource(nameof(TalleRex.EnterpriseServer.Base.WindowsAgent.DeviceAppGroupAppInfo.GroupRiskLevel))]
