@@ -386,9 +386,9 @@ public static partial class WebMapper
         // so one bad value does not stop the other flags from being set.
         fw.IsDomainNetworksEnabledReported = Safe(() => ConvertToNullableBool(source.GetReportedProperty("FirewallDomainNetworksStatus")));
         fw.IsDomainNetworksEnabledDesired = Safe(() => ConvertToNullableBool(source.GetDesiredProperty("FirewallDomainNetworksStatus")));
-        fw.IsHomeOrWorkNetworksEnabledReported = Safe(() => bool.Parse(source.GetReportedProperty("FirewallPrivateNetworksStatus")));
+        fw.IsHomeOrWorkNetworksEnabledReported = Safe(() => ConvertToNullableBool(source.GetReportedProperty("FirewallPrivateNetworksStatus")) ?? false);
         fw.IsHomeOrWorkNetworksEnabledDesired = Safe(() => ConvertToNullableBool(source.GetDesiredProperty("FirewallPrivateNetworksStatus")));
-        fw.IsPublicNetworksEnabledReported = Safe(() => bool.Parse(source.GetReportedProperty("FirewallPublicNetworksStatus")));
+        fw.IsPublicNetworksEnabledReported = Safe(() => ConvertToNullableBool(source.GetReportedProperty("FirewallPublicNetworksStatus")) ?? false);
         fw.IsPublicNetworksEnabledDesired = Safe(() => ConvertToNullableBool(source.GetDesiredProperty("FirewallPublicNetworksStatus")));
         return fw;
     }
