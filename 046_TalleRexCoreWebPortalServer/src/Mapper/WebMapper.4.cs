@@ -432,11 +432,11 @@ public static partial class WebMapper
         var target = source.ToStoragePropertiesCore();
         target.RestorableTimeRanges = Safe<global::TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.StorageRestorableTimeRange[]?>(() =>
         {
-            if (source.RestorableTimeRanges != null)
+            if (source.RestorableTimeRanges == null)
             {
                 return null;
             }
-            return global::System.Array.Empty<global::TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.StorageRestorableTimeRange>();
+            return global::System.Linq.Enumerable.ToArray(global::System.Linq.Enumerable.Select(source.RestorableTimeRanges, r => new global::TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups.StorageRestorableTimeRange { StartTimeUtc = r.StartTime, EndTimeUtc = r.EndTime }));
         });
         return target;
     }
