@@ -28,21 +28,30 @@ public static partial class WebMapper
         // it.
         target.SendAsUsers = Safe(() => source.SendAsUsers is null
             ? Array.Empty<ExchangeOnlineAccountUi>()
-            : null);
+            : source.SendAsUsers.Select(x => new ExchangeOnlineAccountUi { Id = x.Trustee, DisplayName = x.Trustee, PrimaryEmailAddress = x.Trustee }).ToArray());
 
         target.FullAccessUsers = Safe(() => source.FullAccessUsers is null
             ? Array.Empty<ExchangeOnlineAccountUi>()
-            : null);
+            : source.FullAccessUsers.Select(x => new ExchangeOnlineAccountUi { Id = x.User, DisplayName = x.User, PrimaryEmailAddress = x.User }).ToArray());
 
         target.CalendarAccessUsers = Safe(() => source.CalendarAccessUsers is null
             ? Array.Empty<ExchangeOnlineAccountUi>()
-            : null);
+            : source.CalendarAccessUsers.Select(ToFolderAccessUserUi).ToArray());
 
         target.ContactsAccessUsers = Safe(() => source.ContactsAccessUsers is null
             ? Array.Empty<ExchangeOnlineAccountUi>()
-            : null);
+            : source.ContactsAccessUsers.Select(ToFolderAccessUserUi).ToArray());
 
         return target;
+
+        // A folder entry names its user by display name, as the mailbox list does, and its rights by role name.
+        ExchangeOnlineAccountUi ToFolderAccessUserUi(ExchangeOnlineMailboxFolderAccessItem x) => new ExchangeOnlineAccountUi
+        {
+            Id = x.User,
+            DisplayName = x.User,
+            PrimaryEmailAddress = target.Mailboxes?.FirstOrDefault(m => m.DisplayName == x.User)?.PrimaryEmailAddress,
+            PublicFolderPermission = Enum.TryParse(x.AccessRights, true, out PublicFolderPermissionType permission) ? permission : PublicFolderPermissionType.None
+        };
     }
 
     /// <summary>
