@@ -143,9 +143,9 @@ public static partial class WebMapper
             return null;
 
         TalleRex.Providers.Base.Virtualization.Config.LibraryItem? dest = ToLibraryItemCore(source);
-        // Split keeps empty entries, so "" becomes one empty file name rather than an empty array,
-        // and "a.xml;;b.xml" yields three entries. Only a null string gives an empty array.
-        dest.SysprepFiles = Safe(() => source.SysprepFiles != null ? source.SysprepFiles.Split(";") : System.Array.Empty<string>());
+        // Split drops empty entries, so "" becomes an empty array, and "a.xml;;b.xml" yields two
+        // entries. A null string also gives an empty array.
+        dest.SysprepFiles = Safe(() => source.SysprepFiles != null ? source.SysprepFiles.Split(";", System.StringSplitOptions.RemoveEmptyEntries) : System.Array.Empty<string>());
 
         return dest;
     }
