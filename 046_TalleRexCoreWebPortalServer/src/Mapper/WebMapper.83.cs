@@ -314,6 +314,7 @@ public static partial class WebMapper
     [MapperIgnoreSource(nameof(PrivilegedAccessManagementRequestExtended.AssetId))]
     [MapperIgnoreSource(nameof(PrivilegedAccessManagementRequestExtended.ItemName))]
     [MapperIgnoreSource(nameof(PrivilegedAccessManagementRequestExtended.RequestType))]
+    [MapperIgnoreTarget(nameof(PamRequestHistoryRow.RequestType))]
     [MapperIgnoreSource(nameof(PrivilegedAccessManagementRequestExtended.ShadowGroupId))]
     [MapperIgnoreSource(nameof(PrivilegedAccessManagementRequestExtended.ShadowGroupDisplayName))]
     [MapperIgnoreSource(nameof(PrivilegedAccessManagementRequestExtended.ShadowGroupDescription))]
@@ -333,6 +334,7 @@ public static partial class WebMapper
             return null;
         }
         var core = ToPamRequestHistoryRowCore(source);
+        core.RequestType = Safe(() => (AccessRequestTypeUi)source.RequestType);
         core.AccessStatus = Safe(() => MapPamRequestStatus(source.Status));
         core.CurrentAccessStatus = Safe(() => MapPamAccessStatusUi(source.Status));
         core.GroupInfo = PamGroupInfo(source);
