@@ -35,14 +35,16 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure
         /// </summary>
         public async Task<AzureDomainServiceModel> BindAzureDomainServiceControls(int orgItemId, AzureDomainServiceModel model, bool withFieldsBind)
         {
-			// The settings are cached per organization with a five second sliding window, so
-			// repeated binds within a request burst make one proxy call, but pending flags written
-			// elsewhere may show up to that late.
-			OrganizationO365Settings settings = await _cacheService.GetOrCreateAsync(
-				$"OrganizationO365Settings_{orgItemId}",
-				async () => await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId),
-				new MemoryCacheEntryOptions { SlidingExpiration = TimeSpan.FromSeconds(5) }
-			);
+			// The settings are cached per organization for five seconds, so repeated binds
+			// within a request burst make one proxy call, but pending flags written elsewhere
+			// may show up to that late. A full bind with fields reads them fresh.
+			OrganizationO365Settings settings = withFieldsBind
+				? await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId)
+				: await _cacheService.GetOrCreateAsync(
+					$"OrganizationO365Settings_{orgItemId}",
+					async () => await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId),
+					new MemoryCacheEntryOptions { AbsoluteExpirationRelativeToNow = TimeSpan.FromSeconds(5) }
+				);
 
             model.DomainServicePendingVisible = settings.OrganizationAzureSettings?.DomainServiceCreatePending ?? false;
             model.DomainServiceRemovePendingVisible = settings.OrganizationAzureSettings?.DomainServiceRemovePending ?? false;

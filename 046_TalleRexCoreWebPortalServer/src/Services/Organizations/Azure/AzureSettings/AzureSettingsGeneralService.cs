@@ -238,9 +238,9 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 
 			await CheckAppPermissionsCompliance(model, orgItemId);
 
-			// The 5-second sliding cache lets Step1 and Step2 of one bind share a single read.
+			// The 5-second cache lets Step1 and Step2 of one bind share a single read.
 			// Settings changed within that window may be served stale.
-			var settings = await _cacheService.GetOrCreateSlidingAsync($"OrganizationO365Settings_{orgItemId}", TimeSpan.FromSeconds(5), async () =>
+			var settings = await _cacheService.GetOrCreateAbsoluteAsync($"OrganizationO365Settings_{orgItemId}", TimeSpan.FromSeconds(5), async () =>
 			{
 				var settings = await _proxies.Organizations.GetOrganizationO365SettingsAsync(orgItemId);
 				return settings;

@@ -24,7 +24,7 @@ public class CustomerAgreementService : IScopedService
 	{
 		var orgId = orgItemId;
 
-		// Settings are cached per organization id for five seconds sliding, so repeated binds
+		// Settings are cached per organization id for five seconds, so repeated binds
 		// within that window reuse one lookup and may show settings up to that age.
 		var orgSettingsTask = _cacheService.GetOrCreateAsync($"{"OrganizationO365Settings"}_{orgId}", async () =>
 		{
@@ -32,7 +32,7 @@ public class CustomerAgreementService : IScopedService
 			return res;
 		}, new MemoryCacheEntryOptions
 		{
-			SlidingExpiration = TimeSpan.FromSeconds(5)
+			AbsoluteExpirationRelativeToNow = TimeSpan.FromSeconds(5)
 		});
 
 		var settings = await orgSettingsTask;
