@@ -518,6 +518,10 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 				// A null effectiveUserId throws InvalidOperationException here. At that point the
 				// profile update has already run, but the settings have not been saved.
 				CloudSolutionPartnerType partnerType = await _proxies.MicrosoftOnline.GetCloudSolutionPartnerTypeAsync((int)effectiveUserId);
+				if (loggedUserRole != UserRoleUi.Administrator)
+				{
+					model.FullQuotaSubscription = settings.FullQuotaSubscription;
+				}
 				if (partnerType == CloudSolutionPartnerType.Direct && !IsExternalTenant(settings))
 				{
 					await SetFullQuotaSubscriptions(model, orgItemId, settings);
@@ -731,7 +735,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 			if (mode == AzureSettingsModel.AttachMode)
 			{
 				promptParameter = "&prompt=login";
-				loginHintParameter = "&login_hint=" + adminUserName;
+				loginHintParameter = "&login_hint=" + Uri.EscapeDataString(adminUserName);
 			}
 			else
 			{
@@ -741,7 +745,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 					var user = await _proxies.Users.GetUserByIdAsync(userId);
 					if (!string.IsNullOrEmpty(user?.Email))
 					{
-						loginHintParameter = "&login_hint=" + user.Email;
+						loginHintParameter = "&login_hint=" + Uri.EscapeDataString(user.Email);
 					}
 				}
 				else
@@ -751,10 +755,10 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Azure.AzureSetti
 			}
 
 			// The state carries the org, package, mode, tenant, admin and user separated by '|',
-			// and is not URL-encoded. A '|' in any of those values would shift the fields.
+			// and is URL-encoded as a whole. A '|' in any of those values would shift the fields.
 			var redirectUri = OAuth2Utils.GetOAuthBaseUrl(tenantId) + "?client_id="
 					+ partnerAppClientId + "&response_type=code&redirect_uri="
-					+ redirectUrl + "&response_mode=form_post&scope=" + Scope + $"&state={orgItemId}|{packageId}|{mode}|{tenantId}|{adminUserName}|{userId}" + $"&nonce={nonce}" + loginHintParameter + promptParameter;
+					+ redirectUrl + "&response_mode=form_post&scope=" + Scope + "&state=" + Uri.EscapeDataString($"{orgItemId}|{packageId}|{mode}|{tenantId}|{adminUserName}|{userId}") + $"&nonce={nonce}" + loginHintParameter + promptParameter;
 			return redirectUri;
 		}
 
