@@ -174,7 +174,7 @@ public class EOMailboxService : IScopedService
         }
         else if (convertOptions.AddressForFullAccessWithoutAutomapping != null)
         {
-            success = await _proxyProvider.ExchangeOnline.AddMailboxPermissionFullAccessAsync(orgItemId, upn, convertOptions.AddressForFullAccessWithoutAutomapping, true);
+            success = await _proxyProvider.ExchangeOnline.AddMailboxPermissionFullAccessAsync(orgItemId, upn, convertOptions.AddressForFullAccessWithoutAutomapping, false);
         }
 
         if (!success)
@@ -490,7 +490,7 @@ public class EOMailboxService : IScopedService
         var features = await _proxyProvider.ExchangeOnline.GetMailboxFeaturesAsync(orgItemId, mailboxName);
         var result = features.ToExchangeOnlineMailBoxFeaturesUi();
 
-        var sw = new Stopwatch();
+        var sw = Stopwatch.StartNew();
 
         var package = await _packageContextService.GetCachedPackageContext(packageId);
         result.IsEmailSecurityGroupExist = package.Groups.ContainsKey("EmailSecurity");
