@@ -261,9 +261,10 @@ public class ExchangeMailboxService
         var protectionReport = await protectionReportTask;
         // A missing report becomes an empty report, so the lines below can read Frequency without
         // a null check.
-        mailboxUi.ProtectionReport = protectionReport.ToEmailSecurityRecipientProtectionReportUi() ?? new EmailSecurityRecipientProtectionReportUi();
+        var mappedProtectionReport = protectionReport.ToEmailSecurityRecipientProtectionReportUi();
+        mailboxUi.ProtectionReport = mappedProtectionReport ?? new EmailSecurityRecipientProtectionReportUi();
         mailboxUi.ProtectionReport.IsEnabled = mailboxUi.ProtectionReport.Frequency != EmailSecurityRecipientProtectionReportFrequencyEnumUi.Disabled;
-        mailboxUi.ProtectionReportFrequency = mailboxUi.ProtectionReport?.Frequency ?? mailboxUi.DefaultProtectionReportFrequency;
+        mailboxUi.ProtectionReportFrequency = mappedProtectionReport?.Frequency ?? mailboxUi.DefaultProtectionReportFrequency;
 
         mailboxUi.DisclaimerId = await disclaimerTask;
 
