@@ -75,9 +75,9 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.ExchangeServer
                     // Parent is a node one level shallower whose path prefixes this one, compared
                     // ignoring case. Only the root node has an empty Path-prefix issue avoided:
                     // root Path is "\Org", so top-level folders "\Org\A" match it. Only the first
-                    // match is used, so "\Org\Ab" could attach under "\Org\A" if both sit at the
-                    // same depth.
-                    var parent = Array.Find(pfNodes.ToArray(), r => r.SplittedPath is not null && r.SplittedPath.Length == node.SplittedPath.Length - 1 && node.Path.StartsWith(r.Path, StringComparison.InvariantCultureIgnoreCase));
+                    // match is used; the prefix includes the trailing separator, so "\Org\Ab\X"
+                    // does not attach under "\Org\A".
+                    var parent = Array.Find(pfNodes.ToArray(), r => r.SplittedPath is not null && r.SplittedPath.Length == node.SplittedPath.Length - 1 && node.Path.StartsWith(r.Path + "\\", StringComparison.InvariantCultureIgnoreCase));
                     if (parent is not null)
                     {
                         // Each append allocates a new array; the root object in nodes is the same
