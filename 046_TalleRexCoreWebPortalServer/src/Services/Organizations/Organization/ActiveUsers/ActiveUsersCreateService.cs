@@ -158,7 +158,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.Act
                     } personalFoldersQuota
                     && personalFolders.Length + 1 > personalFoldersQuota.QuotaAllocatedValue)
                 {
-                    throw new ApiException("Error.ENTERPRISE_STORAGE_CANNOT_CREATE_NEW_PERSONAL_FOLDER");
+                    throw new ApiException(LocalizationHelper.Localize<ActiveUsersCreateService>(this, "Error.ENTERPRISE_STORAGE_CANNOT_CREATE_NEW_PERSONAL_FOLDER"));
                 }
             }
         }
