@@ -842,11 +842,12 @@ public class UserActionsService : IScopedService
 
     /// <summary>
     /// Microsoft 365 accounts are removed from their current disclaimer, when one is set (id above
-    /// 0). Other accounts get disclaimer id -1. Errors for single accounts are swallowed, so the
-    /// action always reports success.
+    /// 0). Other accounts get disclaimer id -1. A failure on one account does not stop the others,
+    /// and any failure makes the action report an error.
     /// </summary>
     private async Task<MessageEventArgs> UnsetDisclaimersAsync(DoActionOptions options)
     {
+        Exception error = null;
         foreach (var accountId in options.AccountIds)
         {
             try
@@ -865,17 +866,18 @@ public class UserActionsService : IScopedService
                 
                 await _proxies.ExchangeServer.SetExchangeAccountDisclaimerIdAsync(options.OrgItemId, accountId, -1);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                error = ex;
             }
         }
 
-        return PrepareMessageEventArgs(string.Empty);
+        return PrepareMessageEventArgs(error != null ? "Error.ACTIONS_MESSAGE" : string.Empty, null, error);
     }
 
     private async Task<MessageEventArgs> SetDisclaimersAsync(DoActionOptions options)
     {
+        Exception error = null;
         // Without a chosen disclaimer there is nothing to set, and the action reports success.
         if (!options.DisclaimerId.HasValue)
         {
@@ -895,13 +897,13 @@ public class UserActionsService : IScopedService
                 
                 await _proxies.ExchangeServer.SetExchangeAccountDisclaimerIdAsync(options.OrgItemId, accountId, options.DisclaimerId.Value);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                error = ex;
             }
         }
 
-        return PrepareMessageEventArgs(string.Empty);
+        return PrepareMessageEventArgs(error != null ? "Error.ACTIONS_MESSAGE" : string.Empty, null, error);
     }
 
     private async Task<MessageEventArgs> ConvertMailboxAsync(DoActionOptions options)
@@ -920,37 +922,39 @@ public class UserActionsService : IScopedService
             return PrepareMessageEventArgs(string.Empty, null, null, null, -3109);
         }
         
-        // Failures on single accounts are swallowed once the quota check has passed.
+        Exception error = null;
+        // A failure on one account does not stop the others once the quota check has passed.
         foreach (var accountId in options.AccountIds)
         {
             try
             {
                 await _proxies.ExchangeServer.SetMailboxTypeAsync(options.OrgItemId, accountId, options.MailboxTypeId.Value);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                error = ex;
             }
         }
 
-        return PrepareMessageEventArgs(string.Empty);
+        return PrepareMessageEventArgs(error != null ? "Error.ACTIONS_MESSAGE" : string.Empty, null, error);
     }
 
     private async Task<MessageEventArgs> CancelPendingPasswordResetRequestAsync(DoActionOptions options)
     {
+        Exception error = null;
         foreach (var accountId in options.AccountIds)
         {
             try
             {
                 await _proxies.Organizations.RemoveAccountPasswordResetStateAsync(accountId, false);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                error = ex;
             }
         }
         
-        return PrepareMessageEventArgs(string.Empty);
+        return PrepareMessageEventArgs(error != null ? "Error.ACTIONS_MESSAGE" : string.Empty, null, error);
     }
 
     private async Task<MessageEventArgs> SetEmailSecurityAsync(DoActionOptions options, bool security)
@@ -1500,7 +1504,7 @@ public class UserActionsService : IScopedService
 
     /// <summary>
     /// Returns false without the MicrosoftOnlineServices group and true when the quota is -1.
-    /// Otherwise the selected Microsoft 365 accounts are added to the current count: 20 allocated,
+    /// Otherwise the selected accounts not yet in Microsoft 365 are added to the current count: 20 allocated,
     /// 18 used and 2 selected gives 20 ≥ 20, so true.
     /// </summary>
     private async Task<bool> CheckO365UserQuotaAsync(List<int> accountIds, DoActionOptions options)
@@ -1520,7 +1524,7 @@ public class UserActionsService : IScopedService
         }
 
         var accounts = accountIds.Select(id => _proxies.Organizations.GetAccountByIdAsync(id).Result).ToList();
-        var usersCount = accounts.Count - accounts.Count(x => !x.IsO365Account);
+        var usersCount = accounts.Count - accounts.Count(x => x.IsO365Account);
 
         return organizationStatistics.AllocatedO365Users >= organizationStatistics.O365Users + usersCount;
     }
@@ -1541,7 +1545,7 @@ public class UserActionsService : IScopedService
         }
         catch (Exception e)
         {
-            return PrepareMessageEventArgs("Error.SET_SIGNATURE", null, e);
+            return PrepareMessageEventArgs("Error.ACTIONS_MESSAGE", null, e);
         }
 
         return PrepareMessageEventArgs(string.Empty);
