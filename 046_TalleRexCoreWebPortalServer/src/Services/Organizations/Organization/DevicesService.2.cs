@@ -134,7 +134,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
 
         private string GetAntivirusStatus(AgentInfo agentInfo)
         {
-            return agentInfo?.SystemInfo?.Antivirus.Status;
+            return agentInfo?.SystemInfo?.Antivirus?.Status;
         }
 
         private static string GetOperationSystem(AgentInfo agentInfo)
