@@ -371,7 +371,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
 
         private string? GetExternalIpAddress(DevicePropertyFilterUi ipAddressVersion, AgentInfo? agentInfo)
         {
-            var ip = agentInfo?.SystemInfo.Ip;
+            var ip = agentInfo?.SystemInfo?.Ip;
             if (ip == null)
             {
                 return null;
