@@ -90,10 +90,10 @@ public partial class DevicesService : IScopedService
 		{
 			if (!string.IsNullOrEmpty(deviceLocationInfo))
 			{
-				// LocationInfo is comma-separated decimals parsed with the current culture, e.g.
+				// LocationInfo is comma-separated decimals parsed with the invariant culture, e.g.
 				// "51.5,-0.12" gives [51.5, -0.12]. Any parse failure yields null, which drops the
 				// device.
-				return deviceLocationInfo.Split(",").Select(decimal.Parse).ToArray();
+				return deviceLocationInfo.Split(",").Select(s => decimal.Parse(s, CultureInfo.InvariantCulture)).ToArray();
 			}
 		}
 		catch
