@@ -72,7 +72,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             // against Length and falls through to the later attempts.
             if (int.TryParse(value, out var index))
             {
-                if (options.Length > index) return options[index];
+                if (index >= 0 && options.Length > index) return options[index];
             }
 
             if (bool.TryParse(value, out var boolValue))
@@ -242,9 +242,9 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             deviceInfoUi.PingStatus = await DetermineStatusAsync(defenderStats?.Ping.TotalMilliseconds, settings.PingLow, settings.PingMedium, settings.PingHigh);
             deviceInfoUi.CPUStatus = await DetermineStatusAsync(agentInfo.CpuPercent, settings.CpuLow, settings.CpuMedium, settings.CpuHigh);
             deviceInfoUi.MemoryStatus = await DetermineStatusAsync(agentInfo.MemoryPercent, settings.MemoryLow, settings.MemoryMedium, settings.MemoryHigh);
-            // Next(Length - 1) picks an index between 0 and Length - 2, so the last entry of
-            // CPUIssues is never chosen.
-            deviceInfoUi.DetectedCPUIssues = hasIssue.Cpu ? CPUIssues[_random.Next(CPUIssues.Length - 1)] : null;
+            // Next(Length) picks an index between 0 and Length - 1, so any entry of
+            // CPUIssues can be chosen.
+            deviceInfoUi.DetectedCPUIssues = hasIssue.Cpu ? CPUIssues[_random.Next(CPUIssues.Length)] : null;
             deviceInfoUi.HasSecurityIssues = hasIssue.Antivirus && device.IsAzureVm();
 
             if (device.DeviceType == DeviceType.AzureVM)
