@@ -236,10 +236,10 @@ public partial class DevicesService : IScopedService
     private FirewallStatusUi GetFirewallInfo(DeviceTwin deviceTwin, AgentInfo agentInfo)
     {
         // The agent-reported firewall is used unless the twin has both its reported and desired
-        // properties. SystemInfo is dereferenced without a null check here.
+        // properties. A missing SystemInfo is treated like missing agent info.
         if (deviceTwin?.ReportedProperties == null || deviceTwin.DesiredProperties == null)
         {
-            return (agentInfo?.SystemInfo.Firewall).ToFirewallStatusUi();
+            return (agentInfo?.SystemInfo?.Firewall).ToFirewallStatusUi();
         }
 
         return deviceTwin.ToFirewallStatusUi();
