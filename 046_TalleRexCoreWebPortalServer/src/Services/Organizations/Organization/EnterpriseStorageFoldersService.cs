@@ -27,7 +27,7 @@ public class EnterpriseStorageFoldersService : IScopedService
 
         // An itemId of 0 means every organization the user can reach.
         if (itemId == 0) // 'All' option 
-            cloudFolders = await GetAllHostedCloudFoldersPaged(startRowIndex, maximumRows, sortColumn);
+            cloudFolders = await GetAllHostedCloudFoldersPaged(startRowIndex, maximumRows, filterValue, sortColumn);
         else
             cloudFolders = await GetCloudFoldersForSelectedOrganizationPaged(itemId,
                 startRowIndex, maximumRows, filterValue, sortColumn);
@@ -35,7 +35,8 @@ public class EnterpriseStorageFoldersService : IScopedService
         return cloudFolders.ToArray();
     }
 
-    private async Task<SharedFolderRow[]> GetAllHostedCloudFoldersPaged(int startRowIndex, int maximumRows, string? sortColumn)
+    private async Task<SharedFolderRow[]> GetAllHostedCloudFoldersPaged(int startRowIndex, int maximumRows, string? filterValue,
+        string? sortColumn)
     {
         var serverUser = await _authorizedUser.GetEffectiveUser();
 
@@ -55,22 +56,27 @@ public class EnterpriseStorageFoldersService : IScopedService
         if (!accessibleOrganizations.Any())
             return sharedFolders.ToArray();
 
-        await Parallel.ForEachAsync(accessibleOrganizations, async (organization, ct) =>
+        var organizationFolders = new SharedFolderRow[accessibleOrganizations.Length][];
+
+        await Parallel.ForEachAsync(Enumerable.Range(0, accessibleOrganizations.Length), async (index, ct) =>
         {
             if (ct.IsCancellationRequested)
                 return;
+
+            var organization = accessibleOrganizations[index];
 
             // Each organization is asked for all of its folders, from row 0 up to int.MaxValue,
             // because the page window can only be applied once the folders of every organization
             // are merged.
             var folders = await _proxyProvider.CynedexCloudFolders.GetEnterpriseFoldersPagedAsync(
-                organization.Id, true, true, 0, "", "", 0, int.MaxValue, false);
+                organization.Id, true, true, 0, filterValue ?? "", "", 0, int.MaxValue, false);
 
-            // The parallel bodies share one List, which is not thread-safe, so each AddRange must
-            // hold this lock.
-            lock (sharedFolders)
-                sharedFolders.AddRange(folders.PageItems.ToArray(WebMapper.ToSharedFolderRow));
+            // Each parallel body writes only its own slot, so the merged order follows the
+            // organization order.
+            organizationFolders[index] = folders.PageItems.ToArray(WebMapper.ToSharedFolderRow);
         });
+
+        sharedFolders = organizationFolders.Where(f => f != null).SelectMany(f => f).ToList();
 
         if (sortColumn != null)
         {
@@ -82,9 +88,12 @@ public class EnterpriseStorageFoldersService : IScopedService
             if (sortingArguments[0].Contains("Size"))
                 sharedFolders = SortFoldersBySize(sharedFolders, sortingArguments.Length > 1 ? sortingArguments[1] : null)
                     .ToList();
+            else // any other column sorts by name, as the server does for a single organization
+                sharedFolders = (sortColumn.Contains("DESC", StringComparison.OrdinalIgnoreCase)
+                    ? sharedFolders.OrderByDescending(sf => sf.Name) : sharedFolders.OrderBy(sf => sf.Name)).ToList();
         }
 
-        // Paging is applied after the merge and any size sort, so startRowIndex counts across all
+        // Paging is applied after the merge and any sort, so startRowIndex counts across all
         // organizations.
         return sharedFolders.Skip(startRowIndex).Take(maximumRows).ToArray();
     }
