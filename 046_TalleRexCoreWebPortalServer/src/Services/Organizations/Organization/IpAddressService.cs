@@ -239,7 +239,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
             throw new ApiException(_localize["Error.LOCATION_ALLOCATE_EXTERNAL_ADDRESSES_ERROR"]);
         }
 
-        await UpdateDeviceOrgLocationById(orgItemId, ipAddresses);
+        await UpdateDeviceOrgLocationById(orgItemId, ipAddresses, locationId);
     }
 
     public async Task<IEnumerable<IpAddressDdlModelUi>> GetIPAddressesForAllocateDdl(int packageId,
@@ -518,10 +518,18 @@ public class IpAddressService(IProxyProvider proxyProvider,
             // being allocated to the new one.
             if (currentLocationId > 0)
             {
-                await _proxyProvider.Servers.DeallocateLocationPackageIPAddressesAsync(packageId, [.. packageAddressIds], false);
+                var deallocateResult = await _proxyProvider.Servers.DeallocateLocationPackageIPAddressesAsync(packageId, [.. packageAddressIds], false);
+                if (!deallocateResult.IsSuccess)
+                {
+                    throw new ApiException(_localize["Error.ALL_LOCATIONS_DEALLOCATE_IP_ADDRESSES"]);
+                }
             }
 
             var result = await _proxyProvider.Servers.AllocateLocationPackageIPAddressesAsync(packageId, orgItemId, "Hosted Organizations", IPAddressPool.HostedEnterpriseStorage, idsToAllocate.ToArray(), model.LocationId);
+            if (!result.IsSuccess)
+            {
+                throw new ApiException(_localize["Error.LOCATION_ALLOCATE_EXTERNAL_ADDRESSES_ERROR"]);
+            }
             // Devices are moved to the new location only when allocation succeeded.
             if (result.IsSuccess)
             {
