@@ -193,7 +193,14 @@ public class RdsCollectionEditService(
             // Pending additions and deletions recorded on the server are cleared on any failure,
             // so a later edit does not start from a half-applied change set; the original
             // exception is rethrown.
-            await _proxies.RDS.RdsCollectionUsersResetParamsAsync(collectionId);
+            try
+            {
+                await _proxies.RDS.RdsCollectionUsersResetParamsAsync(collectionId);
+            }
+            catch
+            {
+                // Preserve the original user update failure.
+            }
             throw;
         }
     }
