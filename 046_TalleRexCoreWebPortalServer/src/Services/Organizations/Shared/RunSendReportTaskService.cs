@@ -168,7 +168,13 @@ public class RunSendReportTaskService : IScopedService
         ScheduleInfo schedule = CreateSchedule("false", model.Schedule!.Value.ToString(), taskId, model, reportTaskName);
         if (schedule.ScheduleId == 0)
         {
-            model.ScheduleId = (await _proxies.Scheduler.AddScheduleWithNoRestrictionsAsync(schedule)).ToString();
+            int res = await _proxies.Scheduler.AddScheduleWithNoRestrictionsAsync(schedule);
+            if (res < 0)
+            {
+                throw res.CreateApiException();
+            }
+
+            model.ScheduleId = res.ToString();
         }
         else
         {
@@ -259,7 +265,7 @@ public class RunSendReportTaskService : IScopedService
         {
             try
             {
-                if (string.IsNullOrEmpty(model.Mail?.Trim()))
+                if (string.IsNullOrEmpty(model.MailForSchedule?.Trim()))
                 {
                     throw new ApiException(LocalizationHelper.Localize(this, "Email is Empty"));
                 }
