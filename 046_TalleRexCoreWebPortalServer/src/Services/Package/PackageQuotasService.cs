@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Package;
@@ -444,7 +445,7 @@ public class PackageQuotasService : IScopedService
             var offerId = q.QuotaName.Replace("Mos.O.", "");
             var isAddedOffer = O365Offer.OfferIdIsNewCommerce(offerId);
             return isAddedOffer;
-        }).ToList();
+        }).Select(CopyQuota).ToList();
 
         foreach (var quota in quotas)
         {
@@ -461,7 +462,7 @@ public class PackageQuotasService : IScopedService
     {
         var packageContext = await _packageContext.GetCachedPackageContext(packageId);
         // Zero allocations are dropped. Unlimited (-1) and positive values are kept.
-        var quotas = packageContext.QuotasArray.Where(q => q.QuotaName.Contains("ServiceLevel.") && q.QuotaAllocatedValue != 0).ToList();
+        var quotas = packageContext.QuotasArray.Where(q => q.QuotaName.Contains("ServiceLevel.") && q.QuotaAllocatedValue != 0).Select(CopyQuota).ToList();
 
         quotas.ForEach(q =>
         {
@@ -497,6 +498,9 @@ public class PackageQuotasService : IScopedService
 
         return briefQuotasGroups;
     }
+
+    private static QuotaValueInfo CopyQuota(QuotaValueInfo quota) =>
+        JsonSerializer.Deserialize<QuotaValueInfo>(JsonSerializer.Serialize(quota));
 
     private async Task<List<QuotaValueInfo>> GetPackageQuotasValue(int packageId)
     {
