@@ -167,6 +167,9 @@ public class PackageService : IScopedService
                     mappedModel.Quotas = newGroupList.ToArray();
                 }
 
+                // Read before the update, so the comparison below sees the quotas as they were.
+                var context = await GetCachedHostingPlanContext(mappedModel.PlanId);
+
                 var updResult = await _proxyProvider.Packages.UpdateHostingPlanAsync(mappedModel);
 
                 resultUi.Result = updResult.Result;
@@ -195,10 +198,7 @@ public class PackageService : IScopedService
                     throw new ApiException("REQUEST_COMPLETE", ex);
                 }
 
-                // Runs after the update, so this context already holds the saved values, and the
-                // comparison below can only see a difference if the server stores something other
-                // than what was sent.
-                var context = await GetCachedHostingPlanContext(mappedModel.PlanId);
+                // The context read before the update holds the old values for the comparison below.
 
                 if (context.Groups.TryGetValue("MicrosoftOnlineServices", out var onlineServices))
                 {
@@ -315,6 +315,8 @@ public class PackageService : IScopedService
         {
             try
             {
+                var context = await GetCachedHostingPlanContext(mappedModel.PlanId);
+
                 var updResult = await _proxyProvider.Packages.UpdateHostingAddonAsync(mappedModel);
 
                 if (updResult.Result.IsError())
@@ -333,8 +335,6 @@ public class PackageService : IScopedService
                 {
                     throw new ApiException("REQUEST_COMPLETE", ex);
                 }
-
-                var context = await GetCachedHostingPlanContext(mappedModel.PlanId);
 
                 if (context.Groups.TryGetValue("MicrosoftOnlineServices", out var onlineServices))
                 {
@@ -459,9 +459,13 @@ public class PackageService : IScopedService
             hostingPlan.ParentPlanId = hostingPlan.PlanId; // potrebujeme si zapamatovat id z ktereho jsme plan pouzili
             hostingPlan.PlanId = 0;
 
-            // The add result is not checked, so a failing plan is skipped silently and the loop
-            // goes on.
-            await _proxyProvider.Packages.AddHostingPlanAsync(hostingPlan);
+            // A failing plan stops the import with the error returned by the server.
+            var result = await _proxyProvider.Packages.AddHostingPlanAsync(hostingPlan);
+
+            if (result.IsError())
+            {
+                throw result.CreateApiException();
+            }
         }
     }
 
@@ -487,7 +491,12 @@ public class PackageService : IScopedService
                 hostingPlan.ParentPlanId = planId; // potrebujeme si zapamatovat id z ktereho jsme plan pouzili
                 hostingPlan.PlanId = 0;
 
-                await _proxyProvider.Packages.AddHostingAddonAsync(hostingPlan);
+                var result = await _proxyProvider.Packages.AddHostingAddonAsync(hostingPlan);
+
+                if (result.IsError())
+                {
+                    throw result.CreateApiException();
+                }
             }
         }
     }
