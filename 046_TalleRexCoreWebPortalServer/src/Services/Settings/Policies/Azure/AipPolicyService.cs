@@ -47,14 +47,14 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
             var redirectUrl = GetRedirectUrl(portalUrl);
 
             var url = await Task.FromResult(OAuth2Utils.GetOAuthBaseUrl(modelFromUi.AipTenantId) +
-                   $"?client_id={modelFromUi.AipAppClientId}&response_type=code" +
-                   $"&redirect_uri={redirectUrl}" +
+                   $"?client_id={Uri.EscapeDataString(modelFromUi.AipAppClientId ?? string.Empty)}&response_type=code" +
+                   $"&redirect_uri={Uri.EscapeDataString(redirectUrl)}" +
                    $"&response_mode=form_post" +
-                   $"&scope={Scope}" +
+                   $"&scope={Uri.EscapeDataString(Scope)}" +
                    $"&state={userId}" +
                    $"&nonce={nonce}" +
                    $"&prompt=login" +
-                   $"&login_hint={modelFromUi.AipAccountName}");
+                   $"&login_hint={Uri.EscapeDataString(modelFromUi.AipAccountName ?? string.Empty)}");
 
             return url;
         }

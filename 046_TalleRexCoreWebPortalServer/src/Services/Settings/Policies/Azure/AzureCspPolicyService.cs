@@ -47,7 +47,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
                 $"&state={userId}" +
                 $"&nonce={nonce}" +
                 $"&prompt=login" +
-                $"&login_hint={modelFromUi.PartnerUserName}");
+                $"&login_hint={Uri.EscapeDataString(modelFromUi.PartnerUserName ?? string.Empty)}");
 
             return url;
         }
