@@ -33,7 +33,7 @@ public class PortalAddressTests
 		controller.ControllerContext = new ControllerContext { HttpContext = http };
 
 		string url = await controller.GetAuthProcessStartUrl(new SmtpServerSettingsModel());
-		return url.Split("&redirect_uri=")[1].Split('&')[0];
+		return Uri.UnescapeDataString(url.Split("&redirect_uri=")[1].Split('&')[0]);
 	}
 
 	[Fact]

@@ -31,8 +31,8 @@ public class SmtpSettingsServiceTests
 		var (url, fakes) = await Start(false, "s3cret");
 
 		Assert.Matches(@"^https://login\.microsoftonline\.com/tenant-1/oauth2/authorize\?client_id=app-2&response_type=code"
-			+ @"&redirect_uri=https://portal\.example\.com/api/SmtpOAuthV2/&response_mode=form_post"
-			+ @"&scope=email openid offline_access https://outlook\.office\.com/\.default&nonce=\d+&prompt=login&login_hint=mail@example\.com$", url);
+			+ @"&redirect_uri=https%3A%2F%2Fportal\.example\.com%2Fapi%2FSmtpOAuthV2%2F&response_mode=form_post"
+			+ @"&scope=email%20openid%20offline_access%20https%3A%2F%2Foutlook\.office\.com%2F\.default&nonce=\d+&prompt=login&login_hint=mail%40example\.com$", url);
 		var saved = (SystemSettings)fakes.ArgsOf("SetSystemSettings")[1];
 		Assert.Equal(("smtp.example.com", "tenant-1", "app-2", "mail@example.com"), (saved["SmtpServer"], saved[SystemSettings.SmtpAppTenantId],
 			saved[SystemSettings.SmtpAppClientId], saved[SystemSettings.SmtpRefreshTokenAccountName]));

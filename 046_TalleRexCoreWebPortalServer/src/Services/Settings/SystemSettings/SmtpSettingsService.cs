@@ -48,13 +48,13 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.SystemSettings
             var redirectUrl = GetRedirectUrl(portalAddress);
 
             var url = await Task.FromResult(OAuth2Utils.GetOAuthBaseUrl(modelFromUi.RefreshToken.TenantId) +
-                   $"?client_id={modelFromUi.RefreshToken.AppClientId}&response_type=code" +
-                   $"&redirect_uri={redirectUrl}" +
+                   $"?client_id={Uri.EscapeDataString(modelFromUi.RefreshToken.AppClientId ?? string.Empty)}&response_type=code" +
+                   $"&redirect_uri={Uri.EscapeDataString(redirectUrl ?? string.Empty)}" +
                    $"&response_mode=form_post" +
-                   $"&scope={Scope}" +
+                   $"&scope={Uri.EscapeDataString(Scope)}" +
                    $"&nonce={nonce}" +
                    $"&prompt=login" +
-                   $"&login_hint={modelFromUi.RefreshToken.AccountName}");
+                   $"&login_hint={Uri.EscapeDataString(modelFromUi.RefreshToken.AccountName ?? string.Empty)}");
             return url;
         }
 
