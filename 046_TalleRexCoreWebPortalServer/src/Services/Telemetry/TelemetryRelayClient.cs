@@ -306,7 +306,8 @@ public sealed partial class TelemetryRelayClient : IDisposable
                 string? refusal = await ReadRefusalAsync(response, ct);
                 string message = $"The Enterprise Server refused the live telemetry stream of device {stream.DeviceId} ({(int)response.StatusCode}): {refusal}";
                 await SetConnectedAsync(stream, connected: false, message: message, ct);
-                return Outcome.Refused;
+                // A server error says nothing about the token, so the round only counts as failed.
+                return (int)response.StatusCode >= 500 ? Outcome.Failed : Outcome.Refused;
             }
 
             using CancellationTokenSource proactive = CancellationTokenSource.CreateLinkedTokenSource(ct);
