@@ -30,6 +30,7 @@ public class StateSelector : ComponentBase
             return;
 
         _loadedCountryCode = CountryCode;
+        var requestedCountryCode = CountryCode;
         // Clearing the list shows the spinner while the new country loads.
         _states = null;
 
@@ -40,7 +41,7 @@ public class StateSelector : ComponentBase
 
         // La llamada puede quedar obsoleta en vuelo: otro cambio de país pudo
         // arrancar una más reciente mientras esta esperaba la respuesta.
-        if (_loadedCountryCode != CountryCode)
+        if (_loadedCountryCode != requestedCountryCode)
             return;
 
         _states = states;
