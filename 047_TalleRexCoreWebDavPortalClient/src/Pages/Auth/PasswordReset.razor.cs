@@ -418,10 +418,10 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
         }
 
         // Fires every second on a thread-pool thread, not the renderer's context. That is why the
-        // re-render goes through InvokeAsync instead of calling StateHasChanged directly. Each
+        // whole tick, re-render included, runs through InvokeAsync on the renderer's context. Each
         // tick lowers every running countdown by one. Once none is left above zero, the timer
         // disposes itself, and the next StartResendCooldown creates a new one.
-        _resendCooldownTimer = new Timer(_ =>
+        _resendCooldownTimer = new Timer(_ => InvokeAsync(() =>
         {
             bool anyActive = false;
             foreach (var key in _resendCooldowns.Keys.ToList())
@@ -442,8 +442,8 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
                 _resendCooldownTimer = null;
             }
 
-            InvokeAsync(StateHasChanged);
-        }, null, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+            StateHasChanged();
+        }), null, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
     }
 
     private async Task SendCodeCancelClick()
@@ -516,9 +516,8 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
             }
 
             _verifiedCode = result.Result.NewCode;
-            // The policy is fetched only the first time a code is verified and is kept after that.
-            // Later verifications in the same page instance reuse it.
-            var passwordPolicy = PasswordPolicy ??= await AuthController.GetPasswordPolicy(User ?? "", _verifiedCode);
+            // The policy is fetched each time a code is verified, for the account being reset.
+            var passwordPolicy = await AuthController.GetPasswordPolicy(User ?? "", _verifiedCode);
             PasswordPolicy = passwordPolicy;
             Step = 3;
         }

@@ -254,9 +254,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Auth
                 
                 _verifiedCode = result.Result.NewCode;
 
-                // The policy is fetched once per page instance. A second pass through verification
-                // keeps the first policy.
-                PasswordPolicy ??= await AuthController.GetPasswordPolicy(User ?? "", _verifiedCode);
+                // The policy is fetched each time a code is verified, for the account being reset.
+                PasswordPolicy = await AuthController.GetPasswordPolicy(User ?? "", _verifiedCode);
 
                 Step = 3;
             }
