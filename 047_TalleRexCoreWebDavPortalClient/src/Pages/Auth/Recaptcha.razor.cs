@@ -45,6 +45,7 @@ public class Recaptcha : ComponentBase, IAsyncDisposable, IDisposable
         if (!_disposed & firstRender)
         {
             string recaptchaPublicKey = await Auth.GetRecaptchaPublicKey();
+            if (_disposed) return;
             // The widget is registered before the Google script is loaded. The script's onload
             // names recaptchaOnloadCallback, which presumably relies on what recaptchaInit has
             // stored.

@@ -38,6 +38,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Auth
             if (!_disposed & firstRender)
             {
                 string key = await Auth.GetRecaptchaPublicKey();
+                if (_disposed) return;
                 // The widget is registered before the script loads, so the onload callback named
                 // in the URL can find it.
                 await JS.InnerInvokeVoidAsync("recaptchaInit", DotNetObjRef, "recaptchaContainer", key);
