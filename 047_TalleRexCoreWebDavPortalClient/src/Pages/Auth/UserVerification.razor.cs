@@ -232,9 +232,9 @@ public class UserVerification : ComponentBase, IDisposable
 		PinCode = null;
 		ErrorMessage = null;
 		await SendSms();
-		// SendSms sets Step to 2 only on success, so the "new code" message replaces the default
+		// SendSms sets ErrorMessage only on failure, so the "new code" message replaces the default
 		// one only when the resend worked.
-		if (Step == 2)
+		if (ErrorMessage == null)
 		{
 			SuccessMessage = LocalizationHelper.Localize<UserVerification>(this, "NewCodeSent");
 		}
@@ -428,7 +428,7 @@ public class UserVerification : ComponentBase, IDisposable
 
 		var subtitleKey = Step switch
 		{
-			0 => "ValidatingLink",
+			0 when ErrorMessage == null => "ValidatingLink",
 			1 => "SelectMethod",
 			2 => "EnterCodeFromPhone",
 			_ => null
