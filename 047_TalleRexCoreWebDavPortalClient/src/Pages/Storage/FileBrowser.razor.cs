@@ -120,9 +120,9 @@ public class FileBrowser : ComponentBase
     }
 
     /// <summary>
-    /// Rebuilds the list from scratch. Example: "a/b%20c" gives {Name "a", Path "a"} and {Name "b
-    /// c", Path "a/b%20c"}. The name is unescaped for display, and the path stays escaped so it can
-    /// go back into a URL unchanged.
+    /// Rebuilds the list from scratch. Example: "a/b c" gives {Name "a", Path "a"} and {Name "b
+    /// c", Path "a/b%20c"}. The name is unescaped for display, and each part of the path is escaped
+    /// so it can go back into a URL unchanged.
     /// </summary>
     private void BuildBreadcrumbs()
     {
@@ -138,7 +138,7 @@ public class FileBrowser : ComponentBase
 
         foreach (var part in parts)
         {
-            currentPath = string.IsNullOrEmpty(currentPath) ? part : $"{currentPath}/{part}";
+            currentPath = string.IsNullOrEmpty(currentPath) ? Uri.EscapeDataString(part) : $"{currentPath}/{Uri.EscapeDataString(part)}";
 
             _breadcrumbs.Add(new BreadcrumbItem
             {
@@ -276,9 +276,9 @@ public class FileBrowser : ComponentBase
         }
         else
         {
-            // Below the root the name is appended as is. The catch-all route parameter accepts the
-            // slash that joins the two parts.
-            newPath = $"{PathPart.TrimEnd('/')}/{item.Name}";
+            // Below the root each part of the current path and the name are escaped and joined. The
+            // catch-all route parameter accepts the slashes between them.
+            newPath = $"{string.Join('/', PathPart.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.EscapeDataString))}/{Uri.EscapeDataString(item.Name)}";
         }
 
         Navigation.NavigateTo($"/storage/{newPath}", forceLoad: false, replace: false);
@@ -356,10 +356,22 @@ public class FileBrowser : ComponentBase
         // 500 × 1024 × 1024 = 524,288,000 bytes per file. OpenReadStream throws once a file goes
         // past this, and that file's catch reports it.
         var maxAllowedSize = 500L * 1024 * 1024; // 500MB
+        var anyFailed = false;
 
         // GetMultipleFiles throws if more than 20 files were picked. Each file is posted in its
         // own request, one after another.
-        foreach (var file in e.GetMultipleFiles(20))
+        IReadOnlyList<IBrowserFile> files;
+        try
+        {
+            files = e.GetMultipleFiles(20);
+        }
+        catch (Exception ex)
+        {
+            await Js.ToastError(ex, null, 5000);
+            return;
+        }
+
+        foreach (var file in files)
         {
             _isUploading = true;
             _uploadFileName = file.Name;
@@ -389,13 +401,15 @@ public class FileBrowser : ComponentBase
             }
             catch (Exception ex)
             {
+                anyFailed = true;
                 await Js.ToastError(ex, null, 5000);
             }
         }
 
         _isUploading = false;
         _uploadFileName = null;
-        await Js.ToastSuccess(null, null, 5000);
+        if (!anyFailed)
+            await Js.ToastSuccess(null, null, 5000);
         // Reloading clears the selection and shows the newly uploaded files.
         await LoadFolder();
     }
