@@ -212,7 +212,7 @@ public class CreateTicketDrawer : ComponentBase
 				b.CloseElement();
 				// Only files not yet sent can be removed; once Submit starts, a row shows its
 				// progress instead.
-				if (item.State == StagedState.Pending)
+				if (item.State == StagedState.Pending && !_busy)
 				{
 					b.OpenElement(105, "button");
 					b.AddAttribute(106, "type", "button");
@@ -229,7 +229,7 @@ public class CreateTicketDrawer : ComponentBase
 			}
 			b.CloseElement();
 		}
-		if (_attachOpen)
+		if (_attachOpen && !_busy)
 		{
 			b.OpenElement(112, "div");
 			b.AddAttribute(113, "class", "attach-panel");
