@@ -135,10 +135,12 @@ public class AttachmentUploader : ComponentBase
 
     private async Task LoadDocsAsync()
     {
+        var ticketId = TicketId;
         _loading = true;
         try
         {
-            var list = await Api.GetAttachments(TicketId);
+            var list = await Api.GetAttachments(ticketId);
+            if (ticketId != _lastLoadedTicketId) return;
             // Cleared again after the await in case uploads added entries while the request was in
             // flight.
             _docs.Clear();
@@ -150,7 +152,7 @@ public class AttachmentUploader : ComponentBase
             // Soft-fail; the rest of the page already shows the ticket so
             // a doc-list failure shouldn't block anything.
         }
-        finally { _loading = false; }
+        finally { if (ticketId == _lastLoadedTicketId) _loading = false; }
     }
 
     private void Toggle() => _open = !_open;
@@ -159,6 +161,7 @@ public class AttachmentUploader : ComponentBase
     {
         // Files go up one at a time, so each file's state change is visible before the next
         // starts.
+        var ticketId = TicketId;
         foreach (var file in files)
         {
             file.State = FileUploadState.Uploading;
@@ -181,7 +184,7 @@ public class AttachmentUploader : ComponentBase
                 // MiB of text.
                 var b64 = Convert.ToBase64String(bytes);
 
-                var docId = await Api.UploadAttachment(TicketId, new TicketAttachmentRequestUi
+                var docId = await Api.UploadAttachment(ticketId, new TicketAttachmentRequestUi
                 {
                     FileName = file.FileData.Name,
                     ContentType = file.FileData.ContentType,
@@ -193,12 +196,13 @@ public class AttachmentUploader : ComponentBase
 
                 // Added locally instead of reloading the list; the size comes from the browser,
                 // not the server.
-                _docs.Add(new TicketAttachmentInfoUi
-                {
-                    DocId = docId,
-                    FileName = file.FileData.Name,
-                    FileSize = file.FileData.Size
-                });
+                if (ticketId == _lastLoadedTicketId)
+                    _docs.Add(new TicketAttachmentInfoUi
+                    {
+                        DocId = docId,
+                        FileName = file.FileData.Name,
+                        FileSize = file.FileData.Size
+                    });
 
                 // Raised once per successful file, not once per batch.
                 if (OnUploaded.HasDelegate)
