@@ -45,8 +45,9 @@ public partial class ScheduleSection : ComponentBase
 
         try
         {
-            var link = await Api.GetRescheduleLink(Ticket.Id);
-            _rescheduleUrl = link?.Url;
+            var id = Ticket.Id;
+            var link = await Api.GetRescheduleLink(id);
+            if (id == _rescheduleLookedUpFor) _rescheduleUrl = link?.Url;
         }
         catch (Exception ex)
         {
