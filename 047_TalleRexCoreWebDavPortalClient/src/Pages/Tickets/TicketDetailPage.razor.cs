@@ -36,6 +36,7 @@ public class TicketDetailPage : ComponentBase
     private TicketUi? _ticket;
     private bool _loading = true;
     private bool _notFound;
+    private int _loadVersion;
 
     /// <summary>
     /// Runs on every parameter change, so moving between tickets resets all three fields and drops
@@ -43,26 +44,28 @@ public class TicketDetailPage : ComponentBase
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
+        var version = ++_loadVersion;
         _loading = true;
         _notFound = false;
         _ticket = null;
         try
         {
-            _ticket = await Tickets.GetTicket(Id);
+            var ticket = await Tickets.GetTicket(Id);
+            if (version == _loadVersion) _ticket = ticket;
         }
         catch (ApiException apiEx) when (apiEx.Errors.Any(e =>
             e.Message?.Contains("not found", StringComparison.OrdinalIgnoreCase) ?? false))
         {
-            _notFound = true;
+            if (version == _loadVersion) _notFound = true;
         }
         catch (Exception ex)
         {
             await ErrorHelper.ToastError(Js, ex);
             // Other errors show a toast and also fall back to the not-found state, so the page
             // never stays blank after a failure.
-            _notFound = true;
+            if (version == _loadVersion) _notFound = true;
         }
-        finally { _loading = false; }
+        finally { if (version == _loadVersion) _loading = false; }
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

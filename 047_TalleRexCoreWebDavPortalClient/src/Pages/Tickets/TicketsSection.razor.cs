@@ -71,6 +71,7 @@ public partial class TicketsSection : ComponentBase, IDisposable
     private readonly Dictionary<string, (int Shown, int Server)> _countCorrections = new();
     private string _correctionsSearch = "";
     private TalleRex.Core.WebDavPortal.Dto.ConnectWise.TicketUi? _openTicket;
+    private int _openingTicketId;
     private bool _isCreating;
 
     /// <summary>
@@ -324,9 +325,12 @@ public partial class TicketsSection : ComponentBase, IDisposable
 
     private async Task OpenTicketAsync(int id)
     {
+        _openingTicketId = id;
         try
         {
-            _openTicket = await Tickets.GetTicket(id);
+            var ticket = await Tickets.GetTicket(id);
+            // A later click may have asked for another ticket while this one was loading.
+            if (id == _openingTicketId) _openTicket = ticket;
         }
         catch (Exception ex)
         {
