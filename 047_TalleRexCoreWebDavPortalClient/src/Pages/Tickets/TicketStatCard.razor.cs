@@ -27,7 +27,7 @@ public class TicketStatCard : ComponentBase
                 IsActive ? "is-active" : ""));
             // aria-pressed exposes the filter's on/off state to assistive tech, matching the
             // is-active class.
-            __builder.AddAttribute(3, "aria-pressed", IsActive);
+            __builder.AddAttribute(3, "aria-pressed", IsActive ? "true" : "false");
             __builder.AddAttribute(4, "disabled", Disabled);
             __builder.AddAttribute(5, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, OnClick));
             __builder.AddAttribute(6, "b-z605x9ea96");

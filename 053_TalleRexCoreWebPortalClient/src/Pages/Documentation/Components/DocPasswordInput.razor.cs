@@ -98,7 +98,7 @@ public class DocPasswordInput : EditorComponentBase, IDisposable
             builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, this.OnShowClick));
             builder.AddAttribute(23, "title", showTitle);
             builder.AddAttribute(24, "aria-label", showTitle);
-            builder.AddAttribute(25, "aria-pressed", this._isShown);
+            builder.AddAttribute(25, "aria-pressed", this._isShown ? "true" : "false");
             builder.OpenElement(26, "span");
             builder.AddAttribute(27, "class", "input-group-text bg-transparent border-left-0");
             builder.OpenElement(28, "i");
