@@ -151,12 +151,14 @@ public partial class TicketsSection : ComponentBase, IDisposable
         try
         {
             var token = cts?.Token;
+            var filter = _activeFilter;
+            var search = _search;
             var pageTask = tickets != null
-                ? tickets.Cancellable(c => c.GetTicketsPage(_activeFilter, _search, page, PageSize), token!.Value)
-                : Tickets.GetTicketsPage(_activeFilter, _search, page, PageSize);
+                ? tickets.Cancellable(c => c.GetTicketsPage(filter, search, page, PageSize), token!.Value)
+                : Tickets.GetTicketsPage(filter, search, page, PageSize);
             var countsTask = tickets != null
-                ? tickets.Cancellable(c => c.GetTicketCounts(_search), token!.Value)
-                : Tickets.GetTicketCounts(_search);
+                ? tickets.Cancellable(c => c.GetTicketCounts(search), token!.Value)
+                : Tickets.GetTicketCounts(search);
             var upcomingTask = tickets != null
                 ? tickets.Cancellable(c => c.GetUpcomingSchedule(), token!.Value)
                 : Tickets.GetUpcomingSchedule();
@@ -170,7 +172,10 @@ public partial class TicketsSection : ComponentBase, IDisposable
             _upcoming = await upcomingTask;
             // Must run after _page and _counts are both set, since it rewrites both from each
             // other.
-            ReconcileActiveBucketCount();
+            if (filter == _activeFilter && string.Equals(search, _search, StringComparison.Ordinal))
+            {
+                ReconcileActiveBucketCount();
+            }
             // Drawer reloads (ReloadAsync(_page.Page)) take this same path, so both surfaces keep the
             // header count in sync.
             await Bus.Publish(new TicketCountsChangedEvent { Open = _counts.Open, Critical = _counts.Critical });
