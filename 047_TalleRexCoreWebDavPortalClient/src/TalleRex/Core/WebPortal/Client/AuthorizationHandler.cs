@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Authorization.Infrastructure;
 using TalleRex.Core.WebDavPortal.Client.Services;
 
 namespace TalleRex.Core.WebPortal.Client;
@@ -26,8 +27,17 @@ public class AuthorizationHandler : IAuthorizationHandler
         // A null state, user or identity counts as not signed in.
         if (authorizationState?.User?.Identity?.IsAuthenticated == true)
         {
+            var user = authorizationState.User;
             foreach (var requirement in pendingRequirements)
             {
+                if (requirement is RolesAuthorizationRequirement roles && !roles.AllowedRoles.Any(user.IsInRole))
+                {
+                    continue;
+                }
+                if (requirement is ClaimsAuthorizationRequirement claims && !user.Claims.Any(c => string.Equals(c.Type, claims.ClaimType, StringComparison.OrdinalIgnoreCase) && (claims.AllowedValues == null || !claims.AllowedValues.Any() || claims.AllowedValues.Contains(c.Value, StringComparer.Ordinal))))
+                {
+                    continue;
+                }
                 context.Succeed(requirement);
             }
         }
