@@ -285,14 +285,17 @@ public sealed class SimpleDnsPlus : HostingServiceProviderBase, IDnsServer
     public void DeleteZoneRecords(string zoneName, DnsRecord[] records)
     {
         using var client = CreateClient();
-        // Fetched once before the loop, so every id comes from the zone as it was before any
-        // deletion in this call.
+        // Fetched once before the loop. Each deleted record is then dropped from the list, so it
+        // is not matched again by a later record in this call.
         var existing = client.GetRecordsAsync(zoneName).GetAwaiter().GetResult();
         foreach (var record in records)
         {
             var match = FindRecordId(existing, zoneName, record);
             if (match is not null)
+            {
                 client.DeleteRecordAsync(zoneName, match).GetAwaiter().GetResult();
+                existing = existing.Where(r => r.Id != match).ToArray();
+            }
         }
     }
 
@@ -457,6 +460,7 @@ public sealed class SimpleDnsPlus : HostingServiceProviderBase, IDnsServer
         {
             RecordName  = name,
             RecordType  = DnsRecordType.CAA,
+            TimeToLive  = (uint)r.Ttl,
             CaaFlags    = int.TryParse(parts.ElementAtOrDefault(0), out var f) ? f : 0,
             CaaTag      = parts.ElementAtOrDefault(1) ?? string.Empty,
             CaaValue    = parts.ElementAtOrDefault(2) ?? string.Empty,
