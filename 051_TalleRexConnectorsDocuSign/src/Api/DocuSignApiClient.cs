@@ -554,9 +554,9 @@ namespace TalleRex.Connectors.DocuSign.Api
             // with a trailing space is not "wrong", it simply queries a different client,
             // and DocuSign's answer ("unknown client") does not hint at that — so the key
             // and user ID are stripped here for credentials saved with stray whitespace.
-            string? rawKey = connection.Secret("integrationKey");
-            string? rawUser = connection.Secret("userId");
-            string? privateKey = connection.Secret("privateKey");
+            string? rawKey = connection.Secret("integrationKey") ?? string.Empty;
+            string? rawUser = connection.Secret("userId") ?? string.Empty;
+            string? privateKey = connection.Secret("privateKey") ?? string.Empty;
 
             // Only the key and the user ID are trimmed for use. The private key is trimmed only to
             // test for emptiness and is passed on with whatever whitespace it was stored with.
@@ -732,9 +732,12 @@ namespace TalleRex.Connectors.DocuSign.Api
             // consent exception thrown by this AuthAsync propagates without a further attempt.
             Auth refreshed = await AuthAsync(connection, diag, true, ct);
             using HttpRequestMessage retry = requestFactory(refreshed);
-            // The factory rebuilds the request from refreshed, so the retried URL and bearer token
-            // come from the new Auth. Callers that capture a fixed url, however, keep the original
-            // base URI in that url.
+            // The factory rebuilds the request from refreshed, so the retried bearer token comes from
+            // the new Auth. A url that a caller fixed from the first Auth is moved onto the refreshed
+            // base URI here.
+            string staleBase = auth.AccountBase(_options.RestApiPath);
+            if (retry.RequestUri!.OriginalString.StartsWith(staleBase, StringComparison.Ordinal))
+                retry.RequestUri = new Uri(refreshed.AccountBase(_options.RestApiPath) + retry.RequestUri.OriginalString[staleBase.Length..]);
             HttpResponseMessage again = await _http.SendAsync(retry, ct);
             CaptureQuota(again);
             return again;
@@ -787,12 +790,14 @@ namespace TalleRex.Connectors.DocuSign.Api
             string successMessage, CancellationToken ct)
         {
             Auth auth = await AuthAsync(connection, null, false, ct);
-            // The method, URL and body are fixed once from the first Auth. On a 401 retry only the
-            // bearer token changes, while the URL keeps the base URI resolved before the retry.
-            var (method, url, body) = describe(auth);
-
+            // The method, URL and body are described again from each Auth, so a 401 retry uses the
+            // refreshed base URI as well as the new bearer token.
             using HttpResponseMessage response = await SendWithRetryAsync(
-                current => Build(method, url, current, body), connection, auth, null, ct);
+                current =>
+                {
+                    var (m, u, b) = describe(current);
+                    return Build(m, u, current, b);
+                }, connection, auth, null, ct);
 
             string responseBody = await response.Content.ReadAsStringAsync(ct);
 
