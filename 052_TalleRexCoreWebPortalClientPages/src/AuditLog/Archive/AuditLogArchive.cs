@@ -464,25 +464,34 @@ public partial class AuditLogArchive
 
         await Task.Delay(150);
 
-        var logsData = await AuditLogArchiveController.GetAuditLogRecordsPaged(AuditLogTablePagedFilterForCsv);
-
-        foreach (var log in logsData.Data)
+        try
         {
-            if (!string.IsNullOrWhiteSpace(log.ExecutionLogXml))
+            var logsData = await AuditLogArchiveController.GetAuditLogRecordsPaged(AuditLogTablePagedFilterForCsv);
+
+            foreach (var log in logsData.Data)
             {
-                log.ExecutionLogRows = AuditLogArchiveDataPresentationHelper.ParseExecutionLog(log.ExecutionLogXml);
+                if (!string.IsNullOrWhiteSpace(log.ExecutionLogXml))
+                {
+                    log.ExecutionLogRows = AuditLogArchiveDataPresentationHelper.ParseExecutionLog(log.ExecutionLogXml);
+                }
             }
+
+            // Month names follow the current culture. With the first culture of the platform, 5 March
+            // 2024 to 7 March 2024 would give "WSP-AuditLog-Mar05-2024-Mar07-2024.csv".
+            var csvFileName = $"WSP-AuditLog-{StartDate:MMMdd-yyyy}-{EndDate:MMMdd-yyyy}.csv";
+
+            var csv = AuditLogArchiveDataPresentationHelper.FormatLogToCsv(logsData.Data, LocCsv, LocRow, LocSeverity, LocTaskActivity);
+
+            await CommonJs.SaveAs(csvFileName, csv);
         }
-
-        // Month names follow the current culture. With the first culture of the platform, 5 March
-        // 2024 to 7 March 2024 would give "WSP-AuditLog-Mar05-2024-Mar07-2024.csv".
-        var csvFileName = $"WSP-AuditLog-{StartDate:MMMdd-yyyy}-{EndDate:MMMdd-yyyy}.csv";
-
-        var csv = AuditLogArchiveDataPresentationHelper.FormatLogToCsv(logsData.Data, LocCsv, LocRow, LocSeverity, LocTaskActivity);
-
-        await CommonJs.SaveAs(csvFileName, csv);
-
-        _isLogExporting = false;
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(CommonJs, ex);
+        }
+        finally
+        {
+            _isLogExporting = false;
+        }
     }
 
     private async Task ShowSeverityModal(AuditLogArchiveRow context)
