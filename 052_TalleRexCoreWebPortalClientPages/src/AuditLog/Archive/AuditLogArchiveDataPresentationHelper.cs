@@ -82,6 +82,9 @@ public static class AuditLogArchiveDataPresentationHelper
                     sb.Append(' ');
             }
 
+            if (lastPos < name.Length)
+                sb.Append(name.Substring(lastPos));
+
             return sb.ToString();
         }
 
@@ -178,11 +181,11 @@ public static class AuditLogArchiveDataPresentationHelper
             sb.Append($"\"{line.FinishDate:G}\",");
             sb.Append($"\"{locSeverity[$"{line.Severity}"]}\",");
             sb.Append($"\"{line.UserId}\",");
-            sb.Append($"\"{line.UserName}\",");
-            sb.Append($"\"{line.UsernameCustomerOrganization}\",");
+            sb.Append($"\"{line.UserName?.Replace("\"", "\"\"")}\",");
+            sb.Append($"\"{line.UsernameCustomerOrganization?.Replace("\"", "\"\"")}\",");
             sb.Append($"\"{locRow.GetLocalizedSourceName(line.SourceName)}\",");
-            sb.Append($"\"{HtmlEncoder.Default.Encode(locRow.GetLocalizedTaskName(line.SourceName, line.TaskName))}\",");
-            sb.Append($"\"{(line.ItemName != null ? HtmlEncoder.Default.Encode(line.ItemName) : string.Empty)}\",");
+            sb.Append($"\"{locRow.GetLocalizedTaskName(line.SourceName, line.TaskName).Replace("\"", "\"\"")}\",");
+            sb.Append($"\"{(line.ItemName != null ? line.ItemName.Replace("\"", "\"\"") : string.Empty)}\",");
             var textLog = FormatPlainTextExecutionLog(line, locSeverity, locTaskActivity);
             // Doubling quotes keeps the multi-line execution log inside one quoted CSV field.
             textLog = textLog.Replace("\"", "\"\"");
@@ -316,14 +319,14 @@ public static class AuditLogArchiveDataPresentationHelper
             if (!string.IsNullOrEmpty(exec.Information))
             {
                 sb.Append('\t', exec.Ident);
-                sb.Append(HtmlEncoder.Default.Encode(locTaskActivity.GetAuditLogRowInformation(exec)));
+                sb.Append(locTaskActivity.GetAuditLogRowInformation(exec));
                 sb.AppendLine();
             }
 
             if (!string.IsNullOrEmpty(exec.StackTrace))
             {
                 sb.Append('\t', exec.Ident);
-                sb.Append(HtmlEncoder.Default.Encode(exec.StackTrace));
+                sb.Append(exec.StackTrace);
                 sb.AppendLine();
             }
 

@@ -107,6 +107,11 @@ public static class AuditLogDataPresentationHelper
                 matches = matches.NextMatch();
             }
 
+            if (lastMatchIndex < name.Length)
+            {
+                sb.Append(name.Substring(lastMatchIndex));
+            }
+
             return sb.ToString();
         }
         
