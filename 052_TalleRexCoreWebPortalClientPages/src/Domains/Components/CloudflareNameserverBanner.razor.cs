@@ -227,6 +227,7 @@ public class CloudflareNameserverBanner : ComponentBase
         }
         catch
         {
+            _errorVisible = true;
         }
         finally
         {
