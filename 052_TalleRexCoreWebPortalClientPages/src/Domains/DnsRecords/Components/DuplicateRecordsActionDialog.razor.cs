@@ -51,15 +51,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
             // Closing comes before SetResult so the dialog is already hidden when the awaiting
             // caller resumes.
             await _dialogRef.Close();
-            // SetResult throws if this source has already been completed, so each open accepts
-            // only one resolution.
-            _duplicateResolveTcs?.SetResult(overrideRecords);
+            // Only the first resolution of this source takes effect; later ones are ignored.
+            _duplicateResolveTcs?.TrySetResult(overrideRecords);
         }
 
         private async Task CancelDuplicateDialog()
         {
             await _dialogRef.Close();
-            _duplicateResolveTcs?.SetResult(null);
+            _duplicateResolveTcs?.TrySetResult(null);
         }
 
         /// <summary>
