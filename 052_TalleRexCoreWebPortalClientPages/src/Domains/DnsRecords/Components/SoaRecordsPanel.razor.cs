@@ -73,6 +73,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
         private bool _isLoading;
         private bool _loadFailed;
         private bool _saveButtonVisible;
+        private bool _saveSucceeded;
 
         /// <summary>
         /// Starts true so the first render shows the spinner rather than the "not available" alert
@@ -153,13 +154,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
         #region Actions
 
         /// <summary>
-        /// SaveSoaRecordsAsync catches its own errors, so this navigates away whether or not the
-        /// save worked.
+        /// SaveSoaRecordsAsync catches its own errors, so this navigates away only when the save
+        /// worked.
         /// </summary>
         private async Task SaveSoaRecordsAndExitAsync()
         {
             await SaveSoaRecordsAsync();
-            GoToHomePage();
+            if (_saveSucceeded)
+            {
+                GoToHomePage();
+            }
         }
 
         private void GoToHomePage()
@@ -207,6 +211,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
         /// </summary>
         private async Task SaveSoaRecordsAsync()
         {
+            _saveSucceeded = false;
             if (_soaRecord is null)
             {
                 return;
@@ -216,6 +221,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
                 _isLoading = true;
                 await DomainDnsController.SetDnsSoaRecord(Domain!.Id, _soaRecord);
                 await JsHelper.ToastSuccess(JS, Loc["SaveSoaRecordSuccess"]);
+                _saveSucceeded = true;
             }
             catch (Exception err)
             {
