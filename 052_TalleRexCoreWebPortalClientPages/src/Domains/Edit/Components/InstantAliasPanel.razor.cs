@@ -56,7 +56,7 @@ public class InstantAliasPanel : ComponentBase
     private int? _selectedInstantAliasId;
 
     /// <summary>
-    /// Set only to true while loading; deleting or recreating the alias never clears them.
+    /// Set while loading; deleting the alias does not clear them.
     /// </summary>
     private bool mailDomainAliasPanelVisible;
     private bool websiteAliasPanelVisible;
@@ -126,6 +126,8 @@ public class InstantAliasPanel : ComponentBase
         // The website address is shown if any domain bound to the alias id has a website; the
         // first match is enough.
         var bindedDomains = await DomainController.GetDomainsByDomainId(Domain.InstantAliasId.Value);
+
+        websiteAliasPanelVisible = false;
 
         foreach(var item in bindedDomains)
         {
