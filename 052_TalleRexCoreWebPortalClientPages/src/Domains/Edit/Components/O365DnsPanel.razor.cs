@@ -49,16 +49,18 @@ public class O365DnsPanel : ComponentBase
     /// </summary>
     private async Task<O365DnsRecordModel[]> FetchNetDnsRecordsAsync(DnsRecordUi[] o365DnsRecords)
     {
-        // A required record with no name is skipped, so its slot in this array stays unset.
+        // A required record with no name is not looked up, so its row has no published record.
         O365DnsRecordModel[] netDnsRecords = new O365DnsRecordModel[o365DnsRecords.Length];
 
         for (int i = 0; i < o365DnsRecords.Length; i++)
         {
             DnsRecordUi o365DnsRecord = o365DnsRecords[i];
 
-            // A lookup needs a name, so an unnamed required record gets no row model.
+            // A lookup needs a name, so an unnamed required record gets a row model without a
+            // published record.
             if (string.IsNullOrEmpty(o365DnsRecord.RecordName))
             {
+                netDnsRecords[i] = new O365DnsRecordModel { O365DnsRecord = o365DnsRecord, NetDnsRecord = null, Index = i };
                 continue;
             }
 
@@ -71,9 +73,9 @@ public class O365DnsPanel : ComponentBase
             // becomes "autodiscover". If the second lookup also fails, NetDnsRecord stays null.
             if (netDnsRecord == null)
             {
-                // The domain name is placed into the pattern as it stands, and the optional "\.?"
-                // also removes the separating dot.
-                Regex regex = new Regex("\\.?" + Domain.Name);
+                // The domain name is escaped and matched only at the end of the name, and the
+                // optional "\.?" also removes the separating dot.
+                Regex regex = new Regex("\\.?" + Regex.Escape(Domain.Name) + "$");
                 string currentName = regex.Replace(o365DnsRecord.RecordName, string.Empty);
 
                 netDnsRecord = await DomainDnsController.GetNetDnsRecord(Domain.Id, currentName, o365DnsRecord.RecordType);
