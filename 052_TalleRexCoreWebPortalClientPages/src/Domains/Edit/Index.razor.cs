@@ -422,7 +422,7 @@ public partial class Index
 
     private async Task CheckInstantAliasPanelVisibilityAsync()
     {
-        if (_domain is null)
+        if (_domain is null || !PackageId.HasValue)
         {
             _instantAliasPanelVisible = false;
             return;
