@@ -149,6 +149,7 @@ public partial class EditConnectorDialog : ComponentBase
         if (_model.SenderIPAddressesList.Any() && mailConnector.RestrictDomainsToIPAddresses == false)
         {
             SelectedSenderMatchingType = SenderMatchingTypes.SenderIPs;
+            _selectedDomains = [];
         }
         else
         {
