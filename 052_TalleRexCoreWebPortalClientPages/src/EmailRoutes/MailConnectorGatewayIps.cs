@@ -11,7 +11,7 @@ public static class MailConnectorGatewayIps
 
         return route
             .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
-            .Select(d => d.Split(':', 2)[0].Trim())
+            .Select(d => d.Contains(':') ? d[..d.LastIndexOf(':')].Trim() : d)
             .Where(host => System.Net.IPAddress.TryParse(host, out _))
             .Distinct(StringComparer.OrdinalIgnoreCase)
             .ToArray();

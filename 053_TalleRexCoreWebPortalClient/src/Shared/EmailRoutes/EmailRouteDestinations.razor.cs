@@ -54,7 +54,7 @@ public partial class EmailRouteDestinations
 				var parts = route.Split(":");
 				var destination = new EmailRoutesDestinationModel
 				{
-					Host = parts.FirstOrDefault(),
+					Host = route.Contains(':') ? route[..route.LastIndexOf(':')] : route,
 					Port = int.TryParse(parts.LastOrDefault(), System.Globalization.CultureInfo.InvariantCulture, out var parsedPort) ? parsedPort : DefaultDestinationPort
 				};
 
