@@ -583,6 +583,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
                 deletionValidationSuccessful = deletionValidationSuccessful && _isDeleteEcommerceHistoryChecked;
             }
             
+            if (_packages?.Length > 0)
+            {
+                deletionValidationSuccessful = deletionValidationSuccessful && _isDeleteHostingSpacesChecked;
+            }
+            
+            if (_organizations?.Length > 0)
+            {
+                deletionValidationSuccessful = deletionValidationSuccessful && _isDeleteAccountsOrganizationsChecked;
+            }
+            
             // Если есть данные по документированию, то они должны быть подтверждены
             if (_userDeletingSummary.DocumentationCountsSummary.Count > 0)
             {
