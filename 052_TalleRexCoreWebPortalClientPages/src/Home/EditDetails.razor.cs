@@ -321,6 +321,12 @@ public class EditDetails : Microsoft.AspNetCore.Components.ComponentBase
     /// </summary>
     private async Task SaveUserSubmit()
     {
+        if (_isLoading)
+        {
+            return;
+        }
+
+        _isLoading = true;
         try
         {
             // These conditions match the ones that render SettingsRestriction, so restrictions are
