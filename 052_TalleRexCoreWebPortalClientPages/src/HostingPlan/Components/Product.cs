@@ -253,9 +253,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.HostingPlan.Components
                 BindSelectedProductDropDownItems();
 
                 if (ProductModel.Prices?.Any() == true) {
-                    // Ids of the plans still linked after removal; rows whose ParentPlanId is in
+                    // Ids of the plans just removed; rows whose ParentPlanId is in
                     // this set lose their parent id and name.
-                    var selectedPlans = _selectedProducts?.Select(y => y.PlanId).ToList() ?? new List<int>();
+                    var selectedPlans = selectedItems.Select(y => y.PlanId).ToList();
                     var priceItems = ProductModel.Prices.Where(price => price.ParentPlanId.HasValue
                         && selectedPlans.Contains(price.ParentPlanId.Value));
                     foreach (var priceItem in priceItems) {
