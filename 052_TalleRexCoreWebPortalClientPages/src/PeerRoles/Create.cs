@@ -294,8 +294,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.PeerRoles
             .SelectMany(res => res.Modules ?? [])
             .ToArray();
 
-        // With no modules at all nothing is sent, yet HandleSubmit still shows success and
-        // navigates back, so no role is created.
+        // With no modules at all nothing is sent and an error is raised, so HandleSubmit shows
+        // an error toast and the page stays open.
+        if (modules.Length == 0)
+        {
+            throw new InvalidOperationException("At least one module is required.");
+        }
+
         if (modules.Length > 0)
         {
             // Id 0 marks a new record; the values are copied field by field from the form model
