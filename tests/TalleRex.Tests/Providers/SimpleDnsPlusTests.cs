@@ -82,6 +82,24 @@ public class SimpleDnsPlusTests
     }
 
     [Fact]
+    public void DeleteZoneRecords_deletes_each_of_two_records_with_the_same_type_and_name()
+    {
+        var body = Records(
+            new { id = "7", name = "www.example.com.", type = "A", data = "192.0.2.1", ttl = 300 },
+            new { id = "8", name = "www.example.com.", type = "A", data = "192.0.2.2", ttl = 300 });
+        using var host = new LoopbackHost(r => (200, r.Method == "GET" ? body : "", Json));
+
+        Provider(host).DeleteZoneRecords("example.com",
+        [
+            new DnsRecord { RecordName = "www", RecordType = DnsRecordType.A, RecordData = "192.0.2.1" },
+            new DnsRecord { RecordName = "www", RecordType = DnsRecordType.A, RecordData = "192.0.2.2" },
+        ]);
+
+        Assert.Equal(new[] { "/v2/zones/example.com/records/7", "/v2/zones/example.com/records/8" },
+            host.Requests.Where(r => r.Method == "DELETE").Select(r => r.PathAndQuery));
+    }
+
+    [Fact]
     public void UpdateSoaRecord_bumps_todays_serial_and_replaces_the_soa_by_id()
     {
         var today = DateTime.UtcNow.ToString("yyyyMMdd");

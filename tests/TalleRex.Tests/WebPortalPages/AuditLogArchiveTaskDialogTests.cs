@@ -1,5 +1,8 @@
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Localization;
 using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog;
 using TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog.Archive;
 using TalleRex.Core.WebPortal.Dto.AuditLog;
 
@@ -34,5 +37,24 @@ public class AuditLogArchiveTaskDialogTests
 		Assert.Contains("admin", cut.Markup);
 		Assert.Contains("Quota exceeded", cut.Markup);
 		Assert.Contains("Started the update", cut.Markup);
+	}
+
+	[Fact]
+	public async Task TheCsvExport_KeepsAnItemNameWithAnApostropheAndQuotesInItsOwnField()
+	{
+		await using var context = new BunitContext();
+		Program.AddServices(context.Services, "http://portal.test/");
+		IStringLocalizer<T> Loc<T>() => context.Services.GetRequiredService<IStringLocalizer<T>>();
+		var start = new DateTime(2026, 5, 4, 10, 0, 0);
+		var row = new AuditLogArchiveRow
+		{
+			RecordId = "r1", SourceName = "WEB_SITE", TaskName = "UPDATE", ItemName = "Tom's \"main\" site", UserName = "admin",
+			StartDate = start, FinishDate = start.AddSeconds(5), Severity = AuditLogSeverityUi.Information,
+		};
+
+		var csv = AuditLogArchiveDataPresentationHelper.FormatLogToCsv([row], Loc<AuditLogCsvLocalization>(), Loc<AuditLogArchiveRow>(),
+			Loc<AuditLogSeverityUi>(), Loc<TaskActivityLocalization>());
+
+		Assert.Contains(",\"Tom's \"\"main\"\" site\",", csv);
 	}
 }

@@ -46,4 +46,10 @@ public class EmailRoutesMailConnectorsTests
 		Assert.Equal(["10.0.0.1", "10.0.0.2", "10.0.0.3"], skipped);
 		Assert.Equal(new object?[] { 4, 6 }, fake.Calls.First(c => c.Name == nameof(IEmailRoutesController.GetEmailConnectors)).Args);
 	}
+
+	[Fact]
+	public void TheGatewayIpsOfARoute_AreTakenWithoutTheirPorts_AnIpv6OneWhole()
+	{
+		Assert.Equal(["10.0.0.1", "2001:db8::5"], MailConnectorGatewayIps.ExtractGatewayIps("10.0.0.1:25,mail.local:25,2001:db8::5:25"));
+	}
 }

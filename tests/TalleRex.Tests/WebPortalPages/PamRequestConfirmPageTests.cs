@@ -65,4 +65,22 @@ public class PamRequestConfirmPageTests
 		Assert.False(cache.TryGetValue("PrivilegedAccessRequest_r1", out _));
 		Assert.Equal("http://localhost/" + UrlInfo.BuildUrl(Control.DocumentationPrivilegedAccessManagement_Index, 5), navigation.Uri);
 	}
+
+	[Fact]
+	public async Task AFailedLoadOfTheConfirmTypes_StillReplacesTheSpinnerWithTheForm()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IDocAccessController>((name, _) => throw new InvalidOperationException(name)).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IPrivilegedAccessController>((name, _) => throw new InvalidOperationException(name)).Controller);
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.View));
+
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/?id=r1&userId=5");
+		var cut = context.Render<RequestConfirm>();
+
+		cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("button"), b => b.TextContent.Contains("Cancel")));
+	}
 }

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Web.Websites.SecuredFolders;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
+using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Web;
 using TalleRex.Core.WebPortal.Dto.Auth;
@@ -53,7 +54,27 @@ public class SecuredFolderEditTests
 		Assert.Equal(["editors"], ((WebFolderUi)sent[1]!).Groups);
 	}
 
-	private static (ControllerFake Fake, NavigationManager Navigation) Setup(BunitContext context, WebsiteUi? website, Task<WebUserUi[]> users, Task<WebGroupUi[]> groups)
+	[Fact]
+	public async Task GroupsListedBeforeTheFolderArrivesAreTickedAndKept()
+	{
+		await using var context = new BunitContext();
+		// The folder answers after both tables have loaded.
+		var folder = new TaskCompletionSource<WebFolderUi>();
+		var (fake, _) = Setup(context, new WebsiteUi(), Task.FromResult(new[] { new WebUserUi { Name = "bob" } }),
+			Task.FromResult(new[] { new WebGroupUi { Name = "admins" }, new WebGroupUi { Name = "editors" } }), folder.Task);
+
+		var cut = context.Render<AddEditFolder>();
+		cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll("tbody tr").Count));
+		await cut.InvokeAsync(() => folder.SetResult(new WebFolderUi { Title = "private", Path = "\\private", Users = ["bob"], Groups = ["editors"] }));
+		cut.WaitForAssertion(() => Assert.Single(cut.FindComponent<SimpleTable<WebGroupUi>>().Instance.Selected));
+		await cut.Find("form").SubmitAsync();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IWebsiteController.UpdateSecuredFolder)));
+		var sent = fake.Calls.Single(c => c.Name == nameof(IWebsiteController.UpdateSecuredFolder)).Args;
+		Assert.Equal(["editors"], ((WebFolderUi)sent[1]!).Groups);
+	}
+
+	private static (ControllerFake Fake, NavigationManager Navigation) Setup(BunitContext context, WebsiteUi? website, Task<WebUserUi[]> users, Task<WebGroupUi[]> groups, Task<WebFolderUi>? folder = null)
 	{
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(context.Services, "http://portal.test/");
@@ -62,7 +83,7 @@ public class SecuredFolderEditTests
 		var (websites, fake) = ControllerFake.Create<IWebsiteController>((name, _) => name switch
 		{
 			nameof(IWebsiteController.GetWebsite) => Task.FromResult(website),
-			nameof(IWebsiteController.GetSecuredFolder) => Task.FromResult(new WebFolderUi { Title = "private", Path = "\\private", Users = ["bob"], Groups = ["editors"] }),
+			nameof(IWebsiteController.GetSecuredFolder) => folder ?? Task.FromResult(new WebFolderUi { Title = "private", Path = "\\private", Users = ["bob"], Groups = ["editors"] }),
 			nameof(IWebsiteController.GetSecuredUsers) => users,
 			nameof(IWebsiteController.GetSecuredGroups) => groups,
 			nameof(IWebsiteController.UpdateSecuredFolder) => Task.FromResult(1),

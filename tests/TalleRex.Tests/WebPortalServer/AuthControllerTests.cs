@@ -39,11 +39,11 @@ public class AuthControllerTests
 		}
 	}
 
-	private static AuthController Controller(IProxyProvider proxies, HttpContext context, SignIns signIns)
+	private static AuthController Controller(IProxyProvider proxies, HttpContext context, SignIns signIns, MemoryCache? cache = null)
 	{
 		context.RequestServices = new ServiceCollection().AddSingleton<IAuthenticationService>(signIns).BuildServiceProvider();
 		var accessor = new HttpContextAccessor { HttpContext = context };
-		var cache = new MemoryCache(new MemoryCacheOptions());
+		cache ??= new MemoryCache(new MemoryCacheOptions());
 		return new AuthController(proxies, new CurrentUserTokenVault(accessor, cache), new AuthorizedUserProvider(accessor, proxies), null!, new CacheService(cache))
 		{
 			ControllerContext = new ControllerContext { HttpContext = context },
@@ -83,5 +83,25 @@ public class AuthControllerTests
 		await Controller(new OrganizationServiceFakes().On("Login", new AuthResult { Result = AuthResultCode.InvalidLoginPassword }).Provider, Request(), failed)
 			.Login(new AuthLoginUi { Login = "alice", Password = "bad" });
 		Assert.Null(failed.Principal);
+	}
+
+	[Fact]
+	public async Task Each_signed_in_user_gets_the_favicon_of_its_own_branding()
+	{
+		var favicons = new Dictionary<string, string> { ["alice"] = "data:image/png;base64,AQ==", ["bob"] = "data:image/png;base64,Ag==" };
+		var signedIn = "alice";
+		var fakes = new OrganizationServiceFakes().On("GetBrandingPolicy", new UserSettings());
+		fakes.Table["GetCurrentUserBrandingPolicy"] = _ => new UserSettings { SettingsArray = [[UserSettings.BRANDING_POLICY_FAVICON_IMAGEDATA, favicons[signedIn]]] };
+		var cache = new MemoryCache(new MemoryCacheOptions());
+
+		async Task<byte[]> Favicon(string name)
+		{
+			signedIn = name;
+			var result = await Controller(fakes.Provider, Request(new Claim(ClaimTypes.Name, name)), new SignIns(), cache).Favicon();
+			return ((FileContentResult)result).FileContents;
+		}
+
+		Assert.Equal([1], await Favicon("alice"));
+		Assert.Equal([2], await Favicon("bob"));
 	}
 }

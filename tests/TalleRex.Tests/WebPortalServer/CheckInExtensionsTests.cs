@@ -62,4 +62,14 @@ public class CheckInExtensionsTests
 		Assert.Equal("75%", week.UtilizationRate);
 		Assert.Equal("0%", week.Tuesday.UtilizationRate);
 	}
+
+	[Fact]
+	public void An_entry_without_points_is_listed_with_its_own_hours()
+	{
+		// Tuesday 09:00-12:00, saved without points: one row of 3h, not hours counted from the year 1.
+		var period = new CheckInPeriod { TimeEntries = [new TimeEntry { Id = 2, StartDate = At(10, 9), EndDate = At(10, 12), TimeEntryPoints = [] }] };
+
+		var item = Assert.Single(period.GetWeekModel(new DateTime(2026, 3, 11)).Tuesday.Items);
+		Assert.Equal(TimeSpan.FromHours(3), item.Hours);
+	}
 }

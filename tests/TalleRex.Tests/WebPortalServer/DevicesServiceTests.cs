@@ -56,6 +56,22 @@ public class DevicesServiceTests
 		new CacheService(new MemoryCache(new MemoryCacheOptions())), SystemClock.Instance);
 
 	[Fact]
+	public async Task A_device_whose_agent_reports_no_antivirus_is_listed_without_an_antivirus_status()
+	{
+		var fakes = new OrganizationServiceFakes()
+			.On("GetDevicesPagedByFilter", new DevicesPaged
+			{
+				Count = 1,
+				Items = [new DeviceInfo { ID = 1, Guid = Guid.NewGuid(), Name = "PC-01", ItemID = 7, SettingId = 3, LastHeartbeat = DateTime.Now, Info = "{\"SystemInfo\":{\"OS\":{\"Caption\":\"Windows 11 Pro\"}}}" }],
+			})
+			.On("GetOrganizationDeviceSettingsBySettingId", new OrganizationDeviceSettings { NumberOfDaysBeforeOrphaned = 30 });
+
+		var row = Assert.Single((await Service(fakes).GetDeviseRows(new DeviceTablePagedFilter { OrgItemId = 7, FilterBands = [] })).Data);
+
+		Assert.Equal(("Windows 11 Pro", null), (row.OperatingSystem, row.AntivirusStatus));
+	}
+
+	[Fact]
 	public async Task A_telemetry_sample_without_drives_draws_its_cpu()
 	{
 		// As the Enterprise Server keeps the agent's sample: the arrays it had nothing for are left out.

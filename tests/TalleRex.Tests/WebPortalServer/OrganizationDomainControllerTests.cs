@@ -47,4 +47,12 @@ public class OrganizationDomainControllerTests
 		Assert.DoesNotContain(fakes.Calls, c => c.Name == "AddO365Domain");
 		Assert.Single(fakes.Calls, c => c.Name == "ChangeO365DomainType");
 	}
+
+	[Fact]
+	public async Task An_office_365_user_of_a_domain_that_only_ends_in_the_same_letters_does_not_block_the_removal()
+	{
+		var fakes = Domain(new OrganizationUser { IsO365Account = true, UserPrincipalName = "dee@notcontoso.test" });
+		await new OrganizationDomainController(fakes.Provider, null!, null!).RemoveO365Domain(3, 8);
+		Assert.Equal([3, 8], fakes.ArgsOf("RemoveO365Domain"));
+	}
 }

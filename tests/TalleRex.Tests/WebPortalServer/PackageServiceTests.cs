@@ -65,4 +65,24 @@ public class PackageServiceTests
 		fakes.On("AddHostingPlan", -700);
 		Assert.StartsWith("ADDON_ADD_PLAN", (await Assert.ThrowsAsync<ApiException>(() => service.SaveHostingPlan(Plan(0), true, false))).Message);
 	}
+
+	[Fact]
+	public async Task A_plan_whose_microsoft_365_quotas_change_starts_the_full_quota_task_of_its_package()
+	{
+		var (service, fakes) = Service(UserRole.Reseller);
+		HostingPlanContext Context(int seats) => new()
+		{
+			GroupsArray = [new HostingPlanGroupInfo { GroupId = 3, GroupName = "MicrosoftOnlineServices" }],
+			QuotasArray = [new QuotaValueInfo { QuotaId = 30, QuotaName = "Mos.O.offer", GroupId = 3, QuotaAllocatedValue = seats }],
+		};
+		// The plan holds 5 seats until the update saves 10.
+		fakes.Table["GetHostingPlanContext"] = _ => Context(fakes.Calls.Any(c => c.Name == "UpdateHostingPlan") ? 10 : 5);
+		fakes.On("UpdateHostingPlan", new PackageResult());
+		var plan = Plan(5);
+		plan.PackageId = 8;
+
+		await service.SaveHostingPlan(plan, false, false);
+
+		Assert.Equal([8], fakes.ArgsOf("StartSetFullQuotaTask"));
+	}
 }

@@ -73,4 +73,17 @@ public class ScheduledTasksControllerTests
 		Assert.Equal(ScheduleStatusUi.Idle, (await controller.GetScheduleStatuses([4]))[4]);
 		Assert.Equal(ScheduleStatusUi.Idle, await controller.GetScheduleStatus(4));
 	}
+
+	[Fact]
+	public async Task A_one_time_schedule_opened_for_editing_keeps_its_stored_date()
+	{
+		// The edit page shows the run's date and saves it back with the chosen time, so it must not read as today.
+		var (controller, fakes) = Controller(peer: false);
+		fakes.On("GetSchedule", new TalleRex.EnterpriseServer.Base.Scheduling.ScheduleInfo
+		{
+			ScheduleId = 4, ScheduleType = TalleRex.EnterpriseServer.Base.Scheduling.ScheduleType.Once, StartTime = new DateTimeOffset(2030, 5, 17, 9, 30, 0, TimeSpan.Zero)
+		});
+
+		Assert.Equal(new DateTime(2030, 5, 17, 9, 30, 0), (await controller.GetScheduledTask(4)).StartDate);
+	}
 }

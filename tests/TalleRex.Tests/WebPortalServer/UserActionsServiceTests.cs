@@ -3,12 +3,15 @@ using Microsoft.Extensions.Logging.Abstractions;
 using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers;
+using TalleRex.Core.WebPortal.Dto.Shared;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.Core.WebPortal.Server.Services.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Base.HostedSolution.UserRoles;
+using TalleRex.EnterpriseServer.Base.Packages;
 using TalleRex.EnterpriseServer.Base.Scheduling;
 using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.Providers.Base.HostedSolution;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
@@ -96,5 +99,26 @@ public class UserActionsServiceTests
 
 		Assert.Equal(["False", "True"], fakes.Calls.Where(c => c.Name == "AddScheduleWithNoRestrictions")
 			.Select(c => ((ScheduleInfo)c.Args[0]).Parameters.Single(p => p.ParameterId == "FOLDER_QUOTA_TYPE").ParameterValue));
+	}
+
+	[Fact]
+	public async Task A_sync_to_microsoft_365_counts_only_the_accounts_not_yet_there_against_the_quota()
+	{
+		var fakes = new OrganizationServiceFakes()
+			.On("GetPackageContext", new PackageContext { GroupsArray = [new HostingPlanGroupInfo { GroupName = "MicrosoftOnlineServices" }], QuotasArray = [] })
+			.On("GetOrganizationStatistics", new OrganizationStatistics { AllocatedO365Users = 20, O365Users = 19 })
+			.On("RunSyncUsersWithO365Task", 1);
+		var service = new UserActionsService(fakes.Provider, new Keys<UserActionsService>(), null!, new HttpContextAccessor { HttpContext = new DefaultHttpContext() }, null!, null!, NullLogger<UserActionsService>.Instance);
+		var sync = new DoActionOptions { SelectedAction = UserActionTypes.SyncO365, OrgItemId = 3, PackageId = 2, AccountIds = [5, 6] };
+
+		// 19 of 20 seats used: two accounts already in Microsoft 365 take no new seat and are synced.
+		fakes.On("GetAccountById", new OrganizationUser { IsO365Account = true });
+		Assert.Equal(MessageType.Success, (await service.DoAction(sync)).Type);
+
+		// Two accounts not there yet would need 21 seats: refused, and nothing is started.
+		fakes.On("GetAccountById", new OrganizationUser { IsO365Account = false });
+		fakes.Calls.Clear();
+		Assert.Equal(MessageType.Error, (await service.DoAction(sync)).Type);
+		Assert.DoesNotContain(fakes.Calls, c => c.Name == "RunSyncUsersWithO365Task");
 	}
 }
