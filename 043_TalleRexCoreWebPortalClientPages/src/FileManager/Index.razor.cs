@@ -1042,7 +1042,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
 
             // The check throws only when the extension list exists and lacks the extension. When
             // the policy or its list is missing, the check passes.
-            if (_webPolicy?.FileManagerSettings.EditableExtensions?.Contains(fileExtension) == false)
+            if (_webPolicy?.FileManagerSettings.EditableExtensions?.Contains(fileExtension, StringComparison.OrdinalIgnoreCase) == false)
             {
                 throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, LocalizationHelper.Localize<Index>(this, "FileExtensionNotSupported"), fileExtension));
             }
