@@ -341,7 +341,7 @@ public sealed class SimpleDnsPlus : HostingServiceProviderBase, IDnsServer
             "TXT"   => new DnsRecord { RecordName = hostLabel, RecordType = DnsRecordType.TXT,   RecordData = NormaliseTxtForRead(r.Data), TimeToLive = ttl },
             "MX"    => ParseMxRecord(hostLabel, r, ttl),
             "SRV"   => ParseSrvRecord(hostLabel, r, ttl),
-            "CAA"   => ParseCaaRecord(hostLabel, r),
+            "CAA"   => ParseCaaRecord(hostLabel, r, ttl),
             "HTTPS" => new DnsRecord { RecordName = hostLabel, RecordType = DnsRecordType.HTTPS, RecordData = r.Data, TimeToLive = ttl },
             "PTR"   => new DnsRecord { RecordName = hostLabel, RecordType = DnsRecordType.PTR,   RecordData = StripTrailingDot(r.Data), TimeToLive = ttl },
             _       => null,
@@ -451,7 +451,7 @@ public sealed class SimpleDnsPlus : HostingServiceProviderBase, IDnsServer
         };
     }
 
-    private static DnsRecord ParseCaaRecord(string name, SimpleDnsRecord r)
+    private static DnsRecord ParseCaaRecord(string name, SimpleDnsRecord r, uint ttl)
     {
         // Splitting into at most three parts keeps a value containing spaces intact. Any quotes
         // around the value are kept.
@@ -460,7 +460,7 @@ public sealed class SimpleDnsPlus : HostingServiceProviderBase, IDnsServer
         {
             RecordName  = name,
             RecordType  = DnsRecordType.CAA,
-            TimeToLive  = (uint)r.Ttl,
+            TimeToLive  = ttl,
             CaaFlags    = int.TryParse(parts.ElementAtOrDefault(0), out var f) ? f : 0,
             CaaTag      = parts.ElementAtOrDefault(1) ?? string.Empty,
             CaaValue    = parts.ElementAtOrDefault(2) ?? string.Empty,

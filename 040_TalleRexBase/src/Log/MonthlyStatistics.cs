@@ -63,8 +63,7 @@ namespace TalleRex.Base.Log
         /// </summary>
         private void Load()
         {
-            using (var strReader = new StreamReader(_statsFile))
-            {
+            using var strReader = new StreamReader(_statsFile);
             string s;
             while ((s = strReader.ReadLine()) != null)
             {
@@ -80,8 +79,6 @@ namespace TalleRex.Base.Log
                 // Hashtable.Add throws on a repeated key, so a file that lists the same day twice
                 // fails to load.
                 Days.Add(day, statsLine);
-            }
-            strReader.Close();
             }
         }
 

@@ -308,13 +308,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Databases.Shared
                 // A fresh buffer is taken per chunk because the buffer is handed to the
                 // controller, and a reused one could be overwritten before it is sent.
                 byte[] buffer = new byte[FileBufferLenght];
-                readBytes = 0;
-                int read;
-                while (readBytes < FileBufferLenght
-                    && (read = await stream.ReadAsync(buffer, readBytes, FileBufferLenght - readBytes)) > 0)
-                {
-                    readBytes += read;
-                }
+                readBytes = await stream.ReadAtLeastAsync(buffer, FileBufferLenght, throwOnEndOfStream: false);
 
 
                 // The last chunk is trimmed so the server only receives the bytes that were read;

@@ -497,7 +497,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager
                 node.Children = FileManagerHelper.MapFolderNodes(response, node);
                 node.IsExpanded = true;
                 node.IsChecked = false;
-                node.IsLoadingChildren = false;
                 // HasChildren follows the fresh listing, so a folder that is now empty loses its
                 // expand arrow.
                 node.HasChildren = node.Children.Any();

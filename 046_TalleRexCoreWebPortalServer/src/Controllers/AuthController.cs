@@ -72,8 +72,7 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpGet]
     public async Task<FileResult> Favicon()
     {
-        var cacheKey = (User.Identity?.IsAuthenticated ?? false) ? $"{nameof(Favicon)}:{User.Identity.Name}" : nameof(Favicon);
-        return await _cacheService.GetOrCreateAbsolute(cacheKey, TimeSpan.FromHours(1), async () =>
+        return await _cacheService.GetOrCreateAbsolute(BrandingCacheKey(nameof(Favicon)), TimeSpan.FromHours(1), async () =>
         {
             var trandingPolicy = await GetBrandingPolicy();
             string[] parts = trandingPolicy?.FaviconUrl?.Split(",");
@@ -98,8 +97,7 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpGet]
     public async Task<FileResult> AppleTouchIcon()
     {
-        var cacheKey = (User.Identity?.IsAuthenticated ?? false) ? $"{nameof(AppleTouchIcon)}:{User.Identity.Name}" : nameof(AppleTouchIcon);
-        return await _cacheService.GetOrCreateAbsolute(cacheKey, TimeSpan.FromHours(1), async () =>
+        return await _cacheService.GetOrCreateAbsolute(BrandingCacheKey(nameof(AppleTouchIcon)), TimeSpan.FromHours(1), async () =>
         {
             var brandingPolicy = await GetBrandingPolicy();
             return BuildImageFileResult(brandingPolicy?.AppleTouchIcon);
@@ -109,8 +107,7 @@ public class AuthController : ControllerBaseExt, IAuthController
     [HttpGet]
     public async Task<FileResult> FocusImage(FocusImageType type = FocusImageType.Default)
     {
-        var cacheKey = (User.Identity?.IsAuthenticated ?? false) ? $"FocusImage:{type}:{User.Identity.Name}" : $"FocusImage:{type}";
-        return await _cacheService.GetOrCreateAbsolute(cacheKey, TimeSpan.FromHours(1), async () =>
+        return await _cacheService.GetOrCreateAbsolute(BrandingCacheKey($"FocusImage:{type}"), TimeSpan.FromHours(1), async () =>
         {
             var brandingPolicy = await GetBrandingPolicy();
             var dataUrl = brandingPolicy == null ? null : type switch
@@ -491,6 +488,11 @@ public class AuthController : ControllerBaseExt, IAuthController
         var result = await HttpContext.AuthenticateAsync(AuthConsts.MicrosoftExternalLoginCookieScheme);
         return result.Succeeded && result.Principal != null;
     }
+
+    /// <summary>
+    /// GetBrandingPolicy depends on the signed-in user, so the branding images are cached per user.
+    /// </summary>
+    private string BrandingCacheKey(string key) => (User.Identity?.IsAuthenticated ?? false) ? $"{key}:{User.Identity.Name}" : key;
 
     [HttpPost]
     public async Task<BrandingPolicy> GetBrandingPolicy()

@@ -125,7 +125,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // only of digits are parsed as invariant-culture ints into the PAM groups, and
             // anything else is dropped. Both lists stay null when PamAndPimIdentitiesIds is null.
             ret.PimEligibleRolesAndGroups = Safe(() => source.PamAndPimIdentitiesIds?.Where(i => GuiRegex().IsMatch(i)).Select(i => i).ToList());
-            ret.PAMIdentityGroups = Safe(() => source.PamAndPimIdentitiesIds?.Where(i => !GuiRegex().IsMatch(i) && i.All(Char.IsDigit) && int.TryParse(i, NumberStyles.None, CultureInfo.InvariantCulture, out _)).Select(i => int.Parse(i, NumberStyles.None, CultureInfo.InvariantCulture)).ToList());
+            ret.PAMIdentityGroups = Safe(() => source.PamAndPimIdentitiesIds?.Where(i => !GuiRegex().IsMatch(i) && int.TryParse(i, NumberStyles.None, CultureInfo.InvariantCulture, out _)).Select(i => int.Parse(i, NumberStyles.None, CultureInfo.InvariantCulture)).ToList());
             ret.HtmlMail = Safe(() => source.MailFormat == MailFormatUi.Html);
             // UserAddress is ignored by the generated mapping, so each address and phone field is
             // copied here by hand.
@@ -213,7 +213,7 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
             // Same split as the creation model: GuiRegex matches go to PIM, other all-digit
             // entries become PAM ints, the rest are dropped.
             ret.PimEligibleRolesAndGroups = Safe(() => source.PamAndPimIdentitiesIds?.Where(i => GuiRegex().IsMatch(i)).Select(i => i).ToList());
-            ret.PAMIdentityGroups = Safe(() => source.PamAndPimIdentitiesIds?.Where(i => !GuiRegex().IsMatch(i) && i.All(Char.IsDigit) && int.TryParse(i, NumberStyles.None, CultureInfo.InvariantCulture, out _)).Select(i => int.Parse(i, NumberStyles.None, CultureInfo.InvariantCulture)).ToList());
+            ret.PAMIdentityGroups = Safe(() => source.PamAndPimIdentitiesIds?.Where(i => !GuiRegex().IsMatch(i) && int.TryParse(i, NumberStyles.None, CultureInfo.InvariantCulture, out _)).Select(i => int.Parse(i, NumberStyles.None, CultureInfo.InvariantCulture)).ToList());
             ret.HtmlMail = Safe(() => source.MailFormat == MailFormatUi.Html);
             ret.PrimaryPhone = Safe(() => source.UserAddress.PhoneNumber);
             ret.Zip = Safe(() => source.UserAddress.ZipCode);

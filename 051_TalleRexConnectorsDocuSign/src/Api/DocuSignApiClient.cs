@@ -554,9 +554,9 @@ namespace TalleRex.Connectors.DocuSign.Api
             // with a trailing space is not "wrong", it simply queries a different client,
             // and DocuSign's answer ("unknown client") does not hint at that — so the key
             // and user ID are stripped here for credentials saved with stray whitespace.
-            string? rawKey = connection.Secret("integrationKey") ?? string.Empty;
-            string? rawUser = connection.Secret("userId") ?? string.Empty;
-            string? privateKey = connection.Secret("privateKey") ?? string.Empty;
+            string rawKey = connection.Secret("integrationKey") ?? string.Empty;
+            string rawUser = connection.Secret("userId") ?? string.Empty;
+            string privateKey = connection.Secret("privateKey") ?? string.Empty;
 
             // Only the key and the user ID are trimmed for use. The private key is trimmed only to
             // test for emptiness and is passed on with whatever whitespace it was stored with.
@@ -790,14 +790,12 @@ namespace TalleRex.Connectors.DocuSign.Api
             string successMessage, CancellationToken ct)
         {
             Auth auth = await AuthAsync(connection, null, false, ct);
-            // The method, URL and body are described again from each Auth, so a 401 retry uses the
-            // refreshed base URI as well as the new bearer token.
+            // The method, URL and body are fixed once from the first Auth. On a 401 retry
+            // SendWithRetryAsync moves the URL onto the refreshed base URI with the new bearer token.
+            var (method, url, body) = describe(auth);
+
             using HttpResponseMessage response = await SendWithRetryAsync(
-                current =>
-                {
-                    var (m, u, b) = describe(current);
-                    return Build(m, u, current, b);
-                }, connection, auth, null, ct);
+                current => Build(method, url, current, body), connection, auth, null, ct);
 
             string responseBody = await response.Content.ReadAsStringAsync(ct);
 

@@ -301,21 +301,18 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.PeerRoles
             throw new InvalidOperationException("At least one module is required.");
         }
 
-        if (modules.Length > 0)
+        // Id 0 marks a new record; the values are copied field by field from the form model
+        // into the transfer object.
+        var peerRole = new TalleRex.Core.WebPortal.Dto.Users.PeerRoleUi
         {
-            // Id 0 marks a new record; the values are copied field by field from the form model
-            // into the transfer object.
-            var peerRole = new TalleRex.Core.WebPortal.Dto.Users.PeerRoleUi
-            {
-                Id = 0,
-                OwnerUserId = Model.OwnerUserId,
-                Name = Model.Name,
-                Inheritable = Model.Inheritable,
-                PeerRoleModules = modules
-            };
+            Id = 0,
+            OwnerUserId = Model.OwnerUserId,
+            Name = Model.Name,
+            Inheritable = Model.Inheritable,
+            PeerRoleModules = modules
+        };
 
-            await PeerRolesController.AddPeerRole(peerRole);
-        }
+        await PeerRolesController.AddPeerRole(peerRole);
     }
 
     private void Cancel()

@@ -31,11 +31,9 @@ namespace TalleRex.Base.BaseProxy.Base
             Converters = new List<JsonConverter> { new DataTableJsonConverter() }
         };
 
-        private static readonly JsonSerializerSettings JsonReadSettings = new JsonSerializerSettings
+        private static readonly JsonSerializerSettings JsonReadSettings = new JsonSerializerSettings(JsonSettings)
         {
-            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-            TypeNameHandling = TypeNameHandling.None,
-            Converters = new List<JsonConverter> { new DataTableJsonConverter() }
+            TypeNameHandling = TypeNameHandling.None
         };
 
         public ServerProxyConfigurator Config { get; private set; }

@@ -517,8 +517,7 @@ public class PasswordReset : ComponentBase, IAsyncDisposable
 
             _verifiedCode = result.Result.NewCode;
             // The policy is fetched each time a code is verified, for the account being reset.
-            var passwordPolicy = await AuthController.GetPasswordPolicy(User ?? "", _verifiedCode);
-            PasswordPolicy = passwordPolicy;
+            PasswordPolicy = await AuthController.GetPasswordPolicy(User ?? "", _verifiedCode);
             Step = 3;
         }
         finally

@@ -138,7 +138,8 @@ public class FileBrowser : ComponentBase
 
         foreach (var part in parts)
         {
-            currentPath = string.IsNullOrEmpty(currentPath) ? Uri.EscapeDataString(part) : $"{currentPath}/{Uri.EscapeDataString(part)}";
+            var escapedPart = Uri.EscapeDataString(part);
+            currentPath = string.IsNullOrEmpty(currentPath) ? escapedPart : $"{currentPath}/{escapedPart}";
 
             _breadcrumbs.Add(new BreadcrumbItem
             {

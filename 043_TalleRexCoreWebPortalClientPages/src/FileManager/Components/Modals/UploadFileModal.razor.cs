@@ -117,13 +117,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FileManager.Components.Modals
                 byte[] buffer = new byte[buffLength];
                 do
                 {
-                    int readLength = 0;
-                    int read;
-                    while (readLength < buffLength
-                        && (read = await fileStream.ReadAsync(buffer, readLength, buffLength - readLength)) > 0)
-                    {
-                        readLength += read;
-                    }
+                    int readLength = await fileStream.ReadAtLeastAsync(buffer, buffLength, throwOnEndOfStream: false);
                     // A short read marks the last chunk. Shrinking the buffer ends the loop; a
                     // file of exactly 4 MB ends with a final empty chunk.
                     if (readLength < buffLength)

@@ -165,10 +165,7 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 		if (plan != null)
 		{
 			// save tags
-			if (!await SaveTagsAsync(orgId, planId, plan.SelectedTags).ConfigureAwait(false))
-			{
-				throw new InvalidOperationException("Retention policy tags could not be saved.");
-			}
+			await SaveTagsAsync(orgId, planId, plan.SelectedTags).ConfigureAwait(false);
 		}
 
 		return planId;
@@ -193,10 +190,7 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 		}
 
 		// save tags
-		if (!await SaveTagsAsync(orgId, plan.MailboxPlanId, plan.SelectedTags).ConfigureAwait(false))
-		{
-			throw new InvalidOperationException("Retention policy tags could not be saved.");
-		}
+		await SaveTagsAsync(orgId, plan.MailboxPlanId, plan.SelectedTags).ConfigureAwait(false);
 	}
 
 	/// <summary>
@@ -307,13 +301,13 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 	/// <summary>
 	/// Replaces a plan's tag set by deleting all current assignments and then adding each selected
 	/// one. Null means leave tags untouched; an empty list clears them. A failure stops at once,
-	/// leaving a partial set, and is reported only through the returned false.
+	/// leaving a partial set, and raises an error.
 	/// </summary>
-	private async Task<bool> SaveTagsAsync(int orgId, int planId, IEnumerable<RetentionPolicyTagUi> selectedTags)
+	private async Task SaveTagsAsync(int orgId, int planId, IEnumerable<RetentionPolicyTagUi> selectedTags)
 	{
 		if (selectedTags == null)
 		{
-			return true;
+			return;
 		}
 
 		// remove previously selected tags
@@ -330,7 +324,7 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 
             if (!result.IsSuccess)
             {
-                return false;
+                throw new InvalidOperationException("Retention policy tags could not be saved.");
             }
         }
 
@@ -351,11 +345,9 @@ public class RetentionPolicyController : ControllerBaseExt, IRetentionPolicyCont
 
             if (!result.IsSuccess)
             {
-                return false;
+                throw new InvalidOperationException("Retention policy tags could not be saved.");
             }
         }
-
-		return true;
 	}
 
 	#endregion

@@ -531,10 +531,7 @@ public class IpAddressService(IProxyProvider proxyProvider,
                 throw new ApiException(_localize["Error.LOCATION_ALLOCATE_EXTERNAL_ADDRESSES_ERROR"]);
             }
             // Devices are moved to the new location only when allocation succeeded.
-            if (result.IsSuccess)
-            {
-                await UpdateDeviceOrgLocationById(orgItemId, [.. addresses], model.LocationId);
-            }
+            await UpdateDeviceOrgLocationById(orgItemId, [.. addresses], model.LocationId);
         }
     }
 

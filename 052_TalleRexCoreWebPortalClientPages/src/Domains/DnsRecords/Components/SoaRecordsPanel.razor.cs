@@ -73,7 +73,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
         private bool _isLoading;
         private bool _loadFailed;
         private bool _saveButtonVisible;
-        private bool _saveSucceeded;
 
         /// <summary>
         /// Starts true so the first render shows the spinner rather than the "not available" alert
@@ -159,8 +158,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
         /// </summary>
         private async Task SaveSoaRecordsAndExitAsync()
         {
-            await SaveSoaRecordsAsync();
-            if (_saveSucceeded)
+            if (await SaveSoaRecordsAsync())
             {
                 GoToHomePage();
             }
@@ -207,25 +205,25 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Domains.DnsRecords.Compon
 
         /// <summary>
         /// Sends the whole edited record. A null record is ignored, and the save buttons are
-        /// disabled in that state anyway.
+        /// disabled in that state anyway. Returns whether the record was saved.
         /// </summary>
-        private async Task SaveSoaRecordsAsync()
+        private async Task<bool> SaveSoaRecordsAsync()
         {
-            _saveSucceeded = false;
             if (_soaRecord is null)
             {
-                return;
+                return false;
             }
             try
             {
                 _isLoading = true;
                 await DomainDnsController.SetDnsSoaRecord(Domain!.Id, _soaRecord);
                 await JsHelper.ToastSuccess(JS, Loc["SaveSoaRecordSuccess"]);
-                _saveSucceeded = true;
+                return true;
             }
             catch (Exception err)
             {
                 await ErrorHelper.ToastError(JS, err);
+                return false;
             }
             finally
             {

@@ -127,16 +127,7 @@ public class InstantAliasPanel : ComponentBase
         // first match is enough.
         var bindedDomains = await DomainController.GetDomainsByDomainId(Domain.InstantAliasId.Value);
 
-        websiteAliasPanelVisible = false;
-
-        foreach(var item in bindedDomains)
-        {
-            if (item.WebSiteId > 0)
-            {
-                websiteAliasPanelVisible = true;
-                break;
-            }
-        }
+        websiteAliasPanelVisible = bindedDomains.Any(item => item.WebSiteId > 0);
 
         mailDomainAliasPanelVisible = instantAlias.MailDomainId > 0;
     }

@@ -27,14 +27,11 @@ public class AuthorizationHandler : IAuthorizationHandler
         // A null state, user or identity counts as not signed in.
         if (authorizationState?.User?.Identity?.IsAuthenticated == true)
         {
-            var user = authorizationState.User;
             foreach (var requirement in pendingRequirements)
             {
-                if (requirement is RolesAuthorizationRequirement roles && !roles.AllowedRoles.Any(user.IsInRole))
-                {
-                    continue;
-                }
-                if (requirement is ClaimsAuthorizationRequirement claims && !user.Claims.Any(c => string.Equals(c.Type, claims.ClaimType, StringComparison.OrdinalIgnoreCase) && (claims.AllowedValues == null || !claims.AllowedValues.Any() || claims.AllowedValues.Contains(c.Value, StringComparer.Ordinal))))
+                // Role and claim requirements are their own handlers, which the framework's
+                // pass-through handler runs against the user.
+                if (requirement is RolesAuthorizationRequirement or ClaimsAuthorizationRequirement)
                 {
                     continue;
                 }

@@ -1524,7 +1524,7 @@ public class UserActionsService : IScopedService
         }
 
         var accounts = accountIds.Select(id => _proxies.Organizations.GetAccountByIdAsync(id).Result).ToList();
-        var usersCount = accounts.Count - accounts.Count(x => x.IsO365Account);
+        var usersCount = accounts.Count(x => !x.IsO365Account);
 
         return organizationStatistics.AllocatedO365Users >= organizationStatistics.O365Users + usersCount;
     }
