@@ -63,7 +63,7 @@ public abstract class IndexBase : ComponentBase
     /// no user has been loaded.
     /// </summary>
     private string? CustomerContext =>
-        _user?.CompanyName ??
+        (string.IsNullOrWhiteSpace(_user?.CompanyName) ? null : _user.CompanyName) ??
         GetFullName(_user) ??
         _user?.UserName;
 
