@@ -60,8 +60,8 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
     /// </summary>
     private int _organizationItemId;
     /// <summary>
-    /// Stays null when loading the organizations fails. Rendering dereferences it with the
-    /// null-forgiving operator.
+    /// Stays null when loading the organizations fails. Rendering falls back to an empty list
+    /// while it is null.
     /// </summary>
     private Select2Item[] _organizations;
 
@@ -73,9 +73,9 @@ public class AzureAppsExpirationMaintenance : ScheduleTaskBase
             // Component <DropdownSelector>
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<int>>(3);
             __builder2.AddComponentParameter(4, "Class", "styled-as-input");
-            // This throws if the render runs while the array is still null, for example before the
-            // load has finished or after it has failed.
-            __builder2.AddComponentParameter(5, "Items", _organizations!.ToDropdownSelectorItems<int>());
+            // An empty list is used while the array is still null, for example before the load has
+            // finished or after it has failed.
+            __builder2.AddComponentParameter(5, "Items", _organizations.ToDropdownSelectorItems<int>());
             __builder2.AddComponentParameter(6, "DefaultLabel", L["PlaceHolder.AllOrganizations"].Value);
             __builder2.AddComponentParameter(7, "AllowClear", true);
             __builder2.AddComponentParameter(8, "ShowSearch", true);
