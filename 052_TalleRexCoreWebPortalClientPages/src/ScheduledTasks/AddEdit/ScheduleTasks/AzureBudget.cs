@@ -59,8 +59,8 @@ public class AzureBudget : ScheduleTaskBase
             __builder2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<int>>(4);
             __builder2.AddComponentParameter(5, "Class", "styled-as-input");
             // The array is null if the organization load failed or has not yet completed, and the
-            // render then throws.
-            __builder2.AddComponentParameter(6, "Items", _organizations!.ToDropdownSelectorItems());
+            // render then shows an empty list.
+            __builder2.AddComponentParameter(6, "Items", _organizations.ToDropdownSelectorItems());
             __builder2.AddComponentParameter(7, "SelectedValue", _customerItemId);
             __builder2.AddComponentParameter(8, "SelectedValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _customerItemId = __value, _customerItemId)));
             __builder2.CloseComponent();
