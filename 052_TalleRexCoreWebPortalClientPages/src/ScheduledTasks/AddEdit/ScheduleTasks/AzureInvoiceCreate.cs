@@ -45,10 +45,10 @@ public class AzureInvoiceCreate : ScheduleTaskBase
         private MenuSingleton Menu { get; set; } = default!;
 
         /// <summary>
-        /// Stays null until GetOrganizations succeeds; if that call throws, the dropdown receives a
-        /// null sequence when the form renders.
+        /// Stays empty until GetOrganizations succeeds; if that call throws, the dropdown renders
+        /// without organizations.
         /// </summary>
-        private Select2Item[] _organizations = default!;
+        private Select2Item[] _organizations = [];
 
         /// <inheritdoc />
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
