@@ -179,6 +179,7 @@ public partial class CleanAuditLogAdvanced : ScheduleTaskBase
             var sourceNameForSearch = _sourceName == "All" ? string.Empty : _sourceName ?? string.Empty;
             var taskNameForSearch = _taskName == "All" ? string.Empty : _taskName ?? string.Empty;
             var items = (await AuditLogController.GetAuditLogItems(sourceNameForSearch, taskNameForSearch))
+                .Where(item => !string.IsNullOrEmpty(item.ItemName))
                 .Select(item => new Select2Item(item.ItemName ?? string.Empty, item.ItemName ?? string.Empty))
                 .OrderBy(s => s.Text)
                 .ToList();

@@ -265,6 +265,7 @@ public class CleanAuditLogArchiveAdvanced : ScheduleTaskBase
             var items = (await AuditLogArchiveController.GetAuditLogItems(
                     _sourceName == "All" ? string.Empty : (_sourceName ?? string.Empty),
                     _taskName == "All" ? string.Empty : (_taskName ?? string.Empty)))
+                .Where(item => !string.IsNullOrEmpty(item.ItemName))
                 .Select(item => new Select2Item(item.ItemName ?? string.Empty, item.ItemName ?? string.Empty))
                 .OrderBy(task => task.Text)
                 .ToList();
