@@ -180,6 +180,8 @@ public class ExportExchangeOnlineMailbox : ScheduleTaskBase
         try
         {
             _itemId = orgId;
+            _mailboxSmtpAddress = null;
+            _mailboxesDropDown = null;
 
             var users = await ActiveUserDeleteController.GetOrganizationUsers(orgId, TalleRex.Core.WebPortal.Dto.Organizations.Organization.OrganizationLocationsUi.All);
 
@@ -187,6 +189,7 @@ public class ExportExchangeOnlineMailbox : ScheduleTaskBase
                 .Where(u => u.IsO365Account)
                 .Select(u => new DropdownItem<string>(u.UserPrincipalName, u.UserPrincipalName ?? string.Empty))
                 .ToArray();
+            _mailboxSmtpAddress = _mailboxesDropDown.FirstOrDefault()?.Key;
         }
         catch (Exception e)
         {
