@@ -35,8 +35,7 @@ public class ImportFromAd : ScheduleTaskBase
     [Inject] private IAzureDashboardController AzureDashboardController { get; set; } = null!;
 
     /// <summary>
-    /// Both lists stay null until loaded; rendering dereferences them, so they must be loaded
-    /// before the first render.
+    /// Both lists stay null until loaded; rendering shows a null list as empty.
     /// </summary>
     private DropdownItem<string>[]? _organizationsDropDown;
     private DropdownItem<int>[]? _locationsDropDown;
@@ -53,7 +52,7 @@ public class ImportFromAd : ScheduleTaskBase
         {
             b1.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<string>>(4);
             b1.AddComponentParameter(5, "Class", "styled-as-input");
-            b1.AddComponentParameter(6, "Items", _organizationsDropDown!.ToDropdownSelectorItems());
+            b1.AddComponentParameter(6, "Items", _organizationsDropDown.ToDropdownSelectorItems());
             b1.AddComponentParameter(7, "SelectedValue", _organizationId);
             b1.AddComponentParameter(8, "SelectedValueChanged", EventCallback.Factory.Create<string>(this, GetLocations));
             b1.CloseComponent();
@@ -68,7 +67,7 @@ public class ImportFromAd : ScheduleTaskBase
         {
             b2.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<int>>(14);
             b2.AddComponentParameter(15, "Class", "styled-as-input");
-            b2.AddComponentParameter(16, "Items", _locationsDropDown!.ToDropdownSelectorItems());
+            b2.AddComponentParameter(16, "Items", _locationsDropDown.ToDropdownSelectorItems());
             b2.AddComponentParameter(17, "SelectedValue", _locationId);
             b2.AddComponentParameter(18, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, __value => _locationId = __value));
             b2.CloseComponent();
