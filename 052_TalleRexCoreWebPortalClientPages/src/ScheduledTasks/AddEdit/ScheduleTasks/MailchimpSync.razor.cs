@@ -129,17 +129,17 @@ public class MailchimpSync : ScheduleTaskBase
 	{
 		var list1Use = GetParameter(_list1Use, List1Use);
 		// A list's name and ID are taken from the current policy rather than from the stored
-		// parameters. If the policy failed to load, null values are passed to GetParameter.
-		var list1Name = GetParameter(_mailchimpPolicy?.List1.ListName, List1Name);
-		var list1Guid = GetParameter(_mailchimpPolicy?.List1.ListId, List1Id);
+		// parameters. If the policy failed to load, the stored values are kept.
+		var list1Name = GetParameter(_mailchimpPolicy != null ? _mailchimpPolicy.List1.ListName : SetStringParameter(List1Name), List1Name);
+		var list1Guid = GetParameter(_mailchimpPolicy != null ? _mailchimpPolicy.List1.ListId : SetStringParameter(List1Id), List1Id);
 
 		var list2Use = GetParameter(_list2Use, List2Use);
-		var list2Name = GetParameter(_mailchimpPolicy?.List2.ListName, List2Name);
-		var list2Guid = GetParameter(_mailchimpPolicy?.List2.ListId, List2Id);
+		var list2Name = GetParameter(_mailchimpPolicy != null ? _mailchimpPolicy.List2.ListName : SetStringParameter(List2Name), List2Name);
+		var list2Guid = GetParameter(_mailchimpPolicy != null ? _mailchimpPolicy.List2.ListId : SetStringParameter(List2Id), List2Id);
 
 		var list3Use = GetParameter(_list3Use, List3Use);
-		var list3Name = GetParameter(_mailchimpPolicy?.List3.ListName, List3Name);
-		var list3Guid = GetParameter(_mailchimpPolicy?.List3.ListId, List3Id);
+		var list3Name = GetParameter(_mailchimpPolicy != null ? _mailchimpPolicy.List3.ListName : SetStringParameter(List3Name), List3Name);
+		var list3Guid = GetParameter(_mailchimpPolicy != null ? _mailchimpPolicy.List3.ListId : SetStringParameter(List3Id), List3Id);
 
 		var emailAddressToNotify = GetParameter(_emailAddressToNotify, EmailAddressToNotify);
 
