@@ -120,7 +120,7 @@ public class MosMissingO365UserNotification : ScheduleTaskBase
         __builder2.OpenComponent<global::TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelector<int>>(30);
         __builder2.AddComponentParameter(31, "Class", (object)"styled-as-input");
         __builder2.AddComponentParameter(32, "Items", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.IReadOnlyList<TalleRex.Core.WebPortal.Components.FormControls.Dropdown.DropdownSelectorItem<System.Int32>>>(
-                     _serviceLevels!.ToDropDownItems().ToDropdownSelectorItems()
+                     _serviceLevels.ToDropDownItems().ToDropdownSelectorItems()
         ));
         __builder2.AddComponentParameter(33, "SelectedValue", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(
                                _selectedServiceLevelId
