@@ -80,7 +80,7 @@ public class MosO365UserSync : ScheduleTaskBase
             content.AddComponentParameter(5, "Class", "styled-as-input");
             // Items are rebuilt from _organizations on every render. The selected value is the
             // organization item id as an int, and 0 means all customers.
-            content.AddComponentParameter(6, "Items", _organizations!.ToDropdownSelectorItems<int>());
+            content.AddComponentParameter(6, "Items", _organizations.ToDropdownSelectorItems<int>());
             content.AddComponentParameter(7, "AllowClear", false);
             content.AddComponentParameter(8, "Multiple", false);
             content.AddComponentParameter(9, "ShowSearch", true);
@@ -157,7 +157,8 @@ public class MosO365UserSync : ScheduleTaskBase
     {
         // Older saved sets have fewer parameters. The count alone tells which ones are missing, so
         // this chain of checks has to stay in ascending order.
-        if (parameters is { Length: 2 })
+        var isUpgradedFromTwo = parameters is { Length: 2 };
+        if (isUpgradedFromTwo)
         {
             // Seven flags are appended here, each enabled by default. A 2-item set therefore
             // becomes 9.
@@ -172,7 +173,7 @@ public class MosO365UserSync : ScheduleTaskBase
 
             parameters = paramsList.ToArray();
         }
-        if (parameters is { Length: 10 })
+        if (isUpgradedFromTwo || parameters is { Length: 10 })
         {
             var paramsList = parameters.ToList();
             AddNewParameterValue(paramsList, SyncAzureBudgets);
@@ -181,23 +182,26 @@ public class MosO365UserSync : ScheduleTaskBase
         }
         // This block adds two entries, taking 11 to 13, which is the count the next block checks
         // for.
-        if (parameters is { Length: 11 })
+        if (isUpgradedFromTwo || parameters is { Length: 11 })
         {
             var paramsList = parameters.ToList();
             AddNewParameterValue(paramsList, AadUserSyncPriority);
-            AddNewParameterValue(paramsList, OrganizationItemId);
+            // AddNewParameterValue writes Boolean "true", which the integer read cannot parse, so a
+            // 2-item set is left without the organization and reads it as 0, all customers.
+            if (!isUpgradedFromTwo)
+                AddNewParameterValue(paramsList, OrganizationItemId);
             
             parameters = paramsList.ToArray();
         }
 
-        if (parameters is { Length: 13 })
+        if (isUpgradedFromTwo || parameters is { Length: 13 })
         {
             var paramsList = parameters.ToList();
             AddNewParameterValue(paramsList, SyncAdministrativeUnits);
             parameters = paramsList.ToArray();
         }
         
-        if (parameters is { Length: 14 })
+        if (isUpgradedFromTwo || parameters is { Length: 14 })
         {
             var paramsList = parameters.ToList();
             AddNewParameterValue(paramsList, SyncUnmatchedPrimaryEmailsParameter);
