@@ -34,10 +34,10 @@ public class RepairSharepointOnlineOneDriveShortcuts : ScheduleTaskBase
     private int _organizationId;
     public override string TaskId { get; } = "REPAIR_SHAREPOINT_ONLINE_ONE_DRIVE_SHORTCUTS";
     /// <summary>
-    /// Filled in OnInitializedAsync; BuildRenderTree dereferences it, so it must be set before the
-    /// first render.
+    /// Filled in OnInitializedAsync; it starts empty so a render before the fetch completes shows
+    /// an empty list.
     /// </summary>
-    private Select2Item[] _orgs = null!;
+    private Select2Item[] _orgs = [];
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
