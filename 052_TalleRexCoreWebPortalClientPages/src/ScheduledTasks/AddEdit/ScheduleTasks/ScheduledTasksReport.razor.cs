@@ -23,7 +23,7 @@ public class ScheduledTasksReport : ScheduleTaskBase
     [Inject] private IJSRuntime Js { get; set; } = null!;
     [Inject] private IAzureDashboardController AzureDashboardController { get; set; } = null!;
     
-    private DropdownItem<string>[] _organizations = null!;
+    private DropdownItem<string>[] _organizations = [];
     
     private const string EmailAddressToNotifyParameter = "EMAIL_ADDRESS_TO_NOTIFY";
     private const string IncludeErrorsParameter = "INCLUDE_ERRORS";
@@ -142,7 +142,8 @@ public class ScheduledTasksReport : ScheduleTaskBase
         __builder.AddAttribute(10, "ChildContent", (RenderFragment)((__builder2) => {
             __builder2.OpenComponent<DropdownSelector<string>>(11);
             __builder2.AddComponentParameter(12, "Class", "styled-as-input");
-            // The dropdown needs _organizations to be set by the time the form renders.
+            // The list is read on every render; it stays empty until the organizations have been
+            // loaded.
             __builder2.AddComponentParameter(13, "Items", _organizations.ToDropdownSelectorItems());
             __builder2.AddComponentParameter(14, "SelectedValue", _organizationId);
             __builder2.AddComponentParameter(15, "SelectedValueChanged", EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _organizationId = __value, _organizationId)));
