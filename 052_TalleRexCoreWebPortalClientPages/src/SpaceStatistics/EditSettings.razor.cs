@@ -150,6 +150,7 @@ public class EditSettings : ComponentBase
     private async Task OnEditSettingsModeChanged(EditSettingsMode? mode)
     {
         // Assumes the dropdown never sends null; a null mode would throw here.
+        var previousMode = _editSettingsMode;
         _editSettingsMode = mode.Value;
         if (_editSettingsMode == EditSettingsMode.UseHost)
         {
@@ -161,8 +162,25 @@ public class EditSettings : ComponentBase
                 SettingsName = SettingsName
             };
 
-            await PackageController.UpdatePackageSettings(model);
-            await BindSettings();
+            try
+            {
+                await PackageController.UpdatePackageSettings(model);
+            }
+            catch (Exception e)
+            {
+                _editSettingsMode = previousMode;
+                await ErrorHelper.ToastError(Js, e, null, 5000);
+                return;
+            }
+
+            try
+            {
+                await BindSettings();
+            }
+            catch (Exception e)
+            {
+                await ErrorHelper.ToastError(Js, e, null, 5000);
+            }
         }
 
         // Also runs when switching to space-specific, rebinding the current values with the editor
