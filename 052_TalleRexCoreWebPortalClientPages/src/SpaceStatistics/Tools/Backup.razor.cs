@@ -56,7 +56,7 @@ public partial class Backup : ComponentBase
 
             // An empty name still fills the file name pattern and the page title rather than
             // leaving a placeholder unfilled.
-            _modeValue = packageDetails.PackageName ?? "";
+            _modeValue = packageDetails?.PackageName ?? "";
 
             // DeleteBackup starts true even for non-resellers, who never see the checkbox and so
             // cannot clear it.

@@ -48,7 +48,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.SpaceStatistics.Tools
                 _isLoading = true;
 
                 var package = await PackageController.GetPackage(PackageId);
-                _modeValue = package.PackageName ?? "";
+                _modeValue = package?.PackageName ?? "";
 
                 await base.OnInitializedAsync();
             }
