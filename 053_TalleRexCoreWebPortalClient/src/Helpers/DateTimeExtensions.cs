@@ -137,9 +137,8 @@ public static class DateTimeExtensions
             case DateRangePeriod.CurrentYear:
                 return (new DateTime(dateNow.Year, 1, 1), dateNow.AddDays(1));
             case DateRangePeriod.PrevYear:
-                // Unlike the others, the previous year ends at 23:59:59 on 31 December rather than
-                // an exclusive midnight.
-                return (new DateTime(dateNow.Year - 1, 1, 1), new DateTime(dateNow.Year - 1, 12, 31, 23, 59, 59));
+                // The previous year ends exclusively at midnight on 1 January of the current year.
+                return (new DateTime(dateNow.Year - 1, 1, 1), new DateTime(dateNow.Year, 1, 1));
             default:
                 // Unknown periods get 31 days including today.
                 return (dateNow.AddDays(-30), dateNow.AddDays(1));
