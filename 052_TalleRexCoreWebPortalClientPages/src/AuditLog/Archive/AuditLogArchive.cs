@@ -526,14 +526,23 @@ public partial class AuditLogArchive
             await InvokeAsync(StateHasChanged);
             await Task.Delay(150);
 
-            var fullRow = await AuditLogArchiveController.GetAuditLogRecord(context.RecordId);
-
-            if (!string.IsNullOrWhiteSpace(fullRow.ExecutionLogXml))
+            try
             {
-                context.ExecutionLogRows = AuditLogArchiveDataPresentationHelper.ParseExecutionLog(fullRow.ExecutionLogXml);
-            }
+                var fullRow = await AuditLogArchiveController.GetAuditLogRecord(context.RecordId);
 
-            _isLoadingSelectedAuditLogRowDetails = false;
+                if (!string.IsNullOrWhiteSpace(fullRow.ExecutionLogXml))
+                {
+                    context.ExecutionLogRows = AuditLogArchiveDataPresentationHelper.ParseExecutionLog(fullRow.ExecutionLogXml);
+                }
+            }
+            catch (Exception ex)
+            {
+                await ErrorHelper.ToastError(CommonJs, ex);
+            }
+            finally
+            {
+                _isLoadingSelectedAuditLogRowDetails = false;
+            }
         }
     }
 }

@@ -591,15 +591,24 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.AuditLog
                 await InvokeAsync(StateHasChanged);
                 await Task.Yield();
 
-                Dto.AuditLog.AuditLogRow full = await AuditLogController.GetAuditLogRecord(context.Id);
-                // The fetched log is kept only when it has content; the row is changed in place,
-                // so later opens and downloads of the same row skip the fetch.
-                if (full.ExecutionLog.ExecutionLogRecords.Length != 0 || full.ExecutionLog.ExecutionLogParameters.Length != 0)
+                try
                 {
-                    context.ExecutionLog = full.ExecutionLog;
+                    Dto.AuditLog.AuditLogRow full = await AuditLogController.GetAuditLogRecord(context.Id);
+                    // The fetched log is kept only when it has content; the row is changed in place,
+                    // so later opens and downloads of the same row skip the fetch.
+                    if (full.ExecutionLog.ExecutionLogRecords.Length != 0 || full.ExecutionLog.ExecutionLogParameters.Length != 0)
+                    {
+                        context.ExecutionLog = full.ExecutionLog;
+                    }
                 }
-
-                _isLoadingSelectedAuditLogRowDetails = false;
+                catch (Exception ex)
+                {
+                    await ErrorHelper.ToastError(Js, ex);
+                }
+                finally
+                {
+                    _isLoadingSelectedAuditLogRowDetails = false;
+                }
             }
         }
     }
