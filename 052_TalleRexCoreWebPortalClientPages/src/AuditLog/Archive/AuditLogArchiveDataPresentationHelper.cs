@@ -183,7 +183,7 @@ public static class AuditLogArchiveDataPresentationHelper
             sb.Append($"\"{line.UserId}\",");
             sb.Append($"\"{line.UserName?.Replace("\"", "\"\"")}\",");
             sb.Append($"\"{line.UsernameCustomerOrganization?.Replace("\"", "\"\"")}\",");
-            sb.Append($"\"{locRow.GetLocalizedSourceName(line.SourceName)}\",");
+            sb.Append($"\"{locRow.GetLocalizedSourceName(line.SourceName).Replace("\"", "\"\"")}\",");
             sb.Append($"\"{locRow.GetLocalizedTaskName(line.SourceName, line.TaskName).Replace("\"", "\"\"")}\",");
             sb.Append($"\"{(line.ItemName != null ? line.ItemName.Replace("\"", "\"\"") : string.Empty)}\",");
             var textLog = FormatPlainTextExecutionLog(line, locSeverity, locTaskActivity);

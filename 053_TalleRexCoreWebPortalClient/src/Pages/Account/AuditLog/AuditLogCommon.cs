@@ -209,13 +209,13 @@ public static class AuditLogDataPresentationHelper
             sb.Append($"\"{logRow.FinishDate:G}\",");
             sb.Append($"\"{locSeverity[$"{logRow.Severity}"]}\",");
             sb.Append($"\"{logRow.UserId}\",");
-            sb.Append($"\"{logRow.UserName}\",");
-            sb.Append($"\"{logRow.UsernameCustomerOrganization}\",");
-            sb.Append($"\"{locRow.GetLocalizedSourceName(logRow.SourceName)}\",");
+            sb.Append($"\"{logRow.UserName?.Replace("\"", "\"\"")}\",");
+            sb.Append($"\"{logRow.UsernameCustomerOrganization?.Replace("\"", "\"\"")}\",");
+            sb.Append($"\"{locRow.GetLocalizedSourceName(logRow.SourceName).Replace("\"", "\"\"")}\",");
             sb.Append($"\"{HtmlEncoder.Default.Encode(locRow.GetLocalizedTaskName(logRow.SourceName, logRow.TaskName))}\","); // Explicitly named Task Id may contain underscores.
             sb.Append($"\"{(logRow.ItemName != null ? HtmlEncoder.Default.Encode(logRow.ItemName) : string.Empty)}\",");
             string logString = FormatPlainTextExecutionLog(logRow, locSeverity, locTaskActivity);
-            // Only this field needs quote doubling. The fixed labels and localized severity lines
+            // This field needs quote doubling as well. The fixed labels and localized severity lines
             // are not HTML-encoded, while HtmlEncoder turns quotes in the other encoded fields
             // into entities.
             logString = logString.Replace("\"", "\"\"");
