@@ -661,10 +661,11 @@ public partial class EditRecordDialog
             IsLoading = true;
             IsDeleting = true;
             
-            // The record is identified by its current name, type and data, so edits made in the
-            // dialog before deleting change which record is targeted.
+            // The record is identified by the name and data it had when the dialog opened, so edits
+            // made in the dialog before deleting do not change which record is targeted.
             await DomainDnsController.DeleteDnsZoneRecord(DomainId, 
-                _dnsRecord.RecordName, _dnsRecord.RecordType, _dnsRecord.RecordData);
+                _isEdit ? _originalRecordName : _dnsRecord.RecordName, _dnsRecord.RecordType,
+                _isEdit ? _originalRecordData : _dnsRecord.RecordData);
             await JsHelper.ToastSuccess(JS, Loc["DeleteRecordSuccess"]);
             
             await CloseDialogAsync();
@@ -708,7 +709,7 @@ public partial class EditRecordDialog
                 break;
             case DnsRecordType.CNAME:
                 // CNAME checks run only when adding a record outside the registrar. An existing
-                // name blocks the add. Names are compared exactly, so the check is case-sensitive.
+                // name blocks the add. Names are compared ignoring letter case, as DNS names are.
                 if (!_isRegistrarRecord && !_isEdit)
                 {
                     if (string.IsNullOrEmpty(_dnsRecord.RecordName))
@@ -719,7 +720,7 @@ public partial class EditRecordDialog
 
                     
                     var dnsRecords = await DomainDnsController.GetDnsZoneRecords(DomainId);
-                    if (dnsRecords.Any(i => _dnsRecord.RecordName == i.RecordName))
+                    if (dnsRecords.Any(i => string.Equals(_dnsRecord.RecordName, i.RecordName, StringComparison.OrdinalIgnoreCase)))
                     {
                         _validationError = ValidationError.InvalidCname;
                         return false;
