@@ -80,6 +80,7 @@ public class InviteUser : ComponentBase
         {
             builder.OpenComponent<Button>(0);
             builder.AddComponentParameter(1, "Style", ButtonStyle.Primary);
+            builder.AddComponentParameter(12, "OnClick", EventCallback.Factory.Create(this, Invite));
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(content =>
                 content.AddContent(3, LocalizationHelper.Localize<InviteUser>(this, "Invite"))));
             builder.CloseComponent();
@@ -89,6 +90,7 @@ public class InviteUser : ComponentBase
         {
             builder.OpenComponent<Button>(4);
             builder.AddComponentParameter(5, "Style", ButtonStyle.Danger);
+            builder.AddComponentParameter(13, "OnClick", EventCallback.Factory.Create(this, Reject));
             // A rejection is blocked until a reason has been typed.
             builder.AddComponentParameter(6, "Disabled", string.IsNullOrEmpty(_rejectReason));
             builder.AddAttribute(7, "ChildContent", (RenderFragment)(content =>
