@@ -205,34 +205,51 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
         {
             _userStatusChangeTaskTimer?.Stop();
 
-            await using GlobalSpinner? spinner = await JsHelper.ShowSpinner(Js);
+            try
+            {
+                await using GlobalSpinner? spinner = await JsHelper.ShowSpinner(Js);
 
-            await InvokeAsync(StateHasChanged);
+                await InvokeAsync(StateHasChanged);
 
-            // Without a selected user, polling ends here and the timer is not restarted.
-            if (_selectedUser == null)
+                // Without a selected user, polling ends here and the timer is not restarted.
+                if (_selectedUser == null)
+                {
+                    _isUserStatusChangeTaskScheduled = false;
+                    return;
+                }
+
+                _isUserStatusChangeTaskScheduled = await UsersController.IsUserStatusChangeTaskScheduled(_selectedUser.UserId);
+                if (_isUserStatusChangeTaskScheduled)
+                {
+                    StartUserStatusChangeTaskTimer();
+                    await InvokeAsync(StateHasChanged);
+                    return;
+                }
+
+                // Once the task is finished, the user is reloaded to show the new status. The event
+                // lets other listeners on the bus refresh.
+                _statusChangeAction = null;
+                _selectedUser = await UsersController.GetUserInfo(_selectedUser.UserId);
+                await Bus.Publish(new ChangeAccountStatusEvent());
+
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<AccountInformation>(this, "ChangeUserStatusTaskSuccess"));
+
+                await InvokeAsync(StateHasChanged);
+            }
+            catch (Exception ex)
             {
                 _isUserStatusChangeTaskScheduled = false;
-                return;
+                _statusChangeAction = null;
+                try
+                {
+                    await ErrorHelper.ToastError(Js, ex);
+                    await InvokeAsync(StateHasChanged);
+                }
+                catch (Exception)
+                {
+                    // Nothing more can be shown if the error toast itself fails.
+                }
             }
-
-            _isUserStatusChangeTaskScheduled = await UsersController.IsUserStatusChangeTaskScheduled(_selectedUser.UserId);
-            if (_isUserStatusChangeTaskScheduled)
-            {
-                StartUserStatusChangeTaskTimer();
-                await InvokeAsync(StateHasChanged);
-                return;
-            }
-
-            // Once the task is finished, the user is reloaded to show the new status. The event
-            // lets other listeners on the bus refresh.
-            _statusChangeAction = null;
-            _selectedUser = await UsersController.GetUserInfo(_selectedUser.UserId);
-            await Bus.Publish(new ChangeAccountStatusEvent());
-
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<AccountInformation>(this, "ChangeUserStatusTaskSuccess"));
-
-            await InvokeAsync(StateHasChanged);
         }
     }
 }
