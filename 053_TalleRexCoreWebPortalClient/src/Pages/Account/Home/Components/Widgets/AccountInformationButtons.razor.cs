@@ -82,6 +82,10 @@ public class AccountInformationButtons : ComponentBase, IAsyncDisposable
                 // The menu element is only captured after the first render, so the click-outside
                 // handler is set up here and only once.
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnMenu, true, null);
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
         }
         catch (ObjectDisposedException)
