@@ -88,7 +88,7 @@ public class Accounts : WidgetBase, IDisposable
             };
 
             // Runs only after a successful fetch. If GetUsersSummary throws, the filters and
-            // buttons stay unset.
+            // buttons stay unset until ChangeAccountStatusEventHandler sets them.
             FillFilters();
         }
         catch (Exception ex)
@@ -124,6 +124,21 @@ public class Accounts : WidgetBase, IDisposable
     private async Task ChangeAccountStatusEventHandler(MessageArgs message, CancellationToken cancellationToken)
     {
         _usersSummary = await HomeController.GetUsersSummary(UserId);
+
+        // The first load may have failed before the buttons and filters were set.
+        if (_createButtons == null)
+        {
+            _createButtons = new Dictionary<string, string>
+            {
+                {
+                    LocalizationHelper.Localize(this, "CreateNewAccount"),
+                    UrlInfo.BuildUrl(Control.UserCustomersHome_CreateUser, UserId)
+                }
+            };
+
+            FillFilters();
+        }
+
         StateHasChanged();
     }
 

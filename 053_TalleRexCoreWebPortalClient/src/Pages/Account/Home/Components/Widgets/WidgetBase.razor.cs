@@ -100,7 +100,7 @@ public class WidgetBase : ComponentBase
             // Dictionary.Add throws on a repeated key, so a second call without clearing Filters
             // fails. A non-null value overrides every stored option, e.g. FillFilters(true) turns
             // all of them on.
-            Filters.Add(property.Name, value ?? ((bool?)property.GetValue(settingsPropertyValue) ?? false));
+            Filters.Add(property.Name, value ?? (settingsPropertyValue is null ? false : (bool?)property.GetValue(settingsPropertyValue) ?? false));
         }
     }
 
