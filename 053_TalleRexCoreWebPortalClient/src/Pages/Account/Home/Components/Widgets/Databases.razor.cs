@@ -65,7 +65,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
         {
             // The setting is looked up by property name through reflection. A missing property,
             // null DatabasesSettings or a non-bool value all count as not allowed.
-            var value = typeof(DatabaseSettingsUi).GetProperty(name)?.GetValue(Settings.DatabasesSettings);
+            var value = Settings.DatabasesSettings is null
+                ? null
+                : typeof(DatabaseSettingsUi).GetProperty(name)?.GetValue(Settings.DatabasesSettings);
             if (value is not bool b)
             {
                 return false;
@@ -91,39 +93,32 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
             };
         }
 
+        /// <summary>
+        /// Errors are not caught here. OnInitializedAsync catches them and shows them once.
+        /// </summary>
         private async Task LoadQuotas()
         {
-            try
+            // With no package there is nothing to query. _quotas stays empty and the body
+            // renders an empty container.
+            if (PackageId is null)
             {
-                // With no package there is nothing to query. _quotas stays empty and the body
-                // renders an empty container.
-                if (PackageId is null)
-                {
-                    return;
-                }
-
-                var settingPropertyInfo = typeof(DatabaseSettingsUi).GetProperties();
-                // Every public property of DatabaseSettingsUi that reads as true is passed to
-                // GetQuotaLabel. A new bool property needs its own case there, or the switch
-                // throws and the load stops partway.
-                foreach (var prop in settingPropertyInfo)
-                {
-                    if (IsSettingAllowed(prop.Name))
-                    {
-                        var quotaLabel = GetQuotaLabel(prop.Name);
-                        var quota = await ResolveQuotaAsync(quotaLabel);
-                        // Add throws on a duplicate key. _quotas is never cleared, so this load
-                        // must run only once per component instance.
-                        _quotas.Add(prop.Name, quota);
-                    }
-                }
+                return;
             }
-            catch (Exception ex)
+
+            var settingPropertyInfo = typeof(DatabaseSettingsUi).GetProperties();
+            // Every public bool property of DatabaseSettingsUi, on or off, is passed to
+            // GetQuotaLabel, so a setting that is off still gets its filter option. A new bool
+            // property needs its own case there, or the switch throws and the load stops partway.
+            foreach (var prop in settingPropertyInfo)
             {
-                await ErrorHelper.ToastError(Js, ex);
-                // The error is shown here and then rethrown. OnInitializedAsync catches it and
-                // shows it again, so one failure can produce two toasts.
-                throw;
+                if ((Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType) == typeof(bool))
+                {
+                    var quotaLabel = GetQuotaLabel(prop.Name);
+                    var quota = await ResolveQuotaAsync(quotaLabel);
+                    // Add throws on a duplicate key. _quotas is never cleared, so this load
+                    // must run only once per component instance.
+                    _quotas.Add(prop.Name, quota);
+                }
             }
         }
 
