@@ -293,7 +293,7 @@ public class Domains : WidgetBase
                 var domains = getDomains();
                 // A null list is passed to SimpleTable as a null result rather than an empty
                 // array.
-                return domains is null ? null! : SimpleTableDataHelper.ForSimpleTable<DomainUi>(domains);
+                return domains is null ? Task.FromResult<DomainUi[]>(null!) : SimpleTableDataHelper.ForSimpleTable<DomainUi>(domains);
             }));
             content.AddComponentParameter(6, "ShowInPanel", false);
             content.AddComponentParameter(7, "ShowPageSize", false);
