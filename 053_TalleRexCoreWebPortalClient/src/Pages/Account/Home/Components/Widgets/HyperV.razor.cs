@@ -196,6 +196,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
 
         private void BuildQuotaBlock(RenderTreeBuilder builder, int sequence, string nameKey, QuotaValueInfoUi quota)
         {
+            if (quota is null)
+                return;
+
             builder.OpenRegion(sequence);
 
             builder.OpenElement(0, "div");
