@@ -64,16 +64,23 @@ public class ServiceWatchThresholdSettings : ComponentBase
         }
 
         _isSaving = true;
+        var previous = Settings.ServiceWatchSettings;
+        var saved = false;
         // Marks the dialog busy and disables OK so a second click cannot start a parallel save.
         _modal.SetInProcess(true);
         StateHasChanged();
 
         try
         {
-            // Settings is the parent's object, so after this assignment the parent sees the new
-            // values even if the save call throws.
-            Settings.ServiceWatchSettings = _settings;
+            // Settings is the parent's object; it receives a copy so later dialog edits do not reach
+            // it, and the previous values are put back if the save call throws.
+            Settings.ServiceWatchSettings = new ServiceWatchSettingsUi
+            {
+                FollowUpThreshold = _settings!.FollowUpThreshold,
+                OldTicketAgeDays = _settings.OldTicketAgeDays
+            };
             await HomeController.SaveUserWidgetSettings(UserId, Settings);
+            saved = true;
             await JsHelper.ToastSuccess(Js);
             // The dialog is closed here rather than by OK because CloseOnOk is false, so a failed
             // validation or save keeps it open.
@@ -86,6 +93,10 @@ public class ServiceWatchThresholdSettings : ComponentBase
         catch (Exception ex)
         {
             // Errors are shown as a toast and the dialog stays open for another attempt.
+            if (!saved)
+            {
+                Settings.ServiceWatchSettings = previous;
+            }
             await ErrorHelper.ToastError(Js, ex);
         }
         finally
