@@ -14,6 +14,7 @@ public partial class NegativeTrendTab : ComponentBase, IAsyncDisposable
     [CascadingParameter] public ViewMode ViewMode { get; set; }
 
     private bool _isInitialized;
+    private bool _needsRender;
     /// <summary>
     /// A unique id per instance keeps several charts on one page from targeting the same canvas.
     /// </summary>
@@ -36,6 +37,12 @@ public partial class NegativeTrendTab : ComponentBase, IAsyncDisposable
         if (firstRender)
         {
             _isInitialized = true;
+            _needsRender = false;
+            await RenderChart();
+        }
+        else if (_needsRender)
+        {
+            _needsRender = false;
             await RenderChart();
         }
     }
@@ -52,9 +59,9 @@ public partial class NegativeTrendTab : ComponentBase, IAsyncDisposable
             _previousDailySentimentCounts = DailySentimentCounts;
             _previousSkin = ViewMode?.Skin;
             
-            // Before the first render the canvas does not exist, so the first draw is left to
+            // The canvas may not exist until the next render, so the draw is left to
             // OnAfterRenderAsync.
-            if (_isInitialized) await RenderChart();
+            _needsRender = true;
         }
     }
 
