@@ -24,6 +24,7 @@ public class SentimentTrendTab : ComponentBase, IAsyncDisposable
     /// </summary>
     private readonly string _chartId = $"sentiment-trend-chart-{Guid.NewGuid():N}";
     private bool _isInitialized;
+    private bool _chartRenderPending;
     private List<DailySentimentCountUi> _previousDailySentimentCounts = new();
     private ViewModeSkin? _previousSkin;
 
@@ -113,11 +114,12 @@ public class SentimentTrendTab : ComponentBase, IAsyncDisposable
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        if (firstRender)
+        if (firstRender || _chartRenderPending)
         {
-            // Set before drawing so that RenderChart's guard passes and later parameter changes
-            // redraw directly.
+            // Set before drawing so that RenderChart's guard passes. Later parameter changes are
+            // drawn here once the render that may add the canvas has completed.
             _isInitialized = true;
+            _chartRenderPending = false;
             await RenderChart();
         }
     }
@@ -135,10 +137,9 @@ public class SentimentTrendTab : ComponentBase, IAsyncDisposable
             _previousDailySentimentCounts = DailySentimentCounts;
             _previousSkin = ViewMode?.Skin;
 
-            // Before the first render the canvas is not in the DOM yet, so only the baseline is
-            // recorded here and OnAfterRenderAsync draws the chart once it exists.
-            if (_isInitialized)
-                await RenderChart();
+            // The canvas may not be in the DOM yet, so the change is only recorded here and
+            // OnAfterRenderAsync draws the chart once the render has completed.
+            _chartRenderPending = true;
         }
     }
 
