@@ -79,6 +79,7 @@ public class Tickets : WidgetBase, IDisposable,IAsyncDisposable
     /// </summary>
     private async Task LoadData(bool hardReload = false)
     {
+        _hasNotBoundAccountError = false;
         try
         {
             if (_hasAllEmployeesPermission)
@@ -127,7 +128,7 @@ public class Tickets : WidgetBase, IDisposable,IAsyncDisposable
         //run thread to reload data
         _timer = new Timer(async _ =>
         {
-            await LoadData(true);
+            await InvokeAsync(() => LoadData(true));
         }, null, TimeSpan.FromSeconds(_refreshPeriod), TimeSpan.FromSeconds(_refreshPeriod));
     }
 

@@ -42,8 +42,8 @@ public partial class TopCustomersByTickets : WidgetBase, IDisposable, IAsyncDisp
     }
 
     /// <summary>
-    /// Runs on a timer thread as well as on the UI; the finally block always marks the widget
-    /// loaded and re-renders, even after an error.
+    /// Runs from the timer (through InvokeAsync) as well as on load; the finally block always
+    /// marks the widget loaded and re-renders, even after an error.
     /// </summary>
     private async Task LoadData(bool hardReload = false)
     {
@@ -71,7 +71,7 @@ public partial class TopCustomersByTickets : WidgetBase, IDisposable, IAsyncDisp
         // timer.
         _timer = new Timer(async void (_) =>
             {
-                await LoadData(true);
+                await InvokeAsync(() => LoadData(true));
             },
             null,
             TimeSpan.FromSeconds(_refreshPeriod),
