@@ -192,9 +192,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
                 Console.WriteLine($"Error loading package context: {ex.Message}");
             }
 
-            // Called outside the try, so an exception from the survey integration calls escapes
-            // into OnInitializedAsync and IsLoaded is never set to true.
-            await SetSmileBack();
+            // Wrapped in its own try, so a failing survey integration call only leaves SmileBack
+            // out and the rest of the page still loads.
+            try
+            {
+                await SetSmileBack();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"Error loading SmileBack widget: {ex.Message}");
+            }
         }
 
         private async Task SetSmileBack()
