@@ -210,35 +210,35 @@ public class HomeReseller : IndexBase
         switch (widgetId)
         {
             case "AccountInformation":
-                baseLayout.W = 24;
+                baseLayout.W = 12;
                 baseLayout.H = 36;
                 baseLayout.X = 0;
                 baseLayout.Y = 0;
-                baseLayout.MinW = 24;
+                baseLayout.MinW = 12;
                 baseLayout.MinH = 30;
                 break;
             case "Accounts":
-                baseLayout.W = 12;
+                baseLayout.W = 6;
                 baseLayout.H = 48;
                 baseLayout.X = 0;
                 baseLayout.Y = 36;
-                baseLayout.MinW = 12;
+                baseLayout.MinW = 6;
                 baseLayout.MinH = 48;
                 break;
             case "ScheduledTasks":
-                baseLayout.W = 12;
+                baseLayout.W = 6;
                 baseLayout.H = 48;
-                baseLayout.X = 12;
+                baseLayout.X = 6;
                 baseLayout.Y = 36;
-                baseLayout.MinW = 12;
+                baseLayout.MinW = 6;
                 baseLayout.MinH = 48;
                 break;
             case "HostingSpaces":
-                baseLayout.W = 24;
+                baseLayout.W = 12;
                 baseLayout.H = 48;
                 baseLayout.X = 0;
                 baseLayout.Y = 84;
-                baseLayout.MinW = 12;
+                baseLayout.MinW = 6;
                 baseLayout.MinH = 48;
                 break;
             case "SentimentGrading":
