@@ -164,11 +164,18 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
         /// </summary>
         protected async Task HandleOnSettingsChangedWithMessages()
         {
+            var applied = false;
             try
             {
-                // The settings are applied before they are saved. If applying throws, the catch
-                // below shows a toast and nothing is saved.
+                // The settings are applied before they are saved. If applying throws, the apply
+                // handler itself shows a toast and nothing is saved.
                 await HandleOnSettingsChanged();
+                applied = true;
+
+                if (WidgetSettings == null || CurrentUser == null)
+                {
+                    return;
+                }
 
                 // Save the changes immediately
                 if (WidgetSettings != null && CurrentUser != null)
@@ -192,7 +199,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
             }
             catch (Exception e)
             {
-                await TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, e);
+                if (applied)
+                {
+                    await TalleRex.Core.WebPortal.Client.Helpers.ErrorHelper.ToastError(Js, e);
+                }
             }
         }
 
