@@ -37,7 +37,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
         {
             // The summary is fetched again whenever the parameters change. Until it arrives each
             // panel shows a spinner, because UsersSummary is null.
-            UsersSummary = await Home.GetUsersSummary(UserId);
+            var userId = UserId;
+            UsersSummary = null;
+            var summary = await Home.GetUsersSummary(userId);
+            if (userId == UserId)
+                UsersSummary = summary;
             await base.OnParametersSetAsync();
         }
 
