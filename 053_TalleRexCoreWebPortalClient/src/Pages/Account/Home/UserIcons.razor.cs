@@ -28,15 +28,32 @@ public class UserIcons : ComponentBase
 
     //Fields
     private HomeIconGroup[] IconGroups { get; set; } = null!;
+    private (int?, int?, int?) loadedFor;
 
     //Methods
     protected override async Task OnInitializedAsync()
     {
         // IconGroups stays null until this call returns, and BuildRenderTree takes that null as
         // "still loading".
+        loadedFor = (UserId, PackageId, OrgId);
         IconGroups = await Menu.GetHomeIcons(UserId, PackageId, OrgId);
         
         await base.OnInitializedAsync();
+    }
+
+    protected override async Task OnParametersSetAsync()
+    {
+        var key = (UserId, PackageId, OrgId);
+        if (loadedFor != key)
+        {
+            loadedFor = key;
+            IconGroups = null!;
+            var groups = await Menu.GetHomeIcons(UserId, PackageId, OrgId);
+            if (loadedFor == key)
+                IconGroups = groups;
+        }
+
+        await base.OnParametersSetAsync();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
