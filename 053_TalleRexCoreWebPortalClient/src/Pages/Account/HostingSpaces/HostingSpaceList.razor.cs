@@ -77,8 +77,11 @@ public partial class HostingSpaceList : ComponentBase
     {
         try
         {
+            var requestedUserId = UserId;
             var currentUser = await AuthStateProvider.GetCurrentUser();
-            var actualUserInfo = await UsersController.GetUserInfo(UserId);
+            var actualUserInfo = await UsersController.GetUserInfo(requestedUserId);
+            if (requestedUserId != UserId)
+                return;
             _selectedUser = actualUserInfo;
 
             _isServerNameVisible = currentUser.Role == UserRoleUi.Administrator;
