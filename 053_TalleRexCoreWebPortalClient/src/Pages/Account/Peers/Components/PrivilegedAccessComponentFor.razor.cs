@@ -59,6 +59,10 @@ public partial class PrivilegedAccessComponentFor : ComponentBase
 
             await base.OnInitializedAsync();
         }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
+        }
         finally
         {
             _isLoading = false;
