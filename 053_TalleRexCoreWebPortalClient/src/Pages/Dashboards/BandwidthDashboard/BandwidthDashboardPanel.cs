@@ -328,17 +328,22 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
 
     async Task FetchData()
     {
-        // While this is true the table is replaced by the spinner. If the call throws, the flag is
-        // never reset and the spinner stays.
+        // While this is true the table is replaced by the spinner. The flag is reset even if the
+        // call throws.
         _isLoading = true;
+        try
+        {
 
         // The page size is int.MaxValue and the start row is 0, so the whole range arrives in one
         // call, ordered by PackageName. The table pages only this in-memory array. UserId must be
         // set, because .Value throws on a null UserId. The dates must also be set, which
         // OnInitializedAsync guarantees.
         _model = await ReportsController.GetPackagesBandwidthPaged(UserId.Value, PackageId, _startDate.Value, _endDate.Value, int.MaxValue, 0, "PackageName");
-
-        _isLoading = false;
+        }
+        finally
+        {
+            _isLoading = false;
+        }
     }
 
     void NavigateToEdit(BandwidthReportUi row){
@@ -382,11 +387,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
     async Task PrevMonthClick()
     {
         // The start and end dates are stepped separately rather than recomputed. Stepping the
-        // start keeps it on the 1st. Stepping the end does not keep it on the last day. For
-        // example, Feb 29 minus one month is Jan 29, not Jan 31, and after that the range stays
-        // short.
+        // start keeps it on the 1st. An end on the last day of a month moves to the last day of
+        // the new month. For example, Feb 29 minus one month is Jan 31.
         _startDate = _startDate.Value.AddMonths(-1);
-        _endDate = _endDate.Value.AddMonths(-1);
+        _endDate = _endDate.Value.AddDays(1).Day == 1 ? _endDate.Value.AddDays(1).AddMonths(-1).AddDays(-1) : _endDate.Value.AddMonths(-1);
        // The new range is fetched straight after the step. The spinner covers the table until the
        // rows come back.
        await FetchData();
@@ -394,10 +398,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
 
     async Task NextMonthClick()
     {
-        // The same drift happens going forward. Jan 31 plus one month is Feb 28 or 29, and from
-        // then on the end date stays on that day number.
+        // The same rule applies going forward. Jan 31 plus one month is Feb 28 or 29, and Feb 29
+        // plus one month is Mar 31.
         _startDate = _startDate.Value.AddMonths(1);
-        _endDate = _endDate.Value.AddMonths(1);
+        _endDate = _endDate.Value.AddDays(1).Day == 1 ? _endDate.Value.AddDays(1).AddMonths(1).AddDays(-1) : _endDate.Value.AddMonths(1);
        await FetchData();
     }
 
