@@ -233,6 +233,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetT
         {
             foreach (var selectedProperty in _tableProperties?.Selected ?? [])
             {
+                var copyName = selectedProperty.Name;
                 if (CopyDestinationModel!.Properties.Any(x => string.Equals(x.Name, selectedProperty.Name)))
                 {
                     var newPropertyName = GetNewDuplicatedPropertyName(selectedProperty.Name!);
@@ -240,9 +241,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetT
                     {
                         continue;
                     }
-                    // The rename is written onto the selected source row itself before the copy is
-                    // built from it.
-                    selectedProperty.Name = newPropertyName;
+                    // The rename applies only to the copy; the selected source row keeps its name.
+                    copyName = newPropertyName;
                 }
                 CopyDestinationModel!.Properties.Add(new AssetManagerAssetTypePropertyUi
                 {
@@ -251,7 +251,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.AssetT
                     Id = 0,
                     IsRequired = selectedProperty.IsRequired,
                     MultiSelectListMetaData = selectedProperty.MultiSelectListMetaData,
-                    Name = selectedProperty.Name,
+                    Name = copyName,
                     Order = selectedProperty.Order,
                     Tooltip = selectedProperty.Tooltip,
                     Type = selectedProperty.Type
