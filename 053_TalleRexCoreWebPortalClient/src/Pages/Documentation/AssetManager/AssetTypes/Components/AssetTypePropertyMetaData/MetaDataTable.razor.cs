@@ -56,7 +56,7 @@ public partial class MetaDataTable
 
     private async Task ChangeMetaDataValue()
     {
-        if (CheckValue(_editText))
+        if (CheckValue(_editText, _rowToEdit))
         {
             await JsHelper.ToastError(JS, LocalizationHelper.Localize<MetaDataTable>(this, "AlreadyExist"));
             return;
@@ -78,11 +78,11 @@ public partial class MetaDataTable
 
     /// <summary>
     /// Returns true to reject a value: it is empty, there is no Value, or it exactly matches an
-    /// existing row (case-sensitive ordinal comparison).
+    /// existing row other than <paramref name="except"/> (case-sensitive ordinal comparison).
     /// </summary>
-    private bool CheckValue(string value)
+    private bool CheckValue(string value, EditMetaDataRowUi? except = null)
     {
-        return string.IsNullOrEmpty(value) || Value == null || Value.MetaDataRows.Any(x => string.Equals(x.CurrentValue, value));
+        return string.IsNullOrEmpty(value) || Value == null || Value.MetaDataRows.Any(x => !ReferenceEquals(x, except) && string.Equals(x.CurrentValue, value));
     }
 
 
