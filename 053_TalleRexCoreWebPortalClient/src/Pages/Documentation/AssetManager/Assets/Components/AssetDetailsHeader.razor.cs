@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Logging;
 using Microsoft.JSInterop;
 using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Shared;
@@ -29,6 +30,7 @@ public class AssetDetailsHeader : ComponentBase, IDisposable
     [Inject] private IMemoryCache MemoryCache { get; set; } = null!;
     [Inject] private IJSRuntime Js { get; set; } = null!;
     [Inject] private IAssetManagerAssetsController AssetManagerAssetsController { get; set; } = null!;
+    [Inject] private ILogger<AssetDetailsHeader> Logger { get; set; } = null!;
 
     private AssetManagerAssetUi? _asset = null;
     private bool _disposed;
@@ -145,8 +147,9 @@ public class AssetDetailsHeader : ComponentBase, IDisposable
             })!;
             _asset = await assetTask!;
         }
-        catch
+        catch (Exception ex)
         {
+            Logger.LogError(ex, "Failed to load asset {AssetId} for user {UserId}", assetId, UserId);
             // The entry is removed only if it is still this task, so a newer entry added after an
             // Invalidate survives.
             if (assetTask is not null && MemoryCache.Get(cacheKey) == assetTask)
