@@ -185,7 +185,7 @@ public partial class AssetEditor : ComponentBase
 
             // Only devices that are free, or already linked to this asset, are offered. On
             // creation Model.Id is compared as 0, so only unlinked devices qualify.
-            var devices = await DevicesProxy.GetDevicesByUserId(UserId, _deviceType).Where(x => x.AssetId == null || x.AssetId == (Model?.Id ?? 0));
+            var devices = (await DevicesProxy.GetDevicesByUserId(UserId, _deviceType)).Where(x => x.AssetId == null || x.AssetId == (Model?.Id ?? 0));
             _devices = devices.Select(x => new Select2Item
             {
                 Value = x.Id.ToString(CultureInfo.InvariantCulture),
