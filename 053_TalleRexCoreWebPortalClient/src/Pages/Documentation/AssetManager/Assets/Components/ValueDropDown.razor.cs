@@ -89,6 +89,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
                 builder.OpenComponent<TextInput<string>>(12);
                 builder.AddComponentParameter(13, "Value", _otherValue);
                 builder.AddComponentParameter(14, "ValueChanged", EventCallback.Factory.Create<string>(this, OnOtherValueChanged));
+                builder.AddComponentParameter(15, "Disabled", Disabled);
                 builder.CloseComponent();
             }
         }
@@ -99,11 +100,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
             // list after the value changes.
             _unlistedValue = null;
             if (Value != SelectOption && !string.IsNullOrEmpty(Value) &&
-                MetaData != null && System.Array.TrueForAll(MetaData.Items, x => x != Value))
+                MetaData != null && System.Array.TrueForAll(MetaData.Items ?? [], x => x != Value))
             {
                 // An exact match is tried first, then a trimmed, case-insensitive one. For
                 // example, " server " matches "Server".
-                var ignoreCaseMetaDataValue = System.Array.Find(MetaData.Items, x => string.Equals(x.Trim(), Value.Trim(), System.StringComparison.OrdinalIgnoreCase));
+                var ignoreCaseMetaDataValue = System.Array.Find(MetaData.Items ?? [], x => string.Equals(x.Trim(), Value.Trim(), System.StringComparison.OrdinalIgnoreCase));
                 if (ignoreCaseMetaDataValue != null)
                 {
                     // The value is snapped to the item's exact spelling and the parent is told, so
