@@ -43,7 +43,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // Starts at bit 0. For items A, B and C, checking A and C stores "5".
-            var flag = 1;
+            var flag = 1L;
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "d-flex flex-column");
             foreach (var item in MetaData?.Items ?? Array.Empty<string>())
@@ -58,7 +58,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.AssetManager.Assets
                 builder.AddComponentParameter(7, "CheckedChanged", EventCallback.Factory.Create<bool>(this, CheckedChanged(flag)));
                 builder.AddComponentParameter(8, "Disabled", Disabled);
                 builder.CloseComponent();
-                // flag is an int, so it overflows past 31 items.
+                // flag is a long, so it overflows past 63 items.
                 flag *= 2;
             }
 
