@@ -147,9 +147,8 @@ public class CertificateViewTabs : ComponentBase, IAsyncDisposable
         builder.AddAttribute(16, "class", "certificate-view-tabs-mobile-trigger");
         builder.AddAttribute(17, "title", _activeTabText);
         builder.AddAttribute(18, "aria-label", _activeTabText);
-        // Blazor writes a boolean attribute only when true, so aria-expanded disappears entirely
-        // while the dropdown is closed.
-        builder.AddAttribute(19, "aria-expanded", _isDropdownOpen);
+        // aria-expanded is written as an explicit "true"/"false" string so it is always present.
+        builder.AddAttribute(19, "aria-expanded", _isDropdownOpen ? "true" : "false");
         builder.AddAttribute(20, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleDropdown));
         builder.AddMarkupContent(21, "<i class=\"brilalin-context-menu\" aria-hidden=\"true\"></i>");
         builder.CloseElement();
@@ -262,6 +261,19 @@ public class CertificateViewTabs : ComponentBase, IAsyncDisposable
 
                 // Inicializar detector de clics fuera
                 _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_mobileDropdownRef, false, _dotNetRef);
+
+                // Si el componente se eliminó durante la espera, liberar aquí el detector.
+                if (_isDisposed && _clickOutsideHandler is not null)
+                {
+                    try
+                    {
+                        await _clickOutsideHandler.InvokeVoidAsync("dispose");
+                        await _clickOutsideHandler.DisposeAsync();
+                    }
+                    catch (JSDisconnectedException)
+                    {
+                    }
+                }
             }
             catch (ObjectDisposedException)
             {
