@@ -55,7 +55,8 @@ public class DocPasswordInput : EditorComponentBase, IDisposable
     {
         // Built in the constructor, where injected properties are not yet set. The lambda reads
         // docController only on first access of Value, by which time injection has run. The mask
-        // is then fetched once per component instance and shared by Copy and Show.
+        // is then fetched once per component instance, again only after a failure, and shared by
+        // Copy and Show.
         this._maskedValue = new Lazy<Task<string>>(() => docController.GetPasswordMask());
     }
 
@@ -171,12 +172,29 @@ public class DocPasswordInput : EditorComponentBase, IDisposable
         // Set before the first await so the first render already shows the dropdown as loading.
         this._isLoadingLengths = canGenerate;
 
-        // The mask is awaited before the options load, so a failing mask request skips option
-        // loading as well.
-        await this._maskedValue.Value;
+        // The mask is awaited before the options load. A failing mask request is reported and
+        // option loading still runs.
+        await this.GetMaskedValueAsync();
         if (canGenerate) await LoadLengthOptions();
 
         await base.OnInitializedAsync();
+    }
+
+    private async Task<string?> GetMaskedValueAsync()
+    {
+        var maskedValue = this._maskedValue;
+        try
+        {
+            return await maskedValue.Value;
+        }
+        catch (Exception ex)
+        {
+            // A failed request is dropped so that the next call asks for the mask again.
+            if (this._maskedValue == maskedValue)
+                this._maskedValue = new Lazy<Task<string>>(() => docController.GetPasswordMask());
+            await ErrorHelper.ToastError(this.js, ex);
+            return null;
+        }
     }
 
     private async Task HandleChange(ChangeEventArgs args)
@@ -201,7 +219,9 @@ public class DocPasswordInput : EditorComponentBase, IDisposable
         if (this._isDisposed)
             return;
 
-        var maskedValue = await this._maskedValue.Value;
+        var maskedValue = await this.GetMaskedValueAsync();
+        if (maskedValue is null)
+            return;
         // Every await can outlast the component. The disposed flag is checked again after each
         // one, before touching JS or state.
         if (this._isDisposed)
@@ -300,7 +320,9 @@ public class DocPasswordInput : EditorComponentBase, IDisposable
 
         // Captured before the real value is fetched, so the timer can restore the mask afterwards.
         var previousValue = this.Value;
-        var maskedValue = await this._maskedValue.Value;
+        var maskedValue = await this.GetMaskedValueAsync();
+        if (maskedValue is null)
+            return;
         if (this._isDisposed)
             return;
 
