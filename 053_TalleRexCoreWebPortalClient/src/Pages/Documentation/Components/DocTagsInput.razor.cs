@@ -251,6 +251,7 @@ public class DocTagsInput : ComponentBase
         // The id is recorded first, so that a parameter pass during the awaits below does not see
         // a stale id and start a second reload.
         _userId = UserId;
+        var userId = _userId;
 
         // Permissions come from the signed-in user, while role and policies come from the UserId
         // parameter, which can be a different user.
@@ -261,11 +262,34 @@ public class DocTagsInput : ComponentBase
 
         // The cached value is the task itself. Components asking for the same user id within five
         // minutes of the last access share one lookup and its result.
-        _user = await MemoryCache.GetOrCreate($"UserInfo_{UserId}", async entry =>
+        UserUi user;
+        try
         {
-            entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-            return await Users.GetUserInfo(UserId);
-        });
+            user = await MemoryCache.GetOrCreate($"UserInfo_{UserId}", async entry =>
+            {
+                entry.SlidingExpiration = TimeSpan.FromMinutes(5);
+                return await Users.GetUserInfo(UserId);
+            });
+        }
+        catch
+        {
+            MemoryCache.Remove($"UserInfo_{UserId}");
+            throw;
+        }
+
+        // A newer run has started for another UserId, so this run's results are dropped.
+        if (userId != _userId)
+        {
+            return;
+        }
+
+        // Tags held under the previous role's fields are stored again under the new role.
+        var tags = _user == null ? null : Tags;
+        _user = user;
+        if (tags != null)
+        {
+            Tags = tags;
+        }
 
         // _user is dereferenced here without a null check, so GetUserInfo must return a user.
         if (_user.Role == UserRoleUi.Customer)
@@ -299,11 +323,17 @@ public class DocTagsInput : ComponentBase
             // Only the policy tasks are awaited together here. The organizations task keeps
             // running and is awaited last.
             await Task.WhenAll(assetsPolicyTask, documentsPolicyTask);
+            OrgUi[] organizations = organizationsTask != null ? await organizationsTask : [];
+
+            if (userId != _userId)
+            {
+                return;
+            }
 
             _isAssetsEnabled = assetsPolicyTask.Result.AssetsEnabled;
             _isDocumentsEnabled = documentsPolicyTask.Result.DocumentsEnabled;
 
-            _organizations = organizationsTask != null ? await organizationsTask : [];
+            _organizations = organizations;
         }
         else
         {
