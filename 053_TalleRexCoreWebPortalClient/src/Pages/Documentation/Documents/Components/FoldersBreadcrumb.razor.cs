@@ -75,7 +75,7 @@ public class FoldersBreadcrumb : ComponentBase
                 builder.AddAttribute(20, "class", "breadcrumb-link " + (Disabled ? "disabled" : ""));
                 // Disabled links drop out of the tab order and are announced as disabled;
                 // HandleClick still checks Disabled because the handler stays attached.
-                builder.AddAttribute(21, "aria-disabled", Disabled);
+                builder.AddAttribute(21, "aria-disabled", Disabled ? "true" : "false");
                 builder.AddAttribute(22, "tabindex", Disabled ? -1 : 0);
                 builder.AddMarkupContent(23, FolderIconMarkup);
                 builder.AddContent(24, folder.FolderName);
