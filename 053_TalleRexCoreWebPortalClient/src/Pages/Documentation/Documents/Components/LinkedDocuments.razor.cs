@@ -369,6 +369,9 @@ public class LinkedDocuments : ComponentBase
     {
         _isLoading = true;
 
+        try
+        {
+
         // The folder is looked up or created once per component instance and then cached; later
         // uploads reuse it.
         DocumentsFolder ??= await GetDocumentsFolder();
@@ -463,13 +466,20 @@ public class LinkedDocuments : ComponentBase
             DocTag docTag = new() { Id = LinkedItemId, Type = LinkedItemType, Name = LinkedItemName };
             await Doc.AddTags(UserId, DocItemType.TeamsChannelDriveItem, docIds.ToArray(), new[] { docTag });
         }
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(CommonJs, ex);
+        }
+        finally
+        {
+            // The uploader list is cleared and the table reloaded after every batch, whatever each
+            // file's outcome.
+            _filesUpload!.ClearFiles();
+            _isLoading = false;
 
-        // The uploader list is cleared and the table reloaded after every batch, whatever each
-        // file's outcome.
-        _filesUpload!.ClearFiles();
-        _isLoading = false;
-
-        await Reload();
+            await Reload();
+        }
     }
 
     private async Task<TeamChannelDocumentUi?> FileExistsUpload(FileUpload file, byte[] bytes)
@@ -623,8 +633,8 @@ public class LinkedDocuments : ComponentBase
 
     private async Task DownloadFile(TeamChannelDocumentUi doc)
     {
-        // Ignores clicks while another operation is running. If the download throws, _isLoading
-        // stays true and later downloads are ignored.
+        // Ignores clicks while another operation is running. _isLoading is cleared again even
+        // when the download throws.
         if (_isLoading)
         {
             return;
@@ -632,25 +642,37 @@ public class LinkedDocuments : ComponentBase
 
         _isLoading = true;
         await using GlobalSpinner? spinner = await JsHelper.ShowSpinner(Js);
+        try
+        {
         
-        byte[] bytes = await Documents.DownloadTeamsChannelDocument(UserId, doc.DriveItemId);
-        await CommonJs.SaveAs(doc.Name, bytes);
-        _isLoading = false;
+            byte[] bytes = await Documents.DownloadTeamsChannelDocument(UserId, doc.DriveItemId);
+            await CommonJs.SaveAs(doc.Name, bytes);
+        }
+        finally
+        {
+            _isLoading = false;
+        }
     }
     
     private async Task Delete()
     {
         _isLoading = true;
         await using GlobalSpinner? spinner = await JsHelper.ShowSpinner(Js);
-        // Items are deleted one by one in selection order; a failure stops the loop and leaves the
-        // rest.
-        foreach (TeamChannelDocumentUi item in Selected)
+        try
         {
-            await Documents.DeleteTeamsChannelDocument(UserId, item.DriveItemId);
+            // Items are deleted one by one in selection order; a failure stops the loop and leaves the
+            // rest.
+            foreach (TeamChannelDocumentUi item in Selected)
+            {
+                await Documents.DeleteTeamsChannelDocument(UserId, item.DriveItemId);
+            }
         }
-        _isLoading = false;
+        finally
+        {
+            _isLoading = false;
 
-        await Reload();
+            await Reload();
+        }
     }
     
     /// <summary>
