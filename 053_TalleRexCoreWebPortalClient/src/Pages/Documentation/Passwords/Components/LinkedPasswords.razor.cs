@@ -165,7 +165,7 @@ public partial class LinkedPasswords : IDisposable
 
     private string BuildViewUrl(int id) => UrlInfo.BuildUrl(Consts.Control.DocumentationPasswords_View,
         UserId, queryParams: new Consts.QueryParams {
-            { Consts.QueryParam.DocumentationPasswords_LinkedItemId, $"{id}" }
+            { Consts.QueryParam.DocumentationPasswords_PasswordId, $"{id}" }
         });
 
     private string BuildEditUrl(int id) => UrlInfo.BuildUrl(
