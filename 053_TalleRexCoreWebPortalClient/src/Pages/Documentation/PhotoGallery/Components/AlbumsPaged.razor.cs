@@ -298,11 +298,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Documentation.PhotoGallery.Compon
                     linkedItemId: LinkedItemId
                 );
 
-                // A null ShowPhotoCount counts as false. For example, albums with 4, 0 and 7
-                // photos give 11 when it is true and 3 otherwise.
-                _recordCount = ShowPhotoCount == true
-                    ? _albums.Sum(x => x.Photos)
-                    : _albums.Length;
+                // The grid pages albums, so the pager counts albums. For example, albums with
+                // 4, 0 and 7 photos give 3.
+                _recordCount = _albums.Length;
             }
             finally
             {
