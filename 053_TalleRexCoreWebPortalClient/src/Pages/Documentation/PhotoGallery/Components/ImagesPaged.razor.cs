@@ -487,11 +487,19 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
         if (!_hasLoaded)
         {
             _authUser = await AuthStateProvider.GetCurrentUser();
-            _user = await MemoryCache.GetOrCreate($"UserInfo_{UserId}", async entry =>
+            try
             {
-                entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                return await Users.GetUserInfo(UserId);
-            });
+                _user = await MemoryCache.GetOrCreate($"UserInfo_{UserId}", async entry =>
+                {
+                    entry.SlidingExpiration = TimeSpan.FromMinutes(5);
+                    return await Users.GetUserInfo(UserId);
+                });
+            }
+            catch
+            {
+                MemoryCache.Remove($"UserInfo_{UserId}");
+                throw;
+            }
             _hasLoaded = true;
         }
 
@@ -646,6 +654,11 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
         {
             // The album is reloaded after a successful edit so the header shows the saved name.
             _album = await DocGallery.GetAlbum(UserId, AlbumId);
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(CommonJs, ex);
+            return;
         }
         finally
         {
