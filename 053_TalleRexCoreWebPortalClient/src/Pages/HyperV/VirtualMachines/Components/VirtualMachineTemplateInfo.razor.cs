@@ -35,6 +35,7 @@ public class VirtualMachineTemplateInfo : ComponentBase
     private bool _secureBootEnabled = true;
     private bool _cdAllowed = true;
     private bool _isScvmmEnabled;
+    private bool _modelLoaded;
 
     /// <summary>
     /// Quota lookups run only outside general mode. In general mode the DVD, CD and secure boot
@@ -49,6 +50,7 @@ public class VirtualMachineTemplateInfo : ComponentBase
         // spinner.
         if (Model != null)
         {
+            _modelLoaded = true;
             if (!IsGeneral)
             {
                 _isScvmmEnabled = await VirtualMachinesController.IsScVmmEnabled(PackageId);
@@ -65,6 +67,15 @@ public class VirtualMachineTemplateInfo : ComponentBase
             // generation
             Model.Generation ??= GenerationType.Generation1;
         }
+    }
+
+    protected override async Task OnParametersSetAsync()
+    {
+        await base.OnParametersSetAsync();
+
+        // A model supplied after the first render is set up here once.
+        if (!_modelLoaded && Model != null)
+            await OnInitializedAsync();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
