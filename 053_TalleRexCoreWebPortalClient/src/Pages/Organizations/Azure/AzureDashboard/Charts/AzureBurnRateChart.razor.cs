@@ -166,7 +166,7 @@ public partial class AzureBurnRateChart
                 });
                 // Remembers the last day that had a real value so the forecast can start on that
                 // point and join the actual curve without a gap.
-                monthToDayIndex = date.Day - 1;
+                monthToDayIndex = (date - startDate).Days;
             }
             budgetDailyValues.Add(new
             {
