@@ -74,7 +74,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboar
                     // Only the per-resource query takes the organization, admin flag and filters.
                     // Null filter arrays become empty, and subscriptions are sent as one
                     // ';'-joined string, e.g. ["a","b"] gives "a;b".
-                    PerDayStackDataUi stackData = ChartType == PerDaysChartType.PerResource ?
+                    PerDayStackDataUi stackData = ChartType == PerDaysChartType.PerResourcesCategory ?
                         await AzureDashboardController.GetAzurePerDayPerResourceData(
                             OrgItemId,
                             workDate.Year,
@@ -280,7 +280,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Azure.AzureDashboar
                 return string.Empty;
             }
 
-            return ChartType == PerDaysChartType.PerResource
+            return ChartType == PerDaysChartType.PerResourcesCategory
                 ? Loc["PerResourcesCategoryTitle"]
                 : Loc["PerOrganizationTitle"];
         }
