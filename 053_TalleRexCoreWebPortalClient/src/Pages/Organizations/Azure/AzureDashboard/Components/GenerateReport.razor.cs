@@ -63,6 +63,12 @@ public class GenerateReport : ComponentBase, IAsyncDisposable
                 // rendering and is valid only after it. The returned handle is kept so
                 // DisposeAsync can release it.
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnGenerateReport, true);
+
+                // The component may have been disposed while the setup call was awaited.
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
         }
         catch (ObjectDisposedException)

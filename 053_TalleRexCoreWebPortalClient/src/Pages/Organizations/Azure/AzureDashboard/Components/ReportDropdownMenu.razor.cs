@@ -63,6 +63,12 @@ public class ReportDropdownMenu : ComponentBase, IAsyncDisposable
                 // Registered only once, on the first render, after the element reference exists.
                 // The handle is released in DisposeAsync.
                 _menuClickOutside = await CommonJs.InitMenuClickOutside(_btnMenu, true);
+
+                // The component may have been disposed while the setup call was awaited.
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
         }
         catch (ObjectDisposedException)
