@@ -106,6 +106,10 @@ public partial class ConsumptionReport : ComponentBase
                 await CommonJS.SaveAs(response.Name, response.Data);
             }
         }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex, Loc["DownloadConsumptionReportError"]);
+        }
         finally
         {
             _isDownloadButtonLoading = false;
