@@ -133,9 +133,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
 
                 // Save-and-exit leaves the page only when the save reports success, so a failed
                 // save keeps the user's edits on screen.
-                if (_buttonsPanel.IsSaveAndExitSubmit && await SaveSettings())
+                if (_buttonsPanel.IsSaveAndExitSubmit)
                 {
-                    CancelClick();
+                    if (await SaveSettings())
+                    {
+                        CancelClick();
+                    }
+
                     return;
                 }
 
