@@ -119,25 +119,43 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
             // example, 3 existing entries plus 2 picked users means 5 entries are sent. If nothing
             // has loaded yet, _allPermissions is null, nothing is appended and an empty list is
             // sent.
-            await UpdateAccessInternal(SelectedState.All);
-            // The picker is cleared after the send so the same accounts are not queued for adding
-            // a second time.
-            _selectedUsers = Array.Empty<ExchangeAccountRow>();
-            _isAddLoading = false;
+            try
+            {
+                await UpdateAccessInternal(SelectedState.All);
+                // The picker is cleared after the send so the same accounts are not queued for adding
+                // a second time.
+                _selectedUsers = Array.Empty<ExchangeAccountRow>();
+            }
+            finally
+            {
+                _isAddLoading = false;
+            }
         }
 
         private async Task ReadOnlyClick()
         {
             _isReadOnlyLoading = true;
-            await UpdateAccessInternal(SelectedState.Selected, FolderPermissionType.ReadOnly);
-            _isReadOnlyLoading = false;
+            try
+            {
+                await UpdateAccessInternal(SelectedState.Selected, FolderPermissionType.ReadOnly);
+            }
+            finally
+            {
+                _isReadOnlyLoading = false;
+            }
         }
 
         private async Task ReadWriteClick()
         {
             _isReadWriteLoading = true;
-            await UpdateAccessInternal(SelectedState.Selected, FolderPermissionType.ReadWrite);
-            _isReadWriteLoading = false;
+            try
+            {
+                await UpdateAccessInternal(SelectedState.Selected, FolderPermissionType.ReadWrite);
+            }
+            finally
+            {
+                _isReadWriteLoading = false;
+            }
         }
 
         private async Task DeleteClick()
@@ -145,8 +163,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
             _isDeleteLoading = true;
             // Deleting is done by sending only the entries that are not selected. For example,
             // with 5 entries and 2 selected, 3 are sent and the other 2 are dropped.
-            await UpdateAccessInternal(SelectedState.Unselected);
-            _isDeleteLoading = false;
+            try
+            {
+                await UpdateAccessInternal(SelectedState.Unselected);
+            }
+            finally
+            {
+                _isDeleteLoading = false;
+            }
         }
 
         private async Task UpdateAccessInternal(SelectedState selectedState,
@@ -228,11 +252,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
         private async Task FixFolderPermissionsInternal()
         {
             _isFixPermissionsLoading = true;
-            if (FixFolderPermissions != null)
+            try
             {
-                await FixFolderPermissions();
+                if (FixFolderPermissions != null)
+                {
+                    await FixFolderPermissions();
+                }
             }
-            _isFixPermissionsLoading = false;
+            finally
+            {
+                _isFixPermissionsLoading = false;
+            }
         }
 
         private async Task RefreshData()
