@@ -94,7 +94,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.CloudFolders.Shared
                     FilterColumn = string.Empty,
                     FilterValue = string.Empty,
                     OrderBy = string.Empty,
-                    IncludeOnlySecurityGroups = false
+                    IncludeOnlySecurityGroups = IncludeOnlySecurityGroups
                 };
                 _accounts = await OrganizationSharedController.SearchOrganizationAccounts(filter);
                 // When only security groups are wanted, the current account is kept. An id of zero
