@@ -154,6 +154,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
 			updates.Tools?.Remove(update);
 			updates.UpdateRollups?.Remove(update);
 			updates.Updates?.Remove(update);
+			updates.FailedUpdates?.Remove(update);
 		}
 
 		private bool HasAnyUpdates()
