@@ -16,7 +16,7 @@ public partial class NegativeExperiences: ComponentBase
     /// <summary>
     /// Defaults to one day back, in local time with the current local UTC offset.
     /// </summary>
-    private DateTimeOffset StartDate { get; set; } = new(DateTime.Now.AddDays(-1), TimeZoneInfo.Local.GetUtcOffset(DateTime.Now));
+    private DateTimeOffset StartDate { get; set; } = DateTimeOffset.Now.AddDays(-1);
     private DateTimeOffset? EndDate { get; set; }
     private SimpleTable<DeviceDexEventUi> _table;
     private SimpleTable<DeviceDexEventUi> Table => _table;
