@@ -24,6 +24,12 @@ public partial class LoadedUsersInfo : ComponentBase
         StateHasChanged();
     }
 
+    protected override void OnParametersSet()
+    {
+        base.OnParametersSet();
+        _showCurrentUser = Info != null && (Info.LoadedUsers == null || !Info.LoadedUsers.Any());
+    }
+
     private bool IsAzureAdUser(LoadedUserUi user)
     {
         // A null user is treated as not Azure AD rather than throwing.
