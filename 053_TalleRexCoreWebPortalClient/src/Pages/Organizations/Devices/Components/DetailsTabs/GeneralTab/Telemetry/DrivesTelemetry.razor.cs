@@ -103,9 +103,9 @@ public class DrivesTelemetry : ComponentBase
                 builder.AddComponentParameter(6, "Points", series.Points);
                 builder.AddComponentParameter(7, "Dates", series.Dates);
                 builder.AddComponentParameter(8, "Color", "#F6C022");
-                // Colons and double backslashes are stripped so the drive name can serve as a
+                // Colons and backslashes are stripped so the drive name can serve as a
                 // gradient element id.
-                builder.AddComponentParameter(9, "GradId", "drive_" + series.Name.Replace(":", "").Replace("\\\\", ""));
+                builder.AddComponentParameter(9, "GradId", "drive_" + series.Name.Replace(":", "").Replace("\\", ""));
                 builder.AddComponentParameter(10, "Formatter", new Func<double, string>(v => FormatGb((decimal)v)));
                 builder.CloseComponent();
             }
