@@ -227,9 +227,9 @@ public class TelemetryDetailChart : ComponentBase
             }
             builder.CloseElement();
 
-            // This legend checks only for non-null and a label, not the two-point minimum used in
-            // BuildChart, so it can list a series that was left out of the chart.
-            if (Points2 != null && !string.IsNullOrEmpty(Label2))
+            // This legend checks for a label and the same two-point minimum used in BuildChart, so
+            // it lists only series that are drawn in the chart.
+            if (Points2 is { Length: > 1 } && !string.IsNullOrEmpty(Label2))
             {
                 builder.OpenElement(20, "div");
                 builder.AddAttribute(21, "class", "detail-chart__legend");
@@ -246,7 +246,7 @@ public class TelemetryDetailChart : ComponentBase
                 builder.CloseElement();
                 builder.AddContent(31, " ");
                 builder.AddContent(32, Label2);
-                if (Points3 != null && !string.IsNullOrEmpty(Label3))
+                if (Points3 is { Length: > 1 } && !string.IsNullOrEmpty(Label3))
                 {
                     builder.OpenElement(33, "span");
                     builder.AddAttribute(34, "class", "detail-chart__legend-dot");
