@@ -137,15 +137,14 @@ public class TelemetryTiles : ComponentBase
         var memoryPercentData = ordered.Select(t => new
         {
             x = t.Date.ToLocalTime().ToString("yyyy-MM-ddTHH:mm:ss"),
-            y = t.Memory != null && t.Memory.TotalMb > 0 && (t.PagingFile?.TotalMb ?? 0m) > 0
-                ? Math.Round((double)(t.Memory.InUseMb / (t.PagingFile?.TotalMb ?? 0m) * 100), 1) : 0d
+            y = t.Memory != null && t.Memory.TotalMb > 0
+                ? Math.Round((double)(t.Memory.InUseMb / t.Memory.TotalMb * 100), 1) : 0d
         }).ToArray();
         var latestMemoryPercent = ordered.LastOrDefault(t => t.Memory != null);
-        // The percentage divides memory in use by the paging-file total taken from the latest
-        // paging sample, which may come from a different sample than the memory reading. For
-        // example, 6144 MB in use over a 4096 MB paging total gives 150.
-        _latestMemoryPercent = latestMemoryPercent?.Memory != null && latestMemoryPercent.Memory.TotalMb > 0 && _latestPagingTotal > 0
-            ? (double)(latestMemoryPercent.Memory.InUseMb / _latestPagingTotal * 100) : 0d;
+        // The percentage divides memory in use by the memory total of the same sample. For
+        // example, 6144 MB in use over an 8192 MB memory total gives 75.
+        _latestMemoryPercent = latestMemoryPercent?.Memory != null && latestMemoryPercent.Memory.TotalMb > 0
+            ? (double)(latestMemoryPercent.Memory.InUseMb / latestMemoryPercent.Memory.TotalMb * 100) : 0d;
         _memoryPercentConfig = memoryPercentData.Length > 0 ? BuildConfig(memoryPercentData, "#22C46C", "percent") : null;
 
         var networkData = ordered.Select(t => new
@@ -307,7 +306,7 @@ public class TelemetryTiles : ComponentBase
         builder.AddContent(6, RenderTile("MemoryTotal", FormatMb(_latestMemoryUsed) + " / " + FormatMb(_latestMemoryTotal), _memoryConfig));
         builder.AddContent(7, RenderTile("PagingFile", $"{_latestPagingUsagePercent:F0}% — {FormatMb(_latestPagingUsed)} / {FormatMb(_latestPagingTotal)}", _pagingConfig,
             _pagingFileWarning != null ? "PagingNotOptimal" : null, _pagingFileWarning));
-        builder.AddContent(8, RenderTile("MemoryPercent", $"{_latestMemoryPercent:F0}% — {FormatMb(_latestMemoryUsed)} / {FormatMb(_latestPagingTotal)}", _memoryPercentConfig));
+        builder.AddContent(8, RenderTile("MemoryPercent", $"{_latestMemoryPercent:F0}% — {FormatMb(_latestMemoryUsed)} / {FormatMb(_latestMemoryTotal)}", _memoryPercentConfig));
         builder.AddContent(9, RenderTile("CommittedMemory", $"{_latestCommitPercent:F0}% — {FormatMb(_latestCommitUsed)} / {FormatMb(_latestCommitLimit)}", _commitPercentConfig));
         builder.AddContent(10, RenderTile("NetworkTotal",
             $"{LocalizationHelper.Localize<TelemetryTiles>(this, "Rx")} {FormatKbps(_latestNetRx)}  {LocalizationHelper.Localize<TelemetryTiles>(this, "Tx")} {FormatKbps(_latestNetTx)}",
