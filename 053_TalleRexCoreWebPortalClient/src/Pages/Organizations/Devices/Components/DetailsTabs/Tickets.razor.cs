@@ -30,6 +30,12 @@ public partial class Tickets : ComponentBase
         // Runs on every parameter set, so a new DeviceId reloads. _loaded is never reset, so the
         // previous list stays visible while the new one loads.
         await LoadAsync();
+
+        if (_table is not null)
+        {
+            await _table.Reload();
+        }
+
         await base.OnParametersSetAsync();
     }
 
