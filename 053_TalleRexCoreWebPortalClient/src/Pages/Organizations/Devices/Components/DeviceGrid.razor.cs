@@ -678,6 +678,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components
         private async Task OrganizationChanged(int? id)
         {
             OrganizationId = id ?? 0;
+            SelectedLocation = 0;
             ResetFilters();
             await Task.WhenAll(PopulateFilters(), Table.Reload());
             await SaveFilterState();
