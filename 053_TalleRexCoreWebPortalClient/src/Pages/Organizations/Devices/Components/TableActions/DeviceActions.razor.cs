@@ -153,6 +153,12 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
             // Runs after render because _actionsDropdown is filled in only when the element has
             // been rendered and captured.
             _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_actionsDropdown, false, _dotNetRef);
+            if (_isDisposed)
+            {
+                await DisposeAsync();
+                return;
+            }
+
             _isClickOutsideInitialized = true;
         }
 
@@ -240,8 +246,16 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         {
             // The JS side is told to detach its listener before its object reference is released,
             // and both happen before the .NET reference it calls back into is disposed.
-            await _clickOutsideHandler.InvokeVoidAsync("dispose");
-            await _clickOutsideHandler.DisposeAsync();
+            try
+            {
+                await _clickOutsideHandler.InvokeVoidAsync("dispose");
+                await _clickOutsideHandler.DisposeAsync();
+            }
+            catch (JSDisconnectedException)
+            {
+                // With the connection gone the browser side no longer holds the handler.
+            }
+
             _clickOutsideHandler = null;
         }
 
@@ -864,7 +878,7 @@ public class DeviceActions : ComponentBase, IAsyncDisposable
         {
             // The device's current setting is preselected. A device with no setting starts on the
             // first template.
-            _templateDialogSelectedTemplate = DeviceInfo?.SettingId ?? TemplateList.First().Key;
+            _templateDialogSelectedTemplate = DeviceInfo?.SettingId ?? TemplateList.Select(t => t.Key).DefaultIfEmpty(-1).First();
         }
 
         await _templateDialog.OpenDialog();
