@@ -147,6 +147,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
                 }
 
                 await SetProvisioningKeys();
+                _installCommand = GetInstallCommand();
                 if (aTimer != null) {
                     aTimer.Enabled = true;
                 }
@@ -198,10 +199,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.
 
         public void Dispose()
         {
-            // Only the handler is detached; this stops ticks from calling StateHasChanged on a
-            // component that is gone.
+            // The handler is detached and the timer disposed; this stops ticks from calling
+            // StateHasChanged on a component that is gone.
             if (aTimer != null) {
                 aTimer.Elapsed -= TimerOnElapsed;
+                aTimer.Dispose();
             }
         }
 
