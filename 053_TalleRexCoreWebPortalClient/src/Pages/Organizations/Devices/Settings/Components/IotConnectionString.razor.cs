@@ -28,6 +28,7 @@ public class IotConnectionString : ComponentBase
     /// the button stays hidden during loading.
     /// </summary>
     private bool _addIotScheduleButtonVisible;
+    private bool _iotScheduleTaskExists;
     private readonly string _scheduleTaskId = "SCHEDULE_TASK_AZURE_IOT_MESSAGES";
 
     [Inject] public required IStringLocalizer<IoTConnectionStringUi> Localizer { get; set; }
@@ -50,6 +51,7 @@ public class IotConnectionString : ComponentBase
     {
         var isScheduleTaskExists = await ScheduledTasksController.IsScheduleTaskExists(_scheduleTaskId);
         _addIotScheduleButtonVisible = !isScheduleTaskExists;
+        _iotScheduleTaskExists = isScheduleTaskExists;
     }
     
     /// <summary>
@@ -127,6 +129,8 @@ public class IotConnectionString : ComponentBase
     {
         if (!_addIotScheduleButtonVisible)
         {
+            if (!_iotScheduleTaskExists)
+                return;
             builder.OpenElement(0, "label");
             builder.AddContent(1, this.Localize("IoTScheduledTaskWasAdded"));
             builder.CloseElement();
