@@ -37,13 +37,12 @@ public class LocalAdmin : ComponentBase
     public EventCallback<int> AutoRotateLocalAdminPasswordIntervalChanged { get; set; }
 
     AutoRunStatus? _localAdminEnabled;
-    protected override void OnInitialized()
+    protected override void OnParametersSet()
     {
-        base.OnInitialized();
+        base.OnParametersSet();
 
-        // The tri-state dropdown value is seeded once from the bool parameter; later changes to
-        // DeviceLocalAdminEnabled from the parent do not update it, because OnParametersSet is not
-        // overridden.
+        // The tri-state dropdown value follows the bool parameter each time the parent sets
+        // parameters, so later changes to DeviceLocalAdminEnabled update it.
         _localAdminEnabled = DeviceLocalAdminEnabled ? AutoRunStatus.Enabled : AutoRunStatus.Disabled;
     }
 
