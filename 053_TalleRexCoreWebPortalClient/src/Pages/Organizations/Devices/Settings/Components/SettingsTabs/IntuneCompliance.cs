@@ -75,19 +75,14 @@ public class IntuneCompliance : ComponentBase
                 }
             )).Data;
 
-            // Without settings there is nothing to build a dropdown for, so the template list
-            // stays empty.
-            if (Settings == null) return;
-
-            var temp = Settings.IntuneCompliance.Value;
-            // The render code reads Value.IntuneComplianceProfileEnabled and related members
-            // directly, so Value must never be null by the time the tab renders.
-            if (temp == null)
-                Settings.IntuneCompliance.Value = new IntuneComplianceDeviceTemplateUi
-                {
-                    Name = string.Empty, Platform = (IntuneSettingsPlatformTypeUi)0, Settings = []
-                };
-
+            // Without settings there is nothing to build a dropdown for yet; OnParametersSet builds
+            // it once Settings arrives. With settings it is rebuilt here, as OnParametersSet may
+            // have built it during the load with the placeholder alone and builds it only once.
+            if (Settings == null)
+            {
+                _isLoading = false;
+                return;
+            }
 
             PopulateTemplates();
         }
@@ -99,6 +94,24 @@ public class IntuneCompliance : ComponentBase
         _isLoading = false;
     }
 
+
+    protected override void OnParametersSet()
+    {
+        base.OnParametersSet();
+
+        if (Settings == null) return;
+
+        // The render code reads Value.IntuneComplianceProfileEnabled and related members
+        // directly, so Value must never be null by the time the tab renders.
+        if (Settings.IntuneCompliance.Value == null)
+            Settings.IntuneCompliance.Value = new IntuneComplianceDeviceTemplateUi
+            {
+                Name = string.Empty, Platform = (IntuneSettingsPlatformTypeUi)0, Settings = []
+            };
+
+        if (_complianceTemplates.Count == 0)
+            PopulateTemplates();
+    }
 
     /// <summary>
     /// Copies the editor's current rules back into Settings. It does nothing while Settings or the
@@ -301,8 +314,8 @@ public class IntuneCompliance : ComponentBase
         {
             group.OpenComponent<CheckBoxFor<bool>>(53);
             group.AddComponentParameter(54, "IsSwitch", true);
-            // These switches follow only the parent's permission, not IsTopLevelPolicy.
-            group.AddComponentParameter(55, "Disabled", !Settings.IntuneCompliance.ParentAllowUserControl);
+            // On a child policy, these switches follow the parent's permission.
+            group.AddComponentParameter(55, "Disabled", !IsTopLevelPolicy && !Settings.IntuneCompliance.ParentAllowUserControl);
             group.AddComponentParameter(56, "For",
                 (Expression<Func<bool>>)(() => Settings.IntuneCompliance.Value.IntuneComplianceProfileEnabled));
             group.AddComponentParameter(57, "Value", Settings.IntuneCompliance.Value.IntuneComplianceProfileEnabled);
@@ -317,7 +330,7 @@ public class IntuneCompliance : ComponentBase
         {
             group.OpenComponent<CheckBoxFor<bool>>(62);
             group.AddComponentParameter(63, "IsSwitch", true);
-            group.AddComponentParameter(64, "Disabled", !Settings.IntuneCompliance.ParentAllowUserControl);
+            group.AddComponentParameter(64, "Disabled", !IsTopLevelPolicy && !Settings.IntuneCompliance.ParentAllowUserControl);
             group.AddComponentParameter(65, "For",
                 (Expression<Func<bool>>)(() => Settings.IntuneCompliance.Value.IntuneComplianceAssignmentEnabled));
             group.AddComponentParameter(66, "Value", Settings.IntuneCompliance.Value.IntuneComplianceAssignmentEnabled);
