@@ -343,6 +343,11 @@ public class IntuneSettings : IntuneSettingsBase
 
         if (string.IsNullOrEmpty(setting.UxBehavior))
         {
+            if ((Settings.IntuneSettings.Value.TextSettings ?? [])
+                .All(s => s.Key != setting.SettingId))
+            {
+                Settings.IntuneSettings.Value.TextSettings?.Add(setting.SettingId, string.Empty);
+            }
             return;
         }
         
@@ -900,8 +905,8 @@ public class IntuneSettings : IntuneSettingsBase
 
     private RenderFragment GetSettingControl(IntuneSettingUi setting)
     {
-        // Settings with no UxBehavior get a plain text box. This assumes TextSettings holds the
-        // id. The indexer throws if it does not.
+        // Settings with no UxBehavior get a plain text box bound to their TextSettings entry,
+        // which is created when the setting is picked or imported.
         if (string.IsNullOrEmpty(setting.UxBehavior))
         {
             return __builder2 =>
