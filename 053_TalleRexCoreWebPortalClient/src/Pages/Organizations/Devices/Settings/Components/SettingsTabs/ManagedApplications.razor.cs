@@ -85,10 +85,17 @@ public class ManagedApplications : ComponentBase
         {
             await base.OnInitializedAsync();
 
-            await GetAzureLogAnalyticsWorkspaces();
+            try
+            {
+                await GetAzureLogAnalyticsWorkspaces();
+            }
+            catch (Exception err)
+            {
+                await JS.ToastError(err, timeoutMs: 5000);
+            }
 
             // This runs after the workspace fetch. Until it is assigned, BuildRenderTree shows the
-            // spinner. If anything above throws, it stays null and the spinner keeps showing.
+            // spinner. If base initialization throws, it stays null and the spinner keeps showing.
             _applicationProperties = Settings?
                 .GetType()
                 .GetProperties()
@@ -401,7 +408,7 @@ public class ManagedApplications : ComponentBase
                 // This reads ParentAllowUserControl from the live Settings, not the clone.
                 // CopySettings copies only Value, so the clone's flag stays at the value it was
                 // constructed with.
-                var screenConnectLocked = !Settings!.ScreenConnectIntegration.ParentAllowUserControl;
+                var screenConnectLocked = !IsTopLevelPolicy && !Settings!.ScreenConnectIntegration.ParentAllowUserControl;
 
                 AddTextEditor(builder, 14, () => clone.ScreenConnectUrl, clone.ScreenConnectUrl, screenConnectLocked);
 
