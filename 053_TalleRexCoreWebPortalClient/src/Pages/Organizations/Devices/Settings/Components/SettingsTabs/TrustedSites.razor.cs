@@ -91,9 +91,9 @@ public partial class TrustedSites
     private async Task UpdateTrustedSite()
     {
         // Looks up by the URL captured in EditTrustedSite, not the edited _url, so changing the
-        // address still finds the row. First throws if no entry matches, for example after that
-        // entry was deleted while editing.
-        var trustedSite =  Settings?.TrustedSites.Value?.First(x => x.Url == _editUrl);
+        // address still finds the row. FirstOrDefault yields null if no entry matches, for example
+        // after that entry was deleted while editing.
+        var trustedSite =  Settings?.TrustedSites.Value?.FirstOrDefault(x => x.Url == _editUrl);
         if (trustedSite != null)
         {
             trustedSite.Url = _url;
@@ -103,13 +103,13 @@ public partial class TrustedSites
             {
                 trustedSite.Zone = _zone.Value;
             }
-
-            // Leaving update mode re-enables Add and disables Update in the markup.
-            _isUpdate = false;
-            
-            ClearForm();
-            await _table?.Reload(true);
         }
+
+        // Leaving update mode re-enables Add and disables Update in the markup.
+        _isUpdate = false;
+        
+        ClearForm();
+        await _table?.Reload(true);
     }
 
     private void ClearForm()
