@@ -110,10 +110,10 @@ public partial class DialPlan
             {
                 if (Model.NormalizationRules.Any())
                 {
-                    // The new rule follows the last list entry, taking its Index and Rank plus
-                    // one.
+                    // The new rule takes the highest Index plus one and follows the last list
+                    // entry's Rank.
                     var lastRule = Model.NormalizationRules[^1];
-                    _rule.Index = lastRule.Index + 1;
+                    _rule.Index = Model.NormalizationRules.Max(x => x.Index) + 1;
                     _rule.Rank = lastRule.Rank + 1;
                 }
                 else
@@ -303,9 +303,9 @@ public partial class DialPlan
         }
         else
         {
-            // With "At least", the group's \d{n} matches exactly n digits; when Length does not
+            // With "At least", the group's \d{n,} matches n or more digits; when Length does not
             // exceed the BeginWith digits it becomes \d*.
-            pattern += length > beginWithLength ? "(" + beginWith + @"\d{" + (length - beginWithLength - i) + "})" : "(" + beginWith + @"\d*)";
+            pattern += length > beginWithLength ? "(" + beginWith + @"\d{" + (length - beginWithLength - i) + ",})" : "(" + beginWith + @"\d*)";
         }
 
         return "^" + pattern + "$";
