@@ -34,17 +34,18 @@ public partial class CallingPolicy : ComponentBase
     }
 
     /// <summary>
-    /// Dropdown changes update the model but do not raise OnChange, so the parent is not notified
-    /// until a checkbox changes.
+    /// Dropdown changes update the model and raise OnChange, as the checkboxes do.
     /// </summary>
-    private void OnAllowVoicemailChanged(AllowVoicemails? value)
+    private async Task OnAllowVoicemailChanged(AllowVoicemails? value)
     {
         _allowVoicemail = value;
         Model.AllowVoicemail = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
-    private void OnBusyTypesChanged(BusyTypes? value)
+    private async Task OnBusyTypesChanged(BusyTypes? value)
     {
         _busyTypes = value;
         Model.BusyOnBusyEnabledType = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 }

@@ -113,10 +113,11 @@ public class EmergencyCallingPolicy : ComponentBase
     /// This updates both the typed field used by the dropdown and the string persisted on the
     /// model.
     /// </summary>
-    private void OnNotificationModeChanged(NotificationModes? value)
+    private async Task OnNotificationModeChanged(NotificationModes? value)
     {
         _notificationMode = value;
         Model.NotificationMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
     /// <summary>
@@ -199,7 +200,7 @@ public class EmergencyCallingPolicy : ComponentBase
                     content.OpenComponent<TextInput<string>>(41);
                     content.AddComponentParameter(42, "Disabled", Disabled);
                     content.AddComponentParameter(43, "Value", Model.NotificationDialOutNumber);
-                    content.AddComponentParameter(44, "ValueChanged", EventCallback.Factory.Create<string>(this, (string value) => { Model.NotificationDialOutNumber = value; }));
+                    content.AddComponentParameter(44, "ValueChanged", EventCallback.Factory.Create<string>(this, async (string value) => { Model.NotificationDialOutNumber = value; await OnChange.InvokeAsync(Model); }));
                     content.CloseComponent();
                 }));
                 body.CloseComponent();
@@ -229,7 +230,7 @@ public class EmergencyCallingPolicy : ComponentBase
                         content.AddComponentParameter(57, "Class", "mr-1");
                         content.AddComponentParameter(58, "Disabled", Disabled);
                         content.AddComponentParameter(59, "SelectedKey", Model.NotificationGroup);
-                        content.AddComponentParameter(60, "SelectedKeyChanged", EventCallback.Factory.Create<string>(this, (string value) => { Model.NotificationGroup = value; }));
+                        content.AddComponentParameter(60, "SelectedKeyChanged", EventCallback.Factory.Create<string>(this, async (string value) => { Model.NotificationGroup = value; await OnChange.InvokeAsync(Model); }));
                         content.CloseComponent();
                     }));
                     body.CloseComponent();

@@ -50,17 +50,19 @@ public partial class MeetingBroadcastPolicy : ComponentBase
     }
 
     private BroadcastAttendeeVisibilityModes? _broadcastAttendeeVisibilityMode;
-    private void OnBroadcastAttendeeVisibilityModeChanged(BroadcastAttendeeVisibilityModes? value)
+    private async Task OnBroadcastAttendeeVisibilityModeChanged(BroadcastAttendeeVisibilityModes? value)
     {
         _broadcastAttendeeVisibilityMode = value;
         Model.BroadcastAttendeeVisibilityMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
     private BroadcastRecordingModes? _broadcastRecordingMode;
-    private void OnBroadcastRecordingModeChanged(BroadcastRecordingModes? value)
+    private async Task OnBroadcastRecordingModeChanged(BroadcastRecordingModes? value)
     {
         _broadcastRecordingMode = value;
         Model.BroadcastRecordingMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
     #endregion

@@ -81,46 +81,53 @@ public class MeetingPolicy : ComponentBase
     /// null selection writes the text of an empty nullable rather than leaving the old string in
     /// place.
     /// </summary>
-    private void OnIpAudioModesChanged(IPAudioModes? value)
+    private async Task OnIpAudioModesChanged(IPAudioModes? value)
     {
         _ipAudioModes = value;
         Model.IPAudioMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnIpVideoModesChanged(IPVideoModes? value)
+    private async Task OnIpVideoModesChanged(IPVideoModes? value)
     {
         _ipVideoModes = value;
         Model.IPVideoMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnScreenSharingModesChanged(ScreenSharingModes? value)
+    private async Task OnScreenSharingModesChanged(ScreenSharingModes? value)
     {
         _screenSharingModes = value;
         Model.ScreenSharingMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnDesignatedPresenterRoleModesChanged(DesignatedPresenterRoleModes? value)
+    private async Task OnDesignatedPresenterRoleModesChanged(DesignatedPresenterRoleModes? value)
     {
         _designatedPresenterRoleModes = value;
         Model.DesignatedPresenterRoleMode = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnAutoAdmittedUsersListChanged(AutoAdmittedUsersList? value)
+    private async Task OnAutoAdmittedUsersListChanged(AutoAdmittedUsersList? value)
     {
         _autoAdmittedUsersList = value;
         Model.AutoAdmittedUsers = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnLiveCaptionsEnabledTypesChanged(LiveCaptionsEnabledTypes? value)
+    private async Task OnLiveCaptionsEnabledTypesChanged(LiveCaptionsEnabledTypes? value)
     {
         _liveCaptionsEnabledTypes = value;
         Model.LiveCaptionsEnabledType = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnMeetingChatEnabledTypesChanged(MeetingChatEnabledTypes? value)
+    private async Task OnMeetingChatEnabledTypesChanged(MeetingChatEnabledTypes? value)
     {
         _meetingChatEnabledTypes = value;
         Model.MeetingChatEnabledType = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
     /// <summary>
@@ -273,7 +280,7 @@ public class MeetingPolicy : ComponentBase
     /// Edits a string field of Model through a dropdown over TEnum. The value passed in is the
     /// typed copy kept by this component, not the string in Model, so onChanged must update both.
     /// </summary>
-    private void AddEnumEditor<TEnum>(RenderTreeBuilder builder, int sequence, Expression<Func<string>> field, TEnum? value, Action<TEnum?> onChanged, string? infoTitleKey = null)
+    private void AddEnumEditor<TEnum>(RenderTreeBuilder builder, int sequence, Expression<Func<string>> field, TEnum? value, Func<TEnum?, Task> onChanged, string? infoTitleKey = null)
         where TEnum : struct, Enum
     {
         builder.OpenRegion(sequence);

@@ -49,15 +49,17 @@ public partial class MessagingPolicy : ComponentBase
         await OnChange.InvokeAsync(Model);
     }
 
-    private void OnReadReceiptsEnabledTypesChanged(ReadReceiptsEnabledTypes? value)
+    private async Task OnReadReceiptsEnabledTypesChanged(ReadReceiptsEnabledTypes? value)
     {
         _readReceiptsEnabledTypes = value;
         Model.ReadReceiptsEnabledType = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 
-    private void OnGiphyRatingTypesChanged(GiphyRatingTypes? value)
+    private async Task OnGiphyRatingTypesChanged(GiphyRatingTypes? value)
     {
         _giphyRatingTypes = value;
         Model.GiphyRatingType = value.ToString();
+        await OnChange.InvokeAsync(Model);
     }
 }
