@@ -161,10 +161,11 @@ public class OnlineVoiceRoutingPolicy : ComponentBase
             _pstnUsage.OnlineVoiceRoutingPolicyId = Model.Id;
             if (Model.OnlinePstnUsages.Any())
             {
-                // Index and Rank continue from the last row, which the sort kept in rank order. On
-                // an empty list the first record gets Index 0 and Rank 1.
+                // Index continues past the highest Index in use, and Rank from the last row, which
+                // the sort kept in rank order. On an empty list the first record gets Index 0 and
+                // Rank 1.
                 var lastIndex = Model.OnlinePstnUsages[^1];
-                _pstnUsage.Index = lastIndex.Index + 1;
+                _pstnUsage.Index = Model.OnlinePstnUsages.Max(x => x.Index) + 1;
                 _pstnUsage.Rank = lastIndex.Rank + 1;
             }
             else
