@@ -65,6 +65,9 @@ public class AddServersModalDialog : ComponentBase
             // for each free server.
             _freeServers = _freeServers.Where(x => !existingIds.Contains(x.Id)).ToArray();
 
+            _serversToAdd = Array.Empty<RdsServerUi>();
+            StateHasChanged();
+
             // The table reads its rows through the Data delegate, so it only shows the new
             // _freeServers after this reload. Skipping it leaves the previous opening's rows.
             await RefreshTable();
