@@ -248,8 +248,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
         /// Resolves each stored assignment name to a collection user first, then an organization
         /// group; a name matching neither is kept as an unresolved row so saving writes it back
         /// unchanged. Matching lowercases both sides and also tries the part after the last
-        /// backslash, so "dom\jsmith" can match a user whose SamAccountName contains "jsmith".
-        /// Because it tests Contains, the first user whose name merely includes that text wins.
+        /// backslash, so "dom\jsmith" can match a user whose SamAccountName, or UPN part before
+        /// "@", is "jsmith". Users and groups are matched on whole names only, so one whose name
+        /// merely includes that text is not taken.
         /// </summary>
         public static List<AppUserGroup> MapAssignedUserGroups(
                 IEnumerable<string> userGroups,
@@ -266,10 +267,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
 
                 var user = collectionUsers.FirstOrDefault(x =>
                     accName.Equals(x.AccountName?.ToLowerInvariant()) ||
-                    x.SamAccountName?.ToLowerInvariant().Contains(accName) == true ||
-                    x.SamAccountName?.ToLowerInvariant().Contains(splitted) == true ||
-                    x.UserPrincipalName?.ToLowerInvariant().Contains(accName) == true ||
-                    x.UserPrincipalName?.ToLowerInvariant().Contains(splitted) == true
+                    accName.Equals(x.SamAccountName?.ToLowerInvariant()) ||
+                    splitted.Equals(x.SamAccountName?.ToLowerInvariant()) ||
+                    accName.Equals(x.UserPrincipalName?.ToLowerInvariant()) ||
+                    splitted.Equals(x.UserPrincipalName?.ToLowerInvariant().Split('@')[0])
                 );
 
                 if (user != null)
@@ -280,10 +281,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Rds.Collections.Edi
 
                 var group = groups.FirstOrDefault(x =>
                     accName.Equals(x.AccountName?.ToLowerInvariant()) ||
-                    x.SamAccountName?.ToLowerInvariant().Contains(accName) == true ||
-                    x.SamAccountName?.ToLowerInvariant().Contains(splitted) == true ||
-                    x.UserPrincipalName?.ToLowerInvariant().Contains(accName) == true ||
-                    x.UserPrincipalName?.ToLowerInvariant().Contains(splitted) == true
+                    accName.Equals(x.SamAccountName?.ToLowerInvariant()) ||
+                    splitted.Equals(x.SamAccountName?.ToLowerInvariant()) ||
+                    accName.Equals(x.UserPrincipalName?.ToLowerInvariant()) ||
+                    splitted.Equals(x.UserPrincipalName?.ToLowerInvariant().Split('@')[0])
                 );
 
                 if (group != null)
