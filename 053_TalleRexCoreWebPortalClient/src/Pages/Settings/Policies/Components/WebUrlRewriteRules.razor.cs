@@ -165,8 +165,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
 
         protected override void OnInitialized()
         {
-            // The local working list is copied from Model once, at initialization. Later adds,
-            // edits and removals go through this list.
+            // The local working list is copied from Model at initialization and again before each
+            // add, edit or removal, which go through this list.
             _localUrlRewriteRules = Model.ToList();
             base.OnInitialized();
         }
@@ -179,6 +179,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
             {
                 return;
             }
+            _localUrlRewriteRules = Model.ToList();
             // A non-negative index replaces the rule at that position in the local list, which
             // keeps the table order. Any negative value appends.
             if (_ruleIndexForEdit >= 0)
@@ -204,6 +205,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
             {
                 return;
             }
+            _localUrlRewriteRules = Model.ToList();
             // List.Remove drops only the first match. A rule not in the list leaves it unchanged,
             // but Model is still republished and the table reloaded.
             _localUrlRewriteRules.Remove(urlRewriteRule);
