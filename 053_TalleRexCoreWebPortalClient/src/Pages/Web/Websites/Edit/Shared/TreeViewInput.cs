@@ -209,15 +209,21 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Shared
 
         /// <summary>
         /// Reports the typed text first, then rebuilds the tree from the root. Path then becomes
-        /// the selected child's absolute path, or empty if no root child matched.
+        /// the selected child's path, relative to StartingPath when configured, or empty if no
+        /// root child matched.
         /// </summary>
         private async Task OnInputPathChanged(string newPath)
         {
             await PathChanged.InvokeAsync(newPath);
             SetRootFolder();
+            _selected = null;
             await LoadNodes(_folderNodes.First());
             
             Path = _selected?.Path ?? "";
+            if (_selected != null && IsPathRelativeToStarting && StartingPath != null)
+            {
+                Path = Path.Substring(StartingPath.Length);
+            }
         }
     }
 }
