@@ -25,6 +25,7 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
 
     private DotNetObjectReference<AuthStateProvider>? _dotNetObjRef;
     private AuthenticationState? _authState;
+    private bool _lastStateFailed;
 
     private DotNetObjectReference<AuthStateProvider> DotNetObjRef => _dotNetObjRef ??= DotNetObjectReference.Create(this);
 
@@ -40,6 +41,7 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
     private async Task<AuthenticationState> GetAuthenticationStateInternal()
     {
         var identity = new ClaimsIdentity();
+        _lastStateFailed = false;
         try
         {
             var user = await GetCurrentUser();
@@ -59,6 +61,7 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
         catch (HttpRequestException ex)
         {
             Console.WriteLine("Request failed:" + ex);
+            _lastStateFailed = true;
         }
 
         return new AuthenticationState(new ClaimsPrincipal(identity));
@@ -66,8 +69,19 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
 
     public override async Task<AuthenticationState> GetAuthenticationStateAsync()
     {
-        // Computed once; later changes arrive only through NotifyAuthenticationStateChanged.
-        return _authState ??= await GetAuthenticationStateInternal();
+        // Computed once a request succeeds; later changes arrive only through NotifyAuthenticationStateChanged.
+        if (_authState != null)
+        {
+            return _authState;
+        }
+
+        var state = await GetAuthenticationStateInternal();
+        if (!_lastStateFailed)
+        {
+            _authState = state;
+        }
+
+        return state;
     }
 
     public async Task<AuthUser?> GetCurrentUser()
