@@ -62,7 +62,7 @@ public sealed class MapTokenProvider : IMapTokenProvider
                     // preferred, and the fixed message is used only when the server gave none.
                     _token = string.IsNullOrEmpty(fetched?.Token) || !string.IsNullOrEmpty(fetched.Error)
                         ? new MapToken(string.Empty, DateTime.MinValue,
-                            fetched?.Error ?? "The portal server returned no map token. Check that Azure Maps browser access is set up in Settings > Policies > System > IP Geolocation Policy.")
+                            string.IsNullOrEmpty(fetched?.Error) ? "The portal server returned no map token. Check that Azure Maps browser access is set up in Settings > Policies > System > IP Geolocation Policy." : fetched.Error)
                         : new MapToken(fetched.Token, fetched.ExpiresOn);
                 }
                 catch (Exception ex)
@@ -75,7 +75,7 @@ public sealed class MapTokenProvider : IMapTokenProvider
                 }
 
                 // Only failures start the retry delay; a success clears it.
-                _failedUntilUtc = _token.IsAvailable ? DateTime.MinValue : now + FailureCache;
+                _failedUntilUtc = _token.IsAvailable ? DateTime.MinValue : DateTime.UtcNow + FailureCache;
             }
 
             // Never null here, because either a reused token exists or one of the branches above
