@@ -1,10 +1,13 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
+using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.TextInput;
 using TalleRex.Core.WebPortal.Controllers.Shared.Address;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,6 +22,7 @@ public class StateSelector : EditorComponentBase
 {
     [Inject] IStringLocalizer<StateSelector> Localize { get; set; }
     [Inject] IStateSelectorController StateController { get; set; }
+    [Inject] IJSRuntime JS { get; set; }
 
     [Parameter] public string Class { get; set; }
     [Parameter] public bool Disabled { get; set; }
@@ -41,7 +45,19 @@ public class StateSelector : EditorComponentBase
             _countryCode = value;
             // The returned task is not awaited here, so the state fetch finishes after the
             // parameter is set and later renders pick up the new list.
-            RefreshCountry(value);
+            _ = RefreshCountrySafe(value);
+        }
+    }
+
+    private async Task RefreshCountrySafe(string countryCode)
+    {
+        try
+        {
+            await RefreshCountry(countryCode);
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(JS, ex);
         }
     }
 
@@ -60,6 +76,10 @@ public class StateSelector : EditorComponentBase
         _items = [];
         StateHasChanged();
         var states = string.IsNullOrEmpty(countryCode) ? [] : await StateController.GetStatesByCountryCode(countryCode);
+        if (_countryCode != countryCode)
+        {
+            return;
+        }
         _items = states.Select(s => new DropdownSelectorItem<string>(s.Code ?? string.Empty, s.Name ?? string.Empty)).ToList();
         // The selection is cleared only when the new country has a list and the current value is
         // missing from it. When the list is empty, free text entered before is kept, so a state
