@@ -73,10 +73,10 @@ public partial class TemplateForm : ComponentBase
                     new DropdownSelectorItem<string>(LocalizationHelper.Localize<TemplateForm>(this, "NumberOfResults")!, LocalizationHelper.Localize<TemplateForm>(this, "NumberOfResults")!)
                 ];
                 _tenants = (await MicrosoftOnlineSharedController.GetAzureTenants(UserId)).Select(BindTenant).OfType<DropdownSelectorItem<int>>().ToArray();
-                // On the first open _template is still null, so this only fills the tenant and
-                // resource type lists; ResourceTypeChanged then clears operations and metrics and
-                // leaves a blank metric criteria. On a later open the previous template is still
-                // set, and its ResourceType is overwritten here before the new one replaces it.
+                // _template is cleared first, so this only fills the tenant and resource type
+                // lists; ResourceTypeChanged then clears operations and metrics and leaves a blank
+                // metric criteria. The lists are loaded for the template once it is set.
+                _template = null;
                 await TenantChanged(_tenants.FirstOrDefault()?.Key ?? 0);
 
                 if (templateId <= 0)
@@ -124,6 +124,15 @@ public partial class TemplateForm : ComponentBase
                     // The typed template loaded above does not supply the e-mail addresses the
                     // form shows; they are copied from the generic template read first.
                     _template!.EmailAddresses = template.EmailAddresses;
+                }
+
+                var loadedCriteria = _template!.AlertType == AlertTypeUi.Metric ? _selectedMetricCriteria : null;
+                await ResourceTypeChanged(_template.ResourceType);
+
+                if (loadedCriteria is not null)
+                {
+                    MetricChanged(loadedCriteria.MetricNameWithNamespace);
+                    _selectedMetricCriteria = loadedCriteria;
                 }
 
                 var user = await AuthStateProvider.GetCurrentUser();
