@@ -236,7 +236,12 @@ public class Breadcrumb : ComponentBase, IAsyncDisposable, IDisposable
 		MenuSingleton.GetParametersFromUrl(url, out int? userId, out int? packageId, out int? orgId, out Control? control);
 		try
 		{
-			DataSource = await Menu.GetBreadcrumb(userId, packageId, orgId, url);
+			var breadcrumbModel = await Menu.GetBreadcrumb(userId, packageId, orgId, url);
+			// A response for a URL that is no longer the bound one is discarded.
+			if (string.Equals(url, _boundUrl, StringComparison.Ordinal))
+			{
+				DataSource = breadcrumbModel;
+			}
 		}
 		catch (Exception ex)
 		{
