@@ -34,12 +34,18 @@ public class CheckInButton : ComponentBase, IDisposable
 
     protected ButtonModel? Model { get; set; }
 
+    private bool _disposed;
+
     protected override async Task OnInitializedAsync()
     {
         await base.OnInitializedAsync();
         // The model is loaded before subscribing, so a check-in event cannot refresh it while this
         // first load is still running.
         Model = await GetModel();
+        if (_disposed)
+        {
+            return;
+        }
         Bus.Subscribe<CheckInEvent>(RefreshBadgeIcon);
     }
 
@@ -56,6 +62,7 @@ public class CheckInButton : ComponentBase, IDisposable
     public void Dispose()
     {
         // Unsubscribing here stops the bus from calling back into a disposed component.
+        _disposed = true;
         Bus.UnSubscribe<CheckInEvent>(RefreshBadgeIcon);
     }
 

@@ -129,6 +129,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared
 
             // Subscribing after the first user and licence load means handlers only ever refresh
             // state that has already been initialised.
+            if (_disposed) return;
             Bus.Subscribe<BackgroundColorUpdatedEvent>(BackgroundColorUpdatedEventHandler);
             Bus.Subscribe<UserImageUpdatedEvent>(UserImageUpdateEventHandler);
             Bus.Subscribe<UserUpdatedEvent>(UpdateUser);
