@@ -53,7 +53,7 @@ public class CreditsTag : ComponentBase
                     : $"<a target=\"_blank\" href=\"{brandingPolicy.PoweredByLink}\">{brandingPolicy.PoweredByText}</a>";
 
             builder.Append($"<div class=\"mx-1\">{LocalizationHelper.Localize<CreditsTag>(this, "PoweredBy.Text")}{SPACE}{poweredByLink}{SPACE}</div>");
-            ShowCopyright = string.IsNullOrWhiteSpace(brandingPolicy?.PoweredByText);
+            ShowCopyright = ShowCopyright && string.IsNullOrWhiteSpace(brandingPolicy?.PoweredByText);
         }
 
         if (ShowCopyright)
