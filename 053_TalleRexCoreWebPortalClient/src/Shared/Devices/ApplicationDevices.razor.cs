@@ -87,6 +87,7 @@ public partial class ApplicationDevices
         }
         catch (Exception e)
         {
+            _devices = [];
             // Failures are shown as a toast and replaced by an empty page so the table keeps
             // rendering.
             await ErrorHelper.ToastError(Js, e);

@@ -99,6 +99,7 @@ public partial class ApplicationsList
         }
         catch (Exception ex)
         {
+            _applications = [];
             await ErrorHelper.ToastError(Js, ex);
             // On failure the table gets an empty page rather than an exception, after the error is
             // shown as a toast.
