@@ -383,7 +383,7 @@ public partial class CloudflareRecordOptionsDialog : ComponentBase
                         break;
                     }
 
-                    if (TryParseFourParamsWithRest(content, out var ca, out var ck, out var ct, out var cc))
+                    if (TryParseFourParamsWithRest(content, out var ct, out var ck, out var ca, out var cc))
                     {
                         model.Cert_Algorithm ??= ca;
                         model.Cert_KeyTag ??= ck;
