@@ -277,9 +277,9 @@ public class CloudflareRecordOptionsEditor : ComponentBase
                     if (m.Cert_Algorithm.HasValue && m.Cert_KeyTag.HasValue && m.Cert_Type.HasValue && !string.IsNullOrWhiteSpace(m.Cert_Certificate))
                         break;
                     // Three leading integers, then the certificate body as one string. The first
-                    // integer goes to the algorithm field, the second to the key tag and the third
-                    // to the type.
-                    if (TrySplit4Ints2Rest(content, out var cA, out var cKT, out var cType, out var cCert))
+                    // integer goes to the type field, the second to the key tag and the third
+                    // to the algorithm.
+                    if (TrySplit4Ints2Rest(content, out var cType, out var cKT, out var cA, out var cCert))
                     {
                         m.Cert_Algorithm ??= cA;
                         m.Cert_KeyTag ??= cKT;
