@@ -163,6 +163,11 @@ public class EmailRouteEditor : ComponentBase
     private void RouteTypeChanged(EmailSecurityType type)
     {
         _model!.RouteType = type;
+
+        if (type != EmailSecurityType.Inbound)
+        {
+            _mxHostsEditor = null;
+        }
     }
 
     private void RedirectToIndexPage()
@@ -310,6 +315,12 @@ public class EmailRouteEditor : ComponentBase
             RouteId = routeId;
             _model = await EmailRoutesController.GetEmailRoute(routeId);
             _hasStoredAuthPassword = _model.UseExistingAuthPassword;
+
+            if (_model.IsSizeUnlimited)
+            {
+                _model.MaxMessageSize = 0;
+            }
+
             _model.Type = GetEmailRouteType();
 
             await JS.ToastSuccess(this.LocalizeFormat("Success_Updated", _model.Name));
