@@ -153,9 +153,10 @@ public class IconButton : ComponentBase
         builder.AddAttribute(6, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ButtonClick));
         builder.AddAttribute(7, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, ButtonKeyDown));
         builder.AddAttribute(8, ScopeAttribute);
-        builder.OpenElement(9, "i");
-        builder.AddAttribute(10, "class", GetIconClass());
-        builder.AddAttribute(11, ScopeAttribute);
+        builder.AddMultipleAttributes(9, InputAttributes);
+        builder.OpenElement(10, "i");
+        builder.AddAttribute(11, "class", GetIconClass());
+        builder.AddAttribute(12, ScopeAttribute);
         builder.CloseElement();
         builder.CloseElement();
     }
