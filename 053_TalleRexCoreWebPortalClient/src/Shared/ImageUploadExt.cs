@@ -52,8 +52,14 @@ public class ImageUploadExt : ComponentBase
 
 		var fileId = parameters.GetValueOrDefault("FileId", 0);
 		// A FileId of 0 means no file, and the same id as last time means nothing changed; either
-		// way no fetch happens and the current preview stays.
+		// way no fetch happens. A change to 0 clears the current preview.
 		var differentFile = fileId != 0 && fileId != _fileId;
+
+		if (fileId == 0 && _fileId != 0)
+		{
+			_fileId = 0;
+			_image = null;
+		}
 
 		if (differentFile)
 		{
