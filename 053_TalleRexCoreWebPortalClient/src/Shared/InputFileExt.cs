@@ -75,9 +75,9 @@ public class InputFileExt : ComponentBase
         else
         {
             // The buffer length is the reported file size, so a file over MaxAllowedSize makes the
-            // read throw rather than truncating; this stream is never disposed here.
+            // read throw rather than truncating; this stream is disposed when the block ends.
             var buffers = new byte[file.Size];
-            var readStream = file.OpenReadStream(MaxAllowedSize);
+            await using var readStream = file.OpenReadStream(MaxAllowedSize);
             await readStream.ReadExactlyAsync(buffers);
             await FileDataChanged.InvokeAsync(buffers);
         }
