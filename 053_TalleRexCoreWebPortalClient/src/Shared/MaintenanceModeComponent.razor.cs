@@ -123,8 +123,8 @@ public class MaintenanceModeComponent : ComponentBase, IDisposable
             }
 
             var maintenanceMode = await SystemController.GetMaintenanceMode(NavigationManager.Uri);
-            // When the mode is none, the result is left as it was, so a page that was once blocked
-            // or warned keeps that state after navigating while maintenance has ended.
+            // When the mode is none, the result returns to the default, so a page that was once
+            // blocked or warned renders normally after navigating once maintenance has ended.
             if (maintenanceMode != Off)
             {
                 if (messageControls.Contains(pageControl))
@@ -136,6 +136,10 @@ public class MaintenanceModeComponent : ComponentBase, IDisposable
                 {
                     this.result = MaintenanceModeResult.Unavailable;
                 }
+            }
+            else
+            {
+                this.result = MaintenanceModeResult.Default;
             }
         }
         catch (Exception ex)
