@@ -29,10 +29,10 @@ public class NavMenu : ComponentBase, IDisposable
 
 	[Parameter] public string? Url { get; set; }
 	/// <summary>
-	/// Static, so it is shared by every NavMenu instance. It is only ever set to false, so after
-	/// the first render anywhere, later instances also run the skip checks.
+	/// Per instance, so each NavMenu's first parameter set binds. It is only ever set to false, so
+	/// after this instance's first render, later parameter sets run the skip checks.
 	/// </summary>
-	private static bool _isFirstRender = true;
+	private bool _isFirstRender = true;
 	private bool _suppressNextRender;
 	private string? _boundUrl;
 	/// <summary>
@@ -229,11 +229,19 @@ public class NavMenu : ComponentBase, IDisposable
 	}
 
 	/// <summary>
-	/// async void: an exception rethrown by UpdateMenuTree is not observed by the bus caller.
+	/// async void: an exception rethrown by UpdateMenuTree is not observed by the bus caller, so it
+	/// is caught here.
 	/// </summary>
 	private async void MenuUpdatedEventHandler(MessageArgs args)
 	{
-		await UpdateMenuTree(Url ?? "/");
+		try
+		{
+			await UpdateMenuTree(Url ?? "/");
+		}
+		catch (Exception)
+		{
+			// Already reported to the user by UpdateMenuTree.
+		}
 	}
 
 	private async Task UpdateMenuTree(string url)
