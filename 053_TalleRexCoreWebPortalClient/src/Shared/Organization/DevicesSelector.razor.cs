@@ -103,15 +103,26 @@ public class DevicesSelector : DropdownSelectorBase<int>
         {
             // Cache key is per user and shared with the locations selector; five-minute sliding
             // expiry means repeated use keeps it alive.
-            var orgsByUserId = await MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
+            var cacheKey = $"OrgsByUserId_{UserId}";
+            var orgsTask = MemoryCache.GetOrCreate(cacheKey, async entry =>
             {
                 entry.SlidingExpiration = TimeSpan.FromMinutes(5);
                 return await OrganizationShared.GetOrgsByUserId(UserId);
             });
 
-            // Skips the organization already added from OrgItemId; the final Distinct removes any
-            // remaining duplicates.
-            orgItemIds.AddRange(orgsByUserId.Where(o => o.OrgItemId != OrgItemId).Select(o => o.OrgItemId));
+            try
+            {
+                var orgsByUserId = await orgsTask!;
+
+                // Skips the organization already added from OrgItemId; the final Distinct removes any
+                // remaining duplicates.
+                orgItemIds.AddRange(orgsByUserId.Where(o => o.OrgItemId != OrgItemId).Select(o => o.OrgItemId));
+            }
+            catch
+            {
+                MemoryCache.Remove(cacheKey);
+                throw;
+            }
         }
 
         return [.. orgItemIds.Distinct()];

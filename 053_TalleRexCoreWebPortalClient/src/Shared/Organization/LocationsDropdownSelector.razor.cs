@@ -45,11 +45,19 @@ public class LocationsDropdownSelector : DropdownSelectorBase<int>
             {
                 // Same cache key and expiry as the devices selector, so both reuse one lookup per
                 // user.
-                orgs = await MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
+                try
                 {
-                    entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                    return await OrganizationShared.GetOrgsByUserId(UserId);
-                });
+                    orgs = await MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
+                    {
+                        entry.SlidingExpiration = TimeSpan.FromMinutes(5);
+                        return await OrganizationShared.GetOrgsByUserId(UserId);
+                    });
+                }
+                catch
+                {
+                    MemoryCache.Remove($"OrgsByUserId_{UserId}");
+                    throw;
+                }
             }
         }
 
