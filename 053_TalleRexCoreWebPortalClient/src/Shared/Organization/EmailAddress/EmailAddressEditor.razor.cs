@@ -23,7 +23,8 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Organization.EmailAddress
         [Parameter]
         public bool IsNotUploadDomains { get; set; }
 
-        public OrgEmailAddress Email { get; } = new();
+        [Parameter]
+        public OrgEmailAddress Email { get; set; } = new();
 
         [Parameter]
         public EventCallback<OrgEmailAddress> EmailChanged { get; set; }
