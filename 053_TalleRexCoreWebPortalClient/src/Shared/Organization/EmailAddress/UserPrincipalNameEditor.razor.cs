@@ -111,7 +111,7 @@ namespace TalleRex.Core.WebPortal.Client.Shared.Organization.EmailAddress
             {
                 Email.AccountName = accountName;
 
-                await OnEmailChangedInternal();
+                await OnEmailChangedInternal(false);
             }
         }
 
