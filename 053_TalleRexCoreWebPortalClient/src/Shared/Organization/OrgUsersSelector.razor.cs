@@ -89,11 +89,22 @@ public class OrgUsersSelector : DropdownSelectorBase<int>
         {
             // The task is cached per user with a five-minute sliding expiry, so changes to a
             // user's organizations can show up late.
-            var orgsByUser = await MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
+            var orgsByUserTask = MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
             {
                 entry.SlidingExpiration = TimeSpan.FromMinutes(5);
                 return await OrganizationShared.GetOrgsByUserId(UserId);
             })!;
+
+            OrgUi[] orgsByUser;
+            try
+            {
+                orgsByUser = await orgsByUserTask;
+            }
+            catch
+            {
+                MemoryCache.Remove($"OrgsByUserId_{UserId}");
+                throw;
+            }
 
             // OrgItemId was already added above. Any remaining duplicates are removed by Distinct
             // below.
