@@ -24,6 +24,7 @@ public class DisplayQuotasWithTabs : ComponentBase
     public List<DataSetQuotaGroupUi> QuotaGroups { get; set; }
     private List<DataSetQuotaGroupUi> FilteredQuotaGroups { get; set; }
     private int ActiveTabIndex { get; set; } = 0;
+    private int _loadedPackageId;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -128,9 +129,9 @@ public class DisplayQuotasWithTabs : ComponentBase
 
     protected override async Task OnParametersSetAsync()
     {
-        // This reloads only while nothing is loaded yet. After a first load, later parameter
-        // changes, including a new PackageId, do not fetch again.
-        if (PackageId > 0 && FilteredQuotaGroups == null)
+        // This reloads while nothing is loaded yet, or when PackageId differs from the one last
+        // loaded. Other later parameter changes do not fetch again.
+        if (PackageId > 0 && (FilteredQuotaGroups == null || PackageId != _loadedPackageId))
         {
             await GetQuotasAsync();
         }
@@ -141,6 +142,7 @@ public class DisplayQuotasWithTabs : ComponentBase
     {
         // The external supplier, when set, fully replaces the controller call, and
         // ExcludeOverridenQuotas is then ignored.
+        _loadedPackageId = PackageId;
         if(ExternalQuotaGroups != null)
         {
             QuotaGroups = await ExternalQuotaGroups();
