@@ -307,7 +307,7 @@ public class OverrideQuotas : ComponentBase
 
         foreach (var group in InternalQuotaGroups ?? Enumerable.Empty<DataSetQuotaGroupUi>())
         {
-            if (group.GroupName == (string)loc["System"])
+            if (group.GroupName == "System")
             {
                 continue;
             }
