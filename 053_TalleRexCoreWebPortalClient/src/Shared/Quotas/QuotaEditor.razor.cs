@@ -35,6 +35,7 @@ public class QuotaEditor : ComponentBase
 
     private ValidationMessageStore _messageStore;
     private int _initialQuotaValue;
+    private bool _availableValueAdjusted;
 
     /// <summary>
     /// With AvailableValue -1 and QuotaValue -1, no number box is drawn, only the unlimited
@@ -84,6 +85,16 @@ public class QuotaEditor : ComponentBase
         }
     }
 
+    public override Task SetParametersAsync(ParameterView parameters)
+    {
+        if (parameters.TryGetValue<int>(nameof(AvailableValue), out _))
+        {
+            _availableValueAdjusted = false;
+        }
+
+        return base.SetParametersAsync(parameters);
+    }
+
     protected override void OnInitialized()
     {
         if (EditContext != null)
@@ -93,16 +104,22 @@ public class QuotaEditor : ComponentBase
 
         // The value is kept as first received, before any edits from the checkboxes or the input.
         _initialQuotaValue = QuotaValue;
+    }
 
-        if (QuotaTypeId != (int)QuotaTypes.AvailableFeature
+    protected override void OnParametersSet()
+    {
+        if (!_availableValueAdjusted
+            && QuotaTypeId != (int)QuotaTypes.AvailableFeature
             && QuotaTypeId != (int)QuotaTypes.Readonly
             && AvailableValue != -1)
         {
             // AvailableValue arrives without this quota's own share, so the share is added back
             // once, here, to get the real upper bound. Example: 5 left plus 3 already set gives a
-            // max of 8. OnInitialized runs once, so the sum is not repeated.
-            AvailableValue += QuotaValue;
+            // max of 8. The sum is made only when a new AvailableValue arrives, so it is not repeated.
+            AvailableValue = (int)Math.Min(int.MaxValue, (long)AvailableValue + _initialQuotaValue);
         }
+
+        _availableValueAdjusted = true;
     }
 
     /// <summary>
