@@ -287,7 +287,7 @@ public class QuotaViewer : ComponentBase
 
         // The value is truncated, not rounded. For example, 79 used of 100 gives 79 (Success), 80
         // gives Warning, and 150 is capped at 100 (Danger).
-        _percent = (int)Math.Min(100, (double)used / QuotaValue * 100);
+        _percent = (int)Math.Max(0, Math.Min(100, (double)used / QuotaValue * 100));
         _state = _percent >= 100 ? QuotaState.High
             : _percent >= 80 ? QuotaState.Medium
             : _percent > 0 ? QuotaState.Low
