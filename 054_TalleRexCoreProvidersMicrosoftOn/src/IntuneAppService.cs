@@ -23,14 +23,13 @@ public partial class IntuneAppService
     }
 
     /// <summary>
-    /// A new API client is built per call from the tenant in the settings. When TenantId is null, a
-    /// freshly generated random GUID is used as the tenant id instead, so every such call targets a
-    /// different tenant id.
+    /// A new API client is built per call from the tenant in the settings. When TenantId is null, an
+    /// InvalidOperationException is thrown.
     /// </summary>
     private GraphRestApiClientIntune GetIntuneApi(OrganizationO365Settings settings)
     {
         return new GraphRestApiClientIntune(
-            settings.TenantId.GetValueOrDefault(Guid.NewGuid()).ToString("D"), _clientId, _clientSecret, _httpClientFactory);
+            settings.TenantId?.ToString("D") ?? throw new InvalidOperationException("Tenant id is not set"), _clientId, _clientSecret, _httpClientFactory);
     }
 
     public async Task<List<IntuneAppInfo>> GetApps(OrganizationO365Settings settings)

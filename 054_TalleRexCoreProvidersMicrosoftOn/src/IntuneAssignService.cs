@@ -23,7 +23,7 @@ public class IntuneAssignService
     private GraphRestApiClientIntune GetIntuneApi(OrganizationO365Settings settings)
     {
         return new GraphRestApiClientIntune(
-            settings.TenantId.GetValueOrDefault(Guid.NewGuid()).ToString("D"), _clientId, _clientSecret, _httpClientFactory);
+            settings.TenantId?.ToString("D") ?? throw new InvalidOperationException("Tenant id is not set"), _clientId, _clientSecret, _httpClientFactory);
     }
 
     public async Task<AppAssignment> GetAppAssignments(OrganizationO365Settings settings, Guid appId)
