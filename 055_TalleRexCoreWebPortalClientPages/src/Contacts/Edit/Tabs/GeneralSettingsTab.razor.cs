@@ -127,6 +127,7 @@ public partial class GeneralSettingsTab
         }
 
         _model = await ExchangeOnlineContactsController.GetContact(OrgItemId, AccountName);
+        SelectedCountry = new CountryUi { Name = _model?.Country };
         
         // The selector is seeded only when the contact already has a manager; otherwise it keeps
         // its empty default.
