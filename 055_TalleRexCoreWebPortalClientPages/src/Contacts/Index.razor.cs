@@ -75,7 +75,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Cont
                 PageSize = filter.PageSize
             });
 
-            _totalContacts = data.Data.Length;
+            _totalContacts = data.Total;
             // The counter is rendered outside the table, so the page has to re-render itself to
             // show the value set here after each fetch.
             StateHasChanged();
