@@ -68,9 +68,9 @@ public class EmailAddressTab : ComponentBase
     {
         get
         {
-            // Any URI without "distribution-lists" falls through to the security-group control.
+            // Any URI path without "distribution-lists" falls through to the security-group control.
             // Both routes must keep their distinguishing path segment for this check to hold.
-            if (NavigationManager.Uri.Contains("distribution-lists"))
+            if (new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists"))
             {
                 return Control.SpaceExchangeServer_EoDlistAddresses;
             }
@@ -85,7 +85,7 @@ public class EmailAddressTab : ComponentBase
         {
             // Same URL test as PageControl. The two properties must agree, or the page would check
             // access against the other group type.
-            if (NavigationManager.Uri.Contains("distribution-lists"))
+            if (new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists"))
             {
                 return Control.SpaceExchangeServer_EoDlists;
             }

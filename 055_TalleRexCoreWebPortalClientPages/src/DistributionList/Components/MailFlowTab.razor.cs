@@ -76,10 +76,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
         {
             get
             {
-                // Substring match on the full URI: any route or query value containing
-                // "distribution-lists" selects the distribution-list control, everything else
-                // falls to security groups.
-                if (NavigationManager.Uri.Contains("distribution-lists"))
+                // Substring match on the URI path: any route containing "distribution-lists"
+                // selects the distribution-list control, everything else falls to security groups.
+                if (new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists"))
                     return Control.SpaceExchangeServer_EoDlistMailflow;
 
                 return Control.SpaceExchangeServer_EoMailEnabledSecurityGroupsMailflow;
@@ -95,7 +94,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
             {
                 // Same URI test as PageControl; keep the two in step or the page and its back-link
                 // point at different group kinds.
-                if (NavigationManager.Uri.Contains("distribution-lists"))
+                if (new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists"))
                     return Control.SpaceExchangeServer_EoDlists;
 
                 return Control.SpaceExchangeServer_EoMailEnabledSecurityGroups;

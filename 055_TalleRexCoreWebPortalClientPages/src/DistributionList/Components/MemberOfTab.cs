@@ -51,18 +51,18 @@ public class MemberOfTab : ComponentBase
     [Inject] private IconsService I { get; set; } = default!;
 
     /// <summary>
-    /// Both routes render this page, so the URL decides which control it is. A URI containing
+    /// Both routes render this page, so the URL decides which control it is. A URI path containing
     /// "distribution-lists" selects the distribution-list control; any other URI selects the
     /// mail-enabled security group control.
     /// </summary>
-    private Control PageControl => NavigationManager.Uri.Contains("distribution-lists")
+    private Control PageControl => new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists")
         ? Control.SpaceExchangeServer_EoDlistMemberof
         : Control.SpaceExchangeServer_EoMailEnabledSecurityGroupsMemberof;
 
     /// <summary>
     /// The access check and the save-and-exit target follow the same URL test as PageControl.
     /// </summary>
-    private Control AccessControl => NavigationManager.Uri.Contains("distribution-lists")
+    private Control AccessControl => new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists")
         ? Control.SpaceExchangeServer_EoDlists
         : Control.SpaceExchangeServer_EoMailEnabledSecurityGroups;
     

@@ -90,7 +90,7 @@ public class PermissionsTab : ComponentBase
         {
             // Any URL without "distribution-lists" is treated as a security group, so a third
             // route added here would silently take the security-group control.
-            return !NavigationManager.Uri.Contains("distribution-lists") 
+            return !new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists") 
                 ? 
                 Control.SpaceExchangeServer_EoMailEnabledSecurityGroupsPermissions
                 :
@@ -104,7 +104,7 @@ public class PermissionsTab : ComponentBase
         {
             // Same URL test as PageControl; the two must agree or the page checks one object
             // type's rights while returning to the other's list.
-            return !NavigationManager.Uri.Contains("distribution-lists")
+            return !new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists")
                 ?
                  Control.SpaceExchangeServer_EoMailEnabledSecurityGroups
                 :

@@ -74,10 +74,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
         }
 
         /// <summary>
-        /// Any URI containing "distribution-lists" counts, including one where it appears only in a
-        /// query value; every other URI selects the security-group pages.
+        /// Any URI path containing "distribution-lists" counts; every other URI selects the
+        /// security-group pages.
         /// </summary>
-        private bool IsDistributionList => NavigationManager.Uri.Contains("distribution-lists");
+        private bool IsDistributionList => new Uri(NavigationManager.Uri).AbsolutePath.Contains("distribution-lists");
 
         private Control GetControl(DistributionListViewTab tab)
         {
