@@ -239,10 +239,23 @@ public class Index : ComponentBase
     
     protected override void OnInitialized()
     {
-        // Filter is built once from OrgItemId as supplied at initialization.
+        // Filter is built from OrgItemId at initialization and rebuilt when it changes.
         // GetExchangeDistributionListPaged dereferences it with !, so it must exist before the
         // table's first fetch.
         GetFilter();
+    }
+
+    protected override async Task OnParametersSetAsync()
+    {
+        if (Filter is not null && Filter.OrgItemId != OrgItemId)
+        {
+            GetFilter();
+
+            if (_table is not null)
+            {
+                await _table.Reload(gotoFirstPage: true);
+            }
+        }
     }
     
     private async Task<SimpleTablePagedData<EODistributionGroupRow>>
