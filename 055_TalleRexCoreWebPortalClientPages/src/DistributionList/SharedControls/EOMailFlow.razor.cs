@@ -92,7 +92,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
                 // list.
                 if (_enableForwarding)
                 {
-                    var forwardingEOAccount = await AccountController.GetAccount(OrgItemId, Name ?? string.Empty);
+                    var forwardingEOAccount = await AccountController.GetAccount(OrgItemId, ForwardingAddress);
 
                     // This replaces whatever list the parent passed in, so with forwarding on the
                     // selection always holds exactly this one account.
