@@ -273,10 +273,16 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
             var actionTitle = LocalizationHelper.Localize<Index>(this, "CreateDDL");
             var successMessage = LocalizationHelper.Localize<Index>(this, "CreateDDLSuccess");
 
-            // Navigation waits until the runner's await completes. CreateAsync catches its own
-            // errors, so the page returns to the list even when the save failed. The failure is
-            // shown only as a toast.
-            await BackgroundActions.RunActionAsync(() => CreateAsync(), actionTitle, successMessage, "");
+            // Navigation waits until the runner's await completes. The runner toasts and rethrows
+            // the errors of CreateAsync, so the page stays on the form when the save failed.
+            try
+            {
+                await BackgroundActions.RunActionAsync(() => CreateAsync(), actionTitle, successMessage, "");
+            }
+            catch (Exception)
+            {
+                return;
+            }
 
             NavigateToListPage();
         }
@@ -312,7 +318,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
 
         /// <summary>
         /// The real save. The spinner is disposed by await using whether the call succeeds or
-        /// throws. Errors are toasted here and not passed on to the background runner.
+        /// throws. Errors are passed on to the background runner, which toasts them.
         /// </summary>
         private async Task CreateAsync()
         {
@@ -337,10 +343,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dyna
                 }
 
                 await DynamicDistributionListsController.Create(OrgItemId, _model);
-            }
-            catch (Exception ex)
-            {
-                await ErrorHelper.ToastError(JS, ex);
             }
             finally
             {
