@@ -101,10 +101,16 @@ public class Index : ComponentBase
     {
         var actionName = Loc["CreateRule"];
         var successMessage = Loc["CreateRuleSuccess"];
-        // The background action must finish before navigating. The list page is reached whether
-        // the create succeeded or failed, because CreateAsync reports its own errors through a
-        // toast instead of throwing.
-        await BackgroundActions.RunActionAsync(CreateAsync, actionName, successMessage);
+        // The background action must finish before navigating. It toasts and rethrows the errors of
+        // CreateAsync, so a failed create stays on the form.
+        try
+        {
+            await BackgroundActions.RunActionAsync(CreateAsync, actionName, successMessage);
+        }
+        catch (Exception)
+        {
+            return;
+        }
         NavigateToListPage();
     }
 
@@ -125,14 +131,10 @@ public class Index : ComponentBase
             await using var spinner = await JsHelper.ShowSpinner(JS);
             // Only a "save and exit" submit turns on the page-wide loading state, which disables
             // the save button and shows the container spinner. The finally block always clears the
-            // flag, on success or after an error toast.
+            // flag, on success or on error.
             IsLoading = _submitButtonsPanel.IsSaveAndExitSubmit;
 
             await JournalingRuleController.Create(OrgItemId.Value, _model);
-        }
-        catch (Exception ex)
-        {
-            await ErrorHelper.ToastError(JS, ex);
         }
         finally
         {

@@ -105,9 +105,16 @@ public partial class Index
         var title = Loc["UpdateRule"];
         var successMessage = Loc["UpdateRuleSuccess"];
 
-        // The save runs as a background action with its own title and success message, so the user
-        // is sent to the list right away instead of waiting on the page.
-        await BackgroundActions.RunActionAsync(UpdateAsync, title, successMessage, "");
+        // The save runs as a background action with its own title and success message; a failed
+        // save keeps the user on the page.
+        try
+        {
+            await BackgroundActions.RunActionAsync(UpdateAsync, title, successMessage, "");
+        }
+        catch (Exception)
+        {
+            return;
+        }
 
         NavigateToListPage();
     }
@@ -143,12 +150,6 @@ public partial class Index
             IsLoading = _submitButtonsPanel!.IsSaveAndExitSubmit;
 
             await JournalingRuleController.Update(OrgItemId!.Value, _model);
-        }
-        catch (Exception ex)
-        {
-            // Errors are reported as a toast instead of rethrown, so the background action does
-            // not see a failure.
-            await ErrorHelper.ToastError(JS, ex);
         }
         finally
         {
