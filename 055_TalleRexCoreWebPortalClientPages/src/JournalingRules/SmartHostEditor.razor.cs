@@ -115,9 +115,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Jour
 
         private bool IsDeleteButtonDisabled()
         {
-            // Disabled with exactly one host, or with nothing selected. With zero hosts only the
-            // empty selection disables it.
-            return _totalSmartHostCount == 1 || _selectedSmartHostCount == 0;
+            // Disabled with exactly one host, with nothing selected, or with every host selected,
+            // so at least one host always remains.
+            return _totalSmartHostCount == 1 || _selectedSmartHostCount == 0
+                || _selectedSmartHostCount >= _totalSmartHostCount;
         }
 
         private async Task OpenEditModal()
