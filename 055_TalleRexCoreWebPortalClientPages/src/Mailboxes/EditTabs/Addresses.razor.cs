@@ -52,10 +52,11 @@ public partial class Addresses : EditBase
             var account = await ExchangeOnlineMailboxController.GetAccountByIdWithOnlineTypes(OrgItemId, AccountId);
             _mailboxUpn = NormalizeAddress(account?.UserPrincipalName);
         }
-        catch
+        catch (Exception ex)
         {
             // A null model hides the whole editor in the page markup.
             _model = null!;
+            await ErrorHelper.ToastError(Js, ex, timeoutMs: 5000);
         }
     }
 
@@ -195,7 +196,7 @@ public partial class Addresses : EditBase
                 // Cleared only after a successful save, so a later failed save cannot roll back an
                 // address that is already stored.
                 _newAddedAddress = null;
-                return true;
+                return _model is not null;
             }
         }
         catch (Exception ex)
