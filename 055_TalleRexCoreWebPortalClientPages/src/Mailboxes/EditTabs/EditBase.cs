@@ -58,6 +58,12 @@ public class EditBase : ComponentBase
             {
                 Layout.ActiveTab = tab;
             }
+
+            // The layout rendered before these values were set, so ask it to render again.
+            if (Layout is IHandleEvent layoutHandler)
+            {
+                await layoutHandler.HandleEventAsync(EventCallbackWorkItem.Empty, null);
+            }
         }
 
         try
