@@ -84,6 +84,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
                     // Runs only on the first render because the dropdown element reference is
                     // captured during rendering and is not set before then.
                     _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_mobileDropdownRef, false, _dotNetRef);
+                    // Disposal may have run while the setup call was pending, so release the
+                    // handler that arrived afterwards.
+                    if (_isDisposed)
+                        await DisposeAsync();
                 }
             }
             catch (ObjectDisposedException)
