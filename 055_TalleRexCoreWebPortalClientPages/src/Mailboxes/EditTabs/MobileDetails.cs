@@ -68,7 +68,7 @@ public partial class MobileDetails: EditBase
         return status switch
         {
             ExchangeOnlineMobileDeviceStatusUi.Pending => ColorStyle.Warning,
-            ExchangeOnlineMobileDeviceStatusUi.Blocked => ColorStyle.Success,
+            ExchangeOnlineMobileDeviceStatusUi.Blocked => ColorStyle.Danger,
             _ => ColorStyle.Secondary
         };
     }
@@ -84,6 +84,7 @@ public partial class MobileDetails: EditBase
             if (DeviceId != null)
             {
                 await ExchangeOnlineMailboxController.WipeDataFromDevice(OrgItemId, DeviceId);
+                _model = await ExchangeOnlineMailboxController.GetMobileDevice(OrgItemId, DeviceId);
                 await JsHelper.ToastSuccess(Js);
             }
         }
@@ -106,6 +107,7 @@ public partial class MobileDetails: EditBase
             if (DeviceId != null)
             {
                 await ExchangeOnlineMailboxController.CancelRemoteWipeRequest(OrgItemId, DeviceId);
+                _model = await ExchangeOnlineMailboxController.GetMobileDevice(OrgItemId, DeviceId);
                 await JsHelper.ToastSuccess(Js);
             }
         }
