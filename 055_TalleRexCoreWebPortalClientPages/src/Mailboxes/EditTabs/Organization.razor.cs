@@ -47,7 +47,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Mail
             _managers = _model?.ManagerCandidates?.Select(model => new DropdownSelectorItem<string>(model.Name ?? string.Empty, model.DisplayName ?? string.Empty)).ToArray();
             // Defaulting only happens when both the model and the candidate list exist. A null
             // Manager and an empty Manager are treated the same.
-            if (_model != null && _managers != null && string.IsNullOrEmpty(_model.Manager))
+            if (_model != null && _managers != null && _managers.Length > 0 && string.IsNullOrEmpty(_model.Manager))
             {
                 // With no manager set, the first candidate's Key becomes the default. For example,
                 // candidates [("jdoe", "John Doe"), ("asmith", "Ann Smith")] with Manager "" give
