@@ -135,15 +135,15 @@ public partial class Settings : EditBase
 
     /// <summary>
     /// The selected policy drives whether the phone and SIP fields render. An unknown id, including
-    /// the empty "Disabled" item, clears _selectedPolicy, which hides those fields, but leaves
-    /// CurrentUmMailboxPolicy unchanged.
+    /// the empty "Disabled" item, clears _selectedPolicy, which hides those fields; the chosen id
+    /// is stored in CurrentUmMailboxPolicy either way.
     /// </summary>
     private void UmMailboxPolicyChanged(string policyId)
     {
         _selectedPolicy = _model?.UmMailboxPolicies?.FirstOrDefault(x => x.Id == policyId);
-        if (_model != null && _selectedPolicy != null)
+        if (_model != null)
         {
-            _model.CurrentUmMailboxPolicy = _selectedPolicy.Id;
+            _model.CurrentUmMailboxPolicy = policyId;
         }
     }
 
