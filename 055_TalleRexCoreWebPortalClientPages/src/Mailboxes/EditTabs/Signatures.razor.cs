@@ -166,11 +166,14 @@ public class Signatures : EditBase
             // exception skips these steps and the editor stays open with its input.
             _editorShown = false;
             if (_table != null) await _table.Reload();
-            _isUpdating = false;
         }
         catch (Exception ex)
         {
             await ErrorHelper.ToastError(Js, ex, null, 5000);
+        }
+        finally
+        {
+            _isUpdating = false;
         }
     }
 
