@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormGroups;
@@ -55,8 +56,8 @@ public class DailyJournalMailboxAction : ComponentBase
     }
 
     /// <summary>
-    /// With no catch here, a controller failure reaches the caller after the spinner is disposed,
-    /// and no info toast is shown.
+    /// A controller failure is shown as an error toast instead of the info toast, and the spinner is
+    /// disposed either way.
     /// </summary>
     public async Task EnableDailyJournalEmail(bool enable)
     {
@@ -74,6 +75,10 @@ public class DailyJournalMailboxAction : ComponentBase
                 _mailboxProtectionReportFrequencySelected);
 
             await JsHelper.ToastInfo(Js, Loc["InfoMessage"]);
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex);
         }
         finally
         {

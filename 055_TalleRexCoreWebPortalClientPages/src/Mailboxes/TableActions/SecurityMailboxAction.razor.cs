@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.Helpers;
 using TalleRex.Core.WebPortal.Controllers.Shared.Mail;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox;
@@ -35,7 +37,7 @@ public partial class SecurityMailboxAction
     {
         var title = enabled ? Loc["EnableSpinnerTitle"] : Loc["DisableSpinnerTitle"];
         var spinner = await JsHelper.ShowSpinner(Js, title);
-        // No catch here, so failures reach the caller; OnActionSelected still resets the dropdown
+        // Failures are caught here and shown as a toast; OnActionSelected still resets the dropdown
         // in its finally block.
         try
         {
@@ -44,6 +46,10 @@ public partial class SecurityMailboxAction
             // An info toast rather than a success toast, because the request returns no result to
             // confirm.
             await JsHelper.ToastInfo(Js, Loc["InfoMessage"]);
+        }
+        catch (Exception ex)
+        {
+            await ErrorHelper.ToastError(Js, ex);
         }
         finally
         {
