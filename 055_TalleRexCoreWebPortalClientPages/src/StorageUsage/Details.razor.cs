@@ -101,10 +101,15 @@ public partial class Details : ComponentBase
         // The setter calls StateHasChanged so the page spinner shows while the breakdown loads.
         IsLoading = true;
 
-        _model = await StorageSpaceController.GetStorageUsageBreakdown((int)OrgItemId);
-
-        // Skipped if the call throws, which leaves the spinner on.
-        IsLoading = false;
+        try
+        {
+            _model = await StorageSpaceController.GetStorageUsageBreakdown((int)OrgItemId);
+        }
+        finally
+        {
+            // Runs even if the call throws, so the spinner is always cleared.
+            IsLoading = false;
+        }
 
         return _model.MailboxesStatistics.ToArray();
     }
