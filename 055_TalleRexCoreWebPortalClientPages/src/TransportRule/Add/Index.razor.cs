@@ -49,6 +49,7 @@ public partial class Index : ComponentBase
     private MenuDefaults _menuDefaults = null!;
     private SubmitButtonsPanel _submitButtonsPanel = null!;
     private bool _isLoading;
+    private bool _created;
     #endregion
 
     #region Service injections
@@ -199,12 +200,21 @@ public partial class Index : ComponentBase
         var msg = Loc["CreateRule"];
         var msgSuccess = Loc["CreateRuleSuccess"];
         // The empty string is passed as the last argument to RunActionAsync.
-        await BackgroundActions.RunActionAsync(CreateAsync,
-            msg, msgSuccess, "");
+        try
+        {
+            await BackgroundActions.RunActionAsync(CreateAsync,
+                msg, msgSuccess, "");
+        }
+        catch (Exception)
+        {
+            return;
+        }
             
-        // Navigation happens whether or not creation succeeded, because CreateAsync catches its
-        // own exceptions and shows them as a toast.
-        NavigateToListPage();
+        // Navigation happens only when creation succeeded, so a failed rule stays on the form.
+        if (_created)
+        {
+            NavigateToListPage();
+        }
     }
 
     /// <summary>
@@ -217,7 +227,8 @@ public partial class Index : ComponentBase
 
     private async Task CreateAsync()
     {
-        // Without an organisation nothing is sent, yet Create still navigates back to the list.
+        _created = false;
+        // Without an organisation nothing is sent.
         if (!OrgItemId.HasValue)
         {
             return;
@@ -230,10 +241,7 @@ public partial class Index : ComponentBase
             // The save-and-exit button shows loading only when that button triggered the submit.
             IsLoading = _submitButtonsPanel.IsSaveAndExitSubmit;
             await TransportRuleController.Create(OrgItemId!.Value!,_model!);
-        }
-        catch (Exception ex)
-        {
-            await ErrorHelper.ToastError(JS, ex);
+            _created = true;
         }
         finally
         {
