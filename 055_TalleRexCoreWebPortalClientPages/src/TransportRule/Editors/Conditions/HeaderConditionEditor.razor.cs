@@ -54,11 +54,12 @@ public class HeaderConditionEditor<T> : ConditionEditorBase<T>
     /// <inheritdoc />
     protected override async Task DeleteConditionAsync()
     {
-        // Clearing both fields only changes this component's local copies; HeaderNameChanged and
-        // HeaderValueChanged are not raised here, so the parent's bound values stay as they were
-        // unless it reacts to ConditionDeleted.
+        // Both fields are cleared and the parent's bound values are updated through
+        // HeaderNameChanged and HeaderValueChanged.
         HeaderName = null;
         HeaderValue = null;
+        await HeaderNameChanged.InvokeAsync(HeaderName);
+        await HeaderValueChanged.InvokeAsync(HeaderValue);
 
         // Validation is notified before the parent learns of the delete, so any re-validation sees
         // the cleared values.

@@ -67,13 +67,16 @@ public class HtmlDisclaimerConditionEditor<T> : ConditionEditorBase<T>
     /// <inheritdoc />
     protected override async Task DeleteConditionAsync()
     {
-        // All three values are cleared only locally; no Changed callback is raised, so the parent
-        // keeps its values unless it handles ConditionDeleted.
+        // All three values are cleared and the parent's bound values are updated through their
+        // Changed callbacks.
         Location = null;
         FallbackAction = null;
         // Text is set to null even though it is declared non-nullable, so after delete it is null
         // rather than empty.
         Text = null;
+        await LocationChanged.InvokeAsync(Location);
+        await FallbackActionChanged.InvokeAsync(FallbackAction);
+        await TextChanged.InvokeAsync(Text);
 
         // Unlike the header editor, NotifyFieldChanged is not called here, so no validation runs
         // on delete.

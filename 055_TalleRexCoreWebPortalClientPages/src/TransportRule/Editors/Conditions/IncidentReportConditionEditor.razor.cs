@@ -155,8 +155,8 @@ public class IncidentReportConditionEditor<T> : ConditionEditorBase<T>
     {
         // Delete Fields
         SelectedAccount = null!;
-        // Unlike the other two editors, this one raises both Changed callbacks with null, so the
-        // parent's bound values are cleared as well.
+        // Both Changed callbacks are raised with null, so the parent's bound values are cleared as
+        // well.
         ReportContent = null!;
 
         // Inform parent on value changed
