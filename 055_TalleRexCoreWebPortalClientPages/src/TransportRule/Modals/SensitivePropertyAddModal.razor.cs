@@ -62,13 +62,13 @@ public partial class SensitivePropertyAddModal
 
 
     /// <summary>
-    /// Empty or whitespace text reads as 0, not null, so a blank field shows 0 while the model
-    /// still holds an empty string until the input writes back. Text that is not a whole number
+    /// Empty or whitespace text reads as null, so a blank field shows empty, matching the empty
+    /// string the model holds. Text that is not a whole number
     /// makes Convert.ToInt64 throw during render.
     /// </summary>
     private long? MinCount
     {
-        get => string.IsNullOrWhiteSpace(Model.MinCount) ? 0 : Convert.ToInt64(Model.MinCount, System.Globalization.CultureInfo.InvariantCulture);
+        get => string.IsNullOrWhiteSpace(Model.MinCount) ? (long?)null : Convert.ToInt64(Model.MinCount, System.Globalization.CultureInfo.InvariantCulture);
         // Null clears the model string rather than storing "0"; invariant culture keeps digits
         // free of group separators, e.g. 1500 becomes "1500", not "1,500".
         set => Model.MinCount = value is not null ? value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
@@ -76,19 +76,19 @@ public partial class SensitivePropertyAddModal
 
     private long? MaxCount
     {
-        get => string.IsNullOrWhiteSpace(Model.MaxCount) ? 0 : Convert.ToInt64(Model.MaxCount, System.Globalization.CultureInfo.InvariantCulture);
+        get => string.IsNullOrWhiteSpace(Model.MaxCount) ? (long?)null : Convert.ToInt64(Model.MaxCount, System.Globalization.CultureInfo.InvariantCulture);
         set => Model.MaxCount = value is not null ? value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
     }
 
     private long? MinConfidence
     {
-        get => string.IsNullOrWhiteSpace(Model.MinConfidence) ? 0 : Convert.ToInt64(Model.MinConfidence, System.Globalization.CultureInfo.InvariantCulture);
+        get => string.IsNullOrWhiteSpace(Model.MinConfidence) ? (long?)null : Convert.ToInt64(Model.MinConfidence, System.Globalization.CultureInfo.InvariantCulture);
         set => Model.MinConfidence = value is not null ? value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
     }
 
     private long? MaxConfidence
     {
-        get => string.IsNullOrWhiteSpace(Model.MaxConfidence) ? 0 : Convert.ToInt64(Model.MaxConfidence, System.Globalization.CultureInfo.InvariantCulture);
+        get => string.IsNullOrWhiteSpace(Model.MaxConfidence) ? (long?)null : Convert.ToInt64(Model.MaxConfidence, System.Globalization.CultureInfo.InvariantCulture);
         set => Model.MaxConfidence = value is not null ? value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
     }
 
