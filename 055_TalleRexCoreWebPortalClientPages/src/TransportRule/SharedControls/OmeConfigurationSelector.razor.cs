@@ -42,7 +42,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Tran
             InnerItems = items.Select(x => new Select2Item
             {
                 Value = x.Identity,
-                Text = x.Identity
+                Text = x.Name
             }).ToArray();
         }
     }
