@@ -238,9 +238,9 @@ public sealed class ClaudeAdminApiClient(
 
         var auth = await AuthAsync(connection, diag: null, forceRefresh: false, ct: ct);
 
-        // Values starting with the user id prefix go to a direct lookup by id. Anything else is
-        // treated as an email and searched with a filtered list.
-        if (value.StartsWith(UserIdPrefix, StringComparison.OrdinalIgnoreCase))
+        // Values starting with the user id prefix and containing no '@' go to a direct lookup by
+        // id. Anything else is treated as an email and searched with a filtered list.
+        if (value.StartsWith(UserIdPrefix, StringComparison.OrdinalIgnoreCase) && !value.Contains('@'))
             return await GetMemberByIdAsync(connection, auth, value, ct);
 
         await foreach (var raw in PaginateByIdAsync(
