@@ -97,11 +97,12 @@ public class ProvisioningPackagesService
                 CreateNoWindow = true
             };
 
-            var process = Process.Start(psi)!;
+            using var process = Process.Start(psi)!;
             // Both streams are read to the end before waiting, and the captured text is kept only
             // for the error messages below.
+            var stderrTask = process.StandardError.ReadToEndAsync();
             var stdout = process.StandardOutput.ReadToEnd();
-            var stderr = process.StandardError.ReadToEnd();
+            var stderr = stderrTask.GetAwaiter().GetResult();
             process.WaitForExit();
 
             // The exit code is checked before the file, so a failing build reports its code even
