@@ -524,7 +524,7 @@ namespace TalleRex.Core.Providers.DNS.Cloudflare
                 HostName = r.RecordName,
                 RecordType = r.RecordType,
                 RecordData = r.RecordData,
-                TimeToLive = 1 // Default TTL
+                TimeToLive = r.TimeToLive
             }).ToArray();
         }
 
@@ -1098,7 +1098,7 @@ namespace TalleRex.Core.Providers.DNS.Cloudflare
                 }
 
                 case "CERT":
-                    if (!TryParseIntThree(content, out var certAlg, out var certKeyTag, out var certType, out var certCert))
+                    if (!TryParseIntThree(content, out var certType, out var certKeyTag, out var certAlg, out var certCert))
                         return cf;
                     data.Algorithm = certAlg;
                     data.KeyTag = certKeyTag;
@@ -1185,7 +1185,7 @@ namespace TalleRex.Core.Providers.DNS.Cloudflare
                 case "CERT":
                     if (data.Algorithm is null || data.KeyTag is null || data.Type is null || string.IsNullOrWhiteSpace(data.Certificate))
                         return record;
-                    record.Content = $"{data.Algorithm} {data.KeyTag} {data.Type} {data.Certificate}";
+                    record.Content = $"{data.Type} {data.KeyTag} {data.Algorithm} {data.Certificate}";
                     break;
 
                 case "DS":
@@ -1352,7 +1352,7 @@ namespace TalleRex.Core.Providers.DNS.Cloudflare
 
             try
             {
-                // The returned Data element is used after this document is disposed. When a record
+                // The returned Data element is a copy that outlives this document. When a record
                 // is written, it is read again in ApplyData.
                 using var doc = JsonDocument.Parse(recordText);
                 if (!doc.RootElement.TryGetProperty("Cloudflare", out var cfElement))
@@ -1368,7 +1368,7 @@ namespace TalleRex.Core.Providers.DNS.Cloudflare
 
                 JsonElement? data = null;
                 if (cfElement.TryGetProperty("Data", out var dataEl) && dataEl.ValueKind == JsonValueKind.Object)
-                    data = dataEl;
+                    data = dataEl.Clone();
 
                 return (proxied, data);
             }
