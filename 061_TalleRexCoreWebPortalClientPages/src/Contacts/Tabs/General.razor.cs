@@ -104,13 +104,17 @@ public class General : EditContactBase
     {
         _accounts = selection ?? [];
 
-        // An empty or null selection clears the visible rows but leaves _model.ManagerAccount as
-        // it was, so removing the manager in the selector does not change what is saved.
+        // An empty or null selection clears the visible rows and also clears
+        // _model.ManagerAccount, so removing the manager in the selector is saved.
         if (selection != null && selection.Any())
         {
             // Only AccountName is copied; DisplayName, AccountType and AccountId of the new
             // manager are not set on the model.
             _model.ManagerAccount = new ExchangeAccountUi { AccountName = selection[0].AccountName };
+        }
+        else
+        {
+            _model.ManagerAccount = null;
         }
     }
 
