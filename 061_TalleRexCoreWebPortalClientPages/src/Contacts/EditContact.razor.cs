@@ -97,10 +97,16 @@ public partial class EditContact<[DynamicallyAccessedMembers(DynamicallyAccessed
             if (OnValidSubmit.HasDelegate)
             {
                 _isUpdating = true;
-                // _isUpdating drives which button shows loading; if the callback throws, the flag
-                // is not reset.
-                await OnValidSubmit.InvokeAsync(editContext);
-                _isUpdating = false;
+                // _isUpdating drives which button shows loading; it is reset even if the callback
+                // throws.
+                try
+                {
+                    await OnValidSubmit.InvokeAsync(editContext);
+                }
+                finally
+                {
+                    _isUpdating = false;
+                }
             }
 
             // Save-and-exit leaves for the contact list only when validation passed; plain save

@@ -71,8 +71,6 @@ public class Edit<TEditorModel> : ComponentBase
                 var validation = await _editForm!.Validate();
                 if (!validation)
                 {
-                    // Cleared on this early return because the reset below is skipped.
-                    _isUpdating = false;
                     return;
                 }
             }
@@ -81,10 +79,6 @@ public class Edit<TEditorModel> : ComponentBase
             {
                 await OnValidSubmit.InvokeAsync(editContext);
             }
-
-            // If OnValidSubmit throws, this reset is skipped and the buttons stay loading; only
-            // the spinner is released in the finally.
-            _isUpdating = false;
 
             // The panel records which button submitted, so one handler serves both Save and
             // Save-and-Exit.
@@ -95,6 +89,7 @@ public class Edit<TEditorModel> : ComponentBase
         }
         finally
         {
+            _isUpdating = false;
             if (spinner is not null)
             {
                 await spinner.DisposeAsync();

@@ -91,11 +91,17 @@ public class EditMailbox<TEditorModel> : ComponentBase
       _isUpdating = false;
       return;
     }
-    if (OnValidSubmit.HasDelegate)
-      await OnValidSubmit.InvokeAsync(editContext);
-    // The busy state is cleared before any redirect, so it ends even when the user stays on the
-    // page after a plain Save.
-    _isUpdating = false;
+    try
+    {
+      if (OnValidSubmit.HasDelegate)
+        await OnValidSubmit.InvokeAsync(editContext);
+    }
+    finally
+    {
+      // The busy state is cleared before any redirect, and also when the callback throws, so it
+      // ends even when the user stays on the page after a plain Save.
+      _isUpdating = false;
+    }
 
     // Only "Save and exit" leaves the page, and only after a valid submit; a plain Save stays on
     // the current tab.

@@ -342,10 +342,16 @@ public class EditDistributionList<TEditorModel> : ComponentBase
       if (OnValidSubmit.HasDelegate)
       {
         // The flag is read while rendering to decide which save button shows as loading. It is
-        // cleared after the callback returns.
+        // cleared after the callback returns or throws.
         _isUpdating = true;
-        await OnValidSubmit.InvokeAsync(editContext);
-        _isUpdating = false;
+        try
+        {
+          await OnValidSubmit.InvokeAsync(editContext);
+        }
+        finally
+        {
+          _isUpdating = false;
+        }
       }
 
       // After a valid submit, Save and Exit returns to the distribution list overview, while plain
