@@ -155,11 +155,14 @@ public class Index : ComponentBase
     {
         _accounts = selection ?? Array.Empty<ExchangeAccountRow>();
 
-        // A null or empty selection empties the selector but leaves the previous ManagedBy value
-        // in the model.
+        // A null or empty selection empties the selector and clears ManagedBy in the model.
         if (selection is not null && selection.Any())
         {
             _model.ManagedBy = selection[0].AccountName;
+        }
+        else
+        {
+            _model.ManagedBy = null;
         }
     }
 
@@ -241,10 +244,18 @@ public class Index : ComponentBase
         string actionName = LocalizationHelper.Localize<Index>(this, "CreateDDL");
         string successMessage = LocalizationHelper.Localize<Index>(this, "CreateDDLSuccess");
 
-        await BackgroundActions.RunActionAsync(CreateAsync, actionName, successMessage);
+        try
+        {
+            await BackgroundActions.RunActionAsync(CreateAsync, actionName, successMessage);
+        }
+        catch (Exception)
+        {
+            // The background action has already shown the error as a toast.
+            return;
+        }
 
-        // Navigation follows the awaited background action. The page returns to the overview once
-        // that action finishes, and CreateAsync handles its own errors with a toast.
+        // Navigation follows the awaited background action. The page returns to the overview only
+        // when that action succeeds.
         NavigateToListPage();
     }
 
@@ -293,10 +304,6 @@ public class Index : ComponentBase
             // list.
             _model.Id = null;
             await DynamicDistributionListsController.Create(OrgItemId, _model);
-        }
-        catch (Exception e)
-        {
-            await ErrorHelper.ToastError(JS, e);
         }
         finally
         {
