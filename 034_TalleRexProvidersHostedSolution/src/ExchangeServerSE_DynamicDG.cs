@@ -165,7 +165,8 @@ namespace TalleRex.Providers.HostedSolution
                 cmd.Parameters.Add("Notes", group.Notes ?? string.Empty);
                 cmd.Parameters.Add("HiddenFromAddressListsEnabled", group.HiddenFromAddressListsEnabled);
 
-                if (!string.IsNullOrEmpty(group.ManagedBy)) cmd.Parameters.Add("ManagedBy", group.ManagedBy);
+                // An empty manager is sent as null, so saving without a manager clears the stored one.
+                cmd.Parameters.Add("ManagedBy", string.IsNullOrEmpty(group.ManagedBy) ? null : group.ManagedBy);
                 if (!string.IsNullOrEmpty(group.IncludedRecipients)) cmd.Parameters.Add("IncludedRecipients", group.IncludedRecipients);
                 if (!string.IsNullOrEmpty(group.ConditionalStateOrProvince)) cmd.Parameters.Add("ConditionalStateOrProvince", group.ConditionalStateOrProvince);
                 if (!string.IsNullOrEmpty(group.ConditionalCompany)) cmd.Parameters.Add("ConditionalCompany", group.ConditionalCompany);

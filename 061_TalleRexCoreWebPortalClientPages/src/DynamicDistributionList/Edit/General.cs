@@ -66,8 +66,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
         }
 
         /// <summary>
-        /// An empty or null selection clears the picker but leaves ManagedBy as it was, so removing
-        /// the manager in the picker does not clear it on the model.
+        /// An empty or null selection clears the picker and also clears ManagedBy on the model.
         /// </summary>
         private void OnUsersChanged(ExchangeAccountRow[] selection)
         {
@@ -78,6 +77,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Dyna
                 // Only the first row is used, because the selector is rendered with Multiple set
                 // to false.
                 _model.ManagedBy = selection[0].AccountName;
+            }
+            else
+            {
+                _model.ManagedBy = string.Empty;
             }
         }
 
