@@ -162,7 +162,7 @@ public class RulesSection : ComponentBase
         builder.OpenComponent<SelectInput<DynamicDistributionGroupConditionalAttributes?>>(7);
         // This value is a fixed constant and is not bound to any field, so the selection is not
         // kept between renders.
-        builder.AddComponentParameter(8, "Value", (DynamicDistributionGroupConditionalAttributes?)default(DynamicDistributionGroupConditionalAttributes));
+        builder.AddComponentParameter(8, "Value", default(DynamicDistributionGroupConditionalAttributes?));
         builder.AddComponentParameter(9, "Items", _attributesList);
         builder.AddComponentParameter(10, "ValueChanged", EventCallback.Factory.Create<DynamicDistributionGroupConditionalAttributes?>(this, OnValueChanged));
         builder.AddComponentParameter(11, "class", "mb-3");
