@@ -84,7 +84,10 @@ public partial class Settings
         {
                 _model ??= new ExchangeJournalingRuleUi();
                 _model.SendConnector ??= new ExchangeSendConnectorUi();
-                _model.SendConnector.MaxMessageSize = ConvertToBytes(_maxMessageSize);
+                if (ConvertToMegaBytes(_model.SendConnector.MaxMessageSize) != _maxMessageSize)
+                {
+                        _model.SendConnector.MaxMessageSize = ConvertToBytes(_maxMessageSize);
+                }
 
                 // _smartHosts is set through @ref only after the form renders, which requires
                 // _model to be loaded; the list is read from the component at save time rather
@@ -154,9 +157,8 @@ public partial class Settings
         }
 
         /// <summary>
-        /// Integer division truncates toward zero: 1,572,864 bytes (1.5 MB) shows as 1, and saving
-        /// then writes back 1,048,576, so a size that is not a whole number of megabytes is lost on
-        /// save.
+        /// Integer division truncates toward zero: 1,572,864 bytes (1.5 MB) shows as 1; the stored
+        /// byte value is kept on save unless the megabyte value was changed.
         /// </summary>
         private static int ConvertToMegaBytes(long bytes)
         {
