@@ -291,6 +291,9 @@ public class Delete : ComponentBase
 
         builder.AddContent(7, LocalizationHelper.Localize<Delete>(this, "Label.Delete"));
 
+        if (_model == null)
+            return;
+
         if (_model.EmailForwardingVisible || _model.ArchiveVisible)
         {
             builder.OpenComponent<CollapsedPanel>(8);
@@ -335,8 +338,7 @@ public class Delete : ComponentBase
         builder.AddComponentParameter(81, "ShowCancelAndExitButton", true);
         builder.AddComponentParameter(82, "OnSaveClick", EventCallback.Factory.Create(this, DeleteMailbox));
         builder.AddComponentParameter(83, "OnCancelAndExitClick", EventCallback.Factory.Create(this, RedirectToList));
-        // _model is assumed non-null once loading ends. If GetMailboxDeleteModel threw, it stays
-        // null and this render fails.
+        // _model is non-null here, since a failed load returns earlier in this method.
         builder.AddComponentParameter(84, "IsSaveAndExitLoading", _model!.Disabled);
         builder.AddComponentParameter(85, "SaveButtonIconClass", "fas fa-trash");
         builder.CloseComponent();
