@@ -195,7 +195,7 @@ public partial class MailboxRules : EditMailboxBase
     private async Task DisableRules()
     {
         await DoAction(
-            async () => await MailboxController.DissociateMailboxRules(MailboxId,
+            async () => await MailboxController.DisableRules(MailboxId,
                 _table.Selected.Select(x => x.Identity ?? string.Empty).ToArray()),
             this.Localize("Init.Disable"),
             this.Localize("Success.Disable")
