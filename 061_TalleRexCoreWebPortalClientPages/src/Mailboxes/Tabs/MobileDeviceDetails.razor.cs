@@ -62,7 +62,7 @@ public class MobileDeviceDetails : ComponentBase
         {
 
             // Without an id query parameter no device is fetched and _model stays null, so the
-            // later render would fail on its first member access.
+            // later render shows no device fields.
             if (DeviceId != null)
                 _model = await MailboxController.GetMobileDevice(OrgItemId, DeviceId);
         }
@@ -106,6 +106,7 @@ public class MobileDeviceDetails : ComponentBase
             if (DeviceId != null)
             {
                 await MailboxController.WipeDataFromDevice(OrgItemId, DeviceId);
+                _model = await MailboxController.GetMobileDevice(OrgItemId, DeviceId);
                 await JsHelper.ToastSuccess(Js);
             }
         }
@@ -129,9 +130,10 @@ public class MobileDeviceDetails : ComponentBase
 
             if (DeviceId != null)
             {
-                // The displayed status is not reloaded after this call, so the page keeps showing
-                // the old status until it is opened again.
+                // The displayed status is reloaded after this call, so the page shows the new status
+                // and the matching action button.
                 await MailboxController.CancelRemoteWipeRequest(OrgItemId, DeviceId);
+                _model = await MailboxController.GetMobileDevice(OrgItemId, DeviceId);
                 await JsHelper.ToastSuccess(Js);
             }
         }
@@ -165,6 +167,9 @@ public class MobileDeviceDetails : ComponentBase
             builder.CloseComponent();
             return;
         }
+
+        if (_model == null)
+            return;
 
         builder.OpenComponent<EditorWithLabel>(1);
         builder.AddComponentParameter(2, "Label", LocalizationHelper.Localize(this, "Label.Status", null));
