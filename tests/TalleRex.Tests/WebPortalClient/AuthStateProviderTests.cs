@@ -50,4 +50,31 @@ public class AuthStateProviderTests
 		Assert.Equal(AuthResultCodeUi.Error, result.Result);
 		Assert.Empty(server.Requests);
 	}
+
+	[Fact]
+	public async Task AFailedRequest_IsNotKept_SoTheSignedInUserIsFoundOnTheNextAsk()
+	{
+		var provider = new AuthStateProvider(new AuthProxy(new DownOnceServer(), new TestNavigation()), null!, null!, new TestNavigation());
+
+		Assert.False((await provider.GetAuthenticationStateAsync()).User.Identity!.IsAuthenticated);
+		Assert.Equal("ann", (await provider.GetAuthenticationStateAsync()).User.Identity!.Name);
+	}
+
+	/// <summary>Cannot be reached on the first request; answers a signed-in user after that.</summary>
+	private sealed class DownOnceServer : HttpMessageHandler, TalleRex.Core.WebPortal.Client.ApiProxies.IHttpClientFactory
+	{
+		private bool _down = true;
+
+		public HttpClient CreateClient() => new(this, false) { BaseAddress = new Uri("http://portal.test/") };
+
+		protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+		{
+			if (_down)
+			{
+				_down = false;
+				throw new HttpRequestException("refused");
+			}
+			return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("""{"IsAuthenticated":true,"UserName":"ann"}""") });
+		}
+	}
 }

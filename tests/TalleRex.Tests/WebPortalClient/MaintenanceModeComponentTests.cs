@@ -5,8 +5,11 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Shared;
+using TalleRex.Core.WebPortal.Controllers.Shared;
+using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
+using TalleRex.Tests.WebPortalPages;
 
 namespace TalleRex.Tests.WebPortalClient;
 
@@ -49,6 +52,26 @@ public class MaintenanceModeComponentTests
 	{
 		await using var context = new BunitContext();
 		var cut = Render(context, "0", Control.Home_Index);
+
+		cut.WaitForAssertion(() => Assert.NotNull(cut.Find("#page-body")));
+		Assert.DoesNotContain("Maintenance Mode", cut.Markup);
+	}
+
+	[Fact]
+	public async Task MaintenanceEnded_ShowsThePageAgainAfterNavigating()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		var modes = new Queue<MaintenanceModeUi>([MaintenanceModeUi.On, MaintenanceModeUi.Off]);
+		context.Services.AddSingleton(ControllerFake.Create<ISystemController>((_, _) => Task.FromResult(modes.Dequeue())).Controller);
+		var navigation = context.Services.GetRequiredService<NavigationManager>();
+		navigation.NavigateTo(UrlInfo.BuildUrl(Control.Home_Index));
+		var cut = context.Render<MaintenanceModeComponent>(p => p.AddChildContent("<p id=\"page-body\">page</p>"));
+		cut.WaitForAssertion(() => Assert.Contains("Maintenance Mode", cut.Markup));
+
+		await cut.InvokeAsync(() => navigation.NavigateTo(UrlInfo.BuildUrl(Control.CheckIn_Current)));
 
 		cut.WaitForAssertion(() => Assert.NotNull(cut.Find("#page-body")));
 		Assert.DoesNotContain("Maintenance Mode", cut.Markup);

@@ -57,4 +57,22 @@ public class TransportRuleConditionEditorTests
 
 		Assert.NotEmpty(cut.FindAll(".fa-trash-alt"));
 	}
+
+	[Fact]
+	public async Task HeaderCondition_DeleteClearsTheParentsNameAndValue()
+	{
+		await using var context = NewContext();
+		var events = new List<string>();
+		var cut = context.Render<HeaderConditionEditor<string>>(p => p
+			.Add(x => x.Visible, true)
+			.Add(x => x.HeaderName, "X-Spam")
+			.Add(x => x.HeaderValue, "yes")
+			.Add(x => x.HeaderNameChanged, (string v) => events.Add("name:" + v))
+			.Add(x => x.HeaderValueChanged, (string v) => events.Add("value:" + v))
+			.Add(x => x.ConditionDeleted, () => events.Add("deleted")));
+
+		cut.Find(".fa-trash-alt").ParentElement!.Click();
+
+		Assert.Equal(["name:", "value:", "deleted"], events);
+	}
 }

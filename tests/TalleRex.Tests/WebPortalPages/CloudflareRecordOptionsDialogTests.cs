@@ -42,4 +42,28 @@ public class CloudflareRecordOptionsDialogTests
 		Assert.Equal(2, data["digest_type"]!.GetValue<int>());
 		Assert.Equal("ABCD EF", data["digest"]!.GetValue<string>());
 	}
+
+	[Fact]
+	public async Task CertContent_IsReadAsTypeKeyTagAlgorithm_AndSavedSo()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		string? saved = null;
+
+		var cut = context.Render<CloudflareRecordOptionsDialog>(p => p
+			.Add(x => x.RecordType, DnsRecordType.CERT)
+			.Add(x => x.RecordData, "1 12345 8 MIIB")
+			.Add(x => x.RecordTextChanged, (string text) => saved = text));
+		await cut.InvokeAsync(() => cut.Instance.OpenAsync());
+
+		cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+		cut.WaitForAssertion(() => Assert.NotNull(saved));
+		var data = JsonNode.Parse(saved!)!["Cloudflare"]!["Data"]!;
+		Assert.Equal(1, data["type"]!.GetValue<int>());
+		Assert.Equal(12345, data["key_tag"]!.GetValue<int>());
+		Assert.Equal(8, data["algorithm"]!.GetValue<int>());
+		Assert.Equal("MIIB", data["certificate"]!.GetValue<string>());
+	}
 }

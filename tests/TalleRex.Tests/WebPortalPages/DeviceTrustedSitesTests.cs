@@ -42,4 +42,32 @@ public class DeviceTrustedSitesTests
 		Assert.Equal(["https://corp.test", "https://new.test"], settings.TrustedSites.Value.Select(s => s.Url));
 		Assert.Equal("old", settings.TrustedSites.Value[1].Comment);
 	}
+
+	[Fact]
+	public async Task UpdatingASiteDeletedWhileItWasEdited_LeavesTheListAsItIs()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<InternetZoneSettings>();
+		var settings = new WinAgentSettingsUi
+		{
+			InternetZoneSettings = new Setting<InternetZoneSettingsUi> { Value = new InternetZoneSettingsUi() },
+			TrustedSites = new Setting<TrustedSiteUi[]>
+			{
+				ParentAllowUserControl = true,
+				Value = [new TrustedSiteUi { Url = "https://old.test", Zone = TrustedSiteZoneUi.Intranet }]
+			}
+		};
+
+		var cut = context.Render<TrustedSites>(p => p.Add(x => x.Settings, settings));
+
+		cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".fa-edit")));
+		cut.Find(".fa-edit").ParentElement!.Click();
+		cut.Find(".fa-trash-alt").ParentElement!.Click();
+		cut.WaitForAssertion(() => Assert.Empty(settings.TrustedSites.Value));
+		cut.FindAll("button").First(b => b.TextContent.Trim() == "Update").Click();
+
+		Assert.Empty(settings.TrustedSites.Value);
+	}
 }

@@ -63,4 +63,24 @@ public class DialPlanTests
 		cut.WaitForAssertion(() => Assert.Equal(["a", "c"], plan.NormalizationRules.Select(r => r.Description)));
 		Assert.Equal([(1, 0), (2, 1)], plan.NormalizationRules.Select(r => (r.Rank, r.Index)));
 	}
+
+	[Fact]
+	public async Task ARuleAddedAfterAMove_TakesAnIndexNoOtherRuleHas()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var plan = new DialPlanUi
+		{
+			NormalizationRules = [new NormalizationRuleUi { Description = "a" }, new NormalizationRuleUi { Description = "b" }],
+		};
+		var cut = context.Render<DialPlan>(p => p.Add(x => x.Model, plan));
+
+		cut.FindAll("button").First(b => b.QuerySelector(".fa-arrow-to-bottom") is not null).Click();
+		cut.WaitForAssertion(() => Assert.Equal(["b", "a"], plan.NormalizationRules.Select(r => r.Description)));
+		cut.FindAll("button").First(b => b.TextContent.Contains("AddRule")).Click();
+		cut.FindAll("button").First(b => b.TextContent.Contains("Save")).Click();
+
+		Assert.Equal(3, plan.NormalizationRules.Select(r => r.Index).Distinct().Count());
+	}
 }

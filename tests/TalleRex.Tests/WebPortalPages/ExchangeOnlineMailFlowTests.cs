@@ -38,4 +38,26 @@ public class ExchangeOnlineMailFlowTests
 		Assert.DoesNotContain(cut.FindComponents<EOAccountSelector>(), s => s.Instance.Class == "mb-3 mt-3");
 		Assert.DoesNotContain(fake.Calls, c => c.Name == nameof(IExchangeOnlineAccountController.GetAccount));
 	}
+
+	[Fact]
+	public async Task TheForwardingAccountIsLookedUpByTheForwardingAddress()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var bob = new EOAccount { DisplayName = "Bob", PrimaryEmailAddress = "bob@contoso.test" };
+		var (accounts, fake) = ControllerFake.Create<IExchangeOnlineAccountController>((name, _) => name switch
+		{
+			nameof(IExchangeOnlineAccountController.GetAccount) => Task.FromResult(bob),
+			nameof(IExchangeOnlineAccountController.GetAccounts) => Task.FromResult(new[] { bob }),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(accounts);
+
+		var cut = context.Render<EOMailFlow>(p => p.Add(x => x.OrgItemId, 7).Add(x => x.Name, "sales@contoso.test")
+			.Add(x => x.ForwardingAddress, "bob@contoso.test").Add(x => x.Model, new EOMailFlowUi()));
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IExchangeOnlineAccountController.GetAccount)));
+		Assert.Equal([7, "bob@contoso.test"], fake.Calls.First(c => c.Name == nameof(IExchangeOnlineAccountController.GetAccount)).Args);
+	}
 }

@@ -69,4 +69,24 @@ public class ExchangeOnlineMailboxActionsTests
 		Assert.Equal(false, call.Args[2]);
 		Assert.Equal(EOMailboxActionTypes.None, picker.Instance.SelectedValue);
 	}
+
+	[Fact]
+	public async Task AFailedEmailSecurityChangeIsToastedAsAnError()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IEmailSecurityController>((name, _) => name switch
+		{
+			nameof(IEmailSecurityController.SetEmailSecurityForMultipleUsers) => Task.FromException(new InvalidOperationException("refused")),
+			_ => throw new InvalidOperationException(name)
+		}).Controller);
+		var cut = context.Render<SecurityMailboxAction>(p => p
+			.Add(x => x.OrgItemId, 7)
+			.Add(x => x.SelectedItems, [new EOMailboxRow { AccountId = 1, UserPrincipalName = "ann@contoso.test" }]));
+
+		await cut.InvokeAsync(() => cut.Instance.SetEmailSecurity(true));
+
+		Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "showToast" && Equals(i.Arguments[0], "error"));
+	}
 }

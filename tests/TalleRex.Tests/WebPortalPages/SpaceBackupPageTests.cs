@@ -36,4 +36,22 @@ public class SpaceBackupPageTests
 		cut.WaitForAssertion(() => cut.Find(".backup-fields"));
 		Assert.Equal(checkboxes, cut.FindAll("input[type=checkbox]").Count);
 	}
+
+	[Fact]
+	public async Task TheFormShowsWhenNoPackageIsFound()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IBackupController>((_, _) => Task.FromResult(new BackupSummaryEntryUi())).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IPackageController>((_, _) => Task.FromResult<PackageDetailsUi>(null!)).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IUsersController>((_, _) => Task.FromResult(new UserUi { Role = UserRoleUi.Customer })).Controller);
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<BackupLocations>();
+
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?userId=2&packageId=-1");
+		var cut = context.Render<Backup>();
+
+		cut.WaitForAssertion(() => cut.Find(".backup-fields"));
+	}
 }
