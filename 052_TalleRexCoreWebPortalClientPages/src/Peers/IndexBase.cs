@@ -87,7 +87,7 @@ public abstract class IndexBase : ComponentBase
     /// everything is null and the context block is not rendered.
     /// </summary>
     private string? CustomerContext
-        => (string.IsNullOrWhiteSpace(_customer?.CompanyName) ? null : _customer?.CompanyName)
+        => (string.IsNullOrWhiteSpace(_customer?.CompanyName) ? null : _customer.CompanyName)
             ?? GetFullName(_customer)
             ?? _customer?.UserName;
 

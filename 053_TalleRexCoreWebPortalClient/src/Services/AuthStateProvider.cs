@@ -25,7 +25,6 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
 
     private DotNetObjectReference<AuthStateProvider>? _dotNetObjRef;
     private AuthenticationState? _authState;
-    private bool _lastStateFailed;
 
     private DotNetObjectReference<AuthStateProvider> DotNetObjRef => _dotNetObjRef ??= DotNetObjectReference.Create(this);
 
@@ -38,10 +37,13 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
         _nav = navigation;
     }
     
-    private async Task<AuthenticationState> GetAuthenticationStateInternal()
+    /// <summary>
+    /// Failed is true when the request for the current user could not be made.
+    /// </summary>
+    private async Task<(AuthenticationState State, bool Failed)> GetAuthenticationStateInternal()
     {
         var identity = new ClaimsIdentity();
-        _lastStateFailed = false;
+        var failed = false;
         try
         {
             var user = await GetCurrentUser();
@@ -61,10 +63,10 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
         catch (HttpRequestException ex)
         {
             Console.WriteLine("Request failed:" + ex);
-            _lastStateFailed = true;
+            failed = true;
         }
 
-        return new AuthenticationState(new ClaimsPrincipal(identity));
+        return (new AuthenticationState(new ClaimsPrincipal(identity)), failed);
     }
 
     public override async Task<AuthenticationState> GetAuthenticationStateAsync()
@@ -75,8 +77,8 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
             return _authState;
         }
 
-        var state = await GetAuthenticationStateInternal();
-        if (!_lastStateFailed)
+        var (state, failed) = await GetAuthenticationStateInternal();
+        if (!failed)
         {
             _authState = state;
         }
@@ -128,7 +130,7 @@ public class AuthStateProvider : AuthenticationStateProvider, IAsyncDisposable, 
 
     public async Task NotifyAuthenticationStateChanged()
     {
-        var state = await GetAuthenticationStateInternal();
+        var (state, _) = await GetAuthenticationStateInternal();
         // Subscribers are notified only when the user name differs, so a re-login as the same user
         // raises no event.
         if (state?.User?.Identity?.Name != _authState?.User?.Identity?.Name)

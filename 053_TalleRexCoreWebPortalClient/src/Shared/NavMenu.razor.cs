@@ -229,19 +229,12 @@ public class NavMenu : ComponentBase, IDisposable
 	}
 
 	/// <summary>
-	/// async void: an exception rethrown by UpdateMenuTree is not observed by the bus caller, so it
-	/// is caught here.
+	/// async void: the bus caller observes no exception, so UpdateMenuTree reports its own errors
+	/// and does not rethrow them.
 	/// </summary>
 	private async void MenuUpdatedEventHandler(MessageArgs args)
 	{
-		try
-		{
-			await UpdateMenuTree(Url ?? "/");
-		}
-		catch (Exception)
-		{
-			// Already reported to the user by UpdateMenuTree.
-		}
+		await UpdateMenuTree(Url ?? "/");
 	}
 
 	private async Task UpdateMenuTree(string url)
@@ -263,7 +256,6 @@ public class NavMenu : ComponentBase, IDisposable
 		catch (Exception e)
 		{
 			await ErrorHelper.ToastError(Js, e);
-			throw;
 		}
 	}
 

@@ -115,10 +115,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Jour
 
         private bool IsDeleteButtonDisabled()
         {
-            // Disabled with exactly one host, with nothing selected, or with every host selected,
+            // Disabled with nothing selected, or with every host selected (a single host included),
             // so at least one host always remains.
-            return _totalSmartHostCount == 1 || _selectedSmartHostCount == 0
-                || _selectedSmartHostCount >= _totalSmartHostCount;
+            return _selectedSmartHostCount == 0 || _selectedSmartHostCount >= _totalSmartHostCount;
         }
 
         private async Task OpenEditModal()

@@ -110,19 +110,7 @@ public class EmailRouteEditor : ComponentBase
 
             if (routeTask != null)
             {
-                var route = await routeTask;
-
-                // An unlimited route shows 0 as its size, so the hidden size field keeps no stale
-                // value that would come back if the box is unchecked.
-                if (route.IsSizeUnlimited)
-                {
-                    route.MaxMessageSize = 0;
-                }
-
-                _model = route;
-                // Kept apart from the model flag, which the user can switch off, so the "use
-                // existing password" switch stays offered for the rest of the session.
-                _hasStoredAuthPassword = route.UseExistingAuthPassword;
+                ShowStoredRoute(await routeTask);
             }
             else
             {
@@ -158,6 +146,21 @@ public class EmailRouteEditor : ComponentBase
     public async Task ConnectorsLoaded(List<string> connectorHosts)
     {
         if (_mxHostsEditor != null) await _mxHostsEditor.ConnectorsLoaded(connectorHosts);
+    }
+
+    private void ShowStoredRoute(EmailRouteUi route)
+    {
+        // An unlimited route shows 0 as its size, so the hidden size field keeps no stale value
+        // that would come back if the box is unchecked.
+        if (route.IsSizeUnlimited)
+        {
+            route.MaxMessageSize = 0;
+        }
+
+        _model = route;
+        // Kept apart from the model flag, which the user can switch off, so the "use existing
+        // password" switch stays offered for the rest of the session.
+        _hasStoredAuthPassword = route.UseExistingAuthPassword;
     }
 
     private void RouteTypeChanged(EmailSecurityType type)
@@ -313,14 +316,7 @@ public class EmailRouteEditor : ComponentBase
             // After updating an existing route, the model is reloaded from the server so the form
             // shows the stored values, including the stored-password flag.
             RouteId = routeId;
-            _model = await EmailRoutesController.GetEmailRoute(routeId);
-            _hasStoredAuthPassword = _model.UseExistingAuthPassword;
-
-            if (_model.IsSizeUnlimited)
-            {
-                _model.MaxMessageSize = 0;
-            }
-
+            ShowStoredRoute(await EmailRoutesController.GetEmailRoute(routeId));
             _model.Type = GetEmailRouteType();
 
             await JS.ToastSuccess(this.LocalizeFormat("Success_Updated", _model.Name));

@@ -60,10 +60,7 @@ public class EditBase : ComponentBase
             }
 
             // The layout rendered before these values were set, so ask it to render again.
-            if (Layout is IHandleEvent layoutHandler)
-            {
-                await layoutHandler.HandleEventAsync(EventCallbackWorkItem.Empty, null);
-            }
+            await ((IHandleEvent)Layout).HandleEventAsync(EventCallbackWorkItem.Empty, null);
         }
 
         try

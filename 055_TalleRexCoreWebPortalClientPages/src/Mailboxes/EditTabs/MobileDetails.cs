@@ -84,7 +84,7 @@ public partial class MobileDetails: EditBase
             if (DeviceId != null)
             {
                 await ExchangeOnlineMailboxController.WipeDataFromDevice(OrgItemId, DeviceId);
-                _model = await ExchangeOnlineMailboxController.GetMobileDevice(OrgItemId, DeviceId);
+                await PrepareData();
                 await JsHelper.ToastSuccess(Js);
             }
         }
@@ -107,7 +107,7 @@ public partial class MobileDetails: EditBase
             if (DeviceId != null)
             {
                 await ExchangeOnlineMailboxController.CancelRemoteWipeRequest(OrgItemId, DeviceId);
-                _model = await ExchangeOnlineMailboxController.GetMobileDevice(OrgItemId, DeviceId);
+                await PrepareData();
                 await JsHelper.ToastSuccess(Js);
             }
         }

@@ -49,7 +49,6 @@ public partial class Index : ComponentBase
     private MenuDefaults _menuDefaults = null!;
     private SubmitButtonsPanel _submitButtonsPanel = null!;
     private bool _isLoading;
-    private bool _created;
     #endregion
 
     #region Service injections
@@ -210,8 +209,9 @@ public partial class Index : ComponentBase
             return;
         }
             
-        // Navigation happens only when creation succeeded, so a failed rule stays on the form.
-        if (_created)
+        // Navigation happens only when creation succeeded: a failed rule returns above, and without
+        // an organisation nothing was sent, so the form stays.
+        if (OrgItemId.HasValue)
         {
             NavigateToListPage();
         }
@@ -227,7 +227,6 @@ public partial class Index : ComponentBase
 
     private async Task CreateAsync()
     {
-        _created = false;
         // Without an organisation nothing is sent.
         if (!OrgItemId.HasValue)
         {
@@ -241,7 +240,6 @@ public partial class Index : ComponentBase
             // The save-and-exit button shows loading only when that button triggered the submit.
             IsLoading = _submitButtonsPanel.IsSaveAndExitSubmit;
             await TransportRuleController.Create(OrgItemId!.Value!,_model!);
-            _created = true;
         }
         finally
         {

@@ -180,7 +180,7 @@ public partial class CleanAuditLogAdvanced : ScheduleTaskBase
             var taskNameForSearch = _taskName == "All" ? string.Empty : _taskName ?? string.Empty;
             var items = (await AuditLogController.GetAuditLogItems(sourceNameForSearch, taskNameForSearch))
                 .Where(item => !string.IsNullOrEmpty(item.ItemName))
-                .Select(item => new Select2Item(item.ItemName ?? string.Empty, item.ItemName ?? string.Empty))
+                .Select(item => new Select2Item(item.ItemName, item.ItemName))
                 .OrderBy(s => s.Text)
                 .ToList();
 

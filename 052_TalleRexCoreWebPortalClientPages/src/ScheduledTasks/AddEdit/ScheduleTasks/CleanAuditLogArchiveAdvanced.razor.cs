@@ -266,7 +266,7 @@ public class CleanAuditLogArchiveAdvanced : ScheduleTaskBase
                     _sourceName == "All" ? string.Empty : (_sourceName ?? string.Empty),
                     _taskName == "All" ? string.Empty : (_taskName ?? string.Empty)))
                 .Where(item => !string.IsNullOrEmpty(item.ItemName))
-                .Select(item => new Select2Item(item.ItemName ?? string.Empty, item.ItemName ?? string.Empty))
+                .Select(item => new Select2Item(item.ItemName, item.ItemName))
                 .OrderBy(task => task.Text)
                 .ToList();
 

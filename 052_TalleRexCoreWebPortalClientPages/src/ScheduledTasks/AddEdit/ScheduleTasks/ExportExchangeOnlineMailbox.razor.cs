@@ -124,11 +124,11 @@ public class ExportExchangeOnlineMailbox : ScheduleTaskBase
         // been settled.
         await GetMailboxSmtpAddresses(_itemId);
 
-        _mailboxSmtpAddress = SetStringParameter(MailboxSmtpAddress);
-        // With no saved address the first mailbox becomes the default, or null when there are
-        // none.
-        if (string.IsNullOrEmpty(_mailboxSmtpAddress))
-            _mailboxSmtpAddress = _mailboxesDropDown?.FirstOrDefault()?.Key;
+        // With no saved address the first mailbox, chosen above, stays the default, or null when
+        // there are none.
+        var savedMailboxSmtpAddress = SetStringParameter(MailboxSmtpAddress);
+        if (!string.IsNullOrEmpty(savedMailboxSmtpAddress))
+            _mailboxSmtpAddress = savedMailboxSmtpAddress;
         
         _storePath = SetStringParameter(StorePath);
         _removeScheduleAfterExecution = SetBooleanParameter(RemoveScheduleAfterExecution);

@@ -155,8 +155,8 @@ public class MosO365UserSync : ScheduleTaskBase
 
     public override async Task SetParametersAsync(ScheduleTaskParameterInfoUi[]? parameters)
     {
-        // Older saved sets have fewer parameters. The count alone tells which ones are missing, so
-        // this chain of checks has to stay in ascending order.
+        // Older saved sets have fewer parameters. The count tells which ones are missing, so this
+        // chain of checks has to stay in ascending order; a 2-item set takes every later block.
         var isUpgradedFromTwo = parameters is { Length: 2 };
         if (isUpgradedFromTwo)
         {
@@ -181,7 +181,7 @@ public class MosO365UserSync : ScheduleTaskBase
             parameters = paramsList.ToArray();
         }
         // This block adds two entries, taking 11 to 13, which is the count the next block checks
-        // for.
+        // for; a 2-item set gets one.
         if (isUpgradedFromTwo || parameters is { Length: 11 })
         {
             var paramsList = parameters.ToList();

@@ -178,18 +178,15 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home
                 }
 
                 // Save the changes immediately
-                if (WidgetSettings != null && CurrentUser != null)
-                {
-                    WidgetSettings.Source = (CurrentUser.UserId) == UserId
-                        ? SettingsSource.Own
-                        : SettingsSource.PersonalizedView;
+                WidgetSettings.Source = (CurrentUser.UserId) == UserId
+                    ? SettingsSource.Own
+                    : SettingsSource.PersonalizedView;
 
-                    await HomeController.SaveUserWidgetSettings(UserId, WidgetSettings);
-                }
+                await HomeController.SaveUserWidgetSettings(UserId, WidgetSettings);
 
                 // Viewing another user confirms with a personal-view message; viewing oneself
                 // confirms with the localized Saved text.
-                if (CurrentUser != null && (CurrentUser.UserId) != UserId)
+                if ((CurrentUser.UserId) != UserId)
                 {
                     await JsHelper.ToastSuccess(Js, "Personal view settings saved successfully");
                     return;

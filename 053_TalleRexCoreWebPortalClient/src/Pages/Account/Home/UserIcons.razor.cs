@@ -28,21 +28,13 @@ public class UserIcons : ComponentBase
 
     //Fields
     private HomeIconGroup[] IconGroups { get; set; } = null!;
-    private (int?, int?, int?) loadedFor;
+    private (int?, int?, int?)? loadedFor;
 
     //Methods
-    protected override async Task OnInitializedAsync()
-    {
-        // IconGroups stays null until this call returns, and BuildRenderTree takes that null as
-        // "still loading".
-        loadedFor = (UserId, PackageId, OrgId);
-        IconGroups = await Menu.GetHomeIcons(UserId, PackageId, OrgId);
-        
-        await base.OnInitializedAsync();
-    }
-
     protected override async Task OnParametersSetAsync()
     {
+        // IconGroups stays null until the icons of the current ids have arrived, and
+        // BuildRenderTree takes that null as "still loading".
         var key = (UserId, PackageId, OrgId);
         if (loadedFor != key)
         {
@@ -63,8 +55,8 @@ public class UserIcons : ComponentBase
         builder.AddComponentParameter(2, "OrgId", OrgId);
         builder.CloseComponent();
 
-        // The first render happens while OnInitializedAsync is still awaiting, so only the spinner
-        // shows, under the account header.
+        // The first render happens while OnParametersSetAsync is still awaiting, so only the
+        // spinner shows, under the account header.
         if (IconGroups == null)
         {
             builder.OpenElement(3, "div");

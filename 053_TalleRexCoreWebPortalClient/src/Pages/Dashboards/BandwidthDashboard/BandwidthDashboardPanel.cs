@@ -390,7 +390,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
         // start keeps it on the 1st. An end on the last day of a month moves to the last day of
         // the new month. For example, Feb 29 minus one month is Jan 31.
         _startDate = _startDate.Value.AddMonths(-1);
-        _endDate = _endDate.Value.AddDays(1).Day == 1 ? _endDate.Value.AddDays(1).AddMonths(-1).AddDays(-1) : _endDate.Value.AddMonths(-1);
+        _endDate = StepEndDate(_endDate.Value, -1);
        // The new range is fetched straight after the step. The spinner covers the table until the
        // rows come back.
        await FetchData();
@@ -401,8 +401,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Dashboards.BandwidthDashboard
         // The same rule applies going forward. Jan 31 plus one month is Feb 28 or 29, and Feb 29
         // plus one month is Mar 31.
         _startDate = _startDate.Value.AddMonths(1);
-        _endDate = _endDate.Value.AddDays(1).Day == 1 ? _endDate.Value.AddDays(1).AddMonths(1).AddDays(-1) : _endDate.Value.AddMonths(1);
+        _endDate = StepEndDate(_endDate.Value, 1);
        await FetchData();
+    }
+
+    static DateTime StepEndDate(DateTime end, int months)
+    {
+        var nextDay = end.AddDays(1);
+        return nextDay.Day == 1 ? nextDay.AddMonths(months).AddDays(-1) : end.AddMonths(months);
     }
 
     async Task ExportToExcel()

@@ -102,7 +102,6 @@ public partial class GeneralSettingsTab
         _richTextFormats.Add(CreateMapiRichTextFormatItem(MapiRichTextFormat.Never, Loc["Never"]));
         _richTextFormats.Add(CreateMapiRichTextFormatItem(MapiRichTextFormat.Default, Loc["Default"]));
 
-        SelectedCountry = new CountryUi { Name = _model?.Country };
         _accounts = _accountSelectorRef?.GetAllAccounts()?.ToArray() ?? [];
 
         return;

@@ -263,16 +263,9 @@ public class CertificateViewTabs : ComponentBase, IAsyncDisposable
                 _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_mobileDropdownRef, false, _dotNetRef);
 
                 // Si el componente se eliminó durante la espera, liberar aquí el detector.
-                if (_isDisposed && _clickOutsideHandler is not null)
+                if (_isDisposed)
                 {
-                    try
-                    {
-                        await _clickOutsideHandler.InvokeVoidAsync("dispose");
-                        await _clickOutsideHandler.DisposeAsync();
-                    }
-                    catch (JSDisconnectedException)
-                    {
-                    }
+                    await DisposeAsync();
                 }
             }
             catch (ObjectDisposedException)

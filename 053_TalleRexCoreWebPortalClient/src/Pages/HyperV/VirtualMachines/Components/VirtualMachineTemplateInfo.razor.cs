@@ -42,13 +42,13 @@ public class VirtualMachineTemplateInfo : ComponentBase
     /// flags keep their initial true, and _isScvmmEnabled stays false, so the availability sets
     /// panel is never shown there.
     /// </summary>
-    protected override async Task OnInitializedAsync()
+    protected override async Task OnParametersSetAsync()
     {
-        await base.OnInitializedAsync();
+        await base.OnParametersSetAsync();
 
         // With no model, nothing is queried or defaulted here, and the render tree shows only the
-        // spinner.
-        if (Model != null)
+        // spinner. A model supplied after the first render is set up once, when it arrives.
+        if (Model != null && !_modelLoaded)
         {
             _modelLoaded = true;
             if (!IsGeneral)
@@ -67,15 +67,6 @@ public class VirtualMachineTemplateInfo : ComponentBase
             // generation
             Model.Generation ??= GenerationType.Generation1;
         }
-    }
-
-    protected override async Task OnParametersSetAsync()
-    {
-        await base.OnParametersSetAsync();
-
-        // A model supplied after the first render is set up here once.
-        if (!_modelLoaded && Model != null)
-            await OnInitializedAsync();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -81,53 +81,46 @@ public class MeetingPolicy : ComponentBase
     /// null selection writes the text of an empty nullable rather than leaving the old string in
     /// place.
     /// </summary>
-    private async Task OnIpAudioModesChanged(IPAudioModes? value)
+    private void OnIpAudioModesChanged(IPAudioModes? value)
     {
         _ipAudioModes = value;
         Model.IPAudioMode = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
-    private async Task OnIpVideoModesChanged(IPVideoModes? value)
+    private void OnIpVideoModesChanged(IPVideoModes? value)
     {
         _ipVideoModes = value;
         Model.IPVideoMode = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
-    private async Task OnScreenSharingModesChanged(ScreenSharingModes? value)
+    private void OnScreenSharingModesChanged(ScreenSharingModes? value)
     {
         _screenSharingModes = value;
         Model.ScreenSharingMode = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
-    private async Task OnDesignatedPresenterRoleModesChanged(DesignatedPresenterRoleModes? value)
+    private void OnDesignatedPresenterRoleModesChanged(DesignatedPresenterRoleModes? value)
     {
         _designatedPresenterRoleModes = value;
         Model.DesignatedPresenterRoleMode = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
-    private async Task OnAutoAdmittedUsersListChanged(AutoAdmittedUsersList? value)
+    private void OnAutoAdmittedUsersListChanged(AutoAdmittedUsersList? value)
     {
         _autoAdmittedUsersList = value;
         Model.AutoAdmittedUsers = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
-    private async Task OnLiveCaptionsEnabledTypesChanged(LiveCaptionsEnabledTypes? value)
+    private void OnLiveCaptionsEnabledTypesChanged(LiveCaptionsEnabledTypes? value)
     {
         _liveCaptionsEnabledTypes = value;
         Model.LiveCaptionsEnabledType = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
-    private async Task OnMeetingChatEnabledTypesChanged(MeetingChatEnabledTypes? value)
+    private void OnMeetingChatEnabledTypesChanged(MeetingChatEnabledTypes? value)
     {
         _meetingChatEnabledTypes = value;
         Model.MeetingChatEnabledType = value.ToString();
-        await OnChange.InvokeAsync(Model);
     }
 
     /// <summary>
@@ -279,8 +272,9 @@ public class MeetingPolicy : ComponentBase
     /// <summary>
     /// Edits a string field of Model through a dropdown over TEnum. The value passed in is the
     /// typed copy kept by this component, not the string in Model, so onChanged must update both.
+    /// The parent is told through OnChange after each change, as the checkboxes do.
     /// </summary>
-    private void AddEnumEditor<TEnum>(RenderTreeBuilder builder, int sequence, Expression<Func<string>> field, TEnum? value, Func<TEnum?, Task> onChanged, string? infoTitleKey = null)
+    private void AddEnumEditor<TEnum>(RenderTreeBuilder builder, int sequence, Expression<Func<string>> field, TEnum? value, Action<TEnum?> onChanged, string? infoTitleKey = null)
         where TEnum : struct, Enum
     {
         builder.OpenRegion(sequence);
@@ -299,7 +293,7 @@ public class MeetingPolicy : ComponentBase
             editor.OpenComponent<DropdownEnum<TEnum>>(1);
             editor.AddComponentParameter(2, "Disabled", Disabled);
             editor.AddComponentParameter(3, "Value", value);
-            editor.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create<TEnum?>(this, onChanged));
+            editor.AddComponentParameter(4, "ValueChanged", EventCallback.Factory.Create<TEnum?>(this, async (TEnum? v) => { onChanged(v); await OnChange.InvokeAsync(Model); }));
             editor.CloseComponent();
         }));
         builder.CloseComponent();

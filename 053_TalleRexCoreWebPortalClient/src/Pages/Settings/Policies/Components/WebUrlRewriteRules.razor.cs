@@ -35,7 +35,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
 
         private ISimpleTable _table = default!;
         private AddEditUrlRewriteRuleModal _addEditRuleModal = default!;
-        private List<UrlRewriteRuleUi>? _localUrlRewriteRules;
         private int _ruleIndexForEdit;
         private bool _isScheduleButtonLoading;
 
@@ -163,36 +162,28 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
             builder.CloseComponent();
         }
 
-        protected override void OnInitialized()
-        {
-            // The local working list is copied from Model at initialization and again before each
-            // add, edit or removal, which go through this list.
-            _localUrlRewriteRules = Model.ToList();
-            base.OnInitialized();
-        }
-
         private async Task SaveRule(UrlRewriteRuleUi urlRewriteRule)
         {
-            // A null rule from the dialog or an uninitialized list ends the call without changing
-            // Model.
-            if (_localUrlRewriteRules == null || urlRewriteRule == null)
+            // A null rule from the dialog ends the call without changing Model.
+            if (urlRewriteRule == null)
             {
                 return;
             }
-            _localUrlRewriteRules = Model.ToList();
+            // Each add, edit or removal works on a local copy of the rules Model holds now.
+            var rules = Model.ToList();
             // A non-negative index replaces the rule at that position in the local list, which
             // keeps the table order. Any negative value appends.
             if (_ruleIndexForEdit >= 0)
             {
-                _localUrlRewriteRules[_ruleIndexForEdit] = urlRewriteRule;
+                rules[_ruleIndexForEdit] = urlRewriteRule;
             }
             else
             {
-                _localUrlRewriteRules.Add(urlRewriteRule);
+                rules.Add(urlRewriteRule);
             }
             // A fresh array is published rather than the local list itself. This keeps the parent
             // from holding the mutable list and makes the binding see a new reference.
-            Model = _localUrlRewriteRules.ToArray();
+            Model = rules.ToArray();
             await ModelChanged.InvokeAsync(Model);
             // The table's Data delegate reads Model only when it loads, so it has to be reloaded
             // to show the change.
@@ -201,15 +192,15 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.Components
 
         private async Task RemoveRule(UrlRewriteRuleUi urlRewriteRule)
         {
-            if (_localUrlRewriteRules == null || urlRewriteRule == null)
+            if (urlRewriteRule == null)
             {
                 return;
             }
-            _localUrlRewriteRules = Model.ToList();
+            var rules = Model.ToList();
             // List.Remove drops only the first match. A rule not in the list leaves it unchanged,
             // but Model is still republished and the table reloaded.
-            _localUrlRewriteRules.Remove(urlRewriteRule);
-            Model = _localUrlRewriteRules.ToArray();
+            rules.Remove(urlRewriteRule);
+            Model = rules.ToArray();
             await ModelChanged.InvokeAsync(Model);
             _table?.Reload(true);
         }

@@ -79,17 +79,9 @@ public class Accounts : WidgetBase, IDisposable
         {
             _usersSummary = await HomeController.GetUsersSummary(UserId);
 
-            _createButtons = new Dictionary<string, string>
-            {
-                {
-                    LocalizationHelper.Localize(this, "CreateNewAccount"),
-                    UrlInfo.BuildUrl(Control.UserCustomersHome_CreateUser, UserId)
-                }
-            };
-
             // Runs only after a successful fetch. If GetUsersSummary throws, the filters and
             // buttons stay unset until ChangeAccountStatusEventHandler sets them.
-            FillFilters();
+            SetButtonsAndFilters();
         }
         catch (Exception ex)
         {
@@ -128,18 +120,23 @@ public class Accounts : WidgetBase, IDisposable
         // The first load may have failed before the buttons and filters were set.
         if (_createButtons == null)
         {
-            _createButtons = new Dictionary<string, string>
-            {
-                {
-                    LocalizationHelper.Localize(this, "CreateNewAccount"),
-                    UrlInfo.BuildUrl(Control.UserCustomersHome_CreateUser, UserId)
-                }
-            };
-
-            FillFilters();
+            SetButtonsAndFilters();
         }
 
         StateHasChanged();
+    }
+
+    private void SetButtonsAndFilters()
+    {
+        _createButtons = new Dictionary<string, string>
+        {
+            {
+                LocalizationHelper.Localize(this, "CreateNewAccount"),
+                UrlInfo.BuildUrl(Control.UserCustomersHome_CreateUser, UserId)
+            }
+        };
+
+        FillFilters();
     }
 
     /// <summary>

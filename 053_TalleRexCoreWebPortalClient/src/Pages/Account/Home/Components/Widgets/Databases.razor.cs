@@ -111,7 +111,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets
             // property needs its own case there, or the switch throws and the load stops partway.
             foreach (var prop in settingPropertyInfo)
             {
-                if ((Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType) == typeof(bool))
+                if (prop.PropertyType == typeof(bool))
                 {
                     var quotaLabel = GetQuotaLabel(prop.Name);
                     var quota = await ResolveQuotaAsync(quotaLabel);

@@ -30,12 +30,6 @@ public partial class Tickets : ComponentBase
         // Runs on every parameter set, so a new DeviceId reloads. _loaded is never reset, so the
         // previous list stays visible while the new one loads.
         await LoadAsync();
-
-        if (_table is not null)
-        {
-            await _table.Reload();
-        }
-
         await base.OnParametersSetAsync();
     }
 
@@ -61,12 +55,6 @@ public partial class Tickets : ComponentBase
             // Set in finally so the spinner is replaced even when loading fails.
             _loaded = true;
         }
-    }
-
-    /// <summary>Atualiza a lista a partir da fonte externa.</summary>
-    private async Task Refresh()
-    {
-        await LoadAsync(true);
 
         // The table is only rendered when tickets exist, so it is null before the first load or
         // when the list is empty.
@@ -74,6 +62,12 @@ public partial class Tickets : ComponentBase
         {
             await _table.Reload();
         }
+    }
+
+    /// <summary>Atualiza a lista a partir da fonte externa.</summary>
+    private async Task Refresh()
+    {
+        await LoadAsync(true);
 
         // Re-renders so the spinner, empty message or table branch matches the new list.
         StateHasChanged();

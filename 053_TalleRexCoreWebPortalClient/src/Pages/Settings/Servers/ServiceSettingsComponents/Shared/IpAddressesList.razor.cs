@@ -168,11 +168,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
 
                 // An address without any external or internal text is not added, so its id is
                 // dropped from Value.
-                if (!string.IsNullOrEmpty(addr) && !_items.ContainsKey(newItem.AddressId))
+                // Stored under the id the server returned, which is what the duplicate check and
+                // Value use.
+                if (!string.IsNullOrEmpty(addr) && _items.TryAdd(newItem.AddressId, addr))
                 {
-                    // Stored under the id the server returned, which is what the duplicate check
-                    // and Value use.
-                    _items.Add(newItem.AddressId, addr);
                     await UpdateItems();
                 }
             }

@@ -119,13 +119,13 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Shared
         /// </summary>
         private bool IsSelectedPath(string path)
         {
-            if (IsPathRelativeToStarting && StartingPath != null)
-            {
-                // Assumes the path begins with StartingPath. A shorter path makes Substring throw.
-                path = path.Substring(StartingPath.Length);
-            }
-            
-            return path.EqualsIgnoreCase(Path);
+            return ToRelativePath(path).EqualsIgnoreCase(Path);
+        }
+
+        private string ToRelativePath(string path)
+        {
+            // Assumes the path begins with StartingPath. A shorter path makes Substring throw.
+            return IsPathRelativeToStarting && StartingPath != null ? path.Substring(StartingPath.Length) : path;
         }
 
         /// <summary>
@@ -187,12 +187,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Shared
         /// </summary>
         private async Task ChangeFolderNode(FolderNode node)
         {
-            var path = node.Path ?? "";
-
-            if (IsPathRelativeToStarting && StartingPath != null)
-            {
-                path = path.Substring(StartingPath.Length);
-            }
+            var path = ToRelativePath(node.Path ?? "");
 
             if (_selected != null)
             {
@@ -219,11 +214,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.Websites.Edit.Shared
             _selected = null;
             await LoadNodes(_folderNodes.First());
             
-            Path = _selected?.Path ?? "";
-            if (_selected != null && IsPathRelativeToStarting && StartingPath != null)
-            {
-                Path = Path.Substring(StartingPath.Length);
-            }
+            Path = _selected == null ? "" : ToRelativePath(_selected.Path ?? "");
         }
     }
 }

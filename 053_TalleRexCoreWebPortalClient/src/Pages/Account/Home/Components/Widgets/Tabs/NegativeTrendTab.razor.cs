@@ -13,7 +13,6 @@ public partial class NegativeTrendTab : ComponentBase, IAsyncDisposable
 
     [CascadingParameter] public ViewMode ViewMode { get; set; }
 
-    private bool _isInitialized;
     private bool _needsRender;
     /// <summary>
     /// A unique id per instance keeps several charts on one page from targeting the same canvas.
@@ -34,13 +33,7 @@ public partial class NegativeTrendTab : ComponentBase, IAsyncDisposable
     /// </summary>
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        if (firstRender)
-        {
-            _isInitialized = true;
-            _needsRender = false;
-            await RenderChart();
-        }
-        else if (_needsRender)
+        if (firstRender || _needsRender)
         {
             _needsRender = false;
             await RenderChart();
@@ -69,7 +62,7 @@ public partial class NegativeTrendTab : ComponentBase, IAsyncDisposable
     {
         // The canvas is rendered only when data exists, so drawing with no data would target a
         // missing element.
-        if (!_isInitialized || DailySentimentCounts == null || !DailySentimentCounts.Any())
+        if (DailySentimentCounts == null || !DailySentimentCounts.Any())
             return;
 
         // DateTime.Parse uses the current culture and throws on a date string it cannot read.

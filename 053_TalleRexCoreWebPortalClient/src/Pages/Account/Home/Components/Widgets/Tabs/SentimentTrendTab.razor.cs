@@ -23,7 +23,6 @@ public class SentimentTrendTab : ComponentBase, IAsyncDisposable
     /// each other's canvas.
     /// </summary>
     private readonly string _chartId = $"sentiment-trend-chart-{Guid.NewGuid():N}";
-    private bool _isInitialized;
     private bool _chartRenderPending;
     private List<DailySentimentCountUi> _previousDailySentimentCounts = new();
     private ViewModeSkin? _previousSkin;
@@ -116,9 +115,8 @@ public class SentimentTrendTab : ComponentBase, IAsyncDisposable
     {
         if (firstRender || _chartRenderPending)
         {
-            // Set before drawing so that RenderChart's guard passes. Later parameter changes are
-            // drawn here once the render that may add the canvas has completed.
-            _isInitialized = true;
+            // Later parameter changes are drawn here once the render that may add the canvas has
+            // completed.
             _chartRenderPending = false;
             await RenderChart();
         }
@@ -147,7 +145,7 @@ public class SentimentTrendTab : ComponentBase, IAsyncDisposable
     {
         // With no data the canvas is not rendered at all, so calling into JavaScript would target
         // an element id that does not exist.
-        if (!_isInitialized || DailySentimentCounts == null || !DailySentimentCounts.Any())
+        if (DailySentimentCounts == null || !DailySentimentCounts.Any())
             return;
 
         // Each Date must be parseable by DateTime.Parse under the current culture, otherwise

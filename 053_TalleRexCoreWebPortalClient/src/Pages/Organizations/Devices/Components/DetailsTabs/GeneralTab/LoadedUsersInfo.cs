@@ -15,18 +15,11 @@ public partial class LoadedUsersInfo : ComponentBase
     [Parameter]
     public SystemUi Info { get; set; }
 
-    protected override void OnInitialized()
-    {
-        base.OnInitialized();
-        // The single current user shows only when Info is present and lists no loaded users; a
-        // null Info leaves this false so the spinner renders.
-        _showCurrentUser = Info != null && (Info.LoadedUsers == null || !Info.LoadedUsers.Any());
-        StateHasChanged();
-    }
-
     protected override void OnParametersSet()
     {
         base.OnParametersSet();
+        // The single current user shows only when Info is present and lists no loaded users; a
+        // null Info leaves this false so the spinner renders.
         _showCurrentUser = Info != null && (Info.LoadedUsers == null || !Info.LoadedUsers.Any());
     }
 

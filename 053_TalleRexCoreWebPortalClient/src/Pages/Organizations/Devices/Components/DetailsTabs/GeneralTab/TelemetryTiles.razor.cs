@@ -140,11 +140,10 @@ public class TelemetryTiles : ComponentBase
             y = t.Memory != null && t.Memory.TotalMb > 0
                 ? Math.Round((double)(t.Memory.InUseMb / t.Memory.TotalMb * 100), 1) : 0d
         }).ToArray();
-        var latestMemoryPercent = ordered.LastOrDefault(t => t.Memory != null);
-        // The percentage divides memory in use by the memory total of the same sample. For
+        // The percentage divides memory in use by the memory total of the same, latest sample. For
         // example, 6144 MB in use over an 8192 MB memory total gives 75.
-        _latestMemoryPercent = latestMemoryPercent?.Memory != null && latestMemoryPercent.Memory.TotalMb > 0
-            ? (double)(latestMemoryPercent.Memory.InUseMb / latestMemoryPercent.Memory.TotalMb * 100) : 0d;
+        _latestMemoryPercent = _latestMemoryTotal > 0
+            ? (double)(_latestMemoryUsed / _latestMemoryTotal * 100) : 0d;
         _memoryPercentConfig = memoryPercentData.Length > 0 ? BuildConfig(memoryPercentData, "#22C46C", "percent") : null;
 
         var networkData = ordered.Select(t => new

@@ -78,13 +78,8 @@ public class IntuneCompliance : ComponentBase
             // Without settings there is nothing to build a dropdown for yet; OnParametersSet builds
             // it once Settings arrives. With settings it is rebuilt here, as OnParametersSet may
             // have built it during the load with the placeholder alone and builds it only once.
-            if (Settings == null)
-            {
-                _isLoading = false;
-                return;
-            }
-
-            PopulateTemplates();
+            if (Settings != null)
+                PopulateTemplates();
         }
         catch (Exception e)
         {

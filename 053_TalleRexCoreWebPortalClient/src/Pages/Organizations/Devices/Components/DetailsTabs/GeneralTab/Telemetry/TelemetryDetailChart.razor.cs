@@ -38,6 +38,13 @@ public class TelemetryDetailChart : ComponentBase
         BuildChart();
     }
 
+    /// <summary>
+    /// A second or third series counts only with two or more points and a non-empty label,
+    /// because the label is its series key in the legend and colour mapping.
+    /// </summary>
+    private bool HasPoints2 => Points2 is { Length: > 1 } && !string.IsNullOrEmpty(Label2);
+    private bool HasPoints3 => Points3 is { Length: > 1 } && !string.IsNullOrEmpty(Label3);
+
     private void BuildChart()
     {
         // Fewer than two values or two dates cannot draw a line, so the data is cleared and the
@@ -48,11 +55,7 @@ public class TelemetryDetailChart : ComponentBase
             return;
         }
 
-        // A second or third series counts only with two or more points and a non-empty label,
-        // because the label is its series key in the legend and colour mapping.
-        bool hasPoints2 = Points2 is { Length: > 1 } && !string.IsNullOrEmpty(Label2);
-        bool hasPoints3 = Points3 is { Length: > 1 } && !string.IsNullOrEmpty(Label3);
-        bool hasMultiSeries = hasPoints2 || hasPoints3;
+        bool hasMultiSeries = HasPoints2 || HasPoints3;
 
         // Every point takes its x from Dates at the same index, so Dates must be at least as long
         // as Points or this throws IndexOutOfRangeException; Points2 and Points3 clamp the index
@@ -64,7 +67,7 @@ public class TelemetryDetailChart : ComponentBase
             series = Label1 ?? Title ?? "value"
         }).ToArray();
 
-        if (hasPoints2)
+        if (HasPoints2)
         {
             var extra = Points2!.Select((v, i) => (object)new
             {
@@ -78,7 +81,7 @@ public class TelemetryDetailChart : ComponentBase
             _chartData = _chartData.Concat(extra).ToArray();
         }
 
-        if (hasPoints3)
+        if (HasPoints3)
         {
             var extra = Points3!.Select((v, i) => (object)new
             {
@@ -144,8 +147,8 @@ public class TelemetryDetailChart : ComponentBase
             // Colours are assigned in the same order that series were appended to _chartData, so
             // the first colour always belongs to the Label1 series.
             var colors = new List<string> { Color };
-            if (hasPoints2) colors.Add(Color2);
-            if (hasPoints3) colors.Add(Color3);
+            if (HasPoints2) colors.Add(Color2);
+            if (HasPoints3) colors.Add(Color3);
 
             _lineConfig = new LineConfig
             {
@@ -227,9 +230,8 @@ public class TelemetryDetailChart : ComponentBase
             }
             builder.CloseElement();
 
-            // This legend checks for a label and the same two-point minimum used in BuildChart, so
-            // it lists only series that are drawn in the chart.
-            if (Points2 is { Length: > 1 } && !string.IsNullOrEmpty(Label2))
+            // The legend lists only the series that BuildChart draws.
+            if (HasPoints2)
             {
                 builder.OpenElement(20, "div");
                 builder.AddAttribute(21, "class", "detail-chart__legend");
@@ -246,7 +248,7 @@ public class TelemetryDetailChart : ComponentBase
                 builder.CloseElement();
                 builder.AddContent(31, " ");
                 builder.AddContent(32, Label2);
-                if (Points3 is { Length: > 1 } && !string.IsNullOrEmpty(Label3))
+                if (HasPoints3)
                 {
                     builder.OpenElement(33, "span");
                     builder.AddAttribute(34, "class", "detail-chart__legend-dot");
