@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Caching.Memory;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
@@ -103,26 +104,11 @@ public class DevicesSelector : DropdownSelectorBase<int>
         {
             // Cache key is per user and shared with the locations selector; five-minute sliding
             // expiry means repeated use keeps it alive.
-            var cacheKey = $"OrgsByUserId_{UserId}";
-            var orgsTask = MemoryCache.GetOrCreate(cacheKey, async entry =>
-            {
-                entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                return await OrganizationShared.GetOrgsByUserId(UserId);
-            });
+            var orgsByUserId = await MemoryCache.GetOrCreateLookupAsync($"OrgsByUserId_{UserId}", () => OrganizationShared.GetOrgsByUserId(UserId));
 
-            try
-            {
-                var orgsByUserId = await orgsTask!;
-
-                // Skips the organization already added from OrgItemId; the final Distinct removes any
-                // remaining duplicates.
-                orgItemIds.AddRange(orgsByUserId.Where(o => o.OrgItemId != OrgItemId).Select(o => o.OrgItemId));
-            }
-            catch
-            {
-                MemoryCache.Remove(cacheKey);
-                throw;
-            }
+            // Skips the organization already added from OrgItemId; the final Distinct removes any
+            // remaining duplicates.
+            orgItemIds.AddRange(orgsByUserId.Where(o => o.OrgItemId != OrgItemId).Select(o => o.OrgItemId));
         }
 
         return [.. orgItemIds.Distinct()];

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Caching.Memory;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
@@ -45,19 +46,7 @@ public class LocationsDropdownSelector : DropdownSelectorBase<int>
             {
                 // Same cache key and expiry as the devices selector, so both reuse one lookup per
                 // user.
-                try
-                {
-                    orgs = await MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
-                    {
-                        entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                        return await OrganizationShared.GetOrgsByUserId(UserId);
-                    });
-                }
-                catch
-                {
-                    MemoryCache.Remove($"OrgsByUserId_{UserId}");
-                    throw;
-                }
+                orgs = await MemoryCache.GetOrCreateLookupAsync($"OrgsByUserId_{UserId}", () => OrganizationShared.GetOrgsByUserId(UserId));
             }
         }
 

@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components.FormControls.Dropdown;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
@@ -89,22 +90,7 @@ public class OrgUsersSelector : DropdownSelectorBase<int>
         {
             // The task is cached per user with a five-minute sliding expiry, so changes to a
             // user's organizations can show up late.
-            var orgsByUserTask = MemoryCache.GetOrCreate($"OrgsByUserId_{UserId}", async entry =>
-            {
-                entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                return await OrganizationShared.GetOrgsByUserId(UserId);
-            })!;
-
-            OrgUi[] orgsByUser;
-            try
-            {
-                orgsByUser = await orgsByUserTask;
-            }
-            catch
-            {
-                MemoryCache.Remove($"OrgsByUserId_{UserId}");
-                throw;
-            }
+            var orgsByUser = await MemoryCache.GetOrCreateLookupAsync($"OrgsByUserId_{UserId}", () => OrganizationShared.GetOrgsByUserId(UserId));
 
             // OrgItemId was already added above. Any remaining duplicates are removed by Distinct
             // below.

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Client.Pages.Documentation.Documents.Components;
 using TalleRex.Core.WebPortal.Client.Services;
 using TalleRex.Core.WebPortal.Client.Shared.Account;
@@ -262,20 +263,7 @@ public class DocTagsInput : ComponentBase
 
         // The cached value is the task itself. Components asking for the same user id within five
         // minutes of the last access share one lookup and its result.
-        UserUi user;
-        try
-        {
-            user = await MemoryCache.GetOrCreate($"UserInfo_{UserId}", async entry =>
-            {
-                entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                return await Users.GetUserInfo(UserId);
-            });
-        }
-        catch
-        {
-            MemoryCache.Remove($"UserInfo_{UserId}");
-            throw;
-        }
+        var user = await MemoryCache.GetOrCreateLookupAsync($"UserInfo_{UserId}", () => Users.GetUserInfo(UserId));
 
         // A newer run has started for another UserId, so this run's results are dropped.
         if (userId != _userId)

@@ -487,19 +487,7 @@ public class ImagesPaged : ComponentBase, IAsyncDisposable
         if (!_hasLoaded)
         {
             _authUser = await AuthStateProvider.GetCurrentUser();
-            try
-            {
-                _user = await MemoryCache.GetOrCreate($"UserInfo_{UserId}", async entry =>
-                {
-                    entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                    return await Users.GetUserInfo(UserId);
-                });
-            }
-            catch
-            {
-                MemoryCache.Remove($"UserInfo_{UserId}");
-                throw;
-            }
+            _user = await MemoryCache.GetOrCreateLookupAsync($"UserInfo_{UserId}", () => Users.GetUserInfo(UserId));
             _hasLoaded = true;
         }
 
