@@ -153,7 +153,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
 
             AddCheckBoxFor(builder, 1, () => _model.HideFromAddressBook, _model.HideFromAddressBook, value => _model.HideFromAddressBook = value);
             AddCheckBoxFor(builder, 2, () => _model.Disabled, _model.Disabled, value => _model.Disabled = value);
-            if (_model.Options.SecurityGroupExists)
+            if (_model.Options != null && _model.Options.SecurityGroupExists)
             {
                 AddCheckBoxFor(builder, 3, () => _model.EmailSecurityEnabled, _model.EmailSecurityEnabled, value => _model.EmailSecurityEnabled = value);
             }
