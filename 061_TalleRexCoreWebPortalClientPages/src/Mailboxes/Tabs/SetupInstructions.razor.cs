@@ -67,13 +67,14 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             }
             catch (Exception e)
             {
-                // The exception is written to the console and then rethrown, so the caller still
-                // sees the failure.
+                // The background action has already shown the error, so it is only written to the
+                // console here; rethrowing would skip the render that clears the button.
                 WriteLine(e);
-                throw;
             }
-
-            _isUpdating = false;
+            finally
+            {
+                _isUpdating = false;
+            }
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -105,6 +106,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Mail
             builder.AddAttribute(8, "CurrentTab", EditTabs.Setup);
             builder.AddAttribute(9, "PackageId", PackageId);
             builder.CloseComponent();
+
+            if (_model == null)
+            {
+                return;
+            }
 
             builder.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.EditForm.EditForm>(11);
             builder.AddAttribute(12, "Model", _model);
