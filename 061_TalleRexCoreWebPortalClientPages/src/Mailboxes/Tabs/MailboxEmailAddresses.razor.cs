@@ -59,17 +59,9 @@ public class MailboxEmailAddresses : EditMailboxBase
 
         if (_emailAddresses != null && _emailAddresses.Any())
         {
-            foreach (ExchangeEmailAddressUi e in _emailAddresses)
-            {
-                // Every loaded address gets its flag from membership in the selection, so the one
-                // selected address becomes primary and all others lose the flag. This only changes
-                // local state. The server call follows in SetPrimary.
-                e.IsPrimary = _selectedAddresses.Contains(e);
-            }
-
             await SetPrimary();
-            // The list is not fetched again here. The table redraws from the locally changed
-            // flags, so the Primary and Alias labels move right away.
+            // The flags are not rewritten locally. A successful call fetches the list again in
+            // DoAction, and a failed one leaves the flags as the server holds them.
             _table?.Reload(true);
         }
     }
@@ -77,10 +69,9 @@ public class MailboxEmailAddresses : EditMailboxBase
     
     private async Task SetPrimary()
     {
-        // This looks for the flagged address among the selected items, not the loaded list. The
-        // request is sent only when a selected item itself carries the flag set in
-        // SetPrimaryAddress. If none does, nothing is sent and no spinner is shown.
-        ExchangeEmailAddressUi primary = Array.Find(_selectedAddresses, e => e.IsPrimary);
+        // The single selected address is the one sent. With none selected, nothing is sent and no
+        // spinner is shown.
+        ExchangeEmailAddressUi primary = _selectedAddresses.FirstOrDefault();
         if (primary != null)
         {
             await using GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);

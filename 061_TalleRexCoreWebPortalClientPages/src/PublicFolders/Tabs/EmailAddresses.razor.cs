@@ -65,17 +65,11 @@ public class EmailAddresses : EditPublicFolderBase
 			return;
 		}
 
-		// The flags must be rewritten before SetPrimary runs, because it finds the address to send
-		// by reading IsPrimary on the selected row. With an empty or unloaded list nothing is
-		// sent.
+		// The flags are not rewritten locally: a successful call reloads them from the server in
+		// DoAction, and a failed one leaves them as they were. With an empty or unloaded list
+		// nothing is sent.
 		if (_addresses != null && _addresses.Any())
 		{
-			foreach (ExchangeEmailAddressUi e in _addresses)
-			{
-				// The flags are rewritten locally and not fetched again, so the reload shows these
-				// local values.
-				e.IsPrimary = _selectedAddresses.Contains(e);
-			}
 			await SetPrimary();
 			_table?.Reload(true);
 		}
@@ -83,9 +77,8 @@ public class EmailAddresses : EditPublicFolderBase
 
 	private async Task SetPrimary()
 	{
-		// Only the single selected row can hold the flag here, because the loop just set it. A
-		// null result skips the call.
-		ExchangeEmailAddressUi primary = Array.Find(_selectedAddresses, e => e.IsPrimary);
+		// The single selected row is the address to send. A null result skips the call.
+		ExchangeEmailAddressUi primary = _selectedAddresses.FirstOrDefault();
 		if (primary != null)
 		{
 			GlobalSpinner spinner = await JsHelper.ShowSpinner(Js);
