@@ -64,9 +64,9 @@ public class AttributesEditor<T> : ComponentBase where T : struct, Enum
 
     private async Task RemoveSelection()
     {
-        // Matches by name, not by row, so removing one entry also removes every other entry with
+        // Matches by row, so only the selected entries are removed, even when other entries share
         // the same property name. The selection is not cleared here.
-        _selectedItems = [.. _selectedItems.Where(i => Array.TrueForAll(_selection, s => s.Name != i.Name))];
+        _selectedItems = [.. _selectedItems.Where(i => Array.TrueForAll(_selection, s => !ReferenceEquals(s, i)))];
         // The table takes its rows through a data function, so it must be told to reload to show
         // the shorter list. The table exists whenever Delete can be clicked, because it renders
         // only while items exist.
