@@ -95,9 +95,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Tran
             base.Show(condition);
 
             // Once any condition is selected, "apply to all" is dropped from the list of choices
-            // so it cannot be combined with real conditions. It is not put back when those
-            // conditions are later hidden, because the array is only ever narrowed here and
-            // rebuilt in OnInitialized.
+            // so it cannot be combined with real conditions. It is offered again once no
+            // condition remains selected, because the render then passes the full list.
             if (SelectedConditions.Any()) {
                 _conditions = _conditions.Where(c => c.Key != TransportRulesConditions.ApplyToAll).ToArray();
             }
@@ -542,7 +541,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Tran
             }
 
             builder.OpenComponent<TransportRuleDropdownButton<TransportRulesConditions>>(1);
-            builder.AddComponentParameter(2, "Items", _conditions);
+            builder.AddComponentParameter(2, "Items", SelectedConditions.Any() ? _conditions : GetItems());
             // Choosing an item in the dropdown goes through this class's Show override, which also
             // removes "apply to all" from the choices.
             builder.AddComponentParameter(3, "Show", EventCallback.Factory.Create<TransportRulesConditions>(this, condition => Show(condition)));
