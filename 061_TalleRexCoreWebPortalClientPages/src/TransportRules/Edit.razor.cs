@@ -78,7 +78,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeServer.Tran
                 // The audit box starts ticked for a new rule, where the value is null, and for any
                 // stored level except DoNotLog. The dropdown falls back to DoNotLog, so unticking
                 // and saving stores null again.
-                _auditSeverity = _rule.SetAuditSeverity is null ||
+                _auditSeverity = _rule.SetAuditSeverity is null ? Identity == null :
                                  _rule.SetAuditSeverity != ExchangeTransportRuleSetAuditSeverityEnumUi.DoNotLog;
                 _selectedAuditSeverity = _rule.SetAuditSeverity ?? ExchangeTransportRuleSetAuditSeverityEnumUi.DoNotLog;
                 if (_rule.ActivationDate != null)
