@@ -56,8 +56,8 @@ public partial class Index : ComponentBase
         {
             await ErrorHelper.ToastError(Js, ex);
         }
-        // Cleared even when loading failed, so the page stops showing the spinner; the quota
-        // viewer and create check then read whatever value the field holds.
+        // Cleared even when loading failed, so the page stops showing the spinner; with no
+        // statistics the quota viewer is left out and the create button stays disabled.
         _statisticsLoading = false;
         await base.OnInitializedAsync();
     }
@@ -96,8 +96,14 @@ public partial class Index : ComponentBase
                 // A deletion lowers the created count, so statistics are fetched again to update
                 // the gauge and re-enable creation if it had hit the quota.
                 _statisticsLoading = true;
-                _organizationStatistics = await MailboxController.GetExchangeServerStatisticsByOrganization(OrgItemId);
-                _statisticsLoading = false;
+                try
+                {
+                    _organizationStatistics = await MailboxController.GetExchangeServerStatisticsByOrganization(OrgItemId);
+                }
+                finally
+                {
+                    _statisticsLoading = false;
+                }
             }
         }
         catch (Exception ex)
@@ -154,9 +160,9 @@ public partial class Index : ComponentBase
 
     private bool IsCreateButtonDisabled()
     {
-        // Statistics are null until loaded, so the button stays disabled while they load instead
-        // of reading a null object.
-        if (_statisticsLoading)
+        // Statistics are null until loaded or when loading fails, so the button stays disabled in
+        // those cases instead of reading a null object.
+        if (_statisticsLoading || _organizationStatistics == null)
             return true;
         // A negative allocation (-1) means unlimited, so creation is never blocked; otherwise it
         // is blocked once created reaches allocated, e.g. 10 of 10 disables the button.
