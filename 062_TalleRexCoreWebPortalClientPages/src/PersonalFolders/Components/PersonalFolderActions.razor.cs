@@ -72,8 +72,8 @@ public partial class PersonalFolderActions
         if(FolderNames is {Length: > 0})
         {
             _isSaving = true;
-            // The spinner is disposed when this block exits, which is after the completion
-            // callback and the toast below.
+            // The spinner is disposed when this block exits, which is after the toast and the
+            // completion callback below.
             await using var spinner = await JsHelper.ShowSpinner(Js);
             try
             {
@@ -81,6 +81,7 @@ public partial class PersonalFolderActions
                 // earlier folders are already changed and later ones are skipped.
                 foreach(var folderName in FolderNames)
                     await EnterpriseStorageFoldersController.FixFolderPermissions(OrgItemId, folderName);
+                await JsHelper.ToastSuccess(Js);
             }
             catch (Exception ex)
             {
@@ -93,8 +94,9 @@ public partial class PersonalFolderActions
                 _isSaving = false;
             }
 
+            // Raised after a failure too: the folders handled before it are already changed, so
+            // the list reloads. Only a run without errors shows the success toast.
             await ActionCompleted.InvokeAsync();
-            await JsHelper.ToastSuccess(Js);
         }
     }
         
@@ -108,6 +110,7 @@ public partial class PersonalFolderActions
             {
                 foreach (var accountId in AccountIds)
                     await EnterpriseStorageFoldersController.SetPersonalFolderAsShared(OrgItemId, accountId);
+                await JsHelper.ToastSuccess(Js);
             }
             catch (Exception ex)
             {
@@ -119,7 +122,6 @@ public partial class PersonalFolderActions
             }
 
             await ActionCompleted.InvokeAsync();
-            await JsHelper.ToastSuccess(Js);
         }
     }
 
@@ -135,6 +137,7 @@ public partial class PersonalFolderActions
             {
                 foreach(var accountId in AccountIds)
                     await EnterpriseStorageFoldersController.SetPersonalFolderDriveLetters(OrgItemId, accountId, _driveLetter);
+                await JsHelper.ToastSuccess(Js);
             }
             catch (Exception ex)
             {
@@ -146,7 +149,6 @@ public partial class PersonalFolderActions
             }
 
             await ActionCompleted.InvokeAsync();
-            await JsHelper.ToastSuccess(Js);
         }
     }
 
@@ -162,6 +164,7 @@ public partial class PersonalFolderActions
                 // state carries over to the next delete.
                 foreach(var accountId in AccountIds)
                     await PersonalFolderController.DeleteFolder(OrgItemId, accountId, _deleteFolder);
+                await JsHelper.ToastSuccess(Js);
             }
             catch (Exception ex)
             {
@@ -173,7 +176,6 @@ public partial class PersonalFolderActions
             }
 
             await ActionCompleted.InvokeAsync();
-            await JsHelper.ToastSuccess(Js);
         }
     }
 }
