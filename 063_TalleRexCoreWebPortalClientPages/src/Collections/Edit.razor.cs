@@ -190,7 +190,17 @@ public partial class Edit<TModel> : ComponentBase, IAsyncDisposable
                 // Runs at most once per instance, since _tabsClickOutsideHandler stays set
                 // afterwards. If it throws, the handler stays null and the next render tries
                 // again, unless disposal has already been recorded.
-                _tabsClickOutsideHandler = await CommonJs.InitMenuClickOutside(_tabsDropdownRef, false, _tabsDotNetRef);
+                var handler = await CommonJs.InitMenuClickOutside(_tabsDropdownRef, false, _tabsDotNetRef);
+                if (_isDisposed && handler is not null)
+                {
+                    // Disposal ran while the setup call was pending, so the listener is detached here.
+                    await handler.InvokeVoidAsync("dispose");
+                    await handler.DisposeAsync();
+                }
+                else
+                {
+                    _tabsClickOutsideHandler = handler;
+                }
             }
             catch (ObjectDisposedException) // intended behavior: component was disposed before handler could be initialized
             {

@@ -625,6 +625,12 @@ public class DropdownSelector<TValue> : EditorComponentBase, IAsyncDisposable
             try
             {
                 _clickOutsideHandler = await CommonJs.InitMenuClickOutside(_dropdownRef, false, _dotNetRef);
+                // DisposeAsync ran while the setup call was pending, so the listener is detached here.
+                if (_isDisposed)
+                {
+                    await _clickOutsideHandler.InvokeVoidAsync("dispose");
+                    await _clickOutsideHandler.DisposeAsync();
+                }
             }
             catch (ObjectDisposedException)
             {

@@ -81,6 +81,12 @@ public partial class PeerEditTabs : ComponentBase, IAsyncDisposable
 				// Runs only on first render because the element reference is unset before the
 				// markup exists.
 				_clickOutsideHandler = await CommonJs.InitMenuClickOutside(_mobileDropdownRef, dotNetRef: _dotNetRef);
+				// Disposal may have run while the setup call was pending, so release the handler
+				// that arrived afterwards.
+				if (_isDisposed)
+				{
+					await DisposeAsync();
+				}
 			}
 		}
 		catch (ObjectDisposedException)

@@ -264,6 +264,12 @@ item.IsActive ? "active" : ""
                     _mobileDropdownRef,
                     isMenuPositionFixed: false,
                     dotNetRef: _dotNetRef);
+                // Disposal may have run while the setup call was pending, so release the handler
+                // that arrived afterwards.
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
         }
         catch (ObjectDisposedException)

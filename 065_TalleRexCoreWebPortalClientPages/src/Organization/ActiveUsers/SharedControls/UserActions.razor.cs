@@ -1092,6 +1092,12 @@ public partial class UserActions : ComponentBase, IAsyncDisposable
                     false,
                     dotNetRef: _dotNetRef
                 );
+                // Disposal may have run while the setup call was pending, so release the handler
+                // that arrived afterwards.
+                if (_isDisposed)
+                {
+                    await DisposeAsync();
+                }
             }
         }
         catch (ObjectDisposedException)
