@@ -156,7 +156,7 @@ public partial class UsersTab : ComponentBase
 
         if (_stats == null)
         {
-            await JsHelper.ToastError(JS, this.Localize("Message_ErrorLoadingStats"), "MessageCaption_ErrorLoadingStats");
+            await JsHelper.ToastError(JS, this.Localize("Message_ErrorLoadingStats"), this.Localize("MessageCaption_ErrorLoadingStats"));
         }
     }
 
