@@ -113,8 +113,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components
                         await _chart.UpdateChart(data: _data);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                // A failed request still ends the spinner, so the markup shows the empty message.
+                _data ??= new List<object>();
+                Console.Error.WriteLine(ex);
             }
             finally
             {
