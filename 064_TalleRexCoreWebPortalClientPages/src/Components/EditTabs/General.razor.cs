@@ -152,8 +152,8 @@ public partial class General : EditBase, IDisposable
         if (_vm?.Name != null)
         {
             // Splits at the first dot only: "web.example.com" gives Name "web" and Domain
-            // "example.com". With no dot, parts has one element, so Name and Domain are both the
-            // whole name.
+            // "example.com". With no dot, parts has one element, so Name is the whole name and
+            // Domain is empty.
             string[] parts = _vm.Name.Split('.', 2);
 
             _updateHostNameModel = new UpdateHostNameModel
@@ -161,7 +161,7 @@ public partial class General : EditBase, IDisposable
                 HostName = new Dto.Shared.PrincipalName
                 {
                     Name = parts[0],
-                    Domain = parts[^1]
+                    Domain = parts.Length > 1 ? parts[1] : string.Empty
                 }
             };
 
