@@ -150,6 +150,7 @@ public class Replication: EditBase
         {
             await VirtualMachinesController.PauseReplication(Id);
             await JsHelper.ToastSuccess(Js, this.Localize("VpsPauseReplicationSuccess"));
+            await ReloadVm();
         }
         catch (Exception exception)
         {
@@ -163,10 +164,24 @@ public class Replication: EditBase
         {
             await VirtualMachinesController.ResumeReplication(Id);
             await JsHelper.ToastSuccess(Js, this.Localize("VpsResumeReplicationSuccess"));
+            await ReloadVm();
         }
         catch (Exception exception)
         {
             await ErrorHelper.ToastError(Js, exception, this.Localize("VpsResumeReplicationError"));
+        }
+    }
+
+    /// <summary>
+    /// Reloads the VM details after a pause or resume, so the Pause and Resume buttons follow the
+    /// new replication state.
+    /// </summary>
+    private async Task ReloadVm()
+    {
+        var packageVm = await VirtualMachinesController.GetVirtualMachineItem(Id);
+        if (packageVm?.VirtualMachineId is not null)
+        {
+            _vm = await VirtualMachinesController.GetVirtualMachineExtendedInfo(packageVm.ServiceId, packageVm.VirtualMachineId);
         }
     }
     
@@ -203,6 +218,14 @@ public class Replication: EditBase
     {
         try
         {
+            if (_recoveryPoints == RecoveryPoints.LatestRecoveryPointOnly)
+            {
+                _vmReplica.AdditionalRecoveryPoints = 0;
+            }
+            if (_recoveryPoints == RecoveryPoints.LatestRecoveryPointOnly || !_volumeShadowCopyService)
+            {
+                _vmReplica.VssSnapshotFrequencyHour = 0;
+            }
             await VirtualMachinesController.SetVmReplication(Id, _vmReplica);
             await JsHelper.ToastSuccess(Js, this.Localize("VpsSetReplicationSuccess"));
         }
