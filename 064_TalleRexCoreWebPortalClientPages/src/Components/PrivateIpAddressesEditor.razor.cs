@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using TalleRex.Core.WebPortal.Components.FormControls;
@@ -16,7 +17,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components
         [Parameter]
         public EventCallback<string[]> IpAddressesChanged { get; set; }
 
-        private void OnValueChanged(string value)
+        private async Task OnValueChanged(string value)
         {
             if (value != null)
             {
@@ -29,7 +30,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components
                 // Stored locally as well as raised, so the next render shows the cleaned list even
                 // if the parent ignores the callback.
                 IpAddresses = items;
-                IpAddressesChanged.InvokeAsync(items);
+                await IpAddressesChanged.InvokeAsync(items);
             }
         }
 
