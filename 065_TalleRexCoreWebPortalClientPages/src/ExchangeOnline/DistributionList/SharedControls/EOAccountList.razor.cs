@@ -45,7 +45,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
                 .Select(x => x!);
             // The merge builds a fresh list and does not add to the parameter's list in place, so
             // the parent receives a new reference.
-            var merged = Accounts.ToList();
+            var merged = Accounts?.ToList() ?? new List<EOAccount>();
             foreach (var account in toBeAdded)
             {
                 // A pick is skipped if the list already holds that instance, or holds an entry
@@ -92,10 +92,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.Dist
 
         private async Task RemoveSelection()
         {
-            // Rows are matched by group type and exact, case-sensitive e-mail. Every entry sharing
-            // both values is removed, including several rows whose e-mail is missing.
+            // Rows with an e-mail are matched by group type and exact, case-sensitive e-mail, and
+            // every entry sharing both values is removed. Rows without an e-mail are matched only
+            // as the selected instance itself.
             Accounts = Accounts.Where(account =>
-                !_toBeRemoved.Any(x => x.SelectorGroupType == account.SelectorGroupType && x.PrimaryEmailAddress == account.PrimaryEmailAddress)).ToList();
+                !_toBeRemoved.Any(x => ReferenceEquals(x, account) || (HasEmail(x) && x.SelectorGroupType == account.SelectorGroupType && x.PrimaryEmailAddress == account.PrimaryEmailAddress))).ToList();
             // Unlike AddSelection, the callback is invoked here without first checking for a
             // delegate.
             await AccountsChanged.InvokeAsync(Accounts);
