@@ -108,7 +108,7 @@ public class
                             {
                                 Value = string.IsNullOrEmpty(account.PrimaryEmailAddress) ? account.Id : account.PrimaryEmailAddress,
                                 Text = account.DisplayName + " " + (string.IsNullOrEmpty(account.PrimaryEmailAddress) ? string.Empty : $"({account.PrimaryEmailAddress})"),
-                                Disabled = disabled.Any(z => z.PrimaryEmailAddress == account.PrimaryEmailAddress),
+                                Disabled = disabled.Any(z => ExchangeOnlineAccountSelectorHelper.GetKey(z) == ExchangeOnlineAccountSelectorHelper.GetKey(account)),
                             })
                         ]
                     };
