@@ -69,6 +69,12 @@ public partial class ExchangeOnlineAccountsList : ComponentBase
         BuildGroups();
     }
 
+    protected override void OnParametersSet()
+    {
+        base.OnParametersSet();
+        BuildGroups();
+    }
+
     private void BuildGroups()
     {
         // Gives the keys of the current entries, so the picker can take the chosen accounts into
