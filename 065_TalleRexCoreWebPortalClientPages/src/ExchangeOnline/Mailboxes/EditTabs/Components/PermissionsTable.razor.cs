@@ -41,7 +41,7 @@ public class PermissionsTable : ComponentBase
         (PublicFolderPermissionType.Owner,            "XXXXXXXXXX"),
         (PublicFolderPermissionType.PublishingEditor, "XXX--XXXXX"),
         (PublicFolderPermissionType.Editor,           "XX---XXXXX"),
-        (PublicFolderPermissionType.PublishingAuthor, "XXX--XX-XX"),
+        (PublicFolderPermissionType.PublishingAuthor, "XXX--XX-X-"),
         (PublicFolderPermissionType.Author,           "XX---XX-X-"),
         (PublicFolderPermissionType.NonEditingAuthor, "XX---X----"),
         (PublicFolderPermissionType.Reviewer,         "-X---X----"),
