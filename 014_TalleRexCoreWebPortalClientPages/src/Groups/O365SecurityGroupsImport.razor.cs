@@ -204,8 +204,7 @@ public class O365SecurityGroupsImport : ComponentBase
 
     /// <summary>
     /// Opens the dialog before loading locations, so the dialog can appear while the list is still
-    /// loading. The orgItemId argument feeds only the location query; the table uses the OrgItemId
-    /// parameter.
+    /// loading. The orgItemId argument feeds the location query, the table and the import.
     /// </summary>
     public async Task StartDialogAsync(int orgItemId)
     {
@@ -219,7 +218,7 @@ public class O365SecurityGroupsImport : ComponentBase
         }
         // Defaults to the first location; zero when there are none.
         _selectedLocationId = _locations.Length > 0 ? _locations[0].Key : 0;
-        _orgItemId = OrgItemId;
+        _orgItemId = orgItemId;
         // Resets the table so it reloads groups and drops the previous selection.
         await _table!.Reset();
     }
@@ -254,7 +253,7 @@ public class O365SecurityGroupsImport : ComponentBase
             // modal.
             await _modalDialog!.Close();
 
-            var org = await OrganizationSharedProxy.GetOrganization(OrgItemId);
+            var org = await OrganizationSharedProxy.GetOrganization(_orgItemId);
             string confirmQuestion = string.Format(CultureInfo.InvariantCulture, L["StartImportGroups"], org.Name);
             // The trailing 0 fills a second format slot that these resources may contain.
             string errorText = string.Format(CultureInfo.InvariantCulture, L["ImportGroupsErrorPrefix"], org.Name, 0);
@@ -263,7 +262,7 @@ public class O365SecurityGroupsImport : ComponentBase
             // The import runs through the shared background runner, which takes the confirm,
             // success and error texts.
             await BackgroundActions.RunActionAsync(
-                async () => await O365SecurityGroupImportProxy.ImportO365Groups(OrgItemId,accounts, _selectedLocationId),
+                async () => await O365SecurityGroupImportProxy.ImportO365Groups(_orgItemId,accounts, _selectedLocationId),
                 confirmQuestion, successText, errorText);
             // Raised once RunActionAsync returns, whatever result it reported.
             if (OnImportFinished.HasDelegate)

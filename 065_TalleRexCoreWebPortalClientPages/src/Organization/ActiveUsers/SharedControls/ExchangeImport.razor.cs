@@ -251,7 +251,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
         {
             // The table's Data callback reads _orgItemId, not the parameter, so this field must be
             // set before the table is reset.
-            _orgItemId = OrgItemId;
+            _orgItemId = orgItemId;
 
             _selectedOu = AllOu;
             // The OU list is rebuilt on every opening, so units found by an earlier opening do not
@@ -355,7 +355,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
 
             try
             {
-                MessageEventArgs result = await ImportAdUsersProxy.ImportAdUsers(OrgItemId, selectedUsers, _selectedLocationId, _selectedServiceLevelId);
+                MessageEventArgs result = await ImportAdUsersProxy.ImportAdUsers(_orgItemId, selectedUsers, _selectedLocationId, _selectedServiceLevelId);
 
                 // An error or a warning keeps the dialog open with the selection intact, and
                 // OnImportFinished is not raised.

@@ -374,7 +374,7 @@ public class O365UsersImport : ComponentBase
 
         // The table's data callback reads this field and not the parameter. Reset makes it load
         // again, so each open shows fresh users and addresses.
-        _orgItemId = OrgItemId;
+        _orgItemId = orgItemId;
         if (_usersTableSimple != null)
         {
             await _usersTableSimple.Reset();
@@ -430,7 +430,7 @@ public class O365UsersImport : ComponentBase
             }
 
             // run task for import AAD users
-            var taskId = await ImportAadUsersProxy.RunImportAadUsersTask(OrgItemId, selectedUsers, (int)(_selectedLocationKey ?? 0), (int)(_selectedServiceLevelKey ?? 0), _sendPasswordResetMail);
+            var taskId = await ImportAadUsersProxy.RunImportAadUsersTask(_orgItemId, selectedUsers, (int)(_selectedLocationKey ?? 0), (int)(_selectedServiceLevelKey ?? 0), _sendPasswordResetMail);
 
             // A negative task id is taken as a failed start. The id and the localized message both
             // go to the parent, which reports the outcome.
