@@ -67,7 +67,13 @@ public class LicenseOperationIndicator : ComponentBase, IDisposable
         if (OrgItemId > 0 && OrgItemId != _previousOrgItemId)
         {
             _previousOrgItemId = OrgItemId;
+            var previousStatus = _hasActiveOperation;
             await CheckActiveOperations();
+
+            if (previousStatus != _hasActiveOperation && OnOperationStatusChanged.HasDelegate)
+            {
+                await OnOperationStatusChanged.InvokeAsync(_hasActiveOperation);
+            }
         }
 
         await base.OnParametersSetAsync();
@@ -149,7 +155,13 @@ public class LicenseOperationIndicator : ComponentBase, IDisposable
     /// </summary>
     public async Task RefreshAsync()
     {
+        var previousStatus = _hasActiveOperation;
         await CheckActiveOperations();
+
+        if (previousStatus != _hasActiveOperation && OnOperationStatusChanged.HasDelegate)
+        {
+            await OnOperationStatusChanged.InvokeAsync(_hasActiveOperation);
+        }
     }
 
     public void Dispose()
