@@ -97,6 +97,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
                 // handlers were attached.
                 CurrentEditContext.OnValidationRequested -= _validationRequestedHandler;
                 CurrentEditContext.OnFieldChanged -= _fieldChangedHandler;
+                _messageStore.Clear();
+                CurrentEditContext.NotifyValidationStateChanged();
             }
         }
 
