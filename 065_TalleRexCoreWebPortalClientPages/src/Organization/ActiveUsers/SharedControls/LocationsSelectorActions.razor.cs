@@ -83,12 +83,16 @@ public class LocationsSelectorActions<T> : ComponentBase
     private async Task<List<DropdownSelectorItem<T>>> GetDropdownItems(params OrgUi[] organizations)
     {
         var result = new List<DropdownSelectorItem<T>>();
+        var allAdded = false;
         // OrderBy is stable, so with SortOrganizations off every key is null and organizations
         // keep the order they arrived in.
         foreach (var org in organizations.OrderBy(x => SortOrganizations ? x.Name : null))
         {
             var locations = await GetLocations(org);
             locations = ApplyLocationsDefaults(locations);
+            if (allAdded)
+                locations = locations.Where(l => l.Id != -1).ToArray();
+            allAdded = IncludeAllLocation;
 
             var items = locations.Select(loc => new DropdownSelectorItem<T>(
                 ConvertValue(loc.Id),
