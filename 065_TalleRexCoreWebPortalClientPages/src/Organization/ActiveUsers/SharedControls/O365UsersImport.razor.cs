@@ -444,6 +444,9 @@ public class O365UsersImport : ComponentBase
             // The dialog is opened with CloseOnOk set to false, so it only closes here, after the
             // task has been started and the parent told.
             await _modalDialog.Close();
+
+            // The settings are read again so the pending flag reflects the task just started.
+            _settings = await OrganizationSharedProxy.GetOrganizationO365Settings(this.OrgItemId) ?? _settings;
         }
         catch (Exception ex)
         {
@@ -455,9 +458,8 @@ public class O365UsersImport : ComponentBase
             _modalDialog.SetInProcess(false);
         }
 
-        // This applies the settings loaded at start-up again. Their pending flag is not re-read
-        // after an import, so this step alone does not disable the button or show the cancel
-        // button for the new task.
+        // This applies the latest settings read. After a started import their pending flag is
+        // re-read, so a pending task disables the button and shows the cancel button.
         this.SetImportAadUsersButtons(_settings);
 
         this.StateHasChanged();
@@ -498,18 +500,22 @@ public class O365UsersImport : ComponentBase
 
         try
         {
-            // On success the cancel button is hidden but _cancelingInProcess stays true. On
+            // On success the cancel button is hidden and the import button enabled again. On
             // failure both flags are cleared so the user can try again.
             await this.ImportAadUsersProxy.ClearAADUsersImportPending(this.OrgItemId);
 
             this._cancelButtonDisabled = false;
+            this._cancelingInProcess = false;
+            this._importButtonDisabled = false;
+            this._importButtonTitle = string.Empty;
 
             this._cancelImportPendingButtonVisible = false;
         }
-        catch
+        catch (Exception ex)
         {
             this._cancelingInProcess = false;
             this._cancelButtonDisabled = false;
+            await ErrorHelper.ToastError(Js, ex);
         }
     }
 
