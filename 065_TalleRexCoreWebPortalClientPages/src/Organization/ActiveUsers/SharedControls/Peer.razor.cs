@@ -223,12 +223,19 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
         {
             if (_isDisabledByAccess)
                 return;
-            // Passing null clears the binding. This method has no try/catch, so a failure escapes
-            // to the caller and the fields are not reset.
-            await UsersController.BindPeerToOrgUser(AccountId, null);
-            await Bus.Publish(new BindPeerOrgUserEvent());
-            await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "PeerUnboundSuccessfully"));
-            _linkedPeerId = _selectedPeer = _boundPeer = 0;
+            // Passing null clears the binding. On failure an error toast is shown and the fields
+            // are not reset.
+            try
+            {
+                await UsersController.BindPeerToOrgUser(AccountId, null);
+                await Bus.Publish(new BindPeerOrgUserEvent());
+                await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize(this, "PeerUnboundSuccessfully"));
+                _linkedPeerId = _selectedPeer = _boundPeer = 0;
+            }
+            catch (Exception e)
+            {
+                await ErrorHelper.ToastError(Js, e);
+            }
         }
         private async Task DeletePeer()
         {
