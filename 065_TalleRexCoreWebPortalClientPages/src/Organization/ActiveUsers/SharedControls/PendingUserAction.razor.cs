@@ -125,9 +125,19 @@ public class PendingUserAction : ComponentBase,IDisposable
         {
             if (_timerObj != null)
             {
-                // The timer raises Elapsed on a thread-pool thread, so this async handler runs
-                // outside the renderer's context.
-                _timerObj.Elapsed += async (sender, eventArgs) => await OnTimerCallback();
+                // The timer raises Elapsed on a thread-pool thread, so this async handler marshals
+                // the callback onto the renderer's context.
+                _timerObj.Elapsed += async (sender, eventArgs) =>
+                {
+                    try
+                    {
+                        await InvokeAsync(() => OnTimerCallback());
+                    }
+                    catch (Exception)
+                    {
+                        // A failed tick is retried on the next one, since the timer was restarted.
+                    }
+                };
                 _timerObj.Start();
             }
         }
