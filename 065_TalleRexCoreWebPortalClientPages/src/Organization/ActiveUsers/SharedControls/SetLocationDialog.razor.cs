@@ -117,6 +117,7 @@ public class SetLocationDialog : ComponentBase
             // is only written to the console.
             Console.WriteLine("Error loading locations: " + e.Message);
             Locations = Array.Empty<DropdownSelectorItem<string>>();
+            SelectedLocationKey = null;
         }
 
         StateHasChanged();
