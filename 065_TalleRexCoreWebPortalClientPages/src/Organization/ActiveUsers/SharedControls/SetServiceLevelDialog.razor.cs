@@ -57,6 +57,7 @@ public class SetServiceLevelDialog : ComponentBase
     public async Task OpenSetServiceLevelDialog()
     {
         ServiceLevels = null;
+        SelectedServiceLevelKey = null;
 
         await SetServiceLevelModelDialog.OpenDialog();
 
