@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers.SharedControls;
@@ -85,16 +86,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.Active
             _isInitialLoad = !MemoryCache.TryGetValue(cacheKey, out _);
             _isLoading = _isInitialLoad;
 
-            // GetOrCreate caches the Task, not its result, so callers arriving at the same time
-            // share one request. A faulted task stays cached until the five-minute sliding expiry
-            // runs out, and every await of it rethrows.
-            _userInfo = await MemoryCache.GetOrCreate(
-                cacheKey,
-                async entry =>
-                {
-                    entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                    return await UserTabsController.GetUserDisplayNameServiceLevel(OrgItemId, AccountId, PackageId);
-                })!;
+            // The Task is cached, not its result, so callers arriving at the same time share one
+            // request. A failed request is evicted, so the next load asks the server again.
+            try
+            {
+                _userInfo = await MemoryCache.GetOrCreateLookupAsync(cacheKey,
+                    () => UserTabsController.GetUserDisplayNameServiceLevel(OrgItemId, AccountId, PackageId));
+            }
+            catch
+            {
+                // The header shows without user info.
+            }
 
             try
             {
@@ -354,6 +356,11 @@ _isOpen ? "rotate-180" : ""
                         _actionsDropdown,
                         isMenuPositionFixed: false,
                         dotNetRef: _dotNetRef);
+                    if (_isDisposed)
+                    {
+                        // Disposal ran while the JS call was pending, so release what it created.
+                        await DisposeAsync();
+                    }
                     _isClickOutsideInitialized = true;
                 }
             }
@@ -477,10 +484,17 @@ _isOpen ? "rotate-180" : ""
 
             if (_clickOutsideHandler != null)
             {
-                // The JS-side handler is disposed before its object reference is released. Unlike
-                // UserTabs, a JSDisconnectedException here is not caught.
-                await _clickOutsideHandler.InvokeVoidAsync("dispose");
-                await _clickOutsideHandler.DisposeAsync();
+                // The JS-side handler is disposed before its object reference is released. A
+                // JSDisconnectedException here is caught, as in UserTabs.
+                try
+                {
+                    await _clickOutsideHandler.InvokeVoidAsync("dispose");
+                    await _clickOutsideHandler.DisposeAsync();
+                }
+                catch (JSDisconnectedException)
+                {
+                    // The connection is gone, so the JS side no longer exists.
+                }
                 _clickOutsideHandler = null;
             }
 

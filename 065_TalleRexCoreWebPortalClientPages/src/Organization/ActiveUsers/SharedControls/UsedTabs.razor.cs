@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.JSInterop;
+using TalleRex.Core.WebPortal.Client.Helpers;
 using TalleRex.Core.WebPortal.Components;
 using TalleRex.Core.WebPortal.Components.NavTabs;
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers.SharedControls;
@@ -54,15 +55,11 @@ public class UserTabs : ComponentBase, IAsyncDisposable
 
     protected override async Task OnInitializedAsync()
     {
-        // This is cached per user and package for five minutes, sliding. GetOrCreate stores the
-        // Task itself, so a failed load stays cached until it expires.
-        var tabItems = await MemoryCache.GetOrCreate(
+        // This is cached per user and package for five minutes, sliding. The Task itself is
+        // stored, and a failed load is evicted, so the next load asks the server again.
+        var tabItems = await MemoryCache.GetOrCreateLookupAsync(
             $"OrgUserTabs_{OrgItemId}_{AccountId}_{PackageId}",
-            async entry =>
-            {
-                entry.SlidingExpiration = TimeSpan.FromMinutes(5);
-                return await UserTabsController.GetUserTabs(OrgItemId, AccountId, PackageId);
-            })!;
+            () => UserTabsController.GetUserTabs(OrgItemId, AccountId, PackageId));
 
         _navTabItems = tabItems.Select(t => new NavTabItem
         {
