@@ -42,6 +42,8 @@ public class UserThumbnailPhoto : ComponentBase
         __builder.OpenComponent<ImageUpload>(0);
         __builder.AddComponentParameter(1, "Image", _image);
         __builder.AddComponentParameter(2, "ImageChanged", EventCallback.Factory.Create<ImageUploadModel>(this, UploadImage));
+        // ImageUpload keeps its preview when given a null image, so a new pair gets a new instance.
+        __builder.SetKey(_loadedFor);
         __builder.CloseComponent();
     }
     
@@ -61,6 +63,8 @@ public class UserThumbnailPhoto : ComponentBase
 
         // Lock to this key so parent re-renders don’t trigger duplicates
         _loadedFor = (OrgItemId, AccountId);
+        // The previous pair's photo is dropped, so a pair with no image shows none.
+        _image = null;
 
         // The key is set before the await, so a failure is not retried for the same pair; only a
         // different pair loads again.
@@ -68,8 +72,7 @@ public class UserThumbnailPhoto : ComponentBase
         {
             var photo = await PhotoController.GetThumbnailPhoto(OrgItemId, AccountId);
 
-            // With no image, _image keeps its earlier value, which may still be the previous
-            // user's photo when the pair changes.
+            // With no image, _image stays null.
             if (!string.IsNullOrEmpty(photo.Base64Image))
                 _image = new ImageUploadModel { ImageBase64 = photo.Base64Image };
 
