@@ -33,9 +33,9 @@ public class VerifiedUserIcon : ComponentBase
             var days = timeSpan.Days > 0 ? $" {timeSpan.Days} day(s)" : "";
             // Always present and zero-padded; 65 seconds gives " 01:05 minute(s)".
             var minutes = $" {timeSpan.Minutes:00}:{timeSpan.Seconds:00} minute(s)";
-            // The Email key is chosen only for Email; any other method, or null, uses the other
-            // key.
-            var title = string.Format(L[Method == UserVerificationMethodUi.Email
+            // The ID text is chosen only for VerifiedId; any other method, or null, uses the general
+            // text.
+            var title = string.Format(L[Method == UserVerificationMethodUi.VerifiedId
                 ? "LastVerificationSecondAgoId"
                 : "LastVerificationSecondAgo"], $"{days}{hours}{minutes}");
             __builder.OpenComponent<Tooltip>(0);
