@@ -20,8 +20,8 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Shared
             // entry matches CustomFieldType.
             var field = Array.Find(CustomFields, c => c.CustomFieldId == CustomFieldType);
             
-            // Only a null DisplayName falls back to the name derived from the For expression.
-            if (field?.DisplayName is not null)
+            // A null or empty DisplayName falls back to the name derived from the For expression.
+            if (field?.DisplayName is not null and not "")
                 return field.DisplayName;
 
             return EditorHelper.GetDisplayName(For);
