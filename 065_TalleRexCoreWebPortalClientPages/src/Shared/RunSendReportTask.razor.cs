@@ -470,6 +470,7 @@ public class RunSendReportTask : ComponentBase
         }
 
         _isSaving = true;
+        StateHasChanged();
 
         try
         {
@@ -545,11 +546,14 @@ public class RunSendReportTask : ComponentBase
         }
 
         _isSending = true;
+        StateHasChanged();
+        var scheduleNotificationGroupIds = Model!.NotificationGroupIds;
 
         try
         {
             // The send-now group selection is kept in its own field and copied into the model only
-            // here, because the model has just one NotificationGroupIds property.
+            // here, because the model has just one NotificationGroupIds property. The schedule's
+            // selection is put back afterwards.
             Model!.NotificationGroupIds = _sendNowNotificationGroupIds;
             await SendReportTaskController.SendNow(Model!, TaskId, ReportTaskName);
             await JsHelper.ToastSuccess(JS, LocalizationHelper.Localize<RunSendReportTask>(this, "ReportSentSuccessfully"));
@@ -560,6 +564,7 @@ public class RunSendReportTask : ComponentBase
         }
         finally
         {
+            Model!.NotificationGroupIds = scheduleNotificationGroupIds;
             _isSending = false;
         }
     }
