@@ -141,6 +141,10 @@ public class Edit<TEditorModel> : ComponentBase
 
     private async Task DeleteSignatureAsync()
     {
+        if (this.SignatureId == null)
+        {
+            return;
+        }
         // A declined confirm returns before the spinner is shown, so nothing runs and the page
         // stays as it is.
         if (!await JsHelper.Confirm(this.JS, LocalizationHelper.Localize<Edit<TEditorModel>>(this, "DeleteSignatureConfirm")))
@@ -150,9 +154,9 @@ public class Edit<TEditorModel> : ComponentBase
         // The spinner is disposed when the method exits, including when the remove call throws.
         // Failures here are not toasted, unlike the ones in HandleSubmit.
         await using var spinner = await JsHelper.ShowSpinner(this.JS);
-        // SignatureId is assumed set here. If it is null, Value throws before the remove call and
-        // no toast or redirect follows. The delete button is hidden only on the Users tab, so any
-        // other tab can reach this with a null id.
+        // SignatureId is checked at the start of the method, so Value is set here. The delete
+        // button is hidden only on the Users tab, so any other tab can reach this method with a
+        // null id, which returns without a confirm.
         await this.SignatureController.RemoveEmailSignatureById(this.SignatureId!.Value, OrgItemId);
         await JsHelper.ToastSuccess(this.JS, LocalizationHelper.Localize<Edit<TEditorModel>>(this, "Success.DeleteSignature"));
         this.RedirectBack();
