@@ -226,12 +226,12 @@ public class Edit : IntuneSettingsBase
 
     /// <summary>
     /// Turns a stored string into a switch state and writes it to ToggleSettings under the
-    /// setting's id. Empty ids or values are ignored, so no entry is created for them.
+    /// setting's id. Empty ids are ignored, and an empty value is stored as false.
     /// </summary>
     private async Task ProcessBoolValue(IntuneDeviceTemplateSettingUi setting, string settingValue)
     {
         await Task.CompletedTask;
-        if (string.IsNullOrEmpty(setting.SettingId) || string.IsNullOrEmpty(settingValue) || 
+        if (string.IsNullOrEmpty(setting.SettingId) ||
             _deviceIntuneSettings is null || _deviceIntuneSettings.ToggleSettings is null)
         {
             return;
@@ -239,7 +239,7 @@ public class Edit : IntuneSettingsBase
         var value = false;
         // If Options is present but deserializes to an empty array, none of the branches below run
         // and the value stays false.
-        if (!string.IsNullOrEmpty(setting.Options))
+        if (!string.IsNullOrEmpty(settingValue) && !string.IsNullOrEmpty(setting.Options))
         {
             // When the options name the value by ItemId, that option's OptionValue is parsed as a
             // bool. Otherwise the value itself is read.
@@ -267,7 +267,7 @@ public class Edit : IntuneSettingsBase
                 }
             }
         }
-        else
+        else if (!string.IsNullOrEmpty(settingValue))
         {
             if (bool.TryParse(settingValue, out var isParsed))
             {
@@ -829,7 +829,7 @@ public class Edit : IntuneSettingsBase
     /// Adds a setting to the catalog list and gives it a starting value without replacing one that
     /// already exists. Toggles start as false. Other settings start with their first option's
     /// ItemId, or else with DefaultValue, or else with an empty string. A setting with no
-    /// UxBehavior gets no value entry here.
+    /// UxBehavior is given a text value like other non-toggle settings.
     /// </summary>
     private void SetIntuneSelectedSetting(IntuneSettingUi setting)
     {
@@ -843,12 +843,8 @@ public class Edit : IntuneSettingsBase
             _intuneCatalogSettings.Add(setting);
         }
 
-        if (string.IsNullOrEmpty(setting.UxBehavior))
-        {
-            return;
-        }
-
-        if (setting.UxBehavior.Equals("toggle", StringComparison.InvariantCultureIgnoreCase))
+        if (!string.IsNullOrEmpty(setting.UxBehavior) &&
+            setting.UxBehavior.Equals("toggle", StringComparison.InvariantCultureIgnoreCase))
         {
             // If ToggleSettings is null, the ?? false makes this skip, so the value is never
             // written.
