@@ -269,14 +269,15 @@ public partial class Unmanaged : ComponentBase
 
 			_isResyncTaskRunning = true;
 
-			// The flag is set before the start call; if that call throws, the button stays in its
-			// loading state and the timer is never started.
+			// The flag is set before the start call; if that call throws, the catch block clears it
+			// again and the timer is never started.
 			_scheduleId = await DevicesController.StartResyncUnmanagedDevicesTask(OrgItemId, PackageId);
 
 			_timer?.Start();
 		}
 		catch (Exception e)
 		{
+			_isResyncTaskRunning = false;
 			await ErrorHelper.ToastError(Js, e);
 		}
 	}
