@@ -276,7 +276,7 @@ namespace TalleRex.Core.Server.Controllers.Providers
             catch (Exception exception)
             {
                 Log.WriteError($"'{ProviderSettings.ProviderName}' {nameof(RemoveSessionHostServerFromCollection)}", exception);
-                throw new InvalidOperationException($"Settings not set:\r\n{exception}");
+                throw;
             }
         }
 
