@@ -82,7 +82,7 @@ public class AutoDiscoveryHelper
 
     public static Type GetProviderType(string assemblyQualifiedName)
     {
-        string assemblyName = assemblyQualifiedName.Split(',').Last().Trim();
+        string assemblyName = assemblyQualifiedName.Split(',').Take(2).Last().Trim();
         string typeName = assemblyQualifiedName.Split(',').First();
         if (!assemblyName.StartsWith("TalleRex.Core.Providers."))
         {
@@ -129,6 +129,7 @@ public class AutoDiscoveryHelper
                 var assebmly = Assembly.LoadFrom(dll);
                 var typeProviders = assebmly.GetTypes()
                     .Where(t => typeof(HostingServiceProviderBase).IsAssignableFrom(t))
+                    .Where(t => !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                     .Select(t => Activator.CreateInstance(t) as HostingServiceProviderBase)
                     .Where(p => p.IsInstalled());
 
