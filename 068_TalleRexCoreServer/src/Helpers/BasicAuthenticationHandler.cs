@@ -55,7 +55,7 @@ public class BasicAuthenticationHandler : AuthenticationHandler<AuthenticationSc
         {
             AuthenticationHeaderValue authHeader = AuthenticationHeaderValue.Parse(Request.Headers["Authorization"]);
             byte[] credentials = Convert.FromBase64String(authHeader.Parameter);
-            string[] creds = System.Text.Encoding.UTF8.GetString(credentials).Split(':');
+            string[] creds = System.Text.Encoding.UTF8.GetString(credentials).Split(':', 2);
             username = creds[0];
 
             string receivedPassword = creds[1];
