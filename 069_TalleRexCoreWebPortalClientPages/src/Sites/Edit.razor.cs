@@ -443,7 +443,7 @@ public class Edit : ComponentBase
             {
                 // A null MaxSiteStorage is sent as 0. The value is narrowed to int here, while the
                 // edit field accepts any long from 0 up.
-                int maxSiteStorage = (int)(_model!.MaxSiteStorage ?? 0);
+                int maxSiteStorage = checked((int)(_model!.MaxSiteStorage ?? 0));
 
                 await SiteCollectionProxy.UpdateQuotas(OrgItemId, SiteCollectionId, maxSiteStorage, _model.WarningStorage);
             }
