@@ -468,8 +468,8 @@ public class Permissions : ComponentBase
 
     private void OnMembersSelected()
     {
-        // This covers only the most recently captured member table. Each expanded group renders
-        // its own details table and overwrites this reference.
+        // This covers only the most recently captured member table, which is the one on screen:
+        // the table shows the details of one group row at a time.
         _membersSelected = _tableMembers?.Selected?.Count > 0;
         StateHasChanged();
     }
@@ -522,6 +522,7 @@ public class Permissions : ComponentBase
             // This is assigned only after all three lists are built. On failure the previous list
             // stays in use.
             _users = selectGroups.ToArray();
+            StateHasChanged();
         }
         catch (Exception ex)
         {
@@ -592,6 +593,11 @@ public class Permissions : ComponentBase
             {
                 var perms = await SiteCollectionProxy.GetUserSelectablePermissions(OrgItemId, _upn, _siteCollection?.Url,
                     Id);
+                // A later choice of account has started its own lookup, so this reply is dropped.
+                if (_upn != item)
+                {
+                    return;
+                }
                 _permissions = perms.Select(x => new Select2Item
                 {
                     Id = x.ToString(),
