@@ -88,8 +88,8 @@ namespace TalleRex.Core.Providers.Web.IIs
             }
             try
             {
-                FileUtils.ExecuteSystemCommand(php, $"{pharPath} --info");
-                return pharPath;
+                string info = FileUtils.ExecuteSystemCommand(php, $"\"{pharPath}\" --info");
+                return info?.Contains("WP-CLI", StringComparison.OrdinalIgnoreCase) == true ? pharPath : "";
             }
             catch
             {
