@@ -27,8 +27,7 @@ public class HostsEditService : SystemScopeService
             if (!string.IsNullOrEmpty(entry))
             {
                 // The script drops every line that has whitespace followed by the escaped host
-                // name anywhere in it. Lines naming other hosts that merely contain it as a
-                // substring are dropped too.
+                // name, where the name ends at whitespace or at the end of the line.
                 Command scriptCommand = new Command(@"
                         param([string]$Hostname)
                         #Requires -RunAsAdministrator
@@ -36,9 +35,9 @@ public class HostsEditService : SystemScopeService
                             $hostsFile = Get-Content $hostsFilePath
                         Write-Host ""About to remove $Hostname from hosts file"" -ForegroundColor Gray
                             $escapedHostname = [Regex]::Escape($Hostname)
-                        If (($hostsFile) -match "".*\s+$escapedHostname.*"")  {
+                        If (($hostsFile) -match "".*\s+$escapedHostname(?!\S).*"")  {
                             Write-Host ""$Hostname - removing from hosts file... "" -ForegroundColor Yellow -NoNewline
-                                $hostsFile -notmatch "".*\s+$escapedHostname.*"" | Out-File $hostsFilePath 
+                                $hostsFile -notmatch "".*\s+$escapedHostname(?!\S).*"" | Out-File $hostsFilePath 
                             Write-Host "" done""
                         } 
                         Else {
