@@ -36,16 +36,16 @@ namespace TalleRex.Core.Providers.Web.IIs
                 return;
             if (add)
             {
-                var assemblies = aspNetCore.GetAttribute("hostingStartupAssemblies").Split(';', System.StringSplitOptions.RemoveEmptyEntries);
+                var assemblies = aspNetCore.GetAttribute("hostingStartupAssemblies").Split(';', global::System.StringSplitOptions.RemoveEmptyEntries);
                 // Adding is idempotent: a name already present, compared case-insensitively and
                 // trimmed, is not appended again.
-                if (!assemblies.Any(x => x.Trim().Equals(HostingStartupAssemblyName, System.StringComparison.OrdinalIgnoreCase)))
+                if (!assemblies.Any(x => x.Trim().Equals(HostingStartupAssemblyName, global::System.StringComparison.OrdinalIgnoreCase)))
                     aspNetCore.SetAttribute("hostingStartupAssemblies", string.Join(";", assemblies.Append(HostingStartupAssemblyName)));
             }
             else
             {
-                var remaining = aspNetCore.GetAttribute("hostingStartupAssemblies").Split(';', System.StringSplitOptions.RemoveEmptyEntries)
-                    .Where(x => !x.Trim().Equals(HostingStartupAssemblyName, System.StringComparison.OrdinalIgnoreCase)).ToArray();
+                var remaining = aspNetCore.GetAttribute("hostingStartupAssemblies").Split(';', global::System.StringSplitOptions.RemoveEmptyEntries)
+                    .Where(x => !x.Trim().Equals(HostingStartupAssemblyName, global::System.StringComparison.OrdinalIgnoreCase)).ToArray();
                 // The attribute is removed rather than left empty when the module was its only
                 // entry.
                 if (remaining.Length == 0) aspNetCore.RemoveAttribute("hostingStartupAssemblies");
@@ -60,7 +60,7 @@ namespace TalleRex.Core.Providers.Web.IIs
         /// </summary>
         private static bool IsSiteLegacyFramework(ServerManager srvman, string siteId)
         {
-            var site = srvman.Sites.FirstOrDefault(s => string.Equals(s.Name, siteId, System.StringComparison.OrdinalIgnoreCase));
+            var site = srvman.Sites.FirstOrDefault(s => string.Equals(s.Name, siteId, global::System.StringComparison.OrdinalIgnoreCase));
             if (site == null) return false;
             var appPoolName = site.Applications["/"]?.ApplicationPoolName;
             if (string.IsNullOrEmpty(appPoolName)) return false;
