@@ -37,9 +37,12 @@ namespace TalleRex.Core.Providers.Web.IIs
                         b.Protocol.Equals("http", global::System.StringComparison.OrdinalIgnoreCase) &&
                         b.EndPoint?.Port == 80))
                 {
-                    // Every other site on the server is stopped, not only those bound to port 80,
-                    // and none is restarted by this method.
-                    foreach (var blocking in portalMgr.Sites.Where(s => s.Name != iisSiteName))
+                    // Only other sites holding a catch-all or same-host port-80 HTTP binding are
+                    // stopped, and none is restarted by this method.
+                    foreach (var blocking in portalMgr.Sites.Where(s => s.Name != iisSiteName && s.Bindings.Any(b =>
+                                 b.Protocol.Equals("http", global::System.StringComparison.OrdinalIgnoreCase) &&
+                                 b.EndPoint?.Port == 80 &&
+                                 (string.IsNullOrEmpty(b.Host) || b.Host.Equals(primaryHost, global::System.StringComparison.OrdinalIgnoreCase)))))
                     {
                         blocking.Stop();
                         Log.WriteInfo(
