@@ -24,6 +24,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
         private SmarterMail60 _smarterMail60Ref;
         private SmarterMailDkim _dkimRef;
         private MailDomainUi _mailDomain;
+        private TaskCompletionSource<bool> _renderedTcs;
 
         #endregion
 
@@ -55,6 +56,12 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
             builder.CloseComponent();
         }
 
+        protected override void OnAfterRender(bool firstRender)
+        {
+            if (_smarterMail60Ref != null)
+                _renderedTcs?.TrySetResult(true);
+        }
+
         #endregion
         
         #region Methods
@@ -66,8 +73,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail.Domains.Edit.Controls
         public async Task BindDomain(MailDomainUi mailDomain)
         {
             _mailDomain = mailDomain;
+            var rendered = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _renderedTcs = rendered;
             
             StateHasChanged();
+            await rendered.Task;
             await _smarterMail60Ref.BindDomain(mailDomain);
         }
 
