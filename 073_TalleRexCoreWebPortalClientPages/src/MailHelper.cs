@@ -5,7 +5,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Mail;
 public static class MailHelper
 {
     /// <summary>
-    /// A name counts as internationalized when its IDNA ASCII form differs from the input.
+    /// A name counts as internationalized when its IDNA ASCII form differs from the input, ignoring case.
     /// </summary>
     public static bool IsIdnDomain(string domainName)
     {
@@ -17,7 +17,7 @@ public static class MailHelper
         try
         {
             IdnMapping mapping = new();
-            return mapping.GetAscii(domainName) != domainName;
+            return !string.Equals(mapping.GetAscii(domainName), domainName, StringComparison.OrdinalIgnoreCase);
         }
         catch (Exception)
         {

@@ -320,9 +320,9 @@ public partial class Create
         try
         {
             var idn = new IdnMapping();
-            // GetAscii returns the input unchanged for a plain ASCII name. Any punycode conversion
+            // GetAscii returns a plain ASCII name unchanged but for case. Any punycode conversion
             // makes the result differ.
-            return idn.GetAscii(domainName) != domainName;
+            return !string.Equals(idn.GetAscii(domainName), domainName, StringComparison.OrdinalIgnoreCase);
         }
         catch (Exception)
         {

@@ -367,7 +367,7 @@ public class Index : ComponentBase
     /// <summary>
     /// A name counts as an IDN when its ASCII (punycode) form differs from the input. For example,
     /// "bücher.example" maps to "xn--bcher-kva.example". Names that are pure ASCII compare equal,
-    /// and names that IdnMapping rejects are treated as not IDN.
+    /// whatever their case, and names that IdnMapping rejects are treated as not IDN.
     /// </summary>
     private static bool IsIdnDomain(string domainName)
     {
@@ -376,7 +376,7 @@ public class Index : ComponentBase
         try
         {
             var idnMapping = new IdnMapping();
-            return idnMapping.GetAscii(domainName) != domainName;
+            return !string.Equals(idnMapping.GetAscii(domainName), domainName, StringComparison.OrdinalIgnoreCase);
         }
         catch (Exception)
         {

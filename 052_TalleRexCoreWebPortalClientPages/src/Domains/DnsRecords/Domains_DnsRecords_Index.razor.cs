@@ -327,8 +327,9 @@ public class Index : ComponentBase
     }
 
     /// <summary>
-    /// A name counts as internationalised when its ASCII mapping differs from the input. Any
-    /// mapping error is treated as not internationalised, so invalid names are shown unchanged.
+    /// A name counts as internationalised when its ASCII mapping differs from the input, ignoring
+    /// case. Any mapping error is treated as not internationalised, so invalid names are shown
+    /// unchanged.
     /// </summary>
     private static bool IsIdnDomain(string domainName)
     {
@@ -339,7 +340,7 @@ public class Index : ComponentBase
         {
             var idn = new System.Globalization.IdnMapping();
             var asciiValue = idn.GetAscii(domainName);
-            return asciiValue != domainName;
+            return !string.Equals(asciiValue, domainName, StringComparison.OrdinalIgnoreCase);
         }
         catch (Exception)
         {
