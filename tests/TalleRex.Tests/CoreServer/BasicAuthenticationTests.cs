@@ -46,6 +46,12 @@ public class BasicAuthenticationTests
 	}
 
 	[Fact]
+	public async Task APasswordWithAColon_SignsIn()
+	{
+		Assert.True((await Authenticate(Basic("server", "s3:cret"), "s3:cret")).Succeeded);
+	}
+
+	[Fact]
 	public async Task AWrongPassword_Fails()
 	{
 		AuthenticateResult result = await Authenticate(Basic("server", "guess"));

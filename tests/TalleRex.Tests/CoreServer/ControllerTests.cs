@@ -84,6 +84,15 @@ public class ControllerTests : IAsyncLifetime
 	}
 
 	[Fact]
+	public async Task AutoDiscovery_IsInstalled_FindsAProviderNamedWithItsVersionAndKey()
+	{
+		var result = await Proxy<AutoDiscoveryProxy>(typeof(MatomoProvider)).IsInstalledAsync(typeof(MatomoProvider).AssemblyQualifiedName!);
+
+		Assert.True(result.IsSuccess);
+		Assert.True(result.Value);
+	}
+
+	[Fact]
 	public async Task AProviderTypeThatDoesNotResolve_IsThrownToTheCaller()
 	{
 		var proxy = new DNSServerProxy();

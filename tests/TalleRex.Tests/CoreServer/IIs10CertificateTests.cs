@@ -166,9 +166,10 @@ public class IIs10CertificateTests : IDisposable
         Assert.False(unreachable.IsSuccess);
         Assert.False(named.IsSuccess);
         Assert.False(provider.InstallLetsEncryptCertificateForNamedSite("none", Host, null, "a@b.example", 443).IsSuccess);
-        // The portal's install stopped the other sites and bound the portal's host on port 80 for the challenge.
+        // The portal's install stopped the site on its port 80, left the site bound to another host running and bound the portal's host on port 80 for the challenge.
         var sites = XDocument.Load(Config).Descendants("site").ToList();
         Assert.Equal("Stopped", (string)sites.Single(s => (string)s.Attribute("name")! == "other").Attribute("state")!);
+        Assert.NotEqual("Stopped", (string?)sites.Single(s => (string)s.Attribute("name")! == "site1").Attribute("state"));
         Assert.Contains(sites.Single(s => (string)s.Attribute("name")! == "portal").Descendants("binding"),
             b => (string)b.Attribute("bindingInformation")! == "*:80:portal.iis10-test.example");
         Assert.Empty(HttpsBindings("portal"));

@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
 using TalleRex.Core.WebPortal.Client.Pages.Organizations.ExchangeOnline.DistributionList.SharedControls;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
+using TalleRex.Core.WebPortal.Components.SimpleTable;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeOnline;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline;
 
@@ -47,5 +48,29 @@ public class EOAccountListTests
 		await cut.FindAll("button").First(b => b.TextContent.Trim() == "Button_Add").ClickAsync(new());
 
 		Assert.Equal(["ANN@contoso.com", "ben@contoso.com"], sent!.Select(a => a.PrimaryEmailAddress));
+	}
+
+	[Fact]
+	public async Task RemovingOneRecipientWithoutAnAddress_KeepsTheOtherRecipientsWithoutAnAddress()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IExchangeOnlineAccountController>((name, _) => name == nameof(IExchangeOnlineAccountController.GetAccounts)
+			? Task.FromResult(Array.Empty<EOAccount>())
+			: throw new InvalidOperationException(name)).Controller);
+		var roomA = new EOAccount { DisplayName = "Room A" };
+		var roomB = new EOAccount { DisplayName = "Room B" };
+		List<EOAccount>? sent = null;
+
+		var cut = context.Render<EOAccountList>(p => p.Add(x => x.OrgItemId, 4).Add(x => x.Options, new EOAccountOptions { Mailboxes = true })
+			.Add(x => x.Accounts, [roomA, roomB])
+			.Add(x => x.AccountsChanged, (List<EOAccount> v) => sent = v));
+
+		var table = cut.FindComponent<SimpleTable<EOAccount>>();
+		await cut.InvokeAsync(() => table.Instance.OnSelectedChanged.InvokeAsync([roomA]));
+		await cut.FindAll("button").First(b => b.TextContent.Trim() == "Button_Delete").ClickAsync(new());
+
+		Assert.Equal([roomB], sent);
 	}
 }

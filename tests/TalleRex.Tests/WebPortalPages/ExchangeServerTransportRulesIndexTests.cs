@@ -63,4 +63,32 @@ public class ExchangeServerTransportRulesIndexTests
 		Assert.Equal(4, Assert.Single(fake.Calls, c => c.Name == nameof(ITransportRulesController.DeleteRule)).Args[0]);
 		Assert.Equal(2, statistics.Calls.Count);
 	}
+
+	[Fact]
+	public async Task AFailedStatisticsLoad_ListsTheRulesWithCreateOff()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		context.Services.AddSingleton(ControllerFake.Create<IPrivilegedAccessController>((_, _) => Task.FromResult(new PamResponseDataUi())).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.All));
+		context.ComponentFactories.AddStub<QuotaViewer>();
+		context.Services.AddSingleton(ControllerFake.Create<IExchangeServerMailboxController>((name, _) =>
+			name == nameof(IExchangeServerMailboxController.GetExchangeServerStatisticsByOrganization)
+				? Task.FromException<OrganizationStatisticsUi>(new HttpRequestException("Server down"))
+				: throw new InvalidOperationException(name)).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<ITransportRulesController>((name, _) =>
+			name == nameof(ITransportRulesController.GetTransportRules)
+				? Task.FromResult(new[] { new TransportRuleRow { Id = Guid.NewGuid(), Identity = "Block zip", Name = "Block zip" } })
+				: throw new InvalidOperationException(name)).Controller);
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?orgItemId=4&packageId=2");
+		var actions = context.Render<BackgroundActions>().Instance;
+
+		var cut = context.Render<TransportRulesIndex>(p => p.AddCascadingValue(actions));
+
+		cut.WaitForAssertion(() => Assert.Contains("Block zip", cut.Markup));
+		Assert.True(cut.Find("button:has(span.fa-plus)").HasAttribute("disabled"));
+	}
 }

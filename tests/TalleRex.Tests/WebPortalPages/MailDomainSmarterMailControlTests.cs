@@ -1,4 +1,6 @@
 using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
@@ -44,5 +46,44 @@ public class MailDomainSmarterMailControlTests
 
 		Assert.True(saved.SharedCalendars);
 		Assert.Equal<(int?, bool?)>((50, true), (saved.MessagesPerHour, saved.MessagesPerHourEnabled));
+	}
+
+	[Fact]
+	public async Task ASmarterMail10DomainBoundWhileThePageRenders_ShowsItsSettings()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		context.Services.AddSingleton(ControllerFake.Create<IMailController>((name, _) => name switch
+		{
+			nameof(IMailController.GetMailForwardings) => Task.FromResult(Array.Empty<MailAliasUi>()),
+			nameof(IMailController.GetMailAccounts) => Task.FromResult(Array.Empty<MailAccountUi>()),
+			nameof(IMailController.GetDkimCert) => Task.FromResult(""),
+			_ => throw new InvalidOperationException(name)
+		}).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser { Role = UserRoleUi.Administrator })).Controller);
+		var cut = context.Render<BindsOnNewParameters>();
+
+		cut.Render(p => p.Add(x => x.MailDomain, new MailDomainUi { Name = "mail.test", PackageId = 2 }));
+
+		cut.WaitForAssertion(() => Assert.Contains("Limits", cut.Markup));
+	}
+
+	/// <summary>Binds the domain from its own parameters, that is while a render is in progress.</summary>
+	private sealed class BindsOnNewParameters : ComponentBase
+	{
+		private SmarterMail100 _control = null!;
+
+		[Parameter] public MailDomainUi? MailDomain { get; set; }
+
+		protected override Task OnParametersSetAsync() => MailDomain is null ? Task.CompletedTask : _control.BindDomain(MailDomain);
+
+		protected override void BuildRenderTree(RenderTreeBuilder builder)
+		{
+			builder.OpenComponent<SmarterMail100>(0);
+			builder.AddComponentReferenceCapture(1, c => _control = (SmarterMail100)c);
+			builder.CloseComponent();
+		}
 	}
 }

@@ -51,4 +51,33 @@ public class SharePointSiteCollectionEditTests
 		var created = (SharePointOnlineSiteUi)fake.Calls.Single(c => c.Name == nameof(ISharePointOnlineController.CreateSiteCollection)).Args[1]!;
 		Assert.Equal(("https://contoso.sharepoint.com/sites/sales", 1033), (created.Name, created.LocaleId));
 	}
+
+	[Fact]
+	public async Task AStorageLimitAboveTheIntRange_IsNotSavedAsAWrappedQuota()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var server = new FakeServer(HttpStatusCode.OK, """{"IsAuthenticated":true,"UserName":"ann","UserId":5}""");
+		context.Services.AddSingleton(new AuthStateProvider(new AuthProxy(server, new TestNavigation()), null!, null!, new TestNavigation()));
+		var (sites, fake) = ControllerFake.Create<ISharePointOnlineController>((name, _) => name switch
+		{
+			nameof(ISharePointOnlineController.GetSiteCollection) => Task.FromResult(new SharePointOnlineSiteUi { Name = "https://contoso.sharepoint.com/sites/sales", Url = "https://contoso.sharepoint.com/sites/sales", MaxSiteStorage = 100, WarningStorage = 80 }),
+			nameof(ISharePointOnlineController.GetSiteContexts) => Task.FromResult(Array.Empty<SharePointOnlineSiteConent>()),
+			nameof(ISharePointOnlineController.UpdateQuotas) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(sites);
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.All));
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/organizations/share-point-online/sites/edit?orgItemId=3&packageId=2&SiteCollectionID=9");
+
+		var cut = context.Render<SiteEdit>();
+
+		cut.WaitForAssertion(() => Assert.Equal("100", cut.FindAll("input")[0].GetAttribute("value")));
+		cut.FindAll("input")[0].Change("3000000000");
+		await cut.Find("form").SubmitAsync();
+
+		cut.WaitForAssertion(() => Assert.Contains("error", context.JSInterop.Invocations.Where(i => i.Identifier == "showToast").Select(i => i.Arguments[0])));
+		Assert.DoesNotContain(fake.Calls, c => c.Name == nameof(ISharePointOnlineController.UpdateQuotas));
+	}
 }

@@ -2,6 +2,7 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.HyperV.Services;
 using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components;
 using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.EditTabs;
 using TalleRex.Core.WebPortal.Client.Pages.HyperV.VirtualMachines.Components.EditTabs.Components;
@@ -103,5 +104,39 @@ public class VirtualMachineEditTabsTests
 
 		cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<Spinner>()));
 		Assert.Equal("203.0.113.7", cut.Find("input[readonly]").GetAttribute("value"));
+	}
+
+	[Fact]
+	public async Task SwitchingAReplicaToTheLatestPointOnly_SavesNoAdditionalPointsOrShadowCopies()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<EditTabs>();
+		var (controller, fake) = ControllerFake.Create<IVirtualMachinesController>((name, _) => name switch
+		{
+			nameof(IVirtualMachinesController.GetVirtualMachineItem) => Task.FromResult(new VirtualMachineUi { Id = 5, ServiceId = 3, VirtualMachineId = "vm-5" }),
+			nameof(IVirtualMachinesController.GetReplicationInfo) => Task.FromResult(new ReplicationDetailInfoUi()),
+			nameof(IVirtualMachinesController.GetVirtualMachineExtendedInfo) => Task.FromResult(new VirtualMachineUi { Id = 5, Disks = [] }),
+			nameof(IVirtualMachinesController.GetReplication) => Task.FromResult(new VmReplicationUi { AdditionalRecoveryPoints = 4, VssSnapshotFrequencyHour = 2 }),
+			nameof(IVirtualMachinesController.GetServiceSettingServerName) => Task.FromResult<string>(null!),
+			nameof(IVirtualMachinesController.SetVmReplication) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+		context.Services.AddSingleton(ControllerFake.Create<TalleRex.Core.WebPortal.Controllers.Packages.IPackageQuotasController>((_, _) =>
+			Task.FromResult(new TalleRex.Core.WebPortal.Dto.Packages.QuotaValueInfoUi { QuotaAllocatedValue = 1 })).Controller);
+		context.Services.GetRequiredService<NavigationManager>().NavigateTo("hyper-v/virtual-machines/replication?id=5&packageId=2");
+
+		var cut = context.Render<Replication>();
+		cut.WaitForAssertion(() => Assert.Single(cut.FindComponents<RadioEnum<RecoveryPoints>>()));
+		var recoveryPoints = cut.FindComponent<RadioEnum<RecoveryPoints>>().Instance;
+		await cut.InvokeAsync(() => recoveryPoints.SelectedItemChanged.InvokeAsync(RecoveryPoints.LatestRecoveryPointOnly));
+		await cut.Find("form").SubmitAsync();
+
+		var saved = (VmReplicationUi)Assert.Single(fake.Calls, c => c.Name == nameof(IVirtualMachinesController.SetVmReplication)).Args[1]!;
+		Assert.Equal(0, saved.AdditionalRecoveryPoints);
+		Assert.Equal(0, saved.VssSnapshotFrequencyHour);
 	}
 }
