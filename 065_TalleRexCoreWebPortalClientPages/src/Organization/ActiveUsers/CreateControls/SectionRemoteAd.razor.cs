@@ -193,7 +193,6 @@ public partial class SectionRemoteAd : ComponentBase
         // Turning creation on picks the first AD sync device by default. The device dropdown is
         // shown only when there is more than one, so with a single device this choice is final.
         // Turning it off clears the device.
-        _createInRemoteAd = arg;
         Model.CreateInRemoteAdDeviceId = _createInRemoteAd
             ? _adSyncDevices.FirstOrDefault()?.Id
             : null;

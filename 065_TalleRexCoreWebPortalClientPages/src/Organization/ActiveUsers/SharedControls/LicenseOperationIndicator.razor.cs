@@ -67,13 +67,7 @@ public class LicenseOperationIndicator : ComponentBase, IDisposable
         if (OrgItemId > 0 && OrgItemId != _previousOrgItemId)
         {
             _previousOrgItemId = OrgItemId;
-            var previousStatus = _hasActiveOperation;
-            await CheckActiveOperations();
-
-            if (previousStatus != _hasActiveOperation && OnOperationStatusChanged.HasDelegate)
-            {
-                await OnOperationStatusChanged.InvokeAsync(_hasActiveOperation);
-            }
+            await RefreshAsync();
         }
 
         await base.OnParametersSetAsync();

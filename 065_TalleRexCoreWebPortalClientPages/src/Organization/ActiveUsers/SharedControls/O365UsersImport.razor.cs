@@ -500,22 +500,22 @@ public class O365UsersImport : ComponentBase
 
         try
         {
-            // On success the cancel button is hidden and the import button enabled again. On
-            // failure both flags are cleared so the user can try again.
+            // On success the settings lose their pending flag, so the cancel button is hidden and
+            // the import button enabled again. Either way both flags are cleared so the user can
+            // try again.
             await this.ImportAadUsersProxy.ClearAADUsersImportPending(this.OrgItemId);
 
-            this._cancelButtonDisabled = false;
-            this._cancelingInProcess = false;
-            this._importButtonDisabled = false;
-            this._importButtonTitle = string.Empty;
-
-            this._cancelImportPendingButtonVisible = false;
+            _settings!.AADUsersImportPending = false;
+            this.SetImportAadUsersButtons(_settings);
         }
         catch (Exception ex)
         {
+            await ErrorHelper.ToastError(Js, ex);
+        }
+        finally
+        {
             this._cancelingInProcess = false;
             this._cancelButtonDisabled = false;
-            await ErrorHelper.ToastError(Js, ex);
         }
     }
 

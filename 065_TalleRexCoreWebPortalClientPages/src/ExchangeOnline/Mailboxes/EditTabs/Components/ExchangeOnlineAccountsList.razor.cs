@@ -66,7 +66,6 @@ public partial class ExchangeOnlineAccountsList : ComponentBase
         _allAccounts = accounts;
         _permissionItems = Enum.GetValues<PublicFolderPermissionType>()
             .Select(p => new DropdownSelectorItem<PublicFolderPermissionType>(p, LocalizationHelper.Localize(p))).ToArray();
-        BuildGroups();
     }
 
     protected override void OnParametersSet()
