@@ -15,7 +15,7 @@ using Xunit;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
-/// <summary>The device pages' answers read from what the agents and the hosts hold (issue 81, items 1 to 5).</summary>
+/// <summary>The device pages' answers read from what the agents and the hosts hold.</summary>
 public class DeviceDataAnswersTests
 {
     private static WindowsAgentController Service(IServiceScope scope) =>

@@ -21,7 +21,7 @@ using static TalleRex.Tests.EnterpriseServer.WindowsAgentMoreServiceTests;
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
-/// The scheduled task kinds of the devices and their agent (issue 88), each saved and run as the schedules pages do
+/// The scheduled task kinds of the devices and their agent, each saved and run as the schedules pages do
 /// (<see cref="ScheduledTaskRun"/>) on devices that registered through the agent's calls.
 /// </summary>
 public class DevicesScheduledTasksTests

@@ -16,7 +16,7 @@ using TalleRex.EnterpriseServer.Code.WebServers;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
-/// <summary>The integrations edit page's Entra groups, read from the organization's tenant on the cloud stand-in (issue 81, item 6).</summary>
+/// <summary>The integrations edit page's Entra groups, read from the organization's tenant on the cloud stand-in.</summary>
 [Collection(nameof(MicrosoftCloudStandInTests))]
 public class EntraAccessGroupCandidatesTests : IAsyncLifetime
 {
@@ -48,7 +48,7 @@ public class EntraAccessGroupCandidatesTests : IAsyncLifetime
     }
 }
 
-/// <summary>Answers that the pages read from the panel's own tables (issue 81, items 7 to 11).</summary>
+/// <summary>Answers that the pages read from the panel's own tables.</summary>
 public class ServiceDataAnswersTests
 {
     private static T Service<T>(IServiceScope scope) => ActivatorUtilities.CreateInstance<T>(scope.ServiceProvider);

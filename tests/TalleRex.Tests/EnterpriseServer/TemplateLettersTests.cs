@@ -12,7 +12,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
-/// Letters that page actions now send from their mail templates (issue 134): a time off request and its decision, the
+/// Letters that page actions now send from their mail templates: a time off request and its decision, the
 /// update dashboard's maintenance mode, an automation integration's user request; caught by the test's own SMTP listener.
 /// </summary>
 public class TemplateLettersTests

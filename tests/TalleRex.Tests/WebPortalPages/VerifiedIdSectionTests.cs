@@ -4,7 +4,7 @@ using TalleRex.Core.WebPortal.Client.Pages.Organizations.Organization.ActiveUser
 using TalleRex.Core.WebPortal.Controllers.Organizations.Organization.ActiveUsers;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.ActiveUsers.VerifiedId;
 
-namespace TalleRex.Tests.WebPortalClientPages13;
+namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>Verified ID subsection of an account (part 065): hidden without asking for a status where the
 /// organization has no Verified ID; a not-registered account gets the setup button, which sends the

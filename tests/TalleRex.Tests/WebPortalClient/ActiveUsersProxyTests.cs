@@ -2,9 +2,8 @@ using System.Net;
 using Newtonsoft.Json.Linq;
 using TalleRex.Core.WebPortal.Client.ApiProxies.Organizations.Organization.ActiveUsers.SharedControls;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.Import;
-using TalleRex.Tests.WebPortalClient;
 
-namespace TalleRex.Tests.WebPortalClient053;
+namespace TalleRex.Tests.WebPortalClient;
 
 /// <summary>The ActiveUsers proxies of part 053: what they send to the server's ActiveUsers/SharedControls routes.</summary>
 public class ActiveUsersProxyTests

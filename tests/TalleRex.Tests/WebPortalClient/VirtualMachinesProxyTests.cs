@@ -1,8 +1,7 @@
 using System.Net;
 using TalleRex.Core.WebPortal.Client.ApiProxies.Settings;
-using TalleRex.Tests.WebPortalClient;
 
-namespace TalleRex.Tests.WebPortalClient053;
+namespace TalleRex.Tests.WebPortalClient;
 
 /// <summary>The virtual machines proxy of part 053 as the VM General tab reads it.</summary>
 public class VirtualMachinesProxyTests
