@@ -1,5 +1,0 @@
-namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components.DetailsTabs.GeneralTab.AgentInfoTabs;
-
-public partial class DeviceTrends
-{
-}
