@@ -238,7 +238,7 @@ public partial class MicrosoftOnlineServicesController
 
     #endregion
 
-    #region Microsoft 365 Backup protected items (the service app members are in Part2.Backup.cs)
+    #region Microsoft 365 Backup protected items (the service app members are in MicrosoftOnlineServicesController.M365Backup.cs)
 
     /// <summary>The panel's settings of a protected item (kept on the organization by the item's Azure ID).</summary>
     public AzureBackupsProtectedItemsSettings GetBackupProtectedItemsSettings(int itemId, string azureId)
