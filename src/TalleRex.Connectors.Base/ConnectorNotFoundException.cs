@@ -1,13 +1,10 @@
 namespace TalleRex.Connectors.Base;
 
-/// <summary>
-/// Thrown by <see cref="ConnectorRegistry.Get"/> when no connector is registered under the key.
-/// </summary>
-public sealed partial class ConnectorNotFoundException
+public sealed partial class ConnectorNotFoundException : Exception
 {
-    public ConnectorNotFoundException(string connectorKey)
-        : base($"No connector is registered with key '{connectorKey}'.")
-    {
-        ConnectorKey = connectorKey;
-    }
+    /// <summary>
+    /// Key that was looked up; the registry passes an empty string here when the caller passed
+    /// null.
+    /// </summary>
+    public string ConnectorKey { get; }
 }

@@ -1,24 +1,29 @@
-// Written from its callers (CertificationSkillsetsSelector, the selector's own start) after the other skill set selectors' Reload.
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Components;
 using TalleRex.Core.WebPortal.Components.FormControls.Select2;
 using TalleRex.Core.WebPortal.Dto.Settings.SkillsetDefinitions;
+using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Shared.Skillset
 {
-    public partial class SkillLevelSelector
+    public partial class SkillLevelSelector : Select2Base<Select2Item, SkillLevelUi>
     {
-        /// <summary>
-        /// Lists every skill level in its enum order; None is offered only when IncludeNoneLevel is set.
-        /// </summary>
-        public void Reload()
+        [Parameter]
+        public bool IncludeNoneLevel { get; set; }
+
+        protected override async Task OnInitializedAsync()
         {
-            InnerItems = Enum.GetValues<SkillLevelUi>()
-                .Where(level => IncludeNoneLevel || level != SkillLevelUi.None)
-                .Select(level => new Select2Item
-                {
-                    Text = FormatText(level),
-                    Value = level.ToString()
-                })
-                .ToArray();
+            await base.OnInitializedAsync();
+
+            // Placeholder text depends on Multiple, so it is set after base initialization has
+            // applied the parameters.
+            InnerPlaceHolder = this.Localize(Multiple ? "SkillsNames" : "SkillName");
+            Reload();
+        }
+
+        public string FormatText(SkillLevelUi level)
+        {
+            return level.Localize();
         }
     }
 }
