@@ -464,7 +464,7 @@ public enum IconUi
     // Icons of their own that the page parts name, appended so the numbers above stay.
     Link = CinderellaProviderPackageOrg + 1,
     AddTask,
-    // Names the Exchange Online pages (055) give existing icons (same numbers).
+    // Names the Exchange Online pages give existing icons (same numbers).
     Activity = ChartLineSolid,
     Calendar = CalendarDate,
     OperatingTimes = Clock,
@@ -525,7 +525,7 @@ public enum IconUi
     undo = Undo,
     Plus_Square = PlusSquare,
     Trash_Fill = TrashFilled,
-    // Icons of their own that the organization pages (014) name.
+    // Icons of their own that the organization pages name.
     Location = AddTask + 1,
     Broken,
     CRM,
@@ -558,7 +558,7 @@ public enum IconUi
     Workspace,
     MapMarker,
     SquareCheck,
-    // Names the AD sync user edit page (014) gives the person, list and phone icons.
+    // Names the AD sync user edit page gives the person, list and phone icons.
     Person = User,
     ViewList = ListAlt,
     Telephone = Phone,

@@ -27,7 +27,7 @@ public enum ScheduleTypeUi
     Hourly = 128,
     ManualExecution = 256,
     Weekdays = 512,
-    // Schedules of their own that the organization pages (014) name, as the next bits.
+    // Schedules of their own that the organization pages name, as the next bits.
     EveryWorkday = 1024,
     Minute30 = 2048,
     Month3 = 4096,

@@ -3,7 +3,7 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.Documentation;
 namespace TalleRex.Core.WebPortal.Server;
 
 /// <summary>
-/// Reads the documents policy's stored values (WebMapper.130): a missing or unreadable value gives the
+/// Reads the documents policy's stored values (WebMapper.AuthorizerPolicies): a missing or unreadable value gives the
 /// default that DocumentsPolicyUi starts with (documents off, private teams, hidden from address lists,
 /// empty names).
 /// </summary>

@@ -10,9 +10,9 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 public static partial class WebMapper
 {
 	/// <summary>
-	/// Reads the organization-wide mail security policy back from the settings that ToUserSettings (WebMapper.73)
+	/// Reads the organization-wide mail security policy back from the settings that ToUserSettings (WebMapper.OnlineSecurityPolicy)
 	/// writes: the Safe Links do-not-rewrite URLs from their JSON list, and each protection area through its own
-	/// reader (WebMapper.71, .72). A null source gives null. Source and OverrideEnabled are left to the caller.
+	/// reader (WebMapper.MalwarePhishPolicies, .AntiSpamPolicy). A null source gives null. Source and OverrideEnabled are left to the caller.
 	/// </summary>
 	public static GlobalExchangeOnlineSecurityPolicyUi? ToGlobalExchangeOnlineSecurityPolicyUi(UserSettings? source)
 	{

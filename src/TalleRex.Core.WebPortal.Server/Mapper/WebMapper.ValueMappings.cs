@@ -20,16 +20,16 @@ namespace TalleRex.Core.WebPortal.Server.Mapper;
 /// </summary>
 public static partial class WebMapper
 {
-    // Format of the setting values that WebMapper.68, .69 and .73 read and write (culture); invariant, as .74 and .129 write theirs.
+    // Format of the setting values that WebMapper.GdapRelationships, .AzurePolicies and .OnlineSecurityPolicy read and write (culture); invariant, as .OrgPolicies and .DocumentationPolicies write theirs.
     private static readonly CultureInfo culture = CultureInfo.InvariantCulture;
 
-    // PackageContext.QuotasArray -> PackageContextUi.QuotasArray (WebMapper.116): a quota once under each portal name of it,
+    // PackageContext.QuotasArray -> PackageContextUi.QuotasArray (WebMapper.CollectionProfileDisks): a quota once under each portal name of it,
     // since the home page's widgets look a quota up by the name that they ask for (the databases widget's MySql is MySQL.Databases).
     private static List<QuotaValueInfoUi> MapToListOfQuotaValueInfoUi(QuotaValueInfo[] source) =>
         source.SelectMany(quota => QuotaNameMap.ToQuotaUis(quota.QuotaName).Select(name => (QuotaUi?)name).DefaultIfEmpty(null)
             .Select(name => { var ui = quota.ToQuotaValueInfoUi()!; ui.Quota = name; return ui; })).ToList();
 
-    // VeeamO365ReportObjectRow(Ui) Result/Category/ObjectType (WebMapper.136); by value, as ToBackupReportEventResultTypeUi in WebMapper.35
+    // VeeamO365ReportObjectRow(Ui) Result/Category/ObjectType (WebMapper.VirtualMachines); by value, as ToBackupReportEventResultTypeUi in WebMapper.ServiceWatchSql
     [MapEnum(EnumMappingStrategy.ByValue)]
     private static partial BackupReportObjectResult ToStatusEventTypeRc(BackupReportEventResultTypeUi source);
 
@@ -48,7 +48,7 @@ public static partial class WebMapper
     [MapEnum(EnumMappingStrategy.ByValue)]
     private static partial VeeamO365ObjectTypeUi ToVeeamObjectTypeUiRc(VeeamO365ObjectType source);
 
-    // RemoteApplication(Ui).CommandLineSettings, non-nullable on both sides: WebMapper.115 declares only the
+    // RemoteApplication(Ui).CommandLineSettings, non-nullable on both sides: WebMapper.RdsCollectionSettings declares only the
     // nullable pair, whose nullable result Mapperly would assign to the non-nullable property
     [UserMapping(Default = true)]
     private static partial CommandLineSettingsUi ToCommandLineSettingsUiRc(CommandLineSettings source);
@@ -56,7 +56,7 @@ public static partial class WebMapper
     [UserMapping(Default = true)]
     private static partial CommandLineSettings ToCommandLineSettingsRc(CommandLineSettingsUi source);
 
-    // RiskDetectionPolicy lists -> RiskDetectionPolicyUi (WebMapper.2.Generated); the enums have the same members
+    // RiskDetectionPolicy lists -> RiskDetectionPolicyUi (WebMapper.UserPolicies.Generated); the enums have the same members
     private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskDetailUi ToRiskDetailUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskDetail source);
 
     private static partial TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.RiskDetection.RiskEventTypeUi ToRiskEventTypeUi(TalleRex.EnterpriseServer.Base.Azure.AzureSecurity.RiskEventType source);
@@ -73,7 +73,7 @@ public static partial class WebMapper
     [MapEnum(EnumMappingStrategy.ByValue)]
     private static partial TalleRex.EnterpriseServer.Base.Users.TwoFactorProvider ToTwoFactorProviderRc(TalleRex.Core.WebPortal.Dto.Users.TwoFactorProviderUi source);
 
-    // ExternalAuthResult.LoginType (ToExternalAuthResultUi): the Microsoft sign-in, as ToExternalLoginType (WebMapper.33)
+    // ExternalAuthResult.LoginType (ToExternalAuthResultUi): the Microsoft sign-in, as ToExternalLoginType (WebMapper.PrimitiveListConversions)
     // casts it the other way; WebDAVAuth belongs to the WebDAV portal and has no member here
     [MapEnumValue(TalleRex.EnterpriseServer.Base.Users.ExternalLoginType.AzureADOAuth, TalleRex.Core.WebPortal.Dto.Auth.ExternalLoginTypeUi.Microsoft)]
     private static partial TalleRex.Core.WebPortal.Dto.Auth.ExternalLoginTypeUi ToExternalLoginTypeUiRc(TalleRex.EnterpriseServer.Base.Users.ExternalLoginType source);
@@ -87,14 +87,14 @@ public static partial class WebMapper
     [MapEnumValue(TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi.LogAlertAction, TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType.Log)]
     private static partial TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertType ToAlertType(TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.AlertTypeUi source);
 
-    // Prompt text as compared by PromptOrBlank (WebMapper.74): line endings unified and outer white space
+    // Prompt text as compared by PromptOrBlank (WebMapper.OrgPolicies): line endings unified and outer white space
     // trimmed, so a prompt that differs from the default only in those counts as the default; null as empty.
     // Not a mapping: Mapperly would otherwise copy every string through it.
     [UserMapping(Ignore = true)]
     private static string NormalizeText(string text) =>
         (text ?? string.Empty).Replace("\r\n", "\n").Trim();
 
-    // PAM history Status (WebMapper.83): the stored request status (1 pending, 2 approved, 3 declined, 4 expired,
+    // PAM history Status (WebMapper.DocCertificatesGallery): the stored request status (1 pending, 2 approved, 3 declined, 4 expired,
     // 5 withdrawn) by value, and the access state it leaves: a pending request is a request, an approved one is
     // active access, an expired one expired; a declined or withdrawn request leaves no access state
     private static TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamRequestStatus MapPamRequestStatus(int status) =>
@@ -109,7 +109,7 @@ public static partial class WebMapper
             _ => null
         };
 
-    // Holds the stored settings whose partner type ToAzureCspPolicyFullModel (WebMapper.128) reads: the
+    // Holds the stored settings whose partner type ToAzureCspPolicyFullModel (WebMapper.AzureCspPolicy) reads: the
     // billing policy's partner-type position, as AzurePolicy parses it, by number.
     private sealed class CloudPartnerTypeMapper
     {
@@ -119,8 +119,8 @@ public static partial class WebMapper
             (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.CloudSolutionPartnerType)new TalleRex.EnterpriseServer.Base.Azure.AzurePolicy(userSettings).PartnerType;
     }
 
-    // Holds the stored settings whose baseline user consent ToSecurityCompliancePolicyUi (WebMapper.70) reads:
-    // the integer value of the setting, as WebMapper.70 writes it; a missing or unreadable value reads as 0
+    // Holds the stored settings whose baseline user consent ToSecurityCompliancePolicyUi (WebMapper.SecurityCompliancePolicy) reads:
+    // the integer value of the setting, as WebMapper.SecurityCompliancePolicy writes it; a missing or unreadable value reads as 0
     private sealed class UserConsentMapper
     {
         public TalleRex.EnterpriseServer.Base.Users.UserSettings src;
@@ -131,7 +131,7 @@ public static partial class WebMapper
                 NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : 0);
     }
 
-    // CheckInApprovalDaySummary.EntryPoints -> CheckInApprovalDaySummaryUi.EntryPoints (WebMapper.12): each point
+    // CheckInApprovalDaySummary.EntryPoints -> CheckInApprovalDaySummaryUi.EntryPoints (WebMapper.PtoChocoFeeds): each point
     // mapped in order; a null list gives an empty one, as the other list helpers do
     private static List<TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalRequestEntryPointUi> AsAutoMapper473(
         List<TalleRex.EnterpriseServer.Base.CheckIn.CheckInApprovalRequestEntryPoint> source)
@@ -144,19 +144,19 @@ public static partial class WebMapper
         return new List<TalleRex.Core.WebPortal.Dto.CheckIn.CheckInApprovalRequestEntryPointUi>();
     }
 
-    // OrgUserCreationModel.EmailProtectionReportFrequency (text) -> CreateUserTaskExecuteDataModel (WebMapper.105):
+    // OrgUserCreationModel.EmailProtectionReportFrequency (text) -> CreateUserTaskExecuteDataModel (WebMapper.OrganizationDomains):
     // the form holds the member's number as text (ActiveUsersCreateService writes ((int)frequency).ToString());
     // Enum.Parse takes that number or a member name
     private static TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum MapToEmailSecurityRecipientProtectionReportFrequencyEnum(string source) =>
         Enum.Parse<TalleRex.Providers.Base.EmailSecurity.EmailSecurityRecipientProtectionReportFrequencyEnum>(source);
 
-    // Stored anti-phish / anti-spam settings -> their views (WebMapper.71, .72): the core copy of the settings'
+    // Stored anti-phish / anti-spam settings -> their views (WebMapper.MalwarePhishPolicies, .AntiSpamPolicy): the core copy of the settings'
     // own members; the wrappers then fill every policy value from the keyed settings
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security.Microsoft365SecurityAntiPhishPolicyUi ToMicrosoft365SecurityAntiPhishPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source);
 
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security.Microsoft365SecurityAntiSpamPolicyUi ToMicrosoft365SecurityAntiSpamPolicyUiCore(TalleRex.EnterpriseServer.Base.Users.UserSettings source);
 
-    // PamRequest.CurrentAccessStatus (WebMapper.84): the request's stored access state, by value (1 request,
+    // PamRequest.CurrentAccessStatus (WebMapper.PamRequests): the request's stored access state, by value (1 request,
     // 2 active, 3 revoked, 4 expired)
     private static TalleRex.Core.WebPortal.Dto.Documentation.PamHistory.PamAccessStatusUi GetStatusHistory(
         TalleRex.EnterpriseServer.Base.System.PrivilegedAccessManagementRequest source) =>
@@ -172,14 +172,14 @@ public static partial class WebMapper
             (TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure.AlertTemplates.PublishingTypeUi)src.PublishingType;
     }
 
-    // IntuneApp(Ui).Type (WebMapper.42): the provider's Huntress (IntuneAppService) is the page's WinAppHuntress
+    // IntuneApp(Ui).Type (WebMapper.IntuneSettings): the provider's Huntress (IntuneAppService) is the page's WinAppHuntress
     [MapEnumValue(TalleRex.Providers.Base.Intune.Base.IntuneAppType.Huntress, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi.WinAppHuntress)]
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi ToIntuneAppTypeUi(TalleRex.Providers.Base.Intune.Base.IntuneAppType source);
 
     [MapEnumValue(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi.WinAppHuntress, TalleRex.Providers.Base.Intune.Base.IntuneAppType.Huntress)]
     private static partial TalleRex.Providers.Base.Intune.Base.IntuneAppType ToIntuneAppType(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.IntuneAppTypeUi source);
 
-    // IntuneWinAppConfig(Ui) InstallBehavior/RestartBehavior (WebMapper.43): the provider spells Graph's values
+    // IntuneWinAppConfig(Ui) InstallBehavior/RestartBehavior (WebMapper.IntuneApps): the provider spells Graph's values
     // (system, basedOnReturnCode), the page the same members capitalised
     [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp.RunAsAccountUi ToRunAsAccountUi(TalleRex.Providers.Base.Intune.Configs.WinApp.RunAsAccount source);
@@ -193,13 +193,13 @@ public static partial class WebMapper
     [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
     private static partial TalleRex.Providers.Base.Intune.Configs.WinApp.DeviceRestartBehavior ToDeviceRestartBehavior(TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.IntuneApps.WinApp.DeviceRestartBehaviorUi source);
 
-    // ExchangeOnlineMobileDevice.Status (WebMapper.56): the provider's Confirm (a wipe requested or sent) and Wiped
+    // ExchangeOnlineMobileDevice.Status (WebMapper.OnlineMailboxDetails): the provider's Confirm (a wipe requested or sent) and Wiped
     // (a wipe acknowledged) are the page's PendingWipe and WipeSuccessful
     [MapEnumValue(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDeviceStatus.Confirm, TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi.PendingWipe)]
     [MapEnumValue(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDeviceStatus.Wiped, TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi.WipeSuccessful)]
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.Mailbox.ExchangeOnlineMobileDeviceStatusUi ToExchangeOnlineMobileDeviceStatusUi(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDeviceStatus source);
 
-    // WinAgentSettings.Type (WebMapper.38): DevicesService's names for the level default, a single device's
+    // WinAgentSettings.Type (WebMapper.DeviceSettings): DevicesService's names for the level default, a single device's
     // settings and a devices profile (what a new or copied profile is saved as, which the settings list lets
     // its organization delete) are the page's Default, Device and Organization
     [MapEnumValue(WinAgentSettingsType.WinAgentSettingsDefault, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Default)]
@@ -207,7 +207,7 @@ public static partial class WebMapper
     [MapEnumValue(WinAgentSettingsType.WinAgentSettingsDevice, TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi.Organization)]
     internal static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsTypeUi ToWinAgentSettingsTypeUi(WinAgentSettingsType source);
 
-    // A settings key's kind as the profile editor's tabs read it (DevicesService.5): yes/no keys are the security
+    // A settings key's kind as the profile editor's tabs read it (DevicesService.WinAgentSettings): yes/no keys are the security
     // hardening tab's check boxes, software keys the managed applications; the others are plain settings
     public static TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsKeyTypeUi ToWinAgentSettingsKeyTypeUi(this WinAgentSettingsKeyType source) => source switch
     {
@@ -216,11 +216,11 @@ public static partial class WebMapper
         _ => TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceSettings.WinAgentSettingsKeyTypeUi.Other,
     };
 
-    // A devices profile's experience-event rules (DevicesService.3), both ways by name
+    // A devices profile's experience-event rules (DevicesService.SettingsSections), both ways by name
     public static partial DeviceDexEventRule ToDto(this TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceDexEventRuleUi source);
     public static partial TalleRex.Core.WebPortal.Dto.Organizations.Organization.Devices.DeviceDexEventRuleUi ToUi(this DeviceDexEventRule source);
 
-    // ExchangeOnlineTransportRule(Ui) ADComparisonAttribute (WebMapper.66 and the template mappings): the provider
+    // ExchangeOnlineTransportRule(Ui) ADComparisonAttribute (WebMapper.ServerTransportRules and the template mappings): the provider
     // spells the cmdlet's POBox, the portal's enum PoBox; every other member has the same name (and number)
     [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
     private static partial TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule.Enums.ExchangeOnlineTransportRuleAdComparisonAttribute ToExchangeOnlineTransportRuleAdComparisonAttributeRc(TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRuleADComparisonAttributeEnum source);
@@ -228,9 +228,9 @@ public static partial class WebMapper
     [MapEnum(EnumMappingStrategy.ByName, IgnoreCase = true)]
     private static partial TalleRex.Providers.Base.ExchangeOnlineServices.ExchangeOnlineTransportRuleADComparisonAttributeEnum ToExchangeOnlineTransportRuleADComparisonAttributeEnumRc(TalleRex.Core.WebPortal.Dto.Organizations.ExchangeOnline.TransportRule.Enums.ExchangeOnlineTransportRuleAdComparisonAttribute source);
 
-    // DataSetQuotaValue(Ui).Quota (WebMapper.117): the quota key and the portal's quota share no member name; both
+    // DataSetQuotaValue(Ui).Quota (WebMapper.HostingPlans): the quota key and the portal's quota share no member name; both
     // stand for a database quota name (the key's Quota attribute, QuotaNameMap for the portal's), through which
-    // ToQuotaValueInfoUi (WebMapper.118) resolves the portal's quota. None, no quota, is null on the page (no quota
+    // ToQuotaValueInfoUi (WebMapper.PackagesAndSchedules) resolves the portal's quota. None, no quota, is null on the page (no quota
     // kind), as is a name that the portal doesn't list; back, a quota with no key is None
     private static TalleRex.Core.WebPortal.Dto.Shared.Quota.QuotaUi? ToQuotaUiRc(TalleRex.Base.Access.Quota source) =>
         source == TalleRex.Base.Access.Quota.None

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure;
 
 /// <summary>
 /// Reads the cloud agreement policy out of its stored settings, the inverse of what the portal's mapper
-/// (WebMapper.128 ToUserSettings) writes: counts as integers, the acceptance flag as "1" or "0", the minimum
+/// (WebMapper.AzureCspPolicy ToUserSettings) writes: counts as integers, the acceptance flag as "1" or "0", the minimum
 /// signatures date in the round-trip format and the agreement PDF as Base64 (both written through the
 /// Format methods below). A missing or unreadable key reads as its plain default (0, false, null).
 /// </summary>

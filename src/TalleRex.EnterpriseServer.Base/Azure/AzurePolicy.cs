@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.Azure;
 
 /// <summary>
 /// Reads the Azure policy out of its stored settings, the inverse of what the portal's mapper
-/// (WebMapper.128 ToUserSettings) writes. The billing policy is one semicolon-separated value of 14
+/// (WebMapper.AzureCspPolicy ToUserSettings) writes. The billing policy is one semicolon-separated value of 14
 /// positions: start day; budget; 1; limit policy; warning percentage; _; exceed alert; warning alert;
 /// partner type (int); collect flag; 1; _; end offset; sync flag. A missing or unreadable position or
 /// key reads as its plain default (0, false, null).

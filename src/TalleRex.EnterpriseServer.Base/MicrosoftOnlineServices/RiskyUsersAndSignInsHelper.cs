@@ -3,7 +3,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 
 /// <summary>
-/// Display text of the risk values read from Graph (the portal's mapper, WebMapper.89, fills the risky users
+/// Display text of the risk values read from Graph (the portal's mapper, WebMapper.BackupRiskyUsers, fills the risky users
 /// and sign-ins views with it): the enum member's name when the text named one, else the text as read.
 /// </summary>
 public static class RiskyUsersAndSignInsHelper

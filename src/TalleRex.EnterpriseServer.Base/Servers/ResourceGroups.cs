@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.Servers;
 
 /// <summary>
 /// The names resource groups are stored under (PackageContext.Groups keys, GroupName), one constant per
-/// ResourceGroupsUi member of the same name (the portal's mapper, WebMapper.116 and .118, matches them by
+/// ResourceGroupsUi member of the same name (the portal's mapper, WebMapper.CollectionProfileDisks and .PackagesAndSchedules, matches them by
 /// reflection, by name one way and by value the other). The values the project's parts use are taken from
 /// them ("OS", "FTP", "DNS", "Hosted Organizations", "Sharepoint Enterprise Server", "Service Levels");
 /// every other group is stored under its own name.

@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.Bot.Policy;
 
 /// <summary>
 /// The bot's ticket pipeline runbooks, each stored under UserSettings.BotPolicyTicketRunbook(name) (read and
-/// written by the portal's mapper, WebMapper.10 and .11). No part of the project names a runbook or holds a
+/// written by the portal's mapper, WebMapper.BotPolicySettings and .CheckIn). No part of the project names a runbook or holds a
 /// built-in runbook text, so the list is empty: the mapper then reads no runbooks and stores none.
 /// </summary>
 public static class TicketPipelineRunbooks

@@ -24,7 +24,7 @@ public class DeviceAutoDeepDivePolicy
 
     /// <summary>
     /// A copy whose hours, minutes and counts are not below zero (a negative number of them means nothing);
-    /// the portal's mapper (WebMapper.69) stores the policy through it.
+    /// the portal's mapper (WebMapper.AzurePolicies) stores the policy through it.
     /// </summary>
     public DeviceAutoDeepDivePolicy Clamped()
     {

@@ -1,7 +1,7 @@
 namespace TalleRex.EnterpriseServer.Base.WindowsAgent.WindowsAutopilotTemplate;
 
 /// <summary>
-/// Windows agent: windows autopilot template azure ad join type; AzureAdJoin (WebMapper.43's name) is the Entra join.
+/// Windows agent: windows autopilot template azure ad join type; AzureAdJoin (WebMapper.IntuneApps's name) is the Entra join.
 /// </summary>
 public enum WindowsAutopilotTemplateAzureAdJoinType
 {

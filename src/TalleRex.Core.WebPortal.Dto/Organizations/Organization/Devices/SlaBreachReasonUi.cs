@@ -16,7 +16,7 @@ public enum SlaBreachReasonUi
     DaysNoSuccess = 1 << 6,
     OutdatedOver24h = 1 << 7,
     PushBlocked = 1 << 8,
-    /// <summary>The names the device list's breach check uses (DevicesService.6), on the bits above.</summary>
+    /// <summary>The names the device list's breach check uses (DevicesService.DeviceStatus), on the bits above.</summary>
     PatchSlaBreached = Overdue,
     SlaExceeded = Failing,
     WindowsUpdateError = Health,

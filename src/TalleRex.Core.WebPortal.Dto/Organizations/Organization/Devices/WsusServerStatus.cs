@@ -8,7 +8,7 @@ public enum WsusServerStatus
         No,
         WsusServerNotInstalled,
         Yes,
-        /// <summary>The names the device list's status check uses (DevicesService.2), on the values above.</summary>
+        /// <summary>The names the device list's status check uses (DevicesService.DeviceRows), on the values above.</summary>
         Unknown = NoInfo,
         WsusDisabled = WsusServerNotInstalled,
         WsusEnabledWithEmptyValue = No,

@@ -8,7 +8,7 @@ public enum ManageEngineSdpMappingType
 	ManageEngineSdpToConnectWise = 1,
     ConnectWiseToManageEngineSdp,
     BiDirectional,
-    // The type the ConnectWise mapping page (014) gives a new mapping. 4 is the Enterprise Server's
+    // The type the ConnectWise mapping page gives a new mapping. 4 is the Enterprise Server's
     // MatchingSerialNumberByInventory, so this takes the next number; the server keeps it as a
     // ManageEngine-to-ConnectWise mapping.
     Company = 5,

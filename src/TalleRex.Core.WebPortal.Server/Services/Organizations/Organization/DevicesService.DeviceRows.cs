@@ -330,7 +330,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization
             return result;
         }
 
-#if DEVICES_SERVICE_OTHER_VERSION // the profile save of another version (DevicesService.10 SaveSingleDevice is this version's)
+#if DEVICES_SERVICE_OTHER_VERSION // the profile save of another version (DevicesService.SingleDeviceSave SaveSingleDevice is this version's)
         /// <summary>
         /// The order matters. The change checks and the group-enabled snapshot read currentSettings
         /// before SaveSettings writes the model, so they compare the old values with the new ones.

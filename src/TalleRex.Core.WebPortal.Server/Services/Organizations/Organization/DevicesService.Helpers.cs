@@ -12,10 +12,10 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent;
 namespace TalleRex.Core.WebPortal.Server.Services.Organizations.Organization;
 
 /// <summary>
-/// The members of the service that DevicesService.6/.7 and DevicesController call and that only the parts of another
-/// version (DevicesService.8/.9, out of the build) hold: the same bodies, on this version's proxies. GetDevice and
-/// GetFilterList, which DevicesController calls in this version's form (.8 GetDeviceAsync and .9 GetFilters are of
-/// the other), are built from this version's parts: the device row's checks (DevicesService.2) and the grid's
+/// The members of the service that DevicesService.DeviceStatus/.DeviceLocations and DevicesController call and that only the parts of another
+/// version (DevicesService.DeviceDetails/.AgentSettingsSave, out of the build) hold: the same bodies, on this version's proxies. GetDevice and
+/// GetFilterList, which DevicesController calls in this version's form (.DeviceDetails GetDeviceAsync and .AgentSettingsSave GetFilters are of
+/// the other), are built from this version's parts: the device row's checks (DevicesService.DeviceRows) and the grid's
 /// status and property filters of the es client.
 /// </summary>
 public partial class DevicesService : IScopedService
@@ -168,7 +168,7 @@ public partial class DevicesService : IScopedService
     }
 }
 
-/// <summary>The agent report's reading that DevicesService.2 asks of it.</summary>
+/// <summary>The agent report's reading that DevicesService.DeviceRows asks of it.</summary>
 internal static class AgentInfoChecks
 {
     /// <summary>

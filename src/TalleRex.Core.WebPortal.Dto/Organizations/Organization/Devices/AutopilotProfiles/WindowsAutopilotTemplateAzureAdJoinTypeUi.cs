@@ -9,6 +9,6 @@ public enum WindowsAutopilotTemplateAzureAdJoinTypeUi
     AzureAD = MicrosoftEntraJoined,
     Domain = MicrosoftEntraHybridJoined,
     HybridAzureAdJoined = MicrosoftEntraHybridJoined,
-    // The join type a new profile of the organization's profile add page (066) starts with.
+    // The join type a new profile of the organization's profile add page starts with.
     Default = 3,
 }

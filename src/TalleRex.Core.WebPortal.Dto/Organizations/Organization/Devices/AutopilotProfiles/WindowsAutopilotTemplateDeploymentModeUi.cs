@@ -7,6 +7,6 @@ public enum WindowsAutopilotTemplateDeploymentModeUi
 {
     UserDriven = 1,
     SelfDeploying,
-    // The mode a new profile of the organization's profile add page (066) starts in.
+    // The mode a new profile of the organization's profile add page starts in.
     AutopilotForExisiting,
 }

@@ -6,9 +6,9 @@ public enum WindowsAutopilotTemplateTypeUi
 {
     Default = 1,
     Custom,
-    // The type the settings page's add form (016) gives a new template; the Enterprise Server stores every added
+    // The type the settings page's add form gives a new template; the Enterprise Server stores every added
     // template as Custom, so it is never read back.
     CloudAssigned,
-    // The type the organization's profile add page (066) gives a new profile; stored as Custom too.
+    // The type the organization's profile add page gives a new profile; stored as Custom too.
     Jit,
 }
