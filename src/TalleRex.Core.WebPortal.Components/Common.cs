@@ -57,7 +57,7 @@ public enum AuthAccessType
     Full = Edit,
     Admin = Edit,
     User = View,
-    // The names the Exchange Online pages (055) use: Manage, FullAccess and ViewAndAssign (assigning rules) are Edit; ReadAccess is Read.
+    // The names the Exchange Online pages use: Manage, FullAccess and ViewAndAssign (assigning rules) are Edit; ReadAccess is Read.
     Manage = Edit,
     FullAccess = Edit,
     ViewAndAssign = Edit,
@@ -85,7 +85,7 @@ public enum AuthAccessType
     AccessForRead = Read,
     AccessForWrite = Write,
     AccessForUpdate = Update,
-    // The mailbox mobile device details page (055): writing the device's state (wipe, cancel a wipe).
+    // The mailbox mobile device details page: writing the device's state (wipe, cancel a wipe).
     BaseWrite = Write,
     // The file manager's write actions (editing a file, recalculating the disk space).
     ActionWrite = Write,

@@ -561,7 +561,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.Devices.Components
                 DeviceStatusUi.Installing => IconWithPopoverHelper.GetStatusIconWithTitle(LocalizationHelper.Localize(DeviceStatusUi.Installing), ColorStyle.Info),
                 DeviceStatusUi.SlaBreach => IconWithPopoverHelper.GetStatusIconWithTitle(AppendSlaReason(LocalizationHelper.Localize(DeviceStatusUi.SlaBreach), device.SlaBreachReason), ColorStyle.Fusion900),
                 DeviceStatusUi.NotGrouped => IconWithPopoverHelper.GetStatusIconWithTitle(LocalizationHelper.Localize(DeviceStatusUi.NotGrouped), ColorStyle.Fusion900),
-                // The statuses that the devices service gives (DevicesService.6), each shown as its like above.
+                // The statuses that the devices service gives (DevicesService.DeviceStatus), each shown as its like above.
                 DeviceStatusUi.UpToDate => IconWithPopoverHelper.GetStatusIconWithTitle(LocalizationHelper.Localize(DeviceStatusUi.UpToDate), ColorStyle.Success),
                 DeviceStatusUi.NotInstalledUpdatesErr => IconWithPopoverHelper.GetStatusIconWithTitle(LocalizationHelper.Localize(DeviceStatusUi.NotInstalledUpdatesErr), ColorStyle.Danger),
                 DeviceStatusUi.NotInstalledUpdates => IconWithPopoverHelper.GetStatusIconWithTitle(LocalizationHelper.Localize(DeviceStatusUi.NotInstalledUpdates), ColorStyle.Warning900),

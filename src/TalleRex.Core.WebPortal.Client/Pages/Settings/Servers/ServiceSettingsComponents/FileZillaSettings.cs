@@ -36,7 +36,7 @@ public class FileZillaSettings : BaseServiceSettingsComponent<FileZillaSettingsU
                     __builder3.AddComponentParameter(9, "Class", "mb-0 mr-2");
                     __builder3.AddComponentParameter(10, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.BuildUncFilesPath));
                     __builder3.AddComponentParameter(11, "Checked", base.Model.BuildUncFilesPath);
-                    __builder3.AddComponentParameter(12, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.BuildUncFilesPath = __value), base.Model.BuildUncFilesPath)));
+                    __builder3.AddComponentParameter(12, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>(this, (System.Action<bool>)((bool __value) => base.Model.BuildUncFilesPath = __value), base.Model.BuildUncFilesPath)));
                     __builder3.CloseComponent();
                 })));
                 // Keeps a reference to the rendered form in Form, so code outside this render

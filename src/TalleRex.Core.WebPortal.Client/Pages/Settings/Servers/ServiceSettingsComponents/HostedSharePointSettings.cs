@@ -37,7 +37,7 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                     __builder3.AddComponentParameter(9, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(10);
                         __builder4.AddComponentParameter(11, "Value", base.Model.RootWebApplicationUri);
-                        __builder4.AddComponentParameter(12, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.RootWebApplicationUri = __value), base.Model.RootWebApplicationUri)));
+                        __builder4.AddComponentParameter(12, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (System.Action<string>)((string __value) => base.Model.RootWebApplicationUri = __value), base.Model.RootWebApplicationUri)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -71,7 +71,7 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                         __builder4.AddComponentParameter(28, "Class", "mb-0 mr-2");
                         __builder4.AddComponentParameter(29, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.LocalHostFile));
                         __builder4.AddComponentParameter(30, "Checked", base.Model.LocalHostFile);
-                        __builder4.AddComponentParameter(31, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.LocalHostFile = __value), base.Model.LocalHostFile)));
+                        __builder4.AddComponentParameter(31, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>(this, (System.Action<bool>)((bool __value) => base.Model.LocalHostFile = __value), base.Model.LocalHostFile)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -81,7 +81,7 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                     __builder3.AddComponentParameter(35, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(36);
                         __builder4.AddComponentParameter(37, "Value", base.Model.SharedSslRoot);
-                        __builder4.AddComponentParameter(38, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.SharedSslRoot = __value), base.Model.SharedSslRoot)));
+                        __builder4.AddComponentParameter(38, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (System.Action<string>)((string __value) => base.Model.SharedSslRoot = __value), base.Model.SharedSslRoot)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -100,7 +100,7 @@ public class HostedSharePointSettings : BaseServiceSettingsComponent<HostedShare
                         __builder4.AddComponentParameter(46, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
                             __builder5.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(47);
                             __builder5.AddComponentParameter(48, "Value", base.Model.BackupTempFolder);
-                            __builder5.AddComponentParameter(49, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.BackupTempFolder = __value), base.Model.BackupTempFolder)));
+                            __builder5.AddComponentParameter(49, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (System.Action<string>)((string __value) => base.Model.BackupTempFolder = __value), base.Model.BackupTempFolder)));
                             __builder5.CloseComponent();
                         }));
                         __builder4.CloseComponent();

@@ -56,7 +56,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                     __builder3.AddComponentParameter(19, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(20);
                         __builder4.AddComponentParameter(21, "Value", base.Model.MaxMessageSize);
-                        __builder4.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.MaxMessageSize = __value), base.Model.MaxMessageSize)));
+                        __builder4.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (System.Action<string>)((string __value) => base.Model.MaxMessageSize = __value), base.Model.MaxMessageSize)));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(23, "\r\n                ");
                         // The hint column next to the input explains the allowed values, with one
@@ -86,7 +86,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                         __builder4.AddComponentParameter(38, "Class", "mb-0 mr-2");
                         __builder4.AddComponentParameter(39, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseDomainDiskQuota));
                         __builder4.AddComponentParameter(40, "Checked", base.Model.UseDomainDiskQuota);
-                        __builder4.AddComponentParameter(41, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseDomainDiskQuota = __value), base.Model.UseDomainDiskQuota)));
+                        __builder4.AddComponentParameter(41, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>(this, (System.Action<bool>)((bool __value) => base.Model.UseDomainDiskQuota = __value), base.Model.UseDomainDiskQuota)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -99,7 +99,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                         __builder4.AddComponentParameter(47, "Class", "mb-0 mr-2");
                         __builder4.AddComponentParameter(48, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseDomainLimits));
                         __builder4.AddComponentParameter(49, "Checked", base.Model.UseDomainLimits);
-                        __builder4.AddComponentParameter(50, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseDomainLimits = __value), base.Model.UseDomainLimits)));
+                        __builder4.AddComponentParameter(50, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>(this, (System.Action<bool>)((bool __value) => base.Model.UseDomainLimits = __value), base.Model.UseDomainLimits)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -112,7 +112,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                         __builder4.AddComponentParameter(56, "Class", "mb-0 mr-2");
                         __builder4.AddComponentParameter(57, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.UseUserLimits));
                         __builder4.AddComponentParameter(58, "Checked", base.Model.UseUserLimits);
-                        __builder4.AddComponentParameter(59, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.UseUserLimits = __value), base.Model.UseUserLimits)));
+                        __builder4.AddComponentParameter(59, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>(this, (System.Action<bool>)((bool __value) => base.Model.UseUserLimits = __value), base.Model.UseUserLimits)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -127,7 +127,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                         __builder4.AddComponentParameter(65, "Class", "mb-0 mr-2");
                         __builder4.AddComponentParameter(66, "For", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => Model.OverrideGlobal));
                         __builder4.AddComponentParameter(67, "Checked", base.Model.OverrideGlobal);
-                        __builder4.AddComponentParameter(68, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>((object)this, (System.Action<bool>)((bool __value) => base.Model.OverrideGlobal = __value), base.Model.OverrideGlobal)));
+                        __builder4.AddComponentParameter(68, "CheckedChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<bool>(this, (System.Action<bool>)((bool __value) => base.Model.OverrideGlobal = __value), base.Model.OverrideGlobal)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -139,7 +139,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                     __builder3.AddComponentParameter(72, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(73);
                         __builder4.AddComponentParameter(74, "Value", base.Model.WarnDomainSize);
-                        __builder4.AddComponentParameter(75, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.WarnDomainSize = __value), base.Model.WarnDomainSize)));
+                        __builder4.AddComponentParameter(75, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (System.Action<string>)((string __value) => base.Model.WarnDomainSize = __value), base.Model.WarnDomainSize)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();
@@ -149,7 +149,7 @@ public class IceWarpSettings : BaseServiceSettingsComponent<IceWarpSettingsUi>
                     __builder3.AddComponentParameter(79, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                         __builder4.OpenComponent<TalleRex.Core.WebPortal.Components.FormControls.TextInput.TextInput<string>>(80);
                         __builder4.AddComponentParameter(81, "Value", base.Model.WarnMailboxUsage);
-                        __builder4.AddComponentParameter(82, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>((object)this, (System.Action<string>)((string __value) => base.Model.WarnMailboxUsage = __value), base.Model.WarnMailboxUsage)));
+                        __builder4.AddComponentParameter(82, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<string>(this, (System.Action<string>)((string __value) => base.Model.WarnMailboxUsage = __value), base.Model.WarnMailboxUsage)));
                         __builder4.CloseComponent();
                     }));
                     __builder3.CloseComponent();

@@ -48,7 +48,7 @@ public class Add : ComponentBase
 
     [Inject] private IWebsiteController WebsiteController { get; set; }
     [Inject] private IPackageQuotasController PackageQuotasController { get; set; }
-    [Inject] private IPackageIpAddressesController PackageTaltaVoler { get; set; }
+    [Inject] private IPackageIpAddressesController PackageIpAddressesController { get; set; }
     [Inject] private IDomainController DomainController { get; set; }
     [Inject] private IDatabaseController DatabaseController { get; set; }
 
@@ -447,7 +447,7 @@ public class Add : ComponentBase
         try
         {
             // Only unassigned marketplace addresses for this package are offered.
-            var ipAddresses = await PackageTaltaVoler.GetPackageUnassignedIPAddresses(PackageId, 0, IPAddressPoolUi.MarketPlace);
+            var ipAddresses = await PackageIpAddressesController.GetPackageUnassignedIPAddresses(PackageId, 0, IPAddressPoolUi.MarketPlace);
 
             _dropdownIPs = new List<DropdownSelectorItem<int>>();
             foreach (PackageIPAddressUi ipAddress in ipAddresses)

@@ -97,7 +97,7 @@ public class DomainInput : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<TrailingWrapper>(0);
-        __builder.AddComponentParameter(1, "Class", (string)("d-flex da-domain-input " + (DomainType == DomainType.Subdomain ? "da-domain-input--joined" : string.Empty)));
+        __builder.AddComponentParameter(1, "Class", "d-flex da-domain-input " + (DomainType == DomainType.Subdomain ? "da-domain-input--joined" : string.Empty));
         __builder.AddComponentParameter(2, "IsBgTransparent", false);
         // The dot and parent dropdown are disabled for non-subdomain types, and the value is then
         // only the typed text.

@@ -119,7 +119,7 @@ public class DevicesReport : ScheduleTaskBase
 			__builder.AddAttribute(2, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
 				__builder2.OpenComponent<TextInput<string>>(3);
 				__builder2.AddComponentParameter(4, "Value", _email);
-				__builder2.AddComponentParameter(5, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, _email)));
+				__builder2.AddComponentParameter(5, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _email = __value, _email)));
 				__builder2.CloseComponent();
 			}));
 			__builder.CloseComponent();
@@ -147,7 +147,7 @@ public class DevicesReport : ScheduleTaskBase
 			__builder.AddAttribute(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
 				__builder2.OpenComponent<TextInput<string>>(20);
 				__builder2.AddComponentParameter(21, "Value", _subject);
-				__builder2.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _subject = __value, _subject)));
+				__builder2.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _subject = __value, _subject)));
 				__builder2.CloseComponent();
 			}));
 			__builder.CloseComponent();
@@ -359,7 +359,7 @@ public class DevicesReport : ScheduleTaskBase
 				// before it is saved.
 				__builder2.OpenComponent<TextInput<string>>(159);
 				__builder2.AddComponentParameter(160, "Value", _osVersionLessThan);
-				__builder2.AddComponentParameter(161, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _osVersionLessThan = __value, _osVersionLessThan)));
+				__builder2.AddComponentParameter(161, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => _osVersionLessThan = __value, _osVersionLessThan)));
 				__builder2.CloseComponent();
 			}));
 			__builder.CloseComponent();

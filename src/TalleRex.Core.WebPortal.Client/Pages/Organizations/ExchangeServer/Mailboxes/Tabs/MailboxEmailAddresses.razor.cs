@@ -300,7 +300,7 @@ public class MailboxEmailAddresses : EditMailboxBase
                 __builder2.AddComponentParameter(83, "ShowPageSize", (object)RuntimeHelpers.TypeCheck<bool>(false));
                 // Ten rows per page, with the size selector hidden, so paging always uses this
                 // size.
-                __builder2.AddComponentParameter(84, "DefaultPageSize", (object)RuntimeHelpers.TypeCheck<SimpleTablePageSize?>(SimpleTablePageSize.Size10));
+                __builder2.AddComponentParameter(84, "DefaultPageSize", RuntimeHelpers.TypeCheck<SimpleTablePageSize?>(SimpleTablePageSize.Size10));
                 // Selection drives both action buttons through OnSelectedChanged.
                 __builder2.AddComponentParameter(85, "Selectable", (object)RuntimeHelpers.TypeCheck<bool>(true));
                 __builder2.AddComponentParameter(86, "OnSelectedChanged", (object)RuntimeHelpers.TypeCheck<EventCallback<ExchangeEmailAddressUi[]>>(EventCallback.Factory.Create<ExchangeEmailAddressUi[]>(this, OnSelectionChanged)));
