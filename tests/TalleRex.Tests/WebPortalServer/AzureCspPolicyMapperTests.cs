@@ -6,7 +6,7 @@ using TalleRex.Core.WebPortal.Server.Mapper;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// The CSP policy packs its billing values into one positional setting (WebMapper.128) that the
+/// The CSP policy packs its billing values into one positional setting (WebMapper.AzureCspPolicy) that the
 /// policy reads back field by field; the page never gets the stored client secret.
 /// </summary>
 public class AzureCspPolicyMapperTests

@@ -5,8 +5,8 @@ using TalleRex.EnterpriseServer.Base.Users;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// The ticketing integration policy is stored key by key (WebMapper.140) and read back the same way
-/// (WebMapper.95): what the policy page saves is what it shows next time.
+/// The ticketing integration policy is stored key by key (WebMapper.ConnectWisePolicySettings) and read back the same way
+/// (WebMapper.ConnectWisePolicy): what the policy page saves is what it shows next time.
 /// </summary>
 public class ConnectWisePolicyMapperTests
 {

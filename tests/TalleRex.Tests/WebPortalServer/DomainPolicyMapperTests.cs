@@ -6,7 +6,7 @@ namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
 /// The domain policy is stored with its resolver list normalized and its texts trimmed
-/// (WebMapper.133), and read back with the policy's own fallbacks (WebMapper.132).
+/// (WebMapper.FtpMailPolicies), and read back with the policy's own fallbacks (WebMapper.SystemPolicies).
 /// </summary>
 public class DomainPolicyMapperTests
 {

@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Base.Users;
 namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
-/// The policy readers take back the settings in the form WebMapper.2.Generated stores them
+/// The policy readers take back the settings in the form WebMapper.UserPolicies.Generated stores them
 /// (lists as JSON, numbers as invariant text).
 /// </summary>
 public class PolicySettingsTests

@@ -6,7 +6,7 @@ namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
 /// The security and compliance policy is stored key by key and read back with its own fallbacks
-/// (WebMapper.70): saved values return, missing ones take the policy's defaults.
+/// (WebMapper.SecurityCompliancePolicy): saved values return, missing ones take the policy's defaults.
 /// </summary>
 public class SecurityCompliancePolicyMapperTests
 {

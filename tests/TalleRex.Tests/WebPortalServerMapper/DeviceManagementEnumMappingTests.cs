@@ -83,7 +83,7 @@ public class DeviceManagementEnumMappingTests
 		Assert.Equal(WindowsAutopilotTemplateShowHideTypeUi.Hide, ui.ShowMicrosoftSoftwareLicenseTerms);
 		Assert.Equal(WindowsAutopilotTemplateShowHideTypeUi.Show, ui.ShowPrivacySettings);
 
-		// The page's Entra join goes back as the join that WebMapper.43 tells from the hybrid one.
+		// The page's Entra join goes back as the join that WebMapper.IntuneApps tells from the hybrid one.
 		Assert.Equal(WindowsAutopilotTemplateAzureAdJoinType.AzureAdJoin, WebMapper.ToWindowsAutopilotTemplate(ui).AzureAdJoinType);
 		// The type the settings page's add page gives a new template reaches the Enterprise Server.
 		ui.Type = WindowsAutopilotTemplateTypeUi.CloudAssigned;
