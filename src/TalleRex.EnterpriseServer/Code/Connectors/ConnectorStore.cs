@@ -46,7 +46,7 @@ internal static class ConnectorStore
 
     /// <summary>
     /// The host's <see cref="ConnectorRegistry"/>, or one over the host's <see cref="ISaaSConnector"/>s; where it has
-    /// neither, one over the connectors of parts 006, 010, 024, 039, 051, 057 and 067, kept for the host's life.
+    /// neither, one over the connectors of TalleRex.Connectors.Keeper, .Google, .Zoom, .Adobe, .DocuSign, .Claude and .Slack, kept for the host's life.
     /// </summary>
     public static ConnectorRegistry Registry(IServiceProvider services)
     {
@@ -57,7 +57,7 @@ internal static class ConnectorStore
             return new ConnectorRegistry(own);
 
         var configuration = services.GetService<IConfiguration>();
-        object key = configuration ?? (object)BuildLock;
+        object key = configuration ?? BuildLock;
         lock (BuildLock)
         {
             if (!Built.TryGetValue(key, out registry))

@@ -7,7 +7,7 @@ using TalleRex.Providers.Base.HostedSolution;
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 /// <summary>
-/// The proxy of part 002 with the two licence routes that Core.Server's Microsoft Online controller holds and the
+/// The proxy of TalleRex.Core.Server.Client with the two licence routes that Core.Server's Microsoft Online controller holds and the
 /// proxy lacks (taking a licence off a user, swapping one for another), sent as its other calls are: one POST with
 /// the arguments as named fields.
 /// </summary>

@@ -21,7 +21,7 @@ public partial class MicrosoftOnlineServicesController
 {
     private const int DefaultAzureMaxLastSeenDays = 2;
 
-    private sealed record AzureBackupUnit1(int Id, AzureProtectedItemType Type, string Name, int ItemId, string AzureId, string UserName,
+    private sealed record AzureBackupUnit(int Id, AzureProtectedItemType Type, string Name, int ItemId, string AzureId, string UserName,
         DateTime? Date, BackupReportObjectResult Result, int? RestorePoints, int? DiskRestorePoints, string Status);
 
     public BackupReportEvent[] GetBackupReportEvents(BackupReportViewType viewType, int? userId, DateTime start, DateTime end) =>
@@ -34,7 +34,7 @@ public partial class MicrosoftOnlineServicesController
     public BackupReportEvent[] GetScopedBackupReportEvents(BackupReportViewType viewType, int? userId, DateTime start, DateTime end, int? excludeType)
     {
         var byType = viewType == BackupReportViewType.Category;
-        return AzureBackupUnits1(userId)
+        return AzureBackupUnits(userId)
             .Where(u => (excludeType == null || (int)u.Type != excludeType) && u.Date is { } d && d.Date >= start.Date && d <= end)
             .GroupBy(u => (Day: u.Date!.Value.Date, u.Result, Type: byType ? (int)u.Type : -1))
             .OrderBy(g => g.Key.Day).ThenBy(g => g.Key.Result).ThenBy(g => g.Key.Type)
@@ -58,7 +58,7 @@ public partial class MicrosoftOnlineServicesController
             ("UserName", typeof(string)), ("Type", typeof(int)), ("TypeStr", typeof(string)), ("Name", typeof(string)),
             ("ResultStr", typeof(string)), ("CategoryStr", typeof(string)), ("RestorePointsCountStr", typeof(string)),
             ("DiskRestorePointsCountStr", typeof(string)), ("StatusStr", typeof(string)));
-        foreach (var u in AzureBackupUnits1(userId).Where(u => u.Date?.Date == date.Date
+        foreach (var u in AzureBackupUnits(userId).Where(u => u.Date?.Date == date.Date
                      && (result == null || (int)u.Result == result) && (category == null || (int)u.Type == category)
                      && (metric != BackupReportMetric.NotSeen || u.Result == BackupReportObjectResult.NotSeen)))
             table.Rows.Add(u.Id, u.ItemId, u.AzureId, u.UserName, (int)u.Type, u.Type.ToString(), u.Name, u.Result.ToString(),
@@ -70,7 +70,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>The protected item with its type's details; null when the caller's report does not hold it.</summary>
     public AzureProtectedItem GetAzureBackupProtectedItem(int id)
     {
-        var unit = AzureBackupUnits1(null).FirstOrDefault(u => u.Id == id);
+        var unit = AzureBackupUnits(null).FirstOrDefault(u => u.Id == id);
         if (unit == null)
             return null!;
         var item = new AzureProtectedItem { Id = unit.AzureId, Name = unit.Name, Type = unit.Type };
@@ -119,7 +119,7 @@ public partial class MicrosoftOnlineServicesController
     {
         var table = MsoTable("AzureBackupMetrics", ("Type", typeof(int)), ("TypeStr", typeof(string)), ("Total", typeof(int)),
             ("Success", typeof(int)), ("Warning", typeof(int)), ("Error", typeof(int)), ("NotSeen", typeof(int)));
-        foreach (var g in AzureBackupUnits1(userId).GroupBy(u => u.Type).OrderBy(g => g.Key))
+        foreach (var g in AzureBackupUnits(userId).GroupBy(u => u.Type).OrderBy(g => g.Key))
             table.Rows.Add((int)g.Key, g.Key.ToString(), g.Count(), g.Count(u => u.Result == BackupReportObjectResult.Success),
                 g.Count(u => u.Result == BackupReportObjectResult.Warning), g.Count(u => u.Result == BackupReportObjectResult.Error),
                 g.Count(u => u.Result == BackupReportObjectResult.NotSeen));
@@ -136,7 +136,7 @@ public partial class MicrosoftOnlineServicesController
             MsoOrganization(itemId.Value);
         var table = MsoTable("AzureBackupMetricDetails", ("Id", typeof(int)), ("ItemId", typeof(int)), ("Type", typeof(int)),
             ("TypeStr", typeof(string)), ("Name", typeof(string)), ("ResultStr", typeof(string)), ("LastBackupDate", typeof(DateTime)));
-        foreach (var u in AzureBackupUnits1(null).Where(u => (itemId == null || u.ItemId == itemId) && metric switch
+        foreach (var u in AzureBackupUnits(null).Where(u => (itemId == null || u.ItemId == itemId) && metric switch
                  {
                      BackupReportMetric.None => true,
                      BackupReportMetric.NotSeen => u.Result == BackupReportObjectResult.NotSeen,
@@ -147,14 +147,14 @@ public partial class MicrosoftOnlineServicesController
     }
 
     public DateTime? GetLatestAzureBackupReportDate(int? userId) =>
-        AzureBackupUnits1(userId).Select(u => u.Date).Where(d => d != null).DefaultIfEmpty(null).Max();
+        AzureBackupUnits(userId).Select(u => u.Date).Where(d => d != null).DefaultIfEmpty(null).Max();
 
     /// <summary>
     /// The protected units of the report: the Microsoft 365 ones of the organizations of the user's spaces (the caller's
     /// reach without a user), and for an administrator's whole report the vault items too. A unit without a backup in
     /// the policy's days is NotSeen.
     /// </summary>
-    private List<AzureBackupUnit1> AzureBackupUnits1(int? userId)
+    private List<AzureBackupUnit> AzureBackupUnits(int? userId)
     {
         if (!_security.IsAuthenticated)
             throw new UnauthorizedAccessException("Sign in to read the backup report.");
@@ -178,12 +178,12 @@ public partial class MicrosoftOnlineServicesController
             foreach (var key in new[] { a.AzureObjectId, a.PrimaryEmailAddress, a.UserPrincipalName }.Where(k => !string.IsNullOrEmpty(k)))
                 byKey.TryAdd(key!, (a.ItemID, a.DisplayName));
 
-        var maxDays = AzureBackupMaxLastSeenDays1();
+        var maxDays = AzureBackupMaxLastSeenDays();
         var seenAfter = DateTime.UtcNow.AddDays(-maxDays);
         BackupReportObjectResult Seen(DateTime? last, BackupReportObjectResult outcome) =>
             last == null || last < seenAfter ? BackupReportObjectResult.NotSeen : outcome;
 
-        var units = new List<AzureBackupUnit1>();
+        var units = new List<AzureBackupUnit>();
         foreach (var r in _db.AzureBackupsProtectedItemMicrosoft365Backups.AsNoTracking().ToList())
         {
             var match = r.DirectoryObjectId != null && byKey.TryGetValue(r.DirectoryObjectId, out var byObject) ? byObject
@@ -194,7 +194,7 @@ public partial class MicrosoftOnlineServicesController
                 : string.Equals(r.ProtectionStatus, "protected", StringComparison.OrdinalIgnoreCase) ? BackupReportObjectResult.Success
                 : BackupReportObjectResult.Warning;
             var date = r.LastRestorePointDateTime ?? r.LastModifiedDateTime ?? r.CreatedDateTime;
-            units.Add(new AzureBackupUnit1(r.ProtectedItemId, AzureProtectedItemType.Microsoft365Backup, match.Value.Item2 ?? r.Email ?? r.DirectoryObjectId ?? "",
+            units.Add(new AzureBackupUnit(r.ProtectedItemId, AzureProtectedItemType.Microsoft365Backup, match.Value.Item2 ?? r.Email ?? r.DirectoryObjectId ?? "",
                 match.Value.Item1, r.DirectoryObjectId ?? r.Email ?? "", ownerOf.GetValueOrDefault(match.Value.Item1) ?? "", date,
                 outcome == BackupReportObjectResult.Success ? Seen(r.LastRestorePointDateTime, outcome) : outcome,
                 r.RestorePointCount, null, r.ProtectionStatus ?? ""));
@@ -203,24 +203,24 @@ public partial class MicrosoftOnlineServicesController
             return units;
 
         foreach (var r in _db.AzureBackupsProtectedItemAzureFileShares.AsNoTracking().ToList())
-            units.Add(new AzureBackupUnit1(r.ProtectedItemId, AzureProtectedItemType.AzureFileShare, "File share " + r.ProtectedItemId, 0, "", "",
+            units.Add(new AzureBackupUnit(r.ProtectedItemId, AzureProtectedItemType.AzureFileShare, "File share " + r.ProtectedItemId, 0, "", "",
                 r.LastBackupTime, Seen(r.LastBackupTime, r.LastBackupStatus == (int)AzureBackupStatus.Completed ? BackupReportObjectResult.Success : BackupReportObjectResult.Warning),
                 r.RecoveryPointTotal, null, ((AzureBackupStatus)(r.LastBackupStatus ?? 0)).ToString()));
         foreach (var r in _db.AzureBackupsProtectedItemBackupAgents.AsNoTracking().ToList())
-            units.Add(new AzureBackupUnit1(r.ProtectedItemId, AzureProtectedItemType.BackupAgent, "Backup agent " + r.ProtectedItemId, 0, "", "",
+            units.Add(new AzureBackupUnit(r.ProtectedItemId, AzureProtectedItemType.BackupAgent, "Backup agent " + r.ProtectedItemId, 0, "", "",
                 r.LastBackupTime, Seen(r.LastBackupTime, r.LastBackupStatus == (int)AzureBackupStatus.Completed ? BackupReportObjectResult.Success : BackupReportObjectResult.Warning),
                 r.RecoveryPointTotal, null, ((AzureBackupStatus)(r.LastBackupStatus ?? 0)).ToString()));
         foreach (var r in _db.AzureBackupsProtectedItemDpms.AsNoTracking().ToList())
         {
             var latest = new[] { r.CloudRecoveryPointLatest, r.DiskRecoveryPointLatest }.Max();
-            units.Add(new AzureBackupUnit1(r.ProtectedItemId, AzureProtectedItemType.Dpm, "DPM server " + r.ProtectedItemId, 0, "", "",
+            units.Add(new AzureBackupUnit(r.ProtectedItemId, AzureProtectedItemType.Dpm, "DPM server " + r.ProtectedItemId, 0, "", "",
                 latest, Seen(latest, BackupReportObjectResult.Success), r.CloudRecoveryPointTotal, r.DiskRecoveryPointTotal, ""));
         }
         return units;
     }
 
     /// <summary>The administrator's Azure backup policy: how many days without a backup make a unit NotSeen.</summary>
-    private int AzureBackupMaxLastSeenDays1()
+    private int AzureBackupMaxLastSeenDays()
     {
         var policy = UserSettingsStore.Load(_db, GdapAdminUserId(), UserSettings.AZURE_BACKUP_REPORT_POLICY);
         return int.TryParse(policy[UserSettings.AZURE_BACKUP_REPORT_POLICY_MAX_LAST_SEEN_DAYS_COUNT], NumberStyles.Integer,

@@ -238,11 +238,11 @@ public partial class MicrosoftOnlineServicesController
         if (deployment != null && !string.IsNullOrEmpty(deployment.GraphId))
         {
             page.Id = deployment.GraphId;
-            MsolTenantDo2(orgItemId, (p, s) => p.UpdateEnrollmentStatusPage(s, page));
+            MsolTenantDo(orgItemId, (p, s) => p.UpdateEnrollmentStatusPage(s, page));
         }
         else
         {
-            var created = MsolTenantCall2(orgItemId, (p, s) => p.CreateEnrollmentStatusPage(s, page));
+            var created = MsolTenantCall(orgItemId, (p, s) => p.CreateEnrollmentStatusPage(s, page));
             if (deployment == null)
                 _db.IntuneEspOrganizationProfile.Add(deployment = new IntuneEspOrganizationProfileEntity { EspProfileId = espProfileId, OrgItemId = orgItemId });
             deployment.GraphId = created?.Id ?? "";
@@ -256,7 +256,7 @@ public partial class MicrosoftOnlineServicesController
     {
         var deployment = EspDeployment(orgItemId, espOrgProfileId);
         if (!string.IsNullOrEmpty(deployment.GraphId))
-            MsolTenantDo2(orgItemId, (p, s) => p.DeleteEnrollmentStatusPage(s, deployment.GraphId));
+            MsolTenantDo(orgItemId, (p, s) => p.DeleteEnrollmentStatusPage(s, deployment.GraphId));
         _db.IntuneEspProfileAssignment.RemoveRange(deployment.IntuneEspProfileAssignment);
         _db.IntuneEspOrganizationProfile.Remove(deployment);
         _db.SaveChanges();
@@ -272,7 +272,7 @@ public partial class MicrosoftOnlineServicesController
         var existing = deployment.IntuneEspProfileAssignment.FirstOrDefault(a => string.Equals(a.GroupId, groupId, StringComparison.OrdinalIgnoreCase));
         if (existing != null)
             return Task.FromResult(ToEspAssignment(existing));
-        MsolTenantCall2(orgItemId, (p, s) => p.CreateEnrollmentStatusPageAssignment(s, deployment.GraphId,
+        MsolTenantCall(orgItemId, (p, s) => p.CreateEnrollmentStatusPageAssignment(s, deployment.GraphId,
             new EspPageAssignment { Target = new IntuneWindowsAutopilotProfileAssignmentTarget { Type = EspGroupTargetType, GroupId = groupId } }));
         var row = new IntuneEspProfileAssignmentEntity { EspOrganizationProfileId = deployment.Id, GroupId = groupId };
         _db.IntuneEspProfileAssignment.Add(row);
@@ -285,8 +285,8 @@ public partial class MicrosoftOnlineServicesController
         var deployment = EspDeployment(orgItemId, espOrgProfileId);
         var row = deployment.IntuneEspProfileAssignment.FirstOrDefault(a => a.Id == assignmentId)
             ?? throw new InvalidOperationException($"Assignment {assignmentId} is not found.");
-        var settings = MsolTenantSettings2(orgItemId);
-        var proxy = MsolOrgProxy2(orgItemId);
+        var settings = MsolTenantSettings(orgItemId);
+        var proxy = MsolOrgProxy(orgItemId);
         var inTenant = proxy.GetEnrollmentStatusPageAssignments(settings, deployment.GraphId)?
             .FirstOrDefault(a => string.Equals(a.Target?.GroupId, row.GroupId, StringComparison.OrdinalIgnoreCase));
         if (inTenant != null)
@@ -311,7 +311,7 @@ public partial class MicrosoftOnlineServicesController
         {
             var page = ToEspPage(row);
             page.Id = deployment.GraphId;
-            MsolTenantDo2(deployment.OrgItemId!.Value, (p, s) => p.UpdateEnrollmentStatusPage(s, page));
+            MsolTenantDo(deployment.OrgItemId!.Value, (p, s) => p.UpdateEnrollmentStatusPage(s, page));
         }
     }
 

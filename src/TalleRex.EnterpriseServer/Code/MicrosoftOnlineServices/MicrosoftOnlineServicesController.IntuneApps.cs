@@ -150,7 +150,7 @@ public partial class MicrosoftOnlineServicesController
             .Where(o => o.IntuneAppId == id && (orgItemId == null || o.OrgItemId == orgItemId)).ToList();
         foreach (var deployment in deployments)
         {
-            MsolTenantDo2(deployment.OrgItemId, (p, s) => p.DeleteIntuneApp(s, deployment.AppId));
+            MsolTenantDo(deployment.OrgItemId, (p, s) => p.DeleteIntuneApp(s, deployment.AppId));
             IntuneRemoveDeployment(deployment);
         }
         if (orgItemId == null || row.OrgItemId == orgItemId)
@@ -203,8 +203,8 @@ public partial class MicrosoftOnlineServicesController
                     continue;
                 var info = ToIntuneAppInfo(deployment.IntuneApp, deployment.AppId);
                 var config = IntuneConfig(deployment.IntuneApp);
-                var settings = MsolTenantSettings2(org);
-                var proxy = MsolOrgProxy2(org);
+                var settings = MsolTenantSettings(org);
+                var proxy = MsolOrgProxy(org);
                 switch (config)
                 {
                     case IntuneWinAppConfig win:
@@ -229,8 +229,8 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Creates the app in the tenant with its install and Company Portal groups, and records the deployment.</summary>
     private IntuneAppsOrgsEntity IntuneDeploy(int orgItemId, IntuneAppsEntity app)
     {
-        var settings = MsolTenantSettings2(orgItemId);
-        var proxy = MsolOrgProxy2(orgItemId);
+        var settings = MsolTenantSettings(orgItemId);
+        var proxy = MsolOrgProxy(orgItemId);
         var info = ToIntuneAppInfo(app, Guid.Empty);
         var appId = IntuneConfig(app) switch
         {
@@ -293,7 +293,7 @@ public partial class MicrosoftOnlineServicesController
             row.LogoUrl = $"intune-app-logo/{intuneAppId}";
             var deployment = orgItemId > 0 ? _db.IntuneAppsOrgs.FirstOrDefault(o => o.OrgItemId == orgItemId && o.IntuneAppId == intuneAppId) : null;
             if (deployment != null)
-                MsolTenantDo2(orgItemId, (p, s) => p.SetIntuneAppLogo(s, deployment.AppId, logo));
+                MsolTenantDo(orgItemId, (p, s) => p.SetIntuneAppLogo(s, deployment.AppId, logo));
         }
         row.LastUpdated = DateTimeOffset.UtcNow;
         _db.SaveChanges();
@@ -601,8 +601,8 @@ public partial class MicrosoftOnlineServicesController
         var result = new List<IntuneAppMembershipStatus>();
         if (deployments.Count == 0 || members.Count == 0)
             return result;
-        var settings = MsolTenantSettings2(orgItemId);
-        var proxy = MsolOrgProxy2(orgItemId);
+        var settings = MsolTenantSettings(orgItemId);
+        var proxy = MsolOrgProxy(orgItemId);
         var groups = new Dictionary<Guid, (HashSet<string> Members, string Name)>();
         (HashSet<string> Members, string Name) Group(Guid id)
         {

@@ -80,13 +80,13 @@ public partial class MicrosoftOnlineServicesController
     #region Protection and policies
 
     public M365BackupProtectionOverview GetM365BackupProtectionOverview(int itemId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetM365BackupProtectionOverview(s));
+        MsolTenantCall(itemId, (p, s) => p.GetM365BackupProtectionOverview(s));
 
     public M365BackupProtectionOverview GetM365BackupProtectionOverviewWithUnits(int itemId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetM365BackupProtectionOverviewWithUnits(s));
+        MsolTenantCall(itemId, (p, s) => p.GetM365BackupProtectionOverviewWithUnits(s));
 
     public M365BackupProtectionUnitList GetM365BackupProtectionUnits(int itemId, string workloadName, string policyId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetM365BackupProtectionUnits(s, workloadName, policyId));
+        MsolTenantCall(itemId, (p, s) => p.GetM365BackupProtectionUnits(s, workloadName, policyId));
 
     /// <summary>Reads the tenant's protection and writes what fell out of it (errored or unprotected units) to the audit log.</summary>
     public M365BackupRegressionReport CheckM365BackupProtection(int itemId)
@@ -100,65 +100,65 @@ public partial class MicrosoftOnlineServicesController
     }
 
     public M365BackupPolicyChangeResult CreateM365BackupPolicy(int itemId, string workloadName, string displayName, string[] resourceIds) =>
-        MsolBackupChange2(itemId, "CREATE_M365_BACKUP_POLICY", displayName, (p, s) => p.CreateM365BackupPolicy(s, workloadName, displayName, resourceIds ?? Array.Empty<string>()));
+        MsolBackupChange(itemId, "CREATE_M365_BACKUP_POLICY", displayName, (p, s) => p.CreateM365BackupPolicy(s, workloadName, displayName, resourceIds ?? Array.Empty<string>()));
 
     public M365BackupPolicyChangeResult UpdateM365BackupPolicyUnits(int itemId, string workloadName, string policyId, string[] addResourceIds, string[] removeUnitIds) =>
-        MsolBackupChange2(itemId, "UPDATE_M365_BACKUP_POLICY", policyId,
+        MsolBackupChange(itemId, "UPDATE_M365_BACKUP_POLICY", policyId,
             (p, s) => p.UpdateM365BackupPolicyUnits(s, workloadName, policyId, addResourceIds ?? Array.Empty<string>(), removeUnitIds ?? Array.Empty<string>()));
 
     public M365BackupPolicyChangeResult BulkProtectM365BackupUnits(int itemId, string workloadName, string policyId, string displayName, string[] resourceIds) =>
-        MsolBackupChange2(itemId, "BULK_PROTECT_M365_BACKUP", policyId ?? displayName,
+        MsolBackupChange(itemId, "BULK_PROTECT_M365_BACKUP", policyId ?? displayName,
             (p, s) => p.BulkProtectM365BackupUnits(s, workloadName, policyId, displayName, resourceIds ?? Array.Empty<string>()));
 
     public M365BackupPolicyChangeResult GetM365BackupBulkJobStatus(int itemId, string workloadName, string policyId, string jobId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetM365BackupBulkJobStatus(s, workloadName, policyId, jobId));
+        MsolTenantCall(itemId, (p, s) => p.GetM365BackupBulkJobStatus(s, workloadName, policyId, jobId));
 
     public M365BackupRuleResult CreateM365BackupInclusionRule(int itemId, string workloadName, string policyId, string expression) =>
-        MsolBackupChange2(itemId, "CREATE_M365_BACKUP_RULE", policyId, (p, s) => p.CreateM365BackupInclusionRule(s, workloadName, policyId, expression));
+        MsolBackupChange(itemId, "CREATE_M365_BACKUP_RULE", policyId, (p, s) => p.CreateM365BackupInclusionRule(s, workloadName, policyId, expression));
 
     public M365BackupPolicyChangeResult DeactivateM365BackupPolicy(int itemId, string workloadName, string policyId) =>
-        MsolBackupChange2(itemId, "DEACTIVATE_M365_BACKUP_POLICY", policyId, (p, s) => p.DeactivateM365BackupPolicy(s, workloadName, policyId));
+        MsolBackupChange(itemId, "DEACTIVATE_M365_BACKUP_POLICY", policyId, (p, s) => p.DeactivateM365BackupPolicy(s, workloadName, policyId));
 
     public M365BackupRuleResult UpdateM365BackupInclusionRule(int itemId, string workloadName, string policyId, string ruleId, string expression) =>
-        MsolBackupChange2(itemId, "UPDATE_M365_BACKUP_RULE", ruleId, (p, s) => p.UpdateM365BackupInclusionRule(s, workloadName, policyId, ruleId, expression));
+        MsolBackupChange(itemId, "UPDATE_M365_BACKUP_RULE", ruleId, (p, s) => p.UpdateM365BackupInclusionRule(s, workloadName, policyId, ruleId, expression));
 
     public M365BackupRuleResult DeleteM365BackupInclusionRule(int itemId, string workloadName, string policyId, string ruleId, bool unprotectEnrolledItems, bool confirmDeletion) =>
-        MsolBackupChange2(itemId, "DELETE_M365_BACKUP_RULE", ruleId,
+        MsolBackupChange(itemId, "DELETE_M365_BACKUP_RULE", ruleId,
             (p, s) => p.DeleteM365BackupInclusionRule(s, workloadName, policyId, ruleId, unprotectEnrolledItems, confirmDeletion));
 
     public M365BackupPolicyChangeResult RenameM365BackupPolicy(int itemId, string workloadName, string policyId, string displayName) =>
-        MsolBackupChange2(itemId, "RENAME_M365_BACKUP_POLICY", policyId, (p, s) => p.RenameM365BackupPolicy(s, workloadName, policyId, displayName));
+        MsolBackupChange(itemId, "RENAME_M365_BACKUP_POLICY", policyId, (p, s) => p.RenameM365BackupPolicy(s, workloadName, policyId, displayName));
 
     public M365BackupPolicyChangeResult DeleteM365BackupPolicy(int itemId, string workloadName, string policyId, bool confirmDeletion) =>
-        MsolBackupChange2(itemId, "DELETE_M365_BACKUP_POLICY", policyId, (p, s) => p.DeleteM365BackupPolicy(s, workloadName, policyId, confirmDeletion));
+        MsolBackupChange(itemId, "DELETE_M365_BACKUP_POLICY", policyId, (p, s) => p.DeleteM365BackupPolicy(s, workloadName, policyId, confirmDeletion));
 
     public M365BackupPolicyChangeResult ActivateM365BackupPolicy(int itemId, string workloadName, string policyId) =>
-        MsolBackupChange2(itemId, "ACTIVATE_M365_BACKUP_POLICY", policyId, (p, s) => p.ActivateM365BackupPolicy(s, workloadName, policyId));
+        MsolBackupChange(itemId, "ACTIVATE_M365_BACKUP_POLICY", policyId, (p, s) => p.ActivateM365BackupPolicy(s, workloadName, policyId));
 
-    public M365BackupPreflightResult CheckM365BackupPreflight(int itemId) => MsolTenantCall2(itemId, (p, s) => p.CheckM365BackupPreflight(s));
+    public M365BackupPreflightResult CheckM365BackupPreflight(int itemId) => MsolTenantCall(itemId, (p, s) => p.CheckM365BackupPreflight(s));
 
-    public M365BackupBillingPolicyResult GetM365BackupBillingPolicies(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetM365BackupBillingPolicies(s));
+    public M365BackupBillingPolicyResult GetM365BackupBillingPolicies(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetM365BackupBillingPolicies(s));
 
-    public M365BackupSiteListResult GetM365BackupSites(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetM365BackupSites(s));
+    public M365BackupSiteListResult GetM365BackupSites(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetM365BackupSites(s));
 
-    public OrganizationSecurityGroup[] GetM365BackupDirectoryGroups(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetO365SecurityGroups(s));
+    public OrganizationSecurityGroup[] GetM365BackupDirectoryGroups(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetO365SecurityGroups(s));
 
     public M365BackupNotificationEnrolmentResult EnrolM365BackupNotificationRecipient(int itemId, string authCode, string redirectUri, string email) =>
-        MsolBackupChange2(itemId, "ENROL_M365_BACKUP_RECIPIENT", email, (p, s) => p.EnrolM365BackupNotificationRecipient(s, authCode, redirectUri, email));
+        MsolBackupChange(itemId, "ENROL_M365_BACKUP_RECIPIENT", email, (p, s) => p.EnrolM365BackupNotificationRecipient(s, authCode, redirectUri, email));
 
     public M365BackupBillingPolicyResult ProvisionM365BackupBillingPolicy(int itemId, string subscriptionId, string resourceGroup, string region) =>
-        MsolBackupChange2(itemId, "PROVISION_M365_BACKUP_BILLING", subscriptionId, (p, s) => p.EnsureM365BackupBillingPolicy(s, subscriptionId, resourceGroup, region));
+        MsolBackupChange(itemId, "PROVISION_M365_BACKUP_BILLING", subscriptionId, (p, s) => p.EnsureM365BackupBillingPolicy(s, subscriptionId, resourceGroup, region));
 
     public M365BackupOnboardingResult EnableM365BackupBillingService(int itemId) =>
-        MsolBackupChange2(itemId, "ENABLE_M365_BACKUP_BILLING", null, (p, s) => p.EnableM365BackupBilling(s));
+        MsolBackupChange(itemId, "ENABLE_M365_BACKUP_BILLING", null, (p, s) => p.EnableM365BackupBilling(s));
 
     public M365BackupOnboardingResult ReactivateM365BackupPolicies(int itemId) =>
-        MsolBackupChange2(itemId, "REACTIVATE_M365_BACKUP_POLICIES", null, (p, s) => p.ReactivateM365BackupPolicies(s));
+        MsolBackupChange(itemId, "REACTIVATE_M365_BACKUP_POLICIES", null, (p, s) => p.ReactivateM365BackupPolicies(s));
 
     /// <summary>A backup change on the tenant, written to the audit log.</summary>
-    private T MsolBackupChange2<T>(int itemId, string action, string? name, Func<MicrosoftOnlineServicesProxy, OrganizationO365Settings, T> change)
+    private T MsolBackupChange<T>(int itemId, string action, string? name, Func<MicrosoftOnlineServicesProxy, OrganizationO365Settings, T> change)
     {
-        var result = MsolTenantCall2(itemId, change);
+        var result = MsolTenantCall(itemId, change);
         _taskManager.WriteInfo("MICROSOFT_ONLINE", action, name ?? itemId.ToString(global::System.Globalization.CultureInfo.InvariantCulture), $"ItemID={itemId}");
         return result;
     }
@@ -167,13 +167,13 @@ public partial class MicrosoftOnlineServicesController
 
     #region Service apps and takeover
 
-    public M365BackupServiceAppStatus GetM365BackupServiceAppStatus(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetM365BackupServiceAppStatus(s));
+    public M365BackupServiceAppStatus GetM365BackupServiceAppStatus(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetM365BackupServiceAppStatus(s));
 
     public M365BackupServiceAppStatus RegisterAndActivateM365BackupServiceApp(int itemId, string authCode, string redirectUri, bool confirmTakeover) =>
-        MsolBackupChange2(itemId, "REGISTER_M365_BACKUP_APP", null, (p, s) => p.RegisterAndActivateM365BackupServiceApp(s, authCode, redirectUri, confirmTakeover));
+        MsolBackupChange(itemId, "REGISTER_M365_BACKUP_APP", null, (p, s) => p.RegisterAndActivateM365BackupServiceApp(s, authCode, redirectUri, confirmTakeover));
 
     public M365BackupServiceAppStatus CancelM365BackupServiceAppTakeover(int itemId, string authCode, string redirectUri, string serviceAppId) =>
-        MsolBackupChange2(itemId, "CANCEL_M365_BACKUP_TAKEOVER", serviceAppId, (p, s) => p.CancelM365BackupServiceAppTakeover(s, authCode, redirectUri, serviceAppId));
+        MsolBackupChange(itemId, "CANCEL_M365_BACKUP_TAKEOVER", serviceAppId, (p, s) => p.CancelM365BackupServiceAppTakeover(s, authCode, redirectUri, serviceAppId));
 
     /// <summary>Removal stops the tenant's backups, so it is done only once the user has confirmed it; before, the status is answered.</summary>
     public M365BackupServiceAppStatus RemoveM365BackupServiceApp(int itemId, string serviceAppId, bool confirmRemoval)
@@ -184,7 +184,7 @@ public partial class MicrosoftOnlineServicesController
             status.ErrorMessage = "Removing the backup service app needs confirmation.";
             return status;
         }
-        return MsolBackupChange2(itemId, "REMOVE_M365_BACKUP_APP", serviceAppId, (p, s) => p.RemoveM365BackupServiceApp(s, serviceAppId));
+        return MsolBackupChange(itemId, "REMOVE_M365_BACKUP_APP", serviceAppId, (p, s) => p.RemoveM365BackupServiceApp(s, serviceAppId));
     }
 
     /// <summary>
@@ -195,14 +195,14 @@ public partial class MicrosoftOnlineServicesController
     public M365BackupTakeoverResult RunM365BackupTakeover(int itemId, string authCode, string redirectUri, bool confirmTakeover,
         string subscriptionId, string resourceGroup, string region)
     {
-        var progress = MsolTakeoverProgress2(itemId);
+        var progress = MsolTakeoverProgress(itemId);
         progress.SubscriptionId = subscriptionId;
         progress.ResourceGroup = resourceGroup;
         progress.Region = region;
         progress.CompletedSteps = new List<string>();
         var result = new M365BackupTakeoverResult();
-        var settings = MsolTenantSettings2(itemId);
-        var proxy = MsolOrgProxy2(itemId);
+        var settings = MsolTenantSettings(itemId);
+        var proxy = MsolOrgProxy(itemId);
 
         var preflight = proxy.CheckM365BackupPreflight(settings);
         result.Preflight = preflight;
@@ -210,9 +210,9 @@ public partial class MicrosoftOnlineServicesController
         {
             result.PreflightFailed = true;
             result.ErrorMessage = preflight?.ErrorMessage ?? "The preflight check failed.";
-            return MsolEndTakeover2(itemId, progress, result, "Preflight");
+            return MsolEndTakeover(itemId, progress, result, "Preflight");
         }
-        MsolTakeoverStep2(progress, result, "Preflight");
+        MsolTakeoverStep(progress, result, "Preflight");
 
         var app = proxy.RegisterAndActivateM365BackupServiceApp(settings, authCode, redirectUri, confirmTakeover);
         result.ExistingControllerAppId = app.ExistingControllerAppId;
@@ -220,32 +220,32 @@ public partial class MicrosoftOnlineServicesController
         if (app.TakeoverRequired && !confirmTakeover || app.ActivationBlockedPendingConfirmation)
         {
             result.TakeoverConfirmationRequired = true;
-            return MsolEndTakeover2(itemId, progress, result, "ServiceApp");
+            return MsolEndTakeover(itemId, progress, result, "ServiceApp");
         }
         if (app.Status == M365BackupServiceAppStatusType.Error)
         {
             result.ErrorMessage = app.ErrorMessage;
-            return MsolEndTakeover2(itemId, progress, result, "ServiceApp");
+            return MsolEndTakeover(itemId, progress, result, "ServiceApp");
         }
-        MsolTakeoverStep2(progress, result, "ServiceApp");
+        MsolTakeoverStep(progress, result, "ServiceApp");
         if (app.Status == M365BackupServiceAppStatusType.PendingActive)
         {
             result.ActivationPending = progress.ActivationPending = true;
             result.ActivationEffectiveDateTime = progress.ActivationEffectiveDateTimeUtc = app.EffectiveDateTime;
             result.MustRerunAfterGracePeriod = true;
-            return MsolEndTakeover2(itemId, progress, result, "ActivationPending");
+            return MsolEndTakeover(itemId, progress, result, "ActivationPending");
         }
-        return MsolTakeoverBilling2(itemId, proxy, settings, progress, result);
+        return MsolTakeoverBilling(itemId, proxy, settings, progress, result);
     }
 
     /// <summary>Goes on with a takeover whose service app is in place: billing policy, billing, policies.</summary>
     public M365BackupTakeoverResult ResumeM365BackupTakeover(int itemId)
     {
-        var progress = MsolTakeoverProgress2(itemId);
+        var progress = MsolTakeoverProgress(itemId);
         if (string.IsNullOrEmpty(progress.SubscriptionId))
             return new M365BackupTakeoverResult { WasRefused = true, RefusalReason = "No takeover was started for this organization." };
-        var settings = MsolTenantSettings2(itemId);
-        var proxy = MsolOrgProxy2(itemId);
+        var settings = MsolTenantSettings(itemId);
+        var proxy = MsolOrgProxy(itemId);
         var result = new M365BackupTakeoverResult { CompletedSteps = progress.CompletedSteps.ToList() };
         var app = proxy.GetM365BackupServiceAppStatus(settings);
         if (app.Status == M365BackupServiceAppStatusType.PendingActive)
@@ -253,13 +253,13 @@ public partial class MicrosoftOnlineServicesController
             result.ActivationPending = true;
             result.ActivationEffectiveDateTime = app.EffectiveDateTime;
             result.MustRerunAfterGracePeriod = true;
-            return MsolEndTakeover2(itemId, progress, result, "ActivationPending");
+            return MsolEndTakeover(itemId, progress, result, "ActivationPending");
         }
         progress.ActivationPending = false;
-        return MsolTakeoverBilling2(itemId, proxy, settings, progress, result);
+        return MsolTakeoverBilling(itemId, proxy, settings, progress, result);
     }
 
-    private M365BackupTakeoverResult MsolTakeoverBilling2(int itemId, MicrosoftOnlineServicesProxy proxy, OrganizationO365Settings settings,
+    private M365BackupTakeoverResult MsolTakeoverBilling(int itemId, MicrosoftOnlineServicesProxy proxy, OrganizationO365Settings settings,
         M365BackupTakeoverProgress progress, M365BackupTakeoverResult result)
     {
         var billing = proxy.EnsureM365BackupBillingPolicy(settings, progress.SubscriptionId, progress.ResourceGroup, progress.Region);
@@ -268,9 +268,9 @@ public partial class MicrosoftOnlineServicesController
         if (!result.BillingPolicyUsable)
         {
             result.ErrorMessage = billing.ErrorMessage ?? "The billing policy is not usable.";
-            return MsolEndTakeover2(itemId, progress, result, "BillingPolicy");
+            return MsolEndTakeover(itemId, progress, result, "BillingPolicy");
         }
-        MsolTakeoverStep2(progress, result, "BillingPolicy");
+        MsolTakeoverStep(progress, result, "BillingPolicy");
 
         var enabled = proxy.EnableM365BackupBilling(settings);
         result.ServiceStatus = enabled.ServiceStatusAfter;
@@ -279,15 +279,15 @@ public partial class MicrosoftOnlineServicesController
         if (!enabled.Succeeded)
         {
             result.ErrorMessage = enabled.ErrorMessage;
-            return MsolEndTakeover2(itemId, progress, result, "Billing");
+            return MsolEndTakeover(itemId, progress, result, "Billing");
         }
-        MsolTakeoverStep2(progress, result, "Billing");
+        MsolTakeoverStep(progress, result, "Billing");
 
         var policies = proxy.ReactivateM365BackupPolicies(settings);
         result.PoliciesActivated = policies.ActivatedCount;
         result.PoliciesFailed = policies.FailedCount;
         if (policies.Succeeded)
-            MsolTakeoverStep2(progress, result, "Policies");
+            MsolTakeoverStep(progress, result, "Policies");
         var overview = proxy.GetM365BackupProtectionOverview(settings);
         result.ProtectedUnits = overview.ProtectedUnits;
         result.TotalUnits = overview.TotalUnits;
@@ -296,16 +296,16 @@ public partial class MicrosoftOnlineServicesController
         result.NeedsFollowUp = !result.IsFullyProtecting || policies.FailedCount > 0 || policies.InFlightCount > 0;
         if (!policies.Succeeded)
             result.ErrorMessage = policies.ErrorMessage;
-        return MsolEndTakeover2(itemId, progress, result, policies.Succeeded ? "Completed" : "Policies");
+        return MsolEndTakeover(itemId, progress, result, policies.Succeeded ? "Completed" : "Policies");
     }
 
-    private static void MsolTakeoverStep2(M365BackupTakeoverProgress progress, M365BackupTakeoverResult result, string step)
+    private static void MsolTakeoverStep(M365BackupTakeoverProgress progress, M365BackupTakeoverResult result, string step)
     {
         progress.CompletedSteps.Add(step);
         result.CompletedSteps.Add(step);
     }
 
-    private M365BackupTakeoverResult MsolEndTakeover2(int itemId, M365BackupTakeoverProgress progress, M365BackupTakeoverResult result, string stage)
+    private M365BackupTakeoverResult MsolEndTakeover(int itemId, M365BackupTakeoverProgress progress, M365BackupTakeoverResult result, string stage)
     {
         result.Stage = progress.Stage = stage;
         progress.RunCount++;
@@ -323,7 +323,7 @@ public partial class MicrosoftOnlineServicesController
     }
 
     /// <summary>The takeover's progress kept for the organization; a fresh one when none was run.</summary>
-    private M365BackupTakeoverProgress MsolTakeoverProgress2(int itemId)
+    private M365BackupTakeoverProgress MsolTakeoverProgress(int itemId)
     {
         MsoOrganization(itemId);
         var json = _db.ServiceItemProperties.Where(p => p.ItemID == itemId && p.PropertyName == M365BackupTakeoverProperty)
@@ -335,7 +335,7 @@ public partial class MicrosoftOnlineServicesController
 
     public M365BackupTakeoverProgress GetM365BackupTakeoverProgress(int itemId)
     {
-        var progress = MsolTakeoverProgress2(itemId);
+        var progress = MsolTakeoverProgress(itemId);
         progress.ActivationDue = progress.ActivationPending && progress.ActivationEffectiveDateTimeUtc is { } due && due <= DateTime.UtcNow;
         return progress;
     }
@@ -345,23 +345,23 @@ public partial class MicrosoftOnlineServicesController
     #region Restore
 
     public M365BackupRestorePointSearch SearchM365BackupRestorePoints(int itemId, string[] protectionUnitIds, DateTime startDateTime, DateTime endDateTime, string preference) =>
-        MsolTenantCall2(itemId, (p, s) => p.SearchM365BackupRestorePoints(s, protectionUnitIds ?? Array.Empty<string>(), startDateTime, endDateTime, preference));
+        MsolTenantCall(itemId, (p, s) => p.SearchM365BackupRestorePoints(s, protectionUnitIds ?? Array.Empty<string>(), startDateTime, endDateTime, preference));
 
     public M365BackupRestorePointSearch BrowseM365BackupRestorePoints(int itemId, string protectionUnitId, DateTime startDateTime, DateTime endDateTime, string queryExpression) =>
-        MsolTenantCall2(itemId, (p, s) => p.BrowseM365BackupRestorePoints(s, protectionUnitId, startDateTime, endDateTime, queryExpression));
+        MsolTenantCall(itemId, (p, s) => p.BrowseM365BackupRestorePoints(s, protectionUnitId, startDateTime, endDateTime, queryExpression));
 
     public M365BackupRestoreSession StartM365BackupRestore(int itemId, string workloadName, string[] restorePointIds, string destinationType, bool activate) =>
-        MsolBackupChange2(itemId, "START_M365_RESTORE", workloadName,
+        MsolBackupChange(itemId, "START_M365_RESTORE", workloadName,
             (p, s) => p.StartM365BackupRestore(s, workloadName, restorePointIds ?? Array.Empty<string>(), destinationType, activate));
 
     public M365BackupRestoreSession StartM365BackupGranularRestore(int itemId, string workloadName, string restorePointId, string searchResponseId, string destinationType, bool activate) =>
-        MsolBackupChange2(itemId, "START_M365_GRANULAR_RESTORE", workloadName,
+        MsolBackupChange(itemId, "START_M365_GRANULAR_RESTORE", workloadName,
             (p, s) => p.StartM365BackupGranularRestore(s, workloadName, restorePointId, searchResponseId, destinationType, activate));
 
     public M365BackupRestoreSession GetM365BackupRestoreSession(int itemId, string workloadName, string restoreSessionId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetM365BackupRestoreSession(s, workloadName, restoreSessionId));
+        MsolTenantCall(itemId, (p, s) => p.GetM365BackupRestoreSession(s, workloadName, restoreSessionId));
 
-    public M365BackupRestoreSessionList GetM365BackupRestoreSessions(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetM365BackupRestoreSessions(s));
+    public M365BackupRestoreSessionList GetM365BackupRestoreSessions(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetM365BackupRestoreSessions(s));
 
     #endregion
 
@@ -370,7 +370,7 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>One event a day and result: how many of the organization's protected units had that outcome that day.</summary>
     public BackupReportEvent[] GetM365BackupReportEvents(int itemId, DateTime start, DateTime end)
     {
-        var units = MsolM365BackupUnits2(itemId);
+        var units = MsolM365BackupUnits(itemId);
         return units.Where(u => u.Date is { } d && d >= start.Date && d <= end)
             .GroupBy(u => (Day: u.Date!.Value.Date, u.Result))
             .OrderBy(g => g.Key.Day).ThenBy(g => g.Key.Result)
@@ -401,7 +401,7 @@ public partial class MicrosoftOnlineServicesController
         table.Columns.Add("M365RestorePointCount", typeof(int));
         table.Columns.Add("M365LastRestorePointDateTime", typeof(DateTime));
         table.Columns.Add("M365Error", typeof(string));
-        foreach (var u in MsolM365BackupUnits2(itemId).Where(u => u.Date?.Date == date.Date && (result == null || (int)u.Result == result)))
+        foreach (var u in MsolM365BackupUnits(itemId).Where(u => u.Date?.Date == date.Date && (result == null || (int)u.Result == result)))
         {
             table.Rows.Add(u.Row.ProtectedItemId, ((Microsoft365BackupUnitType)u.Row.UnitType).ToString(), u.Name, (object?)u.Row.Email ?? DBNull.Value,
                 u.Result.ToString(), "Microsoft365", (object?)u.Row.ProtectionStatus ?? DBNull.Value, (object?)u.Row.RestorePointCount ?? DBNull.Value,
@@ -410,13 +410,13 @@ public partial class MicrosoftOnlineServicesController
         return table;
     }
 
-    private sealed record M365BackupUnit2(AzureBackupsProtectedItemMicrosoft365BackupsEntity Row, string Name, DateTime? Date, BackupReportObjectResult Result);
+    private sealed record M365BackupUnit(AzureBackupsProtectedItemMicrosoft365BackupsEntity Row, string Name, DateTime? Date, BackupReportObjectResult Result);
 
     /// <summary>
     /// The protected units of the organization: those whose directory object or address is one of its accounts'.
     /// A unit in error is an error, one not protected a warning; its day is that of its last restore point (else its change).
     /// </summary>
-    private List<M365BackupUnit2> MsolM365BackupUnits2(int itemId)
+    private List<M365BackupUnit> MsolM365BackupUnits(int itemId)
     {
         MsoOrganization(itemId);
         var accounts = _db.ExchangeAccounts.AsNoTracking().Where(a => a.ItemID == itemId)
@@ -437,7 +437,7 @@ public partial class MicrosoftOnlineServicesController
             var outcome = !string.IsNullOrEmpty(r.Error) ? BackupReportObjectResult.Error
                 : string.Equals(r.ProtectionStatus, "protected", StringComparison.OrdinalIgnoreCase) ? BackupReportObjectResult.Success
                 : BackupReportObjectResult.Warning;
-            return new M365BackupUnit2(r, name, r.LastRestorePointDateTime ?? r.LastModifiedDateTime ?? r.CreatedDateTime, outcome);
+            return new M365BackupUnit(r, name, r.LastRestorePointDateTime ?? r.LastModifiedDateTime ?? r.CreatedDateTime, outcome);
         }).ToList();
     }
 

@@ -82,7 +82,7 @@ public partial class MicrosoftOnlineServicesController
     #region Organization, tenant and provider
 
     /// <summary>The tenant settings of a reachable organization, carrying the organization for the provider.</summary>
-    private OrganizationO365Settings MsolTenantSettings2(int itemId)
+    private OrganizationO365Settings MsolTenantSettings(int itemId)
     {
         var org = MsoOrganization(itemId);
         var settings = _orgs.GetOrganizationO365SettingsWithoutCache(itemId);
@@ -92,30 +92,30 @@ public partial class MicrosoftOnlineServicesController
         return settings;
     }
 
-    private string MsolTenantId2(int itemId) =>
-        MsolTenantSettings2(itemId).TenantId!.Value.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture);
+    private string MsolTenantId(int itemId) =>
+        MsolTenantSettings(itemId).TenantId!.Value.ToString("D", global::System.Globalization.CultureInfo.InvariantCulture);
 
     /// <summary>The provider of the organization's space; the organization is checked first.</summary>
-    private MicrosoftOnlineServicesProxy MsolOrgProxy2(int itemId) => MsoProxyForPackage(MsoOrganization(itemId).PackageId);
+    private MicrosoftOnlineServicesProxy MsolOrgProxy(int itemId) => MsoProxyForPackage(MsoOrganization(itemId).PackageId);
 
     /// <summary>A provider call on the organization's tenant.</summary>
-    private T MsolTenantCall2<T>(int itemId, Func<MicrosoftOnlineServicesProxy, OrganizationO365Settings, T> call)
+    private T MsolTenantCall<T>(int itemId, Func<MicrosoftOnlineServicesProxy, OrganizationO365Settings, T> call)
     {
-        var settings = MsolTenantSettings2(itemId);
-        return call(MsolOrgProxy2(itemId), settings);
+        var settings = MsolTenantSettings(itemId);
+        return call(MsolOrgProxy(itemId), settings);
     }
 
-    private void MsolTenantDo2(int itemId, Action<MicrosoftOnlineServicesProxy, OrganizationO365Settings> call)
+    private void MsolTenantDo(int itemId, Action<MicrosoftOnlineServicesProxy, OrganizationO365Settings> call)
     {
-        var settings = MsolTenantSettings2(itemId);
-        call(MsolOrgProxy2(itemId), settings);
+        var settings = MsolTenantSettings(itemId);
+        call(MsolOrgProxy(itemId), settings);
     }
 
     /// <summary>
     /// The partner-wide provider (calls that name no tenant): the first Microsoft Online service of the panel. Only a
     /// signed-in panel user reaches it.
     /// </summary>
-    private MicrosoftOnlineServicesProxy MsolPartnerProxy2()
+    private MicrosoftOnlineServicesProxy MsolPartnerProxy()
     {
         if (!_security.IsAuthenticated)
             throw new UnauthorizedAccessException("Partner-wide Microsoft Online calls need a signed-in user.");
@@ -126,7 +126,7 @@ public partial class MicrosoftOnlineServicesController
     }
 
     /// <summary>An account of a reachable organization.</summary>
-    private ExchangeAccountsEntity MsolAccount2(int itemId, int accountId)
+    private ExchangeAccountsEntity MsolAccount(int itemId, int accountId)
     {
         MsoOrganization(itemId);
         return _db.ExchangeAccounts.FirstOrDefault(a => a.AccountID == accountId && a.ItemID == itemId)
@@ -134,14 +134,14 @@ public partial class MicrosoftOnlineServicesController
     }
 
     /// <summary>The app registered in the tenant: its client ID from the tenant settings, its secret kept on the organization.</summary>
-    private TenantAppCredentials MsolTenantApp2(int itemId, OrganizationO365Settings settings) => new()
+    private TenantAppCredentials MsolTenantApp(int itemId, OrganizationO365Settings settings) => new()
     {
         AppId = settings.TenantApplicationClientId,
         AppSecret = _db.ServiceItemProperties.Where(p => p.ItemID == itemId && p.PropertyName == TenantAppSecretProperty)
             .Select(p => p.PropertyValue).FirstOrDefault()!,
     };
 
-    private void MsolSaveTenantApp2(int itemId, TenantAppCredentials credentials)
+    private void MsolSaveTenantApp(int itemId, TenantAppCredentials credentials)
     {
         var settings = _orgs.GetOrganizationO365SettingsWithoutCache(itemId);
         settings.TenantApplicationClientId = credentials.AppId;
@@ -153,9 +153,9 @@ public partial class MicrosoftOnlineServicesController
         _db.SaveChanges();
     }
 
-    private static ResultObject MsolOk2() => new() { IsSuccess = true };
+    private static ResultObject MsolOk() => new() { IsSuccess = true };
 
-    private static ResultObject MsolFailed2(Exception ex)
+    private static ResultObject MsolFailed(Exception ex)
     {
         var result = new ResultObject { IsSuccess = false };
         result.ErrorCodes.Add(ex.Message);
@@ -163,12 +163,12 @@ public partial class MicrosoftOnlineServicesController
     }
 
     /// <summary>Runs provider work whose caller reads a result object: a provider failure comes back in it; access refusal still throws.</summary>
-    private static ResultObject MsolResult2(Action work)
+    private static ResultObject MsolResult(Action work)
     {
         try
         {
             work();
-            return MsolOk2();
+            return MsolOk();
         }
         catch (UnauthorizedAccessException)
         {
@@ -176,7 +176,7 @@ public partial class MicrosoftOnlineServicesController
         }
         catch (Exception ex)
         {
-            return MsolFailed2(ex);
+            return MsolFailed(ex);
         }
     }
 
@@ -185,11 +185,11 @@ public partial class MicrosoftOnlineServicesController
     #region Risk and sign-ins
 
     public List<RiskDetection> GetRiskDetections(int itemId, int? startWithinLastXDays) =>
-        MsolRiskDetections2(itemId, startWithinLastXDays, MsolObjectIds2(itemId));
+        MsolRiskDetections(itemId, startWithinLastXDays, MsolObjectIds(itemId));
 
     public List<RiskySignIn> GetRiskySignIns(int itemId, int? startWithinLastXDays, RiskySignInRiskState[] riskStates)
     {
-        var model = MsolTenantCall2(itemId, (p, s) => p.GetRiskySignIns(s, startWithinLastXDays, riskStates, MsolObjectIds2(itemId)));
+        var model = MsolTenantCall(itemId, (p, s) => p.GetRiskySignIns(s, startWithinLastXDays, riskStates, MsolObjectIds(itemId)));
         if (model.HasErrors)
             throw new InvalidOperationException($"Risky sign-ins were not read ({model.ErrorStatusCode}): {model.ErrorResponseContent}");
         return model.RiskySignIns;
@@ -197,46 +197,46 @@ public partial class MicrosoftOnlineServicesController
 
     public List<RiskDetection> GetRiskDetectionsForUser(int itemId, int accountId)
     {
-        var account = MsolAccount2(itemId, accountId);
+        var account = MsolAccount(itemId, accountId);
         if (string.IsNullOrEmpty(account.AzureObjectId))
             return new List<RiskDetection>();
-        return MsolRiskDetections2(itemId, null, new[] { account.AzureObjectId });
+        return MsolRiskDetections(itemId, null, new[] { account.AzureObjectId });
     }
 
     /// <summary>The object ids of the organization's accounts in its tenant: the users whose risks the provider reads.</summary>
-    private string[] MsolObjectIds2(int itemId) => _db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.AzureObjectId != null && a.AzureObjectId != "")
+    private string[] MsolObjectIds(int itemId) => _db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.AzureObjectId != null && a.AzureObjectId != "")
         .Select(a => a.AzureObjectId!).Distinct().ToArray();
 
-    private List<RiskDetection> MsolRiskDetections2(int itemId, int? days, string[]? userIds)
+    private List<RiskDetection> MsolRiskDetections(int itemId, int? days, string[]? userIds)
     {
-        var model = MsolTenantCall2(itemId, (p, s) => p.GetRiskDetections(s, days, userIds!, [], [], [], []));
+        var model = MsolTenantCall(itemId, (p, s) => p.GetRiskDetections(s, days, userIds!, [], [], [], []));
         if (model.HasErrors)
             throw new InvalidOperationException($"Risk detections were not read ({model.ErrorStatusCode}): {model.ErrorResponseContent}");
         return model.RiskDetections;
     }
 
     public ApplicationExpiration[] GetTenantApplicationExpirations(int itemId) =>
-        MsolOrgProxy2(itemId).GetApplicationsExpirations(MsolTenantId2(itemId));
+        MsolOrgProxy(itemId).GetApplicationsExpirations(MsolTenantId(itemId));
 
     public ConsentedAppReportItem[] GetTenantConsentedApps(int itemId) =>
-        MsolOrgProxy2(itemId).GetConsentedAppsReport(MsolTenantId2(itemId));
+        MsolOrgProxy(itemId).GetConsentedAppsReport(MsolTenantId(itemId));
 
     public AppRegistrationHygieneItem[] GetTenantAppRegistrationHygiene(int itemId) =>
-        MsolOrgProxy2(itemId).GetAppRegistrationsHygiene(MsolTenantId2(itemId));
+        MsolOrgProxy(itemId).GetAppRegistrationsHygiene(MsolTenantId(itemId));
 
     public AppConsentAuditItem[] GetTenantConsentedAppsAudit(int itemId) =>
-        MsolOrgProxy2(itemId).GetConsentedAppsAudit(MsolTenantId2(itemId));
+        MsolOrgProxy(itemId).GetConsentedAppsAudit(MsolTenantId(itemId));
 
     public AppSignInActivityItem[] GetTenantServicePrincipalSignInActivities(int itemId) =>
-        MsolOrgProxy2(itemId).GetServicePrincipalSignInActivities(MsolTenantId2(itemId));
+        MsolOrgProxy(itemId).GetServicePrincipalSignInActivities(MsolTenantId(itemId));
 
     public AppSignInActivitiesPage GetTenantServicePrincipalSignInActivitiesPage(int itemId, int pageSize, string? pageToken) =>
-        MsolOrgProxy2(itemId).GetServicePrincipalSignInActivitiesPage(MsolTenantId2(itemId), pageSize, pageToken!);
+        MsolOrgProxy(itemId).GetServicePrincipalSignInActivitiesPage(MsolTenantId(itemId), pageSize, pageToken!);
 
     public SignInLogModel[] GetUserSignInLogs(int itemId, string userPrincipalName, int days)
     {
         var to = DateTime.UtcNow;
-        return MsolTenantCall2(itemId, (p, s) => p.GetSignInLogs(userPrincipalName, s, to.AddDays(-Math.Max(days, 1)), to));
+        return MsolTenantCall(itemId, (p, s) => p.GetSignInLogs(userPrincipalName, s, to.AddDays(-Math.Max(days, 1)), to));
     }
 
     public SignInLogsPage GetTenantSignInLogsPage(int itemId, DateTime? fromUtc, DateTime? toUtc, string? userPrincipalName, string? ipAddress,
@@ -247,14 +247,14 @@ public partial class MicrosoftOnlineServicesController
             FromUtc = fromUtc, ToUtc = toUtc, UserPrincipalName = userPrincipalName!, IpAddress = ipAddress!,
             AppDisplayName = appDisplayName!, Result = result!, EventTypes = eventTypes!,
         };
-        return MsolOrgProxy2(itemId).GetTenantSignInLogsPage(MsolTenantId2(itemId), query, pageSize, pageToken!);
+        return MsolOrgProxy(itemId).GetTenantSignInLogsPage(MsolTenantId(itemId), query, pageSize, pageToken!);
     }
 
     public LegacyAuthSignInSummaryItem[] GetTenantLegacyAuthSignInSummary(int itemId, int days) =>
-        MsolOrgProxy2(itemId).GetLegacyAuthSignInSummary(MsolTenantId2(itemId), days);
+        MsolOrgProxy(itemId).GetLegacyAuthSignInSummary(MsolTenantId(itemId), days);
 
     public UserAccountEnabled[] GetUsersAccountEnabled(int itemId, string[] userIds) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetUsersAccountEnabled(s, userIds ?? Array.Empty<string>()));
+        MsolTenantCall(itemId, (p, s) => p.GetUsersAccountEnabled(s, userIds ?? Array.Empty<string>()));
 
     #endregion
 
@@ -275,24 +275,24 @@ public partial class MicrosoftOnlineServicesController
     }
 
     public Microsoft365Group[] GetAllMicrosoft365GroupsFromAzure(int itemId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetAllMicrosoft365Groups(s));
+        MsolTenantCall(itemId, (p, s) => p.GetAllMicrosoft365Groups(s));
 
     public Microsoft365Group GetMicrosoft365Group(int itemId, string groupDisplayNameOrId) =>
-        MsolTenantCall2(itemId, (p, s) => Guid.TryParse(groupDisplayNameOrId, out _)
+        MsolTenantCall(itemId, (p, s) => Guid.TryParse(groupDisplayNameOrId, out _)
             ? p.GetMicrosoft365Group(s, groupDisplayNameOrId)
             : p.GetMicrosoft365GroupsByDisplayName(s, groupDisplayNameOrId)?.FirstOrDefault()!);
 
     /// <summary>Reads the group from the tenant and brings the panel's account of it up to date (added when missing).</summary>
     public Microsoft365Group GetMicrosoft365GroupAndRefreshAccount(int itemId, string groupId)
     {
-        var group = MsolTenantCall2(itemId, (p, s) => p.GetMicrosoft365Group(s, groupId));
+        var group = MsolTenantCall(itemId, (p, s) => p.GetMicrosoft365Group(s, groupId));
         if (group == null)
             return null!;
-        MsolRefreshGroupAccount2(itemId, group);
+        MsolRefreshGroupAccount(itemId, group);
         return group;
     }
 
-    private void MsolRefreshGroupAccount2(int itemId, Microsoft365Group group)
+    private void MsolRefreshGroupAccount(int itemId, Microsoft365Group group)
     {
         var account = _db.ExchangeAccounts.FirstOrDefault(a => a.ItemID == itemId
             && a.AccountType == (int)ExchangeAccountType.Microsoft365Group && a.AzureObjectId == group.ObjectId);
@@ -313,8 +313,8 @@ public partial class MicrosoftOnlineServicesController
 
     public ExchangeAccount[] GetGroupMembers(int itemId, string groupId)
     {
-        var settings = MsolTenantSettings2(itemId);
-        var proxy = MsolOrgProxy2(itemId);
+        var settings = MsolTenantSettings(itemId);
+        var proxy = MsolOrgProxy(itemId);
         var group = proxy.GetMicrosoft365Group(settings, groupId)
             ?? throw new InvalidOperationException($"Group {groupId} is not found in the tenant.");
         return proxy.GetO365GroupMembers(settings, group.DisplayName) ?? Array.Empty<ExchangeAccount>();
@@ -322,8 +322,8 @@ public partial class MicrosoftOnlineServicesController
 
     public void SetGroupMembers(int itemId, string groupId, ExchangeAccount[] members)
     {
-        var settings = MsolTenantSettings2(itemId);
-        var proxy = MsolOrgProxy2(itemId);
+        var settings = MsolTenantSettings(itemId);
+        var proxy = MsolOrgProxy(itemId);
         var group = proxy.GetMicrosoft365Group(settings, groupId)
             ?? throw new InvalidOperationException($"Group {groupId} is not found in the tenant.");
         proxy.SetO365GroupUsers(settings, group.DisplayName, members ?? Array.Empty<ExchangeAccount>(), false);
@@ -332,7 +332,7 @@ public partial class MicrosoftOnlineServicesController
 
     public void DeleteMicrosoft365Group(int itemId, string groupId)
     {
-        MsolTenantDo2(itemId, (p, s) => p.DeleteMicrosoft365Group(s, groupId));
+        MsolTenantDo(itemId, (p, s) => p.DeleteMicrosoft365Group(s, groupId));
         _db.ExchangeAccounts.Where(a => a.ItemID == itemId && a.AccountType == (int)ExchangeAccountType.Microsoft365Group && a.AzureObjectId == groupId)
             .ExecuteDelete();
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "DELETE_M365_GROUP", groupId, $"ItemID={itemId}");
@@ -340,7 +340,7 @@ public partial class MicrosoftOnlineServicesController
 
     public void UpdateMicrosoft365Group(int itemId, string groupId, string displayName, string mailNickname, string description, string[] ownersUserPrincipalNames)
     {
-        MsolTenantDo2(itemId, (p, s) => p.UpdateMicrosoft365Group(s, groupId, displayName, mailNickname, description, ownersUserPrincipalNames ?? Array.Empty<string>()));
+        MsolTenantDo(itemId, (p, s) => p.UpdateMicrosoft365Group(s, groupId, displayName, mailNickname, description, ownersUserPrincipalNames ?? Array.Empty<string>()));
         var account = _db.ExchangeAccounts.FirstOrDefault(a => a.ItemID == itemId && a.AccountType == (int)ExchangeAccountType.Microsoft365Group && a.AzureObjectId == groupId);
         if (account != null)
         {
@@ -352,48 +352,48 @@ public partial class MicrosoftOnlineServicesController
 
     public string CreateMicrosoft365Group(int itemId, string displayName, string mailNickname, string description, string[] ownersUserPrincipalNames)
     {
-        var groupId = MsolTenantCall2(itemId, (p, s) => p.CreateMicrosoft365Group(s, displayName, description, mailNickname, ownersUserPrincipalNames ?? Array.Empty<string>()));
-        MsolRefreshGroupAccount2(itemId, new Microsoft365Group { ObjectId = groupId, DisplayName = displayName, MailNickname = mailNickname, Description = description });
+        var groupId = MsolTenantCall(itemId, (p, s) => p.CreateMicrosoft365Group(s, displayName, description, mailNickname, ownersUserPrincipalNames ?? Array.Empty<string>()));
+        MsolRefreshGroupAccount(itemId, new Microsoft365Group { ObjectId = groupId, DisplayName = displayName, MailNickname = mailNickname, Description = description });
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "CREATE_M365_GROUP", displayName, $"ItemID={itemId};GroupId={groupId}");
         return groupId;
     }
 
-    public OrganizationSecurityGroup[] GetPartnerSecurityGroups() => MsolPartnerProxy2().GetPartnerSecurityGroups();
+    public OrganizationSecurityGroup[] GetPartnerSecurityGroups() => MsolPartnerProxy().GetPartnerSecurityGroups();
 
     public OrganizationSecurityGroup[] GetAllO365SecurityGroups(int itemId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetO365SecurityGroups(s));
+        MsolTenantCall(itemId, (p, s) => p.GetO365SecurityGroups(s));
 
     #endregion
 
     #region Health, devices and Log Analytics
 
-    public ServiceHealth[] GetHealthOverviews(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetHealthOverviews(s));
+    public ServiceHealth[] GetHealthOverviews(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetHealthOverviews(s));
 
     public IntuneEnrollmentStatusPage[] GetEnrollmentStatusPages(int orgItemId) =>
-        MsolTenantCall2(orgItemId, (p, s) => p.GetEnrollmentStatusPages(s));
+        MsolTenantCall(orgItemId, (p, s) => p.GetEnrollmentStatusPages(s));
 
     public Task<IntuneDevicesProfile[]> GetIntuneDevicesProfiles(int orgItemId)
     {
-        var settings = MsolTenantSettings2(orgItemId);
-        return MsolOrgProxy2(orgItemId).GetIntuneDevicesProfilesAsync(settings);
+        var settings = MsolTenantSettings(orgItemId);
+        return MsolOrgProxy(orgItemId).GetIntuneDevicesProfilesAsync(settings);
     }
 
     public ResultObject CreateOrUpdateAzureOMSWorkspace(int itemId, string resourceGroupName, string workspaceName, string azureLocation,
         int retentionInDays, string[] windowsEventLogNames, SkuNameEnum sku) =>
-        MsolResult2(() => MsolTenantDo2(itemId, (p, s) => p.CreateOrUpdateAzureOMSWorkspace(s, resourceGroupName, workspaceName, azureLocation,
+        MsolResult(() => MsolTenantDo(itemId, (p, s) => p.CreateOrUpdateAzureOMSWorkspace(s, resourceGroupName, workspaceName, azureLocation,
             retentionInDays, windowsEventLogNames ?? Array.Empty<string>(), sku)));
 
     public ResultObject RemoveAzureOMSWorkspace(int itemId, string resourceGroupName, string workspaceName) =>
-        MsolResult2(() => MsolTenantDo2(itemId, (p, s) => p.RemoveAzureOMSWorkspace(s, resourceGroupName, workspaceName)));
+        MsolResult(() => MsolTenantDo(itemId, (p, s) => p.RemoveAzureOMSWorkspace(s, resourceGroupName, workspaceName)));
 
     /// <summary>The organization's workspace: the first that the tenant's subscription holds.</summary>
     public AzureOMSWorkspace GetAzureOMSWorkspace(int itemId) => GetAzureOMSWorkspaces(itemId).FirstOrDefault()!;
 
     public AzureOMSWorkspace[] GetAzureOMSWorkspaces(int itemId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetAzureOMSWorkspaces(s)) ?? Array.Empty<AzureOMSWorkspace>();
+        MsolTenantCall(itemId, (p, s) => p.GetAzureOMSWorkspaces(s)) ?? Array.Empty<AzureOMSWorkspace>();
 
     public AzureActivityItem[] QueryAzureActivityAlerts(int itemId, string resourceGroupName, string workspaceName) =>
-        MsolTenantCall2(itemId, (p, s) => p.QueryAzureActivityAlerts(s, resourceGroupName, workspaceName));
+        MsolTenantCall(itemId, (p, s) => p.QueryAzureActivityAlerts(s, resourceGroupName, workspaceName));
 
     #endregion
 }

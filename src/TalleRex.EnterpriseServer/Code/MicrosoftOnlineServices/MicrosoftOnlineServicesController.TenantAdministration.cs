@@ -84,12 +84,12 @@ public partial class MicrosoftOnlineServicesController
     #region OneDrive
 
     public Task<List<O365OneDriveInfo>> GetO365OneDrivesInfo(int itemId, string[] usersPrincipalNames) =>
-        Task.FromResult((MsolTenantCall2(itemId, (p, s) => p.GetO365OneDrivesInfo(s, usersPrincipalNames ?? Array.Empty<string>()))
+        Task.FromResult((MsolTenantCall(itemId, (p, s) => p.GetO365OneDrivesInfo(s, usersPrincipalNames ?? Array.Empty<string>()))
             ?? Array.Empty<O365OneDriveInfo>()).ToList());
 
     public Task<OneDriveInfo> GetOneDriveInfo(int organizationItemId, string userPrincipalName)
     {
-        var drive = MsolTenantCall2(organizationItemId, (p, s) => p.GetO365OneDrivesInfo(s, new[] { userPrincipalName }))?.FirstOrDefault();
+        var drive = MsolTenantCall(organizationItemId, (p, s) => p.GetO365OneDrivesInfo(s, new[] { userPrincipalName }))?.FirstOrDefault();
         return Task.FromResult(drive == null ? null! : new OneDriveInfo
         {
             StorageQuotaMB = drive.StorageQuotaMB,
@@ -99,21 +99,21 @@ public partial class MicrosoftOnlineServicesController
 
     public void RemoveOneDriveOwner(int itemId, string userPrincipalName, string ownerIdentity)
     {
-        MsolTenantDo2(itemId, (p, s) => p.RemoveOneDriveOwner(s, userPrincipalName, ownerIdentity));
+        MsolTenantDo(itemId, (p, s) => p.RemoveOneDriveOwner(s, userPrincipalName, ownerIdentity));
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "REMOVE_ONEDRIVE_OWNER", userPrincipalName, $"ItemID={itemId};Owner={ownerIdentity}");
     }
 
     public void SetOneDriveNewOwner(int itemId, string userPrincipalName, string newOwnerIdentity)
     {
-        MsolTenantDo2(itemId, (p, s) => p.SetOneDriveNewOwner(s, userPrincipalName, newOwnerIdentity));
+        MsolTenantDo(itemId, (p, s) => p.SetOneDriveNewOwner(s, userPrincipalName, newOwnerIdentity));
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "SET_ONEDRIVE_OWNER", userPrincipalName, $"ItemID={itemId};Owner={newOwnerIdentity}");
     }
 
     public SiteUser[] GetOneDriveOwners(int itemId, string userPrincipalName) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetSiteCollectionAdmins(s, userPrincipalName)) ?? Array.Empty<SiteUser>();
+        MsolTenantCall(itemId, (p, s) => p.GetSiteCollectionAdmins(s, userPrincipalName)) ?? Array.Empty<SiteUser>();
 
     public string GetLinkToOneDrive(int itemId, string userPrincipalName) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetO365OneDrivesInfo(s, new[] { userPrincipalName }))?.FirstOrDefault()?.Url!;
+        MsolTenantCall(itemId, (p, s) => p.GetO365OneDrivesInfo(s, new[] { userPrincipalName }))?.FirstOrDefault()?.Url!;
 
     /// <summary>The organization's licensed accounts whose OneDrive the tenant answers for.</summary>
     public List<OrganizationUser> GetO365UserPrincipalNamesWithOneDriveLicenses(int itemId)
@@ -124,7 +124,7 @@ public partial class MicrosoftOnlineServicesController
             .Select(a => new { a.AccountID, a.UserPrincipalName, a.DisplayName, a.AzureObjectId }).ToList();
         if (licensed.Count == 0)
             return new List<OrganizationUser>();
-        var drives = MsolTenantCall2(itemId, (p, s) => p.GetO365OneDrivesInfo(s, licensed.Select(a => a.UserPrincipalName!).ToArray()))
+        var drives = MsolTenantCall(itemId, (p, s) => p.GetO365OneDrivesInfo(s, licensed.Select(a => a.UserPrincipalName!).ToArray()))
             ?? Array.Empty<O365OneDriveInfo>();
         var owners = new HashSet<string>(drives.Where(d => !string.IsNullOrEmpty(d.Url) && d.Owner != null).Select(d => d.Owner), StringComparer.OrdinalIgnoreCase);
         return licensed.Where(a => owners.Contains(a.UserPrincipalName!))
@@ -137,51 +137,51 @@ public partial class MicrosoftOnlineServicesController
     #region Entra roles (PIM)
 
     public EntraRoleAssignment[] GetRoleAssignmentInstances(int itemId, string userPrincipalId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetRoleAssignmentInstances(s, userPrincipalId));
+        MsolTenantCall(itemId, (p, s) => p.GetRoleAssignmentInstances(s, userPrincipalId));
 
     public EntraRoleAssignment[] GetRoleEligibilityInstances(int itemId, string userPrincipalId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetRoleEligibilityInstances(s, userPrincipalId));
+        MsolTenantCall(itemId, (p, s) => p.GetRoleEligibilityInstances(s, userPrincipalId));
 
     public EntraRoleAssignment[] GetExpiredRoleAssignments(int itemId, string userPrincipalId) =>
-        MsolTenantCall2(itemId, (p, s) => p.GetExpiredRoleAssignments(s, userPrincipalId));
+        MsolTenantCall(itemId, (p, s) => p.GetExpiredRoleAssignments(s, userPrincipalId));
 
-    public DirectoryRole[] GetDirectoryRoleTemplates(int itemId) => MsolTenantCall2(itemId, (p, s) => p.GetDirectoryRoleTemplates(s));
+    public DirectoryRole[] GetDirectoryRoleTemplates(int itemId) => MsolTenantCall(itemId, (p, s) => p.GetDirectoryRoleTemplates(s));
 
     public void RemoveRoleEligibility(int itemId, string userPrincipalId, string roleDefinitionId) =>
-        MsolRoleChange2(itemId, "REMOVE_ROLE_ELIGIBILITY", userPrincipalId, roleDefinitionId, (p, s) => p.RemoveRoleEligibility(s, userPrincipalId, roleDefinitionId));
+        MsolRoleChange(itemId, "REMOVE_ROLE_ELIGIBILITY", userPrincipalId, roleDefinitionId, (p, s) => p.RemoveRoleEligibility(s, userPrincipalId, roleDefinitionId));
 
     public void CreateRoleEligibility(int itemId, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime) =>
-        MsolRoleChange2(itemId, "CREATE_ROLE_ELIGIBILITY", userPrincipalId, roleDefinitionId,
+        MsolRoleChange(itemId, "CREATE_ROLE_ELIGIBILITY", userPrincipalId, roleDefinitionId,
             (p, s) => p.CreateRoleEligibility(s, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime));
 
     public void RemoveRoleAssignment(int itemId, string userPrincipalId, string roleDefinitionId) =>
-        MsolRoleChange2(itemId, "REMOVE_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId, (p, s) => p.RemoveRoleAssignment(s, userPrincipalId, roleDefinitionId));
+        MsolRoleChange(itemId, "REMOVE_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId, (p, s) => p.RemoveRoleAssignment(s, userPrincipalId, roleDefinitionId));
 
     public void ActivateEligibleRoleAssignment(int itemId, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime) =>
-        MsolRoleChange2(itemId, "ACTIVATE_ROLE", userPrincipalId, roleDefinitionId,
+        MsolRoleChange(itemId, "ACTIVATE_ROLE", userPrincipalId, roleDefinitionId,
             (p, s) => p.ActivateEligibleRoleAssignment(s, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime));
 
     public void CreateRoleAssignment(int itemId, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime) =>
-        MsolRoleChange2(itemId, "CREATE_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId,
+        MsolRoleChange(itemId, "CREATE_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId,
             (p, s) => p.CreateRoleAssignment(s, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime));
 
     public void UpdateRoleAssignment(int itemId, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime) =>
-        MsolRoleChange2(itemId, "UPDATE_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId,
+        MsolRoleChange(itemId, "UPDATE_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId,
             (p, s) => p.UpdateRoleAssignment(s, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime));
 
     public void UpdateRoleEligibility(int itemId, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset startDateTime, DateTimeOffset? endDateTime) =>
-        MsolRoleChange2(itemId, "UPDATE_ROLE_ELIGIBILITY", userPrincipalId, roleDefinitionId,
+        MsolRoleChange(itemId, "UPDATE_ROLE_ELIGIBILITY", userPrincipalId, roleDefinitionId,
             (p, s) => p.UpdateRoleEligibility(s, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime));
 
     public void ExtendRoleAssignment(int itemId, string userPrincipalId, string roleDefinitionId, string justification, DateTimeOffset? endDateTime) =>
-        MsolRoleChange2(itemId, "EXTEND_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId,
+        MsolRoleChange(itemId, "EXTEND_ROLE_ASSIGNMENT", userPrincipalId, roleDefinitionId,
             (p, s) => p.ExtendRoleAssignment(s, userPrincipalId, roleDefinitionId, justification, endDateTime));
 
     /// <summary>A role change in the tenant, written to the audit log as the signed-in user's action.</summary>
-    private void MsolRoleChange2(int itemId, string action, string userPrincipalId, string roleDefinitionId,
+    private void MsolRoleChange(int itemId, string action, string userPrincipalId, string roleDefinitionId,
         Action<MicrosoftOnlineServicesProxy, OrganizationO365Settings> change)
     {
-        MsolTenantDo2(itemId, change);
+        MsolTenantDo(itemId, change);
         _taskManager.WriteInfo("MICROSOFT_ONLINE", action, userPrincipalId, $"ItemID={itemId};RoleDefinitionId={roleDefinitionId}");
     }
 
@@ -191,7 +191,7 @@ public partial class MicrosoftOnlineServicesController
         // An organization not joined to a tenant yet (the Azure settings page's new tenant form) has none of the tenant's.
         if (_orgs.GetOrganizationO365TenantId(itemId) == null)
             return false;
-        var info = MsolTenantCall2(itemId, (p, s) => p.GetTenantSkuInfo(s));
+        var info = MsolTenantCall(itemId, (p, s) => p.GetTenantSkuInfo(s));
         return info?.AssignedPlans?.Any(plan => string.Equals(plan.ServicePlanId, AadPremiumP2ServicePlanId, StringComparison.OrdinalIgnoreCase)
             && string.Equals(plan.CapabilityStatus, "Enabled", StringComparison.OrdinalIgnoreCase)) == true;
     }
@@ -202,15 +202,15 @@ public partial class MicrosoftOnlineServicesController
 
     public SecurityPolicy GetSecurityPolicy(int itemId, string subscriptionId, string tenantId)
     {
-        MsolDemandOwnTenant2(itemId, tenantId);
-        return MsolTenantCall2(itemId, (p, s) => p.GetSecurityPolicy(s, subscriptionId));
+        MsolDemandOwnTenant(itemId, tenantId);
+        return MsolTenantCall(itemId, (p, s) => p.GetSecurityPolicy(s, subscriptionId));
     }
 
     public void UpdateSecurityPolicySecurityContactEmails(int itemId, string subscriptionId, List<string> securityEmails, string tenantId)
     {
-        MsolDemandOwnTenant2(itemId, tenantId);
-        var settings = MsolTenantSettings2(itemId);
-        var proxy = MsolOrgProxy2(itemId);
+        MsolDemandOwnTenant(itemId, tenantId);
+        var settings = MsolTenantSettings(itemId);
+        var proxy = MsolOrgProxy(itemId);
         var policy = proxy.GetSecurityPolicy(settings, subscriptionId)
             ?? throw new InvalidOperationException($"Subscription {subscriptionId} has no security policy.");
         policy.Properties ??= new SecurityPolicyProperties();
@@ -222,9 +222,9 @@ public partial class MicrosoftOnlineServicesController
     }
 
     /// <summary>A tenant named by the caller must be the organization's own: another organization's tenant is refused.</summary>
-    private void MsolDemandOwnTenant2(int itemId, string tenantId)
+    private void MsolDemandOwnTenant(int itemId, string tenantId)
     {
-        var own = MsolTenantSettings2(itemId).TenantId!.Value;
+        var own = MsolTenantSettings(itemId).TenantId!.Value;
         if (!string.IsNullOrEmpty(tenantId) && (!Guid.TryParse(tenantId, out var given) || given != own))
             throw new UnauthorizedAccessException($"Tenant {tenantId} is not the tenant of organization {itemId}.");
     }
@@ -233,22 +233,22 @@ public partial class MicrosoftOnlineServicesController
 
     #region The panel's app in the tenant
 
-    public TalleRex.Providers.Base.ResultObjects.ResultObject RegenerateO365ApiClientCredential(int itemId) => MsolResult2(() =>
+    public TalleRex.Providers.Base.ResultObjects.ResultObject RegenerateO365ApiClientCredential(int itemId) => MsolResult(() =>
     {
-        var settings = MsolTenantSettings2(itemId);
-        var credentials = MsolOrgProxy2(itemId).RegenerateApplicationCredentials(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings));
-        MsolSaveTenantApp2(itemId, credentials);
+        var settings = MsolTenantSettings(itemId);
+        var credentials = MsolOrgProxy(itemId).RegenerateApplicationCredentials(MsolTenantId(itemId), MsolTenantApp(itemId, settings));
+        MsolSaveTenantApp(itemId, credentials);
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "REGENERATE_TENANT_APP", credentials.AppId, $"ItemID={itemId}");
     });
 
     public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365RegisterNewApiClientResult O365RegisterNewApiClient(int itemId)
     {
         var result = new O365RegisterNewApiClientResult();
-        var outcome = MsolResult2(() =>
+        var outcome = MsolResult(() =>
         {
-            var settings = MsolTenantSettings2(itemId);
-            var credentials = MsolOrgProxy2(itemId).CreateOrUpdateApplication(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings), Array.Empty<string>());
-            MsolSaveTenantApp2(itemId, credentials);
+            var settings = MsolTenantSettings(itemId);
+            var credentials = MsolOrgProxy(itemId).CreateOrUpdateApplication(MsolTenantId(itemId), MsolTenantApp(itemId, settings), Array.Empty<string>());
+            MsolSaveTenantApp(itemId, credentials);
             _taskManager.WriteInfo("MICROSOFT_ONLINE", "REGISTER_TENANT_APP", credentials.AppId, $"ItemID={itemId}");
         });
         result.IsSuccess = outcome.IsSuccess;
@@ -256,12 +256,12 @@ public partial class MicrosoftOnlineServicesController
         return result;
     }
 
-    public ResultObject AdjustTenantApplication(int itemId, string refreshToken) => MsolResult2(() =>
+    public ResultObject AdjustTenantApplication(int itemId, string refreshToken) => MsolResult(() =>
     {
-        var settings = MsolTenantSettings2(itemId);
-        var credentials = MsolOrgProxy2(itemId).CreateOrUpdateApplicationByAdminCredentials(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings),
+        var settings = MsolTenantSettings(itemId);
+        var credentials = MsolOrgProxy(itemId).CreateOrUpdateApplicationByAdminCredentials(MsolTenantId(itemId), MsolTenantApp(itemId, settings),
             refreshToken, Array.Empty<string>());
-        MsolSaveTenantApp2(itemId, credentials);
+        MsolSaveTenantApp(itemId, credentials);
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "ADJUST_TENANT_APP", credentials.AppId, $"ItemID={itemId}");
     });
 
@@ -272,7 +272,7 @@ public partial class MicrosoftOnlineServicesController
     /// </summary>
     public async Task<string> GetTenantAdminRefreshToken(int itemId, string tenantId, string authorizationCode, string redirectUri)
     {
-        var tenant = string.IsNullOrEmpty(tenantId) ? MsolTenantId2(itemId) : tenantId;
+        var tenant = string.IsNullOrEmpty(tenantId) ? MsolTenantId(itemId) : tenantId;
         var org = MsoOrganization(itemId);
         var serviceId = Servers.ServiceProxyFactory.GetPackageServiceId(_db, org.PackageId, ResourceGroups.MicrosoftOnlineServices);
         if (serviceId == 0)
@@ -301,73 +301,73 @@ public partial class MicrosoftOnlineServicesController
     {
         if (_orgs.GetOrganizationO365TenantId(itemId) == null)
             return false;
-        var settings = MsolTenantSettings2(itemId);
+        var settings = MsolTenantSettings(itemId);
         if (string.IsNullOrEmpty(settings.TenantApplicationClientId))
             return false;
-        return MsolOrgProxy2(itemId).CheckApplicationExists(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings));
+        return MsolOrgProxy(itemId).CheckApplicationExists(MsolTenantId(itemId), MsolTenantApp(itemId, settings));
     }
 
     public void AddApplicationApiPermissions(int itemId, TenantAppPermissionsScope permissionsScope)
     {
-        var settings = MsolTenantSettings2(itemId);
-        MsolOrgProxy2(itemId).AddApplicationApiPermissions(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings), permissionsScope);
+        var settings = MsolTenantSettings(itemId);
+        MsolOrgProxy(itemId).AddApplicationApiPermissions(MsolTenantId(itemId), MsolTenantApp(itemId, settings), permissionsScope);
     }
 
     public void AddApplicationApiPermissionsOnBehalfOfTenantAdmin(int itemId, TenantAppPermissionsScope permissionsScope, string tenantAdminRefreshToken)
     {
-        var settings = MsolTenantSettings2(itemId);
-        MsolOrgProxy2(itemId).AddApplicationApiPermissionsOnBehalfOfTenantAdmin(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings), permissionsScope, tenantAdminRefreshToken);
+        var settings = MsolTenantSettings(itemId);
+        MsolOrgProxy(itemId).AddApplicationApiPermissionsOnBehalfOfTenantAdmin(MsolTenantId(itemId), MsolTenantApp(itemId, settings), permissionsScope, tenantAdminRefreshToken);
     }
 
     public bool RemoveApplicationApiPermissions(int itemId)
     {
-        var settings = MsolTenantSettings2(itemId);
-        return MsolOrgProxy2(itemId).RemoveApplicationApiPermissions(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings));
+        var settings = MsolTenantSettings(itemId);
+        return MsolOrgProxy(itemId).RemoveApplicationApiPermissions(MsolTenantId(itemId), MsolTenantApp(itemId, settings));
     }
 
     public bool RemoveApplicationApiPermissionsOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken)
     {
-        var settings = MsolTenantSettings2(itemId);
-        return MsolOrgProxy2(itemId).RemoveApplicationApiPermissionsOnBehalfOfTenantAdmin(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings), tenantAdminRefreshToken);
+        var settings = MsolTenantSettings(itemId);
+        return MsolOrgProxy(itemId).RemoveApplicationApiPermissionsOnBehalfOfTenantAdmin(MsolTenantId(itemId), MsolTenantApp(itemId, settings), tenantAdminRefreshToken);
     }
 
     public void RegenerateApplicationCredentials(int itemId)
     {
-        var settings = MsolTenantSettings2(itemId);
-        MsolSaveTenantApp2(itemId, MsolOrgProxy2(itemId).RegenerateApplicationCredentials(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings)));
+        var settings = MsolTenantSettings(itemId);
+        MsolSaveTenantApp(itemId, MsolOrgProxy(itemId).RegenerateApplicationCredentials(MsolTenantId(itemId), MsolTenantApp(itemId, settings)));
     }
 
     /// <summary>The export's Graph roles that the tenant's app has not been granted.</summary>
     public string[] GetMissingMailboxArchiveExportPermissions(int itemId)
     {
-        var settings = MsolTenantSettings2(itemId);
-        var granted = MsolOrgProxy2(itemId).GetTenantApplicationGrantedGraphRoles(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings)) ?? Array.Empty<string>();
+        var settings = MsolTenantSettings(itemId);
+        var granted = MsolOrgProxy(itemId).GetTenantApplicationGrantedGraphRoles(MsolTenantId(itemId), MsolTenantApp(itemId, settings)) ?? Array.Empty<string>();
         return MailboxArchiveExportRoles.Where(r => !granted.Contains(r, StringComparer.OrdinalIgnoreCase)).ToArray();
     }
 
     public TenantAppPermissionsScope GetApiPermissionsScope(int itemId)
     {
-        var settings = MsolTenantSettings2(itemId);
-        return MsolOrgProxy2(itemId).GetApiPermissionsScope(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings));
+        var settings = MsolTenantSettings(itemId);
+        return MsolOrgProxy(itemId).GetApiPermissionsScope(MsolTenantId(itemId), MsolTenantApp(itemId, settings));
     }
 
     public TenantAppPermissionsScope GetApiPermissionsScopeOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken)
     {
-        var settings = MsolTenantSettings2(itemId);
-        return MsolOrgProxy2(itemId).GetApiPermissionsScopeOnBehalfOfTenantAdmin(MsolTenantId2(itemId), MsolTenantApp2(itemId, settings), tenantAdminRefreshToken);
+        var settings = MsolTenantSettings(itemId);
+        return MsolOrgProxy(itemId).GetApiPermissionsScopeOnBehalfOfTenantAdmin(MsolTenantId(itemId), MsolTenantApp(itemId, settings), tenantAdminRefreshToken);
     }
 
     public void AssignRolesForTenantApplication(int itemId) =>
-        MsolOrgProxy2(itemId).AssignRolesForTenantApplication(MsolTenantSettings2(itemId).TenantId!.Value);
+        MsolOrgProxy(itemId).AssignRolesForTenantApplication(MsolTenantSettings(itemId).TenantId!.Value);
 
     public void AssignRolesForTenantApplicationOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken) =>
-        MsolOrgProxy2(itemId).AssignRolesForTenantApplicationOnBehalfOfTenantAdmin(MsolTenantSettings2(itemId).TenantId!.Value, tenantAdminRefreshToken);
+        MsolOrgProxy(itemId).AssignRolesForTenantApplicationOnBehalfOfTenantAdmin(MsolTenantSettings(itemId).TenantId!.Value, tenantAdminRefreshToken);
 
     public void DeleteRolesForTenantApplication(int itemId) =>
-        MsolOrgProxy2(itemId).DeleteRolesForTenantApplication(MsolTenantSettings2(itemId).TenantId!.Value);
+        MsolOrgProxy(itemId).DeleteRolesForTenantApplication(MsolTenantSettings(itemId).TenantId!.Value);
 
     public void DeleteRolesForTenantApplicationOnBehalfOfTenantAdmin(int itemId, string tenantAdminRefreshToken) =>
-        MsolOrgProxy2(itemId).DeleteRolesForTenantApplicationOnBehalfOfTenantAdmin(MsolTenantSettings2(itemId).TenantId!.Value, tenantAdminRefreshToken);
+        MsolOrgProxy(itemId).DeleteRolesForTenantApplicationOnBehalfOfTenantAdmin(MsolTenantSettings(itemId).TenantId!.Value, tenantAdminRefreshToken);
 
     #endregion
 }

@@ -81,8 +81,8 @@ public partial class MicrosoftOnlineServicesController
 
     public ResultObject SetO365UserPassword(int itemId, int accountId, string password)
     {
-        var account = MsolAccount2(itemId, accountId);
-        var result = MsolTenantCall2(itemId, (p, s) => p.SetO365UserPassword(s, account.UserPrincipalName!, password, account.AzureObjectId!));
+        var account = MsolAccount(itemId, accountId);
+        var result = MsolTenantCall(itemId, (p, s) => p.SetO365UserPassword(s, account.UserPrincipalName!, password, account.AzureObjectId!));
         if (result?.IsSuccess == true)
             _taskManager.WriteInfo("MICROSOFT_ONLINE", "SET_USER_PASSWORD", account.UserPrincipalName!, $"ItemID={itemId};AccountID={accountId}");
         return result!;
@@ -91,33 +91,33 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Writes the user's attributes (and manager, an account of the same organization) into the tenant.</summary>
     public ResultObject UpdateO365UserAttributes(OrganizationUser orgUser, int itemId, int accountId, string managerAccountName)
     {
-        var account = MsolAccount2(itemId, accountId);
+        var account = MsolAccount(itemId, accountId);
         var manager = string.IsNullOrEmpty(managerAccountName) ? null
             : _db.ExchangeAccounts.AsNoTracking().FirstOrDefault(a => a.ItemID == itemId && a.AccountName == managerAccountName);
-        return MsolResult2(() =>
+        return MsolResult(() =>
         {
-            var settings = MsolTenantSettings2(itemId);
-            MsolUserProxy2(itemId).SyncUserAttributesFromOrgUser(orgUser, orgUser, account.UserPrincipalName, account.AzureObjectId,
+            var settings = MsolTenantSettings(itemId);
+            MsolUserProxy(itemId).SyncUserAttributesFromOrgUser(orgUser, orgUser, account.UserPrincipalName, account.AzureObjectId,
                 manager?.UserPrincipalName!, manager?.AzureObjectId, settings, settings.SyncImmutableId);
         });
     }
 
     public ResultObject UpdateUserThumbnailPhoto(int itemId, int accountId, byte[] photo)
     {
-        var account = MsolAccount2(itemId, accountId);
-        return MsolResult2(() => MsolUserProxy2(itemId).UpdateUserThumbnailPhoto(MsolTenantSettings2(itemId), account.AzureObjectId, account.UserPrincipalName, photo ?? Array.Empty<byte>()));
+        var account = MsolAccount(itemId, accountId);
+        return MsolResult(() => MsolUserProxy(itemId).UpdateUserThumbnailPhoto(MsolTenantSettings(itemId), account.AzureObjectId, account.UserPrincipalName, photo ?? Array.Empty<byte>()));
     }
 
     public byte[] GetUserThumbnailPhoto(int itemId, int accountId)
     {
-        var account = MsolAccount2(itemId, accountId);
-        return MsolUserProxy2(itemId).GetUserThumbnailPhoto(MsolTenantSettings2(itemId), account.AzureObjectId, account.UserPrincipalName);
+        var account = MsolAccount(itemId, accountId);
+        return MsolUserProxy(itemId).GetUserThumbnailPhoto(MsolTenantSettings(itemId), account.AzureObjectId, account.UserPrincipalName);
     }
 
     public ResultObject UpdateAzureADUserMobilePhone(int itemId, int accountId, string mobilePhone)
     {
-        var account = MsolAccount2(itemId, accountId);
-        return MsolResult2(() => MsolUserProxy2(itemId).SyncUserMobilePhone(MsolTenantSettings2(itemId), account.UserPrincipalName!, account.AzureObjectId, mobilePhone ?? ""));
+        var account = MsolAccount(itemId, accountId);
+        return MsolResult(() => MsolUserProxy(itemId).SyncUserMobilePhone(MsolTenantSettings(itemId), account.UserPrincipalName!, account.AzureObjectId, mobilePhone ?? ""));
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ public partial class MicrosoftOnlineServicesController
     /// </summary>
     public void SetExternalEmail(int itemId, int accountId, string userPrincipalName, string primaryEmailAddress)
     {
-        var account = MsolAccount2(itemId, accountId);
+        var account = MsolAccount(itemId, accountId);
         if (!string.Equals(account.UserPrincipalName, userPrincipalName, StringComparison.OrdinalIgnoreCase))
             throw new InvalidOperationException($"{userPrincipalName} is not the user name of account {accountId}.");
         _taskManager.WriteWarning("MICROSOFT_ONLINE", "SET_EXTERNAL_EMAIL", userPrincipalName,
@@ -136,7 +136,7 @@ public partial class MicrosoftOnlineServicesController
 
     public bool O365UserHasMailbox(int itemId, string userPrincipalName)
     {
-        var type = MsolOrgProxy2(itemId).GetMailboxTypeIfExists(MsolTenantId2(itemId), userPrincipalName);
+        var type = MsolOrgProxy(itemId).GetMailboxTypeIfExists(MsolTenantId(itemId), userPrincipalName);
         return !string.IsNullOrWhiteSpace(type);
     }
 
@@ -153,23 +153,23 @@ public partial class MicrosoftOnlineServicesController
 
     public void SetO365UserEnabling(int itemId, int accountId, bool enabled)
     {
-        var account = MsolAccount2(itemId, accountId);
-        MsolSetEnabling2(itemId, account.UserPrincipalName!, account.AzureObjectId!, enabled);
+        var account = MsolAccount(itemId, accountId);
+        MsolSetEnabling(itemId, account.UserPrincipalName!, account.AzureObjectId!, enabled);
     }
 
     /// <summary>By name: the guest users of the tenant that the panel keeps no account for.</summary>
     public void SetO365UserEnablingByUpn(int itemId, string userPrincipalName, string azureObjectId, bool enabled) =>
-        MsolSetEnabling2(itemId, userPrincipalName, azureObjectId, enabled);
+        MsolSetEnabling(itemId, userPrincipalName, azureObjectId, enabled);
 
-    private void MsolSetEnabling2(int itemId, string userPrincipalName, string azureObjectId, bool enabled)
+    private void MsolSetEnabling(int itemId, string userPrincipalName, string azureObjectId, bool enabled)
     {
-        var result = MsolTenantCall2(itemId, (p, s) => p.SetO365UserEnabling(s, userPrincipalName, azureObjectId, enabled));
+        var result = MsolTenantCall(itemId, (p, s) => p.SetO365UserEnabling(s, userPrincipalName, azureObjectId, enabled));
         if (result?.IsSuccess != true)
             throw new InvalidOperationException($"{userPrincipalName} was not {(enabled ? "enabled" : "disabled")}: {string.Join("; ", result?.ErrorCodes ?? new List<string>())}");
         _taskManager.WriteInfo("MICROSOFT_ONLINE", enabled ? "ENABLE_USER" : "DISABLE_USER", userPrincipalName, $"ItemID={itemId}");
     }
 
-    private MicrosoftOnlineUserProxy MsolUserProxy2(int itemId) =>
+    private MicrosoftOnlineUserProxy MsolUserProxy(int itemId) =>
         Servers.ServiceProxyFactory.GetPackageServiceProxy<MicrosoftOnlineUserProxy>(_db, MsoOrganization(itemId).PackageId,
             TalleRex.EnterpriseServer.Base.Servers.ResourceGroups.MicrosoftOnlineServices);
 
@@ -180,16 +180,16 @@ public partial class MicrosoftOnlineServicesController
     /// <summary>Gives the user the roles in the tenant and keeps them (one row a role).</summary>
     public void SetUserO365Roles(int itemId, int accountId, O365UserRoles roles)
     {
-        var account = MsolAccount2(itemId, accountId);
-        MsolTenantDo2(itemId, (p, s) => p.SetO365UserRoles(s, account.UserPrincipalName!, account.AzureObjectId!, roles));
-        MsolKeepRoles2(itemId, accountId, roles);
+        var account = MsolAccount(itemId, accountId);
+        MsolTenantDo(itemId, (p, s) => p.SetO365UserRoles(s, account.UserPrincipalName!, account.AzureObjectId!, roles));
+        MsolKeepRoles(itemId, accountId, roles);
         _taskManager.WriteInfo("MICROSOFT_ONLINE", "SET_USER_ROLES", account.UserPrincipalName!, $"ItemID={itemId};Roles={roles}");
     }
 
     /// <summary>The roles that the panel keeps for the user.</summary>
     public O365UserRoles GetUserO365Roles(int itemId, int accountId)
     {
-        MsolAccount2(itemId, accountId);
+        MsolAccount(itemId, accountId);
         return _db.O365UserRoles.Where(r => r.ItemID == itemId && r.AccountID == accountId).Select(r => r.O365UserRole).ToList()
             .Aggregate(O365UserRoles.None, (all, r) => all | (O365UserRoles)r);
     }
@@ -200,9 +200,9 @@ public partial class MicrosoftOnlineServicesController
         var result = new O365UserRolesResult();
         try
         {
-            var account = MsolAccount2(itemId, accountId);
-            result.Value = MsolTenantCall2(itemId, (p, s) => p.GetO365UserRoles(s, account.UserPrincipalName!, account.AzureObjectId!));
-            MsolKeepRoles2(itemId, accountId, result.Value);
+            var account = MsolAccount(itemId, accountId);
+            result.Value = MsolTenantCall(itemId, (p, s) => p.GetO365UserRoles(s, account.UserPrincipalName!, account.AzureObjectId!));
+            MsolKeepRoles(itemId, accountId, result.Value);
             result.IsSuccess = true;
         }
         catch (UnauthorizedAccessException)
@@ -217,7 +217,7 @@ public partial class MicrosoftOnlineServicesController
         return result;
     }
 
-    private void MsolKeepRoles2(int itemId, int accountId, O365UserRoles roles)
+    private void MsolKeepRoles(int itemId, int accountId, O365UserRoles roles)
     {
         _db.O365UserRoles.RemoveRange(_db.O365UserRoles.Where(r => r.AccountID == accountId));
         foreach (var role in Enum.GetValues<O365UserRoles>().Where(r => r != O365UserRoles.None && roles.HasFlag(r)))
@@ -308,7 +308,7 @@ public partial class MicrosoftOnlineServicesController
     /// </summary>
     public void CreateRiskTicketForOrganizationUser(int itemId, int accountId, string riskDescription)
     {
-        var account = MsolAccount2(itemId, accountId);
+        var account = MsolAccount(itemId, accountId);
         if (!Guid.TryParse(account.AzureObjectId, out var objectId))
             throw new InvalidOperationException($"Account {accountId} has no cloud user.");
         if (_db.ConnectWiseRiskyUser.Any(r => r.ItemId == itemId && r.RiskyUserId == objectId))
@@ -318,9 +318,9 @@ public partial class MicrosoftOnlineServicesController
         _taskManager.WriteWarning("MICROSOFT_ONLINE", "RISKY_USER", account.UserPrincipalName!, riskDescription ?? "", $"ItemID={itemId};AccountID={accountId}");
     }
 
-    public bool OrganizationUserIsRisky(int itemId, int accountId) => MsolRiskRecord2(itemId, accountId) != null;
+    public bool OrganizationUserIsRisky(int itemId, int accountId) => MsolRiskRecord(itemId, accountId) != null;
 
-    public int GetOrganizationUserRiskyTicketId(int itemId, int accountId) => MsolRiskRecord2(itemId, accountId)?.TicketId ?? 0;
+    public int GetOrganizationUserRiskyTicketId(int itemId, int accountId) => MsolRiskRecord(itemId, accountId)?.TicketId ?? 0;
 
     public Dictionary<int, int> GetOrganizationUserRiskyTicketIds(int itemId, int[] accountIds)
     {
@@ -338,7 +338,7 @@ public partial class MicrosoftOnlineServicesController
 
     public void CloseRiskTicketForOrganizationUser(int itemId, int accountId)
     {
-        var row = MsolRiskRecord2(itemId, accountId, track: true);
+        var row = MsolRiskRecord(itemId, accountId, track: true);
         if (row == null)
             return;
         _db.ConnectWiseRiskyUser.Remove(row);
@@ -376,9 +376,9 @@ public partial class MicrosoftOnlineServicesController
         }).OrderByDescending(u => u.CreatedDate).ToArray();
     }
 
-    private ConnectWiseRiskyUserEntity? MsolRiskRecord2(int itemId, int accountId, bool track = false)
+    private ConnectWiseRiskyUserEntity? MsolRiskRecord(int itemId, int accountId, bool track = false)
     {
-        var account = MsolAccount2(itemId, accountId);
+        var account = MsolAccount(itemId, accountId);
         if (!Guid.TryParse(account.AzureObjectId, out var objectId))
             return null;
         var query = track ? _db.ConnectWiseRiskyUser : _db.ConnectWiseRiskyUser.AsNoTracking();
@@ -389,7 +389,7 @@ public partial class MicrosoftOnlineServicesController
 }
 
 /// <summary>
-/// The proxy of part 002 with the user routes that Core.Server's Microsoft Online controller holds and the proxy lacks
+/// The proxy of TalleRex.Core.Server.Client with the user routes that Core.Server's Microsoft Online controller holds and the proxy lacks
 /// (attributes, photo, mobile phone), sent as its other calls are: one POST with the arguments as named fields.
 /// </summary>
 public class MicrosoftOnlineUserProxy : MicrosoftOnlineServicesProxy

@@ -14,7 +14,7 @@ using TalleRex.Base.BaseProxy.Configuration;
 namespace TalleRex.EnterpriseServer.Code.Servers;
 
 /// <summary>
-/// The join to Core.Server: a proxy of part 002 aimed at the server that a service belongs to, carrying that
+/// The join to Core.Server: a proxy of TalleRex.Core.Server.Client aimed at the server that a service belongs to, carrying that
 /// server's password (Basic authentication) and the service's provider and settings (the "Settings" header that
 /// Core.Server's ApiControllerBase reads to build the provider). Named apart from Core.Server.Client's
 /// ServiceProviderProxy so that both can be imported.

@@ -32,9 +32,9 @@ public partial class WindowsAgentController
         {
             d.ID, d.Guid, d.Name, d.LastHeartbeat, d.CloudUpdateReadiness, ItemId = d.ItemID ?? 0, PackageId = d.ServiceItem.PackageID ?? 0, Org = d.ServiceItem.ItemName,
             Location = _db.OrganizationLocations.Where(l => l.ID == d.OrganizationLocationId).Select(l => l.LocationName).FirstOrDefault(),
-            HasInfo = d.DeviceInfo != null, d.DeviceInfo.OsCaption, d.DeviceInfo.OsBuildNumber, d.DeviceInfo.Info, Last = (DateTime?)d.DeviceInfo.DateOfLastWindowsUpdate,
+            HasInfo = d.DeviceInfo != null, d.DeviceInfo.OsCaption, d.DeviceInfo.OsBuildNumber, d.DeviceInfo.Info, Last = d.DeviceInfo.DateOfLastWindowsUpdate,
             Sla = d.DeviceInfo != null && d.DeviceInfo.IsOperationSystemMeetSla, d.DeviceInfo.ScreenConnectId,
-            Transition = (int?)d.DeviceInfo.CloudUpdateTransitionStatus, d.DeviceInfo.CloudUpdateTransitionError,
+            Transition = d.DeviceInfo.CloudUpdateTransitionStatus, d.DeviceInfo.CloudUpdateTransitionError,
         }).ToList();
         return rows.Select(r => new UpdateRow(r.ID, r.Guid, r.Name, r.OsCaption, r.OsBuildNumber, DisplayVersionOf(r.Info), r.Last, r.Sla, r.HasInfo, r.Location, r.Org,
                 r.ItemId, r.PackageId, r.LastHeartbeat, r.ScreenConnectId, r.CloudUpdateReadiness, r.Transition, r.CloudUpdateTransitionError))

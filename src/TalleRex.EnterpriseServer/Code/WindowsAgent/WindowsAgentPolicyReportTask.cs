@@ -14,8 +14,8 @@ using TalleRex.EnterpriseServer.Code.Users;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 
 /// <summary>
-/// The work of SCHEDULE_TASK_WINDOWS_AGENT_POLICY_REPORT, which the devices page's "policy report" schedules (046
-/// DevicesService) and the panel WindowsAgentPolicyReport edits: the devices of ORGANIZATION_ID (all that the owner
+/// The work of SCHEDULE_TASK_WINDOWS_AGENT_POLICY_REPORT, which the devices page's "policy report" schedules (the WebPortal
+/// server's DevicesService) and the panel WindowsAgentPolicyReport edits: the devices of ORGANIZATION_ID (all that the owner
 /// reaches where none), each with the Windows agent policy (settings profile) that it runs under, its agent's
 /// version and when it was last seen, sent to EMAIL_ADDRESS_TO_NOTIFY (else the notification groups) in the
 /// WindowsAgentReportDefaultTemplate mail template.

@@ -16,8 +16,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 
 /// <summary>
 /// The ConnectWise Manage REST calls that the services make, addressed and signed from the administrator's ConnectWise
-/// policy (API url, company, public and private key, client id) the way part 038's client signs them. The generated
-/// client of 038 holds only a few of the endpoints (ticket search and counts), so the list, create and note calls are
+/// policy (API url, company, public and private key, client id) the way ConnectWiseProxy's client signs them. The generated
+/// client of ConnectWiseProxy holds only a few of the endpoints (ticket search and counts), so the list, create and note calls are
 /// made here over the same address and credentials.
 /// </summary>
 internal sealed class ConnectWiseApi

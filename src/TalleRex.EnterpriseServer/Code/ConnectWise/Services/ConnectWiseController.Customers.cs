@@ -202,7 +202,7 @@ public partial class ConnectWiseController
         var critical = (await Setting(Base.System.SystemSettings.WebdavCwCriticalPriorities) ?? string.Empty).Split('|', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         var priorities = (await GetServicePriorities()).OrderBy(p => p.SortOrder).ToList();
         var index = CustomerTicketPriority.Urgent - priority;
-        var priorityName = priority == CustomerTicketPriority.Urgent && critical.Length > 0 ? critical[0] : priorities.ElementAtOrDefault(Math.Min((int)index, Math.Max(priorities.Count - 1, 0)))?.Name;
+        var priorityName = priority == CustomerTicketPriority.Urgent && critical.Length > 0 ? critical[0] : priorities.ElementAtOrDefault(Math.Min(index, Math.Max(priorities.Count - 1, 0)))?.Name;
         var status = await Setting(Base.System.SystemSettings.WebdavCwNewTicketStatus);
         var created = await Api.Post<CwTicket>(Tickets, new
         {
