@@ -2,7 +2,7 @@ using TalleRex.EnterpriseServer.Base.DnsServers;
 using TalleRex.EnterpriseServer.Code.Bot;
 using TalleRex.EnterpriseServer.Code.DnsServers.External;
 using TalleRex.EnterpriseServer.Controllers;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 

@@ -1,7 +1,7 @@
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Bot;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 

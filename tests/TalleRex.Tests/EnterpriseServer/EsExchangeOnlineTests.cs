@@ -2,7 +2,7 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 

@@ -2,7 +2,7 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Files;
 using TalleRex.EnterpriseServer.Code.MailServers;
 using TalleRex.Providers.Base.Mail;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 

@@ -6,7 +6,7 @@ using TalleRex.Core.WebDavPortal.Server.Pages;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Auth;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.WebDavPortal;
 

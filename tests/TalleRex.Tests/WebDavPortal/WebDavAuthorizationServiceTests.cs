@@ -9,7 +9,7 @@ using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
 using TalleRex.WebDav.Core.Security.Authorization.Enums;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.WebDavPortal;
 

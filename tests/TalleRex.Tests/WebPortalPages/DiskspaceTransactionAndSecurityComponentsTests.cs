@@ -13,10 +13,10 @@ using TalleRex.Core.WebPortal.Dto.Users;
 
 namespace TalleRex.Tests.WebPortalPages;
 
-/// <summary>Components written for pages that waited on them: the disk-space overusage details (009's report), a
-/// payment transaction's details (the transaction pages of 022) and the Exchange Online security policy's two
-/// lists (016's global policy).</summary>
-public class W50fComponentsTests
+/// <summary>Components written for pages that waited on them: the disk-space overusage details report, a
+/// payment transaction's details (for the transaction pages) and the Exchange Online security policy's two
+/// lists (for its global policy).</summary>
+public class DiskspaceTransactionAndSecurityComponentsTests
 {
 	private static BunitContext Context()
 	{

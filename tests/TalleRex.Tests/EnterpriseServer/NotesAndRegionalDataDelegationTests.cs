@@ -12,7 +12,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// <summary>
 /// The es* classes reach their service through esNotesController / esRegionalDataController.
 /// </summary>
-public class Es2DelegationTests
+public class NotesAndRegionalDataDelegationTests
 {
     [Fact]
     public async Task Notes_paged_query_reaches_the_service_with_its_arguments_and_returns_its_page()
@@ -44,7 +44,7 @@ public class Es2DelegationTests
     {
         var states = new FakeStates();
         var countries = new FakeCountries();
-        var regional = new esRegionalData(countries, states, Es6SystemTests.Recorder<ISystemController>.Create(null));
+        var regional = new esRegionalData(countries, states, SystemSettingsTests.Recorder<ISystemController>.Create(null));
 
         var byCode = await regional.GetStatesByCountryCodeAsync("CA");
         var all = await regional.GetAllCountriesAsync();

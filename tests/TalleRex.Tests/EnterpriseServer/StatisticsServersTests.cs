@@ -6,7 +6,7 @@ using TalleRex.Providers.Base.Statistics;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
-public class Es3StatisticsServersTests
+public class StatisticsServersTests
 {
     /// <summary>Records the arguments it is given and answers from its fields.</summary>
     private sealed class Statistics : IStatisticsServerController

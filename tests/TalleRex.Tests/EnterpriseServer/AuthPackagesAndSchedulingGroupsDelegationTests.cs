@@ -6,14 +6,14 @@ using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Packages;
 using TalleRex.EnterpriseServer.Code.SchedulingGroups;
 using TalleRex.EnterpriseServer.Code.Wiazards;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// esAuth, esPackages and esSchedulingGroups reach their services through their es*Controller.
 /// </summary>
-public class Es10DelegationTests
+public class AuthPackagesAndSchedulingGroupsDelegationTests
 {
     [Fact]
     public async Task Login_hands_the_login_to_the_auth_service_and_returns_its_result()

@@ -10,7 +10,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// <summary>
 /// esSystem reaches its services through esSystemController; SystemSettings reads its pairs by name.
 /// </summary>
-public class Es6SystemTests
+public class SystemSettingsTests
 {
     [Fact]
     public async Task Settings_are_saved_under_their_name_through_the_system_service()

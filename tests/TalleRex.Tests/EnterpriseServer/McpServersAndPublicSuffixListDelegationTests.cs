@@ -10,7 +10,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// esMcpServers and esPublicSuffixList reach their service through esMcpServersController /
 /// esPublicSuffixListController.
 /// </summary>
-public class Es4DelegationTests
+public class McpServersAndPublicSuffixListDelegationTests
 {
     [Fact]
     public async Task Effective_mcp_servers_of_an_organization_user_come_from_the_service()

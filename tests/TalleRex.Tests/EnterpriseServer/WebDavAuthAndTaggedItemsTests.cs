@@ -17,7 +17,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// <summary>
 /// esWebDavAuth and esTaggedItems reach their service through their es*Controller.
 /// </summary>
-public class Es5WebDavAuthTests
+public class WebDavAuthAndTaggedItemsTests
 {
     [Fact]
     public async Task WebDav_login_hands_the_login_to_the_service_and_returns_its_result()

@@ -3,7 +3,7 @@ using TalleRex.EnterpriseServer.Code.Users;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
-public class Es3ResellerPolicyTests
+public class ResellerPolicyTests
 {
     private sealed class Policy : IResellerPolicyController
     {

@@ -3,14 +3,14 @@ using TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices;
 using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.Office365;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// The Glm4Tools part of esMicrosoftOnlineServices reaches its services through esMicrosoftOnlineServicesController.
 /// </summary>
-public class Es12Glm4ToolsTests
+public class Glm4ToolsTests
 {
     private static esMicrosoftOnlineServices New(IOffice365LicensesController? licenses = null, IEntraAuthenticationController? entra = null) =>
         new(null!, null!, null!, licenses!, null!, null!, null!, null!, null!, null!, null!, null!, entra!, null!, null!, null!, null!, null!, null!);

@@ -14,10 +14,10 @@ using IpAddressesIndex = TalleRex.Core.WebPortal.Client.Pages.Settings.IpAddress
 
 namespace TalleRex.Tests.WebPortalPages;
 
-/// <summary>Pages brought into the build: the system IP addresses page (016) downloads the report of all servers,
-/// the scheduling invitations list (016) shows the user's invitations, and the peer password change link (035)
+/// <summary>Pages brought into the build: the system IP addresses page downloads the report of all servers,
+/// the scheduling invitations list shows the user's invitations, and the peer password change link
 /// shows whose password it sets once the link's policy is read.</summary>
-public class W50fPagesTests
+public class IpAddressesInvitationsAndPasswordLinkPagesTests
 {
 	private static BunitContext Context()
 	{

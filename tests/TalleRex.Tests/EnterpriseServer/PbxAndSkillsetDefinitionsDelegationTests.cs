@@ -4,14 +4,14 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Providers.PBX;
 using TalleRex.EnterpriseServer.Code.SkillsetDefinitions;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// esRenvedorPbx and esSkillsetDefinitions reach their services through their es*Controller.
 /// </summary>
-public class Es9DelegationTests
+public class PbxAndSkillsetDefinitionsDelegationTests
 {
     [Fact]
     public async Task Tenant_list_comes_back_as_an_array_of_the_controllers_list()

@@ -3,14 +3,14 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Scheduling;
 using TalleRex.EnterpriseServer.Code.Tasks;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// esTasks reaches the task manager and esScheduler the scheduler service, each through its controller.
 /// </summary>
-public class Es7TasksSchedulerTests
+public class TasksAndSchedulerTests
 {
     [Fact]
     public async Task Running_tasks_come_from_the_task_manager_as_an_array()

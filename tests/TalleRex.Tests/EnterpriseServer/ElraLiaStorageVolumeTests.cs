@@ -3,14 +3,14 @@ using TalleRex.EnterpriseServer.ClientBuiltin;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.HostedSolution.ElraLia;
 using TalleRex.EnterpriseServer.Code.HostedSolution.ElraLia.S2D;
-using static TalleRex.Tests.EnterpriseServer.Es6SystemTests;
+using static TalleRex.Tests.EnterpriseServer.SystemSettingsTests;
 
 namespace TalleRex.Tests.EnterpriseServer;
 
 /// <summary>
 /// esElraLia sends storage volume calls to the Storage Spaces Direct service and the rest to the ElraLia service.
 /// </summary>
-public class Es11ElraLiaTests
+public class ElraLiaStorageVolumeTests
 {
     [Fact]
     public async Task Storage_volume_comes_from_the_s2d_service_not_the_storage_space_one()

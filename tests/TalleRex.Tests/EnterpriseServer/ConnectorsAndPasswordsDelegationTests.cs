@@ -10,7 +10,7 @@ namespace TalleRex.Tests.EnterpriseServer;
 /// esConnectors and esPasswords reach the service that owns each call through esConnectorsController /
 /// esPasswordsController.
 /// </summary>
-public class Es8DelegationTests
+public class ConnectorsAndPasswordsDelegationTests
 {
     [Fact]
     public async Task Connector_recommendations_and_sync_come_from_their_own_services()
