@@ -8,7 +8,7 @@ using TalleRex.Connectors.Claude.Services;
 namespace TalleRex.Connectors.Claude;
 
 /// <summary>
-/// Claude (Anthropic) connector for one customer's organization, over the Admin API client of part 057. Anthropic
+/// Claude (Anthropic) connector for one customer's organization, over the Admin API client (ClaudeAdminApiClient). Anthropic
 /// sells one kind of seat: a member holds it, and so does a pending invitation. A seat is given by inviting the
 /// address and taken back by withdrawing the invitation or removing the member; Anthropic has no suspended state,
 /// so suspending removes the member too. Owners and membership administrators are left alone, as Anthropic refuses

@@ -11,7 +11,7 @@ using TalleRex.Providers.Base.Statistics;
 namespace TalleRex.Core.Providers.Statistics.SmarterStats
 {
     /// <summary>
-    /// SmarterStats statistics provider over part 033's SOAP clients (ServerAdmin, SiteAdmin and UserAdmin under
+    /// SmarterStats statistics provider over the SOAP clients in Proxies (ServerAdmin, SiteAdmin and UserAdmin under
     /// the service's SmarterUrl, at the "Services/*.asmx" paths the clients' default addresses give), signed in with
     /// its Username and Password; the settings are the service settings page's (SmarterStatsSettingsUi).
     /// </summary>

@@ -41,7 +41,7 @@ namespace TalleRex.Core.Providers.Web.IIs
                     // stopped, and none is restarted by this method.
                     foreach (var blocking in portalMgr.Sites.Where(s => s.Name != iisSiteName && s.Bindings.Any(b =>
                                  b.Protocol.Equals("http", global::System.StringComparison.OrdinalIgnoreCase) &&
-                                 b.EndPoint?.Port == 80 &&
+                                 b.EndPoint?.Port == HttpPort &&
                                  (string.IsNullOrEmpty(b.Host) || b.Host.Equals(primaryHost, global::System.StringComparison.OrdinalIgnoreCase)))))
                     {
                         blocking.Stop();

@@ -163,7 +163,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             }
         }
 
-#if false // built once: DeleteManagedDevice of MicrosoftGraphApiClient.5.cs is the one in force (this copy only looks the device up)
+#if false // built once: DeleteManagedDevice of MicrosoftGraphApiClient.ManagedDevicesHelpers.cs is the one in force (this copy only looks the device up)
         public async Task DeleteManagedDevice(string azureAdDeviceId)
         {
             var messages = await Client.DeviceManagement

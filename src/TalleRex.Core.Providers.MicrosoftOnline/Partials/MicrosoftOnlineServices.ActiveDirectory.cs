@@ -8,8 +8,8 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// The Active Directory work of the provider (.4 looks up the on-premises user whose GUID becomes the
-/// cloud user's immutable id) runs in the domain of its server (RootDomain, .2).
+/// The Active Directory work of the provider (.O365Users looks up the on-premises user whose GUID becomes the
+/// cloud user's immutable id) runs in the domain of its server (RootDomain, .ProviderSettings).
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,
                                                IExchangeOnlineServer, ITeamsService

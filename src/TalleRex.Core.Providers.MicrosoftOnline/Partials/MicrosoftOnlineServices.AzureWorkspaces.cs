@@ -9,7 +9,7 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// The Log Analytics workspace conversion that .21 (GetAzureWorkspacesSimplify) calls.
+/// The Log Analytics workspace conversion that .RecoveryVaultsDefender (GetAzureWorkspacesSimplify) calls.
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,
                                                IExchangeOnlineServer, ITeamsService

@@ -16,7 +16,7 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// IMicrosoftOnlineServices.GenerateBprtToken, which Core.Server's controller (.8) calls and no partial holds:
+/// IMicrosoftOnlineServices.GenerateBprtToken, which Core.Server's controller (.M365BackupCustomers) calls and no partial holds:
 /// a bulk enrollment token (BPRT) for the tenant, from the authorization code the portal obtained
 /// (GetBprtAuthStartUrl: v1 authorize endpoint, resource urn:ms-drs:enterpriseregistration.windows.net).
 /// </summary>

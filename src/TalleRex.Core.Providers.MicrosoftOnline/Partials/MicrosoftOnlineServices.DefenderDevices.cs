@@ -10,7 +10,7 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// What GetDefenderDevicePackages (.21) merges into the Defender devices: the devices an outside collector
+/// What GetDefenderDevicePackages (.RecoveryVaultsDefender) merges into the Defender devices: the devices an outside collector
 /// reports, the Windows version table, and the collector's critical levels.
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,

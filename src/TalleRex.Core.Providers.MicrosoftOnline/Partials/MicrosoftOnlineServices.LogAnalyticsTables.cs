@@ -11,7 +11,7 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// IMicrosoftOnlineServices.GetLogAnalyticsWorkspaceTables, which Core.Server's controller (.2) calls and no
+/// IMicrosoftOnlineServices.GetLogAnalyticsWorkspaceTables, which Core.Server's controller (.AzureResources) calls and no
 /// partial holds: the tables of one Log Analytics workspace, read with AzureRestApiClientLogAnalytics.
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,

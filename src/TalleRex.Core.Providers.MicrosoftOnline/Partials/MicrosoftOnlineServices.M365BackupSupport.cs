@@ -11,7 +11,7 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// The Microsoft 365 Backup helpers that .16, .47 and .M365Backups call: reading Graph's service app
+/// The Microsoft 365 Backup helpers that .M365BackupServiceApp, .TenantBackupState and .M365Backups call: reading Graph's service app
 /// status, naming the tenant's current controller, and the texts they write to the operation log.
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,

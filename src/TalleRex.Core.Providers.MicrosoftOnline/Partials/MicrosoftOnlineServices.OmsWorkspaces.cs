@@ -13,7 +13,7 @@ namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
 /// The Log Analytics (OMS) workspaces of the organization's Azure subscription, the Windows event logs they
-/// collect, their shared keys and the activity alerts they hold (Core.Server's MicrosoftOnlineServicesController.3).
+/// collect, their shared keys and the activity alerts they hold (Core.Server's MicrosoftOnlineServicesController.ThreatProtection).
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,
                                                IExchangeOnlineServer, ITeamsService

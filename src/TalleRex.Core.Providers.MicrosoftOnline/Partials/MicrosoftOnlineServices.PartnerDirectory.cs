@@ -9,9 +9,9 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// Graph reads that name no customer tenant (.45 reads the Entra role definitions, which are built in and
+/// Graph reads that name no customer tenant (.SupportedEntraRoles reads the Entra role definitions, which are built in and
 /// the same in every directory) go to the partner's own directory, through the TalleRex application the
-/// way .26 looks up the partner user there.
+/// way .RestoreSessionsAgreements looks up the partner user there.
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,
                                                IExchangeOnlineServer, ITeamsService
@@ -21,7 +21,7 @@ public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoft
 
     /// <summary>
     /// A Graph access token for the same directory and application (app-only, cached by OAuth2Utils until it
-    /// expires), for the REST clients built from a token (.46's risky-user reads, which name no tenant).
+    /// expires), for the REST clients built from a token (.RiskyUsersNotifications's risky-user reads, which name no tenant).
     /// </summary>
     private string MicrosoftGraphClientAccessToken =>
         Task.Run(async () => await OAuth2Utils.GetAccessTokenForApp(CSPartnerId, "https://graph.microsoft.com/.default",

@@ -8,7 +8,7 @@ using TalleRex.Providers.Base.SharePointOnlineServices;
 namespace TalleRex.Core.Providers.MicrosoftOnline;
 
 /// <summary>
-/// The settings of the server the provider runs on (its AD root domain is RootDomain in .2), set by the
+/// The settings of the server the provider runs on (its AD root domain is RootDomain in .ProviderSettings), set by the
 /// host the way the other Active Directory-aware providers take it.
 /// </summary>
 public partial class MicrosoftOnlineServices : ExchangeOnlineService, IMicrosoftOnlineServices, ISharePointOnlineService,

@@ -1,4 +1,4 @@
-// GraphRestApiClientUsers (part 011) imports this namespace but uses no type of it; declaring it lets
+// GraphRestApiClientUsers imports this namespace but uses no type of it; declaring it lets
 // that using resolve. It holds no type yet.
 namespace TalleRex.Core.Providers.Helpers
 {

@@ -69,7 +69,7 @@ public class ExchangeMailboxRuleInstance
     public int? WithinSizeRangeMaximum { get; set; }
     public int? WithinSizeRangeMinimum { get; set; }
 
-    // Members the portal's mapper (WebMapper.50) copies to ExchangeMailboxRuleInstanceUi, typed as there.
+    // Members the portal's mapper (WebMapper.MailboxRuleInstances) copies to ExchangeMailboxRuleInstanceUi, typed as there.
     public int? ItemId { get; set; }
     public bool AddToNewMailboxesAutomatically { get; set; }
     public bool ValidateOnly { get; set; }

@@ -8,7 +8,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.PartnerCenter.Gdap;
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices;
 
 /// <summary>
-/// The members that Core.Server's MicrosoftOnlineServicesController.3 calls: Defender for Endpoint devices,
+/// The members that Core.Server's MicrosoftOnlineServicesController.ThreatProtection calls: Defender for Endpoint devices,
 /// recommendations and incidents, GDAP relationships, tenant SKUs and MFA policy, Entra Domain Services and
 /// the Log Analytics (OMS) workspaces with their activity alerts.
 /// </summary>

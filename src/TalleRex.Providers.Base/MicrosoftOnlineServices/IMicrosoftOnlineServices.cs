@@ -607,10 +607,10 @@ public partial interface IMicrosoftOnlineServices
     AppSignInActivityItem[] GetServicePrincipalSignInActivities(string tenantId);
     AppSignInActivitiesPage GetServicePrincipalSignInActivitiesPage(string tenantId, int pageSize, string pageToken);
 
-    // MicrosoftOnlineServicesController.5
+    // MicrosoftOnlineServicesController.IntuneDevicesRoles
     DirectoryRole[] GetDirectoryRoleTemplates(OrganizationO365Settings settings);
 
-    // MicrosoftOnlineServicesController.11
+    // MicrosoftOnlineServicesController.AuthMethodsIntune
     Task<NewCreatedSubscription> CreateSubscriptionInAzurePlan(OrganizationO365Settings settings, string subscriptionFriendlyName, string aliasForNewSubscription);
     ExchangeOnlineMailboxSendOnBehalfItem[] GetMailboxSendOnBehalfUsers(ExchangeOnlineCredentials credentials, string mailboxName);
     ExchangeOnlineMailboxFullAccessItem[] GetMailboxFullAccessUsers(ExchangeOnlineCredentials credentials, string mailboxName);
@@ -623,7 +623,7 @@ public partial interface IMicrosoftOnlineServices
     PstSearchChunkResult SearchPstArchiveChunk(FileNameContainer sourcePstPath, FileNameContainer resultPstPath, FileNameContainer checkpointFilePath, PstSearchFilters filters, int timeBudgetSeconds);
     void WriteLocalFileChunk(FileNameContainer path, byte[] data, bool append);
 
-    // MicrosoftOnlineServicesController.12
+    // MicrosoftOnlineServicesController.QuarantineLabelsTeams
     void ReleaseQuarantineMessage(ExchangeOnlineCredentials credentials, ReleaseQuarantineMessageRequest request);
     void DeleteQuarantineMessage(ExchangeOnlineCredentials credentials, DeleteQuarantineMessageRequest request);
     List<ExchangeOnlineTenantAllowBlockListItem> NewTenantAllowBlockListItems(ExchangeOnlineCredentials credentials, NewTenantAllowBlockListItemRequest request);
@@ -637,7 +637,7 @@ public partial interface IMicrosoftOnlineServices
     SensitivityLabelDeploymentResult DeployDefaultSensitivityLabels(OrganizationO365Settings settings, string tenantDomain, SensitivityLabelDefinition[] labels, string policyName);
     SensitivityLabelComplianceStatus CheckSensitivityLabelCompliance(OrganizationO365Settings settings, string[] expectedLabelNames);
 
-    // MicrosoftOnlineServicesController.6
+    // MicrosoftOnlineServicesController.ExchangeOnline
     IntuneAndroidManagedStoreSettings GetIntuneAndroidManagedStoreSettings(OrganizationO365Settings settings);
     IntuneApplePushNotificationCertificate GetIntuneApplePushNotificationCertificate(OrganizationO365Settings settings);
     PasswordResetPoliciesModel GetPasswordResetPoliciesModel(OrganizationO365Settings settings);
@@ -676,7 +676,7 @@ public partial interface IMicrosoftOnlineServices
     ExchangeOnlineMailboxMailFlow? GetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity);
     void SetMailboxMailFlow(ExchangeOnlineCredentials credentials, string identity, ExchangeOnlineMailboxMailFlow mailFlow);
 
-    // MicrosoftOnlineServicesController.10
+    // MicrosoftOnlineServicesController.O365GroupsMailboxes
     List<ExchangeOnlinePublicFolder> GetExchangeOnlinePublicFolders(ExchangeOnlineCredentials credentials);
     ExchangeOnlineMailboxGeneral GetMailboxGeneralInformation(ExchangeOnlineCredentials credentials, string mailboxName);
     void CreateMailbox(ExchangeOnlineCredentials credentials, string mailboxName, string password, ExchangeOnlineMailboxShortGeneral generalInformation);
@@ -697,7 +697,7 @@ public partial interface IMicrosoftOnlineServices
     SecurityAlert GetSecurityAlertById(OrganizationO365Settings settings, string alertId);
     void UpdateSecurityAlertStatus(OrganizationO365Settings settings, SecurityAlertUpdateStatusModel securityAlertUpdateStatusModel);
 
-    // MicrosoftOnlineServicesController.4
+    // MicrosoftOnlineServicesController.AzureAlertsPstRules
     AzureRoleDefinition[] GetAzureRoleDefinitions(OrganizationO365Settings o365Settings, string subscriptionId);
     AzureUserRoleAssignment[] GetAzureUserRoleAssignments(OrganizationO365Settings o365Settings, string subscriptionId);
     ActionGroupObject CreateOrUpdateAzureEmailActionGroup(OrganizationO365Settings o365Settings, string resourceGroup, string locationForNewResourceGroup, ActionGroupObject actionGroupEntity);
@@ -732,7 +732,7 @@ public partial interface IMicrosoftOnlineServices
     string CreateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
     bool UpdateTransportRule(ExchangeOnlineCredentials credentials, ExchangeOnlineTransportRule rule);
 
-    // MicrosoftOnlineServicesController.7
+    // MicrosoftOnlineServicesController.ConnectorsOneDriveSubscriptions
     List<O365OneDriveInfo> GetO365OneDrivesInfo(OrganizationO365Settings o365Settings, string[] usersPrincipalNames);
     SiteUser[] GetSiteCollectionAdmins(OrganizationO365Settings settings, string userPrincipalName);
     List<SiteList> GetSiteContexts(OrganizationO365Settings o365Settings, string siteUrl);
@@ -756,7 +756,7 @@ public partial interface IMicrosoftOnlineServices
     Task<M365BackupServiceAppStatus> GetM365BackupServiceAppStatus(OrganizationO365Settings o365Settings);
     Task<M365BackupOnboardingResult> EnableM365BackupBilling(OrganizationO365Settings o365Settings);
 
-    // MicrosoftOnlineServicesController.2
+    // MicrosoftOnlineServicesController.AzureResources
     TalleRex.Providers.Base.MicrosoftOnlineServices.Network.AzureNetworkInterfaceItem[] GetNetworkInterfaces(OrganizationO365Settings o365Settings);
     TalleRex.Providers.Base.MicrosoftOnlineServices.LogAnalytics.AzureLogAnalyticsTableItem[] GetLogAnalyticsWorkspaceTables(OrganizationO365Settings o365Settings, string resourceGroupName, string workspaceName);
     AzureDataCollectionEndpointItem[] GetDataCollectionEndpoints(OrganizationO365Settings o365Settings);
@@ -773,7 +773,7 @@ public partial interface IMicrosoftOnlineServices
     MdmApplicationModel GetMdmApplication(OrganizationO365Settings o365Settings, string? appId);
     SecureScoresModel GetSecureScores(OrganizationO365Settings o365Settings, int? top);
 
-    // MicrosoftOnlineServicesController.8
+    // MicrosoftOnlineServicesController.M365BackupCustomers
     Task<M365BackupServiceAppStatus> RegisterAndActivateM365BackupServiceApp(OrganizationO365Settings o365Settings, string authCode, string redirectUri, bool confirmTakeover);
     Task<M365BackupServiceAppStatus> CancelM365BackupServiceAppTakeover(OrganizationO365Settings o365Settings, string authCode, string redirectUri, string serviceAppId);
     Task<M365BackupServiceAppStatus> RemoveM365BackupServiceApp(OrganizationO365Settings o365Settings, string serviceAppId);

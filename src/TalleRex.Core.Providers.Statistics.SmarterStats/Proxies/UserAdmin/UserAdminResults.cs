@@ -1,6 +1,6 @@
-// Reply types of the SmarterStats UserAdmin.asmx service used by UserAdminSoap (part 033 ships the
+// Reply types of the SmarterStats UserAdmin.asmx service used by UserAdminSoap (Reference.cs and UserAdminSoap.cs hold the
 // service contract and client but not these types). Every SmarterStats reply carries the outcome
-// fields Result, ResultCode and Message, as the ServerAdmin and SiteAdmin reply types of part 033
+// fields Result, ResultCode and Message, as the ServerAdmin and SiteAdmin reply types under Proxies
 // do; nothing in the product reads more of these replies.
 namespace TalleRex.Core.Providers.Statistics.SmarterStats.Proxies.UserAdmin
 {

@@ -4,7 +4,7 @@ namespace TalleRex.Providers.Base.Virtualization.Config;
 
 /// <summary>
 /// A virtualization library (OS templates or DVD images) as the text stored in the VPS policy settings: the
-/// portal's mapper (WebMapper.75 and .76) reads LibraryItems from the stored text and stores Xml back. The
+/// portal's mapper (WebMapper.VirtualServersPolicy and .EmailSignatures) reads LibraryItems from the stored text and stores Xml back. The
 /// text is the library items written by XmlSerializer; a missing or empty text holds no items.
 /// </summary>
 public class ConfigFile
