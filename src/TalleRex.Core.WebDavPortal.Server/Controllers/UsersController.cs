@@ -189,7 +189,7 @@ public class UsersController : ControllerBase, IUsersController
                 throw new ArgumentException("Authenticator OTP is not configured. Set up the authenticator app before selecting this option.");
             }
         }
-        else if (model.TwoFactorProvider == TwoFactorProviderUi.None)
+        else if (model.TwoFactorProvider is null or TwoFactorProviderUi.None)
         {
             var principalUserName = User.Identity?.Name
                 ?? throw new UnauthorizedAccessException("User is not authenticated.");

@@ -130,6 +130,26 @@ public class AgentDeviceJobTests
 		Assert.IsType<UnauthorizedObjectResult>(token.Result);
 	}
 
+	/// <summary>A refresh token of a login in no organization gets no token for an organization's device.</summary>
+	[Fact]
+	public async Task A_refresh_token_of_a_login_in_no_organization_gets_no_token_for_a_device()
+	{
+		using var db = new EsDatabase();
+		var device = Guid.NewGuid();
+		using (var admin = db.Scope(1))
+			admin.ServiceProvider.GetRequiredService<IWindowsAgentController>().EnsureDeviceForOrg(device, SeedOrganization(admin.ServiceProvider.GetRequiredService<EnterpriseServerContext>(), "contoso.test"));
+
+		using var anonymous = db.Scope();
+		var esAuth = anonymous.ServiceProvider.GetRequiredService<TalleRex.EnterpriseServer.Code.Auth.IAuthController>();
+		var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["JWT:Secret"] = new string('s', 48) }).Build();
+		var auth = new AuthenticationController(config, null!, new WebDavProxies(anonymous.ServiceProvider), null!, esAuth, null!)
+			{ ControllerContext = new ControllerContext { HttpContext = new DefaultHttpContext() } };
+
+		var token = await auth.RefreshAgentToken(new TalleRex.EnterpriseServer.Base.Auth.RefreshAgentTokenRequest { RefreshToken = esAuth.GenerateRefreshTokenForUser("serveradmin").RefreshToken, DeviceGuid = device });
+
+		Assert.IsType<UnauthorizedObjectResult>(token.Result);
+	}
+
 	/// <summary>
 	/// Logs asked for on the device page (the device actions' "send logs", a diagnostic collection; no part has scripts)
 	/// reach the agent as a command with its next heartbeat; its upload ends the command and shows on the details'

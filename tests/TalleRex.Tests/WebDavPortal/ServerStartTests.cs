@@ -75,6 +75,15 @@ public class ServerStartTests : IAsyncLifetime
 	}
 
 	[Fact]
+	public async Task StatusCheck_TakesTheCredentialsFromTheBody()
+	{
+		var response = await _http.PostAsync("api/Authentication/CheckStatus",
+			new StringContent("""{"password":"not-the-password","expectedDrive":"Z:"}""", Encoding.UTF8, "application/json"));
+
+		Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+	}
+
+	[Fact]
 	public async Task An_organization_user_signed_in_reads_its_profile_as_its_linked_peer()
 	{
 		using (var scope = _app.Services.CreateScope())

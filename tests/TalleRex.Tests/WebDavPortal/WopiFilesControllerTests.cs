@@ -30,9 +30,18 @@ public class WopiFilesControllerTests
     [Fact]
     public async Task An_unknown_or_expired_token_reaches_no_file()
     {
-        Assert.IsType<NotFoundResult>(await New(null).GetFileContents(7));
+        Assert.IsType<NotFoundResult>(await New(null).GetFileContents(7, null));
 
         var expired = new WebDavAccessToken { Id = 7, FilePath = "Docs/a.docx", ExpirationDate = DateTime.Now.AddMinutes(-1) };
-        Assert.IsType<UnauthorizedResult>(await New(expired).GetFileContents(7));
+        Assert.IsType<UnauthorizedResult>(await New(expired).GetFileContents(7, null));
+    }
+
+    [Fact]
+    public async Task A_live_token_reaches_no_file_without_its_access_token()
+    {
+        var live = new WebDavAccessToken { Id = 7, AccessToken = Guid.NewGuid(), FilePath = "Docs/a.docx", ExpirationDate = DateTime.UtcNow.AddHours(3) };
+
+        Assert.IsType<UnauthorizedResult>(await New(live).GetFileContents(7, Guid.NewGuid().ToString("N")));
+        Assert.IsType<UnauthorizedResult>(await New(live).SaveFile(7, null));
     }
 }

@@ -21,14 +21,14 @@ namespace TalleRex.Core.WebDavPortal.Server.Controllers.Api
             return Ok(isValid);
         }
 
-        [HttpGet]
-        public async Task<IActionResult> CheckStatus(string login, string password, string expectedDrive)
+        [HttpPost]
+        public async Task<IActionResult> CheckStatus(CheckStatusModel model)
         {
-            var authorized = await AuthenticationService.ValidateAuthenticationData(login, password);
+            var authorized = await AuthenticationService.ValidateAuthenticationData(model.Login, model.Password);
             if (!authorized)
                 return Unauthorized();
-            var userFolders = await ProxyProvider.CynedexCloudFolders.GetUserFoldersAsync(login, true);
-            if (userFolders.All(f => f.DriveLetter != expectedDrive))
+            var userFolders = await ProxyProvider.CynedexCloudFolders.GetUserFoldersAsync(model.Login, true);
+            if (userFolders.All(f => f.DriveLetter != model.ExpectedDrive))
                 return NotFound();
             return Ok();
         }

@@ -26,13 +26,15 @@ public class WopiFilesController: ControllerBase
         _authorizationService = authorizationService;
     }
     [HttpGet]
-    public async Task<IActionResult> CheckFileInfo(int id)
+    public async Task<IActionResult> CheckFileInfo(int id, [FromQuery(Name = "access_token")] string accessToken)
     {
         var token = await _tokenManager.GetToken(id);
         if (token == null)
             return NotFound(new { details = "Access token not found" });
         if (token.ExpirationDate < DateTime.UtcNow)
             return Unauthorized(new { details = "Access token expired" });
+        if (!Guid.TryParse(accessToken, out var presented) || presented != token.AccessToken)
+            return Unauthorized(new { details = "Access token not valid" });
         var fileName = token.FilePath?.Split('/').Last() ?? "unknown";
         var file = await _webDavManager.GetResource(token.FilePath);
         var permissions = await _authorizationService.GetPermissionsAsync(token.FilePath);
@@ -51,24 +53,28 @@ public class WopiFilesController: ControllerBase
     }
 
     [HttpGet]
-    public async Task<IActionResult> GetFileContents(int id)
+    public async Task<IActionResult> GetFileContents(int id, [FromQuery(Name = "access_token")] string accessToken)
     {
         var token = await _tokenManager.GetToken(id);
         if (token == null)
             return NotFound();
         if (token.ExpirationDate < DateTime.UtcNow)
             return Unauthorized();
+        if (!Guid.TryParse(accessToken, out var presented) || presented != token.AccessToken)
+            return Unauthorized();
         var file = await _webDavManager.GetFileBytes(token.FilePath);
         return File(file, "application/octet-stream");
     }
 
     [HttpPost]
-    public async Task<IActionResult> SaveFile(int id)
+    public async Task<IActionResult> SaveFile(int id, [FromQuery(Name = "access_token")] string accessToken)
     {
         var token = await _tokenManager.GetToken(id);
         if (token == null)
             return NotFound();
         if (token.ExpirationDate < DateTime.UtcNow)
+            return Unauthorized();
+        if (!Guid.TryParse(accessToken, out var presented) || presented != token.AccessToken)
             return Unauthorized();
         var permissions = await _authorizationService.GetPermissionsAsync(token.FilePath);
         if (!(permissions.HasFlag(WebDavPermissions.Write) && permissions.HasFlag(WebDavPermissions.OwaEdit)))

@@ -664,10 +664,12 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
                 return Unauthorized(refreshResult.ErrorMessage ?? "Invalid or expired refresh token.");
             }
 
+            // The refresh token names the user but no device, so only the user's own organization can
+            // be bound to the device: a login that maps to no organization gets no token.
             var userOrgItemId = await ResolveOrgItemIdFromLoginAsync(refreshResult.Username);
             var orgItemId = userOrgItemId.HasValue && userOrgItemId.Value > 0
                 ? userOrgItemId.Value
-                : (await _proxyProvider.WindowsAgent.GetDeviceOrgItemIdAsync(request.DeviceGuid)) ?? 0;
+                : 0;
 
             if (orgItemId == 0)
                 return Unauthorized("Device not registered.");
@@ -776,7 +778,13 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
             if (tokenContext == null)
                 throw new SignatureAddinException("Token not valid");
 
-            var tokenManifest = await GetTokenManifest(tokenContext.AmUrl);
+            // The keys, audience and issuer come from configuration, never from the token or the
+            // request: the metadata address that the token names is not verified.
+            var metadataUrl = _configuration["SignatureAddin:IdentityTokenMetadataUrl"];
+            if (string.IsNullOrEmpty(metadataUrl))
+                throw new SignatureAddinException("Identity tokens are not configured (SignatureAddin:IdentityTokenMetadataUrl).");
+
+            var tokenManifest = await GetTokenManifest(metadataUrl);
             if (tokenManifest == null)
                 throw new SignatureAddinException("Token not valid");
 
@@ -785,9 +793,10 @@ namespace TalleRex.WebDavPortal.Controllers.Api.v2
 
             var tokenValidationParameters = new TokenValidationParameters
             {
-                ValidAudience = request.Audience,
+                ValidAudience = _configuration["SignatureAddin:IdentityTokenAudience"],
                 ValidateAudience = true,
-                ValidateIssuer = false,
+                ValidIssuer = _configuration["SignatureAddin:IdentityTokenIssuer"],
+                ValidateIssuer = true,
                 IssuerSigningKeys = signingKeys,
                 ValidateSignatureLast = true
             };
