@@ -157,6 +157,12 @@ public class OrganizationAccessServiceTests
         using var run = new ScheduledTaskRun(db);
         Assert.Equal(CreatePamRequestResult.RequestCreatedAndApproved, Ask(db, run, customer, autoApproved, Guid.NewGuid()));
         Assert.Equal(CreatePamRequestResult.RequestCreated, Ask(db, run, customer, other, Guid.NewGuid()));
+        // Another peer, no authorizer, may not mark the approved access revoked.
+        using var admin = db.Scope(1);
+        var approved = Service(admin).GetPrivilegedAccessManagementUserData(autoApproved).Request;
+        using (var scope = db.Scope(other, UserRole.User, isPeer: true))
+            Assert.Throws<UnauthorizedAccessException>(() => Service(scope).SetPamCurrentAccessStatusRevoked(approved.Id, other));
+        Assert.Equal(1, Service(admin).GetPrivilegedAccessManagementUserData(autoApproved).Request.CurrentAccessStatus);
     }
 
     [Fact]

@@ -72,4 +72,15 @@ public class HomeTelrivanPamControllersTests
 
 		Assert.Equal((true, 2, 5), (data.HasUserAccess, data.TotalPendingCount, data.AllPendingCount));
 	}
+
+	[Fact]
+	public async Task Pam_access_is_marked_revoked_by_the_signed_in_user()
+	{
+		var fakes = new OrganizationServiceFakes().On("GetCurrentLoggedPeer", Admin);
+		var controller = new PrivilegedAccessController(fakes.Provider, null!, Signed(fakes), null!);
+
+		await controller.SetPamCurrentAccessStatusRevoked(5, 7);
+
+		Assert.Equal([5, 1], fakes.ArgsOf("SetPamCurrentAccessStatusRevoked"));
+	}
 }

@@ -60,4 +60,20 @@ public class RunningTasksControllerTests
 		Assert.Equal("00.00:01:15", Assert.Single(log.Log).TimeStr);
 		Assert.True((await controller.GetTaskLogRecords("gone", 0, [], 10)).Task.Completed);
 	}
+
+	[Fact]
+	public async Task Viewing_running_tasks_is_not_enough_to_pause_the_scheduled_ones()
+	{
+		var peer = new UserInfo { UserId = 20, Username = "peer", IsPeer = true, OwnerId = 9, PeerRoleId = 6 };
+		var fakes = new OrganizationServiceFakes()
+			.On("GetCurrentLoggedPeer", peer)
+			.On("GetSystemPeerRoles", new List<PeerRoleTiny>())
+			.On("GetPeerRoleModules", new List<PeerRoleModule> { new() { PeerRoleId = 6, Page = "RunningTasks", Control = "view", AccessType = 1 } });
+		var authorized = new AuthorizedUserProvider(new HttpContextAccessor { HttpContext = Request(Claims(peer, PeerPermContext.Admin)) }, fakes.Provider);
+		var peerRoles = new PeerRoleService(fakes.Provider, new MemoryCache(new MemoryCacheOptions()), null!, null!, authorized);
+		var controller = new RunningTasksController(fakes.Provider, authorized, new NoTexts(), peerRoles, new At(default));
+
+		await Assert.ThrowsAsync<ForbiddenAccessException>(controller.PauseScheduledTasksTasks);
+		Assert.DoesNotContain(fakes.Calls, c => c.Name == "PauseAllActiveScheduledTasks");
+	}
 }

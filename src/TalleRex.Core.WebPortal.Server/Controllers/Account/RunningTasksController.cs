@@ -55,8 +55,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
 		public async Task PauseScheduledTasksTasks()
 		{
 			var user = await AuthorizedUser.GetUser();
-			var permAccess = await _peerRoleService.GetPermAccess(user, PeerPerm.TasksRunningView);
-			if (permAccess == RoleAccessTypeUi.None)
+			if (!await _peerRoleService.HasPerm(user, PeerPerm.TasksRunningView, RoleAccessTypeUi.Edit))
 				throw new ForbiddenAccessException(PeerPerm.TasksRunningView);
 
 			await Proxies.Tasks.PauseAllActiveScheduledTasksAsync();

@@ -296,7 +296,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
         [HttpPost]
         public async Task SetPamCurrentAccessStatusRevoked(int requestId, int updatedBy)
         {
-            await Proxies.Organizations.SetPamCurrentAccessStatusRevokedAsync(requestId, updatedBy);
+            // The signed-in user is the updater, whatever id the client names.
+            var user = await AuthorizedUser.GetUser();
+            await Proxies.Organizations.SetPamCurrentAccessStatusRevokedAsync(requestId, user.Id);
         }
 
 

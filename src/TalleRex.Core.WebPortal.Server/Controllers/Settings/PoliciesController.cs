@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
+using TalleRex.Base.Access;
 using TalleRex.Core.WebPortal.Controllers.Settings;
 using TalleRex.Core.WebPortal.Dto.Settings;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -39,7 +40,10 @@ public class PoliciesController : ControllerBaseExt, IPoliciesController
     public async Task<IEnumerable<SettingPolicyGoupUi>> GetPoliciesAll(int? selectedUserId)
     {
         // When no user id is supplied, the policies are read for the caller's own account. When an
-        // id is supplied, any user can be looked up by id.
+        // id is supplied, the caller must have access to that user.
+        if (selectedUserId.HasValue && !await Proxies.Users.HasAccessToUserAsync(selectedUserId.Value))
+            throw new ForbiddenAccessException($"The user does not have access to the policies of user {selectedUserId.Value}.");
+
         var user = selectedUserId.HasValue
             ? await Proxies.Users.GetUserByIdAsync(selectedUserId.Value)
             : await AuthorizedUser.GetUser();

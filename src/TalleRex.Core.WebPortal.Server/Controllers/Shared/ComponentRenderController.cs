@@ -1,3 +1,4 @@
+using TalleRex.Base.Serialization;
 using TalleRex.Core.WebPortal.Components.DataTable.Models;
 using TalleRex.Core.WebPortal.Controllers.Shared;
 using TalleRex.Core.WebPortal.Server.Common;
@@ -34,12 +35,23 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Shared
             }
 
             var modelType = Type.GetType(options.ModelType);
+            var componentType = Type.GetType(options.ComponentType);
+
+            // Only a component of the app's own assemblies is rendered, and each value goes to a parameter
+            // that the component declares to take the model type, itself a type of the app or a plain one.
+            if (componentType == null || !typeof(Microsoft.AspNetCore.Components.ComponentBase).IsAssignableFrom(componentType)
+                || !KnownTypesSerializationBinder.IsKnown(componentType) || modelType == null || !KnownTypesSerializationBinder.IsKnown(modelType)
+                || options.Parameters.Keys.Any(key => componentType.GetProperty(key) is not { } property
+                    || !Attribute.IsDefined(property, typeof(Microsoft.AspNetCore.Components.ParameterAttribute)) || !property.PropertyType.IsAssignableFrom(modelType)))
+            {
+                return string.Empty;
+            }
 
             var parameters = options.Parameters
                 .Select(p => new KeyValuePair<string, object>(p.Key, JsonConvert.DeserializeObject(p.Value, modelType)))
                 .ToDictionary(p => p.Key, p => p.Value);
 
-            var cellView = await _componentRenderService.RenderComponentAsync(Type.GetType(options.ComponentType), parameters);
+            var cellView = await _componentRenderService.RenderComponentAsync(componentType, parameters);
             return cellView;
         }
     }

@@ -631,6 +631,8 @@ public partial class OrganizationController
     {
         var r = _db.PrivilegedAccessManagementRequest.FirstOrDefault(x => x.Id == requestId)
             ?? throw new InvalidOperationException($"PAM request {requestId} is not found.");
+        if (!CheckIfUserIsPAMAuthorizer(r.CustomerId, updatedBy) && updatedBy != r.AccessUserId)
+            throw new UnauthorizedAccessException("The user may not change this request.");
         if (r.CurrentAccessStatus == 1)
         {
             foreach (var (group, proxy) in PamShadowGroups(r.Id))
