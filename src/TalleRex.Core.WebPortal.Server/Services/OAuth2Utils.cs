@@ -2,7 +2,9 @@ using Microsoft.IdentityModel.Protocols;
 using Microsoft.IdentityModel.Protocols.OpenIdConnect;
 using Microsoft.IdentityModel.Tokens;
 using System.IdentityModel.Tokens.Jwt;
+using System.Globalization;
 using System.Security.Claims;
+using TalleRex.Base.Utilities;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 
 namespace TalleRex.Core.WebPortal.Server.Services;
@@ -49,6 +51,37 @@ public class OAuth2Utils
         var hasMfaClaim = jwtToken.Claims.Any(claim => claim.Type == "amr" && claim.Value == "mfa");
 
         return hasMfaClaim;
+    }
+
+    /// <summary>
+    /// Makes the unguessable part of a sign-in's state and keeps it in a short-lived cookie of the
+    /// browser that starts the sign-in. SameSite=None lets it come back on a form_post callback too.
+    /// </summary>
+    public static string CreateStateNonce(HttpContext httpContext, string cookieName)
+    {
+        var nonce = SecurityUtils.CreateSecureGuid().ToString("N", CultureInfo.InvariantCulture);
+        httpContext.Response.Cookies.Append(cookieName, nonce, new CookieOptions
+        {
+            HttpOnly = true,
+            Secure = true,
+            SameSite = SameSiteMode.None,
+            MaxAge = TimeSpan.FromMinutes(15)
+        });
+        return nonce;
+    }
+
+    /// <summary>
+    /// Accepts a callback only when its state's nonce is the one kept for this browser by
+    /// CreateStateNonce; the kept nonce is discarded either way.
+    /// </summary>
+    public static void CheckStateNonce(HttpContext httpContext, string cookieName, string nonce)
+    {
+        var keptNonce = httpContext.Request.Cookies[cookieName];
+        httpContext.Response.Cookies.Delete(cookieName, new CookieOptions { Secure = true, SameSite = SameSiteMode.None });
+        if (string.IsNullOrEmpty(keptNonce) || !string.Equals(keptNonce, nonce, StringComparison.Ordinal))
+        {
+            throw new ApiException("The sign-in answer does not belong to a sign-in started in this browser.");
+        }
     }
 
     public static void CheckErrorsInAuthResponse(string[] authOptionsArray)

@@ -4,6 +4,8 @@ using Microsoft.Extensions.Primitives;
 using Microsoft.Net.Http.Headers;
 using NodaTime;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure;
+using TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure;
+using TalleRex.Core.WebPortal.Shared.Exceptions;
 using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
@@ -57,5 +59,25 @@ public class AzureOAuthControllerTests
 			Assert.Null(none);
 			Assert.Null(noCookie);
 		}
+	}
+
+	[Fact]
+	public async Task The_partner_sign_in_answer_is_taken_only_with_the_nonce_the_browser_kept()
+	{
+		async Task<DefaultHttpContext> Partner(string cookies)
+		{
+			var context = Request();
+			context.Request.Form = new FormCollection(new Dictionary<string, StringValues> { ["code"] = "abc", ["state"] = "5|n1" });
+			context.Request.Headers.Cookie = cookies;
+			await new AzureOAuthController(null!, null!, new At(Now)) { ControllerContext = new ControllerContext { HttpContext = context } }.AzureOAuth();
+			return context;
+		}
+
+		// The state names user 5 and nonce n1: a browser that kept no such nonce is refused.
+		await Assert.ThrowsAsync<ApiException>(() => Partner(""));
+		await Assert.ThrowsAsync<ApiException>(() => Partner(AzureCspPolicyService.OAuthNonceCookie + "=n2"));
+
+		// The browser that kept it goes back to the policy page with the answer kept.
+		Assert.StartsWith("/", (await Partner(AzureCspPolicyService.OAuthNonceCookie + "=n1")).Response.Headers.Location.ToString());
 	}
 }

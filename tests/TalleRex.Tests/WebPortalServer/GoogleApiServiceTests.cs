@@ -1,6 +1,7 @@
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings;
 using TalleRex.Core.WebPortal.Server.Services.Google;
 using TalleRex.Providers.Base.HostedSolution;
+using static TalleRex.Tests.WebPortalServer.ServerFakes;
 
 namespace TalleRex.Tests.WebPortalServer;
 
@@ -18,11 +19,13 @@ public class GoogleApiServiceTests
 		var fakes = new OrganizationServiceFakes().On("GetOrganizationGeneralSettingsExtended", settings);
 		var service = new GoogleApiService(fakes.Provider);
 
-		// The address asks for offline access on the portal's callback, with the user, space and organization as state.
-		var url = await service.GetAuthorizationUrl(5, 12, 40, "https://portal.example.com");
+		// The address asks for offline access on the portal's callback, with the user, space and organization as state,
+		// and the nonce kept in the starting browser's cookie.
+		var start = Request();
+		var url = await service.GetAuthorizationUrl(5, 12, 40, start, "https://portal.example.com");
 		Assert.StartsWith("https://accounts.google.com/o/oauth2/v2/auth?access_type=offline", url);
 		Assert.Contains("&client_id=client-1&redirect_uri=https://portal.example.com/api/GoogleApiOAuth/&", url);
-		Assert.EndsWith("&state=5,12,40", url);
+		Assert.EndsWith("&state=5,12,40," + start.Response.Headers.SetCookie.ToString().Split(';')[0].Split('=')[1], url);
 
 		// No token kept: no verification is asked for.
 		Assert.Equal(GoogleApiRefreshTokenState.NoRefreshTokenExists, await service.GetRefreshTokenState(40));

@@ -7,6 +7,7 @@ using TalleRex.Core.WebPortal.Controllers.Google;
 using TalleRex.Core.WebPortal.Dto.Organizations.Organization.GeneralSettings;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Google;
 using NodaTime;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
@@ -50,10 +51,12 @@ public class GoogleApiOAuthController : ControllerBaseExt, IGoogleApiOAuthContro
         queryCollection.TryGetValue("error", out var error);
 
         var authorizationCode = code.ToString();
-        // The state holds three comma-separated integers: organization, space and the Exchange
-        // organization, in that order. For example "12,34,56". If any is missing or not a number,
-        // an exception is thrown before a cookie or session entry is made.
+        // The state holds three comma-separated integers, the user, space and organization, in that
+        // order, and then the nonce kept in this browser's cookie when the sign-in started. For
+        // example "12,34,56,<nonce>". If the nonce does not match, or an id is missing or not a
+        // number, an exception is thrown before a cookie or session entry is made.
         var oauthState = state.ToString().Split(',').ToArray();
+        OAuth2Utils.CheckStateNonce(HttpContext, GoogleApiService.OAuthNonceCookie, oauthState.ElementAtOrDefault(3));
         var organizationId = int.Parse(oauthState[0], CultureInfo.InvariantCulture);
         var spaceId = int.Parse(oauthState[1], CultureInfo.InvariantCulture);
         var eExchangeOrganizationId = int.Parse(oauthState[2], CultureInfo.InvariantCulture);

@@ -18,6 +18,7 @@ public class GoogleApiService : IScopedService
     /// </summary>
     private const string GoogleApiRedirectUrlLocal = "http://localhost/api/GoogleApiOAuth/";
     private const string GoogleApiDomainSharedContactsScope = "https://www.google.com/m8/feeds/contacts/";
+    public const string OAuthNonceCookie = "GoogleApiOAuthNonce";
 
     public GoogleApiService(IProxyProvider proxyProvider)
     {
@@ -25,12 +26,13 @@ public class GoogleApiService : IScopedService
     }
     
     /// <summary>
-    /// The state carries "userId,packageId,orgItemId" comma-separated so the callback can tell
-    /// which org to finish; e.g. user 5, package 12, org 40 gives state=5,12,40. Values are
-    /// appended without URL encoding.
+    /// The state carries "userId,packageId,orgItemId,nonce" comma-separated so the callback can tell
+    /// which org to finish; e.g. user 5, package 12, org 40 gives state=5,12,40 and the nonce. The
+    /// nonce is kept in this browser's cookie for the callback to match. Values are appended
+    /// without URL encoding.
     /// </summary>
     public async Task<string> GetAuthorizationUrl(
-        int userId, int packageId, int orgItemId, string portalUrl)
+        int userId, int packageId, int orgItemId, HttpContext httpContext, string portalUrl)
     {
         var googleApiSettings = await _proxyProvider.Organizations
             .GetOrganizationGeneralSettingsExtendedAsync(orgItemId);
@@ -46,7 +48,7 @@ public class GoogleApiService : IScopedService
             "&client_id=" + googleApiSettings.GoogleDomainSharedContactsSyncClientId +
             "&redirect_uri=" + redirectUri +
             "&scope=" + GoogleApiDomainSharedContactsScope +
-            $"&state={userId},{packageId},{orgItemId}"
+            $"&state={userId},{packageId},{orgItemId},{OAuth2Utils.CreateStateNonce(httpContext, OAuthNonceCookie)}"
         );
     }
 

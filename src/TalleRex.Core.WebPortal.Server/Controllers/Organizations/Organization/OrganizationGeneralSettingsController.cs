@@ -456,7 +456,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         public async Task<string> GetManageEngineSdpAuthorizationUrl(int userId, int packageId, int orgItemId, OrganizationGeneralSettingsUi settings)
         {
             await UpdateOrganizationGeneralSettings(orgItemId, settings);
-            return await _manageEngingeSdpService.GetAuthorizationUrl(userId, packageId, orgItemId, GetPortalUrl(Request));
+            return await _manageEngingeSdpService.GetAuthorizationUrl(userId, packageId, orgItemId, HttpContext, GetPortalUrl(Request));
         }
 
         [HttpPost]
@@ -486,7 +486,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Organizations.Organization
         public async Task<string> GetGoogleApiAuthorizationUrl(int userId, int packageId, int orgItemId, OrganizationGeneralSettingsUi settings)
         {
             await UpdateOrganizationGeneralSettings(orgItemId, settings);
-            return await _googleApiService.GetAuthorizationUrl(userId, packageId, orgItemId, GetPortalUrl(Request));
+            return await _googleApiService.GetAuthorizationUrl(userId, packageId, orgItemId, HttpContext, GetPortalUrl(Request));
         }
 
         [HttpPost]

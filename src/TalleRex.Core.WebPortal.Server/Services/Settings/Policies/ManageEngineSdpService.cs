@@ -14,6 +14,7 @@ public class ManageEngineSdpService : IScopedService
 	
     private const string ManageEngineSdpApiRedirectUrlLocal = "http://localhost/api/ManageEngineSdpApiOAuth/";
     private const string ManageEngineSdpApiScope = "SDPOnDemand.requests.ALL";
+    public const string OAuthNonceCookie = "ManageEngineSdpOAuthNonce";
 
     public ManageEngineSdpService(IProxyProvider proxyProvider, UserSettingsService userSettingsService)
     {
@@ -21,7 +22,7 @@ public class ManageEngineSdpService : IScopedService
         _userSettingsService = userSettingsService;
     }
 
-    public async Task<string> GetAuthorizationUrl(int userId, int packageId, int orgItemId, string portalUrl)
+    public async Task<string> GetAuthorizationUrl(int userId, int packageId, int orgItemId, HttpContext httpContext, string portalUrl)
     {
         var manageEngineSdpPolicy = await GetManageEngineSdpPolicy();
 
@@ -32,7 +33,7 @@ public class ManageEngineSdpService : IScopedService
         var url = await Task.FromResult(
             $"{manageEngineSdpPolicy.AccountsServerUrl.TrimEnd('/')}/oauth/v2/auth?response_type=code&client_id={organizationSettings.ManageEngineSdpClientId}" +
             $"&scope={ManageEngineSdpApiScope}&access_type=offline&prompt=consent" +
-            $"&state={userId},{packageId},{orgItemId}" + // sending back the extra parameters back to the callback url (that's why we decode them back directly later on in the callback).
+            $"&state={userId},{packageId},{orgItemId},{OAuth2Utils.CreateStateNonce(httpContext, OAuthNonceCookie)}" + // sending the ids back to the callback url, with a nonce kept in this browser's cookie that the callback matches before it uses them.
             $"&redirect_uri={redirectUrl}");
 
         return url;

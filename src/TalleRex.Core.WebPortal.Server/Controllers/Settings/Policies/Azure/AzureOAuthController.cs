@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Mvc;
 using TalleRex.Base.Utilities;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
@@ -32,7 +33,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
         [Route("AzureOAuthV2"), HttpPost]
         public async Task AzureOAuth()
         {
-			RedirectToUi(AzureCspPolicyUi.AzureOAuthSessionKey);
+			RedirectToUi(AzureCspPolicyUi.AzureOAuthSessionKey, AzureCspPolicyService.OAuthNonceCookie);
 			await Task.CompletedTask;
         }
 
@@ -95,7 +96,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
         [Route("AipOAuthV2"), HttpPost]
         public async Task AipOAuth()
         {
-	        RedirectToUi(AzureCspPolicyUi.AipOAuthSessionKey);
+	        RedirectToUi(AzureCspPolicyUi.AipOAuthSessionKey, AipPolicyService.OAuthNonceCookie);
 	        await Task.CompletedTask;
         }
 
@@ -122,14 +123,16 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.Azure
 			Response.Redirect(ToClientAppUrl(redirectUrl));
 		}
 
-		private void RedirectToUi(string oAuthSessionKey)
+		private void RedirectToUi(string oAuthSessionKey, string nonceCookie)
 		{
 			var sessionId = SecurityUtils.CreateSecureGuid().ToString("D", CultureInfo.InvariantCulture);
 			var state = Request.Form["state"].ToString();
 
 			var stateData = state.Split('|').ToArray();
-			// The first state segment must parse as an integer package id; otherwise int.Parse
-			// throws and no redirect or cookie is set.
+			// The second state segment must be the nonce kept in this browser's cookie, and the first
+			// must parse as an integer package id; otherwise an exception is thrown and no redirect
+			// or cookie is set.
+			OAuth2Utils.CheckStateNonce(HttpContext, nonceCookie, stateData.ElementAtOrDefault(1));
 			var userPackageId = int.Parse(stateData[0], CultureInfo.InvariantCulture);
 
 			var redirectUrlParams = new QueryParams

@@ -1,6 +1,7 @@
 using TalleRex.Core.WebPortal.Controllers.Settings.Policies.ManageEngineSdp;
 using TalleRex.Core.WebPortal.Server.Common;
 using TalleRex.Core.WebPortal.Server.Services;
+using TalleRex.Core.WebPortal.Server.Services.Settings.Policies;
 using TalleRex.Core.WebPortal.Shared;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Url;
@@ -41,6 +42,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings.Policies.ManageEng
             queryParams.TryGetValue("state", out var state);
             var authCode = code.ToString();
             var pars = state.ToString().Split(',').ToArray();
+            OAuth2Utils.CheckStateNonce(HttpContext, ManageEngineSdpService.OAuthNonceCookie, pars.ElementAtOrDefault(3));
             var panelType = int.Parse(pars[0], CultureInfo.InvariantCulture);
             var userId = int.Parse(pars[1], CultureInfo.InvariantCulture);
             var section = int.Parse(pars[2], CultureInfo.InvariantCulture);

@@ -4,7 +4,6 @@ using TalleRex.Core.WebPortal.Server.Services.Settings.SystemSettings;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using System.Net.Http;
-using System.Security.Cryptography;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
 {
@@ -25,6 +24,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
         private const string RedirectUrlLocal = "http://localhost/api/AipOAuthV2/";
 
         public const string Scope = "openid offline_access";
+        public const string OAuthNonceCookie = "AipOAuthNonce";
 
         public async Task<string> GetAuthProcessStartUrl(AzureCspPolicyUi modelFromUi, HttpContext httpContext, string portalUrl, int userId)
         {
@@ -41,8 +41,8 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
             if (!modelFromUi.UseExistingAipAppSecret && !string.IsNullOrWhiteSpace(modelFromUi.AipAppClientSecret))
                 await _proxies.MicrosoftOnline.SaveAipClientSecretAsync(modelFromUi.AipAppClientSecret, modelFromUi.AipAppClientId);
 
-            // Generate a random number for the "nonce" parameter
-            var nonce = RandomNumberGenerator.GetInt32(int.MaxValue);
+            // The state carries the user and this nonce, kept in this browser's cookie for the callback to match.
+            var nonce = OAuth2Utils.CreateStateNonce(httpContext, OAuthNonceCookie);
 
             var redirectUrl = GetRedirectUrl(portalUrl);
 
@@ -51,7 +51,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
                    $"&redirect_uri={Uri.EscapeDataString(redirectUrl)}" +
                    $"&response_mode=form_post" +
                    $"&scope={Uri.EscapeDataString(Scope)}" +
-                   $"&state={userId}" +
+                   $"&state={Uri.EscapeDataString($"{userId}|{nonce}")}" +
                    $"&nonce={nonce}" +
                    $"&prompt=login" +
                    $"&login_hint={Uri.EscapeDataString(modelFromUi.AipAccountName ?? string.Empty)}");

@@ -5,7 +5,6 @@ using TalleRex.Core.WebPortal.Dto.Settings.Policies.Azure;
 using TalleRex.Core.WebPortal.Shared.Consts;
 using TalleRex.Core.WebPortal.Shared.Exceptions;
 using TalleRex.Core.WebPortal.Shared.Helpers;
-using System.Security.Cryptography;
 
 namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
 {
@@ -24,6 +23,7 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
         private const string RedirectUrlLocal = "http://localhost/api/AzureOAuthV2/";
 
         public const string Scope = "openid offline_access https://api.partnercenter.microsoft.com/.default";
+        public const string OAuthNonceCookie = "AzureCspOAuthNonce";
 
         internal async Task<string> GetAuthProcessStartUrl(AzureCspPolicyFullModel modelFromUi, HttpContext httpContext,
             string portalUrl, int userId)
@@ -37,14 +37,15 @@ namespace TalleRex.Core.WebPortal.Server.Services.Settings.Policies.Azure
 
             await _userSettingsService.UpdateUserSettings(userId, TalleRex.EnterpriseServer.Base.Users.UserSettings.AZURE_POLICY, settings, Control.UserAccountPolicySettings_EditSettings);
 
-            var nonce = RandomNumberGenerator.GetInt32(int.MaxValue);
+            // The state carries the user and this nonce, kept in this browser's cookie for the callback to match.
+            var nonce = OAuth2Utils.CreateStateNonce(httpContext, OAuthNonceCookie);
             var redirectUrl = GetRedirectUrl(portalUrl);
             var url = await Task.FromResult(OAuth2Utils.GetOAuthBaseUrl(modelFromUi.PartnerId) +
                 $"?client_id={modelFromUi.PartnerApplicationClientId}&response_type=id_token+code" +
                 $"&redirect_uri={redirectUrl}" +
                 $"&response_mode=form_post" +
                 $"&scope={Scope}" +
-                $"&state={userId}" +
+                $"&state={Uri.EscapeDataString($"{userId}|{nonce}")}" +
                 $"&nonce={nonce}" +
                 $"&prompt=login" +
                 $"&login_hint={Uri.EscapeDataString(modelFromUi.PartnerUserName ?? string.Empty)}");
