@@ -82,15 +82,15 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                     HttpClientFactory);
             });
 
-            // Argument order differs between the client types. This one and the REST clients take
-            // CSPartnerId first, while the others take it third, so check each constructor before
-            // reordering anything.
+            // Argument order differs between the client types. The REST clients take CSPartnerId
+            // first, while the others, this one included, take it third, so check each
+            // constructor before reordering anything.
             PartnerCenterApiClientAzure = new Lazy<PartnerCenterApiClientAzure>(() =>
             {
                 return new PartnerCenterApiClientAzure(
-                    CSPartnerId,
                     TalleRexApplicationClientId,
                     TalleRexApplicationClientSecret,
+                    CSPartnerId,
                     ApiAuthRefreshToken,
                     HttpClientFactory);
             });

@@ -35,12 +35,14 @@ public partial class MicrosoftOnlineServices :
 {
     private BoolResult SetTeamsUserPlanInternal(
         TeamsRunspaceHelper runspaceHelper,
-        TeamsUserPlan plan, TeamsUser user, BoolResult result, string whatIf)
+        TeamsUserPlan plan, TeamsUser user, BoolResult result, string whatIf, bool notChangeOrgWidePolicies = false)
     {
         // Policies are created or updated before any grant runs, because a grant names a policy by
         // its plan-prefixed name, and that policy must already exist on the service. Reordering
         // these steps would make first-time grants refer to policies that are not there yet.
-        var errorsList = CreateOrUpdateTeamsPolicies(runspaceHelper, plan);
+        // With notChangeOrgWidePolicies the tenant's policies are left as they are and only the
+        // grants run.
+        var errorsList = notChangeOrgWidePolicies ? new List<object>() : CreateOrUpdateTeamsPolicies(runspaceHelper, plan);
 
         // A null policy slot in the plan means this policy type is left untouched for the user: it
         // is neither created nor granted.
@@ -58,10 +60,11 @@ public partial class MicrosoftOnlineServices :
             if (!(user.CallingLineIdentity ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 // The user principal name sits in single quotes and the policy name in double
-                // quotes, and each is passed through the escaper that matches its quoting. whatIf
-                // is appended unescaped as raw script text.
+                // quotes, and each is passed through the escaper that matches its quoting. A
+                // UseDefault slot passes $null unquoted, which resets the user to the global
+                // policy. whatIf is appended unescaped as raw script text.
                 var grantScript = $"Grant-CsCallingLineIdentity -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.CallerIdPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -74,7 +77,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsCallingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsCallingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.CallingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -87,7 +90,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsCallParkPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsCallParkPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.CallParkPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -100,7 +103,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsChannelsPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsChannelsPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.ChannelsPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -113,7 +116,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsMeetingBroadcastPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsMeetingBroadcastPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.MeetingBroadcastPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -126,7 +129,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsMeetingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsMeetingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.MeetingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -139,7 +142,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsMessagingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsMessagingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.MessagingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -152,7 +155,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsUpdateManagementPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsUpdateManagementPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.UpdateManagementPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -165,7 +168,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsEmergencyCallingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsEmergencyCallingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.EmergencyCallingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -178,7 +181,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TenantDialPlan ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTenantDialPlan -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.DialPlan.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -191,7 +194,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.OnlineVoiceRoutingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsOnlineVoiceRoutingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.OnlineVoiceRoutingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -204,7 +207,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsEmergencyCallRoutingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsEmergencyCallRoutingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName \"{PowerShellQuote.InDoubleQuotes(policyName)}\" {whatIf}";
+                                  $"-PolicyName {(plan.EmergencyCallRoutingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }

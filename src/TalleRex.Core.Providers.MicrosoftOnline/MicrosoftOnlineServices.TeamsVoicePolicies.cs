@@ -337,10 +337,10 @@ namespace TalleRex.Core.Providers.MicrosoftOnline
                         // still successful. The result carries over between users, so once any
                         // user, including a missing one, records an error, later users get only
                         // the -WhatIf pass.
-                        toReturn = SetTeamsUserPlanInternal(teamsRunspaceHelper, plan, user, toReturn, "-WhatIf");
+                        toReturn = SetTeamsUserPlanInternal(teamsRunspaceHelper, plan, user, toReturn, "-WhatIf", notChangeOrgWidePolicies);
                         if (toReturn.IsSuccess)
                         {
-                            toReturn = SetTeamsUserPlanInternal(teamsRunspaceHelper, plan, user, toReturn, "");
+                            toReturn = SetTeamsUserPlanInternal(teamsRunspaceHelper, plan, user, toReturn, "", notChangeOrgWidePolicies);
                         }
                     }
                 }

@@ -82,15 +82,31 @@ public partial class GraphRestApiClientBase
 
     #endregion
 
+    private RestApiCalls _restApiClient;
+    private RestApiCalls _restApiClientLongTimeout;
+
+    /// <summary>
+    /// The token both clients were built with; null when the instance was given a ready token.
+    /// </summary>
+    private string _clientsToken;
+
     /// <summary>
     /// REST client with the default response timeout.
     /// </summary>
-    protected RestApiCalls RestApiClient;
+    protected RestApiCalls RestApiClient
+    {
+        get { RenewClientsWhenTokenChanged(); return _restApiClient; }
+        set => _restApiClient = value;
+    }
 
     /// <summary>
     /// REST client with an extended response timeout.
     /// </summary>
-    protected RestApiCalls RestApiClientLongTimeout;
+    protected RestApiCalls RestApiClientLongTimeout
+    {
+        get { RenewClientsWhenTokenChanged(); return _restApiClientLongTimeout; }
+        set => _restApiClientLongTimeout = value;
+    }
 
     protected readonly IHttpClientFactory _httClientFactory;
 
@@ -131,11 +147,29 @@ public partial class GraphRestApiClientBase
 
     private void InitializeClients()
     {
+        _clientsToken = RestToken.Token;
+
         //RAC with default response timeout
-        RestApiClient = new RestApiCalls(RestToken.Token, _httClientFactory, false);
+        RestApiClient = new RestApiCalls(_clientsToken, _httClientFactory, false);
 
         //RAC with extended response timeout
-        RestApiClientLongTimeout = new RestApiCalls(RestToken.Token, _httClientFactory, true);
+        RestApiClientLongTimeout = new RestApiCalls(_clientsToken, _httClientFactory, true);
+    }
+
+    /// <summary>
+    /// Reading RestToken signs in again once the token has expired; the clients are then rebuilt
+    /// with the new token and keep the timeouts set on them.
+    /// </summary>
+    private void RenewClientsWhenTokenChanged()
+    {
+        if (_clientsToken == null || _clientsToken == RestToken.Token)
+            return;
+
+        var timeout = _restApiClient.Timepout;
+        var longTimeout = _restApiClientLongTimeout.Timepout;
+        InitializeClients();
+        _restApiClient.Timepout = timeout;
+        _restApiClientLongTimeout.Timepout = longTimeout;
     }
 
     /// <summary>

@@ -143,8 +143,8 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         {
             return SameInt(existing.QualityUpdatesDeferralPeriodInDays, desired.QualityUpdatesDeferralPeriodInDays) &&
                    SameInt(existing.FeatureUpdatesDeferralPeriodInDays, desired.FeatureUpdatesDeferralPeriodInDays) &&
-                   existing.QualityUpdatesPaused == desired.QualityUpdatesPaused &&
-                   existing.FeatureUpdatesPaused == desired.FeatureUpdatesPaused &&
+                   (desired.QualityUpdatesPaused == null || existing.QualityUpdatesPaused == desired.QualityUpdatesPaused) &&
+                   (desired.FeatureUpdatesPaused == null || existing.FeatureUpdatesPaused == desired.FeatureUpdatesPaused) &&
                    (desired.AutomaticUpdateMode == null ||
                     string.Equals(existing.AutomaticUpdateMode, desired.AutomaticUpdateMode, StringComparison.OrdinalIgnoreCase)) &&
                    SameInt(existing.DeadlineForFeatureUpdatesInDays, desired.DeadlineForFeatureUpdatesInDays) &&

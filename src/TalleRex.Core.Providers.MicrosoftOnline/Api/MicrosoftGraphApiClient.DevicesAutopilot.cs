@@ -17,17 +17,19 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
         #region IGraphApiClient Impl
 
         /// <summary>
-        /// Grants the scopes tenant-wide (consent type AllPrincipals). If a grant is already
-        /// listed, the missing scopes are merged into it. If none is listed, a new grant is created
-        /// that runs for one year.
+        /// Grants the scopes tenant-wide (consent type AllPrincipals). If a grant of the client to
+        /// the resource is already listed, the missing scopes are merged into it. If none is
+        /// listed, a new grant is created that runs for one year.
         /// </summary>
         public void GrantOAuth2PermissionAllPrincipals(string clientServicePrincipalId, string resourceServicePrincipalId, string scope)
         {
             //https://docs.microsoft.com/en-us/graph/api/oauth2permissiongrant-list
             var grants = Task.Run(async () => await Client.Oauth2PermissionGrants.GetAsync()).Result;
-            // Only the first grant in the list is looked at, with no filter on client or resource,
-            // so that grant is the one that gets merged into.
-            var existingGrant = grants?.Value?.FirstOrDefault();
+            // Only a grant of this client to this resource is merged into; grants of other
+            // clients or resources are left alone.
+            var existingGrant = grants?.Value?.FirstOrDefault(g =>
+                string.Equals(g.ClientId, clientServicePrincipalId, StringComparison.OrdinalIgnoreCase) &&
+                string.Equals(g.ResourceId, resourceServicePrincipalId, StringComparison.OrdinalIgnoreCase));
             // Scopes are space-separated. RemoveEmptyEntries keeps doubled or trailing spaces from
             // making empty scope names.
             var requestedScopes = scope.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -35,13 +35,13 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api.Entities.GraphRestApi
         [JsonProperty("featureUpdatesDeferralPeriodInDays", NullValueHandling = NullValueHandling.Ignore)]
         public int? FeatureUpdatesDeferralPeriodInDays { get; set; }
         /// <summary>
-        /// Plain bools are always written, so an update without them sends false and can unpause
-        /// updates.
+        /// Nullable with nulls ignored like the values above, so an update that does not set them
+        /// leaves the rings paused or unpaused as they are.
         /// </summary>
-        [JsonProperty("qualityUpdatesPaused")]
-        public bool QualityUpdatesPaused { get; set; }
-        [JsonProperty("featureUpdatesPaused")]
-        public bool FeatureUpdatesPaused { get; set; }
+        [JsonProperty("qualityUpdatesPaused", NullValueHandling = NullValueHandling.Ignore)]
+        public bool? QualityUpdatesPaused { get; set; }
+        [JsonProperty("featureUpdatesPaused", NullValueHandling = NullValueHandling.Ignore)]
+        public bool? FeatureUpdatesPaused { get; set; }
         [JsonProperty("automaticUpdateMode", NullValueHandling = NullValueHandling.Ignore)]
         public string? AutomaticUpdateMode { get; set; }
         [JsonProperty("deadlineForFeatureUpdatesInDays", NullValueHandling = NullValueHandling.Ignore)]
