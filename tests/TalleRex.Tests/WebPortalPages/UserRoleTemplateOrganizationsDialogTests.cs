@@ -54,4 +54,28 @@ public class UserRoleTemplateOrganizationsDialogTests
 		Assert.True(handed.OverwriteLocalChanges);
 		Assert.Equal([2, 5], fake.Calls.First(c => c.Name == nameof(IUserRoleTemplatesController.GetTemplateOrganizations)).Args);
 	}
+
+	[Fact]
+	public async Task Compare_NeedsTheOrganizationRolesReadRight_NotTheTemplatesOne()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IUserRoleTemplatesController>((_, _) =>
+			Task.FromResult(new[] { new UserRoleTemplateOrganizationUi { OrgItemId = 11, OrganizationName = "Contoso" } })).Controller);
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		var user = new AuthUser
+		{
+			IsAuthenticated = true, UserId = 2, PeerRoleId = 5, AccountType = 1,
+			Permissions = new() { ["UserRoleTemplates"] = RoleAccessTypeUi.Read | RoleAccessTypeUi.Write }
+		};
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(user)).Controller);
+		var cut = context.Render<UserRoleTemplateOrganizationsDialog>(p => p.Add(x => x.UserId, 2));
+
+		await cut.InvokeAsync(() => cut.Instance.OpenAsync(new UserRoleTemplateUi { Role = { Id = 5, Name = "Helpdesk" } }));
+		cut.WaitForAssertion(() => Assert.Contains("Contoso", cut.Markup));
+
+		Assert.Empty(cut.FindAll(".brilalin-search-list"));
+		Assert.NotEmpty(cut.FindAll(".brilalin-share-01"));
+	}
 }

@@ -29,6 +29,8 @@ public class DateInput : InputComponentBase<DateTime?>, IAsyncDisposable
     private IJSObjectReference? _flipHandle;
     private IJSObjectReference? _outsideHandle;
     private bool _jsInitializing;
+    // Set when the placement script failed to install for the open popup, so later renders do not retry it.
+    private bool _jsInstallFailed;
     // Set after picking "now" so the time columns are re-centered after the next render.
     private bool _scrollTimeColumnsPending;
 
@@ -527,7 +529,7 @@ public class DateInput : InputComponentBase<DateTime?>, IAsyncDisposable
     {
         // The awaits below give other renders a chance to run, so _jsInitializing stops a second
         // install from starting while one is still in flight.
-        if (_open && _flipHandle == null && !_jsInitializing)
+        if (_open && _flipHandle == null && !_jsInitializing && !_jsInstallFailed)
         {
             _jsInitializing = true;
             _dotNetRef ??= DotNetObjectReference.Create(this);
@@ -568,6 +570,7 @@ public class DateInput : InputComponentBase<DateTime?>, IAsyncDisposable
             catch (JSException)
             {
                 // JS unavailable (tests/SSR) – still reveal the popup, unpositioned.
+                _jsInstallFailed = true;
                 _positioned = true;
                 StateHasChanged();
             }
@@ -626,6 +629,7 @@ public class DateInput : InputComponentBase<DateTime?>, IAsyncDisposable
         _dropUp = false;
         _dropLeft = false;
         _positioned = false;
+        _jsInstallFailed = false;
 
         // With no value, only the view month resets to today. The previously staged hour and
         // minute are kept.

@@ -87,7 +87,7 @@ public partial class UserRoleTemplateOrganizationsDialog : ComponentBase
         var currentUser = await Auth.GetCurrentUser();
         // The permission is re-read on each open, so the compare link reflects the current user at
         // that time.
-        _canCompare = AuthHelper.HasPermission(currentUser, WebPortalPeerPerm.UserRoleTemplates, RoleAccessTypeUi.Read);
+        _canCompare = AuthHelper.HasPermission(currentUser, WebPortalPeerPerm.ORGANIZATION_USER_ROLES_MANAGE, RoleAccessTypeUi.Read);
 
         // Render with the new template first so the title and table exist when the dialog appears.
         StateHasChanged();
