@@ -33,6 +33,13 @@ public partial class MicrosoftOnlineServices :
     IExchangeOnlineServer,
     ITeamsService
 {
+    /// <summary>
+    /// The -PolicyName argument of a grant: $null as is for a UseDefault slot, which resets the user to
+    /// the global policy, and otherwise the policy name in double quotes, escaped for them.
+    /// </summary>
+    private static string PolicyNameArgument(bool useDefault, string policyName) =>
+        useDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"";
+
     private BoolResult SetTeamsUserPlanInternal(
         TeamsRunspaceHelper runspaceHelper,
         TeamsUserPlan plan, TeamsUser user, BoolResult result, string whatIf, bool notChangeOrgWidePolicies = false)
@@ -59,12 +66,11 @@ public partial class MicrosoftOnlineServices :
             // different casing.
             if (!(user.CallingLineIdentity ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
-                // The user principal name sits in single quotes and the policy name in double
-                // quotes, and each is passed through the escaper that matches its quoting. A
-                // UseDefault slot passes $null unquoted, which resets the user to the global
-                // policy. whatIf is appended unescaped as raw script text.
+                // The user principal name sits in single quotes and is passed through the escaper
+                // for them; PolicyNameArgument gives the policy name. whatIf is appended unescaped
+                // as raw script text.
                 var grantScript = $"Grant-CsCallingLineIdentity -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.CallerIdPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.CallerIdPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -77,7 +83,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsCallingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsCallingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.CallingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.CallingPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -90,7 +96,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsCallParkPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsCallParkPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.CallParkPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.CallParkPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -103,7 +109,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsChannelsPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsChannelsPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.ChannelsPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.ChannelsPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -116,7 +122,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsMeetingBroadcastPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsMeetingBroadcastPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.MeetingBroadcastPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.MeetingBroadcastPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -129,7 +135,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsMeetingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsMeetingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.MeetingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.MeetingPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -142,7 +148,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsMessagingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsMessagingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.MessagingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.MessagingPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -155,7 +161,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsUpdateManagementPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsUpdateManagementPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.UpdateManagementPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.UpdateManagementPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -168,7 +174,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsEmergencyCallingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsEmergencyCallingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.EmergencyCallingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.EmergencyCallingPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -181,7 +187,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TenantDialPlan ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTenantDialPlan -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.DialPlan.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.DialPlan.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -194,7 +200,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.OnlineVoiceRoutingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsOnlineVoiceRoutingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.OnlineVoiceRoutingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.OnlineVoiceRoutingPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
@@ -207,7 +213,7 @@ public partial class MicrosoftOnlineServices :
             if (!(user.TeamsEmergencyCallRoutingPolicy ?? "").Equals(policyName, StringComparison.InvariantCultureIgnoreCase))
             {
                 var grantScript = $"Grant-CsTeamsEmergencyCallRoutingPolicy -Identity '{PowerShellQuote.InSingleQuotes(user.UserPrincipalName)}' " +
-                                  $"-PolicyName {(plan.EmergencyCallRoutingPolicy.UseDefault ? policyName : $"\"{PowerShellQuote.InDoubleQuotes(policyName)}\"")} {whatIf}";
+                                  $"-PolicyName {PolicyNameArgument(plan.EmergencyCallRoutingPolicy.UseDefault, policyName)} {whatIf}";
                 runspaceHelper.ExecuteScript(grantScript, errorsList);
             }
         }
