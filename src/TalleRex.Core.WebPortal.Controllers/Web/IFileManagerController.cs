@@ -15,7 +15,7 @@ namespace TalleRex.Core.WebPortal.Controllers.Web
 
         Task<SystemFileUi[]> GetFilesPaged(int packageId, string path, int startRows, int maxRows);
 
-        Task GetFilesPagedCount(int packageId, string path);
+        Task<int> GetFilesPagedCount(int packageId, string path);
 
         Task CreateFile(int packageId, string path);
 

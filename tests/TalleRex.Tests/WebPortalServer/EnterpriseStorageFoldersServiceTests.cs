@@ -5,7 +5,7 @@ namespace TalleRex.Tests.WebPortalServer;
 
 /// <summary>
 /// An organization's cloud folders: the server sorts and pages them, except by size, which it can't
-/// sort: then every folder is fetched and sorted by used space and paged here.
+/// sort: then every folder is fetched and sorted by used space and paged here. The total is that of all the folders.
 /// </summary>
 public class EnterpriseStorageFoldersServiceTests
 {
@@ -14,6 +14,7 @@ public class EnterpriseStorageFoldersServiceTests
 	{
 		var fakes = new OrganizationServiceFakes().On("GetEnterpriseFoldersPaged", new SystemFilesPaged
 		{
+			RecordsCount = 7,
 			PageItems =
 			[
 				new SystemFile { Name = "half", Size = 50, FRSMQuotaMB = 100 },
@@ -25,16 +26,18 @@ public class EnterpriseStorageFoldersServiceTests
 
 		// By size, descending: all rows asked for unsorted, then the window taken from the sorted list.
 		var bySize = await service.GetEnterpriseCloudFoldersPaged(3, "f", 2, 1, "Size DESC");
-		Assert.Equal(["half", "empty"], bySize.Select(f => f.Name));
+		Assert.Equal(["half", "empty"], bySize.Data.Select(f => f.Name));
+		Assert.Equal(3, bySize.Total);
 		Assert.Equal(new object?[] { 3, true, true, 0, "f", null, 0, int.MaxValue, false }, fakes.Calls.Single().Args);
 
 		// A size column without a direction sorts ascending.
-		Assert.Equal(["empty", "half", "full"], (await service.GetEnterpriseCloudFoldersPaged(3, null, 10, 0, "Size")).Select(f => f.Name));
+		Assert.Equal(["empty", "half", "full"], (await service.GetEnterpriseCloudFoldersPaged(3, null, 10, 0, "Size")).Data.Select(f => f.Name));
 
-		// Any other column: the server's sorted page is returned as it comes.
+		// Any other column: the server's sorted page is returned as it comes, with the server's count of all rows.
 		fakes.Calls.Clear();
 		var byName = await service.GetEnterpriseCloudFoldersPaged(3, null, 2, 4, "Name");
-		Assert.Equal(["half", "full", "empty"], byName.Select(f => f.Name));
+		Assert.Equal(["half", "full", "empty"], byName.Data.Select(f => f.Name));
+		Assert.Equal(7, byName.Total);
 		Assert.Equal(new object?[] { "Name", 4, 2 }, fakes.Calls.Single().Args[5..8]);
 	}
 }

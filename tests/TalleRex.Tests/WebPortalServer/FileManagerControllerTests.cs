@@ -37,4 +37,14 @@ public class FileManagerControllerTests
 		await Assert.ThrowsAsync<ApiException>(() => controller.Move(1, ["a.css"], ""));
 		Assert.DoesNotContain(fakes.Calls, c => c.Name == "MoveFiles");
 	}
+
+	[Fact]
+	public async Task The_count_of_a_folders_files_reaches_the_caller()
+	{
+		var fakes = new OrganizationServiceFakes();
+		fakes.Table["GetFilesPagedCount"] = _ => 42;
+		var controller = new FileManagerController(fakes.Provider, null!, fakes.Provider, null!, new ServerFakes.Keys<FileManagerController>());
+
+		Assert.Equal(42, await controller.GetFilesPagedCount(1, @"\site"));
+	}
 }

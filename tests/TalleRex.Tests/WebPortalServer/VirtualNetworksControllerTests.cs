@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using TalleRex.Base.Access;
+using TalleRex.Core.WebPortal.Dto.Settings.VirtualNetworks;
 using TalleRex.Core.WebPortal.Server.Controllers.Settings;
 using TalleRex.Core.WebPortal.Server.Services;
 using TalleRex.EnterpriseServer.Base.Packages;
@@ -43,5 +44,24 @@ public class VirtualNetworksControllerTests
 
 		Assert.True(await Controller(admin, PeerPermContext.Admin).IsNumberOfVirtualNetworksEnabled(12));
 		Assert.False(await Controller(admin, PeerPermContext.Admin, exhausted: true).IsNumberOfVirtualNetworksEnabled(12));
+	}
+
+	[Fact]
+	public async Task A_page_of_networks_comes_with_the_count_of_all_of_them()
+	{
+		var admin = new UserInfo { UserId = 1, Username = "admin", Role = UserRole.Administrator };
+		VirtualNetworkExtended[] stored = [new() { Id = 1, Ip = "10.0.1.0/24" }, new() { Id = 2, Ip = "10.0.2.0/24" }, new() { Id = 3, Ip = "10.0.3.0/24" }];
+		var fakes = new OrganizationServiceFakes().On("GetCurrentLoggedPeer", admin);
+		// The server pages as it is asked: the rows from startRow on, at most maximumRows of them.
+		fakes.Table["GetVirtualNetworksExtended"] = args => stored.Skip((int)args[4]).Take((int)args[5] <= 0 ? int.MaxValue : (int)args[5]).ToArray();
+		var (authorized, _) = SignedIn(fakes.Provider, Claims(admin, PeerPermContext.Admin));
+		var controller = new VirtualNetworksController(fakes.Provider, authorized, new PackageContextService(fakes.Provider, new HttpContextAccessor()));
+
+		var first = await controller.GetVirtualNetworksExtended(new VirtualNetworksTablePagedFilter { PageIndex = 0, PageSize = 2 });
+		var second = await controller.GetVirtualNetworksExtended(new VirtualNetworksTablePagedFilter { PageIndex = 1, PageSize = 2 });
+
+		Assert.Equal([1, 2], first.Data.Select(n => n.Id));
+		Assert.Equal([3], second.Data.Select(n => n.Id));
+		Assert.Equal((3, 3), (first.Total, second.Total));
 	}
 }

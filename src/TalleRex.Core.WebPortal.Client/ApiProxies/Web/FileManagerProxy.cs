@@ -47,15 +47,11 @@ namespace TalleRex.Core.WebPortal.Client.ApiProxies.Web
             => await Post<SystemFileUi[]>("Web/FileManager/GetFilesPaged", new { packageId, path, startRows, maxRows }, cancellationToken, timeout);
 
 
-        /// <summary>
-        /// Despite its name this call returns no value: it uses the non-generic Post, so any count
-        /// the server sends back is not read here.
-        /// </summary>
-        public async Task GetFilesPagedCount(int packageId, string path)
-            => await Post("Web/FileManager/GetFilesPagedCount", new { packageId, path });
+        public async Task<int> GetFilesPagedCount(int packageId, string path)
+            => await Post<int>("Web/FileManager/GetFilesPagedCount", new { packageId, path });
 
-        public async Task GetFilesPagedCount(int packageId, string path, CancellationToken? cancellationToken, TimeSpan? timeout)
-            => await Post("Web/FileManager/GetFilesPagedCount", new { packageId, path }, cancellationToken, timeout);
+        public async Task<int> GetFilesPagedCount(int packageId, string path, CancellationToken? cancellationToken, TimeSpan? timeout)
+            => await Post<int>("Web/FileManager/GetFilesPagedCount", new { packageId, path }, cancellationToken, timeout);
 
 
         public async Task CreateFile(int packageId, string path)

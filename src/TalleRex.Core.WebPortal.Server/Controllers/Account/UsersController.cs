@@ -268,9 +268,9 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
         {
             // A missing code is rejected without a backend call.
             if (code == null) return false;
-            // The numeric code is sent as its decimal string together with the client IP. Leading
-            // zeros typed by the user are lost by the int binding.
-            var res = await Proxies.Users.ConfirmAuthOtpAsync(code.ToString()!, this.GetClientIP());
+            // The numeric code is sent as its six-digit string, so leading zeros lost by the int
+            // binding are put back, together with the client IP.
+            var res = await Proxies.Users.ConfirmAuthOtpAsync(code.Value.ToString("D6"), this.GetClientIP());
             return res;
         }
 
@@ -287,7 +287,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
             // Both the secret and the code are required; if either is missing the result is false
             // and the backend is never called.
             if (secret == null || code == null) return false;
-            var res = await Proxies.Users.SetAuthOtpSetupAsync(userId, secret, code.ToString()!);
+            var res = await Proxies.Users.SetAuthOtpSetupAsync(userId, secret, code.Value.ToString("D6"));
             return res;
         }
 

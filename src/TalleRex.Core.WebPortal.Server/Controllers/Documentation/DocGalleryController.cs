@@ -48,7 +48,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Documentation
             if (dataAlbum is not null)
             {
                 var docAlbum = WebMapper.ToDocGalleryAlbum(dataAlbum);
-                if (docAlbum is not null && (!docAlbum.IsAuthorizationRequired || docAlbum.Access == DocRowAccessType.None))
+                if (docAlbum is not null && (!docAlbum.IsAuthorizationRequired || docAlbum.Access != DocRowAccessType.None))
                 {
                     var accessItems = await Proxies.AccessItems.GetAccessItemsByLinkedItemIdAndLinkedItemTypeAsync((int)albumId,
                         (int)LinkedItemType.GalleryAlbum);

@@ -417,8 +417,8 @@ public class EnterpriseStorageFoldersController : ControllerBaseExt, IEnterprise
             TablePagedFilterHelper.StartRow(filter), filter.OrderBy);
         var result = new TablePagedDataUi<SharedFolderRow>
         {
-            Total = items.Length,
-            Data = items
+            Total = items.Total,
+            Data = items.Data
         };
         return result;
     }

@@ -206,6 +206,7 @@ public class PackageController : ControllerBaseExt, IPackageController
                     break;
                 case ResourceGroupsUi.Dns:
                 case ResourceGroupsUi.MsSqlServer:
+                case ResourceGroupsUi.MsSqlServerLinux:
                 case ResourceGroupsUi.MsSql2016:
                 case ResourceGroupsUi.MsSql2022:
                 case ResourceGroupsUi.MySQL:
@@ -227,8 +228,9 @@ public class PackageController : ControllerBaseExt, IPackageController
 
         var groupName = WebMapper.ToStringValue(filter.GroupName);
 
-        // The type is passed as "FullName, AssemblyName" so the server can resolve it by name.
-        var typeName = $"{type.FullName}, {type.Assembly.GetName().Name}";
+        // The type is passed as "FullName, AssemblyName" so the server can resolve it by name; with
+        // no type the server lists the group's items of every type.
+        var typeName = type == null ? null : $"{type.FullName}, {type.Assembly.GetName().Name}";
        
         // The row offset is zero-based: page 2 with size 20 starts at row 40.
         int startRow = filter.PageIndex * filter.PageSize;

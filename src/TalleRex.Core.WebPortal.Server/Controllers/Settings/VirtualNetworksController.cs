@@ -37,21 +37,20 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Settings
         [HttpPost]
         public async Task<TablePagedDataUi<VirtualNetworkExtendedUi>> GetVirtualNetworksExtended(VirtualNetworksTablePagedFilter filter)
         {
-            // StartRow turns the filter's paging into a start row; the filter column, value and
-            // ordering pass through to the server unchanged.
+            // Every matching network is read, so Total is the full count; the filter column, value
+            // and ordering pass through to the server unchanged, and only the filter's page is mapped.
             var networks = await Proxies.VirtualizationServer.GetVirtualNetworksExtendedAsync(
                 filter.PackageId,
                 filter.FilterColumn,
                 filter.FilterValue,
                 filter.OrderBy,
-                TablePagedFilterHelper.StartRow(filter),
-                filter.PageSize);
+                0,
+                int.MaxValue);
 
-            // The server's array is mapped element by element, so the returned data keeps the
-            // server's order.
+            // The page is mapped element by element, so the returned data keeps the server's order.
             return new TablePagedDataUi<VirtualNetworkExtendedUi>
             {
-                Data = Mapper.WebMapper.ToArray(networks, Mapper.WebMapper.ToVirtualNetworkExtendedUi),
+                Data = Mapper.WebMapper.ToArray(networks.Skip(TablePagedFilterHelper.StartRow(filter)).Take(filter.PageSize), Mapper.WebMapper.ToVirtualNetworkExtendedUi),
                 Total = networks.Length
             };
         }

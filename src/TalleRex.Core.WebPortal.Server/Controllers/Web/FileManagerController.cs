@@ -73,7 +73,7 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Web
         }
 
         [HttpPost]
-        public async Task GetFilesPagedCount(int packageId, string path)
+        public async Task<int> GetFilesPagedCount(int packageId, string path)
         {
             // The create, delete, rename and count actions all check the package id and the path
             // before calling the file service. The service's result codes are then turned into
@@ -88,12 +88,12 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Web
             }
             int result = await _proxyProvider.Files.GetFilesPagedCountAsync(packageId, path);
 
-            // The count is used only to detect an error code, and this action returns nothing to
-            // the caller.
+            // A negative count is an error code of the file service.
             if (ApiExceptionHelper.IsError(result))
             {
                 throw ApiExceptionHelper.CreateApiException(result);
             }
+            return result;
         }
 
         [HttpPost]

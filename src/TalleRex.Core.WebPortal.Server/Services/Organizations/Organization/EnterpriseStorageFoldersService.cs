@@ -20,10 +20,10 @@ public class EnterpriseStorageFoldersService : IScopedService
         _authorizedUser = authorizedUser;
     }
 
-    public async Task<SharedFolderRow[]> GetEnterpriseCloudFoldersPaged(int itemId, string? filterValue, int maximumRows,
+    public async Task<TablePagedDataUi<SharedFolderRow>> GetEnterpriseCloudFoldersPaged(int itemId, string? filterValue, int maximumRows,
         int startRowIndex, string? sortColumn)
     {
-        SharedFolderRow[] cloudFolders;
+        TablePagedDataUi<SharedFolderRow> cloudFolders;
 
         // An itemId of 0 means every organization the user can reach.
         if (itemId == 0) // 'All' option 
@@ -32,10 +32,10 @@ public class EnterpriseStorageFoldersService : IScopedService
             cloudFolders = await GetCloudFoldersForSelectedOrganizationPaged(itemId,
                 startRowIndex, maximumRows, filterValue, sortColumn);
 
-        return cloudFolders.ToArray();
+        return cloudFolders;
     }
 
-    private async Task<SharedFolderRow[]> GetAllHostedCloudFoldersPaged(int startRowIndex, int maximumRows, string? filterValue,
+    private async Task<TablePagedDataUi<SharedFolderRow>> GetAllHostedCloudFoldersPaged(int startRowIndex, int maximumRows, string? filterValue,
         string? sortColumn)
     {
         var serverUser = await _authorizedUser.GetEffectiveUser();
@@ -54,7 +54,7 @@ public class EnterpriseStorageFoldersService : IScopedService
             accessibleOrganizations = await _proxyProvider.Organizations.GetCloudFoldersOrganizationsByUserIdAsync(serverUser.Id);
 
         if (!accessibleOrganizations.Any())
-            return sharedFolders.ToArray();
+            return new TablePagedDataUi<SharedFolderRow>();
 
         var organizationFolders = new SharedFolderRow[accessibleOrganizations.Length][];
 
@@ -94,11 +94,11 @@ public class EnterpriseStorageFoldersService : IScopedService
         }
 
         // Paging is applied after the merge and any sort, so startRowIndex counts across all
-        // organizations.
-        return sharedFolders.Skip(startRowIndex).Take(maximumRows).ToArray();
+        // organizations, and the total is that of all of them.
+        return new TablePagedDataUi<SharedFolderRow> { Total = sharedFolders.Count, Data = sharedFolders.Skip(startRowIndex).Take(maximumRows).ToArray() };
     }
 
-    private async Task<SharedFolderRow[]> GetCloudFoldersForSelectedOrganizationPaged(int itemId, int startRowIndex, int maximumRows,
+    private async Task<TablePagedDataUi<SharedFolderRow>> GetCloudFoldersForSelectedOrganizationPaged(int itemId, int startRowIndex, int maximumRows,
         string? filterValue, string? sortColumn)
     {
         SystemFilesPaged folders;
@@ -124,12 +124,12 @@ public class EnterpriseStorageFoldersService : IScopedService
             var sortingArguments = sortColumn.Split();
 
             if (sortingArguments[0].Contains("Size"))
-                return SortFoldersBySize(cloudFolders, sortingArguments.Length > 1 ? sortingArguments[1] : null)
-                   .Skip(startRowIndex).Take(maximumRows).ToArray();
+                return new TablePagedDataUi<SharedFolderRow> { Total = cloudFolders.Length, Data = SortFoldersBySize(cloudFolders, sortingArguments.Length > 1 ? sortingArguments[1] : null)
+                   .Skip(startRowIndex).Take(maximumRows).ToArray() };
         }
 
-        // This row set was already sorted and paged by the server.
-        return cloudFolders;
+        // This row set was already sorted and paged by the server, which counts all the rows.
+        return new TablePagedDataUi<SharedFolderRow> { Total = folders.RecordsCount, Data = cloudFolders };
     }
 
     private static IEnumerable<SharedFolderRow> SortFoldersBySize(IEnumerable<SharedFolderRow> sharedFolders, string? filterSortWay)

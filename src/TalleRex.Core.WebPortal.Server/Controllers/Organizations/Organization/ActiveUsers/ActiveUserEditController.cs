@@ -181,7 +181,7 @@ public class ActiveUserEditController : ControllerBaseExt, IActiveUserEditContro
 
     [HttpPost]
     public Task<bool> SetAuthOtpSetup(int orgItemId, int accountId, string? secret, int? confirmCode)
-        => Proxies.Organizations.SetAuthOtpSetupAsync(orgItemId, accountId, secret, confirmCode?.ToString());
+        => Proxies.Organizations.SetAuthOtpSetupAsync(orgItemId, accountId, secret, confirmCode?.ToString("D6"));
 
     [HttpPost]
     public Task ResetAuthOtpSetup(int orgItemId, int accountId)
