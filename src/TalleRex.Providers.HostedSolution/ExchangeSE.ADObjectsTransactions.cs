@@ -462,10 +462,10 @@ namespace TalleRex.Providers.HostedSolution
                     SetMailboxOnBehalfPermissions(runspace, action.Id, action.Accounts);
                     break;
                 case TransactionAction.TransactionActionTypes.AddMailboxFolderPermission:
-                    AddMailboxFolderPermission(runspace, action.Id, action.ExchangeAccount);
+                    RemoveMailboxFolderPermission(runspace, action.Id, action.ExchangeAccount);
                     break;
                 case TransactionAction.TransactionActionTypes.RemoveMailboxFolderPermission:
-                    RemoveMailboxFolderPermission(runspace, action.Id, action.ExchangeAccount);
+                    AddMailboxFolderPermission(runspace, action.Id, action.ExchangeAccount);
                     break;
 
             }

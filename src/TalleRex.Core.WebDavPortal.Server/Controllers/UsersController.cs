@@ -326,8 +326,9 @@ public class UsersController : ControllerBase, IUsersController
         var orgItemId = GetOrgItemId();
         var accountId = GetAccountId();
 
-        // The confirmation code is sent as text. A null code is passed through as null.
-        return _proxies.Organizations.SetAuthOtpSetupAsync(orgItemId, accountId, secret, confirmCode?.ToString());
+        // The confirmation code is sent as six-digit text, so a code with leading zeros keeps them.
+        // A null code is passed through as null.
+        return _proxies.Organizations.SetAuthOtpSetupAsync(orgItemId, accountId, secret, confirmCode?.ToString("D6"));
     }
 
     [HttpPost]

@@ -376,7 +376,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         /// </summary>
         private CancellationTokenSource? _refreshCancelTokenSource;
 
-        private static readonly SemaphoreSlim _refreshSemaphore = new(1, 1);
+        private readonly SemaphoreSlim _refreshSemaphore = new(1, 1);
 
         #endregion
 
@@ -924,7 +924,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
         public async Task Refresh(bool changeState = false)
         {
             // A newer refresh cancels the one still in flight before queuing; the semaphore is
-            // static, so refreshes of every table instance for this TItem run one at a time.
+            // per table instance, so refreshes of this table run one at a time.
             _refreshCancelTokenSource?.Cancel();
             await _refreshSemaphore.WaitAsync();
             // A token source is created only for cancellable paged loading; for all other sources
@@ -1190,7 +1190,7 @@ namespace TalleRex.Core.WebPortal.Components.SimpleTable
                 throw new InvalidOperationException("Tables with cached row data/actions must use Reload.");
             }
 
-            // Shares the static semaphore with Refresh so a replacement never interleaves with a
+            // Shares this table's semaphore with Refresh so a replacement never interleaves with a
             // load.
             await _refreshSemaphore.WaitAsync();
             try

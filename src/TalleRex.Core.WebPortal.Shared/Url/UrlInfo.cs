@@ -136,8 +136,9 @@ namespace TalleRex.Core.WebPortal.Shared.Url
             {
                 foreach (var param in queryExtra)
                 {
-                    // Decoding URI to avoid error encoding special symbols
-                    TryAddQuery(query, param.Name, Uri.UnescapeDataString(queryParams?[param] ?? ""));
+                    // Decoded first so an already escaped value is not escaped twice, then the
+                    // characters that would end or split the value are escaped again
+                    TryAddQuery(query, param.Name, EscapeQueryValue(Uri.UnescapeDataString(queryParams?[param] ?? "")));
                 }
             }
 
@@ -145,6 +146,15 @@ namespace TalleRex.Core.WebPortal.Shared.Url
             // well, e.g. "Page/Ctl?" becomes "Page/Ctl".
             return query.ToString().TrimEnd('&').TrimEnd('?');
         }
+
+        /// <summary>
+        /// Escapes '%', '&amp;', '=', '#', '+' and spaces, which a query parser would read as an
+        /// escape, a separator, the fragment or a space; other characters, such as '/' and the
+        /// "{0}" placeholders that callers fill in later, are kept.
+        /// </summary>
+        private static string EscapeQueryValue(string value) => value
+            .Replace("%", "%25").Replace("&", "%26").Replace("=", "%3D")
+            .Replace("#", "%23").Replace("+", "%2B").Replace(" ", "%20");
 
         private static readonly QueryParam[] SystemQueryParams = new[]
         {
@@ -172,7 +182,7 @@ namespace TalleRex.Core.WebPortal.Shared.Url
 
         /// <summary>
         /// Appends "key=value&amp;" unless the key is null or the value is null or empty; the value
-        /// goes in as it is, without encoding.
+        /// goes in as it is, so callers pass it already encoded.
         /// </summary>
         private static void TryAddQuery<TValue>(StringBuilder queryBuilder, string key, TValue value)
         {

@@ -57,6 +57,16 @@ public sealed class EnterpriseServerContextTests : IDisposable
     }
 
     [Fact]
+    public void Archived_property_values_take_the_same_column_type_as_live_values()
+    {
+        using var context = new EnterpriseServerContext(
+            new DbContextOptionsBuilder<EnterpriseServerContext>().UseSqlServer("Server=none").Options);
+        string ValueColumn<T>() => context.Model.FindEntityType(typeof(T))!.FindProperty("Value")!.GetColumnType();
+
+        Assert.Equal(ValueColumn<AssetManagerAssetPropertiesEntity>(), ValueColumn<AssetManagerArchivedAssetPropertiesEntity>());
+    }
+
+    [Fact]
     public void Local_user_memberships_join_user_and_group_on_the_same_device()
     {
         using var context = NewContext();

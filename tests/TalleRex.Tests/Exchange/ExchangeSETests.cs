@@ -1,3 +1,5 @@
+using System.Management.Automation.Runspaces;
+using System.Reflection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -29,6 +31,35 @@ public class ExchangeSETests
 
         Assert.False(result.IsSuccess);
         Assert.Contains(result.ErrorCodes, e => e.Contains("No Exchange PowerShell url is configured"));
+    }
+
+    /// <summary>Undoes transaction steps in the runspace it is given, with a set domain controller.</summary>
+    private sealed class RollbackProvider : ExchangeSE
+    {
+        public RollbackProvider() : base(new ConfigurationBuilder().Build(), new HttpContextAccessor()) =>
+            // A domain controller already known is not looked up in the directory.
+            typeof(ExchangeSE).GetField("_primaryDomainController", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(this, "dc1");
+
+        public void Rollback(TransactionAction action, Runspace runspace) => RollbackAction(action, runspace, runspace);
+    }
+
+    [Fact]
+    public void Rolling_back_an_added_folder_permission_removes_it()
+    {
+        using var runspace = RunspaceFactory.CreateRunspace(InitialSessionState.CreateDefault2());
+        runspace.Open();
+        using (var define = runspace.CreatePipeline(
+            "function global:Add-MailboxFolderPermission { $global:called = 'Add' }; function global:Remove-MailboxFolderPermission { $global:called = 'Remove' }"))
+            define.Invoke();
+
+        new RollbackProvider().Rollback(new TransactionAction
+        {
+            ActionType = TransactionAction.TransactionActionTypes.AddMailboxFolderPermission,
+            Id = @"user@example.com:\Calendar",
+            ExchangeAccount = new ExchangeAccount { AccountName = "other", PublicFolderPermission = "Reviewer" },
+        }, runspace);
+
+        Assert.Equal("Remove", runspace.SessionStateProxy.GetVariable("called"));
     }
 
     [Fact]

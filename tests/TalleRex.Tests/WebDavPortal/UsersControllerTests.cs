@@ -43,4 +43,26 @@ public class UsersControllerTests
 		await Assert.ThrowsAsync<ArgumentException>(() => controller.UpdateProfile(new AccountEdit { DisplayName = "Ann", TwoFactorProvider = null }));
 		Assert.DoesNotContain(((Recorder<IOrganizationController>)(object)organizations).Calls, c => c.Name == nameof(IOrganizationController.SetUserGeneralSettings));
 	}
+
+	[Fact]
+	public async Task An_authenticator_confirmation_code_starting_with_zero_is_sent_with_all_six_digits()
+	{
+		var authOtp = Recorder<IOrgUsersAuthOtpService>.Create(true);
+		var proxies = DispatchProxy.Create<IProxyProvider, OrganizationsOnlyProxies>();
+		((OrganizationsOnlyProxies)(object)proxies).Organizations = new esOrganizations(null!, null!, null!, null!, null!, authOtp, null!, null!);
+		var controller = new UsersController(proxies, null!)
+		{
+			ControllerContext = new ControllerContext
+			{
+				HttpContext = new DefaultHttpContext
+				{
+					User = new ClaimsPrincipal(new ClaimsIdentity([new(ClaimTypes.Name, "ann@contoso.test"), new("AccountId", "3"), new("OrgItemId", "2")], "Cookies")),
+				},
+			},
+		};
+
+		Assert.True(await controller.SetAuthOtpSetup("JBSWY3DPEHPK3PXP", 12345));
+		var call = ((Recorder<IOrgUsersAuthOtpService>)(object)authOtp).Calls.Single(c => c.Name == nameof(IOrgUsersAuthOtpService.SetAuthOtpSetup));
+		Assert.Equal("012345", call.Args[3]);
+	}
 }

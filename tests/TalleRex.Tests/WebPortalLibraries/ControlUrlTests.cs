@@ -145,4 +145,17 @@ public class ControlUrlTests
         Assert.NotSame(QueryParam.Ecommerce_Subscription_Addons, elsewhere.Keys.Single());
         Assert.Null(elsewhere[QueryParam.PackageId]);
     }
+
+    [Fact]
+    public void BuildUrl_ThenParse_GivesBackAnEscapedReturnAddressWithItsOwnQuery()
+    {
+        var returnUrl = "servers/editserver?Id=5&Tab=ip addresses";
+        var url = UrlInfo.BuildUrl(Control.IPAddresses_Edit,
+            queryParams: new QueryParams { { QueryParam.IPAddresses_ReturnUrl, Uri.EscapeDataString(returnUrl) } });
+
+        var info = UrlInfo.Parse(url);
+
+        Assert.Equal(returnUrl, info.Query[QueryParam.IPAddresses_ReturnUrl]);
+        Assert.Single(info.Query);
+    }
 }

@@ -33,4 +33,27 @@ public class AdditionalGroupsPolicyEditorTests
 		cut.WaitForAssertion(() => Assert.Equal(["Sales", "Legal"], policy.AdditionalGroups.Select(g => g.GroupName)));
 		Assert.DoesNotContain("Finance", cut.Find("table").TextContent);
 	}
+
+	[Fact]
+	public async Task OfTwoNewGroups_TheSecondIsTheOneDeleted()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		context.JSInterop.Setup<bool>(_ => true).SetResult(true);
+		Program.AddServices(context.Services, "http://portal.test/");
+		var policy = new OrgPolicyUi { Enable = true, AdditionalGroups = [new() { GroupId = 1, GroupName = "Finance" }] };
+
+		var cut = context.Render<AdditionalGroupsPolicyEditor>(p => p.Add(x => x.Model, policy));
+		foreach (var name in new[] { "Legal", "HR" })
+		{
+			var editor = cut.FindComponent<AdditionalGroupEditor>();
+			editor.Find("input").Change(name);
+			editor.FindAll("button").Single(b => b.TextContent.Contains("AddNew")).Click();
+			cut.WaitForAssertion(() => Assert.Contains(name, cut.Find("table").TextContent));
+		}
+
+		cut.FindAll("table tbody tr").Single(r => r.TextContent.Contains("HR")).QuerySelector("a[title='Delete']")!.Click();
+
+		cut.WaitForAssertion(() => Assert.Equal(["Finance", "Legal"], policy.AdditionalGroups.Select(g => g.GroupName)));
+	}
 }

@@ -28,12 +28,8 @@ public class InvoiceTermEditDialogTests
 		context.Services.AddSingleton(ecommerce);
 		int saves = 0;
 		var cut = context.Render<EditModalDialog>(p => p.Add(x => x.OnSaveSuccess, EventCallback.Factory.Create(this, () => saves++)));
-		async Task Open(InvoiceTermUi? term)
-		{
-			// The list page re-renders the dialog once it has asked it to open.
-			await cut.InvokeAsync(() => cut.Instance.OpenDialog(term!));
-			cut.Render();
-		}
+		// The dialog renders its form itself when it is opened.
+		async Task Open(InvoiceTermUi? term) => await cut.InvokeAsync(() => cut.Instance.OpenDialog(term!));
 
 		await Open(new InvoiceTermUi { TermId = 4, TermName = "Net 30", TermDays = 30 });
 		cut.Find("form").Submit();
@@ -52,5 +48,23 @@ public class InvoiceTermEditDialogTests
 		Assert.Contains("error", toasts);
 		Assert.DoesNotContain("success", toasts);
 		Assert.Equal(1, saves);
+	}
+
+	[Fact]
+	public async Task AnEditLeftUnsaved_LeavesTheListedTermAsItWas()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var (ecommerce, _) = ControllerFake.Create<IEcommerceController>((name, _) => throw new InvalidOperationException(name));
+		context.Services.AddSingleton(ecommerce);
+		var cut = context.Render<EditModalDialog>();
+		var term = new InvoiceTermUi { TermId = 4, TermName = "Net 30", TermDays = 30 };
+
+		await cut.InvokeAsync(() => cut.Instance.OpenDialog(term));
+		cut.Find("input").Change("Net 45");
+
+		Assert.Equal("Net 45", cut.Find("input").GetAttribute("value"));
+		Assert.Equal("Net 30", term.TermName);
 	}
 }

@@ -32,10 +32,8 @@ public class AssetManagerArchivedAssetPropertiesEntity
     public string MetaData { get; set; }
 
     /// <summary>
-    /// Value is varchar(255) here, though live property values are unbounded.
+    /// Value is unbounded Unicode text, like the live property value it is copied from.
     /// </summary>
-    [StringLength(255)]
-    [Unicode(false)]
     public string Value { get; set; }
 
     [ForeignKey(nameof(ArchivedAssetId))]

@@ -80,11 +80,12 @@ public class Gene6FtpSettings : BaseServiceSettingsComponent.BaseServiceSettings
                 formContent.AddComponentParameter(22, "For", (Expression<Func<string>>)(() => Model.SiteId));
                 formContent.AddComponentParameter(23, "ChildContent", (RenderFragment)(editor =>
                 {
-                    // Only SelectedKey is passed, with no change callback, so picking another
-                    // site here does not write back to Model.SiteId.
+                    // The pick goes back to Model.SiteId only through the change callback.
                     editor.OpenComponent<Dropdown<string>>(24);
                     editor.AddComponentParameter(25, "Items", _sites);
                     editor.AddComponentParameter(26, "SelectedKey", Model.SiteId);
+                    editor.AddComponentParameter(27, "SelectedKeyChanged",
+                        EventCallback.Factory.Create<string>(this, value => { Model.SiteId = value; }));
                     editor.CloseComponent();
                 }));
                 formContent.CloseComponent();

@@ -69,7 +69,8 @@ public partial class EditModalDialog : ComponentBase
     #region Public methods
 
     /// <summary>
-    /// A null term opens the form in add mode; otherwise the given instance is edited in place.
+    /// A null term opens the form in add mode; otherwise a copy of the given term is edited. The
+    /// dialog renders the form itself, since the list page that opens it need not render again.
     /// </summary>
     public async Task OpenDialog(InvoiceTermUi term)
     {
@@ -78,6 +79,7 @@ public partial class EditModalDialog : ComponentBase
             // The form is set before opening so the title, button and model match the mode on
             // first render.
             SetForm(term);
+            StateHasChanged();
 
             await _modal.OpenDialog();
         }
@@ -92,9 +94,9 @@ public partial class EditModalDialog : ComponentBase
         // Set once per opening; DoSubmit and the title, button and icon all read it, so it must
         // not change while the dialog is open.
         _isNew = term == null;
-        // Binding edits this same instance, so caller-held data changes as the user types, even if
-        // the save later fails.
-        Model = term ?? new InvoiceTermUi();
+        // Binding edits a copy, so the caller's row keeps the saved values when the save fails or
+        // the dialog is closed; a successful save reloads the list.
+        Model = term == null ? new InvoiceTermUi() : new InvoiceTermUi { TermId = term.TermId, TermName = term.TermName, TermDays = term.TermDays, IsDefault = term.IsDefault };
     }
 
     private async Task DoSubmit()

@@ -32,18 +32,17 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ExchangePolicy.
         /// Removes the group from the in-memory list only; nothing is persisted until the owning
         /// policy is saved.
         /// </summary>
-        private async Task Delete(int id, string name)
+        private async Task Delete(AdditionalGroupUi group)
         {
-            var confirm = await JsHelper.Confirm(JS, this.LocalizeFormat("ConfirmDelete", name ?? "-"));
+            var confirm = await JsHelper.Confirm(JS, this.LocalizeFormat("ConfirmDelete", group.GroupName ?? "-"));
             if (confirm)
             {
                 try
                 {
                     await using (var spinner = await JsHelper.ShowSpinner(JS))
                     {
-                        // Find returns null for an unknown id, and Remove(null) then removes
-                        // nothing, yet success is still toasted.
-                        AdditionalGroupUi group = Model.AdditionalGroups.Find(x => x.GroupId == id);
+                        // The row itself is removed, not a lookup by id: groups added since the
+                        // load all have GroupId 0.
                         Model.AdditionalGroups.Remove(group);
                         await JsHelper.ToastSuccess(JS);
                         // The form is cleared so it no longer edits the group that was just
@@ -59,7 +58,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ExchangePolicy.
             }
         }
 
-        private async Task AdditionalGroupClick(int id)
+        private async Task AdditionalGroupClick(AdditionalGroupUi group)
         {
             try
             {
@@ -67,7 +66,7 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ExchangePolicy.
                 {
                     // The editor binds to the list item itself, so typing changes the row before
                     // Update is clicked; Cancel does not undo it.
-                    GroupModel = Model.AdditionalGroups.Find(x => x.GroupId == id);
+                    GroupModel = group;
                 }
             }
             catch (Exception ex)
@@ -78,7 +77,10 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Policies.ExchangePolicy.
 
         private async Task OnGroupAdd(AdditionalGroupUi group)
         {
-            Model.AdditionalGroups.Add(group);
+            // A group added since the load still has GroupId 0 when opened for editing, so the
+            // editor shows Add for it; it is already in the list and was edited in place.
+            if (!Model.AdditionalGroups.Contains(group))
+                Model.AdditionalGroups.Add(group);
             await ClearEditForm();
             await _table.Reload(true);
         }
