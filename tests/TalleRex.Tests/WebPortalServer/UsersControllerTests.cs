@@ -33,4 +33,14 @@ public class UsersControllerTests
 		var other = await controller.GetUserInfo(4);
 		Assert.Equal((4, "user4"), (other.UserId, other.UserName));
 	}
+
+	[Fact]
+	public async Task An_authenticator_code_starting_with_zero_is_sent_with_all_six_digits()
+	{
+		var fakes = new OrganizationServiceFakes().On("SetAuthOtpSetup", true);
+		var controller = new UsersController(fakes.Provider, null!, null!, null!, null!, null!, null!);
+
+		Assert.True(await controller.SetAuthOtpSetup(3, "secret", 12345));
+		Assert.Equal("012345", fakes.Calls.Single(c => c.Name == "SetAuthOtpSetup").Args[2]);
+	}
 }
