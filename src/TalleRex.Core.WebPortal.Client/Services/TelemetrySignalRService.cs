@@ -62,12 +62,13 @@ namespace TalleRex.Core.WebPortal.Client.Services
 
                 if (isFirstHandler)
                 {
-                    // The token is fetched before the device is added, so a failed authorization
-                    // leaves no entry and the next call retries the first-subscriber path.
+                    // The token is fetched and the hub subscribed before the device is added, so a
+                    // failed authorization or subscribe leaves no entry and the next call retries the
+                    // first-subscriber path.
                     var token = await GetAuthTokenAsync(deviceId);
+                    await _hubConnection!.InvokeAsync("SubscribeToDevice", deviceId, token);
                     _handlers[deviceId] = new List<Action<TelemetryInfoUi>>();
                     _tokens[deviceId] = token;
-                    await _hubConnection!.InvokeAsync("SubscribeToDevice", deviceId, token);
                 }
 
                 _handlers[deviceId].Add(onTelemetry);

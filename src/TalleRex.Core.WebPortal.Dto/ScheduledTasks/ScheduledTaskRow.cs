@@ -17,7 +17,9 @@ public class ScheduledTaskRow
     public ScheduleStatusUi Status { get; set; }
     public ScheduleTypeUi ScheduleTypeId { get; set; }
     public ScheduleResultUi LastResult { get; set; }
+    public int PackageId { get; set; }
     public string PackageName { get; set; }
+    public int UserId { get; set; }
     public string Username { get; set; }
     public long? LastResultId { get; set; }
     public string EmailForSend { get; set; }

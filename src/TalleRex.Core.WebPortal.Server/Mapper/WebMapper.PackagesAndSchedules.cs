@@ -342,8 +342,8 @@ public static partial class WebMapper
     #region ScheduledTask
 
     /// <summary>
-    /// Field&lt;T&gt; unboxes exactly. ScheduleID, LastResult and StatusID must be non-null int
-    /// columns. LastResultID must be a bigint column, because an int column read as long throws
+    /// Field&lt;T&gt; unboxes exactly. ScheduleID, PackageID, UserID, LastResult and StatusID must be
+    /// non-null int columns. LastResultID must be a bigint column, because an int column read as long throws
     /// InvalidCastException. NextRun and LastRun must hold DateTimeOffset, not DateTime. A missing
     /// column throws ArgumentException.
     /// </summary>
@@ -358,7 +358,9 @@ public static partial class WebMapper
                NextRun =      src.Field<DateTimeOffset?>("NextRun"),
                LastRun =      src.Field<DateTimeOffset?>("LastRun"),
                Enabled =      src.Field<bool>("Enabled"),
+               PackageId =    src.Field<int>("PackageID"),
                PackageName =  src.Field<string>("PackageName"),
+               UserId =       src.Field<int>("UserID"),
                Username =     src.Field<string>("Username"),
                LastResult =   (ScheduleResultUi)src.Field<int>("LastResult"),
                Status =       (ScheduleStatusUi)src.Field<int>("StatusID"),

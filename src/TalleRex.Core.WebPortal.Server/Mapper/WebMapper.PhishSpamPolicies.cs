@@ -73,29 +73,17 @@ namespace TalleRex.Core.WebPortal.Server.Mapper
 
         /// <summary>
         /// The generated core copies none of these UI members. The tag and threshold members are
-        /// assigned afterwards by the public wrapper. The rest, including Name, Identity and
-        /// ExchangeObjectId, are left however the generated code leaves them on the result.
+        /// assigned afterwards by the public wrapper; Name, Identity and ExchangeObjectId have no
+        /// member on the backend policy.
         /// </summary>
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.PhishThresholdLevel))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.MailboxIntelligenceQuarantineTag))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.SpoofQuarantineTag))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedDomainQuarantineTag))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedUserQuarantineTag))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.MailboxIntelligenceProtectionActionTargetRecipientOperator))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.SpoofQuarantineTargetRecipientOperator))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedDomainActionTargetRecipientOperator))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedDomainActionTargetRecipients))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedUserActionTargetRecipientOperator))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedUserActionTargetRecipients))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.Name))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.ExchangeObjectId))]
         [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.Identity))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.ImpersonationProtectionState))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.MailboxIntelligenceProtectionActionRecipients))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.ExcludedDomains))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.ExcludedSenders))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedDomainsToProtect))]
-        [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedUsersToProtect))]
         private static partial Microsoft365SecurityAntiPhishPolicy ToMicrosoft365SecurityAntiPhishPolicyCore(
             Microsoft365SecurityAntiPhishPolicyUi source);
 

@@ -289,14 +289,6 @@ public static partial class WebMapper
 
     
     // Anti-Phishing Policy mapping methods
-    [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicy.ExcludedDomains))]
-    [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicy.ExcludedSenders))]
-    [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicy.TargetedDomainsToProtect))]
-    [MapperIgnoreSource(nameof(Microsoft365SecurityAntiPhishPolicy.TargetedUsersToProtect))]
-    [MapperIgnoreTarget(nameof(Microsoft365SecurityAntiPhishPolicyUi.ExcludedDomains))]
-    [MapperIgnoreTarget(nameof(Microsoft365SecurityAntiPhishPolicyUi.ExcludedSenders))]
-    [MapperIgnoreTarget(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedDomainsToProtect))]
-    [MapperIgnoreTarget(nameof(Microsoft365SecurityAntiPhishPolicyUi.TargetedUsersToProtect))]
     [MapProperty(nameof(Microsoft365SecurityAntiPhishPolicy.AuthenticationFailAction), nameof(Microsoft365SecurityAntiPhishPolicyUi.AuthenticationFailAction))]
     [MapProperty(nameof(Microsoft365SecurityAntiPhishPolicy.DmarcQuarantineAction), nameof(Microsoft365SecurityAntiPhishPolicyUi.DmarcQuarantineAction))]
     [MapProperty(nameof(Microsoft365SecurityAntiPhishPolicy.DmarcRejectAction), nameof(Microsoft365SecurityAntiPhishPolicyUi.DmarcRejectAction))]

@@ -29,4 +29,22 @@ public class DeviceBackupReportTaskTests
 		Assert.Equal("7", parameters["DAYS_COUNT"]);
 		Assert.Equal("", parameters["OBJECT_ID"]);
 	}
+
+	[Fact]
+	public async Task AStoredEndOfDayKeepsItsDayWhenSavedTwice()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var cut = context.Render<DeviceBackupReport>();
+
+		await cut.InvokeAsync(() => cut.Instance.SetParameters(
+		[
+			new ScheduleTaskParameterInfoUi { ParameterId = "CREATION_DATE", ParameterValue = "2024-03-05 23:59:59" },
+			new ScheduleTaskParameterInfoUi { ParameterId = "DAYS_COUNT", ParameterValue = "7" },
+		]));
+
+		Assert.Equal("2024-03-05 23:59:59", cut.Instance.GetParameters().Single(p => p.ParameterId == "CREATION_DATE").ParameterValue);
+		Assert.Equal("2024-03-05 23:59:59", cut.Instance.GetParameters().Single(p => p.ParameterId == "CREATION_DATE").ParameterValue);
+	}
 }

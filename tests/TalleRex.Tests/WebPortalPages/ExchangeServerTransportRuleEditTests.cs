@@ -8,6 +8,7 @@ using TalleRex.Core.WebPortal.Controllers;
 using TalleRex.Core.WebPortal.Controllers.Documentation;
 using TalleRex.Core.WebPortal.Controllers.Organizations.ExchangeServer;
 using TalleRex.Core.WebPortal.Dto.Auth;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Organizations.ExchangeServer.TransportRules;
 using TalleRex.Core.WebPortal.Dto.Settings.Policies.HostedOrganization.MailboxRules;
 using TalleRex.Core.WebPortal.Dto.Users;
@@ -56,5 +57,40 @@ public class ExchangeServerTransportRuleEditTests
 		Assert.Equal((4, "r1", "invoice\nbill", true), (orgItemId, saved.Identity, saved.ApplyIfSubjectContainsWords, saved.ActionDeleteMessage));
 		var property = Assert.Single(saved.ExceptIfAttachmentPropertyContainsWords);
 		Assert.Equal(("Department", "Finance"), (property.Name, property.Value));
+	}
+
+	[Fact]
+	public async Task RecipientsTheRuleHeldAreSaved_WhenTheClassificationLookupFails()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+		context.Services.AddSingleton(ControllerFake.Create<IPrivilegedAccessController>((_, _) => Task.FromResult(new PamResponseDataUi())).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IAuthController>((_, _) => Task.FromResult(new AuthUser())).Controller);
+		context.ComponentFactories.AddStub<Authorize>(ps => ps.Get(x => x.ChildContent)!(RoleAccessTypeUi.All));
+		var ann = new ExchangeAccountUi { AccountName = "ann", PrimaryEmailAddress = "ann@contoso.test" };
+		var (rules, fake) = ControllerFake.Create<ITransportRulesController>((name, _) => name switch
+		{
+			nameof(ITransportRulesController.GetTransportRule) => Task.FromResult(new TransportRuleUi
+			{
+				Identity = "r1", Name = "Invoices", ApplyIfSubjectContainsWords = "invoice", ActionDeleteMessage = true, ActionBlindCopyTo = [ann]
+			}),
+			nameof(ITransportRulesController.GetMessageClassifications) => Task.FromException<MailboxrRuleMessageClassificationUi[]>(new HttpRequestException("down")),
+			nameof(ITransportRulesController.GetRmsTemplates) => Task.FromResult(Array.Empty<ExchangeRmsTemplateUi>()),
+			nameof(ITransportRulesController.UpdateRule) => Task.CompletedTask,
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(rules);
+		context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/?orgItemId=4&packageId=2&id=r1");
+		var actions = context.Render<BackgroundActions>().Instance;
+
+		var cut = context.Render<TransportRuleEdit>(p => p.AddCascadingValue(actions));
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(ITransportRulesController.GetMessageClassifications)));
+		await cut.Find("form").SubmitAsync();
+
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(ITransportRulesController.UpdateRule)));
+		var saved = (TransportRuleUi)fake.Calls.Single(c => c.Name == nameof(ITransportRulesController.UpdateRule)).Args[1]!;
+		Assert.Equal("ann", Assert.Single(saved.ActionBlindCopyTo).AccountName);
 	}
 }

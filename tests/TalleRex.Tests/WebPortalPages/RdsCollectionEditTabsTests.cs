@@ -17,7 +17,8 @@ namespace TalleRex.Tests.WebPortalPages;
 
 /// <summary>The RDS collection editor (063) with its client settings, users and sessions tabs: the editor titles the tab with
 /// the collection's name, the client settings tab saves the collection's settings, the users tab lists the collection's
-/// users, the sessions tab its users' sessions.</summary>
+/// users, the sessions tab its users' sessions; a failed save of the client settings or user experience tab shows an error
+/// and leaves the tab usable.</summary>
 public class RdsCollectionEditTabsTests
 {
 	private static BunitContext NewContext(out ControllerFake collections)
@@ -73,6 +74,51 @@ public class RdsCollectionEditTabsTests
 
 		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IRdsSettingsController.UpdateCollectionClientSettings)));
 		Assert.Same(settings, fake.Calls.First(c => c.Name == nameof(IRdsSettingsController.UpdateCollectionClientSettings)).Args[0]);
+	}
+
+	[Fact]
+	public async Task AFailedClientSettingsSave_ShowsAnErrorAndTheTabStaysUsable()
+	{
+		await using var context = NewContext(out _);
+		var (controller, fake) = ControllerFake.Create<IRdsSettingsController>((name, _) => name switch
+		{
+			nameof(IRdsSettingsController.GetCollectionClientSettings) => Task.FromResult(new EditCollectionClientSettingsUi { CollectionId = 4, OrgItemId = 3 }),
+			nameof(IRdsSettingsController.UpdateCollectionClientSettings) => Task.FromException(new InvalidOperationException("refused")),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+		Open(context);
+
+		var cut = context.Render<ClientSettingsTab>();
+		cut.WaitForAssertion(() => Assert.Contains("Office apps", cut.Markup));
+		await cut.Find("form").SubmitAsync();
+
+		cut.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "showToast" && Equals(i.Arguments[0], "error")));
+		Assert.Single(fake.Calls, c => c.Name == nameof(IRdsSettingsController.UpdateCollectionClientSettings));
+		cut.WaitForAssertion(() => Assert.All(cut.FindAll("form button[type=submit]"), b => Assert.False(b.HasAttribute("disabled"))));
+	}
+
+	[Fact]
+	public async Task AFailedUserExperienceSave_ShowsAnErrorAndTheTabStaysUsable()
+	{
+		await using var context = NewContext(out _);
+		var (controller, fake) = ControllerFake.Create<IRdsSettingsController>((name, _) => name switch
+		{
+			nameof(IRdsSettingsController.GetUserExperienceSettings) => Task.FromResult(new EditCollectionUserExperienceUi()),
+			nameof(IRdsSettingsController.UpdateUserExperienceSettings) => Task.FromException(new InvalidOperationException("refused")),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(controller);
+		Open(context);
+
+		var cut = context.Render<UserExperienceTab>();
+		cut.WaitForAssertion(() => Assert.Contains(fake.Calls, c => c.Name == nameof(IRdsSettingsController.GetUserExperienceSettings)));
+		cut.WaitForAssertion(() => cut.Find("form"));
+		await cut.Find("form").SubmitAsync();
+
+		cut.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "showToast" && Equals(i.Arguments[0], "error")));
+		Assert.Single(fake.Calls, c => c.Name == nameof(IRdsSettingsController.UpdateUserExperienceSettings));
+		cut.WaitForAssertion(() => Assert.All(cut.FindAll("form button[type=submit]"), b => Assert.False(b.HasAttribute("disabled"))));
 	}
 
 	[Fact]

@@ -2,13 +2,17 @@ using Bunit;
 using Bunit.TestDoubles;
 using Microsoft.Extensions.DependencyInjection;
 using TalleRex.Core.WebPortal.Client;
+using TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Policies;
 using TalleRex.Core.WebPortal.Client.Shared.FormGroups;
 using TalleRex.Core.WebPortal.Controllers.Organizations.MicrosoftTeams;
+using TalleRex.Core.WebPortal.Controllers.Organizations.Organization;
 using TalleRex.Core.WebPortal.Dto.Common;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams;
 using TalleRex.Core.WebPortal.Dto.Organizations.MicrosoftTeams.Policies;
+using TalleRex.Core.WebPortal.Dto.Organizations.Organization;
 using PlanEdit = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Plans.Edit;
 using PlansIndex = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Plans.Index;
+using UserEdit = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Users.Edit;
 using UsersIndex = TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.Users.Index;
 
 namespace TalleRex.Tests.WebPortalPages;
@@ -16,7 +20,8 @@ namespace TalleRex.Tests.WebPortalPages;
 /// <summary>Microsoft Teams pages (part 048): saving a read-only plan sends it as a new plan (id 0) of the page's
 /// organization and customer, leaving the original as it was; the users list asks only for the users of its
 /// organization, and links a user's name to the Teams user page and the principal name to the user page; the plans list
-/// shows the plans of its organization and customer, each name opening the plan edit page.</summary>
+/// shows the plans of its organization and customer, each name opening the plan edit page; a rejected plan save on the
+/// Teams user page shows an error and leaves the page usable.</summary>
 public class TeamsPagesTests
 {
 	[Fact]
@@ -106,5 +111,37 @@ public class TeamsPagesTests
 		Assert.StartsWith("organizations/teams/plans/edit?", link.TrimStart('/'));
 		Assert.Contains("id=5", link, StringComparison.OrdinalIgnoreCase);
 		Assert.Contains("orgItemId=3", link, StringComparison.OrdinalIgnoreCase);
+	}
+
+	[Fact]
+	public async Task ARejectedUserPlanSave_ShowsAnErrorAndTheUserPageStaysUsable()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		var plan = new TeamsUserPlanUi { Id = 5, PlanName = "Calling" };
+		var (teams, fake) = ControllerFake.Create<IMicrosoftTeamUsersController>((name, _) => name switch
+		{
+			nameof(IMicrosoftTeamUsersController.GetTeamsUserGeneralSettings) => Task.FromResult(new TeamsUserUi { TeamsUserPlanId = 5, TeamsUserPlan = plan }),
+			nameof(IMicrosoftTeamUsersController.GetTeamsUserPlans) => Task.FromResult(new[] { plan }),
+			nameof(IMicrosoftTeamUsersController.SetTeamsUserPlan) => Task.FromResult(false),
+			_ => throw new InvalidOperationException(name)
+		});
+		context.Services.AddSingleton(teams);
+		context.Services.AddSingleton(ControllerFake.Create<IOrganizationSharedController>((name, _) => name == nameof(IOrganizationSharedController.GetUserGeneralSettings)
+			? Task.FromResult(new OrganizationUserUi { DisplayName = "Ann" })
+			: throw new InvalidOperationException(name)).Controller);
+		context.ComponentFactories.AddStub<PageContainerExt>(ps => ps.Get(x => x.ChildContent));
+		context.ComponentFactories.AddStub<MicrosoftPolicies>();
+		context.Services.GetRequiredService<BunitNavigationManager>().NavigateTo("/organizations/teams/users/edit?id=11&userId=7&packageId=2&orgItemId=3");
+
+		var cut = context.Render<UserEdit>();
+		cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".submit-button-panel button[type=submit]").Count));
+		// The second submit button is Save (the first is Save and Exit).
+		await cut.FindAll(".submit-button-panel button[type=submit]")[1].ClickAsync(new());
+
+		cut.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "showToast" && Equals(i.Arguments[0], "error")));
+		Assert.Equal([3, 11, 5], fake.Calls.Single(c => c.Name == nameof(IMicrosoftTeamUsersController.SetTeamsUserPlan)).Args);
+		cut.WaitForAssertion(() => Assert.False(cut.FindAll(".submit-button-panel button[type=submit]")[1].HasAttribute("disabled")));
 	}
 }

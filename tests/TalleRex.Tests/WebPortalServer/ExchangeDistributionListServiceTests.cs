@@ -50,4 +50,23 @@ public class ExchangeDistributionListServiceTests
 		Assert.DoesNotContain(fakes.Calls, c => c.Name == "DeleteObjectFromSecurityGroup");
 		Assert.Equal(-10, Assert.Single(error.Errors).Code);
 	}
+
+	[Fact]
+	public async Task A_saved_journaling_rule_that_exchange_no_longer_holds_still_opens_the_list()
+	{
+		var fakes = new OrganizationServiceFakes()
+			.On("GetPackageContext", new PackageContext
+			{
+				GroupsArray = [],
+				QuotasArray = [new QuotaValueInfo { QuotaName = "Exchange2013.JournalingRulesUsers", QuotaAllocatedValue = 1, QuotaTypeId = 1 }],
+			})
+			.On("GetDistributionListGeneralSettings", new TalleRex.Providers.Base.HostedSolution.ExchangeDistributionList { DisplayName = "Sales", JournalingRuleId = 5 })
+			.On("GetExchangeAccountJournalingRuleId", 5);
+		var packages = new PackageContextService(fakes.Provider, new HttpContextAccessor { HttpContext = new DefaultHttpContext() });
+
+		// No rule is answered for the list's address.
+		var model = await new ExchangeDistributionListService(fakes.Provider, null!, packages).GetDistributionListEditGeneralSettings(7, 9, 1);
+
+		Assert.Equal(("Sales", 5), (model.DisplayName, model.JournalingRuleId));
+	}
 }

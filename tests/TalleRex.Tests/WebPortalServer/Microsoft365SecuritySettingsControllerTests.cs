@@ -1,3 +1,4 @@
+using TalleRex.Core.WebPortal.Dto.Organizations.Microsoft365.Microsoft365Security;
 using TalleRex.Core.WebPortal.Server.Controllers.Organizations.Microsoft365.Microsoft365Security;
 using TalleRex.EnterpriseServer.Base.Azure;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
@@ -51,5 +52,31 @@ public class Microsoft365SecuritySettingsControllerTests
 		Assert.Equal((true, true, true), await Read(overrides: true, phish: false));
 		// The global policy can't be read: the organization's stay and the missing one is given empty.
 		Assert.Equal((true, true, true), await Read(overrides: false, phish: false, globalFails: true));
+	}
+
+	[Fact]
+	public async Task The_anti_phish_lists_and_impersonation_state_are_read_and_saved()
+	{
+		var fakes = new OrganizationServiceFakes()
+			.On("GetOrganizationMicrosoft365SecuritySettings", new EsOrganizationMicrosoft365SecuritySettingsModel
+			{
+				SpamFilteringOverrideGlobalPolicy = true,
+				SpamFilteringAntiMalwarePolicy = Tagged(new Microsoft365SecurityAntiMalwarePolicy()),
+				SpamFilteringAntiPhishPolicy = Tagged(new Microsoft365SecurityAntiPhishPolicy { ExcludedSenders = ["boss@contoso.com"], TargetedDomainsToProtect = ["contoso.com"] }),
+				SpamFilteringAntiSpamPolicy = Tagged(new Microsoft365SecurityAntiSpamPolicy()),
+			});
+		var controller = new Microsoft365SecuritySettingsController(fakes.Provider, null!);
+		var settings = await controller.GetSecuritySettings(1);
+		settings.SpamFilteringAntiPhishPolicy!.ImpersonationProtectionState = Microsoft365SecurityAntiPhishImpersonationProtectionStateUi.Manual;
+		settings.SpamFilteringAntiPhishPolicy.ExcludedDomains = ["fabrikam.com"];
+
+		await controller.SpamFilteringSettingsConfigure(1, settings);
+
+		// The saved lists come back with the edited ones, and the picked state is sent.
+		var sent = ((EsEoSpamFilteringConfigs)fakes.ArgsOf("Microsoft365SecuritySpamFilteringSettingsConfigure")[1]).AntiPhishPolicy;
+		Assert.Equal(["boss@contoso.com"], sent.ExcludedSenders);
+		Assert.Equal(["contoso.com"], sent.TargetedDomainsToProtect);
+		Assert.Equal(["fabrikam.com"], sent.ExcludedDomains);
+		Assert.Equal((int)Microsoft365SecurityAntiPhishImpersonationProtectionStateUi.Manual, sent.ImpersonationProtectionState);
 	}
 }

@@ -298,9 +298,8 @@ partial class Index
         {
             cell.OpenElement(0, "a");
             cell.AddAttribute(1, "class", "scheduled-task-link");
-            // Every row links to the space of the page's PackageId, not to the row's own package.
-            // When nested spaces are included, the rows can belong to other packages.
-            cell.AddAttribute(2, "href", BuildViewSpaceUrl);
+            // Each row links to its own space, which can be a nested one.
+            cell.AddAttribute(2, "href", BuildViewSpaceUrl(task));
             cell.AddContent(3, task.PackageName);
             cell.CloseElement();
         }, ("Sortable", true));
@@ -309,8 +308,8 @@ partial class Index
         {
             cell.OpenElement(0, "a");
             cell.AddAttribute(1, "class", "scheduled-task-link");
-            // Likewise built from the page's UserId and PackageId, not from the row's user.
-            cell.AddAttribute(2, "href", BuildViewUserUrl);
+            // Likewise built from the row's own user and package.
+            cell.AddAttribute(2, "href", BuildViewUserUrl(task));
             cell.AddContent(3, task.Username);
             cell.CloseElement();
         }, ("Sortable", true), ("Searchable", true));

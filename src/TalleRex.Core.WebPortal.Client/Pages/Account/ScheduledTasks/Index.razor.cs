@@ -112,11 +112,11 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Account.ScheduledTasks
 
         #endregion
 
-        private string BuildViewUserUrl =>
-            UrlInfo.BuildUrl(Control.Home_Index, userId: UserId, packageId: PackageId);
+        private string BuildViewUserUrl(ScheduledTaskRow task) =>
+            UrlInfo.BuildUrl(Control.Home_Index, userId: task.UserId, packageId: task.PackageId);
 
-        private string BuildViewSpaceUrl =>
-            UrlInfo.BuildUrl(Control.SpaceHome_Index, userId: UserId, packageId: PackageId);
+        private string BuildViewSpaceUrl(ScheduledTaskRow task) =>
+            UrlInfo.BuildUrl(Control.SpaceHome_Index, userId: task.UserId, packageId: task.PackageId);
 
         private string BuildViewTaskUrl(int scheduleId) =>
             UrlInfo.BuildUrl(

@@ -150,7 +150,8 @@ public class ExchangeDistributionListService : IScopedService
 		{
 			model.JournalingRuleId = await _proxyProvider.ExchangeServer.GetExchangeAccountJournalingRuleIdAsync(itemId: orgItemId, accountId: distributionListId);
 			var rule = await _proxyProvider.ExchangeServer.GetExchangeAccountJournalingRuleAsync(itemId: orgItemId, accountId: distributionListId);
-			model.JournalingRuleScope = WebMapper.ToJournalingRuleScopeUi(rule.Scope);
+			if (rule != null)
+				model.JournalingRuleScope = WebMapper.ToJournalingRuleScopeUi(rule.Scope);
 		}
 
 		return model;

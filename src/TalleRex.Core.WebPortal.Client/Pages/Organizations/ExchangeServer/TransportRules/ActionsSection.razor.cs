@@ -111,6 +111,14 @@ public class ActionsSection : ComponentBase
         {
             _isLoading = true;
 
+            // The loaded account arrays become editable lists. Edits go to these fields and reach
+            // Rule only through PopulateModel.
+            _moderateMessageByUser = TransportRulesHelper.ConvertToList(Rule.ActionModerateMessageByUser)!;
+            _redirectToRecipients = TransportRulesHelper.ConvertToList(Rule.ActionRedirectMessageTo)!;
+            _actionBlindCopyTo = TransportRulesHelper.ConvertToList(Rule.ActionBlindCopyTo)!;
+            _actionAddToRecipients = TransportRulesHelper.ConvertToList(Rule.ActionAddToRecipients)!;
+            _actionCopyTo = TransportRulesHelper.ConvertToList(Rule.ActionCopyTo)!;
+
             var messageClassificationsResponse = await Controller.GetMessageClassifications(OrgItemId);
 
             _messageClassifications = messageClassificationsResponse.Select(x =>
@@ -122,14 +130,6 @@ public class ActionsSection : ComponentBase
             {
                 new(null, LocalizationHelper.Localize(this, "Item.Default"))
             };
-
-            // The loaded account arrays become editable lists. Edits go to these fields and reach
-            // Rule only through PopulateModel.
-            _moderateMessageByUser = TransportRulesHelper.ConvertToList(Rule.ActionModerateMessageByUser)!;
-            _redirectToRecipients = TransportRulesHelper.ConvertToList(Rule.ActionRedirectMessageTo)!;
-            _actionBlindCopyTo = TransportRulesHelper.ConvertToList(Rule.ActionBlindCopyTo)!;
-            _actionAddToRecipients = TransportRulesHelper.ConvertToList(Rule.ActionAddToRecipients)!;
-            _actionCopyTo = TransportRulesHelper.ConvertToList(Rule.ActionCopyTo)!;
 
             var rmsTemplatesResponse = await Controller.GetRmsTemplates(OrgItemId);
 

@@ -203,9 +203,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.User
             catch (Exception ex)
             {
                 await JsHelper.ToastError(Js, ex.Message, LocalizationHelper.Localize<Edit>(this, "UPDATE_TEAMS_USER_ERROR"));
-                // Rethrown after the toast, so the exception still reaches the event callback
-                // caller.
-                throw;
             }
             finally
             {
@@ -235,7 +232,6 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Organizations.MicrosoftTeams.User
             catch (Exception ex)
             {
                 await JsHelper.ToastError(Js, ex.Message, LocalizationHelper.Localize<Edit>(this, "UPDATE_TEAMS_USER_ERROR"));
-                throw;
             }
             finally
             {

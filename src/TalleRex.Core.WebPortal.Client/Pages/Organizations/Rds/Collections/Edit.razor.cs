@@ -132,6 +132,10 @@ public partial class Edit<TModel> : ComponentBase, IAsyncDisposable
             if (isSaveAndExit)
                 NavigateToCollections();
         }
+        catch (Exception)
+        {
+            // The tab has shown the failure; the page stays, with the edits, and the error ends here.
+        }
         finally
         {
             // Reset inside finally so the buttons never stay stuck loading when the submit

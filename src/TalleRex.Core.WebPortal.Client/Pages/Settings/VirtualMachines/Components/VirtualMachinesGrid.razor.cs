@@ -167,7 +167,7 @@ public partial class VirtualMachinesGrid
 			queryParams: query));
 	}
 
-	private async Task Delete(int itemId)
+	private async Task Delete(int itemId, int packageId)
 	{
 		if (!await JsHelper.Confirm(Js, LocalizationHelper.Localize<VirtualMachinesGrid>(this, "DeleteMessage")))
 		{
@@ -181,9 +181,7 @@ public partial class VirtualMachinesGrid
 			}
 		};
 
-		// Navigates with the component's PackageId, not the row's, so in the all-spaces view the
-		// page is built without a package.
-		NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceVPS2016_VpsToolsDelete, packageId: PackageId,
+		NavigationManager.NavigateTo(UrlInfo.BuildUrl(Control.SpaceVPS2016_VpsToolsDelete, packageId: packageId,
 			queryParams: query));
 	}
 

@@ -591,65 +591,65 @@ public class AddMultipleRecordsDialog : ComponentBase
         _isLoading = true;
         await using var spinner = await JsHelper.ShowSpinner(Js);
 
-        _validationErrors.Clear();
-        foreach (var record in _dnsRecords)
+        try
         {
-            var error = await ValidateRecordAsync(record);
-            _validationErrors[record] = error;
-        }
-        // Only non-null entries are errors, because AddRecords stores a null result for every
-        // valid row as well.
-        if (_validationErrors.Values.Any(e => e is not null))
-        {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "ValidationError"));
-            _isLoading = false;
-            await _tableRef!.Reload(false);
-            return;
-        }
-
-        // Checked after validation because validating an empty list finds no errors.
-        if (_dnsRecords.Count == 0)
-        {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "AddRecordsToApplyAction"));
-            _isLoading = false;
-            return;
-        }
-
-        // In import mode only the rows ticked in the table are saved. When adding by hand, every
-        // row is saved. Validation above still ran on all rows, including unticked ones.
-        var recordsToProcess = !IsImportMode
-            ? _dnsRecords
-            : _tableRef?.Selected.ToList() ?? [];
-
-        if(recordsToProcess.Count == 0)
-        {
-            await JsHelper.ToastError(Js, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SelectRecordsToApplyAction"));
-            _isLoading = false;
-            return;
-        }
-
-        var existingDnsRecords = await DomainDnsController.GetDnsZoneRecords(DomainId);
-        // A row counts as a duplicate when an existing record has the same type and exactly the
-        // same name. Data is not compared, so two A records with the same name but different IPs
-        // still match.
-        var duplicates = recordsToProcess.Where(s => existingDnsRecords.Any(e => e.RecordType == s.RecordType && e.RecordName == s.RecordName)).ToList();
-        // Stays true when there are no duplicates, since there is then nothing to overwrite.
-        var rewrite = true;
-        if (duplicates.Any())
-        {
-            // A null result means the user cancelled, and nothing is saved. Otherwise the chosen
-            // bool is passed to the save call as the rewrite flag.
-            var result = await _duplicatesDialog!.OpenDialog(duplicates);
-            if (result == null)
+            _validationErrors.Clear();
+            foreach (var record in _dnsRecords)
             {
+                var error = await ValidateRecordAsync(record);
+                _validationErrors[record] = error;
+            }
+            // Only non-null entries are errors, because AddRecords stores a null result for every
+            // valid row as well.
+            if (_validationErrors.Values.Any(e => e is not null))
+            {
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "ValidationError"));
+                _isLoading = false;
+                await _tableRef!.Reload(false);
+                return;
+            }
+
+            // Checked after validation because validating an empty list finds no errors.
+            if (_dnsRecords.Count == 0)
+            {
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "AddRecordsToApplyAction"));
                 _isLoading = false;
                 return;
             }
-            rewrite = result.Value;
-        }
 
-        try
-        {
+            // In import mode only the rows ticked in the table are saved. When adding by hand, every
+            // row is saved. Validation above still ran on all rows, including unticked ones.
+            var recordsToProcess = !IsImportMode
+                ? _dnsRecords
+                : _tableRef?.Selected.ToList() ?? [];
+
+            if(recordsToProcess.Count == 0)
+            {
+                await JsHelper.ToastError(Js, LocalizationHelper.Localize<AddMultipleRecordsDialog>(this, "SelectRecordsToApplyAction"));
+                _isLoading = false;
+                return;
+            }
+
+            var existingDnsRecords = await DomainDnsController.GetDnsZoneRecords(DomainId);
+            // A row counts as a duplicate when an existing record has the same type and exactly the
+            // same name. Data is not compared, so two A records with the same name but different IPs
+            // still match.
+            var duplicates = recordsToProcess.Where(s => existingDnsRecords.Any(e => e.RecordType == s.RecordType && e.RecordName == s.RecordName)).ToList();
+            // Stays true when there are no duplicates, since there is then nothing to overwrite.
+            var rewrite = true;
+            if (duplicates.Any())
+            {
+                // A null result means the user cancelled, and nothing is saved. Otherwise the chosen
+                // bool is passed to the save call as the rewrite flag.
+                var result = await _duplicatesDialog!.OpenDialog(duplicates);
+                if (result == null)
+                {
+                    _isLoading = false;
+                    return;
+                }
+                rewrite = result.Value;
+            }
+
             await DomainDnsController.AddMultipleDnsZoneRecords(DomainId, recordsToProcess, rewrite);
 
             // The callback is copied to a local before it is invoked.

@@ -443,11 +443,14 @@ public class DnsButtonsPanel : ComponentBase
             body.CloseComponent();
         }
 
-        body.OpenComponent<Button>(19);
-        body.AddComponentParameter(20, "Style", ButtonStyle.OutlineSecondary);
-        body.AddComponentParameter(21, "OnClick", EventCallback.Factory.Create(this, ShowDnsDialogAsync));
-        body.AddAttribute(22, "ChildContent", (RenderFragment)(content => content.AddContent(23, GetToggleButtonDesc())));
-        body.CloseComponent();
+        if (_toggleButtonVisible)
+        {
+            body.OpenComponent<Button>(19);
+            body.AddComponentParameter(20, "Style", ButtonStyle.OutlineSecondary);
+            body.AddComponentParameter(21, "OnClick", EventCallback.Factory.Create(this, ShowDnsDialogAsync));
+            body.AddAttribute(22, "ChildContent", (RenderFragment)(content => content.AddContent(23, GetToggleButtonDesc())));
+            body.CloseComponent();
+        }
 
         if (SuspendActivateButtonVisible)
         {

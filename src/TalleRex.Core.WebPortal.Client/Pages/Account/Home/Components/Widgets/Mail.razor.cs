@@ -65,7 +65,7 @@ public class Mail : WidgetBase
             // not rendered.
             if (!PackageId.HasValue)
                 return;
-            _mailQuota = await ResolveQuotaAsync(QuotaUi.EmailQuotaInMb);
+            _mailQuota = await ResolveQuotaAsync(QuotaUi.MailAccounts);
         }
         catch (Exception ex)
         {

@@ -57,21 +57,28 @@ public class SmileBack : WidgetBase
         _isLoaded = false;
         _isDataBeingSynced = false;
 
-        // Admin-level users pass a null company id; everyone else is restricted to their own
-        // ConnectWise company.
-        if (IsAdminLevel)
+        try
         {
-            _data = await ConnectWiseController.GetSmileBackData(UserId, _dateFrom, _dateTo, null);
-        }
-        else
-        {
-            _data = await ConnectWiseController.GetSmileBackData(UserId, _dateFrom, _dateTo, ConnectWiseCompanyId);
-        }
+            // Admin-level users pass a null company id; everyone else is restricted to their own
+            // ConnectWise company.
+            if (IsAdminLevel)
+            {
+                _data = await ConnectWiseController.GetSmileBackData(UserId, _dateFrom, _dateTo, null);
+            }
+            else
+            {
+                _data = await ConnectWiseController.GetSmileBackData(UserId, _dateFrom, _dateTo, ConnectWiseCompanyId);
+            }
 
-        // A null result is read as data still being synchronized, not as an empty result.
-        if (_data == null)
+            // A null result is read as data still being synchronized, not as an empty result.
+            if (_data == null)
+            {
+                _isDataBeingSynced = true;
+            }
+        }
+        catch (Exception e)
         {
-            _isDataBeingSynced = true;
+            await ErrorHelper.ToastError(Js, e);
         }
 
         _isLoaded = true;

@@ -29,11 +29,10 @@ public partial class DeviceBackupReport : ScheduleTaskBase
     public override ScheduleTaskParameterInfoUi[] GetParameters()
     {
         // Moves the chosen date to its last second so the whole day is included, e.g. 2024-03-05
-        // 00:00:00 becomes 2024-03-05 23:59:59. This changes the field itself, so each further
-        // call pushes it another day forward.
-        _creationDate = _creationDate == null ? null : _creationDate.Value.AddDays(1).AddSeconds(-1);
+        // 00:00:00 becomes 2024-03-05 23:59:59.
+        var creationDate = _creationDate == null ? (DateTime?)null : _creationDate.Value.Date.AddDays(1).AddSeconds(-1);
 
-        var creationDateParameterInfo = GetParameter(_creationDate, CreationDate, false);
+        var creationDateParameterInfo = GetParameter(creationDate, CreationDate, false);
         var daysCountParameterInfo = GetParameter(_daysCount, DaysCount);
         // The object id has no input here; null is stored as an empty string so the parameter is
         // always present.

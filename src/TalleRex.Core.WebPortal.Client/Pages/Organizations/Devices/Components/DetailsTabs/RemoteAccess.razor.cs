@@ -195,10 +195,7 @@ public class RemoteAccess : ComponentBase
         catch (Exception ex)
         {
             await ErrorHelper.ToastError(JS, ex);
-            // The error toast is shown, then the exception is rethrown, so callers and the event
-            // callback still see the failure. _collectionUsers keeps the local edit until the next
-            // reload.
-            throw;
+            // _collectionUsers keeps the local edit until the next reload.
         }
     }
 

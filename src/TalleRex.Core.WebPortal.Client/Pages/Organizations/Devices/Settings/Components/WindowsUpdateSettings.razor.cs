@@ -33,13 +33,13 @@ public partial class WindowsUpdateSettings
         // unless SettingsChanged is raised.
         Settings ??= new WindowsUpdateSettingsUi();
 
-        // The stored value is inverted when loaded: Enable shows as Disable and any other non-null
-        // value shows as Enable, so the markup's Disable check reveals the update options for a
-        // stored Enable. Null becomes NotConfigured.
+        // The stored value is inverted when loaded: Enable shows as Disable and Disable shows as
+        // Enable, so the markup's Disable check reveals the update options for a stored Enable.
+        // Null and NotConfigured stay NotConfigured.
         Settings.NoAutoUpdate = Settings.NoAutoUpdate switch
         {
             NoAutoUpdate.Enabled => NoAutoUpdate.Disabled,
-            null => NoAutoUpdate.Default,
+            null or NoAutoUpdate.Default => NoAutoUpdate.Default,
             _ => NoAutoUpdate.Enabled
         };
         Settings.AuOptions ??= WindowsUpdateOptionsUi.AutomaticallyDownloadAndInstall;

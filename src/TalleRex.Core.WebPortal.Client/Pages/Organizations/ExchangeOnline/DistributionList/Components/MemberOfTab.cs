@@ -174,7 +174,7 @@ public class MemberOfTab : ComponentBase
             if (members != null)
             {
                 // Model and NewModel get separate lists. Edits to NewModel then leave Model
-                // unchanged as the loaded state that HandleSubmit compares against.
+                // unchanged as the loaded or last saved state that HandleSubmit compares against.
                 Model = members.ToList();
                 NewModel = members.ToList();
             }
@@ -234,6 +234,7 @@ public class MemberOfTab : ComponentBase
             };
             
             await ExchangeOnlineDistributionListsController.SetDistributionGroupMemberOf(OrgItemId, Name ?? string.Empty, updateModel);
+            Model = NewModel.ToList();
             
             await JsHelper.ToastSuccess(Js);
 

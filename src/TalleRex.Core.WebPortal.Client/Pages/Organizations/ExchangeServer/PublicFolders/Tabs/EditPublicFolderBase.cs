@@ -55,16 +55,14 @@ public class EditPublicFolderBase : ComponentBase
     {
         Loading = true;
 
-        // These three loads sit outside the try, so a failure here skips the error toast and
-        // leaves Loading true.
-        Model = await Controller.GetGeneralSettings(OrgItemId, PublicFolderId);
-
-        MailEnabledVisible = await Controller.MailEnabledVisible(PackageId);
-
-        MailEnabled = Model.MailEnabled;
-
         try
         {
+            Model = await Controller.GetGeneralSettings(OrgItemId, PublicFolderId);
+
+            MailEnabledVisible = await Controller.MailEnabledVisible(PackageId);
+
+            MailEnabled = Model.MailEnabled;
+
             // Derived tabs override this for extra loading; its errors are shown as a toast and
             // Loading is still cleared.
             await InitializeAsync();

@@ -73,8 +73,7 @@ public class ClientSettingsTab : ComponentBase
         catch (Exception ex)
         {
             await ErrorHelper.ToastError(JS, ex, LocalizationHelper.Localize<ClientSettingsTab>(this, "Message_SaveCollectionSettingsFailed"));
-            // Rethrown after the toast so the failure still reaches Blazor's own error handling
-            // for the submit callback.
+            // Rethrown after the toast so the editor's submit sees the failure and stays on the page.
             throw;
         }
     }

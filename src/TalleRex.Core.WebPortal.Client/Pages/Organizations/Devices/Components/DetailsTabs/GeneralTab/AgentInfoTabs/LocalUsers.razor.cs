@@ -68,6 +68,7 @@ public class LocalUsers : ComponentBase
                 await using var spinner = await JsHelper.ShowSpinner(Js);
                 await DevicesController.DeleteLocalUserCommand(id);
                 await JsHelper.ToastSuccess(Js, LocalizationHelper.Localize<LocalUsers>(this, "UserSuccessfullyDeleted"));
+                await Table.Reload(true);
             }
             catch (Exception e)
             {
