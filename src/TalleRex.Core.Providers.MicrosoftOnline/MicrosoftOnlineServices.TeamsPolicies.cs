@@ -361,12 +361,12 @@ public partial class MicrosoftOnlineServices :
                 // below.
                 var serviceNumberResult = runspaceHelper.ExecuteScript(serviceNumberCommand, new List<object>());
                 // Any matching application instance counts as proof that the number belongs to a
-                // resource account. If none match, the policy is written as Anonymous rather than
-                // failing.
+                // resource account, and that account's object id is the one the policy names. If
+                // none match, the policy is written as Anonymous rather than failing.
                 if (serviceNumberResult.Any())
                 {
                     command.Parameters.Add("CallingIDSubstitute", "Resource");
-                    command.Parameters.Add("ResourceAccount", plan.CallerIdPolicy.ServiceNumber);
+                    command.Parameters.Add("ResourceAccount", serviceNumberResult.First().Properties["ObjectId"]?.Value);
                 }
                 else
                 {

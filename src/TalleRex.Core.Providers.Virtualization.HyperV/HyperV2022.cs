@@ -7,8 +7,8 @@ namespace TalleRex.Core.Providers.Virtualization.HyperV;
 public class HyperV2022 : HyperV2019
 {
     /// <summary>
-    /// Only a Windows11 version report counts as this generation.
+    /// Windows Server 2022 and its client generation, Windows 11, count as this generation.
     /// </summary>
     public override bool IsInstalled()
-        => Runtime.OS.WindowsVersion == WindowsVersions.Windows11;
+        => Runtime.OS.WindowsVersion is WindowsVersions.Windows2022 or WindowsVersions.Windows11;
 }

@@ -539,9 +539,8 @@ namespace TalleRex.Providers.HostedSolution
                     // Otherwise name@domain is used.
                     primaryEmailValue = GetPrimaryEmailAddress(results1) ?? primaryEmailValue;
                     groupId = results1.Identity();
-                    // An imported group is registered too, so a failure in any later step makes
-                    // rollback remove the imported group as well.
-                    transaction.RegisterNewDistributionGroup(groupId);
+                    // An imported group existed before, so it is not registered: a failure in a
+                    // later step leaves it in place.
 
                     // Fallback
                     if (string.IsNullOrEmpty(windowsEmail))
@@ -573,7 +572,7 @@ namespace TalleRex.Providers.HostedSolution
                 // find Address Lists
                 if (addressLists.Length > 0)
                     // Fix Show in Address Book
-                    FixShowInAddressBook(runSpace, primaryEmailAddress, addressLists, false);
+                    FixShowInAddressBook(runSpace, primaryEmailValue, addressLists, false);
             }
             catch (Exception ex)
             {

@@ -233,9 +233,6 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
                 // at once.
                 Task.Run(async () => await pageIterator.IterateAsync()).Wait();
 				yield return thisBatch;
-		        // The list is cleared after the consumer resumes, so a caller that keeps the
-		        // yielded reference will find it empty; copy it first if it has to be kept.
-		        thisBatch.Clear();
 	    }
 
 
@@ -318,15 +315,17 @@ namespace TalleRex.Core.Providers.MicrosoftOnline.Api
             if (!string.IsNullOrEmpty(managerPrincipalName) || !string.IsNullOrEmpty(managerAzureObjectId))
             {
                 // The manager is looked up only after the new user exists, because the reference
-                // is set on the created user's id.
+                // is set on the created user's id. A manager that is not found is left unset, as
+                // the user update does.
                 var manager = GetGraphUserByObjectId(managerAzureObjectId, managerPrincipalName);
-                var managerAsReference = new ReferenceUpdate()
+                if (manager != null)
                 {
-                    OdataId = $"{GraphUrl}/directoryObjects/{manager.Id}"
-                };
-                // If the manager lookup returned null, manager.Id throws here after the user has
-                // already been created.
-                Task.Run(async () => await Client.Users[graphUser.Id].Manager.Ref.PutAsync(managerAsReference)).Wait();
+                    var managerAsReference = new ReferenceUpdate()
+                    {
+                        OdataId = $"{GraphUrl}/directoryObjects/{manager.Id}"
+                    };
+                    Task.Run(async () => await Client.Users[graphUser.Id].Manager.Ref.PutAsync(managerAsReference)).Wait();
+                }
             }
             return Convert(graphUser);
 		}

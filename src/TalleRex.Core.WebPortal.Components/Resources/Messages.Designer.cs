@@ -36,5 +36,11 @@ namespace TalleRex.Core.WebPortal.Components.Resources {
                 return ResourceManager.GetString("RequestComplete", resourceCulture);
             }
         }
+        
+        public static string RequestFailed {
+            get {
+                return ResourceManager.GetString("RequestFailed", resourceCulture);
+            }
+        }
     }
 }

@@ -16,6 +16,6 @@ namespace TalleRex.Core.WebPortal.Controllers.Account
 
         Task AddDnsZoneRecord(int packageId, int domainId, DnsRecordUi newDnsRecord);
 
-        Task UpdateDnsZoneRecord(int packageId, int domainId, DnsRecordUi dnsRecord);
+        Task UpdateDnsZoneRecord(int packageId, int domainId, string originalRecordName, string originalRecordData, DnsRecordUi dnsRecord);
     }
 }

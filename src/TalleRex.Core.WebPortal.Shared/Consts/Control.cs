@@ -792,11 +792,10 @@ public partial class Control : NamedConstBase
     public static readonly Control UserAccountPolicySettings_AssetManagerAssetTypesAdd = new Control("UserAccountPolicySettings", "AssetManagerAssetTypesAdd", "useraccountpolicysettings/assetmanagerassettypesadd");
     public static readonly Control UserAccountPolicySettings_AssetManagerAssetTypesCopyProperties = new Control("UserAccountPolicySettings", "AssetManagerAssetTypesCopyProperties", "useraccountpolicysettings/assetmanagerassettypescopyproperties");
     /// <summary>
-    /// The field names in this block do not match the actions. Several of them carry the same
-    /// action, "AssetManagerDeviceMappingWorkstation".
+    /// The index field carries the workstation action, "AssetManagerDeviceMappingWorkstation".
     /// </summary>
     public static readonly Control UserAccountPolicySettings_AssetManagerDeviceMappingIndex = new Control("UserAccountPolicySettings", "AssetManagerDeviceMappingWorkstation", "useraccountpolicysettings/assetmanagerdevicemapping");
-    public static readonly Control UserAccountPolicySettings_AssetManagerDeviceMappingServer = new Control("UserAccountPolicySettings", "AssetManagerDeviceMappingWorkstation", "useraccountpolicysettings/assetmanagerdevicemappingworkstation");
+    public static readonly Control UserAccountPolicySettings_AssetManagerDeviceMappingServer = new Control("UserAccountPolicySettings", "AssetManagerDeviceMappingServer", "useraccountpolicysettings/assetmanagerdevicemappingserver");
     public static readonly Control UserAccountPolicySettings_AssetManagerDeviceMappingWorkstation = new Control("UserAccountPolicySettings", "AssetManagerDeviceMappingWorkstation", "useraccountpolicysettings/assetmanagerdevicemappingworkstation");
     public static readonly Control SchedulingGroupsSettings_Index = new Control("SchedulingGroupsSettings", "Index", "schedulinggroupssettings/index");
     public static readonly Control SchedulingGroupsSettings_Add = new Control("SchedulingGroupsSettings", "Add", "schedulinggroupssettings/add");

@@ -91,11 +91,17 @@ public class EntityDataReader<T> : IDataReader
         return (byte)(this[i] ?? (byte)0);
     }
 
+    /// <summary>
+    /// A null buffer gives the field's length; otherwise as many bytes as the field holds from
+    /// fieldOffset, at most length, are copied and their count returned.
+    /// </summary>
     public long GetBytes(int i, long fieldOffset, byte[]? buffer, int bufferoffset, int length)
     {
-        var v = this[i];
-        if (v is not null && buffer is not null)
-            Array.Copy((byte[])v, fieldOffset, buffer, bufferoffset, length);
+        var v = this[i] as byte[];
+        if (v is null || buffer is null)
+            return v?.Length ?? 0;
+        length = (int)Math.Max(0, Math.Min(length, v.Length - fieldOffset));
+        Array.Copy(v, fieldOffset, buffer, bufferoffset, length);
         return length;
     }
 
@@ -107,10 +113,11 @@ public class EntityDataReader<T> : IDataReader
     public long GetChars
        (int i, long fieldoffset, char[]? buffer, int bufferoffset, int length)
     {
-        var source = (string?)this[i];
+        var source = this[i] as string;
         if (source is null || buffer is null)
-            return 0;
+            return source?.Length ?? 0;
 
+        length = (int)Math.Max(0, Math.Min(length, source.Length - fieldoffset));
         var count = length;
         while (count-- > 0)
             buffer[bufferoffset++] = source[(int)fieldoffset++];
@@ -185,9 +192,13 @@ public class EntityDataReader<T> : IDataReader
         return Fields.OrdinalIndexOf(name);
     }
 
+    /// <summary>
+    /// One row per field, as the reader of an empty table with T's columns describes them; the
+    /// query is not read.
+    /// </summary>
     public DataTable GetSchemaTable()
     {
-        return Query.ToDataTable();
+        return EntityToDataExtensions.DataTable<T>().CreateDataReader().GetSchemaTable();
     }
 
     public string GetString(int i)

@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 
 namespace TalleRex.Tests.EnterpriseServerData;
@@ -83,5 +84,41 @@ public class EntityDataReaderTests
         Assert.False(reader.Read());
         reader.Dispose();
         Assert.True(reader.IsClosed);
+    }
+
+    [Fact]
+    public void A_DataTable_loads_the_readers_rows_under_its_field_names()
+    {
+        var table = new DataTable();
+        table.Load(Rows().ToDataReader());
+
+        Assert.Equal(["UserID", "Name"], table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        Assert.Equal(typeof(int), table.Columns["UserID"]!.DataType);
+        Assert.Equal([1, 2], table.Rows.Cast<DataRow>().Select(r => (int)r["UserID"]));
+        Assert.Equal(DBNull.Value, table.Rows[1]["Name"]);
+    }
+
+    public class Blob
+    {
+        public byte[]? Data { get; set; }
+
+        public string? Text { get; set; }
+    }
+
+    [Fact]
+    public void Chunked_reads_stop_at_the_fields_end_and_a_null_buffer_gives_its_length()
+    {
+        using var reader = new[] { new Blob { Data = [1, 2, 3], Text = "abc" } }.ToDataReader();
+        reader.Read();
+
+        Assert.Equal(3, reader.GetBytes(0, 0, null, 0, 0));
+        var bytes = new byte[8];
+        Assert.Equal(2, reader.GetBytes(0, 1, bytes, 0, 8));
+        Assert.Equal(new byte[] { 2, 3, 0 }, bytes[..3]);
+
+        Assert.Equal(3, reader.GetChars(1, 0, null, 0, 0));
+        var chars = new char[8];
+        Assert.Equal(2, reader.GetChars(1, 1, chars, 0, 8));
+        Assert.Equal("bc", new string(chars, 0, 2));
     }
 }

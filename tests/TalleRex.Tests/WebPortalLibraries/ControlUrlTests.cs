@@ -158,4 +158,13 @@ public class ControlUrlTests
         Assert.Equal(returnUrl, info.Query[QueryParam.IPAddresses_ReturnUrl]);
         Assert.Single(info.Query);
     }
+
+    [Fact]
+    public void The_server_and_workstation_device_mapping_views_each_have_their_own_address()
+    {
+        Assert.Same(Control.UserAccountPolicySettings_AssetManagerDeviceMappingServer,
+            UrlInfo.Parse(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_AssetManagerDeviceMappingServer)).Control);
+        Assert.Same(Control.UserAccountPolicySettings_AssetManagerDeviceMappingWorkstation,
+            UrlInfo.Parse(UrlInfo.BuildUrl(Control.UserAccountPolicySettings_AssetManagerDeviceMappingWorkstation)).Control);
+    }
 }

@@ -55,4 +55,32 @@ public class DomainEditPanelsTests
 		cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".de-panel-actions")));
 		Assert.Empty(cut.FindAll(".de-panel-actions button"));
 	}
+
+	[Fact]
+	public async Task AFailedRefreshAfterTheDnsToggle_ShowsTheButtonsAgain()
+	{
+		await using var context = new BunitContext();
+		context.JSInterop.Mode = JSRuntimeMode.Loose;
+		Program.AddServices(context.Services, "http://portal.test/");
+		context.Services.AddSingleton(ControllerFake.Create<IDomainDnsController>((name, _) =>
+			name == nameof(IDomainDnsController.EnableDomainDns) ? Task.CompletedTask : throw new InvalidOperationException(name)).Controller);
+		context.Services.AddSingleton(ControllerFake.Create<IPackageQuotasController>((name, _) =>
+			name == nameof(IPackageQuotasController.PackageHasQuota) ? Task.FromResult(false) : throw new InvalidOperationException(name)).Controller);
+		var (domains, domainCalls) = ControllerFake.Create<IDomainController>((name, _) =>
+			name == nameof(IDomainController.GetDomain) ? Task.FromException<DomainUi?>(new HttpRequestException("network down")) : throw new InvalidOperationException(name));
+		context.Services.AddSingleton(domains);
+		context.Services.AddSingleton(ControllerFake.Create<IDomainRegistrarController>((name, _) => throw new InvalidOperationException(name)).Controller);
+
+		var cut = context.Render<DnsButtonsPanel>(p => p.Add(x => x.Domain, new DomainUi { Id = 12 })
+			.Add(x => x.PackageId, 3).Add(x => x.RegistrarEnabled, false));
+		cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".de-panel-actions button")));
+
+		// The user clicks "Enable DNS" and confirms; the page then fails to reload the domain.
+		await cut.Find(".de-panel-actions button").ClickAsync(new());
+		await cut.FindAll(".modal-footer button").First().ClickAsync(new());
+
+		Assert.Equal(nameof(IDomainController.GetDomain), Assert.Single(domainCalls.Calls).Name);
+		cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".de-panel-actions button")));
+		Assert.Empty(cut.FindAll(".de-panel-loading"));
+	}
 }

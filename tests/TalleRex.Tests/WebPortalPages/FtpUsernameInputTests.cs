@@ -44,19 +44,20 @@ public class FtpUsernameInputTests
 	}
 
 	[Fact]
-	public async Task WithoutANamePolicy_TheInputHasNoLengthLimit()
+	public async Task AnOffNamePolicy_AddsNoAffixesAndNoLengthLimit()
 	{
 		await using var context = new BunitContext();
 		context.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(context.Services, "http://portal.test/");
 		context.Services.AddSingleton(ControllerFake.Create<IPackageController>((_, _) => Task.FromResult(42)).Controller);
 		context.Services.AddSingleton(ControllerFake.Create<IUsersController>((_, _) => Task.FromResult(new UserUi { UserId = 42, UserName = "bob" })).Controller);
-		// The policy that a customer without FTP naming rules gets: off, with no lengths.
-		context.Services.AddSingleton(ControllerFake.Create<IWebPoliciesController>((_, _) => Task.FromResult(new FtpPolicyUi { AccountNamePolicy = new UsernamePolicyUi { Enabled = false, MinLength = 0, MaxLength = 0 } })).Controller);
+		// A policy that is off, though it still stores the affixes and lengths it had when on.
+		context.Services.AddSingleton(ControllerFake.Create<IWebPoliciesController>((_, _) => Task.FromResult(new FtpPolicyUi { AccountNamePolicy = new UsernamePolicyUi { Enabled = false, Prefix = "[user_id]_", Suffix = "_ftp", MinLength = 3, MaxLength = 8 } })).Controller);
 
-		var cut = context.Render<UsernameInput>(p => p.Add(x => x.PackageId, 7));
+		var cut = context.Render<UsernameInput>(p => p.Add(x => x.PackageId, 7).Add(x => x.Value, "web"));
 
-		// maxlength="0" would let no character be typed.
 		cut.WaitForAssertion(() => Assert.False(cut.Find("input").HasAttribute("maxlength")));
+		Assert.Empty(cut.FindAll(".ftp-username-affix"));
+		Assert.Equal("web", cut.Instance.GetCompiledUsername());
 	}
 }

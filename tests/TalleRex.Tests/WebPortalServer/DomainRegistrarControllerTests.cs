@@ -46,4 +46,16 @@ public class DomainRegistrarControllerTests
 		Assert.Null(await peer.GetRegisteredDomainId(3));
 		Assert.DoesNotContain(peerFakes.Calls, c => c.Name == "GetRegistredDomainIdByCynedexDomainId");
 	}
+
+	[Fact]
+	public async Task An_edited_record_is_found_at_the_registrar_by_its_name_and_data_before_the_edit()
+	{
+		var (admin, fakes) = Controller(new UserInfo { UserId = 1, Username = "admin", Role = UserRole.Administrator });
+
+		await admin.UpdateDnsZoneRecord(5, 6, "www", "192.0.2.1", new DnsRecordUi { RecordType = DnsRecordType.A, RecordName = "web", RecordData = "192.0.2.2" });
+
+		var args = fakes.ArgsOf("UpdateRegistrarDnsRecord");
+		Assert.Equal("A_www_192.0.2.1_", args[2]);
+		Assert.Equal(("web", "192.0.2.2"), (((DnsRecord)args[3]).RecordName, ((DnsRecord)args[3]).RecordData));
+	}
 }

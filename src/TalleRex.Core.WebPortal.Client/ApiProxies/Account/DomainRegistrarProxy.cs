@@ -61,14 +61,14 @@ namespace TalleRex.Core.WebPortal.Client.ApiProxies.Account
             await Post($"Account/DomainRegistrar/{nameof(AddDnsZoneRecord)}", new { packageId, domainId, newDnsRecord }, cancellationToken, timeout);
         }
 
-        public async Task UpdateDnsZoneRecord(int packageId, int domainId, DnsRecordUi dnsRecord)
+        public async Task UpdateDnsZoneRecord(int packageId, int domainId, string originalRecordName, string originalRecordData, DnsRecordUi dnsRecord)
         {
-            await Post($"Account/DomainRegistrar/{nameof(UpdateDnsZoneRecord)}", new { packageId, domainId, dnsRecord });
+            await Post($"Account/DomainRegistrar/{nameof(UpdateDnsZoneRecord)}", new { packageId, domainId, originalRecordName, originalRecordData, dnsRecord });
         }
 
-        public async Task UpdateDnsZoneRecord(int packageId, int domainId, DnsRecordUi dnsRecord, CancellationToken? cancellationToken, TimeSpan? timeout)
+        public async Task UpdateDnsZoneRecord(int packageId, int domainId, string originalRecordName, string originalRecordData, DnsRecordUi dnsRecord, CancellationToken? cancellationToken, TimeSpan? timeout)
         {
-            await Post($"Account/DomainRegistrar/{nameof(UpdateDnsZoneRecord)}", new { packageId, domainId, dnsRecord }, cancellationToken, timeout);
+            await Post($"Account/DomainRegistrar/{nameof(UpdateDnsZoneRecord)}", new { packageId, domainId, originalRecordName, originalRecordData, dnsRecord }, cancellationToken, timeout);
         }
     }
 }

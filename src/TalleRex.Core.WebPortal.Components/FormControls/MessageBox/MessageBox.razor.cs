@@ -196,14 +196,14 @@ namespace TalleRex.Core.WebPortal.Components.FormControls.MessageBox
         }
 
         /// <summary>
-        /// Without a message, a generic resource text is shown with the exception as details.
+        /// Without a message, a generic failure text is shown with the exception as details.
         /// </summary>
         public void ShowErrorMessage(string message = null, Exception exception = null)
         {
             ShowMessage(new MessageBoxMessage()
             {
                 Type = MessageBoxType.Error,
-                Message = message ?? Resources.Messages.RequestComplete,
+                Message = message ?? Resources.Messages.RequestFailed,
                 Exception = exception
             });
         }

@@ -83,10 +83,11 @@ namespace TalleRex.Core.WebPortal.Server.Controllers.Account
         }
 
         [HttpPost]
-        public async Task UpdateDnsZoneRecord(int packageId, int domainId, DnsRecordUi dnsRecord)
+        public async Task UpdateDnsZoneRecord(int packageId, int domainId, string originalRecordName, string originalRecordData, DnsRecordUi dnsRecord)
         {
             var record = ToEntity(dnsRecord);
-            var oldRecordRaw = $"{record.RecordType}_{record.RecordName}_{record.RecordData}_{record.RecordText}";
+            // The key names the record as it was before the edit; the type is not editable.
+            var oldRecordRaw = $"{record.RecordType}_{originalRecordName}_{originalRecordData}_{record.RecordText}";
 
             await Proxies.DomainRegistrar.UpdateRegistrarDnsRecordAsync(packageId, domainId, oldRecordRaw, record);
         }

@@ -205,6 +205,8 @@ public class PackageController : ControllerBaseExt, IPackageController
                     type = typeof(SharedSSLFolder);
                     break;
                 case ResourceGroupsUi.Dns:
+                    type = typeof(TalleRex.Providers.Base.DNS.DnsZone);
+                    break;
                 case ResourceGroupsUi.MsSqlServer:
                 case ResourceGroupsUi.MsSqlServerLinux:
                 case ResourceGroupsUi.MsSql2016:
@@ -657,8 +659,9 @@ public class PackageController : ControllerBaseExt, IPackageController
         hostWebSite: false, siteName: null, createFullSite: false, hostHeader: hostingSpaceUi.HostName);
 
         // The organization is created only after the space exists, because it needs the new
-        // package id from result.Result. Its failure throws after the space is already created.
-        if (hostingSpaceUi.CreateHostedOrganization && !string.IsNullOrEmpty(domainName))
+        // package id from result.Result; a space that failed (a negative code) gets none. Its
+        // failure throws after the space is already created.
+        if (hostingSpaceUi.CreateHostedOrganization && !string.IsNullOrEmpty(domainName) && result.Result > 0)
         {
             await CreateHostedOrganization(result.Result, userId, domainName, hostingSpaceUi.OrganizationServiceLevelId);
         }

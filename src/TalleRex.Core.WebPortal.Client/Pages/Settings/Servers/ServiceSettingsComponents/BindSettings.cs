@@ -93,7 +93,6 @@ public class BindSettings : BaseServiceSettingsComponent<BindSettingsUi>
         AddTextEditor(builder, 5, () => Model.ResponsiblePerson, Model.ResponsiblePerson, value => Model.ResponsiblePerson = value);
         AddTextEditor(builder, 6, () => Model.BindConfigPath, Model.BindConfigPath, value => Model.BindConfigPath = value);
         AddTextEditor(builder, 7, () => Model.ZonesFolderPath, Model.ZonesFolderPath, value => Model.ZonesFolderPath = value);
-        AddTextEditor(builder, 8, () => Model.ZonesFolderPath, Model.ZonesFolderPath, value => Model.ZonesFolderPath = value);
         AddTextEditor(builder, 9, () => Model.ZoneFileNameTemplate, Model.ZoneFileNameTemplate, value => Model.ZoneFileNameTemplate = value);
         AddTextEditor(builder, 10, () => Model.BindReloadBatch, Model.BindReloadBatch, value => Model.BindReloadBatch = value);
 

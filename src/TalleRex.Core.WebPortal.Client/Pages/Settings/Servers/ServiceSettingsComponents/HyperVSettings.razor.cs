@@ -129,9 +129,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
                 _showReplicaError = !await ServiceController.IsReplicaServerExist(ServiceId, Model.ServerName);
             }
 
-            // Thumbprints are offered as a dropdown only for the 2012 provider in replica mode.
-            // Other providers get a text input or no list.
-            if (IsHyperV2012SettingsProvider && IsReplicaServer)
+            // Thumbprints are offered as a dropdown in replica mode, for every provider with a
+            // replication panel; a remote server types its thumbprint in instead.
+            if (IsReplicaServer)
             {
                 await BindCertificates();
             }
@@ -288,7 +288,9 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
         private async Task BindCertificates()
         {
             var response = await ServiceController.GetCertificates(ServiceId, Model.ServerName);
-            _replicaServerThumbprints = response.Select(x => new DropdownItem<string>(x.Key, x.Value)).ToArray();
+            // The list is keyed by certificate title; the thumbprint is what is picked and saved,
+            // and the title what is shown.
+            _replicaServerThumbprints = response.Select(x => new DropdownItem<string>(x.Value, x.Key)).ToArray();
         }
 
         private async Task BindReplicaServices()
@@ -536,8 +538,21 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Settings.Servers.ServiceSettingsC
                 group.AddAttribute(1, "Inline", false);
                 group.AddAttribute(2, "SelectedItem", _replicationMode);
                 // Only the private field changes here. The model's ReplicaMode is written from it
-                // in GetSettingsDictionary.
-                group.AddAttribute(3, "SelectedItemChanged", EventCallback.Factory.Create<ReplicationMode>(this, value => _replicationMode = value));
+                // in GetSettingsDictionary. Switching to replica server mode loads the thumbprints
+                // that its dropdown offers, once.
+                group.AddAttribute(3, "SelectedItemChanged", EventCallback.Factory.Create<ReplicationMode>(this, async value =>
+                {
+                    _replicationMode = value;
+                    try
+                    {
+                        if (IsReplicaServer && _replicaServerThumbprints == null)
+                            await BindCertificates();
+                    }
+                    catch (Exception ex)
+                    {
+                        await Client.Helpers.ErrorHelper.ToastError(JsRuntime, ex);
+                    }
+                }));
                 group.CloseComponent();
             }));
             builder.CloseComponent();

@@ -424,7 +424,7 @@ public partial class EditRecordDialog
                     updateType = UpdateType.Edit;
                     var registerId = await DomainRegistrarController.GetRegisteredDomainId(DomainId);
                     await DomainRegistrarController.UpdateDnsZoneRecord(
-                        PackageId.Value, registerId.Value, _dnsRecord);
+                        PackageId.Value, registerId.Value, _originalRecordName!, _originalRecordData!, _dnsRecord);
                 }
                 else if (!_isRegistrarRecord)
                 {

@@ -283,7 +283,6 @@ public class DnsButtonsPanel : ComponentBase
                 await CheckDomainIsRegisteredAsync();
                 await CheckDnsZoneStateAsync();
                 await CheckButtonsVisibilityAsync();
-                IsLoading = false;
             }
             catch (ApiException ex) when (IsCloudflareZoneNotConfigured(ex))
             {
@@ -292,6 +291,11 @@ public class DnsButtonsPanel : ComponentBase
             catch (Exception ex)
             {
                 await ErrorHelper.ToastError(JS, ex, timeoutMs: 5_000);
+            }
+            finally
+            {
+                // A failed refresh shows the buttons again rather than the spinner.
+                IsLoading = false;
             }
         }
     }
@@ -324,7 +328,6 @@ public class DnsButtonsPanel : ComponentBase
             // change registration, locality or quotas.
             IsLoading = true;
             await CheckDnsZoneStateAsync();
-            IsLoading = false;
         }
         catch (Exception ex)
         {
@@ -332,6 +335,7 @@ public class DnsButtonsPanel : ComponentBase
         }
         finally
         {
+            IsLoading = false;
             if (spinner is not null)
                 await spinner.DisposeAsync();
         }

@@ -11,7 +11,7 @@ using TalleRex.Core.WebPortal.Shared.Helpers;
 
 namespace TalleRex.Core.WebPortal.Client.Pages.Account.Home.Components.Widgets;
 
-public class WidgetControls : WidgetBase
+public class WidgetControls : WidgetBase, IDisposable
 {
     #region Properties
 
@@ -49,19 +49,18 @@ public class WidgetControls : WidgetBase
     {
         SetDisplaySettings();
 
-        // The handler is a lambda, so the one passed to UnSubscribe in Dispose is a separate
-        // delegate instance from this one.
-        Bus.Subscribe<BtnWidgetGridPushedEvent>(message => { DisplayWidgetControlsEventHandler(message); });
+        // The handler is a method group, so the one passed to UnSubscribe in Dispose matches it.
+        Bus.Subscribe<BtnWidgetGridPushedEvent>(DisplayWidgetControlsEventHandler);
 
         base.OnInitialized();
     }
 
     public void Dispose()
     {
-        Bus.UnSubscribe<BtnWidgetGridPushedEvent>(message => { DisplayWidgetControlsEventHandler(message); });
+        Bus.UnSubscribe<BtnWidgetGridPushedEvent>(DisplayWidgetControlsEventHandler);
     }
 
-    private Task DisplayWidgetControlsEventHandler(MessageArgs message)
+    private Task DisplayWidgetControlsEventHandler(MessageArgs message, CancellationToken cancellationToken)
     {
         // Ref is set by the reference capture in BuildRenderTree, so an event that arrives before
         // the first render finds it null.

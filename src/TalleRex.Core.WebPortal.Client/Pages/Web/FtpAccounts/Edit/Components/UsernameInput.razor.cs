@@ -158,15 +158,15 @@ namespace TalleRex.Core.WebPortal.Client.Pages.Web.FtpAccounts.Edit.Components
         /// </summary>
         private void ToggleControls(UserUi policyUser, FtpPolicyUi ftpPolicy)
         {
-            // Prefix, suffix and lengths are copied even when the policy is disabled, so the
-            // affixes are still shown and glued onto the name.
-            _prefix = ftpPolicy.AccountNamePolicy.Prefix;
-            _suffix = ftpPolicy.AccountNamePolicy.Suffix;
-            _minLength = ftpPolicy.AccountNamePolicy.MinLength;
-            _maxLength = ftpPolicy.AccountNamePolicy.MaxLength;
-
+            // Prefix, suffix and lengths are copied only when the policy is enabled; a disabled
+            // policy adds no affixes and sets no length, whatever it still stores.
             if (ftpPolicy.AccountNamePolicy.Enabled)
             {
+                _prefix = ftpPolicy.AccountNamePolicy.Prefix;
+                _suffix = ftpPolicy.AccountNamePolicy.Suffix;
+                _minLength = ftpPolicy.AccountNamePolicy.MinLength;
+                _maxLength = ftpPolicy.AccountNamePolicy.MaxLength;
+
                 // Replacing variables on both affix
                 if (!string.IsNullOrEmpty(_prefix))
                 {
